@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
+
+
+namespace Wrench_DataContract.Mail
+{
+    /// <summary>
+    /// Holds one InternalBatchMail per mail id. The list starts out empty, never null.
+    /// </summary>
+    public class BatchMailOutput : ProcessRequest
+    {
+        public List<InternalBatchMail> internalBatchMail { get; set; } = new List<InternalBatchMail>();
+    }
+}

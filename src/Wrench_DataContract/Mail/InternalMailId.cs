@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Wrench_DataContract.Utilities;
+
+namespace Wrench_DataContract.Mail
+{
+    /// <summary>
+    /// Post reads only the first entry of mailIds.
+    /// </summary>
+    public class InternalMailId : ProcessRequest
+    {
+        public List<int> mailIds { get; set; }
+    }
+}
