@@ -1,0 +1,13 @@
+// Stand-in for the EWS Managed API's Microsoft.Exchange.WebServices.Data.ConnectingIdType (not served here). Our own code, written from its
+// caller (CMail.47.cs).
+namespace Microsoft.Exchange.WebServices.Data
+{
+    /// <summary>
+    /// How an impersonated mailbox is named.
+    /// </summary>
+    public enum ConnectingIdType
+    {
+        /// <summary>By its primary SMTP address.</summary>
+        SmtpAddress = 0
+    }
+}
