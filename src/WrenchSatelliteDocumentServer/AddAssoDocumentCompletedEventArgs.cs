@@ -1,0 +1,20 @@
+// Part of the client proxy of the product's own satellite document server (a host, not rebuilt here): the event data
+// that AddAssoDocumentCompletedEventHandler (WrenchSatDocServ.cs) names. Our own code, written from that delegate.
+using System;
+using System.ComponentModel;
+
+namespace PelvaNix.WrenchSatelliteDocumentServer
+{
+    /// <summary>
+    /// The outcome of an asynchronous AddAssoDocument call.
+    /// </summary>
+    public class AddAssoDocumentCompletedEventArgs : AsyncCompletedEventArgs
+    {
+        /// <summary>
+        /// The call's error (if any), whether it was cancelled, and the caller's state.
+        /// </summary>
+        public AddAssoDocumentCompletedEventArgs(Exception oError, bool bCancelled, object oUserState) : base(oError, bCancelled, oUserState)
+        {
+        }
+    }
+}
