@@ -16,7 +16,6 @@ using PelvaNix;
 using Wrench_Radar;
 using static Wrench_Shared.CEnumerator;
 using MailBee;
-using MailBee.Outlook;
 
 namespace PelvaNix
 {

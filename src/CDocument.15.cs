@@ -16,7 +16,6 @@ using MailBee.ImapMail;
 using MailBee.Mime;
 using MailBee.Security;
 using MailBee.EwsMail;
-using MailBee.AntiSpamEngine;
 using Microsoft.Exchange.WebServices.Data;
 using System.Net.Mail;
 using System.Web.Hosting;

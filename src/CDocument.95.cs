@@ -7,7 +7,6 @@ using SysSecurity = System.Security.Cryptography;
 using System.Reflection;
 using Wrench_Shared;
 using Wrench_DataContract;
-using PelvaNix.WrenchENTService;
 using PelvaNix.WrenchSatelliteFileServer;
 using Wrench_Utilities;
 using MailBee.Mime;

@@ -14,10 +14,8 @@ using System.Security.Cryptography.X509Certificates;
 
 using MailBee;
 using MailBee.Mime;
-using MailBee.IcalMail;
 using MailBee.SmtpMail;
 using MailBee.ImapMail;
-using MailBee.HtmlParsing;
 
 using Wrench_Shared;
 using Wrench_Utilities;

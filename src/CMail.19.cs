@@ -21,7 +21,6 @@ using Wrench_DataContract.Operation;
 using MailBee.ImapMail;
 using MailBee.Pop3Mail;
 using Wrench_DataContract.admin;
-using MailBee.AntiSpam;
 namespace PelvaNix
 {
     public partial class CMail

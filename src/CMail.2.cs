@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_FileManager;
 using MailBee.Mime;
-using MailBee.Outlook;
 using MailBee.ImapMail;
 using MailBee.Security;
 using MailBee.SmtpMail;

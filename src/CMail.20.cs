@@ -11,7 +11,6 @@ using MailBee.Pop3Mail;
 using MailBee.ImapMail;
 using MailBee.Security;
 using MailBee.SmtpMail;
-using MailBee.Html;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;

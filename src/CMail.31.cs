@@ -25,7 +25,6 @@ using Wrench_DataContract.IssueList;
 using static Wrench_Shared.Core;
 using Microsoft.Exchange.WebServices.Data;
 using System.Net.Mime;
-using MailBee.EwsMailProcessing;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using Wrench_MessageBank;
 
 
 using Microsoft.Exchange.WebServices;
-using Microsoft.Exchange.WebServices.Autodiscover;
 using System.Web;
 
 using System.DirectoryServices;

@@ -4,7 +4,6 @@ namespace PelvaNix
     using Wrench_Shared;
     using Microsoft.Exchange.WebServices.Data;
     using MailBee;
-    using MailBee.EWSMail;
     using MailBee.Mime;
     using MailBee.SmtpMail;
     using Microsoft.Identity.Client;

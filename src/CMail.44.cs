@@ -15,9 +15,7 @@ using MailBee.ImapMail;
 using MailBee.Mime;
 using MailBee.Security;
 using MailBee.SmtpMail;
-using MailBee.Outlook;
 using System.Net.Mail;
-using MailBee.EWS;
 using Path = System.IO.Path;
 using MailBee.Pop3Mail;
 

@@ -18,7 +18,6 @@ using Wrench_DataContract.BusinessRuleMaster;
 using System.ComponentModel.DataAnnotations;
 using MailBee;
 using MailBee.Mime;
-using MailBee.Smtp;
 using System.Web.Services;
 using Microsoft.Exchange.WebServices.Data;
 using MailBee.ImapMail;

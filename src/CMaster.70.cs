@@ -16,7 +16,6 @@ using Wrench_Radar;
 using Microsoft.Exchange.WebServices;
 using MailBee.EwsMail;
 using MailBee.Mime;
-using MailBee.Outlook;
 using MailBee.SmtpMail;
 using static Wrench_Shared.CEnumerator.FileManager;
 using Wrench_FileManager;

@@ -22,7 +22,6 @@ using MailBee.Pop3Mail;
 using Wrench_DataContract.Radar;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
-using MailBee.Global;
 using System.Net.Mail;
 using Newtonsoft.Json.Linq;
 

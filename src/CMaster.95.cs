@@ -10,7 +10,6 @@ using System.Data.SqlClient;
 using MailBee.Mime;
 using Exchange = Microsoft.Exchange.WebServices;
 using Microsoft.Identity.Client;
-using MailBee.EWS;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;

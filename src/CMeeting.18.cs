@@ -1,4 +1,3 @@
-using MailBee.Html.Dom;
 using MailBee.Mime;
 using System;
 using System.Collections.Generic;

@@ -18,9 +18,7 @@ using Microsoft.Identity.Client;
 using System.DirectoryServices.ActiveDirectory;
 using static Wrench_Shared.CEnumerator.CompanyProject;
 using static Wrench_Shared.CEnumerator.Meeting;
-using MailBeeAccessDeniedException = MailBee.EwsMail.MailBeeAccessDeniedException;
 using static Wrench_Shared.CEnumerator;
-using ContactItem = Microsoft.Exchange.WebServices.Data.ContactItem;
 using static Wrench_Shared.CEnumerator.Connection;
 
 namespace PelvaNix

@@ -13,7 +13,6 @@ using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using MailBee;
 using MailBee.Mime;
-using MailBee.EWS;
 using Wrench_Radar;
 using System.Web.Services;
 using System.Web;

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Net.Mail;
 using System.Dynamic;
 using MailBee;
-using MailBee.Global;
 using MailBee.Mime;
 using Wrench_Utilities;
 using Wrench_Shared;

@@ -9,7 +9,6 @@ using Microsoft.Exchange.WebServices.Data;
 using MailBee;
 using MailBee.Mime;
 using MailBee.SmtpMail;
-using MailBee.NetworkServices;
 using MailBee.ImapMail;
 
 using Wrench_Shared;

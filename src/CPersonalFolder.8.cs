@@ -17,8 +17,6 @@ using Wrench_DataContract.Opportunities;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Data;
 using MailBee.Mime;
-using MailBee.EWS.WebServices.ExchangeStoreService;
-using MailBee.AddressBookMapi;
 using System.Data.SqlClient;
 using Microsoft.Exchange.WebServices.Data;
 

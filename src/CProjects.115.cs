@@ -16,9 +16,7 @@ using Wrench_Radar;
 using MailBee.Pop3Mail;
 using MailBee.SmtpMail;
 using MailBee.ImapMail;
-using MailBee.DateTimeObjects;
 using MailBee.Mime;
-using MailBee.Processors;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 

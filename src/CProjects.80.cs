@@ -7,7 +7,6 @@ using System.Linq;
 using System.Web;
 using Microsoft.Identity.Client;
 using MailBee.Mime;
-using MailBee.EWS;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;

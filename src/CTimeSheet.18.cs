@@ -11,7 +11,6 @@ using Wrench_Radar;
 using MailBee.Mime;
 using MailBee.SmtpMail;
 using Microsoft.Exchange.WebServices.Data;
-using Microsoft.Exchange.WebServices.Auth;
 using Microsoft.Identity.Client;
 using MailBee.Pop3Mail;
 using MailBee.ImapMail;

@@ -12,7 +12,6 @@ using Wrench_Radar;
 using System.Security;
 using System.Net.Mail;
 using MailBee;
-using MailBee.RenderingObjects;
 using MailBee.Mime;
 using MailBee.SmtpMail;
 using MailBee.ImapMail;

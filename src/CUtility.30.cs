@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using Newtonsoft.Json;
 using MailBee;
-using MailBee.POP3Mail;
 using MailBee.Mime;
 using Microsoft;
 using Microsoft.Exchange.WebServices.Data;

@@ -8,7 +8,6 @@ using MailBee.Pop3Mail;
 using MailBee.SmtpMail;
 using MailBee.ImapMail;
 
-using MailBee.Global;
 
 using Wrench_Shared;
 using Wrench_Utilities;

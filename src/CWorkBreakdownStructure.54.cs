@@ -11,7 +11,6 @@ using Wrench_Shared;
 using Wrench_Shared.Models;
 using Wrench_Utilities;
 using Wrench_Utilities.Validation;
-using MailBee.Global;
 using MailBee.Mime;
 using static Wrench_Shared.CGlobals;
 using static Wrench_Shared.CEnumerator;

@@ -12,8 +12,6 @@ using Wrench_DataContract.WorkFlow;
 using Wrench_DataContract.Team;
 using Wrench_DataContract.CodeGeneric;
 using Microsoft.Exchange.WebServices.Data;
-using EmailMessage = Microsoft.Exchange.WebServices.Data.EmailMessage;
-using Attachment = Microsoft.Exchange.WebServices.Data.Attachment;
 using Wrench_DataContract.SystemTypes.EquipmentManagement;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

@@ -7,7 +7,6 @@ using MailBee;
 using MailBee.Mime;
 using MailBee.ImapMail;
 using MailBee.Security;
-using MailBee.EWS;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;
 using Wrench_DataContract;

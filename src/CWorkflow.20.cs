@@ -11,7 +11,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using System.Web;
 using MailBee.Mime;
-using MailBee.AntiSpamObjects;
 using MailBee.SmtpMail;
 using System.Data.SqlClient;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Wrench_Shared.CEnumerator.Letter;
-using static MailBee.ErrorRecognitionMode;
 using static Wrench_Shared.CEnumerator;
 using Wrench_ShareModule.Shared;
 using Wrench_SQLBank;

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 
 using MailBee;
 using MailBee.EwsMail;
-using MailBee.SmimeMail;
 using Microsoft.Win32;
 
 using Wrench_Utilities;
