@@ -2,76 +2,15 @@ using System.ComponentModel;
 
 namespace Wrench_Shared
 {
-    public class CEnumerator
+    public partial class CEnumerator
     {
-        /// <summary>
-        /// Marks whether a diagnosis call opens or closes a gateway method; each method sends Start
-        /// in try and End in finally.
-        /// </summary>
-        public enum DiagnosisTrigger
-        {
-            Start = 0,
-            End = 1
-        }
         public enum MainController
         {
             Running = 0,
             Stopped = 1
         }
 
-        public enum MessageType
-        {
-            Error = 0,
-            Information = 1,
-            Warning = 2,
-            Status = 3,
-            Question = 4
-        }
-
-        /// <summary>
-        /// The gateway logs with Master or MasterService; values jump from 12 to 21, so new members
-        /// need explicit numbers.
-        /// </summary>
-        public enum Modules
-        {
-            Unknown = 0,
-            SignIn = 1,
-            Register = 2,
-            Access = 3,
-            Admin = 4,
-            Config = 5,
-            Alert = 6,
-            Remote = 7,
-            Blaster = 8,
-            Scheduler = 9,
-            Track = 10,
-            Setup = 11,
-            FMS = 12,
-            Reserved21 = 21,
-            Reserved22 = 22,
-            Registry = 23,
-            Master = 24,
-            Transaction = 25,
-            CU = 26,
-            EA = 27,
-            Reports = 28,
-            MessageBank = 29,
-            SOService = 30,
-            Measurement = 31,
-            BL_Transactions = 32,
-            TransIPVO = 33,
-            FinanceService = 34,
-            MasterService = 35,
-            WrenchService = 36,
-            DA = 37,
-            EAM = 38,
-            GetBaseValue = 39,
-            UploadService = 40,
-            SMM = 41,
-            Raltadex = 42,
-            IoT = 43
-        }
-
+        /// <summary>Sub-module of a module, checked with it by ManageLogin; None = -1.</summary>
         public enum SubModules
         {
             None = -1,
@@ -98,7 +37,34 @@ namespace Wrench_Shared
             TransCUEA = 21,
             DocumentUpload = 22,
             WebDataEntry = 23,
-            Upload = 24
+            Upload = 24,
+            AddPart = 119,
+            ALL = 120,
+            All = ALL,
+            ANY = 121,
+            DM = 100,
+            GetFileDetails = 101,
+            GetTaggedUsers = 102,
+            IM = 103,
+            MeetingAttendanceSheet = 104,
+            MIMEType = 105,
+            Minutes = 106,
+            NCR = 107,
+            NONE = None,
+            Preview = 108,
+            RADIAR_DIAGNOSTIC_MODEL = 122,
+            ResourceBudgetedValidation = 109,
+            ResourceGroupBudgetValidation = 110,
+            RM_ASPECT = 111,
+            RM_EFFECT = 112,
+            RM_IMPACT = 113,
+            Server = 114,
+            UnKnown = 0,
+            Unknown = UnKnown,
+            UnretrievableSubModule = 115,
+            UpdateFileThumbnailIndex = 116,
+            ValidateBudgetedByResource = 117,
+            WrongImageType = 118,
         }
         /// <summary>
         /// Only members with a Description attribute have display text; the last three have none,
@@ -131,18 +97,6 @@ namespace Wrench_Shared
             ChequeReceived = 11,
             ChequeIssued = 12,
             MacReady = 13
-        }
-
-        /// <summary>
-        /// The gateways only compare against Failure and Success; ObjectNull and Exception are
-        /// negative, like Failure, so a test for less than one catches all three.
-        /// </summary>
-        public enum ReturnCode
-        {
-            ObjectNull = -98,
-            Exception = -99,
-            Failure = -1,
-            Success = 1,
         }
     }
 }

@@ -1,0 +1,422 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>DefectManagement groups the enums below and the numbers callers read from it directly.</summary>
+        public static class DefectManagement
+        {
+            public const int CannotAssignApprover = 1;
+            public const int CannotDeleteNotification = 2;
+            public const int DeleteClosureValidation = 3;
+            public const int DeleteDocumentValidation = 4;
+            public const int DeleteNotificationValidation = 5;
+            public const int DeleteTaskResolveUserValidation = 6;
+            public const int DeleteTaskValidation = 7;
+            public const int DocumentNoLongerExists = 8;
+            public const int DuplicateClosureUsers = 9;
+            public const int DuplicateDefectRefNo = 10;
+            public const int DuplicateDocuments = 11;
+            public const int DuplicateNotificationUsers = 12;
+            public const int DuplicateRelatedTasks = 13;
+            public const int DuplicateResolvedUsers = 14;
+            public const int EditClosedDefect = 15;
+            public const int EditClosedDefectNoClosureUsers = 16;
+            public const int EditClosedDefectNoResolveUsers = 17;
+            public const int GetTasksForIssue = 18;
+            public const int InvalidApproverSpecified = 19;
+            public const int InvalidBOQItemId = 20;
+            public const int InvalidComplianceDurationType = 21;
+            public const int InvalidDefectCategoryId = 22;
+            public const int InvalidNonExecutionTaskId = 23;
+            public const int InvalidOriginID = 24;
+            public const int InvalidParentTaskId = 25;
+            public const int InvalidSpecialisationId = 26;
+            public const int InvalidTaskClosureUsers = 27;
+            public const int InvalidTaskId = 28;
+            public const int InvalidVendorId = 29;
+            public const int InvalidWorkArea = 30;
+            public const int IssueDoesNotExists = 31;
+            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_ADD = 32;
+            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_REMOVE = 33;
+            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_ADD = 34;
+            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_REMOVE = 35;
+            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_ADD = 36;
+            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_REMOVE = 37;
+            public const int MandatoryTargetDate = 38;
+            public const int MultipleTaskResolveUsersToDelete = 39;
+            public const int NoIssueDescription = 40;
+            public const int NoTaskClosureUsersSpecified = 41;
+            public const int NoTaskResolveUsersSpecified = 42;
+            public const int NotATaskClosureUser = 43;
+            public const int NotInvolvedInClosure = 44;
+            public const int TaskNoLongerExists = 45;
+            public const int ValidateIssue = 46;
+            public const int ValidateUsers = 47;
+            /// <summary>ApprovalStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApprovalStatus
+            {
+                Saved = 1,
+                Verified = 2,
+            }
+            /// <summary>BOQTYPE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BOQTYPE
+            {
+                External = 1,
+            }
+            /// <summary>ComplianceDurationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ComplianceDurationType
+            {
+            }
+            /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataFields
+            {
+                DEFECT_CATEGORY_ID = 1,
+                ORD_AREA_ID = 2,
+            }
+            /// <summary>DefectFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DefectFields
+            {
+                SNAG_REF_NO = 1,
+            }
+            /// <summary>DefectManagementMsg values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DefectManagementMsg
+            {
+                NO_SNAG_INSTANCE = 1,
+                NO_SNAG_RECORD = 2,
+                PROCESS_FAIL = 3,
+                REMOVE_ACTIONABLE = 4,
+            }
+            /// <summary>DefectStatus groups the enums below.</summary>
+            public static class DefectStatus
+            {
+                /// <summary>STANDARD values as the callers name them; spellings of one name are aliases.</summary>
+                public enum STANDARD
+                {
+                }
+            }
+            /// <summary>DefectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DefectType
+            {
+                Defect = 1,
+                QUALITY_DEFECT = 2,
+                SAFETY_DEFECT = 3,
+                Snag = 4,
+            }
+            /// <summary>Diagnosis values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Diagnosis
+            {
+                InvalidInputContainers = 1,
+                NCRNotFound = 2,
+                NCRRemoveNotValid = 3,
+                RunTimeException = 4,
+            }
+            /// <summary>DocOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocOperationType
+            {
+                ADD = 1,
+                DELETE = 2,
+            }
+            /// <summary>Documents values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Documents
+            {
+                HTML_Template = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                ISSUE_GROUP_ID = 1,
+                IssueIdentifier = 2,
+                ISSUE_PROCESS_ID = 3,
+                NCR = 4,
+                NCR_GROUP_ID = 5,
+                NCR_PROCESS = 6,
+                Snag = 7,
+            }
+            /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ImageOperation
+            {
+                Snag_Creation = 1,
+            }
+            /// <summary>ImageType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ImageType
+            {
+                BaseImage = 1,
+                Original = 2,
+            }
+            /// <summary>ImageTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ImageTypes
+            {
+                PRINTED = 1,
+            }
+            /// <summary>IssueGroupClosureUsersOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueGroupClosureUsersOperation
+            {
+                DELETE = 1,
+                INSERT = 2,
+            }
+            /// <summary>IssueGroupNotificationUsersOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueGroupNotificationUsersOperation
+            {
+                DELETE = 1,
+                INSERT = 2,
+            }
+            /// <summary>IssueGroupResolveUsersOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueGroupResolveUsersOperation
+            {
+                DELETE = 1,
+                INSERT = 2,
+            }
+            /// <summary>IssueOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueOperationType
+            {
+                ADD_NOTIFICATION = 1,
+                DELETE = 2,
+                DELETE_APPROVER = 3,
+                DELETE_NOTIFICATION = 4,
+                DELETE_RELATED_TASK = 5,
+                INSERT = 6,
+                INSERT_APPROVER = 7,
+                INSERT_RELATED_TASK = 8,
+            }
+            /// <summary>IssueProcessingValidations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueProcessingValidations
+            {
+                ApproverValidation = 1,
+            }
+            /// <summary>IssueStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueStatus
+            {
+                Active = 1,
+                Closed = 2,
+                Created = 3,
+                Draft = 4,
+                Open = 5,
+                Referred = 6,
+                Resolved = 7,
+            }
+            /// <summary>MasterType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MasterType
+            {
+                BOQ_ITEM = 1,
+                CATEGORY = 2,
+            }
+            /// <summary>MessageIndex values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageIndex
+            {
+                DuplicateClosureUsers = 1,
+                DuplicateDocuments = 2,
+                DuplicateNotificationUsers = 3,
+                DuplicateResolveUsers = 4,
+                DuplicateTasks = 5,
+                ExcValidaatingCreateIssue = 6,
+                InputIsNull = 7,
+                InvalidApprover = 8,
+                InvalidComplianceDurationType = 9,
+                InvalidComponent = 10,
+                InvalidDefectCategory = 11,
+                InvalidDocument = 12,
+                InvalidIssueRefNo = 13,
+                InvalidIssueTasks = 14,
+                InvalidMSTask = 15,
+                InvalidOrderArea = 16,
+                InvalidOrigin = 17,
+                InvalidParentTask = 18,
+                InvalidSpecialisation = 19,
+                InvalidTasks = 20,
+                InvalidVendor = 21,
+                ResolveUsersCountExceeded = 22,
+            }
+            /// <summary>NCRGroup values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCRGroup
+            {
+            }
+            /// <summary>NCRNotificationSubTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCRNotificationSubTypes
+            {
+                DeleteNCR = 1,
+                DeleteNCRMyTask = 2,
+            }
+            /// <summary>NCROperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCROperationType
+            {
+                ACTION_DOCUMENT = 1,
+                APPROVED_BY = 2,
+                AUTHORISED = 3,
+                MITIGATIOND_DOCUMENT = 4,
+                NOTIFY_USER = 5,
+                PRIMARY_NOTIFY_USER = 6,
+                PRIMARY_RESPONSIBLE = 7,
+                PRIMARY_WBS = 8,
+                RESOLVED_BY = 9,
+                WBS_TASK = 10,
+            }
+            /// <summary>NCRStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCRStatus
+            {
+                CLOSED = 1,
+                Closed = CLOSED,
+                DRAFT = 2,
+                OPEN = 3,
+                Pending = 4,
+                TO_BE_RECTIFIED = 5,
+            }
+            /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCRType
+            {
+                QUALITY = 1,
+                SAFETY = 2,
+            }
+            /// <summary>NCRTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NCRTypes
+            {
+                Quality = 1,
+                Safety = 2,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ADD_CLOSURE_USER = 1,
+                ADD_DOCUMENT = 2,
+                ADD_FILE = 3,
+                ADD_IMAGE = 4,
+                ADD_NOTIFICATION_USER = 5,
+                ADD_RESOLVE_USER = 6,
+                ADD_TASK = 7,
+                Create = 8,
+                CreateSnag = 9,
+                IssueImageUpload = 10,
+                LogGenericMessage = 11,
+                Modified = 12,
+                Modify = 13,
+                REMOVE_CLOSURE_USER = 14,
+                REMOVE_DOCUMENT = 15,
+                REMOVE_FILE = 16,
+                REMOVE_IMAGE = 17,
+                REMOVE_NOTIFICATION_USER = 18,
+                REMOVE_RESOLVE_USER = 19,
+                REMOVE_SNAG = 20,
+                REMOVE_TASK = 21,
+                SNAG_STATUS_CHANGE = 22,
+                STATUSCHANGED = 23,
+                SYS_REMOVE_ISSUE = 24,
+                UPDATE = 25,
+                UpdateStatus = 26,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                InsertSnagClosureUsers = 1,
+                InsertSnagDocuments = 2,
+                InsertSnagFiles = 3,
+                InsertSnagHeader = 4,
+                InsertSnagImages = 5,
+                InsertSnagNotificationUsers = 6,
+                InsertSnagResolveUsers = 7,
+                InsertSnagTasks = 8,
+            }
+            /// <summary>Query values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Query
+            {
+                GetIssueTaskCountByID = 1,
+                GetIssueTaskCountByParentTaskID = 2,
+            }
+            /// <summary>SnagClosureOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagClosureOperationId
+            {
+                Save = 1,
+                SaveNew = 2,
+            }
+            /// <summary>SnagDocumentsOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagDocumentsOperationId
+            {
+                New = 1,
+                SaveExisting = 2,
+            }
+            /// <summary>SnagGroupOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagGroupOperations
+            {
+                ClosureUsersAdd = 1,
+                ClosureUsersRemove = 2,
+                NotificationUsersAdd = 3,
+                NotificationUsersRemove = 4,
+                ResolveUsersAdd = 5,
+                ResolveUsersRemove = 6,
+            }
+            /// <summary>SnagNotificationOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagNotificationOperationId
+            {
+                Save = 1,
+                SaveNew = 2,
+            }
+            /// <summary>SnagResolveOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagResolveOperationId
+            {
+                Save = 1,
+                SaveNew = 2,
+            }
+            /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagStatus
+            {
+                Created = 1,
+                Draft = 2,
+            }
+            /// <summary>SnagTasksOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagTasksOperationId
+            {
+                SaveExisting = 1,
+                SaveNew = 2,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GET_SNAG_COMMENTS_DATA = 1,
+                GET_SNAG_DIST_INFO = 2,
+                GET_SNAG_DISTNOTIFY_INFO = 3,
+                GET_SNAG_FILE_INFO = 4,
+                GET_SNAG_INFO = 5,
+                GET_SNAG_NOTIFY_INFO = 6,
+                REMOVE_BCCMAIL_DETAIL = 7,
+                REMOVE_CCMAIL_DETAIL = 8,
+                REMOVE_MAIL = 9,
+                REMOVE_MAILATTACH_DETAIL = 10,
+                REMOVE_MAILCONTENT = 11,
+                REMOVE_MAIL_EXTUSER_DETAIL = 12,
+                REMOVE_MAIL_REPORTS = 13,
+                REMOVE_MAIL_USER_DETAIL = 14,
+                REMOVE_SNAG = 15,
+                REMOVE_TO_MAIL_DETAIL = 16,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                DIST_REMOVED = 1,
+                IS_ACTIVE = 2,
+                PENDING = 3,
+            }
+            /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Statuses
+            {
+                OPEN = 1,
+            }
+            /// <summary>SubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubOperations
+            {
+                DeleteToCreatedBy = 1,
+                DeleteToReassign = 2,
+            }
+            /// <summary>TableNames values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TableNames
+            {
+                DEFECT_CATEGORY_MASTER = 1,
+            }
+            /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
+            public enum YesNo
+            {
+                Yes = 1,
+            }
+        }
+    }
+}

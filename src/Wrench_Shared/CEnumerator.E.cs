@@ -1,0 +1,505 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>eAPIProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eAPIProcessStatus
+        {
+            FAILED = 1,
+            SUCCESS = 2,
+        }
+
+        /// <summary>ECR groups the enums below.</summary>
+        public static class ECR
+        {
+            /// <summary>CRStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CRStatus
+            {
+                Draft = 1,
+                IN_BACKLOG = 2,
+            }
+        }
+
+        /// <summary>EditOperationType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EditOperationType
+        {
+            ADD = 1,
+            ConversionFactorDelete = 2,
+            ConversionFactorInsert = 3,
+            DELETE = 4,
+            DocDelete = 5,
+            DocInsert = 6,
+            PartUOMConversionDelete = 7,
+            PartUOMConversionInsert = 8,
+            RelatedItemDelete = 9,
+            RelatedItemInsert = 10,
+            VendorDetailDelete = 11,
+            VendorDetailInsert = 12,
+        }
+
+        /// <summary>EMail values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EMail
+        {
+        }
+
+        /// <summary>Email groups the enums below.</summary>
+        public static class Email
+        {
+            /// <summary>EmailSystemFlag values as the callers name them; spellings of one name are aliases.</summary>
+            public enum EmailSystemFlag
+            {
+            }
+        }
+
+        /// <summary>EmailContentType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EmailContentType
+        {
+            Html = 1,
+        }
+
+        /// <summary>EmailProcess values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EmailProcess
+        {
+            GET_MAIL_ADDRESS = 1,
+        }
+
+        /// <summary>EMailService values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EMailService
+        {
+        }
+
+        /// <summary>eMessageState values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eMessageState
+        {
+            NOTDISPLAYED = 1,
+        }
+
+        /// <summary>Employee groups the enums below.</summary>
+        public static class Employee
+        {
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                SELECT_MAIL_SERVER_SETTINGS = 1,
+            }
+        }
+
+        /// <summary>eMsgCode values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eMsgCode
+        {
+            BL_UNHANDLED_EXCEPTION = 1,
+            VN_ARGUMENTNULL = 2,
+            VN_INDEX_NAME_EXISTS = 3,
+            VN_INDEX_PREQUALIFICATION_TEMPLATE = 4,
+            VN_TEMPLATE_INFO_DOES_NOT_EXISTS = 5,
+            VN_UNHANDLED_EXCEPTION = 6,
+        }
+
+        /// <summary>Enable values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Enable
+        {
+            Yes = 1,
+            Yes_Outside_Region = 2,
+        }
+
+        /// <summary>Engineering_RevisionStreamList_SQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Engineering_RevisionStreamList_SQL
+        {
+            sValidateDestinationLinkTypes = 1,
+        }
+
+        /// <summary>Entities values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Entities
+        {
+            USER = 1,
+        }
+
+        /// <summary>EntityLifecycle values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EntityLifecycle
+        {
+            CREATED = 1,
+            DELETED = 2,
+        }
+
+        /// <summary>EntityOTP values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EntityOTP
+        {
+            VENDOR_REG_VERIFICATION = 1,
+        }
+
+        /// <summary>EntityType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EntityType
+        {
+            EMailGroup = 1,
+        }
+
+        /// <summary>EntryManagerMsgCd values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EntryManagerMsgCd
+        {
+            ENTRYMGR_ERR_EXEC_SQL = 1,
+            ENTRYMGR_ERR_INVALID_DATA_REQUEST = 2,
+        }
+
+        /// <summary>EntryManagerSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EntryManagerSQL
+        {
+            ENTRYMGR_GET_COP_LIST = 1,
+        }
+
+        /// <summary>EnumerationValue groups the enums below.</summary>
+        public static class EnumerationValue
+        {
+            /// <summary>ProgressRecordsSQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressRecordsSQLs
+            {
+                UPDATE_WBS = 1,
+            }
+        }
+
+        /// <summary>enumIssueStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum enumIssueStatus
+        {
+            APPROVED = 1,
+            CLOSED = 2,
+            IN_PROGRESS = 3,
+            OPEN = 4,
+            PENDING_FOR_APPROVAL = 5,
+            REJECTED = 6,
+            REOPENED = 7,
+        }
+
+        /// <summary>EnumMsg groups the enums below.</summary>
+        public static class EnumMsg
+        {
+            /// <summary>Submittal values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Submittal
+            {
+                FailedWhileExecutingSQL = 1,
+                InvalidRecordId = 2,
+                ServerIdNotSet = 3,
+                UnableToObtainCounterNumber = 4,
+            }
+            /// <summary>SubmittalOperationLog values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubmittalOperationLog
+            {
+                InvalidParameters = 1,
+                UnableToConcludeOperation = 2,
+            }
+        }
+
+        /// <summary>Enums groups the enums below.</summary>
+        public static class Enums
+        {
+            /// <summary>LogOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LogOperation
+            {
+                RECOMMEND = 1,
+            }
+        }
+
+        /// <summary>eOperationID values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eOperationID
+        {
+            INSERT = 1,
+            UPDATE = 2,
+        }
+
+        /// <summary>ERROR_CODES values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ERROR_CODES
+        {
+            DataRequestObjectNullError = 1,
+            DataSetNullError = 2,
+            ErrorRetrieveData = 3,
+            SQLSelectNoRows = 4,
+            Unknown = 5,
+        }
+
+        /// <summary>ErrorCodes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorCodes
+        {
+            ManageUIException = 1,
+            NextIdentifierGetFailed = 2,
+            NextIdentifierValueIncorrect = 3,
+            NoRecordsFound = 4,
+            ParentObjectTypeMandatoryForCreate = 5,
+            ParentUINotFound = 6,
+            ServerIdentifierCannotBeZero = 7,
+            UIAccessibilityMandatory = 8,
+            UIDescriptionAlreadyPresent = 9,
+            UIDescriptionMandatory = 10,
+            UserHasNoRightsToChangeAccessibility = 11,
+        }
+
+        /// <summary>ErrorLevel values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorLevel
+        {
+            ERROR = 1,
+        }
+
+        /// <summary>ErrorMessage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorMessage
+        {
+            Module_Start_Failure = 1,
+        }
+
+        /// <summary>ErrorMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorMessageCodes
+        {
+            AddLogFailed = 1,
+            EssentialTablesMissing = 2,
+            Exception = 3,
+            InvalidGroupFeatures = 4,
+            InvalidLCS = 5,
+            InvalidOrderId = 6,
+            ModifyEnquiryNotAllowed = 7,
+            ModifyQuoteNotAllowed = 8,
+            NullParameter = 9,
+        }
+
+        /// <summary>ErrorMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorMessages
+        {
+            CHECK_OBJECT_STATUS_FOR_REVOKING = 1,
+            INVALID_BOMSET_ID = 2,
+            INVALID_CR_FOR_REVOKING = 3,
+            INVALID_CR_NO = 4,
+            INVALID_DOCUMENT_ID = 5,
+            INVALID_DOCUMENT_STATUS = 6,
+            INVALID_PART_ID = 7,
+            INVALID_REQUEST_ID_FOR_REVOKING = 8,
+            NO_OBJECTS_FOUND_TO_REVOKE = 9,
+            NULL_INSTANCE_FOR_CLASS = 10,
+        }
+
+        /// <summary>ErrorNumber values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorNumber
+        {
+            CyclicConnection = 1,
+            EmptyDataSet = 2,
+            EmptyInput = 3,
+            RunTimeError = 4,
+            TaskNotFound = 5,
+        }
+
+        /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Errors
+        {
+            EXCEPTION = 1,
+            NoError = 2,
+        }
+
+        /// <summary>ErrorSeverity values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorSeverity
+        {
+            High = 1,
+        }
+
+        /// <summary>ErrorType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ErrorType
+        {
+            Applicational = 1,
+            Blocking = 2,
+            BusinessError = 3,
+            BusinessRuleBreak = 4,
+            ciError = 5,
+            Common = 6,
+            Critical = 7,
+            Custom = 8,
+            Data = 9,
+            DATALOGIC = 10,
+            DETAILED_ERROR_WITH_SOLUTION = 11,
+            eCatastrophic = 12,
+            ERROR = 13,
+            Error = ERROR,
+            ERRORS = 14,
+            ErrProcessingFurther = 15,
+            Fail = 16,
+            Failure = 17,
+            General = 18,
+            HardError = 19,
+            INFORMATION = 20,
+            Information = INFORMATION,
+            Logical = 21,
+            Mandatory = 22,
+            MessageBanker = 23,
+            NonCritical = 24,
+            SERVER_ERROR = 25,
+            System = 26,
+            SystemError = 27,
+            Type2 = 28,
+            Unknown = 29,
+            User = 30,
+        }
+
+        /// <summary>eVendorManagement values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eVendorManagement
+        {
+            CHECK_DUPLICATE_VENDOR_REGISTER_INDEX = 1,
+            GET_TEMPLATE_INFO_BY_INDEX_ID = 2,
+        }
+
+        /// <summary>EventCodes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EventCodes
+        {
+            Exception = 1,
+            SP_Change_Event_Status_SchedReassign_Error = 2,
+            SP_No_Input = 3,
+            SQL = 4,
+        }
+
+        /// <summary>EventLogTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EventLogTypes
+        {
+            ERROR_MSG = 1,
+        }
+
+        /// <summary>Events values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Events
+        {
+            EVENT_DATA_CONSTANT = 1,
+            GET_EMP_DETAILS_TO_SUBMIT = 2,
+            GET_ORDERS_TO_CHARGACCESS_BY_USER = 3,
+            IsValid = 4,
+        }
+
+        /// <summary>ExceptionAssessment values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExceptionAssessment
+        {
+            EXCPASSESSMENT_COMPLETION_RANGE_INTEGER = 1,
+            EXCPASSESSMENT_EARNEDVALUE_RANGE_INTEGER = 2,
+            EXCPASSESSMENT_PERCENT_RANGE = 3,
+            EXCPASSESSMENT_RULE_VALIDITYCHECK = 4,
+        }
+
+        /// <summary>ExceptionMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExceptionMessages
+        {
+            DetailedException = 1,
+        }
+
+        /// <summary>ExceptionType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExceptionType
+        {
+            BIZLOGIC_EXCEPTION = 1,
+            Handled = 2,
+            INSUFFICIENTARGUMENTS = 3,
+        }
+
+        /// <summary>ExecuteType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExecuteType
+        {
+            Execute = 1,
+        }
+
+        /// <summary>ExecutionAttribute values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExecutionAttribute
+        {
+            EvaluatedFallBack = 1,
+        }
+
+        /// <summary>ExpenseMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExpenseMessages
+        {
+            DataNotAvailable = 1,
+        }
+
+        /// <summary>ExtendtoChild values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtendtoChild
+        {
+            ExtendChild = 1,
+        }
+
+        /// <summary>ExtentViewMode values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtentViewMode
+        {
+            EXTEND = 1,
+        }
+
+        /// <summary>ExternalApi values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalApi
+        {
+            FIREBASE_NOTIFICATION = 1,
+        }
+
+        /// <summary>ExternalMailApproval values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalMailApproval
+        {
+            TOAPPROVE = 1,
+        }
+
+        /// <summary>ExternalMailSql values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalMailSql
+        {
+            DELETE_MAIL_BOX = 1,
+            DELETE_MAIL_BOX_TRAIL = 2,
+            UPDATE_MAIL_BOX = 3,
+            UPDATE_MAIL_BOX_TRAIL = 4,
+        }
+
+        /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalMailType
+        {
+            All = 1,
+            ExtAlert = 2,
+            External = 3,
+            NoContext = 4,
+            Sellatro = 5,
+            SuccessMsg = 6,
+            To = 7,
+        }
+
+        /// <summary>ExternalMailTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalMailTypes
+        {
+            IndividualMail = 1,
+        }
+
+        /// <summary>ExternalRiskMessage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExternalRiskMessage
+        {
+            MSG_UNHANDLED_EXCEPTION = 1,
+        }
+
+        /// <summary>EXTMAIL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EXTMAIL
+        {
+            JMSAPPROVAL = 1,
+        }
+
+        /// <summary>EXTMailActionType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EXTMailActionType
+        {
+            Alert = 1,
+        }
+
+        /// <summary>ExtMailsFor values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtMailsFor
+        {
+            VENDOR = 1,
+        }
+
+        /// <summary>ExtMailType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtMailType
+        {
+            Active = 1,
+            Approve_TRQ = 2,
+            INTERNAL = 3,
+            mSingleMail = 4,
+        }
+
+        /// <summary>EXTMailType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum EXTMailType
+        {
+            EXCLUDE_LOGIN_CHECK = 1,
+        }
+
+        /// <summary>ExtOutMailTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtOutMailTypes
+        {
+            NOTIFICATION_MAIL = 1,
+        }
+    }
+}

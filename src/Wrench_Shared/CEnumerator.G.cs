@@ -1,0 +1,536 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Gantt values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Gantt
+        {
+        }
+
+        /// <summary>Genealogy groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Genealogy
+        {
+            public const int CHANGE_MGMT = 1;
+            public const int DELETE_BOOKGROUPING = 2;
+            public const int DELETE_CONTRACT_GENO_MAPPING = 3;
+            public const int DELETE_DEALENTRY_REFAIL = 4;
+            public const int DELETE_MATERIAL_GENEALOGY = 5;
+            public const int DELETE_WRENCHBACKGROUNDSETTINGDATA = 6;
+            public const int GENO_KEY = 7;
+            public const int GET_GENEALOGY_BY_GENO_KEY = 8;
+            public const int GET_LEVELNAME_BY_GENO_KEY = 9;
+            public const int INVALID_GENEALOGY_GENO_KEY = 10;
+            public const int INVALID_LEVELDESCRIPTION_GENO_KEY = 11;
+            /// <summary>DefaultColumns values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DefaultColumns
+            {
+                COUNT = 1,
+            }
+            /// <summary>Links values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Links
+            {
+                GenoMaintainer = 1,
+            }
+            /// <summary>MessageIndex values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageIndex
+            {
+                NoGenealogyFound = 1,
+            }
+            /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Objects
+            {
+                Document = 1,
+                Part = 2,
+                Task = 3,
+            }
+        }
+
+        /// <summary>GENEALOGY_mapper values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GENEALOGY_mapper
+        {
+            GENO_KEY = 1,
+            LEVEL_NUMBER = 2,
+            OBJECT = 3,
+        }
+
+        /// <summary>GenealogyEdit values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenealogyEdit
+        {
+            CHECK_IF_PATTERN_EXISTS = 1,
+            GENOLIFECYCLEUPDATE = 2,
+            GN_UPDATE = 3,
+        }
+
+        /// <summary>GenealogyMsg values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenealogyMsg
+        {
+            INVALID_GENOKEY = 1,
+        }
+
+        /// <summary>GenealogyProcedureId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenealogyProcedureId
+        {
+            GetGenealogyAccessType = 1,
+            InheritOrExtendSecurityDetails = 2,
+        }
+
+        /// <summary>GenealogyProcessIds groups the enums below.</summary>
+        public static class GenealogyProcessIds
+        {
+            /// <summary>GenealogyManage values as the callers name them; spellings of one name are aliases.</summary>
+            public enum GenealogyManage
+            {
+                GET_GENO_GROUPS = 1,
+                GET_GENO_USERS = 2,
+            }
+        }
+
+        /// <summary>GenealogySQLs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenealogySQLs
+        {
+            Genealogy_Count_Of_GenoKeys_On_Move = 1,
+            Genealogy_Nodes_For_PreValid = 2,
+            Genealogy_POR_And_Date = 3,
+        }
+
+        /// <summary>GenealogyValidationMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenealogyValidationMessages
+        {
+            GENO_NOT_FOUND = 1,
+            INHR_CUST_PROP = 2,
+            INHR_EXTEND_SETTING_FAILED = 3,
+        }
+
+        /// <summary>General groups the enums below.</summary>
+        public static class General
+        {
+            /// <summary>CorrSource values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CorrSource
+            {
+                Email = 1,
+                SCN = 2,
+            }
+            /// <summary>Error values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Error
+            {
+                DataRequired = 1,
+            }
+            /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Errors
+            {
+                DBMANAGER_EXECUTION_FAIL = 1,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                InvalidInputData = 1,
+                NO_DATA_EXISTS = 2,
+                StatusOfTheDocument = 3,
+                UNHANDLED = 4,
+                ValidateDataSetProcess = 5,
+            }
+            /// <summary>SQLNames values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLNames
+            {
+                GetChecklistTypeDetail = 1,
+            }
+        }
+
+        /// <summary>GENERAL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GENERAL
+        {
+            UNABLE_TO_FETCH_DATA = 1,
+            UNABLE_TO_UPDATE_DATA = 2,
+        }
+
+        /// <summary>GeneralMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GeneralMessages
+        {
+            Exception = 1,
+            FutureTimelogNotAllowed = 2,
+            InvalidApprovalSetting = 3,
+            InvalidApprovalStatus = 4,
+            InvalidTimeLog = 5,
+            InvoiceValidationError = 6,
+            TimesheetAlreadyRejected = 7,
+        }
+
+        /// <summary>GeneralResources values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GeneralResources
+        {
+            CRITICAL_EXCEPTION = 1,
+            NO_DATA_AVAILABLE_FOR_GIVEN_CRITERIA = 2,
+            NO_RECORDS_RETRIEVED_BY_ID = 3,
+            OPERATION_FAILED = 4,
+            PARAM_VALUE_ERROR = 5,
+        }
+
+        /// <summary>GenerateFormat values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenerateFormat
+        {
+            DN = 1,
+        }
+
+        /// <summary>Generic groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Generic
+        {
+            public const int ErrorNoRecordsFound = 1;
+            public const int ExceptionOccured = 2;
+            public const int GetSentItems = 3;
+            public const int GetStageObjectReferenceDetailsForAMove = 4;
+            public const int GetWFRunStageResources = 5;
+            public const int ParametersMismatch = 6;
+            /// <summary>ProcessId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProcessId
+            {
+                UI = 1,
+            }
+        }
+
+        /// <summary>GENERIC values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GENERIC
+        {
+            AUTHENTICATE_APPLICATION_LOGIN = 1,
+            AUTHENTICATION_ERROR = 2,
+            FIRST_TIME_VERIFY_PRIVACY_POLICY = 3,
+            LOGIN_NAME_NOT_FOUND = 4,
+            LOGIN_NAME_OR_PSW_INCORRECT = 5,
+            PRIVACY_POLICY_VERSION_IS_DIFFERENT = 6,
+            SYSTEM_USER_LOGIN_NOT_ALLOWED = 7,
+            UNSUCCESS_VALID_LOGIN = 8,
+        }
+
+        /// <summary>GenericApp groups the enums below.</summary>
+        public static class GenericApp
+        {
+            /// <summary>ExtractionDetails values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtractionDetails
+            {
+            }
+        }
+
+        /// <summary>GenericErrorMessageID values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenericErrorMessageID
+        {
+            GeneralError = 1,
+        }
+
+        /// <summary>GenericFlow values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenericFlow
+        {
+        }
+
+        /// <summary>GenericMasters values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenericMasters
+        {
+            ATTACHEMENT_FORMAT = 1,
+            CAPTURE_WF_TEAM = 2,
+            COMMENT_ATTCHMENT_TYPE = 3,
+            RULE_CATEGORY = 4,
+            TRANSACTION_NATURE = 5,
+            TZ_DL_FLAG = 6,
+        }
+
+        /// <summary>GenericMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenericMessages
+        {
+            INSIDE_EXCEPTION = 1,
+            NullOrEmptyFilter = 2,
+        }
+
+        /// <summary>GenericStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GenericStatus
+        {
+            SENT = 1,
+        }
+
+        /// <summary>GENLOVLOVs groups the enums below.</summary>
+        public static class GENLOVLOVs
+        {
+            /// <summary>TimeLogStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TimeLogStatus
+            {
+                Draft = 1,
+                ReSubmission = 2,
+            }
+        }
+
+        /// <summary>GENLOVType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GENLOVType
+        {
+            TimeLogStatus = 1,
+        }
+
+        /// <summary>GET_ORIGIN_WISE_SNAGSTATUS_COUNT_Q values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GET_ORIGIN_WISE_SNAGSTATUS_COUNT_Q
+        {
+            INT_GET_SNAG_LIST_STATUS_COUNT_CONTRACTOR = 1,
+            INT_GET_SNAG_LIST_STATUS_ORIGIN_CODE = 2,
+        }
+
+        /// <summary>GET_SNAGLIST_STATUS_COUNT_Q values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GET_SNAGLIST_STATUS_COUNT_Q
+        {
+            INT_GET_SNAGLIST_STATUS_CONTRACTOR = 1,
+            INT_GET_SNAGLIST_STATUS_INTERNAL = 2,
+            INT_GET_SNAGLIST_STATUS_ONLYASSIGNEDSNAG = 3,
+        }
+
+        /// <summary>GetCalendarMaster values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetCalendarMaster
+        {
+        }
+
+        /// <summary>GetExistLinkIdFromWF values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetExistLinkIdFromWF
+        {
+        }
+
+        /// <summary>GetExistStageIdFromWF values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetExistStageIdFromWF
+        {
+        }
+
+        /// <summary>GetExistWFId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetExistWFId
+        {
+        }
+
+        /// <summary>GetExistWFTeamId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetExistWFTeamId
+        {
+        }
+
+        /// <summary>GetListOfInvalideUsers values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetListOfInvalideUsers
+        {
+        }
+
+        /// <summary>GetListOfInvalideUsersCalendar values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetListOfInvalideUsersCalendar
+        {
+        }
+
+        /// <summary>GetListOfWrongGroup values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetListOfWrongGroup
+        {
+        }
+
+        /// <summary>GetNextIdCalledFrom values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetNextIdCalledFrom
+        {
+            CreateLineItem = 1,
+        }
+
+        /// <summary>GetWorkOriginMaster values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GetWorkOriginMaster
+        {
+        }
+
+        /// <summary>Gibraltar values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Gibraltar
+        {
+            ERROR_COMPLETING_TASK = 1,
+            ERROR_MOVING_DOCUMENT = 2,
+            GENERAL_EXCEPTION = 3,
+            REV_SERIES_NOT_DEFINED = 4,
+            TRANSMITTAL_DETAILS_NOT_AVAILABLE = 5,
+            TRANSMITTAL_RELEASE_ERROR = 6,
+        }
+
+        /// <summary>GlobalOperation values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GlobalOperation
+        {
+            Finish = 1,
+            ManagerReAssign = 2,
+            Offhold = 3,
+            Onhold = 4,
+            OnHoldCompleted = 5,
+            Redirected = 6,
+            StageProcessUpdate = 7,
+            Start = 8,
+        }
+
+        /// <summary>GLOVER_BOOKS values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GLOVER_BOOKS
+        {
+            CREATE_DATABASE = 1,
+        }
+
+        /// <summary>GoldEdge values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GoldEdge
+        {
+            CheckCustomProperties = 1,
+        }
+
+        /// <summary>GRCMasterTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GRCMasterTypes
+        {
+            Intrusive = 1,
+        }
+
+        /// <summary>Group groups the enums below.</summary>
+        public static class Group
+        {
+            /// <summary>GroupSQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum GroupSQL
+            {
+                GetGroupFromGroupID = 1,
+            }
+        }
+
+        /// <summary>GrpUserSecCompanies4 values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpUserSecCompanies4
+        {
+            CAN_ADD = 1,
+            CAN_APPROVE = 2,
+            CAN_DELETE = 3,
+            CAN_EDIT = 4,
+            CAN_MANAGE_SECURITY = 5,
+            CAN_VIEW = 6,
+        }
+
+        /// <summary>GrpUserSecDocumentVersion values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpUserSecDocumentVersion
+        {
+            CAN_ADD = 1,
+            CAN_ADD_COMMENTS_MARKUPS = 2,
+            CAN_ADD_RELATED_FILES = 3,
+            CAN_APPROVE_CHANGE = 4,
+            CAN_APPROVE_PRINT_REQUEST = 5,
+            CAN_APPROVE_SCAN_REQUEST = 6,
+            CAN_BYPASS = 7,
+            CAN_CANCEL_OTHERS_CHECKOUT = 8,
+            CAN_CONVERTTO_PDF = 9,
+            CAN_COPY_TRANSREL_WFCOMP = 10,
+            CAN_COPY_WIP = 11,
+            CAN_DELETE = 12,
+            CAN_EDIT = 13,
+            CAN_EDIT_TRANSMITTAL_RELEASED = 14,
+            CAN_EDIT_WORKFLOW_COMPLETED = 15,
+            CAN_EDIT_WORK_IN_PROGRESS = 16,
+            CAN_HANDLE_OBSOLETE = 17,
+            CAN_HANDLE_OLD_REV = 18,
+            CAN_HANDLE_PR = 19,
+            CAN_HANDLE_SR = 20,
+            CAN_MANAGE_SECURITY = 21,
+            CAN_OBSOLETE = 22,
+            CAN_PRINT_TRANSREL_WFCOMP = 23,
+            CAN_PRINT_WIP = 24,
+            CAN_RAISE_CHANGE = 25,
+            CAN_REASSIGN_RESOURCES = 26,
+            CAN_REDIRECT = 27,
+            CAN_RELEASE = 28,
+            CAN_REPLACE_REMOVE_MARKUPS_COMMENTS = 29,
+            CAN_REPLACE_REMOVE_RELATED_FILES = 30,
+            CAN_REVOKE = 31,
+            CAN_SEND_PRINT_REQUEST = 32,
+            CAN_SEND_SCAN_REQUEST = 33,
+            CAN_STAMP = 34,
+            CAN_START_WORKFLOW = 35,
+            CAN_UPDATE_APP_STAT_CODE = 36,
+            CAN_UPDATE_INT_APP_STAT_CODE = 37,
+            CAN_VIEW = 38,
+            CAN_VIEW_COMMENTS_MARKUPS = 39,
+            CAN_VIEW_RELATED_FILES = 40,
+            CAN_VIEW_SPECTOR = 41,
+            CAN_VIEW_TRANSMITTAL_RELEASED = 42,
+            CAN_VIEW_WORK_IN_PROGRESS = 43,
+            CAN_VIEW_WORKLOW_COMPLETED = 44,
+        }
+
+        /// <summary>GrpUserSecRoles3 values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpUserSecRoles3
+        {
+            CAN_ADD = 1,
+            CAN_BYPASS = 2,
+            CAN_COPY = 3,
+            CAN_DELETE = 4,
+            CAN_EDIT = 5,
+            CAN_MANAGE_SECURITY = 6,
+            CAN_RAISE_CHANGE = 7,
+            CAN_REASSIGN_RESOURCES = 8,
+            CAN_REDIRECT = 9,
+            CAN_START_WORKFLOW = 10,
+            CAN_VIEW = 11,
+        }
+
+        /// <summary>GrpUserSecSqadCheck values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpUserSecSqadCheck
+        {
+            CAN_ADD = 1,
+            CAN_DELETE = 2,
+            CAN_EDIT = 3,
+            CAN_VIEW = 4,
+        }
+
+        /// <summary>GrpuserSecTransmittal values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpuserSecTransmittal
+        {
+            CAN_ADD = 1,
+            CAN_ADD_BOM = 2,
+            CAN_APP_REJ_CN_REQUEST_BOM = 3,
+            CAN_APP_REJ_CN_REQUEST_PART = 4,
+            CAN_APP_REJ_CR_REQUEST_BOM = 5,
+            CAN_APP_REJ_CR_REQUEST_PART = 6,
+            CAN_APPROVE = 7,
+            CAN_BYPASS = 8,
+            CAN_COMPLETE_BOM = 9,
+            CAN_CREATE_FROM = 10,
+            CAN_CREATE_SPECIAL = 11,
+            CAN_DELETE = 12,
+            CAN_EDIT = 13,
+            CAN_EDIT_BOM = 14,
+            CAN_FAST_TRACK_REVISE_BOM = 15,
+            CAN_FAST_TRACK_REVISE_PART = 16,
+            CAN_MANAGE_SECURITY = 17,
+            CAN_OBSOLETE = 18,
+            CAN_RAISE_CHANGE = 19,
+            CAN_REASSIGN_RESOURCES = 20,
+            CAN_REDIRECT = 21,
+            CAN_REJECT = 22,
+            CAN_RELEASE = 23,
+            CAN_RELEASE_BOM = 24,
+            CAN_REMOVE_BOM = 25,
+            CAN_REVISE_BOM = 26,
+            CAN_REVOKE = 27,
+            CAN_START_WORKFLOW = 28,
+            CAN_VIEW_BOM = 29,
+            CAN_VIEW_OLD_REVISIONS = 30,
+        }
+
+        /// <summary>GrpUserSecUsers2 values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GrpUserSecUsers2
+        {
+            CAN_ADD = 1,
+            CAN_APP_REJ_CN_REQUEST_BOM = 2,
+            CAN_APP_REJ_CR_REQUEST_BOM = 3,
+            CAN_APPROVE = 4,
+            CAN_BYPASS = 5,
+            CAN_DELETE = 6,
+            CAN_EDIT = 7,
+            CAN_FAST_TRACK_REVISE_BOM = 8,
+            CAN_RAISE_CHANGE = 9,
+            CAN_REASSIGN_RESOURCES = 10,
+            CAN_REDIRECT = 11,
+            CAN_RELEASE = 12,
+            CAN_START_WORKFLOW = 13,
+            CAN_VIEW = 14,
+        }
+
+        /// <summary>GStringMessage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GStringMessage
+        {
+            InvalidGenericStringId = 1,
+        }
+
+        /// <summary>GStringSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum GStringSQL
+        {
+            GetTransValue = 1,
+        }
+    }
+}

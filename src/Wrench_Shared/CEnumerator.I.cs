@@ -1,0 +1,559 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>IDC groups the enums below.</summary>
+        public static class IDC
+        {
+            /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Category
+            {
+                Approval = 1,
+                Tender = 2,
+            }
+            /// <summary>OrderStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OrderStatus
+            {
+                CLOSED = 1,
+            }
+        }
+
+        /// <summary>IDCTenderStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IDCTenderStatus
+        {
+            NEGOTIATION = 1,
+        }
+
+        /// <summary>IDCTenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IDCTenderVendorStatus
+        {
+            CONFIRMED = 1,
+            INVITED = 2,
+            ISSUINGCOMPANY = 3,
+            WAITING = 4,
+        }
+
+        /// <summary>Ideation groups the enums below.</summary>
+        public static class Ideation
+        {
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                NONE = 0,
+            }
+        }
+
+        /// <summary>iDEFAULT_PROC values as the callers name them; spellings of one name are aliases.</summary>
+        public enum iDEFAULT_PROC
+        {
+        }
+
+        /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Identifiers
+        {
+            ACTUAL_RESOURCE_WBS_TASK = 1,
+            BASELINE_ID = 2,
+            BLOCK_PREDEFINED_LOV = 3,
+            BUDGET_DISTRIBUTION_DTL_ID = 4,
+            CHANGE_ORDER_DTL_ID = 5,
+            CHANGE_REQUEST_DTL_ID = 6,
+            COMMITMENT_ATTACHMENT_ID = 7,
+            COMMITMENT_BOQ_ID = 8,
+            COMMITMENT_INVOICE_ATTACHMENT_ID = 9,
+            COMMITMENT_INVOICE_ID = 10,
+            CostChangeRequestId = 11,
+            COST_ID = 12,
+            ID_CUST_UI_VIEW_LINK = 13,
+            JMSId = 14,
+            JMSItem = 15,
+            NA = 16,
+            NEXT_DELEGATION_ID = 17,
+            OperationLog = 18,
+            OPERATION_LOG_ID = 19,
+            Part = 20,
+            SNAG_PROCESS = 21,
+            Submittal = 22,
+            TaskId = 23,
+            TaskRuleId = 24,
+            TEMPLATE = 25,
+            TEMPLATE_DETAILS = 26,
+            TEMPLATE_ID = 27,
+            TEMPLATE_OPERATION_ID = 28,
+            TEMPLATE_PROPERTY = 29,
+        }
+
+        /// <summary>IdentifierType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IdentifierType
+        {
+            ZeroD = 1,
+        }
+
+        /// <summary>IDmsStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IDmsStatus
+        {
+            IntReleased = 1,
+        }
+
+        /// <summary>IFFailedinFieldsObjectType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IFFailedinFieldsObjectType
+        {
+            FIZ_ORGANIZATION = 1,
+            FIZ_PERSONNEL = 2,
+            ORDERSTEP = 3,
+            ORD_WORKORDER = 4,
+        }
+
+        /// <summary>iINVALID values as the callers name them; spellings of one name are aliases.</summary>
+        public enum iINVALID
+        {
+        }
+
+        /// <summary>ImageSize values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ImageSize
+        {
+        }
+
+        /// <summary>Inbox values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Inbox
+        {
+        }
+
+        /// <summary>IncategoryBank values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IncategoryBank
+        {
+            IncategoryTaskObj = 1,
+        }
+
+        /// <summary>IncomingTransmittal groups the enums below.</summary>
+        public static class IncomingTransmittal
+        {
+            /// <summary>Emails values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Emails
+            {
+                OTP_MAIL_EXTERNAL = 1,
+            }
+            /// <summary>Process values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Process
+            {
+                OTP_PROCESS = 1,
+            }
+        }
+
+        /// <summary>InfoLevel values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InfoLevel
+        {
+            Error = 1,
+        }
+
+        /// <summary>InputAddPackageUsers values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputAddPackageUsers
+        {
+            LOGIN_NAME = 1,
+            PLAN_FINISH_DATE = 2,
+            PROCESS_ID = 3,
+            SEQUENCE = 4,
+            TYPE = 5,
+        }
+
+        /// <summary>InputAttachNewPackageDoc values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputAttachNewPackageDoc
+        {
+            DOC_VERSION_NO = 1,
+            IDOC_ID = 2,
+            INT_REV_NO = 3,
+            PROCESS_ID = 4,
+        }
+
+        /// <summary>InputBetaType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputBetaType
+        {
+            Dollar = 1,
+            Proportion = 2,
+        }
+
+        /// <summary>InputCreatePackage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputCreatePackage
+        {
+            APPROVAL_DUE_ON = 1,
+            COMPLETION_DUE_ON = 2,
+            DESCRIPTION = 3,
+            LCS_CODE = 4,
+            LEAD_REVIEWER = 5,
+            ORDER_ID = 6,
+            PACKAGE_CATEGORY = 7,
+            PACKAGE_NUMBER = 8,
+            PACKAGE_TYPE = 9,
+            PROCESS_ID = 10,
+            TRANS_CATEGORY = 11,
+            TRANS_DESCRIPTION = 12,
+            TRANS_REAMARKS = 13,
+            TRANS_TYPE = 14,
+        }
+
+        /// <summary>InputCreateTransUsers values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputCreateTransUsers
+        {
+            LOGIN_NAME = 1,
+            PROCESS_ID = 2,
+            TYPE = 3,
+        }
+
+        /// <summary>InputMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputMessages
+        {
+            INPUTDATASET = 1,
+        }
+
+        /// <summary>INPUTNode values as the callers name them; spellings of one name are aliases.</summary>
+        public enum INPUTNode
+        {
+            INPUT_MAIN = 1,
+        }
+
+        /// <summary>InputObjects values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputObjects
+        {
+            CURR_ROUTING_ID = 1,
+            OBJECT_ID = 2,
+            PROCESS_ID = 3,
+            ROUTING_ID = 4,
+            ROUTING_SUB_ID = 5,
+        }
+
+        /// <summary>Inputs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Inputs
+        {
+            INPUT_ADD_ROLE_COST = 1,
+            INPUT_MAIN = 2,
+            INPUT_REMOVE_ROLE_COST = 3,
+            INPUT_UPDATE_ROLE_COST = 4,
+        }
+
+        /// <summary>InputSheetVendorsAddEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputSheetVendorsAddEmailAddressColumns
+        {
+            COMPANY = 1,
+            DESIGNATION = 2,
+            EMAIL_ADDRESS = 3,
+            EMAIL_NAME = 4,
+        }
+
+        /// <summary>InputSheetVendorsColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputSheetVendorsColumns
+        {
+            OBJECT_ID = 1,
+            OBJECT_SUB_TYPE = 2,
+            OBJECT_TYPE = 3,
+            PROCESS_ID = 4,
+        }
+
+        /// <summary>InputSheetVendorsMainColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputSheetVendorsMainColumns
+        {
+            OBJECT_ID = 1,
+            OBJECT_SUB_TYPE = 2,
+            OBJECT_TYPE = 3,
+        }
+
+        /// <summary>InputSheetVendorsRemoveEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputSheetVendorsRemoveEmailAddressColumns
+        {
+            EMAIL_ADDRESS = 1,
+            EMAIL_ADDRESS_ID = 2,
+        }
+
+        /// <summary>InputSheetVendorsUpdateEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputSheetVendorsUpdateEmailAddressColumns
+        {
+            COMPANY = 1,
+            DESIGNATION = 2,
+            EMAIL_ADDRESS = 3,
+            EMAIL_ADDRESS_ID = 4,
+            EMAIL_NAME = 5,
+        }
+
+        /// <summary>InputTablesDeleteView values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputTablesDeleteView
+        {
+            INPUT_MAIN = 1,
+        }
+
+        /// <summary>InputTablesUpdateView values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputTablesUpdateView
+        {
+            INPUT_CRITERIA_ADD = 1,
+            INPUT_CRITERIA_ADD_KEYVALUE = 2,
+            INPUT_CRITERIA_REMOVE = 3,
+            INPUT_MAIN = 4,
+            INPUT_VIEW_USER_DEFAULTS_ADD = 5,
+        }
+
+        /// <summary>InputVendorsEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputVendorsEmailAddressSheetColumns
+        {
+            EMAIL_ADDRESS = 1,
+            EMAIL_ADDRESS_ID = 2,
+        }
+
+        /// <summary>InputVendorsUpdateEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InputVendorsUpdateEmailAddressSheetColumns
+        {
+            EMAIL_ADDRESS = 1,
+        }
+
+        /// <summary>IntegrationManager values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IntegrationManager
+        {
+            FETCH_TABLE_BY_FIELD_CATEGORY_AND_TYPE = 1,
+        }
+
+        /// <summary>Interface groups the enums below.</summary>
+        public static class Interface
+        {
+            /// <summary>CMsg values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CMsg
+            {
+                CONTACT_NOT_FOUND = 1,
+            }
+            /// <summary>CSQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CSQL
+            {
+                GET_CONTACTS_BY_IDS = 1,
+            }
+        }
+
+        /// <summary>Internal groups the enums below.</summary>
+        public static class Internal
+        {
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                UpdateMail = 1,
+            }
+        }
+
+        /// <summary>Interval values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Interval
+        {
+            DAYS = 1,
+            MONTH = 2,
+        }
+
+        /// <summary>InvalideOperationRoute values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalideOperationRoute
+        {
+        }
+
+        /// <summary>InvalideOperationRouteGroup values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalideOperationRouteGroup
+        {
+        }
+
+        /// <summary>InvalideOriginId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalideOriginId
+        {
+        }
+
+        /// <summary>InvalidGroupOperation values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalidGroupOperation
+        {
+        }
+
+        /// <summary>InvalidModuleSelect values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalidModuleSelect
+        {
+        }
+
+        /// <summary>InvalidUserCalendarId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalidUserCalendarId
+        {
+        }
+
+        /// <summary>InvalidUserId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalidUserId
+        {
+        }
+
+        /// <summary>InvalidUserOperation values as the callers name them; spellings of one name are aliases.</summary>
+        public enum InvalidUserOperation
+        {
+        }
+
+        /// <summary>iObjectType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum iObjectType
+        {
+            AreaMap = 1,
+            BOM = 2,
+            Document = 3,
+            Part = 4,
+            Project = 5,
+            Task = 6,
+            TimeLog = 7,
+            Transmittal = 8,
+            User = 9,
+            WBS = 10,
+        }
+
+        /// <summary>IpAddressType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IpAddressType
+        {
+            IPv4 = 1,
+            IPv6 = 2,
+        }
+
+        /// <summary>IR groups the enums below.</summary>
+        public static class IR
+        {
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                GET_FILEDATA_TO_CHECK_INT_REV_NO = 1,
+            }
+        }
+
+        /// <summary>IsProjectEnquiry values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IsProjectEnquiry
+        {
+            Project = 1,
+        }
+
+        /// <summary>Issue groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Issue
+        {
+            public const int ApproveStatus = 1;
+            public const int GetIssueNotifyDetails = 2;
+            public const int GetNotifyIssueMailUsers = 3;
+            public const int IssueNotifyFailed = 4;
+            public const int Notification = 5;
+            public const int NotifyIssue = 6;
+            public const int UpdateSetIssueNotifyStatus = 7;
+            /// <summary>DefectData values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DefectData
+            {
+                DataIssue = 1,
+            }
+            /// <summary>IssueStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IssueStatus
+            {
+                Approved = 1,
+                Submitted = 2,
+            }
+            /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailOperations
+            {
+                NotifyIssueApprover = 1,
+                NotifyIssueUsers = 2,
+            }
+        }
+
+        /// <summary>ISSUE_HDR_mapper values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ISSUE_HDR_mapper
+        {
+            ISSUE_ID = 1,
+            ISSUE_REF_NO = 2,
+            ORDER_ID = 3,
+        }
+
+        /// <summary>IssueBank values as the callers name them; spellings of one name are aliases.</summary>
+        public enum IssueBank
+        {
+            IssueObj = 1,
+        }
+
+        /// <summary>IssueGroup groups the enums below.</summary>
+        public static class IssueGroup
+        {
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                ADD_ISSUE_GROUP_CLOSURE_USER = 1,
+                ADD_ISSUE_GROUP_NOTIFY_USER = 2,
+                ADD_ISSUE_GROUP_RESOLVE_USER = 3,
+                GET_ISSUE_GROUP = 4,
+                UPDATE_ISSUE_GROUP_SimpleSetStatement = 5,
+            }
+        }
+
+        /// <summary>IssueList groups the enums below.</summary>
+        public static class IssueList
+        {
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                AssignUser = 1,
+                CategoryChange = 2,
+                MileStoneChange = 3,
+                NotificationReminder = 4,
+                NotificationTrigger = 5,
+                RCAChange = 6,
+                ResourceChange = 7,
+                StatusChange = 8,
+                SubCategoryChange = 9,
+                UnassignUser = 10,
+            }
+            /// <summary>NotificationActionee values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NotificationActionee
+            {
+            }
+            /// <summary>PROPERTYTYPE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PROPERTYTYPE
+            {
+                ORDER_ID = 1,
+                SPECIALISATION_ID = 2,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                AddEdit = 1,
+                CanCreateIssue = 2,
+                CREATE = 3,
+                DIRECT_ACCESS = 4,
+                Edit = 5,
+                IssueListView = 6,
+                NONE = 0,
+                OBJECT_LEVEL = 7,
+                PERFORM_UPDATE = 8,
+                R = 9,
+                TASK_MAKE = 10,
+            }
+        }
+
+        /// <summary>Item groups the enums below.</summary>
+        public static class Item
+        {
+            /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Statuses
+            {
+                ACTIVE = 1,
+                INACTIVE = 2,
+            }
+        }
+
+        /// <summary>ItemAdditional values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ItemAdditional
+        {
+        }
+
+        /// <summary>ItemPackage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ItemPackage
+        {
+        }
+
+        /// <summary>ItemStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ItemStatus
+        {
+            ADDED = 1,
+        }
+
+        /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ItemType
+        {
+            FILE_ATTACHMENT = 1,
+            FOLDER_ITEM = 2,
+            PROJECT = 3,
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>JMS groups the enums below and the numbers callers read from it directly.</summary>
+        public static class JMS
+        {
+            public const int AlreadyPosted = 1;
+            public const int ATTACHMENT_DESCRIPTION_MISSING = 2;
+            public const int CommitmentIdCantChange = 3;
+            public const int CompletedOrderProject = 4;
+            public const int DESCRIPTION_MISSING = 5;
+            public const int DifferentCommitmentOrigin = 6;
+            public const int DOCUMENT_NOT_EXISTS = 7;
+            public const int DuplicateAttachments = 8;
+            public const int DuplicateBOQ = 9;
+            public const int DuplicateJMS_REF_NO = 10;
+            public const int EditNotAllowed = 11;
+            public const int INVALID_COMMITMENT_BOQ_ITEM = 12;
+            public const int JMSAPPROVALSUBMITQTY = 13;
+            public const int JMSAPPROVALVALQTYZERO = 14;
+            public const int JMSQTYCOMMITMENTQTY = 15;
+            public const int JMSQTYCOMMITMENTQTYBAL = 16;
+            public const int JMSQTYZERO = 17;
+            public const int JMS_SUBMIT_QTY_MISSING = 18;
+            public const int OBJECT_FILE_INVALID = 19;
+            public const int VALIDATE_COMMITMENT_BOQ = 20;
+            public const int VALIDATE_COMMITMENT_ORIGIN = 21;
+            public const int VALIDATE_MANAGE_JMS = 22;
+            public const int VALIDATE_POST_AGAINST_OTH_JMS = 23;
+            public const int VALIDATE_USER_DETAILS = 24;
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                GET_JMS_LIST_EXCEPTION = 1,
+                KEY_PARAM_MISSING = 2,
+            }
+            /// <summary>SQLId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLId
+            {
+                JMS_LIST = 1,
+            }
+        }
+
+        /// <summary>JointMeasurementSheet groups the enums below.</summary>
+        public static class JointMeasurementSheet
+        {
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                JOINT_MEASUREMENT_SHEET_ID = 1,
+                JOINT_MEASUREMENT_SHEET_ITEM_ID = 2,
+                OPERATION_LOG_ID = 3,
+            }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                JMSDefault = 1,
+                JMSMailBasic = 2,
+            }
+            /// <summary>MsgId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MsgId
+            {
+                EMPTY = 1,
+                EQUIPMENTDETAILSINVALID = 2,
+                EXCEPTION = 3,
+                INVALIDINPUT = 4,
+                JOBCARDAPPROVEDNOTOBEMODIFIED = 5,
+                JOBCARDEMPTY = 6,
+                JOBCARDITEMNOTEXIST = 7,
+                JOBCARDORDERNOTAPPROVED = 8,
+                ORIGINNOTSELECTED = 9,
+                PMCQTYNOTEXIST = 10,
+                SUBMITTEDQTYEXCEEDED = 11,
+                SUBMITTEDQTYMORETHANCOMMITTED = 12,
+                WORKSPECNOTENTERED = 13,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ApproveJMS = 1,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                Approve = 1,
+                Approve_JMS = 2,
+                CAN_READ_JOINTMEASUREMENTSHEET = 3,
+                CreateNew = 4,
+                Delete = 5,
+                isEdit = 6,
+                isPost = 7,
+                isUnPost = 8,
+                ReadAccess = 9,
+                Reject = 10,
+                Submit = 11,
+                UpdateNonDelete = 12,
+            }
+        }
+    }
+}

@@ -1,0 +1,1076 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Mail groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Mail
+        {
+            public const int Bcc = 1;
+            public const int Cc = 2;
+            public const int External = 3;
+            public const int To = 4;
+            /// <summary>Action values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Action
+            {
+                eForceBoth = 1,
+                eForceHTML = 2,
+                ePlainText = 3,
+            }
+            /// <summary>AttachmentInfo groups the enums below.</summary>
+            public static class AttachmentInfo
+            {
+                /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Columns
+                {
+                    ATTACHMENT_FILE_PATH = 1,
+                    FILE_NAME = 2,
+                }
+            }
+            /// <summary>Batch values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Batch
+            {
+                BATCH_MAIL_ID = 1,
+            }
+            /// <summary>BodyType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BodyType
+            {
+                ExternalBody = 1,
+            }
+            /// <summary>CommentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CommentType
+            {
+                NormalMessage = 1,
+            }
+            /// <summary>Constants groups the enums below and the numbers callers read from it directly.</summary>
+            public static class Constants
+            {
+                public const int ATTACHMENTS = 1;
+                public const int INPUT_MAIN = 2;
+                public const int MAIL_DETAILS = 3;
+                /// <summary>ToBase64Fetch values as the callers name them; spellings of one name are aliases.</summary>
+                public enum ToBase64Fetch
+                {
+                    INLINE_BREAKER = 1,
+                    INLINE_BREAKER_2 = 2,
+                    INLINE_SRC_1 = 3,
+                    INLINE_SRC_2 = 4,
+                }
+            }
+            /// <summary>Content values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Content
+            {
+                Body = 1,
+                FRAMEWORK = 2,
+                OTP = 3,
+                StaticContent = 4,
+            }
+            /// <summary>ContentTemplate values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ContentTemplate
+            {
+                TEMPLATE = 1,
+            }
+            /// <summary>ContentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ContentType
+            {
+                BodyWithoutHdrTemplate = 1,
+                Dynamic = 2,
+                EBody = 3,
+                Email = 4,
+                ExecutionRequest = 5,
+                HTML = 6,
+                Inline = 7,
+                iRTF = 8,
+                Item = 9,
+                MYDesktop = 10,
+                NONE = 0,
+                REQUEST = 11,
+                SimpleHTML = 12,
+                Text = 13,
+                TransmittalEmailTemplateContents = 14,
+                URL = 15,
+            }
+            /// <summary>ContentTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ContentTypes
+            {
+                HTML = 1,
+                UPDATE = 2,
+            }
+            /// <summary>CUserDetails values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CUserDetails
+            {
+                MAIL_MODE = 1,
+            }
+            /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataFields
+            {
+                EXT_MAIL_TYPE = 1,
+                MESSAGE = 2,
+                PRIORITY = 3,
+                PROCESS_ID = 4,
+                SUBJECT = 5,
+            }
+            /// <summary>DataTables values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataTables
+            {
+                INPUT_MAIL_RECIPIENTS_EXTERNAL = 1,
+                INPUT_MAIL_RECIPIENTS_INTERNAL = 2,
+                INPUT_MAIN = 3,
+            }
+            /// <summary>DomainType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DomainType
+            {
+                Wrench = 1,
+            }
+            /// <summary>Duration values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Duration
+            {
+                IMMEDIATE = 1,
+            }
+            /// <summary>eContentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum eContentType
+            {
+                HTML = 1,
+            }
+            /// <summary>EmailMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum EmailMode
+            {
+                TO = 1,
+            }
+            /// <summary>eMailMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum eMailMode
+            {
+                TO = 1,
+            }
+            /// <summary>EmailRecipientMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum EmailRecipientMode
+            {
+                TO = 1,
+            }
+            /// <summary>EmailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum EmailType
+            {
+                BCC_EMAIL = 1,
+                CC_EMAIL = 2,
+                TO_EMAIL = 3,
+            }
+            /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Errors
+            {
+                FETCH_MAIL_EXCEPTION = 1,
+            }
+            /// <summary>ExtContentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtContentType
+            {
+                HTML = 1,
+            }
+            /// <summary>ExtendedMailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtendedMailType
+            {
+                Normal = 1,
+            }
+            /// <summary>ExternalMail_TYPE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalMail_TYPE
+            {
+                p_iEXTERNAL_MAIL = 1,
+            }
+            /// <summary>ExternalMailSource values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalMailSource
+            {
+                TO = 1,
+            }
+            /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalMailType
+            {
+                BCC = 1,
+                EXTERNAL = 2,
+                External = EXTERNAL,
+                EXTERNAL_ONLY = 3,
+                INCOMING = 4,
+                INTERNAL = 5,
+                Mail = 6,
+                Notification = 7,
+                OUTGOING = 8,
+                PLAIN_MAIL = 9,
+                _PLAINTEXT = 10,
+            }
+            /// <summary>ExternalMailTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalMailTypes
+            {
+                IntraMails = 1,
+                NONE = 0,
+            }
+            /// <summary>ExternalOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalOperationType
+            {
+                NONE = 0,
+            }
+            /// <summary>ExternalRecipients values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalRecipients
+            {
+                EXTERNAL_MAIL_ID = 1,
+                MAIL_MODE = 2,
+                PROCESS_ID = 3,
+            }
+            /// <summary>ExtMail values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtMail
+            {
+                NCRWeb = 1,
+            }
+            /// <summary>ExtMailMethodType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtMailMethodType
+            {
+                FROM = 1,
+            }
+            /// <summary>ExtMailOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtMailOperationType
+            {
+                CLOSE = 1,
+                SEND = 2,
+            }
+            /// <summary>ExtMailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtMailType
+            {
+                ActionMails = 1,
+                EMail = 2,
+                EmailTemplate = 3,
+                General_EML = 4,
+                NEW = 5,
+                Normal = 6,
+                Sellatro = 7,
+                ToMail = 8,
+                ViewProfile = 9,
+                WithoutReference = 10,
+            }
+            /// <summary>ExtMailTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExtMailTypes
+            {
+                Content = 1,
+            }
+            /// <summary>FetchMailAuthenticationTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FetchMailAuthenticationTypes
+            {
+                BASIC_AUTHENTICATION = 1,
+                OAUTH_TOKEN = 2,
+            }
+            /// <summary>FetchMailServerTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FetchMailServerTypes
+            {
+                IMAP_MAIL = 1,
+                METHOD_EXCHANGE_WEB_SERVICE = 2,
+                POP3_MAIL = 3,
+            }
+            /// <summary>Folder values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Folder
+            {
+                INBOX = 1,
+            }
+            /// <summary>Identifier values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifier
+            {
+                BATCH = 1,
+                BatchMail = 2,
+                BatchMailId = 3,
+                EXT_MAIL_LOG = 4,
+                EXT_MAIL_LOG_ID = 5,
+                FETCH_MAIL_LOG_ID = 6,
+                MAIL = 7,
+                MAIL_FETCH_LOG = 8,
+                MAIL_ID = 9,
+                MailLog = 10,
+            }
+            /// <summary>InputExter values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputExter
+            {
+                BATCH_MAIL_ID = 1,
+            }
+            /// <summary>InputMlsExt values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputMlsExt
+            {
+                EXTERNAL_MAIL_ID = 1,
+                PROCESS_ID = 2,
+            }
+            /// <summary>InputMlsInt values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputMlsInt
+            {
+                LOGIN_NAME = 1,
+                PROCESS_ID = 2,
+            }
+            /// <summary>InputTable values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputTable
+            {
+                EXTERNAL_MAIL_ID = 1,
+                EXT_MAIL_TYPE = 2,
+                INPUT_MAIL_RECIPIENTS_EXTERNAL = 3,
+                INPUT_MAIL_RECIPIENTS_INTERNAL = 4,
+                INPUT_MAIN = 5,
+                LOGIN_NAME = 6,
+                MAIL_MODE = 7,
+                MESSAGE = 8,
+                OBJECT_ID = 9,
+                OBJECT_TYPE = 10,
+                OPERATION_ID = 11,
+                PRIORITY = 12,
+                PROCESS_ID = 13,
+                SUBJECT = 14,
+                SUB_OPERATION_ID = 15,
+            }
+            /// <summary>InputTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputTypes
+            {
+                Regular = 1,
+            }
+            /// <summary>InternalRecipients values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InternalRecipients
+            {
+                LOGIN_NAME = 1,
+                MAIL_MODE = 2,
+                PROCESS_ID = 3,
+            }
+            /// <summary>InternalUsers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InternalUsers
+            {
+                TO = 1,
+            }
+            /// <summary>InterpreterSource values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InterpreterSource
+            {
+                Task = 1,
+            }
+            /// <summary>MAIL_CONTENT values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MAIL_CONTENT
+            {
+                p_iCONTENT_TYPE_HTML = 1,
+            }
+            /// <summary>MAIL_RECIPIENT_TYPE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MAIL_RECIPIENT_TYPE
+            {
+                p_iTO = 1,
+            }
+            /// <summary>MailBox values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailBox
+            {
+                Outbox = 1,
+            }
+            /// <summary>MailContentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailContentType
+            {
+                Auto_Route = 1,
+                Content = 2,
+                HTML = 3,
+                HTML_Pattern = 4,
+                STANDARD = 5,
+                Summary = 6,
+                TEXT = 7,
+            }
+            /// <summary>MailCustomFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailCustomFields
+            {
+                To = 1,
+            }
+            /// <summary>MailFetchLog groups the enums below and the numbers callers read from it directly.</summary>
+            public static class MailFetchLog
+            {
+                public const int TABLE_NAME = 1;
+                /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Columns
+                {
+                    BODY_HTML = 1,
+                    ERROR = 2,
+                    FETCHED_BY = 3,
+                    FETCHED_ON = 4,
+                    MAIL_FETCH_LOG_ID = 5,
+                    MAIL_FROM = 6,
+                    MAIL_ID = 7,
+                    MAIL_SERVER_UID = 8,
+                    MAIL_TO = 9,
+                    OBJECT_ID = 10,
+                    OBJECT_TYPE = 11,
+                    PROCESS_STATUS = 12,
+                    RECEIVED_DATE = 13,
+                    RECEIVED_TIME = 14,
+                    SENDER_NAME = 15,
+                    SUBJECT = 16,
+                    UNIQUE_MAIL_ID = 17,
+                }
+            }
+            /// <summary>MailFunctionals values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailFunctionals
+            {
+                CHANGE_FOLDER_DELETED_MAIL = 1,
+                DELETE_FROM_TRASH = 2,
+                DELETE_TO_TRASH = 3,
+                EXTERNAL_MAILS = 4,
+                EXT_MAILS_OUT = 5,
+                GET_ACCESSKEY_BATCH_COPY = 6,
+                GET_TIMESHEET_TASK_ID_REPLACED = 7,
+                INCOMING_EXT_MAILS = 8,
+                INSERT_BATCH_MAIL_ID = 9,
+                LOAD_MAIL_CONFIG = 10,
+                MAKE_MASTERMINDED = 11,
+                MARK_EXT_MAIL_PENDING = 12,
+                OUTGOING_EXT_MAILS = 13,
+                PENDING_EXT_MAILS = 14,
+                UPDATE_MAIL_ID = 15,
+            }
+            /// <summary>MailHeaders values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailHeaders
+            {
+                EXTERNAL_MAIL_ID = 1,
+                EXT_MAIL_TYPE = 2,
+                MAIL_MODE = 3,
+                MESSAGE = 4,
+                OBJECT_ID = 5,
+                OBJECT_TYPE = 6,
+                OPERATION_ID = 7,
+                PRIORITY = 8,
+                PROCESS_ID = 9,
+                SUBJECT = 10,
+                SUB_OPERATION_ID = 11,
+            }
+            /// <summary>MailIMEMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailIMEMode
+            {
+                eBcc = 1,
+                eCc = 2,
+                eTo = 3,
+            }
+            /// <summary>MailMessages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailMessages
+            {
+                INVALID_INPUT = 1,
+                INVALIDMAIL = 2,
+                NO_RECIPIENTS = 3,
+            }
+            /// <summary>MailMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailMode
+            {
+                BCC = 1,
+                CC = 2,
+                General = 3,
+                MailTo = 4,
+                TO = 5,
+                To = TO,
+            }
+            /// <summary>MailModes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailModes
+            {
+                TO = 1,
+            }
+            /// <summary>MailObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailObjectType
+            {
+                eProject_Document = 1,
+                INTERNAL_USER = 2,
+            }
+            /// <summary>MailObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailObjectTypes
+            {
+                CaseGeneric = 1,
+                SendContract = 2,
+            }
+            /// <summary>MailOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailOperation
+            {
+                RISKACTION = 1,
+            }
+            /// <summary>MailOperationList values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailOperationList
+            {
+                AcceptRequest = 1,
+                AccessControl = 2,
+                AckNotification = 3,
+                ACTION_ITEM_COMPLETION = 4,
+                ACTION_ITEM_DELETE = 5,
+                ACTION_ITEM_STATUS_CHANGE = 6,
+                ApprvChangeReq = 7,
+                APRROVE_DOCUMENT_MODIFICATION = 8,
+                ArchiveAccess = 9,
+                CDProposalRequest = 10,
+                CertificateOfPayment = 11,
+                ChangeRequestApproval = 12,
+                Checklist = 13,
+                ChecklistApprove = 14,
+                ChecklistReply = 15,
+                ClearanceRequest = 16,
+                CloseRFIInvite = 17,
+                CommercialEvaluation = 18,
+                CommercialEvaluationRFQ = 19,
+                CommercialProposalTender = 20,
+                COMPONENT_BOM = 21,
+                COMPONENT_EFL = 22,
+                COMPONENT_PRICELIST = 23,
+                CreateCnsdrtm = 24,
+                CRFI = 25,
+                CRRESOURCEDELETED = 26,
+                CSSheet = 27,
+                Dashboard_Issue = 28,
+                Dashboard_NCR = 29,
+                Dashboard_Risk = 30,
+                Dashboard_Snag = 31,
+                DebitNote = 32,
+                DECISION_ASSIGNED = 33,
+                DEDocComment = 34,
+                DelegateRequest = 35,
+                Doc_Comment = 36,
+                Document = 37,
+                DocumentAlteration = 38,
+                DOCUMENT_ATTACHMENT = 39,
+                DocumentCompleted = 40,
+                DocumentInvite = 41,
+                Email = 42,
+                ESCALATE_ASSIGNED = 43,
+                EvaluatingPackageA = 44,
+                FILE_SHARING_MAIL = 45,
+                FINALISED_ENQUIRIES = 46,
+                GrantAccess = 47,
+                Hold = 48,
+                ImplementReq = 49,
+                Invoice = 50,
+                IssueReply = 51,
+                Item = 52,
+                LC_AcceptLC = 53,
+                LC_Rejected = 54,
+                LC_UploadLC = 55,
+                LoaLoiIssued = 56,
+                MailConfigurationUpdate = 57,
+                Mail_Meeting_Mark_Cancel = 58,
+                Mail_Meeting_Mark_Close = 59,
+                Mail_Meeting_Minute_Reminder = 60,
+                Mail_Meeting_Minutes_Approve = 61,
+                Mail_Meeting_Participant = 62,
+                Mail_Meeting_Start = 63,
+                Mail_Meeting_User_Type = 64,
+                MasterPush = 65,
+                MaterialIssue = 66,
+                MaterialRequest = 67,
+                MaterialReturn = 68,
+                MEETING_CANCELLED = 69,
+                MEETING_MINUTES_ADDED = 70,
+                MEETING_MINUTES_SAVED = 71,
+                MEETING_MINUTES_SEND_SAVE = 72,
+                MEETING_PARTICIPANT_NOTIFICATION = 73,
+                MEETING_POSTPONED = 74,
+                MVPO = 75,
+                NCR = 76,
+                NCRApprove = 77,
+                NCRRecommend = 78,
+                NCRReply = 79,
+                NegotiationRFQ = 80,
+                NegotiationTender = 81,
+                NOTIFICATION_ON_ACTION = 82,
+                NRFI = 83,
+                Observation = 84,
+                ObservationApprove = 85,
+                ObservationReply = 86,
+                OnEscalate = 87,
+                OnOverdue = 88,
+                OpeningPackageA = 89,
+                OpeningRFQ = 90,
+                OpeningTechnicalProposal = 91,
+                ORDER_NEW_REPORT_RELEASE_M = 92,
+                ORDER_NEW_REPORT_RELEASE_MS = 93,
+                ORDER_RESUBMISSION = 94,
+                PreQualification = 95,
+                ProformaInvoice = 96,
+                Project = 97,
+                ProposalCall = 98,
+                PurchaseOrder = 99,
+                Quotation = 100,
+                Receipt = 101,
+                ReceiveProposal = 102,
+                Registration = 103,
+                ReminderMail = 104,
+                RemindOnDue = 105,
+                RemindOnOverdue = 106,
+                REQUEST_FOR_INFORMATION = 107,
+                RESOURCES_MODIFIED = 108,
+                REVIEW_OF_TENDER_INFORMATION = 109,
+                RFIExpectedDate = 110,
+                RFQ = 111,
+                RiskApprove = 112,
+                RiskReply = 113,
+                ROUTING_ASSIGNED = 114,
+                ScoreSheet = 115,
+                ScrapSalesNote = 116,
+                SECUREFILESHARETRANS = 117,
+                SnagReply = 118,
+                SubmitPackageA = 119,
+                SUBMITTAL_APPROVED = 120,
+                SUBMITTAL_REPLIED = 121,
+                SubmitTechnicalProposal = 122,
+                Task = 123,
+                TaskOrder = 124,
+                TechnicalEvaluation = 125,
+                TechnicalProposalTender = 126,
+                TENDER_FINALISED = 127,
+                Timesheet = 128,
+                TRANS_DOCS_SENT = 129,
+                Transmittal = 130,
+                TSApproval = 131,
+                TSHRApprover = 132,
+                TSHRApproverList = 133,
+                TSRepotees = 134,
+                TSWeeklyReminder = 135,
+                URFQ = 136,
+                VendorPreQualification = 137,
+                VendorRegistration = 138,
+                Weekday = 139,
+                WFReDirect = 140,
+                WF_RESTART_ASSIGNED = 141,
+                WF_START_ASSIGNED = 142,
+                WORKFLOW_ITEM_STATUS_CHANGE = 143,
+                WorkOrder = 144,
+                WrenchXchangeInvite = 145,
+            }
+            /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailOperations
+            {
+                ReadReceipt = 1,
+                ReversionMail = 2,
+                Send = 3,
+                SubmitAdvice = 4,
+            }
+            /// <summary>MailOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailOperationType
+            {
+                INCOMING = 1,
+                OUTGOING = 2,
+                SEND = 3,
+                Send = SEND,
+                SendFromLogin = 4,
+                SendFromPlatform = 5,
+            }
+            /// <summary>MailPriority values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailPriority
+            {
+                eLow = 1,
+                NORMAL = 2,
+            }
+            /// <summary>MailRequest values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailRequest
+            {
+                BATCH_MAIL_ID = 1,
+                EXT_MAIL_TYPE = 2,
+                MAIL_ID = 3,
+                PROCESS_ID = 4,
+                SEND_RECEIVE = 5,
+                SUB_OPERATION_ID = 6,
+            }
+            /// <summary>MailSettings values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSettings
+            {
+                Event = 1,
+                SYSTEM = 2,
+                System = SYSTEM,
+                USER = 3,
+            }
+            /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperation
+            {
+                eNotificationMail = 1,
+                eSubmittalMail = 2,
+                EXTERNALRISKACTIONMAIL = 3,
+                EXTERNALRISKACTIONNOTITYMAIL = 4,
+                EXTERNALRISKACTIONTEAMMAIL = 5,
+            }
+            /// <summary>MailSubOperationId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperationId
+            {
+                WF_AUTO_SEND_MAIL_FROM_BIZ = 1,
+            }
+            /// <summary>MailSubOperationList values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperationList
+            {
+                AcceptRequest = 1,
+                ArchiveAccess = 2,
+                Grant_Access = 3,
+                IntrusiveChg = 4,
+            }
+            /// <summary>MailTables values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailTables
+            {
+                INPUT_MAIL_RECIPIENTS_EXTERNAL = 1,
+                INPUT_MAIL_RECIPIENTS_INTERNAL = 2,
+                INPUT_MAIN = 3,
+                MAIL_LIST = 4,
+            }
+            /// <summary>MailTemplateType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailTemplateType
+            {
+                FormTemplate = 1,
+                GenericTemplate = 2,
+                Parameteric = 3,
+            }
+            /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailType
+            {
+                Email = 1,
+                InApp = 2,
+                Mail = 3,
+                None = 0,
+                Ticked = 4,
+            }
+            /// <summary>MailTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailTypes
+            {
+                TO = 1,
+            }
+            /// <summary>MailUserType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailUserType
+            {
+                To = 1,
+            }
+            /// <summary>MailViewSubOption values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailViewSubOption
+            {
+                SendIndentLoginCredentials = 1,
+            }
+            /// <summary>MailViewType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailViewType
+            {
+                VendorLoginRegistration = 1,
+            }
+            /// <summary>Main values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Main
+            {
+                EXT_MAIL_TYPE = 1,
+                MESSAGE = 2,
+                OBJECT_ID = 3,
+                OBJECT_TYPE = 4,
+                OPERATION_ID = 5,
+                PRIORITY = 6,
+                PROCESS_ID = 7,
+                SUBJECT = 8,
+                SUB_OPERATION_ID = 9,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                INVALID_MAIL_REQUEST = 1,
+                MAIL_CONSTRUCT_FAILURE = 2,
+            }
+            /// <summary>Mode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Mode
+            {
+                TO = 1,
+                To = TO,
+            }
+            /// <summary>Modes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Modes
+            {
+                TO = 1,
+            }
+            /// <summary>ModeType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ModeType
+            {
+                TO = 1,
+            }
+            /// <summary>ModuleSettings values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ModuleSettings
+            {
+                Workflow = 1,
+            }
+            /// <summary>OperationKeys values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OperationKeys
+            {
+                TIMESHEET = 1,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ADD = 1,
+                Add = ADD,
+                Add_Edit = 2,
+                ADD_EMAIL = 3,
+                ADD_MAIL_TO_QUEUE = 4,
+                ADD_MULTIPLE_USERS = 5,
+                AppSaveTask = 6,
+                BATCH_MAIL = 7,
+                BatchMail = BATCH_MAIL,
+                BATCH_SEND = 8,
+                CONFIGURE_WRENCH_MARKET = 9,
+                Contact = 10,
+                Create = 11,
+                DefectManagement_Issues = 12,
+                DELETE = 13,
+                DELETE_FROM_TRASH = 14,
+                eInput = 15,
+                EmailNotification = 16,
+                EmailOutBox = 17,
+                ENTRY = 18,
+                eSendMail = 19,
+                EXTERNAL_MAIL = 20,
+                ExternalMail = EXTERNAL_MAIL,
+                ExtMailSend = 21,
+                FETCH_EMAILS = 22,
+                FORMAL_MAIL = 23,
+                FORWARD = 24,
+                frame = 25,
+                GetloginNames = 26,
+                GS_MAIL_ADD = 27,
+                INSERT = 28,
+                Insert = INSERT,
+                InsertMail = 29,
+                INSERT_MAIL_INTERNAL = 30,
+                INTERNAL_MAIL = 31,
+                iSEND_MAIL = 32,
+                IssueManagement = 33,
+                LAZY_WRENCH_MAIL = 34,
+                MailHarvet = 35,
+                MAIL_INSERT = 36,
+                MAIL_OPERATION_APPLICATION = 37,
+                MailOperations = 38,
+                MAIL_PROCESS = 39,
+                MailSave = 40,
+                MailSend = 41,
+                MailSendManagement = 42,
+                MailSendReceive = 43,
+                MainOperation = 44,
+                ManageMailDetails = 45,
+                m_Create = 46,
+                MOVE_MAIL = 47,
+                mSendMail = 48,
+                NEW_MAIL = 49,
+                NewMailMessage = 50,
+                NEWSNAG = 51,
+                None = 0,
+                Notification = 52,
+                Notify = 53,
+                NotifyUsers = 54,
+                Otp = 55,
+                PostMessage = 56,
+                PREQUALIFICATION = 57,
+                Process = 58,
+                ProcessSendEmail = 59,
+                ProcessVendorPrequalification = 60,
+                Queue = 61,
+                Read = 62,
+                ReadMailBody = 63,
+                RECYCLE = 64,
+                RegenerateBidEvaluatorsOTP = 65,
+                REJECT_VENDOR_REGISTRATION = 66,
+                REMOVE_SNAG = 67,
+                RETRIEVE = 68,
+                RETRY_FAILED_EXTERNAL_MAIL = 69,
+                RingSubmit = 70,
+                RiskActionMail = 71,
+                SAVE = 72,
+                SaveAndSend = 73,
+                SaveBatch = 74,
+                SaveDispositions = 75,
+                SaveMail = 76,
+                SavePageCommentsImage = 77,
+                SEND = 78,
+                Send = SEND,
+                SendBulkCalendarInvite = 79,
+                SendEcsMailRequest = 80,
+                SendingMail = 81,
+                SendMail = 82,
+                SendMailAsMailBeeEmail = 83,
+                SendMailAsMailBeeObject = 84,
+                SendMailBatch = 85,
+                SendMailRequest = 86,
+                SendMailViaApplication = 87,
+                SendNewCommentAlert = 88,
+                SendReceive = 89,
+                SendTaskSchedule = 90,
+                SetToMail = 91,
+                SingleMail = 92,
+                SnagClosed = 93,
+                TEST_MAIL = 94,
+                Transmit = 95,
+                TransmittalRelease = 96,
+                UPDATE = 97,
+                UpdateAppointmentRecipientsMailMessage = 98,
+                WRENCHXCHANGE = 99,
+            }
+            /// <summary>PreProcSQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PreProcSQL
+            {
+                up_PS_GetVendorRecepient = 1,
+            }
+            /// <summary>Priority values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Priority
+            {
+                CODE_LOW = 1,
+                NORMAL = 2,
+            }
+            /// <summary>Process values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Process
+            {
+                VENDOR_MANAGEMENT = 1,
+                WrenchMail = 2,
+            }
+            /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProcessStatus
+            {
+                EXCEPTION = 1,
+            }
+            /// <summary>Recepient values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Recepient
+            {
+                TO = 1,
+            }
+            /// <summary>Recipient values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Recipient
+            {
+                TO = 1,
+                To = TO,
+            }
+            /// <summary>RecipientMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RecipientMode
+            {
+                BCC = 1,
+                CC = 2,
+                TO = 3,
+                To = TO,
+            }
+            /// <summary>RecipientModes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RecipientModes
+            {
+                ActualRecipient = 1,
+            }
+            /// <summary>RecipientTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RecipientTypes
+            {
+                ExternalUser = 1,
+                Group = 2,
+                User = 3,
+            }
+            /// <summary>Ref values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Ref
+            {
+                RISK_ACTION = 1,
+            }
+            /// <summary>RemoveSnagState values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RemoveSnagState
+            {
+                APPROVER = 1,
+                CREATOR = 2,
+            }
+            /// <summary>RiskActionMailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RiskActionMailSubOperations
+            {
+                RiskActionReopened = 1,
+            }
+            /// <summary>SchemaCols values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SchemaCols
+            {
+                EXTERNAL_MAIL_ID = 1,
+                EXT_MAIL_TYPE = 2,
+                LOGIN_NAME = 3,
+                MAIL_MODE = 4,
+                MESSAGE = 5,
+                OBJECT_ID = 6,
+                OBJECT_TYPE = 7,
+                OPERATION_ID = 8,
+                PRIORITY = 9,
+                PROCESS_ID = 10,
+                SUBJECT = 11,
+                SUB_OPERATION_ID = 12,
+            }
+            /// <summary>SelectMailMembers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SelectMailMembers
+            {
+                ORIGIN_ID = 1,
+            }
+            /// <summary>SendMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SendMode
+            {
+                SELFINIT = 1,
+            }
+            /// <summary>SentMailContentType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SentMailContentType
+            {
+                Temp_Text = 1,
+            }
+            /// <summary>Setting values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Setting
+            {
+                AccessLostPassword = 1,
+            }
+            /// <summary>SnagIntegration values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SnagIntegration
+            {
+                SNAG_ASSIGNED_TO_APPROVER = 1,
+                SNAG_NEW_LOG = 2,
+                SNAG_QA_REJECT = 3,
+                SNAG_SUP_SUB_MSNG = 4,
+                SNAG_THREAD_SUB_MSNG = 5,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GetAutomationSendContractRelatedMails = 1,
+                GetBatchMailedSendContractRelatedMails = 2,
+                GetMailMessages = 3,
+                GetMailMessagesContract = 4,
+                GetSendContractRelatedMails = 5,
+                UpdateBatchMails = 6,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                FETCH_MAIL_CLOUD_SETTINGS = 1,
+                FETCH_MAIL_SETTINGS = 2,
+                GET_TEMPLATE = 3,
+            }
+            /// <summary>SubOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubOperation
+            {
+                eGetMailList_Grid = 1,
+                eGetMailList_GridScopeValid = 2,
+            }
+            /// <summary>SubOperationKeys values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubOperationKeys
+            {
+                MISCELLANEOUS = 1,
+            }
+            /// <summary>SubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubOperations
+            {
+                CREATED = 1,
+                CREATED_NOTIFY = 2,
+                DefectManagement_Issue_Approval = 3,
+                DefectManagement_Issue_Assignee_User_Change = 4,
+                DefectManagement_Issue_User_Change_Alert = 5,
+                Submitted = 6,
+                VENDOR_PREQUALIFICATION = 7,
+            }
+            /// <summary>Suboperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Suboperations
+            {
+                BidEvalOTPRegenerate = 1,
+                Otp = 2,
+            }
+            /// <summary>TemplateOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TemplateOperations
+            {
+                LiveSessionNotification = 1,
+                Revised = 2,
+            }
+            /// <summary>TenderMailOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TenderMailOperation
+            {
+                Inviation = 1,
+            }
+            /// <summary>Types values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Types
+            {
+                External = 1,
+                Internal = 2,
+                NEW_ITEM = 3,
+                Normal = 4,
+                NOTIFICATION = 5,
+            }
+            /// <summary>UserModes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UserModes
+            {
+                NONE = 0,
+            }
+        }
+    }
+}

@@ -1,0 +1,560 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Masters
+        {
+            public const int ActivityMaster = 1;
+            public const int BLOCK_MASTER_AUTOGEN_BLOCK_DATA_TYPE_MSG = 2;
+            public const int BLOCK_MASTER_AUTOGEN_BLOCK_NUM_LENGTH_MSG = 3;
+            public const int BLOCK_MASTER_BLOCK_CODE_REQ = 4;
+            public const int BLOCK_MASTER_BLOCK_CODE_SAME_AS_WRENCH_CODE_ERROR = 5;
+            public const int BLOCK_MASTER_BLOCK_DATA_TYPE_REQ = 6;
+            public const int BLOCK_MASTER_BLOCK_DATE_FORMAT_REQ = 7;
+            public const int BLOCK_MASTER_BLOCK_DESC_REQ = 8;
+            public const int BLOCK_MASTER_BLOCK_LENGTH_MIN = 9;
+            public const int BLOCK_MASTER_BLOCK_LOV_QUERY_MIN = 10;
+            public const int BLOCK_MASTER_BLOCK_TYPE_REQ = 11;
+            public const int BLOCK_MASTER_DEFAULT_VALUE_LENGTH = 12;
+            public const int BLOCK_MASTER_DEFAULT_VALUE_NUMERIC = 13;
+            public const int BLOCK_MASTER_MANUAL_BLOCK_ALPHANUM_LENGTH_MSG = 14;
+            public const int DOC_MASTER = 15;
+            public const int DOC_MASTER_DOC_REV_SERIES = 16;
+            public const int DOC_MASTER_DOC_REV_SERIES_DTLS = 17;
+            public const int DOC_POINTS_MASTER = 18;
+            public const int DS_MASTER_DS_RESPONSE = 19;
+            public const int MODULE_LOOKUP = 20;
+            public const int REQ_PARAM_OBJ = 21;
+            public const int VALIDATION_FAIL = 22;
+            /// <summary>Access values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Access
+            {
+                ADD_MEETING_TYPE = 1,
+            }
+            /// <summary>Approvals values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Approvals
+            {
+            }
+            /// <summary>CodeGeneration values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CodeGeneration
+            {
+                NO = 1,
+            }
+            /// <summary>CostCodeSecurity values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CostCodeSecurity
+            {
+                MANAGECOSTCODE = 1,
+            }
+            /// <summary>Dictionary groups the enums below.</summary>
+            public static class Dictionary
+            {
+                /// <summary>Masters values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Masters
+                {
+                    ORIGIN = 1,
+                }
+            }
+            /// <summary>Exceptions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Exceptions
+            {
+                UNEXPECTED_EROR = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                Activity = 1,
+                BLOCK_ID = 2,
+                BLOCK_LOV_ID = 3,
+                CALENDAR_ID = 4,
+                CalendarId = CALENDAR_ID,
+                CUST_OBJ_TYP_CLS_LINKS = 5,
+                CustomChar = 6,
+                CUSTOM_CHAR_CLASS = 7,
+                CUSTOM_CHAR_ID = 8,
+                CUSTOM_CLASS_ID = 9,
+                CUSTOM_LOV_ID = 10,
+                CUSTOM_LOV_MSTR = 11,
+                CUSTOM_OBJ_TYPE_CLASS_CHAR_LINK_ID = 12,
+                DisabledUserID = 13,
+                DIST_LIST_ID = 14,
+                DISTRIBUTION_LIST_ID = 15,
+                EMAIL_TMPL_ID = 16,
+                GROUP_CODE = 17,
+                HOLIDAY_CALENDER = 18,
+                HOLIDAY_ID = 19,
+                MAS_OPERATION_LOG_ID = 20,
+                MESSAGE_ID = 21,
+                MessageToUsersId = 22,
+                M_MAIL_TMPL_ID = 23,
+                NEXT_CUSTOM_OBJ_LINK_ID = 24,
+                NEXT_OPERATION_LOG_ID = 25,
+                ObjectCustomPropertyID = 26,
+                OPERATION_LOG_ID = 27,
+                SubActivity = 28,
+                SUB_ACTIVITY_ID = 29,
+                TEMPLATE_DETAILS_OBJECT_TYPE_ID = 30,
+                TEMPLATE_ID = 31,
+                TEMPLATE_PROPERTY_ID = 32,
+                TRANSMITTAL_TYPE_ID = 33,
+                TSHT_TASK_ID = 34,
+                TYPE_ID = 35,
+                User = 36,
+                USER_ACTIVITY_ID = 37,
+                UserAuthentication = 38,
+                USER_AUTHENTICATION_ID = 39,
+                UserCost = 40,
+                USER_COST_ID = 41,
+                USER_DISABLE_ID = 42,
+                USER_GROUP = 43,
+                USER_LOGINS_ID = 44,
+                VENDOR_REGISTER_INDEX = 45,
+                Vendor_Register_Index_ID = 46,
+                WFIdNo = 47,
+                WORKFLOW_ID = 48,
+                WorkFlowTeam = 49,
+                WORKFLOW_TEAM_ID = 50,
+            }
+            /// <summary>Keywords values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Keywords
+            {
+                WorkFlowTeam_Keyword = 1,
+            }
+            /// <summary>LogResources groups the enums below.</summary>
+            public static class LogResources
+            {
+                /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Messages
+                {
+                    MAIL_TEMPLATE_MASTER_DEFINITION = 1,
+                }
+            }
+            /// <summary>LogTableType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LogTableType
+            {
+                BLOCK_MASTER = 1,
+                CALENDAR = 2,
+            }
+            /// <summary>MailCredit values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailCredit
+            {
+            }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                Delete = 1,
+                Edit = 2,
+                ExternalUser = 3,
+                PASSWORD_RESET = 4,
+                ProcessReady = 5,
+                ProcessReassigned = 6,
+                ProcessSubmitted = 7,
+            }
+            /// <summary>MasterDataIdentifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MasterDataIdentifiers
+            {
+                sqlQueryRiskConsequenceById = 1,
+            }
+            /// <summary>MasterIDs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MasterIDs
+            {
+                BACKUP = 1,
+                DASHBOARD_ACCESS = 2,
+                WRENCH_RIGHTS = 3,
+            }
+            /// <summary>MasterItems values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MasterItems
+            {
+                AccountFieldType = 1,
+                ASSO_PURPOSES = 2,
+                BLOCK = 3,
+                BUYER_REQUEST = 4,
+                CUSTOM_CHAR_MSTR = 5,
+                CUSTOM_CLASS_MSTR = 6,
+                CUSTOM_OBJ_TYPE_CLASS_LINK = 7,
+                DELIVERY_NOTE = 8,
+                DIST_LIST_MSTR = 9,
+                LIFE_CYCLE_STATUSES = 10,
+                LINK_TYPES = 11,
+                ObjectLinks = 12,
+                ORDERS = 13,
+                ORDER_TYPES = 14,
+                PPH_HEADERS = 15,
+                PRODUCTS = 16,
+                PURCHASE_ORDER = 17,
+                SALES_ORDER = 18,
+                Settings = 19,
+                SHEET_SIZE = 20,
+                STYLES = 21,
+                TASK_PRODUCT_GROUPS = 22,
+                TASK_PRODUCT_GROUPS_MERCHANT = 23,
+                USER = 24,
+                User = USER,
+                VendorTemplates = 25,
+                WFRouting = 26,
+            }
+            /// <summary>MasterMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MasterMessageCodes
+            {
+                ALREADYDELETED = 1,
+                ALREADYUSED = 2,
+                NOTBUILTPROPERLY = 3,
+                RECORDSNOTFOUND = 4,
+            }
+            /// <summary>MastersType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MastersType
+            {
+                CHARQUALIFIER = 1,
+            }
+            /// <summary>ModificationOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ModificationOperation
+            {
+                ALWAYS = 1,
+                ON_ADD = 2,
+            }
+            /// <summary>Modules values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Modules
+            {
+                CustomCharacteristics = 1,
+                TypeMaster = 2,
+            }
+            /// <summary>MsgIds values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MsgIds
+            {
+                ExceptionOccured = 1,
+                ObjectPassedIsNull = 2,
+            }
+            /// <summary>Notifications values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Notifications
+            {
+            }
+            /// <summary>NotificationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum NotificationType
+            {
+                Email = 1,
+            }
+            /// <summary>Object values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Object
+            {
+                UserGroup = 1,
+            }
+            /// <summary>ObjectsOfOpLog values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectsOfOpLog
+            {
+                RiskConsequenceMaster = 1,
+            }
+            /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectTypes
+            {
+                ASSET_CATEGORY = 1,
+                BL_WRKPKG_HD = 2,
+            }
+            /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                ADD = 1,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ADD = 1,
+                Add = ADD,
+                CostCodeEdit = 2,
+                CostCodeRemove = 3,
+                CREATE = 4,
+                Create = CREATE,
+                __Create = CREATE,
+                Created = 5,
+                CUSTOM_PROPERTIES = 6,
+                DELETE = 7,
+                Delete = DELETE,
+                DELETED = 8,
+                Deleted = DELETED,
+                Disable = 9,
+                DISTRIBUTION_LIST_MASTERS = 10,
+                eCreate = 11,
+                eDelete = 12,
+                EDIT = 13,
+                Edit = EDIT,
+                EDITED = 14,
+                EditMeeting = 15,
+                eDLRemove = 16,
+                eUpdate = 17,
+                INSERT = 18,
+                Insert = INSERT,
+                MasterPWDReset = 19,
+                MEETING_TYPE = 20,
+                MODIFY = 21,
+                Modify = MODIFY,
+                ModifyCustomCharMaster = 22,
+                NEW = 23,
+                New = NEW,
+                None = 0,
+                Obsolete = 24,
+                Operation_Create = 25,
+                PasswordReset = 26,
+                __Publish_User_Group = 27,
+                RELEASE = 28,
+                REMOVE = 29,
+                Remove = REMOVE,
+                Removed = 30,
+                RemoveUser = 31,
+                RFI_TYPE_ID = 32,
+                UPDATE = 33,
+                Update = UPDATE,
+                Updated = 34,
+                UPDATEOPERATION = 35,
+                User = 36,
+                USER_SETTINGS_UPDATE = 37,
+                WorkFlowDesign = 38,
+            }
+            /// <summary>OptionsFunctions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OptionsFunctions
+            {
+                AllocationFunctions = 1,
+            }
+            /// <summary>OUUserGroupRights values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OUUserGroupRights
+            {
+                GROUP_RIGHT_ID = 1,
+            }
+            /// <summary>PasswordType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PasswordType
+            {
+                New = 1,
+                StampDigitPassword = 2,
+            }
+            /// <summary>ProductGroupOrigin values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProductGroupOrigin
+            {
+                CUSTOMER = 1,
+                FINANCIAL = 2,
+                SALES = 3,
+                SUPPLIER = 4,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                GetMasterDetailsById = 1,
+                GetMasterPropertyById = 2,
+            }
+            /// <summary>RiskConsequenceType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RiskConsequenceType
+            {
+                QualTive = 1,
+            }
+            /// <summary>RuleCode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleCode
+            {
+                ERR_PARAMETER_NULL = 1,
+            }
+            /// <summary>Security groups the enums below and the numbers callers read from it directly.</summary>
+            public static class Security
+            {
+                public const int ACCESS = 1;
+                public const int Access = ACCESS;
+                public const int ADD = 2;
+                public const int Add = ADD;
+                public const int ADD_CHARACTERISTICS_VALUES = 3;
+                public const int ADD_NEW = 4;
+                public const int ADD_UPDATE_CONTROL_SETTINGS = 5;
+                public const int Admin = 6;
+                public const int ALL_OPERATIONS = 7;
+                public const int AllowDelete = 8;
+                public const int AllowView = 9;
+                public const int APPLICATIONS = 10;
+                public const int APPLICATIONS_DISTRIBUTION_LIST_MASTER = 11;
+                public const int BLOCK_MASTER_INST = 12;
+                public const int BLOCK_MASTER_UPDT = 13;
+                public const int C = 14;
+                public const int Calendar = 15;
+                public const int CheckModify = 16;
+                public const int CREATE = 17;
+                public const int Create = CREATE;
+                public const int CREATE_NUMBER_TEMPLATE = 18;
+                public const int CreateRiskConsequence = 19;
+                public const int CUSTOMER_PRODUCT_GROUP = 20;
+                public const int CustomPropertyTemplate = 21;
+                public const int D = 22;
+                public const int DEL = 23;
+                public const int DELETE = 24;
+                public const int Delete = DELETE;
+                public const int DoctorEntry = 25;
+                public const int EDIT = 26;
+                public const int Edit = EDIT;
+                public const int EditRemove = 27;
+                public const int EDIT_RIGHT = 28;
+                public const int FacilityEntry = 29;
+                public const int Fetch = 30;
+                public const int FINANCE_PRODUCT_GROUP = 31;
+                public const int FORMS__OPERATE__CUSTOM_PROPERTIES = 32;
+                public const int Granted = 33;
+                public const int IsWrite = 34;
+                public const int Manage = 35;
+                public const int ManageBusinessProcessTemplate = 36;
+                public const int MANAGE_Create = 37;
+                public const int MANAGE_CUSTOM_PROP = 38;
+                public const int ManageReportTemplate = 39;
+                public const int MasterData = 40;
+                public const int Master_Maint = 41;
+                public const int Modify = 42;
+                public const int NEW = 43;
+                public const int NONE = 0;
+                public const int None = NONE;
+                public const int NULL = 44;
+                public const int OriginDetails = 45;
+                public const int OriginEntry = 46;
+                public const int Others_Delete = 47;
+                public const int PERMISSION_VIEW = 48;
+                public const int PKSEC_ADMIN_MASTER_APPROVER = 49;
+                public const int PKSEC_ADMIN_MASTER_INTERNAL = 50;
+                public const int PKSEC_ADMIN_MASTER_VENDOR = 51;
+                public const int PRODUCT = 52;
+                public const int R = 53;
+                public const int READ = 54;
+                public const int Read = READ;
+                public const int Remove = 55;
+                public const int REMOVE_TASK_ENABLED = 56;
+                public const int RevisionSeries_Create = 57;
+                public const int RunWild = 58;
+                public const int SALES_PRODUCT_GROUP = 59;
+                public const int SEC_CREATECALENDAR = 60;
+                public const int SEC_ORG_ADMIN_SECURITY_MAINTENANCE_USER = 61;
+                public const int STS_VIEW = 62;
+                public const int STYLE = 63;
+                public const int SUPPLIER_PRODUCT_GROUP = 64;
+                public const int SYSTEM = 65;
+                public const int U = 66;
+                public const int UPDATE = 67;
+                public const int Update = UPDATE;
+                public const int User = 68;
+                public const int USER_TYPE_ALL = 69;
+                public const int VIEW = 70;
+                public const int View_Access = 71;
+                public const int W = 72;
+                public const int WRITE = 73;
+                /// <summary>Permission values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Permission
+                {
+                    Update = 1,
+                }
+            }
+            /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Seed
+            {
+                TM_GUEST_USER_GROUPS = 1,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                CHECK_WF_TEAM_EXISTS_BY_ID = 1,
+                REMOVE_PPS_LEVEL_BY_WF_TEAM_ID = 2,
+                REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID = 3,
+                REMOVE_WBS_CONSOLIDATED_ATTRIBUTES_BY_WF_TEAM_ID = 4,
+                REMOVE_WBS_USER_VISIBILITY_BY_WF_TEAM_ID = 5,
+                REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID = 6,
+                REMOVE_WF_FIELD_DETAILS_AND_USERS_BY_WF_TEAM_ID = 7,
+                REMOVE_WF_OPTIONS_BY_WF_TEAM_ID = 8,
+                REMOVE_WF_PANELS_BY_WF_TEAM_ID = 9,
+                REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID = 10,
+                REMOVE_WF_SETTINGS_BY_WF_TEAM_ID = 11,
+                REMOVE_WF_TEAM_BY_WF_TEAM_ID = 12,
+                REMOVE_WF_TEAM_EMAIL_RECEPIENTS_BY_WF_TEAM_ID = 13,
+                REMOVE_WF_TEAM_EMAIL_RECEPIENTS_MAIN_BY_WF_TEAM_ID = 14,
+                REMOVE_WF_TEAM_MEMBERS_PANEL_ACTIONS_BY_WF_TEAM_ID = 15,
+                REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID = 16,
+                REMOVE_WORKFLOW_VIEW_USERS_BY_WF_TEAM_ID = 17,
+                UPDATE_FLD_WF_TEAM_MST_BY_ID = 18,
+            }
+            /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Sql
+            {
+                M_MAIL_TMPL_HDR_DELS = 1,
+                M_MAIL_TMPL_HDR_UPDATE = 2,
+                M_MAIL_TMPL_PROPERTY_SELECT = 3,
+                M_MAIL_TMPL_PROPS_SETUP_DELETE = 4,
+                M_MAIL_TMPL_PROPS_SETUP_DELS = 5,
+                M_MAIL_TMPL_PROPS_SETUP_UPDATE = 6,
+            }
+            /// <summary>SQLMaster values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLMaster
+            {
+                DELETE_RISK_NOTIFY = 1,
+                RISK_ACTION_ACTIVE_NOTIFIES = 2,
+                USER_TO_NOTIFY = 3,
+            }
+            /// <summary>SQLQueries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLQueries
+            {
+                DELETE_UNGUIDED_WORKFLOW_STAGE = 1,
+                GET_WF_DESIGN_LINK_DET = 2,
+                GET_WF_DESIGN_MST = 3,
+                GET_WF_DESIGN_STAGE_DET = 4,
+                GET_WORKFLOW_STAGE_SIZE_BY_ID = 5,
+                LIST_UNGUIDED_WORKFLOW_STAGES = 6,
+                LIST_WF_DESIGN = 7,
+                REMOVE_WF_TEAM_LINK_DET_BY_STAGE = 8,
+                REMOVE_WF_WOW_STAGE_RULE_DET_BY_STAGE = 9,
+                REMOVE_WF_WOW_USER_RULE_DET_BY_STAGE = 10,
+                UPDATE_PROCESS_OR_STAGE = 11,
+                UPDATE_UNGUIDED_WORKFLOW_STAGE = 12,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                Masters_DistributionList_Fetch = 1,
+                Masters_DLMaster_RemoveandDelete = 2,
+                Masters_DLMaster_RemoveCriteria = 3,
+                Masters_DLMaster_RemoveUserMapDrive = 4,
+                Masters_GetDocCorrTypeDetails = 5,
+                Masters_GetMeetingTypeDetails = 6,
+                Masters_GetMeetingTypeList = 7,
+                Masters_RemoveMeetingType_DELETE_MEETING_TYPE = 8,
+            }
+            /// <summary>TableData values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TableData
+            {
+                MASTER = 1,
+            }
+            /// <summary>TemplateCategories values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TemplateCategories
+            {
+                Bizprocess = 1,
+                Report = 2,
+            }
+            /// <summary>TypeMaster values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TypeMaster
+            {
+                Create = 1,
+            }
+            /// <summary>UDCLOVType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UDCLOVType
+            {
+                LOCAL = 1,
+                RADIO = 2,
+                REFERENCE = 3,
+            }
+            /// <summary>WFTeamMaster groups the enums below.</summary>
+            public static class WFTeamMaster
+            {
+                /// <summary>AvailableStatuses values as the callers name them; spellings of one name are aliases.</summary>
+                public enum AvailableStatuses
+                {
+                    Active = 1,
+                    Deleted = 2,
+                }
+            }
+            /// <summary>WorkFlowTeamMasterMessage values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkFlowTeamMasterMessage
+            {
+                IS_WF_TEAM_ALREADY_RELEASED = 1,
+                WFTEAM_ASSOCIATED = 2,
+                WF_TEAM_ERROR = 3,
+                WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
+            }
+        }
+    }
+}

@@ -1,0 +1,1634 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Package groups the enums below.</summary>
+        public static class Package
+        {
+            /// <summary>ApprovalResult values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApprovalResult
+            {
+                Pending = 1,
+                Rejected = 2,
+            }
+            /// <summary>ApprovalType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApprovalType
+            {
+                DocumentController = 1,
+                Reviewer = 2,
+            }
+            /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Category
+            {
+            }
+            /// <summary>DataQuery values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataQuery
+            {
+                DocCinEditable = 1,
+                GetAllPackageUsers = 2,
+                GetAllPackageUsersExceptAuthor = 3,
+                GetCurrentPackageUsers = 4,
+                GetDocuments = 5,
+                GetRejectUserName = 6,
+                GetVersionNoandPkgNumber = 7,
+                IsUserPkgCreator = 8,
+            }
+            /// <summary>DocResponse values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocResponse
+            {
+                BRIEF_TO_OTHERS = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                OPERATION_LOG_ID = 1,
+                PACKAGE_ID = 2,
+            }
+            /// <summary>InputDocument values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InputDocument
+            {
+                INPUT_MAIN = 1,
+                INPUT_RESPONSE = 2,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                AdminRecipient = 1,
+                Approved = 2,
+                Close = 3,
+                CREATE = 4,
+                Reject = 5,
+                Reply = 6,
+                RequestRevision = 7,
+                SecondLevelApprover = 8,
+                Submit = 9,
+                Submitted = 10,
+                TopLevelApprover = 11,
+                UPDATE = 12,
+            }
+            /// <summary>PackageSystemStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PackageSystemStatus
+            {
+                Submitted = 1,
+                WIP = 2,
+            }
+            /// <summary>PackageUserType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PackageUserType
+            {
+                Approver = 1,
+                Initiator = 2,
+                PackageComplete = 3,
+                Recipient = 4,
+            }
+            /// <summary>ProductType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProductType
+            {
+                PACKAGING = 1,
+            }
+            /// <summary>Properties values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Properties
+            {
+                Approvers = 1,
+                DocumentControllers = 2,
+                Documents = 3,
+                Header = 4,
+                ReviewHistory = 5,
+                TransmittalLetter = 6,
+            }
+            /// <summary>ResponseType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResponseType
+            {
+                COMPLETE = 1,
+            }
+            /// <summary>Roles values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Roles
+            {
+                INITIATOR = 1,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                Create = 1,
+                EDIT = 2,
+                Modify = 3,
+                NOMINAL = 4,
+                Submit = 5,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GET_IDOC_TRANS_ID = 1,
+                GET_LOGIN_RESPONSE_COUNT = 2,
+                GET_PACKAGE_COMPLETED_DATE = 3,
+                GET_PACKAGE_DETAILS = 4,
+                IS_NEXT_PROCESSOR = 5,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                ChangesRequested = 1,
+                CLARIFICATIONREQUESTED = 2,
+                CLOSED = 3,
+                DRAFT = 4,
+                INITIATING = 5,
+                LIVE = 6,
+                QcInReview = 7,
+                Registered = 8,
+                Submitted = 9,
+                WAITING_FOR_USER = 10,
+            }
+            /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Statuses
+            {
+                Closed = 1,
+                Completed = 2,
+                New = 3,
+                Ongoing = 4,
+                Published = 5,
+            }
+            /// <summary>TableName values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TableName
+            {
+                PACKAGE_USERS_HISTORY = 1,
+            }
+            /// <summary>TableSchema groups the enums below.</summary>
+            public static class TableSchema
+            {
+                /// <summary>BATON values as the callers name them; spellings of one name are aliases.</summary>
+                public enum BATON
+                {
+                    COMPLETED_ON = 1,
+                }
+                /// <summary>INPUT_MAIN values as the callers name them; spellings of one name are aliases.</summary>
+                public enum INPUT_MAIN
+                {
+                    PACKAGE_ID = 1,
+                    PROCESS_ID = 2,
+                    TRANS_ID = 3,
+                }
+                /// <summary>INPUT_RESPONSE values as the callers name them; spellings of one name are aliases.</summary>
+                public enum INPUT_RESPONSE
+                {
+                    IDOC_ID = 1,
+                    RESPONSE = 2,
+                }
+                /// <summary>PACKAGE values as the callers name them; spellings of one name are aliases.</summary>
+                public enum PACKAGE
+                {
+                    PACKAGE_CATEGORY = 1,
+                    PACKAGE_NUMBER = 2,
+                    STATUS = 3,
+                    VERSION_NO = 4,
+                }
+                /// <summary>PACKAGE_USERS values as the callers name them; spellings of one name are aliases.</summary>
+                public enum PACKAGE_USERS
+                {
+                    NEXT_SEQUENCE = 1,
+                    SEQUENCE = 2,
+                    TYPE = 3,
+                }
+                /// <summary>PACKAGE_USERS_HISTORY values as the callers name them; spellings of one name are aliases.</summary>
+                public enum PACKAGE_USERS_HISTORY
+                {
+                    LOGIN_NAME = 1,
+                    PACKAGE_ID = 2,
+                    STATUS = 3,
+                    VERSION_NO = 4,
+                }
+                /// <summary>TRANSACTIONS values as the callers name them; spellings of one name are aliases.</summary>
+                public enum TRANSACTIONS
+                {
+                    TRANS_ID = 1,
+                }
+            }
+            /// <summary>UserStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UserStatus
+            {
+                Active = 1,
+                TEMPORARY = 2,
+            }
+            /// <summary>UserStatusHistory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UserStatusHistory
+            {
+                ACCEPTED = 1,
+                RESPONDED = 2,
+            }
+            /// <summary>UserType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UserType
+            {
+                CHANGER = 1,
+                ORIGINATOR = 2,
+            }
+            /// <summary>WorkStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkStatus
+            {
+                FailedWork = 1,
+                UnapprovedPackages = 2,
+                UnassignedWork = 3,
+            }
+        }
+
+        /// <summary>PackageCategory values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageCategory
+        {
+            Bolt_On = 1,
+            CodeReview = 2,
+        }
+
+        /// <summary>PackageDetailsType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageDetailsType
+        {
+            DocReview = 1,
+        }
+
+        /// <summary>PackageHeader values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageHeader
+        {
+            ORDER_ID = 1,
+        }
+
+        /// <summary>PackageMgmt values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageMgmt
+        {
+            GetActivityList = 1,
+            GetIDocPackageAssociation = 2,
+            GetPackageDetails = 3,
+        }
+
+        /// <summary>PackageMsgs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageMsgs
+        {
+            ERROR_FETCHING_DATA = 1,
+            EXECUTION_EXCEPTION = 2,
+            INVALID_INPUT = 3,
+            INVALID_USER = 4,
+        }
+
+        /// <summary>PackageResponse values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageResponse
+        {
+            RequestRevision = 1,
+        }
+
+        /// <summary>PackageSQLs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageSQLs
+        {
+            BackTrackPackageUsers = 1,
+            ClearProcessIdFromPackageUsers = 2,
+            GetPackageDetails = 3,
+            GetPackageUsers = 4,
+            GetPackageUserType = 5,
+            GetProcessId = 6,
+            MarkComplete = 7,
+            PackageResponseUpdate = 8,
+            PackageUserFinish = 9,
+            ReRunPackageUsers = 10,
+            UpdatePackageMaster = 11,
+            UpdatePackageUsers = 12,
+        }
+
+        /// <summary>PackageStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageStatus
+        {
+            Approved = 1,
+            Closed = 2,
+            Open = 3,
+            Rejected = 4,
+            Submitted = 5,
+        }
+
+        /// <summary>PackageUserResponse values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageUserResponse
+        {
+            Accepted = 1,
+        }
+
+        /// <summary>PackageUsers values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageUsers
+        {
+            Approver = 1,
+            Deployer = 2,
+            Developer = 3,
+            Reviewer = 4,
+            SubmittedBy = 5,
+        }
+
+        /// <summary>PackageUsersStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PackageUsersStatus
+        {
+            Completed = 1,
+            Due = 2,
+        }
+
+        /// <summary>PAD groups the enums below.</summary>
+        public static class PAD
+        {
+            /// <summary>SQLId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLId
+            {
+                PERMISSION_LEVEL_ORIGIN = 1,
+            }
+        }
+
+        /// <summary>Parameter groups the enums below.</summary>
+        public static class Parameter
+        {
+            /// <summary>MessageOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageOperations
+            {
+                MasterMail = 1,
+            }
+        }
+
+        /// <summary>ParserOperators groups the enums below.</summary>
+        public static class ParserOperators
+        {
+            /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataTypes
+            {
+            }
+        }
+
+        /// <summary>Part groups the enums below.</summary>
+        public static class Part
+        {
+            /// <summary>ChildObjectOperationTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ChildObjectOperationTypes
+            {
+                DELETE = 1,
+                EDIT = 2,
+                INSERT = 3,
+                REPLACE = 4,
+            }
+            /// <summary>Criteria values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Criteria
+            {
+                UpdatePart = 1,
+            }
+            /// <summary>DocumentOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocumentOperations
+            {
+                DETACHED = 1,
+            }
+            /// <summary>GetPartDetailNodeType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum GetPartDetailNodeType
+            {
+                ConversionType = 1,
+                Parent = 2,
+                PartDocument = 3,
+                PartPlant = 4,
+                PartVendor = 5,
+                RelatedItem = 6,
+                UsageInformation = 7,
+            }
+            /// <summary>GetRevisionDetails values as the callers name them; spellings of one name are aliases.</summary>
+            public enum GetRevisionDetails
+            {
+                RevDetails = 1,
+                RevDocDetails = 2,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                LogOperationId = 1,
+                Part = 2,
+                PartDocId = 3,
+                PartId = 4,
+                PartPlantId = 5,
+            }
+            /// <summary>LogOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LogOperations
+            {
+                AttachRelatedItem = 1,
+                DeleteOrder = 2,
+                DetachDocument = 3,
+                DocumentAssociated = 4,
+                ePART_RELEASED = 5,
+                PartDeleted = 6,
+                PartPlantAdded = 7,
+                PartPlantRemoved = 8,
+                PartPlantUpdated = 9,
+                PartUpdated = 10,
+                RejectPart = 11,
+                Revise_Part = 12,
+                RevokePart = 13,
+                Unlink = 14,
+                Updated_Part = 15,
+            }
+            /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Message
+            {
+                GENERIC_EXCEPTION_ = 1,
+                UNABLE_TO_SAVE_CUSTOM_PROPERTIES = 2,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                EditAccessIncorrect = 1,
+                GeneralError = 2,
+                InsufficientParameter = 3,
+                InvalidPart = 4,
+                InvalidPartStatus = 5,
+                NoManPlantSet = 6,
+            }
+            /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                ObsoletePart = 1,
+                RejectPart = 2,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ReplacePart = 1,
+            }
+            /// <summary>PartStatuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PartStatuses
+            {
+                Released = 1,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                DeletePart = 1,
+                DeletePartFromBOM = 2,
+                DeletePartFromGroup = 3,
+                DeletePartSecuritySettings = 4,
+                DeletePartUserPrefs = 5,
+                DeletePartWhereUsed = 6,
+                DeleteRelatedPart = 7,
+                GETPARTPLANTDETAILS = 8,
+                GetSinglePartDetail = 9,
+            }
+            /// <summary>RelatedParts values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RelatedParts
+            {
+                ATTACHED = 1,
+            }
+            /// <summary>RelationshipTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RelationshipTypes
+            {
+                Made_By_In = 1,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                ADD_INSERT_SUB_ASSEMBLIES = 1,
+                AddPartWithParent = 2,
+                Approve = 3,
+                AssignResources = 4,
+                BASIC_ALLOWED = 5,
+                BOMSET = 6,
+                CanAddAswBuilt = 7,
+                CanAttribute = 8,
+                CanBuild = 9,
+                CanDelete = 10,
+                CanEditAttributes = 11,
+                CanTake = 12,
+                CanUseInBOM = 13,
+                CanView = 14,
+                CREATE = 15,
+                Create = CREATE,
+                CREATE_PROJECT_TEMPLATE = 16,
+                DELETEGENEALOGY = 17,
+                DeleteResources = 18,
+                Edit = 19,
+                Edit_Only_If_Part_Step_Approved = 20,
+                EditPdAsBuilt = 21,
+                eRELEASE = 22,
+                eREVOKE = 23,
+                FLUSH_WORKFLOW = 24,
+                GENEALOGY_EDIT_TARGET = 25,
+                GN_PART_MAIN_ADD_REV = 26,
+                iPartWorkflow = 27,
+                LOGIN_IMPORT = 28,
+                MANAGE_PART_SECURITY = 29,
+                ManagePlants = 30,
+                MODIFY = 31,
+                None = 0,
+                PART_DETAILS_ADD = 32,
+                PART_DETAILS_EDIT = 33,
+                PART_GENO_SETTING = 34,
+                PART_SAVE = 35,
+                PART_SUBMIT = 36,
+                PartsView = 37,
+                READ_EDIT = 38,
+                ReassignResources = 39,
+                Redirect = 40,
+                RejectPart = 41,
+                ReplacePart = 42,
+                Revise = 43,
+                ROUTE = 44,
+                SignedOff = 45,
+                TIMER_DELETE = 46,
+                TIMER_EDIT = 47,
+                Update = 48,
+                ViewChildren = 49,
+                View_Only_If_Part_Initialized = 50,
+            }
+            /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Sql
+            {
+                PartInfo = 1,
+                UpdatePartInfo = 2,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                DeletePartOrder = 1,
+                DeletePartUOMConFactor = 2,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                Active = 1,
+                Approved = 2,
+                Cancelled = 3,
+                Closed = 4,
+                InActive = 5,
+                Inactive = InActive,
+                InEdit = 6,
+                InProgress = 7,
+                NOT_APPLICABLE = 8,
+                WorkInProcess = 9,
+            }
+        }
+
+        /// <summary>PartMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartMessages
+        {
+            eCANT_REVOKE_PART = 1,
+            eDIFF_PLANT_STATUS_OPERATION = 2,
+            eDOES_NOT_EXIST = 3,
+            eMANDATORY_CUSTPROP_PARTPLANT = 4,
+            eMANDATORY_VALUES_CUSTOMPROPERTIES = 5,
+            eNOT_APPROVED_CANNOT_RELEASE = 6,
+            ePART_IS_ALREADY_RELEASED = 7,
+            ePART_PLANT_NOT_EXIST = 8,
+            ePART_STATUS_PARMS_NOT_VALID = 9,
+            eSTATUS_PART_NOT_FOUND = 10,
+            eVALIDATE_PART = 11,
+        }
+
+        /// <summary>PartOperation values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartOperation
+        {
+            APPROVE = 1,
+            ATTACH_DOCUMENT = 2,
+            CREATE = 3,
+            DELETE = 4,
+            DETACH_DOCUMENT = 5,
+            OBSOLETE = 6,
+            REJECT = 7,
+            RELEASE = 8,
+            REPLACE = 9,
+            REVISE = 10,
+            REVOKE = 11,
+            UPDATE = 12,
+        }
+
+        /// <summary>PartOrderOperationType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartOrderOperationType
+        {
+            Delete = 1,
+            DeleteUOMConvFactor = 2,
+            InsertOrUpdate = 3,
+        }
+
+        /// <summary>PartRelationType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartRelationType
+        {
+            PART_INSTALLED_IN_PART = 1,
+        }
+
+        /// <summary>PartsJsonOperations values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartsJsonOperations
+        {
+            eEDIT = 1,
+            eNEW_REVISION = 2,
+            eREJECT = 3,
+            eREVOKE = 4,
+        }
+
+        /// <summary>PartSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartSQL
+        {
+            ePART_STATUS_SEL_BY_PART_ID = 1,
+            ePART_STATUS_UPD_BY_PART_ID = 2,
+        }
+
+        /// <summary>PartStatusDetails values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartStatusDetails
+        {
+            Discarded = 1,
+            Obsoleted = 2,
+            Rejected = 3,
+            Signed_Off = 4,
+            Waiting_for_approval = 5,
+        }
+
+        /// <summary>PartyType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PartyType
+        {
+            Client = 1,
+            Internal_Employee = 2,
+            OtherFirm = 3,
+            Vendor = 4,
+        }
+
+        /// <summary>PassThroughType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PassThroughType
+        {
+            Chemical = 1,
+            Fixed_Screen = 2,
+            Organization = 3,
+            Project = 4,
+        }
+
+        /// <summary>PaymentMonthMode values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PaymentMonthMode
+        {
+            NOT_SPECIFIED = 1,
+            SHOW_MONTH = 2,
+        }
+
+        /// <summary>PaymentTermType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PaymentTermType
+        {
+            CONTRACTS = 1,
+            VENDORREQUESTS = 2,
+        }
+
+        /// <summary>Payroll groups the enums below.</summary>
+        public static class Payroll
+        {
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                ExceptionOccured = 1,
+            }
+        }
+
+        /// <summary>PDFConversion groups the enums below.</summary>
+        public static class PDFConversion
+        {
+            /// <summary>PDFConversionExchangeFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PDFConversionExchangeFields
+            {
+                FILE_ID = 1,
+                FORCE_CREATE = 2,
+                INPUT_MAIN = 3,
+                OBJECT_ASSO_TYPE = 4,
+                OBJECT_ID = 5,
+                OBJECT_TYPE = 6,
+                PROCESS_ID = 7,
+            }
+            /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProcessType
+            {
+                DeleteCurrent = 1,
+            }
+        }
+
+        /// <summary>PDFObjectAssoTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PDFObjectAssoTypes
+        {
+            Released = 1,
+        }
+
+        /// <summary>PerformedOperations values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PerformedOperations
+        {
+            Certify = 1,
+        }
+
+        /// <summary>PersonalFolderQueries values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PersonalFolderQueries
+        {
+            DocumentsForSectionCount = 1,
+            DocumentsPlusSection = 2,
+            GetAddressBookValues = 3,
+            GetAddressBookValuesForCount = 4,
+            GetColumnInTempTable = 5,
+            GetContactValues = 6,
+            GetContactValuesForCount = 7,
+            GetDeletedItems = 8,
+            GetDeletedItemsCount = 9,
+            GetDocumentsForNonCompClause = 10,
+            GetDocumentsForNonCompClauseForCount = 11,
+            GetFolderItemCondition = 12,
+            GetFoldersColumnInTempTable = 13,
+            GetFoldersColumnIntoTempTable = 14,
+            GetFoldersColumnIntoTempTableCount = 15,
+            GetIdocs = 16,
+            GetIdocsCount = 17,
+            GetIssueItems = 18,
+            GetIssueItemsCount = 19,
+            GetLookupItems = 20,
+            GetLookupItemsCount = 21,
+            GetMaxOrderAreaLevel = 22,
+            GetMeetings = 23,
+            GetMeetingsCount = 24,
+            GetOrderItems = 25,
+            GetOrderItemsCount = 26,
+            GetPersonalItems = 27,
+            GetPersonalItemsCount = 28,
+            GetRiskActions = 29,
+            GetRiskActionsCount = 30,
+            GetSentMails = 31,
+            GetSentMailsCount = 32,
+            GetTaskItems = 33,
+            GetTaskItemsCount = 34,
+            GetTransmittals = 35,
+            GetTransmittalsCount = 36,
+            GetValuesForTransOut = 37,
+            GetValuesForTransOutForCount = 38,
+            GetWbsItems = 39,
+            GetWbsItemsCount = 40,
+            GetWbsSummaryCondition = 41,
+        }
+
+        /// <summary>PersonalFolderRuleType groups the enums below and the numbers callers read from it directly.</summary>
+        public static class PersonalFolderRuleType
+        {
+            public const int CRITERIA = 1;
+            /// <summary>CriteriaType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CriteriaType
+            {
+                SEARCH = 1,
+            }
+        }
+
+        /// <summary>PersonalFolderSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PersonalFolderSQL
+        {
+            ExtentPersonalFolderRule = 1,
+            PERSONAL_FOLDER_HIDDEN_DELETE = 2,
+            PERSONAL_FOLDER_ID_VALIDATION = 3,
+            PersonalFolderResultDataTypeGroup = 4,
+            PERSONAL_FOLDER_UNHIDE_VALIDATE = 5,
+            PFPTD_ID_VALIDATION = 6,
+        }
+
+        /// <summary>PersonalFolderSQLs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PersonalFolderSQLs
+        {
+            BEX_ADD_DETAILS = 1,
+            BEX_AMEND_DETAILS = 2,
+            BEX_REPLACE_DETAILS = 3,
+            CUSTOMLOV_DETAILS = 4,
+            DETAILSTR_LEVEL_FILTER = 5,
+            DETAILSTR_MULTIPLE_LEVEL_FILTER = 6,
+            FETCH_MODE_ALL_INFO_FILTER = 7,
+            FETCH_MODE_MULTIPLE_INFO_FILTER = 8,
+            FETCH_MODE_SINGLE_INFO_FILTER = 9,
+            HEADER_INFORMATION = 10,
+            NO_DETAIL_FILTER = 11,
+            OBJECT_INFO_DETAILS = 12,
+            OBJECT_LIST = 13,
+            PUBLISHED_GROUPS = 14,
+            PUBLISHED_ORDER = 15,
+            PUBLISHED_ORDER_ORIGIN = 16,
+            PUBLISHED_USERS = 17,
+            PUBLISHER_INFO = 18,
+            RULE_DETAILS = 19,
+            SELECTED_LEVEL = 20,
+            SYS_CRITERIA_MATCH = 21,
+            SYS_REPLACE_DETAILS = 22,
+        }
+
+        /// <summary>PersonalFolderSysCriteria groups the enums below.</summary>
+        public static class PersonalFolderSysCriteria
+        {
+            /// <summary>ID values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ID
+            {
+                Active = 1,
+                Completed = 2,
+                Deferred = 3,
+                Drafts = 4,
+                Forgotten = 5,
+                InBox = 6,
+                Outbox = 7,
+                SentItems = 8,
+                Trash = 9,
+                Unsent = 10,
+                Waiting = 11,
+            }
+        }
+
+        /// <summary>PG values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PG
+        {
+            GetBISCode = 1,
+            GetTaskNameCode = 2,
+        }
+
+        /// <summary>PICSTG values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PICSTG
+        {
+            RESOURCE_TYPE = 1,
+        }
+
+        /// <summary>Plant groups the enums below.</summary>
+        public static class Plant
+        {
+            /// <summary>PlantCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PlantCodes
+            {
+                PIT = 1,
+            }
+        }
+
+        /// <summary>PllannedDeliveryDate values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PllannedDeliveryDate
+        {
+        }
+
+        /// <summary>POASchDBFields values as the callers name them; spellings of one name are aliases.</summary>
+        public enum POASchDBFields
+        {
+            TASK_ID = 1,
+        }
+
+        /// <summary>PoQuotationStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PoQuotationStatus
+        {
+            Open = 1,
+        }
+
+        /// <summary>POSM groups the enums below.</summary>
+        public static class POSM
+        {
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                RULESTATEMENT = 1,
+            }
+        }
+
+        /// <summary>PostEntry values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PostEntry
+        {
+        }
+
+        /// <summary>PRCSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PRCSQL
+        {
+            PRC_GET_MY_MAIL_ITEMS = 1,
+            PRC_GET_USER_PAGED_BOX = 2,
+            PRC_GET_USER_PAGED_BOX_SEARCH = 3,
+            PRC_GET_USER_PAGED_BOX_TOT_PAGES = 4,
+        }
+
+        /// <summary>Precarve groups the enums below.</summary>
+        public static class Precarve
+        {
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                PACKAGE = 1,
+            }
+        }
+
+        /// <summary>Preferences values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Preferences
+        {
+            INTEGRATE_PART = 1,
+        }
+
+        /// <summary>Prequalification values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Prequalification
+        {
+            BID_NOT_AVAILABLE = 1,
+            BID_OVERDUE = 2,
+            GET_PRE_QUALIFICATION_ATTACHMENTS_BY_PREQUALIFICATION_DTL_ID = 3,
+            GET_PRE_QUALIFICATION_BY_PREQUALIFICATION_DTL_ID = 4,
+            GET_PRE_QUALIFICATION_PREQUALIFICATION_DTL_ID_INPUT_INVALID = 5,
+            GET_PRE_QUALIFICATION_PROPERTIES_BY_PREQUALIFICATION_DTL_ID = 6,
+            GET_PRE_QUALIFICATION_PROPERTIES_LOVS_BY_PREQUALIFICATION_DTL_ID = 7,
+            GET_TEMPLATE_COUNT_FOR_PREQUALIFICATION = 8,
+            PREQUALIFICATION_ATTACHMENTS = 9,
+            PREQUALIFICATION_DETAILS = 10,
+            PREQUALIFICATION_PROPERTIES = 11,
+            PREQUALIFICATION_PROPERTIY_LOV = 12,
+            PREQUALIFICATION_TEMPLATE_ALREADY_UPLOADED = 13,
+            PREQUALIFICATION_TEMPLATE_ID_NOT_ASSIGNED = 14,
+        }
+
+        /// <summary>PresentationMessageIds values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PresentationMessageIds
+        {
+            INPUT_XML_INVALID = 1,
+            UNKNOWN_ERROR = 2,
+        }
+
+        /// <summary>Primary values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Primary
+        {
+            DESCRIPTION = 1,
+            ID = 2,
+            IP_ADDRESS = 3,
+            LOG_TIME = 4,
+            OBJECT_ID = 5,
+            OBJECT_TYPE = 6,
+            OPERATION_TYPE = 7,
+            USER_ID = 8,
+        }
+
+        /// <summary>PrimitiveQueries values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PrimitiveQueries
+        {
+            PF_CRITRIA_RULE_TEXT = 1,
+        }
+
+        /// <summary>Priority values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Priority
+        {
+            Low = 1,
+            Normal = 2,
+        }
+
+        /// <summary>Procedure values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Procedure
+        {
+            Get_Contact_Detail = 1,
+            Get_Customer_Details = 2,
+            Get_Default_Contact_Matrix = 3,
+            Get_Default_Customer_Matrix = 4,
+            Get_Default_Employee_Matrix = 5,
+            Get_Default_Escalation_Contact_Matrix = 6,
+            Get_Default_Escalation_Customer_Matrix = 7,
+            Get_Default_Escalation_WorkOrder_Matrix = 8,
+            Get_Default_Item_Object_Matrix = 9,
+            Get_Default_Mail_WithoutObject = 10,
+            Get_Default_MaterialRequest_and_Object_Matrix = 11,
+            Get_Default_Project_Matrix = 12,
+            Get_Default_Supplier_Matrix = 13,
+            Get_Default_WorkOrder_Matrix = 14,
+            Get_Employee_Details = 15,
+            Get_Project_details_by_proj_ID = 16,
+            Get_Supplier_Details = 17,
+            Get_WorkOrder_Details_by_WO_ID = 18,
+        }
+
+        /// <summary>Process values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Process
+        {
+            ADD_MAIL_MAPPING = 1,
+            FetchControlSettings = 2,
+            FetchErrorLogsToCache = 3,
+            FetchRadarActivities = 4,
+            FetchRadarDiagnosticsDetails = 5,
+            FetchTaskRule = 6,
+            FetchWindowsActiveDirectoryUserList = 7,
+            m_Create = 8,
+            RiskManagement = 9,
+            SEND_MAIL_OUTLOOK = 10,
+        }
+
+        /// <summary>PROCESS_DETAILS values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROCESS_DETAILS
+        {
+        }
+
+        /// <summary>PROCESS_OPERATION values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROCESS_OPERATION
+        {
+            UPDATE_STATUS = 1,
+        }
+
+        /// <summary>PROCESS_REQUEST values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROCESS_REQUEST
+        {
+            PROCESS_ID = 1,
+        }
+
+        /// <summary>ProcessCodes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessCodes
+        {
+            DataReturned = 1,
+        }
+
+        /// <summary>ProcessData values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessData
+        {
+        }
+
+        /// <summary>ProcessDefaults values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessDefaults
+        {
+        }
+
+        /// <summary>ProcessId values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessId
+        {
+            RECIVEBACKON = 1,
+        }
+
+        /// <summary>ProcessIdentifier values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessIdentifier
+        {
+            DOCUMENT_UPDATE = 1,
+        }
+
+        /// <summary>ProcessModes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessModes
+        {
+            Add = 1,
+            EditMultiple = 2,
+            InternalAction = 3,
+            Invite = 4,
+            UpdateMultiple = 5,
+            VendorAction = 6,
+        }
+
+        /// <summary>ProcessMsgKey values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessMsgKey
+        {
+            LENGTHS_NOT_EQUAL = 1,
+        }
+
+        /// <summary>ProcessResponse values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessResponse
+        {
+            Success = 1,
+        }
+
+        /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessStatus
+        {
+            COMPLETE = 1,
+            COMPLETED = 2,
+            Error = 3,
+            Errored = 4,
+            ERROR_ENCOUNTERED = 5,
+            FAIL = 6,
+            Fail = FAIL,
+            Failed = 7,
+            FAILURE = 8,
+            Failure = FAILURE,
+            HasSuccess = 9,
+            HasValidationErrors = 10,
+            InProgress = 11,
+            Inprogress = InProgress,
+            OK = 12,
+            OwnerFailure = 13,
+            OwnerSuccess = 14,
+            PartialFailure = 15,
+            PartialSuccess = 16,
+            sAddMasterSuccess = 17,
+            sRemoveMasterSuccess = 18,
+            Succeeded = 19,
+            SUCCESS = 20,
+            Success = SUCCESS,
+            Successful = 21,
+            sUpdateACTIVITY_MASTER = 22,
+            sUpdateBLOCK_MASTER = 23,
+            sUpdateMasterSuccess = 24,
+            sUpdateORIGIN = 25,
+            sUpdateUSER_GROUP_MSTR = 26,
+            sUSERMSTRSuccess = 27,
+            Unsuccessful = 28,
+            UnsuccessWithWarning = 29,
+        }
+
+        /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessType
+        {
+            AddNew = 1,
+            WRENCHXCHANGE_ENROLLMENT = 2,
+        }
+
+        /// <summary>ProcessTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProcessTypes
+        {
+            mTaskExtMailPush = 1,
+            Outbox = 2,
+        }
+
+        /// <summary>ProductStructure groups the enums below.</summary>
+        public static class ProductStructure
+        {
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                AssignResources = 1,
+                CanAttribute = 2,
+                CanBuild = 3,
+                CanDelete = 4,
+                CanEdit = 5,
+                CanLevel = 6,
+                CanTake = 7,
+                CanUseInBOM = 8,
+                CanView = 9,
+                FLUSH_WORKFLOW = 10,
+                GN_PS_MAIN_ADD_REV = 11,
+                MANAGE_PRODSTRUCTURE_SECURITY = 12,
+                ManageStructure = 13,
+                ModifyResources = 14,
+                None = 0,
+                ProductWorkflow = 15,
+                ReassignResources = 16,
+                Redirect = 17,
+                View_Only_If_Assembly_Created = 18,
+                View_Only_If_Assembly_Released = 19,
+                ViewStructure = 20,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                Active = 1,
+                Approved = 2,
+                Cancelled = 3,
+                Closed = 4,
+                Editable = 5,
+                InEdit = 6,
+                Obselete = 7,
+                Release = 8,
+                Released = 9,
+                Scheduled = 10,
+                WorkInProcess = 11,
+            }
+        }
+
+        /// <summary>PROGRESS_VALUE_TYPE values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROGRESS_VALUE_TYPE
+        {
+            ManHour = 1,
+            Milestone = 2,
+            PercentageComplete = 3,
+        }
+
+        /// <summary>ProgressEntity values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProgressEntity
+        {
+            CustomDefined = 1,
+        }
+
+        /// <summary>ProgressManagement groups the enums below.</summary>
+        public static class ProgressManagement
+        {
+            /// <summary>RuleTransferType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleTransferType
+            {
+                AssociationType = 1,
+                CorporateApprovalCode = 2,
+                DocumentNoGenKey = 3,
+                InternalApprovalCode = 4,
+                LifeCycleStage = 5,
+                LinkType = 6,
+                MaterialStatus = 7,
+                RevisionNumberUpdation = 8,
+                TeamId = 9,
+            }
+            /// <summary>TaskRuleType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskRuleType
+            {
+                Default = 1,
+                Rule = 2,
+            }
+            /// <summary>TaskRuleUpdateOptions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskRuleUpdateOptions
+            {
+                UpdateCustomProperty = 1,
+            }
+            /// <summary>TaskValueType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskValueType
+            {
+                MilestonePeriod1 = 1,
+                WeightedRule = 2,
+            }
+        }
+
+        /// <summary>ProgressStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProgressStatus
+        {
+            InProgress = 1,
+        }
+
+        /// <summary>ProgressType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProgressType
+        {
+            EARNED_VALUE = 1,
+            PHYSICAL_PROGRESSION = 2,
+        }
+
+        /// <summary>ProgressValueType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProgressValueType
+        {
+            Duration = 1,
+            Output = 2,
+            UserInput = 3,
+            Weightage = 4,
+        }
+
+        /// <summary>ProjectActivity values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectActivity
+        {
+        }
+
+        /// <summary>ProjectCreationSteps values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectCreationSteps
+        {
+        }
+
+        /// <summary>ProjectEnquiry groups the enums below and the numbers callers read from it directly.</summary>
+        public static class ProjectEnquiry
+        {
+            public const int Enquiry = 1;
+            /// <summary>SQLCode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLCode
+            {
+                SELECT = 1,
+            }
+        }
+
+        /// <summary>ProjectFields values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectFields
+        {
+            END_DATE = 1,
+            START_DATE = 2,
+        }
+
+        /// <summary>ProjectMessage_1 values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectMessage_1
+        {
+            BCGEN_001 = 1,
+            BCGEN_033 = 2,
+            BCGEN_INP_001 = 3,
+        }
+
+        /// <summary>ProjectMessageCode values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectMessageCode
+        {
+            BatonEmpty = 1,
+            CantUpdateDeletedException = 2,
+            ExceptionOccuredDuringValidation = 3,
+            OrderNotExist = 4,
+            ToDateLessThanFromDate = 5,
+            ValidityDateCannotBelessThanCurrentDate = 6,
+        }
+
+        /// <summary>ProjectMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectMessages
+        {
+            AREA_USAGE_CHECK_RESPONSIBILITY_LOG = 1,
+            AREA_USAGE_CHECK_REVISION = 2,
+            AREA_USAGE_CHECK_TIMELILNE = 3,
+            CLOSED_STATUS_ENQUIRY = 4,
+            CLOSED_STATUS_ORDER = 5,
+            DUPLICATE_AREA_CODE = 6,
+            DUPLICATE_AREA_CODE_UPDATE = 7,
+            ERR_MANAGE_AREA_VALIDATION = 8,
+            FAILED_RELEASE_STATUS = 9,
+            INVALID_AREA_ID = 10,
+            INVALID_AREA_WEIGHTAGE = 11,
+            INVALID_AREA_WEIGHTAGE_PBP = 12,
+            INVALID_RESOURCE_AREA_ID = 13,
+            INVALID_TEAM_ID = 14,
+            INVALID_USER = 15,
+            IS_USED_ANALYSIS = 16,
+            MSG_EMPTY_PARAMETERS = 17,
+            MSG_ERR_DURING = 18,
+            MSG_INVALID_INPUT = 19,
+            ORDER_ALREADY_RELEASED = 20,
+            ORDER_NOT_FOUND = 21,
+            PARENT_AREA_INVALID = 22,
+            PARENT_CHILD_DERIVED_ERROR = 23,
+            PARENT_CHILD_WEIGHTAGE_ERROR = 24,
+            PBP_RETRIVE_FAILED = 25,
+            SUBAREA_DELETE = 26,
+            TASK_ALREADY_LOCKED = 27,
+            TASK_NOT_UNDER_WBS = 28,
+            WBS_ALREADY_LOCKED = 29,
+            WBS_IS_APPROVED = 30,
+            WBS_IS_IMPROPER = 31,
+            ZERO_PARENT_WEIGHTAGE = 32,
+        }
+
+        /// <summary>ProjectMsg values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectMsg
+        {
+            MISSING_EXECUTION_SEQUENCE = 1,
+        }
+
+        /// <summary>ProjectOrderStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectOrderStatus
+        {
+            Completed = 1,
+            Inactive = 2,
+        }
+
+        /// <summary>ProjectPO values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectPO
+        {
+        }
+
+        /// <summary>ProjectQueries values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectQueries
+        {
+            MANAGE_ORDER_APR_REQ_CODE_DELETE = 1,
+            VALIDATE_ORDER_APR_REQ_CODE = 2,
+        }
+
+        /// <summary>ProjectResource values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectResource
+        {
+        }
+
+        /// <summary>ProjectRisk values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectRisk
+        {
+            GRAB_ORDERID_FROM_OBJ_SECURITY = 1,
+        }
+
+        /// <summary>Projects groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Projects
+        {
+            public const int GetLogDataTemplates = 1;
+            public const int PROJECT_NAME = 2;
+            /// <summary>ProjectMessageIDs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectMessageIDs
+            {
+                ZENDAVO_BIZ_SQL_GET_TRANSMITTAL_CONFIGURATIONS = 1,
+                ZENDAVO_BIZ_SQL_GET_TRANSMITTAL_DISTRIBUTION_OPTIONS = 2,
+                ZENDAVO_BIZ_SQL_GET_TRANSMITTAL_WORKFLOW_DISTRIBUTION_OPTIONS = 3,
+                ZENDAVO_PROJECT_ID_NOEXIST = 4,
+            }
+        }
+
+        /// <summary>PROJECTS_FETCHTASKS values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROJECTS_FETCHTASKS
+        {
+            GET_COUNT_FOR_OTHER_ORDERS_WITH_SAME_FILEPATH = 1,
+            GET_FILEPATH = 2,
+        }
+
+        /// <summary>PROJECTS_MANAGE values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROJECTS_MANAGE
+        {
+            ALTER_FILE_PATH_DETAILS = 1,
+            ALTER_GENEALOGY_DETAILS = 2,
+            DELETE_FILE_PATH = 3,
+            DELETE_GENEALOGY = 4,
+        }
+
+        /// <summary>PROJECTS_TaskOperations values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROJECTS_TaskOperations
+        {
+            AddTask = 1,
+            RemoveTask = 2,
+            UpdateTask = 3,
+        }
+
+        /// <summary>ProjectsBizLogicConstants values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectsBizLogicConstants
+        {
+            ALLOW_TRANS_ACK_ONLY_TO_RECIPIENTS = 1,
+            COUNT = 2,
+            DOC_TYPE = 3,
+            MAIL_TMPL_ID = 4,
+            NUM_TEMPLATE_ID = 5,
+            OPERATION_ID = 6,
+            ORDER_ID = 7,
+            ORDER_TRANSTYPE_MAIL_TMPL_ID = 8,
+            REPORT_TEMPLATE_ID = 9,
+            STRING_COMMA = 10,
+            TRANS_CATEGORY = 11,
+            TRANS_TYPE_CODE = 12,
+            XCHANGE_INCOMING_TRANS_TYPE_CODE = 13,
+        }
+
+        /// <summary>ProjectSecurityQueries values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectSecurityQueries
+        {
+            AddressBookWithProjectSecurity = 1,
+            ContactsWithProjectSecurity = 2,
+            DocumentsWithIndependentDocuments = 3,
+            DocumentsWithProjectSecurity = 4,
+            GetDocumentsFilterWithProjectSecurityAndShowProjectIndependentDocumentsEnabled = 5,
+            GetDocumentsFilterWithProjectSecurityEnabledAndShowProjectIndependentDocumentsDisabled = 6,
+            GetPersonalFolderTransAccess = 7,
+            GetProjectSecurityCondition = 8,
+            IssuesWithIndependentDocuments = 9,
+            IssuesWithProjectSecurity = 10,
+            LookupItemsWithIndependentDocuments = 11,
+            LookupItemsWithProjectSecurity = 12,
+            TasksWithIndependentDocuments = 13,
+            TasksWithProjectSecurity = 14,
+            TransmittalsWithIndependentDocuments = 15,
+            TransmittalsWithProjectSecurity = 16,
+            WbsItemsWithProjectSecurity = 17,
+        }
+
+        /// <summary>ProjectsMessage values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectsMessage
+        {
+            InputParameterInvalid = 1,
+            SystemError = 2,
+        }
+
+        /// <summary>PROJECTSMessages values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PROJECTSMessages
+        {
+            MSG_INVALID_NUMBER_OF_INPUT = 1,
+        }
+
+        /// <summary>ProjectSql values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectSql
+        {
+            CO_09_010 = 1,
+            CO_09_011 = 2,
+        }
+
+        /// <summary>ProjectSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectSQL
+        {
+            AREA_USAGE_CHECK = 1,
+            DELETE_AREA = 2,
+            DELETE_AREA_RESOURCE = 3,
+            GET_AREA_COUNT_BY_CODE = 4,
+            GET_AREA_COUNT_BY_ID = 5,
+            GET_AREA_COUNT_BY_ORDERID = 6,
+            GET_AREAS_WEIGHTAGE_SUM_CREATE = 7,
+            GET_AREAS_WEIGHTAGE_SUM_UPDATE = 8,
+            GET_ORDER_STATUS = 9,
+            GET_ROLE_COUNT = 10,
+            GET_USER_COUNT_BY_LOGIN = 11,
+            GET_USER_COUNT_RESOURCE = 12,
+            SELECT_SUB_AREA = 13,
+            WF_RUNID_DETAILS = 14,
+        }
+
+        /// <summary>ProjectSQLs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectSQLs
+        {
+            GET_ADDED_USER_COUNT_MULTIPLE_FOXO = 1,
+            GET_VALID_STATUS_BY_LIFECYCLE = 2,
+            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION = 3,
+            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS = 4,
+            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS = 5,
+            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL = 6,
+            REMOVE_ORDER_MASTER_EMAIL_LIST = 7,
+            VALIDATE_DISTRIBUTION_LIST = 8,
+            VALIDATE_USER_GROUP = 9,
+        }
+
+        /// <summary>ProjectSQLTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectSQLTypes
+        {
+            LOAD_WORK_BREAKDOWN = 1,
+            TASK_AND_CHILD_TASKS = 2,
+            TASK_DETAILS = 3,
+        }
+
+        /// <summary>ProjectsSQLs values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectsSQLs
+        {
+            DeleteOrderPrequalificationTemplate = 1,
+            GetOrderPrequalificationTemplate = 2,
+            GetPrequalificationTempList = 3,
+            ORDERLCSCHKLIST_DEL = 4,
+            ORDERLCSCHKLISTFAILED_CAUSE_DEL = 5,
+            ORDERLCSCHKLIST_MVMNT_DEL = 6,
+            ORDERLCSCNTRLLIST_DEL = 7,
+            ORDERLCS_DEL = 8,
+            ORDERLCS_UPD = 9,
+        }
+
+        /// <summary>ProjectStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectStatus
+        {
+            Ongoing = 1,
+        }
+
+        /// <summary>ProjectType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectType
+        {
+            ENQUIRY = 1,
+            VendorPrequalification = 2,
+        }
+
+        /// <summary>ProjSQLIds values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjSQLIds
+        {
+            FILTER_QUERY_WITH_PROJECT_SECURITY = 1,
+            FILTER_QUERY_WITH_PROJECT_SECURITY_WITH_NULL = 2,
+        }
+
+        /// <summary>Properties groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Properties
+        {
+            public const int PROPERTY_DISPLAY_NAME = 1;
+            /// <summary>LOVType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LOVType
+            {
+                YN = 1,
+            }
+        }
+
+        /// <summary>PropertyExplorer groups the enums below.</summary>
+        public static class PropertyExplorer
+        {
+            /// <summary>MessageIndex values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageIndex
+            {
+                Get_NoOrderToDisplay = 1,
+            }
+        }
+
+        /// <summary>PropertyGroupType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PropertyGroupType
+        {
+            Default = 1,
+            User_Group = 2,
+        }
+
+        /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PropertyType
+        {
+            Checkbox = 1,
+            Custom = 2,
+            DateTime = 3,
+            Industry = 4,
+            MultiSelect = 5,
+            pCharacteristic = 6,
+            PROPERTY_ELEMENT_TEXT = 7,
+            PROPERTY_PICK_LIST = 8,
+            Select = 9,
+            Standard = 10,
+        }
+
+        /// <summary>PropIssueRelatedDetail values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PropIssueRelatedDetail
+        {
+            ClosureUsers = 1,
+            CustomProperty = 2,
+            Documents = 3,
+            Files = 4,
+            Images = 5,
+            Issue = 6,
+            IssueHistory = 7,
+            NotificationUser = 8,
+            ResolvedUserAssignment = 9,
+            Tasks = 10,
+        }
+
+        /// <summary>ProviderConstants values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProviderConstants
+        {
+        }
+
+        /// <summary>ProviderSQLType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProviderSQLType
+        {
+            PROVIDER = 1,
+        }
+
+        /// <summary>PS values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PS
+        {
+            GetCalHoliday = 1,
+            GetNonWorkingDays = 2,
+            GetProjCalendar = 3,
+            GetUserNamesIncGrps = 4,
+        }
+
+        /// <summary>Public groups the enums below.</summary>
+        public static class Public
+        {
+            /// <summary>eInformationCode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum eInformationCode
+            {
+                enUnableToSaveData = 1,
+            }
+        }
+
+        /// <summary>Publishing groups the enums below.</summary>
+        public static class Publishing
+        {
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                CommonLocation = 1,
+            }
+        }
+
+        /// <summary>PurchaseOrder values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PurchaseOrder
+        {
+        }
+
+        /// <summary>PVM values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PVM
+        {
+            GET_SMS_CONTENT = 1,
+            GET_SMS_PRIMARY_PROVIDER_DET = 2,
+            GET_SMS_PROVIDER_DET = 3,
+        }
+    }
+}

@@ -1,0 +1,423 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>PersonalFolder groups the enums below.</summary>
+        public static class PersonalFolder
+        {
+            /// <summary>Accessors values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Accessors
+            {
+                ANCESTORS = 1,
+                GET_PARENT_FOLDER_DETAILS = 2,
+                PUBLISH_GROUP = 3,
+                PUBLISH_ORDER = 4,
+                PUBLISH_ORDER_USERS = 5,
+                PUBLISH_USER = 6,
+            }
+            /// <summary>CompanyOptions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CompanyOptions
+            {
+                Department = 1,
+                Public = 2,
+            }
+            /// <summary>Condition values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Condition
+            {
+                AND = 1,
+                eCloseBracet = 2,
+                eOpenBracet = 3,
+                OR = 4,
+            }
+            /// <summary>CriteriaType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CriteriaType
+            {
+                Internal = 1,
+            }
+            /// <summary>DocumentPersonalFolderSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocumentPersonalFolderSubType
+            {
+                ClientComments = 1,
+                Comments = 2,
+                Markups = 3,
+                None = 0,
+                RecycleBin = 4,
+                ReferencedDocuments = 5,
+                RelatedFiles = 6,
+                Specter = 7,
+                SquadCheckComments = 8,
+            }
+            /// <summary>DocumentSubType groups the enums below.</summary>
+            public static class DocumentSubType
+            {
+                /// <summary>CONTRACT_INFO values as the callers name them; spellings of one name are aliases.</summary>
+                public enum CONTRACT_INFO
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>DELETED_ITEMS values as the callers name them; spellings of one name are aliases.</summary>
+                public enum DELETED_ITEMS
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>DISCIPLINE_INFO values as the callers name them; spellings of one name are aliases.</summary>
+                public enum DISCIPLINE_INFO
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>DOC_ACCCES values as the callers name them; spellings of one name are aliases.</summary>
+                public enum DOC_ACCCES
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>JOB_HOLDER_INFO values as the callers name them; spellings of one name are aliases.</summary>
+                public enum JOB_HOLDER_INFO
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>STATUS_INFORMATION values as the callers name them; spellings of one name are aliases.</summary>
+                public enum STATUS_INFORMATION
+                {
+                    AsInteger = 1,
+                }
+            }
+            /// <summary>FolderCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FolderCategory
+            {
+                StaticFolder = 1,
+            }
+            /// <summary>FolderObjectSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FolderObjectSubType
+            {
+                Notification = 1,
+            }
+            /// <summary>FolderOwnerType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FolderOwnerType
+            {
+                Company_Department = 1,
+                Department = 2,
+                Project = 3,
+                Public = 4,
+                System = 5,
+                Team = 6,
+                User_Group = 7,
+            }
+            /// <summary>FolderSubCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum FolderSubCategory
+            {
+                Company = 1,
+                Department = 2,
+                Private = 3,
+                Project = 4,
+                Public = 5,
+                System = 6,
+                Team = 7,
+                User_Group = 8,
+            }
+            /// <summary>GridType groups the enums below.</summary>
+            public static class GridType
+            {
+                /// <summary>LINK_IN values as the callers name them; spellings of one name are aliases.</summary>
+                public enum LINK_IN
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>LINK_OUT values as the callers name them; spellings of one name are aliases.</summary>
+                public enum LINK_OUT
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>LINK_STATUS_INFORMATION values as the callers name them; spellings of one name are aliases.</summary>
+                public enum LINK_STATUS_INFORMATION
+                {
+                    AsInteger = 1,
+                }
+            }
+            /// <summary>GroupOptions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum GroupOptions
+            {
+                Department = 1,
+                System = 2,
+                Team = 3,
+                User_Group = 4,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                NextFolderId = 1,
+                NextOperationLogId = 2,
+                NextPFCriteriaId = 3,
+                PERSONAL_FOLDER_OPERATION_LOG = 4,
+                PF_CRITERIA_ID = 5,
+            }
+            /// <summary>LiveCriteria values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LiveCriteria
+            {
+                Alert = 1,
+                CURRENT_DATE = 2,
+                CurrentDate = CURRENT_DATE,
+                CurrentUser = 3,
+                LAST_SYNCH = 4,
+                LIVE_BY_DAY = 5,
+                LIVE_BY_WEEK = 6,
+                LOGIN_NAME = 7,
+                MyDay = 8,
+                OWNER_FLD = 9,
+                SEC_QRY_ITEM_DELETED_BY = 10,
+                SEC_QRY_ITEM_READ_WRITE = 11,
+                START_1200 = 12,
+                START_700 = 13,
+                WBS = 14,
+                Workspace = 15,
+            }
+            /// <summary>MailPersonalFolderSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailPersonalFolderSubType
+            {
+                DocumentSendMail = 1,
+                None = 0,
+                TransmittalReleaseMail = 2,
+                WorkflowSendMail = 3,
+            }
+            /// <summary>MessageCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageCodes
+            {
+                EXCEPTION = 1,
+                NO_PERSONAL_FOLDER_ID = 2,
+                PERSONAL_FOLDER_DELETE_NO_RECORD = 3,
+                REMOVE_PERSONAL_FOLDER_RULES = 4,
+                SIGNIFICANT_PARAMETERS_MISSING = 5,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                NotfFound = 1,
+                UnpublishException = 2,
+                UnpublishNonOwner = 3,
+                UnpublishOrderNotFound = 4,
+                UnpublishOrderSubType = 5,
+                UnpublishOriginNotFound = 6,
+                UnpublishSecurityBounce = 7,
+                UnpublishTypeInvalid = 8,
+                UnpublishUserGroupNotFound = 9,
+                UnpublishUserNotFound = 10,
+            }
+            /// <summary>MsgErrors values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MsgErrors
+            {
+                IsError = 1,
+                NullOrEmptyParameter = 2,
+            }
+            /// <summary>ObjectSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectSubType
+            {
+                DeletedItems = 1,
+            }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                CalendarNode = 1,
+                EmailNode = 2,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                Add_Custom_Attribute = 1,
+                AddFromRequest = 2,
+                Copy = 3,
+                CREATE = 4,
+                Create = CREATE,
+                DELINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = 5,
+                Hide = 6,
+                HIDE_FOLDER = 7,
+                Link_Object = 8,
+                LINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = 9,
+                Modify = 10,
+                ObjectDeLink = 11,
+                ObjectLink = 12,
+                Publish = 13,
+                Published = 14,
+                Remove = 15,
+                Remove_Custom_Attribute = 16,
+                RemoveObjectLink = 17,
+                Unhide = 18,
+                UNHIDE_FOLDER = 19,
+                Unlink_Object = 20,
+                UnPublish = 21,
+                Unpublish = UnPublish,
+                Update = 22,
+            }
+            /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operator
+            {
+                eContains = 1,
+                eDoesNotContain = 2,
+                eEndsWith = 3,
+                eIn = 4,
+                eIsEqualTo = 5,
+                eIsGreaterThan = 6,
+                eIsGreaterThanOrEqualTo = 7,
+                eIsLessThan = 8,
+                eIsLessThanOrEqualTo = 9,
+                eIsNotEqualTo = 10,
+                eIsNotNull = 11,
+                eIsNull = 12,
+                eNotIn = 13,
+                Equal = 14,
+                eStartsWith = 15,
+                GreaterOrEqual = 16,
+                GreaterThan = 17,
+                IN = 18,
+                INorNULL = 19,
+                IsNull = 20,
+                LessOrEqual = 21,
+                LessThan = 22,
+                Like = 23,
+                NotEqual = 24,
+                NotIN = 25,
+                NotINorNULL = 26,
+                NotLike = 27,
+                NULL = 28,
+            }
+            /// <summary>PersonalFolderMessages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PersonalFolderMessages
+            {
+                NoValidObject = 1,
+            }
+            /// <summary>PersonalFolderNodeType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PersonalFolderNodeType
+            {
+                Groups = 1,
+                ProjectPublishingPlans = 2,
+                Users = 3,
+            }
+            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PropertyType
+            {
+                Custom = 1,
+                CustomProperty = 2,
+                DATETIME = 3,
+                DOUBLE = 4,
+                INTEGER = 5,
+                Standard = 6,
+                StandardProperty = 7,
+                StartsFrom = 8,
+                STRING = 9,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                GetDeletedEntriesForObject = 1,
+                GetFileFolders = 2,
+                GetFolderFolders = 3,
+                GetPersonalFolderHeader = 4,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                ADD_PERSONAL_FOLDER = 1,
+                CanCopyPersonalFolder = 2,
+                GroupFolderDelete = 3,
+                NONE = 0,
+                PersonalFolderUpdate = 4,
+            }
+            /// <summary>SqlId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SqlId
+            {
+                DELETE_PF_CRITERIA = 1,
+                GET_ALL_CUSTOM_CRTIERIA_CONDITIONAL_VALUES = 2,
+                GET_CC_SEQUENCE_FOR_ACTION_FIELD = 3,
+                GET_CUSTOM_CRITERIA_FOR_THEN_VALUE_EXPRESSION_AND_REFERENCE_ID = 4,
+                GET_CUSTOM_CRITERIA_FOR_WHEN_VALUE_EXPRESSION_AND_REFERENCE_ID = 5,
+                GET_CUSTOM_CRITERIA_THEN_VALUES = 6,
+                GET_CUSTOM_CRITERIA_WHEN_VALUES = 7,
+                GET_CUSTOM_EXPRESSION_FROM_PROPERTY_ID_ = 8,
+                GET_LAST_SERIAL_NUMBER_PF_CRITERIA = 9,
+                GET_MY_CUSTOM_CRITERIA_CONDITIONAL_VALUES = 10,
+                GET_MY_CUSTOM_EXPRESSION_FROM_PROPERTY_ID_ = 11,
+                GET_PORTAL_CUSTOM_CRTIERIA_CONDITIONAL_VALUES = 12,
+                GET_PORTAL_CUSTOM_EXPRESSION_FROM_PROPERTY_ID_ = 13,
+                GET_SEQUENCE_FOR_AP_PROPERTY_FOR_ACTION_FIELD = 14,
+                GET_SEQUENCE_OF_A_PROPERTY_FOR_CUSTOM_FIELD = 15,
+                GET_SEQUENCE_OF_A_PROPERTY_FOR_STANDARD_FIELD = 16,
+                GET_SUPPORT_FUNCTION_PARAMETER_FOR_PF_CRITERIA = 17,
+                UPDATE_PF_CRITERIA = 18,
+                UPDATE_PF_INTERNAL = 19,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                GET_PERSONAL_FOLDER = 1,
+                GetPersonalFolderForUser = 2,
+                IS_DEFAULT_FOLDER = 3,
+                REMOVE_PERSONAL_FOLDER = 4,
+                REMOVE_PERSONAL_FOLDER_CACHE_COUNT = 5,
+                REMOVE_PERSONAL_FOLDER_CACHE_PF_MA_ASSOCIATE = 6,
+                REMOVE_PERSONAL_FOLDER_CACHE_PF_RULE_ASSOCIATE = 7,
+                REMOVE_PERSONAL_FOLDER_COUNT = 8,
+                REMOVE_PERSONAL_FOLDER_MAIL_ITEM_CACHE = 9,
+                REMOVE_PERSONAL_FOLDER_MAIL_ITEM_COUNT = 10,
+                REMOVE_PERSONAL_FOLDER_PF_MA_ASSOCIATE = 11,
+                REMOVE_PERSONAL_FOLDER_RULE_ASSOCIATE = 12,
+                REMOVE_PERSONAL_FOLDER_STRUCTURE_CACHE = 13,
+                RETRIEVE_PERSONAL_FOLDER_ACCOUNT_ASSOCIATION = 14,
+                RETRIEVE_PERSONAL_FOLDER_COUNT = 15,
+                UPDATE_CACHE_STRUCTURE_HEADER = 16,
+                UPDATE_PERSONAL_FOLDER_HEADER = 17,
+            }
+            /// <summary>SqlStatement values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SqlStatement
+            {
+                ILG_GET_PERSONAL_FOLDERS_UNDER_IMPACT = 1,
+                ILG_GET_RULE_DETAILS = 2,
+                V2P_GET_OBJECT_PROPERTIES = 3,
+                V2P_VALIDATE_ADDED_PROPERTY_HASVALID_DETAILS = 4,
+                V3P_VALIDATE_ADDED_PROPERTY_HASVALID_DETAILS = 5,
+            }
+            /// <summary>SQLStatements values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLStatements
+            {
+                PERSONAL_FOLDER_OPERATION_LOG = 1,
+            }
+            /// <summary>SubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SubType
+            {
+                Task = 1,
+            }
+            /// <summary>TaskPersonalFolderSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskPersonalFolderSubType
+            {
+                None = 0,
+                TaskResources = 1,
+            }
+            /// <summary>TransactionPersonalFolder groups the enums below.</summary>
+            public static class TransactionPersonalFolder
+            {
+                /// <summary>Incoming values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Incoming
+                {
+                    AsInteger = 1,
+                }
+                /// <summary>Outgoing values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Outgoing
+                {
+                    AsInteger = 1,
+                }
+            }
+            /// <summary>ViewMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ViewMode
+            {
+                Common_Separated = 1,
+                Common_Simple = 2,
+                Details = 3,
+                List = 4,
+                Preview = 5,
+                Separated = 6,
+                Simple = 7,
+                Thumbnail = 8,
+            }
+        }
+    }
+}

@@ -1,0 +1,727 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Project groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Project
+        {
+            public const int DOC_INFO = 1;
+            public const int GET_PROJECT = 2;
+            public const int ORDER_ID = 3;
+            public const int PACKAGE_HDR = 4;
+            public const int PACKAGE_ID = 5;
+            public const int SUBMITTAL_MST = 6;
+            public const int TRANSMITTAL_MST = 7;
+            /// <summary>AreaReleased values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AreaReleased
+            {
+                NO = 1,
+                YES = 2,
+            }
+            /// <summary>CMsg values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CMsg
+            {
+                NO_RECORDS_FOR_ORDER = 1,
+            }
+            /// <summary>CSQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CSQL
+            {
+                ORDER_GET_STARTENDDATE = 1,
+            }
+            /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataFields
+            {
+                OBJECT_ID = 1,
+                OBJECT_TYPE = 2,
+                OPERATION_ID = 3,
+                SUB_OPERATION_ID = 4,
+            }
+            /// <summary>DaysOfWeek values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DaysOfWeek
+            {
+            }
+            /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Distribution
+            {
+                Forecast = 1,
+                Plan = 2,
+            }
+            /// <summary>DistRule values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DistRule
+            {
+                BudgetedHours = 1,
+                Forecast = 2,
+            }
+            /// <summary>Group values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Group
+            {
+                COMPANY = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                AREAID = 1,
+                Areas = 2,
+                BlockReserve = 3,
+                BookingCodeOrigins = 4,
+                BookingCodes = 5,
+                CustomRules = 6,
+                DOCUMENT_ORDER_BLOCK_RESERVE_ID = 7,
+                EXCEPTION_ID = 8,
+                FILE_MATCHING = 9,
+                FileMatchings = 10,
+                Groups = 11,
+                Items = 12,
+                Lifecycle = 13,
+                LineItems = 14,
+                m_OrderID = 15,
+                OperationLog = 16,
+                OPERATION_LOG_ID = 17,
+                OrderDefinitions = 18,
+                ORDER_FILE_PATH_ID = 19,
+                OrderFilePaths = 20,
+                ORDER_GENO_ID = 21,
+                ORDER_GROUP_BOOKING_DISTRIBUTION_ID = 22,
+                ORDER_GROUP_ID = 23,
+                OrderGroups = 24,
+                OrderIPAddresses = 25,
+                OrderIPAddressID = 26,
+                ORDER_LINE_ITEMS = 27,
+                ORDER_OPERATION_LOG_ID = 28,
+                ORDER_RESOURCE_ACTUAL = 29,
+                OrderResourceBooking = 30,
+                ORDER_SPECIALISATION_ID = 31,
+                OrderSpecialisations = 32,
+                ORDER_TIMELOG_BOOKINGCODE = 33,
+                ORDER_TRANS_TYPE_MAIL_TMPL_ID = 34,
+                OrderTypeId = 35,
+                ORD_LCS_ID = 36,
+                ORD_SYS_ID = 37,
+                OverlayCustomRule = 38,
+                OverlayRule = 39,
+                PROJECT_RULE_ID = 40,
+                ResourceActuals = 41,
+                ResourceBookings = 42,
+                ResourceDistributions = 43,
+                Rules = 44,
+                RuleSetID = 45,
+                RuleSetsSets = 46,
+                StandingOrders = 47,
+                Systems = 48,
+                TIMELOG_BOOKINGCODEDISCIPLINELINK = 49,
+                TimelogLockExceptions = 50,
+                TransMailTemplates = 51,
+            }
+            /// <summary>InformationCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum InformationCodes
+            {
+                Booking_Code_Already_exists_in_system = 1,
+                Booking_Code_Not_allow_Duplicates = 2,
+                Booking_Code_Status_Not_valid = 3,
+                Booking_code_validation = 4,
+                Generic_Record_Missing = 5,
+                Unhandled = 6,
+            }
+            /// <summary>LifeCycle_ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LifeCycle_ObjectTypes
+            {
+                Project = 1,
+            }
+            /// <summary>LockingIntervelType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LockingIntervelType
+            {
+                Day = 1,
+                EachEndMonth = 2,
+                Month = 3,
+                Monthly = 4,
+                Monthly_Last_Day = 5,
+                Week = 6,
+                Weekly = 7,
+            }
+            /// <summary>Mail values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Mail
+            {
+                p_iOBJECT_CREATION = 1,
+                p_iSUBOBJECT_CREATION_NOTIFICATION = 2,
+            }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                COMPILATION_REQUEST = 1,
+                HR_FORM_BATCH_APPROVAL = 2,
+                HR_FORM_BATCH_REJECTION = 3,
+                HR_FORM_BATCH_RESUBMISSION = 4,
+            }
+            /// <summary>MessageList values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageList
+            {
+                EnquiryAssociatedWithDocument = 1,
+                EnquiryLimsLinkExists = 2,
+                OrderAssociatedWithDocument = 3,
+                OrderLimsLinkExists = 4,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                ENQUIRY = 1,
+                PROJECT = 2,
+            }
+            /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Objects
+            {
+                ProjectsOrderType = 1,
+                ProjectsOrderTypeProps = 2,
+            }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                MasterDocument = 1,
+                MediaNonDocument = 2,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ApprovalStatusCodes = 1,
+                Areas = 2,
+                BoardsManagement = 3,
+                Completed = 4,
+                CREATE_NCR_QA_GROUP = 5,
+                CREATE_NCR_QHSE_GROUP = 6,
+                DEFECT_MGMT_ISSUE_GROUP_CREATED = 7,
+                FileMatchingOption = 8,
+                Genealogy = 9,
+                GenealogyAgeingDays = 10,
+                GeneralInformationUpdate = 11,
+                IndexCard = 12,
+                IndexCardCorrespondences = 13,
+                IndexCardNormalDocs = 14,
+                InternalStatusCode = 15,
+                LCSDistribution = 16,
+                LCSManagement = 17,
+                LinkOrderTemplate = 18,
+                ManageDeliveryResource = 19,
+                ManageDocLinkTypes = 20,
+                m_ProjectFolderCreate = 21,
+                NONCONFORMANCE_QUALITY_GROUP_REMOVE = 22,
+                NONCONFORMANCE_SAFETY_GROUP_REMOVE = 23,
+                OrderNumberingTemplate = 24,
+                OrderReferences = 25,
+                OrderResources = 26,
+                OrderTypeManagement = 27,
+                OrderViewResources = 28,
+                OrderWorkflowRefreshed = 29,
+                PROJECT_ORDER_SPECIALISATION_MANAGEMENT = 30,
+                PROJECT_RELEASE = 31,
+                RELEASE_BY_PROJECTS = 32,
+                REMOVE_ISSUE_GROUP = 33,
+                RemoveProject = 34,
+                REMOVE_SNAG_GROUP = 35,
+                REOPEN_PROJECT = 36,
+                Role_Cost = 37,
+                RuleMangement = 38,
+                ServerConfiguration = 39,
+                SNAG_GROUP = 40,
+                SnagGroupEdited = 41,
+                Systems = 42,
+                TT9Management = 43,
+                UnlinkOrderTemplate = 44,
+                UPDATE_ISSUE_GROUP = 45,
+                UpdateNCRQuality = 46,
+                UpdateNCRSafety = 47,
+            }
+            /// <summary>OrderStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OrderStatus
+            {
+                Cancelled = 1,
+                Closed = 2,
+            }
+            /// <summary>OrderType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OrderType
+            {
+                Completed = 1,
+            }
+            /// <summary>ProgressCalculatedOn values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressCalculatedOn
+            {
+                CurrentAvlType = 1,
+            }
+            /// <summary>ProjectCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectCodes
+            {
+                GetProjectInfo = 1,
+            }
+            /// <summary>ProjectControlSetting groups the enums below.</summary>
+            public static class ProjectControlSetting
+            {
+                /// <summary>IndexConfigIDs values as the callers name them; spellings of one name are aliases.</summary>
+                public enum IndexConfigIDs
+                {
+                    GENEALOGY_TO_DISTRIBUTION_LIST = 1,
+                }
+                /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+                public enum ObjectType
+                {
+                    GENEALOGY = 1,
+                }
+                /// <summary>OperationID values as the callers name them; spellings of one name are aliases.</summary>
+                public enum OperationID
+                {
+                    MERGE_DELETE = 1,
+                }
+            }
+            /// <summary>ProjectEnquiry values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectEnquiry
+            {
+                Enquiry = 1,
+                g_NCS_ENQUIRY = 2,
+                g_NCS_PROJECT = 3,
+                Project = 4,
+            }
+            /// <summary>ProjectProperties values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectProperties
+            {
+                Activity = 1,
+                ADDITIONAL_FIELDS = 2,
+                Additional_Settings = 3,
+                AgeingDays = 4,
+                ApplicationCodes = 5,
+                ApprovalCode = 6,
+                Approval_Code = ApprovalCode,
+                APP_STATUS_CODE = 7,
+                AprReqCode = 8,
+                Areas = 9,
+                AREA_SETTINGS = 10,
+                Boards = 11,
+                BoardsSettings = 12,
+                CopyDetails = 13,
+                CORRESPONDENCE = 14,
+                Correspondence = CORRESPONDENCE,
+                CustomProperties = 15,
+                Custom_Properties = CustomProperties,
+                DocAndLinkTypes = 16,
+                DocNum = 17,
+                DOC_NUM_TEMPLATE = 18,
+                DOC_TEMPLATE = 19,
+                DOCUMENT = 20,
+                DocumentNumberTemplateList = 21,
+                Documents = 22,
+                DocumentTemplatesSettings = 23,
+                Extended_Resources = 24,
+                FileMatching = 25,
+                FileMatchingOptionSettings = 26,
+                FILE_OPTION = 27,
+                GENEALOGY = 28,
+                Genealogy = GENEALOGY,
+                GenealogyDetlSettings = 29,
+                GeneralSettings = 30,
+                GENO_AGEING_DAYS = 31,
+                Geno_Ageing_Days = GENO_AGEING_DAYS,
+                IncludeBookingCode = 32,
+                IncludeRoleCosts = 33,
+                InitialLetters = 34,
+                Internal_Status_Code = 35,
+                IP_Addresses = 36,
+                LCS = 37,
+                Lcs = LCS,
+                LcsDistListUser = 38,
+                LCS_DIST_OPTION = 39,
+                LCSDistOptionSettings = 40,
+                LifecycleSettings = 41,
+                LINE_ITEM = 42,
+                MeetingTemplate = 43,
+                MeetingTemplateList = 44,
+                Members = 45,
+                MOM_BOARD = 46,
+                Options = 47,
+                ORDER = 48,
+                OrderComment = 49,
+                OrderDetails = 50,
+                ORDER_DOC_LINK_TYPE = 51,
+                OrderIpAddressCheck = 52,
+                OrderLifecycleDistSettings = 53,
+                ORDER_REF = 54,
+                ORDER_RESOURCES = 55,
+                OrderResources = ORDER_RESOURCES,
+                ORDER_TYPE = 56,
+                ORDER_VIEW = 57,
+                OrderWBS = 58,
+                O_RESOURCE = 59,
+                ProjectSettings = 60,
+                Reference = 61,
+                REPLICATION_SERVERS = 62,
+                ResponseLetters = 63,
+                RULE = 64,
+                RuleAccess = 65,
+                Rules = 66,
+                StatusCodes = 67,
+                SUBMITTAL_STATUS = 68,
+                SYSTEM_AREA = 69,
+                SystemList = 70,
+                SYSTEMS = 71,
+                SystemTypes = 72,
+                TenderIntDistList = 73,
+                TIMESHEET = 74,
+                TIMESHEET_ACTIVITY = 75,
+                TIMESHEET_COST_ROLE_COST = 76,
+                TimeSheetLockExceptions = 77,
+                Transmittal = 78,
+                TransmittalLetters = 79,
+                TRANSMITTAL_PARTY = 80,
+                TransmittalTypeSettings = 81,
+                TransTypeDistUser = 82,
+                TransTypeExchangeOrigin = 83,
+                TransTypeLcs = 84,
+                TypeDetails = 85,
+                TypeList = 86,
+                UpdateESAPRateRole = 87,
+                VIEW_CURRENT_USER_PROJ_RES = 88,
+                ViewResources = 89,
+            }
+            /// <summary>ProjectQueries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectQueries
+            {
+                GetRecord = 1,
+            }
+            /// <summary>ProjectSP values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectSP
+            {
+                ORDER_STATUS = 1,
+                PROJECT_ENQUIRY = 2,
+            }
+            /// <summary>ProjectSQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectSQL
+            {
+                GetProjectFromProjectID = 1,
+            }
+            /// <summary>ProjectStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectStatus
+            {
+                Completed = 1,
+            }
+            /// <summary>ProjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectType
+            {
+                PROJECT = 1,
+            }
+            /// <summary>ResourceLevel values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceLevel
+            {
+                PKG = 1,
+            }
+            /// <summary>ResourceLoadingProperties values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceLoadingProperties
+            {
+                Details = 1,
+                Distribute = 2,
+                DistributionRows = 3,
+                Header = 4,
+                None = 0,
+                ResourceLoadingDetails = 5,
+            }
+            /// <summary>ReviseStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReviseStatus
+            {
+                g_NCS_PROJECT_REVISED = 1,
+            }
+            /// <summary>RuleAttributeDataType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleAttributeDataType
+            {
+                Date = 1,
+            }
+            /// <summary>RuleConstraintCriteriaRefDateType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleConstraintCriteriaRefDateType
+            {
+                Current = 1,
+                Original = 2,
+            }
+            /// <summary>RuleConstraintCriteriaRefType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleConstraintCriteriaRefType
+            {
+                Calendar = 1,
+                Project = 2,
+            }
+            /// <summary>RuleCriteriaRefDateType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleCriteriaRefDateType
+            {
+                Current = 1,
+                Forecast = 2,
+                Original = 3,
+                Planned = 4,
+            }
+            /// <summary>RuleCriteriaRefType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleCriteriaRefType
+            {
+                Calendar = 1,
+                Date = 2,
+                Project = 3,
+                WorkingParameter = 4,
+            }
+            /// <summary>RuleSetCriteriaDetailsSP values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleSetCriteriaDetailsSP
+            {
+                REF_ID = 1,
+                RULE_ID = 2,
+            }
+            /// <summary>RuleSetCriteriaSP values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleSetCriteriaSP
+            {
+                SL_NO = 1,
+            }
+            /// <summary>RulesetSP values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RulesetSP
+            {
+                CALENDAR_ID = 1,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                Add = 1,
+                AddAndUpdateOptionalTenderAttachmentTenderProject = 2,
+                AddAndUpdateTenderPostClosingAttachmentOpenTenderProject = 3,
+                ADD_INTO_DATABASE = 4,
+                AddProject = 5,
+                ADD_TENDER = 6,
+                ADMIN_ONLY = 7,
+                ApplicationPage = 8,
+                Budget = 9,
+                CAN_BE_RFI_COORDINATOR = 10,
+                CAN_VIEW_BIDDING = 11,
+                CASRN = 12,
+                CertificateOfPayment = 13,
+                ChpAll = 14,
+                CONSULTANT_ADMIN = 15,
+                Create = 16,
+                CREATE_PROJECT_TEMPLATE = 17,
+                DASHBOARD_LOA = 18,
+                DASHBOARD_MODIFYLOA = 19,
+                DASHBOARD_MODIFYPO = 20,
+                DASHBOARD_PO = 21,
+                Delete = 22,
+                DELETEGENEALOGY = 23,
+                EDIT = 24,
+                Edit = EDIT,
+                EDIT_TRANSMITTAL = 25,
+                eManagerLevel = 26,
+                ExternalUsers = 27,
+                GENEALOGY_ADD = 28,
+                g_NCS_PROJECT_REOPEN = 29,
+                GN_PROJ_MAIN_ADD_REV = 30,
+                isJMSCreate = 31,
+                JMSLevel1 = 32,
+                JMSLevel2 = 33,
+                JMSLevel3 = 34,
+                JMSLevel4 = 35,
+                JMSLevel5 = 36,
+                JMSLevel6 = 37,
+                JOB_EDIT = 38,
+                KANBAN_LIST_DELETE = 39,
+                KANBAN_LIST_EDIT = 40,
+                KANBAN_LIST_STATION_ADD = 41,
+                KANBAN_LIST_STATION_DELETE = 42,
+                KANBAN_LIST_STATION_NEXT_MODIFY = 43,
+                KANBAN_MASTER_ADD = 44,
+                KANBAN_MASTER_EDIT = 45,
+                ManageCostTender = 46,
+                ManageEform = 47,
+                Management_Team = 48,
+                Management_Team_Necessary = 49,
+                Management_Team_Necessary_Work = 50,
+                Management_Team_Work = 51,
+                MANAGE_PROJECT_SECURITY = 52,
+                MANAGE_PROJECT_SETTINGS = 53,
+                MANAGE_RESOURCE_ACTUAL_DURATION = 54,
+                ManageTechTender = 55,
+                MLP = 56,
+                MODIFY_TENDER_MANAGEMENT_TEAM = 57,
+                MY_PROJECT_DETAILS = 58,
+                nCreateBOQ = 59,
+                None = 0,
+                ObsoleteTender = 60,
+                ORDER_POST_APPROVALS_TO_PARTICIPANTS = 61,
+                ORDER_POST_TENDERS_TO_VENDORS = 62,
+                OverwriteSchedule = 63,
+                PART_EDIT = 64,
+                PART_STATION_EDIT = 65,
+                PART_STATION_RESOURCE_ADD = 66,
+                ProjectCompletion = 67,
+                ProjectDetailsTab = 68,
+                PROJECT_MANAGER_AND_ADMIN = 69,
+                PROJECT_MODIFY = 70,
+                ProjectTenderManagement = 71,
+                PROJ_GENO_SETTING = 72,
+                PUBLISHTENDER = 73,
+                PurchaseTenderLocked = 74,
+                PurchaseTenderUpdateStatus = 75,
+                READ = 76,
+                Related = 77,
+                RELEASE_BY_PROJECTS = 78,
+                ResourceLoading = 79,
+                Results = 80,
+                RevTenderSubmit = 81,
+                RFI = 82,
+                RFILevel1 = 83,
+                RFILevel2 = 84,
+                RFILevel3 = 85,
+                RFILevel4 = 86,
+                RFILevel5 = 87,
+                RFILevel6 = 88,
+                SaveChanges = 89,
+                SendMail = 90,
+                SetMilestone = 91,
+                Setting = 92,
+                State = 93,
+                SummaryReport = 94,
+                TENDERER = 95,
+                TENDERING_ACCEPT_TENDERER = 96,
+                TENDERING_CANCEL_TENDER = 97,
+                TENDERING_INITIATE_TENDER = 98,
+                TENDERING_PROCEED_QUALIFICATION = 99,
+                TENDERING_REOPEN_CLOSED_TENDER = 100,
+                TENDERING_ROLLBACK_STATUS = 101,
+                TenderLocked = 102,
+                TenderPreMeetingCreator = 103,
+                TenderRFTCreator = 104,
+                TenderSubmit = 105,
+                TenderUpdateStatus = 106,
+                TimeBooking = 107,
+                Update = 108,
+                UPDATE1 = 109,
+                UPDATE_EXISTING_CONTRACT_SITEVISIT = 110,
+                UPDATE_EXISTING_CONTRACT_TENDER = 111,
+                UpdateOptionalTenderAttachmentUploadOnDateClosingBidOpenedTenderProject = 112,
+                UpdateProgress = 113,
+                UPDATE_PROPOSED_CONTRACT_SITEVISIT = 114,
+                UPDATE_PROPOSED_CONTRACT_TENDER = 115,
+                UpdateTenderPostClosingAttachmentOnDateClosingBidOpenedTenderProject = 116,
+                View = 117,
+                ViewDocument = 118,
+                ViewOrder = 119,
+                ViewProject = 120,
+                ViewRFI = 121,
+                WORKFLOW_EDIT = 122,
+                WORKFLOW_STATION_EDIT = 123,
+                WO_SEC_View = 124,
+                Write = 125,
+                WriteAccess = 126,
+            }
+            /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SecurityRight
+            {
+                Update = 1,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GetDMSQueryBasedOnProjSecurity = 1,
+                GetDMSQueryBasedOnProjSecurityWithDependents = 2,
+            }
+            /// <summary>SQLBank values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLBank
+            {
+                DeleteMandatorySummaryLink = 1,
+                DeleteProjectBOM = 2,
+                GetOrderAfterDispatch = 3,
+                GetOrderBeforeDispatch = 4,
+                GetProject = 5,
+                GetProjectAcceptance = 6,
+                GetProjectAdditionalServices = 7,
+                GetProjectAddress = 8,
+                GetProjectAmbitProject = 9,
+                GetProjectAssignedTasks = 10,
+                GetProjectBOM = 11,
+                GetProjectBWSRunRecipes = 12,
+                GetProjectBWSRuns = 13,
+                GetProjectCan = 14,
+                GetProjectCancellationDetails = 15,
+                GetProjectContinuation = 16,
+                GetProjectCustomDocumentForm = 17,
+                GetProjectEquipment = 18,
+                GetProjectFinalDocuments = 19,
+                GetProjectFollowingJobs = 20,
+                GetProjectIngredients = 21,
+                GetProjectInvoices = 22,
+                GetProjectLabForms = 23,
+                GetProjectManufacturingLocations = 24,
+                GetProjectMaterial = 25,
+                GetProjectOrderFees = 26,
+                GetProjectPathMapping = 27,
+                GetProjectPayment = 28,
+                GetProjectPlanning = 29,
+                GetProjectPostPrintMandatory = 30,
+                GetProjectPrePrintMandatory = 31,
+                GetProjectRecipientGroups = 32,
+                GetProjectRecipientNotifyEmailsByOrder = 33,
+                GetProjectRecipients = 34,
+                GetProjectRemarks = 35,
+                GetProjectSamples = 36,
+                GetProjectSchedule = 37,
+                GetProjectSnapshot = 38,
+                GetProjectTaskAssignee = 39,
+                GetProjectTasks = 40,
+                GetProjectTestData = 41,
+                GetProjectThirdPartyMapping = 42,
+                GetProjectTransportationCost = 43,
+                GetProjectWeb = 44,
+                GetTaskReferTo = 45,
+                GetTempProject = 46,
+                GetTransferDetails = 47,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                CheckTimelogLockExceptionStatusByExceptionId = 1,
+                DeleteTimelogLockExceptionsByExceptionId = 2,
+                GetOrderDetails = 3,
+                Select_ORDER_TIMELOG_BOOKINGCODE = 4,
+                Select_ORDER_TIMELOG_BOOKINGCODE_Update = 5,
+                Update_ORDER_TIMELOG_BOOKINGCODE = 6,
+                Update_ORDER_TIMESHEET_BOOKINGCODE = 7,
+                Update_ORDER_TIMESHEET_BOOKINGCODE_ADDL_WORK_DETAILS = 8,
+                Update_ORDER_TIMESHEET_BOOKINGCODE_DETAIL = 9,
+                Update_ORDER_TIMESHEET_BOOKINGCODE_MAP = 10,
+                UpdateTimelogLockExceptionsDetails = 11,
+                validchargeable = 12,
+            }
+            /// <summary>StageStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageStatus
+            {
+                COMPLETED = 1,
+                NEW = 2,
+                REJECTED = 3,
+            }
+            /// <summary>TimeBookingLevel values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TimeBookingLevel
+            {
+                EOProject = 1,
+            }
+            /// <summary>TimeBookingMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TimeBookingMode
+            {
+                Anonymous = 1,
+                By_Group = 2,
+                By_Resource = 3,
+                Date = 4,
+                Group = 5,
+                GroupResource = 6,
+                IndividualResource = 7,
+                Managed = 8,
+                Mandays = 9,
+                Manhour = 10,
+                Resource = 11,
+                Role = 12,
+                Specific = 13,
+                Timelog = 14,
+                User = 15,
+            }
+            /// <summary>TimelogLockExceptionsStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TimelogLockExceptionsStatus
+            {
+                Active = 1,
+                InActive = 2,
+            }
+        }
+    }
+}

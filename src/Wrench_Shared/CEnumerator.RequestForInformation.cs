@@ -1,0 +1,293 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>RequestForInformation groups the enums below.</summary>
+        public static class RequestForInformation
+        {
+            /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Category
+            {
+                GENERAL = 1,
+                PROJECT_GENERAL = 2,
+            }
+            /// <summary>ConversationHistoryCode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ConversationHistoryCode
+            {
+                ShowInConversation = 1,
+            }
+            /// <summary>ConversationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ConversationType
+            {
+                Appointment = 1,
+                Conversation = 2,
+                Forward = 3,
+                InternalForward = 4,
+                Plan = 5,
+                ResolvedRFA = 6,
+                SharedOwnConversation = 7,
+                SharedParticipantConversation = 8,
+            }
+            /// <summary>ConversationTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ConversationTypes
+            {
+                ADD_RESPONSE = 1,
+                Answer = 2,
+                Approval = 3,
+                ChangedStatus = 4,
+                ClarificationConversation = 5,
+                CloseRFI = 6,
+                Conversation = 7,
+                OpenConversation = 8,
+                ReOpenedRFI = 9,
+                Response = 10,
+                ResponseWithFeedback = 11,
+                Rfi = 12,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                OperationLog = 1,
+                RFI = 2,
+                RFIConversation = 3,
+                RfiConversation = RFIConversation,
+            }
+            /// <summary>LogHeader values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LogHeader
+            {
+                ClosedTime = 1,
+                ReOpenedTime = 2,
+            }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                NOTIFY_RFI_CLOSE = 1,
+                NOTIFY_RFI_CREATION = 2,
+                NOTIFY_RFI_FOLLOWUP = 3,
+                NOTIFY_RFI_REOPEN = 4,
+                NOTIFY_RFI_RESPONDED = 5,
+                NOTIFY_RFI_RESPONSE = 6,
+                NOTIFY_RFI_UPDATION = 7,
+                NOTIFY_RFI_WITHDRAW = 8,
+                RFI_BID_SUBMISSION = 9,
+                RFI_BLOCK_SCOPE = 10,
+                RFI_INVOICE_AUTHORIZATION_FOR_PAYMENT = 11,
+                RFI_INVOICE_AUTHORIZATION_FOR_PAYMENT_NOTIFICATION = 12,
+                RFI_INVOICE_PAYMENT_APPROVED = 13,
+                RFI_PRICING_CC_REQUEST = 14,
+                RFI_PRICING_REQUEST = 15,
+                RFI_PRICING_RESPONSE = 16,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                FINAL_STATUS_EDIT_RFI_ERROR = 1,
+                GENERAL_ERROR = 2,
+                INVALID_TASK = 3,
+                NEW_RFI_EDIT_ERROR = 4,
+                NO_OBJECTS_MAPPED = 5,
+                NOT_AN_ELIGIBLE_COST_CODE = 6,
+                PENDING_RFI_EDIT_ERROR = 7,
+                PRIVATE_RFI_EDIT_ERROR = 8,
+                PRIVATE_RFI_ERROR = 9,
+                RFIConversationRecipientDuplicate = 10,
+                RFIConversationRecipientMissing = 11,
+                RFIConversationsMissing = 12,
+                RFI_COORDINATOR_INVALID = 13,
+                RFI_COORDINATOR_MANDATORY_ERROR = 14,
+                RFI_COORDINATOR_MANDATORY_ERROR_ACTIVE = 15,
+                RFI_DETAILS_NOT_FOUND = 16,
+                RFINotAssociatedByYou = 17,
+                RFINotExisting = 18,
+                RFI_REFNO_EXISTS = 19,
+                RFIServiceDataContractNull = 20,
+                RFIServiceError = 21,
+                RFIStatusRestricted = 22,
+                RFI_TYPE_INVALID = 23,
+                TARGET_DATE_INVALID = 24,
+                TASK_OBJ_ERROR = 25,
+                TASK_PROJECT_GENERAL_OBJ_ERROR = 26,
+                UserNotExist = 27,
+                UserNotProjectMember = 28,
+            }
+            /// <summary>MSG values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MSG
+            {
+                CheckRFIClosed = 1,
+                GetRFIIDErr = 2,
+                IDNotPresent = 3,
+                OperationNotAuthorized = 4,
+                ProvideConversation = 5,
+                UnHandledException = 6,
+            }
+            /// <summary>Msgs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Msgs
+            {
+                Exception = 1,
+                ReadFail = 2,
+                UploadFail = 3,
+            }
+            /// <summary>ObjectMapOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectMapOperation
+            {
+                DELETE = 1,
+                INSERT = 2,
+            }
+            /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectTypes
+            {
+                FileUpload = 1,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ADD = 1,
+                AddClarification = 2,
+                AssigneeChanged = 3,
+                Close = 4,
+                CoordinatorChanged = 5,
+                Create = 6,
+                DocumentAdd = 7,
+                DocumentLink = 8,
+                Edit = 9,
+                Email = 10,
+                GetRFIDetails = 11,
+                OPERATION_ADD_CONVERSATION = 12,
+                OPERATION_ATTACHMENT = 13,
+                OPERATION_CANCEL = 14,
+                OPERATION_CLOSE = 15,
+                OPERATION_FORWARD_RFI = 16,
+                OPERATION_HOLD = 17,
+                OPERATION_RECEIVE = 18,
+                OPERATION_REMIND = 19,
+                OPERATION_TERMINATE = 20,
+                Reassigned = 21,
+                ReOpen = 22,
+                Reopen = ReOpen,
+                REPLY_FORWARD = 23,
+                Resolved = 24,
+                RFI_DELETE = 25,
+                RFI_SUBMIT = 26,
+                Send = 27,
+                Update = 28,
+                UPDATE_STATUS = 29,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                GetRfiDetailsForValidation = 1,
+                GetTaskDetailsByProjectID = 2,
+                SelectRFIObjectFromMap = 3,
+            }
+            /// <summary>RecipientType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RecipientType
+            {
+                NoneWillReceive = 1,
+                To = 2,
+            }
+            /// <summary>RFI values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RFI
+            {
+            }
+            /// <summary>RFIColumnNames values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RFIColumnNames
+            {
+                RFI_ID = 1,
+            }
+            /// <summary>RFIProperties values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RFIProperties
+            {
+                All = 1,
+                Base = 2,
+                ConveresationAttachments = 3,
+                Conversations = 4,
+            }
+            /// <summary>RFIStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RFIStatus
+            {
+                Invalid = 1,
+                OnHold = 2,
+                Responded = 3,
+            }
+            /// <summary>RFIStatuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RFIStatuses
+            {
+                Closed = 1,
+                New = 2,
+                Reopened = 3,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                Access = 1,
+                Approve = 2,
+                ChangeRFI = 3,
+                CloseRFI = 4,
+                CreateNew = 5,
+                Delete = 6,
+                EDIT = 7,
+                INSERT_OTHER_CONVERSATION = 8,
+                MODIFY = 9,
+                ModuleAccess = 10,
+                Operation = 11,
+                ReAssign = 12,
+                Reject = 13,
+                SendCompleteRFI = 14,
+                Submit = 15,
+                UpdateNonDelete = 16,
+                View = 17,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GetRevNoDetails = 1,
+                GetRFIStatus = 2,
+                UpdateRFIConvConvType = 3,
+                UpdateRFIDetails = 4,
+            }
+            /// <summary>SQLRFI values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLRFI
+            {
+                GetRFIDetailsAndSend = 1,
+                Update_RFIStatus = 2,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                GetConversationListQuery = 1,
+                GET_RFI_CONVERSATION_ATTACHMENTS = 2,
+                GET_RFI_CONVERSATIONS = 3,
+                GetRFIConversationsAttachmentsQuery = 4,
+                GetRFIConversationsQuery = 5,
+                GET_RFI_DETAILS = 6,
+                GET_RFI_OBJECTS = 7,
+                GET_RFI_RECIPIENT_DETAILS = 8,
+                GET_RFI_RECIPIENTS = 9,
+                GET_RFI_REFFERENCES = 10,
+            }
+            /// <summary>SQLSessions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLSessions
+            {
+                GetRfi = 1,
+                RemoveConversation = 2,
+                RemoveConversationAttachment = 3,
+                RemoveConversationAttachments = 4,
+                UpdateConversation = 5,
+                UpdateConversationAttachment = 6,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                ACTIVE = 1,
+                Dispatched = 2,
+                Draft = 3,
+                NEW = 4,
+                Open = 5,
+                PENDING = 6,
+            }
+        }
+    }
+}

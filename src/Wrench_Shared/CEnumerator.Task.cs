@@ -1,0 +1,418 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Task groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Task
+        {
+            public const int GetTaskDetails = 1;
+            public const int Indent = 2;
+            /// <summary>ActualEditing values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ActualEditing
+            {
+                LumpProgressPercentage = 1,
+            }
+            /// <summary>AssociationCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AssociationCategory
+            {
+                ASC = 1,
+            }
+            /// <summary>AssosciationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AssosciationType
+            {
+                CheckedOut = 1,
+                NONE = 0,
+                TASK = 2,
+                TaskObjectDeliverable = 3,
+            }
+            /// <summary>BetaDistibutionType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BetaDistibutionType
+            {
+                ETC = 1,
+                INCREMENTAL = 2,
+                LAC = 3,
+                PLUS = 4,
+                RATIO = 5,
+            }
+            /// <summary>BetaDistributionCriteria values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BetaDistributionCriteria
+            {
+                BLOCK = 1,
+                DATE = 2,
+                DAY = 3,
+                Day = DAY,
+                DISTRIBUTION_DATE = 4,
+                Distribution_Date = DISTRIBUTION_DATE,
+                Equal_Division = 5,
+                FIXED_DAY = 6,
+                LAST_DATE = 7,
+                MONTH = 8,
+                Month = MONTH,
+                MONTH_END = 9,
+                Month_End = MONTH_END,
+                Monthly = 10,
+                NONE = 0,
+                OneOff = 11,
+                Utilization = 12,
+                WEEK = 13,
+                Week = WEEK,
+                Week_End = 14,
+                Weekly = 15,
+            }
+            /// <summary>BetaTimeInterval values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BetaTimeInterval
+            {
+                MONTH = 1,
+                WEEK = 2,
+            }
+            /// <summary>CaptureWeightageAs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CaptureWeightageAs
+            {
+            }
+            /// <summary>CMInhObjType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CMInhObjType
+            {
+                Task = 1,
+            }
+            /// <summary>ErrorCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ErrorCodes
+            {
+                WFNone = 1,
+                WFNoneNext = 2,
+            }
+            /// <summary>Fields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Fields
+            {
+                APR_REQ_CODE = 1,
+                CLIENT_DOC_NO = 2,
+                DOC_GENO_KEY = 3,
+                DOC_NO = 4,
+                GENO_KEY = 5,
+                IS_DOCUMENTTASK = 6,
+                IS_SUMMARY = 7,
+                PART_GENO_KEY = 8,
+                SHEET_NO = 9,
+                STATUS = 10,
+                SYSTEM_ID = 11,
+                TASK_NAME = 12,
+                TASK_REVNO = 13,
+                VENDOR_DOC_NO = 14,
+                WBS_ID = 15,
+                WBS_NAME = 16,
+                WF_TEAM_ID = 17,
+            }
+            /// <summary>Input values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Input
+            {
+                INPUT_MAIN = 1,
+                PROCESS_DETAILS = 2,
+            }
+            /// <summary>IsSummaryValues values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IsSummaryValues
+            {
+                IsTask = 1,
+            }
+            /// <summary>LinkingType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LinkingType
+            {
+                PRECEDING = 1,
+                SUBSEQUENT = 2,
+            }
+            /// <summary>MasterTask groups the enums below.</summary>
+            public static class MasterTask
+            {
+                /// <summary>ProgressValueTypes values as the callers name them; spellings of one name are aliases.</summary>
+                public enum ProgressValueTypes
+                {
+                    PHY_PERCENTAGE_COMPLETE = 1,
+                }
+            }
+            /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Message
+            {
+                NO_TASK = 1,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                FAILED_TO_UPDATE_INPUT = 1,
+                RESULT_FOUND_UNKNOWN = 2,
+                TASK_CONSTRAINTS_WARNING_DESC = 3,
+                TASK_INVALID = 4,
+                TASK_WITH_ASSIGNMENTS = 5,
+                UpdateTask_NotAvailable = 6,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                Add = 1,
+                AddParent = 2,
+                changeTaskMaxLevel = 3,
+                changeTaskMinLevel = 4,
+                changeTaskPositionDown = 5,
+                changeTaskPositionUp = 6,
+                Complete = 7,
+                Copy = 8,
+                CREATE = 9,
+                Create = CREATE,
+                Delete = 10,
+                EDIT = 11,
+                Edit = EDIT,
+                FullEdit = 12,
+                m_Create = 13,
+                Modify = 14,
+                Move = 15,
+                Move_Down = 16,
+                Move_Up = 17,
+                Paste = 18,
+                REMOVE = 19,
+                RemoveRelatedItems = 20,
+                Save = 21,
+                TK_UPDATE = 22,
+                UPDATE = 23,
+                Update = UPDATE,
+                UpdateDetails = 24,
+                UpdateID = 25,
+                UpdateRule = 26,
+            }
+            /// <summary>PlanningMode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PlanningMode
+            {
+                ManualPlanning = 1,
+            }
+            /// <summary>ProgressClosure values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressClosure
+            {
+                CLOSURE = 1,
+                PROGRESS = 2,
+                Send = 3,
+            }
+            /// <summary>ProgressClosureValues values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressClosureValues
+            {
+                CLOSURE_APPROVED = 1,
+                NONE = 0,
+            }
+            /// <summary>ProgressMeasuredIn values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressMeasuredIn
+            {
+                Lump = 1,
+                Percentage = 2,
+                Quantity = 3,
+            }
+            /// <summary>ProgressValueType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressValueType
+            {
+                TodoCount = 1,
+            }
+            /// <summary>ReturnCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReturnCodes
+            {
+                BETA_DISTRIBUTE_FAILED = 1,
+                INVALID_INPUT = 2,
+            }
+            /// <summary>RevisePurpose values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RevisePurpose
+            {
+                NONE = 0,
+                Process = 1,
+                Revision = 2,
+                Undefined = 3,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                ACTUALS_FINISH_DATE = 1,
+                ACTUALS_START_DATE = 2,
+                ADD_INSERT = 3,
+                AddTaskWithParent = 4,
+                AllowToBook = 5,
+                ApplyBaseline = 6,
+                AssignSelf = 7,
+                ATTACHMENT_DELETE = 8,
+                AttachRelatedItem = 9,
+                CanAccessWeltatorTools = 10,
+                CanActOnStatus = 11,
+                CanApproveDeclineStatus = 12,
+                CanApproveStatus = 13,
+                CanAssign = 14,
+                CanCancelStatus = 15,
+                CanCompleteStatus = 16,
+                CanDecline = 17,
+                CanDeclineStatus = 18,
+                CanEdit = 19,
+                CanEditRelatedFiles = 20,
+                CanRelatedFilesUpdate = 21,
+                CanReviewDeclineStatus = 22,
+                CanUpload = 23,
+                CanView = 24,
+                CanViewRelatedFiles = 25,
+                Create = 26,
+                CREATE_PRECEDING = 27,
+                CREATE_PROJECT_TEMPLATE = 28,
+                CREATE_SUBSEQUENT = 29,
+                CreateSubtask = 30,
+                DELETE = 31,
+                DELETEGENEALOGY = 32,
+                DeleteResources = 33,
+                EDIT = 34,
+                Edit = EDIT,
+                Edit_Only_If_Task_Suspended = 35,
+                EDIT_TASK = 36,
+                FLUSH_WORKFLOW = 37,
+                FULL_CONTROL = 38,
+                FullControl = FULL_CONTROL,
+                GENEALOGY_EDIT_TARGET = 39,
+                GN_TSK_MAIN_ADD_REV = 40,
+                iTaskWorkflow = 41,
+                MANAGE_CHECKLIST = 42,
+                ManageNotification = 43,
+                Manager_View = 44,
+                MANAGE_TASK_SECURITY = 45,
+                Modify = 46,
+                None = 0,
+                ReassignResources = 47,
+                Redirect = 48,
+                SetChecklist = 49,
+                START_WORKFLOW = 50,
+                TaskFile_Modify = 51,
+                TASK_GENO_SETTING = 52,
+                TaskLevelMode = 53,
+                Update = 54,
+                UpdTaskWbs = 55,
+                VIEW = 56,
+                View = VIEW,
+                ViewActivities = 57,
+                View_Only_If_Assigned_Or_Task_Completed_Or_Closed_Or_Cancelled = 58,
+            }
+            /// <summary>SQLCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLCodes
+            {
+                CheckResourceDestination = 1,
+                GetMyDirParentID = 2,
+                GetTaskDetailsForTaskScheduling = 3,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                GET_ALLCON_FOR_SCH_ALERT = 1,
+                GET_TASK_MIN_DET_W_ID = 2,
+                SET_DET_REMOVEFLOW = 3,
+            }
+            /// <summary>Start_Complete values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Start_Complete
+            {
+                Complete = 1,
+                Start = 2,
+            }
+            /// <summary>State values as the callers name them; spellings of one name are aliases.</summary>
+            public enum State
+            {
+                CLOSED = 1,
+                SKIP = 2,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                Blank = 1,
+                Cancelled = 2,
+                Closed = 3,
+                COMPLETE = 4,
+                Complete = COMPLETE,
+                COmpleted = 5,
+                Completed = COmpleted,
+                CreateByFile = 6,
+                Created = 7,
+                Defined = 8,
+                Execute = 9,
+                External = 10,
+                FailedSystemAbort = 11,
+                FINISHED = 12,
+                InDesign = 13,
+                InProcess = 14,
+                INPROGRESS = 15,
+                InProgress = INPROGRESS,
+                InProgressWithErrors = 16,
+                New = 17,
+                NONE = 0,
+                None = NONE,
+                NOTSTARTED = 18,
+                NotStarted = NOTSTARTED,
+                OnHold = 19,
+                Open = 20,
+                Paused = 21,
+                PENDING = 22,
+                Plannable = 23,
+                PLANNED = 24,
+                ProgressClosed = 25,
+                Progressing = 26,
+                Propose = 27,
+                Rejected = 28,
+                Released = 29,
+                Review = 30,
+                Scheduled = 31,
+                STOPPED = 32,
+                Superseded = 33,
+                Unassigned = 34,
+                UnderRevision = 35,
+                WIP = 36,
+                YetToRevise = 37,
+            }
+            /// <summary>TaskProperties values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskProperties
+            {
+                ActionItems = 1,
+                CorrespondenceDetails = 2,
+                Defects = 3,
+                Details = 4,
+                EventDetails = 5,
+                Genealogy = 6,
+                LogDetails = 7,
+                ManageBOQ = 8,
+                ManageTimesheet = 9,
+                OldRevisions = 10,
+                RelatedFiles = 11,
+                RelatedItems = 12,
+                RelatedSummary = 13,
+                Relationships = 14,
+                Resources = 15,
+                RuleCriteria = 16,
+                Tender = 17,
+            }
+            /// <summary>TaskRuleTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskRuleTypes
+            {
+                Task = 1,
+            }
+            /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskStatus
+            {
+                Active = 1,
+                Closed = 2,
+                Completed = 3,
+                Inprogress = 4,
+                NotStarted = 5,
+                Suspended = 6,
+            }
+            /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskType
+            {
+                SummaryTask = 1,
+            }
+            /// <summary>WBSLinkType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WBSLinkType
+            {
+                DEPENDS = 1,
+                FEEDBACK = 2,
+            }
+            /// <summary>WrenchTaskObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WrenchTaskObjectType
+            {
+                Task = 1,
+            }
+        }
+    }
+}

@@ -1,0 +1,463 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Utilities groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Utilities
+        {
+            public const int ERROR_RELEASIN_TRANSMITTAL = 1;
+            public const int OperatorSymbol = 2;
+            public const int SQL = 3;
+            public const int UTIL_SQLBANK_GetCustomUIViewOrderLinkHeaderDetail_V3 = 4;
+            public const int UTIL_SQLBANK_GetCustomUIViewPropertySetDetail = 5;
+            public const int UTIL_SQLBANK_GetCustomUIViewPropertySetHeader = 6;
+            public const int UTIL_SQLBANK_GetUserOperationLogs = 7;
+            /// <summary>AuthenticationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AuthenticationType
+            {
+                EMAIL = 1,
+                SMS = 2,
+            }
+            /// <summary>CacheItemType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CacheItemType
+            {
+            }
+            /// <summary>CacheType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CacheType
+            {
+            }
+            /// <summary>Date format CUtility applies when it writes a date as text; None is the default format, every other name its own format.</summary>
+            public enum CustomDateFormat
+            {
+                None = 0,
+                CalendarDate = 1,
+                CurrentDateTime = 2,
+                CustomDateFormat1 = 3,
+                Database = 4,
+                DataBaseDateFormat = 5,
+                DatabaseDateFormat = DataBaseDateFormat,
+                DATABASE_DATEFORMAT_OUT = 6,
+                DATABASE_DATETIME = 7,
+                DATABASE_UTC = 8,
+                DATE_1 = 9,
+                DateAndTimeForLog = 10,
+                DateMonthYear = 11,
+                DATEONLY = 12,
+                DateOnly = DATEONLY,
+                DateOnlyFormat = 13,
+                DATETIME = 14,
+                DateTime = DATETIME,
+                DateTimeFormat_Default = 15,
+                DateTimeSeconds = 16,
+                DateTimeWebFormat = 17,
+                DATE_WITH_TIME_FF5678 = 18,
+                DbDate = 19,
+                DBDateFormat = 20,
+                DBDateTime = 21,
+                DBFormat = 22,
+                DB_READY_DATE_TIME = 23,
+                DBTimeStamp = 24,
+                DB_TIMESTAMP = DBTimeStamp,
+                DBTimeStampFormat = 25,
+                DDMMMYYYY = 26,
+                ddMMMyyyy = DDMMMYYYY,
+                dd_mmm_yyyy = DDMMMYYYY,
+                dd_mmm_yyyy_hh_mm_ss_ttt = 27,
+                DDMMMYYYY_NN_ONLY = 28,
+                DD_MM_YY = 29,
+                DDMMYYYY = 30,
+                DD_MM_YYYY = DDMMYYYY,
+                DD_MM_YYYY_HH_MM_SS = 31,
+                DD_MM_YYYY_HH_MM_SS_TT = 32,
+                DD_MONTH_YY_HH_MM_AMPM = 33,
+                DD_SLASH_MM_SLASH_YYYY = 34,
+                dd_slash_mm_slash_yyyy = DD_SLASH_MM_SLASH_YYYY,
+                DEFAULT = 35,
+                Default = DEFAULT,
+                DefaultFormat = 36,
+                DisplayDate = 37,
+                DisplayDateTimeFormat = 38,
+                dMMMyyyy = 39,
+                dtSQLDate = 40,
+                eROW_INSERT_DATE_FORMAT = 41,
+                ForCompare = 42,
+                Full = 43,
+                GENERAL = 44,
+                GetDateTime = 45,
+                InternationalSortableDate = 46,
+                LOCALE = 47,
+                LOG = 48,
+                Max_DateTime = 49,
+                MicrosoftCompatibleDate = 50,
+                MMDDYYYY = 51,
+                MM_DD_YYYY = MMDDYYYY,
+                MMDDYYYYAMPM = 52,
+                mmm_dd_yyyy_hh_mm_AMPM = 53,
+                MMMM_ddSpace_yyyy = 54,
+                MonthDayYear = 55,
+                MSAccess = 56,
+                MSSQLDateTimeFormat = 57,
+                MSSQLFormat = 58,
+                NoFormat = 59,
+                NoFormatting = 60,
+                NotApplicable = 61,
+                NOT_SET = 62,
+                NULL = 63,
+                Null = NULL,
+                ORACLE = 64,
+                Others = 65,
+                RegularSQLDateTime = 66,
+                SendDbDateTimeFormat = 67,
+                Serial = 68,
+                ShortMonth = 69,
+                Slashed = 70,
+                SQL = 71,
+                Sql = SQL,
+                SQLDateTime = 72,
+                SQLDatetime = SQLDateTime,
+                SQL_DATETIME_DB = 73,
+                SQLDBCompatibleDateTime = 74,
+                SQLReadyDateAndTime = 75,
+                SQL_SERVER_FORMAT = 76,
+                STANDARD = 77,
+                Standard = STANDARD,
+                SYSTEM = 78,
+                System = SYSTEM,
+                SystemDate = 79,
+                SystemDateFormat = 80,
+                SystemDateTime = 81,
+                SYSTEM_DEFINED = 82,
+                TIME_STAMP_TOSECONDS = 83,
+                TimeZoneBased = 84,
+                TimeZoneFormat = 85,
+                Type0 = 86,
+                UnspecifiedFormat = 87,
+                US = 88,
+                WithoutTime = 89,
+                WithTimeAndMonthName = 90,
+                WRENCH_FULL_DATE_TIME_FINANCIAL_YEAR = 91,
+                WrenchTimeStamp = 92,
+                xDefault = 93,
+                YearMonthDate = 94,
+                YouForgotWhatYouAre3 = 95,
+                YYYMMDD = 96,
+                YYYYMMDD = 97,
+                yyyyMMdd = YYYYMMDD,
+                yyyy_MM_dd = YYYYMMDD,
+                YYYYmmDDhhMMss = 98,
+                yyyyMMddHHmmss = YYYYmmDDhhMMss,
+                YYYYMMDD_HHMMSS24 = 99,
+                yyyymmdd_hyphen_with_time = 100,
+            }
+            /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CustomPropertyType
+            {
+                Snag = 1,
+            }
+            /// <summary>CustomUIViewOperation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CustomUIViewOperation
+            {
+                ADD_CUST_VIEW = 1,
+                ADD_PROPERTY_GROUP = 2,
+                ADD_PROPERTY_SET = 3,
+                DEFAULT_CUST_VIEW = 4,
+                DEL_CUST_VIEW = 5,
+                DELINK_CUST_VIEW = 6,
+                DEL_PROPERTY_GROUP = 7,
+                DEL_PROPERTY_SET = 8,
+                LINK_CUST_VIEW = 9,
+                UPD_CUST_VIEW = 10,
+                UPD_PROPERTY_GROUP = 11,
+                UPD_PROPERTY_SET = 12,
+            }
+            /// <summary>DataRequest values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataRequest
+            {
+            }
+            /// <summary>DataResponse values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataResponse
+            {
+            }
+            /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataTypes
+            {
+            }
+            /// <summary>DeviceType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DeviceType
+            {
+            }
+            /// <summary>DurationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DurationType
+            {
+                Days = 1,
+                WorkingDays = 2,
+            }
+            /// <summary>Etc values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Etc
+            {
+                Singular = 1,
+            }
+            /// <summary>Generate values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Generate
+            {
+                Code = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                BackgroundProcessId = 1,
+                BulkOperation = 2,
+                BulkOperationId = 3,
+                BULK_OPERATIONS_ID = 4,
+                CONFIG_CACHE_ID = 5,
+                ConfigId = 6,
+                CriteriaID = 7,
+                CustomViewId = 8,
+                CustomViewId_CUI = 9,
+                CustomViewLinkId_CUI = 10,
+                CustomViewPropertyDetailId_CUI = 11,
+                DEVICE_REGISTRATION_ID = 12,
+                DeviceRegistrationId = DEVICE_REGISTRATION_ID,
+                DriveAffectivityId = 13,
+                DriveLogId = 14,
+                eCustUIViewID = 15,
+                EMAIL_ADDRESS_BOOK_MST = 16,
+                EmailAddressId = 17,
+                GeneralCOPId = 18,
+                GeneralId = 19,
+                GeneralRFIId = 20,
+                GeneralRiskRegisterId = 21,
+                GENO_KEY = 22,
+                JMSoperationId = 23,
+                JobId = 24,
+                Link = 25,
+                LinkAccessId = 26,
+                LINK_ACCESS_TRACK = 27,
+                LinkId = 28,
+                LinkOTPId = 29,
+                MENU_SETTINGS = 30,
+                MenuSettingsId = 31,
+                ModuleAccessControlPublish = 32,
+                NOTIFICATION_ID = 33,
+                NotificationId = NOTIFICATION_ID,
+                NotificationLogId = 34,
+                NOTIFICATION_OPERATION_LOG = 35,
+                NotificationProcess = 36,
+                NotificationProcessId = 37,
+                NWFGenericWFId = 38,
+                NWFMailMapping = 39,
+                OptimizationId = 40,
+                OTPDetailsId = 41,
+                OTPId = 42,
+                PERSONAL_FOLDER = 43,
+                PROCESS_BATCH = 44,
+                PropertyGroupID = 45,
+                PropertyGroup_ID = PropertyGroupID,
+                PropertySetID = 46,
+                PUSH_NOTIFICATION_REGISTER = 47,
+                PushNotificationRegisterId = 48,
+                Report = 49,
+                RiskRegisterOperationLogId = 50,
+                SYS_CONFIG_OPERATION_LOG = 51,
+                TenderId = 52,
+                UserViewDefaultsId = 53,
+                VIEW_CRITERIA = 54,
+                VIEW_CRITERIA_SEQ_ID = 55,
+                VIEW_HEADER_SEQ_ID = 56,
+                VIEW_PUBLISH_ID = 57,
+                ViewPublishId = VIEW_PUBLISH_ID,
+                VIEW_USER_DEFAULTS = 58,
+                WF_TEAM_MAIL_MAPPING_DTLS = 59,
+                WRENCH_DRIVE_AFFECTIVITY_ID = 60,
+                WRENCH_DRIVE_PATH_LOG = 61,
+                WRENCH_OTP = 62,
+                WRENCH_OTP_DTL = 63,
+            }
+            /// <summary>KeyFieldType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum KeyFieldType
+            {
+                PK = 1,
+                PRIMARY = 2,
+                Primary = PRIMARY,
+            }
+            /// <summary>LogArguementType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LogArguementType
+            {
+                RiskActionRemark = 1,
+            }
+            /// <summary>MappingObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MappingObjectType
+            {
+                BILL_OF_QUANTITIES = 1,
+            }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                ACTIVITY_DETAIL = 1,
+                CRADLE_POINT_NET_LOGIN = 2,
+                DEVICE_PROFILING_CONFIGURATION = 3,
+                EMAIL_SERVER_CONFIGURATION_SETTING = 4,
+                NET_DMS_SMTP_CONFIGURATION = 5,
+                SMS_SERVER_CONFIGURATION_SETTING = 6,
+                WRENCH_RESET_ADMIN_PASSWORD = 7,
+                WRENCH_RESET_USER_PASSWORD = 8,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                Delete = 1,
+                Insert = 2,
+                Update = 3,
+            }
+            /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operator
+            {
+                BeginsWith = 1,
+                BetweenValues = 2,
+                Contains = 3,
+                DoNothing = 4,
+                ENDS_WITH = 5,
+                EndsWith = ENDS_WITH,
+                Equal = 6,
+                EQUALS = 7,
+                EXCLUDE = 8,
+                EXISTS = 9,
+                Fuzzy = 10,
+                Greater = 11,
+                GreaterOrEqual = 12,
+                GREATER_THAN = 13,
+                GREATER_THAN_OR_EQUALS = 14,
+                INCLUDE = 15,
+                IsEqual = 16,
+                Less = 17,
+                LessOrEqual = 18,
+                LESS_THAN = 19,
+                LESS_THAN_OR_EQUALS = 20,
+                LIKE = 21,
+                Like = LIKE,
+                NotBetweenValues = 22,
+                NotEqual = 23,
+                NOT_EQUALS = 24,
+                NOT_EXISTS = 25,
+                NOT_LIKE = 26,
+                NotLike = NOT_LIKE,
+                STARTS_WITH = 27,
+                Wildcard = 28,
+            }
+            /// <summary>Operators values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operators
+            {
+                ConstantValue = 1,
+                SQLStatement = 2,
+                ValueIn = 3,
+            }
+            /// <summary>OTPObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OTPObjectType
+            {
+                USER = 1,
+            }
+            /// <summary>Phases values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Phases
+            {
+            }
+            /// <summary>Process values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Process
+            {
+                Save = 1,
+                Send = 2,
+            }
+            /// <summary>ProcessStatuses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProcessStatuses
+            {
+                APPROVED = 1,
+            }
+            /// <summary>PropertType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PropertType
+            {
+                CUSTOM_PROPERTY = 1,
+            }
+            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PropertyType
+            {
+                Team = 1,
+                User = 2,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                GET_USER_DETAILS_BY_IDS = 1,
+            }
+            /// <summary>RuleType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleType
+            {
+                None = 0,
+                PERSONAL_FOLDER = 1,
+                PersonalFolder = PERSONAL_FOLDER,
+                SIMPLE = 2,
+                SQL = 3,
+                SQLRule = 4,
+                UI = 5,
+            }
+            /// <summary>ScheduleProcessActions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ScheduleProcessActions
+            {
+                SUBMIT = 1,
+            }
+            /// <summary>SkipSecurity values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SkipSecurity
+            {
+                Skip = 1,
+            }
+            /// <summary>Triggers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Triggers
+            {
+            }
+            /// <summary>UPDATE_STATUS values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UPDATE_STATUS
+            {
+                USED = 1,
+            }
+            /// <summary>UserInterface values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UserInterface
+            {
+            }
+            /// <summary>UTILITIES_STORED_PROC values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UTILITIES_STORED_PROC
+            {
+                UTILS_DOC_UPDATE_INT_REV_NO = 1,
+                UTILS_FILE_UPDATE_VAULT_DETAILS = 2,
+            }
+            /// <summary>ValidationType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ValidationType
+            {
+                Skip = 1,
+            }
+            /// <summary>ViewAccessibility values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ViewAccessibility
+            {
+                Group = 1,
+                PRIVATE_VIEW = 2,
+                Self = 3,
+                SYSTEM_DEFAULT = 4,
+            }
+            /// <summary>ViewType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ViewType
+            {
+            }
+            /// <summary>ViewUsage values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ViewUsage
+            {
+                EXISTING_DOCUMENT = 1,
+            }
+            /// <summary>WrenchObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WrenchObjectTypes
+            {
+                NCRQuality = 1,
+                NCRSafety = 2,
+            }
+        }
+    }
+}

@@ -1,0 +1,911 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Workflow groups the enums below and the numbers callers read from it directly.</summary>
+        public static class Workflow
+        {
+            public const int GetCustomPropertyDetailsForObject = 1;
+            public const int GetMandatoryWFPropertyDetailsForDefaultObject = 2;
+            public const int GetMandatoryWFPropertyDetailsForSelectedWOrkflow = 3;
+            public const int WORKFLOW_REPORT_CHECKOUT_DOCUMENTS = 4;
+            /// <summary>Action values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Action
+            {
+                FYI = 1,
+            }
+            /// <summary>ActionTaker values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ActionTaker
+            {
+                User = 1,
+            }
+            /// <summary>Activity values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Activity
+            {
+                SendMail = 1,
+            }
+            /// <summary>AddedTypeAuto values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AddedTypeAuto
+            {
+                Added = 1,
+            }
+            /// <summary>AlertStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AlertStatus
+            {
+                ALERTSTATUS_GREEN = 1,
+                ALERTSTATUS_RED = 2,
+                Ongoing = 3,
+            }
+            /// <summary>ApplyAsExternal values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApplyAsExternal
+            {
+                Yes = 1,
+            }
+            /// <summary>APPROVAL_TYPE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum APPROVAL_TYPE
+            {
+                ALL = 1,
+            }
+            /// <summary>ApprovalOfStage values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApprovalOfStage
+            {
+                Sequence = 1,
+            }
+            /// <summary>ApprovalStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ApprovalStatus
+            {
+                WAITING = 1,
+            }
+            /// <summary>AssignmentStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AssignmentStatus
+            {
+                COMPLETED = 1,
+            }
+            /// <summary>BypassStageOnStart values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BypassStageOnStart
+            {
+                On = 1,
+            }
+            /// <summary>CCType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum CCType
+            {
+                CC = 1,
+                Standard = 2,
+            }
+            /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Columns
+            {
+                OBJECT_ID = 1,
+                OBJECT_TYPE = 2,
+                RUN_ID = 3,
+            }
+            /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Errors
+            {
+                DataError = 1,
+                DuplicateSequenceNotAllowed = 2,
+                InvalidInput = 3,
+                InvalidSequence = 4,
+                NoData = 5,
+                NoStakeholdersFound = 6,
+                NotAllowToChangeSequence = 7,
+                OBJECT_NOT_IN_VALID_STATE = 8,
+                PastDateNotAllowed = 9,
+                RunExists = 10,
+                SequenceValidationIsWrong = 11,
+                StakeholderNotFound = 12,
+            }
+            /// <summary>ExternalStageType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ExternalStageType
+            {
+                SendOut = 1,
+            }
+            /// <summary>Get values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Get
+            {
+                WorkflowStatus = 1,
+            }
+            /// <summary>HoldState values as the callers name them; spellings of one name are aliases.</summary>
+            public enum HoldState
+            {
+                Hold = 1,
+            }
+            /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Identifiers
+            {
+                ACTIVATION_ID = 1,
+                CONFIG_MAP_ID = 2,
+                ePresStageResReview = 3,
+                GENERAL_LOG_ID = 4,
+                LOG_ID = 5,
+                LogId = LOG_ID,
+                MEET_DIA_ID = 6,
+                MESSAGE_CONTENT = 7,
+                MessageContent = MESSAGE_CONTENT,
+                MessageContentID = 8,
+                MessageContentId = MessageContentID,
+                MSG_CONTENT_MSTR = 9,
+                RES_PRES_ID = 10,
+                ROUTING_ID = 11,
+                RoutingID = ROUTING_ID,
+                RoutingId = ROUTING_ID,
+                RUN_ID = 12,
+                STAGE_ID = 13,
+                WF_CONFIG_ACTIVATION_ID = 14,
+                WF_CONFIG_ACTIVE_ERR_LOG_ID = 15,
+                WF_MESSAGE_CONTENT_MASTER = 16,
+                WFRunRouting = 17,
+                WFRUNSTAGERESOURCELIST = 18,
+                WORKFLOW_ID = 19,
+                WorkflowRun = 20,
+                WorkflowRunRouting = 21,
+            }
+            /// <summary>IsRead values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IsRead
+            {
+                IS_NEW_TASK = 1,
+                IS_READ = 2,
+            }
+            /// <summary>LinkType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LinkType
+            {
+                Reassign = 1,
+            }
+            /// <summary>Listing values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Listing
+            {
+                GetWFTeamsByObject = 1,
+                GetWFTeamsOnlyDocumentTask = 2,
+            }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+            }
+            /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailType
+            {
+                Customize = 1,
+                Technical = 2,
+            }
+            /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Message
+            {
+                Activate_Cannot_Active_Object_Source_Already_In_Lock_Status = 1,
+                Activate_Run_Status_Not_Valid = 2,
+                ActivateStage = 3,
+                ActivateStage_Do = 4,
+                Can_Not_Activate_Stage_In_Current_Status = 5,
+                Can_Not_Get_Current_Stage_Info = 6,
+                Can_Not_Get_Run_Stage_Properties = 7,
+                Can_Not_Hold_Stage_In_Current_Status = 8,
+                Can_Not_Start_Ongoing_Multiple_Instances_Of_Stage = 9,
+                Can_Not_Validate_Conditional_Stage = 10,
+                HoldStage = 11,
+                HoldStage_Do = 12,
+                Source_Stages_Are_Not_Closed = 13,
+                Stage_Hold_Not_Possible = 14,
+                Stage_Is_Left_As_Check_Out_Process_Stage_Activation_Halted = 15,
+                Stage_Is_On_Hold_Process_Stage_Activation_Halted = 16,
+                Stage_Not_Created = 17,
+                Supplied_Input_Data_Incorrect = 18,
+                Time_Is_Lesser_Than_Current_Time = 19,
+                User_Not_Associated_With_Souce_Stages = 20,
+                Validate_Activate_DeActivate_Stage = 21,
+                Workflow_Type_Not_Valid = 22,
+            }
+            /// <summary>MessageObject values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageObject
+            {
+                MessageContent = 1,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                DataSetEmpty = 1,
+                DataSetMissingWithoutTable = 2,
+                InputDataSetValidation = 3,
+                MANDATORY_INFO_MISSING = 4,
+                WORKFLOW_IN_PROGRESS = 5,
+                WORKFLOW_INVALID = 6,
+            }
+            /// <summary>ModifyStageResource values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ModifyStageResource
+            {
+                ADD = 1,
+                DELETE = 2,
+                REOPEN = 3,
+                UPDATE = 4,
+            }
+            /// <summary>ObjectId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectId
+            {
+                XplorWorkflow = 1,
+            }
+            /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Objects
+            {
+                WFPlanGraph = 1,
+            }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                Document = 1,
+                Task = 2,
+            }
+            /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                Finalize = 1,
+                Reassign = 2,
+                Transfer = 3,
+            }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                ACKNOWLEDGE = 1,
+                Acknowledge = ACKNOWLEDGE,
+                AcknowledgeReceipt = 2,
+                ActionProgress = 3,
+                ACTIVATE_STAGE = 4,
+                ActivateStage = ACTIVATE_STAGE,
+                Add = 5,
+                AddAttachments = 6,
+                ADD_DOCUMENT = 7,
+                AddNotes = 8,
+                Approve = 9,
+                Approved = 10,
+                ApproveStage = 11,
+                ASSIGN = 12,
+                Assign = ASSIGN,
+                ASSIGN_BY_TYPE = 13,
+                AssignToMe = 14,
+                ASSIGN_TO_OTHER_STAGE = 15,
+                AssistRequired = 16,
+                AUTO_SEND = 17,
+                AutoSend = AUTO_SEND,
+                BYPASS = 18,
+                Bypass = BYPASS,
+                BypassStep = 19,
+                CANCEL = 20,
+                Cancel = CANCEL,
+                ChangeAssignee = 21,
+                CHANGE_OWNER = 22,
+                ChangeStatusofScheduledReassignment = 23,
+                CHANGE_TASK_ASSIGNEE = 24,
+                Close = 25,
+                CloseAsRegretted = 26,
+                CLOSE_ROUTE = 27,
+                COMPLETE = 28,
+                Complete = COMPLETE,
+                Create = 29,
+                DE_ACTIVATE_STAGE = 30,
+                Deactivate_Stage = DE_ACTIVATE_STAGE,
+                Deactivate_Team = 31,
+                Default = 32,
+                DELETE = 33,
+                DeleteAFilesInWF = 34,
+                DeleteWorkflowObject = 35,
+                DoAction = 36,
+                EDIT = 37,
+                Edit = EDIT,
+                EW_REFRESHWORKFLOW = 38,
+                Finish = 39,
+                Flush = 40,
+                FLUSH_WF = 41,
+                FlushWorkflow = 42,
+                ForceClosed = 43,
+                ForceSend = 44,
+                FORWARD = 45,
+                Forward = FORWARD,
+                ForwardConfirm = 46,
+                ForwardingChange_for_Progressing = 47,
+                GeneratedForwarded = 48,
+                HOLD = 49,
+                Hold = HOLD,
+                HoldStage = 50,
+                INITIALISE_EXE_SEQ = 51,
+                Initiate = 52,
+                INSERT = 53,
+                Lapse = 54,
+                MarkAsDeleted = 55,
+                MODIFY_STAGE_RESOURCE = 56,
+                ModifyStageResources = 57,
+                Process = 58,
+                ProcessManager_Acknowledge = 59,
+                ProcessManager_Assign = 60,
+                ProcessManager_Bypass = 61,
+                ProcessManager_Close = 62,
+                ProcessManager_Delegation = 63,
+                ProcessManager_Forward = 64,
+                ProcessManager_Hold = 65,
+                ProcessManager_ModifyStageResources = 66,
+                ProcessManager_PercentageUpdation = 67,
+                ProcessManager_Redirect = 68,
+                ProcessManager_Regret = 69,
+                ProcessManager_Reopen = 70,
+                ProcessManager_Resume = 71,
+                ProcessManager_Send = 72,
+                ProcessRequest = 73,
+                ProcessRun = 74,
+                Progress = 75,
+                RAD_HOLD_CANCEL_RESOURCES = 76,
+                REASSIGN = 77,
+                ReAssign = REASSIGN,
+                Reassign = REASSIGN,
+                ReassignUser = 78,
+                Receive = 79,
+                REDIRECT = 80,
+                Redirect = REDIRECT,
+                RefreshResources = 81,
+                REGRET = 82,
+                Regret = REGRET,
+                REJECT = 83,
+                Reject = REJECT,
+                Remove = 84,
+                RemoveFlow = 85,
+                RESET = 86,
+                Resource = 87,
+                Restart = 88,
+                RESUME = 89,
+                Resume = RESUME,
+                ResumeTRQRequest = 90,
+                Revise = 91,
+                Route = 92,
+                RouteComplete = 93,
+                RouteComplete_Execution = 94,
+                Routing = 95,
+                RUN = 96,
+                RUN_ACK = 97,
+                RUN_ACTIVATE_DE_ACTIVATE_STAGE = 98,
+                RUN_ASSIGN = 99,
+                RUN_BREAK = 100,
+                RUN_CLOSE = 101,
+                RUN_COMPLETE = 102,
+                RUN_DE_ACTIVATE_STAGE = 103,
+                RUN_DELEGATION = 104,
+                RUN_FLUSH = 105,
+                RUN_FORWARD = 106,
+                RUN_HOLD = 107,
+                RUN_MODIFYSTAGERESOURCE = 108,
+                RUN_REGRET = 109,
+                RUN_RESUME = 110,
+                RUN_ROUTE = 111,
+                RUN_ROUTING_MANUALLY = 112,
+                RUN_START = 113,
+                RUN_UPDATE_ROUTING_DETAILS = 114,
+                SAVE = 115,
+                ScheduledReassign = 116,
+                ScheduledReassignProcesses = 117,
+                SEND = 118,
+                Send = SEND,
+                SendApprovalRequest = 119,
+                SendBack = 120,
+                SET_COMPLETE = 121,
+                Spoilback = 122,
+                StageActivate = 123,
+                StageDeactivate = 124,
+                START = 125,
+                Start = START,
+                StartWorkflow = 126,
+                Stop = 127,
+                StopWorkflow = 128,
+                TakeAction = 129,
+                Unmark = 130,
+                Update = 131,
+                UPDATE_ROUTING_DETAILS = 132,
+                UpdateRoutingDetails = UPDATE_ROUTING_DETAILS,
+                VerifyGenaralWFDetails = 133,
+                View = 134,
+                WFApproval = 135,
+                WFProcessList = 136,
+                WorkflowActivateStage = 137,
+                WorkflowDeActivateStage = 138,
+                WorkflowMiddleToApproval = 139,
+            }
+            /// <summary>OutboxStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OutboxStatus
+            {
+                Pending = 1,
+                Sent = 2,
+            }
+            /// <summary>ParallelStageApprovalStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ParallelStageApprovalStatus
+            {
+                Required = 1,
+            }
+            /// <summary>Partitioning values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Partitioning
+            {
+                WF_AUTO_APPR = 1,
+            }
+            /// <summary>PendingByType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PendingByType
+            {
+                RUN = 1,
+            }
+            /// <summary>PerformWFFunctions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PerformWFFunctions
+            {
+                WfSecurityDetailsForObject = 1,
+            }
+            /// <summary>Predecessor_Successor values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Predecessor_Successor
+            {
+                BOTH = 1,
+                None = 0,
+                PREDECESSOR = 2,
+                Predecessor = PREDECESSOR,
+                SUCCESSOR = 3,
+                Successor = SUCCESSOR,
+                successor = SUCCESSOR,
+            }
+            /// <summary>Processes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Processes
+            {
+                Meeting = 1,
+            }
+            /// <summary>ProcStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProcStatus
+            {
+                Running = 1,
+            }
+            /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Progress
+            {
+                OFF = 1,
+                ON = 2,
+            }
+            /// <summary>ProgressClosureType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProgressClosureType
+            {
+                CLOSURE_STAGE = 1,
+                PENDING_BY = 2,
+                PROGRESS_STAGE = 3,
+            }
+            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PropertyType
+            {
+                TEAM_PROPERTIES = 1,
+                WF_PROPERTIES = 2,
+            }
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Queries
+            {
+                Get_Users_Assigned_Stage = 1,
+                WfConfiActiveErrLogActvts_Query = 2,
+                WfConfigActivateErrorLogActvts_Upd_Query = 3,
+                WFGetLinkedStages_Prdcssr_Query = 4,
+                WFGetLinkedStages_Successor_Query = 5,
+                WfSP_Param_Det_Query = 6,
+            }
+            /// <summary>ReassignmentStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReassignmentStatus
+            {
+                Deleted = 1,
+            }
+            /// <summary>ReassignType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReassignType
+            {
+                Forward = 1,
+            }
+            /// <summary>Resource groups the enums below.</summary>
+            public static class Resource
+            {
+                /// <summary>Type values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Type
+                {
+                    Action = 1,
+                }
+            }
+            /// <summary>ResourceActions values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceActions
+            {
+                Add = 1,
+                Reopen = 2,
+                Update = 3,
+            }
+            /// <summary>ResourceProcessID values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceProcessID
+            {
+                None = 0,
+            }
+            /// <summary>ResourceStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceStatus
+            {
+                Accepted = 1,
+                Active = 2,
+                Approved = 3,
+                Available = 4,
+                Disbanded = 5,
+                ForceClosed = 6,
+                Pending = 7,
+                Unrouted = 8,
+            }
+            /// <summary>ResourceType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceType
+            {
+                ActionList = 1,
+                CC = 2,
+                Cc = CC,
+                CCResource = 3,
+                DomainAccounts = 4,
+                Groups = 5,
+                IndividuallyAssignedResource = 6,
+                Initiator = 7,
+                Normal = 8,
+                OwnerRole = 9,
+                PrimaryResource = 10,
+                REASSIGN = 11,
+                Recipient = 12,
+                Resource = 13,
+                Robo = 14,
+                RoutedResource = 15,
+                Routing = 16,
+                USER = 17,
+                User = USER,
+                WFU = 18,
+            }
+            /// <summary>ResourceTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceTypes
+            {
+                Login = 1,
+            }
+            /// <summary>Response values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Response
+            {
+            }
+            /// <summary>RevisionStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RevisionStatus
+            {
+                COMPLETED = 1,
+            }
+            /// <summary>RobosActivateOn values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RobosActivateOn
+            {
+                Activation = 1,
+                AfterRedirect = 2,
+                Assign = 3,
+                COMPLETE = 4,
+                Complete = COMPLETE,
+                CompleteStage = 5,
+                Completion = 6,
+                Enter = 7,
+                Exit = 8,
+                StartStage = 9,
+                WithTheActivation = 10,
+            }
+            /// <summary>RouteResourceType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RouteResourceType
+            {
+                NOTIFY_ONLY = 1,
+                NOTIFY_TODO = 2,
+            }
+            /// <summary>RouteSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RouteSubType
+            {
+                Action = 1,
+                Forward = 2,
+                Information = 3,
+            }
+            /// <summary>RoutingOrigin values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RoutingOrigin
+            {
+                Guided = 1,
+            }
+            /// <summary>RoutingStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RoutingStatus
+            {
+                ACTIVE = 1,
+            }
+            /// <summary>RoutingSubType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RoutingSubType
+            {
+                RS_SEQUENCE = 1,
+            }
+            /// <summary>RowCount values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RowCount
+            {
+                Zero = 1,
+            }
+            /// <summary>RunRoutingStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RunRoutingStatus
+            {
+                NOTIFIED = 1,
+                PENDING = 2,
+            }
+            /// <summary>RunStageStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RunStageStatus
+            {
+                Active = 1,
+            }
+            /// <summary>RunStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RunStatus
+            {
+                COMPLETED = 1,
+                NotStarted = 2,
+            }
+            /// <summary>ScheduledProcesses values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ScheduledProcesses
+            {
+                Index = 1,
+            }
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
+            {
+                ADD = 1,
+                AddApproversNextAhead = 2,
+                AddApproversParallel = 3,
+                AddApproversSerial = 4,
+                AddExhibits = 5,
+                AddNotes = 6,
+                AddRelateds = 7,
+                ByPass = 8,
+                CanActTask = 9,
+                CanApproveDeclineTaskStatus = 10,
+                CanApproveTaskStatus = 11,
+                CanCancelTask = 12,
+                CanCompleteTask = 13,
+                Can_Delete_Running_Document = 14,
+                Can_Download_Image = 15,
+                Can_Mark_Or_Store_Markups = 16,
+                Can_Print_Image = 17,
+                CanReassignTaskUser = 18,
+                Can_Review = 19,
+                CanReviewDeclineTask = 20,
+                Can_Review_Markups = 21,
+                Can_View_Commented_Markups = 22,
+                Create = 23,
+                DELETE = 24,
+                Deletion = 25,
+                LOGIN_IMPORT = 26,
+                ManageSecurity = 27,
+                MODIFY = 28,
+                Modify = MODIFY,
+                ModifyWorkflowTemplate = 29,
+                NOMINAL = 30,
+                PART_DETAIL_ADD = 31,
+                PART_DETAIL_EDIT = 32,
+                PART_TIMER_ADD = 33,
+                PART_TIMER_DELETE = 34,
+                ReassignResource = 35,
+                ReDirect = 36,
+                ROUTE = 37,
+                StartWorkFlow = 38,
+                StopWorkflow = 39,
+                UPDATE = 40,
+                WRITE = 41,
+            }
+            /// <summary>SelectCommentId values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SelectCommentId
+            {
+                DocumentAutoSend = 1,
+            }
+            /// <summary>SendMail values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SendMail
+            {
+                Ongoing = 1,
+            }
+            /// <summary>SkipReassignSecurity values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SkipReassignSecurity
+            {
+                Skip = 1,
+            }
+            /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL
+            {
+                GET_ACTIVE_WF_TASKS_OF_OBJECT = 1,
+                GET_OBJECT_IN_CURR_TASK_WF = 2,
+                GetProcessWFMetaData_1 = 3,
+                GetRunStages_2 = 4,
+                GetRunStages_3 = 5,
+                GET_TASK_CREATOR_OF_CURTASK = 6,
+                RunCheckList = 7,
+            }
+            /// <summary>SQL_Statement values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQL_Statement
+            {
+                GetDocPHTransmittalViewCount = 1,
+                GetStageLinkDetails = 2,
+                GetTaskPHTransmittalViewCount = 3,
+                GetWFObjectDetails = 4,
+                IsStageValid = 5,
+                ValidateBOMTaskHighVersion = 6,
+            }
+            /// <summary>sqlBank values as the callers name them; spellings of one name are aliases.</summary>
+            public enum sqlBank
+            {
+                GetWFStageStakeholders = 1,
+                ValidRoboObject = 2,
+            }
+            /// <summary>SQLCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLCodes
+            {
+                GetFirstStage = 1,
+            }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                DEL_ALL_ASSIGN_WASSIGN = 1,
+                GET_ASSIGNMENTS_W_TASK_ID = 2,
+                SET_DET_REMOVEFLOW = 3,
+            }
+            /// <summary>Stage groups the enums below.</summary>
+            public static class Stage
+            {
+                /// <summary>Type values as the callers name them; spellings of one name are aliases.</summary>
+                public enum Type
+                {
+                    Approval = 1,
+                }
+            }
+            /// <summary>STAGE_CLOSURE values as the callers name them; spellings of one name are aliases.</summary>
+            public enum STAGE_CLOSURE
+            {
+                SINGLE_STAGE = 1,
+            }
+            /// <summary>StageApproval values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageApproval
+            {
+                FirstCome = 1,
+            }
+            /// <summary>StageApprovalType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageApprovalType
+            {
+                CONCURRENT = 1,
+                Sequential = 2,
+                SINGLE = 3,
+            }
+            /// <summary>StageID values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageID
+            {
+                Begin = 1,
+                In_Progress = 2,
+                Start = 3,
+            }
+            /// <summary>StageProperty values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageProperty
+            {
+                AllowParallelStage = 1,
+                APPROVAL_OF_PARALLEL_STAGES = 2,
+                APPROVAL_OF_STAGE = 3,
+                ApprovalOfStage = APPROVAL_OF_STAGE,
+                ApprovalType = 4,
+                CONDITIONAL = 5,
+                DocumentSubType = 6,
+                HELD = 7,
+                IS_EXTERNAL = 8,
+                MANDATORY_RECIPIENTS = 9,
+                RECEIPT = 10,
+                StageApprovalType = 11,
+                STAGE_ID = 12,
+                StageStatus = 13,
+                StageType = 14,
+                STATUS = 15,
+                TYPE = 16,
+                Type = TYPE,
+                WithdrawForStageById = 17,
+            }
+            /// <summary>StageResourceTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageResourceTypes
+            {
+                ASSOCIATEDWITH = 1,
+            }
+            /// <summary>StageRights values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageRights
+            {
+                StartStage = 1,
+            }
+            /// <summary>StageStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageStatus
+            {
+                Abort = 1,
+                Active = 2,
+                Approved = 3,
+                CloseForced = 4,
+                Completed = 5,
+                Created = 6,
+                Disbanded = 7,
+                Futuristic = 8,
+                NoStatus = 9,
+                Processing = 10,
+                Reopened = 11,
+                Returned = 12,
+            }
+            /// <summary>StageType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StageType
+            {
+                Approval = 1,
+                External = 2,
+                GateKeeping = 3,
+                MultipleDoers = 4,
+                NON_STAGE = 5,
+                ProcessManual = 6,
+                REGULAR = 7,
+                Review = 8,
+                Robotic = 9,
+                StandardTask = 10,
+                Start = 11,
+                Transmittal = 12,
+            }
+            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                Active = 1,
+                Created = 2,
+                Draft = 3,
+                InProcess = 4,
+                InProgress = 5,
+                Ongoing = 6,
+                READY = 7,
+                Running = 8,
+            }
+            /// <summary>StatusRouting values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StatusRouting
+            {
+                Ongoing = 1,
+            }
+            /// <summary>StatusRun values as the callers name them; spellings of one name are aliases.</summary>
+            public enum StatusRun
+            {
+                Ongoing = 1,
+            }
+            /// <summary>TeamStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TeamStatus
+            {
+                Active = 1,
+                CheckedIn = 2,
+            }
+            /// <summary>WFStageStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WFStageStatus
+            {
+                ASSIGNED = 1,
+            }
+            /// <summary>WFUserStageStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WFUserStageStatus
+            {
+                WAITING = 1,
+            }
+            /// <summary>WorkflowBaseType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkflowBaseType
+            {
+                Invoice = 1,
+                Order = 2,
+                SalesOrder = 3,
+                SupplierQuote = 4,
+            }
+            /// <summary>WorkFlowEventTypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkFlowEventTypes
+            {
+                Workflow_Started = 1,
+            }
+            /// <summary>WorkflowType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkflowType
+            {
+                Assignment = 1,
+                ChangeManagement = 2,
+                Flexible = 3,
+                Guided = 4,
+                History = 5,
+                Independant = 6,
+                Initial = 7,
+                LateReview = 8,
+                Lightweight = 9,
+                NoFlow = 10,
+                NON_STAGE = 11,
+                NotAvailable = 12,
+                OPTIONAL = 13,
+                Parallel = 14,
+                Radar = 15,
+                ReviewCheck = 16,
+                Robotic = 17,
+                Sequential = 18,
+                STANDARD = 19,
+                Team = 20,
+                WorkInProgress = 21,
+            }
+        }
+    }
+}

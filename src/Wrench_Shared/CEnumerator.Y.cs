@@ -1,0 +1,66 @@
+using System;
+using System.ComponentModel;
+
+namespace Wrench_Shared
+{
+    public partial class CEnumerator
+    {
+        /// <summary>Yearn values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Yearn
+        {
+            Yes = 1,
+        }
+
+        /// <summary>YES_NO values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YES_NO
+        {
+            Yes = 1,
+        }
+
+        /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YesNo
+        {
+            No = 1,
+            YES = 2,
+            Yes = YES,
+        }
+
+        /// <summary>YESNO values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YESNO
+        {
+            No = 1,
+            YES = 2,
+            Yes = YES,
+        }
+
+        /// <summary>YesNoFlag values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YesNoFlag
+        {
+            NO = 1,
+        }
+
+        /// <summary>YesNoSYN values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YesNoSYN
+        {
+            YES = 1,
+        }
+
+        /// <summary>YesNoVoyage groups the enums below.</summary>
+        public static class YesNoVoyage
+        {
+            /// <summary>QuotationStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum QuotationStatus
+            {
+                QT_CLOSE = 1,
+            }
+        }
+
+        /// <summary>YesOrNo values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YesOrNo
+        {
+            NO = 1,
+            No = NO,
+            Yes = 2,
+        }
+    }
+}
