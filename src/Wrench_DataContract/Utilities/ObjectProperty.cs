@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Utilities
+{
+    /// <summary>
+    /// A property name with its value as the client sent it (a JSON token when it is a list).
+    /// </summary>
+    [DataContract]
+    public class ObjectProperty
+    {
+        /// <summary>Property name.</summary>
+        [DataMember] public object PROPERTY { get; set; }
+        /// <summary>Property value.</summary>
+        [DataMember] public dynamic PROPERTY_VALUE { get; set; }
+    }
+}

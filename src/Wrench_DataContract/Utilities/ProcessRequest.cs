@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Utilities
+{
+    /// <summary>
+    /// Base of the requests that carry a process id.
+    /// </summary>
+    [DataContract]
+    public class ProcessRequest : BaseRequest
+    {
+        /// <summary>Process id of the input row.</summary>
+        [DataMember] public int? PROCESS_ID { get; set; }
+    }
+}

@@ -1,0 +1,423 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using Wrench_Shared;
+using Modules = Wrench_Shared.CEnumerator.Modules;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using DBManager = Wrench_Shared.CEnumerator.DBManager;
+
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// The SQL bank (queries shipped with the code, one file per module under Wrench_SQLBank/Bank,
+    /// embedded, each query under a "--#number" line) and the generic SQL builders.
+    /// </summary>
+    public static class CSQLManager
+    {
+        #region Constants
+
+        /// <summary>Name of the table MakeParm fills.</summary>
+        public const string PARM_TABLE = "PARMS";
+        /// <summary>Marks a single quote inside a value given to GetSQL.</summary>
+        public const string SINGLE_QUOTES = "*_NCS_SINGLE_QUOTES_*";
+
+        #endregion
+
+        #region Private Members
+
+        private const string RESOURCE_FOLDER = ".Wrench_SQLBank.Bank.";
+        private static readonly string[] masQuoteMarks = { SINGLE_QUOTES, "*_ZENDAVO_SINGLE_QUOTES_*" };
+        private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
+        private static readonly Regex moEntry = new Regex(@"^--#(\d+)\b");
+        private static readonly Lazy<Dictionary<int, Dictionary<int, string>>> moBank =
+            new Lazy<Dictionary<int, Dictionary<int, string>>>(LoadBank);
+
+        #endregion
+
+        #region Bank
+
+        /// <summary>
+        /// The query of a module and number. With values, {0}, {1}... are replaced by them as given
+        /// (the callers quote and escape their values; a quote marker becomes a quote); without,
+        /// the placeholders stay for CDBManager to bind as parameters.
+        /// </summary>
+        /// <param name="enModule">Module of the query.</param>
+        /// <param name="i">Number of the query.</param>
+        /// <param name="forParams">Values for {0}, {1}...</param>
+        public static string GetSQL(Modules enModule, int i, List<string> forParams = null)
+        {
+            return GetSQL((int)enModule, enModule.ToString(), i, forParams);
+        }
+
+        /// <summary>The query whose number is an enum member.</summary>
+        public static string GetSQL<TNumber>(Modules enModule, TNumber i, List<string> forParams = null) where TNumber : struct, Enum
+        {
+            return GetSQL(enModule, Convert.ToInt32(i), forParams);
+        }
+
+        /// <summary>The query of a module given by its number.</summary>
+        public static string GetSQL(int enModule, int i, List<string> forParams = null)
+        {
+            return GetSQL(enModule, Enum.GetName(typeof(Modules), enModule) ?? enModule.ToString(), i, forParams);
+        }
+
+        /// <summary>The query of a module given by its name.</summary>
+        public static string GetSQL(string enModule, int i, List<string> forParams = null)
+        {
+            return GetSQL(ModuleKey(enModule), enModule, i, forParams);
+        }
+
+        #endregion
+
+        #region Parameter sets
+
+        /// <summary>
+        /// Appends one column/type/value/operator row to a parameter set (made when null). The set
+        /// feeds GetSQL(table, set), GetSetStatement and the WHERE of CDBManager's field reads.
+        /// </summary>
+        public static ReturnCode MakeParm(ref DataSet oParmSet, string sParmName, DBManager.DataTypes eParmType, string oValue = null,
+                                          DBManager.DBOperators eOpr = DBManager.DBOperators.Equal)
+        {
+            if (oParmSet == null)
+            {
+                oParmSet = new DataSet();
+            }
+            if (!oParmSet.Tables.Contains(PARM_TABLE))
+            {
+                DataTable oTable = oParmSet.Tables.Add(PARM_TABLE);
+                oTable.Columns.Add("FIELD_NAME", typeof(string));
+                oTable.Columns.Add("DATA_TYPE", typeof(int));
+                oTable.Columns.Add("VALUE", typeof(string));
+                oTable.Columns.Add("OPERATOR", typeof(int));
+            }
+            oParmSet.Tables[PARM_TABLE].Rows.Add(sParmName, (int)eParmType, oValue, (int)eOpr);
+            return ReturnCode.Success;
+        }
+
+        /// <summary>Appends every column of a row to a parameter set, each equal to its value.</summary>
+        public static ReturnCode MakeParm(ref DataSet oParmSet, DataRow oRow)
+        {
+            foreach (DataColumn oColumn in oRow.Table.Columns)
+            {
+                object oValue = oRow[oColumn];
+                string sValue = oValue == DBNull.Value ? null
+                              : oValue is DateTime ? ((DateTime)oValue).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture)
+                              : Convert.ToString(oValue, CultureInfo.InvariantCulture);
+                MakeParm(ref oParmSet, oColumn.ColumnName, Wrench_Utilities.CDBManager.KindOf(oColumn.DataType), sValue);
+            }
+            return ReturnCode.Success;
+        }
+
+        /// <summary>An INSERT of the parameter set's columns and values into a table.</summary>
+        public static string GetSQL(string strPXName, DataSet oDataSet)
+        {
+            List<DataRow> oRows = ParmRows(oDataSet);
+            return "INSERT INTO " + strPXName + " (" + string.Join(", ", oRows.Select(r => r["FIELD_NAME"].ToString())) + ") VALUES (" +
+                   string.Join(", ", oRows.Select(r => Literal(r, null))) + ")";
+        }
+
+        /// <summary>The same INSERT as GetSQL(table, set).</summary>
+        public static string MakeSQL(string strPXName, DataSet oDataSet)
+        {
+            return GetSQL(strPXName, oDataSet);
+        }
+
+        /// <summary>
+        /// The "COLUMN = value, ..." list of an UPDATE from a parameter set; date-times given in the
+        /// client's time zone are stored in the server's.
+        /// </summary>
+        public static string GetSetStatement(TimeZoneInfo oClientTimeZone, DataSet oDataSet)
+        {
+            return string.Join(", ", ParmRows(oDataSet).Select(r => r["FIELD_NAME"] + " = " + Literal(r, oClientTimeZone)));
+        }
+
+        /// <summary>
+        /// The WHERE of a parameter set with its values as {n} placeholders, the values appended to
+        /// oValues (for CDBManager to bind). Empty when the set has no rows.
+        /// </summary>
+        public static string MakeWhere(DataSet oDataSet, List<string> oValues)
+        {
+            List<string> oConditions = new List<string>();
+            foreach (DataRow oRow in ParmRows(oDataSet))
+            {
+                string sField = oRow["FIELD_NAME"].ToString();
+                string sValue = oRow["VALUE"] == DBNull.Value ? null : oRow["VALUE"].ToString();
+                DBManager.DBOperators eOperator = (DBManager.DBOperators)Convert.ToInt32(oRow["OPERATOR"]);
+                Func<string, string> fnBind = v => { oValues.Add(v); return "{" + (oValues.Count - 1) + "}"; };
+                switch (eOperator)
+                {
+                    case DBManager.DBOperators.IsNull:
+                        oConditions.Add(sField + " IS NULL");
+                        break;
+                    case DBManager.DBOperators.IsNotNull:
+                        oConditions.Add(sField + " IS NOT NULL");
+                        break;
+                    case DBManager.DBOperators.In:
+                    case DBManager.DBOperators.NotIn:
+                        oConditions.Add(sField + (eOperator == DBManager.DBOperators.In ? " IN (" : " NOT IN (") +
+                                        string.Join(", ", (sValue ?? string.Empty).Split(',').Select(v => fnBind(v.Trim()))) + ")");
+                        break;
+                    case DBManager.DBOperators.Between:
+                        string[] asRange = (sValue ?? string.Empty).Split(',');
+                        oConditions.Add(sField + " BETWEEN " + fnBind(asRange[0].Trim()) + " AND " + fnBind(asRange.Length > 1 ? asRange[1].Trim() : null));
+                        break;
+                    default:
+                        oConditions.Add(sValue == null && eOperator == DBManager.DBOperators.Equal ? sField + " IS NULL"
+                                        : sField + " " + OperatorText(eOperator) + " " + fnBind(sValue));
+                        break;
+                }
+            }
+            return oConditions.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", oConditions);
+        }
+
+        #endregion
+
+        #region Query builders
+
+        /// <summary>Replaces the select list of a query by the given fields.</summary>
+        public static string FilterFields(string sSQL, string sFields)
+        {
+            int iSelect, iFrom;
+            if (!FindSelectList(sSQL, out iSelect, out iFrom))
+            {
+                return sSQL;
+            }
+            return sSQL.Substring(0, iSelect) + " " + sFields + " " + sSQL.Substring(iFrom);
+        }
+
+        /// <summary>Makes a query DISTINCT, keeping only the first iRowCount rows when it is above 0.</summary>
+        public static string MakeDistinct(string sSQL, int iRowCount = -1, string sAlias = "")
+        {
+            int iSelect, iFrom;
+            if (FindSelectList(sSQL, out iSelect, out iFrom) && !Regex.IsMatch(sSQL.Substring(iSelect), @"^\s*DISTINCT\b", RegexOptions.IgnoreCase))
+            {
+                sSQL = sSQL.Substring(0, iSelect) + " DISTINCT" + sSQL.Substring(iSelect);
+            }
+            return iRowCount > 0 ? "SELECT * FROM (" + sSQL + ") DISTINCT_ROWS" + sAlias + " LIMIT " + iRowCount : sSQL;
+        }
+
+        /// <summary>Orders a query by the given fields.</summary>
+        public static string MakeOrder(string sSQL, string sFields, DBManager.OrderBy eOrder = DBManager.OrderBy.Ascending)
+        {
+            if (string.IsNullOrWhiteSpace(sFields))
+            {
+                return sSQL;
+            }
+            string sDirection = eOrder == DBManager.OrderBy.Descending ? " DESC" : " ASC";
+            return sSQL + " ORDER BY " + string.Join(", ", sFields.Split(',').Select(f => f.Trim())
+                       .Select(f => Regex.IsMatch(f, @"\s(ASC|DESC)$", RegexOptions.IgnoreCase) ? f : f + sDirection));
+        }
+
+        /// <summary>Page iPageNo (from 1) of iPageSize rows of a query; all rows when iPageSize is not above 0.</summary>
+        public static string MakePageWise(string sSQL, int iPageSize, int iPageNo)
+        {
+            if (iPageSize <= 0)
+            {
+                return sSQL;
+            }
+            return "SELECT * FROM (" + sSQL + ") PAGE_ROWS LIMIT " + iPageSize + " OFFSET " + (Math.Max(iPageNo, 1) - 1) * iPageSize;
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private static string GetSQL(int iModule, string sModuleName, int iNumber, List<string> oParams)
+        {
+            Dictionary<int, string> oQueries;
+            string sSQL;
+            if (!moBank.Value.TryGetValue(iModule, out oQueries) || !oQueries.TryGetValue(iNumber, out sSQL))
+            {
+                throw new NucleusException("The SQL bank has no query " + iNumber + " for module " + sModuleName + ".");
+            }
+            if (oParams == null)
+            {
+                return sSQL;
+            }
+            sSQL = moPlaceHolder.Replace(sSQL, m =>
+            {
+                int iIndex = int.Parse(m.Groups[1].Value);
+                return iIndex < oParams.Count ? oParams[iIndex] ?? string.Empty : m.Value;
+            });
+            foreach (string sMark in masQuoteMarks)
+            {
+                sSQL = sSQL.Replace(sMark, "'");
+            }
+            return sSQL;
+        }
+
+        private static List<DataRow> ParmRows(DataSet oDataSet)
+        {
+            if (oDataSet == null || oDataSet.Tables.Count == 0)
+            {
+                return new List<DataRow>();
+            }
+            DataTable oTable = oDataSet.Tables.Contains(PARM_TABLE) ? oDataSet.Tables[PARM_TABLE] : oDataSet.Tables[0];
+            return oTable.Rows.Cast<DataRow>().ToList();
+        }
+
+        /// <summary>A parameter row's value as an SQL literal of its kind.</summary>
+        private static string Literal(DataRow oRow, TimeZoneInfo oClientTimeZone)
+        {
+            if (oRow["VALUE"] == DBNull.Value)
+            {
+                return "NULL";
+            }
+            string sValue = oRow["VALUE"].ToString();
+            decimal dNumber;
+            DateTime dtValue;
+            switch ((DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]))
+            {
+                case DBManager.DataTypes.Integer:
+                case DBManager.DataTypes.Decimal:
+                    if (sValue.Trim().Length == 0)
+                    {
+                        return "NULL";
+                    }
+                    if (decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dNumber))
+                    {
+                        return dNumber.ToString(CultureInfo.InvariantCulture);
+                    }
+                    break;
+                case DBManager.DataTypes.Boolean:
+                    bool bValue;
+                    if (bool.TryParse(sValue, out bValue))
+                    {
+                        return bValue ? "1" : "0";
+                    }
+                    break;
+                case DBManager.DataTypes.DateTime:
+                case DBManager.DataTypes.Date:
+                    if (sValue.Trim().Length == 0)
+                    {
+                        return "NULL";
+                    }
+                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
+                    {
+                        if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)
+                        {
+                            dtValue = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(dtValue, DateTimeKind.Unspecified), oClientTimeZone, TimeZoneInfo.Local);
+                        }
+                        return "'" + dtValue.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
+                    }
+                    break;
+            }
+            return "'" + sValue.Replace("'", "''") + "'";
+        }
+
+        private static string OperatorText(DBManager.DBOperators eOperator)
+        {
+            switch (eOperator)
+            {
+                case DBManager.DBOperators.NotEqual: return "<>";
+                case DBManager.DBOperators.GreaterThan: return ">";
+                case DBManager.DBOperators.GreaterThanOrEqual: return ">=";
+                case DBManager.DBOperators.LessThan: return "<";
+                case DBManager.DBOperators.LessThanOrEqual: return "<=";
+                case DBManager.DBOperators.Like: return "LIKE";
+                case DBManager.DBOperators.NotLike: return "NOT LIKE";
+            }
+            return "=";
+        }
+
+        /// <summary>Finds the select list of the outermost SELECT: from after SELECT to its FROM.</summary>
+        private static bool FindSelectList(string sSQL, out int iSelect, out int iFrom)
+        {
+            iSelect = iFrom = -1;
+            Match oSelect = Regex.Match(sSQL, @"\bSELECT\b", RegexOptions.IgnoreCase);
+            if (!oSelect.Success)
+            {
+                return false;
+            }
+            iSelect = oSelect.Index + oSelect.Length;
+            int iDepth = 0;
+            bool bQuoted = false;
+            for (int i = iSelect; i < sSQL.Length; i++)
+            {
+                char c = sSQL[i];
+                if (c == '\'')
+                {
+                    bQuoted = !bQuoted;
+                }
+                else if (!bQuoted && c == '(')
+                {
+                    iDepth++;
+                }
+                else if (!bQuoted && c == ')')
+                {
+                    iDepth--;
+                }
+                else if (!bQuoted && iDepth == 0 && (i == 0 || !char.IsLetterOrDigit(sSQL[i - 1]) && sSQL[i - 1] != '_') &&
+                         string.Compare(sSQL, i, "FROM", 0, 4, StringComparison.OrdinalIgnoreCase) == 0 &&
+                         (i + 4 == sSQL.Length || !char.IsLetterOrDigit(sSQL[i + 4]) && sSQL[i + 4] != '_'))
+                {
+                    iFrom = i;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static int ModuleKey(string sModule)
+        {
+            return (int)(Modules)Enum.Parse(typeof(Modules), sModule.Trim(), true);
+        }
+
+        private static Dictionary<int, Dictionary<int, string>> LoadBank()
+        {
+            Dictionary<int, Dictionary<int, string>> oBank = new Dictionary<int, Dictionary<int, string>>();
+            Assembly oAssembly = typeof(CSQLManager).Assembly;
+            foreach (string sResource in oAssembly.GetManifestResourceNames())
+            {
+                int iAt = sResource.IndexOf(RESOURCE_FOLDER, StringComparison.Ordinal);
+                if (iAt < 0 || !sResource.EndsWith(".sql", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                string sModule = sResource.Substring(iAt + RESOURCE_FOLDER.Length);
+                int iModule = ModuleKey(sModule.Substring(0, sModule.Length - 4));
+                Dictionary<int, string> oQueries;
+                if (!oBank.TryGetValue(iModule, out oQueries))
+                {
+                    oQueries = new Dictionary<int, string>();
+                    oBank[iModule] = oQueries;
+                }
+                int iNumber = -1;
+                StringBuilder oText = new StringBuilder();
+                using (StreamReader oReader = new StreamReader(oAssembly.GetManifestResourceStream(sResource)))
+                {
+                    for (string sLine = oReader.ReadLine(); ; sLine = oReader.ReadLine())
+                    {
+                        Match oEntry = sLine == null ? Match.Empty : moEntry.Match(sLine);
+                        if (sLine == null || oEntry.Success)
+                        {
+                            if (iNumber >= 0)
+                            {
+                                oQueries[iNumber] = oText.ToString().Trim();
+                            }
+                            if (sLine == null)
+                            {
+                                break;
+                            }
+                            iNumber = int.Parse(oEntry.Groups[1].Value);
+                            oText.Clear();
+                        }
+                        else if (iNumber >= 0)
+                        {
+                            oText.AppendLine(sLine);
+                        }
+                    }
+                }
+            }
+            return oBank;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,233 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using MessageType = Wrench_Shared.CEnumerator.MessageType;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// The messages of one call, with the status of each process (input row) it ran.
+    /// </summary>
+    public class CMessages : IEnumerable<CMessage>
+    {
+        #region Constants
+
+        /// <summary>An object type/id not given (same as CMessage.UNASSIGNED).</summary>
+        public const int NOPARAMETER = CMessage.UNASSIGNED;
+
+        #endregion
+
+        #region Private Members
+
+        private readonly List<CMessage> moMessages = new List<CMessage>();
+        private int miProcessStatus = (int)ReturnCode.Success;
+        private bool mbProcessStatusSet;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>Status of the current process; setting it also records it for ProcessId.</summary>
+        public int ProcessStatus
+        {
+            get { return miProcessStatus; }
+            set
+            {
+                miProcessStatus = value;
+                mbProcessStatusSet = true;
+                ResponseProcessStatus[ProcessId] = value;
+            }
+        }
+
+        /// <summary>True once a caller has set ProcessStatus.</summary>
+        public bool IsProcessStatusSet
+        {
+            get { return mbProcessStatusSet; }
+        }
+
+        /// <summary>Process id (input row) the following messages belong to.</summary>
+        public int ProcessId { get; set; }
+
+        /// <summary>Status recorded for each process id.</summary>
+        public Dictionary<int, int> ResponseProcessStatus { get; } = new Dictionary<int, int>();
+
+        /// <summary>Per-object details of the messages.</summary>
+        public List<CMessageDetail> MessageDetails { get; set; } = new List<CMessageDetail>();
+
+        /// <summary>Number of messages.</summary>
+        public int Count
+        {
+            get { return moMessages.Count; }
+        }
+
+        /// <summary>The message at an index.</summary>
+        public CMessage this[int iIndex]
+        {
+            get { return moMessages[iIndex]; }
+            set { moMessages[iIndex] = value; }
+        }
+
+        #endregion
+
+        #region Add
+
+        /// <summary>
+        /// Adds a message, placed by source, object type, object id, object name, level, error code,
+        /// message type, row, return code and sub objects.
+        /// </summary>
+        public CMessage Add(CMessage messages, string MessageLocation = "", int MessageLine = CMessage.UNASSIGNED, int MessageColumn = CMessage.UNASSIGNED,
+                            string Terminator = "", int MessageLevel = 1, int? iErrorCode = null, MessageType MessageType = MessageType.Error,
+                            int? iRowNumber = null, ReturnCode returnCode = ReturnCode.Failure, List<SubObject> subObjects = null)
+        {
+            CMessage oMessage = new CMessage(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, iErrorCode,
+                                             MessageType, iRowNumber, returnCode, subObjects);
+            oMessage.ProcessId = ProcessId;
+            moMessages.Add(oMessage);
+            return oMessage;
+        }
+
+        /// <summary>Adds a message of a given type.</summary>
+        public CMessage Add(CMessage messages, MessageType type)
+        {
+            return Add(messages, MessageType: type);
+        }
+
+        /// <summary>Adds a message with a given return code.</summary>
+        public CMessage Add(CMessage messages, ReturnCode returnCode)
+        {
+            return Add(messages, MessageType: MessageType.Error, returnCode: returnCode);
+        }
+
+        /// <summary>Adds a message at a given level.</summary>
+        public CMessage Add(CMessage messages, int count)
+        {
+            return Add(messages, MessageLevel: count);
+        }
+
+        /// <summary>Adds a placed message (the form with level, amount, icon and row).</summary>
+        public CMessage Add(CMessage MessageText, string MessageDetail, int intChildLevel, int intParentLevel, string DiagnosisNo, int Order,
+                            int? Amount, MessageType MsgIconType, int? intRowNumber)
+        {
+            return Add(MessageText, MessageDetail, intChildLevel, intParentLevel, DiagnosisNo, Order, Amount, MsgIconType, intRowNumber, ReturnCode.Failure, null);
+        }
+
+        /// <summary>Adds a placed message (the form with field, status and type).</summary>
+        public CMessage Add(CMessage messages, string sSource, int iObjectType, int iObjectId, string strMessageField, int intStatus,
+                            int? iErrorCode, MessageType intMessageType)
+        {
+            return Add(messages, sSource, iObjectType, iObjectId, strMessageField, intStatus, iErrorCode, intMessageType, null, ReturnCode.Failure, null);
+        }
+
+        /// <summary>Adds messages.</summary>
+        public void AddRange(IEnumerable<CMessage> oMessages)
+        {
+            foreach (CMessage oMessage in oMessages)
+            {
+                Add(oMessage);
+            }
+        }
+
+        /// <summary>Adds message texts.</summary>
+        public void AddRange(IEnumerable<string> oMessages)
+        {
+            foreach (string sMessage in oMessages)
+            {
+                Add(sMessage);
+            }
+        }
+
+        /// <summary>Adds the messages of message details.</summary>
+        public void AddRange(IEnumerable<CMessageDetail> oDetails)
+        {
+            foreach (CMessageDetail oDetail in oDetails)
+            {
+                MessageDetails.Add(oDetail);
+                if (oDetail.Message != null)
+                {
+                    Add(oDetail.Message);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Find and Remove
+
+        /// <summary>True when a message with the same text is present.</summary>
+        public bool Contains(CMessage oMessage)
+        {
+            return oMessage != null && Contains(oMessage.Message);
+        }
+
+        /// <summary>True when a message with this text is present.</summary>
+        public bool Contains(string sMessage)
+        {
+            return moMessages.Any(x => x.Message == sMessage);
+        }
+
+        /// <summary>Index of the first message with this text, or -1.</summary>
+        public int IndexOf(string sMessage)
+        {
+            return moMessages.FindIndex(x => x.Message == sMessage);
+        }
+
+        /// <summary>Removes a message (the same one, else the first with its text).</summary>
+        public void Remove(CMessage oMessage)
+        {
+            if (!moMessages.Remove(oMessage) && oMessage != null)
+            {
+                Remove(oMessage.Message);
+            }
+        }
+
+        /// <summary>Removes the first message with this text.</summary>
+        public void Remove(string sMessage)
+        {
+            int iIndex = IndexOf(sMessage);
+            if (iIndex >= 0)
+            {
+                moMessages.RemoveAt(iIndex);
+            }
+        }
+
+        /// <summary>Removes the message at an index.</summary>
+        public void RemoveAt(int iIndex)
+        {
+            moMessages.RemoveAt(iIndex);
+        }
+
+        /// <summary>Removes every message.</summary>
+        public void Clear()
+        {
+            moMessages.Clear();
+        }
+
+        /// <summary>Removes every message, detail and process status.</summary>
+        public void ClearAll()
+        {
+            moMessages.Clear();
+            MessageDetails.Clear();
+            ResponseProcessStatus.Clear();
+            miProcessStatus = (int)ReturnCode.Success;
+            mbProcessStatusSet = false;
+        }
+
+        #endregion
+
+        #region Enumeration
+
+        /// <summary>Enumerates the messages.</summary>
+        public IEnumerator<CMessage> GetEnumerator()
+        {
+            return moMessages.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return moMessages.GetEnumerator();
+        }
+
+        #endregion
+    }
+}

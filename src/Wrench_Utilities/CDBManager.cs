@@ -1,0 +1,422 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.Common;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Npgsql;
+using NpgsqlTypes;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using DBManager = Wrench_Shared.CEnumerator.DBManager;
+using SQL = Wrench_DataContract.Utilities.SQL;
+
+namespace Wrench_Utilities
+{
+    /// <summary>
+    /// Runs SQL on the PostgreSQL database named by the host's connection string PelvaNix. Every
+    /// CDBManager built on one baton shares the transaction the baton holds (CBaton.moCMD).
+    /// </summary>
+    public class CDBManager
+    {
+        #region Constants
+
+        /// <summary>Name of the connection string in the host's configuration.</summary>
+        public const string CONNECTION_STRING_NAME = "PelvaNix";
+
+        #endregion
+
+        #region Private Members
+
+        private CBaton moBaton;
+        private static readonly Regex moPlaceHolder = new Regex(@"N?'\{(\d+)\}'|\{(\d+)\}");
+        private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>A manager working on the baton's session and transaction.</summary>
+        public CDBManager(ref CBaton moBaton)
+        {
+            this.moBaton = moBaton;
+        }
+
+        #endregion
+
+        #region GetData
+
+        /// <summary>Runs a query; one table in the result.</summary>
+        /// <param name="sSqlI">The query.</param>
+        /// <param name="bDistinct">Read without waiting for writers (PostgreSQL readers never wait, so it changes nothing).</param>
+        public DataSet GetData(string sSqlI, bool bDistinct = false)
+        {
+            return GetData(new List<SQL> { new SQL { Query = sSqlI } }, bDistinct);
+        }
+
+        /// <summary>Runs queries; table i of the result holds the rows of query i.</summary>
+        public DataSet GetData(List<string> sSqlI, bool bDistinct = false)
+        {
+            return GetData(sSqlI.Select(x => new SQL { Query = x }).ToList(), bDistinct);
+        }
+
+        /// <summary>
+        /// Runs queries whose values come as parameters: {0}, {1}... (or '{0}') of each Query are
+        /// bound to its Parameter items. Table i of the result holds the rows of query i.
+        /// </summary>
+        public DataSet GetData(List<SQL> sSqlI, bool bDistinct = false)
+        {
+            DataSet oResult = new DataSet();
+            Run(oCommand =>
+            {
+                for (int i = 0; i < sSqlI.Count; i++)
+                {
+                    PrepareCommand(oCommand, sSqlI[i].Query, sSqlI[i].Parameter, sSqlI[i].FilterCriteria);
+                    DataTable oTable = new DataTable(string.IsNullOrEmpty(sSqlI[i].TableName) ? "Table" + (i == 0 ? string.Empty : i.ToString()) : sSqlI[i].TableName);
+                    using (DbDataReader oReader = oCommand.ExecuteReader())
+                    {
+                        oTable.Load(oReader);
+                    }
+                    oResult.Tables.Add(oTable);
+                }
+            }, false);
+            return oResult;
+        }
+
+        /// <summary>Runs named queries (table name to query); the rows come back under the table names.</summary>
+        public DataResponse GetData(Dictionary<string, string> sSqlI, bool bDistinct = false, object multipleResult = null)
+        {
+            return GetData(sSqlI.Select(x => new SQLClass { TableName = x.Key, Query = x.Value }).ToList(), bDistinct);
+        }
+
+        /// <summary>Runs named queries with their parameters; the rows come back under the table names.</summary>
+        public DataResponse GetData(List<SQLClass> sSqlI, bool bDistinct = false)
+        {
+            DataSet oData = GetData(sSqlI.Select(x => new SQL { Query = x.Query, Parameter = x.Parameter, FilterCriteria = x.FilterCriteria, TableName = x.TableName }).ToList(), bDistinct);
+            DataResponse oResponse = new DataResponse();
+            foreach (DataTable oTable in oData.Tables)
+            {
+                List<List<BaseDataType>> oRows = new List<List<BaseDataType>>();
+                foreach (DataRow oRow in oTable.Rows)
+                {
+                    oRows.Add(oTable.Columns.Cast<DataColumn>().Select(c => new BaseDataType
+                    {
+                        FieldName = c.ColumnName,
+                        Value = oRow[c] == DBNull.Value ? null : oRow[c],
+                        ValueType = (int)KindOf(c.DataType)
+                    }).ToList());
+                }
+                oResponse.DataList[oTable.TableName] = oRows;
+            }
+            return oResponse;
+        }
+
+        /// <summary>Runs a query outside the baton's open transaction (on a connection of its own).</summary>
+        public ReturnCode SQLOutOfTrans(string sSQL, ref DataTable rdtResult)
+        {
+            DataTable oTable = new DataTable();
+            using (NpgsqlConnection oConnection = OpenConnection())
+            using (NpgsqlCommand oCommand = oConnection.CreateCommand())
+            {
+                PrepareCommand(oCommand, sSQL, null, null);
+                using (DbDataReader oReader = oCommand.ExecuteReader())
+                {
+                    oTable.Load(oReader);
+                }
+            }
+            rdtResult = oTable;
+            return ReturnCode.Success;
+        }
+
+        /// <summary>Runs a statement outside the baton's open transaction (on a connection of its own).</summary>
+        public ReturnCode SQLOutOfTrans(string sSQL)
+        {
+            DataTable oTable = null;
+            return SQLOutOfTrans(sSQL, ref oTable);
+        }
+
+        #endregion
+
+        #region ExecuteSQL
+
+        /// <summary>Runs a statement.</summary>
+        public ReturnCode ExecuteSQL(string sSQL)
+        {
+            return ExecuteSQL(new List<SQL> { new SQL { Query = sSQL } });
+        }
+
+        /// <summary>Runs statements, all or none.</summary>
+        public ReturnCode ExecuteSQL(List<string> oSQL)
+        {
+            return ExecuteSQL(oSQL.Select(x => new SQL { Query = x }).ToList());
+        }
+
+        /// <summary>Runs statements with bound parameters, all or none.</summary>
+        public ReturnCode ExecuteSQL(List<SQL> oSQL)
+        {
+            try
+            {
+                Run(oCommand =>
+                {
+                    foreach (SQL oStatement in oSQL)
+                    {
+                        PrepareCommand(oCommand, oStatement.Query, oStatement.Parameter, oStatement.FilterCriteria);
+                        oCommand.ExecuteNonQuery();
+                    }
+                }, oSQL.Count > 1);
+            }
+            catch (DbException oEx)
+            {
+                moBaton.Messages.Add(oEx.Message);
+                return ReturnCode.Failure;
+            }
+            return ReturnCode.Success;
+        }
+
+        /// <summary>
+        /// Loads the rows of a table into a database table; bCreate makes it first as a temporary
+        /// table of the session (a leading # of the name is dropped).
+        /// </summary>
+        public ReturnCode ExecuteSQL(DataTable dtData, string sTableName, bool bCreate = false)
+        {
+            string sTable = sTableName.TrimStart('#');
+            List<string> oColumns = dtData.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+            Run(oCommand =>
+            {
+                if (bCreate)
+                {
+                    PrepareCommand(oCommand, "CREATE TEMP TABLE IF NOT EXISTS " + sTable + " (" +
+                                   string.Join(", ", dtData.Columns.Cast<DataColumn>().Select(c => c.ColumnName + " " + SqlType(KindOf(c.DataType)))) + ")", null, null);
+                    oCommand.ExecuteNonQuery();
+                }
+                string sInsert = "INSERT INTO " + sTable + " (" + string.Join(", ", oColumns) + ") VALUES (" +
+                                 string.Join(", ", oColumns.Select((c, i) => "{" + i + "}")) + ")";
+                foreach (DataRow oRow in dtData.Rows)
+                {
+                    PrepareCommand(oCommand, sInsert, null, null);
+                    for (int i = 0; i < oColumns.Count; i++)
+                    {
+                        oCommand.Parameters.Add(new NpgsqlParameter("p" + i, oRow[i] ?? DBNull.Value));
+                    }
+                    oCommand.ExecuteNonQuery();
+                }
+            }, true);
+            return ReturnCode.Success;
+        }
+
+        #endregion
+
+        #region Field reads
+
+        /// <summary>
+        /// Reads one field of the first row of a table that matches the MakeParm rows of the where
+        /// set (bound as parameters). Failure when no row matches; the value is left as it was.
+        /// </summary>
+        public ReturnCode GetFieldValue<T>(string sTableName, string sFieldName, ref T rValue, DataSet oWhereParms = null)
+        {
+            List<string> oValues = new List<string>();
+            string sSQL = "SELECT " + sFieldName + " FROM " + sTableName + Wrench_SQLBank.CSQLManager.MakeWhere(oWhereParms, oValues) + " LIMIT 1";
+            DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
+            if (oData.Tables[0].Rows.Count == 0)
+            {
+                return ReturnCode.Failure;
+            }
+            object oValue = oData.Tables[0].Rows[0][0];
+            if (oValue == DBNull.Value)
+            {
+                rValue = default(T);
+                return ReturnCode.Success;
+            }
+            Type oType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            rValue = (T)Convert.ChangeType(oValue, oType, CultureInfo.InvariantCulture);
+            return ReturnCode.Success;
+        }
+
+        /// <summary>Counts the rows of a table that match the MakeParm rows of the where set (bound as parameters).</summary>
+        public int GetRowCount(string sTableName, string sFieldName, DataSet oWhereParms = null)
+        {
+            List<string> oValues = new List<string>();
+            string sSQL = "SELECT COUNT(*) FROM " + sTableName + Wrench_SQLBank.CSQLManager.MakeWhere(oWhereParms, oValues);
+            DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
+            return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
+        }
+
+        #endregion
+
+        #region Transactions
+
+        /// <summary>
+        /// Begins, commits or rolls back the baton's transaction. Begins nest: only the outermost
+        /// commit commits; a rollback rolls back the whole transaction.
+        /// </summary>
+        public ReturnCode DBTransaction(DBManager.DBTransactionCode eCode)
+        {
+            DbTransaction oTransaction = moBaton.moCMD?.Transaction;
+            switch (eCode)
+            {
+                case DBManager.DBTransactionCode.Begin:
+                    if (oTransaction == null)
+                    {
+                        NpgsqlConnection oConnection = OpenConnection();
+                        NpgsqlCommand oCommand = oConnection.CreateCommand();
+                        oCommand.Transaction = oConnection.BeginTransaction();
+                        moBaton.moCMD = oCommand;
+                        moBaton.miTransactionDepth = 0;
+                    }
+                    moBaton.miTransactionDepth++;
+                    return ReturnCode.Success;
+                case DBManager.DBTransactionCode.Commit:
+                    if (oTransaction == null)
+                    {
+                        return ReturnCode.Failure;
+                    }
+                    if (--moBaton.miTransactionDepth > 0)
+                    {
+                        return ReturnCode.Success;
+                    }
+                    oTransaction.Commit();
+                    EndTransaction();
+                    return ReturnCode.Success;
+                case DBManager.DBTransactionCode.Rollback:
+                    if (oTransaction == null)
+                    {
+                        return ReturnCode.Failure;
+                    }
+                    oTransaction.Rollback();
+                    EndTransaction();
+                    return ReturnCode.Success;
+            }
+            return ReturnCode.Failure;
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private static NpgsqlConnection OpenConnection()
+        {
+            ConnectionStringSettings oSettings = ConfigurationManager.ConnectionStrings[CONNECTION_STRING_NAME];
+            if (oSettings == null)
+            {
+                throw new ConfigurationErrorsException("Connection string " + CONNECTION_STRING_NAME + " is missing in the configuration.");
+            }
+            NpgsqlConnection oConnection = new NpgsqlConnection(oSettings.ConnectionString);
+            oConnection.Open();
+            return oConnection;
+        }
+
+        private void EndTransaction()
+        {
+            DbConnection oConnection = moBaton.moCMD.Connection;
+            moBaton.moCMD.Transaction?.Dispose();
+            moBaton.moCMD.Dispose();
+            moBaton.moCMD = null;
+            moBaton.miTransactionDepth = 0;
+            oConnection?.Dispose();
+        }
+
+        /// <summary>
+        /// Runs the work on the baton's open transaction, else on a connection of its own (in a
+        /// transaction of its own when bAtomic).
+        /// </summary>
+        private void Run(Action<NpgsqlCommand> oWork, bool bAtomic)
+        {
+            NpgsqlCommand oOpen = moBaton.moCMD as NpgsqlCommand;
+            if (oOpen != null && oOpen.Transaction != null)
+            {
+                using (NpgsqlCommand oCommand = oOpen.Connection.CreateCommand())
+                {
+                    oCommand.Transaction = oOpen.Transaction;
+                    oWork(oCommand);
+                }
+                return;
+            }
+            using (NpgsqlConnection oConnection = OpenConnection())
+            using (NpgsqlCommand oCommand = oConnection.CreateCommand())
+            {
+                if (!bAtomic)
+                {
+                    oWork(oCommand);
+                    return;
+                }
+                using (NpgsqlTransaction oTransaction = oConnection.BeginTransaction())
+                {
+                    oCommand.Transaction = oTransaction;
+                    oWork(oCommand);
+                    oTransaction.Commit();
+                }
+            }
+        }
+
+        /// <summary>Sets the text of a command with {n} (or '{n}') turned into bound parameters @pn.</summary>
+        private static void PrepareCommand(NpgsqlCommand oCommand, string sQuery, List<string> oValues, string sFilter)
+        {
+            if (!string.IsNullOrWhiteSpace(sFilter))
+            {
+                sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + sFilter;
+            }
+            oCommand.Parameters.Clear();
+            HashSet<int> oUsed = new HashSet<int>();
+            oCommand.CommandText = moPlaceHolder.Replace(sQuery, m =>
+            {
+                int iIndex = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
+                oUsed.Add(iIndex);
+                return "@p" + iIndex;
+            });
+            if (oValues == null)
+            {
+                return;
+            }
+            foreach (int iIndex in oUsed)
+            {
+                object oValue = iIndex < oValues.Count && oValues[iIndex] != null ? (object)oValues[iIndex] : DBNull.Value;
+                oCommand.Parameters.Add(new NpgsqlParameter("p" + iIndex, NpgsqlDbType.Unknown) { Value = oValue });
+            }
+        }
+
+        /// <summary>The DataTypes kind of a .NET column type.</summary>
+        internal static DBManager.DataTypes KindOf(Type oType)
+        {
+            switch (Type.GetTypeCode(oType))
+            {
+                case TypeCode.Byte:
+                case TypeCode.SByte:
+                case TypeCode.Int16:
+                case TypeCode.Int32:
+                case TypeCode.Int64:
+                case TypeCode.UInt16:
+                case TypeCode.UInt32:
+                case TypeCode.UInt64:
+                    return DBManager.DataTypes.Integer;
+                case TypeCode.Decimal:
+                case TypeCode.Double:
+                case TypeCode.Single:
+                    return DBManager.DataTypes.Decimal;
+                case TypeCode.DateTime:
+                    return DBManager.DataTypes.DateTime;
+                case TypeCode.Boolean:
+                    return DBManager.DataTypes.Boolean;
+            }
+            return oType == typeof(byte[]) ? DBManager.DataTypes.Binary : DBManager.DataTypes.String;
+        }
+
+        private static string SqlType(DBManager.DataTypes eType)
+        {
+            switch (eType)
+            {
+                case DBManager.DataTypes.Integer: return "bigint";
+                case DBManager.DataTypes.Decimal: return "numeric";
+                case DBManager.DataTypes.DateTime: return "timestamp";
+                case DBManager.DataTypes.Date: return "date";
+                case DBManager.DataTypes.Boolean: return "boolean";
+                case DBManager.DataTypes.Binary: return "bytea";
+            }
+            return "text";
+        }
+
+        #endregion
+    }
+}
