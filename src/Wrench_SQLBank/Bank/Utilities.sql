@@ -1,0 +1,2 @@
+--#5 GetServerTypeDetails: type and parent of a server
+SELECT SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID FROM SERVER_MST WHERE SERVER_ID = {0}
