@@ -1,0 +1,83 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using Wrench_Shared;
+
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Object type codes, time zones, names and filters.
+    /// </summary>
+    public static partial class CSQLManager
+    {
+        #region Object types
+
+        /// <summary>
+        /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
+        /// CEnumerator.Objects member in capitals (the same for every module).
+        /// </summary>
+        /// <param name="eObject">The object type.</param>
+        /// <param name="eModule">The module that stores it.</param>
+        public static string GetObjectTypeCode(CEnumerator.Objects eObject, CEnumerator.Modules eModule)
+        {
+            return (Enum.GetName(typeof(CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
+        }
+
+        /// <summary>
+        /// The object type (its CEnumerator.Objects value) of a code or name, case aside; -1 when the code names none.
+        /// </summary>
+        public static int GetObjectTypeId(string sCode)
+        {
+            CEnumerator.Objects eObject;
+            string sName = (sCode ?? string.Empty).Trim();
+            if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
+            {
+                return -1;
+            }
+            return (int)eObject;
+        }
+
+        #endregion
+
+        #region Values
+
+        /// <summary>
+        /// Re-writes a date-time text from one time zone into another (yyyy-MM-dd HH:mm:ss); a text that is no date is returned as given.
+        /// </summary>
+        public static string ConvertTimeZone(string sDateTime, TimeZoneInfo oFrom, TimeZoneInfo oTo)
+        {
+            DateTime dtValue;
+            if (string.IsNullOrWhiteSpace(sDateTime) || !DateTime.TryParse(sDateTime, out dtValue))
+            {
+                return sDateTime;
+            }
+            dtValue = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(dtValue, DateTimeKind.Unspecified), oFrom ?? TimeZoneInfo.Local, oTo ?? TimeZoneInfo.Local);
+            return dtValue.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The text a value stands for in SQL: an enum member gives its name (the column it names), anything else its text.
+        /// </summary>
+        public static string GetValue(object oValue)
+        {
+            if (oValue == null)
+            {
+                return string.Empty;
+            }
+            return oValue is Enum ? Enum.GetName(oValue.GetType(), oValue) ?? oValue.ToString() : Convert.ToString(oValue, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The conditions of a parameter set joined with AND ("COLUMN = value AND ..."), its values written as SQL literals,
+        /// to be put into a bank query that takes a filter.
+        /// </summary>
+        public static string GetFilter(DataSet oDataSet)
+        {
+            return string.Join(" AND ", ParmRows(oDataSet).Select(r =>
+                r["FIELD_NAME"] + " " + OperatorText((CEnumerator.DBManager.DBOperators)Convert.ToInt32(r["OPERATOR"])) + " " + Literal(r, null)));
+        }
+
+        #endregion
+    }
+}
