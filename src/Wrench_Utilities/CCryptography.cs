@@ -11,7 +11,7 @@ namespace Wrench_Utilities
     /// A symmetric pair on the framework's AES: what EncryptString makes, DecryptString reads back.
     /// The key is the one given, else the host's setting CryptographyKey.
     /// </summary>
-    public class CCryptography
+    public partial class CCryptography
     {
         #region Constants
 
