@@ -85,13 +85,15 @@ namespace Wrench_Utilities
         /// </summary>
         public decimal ManageTimeDuration(decimal dFirst, decimal dSecond, CEnumerator.MathOperator eOperator)
         {
-            switch (eOperator)
+            if (eOperator == CEnumerator.MathOperator.Subtract)
             {
-                case CEnumerator.MathOperator.Add:
+                return dFirst - dSecond;
+            }
+            switch (Enum.GetName(typeof(CEnumerator.MathOperator), eOperator))
+            {
+                case "Add":
                     return dFirst + dSecond;
-                case CEnumerator.MathOperator.Subtract:
-                    return dFirst - dSecond;
-                case CEnumerator.MathOperator.Multiply:
+                case "Multiply":
                     return dFirst * dSecond;
                 default:
                     return dSecond == 0 ? 0 : dFirst / dSecond;
