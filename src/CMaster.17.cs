@@ -69,7 +69,7 @@ namespace PelvaNix
             try
             {
                 oDiagonistics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.BecameMethod);
-                if (!oTool.ValidateInputData(oUser, out olstrMessage))
+                if (!oTool.ValidateInputData(oUser, ref olstrMessage))
                 {
                     if (olstrMessage != null && olstrMessage.Count > 0)
                     {

@@ -185,7 +185,7 @@ namespace PelvaNix
 			{
 				olDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Beg);
 
-				if (!oCTools.ValidateInputData(oCustomCharMaster, out loValidationMessageList))
+				if (!oCTools.ValidateInputData(oCustomCharMaster, ref loValidationMessageList))
 				{
 					if (loValidationMessageList != null && loValidationMessageList.Count > 0)
 						moBaton.Messages.AddRange(loValidationMessageList);

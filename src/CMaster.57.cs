@@ -65,7 +65,7 @@ namespace PelvaNix
 
             // A failure here is reported with the messages the tool produced, and none of the
             // checks below run.
-            if (!oTools.ValidateInputData(oCustomCharLOVMaster, out  oDataMessages))
+            if (!oTools.ValidateInputData(oCustomCharLOVMaster, ref  oDataMessages))
                 {
                     if (oDataMessages != null && oDataMessages.Count > 0)
                         moBaton.Messages.AddRange(oDataMessages);

@@ -169,7 +169,7 @@ namespace PelvaNix
                 #region ValidateInput
 
                 //ValidateDataModel
-                if (!oTools.ValidateInputData<WorkFlowTeamMaster>(oWFTeamMaster, out oMessages))
+                if (!oTools.ValidateInputData<WorkFlowTeamMaster>(oWFTeamMaster, ref oMessages))
                 {
                     if (oMessages != null && oMessages.Count > 0)
                     {
@@ -284,7 +284,7 @@ namespace PelvaNix
                 #region InputDataValidation
 
                 //ValidateDataModel
-                if (!oTools.ValidateInputData<WorkFlowDesignMaster>(oWFD, out oMessages))
+                if (!oTools.ValidateInputData<WorkFlowDesignMaster>(oWFD, ref oMessages))
                 {
                     if (oMessages != null && oMessages.Count > 0)
                     {

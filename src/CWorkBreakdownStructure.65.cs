@@ -189,7 +189,7 @@ namespace PelvaNix
 
                     // Extracts this row and its child-table rows for the same PROCESS_ID into a
                     // separate DataSet.
-                    oDSTask = oCTools.GetSingleProcessInputData(iProcessId, oDsInput, true);
+                    oDSTask = oCTools.GetSingleProcessInputData<DataSet>(iProcessId, oDsInput, true);
 
                     oDSWIPNew = oDsTemp.Copy();
                     oDRNew = oDSWIPNew.Tables["INPUT_MAIN"].NewRow();

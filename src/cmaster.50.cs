@@ -49,7 +49,7 @@ namespace PelvaNix
 
                 // A failed input validation returns Failure at once, after copying any messages it
                 // produced.
-                if (!oTools.ValidateInputData(oCustomCharClassMaster, out oMessages))
+                if (!oTools.ValidateInputData(oCustomCharClassMaster, ref oMessages))
                 {
                     if (oMessages != null && oMessages.Count > 0)
                     {
