@@ -11,7 +11,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CCertificateOfPayment
+    public partial class CCertificateOfPayment
     {
         private CBaton moBaton;
 

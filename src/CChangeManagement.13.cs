@@ -9,7 +9,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-  public class CChangeManagement
+  public partial class CChangeManagement
   {
     private CBaton moBaton;
 

@@ -5,7 +5,7 @@ using Utility = Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CChangeManagement
+    public partial class CChangeManagement
     {
         #region Local Variable
         private Shared.CBaton moBaton;

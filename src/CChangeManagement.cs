@@ -5,7 +5,7 @@ using System.Data;
 
 namespace PelvaNix
 {
-    public class CChangeManagement
+    public partial class CChangeManagement
     {
         private Wrench_Shared.CBaton moBaton;
         /// <summary>

@@ -16,7 +16,7 @@ using static Wrench_SQLBank.CSQLManager;
  
 namespace PelvaNix
 {
-    public class CChecklist
+    public partial class CChecklist
     {
         #region "Variables"
         private CBaton moBaton;

@@ -13,7 +13,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CChecklist
+    public partial class CChecklist
     {
         private Wrench_Shared.CBaton moBaton;
 

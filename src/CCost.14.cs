@@ -4,7 +4,7 @@ using System.Data;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
         private Wrench_Shared.CBaton moBaton;
         /// <summary>

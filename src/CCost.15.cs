@@ -8,7 +8,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
         private CBaton moBaton;
 

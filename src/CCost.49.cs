@@ -6,7 +6,7 @@ using System.Net.Mail;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     { 
         private Wrench_Shared.CBaton moBaton;
 

@@ -15,7 +15,7 @@ namespace PelvaNix
     /// moBaton.Messages and ProcessStatus rather than being thrown, so callers must read the baton
     /// as well as the return value.
     /// </summary>
-    public class CCost
+    public partial class CCost
     {
         private CBaton moBaton;
 

@@ -10,7 +10,7 @@ using sql = Wrench_SQLBank.CSQLManager;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
         private Wrench_Shared.CBaton moBaton;
 

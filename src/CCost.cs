@@ -12,7 +12,7 @@ using static Wrench_Shared.CEnumerator.Cost;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
         private CBaton moBaton;
 

@@ -17,7 +17,7 @@ namespace PelvaNix
     /// Maps record types to their custom-field tables, adds and drops the matching database columns
     /// when a field class changes, and rebuilds the combined views over those tables.
     /// </summary>
-    public class CCustomProperties
+    public partial class CCustomProperties
     {
         private SharedBaton moBaton;
 

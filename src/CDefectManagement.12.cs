@@ -12,7 +12,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CDefectManagement
+    public partial class CDefectManagement
     {
         private CBaton moBaton;
 

@@ -21,7 +21,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 
 namespace PelvaNix {
-    public class CDefectManagement {
+    public partial class CDefectManagement {
         private CBaton moBaton;
 
         public CEnumerator.ReturnCode RemoveSnagGroup(SnagGroup oRemoveSnagGroup) {

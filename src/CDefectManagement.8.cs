@@ -20,7 +20,7 @@ using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {
-    public class CDefectManagement
+    public partial class CDefectManagement
     {
         Wrench_Shared.CBaton moBaton;
 

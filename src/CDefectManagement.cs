@@ -21,7 +21,7 @@ namespace PelvaNix
     /// <summary>
     /// Class Definition for CDEfectManagement
     /// </summary>
-    public class CDefectManagement
+    public partial class CDefectManagement
     {
         #region Constructor
         private CBaton moBaton;

@@ -18,7 +18,7 @@ namespace PelvaNix
     /// Business checks for documents and their live commenting sessions. Each check reports
     /// failures through the messages on moBaton and returns a return code.
     /// </summary>
-    public class CDocument
+    public partial class CDocument
     {
         private CBaton moBaton;
 

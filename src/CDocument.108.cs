@@ -12,7 +12,7 @@ using Wrench_DataContract.Utilities;
 namespace PelvaNix
 {
   
-    public class CDocument
+    public partial class CDocument
     {
         private CBaton moBaton;
 

@@ -28,7 +28,7 @@ using Wrench_DataContract;
 
 namespace PelvaNix
 {
-public class CDocument
+public partial class CDocument
 {
     #region Declarations
 

@@ -16,7 +16,7 @@ using DBOperator = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 
 namespace PelvaNix
 {
-    public class CDocument
+    public partial class CDocument
     {
         private CBaton moBaton;
         /// <summary>

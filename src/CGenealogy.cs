@@ -12,7 +12,7 @@ namespace PelvaNix
 	/// Resolves GENO_KEY values for business records and reads their secured flag through the
 	/// shared baton.
 	/// </summary>
-	public class CGenealogy
+	public partial class CGenealogy
 	{
 		//Member Vars
 		CBaton moBaton;

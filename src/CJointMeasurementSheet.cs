@@ -8,7 +8,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CJointMeasurementSheet
+    public partial class CJointMeasurementSheet
     {
         private CBaton moBaton;
         public CJointMeasurementSheet(ref CBaton roBaton)

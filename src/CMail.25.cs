@@ -15,7 +15,7 @@ namespace PelvaNix
     /// This class builds outgoing mail text from stored templates, filling in placeholders,
     /// signatures, logos, links and item tables.
     /// </summary>
-    public class CMail
+    public partial class CMail
     {
 
         /// <summary>

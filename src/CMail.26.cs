@@ -11,7 +11,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix {
-    public class CMail {
+    public partial class CMail {
 
         private CBaton moBaton;
 

@@ -18,7 +18,7 @@ namespace PelvaNix
     /// call and shares no state, so instances can be created freely and calls do not affect one
     /// another.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
         #region CostCode
         public List<CostCodeMaster> getCostCodes()

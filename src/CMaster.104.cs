@@ -12,7 +12,7 @@ namespace PelvaNix
     /// Facade over the master-data components. Every method builds a fresh component object per
     /// call, so this class keeps no state between calls.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
         #region AdminUser
         public string GetUserMenuStructure()

@@ -33,7 +33,7 @@ namespace PelvaNix
 {
     #region CMaster
 
-    public class CMaster
+    public partial class CMaster
     {
         #region Declarations
 

@@ -14,7 +14,7 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 namespace PelvaNix
 {
-    public class CMaster
+    public partial class CMaster
     {
         private CBaton moBaton;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace PelvaNix
 {
-    public class CMaster
+    public partial class CMaster
     {
         private Wrench_Shared.CBaton moBaton;
 

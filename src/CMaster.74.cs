@@ -23,7 +23,7 @@ using ncFieldCategory = Wrench_Shared.CEnumerator.DatabaseTables.FieldCategory;
 
 namespace PelvaNix
 {
-    public class CMaster
+    public partial class CMaster
     {
         private CBaton moBaton;
         public CEnumerator.ReturnCode GetDocSheetSizeStandardList(DataRequest oDataRequest, ref DataResponse oResponse)

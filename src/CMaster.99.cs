@@ -9,7 +9,7 @@ namespace PelvaNix
 	/// <summary>
 	/// Implements master functions.
 	/// </summary>
-	public class CMaster
+	public partial class CMaster
 	{
 		#region "-- Local Variables --"
 		private Wrench_Shared.CBaton moBaton;

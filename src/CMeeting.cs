@@ -9,7 +9,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CMeeting
+    public partial class CMeeting
     {
         //Business object that wraps around the physical data object to provide external coders
         //with notions of the meeting that are not dependent on the opaque persistence data store.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
         private Wrench_Shared.CBaton moBaton;
 

@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
         public string EnumConverter(CEnumerator.Objects oParentOperationType, string sOperationTypeValue, int iEnumValue, string sPropertyValue = "", int iDataType = -1, string sFieldName = "")
         {

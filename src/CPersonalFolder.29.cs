@@ -11,7 +11,7 @@ using Wrench_SQLBank;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
         private CBaton moBaton;
 

@@ -10,7 +10,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-	public class CPersonalFolder
+	public partial class CPersonalFolder
 	{
 		private CBaton moBaton;
 

@@ -7,7 +7,7 @@ using Wrench_SQLBank;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
         private Wrench_Shared.CBaton moBaton;
 

@@ -17,7 +17,7 @@ namespace PelvaNix
     /// and builds and checks the input tables for adding, changing or removing resource actual
     /// hours. Every method reports problems through moBaton.Messages.
     /// </summary>
-    public class CProjects
+    public partial class CProjects
     {
         private CBaton moBaton;
 

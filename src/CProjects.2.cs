@@ -47,7 +47,7 @@ using static Wrench_Shared.CEnumerator.Communication;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region Private Variables
         private CBaton moBaton;

@@ -6,7 +6,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         private CBaton moBaton;
 

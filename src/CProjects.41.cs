@@ -13,7 +13,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         private CBaton moBaton;
         #region ManageDocument

@@ -14,7 +14,7 @@ using Wrench_FileManager;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region Global Variables
 

@@ -1,6 +1,6 @@
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         private Wrench_Shared.CBaton moBaton;
 

@@ -13,7 +13,7 @@ using FM = Wrench_FileManager;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         private CBaton moBaton;
         /// <summary>

@@ -4,7 +4,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region variable
         private CBaton moBaton;

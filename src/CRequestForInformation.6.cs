@@ -17,7 +17,7 @@ namespace PelvaNix
     /// Business rules for requests for information on orders. Every method reports problems through
     /// moBaton.Messages, so callers should read those messages as well as the return value.
     /// </summary>
-    public class CRequestForInformation
+    public partial class CRequestForInformation
     {
         Wrench_Shared.CBaton moBaton;
 

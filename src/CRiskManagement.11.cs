@@ -10,7 +10,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CRiskManagement
+    public partial class CRiskManagement
     {
         private CBaton moBaton;
 

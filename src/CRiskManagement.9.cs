@@ -14,7 +14,7 @@ using static Wrench_Shared.CEnumerator.TechnicalSales;
 
 namespace PelvaNix
 {
-    public class CRiskManagement
+    public partial class CRiskManagement
     {
         private Wrench_Shared.CBaton moBaton = null;
 

@@ -17,7 +17,7 @@ using static Wrench_Utilities.CDiagnostics;
 
 namespace PelvaNix
 {
-    public class CRiskManagement
+    public partial class CRiskManagement
     {
         private CBaton moBaton;
         public CRiskManagement(ref CBaton roBaton)

@@ -13,7 +13,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 
 namespace PelvaNix
 {
-    public class CSearch
+    public partial class CSearch
     {
         /// <summary>
         /// This must be assigned before either method is called. It is passed by reference to the

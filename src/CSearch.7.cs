@@ -16,7 +16,7 @@ namespace PelvaNix
     /// method is called. Each method passes it by ref to its helpers and reports errors through
     /// moBaton.Messages.
     /// </summary>
-    public class CSearch
+    public partial class CSearch
     {
         public CBaton moBaton;
 

@@ -10,7 +10,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
         private CBaton moBaton = null;
 

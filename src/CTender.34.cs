@@ -10,7 +10,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
         private CBaton moBaton;
 

@@ -17,7 +17,7 @@ using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
         private CBaton moBaton;
 

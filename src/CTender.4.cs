@@ -9,7 +9,7 @@ using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
         private Wrench_Shared.CBaton moBaton;
 

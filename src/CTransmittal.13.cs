@@ -9,7 +9,7 @@ using PelvaNix;
 
 namespace PelvaNix
 {
-    public class CTransmittal
+    public partial class CTransmittal
     {
         private CBaton moBaton;
 

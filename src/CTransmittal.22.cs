@@ -10,7 +10,7 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-	public class CTransmittal
+	public partial class CTransmittal
 	{
 		#region Module Variables
 		private CBaton moBaton;

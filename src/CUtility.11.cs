@@ -11,7 +11,7 @@ using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
         private CBaton moBaton;
 

@@ -13,7 +13,7 @@ using Wrench_DataContract.DataCore;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
         CBaton moBaton;
         /// <summary>

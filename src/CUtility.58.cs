@@ -16,7 +16,7 @@ using Wrench_DataContract.Genealogy;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
         private CBaton moBaton;
 

@@ -14,7 +14,7 @@ namespace PelvaNix
     /// <summary>
     /// Summary description for CUtility
     /// </summary>
-    public class CUtility
+    public partial class CUtility
     {
 
         #region Declaration Section

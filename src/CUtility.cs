@@ -17,7 +17,7 @@ using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
 
 

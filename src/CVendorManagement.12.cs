@@ -10,7 +10,7 @@ using System;
 
 namespace PelvaNix
 {
-    public class CVendorManagement
+    public partial class CVendorManagement
     {
         private CBaton moBaton;
 

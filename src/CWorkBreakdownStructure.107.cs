@@ -17,7 +17,7 @@ namespace PelvaNix
     /// Builds and checks a task's planned and forecast S-curve spreads, and fills the caller's
     /// INPUT_MAIN and INPUT_BETA_DISTRIBUTION_DTL tables with the rows to be saved.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region Global Variables
         private CBaton moBaton;

@@ -5,7 +5,7 @@ namespace PelvaNix
     /// <summary>
     /// Work breakdown structure bizlogic.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region "Class Variables"
 

@@ -16,7 +16,7 @@ namespace PelvaNix
     /// Business logic for WBS task tagging rules. It needs moBaton to be set before use, because
     /// every helper is built from it.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region DECLARATIONS
         private Wrench_Shared.CBaton moBaton;

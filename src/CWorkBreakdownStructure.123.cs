@@ -13,7 +13,7 @@ using Wrench_SQLBank;
 
 namespace PelvaNix
 {
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         private CBaton moBaton;
 

@@ -12,7 +12,7 @@ namespace PelvaNix
     /// Planning rules for work breakdown tasks, reading task details through the baton's database
     /// context.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         private CBaton moBaton;
 

@@ -13,7 +13,7 @@ namespace PelvaNix
     /// Each method wraps one step of a reschedule. Failures are added to moBaton.Messages and
     /// reported through the return code, never rethrown to the caller.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         private CBaton moBaton;
 

@@ -17,7 +17,7 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         private CBaton moBaton;
 

@@ -13,7 +13,7 @@ namespace PelvaNix
     /// <summary>
     /// This class intends to perform business processes relating to Task for the Application Work Breakdown Structure page
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region member variables
         Wrench_Shared.CBaton moBaton; 

@@ -10,7 +10,7 @@ using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         /// <summary>
         /// Holds the messages collected across calls. Every routine here reports its errors by

@@ -19,7 +19,7 @@ namespace PelvaNix
 	/// builds the empty layout for task rule input. Problems are reported as messages on moBaton
 	/// rather than thrown, so callers must check both the return code and the messages.
 	/// </summary>
-	public class CWorkBreakdownStructure
+	public partial class CWorkBreakdownStructure
 	{
 		#region Declaration Section
 

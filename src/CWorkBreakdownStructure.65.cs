@@ -26,7 +26,7 @@ namespace PelvaNix
     /// Imports tasks into a work breakdown structure from a DataSet whose INPUT_MAIN table holds
     /// one row per task. Linked-WBS rows travel alongside in INPUT_TASK_LINKED_WBS.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         /// <summary>
         /// oDsInput is passed by ref and mutated in place: per-row status, error text and new task

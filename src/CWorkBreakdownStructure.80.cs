@@ -7,7 +7,7 @@ namespace PelvaNix
   /// Work breakdown structure logic. Errors are reported through moBaton messages together with a
   /// ReturnCode, and are not thrown to callers.
   /// </summary>
-  public class CWorkBreakdownStructure
+  public partial class CWorkBreakdownStructure
   {
     private Wrench_Shared.CBaton moBaton; /* Object to exchange Message and Status */
 

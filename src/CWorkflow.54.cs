@@ -15,7 +15,7 @@ namespace PelvaNix
     /// Builds routing and workflow-start data. Every query runs through CDBManager, and errors go
     /// to the baton's message list rather than being thrown.
     /// </summary>
-    public class CWorkflow
+    public partial class CWorkflow
     {
         /// <summary>
         /// Shared context: supplies the login name for the routing query and collects the error

@@ -13,7 +13,7 @@ namespace PelvaNix.GateWay
     /// by ref to every helper, so messages, status and diagnostics for one call gather in one
     /// place.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
         /// <summary>
         /// Replaced at the start of GetOriginList and GetOriginDetails. ManageOrigin uses a local

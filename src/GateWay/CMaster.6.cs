@@ -13,7 +13,7 @@ namespace PelvaNix.GateWay
     /// hands the work to PelvaNix.CMaster, and in finally attaches the collected process
     /// details to the response.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
         /// <summary>
         /// Every entry point replaces this field with a new baton, so messages and process status
