@@ -11,7 +11,6 @@ namespace PelvaNix
 {
   public partial class CChangeManagement
   {
-    private CBaton moBaton;
 
     public CEnumerator.ReturnCode GetCRWorkspaceCount(
       DataRequest oDataRequest,

@@ -8,7 +8,6 @@ namespace PelvaNix
     public partial class CChangeManagement
     {
         #region Local Variable
-        private Shared.CBaton moBaton;
         #endregion
 
         #region Create_CR

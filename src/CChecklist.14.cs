@@ -19,7 +19,6 @@ namespace PelvaNix
     public partial class CChecklist
     {
         #region "Variables"
-        private CBaton moBaton;
 
         #endregion
         // Revise Manual Checkpoint in Unallocated Assignment 

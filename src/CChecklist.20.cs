@@ -14,7 +14,6 @@ namespace PelvaNix
 {
    public partial class CChecklist
     {
-        private CBaton moBaton;
         /// <summary>
         /// Assigns auto checklists to the object, completes items for approved acceptance batches,
         /// then raises triggers. When run from a thread, the finally block writes the result log

@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CChecklist
     {
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
         /// Validates a manual checklist set or remove request before it is carried out. Returns

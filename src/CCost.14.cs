@@ -6,7 +6,6 @@ namespace PelvaNix
 {
     public partial class CCost
     {
-        private Wrench_Shared.CBaton moBaton;
         /// <summary>
         /// Returns the requested sections of one commitment, keyed by section name. Failures are
         /// signalled through moBaton.Messages rather than by throwing.

@@ -10,7 +10,6 @@ namespace PelvaNix
 {
     public partial class CCost
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns the Commitments matching given criteria

@@ -8,7 +8,6 @@ namespace PelvaNix
 {
     public partial class CCost
     { 
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
         /// Gets change order and items details

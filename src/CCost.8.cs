@@ -17,7 +17,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CCost
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Description: Beta distribute Budget Line Item

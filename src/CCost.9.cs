@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CCost
     {
-        private Wrench_Shared.CBaton moBaton;
 
 
 

@@ -19,7 +19,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CCustomProperties
     {
-        private SharedBaton moBaton;
 
         /// <summary>
         /// Get Custom object Table Name by object type

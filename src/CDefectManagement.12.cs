@@ -14,7 +14,6 @@ namespace PelvaNix
 {
     public partial class CDefectManagement
     {
-        private CBaton moBaton;
 
 
         public DataResponse GetIssueGroupList(DataRequest getIssueGroupListRequest)

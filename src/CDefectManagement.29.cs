@@ -30,11 +30,6 @@ namespace PelvaNix
     public partial class CDefectManagement
     {
         #region Standard Definition
-        /// <summary>
-        /// Shared per-request context handed by ref to every helper below; it carries the current
-        /// user id (iUserId) and collects the user-facing messages this method adds.
-        /// </summary>
-        private CBaton moBaton;
         #endregion
 
         #region DefectManagement

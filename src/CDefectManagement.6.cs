@@ -22,7 +22,6 @@ using Wrench_Utilities;
 
 namespace PelvaNix {
     public partial class CDefectManagement {
-        private CBaton moBaton;
 
         public CEnumerator.ReturnCode RemoveSnagGroup(SnagGroup oRemoveSnagGroup) {
 

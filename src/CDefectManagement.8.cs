@@ -22,7 +22,6 @@ namespace PelvaNix
 {
     public partial class CDefectManagement
     {
-        Wrench_Shared.CBaton moBaton;
 
         #region Issue Group Management
 

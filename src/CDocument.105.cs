@@ -20,7 +20,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CDocument
     {
-        private CBaton moBaton;
 
 
         /// <summary>

@@ -14,7 +14,6 @@ namespace PelvaNix
   
     public partial class CDocument
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds the SQL expression that forms a file name from the template details, then runs it

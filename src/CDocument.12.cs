@@ -11,7 +11,6 @@ namespace PelvaNix
     public partial class CDocument
     {
         #region Global Variables Decalaration
-        private CBaton moBaton = null;
         #endregion
 
         /// <summary>

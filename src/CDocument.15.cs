@@ -32,7 +32,6 @@ public partial class CDocument
 {
     #region Declarations
 
-    private Wrench_Shared.CBaton moBaton;
 
     #endregion
 

@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CDocument
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds the combined bulk input: the update-document tables, plus the add-document and

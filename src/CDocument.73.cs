@@ -19,7 +19,6 @@ namespace PelvaNix
 {
     public partial class CDocument
     {
-        private CBaton moBaton;
 
         
         #region "Public Methods"

@@ -18,7 +18,6 @@ namespace PelvaNix
 {
     public partial class CDocument
     {
-        private CBaton moBaton;
         /// <summary>
         /// Method to get Document Revision details
         /// </summary>

@@ -13,7 +13,6 @@ using static Wrench_Shared.CEnumerator;
 namespace PelvaNix {
     public partial class CMail {
 
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns BizLogicError unless the first result table has rows; with an unknown template

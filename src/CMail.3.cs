@@ -25,7 +25,6 @@ namespace PelvaNix
 {
     public partial class CMail
     {
-        private CBaton moBaton;
         /// <summary>
         /// Groups SUBMIT_DTL rows by exact RECIPIENTS value and gives each group one new batch id,
         /// written to the rows and to the stored mail records. Returns Failure with a user message

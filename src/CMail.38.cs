@@ -26,11 +26,6 @@ namespace PelvaNix
     public partial class CMail
     {
         #region Class variables
-        /// <summary>
-        /// Shared request context passed by ref to every helper created here; errors are reported
-        /// by adding to its Messages rather than by throwing.
-        /// </summary>
-        CBaton moBaton;
         #endregion
 
         /// <summary>

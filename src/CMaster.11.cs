@@ -37,7 +37,6 @@ namespace PelvaNix
     {
         #region Declarations
 
-        private CBaton moBaton;
 
         #endregion Declarations
 

@@ -17,7 +17,6 @@ namespace PelvaNix
     public partial class CMaster
     {
         #region PRIVATE MEMBERS
-        private CBaton moBaton = null;
         #endregion PRIVATE MEMBERS
 
         #region DISTRIBUTION LIST MASTERS

@@ -16,7 +16,6 @@ namespace PelvaNix
 {
     public partial class CMaster
     {
-        private CBaton moBaton;
 
         //This method is generic method to fetch all the relevant header and details table data for master
         //Data set response is always in following order DataTable ["MASTER_HEADER"], DataTable ["MASTER_DTL"]

@@ -4,7 +4,6 @@ namespace PelvaNix
 {
     public partial class CMaster
     {
-        private Wrench_Shared.CBaton moBaton;
 
         #region Template Master
         

@@ -16,7 +16,6 @@ namespace PelvaNix
     public partial class CMaster
     {
         #region Initialization
-        private CBaton moBaton;
         #endregion
 
         #region Existing Template Properties

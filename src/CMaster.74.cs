@@ -25,7 +25,6 @@ namespace PelvaNix
 {
     public partial class CMaster
     {
-        private CBaton moBaton;
         public CEnumerator.ReturnCode GetDocSheetSizeStandardList(DataRequest oDataRequest, ref DataResponse oResponse)
         {
             CEnumerator.ReturnCode nReturnStatus = CEnumerator.ReturnCode.UnknownError;

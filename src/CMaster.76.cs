@@ -15,7 +15,6 @@ namespace PelvaNix
     {
         #region Variable Declaration
 
-        CBaton moBaton;
 
         #endregion
 

@@ -12,7 +12,6 @@ namespace PelvaNix
 	public partial class CMaster
 	{
 		#region "-- Local Variables --"
-		private Wrench_Shared.CBaton moBaton;
 		#endregion
 
 		#region Operations

@@ -16,11 +16,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CNotifications
     {
-        /// <summary>
-        /// Shared by every method in this class. Failure messages accumulate in its Messages list,
-        /// and later steps read the last entry.
-        /// </summary>
-        CBaton moBaton; //Batton to hold the values and pass around the every method
 
         /// <summary>
         /// Loads the stored SMS template for the operation and fills its placeholder. Returns

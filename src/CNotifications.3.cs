@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CNotifications
     {
-        private CBaton moBaton = null;
 
         /// <summary>
         /// [Unified Notification] API to create notification configuration.

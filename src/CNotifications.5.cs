@@ -19,7 +19,6 @@ namespace PelvaNix
 
     {
         #region variables
-        private CBaton moBaton;
         #endregion
 
         #region private methods

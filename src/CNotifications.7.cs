@@ -11,7 +11,6 @@ namespace PelvaNix
 {
     public partial class CNotifications
     {
-        Wrench_Shared.CBaton moBaton;
 
 		/// <summary>
 		/// Method is to retrieve the notificaion configuration for the given object

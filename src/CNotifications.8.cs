@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CNotifications
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public int GetTransmittalMailBodyAndSubject(int iTrans_id, ref string mailsubject, ref string mailmessage, string sDocumentIDs, int imailTemplateID, int sendOutLook, int LinkConfigured)
         {

@@ -23,7 +23,6 @@ using Wrench_DataContract.Utilities;
 
     public partial class CNotifications
     {
-        private CBaton moBaton;
 
 
         /// <summary>

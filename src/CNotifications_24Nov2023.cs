@@ -23,7 +23,6 @@ namespace PelvaNix
 {
     public partial class CNotifications
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Saves one notification's settings and its resource, actionee-type and more-info changes

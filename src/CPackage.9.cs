@@ -8,8 +8,6 @@ namespace PelvaNix
 {
     public partial class CPackage
     {
-        /// <summary>Baton holds all request-level information and should be transferred to all lower-level classes, methods &amp; functions.</summary>
-        private Wrench_Shared.CBaton moBaton;
         /// <summary>
         /// Function to Detach a Set of Package Documents
         /// </summary>

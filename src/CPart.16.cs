@@ -10,7 +10,6 @@ namespace PelvaNix
 {
     public partial class CPart
     {
-		private Wrench_Shared.CBaton moBaton;
 		public CPart(ref Wrench_Shared.CBaton roBaton)
 		{
 			this.moBaton = roBaton;

@@ -5,7 +5,6 @@ namespace PelvaNix
 {
     public partial class CPersonalFolder
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public Wrench_DataContract.Utilities.DataResponse GetPersonalFolderStructure(List<Wrench_DataContract.Utilities.ObjectProperty> objectProperty)
         {

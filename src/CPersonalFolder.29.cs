@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CPersonalFolder
     {
-        private CBaton moBaton;
 
         #region Custom Criteria (Personal Folder)
         /// <summary>

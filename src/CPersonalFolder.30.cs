@@ -12,7 +12,6 @@ namespace PelvaNix
 {
 	public partial class CPersonalFolder
 	{
-		private CBaton moBaton;
 
 		public CEnumerator.ReturnCode GetCountInfo(List<CEnumerator.CountRequiredActivity> eActivities, ref DataSet roDsInfo)
 		{

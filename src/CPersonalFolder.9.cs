@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CPersonalFolder
     {
-        private CBaton moBaton;
         /// <summary>
         /// Returns Success only when every check passes; every failure returns UnKnown with a
         /// message added to the baton, and exceptions are caught and reported the same way.

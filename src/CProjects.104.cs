@@ -19,7 +19,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CProjects
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Used to remove the defects linked to the order

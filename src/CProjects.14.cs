@@ -6,7 +6,6 @@ namespace PelvaNix
 {
     public partial class CProjects
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds an empty DataSet describing the input a caller fills in to manage resources on

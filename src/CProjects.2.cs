@@ -50,7 +50,6 @@ namespace PelvaNix
     public partial class CProjects
     {
         #region Private Variables
-        private CBaton moBaton;
 
         #endregion Private Variables
 

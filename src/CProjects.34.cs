@@ -17,7 +17,6 @@ namespace PelvaNix
     public partial class CProjects
     {
         #region "Declarations"
-        CBaton moBaton;
         #endregion "Declarations"
 
         #region "SupportFunctions"

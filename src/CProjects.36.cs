@@ -8,7 +8,6 @@ namespace PelvaNix
 {
     public partial class CProjects
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Checks the input dataset for the manage-transmittal-type request. It returns Success

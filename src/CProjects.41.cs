@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CProjects
     {
-        private CBaton moBaton;
         #region ManageDocument
         /// <summary>
         /// Checks the shape of the input tables only, with no database access. Returns Passed only

@@ -18,7 +18,6 @@ namespace PelvaNix
     {
         #region Global Variables
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -2,7 +2,6 @@ namespace PelvaNix
 {
     public partial class CProjects
     {
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
         /// Builds the input layout for a bulk order copy: one INPUT_MAIN row per order, keyed by

@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CProjects
     {
-        private CBaton moBaton;
         /// <summary>
         /// Copies the rule set named by RULE_SET_ID in the first input row, with its rules, rule
         /// details and custom rule details, into a new rule set under PROCESS_ID and ORDER_ID. Both

@@ -9,8 +9,6 @@ namespace PelvaNix
     public partial class CProjects
     {
         #region Declarations
-        //CBaton instance 
-        private Wrench_Shared.CBaton moBaton;
         #endregion
 
         #region ManageTenderInternalDistributionList

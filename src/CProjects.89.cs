@@ -11,7 +11,6 @@ namespace PelvaNix
 {
 	public partial class CProjects
 	{
-		private CBaton moBaton;
 
 		/// <summary>
 		/// To returns order details with accepted transmittel type(s) linked with the sort code + This method is used for create order.

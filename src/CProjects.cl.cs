@@ -7,7 +7,6 @@ namespace PelvaNix
     public partial class CProjects
     {
         #region variable
-        private CBaton moBaton;
         #endregion
 
 

@@ -19,7 +19,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CRequestForInformation
     {
-        Wrench_Shared.CBaton moBaton;
 
         #region Helper Methods
 

@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CRiskManagement
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This method will validate the risk details before the risk is updated

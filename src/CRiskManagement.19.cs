@@ -18,7 +18,6 @@ namespace PelvaNix
     {
         #region Private Variables
 
-        private CBaton moBaton;
         #endregion
         #region UPDATE RISK ACTION
 

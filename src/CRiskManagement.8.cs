@@ -17,7 +17,6 @@ namespace PelvaNix
     {
         #region CRiskManagement Members
 
-        private CBaton moBaton;
 
         public wre.ReturnCode ManageRiskConsequenceAnalysis(RiskDetail oRiskConsequenceAnalysis)
         {

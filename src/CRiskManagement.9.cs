@@ -16,7 +16,6 @@ namespace PelvaNix
 {
     public partial class CRiskManagement
     {
-        private Wrench_Shared.CBaton moBaton = null;
 
         /// <summary>
         /// Validates a risk register entry before it is saved. It returns SUCCESS only when every

@@ -15,11 +15,6 @@ namespace PelvaNix
 {
     public partial class CSearch
     {
-        /// <summary>
-        /// This must be assigned before either method is called. It is passed by reference to the
-        /// diagnostics and tools helpers, and validation messages are added to its Messages list.
-        /// </summary>
-        public CBaton moBaton;
 
 
         /// <summary>

@@ -18,7 +18,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CSearch
     {
-        public CBaton moBaton;
 
         /// <summary>
         /// Get Search Criteria

@@ -13,7 +13,6 @@ namespace PelvaNix
     public partial class CTender
 
     {
-        private CBaton moBaton;
 
         #region Manage Tender Attachments
         /// ********************************************************************************

@@ -9,7 +9,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CTender
     {
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
 	/// This method helps to insert BOQ

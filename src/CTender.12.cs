@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         public CEnumerator.ReturnCode ManageVendor(List<TenderVendor> tenderVendor)
         {
             CEnumerator.ReturnCode lnReturnCode = CEnumerator.ReturnCode.Failure;

@@ -14,7 +14,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton = null;
 
         #region ManageTenderManagementTeam
         /// <summary>

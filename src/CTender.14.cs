@@ -14,7 +14,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Adds or removes bid evaluators on one tender in a single batch. OPERATION_ID 50 deletes

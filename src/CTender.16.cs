@@ -24,7 +24,6 @@ namespace PelvaNix
     {
         #region DataMembers
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -17,7 +17,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region Private Variables
-        private CBaton moBaton = null;
         #endregion
 
         #region Publish Tender

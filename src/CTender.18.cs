@@ -17,7 +17,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton = null;
         /// <summary>
         /// Publishes a tender and returns OK once the database batch succeeds. Mail and
         /// notification setup follow only for the supply and service categories.

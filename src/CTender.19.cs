@@ -14,7 +14,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Checks that a tender can be published again and puts every problem into

@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton = null;
 
         #region"Validate Draft Tender"
         /// <summary>

@@ -22,7 +22,6 @@ namespace PelvaNix
     {
         #region Declarations
 
-        private CBaton moBaton;
 
         #endregion
 

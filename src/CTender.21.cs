@@ -18,7 +18,6 @@ namespace PelvaNix
 {
 	public partial class CTender
 	{
-		private CBaton moBaton;
 
 		/// <summary>
 		/// Returns Success only when the user may run the obsolete operation, holds the category's

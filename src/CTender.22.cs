@@ -20,10 +20,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region Class Variables
-        /// <summary>
-        /// Baton Object
-        /// </summary>
-        private CBaton moBaton;
         #endregion Class Variables
 
         

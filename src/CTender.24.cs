@@ -11,7 +11,6 @@ namespace PelvaNix
 
     public partial class CTender
     {
-        private CBaton moBaton;
 
         public DataResponse GetTenderList(DataRequest ogetTenderListRequest)
         {

@@ -4,7 +4,6 @@ namespace PelvaNix
 {
   public partial class CTender
   {
-    private CBaton moBaton;
 
     /// <summary>
     /// Writes one row to the tender operation log, holding the operation type, tender, revision,

@@ -21,7 +21,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         public DataResponse GetRecommendationDetails(DataRequest oGetRecommendationDetailsRequest)
         {
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);

@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton;
 
         #region ReportDetails
         public DataResponse GetPOList(DataRequest oGetPOListRequest)

@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        Shared.CBaton moBaton;
 
         public DataContract.Utilities.DataResponse GetTenderBidSummary
             (DataContract.Utilities.DataRequest ogetBidSummaryRequest)

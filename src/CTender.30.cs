@@ -30,7 +30,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         public DataResponse GetTenderVendors(DataRequest ogetTenderDetailsRequest)
         {
             CDiagnostics oDiag = new CDiagnostics(ref moBaton);

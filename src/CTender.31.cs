@@ -41,7 +41,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region "Private Variables "
-        private CBaton moBaton;
         #endregion
 
         /// <summary>

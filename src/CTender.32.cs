@@ -12,7 +12,6 @@ namespace PelvaNix
     {
         #region Declarations
 
-        private Wrench_Shared.CBaton moBaton;
 
         #endregion
 

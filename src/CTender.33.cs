@@ -16,7 +16,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Generates the bid evaluators OTP.

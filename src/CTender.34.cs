@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns Success when the operation needs no check or the user passes it, Nothing when

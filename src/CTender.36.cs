@@ -19,7 +19,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This function sends the pending tender reminder mails and marks the reminders as sent.

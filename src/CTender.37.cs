@@ -21,7 +21,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         /// <summary>
         /// Checks that the vendor named by oBid may accept the tender now. Errors go into
         /// moBaton.Messages, and the method returns FunctionFailure unless every check passes.

@@ -20,7 +20,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton;
 
         #region Bid
 

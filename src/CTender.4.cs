@@ -11,7 +11,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public Wrench_Shared.CEnumerator.ReturnCode ValidateUpdateTenderProperties(
             Wrench_DataContract.Tender.Tender oTenderUpdateTenderProperties)

@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         public ReturnCode ValidateUpdateBid(Bid oBid)
         {

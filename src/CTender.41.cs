@@ -17,7 +17,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CTender : CBase
     {
-        CBaton moBaton;
 
         /// <summary>
         /// Marks a bid as completed with a submission time and logs it. Returns Failure on a null

@@ -41,7 +41,6 @@ namespace PelvaNix
     {
         #region "Fields"
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -20,7 +20,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region Private Global Variables
-        private CBaton moBaton;
         #endregion
         #region Public Procedures
 

@@ -7,7 +7,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private Wrench_Shared.CBaton moBaton;
 
 
         /// <summary>

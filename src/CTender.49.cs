@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns Success only when the bid passes data validation, its tender row exists, the

@@ -21,7 +21,6 @@ namespace PelvaNix
 
         #region Global Declarations
 
-        CBaton moBaton = null;
 
         #endregion
 

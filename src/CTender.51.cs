@@ -21,7 +21,6 @@ namespace PelvaNix
 
         #region Local Variables
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -11,7 +11,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {        
-        private CBaton moBaton;
         /// <summary>
         /// Auto close the bid if the try to close time has passed.
         /// </summary>

@@ -17,7 +17,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region PRIVATE_MEMBERS
-        private CBaton moBaton;
         #endregion
         #region ENTER_BID_ROOM
         public DataResponse EnterBidRoom(DataRequest oDataRequest)

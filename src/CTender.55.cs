@@ -20,7 +20,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         public DataResponse ExitBidRoom(DataRequest oDataRequest)
         {

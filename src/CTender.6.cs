@@ -24,7 +24,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CTender
     {
-        CBaton moBaton;
         #region Public Functions
 
         /// <summary>

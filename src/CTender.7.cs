@@ -5,7 +5,6 @@ namespace PelvaNix
 {
 	public partial class CTender
 	{
-		private Wrench_Shared.CBaton moBaton;
 
 		/// <summary>
 		/// Validates a tender-settings update. Returns Success only when every check passes; every

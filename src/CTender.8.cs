@@ -6,7 +6,6 @@ using Wrench_SQLBank;
 
 namespace PelvaNix {
     public partial class CTender {
-        private Wrench_Shared.CBaton moBaton = null;
 
         /// <summary>
         /// Saves the settings, the reminder-mail notification and the internal distribution list

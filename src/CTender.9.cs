@@ -13,8 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        // private variable to hold inmemory Baton
-        CBaton moBaton;
         /// <summary>
         /// Applies every supplied part of a tender update in turn and returns Success when all
         /// sections finish without GeneralizedError; any exception is logged to the baton messages

@@ -16,10 +16,6 @@ namespace PelvaNix
     public partial class CTender
     {
         #region Member Variables
-        /// <summary>
-        /// Baton
-        /// </summary>
-        Wrench_Shared.CBaton moBaton;
         #endregion Member Variables
 
         #region Methods

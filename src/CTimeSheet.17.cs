@@ -13,8 +13,6 @@ namespace PelvaNix
     {
         #region "Private members"
 
-        //Global CBaton object instance
-        CBaton moBaton;
 
         #endregion
         #region "public members"

@@ -11,7 +11,6 @@ namespace PelvaNix
 {
     public partial class CTransmittal
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds the empty INPUT_MAIN table that callers fill in and pass to

@@ -13,7 +13,6 @@ namespace PelvaNix
 	public partial class CTransmittal
 	{
 		#region Module Variables
-		private CBaton moBaton;
 		#endregion
 
 		#region Methods

@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CUtility
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Reads operation log rows, plus the object's own row when iObjectID &gt; 0, into the

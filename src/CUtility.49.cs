@@ -6,11 +6,6 @@ namespace PelvaNix
     public partial class CUtility
     {
         #region "private members"
-        /// <summary>
-        /// Shared context handed by ref to every helper built here; their messages go into its
-        /// Messages list.
-        /// </summary>
-        private Wrench_Shared.CBaton moBaton;
         #endregion
         #region "public function"
 

@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CUtility
     {
-        CBaton moBaton;
         /// <summary>
         /// Resolves one stored change-log value to a readable code or name, chosen by field name.
         /// On any miss or exception, the raw psValue is returned, so callers always get a

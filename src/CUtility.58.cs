@@ -18,7 +18,6 @@ namespace PelvaNix
 {
     public partial class CUtility
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Links or unlinks one template on a genealogy record (OBJECT_TYPE 10) or an order header

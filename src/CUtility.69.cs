@@ -17,7 +17,6 @@ namespace PelvaNix
 {
     public partial class CUtility
     {
-        private CBaton moBaton;
         private CEnumerator.ReturnCode ValidateAccessLink(DataSet oDsInput)
         {
             CEnumerator.ReturnCode ReturnValue = CEnumerator.ReturnCode.Functional_Error;

@@ -21,7 +21,6 @@ namespace PelvaNix
 
         #region Private Variables
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -12,7 +12,6 @@ namespace PelvaNix
 {
     public partial class CVendorManagement
     {
-        private CBaton moBaton;
 
         #region GetPrequalificationList
 

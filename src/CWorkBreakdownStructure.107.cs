@@ -20,7 +20,6 @@ namespace PelvaNix
     public partial class CWorkBreakdownStructure
     {
         #region Global Variables
-        private CBaton moBaton;
         #endregion Global Variables
 
         #region Methods

@@ -9,7 +9,6 @@ namespace PelvaNix
     {
         #region "Class Variables"
 
-        private Wrench_Shared.CBaton moBaton;
 
         #endregion
 

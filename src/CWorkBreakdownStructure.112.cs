@@ -15,7 +15,6 @@ namespace PelvaNix
     public partial class CWorkBreakdownStructure
     {
         #region variables declaration
-        private CBaton moBaton;
         #endregion variables declaration
 
         #region functions declaration

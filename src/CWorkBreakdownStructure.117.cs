@@ -19,7 +19,6 @@ namespace PelvaNix
     public partial class CWorkBreakdownStructure
     {
         #region DECLARATIONS
-        private Wrench_Shared.CBaton moBaton;
 #endregion
 
 #region USER DEFINED METHODS         

@@ -10,7 +10,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public Wrench_Shared.CEnumerator.ReturnCode ManageTaskEventLog(DataSet oDsInputData)
         {

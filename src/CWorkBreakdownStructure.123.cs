@@ -15,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         #region "DPR Report log"
 

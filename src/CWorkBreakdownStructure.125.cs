@@ -14,7 +14,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         private bool CheckManualPlanningMode(int iTaskId)
         {

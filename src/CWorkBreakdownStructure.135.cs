@@ -15,7 +15,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Loads the summary rows for the WBS id with statement 399. The result goes back through

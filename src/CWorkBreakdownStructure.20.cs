@@ -19,7 +19,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         #region HELPERS
 

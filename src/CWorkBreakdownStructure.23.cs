@@ -16,7 +16,6 @@ namespace PelvaNix
     public partial class CWorkBreakdownStructure
     {
         #region member variables
-        Wrench_Shared.CBaton moBaton; 
         #endregion
 
         #region Validation Methods

@@ -12,11 +12,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        /// <summary>
-        /// Holds the messages collected across calls. Every routine here reports its errors by
-        /// adding to moBaton.Messages rather than by throwing.
-        /// </summary>
-        private CBaton moBaton; // Note - this must be a member, so that it survives across object calls.
 
         /// <summary>
         /// Recalculates one task's percentage progress by its progress value type, and rolls the

@@ -23,7 +23,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This method validates an indent or outdent request for a single task. INPUT_MAIN must

@@ -23,7 +23,6 @@ namespace PelvaNix
 	{
 		#region Declaration Section
 
-		private CBaton moBaton;
 	
 		#endregion
 

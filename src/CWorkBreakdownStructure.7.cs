@@ -31,7 +31,6 @@ namespace PelvaNix
     public partial class CWorkBreakdownStructure
     {
         // Start TASK#-20160329205515090                
-        private CBaton moBaton;
 
         public CEnumerator.ReturnCode ProcessTaskRule(int iTaskId, bool bCallFromWF = false, bool bNeedtoUpdateReleatedTask = true, bool bConsiderOldRevision = false)
         {

@@ -23,10 +23,6 @@ namespace PelvaNix
     {
         #region Attributes
 
-        /// <summary>
-        /// Defines the moBaton
-        /// </summary>
-        private CBaton moBaton;
 
         #endregion
 

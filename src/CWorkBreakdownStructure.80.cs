@@ -9,7 +9,6 @@ namespace PelvaNix
   /// </summary>
   public partial class CWorkBreakdownStructure
   {
-    private Wrench_Shared.CBaton moBaton; /* Object to exchange Message and Status */
 
     /* -----XML----
 <Method Name="ManageRuleDescription">

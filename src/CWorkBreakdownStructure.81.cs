@@ -17,7 +17,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         #region "Bulk AutoTask Matching"
         /// <summary>

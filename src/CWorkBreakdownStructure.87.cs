@@ -13,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// 如果进度值是跟WBS相关联的，那么当WBS PC 到100%时自动完成该任务

@@ -14,7 +14,6 @@ namespace PelvaNix
 {
     public partial class CWorkflow
     {
-        private CBaton moBaton;
 
         #region "Helpers"
         

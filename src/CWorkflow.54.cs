@@ -17,11 +17,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CWorkflow
     {
-        /// <summary>
-        /// Shared context: supplies the login name for the routing query and collects the error
-        /// messages that are reported to the caller.
-        /// </summary>
-        private CBaton moBaton;
 
         /// <summary>
         /// Gathers everything needed to route one item. oDsRoutingDetails is replaced on success

@@ -14,7 +14,6 @@ namespace PelvaNix
     {
         #region Attributes
 
-        private CBaton moBaton;
 
         #endregion
 

@@ -26,7 +26,6 @@ namespace PelvaNix
     /// </summary>
     public partial class CWrenchXchange
     {
-        CBaton moBaton;
 
         /// <summary>
         /// Manages xchange documents i.e. copies the selected documents and uploads them to the file share

@@ -19,7 +19,6 @@ namespace PelvaNix
 {
     public partial class CWrenchXchange
     {
-        CBaton moBaton;
 
         public DataResponse FetchXChangeInboxItemDetails(DataRequest dataRequest)
         

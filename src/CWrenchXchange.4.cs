@@ -24,7 +24,6 @@ namespace PelvaNix
     public partial class CWrenchXchange
     {
         #region Global Variables
-        CBaton moBaton;
         #endregion
 
         #region Public Functions

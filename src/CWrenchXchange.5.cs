@@ -20,7 +20,6 @@ namespace PelvaNix
 {
 public partial class CWrenchXchange
 	{
-		private CBaton moBaton;
 
 		public DataResponse GetXChangeHistoryItemDetails(DataRequest dataRequest)
 		{

@@ -31,7 +31,6 @@ namespace PelvaNix
 {
     public partial class CWrenchXchange
     {
-        CBaton moBaton = null;
 
         /// <summary>
         /// Checks that a create-exchange request names a valid object and, for an incoming

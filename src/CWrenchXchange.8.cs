@@ -33,7 +33,6 @@ namespace PelvaNix
     {
         
         #region Variables
-        CBaton moBaton;
         #endregion Variables
 
 

@@ -34,7 +34,6 @@ namespace PelvaNix
 {
     public partial class CWrenchXchange
     {
-        private CBaton moBaton;
 
         #region :::::::::::::::::::: Wrench Xchange Properties Mapping ::::::::::::::::::::
 

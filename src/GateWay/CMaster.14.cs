@@ -15,11 +15,6 @@ namespace PelvaNix.GateWay
     /// </summary>
     public partial class CMaster
     {
-        /// <summary>
-        /// Replaced at the start of GetOriginList and GetOriginDetails. ManageOrigin uses a local
-        /// baton instead and never touches this field.
-        /// </summary>
-        CBaton moBaton;
 
         #region Origin
 

@@ -15,11 +15,6 @@ namespace PelvaNix.GateWay
     /// </summary>
     public partial class CMaster
     {
-        /// <summary>
-        /// Every entry point replaces this field with a new baton, so messages and process status
-        /// from an earlier call on the same instance are not carried into the next one.
-        /// </summary>
-        private Wrench_Shared.CBaton moBaton;
 
         #region BlockMaster
         /// <summary>
