@@ -10,10 +10,6 @@ namespace PelvaNix
 {
     public partial class CPart
     {
-		public CPart(ref Wrench_Shared.CBaton roBaton)
-		{
-			this.moBaton = roBaton;
-		}
         /// <summary>
         /// The steps run in order and each later step runs only if the earlier ones returned true.
         /// Documents are deleted only after both reset steps have succeeded. Failures are captured

@@ -170,7 +170,7 @@ namespace PelvaNix
 						lsBuilder.Add(CSQLManager.GetSQL(CEnumerator.Modules.ResourceMgt, 8, loParameters));
 
 						loParameters = new List<string>();
-						loParameters.Add(ToNumericSqlParameter(oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"]));
+						loParameters.Add(ToNumericSqlParameterOrEmpty(oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"]));
 						lsBuilder.Add(CSQLManager.GetSQL(CEnumerator.Modules.ResourceMgt, 88, loParameters));
 
 						loParameters = new List<string>();
@@ -180,7 +180,7 @@ namespace PelvaNix
 						if (oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["GROUP_ID"].ToString().Length > 0)
 						{
 							loParameters = new List<string>();
-							loParameters.Add(ToNumericSqlParameter(oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["GROUP_ID"]));
+							loParameters.Add(ToNumericSqlParameterOrEmpty(oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["GROUP_ID"]));
 							lsBuilder.Add(CSQLManager.GetSQL(CEnumerator.Modules.ResourceMgt, 54, loParameters));
 						}
 
@@ -438,7 +438,7 @@ namespace PelvaNix
 
 						loParameters = new List<string>();
 						lsBuilder = new List<string>();
-						loParameters.Add(ToNumericSqlParameter(oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"]));
+						loParameters.Add(ToNumericSqlParameterOrEmpty(oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"]));
 						lsBuilder.Add(CSQLManager.GetSQL(CEnumerator.Modules.ResourceMgt, 88, loParameters));
 
 						loParameters = new List<string>();
@@ -701,7 +701,7 @@ namespace PelvaNix
 			return lReturnCode;
 		}
 
-		private static string ToNumericSqlParameter(object value)
+		private static string ToNumericSqlParameterOrEmpty(object value)
 		{
 			string lsValue = Convert.ToString(value);
 			if (lsValue.Length == 0)

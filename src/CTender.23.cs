@@ -26,7 +26,7 @@ using Modules = Wrench_Shared.CEnumerator.Modules;
 
 namespace PelvaNix
 {
-    public partial class CTender : BusinessLogic
+    public partial class CTender
     {
         public DataResponse GetTenderDetails(DataRequest ogetTenderDetailsRequest)
         {

@@ -15,7 +15,7 @@ namespace PelvaNix
     /// <summary>
     /// CTender class declaration, methods that will expose relavent to the CTender services and The Wrench Core Solution BizLogic
     /// </summary>
-    public partial class CTender : CBase
+    public partial class CTender
     {
 
         /// <summary>
