@@ -155,7 +155,7 @@ namespace PelvaNix
                     // of scope in finally.
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     // Scheduled processing runs on every exit path, and it runs before the exit
                     // handler builds the process details.
                     utl.ManageScheduledProcess();
@@ -246,7 +246,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -325,7 +325,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -401,7 +401,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -472,7 +472,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -510,7 +510,7 @@ namespace PelvaNix
 
                 eReturnCode = ReturnCode.Failed;
                 List<String> lstExecuteStatus = new List<String>();
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
 
                 try
                 {
@@ -560,7 +560,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -640,7 +640,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -719,7 +719,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -795,7 +795,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -865,7 +865,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -934,7 +934,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1004,7 +1004,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1073,7 +1073,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1152,7 +1152,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1222,7 +1222,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1321,7 +1321,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1400,7 +1400,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1479,7 +1479,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1549,7 +1549,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1618,7 +1618,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1694,7 +1694,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1773,7 +1773,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1852,7 +1852,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1928,7 +1928,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1997,7 +1997,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2067,7 +2067,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2136,7 +2136,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2205,7 +2205,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2284,7 +2284,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2354,7 +2354,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2452,7 +2452,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2530,7 +2530,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2609,7 +2609,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2679,7 +2679,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2748,7 +2748,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2824,7 +2824,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2903,7 +2903,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2982,7 +2982,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3059,7 +3059,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3128,7 +3128,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3198,7 +3198,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3267,7 +3267,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3336,7 +3336,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3415,7 +3415,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3485,7 +3485,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3555,7 +3555,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     var tools = new CTools(ref moBaton);
 
-                    var utility = new CUtility(ref moBaton);
+                    var utility = new PelvaNix.CUtility(ref moBaton);
                     utility.ManageScheduledProcess();
 
                     tools.ExitHandler(null, ref processDetails);
@@ -3620,7 +3620,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     var tools = new CTools(ref moBaton);
 
-                    var utility = new CUtility(ref moBaton);
+                    var utility = new PelvaNix.CUtility(ref moBaton);
                     utility.ManageScheduledProcess();
 
                     tools.ExitHandler(null, ref processDetails);

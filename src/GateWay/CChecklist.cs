@@ -86,7 +86,7 @@ namespace PelvaNix.GateWay
                 // handling, then ExitHandler, then the copy into the response.
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // processDetails is passed by ref, so ExitHandler may fill or replace the list.
                 // Read it only after this call returns.
@@ -147,7 +147,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -238,7 +238,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -338,7 +338,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -403,7 +403,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -469,7 +469,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -548,7 +548,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -612,7 +612,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -676,7 +676,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -732,7 +732,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -787,7 +787,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -850,7 +850,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -931,7 +931,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -995,7 +995,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1051,7 +1051,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -1117,7 +1117,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1181,7 +1181,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1247,7 +1247,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1311,7 +1311,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1367,7 +1367,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1440,7 +1440,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 // This writes to whichever response object is current: the business result on
@@ -1498,7 +1498,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1554,7 +1554,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1609,7 +1609,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -1664,7 +1664,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;

@@ -54,7 +54,7 @@ namespace PelvaNix.GateWay
             int intJobid = -1;
             DataSet oSchema = null;
             DataRow drow = null;
-            CUtility objUtility = null;
+            PelvaNix.CUtility objUtility = null;
             Int32 intProcessStatus = -1;
             int intFailedcount = 0;
             try
@@ -78,7 +78,7 @@ namespace PelvaNix.GateWay
                     return oProcessResponse;
                 }
                 CTools ooTools = new CTools(ref moBaton);
-                objUtility = new CUtility(ref moBaton);
+                objUtility = new PelvaNix.CUtility(ref moBaton);
                 // A missing BULK_OPERATION_ID leaves intJobid at -1. Every progress write below is
                 // guarded by intJobid > 0, so an id of 0 or below also turns tracking off. A value
                 // Convert.ToInt32 cannot convert, or one outside the Int32 range, throws here,
@@ -194,7 +194,7 @@ namespace PelvaNix.GateWay
                 // New helpers are built here on the same baton because ooTools is declared inside
                 // try and is out of scope in finally.
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 // Called with false on every exit, after the EXIT diagnosis and before the baton
                 // is read into details.
                 Utility.ManageScheduledProcess(false);
@@ -239,7 +239,7 @@ namespace PelvaNix.GateWay
             int intJobid = -1;
             DataSet oSchema = null;
             DataRow drow = null;
-            CUtility objUtility = null;
+            PelvaNix.CUtility objUtility = null;
             Int32 intProcessStatus = -1;
             int intFailedcount = 0;
 
@@ -256,7 +256,7 @@ namespace PelvaNix.GateWay
                 }
                 // CUtility is built only after the login check passes. Every progress write below
                 // needs it, and a refused call never reaches them.
-                objUtility = new CUtility(ref moBaton);
+                objUtility = new PelvaNix.CUtility(ref moBaton);
                 CTools ooTools = new CTools(ref moBaton);
                 // Tracking is on only for an id above 0. Without one, the loop runs with no
                 // progress rows and no closing status row.
@@ -342,7 +342,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -401,7 +401,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -456,7 +456,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -510,7 +510,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -575,7 +575,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -630,7 +630,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -684,7 +684,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -739,7 +739,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -802,7 +802,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -865,7 +865,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -919,7 +919,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -973,7 +973,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1027,7 +1027,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1081,7 +1081,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1116,7 +1116,7 @@ namespace PelvaNix.GateWay
             int intJobid = -1;
             DataSet oSchema = null;
             DataRow drow = null;
-            CUtility objUtility = null;
+            PelvaNix.CUtility objUtility = null;
             Int32 intProcessStatus = -1;
             int intFailedcount = 0;
             try
@@ -1131,7 +1131,7 @@ namespace PelvaNix.GateWay
                     return oProcessResponse;
                 }
                 CTools ooTools = new CTools(ref moBaton);
-                objUtility = new CUtility(ref moBaton);
+                objUtility = new PelvaNix.CUtility(ref moBaton);
                 // Only an id above 0 turns on the progress rows below. A value Convert.ToInt32
                 // cannot take throws before any commitment runs.
                 if (oCommitmentRequest.BULK_OPERATION_ID != null)
@@ -1230,7 +1230,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1264,7 +1264,7 @@ namespace PelvaNix.GateWay
             int intJobid = -1;
             DataSet oSchema = null;
             DataRow drow = null;
-            CUtility objUtility = null;
+            PelvaNix.CUtility objUtility = null;
             Int32 intProcessStatus = -1;
             int intFailedcount = 0;
 
@@ -1279,7 +1279,7 @@ namespace PelvaNix.GateWay
                     moBaton.Messages.ProcessStatus = Convert.ToInt32(enuReturnCode);
                     return oProcessResponse;
                 }
-                objUtility = new CUtility(ref moBaton);
+                objUtility = new PelvaNix.CUtility(ref moBaton);
                 CTools ooTools = new CTools(ref moBaton);
                 // Without a positive BULK_OPERATION_ID, the loop runs with no progress or closing
                 // status rows.
@@ -1357,7 +1357,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1418,7 +1418,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1472,7 +1472,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1526,7 +1526,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1580,7 +1580,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1642,7 +1642,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -1720,7 +1720,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1754,7 +1754,7 @@ namespace PelvaNix.GateWay
             int intJobid = -1;
             DataSet oSchema = null;
             DataRow drow = null;
-            CUtility objUtility = null;
+            PelvaNix.CUtility objUtility = null;
             Int32 intProcessStatus = -1;
             int intFailedcount = 0;
             try
@@ -1769,7 +1769,7 @@ namespace PelvaNix.GateWay
                     return oProcessResponse;
                 }
                 CTools ooTools = new CTools(ref moBaton);
-                objUtility = new CUtility(ref moBaton);
+                objUtility = new PelvaNix.CUtility(ref moBaton);
                 // Only an id above 0 turns on the progress rows below.
                 if (oPaymentTermRequest.BULK_OPERATION_ID != null)
                 {
@@ -1845,7 +1845,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1905,7 +1905,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -1959,7 +1959,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2013,7 +2013,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2075,7 +2075,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 // This assigns to whichever response object oProcessResponse holds by now, so any
@@ -2132,7 +2132,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2190,7 +2190,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2263,7 +2263,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2323,7 +2323,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2382,7 +2382,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2436,7 +2436,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2490,7 +2490,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2562,7 +2562,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2622,7 +2622,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2681,7 +2681,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -2735,7 +2735,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2789,7 +2789,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2844,7 +2844,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2898,7 +2898,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -2951,7 +2951,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3003,7 +3003,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3057,7 +3057,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3111,7 +3111,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3164,7 +3164,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3217,7 +3217,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3274,7 +3274,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3327,7 +3327,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3381,7 +3381,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3434,7 +3434,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3492,7 +3492,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -3555,7 +3555,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -3615,7 +3615,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -3669,7 +3669,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -3723,7 +3723,7 @@ namespace PelvaNix.GateWay
             {
                 objDiagnosis.WrenchDiagnosis(DiagnosisTrigger.EXIT);
                 var objTools = new CTools(ref moBaton);
-                CUtility Utility = new CUtility(ref moBaton);
+                PelvaNix.CUtility Utility = new PelvaNix.CUtility(ref moBaton);
                 Utility.ManageScheduledProcess(false);
                 objTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;

@@ -103,7 +103,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(DiagnosisTrigger.END);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility1 = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility1 = new PelvaNix.CUtility(ref moBaton);
 
 
 

@@ -98,7 +98,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(DiagnosisTrigger.END);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility1 = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility1 = new PelvaNix.CUtility(ref moBaton);
 
 
                 oUtility1.ManageScheduledProcess(false);
@@ -171,7 +171,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(DiagnosisTrigger.END);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility1 = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility1 = new PelvaNix.CUtility(ref moBaton);
 
        
 
@@ -243,7 +243,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(DiagnosisTrigger.END);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility1 = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility1 = new PelvaNix.CUtility(ref moBaton);
 
 
                 oUtility1.ManageScheduledProcess(false);
@@ -307,7 +307,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(DiagnosisTrigger.END);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility1 = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility1 = new PelvaNix.CUtility(ref moBaton);
              
 
                 oUtility1.ManageScheduledProcess(false);

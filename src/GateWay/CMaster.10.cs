@@ -102,7 +102,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // This runs before ExitHandler, so it acts on the baton state before the process
                 // details are built.
                 oUtility.ManageScheduledProcess(false);
@@ -187,7 +187,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // The process details are built from the baton after the scheduled-process
                 // handling, and then attached to the response.
@@ -259,7 +259,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -346,7 +346,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -428,7 +428,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler must run before the list is attached, or ProcessDetails would be
                 // empty.
@@ -509,7 +509,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -584,7 +584,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -654,7 +654,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler builds the details from the baton, and they are attached on the next
                 // line.

@@ -87,7 +87,7 @@ namespace PelvaNix.GateWay
                 // so the details reflect everything recorded during the call.
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Called with false on every exit path, whether the login succeeded, failed or
                 // threw.
                 oUtility.ManageScheduledProcess(false);
@@ -151,7 +151,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -204,7 +204,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -294,7 +294,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -368,7 +368,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -427,7 +427,7 @@ namespace PelvaNix.GateWay
 
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -480,7 +480,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -554,7 +554,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -607,7 +607,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;

@@ -81,7 +81,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // This is called with false on every exit path, whether the call succeeded, failed
                 // login or threw.
                 oUtility.ManageScheduledProcess(false);
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 DefectCategoryResponse.ProcessDetails = ExitHandlers;
@@ -204,7 +204,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 DefectCategoryResponse.ProcessDetails = ExitHandlers;
@@ -267,7 +267,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 response.ProcessDetails = ExitHandlers;
@@ -322,7 +322,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ServerResponse.ProcessDetails = ExitHandlers;
@@ -377,7 +377,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ServerResponse.ProcessDetails = ExitHandlers;
@@ -431,7 +431,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ChecklistResultResponse.ProcessDetails = ExitHandlers;
@@ -499,7 +499,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref baton);
-                CUtility oUtility = new CUtility(ref baton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref baton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref pds);
                 response.ProcessDetails = pds;
@@ -565,7 +565,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref baton);
-                CUtility oUtility = new CUtility(ref baton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref baton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref pds);
                 response.ProcessDetails = pds;
@@ -623,7 +623,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 MessageToUserResponse.ProcessDetails = ExitHandlers;

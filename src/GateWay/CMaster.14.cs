@@ -108,7 +108,7 @@ namespace PelvaNix.GateWay
                 // the detail list. The list is assigned to the response only after ExitHandler has
                 // written to it.
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndDiagnosis);
-                CUtility loUtility = new CUtility(ref loBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref loBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 loProcessResponse.ProcessDetails = loProcessDetailList;
@@ -172,7 +172,7 @@ namespace PelvaNix.GateWay
                 // The helpers are built here from the same baton, so they see every message added
                 // in the try and catch blocks.
                 CTools loTool = new CTools(ref moBaton);
-                CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTool.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 oDataResponse.ProcessDetails = loProcessDetailList;
@@ -228,7 +228,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndDiagnosis);
                 CTools loTool = new CTools(ref moBaton);
-                CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTool.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 oDataResponse.ProcessDetails = loProcessDetailList;

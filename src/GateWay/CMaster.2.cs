@@ -82,7 +82,7 @@ namespace PelvaNix.GateWay
                 // so timing details and the exit diagnosis are always recorded.
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 // ExitHandler reads the state gathered on moBaton during the call, so it must run
                 // after ProcessExit and ManageScheduledProcess.
@@ -180,7 +180,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -256,7 +256,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -355,7 +355,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -432,7 +432,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -509,7 +509,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -582,7 +582,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;
@@ -655,7 +655,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;

@@ -94,7 +94,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run on every call, including a rejected login or a
                 // failed request, and before ExitHandler. Messages they add to moBaton can
                 // therefore appear in this response.
@@ -210,7 +210,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 // Runs after the scheduled tasks so that their messages are included in the same
@@ -319,7 +319,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -401,7 +401,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -482,7 +482,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -554,7 +554,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run before ExitHandler, so their messages are included
                 // in this response.
                 oCUtility.ManageScheduledProcess();
@@ -627,7 +627,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run before ExitHandler on every path, including a
                 // rejected token.
                 oCUtility.ManageScheduledProcess();

@@ -108,7 +108,7 @@ namespace PelvaNix.GateWay
                 // New helpers are built on the current baton so they see everything this call
                 // recorded.
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs before ExitHandler, so anything it records on the baton is present when the
                 // details are collected.
                 oUtility.ManageScheduledProcess(false);
@@ -185,7 +185,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling runs before ExitHandler collects the details.
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
@@ -258,7 +258,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -326,7 +326,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs before ExitHandler so its entries are included in the details.
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
@@ -393,7 +393,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
@@ -476,7 +476,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -546,7 +546,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Done);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, out oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;

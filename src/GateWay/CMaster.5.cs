@@ -80,7 +80,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools wrenchLog = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled work runs before ExitHandler, so any messages it adds to the baton are
                 // included in the returned details.
                 lnUtility.ManageScheduledProcess();
@@ -149,7 +149,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools wrenchLog = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 wrenchLog.ExitHandler(null, ref olProcessDetails);
@@ -211,7 +211,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools lnTool = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 lnTool.ExitHandler(null, ref olProcessDetails);
@@ -266,7 +266,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools lnTool = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 lnTool.ExitHandler(null, ref olProcessDetails);
@@ -348,7 +348,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools lnTool = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 lnTool.ExitHandler(null, ref olProcessDetails);
@@ -408,7 +408,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools lnTool = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 lnTool.ExitHandler(null, ref olProcessDetails);
@@ -469,7 +469,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools lnTool = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 lnTool.ExitHandler(null, ref olProcessDetails);
@@ -524,7 +524,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Out);
                 CTools wrenchLog = new CTools(ref moBaton);
-                CUtility lnUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility lnUtility = new PelvaNix.CUtility(ref moBaton);
                 lnUtility.ManageScheduledProcess();
 
                 wrenchLog.ExitHandler(null, ref olProcessDetails);

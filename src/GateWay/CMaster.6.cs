@@ -83,7 +83,7 @@ namespace PelvaNix.GateWay
                 // inside what the handler collects.
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 // ManageScheduledProcess(false) runs on every exit path, including a failed login
                 // and an exception.
                 oCutility.ManageScheduledProcess(false);
@@ -187,7 +187,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;
@@ -246,7 +246,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -306,7 +306,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -365,7 +365,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -434,7 +434,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;
@@ -492,7 +492,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -573,7 +573,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;

@@ -86,7 +86,7 @@ namespace PelvaNix.GateWay
                 // the catch message above, ends up in loProcessDetails.
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling is closed here with false before the exit handler
                 // collects the process details.
                 oUtility.ManageScheduledProcess(false);
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;
@@ -204,7 +204,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -254,7 +254,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -306,7 +306,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -356,7 +356,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -409,7 +409,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -466,7 +466,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;
@@ -523,7 +523,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;

@@ -83,7 +83,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -148,7 +148,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -205,7 +205,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -262,7 +262,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -333,7 +333,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -402,7 +402,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -469,7 +469,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -537,7 +537,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 // Upkeep runs before ExitHandler, so the returned details include whatever it adds
                 // to the baton.
                 loManageScheduledProcess.ManageScheduledProcess(false);

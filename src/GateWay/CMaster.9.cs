@@ -83,7 +83,7 @@ namespace PelvaNix.GateWay
                 // recorded even when the call failed.
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // ExitHandler fills loProcessDetails through the ref argument. It must run before
                 // the list is attached to the response.
@@ -157,7 +157,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // The details are built from the baton after the exit trace, then attached to the
                 // response.
@@ -222,7 +222,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // ExitHandler fills the details through the ref argument before they are attached
                 // to the response.
@@ -283,7 +283,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // The exit details are collected here for every outcome, including a rejected
                 // token and an exception.
@@ -351,7 +351,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // The details are filled by ref and must precede the assignment to the response.
                 oCExTools.ExitHandler(null, ref loProcessDetails);
@@ -418,7 +418,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 oCExTools.ExitHandler(null, ref loProcessDetails);
                 oResponse.ProcessDetails = loProcessDetails;
@@ -484,7 +484,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 oCExTools.ExitHandler(null, ref loProcessDetails);
                 oResponse.ProcessDetails = loProcessDetails;
@@ -549,7 +549,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCExTools = new CTools(ref moBaton);
-                CUtility oScheduled = new CUtility(ref moBaton);
+                PelvaNix.CUtility oScheduled = new PelvaNix.CUtility(ref moBaton);
                 oScheduled.ManageScheduledProcess(false);
                 // The details are gathered by ref after the exit trace and then attached to the
                 // response.

@@ -281,7 +281,7 @@ namespace PelvaNix.GateWay
                 // This is rebuilt here because the earlier CTools is not assigned if the failure
                 // happens before login passes.
                 loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs on every exit, whether the call succeeded, broke at login or failed.
                 loUtility.ManageScheduledProcess(false);
                 // The exit handler fills loProcess from the baton, and that list becomes the
@@ -349,7 +349,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -407,7 +407,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -465,7 +465,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -537,7 +537,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -606,7 +606,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 EscalationReponse.ProcessDetails = loProcess;

@@ -86,7 +86,7 @@ namespace PelvaNix.GateWay
                 // exit record.
                 oDiagnostics.WrenchDiagnosis(CEnum.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler fills lstProcessDetails from the baton, so it must run before the
                 // list is attached to the response below; any message added in the catch block
@@ -151,7 +151,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnum.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref lstProcessDetails);
                 oResponse.ProcessDetails = lstProcessDetails;
@@ -204,7 +204,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnum.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref lstProcessDetails);
                 oResponse.ProcessDetails = lstProcessDetails;

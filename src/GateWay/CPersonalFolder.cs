@@ -93,7 +93,7 @@ namespace PelvaNix.GateWay
                 //  Diagnosis End
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs on every exit, including early returns after a failed login.
                 oCUtility.ManageScheduledProcess();
                  
@@ -174,7 +174,7 @@ namespace PelvaNix.GateWay
 
                 CTools oCTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
 
@@ -251,7 +251,7 @@ namespace PelvaNix.GateWay
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oCTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
 
@@ -480,7 +480,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 // Process Details
@@ -578,7 +578,7 @@ namespace PelvaNix.GateWay
                oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                CTools oTools = new CTools(ref moBaton);
 
-               CUtility oCUtility = new CUtility(ref moBaton);
+               PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                oCUtility.ManageScheduledProcess();
                // Process Details
                oTools.ExitHandler(null, ref oProcessDtls);
@@ -659,7 +659,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -738,7 +738,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -817,7 +817,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -896,7 +896,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -993,7 +993,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1084,7 +1084,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1174,7 +1174,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1222,7 +1222,7 @@ namespace PelvaNix.GateWay
             int iBulkOperationStatus;
             DataSet ods = null;
             DataRow odr = null;
-            CUtility oCUtility = null;
+            PelvaNix.CUtility oCUtility = null;
 
             try
             {
@@ -1231,7 +1231,7 @@ namespace PelvaNix.GateWay
                 objPersonalFolderReponse.Token = PersonalFolderBulkImportRequest.Token;
 
                 CTools oTools = new CTools(ref moBaton);
-                oCUtility = new CUtility(ref moBaton);
+                oCUtility = new PelvaNix.CUtility(ref moBaton);
 
                 // On a failed login the status is set to SystemError before returning.
                 if ((int)oAccCtrl.ManageLogin(objPersonalFolderReponse.Token, ref blnResult, true, CEnumerator.Modules.BizLogic,
@@ -1397,7 +1397,7 @@ namespace PelvaNix.GateWay
 
                 // Replaces the utility built in the try block. The scheduled-process step runs on
                 // every path.
-                oCUtility = new CUtility(ref moBaton);
+                oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1478,7 +1478,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1557,7 +1557,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1636,7 +1636,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1715,7 +1715,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1794,7 +1794,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1873,7 +1873,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -1953,7 +1953,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -2034,7 +2034,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);
@@ -2105,7 +2105,7 @@ namespace PelvaNix.GateWay
 
                 CTools oCTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
 
@@ -2191,7 +2191,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
 
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
                 // Process Details
                 oTools.ExitHandler(null, ref oProcessDtls);

@@ -79,7 +79,7 @@ namespace PelvaNix.GateWay
                 // A fresh tools instance is needed here because the one in the try block is out of
                 // scope and may never have been created.
                 TOOL oTools = new TOOL(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess();
                 // ExitHandler fills lstProcessDetail from the baton, so it must run after
                 // scheduled processing to include its messages.

@@ -85,7 +85,7 @@ namespace PelvaNix.GateWay
                 // A new tools instance is built because the one in the try block is out of scope
                 // here.
                 TOOL oTools = new TOOL(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess();
                 oTools.ExitHandler(null, ref lstProcessDetail);
                 oProcessResponse.ProcessDetails = lstProcessDetail;

@@ -166,7 +166,7 @@ namespace PelvaNix.GateWay
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
                 List<string> lstStringsReplacements = new List<string>();
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 // ExitHandler fills the process detail list that is then attached to the response,
                 // on success, failure and early return alike.
@@ -227,7 +227,7 @@ namespace PelvaNix.GateWay
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
                 List<string> lstStringsReplacements = new List<string>();
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 dataResponse.ProcessDetails = oProcessDetailList;
@@ -285,7 +285,7 @@ namespace PelvaNix.GateWay
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
                 List<string> lstStringsReplacements = new List<string>();
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 dataResponse.ProcessDetails = oProcessDetailList;
@@ -340,7 +340,7 @@ namespace PelvaNix.GateWay
                 // header or detail lists.
                 if (moBizMaster.GetMasterConfigData(iHeaderOrDetails, iMasterId, ref moMasterDataSet) == CEnumerator.ReturnCode.Success)
                 {
-                    CUtility moBizUtility = new CUtility(ref moBaton);
+                    PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                     // masterDetails is always set to a list on success, empty if no detail rows
                     // exist; masterHeader stays null when no header rows come back.
                     response.masterDetails = new List<MasterDetails>();
@@ -373,7 +373,7 @@ namespace PelvaNix.GateWay
             finally
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moWrenchTools.ExitHandler(null, ref oProcessDetailList);
                 response.ProcessDetails = oProcessDetailList;
@@ -429,7 +429,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 dataResponse.ProcessDetails = oProcessDetailList;
@@ -482,7 +482,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 dataResponse.ProcessDetails = oProcessDetailList;
@@ -561,7 +561,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 oProcessResponse.ProcessDetails = oProcessDetailList;
@@ -622,7 +622,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools moTools = new CTools(ref moBaton);
-                CUtility moBizUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility moBizUtility = new PelvaNix.CUtility(ref moBaton);
                 moBizUtility.ManageScheduledProcess(false);
                 moTools.ExitHandler(null, ref oProcessDetailList);
                 oProcessResponse.ProcessDetails = oProcessDetailList;
