@@ -55,7 +55,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oWorkFlowTeamMasterRequest.Token;
 
                 // An invalid token stops the call before any record reaches the business layer.
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     // The token is cleared only when it has expired. An invalid token that has not
                     // expired is echoed back unchanged.
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -229,7 +229,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -302,7 +302,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
                 // The token check must pass before any calendar record is created.
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     // The token is blanked only when it has expired, so the client knows to sign
                     // in again.
@@ -391,7 +391,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oProcessResponse.Token = string.Empty;
@@ -473,7 +473,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oProcessResponse.Token = string.Empty;
@@ -551,7 +551,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -623,7 +623,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;

@@ -48,7 +48,7 @@ namespace PelvaNix.GateWay
 
                 // A return inside this try still runs the finally block, so diagnostics are closed
                 // and ProcessDetails is filled even when the token is rejected.
-                if (loAccessControl.ManageLogin(loProcessResponse.Token, out lbTokenCreated, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(loProcessResponse.Token, ref lbTokenCreated, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     // If ManageLogin created a token while the check still failed, the token is
                     // blanked so the response does not carry it back.
@@ -142,7 +142,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.StartDiagnosis);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     if (TokenStat)
                     {
@@ -205,7 +205,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.StartDiagnosis);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     if (TokenStat)
                     {

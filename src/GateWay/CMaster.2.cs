@@ -44,7 +44,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oGetUnGuidedWFStageDetails.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     // The token is cleared only when the access check says one was required, so
                     // the caller can tell an invalid session apart from other login failures.
@@ -126,7 +126,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oUserRequest.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -220,7 +220,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oUserRequest.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -297,7 +297,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -396,7 +396,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -473,7 +473,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -550,7 +550,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
 
                 // check the token validity
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -626,7 +626,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
 
                 // check the token validity
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {

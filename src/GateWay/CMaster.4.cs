@@ -52,7 +52,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCustomCharMasterRequest.Token;
                 // No item is touched until the token passes; on Fail the method returns, and
                 // finally still attaches the process details.
-                if (objAccessControl.ManageLogin(oProcessResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oProcessResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is blanked only when ManageLogin reports a new login, so the
                     // caller does not reuse it.
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCustomCharMasterRequest.Token;
                 // Items are updated only after the token passes; on Fail, finally still fills in
                 // the process details.
-                if (objAccessControl.ManageLogin(oProcessResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oProcessResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is cleared only when ManageLogin reports a new login.
                     if (bNewLogin)
@@ -223,7 +223,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCustomCharMasterRequest.Token;
                 // Nothing is removed unless the token passes; finally still runs on the early
                 // return.
-                if (objAccessControl.ManageLogin(oProcessResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oProcessResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is blanked only when a new login was reported.
                     if (bNewLogin)
@@ -295,7 +295,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
                 // On Fail it returns without a status or data list; finally still adds the process
                 // details.
-                if (objAccessControl.ManageLogin(oDataResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oDataResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is blanked only when a new login was reported.
                     if (bNewLogin)
@@ -363,7 +363,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
                 // On Fail it returns with no data and no status; finally still attaches the
                 // details.
-                if (objAccessControl.ManageLogin(oDataResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oDataResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is blanked only when a new login was reported.
                     if (bNewLogin)
@@ -432,7 +432,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCustomCharClassMasterRequest.Token;
                 // No class is created unless the token passes; finally runs on the early return
                 // too.
-                if (objAccessControl.ManageLogin(oProcessResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oProcessResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is cleared only when a new login was reported.
                     if (bNewLogin)
@@ -512,7 +512,7 @@ namespace PelvaNix.GateWay
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
                 oProcessResponse.Token = oCustomCharClassMasterRequest.Token;
                 // Classes are updated only after the token passes; finally still runs on return.
-                if (objAccessControl.ManageLogin(oProcessResponse.Token, out bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
+                if (objAccessControl.ManageLogin(oProcessResponse.Token, ref bNewLogin, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, false) == CEnumerator.ReturnCode.Fail)
                 {
                     // The token is cleared only when a new login was reported.
                     if (bNewLogin)

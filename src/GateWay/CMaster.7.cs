@@ -43,7 +43,7 @@ namespace PelvaNix.GateWay
                 // When the login check fails and logToken comes back true, the token echoed to the
                 // caller is blanked. The caller then cannot keep reusing it. Otherwise the token
                 // is returned as sent.
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -120,7 +120,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oTypeMasterRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -179,7 +179,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     // On a rejected read no status is set. The response goes back with a null
                     // DataList and whatever messages the login check recorded.
@@ -233,7 +233,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -283,7 +283,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -335,7 +335,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -385,7 +385,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oGetNumberingTemplateFieldsToMap.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -438,7 +438,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oDistributionListRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -495,7 +495,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oDistributionListRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;

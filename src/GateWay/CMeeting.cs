@@ -68,7 +68,7 @@ namespace PelvaNix.GateWay
 
                 // A Break result stops the call before any meeting is touched. The finally block
                 // still runs diagnostics and the exit handler.
-                if (loAcctrl.ManageLogin(objMeetingResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(objMeetingResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     // A token created during this failed check is blanked so the caller never
                     // receives a session it did not ask for.
@@ -323,7 +323,7 @@ namespace PelvaNix.GateWay
 
                 loTaskResponse.Token = getMeeting.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -387,7 +387,7 @@ namespace PelvaNix.GateWay
 
                 loTaskResponse.Token = getMinute.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -446,7 +446,7 @@ namespace PelvaNix.GateWay
                 loTaskResponse.Token = oRequest.Token;
 
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -505,7 +505,7 @@ namespace PelvaNix.GateWay
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWay);
                 loTaskResponse.Token = getMeetingMails.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -581,7 +581,7 @@ namespace PelvaNix.GateWay
                 EscalationReponse.Token = meetingEscalation.Token;
 
 
-                if (loAcctrl.ManageLogin(EscalationReponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(EscalationReponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { EscalationReponse.Token = String.Empty; }
                     // Reports DataNotFound on a login break, because no escalation was attempted.

@@ -48,7 +48,7 @@ namespace PelvaNix.GateWay
                 // On a failed login the early return still runs the finally block, so shutdown
                 // diagnosis, scheduled work and exit handling happen and the response carries
                 // process details.
-                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, out bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
+                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, ref bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
                 //?----------------------------------------------------------------?
                 //? Instance tools method                                          ?
                 //?----------------------------------------------------------------?

@@ -46,7 +46,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oReportOperationLog.Token;
                 // An early return still passes through finally, so the response always receives
                 // process details even when login fails.
-                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, out bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
+                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, ref bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
                 //?----------------------------------------------------------------?
                 //? Instance tools method                                          ?
                 //?----------------------------------------------------------------?
