@@ -7,7 +7,6 @@ using System.Globalization;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_Shared.Objects;
 using Wrench_DataContract;
 namespace PelvaNix
 {

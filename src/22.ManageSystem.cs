@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using JallevelMessageBank;
-using JallevelSQLBank;
-using JallevelShared;
-using JallevelUtilities;
+using Wrench_MessageBank;
+using Wrench_SQLBank;
+using Wrench_Shared;
+using Wrench_Utilities;
 
 namespace PelvaNix
 {
@@ -50,7 +50,7 @@ namespace PelvaNix
 
             try
             {
-                oDiagnostics.JallevelDiagnosis(CEnumerator.DiagnosisTrigger.Validation);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Validation);
 
                 if (oDsInput == null || oDsInput.Tables.Count < 8
                     || oDsInput.Tables.Contains("INPUT_MAIN") == false
@@ -899,7 +899,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiagnostics.JallevelDiagnosis(CEnumerator.DiagnosisTrigger.Completion);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Completion);
                 oDiagnostics = null;
                 oDB = null;
                 oDsInputSQL = null;

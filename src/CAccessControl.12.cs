@@ -7,7 +7,6 @@ using System.DirectoryServices;
 using System.Linq;
 using System.Threading;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.Mime;
 using Newtonsoft.Json;
 using Wrench_DataContract;
 using g = Wrench_Shared.CGlobals;

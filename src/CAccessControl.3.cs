@@ -10,7 +10,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using System.Security.Cryptography;
 using System.Xml.Resolvers;
-using MailBee.ImapMail;
 using System.Net.Mime;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -18,16 +17,11 @@ using System.Web.UI;
 using System.ComponentModel.DataAnnotations;
 using Wrench_Radar;
 using System.Web.Hosting;
-using Wrench_DataContract.SocialPlatform;
 using Wrench_DataContract.Utilities;
-using Wrench_FileManager.File;
-using Wrench_DataContract.Calendar;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
-using Wrench_Shared.Polling;
 using System.Web;
-using Wrench_Shared.CustomTokenHandler;
 
 namespace PelvaNix
 {

@@ -14,14 +14,12 @@ using Wrench_SQLBank;
 using Wrench_DataContract.Mail;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Mail;
-using Wrench_DataContract.AccessControl;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Notifications;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
-using Wrench_Shared.Plugin;
 using System.Net.Mail;
 
 namespace PelvaNix
@@ -168,7 +166,7 @@ namespace PelvaNix
                 oWrenchOTP.OBJECT_ID = int.Parse(oDsSplRec.Tables[0].Rows[0]["USER_ID"].ToString());
                 oWrenchOTP.OBJECT_TYPE = (int)CEnumerator.Utilities.OTPObjectType.USER;
                 oWrenchOTP.OTP_LENGTH = 4;
-                oWrenchOTP.AUTHENTICATION_TYPE = (int)AuthenticationTypes.LOGIN;
+                oWrenchOTP.AUTHENTICATION_TYPE = (int)CEnumerator.AuthenticationTypes.LOGIN;
                 if (oWrenchOTP.OTP_TYPE == null)
                 {
                     oWrenchOTP.OTP_TYPE = (int)OTPType.LOGIN;

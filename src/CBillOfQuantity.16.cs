@@ -4,14 +4,11 @@ using System.Linq;
 using System.Transactions;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_DataContract.BillOfQuantity;
 using System.Security.Cryptography;
 using System.Web.Services.Description;
 using Newtonsoft.Json;
-using Utility;
-using Wrench_DataContract.Utilities.Workflow;
 
 namespace PelvaNix
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.BillOfQuantity;
-using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;

@@ -5,12 +5,8 @@ using Wrench_DataContract.CertificateOfPayment;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
-using Wrench_Shared.General;
 using Wrench_SQLBank;
-using Wrench_Shared.CustomException;
 using Wrench_MessageBank;
-using Wrench_Shared.EmailService;
-using Wrench_Shared.Order;
 
 namespace PelvaNix
 {

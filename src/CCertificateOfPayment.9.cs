@@ -10,7 +10,6 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
-using Wrench_DataContract.EDM;
 using Wrench_FileManager;
 using Wrench_DataContract.Cost;
 

@@ -5,11 +5,9 @@ using System.Linq;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
-using Wrench_MessageBank.MessageBankEnums;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Utilities.Action.Command.Extension;
 
 namespace PelvaNix
 {

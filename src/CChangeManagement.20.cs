@@ -14,7 +14,6 @@ using static Wrench_Shared.CEnumerator;
 using System.Runtime.Remoting.Messaging;
 using System.ComponentModel.Design;
 using Wrench_Radar;
-using PelvaNix.Models;
 using Newtonsoft.Json;
 using System.Diagnostics.Eventing.Reader;
 

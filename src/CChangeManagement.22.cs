@@ -1,4 +1,3 @@
-using MailBee;
 using Microsoft.Identity.Client;
 using System;
 using System.Collections.Generic;

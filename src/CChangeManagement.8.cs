@@ -5,15 +5,10 @@ using System.Data;
 
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.Document;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Change_Request;
-using Wrench_DataContract.ChangeManagement;
-using Wrench_DataContract.ChangeManagement.RequestUnitList;
 using Wrench_FileManager;
 using System.Security.Cryptography;
-using Wrench_DataContract.ShortMessage;
 using System.Net.Mail;
 using Enumerator = Wrench_Shared.CEnumerator;
 using MessageBank = Wrench_MessageBank;

@@ -8,8 +8,6 @@ using Wrench_DataContract;
 using Wrench_FileManager;
 using Wrench_Radar;
 using PelvaNix;
-using Wrench_DataContract.Project;
-using Wrench_Utilities.Common;
 
 namespace PelvaNix
 {

@@ -15,8 +15,6 @@ using Wrench_FileManager;
 using PelvaNix;
 using Wrench_Radar;
 using static Wrench_Shared.CEnumerator;
-using MailBee;
-using MailBee.Outlook;
 
 namespace PelvaNix
 {

@@ -7,11 +7,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.Checklist;
-using static Wrench_Utilities.CQuery;
 using System.Linq;
-using static Wrench_Utilities.CConsolidation;
-using Wrench_Utilities.Constants;
 using static Wrench_SQLBank.CSQLManager;
  
 namespace PelvaNix

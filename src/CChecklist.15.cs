@@ -5,16 +5,10 @@ using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Marketing;
-using Wrench_DataContract.DataRequest;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Wrench_DataContract.DataResponse;
-using Wrench_DataContract.Utility;
 using System.IO.Compression;
-using Wrench_DataContract.BizProcess;
 using Wrench_DataContract.Checklist;
-using Wrench_DataContract.Common;
 
 namespace PelvaNix
 {

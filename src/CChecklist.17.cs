@@ -7,12 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Wrench_DataContract.Checklist;
-using Wrench_DataContract.Company;
-using Wrench_DataContract.Critical;
-using Wrench_DataContract.Login;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.RMT;
-using Wrench_DataContract.System;
 using Wrench_DataContract.Utilities;
 
 using Wrench_Shared;
@@ -22,9 +17,7 @@ using Wrench_FileManager;
 using PelvaNix;
 using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator.CheckList;
-using Wrench_DataContract.DataContract;
 using static Wrench_Shared.CEnumerator.DBManager;
-using Wrench_DataContract.Common;
 
 namespace PelvaNix
 {

@@ -7,29 +7,14 @@ using Wrench_DataContract;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Ticket;
 using Wrench_FileManager;
-using RadarKnowledge;
 using Microsoft.Identity.Client;
-using MailBee.SmtpMail;
 using System.DirectoryServices;
-using Wrench_Shared.MailBin;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.Incident;
-using Wrench_Utilities.MailBin;
 using System.Security.AccessControl;
 using Microsoft.Exchange.WebServices.Data;
-using Wrench_DataContract.Radar.Helpdesk_Sync;
-using Wrench_DataContract.Radar;
-using Wrench_DataContract.SSMS;
-using Wrench_DataContract.Ticket.Change;
-using Wrench_DataContract.Tags;
-using Wrench_DataContract.Security;
-using Wrench_SQLManager.Ticket;
-using Wrench_DataContract.Projects;
 using Wrench_DataContract.Checklist;
 using Newtonsoft.Json;
-using Wrench_Shared.Helpers;
 
 namespace PelvaNix
 {

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Checklist;
-using Wrench_DataContract.Client;
-using Wrench_DataContract.Project;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Workflow;
-using Wrench_DataContract.Settings;
 using Wrench_Shared;
 using Wrench_Utilities;
 

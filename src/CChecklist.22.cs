@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract.Checklist;
-using Wrench_DataContract.Task;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
-using Wrench_SQLBank.DAC;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Checklist;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Utilities;
-using Wrench_Messages;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using System.Reflection;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Data;
 using System.Web.UI;
 using System.Data.SqlClient;
-using static Wrench_Masters.CAssetMgmt;
 
 namespace PelvaNix
 {

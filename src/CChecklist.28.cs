@@ -10,7 +10,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using System.Data.SqlClient;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.SystemConfigurationTable;
 namespace PelvaNix
 {
     /// <summary>

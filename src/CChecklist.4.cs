@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Wrench_DataContract;
 using Wrench_DataContract.Checklist;
-using MailBee.EwsMail;
 using System.Linq;
 using System.Web;
 using Wrench_MessageBank;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Wrench_DataContract.Checklist;
 using Wrench_MessageBank;
-using Wrench_MessageBank.Exceptions;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;

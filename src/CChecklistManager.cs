@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Checklist;
-using Wrench_DataContract.FieldData;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -16,9 +14,6 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.RBAC;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Workflow;
-using PelvaNix.FieldData;
-using Wrench_DataContract.Workflow.FormDesign;
 
 namespace PelvaNix
 {

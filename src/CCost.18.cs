@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract;
 using Wrench_DataContract.Cost;
-using Wrench_DataContract.Generic;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using Wrench_MessageBank;
 using Wrench_Shared;

@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using Wrench_Shared;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.EwsMail;
-using MailBee.Mime;
 using Wrench_Radar;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

@@ -9,23 +9,15 @@ using Wrench_Resx = Wrench_Shared.CResource;
 
 using Wrench_DataContract;
 using Wrench_DataContract.Cost;
-using Wrench_DataContract.Communication;
-using Wrench_DataContract.Schedule;
-using Wrench_DataContract.Common;
 using Wrench_DataContract.Utilities;
 using Cost = Wrench_DataContract.Cost;
 
-using Wrench_Exchange_Online;
-using Wrench_Exchange_Online.Model;
-using Wrench_Exchange_Online.Operations.Calendar;
 
-using Wrench_Exception_Handling;
 using WrenchReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;
-using Wrench_Linq2SQL;
 using Microsoft.Exchange.WebServices.Data;
 using static Wrench_Shared.CEnumerator;
 

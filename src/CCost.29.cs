@@ -4,10 +4,7 @@ namespace PelvaNix
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
-    using Wrench_DataContract.DataSetup;
-    using Wrench_DataContract.Security;
     using Wrench_DataContract.Utilities;
-    using Wrench_DataContract.WorkPackage;
     using Wrench_FileManager;
     using Wrench_Shared;
     using Wrench_Utilities;

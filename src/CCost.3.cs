@@ -1,6 +1,3 @@
-using Wrench_DataContract.Cost;
-using Wrench_DataContract.Estimate;
-using Wrench_DataContract.Masters;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

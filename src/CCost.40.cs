@@ -3,31 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using WrenchAccess = PelvaNix.CAccess;
-using WrenchApproval = PelvaNix.CApproval;
-using WrenchApprovalObject = PelvaNix.CApprovalObject;
-using WrenchArea = PelvaNix.CArea;
-using WrenchCurrency = PelvaNix.CCurrency;
-using WrenchCompliance = PelvaNix.CCompliance;
-using WrenchCompany = PelvaNix.CCompany;
-using WrenchCostCenter = PelvaNix.CCostCenter;
-using WrenchDate = PelvaNix.CDate;
 using WrenchDocument = PelvaNix.CDocument;
-using WrenchEmail = PelvaNix.CEmail;
-using WrenchEmailCorrespondence = PelvaNix.CEmailCorrespondence;
-using WrenchExchangeRate = PelvaNix.CExchangeRate;
-using WrenchJob = PelvaNix.CJob;
-using WrenchJobComp = PelvaNix.CJobComp;
-using WrenchPCN = PelvaNix.CPurchaseChangeNotice;
-using WrenchProject = PelvaNix.CProject;
-using WrenchProperty = PelvaNix.CProperty;
-using WrenchPurchaseOrder = PelvaNix.CPurchaseOrder;
-using WrenchPurchaseOrderItem = PelvaNix.CPurchaseOrderItem;
 using WrenchSecurity = PelvaNix.CSecurity;
-using WrenchTransaction = PelvaNix.CTransaction;
-using WrenchWorkItem = PelvaNix.CWorkItem;
-using WrenchCostCode = PelvaNix.CCostCode;
-using WrenchBreakdownResourcesActualHour = PelvaNix.CBreakdownResourcesActualHour;
 
 using CBaton = Wrench_Shared.CBaton;
 using CDB = Wrench_Shared.CDB;
@@ -43,7 +20,6 @@ using WrenchUtilities = Wrench_Utilities;
 using WrenchMessageBank = Wrench_MessageBank;
 using WrenchSQLBank = Wrench_SQLBank;
 using PCNCommitment = Wrench_DataContract.Cost.CommitmentInvoice;
-using Wrench_DataContract.Cost;
 #endregion
 namespace PelvaNix
 {

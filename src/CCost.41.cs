@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract.Cost;
-using Wrench_DataContract.PurchaseOrder;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_FileManager;
@@ -20,7 +19,6 @@ using static Wrench_Shared.CEnumerator.Security;
 using static Wrench_Shared.CEnumerator.SourceInputMethod;
 using static Wrench_Shared.CEnumerator.Utilities;
 
-using Wrench_Shared.Filters;
 
 namespace PelvaNix
 {

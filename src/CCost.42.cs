@@ -5,13 +5,10 @@ using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_Utilities;
 using Microsoft.Exchange.WebServices.Data;
-using Wrench_Shared.Extension;
 using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Utilities.Vendor;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Common;
 using PelvaNix;
 
 namespace PelvaNix

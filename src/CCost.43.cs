@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Diagnostics;
-using Wrench_DataContract.Finance;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;

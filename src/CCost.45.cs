@@ -7,9 +7,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 
-using Wrench_DataContract.Cost;
-using Wrench_DataContract.Survey;
-using Wrench_DataContract.Workflow;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

@@ -8,14 +8,11 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using System.Data.SqlClient;
-using Wrench_RadarReports;
 using Wrench_FileManager;
 using PelvaNixLib = Wrench_DataContract.Cost;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using System.Data.SqlTypes;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 
 
 namespace PelvaNix

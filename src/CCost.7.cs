@@ -9,8 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Cost;
-using Wrench_DataContract.Security;
 
 namespace PelvaNix
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Net.Mail;
 using Wrench_DataContract;
 using Wrench_DataContract.Cost;
-using Wrench_DataContract.Radar;
-using Wrench_DataContract.Correspond;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;

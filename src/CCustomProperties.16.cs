@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.Observation;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;

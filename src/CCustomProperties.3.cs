@@ -6,20 +6,10 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Utilities.CConfiguration;
-using static Wrench_Shared.CTools;
-using static Wrench_Utilities.CCommon;
-using static Wrench_Utilities.CDarwinHelper;
-using static Wrench_Utilities.CExceptionRadar;
-using static Wrench_Utilities.CExceptionRemote;
-using static Wrench_Utilities.CException;
-using static Wrench_Utilities.COutlook;
 using static Wrench_Utilities.CDiagnostics;
 using static Wrench_Utilities.CTools;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using PelvaNix.Services.Bridge;
-using PelvaNix.Services.Outlook;
 
 namespace PelvaNix
 {

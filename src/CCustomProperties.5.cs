@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.DataContracts;
 using Wrench_Shared;
 using CDBManager = Wrench_Utilities.CDBManager;
 using CDiagnostics = Wrench_Utilities.CDiagnostics;

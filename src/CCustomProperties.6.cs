@@ -1,10 +1,7 @@
-using Wrench_DataContract.Masters;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
-using Wrench_SQLBank.Sequel;
 using System.Linq;
 using Wrench_Shared;
-using Wrench_Shared.SQLCommon;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using System;
@@ -12,14 +9,10 @@ using System.Data;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using Wrench_FileManager;
-using MailBee.Pop3Mail;
 using Wrench_Radar;
 
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.CustomProperties;
-using Wrench_DataContract.BusinessPartners;
-using Wrench_Utilities.CommonFunctions;
-using Wrench_DataContract.Documents;
 using System.Security.Cryptography;
 
 

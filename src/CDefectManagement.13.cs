@@ -10,7 +10,6 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 
-using Wrench_DataContract.CompletionCertificate;
 using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix

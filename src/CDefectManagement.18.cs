@@ -6,9 +6,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract;
-using Wrench_DataContract.Module.DefectManagement;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract._2DMatrix;
 
 namespace PelvaNix
 {

@@ -6,10 +6,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 
-using Wrench_DataContract.Bank;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Masters;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;

@@ -9,9 +9,7 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using System.Runtime.ExceptionServices;
 using Wrench_MessageBank;
-using Wrench_FileAccessLayer;
 using Wrench_Radar;
-using WrenchRadar.Radar;
 using Wrench_SQLBank;
 using System.Linq.Expressions;
 

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Approval;
 using Wrench_DataContract.CustomProperties;
 using DataContract = Wrench_DataContract;
 

@@ -14,7 +14,6 @@ using DBManager_DBOperators = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 using ParserOperators_DataTypes = Wrench_Shared.CEnumerator.ParserOperators.DataTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Wrench_Shared.Properties;
 using static System.Net.Mime.MediaTypeNames;
 using CabinetManager_ImageFormat = Wrench_Shared.CEnumerator.CabinetManager.ImageFormat;
 using PelvaNix;

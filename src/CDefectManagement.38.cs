@@ -11,16 +11,12 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract;
-using Wrench_DataContract.Issue;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Newtonsoft.Json;
 using System.Security.Policy;
-using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Common;
-using Wrench_DataContract.Project;
 #endregion
 
 namespace PelvaNix

@@ -6,13 +6,9 @@ using Wrench_DataContract.DefectManagement;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_Radar.Sync;
 using PelvaNix;
 using System.Transactions;
 using Wrench_Utilities;
-using Wrench_Shared.OBLib;
-using Wrench_Shared.OBLib.Presto;
-using static Wrench_Radar.Sync.RadarSync;
 using Wrench_FileManager;
 using System.Security.AccessControl;
 

@@ -5,8 +5,6 @@ using Wrench_DataContract.DefectManagement;
 using System.Data;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Utilities.DataAccess;
-using Wrench_Utilities.Security;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract;
-using Wrench_DataContract.Production;
 using System.DirectoryServices;
 using Microsoft.Exchange.WebServices.Data;
 using Wrench_Radar;
@@ -14,9 +13,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.EAM;
-using Wrench_DataContract.GC;
-using Wrench_DataContract.Querying;
 using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix

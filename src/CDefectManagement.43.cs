@@ -23,7 +23,6 @@ using Wrench_SQLBank;
 using Wrench_DataContract;
 using System.Web.Profile;
 using System.Threading.Tasks;
-using PelvaNix.Actuals;
 using System.Web;
 
 namespace PelvaNix

@@ -7,20 +7,12 @@ using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Modules.HTML;
-using Wrench_DataContract.Modules.MFG;
 using Wrench_Utilities;
-using Wrench_Diagnostics;
 using Wrench_FileManager;
-using System.ServiceModel.Channels;
 using System.Runtime.Serialization.Json;
-using Wrench_LMS;
 using System.Web;
-using Wrench_DataContract.Modules.PIL;
 using System.Runtime.Remoting.Lifetime;
 using System.Dynamic;
-using Wrench_DataContract.Modules.DIS;
-using Wrench_UsageMeter_DC;
 using System.Net.Http;
 
 namespace PelvaNix

@@ -7,8 +7,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_Utilities;
-using Wrench_Utilities.Serializers;
-using Wrench_DataContract.Views;
 
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

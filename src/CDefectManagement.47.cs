@@ -1,15 +1,11 @@
 namespace PelvaNix
 {
-    using MailBee.ImapMail;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Data.SqlClient;
     using Wrench_DataContract;
-    using Wrench_DataContract.BusinessLogic;
-    using Wrench_DataContract.DataAccess;
-    using Wrench_DataContract.ParameterSet;
     using Wrench_DataContract.Utilities;
     using Wrench_MessageBank;
     using Wrench_Shared;

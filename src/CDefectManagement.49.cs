@@ -8,24 +8,13 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web.UI.WebControls;
 using Wrench_DataContract;
-using Wrench_DataContract.Communication;
-using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.ManageWork;
-using Wrench_DataContract.MasterData;
-using Wrench_DataContract.Module;
-using Wrench_DataContract.Observation;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Auditing;
-using Wrench_DataContract.Equipment;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.StageProcessDefect;
 using Wrench_FileManager;
-using Wrench_FileManager.General;
-using Wrench_FileManager.Stream.Collection;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix

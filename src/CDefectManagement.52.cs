@@ -8,7 +8,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Utilities.ProcessMessages;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 

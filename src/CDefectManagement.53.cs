@@ -14,7 +14,6 @@ namespace PelvaNix
     //
     using Wrench_DataContract.Utilities;
     using Wrench_DataContract.Mail;
-    using Wrench_DataContract.SCM;
 
     public partial class CDefectManagement
     {

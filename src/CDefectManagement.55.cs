@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using PelvaNix;
-using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 
 using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.Project;
-using Wrench_DataContract.Schedule;
 using Wrench_DataContract.Utilities;
 
 using Wrench_FileManager;

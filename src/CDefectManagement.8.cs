@@ -8,12 +8,10 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 
 using Wrench_Shared;
-using PelvaNix.BizDocuments.DMDocuments;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;
 
-using BizDocGenSchema = PelvaNix.BizDocuments.DMDocuments.BizDocGenSchema;
 
 using Wrench_DataContract;
 using Wrench_DataContract.DefectManagement;

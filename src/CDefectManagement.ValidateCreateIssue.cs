@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 
 using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.Utilities;
 
 using Wrench_Shared;
 

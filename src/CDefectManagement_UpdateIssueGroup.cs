@@ -10,15 +10,7 @@ using Wrench_MessageBank;
 
 using Wrench_Shared;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Communication;
 using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.OperationManagement;
-using Wrench_DataContract.ProgressManagement;
-using Wrench_DataContract.OperationReview;
-using Wrench_DataContract.Configuration;
-using Wrench_DataContract.SecurityBilleting;
-using Wrench_DataContract.PortList;
-using Wrench_DataContract.Analytics;
 
 
 namespace PelvaNix

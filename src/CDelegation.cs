@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Delegation;
 using static Wrench_Shared.CEnumerator.Mail;
-using Wrench_Shared.Resources;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
@@ -182,7 +181,7 @@ namespace PelvaNix
                 oSQLMapping.Add(Tables.DELEGATION_HISTORY, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_HISTORY, oInputs));
 
                 oDataResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
-                moBaton.Messages.ProcessStatus = (int)ProcessStatus.COMPLETED;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.COMPLETED;
                 eReturnCode = ReturnCode.Success;
                 return eReturnCode;
 
@@ -1554,7 +1553,7 @@ namespace PelvaNix
                 oSQLMapping.Add(Tables.DELEGATION_FILTER_OBJECTS, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_FILTER_OBJECTS, oInputs));
 
                 oDataResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
-                moBaton.Messages.ProcessStatus = (int)ProcessStatus.COMPLETED;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.COMPLETED;
                 eReturnCode = ReturnCode.Success;
                 return eReturnCode;
 

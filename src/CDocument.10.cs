@@ -15,7 +15,6 @@ using Wrench_Utilities;
 using static PelvaNix.CDocument;
 using Wrench_FileManager;
 using Wrench_DataContract;
-using Wrench_DataContract.Masters;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix

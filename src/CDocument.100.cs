@@ -13,8 +13,6 @@ using Wrench_FileManager;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Document;
-using MailBee;
-using MailBee.Mime;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 

@@ -10,13 +10,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using System.Reflection;
 
-using Wrench_DataContract.Bank;
-using Wrench_Native.Bank;
-using Wrench_DataContract.Object;
 using Wrench_DataContract;
-using Wrench_DataContract.Srl.Collabodesk;
-using Wrench_DataContract.Subscription;
-using Wrench_DataContract.CustomTeamProcess;
 
 #endregion
 

@@ -1,9 +1,5 @@
 using System.Data;
-using DataAccess;
 using Wrench_DataContract;
-using Wrench_DataContract.DataContract.Input;
-using Wrench_DataContract.DataContract.Output;
-using Wrench_DataContract.Resources;
 using Wrench_Shared;
 using Wrench_Utilities;
 

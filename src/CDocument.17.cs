@@ -7,8 +7,6 @@ using Newtonsoft.Json;
 
 using System.IO;
 using System.Linq;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 
 using System.Timers;
 

@@ -8,7 +8,6 @@ using Wrench_FileManager;
 using Wrench_SQLBank;
 using System.Data;
 using System.Data.SqlClient;
-using MailBee.Mime;
 using System.IO.Compression;
 using System.Xml.Xsl;
 

@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System;
 using Wrench_Utilities;
-using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -5,7 +5,6 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using Wrench_DataContract.Document;
-using Wrench_DataContract.Global;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Shared;

@@ -8,7 +8,6 @@ using FileManager = Wrench_FileManager;
 using Contract = Wrench_DataContract;
 using Shared = Wrench_Shared;
 using Radar = Wrench_Radar;
-using MailBee = MailBee.Mime;
 using SQLManager = Wrench_SQLBank.CSQLManager;
 using MessageManager = Wrench_MessageBank.CMsgManager;
 using Document = Wrench_Shared.CEnumerator.Document;

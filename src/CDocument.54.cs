@@ -12,7 +12,6 @@ using Wrench_Shared;
 using System.Net.Mail;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.PDF;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 #endregion

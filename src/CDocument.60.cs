@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 using System.Reflection;
 
-using Wrench_DataContract.Data;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

@@ -9,7 +9,6 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_DataContract;
-using Wrench_DataContract.Documents;
 using Wrench_SQLBank;
 
 using System.Linq;

@@ -9,10 +9,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using System.Data.SqlClient;
 using Wrench_FileManager;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DataEntity;
 using Newtonsoft.Json;
-using Wrench_DataContract.DataEntity.Workflow;
 
 namespace PelvaNix
 {

@@ -10,14 +10,12 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using System.Data.SqlClient;
-using Wrench_DataContract.DataContract;
 using Wrench_DataContract.Utilities;
 using System.Security.Cryptography;
 using Wrench_FileManager;
 using Wrench_Radar;
 using Newtonsoft.Json;
 using static Wrench_Shared.CEnumerator;
-using Wrench_Shared.System.IO;
 
 
 

@@ -15,7 +15,6 @@ using DocDocument = Wrench_DataContract.Document.CDocument;
 using DocPackage = Wrench_DataContract.Document.CPackage;
 using FromSource = Wrench_Shared.CEnumerator.Document.FromSource;
 using System.Data.SqlClient;
-using MailBee.Mime;
 using System.Data.SqlTypes;
 using System.IO;
 using Newtonsoft;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using Microsoft.Exchange.WebServices.Data;
 using Newtonsoft.Json;
 using Wrench_Shared;

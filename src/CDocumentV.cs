@@ -7,15 +7,12 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Web.Services.Protocols;
 using Newtonsoft.Json;
-using PelvaNix.WrenchENTService;
 using PelvaNix.WrenchSatelliteDataServer;
-using Wrench_Drawing;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using MailBee.Mime;
 using PelvaNix.WrenchSatelliteFileServer;
 
 namespace PelvaNix

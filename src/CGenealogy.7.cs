@@ -10,7 +10,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Net.Mail;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DocNote;
 using Wrench_DataContract;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.ClientRequest;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.JointMeasurementSheet;
 using Wrench_DataContract.Utilities;

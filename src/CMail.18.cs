@@ -9,8 +9,6 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Dashboard.Timesheet;
-using Wrench_Utilities.Authenticate;
 using Microsoft.CSharp.RuntimeBinder;
 
 namespace PelvaNix

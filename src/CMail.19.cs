@@ -11,17 +11,9 @@ using static Wrench_DataContract.Billing.DataContract;
 using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 using System.Linq;
-using Wrench_DataContract.Workflow;
 using System.Data.SqlClient;
 using static PelvaNix.CWorkFlow;
-using MailBee.Mime;
 using Wrench_DataContract.Mail;
-using MailBee.SmtpMail;
-using Wrench_DataContract.Operation;
-using MailBee.ImapMail;
-using MailBee.Pop3Mail;
-using Wrench_DataContract.admin;
-using MailBee.AntiSpam;
 namespace PelvaNix
 {
     public partial class CMail

@@ -11,15 +11,10 @@ using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
-using Wrench_DataContract.Admin;
 using Wrench_DataContract.Mail;
 using Wrench_FileManager;
-using Radar;
 using Microsoft.Identity.Client;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.Mime;
-using MailBee.SmtpMail;
-using MailBee.Pop3Mail;
 using Newtonsoft.Json;
 
 namespace PelvaNix

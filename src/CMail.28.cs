@@ -10,8 +10,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
 using System.IO.Compression;
-using MailBee.Mime;
-using MailBee.EwsMail;
 using Newtonsoft.Json;
 
 namespace PelvaNix

@@ -3,21 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_Shared;
-using Wrench_Shared.FacadeOM;
 using Wrench_Utilities;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Wrench_DataContract;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.LandBank;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.QualityMaster_R2;
-using MailBee.Pop3Mail;
-using MailBee;
 using System.Net.Mail;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
-using Wrench_Shared.Iws;
 using Wrench_SQLBank;
 
 namespace PelvaNix

@@ -5,14 +5,11 @@ using System.Data.SqlClient;
 using System.Linq;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
-using Wrench_SQLBank.Util;
 using Wrench_Utilities;
-using Wrench_Utilities.Tools;
 using static Wrench_DataContract.Utilities.SearchRequest;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Financial;
@@ -88,7 +85,7 @@ namespace PelvaNix
                 // batch path and never adds recipient rows. One non-empty list is enough, either
                 // internal or external. This reuses the header-missing message rather than a
                 // separate one.
-                if (oMailList.mailHeader.CONTENT_TYPE == (int)MailBee.Enums.MailMessageBodyFormat.Html)
+                if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailBee.Enums.MailMessageBodyFormat.Html)
                 {
                     if ((oMailList.mailInternalUsers == null || oMailList.mailInternalUsers.Count == 0) && (oMailList.mailExternalUsers == null || oMailList.mailExternalUsers.Count == 0))
                     {
@@ -115,7 +112,7 @@ namespace PelvaNix
                 {
                     case MailSubOperations.UserPasswordEMail:
                         {
-                            if (oMailList.mailHeader.CONTENT_TYPE == (int)MailBee.Enums.MailMessageBodyFormat.Html)
+                            if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailBee.Enums.MailMessageBodyFormat.Html)
                             {
                                 // The schema is loaded only for HTML. For this sub-operation,
                                 // plain-text content adds nothing, and the method still reports
@@ -286,7 +283,7 @@ namespace PelvaNix
                     // added after the internal ones.
                     case MailSubOperations.SnagMail:
                         {
-                            if (oMailList.mailHeader.CONTENT_TYPE == (int)MailBee.Enums.MailMessageBodyFormat.Html)
+                            if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailBee.Enums.MailMessageBodyFormat.Html)
                             {
                                 GetInputSchema(Mail.Operations.SendMail, ref oDsMailSchema);
 
@@ -476,7 +473,7 @@ namespace PelvaNix
                     case MailSubOperations.AssignSnagToCT:
                     case MailSubOperations.UpdateSnagToCT:
                         {
-                            if (oMailList.mailHeader.CONTENT_TYPE == (int)MailBee.Enums.MailMessageBodyFormat.Html)
+                            if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailBee.Enums.MailMessageBodyFormat.Html)
                             {
                                 GetInputSchema(Mail.Operations.SendMail, ref oDsMailSchema);
 
@@ -647,7 +644,7 @@ namespace PelvaNix
                                     }
                                 }
                             }
-                            else if (oMailList.mailHeader.CONTENT_TYPE == (int)MailBee.Enums.MailMessageBodyFormat.PlainText)
+                            else if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailBee.Enums.MailMessageBodyFormat.PlainText)
                             {
                                 // Plain text uses the SendMailBatch schema. That path writes only
                                 // subject, body and BATCH_MAIL_ID 0, with no operation ids and no

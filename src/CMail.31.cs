@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
 
-using MailBee.Mime;
 using Newtonsoft.Json;
 
 using Wrench_DataContract;
@@ -11,9 +10,7 @@ using Wrench_DataContract.Mail;
 using Wrench_Utilities;
 
 using Wrench_Shared;
-using Wrench_Shared.Utils;
 
-using Wrench_Shared.OrderExcel;
 
 using Wrench_MessageBank;
 using Wrench_FileManager;
@@ -21,11 +18,8 @@ using Wrench_SQLBank;
 using Wrench_Radar;
 using static Wrench_Shared.CEnumerator.IssueList;
 using System.Data;
-using Wrench_DataContract.IssueList;
-using static Wrench_Shared.Core;
 using Microsoft.Exchange.WebServices.Data;
 using System.Net.Mime;
-using MailBee.EwsMailProcessing;
 
 namespace PelvaNix
 {

@@ -13,16 +13,10 @@ using Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.Mail;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Wrench_DataContract.CBo;
 using Wrench_DataContract;
-using Wrench_DataContract.CDTO;
-using Wrench_DataContract.Admin;
 using Wrench_Shared.CEnumerator.WAFileManager;
 
 using Microsoft.Exchange.WebServices;
-using MailBee.Mime;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
 using System.Configuration.Assemblies;
 
 namespace PelvaNix

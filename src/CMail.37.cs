@@ -12,7 +12,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.EWSApi;
 using System.Security;
 using Microsoft.Identity.Client;
 

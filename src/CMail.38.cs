@@ -13,8 +13,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Wrench.User;
 using Wrench_FileManager;
 #endregion
 

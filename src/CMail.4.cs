@@ -8,15 +8,10 @@ using System.Web;
 using System.Web.UI;
 
 using Wrench_MessageBank;
-using Wrench_DataContract.LoginHistory;
 using Wrench_DataContract.Mail;
 using Wrench_SQLBank;
 using Wrench_Shared;
-using Wrench_Shared.Mail;
 using Wrench_Utilities;
-using Wrench_Utilities.Wrench_Mail;
-using WrenchSynchService;
-using Wrench_DataContract.Workflow;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix

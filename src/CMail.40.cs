@@ -13,12 +13,9 @@ using Wrench_MessageBank;
 
 
 using Microsoft.Exchange.WebServices;
-using Microsoft.Exchange.WebServices.Autodiscover;
 using System.Web;
 
 using System.DirectoryServices;
-using MailBee.Mime;
-using MailBee.Pop3Mail;
 
 using Msg = System.Net.Mail.MailMessage;
 using Smtp = System.Net.Mail.SmtpClient;

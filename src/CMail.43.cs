@@ -3,10 +3,6 @@ namespace PelvaNix
     using Wrench_SQLBank;
     using Wrench_Shared;
     using Microsoft.Exchange.WebServices.Data;
-    using MailBee;
-    using MailBee.EWSMail;
-    using MailBee.Mime;
-    using MailBee.SmtpMail;
     using Microsoft.Identity.Client;
     using System;
     using System.Collections.Generic;
@@ -15,15 +11,10 @@ namespace PelvaNix
     using System.Linq;
     using System.Text.RegularExpressions;
     using Wrench_DataContract;
-    using Wrench_DataContract.User;
     using Wrench_Utilities;
     using Wrench_MessageBank;
     using System.Security.Cryptography;
-    using MailBee.Pop3Mail;
-    using MailBee.ImapMail;
     using static Wrench_Shared.CEnumerator;
-    using Wrench_DataContract.Locations;
-    using PelvaNix.Modules;
     using static Wrench_FileManager.CFileIO;
     using Wrench_DataContract.Utilities;
 

@@ -11,15 +11,8 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Radar;
 using Wrench_DataContract.Utilities;
-using MailBee.ImapMail;
-using MailBee.Mime;
-using MailBee.Security;
-using MailBee.SmtpMail;
-using MailBee.Outlook;
 using System.Net.Mail;
-using MailBee.EWS;
 using Path = System.IO.Path;
-using MailBee.Pop3Mail;
 
 namespace PelvaNix
 {

@@ -17,7 +17,6 @@ using Wrench_Utilities;
 using Wrench_Radar.Mail;
 using Wrench_SQLBank.Security;
 using System.Web;
-using MailBee.EwsMail;
 using Wrench_SQLBank.Repository;
 using System.Diagnostics;
 using PelvaNix.ErrorHandler;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using MailBee.Mime;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Web;

@@ -10,14 +10,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CGlobal;
 using static Wrench_Utilities.CMapper;
 using static Wrench_FileManager.CStream;
-using MailBee.Pop3Mail;
-using MailBee.EwsMail;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.Security;
-using Wrench_MessageBank.Resources;
-using MailBee;
-using Wrench_BusinessLogic;
-using PelvaNix.Logger;
 
 #pragma warning disable IDE0017	// Simplify object initialization
 #pragma warning disable IDE0028	// Simplify collection initialization

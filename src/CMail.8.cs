@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading;
-using Wrench_DataContract.Others;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_Shared;

@@ -15,7 +15,6 @@ using System.Security.Principal;
 using System.Xml.Linq;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.Masters;
-using Wrench_DataContract.Utilities.Masters;
 using static Wrench_Shared.CEnumerator.Utilities;
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_DataContract;
 using Wrench_DataContract.Master;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using MailBee.Mime;
 
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_FileManager;
-using Wrench_DataContract.Data;
 using DaSQL = Wrench_Shared.DaSQL;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 

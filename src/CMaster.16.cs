@@ -5,13 +5,11 @@ using System.Net.Mail;
 using System.Linq;
 using System.IO;
 using System.Text.RegularExpressions;
-using MailBee.Mime;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Utilities;
 using Wrench_Radar;
 
 namespace PelvaNix

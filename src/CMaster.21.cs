@@ -4,9 +4,7 @@ using System.Data;
 using System.Linq;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Trans;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Search;
 
 using Wrench_SQLBank;
 using Wrench_Utilities;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Console;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;
 using Wrench_Shared;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.File;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

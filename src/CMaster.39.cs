@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Data_Contracts;
-using Wrench_DataContract.DTO;
 using Wrench_DataContract.Master;
-using Wrench_FileManager.File_Manager;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Utilities.Word;
 
 namespace PelvaNix
 {

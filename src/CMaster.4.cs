@@ -4,7 +4,6 @@ using System.Data;
 using System.DirectoryServices;
 using System.Security;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Utilities.CMarshall;
 using System.Linq;
 using System.Xml.Serialization;
 using Wrench_Shared;

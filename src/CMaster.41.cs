@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_SQLBank;
 using Wrench_Shared;
-using Wrench_Shared.DAO;
-using Wrench_DataContract.Report;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using System.Web;
 using Microsoft.Exchange.WebServices.Data;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Rule;
 using System.Linq;
 using Wrench_DataContract;
-using Wrench_Shared.Biz;
 using System.Runtime.ExceptionServices;
 using Newtonsoft.Json;
 

@@ -6,7 +6,6 @@ using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
-using Wrench_RadarClient;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;

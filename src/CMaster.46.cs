@@ -9,7 +9,6 @@ using Wrench_Shared;
 using Wrench_Shared.CEnumerator;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Communication;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 

@@ -14,14 +14,9 @@ using WRULE = Wrench_Shared.CEnumerator.BusinessRuleMasters;
 using SQLBank = Wrench_SQLBank.CSQLManager;
 using MessageBank = Wrench_MessageBank.CMsgManager;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.BusinessRuleMaster;
 using System.ComponentModel.DataAnnotations;
-using MailBee;
-using MailBee.Mime;
-using MailBee.Smtp;
 using System.Web.Services;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.ImapMail;
 
 namespace PelvaNix
 {

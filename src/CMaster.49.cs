@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Relationship;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

@@ -16,7 +16,6 @@ using Section = Wrench_DataContract.Masters.Section;
 using System.Web;
 using System.Web.UI;
 using static Wrench_Shared.CEnumerator.Masters;
-using MailBee.Mime;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
 using static Wrench_DataContract.Utilities;

@@ -10,10 +10,7 @@ using Wrench_Utilities ;
 using Wrench_SQLBank ;
 using Wrench_MessageBank ;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Administration;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Common;
-using Wrench_DataContract.File;
 
 namespace PelvaNix
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using PelvaNix;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Radar;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;

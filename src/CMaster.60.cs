@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Wrench_DataContract.ControlData;
-using Wrench_DataContract.Jobs;
-using Wrench_DataContract.Shared;
 using Wrench_Shared;
-using Wrench_Shared.Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using System.Data;
@@ -13,7 +9,6 @@ using System.Linq;
 using Wrench_FileManager;
 using Wrench_DataContract.Master;
 using System.Text.RegularExpressions;
-using Wrench_DataContract.Master.Repository;
 
 namespace PelvaNix
 {

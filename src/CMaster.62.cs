@@ -27,8 +27,6 @@ using TRS = Wrench_Shared.CEnumerator.ServiceOperation;
 using TRP = Wrench_Shared.CEnumerator.Project;
 using System.DirectoryServices;
 using System.Net.Mail;
-using MailBee.Imap;
-using MailBee.Mime;
 using Wrench_DataContract.Master;
 using CM = Wrench_MessageBank.CMsgManager;
 using WU = Wrench_Utilities;

@@ -8,7 +8,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using EncryptDecrypt;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_DataContract.Master.HardCopyStore;

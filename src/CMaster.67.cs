@@ -1,9 +1,6 @@
 #region Directives
 
-using SARA;
-using Wrench_Sara;
 using Wrench_DataContract;
-using Wrench_DataContract.Security;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_FileManager;

@@ -12,14 +12,11 @@ using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Radar;
-using MailBee.Mime;
 using static Wrench_Shared.CEnumerator.Workflow;
 using System.CodeDom;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.WorkTracker;
 using System.Web.Configuration;
-using Wrench_DataContract.ICM_Master;
-using Wrench_DataContract.Communication;
 using System.Data.SqlTypes;
 #endregion
 

@@ -16,7 +16,6 @@ using System.Web.Services;
 using Microsoft.Exchange.WebServices.Data;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Admin;
 using Wrench_DataContract.Master;
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_Radar;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_DataContract.Master;
-using Wrench_Utilities.MapperManager;
 
 
 namespace PelvaNix

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Wrench_DataContract.Message;
 using Wrench_DataContract.Master;
 
 using Wrench_FileManager;

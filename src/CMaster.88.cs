@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Master.Objects;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Utilities.DBClasses;
 
 namespace PelvaNix
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.Masters;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;

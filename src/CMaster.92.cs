@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Configuration;
-using Wrench_DataContract.Security;
 using Wrench_DataContract.Master;
 using Wrench_Shared;
 using Wrench_MessageBank;

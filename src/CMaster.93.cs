@@ -1,6 +1,5 @@
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
-using Wrench_Objects.Audit;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Shared;
@@ -10,16 +9,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.IO;
-using Wrench_Objects;
-using Wrench_Objects.Master;
 using System.Web;
 using static Wrench_Shared.CEnumerator.BusinessEntities;
 using static Wrench_Shared.CEnumerator.Masters;
-using Wrench_DataContract.PDF;
-using Wrench_Objects.Utilities;
 using static Wrench_Shared.CEnumerator.Banners;
-using Wrench_Shared.Login;
-using Wrench_Objects.Login;
 
 namespace PelvaNix
 {

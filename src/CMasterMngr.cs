@@ -4,8 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using PelvaNix;
-using Wrench_DataContract.Masters;
-using Wrench_DataContract.User;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;

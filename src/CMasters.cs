@@ -1,4 +1,3 @@
-using MailBee.SmtpMail;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using System;
@@ -7,14 +6,11 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
-using PelvaNix.Masters;
-using Wrench_DataContract.Mails;
 using Wrench_DataContract.Master;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_Shared;
-using Wrench_Shared.Objects;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 

@@ -1,4 +1,3 @@
-using MailBee.ImapMail;
 using System;
 using System.Collections.Generic;
 using System.Data;

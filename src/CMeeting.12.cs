@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.Net.NetworkInformation;
 using System.Web;
 using System.Web.Security;
-using Wrench_DataContract.File;
-using Wrench_DataContract.General;
 using Wrench_DataContract.Meeting;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;

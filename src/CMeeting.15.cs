@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Wrench_DataContract.Cache;
-using Wrench_DataContract.Configuration;
 using Wrench_DataContract.Meeting;
 
 using Wrench_MessageBank;

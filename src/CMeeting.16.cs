@@ -3,7 +3,6 @@ namespace PelvaNix
     using System;
     using System.Collections.Generic;
 
-    using PelvaNix.Classes;
 
     using Wrench_DataContract.Meeting;
 

@@ -1,12 +1,9 @@
-using MailBee.Html.Dom;
-using MailBee.Mime;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.DirectoryServices;
 using Wrench_MessageBank;
 using Wrench_Shared;
-using Wrench_Shared.Meeting;
 using Wrench_Utilities;
 
 namespace PelvaNix

@@ -12,15 +12,12 @@ using Wrench_FileManager;
 using System.Web.Services;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
-using MailBee.EwsMail;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using System.DirectoryServices.ActiveDirectory;
 using static Wrench_Shared.CEnumerator.CompanyProject;
 using static Wrench_Shared.CEnumerator.Meeting;
-using MailBeeAccessDeniedException = MailBee.EwsMail.MailBeeAccessDeniedException;
 using static Wrench_Shared.CEnumerator;
-using ContactItem = Microsoft.Exchange.WebServices.Data.ContactItem;
 using static Wrench_Shared.CEnumerator.Connection;
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
-using Wrench_Shared.Structure;
 using struFiles = Wrench_Shared.Structure.Files;
 using Wrench_DataContract.Meeting;
 using Newtonsoft.Json;

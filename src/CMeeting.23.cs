@@ -6,7 +6,6 @@ using System.Net;
 using UE = Wrench_Shared.CEnumerator;
 using UT = Wrench_Utilities;
 using UD = Wrench_DataContract;
-using Wrench_DataContract.WrenchResponse;
 using Wrench_DataContract.Meeting;
 namespace PelvaNix
 {

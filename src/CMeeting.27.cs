@@ -7,14 +7,10 @@ using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_DataContract.Meeting;
 using Wrench_Shared;
-using Wrench_Shared.ResxManager;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using static Wrench_Shared.CEnumerator.Record;
 using static Wrench_Shared.CEnumerator.Utilities;
-using Wrench_Shared.Mailbee;
 using static Wrench_Shared.CEnumerator.Meeting;
 
 namespace PelvaNix

@@ -7,9 +7,7 @@ using Wrench_Utilities;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_MessageBank.Exceptions;
 using Wrench_DataContract.Meeting;
-using Wrench_DataContract.Radar;
 using System.IO.Compression;
 using Wrench_DataContract;
 

@@ -11,9 +11,6 @@ using Wrench_SQLBank;
 
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
-using MailBee;
-using MailBee.Mime;
-using MailBee.EWS;
 using Wrench_Radar;
 using System.Web.Services;
 using System.Web;

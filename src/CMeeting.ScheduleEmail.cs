@@ -6,7 +6,6 @@ namespace PelvaNix
     using System.Linq;
     using Wrench_DataContract.Document;
     using Wrench_DataContract.Meeting;
-    using Wrench_DataContract.Task;
     using Wrench_FileManager;
     using Wrench_MessageBank;
     using Wrench_Shared;

@@ -9,8 +9,6 @@ using Wrench_DataContract;
 using static Wrench_SQLBank.CSQLManager;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_MessageBank.CMsgManager;
-using SharePointService;
-using DocumentManagement;
 
 
 namespace PelvaNix

@@ -14,7 +14,6 @@ using Enums = Wrench_Shared.CEnumerator;
 using DataContract = Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_Utilities.DTO;
 using System.Security.Cryptography;
 using System.Web;
 using Wrench_DataContract.Utilities;

@@ -6,15 +6,11 @@ using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Net.Mail;
 using System.Dynamic;
-using MailBee;
-using MailBee.Global;
-using MailBee.Mime;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Notifications;
-using Wrench_DataContract.Mailing;
 using Wrench_DataContract.Utilities;
 using System.Web;
 

@@ -12,7 +12,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_Radar;
 
-using MailBee.Mime;
 
 
 namespace PelvaNix

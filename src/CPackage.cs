@@ -6,11 +6,6 @@ using System.Data;
 // Exchange Web Services assembly
 using Microsoft.Exchange.WebServices.Data;
 
-using MailBee;
-using MailBee.Mime;
-using MailBee.SmtpMail;
-using MailBee.NetworkServices;
-using MailBee.ImapMail;
 
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
-using Wrench_DataContract.Change;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Part;
 using Wrench_FileManager;

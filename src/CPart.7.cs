@@ -8,12 +8,10 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Reports;
 using Wrench_Radar;
 using Wrench_MessageBank;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Wrench_DataContract.FileManager;
 
 namespace PelvaNix
 {

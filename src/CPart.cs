@@ -1,8 +1,6 @@
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Eco;
-using Wrench_DataContract.Operation;
 using Wrench_DataContract.Part;
 using System;
 using System.Collections.Generic;
@@ -10,8 +8,6 @@ using System.Linq;
 using System.Data;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
-using Wrench_Apps;
-using Wrench_UserManagement;
 
 using static Wrench_Shared.CEnumerator;
 using static Wrench_UserManagement.CUserManagement;

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Wrench_DataContract.Radar;
 using Object = Wrench_DataContract.Utilities.Object;
 
 

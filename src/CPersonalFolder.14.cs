@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Wrench_DataContract.PersonalFolder;
-using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;

@@ -10,13 +10,10 @@ using Wrench_DataContract.PersonalFolder;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DataServices;
-using Wrench_DataContract.ProjectDatabase;
 
 using Wrench_SQLBank;
 using System.Data;
 using Wrench_SQLBank.Utilities;
-using Wrench_SQLBank.DataServices;
 
 using Wrench_Radar;
 

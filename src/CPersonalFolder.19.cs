@@ -4,7 +4,6 @@ using System.Web;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DataViewFilter;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Common;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Utilities.CFileManager;
 

@@ -9,7 +9,6 @@ using Wrench_DataContract.PersonalFolder;
 using Wrench_DataContract.Utilities;
 
 using Wrench_Utilities;
-using Wrench_Utilities.Core;
 
 using Wrench_SQLBank;
 

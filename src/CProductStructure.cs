@@ -1,6 +1,4 @@
 using System.Data;
-using Wrench_DataContract.Radar;
-using Wrench_DataContract.Wolf;
 
 namespace PelvaNix
 {

@@ -4,14 +4,10 @@ namespace PelvaNix
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using Wrench_DBA;
-    using Wrench_DBA.Components;
     using Wrench_Shared;
     using Wrench_Utilities;
     using Wrench_MessageBank;
     using Wrench_SQLBank;
-    using Wrench_Admin;
-    using Wrench_Message;
     using System.Linq;
     #endregion
 

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Wrench_DataContract.Approvals;
-using PelvaNix.Project;
-using Wrench_DataContract.FileExchange;
-using Wrench_DataContract.Projects;
 using Wrench_FileManager;
 using Wrench_Radar;
-using Wrench_DataContract.Diagnosis;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;

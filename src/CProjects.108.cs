@@ -1,16 +1,13 @@
 using System;
-using Wrench_DataContract.Projects;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Wrench_DataContract.UDL;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
-using Wrench_Radar.Radar;
 
 namespace PelvaNix
 {

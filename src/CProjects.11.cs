@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;
 using System.Linq;
-using MailBee.Mime;
 using static Wrench_Shared.CEnumerator;
 using static PelvaNix.CProjects;
 using Newtonsoft.Json;

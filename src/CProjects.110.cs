@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Wrench_DataContract.DataBank;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;

@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using PelvaNix;
 using Wrench_DataContract;
-using Wrench_DataContract.UAM;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;

@@ -13,12 +13,6 @@ using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_DataContract;
 using Wrench_Radar;
-using MailBee.Pop3Mail;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
-using MailBee.DateTimeObjects;
-using MailBee.Mime;
-using MailBee.Processors;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 

@@ -1,7 +1,6 @@
 using Wrench_DataContract;
 using Wrench_FileManager;
 using Wrench_MessageBank;
-using Wrench_MessageBank.Controls;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;

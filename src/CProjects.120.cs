@@ -6,9 +6,6 @@ using System.Data;
 using System.Linq;
 
 using Wrench_DataContract;
-using PelvaNix.Collaboration;
-using Wrench_DataContract.DataContracts;
-using Wrench_DataContract.Projects;
 
 using Wrench_Shared;
 using Wrench_Utilities;

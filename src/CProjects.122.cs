@@ -1,9 +1,4 @@
 using PelvaNix;
-using Wrench_DataContract.DataContracts;
-using Wrench_DataContract.DataContracts.CacheData;
-using Wrench_MessageBank.Message;
-using Wrench_SQLBank.Projects_Subs_Access;
-using Wrench_SQLBank.SQLBank;
 using Wrench_Utilities;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_MessageBank;
 using System.IO;
-using Wrench_DataContract.Project.ExecutionTime;
 using DRQ = Wrench_DataContract.Project.Issues;
 
 namespace PelvaNix

@@ -2,7 +2,6 @@ using System;
 using System.Data; 
 using System.Security;
 using System.Web;
-using Wrench_DataContract.Project;  
 using Wrench_DataContract.RiskManagement;
 using Wrench_FileManager;  
 using Wrench_MessageBank;  

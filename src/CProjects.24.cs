@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_Shared;
-using Wrench_Shared.BusinessObjects;
-using Wrench_Shared.BusinessObjects.Projects;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

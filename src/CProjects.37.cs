@@ -8,7 +8,6 @@ using System.Diagnostics.Eventing.Reader;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
-using Wrench_DataContract.Helpers;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
@@ -16,8 +15,6 @@ using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.File;
 using static Wrench_Shared.CEnumerator.Mail;
-using PelvaNix.RDLCReports;
-using Wrench_Shared.Messaging;
 
 
 namespace PelvaNix

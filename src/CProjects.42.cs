@@ -14,7 +14,6 @@ using System.Data.Common;
 using String = Wrench_Shared.CEnumerator.String;
 using Configuration = Wrench_Shared.CEnumerator.Configuration;
 using Wrench_Radar;
-using MailBee.Mime;
 using Wrench_SQLBank;
 using System.Diagnostics;
 using System.Net.NetworkInformation;

@@ -5,8 +5,6 @@ using System.Linq;
 using Wrench_Shared;
 using Wrench_Utilities;
 
-using MailBee;
-using MailBee.SmtpMail;
 using System.Security.Cryptography;
 using System.Web;
 using Wrench_SQLBank;
@@ -16,7 +14,6 @@ using Wrench_FileManager;
 using Wrench_Radar;
 using Newtonsoft.Json.Bson;
 using static Wrench_Shared.CEnumerator.ProcessDefaults;
-using MailBee.ImapMail;
 using System.Security.Policy;
 
 namespace PelvaNix

@@ -13,7 +13,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using PelvaNix;
 using System.Net.NetworkInformation;
-using static Wrench_Shared.CDataBaseScripts;
 
 namespace PelvaNix
 {

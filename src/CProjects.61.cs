@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
-using MailBee.Mime;
 using PelvaNix;
 using Wrench_DataContract;
 using Wrench_FileManager;

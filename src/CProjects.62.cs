@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.DataEntry;
 using Wrench_FileManager;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -8,7 +8,6 @@ using Wrench_SQLBank;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DataContract;
 
 namespace PelvaNix
 {

@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.ProjMgmt;
-using Wrench_DataContract.Responses.ProjMgmt;
-using Wrench_DataContract.Responses.ProjMgmt.ProjectCalendar;
-using Wrench_DataContract.Requests.ProjMgmt.ProjectCalendar;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json.Serialization;
 using System.Linq;
-using Wrench_DataContract.Responses.ProjMgmt.ProjectContribution;
-using Wrench_DataContract.Requests.ProjMgmt.ProjectContribution;
 
 namespace PelvaNix
 {

@@ -10,9 +10,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_DataContract;
-using MailBee.Mime;
-using MailBee.EwsMail;
-using MailBee.SmtpMail;
 using System.Net.NetworkInformation;
 
 namespace PelvaNix

@@ -11,8 +11,6 @@ using Wrench_Utilities;
 using System.IO;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using Microsoft.Exchange.WebServices.Data;
 using System.Net.Mail;
 using Newtonsoft.Json;

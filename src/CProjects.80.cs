@@ -6,8 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Microsoft.Identity.Client;
-using MailBee.Mime;
-using MailBee.EWS;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;

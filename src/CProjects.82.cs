@@ -2,7 +2,6 @@
 
 using Wrench_Shared ;
 using Wrench_Utilities ;
-using Wrench_DataContract.DataContracts ;
 using Wrench_MessageBank ;
 using Wrench_SQLBank ;
 using System;

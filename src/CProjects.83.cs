@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Remoting.Contexts;
 using System.Xml.XPath;
-using Wrench_DataContract.DataContracts.Projects;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

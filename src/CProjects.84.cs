@@ -10,8 +10,6 @@ using Wrench_MessageBank;
 using System.Web.UI;
 using System.Web;
 using System.Web.UI.WebControls;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using Wrench_Radar;
 
 namespace PelvaNix

@@ -11,24 +11,9 @@ using System.DirectoryServices;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared;
-using Wrench_Shared.Configuration;
-using Wrench_Shared.Configuration.Utility;
 using Wrench_DataContract;
-using Wrench_DataContract.EntityObjects;
-using Wrench_DataContract.Jason;
-using Wrench_DataContract.Response;
-using Wrench_DataContract.Genesis;
-using Wrench_DataContract.Radar;
-using MailBee;
-using MailBee.Mime;
-using MailBee.AntiSpamEngine;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
-using MailBee.POP3Mail;
 using System.Xml.Serialization;
 using System.IO;
-using PelvaNix.WF;
-using MailBee.EwsMail;
 
 using EWS = Microsoft.Exchange.WebServices.Data;
 

@@ -17,9 +17,6 @@ using System.Data.OleDb;
 using System.Security;
 using System.Security.Policy;
 using Wrench_DataContract;
-using MailBee.Pop3Mail;
-using MailBee.Global;
-using MailBee.SmtpMail;
 
 namespace PelvaNix
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Linq;
 using Wrench_Shared;
-using Wrench_DataContract.Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_Utilities;

@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
-using Wrench_Radar.Radar;
 using System.ComponentModel.DataAnnotations;
 using System.Web.UI;
 using System.Data.SqlTypes;

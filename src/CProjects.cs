@@ -8,7 +8,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
-using Wrench_DataContract.Projects;
 using Wrench_Shared.CEnumerator;
 using System.Data.SqlClient;
 

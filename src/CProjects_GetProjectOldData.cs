@@ -8,7 +8,6 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using System.Web;
-using MailBee;
 using Wrench_Radar;
 using System.Linq;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
-using Wrench_Radar.RadarNamespace;
 using Wrench_Shared;
 using Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;

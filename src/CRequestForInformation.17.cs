@@ -9,11 +9,8 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.Response;
-using Wrench_DataContract.Request;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.ValueObject;
 
 
 namespace PelvaNix

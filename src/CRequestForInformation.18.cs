@@ -10,7 +10,6 @@ using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 using DLL_MsgBank = Wrench_MessageBank;
 using DLL_SQLBank = Wrench_SQLBank;
 using Wrench_DataContract.RequestForInformation;
-using Wrench_DataContract.Settings;
 using Wrench_Shared;
 using Wrench_Utilities;
 

@@ -9,9 +9,7 @@ using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_DataContract;
-using MailBee.Mime;
 using static Wrench_Shared.CEnumerator;
-using MailBee.ImapMail;
 
 namespace PelvaNix
 {

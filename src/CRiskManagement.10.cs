@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.LabDetails;
-using Wrench_DataContract.Registers;
 using Wrench_DataContract.RiskManagement;
-using Wrench_DataContract.Structs;
-using Wrench_DataContract.Templates;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Shared.GlobalMethods;
 
 namespace PelvaNix
 {

@@ -8,7 +8,6 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.Mailer;
 using PelvaNix;
 using System.Linq;
 

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_DataContract;
-using Wrench_Shared.Shared.Shared;
 using Wrench_DataContract.RiskManagement;
 using DataRequest = Wrench_DataContract.Utilities.DataRequest;
 using CEnumerator = Wrench_Shared.CEnumerator;

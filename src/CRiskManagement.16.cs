@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Approvals;
 using Wrench_DataContract.RiskManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;

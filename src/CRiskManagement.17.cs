@@ -9,7 +9,6 @@ using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_Shared;
-using Wrench_Shared.Outlook;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 

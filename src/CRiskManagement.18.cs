@@ -8,7 +8,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract.RiskManagement;
-using Wrench_DataContract.Risk;
 using Wrench_DataContract.Utilities;
 using Wrench_Radar;
 using Wrench_DataContract.Mail;

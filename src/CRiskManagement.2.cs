@@ -7,7 +7,6 @@ using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_DataContract;
-using PelvaNix.GeneralSetUp;
 
 namespace PelvaNix
 {

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Data.SqlClient;
 using System.Net.NetworkInformation;
 using System.Net.Mail;
-using MailBee;
 using System.Data.SqlTypes;
 using Wrench_Shared;
 using Wrench_DataContract;

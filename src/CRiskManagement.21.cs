@@ -9,7 +9,6 @@ using System.Data.SqlClient;
 using CReturnInfo = Wrench_Shared.CReturnInfo;
 using CDBParameter = Wrench_Shared.CDBParameter;
 
-using PelvaNix.Base;
 
 using Wrench_SQLBank;
 using Wrench_MessageBank;

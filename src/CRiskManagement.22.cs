@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Wrench_DataContract.Collaboration;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.RiskManagement;
 using Wrench_DataContract.Utilities;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Wrench_DataContract.BusinessContract;
-using Wrench_DataContract.DataManager;
 using Wrench_DataContract.RiskManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
@@ -10,12 +8,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using System.Data;
-using Wrench_DataContract.BusinessContract.RiskManagement;
-using Wrench_DataContract.BusinessContract.RiskManagement.RiskRegister;
-using Wrench_DataContract.BusinessContract.RiskManagement.RiskRegister.Constants;
-using Wrench_DataContract.BusinessContract.RiskManagement.RiskRegister.RiskRegisterAction;
-using Wrench_DataContract.BusinessContract.RiskManagement.RiskTreatment;
-using Wrench_DataContract.BusinessContract.RiskManagement.RiskTreatment.Constants;
 
 namespace PelvaNix
 {

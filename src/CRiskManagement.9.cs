@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.Diagnosis;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Diagnosis;
 using static Wrench_Shared.CEnumerator.Email.EmailSystemFlag;

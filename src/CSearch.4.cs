@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Output;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

@@ -8,12 +8,9 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_FileManager;
 using System.Net.Mail;
-using MailBee.Mime;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MailBee.EwsMail;
 using Wrench_Radar;
-using MailBee.SmtpMail;
 using System.Web;
 using System.DirectoryServices;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_MessageBank;
-using Wrench_MessageBank.GlobalMessages;
 using Wrench_Shared;
 using Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;

@@ -15,8 +15,6 @@ using System.DirectoryServices;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
 using Newtonsoft.Json.Linq;
-using MailBee.Mime;
-using MailBee.EwsMail;
 
 namespace PelvaNix
 {

@@ -2,7 +2,6 @@ using Wrench_DataContract;
 using Wrench_Radar;
 using Wrench_Utilities;
 using System;
-using static Wrench_Utilities.CCommon;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

@@ -7,8 +7,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
 using Objects = Wrench_Shared.CEnumerator.Objects;
-using Wrench_Shared.Cost;
-using Wrench_Shared.In_Tray;
 
 namespace PelvaNix {
     public partial class CSecurity {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
 using Wrench_Shared.CEnumerator;
-using Wrench_DataContract.SaveObject;
 using DC = Wrench_DataContract;
 using Wrench_DataContract.Utilities;
 using Wrench_Utilities;

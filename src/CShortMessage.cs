@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.ShortMessage;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -11,7 +10,6 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.ShortMessage;
 using static Wrench_Shared.CObject;
 using static Wrench_SQLBank.CSQLManager;
-using Wrench_DataContract.Biz_Logic;
 
 namespace PelvaNix
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Bank;
-using Wrench_DataContract.Company;
 using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;

@@ -7,8 +7,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.Material;
-using Wrench_DataContract.V2;
 
 namespace PelvaNix
 {

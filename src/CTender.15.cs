@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
-using Wrench_Shared.Entity;
 using Wrench_Utilities;
 using EnumMessage = Wrench_Shared.CEnumerator.Message;
 using EnumObject = Wrench_Shared.CEnumerator.Objects;
@@ -14,7 +13,6 @@ using Wrench_MessageBank;
 using System.Security.Cryptography;
 using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.Org;
 namespace PelvaNix
 {
     public partial class CTender

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract;
-using Wrench_DataContract.Doc;
 using Wrench_DataContract.Tender;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Report;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 

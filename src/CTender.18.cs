@@ -6,7 +6,6 @@ using System.Data;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.BAR;
 using Wrench_DataContract.Notifications;
 using Wrench_DataContract.Mail;
 using Wrench_SQLBank;

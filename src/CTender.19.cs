@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.Module;
 using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;

@@ -9,8 +9,6 @@ using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
-using Wrench_DataContract.Adm;
-using Wrench_DataContract.Radar;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 

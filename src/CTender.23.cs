@@ -6,9 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Objects;
 
-using Wrench_Factory;
 
 using Wrench_FileManager;
 
@@ -20,7 +18,6 @@ using Wrench_Shared;
 
 using Wrench_Utilities;
 
-using Wrench_WorkFlow;
 
 using Modules = Wrench_Shared.CEnumerator.Modules;
 

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Web;
-using Wrench_DataContract.Images;
-using Wrench_DataContract.Logistics.Utilities;
-using Wrench_DataContract.SqlDataConnector.OutputSchemaInteractions;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;
@@ -14,7 +11,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static System.Net.WebRequestMethods;
-using Wrench_DataContract.SqlDataConnector.QueryInput;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
@@ -139,7 +135,7 @@ namespace PelvaNix
                     false,
                     null
                 );
-                moBaton.Messages.ProcessStatus = (int)ProcessStatus.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.Success;
             }
             catch (Exception ex)
             {

@@ -5,14 +5,10 @@ using System.Text.RegularExpressions;
 #region
 using Wrench_Utilities;
 using Wrench_Shared;
-using Wrench_Shared.RoleGroup;
 using Wrench_DataContract.Utilities;
 using PelvaNix;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.AddressStore;
-using Wrench_DataContract.AddressStore.Person;
-using Wrench_DataContract.AddressStore.Organization;
 using System.Data;
 #endregion////
 using Microsoft.CSharp.RuntimeBinder;

@@ -7,24 +7,14 @@ using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.General;
-using PelvaNix.General;
 using Wrench_DataContract.Tender;
 using static Wrench_Shared.CEnumerator.Tender;
 using static Wrench_Shared.CEnumerator.Security;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.time;
-using Wrench_DataContract.Project;
-using Wrench_DataContract.TenderSearch;
 using System.Net.Mail;
-using Wrench_Providers.MailSender;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.Mime;
-using MailBee.SmtpMail;
-using Wrench_Providers.EML;
 using System.DirectoryServices;
-using PelvaNix.FileManager;
-using Wrench_DataContract.FileManager;
 
 namespace PelvaNix
 {

@@ -9,32 +9,14 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_Radar;
 using Wrench_FileManager;
-using Wrench_DataContract.TenderOpening;
-using Wrench_DataContract.VendorQuote;
-using Wrench_DataContract.VendorQueries;
-using Wrench_DataContract.Addenda;
-using Wrench_DataContract.ContractAward;
-using Wrench_DataContract.Workflow;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Budget;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_DataContract.Document;
 using System.Web;
-using Wrench_DataContract.Procurement;
 using System.Web.Services.Protocols;
-using Wrench_DataContract.Vendor;
 using Newtonsoft.Json.Linq;
-using Wrench_DataContract.Communication;
-using Wrench_DataContract.Request;
-using Wrench_DataContract.Budget;
-using Wrench_DataContract.RTPayments;
 using Newtonsoft.Json;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.Fund;
-using Wrench_DataContract.Workflow.DocumentWorkflow;
-using Wrench_DataContract.CM;
-using Wrench_DataContract.EC;
-using Wrench_DataContract.Admin.HibernationPror;
 
 namespace PelvaNix
 {

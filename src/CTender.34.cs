@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Utilities;
-using Wrench_Shared.DataContract;
 using Wrench_Shared;
-using Wrench_Shared.Query;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 

@@ -12,10 +12,6 @@ using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Procurement;
-using Wrench_DataContract.Bidding;
-using Wrench_DataContract.Document;
-using Wrench_DataContract.Collaboration;
 using Wrench_DataContract.Mail;
 using System.Web;
 using System.Data.Common;
@@ -65,8 +61,8 @@ namespace PelvaNix
                     var _with1 = moBaton;
                     // A missing request or property list returns an empty response, with a warning
                     // status on the baton instead of an exception.
-                    _with1.Messages.Add(CMsgManager.GetMessage(Modules.TENDER, TenderMessages.MissingRequestParam), "", -1, -1, "", (int)ProcessStatus.UnsuccessWithWarning);
-                    _with1.Messages.ProcessStatus = (int)ProcessStatus.UnsuccessWithWarning;
+                    _with1.Messages.Add(CMsgManager.GetMessage(Modules.TENDER, TenderMessages.MissingRequestParam), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning);
+                    _with1.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning;
                     return oResponse;
                 }
                 #region FORCE-FIT REQUEST PARAMETERS BASED ON MAIL OPERATION ID
@@ -262,7 +258,7 @@ namespace PelvaNix
 
                 // Success is set only after the response is fully built. On an exception the catch
                 // adds an error message instead, and the response goes back with no data list.
-                moBaton.Messages.ProcessStatus = (int)ProcessStatus.Successful;
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.Successful;
 
             }
             catch (Exception ex)
@@ -272,7 +268,7 @@ namespace PelvaNix
                 // callers must check the baton status.
                 oErrorParams = new List<string>();
                 oErrorParams.Add(ex.Message);
-                (moBaton).Messages.Add(CMsgManager.GetMessage(Modules.ERP_MAIL, ERPMailMessages.ERP_MAIL_ERROR1, oErrorParams), "", -1, -1, "", (int)ProcessStatus.Unsuccessful);
+                (moBaton).Messages.Add(CMsgManager.GetMessage(Modules.ERP_MAIL, ERPMailMessages.ERP_MAIL_ERROR1, oErrorParams), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.ProcessStatus.Unsuccessful);
 
             }
             finally

@@ -9,13 +9,10 @@ using System.Net.Mail;
 using System.Net.NetworkInformation;
 using Wrench_DataContract.Tender;
 using Wrench_Shared;
-using Wrench_DataContract.Utilities;
 using System.Threading.Tasks;
-using Wrench_DataContract.Tasks;
 using System.Xml.Schema;
 using System.Data.Common;
 using Microsoft.SqlServer.Server;
-using Wrench_DataContract.Masters;
 using static Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {

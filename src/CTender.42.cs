@@ -19,14 +19,9 @@ using Wrench_DataContract;
 using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.Products;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Assets;
-using Wrench_DataContract.Info;
-using Wrench_DataContract.Witness;
-using Wrench_DataContract.Vendors;
 using System.ComponentModel.DataAnnotations;
 using static Wrench_Shared.CEnumerator;
 

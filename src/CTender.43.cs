@@ -12,7 +12,6 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Utilities;
 using System.Web;
 using Microsoft.Identity.Client;
-using Wrench_Radar.RadarServices;
 using System.Net.Mail;
 
 namespace PelvaNix

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Data;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Shared;

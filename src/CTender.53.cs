@@ -12,7 +12,6 @@ using Wrench_DataContract;
 using E_Enumerator = Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
-using Wrench_DataContract.Response;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix

@@ -9,9 +9,6 @@ using Wrench_FileManager;
 using Wrench_MessageBank;
 using PelvaNix;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Tender;
-using Wrench_DataContract.Work;
-using Wrench_DataContract.FileManager;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Mail;
 

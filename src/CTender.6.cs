@@ -8,13 +8,11 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;
-using Wrench_DataContract.BulkBooking;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.Presentation;
 
 
 namespace PelvaNix

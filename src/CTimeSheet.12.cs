@@ -8,7 +8,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

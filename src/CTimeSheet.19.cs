@@ -1,4 +1,3 @@
-using MailBee.EwsMail;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,7 +6,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Radar.TimeSheet;
 
 
 

@@ -7,16 +7,11 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Storage;
 using System.Dynamic;
-using Wrench_DataContract.WorkFlow;
 using Wrench_FileManager;
 using System.Web;
 using Wrench_Radar;
 using Wrench_DataContract;
-using Wrench_DataContract.CommonObjects;
-using Wrench_DataContract.Organization;
-using Wrench_DataContract.Administrator;
 using Wrench_DataContract.Mail;
 
 namespace PelvaNix

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using System.Linq;
-using Wrench_DataContract.Masters;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using System;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Attachment;
-using Wrench_DataContract.Workflow;
 using System.Threading.Tasks;
-using Wrench_DataContract.Administrator;
 using System.Web;
-using Wrench_Shared.Statistics;
-using Wrench_DataContract.CostConnect.WorkCenter;
 
 
 namespace PelvaNix

@@ -1,14 +1,11 @@
 using System;
 using System.Data;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Utilities.DataStructure;
 using System.Collections.Generic;
-using Wrench_DataContract.Workflow;
 using System.Threading.Tasks;
 using System.Linq;
 

@@ -17,7 +17,6 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.DataContracts;
 using Wrench_Radar;
 using Wrench_FileManager;
 using Microsoft.Exchange.WebServices.Data;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Wrench_DataContract.Management;
-using Wrench_DataContract.Security;
 using Wrench_DataContract.Mail;
 
 using Wrench_MessageBank;

@@ -10,7 +10,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_MessageBank.CMsgManager;
 using static Wrench_SQLBank.CSQLManager;
-using Wrench_MessageBank.Contracts;
 namespace PelvaNix
 {
     public partial class CTransmittal

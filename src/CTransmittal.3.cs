@@ -10,7 +10,6 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 using System.Linq;
 using System.Diagnostics.Eventing.Reader;
-using MailBee;
 using System.Net.Mail;
 using System.Web.UI;
 

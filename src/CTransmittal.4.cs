@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Wrench_DataContract.Messaging;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;

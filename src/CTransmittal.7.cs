@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using System.Web;
-using MailBee.Mime;
 
 namespace PelvaNix
 {

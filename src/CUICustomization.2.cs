@@ -5,16 +5,12 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.UICustomization.RawDataView;
 using Wrench_DataContract.UICustomization;
 using Wrench_MessageBank;
 using System.Data.SqlClient;
 using System.Linq;
-using Wrench_DataContract.Data.Analyze;
 
-using Wrench_DataContract.Data.DataSchema;
 using static System.Net.Mime.MediaTypeNames;
-using MailBee;
 
 namespace PelvaNix
 {

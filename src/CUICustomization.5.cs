@@ -10,7 +10,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_DataContract.UICustomization;
 
 using Wrench_FileManager;
-using Wrench_FileManager.EnumFormats;
 
 using Wrench_MessageBank;
 using Wrench_SQLBank;

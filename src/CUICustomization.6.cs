@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.UICustomization;
-using Wrench_QueryManager;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared;

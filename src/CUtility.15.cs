@@ -23,7 +23,6 @@ using callbyref = System.Reflection;
 
 using System.Web;
 
-using MBMailMessage = MailBee.Mime.MailMessage;
 using System.Text.Json;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.NetworkInformation;

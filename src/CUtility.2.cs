@@ -9,7 +9,6 @@ namespace PelvaNix
 	using Wrench_Utilities;
     using System.Collections.Generic;
 	using System.Linq;
-	using Wrench_DataContract.General;
 
 	/// <summary>
 	/// CUtility.cs

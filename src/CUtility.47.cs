@@ -7,7 +7,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
 using System.Data.SqlTypes;
-using SystemHelper;
 #endregion
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DataCore;
 
 namespace PelvaNix
 {

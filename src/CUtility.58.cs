@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Integration;
-using Wrench_DataContract.Administration;
-using Wrench_DataContract.PMEP;
 using Wrench_Radar;
 using System.Data;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Wip;
-using Wrench_DataContract.Manufacturing;
 using Wrench_DataContract.Genealogy;
 
 namespace PelvaNix

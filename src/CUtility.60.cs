@@ -11,9 +11,7 @@ using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Reflection;
 using Wrench_DataContract;
-using Wrench_DataContract.Transaction;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Utilities;
 using System.ComponentModel.DataAnnotations;
 using System.Net.Mail;
 

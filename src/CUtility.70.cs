@@ -10,7 +10,6 @@ using Wrench_DataContract;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using MailBee.EwsMail;
 using System.IO;
 using System.Security.Cryptography;
 using Wrench_Radar;

@@ -3,13 +3,10 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Wrench_Shared;
-using static Wrench_Shared.CDBManager;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
 using static Wrench_Shared.CEnumerator.Utilities;
-using static Wrench_Shared.CUtility;
-using static Wrench_Shared.MessageBank;
 
 namespace PelvaNix
 {

@@ -10,10 +10,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Radar;
 
-using Wrench_DataContract.Planning;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Environment;
-using Wrench_DataContract.InputOutput;
 using Wrench_FileManager;
 
 namespace PelvaNix

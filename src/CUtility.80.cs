@@ -11,7 +11,6 @@ using Wrench_MessageBank;
 using System.IO;
 using Wrench_SQLBank;
 using Newtonsoft.Json;
-using MailBee.Imap;
 using Wrench_Radar;
 
 namespace PelvaNix

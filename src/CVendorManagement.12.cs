@@ -1,4 +1,3 @@
-using Wrench_DataContract.Project;
 using Wrench_DataContract.Utilities;
 using Wrench_Utilities;
 using Wrench_Shared;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_BL;
 using Wrench_DataContract;
 using Wrench_DataContract.VendorManagement;
 using Wrench_Utilities;
@@ -11,7 +10,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using System.Linq;
-using Wrench_DataContract.TemplateManagement;
 using Newtonsoft.Json;
 
 namespace PelvaNix

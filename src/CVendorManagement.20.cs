@@ -6,15 +6,11 @@ using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Messaging;
-using Wrench_DataContract.LibraryManagement;
 using Wrench_DataContract.Mail;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_DataContract;
-using Wrench_DataContract.SCMPlus.Master;
 using Wrench_DataContract.VendorManagement;
-using Wrench_DataContract.AdminTool;
 using Wrench_DataContract.Utilities;
 
 

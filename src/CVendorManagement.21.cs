@@ -1,4 +1,3 @@
-using Wrench_DataContract.VendorManagement;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

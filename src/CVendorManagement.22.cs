@@ -16,10 +16,8 @@ using Wrench_Radar;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.VendorManagement;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Document;
-using Wrench_DataContract.Finance;
 namespace PelvaNix
 {
     public partial class CVendorManagement

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Wrench_DataContract.VendorManagement;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
 
 
-using Wrench_DataAccess.VendorPortal;
-using Wrench_DataContract.VendorPortal;
 
-using Wrench_Configuration;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;

@@ -4,22 +4,17 @@ using System.Data;
 using System.Threading.Tasks;
 using Wrench_Shared;
 using Wrench_DataContract;
-using Wrench_DataContract.Businesspartner;
-using Wrench_DataContract.Globals;
-using Wrench_DataContract.Messaging;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Project;
 using CDBManager = Wrench_Utilities.CDBManager;
 using CMailBox = Wrench_Utilities.CMailBox;
 using CMessage = Wrench_MessageBank.CMessage;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using CTools = Wrench_Utilities.CTools;
 using CValidate = Wrench_Utilities.CValidate;
-using Wrench_DataContract.Homepage;
 
 namespace PelvaNix
 {

@@ -13,24 +13,14 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.OperationType;
 using Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
-using Wrench_DataContract.Common.Directory;
 using Wrench_Shared.CEnumerator.Directory;
 using static Wrench_Shared.CEnumerator.NotificationClassification;
-using static PelvaNix.CNotificationMgmt;
 using Wrench_Radar;
-using Wrench_DataContract.Bid;
 using System.Security.Principal;
 using Wrench_DataContract;
-using Wrench_DataContract.Response;
-using Wrench_DataContract.Upload;
 using static Wrench_Shared.CEnumerator.PostEntry;
-using static PelvaNix.CBudgetManagement;
-using Wrench_DataContract.Budget;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Wrench_DataContract.Project;
-using Wrench_DataContract.Report;
-using Wrench_DataContract.Subcontract;
 
 namespace PelvaNix
 {

@@ -8,7 +8,6 @@ using Wrench_DataContract.VendorManagement;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using static PelvaNix.CQuote;
 using System.Security.AccessControl;
 using System.Web.UI;
 using Microsoft.Exchange.WebServices.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Radar;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
 using Wrench_MessageBank;

@@ -10,7 +10,6 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using Wrench_Radar;
 using Newtonsoft.Json;
-using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix
 {

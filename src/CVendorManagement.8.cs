@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
-using Wrench_DataContract.SpaceRoomManagement;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

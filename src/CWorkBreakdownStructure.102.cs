@@ -4,11 +4,7 @@ using System.Data;
 using System.Linq;
 using Newtonsoft.Json;
 
-using MailBee.Pop3Mail;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
 
-using MailBee.Global;
 
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -16,7 +12,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_DataContract;
-using Wrench_DataContract.Custom;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix

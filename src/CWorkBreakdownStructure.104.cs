@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using Wrench_DataContract.DataEntry;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Application;
@@ -12,7 +11,6 @@ using static Wrench_Shared.CEnumerator.Order;
 using static Wrench_Shared.CEnumerator.Task;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Utilities.CollectionUtilities;
 
 namespace PelvaNix
 {

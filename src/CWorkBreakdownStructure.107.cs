@@ -7,7 +7,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using MailBee.Mime;
 using EWSCore = Microsoft.Exchange.WebServices.Data;
 
 

@@ -6,7 +6,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WBS;
 
 namespace PelvaNix
 {

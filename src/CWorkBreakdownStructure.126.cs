@@ -1,9 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
-using PelvaNix.BizLogic.Model;
-using PelvaNix.Wrench_FileManager;
-using PelvaNix.Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_Utilities;

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_Utilities;
 using Wrench_Shared;
-using Wrench_DataContract.Radar;
 using System.Text.RegularExpressions;
 using System.Collections;
 using System.Data;
-using Wrench_DataContract.SystemArchitecture;
-using static Wrench_SQLBank.WorkBreakdownStructureSQLBank;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix

@@ -1,6 +1,5 @@
 using System;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

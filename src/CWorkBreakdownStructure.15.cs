@@ -9,7 +9,6 @@ using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Shared.CGlobalVariables;
 
 namespace PelvaNix
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MailBee.Mime;
 using System.Data.SqlClient;
 using Wrench_Shared;
 using Wrench_Utilities;

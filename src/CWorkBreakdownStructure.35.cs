@@ -7,16 +7,9 @@ using Wrench_FileManager;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using MailBee;
-using MailBee.Mime;
-using MailBee.AntiSpamObjects;
-using MailBee.SmtpMail;
 using Wrench_Radar;
 using System.Web;
-using MailBee.ImapMail;
-using MimePop = MailBee.Pop3Mail;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.EWS;
 using System.DirectoryServices;
 
 namespace PelvaNix

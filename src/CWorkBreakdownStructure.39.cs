@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.ActivitiesOnMobile;
-using Wrench_DataContract.Radar;
 using Wrench_DataContract.ShortMessage;
 using Wrench_FileManager;
 using Wrench_MessageBank;

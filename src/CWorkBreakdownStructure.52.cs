@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wrench_Shared;
-using Wrench_Shared.EWSObject;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
@@ -12,9 +11,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.DirectoryServices;
 using System.Data.SqlClient;
-using MailBee.Mime;
 using Wrench_FileManager;
-using Wrench_DataContract.General;
 using System.Data;
 
 namespace PelvaNix

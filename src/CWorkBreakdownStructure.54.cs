@@ -8,15 +8,9 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 
 using Wrench_Shared;
-using Wrench_Shared.Models;
 using Wrench_Utilities;
-using Wrench_Utilities.Validation;
-using MailBee.Global;
-using MailBee.Mime;
 using static Wrench_Shared.CGlobals;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.FaultJob;
-using MailBee.ImapMail;
 using Newtonsoft.Json;
 using Wrench_FileManager;
 using System.Runtime.CompilerServices;

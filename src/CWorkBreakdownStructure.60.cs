@@ -9,8 +9,6 @@ using Wrench_SQLBank;
 using Wrench_DataContract;
 using Wrench_MessageBank;
 using System.Data.SqlClient;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using Wrench_FileManager;
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_DataContract;
-using ExchangeSchema;
 using System.Net.Mail;
 using System.Web;
 using Wrench_FileManager;

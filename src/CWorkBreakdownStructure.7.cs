@@ -7,23 +7,15 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.ComponentModel.DataAnnotations;
 using System.Security.Cryptography;
-using Wrench.Genesis;
 
 using PelvaNix;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_FileManager;
-using Wrench_Controller;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_Addon;
-using Wrench_AdoHelper;
-using Wrench_Components;
 using Wrench_Utilities;
 using Wrench_Radar;
-using Wrench;
-using Wrench.Web_Services;
-using Wrench_SQLBank.Storage.Tasks;
 using System.Resources;
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using PelvaNix;
 using Wrench_Shared;
 using Wrench_Shared.CEnumerator.DBManager;
-using Wrench_DataContract.Entities.WorkBreakdownStructure;
 using Wrench_Shared.CEnumerator.WorkOrder;
 using WSShared = Wrench_Shared.CEnumerator.WorkBreakdownStructure;
 

@@ -17,8 +17,6 @@ using CMessages = Wrench_Utilities.CMessages;
 using Wrench_Radar;
 using System.Linq;
 using Newtonsoft.Json;
-using MailBee.Pop3Mail;
-using MailBee;
 
 namespace PelvaNix
 {

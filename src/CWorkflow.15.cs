@@ -8,7 +8,6 @@ using Wrench_SQLBank;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
 using static Wrench_Shared.CEnumerator.Workflow;
-using Wrench_FileManager.SharePoint;
 
 namespace PelvaNix
 {

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using MailBee;
-using MailBee.Mime;
-using MailBee.ImapMail;
-using MailBee.Security;
-using MailBee.EWS;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;
 using Wrench_DataContract;

@@ -10,9 +10,6 @@ using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using System.Web;
-using MailBee.Mime;
-using MailBee.AntiSpamObjects;
-using MailBee.SmtpMail;
 using System.Data.SqlClient;
 
 namespace PelvaNix

@@ -6,17 +6,10 @@ using Wrench_Shared;
 using PelvaNix;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Task;
-using Wrench_DataContract.FileManager;
 using Wrench_Radar;
 using DataTable = System.Data.DataTable;
 using FieldType = Wrench_Shared.CEnumerator.BizLogic.FieldType;
-using Wrench_DataContract.Doc;
-using Wrench_DataContract.WListReassign;
-using Wrench_DataContract.WBSCascade;
 using Wrench_DataContract.ShortMessage;
-using Wrench_DataContract.DeviationPriority;
-using Wrench_DataContract.Common.CommonGrid;
 
 namespace PelvaNix
 {

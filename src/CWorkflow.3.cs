@@ -8,10 +8,8 @@ using Wrench_Utilities;
 using System.Data;
 using Wrench_Radar;
 using Wrench_FileManager;
-using Wrench_DataContract.Workflow;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.ShortMessage;
-using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using PelvaNix.Validation;
-using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Delegation;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -20,8 +18,6 @@ using Wrench_MessageBank;
 
 using Wrench_Radar;
 using Wrench_FileManager;
-using PelvaNix.Routing;
-using Wrench_Utilities.RDBMSDedicated.Oracle;
 using System.Runtime.Remoting.Messaging;
 
 #endregion

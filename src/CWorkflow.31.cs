@@ -20,7 +20,6 @@ using PelvaNix;
 using Wrench_FileManager;
 using Wrench_DataContract;
 
-using MailBee.Mime;
 using Microsoft.Identity.Client;
 
 #endregion

@@ -6,20 +6,13 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 
 using Wrench_Shared;
-using Wrench_Shared.User_Side;
 using Wrench_Utilities;
-using Wrench_Utilities.App_Code.CNNewsLetter;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_DataContract;
-using Wrench_DataContract.APOM;
 using Wrench_DataContract.Checklist;
-using Wrench_DataContract.Workflow;
-using Wrench_DataContract.Reports;
 
-using Wrench_Shared.NCReporter;
-using Wrench_Shared._3DModelling;
 using static Wrench_Utilities.CWDBEncrypt;
 using Microsoft.SqlServer.Server;
 using System.Web;
@@ -33,8 +26,6 @@ using System.Xml.Serialization;
 using System.Runtime.Remoting.Proxies;
 using static Wrench_Shared.CEnumerator.Resource_Scheduler;
 using Newtonsoft.Json.Linq;
-using Wrench_DataContract.Inventory;
-using Wrench_DataContract.Workflow.SmartForm;
 
 namespace PelvaNix
 {
@@ -48,7 +39,7 @@ namespace PelvaNix
         /// <param name="eOperationType">I="Insert",U="Update"</param>
         private CEnumerator.ReturnCode ProcessActivateDeActivateStage(DataSet oDsInput, CEnumerator.Workflow.Operations eOperationType)
         {
-            CEnumerator.ReturnCode eReturnCode = (CEnumerator.ReturnCode)ProcessStatus.Failed;
+            CEnumerator.ReturnCode eReturnCode = (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
 
             CTools oTools;
@@ -232,7 +223,7 @@ namespace PelvaNix
                     else
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), ClientMessageType: CEnumerator.MessageType.Warning);
-                        return (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                        return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
                     dtCopiedFromService.Columns.Add("ROUTING_ID", Type.GetType("System.Int32"));
 
@@ -243,14 +234,14 @@ namespace PelvaNix
                     if (oDBManager.GetFieldValue<int>("WF_RUN", "WF_TEAM_ID", ref iTeamID, dsParamValues) == CEnumerator.ReturnCode.OperationFailed || iTeamID < 1)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_GettingTeamID), ClientMessageType: CEnumerator.MessageType.Warning);
-                        return (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                        return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
 
                     //get team and stage properties
                     if (GetTeamStageProperties(iTeamID, int.Parse(dtCopiedFromService.Rows[0]["STAGE_ID"].ToString()), ref dtTeamProps) != CEnumerator.ReturnCode.OperationSucceded || dtTeamProps.Rows.Count == 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), ClientMessageType: CEnumerator.MessageType.Warning);
-                        return (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                        return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
 
                     iTeamStageApprovalType = int.Parse(dtTeamProps.Rows[0]["APPROVAL_OF_STAGE"].ToString());
@@ -425,7 +416,7 @@ namespace PelvaNix
                                         if (oDBManager.ExecuteSQL(CSQLManager.GetSQL("MESSAGE_CONTENT_MASTER", dsParamValues)) != CEnumerator.ReturnCode.OperationSucceded)
                                         {
                                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), ClientMessageType: CEnumerator.MessageType.Warning);
-                                            return (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                                            return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                                         }
                                         iMessageContentID = iKeyFieldID;
                                         oUtils.ScheduledProcessRequest(iKeyFieldID, CEnumerator.Objects.WorkflowRun, 3, 0);
@@ -543,7 +534,7 @@ namespace PelvaNix
                 if (lstArrSQL.Count > 0 && oDBManager.ExecuteSQL(lstArrSQL) != CEnumerator.ReturnCode.OperationSucceded)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), ClientMessageType: CEnumerator.MessageType.Warning);
-                    return (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                    return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                 }
 
                 #region Put the routing ids on json variable
@@ -568,14 +559,14 @@ namespace PelvaNix
                 }
                 #endregion Trigger Scripting
 
-                eReturnCode = (CEnumerator.ReturnCode)ProcessStatus.Success;
+                eReturnCode = (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Success;
             }
             catch (Exception ex)
             {
                 lstErrorMsgs = new List<string>();
                 lstErrorMsgs.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_ActivatingStageInstance, lstErrorMsgs), ClientMessageType: CEnumerator.MessageType.Warning);
-                eReturnCode = (CEnumerator.ReturnCode)ProcessStatus.Failed;
+                eReturnCode = (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
             }
             finally
             {

@@ -8,7 +8,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Utilities.GenericUtility;
 using static Wrench_Shared.CEnumerator;
 namespace PelvaNix
 {

@@ -3,31 +3,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Wrench_Shared.CEnumerator.Letter;
-using static MailBee.ErrorRecognitionMode;
 using static Wrench_Shared.CEnumerator;
-using Wrench_ShareModule.Shared;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_MessageBank;
-using Wrench_Radar.Radar;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
 using System.Data;
 using PelvaNix;
-using Wrench_DataContract.Workflow;
-using Wrench_DataContract.RulesEngine;
 using System.Web.Routing;
 using static Wrench_Shared.CEnumerator.Workflow;
 using static Wrench_Shared.CEnumerator.Transmittal;
-using Wrench_Shared.Utilities;
 using static Wrench_Shared.CEnumerator.Letter.Design;
 using static Wrench_Shared.CEnumerator.Output;
 using static Wrench_Shared.CEnumerator.Adjustment;
 using static Wrench_Shared.CEnumerator.Commenting;
 using static Wrench_Shared.CEnumerator.Field;
 using static Wrench_Shared.CEnumerator.Adjustment.Design;
-using Wrench_DataContract.Bank;
 
 namespace PelvaNix
 {

@@ -6,10 +6,6 @@ using Wrench_SQLBank;
 using System.Data;
 using Wrench_Utilities;
 using Microsoft.Exchange.WebServices.Data;
-using MailBee.EwsMail;
-using MailBee.Mime;
-using MailBee.AntiSpamEngine;
-using MailBee.Global;
 using Newtonsoft.Json;
 using Wrench_MessageBank;
 

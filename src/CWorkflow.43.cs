@@ -8,7 +8,6 @@ using System.Web;
 using Microsoft.CSharp;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
-using MailBee;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -6,32 +6,20 @@ using System.IO;
 using System.Web;
 using System.Security.Cryptography;
 using Wrench_Shared;
-using Wrench_Data;
 using Wrench_Utilities;
 using Wrench_FileManager;
-using Wrench_CFunctions;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_Data_MessageBank;
-using Wrench_Data_Accessor;
-using Wrench_Data_SecurityBank;
 using System.Data.SqlClient;
-using Wrench_MessageBankService;
 using System.Net.Mail;
 
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using ReportModel;
 using System.Net.Configuration;
-using Transmittal.Services;
-using EngineeringManager.Web.Utilities;
-using PelvaNix.Integration.RouteAndShare;
-using WrenchModels;
 using System.Threading.Tasks;
 using Objects = Wrench_Shared.CEnumerator.Objects;
 using System.Security;
-using Wrench_Utilities.Services;
 
 namespace PelvaNix
 {

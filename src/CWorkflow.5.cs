@@ -6,7 +6,6 @@ using System.Linq;
 
 using Newtonsoft.Json;
 
-using Wrench_DataContract.Workflow;
 using Wrench_DataContract;
 using Wrench_Shared;
 using Wrench_Radar;

@@ -6,8 +6,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.Radar;
-using Wrench_DataContract.Security;
 
 
 namespace PelvaNix

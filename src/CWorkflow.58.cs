@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using PelvaNix;
 using System.Threading;
-using Wrench_DataContract.WF;
 
 
 namespace PelvaNix

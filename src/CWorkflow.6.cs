@@ -4,9 +4,6 @@ using System.Linq;
 using System.Data;
 
 using Wrench_Utilities;
-using Wrench_DataContract.Transactional;
-using Wrench_DataContract.Masters;
-using Wrench_DataContract.Operational;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

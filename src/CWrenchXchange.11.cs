@@ -8,15 +8,11 @@ using Wrench_Utilities;
 
 using Wrench_Shared;
 using Wrench_SQLBank;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.Case;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.WrenchXchange;
 using System.Web.Services.Description;
 using System.Web.UI.WebControls;
-using Wrench_DataContract.Company;
 using System.Runtime;
 
 namespace PelvaNix

@@ -10,7 +10,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 using File = System.IO.File;
 #endregion

@@ -14,7 +14,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_FileManager;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 
 #endregion

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelvaNix;
-using Wrench_DataContract.Body.Data.FBGeneral;
-using Wrench_DataContract.Body.Info.SalesOrder.TransactionLog;
-using Wrench_DataContract.Head.AppInfo.SalesOrder;
-using Wrench_DataContract.Head.AppInfo.SalesOrder.UnbilledShipper;
-using Wrench_DataContract.Parameters;
-using Wrench_DataContract.Parameters.Grid;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
@@ -14,7 +8,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Utilities.Rendering;
 
 namespace PelvaNix
 {

@@ -7,25 +7,18 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using MailBee;
-using MailBee.EwsMail;
-using MailBee.SmimeMail;
 using Microsoft.Win32;
 
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Transmittals;
 
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 
-using Wrench_FileManager.Storage.UNC;
-using Wrench_FileManager.Storage.Azure;
-using Wrench_FileManager.Storage.AmazonWebService;
 
 namespace PelvaNix
 {

@@ -8,25 +8,12 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Wrench_DataContract.Common;
-using Wrench_DataContract.Costing;
-using Wrench_DataContract.DynamicRecords;
-using Wrench_DataContract.DynamicRecords.GeTool;
-using Wrench_DataContract.FileManager;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Reports;
-using Wrench_DataContract.Storage;
-using Wrench_DataContract.Tasks;
-using Wrench_DataContract.User;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WrenchXchange;
 using Wrench_MessageBank;
 using Wrench_Shared;
-using Wrench_Shared.Properties;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_ExportImport;
-using Wrench_DataContract.Route;
 namespace PelvaNix
 { 
     public partial class CWrenchXchange

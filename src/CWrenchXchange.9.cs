@@ -4,16 +4,7 @@ using System.Data;
 using System.Linq;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.Tools;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.CRM;
-using Wrench_DataContract.Integration;
-using Wrench_DataContract.Synchronization;
-using Wrench_DataContract.Operations;
-using Wrench_DataContract.Integration.QuickBooks;
-using Wrench_DataContract.APIComponent.Outlook;
-using Wrench_DataContract.GovProtocol;
 
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -23,7 +14,6 @@ using Wrench_MessageBank;
 
 using System.DirectoryServices;
 using System.Web;
-using PelvaNix.XchangeComponent;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 using Wrench_FileManager;

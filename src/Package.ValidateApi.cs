@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using System.Data.SqlTypes;
-using MailBee.Mime;
 using System.Net.Security;
 using Newtonsoft.Json;
 

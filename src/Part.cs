@@ -17,8 +17,6 @@ using Wrench_MessageBank;
 using static Wrench_Utilities.Constants;
 using System.IO;
 using Wrench_FileManager;
-using MailBee.Mime;
-using Wrench_DataContract.MDM;
 using Wrench_DataContract.Part;
 
 namespace PelvaNix

@@ -9,8 +9,6 @@ using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using System.Net.Mail;
 
 namespace PelvaNix

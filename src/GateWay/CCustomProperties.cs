@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Wrench_DataContract.Register;
-using Wrench_DataContract.Maintenance;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.CommuniqueManagement;
-using Wrench_DataContract.BizRule;
-using Wrench_DataContract.ClassManagement;
-using Wrench_DataContract.CustomProperties;
 
 using Wrench_MessageBank;
 using Wrench_Shared;
-using Wrench_Shared.Utilities;
 using Wrench_Utilities;
 
 namespace PelvaNix.GateWay

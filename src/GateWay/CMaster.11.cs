@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Wrench_FileManager;
-using Wrench_DataContract.Masters;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Shared.Modules;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
-using Wrench_Utilities.CRMDao.Ticketing;
 using Wrench_MessageBank;
 
 namespace PelvaNix.GateWay

@@ -5,7 +5,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using System;
 using System.Collections.Generic;
-using Wrench_DataContract.OrgStructure;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix.GateWay

@@ -5,7 +5,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_AccessControl;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;

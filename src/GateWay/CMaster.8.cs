@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Services.Description;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.POP;
 using Wrench_DataContract.Utilities;
-using Wrench_Master;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelvaNix.Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using MBM = Wrench_MessageBank.CMsgManager;

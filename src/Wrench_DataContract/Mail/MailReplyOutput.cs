@@ -1,6 +1,3 @@
-using Wrench_DataContract.Observances;
-using Wrench_DataContract.QueryManager;
-using Wrench_DataContract.Repository;
 using System.Collections.Generic;
 
 namespace Wrench_DataContract.Mail

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Wrench_DataContract.Repository;
-using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Mail
 {

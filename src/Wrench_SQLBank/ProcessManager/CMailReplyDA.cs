@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.QueryManager;
-using Wrench_DataContract.Repository;
-using Wrench_DataContract.Utilities;
-using Wrench_SQLBank.QueryManager; 
 using System.Data;
 using System.Data.SqlClient;
-using Wrench_DataContract.Report;
-using Wrench_SQLBank.Mail;
-using Wrench_SQLBank.Utilities;
 using Wrench_Utilities;
 
 namespace Wrench_SQLBank.ProcessManager
