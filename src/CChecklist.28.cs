@@ -5,7 +5,7 @@ using System.Linq;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_MessageBank;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using System.Data.SqlClient;

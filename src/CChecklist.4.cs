@@ -13,7 +13,7 @@ using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared.CEnumerator.Checklist;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {

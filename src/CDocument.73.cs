@@ -9,7 +9,7 @@ using System.Web;
 using System.Collections.Generic;
 using Wrench_FileManager;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_MessageBank;

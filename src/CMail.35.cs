@@ -9,7 +9,7 @@ using Wrench_DataContract.Mail;
 
 using Wrench_SQLBank;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.Mail;
 using Wrench_Utilities;
 using Wrench_MessageBank;

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using System.Transactions;
 
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 
 using Wrench_DataContract;
 using Wrench_DataContract.Master;

@@ -8,7 +8,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using System.Data.SqlClient;
 
 

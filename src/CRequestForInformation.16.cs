@@ -6,7 +6,7 @@ using System.Web;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared.CEnumerator.DBManager;

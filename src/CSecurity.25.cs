@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_MessageBank;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using DC = Wrench_DataContract;
 using Wrench_DataContract.Utilities;
 using Wrench_Utilities;

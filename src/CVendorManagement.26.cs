@@ -11,7 +11,7 @@ using Wrench_SQLBank;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.OperationType;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
 using Wrench_Shared.CEnumerator.Directory;
 using static Wrench_Shared.CEnumerator.NotificationClassification;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.DBManager;
 using Wrench_Shared.CEnumerator.Workflow;
 using Wrench_Utilities;
