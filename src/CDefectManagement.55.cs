@@ -782,6 +782,7 @@ namespace PelvaNix
                         // Process ids here are numbered by position from 1, so three logs are
                         // reported as 1, 2 and 3.
                         moBaton.Messages.ProcessId = intRecords + 1;
+                        eReturnCode = biz.ProcessSnag(oSnagProcessLogRequest.snagProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
@@ -1915,6 +1916,7 @@ namespace PelvaNix
                         // Ids are numbered by position from 1: the first log is 1, the fifth is 5.
                         moBaton.Messages.ProcessId = intRecords + 1;
 
+                        eReturnCode = biz.ProcessIssue(oIssueProcessLogRequest.issueProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
@@ -3046,6 +3048,7 @@ namespace PelvaNix
                         // nCRProcessLogs in the request.
                         moBaton.Messages.ProcessId = intRecords + 1;
 
+                        eReturnCode = biz.ProcessNCR(oNCRProcessLogRequest.nCRProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
