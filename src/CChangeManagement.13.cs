@@ -9,9 +9,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-  public class CChangeManagement
+  public partial class CChangeManagement
   {
-    private CBaton moBaton;
 
     public CEnumerator.ReturnCode GetCRWorkspaceCount(
       DataRequest oDataRequest,

@@ -5,10 +5,9 @@ using Utility = Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CChangeManagement
+    public partial class CChangeManagement
     {
         #region Local Variable
-        private Shared.CBaton moBaton;
         #endregion
 
         #region Create_CR

@@ -15,7 +15,6 @@ using Wrench_FileManager;
 using PelvaNix;
 using Wrench_Radar;
 using static Wrench_Shared.CEnumerator;
-using MailBee;
 
 namespace PelvaNix
 {

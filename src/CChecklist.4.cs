@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Wrench_DataContract;
 using Wrench_DataContract.Checklist;
-using MailBee.EwsMail;
 using System.Linq;
 using System.Web;
 using Wrench_MessageBank;
@@ -14,7 +13,7 @@ using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared.CEnumerator.Checklist;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {

@@ -4,9 +4,8 @@ using System.Data;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
-        private Wrench_Shared.CBaton moBaton;
         /// <summary>
         /// Returns the requested sections of one commitment, keyed by section name. Failures are
         /// signalled through moBaton.Messages rather than by throwing.

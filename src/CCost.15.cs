@@ -8,9 +8,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns the Commitments matching given criteria

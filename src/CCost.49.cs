@@ -6,9 +6,8 @@ using System.Net.Mail;
 
 namespace PelvaNix
 {
-    public class CCost
+    public partial class CCost
     { 
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
         /// Gets change order and items details

@@ -12,9 +12,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CDefectManagement
+    public partial class CDefectManagement
     {
-        private CBaton moBaton;
 
 
         public DataResponse GetIssueGroupList(DataRequest getIssueGroupListRequest)

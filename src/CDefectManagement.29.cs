@@ -4,16 +4,11 @@ using System.Data;
 using System.Web.UI;
 using Wrench_DataContract.CustomProperties;
 using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.IDocument;
-using Wrench_DataContract.Logistics;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Notification;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WorkFlow;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;
-using Wrench_Radar.CAssets;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
@@ -30,11 +25,6 @@ namespace PelvaNix
     public partial class CDefectManagement
     {
         #region Standard Definition
-        /// <summary>
-        /// Shared per-request context handed by ref to every helper below; it carries the current
-        /// user id (iUserId) and collects the user-facing messages this method adds.
-        /// </summary>
-        private CBaton moBaton;
         #endregion
 
         #region DefectManagement

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using PelvaNix;
-using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -155,7 +154,7 @@ namespace PelvaNix
                     // of scope in finally.
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     // Scheduled processing runs on every exit path, and it runs before the exit
                     // handler builds the process details.
                     utl.ManageScheduledProcess();
@@ -246,7 +245,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -325,7 +324,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -401,7 +400,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -472,7 +471,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -510,7 +509,7 @@ namespace PelvaNix
 
                 eReturnCode = ReturnCode.Failed;
                 List<String> lstExecuteStatus = new List<String>();
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
 
                 try
                 {
@@ -560,7 +559,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -640,7 +639,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -719,7 +718,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -783,6 +782,7 @@ namespace PelvaNix
                         // Process ids here are numbered by position from 1, so three logs are
                         // reported as 1, 2 and 3.
                         moBaton.Messages.ProcessId = intRecords + 1;
+                        eReturnCode = biz.ProcessSnag(oSnagProcessLogRequest.snagProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
@@ -795,7 +795,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -865,7 +865,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -934,7 +934,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1004,7 +1004,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1073,7 +1073,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1152,7 +1152,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1222,7 +1222,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1321,7 +1321,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1400,7 +1400,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1479,7 +1479,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1549,7 +1549,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1618,7 +1618,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1694,7 +1694,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1773,7 +1773,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1852,7 +1852,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1916,6 +1916,7 @@ namespace PelvaNix
                         // Ids are numbered by position from 1: the first log is 1, the fifth is 5.
                         moBaton.Messages.ProcessId = intRecords + 1;
 
+                        eReturnCode = biz.ProcessIssue(oIssueProcessLogRequest.issueProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
@@ -1928,7 +1929,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -1997,7 +1998,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2067,7 +2068,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2136,7 +2137,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2205,7 +2206,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2284,7 +2285,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2354,7 +2355,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2452,7 +2453,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2530,7 +2531,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2609,7 +2610,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2679,7 +2680,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2748,7 +2749,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2824,7 +2825,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2903,7 +2904,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -2982,7 +2983,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3047,6 +3048,7 @@ namespace PelvaNix
                         // nCRProcessLogs in the request.
                         moBaton.Messages.ProcessId = intRecords + 1;
 
+                        eReturnCode = biz.ProcessNCR(oNCRProcessLogRequest.nCRProcessLogs[intRecords]);
                         moBaton.Messages.ProcessStatus = (int)eReturnCode;
                     }
                 }
@@ -3059,7 +3061,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3128,7 +3130,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3198,7 +3200,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3267,7 +3269,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3336,7 +3338,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3415,7 +3417,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3485,7 +3487,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     CTools oTools = new CTools(ref moBaton);
 
-                    CUtility utl = new CUtility(ref moBaton);
+                    PelvaNix.CUtility utl = new PelvaNix.CUtility(ref moBaton);
                     utl.ManageScheduledProcess();
 
                     oTools.ExitHandler(null, ref lstProcessDetail);
@@ -3555,7 +3557,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     var tools = new CTools(ref moBaton);
 
-                    var utility = new CUtility(ref moBaton);
+                    var utility = new PelvaNix.CUtility(ref moBaton);
                     utility.ManageScheduledProcess();
 
                     tools.ExitHandler(null, ref processDetails);
@@ -3620,7 +3622,7 @@ namespace PelvaNix
                     diagnostic.WrenchDiagnosis(DiagnosisTrigger.End);
                     var tools = new CTools(ref moBaton);
 
-                    var utility = new CUtility(ref moBaton);
+                    var utility = new PelvaNix.CUtility(ref moBaton);
                     utility.ManageScheduledProcess();
 
                     tools.ExitHandler(null, ref processDetails);

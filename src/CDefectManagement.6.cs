@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 
 using Wrench_DataContract.DefectManagement;
-using Wrench_DataContract.Project;
-using Wrench_DataContract.Schedule;
 using Wrench_DataContract.Utilities;
 
 using Wrench_FileManager;
@@ -21,8 +19,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 
 namespace PelvaNix {
-    public class CDefectManagement {
-        private CBaton moBaton;
+    public partial class CDefectManagement {
 
         public CEnumerator.ReturnCode RemoveSnagGroup(SnagGroup oRemoveSnagGroup) {
 

@@ -8,21 +8,18 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 
 using Wrench_Shared;
-using PelvaNix.BizDocuments.DMDocuments;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;
 
-using BizDocGenSchema = PelvaNix.BizDocuments.DMDocuments.BizDocGenSchema;
 
 using Wrench_DataContract;
 using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {
-    public class CDefectManagement
+    public partial class CDefectManagement
     {
-        Wrench_Shared.CBaton moBaton;
 
         #region Issue Group Management
 

@@ -12,9 +12,8 @@ using Wrench_DataContract.Utilities;
 namespace PelvaNix
 {
   
-    public class CDocument
+    public partial class CDocument
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds the SQL expression that forms a file name from the template details, then runs it

@@ -10,12 +10,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_FileManager;
-using MailBee;
-using MailBee.Pop3Mail;
-using MailBee.ImapMail;
-using MailBee.Mime;
-using MailBee.Security;
-using MailBee.EwsMail;
 using Microsoft.Exchange.WebServices.Data;
 using System.Net.Mail;
 using System.Web.Hosting;
@@ -27,11 +21,10 @@ using Wrench_DataContract;
 
 namespace PelvaNix
 {
-public class CDocument
+public partial class CDocument
 {
     #region Declarations
 
-    private Wrench_Shared.CBaton moBaton;
 
     #endregion
 

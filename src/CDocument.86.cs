@@ -16,9 +16,8 @@ using DBOperator = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 
 namespace PelvaNix
 {
-    public class CDocument
+    public partial class CDocument
     {
-        private CBaton moBaton;
         /// <summary>
         /// Method to get Document Revision details
         /// </summary>

@@ -9,7 +9,6 @@ using Wrench_Shared;
 using Wrench_DataContract;
 using PelvaNix.WrenchSatelliteFileServer;
 using Wrench_Utilities;
-using MailBee.Mime;
 using Wrench_FileManager;
 using System.Net;
 using clsBrowseProfile = Wrench_SQLBank.CSQLBuilder.Document.clsBrowseProfile;

@@ -11,9 +11,8 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix {
-    public class CMail {
+    public partial class CMail {
 
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns BizLogicError unless the first result table has rows; with an unknown template

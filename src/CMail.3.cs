@@ -4,20 +4,13 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
-using MailBee;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_DataContract;
 using Wrench_MessageBank;
-using Wrench_Radar.MonthEnd.Expenses;
-using Wrench_Radar.Timesheet;
-using Wrench_Radar.Invoice;
-using Wrench_FileManager.FileManager;
-using Wrench_Radar.MonthEnd.Invoice;
 using Microsoft.Exchange.WebServices.Data;
 using System.Web.Services.Description;
-using Wrench_Radar.Forecast;
 using Microsoft.CSharp;
 using Wrench_Radar;
 
@@ -25,7 +18,6 @@ namespace PelvaNix
 {
     public partial class CMail
     {
-        private CBaton moBaton;
         /// <summary>
         /// Groups SUBMIT_DTL rows by exact RECIPIENTS value and gives each group one new batch id,
         /// written to the rows and to the stored mail records. Returns Failure with a user message

@@ -13,8 +13,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Wrench.User;
 using Wrench_FileManager;
 #endregion
 
@@ -26,11 +24,6 @@ namespace PelvaNix
     public partial class CMail
     {
         #region Class variables
-        /// <summary>
-        /// Shared request context passed by ref to every helper created here; errors are reported
-        /// by adding to its Messages rather than by throwing.
-        /// </summary>
-        CBaton moBaton;
         #endregion
 
         /// <summary>

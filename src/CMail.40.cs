@@ -16,8 +16,6 @@ using Microsoft.Exchange.WebServices;
 using System.Web;
 
 using System.DirectoryServices;
-using MailBee.Mime;
-using MailBee.Pop3Mail;
 
 using Msg = System.Net.Mail.MailMessage;
 using Smtp = System.Net.Mail.SmtpClient;

@@ -11,13 +11,8 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Radar;
 using Wrench_DataContract.Utilities;
-using MailBee.ImapMail;
-using MailBee.Mime;
-using MailBee.Security;
-using MailBee.SmtpMail;
 using System.Net.Mail;
 using Path = System.IO.Path;
-using MailBee.Pop3Mail;
 
 namespace PelvaNix
 {

@@ -33,11 +33,10 @@ namespace PelvaNix
 {
     #region CMaster
 
-    public class CMaster
+    public partial class CMaster
     {
         #region Declarations
 
-        private CBaton moBaton;
 
         #endregion Declarations
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.File;
 using Wrench_DataContract.Master;
-using Wrench_DataContract.Search;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -17,7 +15,6 @@ namespace PelvaNix
     public partial class CMaster
     {
         #region PRIVATE MEMBERS
-        private CBaton moBaton = null;
         #endregion PRIVATE MEMBERS
 
         #region DISTRIBUTION LIST MASTERS

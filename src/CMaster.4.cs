@@ -4,7 +4,6 @@ using System.Data;
 using System.DirectoryServices;
 using System.Security;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Utilities.CMarshall;
 using System.Linq;
 using System.Xml.Serialization;
 using Wrench_Shared;
@@ -14,9 +13,8 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 namespace PelvaNix
 {
-    public class CMaster
+    public partial class CMaster
     {
-        private CBaton moBaton;
 
         //This method is generic method to fetch all the relevant header and details table data for master
         //Data set response is always in following order DataTable ["MASTER_HEADER"], DataTable ["MASTER_DTL"]

@@ -6,10 +6,9 @@ using Newtonsoft.Json.Linq;
 using System.Transactions;
 
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator;
 
 using Wrench_DataContract;
-using Wrench_DataContract.Communication;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 

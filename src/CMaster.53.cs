@@ -2,9 +2,8 @@ using System.Collections.Generic;
 
 namespace PelvaNix
 {
-    public class CMaster
+    public partial class CMaster
     {
-        private Wrench_Shared.CBaton moBaton;
 
         #region Template Master
         

@@ -7,7 +7,6 @@ using System.Data;
 using System.ComponentModel.Design;
 using System.ComponentModel.DataAnnotations;
 using System.Data.SqlClient;
-using MailBee.Mime;
 using Exchange = Microsoft.Exchange.WebServices;
 using Microsoft.Identity.Client;
 using Wrench_Shared;

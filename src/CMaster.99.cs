@@ -9,10 +9,9 @@ namespace PelvaNix
 	/// <summary>
 	/// Implements master functions.
 	/// </summary>
-	public class CMaster
+	public partial class CMaster
 	{
 		#region "-- Local Variables --"
-		private Wrench_Shared.CBaton moBaton;
 		#endregion
 
 		#region Operations

@@ -12,7 +12,6 @@ using Wrench_FileManager;
 using System.Web.Services;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
-using MailBee.EwsMail;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using System.DirectoryServices.ActiveDirectory;

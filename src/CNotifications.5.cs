@@ -9,8 +9,6 @@ using Wrench_DataContract;
 using static Wrench_SQLBank.CSQLManager;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_MessageBank.CMsgManager;
-using SharePointService;
-using DocumentManagement;
 
 
 namespace PelvaNix
@@ -19,7 +17,6 @@ namespace PelvaNix
 
     {
         #region variables
-        private CBaton moBaton;
         #endregion
 
         #region private methods

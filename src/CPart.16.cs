@@ -10,11 +10,6 @@ namespace PelvaNix
 {
     public partial class CPart
     {
-		private Wrench_Shared.CBaton moBaton;
-		public CPart(ref Wrench_Shared.CBaton roBaton)
-		{
-			this.moBaton = roBaton;
-		}
         /// <summary>
         /// The steps run in order and each later step runs only if the earlier ones returned true.
         /// Documents are deleted only after both reset steps have succeeded. Failures are captured

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public Wrench_DataContract.Utilities.DataResponse GetPersonalFolderStructure(List<Wrench_DataContract.Utilities.ObjectProperty> objectProperty)
         {

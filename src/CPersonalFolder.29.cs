@@ -11,9 +11,8 @@ using Wrench_SQLBank;
 
 namespace PelvaNix
 {
-    public class CPersonalFolder
+    public partial class CPersonalFolder
     {
-        private CBaton moBaton;
 
         #region Custom Criteria (Personal Folder)
         /// <summary>

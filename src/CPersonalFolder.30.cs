@@ -10,9 +10,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-	public class CPersonalFolder
+	public partial class CPersonalFolder
 	{
-		private CBaton moBaton;
 
 		public CEnumerator.ReturnCode GetCountInfo(List<CEnumerator.CountRequiredActivity> eActivities, ref DataSet roDsInfo)
 		{

@@ -4,9 +4,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds an empty DataSet describing the input a caller fills in to manage resources on

@@ -1,34 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Wrench_DataContract.Datatable;
-using Wrench_DataContract.Global;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_Radar;
 using Wrench_DataContract.Projects;
 using Wrench_MessageBank;
 using Wrench_FileManager;
-using Wrench_DataContract.Bizlogic;
-using static PelvaNix.CDBManagerProject;
-using Wrench_MessageBank.Custom;
 using System.Data;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.ProjectActivity;
 using static Wrench_Utilities.CTools;
-using static Wrench_Shared.CTimers;
-using static PelvaNix.CGlobalSearch;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_SQLBank.CSQLManager;
-using static PelvaNix.CEventLogManager;
-using Wrench_DataContract.MasterDataset;
 using DataTable = System.Data.DataTable;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator.Objects;
-using PushOrderItemChanges;
-using Wrench_DataContract.PlannedDeliveryDate;
 using static Wrench_Shared.CEnumerator.PllannedDeliveryDate;
-using Wrench_DataContract.TAT;
 using static Wrench_Shared.CEnumerator.TAT;
 using static Wrench_Shared.CEnumerator.Gantt;
 using static Wrench_Shared.CEnumerator.ProjectCreationSteps;
@@ -41,16 +29,14 @@ using static Wrench_Shared.CEnumerator.Vendor;
 using static Wrench_Shared.CEnumerator.ItemAdditional;
 using static Wrench_Shared.CEnumerator.VendorPO;
 using static Wrench_Shared.CEnumerator.OrderMailAttachement;
-using Wrench_DataContract.MatSpecSpecification;
 using static Wrench_Shared.CEnumerator.ProjectPO;
 using static Wrench_Shared.CEnumerator.Communication;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region Private Variables
-        private CBaton moBaton;
 
         #endregion Private Variables
 

@@ -6,9 +6,8 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Checks the input dataset for the manage-transmittal-type request. It returns Success

@@ -13,9 +13,8 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
-        private CBaton moBaton;
         #region ManageDocument
         /// <summary>
         /// Checks the shape of the input tables only, with no database access. Returns Passed only

@@ -14,11 +14,10 @@ using Wrench_FileManager;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region Global Variables
 
-        private CBaton moBaton;
 
         #endregion
 

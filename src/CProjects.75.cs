@@ -1,8 +1,7 @@
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
-        private Wrench_Shared.CBaton moBaton;
 
         /// <summary>
         /// Builds the input layout for a bulk order copy: one INPUT_MAIN row per order, keyed by

@@ -9,9 +9,8 @@ using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-	public class CProjects
+	public partial class CProjects
 	{
-		private CBaton moBaton;
 
 		/// <summary>
 		/// To returns order details with accepted transmittel type(s) linked with the sort code + This method is used for create order.

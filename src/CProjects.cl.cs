@@ -4,10 +4,9 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CProjects
+    public partial class CProjects
     {
         #region variable
-        private CBaton moBaton;
         #endregion
 
 

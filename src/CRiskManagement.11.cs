@@ -10,9 +10,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CRiskManagement
+    public partial class CRiskManagement
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This method will validate the risk details before the risk is updated

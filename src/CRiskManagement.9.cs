@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.Diagnosis;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Diagnosis;
 using static Wrench_Shared.CEnumerator.Email.EmailSystemFlag;
@@ -14,9 +12,8 @@ using static Wrench_Shared.CEnumerator.TechnicalSales;
 
 namespace PelvaNix
 {
-    public class CRiskManagement
+    public partial class CRiskManagement
     {
-        private Wrench_Shared.CBaton moBaton = null;
 
         /// <summary>
         /// Validates a risk register entry before it is saved. It returns SUCCESS only when every

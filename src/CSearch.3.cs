@@ -13,13 +13,8 @@ using static Wrench_Shared.CEnumerator.DBManager;
 
 namespace PelvaNix
 {
-    public class CSearch
+    public partial class CSearch
     {
-        /// <summary>
-        /// This must be assigned before either method is called. It is passed by reference to the
-        /// diagnostics and tools helpers, and validation messages are added to its Messages list.
-        /// </summary>
-        public CBaton moBaton;
 
 
         /// <summary>

@@ -16,9 +16,8 @@ namespace PelvaNix
     /// method is called. Each method passes it by ref to its helpers and reports errors through
     /// moBaton.Messages.
     /// </summary>
-    public class CSearch
+    public partial class CSearch
     {
-        public CBaton moBaton;
 
         /// <summary>
         /// Get Search Criteria

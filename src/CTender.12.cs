@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Bank;
-using Wrench_DataContract.Company;
 using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
@@ -15,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         public CEnumerator.ReturnCode ManageVendor(List<TenderVendor> tenderVendor)
         {
             CEnumerator.ReturnCode lnReturnCode = CEnumerator.ReturnCode.Failure;

@@ -7,14 +7,11 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.Material;
-using Wrench_DataContract.V2;
 
 namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Adds or removes bid evaluators on one tender in a single batch. OPERATION_ID 50 deletes

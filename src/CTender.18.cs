@@ -6,7 +6,6 @@ using System.Data;
 using Wrench_Shared;
 using Wrench_DataContract;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.BAR;
 using Wrench_DataContract.Notifications;
 using Wrench_DataContract.Mail;
 using Wrench_SQLBank;
@@ -17,7 +16,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton = null;
         /// <summary>
         /// Publishes a tender and returns OK once the database batch succeeds. Mail and
         /// notification setup follow only for the supply and service categories.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Wrench_DataContract.Module;
 using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
@@ -14,7 +13,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Checks that a tender can be published again and puts every problem into

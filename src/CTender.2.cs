@@ -10,9 +10,8 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
-        private CBaton moBaton = null;
 
         #region"Validate Draft Tender"
         /// <summary>

@@ -6,9 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Objects;
 
-using Wrench_Factory;
 
 using Wrench_FileManager;
 
@@ -20,13 +18,12 @@ using Wrench_Shared;
 
 using Wrench_Utilities;
 
-using Wrench_WorkFlow;
 
 using Modules = Wrench_Shared.CEnumerator.Modules;
 
 namespace PelvaNix
 {
-    public partial class CTender : BusinessLogic
+    public partial class CTender
     {
         public DataResponse GetTenderDetails(DataRequest ogetTenderDetailsRequest)
         {

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Web;
-using Wrench_DataContract.Images;
-using Wrench_DataContract.Logistics.Utilities;
-using Wrench_DataContract.SqlDataConnector.OutputSchemaInteractions;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;
@@ -14,14 +11,12 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static System.Net.WebRequestMethods;
-using Wrench_DataContract.SqlDataConnector.QueryInput;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
     public partial class CTender
     {
-        private CBaton moBaton;
         public DataResponse GetRecommendationDetails(DataRequest oGetRecommendationDetailsRequest)
         {
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
@@ -140,7 +135,7 @@ namespace PelvaNix
                     false,
                     null
                 );
-                moBaton.Messages.ProcessStatus = (int)ProcessStatus.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.Success;
             }
             catch (Exception ex)
             {

@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Utilities;
-using Wrench_Shared.DataContract;
 using Wrench_Shared;
-using Wrench_Shared.Query;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Returns Success when the operation needs no check or the user passes it, Nothing when

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.DirectoryServices;
 using System.Web.Services;
-using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.OrganizationStructure;
-using Wrench_DataContract.Product;
 using Wrench_DataContract.Tender;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
@@ -17,9 +14,8 @@ using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This function sends the pending tender reminder mails and marks the reminders as sent.

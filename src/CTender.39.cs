@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Web;
 using Newtonsoft.Json;
 using Wrench_DataContract.Tender;
-using Wrench_DataContract.User;
 using Wrench_Utilities;
 using Wrench_Shared;
-using PelvaNix.Accounts;
-using PelvaNix.Communication;
-using PelvaNix.Finance;
-using PelvaNix.Vendor;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;
@@ -20,7 +15,6 @@ namespace PelvaNix
 {
     public partial class CTender
     {
-        CBaton moBaton;
 
         #region Bid
 

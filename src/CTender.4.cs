@@ -9,9 +9,8 @@ using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {
-    public class CTender
+    public partial class CTender
     {
-        private Wrench_Shared.CBaton moBaton;
 
         public Wrench_Shared.CEnumerator.ReturnCode ValidateUpdateTenderProperties(
             Wrench_DataContract.Tender.Tender oTenderUpdateTenderProperties)

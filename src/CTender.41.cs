@@ -15,9 +15,8 @@ namespace PelvaNix
     /// <summary>
     /// CTender class declaration, methods that will expose relavent to the CTender services and The Wrench Core Solution BizLogic
     /// </summary>
-    public partial class CTender : CBase
+    public partial class CTender
     {
-        CBaton moBaton;
 
         /// <summary>
         /// Marks a bid as completed with a submission time and logs it. Returns Failure on a null

@@ -9,9 +9,8 @@ using PelvaNix;
 
 namespace PelvaNix
 {
-    public class CTransmittal
+    public partial class CTransmittal
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Builds the empty INPUT_MAIN table that callers fill in and pass to

@@ -10,10 +10,9 @@ using Wrench_Utilities;
 
 namespace PelvaNix
 {
-	public class CTransmittal
+	public partial class CTransmittal
 	{
 		#region Module Variables
-		private CBaton moBaton;
 		#endregion
 
 		#region Methods

@@ -11,9 +11,8 @@ using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Reads operation log rows, plus the object's own row when iObjectID &gt; 0, into the

@@ -8,8 +8,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Newtonsoft.Json;
-using MailBee;
-using MailBee.Mime;
 using Microsoft;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;

@@ -9,13 +9,11 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.DataCore;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
-        CBaton moBaton;
         /// <summary>
         /// Resolves one stored change-log value to a readable code or name, chosen by field name.
         /// On any miss or exception, the raw psValue is returned, so callers always get a

@@ -2,23 +2,16 @@ using System;
 using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Integration;
-using Wrench_DataContract.Administration;
-using Wrench_DataContract.PMEP;
 using Wrench_Radar;
 using System.Data;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_DataContract.Wip;
-using Wrench_DataContract.Manufacturing;
 using Wrench_DataContract.Genealogy;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// Links or unlinks one template on a genealogy record (OBJECT_TYPE 10) or an order header

@@ -14,14 +14,13 @@ namespace PelvaNix
     /// <summary>
     /// Summary description for CUtility
     /// </summary>
-    public class CUtility
+    public partial class CUtility
     {
 
         #region Declaration Section
 
         #region Private Variables
 
-        private CBaton moBaton;
 
         #endregion
 

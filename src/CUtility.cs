@@ -8,16 +8,13 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Utilities;
 using PelvaNix;
-using PelvaNix.IOUtility;
-using PelvaNix.AIModule;
-using Wrench_DataContract.IOUtility;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {
-    public class CUtility
+    public partial class CUtility
     {
 
 

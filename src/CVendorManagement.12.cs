@@ -1,4 +1,3 @@
-using Wrench_DataContract.Project;
 using Wrench_DataContract.Utilities;
 using Wrench_Utilities;
 using Wrench_Shared;
@@ -10,9 +9,8 @@ using System;
 
 namespace PelvaNix
 {
-    public class CVendorManagement
+    public partial class CVendorManagement
     {
-        private CBaton moBaton;
 
         #region GetPrequalificationList
 

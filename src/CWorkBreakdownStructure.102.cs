@@ -4,9 +4,6 @@ using System.Data;
 using System.Linq;
 using Newtonsoft.Json;
 
-using MailBee.Pop3Mail;
-using MailBee.SmtpMail;
-using MailBee.ImapMail;
 
 
 using Wrench_Shared;
@@ -15,7 +12,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_DataContract;
-using Wrench_DataContract.Custom;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix

@@ -7,7 +7,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using MailBee.Mime;
 using EWSCore = Microsoft.Exchange.WebServices.Data;
 
 
@@ -17,10 +16,9 @@ namespace PelvaNix
     /// Builds and checks a task's planned and forecast S-curve spreads, and fills the caller's
     /// INPUT_MAIN and INPUT_BETA_DISTRIBUTION_DTL tables with the rows to be saved.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region Global Variables
-        private CBaton moBaton;
         #endregion Global Variables
 
         #region Methods

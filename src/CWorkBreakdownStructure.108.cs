@@ -5,11 +5,10 @@ namespace PelvaNix
     /// <summary>
     /// Work breakdown structure bizlogic.
     /// </summary>
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
         #region "Class Variables"
 
-        private Wrench_Shared.CBaton moBaton;
 
         #endregion
 

@@ -13,9 +13,8 @@ using Wrench_SQLBank;
 
 namespace PelvaNix
 {
-    public class CWorkBreakdownStructure
+    public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         #region "DPR Report log"
 

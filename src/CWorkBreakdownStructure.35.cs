@@ -7,13 +7,8 @@ using Wrench_FileManager;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using MailBee;
-using MailBee.Mime;
-using MailBee.SmtpMail;
 using Wrench_Radar;
 using System.Web;
-using MailBee.ImapMail;
-using MimePop = MailBee.Pop3Mail;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;
 
@@ -21,7 +16,6 @@ namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure
     {
-        private CBaton moBaton;
 
         /// <summary>
         /// This method validates an indent or outdent request for a single task. INPUT_MAIN must

@@ -6,17 +6,9 @@ using JsonConvert = Newtonsoft.Json.JsonConvert;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.SystemTypes;
-using Wrench_DataContract.Task;
-using Wrench_DataContract.WorkFlow;
-using Wrench_DataContract.Team;
-using Wrench_DataContract.CodeGeneric;
 using Microsoft.Exchange.WebServices.Data;
-using Wrench_DataContract.SystemTypes.EquipmentManagement;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Payables;
-using PelvaNix.MasterModules;
 using Microsoft.Identity.Client.Advanced;
 using System.DirectoryServices;
 

@@ -7,9 +7,8 @@ namespace PelvaNix
   /// Work breakdown structure logic. Errors are reported through moBaton messages together with a
   /// ReturnCode, and are not thrown to callers.
   /// </summary>
-  public class CWorkBreakdownStructure
+  public partial class CWorkBreakdownStructure
   {
-    private Wrench_Shared.CBaton moBaton; /* Object to exchange Message and Status */
 
     /* -----XML----
 <Method Name="ManageRuleDescription">

@@ -8,13 +8,11 @@ using Wrench_SQLBank;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
 using static Wrench_Shared.CEnumerator.Workflow;
-using Wrench_FileManager.SharePoint;
 
 namespace PelvaNix
 {
     public partial class CWorkflow
     {
-        private CBaton moBaton;
 
         #region "Helpers"
         

@@ -14,7 +14,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_FileManager;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 
 #endregion
@@ -24,7 +23,6 @@ namespace PelvaNix
     public partial class CWrenchXchange
     {
         #region Global Variables
-        CBaton moBaton;
         #endregion
 
         #region Public Functions

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
-using Wrench_DataContract.Checklist;
 using Wrench_Utilities;
 
 namespace PelvaNix.GateWay
@@ -86,7 +85,7 @@ namespace PelvaNix.GateWay
                 // handling, then ExitHandler, then the copy into the response.
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // processDetails is passed by ref, so ExitHandler may fill or replace the list.
                 // Read it only after this call returns.
@@ -147,7 +146,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -238,7 +237,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -338,7 +337,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -403,7 +402,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -469,7 +468,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -548,7 +547,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -612,7 +611,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -676,7 +675,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -732,7 +731,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -787,7 +786,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -850,7 +849,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -931,7 +930,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -995,7 +994,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1051,7 +1050,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -1117,7 +1116,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1181,7 +1180,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1247,7 +1246,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1311,7 +1310,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 oCreateCheckListResponse.ProcessDetails = processDetails;
@@ -1367,7 +1366,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1440,7 +1439,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 // This writes to whichever response object is current: the business result on
@@ -1498,7 +1497,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1554,7 +1553,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 getCheckListResponse.ProcessDetails = processDetails;
@@ -1609,7 +1608,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;
@@ -1664,7 +1663,7 @@ namespace PelvaNix.GateWay
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Process_End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref processDetails);
                 dataResponse.ProcessDetails = processDetails;

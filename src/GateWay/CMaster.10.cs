@@ -55,7 +55,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oWorkFlowTeamMasterRequest.Token;
 
                 // An invalid token stops the call before any record reaches the business layer.
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     // The token is cleared only when it has expired. An invalid token that has not
                     // expired is echoed back unchanged.
@@ -102,7 +102,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // This runs before ExitHandler, so it acts on the baton state before the process
                 // details are built.
                 oUtility.ManageScheduledProcess(false);
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -187,7 +187,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // The process details are built from the baton after the scheduled-process
                 // handling, and then attached to the response.
@@ -229,7 +229,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -259,7 +259,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -302,7 +302,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
                 // The token check must pass before any calendar record is created.
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     // The token is blanked only when it has expired, so the client knows to sign
                     // in again.
@@ -346,7 +346,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -391,7 +391,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oProcessResponse.Token = string.Empty;
@@ -428,7 +428,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler must run before the list is attached, or ProcessDetails would be
                 // empty.
@@ -473,7 +473,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oCalendarMasterRequest.Token;
 
-                if (loAccessControl.ManageLogin(oProcessResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oProcessResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oProcessResponse.Token = string.Empty;
@@ -509,7 +509,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -551,7 +551,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -584,7 +584,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref moProcessDetail);
 
@@ -623,7 +623,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref blnExpired, true, Modules.ALL, SubModules.ALL, false) == ReturnCode.TokenInvalid)
                 {
                     if (blnExpired == true)
                         oDataResponse.Token = string.Empty;
@@ -654,7 +654,7 @@ namespace PelvaNix.GateWay
                 moDiagnosis.WrenchDiagnosis(DiagnosisTrigger.Exit);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler builds the details from the baton, and they are attached on the next
                 // line.

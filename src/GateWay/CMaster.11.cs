@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Wrench_FileManager;
-using Wrench_DataContract.Masters;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Shared.Modules;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
-using Wrench_Utilities.CRMDao.Ticketing;
 using Wrench_MessageBank;
 
 namespace PelvaNix.GateWay
@@ -87,7 +84,7 @@ namespace PelvaNix.GateWay
                 // so the details reflect everything recorded during the call.
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Called with false on every exit path, whether the login succeeded, failed or
                 // threw.
                 oUtility.ManageScheduledProcess(false);
@@ -151,7 +148,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -204,7 +201,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -294,7 +291,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -368,7 +365,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -427,7 +424,7 @@ namespace PelvaNix.GateWay
 
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -480,7 +477,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;
@@ -554,7 +551,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
@@ -607,7 +604,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Exit);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetailList);
                 oDataResponse.ProcessDetails = oProcessDetailList;

@@ -5,7 +5,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using System;
 using System.Collections.Generic;
-using Wrench_DataContract.OrgStructure;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix.GateWay
@@ -81,7 +80,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // This is called with false on every exit path, whether the call succeeded, failed
                 // login or threw.
                 oUtility.ManageScheduledProcess(false);
@@ -150,7 +149,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 DefectCategoryResponse.ProcessDetails = ExitHandlers;
@@ -204,7 +203,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 DefectCategoryResponse.ProcessDetails = ExitHandlers;
@@ -267,7 +266,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 response.ProcessDetails = ExitHandlers;
@@ -322,7 +321,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ServerResponse.ProcessDetails = ExitHandlers;
@@ -377,7 +376,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ServerResponse.ProcessDetails = ExitHandlers;
@@ -431,7 +430,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 ChecklistResultResponse.ProcessDetails = ExitHandlers;
@@ -499,7 +498,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref baton);
-                CUtility oUtility = new CUtility(ref baton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref baton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref pds);
                 response.ProcessDetails = pds;
@@ -565,7 +564,7 @@ namespace PelvaNix.GateWay
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.PerfEnd);
 
                 CTools oTool = new CTools(ref baton);
-                CUtility oUtility = new CUtility(ref baton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref baton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref pds);
                 response.ProcessDetails = pds;
@@ -623,7 +622,7 @@ namespace PelvaNix.GateWay
 
                 CTools oTool = new CTools(ref moBaton);
 
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oTool.ExitHandler(null, ref ExitHandlers);
                 MessageToUserResponse.ProcessDetails = ExitHandlers;

@@ -13,13 +13,8 @@ namespace PelvaNix.GateWay
     /// by ref to every helper, so messages, status and diagnostics for one call gather in one
     /// place.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
-        /// <summary>
-        /// Replaced at the start of GetOriginList and GetOriginDetails. ManageOrigin uses a local
-        /// baton instead and never touches this field.
-        /// </summary>
-        CBaton moBaton;
 
         #region Origin
 
@@ -53,7 +48,7 @@ namespace PelvaNix.GateWay
 
                 // A return inside this try still runs the finally block, so diagnostics are closed
                 // and ProcessDetails is filled even when the token is rejected.
-                if (loAccessControl.ManageLogin(loProcessResponse.Token, out lbTokenCreated, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(loProcessResponse.Token, ref lbTokenCreated, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     // If ManageLogin created a token while the check still failed, the token is
                     // blanked so the response does not carry it back.
@@ -113,7 +108,7 @@ namespace PelvaNix.GateWay
                 // the detail list. The list is assigned to the response only after ExitHandler has
                 // written to it.
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndDiagnosis);
-                CUtility loUtility = new CUtility(ref loBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref loBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 loProcessResponse.ProcessDetails = loProcessDetailList;
@@ -147,7 +142,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.StartDiagnosis);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     if (TokenStat)
                     {
@@ -177,7 +172,7 @@ namespace PelvaNix.GateWay
                 // The helpers are built here from the same baton, so they see every message added
                 // in the try and catch blocks.
                 CTools loTool = new CTools(ref moBaton);
-                CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTool.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 oDataResponse.ProcessDetails = loProcessDetailList;
@@ -210,7 +205,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.StartDiagnosis);
                 oDataResponse.Token = oDataRequest.Token;
 
-                if (loAccessControl.ManageLogin(oDataResponse.Token, out TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
+                if (loAccessControl.ManageLogin(oDataResponse.Token, ref TokenStat, true, CEnumerator.Modules.ALL, CEnumerator.SubModules.ALL, false) == CEnumerator.ReturnCode.TokenError)
                 {
                     if (TokenStat)
                     {
@@ -233,7 +228,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndDiagnosis);
                 CTools loTool = new CTools(ref moBaton);
-                CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTool.ExitHandler((ManageWEI)null, ref loProcessDetailList);
                 oDataResponse.ProcessDetails = loProcessDetailList;

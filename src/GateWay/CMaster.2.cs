@@ -44,7 +44,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oGetUnGuidedWFStageDetails.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     // The token is cleared only when the access check says one was required, so
                     // the caller can tell an invalid session apart from other login failures.
@@ -82,7 +82,7 @@ namespace PelvaNix.GateWay
                 // so timing details and the exit diagnosis are always recorded.
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 // ExitHandler reads the state gathered on moBaton during the call, so it must run
                 // after ProcessExit and ManageScheduledProcess.
@@ -126,7 +126,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oUserRequest.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -180,7 +180,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -220,7 +220,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oUserRequest.Token;               
 
                 // check the token validity
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -256,7 +256,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -297,7 +297,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -355,7 +355,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -396,7 +396,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -432,7 +432,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -473,7 +473,7 @@ namespace PelvaNix.GateWay
 
                 // check the token validity
                 // Login is from single page and gateway page
-                if (oCAccessControl.ManageLogin(oProcessResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oCAccessControl.ManageLogin(oProcessResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -509,7 +509,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
@@ -550,7 +550,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
 
                 // check the token validity
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -582,7 +582,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;
@@ -626,7 +626,7 @@ namespace PelvaNix.GateWay
                 oDataResponse.Token = oDataRequest.Token;
 
                 // check the token validity
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref isAccessTokenRequired, true) == CEnumerator.ReturnCode.ErrorPage)
                 {
                     if (isAccessTokenRequired)
                     {
@@ -655,7 +655,7 @@ namespace PelvaNix.GateWay
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ProcessExit);
                 CTools oCTools = new CTools(ref moBaton);
-                CUtility oCUtility = new CUtility(ref moBaton);                
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
                 oCTools.ExitHandler(null, out lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;

@@ -5,7 +5,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_AccessControl;
 using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_SQLBank;
@@ -94,7 +93,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run on every call, including a rejected login or a
                 // failed request, and before ExitHandler. Messages they add to moBaton can
                 // therefore appear in this response.
@@ -210,7 +209,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 // Runs after the scheduled tasks so that their messages are included in the same
@@ -319,7 +318,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -401,7 +400,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -482,7 +481,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 oCUtility.ManageScheduledProcess();
 
                 oTools.ExitHandler(null, ref ProcessDetails);
@@ -554,7 +553,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run before ExitHandler, so their messages are included
                 // in this response.
                 oCUtility.ManageScheduledProcess();
@@ -627,7 +626,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
 
                 // Managing System for Scheduled Task
-                CUtility oCUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);
                 // Pending scheduled tasks run before ExitHandler on every path, including a
                 // rejected token.
                 oCUtility.ManageScheduledProcess();

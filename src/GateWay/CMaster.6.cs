@@ -13,13 +13,8 @@ namespace PelvaNix.GateWay
     /// hands the work to PelvaNix.CMaster, and in finally attaches the collected process
     /// details to the response.
     /// </summary>
-    public class CMaster
+    public partial class CMaster
     {
-        /// <summary>
-        /// Every entry point replaces this field with a new baton, so messages and process status
-        /// from an earlier call on the same instance are not carried into the next one.
-        /// </summary>
-        private Wrench_Shared.CBaton moBaton;
 
         #region BlockMaster
         /// <summary>
@@ -88,7 +83,7 @@ namespace PelvaNix.GateWay
                 // inside what the handler collects.
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 // ManageScheduledProcess(false) runs on every exit path, including a failed login
                 // and an exception.
                 oCutility.ManageScheduledProcess(false);
@@ -192,7 +187,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;
@@ -251,7 +246,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -311,7 +306,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -370,7 +365,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -439,7 +434,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;
@@ -497,7 +492,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
 
@@ -578,7 +573,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 CTools oTools = new CTools(ref moBaton);
-                CUtility oCutility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oCutility = new PelvaNix.CUtility(ref moBaton);
                 oCutility.ManageScheduledProcess(false);
                 oTools.ExitHandler(null, ref oProcessDetails_Exit);
                 oProcessResponse.ProcessDetails = oProcessDetails_Exit;

@@ -43,7 +43,7 @@ namespace PelvaNix.GateWay
                 // When the login check fails and logToken comes back true, the token echoed to the
                 // caller is blanked. The caller then cannot keep reusing it. Otherwise the token
                 // is returned as sent.
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -86,7 +86,7 @@ namespace PelvaNix.GateWay
                 // the catch message above, ends up in loProcessDetails.
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling is closed here with false before the exit handler
                 // collects the process details.
                 oUtility.ManageScheduledProcess(false);
@@ -120,7 +120,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oTypeMasterRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -150,7 +150,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;
@@ -179,7 +179,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     // On a rejected read no status is set. The response goes back with a null
                     // DataList and whatever messages the login check recorded.
@@ -204,7 +204,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -233,7 +233,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -254,7 +254,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -283,7 +283,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -306,7 +306,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -335,7 +335,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oDataRequest.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -356,7 +356,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -385,7 +385,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oDataResponse.Token = oGetNumberingTemplateFieldsToMap.Token;
-                if (oAccessControl.ManageLogin(oDataResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oDataResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oDataResponse.Token = string.Empty;
@@ -409,7 +409,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oDataResponse.ProcessDetails = loProcessDetails;
@@ -438,7 +438,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oDistributionListRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -466,7 +466,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;
@@ -495,7 +495,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
                 oProcessResponse.Token = oDistributionListRequest.Token;
-                if (oAccessControl.ManageLogin(oProcessResponse.Token, out logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
+                if (oAccessControl.ManageLogin(oProcessResponse.Token, ref logToken, true, CEnumerator.Modules.SYSTEM, CEnumerator.SubModules.NONE) == CEnumerator.ReturnCode.Failed)
                 {
                     if (logToken)
                         oProcessResponse.Token = string.Empty;
@@ -523,7 +523,7 @@ namespace PelvaNix.GateWay
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.APIReturn);
                 CTools oExitHandler = new CTools(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
                 oExitHandler.ExitHandler(null, ref loProcessDetails);
                 oProcessResponse.ProcessDetails = loProcessDetails;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Services.Description;
-using Wrench_DataContract.Admin;
-using Wrench_DataContract.POP;
 using Wrench_DataContract.Utilities;
-using Wrench_Master;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -83,7 +80,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -148,7 +145,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -205,7 +202,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -262,7 +259,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -333,7 +330,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -402,7 +399,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -469,7 +466,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 loManageScheduledProcess.ManageScheduledProcess(false);
 
                 _Tools.ExitHandler(null, ref loProcessDetails);
@@ -537,7 +534,7 @@ namespace PelvaNix.GateWay
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 CTools _Tools = new CTools(ref moBaton);
 
-                CUtility loManageScheduledProcess = new CUtility(ref moBaton);
+                PelvaNix.CUtility loManageScheduledProcess = new PelvaNix.CUtility(ref moBaton);
                 // Upkeep runs before ExitHandler, so the returned details include whatever it adds
                 // to the baton.
                 loManageScheduledProcess.ManageScheduledProcess(false);

@@ -68,7 +68,7 @@ namespace PelvaNix.GateWay
 
                 // A Break result stops the call before any meeting is touched. The finally block
                 // still runs diagnostics and the exit handler.
-                if (loAcctrl.ManageLogin(objMeetingResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(objMeetingResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     // A token created during this failed check is blanked so the caller never
                     // receives a session it did not ask for.
@@ -281,7 +281,7 @@ namespace PelvaNix.GateWay
                 // This is rebuilt here because the earlier CTools is not assigned if the failure
                 // happens before login passes.
                 loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs on every exit, whether the call succeeded, broke at login or failed.
                 loUtility.ManageScheduledProcess(false);
                 // The exit handler fills loProcess from the baton, and that list becomes the
@@ -323,7 +323,7 @@ namespace PelvaNix.GateWay
 
                 loTaskResponse.Token = getMeeting.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -349,7 +349,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -387,7 +387,7 @@ namespace PelvaNix.GateWay
 
                 loTaskResponse.Token = getMinute.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -407,7 +407,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -446,7 +446,7 @@ namespace PelvaNix.GateWay
                 loTaskResponse.Token = oRequest.Token;
 
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -465,7 +465,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -505,7 +505,7 @@ namespace PelvaNix.GateWay
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWay);
                 loTaskResponse.Token = getMeetingMails.Token;
 
-                if (loAcctrl.ManageLogin(loTaskResponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(loTaskResponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { loTaskResponse.Token = String.Empty; }
                     return loTaskResponse;
@@ -537,7 +537,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 loTaskResponse.ProcessDetails = loProcess;
@@ -581,7 +581,7 @@ namespace PelvaNix.GateWay
                 EscalationReponse.Token = meetingEscalation.Token;
 
 
-                if (loAcctrl.ManageLogin(EscalationReponse.Token, out lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
+                if (loAcctrl.ManageLogin(EscalationReponse.Token, ref lbTokenCreated, true, Wrench_Shared.CEnumerator.Modules.All, Wrench_Shared.CEnumerator.SubModules.All, false) == Wrench_Shared.CEnumerator.ReturnCode.Break)
                 {
                     if (lbTokenCreated) { EscalationReponse.Token = String.Empty; }
                     // Reports DataNotFound on a login break, because no escalation was attempted.
@@ -606,7 +606,7 @@ namespace PelvaNix.GateWay
             {
                 loDiagnose.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.GateWayReturn);
                 Wrench_Utilities.CTools loTools = new Wrench_Utilities.CTools(ref moBaton);
-                PelvaNix.CUtility loUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility loUtility = new PelvaNix.CUtility(ref moBaton);
                 loUtility.ManageScheduledProcess(false);
                 loTools.ExitHandler(null, ref loProcess);
                 EscalationReponse.ProcessDetails = loProcess;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelvaNix.Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using MBM = Wrench_MessageBank.CMsgManager;
@@ -48,7 +47,7 @@ namespace PelvaNix.GateWay
                 // On a failed login the early return still runs the finally block, so shutdown
                 // diagnosis, scheduled work and exit handling happen and the response carries
                 // process details.
-                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, out bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
+                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, ref bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
                 //?----------------------------------------------------------------?
                 //? Instance tools method                                          ?
                 //?----------------------------------------------------------------?
@@ -79,7 +78,7 @@ namespace PelvaNix.GateWay
                 // A fresh tools instance is needed here because the one in the try block is out of
                 // scope and may never have been created.
                 TOOL oTools = new TOOL(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess();
                 // ExitHandler fills lstProcessDetail from the baton, so it must run after
                 // scheduled processing to include its messages.

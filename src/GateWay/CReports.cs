@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelvaNix.Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using MBM = Wrench_MessageBank.CMsgManager;
@@ -46,7 +45,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oReportOperationLog.Token;
                 // An early return still passes through finally, so the response always receives
                 // process details even when login fails.
-                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, out bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
+                if (Convert.ToInt32(oAccess.ManageLogin(oProcessResponse.Token, ref bExist)) == -1) { if (bExist) oProcessResponse.Token = string.Empty; moBaton.Messages.ProcessStatus = (int)enmReturnCode; return oProcessResponse; }
                 //?----------------------------------------------------------------?
                 //? Instance tools method                                          ?
                 //?----------------------------------------------------------------?
@@ -85,7 +84,7 @@ namespace PelvaNix.GateWay
                 // A new tools instance is built because the one in the try block is out of scope
                 // here.
                 TOOL oTools = new TOOL(ref moBaton);
-                CUtility oUtility = new CUtility(ref moBaton);
+                PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess();
                 oTools.ExitHandler(null, ref lstProcessDetail);
                 oProcessResponse.ProcessDetails = lstProcessDetail;
