@@ -1186,6 +1186,19 @@ namespace Wrench_Shared
             DateTime = 1,
         }
 
+        /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Columns
+        {
+            DOC_TYPE = 1,
+            FILE_ID = 2,
+            GENO_KEY = 3,
+            IDOC_ID = 4,
+            OBJECT = 5,
+            ORDER_ID = 6,
+            ORIGINAL_F_NAME = 7,
+            UPLOAD_STATUS = 8,
+        }
+
         /// <summary>COLUMNS values as the callers name them; spellings of one name are aliases.</summary>
         public enum COLUMNS
         {
@@ -1215,19 +1228,6 @@ namespace Wrench_Shared
             VIEW_NAME = 24,
             VIEW_TYPE = 25,
             VIEW_USER_DEFAULTS_ID = 26,
-        }
-
-        /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Columns
-        {
-            DOC_TYPE = 1,
-            FILE_ID = 2,
-            GENO_KEY = 3,
-            IDOC_ID = 4,
-            OBJECT = 5,
-            ORDER_ID = 6,
-            ORIGINAL_F_NAME = 7,
-            UPLOAD_STATUS = 8,
         }
 
         /// <summary>ColumnsName values as the callers name them; spellings of one name are aliases.</summary>

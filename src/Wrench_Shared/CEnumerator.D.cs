@@ -85,47 +85,6 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>DataColumn values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DataColumn
-        {
-            ACT_START_DATE = 1,
-            CONDITION1 = 2,
-            CONDITION2 = 3,
-            CONDITION3 = 4,
-            DELAY_REASON = 5,
-            FILE_ID = 6,
-            FORECAST_PERCENT = 7,
-            FORECAST_START_DATE = 8,
-            GPS_ALTITUDE = 9,
-            GPS_LATITUDE = 10,
-            GPS_LOCATION = 11,
-            GPS_LONGITUDE = 12,
-            IS_DELAYED = 13,
-            LAST_EDITED_BY = 14,
-            LAST_EDITED_ON = 15,
-            NEW_BUDGETED_DURATION = 16,
-            NEW_PLAN_FINISH_DATE = 17,
-            NEW_PLAN_START_DATE = 18,
-            OPERATOR = 19,
-            PERCENT_COMPLETED = 20,
-            PLANNED_PERCENT = 21,
-            PLAN_START_DATE = 22,
-            PROCESS_ID = 23,
-            PROPERTY_ID = 24,
-            PROPERTY_KEY_VALUE = 25,
-            PROPERTY_TYPE = 26,
-            PROPERTY_VALUE = 27,
-            PURPOSE_ID = 28,
-            RANGE_ID = 29,
-            RELATED_FILE_ID = 30,
-            REMARKS = 31,
-            SL_NO = 32,
-            TASK_ID = 33,
-            TASK_STATUS = 34,
-            WARNING = 35,
-            WBS_ID = 36,
-        }
-
         /// <summary>DataContentHandling values as the callers name them; spellings of one name are aliases.</summary>
         public enum DataContentHandling
         {
@@ -206,33 +165,11 @@ namespace Wrench_Shared
         public enum DataTypes
         {
             CBool = 1,
-            Char = 2,
-            Character = 3,
             CVarString2 = 4,
-            DATE = 5,
-            DateTime = 6,
-            Datetime = DateTime,
-            dbTypeInt32 = 7,
-            Decimal = 8,
-            Double = 9,
-            DT_int = 10,
-            DT_string = 11,
-            DTTM = 12,
             Identifier = 13,
             INT = 14,
-            Int = INT,
-            INTEGER = 15,
-            Integer = INTEGER,
-            Number = 16,
-            Numbers = 17,
-            NumberType = 18,
             STRING = 19,
             String = STRING,
-            StringType = 20,
-            Text = 21,
-            UUID = 22,
-            VarChar = 23,
-            Varchar2 = 24,
         }
 
         /// <summary>DateTimeChangeType values as the callers name them; spellings of one name are aliases.</summary>
@@ -1044,8 +981,6 @@ namespace Wrench_Shared
         /// <summary>DocumentStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum DocumentStatus
         {
-            Approved = 1,
-            ApprovedRestricted = 2,
             eAmendedDraft = 3,
             eAmendedRetracted = 4,
             eAmendedTransmitted = 5,
@@ -1064,72 +999,32 @@ namespace Wrench_Shared
             PhysicalFileTask = 1,
         }
 
-        /// <summary>DocumentType values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DocumentType
-        {
-            AttachedPlans = 1,
-            BulkImportLogFile = 2,
-            Catalogs = 3,
-            DTL_ENHANCEMENT = 4,
-            EmailLogo = 5,
-            EmailWithAttachment = 6,
-            EXT = 7,
-            EXT_DD_GLOB_FPG = 8,
-            EXT_DD_GLOB_GOVG_DOCS = 9,
-            EXT_DD_GLOB_HPPGG = 10,
-            EXT_DD_GLOB_OPGG = 11,
-            EXT_DD_GLOB_OTHDOCS = 12,
-            EXT_DD_GLOSSARY = 13,
-            EXT_DOC_L1 = 14,
-            EXT_DOC_L2 = 15,
-            EXT_DOC_L3 = 16,
-            EXT_DOC_L4 = 17,
-            EXT_DOP = 18,
-            External = 19,
-            EXT_REG = 20,
-            EXT_ST_CHECKLIST = 21,
-            EXT_ST_SRVY_VEC = 22,
-            EXT_TKG = 23,
-            GLO_FINAL_SOW = 24,
-            GLO_INVITATION_TO_REQUEST_FOR_PROPOSAL = 25,
-            GLO_RFQ = 26,
-            GLO_RFQ_SUPPLEMENTS_TR = 27,
-            GLO_TERMS_OF_REFFERENCE_AMAN = 28,
-            GLO_TERMS_OF_REFFERENCE_GHASHAM = 29,
-            GTT_ADD_DISCIPLINE = 30,
-            IR = 31,
-            ISSUANCE_FILE = 32,
-            JMSAttachment = 33,
-            JointMeasurementSheet = 34,
-            MAP_ANNOTATION_DATA = 35,
-            MAP_ANNOTATION_OBJECTS = 36,
-            Masters_Template = 37,
-            NONE = 0,
-            Other = 38,
-            Picture = 39,
-            Presentation = 40,
-            PriceList = 41,
-            PWBLCARD = 42,
-            QTS = 43,
-            QTS_HANDOVER_INSPECTION_PUNCH_LIST = 44,
-            QTS_HANDOVER_SCORECARD = 45,
-            QTS_SHIPMENT_INSPECTION_PUNCH_LIST = 46,
-            REVISION_INFORMATION_SHEET = 47,
-            SalesBrochure = 48,
-            SD = 49,
-            SellingSheet = 50,
-            SUBMITTAL_INFORMATION = 51,
-            SUBMITTALS = 52,
-            XCHANGE_FILE = 53,
-            XLSTEMPLATE_COLUMN_MAPPING = 54,
-        }
-
         /// <summary>Documenttype values as the callers name them; spellings of one name are aliases.</summary>
         public enum Documenttype
         {
             MIG_PRINCIPLE_LAYOUT_DRAWING = 1,
             PRODUCTIONDRAWING = 2,
             SCHEMATIC_DRAWING = 3,
+        }
+
+        /// <summary>DocumentType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum DocumentType
+        {
+            AttachedPlans = 1,
+            Catalogs = 3,
+            EmailLogo = 5,
+            EmailWithAttachment = 6,
+            External = 19,
+            ISSUANCE_FILE = 32,
+            JMSAttachment = 33,
+            JointMeasurementSheet = 34,
+            Other = 38,
+            Picture = 39,
+            Presentation = 40,
+            PriceList = 41,
+            SalesBrochure = 48,
+            SellingSheet = 50,
+            XCHANGE_FILE = 53,
         }
 
         /// <summary>DocumentViewStatus values as the callers name them; spellings of one name are aliases.</summary>

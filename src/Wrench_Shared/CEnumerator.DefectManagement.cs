@@ -134,6 +134,7 @@ namespace Wrench_Shared
                 NCR_GROUP_ID = 5,
                 NCR_PROCESS = 6,
                 Snag = 7,
+                SNAG_PROCESS = 8,
             }
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation
@@ -291,6 +292,7 @@ namespace Wrench_Shared
                 LogGenericMessage = 11,
                 Modified = 12,
                 Modify = 13,
+                REMOVE = 27,
                 REMOVE_CLOSURE_USER = 14,
                 REMOVE_DOCUMENT = 15,
                 REMOVE_FILE = 16,
@@ -299,7 +301,22 @@ namespace Wrench_Shared
                 REMOVE_RESOLVE_USER = 19,
                 REMOVE_SNAG = 20,
                 REMOVE_TASK = 21,
+                SNAG_CLOSURE_USER_ADD = 28,
+                SNAG_CLOSURE_USER_DELETE = 29,
+                SNAG_DOCUMENT_ADD = 30,
+                SNAG_DOCUMENT_DELETE = 31,
+                SNAG_FILE_ADD = 32,
+                SNAG_FILE_DELETE = 33,
+                SNAG_IMAGE_ADD = 34,
+                SNAG_IMAGE_DELETE = 35,
+                SNAG_NOTIFICATION_USER_ADD = 36,
+                SNAG_NOTIFICATION_USER_DELETE = 37,
+                SNAG_RESOLVE_USER_ADD = 38,
+                SNAG_RESOLVE_USER_DELETE = 39,
                 SNAG_STATUS_CHANGE = 22,
+                SNAG_TASK_ADD = 40,
+                SNAG_TASK_DELETE = 41,
+                SNAG_UPDATED = 42,
                 STATUSCHANGED = 23,
                 SYS_REMOVE_ISSUE = 24,
                 UPDATE = 25,
@@ -360,8 +377,12 @@ namespace Wrench_Shared
             /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagStatus
             {
+                CLOSED = 3,
+                Closed = CLOSED,
+                CONTRACTOR_ASSIGNED = 4,
                 Created = 1,
                 Draft = 2,
+                NEW_OR_CREATED = 5,
             }
             /// <summary>SnagTasksOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagTasksOperationId

@@ -405,6 +405,8 @@ namespace Wrench_Shared
             /// <summary>DocumentStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentStatus
             {
+                Approved = 3,
+                ApprovedRestricted = 4,
                 ISSUED = 1,
                 Issued = ISSUED,
                 released = 2,
@@ -426,6 +428,7 @@ namespace Wrench_Shared
                 BidForm = 12,
                 BidVersion = 13,
                 BIM_MODELASSO = 14,
+                BulkImportLogFile = 221,
                 CAD = 15,
                 CHECKLIST_ATTACHMENT = 16,
                 ChecklistAttachmentDoc = 17,
@@ -458,6 +461,7 @@ namespace Wrench_Shared
                 Documents = 42,
                 Draft = 43,
                 DRAWING = 44,
+                DTL_ENHANCEMENT = 222,
                 DynamicProcedure = 45,
                 DynamicToolPath = 46,
                 eCTD_File = 47,
@@ -470,9 +474,22 @@ namespace Wrench_Shared
                 Excel = 53,
                 EXT = 54,
                 EXT_DD_GLOBAL = 55,
+                EXT_DD_GLOB_FPG = 223,
+                EXT_DD_GLOB_GOVG_DOCS = 224,
+                EXT_DD_GLOB_HPPGG = 225,
+                EXT_DD_GLOB_OPGG = 226,
+                EXT_DD_GLOB_OTHDOCS = 227,
+                EXT_DD_GLOSSARY = 228,
+                EXT_DOC_L1 = 229,
+                EXT_DOC_L2 = 230,
+                EXT_DOC_L3 = 231,
+                EXT_DOC_L4 = 232,
+                EXT_DOP = 233,
                 EXTERNAL_LINK = 56,
+                EXT_REG = 234,
                 EXT_ST_CHECKLIST = 57,
                 EXT_ST_SRVY_VEC = 58,
+                EXT_TKG = 235,
                 FabricationManual = 59,
                 FidAmendment = 60,
                 FidForm = 61,
@@ -488,7 +505,13 @@ namespace Wrench_Shared
                 For_Image = 70,
                 Form = 71,
                 GeneralDocument = 72,
+                GLO_FINAL_SOW = 236,
+                GLO_INVITATION_TO_REQUEST_FOR_PROPOSAL = 237,
+                GLO_RFQ = 238,
                 GLO_RFQ_SUPPLEMENTS = 73,
+                GLO_RFQ_SUPPLEMENTS_TR = 239,
+                GLO_TERMS_OF_REFFERENCE_AMAN = 240,
+                GLO_TERMS_OF_REFFERENCE_GHASHAM = 241,
                 GSBlank = 74,
                 GSExternal = 75,
                 GSFlash = 76,
@@ -505,6 +528,7 @@ namespace Wrench_Shared
                 InputFileDoc = 87,
                 IntermediateGraphics = 88,
                 Invalid = 89,
+                IR = 242,
                 Issue = 90,
                 ISSUE_ATTACHMENT = 91,
                 ItemMasterVersion = 92,
@@ -525,12 +549,15 @@ namespace Wrench_Shared
                 MailBoxAttachments = 107,
                 MANUAL_ATTACHMENT = 108,
                 MAP_ANNOTATION = 109,
+                MAP_ANNOTATION_DATA = 243,
+                MAP_ANNOTATION_OBJECTS = 244,
                 MARKUP_ATTACHMENT = 110,
                 MARKUP_IMAGE = 111,
                 MARKUP_PDF = 112,
                 MARKUP_SESSION = 113,
                 MASTER = 114,
                 Master = MASTER,
+                Masters_Template = 245,
                 MATERIAL = 115,
                 MD11 = 116,
                 Meeting = 117,
@@ -564,8 +591,10 @@ namespace Wrench_Shared
                 ProjectProposal = 143,
                 PROJMASTER = 144,
                 PurchaseOrderAmendment = 145,
+                PWBLCARD = 246,
                 QA_CHECKLIST = 146,
                 QTS = 147,
+                QTS_HANDOVER_INSPECTION_PUNCH_LIST = 247,
                 QTS_HANDOVER_SCORECARD = 148,
                 QTS_SHIPMENT_INSPECTION_PUNCH_LIST = 149,
                 QuotationDocument = 150,
@@ -595,6 +624,8 @@ namespace Wrench_Shared
                 StaticProcedure = 174,
                 StdDoc = 175,
                 SUBMITTAL = 176,
+                SUBMITTAL_INFORMATION = 248,
+                SUBMITTALS = 249,
                 TASK_ATTACHMENT = 177,
                 TaskFile = 178,
                 Tasks = 179,
@@ -640,6 +671,7 @@ namespace Wrench_Shared
                 WorkingDwgIFP = 217,
                 Work_In_Progress = 218,
                 XL_DOWNLOAD_TEMPLATES = 219,
+                XLSTEMPLATE_COLUMN_MAPPING = 250,
             }
             /// <summary>DocumentTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentTypes
@@ -723,6 +755,7 @@ namespace Wrench_Shared
                 None = 0,
                 Read = 6,
                 ReplaceAndRead = 7,
+                REVISE = 10,
                 SaveAndReplace = 8,
                 ViewRead = 9,
             }
@@ -803,6 +836,8 @@ namespace Wrench_Shared
                 PKId = 32,
                 RegisterFileDtlId = 33,
                 RevisionId = 34,
+                TEMPLATE = 36,
+                TEMPLATE_DETAILS = 37,
                 WxReactAppSessionId = 35,
             }
             /// <summary>IndMgmtType values as the callers name them; spellings of one name are aliases.</summary>
@@ -987,6 +1022,7 @@ namespace Wrench_Shared
                 DeleteDocument = 10,
                 DelinkDocument = 11,
                 DocumentEdited = 12,
+                DOCUMENTREFURLED = 53,
                 EDIT = 13,
                 Edit = EDIT,
                 EDIT_DOCUMENT = 14,
@@ -1177,6 +1213,7 @@ namespace Wrench_Shared
                 CheckOut = CHECKOUT,
                 Checkout = CHECKOUT,
                 CHECKOUT_OBSO_ER = 52,
+                Copyable = 157,
                 CreateMail = 53,
                 CREATE_NEW_REVISION = 54,
                 CREATE_PROJECT_TEMPLATE = 55,
@@ -1365,11 +1402,6 @@ namespace Wrench_Shared
                 Select_LiveCommentSessionFiles = 8,
                 Select_LiveCommentSessionMembers = 9,
             }
-            /// <summary>SQLQueries values as the callers name them; spellings of one name are aliases.</summary>
-            public enum SQLQueries
-            {
-                GET_DEFAULTASSORELTD_DOCNFO = 1,
-            }
             /// <summary>SqlQueries values as the callers name them; spellings of one name are aliases.</summary>
             public enum SqlQueries
             {
@@ -1378,6 +1410,11 @@ namespace Wrench_Shared
                 GetDocumentOnLatestandObsoletedRevision = 3,
                 UpdateRevision = 4,
                 UpdateRevisionObsoleteCondition = 5,
+            }
+            /// <summary>SQLQueries values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLQueries
+            {
+                GET_DEFAULTASSORELTD_DOCNFO = 1,
             }
             /// <summary>SQLQuery values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLQuery

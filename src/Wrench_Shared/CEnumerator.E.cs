@@ -481,19 +481,18 @@ namespace Wrench_Shared
             VENDOR = 1,
         }
 
-        /// <summary>ExtMailType values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ExtMailType
-        {
-            Active = 1,
-            Approve_TRQ = 2,
-            INTERNAL = 3,
-            mSingleMail = 4,
-        }
-
         /// <summary>EXTMailType values as the callers name them; spellings of one name are aliases.</summary>
         public enum EXTMailType
         {
             EXCLUDE_LOGIN_CHECK = 1,
+        }
+
+        /// <summary>ExtMailType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ExtMailType
+        {
+            Approve_TRQ = 2,
+            INTERNAL = 3,
+            mSingleMail = 4,
         }
 
         /// <summary>ExtOutMailTypes values as the callers name them; spellings of one name are aliases.</summary>

@@ -245,8 +245,6 @@ namespace Wrench_Shared
         /// <summary>FileOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum FileOperation
         {
-            Copy = 1,
-            REVISE = 2,
             VIEW = 3,
         }
 

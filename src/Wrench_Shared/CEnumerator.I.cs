@@ -54,35 +54,11 @@ namespace Wrench_Shared
         /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
         public enum Identifiers
         {
-            ACTUAL_RESOURCE_WBS_TASK = 1,
-            BASELINE_ID = 2,
-            BLOCK_PREDEFINED_LOV = 3,
-            BUDGET_DISTRIBUTION_DTL_ID = 4,
-            CHANGE_ORDER_DTL_ID = 5,
-            CHANGE_REQUEST_DTL_ID = 6,
-            COMMITMENT_ATTACHMENT_ID = 7,
-            COMMITMENT_BOQ_ID = 8,
-            COMMITMENT_INVOICE_ATTACHMENT_ID = 9,
-            COMMITMENT_INVOICE_ID = 10,
-            CostChangeRequestId = 11,
-            COST_ID = 12,
             ID_CUST_UI_VIEW_LINK = 13,
-            JMSId = 14,
-            JMSItem = 15,
             NA = 16,
             NEXT_DELEGATION_ID = 17,
-            OperationLog = 18,
-            OPERATION_LOG_ID = 19,
-            Part = 20,
-            SNAG_PROCESS = 21,
-            Submittal = 22,
-            TaskId = 23,
-            TaskRuleId = 24,
-            TEMPLATE = 25,
-            TEMPLATE_DETAILS = 26,
             TEMPLATE_ID = 27,
             TEMPLATE_OPERATION_ID = 28,
-            TEMPLATE_PROPERTY = 29,
         }
 
         /// <summary>IdentifierType values as the callers name them; spellings of one name are aliases.</summary>

@@ -379,7 +379,6 @@ namespace Wrench_Shared
         /// <summary>LogOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum LogOperations
         {
-            Approve = 1,
             COMPLETE = 2,
             Complete = COMPLETE,
             COMPLETE_WF = 3,
@@ -392,7 +391,6 @@ namespace Wrench_Shared
             Edit = 9,
             FileRegistration = 10,
             ISSUED = 11,
-            Obsolete = 12,
             OperatedonTaskRelatedFile = 13,
             PostRevisionChecklist = 14,
             RecordSubmission = 15,

@@ -56,9 +56,13 @@ namespace Wrench_Shared
             WRENCH_DOC = 6,
         }
 
-        /// <summary>MailBee values as the callers name them; spellings of one name are aliases.</summary>
-        public enum MailBee
+        /// <summary>MailBee groups the enums below.</summary>
+        public static class MailBee
         {
+            /// <summary>Mime values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Mime
+            {
+            }
         }
 
         /// <summary>MailContent values as the callers name them; spellings of one name are aliases.</summary>
@@ -80,9 +84,7 @@ namespace Wrench_Shared
             FIXED = 2,
             Internal = 3,
             JOB_SPECIFIC = 4,
-            NoContent = 5,
             SINGLE_ENTITY = 6,
-            TEXT = 7,
         }
 
         /// <summary>MailDetailsLevel values as the callers name them; spellings of one name are aliases.</summary>
@@ -355,11 +357,9 @@ namespace Wrench_Shared
         /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailType
         {
-            Escalation = 1,
             INTERNAL = 2,
             Internal = INTERNAL,
             Outlook = 3,
-            Register = 4,
         }
 
         /// <summary>MAILTYPE values as the callers name them; spellings of one name are aliases.</summary>
@@ -1775,13 +1775,6 @@ namespace Wrench_Shared
             PREV_GET_TASK_DATES = 4,
         }
 
-        /// <summary>Module values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Module
-        {
-            Project = 1,
-            Tender = 2,
-        }
-
         /// <summary>MODULE values as the callers name them; spellings of one name are aliases.</summary>
         public enum MODULE
         {
@@ -1789,6 +1782,13 @@ namespace Wrench_Shared
             DOCUMENT = 2,
             MINUTES = 3,
             NONE = 0,
+        }
+
+        /// <summary>Module values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Module
+        {
+            Project = 1,
+            Tender = 2,
         }
 
         /// <summary>Module_Config values as the callers name them; spellings of one name are aliases.</summary>

@@ -234,6 +234,7 @@ namespace Wrench_Shared
             public enum ExtMailType
             {
                 ActionMails = 1,
+                Active = 11,
                 EMail = 2,
                 EmailTemplate = 3,
                 General_EML = 4,
@@ -361,6 +362,7 @@ namespace Wrench_Shared
                 Content = 2,
                 HTML = 3,
                 HTML_Pattern = 4,
+                NoContent = 8,
                 STANDARD = 5,
                 Summary = 6,
                 TEXT = 7,
@@ -749,8 +751,32 @@ namespace Wrench_Shared
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
+                CFG_INVALID_IDENTIFIER = 3,
+                DELEGATION_ALREADY_COMPLETED = 4,
+                DELEGATION_ALREADY_EXISTS = 5,
+                DELEGATION_CANCELLED = 6,
+                DELEGATION_COMPLETED = 7,
+                DELEGATION_HISTORY_NONE = 8,
+                DELEGATION_NONE = 9,
+                DELEGATION_STARTED = 10,
+                DELEGATION_UNAUTHORIZED = 11,
+                FROM_DATE_PAST = 12,
+                GET_DELEGATION_HISTORY_ERROR = 13,
+                GET_DELEGATION_NONE = 14,
+                IDENTIFIER_ERROR = 15,
+                INST_ID_NONE = 16,
+                INVALID_DATE_RANGE = 17,
                 INVALID_MAIL_REQUEST = 1,
                 MAIL_CONSTRUCT_FAILURE = 2,
+                MANAGE_DELEGATION_ERROR = 18,
+                MANAGE_DELEGATION_HISTORY_ERROR = 19,
+                NO_IDENTIFIER = 20,
+                NON_ADMIN_ACCESS_ERROR = 21,
+                PROJECT_ALREADY_DELEGATED = 22,
+                RESOURCE_ALREADY_DELEGATED = 23,
+                SAME_USER_DELEGATION = 24,
+                TO_DATE_PAST = 25,
+                UNAUTHORIZED_MODIFICATION = 26,
             }
             /// <summary>Mode values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mode
@@ -793,7 +819,8 @@ namespace Wrench_Shared
                 BATCH_SEND = 8,
                 CONFIGURE_WRENCH_MARKET = 9,
                 Contact = 10,
-                Create = 11,
+                CREATE = 11,
+                Create = CREATE,
                 DefectManagement_Issues = 12,
                 DELETE = 13,
                 DELETE_FROM_TRASH = 14,
@@ -871,7 +898,6 @@ namespace Wrench_Shared
                 SendMail = 82,
                 SendMailAsMailBeeEmail = 83,
                 SendMailAsMailBeeObject = 84,
-                SendMailBatch = 85,
                 SendMailRequest = 86,
                 SendMailViaApplication = 87,
                 SendNewCommentAlert = 88,
@@ -880,6 +906,7 @@ namespace Wrench_Shared
                 SetToMail = 91,
                 SingleMail = 92,
                 SnagClosed = 93,
+                Templates = 100,
                 TEST_MAIL = 94,
                 Transmit = 95,
                 TransmittalRelease = 96,
@@ -907,7 +934,10 @@ namespace Wrench_Shared
             /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProcessStatus
             {
+                COMPLETED = 2,
                 EXCEPTION = 1,
+                FAILURE = 3,
+                SUCCESS = 4,
             }
             /// <summary>Recepient values as the callers name them; spellings of one name are aliases.</summary>
             public enum Recepient
@@ -1029,6 +1059,12 @@ namespace Wrench_Shared
             {
                 MISCELLANEOUS = 1,
             }
+            /// <summary>Suboperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Suboperations
+            {
+                BidEvalOTPRegenerate = 1,
+                Otp = 2,
+            }
             /// <summary>SubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SubOperations
             {
@@ -1039,12 +1075,6 @@ namespace Wrench_Shared
                 DefectManagement_Issue_User_Change_Alert = 5,
                 Submitted = 6,
                 VENDOR_PREQUALIFICATION = 7,
-            }
-            /// <summary>Suboperations values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Suboperations
-            {
-                BidEvalOTPRegenerate = 1,
-                Otp = 2,
             }
             /// <summary>TemplateOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TemplateOperations

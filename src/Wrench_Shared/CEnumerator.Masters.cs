@@ -69,6 +69,7 @@ namespace Wrench_Shared
                 Activity = 1,
                 BLOCK_ID = 2,
                 BLOCK_LOV_ID = 3,
+                BLOCK_PREDEFINED_LOV = 51,
                 CALENDAR_ID = 4,
                 CalendarId = CALENDAR_ID,
                 CUST_OBJ_TYP_CLS_LINKS = 5,
@@ -98,6 +99,7 @@ namespace Wrench_Shared
                 SUB_ACTIVITY_ID = 29,
                 TEMPLATE_DETAILS_OBJECT_TYPE_ID = 30,
                 TEMPLATE_ID = 31,
+                TEMPLATE_PROPERTY = 52,
                 TEMPLATE_PROPERTY_ID = 32,
                 TRANSMITTAL_TYPE_ID = 33,
                 TSHT_TASK_ID = 34,
@@ -218,8 +220,28 @@ namespace Wrench_Shared
             /// <summary>Modules values as the callers name them; spellings of one name are aliases.</summary>
             public enum Modules
             {
+                Api_GetData = 3,
+                Api_Values = 4,
+                Baton = 5,
+                BIZLOGIC = 6,
+                COMMON = 7,
+                Common = COMMON,
+                COST_CODE = 8,
                 CustomCharacteristics = 1,
+                eBizLogicMaster = 9,
+                eBizLogicUtilities = 10,
+                LOVBL = 11,
+                MASTERS = 12,
+                Masters = MASTERS,
+                NGENBL = 13,
+                NumberGenerator = 14,
+                SECURITYBL = 15,
+                SE_MASTERS = 16,
+                SE_MESSAGES = 17,
+                SE_RISK = 18,
+                TenderStage = 19,
                 TypeMaster = 2,
+                VENDOR_MANAGEMENT = 20,
             }
             /// <summary>MsgIds values as the callers name them; spellings of one name are aliases.</summary>
             public enum MsgIds
@@ -267,7 +289,8 @@ namespace Wrench_Shared
                 CREATE = 4,
                 Create = CREATE,
                 __Create = CREATE,
-                Created = 5,
+                CREATED = 5,
+                Created = CREATED,
                 CUSTOM_PROPERTIES = 6,
                 DELETE = 7,
                 Delete = DELETE,
@@ -354,8 +377,7 @@ namespace Wrench_Shared
             /// <summary>Security groups the enums below and the numbers callers read from it directly.</summary>
             public static class Security
             {
-                public const int ACCESS = 1;
-                public const int Access = ACCESS;
+                public const int Access = 1;
                 public const int ADD = 2;
                 public const int Add = ADD;
                 public const int ADD_CHARACTERISTICS_VALUES = 3;
@@ -427,6 +449,7 @@ namespace Wrench_Shared
                 public const int STYLE = 63;
                 public const int SUPPLIER_PRODUCT_GROUP = 64;
                 public const int SYSTEM = 65;
+                public const int SYSTEM_CONTROL = 74;
                 public const int U = 66;
                 public const int UPDATE = 67;
                 public const int Update = UPDATE;
@@ -446,6 +469,16 @@ namespace Wrench_Shared
             public enum Seed
             {
                 TM_GUEST_USER_GROUPS = 1,
+            }
+            /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Sql
+            {
+                M_MAIL_TMPL_HDR_DELS = 1,
+                M_MAIL_TMPL_HDR_UPDATE = 2,
+                M_MAIL_TMPL_PROPERTY_SELECT = 3,
+                M_MAIL_TMPL_PROPS_SETUP_DELETE = 4,
+                M_MAIL_TMPL_PROPS_SETUP_DELS = 5,
+                M_MAIL_TMPL_PROPS_SETUP_UPDATE = 6,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL
@@ -468,16 +501,6 @@ namespace Wrench_Shared
                 REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID = 16,
                 REMOVE_WORKFLOW_VIEW_USERS_BY_WF_TEAM_ID = 17,
                 UPDATE_FLD_WF_TEAM_MST_BY_ID = 18,
-            }
-            /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Sql
-            {
-                M_MAIL_TMPL_HDR_DELS = 1,
-                M_MAIL_TMPL_HDR_UPDATE = 2,
-                M_MAIL_TMPL_PROPERTY_SELECT = 3,
-                M_MAIL_TMPL_PROPS_SETUP_DELETE = 4,
-                M_MAIL_TMPL_PROPS_SETUP_DELS = 5,
-                M_MAIL_TMPL_PROPS_SETUP_UPDATE = 6,
             }
             /// <summary>SQLMaster values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLMaster

@@ -260,14 +260,6 @@ namespace Wrench_Shared
             YES = 1,
         }
 
-        /// <summary>operation values as the callers name them; spellings of one name are aliases.</summary>
-        public enum operation
-        {
-            CHECK_LOV_ADD = 1,
-            CHECK_LOV_DELETE = 2,
-            CHECK_LOV_UPDATE = 3,
-        }
-
         /// <summary>OPERATION values as the callers name them; spellings of one name are aliases.</summary>
         public enum OPERATION
         {
@@ -325,6 +317,14 @@ namespace Wrench_Shared
             Update = 42,
         }
 
+        /// <summary>operation values as the callers name them; spellings of one name are aliases.</summary>
+        public enum operation
+        {
+            CHECK_LOV_ADD = 1,
+            CHECK_LOV_DELETE = 2,
+            CHECK_LOV_UPDATE = 3,
+        }
+
         /// <summary>OperationLogic groups the enums below.</summary>
         public static class OperationLogic
         {
@@ -357,7 +357,6 @@ namespace Wrench_Shared
             ADD = 2,
             Add = ADD,
             APPROVED = 3,
-            BatchMail = 4,
             BIDDETAILS = 5,
             BIDSPLITUPDETAILS = 6,
             BIDSPLITUPTYPE = 7,
@@ -366,19 +365,15 @@ namespace Wrench_Shared
             CompleteSubmittal = 10,
             CopyLast = 11,
             CREATE = 12,
-            CreateChangeRequest = 13,
-            CREATED = 14,
             CreateSubmittal = 15,
             Curriculum = 16,
             DELETE = 17,
             Delete = DELETE,
             DELETE_CHECK = 18,
             DeleteVendorRegistration = 19,
-            DOCUMENTREFURLED = 20,
             DOWNLOAD = 21,
             EDIT = 22,
             Edit = EDIT,
-            EDITED = 23,
             EXCEPTION = 24,
             INSERT = 25,
             Insert = INSERT,
@@ -409,32 +404,14 @@ namespace Wrench_Shared
             RegisterSubmittalFiles = 49,
             REGRET = 50,
             Reject = 51,
-            REMOVE = 52,
             RemoveSubmittal = 53,
             Route = 54,
             Save = 55,
-            Schedule = 56,
             SCRATCHBID = 57,
             SEND = 58,
-            SNAG_CLOSURE_USER_ADD = 59,
-            SNAG_CLOSURE_USER_DELETE = 60,
-            SNAG_DOCUMENT_ADD = 61,
-            SNAG_DOCUMENT_DELETE = 62,
-            SNAG_FILE_ADD = 63,
-            SNAG_FILE_DELETE = 64,
-            SNAG_IMAGE_ADD = 65,
-            SNAG_IMAGE_DELETE = 66,
-            SNAG_NOTIFICATION_USER_ADD = 67,
-            SNAG_NOTIFICATION_USER_DELETE = 68,
-            SNAG_RESOLVE_USER_ADD = 69,
-            SNAG_RESOLVE_USER_DELETE = 70,
-            SNAG_TASK_ADD = 71,
-            SNAG_TASK_DELETE = 72,
-            SNAG_UPDATED = 73,
             SubmitSubmittal = 74,
             SYNCING = 75,
             TEMP = 76,
-            Templates = 77,
             Tender = 78,
             UPDATE = 79,
             Update = UPDATE,
@@ -507,24 +484,10 @@ namespace Wrench_Shared
         /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
         public enum Operator
         {
-            Containing = 1,
-            Ending = 2,
-            EqualTo = 3,
-            GreaterThan = 4,
-            GreaterThanOrEqualTo = 5,
-            HasBeenBlank = 6,
-            HasBeenChangedToAnyValue = 7,
-            InGroup = 8,
             ItemInFolder = 9,
             ItemInTeam = 10,
             ItemNotInFolder = 11,
             ItemNotInTeam = 12,
-            LessThan = 13,
-            LessThanOrEqualTo = 14,
-            NotContaining = 15,
-            NotEqualTo = 16,
-            NotInGroup = 17,
-            Starting = 18,
         }
 
         /// <summary>Operators values as the callers name them; spellings of one name are aliases.</summary>

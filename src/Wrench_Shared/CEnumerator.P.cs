@@ -402,11 +402,14 @@ namespace Wrench_Shared
             /// <summary>LogOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum LogOperations
             {
+                Approve = 16,
                 AttachRelatedItem = 1,
+                Create = 17,
                 DeleteOrder = 2,
                 DetachDocument = 3,
                 DocumentAssociated = 4,
                 ePART_RELEASED = 5,
+                Obsolete = 18,
                 PartDeleted = 6,
                 PartPlantAdded = 7,
                 PartPlantRemoved = 8,

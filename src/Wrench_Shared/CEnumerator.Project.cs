@@ -63,6 +63,7 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
+                ACTUAL_RESOURCE_WBS_TASK = 52,
                 AREAID = 1,
                 Areas = 2,
                 BlockReserve = 3,
@@ -673,15 +674,26 @@ namespace Wrench_Shared
             public enum SQLs
             {
                 CheckTimelogLockExceptionStatusByExceptionId = 1,
+                DELETE_RESOURCE_ACTUAL_DURATION = 13,
                 DeleteTimelogLockExceptionsByExceptionId = 2,
                 GetOrderDetails = 3,
+                SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_BUDGETEDCOST_BY_SEARCH = 14,
+                SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_GROUP_BUDGETEDCOST = 15,
+                SELECT_GROUP_WISE_WBSBUDGET_SUM = 16,
                 Select_ORDER_TIMELOG_BOOKINGCODE = 4,
                 Select_ORDER_TIMELOG_BOOKINGCODE_Update = 5,
+                SELECT_RESOURCE_WISE_WBSBUDGET_SUM = 17,
+                SELECT_TIME_BOOKING_DETAILS = 18,
+                SELECT_WBS_TASK_RESOURCE_ACTUAL_ALPHABETIC = 19,
+                SELECT_WBS_TASK_RESOURCE_ACTUAL_DETAILS = 20,
+                SELECT_WBS_TASK_RESOURCE_ACTUAL_LIST = 21,
+                SELECT_WBS_TASK_RESOURCE_ACTUAL_NUMERIC = 22,
                 Update_ORDER_TIMELOG_BOOKINGCODE = 6,
                 Update_ORDER_TIMESHEET_BOOKINGCODE = 7,
                 Update_ORDER_TIMESHEET_BOOKINGCODE_ADDL_WORK_DETAILS = 8,
                 Update_ORDER_TIMESHEET_BOOKINGCODE_DETAIL = 9,
                 Update_ORDER_TIMESHEET_BOOKINGCODE_MAP = 10,
+                UPDATE_RESOURCE_ACTUAL_DURATION = 23,
                 UpdateTimelogLockExceptionsDetails = 11,
                 validchargeable = 12,
             }

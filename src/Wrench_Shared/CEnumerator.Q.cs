@@ -30,13 +30,6 @@ namespace Wrench_Shared
             Vendor = 2,
         }
 
-        /// <summary>QUERIES values as the callers name them; spellings of one name are aliases.</summary>
-        public enum QUERIES
-        {
-            GetCorrespondenceDocWorkorderList = 1,
-            UpdateCorrespondenceParentReferenceNumber = 2,
-        }
-
         /// <summary>Queries groups the enums below and the numbers callers read from it directly.</summary>
         public static class Queries
         {
@@ -78,6 +71,13 @@ namespace Wrench_Shared
                 GetUnassignedPackagesCount = 11,
                 UpdatePackageSubId = 12,
             }
+        }
+
+        /// <summary>QUERIES values as the callers name them; spellings of one name are aliases.</summary>
+        public enum QUERIES
+        {
+            GetCorrespondenceDocWorkorderList = 1,
+            UpdateCorrespondenceParentReferenceNumber = 2,
         }
 
         /// <summary>Query values as the callers name them; spellings of one name are aliases.</summary>

@@ -293,13 +293,7 @@ namespace Wrench_Shared
         /// <summary>Security groups the enums below and the numbers callers read from it directly.</summary>
         public static class Security
         {
-            public const int Add = 1;
-            public const int Copyable = 2;
             public const int Create = 3;
-            public const int CreateChangeRequest = 4;
-            public const int Create_Checklist_Rule = 5;
-            public const int DELETE = 6;
-            public const int Edit = 7;
             public const int GENO_KEY_NOT_FOUND = 8;
             public const int GetSecurityCondition = 9;
             public const int INPUT_DATASET_COUNT_MISMATCH = 10;
@@ -310,7 +304,6 @@ namespace Wrench_Shared
             public const int NoViewAccessForStatus_TrKeyMarker = 15;
             public const int ORDER_ID_NOT_FOUND = 16;
             public const int PROPERTY_NOT_FOUND = 17;
-            public const int Remove = 18;
             public const int SecurityAccessDeniedForStatus_TrKeyMarker = 19;
             public const int SECURITYMGR_ACTUALFINISHDATECANTBEEMPTY = 20;
             public const int SECURITYMGR_ACTUALFINISHDATECANTGREATERTODAY = 21;
@@ -338,9 +331,7 @@ namespace Wrench_Shared
             public const int SECURITYMGR_RULENOTEXISTS = 43;
             public const int SECURITYMGR_RULESETTYPECANNOTBESIMPLE = 44;
             public const int SECURITYMGR_VALIDATE_EVENT_DATA = 45;
-            public const int SYSTEM_CONTROL = 46;
             public const int UpdateType = 47;
-            public const int Viewable = 48;
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
@@ -780,13 +771,10 @@ namespace Wrench_Shared
         /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum SnagStatus
         {
-            CLOSED = 1,
-            Closed = CLOSED,
-            CONTRACTOR_ASSIGNED = 2,
+            Closed = 1,
             Due = 3,
             InQA = 4,
             New = 5,
-            NEW_OR_CREATED = 6,
             Open = 7,
             Resolved = 8,
         }
@@ -1306,6 +1294,19 @@ namespace Wrench_Shared
             }
         }
 
+        /// <summary>SqlID values as the callers name them; spellings of one name are aliases.</summary>
+        public enum SqlID
+        {
+            DOCUMENT_GET_DOCUMENT_DETAILS_BY_ID = 1,
+            DOCUMENT_GET_MULTIPLE_GENO_KEY_BY_ID = 2,
+            PARTS_GET_PART_DETAILS_BY_ID = 3,
+            TASK_GET_TASK_BY_DOCUMENT = 4,
+            TASK_GET_TASK_DETAILS_BY_ID = 5,
+            TASK_GET_WBS_DETAILS_BY_ID = 6,
+            TASK_SELECT_DEPENDENCIES_BY_TASK_ID = 7,
+            TASK_SELECT_SYSTEM_BY_DOCUMENT = 8,
+        }
+
         /// <summary>SQLID values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLID
         {
@@ -1335,19 +1336,6 @@ namespace Wrench_Shared
             S_GET_DATE_FORMAT_PREFERENCE = 9,
             S_GET_PARENT_PAYMENT_TERM = 10,
             SP_GET_CASHFLOW_PAYMENT = 11,
-        }
-
-        /// <summary>SqlID values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SqlID
-        {
-            DOCUMENT_GET_DOCUMENT_DETAILS_BY_ID = 1,
-            DOCUMENT_GET_MULTIPLE_GENO_KEY_BY_ID = 2,
-            PARTS_GET_PART_DETAILS_BY_ID = 3,
-            TASK_GET_TASK_BY_DOCUMENT = 4,
-            TASK_GET_TASK_DETAILS_BY_ID = 5,
-            TASK_GET_WBS_DETAILS_BY_ID = 6,
-            TASK_SELECT_DEPENDENCIES_BY_TASK_ID = 7,
-            TASK_SELECT_SYSTEM_BY_DOCUMENT = 8,
         }
 
         /// <summary>SQLID_CHKST values as the callers name them; spellings of one name are aliases.</summary>
@@ -1584,7 +1572,6 @@ namespace Wrench_Shared
             public const int DefectMgmt_02 = 20;
             public const int DefectMgmt_03 = 21;
             public const int DefectMgmt_04 = 22;
-            public const int DELETE_RESOURCE_ACTUAL_DURATION = 23;
             public const int DELETE_SNAG_IMAGES = 24;
             public const int DOCUMENT_SQL_004_TYPE_DOC_CRITERIA_NAME_WITH_FIELDNAME_PARAM = 25;
             public const int DOCUMENT_SQL_005_TYPE_DOC_CUST_DET_WITH_FIELDNAME_PARAM = 26;
@@ -1608,19 +1595,9 @@ namespace Wrench_Shared
             public const int RULE_CRITERIA_DTL_SEL_1 = 44;
             public const int RULE_DATE_CRITERIA_DEL_1 = 45;
             public const int RULE_DATE_CRITERIA_DTL_DEL_1 = 46;
-            public const int SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_BUDGETEDCOST_BY_SEARCH = 47;
-            public const int SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_GROUP_BUDGETEDCOST = 48;
-            public const int SELECT_GROUP_WISE_WBSBUDGET_SUM = 49;
-            public const int SELECT_RESOURCE_WISE_WBSBUDGET_SUM = 50;
-            public const int SELECT_TIME_BOOKING_DETAILS = 51;
-            public const int SELECT_WBS_TASK_RESOURCE_ACTUAL_ALPHABETIC = 52;
-            public const int SELECT_WBS_TASK_RESOURCE_ACTUAL_DETAILS = 53;
-            public const int SELECT_WBS_TASK_RESOURCE_ACTUAL_LIST = 54;
-            public const int SELECT_WBS_TASK_RESOURCE_ACTUAL_NUMERIC = 55;
             public const int SetGroupWiseLCSForProject = 56;
             public const int SetGroupWiseSubmittalTypeForProject = 57;
             public const int Task_37 = 58;
-            public const int UPDATE_RESOURCE_ACTUAL_DURATION = 59;
             public const int UPDATE_SNAG = 60;
             public const int UPDATE_SNAG_IMAGES = 61;
             /// <summary>CWorkBreakdownStructure values as the callers name them; spellings of one name are aliases.</summary>
@@ -1711,18 +1688,6 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>SqlStatements values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SqlStatements
-        {
-            SQL_10_BOOKINGCODEROLEDELINK_MANAGETIMESHEETBOOKINGCODELINK = 1,
-            SQL_1_TIMELOG_BOOKINGCODEORIGINBC_GETDETAIL = 2,
-            SQL_4_TIMELOG_BOOKINGCODEORIGINBC_MANAGETIMESHEETBOOKINGCODELINK = 3,
-            SQL_6_BOOKINGCODEDISCIPLINELINK_BOOKINGCODEACTIVITYLINK_MANAGETIMESHEETBOOKINGCODELINK = 4,
-            SQL_7_BOOKINGCODEDISCIPLINELINK_MANAGETIMESHEETBOOKINGCODELINK = 5,
-            SQL_8_BOOKINGCODEDISCIPLINELINK_BOOKINGCODEROLELINK_MANAGETIMESHEETBOOKINGCODELINK = 6,
-            SQL_9_BOOKINGCODEACTIVITYDELINK_MANAGETIMESHEETBOOKINGCODELINK = 7,
-        }
-
         /// <summary>SQLStatements values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLStatements
         {
@@ -1733,6 +1698,18 @@ namespace Wrench_Shared
             GET_RISK_ACTIONS = 5,
             GET_RISKCATEGORY = 6,
             GET_RISKOWNER = 7,
+        }
+
+        /// <summary>SqlStatements values as the callers name them; spellings of one name are aliases.</summary>
+        public enum SqlStatements
+        {
+            SQL_10_BOOKINGCODEROLEDELINK_MANAGETIMESHEETBOOKINGCODELINK = 1,
+            SQL_1_TIMELOG_BOOKINGCODEORIGINBC_GETDETAIL = 2,
+            SQL_4_TIMELOG_BOOKINGCODEORIGINBC_MANAGETIMESHEETBOOKINGCODELINK = 3,
+            SQL_6_BOOKINGCODEDISCIPLINELINK_BOOKINGCODEACTIVITYLINK_MANAGETIMESHEETBOOKINGCODELINK = 4,
+            SQL_7_BOOKINGCODEDISCIPLINELINK_MANAGETIMESHEETBOOKINGCODELINK = 5,
+            SQL_8_BOOKINGCODEDISCIPLINELINK_BOOKINGCODEROLELINK_MANAGETIMESHEETBOOKINGCODELINK = 6,
+            SQL_9_BOOKINGCODEACTIVITYDELINK_MANAGETIMESHEETBOOKINGCODELINK = 7,
         }
 
         /// <summary>SQLTransmittal values as the callers name them; spellings of one name are aliases.</summary>
@@ -1876,11 +1853,6 @@ namespace Wrench_Shared
             INPUT_MAIN = 1,
         }
 
-        /// <summary>String values as the callers name them; spellings of one name are aliases.</summary>
-        public enum String
-        {
-        }
-
         /// <summary>StructTables values as the callers name them; spellings of one name are aliases.</summary>
         public enum StructTables
         {
@@ -1905,6 +1877,8 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
+                OperationLog = 2,
+                Submittal = 3,
                 SUBMITTAL_ID = 1,
             }
             /// <summary>MessageCode values as the callers name them; spellings of one name are aliases.</summary>

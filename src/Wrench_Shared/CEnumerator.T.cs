@@ -723,20 +723,6 @@ namespace Wrench_Shared
             GetUserTimeRequestSummary = 5,
         }
 
-        /// <summary>Timesheet values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Timesheet
-        {
-            CHECK_ACTIVITY_PROJECT = 1,
-            CHECK_DISCIPLINE_VALUE_PROJ = 2,
-            CHECK_HOLIDAY_STATUS = 3,
-            GET_COMPANY_SETTINGS = 4,
-            GET_HOLIDAY_COUNT_OLDTIMELOG = 5,
-            GET_PARENTID = 6,
-            GET_TOTALOVERTIME_FORTIMELOG = 7,
-            TASK_DURATION_VALIDATE = 8,
-            V_GET_USER_RESOURCES = 9,
-        }
-
         /// <summary>TimeSheet groups the enums below.</summary>
         public static class TimeSheet
         {
@@ -881,6 +867,20 @@ namespace Wrench_Shared
             {
                 PENDINGMAIL = 1,
             }
+        }
+
+        /// <summary>Timesheet values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Timesheet
+        {
+            CHECK_ACTIVITY_PROJECT = 1,
+            CHECK_DISCIPLINE_VALUE_PROJ = 2,
+            CHECK_HOLIDAY_STATUS = 3,
+            GET_COMPANY_SETTINGS = 4,
+            GET_HOLIDAY_COUNT_OLDTIMELOG = 5,
+            GET_PARENTID = 6,
+            GET_TOTALOVERTIME_FORTIMELOG = 7,
+            TASK_DURATION_VALIDATE = 8,
+            V_GET_USER_RESOURCES = 9,
         }
 
         /// <summary>TimeSheetCodes values as the callers name them; spellings of one name are aliases.</summary>

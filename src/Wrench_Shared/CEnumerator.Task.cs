@@ -171,6 +171,7 @@ namespace Wrench_Shared
                 REMOVE = 19,
                 RemoveRelatedItems = 20,
                 Save = 21,
+                Schedule = 27,
                 TK_UPDATE = 22,
                 UPDATE = 23,
                 Update = UPDATE,

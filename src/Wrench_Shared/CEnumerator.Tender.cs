@@ -157,6 +157,13 @@ namespace Wrench_Shared
                 DELETE_TENDER_MANAGEMENT_TEAM = 3,
                 UPDATE_VENDOR_COST = 4,
             }
+            /// <summary>OPERATIONS values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OPERATIONS
+            {
+                AuctionClose = 1,
+                Publish = 2,
+                VendorResponsibility_Provide_Quote = 3,
+            }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
@@ -166,13 +173,6 @@ namespace Wrench_Shared
                 Reject = 4,
                 REVISED = 5,
                 REVISED_SPLIT_UP = 6,
-            }
-            /// <summary>OPERATIONS values as the callers name them; spellings of one name are aliases.</summary>
-            public enum OPERATIONS
-            {
-                AuctionClose = 1,
-                Publish = 2,
-                VendorResponsibility_Provide_Quote = 3,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
@@ -226,6 +226,15 @@ namespace Wrench_Shared
                 GetTenderInfo = 6,
                 UPDATE_TENDER_BOQ_STATUS = 7,
             }
+            /// <summary>SQLS values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLS
+            {
+                GET_ITEM_AMOUNTS_QV = 1,
+                GET_VERIFY_RECHECK = 2,
+                IS_REVERSE_BID_EXIST = 3,
+                UPDATE_BID_SPLIT_UP = 4,
+                UPDATE_REVISED_BID = 5,
+            }
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
@@ -240,15 +249,6 @@ namespace Wrench_Shared
                 UPDATE_SSQUID_BID = 9,
                 UpdateTenderDetails = 10,
                 VALIDATE_BID_CREATE = 11,
-            }
-            /// <summary>SQLS values as the callers name them; spellings of one name are aliases.</summary>
-            public enum SQLS
-            {
-                GET_ITEM_AMOUNTS_QV = 1,
-                GET_VERIFY_RECHECK = 2,
-                IS_REVERSE_BID_EXIST = 3,
-                UPDATE_BID_SPLIT_UP = 4,
-                UPDATE_REVISED_BID = 5,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status

@@ -478,6 +478,54 @@ namespace Wrench_Shared
             GET_WBS_STYLE_ZERO_PREFIXED = 8,
         }
 
+        /// <summary>WorkBreakDownStructure groups the enums below and the numbers callers read from it directly.</summary>
+        public static class WorkBreakDownStructure
+        {
+            public const int CANT_GET_WBS_REV_NO = 1;
+            public const int CANT_UPDATE = 2;
+            public const int CANT_UPDATE_WBS_PROGRESS = 3;
+            public const int CheckForTaskBeingUsed = 4;
+            public const int GET_TASK_REPORTS_TABLE = 5;
+            public const int GET_TASKS_FOR_WBS = 6;
+            public const int GET_WBS_0 = 7;
+            public const int GET_WBS_REV_HEADER = 8;
+            public const int GET_WBS_REVISION_DETAILS = 9;
+            public const int INPUT_BETA_DISTRIBUTION_DTL = 10;
+            public const int INPUT_MAIN = 11;
+            public const int INPUT_OBJECT_DTL = 12;
+            public const int OBJECT_ID = 13;
+            public const int OBJECT_TYPE = 14;
+            public const int ORDER_ID = 15;
+            public const int PROCESS_ID = 16;
+            public const int REFRESH_COMPLEATION_PERCENTAGE = 17;
+            public const int REFRESH_CRITERIA = 18;
+            public const int REFRESH_FORECAST_FINISH_DATE = 19;
+            public const int REFRESH_PLAN_FINISH_DATE = 20;
+            public const int REFRESH_WBS_PERCENTAGE = 21;
+            public const int TASK_NAME = 22;
+            public const int UPDATE_ACTUAL_COMPLETION_PERCENTAGE = 23;
+            public const int UPDATE_FORECAST_COMPLETION_PERCENTAGE = 24;
+            public const int UPDATE_LATE_COMPLETION_PERCENTAGE = 25;
+            public const int UPDATE_PLANNED_COMPLETION_PERCENTAGE = 26;
+            public const int UPDATE_PLANNED_EARLY_COMPLETION_PERCENTAGE = 27;
+            public const int UPDATE_SCHEDULE_VIOLATION = 28;
+            public const int UPDATE_WBS = 29;
+            public const int WBS_HEADER = 30;
+            public const int WBS_ID = 31;
+            /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Distribution
+            {
+                Monthly = 1,
+                Weekly = 2,
+            }
+            /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TaskType
+            {
+                Milestone = 1,
+                Summary = 2,
+            }
+        }
+
         /// <summary>WorkBreakdownStructure groups the enums below and the numbers callers read from it directly.</summary>
         public static class WorkBreakdownStructure
         {
@@ -744,54 +792,6 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>WorkBreakDownStructure groups the enums below and the numbers callers read from it directly.</summary>
-        public static class WorkBreakDownStructure
-        {
-            public const int CANT_GET_WBS_REV_NO = 1;
-            public const int CANT_UPDATE = 2;
-            public const int CANT_UPDATE_WBS_PROGRESS = 3;
-            public const int CheckForTaskBeingUsed = 4;
-            public const int GET_TASK_REPORTS_TABLE = 5;
-            public const int GET_TASKS_FOR_WBS = 6;
-            public const int GET_WBS_0 = 7;
-            public const int GET_WBS_REV_HEADER = 8;
-            public const int GET_WBS_REVISION_DETAILS = 9;
-            public const int INPUT_BETA_DISTRIBUTION_DTL = 10;
-            public const int INPUT_MAIN = 11;
-            public const int INPUT_OBJECT_DTL = 12;
-            public const int OBJECT_ID = 13;
-            public const int OBJECT_TYPE = 14;
-            public const int ORDER_ID = 15;
-            public const int PROCESS_ID = 16;
-            public const int REFRESH_COMPLEATION_PERCENTAGE = 17;
-            public const int REFRESH_CRITERIA = 18;
-            public const int REFRESH_FORECAST_FINISH_DATE = 19;
-            public const int REFRESH_PLAN_FINISH_DATE = 20;
-            public const int REFRESH_WBS_PERCENTAGE = 21;
-            public const int TASK_NAME = 22;
-            public const int UPDATE_ACTUAL_COMPLETION_PERCENTAGE = 23;
-            public const int UPDATE_FORECAST_COMPLETION_PERCENTAGE = 24;
-            public const int UPDATE_LATE_COMPLETION_PERCENTAGE = 25;
-            public const int UPDATE_PLANNED_COMPLETION_PERCENTAGE = 26;
-            public const int UPDATE_PLANNED_EARLY_COMPLETION_PERCENTAGE = 27;
-            public const int UPDATE_SCHEDULE_VIOLATION = 28;
-            public const int UPDATE_WBS = 29;
-            public const int WBS_HEADER = 30;
-            public const int WBS_ID = 31;
-            /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Distribution
-            {
-                Monthly = 1,
-                Weekly = 2,
-            }
-            /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TaskType
-            {
-                Milestone = 1,
-                Summary = 2,
-            }
-        }
-
         /// <summary>WorkBreakdownStructure_Status values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkBreakdownStructure_Status
         {
@@ -819,22 +819,6 @@ namespace Wrench_Shared
             GetWBSLookupFromWBSIdentity = 1,
             GetWBSLookupFromWBSIdentityCurrentLevel = 2,
             WB_BASE_LISTING_WITH_SECURITY = 3,
-        }
-
-        /// <summary>WORKFLOW values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WORKFLOW
-        {
-            GENERAL_ERROR = 1,
-            WF_COMMENTS_DATA = 2,
-            WF_COMMENTS_DATA_BY_ID = 3,
-            WF_COMMENTS_DATA_BY_ID_M1 = 4,
-            WF_COMMENTS_DATA_BY_ID_M2 = 5,
-            WF_COMMENTS_DATA_BY_ID_M3 = 6,
-            WF_COMMENTS_DATA_BY_ID_M4 = 7,
-            WF_COMMENTS_DATA_M1 = 8,
-            WF_COMMENTS_DATA_M2 = 9,
-            WF_COMMENTS_DATA_M3 = 10,
-            WF_COMMENTS_DATA_M4 = 11,
         }
 
         /// <summary>WorkFlow groups the enums below and the numbers callers read from it directly.</summary>
@@ -888,6 +872,22 @@ namespace Wrench_Shared
             {
                 PROCESS_DETAILS = 1,
             }
+        }
+
+        /// <summary>WORKFLOW values as the callers name them; spellings of one name are aliases.</summary>
+        public enum WORKFLOW
+        {
+            GENERAL_ERROR = 1,
+            WF_COMMENTS_DATA = 2,
+            WF_COMMENTS_DATA_BY_ID = 3,
+            WF_COMMENTS_DATA_BY_ID_M1 = 4,
+            WF_COMMENTS_DATA_BY_ID_M2 = 5,
+            WF_COMMENTS_DATA_BY_ID_M3 = 6,
+            WF_COMMENTS_DATA_BY_ID_M4 = 7,
+            WF_COMMENTS_DATA_M1 = 8,
+            WF_COMMENTS_DATA_M2 = 9,
+            WF_COMMENTS_DATA_M3 = 10,
+            WF_COMMENTS_DATA_M4 = 11,
         }
 
         /// <summary>WorkflowApprovalType values as the callers name them; spellings of one name are aliases.</summary>

@@ -168,6 +168,8 @@ namespace Wrench_Shared
             public enum MailType
             {
                 Customize = 1,
+                Escalation = 3,
+                Register = 4,
                 Technical = 2,
             }
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
@@ -227,7 +229,10 @@ namespace Wrench_Shared
             /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
             public enum Objects
             {
+                TRACKING = 2,
+                TRANSMITTAL = 3,
                 WFPlanGraph = 1,
+                WhorkFlowDesign = 4,
             }
             /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectType
@@ -658,6 +663,7 @@ namespace Wrench_Shared
                 Can_Review_Markups = 21,
                 Can_View_Commented_Markups = 22,
                 Create = 23,
+                Create_Checklist_Rule = 42,
                 DELETE = 24,
                 Deletion = 25,
                 LOGIN_IMPORT = 26,

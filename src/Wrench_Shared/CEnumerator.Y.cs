@@ -17,16 +17,16 @@ namespace Wrench_Shared
             Yes = 1,
         }
 
-        /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
-        public enum YesNo
+        /// <summary>YESNO values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YESNO
         {
             No = 1,
             YES = 2,
             Yes = YES,
         }
 
-        /// <summary>YESNO values as the callers name them; spellings of one name are aliases.</summary>
-        public enum YESNO
+        /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
+        public enum YesNo
         {
             No = 1,
             YES = 2,
