@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.AccessControl
+{
+    /// <summary>
+    /// Request body for Windows Login (AccessControl).
+    /// </summary>
+    [DataContract]
+    public class WindowsLoginRequest
+    {
+        [DataMember]
+        public string DOMAIN { get; set; }
+        [DataMember]
+        public string DOMAIN_USER { get; set; }
+        [DataMember]
+        public string HAND_SHAKE_CODE { get; set; }
+        [DataMember]
+        public string LOGIN_NAME { get; set; }
+        [DataMember]
+        public string PASSWORD { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.BillOfQuantity
+{
+    /// <summary>
+    /// BOQItem Rate Splitup record (BillOfQuantity).
+    /// </summary>
+    [DataContract]
+    public class BOQItemRateSplitup
+    {
+        [DataMember]
+        public decimal? BOQ_ITEM_RATE { get; set; }
+        [DataMember]
+        public decimal? BOQ_ITEM_RATE_TOTAL { get; set; }
+        [DataMember]
+        public decimal? BOQ_ITEM_TAX_AMOUNT { get; set; }
+        [DataMember]
+        public decimal? BOQ_ITEM_TAX_PERCENTAGE { get; set; }
+        [DataMember]
+        public int RATE_TYPE_ID { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.CertificateOfPayment
+{
+    /// <summary>
+    /// Cop Details record (CertificateOfPayment).
+    /// </summary>
+    [DataContract]
+    public class CopDetails
+    {
+        [DataMember]
+        public string CERTIFICATION_AMOUNT { get; set; }
+        [DataMember]
+        public DateTime? CERTIFIED_ON { get; set; }
+        [DataMember]
+        public string CLAIMED_AMOUNT { get; set; }
+        [DataMember]
+        public int? COMMITMENT_ID { get; set; }
+        [DataMember]
+        public int? COP_ID { get; set; }
+        [DataMember]
+        public string COP_REF_NO { get; set; }
+        [DataMember]
+        public int? CURRENCY_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? ORDER_ID { get; set; }
+        [DataMember]
+        public string REJECT_REMARKS { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Checklist
+{
+    /// <summary>
+    /// Checklist Item record (Checklist).
+    /// </summary>
+    [DataContract]
+    public class ChecklistItem
+    {
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
+        [DataMember]
+        public ChecklistHeader checklistHeader { get; set; }
+        [DataMember]
+        public List<ChecklistItemDetail> checklistItemDetails { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Cost
+{
+    /// <summary>
+    /// Change Order Detail record (Cost).
+    /// </summary>
+    [DataContract]
+    public class ChangeOrderDetail
+    {
+        [DataMember]
+        public string AMOUNT { get; set; }
+        [DataMember]
+        public int? CHANGE_ORDER_DTL_ID { get; set; }
+        [DataMember]
+        public string CHANGE_ORDER_DTL_REMARKS { get; set; }
+        [DataMember]
+        public int? OBJECT_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string QUANTITY { get; set; }
+        [DataMember]
+        public string RATE { get; set; }
+        [DataMember]
+        public int? REFERED_CHANGE_REQUEST_DTL_ID { get; set; }
+    }
+}

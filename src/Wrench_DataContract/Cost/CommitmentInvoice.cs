@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Cost
+{
+    /// <summary>
+    /// Commitment Invoice record (Cost).
+    /// </summary>
+    [DataContract]
+    public class CommitmentInvoice
+    {
+        [DataMember]
+        public List<InvoiceAttachment> invoiceAttachments { get; set; }
+        [DataMember]
+        public CommitmentInvoiceInvoiceHeader invoiceHeader { get; set; }
+    }
+}

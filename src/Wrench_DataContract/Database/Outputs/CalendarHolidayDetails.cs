@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Database.Outputs
+{
+    /// <summary>
+    /// Calendar Holiday Details record (Outputs).
+    /// </summary>
+    [DataContract]
+    public class CalendarHolidayDetails
+    {
+        [DataMember]
+        public string HolidayDict { get; set; }
+    }
+}

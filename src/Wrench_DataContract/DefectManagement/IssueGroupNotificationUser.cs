@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.DefectManagement
+{
+    /// <summary>
+    /// Issue Group Notification User record (DefectManagement).
+    /// </summary>
+    [DataContract]
+    public class IssueGroupNotificationUser
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
+    }
+}

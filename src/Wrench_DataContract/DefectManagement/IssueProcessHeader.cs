@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.DefectManagement
+{
+    /// <summary>
+    /// Issue Process Header record (DefectManagement).
+    /// </summary>
+    [DataContract]
+    public class IssueProcessHeader
+    {
+        [DataMember]
+        public DateTime? ACTUAL_FINISH_DATE { get; set; }
+        [DataMember]
+        public string COMMENTS { get; set; }
+        [DataMember]
+        public int? ISSUE_ID { get; set; }
+        [DataMember]
+        public int ISSUE_PROCESS_ID { get; set; }
+        [DataMember]
+        public int? ISSUE_STATUS { get; set; }
+        [DataMember]
+        public string IS_ACTIVE { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
+        [DataMember]
+        public string RECTIFICATION_REMARKS { get; set; }
+        [DataMember]
+        public int? RECTIFICATION_STATUS { get; set; }
+        [DataMember]
+        public int? SKIP_VALIDATION { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.DefectManagement
+{
+    /// <summary>
+    /// Snag File record (DefectManagement).
+    /// </summary>
+    [DataContract]
+    public class SnagFile
+    {
+        [DataMember]
+        public int? FILE_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string ORIGINAL_FILE_NAME { get; set; }
+        [DataMember]
+        public string TEMP_FILE_URL { get; set; }
+    }
+}

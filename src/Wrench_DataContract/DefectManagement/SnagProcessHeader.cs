@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.DefectManagement
+{
+    /// <summary>
+    /// Snag Process Header record (DefectManagement).
+    /// </summary>
+    [DataContract]
+    public class SnagProcessHeader
+    {
+        [DataMember]
+        public DateTime? ACTUAL_FINISH_DATE { get; set; }
+        [DataMember]
+        public string RECTIFICATION_REMARKS { get; set; }
+        [DataMember]
+        public int? RECTIFICATION_STATUS { get; set; }
+        [DataMember]
+        public int? SKIP_VALIDATION { get; set; }
+        [DataMember]
+        public int? SNAG_ID { get; set; }
+        [DataMember]
+        public int? SNAG_STATUS { get; set; }
+    }
+}

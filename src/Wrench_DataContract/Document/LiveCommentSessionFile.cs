@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Document
+{
+    /// <summary>
+    /// Live Comment Session File record (Document).
+    /// </summary>
+    [DataContract]
+    public class LiveCommentSessionFile
+    {
+        [DataMember]
+        public int? FILE_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string RELATED_IDOC_ID { get; set; }
+    }
+}

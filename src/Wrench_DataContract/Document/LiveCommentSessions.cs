@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Document
+{
+    /// <summary>
+    /// Live Comment Sessions record (Document).
+    /// </summary>
+    [DataContract]
+    public class LiveCommentSessions
+    {
+        [DataMember]
+        public LiveCommentSession LiveCommentSession { get; set; }
+        [DataMember]
+        public List<LiveCommentSessionActvitie> LiveCommentSessionActvities { get; set; }
+        [DataMember]
+        public List<LiveCommentSessionFile> LiveCommentSessionFiles { get; set; }
+        [DataMember]
+        public List<LiveCommentSessionResource> LiveCommentSessionResources { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Genealogy
+{
+    /// <summary>
+    /// Genealogy Copy record (Genealogy).
+    /// </summary>
+    [DataContract]
+    public class GenealogyCopy
+    {
+        [DataMember]
+        public string COPY_CHILD { get; set; }
+        [DataMember]
+        public int? DELETE_SOURCE { get; set; }
+        [DataMember]
+        public List<GENO_KEYSItem> GENO_KEYS { get; set; }
+        [DataMember]
+        public int? PARENT_GENO_KEY { get; set; }
+    }
+}

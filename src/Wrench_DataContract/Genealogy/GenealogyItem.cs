@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Genealogy
+{
+    /// <summary>
+    /// Genealogy Item record (Genealogy).
+    /// </summary>
+    [DataContract]
+    public class GenealogyItem
+    {
+        [DataMember]
+        public string GENO_KEY { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string PARENT_GENO_KEY { get; set; }
+        [DataMember]
+        public int PARENT_SL_NO { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
+        [DataMember]
+        public int SL_NO { get; set; }
+    }
+}

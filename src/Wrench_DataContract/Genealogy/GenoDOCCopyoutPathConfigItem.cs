@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Genealogy
+{
+    /// <summary>
+    /// Geno DOCCopyout Path Config Item record (Genealogy).
+    /// </summary>
+    [DataContract]
+    public class GenoDOCCopyoutPathConfigItem
+    {
+        [DataMember]
+        public string COPYOUT_PATH { get; set; }
+        [DataMember]
+        public string IS_OVERRIDE_PATH { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? PROJECT_ID { get; set; }
+    }
+}

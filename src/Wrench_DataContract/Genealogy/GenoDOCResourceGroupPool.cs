@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Genealogy
+{
+    /// <summary>
+    /// Geno DOCResource Group Pool record (Genealogy).
+    /// </summary>
+    [DataContract]
+    public class GenoDOCResourceGroupPool
+    {
+        [DataMember]
+        public string DURATION { get; set; }
+        [DataMember]
+        public int? FLTR_WF_RES { get; set; }
+        [DataMember]
+        public string GROUP_CODE { get; set; }
+        [DataMember]
+        public int? USER_TYPE { get; set; }
+    }
+}

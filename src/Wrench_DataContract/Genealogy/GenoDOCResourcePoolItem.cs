@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Genealogy
+{
+    /// <summary>
+    /// Geno DOCResource Pool Item record (Genealogy).
+    /// </summary>
+    [DataContract]
+    public class GenoDOCResourcePoolItem
+    {
+        [DataMember]
+        public string FLTR_WF_RES { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
+        [DataMember]
+        public int USER_TYPE { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Mail
+{
+    /// <summary>
+    /// Base Manager record (Mail).
+    /// </summary>
+    [DataContract]
+    public class BaseManager
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Mail
+{
+    /// <summary>
+    /// Mail List record (Mail).
+    /// </summary>
+    [DataContract]
+    public class MailList
+    {
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
+        [DataMember]
+        public List<MailAttachment> mailAttachments { get; set; }
+        [DataMember]
+        public List<MailExternalUser> mailExternalUsers { get; set; }
+        [DataMember]
+        public MailHeader mailHeader { get; set; }
+        [DataMember]
+        public List<MailInternalUser> mailInternalUsers { get; set; }
+    }
+}

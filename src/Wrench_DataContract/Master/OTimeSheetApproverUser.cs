@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Master
+{
+    /// <summary>
+    /// OTime Sheet Approver User record (Master).
+    /// </summary>
+    [DataContract]
+    public class OTimeSheetApproverUser
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int USER_ID { get; set; }
+    }
+}

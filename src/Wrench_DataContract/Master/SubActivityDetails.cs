@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Master
+{
+    /// <summary>
+    /// Sub Activity Details record (Master).
+    /// </summary>
+    [DataContract]
+    public class SubActivityDetails
+    {
+        [DataMember]
+        public List<DocumentActivityCollectionItem> DocumentActivityCollection { get; set; }
+        [DataMember]
+        public SubActivityDetails objDocumentActivitesChildNode { get; set; }
+    }
+}

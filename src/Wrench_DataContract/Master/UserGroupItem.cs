@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Master
+{
+    /// <summary>
+    /// User Group Item record (Master).
+    /// </summary>
+    [DataContract]
+    public class UserGroupItem
+    {
+        [DataMember]
+        public int GROUP_CODE { get; set; }
+        [DataMember]
+        public int IS_PRIMARY { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+    }
+}

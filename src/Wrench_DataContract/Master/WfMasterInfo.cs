@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Master
+{
+    /// <summary>
+    /// Wf Master Info record (Master).
+    /// </summary>
+    [DataContract]
+    public class WfMasterInfo
+    {
+        [DataMember]
+        public int? FILE_ID { get; set; }
+        [DataMember]
+        public int? WF_ID { get; set; }
+        [DataMember]
+        public string WF_NAME { get; set; }
+        [DataMember]
+        public string ZOOM_PIXEL { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Master
+{
+    /// <summary>
+    /// Wf Team Res Users record (Master).
+    /// </summary>
+    [DataContract]
+    public class WfTeamResUsers
+    {
+    }
+}

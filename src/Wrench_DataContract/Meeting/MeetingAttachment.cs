@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Meeting
+{
+    /// <summary>
+    /// Meeting Attachment record (Meeting).
+    /// </summary>
+    [DataContract]
+    public class MeetingAttachment
+    {
+        [DataMember]
+        public int FILE_ID { get; set; }
+        [DataMember]
+        public string FILE_NAME { get; set; }
+        [DataMember]
+        public string FILE_URL { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string REMARKS { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Meeting
+{
+    /// <summary>
+    /// Meeting Escalation Reponse record (Meeting).
+    /// </summary>
+    [DataContract]
+    public class MeetingEscalationReponse
+    {
+        [DataMember]
+        public string ProcessDetails { get; set; }
+        [DataMember]
+        public string Token { get; set; }
+    }
+}

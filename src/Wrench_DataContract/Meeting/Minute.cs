@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Meeting
+{
+    /// <summary>
+    /// Minute record (Meeting).
+    /// </summary>
+    [DataContract]
+    public class Minute
+    {
+        [DataMember]
+        public List<MinuteActioneeItem> MinuteActionee { get; set; }
+        [DataMember]
+        public List<MinuteAttachmentItem> MinuteAttachment { get; set; }
+        [DataMember]
+        public List<MinuteEscalation> MinuteEscalations { get; set; }
+        [DataMember]
+        public MinuteHeader MinuteHeader { get; set; }
+        [DataMember]
+        public List<MinuteNonInviteeItem> MinuteNonInvitee { get; set; }
+    }
+}

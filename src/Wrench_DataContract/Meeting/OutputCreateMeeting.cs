@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Meeting
+{
+    /// <summary>
+    /// Output Create Meeting record (Meeting).
+    /// </summary>
+    [DataContract]
+    public class OutputCreateMeeting
+    {
+        [DataMember]
+        public int MEETING_ID { get; set; }
+        [DataMember]
+        public int PROCESS_ID { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Notifications
+{
+    /// <summary>
+    /// Notification Configuration record (Notifications).
+    /// </summary>
+    [DataContract]
+    public class NotificationConfiguration
+    {
+        [DataMember]
+        public int PROCESS_ID { get; set; }
+        [DataMember]
+        public List<NotificationActioneeType> notificationActioneeTypes { get; set; }
+        [DataMember]
+        public List<NotificationMoreInfoItem> notificationMoreInfo { get; set; }
+        [DataMember]
+        public List<NotificationResource> notificationResources { get; set; }
+        [DataMember]
+        public NotificationSettings notificationSettings { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Part
+{
+    /// <summary>
+    /// Part Source Vendor Detail record (Part).
+    /// </summary>
+    [DataContract]
+    public class PartSourceVendorDetail
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string PRIORITY { get; set; }
+        [DataMember]
+        public string REMARKS { get; set; }
+        [DataMember]
+        public int VENDOR_ID { get; set; }
+    }
+}

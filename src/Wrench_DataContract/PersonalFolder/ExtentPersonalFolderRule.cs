@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.PersonalFolder
+{
+    /// <summary>
+    /// Extent Personal Folder Rule record (PersonalFolder).
+    /// </summary>
+    [DataContract]
+    public class ExtentPersonalFolderRule
+    {
+        [DataMember]
+        public List<ExcludedChildRuleId> ExcludedChildRuleIds { get; set; }
+        [DataMember]
+        public List<ExtentRuleId> ExtentRuleIds { get; set; }
+        [DataMember]
+        public int FolderId { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
+    }
+}

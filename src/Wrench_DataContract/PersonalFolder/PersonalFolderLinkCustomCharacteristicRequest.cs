@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.PersonalFolder
+{
+    /// <summary>
+    /// Request body for Personal Folder Link Custom Characteristic (PersonalFolder).
+    /// </summary>
+    [DataContract]
+    public class PersonalFolderLinkCustomCharacteristicRequest
+    {
+        [DataMember]
+        public string Token { get; set; }
+        [DataMember]
+        public List<PersonalFolderLinkCustomCharacteristicRequestPersonalfolderItem> personalfolder { get; set; }
+    }
+}

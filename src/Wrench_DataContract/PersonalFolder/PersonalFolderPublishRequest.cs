@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.PersonalFolder
+{
+    /// <summary>
+    /// Request body for Personal Folder Publish (PersonalFolder).
+    /// </summary>
+    [DataContract]
+    public class PersonalFolderPublishRequest
+    {
+        [DataMember]
+        public string Token { get; set; }
+        [DataMember]
+        public bool extentToChild { get; set; }
+        [DataMember]
+        public List<PersonalFolderPublishRequestPersonalfolderItem> personalfolder { get; set; }
+    }
+}

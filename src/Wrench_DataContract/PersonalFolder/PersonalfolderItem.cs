@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.PersonalFolder
+{
+    /// <summary>
+    /// Personalfolder Item record (PersonalFolder).
+    /// </summary>
+    [DataContract]
+    public class PersonalfolderItem
+    {
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Projects
+{
+    /// <summary>
+    /// Order Prequalification Header Item record (Projects).
+    /// </summary>
+    [DataContract]
+    public class OrderPrequalificationHeaderItem
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? ORDER_ID { get; set; }
+        [DataMember]
+        public int TEMPLATE_ID { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Projects
+{
+    /// <summary>
+    /// RFIType User Group record (Projects).
+    /// </summary>
+    [DataContract]
+    public class RFITypeUserGroup
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string USER_GROUP_CODE { get; set; }
+    }
+}

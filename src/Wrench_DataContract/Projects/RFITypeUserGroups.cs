@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Projects
+{
+    /// <summary>
+    /// RFIType User Groups record (Projects).
+    /// </summary>
+    [DataContract]
+    public class RFITypeUserGroups
+    {
+        [DataMember]
+        public string USER_GROUP_CODE { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Projects
+{
+    /// <summary>
+    /// Specialisation Attachment record (Projects).
+    /// </summary>
+    [DataContract]
+    public class SpecialisationAttachment
+    {
+        [DataMember]
+        public string ATTACHMENT_DESCRIPTION { get; set; }
+        [DataMember]
+        public int? ATTACHMENT_TYPE { get; set; }
+        [DataMember]
+        public string FILE_NAME { get; set; }
+        [DataMember]
+        public string FILE_URL { get; set; }
+        [DataMember]
+        public int? OBJECT_ID { get; set; }
+        [DataMember]
+        public int? OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.RiskManagement
+{
+    /// <summary>
+    /// Risk Detail record (RiskManagement).
+    /// </summary>
+    [DataContract]
+    public class RiskDetail
+    {
+        [DataMember]
+        public List<Wrench_DataContract.Utilities.LogDetails> liLogDetails { get; set; }
+        [DataMember]
+        public Risk risk { get; set; }
+        [DataMember]
+        public List<RiskActionDetail> riskActionDetails { get; set; }
+        [DataMember]
+        public List<RiskCauseAnalysi> riskCauseAnalysis { get; set; }
+        [DataMember]
+        public List<RiskConsequenseAnalysi> riskConsequenseAnalysis { get; set; }
+        [DataMember]
+        public List<RiskObject> riskObjects { get; set; }
+        [DataMember]
+        public List<RiskRegisterResponseDetail> riskRegisterResponseDetails { get; set; }
+    }
+}

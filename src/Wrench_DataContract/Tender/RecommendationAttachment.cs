@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Tender
+{
+    /// <summary>
+    /// Recommendation Attachment record (Tender).
+    /// </summary>
+    [DataContract]
+    public class RecommendationAttachment
+    {
+        [DataMember]
+        public string DESCRIPTION { get; set; }
+        [DataMember]
+        public string FILE_NAME { get; set; }
+        [DataMember]
+        public string FILE_URL { get; set; }
+        [DataMember]
+        public int? OBJECT_ID { get; set; }
+        [DataMember]
+        public int OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? RECOMMENDATION_ATTACHMENT_ID { get; set; }
+        [DataMember]
+        public int? TENDER_ID { get; set; }
+    }
+}

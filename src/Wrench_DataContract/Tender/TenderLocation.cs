@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Tender
+{
+    /// <summary>
+    /// Tender Location record (Tender).
+    /// </summary>
+    [DataContract]
+    public class TenderLocation
+    {
+        [DataMember]
+        public int? LOCATION_ID { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Tender
+{
+    /// <summary>
+    /// Tender Specialisation Item record (Tender).
+    /// </summary>
+    [DataContract]
+    public class TenderSpecialisationItem
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? SPECIALISATION_ID { get; set; }
+        [DataMember]
+        public int TENDER_ID { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.UICustomization
+{
+    /// <summary>
+    /// Ui Item Default Value record (UICustomization).
+    /// </summary>
+    [DataContract]
+    public class UiItemDefaultValue
+    {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string PROPERTY_KEY_VALUE { get; set; }
+        [DataMember]
+        public string PROPERTY_VALUE { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.Utilities
+{
+    /// <summary>
+    /// Config record (Utilities).
+    /// </summary>
+    [DataContract]
+    public class Config
+    {
+        [DataMember]
+        public int CONFIG_ID { get; set; }
+        [DataMember]
+        public List<ConfigCode> ConfigCodes { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? VALUE { get; set; }
+    }
+}

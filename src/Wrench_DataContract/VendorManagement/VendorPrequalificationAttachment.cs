@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.Serialization;
+
+namespace Wrench_DataContract.VendorManagement
+{
+    /// <summary>
+    /// Vendor Prequalification Attachment record (VendorManagement).
+    /// </summary>
+    [DataContract]
+    public class VendorPrequalificationAttachment
+    {
+        [DataMember]
+        public string ATTACHEMENT_DESC { get; set; }
+        [DataMember]
+        public int? FILE_ID { get; set; }
+        [DataMember]
+        public string FILE_NAME { get; set; }
+        [DataMember]
+        public string FILE_URL { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
+    }
+}
