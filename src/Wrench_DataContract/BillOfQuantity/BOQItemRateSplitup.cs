@@ -20,6 +20,6 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public decimal? BOQ_ITEM_TAX_PERCENTAGE { get; set; }
         [DataMember]
-        public int RATE_TYPE_ID { get; set; }
+        public int? RATE_TYPE_ID { get; set; }
     }
 }

@@ -14,17 +14,17 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public string BOQ_CONSTRUCTION_PERIOD { get; set; }
         [DataMember]
-        public string BOQ_EXECUTION_START_DATE { get; set; }
+        public DateTime? BOQ_EXECUTION_START_DATE { get; set; }
         [DataMember]
         public int? BULK_OPERATION_ID { get; set; }
         [DataMember]
-        public int? Boq_Item_Id { get; set; }
+        public int Boq_Item_Id { get; set; }
         [DataMember]
         public int ITEM_INDEX { get; set; }
         [DataMember]
         public bool TENDER_TO_SITE_COPY { get; set; }
         [DataMember]
-        public List<BoqItemItem> boqItem { get; set; }
+        public List<BOQItem> boqItem { get; set; }
         [DataMember]
         public BoqItemDetails boqItemDetails { get; set; }
         [DataMember]

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public decimal? BOQ_ITEM_RATE { get; set; }
         [DataMember]
-        public decimal BOQ_ITEM_RATE_TOTAL { get; set; }
+        public decimal? BOQ_ITEM_RATE_TOTAL { get; set; }
         [DataMember]
         public decimal? BOQ_ITEM_TAX_AMOUNT { get; set; }
         [DataMember]

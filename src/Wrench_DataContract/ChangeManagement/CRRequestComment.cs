@@ -11,11 +11,5 @@ namespace Wrench_DataContract.ChangeManagement
     [DataContract]
     public class CRRequestComment
     {
-        [DataMember]
-        public string COMMENT { get; set; }
-        [DataMember]
-        public int COMMENT_ID { get; set; }
-        [DataMember]
-        public int OPERATION_ID { get; set; }
     }
 }

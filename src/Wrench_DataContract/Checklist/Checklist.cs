@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Checklist
     public class Checklist
     {
         [DataMember]
-        public int PROCESS_ID { get; set; }
+        public int? PROCESS_ID { get; set; }
         [DataMember]
         public ChecklistHeader checklistHeader { get; set; }
         [DataMember]

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ChecklistItem> checklist { get; set; }
+        public List<Checklist> checklist { get; set; }
     }
 }

@@ -12,10 +12,10 @@ namespace Wrench_DataContract.Checklist
     public class ChecklistRule
     {
         [DataMember]
-        public List<ChecklistRuleDetail> checklistRuleDetails { get; set; }
+        public List<ChecklistRuleDetails> checklistRuleDetails { get; set; }
         [DataMember]
-        public List<ChecklistRuleChecklistRuleFilterItem> checklistRuleFilter { get; set; }
+        public List<ChecklistRuleFilter> checklistRuleFilter { get; set; }
         [DataMember]
-        public ChecklistRuleChecklistRuleHeader checklistRuleHeader { get; set; }
+        public ChecklistRuleHeader checklistRuleHeader { get; set; }
     }
 }

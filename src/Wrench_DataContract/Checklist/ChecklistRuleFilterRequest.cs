@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ChecklistRuleFilterItem> checklistRuleFilter { get; set; }
+        public List<ChecklistRuleFilter> checklistRuleFilter { get; set; }
     }
 }

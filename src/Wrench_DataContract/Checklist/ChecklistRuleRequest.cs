@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ChecklistRuleItem> checklistRule { get; set; }
+        public List<ChecklistRule> checklistRule { get; set; }
     }
 }

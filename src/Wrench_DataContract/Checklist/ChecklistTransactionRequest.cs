@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ChecklistTransactionItem> checklistTransaction { get; set; }
+        public List<ChecklistTransaction> checklistTransaction { get; set; }
     }
 }

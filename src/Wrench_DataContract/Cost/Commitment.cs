@@ -38,7 +38,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? CURRENCY_ID { get; set; }
         [DataMember]
-        public List<CommitmentBOQItem> CommitmentBOQ { get; set; }
+        public List<CommitmentBOQ> CommitmentBOQ { get; set; }
         [DataMember]
         public int? ORDER_ID { get; set; }
         [DataMember]
@@ -62,6 +62,6 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public string TOTAL_AMOUNT { get; set; }
         [DataMember]
-        public List<CommitmentAttachment> commitmentAttachments { get; set; }
+        public List<CommitmentAttachments> commitmentAttachments { get; set; }
     }
 }

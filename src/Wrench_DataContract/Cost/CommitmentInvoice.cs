@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public List<InvoiceAttachment> invoiceAttachments { get; set; }
         [DataMember]
-        public CommitmentInvoiceInvoiceHeader invoiceHeader { get; set; }
+        public InvoiceHeader invoiceHeader { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? BULK_OPERATION_ID { get; set; }
         [DataMember]
-        public List<InvoiceItem> Invoice { get; set; }
+        public List<CommitmentInvoice> Invoice { get; set; }
         [DataMember]
         public string Token { get; set; }
     }

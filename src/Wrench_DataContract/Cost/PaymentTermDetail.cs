@@ -54,7 +54,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? SKIP_COST_SECURITY { get; set; }
         [DataMember]
-        public int SL_NO { get; set; }
+        public int? SL_NO { get; set; }
         [DataMember]
         public DateTime? SPENT_ACTUAL_DATE { get; set; }
         [DataMember]

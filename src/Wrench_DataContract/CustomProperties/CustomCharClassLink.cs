@@ -16,6 +16,6 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public int? OPERATION_ID { get; set; }
         [DataMember]
-        public List<WorkflowClassLinkItem> workflowClassLink { get; set; }
+        public List<CustomCharClassWorkflowLink> workflowClassLink { get; set; }
     }
 }

@@ -18,6 +18,6 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public List<CustomCharClassChar> customCharClassChars { get; set; }
+        public List<CustomCharClassChars> customCharClassChars { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<CustomCharClassLinkMasterItem> customCharClassLinkMaster { get; set; }
+        public List<CustomCharClassLinkMaster> customCharClassLinkMaster { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ClassObjectLinkMasterItem> classObjectLinkMaster { get; set; }
+        public List<CustomCharClassObjectLinkMaster> classObjectLinkMaster { get; set; }
     }
 }

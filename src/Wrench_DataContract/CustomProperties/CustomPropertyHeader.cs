@@ -14,7 +14,7 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public int INT_REV_NO { get; set; }
         [DataMember]
-        public int OBJECT_ID { get; set; }
+        public int? OBJECT_ID { get; set; }
         [DataMember]
         public int OBJECT_TYPE { get; set; }
     }

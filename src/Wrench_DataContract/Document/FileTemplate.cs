@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Document
     public class FileTemplate
     {
         [DataMember]
-        public List<FileTemplateDetail> fileTemplateDetails { get; set; }
+        public List<fileTemplateDetails> fileTemplateDetails { get; set; }
         [DataMember]
         public FileTemplateHeader fileTemplateHeader { get; set; }
     }

@@ -16,8 +16,8 @@ namespace Wrench_DataContract.Document
         [DataMember]
         public List<LiveCommentSessionActvitie> LiveCommentSessionActvities { get; set; }
         [DataMember]
-        public List<LiveCommentSessionFile> LiveCommentSessionFiles { get; set; }
+        public List<LiveCommentSessionFiles> LiveCommentSessionFiles { get; set; }
         [DataMember]
-        public List<LiveCommentSessionResource> LiveCommentSessionResources { get; set; }
+        public List<LiveCommentSessionResources> LiveCommentSessionResources { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Genealogy
         [DataMember]
         public int? BULK_OPERATION_ID { get; set; }
         [DataMember]
-        public List<GenealogyItem> genealogy { get; set; }
+        public List<Genealogy> genealogy { get; set; }
     }
 }

@@ -20,25 +20,25 @@ namespace Wrench_DataContract.Genealogy
         [DataMember]
         public List<Wrench_DataContract.Utilities.Config> basicSettings { get; set; }
         [DataMember]
-        public List<GenoDOCApprMapItem> genoDOCApprMap { get; set; }
+        public List<GenoDOCApprMap> genoDOCApprMap { get; set; }
         [DataMember]
-        public List<GenoDOCCheckoutPathConfigItem> genoDOCCheckoutPathConfig { get; set; }
+        public List<GenoDOCCheckoutPathConfig> genoDOCCheckoutPathConfig { get; set; }
         [DataMember]
-        public List<GenoDOCCopyoutPathConfigItem> genoDOCCopyoutPathConfig { get; set; }
+        public List<GenoDOCCopyoutPathConfig> genoDOCCopyoutPathConfig { get; set; }
         [DataMember]
         public List<GenoDOCMapPropFromFileItem> genoDOCMapPropFromFile { get; set; }
         [DataMember]
-        public List<GenoDOCNotificationGroupPoolItem> genoDOCNotificationGroupPool { get; set; }
+        public List<GenoDOCNotificationGroupPool> genoDOCNotificationGroupPool { get; set; }
         [DataMember]
-        public List<GenoDOCNotificationPoolItem> genoDOCNotificationPool { get; set; }
+        public List<GenoDOCNotificationPool> genoDOCNotificationPool { get; set; }
         [DataMember]
-        public List<GenoDOCResourceGroupPoolItem> genoDOCResourceGroupPool { get; set; }
+        public List<GenoDOCResourceGroupPool> genoDOCResourceGroupPool { get; set; }
         [DataMember]
-        public List<GenoDOCResourcePoolItem> genoDOCResourcePool { get; set; }
+        public List<GenoDOCResourcePool> genoDOCResourcePool { get; set; }
         [DataMember]
         public List<GenoDocDefaultGenoKeyItem> genoDocDefaultGenoKey { get; set; }
         [DataMember]
-        public List<GenoDocDistributionOptionItem> genoDocDistributionOption { get; set; }
+        public List<GenoDocDistributionOption> genoDocDistributionOption { get; set; }
         [DataMember]
         public List<GenoDocStageResDocType> genoDocStageResDocTypes { get; set; }
         [DataMember]

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<ConfigMailSetting> configMailSettings { get; set; }
+        public List<ConfigMailSettings> configMailSettings { get; set; }
     }
 }

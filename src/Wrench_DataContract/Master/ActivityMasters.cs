@@ -12,14 +12,14 @@ namespace Wrench_DataContract.Master
     public class ActivityMasters
     {
         [DataMember]
-        public List<ActivityDiscplineItem> activityDiscpline { get; set; }
+        public List<ActivityDiscplines> activityDiscpline { get; set; }
         [DataMember]
         public ActivityMasterHeader activityMasterHeader { get; set; }
         [DataMember]
-        public List<ActivityProjectType> activityProjectTypes { get; set; }
+        public List<ActivityProjectTypes> activityProjectTypes { get; set; }
         [DataMember]
-        public List<ActivityWorkflowItem> activityWorkflow { get; set; }
+        public List<ActivityWorkflow> activityWorkflow { get; set; }
         [DataMember]
-        public List<SubActivityDetail> subActivityDetails { get; set; }
+        public List<SubActivityDetails> subActivityDetails { get; set; }
     }
 }

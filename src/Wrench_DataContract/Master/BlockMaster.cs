@@ -30,6 +30,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string QUERY { get; set; }
         [DataMember]
-        public List<BlockPredefinedLovItem> blockPredefinedLov { get; set; }
+        public List<BlockPredefinedLov> blockPredefinedLov { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<BlockMasterItem> blockMaster { get; set; }
+        public List<BlockMaster> blockMaster { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public CalendarMasterHeader calendarMasterHeader { get; set; }
         [DataMember]
-        public List<CalendarMasterWeekDetail> calendarMasterWeekDetails { get; set; }
+        public List<CalendarMasterWeekDetails> calendarMasterWeekDetails { get; set; }
     }
 }

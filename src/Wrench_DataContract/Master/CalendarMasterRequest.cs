@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<CalendarMasterItem> calendarMaster { get; set; }
+        public List<CalendarMaster> calendarMaster { get; set; }
     }
 }

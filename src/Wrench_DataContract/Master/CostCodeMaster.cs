@@ -24,7 +24,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? PROCESS_ID { get; set; }
         [DataMember]
-        public int? SL_NO { get; set; }
+        public int SL_NO { get; set; }
         [DataMember]
         public CostCodeMaster costCodeMasterChildNode { get; set; }
     }

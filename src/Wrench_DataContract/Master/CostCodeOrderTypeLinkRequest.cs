@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<CostCodeOrderTypeLinkItem> costCodeOrderTypeLink { get; set; }
+        public List<CostCodeOrderTypeLink> costCodeOrderTypeLink { get; set; }
     }
 }

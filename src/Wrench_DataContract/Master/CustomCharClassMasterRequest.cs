@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OCustomCharClassMasterItem> oCustomCharClassMaster { get; set; }
+        public List<CustomCharClassMaster> oCustomCharClassMaster { get; set; }
     }
 }

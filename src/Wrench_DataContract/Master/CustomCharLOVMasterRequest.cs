@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<CustomCharLOVMasterItem> customCharLOVMaster { get; set; }
+        public List<CustomCharLOVMaster> customCharLOVMaster { get; set; }
     }
 }

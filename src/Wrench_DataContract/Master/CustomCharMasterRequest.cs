@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OCustomCharMasterItem> oCustomCharMaster { get; set; }
+        public List<CustomCharMaster> oCustomCharMaster { get; set; }
     }
 }

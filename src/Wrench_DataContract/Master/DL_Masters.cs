@@ -22,6 +22,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public List<DistributionListUser> DistributionListUsers { get; set; }
         [DataMember]
-        public int PROCESS_ID { get; set; }
+        public int? PROCESS_ID { get; set; }
     }
 }

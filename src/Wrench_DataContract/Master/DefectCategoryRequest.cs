@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<DefectCategorie> defectCategories { get; set; }
+        public List<DefectCategory> defectCategories { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<USER_GROUPItem> USER_GROUP { get; set; }
+        public List<GroupUsersInfo> USER_GROUP { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<MailTemplateMasterItem> mailTemplateMaster { get; set; }
+        public List<MailTemplateMaster> mailTemplateMaster { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<MessageToUser> messageToUsers { get; set; }
+        public List<MessageToUsers> messageToUsers { get; set; }
     }
 }

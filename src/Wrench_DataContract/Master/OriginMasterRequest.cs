@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OriginMasterItem> originMaster { get; set; }
+        public List<OriginMaster> originMaster { get; set; }
     }
 }

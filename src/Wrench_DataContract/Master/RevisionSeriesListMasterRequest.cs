@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<RevisionSeriesListMasterItem> revisionSeriesListMaster { get; set; }
+        public List<RevisionSeriesListMaster> revisionSeriesListMaster { get; set; }
     }
 }

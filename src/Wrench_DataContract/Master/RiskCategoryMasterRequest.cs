@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<RiskCategoryMasterItem> riskCategoryMaster { get; set; }
+        public List<RiskCategoryMaster> riskCategoryMaster { get; set; }
     }
 }

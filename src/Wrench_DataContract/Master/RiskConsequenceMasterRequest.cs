@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<RiskConsequenceMasterItem> riskConsequenceMaster { get; set; }
+        public List<RiskConsequenceMaster> riskConsequenceMaster { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class SubActivityDetails
     {
         [DataMember]
-        public List<DocumentActivityCollectionItem> DocumentActivityCollection { get; set; }
+        public List<SubActivityDetails> DocumentActivityCollection { get; set; }
         [DataMember]
         public SubActivityDetails objDocumentActivitesChildNode { get; set; }
     }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public List<TemplateDetail> templateDetails { get; set; }
         [DataMember]
-        public TemplateMasterTemplateHeader templateHeader { get; set; }
+        public TemplateHeader templateHeader { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<TemplateMasterItem> templateMaster { get; set; }
+        public List<TemplateMaster> templateMaster { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OTimeSheetApprover> oTimeSheetApprovers { get; set; }
+        public List<TimeSheetApprovers> oTimeSheetApprovers { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<TypeMaster> typeMasters { get; set; }
+        public List<TypeMasters> typeMasters { get; set; }
     }
 }

@@ -20,7 +20,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public List<UserCostDetail> userCostDetails { get; set; }
         [DataMember]
-        public List<UserGroupItem> userGroup { get; set; }
+        public List<UserGroup> userGroup { get; set; }
         [DataMember]
         public UserInfo userInfo { get; set; }
         [DataMember]

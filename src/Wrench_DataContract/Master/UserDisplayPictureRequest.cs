@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<UserDisplayPictureItem> userDisplayPicture { get; set; }
+        public List<UserDisplayPicture> userDisplayPicture { get; set; }
     }
 }

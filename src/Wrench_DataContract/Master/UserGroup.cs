@@ -18,6 +18,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public List<UserGroupPrivilegeMappingCollectionItem> UserGroupPrivilegeMappingCollection { get; set; }
+        public List<UserGroup> UserGroupPrivilegeMappingCollection { get; set; }
     }
 }

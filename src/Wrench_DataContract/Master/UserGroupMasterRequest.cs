@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<UserGroupMasterItem> userGroupMaster { get; set; }
+        public List<UserGroupMaster> userGroupMaster { get; set; }
     }
 }

@@ -22,13 +22,13 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string CITY { get; set; }
         [DataMember]
-        public int? EXTERNAL_EMAIL_ID { get; set; }
+        public string EXTERNAL_EMAIL_ID { get; set; }
         [DataMember]
-        public int? EXTERNAL_EMAIL_PASSWORD { get; set; }
+        public string EXTERNAL_EMAIL_PASSWORD { get; set; }
         [DataMember]
         public string FAX { get; set; }
         [DataMember]
-        public int IMAGE_FILE_ID { get; set; }
+        public int? IMAGE_FILE_ID { get; set; }
         [DataMember]
         public string IMAGE_FILE_NAME { get; set; }
         [DataMember]
@@ -36,7 +36,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string MOBILE_COUNTRY_CODE { get; set; }
         [DataMember]
-        public int MOBILE_NO { get; set; }
+        public string MOBILE_NO { get; set; }
         [DataMember]
         public string NATIONALITY { get; set; }
         [DataMember]

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OUserItem> oUser { get; set; }
+        public List<User> oUser { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<WfDesignMasterItem> wfDesignMaster { get; set; }
+        public List<WorkFlowDesignMaster> wfDesignMaster { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<WorkFlowDesignReleasedMasterInfoItem> workFlowDesignReleasedMasterInfo { get; set; }
+        public List<WorkFlowDesignReleasedMasterInfo> workFlowDesignReleasedMasterInfo { get; set; }
     }
 }

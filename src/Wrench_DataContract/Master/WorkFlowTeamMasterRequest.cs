@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<WfTeamMasterItem> wfTeamMaster { get; set; }
+        public List<WorkFlowTeamMaster> wfTeamMaster { get; set; }
     }
 }

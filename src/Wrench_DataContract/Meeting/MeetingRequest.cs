@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<MeetingItem> meeting { get; set; }
+        public List<Meeting> meeting { get; set; }
     }
 }

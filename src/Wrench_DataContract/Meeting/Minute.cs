@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Meeting
     public class Minute
     {
         [DataMember]
-        public List<MinuteActioneeItem> MinuteActionee { get; set; }
+        public List<MinuteActionee> MinuteActionee { get; set; }
         [DataMember]
         public List<MinuteAttachmentItem> MinuteAttachment { get; set; }
         [DataMember]
@@ -20,6 +20,6 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public MinuteHeader MinuteHeader { get; set; }
         [DataMember]
-        public List<MinuteNonInviteeItem> MinuteNonInvitee { get; set; }
+        public List<MinuteNonInvitee> MinuteNonInvitee { get; set; }
     }
 }

@@ -18,6 +18,6 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public int IS_VALID { get; set; }
         [DataMember]
-        public int OPERATION_ID { get; set; }
+        public int? OPERATION_ID { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public string LOGIN_NAME { get; set; }
         [DataMember]
-        public int OPERATION_ID { get; set; }
+        public int? OPERATION_ID { get; set; }
     }
 }

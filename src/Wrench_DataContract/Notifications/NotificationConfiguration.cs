@@ -16,7 +16,7 @@ namespace Wrench_DataContract.Notifications
         [DataMember]
         public List<NotificationActioneeType> notificationActioneeTypes { get; set; }
         [DataMember]
-        public List<NotificationMoreInfoItem> notificationMoreInfo { get; set; }
+        public List<NotificationMoreInfo> notificationMoreInfo { get; set; }
         [DataMember]
         public List<NotificationResource> notificationResources { get; set; }
         [DataMember]

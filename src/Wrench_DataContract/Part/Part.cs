@@ -16,17 +16,17 @@ namespace Wrench_DataContract.Part
         [DataMember]
         public List<PartCustomPropertyDetails> PartCustomPropertyDetails { get; set; }
         [DataMember]
-        public List<PartDocument> PartDocuments { get; set; }
+        public List<PartDocuments> PartDocuments { get; set; }
         [DataMember]
-        public PartPartInfo PartInfo { get; set; }
+        public PartInfo PartInfo { get; set; }
         [DataMember]
-        public List<PartOrder> PartOrders { get; set; }
+        public List<PartOrders> PartOrders { get; set; }
         [DataMember]
         public List<PartPlant> PartPlant { get; set; }
         [DataMember]
-        public List<PartRelatedItem> PartRelatedItems { get; set; }
+        public List<PartRelatedItems> PartRelatedItems { get; set; }
         [DataMember]
-        public List<PartSourceVendorDetail> PartSourceVendorDetails { get; set; }
+        public List<PartSourceVendorDetails> PartSourceVendorDetails { get; set; }
         [DataMember]
         public List<PartUOMConvFactorItem> PartUOMConvFactor { get; set; }
     }

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Part
     public class PartRequests
     {
         [DataMember]
-        public List<PartItem> Part { get; set; }
+        public List<Part> Part { get; set; }
         [DataMember]
         public string Token { get; set; }
     }

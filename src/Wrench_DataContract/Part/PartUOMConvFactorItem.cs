@@ -12,6 +12,6 @@ namespace Wrench_DataContract.Part
     public class PartUOMConvFactorItem
     {
         [DataMember]
-        public int OPERATION_ID { get; set; }
+        public int? OPERATION_ID { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.PersonalFolder
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<PersonalFolderBulkImportRequestPersonalfolderItem> personalfolder { get; set; }
+        public List<PersonalFolder> personalfolder { get; set; }
     }
 }

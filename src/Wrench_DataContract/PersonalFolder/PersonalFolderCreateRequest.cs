@@ -14,6 +14,6 @@ namespace Wrench_DataContract.PersonalFolder
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<PersonalFolderCreateRequestPersonalfolderItem> personalfolder { get; set; }
+        public List<PersonalFolder> personalfolder { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.PersonalFolder
         [DataMember]
         public bool extentToChild { get; set; }
         [DataMember]
-        public List<PersonalFolderPublishRequestPersonalfolderItem> personalfolder { get; set; }
+        public List<PersonalFolder> personalfolder { get; set; }
     }
 }

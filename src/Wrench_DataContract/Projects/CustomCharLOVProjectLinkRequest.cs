@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Projects
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<CustomCharLOVProjectLinkMasterItem> customCharLOVProjectLinkMaster { get; set; }
+        public List<CustomCharLOVProjectLink> customCharLOVProjectLinkMaster { get; set; }
     }
 }

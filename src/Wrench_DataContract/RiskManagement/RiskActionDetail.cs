@@ -16,8 +16,8 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public RiskAction riskAction { get; set; }
         [DataMember]
-        public List<RiskActioneeItem> riskActionee { get; set; }
+        public List<RiskActionee> riskActionee { get; set; }
         [DataMember]
-        public List<RiskNotifyItem> riskNotify { get; set; }
+        public List<RiskNotify> riskNotify { get; set; }
     }
 }

@@ -20,10 +20,10 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public List<RiskCauseAnalysi> riskCauseAnalysis { get; set; }
         [DataMember]
-        public List<RiskConsequenseAnalysi> riskConsequenseAnalysis { get; set; }
+        public List<RiskConsequenceAnalysis> riskConsequenseAnalysis { get; set; }
         [DataMember]
-        public List<RiskObject> riskObjects { get; set; }
+        public List<RiskObjects> riskObjects { get; set; }
         [DataMember]
-        public List<RiskRegisterResponseDetail> riskRegisterResponseDetails { get; set; }
+        public List<RiskRegisterResponseDetails> riskRegisterResponseDetails { get; set; }
     }
 }

@@ -28,6 +28,6 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public decimal? TAX_PERCENTAGE { get; set; }
         [DataMember]
-        public List<Bidsplitupdetail> bidsplitupdetails { get; set; }
+        public List<BidSplitUpDetails> bidsplitupdetails { get; set; }
     }
 }

@@ -22,9 +22,9 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public TenderDetails tenderDetails { get; set; }
         [DataMember]
-        public List<TenderInternalDistribtionListItem> tenderInternalDistribtionList { get; set; }
+        public List<TenderInternalDistribtionList> tenderInternalDistribtionList { get; set; }
         [DataMember]
-        public List<TenderLocationItem> tenderLocation { get; set; }
+        public List<TenderLocation> tenderLocation { get; set; }
         [DataMember]
         public TenderMail tenderMail { get; set; }
         [DataMember]
@@ -32,7 +32,7 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public TenderSettings tenderSettings { get; set; }
         [DataMember]
-        public List<TenderSpecialisationItem> tenderSpecialisation { get; set; }
+        public List<TenderSpecialisation> tenderSpecialisation { get; set; }
         [DataMember]
         public List<TenderVendor> tenderVendor { get; set; }
     }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int CONFIG_ID { get; set; }
         [DataMember]
-        public List<ConfigCode> ConfigCodes { get; set; }
+        public List<Config> ConfigCodes { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<OControlSetting> oControlSettings { get; set; }
+        public List<ControlSetting> oControlSettings { get; set; }
     }
 }

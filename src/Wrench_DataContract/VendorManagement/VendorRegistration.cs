@@ -14,7 +14,7 @@ namespace Wrench_DataContract.VendorManagement
         [DataMember]
         public GuestAuthentication vendorAuthentication { get; set; }
         [DataMember]
-        public List<VendorRegistrationAttachementItem> vendorRegistrationAttachement { get; set; }
+        public List<VendorRegistrationAttachement> vendorRegistrationAttachement { get; set; }
         [DataMember]
         public VendorRegistrationHeader vendorRegistrationHeader { get; set; }
         [DataMember]

@@ -24,6 +24,6 @@ namespace Wrench_DataContract.WorkBreakdownStructure
         [DataMember]
         public string TotalCount { get; set; }
         [DataMember]
-        public int? WBSId { get; set; }
+        public int WBSId { get; set; }
     }
 }
