@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<Wrench_DataContract.DataContract.Master.DistributonList> distributonList { get; set; }
+        public List<DistributonList> distributonList { get; set; }
     }
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.DataContract.Master
+namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Dl External User record (Master).
+    /// Dl Group record (Master).
     /// </summary>
     [DataContract]
-    public class DlExternalUser
+    public class DlGroup
     {
     }
 }

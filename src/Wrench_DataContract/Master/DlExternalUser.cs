@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.DataContract.Master
+namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Dl User record (Master).
+    /// Dl External User record (Master).
     /// </summary>
     [DataContract]
-    public class DlUser
+    public class DlExternalUser
     {
     }
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.DataContract.Master
+namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Dl Group record (Master).
+    /// Dl Header record (Master).
     /// </summary>
     [DataContract]
-    public class DlGroup
+    public class DlHeader
     {
     }
 }

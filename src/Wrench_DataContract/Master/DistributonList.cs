@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.DataContract.Master
+namespace Wrench_DataContract.Master
 {
     /// <summary>
     /// Distributon List record (Master).

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.DataContract.Master
+namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Dl Header record (Master).
+    /// Dl User record (Master).
     /// </summary>
     [DataContract]
-    public class DlHeader
+    public class DlUser
     {
     }
 }
