@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public List<MinuteActionee> MinuteActionee { get; set; }
         [DataMember]
-        public List<MinuteAttachmentItem> MinuteAttachment { get; set; }
+        public List<MinuteAttachment> MinuteAttachment { get; set; }
         [DataMember]
         public List<MinuteEscalation> MinuteEscalations { get; set; }
         [DataMember]

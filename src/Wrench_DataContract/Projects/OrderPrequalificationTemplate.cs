@@ -12,6 +12,6 @@ namespace Wrench_DataContract.Projects
     public class OrderPrequalificationTemplate
     {
         [DataMember]
-        public List<OrderPrequalificationHeaderItem> orderPrequalificationHeader { get; set; }
+        public List<OrderPrequalificationHeader> orderPrequalificationHeader { get; set; }
     }
 }

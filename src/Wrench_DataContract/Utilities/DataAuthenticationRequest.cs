@@ -20,8 +20,8 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public string PASSWORD { get; set; }
         [DataMember]
-        public List<FilterCriteriaItem> filterCriteria { get; set; }
+        public List<Wrench_DataContract.Utilities.FilterCriteria> filterCriteria { get; set; }
         [DataMember]
-        public List<ObjectPropertie> objectProperties { get; set; }
+        public List<Wrench_DataContract.Utilities.ObjectProperty> objectProperties { get; set; }
     }
 }
