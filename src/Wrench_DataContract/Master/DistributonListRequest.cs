@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<DistributonListItem> distributonList { get; set; }
+        public List<DistributonList> distributonList { get; set; }
     }
 }

@@ -12,14 +12,14 @@ namespace Wrench_DataContract.Meeting
     public class Minute
     {
         [DataMember]
-        public List<MinuteActioneeItem> MinuteActionee { get; set; }
+        public List<MinuteActionee> MinuteActionee { get; set; }
         [DataMember]
-        public List<MinuteAttachmentItem> MinuteAttachment { get; set; }
+        public List<MinuteAttachment> MinuteAttachment { get; set; }
         [DataMember]
         public List<MinuteEscalation> MinuteEscalations { get; set; }
         [DataMember]
         public MinuteHeader MinuteHeader { get; set; }
         [DataMember]
-        public List<MinuteNonInviteeItem> MinuteNonInvitee { get; set; }
+        public List<MinuteNonInvitee> MinuteNonInvitee { get; set; }
     }
 }

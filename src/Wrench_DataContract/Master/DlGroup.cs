@@ -6,12 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Mail Template Master Item record (Master).
+    /// Dl Group record (Master).
     /// </summary>
     [DataContract]
-    public class MailTemplateMasterItem
+    public class DlGroup
     {
-        [DataMember]
-        public int? PROCESS_ID { get; set; }
     }
 }

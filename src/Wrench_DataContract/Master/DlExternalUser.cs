@@ -6,12 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Block Predefined Lov Item record (Master).
+    /// Dl External User record (Master).
     /// </summary>
     [DataContract]
-    public class BlockPredefinedLovItem
+    public class DlExternalUser
     {
-        [DataMember]
-        public int OPERATION_ID { get; set; }
     }
 }

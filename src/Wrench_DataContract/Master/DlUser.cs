@@ -6,12 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Wf Design Master Item record (Master).
+    /// Dl User record (Master).
     /// </summary>
     [DataContract]
-    public class WfDesignMasterItem
+    public class DlUser
     {
-        [DataMember]
-        public int? PROCESS_ID { get; set; }
     }
 }
