@@ -299,6 +299,13 @@ namespace Wrench_Shared
                 GET_ROLE_SPLIT_UP_HDR = 3,
                 IS_SUMMARIZE_TASK = 4,
                 UPDATE_AUTO_SCHEDULE_MODE = 5,
+                GET_RESOURCE_SPLIT_UP_DTLS = 6,
+                GET_RESOURCE_SPLIT_UP_DTLS_DUMMY = 7,
+                GET_ROLE_SPLIT_UP_DTLS = 8,
+                GET_ROLE_SPLIT_UP_DTLS_DUMMY = 9,
+                GET_PROGRESS_TYPE_FOR_TASK = 10,
+                GET_PREDECESSOR_RULE_DETAIL = 11,
+                GET_SUCCESSOR_RULE_TO_REFORECAST = 12,
             }
             /// <summary>BlTask values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlTask

@@ -36,6 +36,12 @@ namespace Wrench_Shared
             public enum WeekType
             {
             }
+            /// <summary>Status (status of a calendar day) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                WORKING = 1,
+                HOLIDAY = 2,
+            }
         }
 
         /// <summary>CallLevel values as the callers name them; spellings of one name are aliases.</summary>
@@ -917,6 +923,19 @@ namespace Wrench_Shared
             {
                 CHECKLIST_TRIGGER_ATTACHMENTS = 1,
             }
+            /// <summary>ObjectType (OBJECT_TYPE of a checklist rule) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                Contract = 1,
+                ScaleMaster = 2,
+            }
+            /// <summary>RuleType (RULE_TYPE of a checklist rule) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleType
+            {
+                ValidationRule = 1,
+                SortingRule = 2,
+                LineItem = 3,
+            }
         }
 
         /// <summary>Checklist_Selection_Set values as the callers name them; spellings of one name are aliases.</summary>
@@ -1680,6 +1699,10 @@ namespace Wrench_Shared
             TaskIdsFilter = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>Config groups the enums below.</summary>
         public static class Config
         {
@@ -1689,6 +1712,10 @@ namespace Wrench_Shared
                 GetMessageByOperationAndSubOperation = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>ConfigDetailsOriginType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ConfigDetailsOriginType
@@ -1774,10 +1801,31 @@ namespace Wrench_Shared
         {
         }
 
-        /// <summary>Constants values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Constants
+        /// <summary>Constants the callers read: the first year a database date may have, and the table and column names of the order inputs.</summary>
+        public static class Constants
         {
-            First_Year = 1,
+            /// <summary>The first year the database's datetime takes (1753).</summary>
+            public const int First_Year = 1753;
+
+            /// <summary>Table and column names every input data set uses.</summary>
+            public static class InputGeneric
+            {
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string PROCESS_ID = "PROCESS_ID";
+            }
+
+            /// <summary>Input table names of the order operations.</summary>
+            public static class Orders
+            {
+                public const string ATTACH_DOCUMENT = "ATTACH_DOCUMENT";
+                public const string DETACH_DOCUMENT = "DETACH_DOCUMENT";
+            }
+
+            /// <summary>Input column names of the project operations.</summary>
+            public static class Project
+            {
+                public const string IDOC_ID = "IDOC_ID";
+            }
         }
 
         /// <summary>Contact values as the callers name them; spellings of one name are aliases.</summary>
@@ -2121,6 +2169,10 @@ namespace Wrench_Shared
             GET_CUSTOM_CHARACTERISTICS_MSTR = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>CustomCharMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomCharMaster
         {
@@ -2133,6 +2185,10 @@ namespace Wrench_Shared
             GetCustomCharInfo = 7,
             UpdateCustomCharMaster = 8,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>CustomCharsQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomCharsQueries
@@ -2261,6 +2317,10 @@ namespace Wrench_Shared
             INSERT_INTO_REF_LINK_ID = 8,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>CustomProperty groups the enums below and the numbers callers read from it directly.</summary>
         public static class CustomProperty
         {
@@ -2284,6 +2344,10 @@ namespace Wrench_Shared
                 REQUIRED_NO_PROPS = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>CustomPropertyDataType values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomPropertyDataType

@@ -161,6 +161,10 @@ namespace Wrench_Shared
             STRING = 1,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum DataTypes
         {
@@ -171,6 +175,10 @@ namespace Wrench_Shared
             STRING = 19,
             String = STRING,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>DateTimeChangeType values as the callers name them; spellings of one name are aliases.</summary>
         public enum DateTimeChangeType
@@ -518,6 +526,10 @@ namespace Wrench_Shared
             }
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>Delegation groups the enums below.</summary>
         public static class Delegation
         {
@@ -533,6 +545,10 @@ namespace Wrench_Shared
                 DELEGATE_REJECTION_WITHATTACH = 7,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>Departments values as the callers name them; spellings of one name are aliases.</summary>
         public enum Departments

@@ -432,6 +432,7 @@ namespace Wrench_Shared
                 xTypeString = String,
                 ZENDAVO_inWRENCH_CHAR = String,
                 ZENDAVO_inWRENCH_INT = Integer,
+                @int = Integer,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition
@@ -607,6 +608,7 @@ namespace Wrench_Shared
                 WITHOUT_QUOTES = Equal,
                 xEquals = Equal,
                 xNotEqual = NotEqual,
+                EqualOp = Equal,
             }
             /// <summary>DBReturnValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBReturnValues
@@ -688,6 +690,11 @@ namespace Wrench_Shared
                 TransBegin = Begin,
                 TransCommit = Commit,
                 TransRollback = Rollback,
+                CommitTrans = Commit,
+                RollbackTrans = Rollback,
+                RollbackTran = Rollback,
+                BeginTran = Begin,
+                CommitTran = Commit,
             }
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes

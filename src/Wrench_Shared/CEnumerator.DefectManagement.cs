@@ -135,6 +135,17 @@ namespace Wrench_Shared
                 NCR_PROCESS = 6,
                 Snag = 7,
                 SNAG_PROCESS = 8,
+                GlobalSnagId = 9,
+                GlobalIssueId = 10,
+                GlobalNcrId = 11,
+                GlobalDefectCategoryId = 12,
+                GlobalSnagProcessId = 13,
+                GlobalIssueProcessId = 14,
+                GlobalNcrProcessId = 15,
+                GlobalSnagGroupId = 16,
+                GlobalIssueGroupId = 17,
+                GlobalNcrGroupId = 18,
+                GlobalOperationLogId = 19,
             }
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation
@@ -437,6 +448,12 @@ namespace Wrench_Shared
             public enum YesNo
             {
                 Yes = 1,
+            }
+            /// <summary>MessageIds (message bank numbers of DEFECT_MANAGEMENT) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MessageIds
+            {
+                REQUEST_OBJECT_NULL = 1,
+                CREATE_ISSUE_GROUP_EXCEPTION = 2,
             }
         }
     }

@@ -794,6 +794,13 @@ namespace Wrench_Shared
             xMethodOut = End,
             zoinks = Start,
             ZZZ = End,
+            Validation = Start,
+            StartOfBusinessLogic = Start,
+            EndOfBusinessLogic = End,
+            BizlogicCallStart = Start,
+            BizlogicCallEnd = End,
+            Constructor = Start,
+            Destructor = End,
         }
     }
 }

@@ -98,6 +98,8 @@ namespace Wrench_Shared
                 VersionCopy = 43,
                 VersionMigration = 44,
                 Voucher = 45,
+                DOCUMENT_ATTACHMENT = Attachment,
+                LATEST_REVISION = LATEST,
             }
             /// <summary>AssociationTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum AssociationTypes
@@ -672,6 +674,8 @@ namespace Wrench_Shared
                 Work_In_Progress = 218,
                 XL_DOWNLOAD_TEMPLATES = 219,
                 XLSTEMPLATE_COLUMN_MAPPING = 250,
+                eForInformation = 251,
+                eForVoting = 252,
             }
             /// <summary>DocumentTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentTypes
@@ -839,6 +843,7 @@ namespace Wrench_Shared
                 TEMPLATE = 36,
                 TEMPLATE_DETAILS = 37,
                 WxReactAppSessionId = 35,
+                ID_DOC_INFO_LINKS_PRESERVED = DocInfoLinksPreservationId,
             }
             /// <summary>IndMgmtType values as the callers name them; spellings of one name are aliases.</summary>
             public enum IndMgmtType
@@ -1069,6 +1074,24 @@ namespace Wrench_Shared
                 ViewDocument = 50,
                 Withdraw = 51,
                 XREF = 52,
+                eVersion = 54,
+                eCancel = 55,
+                eClose = 56,
+                eEdit = EDIT,
+                eFix = 57,
+                ePrintVoting = 58,
+                eCheckOut = CHECKOUT,
+                eCheckIn = CHECKIN,
+                eUndoCheckOut = UndoCheckOut,
+                eDocumentRollback = 59,
+                eWithdrawDocument = Withdraw,
+                eProperty = 60,
+                eAttachment = 61,
+                eRefDoc = 62,
+                eReferDoc = 63,
+                eLaunchDocument = 64,
+                eArchive = 65,
+                Xref_Linking = XREF,
             }
             /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operator

@@ -137,6 +137,10 @@ namespace Wrench_Shared
             ORDERSTEP_JCF = 7,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>File groups the enums below.</summary>
         public static class File
         {
@@ -152,6 +156,10 @@ namespace Wrench_Shared
                 GET_GENEALOGY = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>File_Status values as the callers name them; spellings of one name are aliases.</summary>
         public enum File_Status

@@ -5,6 +5,10 @@ namespace Wrench_Shared
 {
     public partial class CEnumerator
     {
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>JMS groups the enums below and the numbers callers read from it directly.</summary>
         public static class JMS
         {
@@ -44,6 +48,10 @@ namespace Wrench_Shared
                 JMS_LIST = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>JointMeasurementSheet groups the enums below.</summary>
         public static class JointMeasurementSheet

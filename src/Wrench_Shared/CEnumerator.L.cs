@@ -95,6 +95,10 @@ namespace Wrench_Shared
                 OTP = 2,
                 PROCESS_ID = 3,
                 RECIPIENT = 4,
+                LINK_ACCESS_ID = 5,
+                LOGIN_NAME = 6,
+                OTP_ID = 7,
+                ACCESSED_ON = 8,
             }
             /// <summary>Link_DataAccess values as the callers name them; spellings of one name are aliases.</summary>
             public enum Link_DataAccess
@@ -188,6 +192,25 @@ namespace Wrench_Shared
                 GENERATE_OTP = 3,
                 REMOVE_LINK = 4,
                 UPDATE_LINK = 5,
+            }
+            /// <summary>LinkOTP (columns of a link OTP) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LinkOTP
+            {
+                OTP_ID = 1,
+                STATUS = 2,
+                VERIFIED_ON = 3,
+            }
+            /// <summary>LinkCopyValidationResponse (CAN_DOWNLOAD) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum LinkCopyValidationResponse
+            {
+                DISABLED = 0,
+                ENABLED = 1,
+            }
+            /// <summary>Link_GenerateOTPFields (input columns of GenerateOTP) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Link_GenerateOTPFields
+            {
+                RECIPIENT = 1,
+                REGENERATE_OTP = 2,
             }
         }
 

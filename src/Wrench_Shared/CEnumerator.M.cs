@@ -1108,6 +1108,9 @@ namespace Wrench_Shared
             UI_ASSIGNED_TO_OBJECT_CANNOT_REMOVED = 28,
             UNSPECIFIED_MODULE = 29,
             ZENDAVO_WRENCH_PARM_MISSING_MSG_ID = 30,
+            msgDefectManagementInvalidCounter = 31,
+            msgDefectManagementInvalidServerId = 32,
+            msgDefectManagementCannotMakeGlobalCounter = 33,
         }
 
         /// <summary>MessageIds values as the callers name them; spellings of one name are aliases.</summary>
@@ -1611,6 +1614,10 @@ namespace Wrench_Shared
             TextHTML = 1,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>Minute groups the enums below.</summary>
         public static class Minute
         {
@@ -1621,6 +1628,10 @@ namespace Wrench_Shared
                 CLOSED = 2,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>MinuteMeeting values as the callers name them; spellings of one name are aliases.</summary>
         public enum MinuteMeeting

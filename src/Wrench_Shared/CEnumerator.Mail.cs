@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public partial class CEnumerator
     {
         /// <summary>Mail groups the enums below and the numbers callers read from it directly.</summary>
-        public static class Mail
+        public class Mail : MailBase
         {
             public const int Bcc = 1;
             public const int Cc = 2;
@@ -1100,6 +1100,17 @@ namespace Wrench_Shared
             public enum UserModes
             {
                 NONE = 0,
+            }
+            /// <summary>IntimationType (SUB_OPERATION_ID of an intimation mail) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum IntimationType
+            {
+                Approve = 1,
+                Interested = 2,
+            }
+            /// <summary>Mail configuration field names.</summary>
+            public static class MailConfigs
+            {
+                public const string EXT_MAIL_PENDING = "EXT_MAIL_PENDING";
             }
         }
     }

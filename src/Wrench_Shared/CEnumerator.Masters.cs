@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public partial class CEnumerator
     {
         /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
-        public static class Masters
+        public class Masters : MastersBase
         {
             public const int ActivityMaster = 1;
             public const int BLOCK_MASTER_AUTOGEN_BLOCK_DATA_TYPE_MSG = 2;
@@ -217,32 +217,6 @@ namespace Wrench_Shared
                 ALWAYS = 1,
                 ON_ADD = 2,
             }
-            /// <summary>Modules values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Modules
-            {
-                Api_GetData = 3,
-                Api_Values = 4,
-                Baton = 5,
-                BIZLOGIC = 6,
-                COMMON = 7,
-                Common = COMMON,
-                COST_CODE = 8,
-                CustomCharacteristics = 1,
-                eBizLogicMaster = 9,
-                eBizLogicUtilities = 10,
-                LOVBL = 11,
-                MASTERS = 12,
-                Masters = MASTERS,
-                NGENBL = 13,
-                NumberGenerator = 14,
-                SECURITYBL = 15,
-                SE_MASTERS = 16,
-                SE_MESSAGES = 17,
-                SE_RISK = 18,
-                TenderStage = 19,
-                TypeMaster = 2,
-                VENDOR_MANAGEMENT = 20,
-            }
             /// <summary>MsgIds values as the callers name them; spellings of one name are aliases.</summary>
             public enum MsgIds
             {
@@ -374,96 +348,91 @@ namespace Wrench_Shared
             {
                 ERR_PARAMETER_NULL = 1,
             }
-            /// <summary>Security groups the enums below and the numbers callers read from it directly.</summary>
-            public static class Security
+            /// <summary>Security values (the securable operations on masters) as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
             {
-                public const int Access = 1;
-                public const int ADD = 2;
-                public const int Add = ADD;
-                public const int ADD_CHARACTERISTICS_VALUES = 3;
-                public const int ADD_NEW = 4;
-                public const int ADD_UPDATE_CONTROL_SETTINGS = 5;
-                public const int Admin = 6;
-                public const int ALL_OPERATIONS = 7;
-                public const int AllowDelete = 8;
-                public const int AllowView = 9;
-                public const int APPLICATIONS = 10;
-                public const int APPLICATIONS_DISTRIBUTION_LIST_MASTER = 11;
-                public const int BLOCK_MASTER_INST = 12;
-                public const int BLOCK_MASTER_UPDT = 13;
-                public const int C = 14;
-                public const int Calendar = 15;
-                public const int CheckModify = 16;
-                public const int CREATE = 17;
-                public const int Create = CREATE;
-                public const int CREATE_NUMBER_TEMPLATE = 18;
-                public const int CreateRiskConsequence = 19;
-                public const int CUSTOMER_PRODUCT_GROUP = 20;
-                public const int CustomPropertyTemplate = 21;
-                public const int D = 22;
-                public const int DEL = 23;
-                public const int DELETE = 24;
-                public const int Delete = DELETE;
-                public const int DoctorEntry = 25;
-                public const int EDIT = 26;
-                public const int Edit = EDIT;
-                public const int EditRemove = 27;
-                public const int EDIT_RIGHT = 28;
-                public const int FacilityEntry = 29;
-                public const int Fetch = 30;
-                public const int FINANCE_PRODUCT_GROUP = 31;
-                public const int FORMS__OPERATE__CUSTOM_PROPERTIES = 32;
-                public const int Granted = 33;
-                public const int IsWrite = 34;
-                public const int Manage = 35;
-                public const int ManageBusinessProcessTemplate = 36;
-                public const int MANAGE_Create = 37;
-                public const int MANAGE_CUSTOM_PROP = 38;
-                public const int ManageReportTemplate = 39;
-                public const int MasterData = 40;
-                public const int Master_Maint = 41;
-                public const int Modify = 42;
-                public const int NEW = 43;
-                public const int NONE = 0;
-                public const int None = NONE;
-                public const int NULL = 44;
-                public const int OriginDetails = 45;
-                public const int OriginEntry = 46;
-                public const int Others_Delete = 47;
-                public const int PERMISSION_VIEW = 48;
-                public const int PKSEC_ADMIN_MASTER_APPROVER = 49;
-                public const int PKSEC_ADMIN_MASTER_INTERNAL = 50;
-                public const int PKSEC_ADMIN_MASTER_VENDOR = 51;
-                public const int PRODUCT = 52;
-                public const int R = 53;
-                public const int READ = 54;
-                public const int Read = READ;
-                public const int Remove = 55;
-                public const int REMOVE_TASK_ENABLED = 56;
-                public const int RevisionSeries_Create = 57;
-                public const int RunWild = 58;
-                public const int SALES_PRODUCT_GROUP = 59;
-                public const int SEC_CREATECALENDAR = 60;
-                public const int SEC_ORG_ADMIN_SECURITY_MAINTENANCE_USER = 61;
-                public const int STS_VIEW = 62;
-                public const int STYLE = 63;
-                public const int SUPPLIER_PRODUCT_GROUP = 64;
-                public const int SYSTEM = 65;
-                public const int SYSTEM_CONTROL = 74;
-                public const int U = 66;
-                public const int UPDATE = 67;
-                public const int Update = UPDATE;
-                public const int User = 68;
-                public const int USER_TYPE_ALL = 69;
-                public const int VIEW = 70;
-                public const int View_Access = 71;
-                public const int W = 72;
-                public const int WRITE = 73;
-                /// <summary>Permission values as the callers name them; spellings of one name are aliases.</summary>
-                public enum Permission
-                {
-                    Update = 1,
-                }
+                Access = 1,
+                ADD = 2,
+                Add = ADD,
+                ADD_CHARACTERISTICS_VALUES = 3,
+                ADD_NEW = 4,
+                ADD_UPDATE_CONTROL_SETTINGS = 5,
+                Admin = 6,
+                ALL_OPERATIONS = 7,
+                AllowDelete = 8,
+                AllowView = 9,
+                APPLICATIONS = 10,
+                APPLICATIONS_DISTRIBUTION_LIST_MASTER = 11,
+                BLOCK_MASTER_INST = 12,
+                BLOCK_MASTER_UPDT = 13,
+                C = 14,
+                Calendar = 15,
+                CheckModify = 16,
+                CREATE = 17,
+                Create = CREATE,
+                CREATE_NUMBER_TEMPLATE = 18,
+                CreateRiskConsequence = 19,
+                CUSTOMER_PRODUCT_GROUP = 20,
+                CustomPropertyTemplate = 21,
+                D = 22,
+                DEL = 23,
+                DELETE = 24,
+                Delete = DELETE,
+                DoctorEntry = 25,
+                EDIT = 26,
+                Edit = EDIT,
+                EditRemove = 27,
+                EDIT_RIGHT = 28,
+                FacilityEntry = 29,
+                Fetch = 30,
+                FINANCE_PRODUCT_GROUP = 31,
+                FORMS__OPERATE__CUSTOM_PROPERTIES = 32,
+                Granted = 33,
+                IsWrite = 34,
+                Manage = 35,
+                ManageBusinessProcessTemplate = 36,
+                MANAGE_Create = 37,
+                MANAGE_CUSTOM_PROP = 38,
+                ManageReportTemplate = 39,
+                MasterData = 40,
+                Master_Maint = 41,
+                Modify = 42,
+                NEW = 43,
+                NONE = 0,
+                None = NONE,
+                NULL = 44,
+                OriginDetails = 45,
+                OriginEntry = 46,
+                Others_Delete = 47,
+                PERMISSION_VIEW = 48,
+                PKSEC_ADMIN_MASTER_APPROVER = 49,
+                PKSEC_ADMIN_MASTER_INTERNAL = 50,
+                PKSEC_ADMIN_MASTER_VENDOR = 51,
+                PRODUCT = 52,
+                R = 53,
+                READ = 54,
+                Read = READ,
+                Remove = 55,
+                REMOVE_TASK_ENABLED = 56,
+                RevisionSeries_Create = 57,
+                RunWild = 58,
+                SALES_PRODUCT_GROUP = 59,
+                SEC_CREATECALENDAR = 60,
+                SEC_ORG_ADMIN_SECURITY_MAINTENANCE_USER = 61,
+                STS_VIEW = 62,
+                STYLE = 63,
+                SUPPLIER_PRODUCT_GROUP = 64,
+                SYSTEM = 65,
+                SYSTEM_CONTROL = 74,
+                U = 66,
+                UPDATE = 67,
+                Update = UPDATE,
+                User = 68,
+                USER_TYPE_ALL = 69,
+                VIEW = 70,
+                View_Access = 71,
+                W = 72,
+                WRITE = 73,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed
@@ -577,6 +546,45 @@ namespace Wrench_Shared
                 WFTEAM_ASSOCIATED = 2,
                 WF_TEAM_ERROR = 3,
                 WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
+            }
+            /// <summary>DL_KeyFields (distribution list columns) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DL_KeyFields
+            {
+                DIST_LIST_ID = 1,
+                DIST_LIST_CODE = 2,
+                DIST_LIST_DESC = 3,
+                LOGIN_NAME = 4,
+                USER_ID = 5,
+                USER_TYPE = 6,
+                GROUP_CODE = 7,
+            }
+            /// <summary>DL_Keys (distribution list log table types) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DL_Keys
+            {
+                DIST_LIST = 1,
+            }
+            /// <summary>DocMaster groups the securable items and bank numbers of the document masters.</summary>
+            public static class DocMaster
+            {
+                /// <summary>SecurableItems values as the callers name them; spellings of one name are aliases.</summary>
+                public enum SecurableItems
+                {
+                    NEW_SEQUENCE_INTERNAL_DOC = 1,
+                    NEW_SEQUENCE_SUBCONTRACTOR_DOCUMENT = 2,
+                    NEW_SEQUENCE_MAIN_CONTRACTOR_DOCUMENT = 3,
+                    NEW_SEQUENCE_OTHER_ORIGIN_DOC = 4,
+                }
+                /// <summary>OriginMaster message numbers values as the callers name them; spellings of one name are aliases.</summary>
+                public enum OriginMaster
+                {
+                    CODE_ALREADY_EXISTS = 1,
+                }
+                /// <summary>CheckPointMaster bank numbers values as the callers name them; spellings of one name are aliases.</summary>
+                public enum CheckPointMaster
+                {
+                    CHECK_IF_ALREADY_EXISTS = 1,
+                    SELECT_CHECK_POINT = 2,
+                }
             }
         }
     }

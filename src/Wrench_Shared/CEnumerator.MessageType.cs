@@ -143,6 +143,7 @@ namespace Wrench_Shared
             WARNING = Warning,
             WRP_ERROR = Error,
             XpectedXception = Error,
+            eFatal = Fatal,
         }
     }
 }

@@ -118,10 +118,18 @@ namespace Wrench_Shared
             Pending = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>ObjectProperty values as the callers name them; spellings of one name are aliases.</summary>
         public enum ObjectProperty
         {
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>ObjectSQLBank values as the callers name them; spellings of one name are aliases.</summary>
         public enum ObjectSQLBank

@@ -832,6 +832,9 @@ namespace Wrench_Shared
             Workteam = 704,
             WRENCH_XCHANGE = 705,
             xDefectGroup = 706,
+            ORDER_SYSTEM = 707,
+            eDocument = DOCUMENT,
+            eProject = PROJECT,
         }
     }
 }

@@ -23,6 +23,8 @@ namespace Wrench_Shared
             /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
             public enum Category
             {
+                Default = 0,
+                MinorIterative = 1,
             }
             /// <summary>DataQuery values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataQuery
@@ -228,6 +230,13 @@ namespace Wrench_Shared
                 FailedWork = 1,
                 UnapprovedPackages = 2,
                 UnassignedWork = 3,
+            }
+            /// <summary>Allocation (TYPE of a package user) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Allocation
+            {
+                Lead = 1,
+                Producer = 2,
+                Reviewer = 3,
             }
         }
 
@@ -1055,11 +1064,19 @@ namespace Wrench_Shared
             LENGTHS_NOT_EQUAL = 1,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>ProcessResponse values as the callers name them; spellings of one name are aliases.</summary>
         public enum ProcessResponse
         {
             Success = 1,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ProcessStatus
@@ -1227,6 +1244,8 @@ namespace Wrench_Shared
             Output = 2,
             UserInput = 3,
             Weightage = 4,
+            DISPOSITION = 5,
+            PERCENTAGE = 6,
         }
 
         /// <summary>ProjectActivity values as the callers name them; spellings of one name are aliases.</summary>
@@ -1247,6 +1266,11 @@ namespace Wrench_Shared
             public enum SQLCode
             {
                 SELECT = 1,
+            }
+            /// <summary>Operation (SQL bank numbers of ProjectEnquiry) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                CheckIfTheOrderIsParentOrder = 1,
             }
         }
 

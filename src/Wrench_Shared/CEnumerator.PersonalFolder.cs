@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace Wrench_Shared
 {
-    public partial class CEnumerator
+    public partial class CEnumeratorBase
     {
         /// <summary>PersonalFolder groups the enums below.</summary>
         public static class PersonalFolder

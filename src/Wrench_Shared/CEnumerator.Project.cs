@@ -607,6 +607,7 @@ namespace Wrench_Shared
                 WO_SEC_View = 124,
                 Write = 125,
                 WriteAccess = 126,
+                eEdit = EDIT,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight
@@ -708,6 +709,7 @@ namespace Wrench_Shared
             public enum TimeBookingLevel
             {
                 EOProject = 1,
+                Order = 2,
             }
             /// <summary>TimeBookingMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeBookingMode
@@ -727,6 +729,9 @@ namespace Wrench_Shared
                 Specific = 13,
                 Timelog = 14,
                 User = 15,
+                SUMMARY = 16,
+                ResourceWise = Resource,
+                GroupWise = Group,
             }
             /// <summary>TimelogLockExceptionsStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimelogLockExceptionsStatus

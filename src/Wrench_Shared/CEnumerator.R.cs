@@ -345,6 +345,10 @@ namespace Wrench_Shared
             DISTRIBUTION = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>RFI groups the enums below.</summary>
         public static class RFI
         {
@@ -355,6 +359,10 @@ namespace Wrench_Shared
                 COMPLETED_ON = 2,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>RFI_CONVERSATION_TYPE values as the callers name them; spellings of one name are aliases.</summary>
         public enum RFI_CONVERSATION_TYPE
@@ -799,6 +807,10 @@ namespace Wrench_Shared
             RS_INVALID_INPUT_PARAM = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>Rule groups the enums below.</summary>
         public static class Rule
         {
@@ -808,6 +820,10 @@ namespace Wrench_Shared
                 NORMAL = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>RuleCondition values as the callers name them; spellings of one name are aliases.</summary>
         public enum RuleCondition

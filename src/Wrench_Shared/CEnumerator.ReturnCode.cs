@@ -821,6 +821,7 @@ namespace Wrench_Shared
             ZENDAVO_Normal = Success,
             ZENDAVO_OptionDefaulted = Failure,
             ZeroBased_NotSet = None,
+            eInvalid = INVALID,
         }
     }
 }

@@ -216,6 +216,7 @@ namespace Wrench_Shared
                 VEHICLE_EQUIPMENT_NO = 33,
                 WBS_TASK = 34,
                 Wrench_Quality_Queries = 35,
+                MailFolder = 36,
             }
             /// <summary>SearchableObjectSubType values as the callers name them; spellings of one name are aliases.</summary>
             public enum SearchableObjectSubType
@@ -484,6 +485,7 @@ namespace Wrench_Shared
             xGranted = 86,
             YES = 87,
             Yes = YES,
+            eAccessGranted = AccessGranted,
         }
 
         /// <summary>SecurityEunm values as the callers name them; spellings of one name are aliases.</summary>
@@ -837,6 +839,10 @@ namespace Wrench_Shared
             NCR_UPDATE_NCRIMAGE = 11,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>SQL groups the enums below and the numbers callers read from it directly.</summary>
         public static class SQL
         {
@@ -1042,6 +1048,10 @@ namespace Wrench_Shared
                 System_Option_Code = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
         public enum Sql
@@ -1149,6 +1159,12 @@ namespace Wrench_Shared
                 UpdateWFRunRoutingHistoryRefCnt = 3,
                 UpdateWFRunRoutingRefCnt = 4,
             }
+            /// <summary>Checklist (SQL bank numbers of CHECKLIST) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Checklist
+            {
+                CHECK_SQL_CONSTRAINT_BY_CONTRACT = 1,
+                CHECK_SQL_CONSTRAINT_BY_SCALE_MASTER = 2,
+            }
         }
 
         /// <summary>SQLBankRequest values as the callers name them; spellings of one name are aliases.</summary>
@@ -1207,6 +1223,7 @@ namespace Wrench_Shared
             CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_FOR_MODIFY = 2,
             CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_SL_NO_FOR_DELETE = 3,
             CHECKLIST_RULE_MANAGE_UPDATE_RULE_HEADER = 4,
+            RemoveUserGroupPropertySecurityObjectDetail = 5,
         }
 
         /// <summary>SQLCodes values as the callers name them; spellings of one name are aliases.</summary>
@@ -1320,6 +1337,7 @@ namespace Wrench_Shared
             sqlidGetLogOperation_001 = 8,
             UICustomization_GetUICustomlayoutDefinition = 9,
             UICustomization_UpdateUICustomLayout = 10,
+            sqlidGetNextCounterId_001 = 11,
         }
 
         /// <summary>SQLId values as the callers name them; spellings of one name are aliases.</summary>

@@ -98,6 +98,11 @@ namespace Wrench_Shared
             WF_TEAM_STAGE_CC_RES_GROUP = 24,
             WF_TEAM_STAGE_ORIGIN_DTLS = 25,
             WF_TEAM_STAGE_RES_GROUP = 26,
+            ADD_RULE_SET = 27,
+            UPDATE_RULE_SET = 28,
+            REMOVE_RULE_SET = 29,
+            ORDER_RULE_SET_MSTR = 30,
+            ORDER_RULE = 31,
         }
 
         /// <summary>Tables groups the enums below and the numbers callers read from it directly.</summary>

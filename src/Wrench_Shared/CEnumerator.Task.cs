@@ -222,6 +222,7 @@ namespace Wrench_Shared
                 Process = 1,
                 Revision = 2,
                 Undefined = 3,
+                AfterDocRevise = 4,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -382,6 +383,7 @@ namespace Wrench_Shared
                 Resources = 15,
                 RuleCriteria = 16,
                 Tender = 17,
+                TaskLinks = 18,
             }
             /// <summary>TaskRuleTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskRuleTypes

@@ -342,6 +342,26 @@ namespace Wrench_Shared
             {
                 Submit = 1,
             }
+            /// <summary>TransStatus values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TransStatus
+            {
+                eReceived = 1,
+                eProcessed = 2,
+            }
+            /// <summary>Allocation (TYPE of a transmittal user) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Allocation
+            {
+                Lead = 1,
+                Reviewer = 2,
+            }
+            /// <summary>TRANSMITTAL_SQL (SQL bank numbers of BIZLOGIC_TRANSMITTAL) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum TRANSMITTAL_SQL
+            {
+                GET_TRACKING_EXT_AGENCY_TRN_AVAILABILITY = 1,
+                GET_TRANSMITTAL_EXT_AGENCY_TRN_AVAILABILITY = 2,
+                GET_TRACKING_EXT_AGENCY_TRN_REQUIREMENT = 3,
+                GET_TRANSMITTAL_EXT_AGENCY_TRN_REQUIREMENT = 4,
+            }
         }
     }
 }

@@ -90,6 +90,34 @@ namespace Wrench_Shared
             {
                 ACTIVE = 1,
             }
+            /// <summary>UIDataOptions (parts of a UI definition a caller asks for) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UIDataOptions
+            {
+                UI_HEADER_DETAILS = 1,
+                UI_ITEM_DETAILS = 2,
+                UI_OBJECT_LINKS = 3,
+                PARENT_UI_DETAILS = 4,
+                UI_ITEM_DEFAULT_VALUES = 5,
+                UI_FILTER_CRITERIA = 6,
+            }
+            /// <summary>UITypes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UITypes
+            {
+                Page = 1,
+            }
+            /// <summary>UIItemTypes (UI_ITEM_TYPE) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum UIItemTypes
+            {
+                Container = 1,
+            }
+            /// <summary>SQLs (SQL bank numbers of UI_CUSTOMIZATION) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                UI_ITEM_DEFAULT_VALUES_FOR_MULTIROW = 1,
+                UI_ITEM_DEFAULT_VALUES_FOR_SINGLEROW = 2,
+                UI_FILTER_CRITERIA = 3,
+                UI_FILTER_CRITERIA_VALUES = 4,
+            }
         }
 
         /// <summary>UIDevProc values as the callers name them; spellings of one name are aliases.</summary>

@@ -151,6 +151,7 @@ namespace Wrench_Shared
                 yyyyMMddHHmmss = YYYYmmDDhhMMss,
                 YYYYMMDD_HHMMSS24 = 99,
                 yyyymmdd_hyphen_with_time = 100,
+                NONE = None,
             }
             /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyType
@@ -172,14 +173,6 @@ namespace Wrench_Shared
                 UPD_CUST_VIEW = 10,
                 UPD_PROPERTY_GROUP = 11,
                 UPD_PROPERTY_SET = 12,
-            }
-            /// <summary>DataRequest values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataRequest
-            {
-            }
-            /// <summary>DataResponse values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataResponse
-            {
             }
             /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataTypes
@@ -395,6 +388,7 @@ namespace Wrench_Shared
             public enum PropertType
             {
                 CUSTOM_PROPERTY = 1,
+                CustomAttribute = 2,
             }
             /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PropertyType

@@ -136,6 +136,10 @@ namespace Wrench_Shared
         {
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>VendorRegistration groups the enums below.</summary>
         public static class VendorRegistration
         {
@@ -145,6 +149,10 @@ namespace Wrench_Shared
                 VENDOR_REGISTRATION_ID_NOT_GENERATED = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>VendorRegistrationMessageID values as the callers name them; spellings of one name are aliases.</summary>
         public enum VendorRegistrationMessageID

@@ -740,6 +740,7 @@ namespace Wrench_Shared
                 Active = 1,
                 APPROVED = 2,
                 NONE = 0,
+                ClosePending = 3,
             }
             /// <summary>SubObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum SubObjectTypes
@@ -871,6 +872,14 @@ namespace Wrench_Shared
             public enum WorkflowTables
             {
                 PROCESS_DETAILS = 1,
+            }
+            /// <summary>ResourceActionType (ADD_UPDATE_DELETE_REOPEN of a resource row) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceActionType
+            {
+                ADD = 1,
+                UPDATE = 2,
+                DELETE = 3,
+                REOPEN = 4,
             }
         }
 

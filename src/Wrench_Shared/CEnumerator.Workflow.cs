@@ -912,6 +912,11 @@ namespace Wrench_Shared
                 Team = 20,
                 WorkInProgress = 21,
             }
+            /// <summary>WFQSQ (SQL bank numbers) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WFQSQ
+            {
+                RUNNING_AND_COMPLETED_WORKFLOW_STATUS = 1,
+            }
         }
     }
 }

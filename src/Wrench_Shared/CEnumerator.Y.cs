@@ -36,7 +36,9 @@ namespace Wrench_Shared
         /// <summary>YesNoFlag values as the callers name them; spellings of one name are aliases.</summary>
         public enum YesNoFlag
         {
-            NO = 1,
+            NO = 0,
+            Yes = 1,
+            No = NO,
         }
 
         /// <summary>YesNoSYN values as the callers name them; spellings of one name are aliases.</summary>
