@@ -5,6 +5,7 @@ using System.Data;
 
 using Wrench_Utilities;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.ChangeManagement;

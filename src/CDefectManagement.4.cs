@@ -4,6 +4,7 @@ using System.Linq;
 using Wrench_DataContract.DefectManagement;
 using System.Data;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

@@ -6,6 +6,7 @@ using System.Linq;
 using Wrench_DataContract.Mail;
 using Wrench_MessageBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;

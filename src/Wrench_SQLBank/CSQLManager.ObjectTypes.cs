@@ -9,7 +9,7 @@ namespace Wrench_SQLBank
     /// <summary>
     /// Object type codes, time zones, names and filters.
     /// </summary>
-    public static partial class CSQLManager
+    public partial class CSQLManager
     {
         #region Object types
 

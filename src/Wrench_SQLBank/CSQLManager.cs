@@ -18,7 +18,7 @@ namespace Wrench_SQLBank
     /// The SQL bank (queries shipped with the code, one file per module under Wrench_SQLBank/Bank,
     /// embedded, each query under a "--#number" line) and the generic SQL builders.
     /// </summary>
-    public static partial class CSQLManager
+    public partial class CSQLManager : CSQLManagerCodes
     {
         #region Constants
 

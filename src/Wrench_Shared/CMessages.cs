@@ -9,7 +9,7 @@ namespace Wrench_Shared
     /// <summary>
     /// The messages of one call, with the status of each process (input row) it ran.
     /// </summary>
-    public class CMessages : IEnumerable<CMessage>
+    public class CMessages : CMessagesCodes, IEnumerable<CMessage>
     {
         #region Constants
 
