@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;

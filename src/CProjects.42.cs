@@ -11,7 +11,6 @@ using System.Web;
 using Wrench_FileManager;
 using System.Data.SqlClient;
 using System.Data.Common;
-using String = Wrench_Shared.CEnumerator.String;
 using Configuration = Wrench_Shared.CEnumerator.Configuration;
 using Wrench_Radar;
 using Wrench_SQLBank;

@@ -8,6 +8,7 @@ using System.Linq;
 using System;
 using System.Data;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;

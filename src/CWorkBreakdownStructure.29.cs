@@ -1,7 +1,6 @@
 #region Directives
 using Wrench_BL = PelvaNix;
 using Wrench_MSGBLL = Wrench_MessageBank;
-using Wrench_MSGSEV = Wrench_MessageBank.CMsgManager.EnumMessageSeverity;
 using Wrench_SQLBL = Wrench_SQLBank;
 using WSE = Wrench_Shared.CEnumerator;
 using WSF = Wrench_Shared.CFunctions;

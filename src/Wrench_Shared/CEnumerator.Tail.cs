@@ -18,6 +18,20 @@ namespace Wrench_Shared
         {
             public const string NCS_SINGLE_QUOTES = "'";
         }
+        /// <summary>FilterType: the order (level) a message is filed under; Main is the main level (1).</summary>
+        public static class FilterType
+        {
+            public const int Main = 1;
+        }
+        /// <summary>UIViewPerm: table and column names of the UI view permission inputs.</summary>
+        public static class UIViewPerm
+        {
+            public const string INPUT_MAIN = "INPUT_MAIN";
+            public const string INPUT_LINK_DTL = "INPUT_LINK_DTL";
+            public const string INPUT_VIEW_DTL = "INPUT_VIEW_DTL";
+            public const string PROCESS_ID = "PROCESS_ID";
+            public const string GENO_KEY = "GENO_KEY";
+        }
         /// <summary>DocumentsCL (input columns of a document link) values as the callers name them; spellings of one name are aliases.</summary>
         public enum DocumentsCL
         {
