@@ -21,6 +21,8 @@ using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

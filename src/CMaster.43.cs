@@ -10,6 +10,8 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Masters;
+using Identifiers = Wrench_Shared.CEnumerator.Masters.Identifiers;
+using Security = Wrench_Shared.CEnumerator.Masters.Security;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

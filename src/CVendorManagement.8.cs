@@ -13,6 +13,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
 
 namespace PelvaNix
 {

@@ -250,11 +250,19 @@ namespace Wrench_Shared
             DocumentNumber = 3,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>FileOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum FileOperation
         {
             VIEW = 3,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>Files groups the enums below and the numbers callers read from it directly.</summary>
         public static class Files

@@ -354,6 +354,10 @@ namespace Wrench_Shared
             Status = 3,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailType
         {
@@ -361,6 +365,10 @@ namespace Wrench_Shared
             Internal = INTERNAL,
             Outlook = 3,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>MAILTYPE values as the callers name them; spellings of one name are aliases.</summary>
         public enum MAILTYPE

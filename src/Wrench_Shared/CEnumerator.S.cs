@@ -770,6 +770,10 @@ namespace Wrench_Shared
             }
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum SnagStatus
         {
@@ -780,6 +784,10 @@ namespace Wrench_Shared
             Open = 7,
             Resolved = 8,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>Source values as the callers name them; spellings of one name are aliases.</summary>
         public enum Source

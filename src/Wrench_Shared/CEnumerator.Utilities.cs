@@ -174,10 +174,6 @@ namespace Wrench_Shared
                 UPD_PROPERTY_GROUP = 11,
                 UPD_PROPERTY_SET = 12,
             }
-            /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataTypes
-            {
-            }
             /// <summary>DeviceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DeviceType
             {
