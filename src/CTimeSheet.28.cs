@@ -8,6 +8,7 @@ using System.Web;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
 using Wrench_Shared;
+using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;

@@ -77,6 +77,16 @@ namespace Wrench_Shared
                 Cloud = 1,
                 EXPRESS = 2,
             }
+            /// <summary>OPERATION_ID (operations of a sign-in OTP) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OPERATION_ID
+            {
+                TWO_FACTOR_AUTH = 1,
+            }
+            /// <summary>SUB_OPERATION_ID (how an OTP is sent) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SUB_OPERATION_ID
+            {
+                OTP_MAIL = 1,
+            }
         }
 
         /// <summary>AccessControlSQL values as the callers name them; spellings of one name are aliases.</summary>

@@ -367,6 +367,35 @@ namespace Wrench_Shared
         /// <summary>ChangeManagement groups the enums below and the numbers callers read from it directly.</summary>
         public static class ChangeManagement
         {
+            public const int CHANGE_CR_FETCH_INVALID_ATT_DTLS = 16;
+            public const int GET_CR_DETAILS_FOR_VALIDATIONS = 17;
+            public const int CHANGE_NOT_OWN_CR_ATTACHMNTS = 18;
+            public const int CHANGE_CR_FETCH_INVALID_CMT_DTLS = 19;
+            public const int CHANGE_NOT_OWN_CR_COMMNTS = 20;
+            public const int CHANGE_CR_NOT_CREATE_REMARKS = 21;
+            public const int CHANGE_INVALID_CR_DTLS = 22;
+            public const int CHANGE_CR_USER_NOT_ACTIVESTEP = 23;
+            public const int CHANGE_CUSTOM_PROPERTIES = 24;
+            public const int GEN_INVALID_FIELD_MSG = 25;
+            public const int CHANGE_GEN_ERROR = 26;
+            public const int CHANGE_CR_NOT_IN_DRFTORREJCT = 27;
+            public const int CHANGE_USER_IS_NOT_CR_OWNER = 28;
+            public const int CHANGE_CR_CHECK_PROJECT = 29;
+            public const int CR_PROJECT_ALREADY_EXISTS = 30;
+            public const int AIRCRAFT_MNDTR_CR = 31;
+            public const int CHANGE_NOT_REMOVE_CR_OBJECTS = 32;
+            public const int CHANGE_CR_FETCH_INVALID_OBJ_DTLS = 33;
+            public const int CHANGE_NOT_OWN_CR_OBJECTS = 34;
+            public const int CHANGE_CR_ADD_OBJECT_ALREADY = 35;
+            public const int CHANGE_INVALID_CP_OBJ = 36;
+            public const int CHANGE_INVALID_PRJ_OBJ = 37;
+            public const int CHANGE_INVALID_NEW_DOC_REVNO = 38;
+            public const int CHANGE_CR_REQ_DTLS_NOT_FOUND = 39;
+            public const int AIRCRAFT_CR_NOT_OWNST_REQ_OBJ = 40;
+            public const int CHANGE_CR_REQST_NOT_DELETE_SUBMT_OR_REJCTD = 41;
+            public const int CHANGE_CR_CAUSECODE_NOTMANDATORY = 42;
+            public const int CHANGE_CR_REQST_NOT_UPDATE_SUBMT_OR_REJCTD = 43;
+            public const int CHG_MGMT_CR_ATT_USER_NOT_ACTVE_STEP = 44;
             public const int DeleteCrAttachment = 1;
             public const int DeleteCRComments = 2;
             public const int DeleteCRObjComments = 3;

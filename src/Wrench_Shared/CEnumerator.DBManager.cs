@@ -433,6 +433,7 @@ namespace Wrench_Shared
                 ZENDAVO_inWRENCH_CHAR = String,
                 ZENDAVO_inWRENCH_INT = Integer,
                 @int = Integer,
+                ftVarChar = String,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition

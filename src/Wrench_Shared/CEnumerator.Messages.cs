@@ -8,6 +8,37 @@ namespace Wrench_Shared
         /// <summary>Messages groups the enums below and the numbers callers read from it directly.</summary>
         public static class Messages
         {
+            public const int MSG_AREA_NOT_EXIST = 203;
+            public const int MSG_APPROVER_NOT_EXIST = 204;
+            public const int MSG_SPEC_NOT_EXIST = 205;
+            public const int MSG_VENDOR_NOT_EXIST = 206;
+            public const int MSG_RESOLVE_DUP_USER = 207;
+            public const int MSG_USER_ALREADY_ACTIVE = 208;
+            public const int MSG_USERS_ACTIVE_IN_ANOTHER_GROUUP = 209;
+            public const int MSG_NOTI_DUP_USER = 210;
+            public const int MSG_NOTI_USERS_ACTIVE_IN_ANOTHER_GROUP = 211;
+            public const int MSG_CLOSURE_DUP_USER = 212;
+            public const int MSG_CLOSURE_USERS_ACTIVE_IN_ANOTHER_GROUP = 213;
+            public const int MSG_NO_RECORDS_FOR_UPDATE = 214;
+            public const int MSG_SAVE_FAILED = 215;
+            public const int MSG_SNAG_NOT_PASSED = 216;
+            public const int MSG_SNAG_NAME_EXIST = 217;
+            public const int MSG_TYPE_NOT_EXIST = 218;
+            public const int METHOD_FAILURE = 219;
+            public const int INVALID_REQUEST = 220;
+            public const int EmptySubject = 221;
+            public const int RFITypeRequired = 222;
+            public const int RFICoordinatorRequired = 223;
+            public const int ContractReferenceRequired = 224;
+            public const int InvalidCoordinator = 225;
+            public const int InvalidCostCode = 226;
+            public const int CostImpactHasValueButNotChecked = 227;
+            public const int InvalidWBS = 228;
+            public const int ScheduleImpactHasValueButNotChecked = 229;
+            public const int TargetTimeCannotLessThanNow = 230;
+            public const int NumberRequired = 231;
+            public const int DuplicateRFINo = 232;
+            public const int EmptyConversation = 233;
             public const int ALREADYCLOSED = 1;
             public const int ApplicationError = 2;
             public const int CANNOT_ATTACH_DOCS_TO_PCK = 3;

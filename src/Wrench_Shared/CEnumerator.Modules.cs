@@ -1588,6 +1588,11 @@ namespace Wrench_Shared
             SE_RISK = 2020,
             TenderStage = 2021,
             TypeMaster = TYPEMASTER,
+            TRANSMITTAL_MST_MODULE = 2023,
+            IDOC_MST_MODULE = 2024,
+            TASK_MST_MODULE = 2025,
+            CRRequestParent = 2026,
+            AircraftProject = 2027,
         }
     }
 }

@@ -33,6 +33,14 @@ namespace Wrench_Shared
         /// <summary>Queries groups the enums below and the numbers callers read from it directly.</summary>
         public static class Queries
         {
+            public const int BIZ_DOC_TRANSMITTAL_QUERY_GROUP_DBQ_TRANS_DOCS = 23;
+            public const int IDOC_MST_QUERY_GROUP_DBQ_DOC_AND_PROJECT = 24;
+            public const int BIZ_DOC_TRANSMITTAL_QUERY_GROUP_DBQ_TRANS_DOCS_FOR_REPLACE = 25;
+            public const int IDOC_MST_QUERY_GROUP_DBQ_IDOC_MST_BY_DOCID = 26;
+            public const int IDOC_MST_QUERY_GROUP_DBQ_DOCS_WITH_PENDING_QUEUE = 27;
+            public const int TASK_MST_QUERY_GROUP_DBQ_CONT_MAT_FOR_REPAIR = 28;
+            public const int BIZ_DOC_TRANSMITTAL_QUERY_GROUP_DBQ_DOCUMENT_TRANSMITTED = 29;
+            public const int BIZ_DOC_TRANSMITTAL_QUERY_GROUP_DBQ_DOCUMENT_ESG_SUBMITTED_PENDING = 30;
             public const int ALLOW_NOT_SATISFIED = 1;
             public const int ALLOW_OVER_RIDE = 2;
             public const int CheckInvitedUser = 3;

@@ -1524,6 +1524,7 @@ namespace Wrench_Shared
             mGetMailPushData = 5,
             mGetRunId = 6,
             UpdatePushStatus = 7,
+            GetInternalEmailAddresses = 8,
         }
 
         /// <summary>SQLQueries_BizLogic values as the callers name them; spellings of one name are aliases.</summary>

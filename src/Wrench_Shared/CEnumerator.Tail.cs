@@ -32,6 +32,27 @@ namespace Wrench_Shared
             public const string PROCESS_ID = "PROCESS_ID";
             public const string GENO_KEY = "GENO_KEY";
         }
+        /// <summary>AuthenticationTypes (AUTHENTICATION_TYPE of an OTP) values as the callers name them; spellings of one name are aliases.</summary>
+        public enum AuthenticationTypes
+        {
+            LOGIN = 1,
+        }
+        /// <summary>UIViews: column names of the custom UI views.</summary>
+        public static class UIViews
+        {
+            public const string CUST_UI_VIEW_ID = "CUST_UI_VIEW_ID";
+            public const string CUST_UI_VIEW_LINK_ID = "CUST_UI_VIEW_LINK_ID";
+            public const string CUST_UI_VIEW_NAME = "CUST_UI_VIEW_NAME";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string SYSTEM_VIEW = "SYSTEM_VIEW";
+        }
+        /// <summary>DataBaseOperation (the operation logged on a row) values as the callers name them; spellings of one name are aliases.</summary>
+        public enum DataBaseOperation
+        {
+            Add = 1,
+            Edit = 2,
+            Delete = 3,
+        }
         /// <summary>DocumentsCL (input columns of a document link) values as the callers name them; spellings of one name are aliases.</summary>
         public enum DocumentsCL
         {

@@ -436,6 +436,14 @@ namespace Wrench_Shared
                 ACTIVE = 1,
                 BID_IN_PROGRESS = 2,
             }
+            /// <summary>BidProperties (parts of a bid a caller asks for) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum BidProperties
+            {
+                BID_HEADER_DATA = 1,
+                BID_DATA = 2,
+                BID_HISTORY_DATA = 3,
+                BID_ALERTS_DATA = 4,
+            }
         }
     }
 }

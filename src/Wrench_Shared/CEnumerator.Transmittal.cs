@@ -361,6 +361,7 @@ namespace Wrench_Shared
                 GET_TRANSMITTAL_EXT_AGENCY_TRN_AVAILABILITY = 2,
                 GET_TRACKING_EXT_AGENCY_TRN_REQUIREMENT = 3,
                 GET_TRANSMITTAL_EXT_AGENCY_TRN_REQUIREMENT = 4,
+                GET_TRANSMITTAL_STATUS_AVAILABILITY_IN_STAGE = 5,
             }
         }
     }

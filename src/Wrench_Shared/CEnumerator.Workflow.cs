@@ -163,6 +163,16 @@ namespace Wrench_Shared
             /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperations
             {
+                WorkOrderSent = 1,
+                WorkOrder_Updated = 2,
+                WorkOrder_Completed = 3,
+                WorkOrder_Closed = 4,
+                WorkOrder_Received = 5,
+                POSent = 6,
+                Task_Allocated = 7,
+                TaskTransfered = 8,
+                TaskHold = 9,
+                TaskCompleted = 10,
             }
             /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailType
