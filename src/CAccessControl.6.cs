@@ -23,6 +23,8 @@ using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
 using MailRequest = Wrench_DataContract.Mail.MailRequest;
 using SQL = Wrench_DataContract.Utilities.SQL;
+using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

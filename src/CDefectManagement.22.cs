@@ -17,6 +17,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
+using Operations = Wrench_Shared.CEnumerator.DefectManagement.Operations;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using static Wrench_Utilities.CDiagnostics;
 using static Wrench_Utilities.CDBManager;
 using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
+using DiagnosisTrigger = Wrench_Shared.CEnumerator.DiagnosisTrigger;
 
 namespace PelvaNix
 {
