@@ -294,6 +294,64 @@ namespace Wrench_Utilities
 
         #endregion
 
+        #region Table changes
+
+        /// <summary>Id of the log handler the caller runs this manager under (kept for the caller).</summary>
+        public int iLogHandler { get; set; }
+
+        /// <summary>
+        /// Adds a column to a table when it has none of that name: strings are varchar of the given
+        /// size (text when none), the rest the type of their kind. A default value is not applied (the
+        /// callers give none). Exception when the database refuses the change.
+        /// </summary>
+        public ReturnCode CreateColumn(string sTableName, string sColumnName, DBManager.DataTypes eType, string sSize = "",
+                                       string sDefault = "", bool bNotNull = false)
+        {
+            int iSize;
+            string sType = eType == DBManager.DataTypes.String && int.TryParse(sSize, out iSize) ? "varchar(" + iSize + ")" : SqlType(eType);
+            try
+            {
+                Run(oCommand =>
+                {
+                    PrepareCommand(oCommand, "ALTER TABLE " + sTableName + " ADD COLUMN IF NOT EXISTS " + sColumnName + " " + sType +
+                                   (bNotNull ? " NOT NULL" : string.Empty), null, null);
+                    oCommand.ExecuteNonQuery();
+                }, false);
+            }
+            catch (DbException oEx)
+            {
+                moBaton.Messages.Add(oEx.Message);
+                return ReturnCode.Exception;
+            }
+            return ReturnCode.Success;
+        }
+
+        /// <summary>
+        /// Deletes the rows of a table that match the MakeParm rows of the where set (bound as
+        /// parameters); when table iTable of the set has a column sFieldName, only the rows whose
+        /// sFieldName is (eOperator In) or is not (NotIn) one of its values.
+        /// </summary>
+        public ReturnCode DeleteDataSet(string sTableName, DBManager.DBOperators eOperator, DataSet oWhereParms, string sFieldName = "", int iTable = 0)
+        {
+            List<string> oValues = new List<string>();
+            string sSQL = "DELETE FROM " + sTableName + Wrench_SQLBank.CSQLManager.MakeWhere(oWhereParms, oValues);
+            if (!string.IsNullOrEmpty(sFieldName) && oWhereParms != null && iTable < oWhereParms.Tables.Count &&
+                oWhereParms.Tables[iTable].Columns.Contains(sFieldName) && oWhereParms.Tables[iTable].Rows.Count > 0)
+            {
+                List<string> oKeys = new List<string>();
+                foreach (DataRow oRow in oWhereParms.Tables[iTable].Rows)
+                {
+                    oValues.Add(oRow[sFieldName].ToString());
+                    oKeys.Add("{" + (oValues.Count - 1) + "}");
+                }
+                sSQL += (moWhere.IsMatch(sSQL) ? " AND " : " WHERE ") + sFieldName +
+                        (eOperator == DBManager.DBOperators.NotIn ? " NOT IN (" : " IN (") + string.Join(", ", oKeys) + ")";
+            }
+            return ExecuteSQL(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
+        }
+
+        #endregion
+
         #region Private Methods
 
         private static NpgsqlConnection OpenConnection()
