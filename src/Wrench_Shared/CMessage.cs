@@ -43,7 +43,7 @@ namespace Wrench_Shared
         /// error code, message type, row, return code and sub objects (the form of CMessages.Add).
         /// </summary>
         public CMessage(CMessage oMessage, string sSource = "", int iObjectType = UNASSIGNED, int iObjectId = UNASSIGNED,
-                        string sObjectName = "", int iLevel = 1, int? iErrorCode = null, MessageType eMessageType = MessageType.Error,
+                        string sObjectName = "", int iLevel = 1, int? iErrorCode = null, CEnumerator.MessageType eMessageType = CEnumerator.MessageType.Error,
                         int? iRowNumber = null, ReturnCode eReturnCode = ReturnCode.Failure, List<SubObject> oSubObjects = null)
         {
             if (oMessage != null)
@@ -96,7 +96,7 @@ namespace Wrench_Shared
         /// <summary>Level (1 = normal).</summary>
         public int Level { get; set; } = 1;
         /// <summary>Message type.</summary>
-        public MessageType Type { get; set; } = MessageType.Error;
+        public CEnumerator.MessageType Type { get; set; } = CEnumerator.MessageType.Error;
         /// <summary>Input row the message is about.</summary>
         public int? RowNumber { get; set; }
         /// <summary>Return code that goes with the message.</summary>

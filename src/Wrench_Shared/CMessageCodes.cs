@@ -75,6 +75,12 @@ namespace Wrench_Shared
             STRICTLY_POP_UP = 1,
         }
 
+        /// <summary>MessageType: the kinds of CEnumerator.MessageType callers read as numbers through CMessage.</summary>
+        public enum MessageType
+        {
+            ERROR = (int)CEnumerator.MessageType.Error,
+        }
+
         /// <summary>MessageCode numbers.</summary>
         public enum MessageCode
         {
