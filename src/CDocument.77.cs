@@ -13,7 +13,6 @@ using System.ServiceModel;
 using System.Security.Cryptography;
 using static Wrench_Shared.CEnumerator.Administration;
 using Wrench_DataContract.Document;
-using static Wrench_FileManager.RequestHandler.Core.DataContracts;
 using Wrench_Radar;
 
 namespace PelvaNix

@@ -16,7 +16,6 @@ using PelvaNix.ErrorHandler;
 using Wrench_DataContract.Radar;
 using Wrench_SQLBank.Radar;
 using System.Net;
-using Wrench_Radar.Mail;
 using System.Net.Mail;
 using System.Net.Mime;
 using static PelvaNix.CMail;

@@ -15,7 +15,6 @@ namespace PelvaNix
     using Wrench_MessageBank;
     using System.Security.Cryptography;
     using static Wrench_Shared.CEnumerator;
-    using static Wrench_FileManager.CFileIO;
     using Wrench_DataContract.Utilities;
 
     public partial class CMail

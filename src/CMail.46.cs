@@ -14,7 +14,6 @@ using System.Data;
 using Wrench_SQLBank.QueryManager;
 using Wrench_SQLBank.Utilities;
 using Wrench_Utilities;
-using Wrench_Radar.Mail;
 using Wrench_SQLBank.Security;
 using System.Web;
 using Wrench_SQLBank.Repository;

@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CGlobal;
 using static Wrench_Utilities.CMapper;
-using static Wrench_FileManager.CStream;
 using Microsoft.Exchange.WebServices.Data;
 
 #pragma warning disable IDE0017	// Simplify object initialization
