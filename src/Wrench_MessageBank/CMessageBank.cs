@@ -1,0 +1,17 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.19.cs, CChecklist.29.cs.
+    /// </summary>
+    public static class CMessageBank
+    {
+        public enum CDataValidation
+        {
+            MAIN_EXCEPTION = 1,
+        }
+        public enum MainRepository
+        {
+            eMethodException = 1,
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CMail.44.cs.
+    /// </summary>
+    public static class CModMessages
+    {
+        public enum ErrorCodes
+        {
+            TechnicalError = 1,
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.27.cs.
+    /// </summary>
+    public static class CMsgEBizLogic
+    {
+        public const int EXCEPTION = 1; // REVIEW
+        public const int INCOMPLETE_DETAILS = 2; // REVIEW
+        public const int USER_IS_NOT_AUTHORIZED = 3; // REVIEW
+    }
+}

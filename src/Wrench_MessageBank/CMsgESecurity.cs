@@ -1,0 +1,11 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.27.cs.
+    /// </summary>
+    public static class CMsgESecurity
+    {
+        public const int SecurityIDNotFound = 1; // REVIEW
+        public const int UserInvalid = 2; // REVIEW
+    }
+}

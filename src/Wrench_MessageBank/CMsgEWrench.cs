@@ -1,0 +1,10 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.27.cs.
+    /// </summary>
+    public static class CMsgEWrench
+    {
+        public const int SHEET_HAS_UNFORMED_TABLES = 1; // REVIEW
+    }
+}

@@ -1,0 +1,14 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CMeeting.14.cs.
+    /// </summary>
+    public static class CMsgNoHub
+    {
+        public enum MessageNumber
+        {
+            EXCEPTION_OCCURRED = 1,
+            INSUFFICIENT_PARAMETERS_ENTERED = 2,
+        }
+    }
+}

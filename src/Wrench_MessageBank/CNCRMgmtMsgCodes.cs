@@ -1,0 +1,11 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CDefectManagement.47.cs.
+    /// </summary>
+    public static class CNCRMgmtMsgCodes
+    {
+        public const int NCR_MGMT_MSG_EXCEPTION_IN_GET_NCR_LIST = 1; // REVIEW
+        public const int NCR_MGMT_MSG_MANDATORY_FILTER_CRITERIA = 2; // REVIEW
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.10.cs.
+    /// </summary>
+    public enum MessageBankConstants
+    {
+        DATABASE_ERROR = 1,
+        VALIDATION_FAILED = 2,
+    }
+}

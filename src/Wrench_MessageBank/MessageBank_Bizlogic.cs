@@ -1,0 +1,14 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.77.cs.
+    /// </summary>
+    public static class MessageBank_Bizlogic
+    {
+        public enum CMessages
+        {
+            FieldEmpty = 1,
+            FieldNotNull = 2,
+        }
+    }
+}

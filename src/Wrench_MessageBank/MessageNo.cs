@@ -1,0 +1,12 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.MethodGroup13.cs.
+    /// </summary>
+    public static class MessageNo
+    {
+        public const string ExceptionInModule = "ExceptionInModule"; // REVIEW
+        public const string InputTablesCountMismatch = "InputTablesCountMismatch"; // REVIEW
+        public const string Inputdatasetinimproperformat = "Inputdatasetinimproperformat"; // REVIEW
+    }
+}

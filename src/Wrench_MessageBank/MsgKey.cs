@@ -1,0 +1,13 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CWorkflow.30.cs.
+    /// </summary>
+    public enum MsgKey
+    {
+        Failure = 1,
+        InsertFailed = 2,
+        Invalid = 3,
+        InvalidInputData = 4,
+    }
+}

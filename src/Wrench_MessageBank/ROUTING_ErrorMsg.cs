@@ -1,0 +1,11 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CWorkflow.36.cs.
+    /// </summary>
+    public static class ROUTING_ErrorMsg
+    {
+        public const int RUN_DETAILS_NOT_FOUND = 1; // REVIEW
+        public const int STAGE_DETAILS_NOT_FOUND = 2; // REVIEW
+    }
+}

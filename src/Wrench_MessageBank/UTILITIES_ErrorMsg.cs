@@ -1,0 +1,10 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CWorkflow.36.cs.
+    /// </summary>
+    public static class UTILITIES_ErrorMsg
+    {
+        public const int INVALID_RUN_DETAILS = 1; // REVIEW
+    }
+}

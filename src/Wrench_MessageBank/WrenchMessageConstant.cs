@@ -1,0 +1,10 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.98.cs.
+    /// </summary>
+    public static class WrenchMessageConstant
+    {
+        public const int ProjectCodeDoesntExists = 1; // REVIEW
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CPersonalFolder.34.cs.
+    /// </summary>
+    public enum AppFeatureSQL
+    {
+        GET_CONFIG_FROM_IS_LIVE = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CDefectManagement.7.cs.
+    /// </summary>
+    public enum CDefectSQLSet
+    {
+        GET_GENERAL_CLAIMS = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CDefectManagement.47.cs.
+    /// </summary>
+    public static class CNCRMgmtSQLCodes
+    {
+        public const int GET_NCR_STATUS_FOR_ENG = 1; // REVIEW
+        public const int GET_NCR_STATUS_FOR_OTHER_THAN_ENG = 2; // REVIEW
+    }
+}

@@ -1,0 +1,14 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CMeeting.14.cs.
+    /// </summary>
+    public static class CSQLBankMeta
+    {
+        public enum CommandID
+        {
+            MEETING_TYPE_DETAILS = 1,
+            MEETING_TYPE_LIST_SEARCH = 2,
+        }
+    }
+}

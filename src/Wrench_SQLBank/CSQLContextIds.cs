@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CMail.42.cs.
+    /// </summary>
+    public static class CSQLContextIds
+    {
+        public const int QUERY_GET_USERS_ADMIN_ROLES_BY_IDS = 1; // REVIEW
+    }
+}

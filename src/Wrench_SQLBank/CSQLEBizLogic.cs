@@ -1,0 +1,13 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.27.cs.
+    /// </summary>
+    public static class CSQLEBizLogic
+    {
+        public const int PROPERTY_SEC_REMOVE_GROUP_DTL_DEP = 1; // REVIEW
+        public const int PROPERTY_SEC_REMOVE_HDR_DEP = 2; // REVIEW
+        public const int PROPERTY_SEC_REMOVE_USER_DTL_DEP = 3; // REVIEW
+        public const int PROPERTY_SEC_REMOVE_USER_HDR_DEP = 4; // REVIEW
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CMail.42.cs.
+    /// </summary>
+    public static class CSQLModules
+    {
+        public const string GENERAL_QUERIES = "GENERAL_QUERIES";
+    }
+}

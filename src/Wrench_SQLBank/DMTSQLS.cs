@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CWorkflow.47.cs.
+    /// </summary>
+    public enum DMTSQLS
+    {
+        GET_BASIC_DOC_INFO = 1,
+    }
+}

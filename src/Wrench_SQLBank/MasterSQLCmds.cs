@@ -1,0 +1,13 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CMaster.9.cs.
+    /// </summary>
+    public enum MasterSQLCmds
+    {
+        GETCOSTCODELIST = 1,
+        GETDETAILEDCOSTCODE = 2,
+        UPDATECOSTCODE = 3,
+        VALIDATECOSTCODE = 4,
+    }
+}

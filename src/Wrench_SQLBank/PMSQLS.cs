@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CWorkflow.47.cs.
+    /// </summary>
+    public enum PMSQLS
+    {
+        GET_TASK_SERVICE_INFO = 1,
+    }
+}

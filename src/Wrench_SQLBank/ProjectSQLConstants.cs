@@ -1,0 +1,11 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.24.cs.
+    /// </summary>
+    public static class ProjectSQLConstants
+    {
+        public const int STR_ORDER_SQL_001 = 1; // REVIEW
+        public const int STR_ORDER_SQL_1001 = 2; // REVIEW
+    }
+}

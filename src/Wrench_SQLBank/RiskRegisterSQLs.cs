@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CRiskManagement.12.cs.
+    /// </summary>
+    public enum RiskRegisterSQLs
+    {
+        UPDATE_RISK_REGISTER = 1,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CPart.12.cs.
+    /// </summary>
+    public static class SQLBank_Part
+    {
+        public const int DOCUMENT_COMBINATION = 1; // REVIEW
+        public const int PART_CONFIGURATION = 2; // REVIEW
+        public const int PART_INFO = 3; // REVIEW
+    }
+}

@@ -1,0 +1,16 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.60.cs.
+    /// </summary>
+    public static class SQLBank_Utilities
+    {
+        public static class CUtility
+        {
+            public enum SPNames
+            {
+                UPDSYSCONFIGSYSID = 1,
+            }
+        }
+    }
+}

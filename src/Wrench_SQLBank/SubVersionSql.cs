@@ -1,0 +1,15 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CDefectManagement.51.cs.
+    /// </summary>
+    public static class SubVersionSql
+    {
+        public enum Snags
+        {
+            ChangeNotificationStatus = 1,
+            CloseSnag = 2,
+            Detail = 3,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CPersonalFolder.34.cs.
+    /// </summary>
+    public enum SystemSQL
+    {
+        DOC_SET_BY_USERS_WITH_RESTRICTED_ORIGINS = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CPersonalFolder.34.cs.
+    /// </summary>
+    public enum WbsSQL
+    {
+        GET_WBS_ORDER_BY_TASK_CODE = 1,
+        GET_WBS_ORDER_BY_TASK_NAME = 2,
+    }
+}

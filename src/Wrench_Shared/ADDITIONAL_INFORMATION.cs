@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTender_Remove_O.cs.
+    /// </summary>
+    public enum ADDITIONAL_INFORMATION
+    {
+        ORIGIN_TYPE = 1,
+        VENDOR_ORIGIN_ID = 2,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.3.cs.
+    /// </summary>
+    public static class AircraftProject
+    {
+        public const int OPERATION_INVALID = 1; // REVIEW
+        public const int PRJ_FETCH_PRJ_DOC_NOT_FOUND = 2; // REVIEW
+    }
+}

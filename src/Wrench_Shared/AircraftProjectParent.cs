@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.3.cs.
+    /// </summary>
+    public static class AircraftProjectParent
+    {
+        public const int PRJ_FETCH_PRJ_NOT_FOUND = 1; // REVIEW
+    }
+}

@@ -1,0 +1,15 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.27.cs.
+    /// </summary>
+    public static class Alerts
+    {
+        public const int NO_RECORDSFOUND = 1; // REVIEW
+        public const int VALIDATION_CYCLICAL_REFERENCE = 2; // REVIEW
+        public const int VALIDATION_INPUT_DATASET_NO_TABLES = 3; // REVIEW
+        public const int VALIDATION_INPUT_DATASET_NULL = 4; // REVIEW
+        public const int VALIDATION_REFERENCED_ORDERS_INVALID_STAGE = 5; // REVIEW
+        public const int VALIDATION_UNIQUE_KEY_VIOLATION = 6; // REVIEW
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.20.cs.
+    /// </summary>
+    public static class CAUSE_CODE_MSTR
+    {
+        public const string COLUMN_CAUSE_CODE = "CAUSE_CODE";
+        public const string PRIMARY_KEY = "PRIMARY_KEY";
+    }
+}

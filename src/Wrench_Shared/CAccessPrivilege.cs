@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.47.cs.
+    /// </summary>
+    public static class CAccessPrivilege
+    {
+        public enum SQLValue
+        {
+            FetchAccessPrivForAutoAssign = 1,
+        }
+    }
+}

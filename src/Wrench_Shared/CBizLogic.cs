@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.34.cs.
+    /// </summary>
+    public static class CBizLogic
+    {
+        public const string MODULE_ID = "MODULE_ID";
+    }
+}

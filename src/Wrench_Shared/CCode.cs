@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMeeting.28.cs.
+    /// </summary>
+    public enum CCode
+    {
+        LOW = 1,
+    }
+}

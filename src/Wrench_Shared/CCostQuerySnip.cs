@@ -1,0 +1,14 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CCost.16.cs.
+    /// </summary>
+    public enum CCostQuerySnip
+    {
+        Base = 1,
+        SummaryBaseJoin = 2,
+        SummaryGroup = 3,
+        SummaryOrderBy = 4,
+        SummaryPrime = 5,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTender.3.cs.
+    /// </summary>
+    public static class CDataConfigMaster
+    {
+        public enum ConfigOperations
+        {
+            Add = 1,
+            Edit = 2,
+        }
+    }
+}

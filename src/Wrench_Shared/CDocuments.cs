@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.86.cs.
+    /// </summary>
+    public enum CDocuments
+    {
+        GetCorrespondenceTemplates = 1,
+        SQLInternalStatusCode = 2,
+    }
+}

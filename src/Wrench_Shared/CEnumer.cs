@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.56.cs.
+    /// </summary>
+    public static class CEnumer
+    {
+        public enum Error
+        {
+            DataAltered = 1,
+        }
+    }
+}

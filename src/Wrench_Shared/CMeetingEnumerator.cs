@@ -1,0 +1,33 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMeeting.10.cs.
+    /// </summary>
+    public static class CMeetingEnumerator
+    {
+        public enum Field
+        {
+            COMMENTS = 1,
+            MEETING_REF_NO = 2,
+            STATUS = 3,
+        }
+        public static class SEP
+        {
+            public static class Meeting
+            {
+                public static class CMeetingEnumerator
+                {
+                    public enum Operations
+                    {
+                        ManageQuickNotes = 1,
+                        MeetingHeaderUpdate = 2,
+                        MeetingLogGetStepDetail = 3,
+                        MeetingUsersDelete = 4,
+                        MeetingValidateStructured = 5,
+                    }
+                }
+            }
+        }
+        public const string paramMeetingId = "paramMeetingId"; // REVIEW
+    }
+}

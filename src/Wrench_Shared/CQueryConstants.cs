@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.111.cs.
+    /// </summary>
+    public static class CQueryConstants
+    {
+        public const int GET_ORDER_USER_ROLES = 1; // REVIEW
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.3.cs.
+    /// </summary>
+    public static class CRRequestParent
+    {
+        public const int CR_FETCH_CONFIG_FAIL = 1; // REVIEW
+    }
+}

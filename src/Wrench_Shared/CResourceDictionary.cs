@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.47.cs.
+    /// </summary>
+    public static class CResourceDictionary
+    {
+        public enum SQLValue
+        {
+            CheckIfValidLoginExists = 1,
+        }
+    }
+}

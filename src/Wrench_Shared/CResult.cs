@@ -1,0 +1,23 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.24.cs.
+    /// </summary>
+    public static class CResult
+    {
+        public static class ProcessStatus
+        {
+            public const string FAILURE = "FAILURE";
+            public const string PENDING = "PENDING";
+            public const string RESUBMISSION_REQUIRED = "RESUBMISSION_REQUIRED";
+            public const string SUCCESS = "SUCCESS";
+        }
+        public static class SQLIndex
+        {
+            public const int GET_ORIGIN_TYPE = 1; // REVIEW
+            public const int NEW_UPDATE_EMAIL_CONFIG_EMP = 2; // REVIEW
+            public const int NEW_UPDATE_FULL_NAME_EMP = 3; // REVIEW
+            public const int NEW_UPDATE_USERNAME_EMP_DP = 4; // REVIEW
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CRiskManagement.14.cs.
+    /// </summary>
+    public static class CRiskProf
+    {
+        public enum eSQLBank
+        {
+            GetRiskItemDates = 1,
+        }
+    }
+}

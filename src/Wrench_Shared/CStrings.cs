@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CVendorManagement.7.cs.
+    /// </summary>
+    public static class CStrings
+    {
+        public const string EMPTY_STRING = "";
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMaster.88.cs.
+    /// </summary>
+    public static class CSystemEnumerator
+    {
+        public enum OperationType
+        {
+            READ = 1,
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.33.cs.
+    /// </summary>
+    public static class CTables
+    {
+        public const string CALENDARDETAILS = "CALENDAR_DETAILS";
+        public const string PROPERTYGROUPMASTER = "PROPERTYGROUPMASTER";
+        public const string USER = "USER";
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTimeSheet.28.cs.
+    /// </summary>
+    public static class CTimeSheetConstants
+    {
+        public const string RESUBMIT_DTL = "RESUBMIT_DTL";
+        public const string TL_ID = "TL_ID";
+    }
+}

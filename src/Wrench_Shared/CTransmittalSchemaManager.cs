@@ -1,0 +1,15 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTransmittal.4.cs.
+    /// </summary>
+    public static class CTransmittalSchemaManager
+    {
+        public enum Messages
+        {
+            APP_ERROR = 1,
+            INVALID_INPUT = 2,
+            WRENCH_TBL_NOT_FOUND = 3,
+        }
+    }
+}

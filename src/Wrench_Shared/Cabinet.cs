@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.71.cs.
+    /// </summary>
+    public static class Cabinet
+    {
+        public enum Messages
+        {
+            InsufficienSchema = 1,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.33.cs.
+    /// </summary>
+    public enum Calendar_Details_Master
+    {
+        CALENDAR_ID = 1,
+    }
+}

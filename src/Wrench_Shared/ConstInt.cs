@@ -1,0 +1,12 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.68.cs.
+    /// </summary>
+    public static class ConstInt
+    {
+        public const string MIN_TABLE_POSITION = "MIN_TABLE_POSITION";
+        public const string VITAL_VALUE_ONE = "VITAL_VALUE_ONE";
+        public const int VITAL_VALUE_ZERO = 1; // REVIEW
+    }
+}

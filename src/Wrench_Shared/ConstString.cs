@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.68.cs.
+    /// </summary>
+    public static class ConstString
+    {
+        public const string DELIMETER_COMMA = "DELIMETER_COMMA";
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.10.cs.
+    /// </summary>
+    public static class CrudOperations
+    {
+        public const string DOC_PROCESSING = "DOC_PROCESSING";
+        public const string SP = "SP";
+    }
+}

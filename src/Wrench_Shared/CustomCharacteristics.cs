@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by cmaster.50.cs.
+    /// </summary>
+    public static class CustomCharacteristics
+    {
+        public const int CUSTOMCHARACTCLASST_GET = 1; // REVIEW
+        public const string CustomCharacteristicClass = "CustomCharacteristicClass"; // REVIEW
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CPart.2.cs.
+    /// </summary>
+    public static class DBActionStatus
+    {
+        public const string NoData = "NoData"; // REVIEW
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.20.cs.
+    /// </summary>
+    public static class DBDocAccessMgr
+    {
+        public enum AccessAllowOrHoldOnRevise
+        {
+            ALLOWED = 1,
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.24.cs.
+    /// </summary>
+    public static class DataPlan
+    {
+        public static class SVC_DP_LEVEL_PROJECT
+        {
+            public const string IS_LINE_ITEM_MANDATORY = "IS_LINE_ITEM_MANDATORY";
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.3.cs.
+    /// </summary>
+    public static class DocumentParent
+    {
+        public const int DOCUMENT_NOT_FOUND = 1; // REVIEW
+        public const int Get_REFERENCE_FILE_NOT_EXISTS = 2; // REVIEW
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.7.cs.
+    /// </summary>
+    public static class ECDOCUMENT
+    {
+        public const int INVALID_USER_REVISION = 1; // REVIEW
+        public const int REVISION_INFORMATION = 2; // REVIEW
+    }
+}

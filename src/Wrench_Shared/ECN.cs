@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.17.cs.
+    /// </summary>
+    public static class ECN
+    {
+        public enum ECO
+        {
+            Select_eco_Details = 1,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.7.cs.
+    /// </summary>
+    public static class ECTCP
+    {
+        public const int MANDATORY_WARNING_MSG_CR_OPEN = 1; // REVIEW
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.11.cs.
+    /// </summary>
+    public static class FileReplica
+    {
+        public enum ReplicationStatus
+        {
+            REPLICATION_INIT = 1,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CPackage.10.cs.
+    /// </summary>
+    public static class FilterType
+    {
+        public const string Main = "Main"; // REVIEW
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMaster.38.cs.
+    /// </summary>
+    public enum GENERIC_MESSAGES
+    {
+        DATA_FOR_VALIDATION_MISSING = 1,
+        UNHANDLED = 2,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTender.51.cs.
+    /// </summary>
+    public static class GlobalConstants
+    {
+        public const string EmptyString = "EmptyString"; // REVIEW
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.20.cs.
+    /// </summary>
+    public static class LIFECYCLE_STATUS_MASTER
+    {
+        public const string REV_SERIES_ID = "REV_SERIES_ID";
+        public const string STATUS_CODE = "STATUS_CODE";
+    }
+}

@@ -1,0 +1,14 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTransmittal.19.cs.
+    /// </summary>
+    public enum ManageTask
+    {
+        CheckRoutingIdForCondition = 1,
+        GetParallelTaskOuputStage = 2,
+        GetTaskOuputStage = 3,
+        MainRoutingIdForCondition = 4,
+        TaskDetailForBackUserModification = 5,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CTransmittal.19.cs.
+    /// </summary>
+    public enum ManageWork
+    {
+        GetOutPutStageDetail = 1,
+    }
+}

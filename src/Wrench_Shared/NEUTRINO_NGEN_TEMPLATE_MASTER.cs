@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CNumberGenerator.2.cs.
+    /// </summary>
+    public static class NEUTRINO_NGEN_TEMPLATE_MASTER
+    {
+        public const string MODULE_ID = "MODULE_ID";
+        public const string TEMPLATE_CODE = "TEMPLATE_CODE";
+    }
+}

@@ -1,0 +1,12 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CNumberGenerator.2.cs.
+    /// </summary>
+    public static class NEUTRINO_REQUESTS
+    {
+        public const int NGEN_GET_BLKTYPE_FROM_BLOCK_MASTER = 1; // REVIEW
+        public const int NGEN_GET_BLOCK_TYPE = 2; // REVIEW
+        public const int NGEN_GET_FIELD_TYPE = 3; // REVIEW
+    }
+}

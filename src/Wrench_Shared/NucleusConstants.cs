@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.67.cs.
+    /// </summary>
+    public static class NucleusConstants
+    {
+        public const int ZERO = 0;
+    }
+}

@@ -1,0 +1,106 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.20.cs, CProjects.22.cs.
+    /// </summary>
+    public static class ORDER_MASTER
+    {
+        public const string ACT_DUR_BASED_ON = "ACT_DUR_BASED_ON";
+        public const string AGEING_DAYS_HIGH = "AGEING_DAYS_HIGH";
+        public const string AGEING_DAYS_LOW = "AGEING_DAYS_LOW";
+        public const string AGEING_DAYS_MEDIUM = "AGEING_DAYS_MEDIUM";
+        public const string AGING_DAYS = "AGING_DAYS";
+        public const string ALLOW_DUPLICATE_FILE_NAME = "ALLOW_DUPLICATE_FILE_NAME";
+        public const string ALLOW_MULT_DOC_REV = "ALLOW_MULT_DOC_REV";
+        public const string ALLOW_TIME_LOG = "ALLOW_TIME_LOG";
+        public const string ALLOW_VENDOR_TO_CHANGE_MAKE_MODEL = "ALLOW_VENDOR_TO_CHANGE_MAKE_MODEL";
+        public const string APPROVAL_MANDATORY_FOR_MEETING = "APPROVAL_MANDATORY_FOR_MEETING";
+        public const string AUTO_ADD_USER_ROLE = "AUTO_ADD_USER_ROLE";
+        public const string AUTO_FETCH_MAILS = "AUTO_FETCH_MAILS";
+        public const string AUTO_REFORECAST_RULE_FORECAST_DATE = "AUTO_REFORECAST_RULE_FORECAST_DATE";
+        public const string BASE_CURRENCY = "BASE_CURRENCY";
+        public const string BIDDING_INSTRUCTION = "BIDDING_INSTRUCTION";
+        public const string BID_INVITATION_MANDATORY = "BID_INVITATION_MANDATORY";
+        public const string BID_RECEIPT_ACKNOWLEDGEMENT = "BID_RECEIPT_ACKNOWLEDGEMENT";
+        public const string BID_SUBMISSION_REPLY_TEMPLATE_ID = "BID_SUBMISSION_REPLY_TEMPLATE_ID";
+        public const string BLOCK_ACTUAL_PROGRESS_GREATER_THAN_SUBSEQUENT_RULE = "BLOCK_ACTUAL_PROGRESS_GREATER_THAN_SUBSEQUENT_RULE";
+        public const string BLOCK_MANUAL_REPLICATION = "BLOCK_MANUAL_REPLICATION";
+        public const string BLOCK_TIMELOG_EXCEED_BOOKED_MAN_HOURS = "BLOCK_TIMELOG_EXCEED_BOOKED_MAN_HOURS";
+        public const string BLOCK_TIMELOG_EXCEED_PLANNED_TIME = "BLOCK_TIMELOG_EXCEED_PLANNED_TIME";
+        public const string CALC_PROGRESS_BASED_ON = "CALC_PROGRESS_BASED_ON";
+        public const string CALENDAR_ID = "CALENDAR_ID";
+        public const string CAN_EDIT_SCHEDULE_AFTER_APPROVAL = "CAN_EDIT_SCHEDULE_AFTER_APPROVAL";
+        public const string COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = "COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE";
+        public const string COMPLETE_TASK_ON_PERCENTAGE_COMPLETION = "COMPLETE_TASK_ON_PERCENTAGE_COMPLETION";
+        public const string CURRENCY_SYMBOL = "CURRENCY_SYMBOL";
+        public const string CUSTOMER = "CUSTOMER";
+        public const string CUSTOMER_NAME = "CUSTOMER_NAME";
+        public const string DECIMAL_PRECISION = "DECIMAL_PRECISION";
+        public const string DECIMAL_PRECISION_GENERAL = "DECIMAL_PRECISION_GENERAL";
+        public const string DELETE_MAILS = "DELETE_MAILS";
+        public const string DOC_REV_SERIES_ID = "DOC_REV_SERIES_ID";
+        public const string ENABLE_PLANNED_PROGRESS_AS_ON = "ENABLE_PLANNED_PROGRESS_AS_ON";
+        public const string ENABLE_PREFIX_RULESET_NAME_IN_TEMPLATE = "ENABLE_PREFIX_RULESET_NAME_IN_TEMPLATE";
+        public const string ENABLE_PREVIOUS_ACTUAL_VALUE = "ENABLE_PREVIOUS_ACTUAL_VALUE";
+        public const string ENABLE_TIMESHEET_LOCKING = "ENABLE_TIMESHEET_LOCKING";
+        public const string END_DATE = "END_DATE";
+        public const string FETCH_CORRES_AS_DRAFT = "FETCH_CORRES_AS_DRAFT";
+        public const string GENO_KEY = "GENO_KEY";
+        public const string INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT = "INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT";
+        public const string INT_REV_NO = "INT_REV_NO";
+        public const string IS_APPROVAL_REQURIED_FOR_OVERTIME = "IS_APPROVAL_REQURIED_FOR_OVERTIME";
+        public const string IS_CONFIDENTIAL = "IS_CONFIDENTIAL";
+        public const string IS_PACKAGE_BASED_PROGRESS = "IS_PACKAGE_BASED_PROGRESS";
+        public const string LAST_ARCHIVED_BY = "LAST_ARCHIVED_BY";
+        public const string LAST_ARCHIVED_ON = "LAST_ARCHIVED_ON";
+        public const string LAST_EDITED_BY = "LAST_EDITED_BY";
+        public const string LAST_EDITED_ON = "LAST_EDITED_ON";
+        public const string LINK_REPLY = "LINK_REPLY";
+        public const string LINK_TRANSMITAL_TYPE_ONLY_AGAINST_PRIMARY_ROLE = "LINK_TRANSMITAL_TYPE_ONLY_AGAINST_PRIMARY_ROLE";
+        public const string LOCKING_INTERVAL_TYPE = "LOCKING_INTERVAL_TYPE";
+        public const string LOCKING_INTERVAL_VALUE = "LOCKING_INTERVAL_VALUE";
+        public const string MAIL_GENO_KEY = "MAIL_GENO_KEY";
+        public const string MAIL_ID = "MAIL_ID";
+        public const string MAIL_PASSWORD = "MAIL_PASSWORD";
+        public const string MAN_HOUR_RATE = "MAN_HOUR_RATE";
+        public const string MIN_RULE_DATE_AS_SCH_START = "MIN_RULE_DATE_AS_SCH_START";
+        public const string ORDER_DESCRIPTION = "ORDER_DESCRIPTION";
+        public const string ORDER_ID = "ORDER_ID";
+        public const string ORDER_NO = "ORDER_NO";
+        public const string ORDER_SHORT_DESCRIPTION = "ORDER_SHORT_DESCRIPTION";
+        public const string ORDER_VIEW_ALL_RESOURCES = "ORDER_VIEW_ALL_RESOURCES";
+        public const string PF_FOLDER_ID = "PF_FOLDER_ID";
+        public const string PM_DESIGNATION = "PM_DESIGNATION";
+        public const string PRIMARY_KEY = "PRIMARY_KEY";
+        public const string PROJECT_ENQUIRY = "PROJECT_ENQUIRY";
+        public const string PROJECT_INFORMATION = "PROJECT_INFORMATION";
+        public const string PROJECT_MANAGER = "PROJECT_MANAGER";
+        public const string REMARKS = "REMARKS";
+        public const string RESTRICT_EDIT_RECEIVE_BACK_DATE = "RESTRICT_EDIT_RECEIVE_BACK_DATE";
+        public const string RESTRICT_TIMELOG_FOR_PROJ_RES = "RESTRICT_TIMELOG_FOR_PROJ_RES";
+        public const string RETAIN_MANUALLY_ADDED_WF_RES = "RETAIN_MANUALLY_ADDED_WF_RES";
+        public const string RISK_ANALYSIS_MODE = "RISK_ANALYSIS_MODE";
+        public const string ROLE_MANDATORY_FOR_TIMESHEET = "ROLE_MANDATORY_FOR_TIMESHEET";
+        public const string ROLLUP_WBS_WEIGHTAGE = "ROLLUP_WBS_WEIGHTAGE";
+        public const string START_DATE = "START_DATE";
+        public const string SYNCH_INHERITED_CUSTOM_PROPERTY = "SYNCH_INHERITED_CUSTOM_PROPERTY";
+        public const string TENDER_CLOSURE_TEMPLATE_ID = "TENDER_CLOSURE_TEMPLATE_ID";
+        public const string TENDER_INVITATION_TEMPLATE_ID = "TENDER_INVITATION_TEMPLATE_ID";
+        public const string TENDER_OBSOLETE_TEMPLATE_ID = "TENDER_OBSOLETE_TEMPLATE_ID";
+        public const string TENDER_PO_ISSUED_TEMPLATE_ID = "TENDER_PO_ISSUED_TEMPLATE_ID";
+        public const string TENDER_PUBLISHING_TEMPLATE_ID = "TENDER_PUBLISHING_TEMPLATE_ID";
+        public const string TENDER_RECOMMENDATION_MANDATORY = "TENDER_RECOMMENDATION_MANDATORY";
+        public const string TENDER_REMINDER_MAIL_DAYS = "TENDER_REMINDER_MAIL_DAYS";
+        public const string TENDER_REMINDER_MAIL_REQUIRED = "TENDER_REMINDER_MAIL_REQUIRED";
+        public const string TENDER_REMINDER_TEMPLATE_ID = "TENDER_REMINDER_TEMPLATE_ID";
+        public const string TENDER_REPUBLISHING_TEMPLATE_ID = "TENDER_REPUBLISHING_TEMPLATE_ID";
+        public const string TIME_BOOKING_LEVEL = "TIME_BOOKING_LEVEL";
+        public const string TIME_BOOKING_MODE = "TIME_BOOKING_MODE";
+        public const string TIME_SHEET_OVER_TIME_APPROVER = "TIME_SHEET_OVER_TIME_APPROVER";
+        public const string UPDATE_RULE_ACTUAL_DATE_AS_FORECAST = "UPDATE_RULE_ACTUAL_DATE_AS_FORECAST";
+        public const string USE_MINOR_TILL_FIRST_APPROVAL = "USE_MINOR_TILL_FIRST_APPROVAL";
+        public const string WRENCH_DRIVE_ROOT_PATH = "WRENCH_DRIVE_ROOT_PATH";
+        public const string XCHANGE_INCOMING_TRANS_TYPE_CODE = "XCHANGE_INCOMING_TRANS_TYPE_CODE";
+        public const string XREF_ENABLED = "XREF_ENABLED";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CSearch.6.cs.
+    /// </summary>
+    public static class Parm
+    {
+        public const string LOGIN_NAME = "LOGIN_NAME";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChangeManagement.20.cs.
+    /// </summary>
+    public static class REV_SERIES_DTL_MSTR
+    {
+        public const string INTERNAL_REV_NO = "INTERNAL_REV_NO";
+    }
+}

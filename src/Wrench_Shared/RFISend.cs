@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CRequestForInformation.14.cs.
+    /// </summary>
+    public static class RFISend
+    {
+        public const string YES = "Y";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMaster.7.cs.
+    /// </summary>
+    public static class ReferType
+    {
+        public const string SCREENSHOT = "SCREENSHOT";
+    }
+}

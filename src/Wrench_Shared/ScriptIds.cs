@@ -1,0 +1,14 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CMaster.67.cs.
+    /// </summary>
+    public static class ScriptIds
+    {
+        public const int LOAD_USERNAMES_ASSOCIATED_WITH_USERIDS_AND_GROUPCODE = 1; // REVIEW
+        public const int LOAD_USERNAMES_ASSOCIATED_WITH_USERID_GROUPID = 2; // REVIEW
+        public const int LOAD_USERNAMES_NOT_ASSOCIATED_WITH_USERIDS = 3; // REVIEW
+        public const int LOAD_USERNAMES_NOT_ASSOCIATED_WITH_USERID_GROUPID = 4; // REVIEW
+        public const int LOAD_USERNAME_ASSOCIATED_WITH_USERID = 5; // REVIEW
+    }
+}

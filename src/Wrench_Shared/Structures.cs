@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.38.cs.
+    /// </summary>
+    public static class Structures
+    {
+        public const string Genealogy = "Genealogy"; // REVIEW
+    }
+}

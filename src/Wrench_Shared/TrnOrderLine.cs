@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.24.cs.
+    /// </summary>
+    public static class TrnOrderLine
+    {
+        public const string PROCESS_ID = "PROCESS_ID";
+    }
+}

@@ -1,0 +1,12 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CChecklist.24.cs.
+    /// </summary>
+    public enum UTILITIES
+    {
+        CHECKLIST_ATTACHMENT_DETAILS = 1,
+        CHECKLIST_DETAILS = 2,
+        CHECKLIST_HEADER = 3,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CUtility.33.cs.
+    /// </summary>
+    public enum User_Master
+    {
+        LOGIN_NAME = 1,
+    }
+}

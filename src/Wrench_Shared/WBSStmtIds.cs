@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.106.cs.
+    /// </summary>
+    public static class WBSStmtIds
+    {
+        public const int GetChildNodeDetailsNameByWBSId = 1; // REVIEW
+        public const int GetPlanDistributionByTaskID = 2; // REVIEW
+        public const int GetWBSInfoById = 3; // REVIEW
+        public const int UpdateIsLocked = 4; // REVIEW
+    }
+}

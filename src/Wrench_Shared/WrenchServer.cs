@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CDocument.38.cs.
+    /// </summary>
+    public static class WrenchServer
+    {
+        public enum ServerType
+        {
+            Satellite = 1,
+        }
+    }
+}

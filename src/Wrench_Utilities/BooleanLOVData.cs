@@ -1,0 +1,11 @@
+namespace Wrench_Utilities
+{
+    /// <summary>
+    /// Names and numbers read by CPersonalFolder.37.cs.
+    /// </summary>
+    public static class BooleanLOVData
+    {
+        public const string False = "False"; // REVIEW
+        public const string True = "True"; // REVIEW
+    }
+}
