@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.19.cs, CChecklist.29.cs.
+    /// Names and numbers read by CChangeManagement.19.cs, CChecklist.29.cs, CDefectManagement.10.cs.
     /// </summary>
     public static class CMessageBank
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CChecklist.16.cs, CMaster.69.cs, CWorkBreakdownStructure.51.cs and others.
+    /// Names and numbers read by CChecklist.16.cs, CMaster.69.cs, CTimeSheet.11.cs and others.
     /// </summary>
     public static class CSQLBank
     {
@@ -56,6 +56,13 @@ namespace Wrench_SQLBank
         public enum System
         {
             SYS_CONFIG = 1,
+        }
+        public enum TimeSheetSQL
+        {
+            EP_TIMESHEET_BUSINESS_ROLES = 1,
+            EP_TIMESHEET_GET_ORDER_ID = 2,
+            EP_TIMESHEET_UPDATE_STATUS = 3,
+            EP_TIMESHEET_UPDATE_TIME_SHEET_STATUS = 4,
         }
         public enum WBS
         {

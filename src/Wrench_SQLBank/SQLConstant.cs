@@ -19,7 +19,7 @@ namespace Wrench_SQLBank
         {
             public static class Folder
             {
-                public const string FolderId = "FolderId"; // REVIEW
+                public const string FolderId = "FOLDER_ID";
             }
         }
         public static class StoredProcedureParameterName

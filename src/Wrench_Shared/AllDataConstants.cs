@@ -5,8 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public static class AllDataConstants
     {
-        public const string InputMain = "InputMain"; // REVIEW
-        public const string InputTaskDetails = "InputTaskDetails"; // REVIEW
+        public const string InputMain = "INPUT_MAIN";
+        public const string InputTaskDetails = "INPUT_TASK_DETAILS";
         public const int MinInputTablesCount = 1; // REVIEW
     }
 }

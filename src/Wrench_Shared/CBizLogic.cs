@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class CBizLogic
     {
-        public const string MODULE_ID = "MODULE_ID";
+        public const CEnumerator.Modules MODULE_ID = CEnumerator.Modules.BizLogic;
     }
 }

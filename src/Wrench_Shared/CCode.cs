@@ -3,8 +3,8 @@ namespace Wrench_Shared
     /// <summary>
     /// Names and numbers read by CMeeting.28.cs.
     /// </summary>
-    public enum CCode
+    public static class CCode
     {
-        LOW = 1,
+        public const int LOW = 1; // REVIEW
     }
 }

@@ -5,20 +5,20 @@ namespace Wrench_Shared
     /// </summary>
     public static class CConst
     {
-        public const string Default_Value_Int = "Default_Value_Int"; // REVIEW
-        public const string Min_id_err = "Min_id_err"; // REVIEW
+        public const int Default_Value_Int = -1;
+        public const CEnumerator.ReturnCode Min_id_err = CEnumerator.ReturnCode.Failure;
         public const string OP_INPUT_MAIL_RECIPIENTS_EXTERNAL = "OP_INPUT_MAIL_RECIPIENTS_EXTERNAL";
         public const string OP_INPUT_MAIL_RECIPIENTS_INTERNAL = "OP_INPUT_MAIL_RECIPIENTS_INTERNAL";
         public const string OP_INPUT_MAIN = "OP_INPUT_MAIN";
         public const string RUN_STATUS_NEW = "RUN_STATUS_NEW";
         public const string TASK_ID = "TASK_ID";
         public const string TASK_PLAN_STATUS_OK = "TASK_PLAN_STATUS_OK";
-        public const string strCommitError = "strCommitError"; // REVIEW
-        public const string strInputMain = "strInputMain"; // REVIEW
-        public const string strMethodName = "strMethodName"; // REVIEW
-        public const string strProcessDetails = "strProcessDetails"; // REVIEW
-        public const string strRollbackError = "strRollbackError"; // REVIEW
-        public const string strTabSpace = "strTabSpace"; // REVIEW
-        public const string strTaskRevNo = "strTaskRevNo"; // REVIEW
+        public const string strCommitError = "Commit failed.";
+        public const string strInputMain = "INPUT_MAIN";
+        public const string strMethodName = "Method Name : ";
+        public const string strProcessDetails = "PROCESS_DETAILS";
+        public const string strRollbackError = "Rollback failed.";
+        public const string strTabSpace = "\t";
+        public const string strTaskRevNo = "TASK_REV_NO";
     }
 }

@@ -10,7 +10,7 @@ namespace Wrench_Shared
             public const string BOQ_ID = "BOQ_ID";
             public const string CREATED_BY = "CREATED_BY";
             public const string CREATED_ON = "CREATED_ON";
-            public const int INT_REV_NO = 1; // REVIEW
+            public const string INT_REV_NO = "INT_REV_NO";
             public const string ORDER_ID = "ORDER_ID";
             public const string ORDER_SPECIALISATION_ID = "ORDER_SPECIALISATION_ID";
         }
@@ -53,24 +53,24 @@ namespace Wrench_Shared
         }
         public static class Generic
         {
-            public const string FAIL = "FAIL";
+            public const int FAIL = (int)CEnumerator.ReturnCode.Failure;
         }
         public const string ID_COL_DOC = "ID_COL_DOC";
         public const string ID_COL_PROCESS = "ID_COL_PROCESS";
         public const string INPUT_MAIN = "INPUT_MAIN";
         public static class Revision
         {
-            public const string INITIAL_BOQ_REV_NO = "INITIAL_BOQ_REV_NO";
+            public const int INITIAL_BOQ_REV_NO = 0;
         }
         public static class Status
         {
-            public const string ERROR = "ERROR";
-            public const string SUCCESS = "SUCCESS";
+            public const int ERROR = (int)CEnumerator.ReturnCode.Failure;
+            public const int SUCCESS = (int)CEnumerator.ReturnCode.Success;
         }
         public static class SystemConfigurationTable
         {
             public const string NATIVE_SERVER_ID = "NATIVE_SERVER_ID";
         }
-        public const string sSqlSingleQuotesTag = "sSqlSingleQuotesTag"; // REVIEW
+        public const string sSqlSingleQuotesTag = "'";
     }
 }

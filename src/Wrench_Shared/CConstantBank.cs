@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class CConstantBank
     {
-        public const string FunctionFailure = "FunctionFailure"; // REVIEW
-        public const int InValidValue = 1; // REVIEW
+        public const int FunctionFailure = (int)CEnumerator.ReturnCode.Failure;
+        public const int InValidValue = -1;
     }
 }

@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public const string CLOSE_BRACKET = ")";
         public const string COMMA = ",";
-        public const string COMPLETED_WITH_NOTHING_TO_SAVE = "COMPLETED_WITH_NOTHING_TO_SAVE";
+        public const CEnumerator.ReturnCode COMPLETED_WITH_NOTHING_TO_SAVE = CEnumerator.ReturnCode.NoData;
         public const string CONST_LAST_EDITED_BY = "LAST_EDITED_BY";
         public const string CONST_LAST_EDITED_ON = "LAST_EDITED_ON";
         public const string CONST_LOCKED_BY = "LOCKED_BY";
@@ -26,8 +26,8 @@ namespace Wrench_Shared
         public const string DISPLAY_COLUMN_TENDER_ID = "TENDER_ID";
         public const string DISPLAY_COLUMN_TENDER_STATUS = "TENDER_STATUS";
         public const string DescString = "DESC";
-        public const int ERROR_LEVEL = 1; // REVIEW
-        public const string FAIL = "FAIL";
+        public const int ERROR_LEVEL = 1;
+        public const CEnumerator.ReturnCode FAIL = CEnumerator.ReturnCode.Failure;
         public const int INVALID_ID = -1;
         public enum MESSAGES
         {
@@ -53,7 +53,7 @@ namespace Wrench_Shared
             GET_WORKFLOW_DESIGN_BASE_ITEMS_FOR_DELETION = 4,
         }
         public const string SQL_AND = "AND";
-        public const string SUCCESS = "SUCCESS";
+        public const CEnumerator.ReturnCode SUCCESS = CEnumerator.ReturnCode.Success;
         public enum SYSTEM_OBJECTS
         {
             BACK_END_MODULE_CODE = 1,
@@ -78,9 +78,9 @@ namespace Wrench_Shared
         public const string WBSDETAILSTABL_WBSDETAILSTABL = "WBSDETAILSTABL";
         public const string WFRECIEVETABL_SENTDATE = "SENT_DATE";
         public const string WFRECIEVETABL_TABLEALIAS = "TABLE_ALIAS";
-        public const bool bMoveTrue = true; // REVIEW
-        public const int iMoveSpace = 2; // REVIEW
-        public const int iMoveZero = 3; // REVIEW
-        public const string sMoveSpace = "sMoveSpace"; // REVIEW
+        public const bool bMoveTrue = true;
+        public const int iMoveSpace = -1;
+        public const int iMoveZero = 0;
+        public const string sMoveSpace = "";
     }
 }

@@ -15,7 +15,7 @@ namespace Wrench_Shared
         {
             OSD_DOCUMENT = 1,
         }
-        public const int INT_REV_NO = 1; // REVIEW
+        public const string INT_REV_NO = "INT_REV_NO";
         public const string MEETING_ID = "MEETING_ID";
         public const string MEETING_MINUTES_ACTIONEE = "MEETING_MINUTES_ACTIONEE";
         public const string MEETING_MINUTES_ATTACHMENTS = "MEETING_MINUTES_ATTACHMENTS";

@@ -11,7 +11,7 @@ namespace Wrench_Shared
             public const string EXT_GROUP_CAPTION = "EXT_GROUP_CAPTION";
             public const string GROUP_CAPTION = "GROUP_CAPTION";
             public const string GROUP_CORR_ID = "GROUP_CORR_ID";
-            public const int INT_REV_NO = 1; // REVIEW
+            public const string INT_REV_NO = "INT_REV_NO";
             public const string NEW_GROUP_CAPTION = "NEW_GROUP_CAPTION";
             public const string ORDER_ID = "ORDER_ID";
             public const string PARENT_CORR_ID = "PARENT_CORR_ID";

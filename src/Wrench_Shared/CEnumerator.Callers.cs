@@ -120,11 +120,12 @@ namespace Wrench_Shared
             PROJECT_TRNS_TYPE_DIST_LIST = 29,
             PROJECT_VIEW_RESOURCE_SUCCESS = 30,
         }
-        /// <summary>UserTable: the names the callers read (CMasterMngr.cs).</summary>
+        /// <summary>UserTable: the names the callers read (CMaster.63.cs, CMasterMngr.cs).</summary>
         public enum UserTable
         {
             USER_GROUP_MSTR = 1,
             USER_MSTR = 2,
+            USER_PERSONAL_SETTINGS = 3,
         }
         /// <summary>CMsgChangeManagement: the names the callers read (CChangeManagement.20.cs).</summary>
         public enum CMsgChangeManagement
@@ -475,12 +476,14 @@ namespace Wrench_Shared
             INVALID_CLASS_ID = 3,
             SystemError = 4,
         }
-        /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.2.cs, CJointMeasurementSheet.3.cs).</summary>
         public enum JMSStatus
         {
-            NEW = 1,
-            POSTED = 2,
-            SAVED = 3,
+            Approved = 1,
+            NEW = 2,
+            POSTED = 3,
+            SAVED = 4,
+            Submitted = 5,
         }
         /// <summary>ObjectOperation: the names the callers read (CMail.4.cs).</summary>
         public enum ObjectOperation
@@ -791,9 +794,9 @@ namespace Wrench_Shared
             GetDoc = 1,
         }
         /// <summary>FlagStatus: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
-        public enum FlagStatus
+        public static class FlagStatus
         {
-            Yes = 1,
+            public const int Yes = 1; // REVIEW
         }
         /// <summary>ProcAct: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
         public enum ProcAct
@@ -841,7 +844,7 @@ namespace Wrench_Shared
         {
             COMPLETED = 1,
         }
-        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.2.cs, CProjects.72.cs).</summary>
         public enum PROJECT_ENQUIRY
         {
             ORDERS_CONTRACT = 1,

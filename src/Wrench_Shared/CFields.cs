@@ -11,7 +11,7 @@ namespace Wrench_Shared
             public const string DELETED_BY = "DELETED_BY";
             public const string DELETED_ON = "DELETED_ON";
             public const string FILE_ID = "FILE_ID";
-            public const int INT_REV_NO = 1; // REVIEW
+            public const string INT_REV_NO = "INT_REV_NO";
             public const string IS_DELETED = "IS_DELETED";
             public const string OBJECT_ID = "OBJECT_ID";
             public const string OBJECT_TYPE = "OBJECT_TYPE";

@@ -5,9 +5,9 @@ namespace Wrench_Shared
     /// </summary>
     public static class CommonConstants
     {
-        public const string ApplyClientTimeZone = "ApplyClientTimeZone"; // REVIEW
+        public const bool ApplyClientTimeZone = true;
         public const string CONTACT_DETAIL_USER = "CONTACT_DETAIL_USER";
-        public const string OBJECT_TYPE_TR = "OBJECT_TYPE_TR";
-        public const string PRIMARY = "PRIMARY";
+        public const int OBJECT_TYPE_TR = (int)CEnumerator.Objects.Transmittal;
+        public const int PRIMARY = 1;
     }
 }

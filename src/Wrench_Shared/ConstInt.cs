@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public static class ConstInt
     {
         public const string MIN_TABLE_POSITION = "MIN_TABLE_POSITION";
-        public const string VITAL_VALUE_ONE = "VITAL_VALUE_ONE";
-        public const int VITAL_VALUE_ZERO = 1; // REVIEW
+        public const int VITAL_VALUE_ONE = 1;
+        public const int VITAL_VALUE_ZERO = 0;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class ConstString
     {
-        public const string DELIMETER_COMMA = "DELIMETER_COMMA";
+        public const char DELIMETER_COMMA = ',';
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class DBActionStatus
     {
-        public const string NoData = "NoData"; // REVIEW
+        public const CEnumerator.ReturnCode NoData = CEnumerator.ReturnCode.Failure;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class FilterType
     {
-        public const string Main = "Main"; // REVIEW
+        public const int Main = 1;
     }
 }

@@ -6,6 +6,6 @@ namespace Wrench_Shared
     public static class RFI_STATUS
     {
         public const string Answered = "Answered"; // REVIEW
-        public const string Rejected = "Rejected"; // REVIEW
+        public const string Rejected = "REJECTED";
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class ReferType
     {
-        public const string SCREENSHOT = "SCREENSHOT";
+        public const int SCREENSHOT = 1;
     }
 }

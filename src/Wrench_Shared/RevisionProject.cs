@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class RevisionProject
     {
-        public const int INT_REV_NO = 1; // REVIEW
+        public const string INT_REV_NO = "INT_REV_NO";
     }
 }

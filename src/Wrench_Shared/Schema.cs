@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.24.cs.
+    /// Names and numbers read by CMail.11.cs, CProjects.24.cs, CSubmittal.4.cs.
     /// </summary>
     public static class Schema
     {
@@ -12,7 +12,7 @@ namespace Wrench_Shared
         public static class SVC_ORDER_MASTER
         {
             public const string GENO_KEY = "GENO_KEY";
-            public const int INT_REV_NO = 1; // REVIEW
+            public const string INT_REV_NO = "INT_REV_NO";
             public const string ORDER_NO = "ORDER_NO";
             public const string ORDER_STATUS = "ORDER_STATUS";
             public const string RELEASED_BY = "RELEASED_BY";

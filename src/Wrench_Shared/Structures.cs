@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class Structures
     {
-        public const string Genealogy = "Genealogy"; // REVIEW
+        public const string Genealogy = "GENEALOGY";
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class VerbosityLevel
     {
-        public const string Ping_Admin = "Ping_Admin"; // REVIEW
+        public const int Ping_Admin = 1;
     }
 }

@@ -1,27 +1,11 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.73.cs.
+    /// The enums of CEnumerator under the name CDocument.73.cs reads them by (WSConstants.DiagnosisTrigger,
+    /// WSConstants.ReturnCode, WSConstants.DBManager), and its initial id value.
     /// </summary>
-    public static class WSConstants
+    public class WSConstants : CEnumerator
     {
-        public static class DBManager
-        {
-            public static class DataTypes
-            {
-                public const string INTEGER = "INTEGER";
-            }
-        }
-        public static class DiagnosisTrigger
-        {
-            public const string Begin = "Begin"; // REVIEW
-            public const string End = "End"; // REVIEW
-        }
-        public static class ReturnCode
-        {
-            public const string Failed = "Failed"; // REVIEW
-            public const string Successful = "Successful"; // REVIEW
-        }
-        public const int iV_INT_ASSIGN = 1; // REVIEW
+        public const int iV_INT_ASSIGN = -1;
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_Utilities
     /// </summary>
     public static class BooleanLOVData
     {
-        public const string False = "False"; // REVIEW
-        public const string True = "True"; // REVIEW
+        public const string False = "FALSE";
+        public const string True = "TRUE";
     }
 }

@@ -6,6 +6,6 @@ namespace Wrench_Utilities
     public static class PersonalFolderPropertyCodes
     {
         public const string LeanMandateStartDateOrOtherPlacementStartDateInNDays = "LeanMandateStartDateOrOtherPlacementStartDateInNDays"; // REVIEW
-        public const string Status = "Status"; // REVIEW
+        public const string Status = "STATUS";
     }
 }
