@@ -1,11 +1,11 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.27.cs, CNotifications.6.cs, CTender_Remove_O.cs and others.
+    /// Names and numbers read by CTender_Remove_O.cs.
     /// </summary>
-    public static class ADDITIONAL_INFORMATION
+    public enum ADDITIONAL_INFORMATION
     {
-        public const string ORIGIN_TYPE = "ORIGIN_TYPE";
-        public const string VENDOR_ORIGIN_ID = "VENDOR_ORIGIN_ID";
+        ORIGIN_TYPE = 1,
+        VENDOR_ORIGIN_ID = 2,
     }
 }

@@ -794,9 +794,9 @@ namespace Wrench_Shared
             GetDoc = 1,
         }
         /// <summary>FlagStatus: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
-        public static class FlagStatus
+        public enum FlagStatus
         {
-            public const int Yes = 1; // REVIEW
+            Yes = 1,
         }
         /// <summary>ProcAct: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
         public enum ProcAct
@@ -844,7 +844,7 @@ namespace Wrench_Shared
         {
             COMPLETED = 1,
         }
-        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.2.cs, CProjects.72.cs).</summary>
+        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
         public enum PROJECT_ENQUIRY
         {
             ORDERS_CONTRACT = 1,

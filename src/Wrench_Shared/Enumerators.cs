@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.28.cs, CMasters.2.cs, CProjects.23.cs.
+    /// Names and numbers read by CMasters.2.cs, CProjects.23.cs.
     /// </summary>
     public static class Enumerators
     {

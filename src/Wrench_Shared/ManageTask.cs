@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.50.cs, CProjects.51.cs, CTimeSheet.5.cs and others.
+    /// Names and numbers read by CTransmittal.19.cs.
     /// </summary>
     public enum ManageTask
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by +Search.Criteria.cs, CChangeManagement.20.cs, CGenealogy.9.cs and others.
+    /// Names and numbers read by +Search.Criteria.cs, CChangeManagement.20.cs, CProjects.22.cs.
     /// </summary>
     public static class ORDER_MASTER
     {
@@ -45,15 +45,12 @@ namespace Wrench_Shared
         public const string ENABLE_TIMESHEET_LOCKING = "ENABLE_TIMESHEET_LOCKING";
         public const string END_DATE = "END_DATE";
         public const string FETCH_CORRES_AS_DRAFT = "FETCH_CORRES_AS_DRAFT";
-        public const string Failure = "FAILURE";
         public const string GENO_KEY = "GENO_KEY";
         public const string INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT = "INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT";
         public const string INT_REV_NO = "INT_REV_NO";
         public const string IS_APPROVAL_REQURIED_FOR_OVERTIME = "IS_APPROVAL_REQURIED_FOR_OVERTIME";
         public const string IS_CONFIDENTIAL = "IS_CONFIDENTIAL";
         public const string IS_PACKAGE_BASED_PROGRESS = "IS_PACKAGE_BASED_PROGRESS";
-        public const string If = "If"; // REVIEW
-        public const string It = "It"; // REVIEW
         public const string LAST_ARCHIVED_BY = "LAST_ARCHIVED_BY";
         public const string LAST_ARCHIVED_ON = "LAST_ARCHIVED_ON";
         public const string LAST_EDITED_BY = "LAST_EDITED_BY";

@@ -1,11 +1,11 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRequestForInformation.14.cs.
+    /// Statuses of a request for information that CRequestForInformation.14.cs switches on.
     /// </summary>
-    public static class RFI_STATUS
+    public enum RFI_STATUS
     {
-        public const string Answered = "Answered"; // REVIEW
-        public const string Rejected = "REJECTED";
+        Answered = 1,
+        Rejected = 2,
     }
 }

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.11.cs, CProjects.24.cs, CSubmittal.4.cs.
+    /// Names and numbers read by CProjects.24.cs.
     /// </summary>
     public static class Schema
     {

@@ -7,10 +7,7 @@ namespace Wrench_Shared
     {
         public const string GENO_KEY = "GENO_KEY";
         public const string INPUT_LINK_DTL = "INPUT_LINK_DTL";
-        public static class INPUT_MAIN
-        {
-            public const string The = "The"; // REVIEW
-        }
+        public const string INPUT_MAIN = "INPUT_MAIN";
         public const string INPUT_VIEW_DTL = "INPUT_VIEW_DTL";
         public const string PROCESS_ID = "PROCESS_ID";
     }

@@ -5,7 +5,7 @@ namespace Wrench_Utilities
     /// </summary>
     public static class PersonalFolderPropertyCodes
     {
-        public const string LeanMandateStartDateOrOtherPlacementStartDateInNDays = "LeanMandateStartDateOrOtherPlacementStartDateInNDays"; // REVIEW
-        public const string Status = "STATUS";
+        public const int LeanMandateStartDateOrOtherPlacementStartDateInNDays = 1;
+        public const int Status = 2;
     }
 }

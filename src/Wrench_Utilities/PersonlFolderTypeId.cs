@@ -5,7 +5,7 @@ namespace Wrench_Utilities
     /// </summary>
     public static class PersonlFolderTypeId
     {
-        public const string AccountStatusUpdate = "AccountStatusUpdate"; // REVIEW
-        public const string MyEmail = "MyEmail"; // REVIEW
+        public const int AccountStatusUpdate = 1;
+        public const int MyEmail = 2;
     }
 }
