@@ -7,7 +7,7 @@ namespace Wrench_MessageBank
     {
         public static class Documents
         {
-            public const string ReferenceFieldUpdateErr = "ReferenceFieldUpdateErr"; // REVIEW
+            public const string ReferenceFieldUpdateErr = "ReferenceFieldUpdateErr";
         }
     }
 }

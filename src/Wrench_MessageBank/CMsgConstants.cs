@@ -5,14 +5,14 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMsgConstants
     {
-        public const int Error_DataItemMissing = 1; // REVIEW
-        public const int Error_GetSpecLogFailed = 2; // REVIEW
-        public const int Error_LogicExecFailed = 3; // REVIEW
-        public const int Error_MissingDataInputs = 4; // REVIEW
-        public const int Error_NoObjectNull = 5; // REVIEW
-        public const int GetPendingTaskListForBulk = 6; // REVIEW
-        public const int GetRelevantTaskListForBulk = 7; // REVIEW
-        public const int GetTaskEventLog = 8; // REVIEW
-        public const int GetTaskEventLogDetails = 9; // REVIEW
+        public const int Error_DataItemMissing = 1;
+        public const int Error_GetSpecLogFailed = 2;
+        public const int Error_LogicExecFailed = 3;
+        public const int Error_MissingDataInputs = 4;
+        public const int Error_NoObjectNull = 5;
+        public const int GetPendingTaskListForBulk = 6;
+        public const int GetRelevantTaskListForBulk = 7;
+        public const int GetTaskEventLog = 8;
+        public const int GetTaskEventLogDetails = 9;
     }
 }

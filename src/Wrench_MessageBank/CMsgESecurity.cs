@@ -5,7 +5,7 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMsgESecurity
     {
-        public const int SecurityIDNotFound = 1; // REVIEW
-        public const int UserInvalid = 2; // REVIEW
+        public const int SecurityIDNotFound = 1;
+        public const int UserInvalid = 2;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMsgEWrench
     {
-        public const int SHEET_HAS_UNFORMED_TABLES = 1; // REVIEW
+        public const int SHEET_HAS_UNFORMED_TABLES = 1;
     }
 }

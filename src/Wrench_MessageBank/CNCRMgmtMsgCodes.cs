@@ -5,7 +5,7 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CNCRMgmtMsgCodes
     {
-        public const int NCR_MGMT_MSG_EXCEPTION_IN_GET_NCR_LIST = 1; // REVIEW
-        public const int NCR_MGMT_MSG_MANDATORY_FILTER_CRITERIA = 2; // REVIEW
+        public const int NCR_MGMT_MSG_EXCEPTION_IN_GET_NCR_LIST = 1;
+        public const int NCR_MGMT_MSG_MANDATORY_FILTER_CRITERIA = 2;
     }
 }

@@ -6,6 +6,6 @@ namespace Wrench_MessageBank
     public static class EnumMessages
     {
         public const string CATCH_EXCEPTION_FAILURE = "CATCH_EXCEPTION_FAILURE";
-        public const int DATACONTRACT_EMPTY = 1; // REVIEW
+        public const int DATACONTRACT_EMPTY = 1;
     }
 }

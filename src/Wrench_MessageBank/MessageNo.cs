@@ -5,8 +5,8 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class MessageNo
     {
-        public const string ExceptionInModule = "ExceptionInModule"; // REVIEW
-        public const string InputTablesCountMismatch = "InputTablesCountMismatch"; // REVIEW
-        public const string Inputdatasetinimproperformat = "Inputdatasetinimproperformat"; // REVIEW
+        public const string ExceptionInModule = "ExceptionInModule";
+        public const string InputTablesCountMismatch = "InputTablesCountMismatch";
+        public const string Inputdatasetinimproperformat = "Inputdatasetinimproperformat";
     }
 }

@@ -5,16 +5,16 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class MsgCode
     {
-        public const int ERR_INVALID_CONFIG_NOTIFICATION_EVENT_TYPE = 1; // REVIEW
-        public const int ERR_INVALID_PARAMETER = 2; // REVIEW
-        public const int ERR_INVALID_TASK_GENO_KEY = 3; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION = 4; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_ALREADY_EXIST = 5; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_ALREADY_EXIST_GROUP = 6; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_GROUP = 7; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_ID = 8; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_RECORD = 9; // REVIEW
-        public const int ERR_INVALID_USER_NOTIFICATION_UPDATE = 10; // REVIEW
-        public const int ERR_TASK_VALIDATION = 11; // REVIEW
+        public const int ERR_INVALID_CONFIG_NOTIFICATION_EVENT_TYPE = 1;
+        public const int ERR_INVALID_PARAMETER = 2;
+        public const int ERR_INVALID_TASK_GENO_KEY = 3;
+        public const int ERR_INVALID_USER_NOTIFICATION = 4;
+        public const int ERR_INVALID_USER_NOTIFICATION_ALREADY_EXIST = 5;
+        public const int ERR_INVALID_USER_NOTIFICATION_ALREADY_EXIST_GROUP = 6;
+        public const int ERR_INVALID_USER_NOTIFICATION_GROUP = 7;
+        public const int ERR_INVALID_USER_NOTIFICATION_ID = 8;
+        public const int ERR_INVALID_USER_NOTIFICATION_RECORD = 9;
+        public const int ERR_INVALID_USER_NOTIFICATION_UPDATE = 10;
+        public const int ERR_TASK_VALIDATION = 11;
     }
 }

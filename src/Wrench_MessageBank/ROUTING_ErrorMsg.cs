@@ -5,7 +5,7 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class ROUTING_ErrorMsg
     {
-        public const int RUN_DETAILS_NOT_FOUND = 1; // REVIEW
-        public const int STAGE_DETAILS_NOT_FOUND = 2; // REVIEW
+        public const int RUN_DETAILS_NOT_FOUND = 1;
+        public const int STAGE_DETAILS_NOT_FOUND = 2;
     }
 }

@@ -5,8 +5,8 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class RUN_STAGE_ErrorMsg
     {
-        public const int INVALID_WORKFLOW_RUN_STAGE_DETAILS = 1; // REVIEW
-        public const int MODULE_WORKFLOW_INVALID_STAGE_DETAILS = 2; // REVIEW
-        public const int MODULE_WORKFLOW_STAGE_INFO_NOT_FOUND = 3; // REVIEW
+        public const int INVALID_WORKFLOW_RUN_STAGE_DETAILS = 1;
+        public const int MODULE_WORKFLOW_INVALID_STAGE_DETAILS = 2;
+        public const int MODULE_WORKFLOW_STAGE_INFO_NOT_FOUND = 3;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class SECURITY_MESSAGES
     {
-        public const int SECURITY_ACCESS_DENIED = 1; // REVIEW
+        public const int SECURITY_ACCESS_DENIED = 1;
     }
 }

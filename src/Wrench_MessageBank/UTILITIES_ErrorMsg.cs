@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class UTILITIES_ErrorMsg
     {
-        public const int INVALID_RUN_DETAILS = 1; // REVIEW
+        public const int INVALID_RUN_DETAILS = 1;
     }
 }

@@ -5,18 +5,18 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class WorkflowMessages
     {
-        public const int AUTO_ROUTE_NOT_EXIST = 1; // REVIEW
+        public const int AUTO_ROUTE_NOT_EXIST = 1;
         public const int DOC_DETAILS_CNT_NOT_BE_ZERO = 0;
-        public const int Error_ActivatingStageInstance = 2; // REVIEW
-        public const int Error_GettingTeamID = 3; // REVIEW
-        public const int Error_InvalidInput = 4; // REVIEW
-        public const string Error_StageBeforeSelectedStageIsNotActivatedYet = "Error_StageBeforeSelectedStageIsNotActivatedYet"; // REVIEW
-        public const string Error_StageNotActivatedForResource = "Error_StageNotActivatedForResource"; // REVIEW
-        public const int LATEST_ROUTE_DETAILS_NOT_FOUND = 5; // REVIEW
-        public const int NewInstanceCreatedFailedToActivateStage = 6; // REVIEW
-        public const int PROCESS_ROUTE = 7; // REVIEW
-        public const int RUN_ID_AND_ROUTING_ID_MISSING = 8; // REVIEW
-        public const string Warning_ErrorActivatingStage = "Warning_ErrorActivatingStage"; // REVIEW
-        public const string Warning_StageNotActivatedForResource = "Warning_StageNotActivatedForResource"; // REVIEW
+        public const int Error_ActivatingStageInstance = 2;
+        public const int Error_GettingTeamID = 3;
+        public const int Error_InvalidInput = 4;
+        public const string Error_StageBeforeSelectedStageIsNotActivatedYet = "Error_StageBeforeSelectedStageIsNotActivatedYet";
+        public const string Error_StageNotActivatedForResource = "Error_StageNotActivatedForResource";
+        public const int LATEST_ROUTE_DETAILS_NOT_FOUND = 5;
+        public const int NewInstanceCreatedFailedToActivateStage = 6;
+        public const int PROCESS_ROUTE = 7;
+        public const int RUN_ID_AND_ROUTING_ID_MISSING = 8;
+        public const string Warning_ErrorActivatingStage = "Warning_ErrorActivatingStage";
+        public const string Warning_StageNotActivatedForResource = "Warning_StageNotActivatedForResource";
     }
 }

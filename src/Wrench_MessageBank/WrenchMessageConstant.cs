@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class WrenchMessageConstant
     {
-        public const int ProjectCodeDoesntExists = 1; // REVIEW
+        public const int ProjectCodeDoesntExists = 1;
     }
 }

@@ -5,11 +5,11 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class CBizSQL
     {
-        public const int CHECK_COMPONENT_PART = 1; // REVIEW
+        public const int CHECK_COMPONENT_PART = 1;
         public const string GET_PART = "GET_PART";
-        public const int GET_PART_PART_PLANT_IDs = 2; // REVIEW
-        public const int REVISE_PART_COMMENTS = 3; // REVIEW
-        public const int UPDATE_PART = 4; // REVIEW
-        public const int UPDATE_PART_LATEST_REV_NO = 5; // REVIEW
+        public const int GET_PART_PART_PLANT_IDs = 2;
+        public const int REVISE_PART_COMMENTS = 3;
+        public const int UPDATE_PART = 4;
+        public const int UPDATE_PART_LATEST_REV_NO = 5;
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class CNCRMgmtSQLCodes
     {
-        public const int GET_NCR_STATUS_FOR_ENG = 1; // REVIEW
-        public const int GET_NCR_STATUS_FOR_OTHER_THAN_ENG = 2; // REVIEW
+        public const int GET_NCR_STATUS_FOR_ENG = 1;
+        public const int GET_NCR_STATUS_FOR_OTHER_THAN_ENG = 2;
     }
 }

@@ -20,21 +20,21 @@ namespace Wrench_SQLBank
         }
         public static class Functions
         {
-            public const int GetAllTaskRules = 1; // REVIEW
-            public const int GetBMIActualQty = 2; // REVIEW
-            public const int GetMaxPreviousActualValue = 3; // REVIEW
-            public const int GetNextPreviousActualValue = 4; // REVIEW
-            public const int GetNextPreviousTaskRuleEarnedValue = 5; // REVIEW
-            public const int GetParentPlannedValueIOValidation = 6; // REVIEW
-            public const int GetPlannedValueIOValidation = 7; // REVIEW
-            public const int GetRuleCount = 8; // REVIEW
-            public const int GetTaskDates = 9; // REVIEW
-            public const int GetTaskRule = 10; // REVIEW
-            public const int GetTaskRuleCountOutput2 = 11; // REVIEW
-            public const int TaskRuleGetLastRuleCompletionPercentage = 12; // REVIEW
-            public const int TaskRuleGetMaxLastRuleCompletionPercentage = 13; // REVIEW
-            public const int TaskRuleGetProgessType = 14; // REVIEW
-            public const int ValidateCheckDuplicateTaskRuleId = 15; // REVIEW
+            public const int GetAllTaskRules = 1;
+            public const int GetBMIActualQty = 2;
+            public const int GetMaxPreviousActualValue = 3;
+            public const int GetNextPreviousActualValue = 4;
+            public const int GetNextPreviousTaskRuleEarnedValue = 5;
+            public const int GetParentPlannedValueIOValidation = 6;
+            public const int GetPlannedValueIOValidation = 7;
+            public const int GetRuleCount = 8;
+            public const int GetTaskDates = 9;
+            public const int GetTaskRule = 10;
+            public const int GetTaskRuleCountOutput2 = 11;
+            public const int TaskRuleGetLastRuleCompletionPercentage = 12;
+            public const int TaskRuleGetMaxLastRuleCompletionPercentage = 13;
+            public const int TaskRuleGetProgessType = 14;
+            public const int ValidateCheckDuplicateTaskRuleId = 15;
         }
         public enum Generic
         {

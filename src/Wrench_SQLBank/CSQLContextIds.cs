@@ -5,6 +5,6 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class CSQLContextIds
     {
-        public const int QUERY_GET_USERS_ADMIN_ROLES_BY_IDS = 1; // REVIEW
+        public const int QUERY_GET_USERS_ADMIN_ROLES_BY_IDS = 1;
     }
 }

@@ -5,9 +5,9 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class CSQLEBizLogic
     {
-        public const int PROPERTY_SEC_REMOVE_GROUP_DTL_DEP = 1; // REVIEW
-        public const int PROPERTY_SEC_REMOVE_HDR_DEP = 2; // REVIEW
-        public const int PROPERTY_SEC_REMOVE_USER_DTL_DEP = 3; // REVIEW
-        public const int PROPERTY_SEC_REMOVE_USER_HDR_DEP = 4; // REVIEW
+        public const int PROPERTY_SEC_REMOVE_GROUP_DTL_DEP = 1;
+        public const int PROPERTY_SEC_REMOVE_HDR_DEP = 2;
+        public const int PROPERTY_SEC_REMOVE_USER_DTL_DEP = 3;
+        public const int PROPERTY_SEC_REMOVE_USER_HDR_DEP = 4;
     }
 }

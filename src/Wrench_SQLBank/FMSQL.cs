@@ -9,8 +9,8 @@ namespace Wrench_SQLBank
         {
             public static class SQLS
             {
-                public const int TASK_BETA_RESOURCE = 1; // REVIEW
-                public const int Task_BETA_RESOURCE_FORECAST_DETAILS = 2; // REVIEW
+                public const int TASK_BETA_RESOURCE = 1;
+                public const int Task_BETA_RESOURCE_FORECAST_DETAILS = 2;
             }
         }
     }

@@ -5,8 +5,8 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class SQLBank_Part
     {
-        public const int DOCUMENT_COMBINATION = 1; // REVIEW
-        public const int PART_CONFIGURATION = 2; // REVIEW
-        public const int PART_INFO = 3; // REVIEW
+        public const int DOCUMENT_COMBINATION = 1;
+        public const int PART_CONFIGURATION = 2;
+        public const int PART_INFO = 3;
     }
 }

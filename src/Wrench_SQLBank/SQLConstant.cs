@@ -11,7 +11,7 @@ namespace Wrench_SQLBank
             {
                 public static class ProcedureNames
                 {
-                    public const string GetPersonalFolderDef = "GetPersonalFolderDef"; // REVIEW
+                    public const string GetPersonalFolderDef = "GetPersonalFolderDef";
                 }
             }
         }

@@ -5,8 +5,8 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class SQL_BALANCE_RETRIEVAL
     {
-        public const int GET_CUMULATIVE_PERFORMANCE_QTY = 1; // REVIEW
-        public const int GET_PARENT_COUNT = 2; // REVIEW
-        public const int GET_TASK_DETAILS = 3; // REVIEW
+        public const int GET_CUMULATIVE_PERFORMANCE_QTY = 1;
+        public const int GET_PARENT_COUNT = 2;
+        public const int GET_TASK_DETAILS = 3;
     }
 }

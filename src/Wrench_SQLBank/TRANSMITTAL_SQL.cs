@@ -5,6 +5,6 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class TRANSMITTAL_SQL
     {
-        public const int GET_TRANSMITTAL_STATUS_AVAILABILITY_IN_STAGE = 1; // REVIEW
+        public const int GET_TRANSMITTAL_STATUS_AVAILABILITY_IN_STAGE = 1;
     }
 }

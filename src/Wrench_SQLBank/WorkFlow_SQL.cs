@@ -5,6 +5,6 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class WorkFlow_SQL
     {
-        public const int GET_LOCKED_RUN_ID = 1; // REVIEW
+        public const int GET_LOCKED_RUN_ID = 1;
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class AircraftProject
     {
-        public const int OPERATION_INVALID = 1; // REVIEW
-        public const int PRJ_FETCH_PRJ_DOC_NOT_FOUND = 2; // REVIEW
+        public const int OPERATION_INVALID = 1;
+        public const int PRJ_FETCH_PRJ_DOC_NOT_FOUND = 2;
     }
 }

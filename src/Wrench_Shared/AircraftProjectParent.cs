@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class AircraftProjectParent
     {
-        public const int PRJ_FETCH_PRJ_NOT_FOUND = 1; // REVIEW
+        public const int PRJ_FETCH_PRJ_NOT_FOUND = 1;
     }
 }

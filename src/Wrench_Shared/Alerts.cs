@@ -5,11 +5,11 @@ namespace Wrench_Shared
     /// </summary>
     public static class Alerts
     {
-        public const int NO_RECORDSFOUND = 1; // REVIEW
-        public const int VALIDATION_CYCLICAL_REFERENCE = 2; // REVIEW
-        public const int VALIDATION_INPUT_DATASET_NO_TABLES = 3; // REVIEW
-        public const int VALIDATION_INPUT_DATASET_NULL = 4; // REVIEW
-        public const int VALIDATION_REFERENCED_ORDERS_INVALID_STAGE = 5; // REVIEW
-        public const int VALIDATION_UNIQUE_KEY_VIOLATION = 6; // REVIEW
+        public const int NO_RECORDSFOUND = 1;
+        public const int VALIDATION_CYCLICAL_REFERENCE = 2;
+        public const int VALIDATION_INPUT_DATASET_NO_TABLES = 3;
+        public const int VALIDATION_INPUT_DATASET_NULL = 4;
+        public const int VALIDATION_REFERENCED_ORDERS_INVALID_STAGE = 5;
+        public const int VALIDATION_UNIQUE_KEY_VIOLATION = 6;
     }
 }

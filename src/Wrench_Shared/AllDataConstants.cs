@@ -7,6 +7,6 @@ namespace Wrench_Shared
     {
         public const string InputMain = "INPUT_MAIN";
         public const string InputTaskDetails = "INPUT_TASK_DETAILS";
-        public const int MinInputTablesCount = 1; // REVIEW
+        public const int MinInputTablesCount = 1;
     }
 }

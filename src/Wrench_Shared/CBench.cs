@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public static class MESSAGE
         {
-            public const int PROCESSING_ERRORS = 1; // REVIEW
+            public const int PROCESSING_ERRORS = 1;
         }
     }
 }

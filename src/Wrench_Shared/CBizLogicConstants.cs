@@ -33,13 +33,13 @@ namespace Wrench_Shared
         public const string TABLE_INPUT_SUBMITTAL_FILES_UPDATE = "INPUT_SUBMITTAL_FILES_UPDATE";
         public const string TABLE_INPUT_SUBMITTAL_RECIPIENTS_ADD = "INPUT_SUBMITTAL_RECIPIENTS_ADD";
         public const string TABLE_SUBMITTAL_CUSTOM_PROPERTY = "SUBMITTAL_CUSTOM_PROPERTY";
-        public const int TS_APPROVAL_RULE_CHECKING_FAILED = 1; // REVIEW
-        public const int TS_AUTO_ROUTING_DISABLED = 2; // REVIEW
-        public const int TS_COULD_NOT_GET_DATA = 3; // REVIEW
-        public const int TS_ERROR = 4; // REVIEW
-        public const int TS_NULL_DATA = 5; // REVIEW
-        public const int TS_ORIGIN_APPROVAL_RULE_CHECKING_FAILED = 6; // REVIEW
-        public const int TS_PROVIDED_VALUE_ALREADY_EXISTS = 7; // REVIEW
-        public const int TS_VALUES_DUPLICATED = 8; // REVIEW
+        public const int TS_APPROVAL_RULE_CHECKING_FAILED = 1;
+        public const int TS_AUTO_ROUTING_DISABLED = 2;
+        public const int TS_COULD_NOT_GET_DATA = 3;
+        public const int TS_ERROR = 4;
+        public const int TS_NULL_DATA = 5;
+        public const int TS_ORIGIN_APPROVAL_RULE_CHECKING_FAILED = 6;
+        public const int TS_PROVIDED_VALUE_ALREADY_EXISTS = 7;
+        public const int TS_VALUES_DUPLICATED = 8;
     }
 }

@@ -14,15 +14,15 @@ namespace Wrench_Shared
         }
         public static class CR
         {
-            public const int CR_Check_Bom_Count_On_Third_Config_Set = 1; // REVIEW
-            public const int CR_Check_CN_Count = 2; // REVIEW
-            public const int CR_Check_Parts_Count = 3; // REVIEW
-            public const int CR_Cnt_From_DocDefSheets = 4; // REVIEW
-            public const int CR_Get_Checkouts_Out = 5; // REVIEW
-            public const int CR_Get_IDOC_ID = 6; // REVIEW
-            public const int CR_Select_Changerequests_Out = 7; // REVIEW
-            public const int CR_Select_Relations_Out = 8; // REVIEW
-            public const int CR_Status_Use2 = 9; // REVIEW
+            public const int CR_Check_Bom_Count_On_Third_Config_Set = 1;
+            public const int CR_Check_CN_Count = 2;
+            public const int CR_Check_Parts_Count = 3;
+            public const int CR_Cnt_From_DocDefSheets = 4;
+            public const int CR_Get_Checkouts_Out = 5;
+            public const int CR_Get_IDOC_ID = 6;
+            public const int CR_Select_Changerequests_Out = 7;
+            public const int CR_Select_Relations_Out = 8;
+            public const int CR_Status_Use2 = 9;
             public enum Request_Status
             {
                 Complete = 1,
@@ -36,7 +36,7 @@ namespace Wrench_Shared
         }
         public static class Document
         {
-            public const int Doc_Counts_DescInName_SAME_Rev = 1; // REVIEW
+            public const int Doc_Counts_DescInName_SAME_Rev = 1;
             public enum Status
             {
                 Released = 1,

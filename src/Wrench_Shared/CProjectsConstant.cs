@@ -5,13 +5,13 @@ namespace Wrench_Shared
     /// </summary>
     public static class CProjectsConstant
     {
-        public const int DistributionTypeCodeDoesntExists = 1; // REVIEW
-        public const int DuplicateEntry = 2; // REVIEW
-        public const int DuplicateExternalEntry = 3; // REVIEW
-        public const int DuplicateGroupEntry = 4; // REVIEW
-        public const int ProjectInputDataset = 5; // REVIEW
-        public const int ResourceDoesnotExist = 6; // REVIEW
-        public const int SystemError = 7; // REVIEW
-        public const int TransTypeDml = 8; // REVIEW
+        public const int DistributionTypeCodeDoesntExists = 1;
+        public const int DuplicateEntry = 2;
+        public const int DuplicateExternalEntry = 3;
+        public const int DuplicateGroupEntry = 4;
+        public const int ProjectInputDataset = 5;
+        public const int ResourceDoesnotExist = 6;
+        public const int SystemError = 7;
+        public const int TransTypeDml = 8;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class CQueryConstants
     {
-        public const int GET_ORDER_USER_ROLES = 1; // REVIEW
+        public const int GET_ORDER_USER_ROLES = 1;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class CRRequestParent
     {
-        public const int CR_FETCH_CONFIG_FAIL = 1; // REVIEW
+        public const int CR_FETCH_CONFIG_FAIL = 1;
     }
 }

@@ -5,11 +5,11 @@ namespace Wrench_Shared
     /// </summary>
     public static class CWorkgroupConstant
     {
-        public const int DistributionListDml = 1; // REVIEW
-        public const int DistributionListWithZeroTable = 2; // REVIEW
-        public const int DistributionlistnameDoesnotExist = 3; // REVIEW
-        public const int GroupCodeDml = 4; // REVIEW
-        public const int GroupCodeDoesntExists = 5; // REVIEW
-        public const int UserNameDoesntMatch = 6; // REVIEW
+        public const int DistributionListDml = 1;
+        public const int DistributionListWithZeroTable = 2;
+        public const int DistributionlistnameDoesnotExist = 3;
+        public const int GroupCodeDml = 4;
+        public const int GroupCodeDoesntExists = 5;
+        public const int UserNameDoesntMatch = 6;
     }
 }

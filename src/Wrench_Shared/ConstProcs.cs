@@ -5,8 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public static class ConstProcs
     {
-        public const int RESID_TYPE_MASTER_DETAILS = 1; // REVIEW
-        public const int RESID_TYPE_MASTER_REMOVE_TYPE = 2; // REVIEW
-        public const int RESID_TYPE_MASTER_RETRIEVE_OPERATION_MAIL_TEMPLATE = 3; // REVIEW
+        public const int RESID_TYPE_MASTER_DETAILS = 1;
+        public const int RESID_TYPE_MASTER_REMOVE_TYPE = 2;
+        public const int RESID_TYPE_MASTER_RETRIEVE_OPERATION_MAIL_TEMPLATE = 3;
     }
 }

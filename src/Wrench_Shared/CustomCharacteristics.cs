@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class CustomCharacteristics
     {
-        public const int CUSTOMCHARACTCLASST_GET = 1; // REVIEW
-        public const string CustomCharacteristicClass = "CustomCharacteristicClass"; // REVIEW
+        public const int CUSTOMCHARACTCLASST_GET = 1;
+        public const string CustomCharacteristicClass = "CustomCharacteristicClass";
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class DocumentParent
     {
-        public const int DOCUMENT_NOT_FOUND = 1; // REVIEW
-        public const int Get_REFERENCE_FILE_NOT_EXISTS = 2; // REVIEW
+        public const int DOCUMENT_NOT_FOUND = 1;
+        public const int Get_REFERENCE_FILE_NOT_EXISTS = 2;
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class ECDOCUMENT
     {
-        public const int INVALID_USER_REVISION = 1; // REVIEW
-        public const int REVISION_INFORMATION = 2; // REVIEW
+        public const int INVALID_USER_REVISION = 1;
+        public const int REVISION_INFORMATION = 2;
     }
 }

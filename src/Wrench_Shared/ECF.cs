@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class ECF
     {
-        public const int InvalidRequest = 1; // REVIEW
+        public const int InvalidRequest = 1;
     }
 }

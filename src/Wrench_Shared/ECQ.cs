@@ -5,12 +5,12 @@ namespace Wrench_Shared
     /// </summary>
     public static class ECQ
     {
-        public const int CHECK_CR_WO = 1; // REVIEW
-        public const int FLUSH_CR = 2; // REVIEW
-        public const int GetCRInfo = 3; // REVIEW
-        public const int GetCRObjects = 4; // REVIEW
-        public const int GetCRObjectsList = 5; // REVIEW
-        public const int GetCRTypeCategoryUsages = 6; // REVIEW
-        public const int GetDocumentAllowMultRev = 7; // REVIEW
+        public const int CHECK_CR_WO = 1;
+        public const int FLUSH_CR = 2;
+        public const int GetCRInfo = 3;
+        public const int GetCRObjects = 4;
+        public const int GetCRObjectsList = 5;
+        public const int GetCRTypeCategoryUsages = 6;
+        public const int GetDocumentAllowMultRev = 7;
     }
 }

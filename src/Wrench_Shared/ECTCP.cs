@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class ECTCP
     {
-        public const int MANDATORY_WARNING_MSG_CR_OPEN = 1; // REVIEW
+        public const int MANDATORY_WARNING_MSG_CR_OPEN = 1;
     }
 }

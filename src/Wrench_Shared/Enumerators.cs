@@ -9,13 +9,13 @@ namespace Wrench_Shared
         {
             public static class DBOperators
             {
-                public const string Equal = "Equal"; // REVIEW
+                public const string Equal = "Equal";
             }
             public static class DataTypes
             {
                 public const string Date = "DATE";
-                public const string Number = "Number"; // REVIEW
-                public const string String = "String"; // REVIEW
+                public const string Number = "Number";
+                public const string String = "String";
             }
         }
         public static class DefectManagement
@@ -24,8 +24,8 @@ namespace Wrench_Shared
         }
         public static class DiagnosisTrigger
         {
-            public const string Entry = "Entry"; // REVIEW
-            public const string Exit = "Exit"; // REVIEW
+            public const string Entry = "Entry";
+            public const string Exit = "Exit";
         }
         public enum ExceptionTypes
         {
@@ -35,11 +35,11 @@ namespace Wrench_Shared
         {
             public static class Operations
             {
-                public const string Created = "Created"; // REVIEW
+                public const string Created = "Created";
             }
             public static class Security
             {
-                public const string Granted = "Granted"; // REVIEW
+                public const string Granted = "Granted";
             }
         }
         public static class MessageType
@@ -48,25 +48,25 @@ namespace Wrench_Shared
         }
         public static class Modules
         {
-            public const string DefectManagement = "DefectManagement"; // REVIEW
-            public const string Masters = "Masters"; // REVIEW
+            public const string DefectManagement = "DefectManagement";
+            public const string Masters = "Masters";
         }
         public static class Objects
         {
-            public const string Masters = "Masters"; // REVIEW
+            public const string Masters = "Masters";
         }
         public static class ReturnCode
         {
             public const string Failure = "FAILURE";
-            public const string Success = "Success"; // REVIEW
+            public const string Success = "Success";
         }
         public static class SecurityAccess
         {
-            public const string Granted = "Granted"; // REVIEW
+            public const string Granted = "Granted";
         }
         public static class TimeAccuracy
         {
-            public const string MilliSeconds = "MilliSeconds"; // REVIEW
+            public const string MilliSeconds = "MilliSeconds";
         }
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class TenderStage
     {
-        public const int RemoveDocTemplate = 1; // REVIEW
+        public const int RemoveDocTemplate = 1;
     }
 }

@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public static class ConfigListSQL
         {
-            public const int STR_SQL_ID_EXACT_SERVER_COUNT = 1; // REVIEW
+            public const int STR_SQL_ID_EXACT_SERVER_COUNT = 1;
         }
     }
 }

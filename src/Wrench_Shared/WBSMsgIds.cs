@@ -5,9 +5,9 @@ namespace Wrench_Shared
     /// </summary>
     public static class WBSMsgIds
     {
-        public const int DistributionPropertyExist = 1; // REVIEW
-        public const int NotFound = 2; // REVIEW
-        public const int PlanDatesIsNull = 3; // REVIEW
-        public const int UpdateFail = 4; // REVIEW
+        public const int DistributionPropertyExist = 1;
+        public const int NotFound = 2;
+        public const int PlanDatesIsNull = 3;
+        public const int UpdateFail = 4;
     }
 }

@@ -5,9 +5,9 @@ namespace Wrench_Shared
     /// </summary>
     public static class WBSStmtIds
     {
-        public const int GetChildNodeDetailsNameByWBSId = 1; // REVIEW
-        public const int GetPlanDistributionByTaskID = 2; // REVIEW
-        public const int GetWBSInfoById = 3; // REVIEW
-        public const int UpdateIsLocked = 4; // REVIEW
+        public const int GetChildNodeDetailsNameByWBSId = 1;
+        public const int GetPlanDistributionByTaskID = 2;
+        public const int GetWBSInfoById = 3;
+        public const int UpdateIsLocked = 4;
     }
 }
