@@ -15,7 +15,6 @@ using System.Data.OleDb;
 using System.DirectoryServices;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
-using static Wrench_Shared.CResource;
 
 namespace PelvaNix
 {

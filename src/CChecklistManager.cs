@@ -11,7 +11,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Modules;
 using static Wrench_Shared.CEnumerator.Utilities;
-using static Wrench_Shared.RBAC;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 

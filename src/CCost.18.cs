@@ -6,7 +6,6 @@ using Wrench_DataContract.Cost;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using Wrench_MessageBank;
 using Wrench_Shared;
-using CDateTime = Wrench_Shared.CDateTime;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using System.Transactions;
 using Newtonsoft.Json.Linq;
-using Wrench_Resx = Wrench_Shared.CResource;
 
 using Wrench_DataContract;
 using Wrench_DataContract.Cost;

@@ -7,11 +7,8 @@ using WrenchDocument = PelvaNix.CDocument;
 using WrenchSecurity = PelvaNix.CSecurity;
 
 using CBaton = Wrench_Shared.CBaton;
-using CDB = Wrench_Shared.CDB;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using CiEnumerator = Wrench_Shared.CiEnumerator;
-using CErrors = Wrench_Shared.CErrors;
-using CGlobalVariable = Wrench_Shared.CGlobalVariable;
 using CGlobal = Wrench_Shared.CGlobal;
 using CMessage = Wrench_Shared.CMessage;
 using CMessages = Wrench_Shared.CMessages;

@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
-using DataM = Wrench_Shared.DataContractManager;
 using CEnum = Wrench_Shared.CEnumerator;
 using Wrench_DataContract;
 

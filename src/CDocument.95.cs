@@ -11,7 +11,6 @@ using PelvaNix.WrenchSatelliteFileServer;
 using Wrench_Utilities;
 using Wrench_FileManager;
 using System.Net;
-using clsBrowseProfile = Wrench_SQLBank.CSQLBuilder.Document.clsBrowseProfile;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using System.Text.RegularExpressions;

@@ -7,7 +7,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Web.Services.Protocols;
 using Newtonsoft.Json;
-using PelvaNix.WrenchSatelliteDataServer;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

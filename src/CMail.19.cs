@@ -12,7 +12,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
-using static PelvaNix.CWorkFlow;
 using Wrench_DataContract.Mail;
 namespace PelvaNix
 {

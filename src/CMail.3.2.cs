@@ -3,13 +3,8 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.QueryManager;
 using Wrench_DataContract.Repository;
 using Wrench_DataContract.Utilities;
-using Wrench_SQLBank.Mail;
 using Wrench_SQLBank.ProcessManager;
-using Wrench_SQLBank.QueryManager;
 using System.Data;
-using Wrench_SQLBank.Repository;
-using PelvaNix.ErrorHandler;
-using Wrench_Shared.Utilities.Common;
 using Wrench_Utilities;
 
 namespace PelvaNix

@@ -12,7 +12,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.AccessControl;
 using static Wrench_Shared.CEnumerator.Mail;
-using static Wrench_Utilities.CUtility;
 
 namespace PelvaNix
 {

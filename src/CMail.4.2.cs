@@ -6,12 +6,7 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.QueryManager;
 using Wrench_DataContract.Repository;
 using Wrench_DataContract.Utilities;
-using Wrench_SQLBank.Mail;
 using Wrench_SQLBank.ProcessManager;
-using Wrench_SQLBank.QueryManager;
-using Wrench_SQLBank.Repository;
-using Wrench_SQLBank.Utilities;
-using System.Paperless;
 using Wrench_Utilities;
 
 namespace PelvaNix

@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_FileManager;
-using DaSQL = Wrench_Shared.DaSQL;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 using Wrench_DataContract.Master;

@@ -17,7 +17,6 @@ using SE = Wrench_Shared.CEnumerator;
 using BT = Wrench_Shared.CEnumerator.BatonType;
 using DB = Wrench_Shared.CEnumerator.DBManager;
 using TR = Wrench_Shared.CEnumerator.DiagnosisTrigger;
-using Constants = Wrench_Shared.Constants;
 using MS = Wrench_Shared.CEnumerator.MessageBank;
 using TRC = Wrench_Shared.CEnumerator.ReturnCode;
 using TRR = Wrench_Shared.CEnumerator.ResponseType;

@@ -17,7 +17,6 @@ using Microsoft.Exchange.WebServices;
 using static Wrench_Shared.CEnumerator.FileManager;
 using Wrench_FileManager;
 using System.Web.Services.Description;
-using static PelvaNix.CWFTask;
 using static Wrench_Shared.CEnumerator.Tags;
 
 namespace PelvaNix

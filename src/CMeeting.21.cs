@@ -9,11 +9,8 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
-using struFiles = Wrench_Shared.Structure.Files;
 using Wrench_DataContract.Meeting;
 using Newtonsoft.Json;
-using struBaseJson = Wrench_Shared.Structure.BaseJson;
-using struBaseJsonUpdate = Wrench_Shared.Structure.BaseJson.Update;
 
 #endregion
 

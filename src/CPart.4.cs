@@ -10,13 +10,11 @@ using System.Data;
 using System.Linq;
 using Wrench_DataContract.Part;
 using static Wrench_Shared.CEnumerator.Part;
-using static Wrench_Shared.Misc;
 using Wrench_FileManager;
 using System.IO;
 using SPParms = Wrench_Shared.CEnumerator.DBManager.StoreProcedureParameters;
 using StoreProcedureParameters = Wrench_Shared.CEnumerator.DBManager.StoreProcedureParameters;
 using Wrench_DataContract;
-using static Wrench_Shared.CConnSingleton;
 using System.Reflection;
 
 #endregion

@@ -13,7 +13,6 @@ using Wrench_DataContract.Utilities;
 
 using Wrench_SQLBank;
 using System.Data;
-using Wrench_SQLBank.Utilities;
 
 using Wrench_Radar;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Utilities.CFileManager;
 
 using oWS = Wrench_Shared;
 using oWMB = Wrench_MessageBank;

@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Utility = Wrench_Utilities.Utility;
 
 namespace PelvaNix
 {

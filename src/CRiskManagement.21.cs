@@ -6,13 +6,10 @@ using System.Web.Configuration;
 
 using System.Data;
 using System.Data.SqlClient;
-using CReturnInfo = Wrench_Shared.CReturnInfo;
-using CDBParameter = Wrench_Shared.CDBParameter;
 
 
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using CMessage = Wrench_MessageBank.CMessage;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 
 using Wrench_Utilities;

@@ -7,7 +7,6 @@ using System.Data;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Constants = Wrench_Utilities.Constants;
 using Wrench_Shared;
 using PelvaNix;
 using System.Data.SqlClient;

@@ -8,7 +8,6 @@ using Wrench_DataContract;
 using wdc = Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using er = Wrench_SQLBank.CRepository;
 
 #endregion
 

@@ -12,7 +12,6 @@ using Wrench_Shared;
 using Xl = Wrench_Utilities.CDiagnostics;
 using Wrench_Utilities;
 using MessageBank = Wrench_MessageBank.CMsgManager;
-using WrenchAccessConstantsModule = Wrench_Shared.modAccessConstants;
 using Wrench_SQLBank;
 
 namespace PelvaNix {

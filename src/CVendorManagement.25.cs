@@ -11,7 +11,6 @@ using Wrench_Utilities;
 using Wrench_DataContract.Mail;
 using CDBManager = Wrench_Utilities.CDBManager;
 using CMailBox = Wrench_Utilities.CMailBox;
-using CMessage = Wrench_MessageBank.CMessage;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using CTools = Wrench_Utilities.CTools;
 using CValidate = Wrench_Utilities.CValidate;

@@ -4,7 +4,6 @@ using Wrench_MSGBLL = Wrench_MessageBank;
 using Wrench_MSGSEV = Wrench_MessageBank.CMsgManager.EnumMessageSeverity;
 using Wrench_SQLBL = Wrench_SQLBank;
 using WSE = Wrench_Shared.CEnumerator;
-using WSF = Wrench_Shared.CFunctions;
 using System;
 using System.Data;
 using System.Collections.Generic;

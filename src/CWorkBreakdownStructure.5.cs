@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using System.Linq;
 using System.Diagnostics.Eventing.Reader;
 using Newtonsoft.Json;
-using static Wrench_Shared.CDataContracts;
 using System.Runtime.Remoting.Messaging;
 #endregion
 

@@ -16,7 +16,6 @@ using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 using DBOperators = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 using AnalysisType = Wrench_Shared.CEnumerator.Radar.AnalysisTypes;
 using Identifiers = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Identifiers;
-using PostType = Wrench_Shared.RadarMessage.PostType;
 using MessageType = Wrench_Shared.CEnumerator.MessageType;
 using System.Linq;
 using Wrench_FileManager;

@@ -13,7 +13,6 @@ using Wrench_DataContract;
 using CParameter = Wrench_FileManager.CParameter;
 using CMailer = Wrench_Utilities.CMailer;
 using CEnumerator = Wrench_Shared.CEnumerator;
-using CMessages = Wrench_Utilities.CMessages;
 using Wrench_Radar;
 using System.Linq;
 using Newtonsoft.Json;

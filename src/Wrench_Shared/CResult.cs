@@ -1,9 +1,9 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.24.cs.
+    /// A result the BOQ validations fill (CBillOfQuantity.16.cs), and the process statuses and query numbers CUtility.24.cs reads.
     /// </summary>
-    public static class CResult
+    public class CResult
     {
         public static class ProcessStatus
         {

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Message numbers CCost.40.cs reads under the alias CiEnumerator.
+    /// </summary>
+    public static class CiEnumerator
+    {
+        public enum BizLogicErrors
+        {
+            UnhandledProcessingException = 1,
+        }
+    }
+}
