@@ -1,6 +1,5 @@
 #region NameSpaces
 using System;
-using static Wrench_DataContract.Document;
 #endregion
 
 namespace PelvaNix
