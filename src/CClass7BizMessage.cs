@@ -1,0 +1,28 @@
+namespace PelvaNix
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.108.cs.
+    /// </summary>
+    public static class CClass7BizMessage
+    {
+        public const string GENERAL_BIZ_EXCEPTION = "GENERAL_BIZ_EXCEPTION";
+        public const string MISSING_TASK_ID = "MISSING_TASK_ID";
+        public const string SUB_TASK_NOT_UPDATABLE = "SUB_TASK_NOT_UPDATABLE";
+        public const string VALIDATE_BETA_ALPHA_INVALID = "VALIDATE_BETA_ALPHA_INVALID";
+        public const string VALIDATE_BETA_ALPHA_MISSING = "VALIDATE_BETA_ALPHA_MISSING";
+        public const string VALIDATE_BETA_BETA_INVALID = "VALIDATE_BETA_BETA_INVALID";
+        public const string VALIDATE_BETA_BETA_MISSING = "VALIDATE_BETA_BETA_MISSING";
+        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_ETC = "VALIDATE_BETA_DISTRIBUTION_TYPE_ETC";
+        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_INVALID = "VALIDATE_BETA_DISTRIBUTION_TYPE_INVALID";
+        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_MISSING = "VALIDATE_BETA_DISTRIBUTION_TYPE_MISSING";
+        public const string VALIDATE_BETA_INTERVAL_INVALID = "VALIDATE_BETA_INTERVAL_INVALID";
+        public const string VALIDATE_BETA_INTERVAL_MISSING = "VALIDATE_BETA_INTERVAL_MISSING";
+        public const string VALIDATE_BETA_PERCENT_COMPLETE = "VALIDATE_BETA_PERCENT_COMPLETE";
+        public const string VALIDATE_BETA_PROGRESS_TYPE = "VALIDATE_BETA_PROGRESS_TYPE";
+        public const string VALIDATE_BETA_QTY_ACTUAL = "VALIDATE_BETA_QTY_ACTUAL";
+        public const string VALIDATE_BETA_QUANTITY_BUDGETED = "VALIDATE_BETA_QUANTITY_BUDGETED";
+        public const string VALIDATE_BETA_STATUS_ON_HOLD = "VALIDATE_BETA_STATUS_ON_HOLD";
+        public const string VALIDATE_BETA_SUMMARY = "VALIDATE_BETA_SUMMARY";
+        public const string VALIDATE_UDF_FORECAST_DATE_RANGE = "VALIDATE_UDF_FORECAST_DATE_RANGE";
+    }
+}

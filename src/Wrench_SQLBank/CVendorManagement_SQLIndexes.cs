@@ -1,0 +1,11 @@
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CVendorManagement.25.cs.
+    /// </summary>
+    public enum CVendorManagement_SQLIndexes
+    {
+        SEL_PROJECT_VENDOR_LINK = 1,
+        SEL_VENDOR_PREQUAL_MAIL = 2,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CVendorManagement.25.cs.
+    /// </summary>
+    public static class PRJ_WORK_PACKAGE
+    {
+        public const string OBJECT_ID = "OBJECT_ID";
+        public const string OBJECT_TYPE = "OBJECT_TYPE";
+    }
+}
