@@ -1,13 +1,13 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.ScheduleEmail.cs.
+    /// Attendee types of MEETING_USERS (USER_TYPE) as CMeeting.ScheduleEmail.cs reads them.
     /// </summary>
     public static class CRadarEnumerator
     {
         public enum eAttendeesType
         {
-            Secretary = 1,
+            Secretary = (int)CEnumerator.Meeting.MeetingUserTypes.SECRETARY,
         }
     }
 }
