@@ -1,17 +1,29 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
 namespace PelvaNix
 {
     /// <summary>
-    /// Names and numbers read by CMaster.30.cs, CWorkflow.34.cs.
+    /// Shared helpers of CMaster.30.cs and CWorkflow.34.cs: the enums of CEnumerator under
+    /// CShared.CEnumerator, and the description of an enum member.
     /// </summary>
     public static class CShared
     {
-        public static class CEnumerator
+        /// <summary>The enums of Wrench_Shared.CEnumerator.</summary>
+        public class CEnumerator : Wrench_Shared.CEnumerator
         {
-            public static class ReturnCode
-            {
-                public const string InternalError = "InternalError";
-            }
         }
-        public const string CMessage = "CMessage";
+
+        /// <summary>
+        /// The text an enum member stands for: its [Description] when it has one, else its name
+        /// (e.g. a column name such as STAGE_TYPE).
+        /// </summary>
+        public static string GetEnumDescription(Enum eValue)
+        {
+            FieldInfo oField = eValue.GetType().GetField(eValue.ToString());
+            DescriptionAttribute oDescription = oField?.GetCustomAttribute<DescriptionAttribute>();
+            return oDescription != null ? oDescription.Description : eValue.ToString();
+        }
     }
 }

@@ -5,10 +5,10 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMailMessages
     {
-        public const string ERRFAILMAILID = "ERRFAILMAILID";
-        public const string ERRLOGINNAMESINVALID = "ERRLOGINNAMESINVALID";
-        public const string ERRMAILIDNOTFOUND = "ERRMAILIDNOTFOUND";
-        public const string ERRNOMAILIDTOASSIGN = "ERRNOMAILIDTOASSIGN";
-        public const string ERRUNABLETOFINDSERVERID = "ERRUNABLETOFINDSERVERID";
+        public const int ERRFAILMAILID = 1;
+        public const int ERRLOGINNAMESINVALID = 2;
+        public const int ERRMAILIDNOTFOUND = 3;
+        public const int ERRNOMAILIDTOASSIGN = 4;
+        public const int ERRUNABLETOFINDSERVERID = 5;
     }
 }

@@ -5,11 +5,11 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CSMsg
     {
-        public const string GENERIC_FATAL_ERROR = "GENERIC_FATAL_ERROR";
-        public const string NO_SERVER_PATH_FILE = "NO_SERVER_PATH_FILE";
-        public const string OPERATION_FAILED = "OPERATION_FAILED";
-        public const string RESTRICTED_REPO_OBJ = "RESTRICTED_REPO_OBJ";
-        public const string RESTRICTED_UPDATE_RETENTION_POLICY = "RESTRICTED_UPDATE_RETENTION_POLICY";
-        public const string RESTRICTED_UPDATE_RETENTION_POLICY_MAIL = "RESTRICTED_UPDATE_RETENTION_POLICY_MAIL";
+        public const int GENERIC_FATAL_ERROR = 1;
+        public const int NO_SERVER_PATH_FILE = 2;
+        public const int OPERATION_FAILED = 3;
+        public const int RESTRICTED_REPO_OBJ = 4;
+        public const int RESTRICTED_UPDATE_RETENTION_POLICY = 5;
+        public const int RESTRICTED_UPDATE_RETENTION_POLICY_MAIL = 6;
     }
 }

@@ -5,8 +5,8 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class MessageNo
     {
-        public const string ExceptionInModule = "ExceptionInModule";
-        public const string InputTablesCountMismatch = "InputTablesCountMismatch";
-        public const string Inputdatasetinimproperformat = "Inputdatasetinimproperformat";
+        public const int ExceptionInModule = 1;
+        public const int InputTablesCountMismatch = 2;
+        public const int Inputdatasetinimproperformat = 3;
     }
 }

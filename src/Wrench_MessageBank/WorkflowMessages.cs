@@ -10,13 +10,13 @@ namespace Wrench_MessageBank
         public const int Error_ActivatingStageInstance = 2;
         public const int Error_GettingTeamID = 3;
         public const int Error_InvalidInput = 4;
-        public const string Error_StageBeforeSelectedStageIsNotActivatedYet = "Error_StageBeforeSelectedStageIsNotActivatedYet";
-        public const string Error_StageNotActivatedForResource = "Error_StageNotActivatedForResource";
-        public const int LATEST_ROUTE_DETAILS_NOT_FOUND = 5;
-        public const int NewInstanceCreatedFailedToActivateStage = 6;
-        public const int PROCESS_ROUTE = 7;
-        public const int RUN_ID_AND_ROUTING_ID_MISSING = 8;
-        public const string Warning_ErrorActivatingStage = "Warning_ErrorActivatingStage";
-        public const string Warning_StageNotActivatedForResource = "Warning_StageNotActivatedForResource";
+        public const int Error_StageBeforeSelectedStageIsNotActivatedYet = 5;
+        public const int Error_StageNotActivatedForResource = 6;
+        public const int LATEST_ROUTE_DETAILS_NOT_FOUND = 7;
+        public const int NewInstanceCreatedFailedToActivateStage = 8;
+        public const int PROCESS_ROUTE = 9;
+        public const int RUN_ID_AND_ROUTING_ID_MISSING = 10;
+        public const int Warning_ErrorActivatingStage = 11;
+        public const int Warning_StageNotActivatedForResource = 12;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class GlobalConstants
     {
-        public const string EmptyString = "EmptyString";
+        public const string EmptyString = "";
     }
 }
