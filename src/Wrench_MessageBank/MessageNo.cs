@@ -1,0 +1,12 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Names and numbers read by CSecurity.MethodGroup13.cs.
+    /// </summary>
+    public static class MessageNo
+    {
+        public const int ExceptionInModule = 1;
+        public const int InputTablesCountMismatch = 2;
+        public const int Inputdatasetinimproperformat = 3;
+    }
+}
