@@ -2,6 +2,7 @@ using Microsoft.Identity.Client;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Wrench_DataContract.AccessControl;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;

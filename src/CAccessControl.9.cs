@@ -9,6 +9,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using Wrench_DataContract.AccessControl;
 using System.Linq;
 using Wrench_FileManager;
 

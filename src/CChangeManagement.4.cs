@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract.ChangeManagement;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

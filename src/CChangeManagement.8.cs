@@ -7,6 +7,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using Wrench_DataContract.ChangeManagement;
 using Wrench_FileManager;
 using System.Security.Cryptography;
 using System.Net.Mail;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.ChangeManagement;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Shared;

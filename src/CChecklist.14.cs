@@ -7,6 +7,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Wrench_DataContract.Checklist;
 using System.Linq;
 using static Wrench_SQLBank.CSQLManager;
  

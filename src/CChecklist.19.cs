@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

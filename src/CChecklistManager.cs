@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -1,3 +1,4 @@
+using Wrench_DataContract.Cost;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

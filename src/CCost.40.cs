@@ -20,6 +20,7 @@ using WrenchUtilities = Wrench_Utilities;
 using WrenchMessageBank = Wrench_MessageBank;
 using WrenchSQLBank = Wrench_SQLBank;
 using PCNCommitment = Wrench_DataContract.Cost.CommitmentInvoice;
+using Wrench_DataContract.Cost;
 #endregion
 namespace PelvaNix
 {

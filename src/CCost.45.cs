@@ -7,6 +7,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 
+using Wrench_DataContract.Cost;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

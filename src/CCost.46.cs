@@ -6,6 +6,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Cryptography;
 using Wrench_Shared;
+using Wrench_DataContract.Cost;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_Utilities;

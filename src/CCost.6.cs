@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using PelvaNix;
+using Wrench_DataContract.Cost;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Cost;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

@@ -2,6 +2,7 @@ using Microsoft.CSharp.RuntimeBinder;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Wrench_DataContract.Cost;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;

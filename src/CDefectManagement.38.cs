@@ -15,6 +15,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Newtonsoft.Json;
 using System.Security.Policy;
+using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
 #endregion

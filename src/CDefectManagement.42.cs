@@ -8,6 +8,7 @@ using System.Web;
 using Wrench_DataContract.CustomProperties;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
 using Wrench_DataContract;
+using Wrench_DataContract.DefectManagement;
 using Wrench_Utilities;
 using System.Net.Mail;
 using System.Net.NetworkInformation;

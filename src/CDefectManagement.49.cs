@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web.UI.WebControls;
 using Wrench_DataContract;
+using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;

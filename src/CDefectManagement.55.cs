@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using PelvaNix;
+using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using Wrench_FileManager;
 using System.IO;
 using Wrench_Radar;
 using System.Web;
+using Wrench_DataContract.Utilities;
 using System.Security.Policy;
 using Microsoft.Exchange.WebServices.Data;
 using Newtonsoft.Json;

@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using System.Data.SqlClient;
 using Wrench_FileManager;
+using Wrench_DataContract.Utilities;
 using Newtonsoft.Json;
 
 namespace PelvaNix

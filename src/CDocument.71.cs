@@ -1,4 +1,5 @@
 using System;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

@@ -10,6 +10,7 @@ using static Wrench_DataContract.Document.CDataContract;
 using static Wrench_Shared.CEnumerator.Document;
 using System.Linq;
 using System.ServiceModel;
+using Wrench_DataContract.Utilities;
 using System.Security.Cryptography;
 using static Wrench_Shared.CEnumerator.Administration;
 using Wrench_DataContract.Document;

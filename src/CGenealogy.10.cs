@@ -11,6 +11,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using Wrench_DataContract.Genealogy;
 using PelvaNix.GateWay;
 using Wrench_DataContract;
 using Newtonsoft.Json.Linq;

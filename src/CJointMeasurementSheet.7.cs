@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Serialization;
+using Wrench_DataContract.JointMeasurementSheet;
 using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;

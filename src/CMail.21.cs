@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

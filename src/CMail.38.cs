@@ -13,6 +13,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 #endregion
 

@@ -16,6 +16,7 @@ using Microsoft.Exchange.WebServices;
 using System.Web;
 
 using System.DirectoryServices;
+using MailBee.Mime;
 
 using Msg = System.Net.Mail.MailMessage;
 using Smtp = System.Net.Mail.SmtpClient;

@@ -10,6 +10,7 @@ using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using Wrench_DataContract.Utilities;
 using Wrench_Radar;
 
 namespace PelvaNix

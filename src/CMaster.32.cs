@@ -7,6 +7,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 

@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using l = Wrench_DataContract.Location;
 using Contact_Constants = Wrench_Shared.CEnumerator.Contact;
+using Wrench_DataContract.Meeting;
 using static Wrench_Shared.CEnumerator;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;

@@ -9,7 +9,6 @@ using Microsoft.Exchange.WebServices.Data;
 
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_FileManager;
 
 namespace PelvaNix
 {

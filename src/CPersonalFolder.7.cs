@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using Wrench_DataContract;
 
+using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
+using Wrench_DataContract.Projects;
 using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_Shared;

@@ -1,4 +1,5 @@
 using System;
+using Wrench_DataContract.Projects;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Serialization;
+using Wrench_DataContract.Projects;
 using Wrench_Shared;
 using Wrench_Utilities;
 using System.Web.Configuration;

@@ -6,8 +6,6 @@ using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_Radar;
-using Wrench_FileManager;
 using System.Linq;
 using System.Data.SqlTypes;
 using System.Globalization;

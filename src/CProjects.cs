@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
+using Wrench_DataContract.Projects;
 using static Wrench_Shared.CEnumerator;
 using System.Data.SqlClient;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.Utilities;
 using System.Data;
 using Wrench_SQLBank;

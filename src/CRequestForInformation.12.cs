@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Radar;

@@ -7,6 +7,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_MessageBank;
 
 namespace PelvaNix

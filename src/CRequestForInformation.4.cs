@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix

@@ -6,6 +6,7 @@ using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_FileManager;
 
 namespace PelvaNix

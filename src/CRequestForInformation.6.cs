@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.RequestForInformation;
 using Wrench_FileManager;
 using Wrench_MessageBank;

@@ -7,6 +7,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Submittal;
+using Identifiers = Wrench_Shared.CEnumerator.Submittal.Identifiers;
 
 namespace PelvaNix
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -5,7 +5,6 @@ using System.Data;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_FileManager;
 using Wrench_Utilities;
 using PelvaNix;
 using static Wrench_Shared.CEnumerator.Utilities;

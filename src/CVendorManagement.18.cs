@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.VendorManagement;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -1,3 +1,4 @@
+using Wrench_DataContract.VendorManagement;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;

@@ -16,6 +16,7 @@ using Wrench_Radar;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
+using Wrench_DataContract.VendorManagement;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Document;
 namespace PelvaNix

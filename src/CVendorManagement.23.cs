@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using Wrench_DataContract.VendorManagement;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;

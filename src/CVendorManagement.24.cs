@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.VendorManagement;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

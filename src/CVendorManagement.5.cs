@@ -10,6 +10,7 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using Wrench_Radar;
 using Newtonsoft.Json;
+using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using PelvaNix;
 using Wrench_DataContract;
+using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Mail;

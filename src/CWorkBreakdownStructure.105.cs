@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_MessageBank;

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Wrench_DataContract.Database.Outputs;
 using Wrench_DataContract.Utilities;
 
 namespace PelvaNix

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_Utilities;
 using Wrench_Shared;
 using System.Text.RegularExpressions;

@@ -3,6 +3,7 @@ using System.Linq;
 using System;
 using Wrench_Utilities;
 using Wrench_DataContract;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_MessageBank;

@@ -1,5 +1,6 @@
 using System;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

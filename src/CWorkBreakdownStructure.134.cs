@@ -6,6 +6,7 @@ using Wrench_Shared;
 using Wrench_Radar;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using System.Linq;

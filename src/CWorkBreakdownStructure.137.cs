@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;

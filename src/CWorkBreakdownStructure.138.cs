@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -8,6 +8,7 @@ using Wrench_Utilities;
 using System.Data;
 using Wrench_Radar;
 using Wrench_FileManager;
+using Wrench_DataContract.Workflow;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.ShortMessage;
 

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Delegation;
 using Wrench_Shared;
 using Wrench_Utilities;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Wrench_Radar;
 using Wrench_SQLBank;
 
 namespace PelvaNix

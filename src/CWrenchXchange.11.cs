@@ -11,6 +11,7 @@ using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.WrenchXchange;
 using System.Web.Services.Description;
 using System.Web.UI.WebControls;
 using System.Runtime;

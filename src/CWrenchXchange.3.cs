@@ -10,6 +10,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 using File = System.IO.File;
 #endregion

@@ -9,11 +9,10 @@ using System.Data;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
-using Wrench_Radar;
 using Wrench_MessageBank;
 using Wrench_DataContract;
-using Wrench_FileManager;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 
 #endregion

@@ -10,6 +10,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WrenchXchange;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
+using Wrench_DataContract.Checklist;
 using Wrench_Utilities;
 
 namespace PelvaNix.GateWay

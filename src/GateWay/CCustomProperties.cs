@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.CustomProperties;
 
 using Wrench_MessageBank;
 using Wrench_Shared;

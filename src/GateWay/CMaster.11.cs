@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Wrench_FileManager;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;

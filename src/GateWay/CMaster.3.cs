@@ -6,10 +6,10 @@ using Wrench_DataContract.Master;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Wrench_Radar;
 using Wrench_SQLBank;
 using PelvaNix;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

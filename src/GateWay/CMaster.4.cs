@@ -9,6 +9,7 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Wrench_DataContract.Master;
 using Microsoft.Exchange.WebServices.Data;
 
