@@ -22,6 +22,7 @@ using static Wrench_Shared.CEnumerator.Objects;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_SQLBank.CSQLManager;
 using static Wrench_Utilities.CTools;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Cost;
+using Identifiers = Wrench_Shared.CEnumerator.Cost.Identifiers;
 
 namespace PelvaNix
 {

@@ -17,6 +17,9 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
+using Operations = Wrench_Shared.CEnumerator.DefectManagement.Operations;
+using Document = Wrench_Shared.CEnumerator.Document;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

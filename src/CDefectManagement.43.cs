@@ -24,6 +24,7 @@ using Wrench_DataContract;
 using System.Web.Profile;
 using System.Threading.Tasks;
 using System.Web;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using Wrench_Utilities;
 using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

@@ -17,6 +17,11 @@ using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using MailAttachment = Wrench_DataContract.Mail.MailAttachment;
+using Messages = Wrench_Shared.CEnumerator.Mail.Messages;
+using Document = Wrench_Shared.CEnumerator.Document;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

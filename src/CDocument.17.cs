@@ -22,6 +22,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Modules;
 using Wrench_FileManager;
+using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
 
 namespace PelvaNix
 {

@@ -10,6 +10,8 @@ using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Task;
 using Wrench_SQLBank;
 using Wrench_Utilities;
+using FileOperation = Wrench_Shared.CEnumerator.Document.FileOperation;
+using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
 #endregion USING DIRECTIVES
 
 namespace PelvaNix

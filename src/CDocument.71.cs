@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -20,6 +20,9 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Mail;
+using SQL = Wrench_DataContract.Utilities.SQL;
+using MailMessage = Wrench_Shared.CEnumerator.MailMessage;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
 
 namespace PelvaNix
 {

@@ -29,6 +29,12 @@ using static Wrench_Shared.CEnumerator.OperationMethod;
 using static Wrench_Shared.CEnumerator.Universal;
 using static Wrench_Shared.CEnumerator.LDAP;
 using static Wrench_Shared.CEnumerator.LWorkflow;
+using FileOperation = Wrench_Shared.CEnumerator.Document.FileOperation;
+using ExtMailType = Wrench_Shared.CEnumerator.Mail.ExtMailType;
+using MailContentType = Wrench_Shared.CEnumerator.Mail.MailContentType;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using MailMessage = Wrench_Shared.CEnumerator.MailMessage;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

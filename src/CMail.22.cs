@@ -8,6 +8,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Workflow;
+using MailType = Wrench_Shared.CEnumerator.Workflow.MailType;
 
 namespace PelvaNix
 {

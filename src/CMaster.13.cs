@@ -16,6 +16,7 @@ using System.Xml.Linq;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operations = Wrench_Shared.CEnumerator.Masters.Operations;
 
 namespace PelvaNix
 {

@@ -18,6 +18,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.WorkTracker;
 using System.Web.Configuration;
 using System.Data.SqlTypes;
+using Objects = Wrench_Shared.CEnumerator.Workflow.Objects;
 #endregion
 
 namespace PelvaNix

@@ -14,6 +14,8 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Utilities.CMeter;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

@@ -12,6 +12,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.RequestForInformation;
 using RFIOperations = Wrench_Shared.CEnumerator.RequestForInformation.Operations;
+using RFI = Wrench_DataContract.RequestForInformation.RFI;
 
 namespace PelvaNix
 {

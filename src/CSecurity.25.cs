@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_SQLBank;
+using SecurityLevel = Wrench_Shared.CEnumerator.SecurityLevel;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using System.Net.Mail;
 using System.Xml.Serialization;
 using System.IO;
 using static Wrench_Shared.CEnumerator.DiagnosisTraceAttributes;
+using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
 
 namespace PelvaNix
 {

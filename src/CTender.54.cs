@@ -11,6 +11,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 #nullable enable
 namespace PelvaNix
 {

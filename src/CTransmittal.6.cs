@@ -14,6 +14,7 @@ using Wrench_Radar;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -13,6 +13,8 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Task;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.WorkBreakdownStructure;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
+using SQL = Wrench_DataContract.Utilities.SQL;
 #endregion
 namespace PelvaNix
 {

@@ -21,6 +21,7 @@ using static Wrench_Shared.CStrings;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_MessageBank;
+using Operations = Wrench_Shared.CEnumerator.Task.Operations;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {
