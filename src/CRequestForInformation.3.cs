@@ -8,6 +8,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
+using Utilities = Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 
 namespace PelvaNix

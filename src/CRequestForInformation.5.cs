@@ -7,6 +7,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
+using Utilities = Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 
 namespace PelvaNix

@@ -493,14 +493,14 @@ namespace PelvaNix
                     if (oCWEIManager.ManageWEI(oManageWEI) != WrenchEnumerator.ReturnCode.Failure)
                     {
                         oDataResponse = oManageWEI.OUTPUT_DATA_RESPONSE;
-                        moBaton.Messages.ProcessStatus = Shared.CEnumerator.ProcessStatus.Success;
+                        moBaton.Messages.ProcessStatus = (int)Shared.CEnumerator.ProcessStatus.Success;
                     }
                     else
-                        moBaton.Messages.ProcessStatus = Shared.CEnumerator.ProcessStatus.Failure;
+                        moBaton.Messages.ProcessStatus = (int)Shared.CEnumerator.ProcessStatus.Failure;
                 }
                 else
                 {
-                    moBaton.Messages.ProcessStatus = Shared.CEnumerator.ProcessStatus.Missing;
+                    moBaton.Messages.ProcessStatus = (int)Shared.CEnumerator.ProcessStatus.Missing;
                     return oDataResponse;
                 }
             }

@@ -113,7 +113,7 @@ namespace PelvaNix
                 }
 
                 oResponse = oDBManager.GetData(loSQLSet, false, null);
-                moBaton.Messages.ProcessStatus = CEnumerator.MessageStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.MessageStatus.SUCCESS;
             }
             catch (Exception ex)
             {
@@ -177,7 +177,7 @@ namespace PelvaNix
                 loSQLSet.Add("VENDOR_REGISTER_INDEX_INFO", CSQLManager.GetSQL(CEnumerator.Modules.VENDORMANAGEMENT, Convert.ToInt32(CEnumerator.VendorManagementSQL.GetVendorRegisterIndexInfo), loParms));
 
                 oResponse = oDBManager.GetData(loSQLSet, false, null);
-                moBaton.Messages.ProcessStatus = CEnumerator.MessageStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.MessageStatus.SUCCESS;
             }
             catch (Exception ex)
             {
