@@ -9,6 +9,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using Security = Wrench_Shared.CEnumerator.Document.Security;
 using Message = Wrench_MessageBank.CMsgManager;
+using DocumentStatus = Wrench_Shared.CEnumerator.Document.DocumentStatus;
 
 namespace PelvaNix
 {

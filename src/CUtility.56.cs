@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Identifiers = Wrench_Shared.CEnumerator.Utilities.Identifiers;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;
