@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Cost;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Cost;
+using Identifiers = Wrench_Shared.CEnumerator.Cost.Identifiers;
 
 namespace PelvaNix
 {

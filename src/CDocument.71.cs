@@ -1,4 +1,5 @@
 using System;
+using Wrench_DataContract.Utilities;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -10,6 +11,7 @@ using System.Collections.Generic;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -4,11 +4,13 @@ using System.Resources;
 using System.Web;
 using static Wrench_Shared.CConstant;
 using static Wrench_Shared.CEnumerator;
+using Wrench_DataContract.DataContract;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_SQLBank;
+using SecurityLevel = Wrench_Shared.CEnumerator.SecurityLevel;
 
 namespace PelvaNix
 {
