@@ -11,6 +11,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using System.Linq;
 using Wrench_FileManager;
+using Wrench_DataContract.AccessControl;
 
 namespace PelvaNix
 {

@@ -15,6 +15,7 @@ using System.Web;
 using System.Security.Principal;
 using System.Web.UI.WebControls;
 using System.Xml.Serialization;
+using Wrench_DataContract.AccessControl;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_MessageBank;
 using System.Web;
 using static Wrench_Shared.CEnumerator.CertificateOfPayment;
 using System.Security.Policy;
+using CertificateOfPayment = Wrench_DataContract.CertificateOfPayment;
 
 namespace PelvaNix
 {

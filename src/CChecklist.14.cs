@@ -9,6 +9,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using System.Linq;
 using static Wrench_SQLBank.CSQLManager;
+using Wrench_DataContract.Checklist;
  
 namespace PelvaNix
 {

@@ -7,6 +7,8 @@ using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Checklist = Wrench_DataContract.Checklist;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

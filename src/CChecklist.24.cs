@@ -9,6 +9,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities ;
+using Wrench_DataContract.Checklist ;
 namespace PelvaNix
 {
     public partial class CChecklist

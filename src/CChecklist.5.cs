@@ -7,6 +7,7 @@ using System.Linq;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
 using System.Data;
+using Wrench_DataContract.Checklist;
 
 namespace PelvaNix
 {

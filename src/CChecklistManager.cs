@@ -14,6 +14,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.RBAC;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
+using Wrench_DataContract.Checklist;
 
 namespace PelvaNix
 {

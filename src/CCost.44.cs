@@ -9,6 +9,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
+using Wrench_DataContract.Cost;
 namespace PelvaNix
 {
     public partial class CCost

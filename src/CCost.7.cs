@@ -9,6 +9,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 
 using Wrench_DataContract;
+using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Cost;
+using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
 using Wrench_Radar;
+using DefectManagement = Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

@@ -15,6 +15,7 @@ using System.Web.Util;
 using System.Security.Policy;
 using static Wrench_Shared.CEnumerator.DBManager;
 using STANDARD = Wrench_Shared.CEnumerator.DefectManagement.DefectStatus.STANDARD;
+using DefectManagement = Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

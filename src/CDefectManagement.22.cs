@@ -16,6 +16,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
+using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

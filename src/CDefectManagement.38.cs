@@ -17,6 +17,7 @@ using Newtonsoft.Json;
 using System.Security.Policy;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.DefectManagement;
 #endregion
 
 namespace PelvaNix

@@ -16,6 +16,7 @@ using Wrench_Utilities;
 using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
+using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_DataContract;
+using Document = Wrench_DataContract.Document;
 
 namespace PelvaNix
 {

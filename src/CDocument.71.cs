@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
+using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

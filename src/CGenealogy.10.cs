@@ -14,6 +14,7 @@ using Wrench_MessageBank;
 using PelvaNix.GateWay;
 using Wrench_DataContract;
 using Newtonsoft.Json.Linq;
+using Wrench_DataContract.Genealogy;
 
 #endregion
 

@@ -8,6 +8,7 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using JointMeasurementSheet = Wrench_DataContract.JointMeasurementSheet;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_Radar;
 using Wrench_MessageBank;
 using System.Web;
 using System.Linq;
+using Master = Wrench_DataContract.Master;
 
 namespace PelvaNix
 {

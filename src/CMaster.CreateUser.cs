@@ -9,6 +9,8 @@ using Wrench_SQLBank;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_Radar;
+using Master = Wrench_DataContract.Master;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 using Newtonsoft.Json;
 using static Wrench_Shared.CEnumerator;
+using Notifications = Wrench_DataContract.Notifications;
 
 namespace PelvaNix
 {

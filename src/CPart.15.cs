@@ -8,6 +8,8 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract;
 using System.Xml.Serialization;
+using Part = Wrench_DataContract.Part;
+using Utilities = Wrench_DataContract.Utilities;
 
 
 namespace PelvaNix

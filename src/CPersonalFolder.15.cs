@@ -9,6 +9,7 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 using System.Linq;
 using Newtonsoft.Json;
+using PersonalFolder = Wrench_DataContract.PersonalFolder;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 
 using C = Wrench_Shared.CEnumerator;
+using Wrench_DataContract.Projects;
 
 namespace PelvaNix
 {

@@ -6,6 +6,7 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;
+using Wrench_DataContract.Projects;
 
 namespace PelvaNix
 {

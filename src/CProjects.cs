@@ -10,6 +10,7 @@ using Wrench_MessageBank;
 using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator;
 using System.Data.SqlClient;
+using Wrench_DataContract.Projects;
 
 
 namespace PelvaNix

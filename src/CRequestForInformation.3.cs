@@ -8,6 +8,8 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_MessageBank;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_FileManager;
 using Wrench_Radar;
 using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

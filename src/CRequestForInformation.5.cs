@@ -7,6 +7,8 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract;
 using Wrench_FileManager;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

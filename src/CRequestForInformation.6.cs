@@ -10,6 +10,7 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Utility = Wrench_Utilities.Utility;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

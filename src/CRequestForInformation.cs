@@ -8,6 +8,7 @@ using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -14,6 +14,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
+using RiskManagement = Wrench_DataContract.RiskManagement;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
+using RiskManagement = Wrench_DataContract.RiskManagement;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.ShortMessage;
 using static Wrench_Shared.CObject;
 using static Wrench_SQLBank.CSQLManager;
+using Wrench_DataContract.ShortMessage;
 
 namespace PelvaNix
 {

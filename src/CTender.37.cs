@@ -14,6 +14,7 @@ using System.Xml.Schema;
 using System.Data.Common;
 using Microsoft.SqlServer.Server;
 using static Wrench_Shared.CEnumerator.Masters;
+using Utilities = Wrench_DataContract.Utilities;
 namespace PelvaNix
 {
     public partial class CTender

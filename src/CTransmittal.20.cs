@@ -11,6 +11,7 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_Radar;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

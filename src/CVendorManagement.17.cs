@@ -11,6 +11,8 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Mail = Wrench_DataContract.Mail;
+using VendorManagement = Wrench_DataContract.VendorManagement;
 
 
 namespace PelvaNix

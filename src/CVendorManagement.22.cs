@@ -18,6 +18,7 @@ using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Document;
+using Wrench_DataContract.VendorManagement;
 namespace PelvaNix
 {
     public partial class CVendorManagement

@@ -12,6 +12,7 @@ using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix
 {

@@ -12,6 +12,7 @@ namespace PelvaNix
 	using Wrench_SQLBank;
 	using Wrench_FileManager;
 	using Wrench_DataContract;
+	using Utilities = Wrench_DataContract.Utilities;
 	#endregion //NameSpaces
 
 	public partial class CWorkBreakdownStructure

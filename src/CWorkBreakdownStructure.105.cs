@@ -6,6 +6,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

@@ -7,6 +7,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
+using WorkBreakdownStructure = Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

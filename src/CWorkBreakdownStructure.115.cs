@@ -11,6 +11,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
+using WorkBreakdownStructure = Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

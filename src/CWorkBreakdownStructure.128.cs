@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
+using Wrench_DataContract.Database.Outputs;
 
 namespace PelvaNix
 {

@@ -6,6 +6,7 @@ using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_MessageBank;
+using Wrench_DataContract.WorkBreakdownStructure;
 namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure

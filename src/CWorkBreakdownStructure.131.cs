@@ -11,6 +11,7 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
+using WorkBreakdownStructure = Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

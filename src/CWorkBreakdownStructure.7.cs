@@ -17,6 +17,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_Radar;
 using System.Resources;
+using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_Radar;
 using Wrench_FileManager;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.ShortMessage;
+using Wrench_DataContract.Workflow;
 
 namespace PelvaNix
 {

@@ -14,6 +14,7 @@ using Wrench_DataContract.Mail;
 using System.Web.Services.Description;
 using System.Web.UI.WebControls;
 using System.Runtime;
+using Wrench_DataContract.WrenchXchange;
 
 namespace PelvaNix
 {

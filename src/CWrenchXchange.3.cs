@@ -12,6 +12,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Newtonsoft.Json;
 using File = System.IO.File;
+using Wrench_DataContract.WrenchXchange;
 #endregion
 
 namespace PelvaNix

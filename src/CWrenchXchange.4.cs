@@ -15,6 +15,7 @@ using Wrench_DataContract;
 using Wrench_FileManager;
 using Wrench_DataContract.Utilities;
 using Newtonsoft.Json;
+using Wrench_DataContract.WrenchXchange;
 
 #endregion
 

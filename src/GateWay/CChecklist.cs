@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Wrench_DataContract.Checklist;
 
 namespace PelvaNix.GateWay
 {

@@ -6,6 +6,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Wrench_DataContract.CustomProperties;
 
 namespace PelvaNix.GateWay
 {

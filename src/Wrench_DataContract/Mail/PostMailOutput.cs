@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wrench_DataContract.Repository;
 
 namespace Wrench_DataContract.Mail
 {
