@@ -21,6 +21,8 @@ using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
+using DataRequest = Wrench_DataContract.Utilities.DataRequest;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 
 namespace PelvaNix
 {

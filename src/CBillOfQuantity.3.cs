@@ -9,8 +9,6 @@ using Wrench_Shared;
 using Wrench_FileManager;
 using Wrench_DataContract.BillOfQuantity;
 using Wrench_MessageBank;
-using BQRate = Wrench_DataContract.BillOfQuantity.BoqItemRateSplitUpDetails;
-using BQAreas = Wrench_DataContract.BillOfQuantity.BoqItemAreaQuantityDetails;
 using Wrench_DataContract.CustomProperties;
 
 using Newtonsoft.Json;

@@ -10,6 +10,7 @@ using static Wrench_Shared.CEnumerator;
 using System.Linq;
 using static Wrench_SQLBank.CSQLManager;
 using Wrench_DataContract.Checklist;
+using SQL = Wrench_DataContract.Utilities.SQL;
  
 namespace PelvaNix
 {

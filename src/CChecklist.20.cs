@@ -9,6 +9,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix
 {

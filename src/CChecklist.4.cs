@@ -15,6 +15,7 @@ using Wrench_Utilities;
 using Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
 using Wrench_Shared.CEnumerator.Masters;
+using Checklist = Wrench_DataContract.Checklist.Checklist;
 namespace PelvaNix
 {
     /// <summary>

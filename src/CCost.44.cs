@@ -10,6 +10,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
 using Wrench_DataContract.Cost;
+using ChangeRequest = Wrench_DataContract.Cost.ChangeRequest;
 namespace PelvaNix
 {
     public partial class CCost

@@ -9,6 +9,7 @@ using Wrench_Radar;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
+using DataContract = Wrench_DataContract;
 
 namespace PelvaNix
 {

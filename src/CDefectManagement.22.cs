@@ -17,6 +17,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
 using Wrench_DataContract.Utilities;
+using CustomProperty = Wrench_DataContract.CustomProperties.CustomProperty;
 
 namespace PelvaNix
 {

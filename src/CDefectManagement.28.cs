@@ -9,17 +9,13 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
-using static Wrench_DataContract.DefectManagement;
-using static Wrench_DataContract.Document;
+using Wrench_DataContract.DefectManagement;
+using Wrench_DataContract.Document;
 using static Wrench_Shared.CEnumerator.DBManager;
-using static Wrench_DataContract.Utilities;
-using static Wrench_DataContract.Address;
-using static Wrench_DataContract.Settings;
-using static Wrench_DataContract.Company;
-using static Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
+using Wrench_DataContract.Mail;
 using static Wrench_Shared.CEnumerator.Mail;
 using static Wrench_Shared.CEnumerator.Utilities;
-using static Wrench_DataContract.Project;
 
 namespace PelvaNix
 {

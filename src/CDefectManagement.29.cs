@@ -16,6 +16,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Mail;
+using IssueList = Wrench_DataContract.DefectManagement.IssueList;
 
 namespace PelvaNix
 {

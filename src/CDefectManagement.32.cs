@@ -12,6 +12,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Utilities;
 using System.Threading.Tasks;
 using Wrench_DataContract.Mail;
+using IssueList = Wrench_DataContract.DefectManagement.IssueList;
 
 namespace PelvaNix
 {

@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.DefectManagement;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix
 {

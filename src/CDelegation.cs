@@ -17,6 +17,7 @@ using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
+using Delegation = Wrench_DataContract.Mail.Delegation;
 
 namespace PelvaNix
 {

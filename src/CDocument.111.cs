@@ -1,6 +1,6 @@
 #region NameSpaces
 using System;
-using static Wrench_DataContract.Document;
+using Wrench_DataContract.Document;
 #endregion
 
 namespace PelvaNix

@@ -6,7 +6,6 @@ using Wrench_Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using static Wrench_DataContract.Document.CDataContract;
 using static Wrench_Shared.CEnumerator.Document;
 using System.Linq;
 using System.ServiceModel;

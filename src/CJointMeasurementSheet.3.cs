@@ -13,6 +13,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.DocumentIndex;
 using static Wrench_Shared.CEnumerator.JointMeasurementSheet;
 using static Wrench_Shared.CEnumerator.Utilities;
+using JMS = Wrench_DataContract.JointMeasurementSheet.JMS;
 
 namespace PelvaNix
 {

@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using Wrench_Radar;
 using System.Data;
 using Wrench_DataContract;
-using static Wrench_DataContract.Billing.DataContract;
 using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using static Wrench_DataContract.Utilities.SearchRequest;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Financial;
 using static Wrench_Shared.CEnumerator.Mail;

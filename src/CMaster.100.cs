@@ -10,22 +10,8 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 
-using W = Wrench_DataContract.Masters;
-using WB = Wrench_DataContract.TimeBilling;
-using WS = Wrench_DataContract.Project;
-using WP = Wrench_DataContract.Project;
-using WM = Wrench_DataContract.Masters;
-using WF = Wrench_DataContract.Finance;
-using XMSTL = Wrench_DataContract.Stationary;
 using WT = Wrench_DataContract.Utilities;
-using WSO = Wrench_DataContract.Sales;
-using WF1 = Wrench_DataContract.Finance;
 using WMeet = Wrench_DataContract.Meeting;
-using WOBLM = Wrench_DataContract.OBLM;
-using XMHRM= Wrench_DataContract.HRM;
-using WCommunity = Wrench_DataContract.Community;
-using WNMR = Wrench_DataContract.NMR;
-using WTimeBilling = Wrench_DataContract.TimeBilling;
 
 namespace PelvaNix
 {

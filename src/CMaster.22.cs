@@ -9,8 +9,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using static Wrench_DataContract.Planning.StageBoxDetails;
-using static Wrench_DataContract.Checklist.Ontology;
 using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix

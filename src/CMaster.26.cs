@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Config = Wrench_DataContract.Utilities.Config;
 
 namespace PelvaNix
 {

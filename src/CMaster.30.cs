@@ -11,7 +11,6 @@ using CMail = Wrench_Utilities.CMail;
 using CMessages = Wrench_Shared.CMessages;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
 using CProcedureManager = Wrench_SQLBank.CProcedureManager;
-using CProject = Wrench_DataContract.Project;
 using CSQLManager = Wrench_SQLBank.CSQLManager;
 using CSecurity = PelvaNix.CSecurity;
 using CShared = Wrench_Shared;

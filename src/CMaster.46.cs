@@ -17,6 +17,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Microsoft.SqlServer.Server;
+using CustomCharMaster = Wrench_DataContract.Master.CustomCharMaster;
 
 namespace PelvaNix
 {

@@ -12,13 +12,12 @@ using Wrench_MessageBank;
 
 using static System.Collections.Specialized.BitVector32;
 using Wrench_Radar;
-using Section = Wrench_DataContract.Masters.Section;
 using System.Web;
 using System.Web.UI;
 using static Wrench_Shared.CEnumerator.Masters;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
-using static Wrench_DataContract.Utilities;
+using Wrench_DataContract.Utilities;
 
 
 namespace PelvaNix

@@ -10,7 +10,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_DataContract.Master.HardCopyStore;
 using static Wrench_Shared.CEnumerator.ProjectResource;
 
 namespace PelvaNix

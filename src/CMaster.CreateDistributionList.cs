@@ -9,6 +9,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_FileManager;
+using DataContract = Wrench_DataContract;
 
 namespace PelvaNix
 {

@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using l = Wrench_DataContract.Location;
 using Contact_Constants = Wrench_Shared.CEnumerator.Contact;
 using static Wrench_Shared.CEnumerator;
 using Microsoft.Exchange.WebServices.Data;

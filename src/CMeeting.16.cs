@@ -15,6 +15,7 @@ namespace PelvaNix
     using Wrench_Utilities;
 
     using static Wrench_Shared.CEnumerator;
+    using Minute = Wrench_DataContract.Meeting.Minute;
 
     /// <summary>
     /// Meeting related BizLogic(s)

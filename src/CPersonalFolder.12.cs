@@ -6,7 +6,6 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
-using Object = Wrench_DataContract.Utilities.Object;
 
 
 namespace PelvaNix

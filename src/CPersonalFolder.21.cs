@@ -11,6 +11,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
+using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
 
 namespace PelvaNix
 {

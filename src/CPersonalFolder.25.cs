@@ -13,6 +13,7 @@ using oWSB = Wrench_SQLBank;
 using oWU = Wrench_Utilities;
 using System.Web;
 using oWM = Wrench_MessageBank;
+using ObjectProperty = Wrench_DataContract.Utilities.ObjectProperty;
 
 namespace PelvaNix
 {

@@ -12,6 +12,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
 
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_MessageBank;
 using System.IO;
-using DRQ = Wrench_DataContract.Project.Issues;
 
 namespace PelvaNix
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
+using RFI = Wrench_DataContract.RequestForInformation.RFI;
 
 namespace PelvaNix
 {

@@ -13,6 +13,7 @@ using Wrench_MessageBank;
 using System.Security.Cryptography;
 using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 namespace PelvaNix
 {
     public partial class CTender

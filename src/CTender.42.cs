@@ -24,6 +24,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using System.ComponentModel.DataAnnotations;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 #endregion
 

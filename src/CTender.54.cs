@@ -11,6 +11,8 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
+using DataRequest = Wrench_DataContract.Utilities.DataRequest;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 #nullable enable
 namespace PelvaNix
 {

@@ -13,6 +13,7 @@ using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_DataContract.Tender;
+using Tender = Wrench_DataContract.Tender.Tender;
 
 
 namespace PelvaNix

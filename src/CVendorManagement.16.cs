@@ -12,6 +12,7 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
+using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
 
 namespace PelvaNix
 {

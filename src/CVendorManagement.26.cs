@@ -21,6 +21,7 @@ using Wrench_DataContract;
 using static Wrench_Shared.CEnumerator.PostEntry;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 
 namespace PelvaNix
 {

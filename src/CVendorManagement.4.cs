@@ -12,6 +12,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 
 using static Wrench_Shared.CEnumerator;
+using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
 
 namespace PelvaNix
 {

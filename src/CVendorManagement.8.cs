@@ -12,6 +12,8 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure

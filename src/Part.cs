@@ -18,6 +18,7 @@ using static Wrench_Utilities.Constants;
 using System.IO;
 using Wrench_FileManager;
 using Wrench_DataContract.Part;
+using Part = Wrench_DataContract.Part.Part;
 
 namespace PelvaNix
 {

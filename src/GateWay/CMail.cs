@@ -6,6 +6,7 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

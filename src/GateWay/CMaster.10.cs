@@ -12,6 +12,7 @@ using Wrench_DataContract.Master;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

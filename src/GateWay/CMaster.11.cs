@@ -8,6 +8,7 @@ using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

@@ -6,6 +6,7 @@ using Wrench_Utilities;
 using System;
 using System.Collections.Generic;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

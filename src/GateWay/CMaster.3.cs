@@ -10,6 +10,7 @@ using Wrench_Radar;
 using Wrench_SQLBank;
 using PelvaNix;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

@@ -11,6 +11,7 @@ using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Master;
 using Microsoft.Exchange.WebServices.Data;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

@@ -7,6 +7,7 @@ using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

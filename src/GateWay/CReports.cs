@@ -7,6 +7,7 @@ using TOOL = Wrench_Utilities.CTools;
 using UTIL = Wrench_Utilities.CDiagnostics;
 using static Wrench_Shared.CEnumerator;
 using SB = Wrench_SQLBank.CSentence;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 namespace PelvaNix.GateWay
 {
     public class CReports
