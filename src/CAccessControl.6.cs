@@ -23,6 +23,7 @@ using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
 using DataRequest = Wrench_DataContract.Utilities.DataRequest;
 using DataResponse = Wrench_DataContract.Utilities.DataResponse;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -18,6 +18,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
 using Wrench_DataContract.Utilities;
 using CustomProperty = Wrench_DataContract.CustomProperties.CustomProperty;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

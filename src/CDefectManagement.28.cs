@@ -16,6 +16,8 @@ using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Mail;
 using static Wrench_Shared.CEnumerator.Mail;
 using static Wrench_Shared.CEnumerator.Utilities;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

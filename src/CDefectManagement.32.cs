@@ -13,6 +13,7 @@ using Wrench_DataContract.Utilities;
 using System.Threading.Tasks;
 using Wrench_DataContract.Mail;
 using IssueList = Wrench_DataContract.DefectManagement.IssueList;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Scheduling;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -18,6 +18,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Microsoft.SqlServer.Server;
 using CustomCharMaster = Wrench_DataContract.Master.CustomCharMaster;
+using Config = Wrench_DataContract.Utilities.Config;
 
 namespace PelvaNix
 {

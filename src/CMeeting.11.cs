@@ -10,6 +10,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Message;
 using static Wrench_Shared.CEnumerator.Meeting;
+using MeetingHeader = Wrench_Shared.CEnumerator.Meeting.MeetingHeader;
 
 namespace PelvaNix
 {

@@ -16,6 +16,7 @@ namespace PelvaNix
 
     using static Wrench_Shared.CEnumerator;
     using Minute = Wrench_DataContract.Meeting.Minute;
+    using Meeting = Wrench_Shared.CEnumerator.Meeting;
 
     /// <summary>
     /// Meeting related BizLogic(s)

@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_SQLBank;
-using Wrench_DataContract.DataContract;
 
 namespace PelvaNix
 {

@@ -12,6 +12,8 @@ using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
 using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
+using SQL = Wrench_DataContract.Utilities.SQL;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

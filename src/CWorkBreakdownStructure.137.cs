@@ -10,6 +10,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.WorkBreakdownStructure;
+using DBParams = System.Data.DataSet;
 
 
 

@@ -67,25 +67,20 @@ namespace Wrench_Utilities
         }
 
         /// <summary>
-        /// Builds a contract object from a table: a list type takes one item per row, any other type the first row.
+        /// Builds contract objects from a table, one item per row (an empty list when there are no rows).
         /// </summary>
-        public T GetObjectFromTable<T>(DataTable oDtSource)
+        public List<T> GetObjectFromTable<T>(DataTable oDtSource)
         {
-            Type oType = typeof(T);
+            List<T> oList = new List<T>();
             if (oDtSource == null)
             {
-                return default(T);
+                return oList;
             }
-            if (oType.IsGenericType && typeof(IList).IsAssignableFrom(oType))
+            foreach (DataRow oRow in oDtSource.Rows)
             {
-                IList oList = (IList)Activator.CreateInstance(oType);
-                foreach (DataRow oRow in oDtSource.Rows)
-                {
-                    oList.Add(FromRow(oType.GetGenericArguments()[0], oRow));
-                }
-                return (T)oList;
+                oList.Add((T)FromRow(typeof(T), oRow));
             }
-            return oDtSource.Rows.Count == 0 ? default(T) : (T)FromRow(oType, oDtSource.Rows[0]);
+            return oList;
         }
 
         /// <summary>

@@ -11,5 +11,11 @@ namespace Wrench_DataContract.ChangeManagement
     [DataContract]
     public class CRRequestAttachment
     {
+        [DataMember]
+        public int? OBJECT_ID { get; set; }
+        [DataMember]
+        public int? OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

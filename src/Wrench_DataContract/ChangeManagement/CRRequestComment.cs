@@ -11,5 +11,9 @@ namespace Wrench_DataContract.ChangeManagement
     [DataContract]
     public class CRRequestComment
     {
+        [DataMember]
+        public int COMMENT_ID { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace Wrench_DataContract.ChangeManagement
     [DataContract]
     public class CRRequestDetails
     {
+        [DataMember]
+        public int? CAUSE_CODE_ID { get; set; }
+        [DataMember]
+        public string CHANGE_DESCRIPTION { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
+        [DataMember]
+        public int REQUEST_ID { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Checklist
 {
@@ -9,10 +10,8 @@ namespace Wrench_DataContract.Checklist
     /// Checklist record (Checklist).
     /// </summary>
     [DataContract]
-    public class Checklist
+    public class Checklist : ProcessRequest
     {
-        [DataMember]
-        public int? PROCESS_ID { get; set; }
         [DataMember]
         public ChecklistHeader checklistHeader { get; set; }
         [DataMember]

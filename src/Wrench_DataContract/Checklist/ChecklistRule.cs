@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Checklist
         public List<ChecklistRuleFilter> checklistRuleFilter { get; set; }
         [DataMember]
         public ChecklistRuleHeader checklistRuleHeader { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Checklist
         public int RULE_DETAIL_FILTER_ID { get; set; }
         [DataMember]
         public int? RULE_ID { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -13,5 +13,21 @@ namespace Wrench_DataContract.Checklist
     {
         [DataMember]
         public int RULE_ID { get; set; }
+        [DataMember]
+        public int? CHECKLIST_ID { get; set; }
+        [DataMember]
+        public int? OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int? RECURRING_TYPE { get; set; }
+        [DataMember]
+        public int? RELATED_RULE_ID { get; set; }
+        [DataMember]
+        public string RULE_NAME { get; set; }
+        [DataMember]
+        public string RULE_TEXT { get; set; }
+        [DataMember]
+        public int? RULE_TYPE { get; set; }
+        [DataMember]
+        public int? VALIDATE_EVENT { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Checklist
         public ChecklistTransactionHeader checklistTransactionHeader { get; set; }
         [DataMember]
         public List<ChecklistTriggerAttachment> checklistTriggerAttachments { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -23,5 +23,7 @@ namespace Wrench_DataContract.Cost
         public int? OBJECT_ID { get; set; }
         [DataMember]
         public int OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

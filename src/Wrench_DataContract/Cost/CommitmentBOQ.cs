@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Cost
         public string QUANTITY { get; set; }
         [DataMember]
         public string RATE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Cost
         public List<InvoiceAttachment> invoiceAttachments { get; set; }
         [DataMember]
         public InvoiceHeader invoiceHeader { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Wrench_DataContract.CustomProperties
         public int OPERATION_ID { get; set; }
         [DataMember]
         public List<CustomCharClassChars> customCharClassChars { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace Wrench_DataContract.CustomProperties
         public int? OBJECT_TYPE { get; set; }
         [DataMember]
         public List<CustomCharClassLink> customCharClassLinks { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

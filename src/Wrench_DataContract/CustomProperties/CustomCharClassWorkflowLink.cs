@@ -19,5 +19,7 @@ namespace Wrench_DataContract.CustomProperties
         public int? WF_ID { get; set; }
         [DataMember]
         public int? WF_TEAM_ID { get; set; }
+        [DataMember]
+        public int IS_MANDATORY { get; set; }
     }
 }

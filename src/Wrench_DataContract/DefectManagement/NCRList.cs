@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.DefectManagement
 {
@@ -9,10 +10,8 @@ namespace Wrench_DataContract.DefectManagement
     /// NCRList record (DefectManagement).
     /// </summary>
     [DataContract]
-    public class NCRList
+    public class NCRList : ProcessRequest
     {
-        [DataMember]
-        public int? PROCESS_ID { get; set; }
         [DataMember]
         public List<CustomPropertyDetails> customProperty { get; set; }
         [DataMember]

@@ -23,5 +23,15 @@ namespace Wrench_DataContract.DefectManagement
         public int? SNAG_ID { get; set; }
         [DataMember]
         public int? SNAG_STATUS { get; set; }
+        [DataMember]
+        public string COMMENTS { get; set; }
+        [DataMember]
+        public int? IS_ACTIVE { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
+        [DataMember]
+        public int SNAG_PROCESS_ID { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
     }
 }

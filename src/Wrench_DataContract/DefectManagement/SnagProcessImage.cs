@@ -15,5 +15,11 @@ namespace Wrench_DataContract.DefectManagement
         public int FILE_ID { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string FILE_BASE64_STRING { get; set; }
+        [DataMember]
+        public string ORIGINAL_FILE_NAME { get; set; }
+        [DataMember]
+        public string TEMP_FILE_URL { get; set; }
     }
 }

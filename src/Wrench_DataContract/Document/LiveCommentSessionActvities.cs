@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Document
         public string REMARKS { get; set; }
         [DataMember]
         public int? USER_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Document
         public int FILE_ID { get; set; }
         [DataMember]
         public int RELATED_IDOC_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

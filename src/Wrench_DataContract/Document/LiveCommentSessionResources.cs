@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Document
         public int RESOURCE_TYPE { get; set; }
         [DataMember]
         public int? USER_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

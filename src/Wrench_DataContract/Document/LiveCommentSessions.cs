@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Document
         [DataMember]
         public LiveCommentSession LiveCommentSession { get; set; }
         [DataMember]
-        public List<LiveCommentSessionActvitie> LiveCommentSessionActvities { get; set; }
+        public List<LiveCommentSessionActvities> LiveCommentSessionActvities { get; set; }
         [DataMember]
         public List<LiveCommentSessionFiles> LiveCommentSessionFiles { get; set; }
         [DataMember]

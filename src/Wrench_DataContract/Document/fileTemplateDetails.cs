@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Document
         public string SEPARATOR { get; set; }
         [DataMember]
         public int SL_NO { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

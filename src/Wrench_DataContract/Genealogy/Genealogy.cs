@@ -21,5 +21,11 @@ namespace Wrench_DataContract.Genealogy
         public int? PARENT_GENO_KEY { get; set; }
         [DataMember]
         public int PROCESS_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int PARENT_SL_NO { get; set; }
+        [DataMember]
+        public int SL_NO { get; set; }
     }
 }

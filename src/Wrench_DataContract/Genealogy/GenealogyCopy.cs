@@ -16,7 +16,7 @@ namespace Wrench_DataContract.Genealogy
         [DataMember]
         public int? DELETE_SOURCE { get; set; }
         [DataMember]
-        public List<GENO_KEYSItem> GENO_KEYS { get; set; }
+        public List<int> GENO_KEYS { get; set; }
         [DataMember]
         public int? PARENT_GENO_KEY { get; set; }
     }

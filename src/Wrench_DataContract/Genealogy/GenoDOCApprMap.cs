@@ -23,5 +23,7 @@ namespace Wrench_DataContract.Genealogy
         public string RESPONSE_VALUE { get; set; }
         [DataMember]
         public string REVISION_REQUIRED { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

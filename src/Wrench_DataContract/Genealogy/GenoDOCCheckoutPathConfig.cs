@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Genealogy
         public string IS_OVERRIDE_PATH { get; set; }
         [DataMember]
         public int? PROJECT_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

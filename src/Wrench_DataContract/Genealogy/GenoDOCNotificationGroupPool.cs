@@ -35,5 +35,13 @@ namespace Wrench_DataContract.Genealogy
         public string NOTIFY_ON_RELEASE { get; set; }
         [DataMember]
         public string NOTIFY_ON_REVOKE { get; set; }
+        [DataMember]
+        public int? NOTIFY_ON_CHECKIN { get; set; }
+        [DataMember]
+        public int? NOTIFY_ON_DELETE { get; set; }
+        [DataMember]
+        public int? NOTIFY_ON_REPLACE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -35,5 +35,7 @@ namespace Wrench_DataContract.Genealogy
         public string NOTIFY_ON_REVOKE { get; set; }
         [DataMember]
         public int? USER_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Genealogy
         public string GROUP_CODE { get; set; }
         [DataMember]
         public int? USER_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Genealogy
         public int DOC_TYPE { get; set; }
         [DataMember]
         public string NEED_REF_DOC { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -12,6 +12,6 @@ namespace Wrench_DataContract.Mail
     public class BatchMails
     {
         [DataMember]
-        public List<string> BatchMailDetails { get; set; }
+        public Dictionary<string, BatchMail> BatchMailDetails { get; set; }
     }
 }

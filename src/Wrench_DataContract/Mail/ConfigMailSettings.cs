@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Mail
         public string SUBJECT_PREFIX { get; set; }
         [DataMember]
         public List<MailSetting> mailSettings { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Mail
 {
@@ -9,10 +10,8 @@ namespace Wrench_DataContract.Mail
     /// Mail List record (Mail).
     /// </summary>
     [DataContract]
-    public class MailList
+    public class MailList : ProcessRequest
     {
-        [DataMember]
-        public int? PROCESS_ID { get; set; }
         [DataMember]
         public List<MailAttachment> mailAttachments { get; set; }
         [DataMember]

@@ -11,5 +11,9 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class ActivityDiscplines
     {
+        [DataMember]
+        public string DISCPLINE_CODE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

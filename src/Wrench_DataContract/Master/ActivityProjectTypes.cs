@@ -11,5 +11,9 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class ActivityProjectTypes
     {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int ORDER_TYPE_ID { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class ActivityWorkflow
     {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int STAGE_ID { get; set; }
+        [DataMember]
+        public int WF_TEAM_ID { get; set; }
     }
 }

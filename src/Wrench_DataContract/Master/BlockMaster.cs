@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class BlockMaster
     {
         [DataMember]
-        public BLOCK_CODE BLOCK_CODE { get; set; }
+        public string BLOCK_CODE { get; set; }
         [DataMember]
         public BLOCK_DESC BLOCK_DESC { get; set; }
         [DataMember]
@@ -31,5 +31,7 @@ namespace Wrench_DataContract.Master
         public string QUERY { get; set; }
         [DataMember]
         public List<BlockPredefinedLov> blockPredefinedLov { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public int BLOCK_LOV_ID { get; set; }
         [DataMember]
         public string LOV_VALUE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

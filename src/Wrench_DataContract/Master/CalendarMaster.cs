@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Master
         public CalendarMasterHeader calendarMasterHeader { get; set; }
         [DataMember]
         public List<CalendarMasterWeekDetails> calendarMasterWeekDetails { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Master
         public int? COST_CODE_ID { get; set; }
         [DataMember]
         public List<CostCodeOrderType> costCodeOrderTypes { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

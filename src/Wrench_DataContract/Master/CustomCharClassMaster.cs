@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Master
         public string CLASS_NAME { get; set; }
         [DataMember]
         public int? INHERIT_ON_REVISE { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

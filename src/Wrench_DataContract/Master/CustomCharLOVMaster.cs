@@ -25,5 +25,7 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int? ORDER_ID { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? CHAR_ID { get; set; }
         [DataMember]
-        public CHAR_NAME CHAR_NAME { get; set; }
+        public string CHAR_NAME { get; set; }
         [DataMember]
         public int? CHAR_TYPE { get; set; }
         [DataMember]
@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Master
         public int? IS_MANDATORY { get; set; }
         [DataMember]
         public string QUERY { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Master
         public DlHeader dlHeader { get; set; }
         [DataMember]
         public List<DlUser> dlUsers { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class DlHeader
     {
+        [DataMember]
+        public string DL_DESC { get; set; }
+        [DataMember]
+        public int? DL_ID { get; set; }
+        [DataMember]
+        public int? DL_TYPE { get; set; }
+        [DataMember]
+        public int OBJECT_TYPE { get; set; }
     }
 }

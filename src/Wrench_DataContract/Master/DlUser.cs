@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class DlUser
     {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? SL_NO { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
+        [DataMember]
+        public int? USER_TYPE { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Master
         public List<Master.GroupUsers> groupUsers { get; set; }
         [DataMember]
         public int? removeAllUsersFromGroup { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Master
 {
@@ -9,7 +10,7 @@ namespace Wrench_DataContract.Master
     /// Message To Users record (Master).
     /// </summary>
     [DataContract]
-    public class MessageToUsers
+    public class MessageToUsers : ProcessRequest
     {
         [DataMember]
         public string DISPLAY_MODE { get; set; }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public int? REV_SERIES_ID { get; set; }
         [DataMember]
         public List<RevisionSeriesListItem> revisionSeriesList { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

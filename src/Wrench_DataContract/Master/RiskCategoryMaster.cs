@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Master
         public int? RISK_CATEGORY_PARENT_ID { get; set; }
         [DataMember]
         public int? SL_NO { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

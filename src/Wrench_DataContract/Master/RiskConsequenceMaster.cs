@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Master
         public int? RISK_CONSEQUENCE_TYPE { get; set; }
         [DataMember]
         public int? SL_NO { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

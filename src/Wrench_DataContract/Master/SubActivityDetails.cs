@@ -15,5 +15,9 @@ namespace Wrench_DataContract.Master
         public List<SubActivityDetails> DocumentActivityCollection { get; set; }
         [DataMember]
         public SubActivityDetails objDocumentActivitesChildNode { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public string SUB_ACTIVITY_DESCRIPTION { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public List<TemplateDetail> templateDetails { get; set; }
         [DataMember]
         public TemplateHeader templateHeader { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

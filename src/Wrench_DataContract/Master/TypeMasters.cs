@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public TypeMasterHeader TypeMasterHeader { get; set; }
         [DataMember]
         public List<TypeMasterMailTemplate> TypeMasterMailTemplates { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

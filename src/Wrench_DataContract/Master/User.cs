@@ -30,6 +30,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public List<UserProject> userProjects { get; set; }
         [DataMember]
-        public List<WindowsAuthenticationListItem> windowsAuthenticationList { get; set; }
+        public List<WindowsAuthenticationList> windowsAuthenticationList { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace Wrench_DataContract.Master
         public List<WorkFlowDesignStageDetails> wfStageDetails { get; set; }
         [DataMember]
         public List<WorkFlowDesignStageLinkDetails> wfStageLinkDetails { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

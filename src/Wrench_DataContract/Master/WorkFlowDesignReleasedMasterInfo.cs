@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public int? WF_ID { get; set; }
         [DataMember]
         public int? ZOOM_PIXEL { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

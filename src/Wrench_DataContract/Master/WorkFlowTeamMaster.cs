@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Master
         public List<WfTeamStageDetail> wfTeamStageDetails { get; set; }
         [DataMember]
         public List<WfTeamStageLinkDetail> wfTeamStageLinkDetails { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

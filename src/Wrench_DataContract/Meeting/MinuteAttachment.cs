@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Meeting
         public int OBJECT_ID { get; set; }
         [DataMember]
         public int OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Notifications
 {
@@ -9,10 +10,8 @@ namespace Wrench_DataContract.Notifications
     /// Notification Configuration record (Notifications).
     /// </summary>
     [DataContract]
-    public class NotificationConfiguration
+    public class NotificationConfiguration : ProcessRequest
     {
-        [DataMember]
-        public int PROCESS_ID { get; set; }
         [DataMember]
         public List<NotificationActioneeType> notificationActioneeTypes { get; set; }
         [DataMember]

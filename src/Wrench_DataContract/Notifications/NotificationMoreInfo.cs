@@ -13,5 +13,7 @@ namespace Wrench_DataContract.Notifications
     {
         [DataMember]
         public int MORE_INFO_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -28,6 +28,6 @@ namespace Wrench_DataContract.Part
         [DataMember]
         public List<PartSourceVendorDetails> PartSourceVendorDetails { get; set; }
         [DataMember]
-        public List<PartUOMConvFactorItem> PartUOMConvFactor { get; set; }
+        public List<PartUOMConvFactor> PartUOMConvFactor { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Part
         public int IDOC_ID { get; set; }
         [DataMember]
         public int LINK_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Part
         public int ORDER_ID { get; set; }
         [DataMember]
         public int PART_ORDER_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

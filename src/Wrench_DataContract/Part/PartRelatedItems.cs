@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Part
         public int RELATED_PART_ID { get; set; }
         [DataMember]
         public int RELATION_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

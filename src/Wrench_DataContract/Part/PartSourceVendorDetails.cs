@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Part
         public int PART_VENDOR_ID { get; set; }
         [DataMember]
         public int VENDOR_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

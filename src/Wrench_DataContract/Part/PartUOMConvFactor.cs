@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Part
         public int CON_UOM_ID { get; set; }
         [DataMember]
         public int PART_UOM_CFCT_ID { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Projects
         public int? ORDER_ID { get; set; }
         [DataMember]
         public List<CustomCharLOVProjectLinkLOV> customCharLOVProjectLinkLOVs { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Projects
         public int? ORDER_ID { get; set; }
         [DataMember]
         public int? TEMPLATE_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Projects
         [DataMember]
         public RFITypeDetails RFITypeDetails { get; set; }
         [DataMember]
-        public List<RFITypeUserGroup> RFITypeUserGroups { get; set; }
+        public List<RFITypeUserGroups> RFITypeUserGroups { get; set; }
     }
 }

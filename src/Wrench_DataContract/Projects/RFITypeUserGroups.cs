@@ -13,5 +13,7 @@ namespace Wrench_DataContract.Projects
     {
         [DataMember]
         public string USER_GROUP_CODE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -39,5 +39,9 @@ namespace Wrench_DataContract.RequestForInformation
         public DateTime? TARGET_DATE { get; set; }
         [DataMember]
         public int? TASK_ID { get; set; }
+        [DataMember]
+        public int? IS_CONFIDENTIAL { get; set; }
+        [DataMember]
+        public int? PRIORITY { get; set; }
     }
 }

@@ -17,5 +17,9 @@ namespace Wrench_DataContract.RequestForInformation
         public int OBJECT_TYPE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? EXT_LINK_ID { get; set; }
+        [DataMember]
+        public int? EXT_LINK_TYPE { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.RequestForInformation
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int? USER_ID { get; set; }
+        [DataMember]
+        public int? RECIPIENT_TYPE { get; set; }
     }
 }

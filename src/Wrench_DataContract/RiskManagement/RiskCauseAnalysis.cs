@@ -17,5 +17,7 @@ namespace Wrench_DataContract.RiskManagement
         public int? RISK_CAUSE_ANALYSIS_ID { get; set; }
         [DataMember]
         public int? RISK_CAUSE_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -23,5 +23,7 @@ namespace Wrench_DataContract.RiskManagement
         public int? RISK_CONSEQUENCE_ID { get; set; }
         [DataMember]
         public string WORST_CONSEQUENCE_VALUE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

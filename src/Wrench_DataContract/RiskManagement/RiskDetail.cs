@@ -18,7 +18,7 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public List<RiskActionDetail> riskActionDetails { get; set; }
         [DataMember]
-        public List<RiskCauseAnalysi> riskCauseAnalysis { get; set; }
+        public List<RiskCauseAnalysis> riskCauseAnalysis { get; set; }
         [DataMember]
         public List<RiskConsequenceAnalysis> riskConsequenseAnalysis { get; set; }
         [DataMember]

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.RiskManagement
         public int? OBJECT_ID { get; set; }
         [DataMember]
         public int? OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

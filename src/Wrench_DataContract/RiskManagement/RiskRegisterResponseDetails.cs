@@ -15,5 +15,7 @@ namespace Wrench_DataContract.RiskManagement
         public int? RISK_REGISTER_RESPONSE_ID { get; set; }
         [DataMember]
         public string RISK_RESPONSE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -14,9 +14,9 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public int PROCESS_ID { get; set; }
         [DataMember]
-        public List<BidAttachment> bidAttachments { get; set; }
+        public List<BidAttachments> bidAttachments { get; set; }
         [DataMember]
-        public List<BidDetail> bidDetails { get; set; }
+        public List<BidDetails> bidDetails { get; set; }
         [DataMember]
         public BidHeader bidHeader { get; set; }
     }

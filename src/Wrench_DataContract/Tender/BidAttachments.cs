@@ -21,5 +21,7 @@ namespace Wrench_DataContract.Tender
         public string FILE_NAME { get; set; }
         [DataMember]
         public string FILE_URL { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

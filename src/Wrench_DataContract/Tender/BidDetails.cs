@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Tender
         public decimal? TAX_PERCENTAGE { get; set; }
         [DataMember]
         public List<BidSplitUpDetails> bidsplitupdetails { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -13,5 +13,9 @@ namespace Wrench_DataContract.Tender
     {
         [DataMember]
         public int? LOCATION_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? TENDER_ID { get; set; }
     }
 }

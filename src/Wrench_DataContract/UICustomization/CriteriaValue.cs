@@ -11,5 +11,11 @@ namespace Wrench_DataContract.UICustomization
     [DataContract]
     public class CriteriaValue
     {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? PROPERTY_KEY_VALUE { get; set; }
+        [DataMember]
+        public string PROPERTY_VALUE { get; set; }
     }
 }

@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Utilities
         [DataMember] public string CONDITION_END1 { get; set; }
         /// <summary>Second closing bracket.</summary>
         [DataMember] public string CONDITION_END2 { get; set; }
+        [DataMember]
+        public int PROPERTY_TYPE { get; set; }
     }
 }

@@ -6,10 +6,9 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Utilities
 {
     /// <summary>
-    /// Response for  (Utilities).
+    /// What every response of a call is (ProcessResponse and DataResponse).
     /// </summary>
-    [DataContract]
-    public class IResponse
+    public interface IResponse
     {
     }
 }

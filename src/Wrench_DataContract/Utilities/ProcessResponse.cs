@@ -7,7 +7,7 @@ namespace Wrench_DataContract.Utilities
     /// Answer of a call that changes data.
     /// </summary>
     [DataContract]
-    public class ProcessResponse
+    public class ProcessResponse : IResponse
     {
         /// <summary>Session token passed back.</summary>
         [DataMember] public string Token { get; set; }

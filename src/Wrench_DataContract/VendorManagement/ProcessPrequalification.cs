@@ -16,6 +16,6 @@ namespace Wrench_DataContract.VendorManagement
         [DataMember]
         public VendorPrequalificationHeader vendorPrequalificationHeader { get; set; }
         [DataMember]
-        public List<VendorPrequalificationPropertyItem> vendorPrequalificationProperty { get; set; }
+        public List<VendorPrequalificationProperty> vendorPrequalificationProperty { get; set; }
     }
 }

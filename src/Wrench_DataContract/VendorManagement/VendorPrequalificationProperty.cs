@@ -23,5 +23,7 @@ namespace Wrench_DataContract.VendorManagement
         public string SCORE { get; set; }
         [DataMember]
         public List<VendorPrequalificationPropertyLOV> vendorPrequalificationPropertyLOVs { get; set; }
+        [DataMember]
+        public int? PREQUALIFICATION_DTL_ID { get; set; }
     }
 }

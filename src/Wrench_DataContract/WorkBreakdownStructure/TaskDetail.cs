@@ -11,5 +11,9 @@ namespace Wrench_DataContract.WorkBreakdownStructure
     [DataContract]
     public class TaskDetail
     {
+        [DataMember]
+        public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? TASK_ID { get; set; }
     }
 }

@@ -12,6 +12,6 @@ namespace Wrench_DataContract.Database.Outputs
     public class CalendarHolidayDetails
     {
         [DataMember]
-        public string HolidayDict { get; set; }
+        public List<CalendarHolidayDict> HolidayDict { get; set; } = new List<CalendarHolidayDict>();
     }
 }
