@@ -9,6 +9,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using JointMeasurementSheet = Wrench_DataContract.JointMeasurementSheet;
+using Cost = Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {
@@ -310,7 +311,7 @@ namespace PelvaNix
                         oPayTerm.paymentTermDetail.BUDGET_LINEITEM_ID = Convert.ToInt32(odsJmsItemDetails.Tables[0].Rows[i]["BUDGET_LINEITEM_ID"]);
                     }
                     oPayTerm.paymentTermDetail.JMS_ID = ojms.jmsDetails.JMS_ID;
-                    oPayTerm.paymentTermDetail.PAYMENT_TERM_TYPE = (int)Cost.PaymentTermType.JMS;
+                    oPayTerm.paymentTermDetail.PAYMENT_TERM_TYPE = (int)CEnumerator.Cost.PaymentTermType.JMS;
                     oPayTerm.paymentTermDetail.VOWD_APPROVAL_DATE = Convert.ToDateTime(oTool.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.SystemDate));
                     oPayTerm.paymentTermDetail.PAYMENT_TERM_DESC = "JMS Approved:" + sRefNo;
                     // Cost security is skipped because the approver's rights were already checked

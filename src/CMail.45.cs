@@ -13,6 +13,7 @@ using MailBee.SmtpMail;
 using DataColumn = System.Data.DataColumn;
 using DataRow = System.Data.DataRow;
 using DataSet = System.Data.DataSet;
+using MailMessage = MailBee.Mime.MailMessage;
 
 
 namespace PelvaNix

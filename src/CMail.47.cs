@@ -12,6 +12,7 @@ using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using MailEnum = Wrench_Shared.CEnumerator.Mail;
 using DBManagerEnum = Wrench_Shared.CEnumerator.DBManager;
+using MailMessage = MailBee.Mime.MailMessage;
 
 namespace PelvaNix
 {

@@ -233,6 +233,7 @@ namespace Wrench_Shared
             {
                 INVOICE = 1,
                 Schedule = 2,
+                JMS = 3,
             }
             /// <summary>PaySQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum PaySQLs

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Genealogy
         [DataMember]
         public int PROCESS_ID { get; set; }
         [DataMember]
-        public OHeaderInfo oHeaderInfo { get; set; }
+        public GenealogyInheritOrExtendSettingsHeader oHeaderInfo { get; set; }
         [DataMember]
         public List<OSetting> oSettings { get; set; }
     }

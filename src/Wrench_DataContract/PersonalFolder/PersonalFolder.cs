@@ -33,5 +33,13 @@ namespace Wrench_DataContract.PersonalFolder
         public List<PersonalFolderPublish> personalFolderPublish { get; set; }
         [DataMember]
         public List<PersonalFolderRule> personalFolderRules { get; set; }
+
+        /// <summary>
+        /// The object properties a publish entry carries (ObjectProperty.PROPERTY).
+        /// </summary>
+        public enum PersonalFolderPublishObjectProperties
+        {
+            CAN_MANAGE = 1,
+        }
     }
 }

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public List<Config> oConfig { get; set; }
         [DataMember]
-        public OControlSettingMain oControlSettingMain { get; set; }
+        public ControlSettingMain oControlSettingMain { get; set; }
     }
 }

@@ -6,10 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Utilities
 {
     /// <summary>
-    /// OControl Setting Main record (Utilities).
+    /// Control Setting Main record (Utilities).
     /// </summary>
     [DataContract]
-    public class OControlSettingMain
+    public class ControlSettingMain
     {
         [DataMember]
         public int OBJECT_ID { get; set; }

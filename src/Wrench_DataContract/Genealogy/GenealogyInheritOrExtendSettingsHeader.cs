@@ -6,10 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Genealogy
 {
     /// <summary>
-    /// OHeader Info record (Genealogy).
+    /// Genealogy Inherit Or Extend Settings Header record (Genealogy).
     /// </summary>
     [DataContract]
-    public class OHeaderInfo
+    public class GenealogyInheritOrExtendSettingsHeader
     {
         [DataMember]
         public int APPLY_TO_SAME_CODE { get; set; }
