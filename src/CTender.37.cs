@@ -339,8 +339,8 @@ namespace PelvaNix
                     mailList.mailHeader = new MailHeader()
                     {
                         OBJECT_ID = new List<int> { variableTenderId },
-                        OPERATION_ID = (long)CEnumerator.MailOperation.VendorTenders,
-                        SUB_OPERATION_ID = (long)CEnumerator.Mail.TenderMailOperation.Inviation,
+                        OPERATION_ID = (int)CEnumerator.MailOperation.VendorTenders,
+                        SUB_OPERATION_ID = (int)CEnumerator.Mail.TenderMailOperation.Inviation,
                         EXT_MAIL_TYPE = (long)CEnumerator.MailExtType.Workflow,
                         CONTENT_TYPE = (int)CEnumerator.Mail.ContentType.Email,
                         ADDITIONAL_INFORMATION = strings

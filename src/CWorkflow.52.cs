@@ -212,8 +212,8 @@ namespace PelvaNix
                         oMailHeader = new MailHeader();
 
                         oMailHeader.OBJECT_ID = new List<int> { nRoutingId };
-                        oMailHeader.OPERATION_ID = (long)CEnumerator.Operations.Route;
-                        oMailHeader.SUB_OPERATION_ID = (long)CEnumerator.Mail.MailSubOperationId.WF_AUTO_SEND_MAIL_FROM_BIZ;
+                        oMailHeader.OPERATION_ID = (int)CEnumerator.Operations.Route;
+                        oMailHeader.SUB_OPERATION_ID = (int)CEnumerator.Mail.MailSubOperationId.WF_AUTO_SEND_MAIL_FROM_BIZ;
                         oMailHeader.CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.Auto_Route;
 
                         oMailBiz = new CMail(ref moBaton);
@@ -395,8 +395,8 @@ namespace PelvaNix
                         oMailHeader = new MailHeader();
 
                         oMailHeader.OBJECT_ID = new List<int> { nRoutingId };
-                        oMailHeader.OPERATION_ID = (long)CEnumerator.Operations.Route;
-                        oMailHeader.SUB_OPERATION_ID = (long)CEnumerator.Mail.MailSubOperationId.WF_AUTO_SEND_MAIL_FROM_BIZ;
+                        oMailHeader.OPERATION_ID = (int)CEnumerator.Operations.Route;
+                        oMailHeader.SUB_OPERATION_ID = (int)CEnumerator.Mail.MailSubOperationId.WF_AUTO_SEND_MAIL_FROM_BIZ;
                         oMailHeader.CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.Auto_Route;
 
                         oMailBiz = new CMail(ref moBaton);

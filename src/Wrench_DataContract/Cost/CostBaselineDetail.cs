@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public string BASELINE_DESC { get; set; }
         [DataMember]
-        public int BASELINE_NO { get; set; }
+        public string BASELINE_NO { get; set; }
         [DataMember]
         public string BASELINE_REMARKS { get; set; }
         [DataMember]

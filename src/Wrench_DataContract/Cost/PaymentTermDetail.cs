@@ -30,7 +30,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public DateTime? CERT_PLAN_START_DATE { get; set; }
         [DataMember]
-        public string CERT_VOWD_AMOUNT { get; set; }
+        public decimal? CERT_VOWD_AMOUNT { get; set; }
         [DataMember]
         public int? IS_BETA_DISTRIBUTED { get; set; }
         [DataMember]

@@ -16,7 +16,7 @@ namespace Wrench_DataContract.Document
         [DataMember]
         public string FILE_NAME_TEMPLATE_NAME { get; set; }
         [DataMember]
-        public int? FILE_NAME_TEMPLATE_TYPE { get; set; }
+        public int FILE_NAME_TEMPLATE_TYPE { get; set; }
         [DataMember]
         public int? OPERATION_ID { get; set; }
     }

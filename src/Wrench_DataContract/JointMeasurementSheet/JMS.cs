@@ -16,6 +16,6 @@ namespace Wrench_DataContract.JointMeasurementSheet
         [DataMember]
         public JmsDetails jmsDetails { get; set; }
         [DataMember]
-        public List<JmsItem> jmsItems { get; set; }
+        public List<JMSItems> jmsItems { get; set; }
     }
 }

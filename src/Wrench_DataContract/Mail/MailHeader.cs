@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Mail
     public class MailHeader
     {
         [DataMember]
-        public List<string> ADDITIONAL_INFORMATION { get; set; }
+        public Dictionary<string, List<string>> ADDITIONAL_INFORMATION { get; set; }
         [DataMember]
         public int? CONTENT_TYPE { get; set; }
         [DataMember]
@@ -24,12 +24,12 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public int? OBJECT_TYPE { get; set; }
         [DataMember]
-        public int? OPERATION_ID { get; set; }
+        public int OPERATION_ID { get; set; }
         [DataMember]
         public string SUBJECT { get; set; }
         [DataMember]
         public List<int> SUB_OBJECT_ID { get; set; }
         [DataMember]
-        public int? SUB_OPERATION_ID { get; set; }
+        public int SUB_OPERATION_ID { get; set; }
     }
 }

@@ -30,7 +30,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? HOURS_DAY { get; set; }
         [DataMember]
-        public string HOURS_MONTH { get; set; }
+        public decimal? HOURS_MONTH { get; set; }
         [DataMember]
         public int? HOURS_WEEK { get; set; }
         [DataMember]

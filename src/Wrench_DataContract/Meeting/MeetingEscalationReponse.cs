@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Meeting
 {
@@ -12,7 +13,7 @@ namespace Wrench_DataContract.Meeting
     public class MeetingEscalationReponse
     {
         [DataMember]
-        public string ProcessDetails { get; set; }
+        public List<ProcessDetail> ProcessDetails { get; set; }
         [DataMember]
         public string Token { get; set; }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
+using Wrench_DataContract.Utilities;
 
 namespace Wrench_DataContract.Meeting
 {
@@ -16,10 +17,10 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public List<OutputMinutes> OutputCreateMinutes { get; set; }
         [DataMember]
-        public string ProcessDetails { get; set; }
+        public List<ProcessDetail> ProcessDetails { get; set; }
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public string meetingMailDetails { get; set; }
+        public Dictionary<string, List<List<BaseDataType>>> meetingMailDetails { get; set; }
     }
 }

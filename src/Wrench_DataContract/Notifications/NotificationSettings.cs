@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Notifications
         [DataMember]
         public string DESCRIPTION { get; set; }
         [DataMember]
-        public int? DURATION { get; set; }
+        public decimal? DURATION { get; set; }
         [DataMember]
         public int? MAIL_TEMPLATE_ID { get; set; }
         [DataMember]

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Tender
     public class Tender
     {
         [DataMember]
-        public int PROCESS_ID { get; set; }
+        public int? PROCESS_ID { get; set; }
         [DataMember]
         public List<TenderAttachment> tenderAttachment { get; set; }
         [DataMember]

@@ -9,8 +9,8 @@ namespace Wrench_DataContract.Utilities
     [DataContract]
     public class ObjectProperty
     {
-        /// <summary>Property name.</summary>
-        [DataMember] public object PROPERTY { get; set; }
+        /// <summary>Property: a name (string) or a property number, as the callers test it.</summary>
+        [DataMember] public dynamic PROPERTY { get; set; }
         /// <summary>Property value.</summary>
         [DataMember] public dynamic PROPERTY_VALUE { get; set; }
     }

@@ -20,8 +20,8 @@ namespace Wrench_DataContract.WorkBreakdownStructure
         [DataMember]
         public bool RescheduleZeroTasks { get; set; }
         [DataMember]
-        public DateTime? UncompletedTaskDate { get; set; }
+        public DateTime UncompletedTaskDate { get; set; }
         [DataMember]
-        public int? WBSId { get; set; }
+        public int WBSId { get; set; }
     }
 }

@@ -14,9 +14,9 @@ namespace Wrench_DataContract.WorkBreakdownStructure
         [DataMember]
         public string FieldName { get; set; }
         [DataMember]
-        public string NewValue { get; set; }
+        public object NewValue { get; set; }
         [DataMember]
-        public string OldValue { get; set; }
+        public object OldValue { get; set; }
         [DataMember]
         public int TaskId { get; set; }
     }
