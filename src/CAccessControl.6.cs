@@ -25,6 +25,8 @@ using MailRequest = Wrench_DataContract.Mail.MailRequest;
 using SQL = Wrench_DataContract.Utilities.SQL;
 using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
 using Task = System.Threading.Tasks.Task;
+using DataRequest = Wrench_DataContract.Utilities.DataRequest;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 
 namespace PelvaNix
 {

@@ -9,6 +9,8 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -22,6 +22,7 @@ using MailAttachment = Wrench_DataContract.Mail.MailAttachment;
 using Messages = Wrench_Shared.CEnumerator.Mail.Messages;
 using Document = Wrench_Shared.CEnumerator.Document;
 using Task = System.Threading.Tasks.Task;
+using Delegation = Wrench_DataContract.Mail.Delegation;
 
 namespace PelvaNix
 {

@@ -1,5 +1,6 @@
 #region NameSpaces
 using System;
+using Wrench_DataContract.Document;
 #endregion
 
 namespace PelvaNix

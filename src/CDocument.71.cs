@@ -12,6 +12,7 @@ using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
 using Document = Wrench_Shared.CEnumerator.Document;
+using Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

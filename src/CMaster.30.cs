@@ -9,7 +9,6 @@ using static Wrench_Shared.CEnumerator.Masters;
 using CEnumerator = Wrench_Shared.CEnumerator;
 using CMessages = Wrench_Shared.CMessages;
 using CMsgManager = Wrench_MessageBank.CMsgManager;
-using CProject = Wrench_DataContract.Project;
 using CSQLManager = Wrench_SQLBank.CSQLManager;
 using CSecurity = PelvaNix.CSecurity;
 using CShared = Wrench_Shared;

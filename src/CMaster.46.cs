@@ -17,6 +17,8 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Microsoft.SqlServer.Server;
+using CustomCharMaster = Wrench_DataContract.Master.CustomCharMaster;
+using Config = Wrench_DataContract.Utilities.Config;
 
 namespace PelvaNix
 {

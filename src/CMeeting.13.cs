@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using l = Wrench_DataContract.Location;
 using Contact_Constants = Wrench_Shared.CEnumerator.Contact;
 using Wrench_DataContract.Meeting;
 using static Wrench_Shared.CEnumerator;
@@ -18,6 +17,7 @@ using Wrench_DataContract.Mail;
 using System.Net.Mail;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
+using Wrench_DataContract.Meeting;
 
 
 namespace PelvaNix

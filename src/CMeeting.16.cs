@@ -16,6 +16,7 @@ namespace PelvaNix
 
     using static Wrench_Shared.CEnumerator;
     using Meeting = Wrench_Shared.CEnumerator.Meeting;
+    using Minute = Wrench_DataContract.Meeting.Minute;
 
     /// <summary>
     /// Meeting related BizLogic(s)

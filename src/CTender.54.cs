@@ -12,6 +12,8 @@ using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using Newtonsoft.Json;
 using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
+using DataRequest = Wrench_DataContract.Utilities.DataRequest;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 #nullable enable
 namespace PelvaNix
 {

@@ -7,6 +7,7 @@ using Wrench_DataContract.CustomProperties;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Wrench_DataContract.CustomProperties;
 
 namespace PelvaNix.GateWay
 {

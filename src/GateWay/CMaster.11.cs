@@ -8,6 +8,7 @@ using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

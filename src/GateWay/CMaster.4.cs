@@ -12,6 +12,7 @@ using static Wrench_Shared.CEnumerator;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Wrench_DataContract.Master;
 using Microsoft.Exchange.WebServices.Data;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {
