@@ -64,3 +64,94 @@ CREATE TABLE USED_LICENSE (
     LOGIN_ID           integer PRIMARY KEY REFERENCES LOGIN_DETAILS (LOGIN_ID),
     ALLOTTED_ON        timestamp NOT NULL DEFAULT getdate()
 );
+
+-- Sign-in (job 1) --------------------------------------------------------------------------------
+ALTER TABLE SYS_CONFIG ADD COLUMN DENY_MASKED_IP_LOGIN integer NOT NULL DEFAULT 0;      -- 1: a client must give its address
+ALTER TABLE SYS_CONFIG ADD COLUMN PWD_EXPIRY_DAYS integer NOT NULL DEFAULT 0;           -- 0: passwords do not expire
+ALTER TABLE SYS_CONFIG ADD COLUMN ALLOW_TERMINATE_USER integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN ALLOW_LOGIN_WITH_EMAIL integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN ALLOW_LOGIN_WITH_MOBILE_NO integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN PRIVACY_POLICY_VERSION integer NOT NULL DEFAULT 1;
+ALTER TABLE SYS_CONFIG ADD COLUMN GUEST_USER_LOGIN_NAME varchar(100);
+ALTER TABLE SYS_CONFIG ADD COLUMN AUTHENTICATION_MODE integer NOT NULL DEFAULT 0;
+
+ALTER TABLE SERVER_MST ADD COLUMN DISABLED integer NOT NULL DEFAULT 0;
+
+ALTER TABLE USER_MSTR ADD COLUMN TEMP_PASSWORD varchar(400);
+ALTER TABLE USER_MSTR ADD COLUMN IS_STRONG_PWD integer NOT NULL DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN PWD_LAST_EDITED_ON timestamp;
+ALTER TABLE USER_MSTR ADD COLUMN PRIVACY_POLICY_VERSION integer;                         -- version the user accepted
+ALTER TABLE USER_MSTR ADD COLUMN EXT_MAIL_ID varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN MOBILE varchar(40);
+ALTER TABLE USER_MSTR ADD COLUMN AUTHENTICATION_MODE integer;                           -- 2: one-time password
+ALTER TABLE USER_MSTR ADD COLUMN ORIGIN_ID integer;
+ALTER TABLE USER_MSTR ADD COLUMN LAST_LOGIN_ON timestamp;
+
+ALTER TABLE LOGIN_DETAILS ADD COLUMN WORKSTATION_NAME varchar(200);
+
+-- Counters behind the ids GetNextId hands out (one row) ------------------------------------------------
+CREATE TABLE SYS_COUNTERS (
+    NEXT_TOKEN_ID        integer NOT NULL DEFAULT 0,   -- login ids
+    NEXT_USER_LOG_ID     integer NOT NULL DEFAULT 0,
+    NEXT_OTP_ID          integer NOT NULL DEFAULT 0,
+    NEXT_GUEST_USER_ID   integer NOT NULL DEFAULT 0,
+    NEXT_GUEST_LOGIN_ID  integer NOT NULL DEFAULT 0
+);
+
+-- Origins (organisations users belong to) ------------------------------------------------------------
+CREATE TABLE ORIGIN (
+    ORIGIN_ID            integer PRIMARY KEY,
+    ORIGIN_NAME          varchar(200) NOT NULL,
+    ORIGIN               integer NOT NULL DEFAULT 0,
+    AUTHENTICATION_MODE  integer
+);
+
+-- Sign-in log: one row per sign-in, closed at sign-out ---------------------------------------------------
+CREATE TABLE USER_LOG (
+    LOG_ID               integer PRIMARY KEY,
+    LOGIN_NAME           varchar(100),
+    LOGIN_ON             timestamp,
+    LOGOUT_ON            timestamp,
+    LOGOUT_TYPE          integer,
+    MACHINE_NAME         varchar(200),
+    IP_ADDRESS           varchar(64),
+    SERVER_ID            integer,
+    LOG_TYPE             integer,
+    SRV_LOGIN_ID         integer,
+    PEAK_USAGE           integer,
+    LAST_ACCESS_TIME     timestamp,
+    GPS_LATITUDE         numeric(12, 8),
+    GPS_LONGITUDE        numeric(12, 8),
+    GPS_ALTITUDE         double precision,
+    GPS_LOCATION         varchar(400)
+);
+
+-- One-time passwords handed out for sign-in -----------------------------------------------------------
+CREATE TABLE LOGIN_OTP (
+    OTP_ID               integer PRIMARY KEY,
+    LOGIN_NAME           varchar(100),
+    OTP                  varchar(400),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
+    EXPIRY_ON            timestamp,
+    IS_USED              integer NOT NULL DEFAULT 0
+);
+
+-- Licences installed on this installation: concurrent seats and the licensed modules (module and
+-- sub-module ids, comma separated) of a server for a period. None ships with the library.
+CREATE TABLE LICENSE_DETAILS (
+    LICENSE_ID           serial PRIMARY KEY,
+    SERVER_ID            integer NOT NULL REFERENCES SERVER_MST (SERVER_ID),
+    TOTAL_NO_OF_LICENSE  integer NOT NULL,
+    LICENSED_MODULES     varchar(4000),
+    START_DATE           timestamp NOT NULL,
+    EXPIRY_DATE          timestamp NOT NULL,
+    INSTALLED_ON         timestamp NOT NULL DEFAULT getdate()
+);
+
+-- Other ways a user authenticates (Windows account) ---------------------------------------------------
+CREATE TABLE USER_AUTHENTICATION_DETAILS (
+    USER_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100) NOT NULL,
+    WINDOWS_USER_NAME    varchar(200),
+    DOMAIN_MACID         varchar(200)
+);

@@ -9,14 +9,11 @@ using System.Threading;
 using Microsoft.Exchange.WebServices.Data;
 using Newtonsoft.Json;
 using Wrench_DataContract;
-using g = Wrench_Shared.CGlobals;
 using d = Wrench_Shared.CEnumerator;
-using t = Wrench_Shared.CTables;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_SQLBank;
-using Wrench_Radar;
 
 namespace PelvaNix
 {

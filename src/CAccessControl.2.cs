@@ -6,7 +6,6 @@ using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
-using Wrench_Radar;
 using PelvaNix;
 
 namespace PelvaNix

@@ -15,7 +15,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using System.ComponentModel.DataAnnotations;
-using Wrench_Radar;
 using System.Web.Hosting;
 using Wrench_DataContract.Utilities;
 using System.Linq.Expressions;

@@ -163,7 +163,7 @@ namespace PelvaNix
                     });
                 }
 
-                if (oDBManager.GetFieldValue<int>("SYS_CONFIG", "DENY_MASKED_IP_LOGIN", ref iDenyMaskedIpLogin, null) == -1)
+                if ((int)oDBManager.GetFieldValue<int>("SYS_CONFIG", "DENY_MASKED_IP_LOGIN", ref iDenyMaskedIpLogin, null) == -1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTER_COMMON, CMsgManager.MessageTypes.AccessControl.FAILED_TO_RETRIEVE_SYSTEM_SETTINGS));
                     return oReturnCode;
@@ -202,7 +202,7 @@ namespace PelvaNix
 
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oTempDs, "SERVER_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Int, iServerID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equals);
 
-                if (oDBManager.GetFieldValue<int>("SERVER_MST", "SERVER_TYPE", ref iServerType, oTempDs) == -1 || iServerType <= 0)
+                if ((int)oDBManager.GetFieldValue<int>("SERVER_MST", "SERVER_TYPE", ref iServerType, oTempDs) == -1 || iServerType <= 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTER_COMMON, CMsgManager.MessageTypes.AccessControl.FAILED_TO_GET_SERVER_DETAILS));
                     return oReturnCode;
@@ -411,7 +411,7 @@ namespace PelvaNix
                     /*code is for checking strong pwd*/
                     if (iFetchIsStrongPwd == 1 && iIsStrongPwd != 1 && iSkipPassword == 0)
                     {
-                        if (!IsStrongPassword(iProfileUserId, sPassword))
+                        if (!IsStrongPassword(iProfileUserId, sPassword, true))
                         {
                             iActionFlag = 4;
                         }

@@ -200,7 +200,7 @@ namespace PelvaNix
 
                 iNextId = iNextId - iIdentifierCount;
 
-                if (oDBManager.GetFieldValue<int>(sTableName: Wrench_Shared.CEnumerator.DBTables.SYS_CONFIG.ToString(), sColumnName: Wrench_Shared.CEnumerator.DBColumns.NATIVE_SERVER_ID.ToString(), oUOM: ref iServerId) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
+                if (oDBManager.GetFieldValue<int>(sTableName: Wrench_Shared.CEnumerator.DBTables.SYS_CONFIG.ToString(), sFieldName: Wrench_Shared.CEnumerator.DBColumns.NATIVE_SERVER_ID.ToString(), rValue: ref iServerId) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
                 {
                     throw new Wrench_Shared.NucleusException(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.AccessControl, (int)Wrench_MessageBank.CEnumerator.AASystemMsg.AA041));
                 }
@@ -251,17 +251,17 @@ namespace PelvaNix
                 oDtMain.TableName = "INPUT_MAIN";
 
                 oTools.AddInputDataColumn(
-                        oTable: ref oDtMain
-                        , sColumnName: Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString()
-                        , eDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
+                        oDataTable: ref oDtMain
+                        , strColumnName: Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString()
+                        , oType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
                         , true
                         , true
                         );
 
                 oTools.AddInputDataColumn(
-                        oTable: ref oDtMain
-                        , sColumnName: Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString()
-                        , eDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING
+                        oDataTable: ref oDtMain
+                        , strColumnName: Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString()
+                        , oType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING
                         , true
                         , false
                         );
@@ -314,7 +314,7 @@ namespace PelvaNix
                     sExistenceColumns = Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString() + "," +
                         Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString();
 
-                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, oMessages: ref oValidationMessages, odsInput: ref oDsInput, sTableName: sTableName, sMandatoryColumns: sMandatoryColumns, sExistenceColumns: sExistenceColumns)))
+                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, rlstMessages: ref oValidationMessages, roInput: ref oDsInput, sTableNames: sTableName, sMandatoryColumns: sMandatoryColumns, sNullableColumns: sExistenceColumns)))
                     {
                         eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Success;
                     }

@@ -11,6 +11,7 @@ using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using System.Threading;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -8,7 +8,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using Wrench_Radar;
 using Wrench_FileManager;
 namespace PelvaNix
 {

@@ -8,6 +8,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using Message = Wrench_MessageBank.CMsgManager;
+using Security = Wrench_Shared.CEnumerator.Document.Security;
 
 namespace PelvaNix
 {

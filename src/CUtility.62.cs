@@ -16,7 +16,6 @@ using System.Runtime.InteropServices;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using System.Net.Mail;
-using Wrench_Radar;
 
 
 namespace PelvaNix

@@ -6,7 +6,6 @@ using System.Web;
 using Wrench_DataContract.Document;
 using Wrench_FileManager;
 using Wrench_MessageBank;
-using Wrench_Radar;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;

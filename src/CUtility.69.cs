@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using System.Net.Mail;
 using System.Net.Mime;
-using Wrench_Radar;
 using System.Diagnostics;
 using Newtonsoft.Json;
 

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
-using Wrench_Radar;
 #endregion
 namespace PelvaNix
 {

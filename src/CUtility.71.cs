@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_FileManager;
 using Wrench_MessageBank;
-using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;

@@ -270,7 +270,7 @@ namespace PelvaNix
 
                 // The server id must be a positive number in SYS_CONFIG, because it forms the
                 // leading digits of every id handed out here.
-                if (-1 == oDBManager.GetFieldValue<int>("SYS_CONFIG",sServerID, ref iServerId) || iServerId <= 0)
+                if (-1 == (int)oDBManager.GetFieldValue<int>("SYS_CONFIG",sServerID, ref iServerId) || iServerId <= 0)
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, (int)MessageTable.UTILITIES_MST_MESSAGES.SERVERID_NOT_FOUND));
 
                 // The id is built by joining digits as text: server id, then the constant 0 held

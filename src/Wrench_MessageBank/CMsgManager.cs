@@ -16,7 +16,7 @@ namespace Wrench_MessageBank
     /// Wrench_MessageBank/Messages (embedded), one line per message: number, a tab, the text with
     /// {0}, {1}... for its arguments.
     /// </summary>
-    public static class CMsgManager
+    public static partial class CMsgManager
     {
         #region Constants
 

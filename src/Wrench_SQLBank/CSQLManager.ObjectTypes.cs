@@ -15,21 +15,21 @@ namespace Wrench_SQLBank
 
         /// <summary>
         /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
-        /// CEnumerator.Objects member in capitals (the same for every module).
+        /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module).
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
-        public static string GetObjectTypeCode(CEnumerator.Objects eObject, CEnumerator.Modules eModule)
+        public static string GetObjectTypeCode(Wrench_Shared.CEnumerator.Objects eObject, Wrench_Shared.CEnumerator.Modules eModule)
         {
-            return (Enum.GetName(typeof(CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
+            return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }
 
         /// <summary>
-        /// The object type (its CEnumerator.Objects value) of a code or name, case aside; -1 when the code names none.
+        /// The object type (its Wrench_Shared.CEnumerator.Objects value) of a code or name, case aside; -1 when the code names none.
         /// </summary>
         public static int GetObjectTypeId(string sCode)
         {
-            CEnumerator.Objects eObject;
+            Wrench_Shared.CEnumerator.Objects eObject;
             string sName = (sCode ?? string.Empty).Trim();
             if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
             {
@@ -75,7 +75,7 @@ namespace Wrench_SQLBank
         public static string GetFilter(DataSet oDataSet)
         {
             return string.Join(" AND ", ParmRows(oDataSet).Select(r =>
-                r["FIELD_NAME"] + " " + OperatorText((CEnumerator.DBManager.DBOperators)Convert.ToInt32(r["OPERATOR"])) + " " + Literal(r, null)));
+                r["FIELD_NAME"] + " " + OperatorText((Wrench_Shared.CEnumerator.DBManager.DBOperators)Convert.ToInt32(r["OPERATOR"])) + " " + Literal(r, null)));
         }
 
         #endregion

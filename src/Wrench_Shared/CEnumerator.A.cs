@@ -25,12 +25,12 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 GuestLogin = 1,
-                GuestLoginId = 2,
+                GuestLoginId = GuestLogin,
                 GuestUser = 3,
                 OTP = 4,
                 Token = 5,
                 UserLog = 6,
-                USER_LOG_ID = 7,
+                USER_LOG_ID = UserLog,
             }
             /// <summary>IdentityType values as the callers name them; spellings of one name are aliases.</summary>
             public enum IdentityType

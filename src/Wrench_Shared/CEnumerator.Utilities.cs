@@ -33,6 +33,7 @@ namespace Wrench_Shared
             public enum CustomDateFormat
             {
                 None = 0,
+                NONE = None,
                 CalendarDate = 1,
                 CurrentDateTime = 2,
                 CustomDateFormat1 = 3,
@@ -172,18 +173,6 @@ namespace Wrench_Shared
                 UPD_CUST_VIEW = 10,
                 UPD_PROPERTY_GROUP = 11,
                 UPD_PROPERTY_SET = 12,
-            }
-            /// <summary>DataRequest values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataRequest
-            {
-            }
-            /// <summary>DataResponse values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataResponse
-            {
-            }
-            /// <summary>DataTypes values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataTypes
-            {
             }
             /// <summary>DeviceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DeviceType

@@ -8,7 +8,7 @@ namespace Wrench_Shared
     /// One user message: its text, the bank entry it came from and where it belongs (source, object,
     /// type, return code). It reads as its text wherever a string is wanted.
     /// </summary>
-    public class CMessage
+    public partial class CMessage
     {
         #region Constants
 

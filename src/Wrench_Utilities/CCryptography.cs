@@ -38,15 +38,23 @@ namespace Wrench_Utilities
 
         #region Methods
 
-        /// <summary>Encrypts a text (base64 of IV and cipher text).</summary>
+        /// <summary>
+        /// Encrypts a text (base64 of IV and cipher text). The IV is derived from the key and the text,
+        /// so one text gives one cipher text: callers compare stored encrypted values (passwords) as text.
+        /// </summary>
         public string EncryptString(string sPlainText, string sKey = null)
         {
             using (Aes oAes = MakeAes(sKey))
             {
-                oAes.GenerateIV();
+                byte[] abPlain = Encoding.UTF8.GetBytes(sPlainText ?? string.Empty);
+                using (HMACSHA256 oMac = new HMACSHA256(oAes.Key))
+                {
+                    byte[] abIV = new byte[oAes.BlockSize / 8];
+                    Buffer.BlockCopy(oMac.ComputeHash(abPlain), 0, abIV, 0, abIV.Length);
+                    oAes.IV = abIV;
+                }
                 using (ICryptoTransform oEncryptor = oAes.CreateEncryptor())
                 {
-                    byte[] abPlain = Encoding.UTF8.GetBytes(sPlainText ?? string.Empty);
                     byte[] abCipher = oEncryptor.TransformFinalBlock(abPlain, 0, abPlain.Length);
                     byte[] abResult = new byte[oAes.IV.Length + abCipher.Length];
                     Buffer.BlockCopy(oAes.IV, 0, abResult, 0, oAes.IV.Length);

@@ -9,8 +9,8 @@ namespace Wrench_DataContract.Utilities
     [DataContract]
     public class ObjectProperty
     {
-        /// <summary>Property name.</summary>
-        [DataMember] public object PROPERTY { get; set; }
+        /// <summary>Property name (callers also set it to a number).</summary>
+        [DataMember] public dynamic PROPERTY { get; set; }
         /// <summary>Property value.</summary>
         [DataMember] public dynamic PROPERTY_VALUE { get; set; }
     }

@@ -3,25 +3,23 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.AccessControl
+namespace Wrench_DataContract.Utilities
 {
     /// <summary>
-    /// Request body for SAMLLogin (AccessControl).
+    /// Request body for Windows Login (AccessControl).
     /// </summary>
     [DataContract]
-    public class SAMLLoginRequest
+    public class WindowsLoginRequest
     {
         [DataMember]
+        public string DOMAIN { get; set; }
+        [DataMember]
+        public string DOMAIN_USER { get; set; }
+        [DataMember]
         public string HAND_SHAKE_CODE { get; set; }
-        [DataMember]
-        public string IDENTITY { get; set; }
-        [DataMember]
-        public int IDENTITY_TYPE { get; set; }
         [DataMember]
         public string LOGIN_NAME { get; set; }
         [DataMember]
         public string PASSWORD { get; set; }
-        [DataMember]
-        public string TOKEN { get; set; }
     }
 }

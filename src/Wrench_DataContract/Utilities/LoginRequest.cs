@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.AccessControl
+namespace Wrench_DataContract.Utilities
 {
     /// <summary>
     /// Request body for Login (AccessControl).
