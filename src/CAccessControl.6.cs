@@ -21,6 +21,11 @@ using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
+using SQL = Wrench_DataContract.Utilities.SQL;
+using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using Task = System.Threading.Tasks.Task;
+using Operations = Wrench_Shared.CEnumerator.Mail.Operations;
 
 namespace PelvaNix
 {

@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public partial class CEnumerator
     {
         /// <summary>AccessControl groups the enums below and the numbers callers read from it directly.</summary>
-        public static class AccessControl
+        public static partial class AccessControl
         {
             public const int SEL_DEFAULT_MFA_SETTINGS_SQL = 1;
             public const int SEL_ORIGIN_MFA_SETTINGS_SQL = 2;

@@ -105,6 +105,12 @@ namespace Wrench_Shared
             return Add(messages, MessageLevel: count);
         }
 
+        /// <summary>Adds a message at a given level with an error code.</summary>
+        public CMessage Add(CMessage messages, int count, int iErrorCode)
+        {
+            return Add(messages, MessageLevel: count, iErrorCode: iErrorCode);
+        }
+
         /// <summary>Adds a placed message (the form with level, amount, icon and row).</summary>
         public CMessage Add(CMessage MessageText, string MessageDetail, int intChildLevel, int intParentLevel, string DiagnosisNo, int Order,
                             int? Amount, MessageType MsgIconType, int? intRowNumber)

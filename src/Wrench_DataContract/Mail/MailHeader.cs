@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Mail
     public class MailHeader
     {
         [DataMember]
-        public List<string> ADDITIONAL_INFORMATION { get; set; }
+        public Dictionary<string, List<string>> ADDITIONAL_INFORMATION { get; set; }
         [DataMember]
         public int? CONTENT_TYPE { get; set; }
         [DataMember]

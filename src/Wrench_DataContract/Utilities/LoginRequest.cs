@@ -36,7 +36,7 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int? SKIP_STRONG_PWD_VALIDATION { get; set; }
         [DataMember]
-        public int TIME_ZONE_ID { get; set; }
+        public string TIME_ZONE_ID { get; set; }
         [DataMember]
         public string WORKSTATION_ID { get; set; }
         [DataMember]

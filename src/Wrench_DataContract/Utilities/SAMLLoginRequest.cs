@@ -9,7 +9,7 @@ namespace Wrench_DataContract.Utilities
     /// Request body for SAMLLogin (AccessControl).
     /// </summary>
     [DataContract]
-    public class SAMLLoginRequest
+    public class SAMLLoginRequest : LoginRequest
     {
         [DataMember]
         public string HAND_SHAKE_CODE { get; set; }
@@ -17,10 +17,6 @@ namespace Wrench_DataContract.Utilities
         public string IDENTITY { get; set; }
         [DataMember]
         public int IDENTITY_TYPE { get; set; }
-        [DataMember]
-        public string LOGIN_NAME { get; set; }
-        [DataMember]
-        public string PASSWORD { get; set; }
         [DataMember]
         public string TOKEN { get; set; }
     }

@@ -9,7 +9,7 @@ namespace Wrench_DataContract.Utilities
     /// Request body for Windows Login (AccessControl).
     /// </summary>
     [DataContract]
-    public class WindowsLoginRequest
+    public class WindowsLoginRequest : LoginRequest
     {
         [DataMember]
         public string DOMAIN { get; set; }
@@ -17,9 +17,5 @@ namespace Wrench_DataContract.Utilities
         public string DOMAIN_USER { get; set; }
         [DataMember]
         public string HAND_SHAKE_CODE { get; set; }
-        [DataMember]
-        public string LOGIN_NAME { get; set; }
-        [DataMember]
-        public string PASSWORD { get; set; }
     }
 }
