@@ -126,15 +126,38 @@ CREATE TABLE USER_LOG (
     GPS_LOCATION         varchar(400)
 );
 
--- One-time passwords handed out for sign-in -----------------------------------------------------------
+-- One-time codes of Windows sign-in (GetWindowsLoginOTP) ------------------------------------------------
 CREATE TABLE LOGIN_OTP (
     OTP_ID               integer PRIMARY KEY,
-    LOGIN_NAME           varchar(100),
     OTP                  varchar(400),
     CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
-    EXPIRY_ON            timestamp,
-    IS_USED              integer NOT NULL DEFAULT 0
+    CREATED_BY           integer
 );
+
+-- One-time passwords (CUtility.GenerateOTP) and each one handed out -------------------------------------
+CREATE TABLE WRENCH_OTP (
+    OTP_ID               integer PRIMARY KEY,
+    AUTHENTICATION_TYPE  integer,
+    AUTHENTICATION_ID    varchar(200),
+    OTP                  varchar(400),
+    OBJECT_TYPE          integer,
+    OBJECT_ID            integer,
+    OTP_TYPE             integer,
+    OTP_COUNTER          integer NOT NULL DEFAULT 1,
+    SOURCE_ID            integer,
+    REMARKS              varchar(400),
+    CREATED_BY           integer,
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE WRENCH_OTP_DTL (
+    OTP_DTL_ID           integer PRIMARY KEY,
+    OTP_ID               integer NOT NULL,
+    OTP                  varchar(400),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate()
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 1;   -- 1 e-mail, 3 SMS
+ALTER TABLE ORIGIN ADD COLUMN MULTI_FACTOR_AUTH_OTP_SOURCE integer;
 
 -- Licences installed on this installation: concurrent seats and the licensed modules (module and
 -- sub-module ids, comma separated) of a server for a period. None ships with the library.
@@ -154,4 +177,21 @@ CREATE TABLE USER_AUTHENTICATION_DETAILS (
     LOGIN_NAME           varchar(100) NOT NULL,
     WINDOWS_USER_NAME    varchar(200),
     DOMAIN_MACID         varchar(200)
+);
+
+-- Guest sign-in (object links opened with an access code) --------------------------------------------------
+ALTER TABLE SYS_CONFIG ADD COLUMN TIMEOUT_NORMAL_USER integer NOT NULL DEFAULT 30;   -- idle minutes of a guest session
+CREATE TABLE GUEST_USER (
+    GUEST_USER_ID        integer PRIMARY KEY,
+    OBJECT_TYPE          integer NOT NULL,
+    OBJECT_ID            integer NOT NULL,
+    AUTHENTICATION_ID    varchar(200) NOT NULL,
+    PASSWORD             varchar(400),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate()
+);
+CREATE TABLE GUEST_LOGIN_DETAILS (
+    GUEST_LOGIN_ID       integer PRIMARY KEY,
+    GUEST_USER_ID        integer NOT NULL,
+    LOGIN_ON             timestamp,
+    IP_ADDRESS           varchar(64)
 );

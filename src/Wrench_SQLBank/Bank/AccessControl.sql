@@ -1,4 +1,4 @@
---#1 GetNextId: advances a counter ({0} table, {1} column) by {2} and returns its new value
+--#4001 GetNextId: advances a counter ({0} table, {1} column) by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 --#11 ReuseExistingLogin: open sessions of a user whose (encrypted) password matches
 SELECT COUNT(*) AS LOGIN_COUNT FROM LOGIN_DETAILS LD
@@ -20,3 +20,34 @@ SELECT LOGIN_ID FROM USED_LICENSE
 INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, {2}, {3}, {4})
 --#3004 takes a licence seat for a session
 INSERT INTO USED_LICENSE (LOGIN_ID) VALUES ({0})
+--#1 SEL_DEFAULT_MFA_SETTINGS_SQL: the one-time password source of an origin
+SELECT ORIGIN_ID, MULTI_FACTOR_AUTH_OTP_SOURCE FROM ORIGIN WHERE ORIGIN_ID = {0}
+--#2 SEL_ORIGIN_MFA_SETTINGS_SQL: the one-time password source of the system
+SELECT MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG
+--#3 SEL_USER_SQL: the contact details of a user by login name
+SELECT USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID, MOBILE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0})
+--#10 the sign-in settings of the system
+SELECT ALLOW_LOGIN_WITH_EMAIL, ALLOW_LOGIN_WITH_MOBILE_NO, NATIVE_SERVER_ID, PRIVACY_POLICY_VERSION, GUEST_USER_LOGIN_NAME FROM SYS_CONFIG
+--#24 the guest user of an object type, access code and (encrypted) password
+SELECT GUEST_USER_ID, OBJECT_TYPE, OBJECT_ID, AUTHENTICATION_ID FROM GUEST_USER
+WHERE OBJECT_TYPE = {0} AND AUTHENTICATION_ID = {1} AND PASSWORD = {2}
+--#25 the native server of the system (guest sign-in)
+SELECT NATIVE_SERVER_ID FROM SYS_CONFIG
+--#26 the guest user of an object type, access code and password on one object (reviewer)
+SELECT GUEST_USER_ID, OBJECT_ID FROM GUEST_USER
+WHERE OBJECT_TYPE = {0} AND AUTHENTICATION_ID = {1} AND PASSWORD = {2} AND OBJECT_ID = {3}
+--#106 the user signing in by login name or e-mail address
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR
+WHERE (upper(LOGIN_NAME) = upper({0}) OR upper(EXT_MAIL_ID) = upper({0})) AND isnull(IS_DELETED, 0) = 0
+--#114 the sign-in details of a user (USER_DTL of GetLoginPrerequisites)
+SELECT USER_ID, LOGIN_NAME, USER_NAME, AUTHENTICATION_MODE, ORIGIN_ID, LANGUAGE, PRIVACY_POLICY_VERSION FROM USER_MSTR WHERE USER_ID = {0}
+--#132 the user signing in by login name or mobile number
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR
+WHERE (upper(LOGIN_NAME) = upper({0}) OR MOBILE = {0}) AND isnull(IS_DELETED, 0) = 0
+--#133 the user signing in by login name, e-mail address or mobile number
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR
+WHERE (upper(LOGIN_NAME) = upper({0}) OR upper(EXT_MAIL_ID) = upper({0}) OR MOBILE = {0}) AND isnull(IS_DELETED, 0) = 0
+--#318 the authentication settings of an origin (CONFIG_DTL)
+SELECT ORIGIN_ID, AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM ORIGIN WHERE ORIGIN_ID = {0}
+--#319 the authentication settings of the system (CONFIG_DTL)
+SELECT AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG

@@ -1,5 +1,5 @@
---#202 GetOTPAuthdonUserRetry: one-time passwords still open (not used and not expired)
-SELECT OTP_ID, LOGIN_NAME FROM LOGIN_OTP WHERE isnull(IS_USED, 0) = 0 AND EXPIRY_ON > getdate()
+--#202 GetOTPAuthdonUserRetry: Windows sign-in codes still kept (with none, sign-in clears the temporary files)
+SELECT OTP_ID, CREATED_ON FROM LOGIN_OTP
 --#204 ValidateUserNamePassword: whether the login name and (encrypted) password match a user
 SELECT COUNT(*) AS LOGIN_COUNT FROM USER_MSTR
 WHERE upper(LOGIN_NAME) = upper({0}) AND PASSWORD = {1} AND isnull(IS_DELETED, 0) = 0

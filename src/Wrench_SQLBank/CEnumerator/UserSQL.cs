@@ -3,6 +3,6 @@ namespace Wrench_SQLBank.CEnumerator
     /// <summary>User queries of the SQL bank; the value is the query number in the module the caller names.</summary>
     public enum UserSQL
     {
-        GetLoginExpiryTime = 1,
+        GetLoginExpiryTime = 4004,
     }
 }
