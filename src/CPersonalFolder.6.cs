@@ -16,7 +16,6 @@ namespace PelvaNix
     using DBOperators = Wrench_Shared.CEnumerator.DBManager.DBOperators;
     using MADataTypes = Wrench_Shared.CEnumerator.MailAccount.DataTypes;
     using QCDataTypes = Wrench_Shared.CEnumerator.QueryCenter.DataTypes;
-    using UtilDataTypes = Wrench_Shared.CEnumerator.Utilities.DataTypes;
 
     #endregion Using Directives
 
