@@ -27,6 +27,7 @@ using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
 using Task = System.Threading.Tasks.Task;
 using DataRequest = Wrench_DataContract.Utilities.DataRequest;
 using DataResponse = Wrench_DataContract.Utilities.DataResponse;
+using Operations = Wrench_Shared.CEnumerator.Mail.Operations;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ namespace Wrench_MessageBank
     /// {0}, {1}... for its arguments.
     /// </summary>
     public partial class CMsgManager : CMsgManagerCodes
+    public static partial class CMsgManager
     {
         #region Constants
 

@@ -350,6 +350,8 @@ namespace Wrench_Shared
             }
             /// <summary>Security values (the securable operations on masters) as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
+            /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Security
             {
                 Access = 1,
                 ADD = 2,

@@ -33,6 +33,7 @@ namespace Wrench_Shared
             public enum CustomDateFormat
             {
                 None = 0,
+                NONE = None,
                 CalendarDate = 1,
                 CurrentDateTime = 2,
                 CustomDateFormat1 = 3,

@@ -9,7 +9,7 @@ namespace Wrench_DataContract.Utilities
     [DataContract]
     public class ObjectProperty
     {
-        /// <summary>Property: a name (string) or a property number, as the callers test it.</summary>
+        /// <summary>Property name (callers also set it to a number).</summary>
         [DataMember] public dynamic PROPERTY { get; set; }
         /// <summary>Property value.</summary>
         [DataMember] public dynamic PROPERTY_VALUE { get; set; }

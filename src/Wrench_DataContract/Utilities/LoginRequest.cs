@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
 
-namespace Wrench_DataContract.AccessControl
+namespace Wrench_DataContract.Utilities
 {
     /// <summary>
     /// Request body for Login (AccessControl).
@@ -36,7 +36,7 @@ namespace Wrench_DataContract.AccessControl
         [DataMember]
         public int? SKIP_STRONG_PWD_VALIDATION { get; set; }
         [DataMember]
-        public int TIME_ZONE_ID { get; set; }
+        public string TIME_ZONE_ID { get; set; }
         [DataMember]
         public string WORKSTATION_ID { get; set; }
         [DataMember]
