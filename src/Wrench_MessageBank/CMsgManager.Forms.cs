@@ -18,48 +18,6 @@ namespace Wrench_MessageBank
 
         #endregion
 
-        #region Message Types
-
-        /// <summary>Message numbers of the sign-in and user checks, grouped by the part that raises them.</summary>
-        public static class MessageTypes
-        {
-            /// <summary>A business logic exception.</summary>
-            public const int BizLogicException = 1;
-
-            /// <summary>Common error numbers.</summary>
-            public enum CommonErrors
-            {
-                InvalidLoginID = 1,
-                GetAuthDetailsOnLoginName = 2,
-            }
-
-            /// <summary>Access control message numbers.</summary>
-            public enum AccessControl
-            {
-                INVALID_PASSWORD = 1,
-                ValidateUserNamePassword = 2,
-                INVALID_SERVER_ID = 3,
-                GetProfileIdByUserName = 4,
-                GetProfTmppwdPwdIP = 5,
-                GetOTPAuthdonUserRetry = 6,
-                GetAuthDetailsFromOriginConfig = 7,
-                GetAuthDetailsFromConfiguration = 8,
-                FAILED_TO_RETRIEVE_SYSTEM_SETTINGS = 9,
-                FAILED_TO_GET_SERVER_DETAILS = 10,
-                FAILED_TO_GENERATE_TOKEN = 11,
-                FAILED_TO_AUTHENTICATE_USER = 12,
-                EnableIsStrongPwdFlag = 13,
-            }
-
-            /// <summary>User master message numbers.</summary>
-            public enum UserMaster
-            {
-                FAILED_TO_RETRIEVE_USER_DETAILS = 1,
-            }
-        }
-
-        #endregion
-
         #region Forms
 
         /// <summary>The message of a module and number with its arguments, in a language (the bank's one language).</summary>

@@ -1,6 +1,6 @@
 namespace Wrench_MessageBank
 {
-    public static partial class CMsgManager
+    public partial class CMsgManager
     {
         /// <summary>
         /// Numbers the sign-in code takes from the message manager: message numbers (for GetMessage)

@@ -17,7 +17,6 @@ namespace Wrench_MessageBank
     /// {0}, {1}... for its arguments.
     /// </summary>
     public partial class CMsgManager : CMsgManagerCodes
-    public static partial class CMsgManager
     {
         #region Constants
 

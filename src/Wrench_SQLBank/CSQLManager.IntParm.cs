@@ -4,7 +4,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace Wrench_SQLBank
 {
-    public static partial class CSQLManager
+    public partial class CSQLManager
     {
         #region Parameter sets
 

@@ -34,13 +34,13 @@ namespace Wrench_SQLBank
         /// <summary>BizLogicModules: the modules of the business classes.</summary>
         public static class BizLogicModules
         {
-            public const CEnumerator.Modules CCHANGEMANAGEMENT = CEnumerator.Modules.ChangeManagement;
+            public const Wrench_Shared.CEnumerator.Modules CCHANGEMANAGEMENT = Wrench_Shared.CEnumerator.Modules.ChangeManagement;
         }
 
         /// <summary>Categories: the modules of the business classes.</summary>
         public static class Categories
         {
-            public const CEnumerator.Modules RiskManagement = CEnumerator.Modules.RiskManagement;
+            public const Wrench_Shared.CEnumerator.Modules RiskManagement = Wrench_Shared.CEnumerator.Modules.RiskManagement;
         }
 
         /// <summary>DOCCTRLSQLs numbers.</summary>

@@ -348,8 +348,6 @@ namespace Wrench_Shared
             {
                 ERR_PARAMETER_NULL = 1,
             }
-            /// <summary>Security values (the securable operations on masters) as the callers name them; spellings of one name are aliases.</summary>
-            public enum Security
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
             {

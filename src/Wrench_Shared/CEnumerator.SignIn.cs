@@ -15,12 +15,6 @@ namespace Wrench_Shared
             CUSTOM = 0,
         }
 
-        /// <summary>What a one-time password authenticates.</summary>
-        public enum AuthenticationTypes
-        {
-            LOGIN = 1,
-        }
-
         /// <summary>SMS texts by event.</summary>
         public enum EventsIndex
         {
@@ -40,21 +34,6 @@ namespace Wrench_Shared
             public enum BLEnumerator
             {
                 To = 1,
-            }
-        }
-
-        public static partial class AccessControl
-        {
-            /// <summary>Mail operations of access control.</summary>
-            public enum OPERATION_ID
-            {
-                TWO_FACTOR_AUTH = 1,
-            }
-
-            /// <summary>Mail sub-operations of access control.</summary>
-            public enum SUB_OPERATION_ID
-            {
-                OTP_MAIL = 1,
             }
         }
     }

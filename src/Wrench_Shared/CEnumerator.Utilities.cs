@@ -152,7 +152,6 @@ namespace Wrench_Shared
                 yyyyMMddHHmmss = YYYYmmDDhhMMss,
                 YYYYMMDD_HHMMSS24 = 99,
                 yyyymmdd_hyphen_with_time = 100,
-                NONE = None,
             }
             /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyType

@@ -3,7 +3,7 @@ namespace Wrench_Shared
     /// <summary>
     /// Names and numbers read by CDocument.37.cs.
     /// </summary>
-    public static class CEnumeratorBase
+    public partial class CEnumeratorBase
     {
         public static class DocumentSQL
         {
