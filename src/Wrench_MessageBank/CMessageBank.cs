@@ -1,13 +1,17 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.19.cs, CChecklist.29.cs, CDefectManagement.10.cs.
+    /// Names and numbers read by CChangeManagement.19.cs, CChecklist.29.cs, CDefectManagement.10.cs and others.
     /// </summary>
     public static class CMessageBank
     {
         public enum CDataValidation
         {
             MAIN_EXCEPTION = 1,
+        }
+        public static class MODULE
+        {
+            public const string ProcMaster = "ProcMaster";
         }
         public enum MainRepository
         {

@@ -5,6 +5,8 @@ namespace Wrench_MessageBank
     /// </summary>
     public enum CMsgNo
     {
-        eObjectType = 1,
+        eFailure = 1,
+        eObjectIdEmpty = 2,
+        eObjectType = 3,
     }
 }

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CBillOfQuantity.cs, CCost.34.cs, CDocument.79.cs.
+    /// Names and numbers read by CBillOfQuantity.cs, CCost.34.cs, CDocument.79.cs and others.
     /// </summary>
     public static class CConstant
     {
@@ -21,6 +21,7 @@ namespace Wrench_Shared
             public const string COLUMN_TOTAL_COUNT = "TOTAL_COUNT";
             public const string ID_COL_BULK_OPERATION = "ID_COL_BULK_OPERATION";
         }
+        public const string C_STRING_EMPTY = "C_STRING_EMPTY";
         public static class CheckList
         {
             public const string TABLE_NAME_CHECKLIST_THREAD_DATA = "CHECKLIST_THREAD_DATA";

@@ -5,6 +5,10 @@ namespace Wrench_Shared
     /// </summary>
     public static class Schema
     {
+        public static class CMasOrder
+        {
+            public const string PROJECT_ENQUIRY = "PROJECT_ENQUIRY";
+        }
         public static class SVC_ORDER_LINE_ITEMS
         {
             public const string ORDER_ID = "ORDER_ID";
