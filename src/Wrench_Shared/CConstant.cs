@@ -21,7 +21,7 @@ namespace Wrench_Shared
             public const string COLUMN_TOTAL_COUNT = "TOTAL_COUNT";
             public const string ID_COL_BULK_OPERATION = "ID_COL_BULK_OPERATION";
         }
-        public const string C_STRING_EMPTY = "C_STRING_EMPTY";
+        public const string C_STRING_EMPTY = "";
         public static class CheckList
         {
             public const string TABLE_NAME_CHECKLIST_THREAD_DATA = "CHECKLIST_THREAD_DATA";

@@ -10,7 +10,7 @@ namespace Wrench_Shared
             EXTERNAL_USER_CREATED = 1,
         }
         public const string DBM_FAILURE = "DBM_FAILURE";
-        public const string DBM_SQL_EQUAL = "DBM_SQL_EQUAL";
+        public const int DBM_SQL_EQUAL = (int)CEnumerator.DBManager.DBOperators.Equal;
         public const string DBM_SUCCESS = "DBM_SUCCESS";
         public const int DOC_FAIL_OBJECT = 1;
         public const int DOC_FAIL_SELECT = 2;
