@@ -1028,5 +1028,18 @@ namespace Wrench_Shared
         {
             Html = 1,
         }
+        /// <summary>reportUploadMessages: the names the callers read (CProjects.63.cs).</summary>
+        public enum reportUploadMessages
+        {
+            ACCESSNOTALLOWED = 1,
+        }
+        /// <summary>iSQLExtensions: the names the callers read (CDocument.98.cs).</summary>
+        public enum iSQLExtensions
+        {
+            LiveCommentSessionActvities_Delete = 1,
+            LiveCommentSessionFiles_Delete_Bulk = 2,
+            LiveCommentSessionResources_Delete = 3,
+            LiveCommentSessionResources_Record_Check = 4,
+        }
     }
 }

@@ -1,0 +1,15 @@
+using Wrench_Shared;
+
+namespace Wrench_SQLBank
+{
+    /// <summary>
+    /// Names and numbers read by CPart.14.cs.
+    /// </summary>
+    public static class modSQL
+    {
+        public static class MsgModules
+        {
+            public const CEnumerator.Modules Part = CEnumerator.Modules.Part;
+        }
+    }
+}
