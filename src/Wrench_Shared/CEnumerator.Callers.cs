@@ -1041,5 +1041,52 @@ namespace Wrench_Shared
             LiveCommentSessionResources_Delete = 3,
             LiveCommentSessionResources_Record_Check = 4,
         }
+        /// <summary>InputTables: the names the callers read (CProjects.22.cs).</summary>
+        public enum InputTables
+        {
+            INPUT_MAIN = 1,
+            INPUT_PROPERTIES = 2,
+            ORDER_CUSTOM_PROPERTY = 3,
+        }
+        /// <summary>ObjectSubtype: the names the callers read (CDocument.87.cs).</summary>
+        public enum ObjectSubtype
+        {
+            Excel = 1,
+            HTML = 2,
+            JPG = 3,
+            PDF = 4,
+            PDFWeb = 5,
+            Word = 6,
+        }
+        /// <summary>OperationTypes: the names the callers read (CDocument.98.cs).</summary>
+        public enum OperationTypes
+        {
+            Delete = 1,
+            New = 2,
+            NoChange = 3,
+        }
+        /// <summary>SQLQueryIndex: the names the callers read (CMail.39.cs).</summary>
+        public enum SQLQueryIndex
+        {
+            GetUserDetails = 1,
+        }
+        /// <summary>ErrorCode: the names the callers read (CWorkBreakdownStructure.8.cs).</summary>
+        public enum ErrorCode
+        {
+            DBError = 1,
+            ExceptionCaught = 2,
+            InvalidTask = 3,
+            NoDataInTable = 4,
+        }
+        /// <summary>timelogValidationEvents: the names the callers read (CProjects.31.cs).</summary>
+        public enum timelogValidationEvents
+        {
+            INVALIDNOOFCOLUMNS = 1,
+        }
+        /// <summary>mailOperation: the names the callers read (CProjects.22.cs).</summary>
+        public enum mailOperation
+        {
+            PROJECT_MANAGER_CHANGE = 1,
+        }
     }
 }

@@ -1,0 +1,13 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CProjects.13.cs.
+    /// </summary>
+    public static class CSQL
+    {
+        public const int DELETE_LINE_ITEM = 1;
+        public const int DELETE_LINE_ITEMS_DOCUMENT = 2;
+        public const int DELETE_LINE_ITEM_DOCUMENTS = 3;
+        public const int SET_LINE_ITEM = 4;
+    }
+}

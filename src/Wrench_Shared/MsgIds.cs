@@ -1,0 +1,12 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Names and numbers read by CWorkBreakdownStructure.106.cs.
+    /// </summary>
+    public static class MsgIds
+    {
+        public const int InputTableInsufficient = 1;
+        public const int NoInputData = 2;
+        public const int UnknownError = 3;
+    }
+}
