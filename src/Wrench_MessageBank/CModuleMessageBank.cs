@@ -7,7 +7,7 @@ namespace Wrench_MessageBank
     {
         public static class Documents
         {
-            public const string ReferenceFieldUpdateErr = "ReferenceFieldUpdateErr";
+            public const int ReferenceFieldUpdateErr = 1;
         }
     }
 }

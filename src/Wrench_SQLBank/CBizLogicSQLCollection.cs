@@ -5,10 +5,10 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class CBizLogicSQLCollection
     {
-        public const string GET_DUPLICATE_GROUP_DETAILS_SQL = "GET_DUPLICATE_GROUP_DETAILS_SQL";
-        public const string GET_GROUP_DETAILS_SQL = "GET_GROUP_DETAILS_SQL";
-        public const string GET_PROPERTY_MNGMT_GROUP_SQL = "GET_PROPERTY_MNGMT_GROUP_SQL";
-        public const string REMOVE_PROPERTY_GROUP_SQL = "REMOVE_PROPERTY_GROUP_SQL";
-        public const string UPDATE_PROPERTY_GROUP_SQL = "UPDATE_PROPERTY_GROUP_SQL";
+        public const int GET_DUPLICATE_GROUP_DETAILS_SQL = 1;
+        public const int GET_GROUP_DETAILS_SQL = 2;
+        public const int GET_PROPERTY_MNGMT_GROUP_SQL = 3;
+        public const int REMOVE_PROPERTY_GROUP_SQL = 4;
+        public const int UPDATE_PROPERTY_GROUP_SQL = 5;
     }
 }

@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class CFML_MasterOperationTypes
     {
-        public const string CHARACTERISTICS = "CHARACTERISTICS";
+        public const int CHARACTERISTICS = 1;
     }
 }

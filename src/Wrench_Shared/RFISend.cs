@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class RFISend
     {
-        public const string YES = "Y";
+        public const int YES = 1;
     }
 }
