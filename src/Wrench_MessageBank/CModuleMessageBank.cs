@@ -7,7 +7,8 @@ namespace Wrench_MessageBank
     {
         public static class Documents
         {
-            public const int ReferenceFieldUpdateErr = 1;
+            public const int CreationSucceeded = 1;
+            public const int ReferenceFieldUpdateErr = 2;
         }
     }
 }
