@@ -1,9 +1,9 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.37.cs.
+    /// Query numbers of the document, global-definition and project banks read by CDocument.37.cs.
     /// </summary>
-    public static class CEnumeratorBase
+    public partial class CEnumeratorBase
     {
         public static class DocumentSQL
         {

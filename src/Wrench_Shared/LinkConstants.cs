@@ -1,14 +1,13 @@
 namespace Wrench_Shared
 {
-    /// <summary>
-    /// Names and numbers read by CUtility.cs.
-    /// </summary>
-    public static class LinkConstants
+    /// <summary>Constants of the stored flag columns (0/1 values).</summary>
+    public static partial class LinkConstants
     {
+        /// <summary>A stored boolean flag.</summary>
         public enum BOOLEAN
         {
-            False = 1,
-            True = 2,
+            False = 0,
+            True = 1,
         }
     }
 }
