@@ -434,6 +434,8 @@ namespace Wrench_Shared
                 ZENDAVO_inWRENCH_INT = Integer,
                 @int = Integer,
                 ftVarChar = String,
+                DecimalID = Decimal,
+                eVarChar = String,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition

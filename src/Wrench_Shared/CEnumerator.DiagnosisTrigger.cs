@@ -801,6 +801,8 @@ namespace Wrench_Shared
             BizlogicCallEnd = End,
             Constructor = Start,
             Destructor = End,
+            e_BeginningOfMethod = Start,
+            e_EndOfMethod = End,
         }
     }
 }

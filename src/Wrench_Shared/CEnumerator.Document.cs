@@ -676,6 +676,24 @@ namespace Wrench_Shared
                 XLSTEMPLATE_COLUMN_MAPPING = 250,
                 eForInformation = 251,
                 eForVoting = 252,
+                PUBLISHED = 253,
+                INFORMATIONALFILE = 254,
+                OLE = 255,
+                INFO = 256,
+                ECO = 257,
+                ECN = 258,
+                ECR = 259,
+                DISPATCH = 260,
+                RNNOTICE = 261,
+                AGENDA = 262,
+                ATTENDANCE = 263,
+                MEMO = 264,
+                MINUTES = 265,
+                STANDARD = 266,
+                MATDATASHEET = 267,
+                ECM = 268,
+                REVIEWMATERIAL = 269,
+                PARTDRAWING = 270,
             }
             /// <summary>DocumentTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentTypes
@@ -762,6 +780,7 @@ namespace Wrench_Shared
                 REVISE = 10,
                 SaveAndReplace = 8,
                 ViewRead = 9,
+                EMAIL_AS_EML = 11,
             }
             /// <summary>FileProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum FileProperties
@@ -1608,6 +1627,11 @@ namespace Wrench_Shared
             public enum WF_SQL_QUERY_MAP_ENUM
             {
                 IS_ASC_ON_DOC = 1,
+            }
+            /// <summary>ResultSetTable values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResultSetTable
+            {
+                FILE_ORIGIN = 1,
             }
         }
     }

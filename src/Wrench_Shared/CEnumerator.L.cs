@@ -382,6 +382,7 @@ namespace Wrench_Shared
         public enum LogLevel
         {
             DEVELOPER = 1,
+            eError = 2,
         }
 
         /// <summary>LogMail values as the callers name them; spellings of one name are aliases.</summary>

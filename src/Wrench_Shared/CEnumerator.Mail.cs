@@ -57,6 +57,8 @@ namespace Wrench_Shared
                     INLINE_BREAKER_2 = 2,
                     INLINE_SRC_1 = 3,
                     INLINE_SRC_2 = 4,
+                    INLINE_HEADER = 5,
+                    CONVERT_BASE64 = 6,
                 }
             }
             /// <summary>Content values as the callers name them; spellings of one name are aliases.</summary>

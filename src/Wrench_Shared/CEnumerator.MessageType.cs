@@ -144,6 +144,8 @@ namespace Wrench_Shared
             WRP_ERROR = Error,
             XpectedXception = Error,
             eFatal = Fatal,
+            eAbnormalError = Error,
+            POPUP = PopUp,
         }
     }
 }

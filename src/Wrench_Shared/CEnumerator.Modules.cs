@@ -1593,6 +1593,10 @@ namespace Wrench_Shared
             TASK_MST_MODULE = 2025,
             CRRequestParent = 2026,
             AircraftProject = 2027,
+            OBJECT_MASTER = ObjectMaster,
+            SCHEDULER = Scheduler,
+            e_BIZ_LOGIC = Bizlogic,
+            PUBLICATIONS = 2028,
         }
     }
 }

@@ -1114,6 +1114,7 @@ namespace Wrench_Shared
             sUSERMSTRSuccess = 27,
             Unsuccessful = 28,
             UnsuccessWithWarning = 29,
+            Missing = 30,
         }
 
         /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>

@@ -822,6 +822,8 @@ namespace Wrench_Shared
             ZENDAVO_OptionDefaulted = Failure,
             ZeroBased_NotSet = None,
             eInvalid = INVALID,
+            e_general_failure = Failure,
+            DATA_FETCH_FAILURE = Failure,
         }
     }
 }

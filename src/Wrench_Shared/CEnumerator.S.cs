@@ -1241,6 +1241,9 @@ namespace Wrench_Shared
             CACHE_UPDATE_EXCLUDE_ITEM_ID = 2,
             GROUP_SELECT = 3,
             USER_SELECT = 4,
+            Risk_GetRecord = 5,
+            Risk_CheckUser = 6,
+            Risk_CheckCategory = 7,
         }
 
         /// <summary>SQLCommandIndex_UI_CUSTOMIZATION values as the callers name them; spellings of one name are aliases.</summary>
@@ -1560,6 +1563,9 @@ namespace Wrench_Shared
             GET_USER_WF_SECURITY_DETAILS = 22,
             TASKMANAGEMENT_TASK_PREDECESSOR_FQACC_UPDATION = 23,
             UpdateLOV = 24,
+            GET_CONTRACTS_PAYMENT_TERM = 25,
+            GET_ORDERS_PAYMENT_TERM = 26,
+            GET_VENDORREQUEST_PAYMENT_TERM = 27,
         }
 
         /// <summary>SqlQuerySelect values as the callers name them; spellings of one name are aliases.</summary>

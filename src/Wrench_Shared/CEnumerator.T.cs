@@ -872,6 +872,11 @@ namespace Wrench_Shared
             {
                 PENDINGMAIL = 1,
             }
+            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operations
+            {
+                FormalSignOff = 1,
+            }
         }
 
         /// <summary>Timesheet values as the callers name them; spellings of one name are aliases.</summary>

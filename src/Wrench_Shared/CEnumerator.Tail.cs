@@ -121,6 +121,120 @@ namespace Wrench_Shared
         }
         }
 
+        /// <summary>AASQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum AASQL
+        {
+            GetNextId = 1,
+            UserExistence = 2,
+            GetDomainPassword = 3,
+        }
+        /// <summary>UserSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum UserSQL
+        {
+            GetLoginExpiryTime = 1,
+        }
+        /// <summary>TransportModeFiles values as the callers name them; spellings of one name are aliases.</summary>
+        public enum TransportModeFiles
+        {
+            HTTP = 1,
+            Client = 2,
+        }
+        /// <summary>ProjectsSQL values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ProjectsSQL
+        {
+            GetOrderDefects = 1,
+        }
+        /// <summary>ObjectSecuritySQLIds values as the callers name them; spellings of one name are aliases.</summary>
+        public enum ObjectSecuritySQLIds
+        {
+            GET_PROJECT_SECURITY_QRY = 1,
+            GET_DOCINFO_ALL_ORDER_SECURITY_QRY = 2,
+            GET_MOD_CAN_VIEW_PROJ_INDEP = 3,
+            GET_MOD_CAN_VIEW = 4,
+        }
+        /// <summary>MailExternalType values as the callers name them; spellings of one name are aliases.</summary>
+        public enum MailExternalType
+        {
+            MAIL_IN_FORMAL_SIGNOFF = 1,
+        }
+        /// <summary>DataColumn values as the callers name them; spellings of one name are aliases.</summary>
+        public enum DataColumn
+        {
+            GPS_LOCATION = 1,
+            GPS_LATITUDE = 2,
+            GPS_LONGITUDE = 3,
+            GPS_ALTITUDE = 4,
+            FILE_ID = 5,
+            PURPOSE_ID = 6,
+            REMARKS = 7,
+            LAST_EDITED_BY = 8,
+            LAST_EDITED_ON = 9,
+            RELATED_FILE_ID = 10,
+            TASK_STATUS = 11,
+            PLANNED_PERCENT = 12,
+            FORECAST_PERCENT = 13,
+            PERCENT_COMPLETED = 14,
+            FORECAST_START_DATE = 15,
+            ACT_START_DATE = 16,
+            PLAN_START_DATE = 17,
+            IS_DELAYED = 18,
+            DELAY_REASON = 19,
+            NEW_BUDGETED_DURATION = 20,
+            NEW_PLAN_START_DATE = 21,
+            NEW_PLAN_FINISH_DATE = 22,
+            WARNING = 23,
+            TASK_ID = 24,
+            PROCESS_ID = 25,
+            WBS_ID = 26,
+            PROPERTY_ID = 27,
+            OPERATOR = 28,
+            PROPERTY_VALUE = 29,
+            CONDITION1 = 30,
+            CONDITION2 = 31,
+            CONDITION3 = 32,
+            PROPERTY_TYPE = 33,
+            SL_NO = 34,
+            RANGE_ID = 35,
+            PROPERTY_KEY_VALUE = 36,
+        }
+        /// <summary>eMsgId_13 values as the callers name them; spellings of one name are aliases.</summary>
+        public enum eMsgId_13
+        {
+            AbnormalError = 1,
+            NoData = 2,
+            InvalidInputXml = 3,
+        }
+        /// <summary>Wbs_Purpose values as the callers name them; spellings of one name are aliases.</summary>
+        public enum Wbs_Purpose
+        {
+            EXCEPTION_ASSESSMENT = 1,
+        }
+        /// <summary>WJWPStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum WJWPStatus
+        {
+            Obsoleted = 1,
+        }
+        /// <summary>CCost values as the callers name them; spellings of one name are aliases.</summary>
+        public enum CCost
+        {
+            GetChangeOrderDetails = 1,
+        }
+        /// <summary>PropertyTypes values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PropertyTypes
+        {
+            SEARCH = 1,
+            CUSTOM = 2,
+        }
+        /// <summary>PreQualificationStatus values as the callers name them; spellings of one name are aliases.</summary>
+        public enum PreQualificationStatus
+        {
+            Active = 1,
+        }
+        /// <summary>TenderAction values as the callers name them; spellings of one name are aliases.</summary>
+        public enum TenderAction
+        {
+            GET_INVITATION_RESPONSES = 1,
+        }
         /// <summary>CMessages (message bank numbers of the document module) values as the callers name them.</summary>
         public enum CMessages
         {

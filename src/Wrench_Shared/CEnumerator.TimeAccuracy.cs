@@ -132,6 +132,7 @@ namespace Wrench_Shared
             WithTime = Second,
             Years = Year,
             Y_M_D_T2 = Second,
+            ddmmyyy = Day,
         }
     }
 }

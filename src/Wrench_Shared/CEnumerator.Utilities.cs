@@ -267,6 +267,8 @@ namespace Wrench_Shared
                 WRENCH_DRIVE_PATH_LOG = 61,
                 WRENCH_OTP = 62,
                 WRENCH_OTP_DTL = 63,
+                CUSTOM_UI_VIEW_PROPERTY_SET = 67,
+                CUSTOM_UI_VIEW_PROPERTY_SET_DTL = 68,
             }
             /// <summary>KeyFieldType values as the callers name them; spellings of one name are aliases.</summary>
             public enum KeyFieldType

@@ -122,6 +122,7 @@ namespace Wrench_Shared
             GetVendorRegisterAttachment = 3,
             GetVendorRegisterIndexInfo = 4,
             GetVendorRegisterProperties = 5,
+            GetVendorPrequalificationDetailsByOrderId = 6,
         }
 
         /// <summary>VendorManagementSQLID values as the callers name them; spellings of one name are aliases.</summary>
