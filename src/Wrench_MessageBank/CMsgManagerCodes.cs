@@ -16,6 +16,61 @@ namespace Wrench_MessageBank
 
         #endregion
 
+        /// <summary>TASK numbers.</summary>
+        public enum TASK
+        {
+            TASK_ID__REQD = 1,
+            TASK_NOT_AVAILABLE = 2,
+            USER_DOES_NOT_HAVE_SECURITY_RIGHTS_TO_CREATE_PRECEDING = 3,
+            USER_DOES_NOT_HAVE_SECURITY_RIGHTS_TO_CREATE_SUBSEQUENT = 4,
+            INVALID_LINK_TYPE_ADDING_TASK_DOC_SUMMARY_TASK = 5,
+            CLOSED_TASK_CANNOT_HAVE_PRECEDING = 6,
+            SKIP_TASK_CANNOT_HAVE_PRECEDING = 7,
+            CANNOT_ADD_MUTIPLE_DOCUMENT_GENOKEY_PRECEDING = 8,
+            RITEM_DOCUMENT_NOT_AVAILABLE = 9,
+            CORRESPONDENCE_DOCUMENT_CANNOT_BE_LINKED = 10,
+            RITEM_TASK_NOT_AVAILABLE = 11,
+            RITEM_PART_NOT_AVAILABLE = 12,
+            RITEM_BOM_NOT_AVAILABLE = 13,
+            RITEM_MOM_ITEM_NOT_AVAILABLE = 14,
+            INVALID_RELATED_ITEM_TYPE = 15,
+            RELATION_ALREADY_EXISTS = 16,
+            REUSABLE_WORKFLOW = 17,
+            RITEM_DOC_GENO_KEY_CANT_MODIFY = 18,
+            RITEM_DOC_NO_CANT_MODIFY = 19,
+            RITEM_SHEET_NO_CANT_MODIFY = 20,
+            RITEM_CLIENT_DOC_NO_CANT_MODIFY = 21,
+            RITEM_VENDOR_DOC_NO_CANT_MODIFY = 22,
+            DOCUMENT_IS_CURRENTLY_ADDED_IN_OTHER_TASK = 23,
+            RITEM_APR_REQ_CODE_CANT_MODIFY = 24,
+            RITEM_SYSTEM_ID_CANT_MODIFY = 25,
+            RECEPIE_TASK_RECEPIE_VALIDATION = 26,
+            SUMMARY_TASK_CANNOT_BE_PRECEDING = 27,
+            CANNOT_ADD_PRECEDING_CONNECTION_TO_INDIRECT_SUCCESSOR = 28,
+            WEIGHTAGE_NOT_NEGATIVE = 29,
+            ERR_TASK_ID_NOT_AVAILABLE = 30,
+            CANNOT_ADD_RELATED_TO_CLOSED_SUMMARY_TASK = 31,
+            ERR_TASK_CREATE_EX = 32,
+        }
+
+        /// <summary>DBERROR numbers.</summary>
+        public enum DBERROR
+        {
+            DB_ERR = 1,
+        }
+
+        /// <summary>WORKFLOW numbers.</summary>
+        public enum WORKFLOW
+        {
+            TASK_AND_LINKED_OBJECT_MUST_USE_SAME_WORKFLOW = 1,
+        }
+
+        /// <summary>DOCUMENT numbers.</summary>
+        public enum DOCUMENT
+        {
+            INVALID_DOCUMENT_STATUS = 1,
+        }
+
         /// <summary>BizLogicModules: the modules of the business classes.</summary>
         public static class BizLogicModules
         {
@@ -262,6 +317,23 @@ namespace Wrench_MessageBank
             ERROR_DOCUMENT_CONFIG = 22,
             COLUMN_MAPPING_ATTACHEMNT_EXISTS = 23,
             DOCUMENTS_EXCEPTION = 24,
+            ATTACH_REVISION_MISSING = 25,
+            DOCUMENTS_FILE_NOT_ATTACHED = 26,
+            DOC_ALREADY_CHECKOUT = 27,
+            DOC_DOES_NOT_EXIST = 28,
+            EXT_ATTACHMENT_IS_NOT_APPLICABLE = 29,
+            EXT_TRANSM_MANDATORY = 30,
+            FILETYPE_RESTRICTED_FROM_INSERT_IN_SOURCESYSTEM = 31,
+            FILE_ALREADY_LINKED = 32,
+            FILE_EXTENSION_NOT_MATCHED = 33,
+            FILE_RESTRICTED_AND_CANNOT_UPLOAD = 34,
+            IR_ALREADY_EXISTS_INSERTION_BLOCKED = 35,
+            METHOD_PARAMETER_MISSING = 36,
+            NOT_CHECKEDOUT = 37,
+            PROGRAM_FAILURE_CHK_BLOCKED = 38,
+            REVISION_INDEX_WRONG = 39,
+            REVISION_IS_NOT_ALLOWED = 40,
+            TRANSMITTAL_DATE_MANDATORY = 41,
         }
 
         /// <summary>MsgCategory numbers.</summary>

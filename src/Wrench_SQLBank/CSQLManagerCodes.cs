@@ -60,6 +60,8 @@ namespace Wrench_SQLBank
         public static class DenyReplicationTable
         {
             public const string DENY_REPLICATION_SERVER = "DENY_REPLICATION_SERVER";
+            public const string DEST_SERVER_ID = "DEST_SERVER_ID";
+            public const string SOURCE_SERVER_ID = "SOURCE_SERVER_ID";
         }
 
         /// <summary>DocumentTable names.</summary>
@@ -67,6 +69,8 @@ namespace Wrench_SQLBank
         {
             public const string ORDER_ID = "ORDER_ID";
             public const string BLOCK_MANUAL_REPLICATION = "BLOCK_MANUAL_REPLICATION";
+            public const string WRENCH_DRIVE_LETTER = "WRENCH_DRIVE_LETTER";
+            public const string WRENCH_DRIVE_SHARED_PATH = "WRENCH_DRIVE_SHARED_PATH";
         }
 
         /// <summary>Documents numbers.</summary>
@@ -186,6 +190,8 @@ namespace Wrench_SQLBank
             GetAddTransDocDetails = 10,
             GetDocumentInfoForIds = 11,
             GetTransmittalDataForMyTransToDoList = 12,
+            GET_CNTRLCD_DOC_ID = 13,
+            GET_ISLINK_COUNT_BY_NAME_REVID = 14,
         }
 
         /// <summary>QueryID numbers.</summary>
@@ -296,6 +302,12 @@ namespace Wrench_SQLBank
             DELETE_REGISTRATION_TEMPLATE_PROPERTIES_BY_REGISTRATION_ID = 2,
             GET_START_HERE_TEMPLATE_PROPERTIES = 3,
             GET_SOWBOQ_FILE_SIZE_BASE_ON_REGISTRATION_ID = 4,
+            kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS = 5,
+            kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS_WITH_ID = 6,
+            kDeleteCOST_COMMITMENT_INVOICE_REGISTER_WITH_ID = 7,
+            kEditCOST_COMMITMENT_INVOICE_ATTACHMENTS_REMARKS = 8,
+            kEditCOST_COMMITMENT_INVOICE_REGISTER = 9,
+            kGetCommitmentInvoiceChildDetails = 10,
         }
 
         /// <summary>SQLKeys numbers.</summary>
@@ -335,6 +347,10 @@ namespace Wrench_SQLBank
         public static class ServerMstTable
         {
             public const string SERVER_MST = "SERVER_MST";
+            public const string DISABLED = "DISABLED";
+            public const string SERVER_ID = "SERVER_ID";
+            public const string SERVER_TYPE = "SERVER_TYPE";
+            public const string SERVER_VAULT_PATH = "SERVER_VAULT_PATH";
         }
 
         /// <summary>StandardFields names.</summary>
@@ -355,6 +371,7 @@ namespace Wrench_SQLBank
         public static class SysConfigTable
         {
             public const string SYS_CONFIG = "SYS_CONFIG";
+            public const string DISTRIBUTED_APP_SERVER = "DISTRIBUTED_APP_SERVER";
         }
 
         /// <summary>TABLE names.</summary>
