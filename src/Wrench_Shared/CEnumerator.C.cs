@@ -829,6 +829,7 @@ namespace Wrench_Shared
                 RULE_ID = 16,
                 RULES = 17,
                 TRIGGER_ATTACHMENTS_ID = 18,
+                ChecklistAssignment = 19,
             }
             /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ItemType

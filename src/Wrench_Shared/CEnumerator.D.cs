@@ -79,6 +79,9 @@ namespace Wrench_Shared
         /// <summary>DatabaseTables groups the enums below.</summary>
         public static class DatabaseTables
         {
+            public const string RFI_RECIPIENTS = "RFI_RECIPIENTS";
+            public const string USER_MSTR = "USER_MSTR";
+            public const string ORDER_RESOURCES = "ORDER_RESOURCES";
             public const string COUNTERS_CHECKLIST = "COUNTERS_CHECKLIST";
             /// <summary>FieldCategory values as the callers name them; spellings of one name are aliases.</summary>
             public enum FieldCategory

@@ -436,6 +436,7 @@ namespace Wrench_Shared
                 ftVarChar = String,
                 DecimalID = Decimal,
                 eVarChar = String,
+                Nvarchar = String,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition
@@ -612,6 +613,7 @@ namespace Wrench_Shared
                 xEquals = Equal,
                 xNotEqual = NotEqual,
                 EqualOp = Equal,
+                Null = IsNull,
             }
             /// <summary>DBReturnValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBReturnValues
@@ -698,6 +700,11 @@ namespace Wrench_Shared
                 RollbackTran = Rollback,
                 BeginTran = Begin,
                 CommitTran = Commit,
+                TransactionBegin = Begin,
+                TransactionRollBack = Rollback,
+                TRANS_START = Begin,
+                TRANS_COMMIT = Commit,
+                TRANS_ROLLBACK = Rollback,
             }
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes
@@ -750,6 +757,18 @@ namespace Wrench_Shared
                 GENEALOGY = 2,
                 ORDER_VRSN_MSTR = 3,
                 TRANSMITTAL_TYPE_MSTR = 4,
+            }
+            /// <summary>ResultCode values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResultCode
+            {
+                InvalidParameters = 1,
+                WBSUpdateFailedAsItsLocked = 2,
+                Exception = 3,
+            }
+            /// <summary>DataMod values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataMod
+            {
+                RescheduleWorkbreakdownStructure = 1,
             }
         }
     }

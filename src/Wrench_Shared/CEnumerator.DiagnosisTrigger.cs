@@ -803,6 +803,7 @@ namespace Wrench_Shared
             Destructor = End,
             e_BeginningOfMethod = Start,
             e_EndOfMethod = End,
+            BizLogicInputVariablesEntry = Start,
         }
     }
 }

@@ -694,6 +694,7 @@ namespace Wrench_Shared
                 ECM = 268,
                 REVIEWMATERIAL = 269,
                 PARTDRAWING = 270,
+                DefectImageDocuments = 271,
             }
             /// <summary>DocumentTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentTypes

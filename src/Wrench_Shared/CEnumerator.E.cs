@@ -157,6 +157,173 @@ namespace Wrench_Shared
             {
                 UPDATE_WBS = 1,
             }
+            /// <summary>ProjectSQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectSQLs
+            {
+                GET_ORDER_MASTER = 1,
+                UPDATE_ORDER_MASTER = 2,
+                UPDATE_BLOCK_REPLICATION_WBS = 3,
+                UPDATE_ALTERNATE_DRIVE_CONFIG_WBS = 4,
+                ADD_USER_ROLE = 5,
+                UPDATE_ORDER_SETTINGS = 6,
+            }
+            /// <summary>ProjectMessageID values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectMessageID
+            {
+                INVALID_PROJECT = 1,
+                PROJECT_INFO_NOT_UPDATED = 2,
+            }
+            /// <summary>ProjectInputTables values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectInputTables
+            {
+                ADD_ORDER_RESOURCES = 1,
+                UPDATE_ORDER_RESOURCES = 2,
+                REMOVE_ORDER_RESOURCES = 3,
+                ADD_ORDER_RESOURCES_EXTERNAL = 4,
+                UPDATE_ORDER_RESOURCES_EXTERNAL = 5,
+                REMOVE_ORDER_RESOURCES_EXTERNAL = 6,
+                ADD_USER_ROLE = 7,
+                UPDATE_USER_ROLE = 8,
+                REMOVE_USER_ROLE = 9,
+                ADD_USER_DISCIPLINE = 10,
+                REMOVE_USER_DISCIPLINE = 11,
+                ADD_TIMESHEET_USERS = 12,
+                REMOVE_TIMESHEET_USERS = 13,
+                ADD_TIMESHEET_ACTIVITY = 14,
+                REMOVE_TIMESHEET_ACTIVITY = 15,
+                ADD_REPLICATION_SERVER = 16,
+                REMOVE_REPLICATION_SERVER = 17,
+                ADD_SYSTEM = 18,
+                UPDATE_SYSTEM = 19,
+                REMOVE_SYSTEM = 20,
+                ADD_SYSTEM_RESOURCES = 21,
+                REMOVE_SYSTEM_RESOURCES = 22,
+                ADD_SYSTEM_VENDORS = 23,
+                REMOVE_SYSTEM_VENDORS = 24,
+                ADD_TRANS_TYPE = 25,
+                UPDATE_TRANS_TYPE = 26,
+                REMOVE_TRANS_TYPE = 27,
+                ADD_APP_STATUS_CODE = 28,
+                UPDATE_APP_STATUS_CODE = 29,
+                REMOVE_APP_STATUS_CODE = 30,
+                ADD_INT_STATUS_CODE = 31,
+                UPDATE_INT_STATUS_CODE = 32,
+                REMOVE_INT_STATUS_CODE = 33,
+                ADD_MOM_BOARD = 34,
+                UPDATE_MOM_BOARD = 35,
+                REMOVE_MOM_BOARD = 36,
+                ADD_ORDER_TYPE = 37,
+                UPDATE_ORDER_TYPE = 38,
+                REMOVE_ORDER_TYPE = 39,
+                ADD_ORDER_REF = 40,
+                REMOVE_ORDER_REF = 41,
+                ADD_AREA = 42,
+                UPDATE_AREA = 43,
+                REMOVE_AREA = 44,
+                ADD_AREA_RESOURCES = 45,
+                REMOVE_AREA_RESOURCES = 46,
+                ADD_LCS = 47,
+                UPDATE_LCS = 48,
+                REMOVE_LCS = 49,
+                ADD_DOC_TEMPLATES = 50,
+                REMOVE_DOC_TEMPLATES = 51,
+                ADD_MEETING_TEMPLATES = 52,
+                REMOVE_MEETING_TEMPLATES = 53,
+                ADD_LINE_ITEMS = 54,
+                UPDATE_LINE_ITEMS = 55,
+                REMOVE_LINE_ITEMS = 56,
+                LINK_LINE_ITEMS_DOCS = 57,
+                DETACH_LINE_ITEMS_DOCS = 58,
+                ACCEPT_LINE_ITEMS = 59,
+                REGRET_LINE_ITEMS = 60,
+                OPEN_LINE_ITEMS = 61,
+                ADD_RULE = 62,
+                ADD_RULE_DTL = 63,
+                UPDATE_RULE = 64,
+                UPDATE_RULE_DTL = 65,
+                REMOVE_RULE = 66,
+                ADD_RULE_SET = 67,
+                UPDATE_RULE_SET = 68,
+                REMOVE_RULE_SET = 69,
+                ATTACH_DOCUMENT = 70,
+                ATTACH_CORRESPONDENCE = 71,
+                UPDATE_CORRESPONDENCE = 72,
+                DETACH_CORRESPONDENCE = 73,
+                ADD_ORDER_VIEW_RESOURCES = 74,
+                REMOVE_ORDER_VIEW_RESOURCES = 75,
+                ADD_FILE_OPTIONS = 76,
+                ADD_FILE_OPTIONS_DTL = 77,
+                UPDATE_FILE_OPTIONS = 78,
+                UPDATE_FILE_OPTIONS_DTL = 79,
+                REMOVE_FILE_OPTIONS = 80,
+                REMOVE_FILE_OPTIONS_DTL = 81,
+                INPUT_ADD_LCS_DIST_OPTION_USERS = 82,
+                INPUT_ADD_LCS_DIST_OPTION_GROUP = 83,
+                INPUT_REMOVE_LCS_DIST_OPTION_USERS = 84,
+                INPUT_REMOVE_LCS_DIST_OPTION_GROUP = 85,
+                INPUT_ADD_LCS_DIST_OPTION_USERS_EXTERNAL = 86,
+                INPUT_REMOVE_LCS_DIST_OPTION_USERS_EXTERNAL = 87,
+                ADD_APR_REQ_CODES = 88,
+                REMOVE_APR_REQ_CODES = 89,
+                ADD_TENDER_INT_DIST_LIST = 90,
+                REMOVE_TENDER_INT_DIST_LIST = 91,
+                ADD_DOC_NUM_TEMPLATE = 92,
+                REMOVE_DOC_NUM_TEMPLATE = 93,
+                INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION = 94,
+                INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP = 95,
+                INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION = 96,
+                INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP = 97,
+                INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL = 98,
+                INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL = 99,
+                ADD_TRANS_TYPE_LCS = 100,
+                REMOVE_TRANS_TYPE_LCS = 101,
+                ADD_GENO_AGEING_DAYS = 102,
+                UPDATE_GENO_AGEING_DAYS = 103,
+                REMOVE_GENO_AGEING_DAYS = 104,
+                ADD_GENEALOGY = 105,
+                UPDATE_GENEALOGY = 106,
+                REMOVE_GENEALOGY = 107,
+                UPDATE_ORDER_DOC_LINK_TYPES = 108,
+                ADD_IP_ADDRESS = 109,
+                UPDATE_IP_ADDRESS = 110,
+                REMOVE_IP_ADDRESS = 111,
+                INPUT_ADD_ROLE_COST = 112,
+                INPUT_UPDATE_ROLE_COST = 113,
+                INPUT_REMOVE_ROLE_COST = 114,
+                ADD_TIMELOG_LOCK_EXCEPTIONS = 115,
+                UPDATE_TIMELOG_LOCK_EXCEPTIONS = 116,
+                REMOVE_TIMELOG_LOCK_EXCEPTIONS = 117,
+                ADD_RULE_ACCESS = 118,
+                REMOVE_RULE_ACCESS = 119,
+            }
+            /// <summary>ResourceGroupField values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ResourceGroupField
+            {
+                LOGIN_NAME = 1,
+                EDIT_WBS = 2,
+                EDIT_PROJECT = 3,
+            }
+            /// <summary>WorkBreakdownStructurePermission values as the callers name them; spellings of one name are aliases.</summary>
+            public enum WorkBreakdownStructurePermission
+            {
+                COMPLETE_PERMISSION = 1,
+            }
+            /// <summary>ProjectPermission values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ProjectPermission
+            {
+                COMPLETE_PERMISSION = 1,
+            }
+            /// <summary>ManagePropertyValueChangeSQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ManagePropertyValueChangeSQLs
+            {
+                GET_PROPERTY_REF_INFO = 1,
+            }
+            /// <summary>PropertyReferenceInfoFields values as the callers name them; spellings of one name are aliases.</summary>
+            public enum PropertyReferenceInfoFields
+            {
+                PROPERTY_ID = 1,
+                PROPERTY_VALUE = 2,
+            }
         }
 
         /// <summary>enumIssueStatus values as the callers name them; spellings of one name are aliases.</summary>
@@ -187,6 +354,17 @@ namespace Wrench_Shared
             {
                 InvalidParameters = 1,
                 UnableToConcludeOperation = 2,
+            }
+            /// <summary>Common values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Common
+            {
+                InvalidInputSchema = 1,
+                UnableToObtainSchema = 2,
+            }
+            /// <summary>DataValidation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DataValidation
+            {
+                NullDatasetReference = 1,
             }
         }
 

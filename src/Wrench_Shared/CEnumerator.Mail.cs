@@ -99,6 +99,7 @@ namespace Wrench_Shared
             {
                 HTML = 1,
                 UPDATE = 2,
+                mHtml = 3,
             }
             /// <summary>CUserDetails values as the callers name them; spellings of one name are aliases.</summary>
             public enum CUserDetails
@@ -462,6 +463,9 @@ namespace Wrench_Shared
             public enum MailModes
             {
                 TO = 1,
+                To = 2,
+                Cc = 3,
+                Bcc = 4,
             }
             /// <summary>MailObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailObjectType
@@ -628,6 +632,17 @@ namespace Wrench_Shared
                 WORKFLOW_ITEM_STATUS_CHANGE = 143,
                 WorkOrder = 144,
                 WrenchXchangeInvite = 145,
+                DataView = 146,
+                ReportView = 147,
+                LeaveCalendar = 148,
+                RecruitFunnel = 149,
+                WorkFlowListOwner = 150,
+                WorkFlowList = 151,
+                Info = 152,
+                RepSvrReceive = 153,
+                ForgotPassword = 154,
+                LicensePurchase = 155,
+                Attendance = 156,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations

@@ -114,6 +114,8 @@ namespace Wrench_Shared
                 FLD_MEETING_REF_NO = 2,
                 FLD_STATUS = 3,
                 TABLE_NAME = 4,
+                FLD_LAST_EDITED_ON = 5,
+                FLD_LAST_EDITED_BY = 6,
             }
             /// <summary>MeetingMinutesStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingMinutesStatus

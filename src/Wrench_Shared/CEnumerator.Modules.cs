@@ -1597,6 +1597,12 @@ namespace Wrench_Shared
             SCHEDULER = Scheduler,
             e_BIZ_LOGIC = Bizlogic,
             PUBLICATIONS = 2028,
+            UNIVERSAL = 2032,
+            GENERAL_OBJECTS = 2033,
+            WORKS = 2034,
+            SNAGS = 2035,
+            BIDS = 2036,
+            GENERAL_SETTINGS = 2037,
         }
     }
 }

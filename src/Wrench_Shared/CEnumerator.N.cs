@@ -247,6 +247,18 @@ namespace Wrench_Shared
                 ORIGIN = 3,
                 SPECIALISATION_MASTER = 4,
             }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                MovetoRouteMap = 1,
+                Submit = 2,
+                Accept = 3,
+                Approve = 4,
+                Finalise = 5,
+                ReRouteSnag = 6,
+                MarkasLinked = 7,
+                CustomerReject = 8,
+            }
         }
 
         /// <summary>Notification groups the enums below.</summary>

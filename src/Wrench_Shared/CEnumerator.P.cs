@@ -238,6 +238,19 @@ namespace Wrench_Shared
                 Producer = 2,
                 Reviewer = 3,
             }
+            /// <summary>AttachmentCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AttachmentCategory
+            {
+                Application = 1,
+                DigiCert = 2,
+            }
+            /// <summary>ReviewType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReviewType
+            {
+                FinalApprover = 1,
+                QcReviewer = 2,
+                Approver = 3,
+            }
         }
 
         /// <summary>PackageCategory values as the callers name them; spellings of one name are aliases.</summary>
@@ -429,6 +442,7 @@ namespace Wrench_Shared
                 RevokePart = 13,
                 Unlink = 14,
                 Updated_Part = 15,
+                PART = 19,
             }
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
             public enum Message

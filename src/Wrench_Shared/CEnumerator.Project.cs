@@ -710,6 +710,7 @@ namespace Wrench_Shared
             {
                 EOProject = 1,
                 Order = 2,
+                Employee = 3,
             }
             /// <summary>TimeBookingMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeBookingMode
@@ -732,6 +733,8 @@ namespace Wrench_Shared
                 SUMMARY = 16,
                 ResourceWise = Resource,
                 GroupWise = Group,
+                AllowInBookingClock = 17,
+                OnlyAllowInBookingClock = 18,
             }
             /// <summary>TimelogLockExceptionsStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimelogLockExceptionsStatus

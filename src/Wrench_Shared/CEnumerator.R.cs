@@ -487,6 +487,14 @@ namespace Wrench_Shared
                 RISK_CATEGORY_ID = 5,
                 RISK_CONSEQUENCE_ANALYSIS_ID = 6,
                 RiskConsequenceId = 7,
+                RISK_REGISTER = 8,
+                RISK_MASTER = 9,
+                RISK_CATEGORY = 10,
+                RISK_CONSEQUENCE = 11,
+                RISK_OPERATION_LOG = 12,
+                RISK_CONSEQUENCE_ANALYSIS = 13,
+                RISK_CAUSE_ANALYSIS = 14,
+                RISK_REGISTER_RESPONSE = 15,
             }
             /// <summary>LogDetailsCategory values as the callers name them; spellings of one name are aliases.</summary>
             public enum LogDetailsCategory

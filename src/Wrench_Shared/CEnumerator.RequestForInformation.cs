@@ -46,6 +46,8 @@ namespace Wrench_Shared
                 Response = 10,
                 ResponseWithFeedback = 11,
                 Rfi = 12,
+                NOTE = 13,
+                REPLY_FORWARD = 14,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
@@ -201,6 +203,8 @@ namespace Wrench_Shared
             public enum RFIColumnNames
             {
                 RFI_ID = 1,
+                USER_ID = 2,
+                LAST_EDITED_BY = 3,
             }
             /// <summary>RFIProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum RFIProperties
@@ -292,6 +296,13 @@ namespace Wrench_Shared
                 NEW = 4,
                 Open = 5,
                 PENDING = 6,
+            }
+            /// <summary>SQLBank values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLBank
+            {
+                GetRFIOrderDetails = 1,
+                GetRFIConversationDetails = 2,
+                UpdateReplyForwardRFI = 3,
             }
         }
     }

@@ -824,6 +824,9 @@ namespace Wrench_Shared
             eInvalid = INVALID,
             e_general_failure = Failure,
             DATA_FETCH_FAILURE = Failure,
+            ErrorProcessingData = Failure,
+            FailedUnsuccessfull = Failure,
+            FunctionSuccess = Success,
         }
     }
 }

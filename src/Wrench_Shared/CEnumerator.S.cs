@@ -741,6 +741,16 @@ namespace Wrench_Shared
             /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperations
             {
+                UserPasswordEMail = 1,
+                SnagMail = 2,
+                AssignSnagMail = 3,
+                UpdateSnagMail = 4,
+                SnagMailToUser = 5,
+                AssignSnagToLC = 6,
+                UpdateSnagToLC = 7,
+                SnagMailToConstructor = 8,
+                AssignSnagToCT = 9,
+                UpdateSnagToCT = 10,
             }
             /// <summary>NotificationActionee values as the callers name them; spellings of one name are aliases.</summary>
             public enum NotificationActionee

@@ -444,6 +444,13 @@ namespace Wrench_Shared
                 BID_HISTORY_DATA = 3,
                 BID_ALERTS_DATA = 4,
             }
+            /// <summary>SqlStatements values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SqlStatements
+            {
+                UpdateBidAttachment = 1,
+                DestroyBidAttachment = 2,
+                GetTenderVendors = 3,
+            }
         }
     }
 }

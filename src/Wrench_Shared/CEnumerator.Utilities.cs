@@ -152,6 +152,10 @@ namespace Wrench_Shared
                 YYYYMMDD_HHMMSS24 = 99,
                 yyyymmdd_hyphen_with_time = 100,
                 NONE = None,
+                ddMMyyHHmmss = 101,
+                DateTimeInFull = 102,
+                SQLDBDateFormat = 103,
+                SQL_FORMAT = 104,
             }
             /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyType

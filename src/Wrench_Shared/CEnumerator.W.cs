@@ -1153,6 +1153,34 @@ namespace Wrench_Shared
                 AS_SEQUENCE_NO = 1,
                 AS_WBS_NO = 2,
             }
+            /// <summary>ManageResourceLoading values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ManageResourceLoading
+            {
+                GetResourceBookingDetailsByRawIDFilter = 1,
+                GetOrderByIDFilter = 2,
+                GetResourceBookingCountForFiveParamBtwnDateFilter = 3,
+                GetResourceBookingCountForFourParamExFilter = 4,
+            }
+            /// <summary>Configurator values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Configurator
+            {
+                Projects = 1,
+            }
+            /// <summary>DocumentMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocumentMessageCodes
+            {
+                DatasetValidationFailed = 1,
+                NoDataToConsolidation = 2,
+                NoDataAttachmentToConsolidation = 3,
+                SoftwareError = 4,
+            }
+            /// <summary>DocumentQueryCodes values as the callers name them; spellings of one name are aliases.</summary>
+            public enum DocumentQueryCodes
+            {
+                GetConsolidationData = 1,
+                GetConsolidationDataComments = 2,
+                GetAssociatedDoc = 3,
+            }
         }
 
         /// <summary>WRENCH values as the callers name them; spellings of one name are aliases.</summary>

@@ -927,6 +927,11 @@ namespace Wrench_Shared
             {
                 RUNNING_AND_COMPLETED_WORKFLOW_STATUS = 1,
             }
+            /// <summary>Route values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Route
+            {
+                SubRoute = 1,
+            }
         }
     }
 }
