@@ -258,6 +258,14 @@ namespace Wrench_Shared
                 ReRouteSnag = 6,
                 MarkasLinked = 7,
                 CustomerReject = 8,
+                Create = 9,
+                Review = 10,
+                Reject = 11,
+                Reopen = 12,
+                Reminder = 13,
+                ReNotify = 14,
+                Close = 15,
+                Cancel = 16,
             }
         }
 
