@@ -1950,10 +1950,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>ModuleOperations values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ModuleOperations
+        public static class ModuleOperations
         {
-            DOCUMENT = 1,
-            RISK_ACTION_CLOSED = 2,
+            public const int DOCUMENT = 1;
+            public const int RISK_ACTION_CLOSED = 2;
+
+            /// <summary>VendorManagement operations (OPERATION_ID of a vendor mail).</summary>
+            public enum VendorManagement
+            {
+                Templates = 1,
+            }
         }
 
         /// <summary>ModuleSQLs values as the callers name them; spellings of one name are aliases.</summary>

@@ -1113,7 +1113,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>SQLBank groups the enums below and the numbers callers read from it directly.</summary>
-        public static class SQLBank
+        public class SQLBank : SQLBankBase
         {
             public const int DEP_GET_TASKS_FOR_REFRESH = 1;
             public const int DEP_UPDATE_ORDER_B = 2;

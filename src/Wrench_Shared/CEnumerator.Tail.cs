@@ -235,6 +235,21 @@ namespace Wrench_Shared
         {
             GET_INVITATION_RESPONSES = 1,
         }
+        /// <summary>Base of CEnumerator.SQLBank: holds SQLBank.SQLBank (its WQSQ bank numbers), which cannot be declared in SQLBank itself.</summary>
+        public class SQLBankBase
+        {
+            /// <summary>SQLBank groups the work order SQL bank numbers.</summary>
+            public static class SQLBank
+            {
+                /// <summary>WQSQ (SQL bank numbers of WBSDetails) values as the callers name them.</summary>
+                public enum WQSQ
+                {
+                    PARENT_WO_GET_COMPLETED_CHILD_INPROGRESS_NOT_IN_ACC_REJECT = 1,
+                    COMPLETETASK_CHILDTASK_STARTED = 2,
+                }
+            }
+        }
+
         /// <summary>CMessages (message bank numbers of the document module) values as the callers name them.</summary>
         public enum CMessages
         {
