@@ -6,6 +6,7 @@ using System.Web;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities ;

@@ -6,6 +6,7 @@ using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 
 namespace PelvaNix

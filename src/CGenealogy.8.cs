@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {

@@ -7,6 +7,7 @@ using System.Linq;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using EnumD = Wrench_Shared.CEnumerator.DBManager;

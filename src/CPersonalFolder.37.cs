@@ -11,6 +11,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Utilities;
 
 using Wrench_SQLBank;
+using static Wrench_Shared.CEnumerator;
 
 
 namespace PelvaNix

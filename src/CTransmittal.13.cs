@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
