@@ -152,6 +152,8 @@ namespace Wrench_Shared
             PaymentStatusNotExist = 6,
             PaymentTrmNotExist = 7,
             RecordCorruption = 8,
+            Exception = 9,
+            PreConditionFailure = 10,
         }
 
         /// <summary>CCostSQL values as the callers name them; spellings of one name are aliases.</summary>
@@ -1018,6 +1020,9 @@ namespace Wrench_Shared
         public enum ChecklistSQL
         {
             VALIDATE_PENDING_CHECKLIST = 1,
+            MASTER_CHECKLIST_DATA = 2,
+            CHECKLIST_DETAILS = 3,
+            CHECKLIST_ATTACHMENT_DETAILS = 4,
         }
 
         /// <summary>CheckListStatus values as the callers name them; spellings of one name are aliases.</summary>

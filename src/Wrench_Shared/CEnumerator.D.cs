@@ -53,6 +53,12 @@ namespace Wrench_Shared
             {
                 DB_GET_DATA_FAIL = 1,
             }
+            /// <summary>Tables: the database table names the callers read fields from.</summary>
+            public static class Tables
+            {
+                public const string UserMstr = "USER_MSTR";
+                public const string FileIndex = "FILE_INDEX";
+            }
         }
 
         /// <summary>DatabaseColumn values as the callers name them; spellings of one name are aliases.</summary>

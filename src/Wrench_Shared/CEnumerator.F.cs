@@ -55,6 +55,8 @@ namespace Wrench_Shared
             PrimarySecondaryTertiary = 6,
             Refresh = 7,
             SentToMe = 8,
+            MinimumProperties = 9,
+            FetchAll = 10,
         }
 
         /// <summary>Field values as the callers name them; spellings of one name are aliases.</summary>

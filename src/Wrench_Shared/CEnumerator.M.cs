@@ -857,6 +857,24 @@ namespace Wrench_Shared
                 NoTableExistsInInputDataset = 1,
                 UnableToExecuteSQL = 2,
             }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                TYPE_MASTER = 1,
+            }
+            /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                CREATE = 1,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                MandatoryParameter = 1,
+                CatchLog = 2,
+                NoDataReturnedFromDatabase = 3,
+                InvalidInputDataset = 4,
+            }
         }
 
         /// <summary>MessageBankMessages values as the callers name them; spellings of one name are aliases.</summary>

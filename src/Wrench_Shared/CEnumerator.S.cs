@@ -1183,6 +1183,13 @@ namespace Wrench_Shared
                 CHECK_SQL_CONSTRAINT_BY_CONTRACT = 1,
                 CHECK_SQL_CONSTRAINT_BY_SCALE_MASTER = 2,
             }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                GetResourceLoadingListExport = 1,
+                TB_GetResourceLoadingDetails = 2,
+                TB_GetResourceLoadingDistribution = 3,
+            }
         }
 
         /// <summary>SQLBankRequest values as the callers name them; spellings of one name are aliases.</summary>
@@ -2164,6 +2171,8 @@ namespace Wrench_Shared
             SYSTEM_EXCEPTION = 4,
             ZERO_ID = 5,
             ZERO_ID_GEN = 6,
+            SELECT_DATA_ERROR = 7,
+            NO_DP_FOR_VAULT = 8,
         }
 
         /// <summary>SystemMessageVariations values as the callers name them; spellings of one name are aliases.</summary>
