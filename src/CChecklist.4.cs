@@ -12,9 +12,9 @@ using Wrench_MessageBank;
 using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Shared.CEnumerator.Checklist;
+using static Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
-using Wrench_Shared.CEnumerator.Masters;
+using static Wrench_Shared.CEnumerator.Masters;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 namespace PelvaNix
 {

@@ -10,11 +10,11 @@ using Wrench_DataContract.Mail;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
-using Wrench_Shared.CEnumerator.Mail;
+using static Wrench_Shared.CEnumerator.Mail;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_DataContract;
-using Wrench_Shared.CEnumerator.WAFileManager;
+using static Wrench_Shared.CEnumerator.WAFileManager;
 
 using Microsoft.Exchange.WebServices;
 using System.Configuration.Assemblies;

@@ -9,7 +9,7 @@ using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Shared.CEnumerator.DBManager;
+using static Wrench_Shared.CEnumerator.DBManager;
 using System.Data;
 
 namespace PelvaNix

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_Shared.CEnumerator;
-using Wrench_Shared.CEnumerator.Utilities;
+using static Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator.Utilities;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;

@@ -13,7 +13,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.OperationType;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
-using Wrench_Shared.CEnumerator.Directory;
+using static Wrench_Shared.CEnumerator.Directory;
 using static Wrench_Shared.CEnumerator.NotificationClassification;
 using Wrench_Radar;
 using System.Security.Principal;

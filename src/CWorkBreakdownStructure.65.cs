@@ -18,6 +18,7 @@ using System.Web.Services.Description;
 using System.IO.Ports;
 using System.Data.SqlTypes;
 using System.Xml.Serialization;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 
 namespace PelvaNix

@@ -1,4 +1,4 @@
-using Wrench_Shared.CEnumerator.WorkBreakdownStructure;
+using static Wrench_Shared.CEnumerator.WorkBreakdownStructure;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using System;
@@ -8,8 +8,8 @@ using System.Linq;
 using Wrench_SQLBank;
 using PelvaNix;
 using Wrench_Shared;
-using Wrench_Shared.CEnumerator.DBManager;
-using Wrench_Shared.CEnumerator.WorkOrder;
+using static Wrench_Shared.CEnumerator.DBManager;
+using static Wrench_Shared.CEnumerator.WorkOrder;
 using WSShared = Wrench_Shared.CEnumerator.WorkBreakdownStructure;
 
 namespace PelvaNix

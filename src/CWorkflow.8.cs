@@ -2,8 +2,8 @@ using System;
 using System.Data;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
-using Wrench_Shared.CEnumerator.DBManager;
-using Wrench_Shared.CEnumerator.Workflow;
+using static Wrench_Shared.CEnumerator.DBManager;
+using static Wrench_Shared.CEnumerator.Workflow;
 using Wrench_Utilities;
 
 namespace PelvaNix

@@ -437,6 +437,9 @@ namespace Wrench_Shared
                 DecimalID = Decimal,
                 eVarChar = String,
                 Nvarchar = String,
+                Identifier = Integer,
+                CVarString2 = String,
+                CBool = Boolean,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition
