@@ -9,6 +9,8 @@ using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
+using ObjectType = Wrench_Shared.CEnumerator.ObjectType;
+using Identifiers = Wrench_Shared.CEnumerator.Utilities.Identifiers;
 
 namespace PelvaNix
 {

@@ -440,6 +440,7 @@ namespace Wrench_Shared
                 Identifier = Integer,
                 CVarString2 = String,
                 CBool = Boolean,
+                LongInteger = Integer,
             }
             /// <summary>DBAuditCondition values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBAuditCondition

@@ -643,6 +643,24 @@ namespace Wrench_Shared
                 ForgotPassword = 154,
                 LicensePurchase = 155,
                 Attendance = 156,
+                INSTRUCT_OR_CLAIM = 157,
+                FOR_APPOINTMENT = 158,
+                CHANGE_PROPOSAL_FORM = 159,
+                SUBMISSION_FORM = 160,
+                CPM_PHOTO_RECEIPT_FORM = 161,
+                INCOMING_TRANSMITTAL = 162,
+                INTERNAL_LIVE_COMMENTS = 163,
+                EXTERNAL_LIVE_COMMENTS = 164,
+                FINAL_LIVE_COMMENTS = 165,
+                CPM_FIRST_COMMENT_ROUND_INTERNAL = 166,
+                CPM_SECOND_COMMENTS_FROM_CLIENT = 167,
+                CPM_DETAIL_COMMENTS_FROM_AGENCY = 168,
+                TNR_SNAG_LIST = 169,
+                TNR_ISSUE_LIST = 170,
+                TNR_NCR_LIST = 171,
+                CPM_MATERIAL_APPROVAL = 172,
+                CPM_EQUIPMENT_APPROVAL = 173,
+                DOCUMENTSUBMISSIONREQUEST = 174,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations
@@ -722,6 +740,8 @@ namespace Wrench_Shared
                 FormTemplate = 1,
                 GenericTemplate = 2,
                 Parameteric = 3,
+                VERTICAL_TEXT_TABLE = 4,
+                HORIZONTAL_TEXT_TABLE = 5,
             }
             /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailType

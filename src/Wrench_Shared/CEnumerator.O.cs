@@ -226,6 +226,12 @@ namespace Wrench_Shared
             VENDOR_REGISTRATION = 43,
             WBS = 44,
             WorkBreakdownStructure = 45,
+            COP = 46,
+            DPR_PRIME = 47,
+            JMS = 48,
+            RiskRegister = 49,
+            Risks = 50,
+            TENDER = 51,
         }
 
         /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>

@@ -751,6 +751,14 @@ namespace Wrench_Shared
                 SnagMailToConstructor = 8,
                 AssignSnagToCT = 9,
                 UpdateSnagToCT = 10,
+                MovetoRouteMap = 11,
+                Submit = 12,
+                Accept = 13,
+                Approve = 14,
+                Finalise = 15,
+                ReRouteSnag = 16,
+                MarkasLinked = 17,
+                CustomerReject = 18,
             }
             /// <summary>NotificationActionee values as the callers name them; spellings of one name are aliases.</summary>
             public enum NotificationActionee

@@ -133,6 +133,7 @@ namespace Wrench_Shared
             Years = Year,
             Y_M_D_T2 = Second,
             ddmmyyy = Day,
+            Accuracy3 = Millisecond,
         }
     }
 }

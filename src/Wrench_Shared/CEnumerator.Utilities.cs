@@ -273,6 +273,12 @@ namespace Wrench_Shared
                 WRENCH_OTP_DTL = 63,
                 CUSTOM_UI_VIEW_PROPERTY_SET = 67,
                 CUSTOM_UI_VIEW_PROPERTY_SET_DTL = 68,
+                ContractorOperatioinLog = 69,
+                RISK_OPERATION_LOG_ID = 70,
+                RiskRegisterOperationLog = 71,
+                TENDER_OPERATION_LOG = 72,
+                WrJmsOperationLog = 73,
+                WrRfiOperationLog = 74,
             }
             /// <summary>KeyFieldType values as the callers name them; spellings of one name are aliases.</summary>
             public enum KeyFieldType
