@@ -14,6 +14,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CEnumerator.Masters;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 using static Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix

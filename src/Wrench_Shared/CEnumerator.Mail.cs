@@ -57,6 +57,8 @@ namespace Wrench_Shared
                     INLINE_BREAKER_2 = 2,
                     INLINE_SRC_1 = 3,
                     INLINE_SRC_2 = 4,
+                    INLINE_HEADER = 5,
+                    CONVERT_BASE64 = 6,
                 }
             }
             /// <summary>Content values as the callers name them; spellings of one name are aliases.</summary>
@@ -97,6 +99,7 @@ namespace Wrench_Shared
             {
                 HTML = 1,
                 UPDATE = 2,
+                mHtml = 3,
             }
             /// <summary>CUserDetails values as the callers name them; spellings of one name are aliases.</summary>
             public enum CUserDetails
@@ -460,6 +463,9 @@ namespace Wrench_Shared
             public enum MailModes
             {
                 TO = 1,
+                To = 2,
+                Cc = 3,
+                Bcc = 4,
             }
             /// <summary>MailObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailObjectType
@@ -626,6 +632,35 @@ namespace Wrench_Shared
                 WORKFLOW_ITEM_STATUS_CHANGE = 143,
                 WorkOrder = 144,
                 WrenchXchangeInvite = 145,
+                DataView = 146,
+                ReportView = 147,
+                LeaveCalendar = 148,
+                RecruitFunnel = 149,
+                WorkFlowListOwner = 150,
+                WorkFlowList = 151,
+                Info = 152,
+                RepSvrReceive = 153,
+                ForgotPassword = 154,
+                LicensePurchase = 155,
+                Attendance = 156,
+                INSTRUCT_OR_CLAIM = 157,
+                FOR_APPOINTMENT = 158,
+                CHANGE_PROPOSAL_FORM = 159,
+                SUBMISSION_FORM = 160,
+                CPM_PHOTO_RECEIPT_FORM = 161,
+                INCOMING_TRANSMITTAL = 162,
+                INTERNAL_LIVE_COMMENTS = 163,
+                EXTERNAL_LIVE_COMMENTS = 164,
+                FINAL_LIVE_COMMENTS = 165,
+                CPM_FIRST_COMMENT_ROUND_INTERNAL = 166,
+                CPM_SECOND_COMMENTS_FROM_CLIENT = 167,
+                CPM_DETAIL_COMMENTS_FROM_AGENCY = 168,
+                TNR_SNAG_LIST = 169,
+                TNR_ISSUE_LIST = 170,
+                TNR_NCR_LIST = 171,
+                CPM_MATERIAL_APPROVAL = 172,
+                CPM_EQUIPMENT_APPROVAL = 173,
+                DOCUMENTSUBMISSIONREQUEST = 174,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations
@@ -705,6 +740,8 @@ namespace Wrench_Shared
                 FormTemplate = 1,
                 GenericTemplate = 2,
                 Parameteric = 3,
+                VERTICAL_TEXT_TABLE = 4,
+                HORIZONTAL_TEXT_TABLE = 5,
             }
             /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailType
