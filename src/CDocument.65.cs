@@ -12,6 +12,7 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
+using Document = PelvaNix.WrenchSatelliteDocumentServer.Document;
 
 namespace PelvaNix
 {

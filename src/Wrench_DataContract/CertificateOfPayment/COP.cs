@@ -16,7 +16,7 @@ namespace Wrench_DataContract.CertificateOfPayment
         [DataMember]
         public List<CopBankInstrumentDetail> copBankInstrumentDetails { get; set; }
         [DataMember]
-        public CopDetails copDetails { get; set; }
+        public COPDetails copDetails { get; set; }
         [DataMember]
         public List<CopItem> copItems { get; set; }
         [DataMember]

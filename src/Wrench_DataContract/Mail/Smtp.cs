@@ -18,18 +18,10 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public int AUTHENTICATION_REQUIRED { get; set; }
         [DataMember]
-        public DeliveryNotification DeliveryNotification { get; set; }
+        public int SMTP_PORT { get; set; }
         [DataMember]
-        public List<DnsServer> DnsServers { get; set; }
-        [DataMember]
-        public MailMessage Message { get; set; }
-        [DataMember]
-        public string SMTP_PORT { get; set; }
-        [DataMember]
-        public SmtpServer SMTP_SERVER_NAME { get; set; }
+        public string SMTP_SERVER_NAME { get; set; }
         [DataMember]
         public int SSL_MODE { get; set; }
-        [DataMember]
-        public List<SmtpServer> SmtpServers { get; set; }
     }
 }

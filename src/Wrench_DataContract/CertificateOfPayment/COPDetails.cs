@@ -9,7 +9,7 @@ namespace Wrench_DataContract.CertificateOfPayment
     /// Cop Details record (CertificateOfPayment).
     /// </summary>
     [DataContract]
-    public class CopDetails
+    public class COPDetails
     {
         [DataMember]
         public string CERTIFICATION_AMOUNT { get; set; }
