@@ -10,6 +10,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Objects;
+using ShortMessage = Wrench_DataContract.ShortMessage.ShortMessage;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Mail;
 using IssueList = Wrench_DataContract.DefectManagement.IssueList;
+using CustomProperty = Wrench_DataContract.CustomProperties.CustomProperty;
 
 namespace PelvaNix
 {

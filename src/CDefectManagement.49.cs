@@ -17,6 +17,7 @@ using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.DefectManagement;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;
 
 using Wrench_Utilities;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix {
     public partial class CDefectManagement {

@@ -18,6 +18,9 @@ using Wrench_FileManager;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Delegation = Wrench_DataContract.Mail.Delegation;
+using MailAttachment = Wrench_DataContract.Mail.MailAttachment;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
 using Wrench_DataContract.Utilities;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -16,6 +16,7 @@ using Wrench_FileManager;
 using Wrench_Radar;
 using Newtonsoft.Json;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 
 

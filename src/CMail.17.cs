@@ -20,6 +20,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Mail;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
 
 namespace PelvaNix
 {

@@ -28,6 +28,7 @@ using static Wrench_Shared.CEnumerator.OperationMethod;
 using static Wrench_Shared.CEnumerator.Universal;
 using static Wrench_Shared.CEnumerator.LDAP;
 using static Wrench_Shared.CEnumerator.LWorkflow;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
 
 namespace PelvaNix
 {

@@ -14,6 +14,7 @@ using DataColumn = System.Data.DataColumn;
 using DataRow = System.Data.DataRow;
 using DataSet = System.Data.DataSet;
 using MailMessage = MailBee.Mime.MailMessage;
+using Smtp = MailBee.SmtpMail.Smtp;
 
 
 namespace PelvaNix

@@ -16,6 +16,7 @@ using static Wrench_Shared.CEnumerator.Design;
 using static Wrench_Shared.CEnumerator.Master;
 using static Wrench_Shared.CEnumerator.NumberGenerator;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Config = Wrench_DataContract.Utilities.Config;
 namespace PelvaNix
 {
     public partial class CMaster

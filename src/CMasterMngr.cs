@@ -10,6 +10,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

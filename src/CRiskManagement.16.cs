@@ -15,6 +15,7 @@ using static Wrench_Shared.CEnumerator.Masters.Approvals;
 using static Wrench_Shared.CEnumerator.Masters.Notifications;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.xWalk;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using System.Web;
 using System.Web.Services.Protocols;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -13,6 +13,7 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Task;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.WorkBreakdownStructure;
+using SQL = Wrench_DataContract.Utilities.SQL;
 #endregion
 namespace PelvaNix
 {

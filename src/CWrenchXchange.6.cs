@@ -22,6 +22,8 @@ using static Wrench_Shared.CEnumerator.WMail;
 using static Wrench_Shared.CEnumerator.WrenchXchange;
 using CCommunication = Wrench_Utilities.CCommunication;
 using Transmittal = Wrench_Shared.CEnumerator.Transmittal;
+using DataRequest = Wrench_DataContract.Utilities.DataRequest;
+using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 
 namespace PelvaNix
 {

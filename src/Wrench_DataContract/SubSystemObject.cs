@@ -1,15 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.Data;
-using System.Runtime.Serialization;
-
 namespace Wrench_DataContract
 {
     /// <summary>
-    /// Sub System Object record (Wrench_DataContract).
+    /// Object types of the sub-systems that attach to an object (the OBJECT_TYPE column of attachment rows),
+    /// numbered as CEnumerator.Objects numbers them.
     /// </summary>
-    [DataContract]
-    public class SubSystemObject
+    public enum SubSystemObject
     {
+        DOC_MASTER = (int)Wrench_Shared.CEnumerator.Objects.DOC_MASTER,
     }
 }

@@ -31,5 +31,15 @@ namespace Wrench_DataContract.CertificateOfPayment
         public int? ORDER_ID { get; set; }
         [DataMember]
         public string REJECT_REMARKS { get; set; }
+        [DataMember]
+        public int COP_STATUS { get; set; }
+        [DataMember]
+        public int CREATED_BY { get; set; }
+        [DataMember]
+        public DateTime CREATED_ON { get; set; }
+        [DataMember]
+        public int LAST_EDITED_BY { get; set; }
+        [DataMember]
+        public DateTime LAST_EDITED_ON { get; set; }
     }
 }

@@ -17,5 +17,13 @@ namespace Wrench_DataContract.ChangeManagement
         public int? OBJECT_TYPE { get; set; }
         [DataMember]
         public int? OPERATION_ID { get; set; }
+        [DataMember]
+        public bool CREATECOPY { get; set; }
+        [DataMember]
+        public string FILE_NAME { get; set; }
+        [DataMember]
+        public string FILE_URL { get; set; }
+        [DataMember]
+        public string REMARKS { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.ChangeManagement
         public int COMMENT_ID { get; set; }
         [DataMember]
         public int? OPERATION_ID { get; set; }
+        [DataMember]
+        public string COMMENT { get; set; }
     }
 }

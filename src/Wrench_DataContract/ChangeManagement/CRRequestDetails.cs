@@ -19,5 +19,11 @@ namespace Wrench_DataContract.ChangeManagement
         public int? OPERATION_ID { get; set; }
         [DataMember]
         public int REQUEST_ID { get; set; }
+        [DataMember]
+        public int? PRIORITY { get; set; }
+        [DataMember]
+        public string REASON_FOR_CHANGE { get; set; }
+        [DataMember]
+        public string REQUEST_REMARKS { get; set; }
     }
 }

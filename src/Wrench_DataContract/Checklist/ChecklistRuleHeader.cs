@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Checklist
         public int? RULE_TYPE { get; set; }
         [DataMember]
         public int? VALIDATE_EVENT { get; set; }
+        [DataMember]
+        public int? LINKED_ACT_RULE_ID { get; set; }
     }
 }

@@ -19,5 +19,11 @@ namespace Wrench_DataContract.Master
         public int? DL_TYPE { get; set; }
         [DataMember]
         public int OBJECT_TYPE { get; set; }
+        [DataMember]
+        public int? DL_CATEGORY { get; set; }
+        [DataMember]
+        public string DL_CODE { get; set; }
+        [DataMember]
+        public int? OBJECT_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public List<MailTemplateDetail> mailTemplateDetails { get; set; }
         [DataMember]
         public MailTemplateHeader mailTemplateHeader { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

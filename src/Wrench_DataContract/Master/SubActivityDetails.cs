@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public string SUB_ACTIVITY_DESCRIPTION { get; set; }
+        [DataMember]
+        public int? SUB_ACTIVITY_ID { get; set; }
     }
 }

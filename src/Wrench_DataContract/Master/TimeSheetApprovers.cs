@@ -15,5 +15,7 @@ namespace Wrench_DataContract.Master
         public OTimeSheetApproverHeader oTimeSheetApproverHeader { get; set; }
         [DataMember]
         public List<OTimeSheetApproverUser> oTimeSheetApproverUsers { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

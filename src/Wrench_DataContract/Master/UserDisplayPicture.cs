@@ -19,5 +19,9 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int USER_ID { get; set; }
+        [DataMember]
+        public int IMAGE_FILE_ID { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -27,5 +27,7 @@ namespace Wrench_DataContract.Master
         public string IS_PM { get; set; }
         [DataMember]
         public string IS_VEND { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace Wrench_DataContract.RequestForInformation
         public ConversationDetails conversationDetails { get; set; }
         [DataMember]
         public List<ConversationRecipient> conversationRecipients { get; set; }
+        [DataMember]
+        public List<ConversationAttachment> conversationAttachments { get; set; }
     }
 }

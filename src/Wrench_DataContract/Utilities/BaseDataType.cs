@@ -15,5 +15,13 @@ namespace Wrench_DataContract.Utilities
         [DataMember] public dynamic Value { get; set; }
         /// <summary>Kind of the value (a DataTypes value, -1 unknown).</summary>
         [DataMember] public int ValueType { get; set; }
+
+        /// <summary>
+        /// ValueType values, as the DBManager.DataTypes kinds that CDBManager and CTools write there.
+        /// </summary>
+        public enum DataType
+        {
+            STRING = (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.String,
+        }
     }
 }

@@ -19,5 +19,7 @@ namespace Wrench_DataContract.VendorManagement
         public string FILE_NAME { get; set; }
         [DataMember]
         public string FILE_URL { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }
