@@ -32,7 +32,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string EXTERNAL_EMAIL_ID { get; set; }
         [DataMember]
-        public int? EXTERNAL_EMAIL_PASSWORD { get; set; }
+        public string EXTERNAL_EMAIL_PASSWORD { get; set; }
         [DataMember]
         public string FAX { get; set; }
         [DataMember]

@@ -18,6 +18,6 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public int? VALUE { get; set; }
+        public dynamic VALUE { get; set; }
     }
 }

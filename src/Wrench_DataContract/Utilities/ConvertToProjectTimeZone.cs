@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Utilities
     public class ConvertToProjectTimeZone
     {
         [DataMember]
-        public DateTime? IN_DATE { get; set; }
+        public DateTime IN_DATE { get; set; }
         [DataMember]
         public int ORDER_ID { get; set; }
     }

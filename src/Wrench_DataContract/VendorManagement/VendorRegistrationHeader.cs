@@ -40,7 +40,7 @@ namespace Wrench_DataContract.VendorManagement
         [DataMember]
         public string REMARKS { get; set; }
         [DataMember]
-        public int? VENDOR_REGISTER_INDEX_ID { get; set; }
+        public int VENDOR_REGISTER_INDEX_ID { get; set; }
         [DataMember]
         public int? VENDOR_REGISTRATION_ID { get; set; }
     }
