@@ -9,7 +9,7 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
+using Wrench_DataContract.PersonalFolder;
 namespace PelvaNix
 {
     public partial class CPersonalFolder
