@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.QueryManager;
 using Wrench_DataContract.Repository;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank.Mail;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.QueryManager;
 using Wrench_DataContract.Repository;
 using Wrench_DataContract.Radar;
 using Wrench_DataContract.Utilities;

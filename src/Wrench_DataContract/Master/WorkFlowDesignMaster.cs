@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class WorkFlowDesignMaster
     {
         [DataMember]
-        public WfMasterInfo wfMasterInfo { get; set; }
+        public WorkFlowDesignMasterInfo wfMasterInfo { get; set; }
         [DataMember]
         public List<WorkFlowDesignStageDetails> wfStageDetails { get; set; }
         [DataMember]

@@ -6,10 +6,10 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Wf Master Info record (Master).
+    /// Work Flow Design Master Info record (Master).
     /// </summary>
     [DataContract]
-    public class WfMasterInfo
+    public class WorkFlowDesignMasterInfo
     {
         [DataMember]
         public int? FILE_ID { get; set; }
