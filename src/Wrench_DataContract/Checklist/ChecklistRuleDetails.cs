@@ -24,7 +24,7 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public int? PROPERTY_ID { get; set; }
         [DataMember]
-        public List<PROPERTY_KEY_VALUEItem> PROPERTY_KEY_VALUE { get; set; }
+        public List<string> PROPERTY_KEY_VALUE { get; set; }
         [DataMember]
         public int? PROPERTY_TYPE { get; set; }
         [DataMember]

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Document
     public class GetLiveCommentSession
     {
         [DataMember]
-        public List<LiveCommentSessionPropertyItem> LiveCommentSessionProperty { get; set; }
+        public List<int> LiveCommentSessionProperty { get; set; }
         [DataMember]
         public int SESSION_ID { get; set; }
         [DataMember]

@@ -12,6 +12,6 @@ namespace Wrench_DataContract.Document
     public class MergeFiles
     {
         [DataMember]
-        public List<MergeFilesFILE_IDItem> FILE_ID { get; set; }
+        public List<int> FILE_ID { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public int subOperationId { get; set; }
         [DataMember]
-        public List<UrlObjectIdItem> urlObjectId { get; set; }
+        public List<int> urlObjectId { get; set; }
         [DataMember]
         public int? urlObjectType { get; set; }
     }

@@ -15,7 +15,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string DISPLAY_MODE { get; set; }
         [DataMember]
-        public List<ListOfUser> ListOfUsers { get; set; }
+        public List<int> ListOfUsers { get; set; }
         [DataMember]
         public string MESSAGE { get; set; }
         [DataMember]

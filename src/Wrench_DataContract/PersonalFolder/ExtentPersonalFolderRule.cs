@@ -12,9 +12,9 @@ namespace Wrench_DataContract.PersonalFolder
     public class ExtentPersonalFolderRule
     {
         [DataMember]
-        public List<ExcludedChildRuleId> ExcludedChildRuleIds { get; set; }
+        public List<int> ExcludedChildRuleIds { get; set; }
         [DataMember]
-        public List<ExtentRuleId> ExtentRuleIds { get; set; }
+        public List<int> ExtentRuleIds { get; set; }
         [DataMember]
         public int FolderId { get; set; }
         [DataMember]

@@ -14,9 +14,9 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public string MODE { get; set; }
         [DataMember]
-        public List<PARAM_NAMEItem> PARAM_NAME { get; set; }
+        public List<string> PARAM_NAME { get; set; }
         [DataMember]
-        public List<PARAM_VALUEItem> PARAM_VALUE { get; set; }
+        public List<string> PARAM_VALUE { get; set; }
         [DataMember]
         public string REGISTRATION_CODE { get; set; }
         [DataMember]

@@ -22,9 +22,9 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public DataResponse OUTPUT_DATA_RESPONSE { get; set; }
         [DataMember]
-        public List<PARAM_NAMEItem> PARAM_NAME { get; set; }
+        public List<string> PARAM_NAME { get; set; }
         [DataMember]
-        public List<PARAM_VALUEItem> PARAM_VALUE { get; set; }
+        public List<string> PARAM_VALUE { get; set; }
         [DataMember]
         public string TOKEN { get; set; }
         [DataMember]

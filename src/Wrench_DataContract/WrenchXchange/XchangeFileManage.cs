@@ -12,7 +12,7 @@ namespace Wrench_DataContract.WrenchXchange
     public class XchangeFileManage
     {
         [DataMember]
-        public List<FILE_IDItem> FILE_ID { get; set; }
+        public List<int> FILE_ID { get; set; }
         [DataMember]
         public int XCHANGE_ID { get; set; }
     }
