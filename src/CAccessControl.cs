@@ -11,8 +11,6 @@ using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using System.Threading;
-using Wrench_DataContract.Common;
-using Language = Wrench_DataContract.Common.Language;
 using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix

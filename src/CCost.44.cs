@@ -11,6 +11,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
 using Wrench_DataContract.Cost;
 using ChangeRequest = Wrench_DataContract.Cost.ChangeRequest;
+using ChangeRequestStatus = Wrench_Shared.CEnumerator.Cost.ChangeRequestStatus;
 namespace PelvaNix
 {
     public partial class CCost

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public int? FROM_BOQ_ITEM_ID { get; set; }
         [DataMember]
-        public PARENT_CATEGORY_NO PARENT_CATEGORY_NO { get; set; }
+        public string PARENT_CATEGORY_NO { get; set; }
     }
 }

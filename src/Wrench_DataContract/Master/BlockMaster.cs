@@ -22,7 +22,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? DATA_TYPE { get; set; }
         [DataMember]
-        public DATE_FORMAT DATE_FORMAT { get; set; }
+        public string DATE_FORMAT { get; set; }
         [DataMember]
         public string DEFAULT_VALUE { get; set; }
         [DataMember]
