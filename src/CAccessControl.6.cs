@@ -21,9 +21,13 @@ using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
+using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using SQL = Wrench_DataContract.Utilities.SQL;
+using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
+using Task = System.Threading.Tasks.Task;
 using DataRequest = Wrench_DataContract.Utilities.DataRequest;
 using DataResponse = Wrench_DataContract.Utilities.DataResponse;
-using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using Operations = Wrench_Shared.CEnumerator.Mail.Operations;
 
 namespace PelvaNix
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
@@ -10,6 +11,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

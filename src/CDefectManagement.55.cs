@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using PelvaNix;
+using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.DefectManagement;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
+using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

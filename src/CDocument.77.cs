@@ -9,10 +9,10 @@ using System.Data;
 using static Wrench_Shared.CEnumerator.Document;
 using System.Linq;
 using System.ServiceModel;
+using Wrench_DataContract.Utilities;
 using System.Security.Cryptography;
 using static Wrench_Shared.CEnumerator.Administration;
 using Wrench_DataContract.Document;
-using static Wrench_FileManager.RequestHandler.Core.DataContracts;
 using Wrench_Radar;
 
 namespace PelvaNix

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Data;
 using Wrench_DataContract.Mail;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

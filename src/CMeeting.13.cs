@@ -8,6 +8,7 @@ using Wrench_DataContract;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Contact_Constants = Wrench_Shared.CEnumerator.Contact;
+using Wrench_DataContract.Meeting;
 using static Wrench_Shared.CEnumerator;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;

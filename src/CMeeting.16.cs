@@ -15,8 +15,8 @@ namespace PelvaNix
     using Wrench_Utilities;
 
     using static Wrench_Shared.CEnumerator;
-    using Minute = Wrench_DataContract.Meeting.Minute;
     using Meeting = Wrench_Shared.CEnumerator.Meeting;
+    using Minute = Wrench_DataContract.Meeting.Minute;
 
     /// <summary>
     /// Meeting related BizLogic(s)

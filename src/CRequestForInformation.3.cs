@@ -7,6 +7,8 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
+using Utilities = Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Utilities = Wrench_DataContract.Utilities;

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract;
+using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.RequestForInformation;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Utility = Wrench_Utilities.Utility;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Wrench_DataContract.ShortMessage;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -8,7 +9,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.ShortMessage;
-using static Wrench_Shared.CObject;
 using static Wrench_SQLBank.CSQLManager;
 using Wrench_DataContract.ShortMessage;
 

@@ -3,15 +3,18 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Web;
 using Wrench_DataContract;
 using Wrench_DataContract.Mail;
 using Wrench_Shared;
+using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.General;
 using static Wrench_Shared.CEnumerator.TimeSheet;
+using Task = System.Threading.Tasks.Task;
 /*
  * @ description    :   Bizlogic for supporting all Time Sheet Activities
  */

@@ -8,10 +8,12 @@ using System.Linq;
 using System;
 using System.Data;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
 using static Wrench_Shared.CEnumerator;
+using Task = System.Threading.Tasks.Task;
 using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix

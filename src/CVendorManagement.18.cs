@@ -4,11 +4,13 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.VendorManagement;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix

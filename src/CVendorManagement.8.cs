@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
@@ -13,6 +14,7 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
 using MailRequest = Wrench_DataContract.Mail.MailRequest;
+using Task = System.Threading.Tasks.Task;
 using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
 
 namespace PelvaNix

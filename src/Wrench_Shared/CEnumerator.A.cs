@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public partial class CEnumerator
     {
         /// <summary>AccessControl groups the enums below and the numbers callers read from it directly.</summary>
-        public static class AccessControl
+        public static partial class AccessControl
         {
             public const int SEL_DEFAULT_MFA_SETTINGS_SQL = 1;
             public const int SEL_ORIGIN_MFA_SETTINGS_SQL = 2;
@@ -25,12 +25,12 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 GuestLogin = 1,
-                GuestLoginId = 2,
+                GuestLoginId = GuestLogin,
                 GuestUser = 3,
                 OTP = 4,
                 Token = 5,
                 UserLog = 6,
-                USER_LOG_ID = 7,
+                USER_LOG_ID = UserLog,
             }
             /// <summary>IdentityType values as the callers name them; spellings of one name are aliases.</summary>
             public enum IdentityType
@@ -76,6 +76,16 @@ namespace Wrench_Shared
             {
                 Cloud = 1,
                 EXPRESS = 2,
+            }
+            /// <summary>OPERATION_ID (operations of a sign-in OTP) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum OPERATION_ID
+            {
+                TWO_FACTOR_AUTH = 1,
+            }
+            /// <summary>SUB_OPERATION_ID (how an OTP is sent) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SUB_OPERATION_ID
+            {
+                OTP_MAIL = 1,
             }
         }
 

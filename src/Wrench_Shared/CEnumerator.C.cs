@@ -36,6 +36,12 @@ namespace Wrench_Shared
             public enum WeekType
             {
             }
+            /// <summary>Status (status of a calendar day) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Status
+            {
+                WORKING = 1,
+                HOLIDAY = 2,
+            }
         }
 
         /// <summary>CallLevel values as the callers name them; spellings of one name are aliases.</summary>
@@ -361,6 +367,35 @@ namespace Wrench_Shared
         /// <summary>ChangeManagement groups the enums below and the numbers callers read from it directly.</summary>
         public static class ChangeManagement
         {
+            public const int CHANGE_CR_FETCH_INVALID_ATT_DTLS = 16;
+            public const int GET_CR_DETAILS_FOR_VALIDATIONS = 17;
+            public const int CHANGE_NOT_OWN_CR_ATTACHMNTS = 18;
+            public const int CHANGE_CR_FETCH_INVALID_CMT_DTLS = 19;
+            public const int CHANGE_NOT_OWN_CR_COMMNTS = 20;
+            public const int CHANGE_CR_NOT_CREATE_REMARKS = 21;
+            public const int CHANGE_INVALID_CR_DTLS = 22;
+            public const int CHANGE_CR_USER_NOT_ACTIVESTEP = 23;
+            public const int CHANGE_CUSTOM_PROPERTIES = 24;
+            public const int GEN_INVALID_FIELD_MSG = 25;
+            public const int CHANGE_GEN_ERROR = 26;
+            public const int CHANGE_CR_NOT_IN_DRFTORREJCT = 27;
+            public const int CHANGE_USER_IS_NOT_CR_OWNER = 28;
+            public const int CHANGE_CR_CHECK_PROJECT = 29;
+            public const int CR_PROJECT_ALREADY_EXISTS = 30;
+            public const int AIRCRAFT_MNDTR_CR = 31;
+            public const int CHANGE_NOT_REMOVE_CR_OBJECTS = 32;
+            public const int CHANGE_CR_FETCH_INVALID_OBJ_DTLS = 33;
+            public const int CHANGE_NOT_OWN_CR_OBJECTS = 34;
+            public const int CHANGE_CR_ADD_OBJECT_ALREADY = 35;
+            public const int CHANGE_INVALID_CP_OBJ = 36;
+            public const int CHANGE_INVALID_PRJ_OBJ = 37;
+            public const int CHANGE_INVALID_NEW_DOC_REVNO = 38;
+            public const int CHANGE_CR_REQ_DTLS_NOT_FOUND = 39;
+            public const int AIRCRAFT_CR_NOT_OWNST_REQ_OBJ = 40;
+            public const int CHANGE_CR_REQST_NOT_DELETE_SUBMT_OR_REJCTD = 41;
+            public const int CHANGE_CR_CAUSECODE_NOTMANDATORY = 42;
+            public const int CHANGE_CR_REQST_NOT_UPDATE_SUBMT_OR_REJCTD = 43;
+            public const int CHG_MGMT_CR_ATT_USER_NOT_ACTVE_STEP = 44;
             public const int DeleteCrAttachment = 1;
             public const int DeleteCRComments = 2;
             public const int DeleteCRObjComments = 3;
@@ -916,6 +951,19 @@ namespace Wrench_Shared
             public enum TableNames
             {
                 CHECKLIST_TRIGGER_ATTACHMENTS = 1,
+            }
+            /// <summary>ObjectType (OBJECT_TYPE of a checklist rule) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                Contract = 1,
+                ScaleMaster = 2,
+            }
+            /// <summary>RuleType (RULE_TYPE of a checklist rule) values as the callers name them; spellings of one name are aliases.</summary>
+            public enum RuleType
+            {
+                ValidationRule = 1,
+                SortingRule = 2,
+                LineItem = 3,
             }
         }
 
@@ -1680,6 +1728,10 @@ namespace Wrench_Shared
             TaskIdsFilter = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>Config groups the enums below.</summary>
         public static class Config
         {
@@ -1689,6 +1741,10 @@ namespace Wrench_Shared
                 GetMessageByOperationAndSubOperation = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>ConfigDetailsOriginType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ConfigDetailsOriginType
@@ -1774,10 +1830,31 @@ namespace Wrench_Shared
         {
         }
 
-        /// <summary>Constants values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Constants
+        /// <summary>Constants the callers read: the first year a database date may have, and the table and column names of the order inputs.</summary>
+        public static class Constants
         {
-            First_Year = 1,
+            /// <summary>The first year the database's datetime takes (1753).</summary>
+            public const int First_Year = 1753;
+
+            /// <summary>Table and column names every input data set uses.</summary>
+            public static class InputGeneric
+            {
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string PROCESS_ID = "PROCESS_ID";
+            }
+
+            /// <summary>Input table names of the order operations.</summary>
+            public static class Orders
+            {
+                public const string ATTACH_DOCUMENT = "ATTACH_DOCUMENT";
+                public const string DETACH_DOCUMENT = "DETACH_DOCUMENT";
+            }
+
+            /// <summary>Input column names of the project operations.</summary>
+            public static class Project
+            {
+                public const string IDOC_ID = "IDOC_ID";
+            }
         }
 
         /// <summary>Contact values as the callers name them; spellings of one name are aliases.</summary>
@@ -2121,6 +2198,10 @@ namespace Wrench_Shared
             GET_CUSTOM_CHARACTERISTICS_MSTR = 2,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>CustomCharMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomCharMaster
         {
@@ -2133,6 +2214,10 @@ namespace Wrench_Shared
             GetCustomCharInfo = 7,
             UpdateCustomCharMaster = 8,
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>CustomCharsQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomCharsQueries
@@ -2261,6 +2346,10 @@ namespace Wrench_Shared
             INSERT_INTO_REF_LINK_ID = 8,
         }
 
+    }
+
+    public partial class CEnumeratorBase
+    {
         /// <summary>CustomProperty groups the enums below and the numbers callers read from it directly.</summary>
         public static class CustomProperty
         {
@@ -2284,6 +2373,10 @@ namespace Wrench_Shared
                 REQUIRED_NO_PROPS = 1,
             }
         }
+    }
+
+    public partial class CEnumerator
+    {
 
         /// <summary>CustomPropertyDataType values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomPropertyDataType

@@ -9,7 +9,7 @@ namespace Wrench_Shared
     /// <summary>
     /// The messages of one call, with the status of each process (input row) it ran.
     /// </summary>
-    public class CMessages : IEnumerable<CMessage>
+    public class CMessages : CMessagesCodes, IEnumerable<CMessage>
     {
         #region Constants
 
@@ -103,6 +103,12 @@ namespace Wrench_Shared
         public CMessage Add(CMessage messages, int count)
         {
             return Add(messages, MessageLevel: count);
+        }
+
+        /// <summary>Adds a message at a given level with an error code.</summary>
+        public CMessage Add(CMessage messages, int count, int iErrorCode)
+        {
+            return Add(messages, MessageLevel: count, iErrorCode: iErrorCode);
         }
 
         /// <summary>Adds a placed message (the form with level, amount, icon and row).</summary>
