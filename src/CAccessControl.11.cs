@@ -10,7 +10,6 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using SharedCls = Wrench_Shared;
 using NbUtilsCls = Wrench_Utilities;
-using Wrench_DataContract.AccessControl;
 
 namespace PelvaNix
 {

@@ -12,7 +12,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract.AccessControl;
 using System.Linq;
 using Wrench_FileManager;
-using Wrench_DataContract.AccessControl;
 
 namespace PelvaNix
 {

@@ -16,7 +16,6 @@ using System.Web;
 using System.Security.Principal;
 using System.Web.UI.WebControls;
 using System.Xml.Serialization;
-using Wrench_DataContract.AccessControl;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using System.Security.Cryptography;
 using System.Net.Mail;
 using Enumerator = Wrench_Shared.CEnumerator;
 using MessageBank = Wrench_MessageBank;
-using Wrench_DataContract.ChangeManagement;
 
 
 namespace PelvaNix

@@ -15,7 +15,6 @@ using static Wrench_SQLBank.CSQLManager;
 using static Wrench_Utilities.CCommonTasks;
 using static Wrench_Utilities.CDBManager;
 using static Wrench_Utilities.CDiagnostics;
-using Wrench_DataContract.ChangeManagement;
 
 
 #endregion Namespaces

@@ -10,7 +10,6 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Checklist;
 using System.Linq;
 using static Wrench_SQLBank.CSQLManager;
-using Wrench_DataContract.Checklist;
 using SQL = Wrench_DataContract.Utilities.SQL;
  
 namespace PelvaNix

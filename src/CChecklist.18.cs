@@ -9,7 +9,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.Checklist;
 namespace PelvaNix
 {
     public partial class CChecklist

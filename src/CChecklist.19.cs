@@ -10,7 +10,6 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Utilities;
-using Wrench_DataContract.Checklist;
 using DataRequest = Wrench_DataContract.Utilities.DataRequest;
 using DataResponse = Wrench_DataContract.Utilities.DataResponse;
 

@@ -10,7 +10,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Checklist ;
 using Wrench_DataContract.Utilities ;
-using Wrench_DataContract.Checklist ;
 namespace PelvaNix
 {
     public partial class CChecklist

@@ -8,7 +8,6 @@ using System.Linq;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
 using System.Data;
-using Wrench_DataContract.Checklist;
 
 namespace PelvaNix
 {

@@ -14,7 +14,6 @@ using static Wrench_Shared.CEnumerator.Modules;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Checklist;
 
 namespace PelvaNix
 {

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using Modules = Wrench_Shared.CEnumerator.Modules;
-using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

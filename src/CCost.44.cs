@@ -10,7 +10,6 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
-using Wrench_DataContract.Cost;
 using ChangeRequest = Wrench_DataContract.Cost.ChangeRequest;
 using ChangeRequestStatus = Wrench_Shared.CEnumerator.Cost.ChangeRequestStatus;
 namespace PelvaNix

@@ -15,7 +15,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using CEnumerator = Wrench_Shared.CEnumerator;
-using Wrench_DataContract.Cost;
 
 #endregion Namespaces
 

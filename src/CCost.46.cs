@@ -12,7 +12,6 @@ using Wrench_MessageBank;
 using Wrench_Utilities;
 using Wrench_DataContract.Utilities;
 using Microsoft.CSharp.RuntimeBinder;
-using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

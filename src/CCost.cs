@@ -10,7 +10,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Cost;
 using Identifiers = Wrench_Shared.CEnumerator.Cost.Identifiers;
-using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

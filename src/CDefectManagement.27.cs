@@ -6,7 +6,6 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

@@ -18,7 +18,6 @@ using System.Security.Policy;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Document;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.DefectManagement;
 #endregion
 
 namespace PelvaNix

@@ -10,7 +10,6 @@ using System.Net.NetworkInformation;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using DiagUtils = Wrench_Utilities.CDiagnostics;
-using Wrench_DataContract.DefectManagement;
 
 
 namespace PelvaNix

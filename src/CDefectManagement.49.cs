@@ -18,7 +18,6 @@ using Wrench_DataContract.Mail;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
 using Task = System.Threading.Tasks.Task;
-using Wrench_DataContract.DefectManagement;
 using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix

@@ -10,7 +10,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
-using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {

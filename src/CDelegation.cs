@@ -23,9 +23,6 @@ using Messages = Wrench_Shared.CEnumerator.Mail.Messages;
 using Document = Wrench_Shared.CEnumerator.Document;
 using Task = System.Threading.Tasks.Task;
 using Delegation = Wrench_DataContract.Mail.Delegation;
-using MailAttachment = Wrench_DataContract.Mail.MailAttachment;
-using MailRequest = Wrench_DataContract.Mail.MailRequest;
-using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

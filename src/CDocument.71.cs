@@ -12,8 +12,6 @@ using CEnumerator = Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator;
 using System.Web;
 using Document = Wrench_Shared.CEnumerator.Document;
-using Wrench_DataContract.Utilities;
-using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -15,7 +15,6 @@ using Wrench_DataContract.Genealogy;
 using PelvaNix.GateWay;
 using Wrench_DataContract;
 using Newtonsoft.Json.Linq;
-using Wrench_DataContract.Genealogy;
 
 #endregion
 

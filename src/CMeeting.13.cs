@@ -17,7 +17,6 @@ using Wrench_DataContract.Mail;
 using System.Net.Mail;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
-using Wrench_DataContract.Meeting;
 
 
 namespace PelvaNix

@@ -11,7 +11,6 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 
 using C = Wrench_Shared.CEnumerator;
-using Wrench_DataContract.Projects;
 
 namespace PelvaNix
 {

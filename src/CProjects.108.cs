@@ -9,7 +9,6 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
-using Wrench_DataContract.Projects;
 
 namespace PelvaNix
 {

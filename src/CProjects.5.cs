@@ -14,7 +14,6 @@ using Task = System.Threading.Tasks.Task;
 using Wrench_FileManager;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using Wrench_DataContract.Projects;
 
 namespace PelvaNix
 {

@@ -11,7 +11,6 @@ using Wrench_DataContract;
 using Wrench_DataContract.Projects;
 using static Wrench_Shared.CEnumerator;
 using System.Data.SqlClient;
-using Wrench_DataContract.Projects;
 
 
 namespace PelvaNix

@@ -8,7 +8,6 @@ using Wrench_DataContract.Utilities;
 using System.Data;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 #endregion
 

@@ -10,8 +10,6 @@ using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Utilities = Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
-using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -11,7 +11,6 @@ using Wrench_Radar;
 using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using static Wrench_Shared.CEnumerator;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -9,8 +9,6 @@ using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Utilities = Wrench_DataContract.Utilities;
 using Wrench_FileManager;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
-using Utilities = Wrench_DataContract.Utilities;
 
 namespace PelvaNix
 {

@@ -10,7 +10,6 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

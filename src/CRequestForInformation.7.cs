@@ -7,7 +7,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.Utilities;
-using RequestForInformation = Wrench_DataContract.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -10,7 +10,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.ShortMessage;
 using static Wrench_SQLBank.CSQLManager;
-using Wrench_DataContract.ShortMessage;
 
 namespace PelvaNix
 {

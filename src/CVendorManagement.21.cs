@@ -13,7 +13,6 @@ using System.IO;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
-using Wrench_DataContract.VendorManagement;
 
 #nullable disable
 namespace PelvaNix

@@ -19,7 +19,6 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Document;
-using Wrench_DataContract.VendorManagement;
 namespace PelvaNix
 {
     public partial class CVendorManagement

@@ -12,7 +12,6 @@ using Wrench_DataContract;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.VendorManagement;
 
 namespace PelvaNix
 {

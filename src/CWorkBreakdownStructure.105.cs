@@ -7,7 +7,6 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
-using Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

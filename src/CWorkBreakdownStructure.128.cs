@@ -7,7 +7,6 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract.Database.Outputs;
 using Wrench_DataContract.Utilities;
-using Wrench_DataContract.Database.Outputs;
 
 namespace PelvaNix
 {

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using System.Data;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

@@ -7,7 +7,6 @@ using Wrench_DataContract.WorkBreakdownStructure;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_MessageBank;
-using Wrench_DataContract.WorkBreakdownStructure;
 namespace PelvaNix
 {
     public partial class CWorkBreakdownStructure

@@ -9,7 +9,6 @@ using Wrench_Utilities;
 using System.Data;
 using System.Collections.Generic;
 using System.Linq;
-using Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

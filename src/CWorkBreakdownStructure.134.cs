@@ -11,7 +11,6 @@ using Wrench_MessageBank;
 using Wrench_Utilities;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
-using Wrench_DataContract.WorkBreakdownStructure;
 
 
 namespace PelvaNix

@@ -10,7 +10,6 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.WorkBreakdownStructure;
 using DBParams = System.Data.DataSet;
 
 

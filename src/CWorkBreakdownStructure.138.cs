@@ -8,7 +8,6 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.WorkBreakdownStructure;
 
 namespace PelvaNix
 {

@@ -11,7 +11,6 @@ using Wrench_FileManager;
 using Wrench_DataContract.Workflow;
 using Wrench_DataContract.Mail;
 using Wrench_DataContract.ShortMessage;
-using Wrench_DataContract.Workflow;
 
 namespace PelvaNix
 {

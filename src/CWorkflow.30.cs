@@ -20,7 +20,6 @@ using Wrench_MessageBank;
 using Wrench_Radar;
 using Wrench_FileManager;
 using System.Runtime.Remoting.Messaging;
-using Wrench_DataContract.Checklist;
 
 #endregion
 

@@ -15,7 +15,6 @@ using Wrench_DataContract.WrenchXchange;
 using System.Web.Services.Description;
 using System.Web.UI.WebControls;
 using System.Runtime;
-using Wrench_DataContract.WrenchXchange;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using Wrench_MessageBank;
 using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
 using File = System.IO.File;
-using Wrench_DataContract.WrenchXchange;
 #endregion
 
 namespace PelvaNix

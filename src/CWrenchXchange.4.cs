@@ -14,7 +14,6 @@ using Wrench_DataContract;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.WrenchXchange;
 using Newtonsoft.Json;
-using Wrench_DataContract.WrenchXchange;
 
 #endregion
 

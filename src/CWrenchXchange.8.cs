@@ -15,7 +15,6 @@ using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.WrenchXchange;
 namespace PelvaNix
 { 
     public partial class CWrenchXchange

@@ -11,7 +11,6 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
 using static Wrench_Shared.CEnumerator.DBManager;
-using Wrench_DataContract.Cost;
 
 namespace PelvaNix
 {

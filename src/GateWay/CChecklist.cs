@@ -4,7 +4,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_DataContract.Checklist;
 using Wrench_Utilities;
-using Wrench_DataContract.Checklist;
 
 namespace PelvaNix.GateWay
 {

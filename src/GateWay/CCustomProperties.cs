@@ -7,7 +7,6 @@ using Wrench_DataContract.CustomProperties;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_Utilities;
-using Wrench_DataContract.CustomProperties;
 
 namespace PelvaNix.GateWay
 {

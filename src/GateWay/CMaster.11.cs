@@ -8,7 +8,6 @@ using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Newtonsoft.Json;
 using Wrench_DataContract.Master;
 using Wrench_MessageBank;
-using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {

@@ -12,7 +12,6 @@ using static Wrench_Shared.CEnumerator;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Wrench_DataContract.Master;
 using Microsoft.Exchange.WebServices.Data;
-using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {
