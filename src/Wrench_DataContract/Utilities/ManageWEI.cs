@@ -20,11 +20,11 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int MODULE_ID { get; set; }
         [DataMember]
-        public string OUTPUT_DATA_RESPONSE { get; set; }
+        public DataResponse OUTPUT_DATA_RESPONSE { get; set; }
         [DataMember]
-        public List<PARAM_NAMEItem> PARAM_NAME { get; set; }
+        public List<string> PARAM_NAME { get; set; }
         [DataMember]
-        public List<PARAM_VALUEItem> PARAM_VALUE { get; set; }
+        public List<string> PARAM_VALUE { get; set; }
         [DataMember]
         public string TOKEN { get; set; }
         [DataMember]
