@@ -200,7 +200,7 @@ namespace PelvaNix
 
                 iNextId = iNextId - iIdentifierCount;
 
-                if (oDBManager.GetFieldValue<int>(sTableName: Wrench_Shared.CEnumerator.DBTables.SYS_CONFIG.ToString(), sColumnName: Wrench_Shared.CEnumerator.DBColumns.NATIVE_SERVER_ID.ToString(), oUOM: ref iServerId) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
+                if (oDBManager.GetFieldValue<int>(TableName: Wrench_Shared.CEnumerator.DBTables.SYS_CONFIG.ToString(), FieldName: Wrench_Shared.CEnumerator.DBColumns.NATIVE_SERVER_ID.ToString(), FieldValue: ref iServerId) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
                 {
                     throw new Wrench_Shared.NucleusException(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.AccessControl, (int)Wrench_MessageBank.CEnumerator.AASystemMsg.AA041));
                 }
@@ -251,17 +251,17 @@ namespace PelvaNix
                 oDtMain.TableName = "INPUT_MAIN";
 
                 oTools.AddInputDataColumn(
-                        oTable: ref oDtMain
-                        , sColumnName: Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString()
-                        , eDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
+                        oDataTable: ref oDtMain
+                        , strColumnName: Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString()
+                        , oType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
                         , true
                         , true
                         );
 
                 oTools.AddInputDataColumn(
-                        oTable: ref oDtMain
-                        , sColumnName: Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString()
-                        , eDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING
+                        oDataTable: ref oDtMain
+                        , strColumnName: Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString()
+                        , oType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING
                         , true
                         , false
                         );
@@ -314,7 +314,7 @@ namespace PelvaNix
                     sExistenceColumns = Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString() + "," +
                         Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString();
 
-                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, oMessages: ref oValidationMessages, odsInput: ref oDsInput, sTableName: sTableName, sMandatoryColumns: sMandatoryColumns, sExistenceColumns: sExistenceColumns)))
+                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, rlstMessages: ref oValidationMessages, roInput: ref oDsInput, sTableNames: sTableName, sMandatoryColumns: sMandatoryColumns, sNullableColumns: sExistenceColumns)))
                     {
                         eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Success;
                     }
@@ -536,10 +536,10 @@ namespace PelvaNix
                 oDsOTPParm = new System.Data.DataSet();
                 oOTPSQL = new List<string>();
                 iOTPId = GetNextId(Wrench_Shared.CEnumerator.AccessControl.Identifiers.OTP);
-                Wrench_SQLBank.CSQLManager.MakeParm(oParmSet: ref oDsOTPParm, sParmName: Wrench_Shared.CEnumerator.DBColumns.OTP_ID.ToString(), eParmType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, oValue: iOTPId.ToString(), eOpr: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
-                Wrench_SQLBank.CSQLManager.MakeParm(oParmSet: ref oDsOTPParm, sParmName: Wrench_Shared.CEnumerator.DBColumns.OTP.ToString(), eParmType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING, oValue: sOTP, eOpr: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
-                Wrench_SQLBank.CSQLManager.MakeParm(oParmSet: ref oDsOTPParm, sParmName: Wrench_Shared.CEnumerator.DBColumns.CREATED_ON.ToString(), eParmType: Wrench_Shared.CEnumerator.DBManager.DataTypes.DATETIME, oValue: oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.MS, false), eOpr: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
-                Wrench_SQLBank.CSQLManager.MakeParm(oParmSet: ref oDsOTPParm, sParmName: Wrench_Shared.CEnumerator.DBColumns.CREATED_BY.ToString(), eParmType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING, oValue: sLoginName, eOpr: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
+                Wrench_SQLBank.CSQLManager.MakeParm(oDataSet: ref oDsOTPParm, strParameter: Wrench_Shared.CEnumerator.DBColumns.OTP_ID.ToString(), oDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, strValue: iOTPId.ToString(), oDBOperator: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
+                Wrench_SQLBank.CSQLManager.MakeParm(oDataSet: ref oDsOTPParm, strParameter: Wrench_Shared.CEnumerator.DBColumns.OTP.ToString(), oDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING, strValue: sOTP, oDBOperator: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
+                Wrench_SQLBank.CSQLManager.MakeParm(oDataSet: ref oDsOTPParm, strParameter: Wrench_Shared.CEnumerator.DBColumns.CREATED_ON.ToString(), oDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.DATETIME, strValue: oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.MS, false), oDBOperator: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
+                Wrench_SQLBank.CSQLManager.MakeParm(oDataSet: ref oDsOTPParm, strParameter: Wrench_Shared.CEnumerator.DBColumns.CREATED_BY.ToString(), oDataType: Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING, strValue: sLoginName, oDBOperator: Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
                 oOTPSQL.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Tables.LOGIN_OTP.ToString(), oDsOTPParm));
 
                 if ((oOTPSQL.Count > 0) && (oDBManager.ExecuteSQL(oOTPSQL) != Wrench_Shared.CEnumerator.ReturnCode.Success))

@@ -91,7 +91,7 @@ namespace PelvaNix
                 asParam = new List<string>();
                 asParam.Add(filterData);
                 liExceptionExcel.Add("BOQ_HEADER_DETAILS", Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.ORDER_BOQ, 9, asParam));
-                oDataResponse = oDBManager.GetData(liExceptionExcel, execProb: false, multipleResult: null);
+                oDataResponse = oDBManager.GetData(liExceptionExcel, bDistinct: false, multipleResult: null);
 
                 moBaton.Messages.ProcessStatus = 1;
             }

@@ -61,7 +61,7 @@ namespace PelvaNix
 
                 if (oSubmitCR == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHANGEMGMT, 2), msgType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHANGEMGMT, 2), type: CEnumerator.MessageType.Error);
                     return eReturnCode;
                 }
 
@@ -146,7 +146,7 @@ namespace PelvaNix
                     // whole submit and rolls back.
                     if (oDbMgr.GetFieldValue("USER_MSTR", "LOGIN_NAME", ref sLogin, oDS) != CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.USER_MGMT, 237), msgType: CEnumerator.MessageType.Error);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.USER_MGMT, 237), type: CEnumerator.MessageType.Error);
                         return eReturnCode;
                     }
 
@@ -246,7 +246,7 @@ namespace PelvaNix
                     // back.
                     if (oDbMgr.GetFieldValue("WF_RUN_ROUTING_HISTORY", "ROUTING_SUB_ID", ref ROUTING_SUB_ID, oDS) != CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 66), msgType: CEnumerator.MessageType.Error);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 66), type: CEnumerator.MessageType.Error);
                         return eReturnCode;
                     }
 
@@ -318,7 +318,7 @@ namespace PelvaNix
             {
                 loDetails = new List<string>();
                 loDetails.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHANGEMGMT, 1, loDetails), msgType: CEnumerator.MessageType.Error);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHANGEMGMT, 1, loDetails), type: CEnumerator.MessageType.Error);
             }
             finally
             {

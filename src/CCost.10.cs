@@ -37,7 +37,7 @@ namespace PelvaNix
 
         if (oBaselineItemRequest == null || oBaselineItemRequest.objectProperties == null)
         {
-          moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Baseline, (long)Messages.MsgDataError, null), string.Empty, -1, -1, string.Empty, Status: (long)MessageStatus.Failed, MessageType: MessageType.ModuleError, ReturnCode: ReturnCode.SystemError);
+          moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Baseline, (long)Messages.MsgDataError, null), string.Empty, -1, -1, string.Empty, MessageLevel: (int)MessageStatus.Failed, MessageType: MessageType.ModuleError, returnCode: ReturnCode.SystemError);
           moBaton.Messages.ProcessStatus = -1;
           // Returns null here, with ProcessStatus set to -1.
           return oBaselineItemsResponse;
@@ -93,7 +93,7 @@ namespace PelvaNix
       {
         oMessageParameters = new List<string>();
         oMessageParameters.Add(oEx.Message);
-        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Baseline, (long)Messages.MsgSystemError, oMessageParameters), string.Empty, -1, -1, string.Empty, Status: (long)MessageStatus.Failed, MessageType: MessageType.ModuleError, ReturnCode: ReturnCode.SystemError);
+        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Baseline, (long)Messages.MsgSystemError, oMessageParameters), string.Empty, -1, -1, string.Empty, MessageLevel: (int)MessageStatus.Failed, MessageType: MessageType.ModuleError, returnCode: ReturnCode.SystemError);
       }
       finally
       {

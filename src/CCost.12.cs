@@ -54,7 +54,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage
                         (Wrench_Shared.CEnumerator.Modules.iCost,
                         (int)Wrench_Shared.CEnumerator.Cost.Messages.iINCOMING_OBJECT_INVALID,
-                        depth: 1), sCurrentParam: "");
+                        subId: 1), MessageLocation: "");
                     return retVal;
                 }
 
@@ -242,7 +242,7 @@ namespace PelvaNix
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage
                                         (Wrench_Shared.CEnumerator.Modules.iDoc_Mgmt,
                                         (int)Wrench_Shared.CEnumerator.Document.Message.iHEADER_REV_NO_INVALID,
-                                        depth: 1), sCurrentParam: "");
+                                        subId: 1), MessageLocation: "");
                                 return retVal;
                             }
                         }
@@ -407,7 +407,7 @@ namespace PelvaNix
                     (Wrench_Shared.CEnumerator.Modules.iCost,
                     (int)Wrench_Shared.CEnumerator.Cost.Messages.iGENERAL_EXCEPTION,
                     arrErrMessages,
-                    depth: 1), sCurrentParam: "");
+                    subId: 1), MessageLocation: "");
             }
             finally
             {

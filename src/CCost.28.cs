@@ -42,7 +42,7 @@ namespace PelvaNix
                 loSQLClass = new List<Wrench_DataContract.Utilities.SQLClass>();
                 if (oDataRequest.objectProperties is null || oDataRequest.objectProperties.Count < 1)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 2, null, 1), CodeFile: "", LineNumber: -1, Method: -1, BreakMode: "", Mode: 1, Level: null, Type: Wrench_Shared.CEnumerator.MessageType.Error_3, Step: null, ReturnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 2, null, 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, iErrorCode: null, MessageType: Wrench_Shared.CEnumerator.MessageType.Error_3, iRowNumber: null, returnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
                     moBaton.Messages.ProcessStatus = -1;
                     return loDataResponse;
                 }
@@ -91,7 +91,7 @@ namespace PelvaNix
                 // empty property list.
                 if (lnResourceId < 1L)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 2, null, 1), CodeFile: "", LineNumber: -1, Method: -1, BreakMode: "", Mode: 1, Level: null, Type: Wrench_Shared.CEnumerator.MessageType.Error_3, Step: null, ReturnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 2, null, 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, iErrorCode: null, MessageType: Wrench_Shared.CEnumerator.MessageType.Error_3, iRowNumber: null, returnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
                     moBaton.Messages.ProcessStatus = -1;
                     return loDataResponse;
                 }
@@ -101,7 +101,7 @@ namespace PelvaNix
                 // sends MinValue is treated as having omitted that date.
                 if (ldFrmDate != DateTime.MinValue && ldToDate == DateTime.MinValue || ldFrmDate == DateTime.MinValue && ldToDate != DateTime.MinValue)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 74, null, 1), CodeFile: "", LineNumber: -1, Method: -1, BreakMode: "", Mode: 1, Level: null, Type: Wrench_Shared.CEnumerator.MessageType.Error_3, Step: null, ReturnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 74, null, 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, iErrorCode: null, MessageType: Wrench_Shared.CEnumerator.MessageType.Error_3, iRowNumber: null, returnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
                     moBaton.Messages.ProcessStatus = -1;
                     return loDataResponse;
                 }
@@ -149,7 +149,7 @@ namespace PelvaNix
             {
                 loStrings = new List<string>();
                 loStrings.Add(ex.Message);
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 1, loStrings, 1), CodeFile: "", LineNumber: -1, Method: -1, BreakMode: "", Mode: 1, Level: null, Type: Wrench_Shared.CEnumerator.MessageType.Error_3, Step: null, ReturnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 1, loStrings, 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, iErrorCode: null, MessageType: Wrench_Shared.CEnumerator.MessageType.Error_3, iRowNumber: null, returnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
             }
             finally
             {

@@ -91,7 +91,7 @@ namespace PelvaNix
                     oData.Add(UserID.ToString());
                     oSQLCommands.Add(new SQLClass()
                     {
-                        Query = CSQLManager.GetSQL(module: Modules.COST, query: 56, linkField: oData),
+                        Query = CSQLManager.GetSQL(enModule: Modules.COST, i: 56, forParams: oData),
                         TableName = "COMMITMENT_INVOICE_HDR"
                     });
                 }
@@ -101,7 +101,7 @@ namespace PelvaNix
                     oData.Add(UserID.ToString());
                     oSQLCommands.Add(new SQLClass()
                     {
-                        Query = CSQLManager.GetSQL(module: Modules.COST, query: 57, linkField: oData),
+                        Query = CSQLManager.GetSQL(enModule: Modules.COST, i: 57, forParams: oData),
                         TableName = "COMMITMENT_INVOICE_ATTACHMENTS"
                     });
                 }
@@ -110,7 +110,7 @@ namespace PelvaNix
                 if (oSQLCommands.Count > 0)
                 {
                     // Both queries go in one call, and each result is named by its TableName.
-                    oResponse = oCDBManager.GetData(oSQLCommands, blnDebugInfo: false);
+                    oResponse = oCDBManager.GetData(oSQLCommands, bDistinct: false);
                 }
                 moBaton.Messages.ProcessStatus = (int)(ProcessStatus.Success);
             }

@@ -50,7 +50,7 @@ namespace PelvaNix
                 lstrObjectDtl.Add(CSQLManager.GetSQL(CEnumerator.Modules.COST, (int)CEnumerator.Cost.SQL.Enm_GET_CHANGE_ORDER_TYPE_BY_ID, lstrParamValue));
 
                 dsDSQL = new DataSet();
-                dsDSQL = oDBMgr.GetData(lstrObjectDtl, isJSonString: false);
+                dsDSQL = oDBMgr.GetData(lstrObjectDtl, bDistinct: false);
 
                 if (dsDSQL == null || dsDSQL.Tables.Count < 1 || dsDSQL.Tables[0].Rows.Count < 1)
                 {
@@ -252,7 +252,7 @@ namespace PelvaNix
                 strSQL = CSQLManager.GetSQL(CEnumerator.Modules.COST, (int)CEnumerator.Cost.SQL.Enm_GET_CHANGE_ORDER_TYPE_BY_ID, lstrObjectDtl);
 
                 dsDSQL = new DataSet();
-                dsDSQL = oDBMgr.GetData(strSQL, isJSonString: false);
+                dsDSQL = oDBMgr.GetData(strSQL, bDistinct: false);
 
                 for (int i = 0; i < oDtItemDetails.Rows.Count; i++)
                 {
@@ -268,7 +268,7 @@ namespace PelvaNix
                         lstrObjectDtl.Add(oDtItemDetails.Rows[i]["OBJECT_ID"].ToString());
                         strSQL = CSQLManager.GetSQL(CEnumerator.Modules.COST, (int)CEnumerator.Cost.SQL.Enm_GET_COST_PAY_ITEM_ORDER_ID_BY_ID_MANAGE_CALC_QTY, lstrObjectDtl);
                         dsRequestParentOrderId = new DataSet();
-                        dsRequestParentOrderId = oDBMgr.GetData(strSQL, isJSonString: false);
+                        dsRequestParentOrderId = oDBMgr.GetData(strSQL, bDistinct: false);
 
                         if (dsRequestParentOrderId == null || dsRequestParentOrderId.Tables.Count < 1 || dsRequestParentOrderId.Tables[0].Rows.Count < 1)
                         {
@@ -291,7 +291,7 @@ namespace PelvaNix
                         lstrObjectDtl.Add(oDtItemDetails.Rows[i]["OBJECT_ID"].ToString());
                         strSQL = CSQLManager.GetSQL(CEnumerator.Modules.COST, (int)CEnumerator.Cost.SQL.Enm_GET_COST_TENDER_ADD_ITEM_ORDER_ID_BY_ID, lstrObjectDtl);
                         dsRequestParentOrderId = new DataSet();
-                        dsRequestParentOrderId = oDBMgr.GetData(strSQL, isJSonString: false);
+                        dsRequestParentOrderId = oDBMgr.GetData(strSQL, bDistinct: false);
 
                         if (dsRequestParentOrderId == null || dsRequestParentOrderId.Tables.Count < 1 || dsRequestParentOrderId.Tables[0].Rows.Count < 1)
                         {
@@ -375,7 +375,7 @@ namespace PelvaNix
                             // freshly created empty set. Any item with a positive referenced
                             // request detail ID therefore fails with the invalid change request
                             // detail message.
-                            oDBMgr.GetData(strSQL, isJSonString: false);
+                            oDBMgr.GetData(strSQL, bDistinct: false);
 
                             if (dsDSQL == null || dsDSQL.Tables.Count < 1 || dsDSQL.Tables[0].Rows.Count < 1)
                             {

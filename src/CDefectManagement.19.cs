@@ -91,10 +91,10 @@ namespace PelvaNix
                 // Access is checked against the order, not an existing snag, because the snag is
                 // not created yet. A denied check returns NONE and adds no message here.
                 if (oSecurity.CheckSecurity(
-                            objects: CEnumerator.Objects.SNAG_LIST,
-                            objId: oSnagList.snagHeader.ORDER_ID.Value,
-                            objApplication: CEnumerator.SnagList.Security.CREATE,
-                            objLogin: moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
+                            eObjectType: CEnumerator.Objects.SNAG_LIST,
+                            iObjectId: oSnagList.snagHeader.ORDER_ID.Value,
+                            eSecurityType: CEnumerator.SnagList.Security.CREATE,
+                            sLoginName: moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
                 {
                     return tRetValue;
                 }
@@ -104,7 +104,7 @@ namespace PelvaNix
                 // The duplicate reference check is limited to one order. The same SNAG_REF_NO may
                 // exist under a different ORDER_ID.
                 CSQLManager.MakeParm(ref ods, CEnumerator.DefectManagement.DefectFields.SNAG_REF_NO, CEnumerator.DBManager.DataTypes.STRING, oSnagList.snagHeader.SNAG_REF_NO.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
-                CSQLManager.MakeParm(refDataSet: ref ods, parameterName: SnagListFields.ORDER_ID, dataType: DataTypes.NUMERIC, value: oSnagList.snagHeader.ORDER_ID.Value.ToString(), oper: DBOperators.EQUALS);
+                CSQLManager.MakeParm(oDataSet: ref ods, strParameter: SnagListFields.ORDER_ID, oDataType: DataTypes.NUMERIC, strValue: oSnagList.snagHeader.ORDER_ID.Value.ToString(), oDBOperator: DBOperators.EQUALS);
                 // From here on, a failure adds its message and clears bIsValid but does not
                 // return. One call can therefore report several errors.
                 if (oDBManager.GetRowCount("SNAG_HDR", "SNAG_ID", ods) > 0)
@@ -497,7 +497,7 @@ namespace PelvaNix
                             // even though it exists.
                             CSQLManager.MakeParm(ref ods, "IS_SUMMARY", DataTypes.NUMERIC, "0", DBOperators.EQUALS);
 
-                            CSQLManager.MakeParm(refDataSet: ref ods, parameterName: DefectFields.TASK_ID, dataType: DataTypes.NUMERIC, value: oSnagList.snagTasks[i].TASK_ID.Value.ToString(), oper: DBOperators.EQUALS);
+                            CSQLManager.MakeParm(oDataSet: ref ods, strParameter: DefectFields.TASK_ID, oDataType: DataTypes.NUMERIC, strValue: oSnagList.snagTasks[i].TASK_ID.Value.ToString(), oDBOperator: DBOperators.EQUALS);
                             if (oDBManager.GetRowCount(Table.WBS_DETAILS, DefectFields.TASK_ID, ods) < CConstantCommon.ONE)
                             {
                                 moBaton.Messages.Add

@@ -57,7 +57,7 @@ namespace PelvaNix
             {
                 lParameterList = new List<string>();
                 lParameterList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), enuMessageType: CEnumerator.MessageType.Critical);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), type: CEnumerator.MessageType.Critical);
             }
             finally
             {

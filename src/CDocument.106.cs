@@ -160,7 +160,7 @@ namespace PelvaNix
 
                 if (string.IsNullOrEmpty(oFileRename.FILE_NAME) || oFileRename.FILE_NAME.Length == 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 492), "", -1, -1, "", MESSAGE_LANGUAGE_ID: 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, null);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 492), "", -1, -1, "", MessageLevel: 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, null);
                     return eRetVal;
                 }
 

@@ -80,7 +80,7 @@ namespace PelvaNix
                 {
                     // The note text starts with a space, and its timestamp comes from CTools in
                     // millisecond precision with the month name.
-                    sSpectorMessage = " Automatically attached by System user on " + oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.Millisecond, CustomDateFormat: Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.WithTimeAndMonthName);
+                    sSpectorMessage = " Automatically attached by System user on " + oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.Millisecond, eFormat: Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.WithTimeAndMonthName);
                     // The new association id is taken before the insert is built. If the insert
                     // later fails, that id is not reused here.
                     iId = GetNextId(Wrench_Shared.CEnumerator.Document.Identifiers.AssociationId, 1);

@@ -231,7 +231,7 @@ namespace PelvaNix
                 // become a baton message, and the return value stays at Failure.
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
             }
             finally
             {
@@ -345,7 +345,7 @@ namespace PelvaNix
             {
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
             }
             finally
             {
@@ -380,7 +380,7 @@ namespace PelvaNix
                 {
                     if (oDsInput.Tables.Count < 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Common, 36), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Common, 36), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
                         return iReturnValue;
                     }
                     CTools objTools2 = new CTools(ref moBaton);
@@ -397,14 +397,14 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 2), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 2), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
                 }
             }
             catch (Exception ex)
             {
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
             }
             finally
             {
@@ -515,7 +515,7 @@ namespace PelvaNix
             {
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), iLength: -1, iErrorNumber: -1, sSource: "", iCode: 1);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 1, lstParams), MessageLine: -1, MessageColumn: -1, MessageLocation: "", MessageLevel: 1);
             }
             finally
             {

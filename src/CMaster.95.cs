@@ -81,7 +81,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally
@@ -145,7 +145,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally
@@ -230,7 +230,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally
@@ -292,7 +292,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally
@@ -333,7 +333,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally
@@ -394,7 +394,7 @@ namespace PelvaNix
             {
                 oMessage = new List<string>();
                 oMessage.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, iMessageType: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules._1200_MASTERS_QUERIES, 1, oMessage, subId: 1));
                 
             }
             finally

@@ -53,7 +53,7 @@ namespace PelvaNix
                 // returns Success.
                 if (oLiMeetingTypeMailOperationlink == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MISSING_DATA), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MISSING_DATA), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                     return lReturnCode;
                 }
 
@@ -67,7 +67,7 @@ namespace PelvaNix
                     // count of 3, so the request fails.
                     if (liCreateMeetingTypeMailOperationlink.Select(x => new { x.MEETING_TEMPLATE_ID, x.MEETING_OPERATION_ID, x.MEETING_TYPE_ID }).Distinct().Count() != liCreateMeetingTypeMailOperationlink.Count)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_TYPE_DUPLICATE_FOUND), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_TYPE_DUPLICATE_FOUND), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                         blnRowsFound = false;
                         isDuplicateInAPIResult = true;
                     }
@@ -90,7 +90,7 @@ namespace PelvaNix
                             // duplicate message from being added more than once.
                             if (!oLiMeetingTypeMailOperationlink.Exists(x => x.OPERATION_ID == (int)CEnumerator.Meeting.Operations.Delete && x.MEETING_TYPE_ID == liCreateMeetingTypeMailOperationlink[lngCount].MEETING_TYPE_ID && x.MEETING_OPERATION_ID == liCreateMeetingTypeMailOperationlink[lngCount].MEETING_OPERATION_ID) && !isDuplicateInAPIResult)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_TYPE_DUPLICATE_FOUND), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_TYPE_DUPLICATE_FOUND), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                                 blnRowsFound = false;
                                 isDuplicateInAPIResult = true;
                             }
@@ -99,7 +99,7 @@ namespace PelvaNix
                         // row is checked and all problems are reported together.
                         if (!Enum.IsDefined(typeof(CEnumerator.Meeting.Operations), liCreateMeetingTypeMailOperationlink[lngCount].MEETING_OPERATION_ID))
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMM_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_MANAGE_MEETING_INVALID_OPERATION_ID), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMM_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_MANAGE_MEETING_INVALID_OPERATION_ID), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                             blnRowsFound = false;
                         }
                     }
@@ -125,12 +125,12 @@ namespace PelvaNix
                         // stops right away.
                         if (oDataSet.Tables.Count > 0 && oDataSet.Tables[0].Rows.Count != liMeetingType.Count)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MEETING_TYPE_INVALID), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MEETING_TYPE_INVALID), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                             return lReturnCode;
                         }
                         if (oDataSet.Tables.Count > 0 && oDataSet.Tables[1].Rows.Count != liMeetingTemplate.Count)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_INVALID), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_TEMPLATE_INVALID), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                             return lReturnCode;
                         }
                     }
@@ -149,7 +149,7 @@ namespace PelvaNix
                 // method returns Failure.
                 liErrorMessages = new List<string>();
                 liErrorMessages.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_EXCEPTION, liErrorMessages), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_EXCEPTION, liErrorMessages), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
             }
             finally
             {
@@ -189,7 +189,7 @@ namespace PelvaNix
                 CTools oCTools = new CTools(ref moBaton);
                 if (oLiMeetingTypeMailOperationlink == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MISSING_DATA), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MISSING_DATA), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
                     return lReturnCode;
                 }
 
@@ -253,7 +253,7 @@ namespace PelvaNix
                 // that carries the exception text.
                 liErrorMessages = new List<string>();
                 liErrorMessages.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_EXCEPTION, liErrorMessages), "", -1, -1, "", 1, null, messageType: CEnumerator.MessageType.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING_MODULE, (int)Wrench_Messages.auiBizLogic.Meeting.aui_MeetingMessages.resMC_VALIDATE_MANAGE_MEETING_TYPE_MAIL_OPERATIONLINK_MAIL_EXCEPTION, liErrorMessages), "", -1, -1, "", 1, null, MessageType: CEnumerator.MessageType.Failure);
             }
             finally
             {

@@ -38,7 +38,7 @@ namespace PelvaNix
                 oSqlList = new List<string>();
                 if (oManagePersonalFolderRule == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(EI_MODULE: CEnumerator.Modules.PERSONAL_FOLDERS, nMsgCode: 2));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.PERSONAL_FOLDERS, i: 2));
                     return nReturnCode;
                 }
                 if (oManagePersonalFolderRule.personalFolderHeader.SKIP_VALIDATION != null && oManagePersonalFolderRule.personalFolderHeader.SKIP_VALIDATION == 1)
@@ -198,7 +198,7 @@ namespace PelvaNix
             {
                 oSqlNonPFDetailsList = new List<string>();
                 oSqlNonPFDetailsList.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(EI_MODULE: CEnumerator.Modules.PERSONAL_FOLDERS, nMsgCode: 1, oParmsCollection: oSqlNonPFDetailsList));
+                moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.PERSONAL_FOLDERS, i: 1, forParams: oSqlNonPFDetailsList));
             }
             finally
             {

@@ -128,8 +128,8 @@ namespace PelvaNix
                 odtTable = new DataTable();
                 odtTable.TableName = "INPUT_MAIN";
 
-                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, Unique: false);
-                oDBTools.AddInputDataColumn(ref odtTable, "ORDER_ID", CEnumerator.DBManager.DataTypes.String, Unique: false);
+                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
+                oDBTools.AddInputDataColumn(ref odtTable, "ORDER_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
 
                 odsSchema.Tables.Add(odtTable);
 
@@ -138,7 +138,7 @@ namespace PelvaNix
                 odtTable = new DataTable();
                 odtTable.TableName = "ADD_GENO_AGEING_DAYS";
 
-                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, Unique: false);
+                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
                 oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_LOW", CEnumerator.DBManager.DataTypes.String);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_MEDIUM", CEnumerator.DBManager.DataTypes.String);
@@ -151,7 +151,7 @@ namespace PelvaNix
                 odtTable = new DataTable();
                 odtTable.TableName = "UPDATE_GENO_AGEING_DAYS";
 
-                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, Unique: false);
+                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
                 oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_LOW", CEnumerator.DBManager.DataTypes.Integer);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_MEDIUM", CEnumerator.DBManager.DataTypes.Integer);
@@ -164,7 +164,7 @@ namespace PelvaNix
                 odtTable = new DataTable();
                 odtTable.TableName = "REMOVE_GENO_AGEING_DAYS";
 
-                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, Unique: false);
+                oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
                 oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String);
 
                 odsSchema.Tables.Add(odtTable);

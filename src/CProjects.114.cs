@@ -48,7 +48,7 @@ namespace PelvaNix
                     // A missing, empty or row-less INPUT_MAIN is rejected before any other table
                     // is read.
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2,
-                        ReceiveEval: 1));
+                        subId: 1));
 
                     return eRC;
                 }
@@ -71,7 +71,7 @@ namespace PelvaNix
                                 NumberStyles.Integer, CultureInfo.InvariantCulture, out iExistingIpAddressId))
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2,
-                                ReceiveEval: 1));
+                                subId: 1));
                             return eRC;
                         }
                         oParameters = new List<string>();
@@ -151,7 +151,7 @@ namespace PelvaNix
                                     NumberStyles.Integer, CultureInfo.InvariantCulture, out iExistingIpAddressId))
                             {
                                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2,
-                                    ReceiveEval: 1));
+                                    subId: 1));
                                 return eRC;
                             }
                             sSetSQL = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParms);
@@ -182,7 +182,7 @@ namespace PelvaNix
                 oMessageParms = new List<string>();
                 oMessageParms.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Common, 1,
-                    oMessageParms, ReceiveEval: 1));
+                    oMessageParms, subId: 1));
             }
             finally
             {
@@ -243,7 +243,7 @@ namespace PelvaNix
                 oMessageParms = new List<string>();
                 oMessageParms.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 1,
-                    oMessageParms, ReceiveEval: 1));
+                    oMessageParms, subId: 1));
             }
             finally
             {
@@ -336,7 +336,7 @@ namespace PelvaNix
                 if (iBookingId < 1)
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DAL,
-                        2, ReceiveEval: 1));
+                        2, subId: 1));
                     return eRC;
                 }
                 oDBManager = new CDBManager(ref moBaton);
@@ -435,7 +435,7 @@ namespace PelvaNix
                 oMessageParms = new List<string>();
                 oMessageParms.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DAL, 1,
-                    oMessageParms, ReceiveEval: 1));
+                    oMessageParms, subId: 1));
             }
             finally
             {
@@ -558,7 +558,7 @@ namespace PelvaNix
                 oMessageParms = new List<string>();
                 oMessageParms.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DAL, 1,
-                    oMessageParms, ReceiveEval: 1));
+                    oMessageParms, subId: 1));
             }
             finally
             {
@@ -600,7 +600,7 @@ namespace PelvaNix
                     // examined.
                     if (oDsInput.Tables.Count < 4)
                     {
-                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 36, ReceiveEval: 1));
+                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 36, subId: 1));
                         return eRC;
                     }
                     CTools moWrenchTools = new CTools(ref moBaton);
@@ -664,7 +664,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2, ReceiveEval: 1));
+                    this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2, subId: 1));
                 }
                 return eRC;
             }
@@ -673,7 +673,7 @@ namespace PelvaNix
                 oMessageParms = new List<string>();
                 oMessageParms.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 1,
-                    oMessageParms, ReceiveEval: 1));
+                    oMessageParms, subId: 1));
             }
             finally
             {

@@ -29,7 +29,7 @@ namespace PelvaNix
                 Wrench_Utilities.CTools moTools = new Wrench_Utilities.CTools(ref moBaton);
                 if (orderPrequalificationTemplate == null)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), ProcessStatus: 1);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), count: 1);
                     return lnRetCode;
                 }
                 if (ValidateManageOrderPrequalificationTemplate(orderPrequalificationTemplate) == Wrench_Shared.CEnumerator.ReturnCode.Error)
@@ -121,7 +121,7 @@ namespace PelvaNix
             {
                 loID = new List<string>();
                 loID.Add(exc.Message);
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), ProcessStatus: 1);
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), count: 1);
             }
             finally
             {
@@ -150,7 +150,7 @@ namespace PelvaNix
                 moDiagnostics.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.Start);
                 if (getPrequalificationTemplateListRequest == null)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), ProcessStatus: 1);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), count: 1);
                     moBaton.Messages.ProcessStatus = -1;
                     return loDataResponse;
                 }
@@ -177,7 +177,7 @@ namespace PelvaNix
             {
                 loID = new List<string>();
                 loID.Add(exc.Message);
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), ProcessStatus: 1);
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), count: 1);
             }
             finally
             {
@@ -206,7 +206,7 @@ namespace PelvaNix
                 moDiagnostics.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.Start);
                 if (getOrderPrequalificationTemplatesRequest == null)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), ProcessStatus: 1);
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 2), count: 1);
                     moBaton.Messages.ProcessStatus = -1;
                     return loDataResponse;
                 }
@@ -240,7 +240,7 @@ namespace PelvaNix
             {
                 loID = new List<string>();
                 loID.Add(exc.Message);
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), ProcessStatus: 1);
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Wrench_Projects, 1, loID), count: 1);
             }
             finally
             {

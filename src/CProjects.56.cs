@@ -75,7 +75,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 // When validation fails, this returns Failure without opening any transaction.
@@ -411,7 +411,7 @@ namespace PelvaNix
                 // value stays whatever iRetVal held at that point.
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                         (int)CEnumerator.BizLogicMessageID.sGENERALEXCEPTION,
-                        sParamArray: sParamArray, iMsgType: 1));
+                        forParams: sParamArray, subId: 1));
             }
             finally
             {
@@ -478,7 +478,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 sParamArray = new List<string>();
@@ -538,7 +538,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 sParamArray = new List<string>();
@@ -558,7 +558,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 int.TryParse(oDsOrderInfo.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderId);
@@ -678,7 +678,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 sParamArray = new List<string>();
@@ -706,7 +706,7 @@ namespace PelvaNix
                     // Fewer than two tables is treated as an invalid order.
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                     (int)CEnumerator.BizLogicMessageID.sINVALIDORDERID,
-                    sParamArray: null, iMsgType: 1));
+                    forParams: null, subId: 1));
                 }
 
             }
@@ -741,7 +741,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 // The area ids are passed to the query as a comma-separated list, for example
@@ -767,7 +767,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                     364,
-                    sParamArray: null, iMsgType: 1));
+                    forParams: null, subId: 1));
                 }
             }
             finally
@@ -802,7 +802,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 sParamArray = new List<string>();
@@ -819,7 +819,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_TMO,
                     365,
-                    sParamArray: null, iMsgType: 1));
+                    forParams: null, subId: 1));
                 }
             }
             finally
@@ -850,7 +850,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                          (int)CEnumerator.BizLogicMessageID.sINVALIDMETHODPARAMS,
-                         sParamArray: null, iMsgType: 1));
+                         forParams: null, subId: 1));
                 }
 
                 sParamArray = new List<string>();
@@ -868,7 +868,7 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_TMO,
                     366,
-                    sParamArray: null, iMsgType: 1));
+                    forParams: null, subId: 1));
                 }
             }
             finally

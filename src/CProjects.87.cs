@@ -36,20 +36,20 @@ namespace PelvaNix
 
                 oTable = new DataTable();
                 oTable.TableName = "INPUT_MAIN";
-                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, columnRequired: false);
-                oTool.AddInputDataColumn(ref oTable, "ORDER_ID", CEnumerator.DBManager.DataTypes.Integer, columnRequired: false);
+                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, bDoRequiredFieldValidation: false);
+                oTool.AddInputDataColumn(ref oTable, "ORDER_ID", CEnumerator.DBManager.DataTypes.Integer, bDoRequiredFieldValidation: false);
                 oDsOutput.Tables.Add(oTable);
 
                 oTable = new DataTable();
                 oTable.TableName = "ADD_TRANS_TYPE_LCS";
-                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, columnRequired: false);
+                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, bDoRequiredFieldValidation: false);
                 oTool.AddInputDataColumn(ref oTable, "STATUS_CODE");
                 oTool.AddInputDataColumn(ref oTable, "TRANS_TYPE_CODE");
                 oDsOutput.Tables.Add(oTable);
 
                 oTable = new DataTable();
                 oTable.TableName = "REMOVE_TRANS_TYPE_LCS";
-                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, columnRequired: false);
+                oTool.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer, bDoRequiredFieldValidation: false);
                 oTool.AddInputDataColumn(ref oTable, "STATUS_CODE");
                 oTool.AddInputDataColumn(ref oTable, "TRANS_TYPE_CODE");
                 oDsOutput.Tables.Add(oTable);

@@ -128,10 +128,10 @@ namespace PelvaNix
                 oDTReference.TableName = "INPUT_MAIN";
                 oTools.AddInputDataColumn(ref oDTReference, "PROCESS_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: false);
+                                            bIsNullable: false);
                 oTools.AddInputDataColumn(ref oDTReference, "ORDER_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: false);                
+                                            bIsNullable: false);                
                 oDsInput.Tables.Add(oDTReference);
                 #endregion
 
@@ -140,23 +140,23 @@ namespace PelvaNix
                 oDTReference.TableName = "ADD_DOC_NUM_TEMPLATE";
                 oTools.AddInputDataColumn(ref oDTReference, "PROCESS_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: false);
+                                            bIsNullable: false);
 
                 oTools.AddInputDataColumn(ref oDTReference, "DOC_NUM_TEMPLATE_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: true);
+                                            bIsNullable: true);
 
                 oTools.AddInputDataColumn(ref oDTReference, "IS_INTERNAL_TYPE",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: true);
+                                            bIsNullable: true);
 
                 oTools.AddInputDataColumn(ref oDTReference, "IS_CLIENT_TYPE",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: true);
+                                            bIsNullable: true);
 
                 oTools.AddInputDataColumn(ref oDTReference, "IS_VENDOR_TYPE",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: true);
+                                            bIsNullable: true);
 
                 oDsInput.Tables.Add(oDTReference);
                 #endregion
@@ -166,11 +166,11 @@ namespace PelvaNix
                 oDTReference.TableName = "REMOVE_DOC_NUM_TEMPLATE";
                 oTools.AddInputDataColumn(ref oDTReference, "PROCESS_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: false);
+                                            bIsNullable: false);
 
                 oTools.AddInputDataColumn(ref oDTReference, "DOC_NUM_TEMPLATE_ID",
                                             CEnumerator.DBManager.DataTypes.Integer,
-                                            AllowEmpty: true);
+                                            bIsNullable: true);
                 
                 oDsInput.Tables.Add(oDTReference);
                 #endregion
@@ -236,7 +236,7 @@ namespace PelvaNix
                     // every table's messages be gathered in oTableMessages.
                     bMainValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.BizLogic, ref oTableMessages,
                                                     ref oDsInput, sTableName, sInputCols, sMendatoryCols,
-                                                    sParentTableName: null);
+                                                    sParentTable: null);
 
 
                     //ADD
@@ -256,7 +256,7 @@ namespace PelvaNix
 
                     bAddValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.BizLogic, ref oTableMessages,
                                                             ref oDsInput, sTableName, sInputCols, sMendatoryCols,
-                                                            sParentTableName: null);
+                                                            sParentTable: null);
 
                     //REMOVE
                     bRemoveValidated = false;
@@ -271,7 +271,7 @@ namespace PelvaNix
 
                     bRemoveValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.BizLogic, ref oTableMessages,
                                                             ref oDsInput, sTableName, sInputCols, sMendatoryCols,
-                                                            sParentTableName: null);
+                                                            sParentTable: null);
 
 
                     if (bMainValidated)

@@ -50,7 +50,7 @@ namespace PelvaNix
                 // is read, for the order id.
                 if (oDsInput == null || oDsInput.Tables.Count < 1 || !oDsInput.Tables.Contains(CProject.Tables.INPUT_MAIN.ToString()) || oDsInput.Tables[CProject.Tables.INPUT_MAIN.ToString()].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ResourceLoading, 2), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ResourceLoading, 2), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
                     return nReturnCode;
                 }
 
@@ -175,7 +175,7 @@ namespace PelvaNix
             {
                 moMessageArgs = new List<string>();
                 moMessageArgs.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ResourceLoading, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ResourceLoading, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
             }
             finally
             {
@@ -221,7 +221,7 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Performance);
                 if (roDsInput == null || !roDsInput.Tables.Contains(CProject.Tables.INPUT_MAIN.ToString()) || roDsInput.Tables[CProject.Tables.INPUT_MAIN.ToString()].Rows.Count < 1 || !roDsInput.Tables[CProject.Tables.INPUT_MAIN.ToString()].Columns.Contains(CProject.Fields.PROCESS_ID.ToString()))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BookingCode, 2), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BookingCode, 2), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
                     return CEnumerator.ReturnCode.Fail;
                 }
                 #endregion
@@ -500,7 +500,7 @@ namespace PelvaNix
                 // that is missing or can't be parsed stays 0.
                 if (dWBSBudget > (dOrderBudget + dBudgetedDuration))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 179), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 179), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
                     return nReturnCode;
                 }
 
@@ -511,7 +511,7 @@ namespace PelvaNix
             {
                 moMessageArgs = new List<string>();
                 moMessageArgs.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BookingCode, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BookingCode, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
             }
             finally
             {
@@ -594,7 +594,7 @@ namespace PelvaNix
                     // treated as an error rather than a partial result.
                     if (oDsResourceLoading == null || oDsResourceLoading.Tables.Count < soDisplayValues.Count)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 241), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 241), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
                         return nReturnCode;
                     }
                     for (int iCounter = 0; iCounter < soDisplayValues.Count; iCounter++)
@@ -608,7 +608,7 @@ namespace PelvaNix
             {
                 moMessageArgs = new List<string>();
                 moMessageArgs.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MsgInformationType: CEnumerator.MessageType.Error);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 1, moMessageArgs), string.Empty, -1, -1, string.Empty, MessageType: CEnumerator.MessageType.Error);
             }
             finally
             {

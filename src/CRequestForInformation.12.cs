@@ -84,41 +84,41 @@ namespace PelvaNix
 
 
                 #region update status in rfi_hdr
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "RFI_STATUS",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: CEnumerator.RequestForInformation.RFIStatuses.Reopened.GetHashCode().ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "INT_REV_NO",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: iNewRev.ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "REVISION",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.STRING,
-                                  sFieldValue: sRev,
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "REOPENED_BY",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: moBaton.iUserId.ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "REOPENED_ON",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.DateTime,
-                                  sFieldValue: tools.GetDate(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "LAST_EDITED_BY",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: moBaton.iUserId.ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "LAST_EDITED_ON",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.DateTime,
-                                  sFieldValue: tools.GetDate(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "RFI_STATUS",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: CEnumerator.RequestForInformation.RFIStatuses.Reopened.GetHashCode().ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "INT_REV_NO",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: iNewRev.ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "REVISION",
+                                  oDataType: CEnumerator.DBManager.DataTypes.STRING,
+                                  strValue: sRev,
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "REOPENED_BY",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: moBaton.iUserId.ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "REOPENED_ON",
+                                  oDataType: CEnumerator.DBManager.DataTypes.DateTime,
+                                  strValue: tools.GetDate(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "LAST_EDITED_BY",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: moBaton.iUserId.ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "LAST_EDITED_ON",
+                                  oDataType: CEnumerator.DBManager.DataTypes.DateTime,
+                                  strValue: tools.GetDate(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
 
                 // MakeParm is expected to fill the first table; the update statement is only
                 // queued when at least one field was added.
@@ -142,11 +142,11 @@ namespace PelvaNix
 
                 #region update conversation type to changed status
                 dataSet = new DataSet();
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "CONVERSATION_TYPE",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: CEnumerator.RequestForInformation.ConversationTypes.ChangedStatus.GetHashCode().ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "CONVERSATION_TYPE",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: CEnumerator.RequestForInformation.ConversationTypes.ChangedStatus.GetHashCode().ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
                 if (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0)
                 {
                     lstParams = new List<string>();
@@ -438,31 +438,31 @@ namespace PelvaNix
                 #region update status in rfi_hdr
                 // Closing does not change the revision; only status, closer, close time and last
                 // edit fields are set.
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "RFI_STATUS",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: CEnumerator.RequestForInformation.RFIStatuses.Closed.GetHashCode().ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "CLOSED_BY",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: moBaton.iUserId.ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "CLOSED_ON",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.DateTime,
-                                  sFieldValue: tools.GetDate(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "LAST_EDITED_BY",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.INT,
-                                  sFieldValue: moBaton.iUserId.ToString(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(dataSet: ref dataSet,
-                                  sFieldName: "LAST_EDITED_ON",
-                                  DataTypes: CEnumerator.DBManager.DataTypes.DateTime,
-                                  sFieldValue: tools.GetDate(),
-                                  Operator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "RFI_STATUS",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: CEnumerator.RequestForInformation.RFIStatuses.Closed.GetHashCode().ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "CLOSED_BY",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: moBaton.iUserId.ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "CLOSED_ON",
+                                  oDataType: CEnumerator.DBManager.DataTypes.DateTime,
+                                  strValue: tools.GetDate(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "LAST_EDITED_BY",
+                                  oDataType: CEnumerator.DBManager.DataTypes.INT,
+                                  strValue: moBaton.iUserId.ToString(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(oDataSet: ref dataSet,
+                                  strParameter: "LAST_EDITED_ON",
+                                  oDataType: CEnumerator.DBManager.DataTypes.DateTime,
+                                  strValue: tools.GetDate(),
+                                  oDBOperator: CEnumerator.DBManager.DBOperators.Equal);
 
                 if (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0)
                 {

@@ -59,7 +59,7 @@ namespace PelvaNix
                 lstSQLArgs = new List<string>();
                 sSingleFolderSQL = new List<string>();
                 lstSQLArgs.Add(moBaton.msLoginName);
-                sSingleFolderSQL.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.LOGIN, 2, lstSQLArgs), sPartialString: "ENABLE_PROJ_SECURITY,SHOW_PROJ_INDEPENDENT_DOCS"));
+                sSingleFolderSQL.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.LOGIN, 2, lstSQLArgs), headerFields: "ENABLE_PROJ_SECURITY,SHOW_PROJ_INDEPENDENT_DOCS"));
                 odsCompany = oDBMgr.GetData(sSingleFolderSQL, false);
                 if (odsCompany != null && odsCompany.Tables.Count > 0 && odsCompany.Tables[0].Rows.Count > 0)
                 {
@@ -73,7 +73,7 @@ namespace PelvaNix
                     lstSQLArgs = new List<string>();
                     sSingleFolderSQL = new List<string>();
                     lstSQLArgs.Add(oDsInput.Tables[0].Rows[N]["FOLDER_ID"].ToString());
-                    sSingleFolderSQL.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.LOGIN, 50, lstSQLArgs), sPartialString: "RULE_INTERNAL,OBJECT_SUB_TYPE,OBJECT_TYPE,VIEW_MODE,SYS_CRITERIA_ID"));
+                    sSingleFolderSQL.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.LOGIN, 50, lstSQLArgs), headerFields: "RULE_INTERNAL,OBJECT_SUB_TYPE,OBJECT_TYPE,VIEW_MODE,SYS_CRITERIA_ID"));
                     odsResult = oDBMgr.GetData(sSingleFolderSQL, false);
                     if (odsResult == null || odsResult.Tables.Count == 0 || odsResult.Tables[0].Rows.Count == 0)
                         return CEnumerator.ReturnCode.Failed;

@@ -284,12 +284,12 @@ namespace PelvaNix
                     if (lnCategory == (int)CEnumerator.Tender.TenderCategory.Supply)
                     {
                         // A denied check returns Failure with no message added here.
-                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team, this.moBaton.msLoginName, blnConvertCCMO: false) != CEnumerator.SecurityAccess.Allow)
+                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team, this.moBaton.msLoginName, bAvoidMessages: false) != CEnumerator.SecurityAccess.Allow)
                             return lnReturnCode;
                     }
                     else if (lnCategory == (int)CEnumerator.Tender.TenderCategory.Work)
                     {
-                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Work, this.moBaton.msLoginName, blnConvertCCMO: false) != CEnumerator.SecurityAccess.Allow)
+                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Work, this.moBaton.msLoginName, bAvoidMessages: false) != CEnumerator.SecurityAccess.Allow)
                             return lnReturnCode;
                     }
                 }
@@ -297,12 +297,12 @@ namespace PelvaNix
                 {
                     if (lnCategory == (int)CEnumerator.Tender.TenderCategory.Supply)
                     {
-                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Necessary, this.moBaton.msLoginName, blnConvertCCMO: false) != CEnumerator.SecurityAccess.Allow)
+                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Necessary, this.moBaton.msLoginName, bAvoidMessages: false) != CEnumerator.SecurityAccess.Allow)
                             return lnReturnCode;
                     }
                     else if (lnCategory == (int)CEnumerator.Tender.TenderCategory.Work)
                     {
-                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Necessary_Work, this.moBaton.msLoginName, blnConvertCCMO: false) != CEnumerator.SecurityAccess.Allow)
+                        if (new CSecurity(ref this.moBaton).CheckSecurity(CEnumerator.Objects.Project, lnOrderId, CEnumerator.Project.Security.Management_Team_Necessary_Work, this.moBaton.msLoginName, bAvoidMessages: false) != CEnumerator.SecurityAccess.Allow)
                             return lnReturnCode;
                     }
                 }

@@ -42,7 +42,7 @@ namespace PelvaNix
 
                 if (oDraftTender == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 2, appendStatus: 1), "", type: CEnumerator.MessageType.Error, code: (int)CEnumerator.ReturnCode.Failed);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 2, subId: 1), "", type: CEnumerator.MessageType.Error, code: (int)CEnumerator.ReturnCode.Failed);
                     return lnReturnCode;
                 }
 
@@ -59,7 +59,7 @@ namespace PelvaNix
 
                         if (oDB.GetRowCount("ORDER_MASTER", "ORDER_ID", oDS) <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_PROJECTS, 11, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_PROJECTS, 11, subId: 1), "", type: CEnumerator.MessageType.Error,
                                 code: (int)CEnumerator.ReturnCode.Failed);
                             return lnReturnCode;
                         }
@@ -90,7 +90,7 @@ namespace PelvaNix
 
                                 if (oDB.GetRowCount("TENDER_DTL", "TENDER_ID", oDS) > 0)
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 11, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 11, subId: 1), "", type: CEnumerator.MessageType.Error,
                                         code: (int)CEnumerator.ReturnCode.Failed);
                                     return lnReturnCode;
                                 }
@@ -111,7 +111,7 @@ namespace PelvaNix
                             if (oDraftTender.tenderDetails.BID_SUBMISSION_DATE != null &&
                                     oDraftTender.tenderDetails.BID_SUBMISSION_DATE < Convert.ToDateTime(oTools.GetDate(CEnumerator.TimeAccuracy.Date, false, CEnumerator.Utilities.CustomDateFormat.Database)))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 12, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 12, subId: 1), "", type: CEnumerator.MessageType.Error,
                                     code: (int)CEnumerator.ReturnCode.Failed);
                                 return lnReturnCode;
                             }
@@ -123,7 +123,7 @@ namespace PelvaNix
                                     oDraftTender.tenderDetails.BID_SUBMISSION_DATE != null &&
                                     oDraftTender.tenderDetails.BID_OPENING_DATE < oDraftTender.tenderDetails.BID_SUBMISSION_DATE)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 13, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 13, subId: 1), "", type: CEnumerator.MessageType.Error,
                                     code: (int)CEnumerator.ReturnCode.Failed);
                                 return lnReturnCode;
                             }
@@ -147,7 +147,7 @@ namespace PelvaNix
 
                                 if (oDB.GetRowCount("TENDER_DTL", "TENDER_ID", oDS) > 0)
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 117, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 117, subId: 1), "", type: CEnumerator.MessageType.Error,
                                         code: (int)CEnumerator.ReturnCode.Failed);
                                         return lnReturnCode;
                                 }
@@ -174,7 +174,7 @@ namespace PelvaNix
                             // ORDER_RESOURCES for this project, matched on LOGIN_NAME.
                             if (oDB.GetRowCount("ORDER_RESOURCES", "LOGIN_NAME", oDS) < 1)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 118, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 118, subId: 1), "", type: CEnumerator.MessageType.Error,
                                    code: (int)CEnumerator.ReturnCode.Failed);
                                 return lnReturnCode;
                             }
@@ -194,7 +194,7 @@ namespace PelvaNix
                             // A project whose ORDER_STATUS is 1 cannot take a new REOI.
                             if (lnOrderStatus == 1)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 119, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 119, subId: 1), "", type: CEnumerator.MessageType.Error,
                                    code: (int)CEnumerator.ReturnCode.Failed);
                                 return lnReturnCode;
                             }
@@ -204,7 +204,7 @@ namespace PelvaNix
                             if (oDraftTender.tenderDetails.BID_START_DATE != null &&
                                     oDraftTender.tenderDetails.BID_START_DATE < Convert.ToDateTime(oTools.GetDate(CEnumerator.TimeAccuracy.Date, false, CEnumerator.Utilities.CustomDateFormat.Database)))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 120, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 120, subId: 1), "", type: CEnumerator.MessageType.Error,
                                     code: (int)CEnumerator.ReturnCode.Failed);
                                 return lnReturnCode;
                             }
@@ -216,7 +216,7 @@ namespace PelvaNix
                                     && oDraftTender.tenderDetails.BID_END_DATE != null &&
                                     oDraftTender.tenderDetails.BID_START_DATE > oDraftTender.tenderDetails.BID_END_DATE)
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 121, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 121, subId: 1), "", type: CEnumerator.MessageType.Error,
                                         code: (int)CEnumerator.ReturnCode.Failed);
                                     return lnReturnCode;
                                 }
@@ -230,7 +230,7 @@ namespace PelvaNix
                                 {
                                     if (oDraftTender.tenderSettings.INVITATION_EXPIRE_ON > oDraftTender.tenderDetails.BID_START_DATE)
                                     {
-                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 155, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 155, subId: 1), "", type: CEnumerator.MessageType.Error,
                                         code: (int)CEnumerator.ReturnCode.Failed);
                                         return lnReturnCode;
                                     }
@@ -244,7 +244,7 @@ namespace PelvaNix
                                     // equal values are rejected. Skipped when either is null.
                                     if (oDraftTender.tenderDetails.MAX_BID_DECREMENT <= oDraftTender.tenderDetails.MIN_BID_DECREMENT)
                                     {
-                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 141, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 141, subId: 1), "", type: CEnumerator.MessageType.Error,
                                             code: (int)CEnumerator.ReturnCode.Failed);
                                         return lnReturnCode;
                                     }
@@ -272,7 +272,7 @@ namespace PelvaNix
 
                             if (oDB.GetRowCount("SPECIALISATION_MASTER", "SPECIALISATION_ID", oDS) <= 0)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 15, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 15, subId: 1), "", type: CEnumerator.MessageType.Error,
                                     code: (int)CEnumerator.ReturnCode.Failed);
                                 bAllow = false;
                                 // Stops at the first unknown specialisation, so only one message
@@ -296,7 +296,7 @@ namespace PelvaNix
 
                             if (oDB.GetRowCount("LOCATION_MASTER", "LOCATION_ID", oDS) <= 0)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 16, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 16, subId: 1), "", type: CEnumerator.MessageType.Error,
                                     code: (int)CEnumerator.ReturnCode.Failed);
                                 bAllow = false;
                                 // Stops at the first unknown location, so only one message is
@@ -319,7 +319,7 @@ namespace PelvaNix
 
                         if (oDB.GetRowCount("COST_CODE_MASTER", "COST_CODE_ID", oDS) <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 17, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 17, subId: 1), "", type: CEnumerator.MessageType.Error,
                                 code: (int)CEnumerator.ReturnCode.Failed);
                             bAllow = false;
                         }
@@ -337,7 +337,7 @@ namespace PelvaNix
 
                         if (oDB.GetRowCount("CURRENCY_MASTER", "CURRENCY_ID", oDS) <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 18, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 18, subId: 1), "", type: CEnumerator.MessageType.Error,
                                 code: (int)CEnumerator.ReturnCode.Failed);
                             bAllow = false;
                         }
@@ -356,7 +356,7 @@ namespace PelvaNix
                         // A task must exist in WBS_DETAILS to be linked.
                         if (oDB.GetRowCount("WBS_DETAILS", "TASK_ID", oDS) <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 19, appendStatus: 1), "", type: CEnumerator.MessageType.Error,
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 19, subId: 1), "", type: CEnumerator.MessageType.Error,
                                 code: (int)CEnumerator.ReturnCode.Failed);
                             bAllow = false;
                         }
@@ -375,7 +375,7 @@ namespace PelvaNix
                 // generic message holding its text, and the result stays Exception.
                 oErrList = new List<string>();
                 oErrList.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 1, oErrList, appendStatus: 1), "", type: CEnumerator.MessageType.Error, code: (int)CEnumerator.ReturnCode.Failed);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 1, oErrList, subId: 1), "", type: CEnumerator.MessageType.Error, code: (int)CEnumerator.ReturnCode.Failed);
             }
             finally
             {

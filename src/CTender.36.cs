@@ -47,7 +47,7 @@ namespace PelvaNix
                 oSQL.Add(CSQLManager.GetSQL(Modules.BIZLOGIC, 22));
 
                 odsPM = new DataSet();
-                odsPM = oDBManager.GetData(oSQL, includePrivateConnectionString: false);
+                odsPM = oDBManager.GetData(oSQL, bDistinct: false);
                 oSQL = new List<string>();
                 
                 if (odsPM != null && odsPM.Tables.Count > 0 && odsPM.Tables[0].Rows.Count > 0)

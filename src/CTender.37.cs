@@ -46,7 +46,7 @@ namespace PelvaNix
                 // I) Validate Non-Null passed by reference objects
                 if(oBid == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null),msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null),type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 // I) Validate User Input And PreExisting Business Logic Data
@@ -94,14 +94,14 @@ namespace PelvaNix
                 // stay ahead of them.
                 if (loDS == null || loDS.Tables.Count == 0 || (loDS != null && loDS.Tables.Count > 0 && loDS.Tables[0].Rows.Count == 0) || (loDS != null && loDS.Tables.Count > 1 && loDS.Tables[1].Rows.Count == 0) || (loDS != null && loDS.Tables.Count > 2 && loDS.Tables[2].Rows.Count == 0))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.TENDER_NOT_EXIST, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.TENDER_NOT_EXIST, null), type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 // The database works out whether the submission date is over; only the string "1"
                 // means over.
                 if (loDS.Tables[0].Rows[0]["IS_BID_SUBMISSION_DATE_OVER"].ToString() == "1")
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.BID_SUBMISSION_DATE_OVER, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.BID_SUBMISSION_DATE_OVER, null), type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 if (loDS != null && loDS.Tables.Count > 0 && loDS.Tables[0].Rows.Count > 0)
@@ -115,7 +115,7 @@ namespace PelvaNix
                 {
                     if (variableStatus == (long)CEnumerator.TenderStatus.SubmissionClosed || variableStatus == (long)CEnumerator.TenderStatus.BidDetailsUpdated)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.CANT_REVERT_TENDER_CLOSED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.CANT_REVERT_TENDER_CLOSED, null), type: CEnumerator.MessageType.Exception);
                         return vReturn;
                     }
                     else
@@ -124,7 +124,7 @@ namespace PelvaNix
                         // minute is refused; a null expiry means the invitation never expires.
                         if (loDS.Tables[2].Rows[0]["INVITATION_EXPIRE_ON"] != System.DBNull.Value && (DateTime.Parse(loDS.Tables[2].Rows[0]["INVITATION_EXPIRE_ON"].ToString()) < DateTime.Parse(oTools.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.DD_SLASH_MM_SLASH_YYYY))))
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.INVITATION_EXPIRED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.INVITATION_EXPIRED, null), type: CEnumerator.MessageType.Exception);
                             return vReturn;
                         }
                         // Spot-sales only: acceptance is refused once the current minute is later
@@ -133,7 +133,7 @@ namespace PelvaNix
                         // that parses under the current culture.
                         if (DateTime.Parse(loDS.Tables[0].Rows[0]["BID_START_DATE"].ToString()) < DateTime.Parse(oTools.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.DD_SLASH_MM_SLASH_YYYY)))
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.BID_CLOSED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.BID_CLOSED, null), type: CEnumerator.MessageType.Exception);
                             return vReturn;
                         }
                     }
@@ -142,7 +142,7 @@ namespace PelvaNix
                 // own message before the general status check below.
                 if (variableStatus == (long)CEnumerator.TenderStatus.VendorsAdded)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.TENDER_NOT_PUBLISHED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.TENDER_NOT_PUBLISHED, null), type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 // Only these three tender statuses allow an acceptance. Any other status,
@@ -150,7 +150,7 @@ namespace PelvaNix
                 // received.
                 if (variableStatus != (long)CEnumerator.TenderStatus.TenderPublished && variableStatus != (long)CEnumerator.TenderStatus.AcceptedPendingBid && variableStatus != (long)CEnumerator.TenderStatus.DeclinedPendingBid)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.REV_NOT_RECEIVE_INVITATION, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.REV_NOT_RECEIVE_INVITATION, null), type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 if (loDS != null && loDS.Tables.Count > 1 && loDS.Tables[1].Rows.Count > 0)
@@ -175,12 +175,12 @@ namespace PelvaNix
                             {
                                 if (variableCategoryType == Convert.ToInt32(CEnumerator.TenderCategory.ExportTenderSales))
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_ACCEPTED_TENDER, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_ACCEPTED_TENDER, null), type: CEnumerator.MessageType.Exception);
                                     return vReturn;
                                 }
                                 else if (variableCategoryType == Convert.ToInt32(CEnumerator.TenderCategory.SpotSales))
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_BEEN_ADDED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_BEEN_ADDED, null), type: CEnumerator.MessageType.Exception);
                                     return vReturn;
 
                                 }
@@ -192,12 +192,12 @@ namespace PelvaNix
                             {
                                 if (variableCategoryType == Convert.ToInt32(CEnumerator.TenderCategory.ExportTenderSales))
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_DECLINED_TENDER, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_DECLINED_TENDER, null), type: CEnumerator.MessageType.Exception);
                                     return vReturn;
                                 }
                                 else if (variableCategoryType == Convert.ToInt32(CEnumerator.TenderCategory.SpotSales))
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_BEEN_DECLINED, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.ALREADY_BEEN_DECLINED, null), type: CEnumerator.MessageType.Exception);
                                     return vReturn;
 
                                 }
@@ -215,7 +215,7 @@ namespace PelvaNix
                 // returned.
                 oErrMessages = new List<string>();
                 oErrMessages.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (int)CEnumerator.Tender.Exceptions.UNEXPECTED_EROR, msg: oErrMessages),msg_type:(int)CEnumerator.MessageType.Exception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (int)CEnumerator.Tender.Exceptions.UNEXPECTED_EROR, forParams: oErrMessages),type: CEnumerator.MessageType.Exception);
             }
             finally
             {
@@ -267,7 +267,7 @@ namespace PelvaNix
                 // I) Validate Non-Null passed by reference objects
                 if (oBid == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null), msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null), type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 // II) Validate Input Parameters and PreExisting Business Logic
@@ -375,7 +375,7 @@ namespace PelvaNix
             {
                 oErrMessages = new List<string>();
                 oErrMessages.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (int)CEnumerator.Tender.Exceptions.UNEXPECTED_EROR, msg: oErrMessages),msg_type:(int)CEnumerator.MessageType.Exception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (int)CEnumerator.Tender.Exceptions.UNEXPECTED_EROR, forParams: oErrMessages),type: CEnumerator.MessageType.Exception);
             }
             finally
             {
@@ -408,7 +408,7 @@ namespace PelvaNix
                 // I) Validate Non-Null passed by reference objects
                 if (oBid == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null),msg_type: (int)CEnumerator.MessageType.Exception);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, (long)CEnumerator.Tender.Exceptions.OBID_NULL, null),type: CEnumerator.MessageType.Exception);
                     return vReturn;
                 }
                 // II) Validate User Input
@@ -425,7 +425,7 @@ namespace PelvaNix
                 oErrMessages.Add(e.Message);
                 // Unlike the other methods, unexpected errors here are reported under the Masters
                 // module.
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, (int)CEnumerator.Masters.Exceptions.UNEXPECTED_EROR, msg: oErrMessages),msg_type:(int)CEnumerator.MessageType.Exception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, (int)CEnumerator.Masters.Exceptions.UNEXPECTED_EROR, forParams: oErrMessages),type: CEnumerator.MessageType.Exception);
                 vReturn = CEnumerator.ReturnCode.FunctionFailure;
             }
             finally

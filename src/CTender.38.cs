@@ -117,14 +117,14 @@ namespace PelvaNix
 
                         if (dsValidateReject.Tables[2].Rows[0]["INVITATION_EXPIRE_ON"] != DBNull.Value 
                                 && DateTime.Parse(dsValidateReject.Tables[2].Rows[0]["INVITATION_EXPIRE_ON"].ToString()) < DateTime.Parse(oTools.GetDate(
-                                                            isLocalTime: false)))
+                                                            bClientTimeZone: false)))
                         {
                             moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Tender, 156), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.Error);
                             return oReturnValue;
                         }
 
                         if (DateTime.Parse(dsValidateReject.Tables[0].Rows[0]["BID_START_DATE"].ToString()) < DateTime.Parse(oTools.GetDate(
-                                                            isLocalTime: false)))
+                                                            bClientTimeZone: false)))
                         {
                             moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Tender, 151), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.Error);
                             return oReturnValue;

@@ -64,7 +64,7 @@ namespace PelvaNix
 
                 if (oUpdateSession == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 2, null), messageType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 2, null), type: CEnumerator.MessageType.Error);
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return eReturnCode;
                 }
@@ -75,7 +75,7 @@ namespace PelvaNix
                 }
                 if (iTenderId < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 2, null), messageType: CEnumerator.MessageType.Error);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 2, null), type: CEnumerator.MessageType.Error);
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return eReturnCode;
                 }
@@ -251,7 +251,7 @@ namespace PelvaNix
                 oMessageParam.Add(ex.Message);
                 // Exceptions are turned into a message on the baton; the return code stays Failure
                 // and nothing is rethrown.
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 1, oMessageParam), messageType: CEnumerator.MessageType.Error);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 1, oMessageParam), type: CEnumerator.MessageType.Error);
             }
             finally
             {

@@ -17,7 +17,7 @@ namespace PelvaNix
 		/// </summary>
 		private CEnumerator.ReturnCode ValidateSubmitTimeSheet(DataSet oDsInput)
 		{
-			CDiagnostics objForLogDiagnostics = new CDiagnostics(baton: ref moBaton);
+			CDiagnostics objForLogDiagnostics = new CDiagnostics(roBaton: ref moBaton);
 			CDBManager objForDBManager;
 			CUtility objForCUtility = null;
 			CEnumerator.ReturnCode rc;
@@ -98,7 +98,7 @@ namespace PelvaNix
 			bool blnApproverFound = false;
 			bool blnApproverFoundFirst = false;
 			bool blnAppLetmeSave = false;
-			var objCExtendedUtility = new CTools(baton: ref moBaton);
+			var objCExtendedUtility = new CTools(roBaton: ref moBaton);
 			CMessage objCMessageForEndDay = null;
 			int LogInEmpId = -1;
 			int iOrdAppLevel = 0;
@@ -109,8 +109,8 @@ namespace PelvaNix
 
 			try
 			{
-				objForLogDiagnostics.WrenchDiagnosis(triggerType: CEnumerator.DiagnosisTrigger.Start);
-				objForCUtility = new CUtility(baton: ref moBaton);
+				objForLogDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.Start);
+				objForCUtility = new CUtility(roBaton: ref moBaton);
 				// The input must hold at least two tables. INPUT_MAIN and SUBMIT_DTL are both read
 				// below.
 				if (oDsInput == null || oDsInput.Tables.Count < 2)
@@ -126,7 +126,7 @@ namespace PelvaNix
 				}
 
 				objForDBManager = new CDBManager(ref moBaton);
-				CSecurity objSecurity = new CSecurity(baton: ref moBaton);
+				CSecurity objSecurity = new CSecurity(roBaton: ref moBaton);
 				if (objSecurity.CheckSecurity(CEnumerator.Objects.TimeSheet, 14, CEnumerator.TimeSheet.Security.Admin, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Granted)
 				{
 					blnHasPermission = true;
@@ -158,7 +158,7 @@ namespace PelvaNix
 				_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), out iTLId);
 
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iTLId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iTLId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				if (objForDBManager.GetFieldValue(TableName: "TSHT_TIME_LOGS", FieldName: "LOGIN_NAME", FieldValue: ref strTSLoginName, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 				{
 					moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.TimeSheet, i: 84, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -166,7 +166,7 @@ namespace PelvaNix
 				}
 
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: strTSLoginName, eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: strTSLoginName, oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				if (objForDBManager.GetFieldValue(TableName: "USER_MSTR", FieldName: "USER_ID", FieldValue: ref LogInEmpId, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 				{
 					moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Admin, i: 284, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -285,7 +285,7 @@ namespace PelvaNix
 					_ = objForDBManager.GetFieldValue(TableName: "SYS_CONFIG", FieldName: "CALENDAR_ID", FieldValue: ref calendar_id, colNameValue: null);
 				}
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				_ = objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp);
 
 				strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 44);
@@ -801,7 +801,7 @@ namespace PelvaNix
 										}
 										_ = decimal.TryParse(s: oDs1.Tables[0].Rows[0]["DURATION"].ToString(), result: out duration);
 										oDsTemp = new DataSet();
-										_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+										_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 										if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_WEEK", FieldValue: ref decCalanderHrPerWeek, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 										{
 											moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -809,7 +809,7 @@ namespace PelvaNix
 										}
 									}
 									oDsTemp = new DataSet();
-									_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+									_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 									if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 									{
 										moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -823,7 +823,7 @@ namespace PelvaNix
 									if (drStatusRows.Length != 0)
 									{
 										oDsTemp = new DataSet();
-										_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+										_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 										if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 										{
 											moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -839,7 +839,7 @@ namespace PelvaNix
 								if (drStatusRows.Length != 0)
 								{
 									oDsTemp = new DataSet();
-									_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+									_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 									if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 									{
 										moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -854,8 +854,8 @@ namespace PelvaNix
 					// owner's login.
 					_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), out iTLId);
 					oDsTemp = new DataSet();
-					_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
-					_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: strTSLoginName, eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+					_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+					_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: strTSLoginName, oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 					if (objForDBManager.GetFieldValue(TableName: "TSHT_TIME_LOGS", FieldName: "TL_DATE", FieldValue: ref dtTLDate, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Success)
 					{
 						// The literal arguments are passed unchanged. A failure from this check
@@ -891,7 +891,7 @@ namespace PelvaNix
 					_ = objForDBManager.GetFieldValue(TableName: "SYS_CONFIG", FieldName: "CALENDAR_ID", FieldValue: ref calendar_id, colNameValue: null);
 				}
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				// If the calendar row cannot be read, validation stops before the per-entry
 				// checks.
 				if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
@@ -1010,7 +1010,7 @@ namespace PelvaNix
 						}
 
 						oDsTemp = new DataSet();
-						_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "ORDER_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iOrderId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+						_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "ORDER_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iOrderId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 						_ = objForDBManager.GetFieldValue(TableName: "ORDER_SETTINGS", FieldName: "TIMESHEET_APPROVAL_LEVEL", FieldValue: ref iApprovalLevel, colNameValue: oDsTemp);
 
 						// An approval level other than 0 or 1 sets approvalcount to 1, which lets
@@ -1085,8 +1085,8 @@ namespace PelvaNix
 						else
 						{
 							oDsTemp = new DataSet();
-							_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iTLId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
-							_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: moBaton.msLoginName.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+							_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iTLId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+							_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: moBaton.msLoginName.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 							if (objForDBManager.GetRowCount(TableName: "TSHT_TIME_LOGS", FieldName: "TL_DATE", colNameValue: oDsTemp) >= 1)
 							{
 								moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.TimeSheet, i: 109, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -1263,7 +1263,7 @@ namespace PelvaNix
 			}
 			finally
 			{
-				objForLogDiagnostics.WrenchDiagnosis(triggerType: CEnumerator.DiagnosisTrigger.End);
+				objForLogDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.End);
 				objForLogDiagnostics = null;
 				objForDBManager = null;
 				lstSubParams = null;

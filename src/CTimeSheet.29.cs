@@ -82,7 +82,7 @@ namespace PelvaNix
                 // The UTC offset comes from the session's client time zone, which may differ from
                 // iTimeZone passed in.
                 ca.Add(objUtl.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
-                sSQL = CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet, iQueryID: (int)CEnumerator.TimeSheetSQLCommand.VALIDATE_TIMELOG_BASED_PROJECT_LOCKING, lsInput: ca);
+                sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.VALIDATE_TIMELOG_BASED_PROJECT_LOCKING, forParams: ca);
 
                 oDataSet = objDBMgr.GetData(sSQL, false);
 
@@ -124,7 +124,7 @@ namespace PelvaNix
                         ca.Add(moBaton.iUserId.ToString());
                         ca.Add(dtLogDate.ToString("yyyy/MM/dd"));
 
-                        sSQL = CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet, iQueryID: (int)CEnumerator.TimeSheetSQLCommand.LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD, lsInput: ca);
+                        sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD, forParams: ca);
 
                         oLogDataSet = objDBMgr.GetData(sSQL, false);
 
@@ -241,9 +241,9 @@ namespace PelvaNix
                 ca.Add(iTLId.ToString());
                 ca.Add(objUtl.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
 
-                sSQL = CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet,
-                     iQueryID: (int)CEnumerator.TimeSheetSQLCommand.DURATION_VALIDATION_WITH_CALENDAR_OVERTIME_CONFIG,
-                     lsInput: ca);
+                sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet,
+                     i: (int)CEnumerator.TimeSheetSQLCommand.DURATION_VALIDATION_WITH_CALENDAR_OVERTIME_CONFIG,
+                     forParams: ca);
 
                 oDataSet = new DataSet();
                 oDataSet = objDBMgr.GetData(sSQL, false);
@@ -401,7 +401,7 @@ namespace PelvaNix
                     // numeric ids reach the SQL text; any non-numeric or empty item throws and
                     // ends in the catch block.
                     sa.Add(string.Join(",", sTlIds.Split(',').Select(sId => long.Parse(sId.Trim(), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture))));
-                    sb.Add(CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet, iQueryID: (int)CEnumerator.TimeSheetSQLCommand.IS_OVERTIME_LOG_ONLY, lsInput: sa));
+                    sb.Add(CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.IS_OVERTIME_LOG_ONLY, forParams: sa));
 
                     oDataSet = objDBMgr.GetData(sb, false);
                     sb = new List<string>();
@@ -507,7 +507,7 @@ namespace PelvaNix
                 sSQL = string.Empty;
 
                 sa.Add(iTimeZone.ToString());
-                sSQL = CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet, iQueryID: (int)CEnumerator.TimeSheetSQLCommand.GET_TIMEZONE_INFO_BY_ORDER_ID, lsInput: sa);
+                sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.GET_TIMEZONE_INFO_BY_ORDER_ID, forParams: sa);
 
                 oTZSet = objDBMgr.GetData(sSQL, false);
                 if (oTZSet != null && oTZSet.Tables.Count > 0 && oTZSet.Tables[0].Rows.Count > 0)
@@ -525,7 +525,7 @@ namespace PelvaNix
                 // reads it the same way whatever the culture.
                 sa.Add(dtTime.ToString("yyyy/MM/dd HH:mm:ss"));
                 sa.Add(sTZOffset.ToString());
-                sSQL = CSQLManager.GetSQL(eModule: CEnumerator.Modules.TimeSheet, iQueryID: (int)CEnumerator.TimeSheetSQLCommand.GET_CLIENTDATE_BASEDON_TIMEZONE, lsInput: sa);
+                sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.GET_CLIENTDATE_BASEDON_TIMEZONE, forParams: sa);
 
                 oDataSet = new DataSet();
                 oDataSet = objDBMgr.GetData(sSQL, false);

@@ -49,8 +49,8 @@ namespace PelvaNix
                 if (oDsInput == null || oDsInput.Tables.Count < 3 || !oDsInput.Tables.Contains("INPUT_MAIN")
                     || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.DataContentHandling,
-                        iMessleCode: 2), string.Empty, -1, -1, string.Empty, 1);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.DataContentHandling,
+                        i: 2), string.Empty, -1, -1, string.Empty, 1);
                     return enReturnCode;
                 }
 
@@ -163,8 +163,8 @@ namespace PelvaNix
                     {
                         if (iTransCategory != (int)CEnumerator.Transmittal.Type.Submit)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.DataContentHandling,
-                                iMessleCode: 84), string.Empty, -1, -1, string.Empty, 1);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.DataContentHandling,
+                                i: 84), string.Empty, -1, -1, string.Empty, 1);
                             blnSecurity = false;
                         }
                     }
@@ -192,8 +192,8 @@ namespace PelvaNix
                     // catch block.
                     if (odsCustProp == null || odsCustProp.Tables.Count < 2)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.CustomProperties,
-                        iMessleCode: 2), string.Empty, -1, -1, string.Empty, 1);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.CustomProperties,
+                        i: 2), string.Empty, -1, -1, string.Empty, 1);
                         blnSecurity = false;
                     }
 
@@ -260,8 +260,8 @@ namespace PelvaNix
                         if (oCustomProperties.CheckMandatoryCustomProperties(iTransTypeID, 0, CEnumerator.Objects.TransmittalType) !=
                             CEnumerator.ReturnCode.Success)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.CustomProperties,
-                                    iMessleCode: 81), string.Empty, -1, -1, string.Empty, 1);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.CustomProperties,
+                                    i: 81), string.Empty, -1, -1, string.Empty, 1);
                             blnSecurity = false;
                         }
                     }
@@ -286,8 +286,8 @@ namespace PelvaNix
                 // once.
                 if (odsCusProSchema == null || odsCusProSchema.Tables.Count < 1 || odsCusProSchema.Tables[0].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.DataContentHandling,
-                        iMessleCode: 90), string.Empty, -1, -1, string.Empty, 1);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.DataContentHandling,
+                        i: 90), string.Empty, -1, -1, string.Empty, 1);
 
                     return enReturnCode;
                 }
@@ -297,8 +297,8 @@ namespace PelvaNix
 
                 if (iTransCount > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.DataContentHandling,
-                        iMessleCode: 22), string.Empty, -1, -1, string.Empty, 1);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.DataContentHandling,
+                        i: 22), string.Empty, -1, -1, string.Empty, 1);
 
                     blnSecurity = false;
                 }
@@ -322,8 +322,8 @@ namespace PelvaNix
             {
                 lsMessageParameters = new List<string>();
                 lsMessageParameters.Add(oEx.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(ModuleCodes: CEnumerator.Modules.DataContentHandling,
-                        iMessleCode: 1, lsMessageParameters), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.DataContentHandling,
+                        i: 1, lsMessageParameters), string.Empty, -1, -1, string.Empty, 1);
             }
             finally
             {

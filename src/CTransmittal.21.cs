@@ -238,8 +238,8 @@ namespace PelvaNix
 
 				oDataTable.TableName = "INPUT_MAIN";
 
-				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
-				oTools.AddInputDataColumn(ref oDataTable, "TRANS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "TRANS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
 				oDsSchema.Tables.Add(oDataTable);
 				// PROCESS_ID is the key of INPUT_MAIN, so two header rows with the same PROCESS_ID
 				// are rejected when added.
@@ -253,9 +253,9 @@ namespace PelvaNix
 				oDataTable.TableName = "INPUT_ACKNOWLEDGE_ATTACHMENT_ADD";
 				// PROCESS_ID is required on each attachment row; FILE_ID and DESCRIPTION are not
 				// required by the schema, though ManageAcknowledgeAttachment reads both.
-				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: true, bDoRequiredFieldValidation: true);
-				oTools.AddInputDataColumn(ref oDataTable, "FILE_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: true, bDoRequiredFieldValidation: false);
-				oTools.AddInputDataColumn(ref oDataTable, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String, bCanBeDataSourced: true, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: true, bDoRequiredFieldValidation: true);
+				oTools.AddInputDataColumn(ref oDataTable, "FILE_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: true, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String, bIsNullable: true, bDoRequiredFieldValidation: false);
 				oDsSchema.Tables.Add(oDataTable); 
 
 
@@ -265,8 +265,8 @@ namespace PelvaNix
 
 
 				oDataTable.TableName = "INPUT_ACKNOWLEDGE_ATTACHMENT_REMOVE";
-				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: true, bDoRequiredFieldValidation: true);
-				oTools.AddInputDataColumn(ref oDataTable, "FILE_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: true, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: true, bDoRequiredFieldValidation: true);
+				oTools.AddInputDataColumn(ref oDataTable, "FILE_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: true, bDoRequiredFieldValidation: false);
 				oDsSchema.Tables.Add(oDataTable);
 
 
@@ -840,8 +840,8 @@ namespace PelvaNix
 
 
 				oDataTable.TableName = "INPUT_MAIN";
-				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
-				oTools.AddInputDataColumn(ref oDataTable, "TRANS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "TRANS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
 
 				oDsSchema.Tables.Add(oDataTable);
 				oDsSchema.Tables["INPUT_MAIN"].PrimaryKey = new DataColumn[] {oDsSchema.Tables["INPUT_MAIN"].Columns["PROCESS_ID"]};
@@ -852,8 +852,8 @@ namespace PelvaNix
 
 				oDataTable.TableName = "INPUT_TRANS_DOC_DETAILS";
 
-				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
-				oTools.AddInputDataColumn(ref oDataTable, "IDOC_ID", CEnumerator.DBManager.DataTypes.Number, bCanBeDataSourced: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
+				oTools.AddInputDataColumn(ref oDataTable, "IDOC_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: false, bDoRequiredFieldValidation: false);
 				oTools.AddInputDataColumn(ref oDataTable, "COPIES", CEnumerator.DBManager.DataTypes.Number);
 				oTools.AddInputDataColumn(ref oDataTable, "REMARKS", CEnumerator.DBManager.DataTypes.String);
 				oTools.AddInputDataColumn(ref oDataTable, "USER_REV_SERIES_ID", CEnumerator.DBManager.DataTypes.Number);

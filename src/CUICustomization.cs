@@ -384,15 +384,15 @@ namespace PelvaNix
                     CEnumerator.Objects.UI_CUSTOMIZATION,
                     iNewUI,
                     -1,
-                    eTransaction: CEnumerator.DBManager.DBTransactionCode.DONT_USE_TRANSACTION_CONTROL,
-                    oObjectType: CEnumerator.Objects.NONE,
-                    iObjectId: -1,
-                    iAccessId: -1,
+                    eAction: CEnumerator.DBManager.DBTransactionCode.DONT_USE_TRANSACTION_CONTROL,
+                    eSubObjectType: CEnumerator.Objects.NONE,
+                    iSubObjectId: -1,
+                    iSubRevNo: -1,
                     sTableName: "UI_MASTER",
-                    sAuditKey: "UI_ID",
-                    sFieldName: "",
-                    oParDataSet: oParDataSet,
-                    bForceUpdate: false);
+                    sKeyField: "UI_ID",
+                    sDescription: "",
+                    oParms: oParDataSet,
+                    bSkipOldValues: false);
 
                 // Execute the transaction.
                 eTransaction = oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.START_TRANSACTION);

@@ -421,7 +421,7 @@ namespace PelvaNix
                                 loMsgList.Add(moBaton.msLoginName?.Replace("'", "''"));
                                 // ignoreNull is set because this date goes straight into the SQL
                                 // text rather than through a typed parameter.
-                                loMsgList.Add(oTool.GetDate(TimeAccuracy.Microsecond, ignoreNull: true));
+                                loMsgList.Add(oTool.GetDate(TimeAccuracy.Microsecond, bClientTimeZone: true));
                                 loMsgList.Add(liViewObject.ToString());
                                 loMsgList.Add(liView.ToString());
                                 loSQLList.Add(CSQLManager.GetSQL(Modules.HyperView, 3002, loMsgList));
@@ -490,7 +490,7 @@ namespace PelvaNix
                             loMsgList = new List<string>();
                             loMsgList.Add(liPublishID.ToString());
                             loMsgList.Add(moBaton.msLoginName?.Replace("'", "''"));
-                            loMsgList.Add(oTool.GetDate(TimeAccuracy.Microsecond, ignoreNull: true));
+                            loMsgList.Add(oTool.GetDate(TimeAccuracy.Microsecond, bClientTimeZone: true));
                             loMsgList.Add(liViewObject.ToString());
                             loMsgList.Add(liView.ToString());
                             loSQLList.Add(CSQLManager.GetSQL(Modules.HyperView, 3002, loMsgList));

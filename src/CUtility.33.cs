@@ -116,7 +116,7 @@ namespace PelvaNix
                 eReturnCode = CEnumerator.ReturnCode.Failure;
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -211,7 +211,7 @@ namespace PelvaNix
                 eReturnCode = CEnumerator.ReturnCode.Failure;
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -282,7 +282,7 @@ namespace PelvaNix
             {
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                 eReturnCode = CEnumerator.ReturnCode.Failure;
             }
             finally
@@ -313,7 +313,7 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
                 if (oDsInput == null || oDsInput.Tables.Count <= 0 || oDsInput.Tables[0].Rows.Count <= 0 || (!Int32.TryParse(oDsInput.Tables[0].Rows[0]["MODULE_ID"].ToString(), out iModuleId)))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Custom_Messages_Empty, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Custom_Messages_Empty, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                     return eReturnCode;
                 }
                 sPath = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "CUSTOM_MSG", "MODULE_" + iModuleId + ".xml");
@@ -342,7 +342,7 @@ namespace PelvaNix
             {
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -376,7 +376,7 @@ namespace PelvaNix
                 eReturnCode = CEnumerator.ReturnCode.Failure;
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             return eReturnCode;
         }
@@ -427,7 +427,7 @@ namespace PelvaNix
                     oMessages = new List<CMessage>();
                     if (oDsInput.Tables.Count < 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Property_Group_Schema_Is_Empty, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Property_Group_Schema_Is_Empty, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                         return eReturnCode;
                     }
                     CTools oTools = new CTools(ref moBaton);
@@ -441,14 +441,14 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                 }
             }
             catch (Exception ex)
             {
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -481,7 +481,7 @@ namespace PelvaNix
                     || !oDsInput.Tables.Contains("INPUT_MAIN")
                     || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                     return eReturnCode;
                 }
                 if (ValidateDataCreatePropertyGroup(oDsInput) != CEnumerator.ReturnCode.Successfull)
@@ -493,7 +493,7 @@ namespace PelvaNix
                 CTools oTools = new CTools(ref moBaton);
                 if (!oTools.IsAdminUser(moBaton.msLoginName))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Not_An_Admin, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Not_An_Admin, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
 
                     return eReturnCode;
                 }
@@ -511,7 +511,7 @@ namespace PelvaNix
 
                 if (oDBManager.GetRowCount(CTables.PROPERTYGROUPMASTER, "PROPERTY_GROUP_NAME", oDsInternal) >= 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Already_Exists, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Already_Exists, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                     return eReturnCode;
                 }
                 eReturnCode = CEnumerator.ReturnCode.Successfull;
@@ -520,7 +520,7 @@ namespace PelvaNix
             {
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -548,7 +548,7 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
                 if (oDsInput == null || oDsInput.Tables.Count < 1 || !oDsInput.Tables.Contains("INPUT_MAIN") || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Message.Empty_Dataset, null, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
                     return eReturnCode;
                 }
                 if (ValidateCreatePropertyGroup(oDsInput) == CEnumerator.ReturnCode.Failure)
@@ -581,7 +581,7 @@ namespace PelvaNix
             {
                 sMessageArgList = new List<string>();
                 sMessageArgList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, MessageReturnCode: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.MessageType.Exception, sMessageArgList, 1), "", (int)CEnumerator.MessageList.DefaultDestination, (int)CEnumerator.MessageList.DefaultSource, "", MessageLevel: (int)CEnumerator.MessageLevel.InformationOnly, MessageType: CEnumerator.MessageType.Exception, returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {

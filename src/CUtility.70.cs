@@ -465,7 +465,7 @@ namespace PelvaNix
 
                 //Add columns to datatable
                 // Add table columns
-                moTools.AddInputDataColumn(ref Dt, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsPrimaryKey: true, bIsRequired: true);
+                moTools.AddInputDataColumn(ref Dt, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Number, bIsNullable: true, bDoRequiredFieldValidation: true);
                 moTools.AddInputDataColumn(ref Dt, "LINK_ID", CEnumerator.DBManager.DataTypes.Number);
                 // Add table to data set.
                 loDsSchema.Tables.Add(Dt);

@@ -44,7 +44,7 @@ namespace PelvaNix
                 if (oUpdateVendorRegistration == null || oUpdateVendorRegistration.vendorRegistrationHeader == null)
                 {
                     //Load messages from CMsgManager
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.VendorRegistrationHeaderNotAvailable, Severity: (int)MessageType.Error));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.VendorRegistrationHeaderNotAvailable, messageType: MessageType.Error));
                     return eRetVal;
                 }
 
@@ -69,7 +69,7 @@ namespace PelvaNix
 
                     if (iRecordExists == 0 && oUpdateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTER_INDEX_ID == 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateToEditNotAvailable, Severity: (int)MessageType.Error));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateToEditNotAvailable, messageType: MessageType.Error));
                         return eRetVal;
                     }
                     if (oUpdateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTER_INDEX_ID != 0)
@@ -78,14 +78,14 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDsExisting, "VENDOR_REGISTER_INDEX_ID", DBManager.DataTypes.Int, oUpdateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTER_INDEX_ID.ToString(), DBManager.DBOperators.Equalto);
                         if (oDBManager.GetRowCount("VENDOR_REGISTER_INDEX", "TEMPLATE_ID", oDsExisting) < 1)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateRegisterIndexNotAvailable, Severity: (int)MessageType.Error));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateRegisterIndexNotAvailable, messageType: MessageType.Error));
                             return eRetVal;
                         }
                     }
 
                     if (iFileId == 0 && oUpdateVendorRegistration.vendorRegistrationHeader.FILE_URL != null && oUpdateVendorRegistration.vendorRegistrationHeader.FILE_URL.ToString().Length == 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateFileNotAvailable, Severity: (int)MessageType.Error));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.TemplateFileNotAvailable, messageType: MessageType.Error));
                         return eRetVal;
                     }
                     else
@@ -112,7 +112,7 @@ namespace PelvaNix
                 strRetParams.Add(exc.Message);
 
                 //Load messages from CMsgManager
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.UnhandledException, strRetParams, Severity: (int)MessageType.Error));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.UnhandledException, strRetParams, messageType: MessageType.Error));
 
                 //Set return value
                 eRetVal = ReturnCode.Failure;
@@ -170,7 +170,7 @@ namespace PelvaNix
                 if (oUpdateVendorRegistration == null || oUpdateVendorRegistration.vendorRegistrationHeader == null)
                 {
                     //Load messages from CMsgManager
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.VendorRegistrationHeaderNotAvailable, Severity: (int)MessageType.Error));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.VendorRegistrationHeaderNotAvailable, messageType: MessageType.Error));
                     return eRetVal;
                 }
 
@@ -192,7 +192,7 @@ namespace PelvaNix
                 if (oDsRetVal == null || oDsRetVal.Tables.Count < 1 || oDsRetVal.Tables[0].Rows.Count < 1)
                 {
                     //Load messages from CMsgManager
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.VendorRegistrationNotAvailable, Severity: (int)MessageType.Error));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.templates, (int)Messages.VendorRegistrationNotAvailable, messageType: MessageType.Error));
                     return eRetVal;
                 }
 
@@ -305,7 +305,7 @@ namespace PelvaNix
                 strRetParams.Add(exc.Message);
 
                 //Load messages from CMsgManager
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.UnhandledException, strRetParams, Severity: (int)MessageType.Error));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.vendorManagement, (int)Messages.UnhandledException, strRetParams, messageType: MessageType.Error));
 
                 //Set return value
                 eRetVal = ReturnCode.Failure;

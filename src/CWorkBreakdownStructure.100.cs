@@ -46,7 +46,7 @@ namespace PelvaNix
 
                 if (iWBSId <= 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), eMsgType: CEnumerator.MessageType.UserError);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), type: CEnumerator.MessageType.UserError);
                     return CEnumerator.ReturnCode.Fail;
                 }
 
@@ -63,7 +63,7 @@ namespace PelvaNix
                 {
                     // A failure here returns before any per-task check, so no task is touched by
                     // this call.
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, 26, null, 1), eMsgType: CEnumerator.MessageType.UserError);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, 26, null, 1), type: CEnumerator.MessageType.UserError);
                     return eRetVal;
                 }
 
@@ -455,7 +455,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), eMsgType: CEnumerator.MessageType.UserError);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), type: CEnumerator.MessageType.UserError);
                 }
 
             }
@@ -463,7 +463,7 @@ namespace PelvaNix
             {
                 lsCustomMsgParam = new List<string>();
                 lsCustomMsgParam.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 1, lsCustomMsgParam, 1), eMsgType: CEnumerator.MessageType.UserError);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 1, lsCustomMsgParam, 1), type: CEnumerator.MessageType.UserError);
             }
             finally
             {
@@ -543,7 +543,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), eMsgType: CEnumerator.MessageType.UserError);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), type: CEnumerator.MessageType.UserError);
                     return eRetVal;
                 }
 
@@ -554,7 +554,7 @@ namespace PelvaNix
                 lsCustomMsgParam.Add(ex.Message);
                 // The exception text is put in lsCustomMsgParam but not passed on, so the user
                 // sees the generic message used for null input.
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), eMsgType: CEnumerator.MessageType.UserError);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRKGRP, 2, null, 1), type: CEnumerator.MessageType.UserError);
             }
             finally
             {

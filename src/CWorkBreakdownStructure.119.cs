@@ -246,7 +246,7 @@ namespace PelvaNix
                 oTable = new System.Data.DataTable();
 
                 oTable.TableName = "INPUT_MAIN";
-                oTools.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.STRING, true, isPK: true);
+                oTools.AddInputDataColumn(ref oTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.STRING, true, bDoRequiredFieldValidation: true);
                 oTools.AddInputDataColumn(ref oTable, "TASK_ID", CEnumerator.DBManager.DataTypes.STRING);
                 oTools.AddInputDataColumn(ref oTable, "TASK_REV_NO", CEnumerator.DBManager.DataTypes.STRING);
 

@@ -477,7 +477,7 @@ namespace PelvaNix
                 {
 
                     oDsCreate = new DataSet();
-                    CSQLManager.MakeParm(ref oDsCreate, "DOC_CREATED_ON", (int)DBManager.DataTypes.DbDataTypeDateTime, oTools.GetDate(TimeAccuracy.EndOfSeconds, DateValue: true), DBManager.DBOperators.DbOperatorEquals);
+                    CSQLManager.MakeParm(ref oDsCreate, "DOC_CREATED_ON", (int)DBManager.DataTypes.DbDataTypeDateTime, oTools.GetDate(TimeAccuracy.EndOfSeconds, bClientTimeZone: true), DBManager.DBOperators.DbOperatorEquals);
                     SQL = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsCreate);
                 }
                 #endregion

@@ -278,7 +278,7 @@ namespace PelvaNix
                     // not added to lstReferStatus.
                     if (iParentTaskId > 0 && iPackageBasedProgress == 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WHRPWRBKSTRC, 254, lstParms: null, iMessageType: 1), iFailureReasonType: CEnumerator.MessageType.Others, eFinalReturnCode: CEnumerator.ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WHRPWRBKSTRC, 254, forParams: null, subId: 1), iFailureReasonType: CEnumerator.MessageType.Others, eFinalReturnCode: CEnumerator.ReturnCode.Failure);
                         bIsValid = false;
                     }
 

@@ -56,7 +56,7 @@ namespace PelvaNix
                 oDia.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
                 if (oDsInput == null || oDsInput.Tables.Count == 0 || oDsInput.Tables[CParameter.DST_PRIMARY].Rows.Count == 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 2), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 2), type: CEnumerator.MessageType.Failure);
                     return eReturnCode;
                 }
                 // A PARENT_ID that is missing or not numeric parses to 0 and is rejected by the
@@ -64,7 +64,7 @@ namespace PelvaNix
                 int.TryParse(oDsInput.Tables[CParameter.DST_PRIMARY].Rows[0]["PARENT_ID"].ToString(), out iTaskId);
                 if (iTaskId == 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 2), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 2), type: CEnumerator.MessageType.Failure);
                     return eReturnCode;
                 }
                 oLsSQLParam = new List<string>();
@@ -80,7 +80,7 @@ namespace PelvaNix
                                                                      "WF_TEAM_ID,IS_SUMMARY"), false);
                 if (oDsData == null || oDsData.Tables.Count < 1 || oDsData.Tables[0].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 49, oLsSQLParam), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 49, oLsSQLParam), type: CEnumerator.MessageType.Failure);
                     return eReturnCode;
                 }
 
@@ -91,7 +91,7 @@ namespace PelvaNix
                     int.TryParse(oDsData.Tables[0].Rows[0]["IS_SUMMARY"].ToString(), out iIsSummary);
                     if (iIsSummary == 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 334), status: CEnumerator.MessageType.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 334), type: CEnumerator.MessageType.Failure);
                         bCanPaste = false;
                     }
                 }
@@ -102,7 +102,7 @@ namespace PelvaNix
                     int.TryParse(oDsData.Tables[0].Rows[0]["IS_DOCUMENTTASK"].ToString(), out iIsDocumentTask);
                     if (iIsDocumentTask == 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 58), status: CEnumerator.MessageType.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 58), type: CEnumerator.MessageType.Failure);
                         bCanPaste = false;
                     }
                 }
@@ -110,22 +110,22 @@ namespace PelvaNix
                 // numbering fields are checked one by one so each adds its own message.
                 if (oDsData.Tables[0].Rows[0]["DOC_NO"].ToString().Length > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 204), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 204), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
                 if (oDsData.Tables[0].Rows[0]["SHEET_NO"].ToString().Length > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 205), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 205), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
                 if (oDsData.Tables[0].Rows[0]["CLIENT_DOC_NO"].ToString().Length > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 206), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 206), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
                 if (oDsData.Tables[0].Rows[0]["VENDOR_DOC_NO"].ToString().Length > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 209), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 209), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
 
@@ -133,7 +133,7 @@ namespace PelvaNix
                 if (oDsData.Tables[0].Rows[0]["SYSTEM_ID"].ToString().Length > 0 && oDsInput.Tables[CParameter.DST_PRIMARY].Rows[0]["SYSTEM_ID"].ToString().Length > 0 &&
                     !oDsData.Tables[0].Rows[0]["SYSTEM_ID"].ToString().Equals(oDsInput.Tables[CParameter.DST_PRIMARY].Rows[0]["SYSTEM_ID"].ToString()))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 159, oLsSQLParam), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 159, oLsSQLParam), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
 
@@ -141,7 +141,7 @@ namespace PelvaNix
                 if (oDsData.Tables[0].Rows[0]["PART_GENO_KEY"].ToString().Length > 0 && oDsInput.Tables[CParameter.DST_PRIMARY].Rows[0]["PART_GENO_KEY"].ToString().Length > 0 &&
                     !oDsData.Tables[0].Rows[0]["PART_GENO_KEY"].ToString().Equals(oDsInput.Tables[CParameter.DST_PRIMARY].Rows[0]["PART_GENO_KEY"].ToString()))
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 160, oLsSQLParam), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 160, oLsSQLParam), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
 
@@ -153,7 +153,7 @@ namespace PelvaNix
                     // workflow" here.
                     if (iWFTeamId > 0) // Task has workflow
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 57), status: CEnumerator.MessageType.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 57), type: CEnumerator.MessageType.Failure);
                         bCanPaste = false;
                     }
                 }
@@ -165,7 +165,7 @@ namespace PelvaNix
                 // it holds.
                 if (oDBMgr.GetRowCount(CParameter.TBL_WBS_TASK_RULE_SET, "RULE_SET_ID", oDsDBParam) > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 177), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 177), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
                 oDsDBParam = null;
@@ -175,7 +175,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oDsDBParam, "LINK_TYPE", CEnumerator.DBManager.DataTypes.Numeric, ((int)CEnumerator.RepObject.UnknownLink).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                 if (oDBMgr.GetRowCount(CParameter.TBL_WBS_OBJECTS, "OBJECT_ID", oDsDBParam) > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 59), status: CEnumerator.MessageType.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 59), type: CEnumerator.MessageType.Failure);
                     bCanPaste = false;
                 }
 
@@ -188,7 +188,7 @@ namespace PelvaNix
             {
                 oLsErr = new List<string>();
                 oLsErr.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 1, oLsErr), status: CEnumerator.MessageType.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 1, oLsErr), type: CEnumerator.MessageType.Failure);
             }
             finally
             {
@@ -392,7 +392,7 @@ namespace PelvaNix
             {
                 oLsErr = new List<string>();
                 oLsErr.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 1, oLsErr), status: CEnumerator.MessageType.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(WbsManagement, 1, oLsErr), type: CEnumerator.MessageType.Failure);
             }
             finally
             {

@@ -70,7 +70,7 @@ namespace PelvaNix
                     lnTaskId <= 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, 2),
-                        errortype: ErrorType.Information);
+                        MessageLevel: (int)ErrorType.Information);
                     return ReturnCode.Failure;
                 }
                 // A missing or non-numeric CONSIDER_CHILD value parses as 0, which selects the
@@ -89,7 +89,7 @@ namespace PelvaNix
                     // nothing.
                     if (loTasksList == null || loTasksList.Tables.Count < 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CompleteTask, (short)ErrorCode.NoDataInTable), errortype: ErrorType.Information);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CompleteTask, (short)ErrorCode.NoDataInTable), MessageLevel: (int)ErrorType.Information);
                         return ReturnCode.Failure;
                     }
                     loFunRet = ReturnCode.Success;
@@ -211,7 +211,7 @@ namespace PelvaNix
 
                 if (loDb.ExecuteSQL(laCountParams) != ReturnCode.Success)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CompleteTask, (short)ErrorCode.DBError), errortype: ErrorType.Information);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CompleteTask, (short)ErrorCode.DBError), MessageLevel: (int)ErrorType.Information);
                     return ReturnCode.Failure;
                 }
 
@@ -319,7 +319,7 @@ namespace PelvaNix
                 // completion. The finally block then decides whether to commit or roll back.
                 if (loDb.GetFieldValue<int>("WBS_DETAILS", "TASK_REVNO", ref lnRevNo, loDs) == ReturnCode.Failure)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, (short)ErrorCode.InvalidTask), errortype: ErrorType.Information);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, (short)ErrorCode.InvalidTask), MessageLevel: (int)ErrorType.Information);
                     return loRet;
                 }
 
@@ -362,7 +362,7 @@ namespace PelvaNix
                 // here, so an open transaction is rolled back.
                 laErrors = new List<string>();
                 laErrors.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, (short)ErrorCode.ExceptionCaught, laErrors), errortype: ErrorType.Information);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, (short)ErrorCode.ExceptionCaught, laErrors), MessageLevel: (int)ErrorType.Information);
             }
             finally
             {

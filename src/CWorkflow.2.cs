@@ -45,7 +45,7 @@ namespace PelvaNix
             {
                 sMessageParam = new List<string>();
                 sMessageParam.Add(oException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL_ERROR, 1, sMessageParam), Error: CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL_ERROR, 1, sMessageParam), returnCode: CEnumerator.ReturnCode.Failure);
             }
             finally
             {
@@ -178,7 +178,7 @@ namespace PelvaNix
                     // An unlisted operation records an error message, but eFuncResult keeps its
                     // initial Failure value.
                     default:
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 2), Error: CEnumerator.ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 2), returnCode: CEnumerator.ReturnCode.Failure);
                         break;
                 }
             }
@@ -190,7 +190,7 @@ namespace PelvaNix
                 {
                     sMessageParam = new List<string>();
                     sMessageParam.Add(oException.Message);
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 1, sMessageParam), Error: CEnumerator.ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 1, sMessageParam), returnCode: CEnumerator.ReturnCode.Failure);
                 }
 
                 eFuncResult = CEnumerator.ReturnCode.Failure;

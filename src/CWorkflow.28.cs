@@ -107,7 +107,7 @@ namespace PelvaNix
 
                 oQueries.Add(CSQLManager.GetSQL(CEnumerator.Modules.WF, (int)CEnumerator.SQLBank.WorkFlow.UpdateRunRoutingHistory, oVariables));
                 
-                string sWFOperatedDate = oTools.GetDate(false);
+                string sWFOperatedDate = oTools.GetDate(bClientTimeZone: false);
 
                 //Declaring a list to add the iuseridlist.
                 List<int> iUserId_list = new List<int>();
@@ -209,7 +209,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref oDs, "REQUEST", CEnumerator.DBManager.DataTypes.CharVar, oDsInput.Tables["INPUT_MAIN"].Rows[0]["TASK_FOR_FORWARD_USER"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                     CSQLManager.MakeParm(ref oDs, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.CharVar, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equals);
-                    CSQLManager.MakeParm(ref oDs, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DateTime, oTools.GetDate(false), CEnumerator.DBManager.DBOperators.Equals);
+                    CSQLManager.MakeParm(ref oDs, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DateTime, oTools.GetDate(bClientTimeZone: false), CEnumerator.DBManager.DBOperators.Equals);
                     CSQLManager.MakeParm(ref oDs, "ALERT_DATE", CEnumerator.DBManager.DataTypes.DateTime, oDsInput.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     CSQLManager.MakeParm(ref oDs, "DUE_DATE", CEnumerator.DBManager.DataTypes.DateTime, oDsInput.Tables["INPUT_MAIN"].Rows[0]["DUE_DATE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
 

@@ -134,7 +134,7 @@ namespace PelvaNix
                     dsResults = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Workflows, WorkflowSQLs.SQLID_GET_WORKFLOW_HIERARCHY_INFO, lstParams3), false);
                     if (dsResults == null || dsResults.Tables.Count <= 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_InvalidInput), ClientMessageType: CEnumerator.MessageType.Warning);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_InvalidInput), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
                     if (dsResults.Tables[0].Rows.Count > 0 && int.TryParse(dsResults.Tables[0].Rows[0]["STAGE_STATUS"].ToString(),out iStageType) && iStageType == 0)
@@ -222,7 +222,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), ClientMessageType: CEnumerator.MessageType.Warning);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), type: CEnumerator.MessageType.Warning);
                         return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
                     dtCopiedFromService.Columns.Add("ROUTING_ID", Type.GetType("System.Int32"));
@@ -233,14 +233,14 @@ namespace PelvaNix
                     oDBManager = new CDBManager(ref moBaton);
                     if (oDBManager.GetFieldValue<int>("WF_RUN", "WF_TEAM_ID", ref iTeamID, dsParamValues) == CEnumerator.ReturnCode.OperationFailed || iTeamID < 1)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_GettingTeamID), ClientMessageType: CEnumerator.MessageType.Warning);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_GettingTeamID), type: CEnumerator.MessageType.Warning);
                         return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
 
                     //get team and stage properties
                     if (GetTeamStageProperties(iTeamID, int.Parse(dtCopiedFromService.Rows[0]["STAGE_ID"].ToString()), ref dtTeamProps) != CEnumerator.ReturnCode.OperationSucceded || dtTeamProps.Rows.Count == 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), ClientMessageType: CEnumerator.MessageType.Warning);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.NewInstanceCreatedFailedToActivateStage), type: CEnumerator.MessageType.Warning);
                         return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                     }
 
@@ -316,7 +316,7 @@ namespace PelvaNix
                     if (dsResults == null || dsResults.Tables.Count <= 0 || dsResults.Tables[0].Rows.Count <= 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
-                            WorkflowMessages.Warning_StageNotActivatedForResource), ClientMessageType: CEnumerator.MessageType.Warning);
+                            WorkflowMessages.Warning_StageNotActivatedForResource), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
                     if(dsResults.Tables[0].Rows.Count > 0)
@@ -332,7 +332,7 @@ namespace PelvaNix
                     if (dsResults == null || dsResults.Tables.Count <= 0 || dsResults.Tables[0].Rows.Count <= 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
-                            WorkflowMessages.Error_InvalidInput), ClientMessageType: CEnumerator.MessageType.Warning);
+                            WorkflowMessages.Error_InvalidInput), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
                     results = dsResults.Tables[0].Select("STAGE_ID<> " + iStageID);
@@ -344,7 +344,7 @@ namespace PelvaNix
                         lstErrorMsgs.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
                             WorkflowMessages.Error_StageBeforeSelectedStageIsNotActivatedYet).ToString());
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
-                            WorkflowMessages.Warning_ErrorActivatingStage, lstErrorMsgs), ClientMessageType: CEnumerator.MessageType.Warning);
+                            WorkflowMessages.Warning_ErrorActivatingStage, lstErrorMsgs), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
                     int.TryParse(results[0]["ROUTING_ID"].ToString(), out iFromRoutingId);
@@ -357,7 +357,7 @@ namespace PelvaNix
                     if (dsParamValues == null || dsParamValues.Tables.Count <= 0 || dsParamValues.Tables[0].Rows.Count <= 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
-                            WorkflowMessages.Error_InvalidInput), ClientMessageType: CEnumerator.MessageType.Warning);
+                            WorkflowMessages.Error_InvalidInput), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
                     if ((dResults = dsParamValues.Tables[0].Select("ROUTE_SUB_TYPE = " + (int)CEnumerator.Workflow.ResourceType.User)).Length > 0)
@@ -370,7 +370,7 @@ namespace PelvaNix
                     else
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows,
-                        WorkflowMessages.Error_InvalidInput), ClientMessageType: CEnumerator.MessageType.Warning);
+                        WorkflowMessages.Error_InvalidInput), type: CEnumerator.MessageType.Warning);
                         return eReturnCode;
                     }
 
@@ -415,7 +415,7 @@ namespace PelvaNix
                                         CSQLManager.MakeParm(ref dsParamValues, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Integer, ((int)CEnumerator.Objects.WorkflowRun).ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                         if (oDBManager.ExecuteSQL(CSQLManager.GetSQL("MESSAGE_CONTENT_MASTER", dsParamValues)) != CEnumerator.ReturnCode.OperationSucceded)
                                         {
-                                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), ClientMessageType: CEnumerator.MessageType.Warning);
+                                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), type: CEnumerator.MessageType.Warning);
                                             return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                                         }
                                         iMessageContentID = iKeyFieldID;
@@ -533,7 +533,7 @@ namespace PelvaNix
 
                 if (lstArrSQL.Count > 0 && oDBManager.ExecuteSQL(lstArrSQL) != CEnumerator.ReturnCode.OperationSucceded)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), ClientMessageType: CEnumerator.MessageType.Warning);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Messaging, CEnumerator.MsgId.Error_ExecutingSQL), type: CEnumerator.MessageType.Warning);
                     return (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
                 }
 
@@ -565,7 +565,7 @@ namespace PelvaNix
             {
                 lstErrorMsgs = new List<string>();
                 lstErrorMsgs.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_ActivatingStageInstance, lstErrorMsgs), ClientMessageType: CEnumerator.MessageType.Warning);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflows, WorkflowMessages.Error_ActivatingStageInstance, lstErrorMsgs), type: CEnumerator.MessageType.Warning);
                 eReturnCode = (CEnumerator.ReturnCode)CEnumerator.ProcessStatus.Failed;
             }
             finally

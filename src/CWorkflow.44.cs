@@ -183,7 +183,7 @@ namespace PelvaNix
                             }
                             if (!(roDtStages.Columns.Contains("IS_VALID_PATH")))
                             {
-                                oTools.AddInputDataColumn(ref roDtStages, "IS_VALID_PATH", CEnumerator.DBManager.DataTypes._INTEGER, defaultValue: "1");
+                                oTools.AddInputDataColumn(ref roDtStages, "IS_VALID_PATH", CEnumerator.DBManager.DataTypes._INTEGER, sDefaultValue: "1");
                             }
                             dtPathAvailable = roDtStages.Clone();
                         }
@@ -335,7 +335,7 @@ namespace PelvaNix
                             }
                             if (!(roDtStages.Columns.Contains("IS_VALID_PATH")))
                             {
-                                oTools.AddInputDataColumn(ref roDtStages, "IS_VALID_PATH", CEnumerator.DBManager.DataTypes._INTEGER, defaultValue: "1");
+                                oTools.AddInputDataColumn(ref roDtStages, "IS_VALID_PATH", CEnumerator.DBManager.DataTypes._INTEGER, sDefaultValue: "1");
                             }
                             dtPathAvailable = roDtStages.Clone();
                         }

@@ -31,10 +31,10 @@ namespace PelvaNix
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "PROCESS_ID",          DataTypes.Int, true, true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "RUN_ID",              DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "STAGE_ID",            DataTypes.Int);
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",    DataTypes.String, isRequired: false);
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",    DataTypes.String, bDoRequiredFieldValidation: false);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "MAIL_REQUIRED",       DataTypes.Int,    true);
 				// REASSIGN_TYPE defaults to "0" when the caller leaves it out.
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "REASSIGN_TYPE",       DataTypes.Int,    true, defVal: "0");
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "REASSIGN_TYPE",       DataTypes.Int,    true, sDefaultValue: "0");
 				loInputSchema.Tables.Add(loInputFormulaTable);
 
 				loInputFormulaTable = new DataTable();
@@ -43,7 +43,7 @@ namespace PelvaNix
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_SUB_ID",            DataTypes.Int,    true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "LOGIN_NAME",                DataTypes.String, true);
 				// RESOURCE_TYPE likewise defaults to "0" when no value is given.
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "RESOURCE_TYPE",             DataTypes.Int,    true,  defVal: "0");
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "RESOURCE_TYPE",             DataTypes.Int,    true,  sDefaultValue: "0");
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ADD_UPDATE_DELETE_REOPEN",  DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "SEQUENCE",                  DataTypes.Int,    true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "PLAN_DATE",                 DataTypes.Date,   true);
@@ -133,14 +133,14 @@ namespace PelvaNix
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "STAGE_ID",                  DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "TASK_FOR_NEXT_STAGE",       DataTypes.String, true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "TASK_FOR_NEXT_STAGE_CC_USER",DataTypes.String, true);
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, isRequired: false);
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, bDoRequiredFieldValidation: false);
 				loInputSchema.Tables.Add(loInputFormulaTable);
 
 				loInputFormulaTable = new DataTable();
 				loInputFormulaTable.TableName = "INPUT_RESOURCES";
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "PROCESS_ID",                DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "STAGE_ID",                  DataTypes.Int);
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "LOGIN_NAME",                DataTypes.String, isRequired: false);
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "LOGIN_NAME",                DataTypes.String, bDoRequiredFieldValidation: false);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "RESOURCE_TYPE",             DataTypes.Int,    true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "SEQUENCE",                  DataTypes.Int,    true);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "PLAN_DATE",                 DataTypes.Date,   true);
@@ -190,7 +190,7 @@ namespace PelvaNix
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "RUN_ID",                    DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_ID",                DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_SUB_ID",            DataTypes.Int);
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, isRequired: false);
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, bDoRequiredFieldValidation: false);
 				loInputSchema.Tables.Add(loInputFormulaTable);
 
 				loInputSchema.Tables["INPUT_MAIN"].PrimaryKey   = new DataColumn[] { loInputSchema.Tables["INPUT_MAIN"].Columns["PROCESS_ID"]};
@@ -220,7 +220,7 @@ namespace PelvaNix
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "RUN_ID",                    DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_ID",                DataTypes.Int);
 				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_SUB_ID",            DataTypes.Int);
-				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, isRequired: false);
+				loTools.AddInputDataColumn(ref loInputFormulaTable, "ROUTING_COMMENTS",          DataTypes.String, bDoRequiredFieldValidation: false);
 				loInputSchema.Tables.Add(loInputFormulaTable);
 
 				loInputSchema.Tables["INPUT_MAIN"].PrimaryKey = new DataColumn[] { loInputSchema.Tables["INPUT_MAIN"].Columns["PROCESS_ID"]};

@@ -22,7 +22,7 @@ namespace PelvaNix
         /// <returns>An enum of type CEnumerator.ReturnCode indicating the status of the processing.</returns>
         public CEnumerator.ReturnCode ManagePersonalSettings(DataSet oDsInput)
         {
-            CDiagnostics oDiagnostics = new CDiagnostics(moBaton: ref moBaton);
+            CDiagnostics oDiagnostics = new CDiagnostics(roBaton: ref moBaton);
             CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Successful;
             CDBManager oDBManager = null;
             DataSet oDSTemp = null;
@@ -47,7 +47,7 @@ namespace PelvaNix
 
             try
             {
-                oDiagnostics.WrenchDiagnosis(oDiagnosisTrigger: CEnumerator.DiagnosisTrigger.Begin);
+                oDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.Begin);
 
                 if (this.ValidateManagePersonalSettings(oDsInput: oDsInput) != CEnumerator.ReturnCode.Successful)
                 {
@@ -56,7 +56,7 @@ namespace PelvaNix
                 }
                 oDBManager = new CDBManager(moBaton: ref moBaton);
 
-                CTools _oTools = new CTools(moBaton: ref moBaton);
+                CTools _oTools = new CTools(roBaton: ref moBaton);
 
                 strLogin = oDsInput.Tables["INPUT_MAIN"].Rows[0]["LOGIN_NAME"].ToString();
                 if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["EXT_MAIL_PWD"] != DBNull.Value && oDsInput.Tables["INPUT_MAIN"].Rows[0]["EXT_MAIL_PWD"].ToString().Length > 0)
@@ -85,7 +85,7 @@ namespace PelvaNix
                     strPromptTrackMail = oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROMPT_TRACK_MAIL"].ToString();
                 }
 
-                strCurrDate = _oTools.GetDate(oTimeAccuracy: CEnumerator.TimeAccuracy.Second, bGMT: false, oDateFormat: CEnumerator.Utilities.CustomDateFormat.DD_MM_YYYY_HH_MM_SS);
+                strCurrDate = _oTools.GetDate(eAccuracy: CEnumerator.TimeAccuracy.Second, bClientTimeZone: false, eFormat: CEnumerator.Utilities.CustomDateFormat.DD_MM_YYYY_HH_MM_SS);
 
                 if (strExtMailPwd.Length > 0)
                 {
@@ -229,7 +229,7 @@ namespace PelvaNix
 
                 if (oDSTemp != null && oDSTemp.Tables.Count > 0 && oDSTemp.Tables[0].Rows.Count > 0)
                 {
-                    strzPPMSettings = CSQLManager.GetSetStatement(strClientTimezone: moBaton.clientTimeZone, oDSParm: oDSTemp);
+                    strzPPMSettings = CSQLManager.GetSetStatement(oClientTimeZone: moBaton.clientTimeZone, oDataSet: oDSTemp);
                     olstxPPMStmts = new List<string>();
                     olstxPPMStmts.Add(strzPPMSettings);
                     olstxPPMStmts.Add(strLogin);
@@ -245,7 +245,7 @@ namespace PelvaNix
                     olstParams.Add(strLogin);
                     olstQueryStmts.Add(CSQLManager.GetSQL(CEnumerator.Modules.UT, 68, olstParams));
 
-                    oDSTempDB = oDBManager.GetData(strSQLs: olstQueryStmts, bRemoveSingleQuotes: false);
+                    oDSTempDB = oDBManager.GetData(sSqlI: olstQueryStmts, bDistinct: false);
 
                     //if Password Exist
                     if (oDSTempDB != null && oDSTempDB.Tables.Count > 0 && oDSTempDB.Tables[0].Rows.Count > 0)
@@ -282,8 +282,8 @@ namespace PelvaNix
                     oDSTemp = new DataSet();
                     CSQLManager.MakeParm(oDataSet: ref oDSTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.String, strValue: strLogin, oDBOperator: CEnumerator.DBManager.DBOperators.OP_UPDATE);
                     // IF record already exitst, then use previous storage method.
-                    if (oDBManager.GetRowCount(strTableName: "USER_PERSONAL_SETTINGS", strColumnNames: "LOGIN_NAME",
-                            oParamDataSet: oDSTemp) > 0)
+                    if (oDBManager.GetRowCount(TableName: "USER_PERSONAL_SETTINGS", FieldName: "LOGIN_NAME",
+                            colNameValue: oDSTemp) > 0)
                     {
                         // If Data exists, then update
                         oDSTemp = new DataSet();
@@ -313,7 +313,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (oDBManager.ExecuteSQL(strSQLList: olstStmts) != CEnumerator.ReturnCode.Successful)
+                if (oDBManager.ExecuteSQL(oSQL: olstStmts) != CEnumerator.ReturnCode.Successful)
                 {
                     oReturnCode = CEnumerator.ReturnCode.Error;
                     return oReturnCode;
@@ -324,11 +324,11 @@ namespace PelvaNix
                 oReturnCode = CEnumerator.ReturnCode.Error;
                 olstStmts = new List<String>();
                 olstStmts.Add(ex.Message);
-                moBaton.Messages.Add(MessageTag: CMsgManager.GetMessage(oModule: CEnumerator.Modules.UT, iMessageCode: 1, alParameters: olstStmts, iMsgSubSetNo: 1), MessageFieldName: "", iRecordSetNo: -1, iColNo: -1, strBatchId: "", iPriority: 1, MessageType: CEnumerator.MessageType.Error, ReturnCode: CEnumerator.ReturnCode.Error);
+                moBaton.Messages.Add(messages: CMsgManager.GetMessage(intModule: CEnumerator.Modules.UT, i: 1, forParams: olstStmts, subId: 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, MessageType: CEnumerator.MessageType.Error, returnCode: CEnumerator.ReturnCode.Error);
             }
             finally
             {
-                oDiagnostics.WrenchDiagnosis(oDiagnosisTrigger: CEnumerator.DiagnosisTrigger.End);
+                oDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.End);
                 oDiagnostics = null;
 
                 oDBManager = null;
@@ -361,15 +361,15 @@ namespace PelvaNix
         /// <returns>The DataSet containing the schema for managing address books.</returns>
         public DataSet GetSchemaManageAddressBook()
         {
-            CDiagnostics oDiagnostics = new CDiagnostics(moBaton: ref this.moBaton);
+            CDiagnostics oDiagnostics = new CDiagnostics(roBaton: ref this.moBaton);
             DataSet oDsSchema = null;
             DataTable oDataTable = null;
 
             try
             {
-                oDiagnostics.WrenchDiagnosis(oDiagnosisTrigger: CEnumerator.DiagnosisTrigger.Begin);
+                oDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.Begin);
 
-                CTools _oTools = new CTools(moBaton: ref moBaton);
+                CTools _oTools = new CTools(roBaton: ref moBaton);
 
                 oDataTable = new DataTable();
                 oDsSchema = new DataSet();
@@ -378,9 +378,9 @@ namespace PelvaNix
                 oDataTable.TableName = "INPUT_MAIN";
 
                 // Required
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "OBJECT_TYPE", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "OBJECT_ID", oType: CEnumerator.DBManager.DataTypes.String, BAllowNull: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "OBJECT_TYPE", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "OBJECT_ID", oType: CEnumerator.DBManager.DataTypes.String, bIsNullable: false);
 
                 // Optional              
                 _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "OBJECT_SUB_TYPE", oType: CEnumerator.DBManager.DataTypes.Short);
@@ -393,7 +393,7 @@ namespace PelvaNix
                 // INPUT_ADD_EMAIL_ADDRESS
                 oDataTable.TableName = "INPUT_ADD_EMAIL_ADDRESS";
                 // Required             
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
 
                 // Optional
                 _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_NAME", oType: CEnumerator.DBManager.DataTypes.String);
@@ -409,8 +409,8 @@ namespace PelvaNix
                 // INPUT_UPDATE_EMAIL_ADDRESS
                 oDataTable.TableName = "INPUT_UPDATE_EMAIL_ADDRESS";
                 // Required              
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_ADDRESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_ADDRESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
 
                 // Optional
                 _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_NAME", oType: CEnumerator.DBManager.DataTypes.String);
@@ -427,8 +427,8 @@ namespace PelvaNix
                 oDataTable.TableName = "INPUT_REMOVE_EMAIL_ADDRESS";
 
                 // Required               
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
-                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_ADDRESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, BAllowNull: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "PROCESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
+                _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_ADDRESS_ID", oType: CEnumerator.DBManager.DataTypes.Short, bIsNullable: false);
 
                 // Optional               
                 _oTools.AddInputDataColumn(oDataTable: ref oDataTable, strColumnName: "EMAIL_ADDRESS", oType: CEnumerator.DBManager.DataTypes.String);
@@ -439,7 +439,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiagnostics.WrenchDiagnosis(oDiagnosisTrigger: CEnumerator.DiagnosisTrigger.End);
+                oDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.End);
                 oDiagnostics = null;
                 oDataTable = null;
             }

@@ -42,7 +42,7 @@ namespace PelvaNix.GateWay
                 // Validate-only check: the token is tested without being reissued. On Abort the
                 // method returns early, but the finally block still runs, so diagnostics,
                 // scheduled work and process details are still produced.
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     // An expired session blanks the returned token so the caller can tell expiry
                     // apart from other login failures, which keep the token they sent.
@@ -120,7 +120,7 @@ namespace PelvaNix.GateWay
                 // Unlike the per-item methods, a rejected login here sets no ProcessStatus before
                 // returning, so the exit handler sees whatever status the baton holds after the
                 // login call.
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -182,7 +182,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oCustomCharLOVMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -243,7 +243,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oDataResponse.Token = oGetCustomCharLOVMasterRequest.Token;
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -299,7 +299,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -381,7 +381,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -440,7 +440,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -501,7 +501,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oDataResponse.Token = oDataRequest.Token;
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {

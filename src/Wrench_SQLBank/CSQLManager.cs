@@ -81,22 +81,22 @@ namespace Wrench_SQLBank
         /// Appends one column/type/value/operator row to a parameter set (made when null). The set
         /// feeds GetSQL(table, set), GetSetStatement and the WHERE of CDBManager's field reads.
         /// </summary>
-        public static ReturnCode MakeParm(ref DataSet oParmSet, string sParmName, DBManager.DataTypes eParmType, string oValue = null,
-                                          DBManager.DBOperators eOpr = DBManager.DBOperators.Equal)
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, DBManager.DataTypes oDataType, string strValue = null,
+                                          DBManager.DBOperators oDBOperator = DBManager.DBOperators.Equal)
         {
-            if (oParmSet == null)
+            if (oDataSet == null)
             {
-                oParmSet = new DataSet();
+                oDataSet = new DataSet();
             }
-            if (!oParmSet.Tables.Contains(PARM_TABLE))
+            if (!oDataSet.Tables.Contains(PARM_TABLE))
             {
-                DataTable oTable = oParmSet.Tables.Add(PARM_TABLE);
+                DataTable oTable = oDataSet.Tables.Add(PARM_TABLE);
                 oTable.Columns.Add("FIELD_NAME", typeof(string));
                 oTable.Columns.Add("DATA_TYPE", typeof(int));
                 oTable.Columns.Add("VALUE", typeof(string));
                 oTable.Columns.Add("OPERATOR", typeof(int));
             }
-            oParmSet.Tables[PARM_TABLE].Rows.Add(sParmName, (int)eParmType, oValue, (int)eOpr);
+            oDataSet.Tables[PARM_TABLE].Rows.Add(strParameter, (int)oDataType, strValue, (int)oDBOperator);
             return ReturnCode.Success;
         }
 
@@ -181,14 +181,14 @@ namespace Wrench_SQLBank
         #region Query builders
 
         /// <summary>Replaces the select list of a query by the given fields.</summary>
-        public static string FilterFields(string sSQL, string sFields)
+        public static string FilterFields(string responseString, string headerFields)
         {
             int iSelect, iFrom;
-            if (!FindSelectList(sSQL, out iSelect, out iFrom))
+            if (!FindSelectList(responseString, out iSelect, out iFrom))
             {
-                return sSQL;
+                return responseString;
             }
-            return sSQL.Substring(0, iSelect) + " " + sFields + " " + sSQL.Substring(iFrom);
+            return responseString.Substring(0, iSelect) + " " + headerFields + " " + responseString.Substring(iFrom);
         }
 
         /// <summary>Makes a query DISTINCT, keeping only the first iRowCount rows when it is above 0.</summary>

@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using ErrorType = Wrench_Shared.CEnumerator.ErrorType;
 using MessageType = Wrench_Shared.CEnumerator.MessageType;
+using Modules = Wrench_Shared.CEnumerator.Modules;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace Wrench_Shared
@@ -117,6 +119,84 @@ namespace Wrench_Shared
                             int? iErrorCode, MessageType intMessageType)
         {
             return Add(messages, sSource, iObjectType, iObjectId, strMessageField, intStatus, iErrorCode, intMessageType, null, ReturnCode.Failure, null);
+        }
+
+        /// <summary>Adds a placed message of a given type and return code (the form with type and XCode).</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, int MessageLevel,
+                            MessageType type, ReturnCode XCode)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, null, type, null, XCode, null);
+        }
+
+        /// <summary>Adds a message of a given type whose code is a return code given as an int.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, MessageType type, int code)
+        {
+            return Add(messages, MessageLocation, MessageType: type, returnCode: (ReturnCode)code);
+        }
+
+        /// <summary>Adds a message raised by a module (its source) for the current user (the baton's own, not kept again).</summary>
+        public CMessage Add(CMessage messages, Modules sourceModule, string currentUser, MessageType messageType, ReturnCode returnCode = ReturnCode.Failure)
+        {
+            return Add(messages, sourceModule.ToString(), MessageType: messageType, returnCode: returnCode);
+        }
+
+        /// <summary>Adds a placed message whose level is the kind of validation error.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, ErrorType ValidationErrorType)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, (int)ValidationErrorType);
+        }
+
+        /// <summary>Adds a placed message with a return code (the form with process click and container).</summary>
+        public CMessage Add(CMessage messages, string sProcessClick, int iSubProcessID, int iAddToContainerID, string sAddToContainerType, int iDBErrCode,
+                            ReturnCode iReturnCode)
+        {
+            return Add(messages, sProcessClick, iSubProcessID, iAddToContainerID, sAddToContainerType, iDBErrCode, null, MessageType.Error, null, iReturnCode, null);
+        }
+
+        /// <summary>Adds a message as an error, else as information.</summary>
+        public CMessage Add(CMessage messages, bool addAsError)
+        {
+            return Add(messages, MessageType: addAsError ? MessageType.Error : MessageType.Information);
+        }
+
+        /// <summary>Adds a placed message of a given type and result code.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, MessageType oMsgType,
+                            ReturnCode oResultCode)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageType: oMsgType, returnCode: oResultCode);
+        }
+
+        /// <summary>Adds a placed message of a given type (the form with module, menu and sequence).</summary>
+        public CMessage Add(CMessage messages, string Source, int ModuleId, int MenuId, int iReverseExeSequence, MessageType optMessageType)
+        {
+            return Add(messages, Source, ModuleId, MenuId, "", iReverseExeSequence, MessageType: optMessageType);
+        }
+
+        /// <summary>Adds a placed message of a given type and return code (the form with direction and format).</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, int MessageLevel,
+                            int? iErrorCode, MessageType direction, ReturnCode format)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, iErrorCode, direction, null, format, null);
+        }
+
+        /// <summary>Adds a message of a given type and final return code.</summary>
+        public CMessage Add(CMessage messages, MessageType iFailureReasonType, ReturnCode eFinalReturnCode)
+        {
+            return Add(messages, MessageType: iFailureReasonType, returnCode: eFinalReturnCode);
+        }
+
+        /// <summary>Adds a placed message about sub objects with a return code.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int subObjectID, int subObjectCode, string inserts, ReturnCode returnCode,
+                            List<SubObject> subObjects)
+        {
+            return Add(messages, MessageLocation, subObjectID, subObjectCode, inserts, returnCode: returnCode, subObjects: subObjects);
+        }
+
+        /// <summary>Adds a placed message (the form with time stamp, source, warp and clone).</summary>
+        public CMessage Add(CMessage messages, string sTimeStamp, int nSource, int nWarpId, string sWarpSource, int nComponent, int? nExternalId,
+                            MessageType eMessageType, int? nCloneId, ReturnCode eReturnCode)
+        {
+            return Add(messages, sTimeStamp, nSource, nWarpId, sWarpSource, nComponent, nExternalId, eMessageType, nCloneId, eReturnCode, null);
         }
 
         /// <summary>Adds messages.</summary>

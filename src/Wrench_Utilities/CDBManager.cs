@@ -215,10 +215,10 @@ namespace Wrench_Utilities
         /// Reads one field of the first row of a table that matches the MakeParm rows of the where
         /// set (bound as parameters). Failure when no row matches; the value is left as it was.
         /// </summary>
-        public ReturnCode GetFieldValue<T>(string sTableName, string sFieldName, ref T rValue, DataSet oWhereParms = null)
+        public ReturnCode GetFieldValue<T>(string TableName, string FieldName, ref T FieldValue, DataSet colNameValue = null)
         {
             List<string> oValues = new List<string>();
-            string sSQL = "SELECT " + sFieldName + " FROM " + sTableName + Wrench_SQLBank.CSQLManager.MakeWhere(oWhereParms, oValues) + " LIMIT 1";
+            string sSQL = "SELECT " + FieldName + " FROM " + TableName + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues) + " LIMIT 1";
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             if (oData.Tables[0].Rows.Count == 0)
             {
@@ -227,19 +227,19 @@ namespace Wrench_Utilities
             object oValue = oData.Tables[0].Rows[0][0];
             if (oValue == DBNull.Value)
             {
-                rValue = default(T);
+                FieldValue = default(T);
                 return ReturnCode.Success;
             }
             Type oType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            rValue = (T)Convert.ChangeType(oValue, oType, CultureInfo.InvariantCulture);
+            FieldValue = (T)Convert.ChangeType(oValue, oType, CultureInfo.InvariantCulture);
             return ReturnCode.Success;
         }
 
         /// <summary>Counts the rows of a table that match the MakeParm rows of the where set (bound as parameters).</summary>
-        public int GetRowCount(string sTableName, string sFieldName, DataSet oWhereParms = null)
+        public int GetRowCount(string TableName, string FieldName, DataSet colNameValue = null)
         {
             List<string> oValues = new List<string>();
-            string sSQL = "SELECT COUNT(*) FROM " + sTableName + Wrench_SQLBank.CSQLManager.MakeWhere(oWhereParms, oValues);
+            string sSQL = "SELECT COUNT(*) FROM " + TableName + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues);
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
         }

@@ -59,7 +59,7 @@ namespace Wrench_Utilities
         }
 
         /// <summary>Traces the entry (Start) or exit (End) of the calling method.</summary>
-        public void WrenchDiagnosis(CEnumerator.DiagnosisTrigger eTrigger = CEnumerator.DiagnosisTrigger.Start, string sInfo = "", string sDetail = "",
+        public void WrenchDiagnosis(CEnumerator.DiagnosisTrigger trigger = CEnumerator.DiagnosisTrigger.Start, string sInfo = "", string sDetail = "",
                                     bool bForce = false, string sExtra = "")
         {
             if (!(mbTrace ?? Load()))
@@ -68,7 +68,7 @@ namespace Wrench_Utilities
             }
             StackFrame oFrame = new StackFrame(2);
             string sMethod = oFrame.GetMethod() == null ? string.Empty : oFrame.GetMethod().DeclaringType?.Name + "." + oFrame.GetMethod().Name;
-            string sLine = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "\t" + (eTrigger == CEnumerator.DiagnosisTrigger.End ? "END" : "START") + "\t" +
+            string sLine = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "\t" + (trigger == CEnumerator.DiagnosisTrigger.End ? "END" : "START") + "\t" +
                            sMethod + "\t" + moBaton?.msLoginName + (sInfo.Length > 0 ? "\t" + sInfo : string.Empty) +
                            (sDetail.Length > 0 ? "\t" + sDetail : string.Empty) + (sExtra.Length > 0 ? "\t" + sExtra : string.Empty);
             string sFile = ConfigurationManager.AppSettings["DiagnosticsTraceFile"];
