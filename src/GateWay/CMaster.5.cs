@@ -43,7 +43,7 @@ namespace PelvaNix.GateWay
                 // Validate-only check: the token is tested without being reissued. On Abort the
                 // method returns early, but the finally block still runs, so diagnostics,
                 // scheduled work and process details are still produced.
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     // An expired session blanks the returned token so the caller can tell expiry
                     // apart from other login failures, which keep the token they sent.
@@ -121,7 +121,7 @@ namespace PelvaNix.GateWay
                 // Unlike the per-item methods, a rejected login here sets no ProcessStatus before
                 // returning, so the exit handler sees whatever status the baton holds after the
                 // login call.
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -183,7 +183,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oCustomCharLOVMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -244,7 +244,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oDataResponse.Token = oGetCustomCharLOVMasterRequest.Token;
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -300,7 +300,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -382,7 +382,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -441,7 +441,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oProcessResponse.Token = oBlockMasterRequest.Token;
-                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnReturnCode = lnACL.ManageLogin(oProcessResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
@@ -502,7 +502,7 @@ namespace PelvaNix.GateWay
             {
                 lnDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.In);
                 oDataResponse.Token = oDataRequest.Token;
-                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateOnly: true)) == ReturnCode.Abort)
+                if ((lnACL.ManageLogin(oDataResponse.Token, ref lbExpired, bValidateLicense: true)) == ReturnCode.Abort)
                 {
                     if (lbExpired)
                     {
