@@ -11,6 +11,7 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
+using Language = Wrench_Shared.CEnumerator.Language;
 using System.Threading;
 
 namespace PelvaNix

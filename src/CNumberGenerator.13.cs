@@ -22,6 +22,7 @@ using Security = Wrench_Shared.CEnumerator.Masters.Security;
         public enum NumberGen_ObjectType : int
         {
             DOCUMENT_NUMBER = 0,
+            DOC_NUMBER = DOCUMENT_NUMBER,
             CLIENT_DOC_NUMBER = 1,
             VENDOR_DOC_NUMBER = 2,
             PROJECT = 3,
