@@ -21,10 +21,6 @@ using static Wrench_Shared.CEnumerator.LDAP;
 using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.ProviderConstants;
 using System.Net.Mail;
-using SQL = Wrench_DataContract.Utilities.SQL;
-using OTPSource = Wrench_Shared.CEnumerator.OTPSource;
-using MailRequest = Wrench_DataContract.Mail.MailRequest;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

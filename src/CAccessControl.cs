@@ -4,14 +4,12 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using Wrench_DataContract;
-using Wrench_DataContract.Common;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
-using Language = Wrench_Shared.CEnumerator.Language;
 using System.Threading;
 
 namespace PelvaNix

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 
 using Wrench_Utilities;
-using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_MessageBank;

@@ -8,7 +8,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Checklist = Wrench_Shared.CEnumerator.Checklist;
 
 namespace PelvaNix
 {

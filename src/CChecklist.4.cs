@@ -12,9 +12,9 @@ using Wrench_MessageBank;
 using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using static Wrench_Shared.CEnumerator.Checklist;
+using Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
-using static Wrench_Shared.CEnumerator.Masters;
+using Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {
     /// <summary>

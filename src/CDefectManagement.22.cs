@@ -10,16 +10,12 @@ using Wrench_DataContract;
 using Wrench_DataContract.CustomProperties;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
-using Operations = Wrench_Shared.CEnumerator.DefectManagement.Operations;
-using Document = Wrench_Shared.CEnumerator.Document;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

@@ -9,9 +9,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Scheduling;
-using SQL = Wrench_DataContract.Utilities.SQL;
-using Operations = Wrench_Shared.CEnumerator.Document.Operations;
-using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.DocumentIndex;
 using static Wrench_Shared.CEnumerator.JointMeasurementSheet;
 using static Wrench_Shared.CEnumerator.Utilities;
-using Identifiers = Wrench_Shared.CEnumerator.JointMeasurementSheet.Identifiers;
 
 namespace PelvaNix
 {

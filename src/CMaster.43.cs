@@ -10,8 +10,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Masters;
-using Security = Wrench_Shared.CEnumerator.Masters.Security;
-using Identifiers = Wrench_Shared.CEnumerator.Masters.Identifiers;
 
 namespace PelvaNix
 {

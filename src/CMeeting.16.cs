@@ -15,7 +15,6 @@ namespace PelvaNix
     using Wrench_Utilities;
 
     using static Wrench_Shared.CEnumerator;
-using Meeting = Wrench_Shared.CEnumerator.Meeting;
 
     /// <summary>
     /// Meeting related BizLogic(s)

@@ -12,7 +12,6 @@ namespace PelvaNix
     using static Wrench_Shared.CEnumerator.Masters;
     using static Wrench_Shared.CEnumerator;
     using DataContract = Wrench_DataContract;
-using Security = Wrench_Shared.CEnumerator.Masters.Security;
 
     /// <summary>
     ///  All operations performed on Number Generator

@@ -10,7 +10,6 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 
 using static Wrench_Shared.CEnumerator;
-using static Wrench_UserManagement.CUserManagement;
 
 namespace PelvaNix
 {

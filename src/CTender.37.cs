@@ -9,7 +9,6 @@ using System.Net.Mail;
 using System.Net.NetworkInformation;
 using Wrench_DataContract.Tender;
 using Wrench_Shared;
-using Wrench_DataContract.Utilities;
 using System.Threading.Tasks;
 using System.Xml.Schema;
 using System.Data.Common;

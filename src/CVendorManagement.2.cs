@@ -11,8 +11,6 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_DataContract.VendorManagement;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
-using Document = Wrench_Shared.CEnumerator.Document;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

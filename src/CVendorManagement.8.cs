@@ -12,8 +12,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
-using MailRequest = Wrench_DataContract.Mail.MailRequest;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

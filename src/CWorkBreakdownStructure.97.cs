@@ -11,8 +11,6 @@ using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Project;
 using static Wrench_Shared.CEnumerator.WorkBreakdownStructure;
-using SQLs = Wrench_Shared.CEnumerator.Project.SQLs;
-using Identifiers = Wrench_Shared.CEnumerator.Project.Identifiers;
 
 namespace PelvaNix
 {
