@@ -20,7 +20,7 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int MODULE_ID { get; set; }
         [DataMember]
-        public string OUTPUT_DATA_RESPONSE { get; set; }
+        public DataResponse OUTPUT_DATA_RESPONSE { get; set; }
         [DataMember]
         public List<PARAM_NAMEItem> PARAM_NAME { get; set; }
         [DataMember]
