@@ -12,7 +12,6 @@ namespace PelvaNix
     using static Wrench_Shared.CEnumerator.Masters;
     using static Wrench_Shared.CEnumerator;
     using DataContract = Wrench_DataContract;
-    using Security = Wrench_Shared.CEnumerator.Masters.Security;
 
     /// <summary>
     ///  All operations performed on Number Generator
@@ -22,6 +21,7 @@ namespace PelvaNix
         public enum NumberGen_ObjectType : int
         {
             DOCUMENT_NUMBER = 0,
+            DOC_NUMBER = DOCUMENT_NUMBER,
             CLIENT_DOC_NUMBER = 1,
             VENDOR_DOC_NUMBER = 2,
             PROJECT = 3,
