@@ -9,7 +9,7 @@ namespace Wrench_SQLBank
     {
         public static class MsgModules
         {
-            public const CEnumerator.Modules Part = CEnumerator.Modules.Part;
+            public const Wrench_Shared.CEnumerator.Modules Part = Wrench_Shared.CEnumerator.Modules.Part;
         }
     }
 }

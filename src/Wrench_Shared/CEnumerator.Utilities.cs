@@ -152,7 +152,6 @@ namespace Wrench_Shared
                 yyyyMMddHHmmss = YYYYmmDDhhMMss,
                 YYYYMMDD_HHMMSS24 = 99,
                 yyyymmdd_hyphen_with_time = 100,
-                NONE = None,
                 ddMMyyHHmmss = 101,
                 DateTimeInFull = 102,
                 SQLDBDateFormat = 103,
