@@ -10,6 +10,7 @@ using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Meeting;
 using Wrench_SQLBank;
+using Wrench_SQLBank.Meeting;
 
 
 namespace PelvaNix

@@ -14,6 +14,7 @@ using static Wrench_Shared.CEnumerator.Part;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
+using static Wrench_Utilities.Constants;
 using System.IO;
 using Wrench_FileManager;
 using Wrench_DataContract.Part;

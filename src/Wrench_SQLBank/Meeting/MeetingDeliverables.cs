@@ -1,7 +1,7 @@
-namespace Wrench_Shared
+namespace Wrench_SQLBank.Meeting
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.3.cs.
+    /// Column names of MEETING_DELIVERABLES that CMeeting.3.cs binds its parameters to.
     /// </summary>
     public static class MeetingDeliverables
     {
