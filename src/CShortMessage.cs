@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.ShortMessage;
+using static Wrench_Shared.CObject;
 using static Wrench_SQLBank.CSQLManager;
 
 namespace PelvaNix

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlTypes;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
+using static Wrench_Shared.CObject;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using Wrench_MessageBank;

@@ -11,6 +11,7 @@ using Wrench_MessageBank;
 using Wrench_FileManager;
 using System.Linq;
 using System.Net.Mail;
+using static Wrench_Shared.CCacheManager;
 
 namespace PelvaNix
 {

@@ -18,6 +18,7 @@ using Microsoft.SqlServer.Server;
 using System.Web;
 using System.Web.Services;
 using static Wrench_Shared.CEnumerator;
+using static Wrench_MessageBank.ErrorCodes;
 using static Wrench_Shared.CEnumerator.Workflow;
 using static Wrench_Shared.CEnumerator.UserSide;
 using System.Data.SqlClient;

@@ -1,0 +1,22 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Mail message and query numbers that CMail.8.cs reads through using static.
+    /// </summary>
+    public static class CMessageClass
+    {
+        public static class CMailMessages
+        {
+            public const int ERRFAILMAILID = 1;
+            public const int ERRLOGINNAMESINVALID = 2;
+            public const int ERRMAILIDNOTFOUND = 3;
+            public const int ERRNOMAILIDTOASSIGN = 4;
+            public const int ERRUNABLETOFINDSERVERID = 5;
+        }
+        public enum QueryNames
+        {
+            SQLGETMAILFOLDERINFO = 1,
+            SQLGETMAILID = 2,
+        }
+    }
+}
