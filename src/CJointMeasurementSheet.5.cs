@@ -261,7 +261,7 @@ namespace PelvaNix
                 ods = new DataSet();
                 // These parameters only build the UPDATE text at this point. It is executed after
                 // the payment terms are created, inside the same transaction.
-                CSQLManager.MakeParm(ref ods, "JMS_STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)JointMeasurementSheet.JMSStatus.Approved).ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                CSQLManager.MakeParm(ref ods, "JMS_STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)CEnumerator.JMSStatus.Approved).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                 CSQLManager.MakeParm(ref ods, "APPROVED_BY", CEnumerator.DBManager.DataTypes.Int, ((int)moBaton.iUserId).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                 // APPROVED_ON is formatted for the client time zone by GetSetStatement.
                 // VOWD_APPROVAL_DATE below uses the system date format instead.

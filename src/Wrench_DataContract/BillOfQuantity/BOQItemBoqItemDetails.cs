@@ -55,5 +55,9 @@ namespace Wrench_DataContract.BillOfQuantity
         public decimal? TAX_PERCENTAGE { get; set; }
         [DataMember]
         public int? UOM_ID { get; set; }
+        [DataMember]
+        public string BOQ_CONSTRUCTION_PERIOD { get; set; }
+        [DataMember]
+        public DateTime? BOQ_EXECUTION_START_DATE { get; set; }
     }
 }

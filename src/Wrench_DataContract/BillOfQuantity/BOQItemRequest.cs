@@ -14,7 +14,7 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public string BOQ_CONSTRUCTION_PERIOD { get; set; }
         [DataMember]
-        public DateTime? BOQ_EXECUTION_START_DATE { get; set; }
+        public string BOQ_EXECUTION_START_DATE { get; set; }
         [DataMember]
         public int? BULK_OPERATION_ID { get; set; }
         [DataMember]

@@ -9,5 +9,8 @@ namespace Wrench_DataContract.Mail
     public class InternalMailId : ProcessRequest
     {
         public List<int> mailIds { get; set; }
+        public int isSinglemail { get; set; }
+        public string OUTPUT_EMAIL_ID { get; set; }
+        public string tlToken { get; set; }
     }
 }

@@ -75,5 +75,27 @@ namespace Wrench_DataContract.Part
         public int WEIGHT_UOM_ID { get; set; }
         [DataMember]
         public int? WF_TEAM_ID { get; set; }
+        [DataMember]
+        public string CLBTR_PART_NO { get; set; }
+        [DataMember]
+        public decimal? COST { get; set; }
+        [DataMember]
+        public string CURRENCY { get; set; }
+        [DataMember]
+        public int? IMAGE_FILE_ID { get; set; }
+        [DataMember]
+        public int? IS_APPROVAL_REQD { get; set; }
+        [DataMember]
+        public int? IS_ASSEMBLY { get; set; }
+        [DataMember]
+        public int? IS_CIR_REF_REQD { get; set; }
+        [DataMember]
+        public int? IS_CONFIGURABLE { get; set; }
+        [DataMember]
+        public string MANUFACTURER_PART_NO { get; set; }
+        [DataMember]
+        public decimal? PERCENT_COMPLETED { get; set; }
+        [DataMember]
+        public string SIZE_DIMENSIONS { get; set; }
     }
 }
