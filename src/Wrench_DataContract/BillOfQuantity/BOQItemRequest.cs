@@ -18,7 +18,7 @@ namespace Wrench_DataContract.BillOfQuantity
         [DataMember]
         public int? BULK_OPERATION_ID { get; set; }
         [DataMember]
-        public int Boq_Item_Id { get; set; }
+        public int? Boq_Item_Id { get; set; }
         [DataMember]
         public int ITEM_INDEX { get; set; }
         [DataMember]

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Mail
     public class HTMLTableDetails
     {
         [DataMember]
-        public Dictionary<string, string> AdditionalInformation { get; set; }
+        public Dictionary<string, List<string>> AdditionalInformation { get; set; }
         [DataMember]
         public int MailTemplateId { get; set; }
         [DataMember]
