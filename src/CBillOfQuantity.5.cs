@@ -61,7 +61,7 @@ namespace PelvaNix
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.HasValidationErrors;
                     return xRetVal;
                 }
-                foreach (Property item in oDataRequest.objectProperties)
+                foreach (ObjectProperty item in oDataRequest.objectProperties)
                 {
                     if (item.PROPERTY != null && item.PROPERTY is string && ((string)item.PROPERTY).ToUpper() == "BOQ_ID" && (item.PROPERTY_VALUE is long || item.PROPERTY_VALUE is int))
                         xBoqID = Convert.ToInt32(item.PROPERTY_VALUE);

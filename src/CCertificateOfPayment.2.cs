@@ -45,7 +45,7 @@ namespace PelvaNix
                     return returnCode;
                 }
 
-                foreach (ObjectProperties oObjectProperties in oDataRequest.objectProperties)
+                foreach (ObjectProperty oObjectProperties in oDataRequest.objectProperties)
                 {
                     if (oObjectProperties.PROPERTY is string && oObjectProperties.PROPERTY.ToUpper().Equals("COP_ID"))
                     {

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Document
     public class LiveCommentingNotificationItem
     {
         [DataMember]
-        public List<MailExternalUserItem> MailExternalUser { get; set; }
+        public List<Wrench_DataContract.Mail.MailExternalUser> MailExternalUser { get; set; }
         [DataMember]
         public List<MailInternalUserItem> MailInternalUser { get; set; }
         [DataMember]

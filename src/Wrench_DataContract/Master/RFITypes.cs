@@ -14,6 +14,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public RfiTypeDetails rfiTypeDetails { get; set; }
         [DataMember]
-        public List<RfiTypeUserGroupLink> rfiTypeUserGroupLinks { get; set; }
+        public List<Wrench_DataContract.Projects.RFITypeUserGroups> rfiTypeUserGroupLinks { get; set; }
     }
 }
