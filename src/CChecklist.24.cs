@@ -8,7 +8,6 @@ using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.Checklist ;
 using Wrench_DataContract.Utilities ;
 namespace PelvaNix
 {

@@ -13,7 +13,6 @@ using Wrench_DataContract.Utilities;
 using System.Web;
 using Microsoft.Identity.Client;
 using System.Net.Mail;
-using Document = Wrench_Shared.CEnumerator.Document;
 
 namespace PelvaNix
 {

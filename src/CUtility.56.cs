@@ -4,12 +4,13 @@ using System.Data;
 using System.Linq;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Utilities;
-using Identifiers = Wrench_Shared.CEnumerator.Utilities.Identifiers;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
+using ObjectType = Wrench_Shared.CEnumerator.ObjectType;
+using Identifiers = Wrench_Shared.CEnumerator.Utilities.Identifiers;
 
 namespace PelvaNix
 {

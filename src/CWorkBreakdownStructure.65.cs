@@ -18,7 +18,6 @@ using System.Web.Services.Description;
 using System.IO.Ports;
 using System.Data.SqlTypes;
 using System.Xml.Serialization;
-using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
 
 
 namespace PelvaNix
