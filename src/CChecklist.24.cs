@@ -9,7 +9,6 @@ using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_DataContract;
-using Wrench_DataContract.Checklist ;
 using Wrench_DataContract.Utilities ;
 namespace PelvaNix
 {
