@@ -379,7 +379,7 @@ namespace PelvaNix
                                     // SkipFlushTempAttachments keeps temporary attachments in
                                     // place for the link and association steps that follow in this
                                     // same transaction.
-                                    if ((int)oDocument.Revise(oDsGetSchemaRevise, SkipEditSecurity: true, SkipFlushTempAttachments: true) != (int)CEnumerator.ReturnCode.Success)
+                                    if ((int)oDocument.Revise(oDsGetSchemaRevise, bUpdatePercentage: true, bUpdateStatus: true) != (int)CEnumerator.ReturnCode.Success)
                                     {
                                         return eFunctionReturnValue;
                                     }
@@ -829,7 +829,7 @@ namespace PelvaNix
                                 oDrInputNewRow["PROCESS_ID"] = (int)CEnumerator.Generic.ProcessId.UI;
                                 oDrInputNewRow["IDOC_ID"] = iAssocObjectID;
                                 oDsLinkDoc.Tables["INPUT_LINK_DOC_DETAILS"].Rows.Add(oDrInputNewRow);
-                                if (oDocument.LinkDocument(oDsLinkDoc, SkipFlushTempAttachments: true) != CEnumerator.ReturnCode.Success)
+                                if (oDocument.LinkDocument(oDsLinkDoc, bReverseLinkRequired: true) != CEnumerator.ReturnCode.Success)
                                 {
                                     return eFunctionReturnValue;
                                 }

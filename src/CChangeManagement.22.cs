@@ -346,7 +346,7 @@ namespace PelvaNix
 
                     Task.Factory.StartNew(() =>
                     {
-                        oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SendMail, ref odataSet, send: true, latestTemplateContent: true);
+                        oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SendMail, ref odataSet, bFailureMailRequired: true, isFromThread: true);
                     });
                 }
 

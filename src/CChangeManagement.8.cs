@@ -207,7 +207,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref oMyDataSet, "CATEGORY_ID", Enumerator.DBManager.DataTypes.Integer,iCRCategoryId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                     // A failed lookup of the category flag ends validation at once with
                     // UnknownError, unlike the later checks, which only clear bSuccess.
-                    if (DBManager.GetFieldValue("CR_CATEGORY_MSTR", "APPROVE_CR_WITHOUT_SUBMISSION", out iApproveWF, oMyDataSet) != Enumerator.ReturnCode.Successful)
+                    if (DBManager.GetFieldValue("CR_CATEGORY_MSTR", "APPROVE_CR_WITHOUT_SUBMISSION", ref iApproveWF, oMyDataSet) != Enumerator.ReturnCode.Successful)
                     {
                         moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
                                 (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.COMPLETED_OR_CLOSED), "", -1, -1, "");
@@ -296,7 +296,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oMyDataSet, "IDOC_ID", Enumerator.DBManager.DataTypes.Integer, iObjectId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                             // Only an UnknownError result from the lookup aborts. A DOC_STATUS of
                             // 0 is then treated as an inactive document.
-                            if (DBManager.GetFieldValue("DOC_INFO", "DOC_STATUS", out iDocObsoleteFlag, oMyDataSet) == Enumerator.ReturnCode.UnknownError)
+                            if (DBManager.GetFieldValue("DOC_INFO", "DOC_STATUS", ref iDocObsoleteFlag, oMyDataSet) == Enumerator.ReturnCode.UnknownError)
                             {
                                 moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.DocumentManagement,
                                        (int)Enumerator.Document.ENU_DOC_MSGS.DOC_UNAVALIBLE_TO_OPERATED), "", -1, -1, "");
@@ -347,7 +347,7 @@ namespace PelvaNix
 
                             oMyDataSet = new DataSet();
                             CSQLManager.MakeParm(ref oMyDataSet, "PART_ID", Enumerator.DBManager.DataTypes.Integer, iObjectId.ToString(), Enumerator.DBManager.DBOperators.Equal);
-                            if (DBManager.GetFieldValue("PART_MASTER", "GENO_KEY", out iDocObsoleteFlag, oMyDataSet) == Enumerator.ReturnCode.UnknownError)
+                            if (DBManager.GetFieldValue("PART_MASTER", "GENO_KEY", ref iDocObsoleteFlag, oMyDataSet) == Enumerator.ReturnCode.UnknownError)
                             {
                                 moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
                                    (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.INVALID_PARTMASTER), "", -1, -1, "");

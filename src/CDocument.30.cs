@@ -100,7 +100,7 @@ namespace PelvaNix
                 }
 
                 //Check if the Attachments can be edited by only Creator
-                if (oDBManager.GetFieldValue<Int32>("CONFIG_DOC", "ONLY_CREATOR_CAN_MODIFY_ATTACHMENT", out lnDocStatus, null) == CEnumerator.ReturnCode.Failure)
+                if (oDBManager.GetFieldValue<Int32>("CONFIG_DOC", "ONLY_CREATOR_CAN_MODIFY_ATTACHMENT", ref lnDocStatus, null) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENTDETAILS, 259, null), "", -1, -1, "", Convert.ToInt32(CEnumerator.ObjectID.SYS_MODULE_LIST), null);
                     return lnResult;
@@ -113,7 +113,7 @@ namespace PelvaNix
                 // GENO_KEY for this document and revision is needed by the
                 // DP_LEVEL_STAGE_RES_DOC_TYPES lookups further down. A failed read stops
                 // validation with Failure.
-                if (oDBManager.GetFieldValue<Int32>("DOC_INFO", "GENO_KEY", out lnGeno, lParms) == CEnumerator.ReturnCode.Failure)
+                if (oDBManager.GetFieldValue<Int32>("DOC_INFO", "GENO_KEY", ref lnGeno, lParms) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENTDETAILS, 258, null), "", -1, -1, "", Convert.ToInt32(CEnumerator.ObjectID.SYS_MODULE_LIST), null);
                     return lnResult;
@@ -122,7 +122,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 int orderid;
                 // ORDER_ID is read here, but its return code is not checked.
-                oDBManager.GetFieldValue<Int32>("DOC_INFO", "ORDER_ID", out orderid, lParms);
+                oDBManager.GetFieldValue<Int32>("DOC_INFO", "ORDER_ID", ref orderid, lParms);
 
                 #region Security Assignment
                 // Config flag is 1. Association types 6, 0 and 1 are restricted to the creator.
@@ -245,7 +245,7 @@ namespace PelvaNix
                                 lParms = new DataSet();
                                 CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                 CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                                 // Status 1 uses the approved-state permission. The login "ADMIN"
                                 // is matched without regard to case and always uses the check-in
@@ -299,7 +299,7 @@ namespace PelvaNix
                                     lParms = new DataSet();
                                     CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                     CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                    oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                                    oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                                     if (lnDocStatus == 1 && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))    // 1 - Approved
                                     {
@@ -323,7 +323,7 @@ namespace PelvaNix
                                     lParms = new DataSet();
                                     CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                     CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                    oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                                    oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                                     // Status 4 requires DELETE_ATTACH_FILES_RETURNED. Every other
                                     // status is allowed without a permission check.
@@ -418,7 +418,7 @@ namespace PelvaNix
                             lParms = new DataSet();
                             CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                            oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                            oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                             if (lnDocStatus == 1 && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))    // 1 - Approved
                             {
@@ -468,7 +468,7 @@ namespace PelvaNix
                                 lParms = new DataSet();
                                 CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                 CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                                 if (lnDocStatus == 1 && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))    // 1 - Approved
                                 {
@@ -492,7 +492,7 @@ namespace PelvaNix
                                 lParms = new DataSet();
                                 CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                 CSQLManager.MakeParm(ref lParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Int, lnrevno.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", out lnDocStatus, lParms);
+                                oDBManager.GetFieldValue<Int32>("DOC_INFO", "DOC_STATUS", ref lnDocStatus, lParms);
 
                                 if (lnDocStatus == 4)
                                 {
@@ -606,7 +606,7 @@ namespace PelvaNix
                             // The file type comes from FILE_INDEX by the remaining association's
                             // FILE_ID. If that lookup fails, the method returns at once with
                             // Failure.
-                            if (oDBManager.GetFieldValue<String>("FILE_INDEX", "FILE_TYPE", out fileType, lParms) == CEnumerator.ReturnCode.Failure)
+                            if (oDBManager.GetFieldValue<String>("FILE_INDEX", "FILE_TYPE", ref fileType, lParms) == CEnumerator.ReturnCode.Failure)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENTDETAILS, 313, null), "", -1, -1, "", Convert.ToInt32(CEnumerator.ObjectID.SYS_MODULE_LIST), null);
                                 return lnResult;

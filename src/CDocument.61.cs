@@ -246,7 +246,7 @@ namespace PelvaNix
                     oDs = new DataSet();
                     CSQLManager.MakeParm(ref oDs, "INTERNAL_REV_NO", CEnumerator.DBManager.DataTypes.Numeric, iUpdateChildNo.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     CSQLManager.MakeParm(ref oDs, "REV_SERIES_ID", CEnumerator.DBManager.DataTypes.Numeric, iUserRevSeriesId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                    if (oDBManager.GetFieldValue<string>("REV_SERIES_DTL_MSTR", "EXTERNAL_REV_NO", out sExternalRevNo, oDs) == CEnumerator.ReturnCode.PASS && sExternalRevNo.Length > 0)
+                    if (oDBManager.GetFieldValue<string>("REV_SERIES_DTL_MSTR", "EXTERNAL_REV_NO", ref sExternalRevNo, oDs) == CEnumerator.ReturnCode.PASS && sExternalRevNo.Length > 0)
                     {
                         oDsInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = sExternalRevNo.ToString();
                     }
@@ -296,7 +296,7 @@ namespace PelvaNix
                         }
                         else
                         {
-                            if (oDBManager.GetFieldValue<int>("CONFIG_INTEGRATION", "INTEGRATE_WRENCH_DRIVE", out iWrenchDriveExists, null) == CEnumerator.ReturnCode.FAIL)
+                            if (oDBManager.GetFieldValue<int>("CONFIG_INTEGRATION", "INTEGRATE_WRENCH_DRIVE", ref iWrenchDriveExists, null) == CEnumerator.ReturnCode.FAIL)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 2, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                                 eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -329,7 +329,7 @@ namespace PelvaNix
                                     oDs = new DataSet();
                                     CSQLManager.MakeParm(ref oDs, "SERVER_ID", CEnumerator.DBManager.DataTypes.Numeric, moBaton.iServerId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
-                                    if (oDBManager.GetFieldValue<string>("SERVER_MST", "SERVER_VAULT_PATH", out sCurrentVaultPath, oDs) == CEnumerator.ReturnCode.FAIL)
+                                    if (oDBManager.GetFieldValue<string>("SERVER_MST", "SERVER_VAULT_PATH", ref sCurrentVaultPath, oDs) == CEnumerator.ReturnCode.FAIL)
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 258, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                                         eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -433,7 +433,7 @@ namespace PelvaNix
                                 int iNewFileId = -1;
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", out iNewFileId, oDs);
+                                oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", ref iNewFileId, oDs);
 
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "VAULT_PATH", CEnumerator.DBManager.DataTypes.String, sVaultPath, CEnumerator.DBManager.DBOperators.Equals);
@@ -776,7 +776,7 @@ namespace PelvaNix
                 {
                     dsParams = new DataSet();
                     CSQLManager.MakeParm(ref dsParams, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                    oDBManager.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", out iInternalRevNo, dsParams);
+                    oDBManager.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", ref iInternalRevNo, dsParams);
                 }
 
                 if (!IsUserRevDetailsChanged && oDsInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_SERIES_ID"] != DBNull.Value && oDsInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_INDEX"] != DBNull.Value && iUpdateChildNo < 0 && iUserRevSeriesId <= 0)
@@ -992,7 +992,7 @@ namespace PelvaNix
 
                 oDs = new DataSet();
                 CSQLManager.MakeParm(ref oDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                oDBManager.GetFieldValue<decimal>("DOC_CORRESPONDENCE", "CORR_ID", out CORR_ID, oDs);
+                oDBManager.GetFieldValue<decimal>("DOC_CORRESPONDENCE", "CORR_ID", ref CORR_ID, oDs);
 
                 liRecipientSQL = new List<string>();
                 liExtRecipientSQL = new List<string>();
@@ -1433,13 +1433,13 @@ namespace PelvaNix
 
                             dsParams = new DataSet();
                             CSQLManager.MakeParm(ref dsParams, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                            oDBManager.GetFieldValue<int>("DOC_INFO", "ORDER_ID", out iORDER_ID, dsParams);
+                            oDBManager.GetFieldValue<int>("DOC_INFO", "ORDER_ID", ref iORDER_ID, dsParams);
 
                             if (iORDER_ID > 0)
                             {
                                 dsParams = new DataSet();
                                 CSQLManager.MakeParm(ref dsParams, "ORDER_ID", CEnumerator.DBManager.DataTypes.Numeric, iORDER_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                if (oDBManager.GetFieldValue<int>("ORDER_MASTER", "SYNCH_INHERITED_CUSTOM_PROPERTY", out iSynchInheritedProp, dsParams) != CEnumerator.ReturnCode.PASS)
+                                if (oDBManager.GetFieldValue<int>("ORDER_MASTER", "SYNCH_INHERITED_CUSTOM_PROPERTY", ref iSynchInheritedProp, dsParams) != CEnumerator.ReturnCode.PASS)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 280, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                                     eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -1517,7 +1517,7 @@ namespace PelvaNix
                 {
                     dsParams = new DataSet();
                     CSQLManager.MakeParm(ref dsParams, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                    if (oDBManager.GetFieldValue<string>("DOC_INFO", "REV_NO_VALUE", out sCurrentRevNoValue, dsParams) == CEnumerator.ReturnCode.FAIL)
+                    if (oDBManager.GetFieldValue<string>("DOC_INFO", "REV_NO_VALUE", ref sCurrentRevNoValue, dsParams) == CEnumerator.ReturnCode.FAIL)
                     {
                         eRetVal = CEnumerator.ReturnCode.FAIL;
                         return eRetVal;
@@ -1766,7 +1766,7 @@ namespace PelvaNix
 
                 bCheckTask = false;
 
-                oDBManager.GetFieldValue<int>("CONFIG_WBS", "INHERIT_DOC_GENO_KEY_ON_AUTO_LINK", out Auto_Link_Prop_Exists, null);
+                oDBManager.GetFieldValue<int>("CONFIG_WBS", "INHERIT_DOC_GENO_KEY_ON_AUTO_LINK", ref Auto_Link_Prop_Exists, null);
 
                 // Get if any Task exists for This Document
                 dsDocument = new DataSet();
@@ -2336,7 +2336,7 @@ namespace PelvaNix
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "ORDER_ID", CEnumerator.DBManager.DataTypes.Numeric, iORDER_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 CSQLManager.MakeParm(ref oDs, "APP_STAT_CODE", CEnumerator.DBManager.DataTypes.String, oDsInput.Tables["INPUT_MAIN"].Rows[0]["APP_STAT_CODE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                if (oDBManager.GetFieldValue<double>("ORDER_APP_STATUS_CODES", "PERCENTAGE_APPROVAL", out percentageApproval, oDs) == CEnumerator.ReturnCode.FAIL)
+                                if (oDBManager.GetFieldValue<double>("ORDER_APP_STATUS_CODES", "PERCENTAGE_APPROVAL", ref percentageApproval, oDs) == CEnumerator.ReturnCode.FAIL)
                                 {
                                     eRetVal = CEnumerator.ReturnCode.FAIL;
                                     return eRetVal;
@@ -2352,7 +2352,7 @@ namespace PelvaNix
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "GENO_KEY", CEnumerator.DBManager.DataTypes.Numeric, DocGenoKey.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 CSQLManager.MakeParm(ref oDs, "APP_STAT_CODE", CEnumerator.DBManager.DataTypes.String, oDsInput.Tables["INPUT_MAIN"].Rows[0]["APP_STAT_CODE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                if (oDBManager.GetFieldValue<int>("DP_LEVEL_DOC_APPR_MAP", "RESPONSE_VALUE", out dp_level_doc_appr_map_value, oDs) == CEnumerator.ReturnCode.FAIL)
+                                if (oDBManager.GetFieldValue<int>("DP_LEVEL_DOC_APPR_MAP", "RESPONSE_VALUE", ref dp_level_doc_appr_map_value, oDs) == CEnumerator.ReturnCode.FAIL)
                                 {
                                     eRetVal = CEnumerator.ReturnCode.FAIL;
                                     return eRetVal;
@@ -2452,7 +2452,7 @@ namespace PelvaNix
                     oDs = new DataSet();
                     CSQLManager.MakeParm(ref oDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
-                    if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", out DocFileID, oDs) != CEnumerator.ReturnCode.PASS)
+                    if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", ref DocFileID, oDs) != CEnumerator.ReturnCode.PASS)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 261, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                         eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -2532,7 +2532,7 @@ namespace PelvaNix
                 #region ------------- NUMBER GENERATION ---------------
                 oDs = new DataSet();
                 CSQLManager.MakeParm(ref oDs, "GENO_KEY", CEnumerator.DBManager.DataTypes.Numeric, DocGenoKey.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                if (oDBManager.GetFieldValue<int>("DP_LEVEL_DOC", "GENO_CORRES", out iDP_LEVEL_DOC, oDs) != CEnumerator.ReturnCode.PASS)
+                if (oDBManager.GetFieldValue<int>("DP_LEVEL_DOC", "GENO_CORRES", ref iDP_LEVEL_DOC, oDs) != CEnumerator.ReturnCode.PASS)
                 {
                     eRetVal = CEnumerator.ReturnCode.PASS_WITH_NOTE;
                 }
@@ -2570,7 +2570,7 @@ namespace PelvaNix
                     dsFileDetails = new DataTable();
                     iWSId = -1;
 
-                    if (oDBManager.GetFieldValue<int>("CONFIG_INTEGRATION", "INTEGRATE_WRENCH_DRIVE", out iWrenchDriveExists, null) == CEnumerator.ReturnCode.FAIL)
+                    if (oDBManager.GetFieldValue<int>("CONFIG_INTEGRATION", "INTEGRATE_WRENCH_DRIVE", ref iWrenchDriveExists, null) == CEnumerator.ReturnCode.FAIL)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 2, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                         eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -2602,7 +2602,7 @@ namespace PelvaNix
 
                         oDs = new DataSet();
                         CSQLManager.MakeParm(ref oDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                        if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", out DocFileID, oDs) != CEnumerator.ReturnCode.PASS)
+                        if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", ref DocFileID, oDs) != CEnumerator.ReturnCode.PASS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, 261, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.FAIL);
                             eRetVal = CEnumerator.ReturnCode.FAIL;
@@ -2768,7 +2768,7 @@ namespace PelvaNix
                 #region ------------- CORRESPONDENCE LINKS ---------------
                 oDs = new DataSet();
                 CSQLManager.MakeParm(ref oDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.Numeric, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                oDBManager.GetFieldValue<decimal>("DOC_CORRESPONDENCE", "CORR_ID", out CORR_ID, oDs);
+                oDBManager.GetFieldValue<decimal>("DOC_CORRESPONDENCE", "CORR_ID", ref CORR_ID, oDs);
 
                 // Get Corr_Source
                 if (oDsInput.Tables.Count > 1 && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 0 && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows[0]["CORR_SOURCE"] != DBNull.Value && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows[0]["CORR_SOURCE"].ToString().Trim().Length != 0)

@@ -96,7 +96,7 @@ namespace PelvaNix
                     // below and, through iJMSStatus, chooses between submitted and approved fields
                     // in the item edit branch. If the sheet cannot be read, the method stops
                     // before any statement is queued.
-                    if (oDBManager.GetFieldValue<int>("JMS_HDR", "JMS_STATUS", out iJMSStatus, odsParm) != ReturnCode.Success)
+                    if (oDBManager.GetFieldValue<int>("JMS_HDR", "JMS_STATUS", ref iJMSStatus, odsParm) != ReturnCode.Success)
                     {
                         moBaton.Messages.Add(
                             GetMessage(Modules.Assessment, (int)AssessmentMsg.NoJMSFound, null, (int)LogType.System)
@@ -182,7 +182,7 @@ namespace PelvaNix
                                 // that revision, and an unknown document id aborts the whole save.
                                 odsParm = new DataSet();
                                 CSQLManager.MakeParm(ref odsParm, "IDOC_ID", DBManager.DataTypes.Int, ((int)ojms.jmsAttachments[i].OBJECT_ID).ToString(), DBManager.DBOperators.Equals);
-                                if (oDBManager.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", out iRevNo, odsParm) != ReturnCode.Success)
+                                if (oDBManager.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", ref iRevNo, odsParm) != ReturnCode.Success)
                                 {
                                     moBaton.Messages.Add(
                                         GetMessage(Modules.Assessment, (int)AssessmentMsg.FileInvalid, null, (int)LogType.System)

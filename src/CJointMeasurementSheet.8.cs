@@ -107,7 +107,7 @@ namespace PelvaNix
                 MakeParm(ref oParms, "JMS_ID", CEnumerator.DBManager.DataTypes.Int, nJMSId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 
                 ///Get the Commitment of the JMS
-                if (oDBManager.GetFieldValue<int>("JMS_HDR", "COMMITMENT_ID", out nCommitmentId, oParms) != CEnumerator.ReturnCode.Successful)
+                if (oDBManager.GetFieldValue<int>("JMS_HDR", "COMMITMENT_ID", ref nCommitmentId, oParms) != CEnumerator.ReturnCode.Successful)
                 {
                     moBaton.Messages.Add(GetMessage(MessageBank_SQL, (int)CEnumerator.SQL.JointMeasurementSheetRead.Read_MatchNotFound, null, (int)CEnumerator.MessageType.Warning));
                     return ReturnCode;

@@ -32,7 +32,7 @@ namespace PelvaNix
             string lsTableName;
             string lsIncrementColumn;
             int liNextId;
-            int liServerId;
+            int liServerId = -1;
             int liValue;
 
             loDiagnostics = new CDiagnostics(ref moBaton);
@@ -100,7 +100,7 @@ namespace PelvaNix
                 // a count of 5 yields 145, and the caller owns 145 to 149.
                 liNextId -= iIdentifierCount;
 
-                if (loDBManager.GetFieldValue("SYS_CONFIG", "NATIVE_SERVER_ID", out liServerId) == CEnumerator.ReturnCode.FAIL ||
+                if (loDBManager.GetFieldValue("SYS_CONFIG", "NATIVE_SERVER_ID", ref liServerId) == CEnumerator.ReturnCode.FAIL ||
                     liServerId <= 0)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.JS,

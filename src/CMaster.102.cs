@@ -61,7 +61,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref odsMeetingType, "MEETING_TYPE_ID", CEnumerator.DBManager.DataTypes.INT, oMeetingType.MEETING_TYPE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                 //Gets the Name of the Meeting Type for writing in the Log
-                if (oDBManager.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_NAME", out lsMeetingTypeName, odsMeetingType) == CEnumerator.ReturnCode.Failure)
+                if (oDBManager.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_NAME", ref lsMeetingTypeName, odsMeetingType) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(
                         CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 2)
@@ -353,7 +353,7 @@ namespace PelvaNix
                     odsOriginMaster = new DataSet();
                     CSQLManager.MakeParm(ref odsOriginMaster, "CODE", CEnumerator.DBManager.DataTypes.VARCHAR, lsOriginCode, CEnumerator.DBManager.DBOperators.Equals);
 
-                    if (oDBManager.GetFieldValue("DOC_ORG_MSTR", "CAN_MODIFY_PERSONAL_EMAILID", out lsCanModifyPersonalEmailId, odsOriginMaster) == CEnumerator.ReturnCode.Failure)
+                    if (oDBManager.GetFieldValue("DOC_ORG_MSTR", "CAN_MODIFY_PERSONAL_EMAILID", ref lsCanModifyPersonalEmailId, odsOriginMaster) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 406));
                         return eReturnCode;

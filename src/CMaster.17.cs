@@ -179,7 +179,7 @@ namespace PelvaNix
                         {
                             DataSet dsUSer = new DataSet();
                             Wrench_SQLBank.CSQLManager.MakeParm(ref dsUSer, "DEFAULT_USER_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, oUser.userInfo.USER_ID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
-                            if (oDBManager.GetFieldValue("ORIGIN", "ORIGIN_NAME", out sPath, dsUSer) == CEnumerator.ReturnCode.Fail)
+                            if (oDBManager.GetFieldValue("ORIGIN", "ORIGIN_NAME", ref sPath, dsUSer) == CEnumerator.ReturnCode.Fail)
                             {
                                 bValid = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 46), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
@@ -207,7 +207,7 @@ namespace PelvaNix
                 if (!(moBaton.msLoginName.ToUpper().Equals(CEnumerator.AdminUser.ADMIN.ToString()) || bSkipSecurity))
                 {
                     int bUserOrglevelAccess = -1;
-                    oDBManager.GetFieldValue<int>("SYS_CONFIG", "ENABLE_ORIGIN_WISE_USER_ACCOUNT", out bUserOrglevelAccess);
+                    oDBManager.GetFieldValue<int>("SYS_CONFIG", "ENABLE_ORIGIN_WISE_USER_ACCOUNT", ref bUserOrglevelAccess);
                     if (bUserOrglevelAccess == 1)
                     {
                         olstrError = new List<string>();
@@ -628,7 +628,7 @@ namespace PelvaNix
                         ds = new DataSet();
                         CSQLManager.MakeParm(ref ds, "IS_PRIMARY", CEnumerator.DBManager.DataTypes.INT, "1", CEnumerator.DBManager.DBOperators.EQUAL);
                         CSQLManager.MakeParm(ref ds, "USER_ID", CEnumerator.DBManager.DataTypes.INT, oUser.userInfo.USER_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                        if (oDBManager.GetFieldValue("USERS_IN_GROUP", "GROUP_CODE", out iUserPrimaryUserGroup, ds) != CEnumerator.ReturnCode.Success)
+                        if (oDBManager.GetFieldValue("USERS_IN_GROUP", "GROUP_CODE", ref iUserPrimaryUserGroup, ds) != CEnumerator.ReturnCode.Success)
                         {
                             bValid = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 250), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
@@ -670,7 +670,7 @@ namespace PelvaNix
                                 sErrorMessage = string.Empty;
                                 ds = new DataSet();
                                 CSQLManager.MakeParm(ref ds, "GROUP_CODE", CEnumerator.DBManager.DataTypes.INT, lstUserGroup[i].GROUP_CODE.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                                if (oDBManager.GetFieldValue("USER_GROUP_MSTR", "GROUP_DESC", out sErrorMessage, ds) != CEnumerator.ReturnCode.Success || sErrorMessage.Length < 1)
+                                if (oDBManager.GetFieldValue("USER_GROUP_MSTR", "GROUP_DESC", ref sErrorMessage, ds) != CEnumerator.ReturnCode.Success || sErrorMessage.Length < 1)
                                 {
                                     bValid = false;
                                     olstrError = new List<string>();

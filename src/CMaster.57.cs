@@ -101,7 +101,7 @@ namespace PelvaNix
                     // LOV_ID.Value throws when LOV_ID is null. The catch block then reports it as
                     // a general error, because the explicit LOV_ID null check comes later.
                     CSQLManager.MakeParm(ref dsParm, "LOV_ID", CEnumerator.DBManager.DataTypes.eInt, oCustomCharLOVMaster.LOV_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.eEqual);
-                    if (oDBManager.GetFieldValue("CUSTOM_LOV_MSTR",   "CHAR_ID", out intCharId, dsParm) != CEnumerator.ReturnCode.Success)
+                    if (oDBManager.GetFieldValue("CUSTOM_LOV_MSTR",   "CHAR_ID", ref intCharId, dsParm) != CEnumerator.ReturnCode.Success)
                     {
                         blnContinue = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CustomCharLOVMaster, (int)CEnumerator.CustomCharLOVMasterMessages.INVALID_OBJECT)
@@ -308,7 +308,7 @@ namespace PelvaNix
                                 // The stored value text is read so that it can be named in the
                                 // in-use message. If the read fails, strNewData stays empty and
                                 // the message is still added.
-                                if (oDBManager.GetFieldValue<string>("CUSTOM_LOV_MSTR", "LOV_VALUE", out strNewData, dsParm) != CEnumerator.ReturnCode.Success)
+                                if (oDBManager.GetFieldValue<string>("CUSTOM_LOV_MSTR", "LOV_VALUE", ref strNewData, dsParm) != CEnumerator.ReturnCode.Success)
                                 {
                                     blnContinue = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CustomCharLOVMaster, (int)CEnumerator.CustomCharLOVMasterMessages.LOV_VALUE_MISSING)

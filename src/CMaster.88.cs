@@ -64,7 +64,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oResultDataSet, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.INTEGER, iWFTeamID.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
                 // The name is read before the status update so the log entry below can name the
                 // team.
-                oDBManager.GetFieldValue<string>("WF_TEAM_MST", "WF_TEAM_NAME", out sWFTeamName, oResultDataSet);
+                oDBManager.GetFieldValue<string>("WF_TEAM_MST", "WF_TEAM_NAME", ref sWFTeamName, oResultDataSet);
                 oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_NAME = sWFTeamName;
 
                 oStrLstOutputDetails = new List<string>();
@@ -418,7 +418,7 @@ namespace PelvaNix
 
                 oResultDataSet = new DataSet();
                 CSQLManager.MakeParm(ref oResultDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INTEGER, iUserID.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
-                oDBManager.GetFieldValue<string>("USER_MSTR", "LOGIN_NAME", out sUserLoginName, oResultDataSet);
+                oDBManager.GetFieldValue<string>("USER_MSTR", "LOGIN_NAME", ref sUserLoginName, oResultDataSet);
             }
             finally
             {

@@ -184,7 +184,7 @@ namespace PelvaNix
                     }
 
                     lslogdetail = "Risk Breakdown Structure has been updated" + "(Name: " + loRiskRegisterRefNo + ")";
-                    oCTools.AuditChange(loLogDetails, CEnumerator.Objects.RISK_MANAGEMENT, oUpdateRiskRegister.RISK_REGISTER_ID.Value, 0, CEnumerator.OperationType.Update, CEnumerator.Objects.RISK_MANAGEMENT, oUpdateRiskRegister.RISK_REGISTER_ID.Value, CEnumerator.Risk.LogDetailsCategory.RiskRegister, "RISK_REGISTER", "RISK_REGISTER_ID", "", loDataSet, lslogdetail);
+                    oCTools.AuditChange(loLogDetails, CEnumerator.Objects.RISK_MANAGEMENT, oUpdateRiskRegister.RISK_REGISTER_ID.Value, 0, CEnumerator.OperationType.Update, CEnumerator.Objects.RISK_MANAGEMENT, oUpdateRiskRegister.RISK_REGISTER_ID.Value, (int)CEnumerator.Risk.LogDetailsCategory.RiskRegister, "RISK_REGISTER", "RISK_REGISTER_ID", "", loDataSet, lslogdetail);
                     
                     CUtility oCUtility = new CUtility(ref moBaton);
                     oCUtility.LogOperation(loLogDetails);
@@ -374,7 +374,7 @@ namespace PelvaNix
                     return lnReturnCode;
                 }
                 lslogdetail = "Risk Breakdown Structure has been removed " + "(Name: " + loRiskRegisterRefNo + ")";
-                oCTools.AuditChange(loLogDetails, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, 0, CEnumerator.OperationType.Delete, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, CEnumerator.Risk.LogDetailsCategory.RiskRegisterRemoved, "", "", "", null, lslogdetail);
+                oCTools.AuditChange(loLogDetails, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, 0, CEnumerator.OperationType.Delete, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, (int)CEnumerator.Risk.LogDetailsCategory.RiskRegisterRemoved, "", "", "", null, lslogdetail);
 
                 CUtility oCUtility = new CUtility(ref moBaton);
                 oCUtility.LogOperation(loLogDetails);

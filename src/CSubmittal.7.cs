@@ -66,7 +66,7 @@ namespace PelvaNix
 
                 ctl.AddInputDataColumn(ref dt, "PROCESS_ID");
                 ctl.AddInputDataColumn(ref dt, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, false);
-                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, "0");
+                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
                 
                 inputDS.Tables.Add(dt);
                 #endregion
@@ -182,7 +182,7 @@ namespace PelvaNix
 
                 ctl.AddInputDataColumn(ref dt, "PROCESS_ID");
                 ctl.AddInputDataColumn(ref dt, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, false);
-                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, "0");
+                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
 
                 inputDS.Tables.Add(dt);
                 #endregion
@@ -196,7 +196,7 @@ namespace PelvaNix
 
                 ctl.AddInputDataColumn(ref dt, "PROCESS_ID");
                 ctl.AddInputDataColumn(ref dt, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, false);
-                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, "0");
+                ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
 
                 inputDS.Tables.Add(dt);
                 #endregion
@@ -355,7 +355,7 @@ namespace PelvaNix
                 ctl.AddInputDataColumn(ref dt, "REMARKS", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, true);
                 ctl.AddInputDataColumn(ref dt, "SOURCE_LOCATION", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, true);
                 // IS_ENCRYPTED is a BigInt column, and "0" is passed as its extra argument.
-                ctl.AddInputDataColumn(ref dt, "IS_ENCRYPTED", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, "0");
+                ctl.AddInputDataColumn(ref dt, "IS_ENCRYPTED", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
                 ctl.AddInputDataColumn(ref dt, "SUBMITTAL_DOC_TYPE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, true);
 
                 inputDS.Tables.Add(dt);
@@ -424,7 +424,7 @@ namespace PelvaNix
                 ctl.AddInputDataColumn(ref dt, "FILE_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, true);
                 ctl.AddInputDataColumn(ref dt, "REMARKS", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, true);
                 ctl.AddInputDataColumn(ref dt, "SOURCE_LOCATION", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, true);
-                ctl.AddInputDataColumn(ref dt, "IS_ENCRYPTED", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, "0");
+                ctl.AddInputDataColumn(ref dt, "IS_ENCRYPTED", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
                 ctl.AddInputDataColumn(ref dt, "SUBMITTAL_DOC_TYPE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, true);
 
                 inputDS.Tables.Add(dt);

@@ -75,7 +75,7 @@ namespace PelvaNix
                         oMail.FrameMailStructure(mailRequest, ref odsPMMail);
                         if (odsPMMail != null && odsPMMail.Tables.Count > 0 && odsPMMail.Tables[0].Rows.Count > 0)
                         {
-                            oMail.MailOperationsBulk(Mail.Operations.Transmit, ref odsPMMail, frameStructure: true,  includeWaitingMailsInTransmission: false);
+                            oMail.MailOperationsBulk(Mail.Operations.Transmit, ref odsPMMail, bFailureMailRequired: true,  isFromThread: false);
                         }
                         lstWhereCond = new List<string>();
                         odsParms = new DataSet();

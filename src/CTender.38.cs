@@ -337,7 +337,7 @@ namespace PelvaNix
                                 oMailThread = new CMail(ref moBatonThread);
                                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                                 {
-                                    oMailThread.MailOperationsBulk(Wrench_Shared.CEnumerator.Mail.Operations.Create, ref oDsMailDetails, isWithHTMLSubject: true, isWithHTMLBody: true);
+                                    oMailThread.MailOperationsBulk(Wrench_Shared.CEnumerator.Mail.Operations.Create, ref oDsMailDetails, bFailureMailRequired: true, isFromThread: true);
                                 });
                             }
                         }

@@ -227,7 +227,7 @@ namespace PelvaNix
                             // The task is not awaited: the method returns before the mails are
                             // sent, and any failure inside the task does not reach this method's
                             // catch block.
-                            Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.frame, ref oDsMailDetails, background: true, bEnableBulk: true));
+                            Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.frame, ref oDsMailDetails, bFailureMailRequired: true, isFromThread: true));
                         }
                     }
 

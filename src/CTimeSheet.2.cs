@@ -361,7 +361,7 @@ namespace PelvaNix
 
 						if (strTimeLogIds.Length > 0)
 						{
-							IsOverTimeLogOnly(TimeLogIds: strTimeLogIds, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
+							IsOverTimeLogOnly(sTlIds: strTimeLogIds, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
 						}
 
 						// Entries that are all overtime are exempt from the weekly and daily hour
@@ -558,7 +558,7 @@ namespace PelvaNix
 											// Each date is checked on its own, so a day holding
 											// only overtime skips the daily limit even when other
 											// days do not.
-											IsOverTimeLogOnly(TimeLogIds: strTimeLogsDatewise, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
+											IsOverTimeLogOnly(sTlIds: strTimeLogsDatewise, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
 											if (iIsOverTimeLogOnly == 0)
 											{
 												lstSubParams.Add(item: moBaton.msLoginName);

@@ -234,7 +234,7 @@ namespace PelvaNix
 
                 // A missing index row is reported as NovendorRegistration rather than as a lookup
                 // error.
-                if (oReadVendorRegistrationTemplateTemplateDBhelper.GetFieldValue<int>("VENDOR_REGISTER_INDEX", "TEMPLATE_ID", out templateId, dsVendorRegisterIndextemplate) == CEnumerator.ReturnCode.FAILED)
+                if (oReadVendorRegistrationTemplateTemplateDBhelper.GetFieldValue<int>("VENDOR_REGISTER_INDEX", "TEMPLATE_ID", ref templateId, dsVendorRegisterIndextemplate) == CEnumerator.ReturnCode.FAILED)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.VnD, CEnumerator.VendorRegistrationMessageID.NovendorRegistration, null));
                     return returnCode;
@@ -353,7 +353,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref dsAuth, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Integer, ((int)CEnumerator.WrenchCore.Vendor).ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 // No matching credential row fails with VnDIdValidation, and the header is left
                 // unchanged.
-                if (oVendorAuthentication.GetFieldValue<int>("GUEST_USER_AUTHENTICATION", "OBJECT_ID", out vendorId, dsAuth) == CEnumerator.ReturnCode.FAILED)
+                if (oVendorAuthentication.GetFieldValue<int>("GUEST_USER_AUTHENTICATION", "OBJECT_ID", ref vendorId, dsAuth) == CEnumerator.ReturnCode.FAILED)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.VnD, CEnumerator.VendorManagementMessageID.VnDIdValidation, null));
                     return returnCode;
@@ -438,7 +438,7 @@ namespace PelvaNix
 
                         // A missing VENDOR_REGISTRATION row fails with
                         // VendorRegistrationIdValidation, after the save above has already run.
-                        if (ValidateVendorRegistration.GetFieldValue<int>("VENDOR_REGISTRATION", "STATUS", out intStatus, dsVendorRegistrationStatus) == CEnumerator.ReturnCode.FAILED)
+                        if (ValidateVendorRegistration.GetFieldValue<int>("VENDOR_REGISTRATION", "STATUS", ref intStatus, dsVendorRegistrationStatus) == CEnumerator.ReturnCode.FAILED)
                         {
                             moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.VnD, CEnumerator.VendorRegistrationMessageID.VendorRegistrationIdValidation, null));
                             return returnCode;

@@ -100,7 +100,7 @@ namespace PelvaNix
                                               "",
                                               CEnumerator.ReturnCode.Failure,
                                               moBaton.Messages[moBaton.Messages.Count - 1].ToString(),
-                                              CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, CEnumerator.WorkBreakdownStructure.MessageIndex.TaskDoesNotExist), // Task does not exist
+                                              CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, (int)CEnumerator.WorkBreakdownStructure.MessageIndex.TaskDoesNotExist), // Task does not exist
                                               CEnumerator.ErrorType.Applicational);
 
                     isResultValid = false;
@@ -118,7 +118,7 @@ namespace PelvaNix
                                                "",
                                                CEnumerator.ReturnCode.Failure,
                                                moBaton.Messages[moBaton.Messages.Count - 1].ToString(),
-                                               CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, CEnumerator.WorkBreakdownStructure.MessageIndex.GetFieldValueFailed), // Get field value failed
+                                               CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, (int)CEnumerator.WorkBreakdownStructure.MessageIndex.GetFieldValueFailed), // Get field value failed
                                                CEnumerator.ErrorType.Applicational);
 
                     isResultValid = false;
@@ -140,7 +140,7 @@ namespace PelvaNix
                                                "",
                                                CEnumerator.ReturnCode.Failure,
                                                moBaton.Messages[moBaton.Messages.Count - 1].ToString(),
-                                               CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, CEnumerator.WorkBreakdownStructure.MessageIndex.NoWBS), // No WBS
+                                               CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, (int)CEnumerator.WorkBreakdownStructure.MessageIndex.NoWBS), // No WBS
                                                CEnumerator.ErrorType.Applicational);
 
                     // No need to proceed
@@ -240,7 +240,7 @@ namespace PelvaNix
                                                 "",
                                                 CEnumerator.ReturnCode.Failure,
                                                 moBaton.Messages[moBaton.Messages.Count - 1].ToString(),
-                                                CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, CEnumerator.Genealogy.MessageIndex.NoGenealogyFound),
+                                                CMsgManager.GetErrorCode(CEnumerator.Modules.WorkBreakdownStructure, (int)CEnumerator.Genealogy.MessageIndex.NoGenealogyFound),
                                                 CEnumerator.ErrorType.Applicational);
 
                     return eReturn;

@@ -466,8 +466,8 @@ namespace PelvaNix
                     {
                         oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SEND
                             , ref oDsMailDetails
-                            , isApplyPatch: true
-                            , isAttachmentThreaded: true);
+                            , bFailureMailRequired: true
+                            , isFromThread: true);
                     });
                 }
 

@@ -86,7 +86,7 @@ namespace PelvaNix.GateWay
                 oCUtility.ManageScheduledProcess(false);
                 // ExitHandler reads the state gathered on moBaton during the call, so it must run
                 // after ProcessExit and ManageScheduledProcess.
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 // The response object was already chosen by the return statement, but it is a
                 // reference type, so ProcessDetails set here still reaches the caller.
                 oDataResponse.ProcessDetails = lstTimeElapsed;
@@ -182,7 +182,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -258,7 +258,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -357,7 +357,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -434,7 +434,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -511,7 +511,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oProcessResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -584,7 +584,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;
@@ -657,7 +657,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oCUtility = new PelvaNix.CUtility(ref moBaton);                
                 oCUtility.ManageScheduledProcess(false);
-                oCTools.ExitHandler(null, out lstTimeElapsed);
+                oCTools.ExitHandler(null, ref lstTimeElapsed);
                 oDataResponse.ProcessDetails = lstTimeElapsed;
 
                 oCDiagnostics = null;

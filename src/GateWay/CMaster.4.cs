@@ -114,7 +114,7 @@ namespace PelvaNix.GateWay
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler gathers the baton's messages into the per-item details returned to
                 // the caller; it runs on every exit path.
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -188,7 +188,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling runs before ExitHandler collects the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -260,7 +260,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -329,7 +329,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs before ExitHandler so its entries are included in the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -395,7 +395,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -478,7 +478,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -548,7 +548,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -197,6 +198,40 @@ namespace Wrench_Shared
                             MessageType eMessageType, int? nCloneId, ReturnCode eReturnCode)
         {
             return Add(messages, sTimeStamp, nSource, nWarpId, sWarpSource, nComponent, nExternalId, eMessageType, nCloneId, eReturnCode, null);
+        }
+
+        /// <summary>Adds a placed message whose object type is given as an enum member.</summary>
+        public CMessage Add<TLine>(CMessage messages, string MessageLocation, TLine MessageLine, int MessageColumn = CMessage.UNASSIGNED, string Terminator = "",
+                                   int MessageLevel = 1, int? iErrorCode = null, MessageType MessageType = MessageType.Error, int? iRowNumber = null,
+                                   ReturnCode returnCode = ReturnCode.Failure, List<SubObject> subObjects = null) where TLine : struct, Enum
+        {
+            return Add(messages, MessageLocation, Convert.ToInt32(MessageLine), MessageColumn, Terminator, MessageLevel, iErrorCode, MessageType, iRowNumber,
+                       returnCode, subObjects);
+        }
+
+        /// <summary>Adds a placed message whose object type and object id are given as enum members.</summary>
+        public CMessage Add<TLine, TColumn>(CMessage messages, string MessageLocation, TLine MessageLine, TColumn MessageColumn, string Terminator = "",
+                                            int MessageLevel = 1, int? iErrorCode = null, MessageType MessageType = MessageType.Error, int? iRowNumber = null,
+                                            ReturnCode returnCode = ReturnCode.Failure, List<SubObject> subObjects = null)
+            where TLine : struct, Enum where TColumn : struct, Enum
+        {
+            return Add(messages, MessageLocation, Convert.ToInt32(MessageLine), Convert.ToInt32(MessageColumn), Terminator, MessageLevel, iErrorCode,
+                       MessageType, iRowNumber, returnCode, subObjects);
+        }
+
+        /// <summary>Adds a placed message whose level is given as an enum member.</summary>
+        public CMessage Add<TLevel>(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, TLevel MessageLevel,
+                                    int? iErrorCode = null, MessageType MessageType = MessageType.Error, int? iRowNumber = null,
+                                    ReturnCode returnCode = ReturnCode.Failure, List<SubObject> subObjects = null) where TLevel : struct, Enum
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, Convert.ToInt32(MessageLevel), iErrorCode, MessageType, iRowNumber,
+                       returnCode, subObjects);
+        }
+
+        /// <summary>Adds a placed message whose object type and id may be null (not given).</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int? MessageLine, int? MessageColumn, string Terminator, int MessageLevel)
+        {
+            return Add(messages, MessageLocation, MessageLine ?? CMessage.UNASSIGNED, MessageColumn ?? CMessage.UNASSIGNED, Terminator, MessageLevel);
         }
 
         /// <summary>Adds messages.</summary>
