@@ -122,6 +122,12 @@ namespace Wrench_SQLBank
                    string.Join(", ", oRows.Select(r => Literal(r, null))) + ")";
         }
 
+        /// <summary>The same INSERT into the table an enum member names.</summary>
+        public static string GetSQL<TTable>(TTable strPXName, DataSet oDataSet) where TTable : struct, Enum
+        {
+            return GetSQL(strPXName.ToString(), oDataSet);
+        }
+
         /// <summary>The same INSERT as GetSQL(table, set).</summary>
         public static string MakeSQL(string strPXName, DataSet oDataSet)
         {
