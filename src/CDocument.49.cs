@@ -47,12 +47,12 @@ namespace PelvaNix
                 // Failed with a message rather than escaping the method.
                 if (oDsInput == null)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 2, null, (long)CEnumerator.MessageType.Error));
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 2, null, CEnumerator.MessageType.Error));
                 }
                 // INPUT_MAIN plus at least one more table must be present. A single-table set is
                 // rejected before any column check.
                 if (oDsInput.Tables.Count < 2)
-                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, 36, null, (long)CEnumerator.MessageType.Error));
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, 36, null, CEnumerator.MessageType.Error));
 
                 oMessageList = new List<CMessage>();
                 oTools = new CTools(ref moBaton);
@@ -281,7 +281,7 @@ namespace PelvaNix
                 oReturnCode = CEnumerator.ReturnCode.Failed;
                 oList = new List<string>();
                 oList.Add(oEx.Message);
-                this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 1, oList, (long)CEnumerator.MessageType.Error));
+                this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, 1, oList, CEnumerator.MessageType.Error));
             }
             finally
             {

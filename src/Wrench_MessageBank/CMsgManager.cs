@@ -104,6 +104,15 @@ namespace Wrench_MessageBank
             return GetMessage(intModule, (int)i, forParams);
         }
 
+        /// <summary>The same message with the option named by an enum member, carrying a return code.</summary>
+        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption, ReturnCode eReturnCode)
+            where TOption : struct, Enum
+        {
+            CMessage oMessage = GetMessage(intModule, i, forParams, eOption);
+            oMessage.ReturnCode = eReturnCode;
+            return oMessage;
+        }
+
         /// <summary>The message of a module named by a member of an enum (found by its name).</summary>
         public static CMessage GetMessage<TModule>(TModule intModule, int i, List<string> forParams = null, int subId = 1) where TModule : struct, Enum
         {

@@ -200,6 +200,24 @@ namespace Wrench_Shared
             return Add(messages, sTimeStamp, nSource, nWarpId, sWarpSource, nComponent, nExternalId, eMessageType, nCloneId, eReturnCode, null);
         }
 
+        /// <summary>Adds a message about an object (type, id, name) at a level, with no source.</summary>
+        public CMessage Add(CMessage messages, int MessageLine, int MessageColumn, string Terminator, int MessageLevel)
+        {
+            return Add(messages, "", MessageLine, MessageColumn, Terminator ?? "", MessageLevel);
+        }
+
+        /// <summary>Adds a message from a source with a return code.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, ReturnCode returnCode)
+        {
+            return Add(messages, MessageLocation, returnCode: returnCode);
+        }
+
+        /// <summary>Adds a placed message of a given type.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, MessageType MessageType)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageType: MessageType);
+        }
+
         /// <summary>Adds a placed message whose object type is given as an enum member.</summary>
         public CMessage Add<TLine>(CMessage messages, string MessageLocation, TLine MessageLine, int MessageColumn = CMessage.UNASSIGNED, string Terminator = "",
                                    int MessageLevel = 1, int? iErrorCode = null, MessageType MessageType = MessageType.Error, int? iRowNumber = null,
