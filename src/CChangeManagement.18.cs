@@ -534,7 +534,7 @@ namespace PelvaNix
 
                                     oDsGetSchemaUpdateDoc.Tables["INPUT_MAIN"].Rows.Add(oDrInputNewRow);
 
-                                    if (oDocument.UpdateDocument(oDsGetSchemaUpdateDoc, SkipCustomAttributeUpdation: false, SkipAuditRevision: false) != CEnumerator.ReturnCode.Success)
+                                    if (oDocument.UpdateDocument(oDsGetSchemaUpdateDoc, bUpdateDocPropertyOnly: false, CanModifyOldRevision: false) != CEnumerator.ReturnCode.Success)
                                     {
                                         return eFunctionReturnValue;
                                     }

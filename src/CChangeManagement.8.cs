@@ -190,7 +190,7 @@ namespace PelvaNix
                     DataSet oAccessDS = new DataSet();
                     if (moBaton.msLoginName.ToUpper() != "ADMIN")
                     {
-                        if (!oWF.IsActiveUser(iCr_Id, Enumerator.Objects.ChangeRequest, moBaton.msLoginName, out oAccessDS, false))
+                        if (!oWF.IsActiveUser(iCr_Id, Enumerator.Objects.ChangeRequest, moBaton.msLoginName, ref oAccessDS, false))
                         {
                             moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
                                  (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.NOT_AUTHORIZED), "", -1, -1, "");

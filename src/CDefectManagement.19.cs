@@ -605,7 +605,7 @@ namespace PelvaNix
                     DataSet propertyList = new();
 
                     // objRevNo -1 is passed with the genealogy key found above.
-                    oCustomProp.GetCustomProperties(objType: CEnumerator.Objects.SNAG_LIST, objId: iGenoKey, objRevNo: -1, propertyList: ref propertyList);
+                    oCustomProp.GetCustomProperties(eObjectType: CEnumerator.Objects.SNAG_LIST, iObjectId: iGenoKey, iObjectRevNo: -1, oDsCustomProperty: ref propertyList);
                     if (propertyList != null && propertyList.Tables.Count > 0 && propertyList.Tables[0].Rows.Count > 0)
                     {
                         // The row filter requires both IS_MANDATORY = 1 and IS_OBSOLETE = 0. A

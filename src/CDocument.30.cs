@@ -564,7 +564,7 @@ namespace PelvaNix
                 // A checked-out file blocks the delete. Validation does not stop here, so the
                 // default-PDF and live-session checks still add their messages.
                 System.Int32.TryParse(idsAssoDocnfo.Tables[0].Rows[0]["FILE_ID"].ToString(), out lnFileId);
-                if (IsFileCheckedOut(lnFileId, out idsFileCheckStatus))
+                if (IsFileCheckedOut(lnFileId, ref idsFileCheckStatus))
                 {
                     lbResult = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENTDETAILS, 26, null), "", -1, -1, "", Convert.ToInt32(CEnumerator.ObjectID.SYS_MODULE_LIST), null);
@@ -649,7 +649,7 @@ namespace PelvaNix
 
                     // The delete is refused either when the session lookup itself fails or when it
                     // reports a live session.
-                    if ((lcFileIds != null && lcFileIds.Count > 0) && (CheckLiveCommentSessionExists(lcFileIds, out lbResultX, false) == CEnumerator.ReturnCode.Failure || lbResultX == true))
+                    if ((lcFileIds != null && lcFileIds.Count > 0) && (CheckLiveCommentSessionExists(lcFileIds, ref lbResultX, false) == CEnumerator.ReturnCode.Failure || lbResultX == true))
                     {
                         lbResult = false;
                     }

@@ -213,7 +213,7 @@ namespace PelvaNix
 
                 ////////// VALIDATIONS ////////// 
 
-                if (ValidateUpdateDocument(ref oDsInput, out oDsDocDetails, CanModifyOldRevision) == CEnumerator.ReturnCode.FAIL)
+                if (ValidateUpdateDocument(ref oDsInput, ref oDsDocDetails, CanModifyOldRevision) == CEnumerator.ReturnCode.FAIL)
                 {
                     eRetVal = CEnumerator.ReturnCode.FAIL;
                     return eRetVal;
@@ -2649,7 +2649,7 @@ namespace PelvaNix
                             }
                         }
 
-                        if (GetWrenchDrivePath(DocFileID, out sWrenchDrivePath, iFileServerId) == CEnumerator.ReturnCode.PASS && sWrenchDrivePath.Length > 0 && sVaultPath.Length > 0)
+                        if (GetWrenchDrivePath(DocFileID, ref sWrenchDrivePath, iFileServerId) == CEnumerator.ReturnCode.PASS && sWrenchDrivePath.Length > 0 && sVaultPath.Length > 0)
                         {
                             if (ManageWrenchDriveDocument(DocFileID) == CEnumerator.ReturnCode.PASS)
                             {
@@ -2714,7 +2714,7 @@ namespace PelvaNix
                         emailName = "";
                         emailCompany = "";
 
-                        if (oCUtility.GetEmailName(dsMailID.Tables[0].Rows[count]["EMAIL_ADDRESS"].ToString(), out emailName, out emailCompany) == CEnumerator.ReturnCode.PASS)
+                        if (oCUtility.GetEmailName(dsMailID.Tables[0].Rows[count]["EMAIL_ADDRESS"].ToString(), ref emailName, ref emailCompany) == CEnumerator.ReturnCode.PASS)
                         {
                             oDataRow = dsFileRcvProp.Tables["INPUT_ADD_EMAIL_ADDRESS"].NewRow();
 

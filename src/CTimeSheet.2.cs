@@ -213,7 +213,7 @@ namespace PelvaNix
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: strTimeLogIds.ToString());
 					lstSubParams.Add(item: moBaton.msLoginName.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 22, forParams: lstSubParams), headerFields: "TL_DATE,STATUS,TL_ID");
 					oDsTimeLogs = new DataSet();
 					oDsTimeLogs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -343,7 +343,7 @@ namespace PelvaNix
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: strTimeLogIds.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
 						oDsTimeLogs = new DataSet();
 						oDsTimeLogs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -373,7 +373,7 @@ namespace PelvaNix
 								lstSubParams = new List<string>();
 								lstForCheckAdmin = new List<string>();
 								lstSubParams.Add(item: strTimeLogIds.ToString());
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstSubParams.Add(item: moBaton.msLoginName);
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 132, forParams: lstSubParams));
@@ -399,13 +399,13 @@ namespace PelvaNix
 								}
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstSubParams.Add(item: moBaton.msLoginName);
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 123, forParams: lstSubParams));
 
 								lstSubParams = new List<string>();
 								lstSubParams.Add(item: strTimeLogIds.ToString());
 								lstSubParams.Add(item: calendar_id.ToString());
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 122, forParams: lstSubParams));
 								dsTemp4 = new DataSet();
 								dsTemp4 = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
@@ -564,13 +564,13 @@ namespace PelvaNix
 												lstSubParams.Add(item: moBaton.msLoginName);
 												lstSubParams.Add(item: dtTimeLog.ToString(format: "yyyy/MM/dd"));
 												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
-												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 66, forParams: lstSubParams));
 
 												lstSubParams = new List<string>();
 												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
 												lstSubParams.Add(item: calendar_id.ToString());
-												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 121, forParams: lstSubParams));
 												dsForTimeZoneIssue = new DataSet();
 												dsForTimeZoneIssue = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
@@ -697,7 +697,7 @@ namespace PelvaNix
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: strTimeLogIds);
 						lstSubParams.Add(item: calendar_id.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 35, forParams: lstSubParams);
 						dsTemp6 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
 						// Query 35 must return at most one row. Two or more rows reject the
@@ -714,13 +714,13 @@ namespace PelvaNix
 						lstSubParams.Add(item: iTLId.ToString());
 						lstSubParams.Add(item: calendar_id.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 36, forParams: lstSubParams));
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: iTLId.ToString());
 						lstSubParams.Add(item: calendar_id.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 34, forParams: lstSubParams));
 						oDsTemp5 = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
 						if (oDsTemp5 != null && oDsTemp5.Tables.Count > 0 && oDsTemp5.Tables[0].Rows.Count > 0)
@@ -790,7 +790,7 @@ namespace PelvaNix
 										lstSubParams.Add(item: moBaton.msLoginName);
 										lstSubParams.Add(item: date1.ToString(format: "yyyy/MM/dd"));
 										lstSubParams.Add(item: date2.ToString(format: "yyyy/MM/dd"));
-										lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+										lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 										strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 49, forParams: lstSubParams);
 										oDs1 = new DataSet();
 										oDs1 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -912,7 +912,7 @@ namespace PelvaNix
 					_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[iIndex]["TL_ID"].ToString(), out iTLId);
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: iTLId.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 131, forParams: lstSubParams), headerFields: "TL_DATE,LOGIN_NAME,STATUS,ORDER_ID,ACTIVITY_ID");
 					oDs = new DataSet();
 					oDs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1143,7 +1143,7 @@ namespace PelvaNix
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: iTLId.ToString());
 					lstSubParams.Add(item: strForDownStream.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
 					oDs2 = new DataSet();
 					oDs2 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1157,7 +1157,7 @@ namespace PelvaNix
 					}
 
 					lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd"));
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 8, forParams: lstSubParams);
 					oDs1 = new DataSet();
 					oDs1 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1208,7 +1208,7 @@ namespace PelvaNix
 				if (string.Equals(a: strTSLoginName, b: moBaton.msLoginName, comparisonType: StringComparison.CurrentCultureIgnoreCase))
 				{
 					// The TL_ID passed here is the one from the last entry processed by the loop.
-					if (!CanSubmitTimeSheet(iEmpId: iTLId))
+					if (!CanSubmitTimeSheet(iTLID: iTLId))
 					{
 						blnFine = false;
 					}

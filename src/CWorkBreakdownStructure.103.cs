@@ -124,10 +124,10 @@ namespace PelvaNix
 										roDsInput.Tables["INPUT_TASK_RELATED_FILE_UPDATE"].Rows[i]["SOURCE_FILE_LOCATION"].ToString(),
 										int.Parse(roDsInput.Tables["INPUT_TASK_RELATED_FILE_UPDATE"].Rows[i]["IS_ENCRYPTED"].ToString()),
 										ref fileId,
-										gpsLocationIdentifier: fileLocation,
-										gpsLatitude: lfLatitude,
-										gpsLongitude: lfLongitude,
-										gpsAltitude: lfAltitude) == -1)
+										sGpsLocation: fileLocation,
+										dGpsLatitude: lfLatitude,
+										dGpsLongitude: lfLongitude,
+										fGpsAltitude: lfAltitude) == -1)
 						{
 							return lenmRetCode;
 						}
