@@ -100,6 +100,19 @@ namespace Wrench_SQLBank
             return ReturnCode.Success;
         }
 
+        /// <summary>The same row with the kind given by its number.</summary>
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, int oDataType, string strValue = null,
+                                          DBManager.DBOperators oDBOperator = DBManager.DBOperators.Equal)
+        {
+            return MakeParm(ref oDataSet, strParameter, (DBManager.DataTypes)oDataType, strValue, oDBOperator);
+        }
+
+        /// <summary>The same row with the kind and the operator given by their numbers.</summary>
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, int oDataType, string strValue, int oDBOperator)
+        {
+            return MakeParm(ref oDataSet, strParameter, (DBManager.DataTypes)oDataType, strValue, (DBManager.DBOperators)oDBOperator);
+        }
+
         /// <summary>Appends every column of a row to a parameter set, each equal to its value.</summary>
         public static ReturnCode MakeParm(ref DataSet oParmSet, DataRow oRow)
         {
