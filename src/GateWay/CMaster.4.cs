@@ -115,7 +115,7 @@ namespace PelvaNix.GateWay
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler gathers the baton's messages into the per-item details returned to
                 // the caller; it runs on every exit path.
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -189,7 +189,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling runs before ExitHandler collects the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -261,7 +261,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -330,7 +330,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs before ExitHandler so its entries are included in the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -396,7 +396,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -479,7 +479,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -549,7 +549,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
