@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using Wrench_Utilities;
+using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using Wrench_SQLBank;

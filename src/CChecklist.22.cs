@@ -9,6 +9,8 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Checklist;
+using ChecklistTransactionHeader = Wrench_DataContract.Checklist.ChecklistTransactionHeader;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using System.Data.SqlClient;
 using Wrench_DataContract.Utilities;
+using OrderBy = Wrench_Shared.CEnumerator.DBManager.OrderBy;
 namespace PelvaNix
 {
     /// <summary>

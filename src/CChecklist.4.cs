@@ -12,11 +12,10 @@ using Wrench_MessageBank;
 using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_Shared.CEnumerator.Checklist;
+using static Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 using static Wrench_Shared.CEnumerator.Masters;
-using Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {
     /// <summary>

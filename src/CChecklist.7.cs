@@ -11,6 +11,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Workflow;
+using Security = Wrench_Shared.CEnumerator.Workflow.Security;
 
 namespace PelvaNix
 {

@@ -11,6 +11,7 @@ using Wrench_DataContract;
 using Wrench_DataContract.CustomProperties;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -14,6 +14,7 @@ using Diagnostics = Wrench_Utilities.CDiagnostics;
 using Messages = Wrench_Shared.CMessages;
 using Msg = Wrench_Shared.CMessage;
 using SQL = Wrench_SQLBank.CSQLManager;
+using Operations = Wrench_Shared.CEnumerator.Mail.Operations;
 
 namespace PelvaNix
 {

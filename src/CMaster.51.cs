@@ -13,6 +13,8 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Security;
+using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
+using Identifiers = Wrench_Shared.CEnumerator.Document.Identifiers;
 
 namespace PelvaNix
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using System;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operations = Wrench_Shared.CEnumerator.Masters.Operations;
 
 namespace PelvaNix
 {

@@ -13,6 +13,7 @@ using System.Web;
 using static Wrench_Shared.CEnumerator.BusinessEntities;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Banners;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.Objects;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.NumberGenerator;
+using Security = Wrench_Shared.CEnumerator.Masters.Security;
 
 namespace PelvaNix
 {

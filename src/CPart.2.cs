@@ -13,6 +13,7 @@ using static Wrench_Shared.CEnumerator.ActiveStatus;
 using static Wrench_Shared.CEnumerator.Part;
 
 using Wrench_DataContract.Part;
+using LogOperations = Wrench_Shared.CEnumerator.Part.LogOperations;
 
 namespace PelvaNix
 {

@@ -12,6 +12,8 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.RequestForInformation;
 using RFIOperations = Wrench_Shared.CEnumerator.RequestForInformation.Operations;
+using RFI = Wrench_DataContract.RequestForInformation.RFI;
+using Messages = Wrench_Shared.CEnumerator.RequestForInformation.Messages;
 
 namespace PelvaNix
 {

@@ -7,6 +7,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
+using Security = Wrench_Shared.CEnumerator.Document.Security;
 using Message = Wrench_MessageBank.CMsgManager;
 using DocumentStatus = Wrench_Shared.CEnumerator.Document.DocumentStatus;
 using Security = Wrench_Shared.CEnumerator.Document.Security;

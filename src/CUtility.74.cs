@@ -7,6 +7,8 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operator = Wrench_Shared.CEnumerator.Utilities.Operator;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -11,6 +11,8 @@ using Wrench_MessageBank;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Project;
 using static Wrench_Shared.CEnumerator.WorkBreakdownStructure;
+using Identifiers = Wrench_Shared.CEnumerator.Project.Identifiers;
+using SQLs = Wrench_Shared.CEnumerator.Project.SQLs;
 
 namespace PelvaNix
 {

@@ -21,6 +21,8 @@ using static Wrench_Shared.CEnumerator.Adjustment;
 using static Wrench_Shared.CEnumerator.Commenting;
 using static Wrench_Shared.CEnumerator.Field;
 using static Wrench_Shared.CEnumerator.Adjustment.Design;
+using SQL = Wrench_DataContract.Utilities.SQL;
+using Objects = Wrench_Shared.CEnumerator.Workflow.Objects;
 
 namespace PelvaNix
 {

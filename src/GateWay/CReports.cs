@@ -6,6 +6,7 @@ using MBM = Wrench_MessageBank.CMsgManager;
 using TOOL = Wrench_Utilities.CTools;
 using UTIL = Wrench_Utilities.CDiagnostics;
 using static Wrench_Shared.CEnumerator;
+using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 namespace PelvaNix.GateWay
 {
     public class CReports
