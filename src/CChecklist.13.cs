@@ -26,7 +26,7 @@ namespace PelvaNix
         /// <param name="oChkLstAutoAssgn">object the checklists are assigned to</param>
         /// <param name="liColumnNames">column names by source, used to find the applicable checklists</param>
         /// <returns>Success or Failure</returns>
-        public CEnumerator.ReturnCode ManageAutoChecklistAssignment(Checklist.ChecklistTransactionHeader oChkLstAutoAssgn, Dictionary<string, List<string>> liColumnNames = null)
+        public CEnumerator.ReturnCode ManageAutoChecklistAssignment(Wrench_DataContract.Checklist.ChecklistTransactionHeader oChkLstAutoAssgn, Dictionary<string, List<string>> liColumnNames = null)
         {
             CEnumerator.ReturnCode eReturnCode = CEnumerator.ReturnCode.Failure;
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);

@@ -15,6 +15,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Checklist;
+using DBManager = Wrench_Shared.CEnumerator.DBManager;
 
 namespace PelvaNix
 {

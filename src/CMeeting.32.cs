@@ -35,7 +35,7 @@ namespace PelvaNix
         dbm = new CDBManager(ref moBaton);
         if (getMeeting.MEETING_ID < 1)
         {
-          moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 2), process: -1);
+          moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 2)).ProcessId = -1;
           moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
           return dataResponse;
         }
@@ -74,14 +74,14 @@ namespace PelvaNix
                 meetingFlagSheet = dbm.GetData(SQLM.GetSQL(enumShared.Modules.MEETING, 97, asArgv1));
                 if (meetingFlagSheet == null || meetingFlagSheet.Tables.Count < 1 || meetingFlagSheet.Tables[0].Rows.Count < 1)
                 {
-                  moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 177), process: -1);
+                  moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 177)).ProcessId = -1;
                   moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
                   return dataResponse;
                 }
               }
               else
               {
-                moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92), process: -1);
+                moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
                 moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
                 return dataResponse;
               }
@@ -204,7 +204,7 @@ namespace PelvaNix
       {
         asArgv = new List<string>();
         asArgv.Add(oException.Message);
-        moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 1, asArgv), process: -1);
+        moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 1, asArgv)).ProcessId = -1;
         moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
       }
       finally
@@ -265,14 +265,14 @@ namespace PelvaNix
                             meetingFlagSheet = dbm.GetData(SQLM.GetSQL(enumShared.Modules.MEETING, 97, asArgv));
                             if (meetingFlagSheet == null || meetingFlagSheet.Tables.Count < 1 || meetingFlagSheet.Tables[0].Rows.Count < 1)
                             {
-                                moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 177), process: -1);
+                                moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 177)).ProcessId = -1;
                                 moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
                                 return eReturn;
                             }
                         }
                         else
                         {
-                            moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92), process: -1);
+                            moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
                             moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
                             return eReturn;
                         }
@@ -381,7 +381,7 @@ namespace PelvaNix
 
         if (oGetMinute == null)
         {
-          moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 2), process: -1);
+          moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 2)).ProcessId = -1;
           return dataResponse;
         }
 
@@ -419,7 +419,7 @@ namespace PelvaNix
         asArgv = new List<string>();
         // If gets any system error, add it to the error message collection.
         asArgv.Add(oException.Message);
-        moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 1, asArgv), process: -1);
+        moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 1, asArgv)).ProcessId = -1;
       }
       // clean up objects
       finally

@@ -469,7 +469,7 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PARTI,
                                                                     80,
                                                                     null,
-                                                                    stb: 1));
+                                                                    subId: 1));
                         // Clearing bFlag does not stop the loop, so the rest of the vendors are
                         // still checked.
                         bFlag = false;

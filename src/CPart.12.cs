@@ -99,7 +99,7 @@ namespace PelvaNix
                     oPart.PartInfo.REV_NO_INDEX = li_REV_NO_INDEX;
                 }
 
-                if (li_PartStatus != (int)CPart.Status.RELEASED)
+                if (li_PartStatus != (int)Wrench_Shared.CEnumerator.Part.Status.RELEASED)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Part, 46), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR);
                     lb_OverallAction = false;

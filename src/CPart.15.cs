@@ -136,7 +136,7 @@ namespace PelvaNix
                     loMsgParms.Add(liRevNo.ToString());
 
                     loTableNames.Add("PART_RevDocDetails");
-                    loSQLParms.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 36, loMsgParms)));
+                    loSQLParms.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 36, loMsgParms));
                 }
 
                 loRetDS = loDb.GetData(loSQLParms);

@@ -227,7 +227,7 @@ namespace PelvaNix
                     // INT_REV_NO.Value throws when the revision is null. The exception is caught
                     // below, and the finally block then rolls back because the transaction is
                     // still open.
-                    if (SaveCustomProperties(oPart.PartCustomPropertyDetails, oPart.PartInfo.PART_ID.Value, oPart.PartInfo.INT_REV_NO.Value) == CEnumerator.ReturnCode.FAILURE)
+                    if (SaveCustomProperties(oPart.PartCustomPropertyDetails, oPart.PartInfo.PART_ID.Value, oPart.PartInfo.INT_REV_NO.Value, CEnumerator.Objects.Part) == CEnumerator.ReturnCode.FAILURE)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PART, Convert.ToInt32(CEnumerator.Part.Message.UNABLE_TO_SAVE_CUSTOM_PROPERTIES), null, 1),
                         "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.FAILURE);

@@ -36,7 +36,7 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region get the schema of the custom properties
                 oCustProperty = new CCustomProperties(ref moBaton);
                 oCustPropertyDs = oCustProperty.GetSchemaSaveCustomProperties();
@@ -44,7 +44,7 @@ namespace PelvaNix
                 // with fewer than two tables is rejected before any row is built.
                 if (oCustPropertyDs == null || oCustPropertyDs.Tables.Count < 2)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 63, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 63, subId: 1));
                     return retCode;
                 }
                 #endregion
@@ -90,7 +90,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 oCustProperty = null;
                 olstMsgParam = null;
@@ -119,13 +119,13 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region check for the operation ID
                 // OPERATION_ID 1 is the create operation. ValidateUpdatePart requires 2 for the
                 // same check.
                 if (oPart == null || oPart.PartInfo.OPERATION_ID != 1)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 2, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 2, subId: 1));
                     retCode = ReturnCode.Failure;
                     return retCode;
                 }
@@ -137,7 +137,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref dsTableCollection, "PART_NO", Enumerator.DBManager.DataTypes.STRING, oPart.PartInfo.PART_NO.ToString(), Enumerator.DBManager.DBOperators.EQUALS);
                 if (oDbManager.GetRowCount("PART_MASTER", "PART_NO", dsTableCollection) > 0)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 24, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 24, subId: 1));
                     bSuccess = false;
                 }
                 #endregion
@@ -153,7 +153,7 @@ namespace PelvaNix
                     // The genealogy key must exist as a PART node.
                     if (oDbManager.GetRowCount("GENEALOGY", "GENO_KEY", dsTableCollection) < 1)
                     {
-                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 305, iMessageDisplayMode: 1));
+                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 305, subId: 1));
                         retCode = ReturnCode.Failure;
                         return retCode;
                     }
@@ -164,7 +164,7 @@ namespace PelvaNix
                     // row names this key as its PARENT_GENO_KEY, the create is rejected.
                     if (oDbManager.GetRowCount("GENEALOGY", "GENO_KEY", dsTableCollection) > 0)
                     {
-                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 307, iMessageDisplayMode: 1));
+                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 307, subId: 1));
                         retCode = ReturnCode.Failure;
                         return retCode;
                     }
@@ -173,7 +173,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 64, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 64, subId: 1));
                     retCode = ReturnCode.Failure;
                     return retCode;
                 }
@@ -210,7 +210,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 olstMsgParam = null;
                 oDbManager = null;
@@ -244,12 +244,12 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region check for the operation ID
                 // OPERATION_ID 2 is the update operation.
                 if (oPart == null || oPart.PartInfo.OPERATION_ID != 2)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 2, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 2, subId: 1));
                     retCode = ReturnCode.Failure;
                     return retCode;
                 }
@@ -265,7 +265,7 @@ namespace PelvaNix
                 if (dsStatus == null || dsStatus.Tables.Count <= 0 || dsStatus.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)
                 {
                     olstMsgParam = new List<string>() { "Part" };
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 3, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 3, subId: 1));
                     bSuccess = false;
                 }
                 // A status that does not parse leaves iStatus at 0, which passes the editable
@@ -281,7 +281,7 @@ namespace PelvaNix
                 // Only a stored PART_STATUS of 0 allows modification.
                 if (iStatus != 0)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 14, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 14, subId: 1));
                     bSuccess = false;
                 }
                 #endregion 
@@ -294,7 +294,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref dsTableCollection, "OBJECT", Enumerator.DBManager.DataTypes.INTEGER, ((Int32)Enumerator.Objects.PART).ToString(), Enumerator.DBManager.DBOperators.EQUALS);
                     if (oDbManager.GetRowCount("GENEALOGY", "GENO_KEY", dsTableCollection) < 1)
                     {
-                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 305, iMessageDisplayMode: 1));
+                        moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 305, subId: 1));
                         bSuccess = false;
                         retCode = ReturnCode.Failure;
                     }
@@ -305,7 +305,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref dsTableCollection, "OBJECT", Enumerator.DBManager.DataTypes.INTEGER, ((Int32)Enumerator.Objects.PART).ToString(), Enumerator.DBManager.DBOperators.EQUALS);
                         if (oDbManager.GetRowCount("GENEALOGY", "GENO_KEY", dsTableCollection) > 0)
                         {
-                            moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 307, iMessageDisplayMode: 1));
+                            moBaton.Messages.Add(MsgManager.GetMessage(Modules.PM, 307, subId: 1));
                             bSuccess = false;
                             retCode = ReturnCode.Failure;
                         }
@@ -342,7 +342,7 @@ namespace PelvaNix
                 var iSamePartCount = oDbManager.GetRowCount("PART_MASTER", "PART_NO", dsTableCollection);
                 if (iPartNoCount - iSamePartCount > 0)
                 {
-                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 1, iMessageDisplayMode: 1));
+                    moBaton.Messages.Add(MsgManager.GetMessage(Modules.BIZLOGIC, 1, subId: 1));
                     bSuccess = false;
                 }
                 #endregion
@@ -369,7 +369,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 olstMsgParam = null;
                 oDbManager = null;

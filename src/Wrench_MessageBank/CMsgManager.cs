@@ -71,6 +71,12 @@ namespace Wrench_MessageBank
             return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
         }
 
+        /// <summary>The message whose number is given as a long.</summary>
+        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams = null, int subId = 1)
+        {
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
+        }
+
         /// <summary>The message whose number is an enum member, of a given type.</summary>
         public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, MessageType messageType) where TNumber : struct, Enum
         {

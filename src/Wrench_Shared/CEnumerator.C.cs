@@ -726,6 +726,21 @@ namespace Wrench_Shared
         public static class Checklist
         {
             public const int Edit = 1;
+            /// <summary>Columns of CHECKLIST_ASSIGNMENT_HDR (each member's name is the column name).</summary>
+            public enum checklistAssign
+            {
+                CHECKLIST_ASSIGNMENT_HDR = 0,
+                CHECKLIST_ASSIGN_ID = 1,
+                CHECKLIST_ID = 2,
+                OBJECT_ID = 3,
+                OBJECT_TYPE = 4,
+                INHERITED_OBJECT_ID = 5,
+                INHERITED_OBJECT_TYPE = 6,
+                ASSIGN_TYPE = 7,
+                RECURRING_TYPE = 8,
+                ASSIGNED_ON = 9,
+                IS_ACTIVE = 10,
+            }
             /// <summary>AssignType values as the callers name them; spellings of one name are aliases.</summary>
             public enum AssignType
             {
@@ -811,6 +826,7 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 CHECKLIST_ASSIGN = 1,
+                ChecklistAssignment = CHECKLIST_ASSIGN,
                 CHECKLIST_ASSIGN_ID = 2,
                 CHECKLIST_ID = 3,
                 CHECKLIST_ITEM_ID = 4,

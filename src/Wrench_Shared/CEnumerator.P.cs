@@ -429,6 +429,7 @@ namespace Wrench_Shared
                 RevokePart = 13,
                 Unlink = 14,
                 Updated_Part = 15,
+                PART = PartUpdated,
             }
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
             public enum Message
@@ -566,6 +567,7 @@ namespace Wrench_Shared
                 InProgress = 7,
                 NOT_APPLICABLE = 8,
                 WorkInProcess = 9,
+                RELEASED = 10,
             }
         }
 

@@ -125,6 +125,28 @@ namespace Wrench_Shared
             return Add(messages, sSource, iObjectType, iObjectId, strMessageField, intStatus, iErrorCode, intMessageType, null, ReturnCode.Failure, null);
         }
 
+        /// <summary>Adds a placed message and hands its return code (Failure) back in returnCode.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, int MessageLevel,
+                            int? iErrorCode, MessageType MessageType, int? iRowNumber, ref ReturnCode returnCode)
+        {
+            CMessage oMessage = Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, iErrorCode, MessageType, iRowNumber);
+            returnCode = oMessage.ReturnCode;
+            return oMessage;
+        }
+
+        /// <summary>Adds a message as an error (addAsError) or as information.</summary>
+        public CMessage Add(CMessage messages, bool addAsError)
+        {
+            return Add(messages, MessageType: addAsError ? MessageType.Error : MessageType.Information);
+        }
+
+        /// <summary>Adds a placed message of a given type with a given return code (XCode).</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, int MessageLevel,
+                            MessageType type, ReturnCode XCode)
+        {
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, null, type, null, XCode);
+        }
+
         /// <summary>Adds messages.</summary>
         public void AddRange(IEnumerable<CMessage> oMessages)
         {

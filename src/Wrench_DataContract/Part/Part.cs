@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Part
         public List<PartSourceVendorDetails> PartSourceVendorDetails { get; set; }
         [DataMember]
         public List<PartUOMConvFactor> PartUOMConvFactor { get; set; }
+        [DataMember]
+        public int? PROCESS_ID { get; set; }
     }
 }

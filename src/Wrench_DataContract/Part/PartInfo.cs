@@ -47,5 +47,55 @@ namespace Wrench_DataContract.Part
         public int REV_NO_INDEX { get; set; }
         [DataMember]
         public int SHAPE_ID { get; set; }
+        [DataMember]
+        public string PART_DESC { get; set; }
+        [DataMember]
+        public string PART_LONG_DESC { get; set; }
+        [DataMember]
+        public int? GENO_KEY { get; set; }
+        [DataMember]
+        public int? REV_SERIES_ID { get; set; }
+        [DataMember]
+        public int? UOM_ID { get; set; }
+        [DataMember]
+        public int? SOURCE_ID { get; set; }
+        [DataMember]
+        public int? PART_TYPE_ID { get; set; }
+        [DataMember]
+        public int? APPROVAL_MODE { get; set; }
+        [DataMember]
+        public int? IS_CONFIGURABLE { get; set; }
+        [DataMember]
+        public int? IS_APPROVAL_REQD { get; set; }
+        [DataMember]
+        public int? IS_CIR_REF_REQD { get; set; }
+        [DataMember]
+        public int? IS_ASSEMBLY { get; set; }
+        [DataMember]
+        public int? WF_TEAM_ID { get; set; }
+        [DataMember]
+        public DateTime? END_OF_LIFE { get; set; }
+        [DataMember]
+        public string CLBTR_PART_NO { get; set; }
+        [DataMember]
+        public decimal? COST { get; set; }
+        [DataMember]
+        public string CURRENCY { get; set; }
+        [DataMember]
+        public int? IMAGE_FILE_ID { get; set; }
+        [DataMember]
+        public string MANUFACTURER_PART_NO { get; set; }
+        [DataMember]
+        public decimal? PERCENT_COMPLETED { get; set; }
+        [DataMember]
+        public DateTime? VALID_FROM { get; set; }
+        [DataMember]
+        public decimal? UNIT_WEIGHT { get; set; }
+        [DataMember]
+        public int? WEIGHT_UOM_ID { get; set; }
+        [DataMember]
+        public string SIZE_DIMENSIONS { get; set; }
+        [DataMember]
+        public int? CR_ID { get; set; }
     }
 }

@@ -17,5 +17,9 @@ namespace Wrench_DataContract.Part
         public int VENDOR_ID { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int PRIORITY { get; set; }
+        [DataMember]
+        public string REMARKS { get; set; }
     }
 }
