@@ -14,6 +14,7 @@ using System.Web;
 using Microsoft.Identity.Client;
 using System.Net.Mail;
 using Document = Wrench_Shared.CEnumerator.Document;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -19,6 +19,7 @@ using System.IO.Ports;
 using System.Data.SqlTypes;
 using System.Xml.Serialization;
 using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 
 namespace PelvaNix

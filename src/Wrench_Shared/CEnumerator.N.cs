@@ -247,6 +247,26 @@ namespace Wrench_Shared
                 ORIGIN = 3,
                 SPECIALISATION_MASTER = 4,
             }
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            public enum MailSubOperations
+            {
+                MovetoRouteMap = 1,
+                Submit = 2,
+                Accept = 3,
+                Approve = 4,
+                Finalise = 5,
+                ReRouteSnag = 6,
+                MarkasLinked = 7,
+                CustomerReject = 8,
+                Create = 9,
+                Review = 10,
+                Reject = 11,
+                Reopen = 12,
+                Reminder = 13,
+                ReNotify = 14,
+                Close = 15,
+                Cancel = 16,
+            }
         }
 
         /// <summary>Notification groups the enums below.</summary>

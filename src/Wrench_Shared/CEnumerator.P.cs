@@ -238,6 +238,19 @@ namespace Wrench_Shared
                 Producer = 2,
                 Reviewer = 3,
             }
+            /// <summary>AttachmentCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AttachmentCategory
+            {
+                Application = 1,
+                DigiCert = 2,
+            }
+            /// <summary>ReviewType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReviewType
+            {
+                FinalApprover = 1,
+                QcReviewer = 2,
+                Approver = 3,
+            }
         }
 
         /// <summary>PackageCategory values as the callers name them; spellings of one name are aliases.</summary>
@@ -1116,6 +1129,7 @@ namespace Wrench_Shared
             sUSERMSTRSuccess = 27,
             Unsuccessful = 28,
             UnsuccessWithWarning = 29,
+            Missing = 30,
         }
 
         /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>

@@ -822,6 +822,11 @@ namespace Wrench_Shared
             ZENDAVO_OptionDefaulted = Failure,
             ZeroBased_NotSet = None,
             eInvalid = INVALID,
+            e_general_failure = Failure,
+            DATA_FETCH_FAILURE = Failure,
+            ErrorProcessingData = Failure,
+            FailedUnsuccessfull = Failure,
+            FunctionSuccess = Success,
         }
     }
 }

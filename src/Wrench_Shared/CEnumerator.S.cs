@@ -741,6 +741,24 @@ namespace Wrench_Shared
             /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperations
             {
+                UserPasswordEMail = 1,
+                SnagMail = 2,
+                AssignSnagMail = 3,
+                UpdateSnagMail = 4,
+                SnagMailToUser = 5,
+                AssignSnagToLC = 6,
+                UpdateSnagToLC = 7,
+                SnagMailToConstructor = 8,
+                AssignSnagToCT = 9,
+                UpdateSnagToCT = 10,
+                MovetoRouteMap = 11,
+                Submit = 12,
+                Accept = 13,
+                Approve = 14,
+                Finalise = 15,
+                ReRouteSnag = 16,
+                MarkasLinked = 17,
+                CustomerReject = 18,
             }
             /// <summary>NotificationActionee values as the callers name them; spellings of one name are aliases.</summary>
             public enum NotificationActionee
@@ -1103,7 +1121,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>SQLBank groups the enums below and the numbers callers read from it directly.</summary>
-        public static class SQLBank
+        public class SQLBank : SQLBankBase
         {
             public const int DEP_GET_TASKS_FOR_REFRESH = 1;
             public const int DEP_UPDATE_ORDER_B = 2;
@@ -1173,6 +1191,13 @@ namespace Wrench_Shared
                 CHECK_SQL_CONSTRAINT_BY_CONTRACT = 1,
                 CHECK_SQL_CONSTRAINT_BY_SCALE_MASTER = 2,
             }
+            /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
+            public enum SQLs
+            {
+                GetResourceLoadingListExport = 1,
+                TB_GetResourceLoadingDetails = 2,
+                TB_GetResourceLoadingDistribution = 3,
+            }
         }
 
         /// <summary>SQLBankRequest values as the callers name them; spellings of one name are aliases.</summary>
@@ -1241,6 +1266,9 @@ namespace Wrench_Shared
             CACHE_UPDATE_EXCLUDE_ITEM_ID = 2,
             GROUP_SELECT = 3,
             USER_SELECT = 4,
+            Risk_GetRecord = 5,
+            Risk_CheckUser = 6,
+            Risk_CheckCategory = 7,
         }
 
         /// <summary>SQLCommandIndex_UI_CUSTOMIZATION values as the callers name them; spellings of one name are aliases.</summary>
@@ -1560,6 +1588,9 @@ namespace Wrench_Shared
             GET_USER_WF_SECURITY_DETAILS = 22,
             TASKMANAGEMENT_TASK_PREDECESSOR_FQACC_UPDATION = 23,
             UpdateLOV = 24,
+            GET_CONTRACTS_PAYMENT_TERM = 25,
+            GET_ORDERS_PAYMENT_TERM = 26,
+            GET_VENDORREQUEST_PAYMENT_TERM = 27,
         }
 
         /// <summary>SqlQuerySelect values as the callers name them; spellings of one name are aliases.</summary>
@@ -2148,6 +2179,8 @@ namespace Wrench_Shared
             SYSTEM_EXCEPTION = 4,
             ZERO_ID = 5,
             ZERO_ID_GEN = 6,
+            SELECT_DATA_ERROR = 7,
+            NO_DP_FOR_VAULT = 8,
         }
 
         /// <summary>SystemMessageVariations values as the callers name them; spellings of one name are aliases.</summary>

@@ -132,6 +132,8 @@ namespace Wrench_Shared
             WithTime = Second,
             Years = Year,
             Y_M_D_T2 = Second,
+            ddmmyyy = Day,
+            Accuracy3 = Millisecond,
         }
     }
 }

@@ -152,6 +152,10 @@ namespace Wrench_Shared
                 yyyyMMddHHmmss = YYYYmmDDhhMMss,
                 YYYYMMDD_HHMMSS24 = 99,
                 yyyymmdd_hyphen_with_time = 100,
+                ddMMyyHHmmss = 101,
+                DateTimeInFull = 102,
+                SQLDBDateFormat = 103,
+                SQL_FORMAT = 104,
             }
             /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyType
@@ -267,6 +271,14 @@ namespace Wrench_Shared
                 WRENCH_DRIVE_PATH_LOG = 61,
                 WRENCH_OTP = 62,
                 WRENCH_OTP_DTL = 63,
+                CUSTOM_UI_VIEW_PROPERTY_SET = 67,
+                CUSTOM_UI_VIEW_PROPERTY_SET_DTL = 68,
+                ContractorOperatioinLog = 69,
+                RISK_OPERATION_LOG_ID = 70,
+                RiskRegisterOperationLog = 71,
+                TENDER_OPERATION_LOG = 72,
+                WrJmsOperationLog = 73,
+                WrRfiOperationLog = 74,
             }
             /// <summary>KeyFieldType values as the callers name them; spellings of one name are aliases.</summary>
             public enum KeyFieldType
