@@ -185,7 +185,7 @@ namespace PelvaNix
                 lsMessageParameters.Add(err.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING,
                                                 CEnumerator.Meeting.Unhandled,
-                                                MessageParameters: lsMessageParameters));
+                                                forParams: lsMessageParameters));
             }
             finally
             {
@@ -396,7 +396,7 @@ namespace PelvaNix
                 lsMessageParameters.Add(err.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING,
                                                 CEnumerator.Meeting.Unhandled,
-                                                MessageParameters: lsMessageParameters));
+                                                forParams: lsMessageParameters));
             }
             finally
             {
@@ -554,7 +554,7 @@ namespace PelvaNix
                 lsMessageParameters.Add(err.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING,
                                                 CEnumerator.Meeting.Unhandled,
-                                                MessageParameters: lsMessageParameters));
+                                                forParams: lsMessageParameters));
             }
             finally
             {

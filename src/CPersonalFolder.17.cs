@@ -109,7 +109,7 @@ namespace PelvaNix
                     loCustomProperty = new CCustomProperties(ref moBaton);
                     lODS = new DataSet();
                     CSQLManager.MakeParm(ref lODS, "FOLDER_ID", CEnumerator.DBManager.DataTypes.DECIMAL, dataViewObject.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                    loDB.GetFieldValue(CEnumerator.DBManager.DBTables.PERSONAL_FOLDER, "OBJECT_TYPE", ref vObjectType, lODS);
+                    loDB.GetFieldValue(CEnumerator.DBManager.DBTables.PERSONAL_FOLDER.ToString(), "OBJECT_TYPE", ref vObjectType, lODS);
                     if (vObjectType == (int)CEnumerator.Objects.DESIGN_TEMPLATES)
                         vObjectType = (int)CEnumerator.Objects.REPORTS;
                     else if (vObjectType == (int)CEnumerator.Objects.AGENT_TASKS)

@@ -64,7 +64,7 @@ namespace PelvaNix
                 lstMsg.Add(ex.Message);
 
                 moBaton.Messages.Add(
-                        CMsgManager.GetMessage(CEnumerator.Modules.CBIZ_PERSONALFOLDER, 1, lstMsg: lstMsg),
+                        CMsgManager.GetMessage(CEnumerator.Modules.CBIZ_PERSONALFOLDER, 1, forParams: lstMsg),
                         string.Empty);
             }
 

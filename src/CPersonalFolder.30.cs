@@ -147,7 +147,7 @@ namespace PelvaNix
 			{
 				osMsgParams = new List<string>();
 				osMsgParams.Add(oExcp.Message);
-				moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER, 1, osMsgParams, 1), "", icon: CEnumerator.MessageType.ERROR);
+				moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER, 1, osMsgParams, 1), "", MessageType: CEnumerator.MessageType.ERROR);
 			}
 			finally
 			{

@@ -143,7 +143,7 @@ namespace PelvaNix
                     if (oDBMgr.GetRowCount("PERSONAL_FOLDER_OBJECTS", "FOLDER_ID", oScreenData) <= 0 && !isObjectExistsFlag)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, CEnumerator.Messages.PERSONAL_FOLDER_OBJECT_NOT_AVAILABLE, null, 1),
-                            "Failed to create object link", CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
+                            "Failed to create object link", (int)CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
                         oIsAllValidated = false;
                         isObjectExistsFlag = true;
                     }
@@ -179,7 +179,7 @@ namespace PelvaNix
                             && !isHeaderObjFlag)
                             {
                                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, CEnumerator.Messages.PERSONAL_FOLDER_LINK_NOT_AVAILABLE, null, 1),
-                                     "Failed to create object link", CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
+                                     "Failed to create object link", (int)CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
                                 oIsAllValidated = false;
                                 isHeaderObjFlag = true;
                             }
@@ -225,7 +225,7 @@ namespace PelvaNix
                                 if (!isSubObjFlag)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, CEnumerator.Messages.CLASSIFICAITON_TYPE_NOT_AVAILABLE, null, 1),
-                                        "Failed to create object link", CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
+                                        "Failed to create object link", (int)CEnumerator.Objects.PERSONAL_FOLDER, oRemovePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "", 1, null, CEnumerator.MessageType.Error, null);
                                     oIsAllValidated = false;
                                     isSubObjFlag = true;
                                 }

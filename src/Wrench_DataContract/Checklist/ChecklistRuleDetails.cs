@@ -20,7 +20,7 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public string OPERATOR { get; set; }
+        public int? OPERATOR { get; set; }
         [DataMember]
         public int? PROPERTY_ID { get; set; }
         [DataMember]

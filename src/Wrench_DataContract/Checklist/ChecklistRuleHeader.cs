@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Checklist
     public class ChecklistRuleHeader
     {
         [DataMember]
-        public int RULE_ID { get; set; }
+        public int? RULE_ID { get; set; }
         [DataMember]
         public int? CHECKLIST_ID { get; set; }
         [DataMember]
@@ -29,5 +29,7 @@ namespace Wrench_DataContract.Checklist
         public int? RULE_TYPE { get; set; }
         [DataMember]
         public int? VALIDATE_EVENT { get; set; }
+        [DataMember]
+        public int? LINKED_ACT_RULE_ID { get; set; }
     }
 }

@@ -18,7 +18,7 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public int? CHECKLIST_TRIGGER_ID { get; set; }
         [DataMember]
-        public string CHECK_RESULT { get; set; }
+        public int? CHECK_RESULT { get; set; }
         [DataMember]
         public string ITEM_REMARKS { get; set; }
         [DataMember]

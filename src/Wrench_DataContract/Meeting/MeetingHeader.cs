@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public string ADDL_DETAILS { get; set; }
         [DataMember]
-        public string CLOSE_ON_ALL_ITEM_CLOSE { get; set; }
+        public int? CLOSE_ON_ALL_ITEM_CLOSE { get; set; }
         [DataMember]
         public DateTime? END_TIME { get; set; }
         [DataMember]

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Meeting
     public class MinuteEscalation
     {
         [DataMember]
-        public string DURATION { get; set; }
+        public double? DURATION { get; set; }
         [DataMember]
         public int MINUTES_ESCALATION_ID { get; set; }
         [DataMember]

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.PersonalFolder
         [DataMember]
         public List<ExcludedChildRuleId> ExcludedChildRuleIds { get; set; }
         [DataMember]
-        public List<ExtentRuleId> ExtentRuleIds { get; set; }
+        public List<int> ExtentRuleIds { get; set; }
         [DataMember]
         public int FolderId { get; set; }
         [DataMember]
