@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Meeting
     public class MeetingMailHeader
     {
         [DataMember]
-        public List<KeyValuePair<string, List<string>>> AdditionalInformation { get; set; }
+        public Dictionary<string, List<string>> AdditionalInformation { get; set; }
         [DataMember]
         public int? MEETING_ID { get; set; }
         [DataMember]
