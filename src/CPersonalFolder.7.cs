@@ -125,7 +125,7 @@ namespace PelvaNix
                     if (oDBManager.GetRowCount("PERSONAL_FOLDER_OBJECTS", "FOLDER_ID", oDset) > 0 && !bFail)
                     {
                         //log object already exists
-                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.LINK_ALREADY_EXISTS, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID,""));//we are adding multiples so we dont want to spam the user
+                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.LINK_ALREADY_EXISTS), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");//we are adding multiples so we dont want to spam the user
 
 
 
@@ -137,7 +137,7 @@ namespace PelvaNix
                     if (iLogSubType <= 0 && !oUtility.isValidObject(Convert.ToInt32((oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID)), iLogType) && !bFail2)
                     {
                         //log invalid object
-                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.UNKNOWN_OBJECT_ID, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, ""));//we are adding multiples so we dont want to spam the user
+                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.UNKNOWN_OBJECT_ID), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");//we are adding multiples so we dont want to spam the user
 
 
 
@@ -157,7 +157,7 @@ namespace PelvaNix
                         if (oDBManager.GetRowCount("DOC_CORRESPONDENCE", "IDOC_ID", oDset) < 1)
                         {
                             //if document also not correspondence
-                            moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.NOT_INCOMING_DOCUMENT, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID,""));
+                            moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.NOT_INCOMING_DOCUMENT), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");
                             bReturn = false;
                         }//not incoming
 
@@ -173,7 +173,7 @@ namespace PelvaNix
                         if (oDBManager.GetRowCount("DOC_CORRESPONDENCE", "IDOC_ID", oDset) > 0)
                         {
                             //if document also not correspondence
-                            moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.NOT_A_CORRESPONDENCE, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID,""));
+                            moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.NOT_A_CORRESPONDENCE), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");
                             bReturn = false;
                         }//not incoming
 
@@ -187,7 +187,7 @@ namespace PelvaNix
                                 if (!oUtility.isValidObject(Convert.ToInt32((oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID)), iLogType) && !bFail2)
                                 {
                                     //log invalid object
-                                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.UNKNOWN_OBJECT_ID, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, ""));//we are adding multiples so we dont want to spam the user
+                                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.UNKNOWN_OBJECT_ID), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");//we are adding multiples so we dont want to spam the user
 
 
 
@@ -230,7 +230,7 @@ namespace PelvaNix
                                     if (!bFail2_5)
                                     {
                                         //log invalid document reference if it is missing.
-                                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.INVALID_DOC_REFERENCE, "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, ""));//we are adding multiples so we dont want to spam the user
+                                        moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.INVALID_DOC_REFERENCE), "Failed to create object link", 27, oCreatePersonalFolderLink.personalFolderLink[i].OBJECT_ID, "");//we are adding multiples so we dont want to spam the user
 
 
 

@@ -83,6 +83,12 @@ namespace Wrench_MessageBank
             return GetMessage(intModule, Convert.ToInt32(i), messageType);
         }
 
+        /// <summary>The message whose number is an enum member, with its arguments, of a given type.</summary>
+        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams, MessageType messageType) where TNumber : struct, Enum
+        {
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, messageType);
+        }
+
         /// <summary>The message of a module given by its number.</summary>
         public static CMessage GetMessage(int intModule, int i, List<string> forParams = null, int subId = 1)
         {
