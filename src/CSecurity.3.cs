@@ -4,7 +4,6 @@ using System.Resources;
 using System.Web;
 using static Wrench_Shared.CConstant;
 using static Wrench_Shared.CEnumerator;
-using Wrench_DataContract.DataContract;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;

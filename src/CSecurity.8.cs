@@ -10,7 +10,6 @@ using static Wrench_Shared.CEnumerator.Document;
 using Security = Wrench_Shared.CEnumerator.Document.Security;
 using Message = Wrench_MessageBank.CMsgManager;
 using DocumentStatus = Wrench_Shared.CEnumerator.Document.DocumentStatus;
-using Security = Wrench_Shared.CEnumerator.Document.Security;
 
 namespace PelvaNix
 {

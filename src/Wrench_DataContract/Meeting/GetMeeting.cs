@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Meeting
         [DataMember]
         public string Token { get; set; }
         [DataMember]
-        public List<MeetingPropertyItem> meetingProperty { get; set; }
+        public List<Wrench_Shared.CEnumerator.Meeting.MeetingProperty> meetingProperty { get; set; }
     }
 }
