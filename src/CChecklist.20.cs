@@ -11,6 +11,7 @@ using Wrench_DataContract.Utilities;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using SQL = Wrench_DataContract.Utilities.SQL;
+using enums = Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {
@@ -77,7 +78,7 @@ namespace PelvaNix
             {
                 SqlParameter = new List<string>();
                 SqlParameter.Add(ex.Message);                
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.System, 1, SqlParameter, MsgDestination.Client));
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.System, 1, SqlParameter));
                 eReturnCode = CEnumerator.ReturnCode.Failure;
             }
             finally
@@ -92,7 +93,7 @@ namespace PelvaNix
                     Wrench_Utilities.CTools oCTools = new Wrench_Utilities.CTools(ref moBaton);
                     oCTools.FileWriteMechanism("Checklist Analyser", "ChecklistAnalyser", MethodBase.GetCurrentMethod().Name, liMessageDetails);
                     Parameters = new List<string>();
-                    oCTools.ExitHandler(null, ref Parameters);
+                    oCTools.ExitHandler(null, ref Parameters, true);
                 }
             }
             return eReturnCode;
@@ -147,7 +148,7 @@ namespace PelvaNix
             {
                 SqlParameter = new List<string>();
                 SqlParameter.Add(ex.Message);
-                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.System, 1, SqlParameter, MsgDestination.Client));
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.System, 1, SqlParameter));
                 eReturnCode = CEnumerator.ReturnCode.Failure;
             }
             finally
@@ -309,7 +310,7 @@ namespace PelvaNix
                 oWrenchDiag.WrenchDiagnosis(DiagnosisTrigger.Start);
                 if (oCheckListRequest.checklist == null)
                 {
-                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.Utilities, (int)MethodType.REQUEST_NOT_FOUND, null, MsgDestination.Client));
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.Utilities, (int)MethodType.REQUEST_NOT_FOUND, null));
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     // Returns null here, since oProcessResponse has not been created yet.
                     return oProcessResponse;

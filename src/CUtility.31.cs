@@ -134,7 +134,7 @@ namespace PelvaNix
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
 
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, severity: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));
             }
             finally
             {
@@ -202,7 +202,7 @@ namespace PelvaNix
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
 
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, severity: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));
             }
             finally
             {
@@ -292,7 +292,7 @@ namespace PelvaNix
                 oRetVal = CEnumerator.ReturnCode.SUCCESS;
                 if (roDsBulkOperation == null || roDsBulkOperation.Tables.Count < 1 || roDsBulkOperation.Tables[0].Rows.Count < 1)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 224, arrErrorParams, severity: 1));
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 224, arrErrorParams, subId: 1));
                 }
 
             }
@@ -300,7 +300,7 @@ namespace PelvaNix
             {
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, severity: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));
 
             }
             finally
@@ -346,7 +346,7 @@ namespace PelvaNix
             {
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, severity: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));
             }
             finally
             {
@@ -451,7 +451,7 @@ namespace PelvaNix
             {
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, severity: 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));
             }
             finally
             {
