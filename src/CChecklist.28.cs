@@ -10,6 +10,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.DBManager;
 using System.Data.SqlClient;
 using Wrench_DataContract.Utilities;
+using OrderBy = Wrench_Shared.CEnumerator.DBManager.OrderBy;
 namespace PelvaNix
 {
     /// <summary>
@@ -39,7 +40,7 @@ namespace PelvaNix
                 if (oCheckListHistoryRequest == null || oCheckListHistoryRequest.objectProperties == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLISTTRGGERDETAILS, 2, null), "", -1);
-                    moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return OResponse;
                 }
 
@@ -74,7 +75,7 @@ namespace PelvaNix
                 if (nCheckListTriggerID < 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLISTENGINE, 2, null), "", -1);
-                    moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return OResponse;
                 }
                 CDBManager odDBManager;
@@ -151,7 +152,7 @@ namespace PelvaNix
                 }
                  
                 OResponse = odDBManager.GetData(oSQLGroup);
-                moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
                 return OResponse;
             }
             catch (Exception oException)

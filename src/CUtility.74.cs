@@ -3,10 +3,13 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Wrench_Shared;
+using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operator = Wrench_Shared.CEnumerator.Utilities.Operator;
+using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
 
 namespace PelvaNix
 {

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Checklist
     public class ChecklistRuleHeader
     {
         [DataMember]
-        public int RULE_ID { get; set; }
+        public int? RULE_ID { get; set; }
         [DataMember]
         public int? CHECKLIST_ID { get; set; }
         [DataMember]
