@@ -101,12 +101,6 @@ namespace Wrench_MessageBank
             return GetMessage(ModuleKey(intModule), i, forParams, subId);
         }
 
-        /// <summary>The message whose number is given as a long.</summary>
-        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams = null, int subId = 1)
-        {
-            return GetMessage(intModule, (int)i, forParams, subId);
-        }
-
         /// <summary>
         /// The message with the language, resource or display option the caller names by an enum member. The bank
         /// keeps one text per number, so the option does not change the text.
@@ -129,12 +123,6 @@ namespace Wrench_MessageBank
         public static CMessage GetMessage<TModule>(TModule intModule, int i, List<string> forParams = null, int subId = 1) where TModule : struct, Enum
         {
             return GetMessage(intModule.ToString(), i, forParams, subId);
-        }
-
-        /// <summary>The message whose number is an enum member, with its arguments, of a given type.</summary>
-        public static CMessage GetMessage<TNumber>(Modules eModule, TNumber eMsg, List<string> lsInput, MessageType eMsgType) where TNumber : struct, Enum
-        {
-            return GetMessage(eModule, Convert.ToInt32(eMsg), lsInput, eMsgType);
         }
 
         /// <summary>The error code of a message (the code GetMessage gives it).</summary>
