@@ -12,7 +12,7 @@ using Wrench_MessageBank;
 using System.Web.Services;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using static Wrench_Shared.CEnumerator.Checklist;
+using Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
 using static Wrench_Shared.CEnumerator.Masters;

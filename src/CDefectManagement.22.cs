@@ -11,7 +11,6 @@ using Wrench_DataContract;
 using Wrench_DataContract.CustomProperties;
 using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.Mail;
-using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
@@ -20,7 +19,6 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
 using Operations = Wrench_Shared.CEnumerator.DefectManagement.Operations;
 using Document = Wrench_Shared.CEnumerator.Document;
-using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Utilities;
 using CustomProperty = Wrench_DataContract.CustomProperties.CustomProperty;
 
