@@ -4,6 +4,7 @@ using System;
 using Wrench_Utilities;
 using Wrench_SQLBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_DataContract;

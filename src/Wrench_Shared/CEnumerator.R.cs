@@ -487,6 +487,14 @@ namespace Wrench_Shared
                 RISK_CATEGORY_ID = 5,
                 RISK_CONSEQUENCE_ANALYSIS_ID = 6,
                 RiskConsequenceId = 7,
+                RISK_REGISTER = change_request,
+                RISK_MASTER = 8,
+                RISK_CATEGORY = RISK_CATEGORY_ID,
+                RISK_CONSEQUENCE = RiskConsequenceId,
+                RISK_OPERATION_LOG = 9,
+                RISK_CONSEQUENCE_ANALYSIS = RISK_CONSEQUENCE_ANALYSIS_ID,
+                RISK_CAUSE_ANALYSIS = eRISK_CAUSE_ANALYSIS_ID,
+                RISK_REGISTER_RESPONSE = RegisterResponse,
             }
             /// <summary>LogDetailsCategory values as the callers name them; spellings of one name are aliases.</summary>
             public enum LogDetailsCategory

@@ -14,13 +14,13 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? BUDGET_DISTRIBUTION_DTL_ID { get; set; }
         [DataMember]
-        public string BUDGET_DIST_AMOUNT { get; set; }
+        public decimal? BUDGET_DIST_AMOUNT { get; set; }
         [DataMember]
         public DateTime? BUDGET_DIST_DATE { get; set; }
         [DataMember]
-        public string BUDGET_DIST_QUANTITY { get; set; }
+        public decimal? BUDGET_DIST_QUANTITY { get; set; }
         [DataMember]
-        public string BUDGET_DIST_RATE { get; set; }
+        public decimal? BUDGET_DIST_RATE { get; set; }
         [DataMember]
         public int? BUDGET_LINEITEM_ID { get; set; }
         [DataMember]

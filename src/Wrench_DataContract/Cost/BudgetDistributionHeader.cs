@@ -12,19 +12,19 @@ namespace Wrench_DataContract.Cost
     public class BudgetDistributionHeader
     {
         [DataMember]
-        public string BUDGET_ALPHA_VALUE { get; set; }
+        public decimal? BUDGET_ALPHA_VALUE { get; set; }
         [DataMember]
-        public string BUDGET_BETA_VALUE { get; set; }
+        public decimal? BUDGET_BETA_VALUE { get; set; }
         [DataMember]
-        public string BUDGET_DISTRIBUTED { get; set; }
+        public int? BUDGET_DISTRIBUTED { get; set; }
         [DataMember]
-        public string BUDGET_DISTRIBUTION { get; set; }
+        public int? BUDGET_DISTRIBUTION { get; set; }
         [DataMember]
         public DateTime? BUDGET_DISTRIBUTION_DATE { get; set; }
         [DataMember]
         public int? BUDGET_DISTRIBUTION_INTERVAL { get; set; }
         [DataMember]
-        public string BUDGET_DISTRIBUTION_MODE { get; set; }
+        public int? BUDGET_DISTRIBUTION_MODE { get; set; }
         [DataMember]
         public DateTime? BUDGET_DIST_FROM { get; set; }
         [DataMember]
@@ -34,9 +34,9 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? BUDGET_LOADING_TYPE { get; set; }
         [DataMember]
-        public string BUDGET_MONTH_MODE { get; set; }
+        public int? BUDGET_MONTH_MODE { get; set; }
         [DataMember]
-        public string BUDGET_WEEK_START { get; set; }
+        public int? BUDGET_WEEK_START { get; set; }
         [DataMember]
         public int? OPERATION_ID { get; set; }
         [DataMember]

@@ -18,9 +18,9 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public string BUDGET_LINEITEM_NO { get; set; }
         [DataMember]
-        public string BUDGET_QUANTITY { get; set; }
+        public decimal? BUDGET_QUANTITY { get; set; }
         [DataMember]
-        public string BUDGET_RATE { get; set; }
+        public decimal? BUDGET_RATE { get; set; }
         [DataMember]
         public int? COST_CODE_ID { get; set; }
         [DataMember]
@@ -28,7 +28,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? PROCESS_ID { get; set; }
         [DataMember]
-        public string PR_VALUE { get; set; }
+        public decimal? PR_VALUE { get; set; }
         [DataMember]
         public int? RULE_SET_ID { get; set; }
     }

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Cost
     public class ChangeOrderDetail
     {
         [DataMember]
-        public string AMOUNT { get; set; }
+        public decimal? AMOUNT { get; set; }
         [DataMember]
         public int? CHANGE_ORDER_DTL_ID { get; set; }
         [DataMember]
@@ -22,7 +22,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public string QUANTITY { get; set; }
+        public decimal? QUANTITY { get; set; }
         [DataMember]
         public string RATE { get; set; }
         [DataMember]

@@ -44,7 +44,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? ORIGIN_ID { get; set; }
         [DataMember]
-        public string PAYMENT_DAYS { get; set; }
+        public int? PAYMENT_DAYS { get; set; }
         [DataMember]
         public string PO_NO { get; set; }
         [DataMember]

@@ -12,17 +12,17 @@ namespace Wrench_DataContract.Cost
     public class InvoiceHeader
     {
         [DataMember]
-        public int INVOICE_ID { get; set; }
+        public int? INVOICE_ID { get; set; }
         [DataMember]
-        public int COMMITMENT_ID { get; set; }
+        public int? COMMITMENT_ID { get; set; }
         [DataMember]
-        public decimal CONVERSION_RATE { get; set; }
+        public decimal? CONVERSION_RATE { get; set; }
         [DataMember]
         public DateTime? EXPECTED_PAYMENT_DATE { get; set; }
         [DataMember]
-        public decimal INVOICE_AMOUNT { get; set; }
+        public decimal? INVOICE_AMOUNT { get; set; }
         [DataMember]
-        public DateTime INVOICE_DATE { get; set; }
+        public DateTime? INVOICE_DATE { get; set; }
         [DataMember]
         public string INVOICE_DESC { get; set; }
         [DataMember]
@@ -30,7 +30,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public decimal? PAID_AMOUNT { get; set; }
         [DataMember]
-        public int PAYMENT_STATUS { get; set; }
+        public int? PAYMENT_STATUS { get; set; }
         [DataMember]
         public int? PAYMENT_TERM_ID { get; set; }
     }

@@ -42,7 +42,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public int? PARENT_PAYMENT_TERM_ID { get; set; }
         [DataMember]
-        public string PAYMENT_PERCENTAGE { get; set; }
+        public decimal? PAYMENT_PERCENTAGE { get; set; }
         [DataMember]
         public string PAYMENT_TERM_DESC { get; set; }
         [DataMember]
@@ -58,7 +58,7 @@ namespace Wrench_DataContract.Cost
         [DataMember]
         public DateTime? SPENT_ACTUAL_DATE { get; set; }
         [DataMember]
-        public string SPENT_AMOUNT { get; set; }
+        public decimal? SPENT_AMOUNT { get; set; }
         [DataMember]
         public DateTime? SPENT_FORECAST_DATE { get; set; }
         [DataMember]

@@ -12,34 +12,34 @@ namespace Wrench_DataContract.Cost
     public class PaymentTermDistributionHeader
     {
         [DataMember]
-        public string PAYMENT_ALPHA_VALUE { get; set; }
+        public decimal? PAYMENT_ALPHA_VALUE { get; set; }
         [DataMember]
-        public string PAYMENT_BETA_VALUE { get; set; }
+        public decimal? PAYMENT_BETA_VALUE { get; set; }
         [DataMember]
-        public string PAYMENT_DISTRIBUTED { get; set; }
+        public int? PAYMENT_DISTRIBUTED { get; set; }
         [DataMember]
-        public string PAYMENT_DISTRIBUTION { get; set; }
+        public int? PAYMENT_DISTRIBUTION { get; set; }
         [DataMember]
         public DateTime? PAYMENT_DISTRIBUTION_DATE { get; set; }
         [DataMember]
-        public string PAYMENT_DISTRIBUTION_INTERVAL { get; set; }
+        public int? PAYMENT_DISTRIBUTION_INTERVAL { get; set; }
         [DataMember]
-        public string PAYMENT_DISTRIBUTION_MODE { get; set; }
+        public int? PAYMENT_DISTRIBUTION_MODE { get; set; }
         [DataMember]
         public int? PAYMENT_DISTRIBUTION_TYPE { get; set; }
         [DataMember]
-        public string PAYMENT_DIST_FROM { get; set; }
+        public DateTime? PAYMENT_DIST_FROM { get; set; }
         [DataMember]
-        public string PAYMENT_DIST_TO { get; set; }
+        public DateTime? PAYMENT_DIST_TO { get; set; }
         [DataMember]
         public int? PAYMENT_LOADING_TYPE { get; set; }
         [DataMember]
-        public string PAYMENT_MONTH_DAY { get; set; }
+        public int? PAYMENT_MONTH_DAY { get; set; }
         [DataMember]
-        public string PAYMENT_MONTH_MODE { get; set; }
+        public int? PAYMENT_MONTH_MODE { get; set; }
         [DataMember]
-        public string PAYMENT_WEEK_START { get; set; }
+        public int? PAYMENT_WEEK_START { get; set; }
         [DataMember]
-        public string SHOW_CUMULATIVE { get; set; }
+        public int? SHOW_CUMULATIVE { get; set; }
     }
 }

@@ -20,7 +20,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public int? COMPLIANCE_DURATION_TYPE { get; set; }
         [DataMember]
-        public string CREATED_ON { get; set; }
+        public DateTime? CREATED_ON { get; set; }
         [DataMember]
         public int? DEFECT_CATEGORY_ID { get; set; }
         [DataMember]
@@ -30,7 +30,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string ISSUE_LOCATION { get; set; }
         [DataMember]
-        public string ISSUE_PRIORITY { get; set; }
+        public int? ISSUE_PRIORITY { get; set; }
         [DataMember]
         public string ISSUE_REF_NO { get; set; }
         [DataMember]
@@ -50,7 +50,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string ROOT_CAUSE { get; set; }
         [DataMember]
-        public string SEVERITY { get; set; }
+        public int? SEVERITY { get; set; }
         [DataMember]
         public int SKIP_EDIT_SECURITY { get; set; }
         [DataMember]

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string FILE_BASE64_STRING { get; set; }
         [DataMember]
-        public string FILE_ID { get; set; }
+        public int? FILE_ID { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

@@ -16,7 +16,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string COMMENTS { get; set; }
         [DataMember]
-        public string IS_ACTIVE { get; set; }
+        public int? IS_ACTIVE { get; set; }
         [DataMember]
         public int? NCR_ID { get; set; }
         [DataMember]

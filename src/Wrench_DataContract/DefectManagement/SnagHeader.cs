@@ -16,11 +16,11 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public int? BOQ_ITEM_ID { get; set; }
         [DataMember]
-        public string COMPLIANCE_DURATION { get; set; }
+        public decimal? COMPLIANCE_DURATION { get; set; }
         [DataMember]
         public int? COMPLIANCE_DURATION_TYPE { get; set; }
         [DataMember]
-        public string CREATED_ON { get; set; }
+        public DateTime? CREATED_ON { get; set; }
         [DataMember]
         public int? DEFECT_CATEGORY_ID { get; set; }
         [DataMember]
@@ -40,7 +40,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string ROOT_CAUSE { get; set; }
         [DataMember]
-        public string SEVERITY { get; set; }
+        public int? SEVERITY { get; set; }
         [DataMember]
         public int SKIP_EDIT_SECURITY { get; set; }
         [DataMember]
@@ -50,7 +50,7 @@ namespace Wrench_DataContract.DefectManagement
         [DataMember]
         public string SNAG_LOCATION { get; set; }
         [DataMember]
-        public string SNAG_PRIORITY { get; set; }
+        public int? SNAG_PRIORITY { get; set; }
         [DataMember]
         public string SNAG_REF_NO { get; set; }
         [DataMember]

@@ -16,13 +16,13 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public string FUTURE_CONSEQUENCE_VALUE { get; set; }
         [DataMember]
-        public string FUTURE_PROBABILITY_VALUE { get; set; }
+        public decimal? FUTURE_PROBABILITY_VALUE { get; set; }
         [DataMember]
         public string FUTURE_SCORE_VALUE { get; set; }
         [DataMember]
         public string NET_CONSEQUENCE_VALUE { get; set; }
         [DataMember]
-        public string NET_PROBABILITY_VALUE { get; set; }
+        public decimal? NET_PROBABILITY_VALUE { get; set; }
         [DataMember]
         public string NET_SCORE_VALUE { get; set; }
         [DataMember]
@@ -52,7 +52,7 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public string WORST_CONSEQUENCE_VALUE { get; set; }
         [DataMember]
-        public string WORST_PROBABILITY_VALUE { get; set; }
+        public decimal? WORST_PROBABILITY_VALUE { get; set; }
         [DataMember]
         public string WORST_SCORE_VALUE { get; set; }
     }

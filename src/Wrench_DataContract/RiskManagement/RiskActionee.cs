@@ -13,5 +13,7 @@ namespace Wrench_DataContract.RiskManagement
     {
         [DataMember]
         public int? ACTIONEE { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

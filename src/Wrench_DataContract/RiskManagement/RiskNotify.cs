@@ -15,5 +15,7 @@ namespace Wrench_DataContract.RiskManagement
         public int? NOTIFICATION_TYPE { get; set; }
         [DataMember]
         public int? NOTIFY_USER_ID { get; set; }
+        [DataMember]
+        public int? OPERATION_ID { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public string ATTACHMENT_DESCRIPTION { get; set; }
         [DataMember]
-        public string CATEGORY { get; set; }
+        public int? CATEGORY { get; set; }
         [DataMember]
         public int? FILE_ID { get; set; }
         [DataMember]

@@ -16,6 +16,6 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public int? TENDER_ID { get; set; }
         [DataMember]
-        public string USER_ID { get; set; }
+        public int? USER_ID { get; set; }
     }
 }

@@ -12,15 +12,15 @@ namespace Wrench_DataContract.Tender
     public class TenderSettings
     {
         [DataMember]
-        public string ALLOW_VENDOR_TO_CHANGE_MAKE_MODEL { get; set; }
+        public int? ALLOW_VENDOR_TO_CHANGE_MAKE_MODEL { get; set; }
         [DataMember]
-        public string AUTO_CLOSE_BID_AFTER_FIRST_UNCHALLENGED_SESSION { get; set; }
+        public int? AUTO_CLOSE_BID_AFTER_FIRST_UNCHALLENGED_SESSION { get; set; }
         [DataMember]
         public string BIDDING_INSTRUCTION { get; set; }
         [DataMember]
-        public string BID_EVAL_OTP_EXPIRY_DUR_MIN { get; set; }
+        public int? BID_EVAL_OTP_EXPIRY_DUR_MIN { get; set; }
         [DataMember]
-        public string BID_INVITATION_MANDATORY { get; set; }
+        public int? BID_INVITATION_MANDATORY { get; set; }
         [DataMember]
         public string BID_RECEIPT_ACKNOWLEDGEMENT { get; set; }
         [DataMember]
@@ -28,7 +28,7 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public int? CLOSURE_TEMPLATE_ID { get; set; }
         [DataMember]
-        public string EXTEND_BID_HAS_WIN_BIDS_IN_LAST_SESSION { get; set; }
+        public int? EXTEND_BID_HAS_WIN_BIDS_IN_LAST_SESSION { get; set; }
         [DataMember]
         public DateTime? INVITATION_EXPIRE_ON { get; set; }
         [DataMember]
@@ -42,19 +42,19 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public int? PUBLISHING_TEMPLATE_ID { get; set; }
         [DataMember]
-        public string RATE_SPLITUP_REQUIRED { get; set; }
+        public int? RATE_SPLITUP_REQUIRED { get; set; }
         [DataMember]
-        public string RECOMMENDATION_MANDATORY { get; set; }
+        public int? RECOMMENDATION_MANDATORY { get; set; }
         [DataMember]
         public int? REMINDER_MAIL_DAYS { get; set; }
         [DataMember]
-        public string REMINDER_MAIL_REQUIRED { get; set; }
+        public int? REMINDER_MAIL_REQUIRED { get; set; }
         [DataMember]
         public int? REMINDER_TEMPLATE_ID { get; set; }
         [DataMember]
         public int? REPUBLISHING_TEMPLATE_ID { get; set; }
         [DataMember]
-        public string TAX_FOR_ITEM { get; set; }
+        public int? TAX_FOR_ITEM { get; set; }
         [DataMember]
         public int? TENDER_ID { get; set; }
     }

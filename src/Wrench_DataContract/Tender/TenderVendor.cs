@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Tender
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public string ORIGIN_ID { get; set; }
+        public int? ORIGIN_ID { get; set; }
         [DataMember]
         public int? TENDER_ID { get; set; }
         [DataMember]
