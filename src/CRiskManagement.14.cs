@@ -42,7 +42,7 @@ namespace PelvaNix
 
                 if (oRiskListRequest == null || oRiskListRequest.objectProperties == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogic, (int)CBiz.MsgNumbers.eInvalidPayload), "", CEnumerator.ModuleArea.BizLogic, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogic, (int)CBiz.MsgNumbers.eInvalidPayload), "", (int)CEnumerator.ModuleArea.BizLogic, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.eAPIProcessStatus.FAILED;
                     return oResponse;
                 }
@@ -71,7 +71,7 @@ namespace PelvaNix
 
                 if (risk_register_id < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIDNotProvided), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIDNotProvided), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.eAPIProcessStatus.FAILED;
                     return oResponse;
                 }
@@ -103,7 +103,7 @@ namespace PelvaNix
             {
                 sMessageParams = new List<string>();
                 sMessageParams.Add(eException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.eGetDeletedRiskList, sMessageParams), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.eGetDeletedRiskList, sMessageParams), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                  
             }
             finally
@@ -142,7 +142,7 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 if (oRiskObjects == null || oRiskObjects.riskObjects == null || oRiskObjects.riskObjects.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogic, (int)CBiz.MsgNumbers.eInvalidPayload), "", CEnumerator.ModuleArea.BizLogic, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogic, (int)CBiz.MsgNumbers.eInvalidPayload), "", (int)CEnumerator.ModuleArea.BizLogic, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                     return eRetVal;
                 }
 
@@ -154,7 +154,7 @@ namespace PelvaNix
                 {
                     if(oItemList.Select(r => new RiskObjects { OBJECT_ID = r.OBJECT_ID,OBJECT_TYPE = r.OBJECT_TYPE}).Distinct().Count() != oItemList.Count)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskObjectsNotUnique), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskObjectsNotUnique), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                         flag = false;
                     }
 
@@ -162,7 +162,7 @@ namespace PelvaNix
 
                     if(oIssueObjects != null && oIssueObjects.Length > 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemCanNotbeIssues), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemCanNotbeIssues), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                         flag = false;
                     }
 
@@ -222,20 +222,20 @@ namespace PelvaNix
                             {
                                 if (oDataSet.Tables[0].Rows.Count > 0 && oUpperItems.Count != oDataSet.Tables[0].Rows.Count)
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemIDNotLinked), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemIDNotLinked), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                     flag = false;
                                 }
 
                             }
                             else
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemIDNotLinked), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemIDNotLinked), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                 flag = false;
                             }
                             if (oDataSet.Tables.Count > 1 && oDataSet.Tables[1].Rows.Count > 0)
                             {
 
-                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemAlreadyExist), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskItemAlreadyExist), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                 flag = false;
 
                             }
@@ -266,20 +266,20 @@ namespace PelvaNix
                             {
                                 if (oOtherDataSet.Tables[0].Rows.Count > 0 && oLowerItems.Count != oOtherDataSet.Tables[0].Rows.Count)
                                 {
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueIDNotLinked), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueIDNotLinked), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                     flag = false;
                                 }
 
                             }
                             else
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueIDNotLinked), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueIDNotLinked), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                 flag = false;
                             }
                             if (oOtherDataSet.Tables.Count > 1 && oOtherDataSet.Tables[1].Rows.Count > 0)
                             {
 
-                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueAlreadyExist), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.RiskIssueAlreadyExist), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
                                 flag = false;
 
                             }
@@ -297,7 +297,7 @@ namespace PelvaNix
             {
                 sMessageParams = new List<string>();
                 sMessageParams.Add(eException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.eGetDeletedRiskList, sMessageParams), "", CEnumerator.ModuleArea.RiskManagement, CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RiskManagement, (int)CRiskMgmt.eMsgNumbers.eGetDeletedRiskList, sMessageParams), "", (int)CEnumerator.ModuleArea.RiskManagement, (int)CEnumerator.MessageClassCode.eError, "", 1, null, CEnumerator.MessageType.BIZ, null, ReturnCode.OnFaultRollback, null);
             }
             finally
             {

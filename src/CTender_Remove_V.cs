@@ -12,6 +12,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 
 using Wrench_Utilities;
+using Tender = Wrench_Shared.CEnumerator.Tender;
 
 namespace PelvaNix
 {

@@ -858,5 +858,13 @@ namespace Wrench_Shared
         {
             Property = 1,
         }
+        /// <summary>AuditActions: the action a log entry records (CTools.AuditChange); Modified is Update.</summary>
+        public enum AuditActions
+        {
+            Insert = 1,
+            Update = 2,
+            Delete = 3,
+            Modified = Update,
+        }
     }
 }

@@ -2162,5 +2162,15 @@ namespace Wrench_Shared
         {
             SYSTEM_ERR_CATEGORY_ID = 1,
         }
+        /// <summary>ScheuleProcessAction: the operation a scheduled process request carries (CTender.6).</summary>
+        public enum ScheuleProcessAction
+        {
+            AddBooking = 1,
+        }
+        /// <summary>ScheuleProcessSource: the parent process of a scheduled process request; Regular has none (0).</summary>
+        public enum ScheuleProcessSource
+        {
+            Regular = 0,
+        }
     }
 }

@@ -8,6 +8,20 @@ namespace Wrench_Shared
         /// <summary>Tender groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tender
         {
+            /// <summary>AdditionalInformation: the origin kinds of a tender's additional information.</summary>
+            public static class AdditionalInformation
+            {
+                /// <summary>FormType: the form the additional information comes from.</summary>
+                public enum FormType
+                {
+                    EForm = 1,
+                }
+            }
+            /// <summary>TenderOperations: operations logged on a tender.</summary>
+            public enum TenderOperations
+            {
+                Obsolete = 1,
+            }
             public const int DeleteBidHeaderCurrency = 1;
             public const int DeleteBidHeaderOtherCharges = 2;
             public const int DeleteBidHeaderPartial = 3;
