@@ -268,7 +268,7 @@ namespace PelvaNix
                 // Any exception, including one from a failed column removal or date conversion, is
                 // recorded as a system SQL exception message with FAILURE. The response built so
                 // far is still returned.
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, CEnumerator.SYSTEM.SQL_EXCEPTION, oError, CEnumerator.MsgCategory.SYSTEM),
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, CEnumerator.SYSTEM.SQL_EXCEPTION, oError, (int)CEnumerator.MsgCategory.SYSTEM),
                                             "", -1, -1, "", 1, null, CEnumerator.MessageType.SYSTEM, null, CEnumerator.ReturnCode.FAILURE, null);
             }
             finally

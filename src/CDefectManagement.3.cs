@@ -15,6 +15,7 @@ using static Wrench_Shared.CEnumerator.Messaging;
 using static Wrench_Shared.CEnumerator.Comments;
 using static Wrench_Shared.CEnumerator.Utilities;
 using static Wrench_Shared.CEnumerator.DefectManagement;
+using Identifiers = Wrench_Shared.CEnumerator.DefectManagement.Identifiers;
 
 namespace PelvaNix
 {

@@ -59,7 +59,7 @@ namespace PelvaNix
             {
                 lParameterList = new List<string>();
                 lParameterList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), enuMessageType: CEnumerator.MessageType.Critical);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), MessageType: CEnumerator.MessageType.Critical);
             }
             finally
             {

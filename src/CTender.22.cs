@@ -148,7 +148,7 @@ namespace PelvaNix
                 List<LogDetails> loglist = new List<LogDetails>();
                 // AuditChange only fills loglist here. The entries are written by LogOperation
                 // after the deletes have succeeded, so a failed delete leaves no audit record.
-                oTools.AuditChange(loglist, CEnumerator.Objects.TENDER, iTENDER_ID, iCurrRev, 2, CEnumerator.Objects.NULL, -1, -1, CEnumerator.AssetManagement.TENDER_DTL, CEnumerator.AssetManagement.TENDER_ID, "", null);
+                oTools.AuditChange(loglist, CEnumerator.Objects.TENDER, iTENDER_ID, iCurrRev, 2, CEnumerator.Objects.NULL, -1, -1, CEnumerator.AssetManagement.TENDER_DTL.ToString(), CEnumerator.AssetManagement.TENDER_ID.ToString(), "", null);
 
                 //Function to execute command
                 if (oCDBManager.ExecuteSQL(lstSQL) != CEnumerator.ReturnCode.GS_CASE_EXECUTED)

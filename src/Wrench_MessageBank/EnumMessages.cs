@@ -5,7 +5,7 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class EnumMessages
     {
-        public const string CATCH_EXCEPTION_FAILURE = "CATCH_EXCEPTION_FAILURE";
+        public const int CATCH_EXCEPTION_FAILURE = 2;
         public const int DATACONTRACT_EMPTY = 1;
     }
 }

@@ -1,0 +1,6 @@
+--#101 Risk actions by id ({0}: one id or a list of ids)
+SELECT * FROM RISK_ACTION WHERE RISK_ACTION_ID IN ({0})
+--#102 Actionees of risk actions ({0}: one id or a list of ids)
+SELECT * FROM RISK_ACTIONEE_DTL WHERE RISK_ACTION_ID IN ({0})
+--#103 Users notified of risk actions ({0}: one id or a list of ids)
+SELECT * FROM RISK_NOTIFY_DTL WHERE RISK_ACTION_ID IN ({0})
