@@ -6,6 +6,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
+using CCostMessage = Wrench_Shared.CEnumerator.CCostMessage;
 
 namespace PelvaNix
 {

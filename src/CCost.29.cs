@@ -8,6 +8,8 @@ namespace PelvaNix
     using Wrench_FileManager;
     using Wrench_Shared;
     using Wrench_Utilities;
+    using Wrench_MessageBank;
+    using Wrench_SQLBank;
     using static Wrench_Shared.CEnumerator;
 
     public partial class CCost

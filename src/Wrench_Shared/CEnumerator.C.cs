@@ -152,6 +152,8 @@ namespace Wrench_Shared
             PaymentStatusNotExist = 6,
             PaymentTrmNotExist = 7,
             RecordCorruption = 8,
+            PreConditionFailure = 9,
+            Exception = 10,
         }
 
         /// <summary>CCostSQL values as the callers name them; spellings of one name are aliases.</summary>

@@ -146,6 +146,7 @@ namespace Wrench_Shared
                 GlobalIssueGroupId = 17,
                 GlobalNcrGroupId = 18,
                 GlobalOperationLogId = 19,
+                SNAG_GROUP_ID = GlobalSnagGroupId,
             }
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation

@@ -336,6 +336,8 @@ namespace Wrench_Shared
                 Service = 1,
                 Supply = 2,
                 Work = 3,
+                BQTender = 4,
+                EForm = 5,
             }
             /// <summary>TenderMailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderMailSubOperation
@@ -414,6 +416,9 @@ namespace Wrench_Shared
                 TENDER_CLOSED = 12,
                 TimeErrors = 13,
                 WON = 14,
+                Approved = 15,
+                Live = 16,
+                Obsoleted = 17,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses

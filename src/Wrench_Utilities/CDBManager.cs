@@ -244,6 +244,12 @@ namespace Wrench_Utilities
             return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
         }
 
+        /// <summary>GetRowCount with the table and field given by enum members named as they are (TableNames.NCR_HDR is table NCR_HDR).</summary>
+        public int GetRowCount(Enum eTableName, Enum eFieldName, DataSet oWhereParms = null)
+        {
+            return GetRowCount(eTableName.ToString(), eFieldName.ToString(), oWhereParms);
+        }
+
         #endregion
 
         #region Transactions

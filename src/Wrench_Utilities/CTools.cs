@@ -287,7 +287,7 @@ namespace Wrench_Utilities
         /// values, and for an existing row (looked up by key field = object id) the values they replace.
         /// </summary>
         public void AuditChange(List<LogDetails> oLogDetails, Objects eObjectType, int iObjectId, int iIntRevNo, int iAction, Objects eSubObjectType,
-                                int iSubObjectId, int iSubRevNo, string sTableName, string sKeyField, string sDescription, DataSet oParms = null,
+                                int iSubObjectId, int iSubRevNo, string sTableName, string sKeyField, string sDescription = "", DataSet oParms = null,
                                 string sRemarks = "", bool bSkipOldValues = false)
         {
             LogDetails oLog = new LogDetails
