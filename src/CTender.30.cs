@@ -8,6 +8,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_DataContract.Tender;
+using SQL = Wrench_DataContract.Utilities.SQL;
 using static Wrench_Shared.CEnumerator.Tender;
 using static Wrench_Shared.CEnumerator.Security;
 using static Wrench_Shared.CEnumerator.DBManager;

@@ -11,6 +11,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Cost;
 using static Wrench_Shared.CEnumerator.DBManager;
+using Operations = Wrench_Shared.CEnumerator.Cost.Operations;
 using Wrench_DataContract.Cost;
 
 namespace PelvaNix

@@ -313,6 +313,7 @@ namespace Wrench_Shared
                 NumericType = Decimal,
                 NVARCHAR = String,
                 NVarChar = String,
+                Nvarchar = String,
                 NVarchar = String,
                 nvarchar = String,
                 NvarcharData = String,

@@ -250,6 +250,12 @@ namespace Wrench_Utilities
             return GetRowCount(eTableName.ToString(), eFieldName.ToString(), oWhereParms);
         }
 
+        /// <summary>GetRowCount with the field given by an enum member named as the column.</summary>
+        public int GetRowCount(string sTableName, Enum eFieldName, DataSet oWhereParms = null)
+        {
+            return GetRowCount(sTableName, eFieldName.ToString(), oWhereParms);
+        }
+
         #endregion
 
         #region Transactions
