@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Project;
+using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

@@ -227,6 +227,7 @@ namespace Wrench_Shared
                 UPDATE_CHANGE_REQUEST_RECORD = 26,
                 Updated = 27,
                 UpdateItem = 28,
+                Update_Change_Request_Item = 29,
             }
             /// <summary>PaymentTermType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PaymentTermType

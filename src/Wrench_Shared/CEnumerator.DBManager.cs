@@ -612,10 +612,10 @@ namespace Wrench_Shared
                 xNotEqual = NotEqual,
                 EqualOp = Equal,
             }
-            /// <summary>DBReturnValues values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DBReturnValues
+            /// <summary>DBReturnValues: the results of CDBManager's reads that callers compare with, as ReturnCode values.</summary>
+            public static class DBReturnValues
             {
-                Failed = 1,
+                public const ReturnCode Failed = ReturnCode.Failure;
             }
             /// <summary>DBTables values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBTables
