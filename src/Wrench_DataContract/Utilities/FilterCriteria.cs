@@ -22,9 +22,9 @@ namespace Wrench_DataContract.Utilities
         /// <summary>Values for a list operator.</summary>
         [DataMember] public List<string> PROPERTY_KEY_VALUE { get; set; }
         /// <summary>DataTypes value.</summary>
-        [DataMember] public int DATA_TYPE { get; set; }
+        [DataMember] public int? DATA_TYPE { get; set; }
         /// <summary>DBOperators value.</summary>
-        [DataMember] public int OPERATOR { get; set; }
+        [DataMember] public int? OPERATOR { get; set; }
         /// <summary>Closing bracket.</summary>
         [DataMember] public string CONDITION_END1 { get; set; }
         /// <summary>Second closing bracket.</summary>
