@@ -3,10 +3,12 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Wrench_Shared;
+using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operator = Wrench_Shared.CEnumerator.Utilities.Operator;
 
 namespace PelvaNix
 {
