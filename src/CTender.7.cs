@@ -97,7 +97,7 @@ namespace PelvaNix
 					if (
 						tenderStatus != 1
 						&& CanUserDoThisOperation(tenderId, Wrench_Shared.CEnumerator.Tender.TeamOperationsPermission.Update)
-						== Wrench_Shared.CEnumerator.SecurityAccess.Deny
+						== Wrench_Shared.CEnumerator.ReturnCode.Error
 					)
 					{
 						return lnReturnCode;
