@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using Wrench_DataContract;
+using Wrench_DataContract.Common;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -11,8 +12,6 @@ using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using static Wrench_Shared.CEnumerator;
 using System.Threading;
-using Wrench_DataContract.Common;
-using Language = Wrench_DataContract.Common.Language;
 using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix

@@ -6,11 +6,11 @@ using System.Web;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
+using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Checklist ;
 using Wrench_DataContract.Utilities ;
-using Wrench_DataContract.Checklist ;
 namespace PelvaNix
 {
     public partial class CChecklist

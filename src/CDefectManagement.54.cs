@@ -10,7 +10,6 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using Wrench_DataContract.DefectManagement;
 
 namespace PelvaNix
 {
@@ -59,7 +58,7 @@ namespace PelvaNix
             {
                 lParameterList = new List<string>();
                 lParameterList.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), MessageType: CEnumerator.MessageType.Critical);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 1, lParameterList), type: CEnumerator.MessageType.Critical);
             }
             finally
             {

@@ -32,7 +32,7 @@ namespace PelvaNix
             string lsTableName;
             string lsIncrementColumn;
             int liNextId;
-            int liServerId;
+            int liServerId = -1;
             int liValue;
 
             loDiagnostics = new CDiagnostics(ref moBaton);

@@ -9,7 +9,7 @@ using Wrench_Radar;
 using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
-using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
+using Wrench_DataContract.PersonalFolder;
 namespace PelvaNix
 {
     public partial class CPersonalFolder
@@ -39,7 +39,7 @@ namespace PelvaNix
                 oSqlList = new List<string>();
                 if (oManagePersonalFolderRule == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(EI_MODULE: CEnumerator.Modules.PERSONAL_FOLDERS, nMsgCode: 2));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.PERSONAL_FOLDERS, i: 2));
                     return nReturnCode;
                 }
                 if (oManagePersonalFolderRule.personalFolderHeader.SKIP_VALIDATION != null && oManagePersonalFolderRule.personalFolderHeader.SKIP_VALIDATION == 1)
@@ -199,7 +199,7 @@ namespace PelvaNix
             {
                 oSqlNonPFDetailsList = new List<string>();
                 oSqlNonPFDetailsList.Add(e.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(EI_MODULE: CEnumerator.Modules.PERSONAL_FOLDERS, nMsgCode: 1, oParmsCollection: oSqlNonPFDetailsList));
+                moBaton.Messages.Add(CMsgManager.GetMessage(intModule: CEnumerator.Modules.PERSONAL_FOLDERS, i: 1, forParams: oSqlNonPFDetailsList));
             }
             finally
             {

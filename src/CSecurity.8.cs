@@ -8,8 +8,8 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Document;
 using Message = Wrench_MessageBank.CMsgManager;
-using DocumentStatus = Wrench_Shared.CEnumerator.Document.DocumentStatus;
 using Security = Wrench_Shared.CEnumerator.Document.Security;
+using DocumentStatus = Wrench_Shared.CEnumerator.Document.DocumentStatus;
 
 namespace PelvaNix
 {

@@ -47,7 +47,7 @@ namespace PelvaNix
                 oSQL.Add(CSQLManager.GetSQL(Modules.BIZLOGIC, 22));
 
                 odsPM = new DataSet();
-                odsPM = oDBManager.GetData(oSQL, includePrivateConnectionString: false);
+                odsPM = oDBManager.GetData(oSQL, bDistinct: false);
                 oSQL = new List<string>();
                 
                 if (odsPM != null && odsPM.Tables.Count > 0 && odsPM.Tables[0].Rows.Count > 0)
@@ -75,7 +75,7 @@ namespace PelvaNix
                         oMail.FrameMailStructure(mailRequest, ref odsPMMail);
                         if (odsPMMail != null && odsPMMail.Tables.Count > 0 && odsPMMail.Tables[0].Rows.Count > 0)
                         {
-                            oMail.MailOperationsBulk(Mail.Operations.Transmit, ref odsPMMail, frameStructure: true,  includeWaitingMailsInTransmission: false);
+                            oMail.MailOperationsBulk(Mail.Operations.Transmit, ref odsPMMail, bFailureMailRequired: true,  isFromThread: false);
                         }
                         lstWhereCond = new List<string>();
                         odsParms = new DataSet();

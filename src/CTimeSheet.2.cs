@@ -17,7 +17,7 @@ namespace PelvaNix
 		/// </summary>
 		private CEnumerator.ReturnCode ValidateSubmitTimeSheet(DataSet oDsInput)
 		{
-			CDiagnostics objForLogDiagnostics = new CDiagnostics(baton: ref moBaton);
+			CDiagnostics objForLogDiagnostics = new CDiagnostics(roBaton: ref moBaton);
 			CDBManager objForDBManager;
 			CUtility objForCUtility = null;
 			CEnumerator.ReturnCode rc;
@@ -98,7 +98,7 @@ namespace PelvaNix
 			bool blnApproverFound = false;
 			bool blnApproverFoundFirst = false;
 			bool blnAppLetmeSave = false;
-			var objCExtendedUtility = new CTools(baton: ref moBaton);
+			var objCExtendedUtility = new CTools(roBaton: ref moBaton);
 			CMessage objCMessageForEndDay = null;
 			int LogInEmpId = -1;
 			int iOrdAppLevel = 0;
@@ -109,8 +109,8 @@ namespace PelvaNix
 
 			try
 			{
-				objForLogDiagnostics.WrenchDiagnosis(triggerType: CEnumerator.DiagnosisTrigger.Start);
-				objForCUtility = new CUtility(baton: ref moBaton);
+				objForLogDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.Start);
+				objForCUtility = new CUtility(roBaton: ref moBaton);
 				// The input must hold at least two tables. INPUT_MAIN and SUBMIT_DTL are both read
 				// below.
 				if (oDsInput == null || oDsInput.Tables.Count < 2)
@@ -126,7 +126,7 @@ namespace PelvaNix
 				}
 
 				objForDBManager = new CDBManager(ref moBaton);
-				CSecurity objSecurity = new CSecurity(baton: ref moBaton);
+				CSecurity objSecurity = new CSecurity(roBaton: ref moBaton);
 				if (objSecurity.CheckSecurity(CEnumerator.Objects.TimeSheet, 14, CEnumerator.TimeSheet.Security.Admin, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Granted)
 				{
 					blnHasPermission = true;
@@ -158,7 +158,7 @@ namespace PelvaNix
 				_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), out iTLId);
 
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iTLId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iTLId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				if (objForDBManager.GetFieldValue(TableName: "TSHT_TIME_LOGS", FieldName: "LOGIN_NAME", FieldValue: ref strTSLoginName, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 				{
 					moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.TimeSheet, i: 84, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -166,7 +166,7 @@ namespace PelvaNix
 				}
 
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: strTSLoginName, eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: strTSLoginName, oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				if (objForDBManager.GetFieldValue(TableName: "USER_MSTR", FieldName: "USER_ID", FieldValue: ref LogInEmpId, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 				{
 					moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Admin, i: 284, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -213,7 +213,7 @@ namespace PelvaNix
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: strTimeLogIds.ToString());
 					lstSubParams.Add(item: moBaton.msLoginName.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 22, forParams: lstSubParams), headerFields: "TL_DATE,STATUS,TL_ID");
 					oDsTimeLogs = new DataSet();
 					oDsTimeLogs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -285,7 +285,7 @@ namespace PelvaNix
 					_ = objForDBManager.GetFieldValue(TableName: "SYS_CONFIG", FieldName: "CALENDAR_ID", FieldValue: ref calendar_id, colNameValue: null);
 				}
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				_ = objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp);
 
 				strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 44);
@@ -343,7 +343,7 @@ namespace PelvaNix
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: strTimeLogIds.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
 						oDsTimeLogs = new DataSet();
 						oDsTimeLogs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -361,7 +361,7 @@ namespace PelvaNix
 
 						if (strTimeLogIds.Length > 0)
 						{
-							IsOverTimeLogOnly(TimeLogIds: strTimeLogIds, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
+							IsOverTimeLogOnly(sTlIds: strTimeLogIds, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
 						}
 
 						// Entries that are all overtime are exempt from the weekly and daily hour
@@ -373,7 +373,7 @@ namespace PelvaNix
 								lstSubParams = new List<string>();
 								lstForCheckAdmin = new List<string>();
 								lstSubParams.Add(item: strTimeLogIds.ToString());
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstSubParams.Add(item: moBaton.msLoginName);
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 132, forParams: lstSubParams));
@@ -399,13 +399,13 @@ namespace PelvaNix
 								}
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstSubParams.Add(item: moBaton.msLoginName);
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 123, forParams: lstSubParams));
 
 								lstSubParams = new List<string>();
 								lstSubParams.Add(item: strTimeLogIds.ToString());
 								lstSubParams.Add(item: calendar_id.ToString());
-								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 122, forParams: lstSubParams));
 								dsTemp4 = new DataSet();
 								dsTemp4 = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
@@ -558,19 +558,19 @@ namespace PelvaNix
 											// Each date is checked on its own, so a day holding
 											// only overtime skips the daily limit even when other
 											// days do not.
-											IsOverTimeLogOnly(TimeLogIds: strTimeLogsDatewise, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
+											IsOverTimeLogOnly(sTlIds: strTimeLogsDatewise, IsOverTimeLogOnly: ref iIsOverTimeLogOnly);
 											if (iIsOverTimeLogOnly == 0)
 											{
 												lstSubParams.Add(item: moBaton.msLoginName);
 												lstSubParams.Add(item: dtTimeLog.ToString(format: "yyyy/MM/dd"));
 												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
-												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 66, forParams: lstSubParams));
 
 												lstSubParams = new List<string>();
 												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
 												lstSubParams.Add(item: calendar_id.ToString());
-												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 121, forParams: lstSubParams));
 												dsForTimeZoneIssue = new DataSet();
 												dsForTimeZoneIssue = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
@@ -697,7 +697,7 @@ namespace PelvaNix
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: strTimeLogIds);
 						lstSubParams.Add(item: calendar_id.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 35, forParams: lstSubParams);
 						dsTemp6 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
 						// Query 35 must return at most one row. Two or more rows reject the
@@ -714,13 +714,13 @@ namespace PelvaNix
 						lstSubParams.Add(item: iTLId.ToString());
 						lstSubParams.Add(item: calendar_id.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 36, forParams: lstSubParams));
 						lstSubParams = new List<string>();
 						lstSubParams.Add(item: iTLId.ToString());
 						lstSubParams.Add(item: calendar_id.ToString());
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
-						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 34, forParams: lstSubParams));
 						oDsTemp5 = objForDBManager.GetData(sSqlI: lstForCheckAdmin, bDistinct: false);
 						if (oDsTemp5 != null && oDsTemp5.Tables.Count > 0 && oDsTemp5.Tables[0].Rows.Count > 0)
@@ -790,7 +790,7 @@ namespace PelvaNix
 										lstSubParams.Add(item: moBaton.msLoginName);
 										lstSubParams.Add(item: date1.ToString(format: "yyyy/MM/dd"));
 										lstSubParams.Add(item: date2.ToString(format: "yyyy/MM/dd"));
-										lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+										lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 										strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 49, forParams: lstSubParams);
 										oDs1 = new DataSet();
 										oDs1 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -801,7 +801,7 @@ namespace PelvaNix
 										}
 										_ = decimal.TryParse(s: oDs1.Tables[0].Rows[0]["DURATION"].ToString(), result: out duration);
 										oDsTemp = new DataSet();
-										_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+										_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 										if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_WEEK", FieldValue: ref decCalanderHrPerWeek, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 										{
 											moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -809,7 +809,7 @@ namespace PelvaNix
 										}
 									}
 									oDsTemp = new DataSet();
-									_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+									_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 									if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 									{
 										moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -823,7 +823,7 @@ namespace PelvaNix
 									if (drStatusRows.Length != 0)
 									{
 										oDsTemp = new DataSet();
-										_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+										_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 										if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 										{
 											moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -839,7 +839,7 @@ namespace PelvaNix
 								if (drStatusRows.Length != 0)
 								{
 									oDsTemp = new DataSet();
-									_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+									_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 									if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
 									{
 										moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.Radar, i: 415, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -854,8 +854,8 @@ namespace PelvaNix
 					// owner's login.
 					_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), out iTLId);
 					oDsTemp = new DataSet();
-					_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
-					_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: strTSLoginName, eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+					_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: oDsInput.Tables["SUBMIT_DTL"].Rows[0]["TL_ID"].ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+					_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: strTSLoginName, oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 					if (objForDBManager.GetFieldValue(TableName: "TSHT_TIME_LOGS", FieldName: "TL_DATE", FieldValue: ref dtTLDate, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Success)
 					{
 						// The literal arguments are passed unchanged. A failure from this check
@@ -891,7 +891,7 @@ namespace PelvaNix
 					_ = objForDBManager.GetFieldValue(TableName: "SYS_CONFIG", FieldName: "CALENDAR_ID", FieldValue: ref calendar_id, colNameValue: null);
 				}
 				oDsTemp = new DataSet();
-				_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "CALENDAR_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: calendar_id.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+				_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "CALENDAR_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: calendar_id.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 				// If the calendar row cannot be read, validation stops before the per-entry
 				// checks.
 				if (objForDBManager.GetFieldValue(TableName: "CALENDAR_MASTER", FieldName: "HOURS_DAY", FieldValue: ref dHrDay, colNameValue: oDsTemp) == CEnumerator.ReturnCode.Failure)
@@ -912,7 +912,7 @@ namespace PelvaNix
 					_ = int.TryParse(oDsInput.Tables["SUBMIT_DTL"].Rows[iIndex]["TL_ID"].ToString(), out iTLId);
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: iTLId.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 131, forParams: lstSubParams), headerFields: "TL_DATE,LOGIN_NAME,STATUS,ORDER_ID,ACTIVITY_ID");
 					oDs = new DataSet();
 					oDs = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1010,7 +1010,7 @@ namespace PelvaNix
 						}
 
 						oDsTemp = new DataSet();
-						_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "ORDER_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iOrderId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+						_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "ORDER_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iOrderId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 						_ = objForDBManager.GetFieldValue(TableName: "ORDER_SETTINGS", FieldName: "TIMESHEET_APPROVAL_LEVEL", FieldValue: ref iApprovalLevel, colNameValue: oDsTemp);
 
 						// An approval level other than 0 or 1 sets approvalcount to 1, which lets
@@ -1085,8 +1085,8 @@ namespace PelvaNix
 						else
 						{
 							oDsTemp = new DataSet();
-							_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "TL_ID", eDataType: CEnumerator.DBManager.DataTypes.Numeric, value: iTLId.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
-							_ = CSQLManager.MakeParm(dsMDB: ref oDsTemp, sParamName: "LOGIN_NAME", eDataType: CEnumerator.DBManager.DataTypes.Text, value: moBaton.msLoginName.ToString(), eOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+							_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "TL_ID", oDataType: CEnumerator.DBManager.DataTypes.Numeric, strValue: iTLId.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
+							_ = CSQLManager.MakeParm(oDataSet: ref oDsTemp, strParameter: "LOGIN_NAME", oDataType: CEnumerator.DBManager.DataTypes.Text, strValue: moBaton.msLoginName.ToString(), oDBOperator: CEnumerator.DBManager.DBOperators.EqualTo);
 							if (objForDBManager.GetRowCount(TableName: "TSHT_TIME_LOGS", FieldName: "TL_DATE", colNameValue: oDsTemp) >= 1)
 							{
 								moBaton.Messages.Add(MessageText: CMsgManager.GetMessage(intModule: CEnumerator.Modules.TimeSheet, i: 109, forParams: null, subId: 1), MessageDetail: "", intChildLevel: -1, intParentLevel: -1, DiagnosisNo: "", Order: 1, Amount: default(int?), MsgIconType: CEnumerator.MessageType.ErrorMessage, intRowNumber: default(int?));
@@ -1143,7 +1143,7 @@ namespace PelvaNix
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: iTLId.ToString());
 					lstSubParams.Add(item: strForDownStream.ToString());
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
 					oDs2 = new DataSet();
 					oDs2 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1157,7 +1157,7 @@ namespace PelvaNix
 					}
 
 					lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd"));
-					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(LoginTimeZone: moBaton.clientTimeZone.Id.ToString()));
+					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 8, forParams: lstSubParams);
 					oDs1 = new DataSet();
 					oDs1 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
@@ -1208,7 +1208,7 @@ namespace PelvaNix
 				if (string.Equals(a: strTSLoginName, b: moBaton.msLoginName, comparisonType: StringComparison.CurrentCultureIgnoreCase))
 				{
 					// The TL_ID passed here is the one from the last entry processed by the loop.
-					if (!CanSubmitTimeSheet(iEmpId: iTLId))
+					if (!CanSubmitTimeSheet(iTLID: iTLId))
 					{
 						blnFine = false;
 					}
@@ -1263,7 +1263,7 @@ namespace PelvaNix
 			}
 			finally
 			{
-				objForLogDiagnostics.WrenchDiagnosis(triggerType: CEnumerator.DiagnosisTrigger.End);
+				objForLogDiagnostics.WrenchDiagnosis(trigger: CEnumerator.DiagnosisTrigger.End);
 				objForLogDiagnostics = null;
 				objForDBManager = null;
 				lstSubParams = null;

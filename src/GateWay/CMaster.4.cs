@@ -12,7 +12,6 @@ using static Wrench_Shared.CEnumerator;
 using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 using Wrench_DataContract.Master;
 using Microsoft.Exchange.WebServices.Data;
-using ProcessResponse = Wrench_DataContract.Utilities.ProcessResponse;
 
 namespace PelvaNix.GateWay
 {
@@ -116,7 +115,7 @@ namespace PelvaNix.GateWay
                 oUtility.ManageScheduledProcess(false);
                 // ExitHandler gathers the baton's messages into the per-item details returned to
                 // the caller; it runs on every exit path.
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -190,7 +189,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Scheduled-process handling runs before ExitHandler collects the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -262,7 +261,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -331,7 +330,7 @@ namespace PelvaNix.GateWay
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 // Runs before ExitHandler so its entries are included in the details.
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -397,7 +396,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oDataResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -480,7 +479,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;
@@ -550,7 +549,7 @@ namespace PelvaNix.GateWay
                 CTools oTools = new CTools(ref moBaton);
                 PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                 oUtility.ManageScheduledProcess(false);
-                oTools.ExitHandler(null, out oProcessDetails);
+                oTools.ExitHandler(null, ref oProcessDetails);
                 oProcessResponse.ProcessDetails = oProcessDetails;
                 objAccessControl = null;
                 oDiagnostics = null;

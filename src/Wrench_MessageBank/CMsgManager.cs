@@ -71,10 +71,22 @@ namespace Wrench_MessageBank
             return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
         }
 
+        /// <summary>The message whose number is given as a long.</summary>
+        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams = null, int subId = 1)
+        {
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
+        }
+
         /// <summary>The message whose number is an enum member, of a given type.</summary>
         public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, MessageType messageType) where TNumber : struct, Enum
         {
             return GetMessage(intModule, Convert.ToInt32(i), messageType);
+        }
+
+        /// <summary>The message whose number is an enum member, with its arguments, of a given type.</summary>
+        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams, MessageType messageType) where TNumber : struct, Enum
+        {
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, messageType);
         }
 
         /// <summary>The message of a module given by its number.</summary>
@@ -87,6 +99,30 @@ namespace Wrench_MessageBank
         public static CMessage GetMessage(string intModule, int i, List<string> forParams = null, int subId = 1)
         {
             return GetMessage(ModuleKey(intModule), i, forParams, subId);
+        }
+
+        /// <summary>
+        /// The message with the language, resource or display option the caller names by an enum member. The bank
+        /// keeps one text per number, so the option does not change the text.
+        /// </summary>
+        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption) where TOption : struct, Enum
+        {
+            return GetMessage(intModule, (int)i, forParams);
+        }
+
+        /// <summary>The same message with the option named by an enum member, carrying a return code.</summary>
+        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption, ReturnCode eReturnCode)
+            where TOption : struct, Enum
+        {
+            CMessage oMessage = GetMessage(intModule, i, forParams, eOption);
+            oMessage.ReturnCode = eReturnCode;
+            return oMessage;
+        }
+
+        /// <summary>The message of a module named by a member of an enum (found by its name).</summary>
+        public static CMessage GetMessage<TModule>(TModule intModule, int i, List<string> forParams = null, int subId = 1) where TModule : struct, Enum
+        {
+            return GetMessage(intModule.ToString(), i, forParams, subId);
         }
 
         /// <summary>The error code of a message (the code GetMessage gives it).</summary>

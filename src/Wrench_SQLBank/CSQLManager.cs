@@ -61,6 +61,12 @@ namespace Wrench_SQLBank
             return GetSQL(enModule, Convert.ToInt32(i), forParams);
         }
 
+        /// <summary>The query whose number is given as a long.</summary>
+        public static string GetSQL(Modules enModule, long i, List<string> forParams = null)
+        {
+            return GetSQL(enModule, Convert.ToInt32(i), forParams);
+        }
+
         /// <summary>The query of a module given by its number.</summary>
         public static string GetSQL(int enModule, int i, List<string> forParams = null)
         {
@@ -81,23 +87,36 @@ namespace Wrench_SQLBank
         /// Appends one column/type/value/operator row to a parameter set (made when null). The set
         /// feeds GetSQL(table, set), GetSetStatement and the WHERE of CDBManager's field reads.
         /// </summary>
-        public static ReturnCode MakeParm(ref DataSet oParmSet, string sParmName, DBManager.DataTypes eParmType, string oValue = null,
-                                          DBManager.DBOperators eOpr = DBManager.DBOperators.Equal)
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, DBManager.DataTypes oDataType, string strValue = null,
+                                          DBManager.DBOperators oDBOperator = DBManager.DBOperators.Equal)
         {
-            if (oParmSet == null)
+            if (oDataSet == null)
             {
-                oParmSet = new DataSet();
+                oDataSet = new DataSet();
             }
-            if (!oParmSet.Tables.Contains(PARM_TABLE))
+            if (!oDataSet.Tables.Contains(PARM_TABLE))
             {
-                DataTable oTable = oParmSet.Tables.Add(PARM_TABLE);
+                DataTable oTable = oDataSet.Tables.Add(PARM_TABLE);
                 oTable.Columns.Add("FIELD_NAME", typeof(string));
                 oTable.Columns.Add("DATA_TYPE", typeof(int));
                 oTable.Columns.Add("VALUE", typeof(string));
                 oTable.Columns.Add("OPERATOR", typeof(int));
             }
-            oParmSet.Tables[PARM_TABLE].Rows.Add(sParmName, (int)eParmType, oValue, (int)eOpr);
+            oDataSet.Tables[PARM_TABLE].Rows.Add(strParameter, (int)oDataType, strValue, (int)oDBOperator);
             return ReturnCode.Success;
+        }
+
+        /// <summary>The same row with the kind given by its number.</summary>
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, int oDataType, string strValue = null,
+                                          DBManager.DBOperators oDBOperator = DBManager.DBOperators.Equal)
+        {
+            return MakeParm(ref oDataSet, strParameter, (DBManager.DataTypes)oDataType, strValue, oDBOperator);
+        }
+
+        /// <summary>The same row with the kind and the operator given by their numbers.</summary>
+        public static ReturnCode MakeParm(ref DataSet oDataSet, string strParameter, int oDataType, string strValue, int oDBOperator)
+        {
+            return MakeParm(ref oDataSet, strParameter, (DBManager.DataTypes)oDataType, strValue, (DBManager.DBOperators)oDBOperator);
         }
 
         /// <summary>Appends every column of a row to a parameter set, each equal to its value.</summary>
@@ -120,6 +139,12 @@ namespace Wrench_SQLBank
             List<DataRow> oRows = ParmRows(oDataSet);
             return "INSERT INTO " + strPXName + " (" + string.Join(", ", oRows.Select(r => r["FIELD_NAME"].ToString())) + ") VALUES (" +
                    string.Join(", ", oRows.Select(r => Literal(r, null))) + ")";
+        }
+
+        /// <summary>The same INSERT into the table an enum member names.</summary>
+        public static string GetSQL<TTable>(TTable strPXName, DataSet oDataSet) where TTable : struct, Enum
+        {
+            return GetSQL(strPXName.ToString(), oDataSet);
         }
 
         /// <summary>The same INSERT as GetSQL(table, set).</summary>
@@ -181,14 +206,14 @@ namespace Wrench_SQLBank
         #region Query builders
 
         /// <summary>Replaces the select list of a query by the given fields.</summary>
-        public static string FilterFields(string sSQL, string sFields)
+        public static string FilterFields(string responseString, string headerFields)
         {
             int iSelect, iFrom;
-            if (!FindSelectList(sSQL, out iSelect, out iFrom))
+            if (!FindSelectList(responseString, out iSelect, out iFrom))
             {
-                return sSQL;
+                return responseString;
             }
-            return sSQL.Substring(0, iSelect) + " " + sFields + " " + sSQL.Substring(iFrom);
+            return responseString.Substring(0, iSelect) + " " + headerFields + " " + responseString.Substring(iFrom);
         }
 
         /// <summary>Makes a query DISTINCT, keeping only the first iRowCount rows when it is above 0.</summary>

@@ -152,8 +152,8 @@ namespace Wrench_Shared
             PaymentStatusNotExist = 6,
             PaymentTrmNotExist = 7,
             RecordCorruption = 8,
-            PreConditionFailure = 9,
-            Exception = 10,
+            Exception = 9,
+            PreConditionFailure = 10,
         }
 
         /// <summary>CCostSQL values as the callers name them; spellings of one name are aliases.</summary>
@@ -728,6 +728,21 @@ namespace Wrench_Shared
         public static class Checklist
         {
             public const int Edit = 1;
+            /// <summary>Columns of CHECKLIST_ASSIGNMENT_HDR (each member's name is the column name).</summary>
+            public enum checklistAssign
+            {
+                CHECKLIST_ASSIGNMENT_HDR = 0,
+                CHECKLIST_ASSIGN_ID = 1,
+                CHECKLIST_ID = 2,
+                OBJECT_ID = 3,
+                OBJECT_TYPE = 4,
+                INHERITED_OBJECT_ID = 5,
+                INHERITED_OBJECT_TYPE = 6,
+                ASSIGN_TYPE = 7,
+                RECURRING_TYPE = 8,
+                ASSIGNED_ON = 9,
+                IS_ACTIVE = 10,
+            }
             /// <summary>AssignType values as the callers name them; spellings of one name are aliases.</summary>
             public enum AssignType
             {
@@ -813,6 +828,7 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 CHECKLIST_ASSIGN = 1,
+                ChecklistAssignment = CHECKLIST_ASSIGN,
                 CHECKLIST_ASSIGN_ID = 2,
                 CHECKLIST_ID = 3,
                 CHECKLIST_ITEM_ID = 4,
@@ -1019,6 +1035,9 @@ namespace Wrench_Shared
         public enum ChecklistSQL
         {
             VALIDATE_PENDING_CHECKLIST = 1,
+            MASTER_CHECKLIST_DATA = 2,
+            CHECKLIST_DETAILS = 3,
+            CHECKLIST_ATTACHMENT_DETAILS = 4,
         }
 
         /// <summary>CheckListStatus values as the callers name them; spellings of one name are aliases.</summary>

@@ -994,19 +994,6 @@ namespace Wrench_Shared
         {
             UnderRevision = 1,
         }
-        /// <summary>ERPMailSubOperation: the names the callers read (CTender.35.cs).</summary>
-        public enum ERPMailSubOperation
-        {
-            BidSubmission = 1,
-            CloseTender = 2,
-            CloseTenderWithAwardPending = 3,
-            Invitation = 4,
-            LumpSumExtentionOrder = 5,
-            ObsoleteTender = 6,
-            PublishTender = 7,
-            RepublishTender = 8,
-            TenderReminder = 9,
-        }
         /// <summary>RiskCategorySQLs: the names the callers read (CMaster.91.cs).</summary>
         public enum RiskCategorySQLs
         {
@@ -1017,16 +1004,65 @@ namespace Wrench_Shared
             UPDATE_RISK_CATEGORY_MATRIX = 5,
             UPDATE_RISK_CATEGORY_SEVERITY = 6,
         }
-        /// <summary>QueryNames: the names the callers read (CMail.8.cs).</summary>
-        public enum QueryNames
+        /// <summary>reportUploadMessages: the names the callers read (CProjects.63.cs).</summary>
+        public enum reportUploadMessages
         {
-            SQLGETMAILFOLDERINFO = 1,
-            SQLGETMAILID = 2,
+            ACCESSNOTALLOWED = 1,
         }
-        /// <summary>ERPContentType: the names the callers read (CTender.35.cs).</summary>
-        public enum ERPContentType
+        /// <summary>iSQLExtensions: the names the callers read (CDocument.98.cs).</summary>
+        public enum iSQLExtensions
         {
-            Html = 1,
+            LiveCommentSessionActvities_Delete = 1,
+            LiveCommentSessionFiles_Delete_Bulk = 2,
+            LiveCommentSessionResources_Delete = 3,
+            LiveCommentSessionResources_Record_Check = 4,
+        }
+        /// <summary>InputTables: the names the callers read (CProjects.22.cs).</summary>
+        public enum InputTables
+        {
+            INPUT_MAIN = 1,
+            INPUT_PROPERTIES = 2,
+            ORDER_CUSTOM_PROPERTY = 3,
+        }
+        /// <summary>ObjectSubtype: the names the callers read (CDocument.87.cs).</summary>
+        public enum ObjectSubtype
+        {
+            Excel = 1,
+            HTML = 2,
+            JPG = 3,
+            PDF = 4,
+            PDFWeb = 5,
+            Word = 6,
+        }
+        /// <summary>OperationTypes: the names the callers read (CDocument.98.cs).</summary>
+        public enum OperationTypes
+        {
+            Delete = 1,
+            New = 2,
+            NoChange = 3,
+        }
+        /// <summary>SQLQueryIndex: the names the callers read (CMail.39.cs).</summary>
+        public enum SQLQueryIndex
+        {
+            GetUserDetails = 1,
+        }
+        /// <summary>ErrorCode: the names the callers read (CWorkBreakdownStructure.8.cs).</summary>
+        public enum ErrorCode
+        {
+            DBError = 1,
+            ExceptionCaught = 2,
+            InvalidTask = 3,
+            NoDataInTable = 4,
+        }
+        /// <summary>timelogValidationEvents: the names the callers read (CProjects.31.cs).</summary>
+        public enum timelogValidationEvents
+        {
+            INVALIDNOOFCOLUMNS = 1,
+        }
+        /// <summary>mailOperation: the names the callers read (CProjects.22.cs).</summary>
+        public enum mailOperation
+        {
+            PROJECT_MANAGER_CHANGE = 1,
         }
     }
 }

@@ -147,6 +147,7 @@ namespace Wrench_Shared
                 GlobalNcrGroupId = 18,
                 GlobalOperationLogId = 19,
                 SNAG_GROUP_ID = GlobalSnagGroupId,
+                DefectCategory = 20,
             }
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation

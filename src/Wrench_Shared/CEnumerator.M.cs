@@ -857,6 +857,24 @@ namespace Wrench_Shared
                 NoTableExistsInInputDataset = 1,
                 UnableToExecuteSQL = 2,
             }
+            /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ObjectType
+            {
+                TYPE_MASTER = 1,
+            }
+            /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Operation
+            {
+                CREATE = 1,
+            }
+            /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
+            public enum Messages
+            {
+                MandatoryParameter = 1,
+                CatchLog = 2,
+                NoDataReturnedFromDatabase = 3,
+                InvalidInputDataset = 4,
+            }
         }
 
         /// <summary>MessageBankMessages values as the callers name them; spellings of one name are aliases.</summary>
@@ -1950,10 +1968,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>ModuleOperations values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ModuleOperations
+        public static class ModuleOperations
         {
-            DOCUMENT = 1,
-            RISK_ACTION_CLOSED = 2,
+            public const int DOCUMENT = 1;
+            public const int RISK_ACTION_CLOSED = 2;
+
+            /// <summary>VendorManagement operations (OPERATION_ID of a vendor mail).</summary>
+            public enum VendorManagement
+            {
+                Templates = 1,
+            }
         }
 
         /// <summary>ModuleSQLs values as the callers name them; spellings of one name are aliases.</summary>

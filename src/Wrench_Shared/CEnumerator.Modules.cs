@@ -1593,6 +1593,16 @@ namespace Wrench_Shared
             TASK_MST_MODULE = 2025,
             CRRequestParent = 2026,
             AircraftProject = 2027,
+            OBJECT_MASTER = ObjectMaster,
+            SCHEDULER = Scheduler,
+            e_BIZ_LOGIC = Bizlogic,
+            PUBLICATIONS = 2028,
+            UNIVERSAL = 2032,
+            GENERAL_OBJECTS = 2033,
+            WORKS = 2034,
+            SNAGS = 2035,
+            BIDS = 2036,
+            GENERAL_SETTINGS = 2037,
         }
     }
 }

@@ -238,6 +238,19 @@ namespace Wrench_Shared
                 Producer = 2,
                 Reviewer = 3,
             }
+            /// <summary>AttachmentCategory values as the callers name them; spellings of one name are aliases.</summary>
+            public enum AttachmentCategory
+            {
+                Application = 1,
+                DigiCert = 2,
+            }
+            /// <summary>ReviewType values as the callers name them; spellings of one name are aliases.</summary>
+            public enum ReviewType
+            {
+                FinalApprover = 1,
+                QcReviewer = 2,
+                Approver = 3,
+            }
         }
 
         /// <summary>PackageCategory values as the callers name them; spellings of one name are aliases.</summary>
@@ -429,6 +442,7 @@ namespace Wrench_Shared
                 RevokePart = 13,
                 Unlink = 14,
                 Updated_Part = 15,
+                PART = PartUpdated,
             }
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
             public enum Message
@@ -566,6 +580,7 @@ namespace Wrench_Shared
                 InProgress = 7,
                 NOT_APPLICABLE = 8,
                 WorkInProcess = 9,
+                RELEASED = 10,
             }
         }
 
@@ -1114,6 +1129,7 @@ namespace Wrench_Shared
             sUSERMSTRSuccess = 27,
             Unsuccessful = 28,
             UnsuccessWithWarning = 29,
+            Missing = 30,
         }
 
         /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>

@@ -20,11 +20,11 @@ namespace Wrench_DataContract.Checklist
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]
-        public string OPERATOR { get; set; }
+        public int? OPERATOR { get; set; }
         [DataMember]
         public int? PROPERTY_ID { get; set; }
         [DataMember]
-        public List<PROPERTY_KEY_VALUEItem> PROPERTY_KEY_VALUE { get; set; }
+        public List<string> PROPERTY_KEY_VALUE { get; set; }
         [DataMember]
         public int? PROPERTY_TYPE { get; set; }
         [DataMember]

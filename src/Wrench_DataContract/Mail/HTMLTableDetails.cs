@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Mail
     public class HTMLTableDetails
     {
         [DataMember]
-        public Dictionary<string, string> AdditionalInformation { get; set; }
+        public Dictionary<string, List<string>> AdditionalInformation { get; set; }
         [DataMember]
         public int MailTemplateId { get; set; }
         [DataMember]
@@ -26,7 +26,7 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public int subOperationId { get; set; }
         [DataMember]
-        public List<UrlObjectIdItem> urlObjectId { get; set; }
+        public List<int> urlObjectId { get; set; }
         [DataMember]
         public int? urlObjectType { get; set; }
     }

@@ -14,6 +14,6 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public int? ACTIONEE { get; set; }
         [DataMember]
-        public int? OPERATION_ID { get; set; }
+        public int OPERATION_ID { get; set; }
     }
 }

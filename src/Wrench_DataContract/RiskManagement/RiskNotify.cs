@@ -16,6 +16,6 @@ namespace Wrench_DataContract.RiskManagement
         [DataMember]
         public int? NOTIFY_USER_ID { get; set; }
         [DataMember]
-        public int? OPERATION_ID { get; set; }
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -3,10 +3,9 @@ using System;
 namespace Wrench_DataContract.Utilities
 {
     /// <summary>
-    /// Marks a request property whose own members are not validated again: CUtility's recursive
-    /// validation (ValidateInputData) checks the property itself and does not descend into it.
+    /// Marks a contract property that CUtility's recursive validation does not step into.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Property)]
     public class IsMandatory : Attribute
     {
     }
