@@ -7,6 +7,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
+using CCostMessage = Wrench_Shared.CEnumerator.CCostMessage;
 
 namespace PelvaNix
 {

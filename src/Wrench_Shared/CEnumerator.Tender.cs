@@ -8,6 +8,20 @@ namespace Wrench_Shared
         /// <summary>Tender groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tender
         {
+            /// <summary>AdditionalInformation: the origin kinds of a tender's additional information.</summary>
+            public static class AdditionalInformation
+            {
+                /// <summary>FormType: the form the additional information comes from.</summary>
+                public enum FormType
+                {
+                    EForm = 1,
+                }
+            }
+            /// <summary>TenderOperations: operations logged on a tender.</summary>
+            public enum TenderOperations
+            {
+                Obsolete = 1,
+            }
             public const int DeleteBidHeaderCurrency = 1;
             public const int DeleteBidHeaderOtherCharges = 2;
             public const int DeleteBidHeaderPartial = 3;
@@ -322,6 +336,8 @@ namespace Wrench_Shared
                 Service = 1,
                 Supply = 2,
                 Work = 3,
+                BQTender = 4,
+                EForm = 5,
             }
             /// <summary>TenderMailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderMailSubOperation
@@ -400,6 +416,9 @@ namespace Wrench_Shared
                 TENDER_CLOSED = 12,
                 TimeErrors = 13,
                 WON = 14,
+                Approved = 15,
+                Live = 16,
+                Obsoleted = 17,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses

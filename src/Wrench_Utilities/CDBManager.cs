@@ -244,6 +244,18 @@ namespace Wrench_Utilities
             return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
         }
 
+        /// <summary>GetRowCount with the table and field given by enum members named as they are (TableNames.NCR_HDR is table NCR_HDR).</summary>
+        public int GetRowCount(Enum eTableName, Enum eFieldName, DataSet oWhereParms = null)
+        {
+            return GetRowCount(eTableName.ToString(), eFieldName.ToString(), oWhereParms);
+        }
+
+        /// <summary>GetRowCount with the field given by an enum member named as the column.</summary>
+        public int GetRowCount(string sTableName, Enum eFieldName, DataSet oWhereParms = null)
+        {
+            return GetRowCount(sTableName, eFieldName.ToString(), oWhereParms);
+        }
+
         #endregion
 
         #region Transactions
