@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.UI.WebControls;
-using PelvaNix;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator.Document;

@@ -20,7 +20,6 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DefectManagement;
 using Operations = Wrench_Shared.CEnumerator.DefectManagement.Operations;
 using Document = Wrench_Shared.CEnumerator.Document;
-using Wrench_DataContract.Utilities;
 using CustomProperty = Wrench_DataContract.CustomProperties.CustomProperty;
 
 namespace PelvaNix

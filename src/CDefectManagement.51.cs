@@ -11,7 +11,6 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

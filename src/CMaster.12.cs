@@ -7,7 +7,6 @@ using Wrench_DataContract.Mail;
 using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
-using Task = System.Threading.Tasks.Task;
 
 namespace PelvaNix
 {

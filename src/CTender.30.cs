@@ -16,7 +16,6 @@ using static Wrench_Shared.CEnumerator.time;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
 using System.DirectoryServices;
-using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix
 {

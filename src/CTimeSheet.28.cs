@@ -14,7 +14,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.General;
 using static Wrench_Shared.CEnumerator.TimeSheet;
-using Task = System.Threading.Tasks.Task;
 /*
  * @ description    :   Bizlogic for supporting all Time Sheet Activities
  */

@@ -13,7 +13,6 @@ using System.DirectoryServices;
 using System.Security.AccessControl;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using System.Security.Principal;
 using System.Xml.Schema;
 
 using System.Net.Mime;

@@ -13,7 +13,6 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.Utilities;
 using Wrench_DataContract.VendorManagement;
 using static Wrench_Shared.CEnumerator;
-using Task = System.Threading.Tasks.Task;
 using SQL = Wrench_DataContract.Utilities.SQL;
 
 namespace PelvaNix

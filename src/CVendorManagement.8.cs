@@ -14,7 +14,6 @@ using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Mail;
 using MailRequest = Wrench_DataContract.Mail.MailRequest;
-using Task = System.Threading.Tasks.Task;
 using VendorRegistration = Wrench_DataContract.VendorManagement.VendorRegistration;
 
 namespace PelvaNix

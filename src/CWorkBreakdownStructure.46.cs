@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data;
 
 using Wrench_Utilities;
 using Wrench_MessageBank;
