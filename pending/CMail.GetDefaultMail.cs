@@ -15,7 +15,7 @@ namespace PelvaNix
         /// <summary>
         /// Fills the subject and message of a mail from the active default template of its operation
         /// and sub-operation (COMMON bank, GetDefaultMailByOperationId), then fills the placeholders
-        /// from the object the header names, when it names one (type and first object id). Returns
+        /// from the header (CUtility.MailMessageInterpreter), when it names an object type. Returns
         /// Failure, with a message on the baton, when the header names no operation or no default
         /// template exists; the texts passed in are then left as they were.
         /// </summary>
@@ -33,33 +33,33 @@ namespace PelvaNix
             try
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
-                if (oMailHeader == null || !oMailHeader.OPERATION_ID.HasValue)
+                if (oMailHeader == null || oMailHeader.OPERATION_ID <= 0)
                 {
                     moBaton.Messages.Add(new CMessage("The mail names no operation, so it has no default text."));
                     return eReturn;
                 }
 
-                // Operation, sub-operation (-1 when none) and the active flag, as the other callers of this query pass them.
+                // Operation, sub-operation and the active flag, as the other callers of this query pass them.
                 lstParams = new List<string>();
-                lstParams.Add(oMailHeader.OPERATION_ID.Value.ToString());
-                lstParams.Add((oMailHeader.SUB_OPERATION_ID ?? -1).ToString());
+                lstParams.Add(oMailHeader.OPERATION_ID.ToString());
+                lstParams.Add(oMailHeader.SUB_OPERATION_ID.ToString());
                 lstParams.Add("1");
                 oDsTemplate = new CDBManager(ref moBaton).GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.COMMON, (int)CEnumerator.CommonSQL.GetDefaultMailByOperationId, lstParams), "SUBJECT,MESSAGE"));
                 if (oDsTemplate == null || oDsTemplate.Tables.Count == 0 || oDsTemplate.Tables[0].Rows.Count == 0)
                 {
-                    moBaton.Messages.Add(new CMessage("No default mail exists for operation " + oMailHeader.OPERATION_ID.Value + " and sub-operation " + (oMailHeader.SUB_OPERATION_ID ?? -1) + "."));
+                    moBaton.Messages.Add(new CMessage("No default mail exists for operation " + oMailHeader.OPERATION_ID + " and sub-operation " + oMailHeader.SUB_OPERATION_ID + "."));
                     return eReturn;
                 }
                 asTexts[0] = oDsTemplate.Tables[0].Rows[0]["SUBJECT"].ToString();
                 asTexts[1] = oDsTemplate.Tables[0].Rows[0]["MESSAGE"].ToString();
 
-                // Placeholders are filled only for a named object; if that fails the template text is kept.
-                if (oMailHeader.OBJECT_TYPE.HasValue && oMailHeader.OBJECT_ID != null && oMailHeader.OBJECT_ID.Count > 0)
+                // Placeholders are filled only for a named object type; if that fails the template text is kept.
+                if (oMailHeader.OBJECT_TYPE.HasValue)
                 {
-                    string[] asInterpreted = (string[])asTexts.Clone();
-                    if (new CUtility(ref moBaton).MessageInterpreter(ref asInterpreted, oMailHeader.OBJECT_TYPE.Value, oMailHeader.OBJECT_ID[0]) == CEnumerator.ReturnCode.Success)
+                    List<string> liInterpreted = new List<string>(asTexts);
+                    if (new CUtility(ref moBaton).MailMessageInterpreter(ref liInterpreted, oMailHeader, null, oMailHeader.ADDITIONAL_INFORMATION) == CEnumerator.ReturnCode.Success)
                     {
-                        asTexts = asInterpreted;
+                        asTexts = liInterpreted.ToArray();
                     }
                 }
                 rsSubject = asTexts[0];

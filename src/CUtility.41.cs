@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 
+using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using Wrench_MessageBank;
 using Wrench_Utilities;

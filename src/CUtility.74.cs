@@ -6,7 +6,9 @@ using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
+using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Utilities;
+using Operator = Wrench_Shared.CEnumerator.Utilities.Operator;
 
 namespace PelvaNix
 {

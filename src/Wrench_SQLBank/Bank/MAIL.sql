@@ -1,0 +1,6 @@
+--#9501 EXT_MAIL_HEADER: the subject and object of a saved mail
+SELECT MAIL_ID, SUBJECT, OBJECT_ID, OBJECT_TYPE, OPERATION_ID FROM MAIL_BOX WHERE MAIL_ID = {0}
+--#9502 EXT_MAIL_RECIPIENTS: the external recipients of a saved mail
+SELECT EXTERNAL_MAIL_ID, MAIL_MODE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID = {0}
+--#9503 EXT_MAIL_SENT: a saved mail is no longer pending for external sending
+UPDATE MAIL_BOX SET EXT_MAIL_PENDING = 0 WHERE MAIL_ID = {0}
