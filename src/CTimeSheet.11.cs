@@ -497,7 +497,7 @@ namespace PelvaNix
                                 // The mail is queued on a background task and not awaited, so this
                                 // method returns without waiting for it. Queue failures are never
                                 // seen here. The task gets the baton from CopyBaton, not moBaton.
-                                System.Threading.Tasks.Task.Factory.StartNew(() => oMailThread.SubmitToEmailQueue(oDsMailDetails));
+                                System.Threading.Tasks.Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true));
                             }
                         }
 
