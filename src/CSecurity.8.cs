@@ -99,7 +99,7 @@ namespace PelvaNix
         /// is no catch here, so every NucleusException and database failure reaches the caller
         /// after the finally block runs.
         /// </summary>
-        public SecurityAccess CheckWrenchCorrespondenceViewCopySecurity(int iObjectId, string sLoginName, ref CMessage sErrorMessage, Security enSecurityType)
+        public SecurityAccess CheckWrenchCorrespondenceViewCopySecurity(int iObjectId, string sLoginName, ref CMessage sErrorMessage, Document.Security enSecurityType)
         {
             CDiagnostics loDiag = new CDiagnostics(ref moBaton);
             CDBManager loDB = new CDBManager(ref moBaton);
@@ -367,7 +367,7 @@ namespace PelvaNix
                                     // fall through to the confidential check.
                                     if (iFetchMode == (int)FetchMode.AutoDraftToCorrespondenceUsers)
                                     {
-                                        if (enSecurityType == Security.Viewable)
+                                        if (enSecurityType == Document.Security.Viewable)
                                         {
                                             lsParams = new List<string>();
                                             lsParams.Add("viewed");
@@ -376,7 +376,7 @@ namespace PelvaNix
                                             eSecurityRights = SecurityAccess.Denied;
                                             return eSecurityRights;
                                         }
-                                        else if (enSecurityType == Security.Copyable)
+                                        else if (enSecurityType == Document.Security.Copyable)
                                         {
                                             // security for copy workflow
                                             lsParams = new List<string>();

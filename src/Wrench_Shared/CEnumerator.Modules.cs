@@ -1603,6 +1603,9 @@ namespace Wrench_Shared
             SNAGS = 2035,
             BIDS = 2036,
             GENERAL_SETTINGS = 2037,
+            Mod_Process_Management = 2038,
+            Mod_Library_Management = 2039,
+            Mod_Transmittal_Management = 2040,
         }
     }
 }

@@ -555,5 +555,12 @@ namespace Wrench_Shared
         {
             INVALID_PARAMETER = 1,
         }
+
+        /// <summary>Kinds of user group whose members are tracked on a correspondence (a document's own group, a child sent out).</summary>
+        public enum UserGroup
+        {
+            Group_Document = 1,
+            Group_ChildOut = 2,
+        }
     }
 }
