@@ -199,8 +199,8 @@ namespace PelvaNix
                 oWorkflowAgentCountData = null;
                 switch (iDocStatus)
                 {
-                    case (int)DocumentStatus.Approved:
-                    case (int)DocumentStatus.ApprovedRestricted:
+                    case (int)Document.DocumentStatus.Approved:
+                    case (int)Document.DocumentStatus.ApprovedRestricted:
                         // For approved confidential documents, the login must appear among the
                         // confidential correspondence users before any workflow or group check is
                         // tried.

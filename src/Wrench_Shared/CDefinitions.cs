@@ -9,17 +9,18 @@ namespace Wrench_Shared
         {
             EXTERNAL_USER_CREATED = 1,
         }
-        public const string DBM_FAILURE = "DBM_FAILURE";
+        public const CEnumerator.ReturnCode DBM_FAILURE = CEnumerator.ReturnCode.Failure;
         public const int DBM_SQL_EQUAL = (int)CEnumerator.DBManager.DBOperators.Equal;
-        public const string DBM_SUCCESS = "DBM_SUCCESS";
+        public const CEnumerator.ReturnCode DBM_SUCCESS = CEnumerator.ReturnCode.Success;
         public const int DOC_FAIL_OBJECT = 1;
         public const int DOC_FAIL_SELECT = 2;
         public enum DOC_STATUS
         {
             DOC_STATUS_DRAFT = 1,
+            DOC_STATUS_INCOMING_OFFICIAL = 2,
         }
-        public const string DOC_STATUS_DRAFT = "DOC_STATUS_DRAFT";
-        public const string DOC_STATUS_INCOMING_OFFICIAL = "DOC_STATUS_INCOMING_OFFICIAL";
+        public const int DOC_STATUS_DRAFT = (int)DOC_STATUS.DOC_STATUS_DRAFT;
+        public const int DOC_STATUS_INCOMING_OFFICIAL = (int)DOC_STATUS.DOC_STATUS_INCOMING_OFFICIAL;
         public const int ERROR_WRENCH_INVALID_PARAMETER_PASSED_TO_API = 3;
         public const string INBOX_SQL_QUERY_FOROPEN = "INBOX_SQL_QUERY_FOROPEN";
         public const string LC_STATUS_NOT_APPROVED = "LC_STATUS_NOT_APPROVED";

@@ -608,6 +608,14 @@ namespace Wrench_Shared
                 Write = 125,
                 WriteAccess = 126,
                 eEdit = EDIT,
+                All = 127,
+                CertificateOfPaymentApprove = 128,
+                CertificateOfPaymentView = 129,
+                CertificateOfPaymentWrite = 130,
+                CertificateOfPaymentComment = 131,
+                CertificateOfPaymentEdit = 132,
+                CertificateOfPaymentSign = 133,
+                CertificateOfPaymentRevision = 134,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

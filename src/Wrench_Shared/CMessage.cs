@@ -77,6 +77,8 @@ namespace Wrench_Shared
         public string Message { get; set; } = string.Empty;
         /// <summary>The message text (same value as Message).</summary>
         public string Text { get { return Message; } set { Message = value; } }
+        /// <summary>Length of the message text (callers test a message like a string: empty when 0).</summary>
+        public int Length { get { return Message.Length; } }
         /// <summary>Error code: the bank number of the message unless the caller gives one.</summary>
         public int Code { get; set; }
         /// <summary>Module of the bank entry.</summary>
