@@ -578,7 +578,7 @@ namespace PelvaNix
                     oMailList.mailExternalUsers.Add(new MailExternalUser
                     {
                         EXTERNAL_EMAIL_ID = oGenerateOTP.AUTHENTICATION_ID,
-                        MAIL_MODE = (int)MailMode.To
+                        MAIL_MODE = (int)CEnumerator.Mail.MailMode.To
                     });
 
 

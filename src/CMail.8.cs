@@ -579,7 +579,7 @@ namespace PelvaNix
                     asConstructorTokens);
 
                 // Filter the query to get only one field
-                sSQL = CSQLManager.FilterFields(sSQL, new[] { "FOLDER_ID" });
+                sSQL = CSQLManager.FilterFields(sSQL, "FOLDER_ID");
 
                 dsData = (new CDBManager(ref moBaton)).GetData(sSQL, false);
 

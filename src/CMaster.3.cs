@@ -374,8 +374,6 @@ namespace PelvaNix
                         {
                             case (int)CEnumerator.DBManager.DataTypes.INTEGER:
                             case (int)CEnumerator.DBManager.DataTypes.DOUBLE:
-                            case (int)CEnumerator.DBManager.DataTypes.DECIMAL:
-                            case (int)CEnumerator.DBManager.DataTypes.FLOAT:
 
                                 sWhereCondition = sFieldName + " = " + GetNumericKeyLiteral(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim());
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim(), out iKEY);
@@ -534,8 +532,6 @@ namespace PelvaNix
                         {
                             case (int)CEnumerator.DBManager.DataTypes.INTEGER:
                             case (int)CEnumerator.DBManager.DataTypes.DOUBLE:
-                            case (int)CEnumerator.DBManager.DataTypes.DECIMAL:
-                            case (int)CEnumerator.DBManager.DataTypes.FLOAT:
 
                                 sWhereCondition = sFieldName + " = " + GetNumericKeyLiteral(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim());
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim(), out iKEY);

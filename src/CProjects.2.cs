@@ -85,7 +85,7 @@ namespace PelvaNix
 
                 // The object id 30 and the ACCESS right are passed as they stand. A denial returns
                 // GeneralError without adding any message here.
-                if ((moSecurity.CheckSecurity(Objects.Customcharlov, 30, Masters.Security.ACCESS, moBaton.msLoginName, false) != SecurityAccess.GRANTED))
+                if ((moSecurity.CheckSecurity(Objects.Customcharlov, 30, CEnumerator.Masters.Security.ACCESS, moBaton.msLoginName, false) != SecurityAccess.GRANTED))
                 {
                     return eFunctionReturnValue;
                 }

@@ -352,6 +352,7 @@ namespace Wrench_Shared
             public enum Security
             {
                 Access = 1,
+                ACCESS = Access,
                 ADD = 2,
                 Add = ADD,
                 ADD_CHARACTERISTICS_VALUES = 3,

@@ -23,6 +23,7 @@ namespace Wrench_Shared
             BOY = Year,
             C_DATETIMEACCURACYTIME = Second,
             CurrentTime = Second,
+            CurrentDateAndTime = Second,
             D = Day,
             DATE = Day,
             Date = Day,

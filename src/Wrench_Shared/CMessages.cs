@@ -101,6 +101,12 @@ namespace Wrench_Shared
             return Add(messages, MessageType: MessageType.Error, returnCode: returnCode);
         }
 
+        /// <summary>Adds a message raised at a trace level (the side of the call it comes from), kept as its level.</summary>
+        public CMessage Add(CMessage messages, string MessageLocation, CEnumerator.TraceLevel eTraceLevel)
+        {
+            return Add(messages, MessageLocation, MessageLevel: (int)eTraceLevel);
+        }
+
         /// <summary>Adds a message at a given level.</summary>
         public CMessage Add(CMessage messages, int count)
         {
