@@ -30,7 +30,7 @@ namespace PelvaNix
             CDBManager oDbManager = null;
             List<string> lstArgs = null;
             bool isCheckedOut = false;
-            List<SQL> oSQLs = null;
+            List<Wrench_DataContract.Utilities.SQL> oSQLs = null;
 
             try
             {
@@ -47,8 +47,8 @@ namespace PelvaNix
                 lstArgs = new List<string>();
                 lstArgs.Add(iFileId.ToString());
 
-                oSQLs = new List<SQL>();
-                oSQLs.Add(new SQL()
+                oSQLs = new List<Wrench_DataContract.Utilities.SQL>();
+                oSQLs.Add(new Wrench_DataContract.Utilities.SQL()
                 {
                     Query = CSQLManager.GetSQL(CEnumerator.Modules.DOCMGMT, 40, null),
                     Parameter = lstArgs
@@ -155,7 +155,7 @@ namespace PelvaNix
             bool bReverseLinked = false;
             CUtility oUtility = new CUtility(ref moBaton);
 
-            List<Document.DocumentProperties> lstDocProperties = new List<Document.DocumentProperties>();
+            List<CEnumerator.Document.DocumentProperties> lstDocProperties = new List<CEnumerator.Document.DocumentProperties>();
 
             try
             {
@@ -190,7 +190,7 @@ namespace PelvaNix
                     Int32.TryParse(oDsInput.Tables[0].Rows[0]["INT_REV_NO"].ToString(), out iSourceIntRevNo);
                 }
 
-                lstDocProperties.Add(Document.DocumentProperties.ALL);
+                lstDocProperties.Add(CEnumerator.Document.DocumentProperties.ALL);
                 if (iSourceIntRevNo != -1)
                 {
                     GetDocumentDetails(iSourceDocId, ref oDs, lstDocProperties, iSourceIntRevNo);
@@ -249,7 +249,7 @@ namespace PelvaNix
 
                     // The same list instance also served the source lookup, so ALL is appended
                     // again on each row and the list grows with duplicates.
-                    lstDocProperties.Add(Document.DocumentProperties.ALL);
+                    lstDocProperties.Add(CEnumerator.Document.DocumentProperties.ALL);
 
                     if (iDestIntRevNo != -1)
                     {
@@ -356,7 +356,7 @@ namespace PelvaNix
                         // log names only the last referenced document number.
                         CSQLManager.MakeParm(ref oDsDetails, "IDOC_ID", DBManager.DataTypes.INTEGER, iDestinationDocId.ToString(), DBManager.DBOperators.EQUALS);
                         oDbManager.GetFieldValue<string>("DOC_INFO", "DOC_NO", ref strDocNo, oDsDetails);
-                        LogOperation(Operations.DOCUMENTREFURLED, iSourceDocId, -1, iSourceIntRevNo, iSourceVersionNo, CMsgManager.GetMessage(CEnumerator.Modules.SCHEDULING, 334, null, 1) + " '" + strDocNo + "'" + " has been added.");
+                        LogOperation(CEnumerator.Document.Operations.DOCUMENTREFURLED, iSourceDocId, -1, iSourceIntRevNo, iSourceVersionNo, CMsgManager.GetMessage(CEnumerator.Modules.SCHEDULING, 334, null, 1) + " '" + strDocNo + "'" + " has been added.");
                     }
                 }
 
