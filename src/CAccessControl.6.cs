@@ -42,13 +42,13 @@ namespace PelvaNix
             string sOTP = string.Empty;
             List<string> oParameters;
             DataSet oDsUsers = null;
-            List<SQL> oSQLList = null;
+            List<Wrench_DataContract.Utilities.SQL> oSQLList = null;
             CDBManager oDBManager = null;
             DataSet oDsSplRec;
             DataSet oDsMailDetails = null;
             CUtility oCUtility = null;
             MailList oMailList;
-            MailRequest oMailRequest;
+            Wrench_DataContract.Mail.MailRequest oMailRequest;
             MailInternalUser oMailInternalUser;
             int iOTPSource = -1;
             int iAuthenticationMode = -1;
@@ -96,8 +96,8 @@ namespace PelvaNix
                 if (!Enum.IsDefined(typeof(OTPSource), iOTPSource))
                 {
                     oParameters.Add(sUser);
-                    oSQLList = new List<SQL>();
-                    oSQLList.Add(new SQL
+                    oSQLList = new List<Wrench_DataContract.Utilities.SQL>();
+                    oSQLList.Add(new Wrench_DataContract.Utilities.SQL
                     {
                         Query = CSQLManager.GetSQL(CEnumerator.Modules.COMMON, (int)CEnumerator.Common.COMMON_CONFIG_SQL),
                         Parameter = oParameters
@@ -116,8 +116,8 @@ namespace PelvaNix
                             if (oDBManager.GetRowCount(CEnumerator.Table.ORIGIN.ToString(), "ORIGIN_ID", oOriginDs) > 0)
                             {
                                 oDsUsers = new DataSet();
-                                oSQLList = new List<SQL>();
-                                oSQLList.Add(new SQL
+                                oSQLList = new List<Wrench_DataContract.Utilities.SQL>();
+                                oSQLList.Add(new Wrench_DataContract.Utilities.SQL
                                 {
                                     Query = CSQLManager.GetSQL(CEnumerator.Modules.ACCESS_CONTROL, (int)CEnumerator.AccessControl.SEL_ORIGIN_MFA_SETTINGS_SQL)
                                 });
@@ -128,8 +128,8 @@ namespace PelvaNix
                                 oDsUsers = new DataSet();
                                 oParameters = new List<string>();
                                 oParameters.Add(iOriginId.ToString());
-                                oSQLList = new List<SQL>();
-                                oSQLList.Add(new SQL
+                                oSQLList = new List<Wrench_DataContract.Utilities.SQL>();
+                                oSQLList.Add(new Wrench_DataContract.Utilities.SQL
                                 {
                                     Query = CSQLManager.GetSQL(CEnumerator.Modules.ACCESS_CONTROL, (int)CEnumerator.AccessControl.SEL_DEFAULT_MFA_SETTINGS_SQL, oParameters)
                                 });
@@ -145,8 +145,8 @@ namespace PelvaNix
                 oParameters = new List<string>();
                 oParameters.Add(sUser);
                 oDsSplRec = new DataSet();
-                oSQLList = new List<SQL>();
-                oSQLList.Add(new SQL
+                oSQLList = new List<Wrench_DataContract.Utilities.SQL>();
+                oSQLList.Add(new Wrench_DataContract.Utilities.SQL
                 {
                     Query = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.ACCESS_CONTROL, (int)CEnumerator.AccessControl.SEL_USER_SQL), "USER_ID,EXT_MAIL_ID,MOBILE"),
                     Parameter = oParameters
@@ -186,7 +186,7 @@ namespace PelvaNix
                     Dictionary<string, List<string>> additionalInformation = new Dictionary<string, List<string>>();
                     additionalInformation.Add("OTP", new List<string> { sOTP });
                     oMailList = new MailList();
-                    oMailRequest = new MailRequest();
+                    oMailRequest = new Wrench_DataContract.Mail.MailRequest();
                     oMailRequest.mailList = new List<MailList>();
                     oMailList.PROCESS_ID = 1;
                     oMailList.mailHeader = new MailHeader
@@ -211,7 +211,7 @@ namespace PelvaNix
                     {
                         moMailThread = oCUtility.CopyBaton(moBaton);
                         oMailThread = new CMail(ref moMailThread);
-                        Task.Factory.StartNew(() =>
+                        System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             oMailThread.MailOperationsBulk(Operations.CREATE, ref oDsMailDetails);
                         });
