@@ -18,6 +18,7 @@ using static Wrench_Shared.CEnumerator.WAFileManager;
 
 using Microsoft.Exchange.WebServices;
 using System.Configuration.Assemblies;
+using MailSubOperations = Wrench_Shared.CEnumerator.Works.MailSubOperations;
 
 namespace PelvaNix
 {

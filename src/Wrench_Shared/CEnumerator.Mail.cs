@@ -1149,6 +1149,13 @@ namespace Wrench_Shared
             {
                 public const string EXT_MAIL_PENDING = "EXT_MAIL_PENDING";
             }
+            /// <summary>Kinds of HTML table a mail places (HTMLTableDetails.mailType); the text tables are the template types of the same name.</summary>
+            public enum MailPlaceHolders
+            {
+                VERTICAL_TEXT_TABLE = MailTemplateType.VERTICAL_TEXT_TABLE,
+                HORIZONTAL_TEXT_TABLE = MailTemplateType.HORIZONTAL_TEXT_TABLE,
+                DRIVER_TABLE = 6,
+            }
         }
     }
 }
