@@ -8,6 +8,7 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_FileManager;
+using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {

@@ -9,6 +9,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
+using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {

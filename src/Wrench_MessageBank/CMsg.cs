@@ -13,7 +13,7 @@ namespace Wrench_MessageBank
             /// <summary>Security numbers as the callers name them; each names its own entry.</summary>
             public enum Security
             {
-                CREATE_USER = 20003,
+                CREATE_USER = (int)Wrench_Shared.CEnumerator.Masters.Security.CREATE_USER,
                 USER_NAME_AVAIL_QRY = 20004,
                 USER_NAME_NOT_AVAIL = 20005,
                 REQUIRED_SIGN_OFF_GROUP_PRIMARY = 20006,

@@ -59,6 +59,36 @@ namespace Wrench_Shared
                 public const string UserMstr = "USER_MSTR";
                 public const string FileIndex = "FILE_INDEX";
             }
+            /// <summary>Param: the column names the callers filter on (MakeParm, GetRowCount, GetFieldValue).</summary>
+            public static class Param
+            {
+                public const string BOQ_ID = "BOQ_ID";
+                public const string BOQ_ITEM_ID = "BOQ_ITEM_ID";
+                public const string FILE_ID = "FILE_ID";
+                public const string LOGIN_NAME = "LOGIN_NAME";
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
+                public const string ORDER_ID = "ORDER_ID";
+                public const string ORDER_SPECIALISATION_ID = "ORDER_SPECIALISATION_ID";
+                public const string ORD_AREA_ID = "ORD_AREA_ID";
+                public const string SPECIALISATION_ID = "SPECIALISATION_ID";
+                public const string USER_ID = "USER_ID";
+            }
+            /// <summary>Table: the database table names the callers count and read rows of.</summary>
+            public static class Table
+            {
+                public const string BOQ_HDR = "BOQ_HDR";
+                public const string BOQ_ITEM_DTL = "BOQ_ITEM_DTL";
+                public const string FILE_INDEX = "FILE_INDEX";
+                public const string ORDER_AREA = "ORDER_AREA";
+                public const string ORDER_MASTER = "ORDER_MASTER";
+                public const string ORDER_RESOURCES = "ORDER_RESOURCES";
+                public const string ORDER_SPECIALISATION = "ORDER_SPECIALISATION";
+                public const string ORDER_SPECIALISATION_AREA = "ORDER_SPECIALISATION_AREA";
+                public const string ORDER_SPECIALISATION_ATTACHMENTS = "ORDER_SPECIALISATION_ATTACHMENTS";
+                public const string ORDER_SPECIALISATION_RESOURCES = "ORDER_SPECIALISATION_RESOURCES";
+                public const string SPECIALISATION_MASTER = "SPECIALISATION_MASTER";
+            }
         }
 
         /// <summary>DatabaseColumn values as the callers name them; spellings of one name are aliases.</summary>

@@ -1152,8 +1152,8 @@ namespace Wrench_Shared
             /// <summary>Kinds of HTML table a mail places (HTMLTableDetails.mailType); the text tables are the template types of the same name.</summary>
             public enum MailPlaceHolders
             {
-                VERTICAL_TEXT_TABLE = MailTemplateType.VERTICAL_TEXT_TABLE,
-                HORIZONTAL_TEXT_TABLE = MailTemplateType.HORIZONTAL_TEXT_TABLE,
+                VERTICAL_TEXT_TABLE = (int)MailTemplateType.VERTICAL_TEXT_TABLE,
+                HORIZONTAL_TEXT_TABLE = (int)MailTemplateType.HORIZONTAL_TEXT_TABLE,
                 DRIVER_TABLE = 6,
             }
         }

@@ -433,6 +433,7 @@ namespace Wrench_Shared
                 View_Access = 71,
                 W = 72,
                 WRITE = 73,
+                CREATE_USER = 75,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed
