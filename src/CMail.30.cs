@@ -17,6 +17,7 @@ using static Wrench_Shared.CEnumerator.MailBee;
 using static Wrench_Shared.CEnumerator.Radar;
 using static Wrench_Shared.CEnumerator.SnagList;
 using static Wrench_Utilities.CTools;
+using RecepMode = Wrench_Shared.CEnumerator.Mail.RecipientMode;
 namespace PelvaNix
 {
     public partial class CMail

@@ -8,6 +8,7 @@ using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
+using SQL = Wrench_Shared.CEnumerator.PersonalFolder.SQL;
 
 namespace PelvaNix
 {

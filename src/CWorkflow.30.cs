@@ -13,6 +13,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using NV = Wrench_Utilities.NVLookupTable;
 using Enumerator = Wrench_Shared.CEnumerator;
+using SQL = Wrench_Shared.CEnumerator.Workflow.SQL;
 
 using Wrench_SQLBank;
 using Wrench_MessageBank;

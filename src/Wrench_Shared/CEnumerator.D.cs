@@ -584,6 +584,38 @@ namespace Wrench_Shared
                 DELEGATE_REJECTION = 6,
                 DELEGATE_REJECTION_WITHATTACH = 7,
             }
+            /// <summary>Operations a delegation request carries (OPERATION_ID of the delegation and of its resources).</summary>
+            public enum DelegationOperationIds
+            {
+                Save = 1,
+                Update = 2,
+                Cancel = 3,
+            }
+            /// <summary>SQL numbers of the delegation pieces (banks keyed by the module the caller names).</summary>
+            public enum Procedures
+            {
+                GET_DELEGATION_HISTORY = 20135,
+                RESERVEIDENTIFIER = 20136,
+                DELETE_DELEGATION_DTL = 20137,
+                DELETE_DELEGATION_FILTER_OBJECTS = 20138,
+                DELETE_DELEGATION = 20139,
+                GET_DELEGATION_DETAILS = 20140,
+                GET_DELEGATION_RESOURCE_DTL = 20141,
+                UPDATE_DELEGATION_REQUEST = 20142,
+                DELETE_DELEGATION_RESOURCE_DTL = 20143,
+                DELETE_DELEGATION_FILTER_OBJECT = 20144,
+                GET_DELEGATION_FILTER_OBJECTS = 20145,
+                CHECK_RESOURCE_DELEGATION = 20146,
+                CHECK_PROJECT_DELEGATION = 20147,
+                CHECK_USER_DELEGATION = 20148,
+                CHECK_ITEM_DELEGATION = 20149,
+                GET_DELEGATION_STATUS = 20150,
+                GET_DELEGATION_ITEM_LIST = 20151,
+                GET_DELEGATION_LIST = 20152,
+                GET_DELEGATION_DTL = 20153,
+                GET_DELEGATION_LIST_BY_DATE = 20154,
+                COMPLETE_DELEGATION_REQUEST = 20155,
+            }
         }
     }
 

@@ -418,6 +418,13 @@ namespace Wrench_Shared
                 Simple = 7,
                 Thumbnail = 8,
             }
+            /// <summary>SQL numbers of the personal folder search (banks keyed by the module the caller names).</summary>
+            public enum SQL
+            {
+                CUSTOM_CRITERIA_GET = 20132,
+                TRANSMITTAL_WBS_WHERE_RFDNAME = 20133,
+                TRANSMITTAL_WBS_WHERE_RFDNAME1 = 20134,
+            }
         }
     }
 }
