@@ -17,6 +17,7 @@ using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Operations = Wrench_Shared.CEnumerator.Masters.Operations;
+using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {

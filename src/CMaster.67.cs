@@ -12,6 +12,7 @@ using System.Collections.Generic;
 
 using System.Data;
 using System.Linq;
+using static Wrench_Shared.CEnumerator;
 
 #endregion
 

@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Data.SqlClient;
 using System.Web;
 using Newtonsoft.Json;
+using static Wrench_Shared.CEnumerator;
 
 namespace PelvaNix
 {

@@ -17,6 +17,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 
 using Wrench_Utilities;
+using static Wrench_Shared.CEnumerator;
 
 
 namespace PelvaNix
