@@ -18,6 +18,7 @@ using static Wrench_Shared.CEnumerator.Radar;
 using static Wrench_Shared.CEnumerator.SnagList;
 using static Wrench_Utilities.CTools;
 using RecepMode = Wrench_Shared.CEnumerator.Mail.RecipientMode;
+using MailManager = Wrench_Shared.CEnumerator.MailManagerCodes;
 namespace PelvaNix
 {
     public partial class CMail

@@ -17,7 +17,8 @@ using System.DirectoryServices;
 using static Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Operations = Wrench_Shared.CEnumerator.Masters.Operations;
-using static Wrench_Shared.CEnumerator;
+using Modules = Wrench_Shared.CEnumerator.Modules;
+using Masters = Wrench_Shared.CEnumerator.Masters;
 
 namespace PelvaNix
 {

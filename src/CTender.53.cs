@@ -13,7 +13,7 @@ using E_Enumerator = Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
 using Wrench_DataContract.Utilities;
-using static Wrench_Shared.CEnumerator;
+using Tender = Wrench_Shared.CEnumerator.Tender;
 
 namespace PelvaNix
 {

@@ -17,7 +17,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 
 using Wrench_Utilities;
-using static Wrench_Shared.CEnumerator;
+using Tender = Wrench_Shared.CEnumerator.Tender;
 
 
 namespace PelvaNix

@@ -136,6 +136,9 @@ namespace Wrench_MessageBank
             INPUT_PARAMETERS_INSUFFICIENT = 1,
             NODATA_FOUND = 2,
             CATCH_EXCEPTION = 3,
+            EXCEPTION = 20198,
+            MANDATORY_DATA_MISSING = 20199,
+            UNKNOWN_EXCEPTION = 20200,
         }
 
         /// <summary>CommonMsgConstants numbers.</summary>
@@ -418,6 +421,11 @@ namespace Wrench_MessageBank
         public enum Utility
         {
             METHOD_ARGUMENT_NULL = 1,
+            UTILITY_INPUT_NOT_SUPPLIED = 20193,
+            UTILITY_REMOVE_LINK_FAILED = 20194,
+            UTILITY_EXCEPTION = 20195,
+            UTILITY_LINK_AUTH = 20196,
+            UTILITY_UNAUTHORIZED_LINK_DELETION = 20197,
         }
 
         /// <summary>enumDefectMgmt numbers.</summary>

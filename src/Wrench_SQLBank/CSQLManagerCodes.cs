@@ -341,6 +341,14 @@ namespace Wrench_SQLBank
             MasterDelete_PredefinedLov_Old_Edit = 2,
             MasterValidateUpdate_LOVSetting = 3,
             BizLogic_Not_In_Users_Text = 4,
+            ExtentPersonalFolderViewMode = 20185,
+            ClearPersonalFolderStructureUserCache = 20186,
+            ClearPersonalFolderStructureCache = 20187,
+            GetParentFolderAccessUserDtls = 20188,
+            GetPFFacilitySecurityDetail = 20189,
+            GetPFDocumentSecurityDetail = 20190,
+            GetPFInfopodSecurityDetail = 20191,
+            GetPersonalFolderInfo = 20192,
         }
 
         /// <summary>ServerMstTable names.</summary>
@@ -429,6 +437,12 @@ namespace Wrench_SQLBank
         public enum Utility
         {
             UTILITY_REMOVELINK_VALIDATE = 1,
+            UTILITY_REMOVELINK_DELETEDOCUMENTLINKS = 20179,
+            UTILITY_REMOVELINK_DELETEPHYSICALFILELINKS = 20180,
+            UTILITY_REMOVELINK_DELETESEARCHRESULTDETAILS = 20181,
+            UTILITY_REMOVELINK_DELETEJOINS = 20182,
+            UTILITY_REMOVELINK_DELETESEARCHLITERALS = 20183,
+            UTILITY_REMOVELINK_DELETETILELAYOUT = 20184,
         }
 
         /// <summary>enumDefectMgmt numbers.</summary>

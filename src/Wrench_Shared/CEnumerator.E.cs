@@ -166,6 +166,7 @@ namespace Wrench_Shared
                 UPDATE_ALTERNATE_DRIVE_CONFIG_WBS = 4,
                 ADD_USER_ROLE = 5,
                 UPDATE_ORDER_SETTINGS = 6,
+                GET_ROOT_WBS = 20201,
             }
             /// <summary>ProjectMessageID values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProjectMessageID

@@ -469,6 +469,14 @@ namespace Wrench_Shared
                 StatusChange = 8,
                 SubCategoryChange = 9,
                 UnassignUser = 10,
+                MovetoRouteMap = 20169,
+                Submit = 20170,
+                Accept = 20171,
+                Approve = 20172,
+                Finalise = 20173,
+                ReRouteSnag = 20174,
+                MarkasLinked = 20175,
+                CustomerReject = 20176,
             }
             /// <summary>NotificationActionee values as the callers name them; spellings of one name are aliases.</summary>
             public enum NotificationActionee

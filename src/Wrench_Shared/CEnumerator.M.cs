@@ -1099,6 +1099,15 @@ namespace Wrench_Shared
             GeneralException = 2,
             ORDER_DETAIL_REQUIRED = 3,
             PROVIDE_FROM_AND_TO_DATE = 4,
+            USERS_COLLECTION_EMPTY = 20159,
+            INVALID_USER_ID = 20160,
+            USER_ARE_ALREADY_EXISTS_WITH_SAME_GROUPCODE = 20161,
+            DELETE_OPERATION_NOT_PERMITTED = 20162,
+            INVALID_USER_LOGIN_CRITERIA = 20163,
+            INVLAID_USER_ID_WITH_GROUP_CODE = 20164,
+            USERNAME_NOT_EXISTS = 20165,
+            CATCH_EXCEPTION_BLOCK_MSG = 20166,
+            ONLY_ADMIN_CAN_ADD_EDIT_ADMIN_USERS = 20167,
         }
 
         /// <summary>MessageID values as the callers name them; spellings of one name are aliases.</summary>

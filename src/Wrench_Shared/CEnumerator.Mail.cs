@@ -950,6 +950,7 @@ namespace Wrench_Shared
                 UPDATE = 97,
                 UpdateAppointmentRecipientsMailMessage = 98,
                 WRENCHXCHANGE = 99,
+                SendMailBatch = 20158,
             }
             /// <summary>PreProcSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum PreProcSQL

@@ -434,6 +434,8 @@ namespace Wrench_Shared
                 W = 72,
                 WRITE = 73,
                 CREATE_USER = 75,
+                SecurityObject = 20156,
+                Permission = 20157,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

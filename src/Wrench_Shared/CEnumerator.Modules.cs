@@ -1603,6 +1603,8 @@ namespace Wrench_Shared
             SNAGS = 2035,
             BIDS = 2036,
             GENERAL_SETTINGS = 2037,
+            PARAMETER_VALIDATIONS = 20177,
+            DOCUMENTSEARCH = 20178,
         }
     }
 }

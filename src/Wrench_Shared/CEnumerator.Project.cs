@@ -608,6 +608,14 @@ namespace Wrench_Shared
                 Write = 125,
                 WriteAccess = 126,
                 eEdit = EDIT,
+                All = 20203,
+                CertificateOfPaymentApprove = 20204,
+                CertificateOfPaymentView = 20205,
+                CertificateOfPaymentWrite = 20206,
+                CertificateOfPaymentComment = 20207,
+                CertificateOfPaymentEdit = 20208,
+                CertificateOfPaymentSign = 20209,
+                CertificateOfPaymentRevision = 20210,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

@@ -239,9 +239,11 @@ namespace Wrench_Shared
             SECURITY_ID = 7,
         }
 
-        /// <summary>Tags values as the callers name them; spellings of one name are aliases.</summary>
-        public enum Tags
+        /// <summary>Tags: tokens the callers put into queries.</summary>
+        public static class Tags
         {
+            /// <summary>Stands for a single quote inside a query passed on as a bank parameter (the code's own token).</summary>
+            public const string NCS_SINGLE_QUOTES = "*_ZENDAVO_SINGLE_QUOTES_*";
         }
 
         /// <summary>TaskAdHocAssignRule values as the callers name them; spellings of one name are aliases.</summary>

@@ -322,6 +322,8 @@ namespace Wrench_Shared
                 Service = 1,
                 Supply = 2,
                 Work = 3,
+                BQTender = 20214,
+                EForm = 20215,
             }
             /// <summary>TenderMailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderMailSubOperation
@@ -400,6 +402,9 @@ namespace Wrench_Shared
                 TENDER_CLOSED = 12,
                 TimeErrors = 13,
                 WON = 14,
+                Live = 20211,
+                Approved = 20212,
+                Obsoleted = 20213,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses
