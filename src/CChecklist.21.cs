@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_Utilities;
+using Wrench_SQLBank;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using static Wrench_Shared.CEnumerator;
 using Wrench_Utilities;
 using Wrench_DataContract;
 using Wrench_DataContract.Utilities ;
+using Wrench_DataContract.Checklist;
 namespace PelvaNix
 {
     public partial class CChecklist

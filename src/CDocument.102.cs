@@ -11,6 +11,7 @@ using Wrench_Utilities;
 using System.Reflection;
 
 using Wrench_DataContract;
+using Wrench_MessageBank;
 
 #endregion
 

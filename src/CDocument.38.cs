@@ -13,6 +13,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
+using Attachment = Wrench_Shared.CEnumerator.Object.Document.Attachment;
 
 namespace PelvaNix
 {

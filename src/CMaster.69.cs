@@ -3,6 +3,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Error = Wrench_Shared.CEnumerator.Masters.Error;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -10,6 +10,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using ModuleList = Wrench_Shared.CEnumerator.Meeting.ModuleList;
 using Minute = Wrench_DataContract.Meeting.Minute;
 
 namespace PelvaNix

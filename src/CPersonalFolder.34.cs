@@ -9,6 +9,7 @@ using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using static Wrench_Shared.CEnumerator;
+using PersonalFolderMessages = Wrench_Shared.CEnumerator.PersonalFolder.PersonalFolderMessages;
 
 namespace PelvaNix
 {

@@ -7,6 +7,7 @@ using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
+using Exceptions = Wrench_Shared.CEnumerator.Project.Exceptions;
 
 namespace PelvaNix {
     public partial class CProjects {

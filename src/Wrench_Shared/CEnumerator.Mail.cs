@@ -661,6 +661,7 @@ namespace Wrench_Shared
                 CPM_MATERIAL_APPROVAL = 172,
                 CPM_EQUIPMENT_APPROVAL = 173,
                 DOCUMENTSUBMISSIONREQUEST = 174,
+                ENQUIRY = 20227,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations

@@ -8,6 +8,11 @@ namespace Wrench_Shared
         /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
         public class Masters : MastersBase
         {
+            /// <summary>Error messages of the Masters module (Modules.eMaster).</summary>
+            public enum Error
+            {
+                eGeneralException = 20242,
+            }
             public const int ActivityMaster = 1;
             public const int BLOCK_MASTER_AUTOGEN_BLOCK_DATA_TYPE_MSG = 2;
             public const int BLOCK_MASTER_AUTOGEN_BLOCK_NUM_LENGTH_MSG = 3;

@@ -8,6 +8,21 @@ namespace Wrench_Shared
         /// <summary>Meeting groups the enums below and the numbers callers read from it directly.</summary>
         public static class Meeting
         {
+            /// <summary>SQL numbers of the meeting minutes (bank Modules.MEETING).</summary>
+            public enum ModuleList
+            {
+                Minutes_Minute_Details = 20244,
+                Minutes_Actionee = 20245,
+                Minutes_Non_Invitee = 20246,
+                Minutes_Attachments = 20247,
+                Minutes_Comments = 20248,
+                Meeting_Minute_Fetch = 20249,
+                Get_Meeting = 20250,
+                Approve_minutes = 20251,
+                Minutes_By_Id = 20252,
+                Scheduled_Count = 20253,
+                PreReSchedule_Count = 20254,
+            }
             public const int GetEscalationResults = 1;
             public const int GetItemComments = 2;
             public const int GetMeeting = 3;

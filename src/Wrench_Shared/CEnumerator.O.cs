@@ -49,6 +49,12 @@ namespace Wrench_Shared
                         iDocs = 1,
                         Transmittal = 2,
                     }
+                    /// <summary>AttachmentType: how a file came to a document (AUTO_ATTACH: 1 attached by the system, 0 by the user).</summary>
+                    public enum AttachmentType
+                    {
+                        NonAutoAttachment = 0,
+                        AutoAttachment = 1,
+                    }
                 }
                 /// <summary>Mail groups the enums below.</summary>
                 public static class Mail

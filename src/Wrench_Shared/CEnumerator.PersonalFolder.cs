@@ -285,6 +285,15 @@ namespace Wrench_Shared
             public enum PersonalFolderMessages
             {
                 NoValidObject = 1,
+                DB_SEL_FLDR_DET = 20218,
+                DOC_ALL_RECS_ERROR = 20219,
+                DOC_SET_CONFIG_INVALID = 20220,
+                FILTER_OR_SORT_INVALID = 20221,
+                FOLDER_QUERY_FAILED = 20222,
+                GRID_NO_RECS = 20223,
+                INVALID_FOLDER_ID = 20224,
+                SQL_VALIDATION = 20225,
+                USER_NO_RECS = 20226,
             }
             /// <summary>PersonalFolderNodeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PersonalFolderNodeType

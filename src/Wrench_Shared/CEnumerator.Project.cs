@@ -8,6 +8,11 @@ namespace Wrench_Shared
         /// <summary>Project groups the enums below and the numbers callers read from it directly.</summary>
         public static class Project
         {
+            /// <summary>Exception messages of the project pieces (client maintenance).</summary>
+            public enum Exceptions
+            {
+                BLOGIC_LAYER_VALIDATION_ERROR = 20243,
+            }
             public const int DOC_INFO = 1;
             public const int GET_PROJECT = 2;
             public const int ORDER_ID = 3;

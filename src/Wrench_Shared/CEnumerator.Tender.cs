@@ -8,6 +8,28 @@ namespace Wrench_Shared
         /// <summary>Tender groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tender
         {
+            public const int INPUT_PARAMETER_INVALID = 20230;
+            public const int DATA_NOT_AVAILABLE = 20231;
+            public const int ERROR_ID = 20232;
+            public const int TENDER_CANCELLED = 20233;
+            public const int ALRDAY_CLOSED = 20234;
+            public const int ENQUIRY = (int)Mail.MailOperationList.ENQUIRY;
+            public const int VENDOR_NOTIFICATION = (int)TenderMailSubOperation.VENDOR_NOTIFICATION;
+            public const int VENDOR_BID_CLOSE = (int)TenderMailSubOperation.VENDOR_BID_CLOSE;
+            /// <summary>AdditionalInformation groups the enums below.</summary>
+            public static class AdditionalInformation
+            {
+                /// <summary>FormType: the kind of form additional information comes from (ORIGIN_TYPE).</summary>
+                public enum FormType
+                {
+                    EForm = 1,
+                }
+            }
+            /// <summary>TenderOperations: operations on a tender.</summary>
+            public enum TenderOperations
+            {
+                Obsolete = 1,
+            }
             public const int DeleteBidHeaderCurrency = 1;
             public const int DeleteBidHeaderOtherCharges = 2;
             public const int DeleteBidHeaderPartial = 3;
@@ -365,6 +387,8 @@ namespace Wrench_Shared
                 VendorApprovalRejected = 35,
                 VendorRemovedRestricted = 36,
                 VendorRemovedUnqualified = 37,
+                VENDOR_NOTIFICATION = 20228,
+                VENDOR_BID_CLOSE = 20229,
             }
             /// <summary>TenderManagementTeamOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderManagementTeamOperations
