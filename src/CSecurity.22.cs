@@ -11,6 +11,7 @@ using System.Net.Mail;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Wrench_Radar;
+using MessageBank = Wrench_Shared.CEnumerator.MessageBank;
 using System.Web;
 using System.DirectoryServices;
 

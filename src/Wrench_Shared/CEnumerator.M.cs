@@ -875,6 +875,17 @@ namespace Wrench_Shared
                 NoDataReturnedFromDatabase = 3,
                 InvalidInputDataset = 4,
             }
+            /// <summary>Security messages (numbers of the message bank).</summary>
+            public enum Security
+            {
+                InvalidInputDataSet = 20400,
+                Unhandled = 20401,
+            }
+            /// <summary>Task schedule messages (numbers of the message bank).</summary>
+            public enum TaskSchedule
+            {
+                WrongNumberOfInputTables = 20402,
+            }
         }
 
         /// <summary>MessageBankMessages values as the callers name them; spellings of one name are aliases.</summary>
