@@ -14,6 +14,7 @@ using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
 using Wrench_DataContract.Utilities;
 using Tender = Wrench_Shared.CEnumerator.Tender;
+using Mail = Wrench_Shared.CEnumerator.Mail;
 
 namespace PelvaNix
 {

@@ -59,6 +59,15 @@ namespace Wrench_Shared
         /// <summary>MailBee groups the enums below.</summary>
         public static class MailBee
         {
+            /// <summary>Enums groups the mail kinds of the mail library as the mail header stores them.</summary>
+            public static class Enums
+            {
+                /// <summary>Body format of a mail (mailHeader.CONTENT_TYPE): the same values as Mail.ContentTypes.</summary>
+                public enum MailMessageBodyFormat
+                {
+                    Html = (int)Mail.ContentTypes.HTML,
+                }
+            }
             /// <summary>Mime values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mime
             {

@@ -8,6 +8,7 @@ namespace Wrench_Shared
         /// <summary>Mail groups the enums below and the numbers callers read from it directly.</summary>
         public class Mail : MailBase
         {
+            public const int MAIL_FAILED = 20424;
             public const int Bcc = 1;
             public const int Cc = 2;
             public const int External = 3;

@@ -8,6 +8,27 @@ namespace Wrench_Shared
         /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
         public class Masters : MastersBase
         {
+            public const int NationalityId = 20403;
+            public const int mNationalityIdFail = 20404;
+            public const int UpdateUser = 20405;
+            public const int UpdateExtUserAccounts = 20406;
+            public const int SetDefaultPlantForUser = 20407;
+            public const int UpdateUserPlants = 20408;
+            public const int RemoveUserPlants = 20409;
+            public const int UpdateUserAuthentication = 20410;
+            public const int RemoveUserAuthentication = 20411;
+            public const int UpdateUserCostDetails = 20412;
+            public const int RemoveUserCostDetails = 20413;
+            public const int UpdateUSER_MSTR = 20414;
+            public const int GetUserGroupDesc = 20415;
+            public const int mFetchingUserGroupfailure = 20416;
+            public const int UpdatePrimaryUserGroup = 20417;
+            public const int UpdateUserGroup = 20418;
+            public const int mGettingUpdateProjectTypeschemafailure = 20419;
+            public const int mUserImageUpdationFailure = 20420;
+            public const int OldUserNames = 20421;
+            public const int mOldUserNamesFail = 20422;
+            public const int sErrorDBManagerFailure = 20423;
             /// <summary>Error messages of the Masters module (Modules.eMaster).</summary>
             public enum Error
             {
