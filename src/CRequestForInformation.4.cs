@@ -11,6 +11,7 @@ using Wrench_Radar;
 using Wrench_DataContract;
 using RequestForInformation = Wrench_DataContract.RequestForInformation;
 using static Wrench_Shared.CEnumerator;
+using RFI = Wrench_Shared.CEnumerator.RequestForInformation;
 
 namespace PelvaNix
 {

@@ -10,6 +10,7 @@ using System.Net.NetworkInformation;
 using Wrench_DataContract.Tender;
 using Wrench_Shared;
 using Wrench_MessageBank;
+using Wrench_SQLBank;
 using System.Threading.Tasks;
 using System.Xml.Schema;
 using System.Data.Common;

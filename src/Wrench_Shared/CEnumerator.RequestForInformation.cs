@@ -8,11 +8,19 @@ namespace Wrench_Shared
         /// <summary>RequestForInformation groups the enums below.</summary>
         public static class RequestForInformation
         {
+            /// <summary>RFICategory: the categories of an RFI, the same values as Category.</summary>
+            public enum RFICategory
+            {
+                IMPACT = (int)Category.IMPACT,
+                TENDERS = (int)Category.TENDERS,
+            }
             /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
             public enum Category
             {
                 GENERAL = 1,
                 PROJECT_GENERAL = 2,
+                IMPACT = 20446,
+                TENDERS = 20447,
             }
             /// <summary>ConversationHistoryCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum ConversationHistoryCode
@@ -119,6 +127,22 @@ namespace Wrench_Shared
                 TASK_PROJECT_GENERAL_OBJ_ERROR = 26,
                 UserNotExist = 27,
                 UserNotProjectMember = 28,
+                CANNOT_ADD_SELF_RFI = 20425,
+                DUPLICATE_RFI_OBJECTS = 20426,
+                DUPLICATE_RFI_RECIPIENTS = 20427,
+                DUPLICATE_RFI_REFERENCES = 20428,
+                GENERIC_EXCEPTION = 20429,
+                MIXED_SUBM_RFI_REFS = 20430,
+                MIXED_TENDER_RFI_REFS = 20431,
+                NOT_A_TENDER = 20432,
+                RECIPIENT_ALREADY_ADDED = 20433,
+                REFERENCED_OBJECT_EXIST_IN_RFI = 20434,
+                REFERENCED_RFI_NOT_EXIST = 20435,
+                RESOURCE_DOESNOT_EXIST = 20436,
+                RESOURCE_NOT_IN_PROJECT = 20437,
+                RFI_DOC_NOT_EXIST = 20438,
+                RFI_DOESNOT_EXIST = 20439,
+                RFI_UPDATE_WITH_NO_OBJECTS = 20440,
             }
             /// <summary>MSG values as the callers name them; spellings of one name are aliases.</summary>
             public enum MSG
@@ -220,6 +244,8 @@ namespace Wrench_Shared
                 Invalid = 1,
                 OnHold = 2,
                 Responded = 3,
+                PENDING = 20441,
+                UNASSIGNED = 20442,
             }
             /// <summary>RFIStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum RFIStatuses
@@ -256,6 +282,9 @@ namespace Wrench_Shared
                 GetRFIStatus = 2,
                 UpdateRFIConvConvType = 3,
                 UpdateRFIDetails = 4,
+                GET_RFI = 20443,
+                GET_RFI_DETAILS_BASED_ON_PROJ_AND_USER = 20444,
+                GET_RFI_OBJECTS = 20445,
             }
             /// <summary>SQLRFI values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLRFI
