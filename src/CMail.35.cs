@@ -19,6 +19,7 @@ using static Wrench_Shared.CEnumerator.WAFileManager;
 using Microsoft.Exchange.WebServices;
 using System.Configuration.Assemblies;
 using MailSubOperations = Wrench_Shared.CEnumerator.Works.MailSubOperations;
+using Core = Wrench_Shared.CEnumerator.Works;
 
 namespace PelvaNix
 {

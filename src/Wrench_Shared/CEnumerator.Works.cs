@@ -7,6 +7,33 @@ namespace Wrench_Shared
         /// <summary>Works groups the enums of the works (claims, work instructions, appointments, EOT, PCW) mails.</summary>
         public static partial class Works
         {
+            /// <summary>SQL numbers of the works mails' HTML tables (bank Modules.WORKS).</summary>
+            public enum WorksQueryList
+            {
+                GET_TENDER_DRIVER_LINE_ITEM = 20448,
+                GET_VERTICAL_DTLS_TENDER_STATUS = 20449,
+                GET_VERTICAL_DTLS_CW_STATUS = 20450,
+                GET_VERTICAL_DTLS_CC_STATUS = 20451,
+                GET_VERTICAL_DTLS_REJECT_STATUS = 20452,
+                GET_VERTICAL_DTLS_REJECT_WI_CW_STATUS = 20453,
+                GET_VERTICAL_DTLS_ATTACH_STATUS = 20454,
+                GET_VERTICAL_DTLS_ATTACH_STATUS_CC = 20455,
+                GET_VERTICAL_DTLS_CW_STATUS_RECALL = 20456,
+                GET_VERTICAL_CLARIFICATION_CC_STATUS = 20457,
+                GET_VERTICAL_DTLS_DATE_CHANGE_ACTUAL_CC = 20458,
+                GET_VERTICAL_DTLS_REMOVE_ATTACH_STATUS = 20459,
+                GET_VERTICAL_DTLS_REMOVE_ATTACH_STATUS_CC = 20460,
+                GET_VERTICAL_DTLS_CC = 20461,
+                GET_VERTICAL_DTLS_CP_REJECT_STATUS = 20462,
+                GET_VERTICAL_DTLS_CP_RETURN_STATUS = 20463,
+                GET_VERTICAL_DTLS_CP_SUBMISSION_WITHDRAW_STATUS = 20464,
+                GET_VERTICAL_REJECT_SUBMISSION = 20465,
+                GET_VERTICAL_REJECT_NCR = 20466,
+                GET_VERTICAL_DTLS_MATERIAL_APPROVAL_STATUS = 20467,
+                GET_VERTICAL_DTLS_EQUIPMENT_APPROVAL_STATUS = 20468,
+                GET_CPM_DSR_VERTICAL_DTLS = 20469,
+                GET_INTERNAL_CORRESPONDENCE = 20470,
+            }
             /// <summary>Mail sub-operations of the works mails (SUB_OPERATION_ID of the mail header); each names its own mail.</summary>
             public enum MailSubOperations
             {
