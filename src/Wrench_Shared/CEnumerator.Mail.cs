@@ -1152,6 +1152,45 @@ namespace Wrench_Shared
             {
                 public const string EXT_MAIL_PENDING = "EXT_MAIL_PENDING";
             }
+            /// <summary>Snag groups the SQL numbers of the snag, issue and NCR mail tables (bank Modules.SNAGS).</summary>
+            public static class Snag
+            {
+                /// <summary>SQL numbers of the snag mail tables.</summary>
+                public enum SnagQueryList
+                {
+                    GET_VERTICAL_DTLS_TNR_SNAG_LIST = 20471,
+                    GET_VERTICAL_DTLS_TNR_ISSUE_LIST = 20472,
+                    GET_VERTICAL_DTLS_TNR_NCR_LIST = 20473,
+                }
+            }
+            /// <summary>CPM_CommonCoreV2 groups the mail operations and sub-operations of the common core mails.</summary>
+            public static class CPM_CommonCoreV2
+            {
+                /// <summary>Mail operations of the common core mails.</summary>
+                public enum MailOperationList
+                {
+                    REJECT_SUBMISSION = 20474,
+                    NON_CONFORMANCE_REPORTS = 20475,
+                }
+                /// <summary>Mail sub-operations of the common core mails.</summary>
+                public enum MailSubOperation
+                {
+                    REJECT = 20476,
+                    RETURN = 20477,
+                    CANCEL = 20478,
+                }
+            }
+            /// <summary>Mail sub-operations of the document submission mails.</summary>
+            public enum DocumentSubmissionMailSubOperation
+            {
+                Notify_Submission_Delay_Creator_BySystem = 20479,
+            }
+            /// <summary>Layout of an HTML table in a mail (HTMLTableDetails.hTMLTableFormat).</summary>
+            public enum HTMLTableFormat
+            {
+                PLAIN = 20480,
+                VERTICAL = 20481,
+            }
             /// <summary>Kinds of HTML table a mail places (HTMLTableDetails.mailType); the text tables are the template types of the same name.</summary>
             public enum MailPlaceHolders
             {
