@@ -20,5 +20,8 @@ namespace Wrench_MessageBank
         UTILITY_USER_SELECTED_AS_DEACTIVATED_BY_USER = 212,
         UTILITY_VALID_LOGIN_NAME_REQD = 213,
         VAL_GROUP_CODE_INVALID = 214,
+        Exception = 20482,
+        EXCEPTION_MESSAGE = 20483,
+        JSON_SYNTAX_EXCEPTION = 20484,
     }
 }
