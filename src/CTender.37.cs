@@ -11,6 +11,7 @@ using Wrench_DataContract.Tender;
 using Wrench_Shared;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
+using Wrench_SQLBank;
 using System.Threading.Tasks;
 using System.Xml.Schema;
 using System.Data.Common;

@@ -13,6 +13,8 @@ using E_Enumerator = Wrench_Shared.CEnumerator;
 using Wrench_DataContract.Mail;
 using System.Threading.Tasks;
 using Wrench_DataContract.Utilities;
+using Tender = Wrench_Shared.CEnumerator.Tender;
+using Mail = Wrench_Shared.CEnumerator.Mail;
 
 namespace PelvaNix
 {

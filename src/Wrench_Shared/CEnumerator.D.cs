@@ -59,6 +59,36 @@ namespace Wrench_Shared
                 public const string UserMstr = "USER_MSTR";
                 public const string FileIndex = "FILE_INDEX";
             }
+            /// <summary>Param: the column names the callers filter on (MakeParm, GetRowCount, GetFieldValue).</summary>
+            public static class Param
+            {
+                public const string BOQ_ID = "BOQ_ID";
+                public const string BOQ_ITEM_ID = "BOQ_ITEM_ID";
+                public const string FILE_ID = "FILE_ID";
+                public const string LOGIN_NAME = "LOGIN_NAME";
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
+                public const string ORDER_ID = "ORDER_ID";
+                public const string ORDER_SPECIALISATION_ID = "ORDER_SPECIALISATION_ID";
+                public const string ORD_AREA_ID = "ORD_AREA_ID";
+                public const string SPECIALISATION_ID = "SPECIALISATION_ID";
+                public const string USER_ID = "USER_ID";
+            }
+            /// <summary>Table: the database table names the callers count and read rows of.</summary>
+            public static class Table
+            {
+                public const string BOQ_HDR = "BOQ_HDR";
+                public const string BOQ_ITEM_DTL = "BOQ_ITEM_DTL";
+                public const string FILE_INDEX = "FILE_INDEX";
+                public const string ORDER_AREA = "ORDER_AREA";
+                public const string ORDER_MASTER = "ORDER_MASTER";
+                public const string ORDER_RESOURCES = "ORDER_RESOURCES";
+                public const string ORDER_SPECIALISATION = "ORDER_SPECIALISATION";
+                public const string ORDER_SPECIALISATION_AREA = "ORDER_SPECIALISATION_AREA";
+                public const string ORDER_SPECIALISATION_ATTACHMENTS = "ORDER_SPECIALISATION_ATTACHMENTS";
+                public const string ORDER_SPECIALISATION_RESOURCES = "ORDER_SPECIALISATION_RESOURCES";
+                public const string SPECIALISATION_MASTER = "SPECIALISATION_MASTER";
+            }
         }
 
         /// <summary>DatabaseColumn values as the callers name them; spellings of one name are aliases.</summary>
@@ -553,6 +583,38 @@ namespace Wrench_Shared
                 DELEGATE_BASICMODE = 5,
                 DELEGATE_REJECTION = 6,
                 DELEGATE_REJECTION_WITHATTACH = 7,
+            }
+            /// <summary>Operations a delegation request carries (OPERATION_ID of the delegation and of its resources).</summary>
+            public enum DelegationOperationIds
+            {
+                Save = 1,
+                Update = 2,
+                Cancel = 3,
+            }
+            /// <summary>SQL numbers of the delegation pieces (banks keyed by the module the caller names).</summary>
+            public enum Procedures
+            {
+                GET_DELEGATION_HISTORY = 20135,
+                RESERVEIDENTIFIER = 20136,
+                DELETE_DELEGATION_DTL = 20137,
+                DELETE_DELEGATION_FILTER_OBJECTS = 20138,
+                DELETE_DELEGATION = 20139,
+                GET_DELEGATION_DETAILS = 20140,
+                GET_DELEGATION_RESOURCE_DTL = 20141,
+                UPDATE_DELEGATION_REQUEST = 20142,
+                DELETE_DELEGATION_RESOURCE_DTL = 20143,
+                DELETE_DELEGATION_FILTER_OBJECT = 20144,
+                GET_DELEGATION_FILTER_OBJECTS = 20145,
+                CHECK_RESOURCE_DELEGATION = 20146,
+                CHECK_PROJECT_DELEGATION = 20147,
+                CHECK_USER_DELEGATION = 20148,
+                CHECK_ITEM_DELEGATION = 20149,
+                GET_DELEGATION_STATUS = 20150,
+                GET_DELEGATION_ITEM_LIST = 20151,
+                GET_DELEGATION_LIST = 20152,
+                GET_DELEGATION_DTL = 20153,
+                GET_DELEGATION_LIST_BY_DATE = 20154,
+                COMPLETE_DELEGATION_REQUEST = 20155,
             }
         }
     }

@@ -59,6 +59,15 @@ namespace Wrench_Shared
         /// <summary>MailBee groups the enums below.</summary>
         public static class MailBee
         {
+            /// <summary>Enums groups the mail kinds of the mail library as the mail header stores them.</summary>
+            public static class Enums
+            {
+                /// <summary>Body format of a mail (mailHeader.CONTENT_TYPE): the same values as Mail.ContentTypes.</summary>
+                public enum MailMessageBodyFormat
+                {
+                    Html = (int)Mail.ContentTypes.HTML,
+                }
+            }
             /// <summary>Mime values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mime
             {
@@ -875,6 +884,17 @@ namespace Wrench_Shared
                 NoDataReturnedFromDatabase = 3,
                 InvalidInputDataset = 4,
             }
+            /// <summary>Security messages (numbers of the message bank).</summary>
+            public enum Security
+            {
+                InvalidInputDataSet = 20400,
+                Unhandled = 20401,
+            }
+            /// <summary>Task schedule messages (numbers of the message bank).</summary>
+            public enum TaskSchedule
+            {
+                WrongNumberOfInputTables = 20402,
+            }
         }
 
         /// <summary>MessageBankMessages values as the callers name them; spellings of one name are aliases.</summary>
@@ -1099,6 +1119,15 @@ namespace Wrench_Shared
             GeneralException = 2,
             ORDER_DETAIL_REQUIRED = 3,
             PROVIDE_FROM_AND_TO_DATE = 4,
+            USERS_COLLECTION_EMPTY = 20159,
+            INVALID_USER_ID = 20160,
+            USER_ARE_ALREADY_EXISTS_WITH_SAME_GROUPCODE = 20161,
+            DELETE_OPERATION_NOT_PERMITTED = 20162,
+            INVALID_USER_LOGIN_CRITERIA = 20163,
+            INVLAID_USER_ID_WITH_GROUP_CODE = 20164,
+            USERNAME_NOT_EXISTS = 20165,
+            CATCH_EXCEPTION_BLOCK_MSG = 20166,
+            ONLY_ADMIN_CAN_ADD_EDIT_ADMIN_USERS = 20167,
         }
 
         /// <summary>MessageID values as the callers name them; spellings of one name are aliases.</summary>

@@ -8,6 +8,7 @@ namespace Wrench_Shared
         /// <summary>Mail groups the enums below and the numbers callers read from it directly.</summary>
         public class Mail : MailBase
         {
+            public const int MAIL_FAILED = 20424;
             public const int Bcc = 1;
             public const int Cc = 2;
             public const int External = 3;
@@ -661,6 +662,7 @@ namespace Wrench_Shared
                 CPM_MATERIAL_APPROVAL = 172,
                 CPM_EQUIPMENT_APPROVAL = 173,
                 DOCUMENTSUBMISSIONREQUEST = 174,
+                ENQUIRY = 20227,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations
@@ -950,6 +952,7 @@ namespace Wrench_Shared
                 UPDATE = 97,
                 UpdateAppointmentRecipientsMailMessage = 98,
                 WRENCHXCHANGE = 99,
+                SendMailBatch = 20158,
             }
             /// <summary>PreProcSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum PreProcSQL
@@ -1148,6 +1151,52 @@ namespace Wrench_Shared
             public static class MailConfigs
             {
                 public const string EXT_MAIL_PENDING = "EXT_MAIL_PENDING";
+            }
+            /// <summary>Snag groups the SQL numbers of the snag, issue and NCR mail tables (bank Modules.SNAGS).</summary>
+            public static class Snag
+            {
+                /// <summary>SQL numbers of the snag mail tables.</summary>
+                public enum SnagQueryList
+                {
+                    GET_VERTICAL_DTLS_TNR_SNAG_LIST = 20471,
+                    GET_VERTICAL_DTLS_TNR_ISSUE_LIST = 20472,
+                    GET_VERTICAL_DTLS_TNR_NCR_LIST = 20473,
+                }
+            }
+            /// <summary>CPM_CommonCoreV2 groups the mail operations and sub-operations of the common core mails.</summary>
+            public static class CPM_CommonCoreV2
+            {
+                /// <summary>Mail operations of the common core mails.</summary>
+                public enum MailOperationList
+                {
+                    REJECT_SUBMISSION = 20474,
+                    NON_CONFORMANCE_REPORTS = 20475,
+                }
+                /// <summary>Mail sub-operations of the common core mails.</summary>
+                public enum MailSubOperation
+                {
+                    REJECT = 20476,
+                    RETURN = 20477,
+                    CANCEL = 20478,
+                }
+            }
+            /// <summary>Mail sub-operations of the document submission mails.</summary>
+            public enum DocumentSubmissionMailSubOperation
+            {
+                Notify_Submission_Delay_Creator_BySystem = 20479,
+            }
+            /// <summary>Layout of an HTML table in a mail (HTMLTableDetails.hTMLTableFormat).</summary>
+            public enum HTMLTableFormat
+            {
+                PLAIN = 20480,
+                VERTICAL = 20481,
+            }
+            /// <summary>Kinds of HTML table a mail places (HTMLTableDetails.mailType); the text tables are the template types of the same name.</summary>
+            public enum MailPlaceHolders
+            {
+                VERTICAL_TEXT_TABLE = (int)MailTemplateType.VERTICAL_TEXT_TABLE,
+                HORIZONTAL_TEXT_TABLE = (int)MailTemplateType.HORIZONTAL_TEXT_TABLE,
+                DRIVER_TABLE = 6,
             }
         }
     }

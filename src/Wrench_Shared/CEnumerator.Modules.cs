@@ -1606,6 +1606,8 @@ namespace Wrench_Shared
             Mod_Process_Management = 2038,
             Mod_Library_Management = 2039,
             Mod_Transmittal_Management = 2040,
+            PARAMETER_VALIDATIONS = 20177,
+            DOCUMENTSEARCH = 20178,
         }
     }
 }

@@ -8,6 +8,11 @@ namespace Wrench_Shared
         /// <summary>Project groups the enums below and the numbers callers read from it directly.</summary>
         public static class Project
         {
+            /// <summary>Exception messages of the project pieces (client maintenance).</summary>
+            public enum Exceptions
+            {
+                BLOGIC_LAYER_VALIDATION_ERROR = 20243,
+            }
             public const int DOC_INFO = 1;
             public const int GET_PROJECT = 2;
             public const int ORDER_ID = 3;
@@ -616,6 +621,14 @@ namespace Wrench_Shared
                 CertificateOfPaymentEdit = 132,
                 CertificateOfPaymentSign = 133,
                 CertificateOfPaymentRevision = 134,
+                All = 20203,
+                CertificateOfPaymentApprove = 20204,
+                CertificateOfPaymentView = 20205,
+                CertificateOfPaymentWrite = 20206,
+                CertificateOfPaymentComment = 20207,
+                CertificateOfPaymentEdit = 20208,
+                CertificateOfPaymentSign = 20209,
+                CertificateOfPaymentRevision = 20210,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

@@ -22,6 +22,28 @@ namespace Wrench_Shared
             {
                 Obsolete = 1,
             }
+            public const int INPUT_PARAMETER_INVALID = 20230;
+            public const int DATA_NOT_AVAILABLE = 20231;
+            public const int ERROR_ID = 20232;
+            public const int TENDER_CANCELLED = 20233;
+            public const int ALRDAY_CLOSED = 20234;
+            public const int ENQUIRY = (int)Mail.MailOperationList.ENQUIRY;
+            public const int VENDOR_NOTIFICATION = (int)TenderMailSubOperation.VENDOR_NOTIFICATION;
+            public const int VENDOR_BID_CLOSE = (int)TenderMailSubOperation.VENDOR_BID_CLOSE;
+            /// <summary>AdditionalInformation groups the enums below.</summary>
+            public static class AdditionalInformation
+            {
+                /// <summary>FormType: the kind of form additional information comes from (ORIGIN_TYPE).</summary>
+                public enum FormType
+                {
+                    EForm = 1,
+                }
+            }
+            /// <summary>TenderOperations: operations on a tender.</summary>
+            public enum TenderOperations
+            {
+                Obsolete = 1,
+            }
             public const int DeleteBidHeaderCurrency = 1;
             public const int DeleteBidHeaderOtherCharges = 2;
             public const int DeleteBidHeaderPartial = 3;
@@ -338,6 +360,8 @@ namespace Wrench_Shared
                 Work = 3,
                 BQTender = 4,
                 EForm = 5,
+                BQTender = 20214,
+                EForm = 20215,
             }
             /// <summary>TenderMailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderMailSubOperation
@@ -379,6 +403,8 @@ namespace Wrench_Shared
                 VendorApprovalRejected = 35,
                 VendorRemovedRestricted = 36,
                 VendorRemovedUnqualified = 37,
+                VENDOR_NOTIFICATION = 20228,
+                VENDOR_BID_CLOSE = 20229,
             }
             /// <summary>TenderManagementTeamOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderManagementTeamOperations
@@ -419,6 +445,9 @@ namespace Wrench_Shared
                 Approved = 15,
                 Live = 16,
                 Obsoleted = 17,
+                Live = 20211,
+                Approved = 20212,
+                Obsoleted = 20213,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses
