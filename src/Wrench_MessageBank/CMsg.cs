@@ -124,17 +124,5 @@ namespace Wrench_MessageBank
             NAME_AVAILABLE_AS_DISABLED = 20060,
             NAME_AVAILABLE_AS_ACTIVE = 20061,
         }
-        /// <summary>Labels numbers as the callers name them; each names its own entry.</summary>
-        public enum Labels
-        {
-            ProgramException = 20062,
-            Invalid_Data = 20063,
-            Invalid_Payload = 20064,
-            Generic_Fail = 20065,
-            Invalid_Id = 20066,
-            Invalid_Server_ID = 20067,
-            NEW_Id_VALIDATION_FAILED = 20068,
-            SQLGenNoData = 20069,
-        }
     }
 }

@@ -621,14 +621,6 @@ namespace Wrench_Shared
                 CertificateOfPaymentEdit = 132,
                 CertificateOfPaymentSign = 133,
                 CertificateOfPaymentRevision = 134,
-                All = 20203,
-                CertificateOfPaymentApprove = 20204,
-                CertificateOfPaymentView = 20205,
-                CertificateOfPaymentWrite = 20206,
-                CertificateOfPaymentComment = 20207,
-                CertificateOfPaymentEdit = 20208,
-                CertificateOfPaymentSign = 20209,
-                CertificateOfPaymentRevision = 20210,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

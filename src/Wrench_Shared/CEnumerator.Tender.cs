@@ -30,20 +30,6 @@ namespace Wrench_Shared
             public const int ENQUIRY = (int)Mail.MailOperationList.ENQUIRY;
             public const int VENDOR_NOTIFICATION = (int)TenderMailSubOperation.VENDOR_NOTIFICATION;
             public const int VENDOR_BID_CLOSE = (int)TenderMailSubOperation.VENDOR_BID_CLOSE;
-            /// <summary>AdditionalInformation groups the enums below.</summary>
-            public static class AdditionalInformation
-            {
-                /// <summary>FormType: the kind of form additional information comes from (ORIGIN_TYPE).</summary>
-                public enum FormType
-                {
-                    EForm = 1,
-                }
-            }
-            /// <summary>TenderOperations: operations on a tender.</summary>
-            public enum TenderOperations
-            {
-                Obsolete = 1,
-            }
             public const int DeleteBidHeaderCurrency = 1;
             public const int DeleteBidHeaderOtherCharges = 2;
             public const int DeleteBidHeaderPartial = 3;
@@ -360,8 +346,6 @@ namespace Wrench_Shared
                 Work = 3,
                 BQTender = 4,
                 EForm = 5,
-                BQTender = 20214,
-                EForm = 20215,
             }
             /// <summary>TenderMailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderMailSubOperation
@@ -445,9 +429,6 @@ namespace Wrench_Shared
                 Approved = 15,
                 Live = 16,
                 Obsoleted = 17,
-                Live = 20211,
-                Approved = 20212,
-                Obsoleted = 20213,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses

@@ -135,7 +135,6 @@ namespace Wrench_Shared
             Y_M_D_T2 = Second,
             ddmmyyy = Day,
             Accuracy3 = Millisecond,
-            CurrentDateAndTime = Millisecond,
         }
     }
 }
