@@ -93,7 +93,7 @@ namespace PelvaNix
                     return CEnumerator.ReturnCode.Operation_Failed;
 
                 oObjData = new DataSet();
-                oObjData = CSQLManager.MakeParm(ref oObjData, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer, oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                _ = CSQLManager.MakeParm(ref oObjData, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer, oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                 objDb.GetFieldValue("MEETING_HEADER", "STATUS", ref nMeetingStatus, oObjData);
 
                 oSQLS = new List<string>();
@@ -102,40 +102,40 @@ namespace PelvaNix
                     oParms = new DataSet();
 
                     if (!string.IsNullOrEmpty(oUpdateMeeting.meetingHeader.MEETING_REF_NO))
-                        oParms = CSQLManager.MakeParm(ref oParms, "MEETING_REF_NO", CEnumerator.DBManager.DataTypes.String,
+                        _ = CSQLManager.MakeParm(ref oParms, "MEETING_REF_NO", CEnumerator.DBManager.DataTypes.String,
                             oUpdateMeeting.meetingHeader.MEETING_REF_NO.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.ORDER_ID.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "ORDER_ID", CEnumerator.DBManager.DataTypes.Integer,
+                        _ = CSQLManager.MakeParm(ref oParms, "ORDER_ID", CEnumerator.DBManager.DataTypes.Integer,
                             oUpdateMeeting.meetingHeader.ORDER_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.SUBJECT != null)
-                        oParms = CSQLManager.MakeParm(ref oParms, "SUBJECT", CEnumerator.DBManager.DataTypes.String,
+                        _ = CSQLManager.MakeParm(ref oParms, "SUBJECT", CEnumerator.DBManager.DataTypes.String,
                             oUpdateMeeting.meetingHeader.SUBJECT, CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.ADDL_DETAILS != null)
-                        oParms = CSQLManager.MakeParm(ref oParms, "ADDL_DETAILS", CEnumerator.DBManager.DataTypes.String,
+                        _ = CSQLManager.MakeParm(ref oParms, "ADDL_DETAILS", CEnumerator.DBManager.DataTypes.String,
                             oUpdateMeeting.meetingHeader.ADDL_DETAILS, CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.VENUE != null)
-                        oParms = CSQLManager.MakeParm(ref oParms, "VENUE", CEnumerator.DBManager.DataTypes.String,
+                        _ = CSQLManager.MakeParm(ref oParms, "VENUE", CEnumerator.DBManager.DataTypes.String,
                             oUpdateMeeting.meetingHeader.VENUE, CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.START_TIME.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "START_TIME", CEnumerator.DBManager.DataTypes.Date,
+                        _ = CSQLManager.MakeParm(ref oParms, "START_TIME", CEnumerator.DBManager.DataTypes.Date,
                             oUpdateMeeting.meetingHeader.START_TIME.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.END_TIME.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "END_TIME", CEnumerator.DBManager.DataTypes.Date,
+                        _ = CSQLManager.MakeParm(ref oParms, "END_TIME", CEnumerator.DBManager.DataTypes.Date,
                             Convert.ToString(oUpdateMeeting.meetingHeader.END_TIME), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.CLOSE_ON_ALL_ITEM_CLOSE.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "CLOSE_ON_ALL_ITEM_CLOSE", CEnumerator.DBManager.DataTypes.Integer,
+                        _ = CSQLManager.MakeParm(ref oParms, "CLOSE_ON_ALL_ITEM_CLOSE", CEnumerator.DBManager.DataTypes.Integer,
                             oUpdateMeeting.meetingHeader.CLOSE_ON_ALL_ITEM_CLOSE.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.MEETING_ACCESS_TYPE.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ACCESS_TYPE", CEnumerator.DBManager.DataTypes.Integer,
+                        _ = CSQLManager.MakeParm(ref oParms, "MEETING_ACCESS_TYPE", CEnumerator.DBManager.DataTypes.Integer,
                             oUpdateMeeting.meetingHeader.MEETING_ACCESS_TYPE.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     if (oUpdateMeeting.meetingHeader.MEETING_TYPE_ID.HasValue)
-                        oParms = CSQLManager.MakeParm(ref oParms, "MEETING_TYPE_ID", CEnumerator.DBManager.DataTypes.Integer,
+                        _ = CSQLManager.MakeParm(ref oParms, "MEETING_TYPE_ID", CEnumerator.DBManager.DataTypes.Integer,
                             oUpdateMeeting.meetingHeader.MEETING_TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
-                    oParms = CSQLManager.MakeParm(ref oParms, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.Date,
+                    _ = CSQLManager.MakeParm(ref oParms, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.Date,
                         objTools.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.NoFormatting),
                         CEnumerator.DBManager.DBOperators.Equals);
-                    oParms = CSQLManager.MakeParm(ref oParms, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.String,
+                    _ = CSQLManager.MakeParm(ref oParms, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.String,
                         moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equals);
 
                     sSetStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oParms);
@@ -168,21 +168,21 @@ namespace PelvaNix
                             for (int item = 0; item < lstDeliverableAdd.Count; item++)
                             {
                                 oParms = new DataSet();
-                                oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
                                  oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstDeliverableAdd[item].OBJECT_ID != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                    _ = CSQLManager.MakeParm(ref oParms, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Integer,
                                         lstDeliverableAdd[item].OBJECT_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstDeliverableAdd[item].OBJECT_TYPE != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Integer,
+                                    _ = CSQLManager.MakeParm(ref oParms, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Integer,
                                         lstDeliverableAdd[item].OBJECT_TYPE.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 nDocRevNo = -1;
                                 if (objUtility.GetObjectRevision((CEnumerator.Objects)Convert.ToInt32(lstDeliverableAdd[item].OBJECT_TYPE), Convert.ToInt32(lstDeliverableAdd[item].OBJECT_ID), ref nDocRevNo) == CEnumerator.ReturnCode.Operation_Success)
                                 {
-                                    oParms = CSQLManager.MakeParm(ref oParms, "OBJECT_REV_NO", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(nDocRevNo), CEnumerator.DBManager.DBOperators.Equals);
+                                    _ = CSQLManager.MakeParm(ref oParms, "OBJECT_REV_NO", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(nDocRevNo), CEnumerator.DBManager.DBOperators.Equals);
                                 }
                                 if (!string.IsNullOrEmpty(lstDeliverableAdd[item].REMARKS))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
                                         Convert.ToString(lstDeliverableAdd[item].REMARKS), CEnumerator.DBManager.DBOperators.Equals);
 
                                 oSQLS.Add(CSQLManager.GetSQL("MEETING_DELIVERABLES", oParms));
@@ -214,25 +214,25 @@ namespace PelvaNix
                             for (int item = 0; item < lstUsersAdd.Count; item++)
                             {
                                 oParms = new DataSet();
-                                oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
                                     oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (!string.IsNullOrEmpty(lstUsersAdd[item].LOGIN_NAME))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String,
                                         lstUsersAdd[item].LOGIN_NAME.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstUsersAdd[item].USER_TYPE != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "USER_TYPE", CEnumerator.DBManager.DataTypes.Integer,
+                                    _ = CSQLManager.MakeParm(ref oParms, "USER_TYPE", CEnumerator.DBManager.DataTypes.Integer,
                                         lstUsersAdd[item].USER_TYPE.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (!string.IsNullOrEmpty(lstUsersAdd[item].COMMENTS))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "COMMENTS", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "COMMENTS", CEnumerator.DBManager.DataTypes.String,
                                         Convert.ToString(lstUsersAdd[item].COMMENTS), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstUsersAdd[item].BOARD_ID != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "BOARD_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                    _ = CSQLManager.MakeParm(ref oParms, "BOARD_ID", CEnumerator.DBManager.DataTypes.Integer,
                                         Convert.ToString(lstUsersAdd[item].BOARD_ID), CEnumerator.DBManager.DBOperators.Equals);
                                 
-                                oParms = CSQLManager.MakeParm(ref oParms, "CREATED_ON", CEnumerator.DBManager.DataTypes.Date,
+                                _ = CSQLManager.MakeParm(ref oParms, "CREATED_ON", CEnumerator.DBManager.DataTypes.Date,
                                     objTools.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.NoFormatting),
                                     CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "CREATED_BY", CEnumerator.DBManager.DataTypes.String,
+                                _ = CSQLManager.MakeParm(ref oParms, "CREATED_BY", CEnumerator.DBManager.DataTypes.String,
                                     moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equals);
 
                                 //If the Meeting is created from Microsoft Add-in for Outlook, the invited users by default those having Approve/Reject/Request for Meeting Rights on the client
@@ -242,19 +242,19 @@ namespace PelvaNix
                                 {
                                     if (oUpdateMeeting.meetingHeader.SKIP_VALIDATION == 1)
                                     {
-                                        oParms = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (1).ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                        oParms = CSQLManager.MakeParm(ref oParms, "ACKNOWLEDGE_ON", CEnumerator.DBManager.DataTypes.Date,
+                                        _ = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (1).ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                        _ = CSQLManager.MakeParm(ref oParms, "ACKNOWLEDGE_ON", CEnumerator.DBManager.DataTypes.Date,
                                     objTools.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.NoFormatting),
                                     CEnumerator.DBManager.DBOperators.Equals);
                                     }
                                     else
                                     {
-                                        oParms = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (0).ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                        _ = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (0).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
                                 }
                                 else
                                 {
-                                    oParms = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (0).ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                    _ = CSQLManager.MakeParm(ref oParms, "STATUS", CEnumerator.DBManager.DataTypes.Integer, (0).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 }
 
                                 oSQLS.Add(CSQLManager.GetSQL("MEETING_USERS", oParms));
@@ -282,10 +282,10 @@ namespace PelvaNix
                                 oParms = new DataSet();
 
                                 if (!string.IsNullOrEmpty(lstMeetingUsersTimeToUpdate[item].OUTLOOK_CALENDAR_ID))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "OUTLOOK_CALENDAR_ID", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "OUTLOOK_CALENDAR_ID", CEnumerator.DBManager.DataTypes.String,
                                         lstMeetingUsersTimeToUpdate[item].OUTLOOK_CALENDAR_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstMeetingUsersTimeToUpdate[item].REMARKS != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
                                         lstMeetingUsersTimeToUpdate[item].REMARKS.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
 
@@ -334,10 +334,10 @@ namespace PelvaNix
                                 {
                                     //Link with the Meeting
                                     oParms = new DataSet();
-                                    oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer, oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                    oParms = CSQLManager.MakeParm(ref oParms, "FILE_ID", CEnumerator.DBManager.DataTypes.Integer, nNewFileId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                    _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer, oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                    _ = CSQLManager.MakeParm(ref oParms, "FILE_ID", CEnumerator.DBManager.DataTypes.Integer, nNewFileId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     if (!string.IsNullOrEmpty(oAttachmentToAdd[item].REMARKS))
-                                        oParms = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
+                                        _ = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
                                     oAttachmentToAdd[item].REMARKS.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     oSQLS.Add(CSQLManager.GetSQL("MEETING_ATTACHMENTS", oParms));
                                 }
@@ -372,19 +372,19 @@ namespace PelvaNix
                             {
                                 oParms = new DataSet();
                                 oParms = new DataSet();
-                                oParms = CSQLManager.MakeParm(ref oParms, "MEETING_EXT_USER_ID", CEnumerator.DBManager.DataTypes.Integer, GetNextId(CEnumerator.Meeting.Identifiers.MEETING_EXT_USER_ID, 1).ToString(),
+                                _ = CSQLManager.MakeParm(ref oParms, "MEETING_EXT_USER_ID", CEnumerator.DBManager.DataTypes.Integer, GetNextId(CEnumerator.Meeting.Identifiers.MEETING_EXT_USER_ID, 1).ToString(),
                                  CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
                                  oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (!string.IsNullOrEmpty(lstExtUsersToAdd[item].EXTERNAL_EMAIL_ID))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "EXTERNAL_EMAIL_ID", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "EXTERNAL_EMAIL_ID", CEnumerator.DBManager.DataTypes.String,
                                         lstExtUsersToAdd[item].EXTERNAL_EMAIL_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "USER_TYPE", CEnumerator.DBManager.DataTypes.Integer,
+                                _ = CSQLManager.MakeParm(ref oParms, "USER_TYPE", CEnumerator.DBManager.DataTypes.Integer,
                                  (1).ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "CREATED_ON", CEnumerator.DBManager.DataTypes.Date,
+                                _ = CSQLManager.MakeParm(ref oParms, "CREATED_ON", CEnumerator.DBManager.DataTypes.Date,
                                      objTools.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.NoFormatting),
                                      CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "CREATED_BY", CEnumerator.DBManager.DataTypes.String,
+                                _ = CSQLManager.MakeParm(ref oParms, "CREATED_BY", CEnumerator.DBManager.DataTypes.String,
                                     moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equals);
 
                                 oSQLS.Add(CSQLManager.GetSQL("MEETING_EXT_USERS", oParms));
@@ -402,10 +402,10 @@ namespace PelvaNix
                             {
                                 oParms = new DataSet();
                                 if (!string.IsNullOrEmpty(lstExtUsersTimeToUpdate[item].OUTLOOK_CALENDAR_ID))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "OUTLOOK_CALENDAR_ID", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "OUTLOOK_CALENDAR_ID", CEnumerator.DBManager.DataTypes.String,
                                         lstExtUsersTimeToUpdate[item].OUTLOOK_CALENDAR_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstExtUsersTimeToUpdate[item].REMARKS != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "REMARKS", CEnumerator.DBManager.DataTypes.String,
                                         lstExtUsersTimeToUpdate[item].REMARKS.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                                 sSetStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oParms);
@@ -451,10 +451,10 @@ namespace PelvaNix
                                 oParms = new DataSet();
 
                                 if (!string.IsNullOrEmpty(lstMeetingAgendaToUpdate[item].DESCRIPTION))
-                                    oParms = CSQLManager.MakeParm(ref oParms, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String,
                                         lstMeetingAgendaToUpdate[item].DESCRIPTION.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 if (lstMeetingAgendaToUpdate[item].SL_NO != null)
-                                    oParms = CSQLManager.MakeParm(ref oParms, "SL_NO", CEnumerator.DBManager.DataTypes.String,
+                                    _ = CSQLManager.MakeParm(ref oParms, "SL_NO", CEnumerator.DBManager.DataTypes.String,
                                         lstMeetingAgendaToUpdate[item].SL_NO.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                                 if (oParms != null && oParms.Tables.Count > 0 && oParms.Tables[0].Rows.Count > 0)
@@ -478,13 +478,13 @@ namespace PelvaNix
                             for (int item = 0; item < lstMeetingAgendaTimeToUpdate.Count(); item++)
                             {
                                 oParms = new DataSet();
-                                oParms = CSQLManager.MakeParm(ref oParms, "AGENDA_ID", CEnumerator.DBManager.DataTypes.Integer, GetNextId(CEnumerator.Meeting.Identifiers.MEETING_AGENDA_ID, 1).ToString(),
+                                _ = CSQLManager.MakeParm(ref oParms, "AGENDA_ID", CEnumerator.DBManager.DataTypes.Integer, GetNextId(CEnumerator.Meeting.Identifiers.MEETING_AGENDA_ID, 1).ToString(),
                                  CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
+                                _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
                                  oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String,
+                                _ = CSQLManager.MakeParm(ref oParms, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String,
                                     lstMeetingAgendaTimeToUpdate[item].DESCRIPTION, CEnumerator.DBManager.DBOperators.Equals);
-                                oParms = CSQLManager.MakeParm(ref oParms, "SL_NO", CEnumerator.DBManager.DataTypes.String,
+                                _ = CSQLManager.MakeParm(ref oParms, "SL_NO", CEnumerator.DBManager.DataTypes.String,
                                   lstMeetingAgendaTimeToUpdate[item].SL_NO.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                                 oSQLS.Add(CSQLManager.GetSQL("MEETING_AGENDA", oParms));
@@ -509,7 +509,7 @@ namespace PelvaNix
                     if (objDb.ExecuteSQL(oSQLS) == CEnumerator.ReturnCode.Operation_Success)
                     {
                         oParms = new DataSet();
-                        oParms = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
+                        _ = CSQLManager.MakeParm(ref oParms, "MEETING_ID", CEnumerator.DBManager.DataTypes.Integer,
                                    oUpdateMeeting.meetingHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         objDb.GetFieldValue("MEETING_HEADER", "MEETING_REF_NO", ref sMeetingRefNo, oParms);
 

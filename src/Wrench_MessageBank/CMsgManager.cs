@@ -65,6 +65,12 @@ namespace Wrench_MessageBank
             return MakeMessage((int)intModule, intModule.ToString(), i, forParams, 1, messageType);
         }
 
+        /// <summary>The message with its arguments, of a message type the caller gives as a short.</summary>
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, short messageType)
+        {
+            return GetMessage(intModule, i, forParams, (MessageType)messageType);
+        }
+
         /// <summary>The message whose number is an enum member.</summary>
         public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams = null, int subId = 1) where TNumber : struct, Enum
         {

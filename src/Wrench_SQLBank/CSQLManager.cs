@@ -55,6 +55,12 @@ namespace Wrench_SQLBank
             return GetSQL((int)enModule, enModule.ToString(), i, forParams);
         }
 
+        /// <summary>The query whose number is given as a long.</summary>
+        public static string GetSQL(Modules enModule, long i, List<string> forParams = null)
+        {
+            return GetSQL(enModule, (int)i, forParams);
+        }
+
         /// <summary>The query whose number is an enum member.</summary>
         public static string GetSQL<TNumber>(Modules enModule, TNumber i, List<string> forParams = null) where TNumber : struct, Enum
         {

@@ -9,9 +9,9 @@ namespace Wrench_Shared
         {
             EXTERNAL_USER_CREATED = 1,
         }
-        public const string DBM_FAILURE = "DBM_FAILURE";
+        public const CEnumerator.ReturnCode DBM_FAILURE = CEnumerator.ReturnCode.Failure;
         public const int DBM_SQL_EQUAL = (int)CEnumerator.DBManager.DBOperators.Equal;
-        public const string DBM_SUCCESS = "DBM_SUCCESS";
+        public const CEnumerator.ReturnCode DBM_SUCCESS = CEnumerator.ReturnCode.Success;
         public const int DOC_FAIL_OBJECT = 1;
         public const int DOC_FAIL_SELECT = 2;
         public enum DOC_STATUS

@@ -351,44 +351,44 @@ namespace Wrench_Shared
         }
 
         /// <summary>AppBom values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppBom
+        public static class AppBom
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COMPLETE = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT = 5,
-            CAN_PRINT = 6,
-            CAN_REASSIGN_RESOURCES = 7,
-            CAN_REDIRECT = 8,
-            CAN_REGRET = 9,
-            CAN_START_WORKFLOW = 10,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COMPLETE = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT = 5;
+            public const int CAN_PRINT = 6;
+            public const int CAN_REASSIGN_RESOURCES = 7;
+            public const int CAN_REDIRECT = 8;
+            public const int CAN_REGRET = 9;
+            public const int CAN_START_WORKFLOW = 10;
         }
 
         /// <summary>AppEcn values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppEcn
+        public static class AppEcn
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COMPLETE = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT = 5,
-            CAN_REASSIGN_RESOURCES = 6,
-            CAN_REDIRECT = 7,
-            CAN_START_WORKFLOW = 8,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COMPLETE = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT = 5;
+            public const int CAN_REASSIGN_RESOURCES = 6;
+            public const int CAN_REDIRECT = 7;
+            public const int CAN_START_WORKFLOW = 8;
         }
 
         /// <summary>AppEcr values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppEcr
+        public static class AppEcr
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COMPLETE = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT = 5,
-            CAN_REASSIGN_RESOURCES = 6,
-            CAN_REDIRECT = 7,
-            CAN_START_WORKFLOW = 8,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COMPLETE = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT = 5;
+            public const int CAN_REASSIGN_RESOURCES = 6;
+            public const int CAN_REDIRECT = 7;
+            public const int CAN_START_WORKFLOW = 8;
         }
 
         /// <summary>Application values as the callers name them; spellings of one name are aliases.</summary>
@@ -428,9 +428,9 @@ namespace Wrench_Shared
         public static class ApplicationMetrics
         {
             /// <summary>TableKey values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableKey
+            public static class TableKey
             {
-                WBS_DETAILS = 1,
+                public const string WBS_DETAILS = "WBS_DETAILS";
             }
         }
 
@@ -470,11 +470,11 @@ namespace Wrench_Shared
         }
 
         /// <summary>AppMDR values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppMDR
+        public static class AppMDR
         {
-            CAN_COMPLETE = 1,
-            CAN_EDIT = 2,
-            CAN_VIEW = 3,
+            public const int CAN_COMPLETE = 1;
+            public const int CAN_EDIT = 2;
+            public const int CAN_VIEW = 3;
         }
 
         /// <summary>AppMessages values as the callers name them; spellings of one name are aliases.</summary>
@@ -488,26 +488,26 @@ namespace Wrench_Shared
         }
 
         /// <summary>AppOperationDashboard values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppOperationDashboard
+        public static class AppOperationDashboard
         {
-            CAN_SUBMIT = 1,
+            public const int CAN_SUBMIT = 1;
         }
 
         /// <summary>AppPart values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppPart
+        public static class AppPart
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
-            CAN_VIEW = 5,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
+            public const int CAN_VIEW = 5;
         }
 
         /// <summary>AppPi values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppPi
+        public static class AppPi
         {
-            CAN_COMPLETELVE = 1,
-            CAN_SUBMIT = 2,
+            public const int CAN_COMPLETELVE = 1;
+            public const int CAN_SUBMIT = 2;
         }
 
         /// <summary>ApprovalOperations values as the callers name them; spellings of one name are aliases.</summary>
@@ -524,82 +524,82 @@ namespace Wrench_Shared
         }
 
         /// <summary>AppSecCompanies values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecCompanies
+        public static class AppSecCompanies
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
-            EDIT_PROJECT = 5,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
+            public const int EDIT_PROJECT = 5;
         }
 
         /// <summary>AppSecDocument values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecDocument
+        public static class AppSecDocument
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COMPLETE = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT_VERSION = 5,
-            CAN_REASSIGN_RESOURCES = 6,
-            CAN_REDIRECT = 7,
-            CAN_START_WORKFLOW = 8,
-            CAN_VIEW_VERSION = 9,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COMPLETE = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT_VERSION = 5;
+            public const int CAN_REASSIGN_RESOURCES = 6;
+            public const int CAN_REDIRECT = 7;
+            public const int CAN_START_WORKFLOW = 8;
+            public const int CAN_VIEW_VERSION = 9;
         }
 
         /// <summary>AppSecFile values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecFile
+        public static class AppSecFile
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
         }
 
         /// <summary>AppSecProjects values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecProjects
+        public static class AppSecProjects
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
         }
 
         /// <summary>AppSecProjects2 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecProjects2
+        public static class AppSecProjects2
         {
-            EDIT_WBS = 1,
+            public const int EDIT_WBS = 1;
         }
 
         /// <summary>AppSecRoles values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecRoles
+        public static class AppSecRoles
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
         }
 
         /// <summary>AppSecTransmittal values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecTransmittal
+        public static class AppSecTransmittal
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COMPLETE = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT = 5,
-            CAN_REASSIGN_RESOURCES = 6,
-            CAN_REDIRECT = 7,
-            CAN_START_WORKFLOW = 8,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COMPLETE = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT = 5;
+            public const int CAN_REASSIGN_RESOURCES = 6;
+            public const int CAN_REDIRECT = 7;
+            public const int CAN_START_WORKFLOW = 8;
         }
 
         /// <summary>AppSecUsers values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSecUsers
+        public static class AppSecUsers
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
         }
 
         /// <summary>AppSourceId values as the callers name them; spellings of one name are aliases.</summary>
@@ -609,33 +609,33 @@ namespace Wrench_Shared
         }
 
         /// <summary>AppSqaudcheck values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppSqaudcheck
+        public static class AppSqaudcheck
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
-            CAN_MODERATOR = 5,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
+            public const int CAN_MODERATOR = 5;
         }
 
         /// <summary>AppStandardFile values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppStandardFile
+        public static class AppStandardFile
         {
-            CAN_ADD = 1,
-            CAN_COMPLETE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_COMPLETE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
         }
 
         /// <summary>AppTaskCode values as the callers name them; spellings of one name are aliases.</summary>
-        public enum AppTaskCode
+        public static class AppTaskCode
         {
-            CAN_ADD = 1,
-            CAN_ADMIN_TIME_LOGS = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
-            CAN_MANAGE_TASKCODE = 5,
-            CAN_VIEW = 6,
+            public const int CAN_ADD = 1;
+            public const int CAN_ADMIN_TIME_LOGS = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
+            public const int CAN_MANAGE_TASKCODE = 5;
+            public const int CAN_VIEW = 6;
         }
 
         /// <summary>AssetManagement values as the callers name them; spellings of one name are aliases.</summary>

@@ -656,9 +656,9 @@ namespace Wrench_Shared
         public static class BMGT
         {
             /// <summary>TableKey values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableKey
+            public static class TableKey
             {
-                OBJECT = 1,
+                public const string OBJECT = "OBJECT";
             }
         }
 

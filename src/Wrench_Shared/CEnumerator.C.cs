@@ -115,10 +115,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>CBizParam values as the callers name them; spellings of one name are aliases.</summary>
-        public enum CBizParam
+        public static class CBizParam
         {
-            LOGIN_ID = 1,
-            NEW_MAIL_SERVER_UID = 2,
+            public const string LOGIN_ID = "LOGIN_ID";
+            public const string NEW_MAIL_SERVER_UID = "NEW_MAIL_SERVER_UID";
         }
 
         /// <summary>CCHECKLIST groups the enums below.</summary>

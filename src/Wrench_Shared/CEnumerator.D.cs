@@ -370,20 +370,20 @@ namespace Wrench_Shared
         }
 
         /// <summary>DBTable values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DBTable
+        public static class DBTable
         {
-            DEFECT_CATEGORY_MASTER = 1,
-            DOC_INFO = 2,
-            GENEALOGY = 3,
-            NCR_CLOSURE_USERS = 4,
-            NCR_HDR = 5,
-            NCR_RESOLVE_USERS = 6,
-            ORDER_AREA = 7,
-            ORDER_SETTINGS = 8,
-            ORIGIN = 9,
-            SPECIALISATION_MASTER = 10,
-            USER_MSTR = 11,
-            WBS_DETAILS = 12,
+            public const string DEFECT_CATEGORY_MASTER = "DEFECT_CATEGORY_MASTER";
+            public const string DOC_INFO = "DOC_INFO";
+            public const string GENEALOGY = "GENEALOGY";
+            public const string NCR_CLOSURE_USERS = "NCR_CLOSURE_USERS";
+            public const string NCR_HDR = "NCR_HDR";
+            public const string NCR_RESOLVE_USERS = "NCR_RESOLVE_USERS";
+            public const string ORDER_AREA = "ORDER_AREA";
+            public const string ORDER_SETTINGS = "ORDER_SETTINGS";
+            public const string ORIGIN = "ORIGIN";
+            public const string SPECIALISATION_MASTER = "SPECIALISATION_MASTER";
+            public const string USER_MSTR = "USER_MSTR";
+            public const string WBS_DETAILS = "WBS_DETAILS";
         }
 
         /// <summary>DBTables values as the callers name them; spellings of one name are aliases.</summary>

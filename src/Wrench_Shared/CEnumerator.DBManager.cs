@@ -625,9 +625,9 @@ namespace Wrench_Shared
                 Failed = 1,
             }
             /// <summary>DBTables values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DBTables
+            public static class DBTables
             {
-                PERSONAL_FOLDER = 1,
+                public const string PERSONAL_FOLDER = "PERSONAL_FOLDER";
             }
             /// <summary>Transaction step asked of CDBManager.DBTransaction.</summary>
             public enum DBTransactionCode
@@ -755,12 +755,12 @@ namespace Wrench_Shared
             {
             }
             /// <summary>Tables values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Tables
+            public static class Tables
             {
-                DISTRIBUTION_LIST_MSTR = 1,
-                GENEALOGY = 2,
-                ORDER_VRSN_MSTR = 3,
-                TRANSMITTAL_TYPE_MSTR = 4,
+                public const string DISTRIBUTION_LIST_MSTR = "DISTRIBUTION_LIST_MSTR";
+                public const string GENEALOGY = "GENEALOGY";
+                public const string ORDER_VRSN_MSTR = "ORDER_VRSN_MSTR";
+                public const string TRANSMITTAL_TYPE_MSTR = "TRANSMITTAL_TYPE_MSTR";
             }
             /// <summary>ResultCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum ResultCode

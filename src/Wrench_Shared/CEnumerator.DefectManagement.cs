@@ -71,15 +71,15 @@ namespace Wrench_Shared
             {
             }
             /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataFields
+            public static class DataFields
             {
-                DEFECT_CATEGORY_ID = 1,
-                ORD_AREA_ID = 2,
+                public const string DEFECT_CATEGORY_ID = "DEFECT_CATEGORY_ID";
+                public const string ORD_AREA_ID = "ORD_AREA_ID";
             }
             /// <summary>DefectFields values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DefectFields
+            public static class DefectFields
             {
-                SNAG_REF_NO = 1,
+                public const string SNAG_REF_NO = "SNAG_REF_NO";
             }
             /// <summary>DefectManagementMsg values as the callers name them; spellings of one name are aliases.</summary>
             public enum DefectManagementMsg
@@ -441,9 +441,9 @@ namespace Wrench_Shared
                 DeleteToReassign = 2,
             }
             /// <summary>TableNames values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableNames
+            public static class TableNames
             {
-                DEFECT_CATEGORY_MASTER = 1,
+                public const string DEFECT_CATEGORY_MASTER = "DEFECT_CATEGORY_MASTER";
             }
             /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
             public enum YesNo

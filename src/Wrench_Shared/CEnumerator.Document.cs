@@ -165,26 +165,26 @@ namespace Wrench_Shared
                 Remove = 2,
             }
             /// <summary>ColumnName values as the callers name them; spellings of one name are aliases.</summary>
-            public enum ColumnName
+            public static class ColumnName
             {
-                ASSO_VER_NO = 1,
-                DOC_ID_ASSO = 2,
-                DOC_TYPE = 3,
-                FILE_ID = 4,
-                IDOC_ID = 5,
-                INT_REV_NO = 6,
-                IS_DELETED = 7,
-                IS_LATEST = 8,
-                IS_LATEST_REV = 9,
-                IS_LATEST_VER = 10,
-                RELATED_FILE_ID = 11,
-                VERSION_NO = 12,
+                public const string ASSO_VER_NO = "ASSO_VER_NO";
+                public const string DOC_ID_ASSO = "DOC_ID_ASSO";
+                public const string DOC_TYPE = "DOC_TYPE";
+                public const string FILE_ID = "FILE_ID";
+                public const string IDOC_ID = "IDOC_ID";
+                public const string INT_REV_NO = "INT_REV_NO";
+                public const string IS_DELETED = "IS_DELETED";
+                public const string IS_LATEST = "IS_LATEST";
+                public const string IS_LATEST_REV = "IS_LATEST_REV";
+                public const string IS_LATEST_VER = "IS_LATEST_VER";
+                public const string RELATED_FILE_ID = "RELATED_FILE_ID";
+                public const string VERSION_NO = "VERSION_NO";
             }
             /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Columns
+            public static class Columns
             {
-                iDocId = 1,
-                ProcessId = 2,
+                public const string iDocId = "iDocId";
+                public const string ProcessId = "ProcessId";
             }
             /// <summary>ConfidentialFile values as the callers name them; spellings of one name are aliases.</summary>
             public enum ConfidentialFile

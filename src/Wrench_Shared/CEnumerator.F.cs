@@ -122,10 +122,8 @@ namespace Wrench_Shared
             VERSION_NO = 41,
         }
 
-        /// <summary>FieldSeparator values as the callers name them; spellings of one name are aliases.</summary>
-        public enum FieldSeparator
-        {
-        }
+        /// <summary>Separator of the field names in a field list.</summary>
+        public const string FieldSeparator = ",";
 
         /// <summary>FieldsObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum FieldsObjectType

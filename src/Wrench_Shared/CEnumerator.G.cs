@@ -383,142 +383,142 @@ namespace Wrench_Shared
         }
 
         /// <summary>GrpUserSecCompanies4 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpUserSecCompanies4
+        public static class GrpUserSecCompanies4
         {
-            CAN_ADD = 1,
-            CAN_APPROVE = 2,
-            CAN_DELETE = 3,
-            CAN_EDIT = 4,
-            CAN_MANAGE_SECURITY = 5,
-            CAN_VIEW = 6,
+            public const int CAN_ADD = 1;
+            public const int CAN_APPROVE = 2;
+            public const int CAN_DELETE = 3;
+            public const int CAN_EDIT = 4;
+            public const int CAN_MANAGE_SECURITY = 5;
+            public const int CAN_VIEW = 6;
         }
 
         /// <summary>GrpUserSecDocumentVersion values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpUserSecDocumentVersion
+        public static class GrpUserSecDocumentVersion
         {
-            CAN_ADD = 1,
-            CAN_ADD_COMMENTS_MARKUPS = 2,
-            CAN_ADD_RELATED_FILES = 3,
-            CAN_APPROVE_CHANGE = 4,
-            CAN_APPROVE_PRINT_REQUEST = 5,
-            CAN_APPROVE_SCAN_REQUEST = 6,
-            CAN_BYPASS = 7,
-            CAN_CANCEL_OTHERS_CHECKOUT = 8,
-            CAN_CONVERTTO_PDF = 9,
-            CAN_COPY_TRANSREL_WFCOMP = 10,
-            CAN_COPY_WIP = 11,
-            CAN_DELETE = 12,
-            CAN_EDIT = 13,
-            CAN_EDIT_TRANSMITTAL_RELEASED = 14,
-            CAN_EDIT_WORKFLOW_COMPLETED = 15,
-            CAN_EDIT_WORK_IN_PROGRESS = 16,
-            CAN_HANDLE_OBSOLETE = 17,
-            CAN_HANDLE_OLD_REV = 18,
-            CAN_HANDLE_PR = 19,
-            CAN_HANDLE_SR = 20,
-            CAN_MANAGE_SECURITY = 21,
-            CAN_OBSOLETE = 22,
-            CAN_PRINT_TRANSREL_WFCOMP = 23,
-            CAN_PRINT_WIP = 24,
-            CAN_RAISE_CHANGE = 25,
-            CAN_REASSIGN_RESOURCES = 26,
-            CAN_REDIRECT = 27,
-            CAN_RELEASE = 28,
-            CAN_REPLACE_REMOVE_MARKUPS_COMMENTS = 29,
-            CAN_REPLACE_REMOVE_RELATED_FILES = 30,
-            CAN_REVOKE = 31,
-            CAN_SEND_PRINT_REQUEST = 32,
-            CAN_SEND_SCAN_REQUEST = 33,
-            CAN_STAMP = 34,
-            CAN_START_WORKFLOW = 35,
-            CAN_UPDATE_APP_STAT_CODE = 36,
-            CAN_UPDATE_INT_APP_STAT_CODE = 37,
-            CAN_VIEW = 38,
-            CAN_VIEW_COMMENTS_MARKUPS = 39,
-            CAN_VIEW_RELATED_FILES = 40,
-            CAN_VIEW_SPECTOR = 41,
-            CAN_VIEW_TRANSMITTAL_RELEASED = 42,
-            CAN_VIEW_WORK_IN_PROGRESS = 43,
-            CAN_VIEW_WORKLOW_COMPLETED = 44,
+            public const int CAN_ADD = 1;
+            public const int CAN_ADD_COMMENTS_MARKUPS = 2;
+            public const int CAN_ADD_RELATED_FILES = 3;
+            public const int CAN_APPROVE_CHANGE = 4;
+            public const int CAN_APPROVE_PRINT_REQUEST = 5;
+            public const int CAN_APPROVE_SCAN_REQUEST = 6;
+            public const int CAN_BYPASS = 7;
+            public const int CAN_CANCEL_OTHERS_CHECKOUT = 8;
+            public const int CAN_CONVERTTO_PDF = 9;
+            public const int CAN_COPY_TRANSREL_WFCOMP = 10;
+            public const int CAN_COPY_WIP = 11;
+            public const int CAN_DELETE = 12;
+            public const int CAN_EDIT = 13;
+            public const int CAN_EDIT_TRANSMITTAL_RELEASED = 14;
+            public const int CAN_EDIT_WORKFLOW_COMPLETED = 15;
+            public const int CAN_EDIT_WORK_IN_PROGRESS = 16;
+            public const int CAN_HANDLE_OBSOLETE = 17;
+            public const int CAN_HANDLE_OLD_REV = 18;
+            public const int CAN_HANDLE_PR = 19;
+            public const int CAN_HANDLE_SR = 20;
+            public const int CAN_MANAGE_SECURITY = 21;
+            public const int CAN_OBSOLETE = 22;
+            public const int CAN_PRINT_TRANSREL_WFCOMP = 23;
+            public const int CAN_PRINT_WIP = 24;
+            public const int CAN_RAISE_CHANGE = 25;
+            public const int CAN_REASSIGN_RESOURCES = 26;
+            public const int CAN_REDIRECT = 27;
+            public const int CAN_RELEASE = 28;
+            public const int CAN_REPLACE_REMOVE_MARKUPS_COMMENTS = 29;
+            public const int CAN_REPLACE_REMOVE_RELATED_FILES = 30;
+            public const int CAN_REVOKE = 31;
+            public const int CAN_SEND_PRINT_REQUEST = 32;
+            public const int CAN_SEND_SCAN_REQUEST = 33;
+            public const int CAN_STAMP = 34;
+            public const int CAN_START_WORKFLOW = 35;
+            public const int CAN_UPDATE_APP_STAT_CODE = 36;
+            public const int CAN_UPDATE_INT_APP_STAT_CODE = 37;
+            public const int CAN_VIEW = 38;
+            public const int CAN_VIEW_COMMENTS_MARKUPS = 39;
+            public const int CAN_VIEW_RELATED_FILES = 40;
+            public const int CAN_VIEW_SPECTOR = 41;
+            public const int CAN_VIEW_TRANSMITTAL_RELEASED = 42;
+            public const int CAN_VIEW_WORK_IN_PROGRESS = 43;
+            public const int CAN_VIEW_WORKLOW_COMPLETED = 44;
         }
 
         /// <summary>GrpUserSecRoles3 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpUserSecRoles3
+        public static class GrpUserSecRoles3
         {
-            CAN_ADD = 1,
-            CAN_BYPASS = 2,
-            CAN_COPY = 3,
-            CAN_DELETE = 4,
-            CAN_EDIT = 5,
-            CAN_MANAGE_SECURITY = 6,
-            CAN_RAISE_CHANGE = 7,
-            CAN_REASSIGN_RESOURCES = 8,
-            CAN_REDIRECT = 9,
-            CAN_START_WORKFLOW = 10,
-            CAN_VIEW = 11,
+            public const int CAN_ADD = 1;
+            public const int CAN_BYPASS = 2;
+            public const int CAN_COPY = 3;
+            public const int CAN_DELETE = 4;
+            public const int CAN_EDIT = 5;
+            public const int CAN_MANAGE_SECURITY = 6;
+            public const int CAN_RAISE_CHANGE = 7;
+            public const int CAN_REASSIGN_RESOURCES = 8;
+            public const int CAN_REDIRECT = 9;
+            public const int CAN_START_WORKFLOW = 10;
+            public const int CAN_VIEW = 11;
         }
 
         /// <summary>GrpUserSecSqadCheck values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpUserSecSqadCheck
+        public static class GrpUserSecSqadCheck
         {
-            CAN_ADD = 1,
-            CAN_DELETE = 2,
-            CAN_EDIT = 3,
-            CAN_VIEW = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_DELETE = 2;
+            public const int CAN_EDIT = 3;
+            public const int CAN_VIEW = 4;
         }
 
         /// <summary>GrpuserSecTransmittal values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpuserSecTransmittal
+        public static class GrpuserSecTransmittal
         {
-            CAN_ADD = 1,
-            CAN_ADD_BOM = 2,
-            CAN_APP_REJ_CN_REQUEST_BOM = 3,
-            CAN_APP_REJ_CN_REQUEST_PART = 4,
-            CAN_APP_REJ_CR_REQUEST_BOM = 5,
-            CAN_APP_REJ_CR_REQUEST_PART = 6,
-            CAN_APPROVE = 7,
-            CAN_BYPASS = 8,
-            CAN_COMPLETE_BOM = 9,
-            CAN_CREATE_FROM = 10,
-            CAN_CREATE_SPECIAL = 11,
-            CAN_DELETE = 12,
-            CAN_EDIT = 13,
-            CAN_EDIT_BOM = 14,
-            CAN_FAST_TRACK_REVISE_BOM = 15,
-            CAN_FAST_TRACK_REVISE_PART = 16,
-            CAN_MANAGE_SECURITY = 17,
-            CAN_OBSOLETE = 18,
-            CAN_RAISE_CHANGE = 19,
-            CAN_REASSIGN_RESOURCES = 20,
-            CAN_REDIRECT = 21,
-            CAN_REJECT = 22,
-            CAN_RELEASE = 23,
-            CAN_RELEASE_BOM = 24,
-            CAN_REMOVE_BOM = 25,
-            CAN_REVISE_BOM = 26,
-            CAN_REVOKE = 27,
-            CAN_START_WORKFLOW = 28,
-            CAN_VIEW_BOM = 29,
-            CAN_VIEW_OLD_REVISIONS = 30,
+            public const int CAN_ADD = 1;
+            public const int CAN_ADD_BOM = 2;
+            public const int CAN_APP_REJ_CN_REQUEST_BOM = 3;
+            public const int CAN_APP_REJ_CN_REQUEST_PART = 4;
+            public const int CAN_APP_REJ_CR_REQUEST_BOM = 5;
+            public const int CAN_APP_REJ_CR_REQUEST_PART = 6;
+            public const int CAN_APPROVE = 7;
+            public const int CAN_BYPASS = 8;
+            public const int CAN_COMPLETE_BOM = 9;
+            public const int CAN_CREATE_FROM = 10;
+            public const int CAN_CREATE_SPECIAL = 11;
+            public const int CAN_DELETE = 12;
+            public const int CAN_EDIT = 13;
+            public const int CAN_EDIT_BOM = 14;
+            public const int CAN_FAST_TRACK_REVISE_BOM = 15;
+            public const int CAN_FAST_TRACK_REVISE_PART = 16;
+            public const int CAN_MANAGE_SECURITY = 17;
+            public const int CAN_OBSOLETE = 18;
+            public const int CAN_RAISE_CHANGE = 19;
+            public const int CAN_REASSIGN_RESOURCES = 20;
+            public const int CAN_REDIRECT = 21;
+            public const int CAN_REJECT = 22;
+            public const int CAN_RELEASE = 23;
+            public const int CAN_RELEASE_BOM = 24;
+            public const int CAN_REMOVE_BOM = 25;
+            public const int CAN_REVISE_BOM = 26;
+            public const int CAN_REVOKE = 27;
+            public const int CAN_START_WORKFLOW = 28;
+            public const int CAN_VIEW_BOM = 29;
+            public const int CAN_VIEW_OLD_REVISIONS = 30;
         }
 
         /// <summary>GrpUserSecUsers2 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GrpUserSecUsers2
+        public static class GrpUserSecUsers2
         {
-            CAN_ADD = 1,
-            CAN_APP_REJ_CN_REQUEST_BOM = 2,
-            CAN_APP_REJ_CR_REQUEST_BOM = 3,
-            CAN_APPROVE = 4,
-            CAN_BYPASS = 5,
-            CAN_DELETE = 6,
-            CAN_EDIT = 7,
-            CAN_FAST_TRACK_REVISE_BOM = 8,
-            CAN_RAISE_CHANGE = 9,
-            CAN_REASSIGN_RESOURCES = 10,
-            CAN_REDIRECT = 11,
-            CAN_RELEASE = 12,
-            CAN_START_WORKFLOW = 13,
-            CAN_VIEW = 14,
+            public const int CAN_ADD = 1;
+            public const int CAN_APP_REJ_CN_REQUEST_BOM = 2;
+            public const int CAN_APP_REJ_CR_REQUEST_BOM = 3;
+            public const int CAN_APPROVE = 4;
+            public const int CAN_BYPASS = 5;
+            public const int CAN_DELETE = 6;
+            public const int CAN_EDIT = 7;
+            public const int CAN_FAST_TRACK_REVISE_BOM = 8;
+            public const int CAN_RAISE_CHANGE = 9;
+            public const int CAN_REASSIGN_RESOURCES = 10;
+            public const int CAN_REDIRECT = 11;
+            public const int CAN_RELEASE = 12;
+            public const int CAN_START_WORKFLOW = 13;
+            public const int CAN_VIEW = 14;
         }
 
         /// <summary>GStringMessage values as the callers name them; spellings of one name are aliases.</summary>

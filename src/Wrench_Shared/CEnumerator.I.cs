@@ -82,10 +82,8 @@ namespace Wrench_Shared
             ORD_WORKORDER = 4,
         }
 
-        /// <summary>iINVALID values as the callers name them; spellings of one name are aliases.</summary>
-        public enum iINVALID
-        {
-        }
+        /// <summary>The value an id holds until a valid one is read.</summary>
+        public const int iINVALID = -1;
 
         /// <summary>ImageSize values as the callers name them; spellings of one name are aliases.</summary>
         public enum ImageSize
@@ -235,10 +233,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputSheetVendorsRemoveEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsRemoveEmailAddressColumns
+        public static class InputSheetVendorsRemoveEmailAddressColumns
         {
-            EMAIL_ADDRESS = 1,
-            EMAIL_ADDRESS_ID = 2,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
         }
 
         /// <summary>InputSheetVendorsUpdateEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
@@ -268,10 +266,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputVendorsEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputVendorsEmailAddressSheetColumns
+        public static class InputVendorsEmailAddressSheetColumns
         {
-            EMAIL_ADDRESS = 1,
-            EMAIL_ADDRESS_ID = 2,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
         }
 
         /// <summary>InputVendorsUpdateEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>

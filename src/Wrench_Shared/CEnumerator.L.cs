@@ -113,12 +113,12 @@ namespace Wrench_Shared
                 UPDATE_LINK_OTP = 8,
             }
             /// <summary>LinkInput values as the callers name them; spellings of one name are aliases.</summary>
-            public enum LinkInput
+            public static class LinkInput
             {
-                EXPIRY_DATE = 1,
-                LINK_ID = 2,
-                OBJECT_ID = 3,
-                OBJECT_TYPE = 4,
+                public const string EXPIRY_DATE = "EXPIRY_DATE";
+                public const string LINK_ID = "LINK_ID";
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
             }
             /// <summary>LinkOTP_Fields values as the callers name them; spellings of one name are aliases.</summary>
             public enum LinkOTP_Fields
@@ -132,15 +132,15 @@ namespace Wrench_Shared
                 VERIFIED = 1,
             }
             /// <summary>LinkOutput values as the callers name them; spellings of one name are aliases.</summary>
-            public enum LinkOutput
+            public static class LinkOutput
             {
-                ALLOW_EXT_ACCESS = 1,
-                ALLOW_EXTERNAL_ACCESS = 2,
-                CREATED_ON = 3,
-                ENABLE_OTP = 4,
-                OBJECT_ID = 5,
-                OBJECT_INT_REV_NO = 6,
-                OBJECT_VER_NO = 7,
+                public const string ALLOW_EXT_ACCESS = "ALLOW_EXT_ACCESS";
+                public const string ALLOW_EXTERNAL_ACCESS = "ALLOW_EXTERNAL_ACCESS";
+                public const string CREATED_ON = "CREATED_ON";
+                public const string ENABLE_OTP = "ENABLE_OTP";
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_INT_REV_NO = "OBJECT_INT_REV_NO";
+                public const string OBJECT_VER_NO = "OBJECT_VER_NO";
             }
             /// <summary>LinkProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum LinkProperties
@@ -168,16 +168,16 @@ namespace Wrench_Shared
                 PARAMETERS_PASSED_ARE_INVALID = 2,
             }
             /// <summary>LinkTables values as the callers name them; spellings of one name are aliases.</summary>
-            public enum LinkTables
+            public static class LinkTables
             {
-                INPUT_LINK_DISTRIBUTION_OPTION_ADD = 1,
-                INPUT_LINK_DISTRIBUTION_OPTION_REMOVE = 2,
-                INPUT_LINK_OBJECT_ADD = 3,
-                INPUT_LINK_OBJECT_REMOVE = 4,
-                INPUT_MAIN = 5,
-                LINK_DETAILS = 6,
-                LINK_DIST_OPTIONS = 7,
-                LINK_OBJECTS = 8,
+                public const string INPUT_LINK_DISTRIBUTION_OPTION_ADD = "INPUT_LINK_DISTRIBUTION_OPTION_ADD";
+                public const string INPUT_LINK_DISTRIBUTION_OPTION_REMOVE = "INPUT_LINK_DISTRIBUTION_OPTION_REMOVE";
+                public const string INPUT_LINK_OBJECT_ADD = "INPUT_LINK_OBJECT_ADD";
+                public const string INPUT_LINK_OBJECT_REMOVE = "INPUT_LINK_OBJECT_REMOVE";
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string LINK_DETAILS = "LINK_DETAILS";
+                public const string LINK_DIST_OPTIONS = "LINK_DIST_OPTIONS";
+                public const string LINK_OBJECTS = "LINK_OBJECTS";
             }
             /// <summary>MapTypeFields values as the callers name them; spellings of one name are aliases.</summary>
             public enum MapTypeFields

@@ -5,20 +5,14 @@ namespace Wrench_Shared
 {
     public partial class CEnumerator
     {
-        /// <summary>m_iSTR_INDX_0 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_0
-        {
-        }
+        /// <summary>Index 0.</summary>
+        public const int m_iSTR_INDX_0 = 0;
 
-        /// <summary>m_iSTR_INDX_1 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_1
-        {
-        }
+        /// <summary>Index 1.</summary>
+        public const int m_iSTR_INDX_1 = 1;
 
-        /// <summary>m_iSTR_INDX_100 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_100
-        {
-        }
+        /// <summary>Index 100.</summary>
+        public const int m_iSTR_INDX_100 = 100;
 
         /// <summary>MAIL groups the enums below.</summary>
         public static class MAIL
@@ -412,10 +406,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>ManageUsersColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ManageUsersColumns
+        public static class ManageUsersColumns
         {
-            LOGIN_ID = 1,
-            LOGIN_NAME = 2,
+            public const string LOGIN_ID = "LOGIN_ID";
+            public const string LOGIN_NAME = "LOGIN_NAME";
         }
 
         /// <summary>MappingStatus values as the callers name them; spellings of one name are aliases.</summary>

@@ -380,25 +380,25 @@ namespace Wrench_Shared
             {
                 public const int TABLE_NAME = 1;
                 /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
-                public enum Columns
+                public static class Columns
                 {
-                    BODY_HTML = 1,
-                    ERROR = 2,
-                    FETCHED_BY = 3,
-                    FETCHED_ON = 4,
-                    MAIL_FETCH_LOG_ID = 5,
-                    MAIL_FROM = 6,
-                    MAIL_ID = 7,
-                    MAIL_SERVER_UID = 8,
-                    MAIL_TO = 9,
-                    OBJECT_ID = 10,
-                    OBJECT_TYPE = 11,
-                    PROCESS_STATUS = 12,
-                    RECEIVED_DATE = 13,
-                    RECEIVED_TIME = 14,
-                    SENDER_NAME = 15,
-                    SUBJECT = 16,
-                    UNIQUE_MAIL_ID = 17,
+                    public const string BODY_HTML = "BODY_HTML";
+                    public const string ERROR = "ERROR";
+                    public const string FETCHED_BY = "FETCHED_BY";
+                    public const string FETCHED_ON = "FETCHED_ON";
+                    public const string MAIL_FETCH_LOG_ID = "MAIL_FETCH_LOG_ID";
+                    public const string MAIL_FROM = "MAIL_FROM";
+                    public const string MAIL_ID = "MAIL_ID";
+                    public const string MAIL_SERVER_UID = "MAIL_SERVER_UID";
+                    public const string MAIL_TO = "MAIL_TO";
+                    public const string OBJECT_ID = "OBJECT_ID";
+                    public const string OBJECT_TYPE = "OBJECT_TYPE";
+                    public const string PROCESS_STATUS = "PROCESS_STATUS";
+                    public const string RECEIVED_DATE = "RECEIVED_DATE";
+                    public const string RECEIVED_TIME = "RECEIVED_TIME";
+                    public const string SENDER_NAME = "SENDER_NAME";
+                    public const string SUBJECT = "SUBJECT";
+                    public const string UNIQUE_MAIL_ID = "UNIQUE_MAIL_ID";
                 }
             }
             /// <summary>MailFunctionals values as the callers name them; spellings of one name are aliases.</summary>

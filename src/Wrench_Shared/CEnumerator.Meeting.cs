@@ -108,14 +108,14 @@ namespace Wrench_Shared
                 Invitee = 2,
             }
             /// <summary>MeetingHeader values as the callers name them; spellings of one name are aliases.</summary>
-            public enum MeetingHeader
+            public static class MeetingHeader
             {
-                FLD_MEETING_ID = 1,
-                FLD_MEETING_REF_NO = 2,
-                FLD_STATUS = 3,
-                TABLE_NAME = 4,
-                FLD_LAST_EDITED_ON = 5,
-                FLD_LAST_EDITED_BY = 6,
+                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
+                public const string FLD_MEETING_REF_NO = "FLD_MEETING_REF_NO";
+                public const string FLD_STATUS = "FLD_STATUS";
+                public const string TABLE_NAME = "TABLE_NAME";
+                public const string FLD_LAST_EDITED_ON = "FLD_LAST_EDITED_ON";
+                public const string FLD_LAST_EDITED_BY = "FLD_LAST_EDITED_BY";
             }
             /// <summary>MeetingMinutesStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingMinutesStatus
@@ -160,12 +160,12 @@ namespace Wrench_Shared
                 Unattended = 2,
             }
             /// <summary>MeetingUsers values as the callers name them; spellings of one name are aliases.</summary>
-            public enum MeetingUsers
+            public static class MeetingUsers
             {
-                FLD_LOGIN_NAME = 1,
-                FLD_MEETING_ID = 2,
-                FLD_USER_TYPE = 3,
-                TABLE_NAME = 4,
+                public const string FLD_LOGIN_NAME = "FLD_LOGIN_NAME";
+                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
+                public const string FLD_USER_TYPE = "FLD_USER_TYPE";
+                public const string TABLE_NAME = "TABLE_NAME";
             }
             /// <summary>MeetingUserStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingUserStatus

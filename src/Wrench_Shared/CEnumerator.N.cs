@@ -214,18 +214,18 @@ namespace Wrench_Shared
         public static class NonConformanceList
         {
             /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataFields
+            public static class DataFields
             {
-                DEFECT_CATEGORY_ID = 1,
-                DEFECT_TYPE = 2,
-                IDOC_ID = 3,
-                IS_SUMMARY = 4,
-                NCR_ID = 5,
-                NCR_REF_NO = 6,
-                NCR_TYPE_ID = 7,
-                ORDER_ID = 8,
-                ORIGIN_ID = 9,
-                SPECIALISATION_ID = 10,
+                public const string DEFECT_CATEGORY_ID = "DEFECT_CATEGORY_ID";
+                public const string DEFECT_TYPE = "DEFECT_TYPE";
+                public const string IDOC_ID = "IDOC_ID";
+                public const string IS_SUMMARY = "IS_SUMMARY";
+                public const string NCR_ID = "NCR_ID";
+                public const string NCR_REF_NO = "NCR_REF_NO";
+                public const string NCR_TYPE_ID = "NCR_TYPE_ID";
+                public const string ORDER_ID = "ORDER_ID";
+                public const string ORIGIN_ID = "ORIGIN_ID";
+                public const string SPECIALISATION_ID = "SPECIALISATION_ID";
             }
             /// <summary>DefectTypeForNCRType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DefectTypeForNCRType
@@ -240,12 +240,12 @@ namespace Wrench_Shared
                 SAFETY_CONCERN = 2,
             }
             /// <summary>TableNames values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableNames
+            public static class TableNames
             {
-                NCR_HDR = 1,
-                ORDER_AREA = 2,
-                ORIGIN = 3,
-                SPECIALISATION_MASTER = 4,
+                public const string NCR_HDR = "NCR_HDR";
+                public const string ORDER_AREA = "ORDER_AREA";
+                public const string ORIGIN = "ORIGIN";
+                public const string SPECIALISATION_MASTER = "SPECIALISATION_MASTER";
             }
             /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperations

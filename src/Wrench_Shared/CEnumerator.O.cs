@@ -91,18 +91,18 @@ namespace Wrench_Shared
         }
 
         /// <summary>ObjectColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ObjectColumns
+        public static class ObjectColumns
         {
-            AppStatCode = 1,
-            AssociationType = 2,
-            CompletionPercentage = 3,
-            DocGenoKey = 4,
-            DocumentAttached = 5,
-            IntrStatCode = 6,
-            LifecyCode = 7,
-            LinkType = 8,
-            UserRevNo = 9,
-            WFTeamID = 10,
+            public const string AppStatCode = "AppStatCode";
+            public const string AssociationType = "AssociationType";
+            public const string CompletionPercentage = "CompletionPercentage";
+            public const string DocGenoKey = "DocGenoKey";
+            public const string DocumentAttached = "DocumentAttached";
+            public const string IntrStatCode = "IntrStatCode";
+            public const string LifecyCode = "LifecyCode";
+            public const string LinkType = "LinkType";
+            public const string UserRevNo = "UserRevNo";
+            public const string WFTeamID = "WFTeamID";
         }
 
         /// <summary>ObjectID values as the callers name them; spellings of one name are aliases.</summary>

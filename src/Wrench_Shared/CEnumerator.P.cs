@@ -1428,21 +1428,21 @@ namespace Wrench_Shared
         }
 
         /// <summary>ProjectsBizLogicConstants values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ProjectsBizLogicConstants
+        public static class ProjectsBizLogicConstants
         {
-            ALLOW_TRANS_ACK_ONLY_TO_RECIPIENTS = 1,
-            COUNT = 2,
-            DOC_TYPE = 3,
-            MAIL_TMPL_ID = 4,
-            NUM_TEMPLATE_ID = 5,
-            OPERATION_ID = 6,
-            ORDER_ID = 7,
-            ORDER_TRANSTYPE_MAIL_TMPL_ID = 8,
-            REPORT_TEMPLATE_ID = 9,
-            STRING_COMMA = 10,
-            TRANS_CATEGORY = 11,
-            TRANS_TYPE_CODE = 12,
-            XCHANGE_INCOMING_TRANS_TYPE_CODE = 13,
+            public const string ALLOW_TRANS_ACK_ONLY_TO_RECIPIENTS = "ALLOW_TRANS_ACK_ONLY_TO_RECIPIENTS";
+            public const string COUNT = "COUNT";
+            public const string DOC_TYPE = "DOC_TYPE";
+            public const string MAIL_TMPL_ID = "MAIL_TMPL_ID";
+            public const string NUM_TEMPLATE_ID = "NUM_TEMPLATE_ID";
+            public const string OPERATION_ID = "OPERATION_ID";
+            public const string ORDER_ID = "ORDER_ID";
+            public const string ORDER_TRANSTYPE_MAIL_TMPL_ID = "ORDER_TRANSTYPE_MAIL_TMPL_ID";
+            public const string REPORT_TEMPLATE_ID = "REPORT_TEMPLATE_ID";
+            public const string STRING_COMMA = "STRING_COMMA";
+            public const string TRANS_CATEGORY = "TRANS_CATEGORY";
+            public const string TRANS_TYPE_CODE = "TRANS_TYPE_CODE";
+            public const string XCHANGE_INCOMING_TRANS_TYPE_CODE = "XCHANGE_INCOMING_TRANS_TYPE_CODE";
         }
 
         /// <summary>ProjectSecurityQueries values as the callers name them; spellings of one name are aliases.</summary>

@@ -285,10 +285,8 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>ResultNotOk values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ResultNotOk
-        {
-        }
+        /// <summary>The result that tells a step failed.</summary>
+        public const ReturnCode ResultNotOk = ReturnCode.Failure;
 
         /// <summary>ReturnCode_Client values as the callers name them; spellings of one name are aliases.</summary>
         public enum ReturnCode_Client
@@ -670,19 +668,19 @@ namespace Wrench_Shared
         public static class RISK_ACTION_SQLS
         {
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
-            public enum FIELD_LIST
+            public static class FIELD_LIST
             {
-                RISK_ACTION_SELECTION_FIELDS = 1,
+                public const string RISK_ACTION_SELECTION_FIELDS = "RISK_ACTION_SELECTION_FIELDS";
             }
             /// <summary>UPDATE_FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
-            public enum UPDATE_FIELD_LIST
+            public static class UPDATE_FIELD_LIST
             {
-                ACTION_TAKEN = 1,
-                ACTION_TAKEN_ON = 2,
-                CLOSED_BY = 3,
-                CLOSED_ON = 4,
-                RISK_ACTIONEE_STATUS = 5,
-                RISK_ACTION_STATUS = 6,
+                public const string ACTION_TAKEN = "ACTION_TAKEN";
+                public const string ACTION_TAKEN_ON = "ACTION_TAKEN_ON";
+                public const string CLOSED_BY = "CLOSED_BY";
+                public const string CLOSED_ON = "CLOSED_ON";
+                public const string RISK_ACTIONEE_STATUS = "RISK_ACTIONEE_STATUS";
+                public const string RISK_ACTION_STATUS = "RISK_ACTION_STATUS";
             }
         }
 
@@ -700,9 +698,9 @@ namespace Wrench_Shared
             public const int UPDATE_OPEN_RISK_ACTION = 3;
             public const int UPDATE_OPEN_RISK_ACTION_DETAIL = 4;
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
-            public enum FIELD_LIST
+            public static class FIELD_LIST
             {
-                RISK_SELECTION_FIELDS = 1,
+                public const string RISK_SELECTION_FIELDS = "RISK_SELECTION_FIELDS";
             }
         }
 

@@ -672,25 +672,17 @@ namespace Wrench_Shared
             SYSTEM_ERROR = 3,
         }
 
-        /// <summary>SHEET_INPUT_ADD_EMAIL_ADDRESS values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SHEET_INPUT_ADD_EMAIL_ADDRESS
-        {
-        }
+        /// <summary>Name of the input sheet of email addresses to add.</summary>
+        public const string SHEET_INPUT_ADD_EMAIL_ADDRESS = "SHEET_INPUT_ADD_EMAIL_ADDRESS";
 
-        /// <summary>SHEET_INPUT_MAIN values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SHEET_INPUT_MAIN
-        {
-        }
+        /// <summary>Name of the main sheet of the input.</summary>
+        public const string SHEET_INPUT_MAIN = "SHEET_INPUT_MAIN";
 
-        /// <summary>SHEET_INPUT_REMOVE_EMAIL_ADDRESS values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SHEET_INPUT_REMOVE_EMAIL_ADDRESS
-        {
-        }
+        /// <summary>Name of the input sheet of email addresses to remove.</summary>
+        public const string SHEET_INPUT_REMOVE_EMAIL_ADDRESS = "SHEET_INPUT_REMOVE_EMAIL_ADDRESS";
 
-        /// <summary>SHEET_INPUT_UPDATE_EMAIL_ADDRESS values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SHEET_INPUT_UPDATE_EMAIL_ADDRESS
-        {
-        }
+        /// <summary>Name of the input sheet of email addresses to update.</summary>
+        public const string SHEET_INPUT_UPDATE_EMAIL_ADDRESS = "SHEET_INPUT_UPDATE_EMAIL_ADDRESS";
 
         /// <summary>SheetMetal values as the callers name them; spellings of one name are aliases.</summary>
         public enum SheetMetal
@@ -1906,9 +1898,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>StoredProcedureTableNames values as the callers name them; spellings of one name are aliases.</summary>
-        public enum StoredProcedureTableNames
+        public static class StoredProcedureTableNames
         {
-            INPUT_MAIN = 1,
+            public const string INPUT_MAIN = "INPUT_MAIN";
         }
 
         /// <summary>StructTables values as the callers name them; spellings of one name are aliases.</summary>
@@ -2098,10 +2090,10 @@ namespace Wrench_Shared
         public static class Supplementary
         {
             /// <summary>DataSetTableName values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataSetTableName
+            public static class DataSetTableName
             {
-                INPUT_MAIN = 1,
-                INPUT_PROPERTIES = 2,
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string INPUT_PROPERTIES = "INPUT_PROPERTIES";
             }
         }
 

@@ -154,10 +154,10 @@ namespace Wrench_Shared
             public const int WF_TEAM_MST = 44;
             public const int XREF_DETAILS = 45;
             /// <summary>Administration values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Administration
+            public static class Administration
             {
-                CONFIG_WBS = 1,
-                WBSLevelDisplayStyle = 2,
+                public const string CONFIG_WBS = "CONFIG_WBS";
+                public const string WBSLevelDisplayStyle = "WBSLevelDisplayStyle";
             }
             /// <summary>CustomObjectCharLOVValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomObjectCharLOVValues
@@ -179,34 +179,34 @@ namespace Wrench_Shared
                 TABLE = 5,
             }
             /// <summary>Discipline values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Discipline
+            public static class Discipline
             {
-                DISCIPLINE_MSTR = 1,
-                ORIGIN_ID = 2,
+                public const string DISCIPLINE_MSTR = "DISCIPLINE_MSTR";
+                public const string ORIGIN_ID = "ORIGIN_ID";
             }
             /// <summary>TaskRuleDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TaskRuleDetails
+            public static class TaskRuleDetails
             {
-                RULE_ID = 1,
-                RULE_TEXT_INTERNAL = 2,
-                TASK_ID = 3,
+                public const string RULE_ID = "RULE_ID";
+                public const string RULE_TEXT_INTERNAL = "RULE_TEXT_INTERNAL";
+                public const string TASK_ID = "TASK_ID";
             }
             /// <summary>TaskRulesTrans values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TaskRulesTrans
+            public static class TaskRulesTrans
             {
-                ACT_FINISH_DATE = 1,
-                OVERRIDEN_BY = 2,
-                OVERRIDEN_ON = 3,
-                RULE_ID = 4,
-                RULE_OVERRIDEN = 5,
-                RULE_TYPE = 6,
+                public const string ACT_FINISH_DATE = "ACT_FINISH_DATE";
+                public const string OVERRIDEN_BY = "OVERRIDEN_BY";
+                public const string OVERRIDEN_ON = "OVERRIDEN_ON";
+                public const string RULE_ID = "RULE_ID";
+                public const string RULE_OVERRIDEN = "RULE_OVERRIDEN";
+                public const string RULE_TYPE = "RULE_TYPE";
             }
             /// <summary>WBSDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WBSDetails
+            public static class WBSDetails
             {
-                DESCRIPTION = 1,
-                TASK_ID = 2,
-                WBS_DETAILS = 3,
+                public const string DESCRIPTION = "DESCRIPTION";
+                public const string TASK_ID = "TASK_ID";
+                public const string WBS_DETAILS = "WBS_DETAILS";
             }
         }
 
@@ -228,15 +228,15 @@ namespace Wrench_Shared
         }
 
         /// <summary>TagName values as the callers name them; spellings of one name are aliases.</summary>
-        public enum TagName
+        public static class TagName
         {
-            GROUP_ID = 1,
-            INPUT_GROUPS = 2,
-            INPUT_SECURITY_DETAILS = 3,
-            INPUT_USERS = 4,
-            LOGIN_NAME = 5,
-            MODULE_ID = 6,
-            SECURITY_ID = 7,
+            public const string GROUP_ID = "GROUP_ID";
+            public const string INPUT_GROUPS = "INPUT_GROUPS";
+            public const string INPUT_SECURITY_DETAILS = "INPUT_SECURITY_DETAILS";
+            public const string INPUT_USERS = "INPUT_USERS";
+            public const string LOGIN_NAME = "LOGIN_NAME";
+            public const string MODULE_ID = "MODULE_ID";
+            public const string SECURITY_ID = "SECURITY_ID";
         }
 
         /// <summary>Tags values as the callers name them; spellings of one name are aliases.</summary>

@@ -358,17 +358,17 @@ namespace Wrench_Shared
         }
 
         /// <summary>UserSecDocumentVersion2 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum UserSecDocumentVersion2
+        public static class UserSecDocumentVersion2
         {
-            USER_ACCESS_ATTACHMENT = 1,
-            USER_ACCESS_CHECKIN_CHECKOUT = 2,
-            USER_ACCESS_CLIENT_COMMENTS = 3,
-            USER_ACCESS_COMMENT_MARKUP = 4,
-            USER_ACCESS_EDIT_TRANSMITTAL_RELEASED = 5,
-            USER_ACCESS_REFER_DOCUMENT = 6,
-            USER_ACCESS_SPECTER = 7,
-            USER_ACCESS_SQUADCHECK = 8,
-            USER_ACCESS_VIEW_DOC = 9,
+            public const int USER_ACCESS_ATTACHMENT = 1;
+            public const int USER_ACCESS_CHECKIN_CHECKOUT = 2;
+            public const int USER_ACCESS_CLIENT_COMMENTS = 3;
+            public const int USER_ACCESS_COMMENT_MARKUP = 4;
+            public const int USER_ACCESS_EDIT_TRANSMITTAL_RELEASED = 5;
+            public const int USER_ACCESS_REFER_DOCUMENT = 6;
+            public const int USER_ACCESS_SPECTER = 7;
+            public const int USER_ACCESS_SQUADCHECK = 8;
+            public const int USER_ACCESS_VIEW_DOC = 9;
         }
 
         /// <summary>UserSecMode values as the callers name them; spellings of one name are aliases.</summary>
@@ -379,19 +379,19 @@ namespace Wrench_Shared
         }
 
         /// <summary>UserSecRoles values as the callers name them; spellings of one name are aliases.</summary>
-        public enum UserSecRoles
+        public static class UserSecRoles
         {
-            USER_ACCESS_LINK = 1,
-            USER_ACCESS_REFER = 2,
+            public const int USER_ACCESS_LINK = 1;
+            public const int USER_ACCESS_REFER = 2;
         }
 
         /// <summary>UserSecTaskCode values as the callers name them; spellings of one name are aliases.</summary>
-        public enum UserSecTaskCode
+        public static class UserSecTaskCode
         {
-            CAN_ADD = 1,
-            CAN_DELETE = 2,
-            CAN_EDIT = 3,
-            CAN_VIEW = 4,
+            public const int CAN_ADD = 1;
+            public const int CAN_DELETE = 2;
+            public const int CAN_EDIT = 3;
+            public const int CAN_VIEW = 4;
         }
 
         /// <summary>UserSecurity values as the callers name them; spellings of one name are aliases.</summary>
@@ -401,9 +401,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>UserSecUsers values as the callers name them; spellings of one name are aliases.</summary>
-        public enum UserSecUsers
+        public static class UserSecUsers
         {
-            USR_ACCESS = 1,
+            public const int USR_ACCESS = 1;
         }
 
         /// <summary>UserSide values as the callers name them; spellings of one name are aliases.</summary>

@@ -194,9 +194,9 @@ namespace Wrench_Shared
         public static class WBSMetrics
         {
             /// <summary>TableKey values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableKey
+            public static class TableKey
             {
-                TASK_ID = 1,
+                public const string TASK_ID = "TASK_ID";
             }
         }
 
@@ -864,14 +864,14 @@ namespace Wrench_Shared
                 WF_SQL_VALIDATE_OBJECT_WORKFLOW = 2,
             }
             /// <summary>WorkflowInput values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WorkflowInput
+            public static class WorkflowInput
             {
-                PROCESS_ID = 1,
+                public const string PROCESS_ID = "PROCESS_ID";
             }
             /// <summary>WorkflowTables values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WorkflowTables
+            public static class WorkflowTables
             {
-                PROCESS_DETAILS = 1,
+                public const string PROCESS_DETAILS = "PROCESS_DETAILS";
             }
             /// <summary>ResourceActionType (ADD_UPDATE_DELETE_REOPEN of a resource row) values as the callers name them; spellings of one name are aliases.</summary>
             public enum ResourceActionType
