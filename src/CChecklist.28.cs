@@ -39,7 +39,7 @@ namespace PelvaNix
                 if (oCheckListHistoryRequest == null || oCheckListHistoryRequest.objectProperties == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLISTTRGGERDETAILS, 2, null), "", -1);
-                    moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return OResponse;
                 }
 
@@ -74,7 +74,7 @@ namespace PelvaNix
                 if (nCheckListTriggerID < 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLISTENGINE, 2, null), "", -1);
-                    moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return OResponse;
                 }
                 CDBManager odDBManager;
@@ -151,7 +151,7 @@ namespace PelvaNix
                 }
                  
                 OResponse = odDBManager.GetData(oSQLGroup);
-                moBaton.Messages.ProcessStatus = (long)CEnumerator.ReturnCode.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
                 return OResponse;
             }
             catch (Exception oException)

@@ -121,7 +121,7 @@ namespace PelvaNix
                     oGetCustomCharClassObjectLinksDR = oUtility.ConvertDataSetToDataResponse(oDS);
                 }
 
-                moBaton.Messages.ProcessStatus = CEnumerator.ReturnCode.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
             }
             catch (Exception oEx)
             {

@@ -67,7 +67,7 @@ namespace PelvaNix
                 }
                 oDsData = new DataSet();
                 CSQLManager.MakeParm(ref oDsData, "USER_ID", CEnumerator.DBManager.DataTypes.Int, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                if (oDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref sOriginCode, oDsData) == -1)
+                if (oDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref sOriginCode, oDsData) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Plain, null, CEnumerator.ReturnCode.ERROR);
                     moBaton.Messages.ProcessStatus = -1;
@@ -104,7 +104,7 @@ namespace PelvaNix
                 {
                     oDsData = new DataSet();
                     CSQLManager.MakeParm(ref oDsData, "USER_ID", CEnumerator.DBManager.DataTypes.Int, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref iProjSecurityStatus, oDsData) == -1)
+                    if (oDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref iProjSecurityStatus, oDsData) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Plain, null, CEnumerator.ReturnCode.ERROR);
                         moBaton.Messages.ProcessStatus = -1;

@@ -61,7 +61,7 @@ namespace PelvaNix
                 }
                 dsParams = new DataSet();
                 CSQLManager.MakeParm(ref dsParams, "USER_ID", DBManager_DataTypes.Number, moBaton.iUserId.ToString(), DBManager_DBOperators.Equals);
-                if ((oCDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref PostNightedOWner, dsParams)) == -1)
+                if ((oCDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref PostNightedOWner, dsParams)) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.DefectManagement, 2), "", -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.ServerError, null);
                     moBaton.Messages.ProcessStatus = -1;
@@ -102,7 +102,7 @@ namespace PelvaNix
                 {
                     dsParams = new DataSet();
                     CSQLManager.MakeParm(ref dsParams, "USER_ID", DBManager_DataTypes.Number, moBaton.iUserId.ToString(), DBManager_DBOperators.Equals);
-                    if ((oCDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref EnableSecurityRule, dsParams)) == -1)
+                    if ((oCDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref EnableSecurityRule, dsParams)) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.DefectManagement, 2), "", -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.ServerError, null);
                         moBaton.Messages.ProcessStatus = -1;

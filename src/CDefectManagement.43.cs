@@ -395,7 +395,7 @@ namespace PelvaNix
                 /// Mail Structure of Notification Object - End
 
                 ////Execute SQL
-                if (moSqlGetList.Count > 0 && oDBManager.ExecuteSQL(moSqlGetList) == (int)CEnumerator.ReturnCode.FAILURE)
+                if (moSqlGetList.Count > 0 && oDBManager.ExecuteSQL(moSqlGetList) == CEnumerator.ReturnCode.FAILURE)
                 {
                     return (CEnumerator.ReturnCode)miReturnCode;
                 }

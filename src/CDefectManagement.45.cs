@@ -130,7 +130,7 @@ namespace PelvaNix
                 }
                 loParameter = new DataSet();
                 CSQLManager.MakeParm(ref loParameter, "USER_ID", CEnumerator.DBManager.DataTypes.Numeric, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                if (loDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref lsOriginCode, loParameter) == -1)
+                if (loDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref lsOriginCode, loParameter) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECT_MODULE, 2));
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;
@@ -195,7 +195,7 @@ namespace PelvaNix
                     loParameter = new DataSet();
                     CSQLManager.MakeParm(ref loParameter, "USER_ID", CEnumerator.DBManager.DataTypes.Numeric, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     
-                    if (loDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref ShowOnlyMyNCRFlag, loParameter) == -1)
+                    if (loDBManager.GetFieldValue("USER_MSTR", "ENABLE_PROJ_SECURITY", ref ShowOnlyMyNCRFlag, loParameter) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECT_MODULE, 2));
                         moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;

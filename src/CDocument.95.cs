@@ -86,7 +86,7 @@ namespace PelvaNix
                     oSQL = new List<string>();
                     oSQL.Add($@"DELETE FROM PART_DOCUMENTS WHERE PART_ID= {iPartId} AND IDOC_ID= {iDocId}");
                     oSQL.Add($@"DELETE FROM PART_DOCUMENTS_REV WHERE PART_ID = {iPartId} AND IDOC_ID={iDocId}");
-                    if (oDBManager.ExecuteSQL(oSQL) != (int)CEnumerator.ReturnCode.Success)
+                    if (oDBManager.ExecuteSQL(oSQL) != CEnumerator.ReturnCode.Success)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Part, 26));
                         return iReturn;
@@ -173,7 +173,7 @@ namespace PelvaNix
                         oParms.Add(sSet);
                         oParms.Add(iDocId.ToString());
                         oSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.Document, CEnumerator.Document.UpdateDocument, oParms));
-                        if (oDBManager.ExecuteSQL(oSQL) != (int)CEnumerator.ReturnCode.Success)
+                        if (oDBManager.ExecuteSQL(oSQL) != CEnumerator.ReturnCode.Success)
                         {
                             return iReturn;
                         }

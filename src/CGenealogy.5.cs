@@ -34,7 +34,7 @@ namespace PelvaNix
                 if (oDataRequest == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ReceiptTrayWeb, CMsgManager.cnMSG_NEED_VALID_INPUT_ID, null));
-                    moBaton.Messages.ProcessStatus = CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return oReturnCode;
                 }
 
@@ -102,7 +102,7 @@ namespace PelvaNix
                 if (oDataRequest == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ReceiptTrayWeb, CMsgManager.cnMSG_NEED_VALID_INPUT_ID, null));
-                    moBaton.Messages.ProcessStatus = CEnumerator.ReturnCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                     return oReturnCode;
                 }
 
@@ -166,7 +166,7 @@ namespace PelvaNix
                 }
 
                 odataResponse.DataList = oDBManager.GetData(sqlList).DataList;
-                moBaton.Messages.ProcessStatus = CEnumerator.ReturnCode.Success;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
 
             }
             catch (Exception oEx)

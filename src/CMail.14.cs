@@ -513,7 +513,7 @@ namespace PelvaNix
 
                     for (iSubIndex = 0; iSubIndex < lsAdress.Count; iSubIndex++)
                     {
-                        if (this.ValidateEmailID(lsAdress[iSubIndex]) == CEnumerator.ReturnCode.Success)
+                        if (this.ValidateEmailID(lsAdress[iSubIndex]) == (int)CEnumerator.ReturnCode.Success)
                         {
                             oRow = oDsMailDetails.Tables["RECIPIENTS"].NewRow();
 
@@ -534,7 +534,7 @@ namespace PelvaNix
 
                         for (iSubIndex = 0; iSubIndex < lsCCAddress.Count; iSubIndex++)
                         {
-                            if (this.ValidateEmailID(lsCCAddress[iSubIndex]) == CEnumerator.ReturnCode.Success)
+                            if (this.ValidateEmailID(lsCCAddress[iSubIndex]) == (int)CEnumerator.ReturnCode.Success)
                             {
                                 oRow = null;
                                 oRow = oDsMailDetails.Tables["RECIPIENTS"].NewRow();

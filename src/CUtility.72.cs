@@ -266,7 +266,7 @@ namespace PelvaNix
 
                 oDataResponse = oTools.ConvertDataSetToDataResponse(ds);
                 // Success is set only when both tables were built without an exception.
-                this.moBaton.Messages.ProcessStatus = CEnumerator.ApplicationProcessStatus.Success;
+                this.moBaton.Messages.ProcessStatus = (int)CEnumerator.ApplicationProcessStatus.Success;
             }
             catch (Exception Ex)
             {

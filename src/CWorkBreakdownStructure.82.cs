@@ -92,7 +92,7 @@ namespace PelvaNix
 
                 oDBMngr = new CDBManager(ref moBaton);
 
-                if (oDBMngr.GetFieldValue("CONFIG_DOC", "CHK_DEF_TSK_GENO_FOR_AUTO_LINK", ref iAllowOverlink) == -1)
+                if (oDBMngr.GetFieldValue("CONFIG_DOC", "CHK_DEF_TSK_GENO_FOR_AUTO_LINK", ref iAllowOverlink) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BWS, 572), "", -1, -1, "");
                 }

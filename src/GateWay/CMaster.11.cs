@@ -42,7 +42,7 @@ namespace PelvaNix.GateWay
                 oProcessResponse.Token = oMailTemplateMasterRequest.Token;
                 // The return inside this branch still runs the finally block, so exit diagnosis,
                 // scheduled-process handling and the ExitHandler run even for a rejected token.
-                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oProcessResponse.Token = string.Empty;
@@ -120,7 +120,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
-                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oDataResponse.Token = string.Empty;
@@ -179,7 +179,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
-                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oDataResponse.Token = string.Empty;
@@ -243,7 +243,7 @@ namespace PelvaNix.GateWay
 
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oCreateRiskCatgryRequest.Token;
-                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                     {
@@ -332,7 +332,7 @@ namespace PelvaNix.GateWay
 
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oUpdateRiskCategoryRequest.Token;
-                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                     {
@@ -401,7 +401,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oGetRiskCategoryDetails.Token;
-                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oDataResponse.Token = string.Empty;
@@ -458,7 +458,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oGetRiskCategoryListRequest.Token;
-                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oDataResponse.Token = string.Empty;
@@ -519,7 +519,7 @@ namespace PelvaNix.GateWay
 
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oProcessResponse.Token = oManageTimeSheetApproversRequest.Token;
-                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oProcessResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                     {
@@ -585,7 +585,7 @@ namespace PelvaNix.GateWay
             {
                 _oDiag.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 oDataResponse.Token = oDataRequest.Token;
-                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == (int)ReturnCode.LoginFailed)
+                if (o.ManageLogin(oDataResponse.Token, ref mbIsThrdFree) == ReturnCode.LoginFailed)
                 {
                     if (mbIsThrdFree)
                         oDataResponse.Token = string.Empty;

@@ -756,10 +756,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>BreakPoint values as the callers name them; spellings of one name are aliases.</summary>
-        public enum BreakPoint
+        public static class BreakPoint
         {
-            BREAK_POINT_NEGATIVE_ONE = 1,
-            BREAK_POINT_ZERO = 2,
+            public const int BREAK_POINT_NEGATIVE_ONE = 1;
+            public const int BREAK_POINT_ZERO = 2;
         }
 
         /// <summary>BSQL_RiskManagement values as the callers name them; spellings of one name are aliases.</summary>

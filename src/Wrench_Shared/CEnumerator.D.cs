@@ -415,9 +415,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>DefaultValues values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DefaultValues
+        public static class DefaultValues
         {
-            One = 1,
+            public const int One = 1;
         }
 
         /// <summary>DEFECT_CATEGORY_MASTER_mapper values as the callers name them; spellings of one name are aliases.</summary>

@@ -24,20 +24,20 @@ namespace Wrench_Shared
         }
 
         /// <summary>EditOperationType values as the callers name them; spellings of one name are aliases.</summary>
-        public enum EditOperationType
+        public static class EditOperationType
         {
-            ADD = 1,
-            ConversionFactorDelete = 2,
-            ConversionFactorInsert = 3,
-            DELETE = 4,
-            DocDelete = 5,
-            DocInsert = 6,
-            PartUOMConversionDelete = 7,
-            PartUOMConversionInsert = 8,
-            RelatedItemDelete = 9,
-            RelatedItemInsert = 10,
-            VendorDetailDelete = 11,
-            VendorDetailInsert = 12,
+            public const int ADD = 1;
+            public const int ConversionFactorDelete = 2;
+            public const int ConversionFactorInsert = 3;
+            public const int DELETE = 4;
+            public const int DocDelete = 5;
+            public const int DocInsert = 6;
+            public const int PartUOMConversionDelete = 7;
+            public const int PartUOMConversionInsert = 8;
+            public const int RelatedItemDelete = 9;
+            public const int RelatedItemInsert = 10;
+            public const int VendorDetailDelete = 11;
+            public const int VendorDetailInsert = 12;
         }
 
         /// <summary>EMail values as the callers name them; spellings of one name are aliases.</summary>
@@ -618,15 +618,15 @@ namespace Wrench_Shared
         }
 
         /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ExternalMailType
+        public static class ExternalMailType
         {
-            All = 1,
-            ExtAlert = 2,
-            External = 3,
-            NoContext = 4,
-            Sellatro = 5,
-            SuccessMsg = 6,
-            To = 7,
+            public const int All = 1;
+            public const int ExtAlert = 2;
+            public const int External = 3;
+            public const int NoContext = 4;
+            public const int Sellatro = 5;
+            public const int SuccessMsg = 6;
+            public const int To = 7;
         }
 
         /// <summary>ExternalMailTypes values as the callers name them; spellings of one name are aliases.</summary>

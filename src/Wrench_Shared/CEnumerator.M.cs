@@ -1376,27 +1376,27 @@ namespace Wrench_Shared
         }
 
         /// <summary>MessagesBank values as the callers name them; spellings of one name are aliases.</summary>
-        public enum MessagesBank
+        public static class MessagesBank
         {
-            NotificationActioneeTypeIsInvalidMsgId = 1,
-            NotificationConfigurationArgsIsNullMsgId = 2,
-            NotificationEventTypeIsInvalidMsgId = 3,
-            NotificationMoreInfoAreNotUniqueMsgId = 4,
-            NotificationObjectDoesnotExistMsgId = 5,
-            NotificationObjectIdIsInvalidMsgId = 6,
-            NotificationObjectSubTypeIdIsInvalidMsgId = 7,
-            NotificationObjectSubTypeIsInvalidMsgId = 8,
-            NotificationObjectTypeIsInvalidMsgId = 9,
-            NotificationResourceExternalDoesnotExistMsgId = 10,
-            NotificationResourceModeIsInvalidMsgId = 11,
-            NotificationResourcesAreNotUniqueMsgId = 12,
-            NotificationResourceTypeIsInvalidMsgId = 13,
-            NotificationResourceUserDoesnotExistMsgId = 14,
-            NotificationResourceUserGroupDoesnotExistMsgId = 15,
-            NotificationSubObjectDoesnotExistMsgId = 16,
-            NotificationTemplateDoesnotExistMsgId = 17,
-            NotificationTriggeringTypeIsInvalidMsgId = 18,
-            UnableToValidateNotificationConfigurationMsgId = 19,
+            public const int NotificationActioneeTypeIsInvalidMsgId = 1;
+            public const int NotificationConfigurationArgsIsNullMsgId = 2;
+            public const int NotificationEventTypeIsInvalidMsgId = 3;
+            public const int NotificationMoreInfoAreNotUniqueMsgId = 4;
+            public const int NotificationObjectDoesnotExistMsgId = 5;
+            public const int NotificationObjectIdIsInvalidMsgId = 6;
+            public const int NotificationObjectSubTypeIdIsInvalidMsgId = 7;
+            public const int NotificationObjectSubTypeIsInvalidMsgId = 8;
+            public const int NotificationObjectTypeIsInvalidMsgId = 9;
+            public const int NotificationResourceExternalDoesnotExistMsgId = 10;
+            public const int NotificationResourceModeIsInvalidMsgId = 11;
+            public const int NotificationResourcesAreNotUniqueMsgId = 12;
+            public const int NotificationResourceTypeIsInvalidMsgId = 13;
+            public const int NotificationResourceUserDoesnotExistMsgId = 14;
+            public const int NotificationResourceUserGroupDoesnotExistMsgId = 15;
+            public const int NotificationSubObjectDoesnotExistMsgId = 16;
+            public const int NotificationTemplateDoesnotExistMsgId = 17;
+            public const int NotificationTriggeringTypeIsInvalidMsgId = 18;
+            public const int UnableToValidateNotificationConfigurationMsgId = 19;
         }
 
         /// <summary>MessageSection values as the callers name them; spellings of one name are aliases.</summary>

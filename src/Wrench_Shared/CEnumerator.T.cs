@@ -170,13 +170,13 @@ namespace Wrench_Shared
                 TABLE = 6,
             }
             /// <summary>CustomTaskCharDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum CustomTaskCharDetails
+            public static class CustomTaskCharDetails
             {
-                OBJECT_ID = 1,
-                OBJECT_REV_NO = 2,
-                OBJECT_TYPE = 3,
-                ROWGUID = 4,
-                TABLE = 5,
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_REV_NO = "OBJECT_REV_NO";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
+                public const string ROWGUID = "ROWGUID";
+                public const string TABLE = "TABLE";
             }
             /// <summary>Discipline values as the callers name them; spellings of one name are aliases.</summary>
             public static class Discipline
