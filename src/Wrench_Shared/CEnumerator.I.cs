@@ -207,29 +207,29 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputSheetVendorsAddEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsAddEmailAddressColumns
+        public static class InputSheetVendorsAddEmailAddressColumns
         {
-            COMPANY = 1,
-            DESIGNATION = 2,
-            EMAIL_ADDRESS = 3,
-            EMAIL_NAME = 4,
+            public const string COMPANY = "COMPANY";
+            public const string DESIGNATION = "DESIGNATION";
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_NAME = "EMAIL_NAME";
         }
 
         /// <summary>InputSheetVendorsColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsColumns
+        public static class InputSheetVendorsColumns
         {
-            OBJECT_ID = 1,
-            OBJECT_SUB_TYPE = 2,
-            OBJECT_TYPE = 3,
-            PROCESS_ID = 4,
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_SUB_TYPE = "OBJECT_SUB_TYPE";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string PROCESS_ID = "PROCESS_ID";
         }
 
         /// <summary>InputSheetVendorsMainColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsMainColumns
+        public static class InputSheetVendorsMainColumns
         {
-            OBJECT_ID = 1,
-            OBJECT_SUB_TYPE = 2,
-            OBJECT_TYPE = 3,
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_SUB_TYPE = "OBJECT_SUB_TYPE";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
         }
 
         /// <summary>InputSheetVendorsRemoveEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
@@ -240,13 +240,13 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputSheetVendorsUpdateEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsUpdateEmailAddressColumns
+        public static class InputSheetVendorsUpdateEmailAddressColumns
         {
-            COMPANY = 1,
-            DESIGNATION = 2,
-            EMAIL_ADDRESS = 3,
-            EMAIL_ADDRESS_ID = 4,
-            EMAIL_NAME = 5,
+            public const string COMPANY = "COMPANY";
+            public const string DESIGNATION = "DESIGNATION";
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
+            public const string EMAIL_NAME = "EMAIL_NAME";
         }
 
         /// <summary>InputTablesDeleteView values as the callers name them; spellings of one name are aliases.</summary>
@@ -273,9 +273,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputVendorsUpdateEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputVendorsUpdateEmailAddressSheetColumns
+        public static class InputVendorsUpdateEmailAddressSheetColumns
         {
-            EMAIL_ADDRESS = 1,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
         }
 
         /// <summary>IntegrationManager values as the callers name them; spellings of one name are aliases.</summary>

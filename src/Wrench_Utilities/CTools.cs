@@ -213,6 +213,13 @@ namespace Wrench_Utilities
             oDataTable.Columns.Add(oColumn);
         }
 
+        /// <summary>The same check with the module given by its number.</summary>
+        public bool ValidateInputDataTable(int iModule, ref List<CMessage> rlstMessages, ref DataSet roInput, string sTableNames,
+                                           string sMandatoryColumns, string sNullableColumns = "", string sParentTable = null)
+        {
+            return ValidateInputDataTable((Modules)iModule, ref rlstMessages, ref roInput, sTableNames, sMandatoryColumns, sNullableColumns, sParentTable);
+        }
+
         /// <summary>
         /// Checks input tables: each named table is present, has every mandatory column, and every
         /// mandatory column that is not nullable has a value in each row; with a parent table, each
