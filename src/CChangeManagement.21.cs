@@ -298,7 +298,7 @@ namespace PelvaNix
 
                 // Only the flag is cleared here, and no message or process-details row is added
                 // for the CR-level refusal.
-                if (oSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCRID, CEnumerator.ChangeProposal.Security.Editing, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                if (oSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCRID, CEnumerator.ChangeProposal.Security.Editing, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                 {
                     bValidation = false;
                 }
@@ -445,7 +445,7 @@ namespace PelvaNix
                     {
                         // Check For Document Security..
 
-                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Document, iObjectID, CEnumerator.Document.Security.EditAuthoring, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Document, iObjectID, CEnumerator.Document.Security.EditAuthoring, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                         {
                             oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iProcessID, sProcessName, CEnumerator.Objects.ChangeRequest, iRequestID, iObjectID.ToString(), CEnumerator.ReturnCode.UnHandledException, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.NonCritical);
 
@@ -501,7 +501,7 @@ namespace PelvaNix
 
                         // Physical items need EditPdAsBuilt rights on the parent part rather than
                         // plain Edit.
-                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Part, iParentPartID, CEnumerator.Part.Security.EditPdAsBuilt, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Part, iParentPartID, CEnumerator.Part.Security.EditPdAsBuilt, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                         {
                             oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iProcessID, sProcessName, CEnumerator.Objects.ChangeRequest, iRequestID, iObjectID.ToString(), CEnumerator.ReturnCode.UnHandledException, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.NonCritical);
                             bValidation = false;
@@ -519,7 +519,7 @@ namespace PelvaNix
 
                         // Plain parts need Edit rights on the part itself. Object types other than
                         // Document, PhysicalItem and Part get no object-specific checks.
-                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Part, iObjectID, CEnumerator.Part.Security.Edit, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                        if (oSecurity.CheckSecurity(CEnumerator.Objects.Part, iObjectID, CEnumerator.Part.Security.Edit, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                         {
                             oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iProcessID, sProcessName, CEnumerator.Objects.ChangeRequest, iRequestID, iObjectID.ToString(), CEnumerator.ReturnCode.UnHandledException, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.NonCritical);
                             bValidation = false;

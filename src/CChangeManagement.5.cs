@@ -60,7 +60,7 @@ namespace PelvaNix
                 // An AccessDenied result returns Failed without adding a message here; any message
                 // is left to the security check. Every other result is treated as having edit
                 // rights.
-                if (oCSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCRId, CEnumerator.ChangeProposal.Security.Edit, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                if (oCSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCRId, CEnumerator.ChangeProposal.Security.Edit, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                 {
                     return RetValue;
                 }
@@ -320,7 +320,7 @@ namespace PelvaNix
                 iCrId = oChangeRequest.cRHeader.CR_ID.Value;
 
                 CSecurity oCSecurity = new CSecurity(ref moBaton);
-                if (oCSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCrId, CEnumerator.ChangeProposal.Security.Edit, moBaton.msLoginName, false) == CEnumerator.ReturnCode.AccessDenied)
+                if (oCSecurity.CheckSecurity(CEnumerator.Objects.ChangeRequest, iCrId, CEnumerator.ChangeProposal.Security.Edit, moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Deny)
                 {
                     return RetValue;
                 }

@@ -97,7 +97,7 @@ namespace PelvaNix
                     oDsWorkFlow = new DataSet();
                     // A -1 from the routing lookup, or an empty result below, means no active
                     // record stage. That is treated as nothing to do, not as an error.
-                    if (oWork.GetObjectWiseRoutingDetails(CEnumerator.Objects.TASK, lstIds, " STAGE_TYPE = " + (int)CEnumerator.StageType.RECORD + " AND STAGE_STATUS = " + (int)CEnumerator.StageStatus.ACTIVE + " ", ref oDsWorkFlow) == -1)
+                    if (oWork.GetObjectWiseRoutingDetails(CEnumerator.Objects.TASK, lstIds, " STAGE_TYPE = " + (int)CEnumerator.StageType.RECORD + " AND STAGE_STATUS = " + (int)CEnumerator.StageStatus.ACTIVE + " ", ref oDsWorkFlow) == CEnumerator.ReturnCode.Failure)
                     {
                         eReturnCode = CEnumerator.ReturnCode.Success;
                         return (CEnumerator.ReturnCode.Success);
@@ -433,7 +433,7 @@ namespace PelvaNix
                     lstIds.Add(iDocId);
                     CWorkflow oWork = new CWorkflow(ref moBaton);
                     oDsWorkFlow = new DataSet();
-                    if (oWork.GetObjectWiseRoutingDetails(CEnumerator.Objects.DOCUMENT, lstIds, " STAGE_TYPE = " + (int)CEnumerator.StageType.RECORD + " AND STAGE_STATUS = " + (int)CEnumerator.StageStatus.ACTIVE + " ", ref oDsWorkFlow) == -1)
+                    if (oWork.GetObjectWiseRoutingDetails(CEnumerator.Objects.DOCUMENT, lstIds, " STAGE_TYPE = " + (int)CEnumerator.StageType.RECORD + " AND STAGE_STATUS = " + (int)CEnumerator.StageStatus.ACTIVE + " ", ref oDsWorkFlow) == CEnumerator.ReturnCode.Failure)
                     {
                         eReturnCode = CEnumerator.ReturnCode.Success;
                         return (CEnumerator.ReturnCode.Success);

@@ -108,7 +108,7 @@ namespace PelvaNix
                                                                                 iObjectId,
                                                                                 moBaton.iServerId,
                                                                                 iRoutingId,
-                                                                                iRoutingSubId) == -1)
+                                                                                iRoutingSubId) == CEnumerator.ReturnCode.Failure)
                                             {
                                                 return enmReturn;
                                             }
@@ -129,7 +129,7 @@ namespace PelvaNix
                                                                                 iObjectId,
                                                                                 moBaton.iServerId,
                                                                                 iRoutingId,
-                                                                                iRoutingSubId) == -1)
+                                                                                iRoutingSubId) == CEnumerator.ReturnCode.Failure)
                                             {
                                                 return enmReturn;
                                             }

@@ -6,13 +6,13 @@ namespace Wrench_Shared
     public static class CConst
     {
         public const int Default_Value_Int = -1;
-        public const CEnumerator.ReturnCode Min_id_err = CEnumerator.ReturnCode.Failure;
+        public const int Min_id_err = (int)CEnumerator.ReturnCode.Failure;
         public const string OP_INPUT_MAIL_RECIPIENTS_EXTERNAL = "OP_INPUT_MAIL_RECIPIENTS_EXTERNAL";
         public const string OP_INPUT_MAIL_RECIPIENTS_INTERNAL = "OP_INPUT_MAIL_RECIPIENTS_INTERNAL";
         public const string OP_INPUT_MAIN = "OP_INPUT_MAIN";
         public const string RUN_STATUS_NEW = "RUN_STATUS_NEW";
         public const string TASK_ID = "TASK_ID";
-        public const string TASK_PLAN_STATUS_OK = "TASK_PLAN_STATUS_OK";
+        public const int TASK_PLAN_STATUS_OK = 1;
         public const string strCommitError = "Commit failed.";
         public const string strInputMain = "INPUT_MAIN";
         public const string strMethodName = "Method Name : ";

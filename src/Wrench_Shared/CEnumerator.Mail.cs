@@ -44,21 +44,21 @@ namespace Wrench_Shared
             {
                 NormalMessage = 1,
             }
-            /// <summary>Constants groups the enums below and the numbers callers read from it directly.</summary>
+            /// <summary>Constants groups the markers below and the table names callers read from it directly.</summary>
             public static class Constants
             {
-                public const int ATTACHMENTS = 1;
-                public const int INPUT_MAIN = 2;
-                public const int MAIL_DETAILS = 3;
-                /// <summary>ToBase64Fetch values as the callers name them; spellings of one name are aliases.</summary>
-                public enum ToBase64Fetch
+                public const string ATTACHMENTS = "ATTACHMENTS";
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string MAIL_DETAILS = "MAIL_DETAILS";
+                /// <summary>Markers of an inline image in a mail body (src="cid:name@id" or src='cid:name@id') and of the data URI that replaces it.</summary>
+                public static class ToBase64Fetch
                 {
-                    INLINE_BREAKER = 1,
-                    INLINE_BREAKER_2 = 2,
-                    INLINE_SRC_1 = 3,
-                    INLINE_SRC_2 = 4,
-                    INLINE_HEADER = 5,
-                    CONVERT_BASE64 = 6,
+                    public const string INLINE_BREAKER = "\"";
+                    public const string INLINE_BREAKER_2 = "'";
+                    public const string INLINE_SRC_1 = "src=\"cid:";
+                    public const string INLINE_SRC_2 = "src='cid:";
+                    public const string INLINE_HEADER = "cid:";
+                    public const string CONVERT_BASE64 = "base64";
                 }
             }
             /// <summary>Content values as the callers name them; spellings of one name are aliases.</summary>
