@@ -131,9 +131,7 @@ namespace Wrench_SQLBank
         /// <summary>The same INSERT into the table Wrench_Shared.CEnumerator.Tables numbers (callers pass the number of its name).</summary>
         public static string GetSQL(int iTable, DataSet oDataSet)
         {
-            FieldInfo oName = typeof(Wrench_Shared.CEnumerator.Tables).GetFields(BindingFlags.Public | BindingFlags.Static)
-                .FirstOrDefault(f => f.IsLiteral && f.FieldType == typeof(int) && (int)f.GetRawConstantValue() == iTable);
-            return GetSQL(oName != null ? oName.Name : iTable.ToString(CultureInfo.InvariantCulture), oDataSet);
+            return GetSQL(Wrench_Shared.CEnumerator.Tables.Name(iTable), oDataSet);
         }
 
         /// <summary>The same INSERT as GetSQL(table, set).</summary>

@@ -108,6 +108,19 @@ namespace Wrench_Shared
         /// <summary>Tables groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tables
         {
+            /// <summary>The name of the table a number of this class stands for (the constant's own name).</summary>
+            public static string Name(int iTable)
+            {
+                foreach (System.Reflection.FieldInfo oField in typeof(Tables).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                {
+                    if (oField.IsLiteral && oField.FieldType == typeof(int) && (int)oField.GetRawConstantValue() == iTable)
+                    {
+                        return oField.Name;
+                    }
+                }
+                return iTable.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+
             public const int APPROVAL_HISTORY = 1;
             public const int APPROVERS = 2;
             public const int CR_MST = 3;

@@ -833,7 +833,7 @@ namespace Wrench_Shared
             public const int CURR_ROUTING_ID = 6;
             public const int DESTINATION_STAGE_ID = 7;
             public const int LOGIN_NAME = 8;
-            public const int MAIN = 9;
+            public const string MAIN = "MAIN";
             public const int OBJECT_ID = 10;
             public const int OBJECTS = 11;
             public const int OBJECT_TYPE = 12;

@@ -235,6 +235,18 @@ namespace Wrench_Utilities
             return ReturnCode.Success;
         }
 
+        /// <summary>The same count in the table CEnumerator.Tables numbers.</summary>
+        public int GetRowCount(int iTable, string FieldName, DataSet colNameValue = null)
+        {
+            return GetRowCount(CEnumerator.Tables.Name(iTable), FieldName, colNameValue);
+        }
+
+        /// <summary>The same field value read from the table CEnumerator.Tables numbers.</summary>
+        public ReturnCode GetFieldValue<T>(int iTable, string FieldName, ref T FieldValue, DataSet colNameValue = null)
+        {
+            return GetFieldValue(CEnumerator.Tables.Name(iTable), FieldName, ref FieldValue, colNameValue);
+        }
+
         /// <summary>Counts the rows of a table that match the MakeParm rows of the where set (bound as parameters).</summary>
         public int GetRowCount(string TableName, string FieldName, DataSet colNameValue = null)
         {
