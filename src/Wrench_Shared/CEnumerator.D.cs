@@ -1144,10 +1144,8 @@ namespace Wrench_Shared
             InputParameterCountMismatch = 1,
         }
 
-        /// <summary>DuplicateRow values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DuplicateRow
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int DuplicateRow = 2;
 
         /// <summary>DWF_ReturnCode values as the callers name them; spellings of one name are aliases.</summary>
         public enum DWF_ReturnCode

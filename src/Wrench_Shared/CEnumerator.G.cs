@@ -279,45 +279,29 @@ namespace Wrench_Shared
             INT_GET_SNAGLIST_STATUS_ONLYASSIGNEDSNAG = 3,
         }
 
-        /// <summary>GetCalendarMaster values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetCalendarMaster
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetCalendarMaster = 6;
 
-        /// <summary>GetExistLinkIdFromWF values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetExistLinkIdFromWF
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetExistLinkIdFromWF = 11;
 
-        /// <summary>GetExistStageIdFromWF values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetExistStageIdFromWF
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetExistStageIdFromWF = 10;
 
-        /// <summary>GetExistWFId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetExistWFId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetExistWFId = 9;
 
-        /// <summary>GetExistWFTeamId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetExistWFTeamId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetExistWFTeamId = 8;
 
-        /// <summary>GetListOfInvalideUsers values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetListOfInvalideUsers
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetListOfInvalideUsers = 3;
 
-        /// <summary>GetListOfInvalideUsersCalendar values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetListOfInvalideUsersCalendar
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetListOfInvalideUsersCalendar = 4;
 
-        /// <summary>GetListOfWrongGroup values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetListOfWrongGroup
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetListOfWrongGroup = 5;
 
         /// <summary>GetNextIdCalledFrom values as the callers name them; spellings of one name are aliases.</summary>
         public enum GetNextIdCalledFrom
@@ -325,10 +309,8 @@ namespace Wrench_Shared
             CreateLineItem = 1,
         }
 
-        /// <summary>GetWorkOriginMaster values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GetWorkOriginMaster
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int GetWorkOriginMaster = 7;
 
         /// <summary>Gibraltar values as the callers name them; spellings of one name are aliases.</summary>
         public enum Gibraltar

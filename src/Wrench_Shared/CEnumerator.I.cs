@@ -46,10 +46,8 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>iDEFAULT_PROC values as the callers name them; spellings of one name are aliases.</summary>
-        public enum iDEFAULT_PROC
-        {
-        }
+        /// <summary>Level of a message of the normal process (CMessage level 1).</summary>
+        public const int iDEFAULT_PROC = 1;
 
         /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
         public enum Identifiers
@@ -316,45 +314,29 @@ namespace Wrench_Shared
             MONTH = 2,
         }
 
-        /// <summary>InvalideOperationRoute values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOperationRoute
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOperationRoute = 15;
 
-        /// <summary>InvalideOperationRouteGroup values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOperationRouteGroup
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOperationRouteGroup = 14;
 
-        /// <summary>InvalideOriginId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOriginId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOriginId = 13;
 
-        /// <summary>InvalidGroupOperation values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidGroupOperation
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int InvalidGroupOperation = 2;
 
-        /// <summary>InvalidModuleSelect values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidModuleSelect
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidModuleSelect = 16;
 
-        /// <summary>InvalidUserCalendarId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserCalendarId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidUserCalendarId = 4;
 
-        /// <summary>InvalidUserId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidUserId = 3;
 
-        /// <summary>InvalidUserOperation values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserOperation
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int InvalidUserOperation = 1;
 
         /// <summary>iObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum iObjectType

@@ -1939,10 +1939,8 @@ namespace Wrench_Shared
             VALIDATION_GEN_ERR = 6,
         }
 
-        /// <summary>ModuleIsInUse values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ModuleIsInUse
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int ModuleIsInUse = 12;
 
         /// <summary>ModuleKeys groups the enums below.</summary>
         public static class ModuleKeys

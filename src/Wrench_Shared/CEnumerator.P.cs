@@ -1016,10 +1016,8 @@ namespace Wrench_Shared
             SEND_MAIL_OUTLOOK = 10,
         }
 
-        /// <summary>PROCESS_DETAILS values as the callers name them; spellings of one name are aliases.</summary>
-        public enum PROCESS_DETAILS
-        {
-        }
+        /// <summary>Name of the process details table of an input.</summary>
+        public const string PROCESS_DETAILS = "PROCESS_DETAILS";
 
         /// <summary>PROCESS_OPERATION values as the callers name them; spellings of one name are aliases.</summary>
         public enum PROCESS_OPERATION

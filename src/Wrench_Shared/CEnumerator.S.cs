@@ -1800,10 +1800,8 @@ namespace Wrench_Shared
             MAIN = 1,
         }
 
-        /// <summary>StageId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum StageId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int StageId = 11;
 
         /// <summary>StageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum StageStatus

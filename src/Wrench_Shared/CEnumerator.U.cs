@@ -158,10 +158,8 @@ namespace Wrench_Shared
         {
         }
 
-        /// <summary>UnknownError values as the callers name them; spellings of one name are aliases.</summary>
-        public enum UnknownError
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int UnknownError = 10;
 
         /// <summary>UpdateType values as the callers name them; spellings of one name are aliases.</summary>
         public enum UpdateType

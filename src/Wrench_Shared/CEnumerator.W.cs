@@ -331,10 +331,8 @@ namespace Wrench_Shared
             Create = 1,
         }
 
-        /// <summary>WFId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFId = 1;
 
         /// <summary>WFInvolvementType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFInvolvementType
@@ -343,10 +341,8 @@ namespace Wrench_Shared
             Resource = 2,
         }
 
-        /// <summary>WFMasterLinkId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFMasterLinkId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFMasterLinkId = 9;
 
         /// <summary>WFMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFMessages
@@ -412,25 +408,17 @@ namespace Wrench_Shared
             STD_QUARITO = 1,
         }
 
-        /// <summary>WFTeamId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamId = 8;
 
-        /// <summary>WFTeamLinkId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamLinkId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamLinkId = 7;
 
-        /// <summary>WFTeamNameUniue values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamNameUniue
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamNameUniue = 6;
 
-        /// <summary>wfTeamResInvalidCalendar values as the callers name them; spellings of one name are aliases.</summary>
-        public enum wfTeamResInvalidCalendar
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int wfTeamResInvalidCalendar = 5;
 
         /// <summary>Window values as the callers name them; spellings of one name are aliases.</summary>
         public enum Window

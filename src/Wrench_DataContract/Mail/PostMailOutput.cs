@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Mail
         public int isAPIRequired { get; set; }
         public string tlToken { get; set; }
         public string formFieldNames { get; set; }
-        public int PROCESS_ID { get; set; }
+        public int? PROCESS_ID { get; set; }
         public string EmailLogIds { get; set; }
         public List<TransmissionEmailLogInfo> substitutedFields { get; set; }
 

@@ -16,7 +16,7 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public List<DateTime> Holidays { get; set; }
         [DataMember]
-        public decimal? HoursPerDay { get; set; }
+        public decimal HoursPerDay { get; set; }
         [DataMember]
         public List<Wrench_DataContract.Database.Outputs.CalendarWorkingDay> WorkingDays { get; set; }
     }
