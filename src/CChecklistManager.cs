@@ -11,6 +11,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.Modules;
+using DBManager = Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;

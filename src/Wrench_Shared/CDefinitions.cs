@@ -17,9 +17,10 @@ namespace Wrench_Shared
         public enum DOC_STATUS
         {
             DOC_STATUS_DRAFT = 1,
+            DOC_STATUS_INCOMING_OFFICIAL = 2,
         }
-        public const string DOC_STATUS_DRAFT = "DOC_STATUS_DRAFT";
-        public const string DOC_STATUS_INCOMING_OFFICIAL = "DOC_STATUS_INCOMING_OFFICIAL";
+        public const int DOC_STATUS_DRAFT = (int)DOC_STATUS.DOC_STATUS_DRAFT;
+        public const int DOC_STATUS_INCOMING_OFFICIAL = (int)DOC_STATUS.DOC_STATUS_INCOMING_OFFICIAL;
         public const int ERROR_WRENCH_INVALID_PARAMETER_PASSED_TO_API = 3;
         public const string INBOX_SQL_QUERY_FOROPEN = "INBOX_SQL_QUERY_FOROPEN";
         public const string LC_STATUS_NOT_APPROVED = "LC_STATUS_NOT_APPROVED";
