@@ -325,14 +325,14 @@ namespace Wrench_Shared
         }
 
         /// <summary>DBMessages values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DBMessages
+        public static class DBMessages
         {
-            COULD_NOT_GET_NEXT_COUNTER = 1,
-            COULD_NOT_GET_SERVER_ID = 2,
-            COULD_NOT_UPDATE_COUNTER = 3,
-            Exception = 4,
-            ParameterNull = 5,
-            TXN_ID_OUT_OF_RANGE = 6,
+            public const int COULD_NOT_GET_NEXT_COUNTER = 1;
+            public const int COULD_NOT_GET_SERVER_ID = 2;
+            public const int COULD_NOT_UPDATE_COUNTER = 3;
+            public const int Exception = 4;
+            public const int ParameterNull = 5;
+            public const int TXN_ID_OUT_OF_RANGE = 6;
         }
 
         /// <summary>DBOperation values as the callers name them; spellings of one name are aliases.</summary>

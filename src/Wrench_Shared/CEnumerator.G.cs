@@ -57,11 +57,11 @@ namespace Wrench_Shared
         }
 
         /// <summary>GenealogyEdit values as the callers name them; spellings of one name are aliases.</summary>
-        public enum GenealogyEdit
+        public static class GenealogyEdit
         {
-            CHECK_IF_PATTERN_EXISTS = 1,
-            GENOLIFECYCLEUPDATE = 2,
-            GN_UPDATE = 3,
+            public const int CHECK_IF_PATTERN_EXISTS = 1;
+            public const int GENOLIFECYCLEUPDATE = 2;
+            public const int GN_UPDATE = 3;
         }
 
         /// <summary>GenealogyMsg values as the callers name them; spellings of one name are aliases.</summary>

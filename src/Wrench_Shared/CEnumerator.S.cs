@@ -368,9 +368,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>SECURITY_GROUP_ID values as the callers name them; spellings of one name are aliases.</summary>
-        public enum SECURITY_GROUP_ID
+        public static class SECURITY_GROUP_ID
         {
-            SUBMITTAL = 1,
+            public const int SUBMITTAL = 1;
         }
 
         /// <summary>SecurityAccess values as the callers name them; spellings of one name are aliases.</summary>
