@@ -55,6 +55,12 @@ namespace Wrench_SQLBank
             return GetSQL((int)enModule, enModule.ToString(), i, forParams);
         }
 
+        /// <summary>The query whose number is given as a long.</summary>
+        public static string GetSQL(Modules enModule, long i, List<string> forParams = null)
+        {
+            return GetSQL(enModule, (int)i, forParams);
+        }
+
         /// <summary>The query whose number is an enum member.</summary>
         public static string GetSQL<TNumber>(Modules enModule, TNumber i, List<string> forParams = null) where TNumber : struct, Enum
         {
@@ -145,6 +151,12 @@ namespace Wrench_SQLBank
         public static string GetSQL<TTable>(TTable strPXName, DataSet oDataSet) where TTable : struct, Enum
         {
             return GetSQL(strPXName.ToString(), oDataSet);
+        }
+
+        /// <summary>The same INSERT into the table Wrench_Shared.CEnumerator.Tables numbers (callers pass the number of its name).</summary>
+        public static string GetSQL(int iTable, DataSet oDataSet)
+        {
+            return GetSQL(Wrench_Shared.CEnumerator.Tables.Name(iTable), oDataSet);
         }
 
         /// <summary>The same INSERT as GetSQL(table, set).</summary>

@@ -656,9 +656,9 @@ namespace Wrench_Shared
         public static class BMGT
         {
             /// <summary>TableKey values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableKey
+            public static class TableKey
             {
-                OBJECT = 1,
+                public const string OBJECT = "OBJECT";
             }
         }
 
@@ -756,10 +756,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>BreakPoint values as the callers name them; spellings of one name are aliases.</summary>
-        public enum BreakPoint
+        public static class BreakPoint
         {
-            BREAK_POINT_NEGATIVE_ONE = 1,
-            BREAK_POINT_ZERO = 2,
+            public const int BREAK_POINT_NEGATIVE_ONE = 1;
+            public const int BREAK_POINT_ZERO = 2;
         }
 
         /// <summary>BSQL_RiskManagement values as the callers name them; spellings of one name are aliases.</summary>

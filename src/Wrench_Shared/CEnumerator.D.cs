@@ -355,14 +355,14 @@ namespace Wrench_Shared
         }
 
         /// <summary>DBMessages values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DBMessages
+        public static class DBMessages
         {
-            COULD_NOT_GET_NEXT_COUNTER = 1,
-            COULD_NOT_GET_SERVER_ID = 2,
-            COULD_NOT_UPDATE_COUNTER = 3,
-            Exception = 4,
-            ParameterNull = 5,
-            TXN_ID_OUT_OF_RANGE = 6,
+            public const int COULD_NOT_GET_NEXT_COUNTER = 1;
+            public const int COULD_NOT_GET_SERVER_ID = 2;
+            public const int COULD_NOT_UPDATE_COUNTER = 3;
+            public const int Exception = 4;
+            public const int ParameterNull = 5;
+            public const int TXN_ID_OUT_OF_RANGE = 6;
         }
 
         /// <summary>DBOperation values as the callers name them; spellings of one name are aliases.</summary>
@@ -400,20 +400,20 @@ namespace Wrench_Shared
         }
 
         /// <summary>DBTable values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DBTable
+        public static class DBTable
         {
-            DEFECT_CATEGORY_MASTER = 1,
-            DOC_INFO = 2,
-            GENEALOGY = 3,
-            NCR_CLOSURE_USERS = 4,
-            NCR_HDR = 5,
-            NCR_RESOLVE_USERS = 6,
-            ORDER_AREA = 7,
-            ORDER_SETTINGS = 8,
-            ORIGIN = 9,
-            SPECIALISATION_MASTER = 10,
-            USER_MSTR = 11,
-            WBS_DETAILS = 12,
+            public const string DEFECT_CATEGORY_MASTER = "DEFECT_CATEGORY_MASTER";
+            public const string DOC_INFO = "DOC_INFO";
+            public const string GENEALOGY = "GENEALOGY";
+            public const string NCR_CLOSURE_USERS = "NCR_CLOSURE_USERS";
+            public const string NCR_HDR = "NCR_HDR";
+            public const string NCR_RESOLVE_USERS = "NCR_RESOLVE_USERS";
+            public const string ORDER_AREA = "ORDER_AREA";
+            public const string ORDER_SETTINGS = "ORDER_SETTINGS";
+            public const string ORIGIN = "ORIGIN";
+            public const string SPECIALISATION_MASTER = "SPECIALISATION_MASTER";
+            public const string USER_MSTR = "USER_MSTR";
+            public const string WBS_DETAILS = "WBS_DETAILS";
         }
 
         /// <summary>DBTables values as the callers name them; spellings of one name are aliases.</summary>
@@ -445,9 +445,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>DefaultValues values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DefaultValues
+        public static class DefaultValues
         {
-            One = 1,
+            public const int One = 1;
         }
 
         /// <summary>DEFECT_CATEGORY_MASTER_mapper values as the callers name them; spellings of one name are aliases.</summary>
@@ -1206,10 +1206,8 @@ namespace Wrench_Shared
             InputParameterCountMismatch = 1,
         }
 
-        /// <summary>DuplicateRow values as the callers name them; spellings of one name are aliases.</summary>
-        public enum DuplicateRow
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int DuplicateRow = 2;
 
         /// <summary>DWF_ReturnCode values as the callers name them; spellings of one name are aliases.</summary>
         public enum DWF_ReturnCode

@@ -46,10 +46,8 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>iDEFAULT_PROC values as the callers name them; spellings of one name are aliases.</summary>
-        public enum iDEFAULT_PROC
-        {
-        }
+        /// <summary>Level of a message of the normal process (CMessage level 1).</summary>
+        public const int iDEFAULT_PROC = 1;
 
         /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
         public enum Identifiers
@@ -82,10 +80,8 @@ namespace Wrench_Shared
             ORD_WORKORDER = 4,
         }
 
-        /// <summary>iINVALID values as the callers name them; spellings of one name are aliases.</summary>
-        public enum iINVALID
-        {
-        }
+        /// <summary>The value an id holds until a valid one is read.</summary>
+        public const int iINVALID = -1;
 
         /// <summary>ImageSize values as the callers name them; spellings of one name are aliases.</summary>
         public enum ImageSize
@@ -209,46 +205,46 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputSheetVendorsAddEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsAddEmailAddressColumns
+        public static class InputSheetVendorsAddEmailAddressColumns
         {
-            COMPANY = 1,
-            DESIGNATION = 2,
-            EMAIL_ADDRESS = 3,
-            EMAIL_NAME = 4,
+            public const string COMPANY = "COMPANY";
+            public const string DESIGNATION = "DESIGNATION";
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_NAME = "EMAIL_NAME";
         }
 
         /// <summary>InputSheetVendorsColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsColumns
+        public static class InputSheetVendorsColumns
         {
-            OBJECT_ID = 1,
-            OBJECT_SUB_TYPE = 2,
-            OBJECT_TYPE = 3,
-            PROCESS_ID = 4,
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_SUB_TYPE = "OBJECT_SUB_TYPE";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string PROCESS_ID = "PROCESS_ID";
         }
 
         /// <summary>InputSheetVendorsMainColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsMainColumns
+        public static class InputSheetVendorsMainColumns
         {
-            OBJECT_ID = 1,
-            OBJECT_SUB_TYPE = 2,
-            OBJECT_TYPE = 3,
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_SUB_TYPE = "OBJECT_SUB_TYPE";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
         }
 
         /// <summary>InputSheetVendorsRemoveEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsRemoveEmailAddressColumns
+        public static class InputSheetVendorsRemoveEmailAddressColumns
         {
-            EMAIL_ADDRESS = 1,
-            EMAIL_ADDRESS_ID = 2,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
         }
 
         /// <summary>InputSheetVendorsUpdateEmailAddressColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputSheetVendorsUpdateEmailAddressColumns
+        public static class InputSheetVendorsUpdateEmailAddressColumns
         {
-            COMPANY = 1,
-            DESIGNATION = 2,
-            EMAIL_ADDRESS = 3,
-            EMAIL_ADDRESS_ID = 4,
-            EMAIL_NAME = 5,
+            public const string COMPANY = "COMPANY";
+            public const string DESIGNATION = "DESIGNATION";
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
+            public const string EMAIL_NAME = "EMAIL_NAME";
         }
 
         /// <summary>InputTablesDeleteView values as the callers name them; spellings of one name are aliases.</summary>
@@ -268,16 +264,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>InputVendorsEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputVendorsEmailAddressSheetColumns
+        public static class InputVendorsEmailAddressSheetColumns
         {
-            EMAIL_ADDRESS = 1,
-            EMAIL_ADDRESS_ID = 2,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
+            public const string EMAIL_ADDRESS_ID = "EMAIL_ADDRESS_ID";
         }
 
         /// <summary>InputVendorsUpdateEmailAddressSheetColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InputVendorsUpdateEmailAddressSheetColumns
+        public static class InputVendorsUpdateEmailAddressSheetColumns
         {
-            EMAIL_ADDRESS = 1,
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
         }
 
         /// <summary>IntegrationManager values as the callers name them; spellings of one name are aliases.</summary>
@@ -318,45 +314,29 @@ namespace Wrench_Shared
             MONTH = 2,
         }
 
-        /// <summary>InvalideOperationRoute values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOperationRoute
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOperationRoute = 15;
 
-        /// <summary>InvalideOperationRouteGroup values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOperationRouteGroup
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOperationRouteGroup = 14;
 
-        /// <summary>InvalideOriginId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalideOriginId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalideOriginId = 13;
 
-        /// <summary>InvalidGroupOperation values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidGroupOperation
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int InvalidGroupOperation = 2;
 
-        /// <summary>InvalidModuleSelect values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidModuleSelect
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidModuleSelect = 16;
 
-        /// <summary>InvalidUserCalendarId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserCalendarId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidUserCalendarId = 4;
 
-        /// <summary>InvalidUserId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int InvalidUserId = 3;
 
-        /// <summary>InvalidUserOperation values as the callers name them; spellings of one name are aliases.</summary>
-        public enum InvalidUserOperation
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
+        public const int InvalidUserOperation = 1;
 
         /// <summary>iObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum iObjectType

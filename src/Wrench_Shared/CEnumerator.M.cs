@@ -5,20 +5,14 @@ namespace Wrench_Shared
 {
     public partial class CEnumerator
     {
-        /// <summary>m_iSTR_INDX_0 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_0
-        {
-        }
+        /// <summary>Index 0.</summary>
+        public const int m_iSTR_INDX_0 = 0;
 
-        /// <summary>m_iSTR_INDX_1 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_1
-        {
-        }
+        /// <summary>Index 1.</summary>
+        public const int m_iSTR_INDX_1 = 1;
 
-        /// <summary>m_iSTR_INDX_100 values as the callers name them; spellings of one name are aliases.</summary>
-        public enum m_iSTR_INDX_100
-        {
-        }
+        /// <summary>Index 100.</summary>
+        public const int m_iSTR_INDX_100 = 100;
 
         /// <summary>MAIL groups the enums below.</summary>
         public static class MAIL
@@ -421,10 +415,10 @@ namespace Wrench_Shared
         }
 
         /// <summary>ManageUsersColumns values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ManageUsersColumns
+        public static class ManageUsersColumns
         {
-            LOGIN_ID = 1,
-            LOGIN_NAME = 2,
+            public const string LOGIN_ID = "LOGIN_ID";
+            public const string LOGIN_NAME = "LOGIN_NAME";
         }
 
         /// <summary>MappingStatus values as the callers name them; spellings of one name are aliases.</summary>
@@ -1411,27 +1405,27 @@ namespace Wrench_Shared
         }
 
         /// <summary>MessagesBank values as the callers name them; spellings of one name are aliases.</summary>
-        public enum MessagesBank
+        public static class MessagesBank
         {
-            NotificationActioneeTypeIsInvalidMsgId = 1,
-            NotificationConfigurationArgsIsNullMsgId = 2,
-            NotificationEventTypeIsInvalidMsgId = 3,
-            NotificationMoreInfoAreNotUniqueMsgId = 4,
-            NotificationObjectDoesnotExistMsgId = 5,
-            NotificationObjectIdIsInvalidMsgId = 6,
-            NotificationObjectSubTypeIdIsInvalidMsgId = 7,
-            NotificationObjectSubTypeIsInvalidMsgId = 8,
-            NotificationObjectTypeIsInvalidMsgId = 9,
-            NotificationResourceExternalDoesnotExistMsgId = 10,
-            NotificationResourceModeIsInvalidMsgId = 11,
-            NotificationResourcesAreNotUniqueMsgId = 12,
-            NotificationResourceTypeIsInvalidMsgId = 13,
-            NotificationResourceUserDoesnotExistMsgId = 14,
-            NotificationResourceUserGroupDoesnotExistMsgId = 15,
-            NotificationSubObjectDoesnotExistMsgId = 16,
-            NotificationTemplateDoesnotExistMsgId = 17,
-            NotificationTriggeringTypeIsInvalidMsgId = 18,
-            UnableToValidateNotificationConfigurationMsgId = 19,
+            public const int NotificationActioneeTypeIsInvalidMsgId = 1;
+            public const int NotificationConfigurationArgsIsNullMsgId = 2;
+            public const int NotificationEventTypeIsInvalidMsgId = 3;
+            public const int NotificationMoreInfoAreNotUniqueMsgId = 4;
+            public const int NotificationObjectDoesnotExistMsgId = 5;
+            public const int NotificationObjectIdIsInvalidMsgId = 6;
+            public const int NotificationObjectSubTypeIdIsInvalidMsgId = 7;
+            public const int NotificationObjectSubTypeIsInvalidMsgId = 8;
+            public const int NotificationObjectTypeIsInvalidMsgId = 9;
+            public const int NotificationResourceExternalDoesnotExistMsgId = 10;
+            public const int NotificationResourceModeIsInvalidMsgId = 11;
+            public const int NotificationResourcesAreNotUniqueMsgId = 12;
+            public const int NotificationResourceTypeIsInvalidMsgId = 13;
+            public const int NotificationResourceUserDoesnotExistMsgId = 14;
+            public const int NotificationResourceUserGroupDoesnotExistMsgId = 15;
+            public const int NotificationSubObjectDoesnotExistMsgId = 16;
+            public const int NotificationTemplateDoesnotExistMsgId = 17;
+            public const int NotificationTriggeringTypeIsInvalidMsgId = 18;
+            public const int UnableToValidateNotificationConfigurationMsgId = 19;
         }
 
         /// <summary>MessageSection values as the callers name them; spellings of one name are aliases.</summary>
@@ -1974,10 +1968,8 @@ namespace Wrench_Shared
             VALIDATION_GEN_ERR = 6,
         }
 
-        /// <summary>ModuleIsInUse values as the callers name them; spellings of one name are aliases.</summary>
-        public enum ModuleIsInUse
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int ModuleIsInUse = 12;
 
         /// <summary>ModuleKeys groups the enums below.</summary>
         public static class ModuleKeys

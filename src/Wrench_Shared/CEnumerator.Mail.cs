@@ -45,21 +45,21 @@ namespace Wrench_Shared
             {
                 NormalMessage = 1,
             }
-            /// <summary>Constants groups the enums below and the numbers callers read from it directly.</summary>
+            /// <summary>Constants groups the markers below and the table names callers read from it directly.</summary>
             public static class Constants
             {
-                public const int ATTACHMENTS = 1;
-                public const int INPUT_MAIN = 2;
-                public const int MAIL_DETAILS = 3;
-                /// <summary>ToBase64Fetch values as the callers name them; spellings of one name are aliases.</summary>
-                public enum ToBase64Fetch
+                public const string ATTACHMENTS = "ATTACHMENTS";
+                public const string INPUT_MAIN = "INPUT_MAIN";
+                public const string MAIL_DETAILS = "MAIL_DETAILS";
+                /// <summary>Markers of an inline image in a mail body (src="cid:name@id" or src='cid:name@id') and of the data URI that replaces it.</summary>
+                public static class ToBase64Fetch
                 {
-                    INLINE_BREAKER = 1,
-                    INLINE_BREAKER_2 = 2,
-                    INLINE_SRC_1 = 3,
-                    INLINE_SRC_2 = 4,
-                    INLINE_HEADER = 5,
-                    CONVERT_BASE64 = 6,
+                    public const string INLINE_BREAKER = "\"";
+                    public const string INLINE_BREAKER_2 = "'";
+                    public const string INLINE_SRC_1 = "src=\"cid:";
+                    public const string INLINE_SRC_2 = "src='cid:";
+                    public const string INLINE_HEADER = "cid:";
+                    public const string CONVERT_BASE64 = "base64";
                 }
             }
             /// <summary>Content values as the callers name them; spellings of one name are aliases.</summary>
@@ -381,25 +381,25 @@ namespace Wrench_Shared
             {
                 public const int TABLE_NAME = 1;
                 /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
-                public enum Columns
+                public static class Columns
                 {
-                    BODY_HTML = 1,
-                    ERROR = 2,
-                    FETCHED_BY = 3,
-                    FETCHED_ON = 4,
-                    MAIL_FETCH_LOG_ID = 5,
-                    MAIL_FROM = 6,
-                    MAIL_ID = 7,
-                    MAIL_SERVER_UID = 8,
-                    MAIL_TO = 9,
-                    OBJECT_ID = 10,
-                    OBJECT_TYPE = 11,
-                    PROCESS_STATUS = 12,
-                    RECEIVED_DATE = 13,
-                    RECEIVED_TIME = 14,
-                    SENDER_NAME = 15,
-                    SUBJECT = 16,
-                    UNIQUE_MAIL_ID = 17,
+                    public const string BODY_HTML = "BODY_HTML";
+                    public const string ERROR = "ERROR";
+                    public const string FETCHED_BY = "FETCHED_BY";
+                    public const string FETCHED_ON = "FETCHED_ON";
+                    public const string MAIL_FETCH_LOG_ID = "MAIL_FETCH_LOG_ID";
+                    public const string MAIL_FROM = "MAIL_FROM";
+                    public const string MAIL_ID = "MAIL_ID";
+                    public const string MAIL_SERVER_UID = "MAIL_SERVER_UID";
+                    public const string MAIL_TO = "MAIL_TO";
+                    public const string OBJECT_ID = "OBJECT_ID";
+                    public const string OBJECT_TYPE = "OBJECT_TYPE";
+                    public const string PROCESS_STATUS = "PROCESS_STATUS";
+                    public const string RECEIVED_DATE = "RECEIVED_DATE";
+                    public const string RECEIVED_TIME = "RECEIVED_TIME";
+                    public const string SENDER_NAME = "SENDER_NAME";
+                    public const string SUBJECT = "SUBJECT";
+                    public const string UNIQUE_MAIL_ID = "UNIQUE_MAIL_ID";
                 }
             }
             /// <summary>MailFunctionals values as the callers name them; spellings of one name are aliases.</summary>

@@ -108,6 +108,19 @@ namespace Wrench_Shared
         /// <summary>Tables groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tables
         {
+            /// <summary>The name of the table a number of this class stands for (the constant's own name).</summary>
+            public static string Name(int iTable)
+            {
+                foreach (System.Reflection.FieldInfo oField in typeof(Tables).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                {
+                    if (oField.IsLiteral && oField.FieldType == typeof(int) && (int)oField.GetRawConstantValue() == iTable)
+                    {
+                        return oField.Name;
+                    }
+                }
+                return iTable.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+
             public const int APPROVAL_HISTORY = 1;
             public const int APPROVERS = 2;
             public const int CR_MST = 3;
@@ -154,10 +167,10 @@ namespace Wrench_Shared
             public const int WF_TEAM_MST = 44;
             public const int XREF_DETAILS = 45;
             /// <summary>Administration values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Administration
+            public static class Administration
             {
-                CONFIG_WBS = 1,
-                WBSLevelDisplayStyle = 2,
+                public const string CONFIG_WBS = "CONFIG_WBS";
+                public const string WBSLevelDisplayStyle = "WBSLevelDisplayStyle";
             }
             /// <summary>CustomObjectCharLOVValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomObjectCharLOVValues
@@ -170,43 +183,43 @@ namespace Wrench_Shared
                 TABLE = 6,
             }
             /// <summary>CustomTaskCharDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum CustomTaskCharDetails
+            public static class CustomTaskCharDetails
             {
-                OBJECT_ID = 1,
-                OBJECT_REV_NO = 2,
-                OBJECT_TYPE = 3,
-                ROWGUID = 4,
-                TABLE = 5,
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_REV_NO = "OBJECT_REV_NO";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
+                public const string ROWGUID = "ROWGUID";
+                public const string TABLE = "TABLE";
             }
             /// <summary>Discipline values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Discipline
+            public static class Discipline
             {
-                DISCIPLINE_MSTR = 1,
-                ORIGIN_ID = 2,
+                public const string DISCIPLINE_MSTR = "DISCIPLINE_MSTR";
+                public const string ORIGIN_ID = "ORIGIN_ID";
             }
             /// <summary>TaskRuleDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TaskRuleDetails
+            public static class TaskRuleDetails
             {
-                RULE_ID = 1,
-                RULE_TEXT_INTERNAL = 2,
-                TASK_ID = 3,
+                public const string RULE_ID = "RULE_ID";
+                public const string RULE_TEXT_INTERNAL = "RULE_TEXT_INTERNAL";
+                public const string TASK_ID = "TASK_ID";
             }
             /// <summary>TaskRulesTrans values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TaskRulesTrans
+            public static class TaskRulesTrans
             {
-                ACT_FINISH_DATE = 1,
-                OVERRIDEN_BY = 2,
-                OVERRIDEN_ON = 3,
-                RULE_ID = 4,
-                RULE_OVERRIDEN = 5,
-                RULE_TYPE = 6,
+                public const string ACT_FINISH_DATE = "ACT_FINISH_DATE";
+                public const string OVERRIDEN_BY = "OVERRIDEN_BY";
+                public const string OVERRIDEN_ON = "OVERRIDEN_ON";
+                public const string RULE_ID = "RULE_ID";
+                public const string RULE_OVERRIDEN = "RULE_OVERRIDEN";
+                public const string RULE_TYPE = "RULE_TYPE";
             }
             /// <summary>WBSDetails values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WBSDetails
+            public static class WBSDetails
             {
-                DESCRIPTION = 1,
-                TASK_ID = 2,
-                WBS_DETAILS = 3,
+                public const string DESCRIPTION = "DESCRIPTION";
+                public const string TASK_ID = "TASK_ID";
+                public const string WBS_DETAILS = "WBS_DETAILS";
             }
         }
 
@@ -228,15 +241,15 @@ namespace Wrench_Shared
         }
 
         /// <summary>TagName values as the callers name them; spellings of one name are aliases.</summary>
-        public enum TagName
+        public static class TagName
         {
-            GROUP_ID = 1,
-            INPUT_GROUPS = 2,
-            INPUT_SECURITY_DETAILS = 3,
-            INPUT_USERS = 4,
-            LOGIN_NAME = 5,
-            MODULE_ID = 6,
-            SECURITY_ID = 7,
+            public const string GROUP_ID = "GROUP_ID";
+            public const string INPUT_GROUPS = "INPUT_GROUPS";
+            public const string INPUT_SECURITY_DETAILS = "INPUT_SECURITY_DETAILS";
+            public const string INPUT_USERS = "INPUT_USERS";
+            public const string LOGIN_NAME = "LOGIN_NAME";
+            public const string MODULE_ID = "MODULE_ID";
+            public const string SECURITY_ID = "SECURITY_ID";
         }
 
         /// <summary>Tags: tokens the callers put into queries.</summary>

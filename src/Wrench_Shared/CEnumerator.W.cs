@@ -194,9 +194,9 @@ namespace Wrench_Shared
         public static class WBSMetrics
         {
             /// <summary>TableKey values as the callers name them; spellings of one name are aliases.</summary>
-            public enum TableKey
+            public static class TableKey
             {
-                TASK_ID = 1,
+                public const string TASK_ID = "TASK_ID";
             }
         }
 
@@ -331,10 +331,8 @@ namespace Wrench_Shared
             Create = 1,
         }
 
-        /// <summary>WFId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFId = 1;
 
         /// <summary>WFInvolvementType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFInvolvementType
@@ -343,10 +341,8 @@ namespace Wrench_Shared
             Resource = 2,
         }
 
-        /// <summary>WFMasterLinkId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFMasterLinkId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFMasterLinkId = 9;
 
         /// <summary>WFMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFMessages
@@ -412,25 +408,17 @@ namespace Wrench_Shared
             STD_QUARITO = 1,
         }
 
-        /// <summary>WFTeamId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamId = 8;
 
-        /// <summary>WFTeamLinkId values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamLinkId
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamLinkId = 7;
 
-        /// <summary>WFTeamNameUniue values as the callers name them; spellings of one name are aliases.</summary>
-        public enum WFTeamNameUniue
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int WFTeamNameUniue = 6;
 
-        /// <summary>wfTeamResInvalidCalendar values as the callers name them; spellings of one name are aliases.</summary>
-        public enum wfTeamResInvalidCalendar
-        {
-        }
+        /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
+        public const int wfTeamResInvalidCalendar = 5;
 
         /// <summary>Window values as the callers name them; spellings of one name are aliases.</summary>
         public enum Window
@@ -833,7 +821,7 @@ namespace Wrench_Shared
             public const int CURR_ROUTING_ID = 6;
             public const int DESTINATION_STAGE_ID = 7;
             public const int LOGIN_NAME = 8;
-            public const int MAIN = 9;
+            public const string MAIN = "MAIN";
             public const int OBJECT_ID = 10;
             public const int OBJECTS = 11;
             public const int OBJECT_TYPE = 12;
@@ -864,14 +852,14 @@ namespace Wrench_Shared
                 WF_SQL_VALIDATE_OBJECT_WORKFLOW = 2,
             }
             /// <summary>WorkflowInput values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WorkflowInput
+            public static class WorkflowInput
             {
-                PROCESS_ID = 1,
+                public const string PROCESS_ID = "PROCESS_ID";
             }
             /// <summary>WorkflowTables values as the callers name them; spellings of one name are aliases.</summary>
-            public enum WorkflowTables
+            public static class WorkflowTables
             {
-                PROCESS_DETAILS = 1,
+                public const string PROCESS_DETAILS = "PROCESS_DETAILS";
             }
             /// <summary>ResourceActionType (ADD_UPDATE_DELETE_REOPEN of a resource row) values as the callers name them; spellings of one name are aliases.</summary>
             public enum ResourceActionType
