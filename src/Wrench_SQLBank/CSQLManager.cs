@@ -67,12 +67,6 @@ namespace Wrench_SQLBank
             return GetSQL(enModule, Convert.ToInt32(i), forParams);
         }
 
-        /// <summary>The query whose number is given as a long.</summary>
-        public static string GetSQL(Modules enModule, long i, List<string> forParams = null)
-        {
-            return GetSQL(enModule, Convert.ToInt32(i), forParams);
-        }
-
         /// <summary>The query of a module given by its number.</summary>
         public static string GetSQL(int enModule, int i, List<string> forParams = null)
         {
