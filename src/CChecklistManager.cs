@@ -15,7 +15,6 @@ using DBManager = Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
-using DBManager = Wrench_Shared.CEnumerator.DBManager;
 
 namespace PelvaNix
 {

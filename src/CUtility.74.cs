@@ -7,7 +7,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Shared.CEnumerator.DBManager;
 using static Wrench_Shared.CEnumerator.HierarchicCategory;
-using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Utilities;
 using Operator = Wrench_Shared.CEnumerator.Utilities.Operator;
 using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
