@@ -19,6 +19,7 @@ using static Wrench_Shared.CEnumerator.Utilities;
 using Operations = Wrench_Shared.CEnumerator.Masters.Operations;
 using Modules = Wrench_Shared.CEnumerator.Modules;
 using Masters = Wrench_Shared.CEnumerator.Masters;
+using Identifiers = Wrench_Shared.CEnumerator.Masters.Identifiers;
 
 namespace PelvaNix
 {

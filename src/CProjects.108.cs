@@ -9,7 +9,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_FileManager;
 using Wrench_Radar;
-using static Wrench_Shared.CEnumerator;
+using Database = Wrench_Shared.CEnumerator.Database;
 
 namespace PelvaNix
 {

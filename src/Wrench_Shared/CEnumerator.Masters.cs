@@ -145,6 +145,8 @@ namespace Wrench_Shared
                 WORKFLOW_ID = 48,
                 WorkFlowTeam = 49,
                 WORKFLOW_TEAM_ID = 50,
+                USER_AUTHENTICATION_MASTER = 20485,
+                USER_COST_DETAILS = 20486,
             }
             /// <summary>Keywords values as the callers name them; spellings of one name are aliases.</summary>
             public enum Keywords
