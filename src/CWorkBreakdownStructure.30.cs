@@ -4,6 +4,7 @@ using System.Data;
 
 using Wrench_Shared;
 using static Wrench_Shared.CEnumerator;
+using Error = Wrench_Shared.CEnumerator.Task.Error;
 
 using Wrench_Utilities;
 using Wrench_SQLBank;

@@ -8,6 +8,18 @@ namespace Wrench_Shared
         /// <summary>Task groups the enums below and the numbers callers read from it directly.</summary>
         public static class Task
         {
+            /// <summary>Error messages of the task pieces (Modules.Task, Modules.BizLogicLayer).</summary>
+            public enum Error
+            {
+                DatabaseAPIError = 20487,
+                FormDoesNotExist = 20488,
+                NoDocument = 20489,
+                NoMDWKey = 20490,
+                TaskDoesNotExist = 20491,
+                UnexpectedError = 20492,
+                UserWarning = 20493,
+                WorksheetDoesNotExist = 20494,
+            }
             public const int GetTaskDetails = 1;
             public const int Indent = 2;
             /// <summary>ActualEditing values as the callers name them; spellings of one name are aliases.</summary>
