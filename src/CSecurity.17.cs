@@ -6,6 +6,8 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Common = Wrench_Shared.CEnumerator.Common;
+using Security = Wrench_Shared.CEnumerator.MessageBank.Security;
 
 
 namespace PelvaNix

@@ -1394,6 +1394,17 @@ namespace Wrench_Shared
         /// <summary>Common groups the enums below and the numbers callers read from it directly.</summary>
         public static class Common
         {
+            public const int AccessDeniedForUser = 20495;
+            public const int InvalidSecurityId_ObjectTypeW0 = 20496;
+            public const int UnknownError = 20497;
+            public const int AddUserTransaction = 20498;
+            public const int UpdateUserOnObject = 20499;
+            public const int AddUserTransaction_Version = 20500;
+            public const int UpdateUserOnObject_Version = 20501;
+            public const int AddGroupToObject = 20502;
+            public const int UpdateGroupOnObject = 20503;
+            public const int AddGroupToObject_Version = 20504;
+            public const int UpdateGroupOnObject_Version = 20505;
             public const int ADMIN_USER = 1;
             public const int API_REQUEST_MISSING = 2;
             public const int ARGUMENT_VALUE_ERROR = 3;

@@ -884,11 +884,18 @@ namespace Wrench_Shared
                 NoDataReturnedFromDatabase = 3,
                 InvalidInputDataset = 4,
             }
-            /// <summary>Security messages (numbers of the message bank).</summary>
+            /// <summary>Security numbers (messages and queries of Modules.Security).</summary>
             public enum Security
             {
                 InvalidInputDataSet = 20400,
                 Unhandled = 20401,
+                InvalidApplyToAllInGenealogyFlag = 20506,
+                ObjectNotFound = 20507,
+                SomeGroupInvalid = 20508,
+                SomeUserInvalid = 20509,
+                UserOrGroupInputMissing = 20510,
+                ValidateGroups = 20511,
+                ValidateUsers = 20512,
             }
             /// <summary>Task schedule messages (numbers of the message bank).</summary>
             public enum TaskSchedule
