@@ -12,6 +12,7 @@ using Wrench_MessageBank;
 using Wrench_SQLBank;
 using static Wrench_Shared.CEnumerator;
 using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
+using CPersonalFolderMsgCodes = Wrench_Shared.CEnumerator.PersonalFolder.PersonalFolderMessages;
 
 namespace PelvaNix
 {

@@ -13,6 +13,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using PersonalFolder = Wrench_DataContract.PersonalFolder.PersonalFolder;
+using ModuleErr_Codes = Wrench_Shared.CEnumerator.PersonalFolder.PersonalFolderMessages;
 
 namespace PelvaNix
 {
