@@ -1425,6 +1425,7 @@ namespace Wrench_Shared
             WBC_N_EAI_INP_BOOK_TIME = 1308,
             WBC_N_EAI_INP_CBE = 1309,
             WBS = 1310,
+            WbsManagement = WBS,
             WBSBook = 1311,
             WBSDetails = 1312,
             WBSSCH = 1313,
