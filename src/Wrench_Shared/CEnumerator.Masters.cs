@@ -8,6 +8,21 @@ namespace Wrench_Shared
         /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
         public class Masters : MastersBase
         {
+            /// <summary>SQL numbers of the distribution lists (bank Modules.Masters).</summary>
+            public enum SQLNumber
+            {
+                eDelDistributionListAdditionalGroup = 20537,
+                eDelDistributionListAdditionalUsers = 20538,
+                eDelDistributionListExternalUsers = 20539,
+                eDelDistributionList = 20540,
+                eDLList = 20541,
+                eDLExterUserList = 20542,
+                eDLGroupsList = 20543,
+                eDLUsergListByProject = 20544,
+                eDLUsersList = 20545,
+                eDLListForCorrespondance = 20546,
+                eDLListForCorrespondanceForProject = 20547,
+            }
             public const int NationalityId = 20403;
             public const int mNationalityIdFail = 20404;
             public const int UpdateUser = 20405;
