@@ -8,7 +8,7 @@ namespace Wrench_Shared
         /// <summary>Masters groups the enums below and the numbers callers read from it directly.</summary>
         public class Masters : MastersBase
         {
-            /// <summary>SQL numbers of the distribution lists (bank Modules.Masters).</summary>
+            /// <summary>SQL numbers of the distribution lists (bank Modules.eBizLogicMaster).</summary>
             public enum SQLNumber
             {
                 eDelDistributionListAdditionalGroup = 20537,
