@@ -50,19 +50,19 @@ namespace Wrench_MessageBank
         /// <param name="subId">Level of the message (1 = normal).</param>
         public static CMessage GetMessage(Modules intModule, int i, List<string> forParams = null, int subId = 1)
         {
-            return MakeMessage((int)intModule, intModule.ToString(), i, forParams, subId, MessageType.Error);
+            return MakeMessage((int)intModule, ModuleName((int)intModule), i, forParams, subId, MessageType.Error);
         }
 
         /// <summary>The message of a module and number, of a given type.</summary>
         public static CMessage GetMessage(Modules intModule, int i, MessageType messageType)
         {
-            return MakeMessage((int)intModule, intModule.ToString(), i, null, 1, messageType);
+            return MakeMessage((int)intModule, ModuleName((int)intModule), i, null, 1, messageType);
         }
 
         /// <summary>The message of a module and number with its arguments, of a given type.</summary>
         public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, MessageType messageType)
         {
-            return MakeMessage((int)intModule, intModule.ToString(), i, forParams, 1, messageType);
+            return MakeMessage((int)intModule, ModuleName((int)intModule), i, forParams, 1, messageType);
         }
 
         /// <summary>The message with its arguments, of a message type the caller gives as a short.</summary>
@@ -98,7 +98,7 @@ namespace Wrench_MessageBank
         /// <summary>The message of a module given by its number.</summary>
         public static CMessage GetMessage(int intModule, int i, List<string> forParams = null, int subId = 1)
         {
-            return MakeMessage(intModule, Enum.GetName(typeof(Modules), intModule) ?? intModule.ToString(), i, forParams, subId, MessageType.Error);
+            return MakeMessage(intModule, ModuleName(intModule), i, forParams, subId, MessageType.Error);
         }
 
         /// <summary>The message of a module given by its name.</summary>
@@ -156,6 +156,13 @@ namespace Wrench_MessageBank
         #endregion
 
         #region Private Methods
+
+        /// <summary>The module's name as the enum first declares its number (aliases share the number).</summary>
+        private static string ModuleName(int iModule)
+        {
+            FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
+            return oField != null ? oField.Name : iModule.ToString();
+        }
 
         private static CMessage MakeMessage(int iModule, string sModuleName, int iNumber, List<string> oParams, int iLevel, MessageType eType)
         {

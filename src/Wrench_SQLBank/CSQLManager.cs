@@ -52,7 +52,7 @@ namespace Wrench_SQLBank
         /// <param name="forParams">Values for {0}, {1}...</param>
         public static string GetSQL(Modules enModule, int i, List<string> forParams = null)
         {
-            return GetSQL((int)enModule, enModule.ToString(), i, forParams);
+            return GetSQL((int)enModule, ModuleName((int)enModule), i, forParams);
         }
 
         /// <summary>The query whose number is given as a long.</summary>
@@ -70,7 +70,7 @@ namespace Wrench_SQLBank
         /// <summary>The query of a module given by its number.</summary>
         public static string GetSQL(int enModule, int i, List<string> forParams = null)
         {
-            return GetSQL(enModule, Enum.GetName(typeof(Modules), enModule) ?? enModule.ToString(), i, forParams);
+            return GetSQL(enModule, ModuleName(enModule), i, forParams);
         }
 
         /// <summary>The query of a module given by its name.</summary>
@@ -393,6 +393,13 @@ namespace Wrench_SQLBank
                 }
             }
             return false;
+        }
+
+        /// <summary>The module's name as the enum first declares its number (aliases share the number).</summary>
+        private static string ModuleName(int iModule)
+        {
+            FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
+            return oField != null ? oField.Name : iModule.ToString();
         }
 
         private static int ModuleKey(string sModule)
