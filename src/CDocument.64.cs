@@ -10,6 +10,7 @@ using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using PelvaNix.WrenchSatelliteFileServer;
+using FileManager = PelvaNix.WrenchSatelliteFileServer.FileManager;
 
 namespace PelvaNix
 {

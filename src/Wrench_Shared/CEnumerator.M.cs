@@ -60,6 +60,7 @@ namespace Wrench_Shared
                 public enum MailMessageBodyFormat
                 {
                     Html = (int)Mail.ContentTypes.HTML,
+                    PlainText = 0,
                 }
             }
             /// <summary>Mime values as the callers name them; spellings of one name are aliases.</summary>
