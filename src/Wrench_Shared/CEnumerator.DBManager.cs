@@ -8,7 +8,8 @@ namespace Wrench_Shared
         /// <summary>DBManager groups the enums below.</summary>
         public static class DBManager
         {
-            /// <summary>Data type of a SQL parameter or field; every name aliases the kind it names.</summary>
+            /// <summary>Data type of a SQL parameter or field; spellings of one type are aliases, and a type the builders do not
+            /// know as a number, date or flag (TEXT, UNIQUE_IDENTIFIER) is handled as text.</summary>
             public enum DataTypes
             {
                 Integer = 1,
@@ -361,8 +362,8 @@ namespace Wrench_Shared
                 SYS_STRING = String,
                 tDATETIME = DateTime,
                 TEMPORAL = DateTime,
-                TEXT = String,
-                Text = String,
+                TEXT = 8,
+                Text = TEXT,
                 TextDataType = String,
                 TextDbField = String,
                 TextType = String,
@@ -405,7 +406,7 @@ namespace Wrench_Shared
                 ucDate = Date,
                 ucNumber = Integer,
                 ucString = String,
-                UNIQUE_IDENTIFIER = String,
+                UNIQUE_IDENTIFIER = 9,
                 UPPERSTRING = String,
                 UUID = Integer,
                 V = String,
