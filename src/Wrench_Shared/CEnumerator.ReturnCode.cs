@@ -140,7 +140,7 @@ namespace Wrench_Shared
             DefaultInError = Failure,
             DefaultNull = ObjectNull,
             DefaultReturnCode = Failure,
-            Defaults = Failure,
+            Defaults = None,
             Defective = 101,
             DevelopmentError = Failure,
             Done = Success,
