@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using Wrench_DataContract;
-using Wrench_DataContract.Common;
 using Wrench_Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
