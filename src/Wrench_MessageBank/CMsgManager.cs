@@ -50,19 +50,19 @@ namespace Wrench_MessageBank
         /// <param name="subId">Level of the message (1 = normal).</param>
         public static CMessage GetMessage(Modules intModule, int i, List<string> forParams = null, int subId = 1)
         {
-            return MakeMessage((int)intModule, ModuleName((int)intModule), i, forParams, subId, MessageType.Error);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, subId, MessageType.Error);
         }
 
         /// <summary>The message of a module and number, of a given type.</summary>
         public static CMessage GetMessage(Modules intModule, int i, MessageType messageType)
         {
-            return MakeMessage((int)intModule, ModuleName((int)intModule), i, null, 1, messageType);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, null, 1, messageType);
         }
 
         /// <summary>The message of a module and number with its arguments, of a given type.</summary>
         public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, MessageType messageType)
         {
-            return MakeMessage((int)intModule, ModuleName((int)intModule), i, forParams, 1, messageType);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, 1, messageType);
         }
 
         /// <summary>The message with its arguments, of a message type the caller gives as a short.</summary>
@@ -98,13 +98,13 @@ namespace Wrench_MessageBank
         /// <summary>The message of a module given by its number.</summary>
         public static CMessage GetMessage(int intModule, int i, List<string> forParams = null, int subId = 1)
         {
-            return MakeMessage(intModule, ModuleName(intModule), i, forParams, subId, MessageType.Error);
+            return MakeMessage(intModule, Wrench_SQLBank.CSQLManager.ModuleName(intModule), i, forParams, subId, MessageType.Error);
         }
 
         /// <summary>The message of a module given by its name.</summary>
         public static CMessage GetMessage(string intModule, int i, List<string> forParams = null, int subId = 1)
         {
-            return GetMessage(ModuleKey(intModule), i, forParams, subId);
+            return GetMessage(Wrench_SQLBank.CSQLManager.ModuleKey(intModule), i, forParams, subId);
         }
 
         /// <summary>
@@ -157,13 +157,6 @@ namespace Wrench_MessageBank
 
         #region Private Methods
 
-        /// <summary>The module's name as the enum first declares its number (aliases share the number).</summary>
-        private static string ModuleName(int iModule)
-        {
-            FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
-            return oField != null ? oField.Name : iModule.ToString();
-        }
-
         private static CMessage MakeMessage(int iModule, string sModuleName, int iNumber, List<string> oParams, int iLevel, MessageType eType)
         {
             string sText;
@@ -192,11 +185,6 @@ namespace Wrench_MessageBank
             };
         }
 
-        private static int ModuleKey(string sModule)
-        {
-            return (int)(Modules)Enum.Parse(typeof(Modules), sModule.Trim(), true);
-        }
-
         private static Dictionary<int, Dictionary<int, string>> LoadBank()
         {
             Dictionary<int, Dictionary<int, string>> oBank = new Dictionary<int, Dictionary<int, string>>();
@@ -210,7 +198,7 @@ namespace Wrench_MessageBank
                 }
                 string sModule = sResource.Substring(iAt + RESOURCE_FOLDER.Length);
                 sModule = sModule.Substring(0, sModule.Length - 4);
-                int iModule = ModuleKey(sModule);
+                int iModule = Wrench_SQLBank.CSQLManager.ModuleKey(sModule);
                 Dictionary<int, string> oTexts;
                 if (!oBank.TryGetValue(iModule, out oTexts))
                 {

@@ -395,14 +395,15 @@ namespace Wrench_SQLBank
             return false;
         }
 
-        /// <summary>The module's name as the enum first declares its number (aliases share the number).</summary>
-        private static string ModuleName(int iModule)
+        /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
+        internal static string ModuleName(int iModule)
         {
             FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
             return oField != null ? oField.Name : iModule.ToString();
         }
 
-        private static int ModuleKey(string sModule)
+        /// <summary>The number of a module named in any of its spellings.</summary>
+        internal static int ModuleKey(string sModule)
         {
             return (int)(Modules)Enum.Parse(typeof(Modules), sModule.Trim(), true);
         }
