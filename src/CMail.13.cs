@@ -229,7 +229,7 @@ namespace PelvaNix
                     // On the central server the import runs remotely through the satellite
                     // FileManager web service. Every other server type imports locally through
                     // CFileManager.
-                    if (iServerType == (int)General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
+                    if (iServerType == (int)CEnumerator.General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
                         try
                         {
                             FileManager oSatelliteFileManager = new FileManager
@@ -321,7 +321,7 @@ namespace PelvaNix
                 #region IMAP mail
                 else if (iSettingsFetchMailServerType == (int)CEnumerator.Mail.FetchMailServerTypes.IMAP_MAIL)
                 {
-                    if (iServerType == (int)General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
+                    if (iServerType == (int)CEnumerator.General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
                         try
                         {
                             FileManager oSatelliteFileManager = new FileManager
@@ -412,7 +412,7 @@ namespace PelvaNix
                 {
                     if (iAuthenticationType == (int)CEnumerator.Mail.FetchMailAuthenticationTypes.BASIC_AUTHENTICATION)
                     {
-                        if (iServerType == (int)General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
+                        if (iServerType == (int)CEnumerator.General.Module.CENTRAL_SERVER)                                { //As the calling module is central, we can safely call satellite server if mail server type is satellite
                             try
                             {
                                 FileManager oSatelliteFileManager = new FileManager
@@ -502,7 +502,7 @@ namespace PelvaNix
                         // OAuth is supported only on servers that are not central. On the central
                         // server this branch does nothing, and the method carries on with an empty
                         // mail set and reports SUCCESS.
-                        if (iServerType != (int)General.Module.CENTRAL_SERVER)
+                        if (iServerType != (int)CEnumerator.General.Module.CENTRAL_SERVER)
                         {
                             oOAuthDetails = new Wrench_DataContract.Mail.OAuthDetails
                             {

@@ -43,7 +43,7 @@ namespace PelvaNix
             {
                 oWrenchTrace.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.START);
                 dbManager = new Utilities.CDBManager(ref moBaton);
-                Utilities.CUtility oWrenchUtility = new Utilities.CUtility(ref moBaton);
+                CUtility oWrenchUtility = new CUtility(ref moBaton);
                 Utilities.CTools oWrenchTools = new Utilities.CTools(ref moBaton);
                 appMail = new CMail(ref moBaton);
 

@@ -85,18 +85,18 @@ namespace PelvaNix
                         // The operation id follows the flags: internal only gives 126, external
                         // only gives 125, both give 127. MAIL_TYPE 0, 1 and 2 follow the same
                         // order.
-                        objMailSetting.MAIL_OPERATION_ID = "126";   //Internal Mail
+                        objMailSetting.MAIL_OPERATION_ID = 126;   //Internal Mail
                         mailOutObj.EXTERNAL_MAIL = "0";
                         resultObj.MAIL_TYPE = 0;
                         if (mailFromDesigner.actionMailId > 0 && mailFromDesigner.actionExtMailId > 0)
                         {
-                            objMailSetting.MAIL_OPERATION_ID = "127";   //Both Mails
+                            objMailSetting.MAIL_OPERATION_ID = 127;   //Both Mails
                             mailOutObj.EXTERNAL_MAIL = "2";
                             resultObj.MAIL_TYPE = 2;
                         }
                         else if (mailFromDesigner.actionExtMailId > 0)
                         {
-                            objMailSetting.MAIL_OPERATION_ID = "125";   //External Mail
+                            objMailSetting.MAIL_OPERATION_ID = 125;   //External Mail
                             mailOutObj.EXTERNAL_MAIL = "1";
                             resultObj.MAIL_TYPE = 1;
                         }

@@ -90,10 +90,10 @@ namespace PelvaNix
 
                 switch (eIdentifier)
                 {
-                    case Identifiers.TEMPLATE_ID:
+                    case CEnumerator.ShortMessage.Identifiers.TEMPLATE_ID:
                         lsKeyColName = "NEXT_SMS_ID";
                         break;
-                    case Identifiers.TEMPLATE_OPERATION_ID:
+                    case CEnumerator.ShortMessage.Identifiers.TEMPLATE_OPERATION_ID:
                         lsKeyColName = "NEXT_SMS_TEMPLATE_ID";
                         break;
                 }
@@ -503,7 +503,7 @@ namespace PelvaNix
                         }
                         else if(oSMSConfigruations.sMSTemplates[i].OPERATION_ID == (int)MANAGE_OPERATIONS.INSERT)
                         {
-                            liTemplateId = GetNextId(Identifiers.TEMPLATE_OPERATION_ID);
+                            liTemplateId = GetNextId(CEnumerator.ShortMessage.Identifiers.TEMPLATE_OPERATION_ID);
                             loParamInfo = new DataSet();
                             CSQLManager.MakeParm(ref loParamInfo, "SMS_TEMPLATE_ID", CEnumerator.DBManager.DataTypes.NUMBER, liTemplateId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                             CSQLManager.MakeParm(ref loParamInfo, "SMS_OPERATION_ID", CEnumerator.DBManager.DataTypes.NUMBER, oSMSConfigruations.sMSTemplates[i].SMS_OPERATION_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);

@@ -307,8 +307,8 @@ namespace PelvaNix
 							if (iTransID > 0)
 							{
 								// create a url for the transmittal
-								CSQLManager.MakeParm(ref sParmList, "TRANS_ID", Enums.DBManager.DataTypes.INT, iTransID.ToString(), Enums.DBManager.DBOperators.EQUAL);
-								oWrenchDBManager.GetFieldValue("TRANSMITTAL_MST", "TRANS_REF_NO", ref sTransmittalNumber, sParmList);
+								DataSet oDsTransParm1 = new DataSet(); CSQLManager.MakeParm(ref oDsTransParm1, "TRANS_ID", Enums.DBManager.DataTypes.INT, iTransID.ToString(), Enums.DBManager.DBOperators.EQUAL);
+								oWrenchDBManager.GetFieldValue("TRANSMITTAL_MST", "TRANS_REF_NO", ref sTransmittalNumber, oDsTransParm1);
 								sEncryptedTransIDs = oCryptographyManager.EncryptString(iTransID.ToString());
 							}
 
@@ -379,8 +379,8 @@ namespace PelvaNix
 							if (iTransID > 0)
 							{
 								// create a url for the transmittal
-								CSQLManager.MakeParm(ref sParmList, "TRANS_ID", Enums.DBManager.DataTypes.INT, iTransID.ToString(), Enums.DBManager.DBOperators.EQUAL);
-								oWrenchDBManager.GetFieldValue("TRANSMITTAL_MST", "TRANS_REF_NO", ref sTransmittalNumber, sParmList);
+								DataSet oDsTransParm2 = new DataSet(); CSQLManager.MakeParm(ref oDsTransParm2, "TRANS_ID", Enums.DBManager.DataTypes.INT, iTransID.ToString(), Enums.DBManager.DBOperators.EQUAL);
+								oWrenchDBManager.GetFieldValue("TRANSMITTAL_MST", "TRANS_REF_NO", ref sTransmittalNumber, oDsTransParm2);
 								sEncryptedTransIDs = oCryptographyManager.EncryptString(iTransID.ToString());
 							}
 

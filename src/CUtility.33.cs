@@ -325,13 +325,13 @@ namespace PelvaNix
 
 
 
-                if (!File.Exists(sPath))
+                if (!System.IO.File.Exists(sPath))
                 {
                     oDsInput.WriteXml(sPath);
                 }
                 else
                 {
-                    File.Delete(sPath);
+                    System.IO.File.Delete(sPath);
                     oDsInput.WriteXml(sPath);
                 }
 

@@ -65,7 +65,7 @@ namespace PelvaNix
                 // Only BadSQL marks the item as not found. Any other return leaves iObjectType at
                 // -1, and that -1 is then passed into queries 3 and 4 and compared against the
                 // view's object type.
-                if (thisDBManager.GetFieldValue(Structures.Genealogy, Columns.OBJECT, ref iObjectType, dsSql) == CEnumerator.ReturnCode.BadSQL)
+                if (thisDBManager.GetFieldValue(Structures.Genealogy, Columns.OBJECT.ToString(), ref iObjectType, dsSql) == CEnumerator.ReturnCode.BadSQL)
                 {
                     //ERROR: "Unable to find Genealogy data."
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITY, 92));
@@ -437,7 +437,7 @@ namespace PelvaNix
                 // The process-details table is added to the input only when it isn't already
                 // there. Otherwise a new table is created that isn't attached, and errors reach
                 // the input only through Merge below.
-                if (!oDsInput.Tables.Contains(CEnumerator.Diagnosis.PROCESS_DETAILS))
+                if (!oDsInput.Tables.Contains(CEnumerator.Diagnosis.PROCESS_DETAILS.ToString()))
                 {
                     oDtViewErrors = myTools.CreateTableProcessDetails();
                     oDsInput.Tables.Add(oDtViewErrors);
@@ -545,7 +545,7 @@ namespace PelvaNix
                     for (int i = 0; i < oDsInput.Tables[UIViewPerm.INPUT_LINK_DTL].Rows.Count; i++)
                     {
                         //WR362325, dynamically get [CUST_UI_VIEW_LINK_ID], each cust_ui_view can get 5 extension properties, otherwise get exception.
-                        iCustUIViewLinkId = GetNextId(Identifiers.ID_CUST_UI_VIEW_LINK, 1);
+                        iCustUIViewLinkId = GetNextId(CEnumerator.Utilities.Identifiers.ID_CUST_UI_VIEW_LINK, 1);
 
                         dsData = new DataSet();
                         CSQLManager.MakeParm(ref dsData, UIViews.CUST_UI_VIEW_LINK_ID, DBManager.DataTypes.INT, iCustUIViewLinkId.ToString(), DBManager.DBOperators.EQUAL);

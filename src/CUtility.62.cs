@@ -44,20 +44,20 @@ namespace PelvaNix
 
 							if (roDs.Tables[iTable].Columns[iCol].DataType == typeof(int))
 							{
-								oBaseDataType.ValueType = DataTypes.Integer;
+								oBaseDataType.ValueType = (int)CEnumerator.DBManager.DataTypes.Integer;
 							}
 							else if (roDs.Tables[iTable].Columns[iCol].DataType == typeof(string))
 							{
-								oBaseDataType.ValueType = DataTypes.String;
+								oBaseDataType.ValueType = (int)CEnumerator.DBManager.DataTypes.String;
 								oBaseDataType.Value = oBaseDataType.Value.ToString();
 							}
 							else if (roDs.Tables[iTable].Columns[iCol].DataType == typeof(DateTime))
 							{
-								oBaseDataType.ValueType = DataTypes.Date;
+								oBaseDataType.ValueType = (int)CEnumerator.DBManager.DataTypes.DateTime;
 							}
 							else if (roDs.Tables[iTable].Columns[iCol].DataType == typeof(decimal))
 							{
-								oBaseDataType.ValueType = DataTypes.DecimalValues;
+								oBaseDataType.ValueType = (int)CEnumerator.DBManager.DataTypes.Decimal;
 							}
 
 							oListOfFields.Add(oBaseDataType);

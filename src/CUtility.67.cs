@@ -508,7 +508,7 @@ namespace PelvaNix
                                         || nAssocationType == CEnumerator.Document.AssociationType.IDocCopy || nAssocationType == CEnumerator.Document.AssociationType.InternalRevMigration)
                                         {
                                             _ = Enum.TryParse(odrLinkedObject[nListLinkedObjectIndex]["DOC_TYPE"].ToString(), out nDocumentType);
-                                            if (oDocument.ValidateCopyAssoDocument(nLinkedObjectId, nLinkedObjectIntRevNo, nDocumentType, ref bEnableCopy, ref bEnableView, iFileID: Convert.ToInt32(odrLinkedObject[nListLinkedObjectIndex]["FILE_ID"].ToString())) != CEnumerator.Document.ErrorList.Success)
+                                            if (oDocument.ValidateCopyAssoDocument(nLinkedObjectId, nLinkedObjectIntRevNo, nDocumentType, ref bEnableCopy, ref bEnableView, iFileID: Convert.ToInt32(odrLinkedObject[nListLinkedObjectIndex]["FILE_ID"].ToString())) != CEnumerator.ReturnCode.Success)
                                             {
                                                 bStatus = true;
                                                 // No process detail is written when the last message
@@ -1009,7 +1009,7 @@ namespace PelvaNix
                                             _ = Enum.TryParse(odrLinkedObject[nListLinkedObjectIndex]["DOC_TYPE"].ToString(), out nDocumentType);
 
                                             if (oDocument.ValidateCopyAssoDocument(nLinkedObjectId, nLinkedObjectIntRevNo, nDocumentType, ref bEnableCopy,
-                                                ref bEnableView, iFileID: Convert.ToInt32(odrLinkedObject[nListLinkedObjectIndex]["FILE_ID"].ToString())) != CEnumerator.Document.ErrorList.Success)
+                                                ref bEnableView, iFileID: Convert.ToInt32(odrLinkedObject[nListLinkedObjectIndex]["FILE_ID"].ToString())) != CEnumerator.ReturnCode.Success)
                                             {
                                                 bStatus = true;
                                                 sLstInput = new List<string>();

@@ -25,5 +25,11 @@ namespace Wrench_Shared
                 PRIMARY = 1,
             }
         }
+
+        /// <summary>HelpContextIDs: the help topic a message points to (NONE: no topic).</summary>
+        public enum HelpContextIDs
+        {
+            NONE = 0,
+        }
     }
 }

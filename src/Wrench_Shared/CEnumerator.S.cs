@@ -696,12 +696,44 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
+                TEMPLATE_ID = 1,
+                TEMPLATE_OPERATION_ID = 2,
             }
             /// <summary>SmsOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SmsOperations
             {
                 APPROVE = 1,
                 INITIATION = 2,
+            }
+            /// <summary>Message bank numbers of the SMS module (Messages/SMS.txt).</summary>
+            public enum SMSMessages
+            {
+                GENERAL_EXCP = 1,
+                VALIDATION_EXCP = 2,
+                EMPTY_INPUT = 3,
+                NO_PARAM = 4,
+                EMPTY_PROVIDER_DETAILS = 5,
+                DATA_CONSTRAINT_INVALID = 6,
+            }
+            /// <summary>SQL bank numbers of the SMS module (Bank/SMS.sql).</summary>
+            public enum SMSSQLs
+            {
+                SMS_SELECT_CONFIG = 1,
+                SMS_SELECT_SMS_PROVIDERS = 2,
+                SMS_SELECT_SMS_PROVIDER_DETAILS = 3,
+                SMS_SELECT_SMS_TEMPLATES = 4,
+                SMS_SELECT_SMS_TEMPLATES_OPERATION = 5,
+                SMS_UPDATE_CONFIG = 6,
+                SMS_UPDATE_PROVIDER = 7,
+                SMS_UPDATE_SMS_TEMPLATES_MASTER = 8,
+                SMS_DELETE_SMS_TEMPLATE_MASTER = 9,
+            }
+            /// <summary>What a request row of an SMS template does (its OPERATION_ID).</summary>
+            public enum MANAGE_OPERATIONS
+            {
+                INSERT = 1,
+                UPDATE = 2,
+                REPLACETEMPLATE = 3,
             }
         }
 

@@ -9,7 +9,6 @@ namespace Wrench_Shared
         public static class Utilities
         {
             public const int ERROR_RELEASIN_TRANSMITTAL = 1;
-            public const int OperatorSymbol = 2;
             public const int SQL = 3;
             public const int UTIL_SQLBANK_GetCustomUIViewOrderLinkHeaderDetail_V3 = 4;
             public const int UTIL_SQLBANK_GetCustomUIViewPropertySetDetail = 5;
@@ -279,6 +278,7 @@ namespace Wrench_Shared
                 TENDER_OPERATION_LOG = 72,
                 WrJmsOperationLog = 73,
                 WrRfiOperationLog = 74,
+                ID_CUST_UI_VIEW_LINK = CustomViewLinkId_CUI,
             }
             /// <summary>KeyFieldType values as the callers name them; spellings of one name are aliases.</summary>
             public enum KeyFieldType
@@ -476,6 +476,34 @@ namespace Wrench_Shared
             {
                 NCRQuality = 1,
                 NCRSafety = 2,
+            }
+
+            /// <summary>
+            /// The symbol or words of an operator as a rule is read out to users (e.g. "PRIORITY &gt;= 3");
+            /// an operator with none here reads as its name.
+            /// </summary>
+            public static string OperatorSymbol(Operator eOperator)
+            {
+                switch (eOperator)
+                {
+                    case Operator.Equal: case Operator.EQUALS: case Operator.EqualTo: case Operator.IsEqual: return "=";
+                    case Operator.NotEqual: case Operator.NOT_EQUALS: case Operator.NotEqualTo: return "<>";
+                    case Operator.Greater: case Operator.GreaterThan: return ">";
+                    case Operator.GreaterOrEqual: case Operator.GREATER_THAN_OR_EQUALS: case Operator.GreaterThanOrEqualTo: return ">=";
+                    case Operator.Less: case Operator.LessThan: return "<";
+                    case Operator.LessOrEqual: case Operator.LESS_THAN_OR_EQUALS: case Operator.LessThanOrEqualTo: return "<=";
+                    case Operator.BeginsWith: case Operator.Starting: case Operator.STARTS_WITH: return "starts with";
+                    case Operator.EndsWith: case Operator.Ending: return "ends with";
+                    case Operator.Contains: case Operator.Containing: case Operator.Like: return "contains";
+                    case Operator.NotContaining: case Operator.NotLike: return "does not contain";
+                    case Operator.BetweenValues: return "between";
+                    case Operator.NotBetweenValues: return "not between";
+                    case Operator.InGroup: case Operator.INCLUDE: return "in";
+                    case Operator.NotInGroup: case Operator.EXCLUDE: return "not in";
+                    case Operator.HasBeenBlank: return "is blank";
+                    case Operator.HasBeenChangedToAnyValue: return "is not blank";
+                    default: return eOperator.ToString();
+                }
             }
         }
     }

@@ -137,6 +137,11 @@ namespace Wrench_Shared
         {
         }
 
+        /// <summary>Message bank numbers of the VALIDATIONS module, read as ints.</summary>
+        public static class ValidationsMessages
+        {
+            public const int MSG_MISSING_PARAMETERS = 1;
+        }
     }
 
     public partial class CEnumeratorBase

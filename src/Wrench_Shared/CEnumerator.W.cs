@@ -818,27 +818,27 @@ namespace Wrench_Shared
             public const int BAR_SUPPLY_RFQ = 3;
             public const int BAR_SUPPLY_RFQ_INVITE_VENDORS = 4;
             public const int BAR_SUPPLY_RFQ_MAIL_LOG = 5;
-            public const int CURR_ROUTING_ID = 6;
-            public const int DESTINATION_STAGE_ID = 7;
-            public const int LOGIN_NAME = 8;
+            public const string CURR_ROUTING_ID = "CURR_ROUTING_ID";
+            public const string DESTINATION_STAGE_ID = "DESTINATION_STAGE_ID";
+            public const string LOGIN_NAME = "LOGIN_NAME";
             public const string MAIN = "MAIN";
-            public const int OBJECT_ID = 10;
-            public const int OBJECTS = 11;
-            public const int OBJECT_TYPE = 12;
-            public const int OPERATION = 13;
-            public const int PROCESS_ID = 14;
-            public const int REASSIGNED_USER = 15;
-            public const int REASSIGNED_USERS_ADDED = 16;
-            public const int REASSIGNED_USERS_REMOVED = 17;
-            public const int RESOURCE_TYPE = 18;
-            public const int RESPONSE = 19;
-            public const int ROUTE_MESSAGE = 20;
-            public const int ROUTE_SUBJECT = 21;
-            public const int ROUTING_ID = 22;
-            public const int ROUTING_SUB_ID = 23;
-            public const int SOURCE_STAGE_ID = 24;
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECTS = "OBJECTS";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string OPERATION = "OPERATION";
+            public const string PROCESS_ID = "PROCESS_ID";
+            public const string REASSIGNED_USER = "REASSIGNED_USER";
+            public const string REASSIGNED_USERS_ADDED = "REASSIGNED_USERS_ADDED";
+            public const string REASSIGNED_USERS_REMOVED = "REASSIGNED_USERS_REMOVED";
+            public const string RESOURCE_TYPE = "RESOURCE_TYPE";
+            public const string RESPONSE = "RESPONSE";
+            public const string ROUTE_MESSAGE = "ROUTE_MESSAGE";
+            public const string ROUTE_SUBJECT = "ROUTE_SUBJECT";
+            public const string ROUTING_ID = "ROUTING_ID";
+            public const string ROUTING_SUB_ID = "ROUTING_SUB_ID";
+            public const string SOURCE_STAGE_ID = "SOURCE_STAGE_ID";
             public const int TENDER_PUBLISH = 25;
-            public const int WF_TEAM_ID = 26;
+            public const string WF_TEAM_ID = "WF_TEAM_ID";
             /// <summary>StageTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum StageTypes
             {

@@ -103,5 +103,9 @@ namespace Wrench_Shared
         {
             Debugging = 1,
         }
+
+        /// <summary>Xchange failures, read as message numbers of the business logic.</summary>
+        public const int WXC_INVALID_PARAMETERS = 6;
+        public const int WXC_INTERNAL_ERROR = 7;
     }
 }

@@ -358,6 +358,30 @@ namespace Wrench_Shared
             mbProcessStatusSet = false;
         }
 
+        /// <summary>
+        /// Adds a placed message and gives back through returnCode the code it stands for: an error sets Failure,
+        /// any other type leaves the code as it was.
+        /// </summary>
+        public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, int MessageLevel,
+                            int? iErrorCode, MessageType MessageType, int? iRowNumber, ref ReturnCode returnCode)
+        {
+            if (MessageType == MessageType.Error)
+            {
+                returnCode = ReturnCode.Failure;
+            }
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageLevel, iErrorCode, MessageType, iRowNumber, returnCode, null);
+        }
+
+        /// <summary>
+        /// Adds a message whose level (CMessage.SILENT, ...) comes first, before the object it is about; iOrder is the
+        /// place it takes, which the list keeps by the order of adding.
+        /// </summary>
+        public CMessage Add(CMessage messages, int iMessageLevel, int MessageLine, int MessageColumn, string Terminator, int iOrder,
+                            int? iErrorCode, MessageType MessageType)
+        {
+            return Add(messages, "", MessageLine, MessageColumn, Terminator, iMessageLevel, iErrorCode, MessageType);
+        }
+
         #endregion
 
         #region Enumeration

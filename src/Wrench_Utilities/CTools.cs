@@ -179,8 +179,8 @@ namespace Wrench_Utilities
 
         #region Input tables
 
-        /// <summary>Adds a column of a kind to an input table (made when null).</summary>
-        public void AddInputDataColumn(ref DataTable oDataTable, string strColumnName, DBManager.DataTypes oType = DBManager.DataTypes.String,
+        /// <summary>Adds a column of a kind to an input table (made when null); Success once it is added.</summary>
+        public ReturnCode AddInputDataColumn(ref DataTable oDataTable, string strColumnName, DBManager.DataTypes oType = DBManager.DataTypes.String,
                                        bool bIsNullable = true, bool bDoRequiredFieldValidation = false, string sDefaultValue = null,
                                        string sCaption = null, string sExpression = null, bool bReadOnly = false, bool bAutoIncrement = false,
                                        int iMaxLength = 0)
@@ -211,6 +211,7 @@ namespace Wrench_Utilities
                 oColumn.MaxLength = iMaxLength;
             }
             oDataTable.Columns.Add(oColumn);
+            return ReturnCode.Success;
         }
 
         /// <summary>The same check with the module given by its number.</summary>

@@ -16,9 +16,9 @@ namespace Wrench_DataContract.Mail
         [DataMember]
         public string ENABLE_INT_MAIL { get; set; }
         [DataMember]
-        public string ENABLE_LINK_IN_EXT_MAIL { get; set; }
+        public int? ENABLE_LINK_IN_EXT_MAIL { get; set; }
         [DataMember]
-        public string ENABLE_LINK_IN_INT_MAIL { get; set; }
+        public int? ENABLE_LINK_IN_INT_MAIL { get; set; }
         [DataMember]
         public string ENABLE_SMS { get; set; }
         [DataMember]

@@ -22,7 +22,7 @@ namespace Wrench_DataContract.ShortMessage
         [DataMember]
         public string SMS_METHOD { get; set; }
         [DataMember]
-        public int? SMS_PRINCIPLE_ENTITY_ID { get; set; }
+        public string SMS_PRINCIPLE_ENTITY_ID { get; set; }
         [DataMember]
         public int? SMS_PROVIDER_ID { get; set; }
         [DataMember]

@@ -16,13 +16,13 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public double BETA { get; set; }
         [DataMember]
-        public string BETA_DISTRIBUTION_CRITERIA { get; set; }
+        public int BETA_DISTRIBUTION_CRITERIA { get; set; }
         [DataMember]
-        public string BETA_INTERVAL { get; set; }
+        public int BETA_INTERVAL { get; set; }
         [DataMember]
         public int BETA_TYPE { get; set; }
         [DataMember]
-        public string DAY { get; set; }
+        public int? DAY { get; set; }
         [DataMember]
         public int DAY_OF_WEEK { get; set; }
         [DataMember]
