@@ -73,8 +73,8 @@ namespace PelvaNix
 
                     // The plain and HTML views carry the same text. Clients pick the last view
                     // they can show, which here is the HTML one.
-                    AlternateView PlainView = AlternateView.CreateAlternateViewFromString(Wrench_Utilities.Utilities.unEscape("TestBody").ToString(), null, System.Net.Mime.MediaTypeNames.Text.Plain);
-                    AlternateView HTMLView = AlternateView.CreateAlternateViewFromString(Wrench_Utilities.Utilities.unEscape("TestBody").ToString(), null, System.Net.Mime.MediaTypeNames.Text.Html);
+                    AlternateView PlainView = AlternateView.CreateAlternateViewFromString(Uri.UnescapeDataString("TestBody").ToString(), null, System.Net.Mime.MediaTypeNames.Text.Plain);
+                    AlternateView HTMLView = AlternateView.CreateAlternateViewFromString(Uri.UnescapeDataString("TestBody").ToString(), null, System.Net.Mime.MediaTypeNames.Text.Html);
 
                     mailMessage.AlternateViews.Add(PlainView);
                     mailMessage.AlternateViews.Add(HTMLView);

@@ -6,6 +6,7 @@ using Wrench_DataContract.Mail;
 using Wrench_DataContract.Repository;
 using Wrench_DataContract.Utilities;
 using Wrench_SQLBank.ProcessManager;
+using System.Paperless;
 using Wrench_Utilities;
 
 namespace PelvaNix

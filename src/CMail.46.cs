@@ -11,6 +11,7 @@ using System.Data;
 using Wrench_Utilities;
 using System.Web;
 using System.Diagnostics;
+using PelvaNix.ErrorHandler;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

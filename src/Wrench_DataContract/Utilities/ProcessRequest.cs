@@ -11,5 +11,7 @@ namespace Wrench_DataContract.Utilities
     {
         /// <summary>Process id of the input row.</summary>
         [DataMember] public int? PROCESS_ID { get; set; }
+        /// <summary>1 when the actions of the process are complete (what the process manager reports back).</summary>
+        [DataMember] public int SUCCESSFUL_RESULT { get; set; }
     }
 }

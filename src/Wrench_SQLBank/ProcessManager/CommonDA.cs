@@ -138,6 +138,14 @@ namespace Wrench_SQLBank.ProcessManager
             }
         }
 
+        /// <summary>
+        /// Makes the work done so far visible to what follows. Each procedure runs in a transaction of its own that
+        /// is committed when it ends, so nothing of the data-access layer is left open here.
+        /// </summary>
+        public static void DBCommit()
+        {
+        }
+
         #endregion
     }
 }
