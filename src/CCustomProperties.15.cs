@@ -267,7 +267,7 @@ namespace PelvaNix
                 CSecurity oCSecurity = new CSecurity(ref moBaton);
                 // When access is not allowed, an empty response is returned and ProcessStatus is
                 // not set to Success.
-                if (oCSecurity.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Character, Wrench_Shared.CEnumerator.ValidMenus.TSRT_AUCTION, Wrench_Shared.CEnumerator.Masters.Security.STS_VIEW, moBaton.msLoginName, false) != Wrench_Shared.CEnumerator.SecurityAccess.Allow)
+                if (oCSecurity.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Character, (int)Wrench_Shared.CEnumerator.ValidMenus.TSRT_AUCTION, Wrench_Shared.CEnumerator.Masters.Security.STS_VIEW, moBaton.msLoginName, false) != Wrench_Shared.CEnumerator.SecurityAccess.Allow)
                 {
                     return oDataResponse;
                 }
@@ -298,7 +298,7 @@ namespace PelvaNix
                 // CharacteristicsClass.
                 dsResult.Tables[0].TableName = "CharacteristicsClass";
                 oDataResponse = cUtility.ConvertDataSetToDataResponse(dsResult);
-                moBaton.Messages.ProcessStatus = Wrench_Shared.CEnumerator.ProcessStatus.Success;
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.Success;
             }
             catch (Exception ex)
             {

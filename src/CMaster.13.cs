@@ -555,7 +555,7 @@ namespace PelvaNix
                     {
                         // The schema is fetched fresh for each entry, so every UpdateProject call
                         // carries exactly one order. Its failure is soft and only sets rcRt.
-                        oLocalProject = oLocalProjects.GetSchemaUpdateProject((int)CProjects.Operations.UserAccess);
+                        oLocalProject = oLocalProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.Resource);
                         if (oLocalProject == null)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masters, (int)Masters.mGettingUpdateProjectTypeschemafailure, null));
@@ -663,7 +663,7 @@ namespace PelvaNix
                         // Role changes use the same one-order-per-call pattern as projects, with
                         // ADD_USER_ROLE and REMOVE_USER_ROLE rows keyed by the edited user's
                         // login.
-                        oLocalProject = oLocalProjects.GetSchemaUpdateProject((int)CProjects.Operations.UpdateUserRole);
+                        oLocalProject = oLocalProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.UserRoles);
                         if (oLocalProject == null)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masters, (int)Masters.mGettingUpdateProjectTypeschemafailure, null));

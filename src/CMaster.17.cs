@@ -85,7 +85,7 @@ namespace PelvaNix
 
                 bSuperUser = oTool.IsAdminUser(moBaton.msLoginName);
 
-                if (!((moBaton.msLoginName.ToUpper().Equals(CEnumerator.AdminUser.ADMIN.ToString()) || bSuperUser) || bSkipSecurity || new CSecurity(ref moBaton).CheckSecurity(CEnumerator.Objects.USERSETUP, 88, CEnumerator.Masters.Security.NEW) == CEnumerator.SecurityAccess.ALLOW))
+                if (!((moBaton.msLoginName.ToUpper().Equals(CEnumerator.AdminUser.ADMIN.ToString()) || bSuperUser) || bSkipSecurity || new CSecurity(ref moBaton).CheckSecurity(CEnumerator.Objects.USERSETUP, 88, CEnumerator.Masters.Security.NEW, moBaton.msLoginName) == CEnumerator.SecurityAccess.ALLOW))
                 {
                     return nReturnValue;
                 }

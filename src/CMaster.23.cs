@@ -39,7 +39,7 @@ namespace PelvaNix
 					return functionReturnValue;
 				}
 				// Any result other than AccessOk ends validation with no message added here.
-				if (security.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Masters, (int) Wrench_Shared.CEnumerator.Masters.Masters, Wrench_Shared.CEnumerator.Masters.Security.Master_Maint, moBaton.msLoginName) != Wrench_Shared.CEnumerator.SecurityAccess.AccessOk)
+				if (security.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Masters, (int) Wrench_Shared.CEnumerator.Masters.MasterItems.Masters, Wrench_Shared.CEnumerator.Masters.Security.Master_Maint, moBaton.msLoginName) != Wrench_Shared.CEnumerator.SecurityAccess.AccessOk)
 				{
 					return functionReturnValue;
 				}

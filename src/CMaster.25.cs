@@ -146,7 +146,7 @@ namespace PelvaNix
                 }
 
                 oReturnCode = Wrench_Shared.CEnumerator.ReturnCode.DataFound;
-                moBaton.Messages.ProcessStatus = Wrench_Shared.CEnumerator.ProcessStatus.Success;
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.Success;
             }
             catch (Exception ex)
             {

@@ -69,11 +69,11 @@ namespace PelvaNix
                 DIST_LIST_ID = (int)oDistributionListMasters.DistributionListHeader.DIST_LIST_ID;
 
                 oData = new DataSet();
-                CSQLManager.MakeParm(ref oData, DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                CSQLManager.MakeParm(ref oData, nameof(DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID), CEnumerator.DBManager.DataTypes.INT, DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 // The code is read before the delete, while the row still exists. It is used only
                 // in the log text. If no value is found, sDL_CODE stays empty and the log text has
                 // no code.
-                oDBManager.GetFieldValue(Wrench_SQLBank.CSQLManager.TABLE.DISTRIBUTION_LIST_MSTR.ToString(), DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_CODE.ToString(), ref sDL_CODE, oData);
+                oDBManager.GetFieldValue(Wrench_SQLBank.CSQLManager.TABLE.DISTRIBUTION_LIST_MSTR.ToString(), nameof(DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_CODE), ref sDL_CODE, oData);
 
                 osqlList = new List<string>();
                 oMsgPrm = new List<string>();
@@ -139,7 +139,7 @@ namespace PelvaNix
             DataSet odata = new DataSet();
             List<string> oParams = null;
             List<string> osqlList = null;
-            List<CShared.CMessage> oValidateMessages = new List<CShared.CMessage>();
+            List<Wrench_Shared.CMessage> oValidateMessages = new List<Wrench_Shared.CMessage>();
             bool bIsValid = true;
             string sDLMasterCode = string.Empty;
             try
@@ -184,10 +184,10 @@ namespace PelvaNix
                 }
               
                 odata = new DataSet();
-                CSQLManager.MakeParm(ref odata, DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, oDistributionListMasters.DistributionListHeader.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                CSQLManager.MakeParm(ref odata, nameof(DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID), CEnumerator.DBManager.DataTypes.INT, oDistributionListMasters.DistributionListHeader.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 // If no master row matches the ID, the call is rejected with INVALID_CODE.
-                if (oDBManager.GetRowCount(Wrench_SQLBank.CSQLManager.TABLE.DISTRIBUTION_LIST_MSTR.ToString(), DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID.ToString(), odata) < 1)
+                if (oDBManager.GetRowCount(Wrench_SQLBank.CSQLManager.TABLE.DISTRIBUTION_LIST_MSTR.ToString(), nameof(DAL.DL_Masters.DistributionListHeader.DL_MasterAttribs.DIST_LIST_ID), odata) < 1)
                 {
                     bIsValid = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Page, (int)CMessages.EnumMessageCode.INVALID_CODE, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.InternalError, null);
@@ -279,45 +279,45 @@ namespace PelvaNix
                 // later fails.
                 TYPE_ID = GetNextId(CEnumerator.Masters.Identifiers.TYPE_ID);
                 oDataSet = new DataSet();
-                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_CODE.ToString(), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.TYPE_CODE, CEnumerator.DBManager.DBOperators.EQUAL);
-                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_DESC.ToString(), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.TYPE_DESC, CEnumerator.DBManager.DBOperators.EQUAL);
+                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_ID), CEnumerator.DBManager.DataTypes.INT, TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_CODE), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.TYPE_CODE, CEnumerator.DBManager.DBOperators.EQUAL);
+                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TYPE_DESC), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.TYPE_DESC, CEnumerator.DBManager.DBOperators.EQUAL);
                 // Optional settings are added only when they are non-null. A null setting is left
                 // out of the insert entirely rather than written as a value.
                 if (oTypeMasters.TypeMasterHeader.TEMPLATE_ID != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TEMPLATE_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.TEMPLATE_ID), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oTypeMasters.TypeMasterHeader.IS_CLIENT_DOC_NO_MANDATORY != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_CLIENT_DOC_NO_MANDATORY.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_CLIENT_DOC_NO_MANDATORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_CLIENT_DOC_NO_MANDATORY), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_CLIENT_DOC_NO_MANDATORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oTypeMasters.TypeMasterHeader.IS_CONVERT_RPT_TO_PDF != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_CONVERT_RPT_TO_PDF.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_CONVERT_RPT_TO_PDF.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_CONVERT_RPT_TO_PDF), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_CONVERT_RPT_TO_PDF.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oTypeMasters.TypeMasterHeader.REF_DOC_DET_IN_COVERSHEET != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.REF_DOC_DET_IN_COVERSHEET.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.REF_DOC_DET_IN_COVERSHEET.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.REF_DOC_DET_IN_COVERSHEET), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.REF_DOC_DET_IN_COVERSHEET.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oTypeMasters.TypeMasterHeader.IS_LCS_MANDATORY != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_LCS_MANDATORY.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_LCS_MANDATORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.IS_LCS_MANDATORY), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.IS_LCS_MANDATORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 
                 if (oTypeMasters.TypeMasterHeader.DIST_LIST_ID != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.DIST_LIST_ID), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.DIST_LIST_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 // Automatic Confirmation settings
                 if (oTypeMasters.TypeMasterHeader.AGING_DAYS != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.AGING_DAYS.ToString(), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.AGING_DAYS.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.AGING_DAYS), CEnumerator.DBManager.DataTypes.TEXT, oTypeMasters.TypeMasterHeader.AGING_DAYS.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oTypeMasters.TypeMasterHeader.CATEGORY != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.CATEGORY.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.CATEGORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.CATEGORY), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.CATEGORY.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 if (oTypeMasters.TypeMasterHeader.SEND_MAILS_IN_BCC != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.SEND_MAILS_IN_BCC.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.SEND_MAILS_IN_BCC.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.SEND_MAILS_IN_BCC), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.SEND_MAILS_IN_BCC.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 if (oTypeMasters.TypeMasterHeader.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 if (oTypeMasters.TypeMasterHeader.OVRRIDE_DISTRIBUTION_LIST != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.OVRRIDE_DISTRIBUTION_LIST.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.OVRRIDE_DISTRIBUTION_LIST.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.OVRRIDE_DISTRIBUTION_LIST), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.OVRRIDE_DISTRIBUTION_LIST.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 if (oTypeMasters.TypeMasterHeader.AUTOMATIC_LIVE_COMMENTS != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.AUTOMATIC_LIVE_COMMENTS.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.AUTOMATIC_LIVE_COMMENTS.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.AUTOMATIC_LIVE_COMMENTS), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.AUTOMATIC_LIVE_COMMENTS.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 if (oTypeMasters.TypeMasterHeader.ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK != null)
-                    CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMasters.TypeMasterHeader.TypeMasterAttribs.ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterHeader.ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 // The server, the editing login and a timestamp with millisecond accuracy are
                 // always written, whatever optional fields are present.
                 CSQLManager.MakeParm(ref oDataSet, "SRV_ID", CEnumerator.DBManager.DataTypes.INT, moBaton.iServerId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
@@ -343,9 +343,9 @@ namespace PelvaNix
                             {
                                 // The new TYPE_ID links each template row to the type being
                                 // created.
-                                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterMailTemplates.TypeMailTemplateDtlsAttribs.TYPE_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterMailTemplates.TypeMailTemplateDtlsAttribs.OPERATION_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].TYPE_OPERATION_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                                CSQLManager.MakeParm(ref oDataSet, DAL.TypeMasters.TypeMasterMailTemplates.TypeMailTemplateDtlsAttribs.MAIL_TMPL_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].MAIL_TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.TYPE_ID), CEnumerator.DBManager.DataTypes.INT, TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.OPERATION_ID), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].TYPE_OPERATION_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                                CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.MAIL_TMPL_ID), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].MAIL_TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                                 osqlList.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_SQLBank.CSQLManager.TABLE.TYPE_MAIL_TEMP_DTLS.ToString(), oDataSet));
                             }
                         }

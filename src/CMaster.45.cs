@@ -60,7 +60,7 @@ namespace PelvaNix
 
                 CSecurity shm = new CSecurity(ref moBaton);
 
-                if (shm.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.Agency, 30, CEnumerator.Masters.Security.Create, moBaton.msLoginName) != VALID)
+                if (shm.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.Agency, 30, CEnumerator.Masters.Security.Create, moBaton.msLoginName) != CEnumerator.SecurityAccess.VALID)
                 {
                     return enReturnCode;
                 }

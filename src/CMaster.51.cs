@@ -127,7 +127,7 @@ namespace PelvaNix
                     case (int)OperationType.Add:
                         // Reserves the new id before the insert is built, because the detail rows
                         // and the vendor data below need iTemplateId within the same batch.
-                        iNextId = GetNextId(Identifiers.TEMPLATE, 1);
+                        iNextId = GetNextId(CEnumerator.Masters.Identifiers.TEMPLATE_ID, 1);
                         iTemplateId = iNextId;
                         oDataSet = new DataSet();
 
@@ -290,7 +290,7 @@ namespace PelvaNix
                         {
                             // Each added mapping reserves its own id right away, so its
                             // extra-settings row can point at it before anything is executed.
-                            iNextId = GetNextId(Identifiers.TEMPLATE_DETAILS, 1);
+                            iNextId = GetNextId(CEnumerator.Masters.Identifiers.TEMPLATE_DETAILS_OBJECT_TYPE_ID, 1);
                             iTemplateDetailsId = iNextId;
 
                             oDataSet = new DataSet();
@@ -758,17 +758,17 @@ namespace PelvaNix
 
                     if (oTemplateMaster.templateHeader.OPERATION_ID == (int)OperationType.Add)
                     {
-                        LogOperation(Operations.Add, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " created");
+                        LogOperation(CEnumerator.Masters.Operations.Add, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " created");
                     }
 
                     if (oTemplateMaster.templateHeader.OPERATION_ID == (int)OperationType.Edit)
                     {
-                        LogOperation(Operations.Edit, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " updated");
+                        LogOperation(CEnumerator.Masters.Operations.Edit, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " updated");
                     }
 
                     if (oTemplateMaster.templateHeader.OPERATION_ID == (int)OperationType.Delete)
                     {
-                        LogOperation(Operations.Delete, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " removed");
+                        LogOperation(CEnumerator.Masters.Operations.Delete, (int)ObjectType.Template, iTemplateId, oTemplateMaster.templateHeader.TEMPLATE_NAME + " removed");
                     }
 
                     returnCode = ReturnCode.Success;

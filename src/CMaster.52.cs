@@ -215,7 +215,7 @@ namespace PelvaNix
                         // longer exists does not block the save.
                         if (oTemplateMaster.templateDetails[iCount].OPERATION_ID != (int)CEnumerator.DBOperation.Delete)
                         {
-                            if (oTemplateMaster.templateDetails[iCount].PROPERTY_TYPE == (int)Wrench_DataContract.Maps.CEnumerator.PropertyTypes.SEARCH)
+                            if (oTemplateMaster.templateDetails[iCount].PROPERTY_TYPE == (int)Wrench_Shared.CEnumerator.PropertyTypes.SEARCH)
                             {
                                 // The id is concatenated into a DataTable.Select filter. For
                                 // example, PROPERTY_ID 12 gives the filter "PROPERTY_ID = 12".
@@ -292,7 +292,7 @@ namespace PelvaNix
                                     IsSuccess = false;
                                 }
                             }
-                            else if (oTemplateMaster.templateDetails[iCount].PROPERTY_TYPE == (int)Wrench_DataContract.Maps.CEnumerator.PropertyTypes.CUSTOM)
+                            else if (oTemplateMaster.templateDetails[iCount].PROPERTY_TYPE == (int)Wrench_Shared.CEnumerator.PropertyTypes.CUSTOM)
                             {
                                 // For CUSTOM details templateMoreInfo is dereferenced without a
                                 // null check. The property must match both CHAR_ID and CLASS_ID.
@@ -346,7 +346,7 @@ namespace PelvaNix
                     // TEMPLATE_ID.ToString() on a null id yields an empty string here rather than
                     // throwing, unlike .Value in the earlier checks.
                     Wrench_SQLBank.CSQLManager.MakeParm(ref oParams, "TEMPLATE_ID", CEnumerator.DBManager.DataTypes.Int, oTemplateMaster.templateHeader.TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equalto);
-                    Wrench_SQLBank.CSQLManager.MakeParm(ref oParams, "STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)Wrench_DataContract.Maps.CEnumerator.PreQualificationStatus.Active).ToString(), CEnumerator.DBManager.DBOperators.NotEqualto);
+                    Wrench_SQLBank.CSQLManager.MakeParm(ref oParams, "STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)Wrench_Shared.CEnumerator.PreQualificationStatus.Active).ToString(), CEnumerator.DBManager.DBOperators.NotEqualto);
                     if (oDBManager.GetRowCount("VENDOR_PREQUALIFICATION_HDR", "PREQUALIFICATION_ID", oParams) > 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, 236, null), CMsgManager.EMPTY_SPACE, CMsgManager.INVALID_INT, CMsgManager.INVALID_INT, CMsgManager.NULL_STR, 1, null, CEnumerator.MessageType.Error, null);

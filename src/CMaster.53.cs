@@ -83,7 +83,7 @@ namespace PelvaNix
                 oDataResponse = oDBManager.GetData(oSQLs);
 
                 #endregion Get Template List
-                moBaton.Messages.ProcessStatus = Wrench_Shared.CEnumerator.ProcessStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.SUCCESS;
             }
             catch (System.Exception Ex)
             {
@@ -174,7 +174,7 @@ namespace PelvaNix
 
                 #endregion Get Template details
                  
-                moBaton.Messages.ProcessStatus = Wrench_Shared.CEnumerator.ProcessStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.SUCCESS;
             }
             catch (System.Exception Ex)
             {

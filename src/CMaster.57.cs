@@ -330,7 +330,7 @@ namespace PelvaNix
                                 oMessageDetail.ProcessId = moBaton.Messages.ProcessId;
                                 oMessageDetail.ProcessDesc = "ValidationInUse";
                                 oMessageDetail.Message.Text = (string)CMsgManager.GetMessage(CEnumerator.Modules.CustomCharLOVMaster, (int)CEnumerator.CustomCharLOVMasterMessages.VALUES_CAN_NOT_BE_DELETED, lstTokens, 1);
-                                oMessageDetail.Message.Type = CEnumerator.ErrorType.Type2;
+                                oMessageDetail.Message.Type = CEnumerator.MessageType.Warning;
                                 oUsedInDetails.Add(oMessageDetail);
                                 moBaton.Messages.AddRange(oUsedInDetails);
                             }

@@ -45,7 +45,7 @@ public partial class CMaster
 
         try
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
             #region Validation
 
@@ -186,7 +186,7 @@ public partial class CMaster
         }
         finally
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
             oDiag = null;
             oDB = null;
             oParmDS = null;
@@ -228,7 +228,7 @@ public partial class CMaster
 
         try
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
             #region Validate
 
@@ -334,7 +334,7 @@ public partial class CMaster
         }
         finally
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
             oDiag = null;
             oDB = null;
             oTools = null;
@@ -367,7 +367,7 @@ public partial class CMaster
         List<int> UserPFIds = new();
         try
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
             #region Validations
 
@@ -463,7 +463,7 @@ public partial class CMaster
         }
         finally
         {
-            _ = oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+            oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
             oDiag = null;
             oDB = null;
             oColumn = null;

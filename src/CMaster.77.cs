@@ -80,7 +80,7 @@ namespace PelvaNix
                 CSecurity oWorkflowSecurity = new CSecurity(ref moBaton);
                 // The ADD permission is checked against the design object with id -1. When access
                 // is not granted, Fail is returned and no message is added here.
-                if (oWorkflowSecurity.CheckSecurity<CEnumerator.Workflow.Security>(Objects.WhorkFlowDesign, -1, CEnumerator.Workflow.Security.ADD, moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
+                if (oWorkflowSecurity.CheckSecurity<CEnumerator.Workflow.Security>(CEnumerator.Objects.WorkflowDesigner, -1, CEnumerator.Workflow.Security.ADD, moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
                 {
                     return result;
                 }

@@ -690,7 +690,7 @@ namespace PelvaNix
                     oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID = lTeamId;
                     // The log entry is written only after the batch has succeeded, so it never
                     // records a team that was not created.
-                    LogOperation(CEnumerator.Masters.Operations.Create, CEnumerator.Masters.Keywords.WorkFlowTeam_Keyword, lTeamId, "Workflow Team " + oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_NAME + " has been created");
+                    LogOperation(CEnumerator.Masters.Operations.Create, (int)CEnumerator.Masters.Keywords.WorkFlowTeam_Keyword, lTeamId, "Workflow Team " + oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_NAME + " has been created");
                     oReturnCode = CEnumerator.ReturnCode.Successfull;
 
                 }

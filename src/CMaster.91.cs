@@ -51,7 +51,7 @@ namespace PelvaNix
                 // verify that oUpdateRiskCategory is not null
                 if (oUpdateRiskCategory == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(2), string.Empty,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 2), string.Empty,
                         -1, -1, string.Empty, 1, null, MessageType.ERR);
                     return oReturnCode;
                 }
@@ -99,7 +99,7 @@ namespace PelvaNix
 
                     if ((int)oDBManager.GetFieldValue<int>("RISK_CATEGORY_MASTER", "CATEGORY_LEVEL_NUMBER", ref iCategoryLevelNumber, oDataSet) == -1)
                     {
-                        moBaton.Messages.Add((CMsgManager.GetMessage(186)),
+                        moBaton.Messages.Add((CMsgManager.GetMessage(Modules.SE_MESSAGES, 186)),
                         string.Empty, -1, -1, string.Empty, 1, null, MessageType.ERR);
                         return oReturnCode;
                     }
@@ -119,7 +119,7 @@ namespace PelvaNix
                     // Audit Maintanence
                     if (!string.IsNullOrEmpty(oUpdateRiskCategory.RISK_CATEGORY_CODE))
                     {
-                        LogOperation(Operations.EDITED, 108, (long)oUpdateRiskCategory.RISK_CATEGORY_ID,
+                        LogOperation(Masters.Operations.EDITED, 108, (int)oUpdateRiskCategory.RISK_CATEGORY_ID,
                         "Risk category " + oUpdateRiskCategory.RISK_CATEGORY_CODE + " has been updated");
                     }
                     else
@@ -131,7 +131,7 @@ namespace PelvaNix
                             string.Empty, -1, -1, string.Empty, 1, null, MessageType.ERR);
                             return oReturnCode;
                         }
-                        LogOperation(Operations.EDITED, 108, (long)oUpdateRiskCategory.RISK_CATEGORY_ID,
+                        LogOperation(Masters.Operations.EDITED, 108, (int)oUpdateRiskCategory.RISK_CATEGORY_ID,
                         "Risk category " + sRiskCategoryName + " has been updated");
                     }
                 }
@@ -142,7 +142,7 @@ namespace PelvaNix
             {
                 oParser = new List<string>();
                 oParser.Add(Ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(1, oParser), string.Empty,
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 1, oParser), string.Empty,
                             -1, -1, string.Empty, 1, null, MessageType.ERR);
                 return oReturnCode;
             }
@@ -177,7 +177,7 @@ namespace PelvaNix
        // verify that oRiskCategoryDetailsRequest is not null
        if (oRiskCategoryDetailsRequest == null || oRiskCategoryDetailsRequest.objectProperties == null)
        {
-        moBaton.Messages.Add(CMsgManager.GetMessage(2), string.Empty, -1, -1,
+        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 2), string.Empty, -1, -1,
         string.Empty, 1, null, MessageType.ERR);
         moBaton.Messages.ProcessStatus = -1;
         return oResponse;
@@ -220,7 +220,7 @@ namespace PelvaNix
       {
        oParser = new List<string>();
        oParser.Add(Ex.Message);
-       moBaton.Messages.Add(CMsgManager.GetMessage(1, oParser), string.Empty,
+       moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 1, oParser), string.Empty,
                    -1, -1, string.Empty, 1, null, MessageType.ERR);
        return oResponse;
       }
@@ -253,7 +253,7 @@ namespace PelvaNix
                 // verify that Request object is not null
                 if (getRiskCategoryListRequest == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(2), string.Empty, -1, -1,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 2), string.Empty, -1, -1,
                     string.Empty, 1, null, MessageType.ERR);
                     moBaton.Messages.ProcessStatus = -1;
                     return oResponse;
@@ -293,7 +293,7 @@ namespace PelvaNix
             {
                 oParser = new List<string>();
                 oParser.Add(Ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(1, oParser), string.Empty,
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 1, oParser), string.Empty,
                             -1, -1, string.Empty, 1, null, MessageType.ERR);
             }
             finally
@@ -332,14 +332,14 @@ namespace PelvaNix
                 // verify that oRemoveRiskCategory is not null
                 if (oRemoveRiskCategory == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(2), string.Empty,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 2), string.Empty,
                     -1, -1, string.Empty, 1, null, MessageType.ERR);
                     return oReturnCode;
                 }
                 // Security validation
                 CSecurity oSecurity = new CSecurity(ref moBaton);
                 if (oSecurity.CheckSecurity(Objects.SEVERITY_MATRIX, 108,
-                Security.DELETE, moBaton.msLoginName) != SecurityAccess.GRANTED)
+                Masters.Security.DELETE, moBaton.msLoginName) != SecurityAccess.GRANTED)
                 {
                     return oReturnCode;
                 }
@@ -375,7 +375,7 @@ namespace PelvaNix
             {
                 oParser = new List<string>();
                 oParser.Add(Ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(1, oParser), string.Empty,
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SE_RISK, 1, oParser), string.Empty,
                             -1, -1, string.Empty, 1, null, MessageType.ERR);
             }
             finally

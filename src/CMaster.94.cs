@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-
-
+using Message = Wrench_Shared.CEnumerator.Message;
+using Sql = Wrench_SQLBank.SQLConstants;
 using Wrench_Utilities;
 using Wrench_Shared;
 using Wrench_SQLBank;

@@ -180,7 +180,7 @@ namespace PelvaNix
         /// level-1 are copied from the parent row and the category's own code and description are
         /// written at its level. On update, only the category's own level is rewritten.
         /// </summary>
-        private CEnumerator.ReturnCode ManageDefectCategoryLevel(int iDefectCategoryId, Operations eOperations)
+        private CEnumerator.ReturnCode ManageDefectCategoryLevel(int iDefectCategoryId, CEnumerator.Masters.Operations eOperations)
         {
             CDiagnostics cDiagnosis = new CDiagnostics(ref moBaton);
             CDBManager objDbManager = null;
@@ -197,7 +197,7 @@ namespace PelvaNix
             int iParentCategoryId = -1;
             string CategoryDesc = string.Empty;
             string CategoryCode = string.Empty;
-            List<SQL> sqls = null;
+            List<Wrench_DataContract.Utilities.SQL> sqls = null;
             string SQL = string.Empty;
             try
             {
@@ -211,13 +211,13 @@ namespace PelvaNix
                 }
                 switch (eOperations)
                 {
-                    case Operations.INSERT:
+                    case CEnumerator.Masters.Operations.INSERT:
                         oParam = new List<string>();
                         oParam.Add(iDefectCategoryId.ToString());
                         q = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.MASTERS, 231), "PARENT_CATEGORY_ID,CATEGORY_DESCRIPTION,CATEGORY_CODE");
                         oDsResult = new DataSet();
-                        sqls = new List<SQL>();
-                        sqls.Add(new SQL() { Query = q, Parameter = oParam });
+                        sqls = new List<Wrench_DataContract.Utilities.SQL>();
+                        sqls.Add(new Wrench_DataContract.Utilities.SQL() { Query = q, Parameter = oParam });
                         oDsResult = objDbManager.GetData(sqls, false);
                         if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
                         {
@@ -241,8 +241,8 @@ namespace PelvaNix
                         sParam.Add(iParentCategoryId.ToString());
                         SQL = CSQLManager.GetSQL(Modules.MASTERS, 231);
                         oDsResult = new DataSet();
-                        sqls = new List<SQL>();
-                        sqls.Add(new SQL() { Query = SQL, Parameter = sParam });
+                        sqls = new List<Wrench_DataContract.Utilities.SQL>();
+                        sqls.Add(new Wrench_DataContract.Utilities.SQL() { Query = SQL, Parameter = sParam });
                         oDsResult = objDbManager.GetData(sqls, false);
                         oDsSetParm = null;
                         if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
@@ -273,13 +273,13 @@ namespace PelvaNix
                             return eReturnCode;
                         }
                         break;
-                    case Operations.UPDATE:
+                    case CEnumerator.Masters.Operations.UPDATE:
                         oParam = new List<string>();
                         oParam.Add(iDefectCategoryId.ToString());
                         q = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.MASTERS, 231), "PARENT_CATEGORY_ID,CATEGORY_DESCRIPTION,CATEGORY_CODE,CATEGORY_LEVEL");
                         oDsResult = new DataSet();
-                        sqls = new List<SQL>();
-                        sqls.Add(new SQL() { Query = q, Parameter = oParam });
+                        sqls = new List<Wrench_DataContract.Utilities.SQL>();
+                        sqls.Add(new Wrench_DataContract.Utilities.SQL() { Query = q, Parameter = oParam });
                         oDsResult = objDbManager.GetData(sqls, false);
                         if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
                         {
@@ -465,7 +465,7 @@ namespace PelvaNix
                     // id is added.
                     if (iTemplatePropertyId == 0)
                     {
-                        iTemplatePropertyId = GetNextId(Identifiers.TEMPLATE_PROPERTY, 1);
+                        iTemplatePropertyId = GetNextId(CEnumerator.Masters.Identifiers.TEMPLATE_PROPERTY_ID, 1);
 
                         // TEMPLATE_PROPERTY_ID is added only for inserts. The UPDATE set statement
                         // leaves the key column unchanged.

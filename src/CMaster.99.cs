@@ -218,7 +218,7 @@ namespace PelvaNix
 				#region Logging
 				// This adds to moBaton.AuditChange, which is then read back below, so this call
 				// has to come before the join.
-				oTools.AuditChange("USER_MSTR", "IS_USER_DISABLED", "0", "1");
+				oTools.AuditChange("USER_MSTR", "IS_USER_DISABLED", "0", "1", string.Empty);
 
 				AuditChange = moBaton.AuditChange;
 				sauMessages = string.Join(" ", AuditChange.ToArray());

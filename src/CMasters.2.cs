@@ -433,7 +433,7 @@ namespace PelvaNix
                         lnDefectCategoryID, "Defect Category " + oDefectCategory.CATEGORY_CODE + " has been created.");
                         // If the hierarchy update fails, the method returns Failure even though
                         // the category row has already been inserted.
-                        if(ManageDefectCategoryLevel(lnDefectCategoryID, Enumerators.Masters.Operations.Created) !=
+                        if(ManageDefectCategoryLevel(lnDefectCategoryID, Enumerators.Masters.Operations.Insert) !=
                         Enumerators.ReturnCode.Success)
                         {
                             return loRtnCode;

@@ -85,7 +85,7 @@ namespace PelvaNix
 
                 // The id is reserved before the inserts run. If ExecuteSQL fails, this id is
                 // skipped and never reused.
-                iTemplId = GetNextId(NumberGenerator.Identifiers.Template);
+                iTemplId = GetNextId(CEnumerator.NumberGenerator.Identifiers.Template);
                 oDsDBAccess = new DataSet();
                 sSysDate = oTools.GetDate(TimeAccuracy.Milliseconds, false, CustomDateFormat.Default);
 
@@ -218,15 +218,15 @@ namespace PelvaNix
 
 
                 // Set the column name on which depending to fetch the ID
-                if (eIdentifierType == NumberGenerator.Identifiers.Template)
+                if (eIdentifierType == CEnumerator.NumberGenerator.Identifiers.Template)
                 {
                     sQueryColumn = "NEXT_NGEN_TEMPLATE_ID";
                 }
-                else if (eIdentifierType == NumberGenerator.Identifiers.ListIds)
+                else if (eIdentifierType == CEnumerator.NumberGenerator.Identifiers.ListIds)
                 {
                     sQueryColumn = "NGEN_LIST_ID";
                 }
-                else if (eIdentifierType == NumberGenerator.Identifiers.AutomaticNumber)
+                else if (eIdentifierType == CEnumerator.NumberGenerator.Identifiers.AutomaticNumber)
                 {
                     sQueryColumn = "NGEN_AUTO_ID";
                 }

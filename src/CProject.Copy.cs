@@ -17,7 +17,7 @@ namespace PelvaNix
         /// only INPUT_MAIN and ORDER_SETTINGS. Exceptions are not caught here and reach the caller,
         /// but the end trace point in the finally block is still recorded.
         /// </summary>
-        public DataSet GetSchemaUpdateProject(int[] iUpdTypes)
+        public DataSet GetSchemaUpdateProject(params int[] iUpdTypes)
         {
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CTools oTools = null;

@@ -74,7 +74,7 @@ namespace PelvaNix.GateWay
                 strList.Add(excp.Message);
                 // The exception text is wrapped as a Masterworks message of medium severity and is
                 // not rethrown. The caller sees the failure only through ProcessDetails.
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {
@@ -142,7 +142,7 @@ namespace PelvaNix.GateWay
             {
                 strList = new List<string>();
                 strList.Add(excp.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {
@@ -195,7 +195,7 @@ namespace PelvaNix.GateWay
             {
                 strList = new List<string>();
                 strList.Add(excp.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {
@@ -417,7 +417,7 @@ namespace PelvaNix.GateWay
                 strList.Add(excp.Message);
                 // Exceptions are tagged under the Timesheet module, unlike the Masterworks tag
                 // used by the mail template calls.
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {
@@ -471,7 +471,7 @@ namespace PelvaNix.GateWay
             {
                 strList = new List<string>();
                 strList.Add(excp.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {
@@ -598,7 +598,7 @@ namespace PelvaNix.GateWay
             {
                 strList = new List<string>();
                 strList.Add(excp.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Timesheet, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
             }
             finally
             {

@@ -387,6 +387,9 @@ namespace Wrench_SQLBank
         {
             public const string USER_MSTR = "USER_MSTR";
             public const string REPORT_OPERATION_LOG = "REPORT_OPERATION_LOG";
+            public const string DISTRIBUTION_LIST_MSTR = "DISTRIBUTION_LIST_MSTR";
+            public const string TYPE_MSTR = "TYPE_MSTR";
+            public const string TYPE_MAIL_TEMP_DTLS = "TYPE_MAIL_TEMP_DTLS";
         }
 
         /// <summary>TABLES names.</summary>

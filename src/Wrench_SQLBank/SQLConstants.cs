@@ -11,5 +11,16 @@ namespace Wrench_SQLBank
             public const string GENEALOGY = "GENEALOGY";
             public const string TRANSMITTAL_TYPE_MSTR = "TRANSMITTAL_TYPE_MSTR";
         }
+
+        /// <summary>Numbers of the risk consequence master's queries in the bank of Modules.ADM (CMaster.94.cs).</summary>
+        public enum MasterSql
+        {
+            GetRiskConsequenceDetails = 1,
+            UpdateRiskConsequence = 2,
+            CheckExistsRiskConsequenceInLibRiskDetails = 3,
+            CheckExistsRiskConsequenceInRefValTab = 4,
+            RemoveRiskConsequenceFromLnkCompRisk = 5,
+            RemoveRiskConsequence = 6,
+        }
     }
 }

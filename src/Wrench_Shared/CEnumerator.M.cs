@@ -797,6 +797,8 @@ namespace Wrench_Shared
             {
                 NO_DATA_AVAILABLE = 1,
                 SERVICE_ERROR = 2,
+                InvalidParameters = 3,
+                NoDataFound = NO_DATA_AVAILABLE,
             }
             /// <summary>GeneralType values as the callers name them; spellings of one name are aliases.</summary>
             public enum GeneralType
@@ -822,6 +824,16 @@ namespace Wrench_Shared
             public enum Type
             {
                 Error = 1,
+            }
+            /// <summary>Master values as the callers name them (CMaster.94.cs).</summary>
+            public enum Master
+            {
+                ExistInAnotherMaster = 1,
+            }
+            /// <summary>System values as the callers name them (CMaster.94.cs).</summary>
+            public enum System
+            {
+                ApplicationError = 1,
             }
         }
 

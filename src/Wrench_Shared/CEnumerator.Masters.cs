@@ -166,7 +166,7 @@ namespace Wrench_Shared
             /// <summary>Keywords values as the callers name them; spellings of one name are aliases.</summary>
             public enum Keywords
             {
-                WorkFlowTeam_Keyword = 1,
+                WorkFlowTeam_Keyword = 107,
             }
             /// <summary>LogResources groups the enums below.</summary>
             public static class LogResources
@@ -240,6 +240,7 @@ namespace Wrench_Shared
                 User = USER,
                 VendorTemplates = 25,
                 WFRouting = 26,
+                Masters = 27,
             }
             /// <summary>MasterMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MasterMessageCodes
@@ -632,6 +633,14 @@ namespace Wrench_Shared
                     CHECK_IF_ALREADY_EXISTS = 1,
                     SELECT_CHECK_POINT = 2,
                 }
+            }
+            /// <summary>Master ids (operation areas) that LogOperation writes: the ids the other callers log these masters under.</summary>
+            public static class OP_AREA
+            {
+                /// <summary>Distribution lists (logged as 86 on create and update).</summary>
+                public const int DL = 86;
+                /// <summary>Type masters (logged as Modules.TypeMaster on edit).</summary>
+                public const int TYPE = (int)MastersBase.Modules.TypeMaster;
             }
         }
     }

@@ -374,5 +374,22 @@ namespace Wrench_Shared
         }
 
         #endregion
+
+        #region Insert
+
+        /// <summary>
+        /// Inserts a placed message at an index (the place of a message it replaces), with its object type given as an enum
+        /// member and its level as the kind of validation error.
+        /// </summary>
+        public CMessage Insert<TLine>(int iIndex, CMessage messages, string MessageLocation, TLine MessageLine, int MessageColumn, string Terminator,
+                                      ErrorType ValidationErrorType) where TLine : struct, Enum
+        {
+            CMessage oMessage = Add(messages, MessageLocation, Convert.ToInt32(MessageLine), MessageColumn, Terminator, ValidationErrorType);
+            moMessages.RemoveAt(moMessages.Count - 1);
+            moMessages.Insert(iIndex, oMessage);
+            return oMessage;
+        }
+
+        #endregion
     }
 }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.CustomProperties
         [DataMember]
         public int CLASS_ID { get; set; }
         [DataMember]
-        public string IS_OBSOLETE { get; set; }
+        public int? IS_OBSOLETE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string DESCRIPTION { get; set; }
         [DataMember]
-        public object[] HOLIDAY_DATE { get; set; }
+        public DateTime? HOLIDAY_DATE { get; set; }
         [DataMember]
         public int HOLIDAY_ID { get; set; }
         [DataMember]

@@ -34,6 +34,6 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public DateTime SESSION5_TO { get; set; }
         [DataMember]
-        public int WEEK_ID { get; set; }
+        public int? WEEK_ID { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class CostCodeOrderTypeLink
     {
         [DataMember]
-        public string APPLY_TO_CHILDS { get; set; }
+        public int? APPLY_TO_CHILDS { get; set; }
         [DataMember]
         public int? COST_CODE_ID { get; set; }
         [DataMember]

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class DistributionListGenealogy
     {
         [DataMember]
-        public string GENO_KEY { get; set; }
+        public int? GENO_KEY { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
     }

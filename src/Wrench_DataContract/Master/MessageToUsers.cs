@@ -13,7 +13,7 @@ namespace Wrench_DataContract.Master
     public class MessageToUsers : ProcessRequest
     {
         [DataMember]
-        public string DISPLAY_MODE { get; set; }
+        public int? DISPLAY_MODE { get; set; }
         [DataMember]
         public List<int> ListOfUsers { get; set; }
         [DataMember]

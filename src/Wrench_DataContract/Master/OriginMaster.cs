@@ -32,7 +32,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? GENERATE_CODE { get; set; }
         [DataMember]
-        public string MAXIMUM_ALLOWED_FILE_SIZE { get; set; }
+        public long? MAXIMUM_ALLOWED_FILE_SIZE { get; set; }
         [DataMember]
         public string MOBILE { get; set; }
         [DataMember]

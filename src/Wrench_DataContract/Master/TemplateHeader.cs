@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string TEMPLATE_FILE_URL { get; set; }
         [DataMember]
-        public int TEMPLATE_ID { get; set; }
+        public int? TEMPLATE_ID { get; set; }
         [DataMember]
         public int? FILE_ID { get; set; }
         [DataMember]

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public int? CLASS_ID { get; set; }
         [DataMember]
-        public string GROUP_CODE { get; set; }
+        public int? GROUP_CODE { get; set; }
         [DataMember]
         public string INCLUDE_TIME { get; set; }
         [DataMember]

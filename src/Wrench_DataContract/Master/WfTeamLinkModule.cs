@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class WfTeamLinkModule
     {
         [DataMember]
-        public int MODULE_ID { get; set; }
+        public int? MODULE_ID { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
     }

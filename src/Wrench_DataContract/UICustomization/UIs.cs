@@ -12,11 +12,11 @@ namespace Wrench_DataContract.UICustomization
     public class UIs
     {
         [DataMember]
-        public string APPLY_TO_SAME_CODE { get; set; }
+        public int? APPLY_TO_SAME_CODE { get; set; }
         [DataMember]
-        public string EXTEND_TO_CHILD { get; set; }
+        public int? EXTEND_TO_CHILD { get; set; }
         [DataMember]
-        public string INHERIT_FROM_PARENT { get; set; }
+        public int? INHERIT_FROM_PARENT { get; set; }
         [DataMember]
         public int? UI_ID { get; set; }
         [DataMember]
