@@ -265,8 +265,8 @@ namespace PelvaNix
                             CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
                             CEnumerator.DBManager.DBOperators.Equal);
                         if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                            CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
-                            CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, (int)CEnumerator.ViewDoc.Fields.ORDER_ID),
+                            CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
+                            CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, CEnumerator.ViewDoc.Fields.ORDER_ID),
                             ref iOrderID, loWhere)) == CEnumerator.ReturnCode.fail)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CSApp,
@@ -282,8 +282,8 @@ namespace PelvaNix
                                 CEnumerator.DBManager.DataTypes.INTEGER, iOrderID.ToString(),
                                 CEnumerator.DBManager.DBOperators.Equal);
                             if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                                CEnumerator.Modules.CSApp, (int)CEnumerator.RefOrderMaster.Tables.ORDER_MASTER), CSQLManager.GetFieldName(
-                                CEnumerator.Modules.CSApp, (int)CEnumerator.RefOrderMaster.Tables.ORDER_MASTER, (int)CEnumerator.RefOrderMaster.Fields.ALLOW_DUPLICATE_FILE_NAME),
+                                CEnumerator.Modules.CSApp, CEnumerator.RefOrderMaster.Tables.ORDER_MASTER), CSQLManager.GetFieldName(
+                                CEnumerator.Modules.CSApp, CEnumerator.RefOrderMaster.Tables.ORDER_MASTER, CEnumerator.RefOrderMaster.Fields.ALLOW_DUPLICATE_FILE_NAME),
                                 ref iDocExists, loWhere)) == CEnumerator.ReturnCode.fail)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CSApp,
@@ -295,8 +295,8 @@ namespace PelvaNix
                         else
                         {
                             if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                                CEnumerator.Modules.CSApp, (int)CEnumerator.ConfigDoc.Tables.CONFIG_DOC), CSQLManager.GetFieldName(
-                                CEnumerator.Modules.CSApp, (int)CEnumerator.ConfigDoc.Tables.CONFIG_DOC, (int)CEnumerator.ConfigDoc.Fields.ALLOW_DUPLICATE_FILE_NAME),
+                                CEnumerator.Modules.CSApp, CEnumerator.ConfigDoc.Tables.CONFIG_DOC), CSQLManager.GetFieldName(
+                                CEnumerator.Modules.CSApp, CEnumerator.ConfigDoc.Tables.CONFIG_DOC, CEnumerator.ConfigDoc.Fields.ALLOW_DUPLICATE_FILE_NAME),
                                 ref iDocExists, null)) == CEnumerator.ReturnCode.fail)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CSApp,
@@ -359,7 +359,7 @@ namespace PelvaNix
                     CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref loWhere, "ORIGINAL_F_NAME", CEnumerator.DBManager.DataTypes.STRING, sFileName, CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                        CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX, (int)CEnumerator.FileIndex.Fields.FILE_TYPE),
+                        CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX, CEnumerator.FileIndex.Fields.FILE_TYPE),
                         CEnumerator.DBManager.DataTypes.STRING, sFileExt.ToUpper(), CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref loWhere, "VAULT_PATH", CEnumerator.DBManager.DataTypes.STRING,
                     sFileTarget, CEnumerator.DBManager.DBOperators.Equal);
@@ -370,8 +370,8 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref loWhere, "UPLOADED_BY", CEnumerator.DBManager.DataTypes.INTEGER, moBaton.iUserId.ToString(),
                     CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                    CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX,
-                    (int)CEnumerator.FileIndex.Fields.IS_ENCRYPTED), CEnumerator.DBManager.DataTypes.INTEGER, IEncrypted.ToString(),
+                    CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX,
+                    CEnumerator.FileIndex.Fields.IS_ENCRYPTED), CEnumerator.DBManager.DataTypes.INTEGER, IEncrypted.ToString(),
                                 CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref loWhere, "VAULT_TYPE",
                     CEnumerator.DBManager.DataTypes.INTEGER, iId.ToString(),
@@ -399,8 +399,8 @@ namespace PelvaNix
                         CEnumerator.DBManager.DBOperators.Equal);
                 }
                 CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                    CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX,
-                    (int)CEnumerator.FileIndex.Fields.RELATED_FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iRelatedFileID.ToString(),
+                    CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX,
+                    CEnumerator.FileIndex.Fields.RELATED_FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iRelatedFileID.ToString(),
                                 CEnumerator.DBManager.DBOperators.Equal);
 
                 sSetStmt = CSQLManager.GetSetStatement(moBaton.clientTimeZone, loWhere);
@@ -436,8 +436,8 @@ namespace PelvaNix
                             loWhere = new DataSet();
 
                             CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                                CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX,
-                                (int)CEnumerator.FileIndex.Fields.CACHE_FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
+                                CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX,
+                                CEnumerator.FileIndex.Fields.CACHE_FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
                                 CEnumerator.DBManager.DBOperators.Equal);
                             sSetStmt = CSQLManager.GetSetStatement(moBaton.clientTimeZone, loWhere);
                             lsParm.Add(sSetStmt);
@@ -467,9 +467,9 @@ namespace PelvaNix
                             loWhere = new DataSet();
                             CSQLManager.MakeParm(ref loWhere, "FILE_TYPE", CEnumerator.DBManager.DataTypes.STRING, sFileExt.ToString().ToUpper(), CEnumerator.DBManager.DBOperators.Equal);
                             if (loDBManager.GetRowCount(CSQLManager.GetTable(CEnumerator.Modules.CSApp,
-                                (int)CEnumerator.ConfigPDFConvertableFileTypes.Tables.PDF_CONVERTABLE_FILETYPES), CSQLManager.GetFieldName(CEnumerator.Modules.CSApp,
-                                (int)CEnumerator.ConfigPDFConvertableFileTypes.Tables.PDF_CONVERTABLE_FILETYPES,
-                                (int)CEnumerator.ConfigPDFConvertableFileTypes.Fields.FILE_TYPE), loWhere) > 0)
+                                CEnumerator.ConfigPDFConvertableFileTypes.Tables.PDF_CONVERTABLE_FILETYPES), CSQLManager.GetFieldName(CEnumerator.Modules.CSApp,
+                                CEnumerator.ConfigPDFConvertableFileTypes.Tables.PDF_CONVERTABLE_FILETYPES,
+                                CEnumerator.ConfigPDFConvertableFileTypes.Fields.FILE_TYPE), loWhere) > 0)
                             {
                                 if (iDocType == (int)CEnumerator.Document.Type.Drawing)
                                 {
@@ -477,13 +477,13 @@ namespace PelvaNix
                                     loDBManager = new CDBManager(ref moBaton);
                                     loWhere = new DataSet();
                                     CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX,
-                                        (int)CEnumerator.FileIndex.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
+                                        CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX,
+                                        CEnumerator.FileIndex.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
                                         CEnumerator.DBManager.DBOperators.Equal);
 
                                     if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, (int)CEnumerator.ViewDoc.Fields.IDOC_ID),
+                                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
+                                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, CEnumerator.ViewDoc.Fields.IDOC_ID),
                                         ref iIDocID, loWhere)) == CEnumerator.ReturnCode.fail)
                                         return eRtnCode;
 
@@ -497,13 +497,13 @@ namespace PelvaNix
                                     loDBManager = new CDBManager(ref moBaton);
                                     loWhere = new DataSet();
                                     CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.TransmittalAttachment.Tables.TRANSMITTAL_ATTACHMENT,
-                                        (int)CEnumerator.TransmittalAttachment.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
+                                        CEnumerator.Modules.CSApp, CEnumerator.TransmittalAttachment.Tables.TRANSMITTAL_ATTACHMENT,
+                                        CEnumerator.TransmittalAttachment.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
                                         CEnumerator.DBManager.DBOperators.Equal);
 
                                     if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.TRANSMITTAL_ATTACHMENT), CSQLManager.GetFieldName(
-                                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.TRANSMITTAL_ATTACHMENT, (int)CEnumerator.ViewDoc.Fields.TRANS_ID),
+                                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.TRANSMITTAL_ATTACHMENT), CSQLManager.GetFieldName(
+                                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.TRANSMITTAL_ATTACHMENT, CEnumerator.ViewDoc.Fields.TRANS_ID),
                                         ref iIDocID, loWhere)) == CEnumerator.ReturnCode.fail)
                                         return eRtnCode;
 
@@ -572,13 +572,13 @@ namespace PelvaNix
                 {
                     loWhere = new DataSet();
                     CSQLManager.MakeParm(ref loWhere, CSQLManager.GetFieldName(
-                        CEnumerator.Modules.CSApp, (int)CEnumerator.FileIndex.Tables.FILE_INDEX,
-                        (int)CEnumerator.FileIndex.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
+                        CEnumerator.Modules.CSApp, CEnumerator.FileIndex.Tables.FILE_INDEX,
+                        CEnumerator.FileIndex.Fields.FILE_ID), CEnumerator.DBManager.DataTypes.INTEGER, iFileID.ToString(),
                         CEnumerator.DBManager.DBOperators.Equal);
 
                     if ((loDBManager.GetFieldValue(CSQLManager.GetTable(
-                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
-                        CEnumerator.Modules.CSApp, (int)CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, (int)CEnumerator.ViewDoc.Fields.IDOC_ID),
+                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
+                        CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, CEnumerator.ViewDoc.Fields.IDOC_ID),
                         ref iIDocID, loWhere)) == CEnumerator.ReturnCode.fail)
                         return eRtnCode;
 

@@ -38,7 +38,7 @@ namespace PelvaNix
 
                 // Properties are read only for document objects with a positive ID. Any other
                 // input leaves sSql empty, so the method returns eFailure without querying.
-                if (iObjectID > WRSHARED.Constants.NUM_ZERO && eObjectType == WRSHARED.CEnumerator.Objects.eDocument)
+                if (iObjectID > WRDIAG.Constants.NUM_ZERO && eObjectType == WRSHARED.CEnumerator.Objects.eDocument)
                 {
                     sParm_Negotiate = new List<string>();
                     sParm_Negotiate.Add(iObjectID.ToString());
@@ -46,7 +46,7 @@ namespace PelvaNix
                     // count on finding just these default linkage fields in the returned set.
                     sSql = CSQLManager.FilterFields(CSQLManager.GetSQL(WRSHARED.CEnumerator.Modules.eDocument, 202, sParm_Negotiate), @"CORRES_REPLY_GENO, DEF_GENO_KEY_COMMENT,GENO_CORRES,DEF_GENO_KEY_REFERENCE,DEF_GENO_KEY_SQUAD_CHECK_COMMENT,GENO_KEY");
                 }
-                if (sSql.Length > WRSHARED.Constants.NUM_ZERO)
+                if (sSql.Length > WRDIAG.Constants.NUM_ZERO)
                 {
                     oDBManager = new WRDIAG.CDBManager(ref moBaton);
                     oDsDefaultProperties = new DataSet();
@@ -93,13 +93,13 @@ namespace PelvaNix
             WRDIAG.CDiagnostics oDiag = new WRDIAG.CDiagnostics(ref moBaton);
             WRDIAG.CDBManager oDBManager = null;
             bool bAccessible = false;
-            int iIsUserRelevantToDocPackGroups = WRSHARED.Constants.NUM_ZERO;
-            int iDocType = WRSHARED.Constants.NUM_ZERO;
-            int iIsCheckOut = WRSHARED.Constants.NUM_ZERO;
+            int iIsUserRelevantToDocPackGroups = WRDIAG.Constants.NUM_ZERO;
+            int iDocType = WRDIAG.Constants.NUM_ZERO;
+            int iIsCheckOut = WRDIAG.Constants.NUM_ZERO;
             DataSet oDs = null;
             DataSet oDsDocInfo = null;
             DataRow[] dr = null;
-            int iIntRevType = WRSHARED.Constants.NUM_ZERO;
+            int iIntRevType = WRDIAG.Constants.NUM_ZERO;
             List<string> sParm = null;
             string sSql = string.Empty;
             List<WRDATA.Utilities.SQL> oSql = null;
@@ -133,7 +133,7 @@ namespace PelvaNix
                 // run.
                 oDBManager.GetFieldValue("CONFIG_DOC", "RESTRICT_ORIGIN_WISE_DOC_ACCESS", ref iIntRevType);
 
-                if (iIntRevType == WRSHARED.Constants.NUM_ZERO)
+                if (iIntRevType == WRDIAG.Constants.NUM_ZERO)
                 {
                     bAccessible = true;
                     return bAccessible;
@@ -173,7 +173,7 @@ namespace PelvaNix
                 sSql = CSQLManager.GetSQL(WRSHARED.CEnumerator.Modules.eDocumentPackage, 64);
                 oSql.Add(new WRDATA.Utilities.SQL { Query = sSql, Parameter = sParm });
 
-                if (oSql.Count() > WRSHARED.Constants.NUM_ZERO)
+                if (oSql.Count() > WRDIAG.Constants.NUM_ZERO)
                 {
                     oDs = new DataSet();
                     oDs = oDBManager.GetData(oSql);
@@ -187,7 +187,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (iIsUserRelevantToDocPackGroups == WRSHARED.Constants.NUM_ONE)
+                if (iIsUserRelevantToDocPackGroups == WRDIAG.Constants.NUM_ONE)
                 {
                     bAccessible = true;
                     return bAccessible;
@@ -224,7 +224,7 @@ namespace PelvaNix
                 sParm.Add(iDocId.ToString());
 
                 sSql = CSQLManager.GetSQL(WRSHARED.CEnumerator.Modules.eDocument, 236);
-                if (sSql.Length > WRSHARED.Constants.NUM_ZERO)
+                if (sSql.Length > WRDIAG.Constants.NUM_ZERO)
                 {
                     oSql = new List<WRDATA.Utilities.SQL>();
                     oSql.Add(new WRDATA.Utilities.SQL { Query = sSql, Parameter = sParm });
@@ -238,7 +238,7 @@ namespace PelvaNix
                             dr = oDs.Tables[0].Select("INT_REV_NO = " + iIntRevNo + " AND IS_ACCESSIBLE=1 AND VERSION_NO =" + iVersionNo.ToString());
                         else
                             dr = oDs.Tables[0].Select("INT_REV_NO = " + iIntRevNo + " AND IS_ACCESSIBLE=1");
-                        if (dr != null && dr.Length > WRSHARED.Constants.NUM_ZERO)
+                        if (dr != null && dr.Length > WRDIAG.Constants.NUM_ZERO)
                         {
                             // The row is picked only when IS_ACCESSIBLE=1, so iIsCheckOut comes
                             // out as 1 whenever any row matches.
@@ -247,7 +247,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (iIsCheckOut == WRSHARED.Constants.NUM_ONE)
+                if (iIsCheckOut == WRDIAG.Constants.NUM_ONE)
                 {
                     bAccessible = true;
                     return bAccessible;
@@ -258,7 +258,7 @@ namespace PelvaNix
                 sParm.Add(sLoginName.ToString());
                 sParm.Add(iDocId.ToString());
                 sSql = CSQLManager.GetSQL(WRSHARED.CEnumerator.Modules.eDocument, 211);
-                if (sSql.Length > WRSHARED.Constants.NUM_ZERO)
+                if (sSql.Length > WRDIAG.Constants.NUM_ZERO)
                 {
                     oSql = new List<WRDATA.Utilities.SQL>();
                     oSql.Add(new WRDATA.Utilities.SQL { Query = sSql, Parameter = sParm });
@@ -274,7 +274,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (iIsCheckOut == WRSHARED.Constants.NUM_ONE)
+                if (iIsCheckOut == WRDIAG.Constants.NUM_ONE)
                 {
                     bAccessible = true;
                     return bAccessible;
@@ -432,7 +432,7 @@ namespace PelvaNix
 
                     // A missing document row counts as a denial and is reported as an unknown
                     // document ID. It does not let the operation through.
-                    if (oDs == null || oDs.Tables.Count < WRSHARED.Constants.NUM_ONE || oDs.Tables[0].Rows.Count < WRSHARED.Constants.NUM_ONE)
+                    if (oDs == null || oDs.Tables.Count < WRDIAG.Constants.NUM_ONE || oDs.Tables[0].Rows.Count < WRDIAG.Constants.NUM_ONE)
                     {
                         (moBaton.Messages).Add(CMsgManager.GetMessage(WRSHARED.CEnumerator.Modules.eDocument,
                             WRSHARED.CEnumerator.CMessages.eDocIDNOTFOUND), "", -1, -1, "", WRSHARED.CEnumerator.MessageType.eFatal);
@@ -443,7 +443,7 @@ namespace PelvaNix
                     int.TryParse(oDs.Tables[0].Rows[0]["IS_CONFIDENTIAL"].ToString(), out iIsConfidential);
                     int.TryParse(oDs.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iProjId);
 
-                    if (iIsConfidential == WRSHARED.Constants.NUM_ONE)
+                    if (iIsConfidential == WRDIAG.Constants.NUM_ONE)
                     {
                         oDsParm = new DataSet();
                         CSQLManager.MakeParm(ref oDsParm, "ORDER_ID", WRSHARED.CEnumerator.DBManager.DataTypes.eInt, iProjId.ToString());

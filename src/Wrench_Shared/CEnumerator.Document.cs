@@ -22,7 +22,16 @@ namespace Wrench_Shared
             public const int GetReferredDocReplicationDetails = 12;
             public const int GetUserIDFastResponseForOriginWiseDocPrivilege = 13;
             public const int InvalidDocumentID = 14;
-            public const int OperatorSymbol = 15;
+            /// <summary>The SQL symbol of a document filter operator ("BETWEEN", "<="); any other gives "" (a LIKE).</summary>
+            public static string OperatorSymbol(Operator eOperator)
+            {
+                switch (eOperator)
+                {
+                    case Operator.Between: return "BETWEEN";
+                    case Operator.Less_Than_or_Equal_to: return "<=";
+                    default: return string.Empty;
+                }
+            }
             public const int ReadDocumentHeaderInfo = 16;
             public const int UpdateDocument = 17;
             /// <summary>AgeingDaysPriority values as the callers name them; spellings of one name are aliases.</summary>

@@ -2057,10 +2057,8 @@ namespace Wrench_Shared
             SYSTEM_ERR_OCCURRED__ERR_MSG_0 = 1,
         }
 
-        /// <summary>MSG_CONTROL_START values as the callers name them; spellings of one name are aliases.</summary>
-        public enum MSG_CONTROL_START
-        {
-        }
+        /// <summary>Level of a message placed at the start of the controls (the first level).</summary>
+        public const int MSG_CONTROL_START = 1;
 
         /// <summary>MsgAction values as the callers name them; spellings of one name are aliases.</summary>
         public enum MsgAction

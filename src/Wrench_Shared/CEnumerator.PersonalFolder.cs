@@ -50,39 +50,15 @@ namespace Wrench_Shared
                 Specter = 7,
                 SquadCheckComments = 8,
             }
-            /// <summary>DocumentSubType groups the enums below.</summary>
-            public static class DocumentSubType
+            /// <summary>DocumentSubType values as the callers name them (read as numbers with AsInteger()).</summary>
+            public enum DocumentSubType
             {
-                /// <summary>CONTRACT_INFO values as the callers name them; spellings of one name are aliases.</summary>
-                public enum CONTRACT_INFO
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>DELETED_ITEMS values as the callers name them; spellings of one name are aliases.</summary>
-                public enum DELETED_ITEMS
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>DISCIPLINE_INFO values as the callers name them; spellings of one name are aliases.</summary>
-                public enum DISCIPLINE_INFO
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>DOC_ACCCES values as the callers name them; spellings of one name are aliases.</summary>
-                public enum DOC_ACCCES
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>JOB_HOLDER_INFO values as the callers name them; spellings of one name are aliases.</summary>
-                public enum JOB_HOLDER_INFO
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>STATUS_INFORMATION values as the callers name them; spellings of one name are aliases.</summary>
-                public enum STATUS_INFORMATION
-                {
-                    AsInteger = 1,
-                }
+                CONTRACT_INFO = 1,
+                DELETED_ITEMS = 2,
+                DISCIPLINE_INFO = 3,
+                DOC_ACCCES = 4,
+                JOB_HOLDER_INFO = 5,
+                STATUS_INFORMATION = 6,
             }
             /// <summary>FolderCategory values as the callers name them; spellings of one name are aliases.</summary>
             public enum FolderCategory
@@ -117,24 +93,12 @@ namespace Wrench_Shared
                 Team = 7,
                 User_Group = 8,
             }
-            /// <summary>GridType groups the enums below.</summary>
-            public static class GridType
+            /// <summary>GridType values as the callers name them (read as numbers with AsInteger()).</summary>
+            public enum GridType
             {
-                /// <summary>LINK_IN values as the callers name them; spellings of one name are aliases.</summary>
-                public enum LINK_IN
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>LINK_OUT values as the callers name them; spellings of one name are aliases.</summary>
-                public enum LINK_OUT
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>LINK_STATUS_INFORMATION values as the callers name them; spellings of one name are aliases.</summary>
-                public enum LINK_STATUS_INFORMATION
-                {
-                    AsInteger = 1,
-                }
+                LINK_IN = 1,
+                LINK_OUT = 2,
+                LINK_STATUS_INFORMATION = 3,
             }
             /// <summary>GroupOptions values as the callers name them; spellings of one name are aliases.</summary>
             public enum GroupOptions
@@ -420,19 +384,11 @@ namespace Wrench_Shared
                 None = 0,
                 TaskResources = 1,
             }
-            /// <summary>TransactionPersonalFolder groups the enums below.</summary>
-            public static class TransactionPersonalFolder
+            /// <summary>TransactionPersonalFolder values as the callers name them (read as numbers with AsInteger()).</summary>
+            public enum TransactionPersonalFolder
             {
-                /// <summary>Incoming values as the callers name them; spellings of one name are aliases.</summary>
-                public enum Incoming
-                {
-                    AsInteger = 1,
-                }
-                /// <summary>Outgoing values as the callers name them; spellings of one name are aliases.</summary>
-                public enum Outgoing
-                {
-                    AsInteger = 1,
-                }
+                Incoming = 1,
+                Outgoing = 2,
             }
             /// <summary>ViewMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum ViewMode

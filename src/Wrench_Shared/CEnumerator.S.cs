@@ -89,8 +89,29 @@ namespace Wrench_Shared
         /// <summary>Search groups the enums below and the numbers callers read from it directly.</summary>
         public static class Search
         {
-            public const int OperatorSymbol = 1;
-            public const int SortOrderType = 2;
+            /// <summary>
+            /// The SQL symbol of a search operator as the filter builders read it: "=" equals, "{}" a list of values,
+            /// "IS NULL" empty, "NOT EXISTS", "NOT LIKE"; an operator with no symbol gives "" (the builders' default).
+            /// </summary>
+            public static string OperatorSymbol(Operator eOperator)
+            {
+                switch (eOperator)
+                {
+                    case Operator.oEquals: return "=";
+                    case Operator.In:
+                    case Operator.oMultipleValue: return "{}";
+                    case Operator.Empty:
+                    case Operator.IsEmpty: return "IS NULL";
+                    case Operator.Does_Not_Exist: return "NOT EXISTS";
+                    case Operator.DoesNotBeginWith: return "NOT LIKE";
+                    default: return string.Empty;
+                }
+            }
+            /// <summary>The SQL direction of a sort order ("ASC"/"DESC").</summary>
+            public static string SortOrderType(SortOrder eSortOrder)
+            {
+                return eSortOrder == SortOrder.Descending ? "DESC" : "ASC";
+            }
             /// <summary>DataType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataType
             {
@@ -248,6 +269,8 @@ namespace Wrench_Shared
             /// <summary>SortOrder values as the callers name them; spellings of one name are aliases.</summary>
             public enum SortOrder
             {
+                Ascending = 1,
+                Descending = 2,
             }
             /// <summary>UserInput values as the callers name them; spellings of one name are aliases.</summary>
             public enum UserInput
@@ -2105,29 +2128,13 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>SysFieldsOfCustomChars groups the enums below.</summary>
-        public static class SysFieldsOfCustomChars
+        /// <summary>SysFieldsOfCustomChars values as the callers name them (read as numbers with AsInteger()).</summary>
+        public enum SysFieldsOfCustomChars
         {
-            /// <summary>GEN_CT values as the callers name them; spellings of one name are aliases.</summary>
-            public enum GEN_CT
-            {
-                AsInteger = 1,
-            }
-            /// <summary>GEN_DISP values as the callers name them; spellings of one name are aliases.</summary>
-            public enum GEN_DISP
-            {
-                AsInteger = 1,
-            }
-            /// <summary>GEN_JHOLDER values as the callers name them; spellings of one name are aliases.</summary>
-            public enum GEN_JHOLDER
-            {
-                AsInteger = 1,
-            }
-            /// <summary>GEN_USER values as the callers name them; spellings of one name are aliases.</summary>
-            public enum GEN_USER
-            {
-                AsInteger = 1,
-            }
+            GEN_CT = 1,
+            GEN_DISP = 2,
+            GEN_JHOLDER = 3,
+            GEN_USER = 4,
         }
 
         /// <summary>SYSTEM values as the callers name them; spellings of one name are aliases.</summary>

@@ -101,5 +101,15 @@ namespace Wrench_Utilities
         }
 
         #endregion
+
+        #region Counts
+
+        /// <summary>Zero: no rows, flag off (CDocument.63.cs).</summary>
+        public const int NUM_ZERO = 0;
+
+        /// <summary>One: one row, flag on (CDocument.63.cs).</summary>
+        public const int NUM_ONE = 1;
+
+        #endregion
     }
 }

@@ -1,0 +1,25 @@
+using System;
+using Modules = Wrench_Shared.CEnumerator.Modules;
+
+namespace Wrench_SQLBank
+{
+    public partial class CSQLManager
+    {
+        #region Table and field names
+
+        /// <summary>The name of a table of a module, given by the enum member that names it.</summary>
+        public static string GetTable<TTable>(Modules eModule, TTable eTable) where TTable : struct, Enum
+        {
+            return eTable.ToString();
+        }
+
+        /// <summary>The name of a field of a table of a module, given by the enum member that names it.</summary>
+        public static string GetFieldName<TTable, TField>(Modules eModule, TTable eTable, TField eField)
+            where TTable : struct, Enum where TField : struct, Enum
+        {
+            return eField.ToString();
+        }
+
+        #endregion
+    }
+}
