@@ -41,7 +41,7 @@ namespace PelvaNix
                 oDBManager = new CDBManager(ref moBaton);
                 if (oCustomCharPersonalFolder == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
 
@@ -77,7 +77,7 @@ namespace PelvaNix
 
                 if (dsData != null && dsData.Tables.Count > 0 && dsData.Tables[0].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;                    
                 }               
 
@@ -91,7 +91,7 @@ namespace PelvaNix
                     // exist.
                     if (!dsData.Tables[2].Rows.Count.Equals(oCustomCharPersonalFolder.personalFolderCustomCharacteristics.Count()))
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_CUSTOMCHAR_KEY_17, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode())); ;
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_CUSTOMCHAR_KEY_17, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode())); ;
                         bIsValid = false;
                     }
                 }
@@ -106,7 +106,7 @@ namespace PelvaNix
                     drLOVID = dsData.Tables[1].Select("LOV_ID IN (" + strLOVIDs + ")");
                     if (drLOVID != null && drLOVID.Length > 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_ATTRIBUTE_ALREADY_LINKED_74, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_ATTRIBUTE_ALREADY_LINKED_74, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                         bIsValid = false;
                     }
                 }
@@ -167,7 +167,7 @@ namespace PelvaNix
                 oTools = new CTools(ref moBaton);
                 if (oCustomCharPersonalFolder == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
                 // All checks run before any insert is built. The validator adds its own messages,
@@ -277,7 +277,7 @@ namespace PelvaNix
                 oDBManager = new CDBManager(ref moBaton);
                 if (oCustomCharPersonalFolder == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
 
@@ -298,7 +298,7 @@ namespace PelvaNix
 
                 if (dsData != null && dsData.Tables.Count > 0 && dsData.Tables[0].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
 
@@ -351,7 +351,7 @@ namespace PelvaNix
                 oDBManager = new CDBManager(ref moBaton);
                 if (oCustomCharPersonalFolder == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
                 if (ValidateDeLinkPersonalFolderCustomCharacteristic(oCustomCharPersonalFolder) == CEnumerator.ReturnCode.Failure)
@@ -443,7 +443,7 @@ namespace PelvaNix
                 oDBManager = new CDBManager(ref moBaton);
                 if (oPersonalFolderHide == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_NULL_REFERRANCE_US_11, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
 
@@ -464,7 +464,7 @@ namespace PelvaNix
 
                 if (dsData != null && dsData.Tables.Count > 0 && dsData.Tables[0].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_INVALID_FOLDER_KEY_585048, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     return ReturnCode;
                 }
                 
@@ -485,7 +485,7 @@ namespace PelvaNix
                 // message.
                 if (oDBManager.GetRowCount("PERSONAL_FOLDER_HIDDEN", "FOLDER_ID", oDataSetParam) > 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_PERSNAL_FOLDER_ALREADY_HIDDEN_25, null, EnumerationList.CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PERSONAL_FOLDER_MANAGEMENT, CPersonalFolderMsgCodes.NULL_PERSNAL_FOLDER_ALREADY_HIDDEN_25, null, CMessageBehaviours.INSERT_AUTO_FIELD_CHANGED.GetHashCode()));
                     bIsValid = false;
                 }
                 

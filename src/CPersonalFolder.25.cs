@@ -39,7 +39,7 @@ namespace PelvaNix
 
                 if (objectProperty.Count <= 0)
                 {
-                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION, null);
+                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION, null);
                     moBaton.Messages.ProcessStatus = (int)CP_BACKEND_COMMUNICATION_PROTOCOL.CP_BACKEND_PROCESS_STATUS.FAILED;
                     return objectPersonalResponse;
                 }
@@ -69,7 +69,7 @@ namespace PelvaNix
             {
                 List<string> oParam = new List<string>();
                 oParam.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.UNKNOWN, (int)oWM.CMsgManager.CommonMessages.UNKNOWN_EXCEPTION, oParam, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.UNKNOWN, (int)oWM.CMsgManager.CommonMessages.UNKNOWN_EXCEPTION, oParam, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
                 moBaton.Messages.ProcessStatus = (int)CP_BACKEND_COMMUNICATION_PROTOCOL.CP_BACKEND_PROCESS_STATUS.FAILED;
             }
             finally
@@ -117,7 +117,7 @@ namespace PelvaNix
             {
                 lsErrMsg = new List<string>();
                 lsErrMsg.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
             }
             finally
             {
@@ -149,7 +149,7 @@ namespace PelvaNix
 
                 if (iUserId == null || iUserId.Count() < 1)
                 {
-                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
                     return (oWS.CEnumerator.ReturnCode)iReturnValue;
                 }
 
@@ -172,7 +172,7 @@ namespace PelvaNix
             {
                 lsErrMsg = new List<string>();
                 lsErrMsg.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
             }
             finally
             {
@@ -206,7 +206,7 @@ namespace PelvaNix
 
                 if (liFolderIds == null || liFolderIds.Count() < 1)
                 {
-                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                    moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.MANDATORY_DATA_MISSING), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
                     return (oWS.CEnumerator.ReturnCode)iReturnValue;
                 }
 
@@ -229,7 +229,7 @@ namespace PelvaNix
             {
                 lsErrMsg = new List<string>();
                 lsErrMsg.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
             }
             finally
             {
@@ -308,7 +308,7 @@ namespace PelvaNix
             {
                 lsErrMsg = new List<string>();
                 lsErrMsg.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.PERSONAL_FOLDER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
             }
             finally
             {
@@ -378,7 +378,7 @@ namespace PelvaNix
 
                 oDataRequest.sFilterCondition = sFilterCondition;
 
-                oDsExplorer = GetObjectPersonalFolderDetails(oDataRequest, true);
+                oDsExplorer = (DataSet)GetObjectPersonalFolderDetails(oDataRequest, true);
 
                 iRetVal = (oWS.CEnumerator.ReturnCode)moBaton.Messages.ProcessStatus;
             }
@@ -386,7 +386,7 @@ namespace PelvaNix
             {
                 lsErrMsg = new List<string>();
                 lsErrMsg.Add(oEX.Message);
-                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.OBJECT_MASTER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MESSAGE_TYPE.INFO, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
+                moBaton.Messages.Add(oWM.CMsgManager.GetMessage(oWS.CEnumerator.Modules.OBJECT_MASTER, (int)oWM.CMsgManager.CommonMessages.EXCEPTION, lsErrMsg, 1), string.Empty, -1, -1, string.Empty, 1, null, MessageType.Information, null, oWS.CEnumerator.ReturnCode.EXCEPTION);
             }
             finally
             {

@@ -183,7 +183,7 @@ namespace PelvaNix
 
                 // A null DataSet is rejected before the table count is read.
                 if (oDsInput == null)
-                    throw new NucleusException(CMsgManager.GetMessage(Common, 2));
+                    throw new NucleusException(CMsgManager.GetMessage(Modules.Common, 2));
 
                 // The table count is only a floor checked before any table is looked up by name. A
                 // mail-folder request must carry at least 8 tables and every other request at
@@ -207,7 +207,7 @@ namespace PelvaNix
                 sKeys = "PROCESS_ID";
                 // Every table check is passed the same oMessages list, so errors accumulate across
                 // tables.
-                bCommon = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bCommon = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_COMMON
 
                 #region INPUT_CRITERIA_DETAILS
@@ -220,7 +220,7 @@ namespace PelvaNix
                     sKeys = "PROCESS_ID, FIELD_NAME";
                 else
                     sKeys = string.Empty;
-                bCriteria = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bCriteria = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_CRITERIA_DETAILS
 
                 #region INPUT_CUST_CRITERIA_DETAILS
@@ -230,7 +230,7 @@ namespace PelvaNix
                     sKeys = "PROCESS_ID, FIELD_NAME";
                 else
                     sKeys = string.Empty;
-                bCustomFieldsCriteria = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bCustomFieldsCriteria = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_CUST_CRITERIA_DETAILS
 
                 #region INPUT_CUST_LOV_CRITERIA_DETAILS
@@ -240,7 +240,7 @@ namespace PelvaNix
                     sKeys = "PROCESS_ID, FIELD_NAME,FIELD_VALUE";
                 else
                     sKeys = string.Empty;
-                bCustomLovFieldsCriteria = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bCustomLovFieldsCriteria = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_CUST_LOV_CRITERIA_DETAILS
 
                 if (eObjectType == SearchableObject.MailFolder)
@@ -254,7 +254,7 @@ namespace PelvaNix
                         sKeys = "PROCESS_ID,VALUE";
                     else
                         sKeys = string.Empty;
-                    bKeywords = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                    bKeywords = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                     #endregion INPUT_KEYWORD_SERACH_CRITERIA_DETAILS
 
                     #region INPUT_CONTENT_SEARCH_CRITERIA_DETAILS
@@ -264,7 +264,7 @@ namespace PelvaNix
                         sKeys = "PROCESS_ID,VALUE";
                     else
                         sKeys = string.Empty;
-                    bContents = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                    bContents = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                     #endregion INPUT_CONTENT_SEARCH_CRITERIA_DETAILS
 
                     #region INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS
@@ -274,7 +274,7 @@ namespace PelvaNix
                         sKeys = "PROCESS_ID,FOLDER_ID";
                     else
                         sKeys = string.Empty;
-                    bPersonalfolders = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                    bPersonalfolders = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                     #endregion INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS
                 }
 
@@ -285,7 +285,7 @@ namespace PelvaNix
                     sKeys = "PROCESS_ID,FIELD_NAME";
                 else
                     sKeys = string.Empty;
-                bSortOrder = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bSortOrder = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_SORT_ORDER
 
                 #region INPUT_FILTER_ORDER
@@ -295,7 +295,7 @@ namespace PelvaNix
                     sKeys = "PROCESS_ID,FIELD_NAME";
                 else
                     sKeys = string.Empty;
-                bFilterOrder = oTools.ValidateInputDataTable(Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
+                bFilterOrder = oTools.ValidateInputDataTable(Modules.Common, ref oMessages, ref oDsInput, sInputTable, sColumns, sKeys);
                 #endregion INPUT_FILTER_ORDER
 
                 // Keyword, content and personal-folder tables are never validated for other object
@@ -321,7 +321,7 @@ namespace PelvaNix
                 eRetVal = ReturnCode.ValidationFailed;
                 sLstParams = new List<string>();
                 sLstParams.Add(oEx.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Common, 1, sLstParams));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Common, 1, sLstParams));
             }
             finally
             {

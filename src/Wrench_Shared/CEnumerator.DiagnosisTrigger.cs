@@ -804,6 +804,8 @@ namespace Wrench_Shared
             e_BeginningOfMethod = Start,
             e_EndOfMethod = End,
             BizLogicInputVariablesEntry = Start,
+            DiagnosisInside = Start,
+            DiagnosisOutside = End,
         }
     }
 }

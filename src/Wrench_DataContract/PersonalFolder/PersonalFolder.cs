@@ -41,5 +41,27 @@ namespace Wrench_DataContract.PersonalFolder
         {
             CAN_MANAGE = 1,
         }
+
+        /// <summary>
+        /// Kinds of object a folder is published to (OBJECT_TYPE of personalFolderPublish, the numbers
+        /// CPersonalFolder.13.cs publishes them under).
+        /// </summary>
+        public enum PublishedTo
+        {
+            DocumentClass = 5,
+            Folder = 20,
+            ChildFolderOfFolder = 52,
+        }
+
+        /// <summary>
+        /// Kinds of share whose users GetPersonalFolderAccessUserDetails looks up (its PERSONAL_FOLDER_TYPE numbers):
+        /// a child folder's parent folder, a whole document class, one document class of it.
+        /// </summary>
+        public enum AccessUserTypes
+        {
+            Folders = 2,
+            DCC = 3,
+            DC = 4,
+        }
     }
 }
