@@ -259,7 +259,7 @@ namespace PelvaNix
                 {
                     // strWrenchDrivePath is overwritten here with the full file path. For IR or
                     // EXT documents, a file already present on the drive blocks insertion.
-                    if (GetWrenchDriveFilePath(intFileId, ref strWrenchDrivePath, (int)CFileManager.PATH_TYPE.FILE, "") == ReturnCode.SUCCESS && strWrenchDrivePath.Length > 0 && File.Exists(strWrenchDrivePath))
+                    if (GetWrenchDriveFilePath(intFileId, ref strWrenchDrivePath, (int)CFileManager.PATH_TYPE.FILE, "") == ReturnCode.SUCCESS && strWrenchDrivePath.Length > 0 && System.IO.File.Exists(strWrenchDrivePath))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.DOCUMENT, CMsgManager.Messages.IR_ALREADY_EXISTS_INSERTION_BLOCKED));
                         return enReturn;

@@ -261,7 +261,7 @@ namespace PelvaNix
 				// Revise runs before the obsolete fields are cleared, so a failed revision leaves
 				// the row untouched and only its PROCESS_DETAILS are passed back to the caller
 				// before the rollback in the finally block.
-				if (this.Revise(dsReadData) == ReturnCode.Failure)
+				if (this.Revise(dsReadData, bUpdatePercentage: false, bUpdateStatus: true) == ReturnCode.Failure)
 				{
 					blnTransactionFlag = false;
 					if (dsReadData.Tables.Contains("PROCESS_DETAILS") && oDsInput.Tables.Contains("PROCESS_DETAILS"))

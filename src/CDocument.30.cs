@@ -120,7 +120,7 @@ namespace PelvaNix
                 }
                 lParms = new DataSet();
                 CSQLManager.MakeParm(ref lParms, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, lnSourceDocumentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                int orderid;
+                int orderid = 0;
                 // ORDER_ID is read here, but its return code is not checked.
                 oDBManager.GetFieldValue<Int32>("DOC_INFO", "ORDER_ID", ref orderid, lParms);
 

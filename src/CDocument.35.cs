@@ -508,7 +508,7 @@ namespace PelvaNix
                 // IsProjectConfiguredIPAddress.
                 if (iObjectId > 0 && iObjectType == (int)CEnumerator.Project.ProjectType.PROJECT)
                 {
-                    var result = new CUtility(ref moBaton).IsProjectConfiguredIPAddress(iObjectId, moBaton.miLoginId);
+                    var result = new CUtility(ref moBaton).IsProjectConfiguredIPAddress(iObjectId, moBaton.miLoginId, true);
                     if (result == CEnumerator.ReturnCode.UNEXPECTED_ERROR)
                         return eReturnCode;
                 }

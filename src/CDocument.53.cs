@@ -94,7 +94,7 @@ namespace PelvaNix
                 // edit or delete access are allowed only when the workflow marks them as external
                 // with IS_EXTERNAL = 1. Everyone else, including users with no workflow row, is
                 // refused.
-                if ((oCSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, iDocID, CEnumerator.Document.Security.EditDelete, moBaton.msLoginName) == CEnumerator.ReturnCode.NoViewAccess) && (iResult == 0))
+                if ((oCSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, iDocID, CEnumerator.Document.Security.EditDelete, moBaton.msLoginName) == CEnumerator.SecurityAccess.NoAccess) && (iResult == 0))
                 {
                     oDsGetIsInternalusers = new System.Data.DataSet(); // Will hold information about the user
                     oCWorkflow.IsActiveUser(iDocID, CEnumerator.Objects.DOCUMENT, moBaton.msLoginName, ref oDsGetIsInternalusers, false);

@@ -103,7 +103,7 @@ namespace PelvaNix
                 }
 
                 var oWorkflow = new CWorkflow(ref moBaton);
-                if (oWorkflow.IsExternalLink(iIDocID) && ApprovalStatusCodeRequired(iIDocID) && !ApprovalStatusCodeAvaliable(iIDocID))
+                if (oWorkflow.IsExternalLink(iIDocID, CEnumerator.Objects.RTG) && ApprovalStatusCodeRequired(iIDocID, CEnumerator.Objects.Document) && !ApprovalStatusCodeAvaliable(iIDocID, CEnumerator.Objects.Document))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, (int)CEnumerator.Document.Messages.InvalidApprovalStatus, null, (int)CEnumerator.MessageType.Error));
                     return bReturn;

@@ -500,7 +500,7 @@ namespace PelvaNix
                     int iDocID;
                     DataSet oDsParam = new DataSet();
                     CSQLManager.MakeParm(ref oDsParam, "IDOC_ID", DataType.Number, iObjectID.ToString(), DBOperator.Equal);
-                    iDocID = oDBManager.GetFieldValue<Int32>("DOC_INFO", "GENO_KEY", ref iObjectID, oDsParam);
+                    iDocID = (int)oDBManager.GetFieldValue<Int32>("DOC_INFO", "GENO_KEY", ref iObjectID, oDsParam);
                     // A result of -1 from the lookup ends the method with Fail and leaves
                     // oDsRestrictedFileTypes unassigned. The caller must not index its tables in
                     // that case.

@@ -81,7 +81,7 @@ namespace PelvaNix
                 CSecurity oSecurity = new CSecurity(ref moBaton);
 
                 // Now check the security of this action 
-                if (oSecurity.CheckSecurity(CEnumerator.Objects.PersonalFolder, (long)CEnumerator.Objects.PersonalFolder,
+                if (oSecurity.CheckSecurity(CEnumerator.Objects.PersonalFolder, (int)CEnumerator.Objects.PersonalFolder,
                     CEnumerator.PersonalFolder.Security.GroupFolderDelete, moBaton.msLoginName, !bIsValidationPassed) != CEnumerator.SecurityAccess.Approved)
                 {
                     // CheckSecurity leaves a message of its own when it rejects; the last message

@@ -58,7 +58,7 @@ namespace PelvaNix
 
                 if (oDsInput.Tables["INPUT_DOC_DETAILS"].Rows.Count > 0)
                 {
-                    if (oDocument.CopyVaultToVault(iSubmittalFileId, moBaton.iServerId, ref iFileIdNew) != CEnumerator.ReturnCode.I_Success)
+                    if (oDocument.CopyVaultToVault(iSubmittalFileId, moBaton.iServerId, ref iFileIdNew, CEnumerator.Document.DocumentType.DOCUMENT) != CEnumerator.ReturnCode.I_Success)
                         return eReturn;
 
                     //Newly generated FILE_ID will be mapped to the FILE_ID of the Add Document Schema 

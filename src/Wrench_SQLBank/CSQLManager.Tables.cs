@@ -5,7 +5,7 @@ namespace Wrench_SQLBank
 {
     public partial class CSQLManager
     {
-        #region Table and field names
+        #region Table and field names, select lists
 
         /// <summary>The name of a table of a module, given by the enum member that names it.</summary>
         public static string GetTable<TTable>(Modules eModule, TTable eTable) where TTable : struct, Enum
@@ -18,6 +18,12 @@ namespace Wrench_SQLBank
             where TTable : struct, Enum where TField : struct, Enum
         {
             return eField.ToString();
+        }
+
+        /// <summary>A query whose select list is left as it is (no fields named to filter it to).</summary>
+        public static string FilterFields(string responseString)
+        {
+            return responseString;
         }
 
         #endregion

@@ -500,5 +500,29 @@ namespace Wrench_Utilities
         }
 
         #endregion
+
+        /// <summary>Runs statements, all or none, and gives the number of rows each one touched.</summary>
+        public ReturnCode ExecuteSQL(List<string> oSQL, ref List<int> rlstAffectedRows)
+        {
+            List<int> lstRows = new List<int>();
+            try
+            {
+                Run(oCommand =>
+                {
+                    foreach (string sStatement in oSQL)
+                    {
+                        PrepareCommand(oCommand, sStatement, null, null);
+                        lstRows.Add(oCommand.ExecuteNonQuery());
+                    }
+                }, oSQL.Count > 1);
+            }
+            catch (DbException oEx)
+            {
+                moBaton.Messages.Add(oEx.Message);
+                return ReturnCode.Failure;
+            }
+            rlstAffectedRows = lstRows;
+            return ReturnCode.Success;
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Document
         [DataMember]
         public string BASE_64_STRING { get; set; }
         [DataMember]
-        public int FILE_TYPE { get; set; }
+        public string FILE_TYPE { get; set; }
         [DataMember]
         public string FILE_URL { get; set; }
     }

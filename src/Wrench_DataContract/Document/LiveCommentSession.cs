@@ -18,7 +18,7 @@ namespace Wrench_DataContract.Document
         [DataMember]
         public string REMARKS { get; set; }
         [DataMember]
-        public string REMINDER_DAYS { get; set; }
+        public int? REMINDER_DAYS { get; set; }
         [DataMember]
         public int SESSION_ID { get; set; }
         [DataMember]

@@ -23,5 +23,15 @@ namespace PelvaNix
         }
 
         #endregion
+
+        #region Document types
+
+        /// <summary>Document types (DOC_TYPE) as CDocument.49.cs names them; the numbers of CEnumerator.Document.DocumentType.</summary>
+        public enum Doc_Type
+        {
+            CORRESPONDENCE = Wrench_Shared.CEnumerator.Document.DocumentType.CORRESPONDENCE,
+        }
+
+        #endregion
     }
 }
