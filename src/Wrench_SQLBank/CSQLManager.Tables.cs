@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Modules = Wrench_Shared.CEnumerator.Modules;
 
 namespace Wrench_SQLBank
@@ -24,6 +27,21 @@ namespace Wrench_SQLBank
         public static string FilterFields(string responseString)
         {
             return responseString;
+        }
+
+        /// <summary>
+        /// The statement of a parameter set for a table: with bUpdate an UPDATE whose first row is the
+        /// key (the WHERE) and whose other rows are set, else the INSERT of GetSQL(table, set).
+        /// </summary>
+        public static string GetSQL(string strPXName, DataSet oDataSet, bool bUpdate)
+        {
+            if (!bUpdate)
+            {
+                return GetSQL(strPXName, oDataSet);
+            }
+            List<DataRow> oRows = ParmRows(oDataSet);
+            return "UPDATE " + strPXName + " SET " + string.Join(", ", oRows.Skip(1).Select(r => r["FIELD_NAME"] + " = " + Literal(r, null))) +
+                   " WHERE " + oRows[0]["FIELD_NAME"] + " = " + Literal(oRows[0], null);
         }
 
         #endregion
