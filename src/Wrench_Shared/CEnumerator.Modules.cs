@@ -1610,6 +1610,7 @@ namespace Wrench_Shared
             PARAMETER_VALIDATIONS = 20177,
             DOCUMENTSEARCH = 20178,
             mdlUtility = UTILITY,
+            DataTransport = DAO,
         }
     }
 }
