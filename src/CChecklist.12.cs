@@ -52,8 +52,8 @@ namespace PelvaNix
                 // The check uses the Update permission on the Finance financial-codes object. When
                 // access is denied, the method returns Failure without adding a checklist message,
                 // so the caller sees only what CheckSecurity reported.
-                if (goSecurity.CheckSecurity(CEnumerator.Objects.Finance, (int)Masters.Security.SecurityObject.FinancialCodes,
-              CEnumerator.Masters.Security.Permission.Update, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Allowed)
+                if (goSecurity.CheckSecurity(CEnumerator.Objects.Finance, (int)Masters.Security.FinancialCodes,
+              CEnumerator.Masters.Security.Update, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Allowed)
                 {
                     return eReturnCode;
                 }

@@ -15,7 +15,6 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator.Checklist;
 using static Wrench_Shared.CEnumerator;
 using Checklist = Wrench_DataContract.Checklist.Checklist;
-using Wrench_Shared.CEnumerator.Masters;
 using static Wrench_Shared.CEnumerator.Masters;
 namespace PelvaNix
 {

@@ -349,7 +349,7 @@ namespace PelvaNix
                                             // Sets Flag instead of returning, so all affected
                                             // groups are reported in one pass. The method then
                                             // still ends with fail.
-                                            moBaton.Messages.Add(30, blnIsError, sDescr, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.fail, aSubObjects);
+                                            moBaton.Messages.Add(MessageBank.GetMessage(CEnumerator.Modules.COST, 30), "", -1, blnIsError, sDescr, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.fail, aSubObjects);
                                             Flag = false;
                                         }
                                     }

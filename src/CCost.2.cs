@@ -50,7 +50,7 @@ namespace PelvaNix
                 oParmListConvert = new List<string>();
                 // Get next id
                 nLastInsertedId = GetNextId(CEnumerator.Cost.Identifiers.BUDGET_LINEITEM_ID, 
-                    CEnumerator.GetNextIdCalledFrom.CreateLineItem);
+                    (int)CEnumerator.GetNextIdCalledFrom.CreateLineItem);
                 // Set budget amount value
                 if (oBudgetLineItemRequest.BUDGET_QUANTITY != null)
                 {
@@ -111,7 +111,7 @@ namespace PelvaNix
                     moBaton.iUserId.ToString());
                 CSQLManager.MakeParm(ref oParmDataSet, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.Date,
                     objTools.GetDate(CEnumerator.TimeAccuracy.Day, false, CEnumerator.Utilities.CustomDateFormat.yyyymmdd_hyphen_with_time));
-                oParmListConvert.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZ_COST, CEnumerator.Cost.SQL.CREATE_BUDGET_LINEITEM, oParmDataSet));
+                oParmListConvert.Add(CSQLManager.GetSQL("COST_BUDGET_LINEITEM", oParmDataSet));
                 objDBManager = new CDBManager(ref moBaton);
                 // The list always holds the one statement added above, so this check does not fail
                 // here.
@@ -126,7 +126,7 @@ namespace PelvaNix
                         objNumGen = new CNumberGenerator(ref moBaton);
                         objNumGen.UpdateNumberGenerationStatus(
                             oBudgetLineItemRequest.BUDGET_LINEITEM_NO,
-                            CEnumerator.Modules.BIZ_COST, nLastInsertedId);
+                            (int)CEnumerator.Modules.BIZ_COST, nLastInsertedId);
                         // The message has no spaces around the number, so it reads e.g. "Budget
                         // line itemBL-7has been created".
                         LogOperation(CEnumerator.Cost.Operations.CREATE, nLastInsertedId,

@@ -63,7 +63,7 @@ namespace PelvaNix
                 // A null request is reported to the caller, and no statement is built.
                 if (oCommitmentInvoice == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Commitment, 2), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Commitment, 2), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
                     return oResult;
                 }
 
@@ -92,7 +92,7 @@ namespace PelvaNix
                                 arrValues = new List<string>();
                                 arrValues.Add(oCommitmentInvoice.invoiceAttachments[iAttachment].INVOICE_ATTACHMENT_ID.ToString());
                                 // The delete is keyed only by INVOICE_ATTACHMENT_ID.
-                                arrSQLs.Add(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS, arrValues));
+                                arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS, arrValues));
                             }
 
                             if (oCommitmentInvoice.invoiceAttachments[iAttachment].OPERATION_ID == (int)CEnumerator.Operations.Edit)
@@ -117,7 +117,7 @@ namespace PelvaNix
                                     {
                                         arrValues.Add(ssSQLs);
                                         arrValues.Add(oCommitmentInvoice.invoiceAttachments[iAttachment].INVOICE_ATTACHMENT_ID.ToString());
-                                        arrSQLs.Add(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kEditCOST_COMMITMENT_INVOICE_ATTACHMENTS_REMARKS, arrValues));
+                                        arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kEditCOST_COMMITMENT_INVOICE_ATTACHMENTS_REMARKS, arrValues));
                                     }
                                 }
                             }
@@ -221,7 +221,7 @@ namespace PelvaNix
                     {
                         arrValues.Add(ssSQLs);
                         arrValues.Add(oCommitmentInvoice.invoiceHeader.INVOICE_ID.ToString());
-                        arrSQLs.Add(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kEditCOST_COMMITMENT_INVOICE_REGISTER, arrValues));
+                        arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kEditCOST_COMMITMENT_INVOICE_REGISTER, arrValues));
                     }
                 }
 
@@ -254,7 +254,7 @@ namespace PelvaNix
                 arrValues = new List<string>();
                 // The exception text is passed into the error message. oResult stays Failed.
                 arrValues.Add(oError.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Commitment, 1, arrValues), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Commitment, 1, arrValues), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
             }
             finally
             {
@@ -315,7 +315,7 @@ namespace PelvaNix
                 oData = new DataSet();
                 // The child-details query finds the order and commitment that own this invoice. No
                 // row means the invoice does not exist.
-                oData = oDBManager.GetData(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kGetCommitmentInvoiceChildDetails, arrFields), false);
+                oData = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kGetCommitmentInvoiceChildDetails, arrFields), false);
 
                 if (oData != null && oData.Tables.Count > 0 && oData.Tables[0].Rows.Count > 0)
                 {
@@ -325,7 +325,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Commitment, 107), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Commitment, 107), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
                     return oResult;
                 }
                 CSecurity oSecurity = new CSecurity(ref moBaton);
@@ -393,8 +393,8 @@ namespace PelvaNix
                 arrFields.Add(oCommitmentInvoice.invoiceHeader.INVOICE_ID.ToString());
                 // Both deletes take the same INVOICE_ID argument, and both run in one batch: the
                 // register row first, then its attachments.
-                arrSQLs.Add(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_REGISTER_WITH_ID, arrFields));
-                arrSQLs.Add(CSQLManager.GetSQL(Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS_WITH_ID, arrFields));
+                arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_REGISTER_WITH_ID, arrFields));
+                arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS_WITH_ID, arrFields));
 
                 // The log entry is written and Success returned only when the batch succeeds.
                 // Otherwise the result stays Failed.
@@ -414,7 +414,7 @@ namespace PelvaNix
 
                 arrValues = new List<string>();
                 arrValues.Add(oError.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Commitment, 1, arrValues), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Commitment, 1, arrValues), string.Empty, -1, -1, string.Empty, CEnumerator.Priority.Low);
             }
             finally
             {

@@ -95,7 +95,7 @@ namespace PelvaNix
 
                     // A denied security check returns failure without adding a message here, so
                     // any message the user sees is left to CheckSecurity.
-                    if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
+                    if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, CEnumerator.Cost.Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
                     {
                         return oReturnCode;
                     }
@@ -132,7 +132,7 @@ namespace PelvaNix
                         // insert. It must stay before the security check, which is keyed on this
                         // order.
                         oCreateChangeRequest.changeRequestHeader.ORDER_ID = liOrderId;
-                        if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
+                        if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, CEnumerator.Cost.Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
                         {
                             return oReturnCode;
                         }
@@ -156,7 +156,7 @@ namespace PelvaNix
                             return oReturnCode;
                         }
                         oCreateChangeRequest.changeRequestHeader.ORDER_ID = liOrderId;
-                        if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
+                        if ((new CSecurity(ref moBaton)).CheckSecurity(Objects.CostSheets, oCreateChangeRequest.changeRequestHeader.ORDER_ID.Value, CEnumerator.Cost.Security.CreateChangeRequest, moBaton.msLoginName, false) != SecurityAccess.Granted)
                         {
                             return oReturnCode;
                         }
@@ -222,7 +222,7 @@ namespace PelvaNix
                     return oReturnCode;
                 }
                 // The id is taken before the insert, so a failed insert leaves that id unused.
-                liChangeRequestId = GetNextId(Identifiers.CostChangeRequestId, 1);
+                liChangeRequestId = GetNextId(CEnumerator.Cost.Identifiers.CostChangeRequestId, 1);
                 loTools = new CTools(ref moBaton);
                 oSQLs = new List<string>();
                 // loData starts as null here; MakeParm takes it by ref and builds the parameter
@@ -263,7 +263,7 @@ namespace PelvaNix
                 // The new id is written back to the header before items are created, so
                 // CreateChangeRequestItem can link each line to this header.
                 oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_ID = liChangeRequestId;
-                LogOperation(Operations.CreateChangeRequest, liChangeRequestId, "Change Request " + oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_REF_NO + " created");
+                LogOperation(CEnumerator.Cost.Operations.CreateChangeRequest, liChangeRequestId, "Change Request " + oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_REF_NO + " created");
 
                 // Detail lines are optional. A header with none is still stored and the call
                 // returns Success.

@@ -137,7 +137,7 @@ namespace PelvaNix
 
                                             lstNCRs.Add(oSubObject);
                                         }
-                                        moBaton.Messages.Add(30, intBOQId, strBOQCode, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, lstNCRs);
+                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 30), "", -1, intBOQId, strBOQCode, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, lstNCRs);
                                         // The method does not return here. The remaining groups
                                         // are still reported and the PO tracking check still runs,
                                         // but bValidate keeps the result at Failure.

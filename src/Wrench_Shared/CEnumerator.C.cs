@@ -121,24 +121,12 @@ namespace Wrench_Shared
             public const string NEW_MAIL_SERVER_UID = "NEW_MAIL_SERVER_UID";
         }
 
-        /// <summary>CCHECKLIST groups the enums below.</summary>
-        public static class CCHECKLIST
+        /// <summary>CCHECKLIST queries of the checklist SQL bank, as the callers name them.</summary>
+        public enum CCHECKLIST
         {
-            /// <summary>REMOVE_CHECKLIST_RULE values as the callers name them; spellings of one name are aliases.</summary>
-            public enum REMOVE_CHECKLIST_RULE
-            {
-                ToInt32 = 1,
-            }
-            /// <summary>REMOVE_CHECKLIST_RULE_DETAILS values as the callers name them; spellings of one name are aliases.</summary>
-            public enum REMOVE_CHECKLIST_RULE_DETAILS
-            {
-                ToInt32 = 1,
-            }
-            /// <summary>REMOVE_CHECKLIST_RULE_DETAILS_PERSON values as the callers name them; spellings of one name are aliases.</summary>
-            public enum REMOVE_CHECKLIST_RULE_DETAILS_PERSON
-            {
-                ToInt32 = 1,
-            }
+            REMOVE_CHECKLIST_RULE_DETAILS = 1,
+            REMOVE_CHECKLIST_RULE_DETAILS_PERSON = 2,
+            REMOVE_CHECKLIST_RULE = 3,
         }
 
         /// <summary>CCostMessage values as the callers name them; spellings of one name are aliases.</summary>

@@ -181,6 +181,7 @@ namespace Wrench_Shared
                 NG_COST_COMMITMENTBOQ_ID = 15,
                 OPERATION_LOG_ID = 16,
                 spBudgetDistributionId = 17,
+                CostChangeRequestId = CHANGE_REQUEST,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
@@ -230,6 +231,7 @@ namespace Wrench_Shared
                 Updated = 27,
                 UpdateItem = 28,
                 Update_Change_Request_Item = 29,
+                CreateChangeRequest = 30,
             }
             /// <summary>PaymentTermType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PaymentTermType

@@ -480,6 +480,7 @@ namespace Wrench_Shared
                 CREATE_USER = 75,
                 SecurityObject = 20156,
                 Permission = 20157,
+                FinancialCodes = 76,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

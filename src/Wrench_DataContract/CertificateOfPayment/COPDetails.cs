@@ -12,11 +12,11 @@ namespace Wrench_DataContract.CertificateOfPayment
     public class COPDetails
     {
         [DataMember]
-        public string CERTIFICATION_AMOUNT { get; set; }
+        public decimal? CERTIFICATION_AMOUNT { get; set; }
         [DataMember]
         public DateTime? CERTIFIED_ON { get; set; }
         [DataMember]
-        public string CLAIMED_AMOUNT { get; set; }
+        public decimal? CLAIMED_AMOUNT { get; set; }
         [DataMember]
         public int? COMMITMENT_ID { get; set; }
         [DataMember]

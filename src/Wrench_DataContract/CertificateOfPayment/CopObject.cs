@@ -14,7 +14,7 @@ namespace Wrench_DataContract.CertificateOfPayment
         [DataMember]
         public decimal? CERTIFYING_AMOUNT { get; set; }
         [DataMember]
-        public string OBJECT_ID { get; set; }
+        public int? OBJECT_ID { get; set; }
         [DataMember]
         public int? OBJECT_TYPE { get; set; }
         [DataMember]

@@ -1,0 +1,11 @@
+namespace Wrench_Shared
+{
+    /// <summary>
+    /// Common numbers read by CDefectManagement.19.cs.
+    /// </summary>
+    public static class CConstantCommon
+    {
+        public const int ZERO = 0;
+        public const int ONE = 1;
+    }
+}
