@@ -52,7 +52,7 @@ return oRtn;
 }
 
                 CSecurity oSecurity = new CSecurity(ref moBaton);
-                CEnumerator.SecurityAccess sa = oSecurity.CheckSecurity<Security>(Objects.Checklist, ChecklistFunctions.REMOVE_CHECKLIST, Security.All, moBaton.msLoginName);
+                CEnumerator.SecurityAccess sa = oSecurity.CheckSecurity<Masters.Security>(Objects.Checklist, ChecklistFunctions.REMOVE_CHECKLIST, Masters.Security.All, moBaton.msLoginName);
 
 // A denied security check returns without adding a message of its own here.
 if (sa != CEnumerator.SecurityAccess.Approved)
@@ -242,7 +242,7 @@ return oRtn;
 }
 
                 CSecurity oSecurity = new CSecurity(ref moBaton);
-                CEnumerator.SecurityAccess sa = oSecurity.CheckSecurity<Security>(Objects.Checklist, ChecklistFunctions.ADD_USER_GROUP_LINK, Security.ReadOnly, moBaton.msLoginName);
+                CEnumerator.SecurityAccess sa = oSecurity.CheckSecurity<Masters.Security>(Objects.Checklist, ChecklistFunctions.ADD_USER_GROUP_LINK, Masters.Security.ReadOnly, moBaton.msLoginName);
 
 // A denied security check only clears the flag, so the item checks below still run and add their
 // messages.
@@ -257,7 +257,7 @@ if (oCheckListUserGroup != null && oCheckListUserGroup.checklistUserGroups.Count
 oUserGroupLists = new List<ChecklistUserGroupHeader>();
 // Only entries marked Add are checked for inheritance here; entries with any other operation id
 // are not looked at in this block.
-oUserGroupLists = oCheckListUserGroup.checklistUserGroups.Where(x => x.OPERATION_ID == (int)COMMON.Operations.Add).ToList();
+oUserGroupLists = oCheckListUserGroup.checklistUserGroups.Where(x => x.OPERATION_ID == (int)CEnumerator.Operations.Add).ToList();
 
 if (oUserGroupLists != null && oUserGroupLists.Count > 0)
 {
@@ -288,7 +288,7 @@ lbValidate = false;
 oCheckListUserGroupLists = new List<ChecklistUserGroupHeader>();
 // Entries marked Delete must point to an existing item detail row and an existing user group; each
 // missing one adds its own message.
-oCheckListUserGroupLists = oCheckListUserGroup.checklistUserGroups.Where(x => x.OPERATION_ID == (int)COMMON.Operations.Delete).ToList();
+oCheckListUserGroupLists = oCheckListUserGroup.checklistUserGroups.Where(x => x.OPERATION_ID == (int)CEnumerator.Operations.Delete).ToList();
 
 if (oCheckListUserGroupLists != null && oCheckListUserGroupLists.Count > 0)
 {

@@ -34,7 +34,7 @@ namespace PelvaNix
             DataSet oDs = null;
             CDocument oCDocument = null;
             List<string> oParam = null;
-            List<SQL> oSQLList = null;
+            List<Wrench_DataContract.Utilities.SQL> oSQLList = null;
             DataSet oCurrentSnagLog = null;
             DataSet oDsProcess = null;
             DataSet dsProces = null;
@@ -92,8 +92,8 @@ namespace PelvaNix
                 oParamList = new List<string>();
                 oParamList.Add(oSnagProcess.snagProcessHeader.SNAG_ID.Value.ToString());
                 sStatement = CSQLManager.GetSQL(Modules.DEFECT_MANAGEMENT, 7);
-                oSQLList = new List<SQL>();
-                oSQLList.Add(new SQL { Query = sStatement, Parameter = oParamList });
+                oSQLList = new List<Wrench_DataContract.Utilities.SQL>();
+                oSQLList.Add(new Wrench_DataContract.Utilities.SQL { Query = sStatement, Parameter = oParamList });
 
                 oCurrentSnagLog = new DataSet();
                 oCurrentSnagLog = oCDBManager.GetData(oSQLList) as DataSet;
@@ -162,7 +162,7 @@ namespace PelvaNix
                     {
                         // A new log id is reserved before the insert. It is stored as the
                         // SNAG_PROCESS_ID of this log row and of any image rows queued below.
-                        iSnagProcessId = GetNextId(Identifiers.SNAG_PROCESS, 1);
+                        iSnagProcessId = GetNextId(CEnumerator.DefectManagement.Identifiers.SNAG_PROCESS, 1);
                         oDs = new DataSet();
                         CSQLManager.MakeParm(ref oDs, "SNAG_PROCESS_ID", DataTypes.INTEGER, iSnagProcessId.ToString(), DBOperators.EQUALS);
                         CSQLManager.MakeParm(ref oDs, "SNAG_ID", DataTypes.INTEGER, iSnagId.ToString(), DBOperators.EQUALS);
@@ -402,14 +402,14 @@ namespace PelvaNix
                         List<MailInternalUser> memberUsers = oDsProcess.Tables[0].AsEnumerable().Select(row => new MailInternalUser
                         {
                             USER_ID = row.Field<Int32>("USER_ID"),
-                            MAIL_MODE = (int)MailMode.TO,
+                            MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO,
                         }).ToList();
 
                         oMailList = new MailList();
                         oMailRequest = new MailRequest();
                         oMailRequest.mailList = new List<MailList>();
                         oMailList.PROCESS_ID = iProcessId;
-                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_THREAD_SUB_MSNG, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)MailContentType.TEXT };
+                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_THREAD_SUB_MSNG, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.TEXT };
 
                         oMailList.mailInternalUsers = new List<MailInternalUser>();
                         oMailList.mailInternalUsers.AddRange(memberUsers);
@@ -441,14 +441,14 @@ namespace PelvaNix
                         List<MailInternalUser> rejectUsers = oDsProcess.Tables[0].AsEnumerable().Select(row => new MailInternalUser
                         {
                             USER_ID = row.Field<Int32>("USER_ID"),
-                            MAIL_MODE = (int)MailMode.TO,
+                            MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO,
                         }).ToList();
 
                         oMailList = new MailList();
                         oMailRequest = new MailRequest();
                         oMailRequest.mailList = new List<MailList>();
                         oMailList.PROCESS_ID = iProcessId;
-                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_QA_REJECT, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)MailContentType.TEXT };
+                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_QA_REJECT, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.TEXT };
 
                         oMailList.mailInternalUsers = new List<MailInternalUser>();
                         oMailList.mailInternalUsers.AddRange(rejectUsers);
@@ -490,14 +490,14 @@ namespace PelvaNix
                         oMailRequest = new MailRequest();
                         oMailRequest.mailList = new List<MailList>();
                         oMailList.PROCESS_ID = iProcessId;
-                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_ASSIGNED_TO_APPROVER, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)MailContentType.TEXT };
+                        oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_ASSIGNED_TO_APPROVER, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.TEXT };
 
                         oMailList.mailInternalUsers = new List<MailInternalUser>();
                         // Only the first row's APPROVER is used. Tables[1] and Tables[2] are read
                         // without a count check, so the three queries must each return a table.
                         if (dsProces.Tables[0].Rows.Count > 0)
                         {
-                            oMailList.mailInternalUsers.Add(new MailInternalUser { USER_ID = Convert.ToInt32(dsProces.Tables[0].Rows[0]["APPROVER"]), MAIL_MODE = (int)MailMode.TO });
+                            oMailList.mailInternalUsers.Add(new MailInternalUser { USER_ID = Convert.ToInt32(dsProces.Tables[0].Rows[0]["APPROVER"]), MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO });
                             bType = true;
                         }
 
@@ -506,7 +506,7 @@ namespace PelvaNix
                             List<MailInternalUser> memberUsers = dsProces.Tables[1].AsEnumerable().Select(row => new MailInternalUser
                             {
                                 USER_ID = row.Field<Int32>("USER_ID"),
-                                MAIL_MODE = (int)MailMode.TO,
+                                MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO,
                             }).ToList();
 
                             oMailList.mailInternalUsers.AddRange(memberUsers);
@@ -517,7 +517,7 @@ namespace PelvaNix
                             List<MailInternalUser> supervisorUsers = dsProces.Tables[2].AsEnumerable().Select(row => new MailInternalUser
                             {
                                 USER_ID = row.Field<Int32>("USER_ID"),
-                                MAIL_MODE = (int)MailMode.TO,
+                                MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO,
                             }).ToList();
 
                             oMailList.mailInternalUsers.AddRange(supervisorUsers);
@@ -559,7 +559,7 @@ namespace PelvaNix
                                                                              .Select(row => new MailInternalUser
                                                                              {
                                                                                  USER_ID = row.Field<Int32>("USER_ID"),
-                                                                                 MAIL_MODE = (int)MailMode.TO,
+                                                                                 MAIL_MODE = (int)CEnumerator.Mail.MailMode.TO,
                                                                              }).ToList();
                         if (supervisorUsers.Count > 0)
                         {
@@ -567,7 +567,7 @@ namespace PelvaNix
                             oMailRequest = new MailRequest();
                             oMailRequest.mailList = new List<MailList>();
                             oMailList.PROCESS_ID = iProcessId;
-                            oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_SUP_SUB_MSNG, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)MailContentType.TEXT };
+                            oMailList.mailHeader = new MailHeader { OBJECT_ID = new List<int> { iSnagId }, OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_NEW_LOG, SUB_OPERATION_ID = (int)CEnumerator.Mail.SnagIntegration.SNAG_SUP_SUB_MSNG, EXT_MAIL_TYPE = (int)CEnumerator.MailType.INTERNAL, CONTENT_TYPE = (int)CEnumerator.Mail.MailContentType.TEXT };
 
                             oMailList.mailInternalUsers = new List<MailInternalUser>();
                             oMailList.mailInternalUsers.AddRange(supervisorUsers);
@@ -589,7 +589,7 @@ namespace PelvaNix
                     // The mail is saved on a background task with its own copy of the baton, so
                     // the caller's baton can be released or reused. Failures in the task are not
                     // reported back and do not change the return code.
-                    Task.Factory.StartNew(() =>
+                    System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
                         oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SAVE, ref oDsMailDetails, true, true);
                     });

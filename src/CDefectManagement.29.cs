@@ -92,7 +92,7 @@ namespace PelvaNix
                 // The id is reserved before any insert is built, because every child row (resolve,
                 // notification and closure users, images, files, documents, tasks) references it
                 // as ISSUE_ID.
-                nextId = GetNextId(CEnumerator.DefectManagement.Identifiers.IssueIdentifier, BussinessLogic);
+                nextId = GetNextId(CEnumerator.DefectManagement.Identifiers.IssueIdentifier, 1);
 
                 dataSet = new DataSet();
                 CSQLManager.MakeParm(ref dataSet, "ISSUE_ID", CEnumerator.DBManager.DataTypes.Int32, nextId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);

@@ -69,7 +69,7 @@ namespace PelvaNix
                 ConfigValues.Add(oNCRList.nCRHeader.NCR_ID.Value.ToString());
 
                 moDsValidate = new DataSet();
-                moDsValidate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRHeaderDetails, ConfigValues), "NCR_STATUS,CREATED_BY,APPROVER,NCR_TYPE_ID"));
+                moDsValidate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRHeaderDetails, ConfigValues), "NCR_STATUS,CREATED_BY,APPROVER,NCR_TYPE_ID"));
 
                 if (moDsValidate == null || moDsValidate.Tables.Count < 1 || moDsValidate.Tables[0].Rows.Count < 1)
                 {
@@ -181,7 +181,7 @@ namespace PelvaNix
                 ConfigValues = new List<string>();
                 ConfigValues.Add(oNCRList.nCRHeader.NCR_ID.ToString());
 
-                string msSql = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRHeaderDetails);
+                string msSql = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRHeaderDetails);
                 List<SQL> oSqlList = new List<SQL>
                 {
                     new SQL()
@@ -198,9 +198,9 @@ namespace PelvaNix
                 // The result tables follow the order of oSqlList: 0 is the header, 1 is the
                 // my-task users, 2 is the responders and 3 is the watchers. The mail code below
                 // indexes these tables by that position.
-                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRMyTaskDetails, ConfigValues) });
-                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRResponderDetails, ConfigValues) });
-                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRWatcherDetails, ConfigValues) });
+                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRMyTaskDetails, ConfigValues) });
+                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRResponderDetails, ConfigValues) });
+                oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRWatcherDetails, ConfigValues) });
                 moDsValidate = new DataSet();
                 moDsValidate = oDBManager.GetData(oSqlList);
 
@@ -226,8 +226,8 @@ namespace PelvaNix
                 moDsAttachments = new DataSet();
                 // Attachment file ids are read now, because DeleteNCRAttachment and
                 // DeleteNCRResponseAttachment remove these rows before the files are deleted.
-                moSqlGetList.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT,(int)CEnumerator.DefectManagement.DefectManagement.GetNCRAttachmentDetails, ConfigValues), "FILE_ID"));
-                moSqlGetList.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.GetNCRResponseAttachmentDetails, ConfigValues), "FILE_ID"));
+                moSqlGetList.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT,(int)CEnumerator.DefectManagement.GetNCRAttachmentDetails, ConfigValues), "FILE_ID"));
+                moSqlGetList.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.GetNCRResponseAttachmentDetails, ConfigValues), "FILE_ID"));
                 moDsAttachments = oDBManager.GetData(moSqlGetList);
 
                 oFileDataSet = new DataSet();
@@ -242,20 +242,20 @@ namespace PelvaNix
                 // The delete statements are appended to moSqlGetList, which still holds the two
                 // attachment selects. ExecuteSQL therefore runs those selects along with the
                 // deletes.
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRHdrExt, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRHdr, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRDet, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRAttachment, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRResponseAttachment, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRWatcher, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteNCRExtention, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.ClearParentNCRReference, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRHdrExt, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRHdr, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRDet, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRAttachment, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRResponseAttachment, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRWatcher, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteNCRExtention, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.ClearParentNCRReference, ConfigValues));
                 // The notification type is appended after ClearParentNCRReference. Only the two
                 // statements built after it receive the second value. A type other than Quality
                 // maps to SafetyNCR.
                 ConfigValues.Add(miNCRType == (int)CEnumerator.DefectManagement.NCRTypes.Quality ? ((int)CEnumerator.NotificationTypes.InternalQualityNCR).ToString() : ((int)CEnumerator.NotificationTypes.SafetyNCR).ToString());
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteMyListForDefMgmt, ConfigValues));
-                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DefectManagement.DeleteMyTaskForNotificationDefMgmt, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteMyListForDefMgmt, ConfigValues));
+                moSqlGetList.Add(CSQLManager.GetSQL(DEFECTMANAGEMENT, (int)CEnumerator.DefectManagement.DeleteMyTaskForNotificationDefMgmt, ConfigValues));
 
                 ////Frame the email Object 
 
@@ -404,12 +404,12 @@ namespace PelvaNix
                 string msLogEvent = "NonConformance Quality '" + msNCRNumber + "' has been removed.";
                 if (miNCRType == (int)CEnumerator.DefectManagement.NCRTypes.Quality)
                 {
-                    LogOperation(Operations.REMOVE, msLogEvent, oNCRList.nCRHeader.NCR_ID.Value, (int)CEnumerator.Actuals.NumberGenerationTypes.NonConformanceQualitySafety);
+                    LogOperation(CEnumerator.DefectManagement.Operations.REMOVE, msLogEvent, oNCRList.nCRHeader.NCR_ID.Value, (int)CEnumerator.Actuals.NumberGenerationTypes.NonConformanceQualitySafety);
                 }
                 else if (miNCRType == (int)CEnumerator.DefectManagement.NCRTypes.Safety)
                 {
                     msLogEvent = "NonConformance Safety '" + msNCRNumber + "' has been removed.";
-                    LogOperation(Operations.REMOVE, msLogEvent, oNCRList.nCRHeader.NCR_ID.Value, (int)CEnumerator.Actuals.NumberGenerationTypes.NonConformanceQualitySafety);
+                    LogOperation(CEnumerator.DefectManagement.Operations.REMOVE, msLogEvent, oNCRList.nCRHeader.NCR_ID.Value, (int)CEnumerator.Actuals.NumberGenerationTypes.NonConformanceQualitySafety);
                 }
 
                 // The result is set to SUCCESS once the deletes have run. A later failure in
@@ -470,7 +470,7 @@ namespace PelvaNix
                     // The task is not awaited. This method returns before the mail is sent, and
                     // its catch block never sees mail failures. oDsMailDetails is captured by
                     // reference for the task.
-                    var myTask = Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.NEW_MAIL, ref oDsMailDetails, true, true));
+                    var myTask = System.Threading.Tasks.Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.NEW_MAIL, ref oDsMailDetails, true, true));
                 }
 
             }

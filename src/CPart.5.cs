@@ -36,7 +36,7 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region get the schema of the custom properties
                 oCustProperty = new CCustomProperties(ref moBaton);
                 oCustPropertyDs = oCustProperty.GetSchemaSaveCustomProperties();
@@ -90,7 +90,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 oCustProperty = null;
                 olstMsgParam = null;
@@ -119,7 +119,7 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region check for the operation ID
                 // OPERATION_ID 1 is the create operation. ValidateUpdatePart requires 2 for the
                 // same check.
@@ -210,7 +210,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 olstMsgParam = null;
                 oDbManager = null;
@@ -244,7 +244,7 @@ namespace PelvaNix
 
             try
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsEntry);
                 #region check for the operation ID
                 // OPERATION_ID 2 is the update operation.
                 if (oPart == null || oPart.PartInfo.OPERATION_ID != 2)
@@ -369,7 +369,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiag.WrenchDiagnosis(eTrigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
+                oDiag.WrenchDiagnosis(trigger: Enumerator.DiagnosisTrigger.ExternalMethodsExit);
                 oDiag = null;
                 olstMsgParam = null;
                 oDbManager = null;

@@ -446,8 +446,8 @@ namespace PelvaNix
                     OBJECT_ID = new List<int> { iRFIConversationID },
                     OPERATION_ID = (int)RFIOperations.Email,
                     SUB_OPERATION_ID = iType,
-                    EXT_MAIL_TYPE = (int)CMail.MailType.Advanced,
-                    CONTENT_TYPE = (int)Wrench_Mail.CMailManager.MailContentType.HTML
+                    EXT_MAIL_TYPE = (int)CEnumerator.MailType.Advanced,
+                    CONTENT_TYPE = (int)CEnumerator.Mail.ContentTypes.HTML
                 };
                 oMailList.mailInternalUsers = oMailUsers;
                 oMailRequest.mailList.Add(oMailList);

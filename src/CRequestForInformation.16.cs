@@ -27,7 +27,7 @@ namespace PelvaNix
             CEnumerator.ReturnCode iReturnCode = CEnumerator.ReturnCode.Failed;
             Wrench_Utilities.CDiagnostics oDiagnostics = new Wrench_Utilities.CDiagnostics(ref moBaton);
             Wrench_Utilities.CDBManager oDBManager = new Wrench_Utilities.CDBManager(ref moBaton);
-            Wrench_Utilities.CUtility oUtility = new CUtility(ref moBaton);
+            CUtility oUtility = new CUtility(ref moBaton);
             Wrench_Utilities.CTools oTools = new Wrench_Utilities.CTools(ref moBaton);
             List<string> oParseFieldList = null;
             List<string> oParameterList = null;

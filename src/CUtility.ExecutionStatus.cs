@@ -10,8 +10,8 @@ namespace PelvaNix
         /// </summary>
         public enum ExecutionStatus
         {
-            Success = CEnumerator.ReturnCode.Success,
-            Failure = CEnumerator.ReturnCode.Failure,
+            Success = (int)CEnumerator.ReturnCode.Success,
+            Failure = (int)CEnumerator.ReturnCode.Failure,
         }
         #endregion
     }

@@ -75,7 +75,7 @@ namespace PelvaNix
                     return iRetVal;
                 }
                 //------------------- Get next PartID for new Part --------
-                iPartId = GetNextId(Identifiers.Part, 1);
+                iPartId = GetNextId(CEnumerator.Part.Identifiers.Part, 1);
                 // The id is stored on the input object because the later helpers read
                 // oPart.PartInfo.PART_ID rather than the local variable.
                 oPart.PartInfo.PART_ID = iPartId;
@@ -395,7 +395,7 @@ namespace PelvaNix
                 }
                 // Logged whenever the transaction committed, even when some attachment step
                 // failed.
-                LogOperation(LogOperations.Create, oPart.PartInfo.PART_ID.Value, 0, "Part created.");
+                LogOperation(CEnumerator.Part.LogOperations.Create, oPart.PartInfo.PART_ID.Value, 0, "Part created.");
                 if (bIsSuccess == true)
                 {
                     iRetVal = ReturnCode.Success;

@@ -971,6 +971,12 @@ namespace Wrench_Shared
                 SortingRule = 2,
                 LineItem = 3,
             }
+            /// <summary>Checklist functions, the object ids CheckSecurity is asked about.</summary>
+            public static class ChecklistFunctions
+            {
+                public const int REMOVE_CHECKLIST = 2;
+                public const int ADD_USER_GROUP_LINK = 3;
+            }
         }
 
         /// <summary>Checklist_Selection_Set values as the callers name them; spellings of one name are aliases.</summary>

@@ -457,6 +457,23 @@ namespace Wrench_Shared
                 REQUEST_OBJECT_NULL = 1,
                 CREATE_ISSUE_GROUP_EXCEPTION = 2,
             }
+            /// <summary>Numbers of the NCR queries of the defect-management SQL bank.</summary>
+            public const int GetNCRHeaderDetails = 301;
+            public const int GetNCRMyTaskDetails = 302;
+            public const int GetNCRResponderDetails = 303;
+            public const int GetNCRWatcherDetails = 304;
+            public const int GetNCRAttachmentDetails = 305;
+            public const int GetNCRResponseAttachmentDetails = 306;
+            public const int DeleteNCRHdrExt = 307;
+            public const int DeleteNCRHdr = 308;
+            public const int DeleteNCRDet = 309;
+            public const int DeleteNCRAttachment = 310;
+            public const int DeleteNCRResponseAttachment = 311;
+            public const int DeleteNCRWatcher = 312;
+            public const int DeleteNCRExtention = 313;
+            public const int ClearParentNCRReference = 314;
+            public const int DeleteMyListForDefMgmt = 315;
+            public const int DeleteMyTaskForNotificationDefMgmt = 316;
         }
     }
 }

@@ -368,6 +368,7 @@ namespace Wrench_Shared
             INTERNAL = 2,
             Internal = INTERNAL,
             Outlook = 3,
+            Advanced = 4,
         }
     }
 

@@ -481,6 +481,8 @@ namespace Wrench_Shared
                 SecurityObject = 20156,
                 Permission = 20157,
                 FinancialCodes = 76,
+                All = ALL_OPERATIONS,
+                ReadOnly = VIEW,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

@@ -582,6 +582,33 @@ namespace Wrench_Shared
                 WorkInProcess = 9,
                 RELEASED = 10,
             }
+            /// <summary>ChangeApproval: the approval mode of a part (APPROVAL_MODE; 0 is the database default).</summary>
+            public enum ChangeApproval
+            {
+                Normal = 0,
+            }
+            /// <summary>PartManagementMessages: message numbers of part creation (MasterData module).</summary>
+            public enum PartManagementMessages
+            {
+                PART_CREATION_FAILED = 1,
+                PART_PROPERTY_SAVE_FAILED = 2,
+                PART_PLANT_PROPERTY_SAVE_FAILED = 3,
+                INSERT_PART_EXP_LOG_FAILED = 4,
+            }
+            /// <summary>PartOperations: the OPERATION_ID that marks a child row of a part to be added.</summary>
+            public enum PartOperations
+            {
+                DOCUMENT = 10,
+                RELATED_ITEM = 13,
+                SNV = 14,
+                CREATE = 20,
+                ALTERNATIVE_UOM = 23,
+            }
+            /// <summary>PartPlantOperations: the OPERATION_ID that marks a plant row of a part to be added.</summary>
+            public enum PartPlantOperations
+            {
+                CREATE = 18,
+            }
         }
 
         /// <summary>PartMessages values as the callers name them; spellings of one name are aliases.</summary>

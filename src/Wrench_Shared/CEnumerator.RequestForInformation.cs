@@ -333,6 +333,15 @@ namespace Wrench_Shared
                 GetRFIConversationDetails = 2,
                 UpdateReplyForwardRFI = 3,
             }
+            /// <summary>RFIDetails: queries of the RFI SQL bank that read a request and its conversation.</summary>
+            public enum RFIDetails
+            {
+                GetRFIDetails = 101,
+                GetRFIConversationDetails = 102,
+                GetRFIRecipientsWithTypes = 103,
+                GetRFIConversationUserDetails = 104,
+                GetRFIConversationDocumentList = 105,
+            }
         }
     }
 }

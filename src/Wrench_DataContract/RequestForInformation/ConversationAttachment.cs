@@ -20,7 +20,7 @@ namespace Wrench_DataContract.RequestForInformation
         [DataMember]
         public int? OBJECT_ID { get; set; }
         [DataMember]
-        public int OBJECT_TYPE { get; set; }
+        public int? OBJECT_TYPE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
     }

@@ -18,7 +18,7 @@ namespace Wrench_DataContract.RequestForInformation
         [DataMember]
         public int? PARENT_RFI_CONVERSATION_ID { get; set; }
         [DataMember]
-        public int RFI_CONVERSATION_ID { get; set; }
+        public int? RFI_CONVERSATION_ID { get; set; }
         [DataMember]
         public int? SEND { get; set; }
     }

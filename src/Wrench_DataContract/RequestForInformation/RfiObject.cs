@@ -12,9 +12,9 @@ namespace Wrench_DataContract.RequestForInformation
     public class RfiObject
     {
         [DataMember]
-        public int OBJECT_ID { get; set; }
+        public int? OBJECT_ID { get; set; }
         [DataMember]
-        public int OBJECT_TYPE { get; set; }
+        public int? OBJECT_TYPE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

@@ -11,5 +11,11 @@ namespace Wrench_DataContract.Utilities
     {
         /// <summary>Process id of the input row.</summary>
         [DataMember] public int? PROCESS_ID { get; set; }
+
+        /// <summary>Kinds of process a log row is written for.</summary>
+        public enum ProcessTypes
+        {
+            Approval = 1,
+        }
     }
 }
