@@ -13,6 +13,7 @@ namespace PelvaNix
         {
             S_ERROR = 1,
             E_INPUT_INVALID = 2,
+            W_SNAG_NOTAVAIL = 3,
         }
 
         /// <summary>

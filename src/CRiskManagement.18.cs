@@ -135,7 +135,7 @@ namespace PelvaNix
                     // The audit entry is queued before the insert runs, so it carries the id taken
                     // earlier. It is only written by LogOperation further down, after the actionee
                     // and notify steps have added their own entries to the same list.
-                    oTools.AuditChange(oCreateRiskAction.liLogDetails, CEnumerator.Objects.RISK, oCreateRiskAction.riskAction.RISK_ID.Value, 0, (int)LogOperation.CREATE, CEnumerator.Objects.RISK_ACTION, iRiskActionId, 0, "RISK_ACTION", "", "RISK_ACTION_ID = " + iRiskActionId, oDs, sSuccessMessage, false);
+                    oTools.AuditChange(oCreateRiskAction.liLogDetails, CEnumerator.Objects.RISK, oCreateRiskAction.riskAction.RISK_ID.Value, 0, (int)CEnumerator.Operations.CREATE, CEnumerator.Objects.RISK_ACTION, iRiskActionId, 0, "RISK_ACTION", "", "RISK_ACTION_ID = " + iRiskActionId, oDs, sSuccessMessage, false);
 
                     // The insert runs on its own, ahead of the people lists. If ManageRiskActionee
                     // or ManageRiskNotify fails later, the action row stays in place and the

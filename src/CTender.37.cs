@@ -344,7 +344,7 @@ namespace PelvaNix
                         OBJECT_ID = new List<int> { variableTenderId },
                         OPERATION_ID = (int)CEnumerator.MailOperation.VendorTenders,
                         SUB_OPERATION_ID = (int)CEnumerator.Mail.TenderMailOperation.Inviation,
-                        EXT_MAIL_TYPE = (long)CEnumerator.MailExtType.Workflow,
+                        EXT_MAIL_TYPE = (int)CEnumerator.MailExtType.Workflow,
                         CONTENT_TYPE = (int)CEnumerator.Mail.ContentType.Email,
                         ADDITIONAL_INFORMATION = strings
 

@@ -214,7 +214,7 @@ namespace PelvaNix
                                     // method returns before the mail is inserted, and a failure
                                     // inside the task never reaches this method's catch or return
                                     // value.
-                                    Task.Factory.StartNew(() => {
+                                    System.Threading.Tasks.Task.Factory.StartNew(() => {
                                         // oDsMailDetails is captured by the lambda and passed by
                                         // ref, so the task works on whatever that variable holds
                                         // when it runs.

@@ -15,6 +15,7 @@ using Microsoft.Identity.Client;
 using System.Net.Mail;
 using Document = Wrench_Shared.CEnumerator.Document;
 using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
+using DBOperators = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 
 namespace PelvaNix
 {

@@ -415,7 +415,7 @@ namespace PelvaNix
                 CEnumerator.VendorManagement.Operations oOperation = CEnumerator.VendorManagement.Operations.UpdateVendorPrequal;
                 // The log entry carries the new file id and is written only after the status batch
                 // succeeds.
-                LogOperation(oOperation, oVendorPrequalification.vendorPrequalificationDetail.PREQUALIFICATION_DTL_ID.Value, "Vendor " + loDataSet.Tables[0].Rows[0]["VENDOR_NAME"].ToString() + " updated prequalification " + loDataSet.Tables[0].Rows[0]["PREQUALIFICATION_REF_NO"].ToString(), bCoreTableOperation: true, lnNewFileOID);
+                LogOperation(oOperation, oVendorPrequalification.vendorPrequalificationDetail.PREQUALIFICATION_DTL_ID.Value, "Vendor " + loDataSet.Tables[0].Rows[0]["VENDOR_NAME"].ToString() + " updated prequalification " + loDataSet.Tables[0].Rows[0]["PREQUALIFICATION_REF_NO"].ToString(), bPrequalification: true, lnNewFileOID);
 
                 if (lbPropertyReaded)
                     lnRetVal = CEnumerator.ReturnCode.Successful;

@@ -39,7 +39,7 @@ namespace PelvaNix
                 if (oGetVendorRegistrationList == null || oGetVendorRegistrationList.objectProperties == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, 2), "", -1, -1, "", 1, null, MessageType.ERROR, null, ReturnCode.FAILURE, null);
-                    moBaton.Messages.ProcessStatus = ProcessStatus.FAILURE;
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                     return oDataResponse;
                 }
 
@@ -94,7 +94,7 @@ namespace PelvaNix
                 }
 
                 oDataResponse = oDBManager.GetData(odicSQLBatchList);
-                moBaton.Messages.ProcessStatus = ProcessStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Success;
             }
             catch (Exception oException)
             {
@@ -268,7 +268,7 @@ namespace PelvaNix
                 if (oGetVendorRegistrationNotificationPoolRequest == null || oGetVendorRegistrationNotificationPoolRequest.objectProperties == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, 2), "", -1, -1, "", 1, null, MessageType.ERROR, null, ReturnCode.FAILURE, null);
-                    moBaton.Messages.ProcessStatus = ProcessStatus.FAILURE;
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                     return oDataResponse;
                 }
 
@@ -324,7 +324,7 @@ namespace PelvaNix
                 }
 
                 oDataResponse = oDBManager.GetData(odicSQLBatchList);
-                moBaton.Messages.ProcessStatus = ProcessStatus.SUCCESS;
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Success;
             }
             catch (Exception oException)
             {

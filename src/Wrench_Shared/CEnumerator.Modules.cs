@@ -1609,6 +1609,7 @@ namespace Wrench_Shared
             Mod_Transmittal_Management = 2040,
             PARAMETER_VALIDATIONS = 20177,
             DOCUMENTSEARCH = 20178,
+            BATCH = 20701,
         }
     }
 }

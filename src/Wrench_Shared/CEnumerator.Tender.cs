@@ -195,6 +195,7 @@ namespace Wrench_Shared
                 Reject = 4,
                 REVISED = 5,
                 REVISED_SPLIT_UP = 6,
+                LOG_BUYER_TENDER = 7,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
@@ -479,6 +480,16 @@ namespace Wrench_Shared
                 UpdateBidAttachment = 1,
                 DestroyBidAttachment = 2,
                 GetTenderVendors = 3,
+            }
+            /// <summary>DMLStatus: the VENDOR_STATUS a bid header is written with; a completed bid is a submitted one.</summary>
+            public enum DMLStatus
+            {
+                Completed = VendorStatus.Submitted,
+            }
+            /// <summary>BidOwner: the ORIGIN_TYPE a bid mail is picked by.</summary>
+            public enum BidOwner
+            {
+                Vendor = (int)OriginAndUserType.Vendor,
             }
         }
     }

@@ -135,6 +135,7 @@ namespace Wrench_Shared
             Y_M_D_T2 = Second,
             ddmmyyy = Day,
             Accuracy3 = Millisecond,
+            DFLTDateTimeFormat = Second,
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Wrench_DataContract.VendorManagement
         [DataMember]
         public string PROPERTY_VALUE { get; set; }
         [DataMember]
-        public string SCORE { get; set; }
+        public decimal? SCORE { get; set; }
         [DataMember]
         public List<VendorPrequalificationPropertyLOV> vendorPrequalificationPropertyLOVs { get; set; }
         [DataMember]
