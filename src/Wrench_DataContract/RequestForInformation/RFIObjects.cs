@@ -12,8 +12,8 @@ namespace Wrench_DataContract.RequestForInformation
     public class RFIObjects
     {
         [DataMember]
-        public int OBJECT_ID { get; set; }
+        public int? OBJECT_ID { get; set; }
         [DataMember]
-        public int OBJECT_TYPE { get; set; }
+        public int? OBJECT_TYPE { get; set; }
     }
 }

@@ -4,3 +4,11 @@ SELECT * FROM RISK_ACTION WHERE RISK_ACTION_ID IN ({0})
 SELECT * FROM RISK_ACTIONEE_DTL WHERE RISK_ACTION_ID IN ({0})
 --#103 Users notified of risk actions ({0}: one id or a list of ids)
 SELECT * FROM RISK_NOTIFY_DTL WHERE RISK_ACTION_ID IN ({0})
+--#901 Removes the actionees of the actions of a risk ({0}: risk id)
+DELETE FROM RISK_ACTIONEE_DTL WHERE RISK_ACTION_ID IN (SELECT RISK_ACTION_ID FROM RISK_ACTION WHERE RISK_ID = {0})
+--#902 Removes the users notified of the actions of a risk ({0}: risk id)
+DELETE FROM RISK_NOTIFY_DTL WHERE RISK_ACTION_ID IN (SELECT RISK_ACTION_ID FROM RISK_ACTION WHERE RISK_ID = {0})
+--#903 Removes the actions of a risk ({0}: risk id)
+DELETE FROM RISK_ACTION WHERE RISK_ID = {0}
+--#904 Removes a risk ({0}: risk id)
+DELETE FROM RISK WHERE RISK_ID = {0}
