@@ -481,6 +481,9 @@ namespace Wrench_Shared
                 CREATE_USER = 75,
                 SecurityObject = 20156,
                 Permission = 20157,
+                FinancialCodes = 76,
+                All = ALL_OPERATIONS,
+                ReadOnly = VIEW,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

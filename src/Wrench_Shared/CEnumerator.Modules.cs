@@ -1611,6 +1611,7 @@ namespace Wrench_Shared
             DOCUMENTSEARCH = 20178,
             mdlUtility = UTILITY,
             DataTransport = DAO,
+            BATCH = 20701,
         }
     }
 }

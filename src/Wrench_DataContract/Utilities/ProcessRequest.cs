@@ -13,5 +13,11 @@ namespace Wrench_DataContract.Utilities
         [DataMember] public int? PROCESS_ID { get; set; }
         /// <summary>1 when the actions of the process are complete (what the process manager reports back).</summary>
         [DataMember] public int SUCCESSFUL_RESULT { get; set; }
+
+        /// <summary>Kinds of process a log row is written for.</summary>
+        public enum ProcessTypes
+        {
+            Approval = 1,
+        }
     }
 }
