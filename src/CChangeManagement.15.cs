@@ -73,7 +73,7 @@ namespace PelvaNix
                 }
                 // 1. Validate
 
-                if (ValidateCreateCR(ref oDsInput) == CEnumerator.ReturnCode.Failure)
+                if (ValidateCreateCR(oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     eReturnCode = CEnumerator.ReturnCode.ValidationFailure;
                     // This returns before BEGIN, so the finally block only maps the code to

@@ -385,7 +385,7 @@ namespace PelvaNix
                                     // message's second argument, where other calls pass -1.
                                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.ChangeManagement, iConfigValue == 1 ? ChangeManagement.CHANGE_INVALID_CP_OBJ : ChangeManagement.CHANGE_INVALID_PRJ_OBJ, null,
                                                             (short)CEnumerator.MessageType.ValidationFailed), "Prevalidatecp",
-                                                            -1, null, (short)CEnumerator.MessageType.ValidationFailed);
+                                                            -1, -1, null, 1, null, CEnumerator.MessageType.ValidationFailed);
 
                                     bVerify = false;
                                 }

@@ -349,7 +349,7 @@ namespace PelvaNix
                 }
 
                 iCRId = (int)ochangeRequest.cRHeader.CR_ID;
-                iWorkflowID = oWorkflow.GetObjectWF((int)CEnumerator.Objects.CHANGEPROPOSAL, iCRId, true);
+                iWorkflowID = oWorkflow.GetObjectWF(CEnumerator.Objects.CHANGEPROPOSAL, iCRId, true);
 
                 iTransCode = oDBMan.DBTransaction(CEnumerator.DBManager.DBTransactionCode.BEGIN);
                 if (iTransCode == CEnumerator.ReturnCode.FAILURE)

@@ -73,7 +73,7 @@ namespace PelvaNix
                 }
 
                 // Only requests still in Draft status may be submitted.
-                if (Convert.ToInt32(oCRDataset.Tables[0].Rows[0]["STATUS"].ToString()) != (int)(ECR.CRStatus.Draft))
+                if (Convert.ToInt32(oCRDataset.Tables[0].Rows[0]["STATUS"].ToString()) != (int)(CEnumerator.ECR.CRStatus.Draft))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHANGEMANAGEMENT, ECS.InvalidCRStatus),
                             string.Empty, -1, -1, string.Empty, 1);

@@ -176,7 +176,7 @@ namespace PelvaNix
                         }
                     }
                     CMaster oCommon = new CMaster(ref moBaton);
-                    oCommon.LogOperation(CEnumerator.Masters.Operations.Edit, CEnumerator.MasterOperationValues.GENEALOGY, (GenoKey), lcUpdateOperationInfo);
+                    oCommon.LogOperation(CEnumerator.Masters.Operations.Edit, (int)CEnumerator.MasterOperationValues.GENEALOGY, (GenoKey), lcUpdateOperationInfo);
                 }
 
                 // GSuccessfulWithWarning is reported only when at least one property update
@@ -365,7 +365,7 @@ namespace PelvaNix
                     CMaster oCommon = new CMaster(ref moBaton);
                     // The audit text uses the code and description supplied by the caller, not the
                     // values read from the database.
-                    oCommon.LogOperation(CEnumerator.Masters.Operations.Delete, CEnumerator.MasterOperationValues.GENEALOGY, (GenoKey), "Level Code: " + oGeno.LEVEL_CODE + " and Description:" + oGeno.LEVEL_DESCRIPTION + " Deleted.");
+                    oCommon.LogOperation(CEnumerator.Masters.Operations.Delete, (int)CEnumerator.MasterOperationValues.GENEALOGY, (GenoKey), "Level Code: " + oGeno.LEVEL_CODE + " and Description:" + oGeno.LEVEL_DESCRIPTION + " Deleted.");
                     oReturnValue = CEnumerator.ReturnCode.GSuccessful;
                 }
                 return oReturnValue;

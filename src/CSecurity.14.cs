@@ -33,8 +33,8 @@ namespace PelvaNix
             {
                 loDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.METHOD_ENTRY);
 
-                if (oDsInput == null || oDsInput.Tables.Count < 4 || !oDsInput.Tables.Contains(CEnumerator.StoredProcedures.INPUT_MAIN)
-                    || oDsInput.Tables[CEnumerator.StoredProcedures.INPUT_MAIN].Rows.Count < 1)
+                if (oDsInput == null || oDsInput.Tables.Count < 4 || !oDsInput.Tables.Contains(CEnumerator.StoredProcedures.INPUT_MAIN.ToString())
+                    || oDsInput.Tables[CEnumerator.StoredProcedures.INPUT_MAIN.ToString()].Rows.Count < 1)
                 {
                     throw new Wrench_Shared.NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.ADM, CEnumerator.MessageID.DSINPUT_NULL));
                 }

@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Common = Wrench_Shared.CEnumerator.Common;
 using Security = Wrench_Shared.CEnumerator.MessageBank.Security;
+using Document = Wrench_Shared.CEnumerator.Document;
 
 
 namespace PelvaNix

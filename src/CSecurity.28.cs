@@ -231,9 +231,9 @@ namespace PelvaNix
 
                 CDBManager Dbman = new CDBManager(ref moBaton);
                 if (eSecurityType == CEnumerator.Security.PropertySecurityType.User)
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
                 else
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
                 // These user and group queries are made distinct but are not ordered, unlike the
                 // overload that takes an int security type.
                 oDS = Dbman.GetData(sQuery);
@@ -286,7 +286,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
                 }
                 else
                 {
@@ -295,7 +295,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
                 }
                 oDS = Dbman.GetData(sQuery);
                 Dbman = null;
@@ -349,7 +349,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
                 }
                 else
                 {
@@ -359,7 +359,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
                 }
                 oDS = oDbmanager.GetData(sQuery);
                 
@@ -421,7 +421,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_USER, sParameters), 0, "");
                 }
                 else
                 {
@@ -429,7 +429,7 @@ namespace PelvaNix
                     sParameters.Add(oTools.GetLanguageSpecificField(CUtility.DBQueryID.uft_PROPERTY_MASTER_LANG.Field.DISPLAY_FIELD_NAME));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 223, null, 1));
                     sParameters.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 224, null, 1));
-                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)Wrench_SQLBank.Modules.CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
+                    sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
                 }
                 CDBManager Dbman = new CDBManager(ref moBaton);
                 // Any failure in the query, including one on an empty IN list, is caught below and

@@ -206,7 +206,7 @@ namespace PelvaNix
                                 DataSet dst = new DataSet();
                                 CSQLManager.MakeParm(ref dst, CSQLManager.StandardFields.TASK_ID, DBManager.DataTypes.tyNum, object_id.ToString());
                                 CSQLManager.MakeParm(ref dst, WBSProperties.DBFileds.OBJECT_TYPE, DBManager.DataTypes.tyNum, ((int)CWorkBreakdownStructure.ObjectTypes.iDoc).ToString());
-                                CSQLManager.MakeParm(ref dst, WBSProperties.DBFileds.LINK_TYPE, DBManager.DataTypes.tyNum, ((int)CWorkBreakdownStructure.LinkType.Default).ToString());
+                                CSQLManager.MakeParm(ref dst, WBSProperties.DBFileds.LINK_TYPE, DBManager.DataTypes.tyNum, Wrench_Shared.LinkType.Default.ToString());
 
                                 if (oDB.GetRowCount(CSQLManager.TableNames.WBS_OBJECTS, CSQLManager.StandardFields.TASK_ID, dst) > 0)
                                 {

@@ -568,7 +568,7 @@ namespace PelvaNix
                                             {
                                                 for (int iIndex = 0; iIndex < oDsWFDocHighVersDet.Tables[0].Rows.Count; iIndex++)
                                                 {
-                                                    moBaton.Messages.Add(CMsgManager.GetMessage(WrenchModule.Workflow, 121, CEnumerator.MessageType.Information, 0, Convert.ToInt32(oDsWFDocHighVersDet.Tables[0].Rows[iIndex]["IDOC_ID"].ToString()), oDsWFDocHighVersDet.Tables[0].Rows[iIndex]["DOC_DESCRIPTION"].ToString()));
+                                                    moBaton.Messages.Add(CMsgManager.GetMessage(WrenchModule.Workflow, 121), "", 0, Convert.ToInt32(oDsWFDocHighVersDet.Tables[0].Rows[iIndex]["IDOC_ID"].ToString()), oDsWFDocHighVersDet.Tables[0].Rows[iIndex]["DOC_DESCRIPTION"].ToString(), 1, null, CEnumerator.MessageType.Information);
                                                 }
                                             }
                                             else

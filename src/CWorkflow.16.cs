@@ -509,7 +509,7 @@ namespace PelvaNix
                                         int iOutputVal = -1; oDBManager.GetFieldValue<int>("WBS_DETAILS", "TASK_REVNO", ref iOutputVal, oDsParam);
 
                                         oBLWBS = new CWorkBreakdownStructure(ref moBaton);
-                                        if (oBLWBS.IsTaskProgressClosureAllowed(iInputObjectId, iOutputVal))
+                                        if (oBLWBS.IsTaskProgressClosureAllowed(iInputObjectId, iOutputVal, Wrench_Shared.CEnumerator.Task.ProgressClosure.CLOSURE))
                                         {
                                             if (oBLWBS.IsTaskDocsCheckedOut(iInputObjectId))
                                             {

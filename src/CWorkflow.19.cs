@@ -530,7 +530,7 @@ namespace PelvaNix
                                         // The task's ORDER_ID is used for the project membership
                                         // check. It stays -1 when no row comes back, and that
                                         // skips the membership check.
-                                        sql = CSQLManager.FilterFields(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WBS, (long)CWorkBreakdownStructure.WBSSQLs.GetWBSDetailsOnTaskRedirect, argSet), "ORDER_ID");
+                                        sql = CSQLManager.FilterFields(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WBS, (long)CEnumerator.WBSSQLs.GetWBSDetailsOnTaskRedirect, argSet), "ORDER_ID");
                                         DataSet objSettingDs = new DataSet();
                                         objSettingDs = oDBManager.GetData(sql);
                                         if (objSettingDs != null && objSettingDs.Tables.Count > 0 && objSettingDs.Tables[0].Rows.Count > 0)

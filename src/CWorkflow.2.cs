@@ -107,7 +107,7 @@ namespace PelvaNix
                         break;
 
                     case CEnumerator.Workflow.Operations.BYPASS:
-                        eFuncResult = ValidateBypass(oDsInput);
+                        eFuncResult = ValidateDataBypass(oDsInput);
                         break;
 
                     case CEnumerator.Workflow.Operations.REDIRECT:

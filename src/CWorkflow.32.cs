@@ -278,7 +278,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref dsParamValues, "STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, iStageID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref dsParamValues, "STATUS", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(0), CEnumerator.DBManager.DBOperators.Equal);//Active
                     CSQLManager.MakeParm(ref dsParamValues, "IS_HELD", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(0), CEnumerator.DBManager.DBOperators.Equal);
-                    CSQLManager.MakeParm(ref dsParamValues, "ACTIVATED_ON", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(false), CEnumerator.DBManager.DBOperators.Equal);
+                    CSQLManager.MakeParm(ref dsParamValues, "ACTIVATED_ON", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(bClientTimeZone: false), CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref dsParamValues, "CONSIDER_ENTRY", CEnumerator.DBManager.DataTypes.Integer, "1", CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref dsParamValues, "APPROVAL_OF_STAGE", CEnumerator.DBManager.DataTypes.Integer, iTeamStageApprovalType.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref dsParamValues, "STAGE_TYPE", CEnumerator.DBManager.DataTypes.Integer, iStageType.ToString(), CEnumerator.DBManager.DBOperators.Equal);
@@ -442,7 +442,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref dsParamValues, "RUN_ID", CEnumerator.DBManager.DataTypes.Integer, iRunID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "GUIDED_UNGUIDED", CEnumerator.DBManager.DataTypes.Integer, (int.Parse(drTeamProps[i]["RESOURCE_TYPE"].ToString()) == (int)CEnumerator.Workflow.ResourceType.User ? "1" : "0"), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "SENT_BY", CEnumerator.DBManager.DataTypes.Text, sSentTo, CEnumerator.DBManager.DBOperators.Equal);
-                            CSQLManager.MakeParm(ref dsParamValues, "SENT_DATE", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(false), CEnumerator.DBManager.DBOperators.Equal);
+                            CSQLManager.MakeParm(ref dsParamValues, "SENT_DATE", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(bClientTimeZone: false), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "SENT_TO_STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, dtCopiedFromService.Rows[0]["STAGE_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "SENT_TO", CEnumerator.DBManager.DataTypes.Text, drTeamProps[i]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "STATUS", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(0), CEnumerator.DBManager.DBOperators.Equal);//Active
@@ -462,7 +462,7 @@ namespace PelvaNix
                             }
                             CSQLManager.MakeParm(ref dsParamValues, "REQUEST", CEnumerator.DBManager.DataTypes.Text, sRequest, CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.Text, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equal);
-                            CSQLManager.MakeParm(ref dsParamValues, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(false), CEnumerator.DBManager.DBOperators.Equal);
+                            CSQLManager.MakeParm(ref dsParamValues, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DateTimeType, oTools.GetDate(bClientTimeZone: false), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref dsParamValues, "ALERT_STATUS", CEnumerator.DBManager.DataTypes.Integer, Convert.ToString(0), CEnumerator.DBManager.DBOperators.Equal);
                             if (iTeamStageApprovalType == (int)CResources.ApprovalType.Sequential)
                             {

@@ -92,13 +92,13 @@ namespace PelvaNix
                     oDbMgr = new CDBManager(ref moBaton);
                     // Object types other than TRACKING and TRANSMITTAL run no query, so the result
                     // stays false rather than raising an error.
-                    if (eObjectType == Objects.TRACKING)
+                    if (eObjectType == CEnumerator.Objects.TRACKING)
                     {
                         oSQL = new List<SQL>();
                         oSQL.Add(new SQL() { Query = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, Transmittal.TRANSMITTAL_SQL.GET_TRACKING_EXT_AGENCY_TRN_AVAILABILITY), Parameter = oParam });
                         odsExtAgencyTransmittal = oDbMgr.GetData(oSQL);
                     }
-                    else if (eObjectType == Objects.TRANSMITTAL)
+                    else if (eObjectType == CEnumerator.Objects.TRANSMITTAL)
                     {
                         oSQL = new List<SQL>();
                         oSQL.Add(new SQL() { Query = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, Transmittal.TRANSMITTAL_SQL.GET_TRANSMITTAL_EXT_AGENCY_TRN_AVAILABILITY), Parameter = oParam });
@@ -150,13 +150,13 @@ namespace PelvaNix
                     oDbMgr = new CDBManager(ref moBaton);
                     // Object types other than TRACKING and TRANSMITTAL run no query, so the result
                     // stays false.
-                    if (eObjectType == Objects.TRACKING)
+                    if (eObjectType == CEnumerator.Objects.TRACKING)
                     {
                         oSQL = new List<SQL>();
                         oSQL.Add(new SQL() { Query = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, Transmittal.TRANSMITTAL_SQL.GET_TRACKING_EXT_AGENCY_TRN_REQUIREMENT), Parameter = oParam });
                         odsExtAgencyTransmittal = oDbMgr.GetData(oSQL);
                     }
-                    else if (eObjectType == Objects.TRANSMITTAL)
+                    else if (eObjectType == CEnumerator.Objects.TRANSMITTAL)
                     {
                         oSQL = new List<SQL>();
                         oSQL.Add(new SQL() { Query = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, Transmittal.TRANSMITTAL_SQL.GET_TRANSMITTAL_EXT_AGENCY_TRN_REQUIREMENT), Parameter = oParam });
@@ -669,7 +669,7 @@ namespace PelvaNix
                     oParam.Add(iRoutingId.ToString());
 
                     CDBManager oDB = new CDBManager(ref moBaton);
-                    ods = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, TRANSMITTAL_SQL.GET_TRANSMITTAL_STATUS_AVAILABILITY_IN_STAGE, oParam));
+                    ods = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TRANSMITTAL, Transmittal.TRANSMITTAL_SQL.GET_TRANSMITTAL_STATUS_AVAILABILITY_IN_STAGE, oParam));
                     if (ods != null && ods.Tables.Count > 0 && ods.Tables[0].Rows.Count > 0)
                     {
                         if (int.TryParse(ods.Tables[0].Rows[0]["STATUS"].ToString(), out iStatus))

@@ -359,7 +359,7 @@ namespace PelvaNix {
                     // Only the most recent message is inspected, so a deadlock text logged earlier
                     // in the same call is not detected here; the match is on the text
                     // "deadlocked", and the exception path below applies the same test.
-                    if (moBaton.Messages[moBaton.Messages.Count - 1].Contains("deadlocked")) {
+                    if (moBaton.Messages[moBaton.Messages.Count - 1].Message.Contains("deadlocked")) {
                         // Message 71 is added on top of the database error, so callers can tell a
                         // deadlock apart from other failures.
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BizLogic, 71), String.Empty, -1, -1, string.Empty, 1, null, Wrench_Shared.CEnumerator.MessageType.Error, null, Wrench_Shared.CEnumerator.ReturnCode.Fail, null);

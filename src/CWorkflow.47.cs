@@ -755,14 +755,14 @@ namespace PelvaNix
                         if (eObjectType == CEnumerator.Objects.Document)
                         {
                             oSQLs = new List<string>();
-                            oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.SEC, (int)SecuritySQLS.GET_USER_DETAILS_USING_WF, iObjectId.ToString()
-                                , ((int)CEnumerator.Objects.Document).ToString(), iObjectId.ToString(), iObjectId.ToString(), iObjectId.ToString()));
+                            oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.SEC, (int)SecuritySQLS.GET_USER_DETAILS_USING_WF, new List<string> { iObjectId.ToString()
+                                , ((int)CEnumerator.Objects.Document).ToString(), iObjectId.ToString(), iObjectId.ToString(), iObjectId.ToString() }));
                             oUtilityApi.SetCustomFields(ref oSMSContentValues, oSQLs);
                         }
                         else
                         {
                             oSQLs = new List<string>();
-                            oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.SEC, (int)SecuritySQLS.GET_TASK_USER_DETAILS, iObjectId.ToString()));
+                            oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.SEC, (int)SecuritySQLS.GET_TASK_USER_DETAILS, new List<string> { iObjectId.ToString() }));
                             oUtilityApi.SetCustomFields(ref oSMSContentValues, oSQLs);
                         }
                     }

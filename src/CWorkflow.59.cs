@@ -69,7 +69,7 @@ namespace PelvaNix
                     // the lookup matches exactly one ITEM_ID value.
                     CSQLManager.MakeParm(ref loDataSet, "ITEM_ID", CEnumerator.DBManager.DataTypes.Int, iActionItemId.ToString(), CEnumerator.DBManager.DBOperators.Equal_To);
 
-                    if (loDBMan.GetFieldValue("MOM_DETAILS", "STATUS", ref liRetVal, ref loDataSet) == CEnumerator.ReturnCode.Success)
+                    if (loDBMan.GetFieldValue("MOM_DETAILS", "STATUS", ref liRetVal, loDataSet) == CEnumerator.ReturnCode.Success)
                     {
                         // -1 is the preset value, so if it survives the lookup no STATUS value
                         // came back for the item; that is treated as an error rather than mapped
@@ -137,7 +137,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref loDataSet, "MOM_ID", CEnumerator.DBManager.DataTypes.Int, iMOMId.ToString(), CEnumerator.DBManager.DBOperators.Equal_To);
                     // Same pattern as the action item lookup, reading STATUS from MOM_MASTER keyed
                     // by MOM_ID.
-                    if (loDBMan.GetFieldValue("MOM_MASTER", "STATUS", ref liRetVal, ref loDataSet) == CEnumerator.ReturnCode.Success)
+                    if (loDBMan.GetFieldValue("MOM_MASTER", "STATUS", ref liRetVal, loDataSet) == CEnumerator.ReturnCode.Success)
                     {
                         if (liRetVal != -1)
                         {

@@ -223,5 +223,15 @@ namespace Wrench_MessageBank
         }
 
         #endregion
+
+        #region Error flag
+
+        /// <summary>The message with its arguments, flagged by the caller as an error (true) or as information (false).</summary>
+        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams, bool bIsError)
+        {
+            return GetMessage(intModule, (int)i, forParams, bIsError ? MessageType.Error : MessageType.Information);
+        }
+
+        #endregion
     }
 }

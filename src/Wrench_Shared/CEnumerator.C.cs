@@ -1496,6 +1496,7 @@ namespace Wrench_Shared
             {
                 GetSecuritySettings = 1,
             }
+            public const int InvalidInputData = 26;
         }
 
         /// <summary>COMMON_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>

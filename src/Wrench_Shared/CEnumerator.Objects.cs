@@ -835,6 +835,7 @@ namespace Wrench_Shared
             ORDER_SYSTEM = 707,
             eDocument = DOCUMENT,
             eProject = PROJECT,
+            TRACKING = 731,
         }
     }
 }

@@ -1190,6 +1190,172 @@ namespace Wrench_Shared
                 TB_GetResourceLoadingDetails = 2,
                 TB_GetResourceLoadingDistribution = 3,
             }
+            /// <summary>DOC_INFO: the documents table and the columns read from it.</summary>
+            public static class DOC_INFO
+            {
+                public const string tbl = "DOC_INFO";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string AREACODE_ID = "AREACODE_ID";
+                    public const string DOC_WF_TEAM_ID = "DOC_WF_TEAM_ID";
+                    public const string GENO_KEY = "GENO_KEY";
+                    public const string INT_REV_NO = "INT_REV_NO";
+                    public const string ORDER_ID = "ORDER_ID";
+                    public const string SYSTEM_ID = "SYSTEM_ID";
+                }
+            }
+            /// <summary>ORDER_AREA: the area codes of an order.</summary>
+            public static class ORDER_AREA
+            {
+                public const string tbl = "ORDER_AREA";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string FILTER_TASK_RES_AREA = "FILTER_TASK_RES_AREA";
+                }
+            }
+            /// <summary>ORDER_SYSTEM: the systems of an order.</summary>
+            public static class ORDER_SYSTEM
+            {
+                public const string tbl = "ORDER_SYSTEM";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string FILTER_TASK_RES_SYSTEM = "FILTER_TASK_RES_SYSTEM";
+                }
+            }
+            /// <summary>ORDER_SETTINGS: the settings of an order.</summary>
+            public static class ORDER_SETTINGS
+            {
+                public const string tbl = "ORDER_SETTINGS";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string RETAIN_WF_RES_ON_REV = "RETAIN_WF_RES_ON_REV";
+                }
+            }
+            /// <summary>PART_MASTER: the parts table.</summary>
+            public static class PART_MASTER
+            {
+                public const string tbl = "PART_MASTER";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string WORK_FLOW_TEAM_ID = "WORK_FLOW_TEAM_ID";
+                }
+            }
+            /// <summary>WBS_DETAILS: the tasks table.</summary>
+            public static class WBS_DETAILS
+            {
+                public const string tbl = "WBS_DETAILS";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string TASK_ID = "TASK_ID";
+                    public const string TASK_REVNO = "TASK_REVNO";
+                    public const string WF_TEAM_ID = "WF_TEAM_ID";
+                }
+            }
+            /// <summary>WF_MODULE_MANGER: the workflow teams allowed per module.</summary>
+            public static class WF_MODULE_MANGER
+            {
+                public const string tbl = "WF_MODULE_MANGER";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string MODULE_ID = "MODULE_ID";
+                    public const string WF_TEAM_ID = "WF_TEAM_ID";
+                }
+            }
+            /// <summary>WF_TEAM_MST: the workflow teams.</summary>
+            public static class WF_TEAM_MST
+            {
+                public const string tbl = "WF_TEAM_MST";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string STATUS = "STATUS";
+                }
+            }
+            /// <summary>WF_RUN: the workflow runs (columns in WF_RUN_flds).</summary>
+            public static class WF_RUN
+            {
+                public const string tbl = "WF_RUN";
+            }
+            /// <summary>WF_RUN_STAGE_STATUS: the stage status of a run (columns in WF_RUN_STAGE_STATUS_flds).</summary>
+            public static class WF_RUN_STAGE_STATUS
+            {
+                public const string tbl = "WF_RUN_STAGE_STATUS";
+            }
+            /// <summary>CAD_LIT_PART_LINK: the part links.</summary>
+            public static class CAD_LIT_PART_LINK
+            {
+                public const string tbl = "CAD_LIT_PART_LINK";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string PART_ID = "PART_ID";
+                }
+            }
+            /// <summary>CFG_TASK_TYPE: the task types.</summary>
+            public static class CFG_TASK_TYPE
+            {
+                public const string tbl = "CFG_TASK_TYPE";
+                /// <summary>Its columns.</summary>
+                public static class fld
+                {
+                    public const string ORDER_ID = "ORDER_ID";
+                }
+            }
+            /// <summary>WBS_ORDER_SYS_LINK: the systems linked to a task.</summary>
+            public static class WBS_ORDER_SYS_LINK
+            {
+                public const string tbl = "WBS_ORDER_SYS_LINK";
+                /// <summary>Its columns.</summary>
+                public static class fld
+                {
+                    public const string SYSTEM_ID = "SYSTEM_ID";
+                }
+            }
+            /// <summary>WBS_TYPICAL: the typical tasks.</summary>
+            public static class WBS_TYPICAL
+            {
+                public const string tbl = "WBS_TYPICAL";
+                /// <summary>Its columns.</summary>
+                public static class flds
+                {
+                    public const string DOC_GENO_KEY = "DOC_GENO_KEY";
+                }
+            }
+            /// <summary>USP_Params: the key columns filtered on.</summary>
+            public static class USP_Params
+            {
+                public const string ORD_AREA_ID = "ORD_AREA_ID";
+                public const string ORD_SYS_ID = "ORD_SYS_ID";
+                public const string ORDER_ID = "ORDER_ID";
+            }
+            /// <summary>WF_RUN_flds: the columns of WF_RUN.</summary>
+            public static class WF_RUN_flds
+            {
+                public const string OBJECT_ID = "OBJECT_ID";
+                public const string OBJECT_TYPE = "OBJECT_TYPE";
+                public const string RUN_ID = "RUN_ID";
+                public const string STATUS = "STATUS";
+                public const string WF_TEAM_ID = "WF_TEAM_ID";
+            }
+            /// <summary>WF_RUN_STAGE_STATUS_flds: the columns of WF_RUN_STAGE_STATUS.</summary>
+            public static class WF_RUN_STAGE_STATUS_flds
+            {
+                public const string HELD_BY = "HELD_BY";
+                public const string ROUTING_ID = "ROUTING_ID";
+                public const string RUN_ID = "RUN_ID";
+            }
+            /// <summary>WF_TEAM_MST_flds: the key column of WF_TEAM_MST.</summary>
+            public static class WF_TEAM_MST_flds
+            {
+                public const string WF_TEAM_ID = "WF_TEAM_ID";
+            }
         }
 
         /// <summary>SQLBankRequest values as the callers name them; spellings of one name are aliases.</summary>

@@ -250,6 +250,7 @@ namespace Wrench_Shared
             UPDATE_RELATED_TASKS = 13,
             WBS_HEADER_UPD_APPROVED_BY_ON = 14,
             WF_TASK_ALL_BASELINED = 15,
+            GetWBSDetailsOnTaskRedirect = 16,
         }
 
         /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>

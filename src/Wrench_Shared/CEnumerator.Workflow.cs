@@ -950,10 +950,18 @@ namespace Wrench_Shared
             {
                 RUNNING_AND_COMPLETED_WORKFLOW_STATUS = 1,
             }
-            /// <summary>Route values as the callers name them; spellings of one name are aliases.</summary>
-            public enum Route
+            /// <summary>Route groups the names of a route's parts.</summary>
+            public static class Route
             {
-                SubRoute = 1,
+                /// <summary>SubRoute groups the names of a sub-route.</summary>
+                public static class SubRoute
+                {
+                    /// <summary>How a sub-route moves on (its PROGRESS_MODE, set from CAN_FORWARD, 1 when the owner may forward it).</summary>
+                    public enum ProgressMode
+                    {
+                        WithoutOwnerAction = 0,
+                    }
+                }
             }
         }
     }

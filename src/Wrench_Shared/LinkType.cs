@@ -1,11 +1,12 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.30.cs.
+    /// Link types of the objects linked to a task (WBS_OBJECTS.LINK_TYPE), read by CWorkBreakdownStructure.30.cs and CWorkflow.12.cs.
     /// </summary>
     public static class LinkType
     {
         public const int Basline_Revision = 1;
         public const int Task = 2;
+        public const int Default = 0;
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class XMLConstants
     {
-        public const string PROCESSING_COMPLETE = "PROCESSING_COMPLETE";
-        public const string PROCESSING_ERROR = "PROCESSING_ERROR";
+        public const int PROCESSING_COMPLETE = (int)CEnumerator.ReturnCode.Success;
+        public const int PROCESSING_ERROR = (int)CEnumerator.ReturnCode.Failure;
     }
 }

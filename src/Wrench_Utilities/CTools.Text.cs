@@ -257,6 +257,30 @@ namespace Wrench_Utilities
             return bTitleCase ? sText : sText.ToLowerInvariant();
         }
 
+        /// <summary>
+        /// The description of one object (a document's, part's, task's or project's description), read
+        /// by its id; empty when no such object exists or its type has no description here.
+        /// </summary>
+        /// <param name="eObject">The object type.</param>
+        /// <param name="iObjectId">The object's id.</param>
+        public string GetObjectDescription(CEnumerator.Objects eObject, int iObjectId)
+        {
+            string sTable, sKey, sField;
+            switch (eObject)
+            {
+                case CEnumerator.Objects.DOCUMENT: sTable = "DOC_INFO"; sKey = "IDOC_ID"; sField = "DOC_DESCRIPTION"; break;
+                case CEnumerator.Objects.PART: sTable = "PART_MASTER"; sKey = "PART_ID"; sField = "PART_DESC"; break;
+                case CEnumerator.Objects.TASK: sTable = "WBS_DETAILS"; sKey = "TASK_ID"; sField = "TASK_NAME"; break;
+                case CEnumerator.Objects.PROJECT: sTable = "ORDER_MASTER"; sKey = "ORDER_ID"; sField = "ORDER_DESCRIPTION"; break;
+                default: return string.Empty;
+            }
+            DataSet oDsWhere = null;
+            string sDescription = string.Empty;
+            Wrench_SQLBank.CSQLManager.MakeParm(ref oDsWhere, sKey, CEnumerator.DBManager.DataTypes.Integer, iObjectId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+            new CDBManager(ref moBaton).GetFieldValue(sTable, sField, ref sDescription, oDsWhere);
+            return sDescription ?? string.Empty;
+        }
+
         #endregion
     }
 }

@@ -20,7 +20,7 @@ namespace Wrench_DataContract.Genealogy
         [DataMember]
         public int? PARENT_GENO_KEY { get; set; }
         [DataMember]
-        public int PROCESS_ID { get; set; }
+        public int? PROCESS_ID { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

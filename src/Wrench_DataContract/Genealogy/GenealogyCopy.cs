@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Genealogy
     public class GenealogyCopy
     {
         [DataMember]
-        public string COPY_CHILD { get; set; }
+        public int? COPY_CHILD { get; set; }
         [DataMember]
         public int? DELETE_SOURCE { get; set; }
         [DataMember]
