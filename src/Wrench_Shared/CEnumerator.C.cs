@@ -1496,7 +1496,7 @@ namespace Wrench_Shared
             {
                 GetSecuritySettings = 1,
             }
-            public const int InvalidInputData = 26;
+            public const int InvalidInputData = 9301;
         }
 
         /// <summary>COMMON_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>

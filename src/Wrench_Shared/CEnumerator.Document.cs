@@ -1635,7 +1635,7 @@ namespace Wrench_Shared
                 FILE_ORIGIN = 1,
             }
             /// <summary>Document bank query: the genealogy key and creator of a document ({0} document id).</summary>
-            public const int GetObjectInfo = 18;
+            public const int GetObjectInfo = 9301;
         }
     }
 }

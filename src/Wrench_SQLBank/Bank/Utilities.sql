@@ -1,2 +1,4 @@
 --#5 GetServerTypeDetails: type and parent of a server
 SELECT SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID FROM SERVER_MST WHERE SERVER_ID = {0}
+--#101 USER_SEC_OBJECT_DTL_DELETE: removes one user property security detail ({0} detail id)
+DELETE FROM SEC_USER_PROPERTY_OBJECT_DTL WHERE SEC_OBJECT_DTL_ID = {0}
