@@ -69,7 +69,8 @@ namespace PelvaNix
                 }
                 if (lstLoginNames.Count == 0)
                 {
-                    return eReturnCode = CEnumerator.ReturnCode.Success;
+                    eReturnCode = CEnumerator.ReturnCode.Success;
+                    return eReturnCode;
                 }
 
                 if (GetDefaultMailMessage(eOperation, sStageName, (CEnumerator.Objects)iObjectType, iObjectId, ref sSubject, ref sMessage) != CEnumerator.ReturnCode.Success)
