@@ -9,3 +9,5 @@ FROM DOC_INFO_LINKS L INNER JOIN DOC_INFO D ON D.IDOC_ID = L.X_IDOC_ID
 WHERE L.IDOC_ID = {0} AND L.LINK_TYPE = {1}
 --#9003 COUNT_RELEASED_DOC: whether document {0} is in status {1} (the caller adds its association criteria)
 SELECT COUNT(*) AS DOC_COUNT FROM DOC_INFO WHERE IDOC_ID = {0} AND DOC_STATUS = {1}
+--#9301 GetObjectInfo: the genealogy node and creator of a document ({0} document id)
+SELECT IDOC_ID, GENO_KEY, CREATED_BY FROM DOC_INFO WHERE IDOC_ID = {0}
