@@ -11,6 +11,7 @@ using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
 using static Wrench_Utilities.CTools;
 using DBO = Wrench_SQLBank.CSQLManager.DBONames.Schema;
+using DBONames = Wrench_SQLBank.CSQLManager.DBONames;
 
 namespace PelvaNix
 {

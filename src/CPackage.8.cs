@@ -471,7 +471,7 @@ namespace PelvaNix
 
                         if (oDBMgr.DBTransaction(CEnumerator.DBManager.DBTransactionCode.ROLLBACK) != CEnumerator.ReturnCode.AOK)
                         {
-                            _ = oTools.TransactionErrorLogger("Method Name : CreateTransmittal" + "\t" + " Transaction Rollback Failed");
+                            oTools.TransactionErrorLogger("Method Name : CreateTransmittal" + "\t" + " Transaction Rollback Failed");
                             retVal = CEnumerator.ReturnCode.FAULT;
                         }
                     }
@@ -484,7 +484,7 @@ namespace PelvaNix
 
                         if (oDBMgr.DBTransaction(CEnumerator.DBManager.DBTransactionCode.COMMIT) != CEnumerator.ReturnCode.AOK)
                         {
-                            _ = oTools.TransactionErrorLogger("Method Name : CreateTransmittal" + "\t" + " Transaction Commit Failed");
+                            oTools.TransactionErrorLogger("Method Name : CreateTransmittal" + "\t" + " Transaction Commit Failed");
                             retVal = CEnumerator.ReturnCode.FAULT;
                         }
                     }

@@ -25,6 +25,8 @@ namespace Wrench_Shared
             {
                 Default = 0,
                 MinorIterative = 1,
+                IPackage = 2,
+                EPackage = 3,
             }
             /// <summary>DataQuery values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataQuery
