@@ -43,7 +43,7 @@ namespace PelvaNix
                 if (oDataRequest == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BOQ, 2), type: MessageType.Error);
-                    moBaton.Messages.ProcessStatus = StatusCode.Failure;
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                     return oResponse;
                 }
                 for (int iIndex = 0; iIndex < oDataRequest.objectProperties.Count; iIndex++)
@@ -198,7 +198,7 @@ namespace PelvaNix
                         });//handles price, rate precission
                     }
                 }              
-                moBaton.Messages.ProcessStatus = StatusCode.Success;
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Success;
             }
             catch (Exception oException)
             {

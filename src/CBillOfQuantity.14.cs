@@ -282,12 +282,12 @@ namespace PelvaNix
                                         double.TryParse(sNewValue, out dblNewQty);
                                         if (dblOldQty != dblNewQty)
                                         {
-                                            oTools.AuditChange(sTableName, sColName, sOldValue, sNewValue);
+                                            oTools.AuditChange(sTableName, sColName, sOldValue, sNewValue, string.Empty);
                                         }
                                     }
                                     else if (sOldValue != sNewValue)
                                     {
-                                        oTools.AuditChange(sTableName, sColName, sOldValue, sNewValue);
+                                        oTools.AuditChange(sTableName, sColName, sOldValue, sNewValue, string.Empty);
                                     }
                                 }
                             }

@@ -130,8 +130,8 @@ namespace PelvaNix
                 foreach (int liJMSId in loJMSIds)
                 {
                     if (loCSecurity.CheckSecurity<JointMeasurementSheet.Security>(
-                                                                        (int)Objects.JOINTMEASUREMENTSHEET, liJMSId,
-                                                                        (int)JointMeasurementSheet.Security.CAN_READ_JOINTMEASUREMENTSHEET,
+                                                                        Objects.JOINTMEASUREMENTSHEET, liJMSId,
+                                                                        JointMeasurementSheet.Security.CAN_READ_JOINTMEASUREMENTSHEET,
                                                                         moBaton.msLoginName) != SecurityAccess.GRANTED)
                     {
                         return loReturn;

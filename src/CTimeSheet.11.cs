@@ -9,6 +9,7 @@ using Wrench_Shared;
 using Wrench_SQLBank;
 using Wrench_Utilities;
 using static Wrench_Shared.CEnumerator;
+using Radar = Wrench_Shared;
 
 namespace PelvaNix
 {

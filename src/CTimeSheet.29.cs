@@ -61,7 +61,7 @@ namespace PelvaNix
                 // then fails with an info message and no database work.
                 if (iOrderId < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.TimeSheetMessage.ORDER_NOT_SELECTED, null, eMsgType: CEnumerator.MessageType.Info));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.TimeSheetMessage.ORDER_NOT_SELECTED, null, CEnumerator.MessageType.Info));
                     return eRetVal;
                 }
                 // Convert server time based on Client Timezone
@@ -139,7 +139,7 @@ namespace PelvaNix
                             }
                             sa = new List<string>();
                             sa.Add(sLowerLimit);
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.TimeSheetMessage.SUBMITTTED_BEYOND_PROJ_SUBMISSION_LIMIT, lsInput: sa, eMsgType: MessageType.Info));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.TimeSheetMessage.SUBMITTTED_BEYOND_PROJ_SUBMISSION_LIMIT, sa, MessageType.Info));
                             return eRetVal;
                         }
                         eRetVal = CEnumerator.ReturnCode.Success;
@@ -159,7 +159,7 @@ namespace PelvaNix
                 // call error formatter class
                 sa = new List<string>();
                 sa.Add(omException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, lsInput: sa, eMsgType: CEnumerator.MessageType.Fatal));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, sa, CEnumerator.MessageType.Fatal));
             }
             finally
             {
@@ -224,7 +224,7 @@ namespace PelvaNix
                 // user id string is never zero, so that test does not reject anything.
                 if (iUserId.ToString().Length == 0 || dDuration < 0 || dtLogDate == DateTime.MinValue)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.TimeSheetMessage.NO_VALUES_TO_DELETE, null, eMsgType: CEnumerator.MessageType.Info));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.TimeSheetMessage.NO_VALUES_TO_DELETE, null, CEnumerator.MessageType.Info));
                     return eRetVal;
                 }
 
@@ -277,17 +277,17 @@ namespace PelvaNix
                         // limit.
                         if (dLimit <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, eMsgType: CEnumerator.MessageType.Error));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, CEnumerator.MessageType.Error));
                         }
                         else if (oDataSet.Tables[0].Rows[0]["SESSION_HOURS"] != null && oDataSet.Tables[0].Rows[0]["SESSION_HOURS"].ToString().Length > 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.DAILY_OVERTIME_CONFIG_SESSIONS_FULLLY_USED, sa, eMsgType: CEnumerator.MessageType.Info));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.DAILY_OVERTIME_CONFIG_SESSIONS_FULLLY_USED, sa, CEnumerator.MessageType.Info));
                         }
                         else
                         {
                             sa = new List<string>();
                             sa.Add(sDailyLimit);
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.DAILY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, eMsgType: CEnumerator.MessageType.Info));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.DAILY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, CEnumerator.MessageType.Info));
                         }
                         eRetVal = CEnumerator.ReturnCode.Failure;
                         return eRetVal;
@@ -297,14 +297,14 @@ namespace PelvaNix
                         decimal.TryParse(sWeeklyLimit.ToString(), out dLimit);
                         if (dLimit <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, eMsgType: CEnumerator.MessageType.Error));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, CEnumerator.MessageType.Error));
 
                         }
                         else
                         {
                             sa = new List<string>();
                             sa.Add(sWeeklyLimit);
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.WEEKLY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, eMsgType: CEnumerator.MessageType.Info));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.WEEKLY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, CEnumerator.MessageType.Info));
                         }
                         eRetVal = CEnumerator.ReturnCode.Failure;
                         return eRetVal;
@@ -314,14 +314,14 @@ namespace PelvaNix
                         decimal.TryParse(sMonthlyLimit.ToString(), out dLimit);
                         if (dLimit <= 0)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, eMsgType: CEnumerator.MessageType.Error));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.NO_OVERTIME_COLLECTION_IS_CONFIGURED, null, CEnumerator.MessageType.Error));
 
                         }
                         else
                         {
                             sa = new List<string>();
                             sa.Add(sMonthlyLimit);
-                            moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: TimeSheetMessage.MONTHLY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, eMsgType: CEnumerator.MessageType.Info));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, TimeSheetMessage.MONTHLY_OVERTIME_CONFIG_HOURS_FULLLY_USED, sa, CEnumerator.MessageType.Info));
                         }
                         eRetVal = CEnumerator.ReturnCode.Failure;
                         return eRetVal;
@@ -345,7 +345,7 @@ namespace PelvaNix
                 // call error formatter class
                 sa = new List<string>();
                 sa.Add(omException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, lsInput: sa, eMsgType: CEnumerator.MessageType.Fatal));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, sa, CEnumerator.MessageType.Fatal));
             }
             finally
             {
@@ -435,7 +435,7 @@ namespace PelvaNix
                 // call error formatter class
                 sa = new List<string>();
                 sa.Add(omException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, lsInput: sa, eMsgType: CEnumerator.MessageType.Fatal));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, sa, CEnumerator.MessageType.Fatal));
             }
             finally
             {
@@ -487,7 +487,7 @@ namespace PelvaNix
                 // call.
                 if (dtTime.ToString().Length == 0)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.TimeSheetMessage.NO_VALUES_TO_DELETE, null, eMsgType: CEnumerator.MessageType.Info));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.TimeSheetMessage.NO_VALUES_TO_DELETE, null, CEnumerator.MessageType.Info));
                     return eRetVal;
                 }
 
@@ -546,7 +546,7 @@ namespace PelvaNix
                 // call error formatter class
                 sa = new List<string>();
                 sa.Add(omException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(eModule: CEnumerator.Modules.TimeSheet, eMsg: CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, lsInput: sa, eMsgType: CEnumerator.MessageType.Fatal));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, CEnumerator.CommonMessage.TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON, sa, CEnumerator.MessageType.Fatal));
             }
             finally
             {

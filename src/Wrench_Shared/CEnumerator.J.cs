@@ -109,6 +109,14 @@ namespace Wrench_Shared
                 Submit = 11,
                 UpdateNonDelete = 12,
             }
+            /// <summary>Numbers of the joint measurement sheet reads in the SQL bank.</summary>
+            public enum SQL
+            {
+                GET_JMS = 1,
+                GET_JMS_ATTACHMENT = 2,
+                GET_JMS_ITEMS = 3,
+                GET_JMS_REFERENCE = 4,
+            }
         }
     }
 }

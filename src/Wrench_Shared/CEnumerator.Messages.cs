@@ -243,6 +243,13 @@ namespace Wrench_Shared
             {
                 DataSetInvalid = 1,
             }
+            /// <summary>Message numbers named by the kind of message (read as int).</summary>
+            public enum MessageType
+            {
+                DATA_NOT_PROVIDED = 1,
+                JOINTMEASUREMENTSHEET_HAS_BEEN_REJECTED = 2,
+                ERROR_OCCURRED = 3,
+            }
         }
     }
 }

@@ -827,6 +827,8 @@ namespace Wrench_Shared
             ErrorProcessingData = Failure,
             FailedUnsuccessfull = Failure,
             FunctionSuccess = Success,
+            ReturnCode_Successful = Success,
+            ReturnCode_InternalError = InternalError,
         }
     }
 }

@@ -391,5 +391,13 @@ namespace Wrench_Utilities
         }
 
         #endregion
+
+        /// <summary>
+        /// The log entry for an object with no sub-object, table or parameters: sub-object id and revision -1, no old values read.
+        /// </summary>
+        public void AuditChange(List<LogDetails> oLogDetails, Objects eObjectType, int iObjectId, int iIntRevNo, int iAction, Objects eSubObjectType = Objects.None)
+        {
+            AuditChange(oLogDetails, eObjectType, iObjectId, iIntRevNo, iAction, eSubObjectType, -1, -1, string.Empty, string.Empty);
+        }
     }
 }
