@@ -1,28 +1,28 @@
 namespace PelvaNix
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.108.cs.
+    /// Message numbers read by CWorkBreakdownStructure.108.cs.
     /// </summary>
     public static class CClass7BizMessage
     {
-        public const string GENERAL_BIZ_EXCEPTION = "GENERAL_BIZ_EXCEPTION";
-        public const string MISSING_TASK_ID = "MISSING_TASK_ID";
-        public const string SUB_TASK_NOT_UPDATABLE = "SUB_TASK_NOT_UPDATABLE";
-        public const string VALIDATE_BETA_ALPHA_INVALID = "VALIDATE_BETA_ALPHA_INVALID";
-        public const string VALIDATE_BETA_ALPHA_MISSING = "VALIDATE_BETA_ALPHA_MISSING";
-        public const string VALIDATE_BETA_BETA_INVALID = "VALIDATE_BETA_BETA_INVALID";
-        public const string VALIDATE_BETA_BETA_MISSING = "VALIDATE_BETA_BETA_MISSING";
-        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_ETC = "VALIDATE_BETA_DISTRIBUTION_TYPE_ETC";
-        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_INVALID = "VALIDATE_BETA_DISTRIBUTION_TYPE_INVALID";
-        public const string VALIDATE_BETA_DISTRIBUTION_TYPE_MISSING = "VALIDATE_BETA_DISTRIBUTION_TYPE_MISSING";
-        public const string VALIDATE_BETA_INTERVAL_INVALID = "VALIDATE_BETA_INTERVAL_INVALID";
-        public const string VALIDATE_BETA_INTERVAL_MISSING = "VALIDATE_BETA_INTERVAL_MISSING";
-        public const string VALIDATE_BETA_PERCENT_COMPLETE = "VALIDATE_BETA_PERCENT_COMPLETE";
-        public const string VALIDATE_BETA_PROGRESS_TYPE = "VALIDATE_BETA_PROGRESS_TYPE";
-        public const string VALIDATE_BETA_QTY_ACTUAL = "VALIDATE_BETA_QTY_ACTUAL";
-        public const string VALIDATE_BETA_QUANTITY_BUDGETED = "VALIDATE_BETA_QUANTITY_BUDGETED";
-        public const string VALIDATE_BETA_STATUS_ON_HOLD = "VALIDATE_BETA_STATUS_ON_HOLD";
-        public const string VALIDATE_BETA_SUMMARY = "VALIDATE_BETA_SUMMARY";
-        public const string VALIDATE_UDF_FORECAST_DATE_RANGE = "VALIDATE_UDF_FORECAST_DATE_RANGE";
+        public const int GENERAL_BIZ_EXCEPTION = 1;
+        public const int MISSING_TASK_ID = 2;
+        public const int SUB_TASK_NOT_UPDATABLE = 3;
+        public const int VALIDATE_BETA_ALPHA_INVALID = 4;
+        public const int VALIDATE_BETA_ALPHA_MISSING = 5;
+        public const int VALIDATE_BETA_BETA_INVALID = 6;
+        public const int VALIDATE_BETA_BETA_MISSING = 7;
+        public const int VALIDATE_BETA_DISTRIBUTION_TYPE_ETC = 8;
+        public const int VALIDATE_BETA_DISTRIBUTION_TYPE_INVALID = 9;
+        public const int VALIDATE_BETA_DISTRIBUTION_TYPE_MISSING = 10;
+        public const int VALIDATE_BETA_INTERVAL_INVALID = 11;
+        public const int VALIDATE_BETA_INTERVAL_MISSING = 12;
+        public const int VALIDATE_BETA_PERCENT_COMPLETE = 13;
+        public const int VALIDATE_BETA_PROGRESS_TYPE = 14;
+        public const int VALIDATE_BETA_QTY_ACTUAL = 15;
+        public const int VALIDATE_BETA_QUANTITY_BUDGETED = 16;
+        public const int VALIDATE_BETA_STATUS_ON_HOLD = 17;
+        public const int VALIDATE_BETA_SUMMARY = 18;
+        public const int VALIDATE_UDF_FORECAST_DATE_RANGE = 19;
     }
 }

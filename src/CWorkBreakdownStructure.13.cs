@@ -668,7 +668,7 @@ namespace PelvaNix
 
 						// Every row gets a fresh id, including the root, and the root's id is what
 						// the method reports back.
-						iNextTaskId = GetNextId(Identifiers.TaskId);
+						iNextTaskId = GetNextId(CEnumerator.WorkBreakdownStructure.Identifiers.TaskId);
 						oDScopyData.Tables[0].Rows[k]["NEW_TASK_ID"] = iNextTaskId;
 						if (int.Parse(oDScopyData.Tables[0].Rows[k]["TASK_ID"].ToString()) == iTask_IDToPaste)
 						{
@@ -798,7 +798,7 @@ namespace PelvaNix
 										for (int n = 0; (n) <= (oDRRule.Length - 1); n++)
 										{
 											oDBDataParam = null;
-											iNextRuleId = GetNextId(Identifiers.TaskRuleId);
+											iNextRuleId = GetNextId(CEnumerator.WorkBreakdownStructure.Identifiers.TaskRuleId);
 											CSQLManager.MakeParm(ref oDBDataParam, "WBS_TASK_RULE_ID", DataTypes.Int, iNextRuleId.ToString(), DBOperators.Equal);
 											CSQLManager.MakeParm(ref oDBDataParam, "TASK_ID", DataTypes.Int, iNextTaskId.ToString(), DBOperators.Equal);
 											CSQLManager.MakeParm(ref oDBDataParam, "TASK_REV_NO", DataTypes.Int, "0", DBOperators.Equal);

@@ -283,7 +283,7 @@ namespace PelvaNix
                     return eReturn;
                 }
 
-                if (iWJWPStatus == (Int32)Wrench_Shared.WS4_2.WorkBreakdownStructure.CEnumerator.WJWPStatus.Obsoleted)
+                if (iWJWPStatus == (Int32)Wrench_Shared.CEnumerator.WJWPStatus.Obsoleted)
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 531),
                         string.Empty, -1, -1, null, (int)CEnumerator.MessageType.Failure);

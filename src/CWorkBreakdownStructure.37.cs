@@ -181,7 +181,7 @@ namespace PelvaNix
                 //------------------------------------------------------------
                 DataSet dsParms = null;
                 dsParms = null;
-                CSQLManager.MakeParm<string>(ref dsParms, "GENO_KEY", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iTaskGenoKey.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                CSQLManager.MakeParm(ref dsParms, "GENO_KEY", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iTaskGenoKey.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
                 oDBManager.GetFieldValue<int>("DP_LEVEL_TASK", "WF_MANDATORY_FOR_LINKED_DOC", ref iMandatorySetup, dsParms);
 
 
@@ -340,8 +340,8 @@ namespace PelvaNix
                             if (iStatus == CEnumerator.Document.Status.IN_WORKFLOW && iLinkType == (int)CEnumerator.Task.LinkingType.PRECEDING && iMandatorySetup == 1 && !bWorkflowMismatchReported)
                             {
                                 oDSParm = new DataSet();
-                                CSQLManager.MakeParm<string>(ref oDSParm, "OBJECT_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
-                                CSQLManager.MakeParm<string>(ref oDSParm, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.SYS_STRING, CSQLManager.GetObjectTypeCode(CEnumerator.Objects.DOCUMENT, CEnumerator.Modules.WORKFLOW), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                                CSQLManager.MakeParm(ref oDSParm, "OBJECT_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                                CSQLManager.MakeParm(ref oDSParm, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.SYS_STRING, CSQLManager.GetObjectTypeCode(CEnumerator.Objects.DOCUMENT, CEnumerator.Modules.WORKFLOW), CEnumerator.DBManager.DBOperators.EQUAL_TO);
                                 if (oDBManager.GetRowCount("WF_RUN", "RUN_ID", oDSParm) <= 0)
                                 {
                                     bReturnCode = false;
@@ -351,7 +351,7 @@ namespace PelvaNix
                                 }
                             }
                             oDSParm = new DataSet();
-                            CSQLManager.MakeParm<string>(ref oDSParm, "IDOC_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                            CSQLManager.MakeParm(ref oDSParm, "IDOC_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
                             if (oDBManager.GetRowCount("DOC_CORRESPONDENCE", "IDOC_ID", oDSParm) > 0)
                             {
                                 bReturnCode = false;
@@ -397,7 +397,7 @@ namespace PelvaNix
 
                         case WrenchObjTypes.BOM:
                             oDSParm = new DataSet();
-                            CSQLManager.MakeParm<string>(ref oDSParm, "BOM_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                            CSQLManager.MakeParm(ref oDSParm, "BOM_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
                             if (oDBManager.GetRowCount("BOM_HDR", "BOM_ID", oDSParm) < 1)
                             {
                                 bReturnCode = false;
@@ -417,7 +417,7 @@ namespace PelvaNix
                                 oTools.FillProcessDetails(oDsInput.Tables[CEnumerator.Task.Input.PROCESS_DETAILS.ToString()], iProcessRecipe, sProcessRecipeName, iType, iObjectRowId, iType.ToString(), CEnumerator.ReturnCode.FAILURE, oMessage);
                                 continue;
                             }
-                            CSQLManager.MakeParm<string>(ref oDSParm, "ITEM_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
+                            CSQLManager.MakeParm(ref oDSParm, "ITEM_ID", CEnumerator.DBManager.DataTypes.SYS_NUMBER, iObjectRowId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
                             if (oDBManager.GetRowCount("MOM_DETAILS", "ITEM_ID", oDSParm) < 1)
                             {
                                 bReturnCode = false;

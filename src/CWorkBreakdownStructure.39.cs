@@ -265,7 +265,7 @@ namespace PelvaNix
                     if (oDsData != null && oDsData.Tables.Count > 0 && oDsData.Tables[0].Rows.Count > 0)
                     {
                         oWorkFlow = new CWorkflow(ref moBaton);
-                        eReturnCode = oWorkFlow.GetInputSchema(Operations.Start, ref oDsInput);
+                        eReturnCode = oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.Start, ref oDsInput);
                         if (eReturnCode != SUCCESS)
                         {
                             return eReturnCode;
@@ -379,7 +379,7 @@ namespace PelvaNix
                             }
                         }
                         eReturnCode = CEnumerator.ReturnCode.FAILED;
-                        eReturnCode = oWorkFlow.WFOperations(Operations.Start, ref oDsInput, oLsShortMsg);
+                        eReturnCode = oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.Start, ref oDsInput, oLsShortMsg);
                     }
                 }
                 if (oLsShortMsg != null && oLsShortMsg.Count > 0)

@@ -37,7 +37,7 @@ namespace PelvaNix
 
             try
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
                 // Ids below 1 are rejected before any database work. The method then returns Error
                 // with a message added to moBaton.Messages.
@@ -144,7 +144,7 @@ namespace PelvaNix
             }
             finally
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 oDiagnostics = null;
                 oDBManager = null;
                 odsWBSDetails = null;
@@ -178,7 +178,7 @@ namespace PelvaNix
 
             try
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
                 if (iWBSId < 1)
                 {
@@ -368,7 +368,7 @@ namespace PelvaNix
             }
             finally
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 oDiagnostics = null;
                 oDBManager = null;
                 odsSummaryTask = null;
@@ -395,7 +395,7 @@ namespace PelvaNix
 
             try
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
                 if (iWBSId < 1)
                 {
@@ -436,7 +436,7 @@ namespace PelvaNix
             }
             finally
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 oDiagnostics = null;
                 oDBManager = null;
                 oaValue = null;
@@ -465,7 +465,7 @@ namespace PelvaNix
 
             try
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
                 if (iWBSId < 1)
                 {
@@ -594,7 +594,7 @@ namespace PelvaNix
             }
             finally
             {
-                _ = oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 oDiagnostics = null;
                 oDBManager = null;
                 oaValue = null;

@@ -20,6 +20,7 @@ using System.Data.SqlTypes;
 using System.Xml.Serialization;
 using DocumentType = Wrench_Shared.CEnumerator.Document.DocumentType;
 using DataTypes = Wrench_Shared.CEnumerator.DBManager.DataTypes;
+using DBOperators = Wrench_Shared.CEnumerator.DBManager.DBOperators;
 
 
 namespace PelvaNix

@@ -31,7 +31,7 @@ namespace PelvaNix
                 //input parameter validation
                 if (iTaskId < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.MandatoryParameter, null));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.MandatoryParameter, null));
                     return eReturnCode;
                 }
 
@@ -51,7 +51,7 @@ namespace PelvaNix
                 // must read the return code, because no exception leaves this method.
                 osMessageParam = new List<string>();
                 osMessageParam.Add(oException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.CatchLog, osMessageParam, 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.CatchLog, osMessageParam, 1));
             }
             finally
             {
@@ -95,7 +95,7 @@ namespace PelvaNix
                     // Unlike GetResourceLoadingList, a bad id is thrown and logged through the
                     // catch below, so it is reported as a CatchLog message carrying the exception
                     // text. The return code stays KO.
-                    throw new NucleusException(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.MandatoryParameter, null));
+                    throw new NucleusException(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.MandatoryParameter, null));
                 }
                 
                 // A null or empty list, or one holding Details, means "everything", so both the
@@ -138,7 +138,7 @@ namespace PelvaNix
                     // table fail here with KO instead of naming the wrong table below.
                     if (oDsResourceLoading == null || oDsResourceLoading.Tables.Count < oTableNames.Count)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.NoDataReturnedFromDatabase, null));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.NoDataReturnedFromDatabase, null));
                         return eReturnCode;
                     }
 
@@ -159,7 +159,7 @@ namespace PelvaNix
             {
                 osMessageParam = new List<string>();
                 osMessageParam.Add(oException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.CatchLog, osMessageParam, 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.CatchLog, osMessageParam, 1));
             }
             finally
             {
@@ -315,7 +315,7 @@ namespace PelvaNix
                     // check.
                     if (oDsInput.Tables.Count < 4)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Scheduling_Management, MessageBank.Messages.InvalidInputDataset, null, 1));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Scheduling_Management, CEnumerator.MessageBank.Messages.InvalidInputDataset, null, 1));
                         eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.KO;
                         return eReturnCode;
                     }
@@ -370,7 +370,7 @@ namespace PelvaNix
                 else
                 {
                     // A null DataSet is reported as a missing mandatory parameter and returns KO.
-                    moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.MandatoryParameter, null, 1));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.MandatoryParameter, null, 1));
                     eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.KO;
                 }
             }
@@ -379,7 +379,7 @@ namespace PelvaNix
                 eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.KO;
                 osMessageParam = new List<string>();
                 osMessageParam.Add(oException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, MessageBank.Messages.CatchLog, osMessageParam, 1));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, CEnumerator.MessageBank.Messages.CatchLog, osMessageParam, 1));
             }
             finally
             {

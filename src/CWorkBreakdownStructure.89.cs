@@ -212,7 +212,7 @@ namespace PelvaNix
                             }
 
                             decimal.TryParse(oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["BUDGETED_DURATION"].ToString(), out decBudgetedDuration);
-                            if (ValidateResourceBookingDuration(iOrderID, Wrench_Shared.CEnumerator.Project.TimeBookingMode.Manhour, oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString(), decBudgetedDuration) == Wrench_Shared.CEnumerator.ReturnCode.UnSuccessful)
+                            if (ValidateResourceBookingDuration(iOrderID, Wrench_Shared.CEnumerator.Project.TimeBookingMode.Manhour, oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString(), decBudgetedDuration, -1) == Wrench_Shared.CEnumerator.ReturnCode.UnSuccessful)
                                 return oReturns;
                         }
                         else if (iTimeBookingMode == (int)Wrench_Shared.CEnumerator.Project.TimeBookingMode.Mandays)
@@ -226,7 +226,7 @@ namespace PelvaNix
                             }
 
                             decimal.TryParse(oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["BUDGETED_DURATION"].ToString(), out decBudgetedDuration);
-                            if (ValidateResourceBookingDuration(iOrderID, Wrench_Shared.CEnumerator.Project.TimeBookingMode.Mandays, oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString(), decBudgetedDuration) == Wrench_Shared.CEnumerator.ReturnCode.UnSuccessful)
+                            if (ValidateResourceBookingDuration(iOrderID, Wrench_Shared.CEnumerator.Project.TimeBookingMode.Mandays, oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString(), decBudgetedDuration, -1) == Wrench_Shared.CEnumerator.ReturnCode.UnSuccessful)
                                 return oReturns;
                         }
 

@@ -74,7 +74,7 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows.Count; i++)
                     {
-                        iResourceActualDurationID = GetNextId(Identifiers.ACTUAL_RESOURCE_WBS_TASK, 1);
+                        iResourceActualDurationID = GetNextId(CEnumerator.WorkBreakdownStructure.Identifiers.ResourceActualId, 1);
 
                         oDsCommon = new DataSet();
 

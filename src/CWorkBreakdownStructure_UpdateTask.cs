@@ -1971,7 +1971,7 @@ namespace PelvaNix
                     // is never awaited, and any exception it raises is not reported back here.
                     System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
-                        oChecklist.ProcessCheckList(iTaskId);
+                        oChecklist.ProcessCheckList(iTaskId, (int)CEnumerator.Objects.WBS_TASK, true);
                     });
 
 

@@ -7,7 +7,7 @@ namespace Wrench_MessageBank
     {
         public static class CWorkBreakdownStructure
         {
-            public const string INVALID_INPUT = "INVALID_INPUT";
+            public const int INVALID_INPUT = 1;
         }
     }
 }

@@ -2102,7 +2102,7 @@ namespace Wrench_Shared
         /// <summary>CPMGeneralEnumerator groups the enums below and the numbers callers read from it directly.</summary>
         public static class CPMGeneralEnumerator
         {
-            public const int BlockTimesheetWithOutResourceBooking = 1;
+            public const string BlockTimesheetWithOutResourceBooking = "BLOCK_TIMESHEET_WITHOUT_RES_BOOKING";
             /// <summary>BlockTimesheeetBookingWithoutResource values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlockTimesheeetBookingWithoutResource
             {

@@ -770,10 +770,19 @@ namespace Wrench_Shared
                 WBSUpdateFailedAsItsLocked = 2,
                 Exception = 3,
             }
-            /// <summary>DataMod values as the callers name them; spellings of one name are aliases.</summary>
-            public enum DataMod
+            /// <summary>DataMod groups the query numbers of the data modules.</summary>
+            public static class DataMod
             {
-                RescheduleWorkbreakdownStructure = 1,
+                /// <summary>Queries of the WBS reschedule (Modules.WorkBreakdownStructure).</summary>
+                public enum RescheduleWorkbreakdownStructure
+                {
+                    GetRescheduleWBSLockDetails = 1,
+                    GetSuccessorTaksInWBS = 2,
+                    GetParentTasksInWBS = 3,
+                    GetRescheduleTaskDetails = 4,
+                    CreateTemporarySchdTaskTable = 5,
+                    UpdateWorkBreakdownStructureDetails = 6,
+                }
             }
         }
     }

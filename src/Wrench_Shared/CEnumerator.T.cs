@@ -274,7 +274,7 @@ namespace Wrench_Shared
         /// <summary>TaskConstraintType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskConstraintType
         {
-            AsSoonAsPossible = 1,
+            AsSoonAsPossible = (int)WBSTaskConstraint.AsSoonAsPossible,
         }
 
         /// <summary>TaskDependency groups the enums below.</summary>

@@ -309,6 +309,13 @@ namespace Wrench_Shared
                 GetMyDirParentID = 2,
                 GetTaskDetailsForTaskScheduling = 3,
             }
+            /// <summary>Task queries read by the task linking and rule pieces (Modules.Task).</summary>
+            public enum SQLStatements
+            {
+                WBS_TASK_LINK_CONSTRAINTS_SELECT = 1,
+                GET_TASK_ON_RULECRITERIA = 2,
+                WBS_TASK_RULE_SELECT = 3,
+            }
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {

@@ -584,6 +584,8 @@ namespace Wrench_Shared
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
                 WTSTTaskId = 28,
+                TaskId = WBSTask,
+                TaskRuleId = WBSTaskRuleId,
             }
             /// <summary>IsScheduleIndicatorEditing values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsScheduleIndicatorEditing
@@ -614,6 +616,11 @@ namespace Wrench_Shared
             /// <summary>NotificationEventType values as the callers name them; spellings of one name are aliases.</summary>
             public enum NotificationEventType
             {
+            }
+            /// <summary>Mail events a WBS notification content is kept for (NOTIFICATION_EVENT_ID of WBS_NOTIFICATION_EVENTS_MASTER).</summary>
+            public enum NotificationEvent
+            {
+                TaskScheduled = 1,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
@@ -672,12 +679,12 @@ namespace Wrench_Shared
             /// <summary>ScheduleConstraint values as the callers name them; spellings of one name are aliases.</summary>
             public enum ScheduleConstraint
             {
-                FinishNoEarlierThan = 1,
-                FinishNoLaterThan = 2,
-                MustFinishOn = 3,
-                MustStartOn = 4,
-                StartNoEarlierThan = 5,
-                StartNoLaterThan = 6,
+                FinishNoEarlierThan = (int)WBSTaskConstraint.FinishNoEarlierThan,
+                FinishNoLaterThan = (int)WBSTaskConstraint.FinishNoLaterThan,
+                MustFinishOn = (int)WBSTaskConstraint.MustFinishOn,
+                MustStartOn = (int)WBSTaskConstraint.MustStartOn,
+                StartNoEarlierThan = (int)WBSTaskConstraint.StartNoEarlierThan,
+                StartNoLaterThan = (int)WBSTaskConstraint.StartNoLaterThan,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -1357,6 +1364,30 @@ namespace Wrench_Shared
             GetWrenchXchangeInfo = 5,
             GetXchangeId = 6,
             UpdateFileURLInWXChange = 7,
+        }
+
+        /// <summary>
+        /// Scheduling constraint of a task (CONSTRAINT_TYPE): the two without a date first, then the dated ones, so that a
+        /// value above AsLateAsPossible carries a CONSTRAINT_DATE. ScheduleConstraint and TaskConstraintType name the same values.
+        /// </summary>
+        public enum WBSTaskConstraint
+        {
+            AsSoonAsPossible = 1,
+            StartAsFastAsPossible = AsSoonAsPossible,
+            AsLateAsPossible = 2,
+            MustStartOn = 3,
+            StartNoEarlierThan = 4,
+            StartNoLaterThan = 5,
+            MustFinishOn = 6,
+            FinishAsSoonAsPossible = MustFinishOn,
+            FinishNoEarlierThan = 7,
+            FinishNoLaterThan = 8,
+        }
+
+        /// <summary>Message numbers of the WBS module (Modules.WORKBREAKDOWNSTRUCTURE) read by name.</summary>
+        public enum WorkBreakdownStructureMessages
+        {
+            NRDATAFD = 1,
         }
     }
 }

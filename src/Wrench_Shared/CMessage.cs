@@ -18,8 +18,8 @@ namespace Wrench_Shared
         public const int CATEGORY_FATAL = 0;
         /// <summary>Level of a message kept but not shown.</summary>
         public const int SILENT = -2;
-        /// <summary>Level of a message that carries a stack trace.</summary>
-        public const int STACK_TRACE = -3;
+        /// <summary>Object name given to a message that carries a stack trace.</summary>
+        public const string STACK_TRACE = "STACK_TRACE";
         /// <summary>Error code of a failure.</summary>
         public const int FAILURE = -1;
 

@@ -15,7 +15,10 @@ namespace Wrench_DataContract.Database.Outputs
         public DayOfWeek Day { get; set; }
         [DataMember]
         public Wrench_DataContract.Utilities.CalendarDaySession Session { get; set; }
-        [DataMember]
-        public string TotalMinutes { get; set; }
+        /// <summary>Working minutes of the session (From to To).</summary>
+        public double TotalMinutes
+        {
+            get { return Session == null ? 0D : (Session.To - Session.From).TotalMinutes; }
+        }
     }
 }
