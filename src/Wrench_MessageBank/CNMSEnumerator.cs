@@ -1,0 +1,14 @@
+namespace Wrench_MessageBank
+{
+    /// <summary>
+    /// Numbers of the messages of module NUCLEUS, read by CProjects.15.cs.
+    /// </summary>
+    public static class CNMSEnumerator
+    {
+        /// <summary>Drive integration messages.</summary>
+        public enum MSG_NUCLEUS_WRENCH_DRIVE
+        {
+            MSG_INVALID_SERVER_ID = 1,
+        }
+    }
+}
