@@ -7,6 +7,6 @@ namespace PelvaNix
     {
         public const int PR_EXCEPTION = 1;
         public const int PR_INVALID_INPUT = 2;
-        public const string PR_INVALID_INPUT_PARAM = "PR_INVALID_INPUT_PARAM";
+        public const int PR_INVALID_INPUT_PARAM = 3;
     }
 }

@@ -131,7 +131,7 @@ namespace PelvaNix
                             Wrench_SQLBank.CSQLManager.MakeParm(ref moDsInput, "PROGRESS_VALUE_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.Number, ((int)Wrench_Shared.CEnumerator.Project.ProgressCalculatedOn.CurrentAvlType).ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equals);
                         }
 
-                        moSQLList.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.ApexBL, "ORDER_RULE_SET_MSTR", moDsInput));
+                        moSQLList.Add(Wrench_SQLBank.CSQLManager.GetSQL("ORDER_RULE_SET_MSTR", moDsInput));
                         // Storing the new id on the source row lets the rules below, which are
                         // linked by RULE_SET_SL_NO, pick it up.
                         oDsInput.Tables["ADD_RULE_SET"].Rows[i]["RULE_SET_ID"] = nNewRuleSetID;

@@ -1378,7 +1378,7 @@ namespace PelvaNix
                     }
                     p_oDsProjectType.AcceptChanges();
 
-                    if (ManageProjectTypes(p_oDsProjectType, false, false, moBaton.iUserId) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
+                    if (ManageProjectTypes(p_oDsProjectType) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.p_iPROJ, 226), "", -1, -1);
                         return Wrench_Shared.CEnumerator.ReturnCode.m_Failure;
@@ -1418,7 +1418,7 @@ namespace PelvaNix
 
                     p_oDsNumTmp.AcceptChanges();
 
-                    if (ManageNumberingTemplate(p_oDsNumTmp, false, false) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
+                    if (ManageNumberingTemplate(p_oDsNumTmp) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.p_iPROJ, 227), "", -1, -1);
                         return Wrench_Shared.CEnumerator.ReturnCode.m_Failure;
@@ -1475,7 +1475,7 @@ namespace PelvaNix
 
                         p_oDsCustomProp.AcceptChanges();
 
-                        if (oCCP.SaveCustomProperties(ref p_oDsCustomProp, false, false, moBaton.iUserId) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
+                        if (oCCP.SaveCustomProperties(ref p_oDsCustomProp) == Wrench_Shared.CEnumerator.ReturnCode.m_Failure)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.p_iPROJ, 228), "", -1, -1);
                             return Wrench_Shared.CEnumerator.ReturnCode.m_Failure;

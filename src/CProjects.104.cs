@@ -64,7 +64,7 @@ namespace PelvaNix
                     _parameter.Add(iOrderId.ToString());
                     // The query result is read by column name. It must supply OBJECT_TYPE and
                     // OBJECT_ID for each defect linked to the order.
-                    _datasetActivity = dbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.PROJECTS, global::Wrench_SQLBank.CEnumerator.ProjectsSQL.GetOrderDefects.AsString("D"), _parameter), false);
+                    _datasetActivity = dbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.PROJECTS, global::Wrench_Shared.CEnumerator.ProjectsSQL.GetOrderDefects, _parameter), false);
 
                     // A null result, no table or no rows skips the removal loop entirely.
                     if (_datasetActivity != null && _datasetActivity.Tables.Count > 0 && _datasetActivity.Tables[0].Rows.Count > 0)
@@ -194,7 +194,7 @@ namespace PelvaNix
                 _lstsql = new List<Wrench_DataContract.Utilities.SQL>();
 
                 _parameter.Add(iOrderID.ToString());
-                _strQuery = CSQLManager.GetSQL(CEnumerator.Modules.VENDORMANAGEMENT, global::Wrench_SQLBank.CEnumerator.VendorManagementSQL.GetVendorPrequalificationDetailsByOrderId.AsString("D"));
+                _strQuery = CSQLManager.GetSQL(CEnumerator.Modules.VENDORMANAGEMENT, global::Wrench_Shared.CEnumerator.VendorManagementSQL.GetVendorPrequalificationDetailsByOrderId);
                 // The result table is named VENDOR_PREQUALIFICATION_HDR so the checks below can
                 // look it up by name rather than by index.
                 _lstsql.Add(new Wrench_DataContract.Utilities.SQL { Query = _strQuery, Parameter = _parameter, TableName = "VENDOR_PREQUALIFICATION_HDR" });

@@ -340,7 +340,7 @@ namespace PelvaNix
 							if (liActivityID > 0)
 							{
 								//Validate with Overtime and Normal Hours
-								if (oUtility.CheckTimeSpanforActvity(liActivityID, oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"].ToString(), ldResourceActualDate, pdDuration) == CEnumerator.ReturnCode.Failure)
+								if (oUtility.CheckTimeSpanforActvity(liActivityID, oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"].ToString(), ldResourceActualDate, pdDuration, 1, 0) == CEnumerator.ReturnCode.Failure)
 								{
 									lbValid = false;
 								}

@@ -45,7 +45,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(ct.WRENCHMODULE_PROJECTS, 2), "",
                         -1, -1,
                         "", 1, null, ct.MSGTYPE_ERROR, null, ct.ERROR, null);
-                    moBaton.Messages.ProcessStatus = ct.ERROR;
+                    moBaton.Messages.ProcessStatus = (int)ct.ERROR;
                     return retval;
                 }
                 // Property names are matched case-insensitively. If a property appears more than
@@ -156,7 +156,7 @@ namespace PelvaNix
                     // dictionary name. If nothing was selected, the dictionary is empty.
                     retval = new CDBManager(ref moBaton).GetData(dictSQLVariables);
                     // The status is set to OK only after the data load returns without throwing.
-                    moBaton.Messages.ProcessStatus = ct.OK;
+                    moBaton.Messages.ProcessStatus = (int)ct.OK;
                 }
             }
             catch (Exception oError)

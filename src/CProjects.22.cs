@@ -1324,7 +1324,7 @@ namespace PelvaNix
                         {
                             CopyBaton = moUtility.CopyBaton(moBaton);
                             CMail OMailThread = new CMail(ref CopyBaton);
-                            Task.Factory.StartNew(() => { OMailThread.MailOperationsBulk(Operations.SEND, ref DsMailDetails, true, true); });
+                            Task.Factory.StartNew(() => { OMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref DsMailDetails, true, true); });
                         }
                     }
                 }

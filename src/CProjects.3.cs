@@ -103,7 +103,7 @@ namespace PelvaNix
                             lcLogMsg = "Prequalification template '" + lcOldTemplateName + "' removed";
                             LogOperation(Wrench_Shared.CEnumerator.Project.Operations.UnlinkOrderTemplate, 
                                 Wrench_Shared.CEnumerator.Objects.Projects, 
-                                (System.Int64)loOPTHeader[0].ORDER_ID, 
+                                (int)loOPTHeader[0].ORDER_ID, 
                                 0, 
                                 lcLogMsg);
                         }
@@ -111,7 +111,7 @@ namespace PelvaNix
                         if (lcNewTemplateName.Length > 0)
                         {
                             lcLogMsg = "Prequalification template '" + lcNewTemplateName + "' added";
-                            LogOperation(Wrench_Shared.CEnumerator.Project.Operations.LinkOrderTemplate, Wrench_Shared.CEnumerator.Objects.Projects, (Int64)loNPTHeader[0].ORDER_ID, 0, lcLogMsg);
+                            LogOperation(Wrench_Shared.CEnumerator.Project.Operations.LinkOrderTemplate, Wrench_Shared.CEnumerator.Objects.Projects, (int)loNPTHeader[0].ORDER_ID, 0, lcLogMsg);
                         }
                     }
                 }

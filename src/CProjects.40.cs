@@ -523,30 +523,30 @@ namespace PelvaNix
 
                 // Get order header
                 oDTSchemaMain = new DataTable();
-                oDTSchemaMain.TableName = Constants.InputGeneric.INPUT_MAIN;
-                oTools.AddInputDataColumn(ref oDTSchemaMain, Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
+                oDTSchemaMain.TableName = Wrench_Utilities.Constants.InputGeneric.INPUT_MAIN;
+                oTools.AddInputDataColumn(ref oDTSchemaMain, Wrench_Utilities.Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
                 oTools.AddInputDataColumn(ref oDTSchemaMain, "ORDER_ID", DataTypes.Int, false, false, null, null, null, false, false);
                 oDSSchema.Tables.Add(oDTSchemaMain);
                 oDTSchemaMain = null;
 
                 // Get order attachments
                 oDTSchemaMain = new DataTable();
-                oDTSchemaMain.TableName = Constants.Orders.ATTACH_DOCUMENT;
-                oTools.AddInputDataColumn(ref oDTSchemaMain, Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
-                oTools.AddInputDataColumn(ref oDTSchemaMain, Constants.Project.IDOC_ID, DataTypes.Int, false, false, null, null, null, false, false);
+                oDTSchemaMain.TableName = Wrench_Utilities.Constants.Orders.ATTACH_DOCUMENT;
+                oTools.AddInputDataColumn(ref oDTSchemaMain, Wrench_Utilities.Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
+                oTools.AddInputDataColumn(ref oDTSchemaMain, Wrench_Utilities.Constants.Project.IDOC_ID, DataTypes.Int, false, false, null, null, null, false, false);
                 oDSSchema.Tables.Add(oDTSchemaMain);
                 oDTSchemaMain = null;
 
                 // Detach document properties
                 oDTSchemaMain = new DataTable();
-                oDTSchemaMain.TableName = Constants.Orders.DETACH_DOCUMENT;
-                oTools.AddInputDataColumn(ref oDTSchemaMain, Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
-                oTools.AddInputDataColumn(ref oDTSchemaMain, Constants.Project.IDOC_ID, DataTypes.Int, false, false, null, null, null, false, false);
+                oDTSchemaMain.TableName = Wrench_Utilities.Constants.Orders.DETACH_DOCUMENT;
+                oTools.AddInputDataColumn(ref oDTSchemaMain, Wrench_Utilities.Constants.InputGeneric.PROCESS_ID, DataTypes.Int, false, false, null, null, null, false, false);
+                oTools.AddInputDataColumn(ref oDTSchemaMain, Wrench_Utilities.Constants.Project.IDOC_ID, DataTypes.Int, false, false, null, null, null, false, false);
                 oDSSchema.Tables.Add(oDTSchemaMain);
 
                 // PROCESS_ID is the key of the header so that each process appears there once.
-                oDSSchema.Tables[Constants.InputGeneric.INPUT_MAIN].PrimaryKey =
-                new DataColumn[] { oDSSchema.Tables[Constants.InputGeneric.INPUT_MAIN].Columns[Constants.InputGeneric.PROCESS_ID] };
+                oDSSchema.Tables[Wrench_Utilities.Constants.InputGeneric.INPUT_MAIN].PrimaryKey =
+                new DataColumn[] { oDSSchema.Tables[Wrench_Utilities.Constants.InputGeneric.INPUT_MAIN].Columns[Wrench_Utilities.Constants.InputGeneric.PROCESS_ID] };
             }
             finally
             {

@@ -264,7 +264,7 @@ namespace PelvaNix
                             decimal.TryParse(oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[lnRowIndex]["ACTUAL_DURATION"].ToString(), out ldeActualDuration);
                             int.TryParse(oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[lnRowIndex]["ACTIVITY_ID"].ToString(), out lnActivityId);
                             if ((int)oCUtility.CheckTimeSpanforActvity(lnActivityId,
-                                       oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[lnRowIndex]["DISCIPLINE_CODE"].ToString(), ldActualDate, ldeActualDuration, 2) == -1)
+                                       oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[lnRowIndex]["DISCIPLINE_CODE"].ToString(), ldActualDate, ldeActualDuration, 2, 0) == -1)
                             {
                                 lblnValid = false;                           
                             }
@@ -283,7 +283,7 @@ namespace PelvaNix
                             lblnValid = false;                            
                         }
 
-                        if ((int)IsResourceBookingAvailable(CEnumerator.Project.TimeBookingMode.Date, lnGroupId.ToString(), ldActualDate, lnOrderID, lnActivityId, strBooking) == -1)
+                        if ((int)IsResourceBookingAvailable(CEnumerator.Project.TimeBookingMode.Date, lnGroupId.ToString(), ldActualDate, lnOrderID, lnActivityId, strBooking, lnGroupId, 0) == -1)
                         {
                             lblnValid = false;
                         }
@@ -521,7 +521,7 @@ namespace PelvaNix
                             lblnValid = false;
                         }
 
-                        if ((int)IsResourceBookingAvailable(CEnumerator.Project.TimeBookingMode.Date, lnGroupId.ToString(), ldActualDate, lnOrderID, lnActivityId, strBooking) == -1)
+                        if ((int)IsResourceBookingAvailable(CEnumerator.Project.TimeBookingMode.Date, lnGroupId.ToString(), ldActualDate, lnOrderID, lnActivityId, strBooking, lnGroupId, 0) == -1)
                         {
                             lblnValid = false;
                         }

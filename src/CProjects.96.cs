@@ -89,7 +89,7 @@ namespace PelvaNix
                     for (int iInputCounter = 0; iInputCounter < oDsInput.Tables[CProject.Tables.INPUT_ADD_ROLE_ACTUAL_DURATION.ToString()].Rows.Count; iInputCounter++)
                     {
                         // Each added row takes a fresh ORDER_GROUP_ACTUAL_ID, one per input row.
-                        iID = GetNextId(Identifiers.ORDER_GROUP_ACTUAL_ID, 1);
+                        iID = GetNextId(CEnumerator.Project.Identifiers.ORDER_GROUP_ACTUAL_ID, 1);
                         oDsTemp = new DataSet();
                         CSQLManager.MakeParm(ref oDsTemp, CProject.Fields.ORDER_GROUP_ACTUAL_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, iID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                         CSQLManager.MakeParm(ref oDsTemp, CProject.Fields.ORDER_ID.ToString(), CEnumerator.DBManager.DataTypes.INT, iOrderId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);

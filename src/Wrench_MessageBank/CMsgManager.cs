@@ -223,5 +223,15 @@ namespace Wrench_MessageBank
         }
 
         #endregion
+
+        /// <summary>
+        /// The message whose number and display option are both enum members (CProjects.46.cs: a CMessage.MessageCode
+        /// and a CMessage.MessageMode). The bank keeps one text per number, so the option does not change the text.
+        /// </summary>
+        public static CMessage GetMessage<TNumber, TOption>(Modules intModule, TNumber i, List<string> forParams, TOption eOption)
+            where TNumber : struct, Enum where TOption : struct, Enum
+        {
+            return GetMessage(intModule, Convert.ToInt32(i), forParams);
+        }
     }
 }

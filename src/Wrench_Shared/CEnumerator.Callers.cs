@@ -1064,5 +1064,10 @@ namespace Wrench_Shared
         {
             PROJECT_MANAGER_CHANGE = 1,
         }
+        /// <summary>mailSubOperation: the names the callers read (CProjects.22.cs).</summary>
+        public enum mailSubOperation
+        {
+            SEND_MAIL = 1,
+        }
     }
 }

@@ -120,6 +120,7 @@ namespace Wrench_Shared
                 TIMELOG_BOOKINGCODEDISCIPLINELINK = 49,
                 TimelogLockExceptions = 50,
                 TransMailTemplates = 51,
+                ORDER_GROUP_ACTUAL_ID = Groups,
             }
             /// <summary>InformationCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum InformationCodes
@@ -754,6 +755,13 @@ namespace Wrench_Shared
             {
                 Active = 1,
                 InActive = 2,
+            }
+            /// <summary>Parts of CProjects.GetResourceBookingComparison's answer: the order's booking, the resources' booking, or both.</summary>
+            public enum ResourceBookingComparison
+            {
+                All = 0,
+                Order = 1,
+                Resource = 2,
             }
         }
     }

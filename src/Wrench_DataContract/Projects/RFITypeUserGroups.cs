@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Projects
     public class RFITypeUserGroups
     {
         [DataMember]
-        public string USER_GROUP_CODE { get; set; }
+        public int? USER_GROUP_CODE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
     }

@@ -12,13 +12,13 @@ namespace Wrench_DataContract.Projects
     public class SpecialisationResource
     {
         [DataMember]
-        public string CAN_ADD_BOQ { get; set; }
+        public int? CAN_ADD_BOQ { get; set; }
         [DataMember]
-        public string CAN_EDIT_BOQ { get; set; }
+        public int? CAN_EDIT_BOQ { get; set; }
         [DataMember]
-        public string CAN_REMOVE_BOQ { get; set; }
+        public int? CAN_REMOVE_BOQ { get; set; }
         [DataMember]
-        public string CAN_VIEW_BOQ { get; set; }
+        public int? CAN_VIEW_BOQ { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
         [DataMember]

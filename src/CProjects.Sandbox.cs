@@ -1,0 +1,20 @@
+using Wrench_Utilities;
+
+namespace PelvaNix
+{
+    public partial class CProjects
+    {
+        #region Step trace
+
+        /// <summary>The step trace the preference readers write to (CProjects.122.cs).</summary>
+        private CStackSandbox stackSandbox
+        {
+            get
+            {
+                return new CStackSandbox(ref moBaton);
+            }
+        }
+
+        #endregion
+    }
+}

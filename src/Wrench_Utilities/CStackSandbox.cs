@@ -1,0 +1,39 @@
+using Wrench_Shared;
+
+namespace Wrench_Utilities
+{
+    /// <summary>
+    /// The step trace of a business call (CProjects.122.cs): each step goes to the diagnostics trace, which a host
+    /// setting turns on.
+    /// </summary>
+    public class CStackSandbox
+    {
+        #region Private Members
+
+        private CBaton moBaton;
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>Step trace of the baton's call.</summary>
+        public CStackSandbox(ref CBaton roBaton)
+        {
+            moBaton = roBaton;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>Traces one step with its level, under the name of the calling method.</summary>
+        /// <param name="sEntry">Text of the step.</param>
+        /// <param name="iLevel">Level (depth) of the step.</param>
+        public void AddToSandbox(string sEntry, int iLevel)
+        {
+            new CDiagnostics(ref moBaton).WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start, "LEVEL " + iLevel, sEntry ?? string.Empty);
+        }
+
+        #endregion
+    }
+}
