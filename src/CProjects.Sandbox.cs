@@ -7,13 +7,7 @@ namespace PelvaNix
         #region Step trace
 
         /// <summary>The step trace the preference readers write to (CProjects.122.cs).</summary>
-        private CStackSandbox stackSandbox
-        {
-            get
-            {
-                return new CStackSandbox(ref moBaton);
-            }
-        }
+        private readonly CStackSandbox stackSandbox = new CStackSandbox();
 
         #endregion
     }

@@ -8,22 +8,6 @@ namespace Wrench_Utilities
     /// </summary>
     public class CStackSandbox
     {
-        #region Private Members
-
-        private CBaton moBaton;
-
-        #endregion
-
-        #region Constructor
-
-        /// <summary>Step trace of the baton's call.</summary>
-        public CStackSandbox(ref CBaton roBaton)
-        {
-            moBaton = roBaton;
-        }
-
-        #endregion
-
         #region Methods
 
         /// <summary>Traces one step with its level, under the name of the calling method.</summary>
@@ -31,7 +15,8 @@ namespace Wrench_Utilities
         /// <param name="iLevel">Level (depth) of the step.</param>
         public void AddToSandbox(string sEntry, int iLevel)
         {
-            new CDiagnostics(ref moBaton).WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start, "LEVEL " + iLevel, sEntry ?? string.Empty);
+            CBaton oBaton = null;
+            new CDiagnostics(ref oBaton).WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start, "LEVEL " + iLevel, sEntry ?? string.Empty);
         }
 
         #endregion
