@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Wrench_DataContract.Part;
 using Wrench_SQLBank;
+using Wrench_Utilities;
 
 namespace PelvaNix
 {
