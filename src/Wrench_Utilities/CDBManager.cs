@@ -525,15 +525,7 @@ namespace Wrench_Utilities
             return ReturnCode.Success;
         }
 
-        /// <summary>Statements queued on this manager (XDoc.AppendProc), run together by ExecuteQueue.</summary>
+        /// <summary>Statements queued on this manager (XDoc.AppendProc).</summary>
         public List<SQL> Queue { get; } = new List<SQL>();
-
-        /// <summary>Runs the queued statements, all or none, and empties the queue.</summary>
-        public ReturnCode ExecuteQueue()
-        {
-            ReturnCode eResult = ExecuteSQL(Queue);
-            Queue.Clear();
-            return eResult;
-        }
     }
 }
