@@ -1,5 +1,3 @@
-// Draft tests of job 1 (sign-in), kept out of the test project until CAccessControl.cs and pending/CAccessControl.License.cs
-// compile; then they move into tests/PelvaNix.Tests/.
 using System.Collections.Generic;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
