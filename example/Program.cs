@@ -40,10 +40,8 @@ namespace Example
             CBaton oBaton = new CBaton();
             if (sToken != null)
             {
-                object[] oLogin = { sToken, false, Type.Missing, Type.Missing, Type.Missing, Type.Missing };
-                Type oAccessControl = oLibrary.GetType("PelvaNix.CAccessControl", true);
-                object oAccess = Activator.CreateInstance(oAccessControl, new object[] { oBaton });
-                if ((int)oAccessControl.GetMethod("ManageLogin").Invoke(oAccess, oLogin) != (int)CEnumerator.ReturnCode.Success)
+                bool bIdle = false;
+                if (new PelvaNix.CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle) != CEnumerator.ReturnCode.Success)
                 {
                     Print(new { Result = "login refused", Messages = oBaton.Messages.Select(m => m.ToString()) });
                     return 1;
