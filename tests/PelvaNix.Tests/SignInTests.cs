@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
@@ -10,22 +8,11 @@ using SubModules = Wrench_Shared.CEnumerator.SubModules;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 1, sign-in. No licence ships, so Login refuses at the seat; a test opens its session the way Login does once
-    /// the seat is allotted (the LOGIN_DETAILS row and GenerateToken) and goes on from there.
+    /// Job 1, sign-in. No licence ships, so Login refuses at the seat; a test opens its session as Login does once
+    /// the seat is allotted (TestSession) and goes on from there.
     /// </summary>
     public class SignInTests
     {
-        private static string OpenSession(int iLoginId)
-        {
-            CBaton oBaton = new CBaton();
-            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
-            {
-                Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, {2}, {3}, {4})",
-                Parameter = new List<string> { iLoginId.ToString(), "ADMIN", "127.0.0.1", "tests", "1" }
-            } });
-            return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), "ADMIN", "127.0.0.1", "");
-        }
-
         [Fact]
         public void LoginRefusesWithoutALicenceSeat()
         {
@@ -41,7 +28,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void OpenSessionTokenIsAcceptedAndFillsTheBaton()
         {
-            string sToken = OpenSession(9001);
+            string sToken = TestSession.Open(9001);
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
@@ -58,7 +45,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, new CAccessControl(ref oBaton).ManageLogin("not-a-token", ref bIdle));
             Assert.Equal(ReturnCode.Failure, new CAccessControl(ref oBaton).ManageLogin("", ref bIdle));
 
-            string sToken = OpenSession(9002);
+            string sToken = TestSession.Open(9002);
             oBaton = new CBaton();
             Assert.Equal(ReturnCode.Failure, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle, true, Modules.Cost, SubModules.None));
 
