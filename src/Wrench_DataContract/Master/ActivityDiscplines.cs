@@ -15,5 +15,13 @@ namespace Wrench_DataContract.Master
         public string DISCPLINE_CODE { get; set; }
         [DataMember]
         public int OPERATION_ID { get; set; }
+        [DataMember]
+        public int? DISCPLINE_ID { get; set; }
+        [DataMember]
+        public string DISCPLINE_DESCRIPTION { get; set; }
+        [DataMember]
+        public int PLANT_ID { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

@@ -15,5 +15,21 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int ORDER_TYPE_ID { get; set; }
+        [DataMember]
+        public string ORDER_TYPE_NAME { get; set; }
+        [DataMember]
+        public int PLANT_ID { get; set; }
+        [DataMember]
+        public int? CA_CODE { get; set; }
+        [DataMember]
+        public int? FNA_ID { get; set; }
+        [DataMember]
+        public int? OTC_ID { get; set; }
+        [DataMember]
+        public int? SOW_ID { get; set; }
+        [DataMember]
+        public string LOB { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class ActivitySOW
     {
+        [DataMember]
+        public int? SOW_ID { get; set; }
+        [DataMember]
+        public string SOW_DESCRIPTION { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

@@ -17,5 +17,17 @@ namespace Wrench_DataContract.Master
         public int STAGE_ID { get; set; }
         [DataMember]
         public int WF_TEAM_ID { get; set; }
+        [DataMember]
+        public int WF_ID { get; set; }
+        [DataMember]
+        public int PLANT_ID { get; set; }
+        [DataMember]
+        public int PROJ_TYPE_ID { get; set; }
+        [DataMember]
+        public string STAGE_NAME { get; set; }
+        [DataMember]
+        public int STAGE_SEQUENCE { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

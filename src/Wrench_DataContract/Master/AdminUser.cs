@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class AdminUser
     {
+        [DataMember]
+        public int USER_ID { get; set; }
+        [DataMember]
+        public string LOGIN_NAME { get; set; }
+        [DataMember]
+        public string USER_NAME { get; set; }
+        [DataMember]
+        public int? GROUP_CODE { get; set; }
     }
 }

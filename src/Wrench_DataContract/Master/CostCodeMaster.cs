@@ -27,5 +27,9 @@ namespace Wrench_DataContract.Master
         public int SL_NO { get; set; }
         [DataMember]
         public CostCodeMaster costCodeMasterChildNode { get; set; }
+        [DataMember]
+        public int? IS_ACTIVE { get; set; }
+        [DataMember]
+        public int? FNA_ID { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class DataEntryTypes
     {
+        [DataMember]
+        public int? ENTRY_ID { get; set; }
+        [DataMember]
+        public string ENTRY_NAME { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
+        [DataMember]
+        public List<DataEntryTypes> EntryTypes { get; set; }
     }
 }

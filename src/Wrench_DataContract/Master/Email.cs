@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class Email
     {
+        [DataMember]
+        public int? EMAIL_ID { get; set; }
+        [DataMember]
+        public string EMAIL_SUBJECT { get; set; }
+        [DataMember]
+        public string EMAIL_BODY { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

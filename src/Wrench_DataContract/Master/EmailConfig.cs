@@ -11,5 +11,15 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class EmailConfig
     {
+        [DataMember]
+        public string SMTP_SERVER { get; set; }
+        [DataMember]
+        public int? SMTP_PORT { get; set; }
+        [DataMember]
+        public string SENDER_ADDRESS { get; set; }
+        [DataMember]
+        public string USER_NAME { get; set; }
+        [DataMember]
+        public int ENABLE_SSL { get; set; }
     }
 }

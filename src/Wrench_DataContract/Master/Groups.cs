@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class Groups
     {
+        [DataMember]
+        public int? GROUP_CODE { get; set; }
+        [DataMember]
+        public string GROUP_NAME { get; set; }
+        [DataMember]
+        public string GROUP_DESC { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

@@ -267,6 +267,18 @@ namespace Wrench_DataContract.Master
             set { subOriginList = value; }
         }
 
+        [DataMember]
+        public int? ENTRY_TYPE_ID { get; set; }
+
+        [DataMember]
+        public int? PLANT_ID { get; set; }
+
+        [DataMember]
+        public int? PARENT_ORIGIN_ID { get; set; }
+
+        [DataMember]
+        public int IS_TRANSMITTAL { get; set; }
+
         #endregion
     }
 

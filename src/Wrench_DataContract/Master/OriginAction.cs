@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class OriginAction
     {
+        [DataMember]
+        public int? ACTION_CODE { get; set; }
+        [DataMember]
+        public int? ACTION_LINK_CODE { get; set; }
+        [DataMember]
+        public string ACTION_NAME { get; set; }
+        [DataMember]
+        public int? ORIGIN_ID { get; set; }
     }
 }

@@ -11,5 +11,19 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class Project
     {
+        [DataMember]
+        public int? PROJECT_ID { get; set; }
+        [DataMember]
+        public string PROJECT_CODE { get; set; }
+        [DataMember]
+        public string PROJECT_NAME { get; set; }
+        [DataMember]
+        public int? PLANT_ID { get; set; }
+        [DataMember]
+        public DateTime? START_DATE { get; set; }
+        [DataMember]
+        public DateTime? END_DATE { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

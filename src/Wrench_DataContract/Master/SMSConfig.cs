@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class SMSConfig
     {
+        [DataMember]
+        public string PROVIDER_NAME { get; set; }
+        [DataMember]
+        public string PROVIDER_URL { get; set; }
+        [DataMember]
+        public string SENDER_ID { get; set; }
+        [DataMember]
+        public string USER_NAME { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Wrench_DataContract.Master
     public class SubActivityDetails
     {
         [DataMember]
-        public List<SubActivityDetails> DocumentActivityCollection { get; set; }
+        public CollectionBase DocumentActivityCollection { get; set; }
         [DataMember]
         public SubActivityDetails objDocumentActivitesChildNode { get; set; }
         [DataMember]
@@ -21,5 +21,13 @@ namespace Wrench_DataContract.Master
         public string SUB_ACTIVITY_DESCRIPTION { get; set; }
         [DataMember]
         public int? SUB_ACTIVITY_ID { get; set; }
+        [DataMember]
+        public int PLANT_ID { get; set; }
+        [DataMember]
+        public int PROJ_TYPE_ID { get; set; }
+        [DataMember]
+        public int? DOC_CATEGORY_ID { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

@@ -11,5 +11,13 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class Unit
     {
+        [DataMember]
+        public int? UNIT_ID { get; set; }
+        [DataMember]
+        public string UNIT_CODE { get; set; }
+        [DataMember]
+        public string UNIT_NAME { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

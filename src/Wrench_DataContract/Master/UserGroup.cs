@@ -19,5 +19,17 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public List<UserGroup> UserGroupPrivilegeMappingCollection { get; set; }
+        [DataMember]
+        public string GROUP_NAME { get; set; }
+        [DataMember]
+        public int? USER_ID { get; set; }
+        [DataMember]
+        public int? PRIVILEGE_ID { get; set; }
+        [DataMember]
+        public int? IS_MANDATORY { get; set; }
+        [DataMember]
+        public int? FNA_ID { get; set; }
+        [DataMember]
+        public string FNA_NAME { get; set; }
     }
 }

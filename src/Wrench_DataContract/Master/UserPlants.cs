@@ -17,5 +17,9 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int PLANT_ID { get; set; }
+        [DataMember]
+        public int USER_ID { get; set; }
+        [DataMember]
+        public string PLANT_NAME { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class WfTeamCustMailGroups
     {
+        [DataMember]
+        public int GROUP_CODE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

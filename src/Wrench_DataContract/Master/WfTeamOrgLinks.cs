@@ -11,5 +11,9 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class WfTeamOrgLinks
     {
+        [DataMember]
+        public int ORIGIN_ID { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

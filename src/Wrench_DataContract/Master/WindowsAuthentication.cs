@@ -11,5 +11,15 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class WindowsAuthentication
     {
+        [DataMember]
+        public int USER_AUTHENTICATION_ID { get; set; }
+        [DataMember]
+        public string AD_DOMAIN_NAME { get; set; }
+        [DataMember]
+        public string AD_USER_NAME { get; set; }
+        [DataMember]
+        public int? GROUP_CODE { get; set; }
+        [DataMember]
+        public int OPERATION_ID { get; set; }
     }
 }

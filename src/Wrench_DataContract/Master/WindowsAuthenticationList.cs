@@ -19,5 +19,7 @@ namespace Wrench_DataContract.Master
         public int OPERATION_ID { get; set; }
         [DataMember]
         public int USER_AUTHENTICATION_ID { get; set; }
+        [DataMember]
+        public int? GROUP_CODE { get; set; }
     }
 }

@@ -11,5 +11,11 @@ namespace Wrench_DataContract.Master
     [DataContract]
     public class WorkFlowDesignStageCategory
     {
+        [DataMember]
+        public int? CATEGORY_CODE { get; set; }
+        [DataMember]
+        public string CATEGORY_NAME { get; set; }
+        [DataMember]
+        public int IS_ACTIVE { get; set; }
     }
 }

@@ -12,18 +12,24 @@ namespace Wrench_DataContract.Master
     public class WorkFlowTeam
     {
         [DataMember]
-        public WfTeamCustMailGroups wfTeamCustMailGroups { get; set; }
+        public List<WfTeamCustMailGroups> wfTeamCustMailGroups { get; set; }
         [DataMember]
-        public WfTeamCustMailUsers wfTeamCustMailUsers { get; set; }
+        public List<WfTeamCustMailUsers> wfTeamCustMailUsers { get; set; }
         [DataMember]
-        public WfTeamEscalGroups wfTeamEscalGroups { get; set; }
+        public List<WfTeamEscalGroups> wfTeamEscalGroups { get; set; }
         [DataMember]
-        public WfTeamEscalUsers wfTeamEscalUsers { get; set; }
+        public List<WfTeamEscalUsers> wfTeamEscalUsers { get; set; }
         [DataMember]
-        public WfTeamOrgLinks wfTeamOrgLinks { get; set; }
+        public List<WfTeamOrgLinks> wfTeamOrgLinks { get; set; }
         [DataMember]
-        public WfTeamResGroups wfTeamResGroups { get; set; }
+        public List<WfTeamResGroups> wfTeamResGroups { get; set; }
         [DataMember]
-        public WfTeamResUsers wfTeamResUsers { get; set; }
+        public List<WfTeamResUsers> wfTeamResUsers { get; set; }
+        [DataMember]
+        public int? TEAM_SEQ_ID { get; set; }
+        [DataMember]
+        public string TEAM_NAME { get; set; }
+        [DataMember]
+        public int? PLANT_ID { get; set; }
     }
 }

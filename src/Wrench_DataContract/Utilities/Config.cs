@@ -19,5 +19,11 @@ namespace Wrench_DataContract.Utilities
         public int OPERATION_ID { get; set; }
         [DataMember]
         public dynamic VALUE { get; set; }
+        [DataMember]
+        public string CONFIG_KEY { get; set; }
+        [DataMember]
+        public string CONFIG_TYPE { get; set; }
+        [DataMember]
+        public string CODE { get; set; }
     }
 }

@@ -1,0 +1,28 @@
+using System.Data;
+using Wrench_DataContract.Master;
+
+namespace PelvaNix
+{
+    /// <summary>The branches (BRANCH_MSTR).</summary>
+    public class CBranch : CDBoc
+    {
+        /// <summary>Every row of the branches.</summary>
+        public DataSet GetBranchData()
+        {
+            return Read("SELECT * FROM BRANCH_MSTR ORDER BY BRANCH_NAME");
+        }
+
+        /// <summary>One row of the branches, or null.</summary>
+        public Branch GetBranchDetails(int iBranchID)
+        {
+            return ToObject<Branch>(Read("SELECT * FROM BRANCH_MSTR WHERE BRANCH_ID = {0}", iBranchID).Tables[0]);
+        }
+
+        /// <summary>Adds (no BRANCH_ID) or changes a row of the branches: its BRANCH_ID, or -1.</summary>
+        public int SaveBranch(Branch oBranch)
+        {
+            Branch o = oBranch;
+            return Save("BRANCH_MSTR", "BRANCH_ID", o.BRANCH_ID, false, ("BRANCH_CODE", o.BRANCH_CODE), ("BRANCH_NAME", o.BRANCH_NAME), ("UNIT_ID", o.UNIT_ID), ("IS_ACTIVE", o.IS_ACTIVE));
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Wrench_DataContract.Master;
+using Wrench_Shared;
+
+namespace PelvaNix
+{
+    /// <summary>The Active Directory groups (domain and name) that sign in through Windows authentication, each on a role (AD_GROUP_AUTHENTICATION).</summary>
+    public class CDBocWindowsAuthentication : CDBoc
+    {
+        /// <summary>Every AD group entry.</summary>
+        public List<WindowsAuthenticationList> getADGrpList()
+        {
+            return ToList<WindowsAuthenticationList>(Read("SELECT USER_AUTHENTICATION_ID, AD_DOMAIN_NAME, AD_USER_NAME, GROUP_CODE FROM AD_GROUP_AUTHENTICATION ORDER BY AD_DOMAIN_NAME, AD_USER_NAME").Tables[0]);
+        }
+
+        /// <summary>Removes (OPERATION_ID Delete), adds (USER_AUTHENTICATION_ID 0) or changes an entry: its id (1 for a removal), or -1.</summary>
+        public int WinAuthMaintenance(WindowsAuthentication objWindowsAuthentication)
+        {
+            WindowsAuthentication o = objWindowsAuthentication;
+            if (o.OPERATION_ID == (int)CEnumerator.Action.DELETE)
+            {
+                return Execute(Sql("DELETE FROM AD_GROUP_AUTHENTICATION WHERE USER_AUTHENTICATION_ID = {0}", o.USER_AUTHENTICATION_ID));
+            }
+            if (o.USER_AUTHENTICATION_ID == 0)
+            {
+                return Scalar("INSERT INTO AD_GROUP_AUTHENTICATION (AD_DOMAIN_NAME, AD_USER_NAME, GROUP_CODE) VALUES ({0}, {1}, {2}) RETURNING USER_AUTHENTICATION_ID", o.AD_DOMAIN_NAME, o.AD_USER_NAME, o.GROUP_CODE);
+            }
+            return Execute(Sql("UPDATE AD_GROUP_AUTHENTICATION SET AD_DOMAIN_NAME = {1}, AD_USER_NAME = {2}, GROUP_CODE = {3} WHERE USER_AUTHENTICATION_ID = {0}",
+                o.USER_AUTHENTICATION_ID, o.AD_DOMAIN_NAME, o.AD_USER_NAME, o.GROUP_CODE)) < 0 ? -1 : o.USER_AUTHENTICATION_ID;
+        }
+    }
+}
