@@ -17,16 +17,8 @@ namespace PelvaNix
         public int WinAuthMaintenance(WindowsAuthentication objWindowsAuthentication)
         {
             WindowsAuthentication o = objWindowsAuthentication;
-            if (o.OPERATION_ID == (int)CEnumerator.Action.DELETE)
-            {
-                return Execute(Sql("DELETE FROM AD_GROUP_AUTHENTICATION WHERE USER_AUTHENTICATION_ID = {0}", o.USER_AUTHENTICATION_ID));
-            }
-            if (o.USER_AUTHENTICATION_ID == 0)
-            {
-                return Scalar("INSERT INTO AD_GROUP_AUTHENTICATION (AD_DOMAIN_NAME, AD_USER_NAME, GROUP_CODE) VALUES ({0}, {1}, {2}) RETURNING USER_AUTHENTICATION_ID", o.AD_DOMAIN_NAME, o.AD_USER_NAME, o.GROUP_CODE);
-            }
-            return Execute(Sql("UPDATE AD_GROUP_AUTHENTICATION SET AD_DOMAIN_NAME = {1}, AD_USER_NAME = {2}, GROUP_CODE = {3} WHERE USER_AUTHENTICATION_ID = {0}",
-                o.USER_AUTHENTICATION_ID, o.AD_DOMAIN_NAME, o.AD_USER_NAME, o.GROUP_CODE)) < 0 ? -1 : o.USER_AUTHENTICATION_ID;
+            return Save("AD_GROUP_AUTHENTICATION", "USER_AUTHENTICATION_ID", o.USER_AUTHENTICATION_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("AD_DOMAIN_NAME", o.AD_DOMAIN_NAME),
+                ("AD_USER_NAME", o.AD_USER_NAME), ("GROUP_CODE", o.GROUP_CODE));
         }
     }
 }
