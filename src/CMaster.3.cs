@@ -374,6 +374,8 @@ namespace PelvaNix
                         {
                             case (int)CEnumerator.DBManager.DataTypes.INTEGER:
                             case (int)CEnumerator.DBManager.DataTypes.DOUBLE:
+                            case (int)CEnumerator.DBManager.DataTypes.DECIMAL:
+                            case (int)CEnumerator.DBManager.DataTypes.FLOAT:
 
                                 sWhereCondition = sFieldName + " = " + GetNumericKeyLiteral(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim());
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim(), out iKEY);
@@ -532,6 +534,8 @@ namespace PelvaNix
                         {
                             case (int)CEnumerator.DBManager.DataTypes.INTEGER:
                             case (int)CEnumerator.DBManager.DataTypes.DOUBLE:
+                            case (int)CEnumerator.DBManager.DataTypes.DECIMAL:
+                            case (int)CEnumerator.DBManager.DataTypes.FLOAT:
 
                                 sWhereCondition = sFieldName + " = " + GetNumericKeyLiteral(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim());
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString().Trim(), out iKEY);

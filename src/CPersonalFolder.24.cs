@@ -396,6 +396,15 @@ namespace PelvaNix
                 case CEnumerator.DBManager.DataTypes.Decimal:
                     sSqlScript = sFieldName;
                     break;
+                case CEnumerator.DBManager.DataTypes.Float:
+                    sSqlScript = sFieldName;
+                    break;
+                case CEnumerator.DBManager.DataTypes.Int:
+                    sSqlScript = sFieldName;
+                    break;
+                case CEnumerator.DBManager.DataTypes.TinyInt:
+                    sSqlScript = sFieldName;
+                    break;
                 case CEnumerator.DBManager.DataTypes.VarChar:
                     sSqlScript = sFieldName;
                     break;

@@ -306,7 +306,11 @@ namespace Wrench_SQLBank
             switch ((DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]))
             {
                 case DBManager.DataTypes.Integer:
+                case DBManager.DataTypes.BIGINT:
+                case DBManager.DataTypes.TINYINT:
                 case DBManager.DataTypes.Decimal:
+                case DBManager.DataTypes.FLOAT:
+                case DBManager.DataTypes.DOUBLE:
                     if (sValue.Trim().Length == 0)
                     {
                         return "NULL";

@@ -489,8 +489,12 @@ namespace Wrench_Utilities
         {
             switch (eType)
             {
-                case DBManager.DataTypes.Integer: return "bigint";
+                case DBManager.DataTypes.Integer:
+                case DBManager.DataTypes.BIGINT: return "bigint";
+                case DBManager.DataTypes.TINYINT: return "smallint";
                 case DBManager.DataTypes.Decimal: return "numeric";
+                case DBManager.DataTypes.FLOAT:
+                case DBManager.DataTypes.DOUBLE: return "double precision";
                 case DBManager.DataTypes.DateTime: return "timestamp";
                 case DBManager.DataTypes.Date: return "date";
                 case DBManager.DataTypes.Boolean: return "boolean";

@@ -380,8 +380,12 @@ namespace Wrench_Utilities
         {
             switch (eType)
             {
-                case DBManager.DataTypes.Integer: return typeof(int);
-                case DBManager.DataTypes.Decimal: return typeof(decimal);
+                case DBManager.DataTypes.Integer:
+                case DBManager.DataTypes.BIGINT:
+                case DBManager.DataTypes.TINYINT: return typeof(int);
+                case DBManager.DataTypes.Decimal:
+                case DBManager.DataTypes.FLOAT:
+                case DBManager.DataTypes.DOUBLE: return typeof(decimal);
                 case DBManager.DataTypes.DateTime:
                 case DBManager.DataTypes.Date: return typeof(DateTime);
                 case DBManager.DataTypes.Boolean: return typeof(bool);
