@@ -25,5 +25,11 @@ namespace PelvaNix
             DescriptionAttribute oDescription = oField?.GetCustomAttribute<DescriptionAttribute>();
             return oDescription != null ? oDescription.Description : eValue.ToString();
         }
+
+        /// <summary>The name a member of CEnumerator.Tables stands for (e.g. the table name USER_MSTR).</summary>
+        public static string GetEnumDescription(Wrench_Shared.CNamedNumber oValue)
+        {
+            return oValue.ToString();
+        }
     }
 }

@@ -257,7 +257,7 @@ namespace Wrench_Shared
         /// <summary>AddressBook groups the enums below and the numbers callers read from it directly.</summary>
         public static class AddressBook
         {
-            public const int EMAIL_ADDRESS = 1;
+            public const string EMAIL_ADDRESS = "EMAIL_ADDRESS";
             /// <summary>Types values as the callers name them; spellings of one name are aliases.</summary>
             public enum Types
             {

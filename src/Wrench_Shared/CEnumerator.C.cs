@@ -1431,17 +1431,17 @@ namespace Wrench_Shared
             public const int COMMON_ERROR_MULTIPLE = 9;
             public const int DATASET_NULL = 10;
             public const int EXCEPTION_GENERIC = 11;
-            public const int EXTERNAL_MAIL_ID = 12;
+            public const string EXTERNAL_MAIL_ID = "EXTERNAL_MAIL_ID";
             public const int GetOrderFileDetailsSp = 13;
             public const int GetServerDetails = 14;
             public const int IS_NULL = 15;
-            public const int MAIL_MODE = 16;
+            public const string MAIL_MODE = "MAIL_MODE";
             public const int NO_CHANGES_MADE = 17;
             public const int NULL_DATASET = 18;
             public const int OTP_SOURCE_CONFIGURATION_MISSING = 19;
             public const int SEC_OBJECT_DTL_BY_ID = 20;
             public const int SEL_OTP_SQL = 21;
-            public const int SL_NO = 22;
+            public const string SL_NO = "SL_NO";
             public const int UNHANDLED_EXCEPTION_OCCURRED = 23;
             public const int USER_MOBILE_NO_MISSING = 24;
             public const int USERNAME_NOT_FOUND = 25;
@@ -2102,7 +2102,7 @@ namespace Wrench_Shared
         /// <summary>CPMGeneralEnumerator groups the enums below and the numbers callers read from it directly.</summary>
         public static class CPMGeneralEnumerator
         {
-            public const int BlockTimesheetWithOutResourceBooking = 1;
+            public const string BlockTimesheetWithOutResourceBooking = "BlockTimesheetWithOutResourceBooking";
             /// <summary>BlockTimesheeetBookingWithoutResource values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlockTimesheeetBookingWithoutResource
             {

@@ -18,7 +18,7 @@ namespace Wrench_Shared
         /// <summary>Data groups the enums below and the numbers callers read from it directly.</summary>
         public static class Data
         {
-            public const int USER_NAME = 1;
+            public const string USER_NAME = "USER_NAME";
             /// <summary>IrmGetMaxLevelOrUsers values as the callers name them; spellings of one name are aliases.</summary>
             public enum IrmGetMaxLevelOrUsers
             {

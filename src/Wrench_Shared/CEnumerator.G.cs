@@ -19,7 +19,7 @@ namespace Wrench_Shared
             public const int DELETE_DEALENTRY_REFAIL = 4;
             public const int DELETE_MATERIAL_GENEALOGY = 5;
             public const int DELETE_WRENCHBACKGROUNDSETTINGDATA = 6;
-            public const int GENO_KEY = 7;
+            public const string GENO_KEY = "GENO_KEY";
             public const int GET_GENEALOGY_BY_GENO_KEY = 8;
             public const int GET_LEVELNAME_BY_GENO_KEY = 9;
             public const int INVALID_GENEALOGY_GENO_KEY = 10;

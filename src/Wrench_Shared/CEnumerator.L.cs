@@ -347,7 +347,7 @@ namespace Wrench_Shared
         /// <summary>Login groups the enums below and the numbers callers read from it directly.</summary>
         public static class Login
         {
-            public const int ADMIN = 1;
+            public const string ADMIN = "ADMIN";
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {

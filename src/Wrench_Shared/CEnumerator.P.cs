@@ -1430,7 +1430,7 @@ namespace Wrench_Shared
         public static class Projects
         {
             public const int GetLogDataTemplates = 1;
-            public const int PROJECT_NAME = 2;
+            public const string PROJECT_NAME = "PROJECT_NAME";
             /// <summary>ProjectMessageIDs values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProjectMessageIDs
             {
@@ -1603,7 +1603,7 @@ namespace Wrench_Shared
         /// <summary>Properties groups the enums below and the numbers callers read from it directly.</summary>
         public static class Properties
         {
-            public const int PROPERTY_DISPLAY_NAME = 1;
+            public const string PROPERTY_DISPLAY_NAME = "PROPERTY_DISPLAY_NAME";
             /// <summary>LOVType values as the callers name them; spellings of one name are aliases.</summary>
             public enum LOVType
             {

@@ -13,13 +13,13 @@ namespace Wrench_Shared
             {
                 BLOGIC_LAYER_VALIDATION_ERROR = 20243,
             }
-            public const int DOC_INFO = 1;
+            public const string DOC_INFO = "DOC_INFO";
             public const int GET_PROJECT = 2;
-            public const int ORDER_ID = 3;
-            public const int PACKAGE_HDR = 4;
-            public const int PACKAGE_ID = 5;
-            public const int SUBMITTAL_MST = 6;
-            public const int TRANSMITTAL_MST = 7;
+            public const string ORDER_ID = "ORDER_ID";
+            public const string PACKAGE_HDR = "PACKAGE_HDR";
+            public const string PACKAGE_ID = "PACKAGE_ID";
+            public const string SUBMITTAL_MST = "SUBMITTAL_MST";
+            public const string TRANSMITTAL_MST = "TRANSMITTAL_MST";
             /// <summary>AreaReleased values as the callers name them; spellings of one name are aliases.</summary>
             public enum AreaReleased
             {

@@ -8,10 +8,10 @@ namespace Wrench_Shared
         /// <summary>Table groups the enums below and the numbers callers read from it directly.</summary>
         public static class Table
         {
-            public const int INPUT_MAIN = 1;
-            public const int ORIGIN = 2;
-            public const int RISK_CAUSE_ANALYSIS = 3;
-            public const int WF_RUN = 4;
+            public const string INPUT_MAIN = "INPUT_MAIN";
+            public const string ORIGIN = "ORIGIN";
+            public const string RISK_CAUSE_ANALYSIS = "RISK_CAUSE_ANALYSIS";
+            public const string WF_RUN = "WF_RUN";
             /// <summary>Document values as the callers name them; spellings of one name are aliases.</summary>
             public enum Document
             {
@@ -108,12 +108,12 @@ namespace Wrench_Shared
         /// <summary>Tables groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tables
         {
-            /// <summary>The name of the table a number of this class stands for (the constant's own name).</summary>
+            /// <summary>The name of the table a number of this class stands for (the member's own name).</summary>
             public static string Name(int iTable)
             {
                 foreach (System.Reflection.FieldInfo oField in typeof(Tables).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
                 {
-                    if (oField.IsLiteral && oField.FieldType == typeof(int) && (int)oField.GetRawConstantValue() == iTable)
+                    if (oField.FieldType == typeof(CNamedNumber) && (int)(CNamedNumber)oField.GetValue(null) == iTable)
                     {
                         return oField.Name;
                     }
@@ -121,51 +121,51 @@ namespace Wrench_Shared
                 return iTable.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
 
-            public const int APPROVAL_HISTORY = 1;
-            public const int APPROVERS = 2;
-            public const int CR_MST = 3;
-            public const int CR_OBJECTS = 4;
-            public const int CR_REQUESTS = 5;
-            public const int DELEGATION_DTL = 6;
-            public const int DELEGATION_FILTER_OBJECTS = 7;
-            public const int DELEGATION_HISTORY = 8;
-            public const int DELEGATION_ITEMS = 9;
-            public const int DELEGATION_LIST = 10;
-            public const int DELEGATION_REQUEST = 11;
-            public const int DELEGATION_RESOURCE_DTL = 12;
-            public const int DELEGATION_USERS = 13;
-            public const int DOC_INFO = 14;
-            public const int DOCUMENT_CONTROLLERS = 15;
-            public const int DOCUMENTS = 16;
-            public const int FILE_BATCH = 17;
-            public const int FILE_BATCH_DTL = 18;
-            public const int FILE_INDEX = 19;
-            public const int INPUT_MAIL_RECIPIENTS_EXTERNAL = 20;
-            public const int INPUT_MAIL_RECIPIENTS_INTERNAL = 21;
-            public const int INPUT_MAIN = 22;
-            public const int INPUT_OBJECTS = 23;
-            public const int LOGIN_OTP = 24;
-            public const int MEETING_HEADER = 25;
-            public const int MEETING_USERS = 26;
-            public const int ORDER_AREA = 27;
-            public const int ORDER_GROUP = 28;
-            public const int ORDER_MASTER = 29;
-            public const int ORDER_OPERATION_LOG = 30;
-            public const int PACKAGE_HDR = 31;
-            public const int PACKAGE_HEADER = 32;
-            public const int PACKAGE_OPERATION_LOG = 33;
-            public const int PROCESS_DETAILS = 34;
-            public const int REV_SERIES_DTL_MSTR = 35;
-            public const int RISK_REGISTER_DTL = 36;
-            public const int RISK_SOURCE_MASTER = 37;
-            public const int SYS_CONFIG = 38;
-            public const int TRANSMITTAL_HEADER = 39;
-            public const int TRANSMITTAL_USERS = 40;
-            public const int USER_MSTR = 41;
-            public const int VIEW_HEADER = 42;
-            public const int WBS_OBJECTS = 43;
-            public const int WF_TEAM_MST = 44;
-            public const int XREF_DETAILS = 45;
+            public static readonly CNamedNumber APPROVAL_HISTORY = new CNamedNumber(1, nameof(APPROVAL_HISTORY));
+            public static readonly CNamedNumber APPROVERS = new CNamedNumber(2, nameof(APPROVERS));
+            public static readonly CNamedNumber CR_MST = new CNamedNumber(3, nameof(CR_MST));
+            public static readonly CNamedNumber CR_OBJECTS = new CNamedNumber(4, nameof(CR_OBJECTS));
+            public static readonly CNamedNumber CR_REQUESTS = new CNamedNumber(5, nameof(CR_REQUESTS));
+            public static readonly CNamedNumber DELEGATION_DTL = new CNamedNumber(6, nameof(DELEGATION_DTL));
+            public static readonly CNamedNumber DELEGATION_FILTER_OBJECTS = new CNamedNumber(7, nameof(DELEGATION_FILTER_OBJECTS));
+            public static readonly CNamedNumber DELEGATION_HISTORY = new CNamedNumber(8, nameof(DELEGATION_HISTORY));
+            public static readonly CNamedNumber DELEGATION_ITEMS = new CNamedNumber(9, nameof(DELEGATION_ITEMS));
+            public static readonly CNamedNumber DELEGATION_LIST = new CNamedNumber(10, nameof(DELEGATION_LIST));
+            public static readonly CNamedNumber DELEGATION_REQUEST = new CNamedNumber(11, nameof(DELEGATION_REQUEST));
+            public static readonly CNamedNumber DELEGATION_RESOURCE_DTL = new CNamedNumber(12, nameof(DELEGATION_RESOURCE_DTL));
+            public static readonly CNamedNumber DELEGATION_USERS = new CNamedNumber(13, nameof(DELEGATION_USERS));
+            public static readonly CNamedNumber DOC_INFO = new CNamedNumber(14, nameof(DOC_INFO));
+            public static readonly CNamedNumber DOCUMENT_CONTROLLERS = new CNamedNumber(15, nameof(DOCUMENT_CONTROLLERS));
+            public static readonly CNamedNumber DOCUMENTS = new CNamedNumber(16, nameof(DOCUMENTS));
+            public static readonly CNamedNumber FILE_BATCH = new CNamedNumber(17, nameof(FILE_BATCH));
+            public static readonly CNamedNumber FILE_BATCH_DTL = new CNamedNumber(18, nameof(FILE_BATCH_DTL));
+            public static readonly CNamedNumber FILE_INDEX = new CNamedNumber(19, nameof(FILE_INDEX));
+            public static readonly CNamedNumber INPUT_MAIL_RECIPIENTS_EXTERNAL = new CNamedNumber(20, nameof(INPUT_MAIL_RECIPIENTS_EXTERNAL));
+            public static readonly CNamedNumber INPUT_MAIL_RECIPIENTS_INTERNAL = new CNamedNumber(21, nameof(INPUT_MAIL_RECIPIENTS_INTERNAL));
+            public static readonly CNamedNumber INPUT_MAIN = new CNamedNumber(22, nameof(INPUT_MAIN));
+            public static readonly CNamedNumber INPUT_OBJECTS = new CNamedNumber(23, nameof(INPUT_OBJECTS));
+            public static readonly CNamedNumber LOGIN_OTP = new CNamedNumber(24, nameof(LOGIN_OTP));
+            public static readonly CNamedNumber MEETING_HEADER = new CNamedNumber(25, nameof(MEETING_HEADER));
+            public static readonly CNamedNumber MEETING_USERS = new CNamedNumber(26, nameof(MEETING_USERS));
+            public static readonly CNamedNumber ORDER_AREA = new CNamedNumber(27, nameof(ORDER_AREA));
+            public static readonly CNamedNumber ORDER_GROUP = new CNamedNumber(28, nameof(ORDER_GROUP));
+            public static readonly CNamedNumber ORDER_MASTER = new CNamedNumber(29, nameof(ORDER_MASTER));
+            public static readonly CNamedNumber ORDER_OPERATION_LOG = new CNamedNumber(30, nameof(ORDER_OPERATION_LOG));
+            public static readonly CNamedNumber PACKAGE_HDR = new CNamedNumber(31, nameof(PACKAGE_HDR));
+            public static readonly CNamedNumber PACKAGE_HEADER = new CNamedNumber(32, nameof(PACKAGE_HEADER));
+            public static readonly CNamedNumber PACKAGE_OPERATION_LOG = new CNamedNumber(33, nameof(PACKAGE_OPERATION_LOG));
+            public static readonly CNamedNumber PROCESS_DETAILS = new CNamedNumber(34, nameof(PROCESS_DETAILS));
+            public static readonly CNamedNumber REV_SERIES_DTL_MSTR = new CNamedNumber(35, nameof(REV_SERIES_DTL_MSTR));
+            public static readonly CNamedNumber RISK_REGISTER_DTL = new CNamedNumber(36, nameof(RISK_REGISTER_DTL));
+            public static readonly CNamedNumber RISK_SOURCE_MASTER = new CNamedNumber(37, nameof(RISK_SOURCE_MASTER));
+            public static readonly CNamedNumber SYS_CONFIG = new CNamedNumber(38, nameof(SYS_CONFIG));
+            public static readonly CNamedNumber TRANSMITTAL_HEADER = new CNamedNumber(39, nameof(TRANSMITTAL_HEADER));
+            public static readonly CNamedNumber TRANSMITTAL_USERS = new CNamedNumber(40, nameof(TRANSMITTAL_USERS));
+            public static readonly CNamedNumber USER_MSTR = new CNamedNumber(41, nameof(USER_MSTR));
+            public static readonly CNamedNumber VIEW_HEADER = new CNamedNumber(42, nameof(VIEW_HEADER));
+            public static readonly CNamedNumber WBS_OBJECTS = new CNamedNumber(43, nameof(WBS_OBJECTS));
+            public static readonly CNamedNumber WF_TEAM_MST = new CNamedNumber(44, nameof(WF_TEAM_MST));
+            public static readonly CNamedNumber XREF_DETAILS = new CNamedNumber(45, nameof(XREF_DETAILS));
             /// <summary>Administration values as the callers name them; spellings of one name are aliases.</summary>
             public static class Administration
             {

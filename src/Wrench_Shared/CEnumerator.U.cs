@@ -346,8 +346,8 @@ namespace Wrench_Shared
         /// <summary>Users groups the enums below and the numbers callers read from it directly.</summary>
         public static class Users
         {
-            public const int LOGIN_NAME = 1;
-            public const int USER_NAME = 2;
+            public const string LOGIN_NAME = "LOGIN_NAME";
+            public const string USER_NAME = "USER_NAME";
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {

@@ -478,19 +478,19 @@ namespace Wrench_Shared
             public const int GET_WBS_0 = 7;
             public const int GET_WBS_REV_HEADER = 8;
             public const int GET_WBS_REVISION_DETAILS = 9;
-            public const int INPUT_BETA_DISTRIBUTION_DTL = 10;
-            public const int INPUT_MAIN = 11;
-            public const int INPUT_OBJECT_DTL = 12;
-            public const int OBJECT_ID = 13;
-            public const int OBJECT_TYPE = 14;
-            public const int ORDER_ID = 15;
-            public const int PROCESS_ID = 16;
-            public const int REFRESH_COMPLEATION_PERCENTAGE = 17;
-            public const int REFRESH_CRITERIA = 18;
-            public const int REFRESH_FORECAST_FINISH_DATE = 19;
-            public const int REFRESH_PLAN_FINISH_DATE = 20;
-            public const int REFRESH_WBS_PERCENTAGE = 21;
-            public const int TASK_NAME = 22;
+            public const string INPUT_BETA_DISTRIBUTION_DTL = "INPUT_BETA_DISTRIBUTION_DTL";
+            public const string INPUT_MAIN = "INPUT_MAIN";
+            public const string INPUT_OBJECT_DTL = "INPUT_OBJECT_DTL";
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string ORDER_ID = "ORDER_ID";
+            public const string PROCESS_ID = "PROCESS_ID";
+            public const string REFRESH_COMPLEATION_PERCENTAGE = "REFRESH_COMPLEATION_PERCENTAGE";
+            public const string REFRESH_CRITERIA = "REFRESH_CRITERIA";
+            public const string REFRESH_FORECAST_FINISH_DATE = "REFRESH_FORECAST_FINISH_DATE";
+            public const string REFRESH_PLAN_FINISH_DATE = "REFRESH_PLAN_FINISH_DATE";
+            public const string REFRESH_WBS_PERCENTAGE = "REFRESH_WBS_PERCENTAGE";
+            public const string TASK_NAME = "TASK_NAME";
             public const int UPDATE_ACTUAL_COMPLETION_PERCENTAGE = 23;
             public const int UPDATE_FORECAST_COMPLETION_PERCENTAGE = 24;
             public const int UPDATE_LATE_COMPLETION_PERCENTAGE = 25;
@@ -498,8 +498,8 @@ namespace Wrench_Shared
             public const int UPDATE_PLANNED_EARLY_COMPLETION_PERCENTAGE = 27;
             public const int UPDATE_SCHEDULE_VIOLATION = 28;
             public const int UPDATE_WBS = 29;
-            public const int WBS_HEADER = 30;
-            public const int WBS_ID = 31;
+            public const string WBS_HEADER = "WBS_HEADER";
+            public const string WBS_ID = "WBS_ID";
             /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
             public enum Distribution
             {
@@ -818,27 +818,27 @@ namespace Wrench_Shared
             public const int BAR_SUPPLY_RFQ = 3;
             public const int BAR_SUPPLY_RFQ_INVITE_VENDORS = 4;
             public const int BAR_SUPPLY_RFQ_MAIL_LOG = 5;
-            public const int CURR_ROUTING_ID = 6;
-            public const int DESTINATION_STAGE_ID = 7;
-            public const int LOGIN_NAME = 8;
+            public const string CURR_ROUTING_ID = "CURR_ROUTING_ID";
+            public const string DESTINATION_STAGE_ID = "DESTINATION_STAGE_ID";
+            public const string LOGIN_NAME = "LOGIN_NAME";
             public const string MAIN = "MAIN";
-            public const int OBJECT_ID = 10;
-            public const int OBJECTS = 11;
-            public const int OBJECT_TYPE = 12;
-            public const int OPERATION = 13;
-            public const int PROCESS_ID = 14;
-            public const int REASSIGNED_USER = 15;
-            public const int REASSIGNED_USERS_ADDED = 16;
-            public const int REASSIGNED_USERS_REMOVED = 17;
-            public const int RESOURCE_TYPE = 18;
-            public const int RESPONSE = 19;
-            public const int ROUTE_MESSAGE = 20;
-            public const int ROUTE_SUBJECT = 21;
-            public const int ROUTING_ID = 22;
-            public const int ROUTING_SUB_ID = 23;
-            public const int SOURCE_STAGE_ID = 24;
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECTS = "OBJECTS";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string OPERATION = "OPERATION";
+            public const string PROCESS_ID = "PROCESS_ID";
+            public const string REASSIGNED_USER = "REASSIGNED_USER";
+            public const string REASSIGNED_USERS_ADDED = "REASSIGNED_USERS_ADDED";
+            public const string REASSIGNED_USERS_REMOVED = "REASSIGNED_USERS_REMOVED";
+            public const string RESOURCE_TYPE = "RESOURCE_TYPE";
+            public const string RESPONSE = "RESPONSE";
+            public const string ROUTE_MESSAGE = "ROUTE_MESSAGE";
+            public const string ROUTE_SUBJECT = "ROUTE_SUBJECT";
+            public const string ROUTING_ID = "ROUTING_ID";
+            public const string ROUTING_SUB_ID = "ROUTING_SUB_ID";
+            public const string SOURCE_STAGE_ID = "SOURCE_STAGE_ID";
             public const int TENDER_PUBLISH = 25;
-            public const int WF_TEAM_ID = 26;
+            public const string WF_TEAM_ID = "WF_TEAM_ID";
             /// <summary>StageTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum StageTypes
             {
