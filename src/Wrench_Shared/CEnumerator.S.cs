@@ -1872,15 +1872,16 @@ namespace Wrench_Shared
             Success = SUCCESS,
         }
 
-        /// <summary>StatusCode values as the callers name them; spellings of one name are aliases.</summary>
-        public enum StatusCode
+        /// <summary>StatusCode: message numbers (EXCEPTION, FAILURE, ...) and the process statuses callers set into
+        /// Messages.ProcessStatus as ints (Success, Failure: their ReturnCode values).</summary>
+        public static class StatusCode
         {
-            EXCEPTION = 1,
-            FAILURE = 2,
-            Failure = FAILURE,
-            NO_DETAILS_FOUND = 3,
-            PARAMS_INSUFFICIENT = 4,
-            Success = 5,
+            public const int EXCEPTION = 1;
+            public const int FAILURE = 2;
+            public const int Failure = (int)ReturnCode.Failure;
+            public const int NO_DETAILS_FOUND = 3;
+            public const int PARAMS_INSUFFICIENT = 4;
+            public const int Success = (int)ReturnCode.Success;
         }
 
         /// <summary>StatusReview values as the callers name them; spellings of one name are aliases.</summary>
