@@ -8,8 +8,8 @@ namespace Wrench_Shared
         /// <summary>eAPIProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum eAPIProcessStatus
         {
-            FAILED = 1,
-            SUCCESS = 2,
+            FAILED = (int)ReturnCode.Failure,
+            SUCCESS = (int)ReturnCode.Success,
         }
 
         /// <summary>ECR groups the enums below.</summary>

@@ -1497,9 +1497,9 @@ namespace Wrench_Shared
         /// <summary>MessageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum MessageStatus
         {
-            Failed = 1,
-            Failure = 2,
-            SUCCESS = 3,
+            Failed = (int)ReturnCode.Failure,
+            Failure = (int)ReturnCode.Failure,
+            SUCCESS = (int)ReturnCode.Success,
             Success = SUCCESS,
         }
 

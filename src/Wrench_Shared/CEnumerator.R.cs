@@ -302,8 +302,8 @@ namespace Wrench_Shared
         /// <summary>ReturnType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ReturnType
         {
-            FAILURE = 1,
-            SUCCESS = 2,
+            FAILURE = (int)ReturnCode.Failure,
+            SUCCESS = (int)ReturnCode.Success,
         }
 
         /// <summary>REV values as the callers name them; spellings of one name are aliases.</summary>

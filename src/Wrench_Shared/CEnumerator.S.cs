@@ -1860,15 +1860,15 @@ namespace Wrench_Shared
         {
             Completed = 1,
             eApproved = 2,
-            eComplete = 3,
-            Failed = 4,
+            eComplete = (int)ReturnCode.Success,
+            Failed = (int)ReturnCode.Failure,
             Issued = 5,
             RELEASED = 6,
             Released = RELEASED,
             STATUS_CANCELLED = 7,
             STATUS_COMPLETED = 8,
             STATUS_PENDING = 9,
-            SUCCESS = 10,
+            SUCCESS = (int)ReturnCode.Success,
             Success = SUCCESS,
         }
 

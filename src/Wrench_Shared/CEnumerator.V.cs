@@ -69,8 +69,8 @@ namespace Wrench_Shared
         public enum VareNumbers
         {
             NOT_USED = 1,
-            STATUS_FAILURE = 2,
-            STATUS_SUCCESS = 3,
+            STATUS_FAILURE = (int)ReturnCode.Failure,
+            STATUS_SUCCESS = (int)ReturnCode.Success,
         }
 
         /// <summary>Vault groups the enums below.</summary>
