@@ -127,14 +127,14 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                ISSUE_GROUP_ID = 1,
-                IssueIdentifier = 2,
-                ISSUE_PROCESS_ID = 3,
-                NCR = 4,
-                NCR_GROUP_ID = 5,
-                NCR_PROCESS = 6,
-                Snag = 7,
-                SNAG_PROCESS = 8,
+                ISSUE_GROUP_ID = GlobalIssueGroupId,
+                IssueIdentifier = GlobalIssueId,
+                ISSUE_PROCESS_ID = GlobalIssueProcessId,
+                NCR = GlobalNcrId,
+                NCR_GROUP_ID = GlobalNcrGroupId,
+                NCR_PROCESS = GlobalNcrProcessId,
+                Snag = GlobalSnagId,
+                SNAG_PROCESS = GlobalSnagProcessId,
                 GlobalSnagId = 9,
                 GlobalIssueId = 10,
                 GlobalNcrId = 11,
@@ -147,7 +147,7 @@ namespace Wrench_Shared
                 GlobalNcrGroupId = 18,
                 GlobalOperationLogId = 19,
                 SNAG_GROUP_ID = GlobalSnagGroupId,
-                DefectCategory = 20,
+                DefectCategory = GlobalDefectCategoryId,
             }
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation

@@ -478,13 +478,13 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                change_request = 1,
-                eRISK_CAUSE_ANALYSIS_ID = 2,
-                RegisterResponse = 3,
+                change_request = RISK_MASTER,
+                eRISK_CAUSE_ANALYSIS_ID = RISK_CAUSE_ANALYSIS,
+                RegisterResponse = RISK_REGISTER_RESPONSE,
                 RISK_ACTION = 4,
-                RISK_CATEGORY_ID = 5,
-                RISK_CONSEQUENCE_ANALYSIS_ID = 6,
-                RiskConsequenceId = 7,
+                RISK_CATEGORY_ID = RISK_CATEGORY,
+                RISK_CONSEQUENCE_ANALYSIS_ID = RISK_CONSEQUENCE_ANALYSIS,
+                RiskConsequenceId = RISK_CONSEQUENCE,
                 RISK_REGISTER = 8,
                 RISK_MASTER = 9,
                 RISK_CATEGORY = 10,
