@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMessageAreas
     {
-        public const int TARGETS = 1;
+        public const int TARGETS = 9;
     }
 }

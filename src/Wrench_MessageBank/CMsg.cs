@@ -12,7 +12,7 @@ namespace Wrench_MessageBank
         /// <summary>Numbers of the general labels: an unexpected error, a bad input and failed id checks.</summary>
         public enum Labels
         {
-            ProgramException = 14,
+            ProgramException = 9008,
             Invalid_Data = 9001,
             Invalid_Payload = 9002,
             Generic_Fail = 9003,

@@ -5,8 +5,8 @@ namespace Wrench_MessageBank
     /// </summary>
     public static class CMsgEBizLogic
     {
-        public const int EXCEPTION = 1;
-        public const int INCOMPLETE_DETAILS = 2;
+        public const int EXCEPTION = 15;
+        public const int INCOMPLETE_DETAILS = 9;
         public const int USER_IS_NOT_AUTHORIZED = 3;
     }
 }

@@ -349,7 +349,7 @@ namespace Wrench_MessageBank
         /// <summary>MsgRetriverReg numbers.</summary>
         public enum MsgRetriverReg
         {
-            RBASED_INVALID_PROCESS_ID = 1,
+            RBASED_INVALID_PROCESS_ID = 9,
         }
 
         /// <summary>Operation numbers.</summary>

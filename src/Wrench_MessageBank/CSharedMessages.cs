@@ -5,6 +5,6 @@ namespace Wrench_MessageBank
     /// </summary>
     public enum CSharedMessages
     {
-        UNEXPECTED_ERROR = 1,
+        UNEXPECTED_ERROR = 9,
     }
 }

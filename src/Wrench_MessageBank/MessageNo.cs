@@ -6,7 +6,7 @@ namespace Wrench_MessageBank
     public static class MessageNo
     {
         public const int ExceptionInModule = 1;
-        public const int InputTablesCountMismatch = 2;
+        public const int InputTablesCountMismatch = 9;
         public const int Inputdatasetinimproperformat = 3;
     }
 }

@@ -6,7 +6,7 @@ namespace Wrench_MessageBank
     public enum MsgKey
     {
         Failure = 1,
-        InsertFailed = 2,
+        InsertFailed = 9,
         Invalid = 3,
         InvalidInputData = 4,
     }

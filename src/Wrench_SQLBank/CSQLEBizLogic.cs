@@ -7,7 +7,7 @@ namespace Wrench_SQLBank
     {
         public const int PROPERTY_SEC_REMOVE_GROUP_DTL_DEP = 1;
         public const int PROPERTY_SEC_REMOVE_HDR_DEP = 2;
-        public const int PROPERTY_SEC_REMOVE_USER_DTL_DEP = 3;
+        public const int PROPERTY_SEC_REMOVE_USER_DTL_DEP = 9;
         public const int PROPERTY_SEC_REMOVE_USER_HDR_DEP = 4;
     }
 }

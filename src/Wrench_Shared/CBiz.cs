@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public enum MsgNumbers
         {
-            eInvalidPayload = 1,
+            eInvalidPayload = 9,
         }
     }
 }

@@ -33,8 +33,8 @@ namespace Wrench_Shared
         public const string TABLE_INPUT_SUBMITTAL_FILES_UPDATE = "INPUT_SUBMITTAL_FILES_UPDATE";
         public const string TABLE_INPUT_SUBMITTAL_RECIPIENTS_ADD = "INPUT_SUBMITTAL_RECIPIENTS_ADD";
         public const string TABLE_SUBMITTAL_CUSTOM_PROPERTY = "SUBMITTAL_CUSTOM_PROPERTY";
-        public const int TS_APPROVAL_RULE_CHECKING_FAILED = 1;
-        public const int TS_AUTO_ROUTING_DISABLED = 2;
+        public const int TS_APPROVAL_RULE_CHECKING_FAILED = 15;
+        public const int TS_AUTO_ROUTING_DISABLED = 9;
         public const int TS_COULD_NOT_GET_DATA = 3;
         public const int TS_ERROR = 4;
         public const int TS_NULL_DATA = 5;

@@ -92,9 +92,9 @@ namespace Wrench_Shared
         /// <summary>AccessControlSQL values as the callers name them; spellings of one name are aliases.</summary>
         public enum AccessControlSQL
         {
-            GET_PASSWORD_HISTORY = 1,
-            GET_PASSWORD_POLICY_DETAILS = 2,
-            GET_SERVER_DETAILS = 3,
+            GET_PASSWORD_HISTORY = 16,
+            GET_PASSWORD_POLICY_DETAILS = 15,
+            GET_SERVER_DETAILS = 9,
             GET_USER_DETAILS = 4,
         }
 
@@ -480,8 +480,8 @@ namespace Wrench_Shared
         /// <summary>AppMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum AppMessages
         {
-            Invalid_Parameters = 1,
-            No_Accessible_Records = 2,
+            Invalid_Parameters = 9,
+            No_Accessible_Records = 15,
             Password_Expired = 3,
             Password_Match_Failed = 4,
             Unhandled_Error = 5,

@@ -234,14 +234,14 @@ namespace Wrench_Shared
         /// <summary>BIZ_LOGIC_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum BIZ_LOGIC_MESSAGE_CODE
         {
-            COMPLETE_NOT_ALLOWED = 1,
-            INIT_VALID = 2,
+            COMPLETE_NOT_ALLOWED = 16,
+            INIT_VALID = 9,
             INVALID_DOCTYPE = 3,
             INVALID_STATUS = 4,
             NO_SUBMITTAL_FILE_ATTACHED = 5,
             PROCESS_ERROR = 6,
             SUBMIT_NOT_ALLOWED = 7,
-            UPLOAD_NOT_ALLOWED = 8,
+            UPLOAD_NOT_ALLOWED = 15,
         }
 
         /// <summary>BIZ_LOGIC_SQL_CODE values as the callers name them; spellings of one name are aliases.</summary>
@@ -294,16 +294,16 @@ namespace Wrench_Shared
             /// <summary>BlRdTask values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlRdTask
             {
-                ERROR_CHECK_IGNORE_CHILD_SUMMARY_WEIGHTAGE = 1,
+                ERROR_CHECK_IGNORE_CHILD_SUMMARY_WEIGHTAGE = 28,
                 GET_RESOURCE_SPLIT_UP_HDR = 2,
-                GET_ROLE_SPLIT_UP_HDR = 3,
+                GET_ROLE_SPLIT_UP_HDR = 17,
                 IS_SUMMARIZE_TASK = 4,
                 UPDATE_AUTO_SCHEDULE_MODE = 5,
-                GET_RESOURCE_SPLIT_UP_DTLS = 6,
-                GET_RESOURCE_SPLIT_UP_DTLS_DUMMY = 7,
+                GET_RESOURCE_SPLIT_UP_DTLS = 15,
+                GET_RESOURCE_SPLIT_UP_DTLS_DUMMY = 16,
                 GET_ROLE_SPLIT_UP_DTLS = 8,
                 GET_ROLE_SPLIT_UP_DTLS_DUMMY = 9,
-                GET_PROGRESS_TYPE_FOR_TASK = 10,
+                GET_PROGRESS_TYPE_FOR_TASK = 20,
                 GET_PREDECESSOR_RULE_DETAIL = 11,
                 GET_SUCCESSOR_RULE_TO_REFORECAST = 12,
             }
@@ -316,19 +316,19 @@ namespace Wrench_Shared
             public enum CMsg
             {
                 DUPLICATE_ENTRY = 1,
-                DUPLICATE_NOTIFICATION_ENTRY = 2,
+                DUPLICATE_NOTIFICATION_ENTRY = 20,
                 EXCEPTION = 3,
                 GETDATAFAILED = 4,
                 INPUTDATASETMISSING = 5,
                 NOT_ALL_TASK_NOTIFICATIONS_FOUND = 6,
                 NOTIFICATION_EXIST = 7,
-                NOTIFICATION_ID_IS_NOTUNIQUE = 8,
+                NOTIFICATION_ID_IS_NOTUNIQUE = 28,
                 NOTIFICATION_LOGIN_NAME_OPTION_ID_COMBINATION_NOT_UNIQUE = 9,
                 ORPHAN_RULE_NOTIFICATION_ENTRY = 10,
                 OVERALL_RECORDS_FOUND = 11,
-                PARENT_TASK_NOTIFICATION_INVALID = 12,
+                PARENT_TASK_NOTIFICATION_INVALID = 17,
                 RECORDS_NOT_FOUND = 13,
-                RULE_NOTIFICATION_EXIST = 14,
+                RULE_NOTIFICATION_EXIST = 29,
                 TASK_ID_INVALID = 15,
                 WBS_IDS_INVALID = 16,
             }
@@ -337,7 +337,7 @@ namespace Wrench_Shared
             {
                 GET_RULE_BY_RULE_ID_AND_LOGIN_NAME_AND_OPTION_ID = 1,
                 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS = 2,
-                GET_TASK_NOTIFICATIONS_BY_NOTIFICATION_IDS = 3,
+                GET_TASK_NOTIFICATIONS_BY_NOTIFICATION_IDS = 9,
                 GET_TASK_RULE_NOTIFICATION_BY_TASK_RULE_ID_AND_LOGIN_NAMES_AND_OPTION_IDS = 4,
                 GET_TASK_RULE_NOTIFICATIONS_BY_NOTIFICATION_IDS = 5,
             }
@@ -349,12 +349,12 @@ namespace Wrench_Shared
             public enum MessageCodes
             {
                 ExceptionOccurred_s_ = 1,
-                UnableToUpdateDataToServer = 2,
+                UnableToUpdateDataToServer = 9,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
-                M_ERROR_GET_MESSAGE = 1,
+                M_ERROR_GET_MESSAGE = 9,
             }
             /// <summary>ObjectOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectOperationId
@@ -367,28 +367,28 @@ namespace Wrench_Shared
             {
                 GET_DATA_FOR_MEETING_MARK_CANCEL = 1,
                 GET_DATA_FOR_MEETING_MARK_CANCEL_BODY = 2,
-                GET_DATA_FOR_MEETING_MARK_CANCEL_NOTIFY_BODY = 3,
+                GET_DATA_FOR_MEETING_MARK_CANCEL_NOTIFY_BODY = 16,
                 GET_DATA_FOR_MEETING_MARK_CLOSE = 4,
                 GET_DATA_FOR_MEETING_MINUTE_MARK_CANCEL = 5,
-                GET_DATA_FOR_MEETING_MINUTE_MARK_CLOSE = 6,
-                GET_DATA_FOR_MEETING_USER_TYPE_BODY = 7,
+                GET_DATA_FOR_MEETING_MINUTE_MARK_CLOSE = 20,
+                GET_DATA_FOR_MEETING_USER_TYPE_BODY = 15,
                 GET_DATA_FOR_MEETING_USER_TYPE_BODY_CHECK_OBSERVERS = 8,
                 GET_MEETING_USER_TYPE_BODY = 9,
-                GET_MINUTES_BODY = 10,
+                GET_MINUTES_BODY = 17,
                 GET_OPERATION_MAIL_CONFIG = 11,
             }
             /// <summary>ReturnCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ReturnCodes
             {
-                FAILED_OBJECT_ID_FETCH = 1,
+                FAILED_OBJECT_ID_FETCH = 9,
             }
         }
 
         /// <summary>BIZLOGIC_MSGS_PACKAGE_CUSTOMPROPERTIES values as the callers name them; spellings of one name are aliases.</summary>
         public enum BIZLOGIC_MSGS_PACKAGE_CUSTOMPROPERTIES
         {
-            DATASET_NULLORNOTENOUGHDATA = 1,
-            EXCEPTION_GENERALERROR = 2,
+            DATASET_NULLORNOTENOUGHDATA = 9,
+            EXCEPTION_GENERALERROR = 15,
             REMOVECUSTOMPROPERTIES_DATASET_NOTENOUGHDATA = 3,
         }
 
@@ -469,14 +469,14 @@ namespace Wrench_Shared
         {
             HasAccessByResource = 1,
             HasFolderCompliancePrivilege = 2,
-            HasFolderEditBudgetPrivilege = 3,
+            HasFolderEditBudgetPrivilege = 29,
             HasFolderEditCommitmentPrivilege = 4,
             HasFolderOtherPrivilege = 5,
-            HasFolderPrivilege = 6,
-            HasFolderSCOOutcomesPrivilege = 7,
+            HasFolderPrivilege = 28,
+            HasFolderSCOOutcomesPrivilege = 30,
             HasLibFolderPrivilege = 8,
             HasOrgByStatus = 9,
-            HasOrgPrivilege = 10,
+            HasOrgPrivilege = 20,
             HasOrgWithAppPrivilege = 11,
             HasRelatedPrivilege = 12,
             HasSetupPrivilege = 13,
@@ -524,27 +524,27 @@ namespace Wrench_Shared
             REVISIONNO_FAILED = 10,
             SET_LINKED_SEQUENCE_FAILED = 11,
             UNEXPECTED_ERROR = 12,
-            WBS_LOCKED_BY_USER = 13,
+            WBS_LOCKED_BY_USER = 15,
         }
 
         /// <summary>BizLogicMessageTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicMessageTypes
         {
-            E_EXCEPTION = 1,
-            E_INPUTNOTSPECIFIED_ERROR = 2,
+            E_EXCEPTION = 15,
+            E_INPUTNOTSPECIFIED_ERROR = 9,
             E_INVALID_OBJECTTYPE = 3,
             E_MAX_OBJECT_LIMIT_EXCEEDED = 4,
             E_NOINPUTSCHEMA = 5,
             E_SUBTASK_MISSMATCH = 6,
             E_TASK_NOT_FOUND = 7,
-            E_USER_IS_USING_TASK = 8,
+            E_USER_IS_USING_TASK = 16,
         }
 
         /// <summary>BizLogicMsg values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicMsg
         {
-            EXCEPTION = 1,
-            INVALID_CALENDAR_INFORMATION = 2,
+            EXCEPTION = 9,
+            INVALID_CALENDAR_INFORMATION = 15,
             INVALID_CONTENT = 3,
             INVALID_FILTER_CRITERIA = 4,
             MISSING_USERGROUP = 5,
@@ -600,7 +600,7 @@ namespace Wrench_Shared
             GetNGenBlockMasterDataMST = 3,
             GetORIGINMasterDataMST = 4,
             GetProjectDeadlineDate = 5,
-            GetUnCompletedTaskForReschedule = 6,
+            GetUnCompletedTaskForReschedule = 15,
             GetUserGroupMasterDataMST = 7,
             GetUserMasterDataMST = 8,
             UpdateTaskRemainingDurationFromWBSId = 9,
@@ -609,7 +609,7 @@ namespace Wrench_Shared
         /// <summary>BizLogicTranslationKeys values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicTranslationKeys
         {
-            Exception = 1,
+            Exception = 9,
         }
 
         /// <summary>BizLogincCommonOperations values as the callers name them; spellings of one name are aliases.</summary>

@@ -189,7 +189,7 @@ namespace Wrench_Shared
         /// <summary>CDGeneric values as the callers name them; spellings of one name are aliases.</summary>
         public enum CDGeneric
         {
-            ACCESS_ERROR = 1,
+            ACCESS_ERROR = 9,
         }
 
         /// <summary>CDocumentMessage values as the callers name them; spellings of one name are aliases.</summary>
@@ -1501,7 +1501,7 @@ namespace Wrench_Shared
         /// <summary>COMMON_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum COMMON_MESSAGE_CODE
         {
-            GENERIC_EXCEPTION_MESSAGE = 1,
+            GENERIC_EXCEPTION_MESSAGE = 9,
         }
 
         /// <summary>CommonAppsMessageControls values as the callers name them; spellings of one name are aliases.</summary>
@@ -1588,7 +1588,7 @@ namespace Wrench_Shared
         public enum CommonMsg
         {
             ACCESS_NOT_ALLOWED = 1,
-            BQA_ID_NOT_ALLOWED_ERROR = 2,
+            BQA_ID_NOT_ALLOWED_ERROR = 9,
             INCIDENTAL_WORKS_NOT_ALLOWED_ERROR = 3,
             INSUFFICIENT_PARAMETERS = 4,
             NO_SPEC_MATCH = 5,
@@ -1998,7 +1998,7 @@ namespace Wrench_Shared
         /// <summary>CoreMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum CoreMessages
         {
-            NULL_OBJECT_EXCEPTION = 1,
+            NULL_OBJECT_EXCEPTION = 9,
             PARAMS_CANNOT_BE_NULL_OR_EMPTY = 2,
             SYSTEM_ERROR = 3,
         }
@@ -2370,11 +2370,11 @@ namespace Wrench_Shared
         {
             DELETE_FROM_CUSTOM_CLASS_WORKFLOW_LINK = 1,
             DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES = 2,
-            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 3,
+            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 15,
             DELETE_FROM_CUSTOM_OBJ_TYPE_CLASS_LINK = 4,
             DELETE_FROM_REF_CUST_OBJ_TYP_CLS_LINK_ID = 5,
-            GET_CUST_CLASS_LST = 6,
-            GET_CUSTOM_PROPERTIES_MST_LINK_ID = 7,
+            GET_CUST_CLASS_LST = 16,
+            GET_CUSTOM_PROPERTIES_MST_LINK_ID = 9,
             INSERT_INTO_REF_LINK_ID = 8,
         }
 

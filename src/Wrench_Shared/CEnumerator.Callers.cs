@@ -277,11 +277,11 @@ namespace Wrench_Shared
         {
             IS_CALENDAR_IDS_EXISTS = 1,
             IS_GROUP_CODES_EXISTS = 2,
-            IS_INVALID_ORIGIN_EXISTS = 3,
+            IS_INVALID_ORIGIN_EXISTS = 16,
             IS_INVALID_USERS_EXISTS = 4,
             IS_USERS_EXISTS = 5,
-            IS_WF_ID_EXISTS = 6,
-            IS_WF_STAGE_EXISTS_FOR_WF_ID = 7,
+            IS_WF_ID_EXISTS = 9,
+            IS_WF_STAGE_EXISTS_FOR_WF_ID = 15,
             IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID = 8,
         }
         /// <summary>MasterOpsCode: the names the callers read (CMaster.69.cs).</summary>

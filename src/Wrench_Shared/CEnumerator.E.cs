@@ -360,7 +360,7 @@ namespace Wrench_Shared
             public enum Common
             {
                 InvalidInputSchema = 1,
-                UnableToObtainSchema = 2,
+                UnableToObtainSchema = 9,
             }
             /// <summary>DataValidation values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataValidation
@@ -434,7 +434,7 @@ namespace Wrench_Shared
             InvalidLCS = 5,
             InvalidOrderId = 6,
             ModifyEnquiryNotAllowed = 7,
-            ModifyQuoteNotAllowed = 8,
+            ModifyQuoteNotAllowed = 15,
             NullParameter = 9,
         }
 
@@ -562,7 +562,7 @@ namespace Wrench_Shared
         /// <summary>ExceptionType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ExceptionType
         {
-            BIZLOGIC_EXCEPTION = 1,
+            BIZLOGIC_EXCEPTION = 9,
             Handled = 2,
             INSUFFICIENTARGUMENTS = 3,
         }

@@ -396,7 +396,7 @@ namespace Wrench_Shared
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
-                EXCEPTION = 1,
+                EXCEPTION = 9,
             }
         }
 

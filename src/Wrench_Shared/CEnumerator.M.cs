@@ -789,8 +789,8 @@ namespace Wrench_Shared
             /// <summary>Code values as the callers name them; spellings of one name are aliases.</summary>
             public enum Code
             {
-                ExceptionGeneric = 1,
-                InputNotExist = 2,
+                ExceptionGeneric = 15,
+                InputNotExist = 9,
             }
             /// <summary>Common values as the callers name them; spellings of one name are aliases.</summary>
             public enum Common
@@ -848,8 +848,8 @@ namespace Wrench_Shared
             /// <summary>BizLogic values as the callers name them; spellings of one name are aliases.</summary>
             public enum BizLogic
             {
-                DocumentDoesNotExist = 1,
-                Exception = 2,
+                DocumentDoesNotExist = 15,
+                Exception = 9,
                 InputNotSpecified = 3,
                 UnableToPerformRequestedOperationBecauseTheDocumentIsCheckedOut = 4,
                 UnableToProcessRequest = 5,
@@ -874,8 +874,8 @@ namespace Wrench_Shared
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
-                MandatoryParameter = 1,
-                CatchLog = 2,
+                MandatoryParameter = 9,
+                CatchLog = 15,
                 NoDataReturnedFromDatabase = 3,
                 InvalidInputDataset = 4,
             }
@@ -919,15 +919,15 @@ namespace Wrench_Shared
         /// <summary>MessageBankTable values as the callers name them; spellings of one name are aliases.</summary>
         public enum MessageBankTable
         {
-            MsgError = 1,
+            MsgError = 9,
             MsgModuleError = 2,
         }
 
         /// <summary>MessageBiz values as the callers name them; spellings of one name are aliases.</summary>
         public enum MessageBiz
         {
-            DUPLICATE_USERS_ADD_VIEW_RESOURCES = 1,
-            DUPLICATE_USERS_REMOVE_VIEW_RESOURCES = 2,
+            DUPLICATE_USERS_ADD_VIEW_RESOURCES = 9,
+            DUPLICATE_USERS_REMOVE_VIEW_RESOURCES = 15,
             MISSING_INPUT_XML_DATASET = 3,
             UNHANDLED_EXCEPTION = 4,
             USER_INPUT_OR_DB_DATA_NOT_AVAILABLE = 5,
@@ -1025,7 +1025,7 @@ namespace Wrench_Shared
         public enum MessageCommon
         {
             BIZLOGIC_DBFETCH_FAILED = 1,
-            DEVELOPMENT_ERROR = 2,
+            DEVELOPMENT_ERROR = 9,
         }
 
         /// <summary>MessageCondition values as the callers name them; spellings of one name are aliases.</summary>
@@ -1037,20 +1037,20 @@ namespace Wrench_Shared
         /// <summary>MessageConstants values as the callers name them; spellings of one name are aliases.</summary>
         public enum MessageConstants
         {
-            CALENDAR_ID_DONT_EXISTS = 1,
-            DUPLICATE_USER_ID_FOUND = 2,
+            CALENDAR_ID_DONT_EXISTS = 30,
+            DUPLICATE_USER_ID_FOUND = 29,
             ERROR_CREATING_WF_TEAM = 3,
             ORIGINS_DONT_EXIST = 4,
             TEAM_MASTER_NAME_ALREADY_EXIST = 5,
             TEAM_MASTER_NAME_CANT_BE_NULL = 6,
             UPDATE_FAILED = 7,
-            WF_ID_DOES_NOT_EXIST = 8,
+            WF_ID_DOES_NOT_EXIST = 28,
             WF_ID_NOT_ACTIVE = 9,
             WF_ID_STAGE_ID_DOESNOT_EXIST = 10,
             WF_ID_STAGE_PROPERTIES_DOES_NOT_EXIST = 11,
-            WF_TEAM_LINK_ID_CANT_BE_LESS_THAN_ONE = 12,
-            WF_TEAM_LINK_ID_DOES_NOT_EXIST = 13,
-            WF_TEAM_MST_ID_CANT_BE_LESS_THAN_TWO = 14,
+            WF_TEAM_LINK_ID_CANT_BE_LESS_THAN_ONE = 31,
+            WF_TEAM_LINK_ID_DOES_NOT_EXIST = 32,
+            WF_TEAM_MST_ID_CANT_BE_LESS_THAN_TWO = 20,
             WF_TEAM_USER_DONT_EXIST = 15,
             WF_TEAM_USER_DONT_EXIST_2 = 16,
             WF_UGCONFIG_GROUP_DONT_EXISTS = 17,
@@ -1201,8 +1201,8 @@ namespace Wrench_Shared
         /// <summary>MessageIndices values as the callers name them; spellings of one name are aliases.</summary>
         public enum MessageIndices
         {
-            ARGUMENT_ERROR = 1,
-            SAVE_FAILURE__CONTACT_SYSADMIN = 2,
+            ARGUMENT_ERROR = 15,
+            SAVE_FAILURE__CONTACT_SYSADMIN = 9,
             SCHEMA_COUNT_MISMATCH = 3,
         }
 
@@ -1992,7 +1992,7 @@ namespace Wrench_Shared
             /// <summary>ValidationMessage values as the callers name them; spellings of one name are aliases.</summary>
             public enum ValidationMessage
             {
-                SystemError = 1,
+                SystemError = 9,
             }
         }
 
@@ -2101,7 +2101,7 @@ namespace Wrench_Shared
         /// <summary>MsgId values as the callers name them; spellings of one name are aliases.</summary>
         public enum MsgId
         {
-            BOOKING_CODE_NOT_EXISTS = 1,
+            BOOKING_CODE_NOT_EXISTS = 20,
             DATA_INVALID = 2,
             Error_ExecutingSQL = 3,
             INPUT_INVALID = 4,
@@ -2112,9 +2112,9 @@ namespace Wrench_Shared
             NO_ORDER_FOUND = 9,
             PROJECT_ACITVITY_LINK_DELINK_VALIDATION = 10,
             PROJECT_ACTIVITY_LINK_NOT_DUPLICATE = 11,
-            PROJECT_ACTIVITY_NOT_EXISTS = 12,
-            PROJECT_RESOURCE_TYPE_EXIST_DELINK = 13,
-            PROJECT_RESOURCE_TYPE_LINK_INCORRECT = 14,
+            PROJECT_ACTIVITY_NOT_EXISTS = 30,
+            PROJECT_RESOURCE_TYPE_EXIST_DELINK = 29,
+            PROJECT_RESOURCE_TYPE_LINK_INCORRECT = 28,
             PROJECT_RESOURCE_TYPE_LINK_NOT_DUPLICATE = 15,
             PROJECT_ROLE_BY_ID_NOT_EXISTS = 16,
             PROJECT_ROLE_LINK_DELINK_VALIDATION = 17,

@@ -1086,7 +1086,7 @@ namespace Wrench_Shared
             {
                 FETCH_MAIL_CLOUD_SETTINGS = 1,
                 FETCH_MAIL_SETTINGS = 2,
-                GET_TEMPLATE = 3,
+                GET_TEMPLATE = 9,
             }
             /// <summary>SubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum SubOperation

@@ -501,14 +501,14 @@ namespace Wrench_Shared
             {
                 CHECK_WF_TEAM_EXISTS_BY_ID = 1,
                 REMOVE_PPS_LEVEL_BY_WF_TEAM_ID = 2,
-                REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID = 3,
+                REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID = 20,
                 REMOVE_WBS_CONSOLIDATED_ATTRIBUTES_BY_WF_TEAM_ID = 4,
                 REMOVE_WBS_USER_VISIBILITY_BY_WF_TEAM_ID = 5,
-                REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID = 6,
-                REMOVE_WF_FIELD_DETAILS_AND_USERS_BY_WF_TEAM_ID = 7,
+                REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID = 28,
+                REMOVE_WF_FIELD_DETAILS_AND_USERS_BY_WF_TEAM_ID = 29,
                 REMOVE_WF_OPTIONS_BY_WF_TEAM_ID = 8,
                 REMOVE_WF_PANELS_BY_WF_TEAM_ID = 9,
-                REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID = 10,
+                REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID = 30,
                 REMOVE_WF_SETTINGS_BY_WF_TEAM_ID = 11,
                 REMOVE_WF_TEAM_BY_WF_TEAM_ID = 12,
                 REMOVE_WF_TEAM_EMAIL_RECEPIENTS_BY_WF_TEAM_ID = 13,
@@ -523,7 +523,7 @@ namespace Wrench_Shared
             {
                 DELETE_RISK_NOTIFY = 1,
                 RISK_ACTION_ACTIVE_NOTIFIES = 2,
-                USER_TO_NOTIFY = 3,
+                USER_TO_NOTIFY = 9,
             }
             /// <summary>SQLQueries values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLQueries
@@ -589,8 +589,8 @@ namespace Wrench_Shared
             /// <summary>WorkFlowTeamMasterMessage values as the callers name them; spellings of one name are aliases.</summary>
             public enum WorkFlowTeamMasterMessage
             {
-                IS_WF_TEAM_ALREADY_RELEASED = 1,
-                WFTEAM_ASSOCIATED = 2,
+                IS_WF_TEAM_ALREADY_RELEASED = 15,
+                WFTEAM_ASSOCIATED = 9,
                 WF_TEAM_ERROR = 3,
                 WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
             }

@@ -154,14 +154,14 @@ namespace Wrench_Shared
         {
             DELETE_DOC_NUM_TEMPLATE = 1,
             DELETE_EMPLOYEE_BOOKING = 2,
-            DELETE_EMPLOYEE_BOOKING_MS = 3,
+            DELETE_EMPLOYEE_BOOKING_MS = 16,
             DELETE_EQUIPMENT_BOOKING = 4,
             DELETE_EQUIPMENT_BOOKING_MS = 5,
-            DELETE_MATERIAL_BOOKING = 6,
-            DELETE_MATERIAL_BOOKING_MS = 7,
+            DELETE_MATERIAL_BOOKING = 15,
+            DELETE_MATERIAL_BOOKING_MS = 17,
             GET_DOC_NUM_TEMPLATE_COUNT = 8,
             GET_NUMBERING_TEMPLATE_LIST_IDS = 9,
-            GET_ORDER_INFO = 10,
+            GET_ORDER_INFO = 20,
         }
 
         /// <summary>QueryList values as the callers name them; spellings of one name are aliases.</summary>

@@ -1097,10 +1097,10 @@ namespace Wrench_Shared
         {
             SEL_ACTION_OF_MINUTES = 1,
             SEL_ATTENDANCEID = 2,
-            SEL_MINUTES = 3,
+            SEL_MINUTES = 9,
             SEL_MINUTE_STATUS_TRACK_BEFORE_HOLD = 4,
             UPD_MINUTES_STATUS_MEETING_HELD = 5,
-            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 6,
+            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 15,
         }
 
         /// <summary>SQLAction values as the callers name them; spellings of one name are aliases.</summary>
@@ -1108,7 +1108,7 @@ namespace Wrench_Shared
         {
             InsCriteriaAssocInfo = 1,
             InsCriteriaDetailsBACodes = 2,
-            UPDATE_FILE_REPLICA_HIT_COUNT = 3,
+            UPDATE_FILE_REPLICA_HIT_COUNT = 9,
             UpdCriteriaInfo = 4,
         }
 
@@ -1124,7 +1124,7 @@ namespace Wrench_Shared
             public const int GET_CONFIGURATION_INFO = 7;
             public const int PACKAGE_ORIGIN = 8;
             public const int SEC_DELETE_LAST_MODIFIED_WBS_ON = 9;
-            public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON = 10;
+            public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON = 28;
             public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON_FOR_RULE = 11;
             public const int SEC_UPDATE_WBS_FLAT_LAST_ERROR = 12;
             public const int SEC_UPDATE_WBS_FLAT_LAST_MUTEX = 13;
@@ -1141,7 +1141,7 @@ namespace Wrench_Shared
             {
                 CheckOutDocument = 1,
                 GetFileOriginDetails = 2,
-                IsUserRevisionExits = 3,
+                IsUserRevisionExits = 9,
             }
             /// <summary>LINK values as the callers name them; spellings of one name are aliases.</summary>
             public enum LINK
@@ -1188,7 +1188,7 @@ namespace Wrench_Shared
             {
                 GetResourceLoadingListExport = 1,
                 TB_GetResourceLoadingDetails = 2,
-                TB_GetResourceLoadingDistribution = 3,
+                TB_GetResourceLoadingDistribution = 9,
             }
         }
 
@@ -1219,7 +1219,7 @@ namespace Wrench_Shared
         {
             ORDER_REPLICA_SERVER_CONFIG_DELETE = 1,
             ORDER_VIEW_RESOURCES = 2,
-            ORDER_VIEW_RESOURCES_DELETE = 3,
+            ORDER_VIEW_RESOURCES_DELETE = 9,
         }
 
         /// <summary>SQLBundle values as the callers name them; spellings of one name are aliases.</summary>
@@ -1373,11 +1373,11 @@ namespace Wrench_Shared
         {
             GET_ACTIVITY_BY_ID = 1,
             GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT = 2,
-            GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID = 3,
+            GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID = 17,
             GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID = 4,
             GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO = 5,
-            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 6,
-            GET_PROJECT_ROLE_BY_ID = 7,
+            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 15,
+            GET_PROJECT_ROLE_BY_ID = 16,
             S_GET_BETA_DISTRIBUTION_PAYMENT_TERM = 8,
             S_GET_DATE_FORMAT_PREFERENCE = 9,
             S_GET_PARENT_PAYMENT_TERM = 10,
@@ -1606,7 +1606,7 @@ namespace Wrench_Shared
             public const int ADD_SNAG_NOTIFICATION_USERS = 4;
             public const int ADD_SNAG_RESOLVE_USERS = 5;
             public const int ADD_SNAG_TASK = 6;
-            public const int AREA_CODE_SEL_5 = 7;
+            public const int AREA_CODE_SEL_5 = 62;
             public const int BOQ_SELECT_DECIMAL_PRECISSION = 8;
             public const int BOQ_SELECT_ITEM_DETAILS = 9;
             public const int BOQ_SELECT_REVISION_HEADINFO = 10;
@@ -1700,23 +1700,23 @@ namespace Wrench_Shared
         {
             public const int SQLGetServerDetails = 1;
             public const int WBS_REQ_DTL = 2;
-            public const int WBS_TASK_LEVEL_DETAILS = 3;
+            public const int WBS_TASK_LEVEL_DETAILS = 9;
             public const int WBS_TASKS_BY_PROJID_PLUS_DURATION = 4;
             public const int WBS_TASKS_MIN_MAX = 5;
-            public const int WBS_UPD_TASK_CONSTRAINTS = 6;
+            public const int WBS_UPD_TASK_CONSTRAINTS = 15;
             /// <summary>Code values as the callers name them; spellings of one name are aliases.</summary>
             public enum Code
             {
                 ConditionIsDocumentRecallOrNot = 1,
                 DocumentIndexTables = 2,
-                FindAreaMatchInDocumentTable = 3,
+                FindAreaMatchInDocumentTable = 29,
                 FindGroupMatchInDocumentTable = 4,
                 FindResourcesMatchInDocumentTable = 5,
-                FindTransdocMatchInDocumentTable = 6,
-                GetCurrentStage = 7,
+                FindTransdocMatchInDocumentTable = 30,
+                GetCurrentStage = 32,
                 JoinDocTransAsassociateDocTransinDocumentTable = 8,
                 JoinWFStageINDOCUMENTTABLE = 9,
-                JoinWFWORKFLOWINDOCUMENTTABLE = 10,
+                JoinWFWORKFLOWINDOCUMENTTABLE = 31,
                 ListingFilterFieldsDefaultFields = 11,
                 ProcessAreaCodeINDOCTABLE = 12,
                 ProcessCNCodeFromDT = 13,

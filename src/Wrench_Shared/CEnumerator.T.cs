@@ -389,7 +389,7 @@ namespace Wrench_Shared
         {
             public const int FetchRemainingLiveCommentSessionActivities = 1;
             public const int LiveCommentingCheckLinkApproveLifecycle = 2;
-            public const int LiveCommentingGetFileIdsForConsolidatedEntry = 3;
+            public const int LiveCommentingGetFileIdsForConsolidatedEntry = 9;
             public const int LiveCommetingPositionFileId = 4;
             /// <summary>MeetingMOM values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingMOM

@@ -224,8 +224,8 @@ namespace Wrench_Shared
             /// <summary>ReturnCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ReturnCodes
             {
-                BETA_DISTRIBUTE_FAILED = 1,
-                INVALID_INPUT = 2,
+                BETA_DISTRIBUTE_FAILED = 15,
+                INVALID_INPUT = 9,
             }
             /// <summary>RevisePurpose values as the callers name them; spellings of one name are aliases.</summary>
             public enum RevisePurpose
@@ -314,7 +314,7 @@ namespace Wrench_Shared
             {
                 GET_ALLCON_FOR_SCH_ALERT = 1,
                 GET_TASK_MIN_DET_W_ID = 2,
-                SET_DET_REMOVEFLOW = 3,
+                SET_DET_REMOVEFLOW = 9,
             }
             /// <summary>Start_Complete values as the callers name them; spellings of one name are aliases.</summary>
             public enum Start_Complete

@@ -31,7 +31,7 @@ namespace Wrench_Shared
         public enum ValidationMessages
         {
             DB_EXECUTION_ERROR = 1,
-            PROC_ERR_MSG = 2,
+            PROC_ERR_MSG = 9,
         }
 
         /// <summary>Validations values as the callers name them; spellings of one name are aliases.</summary>

@@ -35,7 +35,7 @@ namespace Wrench_Shared
         /// <summary>WBS groups the enums below and the numbers callers read from it directly.</summary>
         public static class WBS
         {
-            public const int CANNOT_DELETE_TASK_RULE = 1;
+            public const int CANNOT_DELETE_TASK_RULE = 30;
             public const int CHECK_GENO_KEY_FOR_PROJECT = 2;
             public const int GET_GETVARIANCERULE_SUBTASK_COUNT = 3;
             public const int GET_IS_RULE_SET_EXIST = 4;
@@ -519,10 +519,10 @@ namespace Wrench_Shared
         {
             public const int GetInjectionWBSTask = 1;
             public const int GetOrderSecurityDetails = 2;
-            public const int GetOrderWBSTask = 3;
+            public const int GetOrderWBSTask = 15;
             public const int GetRelationshipDetails = 4;
             public const int GetTasksbyId = 5;
-            public const int GetWBSDetails = 6;
+            public const int GetWBSDetails = 9;
             public const int GetWIPObjects = 7;
             public const int GetWIPObjectsForTask = 8;
             /// <summary>AddlnPropertyType values as the callers name them; spellings of one name are aliases.</summary>

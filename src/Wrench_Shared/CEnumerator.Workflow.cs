@@ -769,7 +769,7 @@ namespace Wrench_Shared
             {
                 DEL_ALL_ASSIGN_WASSIGN = 1,
                 GET_ASSIGNMENTS_W_TASK_ID = 2,
-                SET_DET_REMOVEFLOW = 3,
+                SET_DET_REMOVEFLOW = 9,
             }
             /// <summary>Stage groups the enums below.</summary>
             public static class Stage

@@ -7,8 +7,8 @@ namespace Wrench_Shared
     {
         public static class CMailMessages
         {
-            public const int ERRFAILMAILID = 1;
-            public const int ERRLOGINNAMESINVALID = 2;
+            public const int ERRFAILMAILID = 9;
+            public const int ERRLOGINNAMESINVALID = 15;
             public const int ERRMAILIDNOTFOUND = 3;
             public const int ERRNOMAILIDTOASSIGN = 4;
             public const int ERRUNABLETOFINDSERVERID = 5;

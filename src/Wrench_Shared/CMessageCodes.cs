@@ -22,8 +22,8 @@ namespace Wrench_Shared
         /// <summary>B10 numbers.</summary>
         public enum B10
         {
-            MSG_ERR_UNABLE_TO_PROCESS = 1,
-            MSG_ERR_UNABLE_TO_ADD_DUPLICATE_RESOURCE = 2,
+            MSG_ERR_UNABLE_TO_PROCESS = 9,
+            MSG_ERR_UNABLE_TO_ADD_DUPLICATE_RESOURCE = 15,
             MSG_ERR_INVALID_USER_GROUP_AND_USER = 3,
             MSG_SYSTEM_ERROR = 4,
         }
@@ -92,7 +92,7 @@ namespace Wrench_Shared
         /// <summary>MessageCore numbers.</summary>
         public enum MessageCore
         {
-            DATA_INCONSISTENCY = 1,
+            DATA_INCONSISTENCY = 9,
             DATABASE_TRANSACTION_FAILED = 2,
             DATA_VALIDATION_FAILED = 3,
             NO_INPUT_FOUND = 4,

@@ -108,8 +108,8 @@ namespace Wrench_Shared
         /// <summary>MessageId numbers.</summary>
         public enum MessageId
         {
-            ERROR_SQL_EXECUTION = 1,
-            ERROR_NON_EXISTENT_NEXT_ID = 2,
+            ERROR_SQL_EXECUTION = 9,
+            ERROR_NON_EXISTENT_NEXT_ID = 15,
             ERROR_NATIVE_SERVER_ID = 3,
             ERROR_NEGATIVE_NEXT_ID = 4,
             ERROR_MISSING_OBJECT_ID = 5,

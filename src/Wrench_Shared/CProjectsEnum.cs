@@ -42,7 +42,7 @@ namespace Wrench_Shared
         }
         public enum ProjectMsg
         {
-            NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1,
+            NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 9,
         }
         public enum ProjectTable
         {
@@ -56,10 +56,10 @@ namespace Wrench_Shared
             DEL_ORDER_DOCUMENT_RECIPIENT_WITH_LOGIN = 4,
             DEL_ORDER_RESOURCE_WITH_LOGIN = 5,
             GET_NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 6,
-            GET_ORDER_SETTINGS = 7,
+            GET_ORDER_SETTINGS = 16,
             REMOVE_NON_DOCUMENT_RECIPIENT_WITH_LOGIN_FIELD_CHECK = 8,
             REMOVE_NON_ORDER_ACCESS_WITH_LOGIN_FIELD_CHECK = 9,
-            REMOVE_NON_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK = 10,
+            REMOVE_NON_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK = 15,
             REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK = 11,
             UPD_ORDER_ARCHIVE_FIELD = 12,
         }

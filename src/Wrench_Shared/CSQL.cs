@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public const int DELETE_LINE_ITEM = 1;
         public const int DELETE_LINE_ITEMS_DOCUMENT = 2;
-        public const int DELETE_LINE_ITEM_DOCUMENTS = 3;
+        public const int DELETE_LINE_ITEM_DOCUMENTS = 9;
         public const int SET_LINE_ITEM = 4;
     }
 }

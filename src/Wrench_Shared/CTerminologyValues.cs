@@ -7,8 +7,8 @@ namespace Wrench_Shared
     {
         public enum TerminologyKeys
         {
-            COPY_TABLE_INPUT_DATA_IS_NULL = 1,
-            INVALID_DATA_TABLE_COLLECTION = 2,
+            COPY_TABLE_INPUT_DATA_IS_NULL = 15,
+            INVALID_DATA_TABLE_COLLECTION = 9,
             INVALID_FLOW = 3,
             INVALID_FLOW_FOR_STAGE_OWNER = 4,
         }

@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public enum BizLogicErrors
         {
-            UnhandledProcessingException = 1,
+            UnhandledProcessingException = 9,
         }
     }
 }
