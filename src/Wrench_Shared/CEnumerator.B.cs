@@ -97,11 +97,11 @@ namespace Wrench_Shared
                 BILL_OF_QUANTITY = 1,
                 BILL_OF_QUANTITY_ITEM = 2,
                 BILL_OF_QUANTITY_REVISION = 3,
-                BOQ_OPERATION_LOG_ID = 4,
+                BOQ_OPERATION_LOG_ID = OPERATION_LOG,
                 BOQ_REV_NUMBER_GENERATION_ID = 5,
-                ITEM_ID = 6,
+                ITEM_ID = BILL_OF_QUANTITY_ITEM,
                 OPERATION_LOG = 7,
-                OperationLogId = 8,
+                OperationLogId = OPERATION_LOG,
             }
             /// <summary>itemProjProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum itemProjProperties

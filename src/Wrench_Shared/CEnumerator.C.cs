@@ -227,15 +227,15 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                CertificateOfPaymentMaster = 1,
-                COP_BANK_INSTRUMENT_DTL = 2,
-                COP_ITEM = 3,
+                CertificateOfPaymentMaster = COP_NEXT_ID,
+                COP_BANK_INSTRUMENT_DTL = COP_NEXT_BANK_INSTRUMENT_DTL_ID,
+                COP_ITEM = COP_NEXT_ITEM_ID,
                 COP_NEXT_BANK_INSTRUMENT_DTL_ID = 4,
                 COP_NEXT_ID = 5,
                 COP_NEXT_ITEM_ID = 6,
                 COP_NEXT_OPERATION_LOG_ID = 7,
                 COP_NEXT_OTHER_PAYMENT_ITEM_ID = 8,
-                COP_OTHER_PAYMENT_ITEM = 9,
+                COP_OTHER_PAYMENT_ITEM = COP_NEXT_OTHER_PAYMENT_ITEM_ID,
             }
             /// <summary>Mail values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mail
@@ -571,14 +571,14 @@ namespace Wrench_Shared
                 CHANGE_REQUEST = 2,
                 CHANGE_REQUEST_COMMENT = 3,
                 CHANGE_REQUEST_OBJECT = 4,
-                COMMENT = 5,
+                COMMENT = CHANGE_REQUEST_COMMENT,
                 CommentCode = 6,
-                CrCommentId = 7,
-                CR_ID = 8,
-                CrObjectID = 9,
-                CR_OBJ_ID = 10,
-                CrRequestID = 11,
-                REQUEST_ID = 12,
+                CrCommentId = CHANGE_REQUEST_COMMENT,
+                CR_ID = CHANGE_PROPOSAL,
+                CrObjectID = CHANGE_REQUEST_OBJECT,
+                CR_OBJ_ID = CHANGE_REQUEST_OBJECT,
+                CrRequestID = CHANGE_REQUEST,
+                REQUEST_ID = CHANGE_REQUEST,
             }
             /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperation
@@ -829,24 +829,24 @@ namespace Wrench_Shared
             {
                 CHECKLIST_ASSIGN = 1,
                 ChecklistAssignment = CHECKLIST_ASSIGN,
-                CHECKLIST_ASSIGN_ID = 2,
+                CHECKLIST_ASSIGN_ID = CHECKLIST_ASSIGN,
                 CHECKLIST_ID = 3,
-                CHECKLIST_ITEM_ID = 4,
+                CHECKLIST_ITEM_ID = CHECKLIST_ITEMS,
                 CHECKLIST_ITEMS = 5,
                 CHECKLIST_OPERATION_LOG = 6,
                 ChecklistOperationLog = CHECKLIST_OPERATION_LOG,
-                Checklist_Rule_Detail_ID = 7,
-                CHECKLIST_RULE_FILTER = 8,
-                check_list_tigger = 9,
+                Checklist_Rule_Detail_ID = RULE_DETAILS,
+                CHECKLIST_RULE_FILTER = RULE_DETAIL_FILTERS,
+                check_list_tigger = CHECKLIST_TRIGGER,
                 CHECKLIST_TRIGGER = 10,
                 CHECKLIST_TRIGGER_ATTACHMENTS = 11,
-                PS_TS_CHECKLIST_TRIGGER_HDR = 12,
+                PS_TS_CHECKLIST_TRIGGER_HDR = CHECKLIST_TRIGGER,
                 RULE_DETAIL_FILTERS = 13,
-                RULE_DETAIL_ID = 14,
+                RULE_DETAIL_ID = RULE_DETAILS,
                 RULE_DETAILS = 15,
-                RULE_ID = 16,
+                RULE_ID = RULES,
                 RULES = 17,
-                TRIGGER_ATTACHMENTS_ID = 18,
+                TRIGGER_ATTACHMENTS_ID = CHECKLIST_TRIGGER_ATTACHMENTS,
             }
             /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ItemType

@@ -59,8 +59,8 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                JMSId = 4,
-                JMSItem = 5,
+                JMSId = JOINT_MEASUREMENT_SHEET_ID,
+                JMSItem = JOINT_MEASUREMENT_SHEET_ITEM_ID,
                 JOINT_MEASUREMENT_SHEET_ID = 1,
                 JOINT_MEASUREMENT_SHEET_ITEM_ID = 2,
                 OPERATION_LOG_ID = 3,

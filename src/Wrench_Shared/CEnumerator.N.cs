@@ -467,7 +467,7 @@ namespace Wrench_Shared
                 AutomaticNumber = 1,
                 INDEX_LOV = 2,
                 ListIds = 3,
-                NGEN_AUTO_ID = 4,
+                NGEN_AUTO_ID = AutomaticNumber,
                 Template = 5,
                 TRANSMITTAL = 6,
             }

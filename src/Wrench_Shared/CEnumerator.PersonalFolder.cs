@@ -150,8 +150,8 @@ namespace Wrench_Shared
                 NextFolderId = 1,
                 NextOperationLogId = 2,
                 NextPFCriteriaId = 3,
-                PERSONAL_FOLDER_OPERATION_LOG = 4,
-                PF_CRITERIA_ID = 5,
+                PERSONAL_FOLDER_OPERATION_LOG = NextOperationLogId,
+                PF_CRITERIA_ID = NextPFCriteriaId,
             }
             /// <summary>LiveCriteria values as the callers name them; spellings of one name are aliases.</summary>
             public enum LiveCriteria

@@ -116,27 +116,27 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                BID = 1,
+                BID = BID_ID,
                 BID_ATTACHMENT = 2,
-                BidAttachmentID = 3,
+                BidAttachmentID = BID_ATTACHMENT,
                 BID_DTL = 4,
                 BID_ID = 5,
                 BID_PARTICIPANT_ID = 6,
                 OPERATION_LOG = 7,
-                OperationLogId = 8,
+                OperationLogId = OPERATION_LOG,
                 PK_ID = 9,
                 RECOMMENDATION = 10,
                 RECOMMENDATION_ATTACHMENT = 11,
                 TENDER = 12,
                 TENDER_ATTACHMENT = 13,
-                TENDER_BID_DTL = 14,
-                TENDER_BID_PARTICIPANTS_ID = 15,
+                TENDER_BID_DTL = BID_DTL,
+                TENDER_BID_PARTICIPANTS_ID = BID_PARTICIPANT_ID,
                 TENDER_BOQ = 16,
-                TenderBOQID = 17,
-                TENDER_ID = 18,
-                TENDER_RECOMMENDATION = 19,
+                TenderBOQID = TENDER_BOQ,
+                TENDER_ID = TENDER,
+                TENDER_RECOMMENDATION = RECOMMENDATION,
                 TENDER_VENDOR = 20,
-                TENDER_VENDOR_ID = 21,
+                TENDER_VENDOR_ID = TENDER_VENDOR,
             }
             /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperation

@@ -96,16 +96,16 @@ namespace Wrench_Shared
                 OPERATION_ID = 1,
                 OPERATION_LOG = 2,
                 ORIGIN = 3,
-                QUEUE_ID = 4,
+                QUEUE_ID = TRANSMITTAL_QUEUE,
                 QueueId = QUEUE_ID,
-                TransLogId = 5,
+                TransLogId = OPERATION_LOG,
                 TRANSMITTAL = 6,
                 TRANSMITTAL_DISTRIBUTION_FILES = 7,
-                TRANSMITTAL_DISTRIBUTION_OPTION_FILES_ID = 8,
+                TRANSMITTAL_DISTRIBUTION_OPTION_FILES_ID = TRANSMITTAL_DISTRIBUTION_FILES,
                 TRANSMITTAL_DOCUMENT_DETACH_LOG = 9,
-                TRANSMITTAL_DST_OPTION_FILES = 10,
+                TRANSMITTAL_DST_OPTION_FILES = TRANSMITTAL_DISTRIBUTION_FILES,
                 TRANSMITTAL_QUEUE = 11,
-                TRANS_ORIGIN_ID = 12,
+                TRANS_ORIGIN_ID = ORIGIN,
             }
             /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperations

@@ -49,7 +49,7 @@ namespace Wrench_Shared
                 UI_FILTER_CRITERIA_ID = 4,
                 UI_ID = 5,
                 UI_OBJECT_LINK_ID = 6,
-                UI_OBJECT_LINKS = 7,
+                UI_OBJECT_LINKS = UI_OBJECT_LINK_ID,
             }
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes

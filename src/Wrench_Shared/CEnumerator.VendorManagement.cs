@@ -39,8 +39,8 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 PrequalificationDetails = 1,
-                PREQUALIFICATION_DTL_ID = 2,
-                PREQUALIFICATION_ID = 3,
+                PREQUALIFICATION_DTL_ID = PrequalificationDetails,
+                PREQUALIFICATION_ID = VendorPrequalification,
                 PrequalificationOperationLog = 4,
                 RegistrationOperationLog = 5,
                 VendorPrequalification = 6,
