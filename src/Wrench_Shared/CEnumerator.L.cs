@@ -369,7 +369,7 @@ namespace Wrench_Shared
             public enum Parameters
             {
                 FILE_ID = 1,
-                FileId = FILE_ID,
+                FileId = 2,
             }
             /// <summary>Table values as the callers name them; spellings of one name are aliases.</summary>
             public enum Table

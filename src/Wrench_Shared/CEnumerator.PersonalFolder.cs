@@ -158,7 +158,7 @@ namespace Wrench_Shared
             {
                 Alert = 1,
                 CURRENT_DATE = 2,
-                CurrentDate = CURRENT_DATE,
+                CurrentDate = 16,
                 CurrentUser = 3,
                 LAST_SYNCH = 4,
                 LIVE_BY_DAY = 5,
