@@ -177,7 +177,7 @@ namespace Wrench_Shared
         /// <summary>CDGeneric values as the callers name them; spellings of one name are aliases.</summary>
         public enum CDGeneric
         {
-            ACCESS_ERROR = 1,
+            ACCESS_ERROR = 9,
         }
 
         /// <summary>CDocumentMessage values as the callers name them; spellings of one name are aliases.</summary>
@@ -215,15 +215,15 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                CertificateOfPaymentMaster = 1,
-                COP_BANK_INSTRUMENT_DTL = 2,
-                COP_ITEM = 3,
+                CertificateOfPaymentMaster = COP_NEXT_ID,
+                COP_BANK_INSTRUMENT_DTL = COP_NEXT_BANK_INSTRUMENT_DTL_ID,
+                COP_ITEM = COP_NEXT_ITEM_ID,
                 COP_NEXT_BANK_INSTRUMENT_DTL_ID = 4,
                 COP_NEXT_ID = 5,
                 COP_NEXT_ITEM_ID = 6,
                 COP_NEXT_OPERATION_LOG_ID = 7,
                 COP_NEXT_OTHER_PAYMENT_ITEM_ID = 8,
-                COP_OTHER_PAYMENT_ITEM = 9,
+                COP_OTHER_PAYMENT_ITEM = COP_NEXT_OTHER_PAYMENT_ITEM_ID,
             }
             /// <summary>Mail values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mail
@@ -559,14 +559,14 @@ namespace Wrench_Shared
                 CHANGE_REQUEST = 2,
                 CHANGE_REQUEST_COMMENT = 3,
                 CHANGE_REQUEST_OBJECT = 4,
-                COMMENT = 5,
+                COMMENT = CHANGE_REQUEST_COMMENT,
                 CommentCode = 6,
-                CrCommentId = 7,
-                CR_ID = 8,
-                CrObjectID = 9,
-                CR_OBJ_ID = 10,
-                CrRequestID = 11,
-                REQUEST_ID = 12,
+                CrCommentId = CHANGE_REQUEST_COMMENT,
+                CR_ID = CHANGE_PROPOSAL,
+                CrObjectID = CHANGE_REQUEST_OBJECT,
+                CR_OBJ_ID = CHANGE_REQUEST_OBJECT,
+                CrRequestID = CHANGE_REQUEST,
+                REQUEST_ID = CHANGE_REQUEST,
             }
             /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailSubOperation
@@ -817,24 +817,24 @@ namespace Wrench_Shared
             {
                 CHECKLIST_ASSIGN = 1,
                 ChecklistAssignment = CHECKLIST_ASSIGN,
-                CHECKLIST_ASSIGN_ID = 2,
+                CHECKLIST_ASSIGN_ID = CHECKLIST_ASSIGN,
                 CHECKLIST_ID = 3,
-                CHECKLIST_ITEM_ID = 4,
+                CHECKLIST_ITEM_ID = CHECKLIST_ITEMS,
                 CHECKLIST_ITEMS = 5,
                 CHECKLIST_OPERATION_LOG = 6,
                 ChecklistOperationLog = CHECKLIST_OPERATION_LOG,
-                Checklist_Rule_Detail_ID = 7,
-                CHECKLIST_RULE_FILTER = 8,
-                check_list_tigger = 9,
+                Checklist_Rule_Detail_ID = RULE_DETAILS,
+                CHECKLIST_RULE_FILTER = RULE_DETAIL_FILTERS,
+                check_list_tigger = CHECKLIST_TRIGGER,
                 CHECKLIST_TRIGGER = 10,
                 CHECKLIST_TRIGGER_ATTACHMENTS = 11,
-                PS_TS_CHECKLIST_TRIGGER_HDR = 12,
+                PS_TS_CHECKLIST_TRIGGER_HDR = CHECKLIST_TRIGGER,
                 RULE_DETAIL_FILTERS = 13,
-                RULE_DETAIL_ID = 14,
+                RULE_DETAIL_ID = RULE_DETAILS,
                 RULE_DETAILS = 15,
-                RULE_ID = 16,
+                RULE_ID = RULES,
                 RULES = 17,
-                TRIGGER_ATTACHMENTS_ID = 18,
+                TRIGGER_ATTACHMENTS_ID = CHECKLIST_TRIGGER_ATTACHMENTS,
             }
             /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ItemType
@@ -1425,17 +1425,17 @@ namespace Wrench_Shared
             public const int COMMON_ERROR_MULTIPLE = 9;
             public const int DATASET_NULL = 10;
             public const int EXCEPTION_GENERIC = 11;
-            public const int EXTERNAL_MAIL_ID = 12;
+            public const string EXTERNAL_MAIL_ID = "EXTERNAL_MAIL_ID";
             public const int GetOrderFileDetailsSp = 13;
             public const int GetServerDetails = 14;
             public const int IS_NULL = 15;
-            public const int MAIL_MODE = 16;
+            public const string MAIL_MODE = "MAIL_MODE";
             public const int NO_CHANGES_MADE = 17;
             public const int NULL_DATASET = 18;
             public const int OTP_SOURCE_CONFIGURATION_MISSING = 19;
             public const int SEC_OBJECT_DTL_BY_ID = 20;
             public const int SEL_OTP_SQL = 21;
-            public const int SL_NO = 22;
+            public const string SL_NO = "SL_NO";
             public const int UNHANDLED_EXCEPTION_OCCURRED = 23;
             public const int USER_MOBILE_NO_MISSING = 24;
             public const int USERNAME_NOT_FOUND = 25;
@@ -1496,7 +1496,7 @@ namespace Wrench_Shared
         /// <summary>COMMON_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum COMMON_MESSAGE_CODE
         {
-            GENERIC_EXCEPTION_MESSAGE = 1,
+            GENERIC_EXCEPTION_MESSAGE = 9,
         }
 
         /// <summary>CommonAppsMessageControls values as the callers name them; spellings of one name are aliases.</summary>
@@ -1583,7 +1583,7 @@ namespace Wrench_Shared
         public enum CommonMsg
         {
             ACCESS_NOT_ALLOWED = 1,
-            BQA_ID_NOT_ALLOWED_ERROR = 2,
+            BQA_ID_NOT_ALLOWED_ERROR = 9,
             INCIDENTAL_WORKS_NOT_ALLOWED_ERROR = 3,
             INSUFFICIENT_PARAMETERS = 4,
             NO_SPEC_MATCH = 5,
@@ -1993,7 +1993,7 @@ namespace Wrench_Shared
         /// <summary>CoreMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum CoreMessages
         {
-            NULL_OBJECT_EXCEPTION = 1,
+            NULL_OBJECT_EXCEPTION = 9,
             PARAMS_CANNOT_BE_NULL_OR_EMPTY = 2,
             SYSTEM_ERROR = 3,
         }
@@ -2098,6 +2098,7 @@ namespace Wrench_Shared
         public static class CPMGeneralEnumerator
         {
             public const string BlockTimesheetWithOutResourceBooking = "BLOCK_TIMESHEET_WITHOUT_RES_BOOKING";
+            public const string BlockTimesheetWithOutResourceBooking = "BlockTimesheetWithOutResourceBooking";
             /// <summary>BlockTimesheeetBookingWithoutResource values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlockTimesheeetBookingWithoutResource
             {
@@ -2365,11 +2366,11 @@ namespace Wrench_Shared
         {
             DELETE_FROM_CUSTOM_CLASS_WORKFLOW_LINK = 1,
             DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES = 2,
-            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 3,
+            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 15,
             DELETE_FROM_CUSTOM_OBJ_TYPE_CLASS_LINK = 4,
             DELETE_FROM_REF_CUST_OBJ_TYP_CLS_LINK_ID = 5,
-            GET_CUST_CLASS_LST = 6,
-            GET_CUSTOM_PROPERTIES_MST_LINK_ID = 7,
+            GET_CUST_CLASS_LST = 16,
+            GET_CUSTOM_PROPERTIES_MST_LINK_ID = 9,
             INSERT_INTO_REF_LINK_ID = 8,
         }
 

@@ -1159,43 +1159,44 @@ namespace Wrench_Shared
     public partial class CEnumerator
     {
 
-        /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>Status of a process as the callers set it into Messages.ProcessStatus, where it is read as a ReturnCode: each
+        /// name has the ReturnCode value it means (Success = 1, Failure = -1); names read only as text keep values of their own.</summary>
         public enum ProcessStatus
         {
-            COMPLETE = 1,
-            COMPLETED = 2,
-            Error = 3,
-            Errored = 4,
-            ERROR_ENCOUNTERED = 5,
-            FAIL = 6,
+            COMPLETE = (int)ReturnCode.Success,
+            COMPLETED = (int)ReturnCode.Success,
+            Error = (int)ReturnCode.Failure,
+            Errored = (int)ReturnCode.Failure,
+            ERROR_ENCOUNTERED = (int)ReturnCode.Failure,
+            FAIL = (int)ReturnCode.Failure,
             Fail = FAIL,
-            Failed = 7,
-            FAILURE = 8,
+            Failed = (int)ReturnCode.Failure,
+            FAILURE = (int)ReturnCode.Failure,
             Failure = FAILURE,
-            HasSuccess = 9,
-            HasValidationErrors = 10,
-            InProgress = 11,
+            HasSuccess = (int)ReturnCode.Success,
+            HasValidationErrors = (int)ReturnCode.Failure,
+            InProgress = (int)ReturnCode.Pending,
             Inprogress = InProgress,
-            OK = 12,
-            OwnerFailure = 13,
-            OwnerSuccess = 14,
-            PartialFailure = 15,
-            PartialSuccess = 16,
+            OK = (int)ReturnCode.Success,
+            OwnerFailure = (int)ReturnCode.Failure,
+            OwnerSuccess = (int)ReturnCode.Success,
+            PartialFailure = (int)ReturnCode.PartialSuccess,
+            PartialSuccess = (int)ReturnCode.PartialSuccess,
             sAddMasterSuccess = 17,
             sRemoveMasterSuccess = 18,
-            Succeeded = 19,
-            SUCCESS = 20,
+            Succeeded = (int)ReturnCode.Success,
+            SUCCESS = (int)ReturnCode.Success,
             Success = SUCCESS,
-            Successful = 21,
+            Successful = (int)ReturnCode.Success,
             sUpdateACTIVITY_MASTER = 22,
             sUpdateBLOCK_MASTER = 23,
             sUpdateMasterSuccess = 24,
             sUpdateORIGIN = 25,
             sUpdateUSER_GROUP_MSTR = 26,
             sUSERMSTRSuccess = 27,
-            Unsuccessful = 28,
-            UnsuccessWithWarning = 29,
-            Missing = 30,
+            Unsuccessful = (int)ReturnCode.Failure,
+            UnsuccessWithWarning = (int)ReturnCode.Warning,
+            Missing = (int)ReturnCode.NoData,
         }
 
         /// <summary>ProcessType values as the callers name them; spellings of one name are aliases.</summary>
@@ -1459,7 +1460,7 @@ namespace Wrench_Shared
         public static class Projects
         {
             public const int GetLogDataTemplates = 1;
-            public const int PROJECT_NAME = 2;
+            public const string PROJECT_NAME = "PROJECT_NAME";
             /// <summary>ProjectMessageIDs values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProjectMessageIDs
             {
@@ -1632,7 +1633,7 @@ namespace Wrench_Shared
         /// <summary>Properties groups the enums below and the numbers callers read from it directly.</summary>
         public static class Properties
         {
-            public const int PROPERTY_DISPLAY_NAME = 1;
+            public const string PROPERTY_DISPLAY_NAME = "PROPERTY_DISPLAY_NAME";
             /// <summary>LOVType values as the callers name them; spellings of one name are aliases.</summary>
             public enum LOVType
             {

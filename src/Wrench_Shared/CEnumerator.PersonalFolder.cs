@@ -114,15 +114,15 @@ namespace Wrench_Shared
                 NextFolderId = 1,
                 NextOperationLogId = 2,
                 NextPFCriteriaId = 3,
-                PERSONAL_FOLDER_OPERATION_LOG = 4,
-                PF_CRITERIA_ID = 5,
+                PERSONAL_FOLDER_OPERATION_LOG = NextOperationLogId,
+                PF_CRITERIA_ID = NextPFCriteriaId,
             }
             /// <summary>LiveCriteria values as the callers name them; spellings of one name are aliases.</summary>
             public enum LiveCriteria
             {
                 Alert = 1,
                 CURRENT_DATE = 2,
-                CurrentDate = CURRENT_DATE,
+                CurrentDate = 16,
                 CurrentUser = 3,
                 LAST_SYNCH = 4,
                 LIVE_BY_DAY = 5,

@@ -49,7 +49,7 @@ namespace Wrench_Shared
                 UI_FILTER_CRITERIA_ID = 4,
                 UI_ID = 5,
                 UI_OBJECT_LINK_ID = 6,
-                UI_OBJECT_LINKS = 7,
+                UI_OBJECT_LINKS = UI_OBJECT_LINK_ID,
             }
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes
@@ -346,8 +346,8 @@ namespace Wrench_Shared
         /// <summary>Users groups the enums below and the numbers callers read from it directly.</summary>
         public static class Users
         {
-            public const int LOGIN_NAME = 1;
-            public const int USER_NAME = 2;
+            public const string LOGIN_NAME = "LOGIN_NAME";
+            public const string USER_NAME = "USER_NAME";
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {

@@ -31,7 +31,7 @@ namespace Wrench_Shared
         public enum ValidationMessages
         {
             DB_EXECUTION_ERROR = 1,
-            PROC_ERR_MSG = 2,
+            PROC_ERR_MSG = 9,
         }
 
         /// <summary>Validations values as the callers name them; spellings of one name are aliases.</summary>
@@ -69,8 +69,8 @@ namespace Wrench_Shared
         public enum VareNumbers
         {
             NOT_USED = 1,
-            STATUS_FAILURE = 2,
-            STATUS_SUCCESS = 3,
+            STATUS_FAILURE = (int)ReturnCode.Failure,
+            STATUS_SUCCESS = (int)ReturnCode.Success,
         }
 
         /// <summary>Vault groups the enums below.</summary>

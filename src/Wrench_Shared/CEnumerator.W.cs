@@ -35,7 +35,7 @@ namespace Wrench_Shared
         /// <summary>WBS groups the enums below and the numbers callers read from it directly.</summary>
         public static class WBS
         {
-            public const int CANNOT_DELETE_TASK_RULE = 1;
+            public const int CANNOT_DELETE_TASK_RULE = 30;
             public const int CHECK_GENO_KEY_FOR_PROJECT = 2;
             public const int GET_GETVARIANCERULE_SUBTASK_COUNT = 3;
             public const int GET_IS_RULE_SET_EXIST = 4;
@@ -479,19 +479,19 @@ namespace Wrench_Shared
             public const int GET_WBS_0 = 7;
             public const int GET_WBS_REV_HEADER = 8;
             public const int GET_WBS_REVISION_DETAILS = 9;
-            public const int INPUT_BETA_DISTRIBUTION_DTL = 10;
-            public const int INPUT_MAIN = 11;
-            public const int INPUT_OBJECT_DTL = 12;
-            public const int OBJECT_ID = 13;
-            public const int OBJECT_TYPE = 14;
-            public const int ORDER_ID = 15;
-            public const int PROCESS_ID = 16;
-            public const int REFRESH_COMPLEATION_PERCENTAGE = 17;
-            public const int REFRESH_CRITERIA = 18;
-            public const int REFRESH_FORECAST_FINISH_DATE = 19;
-            public const int REFRESH_PLAN_FINISH_DATE = 20;
-            public const int REFRESH_WBS_PERCENTAGE = 21;
-            public const int TASK_NAME = 22;
+            public const string INPUT_BETA_DISTRIBUTION_DTL = "INPUT_BETA_DISTRIBUTION_DTL";
+            public const string INPUT_MAIN = "INPUT_MAIN";
+            public const string INPUT_OBJECT_DTL = "INPUT_OBJECT_DTL";
+            public const string OBJECT_ID = "OBJECT_ID";
+            public const string OBJECT_TYPE = "OBJECT_TYPE";
+            public const string ORDER_ID = "ORDER_ID";
+            public const string PROCESS_ID = "PROCESS_ID";
+            public const string REFRESH_COMPLEATION_PERCENTAGE = "REFRESH_COMPLEATION_PERCENTAGE";
+            public const string REFRESH_CRITERIA = "REFRESH_CRITERIA";
+            public const string REFRESH_FORECAST_FINISH_DATE = "REFRESH_FORECAST_FINISH_DATE";
+            public const string REFRESH_PLAN_FINISH_DATE = "REFRESH_PLAN_FINISH_DATE";
+            public const string REFRESH_WBS_PERCENTAGE = "REFRESH_WBS_PERCENTAGE";
+            public const string TASK_NAME = "TASK_NAME";
             public const int UPDATE_ACTUAL_COMPLETION_PERCENTAGE = 23;
             public const int UPDATE_FORECAST_COMPLETION_PERCENTAGE = 24;
             public const int UPDATE_LATE_COMPLETION_PERCENTAGE = 25;
@@ -499,8 +499,8 @@ namespace Wrench_Shared
             public const int UPDATE_PLANNED_EARLY_COMPLETION_PERCENTAGE = 27;
             public const int UPDATE_SCHEDULE_VIOLATION = 28;
             public const int UPDATE_WBS = 29;
-            public const int WBS_HEADER = 30;
-            public const int WBS_ID = 31;
+            public const string WBS_HEADER = "WBS_HEADER";
+            public const string WBS_ID = "WBS_ID";
             /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
             public enum Distribution
             {
@@ -520,10 +520,10 @@ namespace Wrench_Shared
         {
             public const int GetInjectionWBSTask = 1;
             public const int GetOrderSecurityDetails = 2;
-            public const int GetOrderWBSTask = 3;
+            public const int GetOrderWBSTask = 15;
             public const int GetRelationshipDetails = 4;
             public const int GetTasksbyId = 5;
-            public const int GetWBSDetails = 6;
+            public const int GetWBSDetails = 9;
             public const int GetWIPObjects = 7;
             public const int GetWIPObjectsForTask = 8;
             /// <summary>AddlnPropertyType values as the callers name them; spellings of one name are aliases.</summary>
@@ -558,13 +558,13 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 Baseline = 1,
-                BASELINE_ID = 2,
+                BASELINE_ID = Baseline,
                 EventLogId = 3,
                 EventLogVerId = 4,
                 GroupActualId = 5,
                 GroupDistributionID = 6,
                 ID_ROLE_ACTUAL = 7,
-                NOTIFICATION_GENO_ID = 8,
+                NOTIFICATION_GENO_ID = WBSTaskGenoNotificationId,
                 NotificationID = 9,
                 OperationLog = 10,
                 OrderID = 11,
@@ -572,16 +572,16 @@ namespace Wrench_Shared
                 ResourceActualId = 13,
                 ResourceBookingId = 14,
                 ResourceDistributionId = 15,
-                TASK_EVENT_LOG = 16,
-                TASK_EVENT_LOG_HISTORY = 17,
-                TASK_RULE_ID = 18,
+                TASK_EVENT_LOG = EventLogId,
+                TASK_EVENT_LOG_HISTORY = EventLogVerId,
+                TASK_RULE_ID = WBSTaskRuleId,
                 WBS = 19,
-                WBS_OPERATION_LOG = 20,
+                WBS_OPERATION_LOG = OperationLog,
                 WBS_OPERATION_LOG_ID = 21,
                 WBSTask = 22,
                 WBSTaskGenoNotificationId = 23,
                 WBSTaskGroupId = 24,
-                WBS_TASK_ID = 25,
+                WBS_TASK_ID = WBSTask,
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
                 WTSTTaskId = 28,
@@ -1307,8 +1307,8 @@ namespace Wrench_Shared
             {
                 MAP_DTL_ID = 1,
                 PROPERTY_MAP_ID = 2,
-                WRENCH_XCHANGE_OBJECT_LINK = 3,
-                WRENCH_XCHANGE_PROPERTY_MAP_ID = 4,
+                WRENCH_XCHANGE_OBJECT_LINK = XCHANGE_OBJECT_LINK_ID,
+                WRENCH_XCHANGE_PROPERTY_MAP_ID = PROPERTY_MAP_ID,
                 XCHANGE_ID = 5,
                 XCHANGE_OBJECT_LINK_ID = 6,
             }

@@ -118,30 +118,30 @@ namespace Wrench_Shared
             {
                 ACTIVATION_ID = 1,
                 CONFIG_MAP_ID = 2,
-                ePresStageResReview = 3,
+                ePresStageResReview = RES_PRES_ID,
                 GENERAL_LOG_ID = 4,
                 LOG_ID = 5,
                 LogId = LOG_ID,
                 MEET_DIA_ID = 6,
                 MESSAGE_CONTENT = 7,
-                MessageContent = MESSAGE_CONTENT,
-                MessageContentID = 8,
-                MessageContentId = MessageContentID,
-                MSG_CONTENT_MSTR = 9,
+                MessageContent = MEET_DIA_ID,
+                MessageContentID = MEET_DIA_ID,
+                MessageContentId = MEET_DIA_ID,
+                MSG_CONTENT_MSTR = MEET_DIA_ID,
                 RES_PRES_ID = 10,
                 ROUTING_ID = 11,
                 RoutingID = ROUTING_ID,
                 RoutingId = ROUTING_ID,
                 RUN_ID = 12,
                 STAGE_ID = 13,
-                WF_CONFIG_ACTIVATION_ID = 14,
-                WF_CONFIG_ACTIVE_ERR_LOG_ID = 15,
-                WF_MESSAGE_CONTENT_MASTER = 16,
-                WFRunRouting = 17,
+                WF_CONFIG_ACTIVATION_ID = ACTIVATION_ID,
+                WF_CONFIG_ACTIVE_ERR_LOG_ID = LOG_ID,
+                WF_MESSAGE_CONTENT_MASTER = MEET_DIA_ID,
+                WFRunRouting = ROUTING_ID,
                 WFRUNSTAGERESOURCELIST = 18,
                 WORKFLOW_ID = 19,
-                WorkflowRun = 20,
-                WorkflowRunRouting = 21,
+                WorkflowRun = RUN_ID,
+                WorkflowRunRouting = ROUTING_ID,
             }
             /// <summary>IsRead values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsRead
@@ -769,7 +769,7 @@ namespace Wrench_Shared
             {
                 DEL_ALL_ASSIGN_WASSIGN = 1,
                 GET_ASSIGNMENTS_W_TASK_ID = 2,
-                SET_DET_REMOVEFLOW = 3,
+                SET_DET_REMOVEFLOW = 9,
             }
             /// <summary>Stage groups the enums below.</summary>
             public static class Stage
