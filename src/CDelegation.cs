@@ -184,7 +184,7 @@ namespace PelvaNix
                 oInputs.Add(nDelegationId.ToString());
                 oInputs.Add(statusFilterCondition);
 
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_HISTORY), CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_HISTORY, oInputs));
+                oSQLMapping.Add(Tables.DELEGATION_HISTORY, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_HISTORY, oInputs));
 
                 oDataResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.COMPLETED;
@@ -1413,7 +1413,7 @@ namespace PelvaNix
                 oInputs.Add(statusFilterCondition);
                 oInputs.Add(oTools.GetLanguageSpecificField("DELEGATION_ITEM_DESC"));
 
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_ITEMS), CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_ITEM_LIST, oInputs));
+                oSQLMapping.Add(Tables.DELEGATION_ITEMS, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_ITEM_LIST, oInputs));
 
                 oResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
 
@@ -1488,7 +1488,7 @@ namespace PelvaNix
                 oInputs.Add(statusFilterCondition);
                 oInputs.Add(oTools.GetLanguageSpecificField("DELEGATION_ITEM_DESC"));
 
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_LIST), CSQLManager.MakeOrder(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_LIST, oInputs), "STATUS,FROM_DATE", DBManager.OrderBy.DESC));
+                oSQLMapping.Add(Tables.DELEGATION_LIST, CSQLManager.MakeOrder(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_LIST, oInputs), "STATUS,FROM_DATE", DBManager.OrderBy.DESC));
 
                 oResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
 
@@ -1554,9 +1554,9 @@ namespace PelvaNix
                 oInputs.Add(oTools.GetLanguageSpecificField("DELEGATION_ITEM_DESC"));
                 oInputs.Add(statusFilterCondition);
 
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_DTL), CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_DTL, oInputs));
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_USERS), CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_RESOURCE_DTL, oInputs));
-                oSQLMapping.Add(Tables.Name(Tables.DELEGATION_FILTER_OBJECTS), CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_FILTER_OBJECTS, oInputs));
+                oSQLMapping.Add(Tables.DELEGATION_DTL, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_DTL, oInputs));
+                oSQLMapping.Add(Tables.DELEGATION_USERS, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_RESOURCE_DTL, oInputs));
+                oSQLMapping.Add(Tables.DELEGATION_FILTER_OBJECTS, CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.GET_DELEGATION_FILTER_OBJECTS, oInputs));
 
                 oDataResponse.DataList = oDBManager.GetData(oSQLMapping).DataList;
                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ProcessStatus.COMPLETED;

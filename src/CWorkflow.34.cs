@@ -221,7 +221,7 @@ namespace PelvaNix
                             // Each login costs one database lookup. If a lookup fails, the whole
                             // check stops with Fail, even when disabled logins were already
                             // collected.
-                            if (new  CDBManager(ref moBaton).GetFieldValue(CEnumerator.Tables.Name(CEnumerator.Tables.USER_MSTR), CShared.GetEnumDescription(CEnumerator.USER.USERDISABLED), ref iIsDisabled, oParamSets) == CEnumerator.ReturnCode.Success)
+                            if (new  CDBManager(ref moBaton).GetFieldValue(CShared.GetEnumDescription(CEnumerator.Tables.USER_MSTR), CShared.GetEnumDescription(CEnumerator.USER.USERDISABLED), ref iIsDisabled, oParamSets) == CEnumerator.ReturnCode.Success)
                             {
                                 //User disabled or not?
                                 if (iIsDisabled == 1)
@@ -283,7 +283,7 @@ namespace PelvaNix
                             oParamSets = new DataSet();
                             CSQLManager.MakeParm(ref oParamSets, CShared.GetEnumDescription(CEnumerator.USER.LOGIN_NAME), CEnumerator.DBManager.DataTypes.STRING, roDrUserCheckList[i][CShared.GetEnumDescription(CEnumerator.USER.LOGIN_NAME)].ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
 
-                            if (new CDBManager(ref moBaton).GetFieldValue(CEnumerator.Tables.Name(CEnumerator.Tables.USER_MSTR), CShared.GetEnumDescription(CEnumerator.USER.USERDISABLED), ref iIsDisabled, oParamSets) == CEnumerator.ReturnCode.Success)
+                            if (new CDBManager(ref moBaton).GetFieldValue(CShared.GetEnumDescription(CEnumerator.Tables.USER_MSTR), CShared.GetEnumDescription(CEnumerator.USER.USERDISABLED), ref iIsDisabled, oParamSets) == CEnumerator.ReturnCode.Success)
                             {
                                 //User disabled or not?
                                 if (iIsDisabled == 1)

@@ -2098,7 +2098,6 @@ namespace Wrench_Shared
         public static class CPMGeneralEnumerator
         {
             public const string BlockTimesheetWithOutResourceBooking = "BLOCK_TIMESHEET_WITHOUT_RES_BOOKING";
-            public const string BlockTimesheetWithOutResourceBooking = "BlockTimesheetWithOutResourceBooking";
             /// <summary>BlockTimesheeetBookingWithoutResource values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlockTimesheeetBookingWithoutResource
             {
