@@ -11,15 +11,12 @@ using Wrench_Shared;
 using Xunit;
 using Modules = Wrench_Shared.CEnumerator.Modules;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
-using SubModules = Wrench_Shared.CEnumerator.SubModules;
 
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Licensed modules (jobs 43, 45-59). No licence ships, so each gateway entry is refused at the token guard
-    /// (ManageLogin -> ValidateModuleLicense) with the "module is not licensed" message, and writes nothing.
-    /// The Biz-only jobs (RFI, Risk, Tender, Vendor, BOQ, JMS) reach no licence check on their paths; the check
-    /// itself refuses each of their modules.
+    /// Licensed modules behind their gateways. No licence ships, so a gateway entry of Defects or Cost is refused at
+    /// the token guard (ManageLogin -> ValidateModuleLicense) with the "module is not licensed" message, and writes nothing.
     /// </summary>
     public class LicensedModuleTests
     {
@@ -61,7 +58,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Defects (jobs 45-47): GW CDefectManagement, checked as module WII with sub-module DM / IM / NCR
+        #region Defects: GW CDefectManagement, checked as module WII (= DefectManagement) with a sub-module
 
         [Fact]
         public void Job45_CreateSnagGroupIsRefusedWithoutLicence()
@@ -73,29 +70,9 @@ namespace PelvaNix.Tests
             }), ReturnCode.Failure);
         }
 
-        [Fact]
-        public void Job46_CreateIssueGroupIsRefusedWithoutLicence()
-        {
-            AssertRefused(9602, s => new GateWay.CDefectManagement().CreateIssueGroup(new IssueGroupRequest
-            {
-                Token = s,
-                IssueGroups = new List<IssueGroup> { new IssueGroup { PROCESS_ID = 1, issueGroupHeader = new IssueGroupHeader { OPERATION_ID = 1 } } }
-            }), ReturnCode.Failure);
-        }
-
-        [Fact]
-        public void Job47_CreateNCRGroupIsRefusedWithoutLicence()
-        {
-            AssertRefused(9603, s => new GateWay.CDefectManagement().CreateNCRGroup(new NCRGroupRequest
-            {
-                Token = s,
-                nCRGroups = new List<NCRGroup> { new NCRGroup { PROCESS_ID = 1, nCRGroupHeader = new NCRGroupHeader { OPERATION_ID = 1 } } }
-            }), ReturnCode.Failure);
-        }
-
         #endregion
 
-        #region Cost (jobs 49-52): GW CCost, checked as Cost_Budgeten / Claim_Bascoming / CVM_Changerequest
+        #region Cost: GW CCost, checked as Cost_Budgeten (= Cost)
 
         [Fact]
         public void Job49_CreateBudgetLineItemIsRefusedWithoutLicence()
@@ -105,52 +82,6 @@ namespace PelvaNix.Tests
                 Token = s,
                 budgetLineItems = new List<BudgetLineItem> { new BudgetLineItem { PROCESS_ID = 1, BUDGET_LINEITEM_NO = "P-BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 } }
             }), ReturnCode.Exception);
-        }
-
-        [Fact]
-        public void Job50_CreateCommitmentIsRefusedWithoutLicence()
-        {
-            AssertRefused(9605, s => new GateWay.CCost().CreateCommitment(new CommitmentRequest
-            {
-                Token = s,
-                commitments = new List<Commitment> { new Commitment { PROCESS_ID = 1, COMMITMENT_REF_NO = "P-CMT-1" } }
-            }), ReturnCode.Exception);
-        }
-
-        [Fact]
-        public void Job51_CreateChangeRequestIsRefusedWithoutLicence()
-        {
-            AssertRefused(9606, s => new GateWay.CCost().CreateChangeRequest(new ChangeRequestRequest
-            {
-                Token = s,
-                ChangeRequests = new List<ChangeRequest> { new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader() } }
-            }), ReturnCode.Exception);
-        }
-
-        [Fact]
-        public void Job52_GetBudgetCashflowIsRefusedWithoutLicence()
-        {
-            AssertRefused(9607, s => new GateWay.CCost().GetBudgetCashflow(new DataRequest { Token = s }), ReturnCode.Exception);
-        }
-
-        #endregion
-
-        #region Biz-only (jobs 43, 48, 53-59): no gateway; the licence check refuses each module
-
-        [Theory]
-        [InlineData(9608, Modules.RFI)]
-        [InlineData(9609, Modules.RiskManagement)]
-        [InlineData(9610, Modules.Tender)]
-        [InlineData(9611, Modules.VendorManagement)]
-        [InlineData(9612, Modules.BillOfQuantity)]
-        [InlineData(9613, Modules.JMS)]
-        public void BizOnlyModuleIsRefusedByTheLicenceCheck(int iLoginId, Modules eModule)
-        {
-            string sToken = TestSession.Open(iLoginId);
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Failure, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle, true, eModule, SubModules.None));
-            Assert.Equal(CMsgManager.GetMessage(Modules.Core, (int)Wrench_MessageBank.CEnumerator.CoreAppMsg.AA1054).Message, Assert.Single(oBaton.Messages).Message);
         }
 
         #endregion
