@@ -195,3 +195,16 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     LOGIN_ON             timestamp,
     IP_ADDRESS           varchar(64)
 );
+
+-- Recently opened objects of each user (CUtility.ManageRecentList / GetRecentList) ----------------------
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS NUMBER_OF_OPENED_PROJECTS integer NOT NULL DEFAULT 5;   -- length of each list
+CREATE TABLE USER_RECENT_LIST (
+    RECENT_ID            serial PRIMARY KEY,   -- renewed on each opening, so the highest is the latest
+    USER_ID              integer NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,
+    OBJECT_ID            integer NOT NULL,
+    GROUP_TYPE           integer,
+    ACCESSED_BY          varchar(100),
+    ACCESSED_ON          timestamp NOT NULL DEFAULT getdate(),
+    UNIQUE (USER_ID, OBJECT_TYPE, OBJECT_ID)
+);
