@@ -208,3 +208,18 @@ CREATE TABLE USER_RECENT_LIST (
     ACCESSED_ON          timestamp NOT NULL DEFAULT getdate(),
     UNIQUE (USER_ID, OBJECT_TYPE, OBJECT_ID)
 );
+
+-- Operation log of reports (GW CReports.OperationLogReport) ---------------------------------------------
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_REPORT_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE REPORT_OPERATION_LOG (
+    REPORT_ID            integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    OBJECT_ID            varchar(100),
+    OBJECT_TYPE          integer,
+    USER_ID              integer,
+    USER_NAME            varchar(200),
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000),
+    IP_ADDRESS           varchar(64),
+    REPORT_NAME          varchar(400)
+);
