@@ -223,3 +223,48 @@ CREATE TABLE REPORT_OPERATION_LOG (
     IP_ADDRESS           varchar(64),
     REPORT_NAME          varchar(400)
 );
+
+-- Links to share objects (CUtility.ManageLink / GetLinkDetails / GetLinkList) ----------------------------
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_LINK_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTO_EXPIRE_TRANS_DISTRIBUTION_LINK integer NOT NULL DEFAULT 1;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS INTERNAL_ATOM_URL varchar(400);   -- base URLs of download links
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS EXTERNAL_ATOM_URL varchar(400);
+CREATE TABLE IF NOT EXISTS DOC_INFO (IDOC_ID integer PRIMARY KEY);
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS FILE_ID integer;
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS DOC_TYPE integer;
+CREATE TABLE LINK_HDR (
+    LINK_ID              integer PRIMARY KEY,
+    OBJECT_TYPE          integer NOT NULL,
+    LINK_DESC            varchar(200),
+    EXPIRES_ON           timestamp,
+    VERSION_SPECIFIC     integer,
+    ALLOW_EXT_ACCESS     integer,
+    ENABLE_OTP           integer,
+    DIRECT_DOWNLOAD      integer,
+    CREATED_BY           varchar(100),
+    CREATED_ON           timestamp
+);
+CREATE TABLE LINK_OBJECTS (
+    LINK_ID              integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    OBJECT_ID            integer NOT NULL,
+    INT_REV_NO           integer,
+    VERSION_NO           integer
+);
+CREATE TABLE LINK_OBJECT_DIST_OPTIONS (
+    LINK_ID              integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    DIST_OPTION          integer NOT NULL
+);
+CREATE TABLE LINK_OBJECT_ATTACHMENTS (
+    LINK_ID                integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    OBJECT_ID              integer NOT NULL,
+    ATTACHMENT_OBJECT_TYPE integer,
+    ATTACHMENT_OBJECT_ID   integer,
+    ATTACHMENT_TYPE        integer
+);
+CREATE TABLE LINK_ACCESS_DTLS (
+    LINK_ACCESS_ID       integer PRIMARY KEY,
+    LINK_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100),
+    OTP_ID               integer,
+    ACCESSED_ON          timestamp
+);

@@ -603,7 +603,7 @@ namespace PelvaNix
                                     // already blocked it.
                                     if (bContinue)
                                     {
-                                        oReturn = CEnumerator.ReturnCode.ValidationFail;
+                                        oReturn = CEnumerator.ReturnCode.BIZ_WARNING;
                                     }
                                 }
                             }
@@ -614,7 +614,7 @@ namespace PelvaNix
                                 // BusinessFail.
                                 if (bProcessDetFilled && bContinue)
                                 {
-                                    oReturn = CEnumerator.ReturnCode.ValidationFail;
+                                    oReturn = CEnumerator.ReturnCode.BIZ_WARNING;
                                 }
                             }
                         }
@@ -989,7 +989,7 @@ namespace PelvaNix
                                         }
                                         if (bContinue)
                                         {
-                                            oReturn = CEnumerator.ReturnCode.ValidationFail;
+                                            oReturn = CEnumerator.ReturnCode.BIZ_WARNING;
                                         }
                                     }
                                 }
@@ -998,7 +998,7 @@ namespace PelvaNix
                             {
                                 if (bProcessDetFilled && bContinue)
                                 {
-                                    oReturn = CEnumerator.ReturnCode.ValidationFail;
+                                    oReturn = CEnumerator.ReturnCode.BIZ_WARNING;
                                 }
                             }
                         }
@@ -1021,7 +1021,7 @@ namespace PelvaNix
 
                 // Success requires that no blocking failure occurred (bContinue) and that no soft
                 // failure was recorded (ValidationFail). Any other state keeps the current result.
-                if (bContinue == true && oReturn != CEnumerator.ReturnCode.ValidationFail)
+                if (bContinue == true && oReturn != CEnumerator.ReturnCode.BIZ_WARNING)
                     oReturn = CEnumerator.ReturnCode.BusinessSuccess;
 
                 return oReturn;

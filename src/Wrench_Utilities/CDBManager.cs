@@ -80,6 +80,11 @@ namespace Wrench_Utilities
                     {
                         oTable.Load(oReader);
                     }
+                    // PostgreSQL folds unquoted names to lower case; the code names its columns in upper case.
+                    foreach (DataColumn oColumn in oTable.Columns)
+                    {
+                        oColumn.ColumnName = oColumn.ColumnName.ToUpperInvariant();
+                    }
                     oResult.Tables.Add(oTable);
                 }
             }, false);
