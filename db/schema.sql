@@ -268,3 +268,25 @@ CREATE TABLE LINK_ACCESS_DTLS (
     OTP_ID               integer,
     ACCESSED_ON          timestamp
 );
+
+-- Control settings: what each setting is and where it is stored (CUtility.SaveControlSettings / GetControlSettings) ---
+CREATE TABLE CONFIG_MSTR (
+    CONFIG_ID            integer PRIMARY KEY,
+    CONFIG_DESCRIPTION   varchar(400) NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,          -- the kind of object the setting belongs to
+    OBJECT_SUB_TYPE      integer NOT NULL DEFAULT -1,
+    CONFIG_TABLE_NAME    varchar(100) NOT NULL,     -- stored in this table's column
+    CONFIG_FIELD_NAME    varchar(100) NOT NULL,
+    CONFIG_DATA_TYPE     integer NOT NULL,          -- a DBManager.DataTypes value
+    CONFIG_TYPE          integer NOT NULL DEFAULT 0, -- 1: saving it is checked against access rights
+    IS_LOV               integer NOT NULL DEFAULT 0, -- 1: only the values of CONFIG_LOV
+    IS_MANDATORY         varchar(1) NOT NULL DEFAULT '0',
+    DEFAULT_VALUE        varchar(400),
+    REFERENCE_TABLE      varchar(100),              -- the value is a key of this table
+    REFERENCE_FIELD      varchar(100)
+);
+CREATE TABLE CONFIG_LOV (
+    CONFIG_ID            integer NOT NULL REFERENCES CONFIG_MSTR (CONFIG_ID),
+    LOV_VALUE            varchar(400) NOT NULL,
+    LOV_DESCRIPTION      varchar(400)
+);

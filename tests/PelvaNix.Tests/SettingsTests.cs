@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
+using Wrench_Utilities;
 using Xunit;
 using Objects = Wrench_Shared.CEnumerator.Objects;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
@@ -57,6 +58,71 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oUtility.ManageRecentList(new RecentList { OBJECT_ID = iProject, OBJECT_TYPE = (int)Objects.PROJECTS, GROUP_TYPE = 1 }));
             }
             Assert.Equal(new[] { 920107, 920106, 920105, 920104, 920103 }, RecentProjects(oUtility));
+        }
+
+        private static ProcessResponse SaveSystemSetting(string sToken, int iConfigId, object oValue)
+        {
+            return new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest
+            {
+                Token = sToken,
+                oControlSettings = new List<ControlSetting> { new ControlSetting
+                {
+                    PROCESS_ID = 1,
+                    oControlSettingMain = new ControlSettingMain { OBJECT_ID = 0, OBJECT_TYPE_ID = (int)Objects.SYSTEM },
+                    oConfig = new List<Config> { new Config { CONFIG_ID = iConfigId, VALUE = oValue } }
+                } }
+            });
+        }
+
+        [Fact]
+        public void SavedControlSettingIsStoredAndReadBackThroughTheGateway()
+        {
+            string sToken = TestSession.Open(9210);
+            try
+            {
+                ProcessResponse oSaved = SaveSystemSetting(sToken, 901, 6);
+                // One detail per process id in order; the setting was saved under process 1, the last.
+                Assert.Equal((int)ReturnCode.Success, oSaved.ProcessDetails.Last().ProcessStatus);
+                CBaton oBaton = new CBaton();
+                int iLength = -1;
+                new CDBManager(ref oBaton).GetFieldValue("SYS_CONFIG", "NUMBER_OF_OPENED_PROJECTS", ref iLength);
+                Assert.Equal(6, iLength);
+
+                DataResponse oRead = new GateWay.CUtility().GetControlSettings(new DataRequest
+                {
+                    Token = sToken,
+                    objectProperties = new List<ObjectProperty>
+                    {
+                        new ObjectProperty { PROPERTY = "OBJECT_TYPE_ID", PROPERTY_VALUE = (int)Objects.SYSTEM },
+                        new ObjectProperty { PROPERTY = "CONFIG_ID", PROPERTY_VALUE = 901 }
+                    }
+                });
+                List<BaseDataType> oSetting = Assert.Single(oRead.DataList["Settings"]);
+                Assert.Equal("NUMBER_OF_OPENED_PROJECTS", Field(oSetting, "CONFIG_FIELD_NAME"));
+                Assert.Equal(6, System.Convert.ToInt32(Field(oSetting, "VALUE")));
+            }
+            finally
+            {
+                CBaton oBaton = new CBaton();
+                new CDBManager(ref oBaton).ExecuteSQL("UPDATE SYS_CONFIG SET NUMBER_OF_OPENED_PROJECTS = 5");
+            }
+        }
+
+        [Fact]
+        public void ControlSettingThatIsUnknownOrNotANumberIsRefused()
+        {
+            string sToken = TestSession.Open(9211);
+            ProcessResponse oUnknown = SaveSystemSetting(sToken, 999999, 3);
+            Assert.DoesNotContain(oUnknown.ProcessDetails, d => d.ProcessStatus == (int)ReturnCode.Success);
+            ProcessResponse oNotANumber = SaveSystemSetting(sToken, 901, "many");
+            Assert.DoesNotContain(oNotANumber.ProcessDetails, d => d.ProcessStatus == (int)ReturnCode.Success);
+            Assert.Contains(oUnknown.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("999999 is not known"));
+            Assert.Contains(oNotANumber.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("could not be stored"));
+
+            CBaton oBaton = new CBaton();
+            int iLength = -1;
+            new CDBManager(ref oBaton).GetFieldValue("SYS_CONFIG", "NUMBER_OF_OPENED_PROJECTS", ref iLength);
+            Assert.Equal(5, iLength);
         }
     }
 }
