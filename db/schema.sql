@@ -265,3 +265,98 @@ ALTER TABLE DEFECT_CATEGORY_MASTER ADD COLUMN IF NOT EXISTS DEFECT_CATEGORY_CODE
     ADD COLUMN IF NOT EXISTS CATEGORY_DESCRIPTION varchar(400), ADD COLUMN IF NOT EXISTS CONTRACTOR_RESPONSIBILITY varchar(100), ADD COLUMN IF NOT EXISTS PARENT_CATEGORY_ID integer,
     ADD COLUMN IF NOT EXISTS DEFECT_TYPE integer, ADD COLUMN IF NOT EXISTS IS_OBSOLETE varchar(10), ADD COLUMN IF NOT EXISTS PROCESS_ID integer, ADD COLUMN IF NOT EXISTS CATEGORY_LEVEL integer;
 CREATE TABLE IF NOT EXISTS DATA_ENTRY_TYPES (ENTRY_ID serial PRIMARY KEY, ENTRY_NAME varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1, UPDATED_BY integer, UPDATED_ON timestamp);
+
+-- Recently opened objects of each user (CUtility.ManageRecentList / GetRecentList) ----------------------
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS NUMBER_OF_OPENED_PROJECTS integer NOT NULL DEFAULT 5;   -- length of each list
+CREATE TABLE USER_RECENT_LIST (
+    RECENT_ID            serial PRIMARY KEY,   -- renewed on each opening, so the highest is the latest
+    USER_ID              integer NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,
+    OBJECT_ID            integer NOT NULL,
+    GROUP_TYPE           integer,
+    ACCESSED_BY          varchar(100),
+    ACCESSED_ON          timestamp NOT NULL DEFAULT getdate(),
+    UNIQUE (USER_ID, OBJECT_TYPE, OBJECT_ID)
+);
+
+-- Operation log of reports (GW CReports.OperationLogReport) ---------------------------------------------
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_REPORT_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE REPORT_OPERATION_LOG (
+    REPORT_ID            integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    OBJECT_ID            varchar(100),
+    OBJECT_TYPE          integer,
+    USER_ID              integer,
+    USER_NAME            varchar(200),
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000),
+    IP_ADDRESS           varchar(64),
+    REPORT_NAME          varchar(400)
+);
+
+-- Links to share objects (CUtility.ManageLink / GetLinkDetails / GetLinkList) ----------------------------
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_LINK_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTO_EXPIRE_TRANS_DISTRIBUTION_LINK integer NOT NULL DEFAULT 1;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS INTERNAL_ATOM_URL varchar(400);   -- base URLs of download links
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS EXTERNAL_ATOM_URL varchar(400);
+CREATE TABLE IF NOT EXISTS DOC_INFO (IDOC_ID integer PRIMARY KEY);
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS FILE_ID integer;
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS DOC_TYPE integer;
+CREATE TABLE LINK_HDR (
+    LINK_ID              integer PRIMARY KEY,
+    OBJECT_TYPE          integer NOT NULL,
+    LINK_DESC            varchar(200),
+    EXPIRES_ON           timestamp,
+    VERSION_SPECIFIC     integer,
+    ALLOW_EXT_ACCESS     integer,
+    ENABLE_OTP           integer,
+    DIRECT_DOWNLOAD      integer,
+    CREATED_BY           varchar(100),
+    CREATED_ON           timestamp
+);
+CREATE TABLE LINK_OBJECTS (
+    LINK_ID              integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    OBJECT_ID            integer NOT NULL,
+    INT_REV_NO           integer,
+    VERSION_NO           integer
+);
+CREATE TABLE LINK_OBJECT_DIST_OPTIONS (
+    LINK_ID              integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    DIST_OPTION          integer NOT NULL
+);
+CREATE TABLE LINK_OBJECT_ATTACHMENTS (
+    LINK_ID                integer NOT NULL REFERENCES LINK_HDR (LINK_ID),
+    OBJECT_ID              integer NOT NULL,
+    ATTACHMENT_OBJECT_TYPE integer,
+    ATTACHMENT_OBJECT_ID   integer,
+    ATTACHMENT_TYPE        integer
+);
+CREATE TABLE LINK_ACCESS_DTLS (
+    LINK_ACCESS_ID       integer PRIMARY KEY,
+    LINK_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100),
+    OTP_ID               integer,
+    ACCESSED_ON          timestamp
+);
+
+-- Control settings: what each setting is and where it is stored (CUtility.SaveControlSettings / GetControlSettings) ---
+CREATE TABLE CONFIG_MSTR (
+    CONFIG_ID            integer PRIMARY KEY,
+    CONFIG_DESCRIPTION   varchar(400) NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,          -- the kind of object the setting belongs to
+    OBJECT_SUB_TYPE      integer NOT NULL DEFAULT -1,
+    CONFIG_TABLE_NAME    varchar(100) NOT NULL,     -- stored in this table's column
+    CONFIG_FIELD_NAME    varchar(100) NOT NULL,
+    CONFIG_DATA_TYPE     integer NOT NULL,          -- a DBManager.DataTypes value
+    CONFIG_TYPE          integer NOT NULL DEFAULT 0, -- 1: saving it is checked against access rights
+    IS_LOV               integer NOT NULL DEFAULT 0, -- 1: only the values of CONFIG_LOV
+    IS_MANDATORY         varchar(1) NOT NULL DEFAULT '0',
+    DEFAULT_VALUE        varchar(400),
+    REFERENCE_TABLE      varchar(100),              -- the value is a key of this table
+    REFERENCE_FIELD      varchar(100)
+);
+CREATE TABLE CONFIG_LOV (
+    CONFIG_ID            integer NOT NULL REFERENCES CONFIG_MSTR (CONFIG_ID),
+    LOV_VALUE            varchar(400) NOT NULL,
+    LOV_DESCRIPTION      varchar(400)
+);

@@ -252,7 +252,7 @@ namespace Wrench_Shared
                 PropertySetID = 46,
                 PUSH_NOTIFICATION_REGISTER = 47,
                 PushNotificationRegisterId = 48,
-                Report = 49,
+                Report = JobId,
                 RiskRegisterOperationLogId = 50,
                 SYS_CONFIG_OPERATION_LOG = GeneralId,
                 TaskId = 65,

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using Objects = Wrench_Shared.CEnumerator.Objects;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 5: control settings and the recent-items list, as the host calls them.</summary>
+    public class SettingsTests
+    {
+        private static CBaton SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        private static List<int> RecentProjects(CUtility oUtility)
+        {
+            DataResponse oList = oUtility.GetRecentList(new DataRequest());
+            return oList.DataList["RecentList"].Where(r => (int)Field(r, "OBJECT_TYPE") == (int)Objects.PROJECTS).Select(r => (int)Field(r, "OBJECT_ID")).ToList();
+        }
+
+        private static object Field(List<BaseDataType> oRow, string sName)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sName, System.StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        [Fact]
+        public void RecentListKeepsTheLatestOpenedObjectsFirst()
+        {
+            CBaton oBaton = SignedIn(9200);
+            CUtility oUtility = new CUtility(ref oBaton);
+            foreach (int iProject in new[] { 920001, 920002, 920001 })
+            {
+                Assert.Equal(ReturnCode.Success, oUtility.ManageRecentList(new RecentList { OBJECT_ID = iProject, OBJECT_TYPE = (int)Objects.PROJECTS, GROUP_TYPE = 1 }));
+            }
+            List<int> lstRecent = RecentProjects(oUtility);
+            Assert.Equal(new[] { 920001, 920002 }, lstRecent.Take(2));
+            Assert.Single(lstRecent, 920001);
+        }
+
+        [Fact]
+        public void RecentListRefusesAnUnknownObjectTypeAndKeepsOnlyTheConfiguredLength()
+        {
+            CBaton oBaton = SignedIn(9201);
+            CUtility oUtility = new CUtility(ref oBaton);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageRecentList(new RecentList { OBJECT_ID = 920100, OBJECT_TYPE = -12345, GROUP_TYPE = 1 }));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("object type"));
+
+            for (int iProject = 920101; iProject <= 920107; iProject++)
+            {
+                Assert.Equal(ReturnCode.Success, oUtility.ManageRecentList(new RecentList { OBJECT_ID = iProject, OBJECT_TYPE = (int)Objects.PROJECTS, GROUP_TYPE = 1 }));
+            }
+            Assert.Equal(new[] { 920107, 920106, 920105, 920104, 920103 }, RecentProjects(oUtility));
+        }
+
+        private static ProcessResponse SaveSystemSetting(string sToken, int iConfigId, object oValue)
+        {
+            return new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest
+            {
+                Token = sToken,
+                oControlSettings = new List<ControlSetting> { new ControlSetting
+                {
+                    PROCESS_ID = 1,
+                    oControlSettingMain = new ControlSettingMain { OBJECT_ID = 0, OBJECT_TYPE_ID = (int)Objects.SYSTEM },
+                    oConfig = new List<Config> { new Config { CONFIG_ID = iConfigId, VALUE = oValue } }
+                } }
+            });
+        }
+
+        [Fact]
+        public void SavedControlSettingIsStoredAndReadBackThroughTheGateway()
+        {
+            string sToken = TestSession.Open(9210);
+            try
+            {
+                ProcessResponse oSaved = SaveSystemSetting(sToken, 901, 6);
+                // One detail per process id in order; the setting was saved under process 1, the last.
+                Assert.Equal((int)ReturnCode.Success, oSaved.ProcessDetails.Last().ProcessStatus);
+                CBaton oBaton = new CBaton();
+                int iLength = -1;
+                new CDBManager(ref oBaton).GetFieldValue("SYS_CONFIG", "NUMBER_OF_OPENED_PROJECTS", ref iLength);
+                Assert.Equal(6, iLength);
+
+                DataResponse oRead = new GateWay.CUtility().GetControlSettings(new DataRequest
+                {
+                    Token = sToken,
+                    objectProperties = new List<ObjectProperty>
+                    {
+                        new ObjectProperty { PROPERTY = "OBJECT_TYPE_ID", PROPERTY_VALUE = (int)Objects.SYSTEM },
+                        new ObjectProperty { PROPERTY = "CONFIG_ID", PROPERTY_VALUE = 901 }
+                    }
+                });
+                List<BaseDataType> oSetting = Assert.Single(oRead.DataList["Settings"]);
+                Assert.Equal("NUMBER_OF_OPENED_PROJECTS", Field(oSetting, "CONFIG_FIELD_NAME"));
+                Assert.Equal(6, System.Convert.ToInt32(Field(oSetting, "VALUE")));
+            }
+            finally
+            {
+                CBaton oBaton = new CBaton();
+                new CDBManager(ref oBaton).ExecuteSQL("UPDATE SYS_CONFIG SET NUMBER_OF_OPENED_PROJECTS = 5");
+            }
+        }
+
+        [Fact]
+        public void ControlSettingThatIsUnknownOrNotANumberIsRefused()
+        {
+            string sToken = TestSession.Open(9211);
+            ProcessResponse oUnknown = SaveSystemSetting(sToken, 999999, 3);
+            Assert.DoesNotContain(oUnknown.ProcessDetails, d => d.ProcessStatus == (int)ReturnCode.Success);
+            ProcessResponse oNotANumber = SaveSystemSetting(sToken, 901, "many");
+            Assert.DoesNotContain(oNotANumber.ProcessDetails, d => d.ProcessStatus == (int)ReturnCode.Success);
+            Assert.Contains(oUnknown.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("999999 is not known"));
+            Assert.Contains(oNotANumber.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("could not be stored"));
+
+            CBaton oBaton = new CBaton();
+            int iLength = -1;
+            new CDBManager(ref oBaton).GetFieldValue("SYS_CONFIG", "NUMBER_OF_OPENED_PROJECTS", ref iLength);
+            Assert.Equal(5, iLength);
+        }
+    }
+}
