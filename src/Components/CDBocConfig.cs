@@ -6,7 +6,7 @@ using Wrench_Shared;
 
 namespace PelvaNix
 {
-    /// <summary>The configuration values of the legacy admin (CONFIG_MSTR, with their codes in CONFIG_CODES).</summary>
+    /// <summary>The configuration values of the legacy admin (CONFIG_KEY_MSTR, with their codes in CONFIG_CODES).</summary>
     public class CDBocConfig : CDBoc
     {
         #region Read
@@ -14,25 +14,25 @@ namespace PelvaNix
         /// <summary>Every configuration value.</summary>
         public List<Config> getConfigValues()
         {
-            return ToList<Config>(Read("SELECT CONFIG_ID, CONFIG_KEY, CONFIG_TYPE, VALUE FROM CONFIG_MSTR ORDER BY CONFIG_ID").Tables[0]);
+            return ToList<Config>(Read("SELECT CONFIG_ID, CONFIG_KEY, CONFIG_TYPE, VALUE FROM CONFIG_KEY_MSTR ORDER BY CONFIG_ID").Tables[0]);
         }
 
         /// <summary>The knowledge base link(s).</summary>
         public DataSet getKnowledgeBaseLink()
         {
-            return Read("SELECT CONFIG_ID, CONFIG_KEY, VALUE FROM CONFIG_MSTR WHERE CONFIG_KEY = {0}", "KNOWLEDGE_BASE_LINK");
+            return Read("SELECT CONFIG_ID, CONFIG_KEY, VALUE FROM CONFIG_KEY_MSTR WHERE CONFIG_KEY = {0}", "KNOWLEDGE_BASE_LINK");
         }
 
         /// <summary>The site guide link(s).</summary>
         public DataSet getSiteGuide()
         {
-            return Read("SELECT CONFIG_ID, CONFIG_KEY, VALUE FROM CONFIG_MSTR WHERE CONFIG_KEY = {0}", "SITE_GUIDE");
+            return Read("SELECT CONFIG_ID, CONFIG_KEY, VALUE FROM CONFIG_KEY_MSTR WHERE CONFIG_KEY = {0}", "SITE_GUIDE");
         }
 
         /// <summary>The configured activity types.</summary>
         public List<Config> checkActivityType()
         {
-            return ToList<Config>(Read("SELECT CONFIG_ID, CONFIG_KEY, CONFIG_TYPE, VALUE FROM CONFIG_MSTR WHERE CONFIG_TYPE = {0} ORDER BY CONFIG_ID", "ACTIVITY_TYPE").Tables[0]);
+            return ToList<Config>(Read("SELECT CONFIG_ID, CONFIG_KEY, CONFIG_TYPE, VALUE FROM CONFIG_KEY_MSTR WHERE CONFIG_TYPE = {0} ORDER BY CONFIG_ID", "ACTIVITY_TYPE").Tables[0]);
         }
 
         #endregion
@@ -48,14 +48,14 @@ namespace PelvaNix
             object oValue = objConfig.VALUE;
             if (objConfig.OPERATION_ID == (int)CEnumerator.Action.DELETE)
             {
-                return Execute(Sql("DELETE FROM CONFIG_CODES WHERE CONFIG_ID = {0}", objConfig.CONFIG_ID), Sql("DELETE FROM CONFIG_MSTR WHERE CONFIG_ID = {0}", objConfig.CONFIG_ID));
+                return Execute(Sql("DELETE FROM CONFIG_CODES WHERE CONFIG_ID = {0}", objConfig.CONFIG_ID), Sql("DELETE FROM CONFIG_KEY_MSTR WHERE CONFIG_ID = {0}", objConfig.CONFIG_ID));
             }
             int iConfigId = objConfig.CONFIG_ID;
             if (iConfigId == 0)
             {
-                iConfigId = Scalar("INSERT INTO CONFIG_MSTR (CONFIG_KEY, CONFIG_TYPE, VALUE) VALUES ({0}, {1}, {2}) RETURNING CONFIG_ID", objConfig.CONFIG_KEY, objConfig.CONFIG_TYPE, oValue);
+                iConfigId = Scalar("INSERT INTO CONFIG_KEY_MSTR (CONFIG_KEY, CONFIG_TYPE, VALUE) VALUES ({0}, {1}, {2}) RETURNING CONFIG_ID", objConfig.CONFIG_KEY, objConfig.CONFIG_TYPE, oValue);
             }
-            else if (Execute(Sql("UPDATE CONFIG_MSTR SET CONFIG_KEY = {1}, CONFIG_TYPE = {2}, VALUE = {3} WHERE CONFIG_ID = {0}", iConfigId, objConfig.CONFIG_KEY, objConfig.CONFIG_TYPE, oValue)) < 0)
+            else if (Execute(Sql("UPDATE CONFIG_KEY_MSTR SET CONFIG_KEY = {1}, CONFIG_TYPE = {2}, VALUE = {3} WHERE CONFIG_ID = {0}", iConfigId, objConfig.CONFIG_KEY, objConfig.CONFIG_TYPE, oValue)) < 0)
             {
                 return -1;
             }
