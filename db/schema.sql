@@ -195,3 +195,56 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     LOGIN_ON             timestamp,
     IP_ADDRESS           varchar(64)
 );
+
+-- Masters (jobs 8, 9, 12, 14): the counters of CMaster.GetNextId and the log of CMaster.LogOperation.
+CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_CALENDAR_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
+    OPERATION_LOG_ID     integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    MASTER_ID            integer,
+    OBJECT_ID            integer,
+    USER_ID              integer,
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000),
+    IP_ADDRESS           varchar(64)
+);
+
+-- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 2 holiday (Calendar.Status).
+CREATE TABLE CALENDAR_MASTER (
+    CALENDAR_ID          integer PRIMARY KEY,
+    CALENDAR_NAME        varchar(200) NOT NULL,
+    HOURS_DAY            numeric(10, 2),
+    HOURS_WEEK           numeric(10, 2),
+    HOURS_MONTH          numeric(10, 2),
+    WEEK_STARTS_ON       integer,
+    WEEK_TYPE            integer
+);
+CREATE TABLE WEEK_CALENDAR (
+    CALENDAR_ID          integer NOT NULL,
+    WEEK_ID              integer NOT NULL,                 -- 1 Sunday .. 7 Saturday
+    WEEK_YEAR            integer NOT NULL,
+    WEEK_NAME            varchar(20),
+    DAY_STATUS           integer NOT NULL DEFAULT 1,
+    SESSION1_FROM timestamp, SESSION1_TO timestamp, SESSION2_FROM timestamp, SESSION2_TO timestamp,
+    SESSION3_FROM timestamp, SESSION3_TO timestamp, SESSION4_FROM timestamp, SESSION4_TO timestamp,
+    SESSION5_FROM timestamp, SESSION5_TO timestamp,
+    PRIMARY KEY (CALENDAR_ID, WEEK_ID, WEEK_YEAR)
+);
+CREATE TABLE HOLIDAY_CALENDER (
+    HOLIDAY_ID           integer PRIMARY KEY,
+    CALENDAR_ID          integer NOT NULL,
+    DATE                 timestamp NOT NULL,
+    DESCRIPTION          varchar(400)
+);
+CREATE TABLE CALENDAR_DETAILS (
+    CALENDAR_ID          integer NOT NULL,
+    CALENDAR_DATE        date NOT NULL,
+    DAY_STATUS           integer NOT NULL DEFAULT 1,
+    DURATION             numeric(10, 2),
+    DAY_START_TIME       timestamp,
+    DAY_END_TIME         timestamp,
+    PRIMARY KEY (CALENDAR_ID, CALENDAR_DATE)
+);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID integer;

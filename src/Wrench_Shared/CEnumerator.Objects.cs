@@ -401,7 +401,7 @@ namespace Wrench_Shared
             Management_Meeting = 350,
             MANAGE_SECURITY_OBJECT = 351,
             Mandatory_Property = 352,
-            MASTER = 353,
+            MASTER = MASTERS,
             Master = MASTER,
             MasterActivity = 354,
             MasterData = 355,

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 14, 9, 8 and 12: the masters, through the CMaster gateway as the host calls it.</summary>
+    public class MasterTests
+    {
+        private static string Unique(string sPrefix)
+        {
+            return sPrefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        private static DataRequest Request(string sToken, params (string, object)[] aoProperties)
+        {
+            return new DataRequest { Token = sToken, objectProperties = aoProperties.Select(p => new ObjectProperty { PROPERTY = p.Item1, PROPERTY_VALUE = p.Item2 }).ToList() };
+        }
+
+        private static void AssertSucceeded(ProcessResponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+
+        private static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        private static object Scalar(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+        }
+
+        #region Job 14: calendars
+
+        [Fact]
+        public void CalendarCreatedFromTheStandardCalendarIsReadBackAndGivesDueDates()
+        {
+            string sToken = TestSession.Open(9300);
+            string sName = Unique("Calendar");
+            CalendarMaster oCalendar = new CalendarMaster
+            {
+                PROCESS_ID = 1,
+                calendarMasterHeader = new CalendarMasterHeader
+                {
+                    CALENDAR_NAME = sName, CREATE_FROM_CALENDAR_ID = 1,
+                    COPY_HOLIDAY_FROM_CALENDAR_ID = 1, COPY_WORKINGTIME_FROM_CALENDAR_ID = 1, COPY_WEEKSTARTS_FROM_CALENDAR_ID = 1
+                }
+            };
+            ProcessResponse oCreated = new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } });
+            AssertSucceeded(oCreated);
+            int iCalendarId = oCalendar.calendarMasterHeader.CALENDAR_ID.Value;
+
+            DataResponse oDetails = new GateWay.CMaster().GetCalendarMasterDetails(Request(sToken, ("CALENDAR_ID", iCalendarId)));
+            AssertSucceeded(oDetails);
+            Assert.Equal(sName, Field(oDetails.DataList["CALENDAR_MASTER"][0], "CALENDAR_NAME").ToString());
+            Assert.NotEmpty(oDetails.DataList["WEEK_CALENDAR"]);
+
+            // The copy works Monday to Friday; with Monday 2027-01-04 made a holiday of the new calendar only, three working
+            // days from Friday 2027-01-01 on the calendar of the user end on Wednesday.
+            Scalar("UPDATE CALENDAR_DETAILS SET DAY_STATUS = 2 WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = date '2027-01-04' RETURNING CALENDAR_ID", iCalendarId.ToString());
+            string sLogin = Unique("CAL").Replace(' ', '.');
+            Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, CALENDAR_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sLogin, iCalendarId.ToString());
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CUtility oUtility = new CUtility(ref oBaton);
+            DataSet oDue = oUtility.GetSchemaDueDate();
+            oDue.Tables[0].Rows.Add(1, new DateTime(2027, 1, 1), 3m, 0, sLogin);
+            Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
+            Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
+        }
+
+        #endregion
+    }
+}
