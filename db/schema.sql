@@ -248,3 +248,19 @@ CREATE TABLE CALENDAR_DETAILS (
     PRIMARY KEY (CALENDAR_ID, CALENDAR_DATE)
 );
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID integer;
+
+-- The cost-code tree (job 9); its ids come from the NEXT_COST_ID counter of CCost.GetNextId.
+CREATE TABLE IF NOT EXISTS COUNTERS_COST (NEXT_COST_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_COST_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE COST_CODE_MASTER (
+    COST_CODE_ID         integer PRIMARY KEY,
+    COST_CODE            varchar(100) NOT NULL,
+    COST_CODE_DESCRIPTION varchar(400),
+    COST_CODE_PARENT_ID  integer REFERENCES COST_CODE_MASTER (COST_CODE_ID),
+    COST_CODE_LEVEL      smallint NOT NULL DEFAULT 0,      -- 0 at the root, at most 9
+    SL_NO                integer,                          -- order among the children of one parent
+    CREATED_USER_ID      integer,
+    CREATED_ON           timestamp,
+    LAST_EDITED_USER_ID  integer,
+    LAST_EDITED_ON       timestamp
+);

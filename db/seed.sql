@@ -20,3 +20,4 @@ SELECT 1, G::date, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 2 ELSE 1 END, CA
        G + interval '9 hours', G + interval '17 hours'
 FROM generate_series(timestamp '2024-01-01', timestamp '2035-12-31', interval '1 day') AS G;
 UPDATE SYS_CONFIG SET CALENDAR_ID = 1;
+INSERT INTO COUNTERS_COST (NEXT_COST_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_COST);

@@ -169,7 +169,7 @@ namespace Wrench_Shared
                 COMMITMENT_INVOICE_ATTACHMENT_ID = 24,
                 CommitmentInvoiceAttachments = 6,
                 COMMITMENT_INVOICE_ID = 25,
-                COST_CODE_ID = 7,
+                COST_CODE_ID = COST_ID,
                 COST_ID = 26,
                 COST_PAYMENT_TERMS = 8,
                 Enm_COST_CHANGE_ORDER_DTL_ID = 9,

@@ -82,5 +82,50 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+        #region Job 9: cost codes
+
+        private static ProcessResponse CreateCostCode(string sToken, CostCodeMaster oCostCode)
+        {
+            return new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCostCode } });
+        }
+
+        [Fact]
+        public void CostCodeUnderAParentIsCreatedOneLevelDownAndListed()
+        {
+            string sToken = TestSession.Open(9310);
+            string sRoot = Unique("CC");
+            CostCodeMaster oRoot = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sRoot, COST_CODE_DESCRIPTION = "Civil works" };
+            AssertSucceeded(CreateCostCode(sToken, oRoot));
+            CostCodeMaster oChild = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = sRoot + ".1", COST_CODE_DESCRIPTION = "Earthworks", COST_CODE_PARENT_ID = oRoot.COST_CODE_ID };
+            ProcessResponse oCreated = CreateCostCode(sToken, oChild);
+            AssertSucceeded(oCreated);
+            Assert.Equal(oChild.COST_CODE_ID, oCreated.ObjectInfo[0].ObjectId);
+
+            DataResponse oList = new GateWay.CMaster().GetCostCodeList(Request(sToken, ("FILTER_CONDITION", "COST_CODE LIKE '" + sRoot + "%'")));
+            Assert.Equal(2, oList.DataList["COST_CODE_DETAILS"].Count);
+            List<BaseDataType> oChildRow = oList.DataList["COST_CODE_DETAILS"][1];
+            Assert.Equal(sRoot + ".1", Field(oChildRow, "COST_CODE").ToString());
+            Assert.Equal(oRoot.COST_CODE_ID, Convert.ToInt32(Field(oChildRow, "COST_CODE_PARENT_ID")));
+            Assert.Equal(1, Convert.ToInt32(Field(oChildRow, "COST_CODE_LEVEL")));
+        }
+
+        [Fact]
+        public void CostCodeIsRefusedWhenItsCodeExistsOrItsParentDoesNot()
+        {
+            string sToken = TestSession.Open(9311);
+            string sCode = Unique("CC");
+            AssertSucceeded(CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode, COST_CODE_DESCRIPTION = "First" }));
+
+            ProcessResponse oDuplicate = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 2, COST_CODE = sCode, COST_CODE_DESCRIPTION = "Second" });
+            Assert.Equal((int)ReturnCode.Failure, oDuplicate.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("already exists", string.Join(" ", oDuplicate.ProcessDetails[0].Errors));
+
+            ProcessResponse oOrphan = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 3, COST_CODE = Unique("CC"), COST_CODE_DESCRIPTION = "Orphan", COST_CODE_PARENT_ID = 987654 });
+            Assert.Equal((int)ReturnCode.Failure, oOrphan.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("parent cost code does not exist", string.Join(" ", oOrphan.ProcessDetails[0].Errors));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM COST_CODE_MASTER WHERE COST_CODE = {0}", sCode)));
+        }
+
+        #endregion
     }
 }
