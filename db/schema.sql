@@ -264,3 +264,35 @@ CREATE TABLE COST_CODE_MASTER (
     LAST_EDITED_USER_ID  integer,
     LAST_EDITED_ON       timestamp
 );
+
+-- The generic master engine (job 8): a master (MASTER_HEADER) names its table and keeps the counter of its keys; its
+-- properties (MASTER_DTL) name the columns, their kind (CEnumerator.DBManager.DataTypes) and rules.
+CREATE TABLE MASTER_HEADER (
+    MASTER_ID            integer PRIMARY KEY,
+    MASTER_NAME          varchar(200) NOT NULL,
+    TABLE_NAME           varchar(100) NOT NULL,
+    IS_READ_ONLY         integer NOT NULL DEFAULT 0,
+    NEXT_ID              integer NOT NULL DEFAULT 1
+);
+CREATE TABLE MASTER_DTL (
+    PROPERTY_ID          integer PRIMARY KEY,
+    MASTER_ID            integer NOT NULL REFERENCES MASTER_HEADER (MASTER_ID),
+    FIELD_NAME           varchar(100) NOT NULL,
+    PROPERTY_NAME        varchar(200) NOT NULL,
+    DATA_TYPE            integer NOT NULL,
+    IS_PRIMARY_KEY       integer NOT NULL DEFAULT 0,
+    IS_UNIQUE            integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         integer NOT NULL DEFAULT 0,
+    REFERENCE_PROPERTY_ID integer,
+    DEFAULT_VALUE        varchar(200),
+    DEFAULT_ON_OPERATION integer,                          -- 1 on create, 2 on update, 3 both
+    SL_NO                integer
+);
+-- Sheet sizes (MasterItems.SHEET_SIZE), a list kept through the master engine.
+CREATE TABLE DOC_SIZE_MSTR (
+    SHT_SIZE             integer PRIMARY KEY,
+    SHEET_SIZE           varchar(50) NOT NULL,
+    DESCRIPTION          varchar(400),
+    CREATED_BY           varchar(100),
+    CREATED_ON           timestamp
+);

@@ -175,7 +175,7 @@ namespace PelvaNix
 
                 // Data validation runs before the rights check. A failure there returns without
                 // adding a message here, because ValidateDataAddMaster reports its own.
-                if (ValidateDataAddMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.Failure)
+                if (ValidateDataAddMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return oRetCode;
                 }

@@ -295,9 +295,8 @@ namespace PelvaNix
                         string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ERROR);
                     return eExitCode;
                 }
-                // Only a result of None counts as a validation failure here, so any other
-                // non-success code from ValidateAddMaster lets the insert continue.
-                if (ValidateAddMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.None)
+                // Any result other than Success from ValidateAddMaster stops the insert.
+                if (ValidateAddMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return eExitCode;
                 }

@@ -379,8 +379,8 @@ namespace Wrench_Shared
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
             {
-                GetMasterDetailsById = 1,
-                GetMasterPropertyById = 2,
+                GetMasterDetailsById = 80,
+                GetMasterPropertyById = 79,
             }
             /// <summary>RiskConsequenceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskConsequenceType

@@ -407,7 +407,7 @@ namespace Wrench_Shared
             MasterData = 355,
             MASTERS = 356,
             Masters = MASTERS,
-            MASTERS_SECURITY = 357,
+            MASTERS_SECURITY = MASTERS,
             MASTERS_WORKFLOW = 358,
             MasterType = 359,
             MaterialMasterCard = 360,

@@ -127,5 +127,45 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+        #region Job 8: the generic master engine (the sheet-size master, 20)
+
+        private static MasterDataResponse AddSheetSize(string sToken, string sSize)
+        {
+            MasterDataRequest oRequest = new MasterDataRequest { Token = sToken, MasterId = 20, Operation = (int)CEnumerator.Masters.Operations.Add };
+            oRequest.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHEET_SIZE", sSize }, { "DESCRIPTION", "Drawing sheet" } } });
+            return new GateWay.CMaster().ManageMaster(oRequest);
+        }
+
+        [Fact]
+        public void MasterRecordAddedThroughTheEngineIsListedWithItsDefaults()
+        {
+            string sToken = TestSession.Open(9320);
+            string sSize = Unique("A0");
+            MasterDataResponse oAdded = AddSheetSize(sToken, sSize);
+            Assert.True(oAdded.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.OwnerSuccess, string.Join(" | ", oAdded.ProcessDetails.SelectMany(d => d.Errors)));
+            int iKey = oAdded.ObjectInfo[0].ObjectId;
+
+            DataRequest oRequest = Request(sToken, ("MASTER_ID", 20));
+            oRequest.sortByProperties = new List<string> { "SHT_SIZE" };
+            DataResponse oList = new GateWay.CMaster().GetMasterList(oRequest);
+            Assert.Equal((int)CEnumerator.ProcessStatus.Success, oList.ProcessDetails[0].ProcessStatus);
+            List<BaseDataType> oRow = oList.DataList["DOC_SIZE_MSTR"].Single(r => Convert.ToInt32(Field(r, "SHT_SIZE")) == iKey);
+            Assert.Equal(sSize, Field(oRow, "SHEET_SIZE").ToString());
+            Assert.Equal("ADMIN", Field(oRow, "CREATED_BY").ToString());
+        }
+
+        [Fact]
+        public void MasterRecordWithATakenUniqueValueIsRefusedAndNotInserted()
+        {
+            string sToken = TestSession.Open(9321);
+            string sSize = Unique("A1");
+            AddSheetSize(sToken, sSize);
+            MasterDataResponse oAgain = AddSheetSize(sToken, sSize);
+            Assert.Equal((int)CEnumerator.ProcessStatus.Error, oAgain.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oAgain.ProcessDetails[0].Errors));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_SIZE_MSTR WHERE SHEET_SIZE = {0}", sSize)));
+        }
+
+        #endregion
     }
 }
