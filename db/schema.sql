@@ -296,3 +296,33 @@ CREATE TABLE DOC_SIZE_MSTR (
     CREATED_BY           varchar(100),
     CREATED_ON           timestamp
 );
+
+-- Object types (job 12): TYPE_MSTR with its per-operation mail templates; ids from NEXT_TRANS_TYPE_ID of CONFIG_TRANSMITTAL.
+CREATE TABLE IF NOT EXISTS CONFIG_TRANSMITTAL (NEXT_TRANS_TYPE_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE CONFIG_TRANSMITTAL ADD COLUMN IF NOT EXISTS NEXT_TRANS_TYPE_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS TYPE_MSTR (
+    TYPE_ID              integer PRIMARY KEY,
+    TYPE_CODE            varchar(100) NOT NULL,
+    TYPE_DESC            varchar(400) NOT NULL,
+    CATEGORY             integer NOT NULL,                 -- 0, 1 document, 2 file manager (CategoryType)
+    TEMPLATE_ID          integer,
+    IS_CLIENT_DOC_NO_MANDATORY integer,
+    IS_CONVERT_RPT_TO_PDF integer,
+    REF_DOC_DET_IN_COVERSHEET integer,
+    IS_LCS_MANDATORY     integer,
+    DIST_LIST_ID         integer,
+    AGING_DAYS           integer,
+    SEND_MAILS_IN_BCC    integer,
+    ALLOW_MULT_TRANS_FOR_SAME_DOC_REV integer,
+    OVRRIDE_DISTRIBUTION_LIST integer,
+    AUTOMATIC_LIVE_COMMENTS integer,
+    ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK integer,
+    SRV_ID               integer,
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
+    TYPE_ID              integer NOT NULL,
+    OPERATION_ID         integer NOT NULL,
+    MAIL_TMPL_ID         integer NOT NULL
+);

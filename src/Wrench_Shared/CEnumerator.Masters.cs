@@ -144,7 +144,7 @@ namespace Wrench_Shared
                 TEMPLATE_PROPERTY_ID = 32,
                 TRANSMITTAL_TYPE_ID = 33,
                 TSHT_TASK_ID = 34,
-                TYPE_ID = 35,
+                TYPE_ID = TRANSMITTAL_TYPE_ID,
                 User = 36,
                 USER_ACTIVITY_ID = 37,
                 UserAuthentication = 38,

@@ -753,7 +753,7 @@ namespace Wrench_Shared
             TransmittalType = TRANSMITTAL_TYPE,
             Transmittal_Type = TRANSMITTAL_TYPE,
             TSHEET = 645,
-            TYPE = 646,
+            TYPE = MASTERS,
             Type = TYPE,
             TypeMaster = 647,
             Types = 648,

@@ -8,6 +8,7 @@ using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using TypeMasters = Wrench_DataContract.Master.TypeMasters;
 
 namespace PelvaNix.Tests
 {
@@ -164,6 +165,49 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.ProcessStatus.Error, oAgain.ProcessDetails[0].ProcessStatus);
             Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oAgain.ProcessDetails[0].Errors));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_SIZE_MSTR WHERE SHEET_SIZE = {0}", sSize)));
+        }
+
+        #endregion
+        #region Job 12: object types
+
+        private static ProcessResponse CreateType(string sToken, string sCode, int iCategory)
+        {
+            TypeMasters oType = new TypeMasters { PROCESS_ID = 1, TypeMasterHeader = new TypeMasterHeader { TYPE_CODE = sCode, TYPE_DESC = "Shop drawing", CATEGORY = iCategory, AGING_DAYS = "5" } };
+            return new GateWay.CMaster().CreateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oType } });
+        }
+
+        [Fact]
+        public void TypeCreatedIsReadBackWithItsDetails()
+        {
+            string sToken = TestSession.Open(9330);
+            string sCode = Unique("SD");
+            ProcessResponse oCreated = CreateType(sToken, sCode, 1);
+            AssertSucceeded(oCreated);
+            long iTypeId = oCreated.ObjectInfo[0].ObjectId;
+
+            DataResponse oDetails = new GateWay.CMaster().GetTypeMasterDetails(Request(sToken, ("TYPE_ID", iTypeId)));
+            AssertSucceeded(oDetails);
+            List<BaseDataType> oRow = oDetails.DataList["TYPE_MASTER"].Single();
+            Assert.Equal(sCode, Field(oRow, "TYPE_CODE").ToString());
+            Assert.Equal(5, Convert.ToInt32(Field(oRow, "AGING_DAYS")));
+            Assert.Equal("ADMIN", Field(oRow, "LAST_EDITED_BY").ToString());
+            Assert.Empty(oDetails.DataList["TYPE_MAIL_TEMP_DTLS"]);
+        }
+
+        [Fact]
+        public void TypeIsRefusedForATakenCodeInItsCategoryOrAnUnknownCategory()
+        {
+            string sToken = TestSession.Open(9331);
+            string sCode = Unique("SD");
+            AssertSucceeded(CreateType(sToken, sCode, 1));
+            ProcessResponse oAgain = CreateType(sToken, sCode, 1);
+            Assert.Equal((int)ReturnCode.Failure, oAgain.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("already exists in the category", string.Join(" ", oAgain.ProcessDetails[0].Errors));
+            AssertSucceeded(CreateType(sToken, sCode, 2));
+
+            ProcessResponse oBadCategory = CreateType(sToken, Unique("SD"), 7);
+            Assert.Contains("category of the type is not valid", string.Join(" ", oBadCategory.ProcessDetails[0].Errors));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
         }
 
         #endregion
