@@ -82,7 +82,23 @@ namespace PelvaNix.Tests
             Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
         }
 
+        [Fact]
+        public void CalendarWithNoNameOrAnUnknownSourceCalendarIsRefusedWithBothReasons()
+        {
+            string sToken = TestSession.Open(9301);
+            CalendarMaster oCalendar = new CalendarMaster { PROCESS_ID = 1, calendarMasterHeader = new CalendarMasterHeader { CALENDAR_NAME = " ", CREATE_FROM_CALENDAR_ID = 987654 } };
+            long iBefore = Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CALENDAR_MASTER"));
+            ProcessResponse oRefused = new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } });
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            string sErrors = string.Join(" ", oRefused.ProcessDetails[0].Errors);
+            Assert.Contains("Enter the name of the calendar", sErrors);
+            Assert.Contains("calendar to create the new calendar from does not exist", sErrors);
+            Assert.Null(oCalendar.calendarMasterHeader.CALENDAR_ID);
+            Assert.Equal(iBefore, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CALENDAR_MASTER")));
+        }
+
         #endregion
+
         #region Job 9: cost codes
 
         private static ProcessResponse CreateCostCode(string sToken, CostCodeMaster oCostCode)
@@ -128,6 +144,7 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
         #region Job 8: the generic master engine (the sheet-size master, 20)
 
         private static MasterDataResponse AddSheetSize(string sToken, string sSize)
@@ -168,6 +185,7 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
         #region Job 12: object types
 
         private static ProcessResponse CreateType(string sToken, string sCode, int iCategory)
