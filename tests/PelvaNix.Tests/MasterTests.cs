@@ -143,6 +143,24 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM COST_CODE_MASTER WHERE COST_CODE = {0}", sCode)));
         }
 
+        [Fact]
+        public void CostCodeTreeStopsAtTenLevels()
+        {
+            string sToken = TestSession.Open(9312);
+            string sCode = Unique("CT");
+            int? iParentId = null;
+            for (int iLevel = 0; iLevel < 10; iLevel++)
+            {
+                CostCodeMaster oLevel = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode + "." + iLevel, COST_CODE_DESCRIPTION = "Level " + iLevel, COST_CODE_PARENT_ID = iParentId };
+                AssertSucceeded(CreateCostCode(sToken, oLevel));
+                iParentId = oLevel.COST_CODE_ID;
+            }
+            ProcessResponse oTooDeep = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode + ".10", COST_CODE_DESCRIPTION = "Level 10", COST_CODE_PARENT_ID = iParentId });
+            Assert.Equal((int)ReturnCode.Failure, oTooDeep.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("at most ten levels", string.Join(" ", oTooDeep.ProcessDetails[0].Errors));
+            Assert.Equal(9, Convert.ToInt32(Scalar("SELECT max(COST_CODE_LEVEL) FROM COST_CODE_MASTER WHERE COST_CODE LIKE {0}", sCode + ".%")));
+        }
+
         #endregion
 
         #region Job 8: the generic master engine (the sheet-size master, 20)
