@@ -360,3 +360,134 @@ CREATE TABLE CONFIG_LOV (
     LOV_VALUE            varchar(400) NOT NULL,
     LOV_DESCRIPTION      varchar(400)
 );
+
+-- Masters (jobs 8, 9, 12, 14): the counters of CMaster.GetNextId and the log of CMaster.LogOperation.
+CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_CALENDAR_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
+    OPERATION_LOG_ID     integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    MASTER_ID            integer,
+    OBJECT_ID            integer,
+    USER_ID              integer,
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000),
+    IP_ADDRESS           varchar(64)
+);
+
+-- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 2 holiday (Calendar.Status).
+CREATE TABLE CALENDAR_MASTER (
+    CALENDAR_ID          integer PRIMARY KEY,
+    CALENDAR_NAME        varchar(200) NOT NULL,
+    HOURS_DAY            numeric(10, 2),
+    HOURS_WEEK           numeric(10, 2),
+    HOURS_MONTH          numeric(10, 2),
+    WEEK_STARTS_ON       integer,
+    WEEK_TYPE            integer
+);
+CREATE TABLE WEEK_CALENDAR (
+    CALENDAR_ID          integer NOT NULL,
+    WEEK_ID              integer NOT NULL,                 -- 1 Sunday .. 7 Saturday
+    WEEK_YEAR            integer NOT NULL,
+    WEEK_NAME            varchar(20),
+    DAY_STATUS           integer NOT NULL DEFAULT 1,
+    SESSION1_FROM timestamp, SESSION1_TO timestamp, SESSION2_FROM timestamp, SESSION2_TO timestamp,
+    SESSION3_FROM timestamp, SESSION3_TO timestamp, SESSION4_FROM timestamp, SESSION4_TO timestamp,
+    SESSION5_FROM timestamp, SESSION5_TO timestamp,
+    PRIMARY KEY (CALENDAR_ID, WEEK_ID, WEEK_YEAR)
+);
+CREATE TABLE HOLIDAY_CALENDER (
+    HOLIDAY_ID           integer PRIMARY KEY,
+    CALENDAR_ID          integer NOT NULL,
+    DATE                 timestamp NOT NULL,
+    DESCRIPTION          varchar(400)
+);
+CREATE TABLE CALENDAR_DETAILS (
+    CALENDAR_ID          integer NOT NULL,
+    CALENDAR_DATE        date NOT NULL,
+    DAY_STATUS           integer NOT NULL DEFAULT 1,
+    DURATION             numeric(10, 2),
+    DAY_START_TIME       timestamp,
+    DAY_END_TIME         timestamp,
+    PRIMARY KEY (CALENDAR_ID, CALENDAR_DATE)
+);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID integer;
+
+-- The cost-code tree (job 9); its ids come from the NEXT_COST_ID counter of CCost.GetNextId.
+CREATE TABLE IF NOT EXISTS COUNTERS_COST (NEXT_COST_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_COST_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE COST_CODE_MASTER (
+    COST_CODE_ID         integer PRIMARY KEY,
+    COST_CODE            varchar(100) NOT NULL,
+    COST_CODE_DESCRIPTION varchar(400),
+    COST_CODE_PARENT_ID  integer REFERENCES COST_CODE_MASTER (COST_CODE_ID),
+    COST_CODE_LEVEL      smallint NOT NULL DEFAULT 0,      -- 0 at the root, at most 9
+    SL_NO                integer,                          -- order among the children of one parent
+    CREATED_USER_ID      integer,
+    CREATED_ON           timestamp,
+    LAST_EDITED_USER_ID  integer,
+    LAST_EDITED_ON       timestamp
+);
+
+-- The generic master engine (job 8): a master (MASTER_HEADER) names its table and keeps the counter of its keys; its
+-- properties (MASTER_DTL) name the columns, their kind (CEnumerator.DBManager.DataTypes) and rules.
+CREATE TABLE MASTER_HEADER (
+    MASTER_ID            integer PRIMARY KEY,
+    MASTER_NAME          varchar(200) NOT NULL,
+    TABLE_NAME           varchar(100) NOT NULL,
+    IS_READ_ONLY         integer NOT NULL DEFAULT 0,
+    NEXT_ID              integer NOT NULL DEFAULT 1
+);
+CREATE TABLE MASTER_DTL (
+    PROPERTY_ID          integer PRIMARY KEY,
+    MASTER_ID            integer NOT NULL REFERENCES MASTER_HEADER (MASTER_ID),
+    FIELD_NAME           varchar(100) NOT NULL,
+    PROPERTY_NAME        varchar(200) NOT NULL,
+    DATA_TYPE            integer NOT NULL,
+    IS_PRIMARY_KEY       integer NOT NULL DEFAULT 0,
+    IS_UNIQUE            integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         integer NOT NULL DEFAULT 0,
+    REFERENCE_PROPERTY_ID integer,
+    DEFAULT_VALUE        varchar(200),
+    DEFAULT_ON_OPERATION integer,                          -- 1 on create, 2 on update, 3 both
+    SL_NO                integer
+);
+-- Sheet sizes (MasterItems.SHEET_SIZE), a list kept through the master engine.
+CREATE TABLE DOC_SIZE_MSTR (
+    SHT_SIZE             integer PRIMARY KEY,
+    SHEET_SIZE           varchar(50) NOT NULL,
+    DESCRIPTION          varchar(400),
+    CREATED_BY           varchar(100),
+    CREATED_ON           timestamp
+);
+
+-- Object types (job 12): TYPE_MSTR with its per-operation mail templates; ids from NEXT_TRANS_TYPE_ID of CONFIG_TRANSMITTAL.
+CREATE TABLE IF NOT EXISTS CONFIG_TRANSMITTAL (NEXT_TRANS_TYPE_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE CONFIG_TRANSMITTAL ADD COLUMN IF NOT EXISTS NEXT_TRANS_TYPE_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS TYPE_MSTR (
+    TYPE_ID              integer PRIMARY KEY,
+    TYPE_CODE            varchar(100) NOT NULL,
+    TYPE_DESC            varchar(400) NOT NULL,
+    CATEGORY             integer NOT NULL,                 -- 0, 1 document, 2 file manager (CategoryType)
+    TEMPLATE_ID          integer,
+    IS_CLIENT_DOC_NO_MANDATORY integer,
+    IS_CONVERT_RPT_TO_PDF integer,
+    REF_DOC_DET_IN_COVERSHEET integer,
+    IS_LCS_MANDATORY     integer,
+    DIST_LIST_ID         integer,
+    AGING_DAYS           integer,
+    SEND_MAILS_IN_BCC    integer,
+    ALLOW_MULT_TRANS_FOR_SAME_DOC_REV integer,
+    OVRRIDE_DISTRIBUTION_LIST integer,
+    AUTOMATIC_LIVE_COMMENTS integer,
+    ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK integer,
+    SRV_ID               integer,
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
+    TYPE_ID              integer NOT NULL,
+    OPERATION_ID         integer NOT NULL,
+    MAIL_TMPL_ID         integer NOT NULL
+);

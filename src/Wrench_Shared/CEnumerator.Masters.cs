@@ -144,7 +144,7 @@ namespace Wrench_Shared
                 TEMPLATE_PROPERTY_ID = 32,
                 TRANSMITTAL_TYPE_ID = 33,
                 TSHT_TASK_ID = 34,
-                TYPE_ID = 35,
+                TYPE_ID = TRANSMITTAL_TYPE_ID,
                 User = 36,
                 USER_ACTIVITY_ID = 37,
                 UserAuthentication = USER_AUTHENTICATION_ID,
@@ -379,8 +379,8 @@ namespace Wrench_Shared
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
             {
-                GetMasterDetailsById = 1,
-                GetMasterPropertyById = 2,
+                GetMasterDetailsById = 80,
+                GetMasterPropertyById = 79,
             }
             /// <summary>RiskConsequenceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskConsequenceType

@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using TypeMasters = Wrench_DataContract.Master.TypeMasters;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 14, 9, 8 and 12: the masters, through the CMaster gateway as the host calls it.</summary>
+    public class MasterTests
+    {
+        private static string Unique(string sPrefix)
+        {
+            return sPrefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        private static DataRequest Request(string sToken, params (string, object)[] aoProperties)
+        {
+            return new DataRequest { Token = sToken, objectProperties = aoProperties.Select(p => new ObjectProperty { PROPERTY = p.Item1, PROPERTY_VALUE = p.Item2 }).ToList() };
+        }
+
+        private static void AssertSucceeded(ProcessResponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+
+        private static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        private static object Scalar(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+        }
+
+        #region Job 14: calendars
+
+        [Fact]
+        public void CalendarCreatedFromTheStandardCalendarIsReadBackAndGivesDueDates()
+        {
+            string sToken = TestSession.Open(9300);
+            string sName = Unique("Calendar");
+            CalendarMaster oCalendar = new CalendarMaster
+            {
+                PROCESS_ID = 1,
+                calendarMasterHeader = new CalendarMasterHeader
+                {
+                    CALENDAR_NAME = sName, CREATE_FROM_CALENDAR_ID = 1,
+                    COPY_HOLIDAY_FROM_CALENDAR_ID = 1, COPY_WORKINGTIME_FROM_CALENDAR_ID = 1, COPY_WEEKSTARTS_FROM_CALENDAR_ID = 1
+                }
+            };
+            ProcessResponse oCreated = new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } });
+            AssertSucceeded(oCreated);
+            int iCalendarId = oCalendar.calendarMasterHeader.CALENDAR_ID.Value;
+
+            DataResponse oDetails = new GateWay.CMaster().GetCalendarMasterDetails(Request(sToken, ("CALENDAR_ID", iCalendarId)));
+            AssertSucceeded(oDetails);
+            Assert.Equal(sName, Field(oDetails.DataList["CALENDAR_MASTER"][0], "CALENDAR_NAME").ToString());
+            Assert.NotEmpty(oDetails.DataList["WEEK_CALENDAR"]);
+
+            // The copy works Monday to Friday; with Monday 2027-01-04 made a holiday of the new calendar only, three working
+            // days from Friday 2027-01-01 on the calendar of the user end on Wednesday.
+            Scalar("UPDATE CALENDAR_DETAILS SET DAY_STATUS = 2 WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = date '2027-01-04' RETURNING CALENDAR_ID", iCalendarId.ToString());
+            string sLogin = Unique("CAL").Replace(' ', '.');
+            Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, CALENDAR_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sLogin, iCalendarId.ToString());
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CUtility oUtility = new CUtility(ref oBaton);
+            DataSet oDue = oUtility.GetSchemaDueDate();
+            oDue.Tables[0].Rows.Add(1, new DateTime(2027, 1, 1), 3m, 0, sLogin);
+            Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
+            Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
+        }
+
+        [Fact]
+        public void CalendarWithNoNameOrAnUnknownSourceCalendarIsRefusedWithBothReasons()
+        {
+            string sToken = TestSession.Open(9301);
+            CalendarMaster oCalendar = new CalendarMaster { PROCESS_ID = 1, calendarMasterHeader = new CalendarMasterHeader { CALENDAR_NAME = " ", CREATE_FROM_CALENDAR_ID = 987654 } };
+            long iBefore = Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CALENDAR_MASTER"));
+            ProcessResponse oRefused = new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } });
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            string sErrors = string.Join(" ", oRefused.ProcessDetails[0].Errors);
+            Assert.Contains("Enter the name of the calendar", sErrors);
+            Assert.Contains("calendar to create the new calendar from does not exist", sErrors);
+            Assert.Null(oCalendar.calendarMasterHeader.CALENDAR_ID);
+            Assert.Equal(iBefore, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CALENDAR_MASTER")));
+        }
+
+        #endregion
+
+        #region Job 9: cost codes
+
+        private static ProcessResponse CreateCostCode(string sToken, CostCodeMaster oCostCode)
+        {
+            return new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCostCode } });
+        }
+
+        [Fact]
+        public void CostCodeUnderAParentIsCreatedOneLevelDownAndListed()
+        {
+            string sToken = TestSession.Open(9310);
+            string sRoot = Unique("CC");
+            CostCodeMaster oRoot = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sRoot, COST_CODE_DESCRIPTION = "Civil works" };
+            AssertSucceeded(CreateCostCode(sToken, oRoot));
+            CostCodeMaster oChild = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = sRoot + ".1", COST_CODE_DESCRIPTION = "Earthworks", COST_CODE_PARENT_ID = oRoot.COST_CODE_ID };
+            ProcessResponse oCreated = CreateCostCode(sToken, oChild);
+            AssertSucceeded(oCreated);
+            Assert.Equal(oChild.COST_CODE_ID, oCreated.ObjectInfo[0].ObjectId);
+
+            DataResponse oList = new GateWay.CMaster().GetCostCodeList(Request(sToken, ("FILTER_CONDITION", "COST_CODE LIKE '" + sRoot + "%'")));
+            Assert.Equal(2, oList.DataList["COST_CODE_DETAILS"].Count);
+            List<BaseDataType> oChildRow = oList.DataList["COST_CODE_DETAILS"][1];
+            Assert.Equal(sRoot + ".1", Field(oChildRow, "COST_CODE").ToString());
+            Assert.Equal(oRoot.COST_CODE_ID, Convert.ToInt32(Field(oChildRow, "COST_CODE_PARENT_ID")));
+            Assert.Equal(1, Convert.ToInt32(Field(oChildRow, "COST_CODE_LEVEL")));
+        }
+
+        [Fact]
+        public void CostCodeIsRefusedWhenItsCodeExistsOrItsParentDoesNot()
+        {
+            string sToken = TestSession.Open(9311);
+            string sCode = Unique("CC");
+            AssertSucceeded(CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode, COST_CODE_DESCRIPTION = "First" }));
+
+            ProcessResponse oDuplicate = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 2, COST_CODE = sCode, COST_CODE_DESCRIPTION = "Second" });
+            Assert.Equal((int)ReturnCode.Failure, oDuplicate.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("already exists", string.Join(" ", oDuplicate.ProcessDetails[0].Errors));
+
+            ProcessResponse oOrphan = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 3, COST_CODE = Unique("CC"), COST_CODE_DESCRIPTION = "Orphan", COST_CODE_PARENT_ID = 987654 });
+            Assert.Equal((int)ReturnCode.Failure, oOrphan.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("parent cost code does not exist", string.Join(" ", oOrphan.ProcessDetails[0].Errors));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM COST_CODE_MASTER WHERE COST_CODE = {0}", sCode)));
+        }
+
+        [Fact]
+        public void CostCodeTreeStopsAtTenLevels()
+        {
+            string sToken = TestSession.Open(9312);
+            string sCode = Unique("CT");
+            int? iParentId = null;
+            for (int iLevel = 0; iLevel < 10; iLevel++)
+            {
+                CostCodeMaster oLevel = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode + "." + iLevel, COST_CODE_DESCRIPTION = "Level " + iLevel, COST_CODE_PARENT_ID = iParentId };
+                AssertSucceeded(CreateCostCode(sToken, oLevel));
+                iParentId = oLevel.COST_CODE_ID;
+            }
+            ProcessResponse oTooDeep = CreateCostCode(sToken, new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode + ".10", COST_CODE_DESCRIPTION = "Level 10", COST_CODE_PARENT_ID = iParentId });
+            Assert.Equal((int)ReturnCode.Failure, oTooDeep.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("at most ten levels", string.Join(" ", oTooDeep.ProcessDetails[0].Errors));
+            Assert.Equal(9, Convert.ToInt32(Scalar("SELECT max(COST_CODE_LEVEL) FROM COST_CODE_MASTER WHERE COST_CODE LIKE {0}", sCode + ".%")));
+        }
+
+        #endregion
+
+        #region Job 8: the generic master engine (the sheet-size master, 20)
+
+        private static MasterDataResponse AddSheetSize(string sToken, string sSize)
+        {
+            MasterDataRequest oRequest = new MasterDataRequest { Token = sToken, MasterId = 20, Operation = (int)CEnumerator.Masters.Operations.Add };
+            oRequest.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHEET_SIZE", sSize }, { "DESCRIPTION", "Drawing sheet" } } });
+            return new GateWay.CMaster().ManageMaster(oRequest);
+        }
+
+        [Fact]
+        public void MasterRecordAddedThroughTheEngineIsListedWithItsDefaults()
+        {
+            string sToken = TestSession.Open(9320);
+            string sSize = Unique("A0");
+            MasterDataResponse oAdded = AddSheetSize(sToken, sSize);
+            Assert.True(oAdded.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.OwnerSuccess, string.Join(" | ", oAdded.ProcessDetails.SelectMany(d => d.Errors)));
+            int iKey = oAdded.ObjectInfo[0].ObjectId;
+
+            DataRequest oRequest = Request(sToken, ("MASTER_ID", 20));
+            oRequest.sortByProperties = new List<string> { "SHT_SIZE" };
+            DataResponse oList = new GateWay.CMaster().GetMasterList(oRequest);
+            Assert.Equal((int)CEnumerator.ProcessStatus.Success, oList.ProcessDetails[0].ProcessStatus);
+            List<BaseDataType> oRow = oList.DataList["DOC_SIZE_MSTR"].Single(r => Convert.ToInt32(Field(r, "SHT_SIZE")) == iKey);
+            Assert.Equal(sSize, Field(oRow, "SHEET_SIZE").ToString());
+            Assert.Equal("ADMIN", Field(oRow, "CREATED_BY").ToString());
+        }
+
+        [Fact]
+        public void MasterRecordWithATakenUniqueValueIsRefusedAndNotInserted()
+        {
+            string sToken = TestSession.Open(9321);
+            string sSize = Unique("A1");
+            AddSheetSize(sToken, sSize);
+            MasterDataResponse oAgain = AddSheetSize(sToken, sSize);
+            Assert.Equal((int)CEnumerator.ProcessStatus.Error, oAgain.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oAgain.ProcessDetails[0].Errors));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_SIZE_MSTR WHERE SHEET_SIZE = {0}", sSize)));
+        }
+
+        #endregion
+
+        #region Job 12: object types
+
+        private static ProcessResponse CreateType(string sToken, string sCode, int iCategory)
+        {
+            TypeMasters oType = new TypeMasters { PROCESS_ID = 1, TypeMasterHeader = new TypeMasterHeader { TYPE_CODE = sCode, TYPE_DESC = "Shop drawing", CATEGORY = iCategory, AGING_DAYS = "5" } };
+            return new GateWay.CMaster().CreateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oType } });
+        }
+
+        [Fact]
+        public void TypeCreatedIsReadBackWithItsDetails()
+        {
+            string sToken = TestSession.Open(9330);
+            string sCode = Unique("SD");
+            ProcessResponse oCreated = CreateType(sToken, sCode, 1);
+            AssertSucceeded(oCreated);
+            long iTypeId = oCreated.ObjectInfo[0].ObjectId;
+
+            DataResponse oDetails = new GateWay.CMaster().GetTypeMasterDetails(Request(sToken, ("TYPE_ID", iTypeId)));
+            AssertSucceeded(oDetails);
+            List<BaseDataType> oRow = oDetails.DataList["TYPE_MASTER"].Single();
+            Assert.Equal(sCode, Field(oRow, "TYPE_CODE").ToString());
+            Assert.Equal(5, Convert.ToInt32(Field(oRow, "AGING_DAYS")));
+            Assert.Equal("ADMIN", Field(oRow, "LAST_EDITED_BY").ToString());
+            Assert.Empty(oDetails.DataList["TYPE_MAIL_TEMP_DTLS"]);
+        }
+
+        [Fact]
+        public void TypeIsRefusedForATakenCodeInItsCategoryOrAnUnknownCategory()
+        {
+            string sToken = TestSession.Open(9331);
+            string sCode = Unique("SD");
+            AssertSucceeded(CreateType(sToken, sCode, 1));
+            ProcessResponse oAgain = CreateType(sToken, sCode, 1);
+            Assert.Equal((int)ReturnCode.Failure, oAgain.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("already exists in the category", string.Join(" ", oAgain.ProcessDetails[0].Errors));
+            AssertSucceeded(CreateType(sToken, sCode, 2));
+
+            ProcessResponse oBadCategory = CreateType(sToken, Unique("SD"), 7);
+            Assert.Contains("category of the type is not valid", string.Join(" ", oBadCategory.ProcessDetails[0].Errors));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
+        }
+
+        #endregion
+    }
+}
