@@ -4,12 +4,12 @@ using Wrench_DataContract.Master;
 
 namespace PelvaNix
 {
-    /// <summary>The cost code tree (COST_CODE_MASTER) kept by COST_CODE_ID, each code pointing at its parent's COST_CODE_ID.</summary>
+    /// <summary>The cost code tree (COST_CODE_MSTR) kept by COST_CODE_ID, each code pointing at its parent's COST_CODE_ID.</summary>
     public class CCostCodeMaster : CDBoc
     {
         #region Constants
 
-        private const string SELECT_CODES = "SELECT SL_NO, COST_CODE_ID, COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID FROM COST_CODE_MASTER ";
+        private const string SELECT_CODES = "SELECT SL_NO, COST_CODE_ID, COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID FROM COST_CODE_MSTR ";
 
         #endregion
 
@@ -43,11 +43,11 @@ namespace PelvaNix
             CostCodeMaster o = oCostCodeMaster;
             if (o.COST_CODE_ID.GetValueOrDefault() == 0)
             {
-                o.COST_CODE_ID = Scalar("INSERT INTO COST_CODE_MASTER (COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID) VALUES ({0}, {1}, {2}, COALESCE({3}::int, 1), {4}, {5}) " +
+                o.COST_CODE_ID = Scalar("INSERT INTO COST_CODE_MSTR (COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID) VALUES ({0}, {1}, {2}, COALESCE({3}::int, 1), {4}, {5}) " +
                     "RETURNING SL_NO", o.COST_CODE, o.COST_CODE_DESCRIPTION, o.COST_CODE_PARENT_ID, o.IS_ACTIVE, o.FNA_ID, o.PROCESS_ID);
-                return o.COST_CODE_ID <= 0 ? -1 : Execute(Sql("UPDATE COST_CODE_MASTER SET COST_CODE_ID = SL_NO WHERE SL_NO = {0}", o.COST_CODE_ID)) < 0 ? -1 : o.COST_CODE_ID.Value;
+                return o.COST_CODE_ID <= 0 ? -1 : Execute(Sql("UPDATE COST_CODE_MSTR SET COST_CODE_ID = SL_NO WHERE SL_NO = {0}", o.COST_CODE_ID)) < 0 ? -1 : o.COST_CODE_ID.Value;
             }
-            return Execute(Sql("UPDATE COST_CODE_MASTER SET COST_CODE = {1}, COST_CODE_DESCRIPTION = {2}, COST_CODE_PARENT_ID = {3}, IS_ACTIVE = COALESCE({4}::int, IS_ACTIVE), FNA_ID = {5}, PROCESS_ID = {6} " +
+            return Execute(Sql("UPDATE COST_CODE_MSTR SET COST_CODE = {1}, COST_CODE_DESCRIPTION = {2}, COST_CODE_PARENT_ID = {3}, IS_ACTIVE = COALESCE({4}::int, IS_ACTIVE), FNA_ID = {5}, PROCESS_ID = {6} " +
                 "WHERE COST_CODE_ID = {0}", o.COST_CODE_ID, o.COST_CODE, o.COST_CODE_DESCRIPTION, o.COST_CODE_PARENT_ID, o.IS_ACTIVE, o.FNA_ID, o.PROCESS_ID)) < 0 ? -1 : o.COST_CODE_ID.Value;
         }
 

@@ -96,8 +96,8 @@ namespace PelvaNix
         public int replaceCostCode(CostCodeMaster objCostCodeMaster, int REPLACE_CA_CODE)
         {
             return Execute(Sql("UPDATE USER_COST_DETAILS SET CA_CODE = {1} WHERE CA_CODE = {0}", objCostCodeMaster.COST_CODE_ID, REPLACE_CA_CODE),
-                Sql("UPDATE COST_CODE_MASTER SET COST_CODE_PARENT_ID = {1} WHERE COST_CODE_PARENT_ID = {0}", objCostCodeMaster.COST_CODE_ID, REPLACE_CA_CODE),
-                Sql("UPDATE COST_CODE_MASTER SET IS_ACTIVE = 0 WHERE COST_CODE_ID = {0}", objCostCodeMaster.COST_CODE_ID));
+                Sql("UPDATE COST_CODE_MSTR SET COST_CODE_PARENT_ID = {1} WHERE COST_CODE_PARENT_ID = {0}", objCostCodeMaster.COST_CODE_ID, REPLACE_CA_CODE),
+                Sql("UPDATE COST_CODE_MSTR SET IS_ACTIVE = 0 WHERE COST_CODE_ID = {0}", objCostCodeMaster.COST_CODE_ID));
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace PelvaNix
         /// <summary>Moves the cost codes, roles and user cost rows of functional area FNA_ID to the other one and makes FNA_ID inactive: 1, or -1.</summary>
         public int replaceCostCodeFNA(int FNA_ID, int REPLACE_FUNCTIONALAREA_ID)
         {
-            return Execute(Sql("UPDATE COST_CODE_MASTER SET FNA_ID = {1} WHERE FNA_ID = {0}", FNA_ID, REPLACE_FUNCTIONALAREA_ID),
+            return Execute(Sql("UPDATE COST_CODE_MSTR SET FNA_ID = {1} WHERE FNA_ID = {0}", FNA_ID, REPLACE_FUNCTIONALAREA_ID),
                 Sql("UPDATE USER_GROUP_MSTR SET FNA_ID = {1} WHERE FNA_ID = {0}", FNA_ID, REPLACE_FUNCTIONALAREA_ID),
                 Sql("UPDATE USER_COST_DETAILS SET FNA_CODE = {1} WHERE FNA_CODE = {0}", FNA_ID, REPLACE_FUNCTIONALAREA_ID),
                 Sql("UPDATE FUNCTIONAL_AREA SET IS_ACTIVE = 0 WHERE FNA_ID = {0}", FNA_ID));
