@@ -532,7 +532,7 @@ namespace Wrench_Shared
         /// <summary>MasterOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum MasterOperations
         {
-            INSERT = 1,
+            INSERT = 0,
         }
 
         /// <summary>MasterOperationTypes values as the callers name them; spellings of one name are aliases.</summary>

@@ -1,0 +1,2 @@
+--#108 the users of an id list ({0}{1}: "IN (" and "5,7,9)")
+SELECT USER_ID, LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE USER_ID {0}{1}
