@@ -43,7 +43,6 @@ namespace PelvaNix.Tests
             Fixture(9100, 9100);
             string sToken = TestSession.Open(9100);
             ProcessResponse oCreated = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser("K.USER.ONE", 9100, 9100) } });
-            System.Console.WriteLine(Newtonsoft.Json.JsonConvert.SerializeObject(oCreated));
             Assert.True(oCreated.ProcessDetails.Single().ProcessStatus == 1, string.Join(" | ", oCreated.ProcessDetails.Single().Errors));
             int iUserId = oCreated.ObjectInfo.Single().ObjectId;
             Assert.True(iUserId > 0);
@@ -56,6 +55,28 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new GateWay.CMaster().GetUserDetails(oAsk);
             List<BaseDataType> oInfo = oDetails.DataList["USER_INFO"].Single();
             Assert.Equal("User K.USER.ONE", Field(oInfo, "USER_NAME"));
+        }
+
+        [Fact]
+        public void LoginNameTakenOrNoGroupIsRefusedAndNothingIsWritten()
+        {
+            Fixture(9101, 9101);
+            string sToken = TestSession.Open(9101);
+            CBaton oBaton = new CBaton();
+            int iUsersBefore = new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID");
+
+            User oTaken = NewUser("admin", 9101, 9101);
+            oTaken.userInfo.USER_ID = 0;
+            User oNoGroup = NewUser("K.NO.GROUP", 9101, 9101);
+            oNoGroup.userInfo.USER_ID = 0;
+            oNoGroup.userGroup = null;
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup } });
+
+            ProcessDetail oDetail = oRefused.ProcessDetails.Single();
+            Assert.Equal(-1, oDetail.ProcessStatus);
+            Assert.Contains("The login name is already taken by another user.", oDetail.Errors);
+            Assert.Contains("Choose at least one user group for the user.", oDetail.Errors);
+            Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
         }
     }
 }
