@@ -316,3 +316,31 @@ CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_USER_CACHE (
     FOLDER_ID            integer NOT NULL,
     CREATED_ON           timestamp NOT NULL DEFAULT getdate()
 );
+-- Control settings: what each setting is (object type, the table and column that keep it, its kind), list values
+CREATE TABLE IF NOT EXISTS CONFIG_MSTR (
+    CONFIG_ID            integer PRIMARY KEY,
+    CONFIG_DESCRIPTION   varchar(400) NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,                 -- 10 genealogy level, 20 user, 38 origin
+    CONFIG_TYPE          integer NOT NULL DEFAULT 0,       -- 1: saving it needs the security check
+    CONFIG_TABLE_NAME    varchar(100) NOT NULL,
+    CONFIG_FIELD_NAME    varchar(100) NOT NULL,
+    CONFIG_DATA_TYPE     integer NOT NULL DEFAULT 1,
+    REFERENCE_TABLE      varchar(100),
+    REFERENCE_FIELD      varchar(100),
+    IS_LOV               integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         varchar(1),
+    DEFAULT_VALUE        varchar(400)
+);
+CREATE TABLE IF NOT EXISTS CONFIG_LOV (
+    CONFIG_ID            integer NOT NULL,
+    LOV_VALUE            varchar(400) NOT NULL
+);
+-- The control settings of each user
+CREATE TABLE IF NOT EXISTS USER_SETTINGS (
+    USER_ID                                integer PRIMARY KEY,
+    AUTHORIZE_PROJECT_ON_ASSIGN            integer,
+    AUTHORIZE_ALL_PROJECTS                 integer,
+    USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES  integer,
+    DEFAULT_XREF_GENO_KEY                  integer,
+    DEFAULT_XREF_SHT_SIZE                  integer
+);

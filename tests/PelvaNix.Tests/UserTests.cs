@@ -37,7 +37,7 @@ namespace PelvaNix.Tests
             return oRow.First(x => x.FieldName.ToUpperInvariant() == sName).Value?.ToString();
         }
 
-        [Fact(Skip = "The path stops in CUtility.SaveControlSettings (the new user's control settings, job 5): its config tables are not in db/ yet, and it compares object type 20 with Objects.USER, whose value is not 20.")]
+        [Fact]
         public void CreatedUserIsListedAndReadBackInItsDetails()
         {
             Fixture(9100, 9100);
