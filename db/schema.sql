@@ -344,3 +344,8 @@ CREATE TABLE IF NOT EXISTS USER_SETTINGS (
     DEFAULT_XREF_GENO_KEY                  integer,
     DEFAULT_XREF_SHT_SIZE                  integer
 );
+-- The custom property values of users (one column per custom field, added when a field is set up)
+CREATE TABLE IF NOT EXISTS CUSTOM_USER_CHAR_DETAILS (
+    OBJECT_ID            integer NOT NULL,
+    INT_REV_NO           integer NOT NULL DEFAULT 0
+);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 2, users: the gateway creates a user in an origin and a group, and reads it back.</summary>
+    /// <summary>Job 2, users: the gateway creates a user in an origin and a primary group, and lists and reads it back.</summary>
     public class UserTests
     {
         /// <summary>The origin and user group a new user needs (ids of this class's range).</summary>
@@ -55,6 +55,7 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new GateWay.CMaster().GetUserDetails(oAsk);
             List<BaseDataType> oInfo = oDetails.DataList["USER_INFO"].Single();
             Assert.Equal("User K.USER.ONE", Field(oInfo, "USER_NAME"));
+            Assert.Equal("Group 9100", Field(oInfo, "PRIMARY_USER_GROUP"));
         }
 
         [Fact]
