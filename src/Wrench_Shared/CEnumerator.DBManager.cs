@@ -451,9 +451,9 @@ namespace Wrench_Shared
             /// <summary>DBOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum DBOperations
             {
-                ADD = 1,
+                ADD = 0,
                 DELETE = 2,
-                UPDATE = 3,
+                UPDATE = 1,
             }
             /// <summary>Comparison operator of a WHERE condition built by CSQLManager.MakeParm.</summary>
             public enum DBOperators

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
+using Wrench_SQLBank;
 using Wrench_Utilities;
 using Xunit;
 
@@ -78,6 +80,34 @@ namespace PelvaNix.Tests
             Assert.Contains("The login name is already taken by another user.", oDetail.Errors);
             Assert.Contains("Choose at least one user group for the user.", oDetail.Errors);
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
+        }
+
+        [Fact]
+        public void UserJoinsAGroupOnceAndAJoinAgainIsRefused()
+        {
+            Fixture(9102, 9102);
+            Fixture(9103, 9103);
+            string sToken = TestSession.Open(9102);
+            ProcessResponse oCreated = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser("K.USER.TWO", 9102, 9102) } });
+            int iUserId = oCreated.ObjectInfo.Single().ObjectId;
+
+            GroupUsersRequest oJoin = new GroupUsersRequest
+            {
+                Token = sToken,
+                USER_GROUP = new List<GroupUsersInfo> { new GroupUsersInfo { PROCESS_ID = 1, GROUP_CODE = 9103, groupUsers = new List<GroupUsers> { new GroupUsers { USER_ID = iUserId, OPERATION_ID = 0 } } } }
+            };
+            ProcessDetail oJoined = new GateWay.CMaster().ManageUsersInGroup(oJoin).ProcessDetails.Single();
+            Assert.True(oJoined.ProcessStatus == 1, string.Join(" | ", oJoined.Errors));
+
+            ProcessDetail oAgain = new GateWay.CMaster().ManageUsersInGroup(oJoin).ProcessDetails.Single();
+            Assert.Equal(-1, oAgain.ProcessStatus);
+            Assert.Contains("The users User K.USER.TWO are already in the group.", oAgain.Errors);
+
+            CBaton oBaton = new CBaton();
+            DataSet oMember = new DataSet();
+            CSQLManager.MakeParm(ref oMember, "GROUP_CODE", CEnumerator.DBManager.DataTypes.Integer, "9103");
+            CSQLManager.MakeParm(ref oMember, "USER_ID", CEnumerator.DBManager.DataTypes.Integer, iUserId.ToString());
+            Assert.Equal(1, new CDBManager(ref oBaton).GetRowCount("USERS_IN_GROUP", "USER_ID", oMember));
         }
     }
 }
