@@ -491,3 +491,157 @@ CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
     OPERATION_ID         integer NOT NULL,
     MAIL_TMPL_ID         integer NOT NULL
 );
+
+-- Users and user groups (job 2) ----------------------------------------------------------------------
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_METHOD integer NOT NULL DEFAULT 0;            -- 1: two-factor
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS USER_NAME_DUPLICATION integer;                               -- 1: the same user name may be used twice
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ENABLE_ORIGIN_WISE_USER_ACCOUNT integer NOT NULL DEFAULT 0;
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS AUTHENTICATION_METHOD integer NOT NULL DEFAULT 0;
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_LOGIN_ID integer NOT NULL DEFAULT 1;   -- user ids (CMaster.GetNextId)
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_GROUP_CODE integer NOT NULL DEFAULT 1; -- user group codes
+-- A user's id is written as LOGIN_ID and read as USER_ID: one value under both names.
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS LOGIN_ID integer;
+CREATE OR REPLACE FUNCTION user_mstr_login_id() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.LOGIN_ID IS NOT NULL AND (TG_OP = 'INSERT' OR NEW.LOGIN_ID IS DISTINCT FROM OLD.LOGIN_ID) THEN
+        NEW.USER_ID := NEW.LOGIN_ID;
+    END IF;
+    NEW.LOGIN_ID := NEW.USER_ID;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER USER_MSTR_LOGIN_ID BEFORE INSERT OR UPDATE ON USER_MSTR FOR EACH ROW EXECUTE FUNCTION user_mstr_login_id();
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ADD1 varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ADD2 varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ADD3 varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ADD4 varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CITY varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS PIN varchar(20);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS COUNTRY_CODE varchar(10);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS MOBILE_NO varchar(40);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS PHONE varchar(40);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS FAX varchar(40);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DESIGNATION varchar(200);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS STAFF_CODE varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS COST_PER_HR numeric(18, 2);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ORIGIN_CODE varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DISPLN_CODE varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS INITIAL varchar(20);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS NATIONALITY varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS IS_VIP_USER integer NOT NULL DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS IMAGE_FILE_ID integer;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SIGN_FILE_ID integer;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS WITH_VALID_FROM timestamp;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SRV_ID integer;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- The plants (sites) a user works at, one of them the default
+CREATE TABLE IF NOT EXISTS USER_PLANTS (
+    USER_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100),
+    PLANT_ID             integer NOT NULL,
+    IS_DEFAULT           integer NOT NULL DEFAULT 0
+);
+-- User groups and their members
+CREATE TABLE IF NOT EXISTS USER_GROUP_MSTR (
+    GROUP_CODE           integer PRIMARY KEY,
+    GROUP_DESC           varchar(200) NOT NULL
+);
+CREATE TABLE IF NOT EXISTS USERS_IN_GROUP (
+    GROUP_CODE           integer NOT NULL,
+    USER_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100),
+    IS_PRIMARY           integer NOT NULL DEFAULT 0
+);
+-- Counters of the masters (CMaster.GetNextId), one row
+CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (
+    NEXT_OPERATION_LOG_ID        integer NOT NULL DEFAULT 1,
+    NEXT_USER_AUTHENTICATION_ID  integer NOT NULL DEFAULT 1,
+    NEXT_USER_COST_ID            integer NOT NULL DEFAULT 1
+);
+-- What was done to the masters, by whom
+CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
+    OPERATION_LOG_ID     integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    MASTER_ID            integer,
+    OBJECT_ID            integer,
+    USER_ID              integer,
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000),
+    IP_ADDRESS           varchar(64)
+);
+-- Custom properties: fields, the classes that group them, the object types/modules a class is linked to, values
+CREATE TABLE IF NOT EXISTS CUSTOM_CHAR_MSTR (
+    CHAR_ID              integer PRIMARY KEY,
+    CHAR_NAME            varchar(200) NOT NULL,
+    CHAR_FIELD           varchar(100) NOT NULL,
+    DATA_TYPE            integer NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_CHAR_MSTR (
+    CLASS_ID             integer NOT NULL,
+    CHAR_ID              integer NOT NULL,
+    IS_OBSOLETE          integer NOT NULL DEFAULT 0,
+    MULTIPLE_LOV         integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         integer NOT NULL DEFAULT 0,
+    INHERIT_ON_REVISE    integer NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS CUSTOM_OBJ_TYPE_CLASS_LINK (
+    OBJ_TYPE_ID          integer NOT NULL,
+    OBJ_TYPE             integer NOT NULL,
+    CLASS_ID             integer NOT NULL,
+    IS_MODIFIED          integer
+);
+CREATE TABLE IF NOT EXISTS CUSTOM_PROPERTY_DETAILS (
+    OBJECT_TYPE          integer NOT NULL,
+    OBJECT_ID            integer NOT NULL,
+    INT_REV_NO           integer NOT NULL DEFAULT 0,
+    CHAR_ID              integer NOT NULL,
+    CHAR_VALUE           varchar(4000),
+    LOV_ID               integer
+);
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS ORIGIN_CODE varchar(100);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS PROJECT_SEC_BEHAVIOR integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS DEFAULT_XREF_GENO_KEY integer;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS DEFAULT_XREF_SHT_SIZE integer;
+-- The personal folder structure cached per user (cleared when a user's groups change)
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_USER_CACHE (
+    USER_ID              integer NOT NULL,
+    FOLDER_ID            integer NOT NULL,
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate()
+);
+-- Control settings: what each setting is (object type, the table and column that keep it, its kind), list values
+CREATE TABLE IF NOT EXISTS CONFIG_MSTR (
+    CONFIG_ID            integer PRIMARY KEY,
+    CONFIG_DESCRIPTION   varchar(400) NOT NULL,
+    OBJECT_TYPE          integer NOT NULL,                 -- 10 genealogy level, 20 user, 38 origin
+    CONFIG_TYPE          integer NOT NULL DEFAULT 0,       -- 1: saving it needs the security check
+    CONFIG_TABLE_NAME    varchar(100) NOT NULL,
+    CONFIG_FIELD_NAME    varchar(100) NOT NULL,
+    CONFIG_DATA_TYPE     integer NOT NULL DEFAULT 1,
+    REFERENCE_TABLE      varchar(100),
+    REFERENCE_FIELD      varchar(100),
+    IS_LOV               integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         varchar(1),
+    DEFAULT_VALUE        varchar(400)
+);
+CREATE TABLE IF NOT EXISTS CONFIG_LOV (
+    CONFIG_ID            integer NOT NULL,
+    LOV_VALUE            varchar(400) NOT NULL
+);
+-- The control settings of each user
+CREATE TABLE IF NOT EXISTS USER_SETTINGS (
+    USER_ID                                integer PRIMARY KEY,
+    AUTHORIZE_PROJECT_ON_ASSIGN            integer,
+    AUTHORIZE_ALL_PROJECTS                 integer,
+    USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES  integer,
+    DEFAULT_XREF_GENO_KEY                  integer,
+    DEFAULT_XREF_SHT_SIZE                  integer
+);
+-- The custom property values of users (one column per custom field, added when a field is set up)
+CREATE TABLE IF NOT EXISTS CUSTOM_USER_CHAR_DETAILS (
+    OBJECT_ID            integer NOT NULL,
+    INT_REV_NO           integer NOT NULL DEFAULT 0
+);

@@ -146,6 +146,8 @@ namespace Wrench_Shared
                 TSHT_TASK_ID = 34,
                 TYPE_ID = TRANSMITTAL_TYPE_ID,
                 User = 36,
+                TYPE_ID = 35,
+                User = USER_LOGINS_ID,
                 USER_ACTIVITY_ID = 37,
                 UserAuthentication = USER_AUTHENTICATION_ID,
                 USER_AUTHENTICATION_ID = 39,
