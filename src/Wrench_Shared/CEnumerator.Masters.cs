@@ -145,8 +145,6 @@ namespace Wrench_Shared
                 TRANSMITTAL_TYPE_ID = 33,
                 TSHT_TASK_ID = 34,
                 TYPE_ID = TRANSMITTAL_TYPE_ID,
-                User = 36,
-                TYPE_ID = 35,
                 User = USER_LOGINS_ID,
                 USER_ACTIVITY_ID = 37,
                 UserAuthentication = USER_AUTHENTICATION_ID,

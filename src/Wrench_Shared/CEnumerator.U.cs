@@ -466,9 +466,9 @@ namespace Wrench_Shared
         /// <summary>UtilitiesSql values as the callers name them; spellings of one name are aliases.</summary>
         public enum UtilitiesSql
         {
-            GET_AUTH_MODE_AND_METHOD = 1,
-            GET_AUTH_SETUP_DET = 2,
-            GET_SYSTEM_CONFIG = 3,
+            GET_AUTH_MODE_AND_METHOD = 9101,
+            GET_AUTH_SETUP_DET = 9102,
+            GET_SYSTEM_CONFIG = 9103,
         }
 
         /// <summary>Utility groups the enums below.</summary>

@@ -4,8 +4,3 @@ C.IS_LOV, C.IS_MANDATORY, C.OBJECT_SUB_TYPE, C.DEFAULT_VALUE, C.REFERENCE_TABLE,
 FROM CONFIG_MSTR C WHERE C.OBJECT_TYPE IN ({0}) AND ({1} = -1 OR C.OBJECT_SUB_TYPE = {1}) AND C.CONFIG_ID {2} {3} ORDER BY C.CONFIG_ID
 --#1028 SaveControlSettings: stores settings in their table ({0} table, {1} SET list, {2} condition)
 UPDATE {0} SET {1} WHERE {2}
---#224 the control settings of an object type ({0}; {1} the parent object) whose id is {2} {3}, with the default value
-SELECT CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, CAST(DEFAULT_VALUE AS varchar(400)) AS VALUE
-FROM CONFIG_MSTR WHERE OBJECT_TYPE = {0} AND CONFIG_ID {2} {3}
---#1028 updates a settings table ({0}: table, {1}: SET list, {2}: condition)
-UPDATE {0} SET {1} WHERE {2}
