@@ -195,3 +195,192 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     LOGIN_ON             timestamp,
     IP_ADDRESS           varchar(64)
 );
+
+-- Projects (orders): the project row, its team, viewers and settings (CProjects.CreateProject) -----------------
+CREATE TABLE ORDER_MASTER (
+    ORDER_ID                                         integer PRIMARY KEY,
+    ORDER_NO                                         varchar(200) NOT NULL,
+    ORDER_DESCRIPTION                                varchar(4000),
+    ORDER_SHORT_DESCRIPTION                          varchar(4000),
+    REMARKS                                          varchar(4000),
+    START_DATE                                       timestamp,
+    END_DATE                                         timestamp,
+    CUSTOMER                                         varchar(4000),
+    SRV_ID                                           integer,
+    PROJECT_MANAGER                                  varchar(4000),
+    PM_DESIGNATION                                   varchar(4000),
+    MAN_HOUR_RATE                                    integer,
+    REV_SERIES_ID                                    integer,
+    AGING_DAYS                                       integer,
+    MAIL_ID                                          varchar(4000),
+    MAIL_GENO_KEY                                    integer,
+    PERCENTAGE_COMPLETED_ORDER                       integer,
+    MAIL_PASSWORD                                    varchar(4000),
+    DELETE_MAILS                                     integer,
+    AUTO_FETCH_MAILS                                 integer,
+    PROJECT_ENQUIRY                                  integer,
+    GENO_KEY                                         integer,
+    DOC_REV_SERIES_ID                                integer,
+    AGEING_DAYS_HIGH                                 integer,
+    AGEING_DAYS_MEDIUM                               integer,
+    AGEING_DAYS_LOW                                  integer,
+    CALENDAR_ID                                      integer,
+    BLOCK_MANUAL_REPLICATION                         integer,
+    ORDER_VIEW_ALL_RESOURCES                         integer,
+    LAST_EDITED_BY                                   varchar(4000),
+    IS_PACKAGE_BASED_PROGRESS                        integer,
+    CALC_PROGRESS_BASED_ON                           integer,
+    ALLOW_DUPLICATE_FILE_NAME                        integer,
+    LAST_EDITED_ON                                   timestamp,
+    CUSTOMER_NAME                                    varchar(4000),
+    INHERIT_TSHT_CUST_PROP_OBJ                       integer,
+    RESTRICT_TIMELOG_FOR_PROJ_RES                    integer,
+    COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE          integer,
+    ALLOW_MULT_DOC_REV                               integer,
+    RETAIN_MANUALLY_ADDED_WF_RES                     integer,
+    CURRENCY_SYMBOL                                  varchar(4000),
+    CAN_EDIT_SCHEDULE_AFTER_APPROVAL                 integer,
+    COMPLETE_TASK_ON_PERCENTAGE_COMPLETION           integer,
+    LINK_REPLY                                       integer,
+    TIME_BOOKING_MODE                                integer,
+    ALLOW_TIME_LOG                                   integer,
+    APPROVAL_MANDATORY_FOR_MEETING                   integer,
+    RESTRICT_EDIT_RECEIVE_BACK_DATE                  integer,
+    TIME_BOOKING_LEVEL                               integer,
+    DECIMAL_PRECISION                                integer,
+    DECIMAL_PRECISION_GENERAL                        integer,
+    IS_CONFIDENTIAL                                  integer,
+    FETCH_CORRES_AS_DRAFT                            integer,
+    BASE_CURRENCY                                    varchar(4000),
+    INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT           integer,
+    SYNCH_INHERITED_CUSTOM_PROPERTY                  integer,
+    RISK_ANALYSIS_MODE                               integer,
+    MIN_RULE_DATE_AS_SCH_START                       integer,
+    PF_FOLDER_ID                                     integer,
+    ENABLE_PREVIOUS_ACTUAL_VALUE                     integer,
+    ALLOW_VENDOR_TO_CHANGE_MAKE_MODEL                integer,
+    BID_INVITATION_MANDATORY                         integer,
+    TENDER_RECOMMENDATION_MANDATORY                  integer,
+    TENDER_REMINDER_MAIL_REQUIRED                    integer,
+    TENDER_REMINDER_MAIL_DAYS                        integer,
+    PROJECT_INFORMATION                              varchar(4000),
+    BIDDING_INSTRUCTION                              varchar(4000),
+    BID_RECEIPT_ACKNOWLEDGEMENT                      varchar(4000),
+    BID_SUBMISSION_REPLY_TEMPLATE_ID                 integer,
+    TENDER_INVITATION_TEMPLATE_ID                    integer,
+    TENDER_PUBLISHING_TEMPLATE_ID                    integer,
+    TENDER_REPUBLISHING_TEMPLATE_ID                  integer,
+    TENDER_REMINDER_TEMPLATE_ID                      integer,
+    TENDER_CLOSURE_TEMPLATE_ID                       integer,
+    TENDER_OBSOLETE_TEMPLATE_ID                      integer,
+    TENDER_PO_ISSUED_TEMPLATE_ID                     integer,
+    ENABLE_PLANNED_PROGRESS_AS_ON                    integer,
+    ROLE_MANDATORY_FOR_TIMESHEET                     integer,
+    BLOCK_TIMELOG_EXCEED_BOOKED_MAN_HOURS            integer,
+    IS_APPROVAL_REQURIED_FOR_OVERTIME                integer,
+    TIME_SHEET_OVER_TIME_APPROVER                    varchar(4000),
+    AUTO_REFORECAST_RULE_FORECAST_DATE               integer,
+    ENABLE_PREFIX_RULESET_NAME_IN_TEMPLATE           integer,
+    BLOCK_ACTUAL_PROGRESS_GREATER_THAN_SUBSEQUENT_RULE integer,
+    ENABLE_TIMESHEET_LOCKING                         integer,
+    LOCKING_INTERVAL_TYPE                            integer,
+    LOCKING_INTERVAL_VALUE                           integer,
+    ROLLUP_WBS_WEIGHTAGE                             integer,
+    UPDATE_RULE_ACTUAL_DATE_AS_FORECAST              integer,
+    LINK_TRANSMITAL_TYPE_ONLY_AGAINST_PRIMARY_ROLE   integer,
+    XCHANGE_INCOMING_TRANS_TYPE_CODE                 varchar(4000),
+    BASE_CURRENCY_RATE_TYPE_ID_FOR_HOUR_RATE         integer,
+    FUNCTIONAL_ROLE_RATE_TYPE_ID                     integer,
+    GENERIC_SEARCH_RATE_TYPE_ID_FOR_HOUR_RATE        integer,
+    MARGIN_PERCENT                                   numeric(18,4),
+    FUNCTIONAL_ROLE_HOUR_RATE                        numeric(18,4),
+    BASE_CURRENCY_HOUR_RATE                          numeric(18,4),
+    GENERIC_SEARCH_HOUR_RATE                         numeric(18,4),
+    FUNCTIONAL_CURRENCY                              varchar(4000),
+    FUNCTIONAL_CURRENCY_DECIMAL_PRECISION            numeric(18,4),
+    OVERWRITE_MAN_HOUR_COST_MANUAL                   integer,
+    SOURCE_PROJECT_ID                                integer,
+    CREATED_ON                                       timestamp,
+    CREATED_BY                                       integer
+);
+CREATE TABLE ORDER_RESOURCES (
+    ORDER_ID                                         integer,
+    LOGIN_NAME                                       varchar(4000),
+    EDIT_WBS                                         integer,
+    EDIT_PROJECT                                     integer,
+    TIMESHEET_LEVEL_ID                               integer,
+    ASSIGN_ISSUES                                    integer,
+    ASSIGN_SNAGS                                     integer,
+    ASSIGN_PUNCH_LIST_ITEMS                          integer
+);
+CREATE TABLE ORDER_VIEW_RESOURCES (
+    ORDER_ID                                         integer,
+    LOGIN_NAME                                       varchar(4000)
+);
+CREATE TABLE ORDER_SETTINGS (
+    ORDER_ID                                         integer,
+    ASSIGN_ISSUE_CREATOR_AS_APPROVER_BY_DEFAULT      integer,
+    ASSIGN_SNAG_CREATOR_AS_APPROVER_BY_DEFAULT       integer,
+    ASSIGN_QUALITY_CREATOR_AS_APPROVER_BY_DEFAULT    integer,
+    ASSIGN_SAFETY_CREATOR_AS_APPROVER_BY_DEFAULT     integer,
+    ALLOW_REASSIGN_TO_BE_RECTIFIED_NCR_QUALITY       integer,
+    ALLOW_REASSIGN_TO_BE_RECTIFIED_NCR_SAFETY        integer,
+    ALLOW_REASSIGN_TO_BE_RECTIFIED_ISSUE             integer,
+    ALLOW_REASSIGN_TO_BE_RECTIFIED_SNAG              integer,
+    ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING      integer,
+    BLOCK_TIMESHEET_WITHOUT_TASK                     integer,
+    TIMESHEET_APPROVAL_LEVEL                         integer,
+    BLOCK_TIMESHEET_WITHOUT_RES_BOOKING              integer,
+    TIME_ZONE                                        varchar(4000),
+    BID_EVAL_OTP_EXPIRY_DUR_MIN                      integer,
+    RETAIN_WF_RES_ON_REV                             integer,
+    XCHANGE_USE_SOURCE_TRANS_NO                      integer
+);
+CREATE TABLE ORDER_ENQUIRY_CODE (
+    ORDER_ID             integer NOT NULL,
+    CUSTOMER             varchar(200)
+);
+CREATE TABLE ORDER_FOLDER (
+    ORDER_ID             integer NOT NULL,
+    FOLDER_ID            integer
+);
+CREATE TABLE GENEALOGY (
+    GENO_KEY             integer PRIMARY KEY,
+    PARENT_GENO_KEY      integer,
+    GENO_NAME            varchar(400),
+    GENO_TYPE            integer
+);
+CREATE TABLE DP_LEVEL_PROJECT (
+    GENO_KEY                   integer PRIMARY KEY,
+    PROJECT_REVISION_SERIES_ID integer,
+    TIMESHEET_LEVEL_ID         integer
+);
+CREATE TABLE CUSTOMER_MSTR (
+    CUSTOMER_CODE        varchar(200) PRIMARY KEY,
+    CUSTOMER_NAME        varchar(400)
+);
+CREATE TABLE REV_SERIES_HDR_MST (
+    REV_SERIES_ID        integer PRIMARY KEY,
+    REV_SERIES_NAME      varchar(200)
+);
+CREATE TABLE PERSONAL_FOLDER (
+    FOLDER_ID            integer PRIMARY KEY,
+    FOLDER_NAME          varchar(400)
+);
+CREATE TABLE CONFIG_ORDER (
+    NEXT_ORDER_ID              integer NOT NULL DEFAULT 1,
+    NEXT_OPERATION_LOG_ID      integer NOT NULL DEFAULT 1,
+    AUTO_ADD_USER_ROLE         integer NOT NULL DEFAULT 0,
+    CALC_PROGRESS_BASED_ON     integer,
+    INHERIT_TSHT_CUST_PROP_OBJ integer,
+    RISK_ANALYSIS_MODE         integer
+);
+CREATE TABLE CONFIG_DOC (
+    ALLOW_DUPLICATE_FILE_NAME  integer
+);
+CREATE TABLE CONFIG_WBS (
+    AUTO_GEN_WBS               integer,
+    AUTO_GEN_ENQ_WBS           integer,
+    DEF_GENO_KEY               integer
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CURRENCY_SYMBOL varchar(10);

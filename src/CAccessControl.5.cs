@@ -314,7 +314,7 @@ namespace PelvaNix
                     sExistenceColumns = Wrench_Shared.CEnumerator.DBColumns.PROCESS_ID.ToString() + "," +
                         Wrench_Shared.CEnumerator.DBColumns.LOGIN_ID.ToString();
 
-                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, rlstMessages: ref oValidationMessages, roInput: ref oDsInput, sTableNames: sTableName, sMandatoryColumns: sMandatoryColumns, sNullableColumns: sExistenceColumns)))
+                    if ((oTools.ValidateInputDataTable(eModule: Wrench_Shared.CEnumerator.Modules.Core, rlstMessages: ref oValidationMessages, roInput: ref oDsInput, sTableNames: sTableName, sMandatoryColumns: sMandatoryColumns, sKeyColumns: sExistenceColumns)))
                     {
                         eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Success;
                     }

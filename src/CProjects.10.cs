@@ -284,7 +284,7 @@ namespace PelvaNix
                 // INHERIT_TSHT_CUST_PROP_OBJ. The next reads at 261 and 266 take their values from
                 // this row. A missing row stops creation with message 223.
                 p_oDsCheckSQL = new DataSet();
-                p_sKeyVal = "INHERIT_TSHT_CUST_PROP_OBJ";
+                p_sKeyVal = "INHERIT_TSHT_CUST_PROP_OBJ, RISK_ANALYSIS_MODE";
                 p_oDsCheckSQL = oCDB.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.p_iDOCM, 106), p_sKeyVal));
 
                 if (p_oDsCheckSQL == null || p_oDsCheckSQL.Tables.Count < 1 || p_oDsCheckSQL.Tables[0].Rows.Count == 0)

@@ -556,7 +556,7 @@ namespace PelvaNix
                     sTablename = TableNames.INPUT_MAIN.ToString();
                     sValidationCols = COLUMNS.PROCESS_ID.ToString() + "," + COLUMNS.OBJECT_ID.ToString() + "," + COLUMNS.ACCESSIBILITY.ToString();
                     sKeyCols = COLUMNS.PROCESS_ID.ToString();
-                    bIsValidationSuccess1 = oTools.ValidateInputDataTable(CEnumerator.Modules.UTILITY, ref oMessages, ref oDsInput, sTableNames: sTablename, sMandatoryColumns: sValidationCols, sNullableColumns: sKeyCols);
+                    bIsValidationSuccess1 = oTools.ValidateInputDataTable(CEnumerator.Modules.UTILITY, ref oMessages, ref oDsInput, sTableNames: sTablename, sMandatoryColumns: sValidationCols, sKeyColumns: sKeyCols);
 
                     // Check INPUT_VIEW_USER_VISIBILITY TABLE
                     if (oDsInput.Tables[TableNames.INPUT_VIEW_USER_VISIBILITY.ToString()].Rows.Count > 0)
@@ -566,7 +566,7 @@ namespace PelvaNix
                         // PROCESS_ID and VIEW_ID together form the key, so the same view may
                         // appear under different process ids.
                         sKeyCols = COLUMNS.PROCESS_ID.ToString() + "," + COLUMNS.VIEW_ID.ToString();
-                        bIsValidationSuccess2 = oTools.ValidateInputDataTable(CEnumerator.Modules.UTILITY, ref oMessages, ref oDsInput, sTableNames: sTablename, sMandatoryColumns: sValidationCols, sNullableColumns: sKeyCols);
+                        bIsValidationSuccess2 = oTools.ValidateInputDataTable(CEnumerator.Modules.UTILITY, ref oMessages, ref oDsInput, sTableNames: sTablename, sMandatoryColumns: sValidationCols, sKeyColumns: sKeyCols);
                     }
                     else
                     {

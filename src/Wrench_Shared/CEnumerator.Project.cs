@@ -83,7 +83,7 @@ namespace Wrench_Shared
                 Items = 12,
                 Lifecycle = 13,
                 LineItems = 14,
-                m_OrderID = 15,
+                m_OrderID = OrderDefinitions,
                 OperationLog = 16,
                 OPERATION_LOG_ID = 17,
                 OrderDefinitions = 18,

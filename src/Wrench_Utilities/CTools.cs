@@ -216,18 +216,18 @@ namespace Wrench_Utilities
 
         /// <summary>The same check with the module given by its number.</summary>
         public bool ValidateInputDataTable(int iModule, ref List<CMessage> rlstMessages, ref DataSet roInput, string sTableNames,
-                                           string sMandatoryColumns, string sNullableColumns = "", string sParentTable = null)
+                                           string sMandatoryColumns, string sKeyColumns = "", string sParentTable = null)
         {
-            return ValidateInputDataTable((Modules)iModule, ref rlstMessages, ref roInput, sTableNames, sMandatoryColumns, sNullableColumns, sParentTable);
+            return ValidateInputDataTable((Modules)iModule, ref rlstMessages, ref roInput, sTableNames, sMandatoryColumns, sKeyColumns, sParentTable);
         }
 
         /// <summary>
         /// Checks input tables: each named table is present, has every mandatory column, and every
-        /// mandatory column that is not nullable has a value in each row; with a parent table, each
-        /// row's PROCESS_ID is a PROCESS_ID of the parent. Each fault adds a message.
+        /// key column (the callers' primary/key/required list) has a value in each row; with a parent
+        /// table, each row's PROCESS_ID is a PROCESS_ID of the parent. Each fault adds a message.
         /// </summary>
         public bool ValidateInputDataTable(Modules eModule, ref List<CMessage> rlstMessages, ref DataSet roInput, string sTableNames,
-                                           string sMandatoryColumns, string sNullableColumns = "", string sParentTable = null)
+                                           string sMandatoryColumns, string sKeyColumns = "", string sParentTable = null)
         {
             if (rlstMessages == null)
             {
@@ -235,7 +235,7 @@ namespace Wrench_Utilities
             }
             int iFaults = rlstMessages.Count;
             List<string> oMandatory = Split(sMandatoryColumns);
-            List<string> oNullable = Split(sNullableColumns);
+            List<string> oKeys = Split(sKeyColumns);
             foreach (string sTable in Split(sTableNames))
             {
                 if (roInput == null || !roInput.Tables.Contains(sTable))
@@ -250,7 +250,7 @@ namespace Wrench_Utilities
                 }
                 for (int i = 0; i < oTable.Rows.Count; i++)
                 {
-                    foreach (string sColumn in oMandatory.Where(c => oTable.Columns.Contains(c) && !oNullable.Contains(c, StringComparer.OrdinalIgnoreCase)))
+                    foreach (string sColumn in oKeys.Where(c => oTable.Columns.Contains(c)))
                     {
                         object oValue = oTable.Rows[i][sColumn];
                         if (oValue == DBNull.Value || oValue.ToString().Trim().Length == 0)

@@ -1,0 +1,2 @@
+--#106 the project configuration row
+SELECT * FROM CONFIG_ORDER

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 17, projects: created from the DataSet of GetSchemaCreateProject and read back.</summary>
+    public class ProjectTests
+    {
+        internal static CBaton SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        internal static DataSet NewProjectInput(CProjects oProjects, string sOrderNo)
+        {
+            DataSet oInput = oProjects.GetSchemaCreateProject();
+            // The rate and currency settings CreateProject reads beside the schema's columns, left empty as a host does.
+            foreach (string sColumn in new[] { "MARGIN_PERCENT", "FUNCTIONAL_ROLE_HOUR_RATE", "BASE_CURRENCY_HOUR_RATE", "GENERIC_SEARCH_HOUR_RATE", "FUNCTIONAL_CURRENCY_DECIMAL_PRECISION" })
+            {
+                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(decimal));
+            }
+            foreach (string sColumn in new[] { "FUNCTIONAL_ROLE_RATE_TYPE_ID", "BASE_CURRENCY_RATE_TYPE_ID_FOR_HOUR_RATE", "GENERIC_SEARCH_RATE_TYPE_ID_FOR_HOUR_RATE" })
+            {
+                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(int));
+            }
+            foreach (string sColumn in new[] { "FUNCTIONAL_CURRENCY", "FUNCTIONAL_ROLE_RATE_TYPE_CODE", "BASE_CURRENCY_RATE_TYPE_CODE_FOR_HOUR_RATE", "GENERIC_SEARCH_RATE_TYPE_CODE_FOR_HOUR_RATE" })
+            {
+                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(string));
+            }
+            oInput.Tables["INPUT_MAIN"].Columns.Add("OVERWRITE_MAN_HOUR_COST_MANUAL", typeof(bool));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["ORDER_NO"] = sOrderNo;
+            oRow["ORDER_DESCRIPTION"] = "Project " + sOrderNo;
+            oRow["START_DATE"] = new DateTime(2026, 1, 5);
+            oRow["END_DATE"] = new DateTime(2026, 12, 18);
+            oRow["GENO_KEY"] = 1;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oInput.AcceptChanges();
+            return oInput;
+        }
+
+        internal static int OrdersNumbered(string sOrderNo)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT ORDER_ID FROM ORDER_MASTER WHERE ORDER_NO = {0}", Parameter = new List<string> { sOrderNo } } }, false);
+            return oFound.Tables[0].Rows.Count;
+        }
+
+        [Fact]
+        public void ProjectWithoutOrderNumberIsRefusedAndOnlyKeyColumnsAreDemanded()
+        {
+            CBaton oBaton = SignedIn(9401);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, "PRJ-9401");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_NO"] = "";
+
+            Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
+            List<string> oMessages = oBaton.Messages.Select(m => m.ToString()).ToList();
+            Assert.Contains(oMessages, m => m.Contains("ORDER_NO") && m.Contains("INPUT_MAIN"));
+            Assert.DoesNotContain(oMessages, m => m.Contains("ORDER_SHORT_DESCRIPTION") || m.Contains("CUSTOMER_NAME"));
+            Assert.Equal(0, OrdersNumbered(""));
+        }
+
+        [Fact]
+        public void ProjectEndingBeforeItStartsIsRefused()
+        {
+            CBaton oBaton = SignedIn(9402);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, "PRJ-9402");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["END_DATE"] = new DateTime(2025, 12, 1);
+
+            Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("end date"));
+            Assert.Equal(0, OrdersNumbered("PRJ-9402"));
+        }
+        [Fact]
+        public void CreatedProjectIsReadBackWithItsDetails()
+        {
+            CBaton oBaton = SignedIn(9400);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, "PRJ-9400");
+
+            ReturnCode eResult = oProjects.CreateProject(oInput);
+            Assert.True(eResult == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iOrderId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]);
+            Assert.True(iOrderId > 0);
+
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, oBaton.msLoginName, ref oDetails));
+            Assert.Equal("PRJ-9400", oDetails.Tables[0].Rows[0]["ORDER_NO"].ToString());
+        }
+    }
+}
