@@ -384,3 +384,54 @@ CREATE TABLE CONFIG_WBS (
     DEF_GENO_KEY               integer
 );
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CURRENCY_SYMBOL varchar(10);
+
+-- Work breakdown structures (CWorkBreakdownStructure.ManageWBS) ---------------------------------------------
+CREATE TABLE WBS_COUNTERS (
+    NEXT_WBS_ID                 integer NOT NULL DEFAULT 1,
+    NEXT_OPERATION_LOG_ID       integer NOT NULL DEFAULT 1,
+    NEXT_BASELINE_ID            integer NOT NULL DEFAULT 1
+);
+CREATE TABLE WBS_HEADER (
+    WBS_ID               integer PRIMARY KEY,
+    ORDER_ID             integer,
+    STATUS               integer,
+    WBS_REVNO            integer,
+    TENANT_ID            integer,
+    REMARKS              varchar(4000),
+    SERVER_ID            integer,
+    CREATED_BY           varchar(200),
+    CREATED_ON           timestamp,
+    LAST_EDITED_BY       varchar(200),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE WBS_USERS (
+    WBS_ID               integer NOT NULL,
+    LOGIN_NAME           varchar(200) NOT NULL,
+    WBS_PERMISSION       integer,
+    LAST_EDITED_BY       varchar(200),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE WBS_ACCESS (
+    WBS_ID               integer NOT NULL,
+    LAST_ACCESS_BY       varchar(200),
+    LAST_ACCESS_ON       timestamp
+);
+CREATE TABLE WBS_OPERATION_LOG (
+    OPERATION_ID          integer PRIMARY KEY,
+    OPERATION_TYPE        integer,
+    OBJECT_TYPE           integer,
+    OBJECT_ID             integer,
+    LOGIN_NAME            varchar(200),
+    LOG_TIME              timestamp,
+    DESCRIPTION           varchar(4000),
+    REVISION_NO           integer,
+    IP_ADDRESS            varchar(64),
+    OBJECT_SUB_TYPE       integer,
+    OBJECT_SUB_ID         integer,
+    OBJECT_SUB_VERSION_NO integer
+);
+CREATE TABLE ORDER_RES_GROUP (
+    ORDER_ID             integer NOT NULL,
+    USER_GROUP_ID        integer NOT NULL,
+    LOGIN_NAME           varchar(200) NOT NULL
+);

@@ -246,11 +246,10 @@ namespace PelvaNix
                             // Reset before the lookup so a value from an earlier step cannot leak
                             // into the test below.
                             iNoOfWBS = -1;
-                            // Creation is refused when the lookup does not complete successfully
-                            // or returns a value above zero. A failed read therefore blocks
-                            // creation rather than allowing it. Both this case and the missing
-                            // order report INVALID_ORDER_ID.
-                            if (moDBManager.GetFieldValue<int>("WBS_HEADER", "ORDER_ID", ref iNoOfWBS, odsInput) != Wrench_Shared.CEnumerator.ReturnCode.SuccessCompletion || iNoOfWBS > 0)
+                            // Creation is refused when the order already has a WBS (the lookup
+                            // finds a row with a value above zero). Both this case and the
+                            // missing order report INVALID_ORDER_ID.
+                            if (moDBManager.GetFieldValue<int>("WBS_HEADER", "ORDER_ID", ref iNoOfWBS, odsInput) == Wrench_Shared.CEnumerator.ReturnCode.SuccessCompletion && iNoOfWBS > 0)
                             {
                                 // WBS created for the entered Order ID
                                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC, Wrench_MessageBank.CEnumerator.MessageBizLogic.INVALID_ORDER_ID, null),

@@ -33,6 +33,8 @@ namespace Wrench_SQLBank
 
         private const string RESOURCE_FOLDER = ".Wrench_SQLBank.Bank.";
         private static readonly string[] masQuoteMarks = { SINGLE_QUOTES, "*_ZENDAVO_SINGLE_QUOTES_*" };
+        /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
+        private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)\b");
         private static readonly Lazy<Dictionary<int, Dictionary<int, string>>> moBank =
@@ -329,7 +331,8 @@ namespace Wrench_SQLBank
                     {
                         return "NULL";
                     }
-                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
+                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
+                        DateTime.TryParseExact(sValue.Trim(), masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
                         if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)
                         {

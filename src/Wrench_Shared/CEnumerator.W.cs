@@ -576,8 +576,8 @@ namespace Wrench_Shared
                 TASK_EVENT_LOG_HISTORY = 17,
                 TASK_RULE_ID = 18,
                 WBS = 19,
-                WBS_OPERATION_LOG = 20,
-                WBS_OPERATION_LOG_ID = 21,
+                WBS_OPERATION_LOG = OperationLog,
+                WBS_OPERATION_LOG_ID = OperationLog,
                 WBSTask = 22,
                 WBSTaskGenoNotificationId = 23,
                 WBSTaskGroupId = 24,
@@ -627,11 +627,11 @@ namespace Wrench_Shared
             public enum Operations
             {
                 CREATE = 1,
-                CreateWBS = 2,
-                EditWBS = 3,
-                m_Create = 4,
+                CreateWBS = CREATE,
+                EditWBS = UPDATE,
+                m_Create = CREATE,
                 REMOVE = 5,
-                RemoveWBS = 6,
+                RemoveWBS = REMOVE,
                 UPDATE = 7,
             }
             /// <summary>PlanningMode values as the callers name them; spellings of one name are aliases.</summary>

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using WBSOperations = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Operations;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>
+    /// Jobs 23 and 24, planning: a work breakdown structure made for a project and read back, and its tasks.
+    /// The project row and its manager's team row are put in place directly, as CreateProject writes them (CreateProject stops at its security check, see ProjectTests).
+    /// </summary>
+    public class PlanningTests
+    {
+        internal static int PutProject(int iOrderId, string sOrderNo)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
+            {
+                Query = "INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY, PROJECT_MANAGER) VALUES ({0}, {1}, {2}, 1, 'ADMIN')",
+                Parameter = new List<string> { iOrderId.ToString(), sOrderNo, "Project " + sOrderNo }
+            }, new SQL
+            {
+                Query = "INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT) VALUES ({0}, 'ADMIN', 1, 1)",
+                Parameter = new List<string> { iOrderId.ToString() }
+            } });
+            return iOrderId;
+        }
+
+        internal static int CreateWBS(CWorkBreakdownStructure oWBS, int iOrderId)
+        {
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oWBS.GetInputSchemaManageWBS(WBSOperations.CREATE, ref oInput));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["ORDER_ID"] = iOrderId;
+            oRow["REMARKS"] = "Plan of " + iOrderId;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oInput.AcceptChanges();
+            Assert.Equal(ReturnCode.Success, oWBS.ManageWBS(WBSOperations.CREATE, ref oInput));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["WBS_ID"]);
+        }
+
+        [Fact]
+        public void WBSCreatedForAProjectIsReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(9410);
+            int iOrderId = PutProject(94100, "PLN-94100");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+
+            int iWBSId = CreateWBS(oWBS, iOrderId);
+            Assert.True(iWBSId > 0);
+
+            DataSet oDetails = null;
+            ReturnCode eRead = oWBS.GetWBSDetails(null, iWBSId, null, null, false, ref oDetails, null);
+            Assert.True(eRead == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(iOrderId.ToString(), oDetails.Tables[0].Rows[0]["ORDER_ID"].ToString());
+        }
+    }
+}
