@@ -56,9 +56,36 @@ namespace PelvaNix.Tests
             Assert.True(iWBSId > 0);
 
             DataSet oDetails = null;
-            ReturnCode eRead = oWBS.GetWBSDetails(null, iWBSId, null, null, false, ref oDetails, null);
+            ReturnCode eRead = oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.Header }, iWBSId, null, null, false, ref oDetails, null);
             Assert.True(eRead == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(iOrderId.ToString(), oDetails.Tables[0].Rows[0]["ORDER_ID"].ToString());
+            Assert.Equal(iOrderId.ToString(), oDetails.Tables["HEADER"].Rows[0]["ORDER_ID"].ToString());
+            Assert.Equal("PLN-94100", oDetails.Tables["HEADER"].Rows[0]["ORDER_NO"].ToString());
+        }
+
+        internal static int WBSCount(int iOrderId)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}", Parameter = new List<string> { iOrderId.ToString() } } }, false);
+            return oFound.Tables[0].Rows.Count;
+        }
+
+        [Fact]
+        public void SecondWBSForAProjectAndWBSForNoProjectAreRefused()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(9411);
+            int iOrderId = PutProject(94110, "PLN-94110");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            CreateWBS(oWBS, iOrderId);
+
+            foreach (int iOrder in new[] { iOrderId, 94119 })
+            {
+                DataSet oInput = null;
+                oWBS.GetInputSchemaManageWBS(WBSOperations.CREATE, ref oInput);
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrder, "Again");
+                Assert.Equal(ReturnCode.Failure, oWBS.ManageWBS(WBSOperations.CREATE, ref oInput));
+            }
+            Assert.Equal(1, WBSCount(iOrderId));
+            Assert.Equal(0, WBSCount(94119));
         }
     }
 }
