@@ -83,6 +83,8 @@ namespace Wrench_Shared
             /// <summary>CaptureWeightageAs values as the callers name them; spellings of one name are aliases.</summary>
             public enum CaptureWeightageAs
             {
+                Percentage = 0,
+                Factor = 1,
             }
             /// <summary>CMInhObjType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CMInhObjType
@@ -174,7 +176,7 @@ namespace Wrench_Shared
                 EDIT = 11,
                 Edit = EDIT,
                 FullEdit = 12,
-                m_Create = 13,
+                m_Create = CREATE,
                 Modify = 14,
                 Move = 15,
                 Move_Down = 16,

@@ -581,7 +581,7 @@ namespace Wrench_Shared
                 WBSTask = 22,
                 WBSTaskGenoNotificationId = 23,
                 WBSTaskGroupId = 24,
-                WBS_TASK_ID = 25,
+                WBS_TASK_ID = WBSTask,
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
                 WTSTTaskId = 28,

@@ -211,6 +211,12 @@ namespace Wrench_Utilities
 
         #region Field reads
 
+        /// <summary>A table name without the T-SQL table hint some callers add ("DOC_INFO WITH(NOLOCK)").</summary>
+        private static string WithoutHints(string sTableName)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(sTableName, @"\s+WITH\s*\(\s*NOLOCK\s*\)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        }
+
         /// <summary>
         /// Reads one field of the first row of a table that matches the MakeParm rows of the where
         /// set (bound as parameters). Failure when no row matches; the value is left as it was.
@@ -218,7 +224,7 @@ namespace Wrench_Utilities
         public ReturnCode GetFieldValue<T>(string TableName, string FieldName, ref T FieldValue, DataSet colNameValue = null)
         {
             List<string> oValues = new List<string>();
-            string sSQL = "SELECT " + FieldName + " FROM " + TableName + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues) + " LIMIT 1";
+            string sSQL = "SELECT " + FieldName + " FROM " + WithoutHints(TableName) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues) + " LIMIT 1";
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             if (oData.Tables[0].Rows.Count == 0)
             {
@@ -251,7 +257,7 @@ namespace Wrench_Utilities
         public int GetRowCount(string TableName, string FieldName, DataSet colNameValue = null)
         {
             List<string> oValues = new List<string>();
-            string sSQL = "SELECT COUNT(*) FROM " + TableName + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues);
+            string sSQL = "SELECT COUNT(*) FROM " + WithoutHints(TableName) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues);
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
         }

@@ -1,2 +1,6 @@
 --#12 the users of a WBS ({0} WBS_ID)
 SELECT WBS_ID, LOGIN_NAME, WBS_PERMISSION FROM WBS_USERS WHERE WBS_ID = {0}
+--#36 the last serial number of the tasks of a WBS ({0} WBS_ID)
+SELECT max(SLNO) AS SLNO FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#1004 makes room for a task at serial number {1} of WBS {0}
+UPDATE WBS_DETAILS SET SLNO = SLNO + 1 WHERE WBS_ID = {0} AND SLNO >= {1}
