@@ -124,5 +124,29 @@ namespace PelvaNix.Tests
             Assert.True(eListed == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Contains(oTasks.Tables[0].Rows.Cast<DataRow>(), r => r["TASK_ID"].ToString() == iTaskId.ToString());
         }
+
+        [Fact]
+        public void TaskInAWBSThatDoesNotExistIsRefused()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(9421);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Columns.Add("SKIP_EDIT_SECURITY", typeof(int));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["SKIP_EDIT_SECURITY"] = 1;
+            oRow["PROCESS_ID"] = 1;
+            oRow["WBS_ID"] = 94219;
+            oRow["TASK_NAME"] = "Nowhere";
+            oRow["TASK_REVNO"] = 0;
+            oRow["GENO_KEY"] = 1;
+            oRow["IS_DOCUMENTTASK"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageTask(ref oInput, TaskOperations.Create));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("work breakdown structure of the task does not exist"));
+            CBaton oReader = new CBaton();
+            Assert.Empty(new CDBManager(ref oReader).GetData(new List<SQL> { new SQL { Query = "SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}", Parameter = new List<string> { "94219" } } }, false).Tables[0].Rows);
+        }
     }
 }
