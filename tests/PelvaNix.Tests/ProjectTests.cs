@@ -84,6 +84,19 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("end date"));
             Assert.Equal(0, OrdersNumbered("PRJ-9402"));
         }
+        [Fact]
+        public void ProjectWithANumberInUseIsRefused()
+        {
+            PlanningTests.PutProject(94030, "PRJ-9403");
+            CBaton oBaton = SignedIn(9403);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, "PRJ-9403");
+
+            Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("with this number already exists"));
+            Assert.Equal(1, OrdersNumbered("PRJ-9403"));
+        }
+
         [Fact(Skip = "Job 17 not joined yet: ValidateCreateProject's CheckSecurity(Project, GENO_KEY, AddProject) goes to CheckProjectObjectSecurity, which reads the id as an ORDER_ID and refuses")]
         public void CreatedProjectIsReadBackWithItsDetails()
         {
