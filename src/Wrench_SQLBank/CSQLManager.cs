@@ -285,9 +285,6 @@ namespace Wrench_SQLBank
             return sSQL;
         }
 
-        /// <summary>The compact date forms CTools.GetDate gives (Serial and the like), read back as dates.</summary>
-        private static readonly string[] masCompactDates = { "yyyyMMddHHmmssfff", "yyyyMMddHHmmss", "yyyyMMdd" };
-
         private static List<DataRow> ParmRows(DataSet oDataSet)
         {
             if (oDataSet == null || oDataSet.Tables.Count == 0)
@@ -340,8 +337,6 @@ namespace Wrench_SQLBank
                     }
                     if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
-                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
-                        DateTime.TryParseExact(sValue.Trim(), masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
                         if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)
                         {

@@ -577,8 +577,6 @@ namespace Wrench_Shared
                 TASK_RULE_ID = WBSTaskRuleId,
                 WBS = 19,
                 WBS_OPERATION_LOG = OperationLog,
-                WBS_OPERATION_LOG_ID = 21,
-                WBS_OPERATION_LOG = OperationLog,
                 WBS_OPERATION_LOG_ID = OperationLog,
                 WBSTask = 22,
                 WBSTaskGenoNotificationId = 23,

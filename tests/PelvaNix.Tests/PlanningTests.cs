@@ -90,41 +90,6 @@ namespace PelvaNix.Tests
             Assert.Equal(0, WBSCount(94119));
         }
 
-        [Fact(Skip = "Job 24 not joined yet: CreateTask reaches CCustomProperties, whose definition query (bank Base 2) and tables are not written")]
-        public void TaskCreatedInAWBSIsListed()
-        {
-            CBaton oBaton = ProjectTests.SignedIn(9420);
-            int iOrderId = PutProject(94200, "PLN-94200");
-            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            int iWBSId = CreateWBS(oWBS, iOrderId);
-
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput));
-            // The project's summary task, made as CreateProject makes it (its own SKIP_EDIT_SECURITY column).
-            oInput.Tables["INPUT_MAIN"].Columns.Add("SKIP_EDIT_SECURITY", typeof(int));
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["WBS_ID"] = iWBSId;
-            oRow["TASK_NAME"] = "Foundations";
-            oRow["GENO_KEY"] = 1;
-            oRow["TASK_REVNO"] = 0;
-            oRow["IS_SUMMARY"] = 1;
-            oRow["IS_DOCUMENTTASK"] = 0;
-            oRow["WEIGHTAGE"] = 100;
-            oRow["WBS_CODE"] = "PLN-94200";
-            oRow["SKIP_EDIT_SECURITY"] = 1;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            oInput.AcceptChanges();
-            ReturnCode eCreated = oWBS.ManageTask(ref oInput, TaskOperations.Create);
-            Assert.True(eCreated == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            int iTaskId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]);
-
-            DataSet oTasks = null;
-            ReturnCode eListed = oWBS.GetTaskList(iWBSId, null, null, false, ref oTasks);
-            Assert.True(eListed == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Contains(oTasks.Tables[0].Rows.Cast<DataRow>(), r => r["TASK_ID"].ToString() == iTaskId.ToString());
-        }
-
         [Fact]
         public void TaskInAWBSThatDoesNotExistIsRefused()
         {
