@@ -491,3 +491,18 @@ CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
     OPERATION_ID         integer NOT NULL,
     MAIL_TMPL_ID         integer NOT NULL
 );
+
+-- In-app messages to users (job 65: GW CMaster.CreateMessageToUser / GetMessageToUser / UpdateMessageToUserStatus); ids from NEXT_MESSAGE_ID.
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_MESSAGE_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS MESSAGE_QUEUE (
+    MESSAGE_ID           integer PRIMARY KEY,
+    LOGIN_NAME           varchar(100) NOT NULL,            -- the user it is for
+    SUBJECT              varchar(400),
+    POPUP_MESSAGE        text,
+    POPUP_STATUS         integer NOT NULL DEFAULT 0,       -- set by UpdateMessageToUserStatus (e.g. 1 once read)
+    DISPLAY_MODE         integer,
+    SENT_BY              varchar(100),
+    SENT_ON              timestamp,
+    SENT_TO_USER_ID      integer,
+    SENT_BY_USER_ID      integer
+);

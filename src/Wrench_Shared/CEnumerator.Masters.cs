@@ -130,7 +130,7 @@ namespace Wrench_Shared
                 HOLIDAY_ID = 19,
                 MAS_OPERATION_LOG_ID = OPERATION_LOG_ID,
                 MESSAGE_ID = 21,
-                MessageToUsersId = 22,
+                MessageToUsersId = MESSAGE_ID,
                 M_MAIL_TMPL_ID = EMAIL_TMPL_ID,
                 NEXT_CUSTOM_OBJ_LINK_ID = 24,
                 NEXT_OPERATION_LOG_ID = 25,

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 65: in-app messages to users, through the CMaster gateway as the host calls it.</summary>
+    public class NotificationTests
+    {
+        private static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        [Fact]
+        public void MessageSentToAUserIsListedForThatUserAndItsStatusIsUpdated()
+        {
+            string sToken = TestSession.Open(9900);
+            string sSubject = "Subject " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MessageToUsers oMessage = new MessageToUsers { PROCESS_ID = 1, SUBJECT = sSubject, MESSAGE = "Hello", POPUP_STATUS = 0, DISPLAY_MODE = 1, ListOfUsers = new List<int> { 1 } };
+            ProcessResponse oCreated = new GateWay.CMaster().CreateMessageToUser(new MessageToUsersRequest { Token = sToken, messageToUsers = new List<MessageToUsers> { oMessage } });
+            Assert.True(oCreated.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
+
+            DataResponse oList = new GateWay.CMaster().GetMessageToUser(new DataRequest { Token = sToken });
+            Assert.True(oList.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));
+            List<BaseDataType> oRow = oList.DataList["USER_MESSAGE"].Single(r => sSubject.Equals(Field(r, "SUBJECT")));
+            Assert.Equal("Hello", Field(oRow, "POPUP_MESSAGE"));
+            Assert.Equal("ADMIN", Field(oRow, "SENT_BY"));
+            int iMessageId = Convert.ToInt32(Field(oRow, "MESSAGE_ID"));
+
+            MessageToUsers oRead = new MessageToUsers { PROCESS_ID = 1, MESSAGE_ID = iMessageId, POPUP_STATUS = 1 };
+            ProcessResponse oUpdated = new GateWay.CMaster().UpdateMessageToUserStatus(new MessageToUsersRequest { Token = sToken, messageToUsers = new List<MessageToUsers> { oRead } });
+            Assert.True(oUpdated.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oUpdated.ProcessDetails.SelectMany(d => d.Errors)));
+            oList = new GateWay.CMaster().GetMessageToUser(new DataRequest { Token = sToken });
+            Assert.Equal(1, Convert.ToInt32(Field(oList.DataList["USER_MESSAGE"].Single(r => sSubject.Equals(Field(r, "SUBJECT"))), "POPUP_STATUS")));
+        }
+    }
+}
