@@ -506,3 +506,49 @@ CREATE TABLE IF NOT EXISTS MESSAGE_QUEUE (
     SENT_TO_USER_ID      integer,
     SENT_BY_USER_ID      integer
 );
+
+-- Meetings (job 41: GW CMeeting.ManageMeeting create, GetMeetingDetails); ids from COUNTERS_MEETING (CMeeting.GetNextId).
+CREATE TABLE IF NOT EXISTS COUNTERS_MEETING (NEXT_MEETING_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_EXT_USER_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_AGENDA_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS CONFIG_MOM (MEETING_TYPE_IS_MANDATORY integer NOT NULL DEFAULT 0);   -- one row: 1 when a meeting needs a meeting type
+CREATE TABLE IF NOT EXISTS MEETING_HEADER (
+    MEETING_ID           integer PRIMARY KEY,
+    MEETING_REF_NO       varchar(100) NOT NULL,
+    SUBJECT              varchar(400),
+    START_TIME           timestamp,
+    END_TIME             timestamp,
+    ORDER_ID             integer,
+    ADDL_DETAILS         text,
+    STATUS               integer,                          -- Meeting.Statuses
+    VENUE                varchar(400),
+    CLOSE_ON_ALL_ITEM_CLOSE integer,
+    MEETING_ACCESS_TYPE  integer,                          -- 1 hybrid, 2 internal, 3 private
+    MEETING_TYPE_ID      integer,
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100),
+    LAST_EDITED_ON       timestamp,
+    LAST_EDITED_BY       varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_USERS (
+    MEETING_ID           integer NOT NULL,
+    LOGIN_NAME           varchar(100) NOT NULL,
+    USER_TYPE            integer,                          -- Meeting.MeetingUser (1 organizer)
+    COMMENTS             varchar(4000),
+    BOARD_ID             integer,
+    STATUS               integer,                          -- Meeting.MeetingUserInvitationStatus
+    ACKNOWLEDGE_ON       timestamp,
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_OPERATION_LOG (
+    ID                   integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    OBJECT_ID            integer,
+    OBJECT_TYPE          integer,
+    LOGIN_NAME           varchar(100),
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000)
+);

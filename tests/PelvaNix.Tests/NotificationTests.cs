@@ -41,5 +41,18 @@ namespace PelvaNix.Tests
             oList = new GateWay.CMaster().GetMessageToUser(new DataRequest { Token = sToken });
             Assert.Equal(1, Convert.ToInt32(Field(oList.DataList["USER_MESSAGE"].Single(r => sSubject.Equals(Field(r, "SUBJECT"))), "POPUP_STATUS")));
         }
+
+        [Fact]
+        public void MessageToNoUserIsRefusedAndNothingIsSent()
+        {
+            string sToken = TestSession.Open(9901);
+            string sSubject = "Subject " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MessageToUsers oMessage = new MessageToUsers { PROCESS_ID = 1, SUBJECT = sSubject, MESSAGE = "Nobody", ListOfUsers = new List<int>() };
+            ProcessResponse oRefused = new GateWay.CMaster().CreateMessageToUser(new MessageToUsersRequest { Token = sToken, messageToUsers = new List<MessageToUsers> { oMessage } });
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("at least one user", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            CBaton oBaton = new CBaton();
+            Assert.Equal(0, new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT MESSAGE_ID FROM MESSAGE_QUEUE WHERE SUBJECT = {0}", Parameter = new List<string> { sSubject } } }, false).Tables[0].Rows.Count);
+        }
     }
 }

@@ -8,3 +8,5 @@ UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_I
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
 --#10 ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
+--#1 MEETING_GET_NEXT_ID (CMeeting.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}

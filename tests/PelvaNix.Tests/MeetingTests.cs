@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Meeting;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using MeetingEnums = Wrench_Shared.CEnumerator.Meeting;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 41: meetings, through the CMeeting gateway as the host calls it.</summary>
+    public class MeetingTests
+    {
+        private static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        private static Meeting NewMeeting(string sRefNo, DateTime dStart, DateTime dEnd)
+        {
+            return new Meeting
+            {
+                PROCESS_ID = 1,
+                meetingHeader = new MeetingHeader
+                {
+                    OPERATION_ID = (int)MeetingEnums.Operations.Create, MEETING_REF_NO = sRefNo, SUBJECT = "Design review",
+                    START_TIME = dStart, END_TIME = dEnd, VENUE = "Room 1", MEETING_ACCESS_TYPE = (int)MeetingEnums.MeetingAccessType.Internal
+                },
+                meetingUsers = new List<MeetingUser>()
+            };
+        }
+
+        private static int MeetingCount(string sRefNo)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT MEETING_ID FROM MEETING_HEADER WHERE MEETING_REF_NO = {0}", Parameter = new List<string> { sRefNo } } }, false);
+            return oFound.Tables[0].Rows.Count;
+        }
+
+        [Fact]
+        public void CreatedMeetingIsReadBackWithItsOrganizer()
+        {
+            string sToken = TestSession.Open(9940);
+            string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Meeting oMeeting = NewMeeting(sRefNo, new DateTime(2027, 3, 1, 10, 0, 0), new DateTime(2027, 3, 1, 11, 0, 0));
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            Assert.True(iMeetingId > 0);
+
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting
+            {
+                Token = sToken, MEETING_ID = iMeetingId,
+                meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers }
+            });
+            Assert.True(oDetails.DataList.ContainsKey("MEETING_DETAILS"), string.Join(" | ", oDetails.ProcessDetails.SelectMany(d => d.Errors)));
+            List<BaseDataType> oHeader = oDetails.DataList["MEETING_DETAILS"].Single();
+            Assert.Equal(sRefNo, Field(oHeader, "MEETING_REF_NO"));
+            Assert.Equal((int)MeetingEnums.Statuses.New, Convert.ToInt32(Field(oHeader, "STATUS")));
+            Assert.Equal("ADMIN", Field(oHeader, "CREATED_BY"));
+            // The creator who did not list himself is added as the organizer who has accepted.
+            List<BaseDataType> oUser = oDetails.DataList["MEETING_USERS"].Single();
+            Assert.Equal("ADMIN", Field(oUser, "LOGIN_NAME"));
+            Assert.Equal((int)MeetingEnums.MeetingUser.Organizer, Convert.ToInt32(Field(oUser, "USER_TYPE")));
+            Assert.Equal((int)MeetingEnums.MeetingUserInvitationStatus.Accepted, Convert.ToInt32(Field(oUser, "STATUS")));
+        }
+
+        [Fact]
+        public void MeetingEndingBeforeItStartsOrWithAUsedReferenceIsRefused()
+        {
+            string sToken = TestSession.Open(9941);
+            string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MeetingReponse oFirst = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 3, 2, 10, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0)) } });
+            Assert.NotNull(oFirst.OutputCreateMeetings);
+
+            Meeting oRefused = NewMeeting(sRefNo, new DateTime(2027, 3, 2, 12, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0));
+            MeetingReponse oResponse = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oRefused } });
+            Assert.Null(oResponse.OutputCreateMeetings);
+            string sErrors = string.Join(" ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("start time", sErrors);
+            Assert.Contains("reference number already exists", sErrors);
+            Assert.Equal(1, MeetingCount(sRefNo));
+        }
+    }
+}
