@@ -552,3 +552,34 @@ CREATE TABLE IF NOT EXISTS MEETING_OPERATION_LOG (
     LOG_TIME             timestamp,
     DESCRIPTION          varchar(4000)
 );
+
+-- Custom screens (job 6: CUICustomization.ManageCustomUI create, GetUIDetails); ids from COUNTERS_UI (CUICustomization.GetNextId).
+CREATE TABLE IF NOT EXISTS COUNTERS_UI (NEXT_UI_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_UI ADD COLUMN IF NOT EXISTS NEXT_UI_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_UI ADD COLUMN IF NOT EXISTS NEXT_UI_OBJECT_LINK_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS UI_MASTER (
+    UI_ID                integer PRIMARY KEY,
+    UI_DESCRIPTION       varchar(400),
+    PARENT_UI_ID         integer,                          -- the screen it was customised from
+    UI_TYPE              integer,                          -- UICustomization.UITypes (1 page)
+    OBJECT_TYPE          integer,
+    OBJECT_SUB_TYPE      integer,
+    UI_CATEGORY          integer,                          -- UICustomization.Category
+    SYSTEM_UI_ID         integer,
+    UI_ACCESSIBILITY     integer,                          -- 1 global, 2 user, 3 user for several objects
+    UI_SOURCE            integer,
+    STATUS               integer,
+    CREATED_BY           integer,                          -- user id
+    CREATED_ON           timestamp
+);
+CREATE TABLE IF NOT EXISTS UI_OBJECT_LINKS (
+    UI_OBJECT_LINK_ID    integer PRIMARY KEY,
+    UI_ID                integer,
+    OBJECT_ID            integer,
+    OBJECT_TYPE          integer,
+    PARENT_UI_OBJECT_LINK_ID integer,
+    INHERITED_FROM       integer,
+    PRIORITY             integer,                          -- UICustomization.Priority
+    IS_DEFAULT           integer,
+    STATUS               integer
+);

@@ -150,6 +150,7 @@ namespace PelvaNix
                             oParms = new DataSet();
                             CSQLManager.MakeParm(ref oParms, "UI_OBJECT_LINK_ID", CEnumerator.DBManager.DataTypes.NUMBER, 
                                 iUIObjLinkId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                            CSQLManager.MakeParm(ref oParms, "UI_ID", CEnumerator.DBManager.DataTypes.NUMBER, iUIId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                             // Only one of the two columns is written. INHERITED_FROM takes
                             // precedence, and PARENT_UI_OBJECT_LINK_ID is set only when there is

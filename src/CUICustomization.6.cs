@@ -25,7 +25,7 @@ namespace PelvaNix
             DataSet loDSUIObj = null;
             List<string> lasParams = null;
             List<string> asParams = null;
-            int lnUIID = -1, lnUIID1 = -1, lnParentGenoKey = -1;
+            int lnUIID = ouiS?.UI_ID ?? -1, lnUIID1 = -1, lnParentGenoKey = -1;
             int lnStatus = -1; string lsWinType = string.Empty;
             bool blnLinkBaseUIOverChild = true;
 
@@ -207,9 +207,8 @@ namespace PelvaNix
                 }
 
                 asParams = new List<string>();
-                // lnUIID is set only when inherit from parent is on and UI_ID is null; otherwise
-                // -1 is sent here and the layout lookup below is expected to return no row, which
-                // fails validation.
+                // lnUIID is the UI_ID given, or when inherit from parent is on and UI_ID is null, the
+                // UI of the parent object; a UI that is not found fails validation.
                 asParams.Add(lnUIID.ToString());
                 //Get the info for the UI if it is maintaining or how to add the UI link if it default force hirarchy
                 loDSUIObj = loDBMgr.GetData(CSQLManager.GetSQL((int)CEnumerator.Modules.CUST,

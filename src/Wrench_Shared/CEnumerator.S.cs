@@ -1771,7 +1771,7 @@ namespace Wrench_Shared
         /// <summary>SQLQueries_BizLogic values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLQueries_BizLogic
         {
-            GetParentUIInformation = 1,
+            GetParentUIInformation = 2,
         }
 
         /// <summary>SQLQuery values as the callers name them; spellings of one name are aliases.</summary>

@@ -30,8 +30,8 @@ namespace Wrench_Shared
             /// <summary>ActionTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ActionTypes
             {
-                CHANGE_POSITION = 1,
-                CREATE = 2,
+                CHANGE_POSITION = 2,
+                CREATE = 1,
                 INSERT = 3,
                 UPDATE = 4,
             }
