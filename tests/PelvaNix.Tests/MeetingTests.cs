@@ -85,5 +85,26 @@ namespace PelvaNix.Tests
             Assert.Contains("reference number already exists", sErrors);
             Assert.Equal(1, MeetingCount(sRefNo));
         }
+
+        [Fact]
+        public void InternalMeetingIsNotShownToAUserWhoIsNotInIt()
+        {
+            string sToken = TestSession.Open(9942);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 3, 3, 10, 0, 0), new DateTime(2027, 3, 3, 11, 0, 0)) } });
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            // Another user signs in (the session Login would open for him) and asks for the meeting.
+            string sLogin = "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (9943, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { sLogin } }
+            });
+            string sOutsider = new CAccessControl(ref oBaton).GenerateToken("1", "9943", sLogin, "127.0.0.1", "");
+            DataResponse oRefused = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sOutsider, MEETING_ID = iMeetingId });
+            Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
+            Assert.Contains("not a user of this meeting", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+        }
     }
 }

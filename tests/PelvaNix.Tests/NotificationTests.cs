@@ -54,5 +54,25 @@ namespace PelvaNix.Tests
             CBaton oBaton = new CBaton();
             Assert.Equal(0, new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT MESSAGE_ID FROM MESSAGE_QUEUE WHERE SUBJECT = {0}", Parameter = new List<string> { sSubject } } }, false).Tables[0].Rows.Count);
         }
+
+        [Fact]
+        public void MessageToAnotherUserIsStoredUnderItsLoginAndNotListedForTheSender()
+        {
+            string sToken = TestSession.Open(9902);
+            string sLogin = "MSG." + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            CBaton oBaton = new CBaton();
+            CDBManager oDB = new CDBManager(ref oBaton);
+            int iUserId = Convert.ToInt32(oDB.GetData(new List<SQL> { new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", Parameter = new List<string> { sLogin } } }, false).Tables[0].Rows[0][0]);
+            string sSubject = "Subject " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MessageToUsers oMessage = new MessageToUsers { PROCESS_ID = 1, SUBJECT = sSubject, MESSAGE = "For you", ListOfUsers = new List<int> { iUserId } };
+            ProcessResponse oCreated = new GateWay.CMaster().CreateMessageToUser(new MessageToUsersRequest { Token = sToken, messageToUsers = new List<MessageToUsers> { oMessage } });
+            Assert.True(oCreated.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
+
+            DataTable oStored = oDB.GetData(new List<SQL> { new SQL { Query = "SELECT LOGIN_NAME, SENT_TO_USER_ID, SENT_BY FROM MESSAGE_QUEUE WHERE SUBJECT = {0}", Parameter = new List<string> { sSubject } } }, false).Tables[0];
+            Assert.Equal(sLogin, Assert.Single(oStored.Rows.Cast<DataRow>())["LOGIN_NAME"]);
+            Assert.Equal(iUserId, Convert.ToInt32(oStored.Rows[0]["SENT_TO_USER_ID"]));
+            DataResponse oList = new GateWay.CMaster().GetMessageToUser(new DataRequest { Token = sToken });
+            Assert.DoesNotContain(oList.DataList["USER_MESSAGE"], r => sSubject.Equals(Field(r, "SUBJECT")));
+        }
     }
 }
