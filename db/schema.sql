@@ -991,3 +991,95 @@ CREATE TABLE WBS_DETAILS (
 );
 ALTER TABLE CONFIG_WBS ADD COLUMN IF NOT EXISTS PROJECTED_PROGRESS integer;
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS DOC_NO varchar(400);
+
+-- In-app messages to users (job 65: GW CMaster.CreateMessageToUser / GetMessageToUser / UpdateMessageToUserStatus); ids from NEXT_MESSAGE_ID.
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_MESSAGE_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS MESSAGE_QUEUE (
+    MESSAGE_ID           integer PRIMARY KEY,
+    LOGIN_NAME           varchar(100) NOT NULL,            -- the user it is for
+    SUBJECT              varchar(400),
+    POPUP_MESSAGE        text,
+    POPUP_STATUS         integer NOT NULL DEFAULT 0,       -- set by UpdateMessageToUserStatus (e.g. 1 once read)
+    DISPLAY_MODE         integer,
+    SENT_BY              varchar(100),
+    SENT_ON              timestamp,
+    SENT_TO_USER_ID      integer,
+    SENT_BY_USER_ID      integer
+);
+
+-- Meetings (job 41: GW CMeeting.ManageMeeting create, GetMeetingDetails); ids from COUNTERS_MEETING (CMeeting.GetNextId).
+CREATE TABLE IF NOT EXISTS COUNTERS_MEETING (NEXT_MEETING_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_EXT_USER_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_AGENDA_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS CONFIG_MOM (MEETING_TYPE_IS_MANDATORY integer NOT NULL DEFAULT 0);   -- one row: 1 when a meeting needs a meeting type
+CREATE TABLE IF NOT EXISTS MEETING_HEADER (
+    MEETING_ID           integer PRIMARY KEY,
+    MEETING_REF_NO       varchar(100) NOT NULL,
+    SUBJECT              varchar(400),
+    START_TIME           timestamp,
+    END_TIME             timestamp,
+    ORDER_ID             integer,
+    ADDL_DETAILS         text,
+    STATUS               integer,                          -- Meeting.Statuses
+    VENUE                varchar(400),
+    CLOSE_ON_ALL_ITEM_CLOSE integer,
+    MEETING_ACCESS_TYPE  integer,                          -- 1 hybrid, 2 internal, 3 private
+    MEETING_TYPE_ID      integer,
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100),
+    LAST_EDITED_ON       timestamp,
+    LAST_EDITED_BY       varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_USERS (
+    MEETING_ID           integer NOT NULL,
+    LOGIN_NAME           varchar(100) NOT NULL,
+    USER_TYPE            integer,                          -- Meeting.MeetingUser (1 organizer)
+    COMMENTS             varchar(4000),
+    BOARD_ID             integer,
+    STATUS               integer,                          -- Meeting.MeetingUserInvitationStatus
+    ACKNOWLEDGE_ON       timestamp,
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_OPERATION_LOG (
+    ID                   integer PRIMARY KEY,
+    OPERATION_TYPE       integer,
+    OBJECT_ID            integer,
+    OBJECT_TYPE          integer,
+    LOGIN_NAME           varchar(100),
+    LOG_TIME             timestamp,
+    DESCRIPTION          varchar(4000)
+);
+
+-- Custom screens (job 6: CUICustomization.ManageCustomUI create, GetUIDetails); ids from COUNTERS_UI (CUICustomization.GetNextId).
+CREATE TABLE IF NOT EXISTS COUNTERS_UI (NEXT_UI_ID integer NOT NULL DEFAULT 1);
+ALTER TABLE COUNTERS_UI ADD COLUMN IF NOT EXISTS NEXT_UI_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_UI ADD COLUMN IF NOT EXISTS NEXT_UI_OBJECT_LINK_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS UI_MASTER (
+    UI_ID                integer PRIMARY KEY,
+    UI_DESCRIPTION       varchar(400),
+    PARENT_UI_ID         integer,                          -- the screen it was customised from
+    UI_TYPE              integer,                          -- UICustomization.UITypes (1 page)
+    OBJECT_TYPE          integer,
+    OBJECT_SUB_TYPE      integer,
+    UI_CATEGORY          integer,                          -- UICustomization.Category
+    SYSTEM_UI_ID         integer,
+    UI_ACCESSIBILITY     integer,                          -- 1 global, 2 user, 3 user for several objects
+    UI_SOURCE            integer,
+    STATUS               integer,
+    CREATED_BY           integer,                          -- user id
+    CREATED_ON           timestamp
+);
+CREATE TABLE IF NOT EXISTS UI_OBJECT_LINKS (
+    UI_OBJECT_LINK_ID    integer PRIMARY KEY,
+    UI_ID                integer,
+    OBJECT_ID            integer,
+    OBJECT_TYPE          integer,
+    PARENT_UI_OBJECT_LINK_ID integer,
+    INHERITED_FROM       integer,
+    PRIORITY             integer,                          -- UICustomization.Priority
+    IS_DEFAULT           integer,
+    STATUS               integer
+);
