@@ -491,3 +491,142 @@ CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
     OPERATION_ID         integer NOT NULL,
     MAIL_TMPL_ID         integer NOT NULL
 );
+
+-- Distribution lists (job 15): the list (OBJECT_TYPE 1 master, 2 personal; DL_TYPE 1 default, 2 manual), its internal users,
+-- user groups and external contacts of the address book; ids from NEXT_DIST_LIST_ID of SYS_COUNTERS.
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_DIST_LIST_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST (
+    DL_ID                integer PRIMARY KEY,
+    DL_CODE              varchar(100),
+    DL_DESC              varchar(400),
+    OBJECT_TYPE          integer NOT NULL,
+    OBJECT_ID            integer,
+    DL_TYPE              integer NOT NULL DEFAULT 0,
+    DL_CATEGORY          integer
+);
+CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_USERS (
+    DIST_LIST_ID         integer NOT NULL,
+    USER_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100),
+    USER_TYPE            integer NOT NULL DEFAULT 0,       -- 0 to, 1 cc
+    SL_NO                integer
+);
+CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_GROUP (
+    DIST_LIST_ID         integer NOT NULL,
+    GROUP_CODE           integer NOT NULL,
+    USER_TYPE            integer NOT NULL DEFAULT 0,
+    SL_NO                integer
+);
+CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_USERS_EXTERNAL (
+    DL_ID                integer NOT NULL,
+    EXTERNAL_USER_ID     integer NOT NULL,                 -- EMAIL_ADDRESS_ID of the address book
+    USER_TYPE            integer NOT NULL DEFAULT 0,
+    SL_NO                integer
+);
+CREATE TABLE IF NOT EXISTS EMAIL_ADDRESS_BOOK_MST (
+    EMAIL_ADDRESS_ID     integer PRIMARY KEY,
+    OBJECT_TYPE          integer,
+    OBJECT_ID            integer,
+    OBJECT_SUB_TYPE      integer,
+    EMAIL_NAME           varchar(200),
+    EMAIL_ADDRESS        varchar(200),
+    DESIGNATION          varchar(200),
+    COMPANY              varchar(200),
+    PHONE                varchar(50),
+    SHOW_IN_AUTOSUGGEST  integer NOT NULL DEFAULT 1
+);
+
+-- Workflow designs and workflow teams (job 13): a design (WF_MST, STATUS 1 active) with its stages and links; a team
+-- (WF_TEAM_MST) of a design takes a copy of its stages and links and names who acts at each stage.
+-- Ids from NEXT_WF_ID / NEXT_TEAM_ID of WF_IDS.
+CREATE TABLE IF NOT EXISTS WF_IDS (NEXT_WF_ID integer NOT NULL DEFAULT 1, NEXT_TEAM_ID integer NOT NULL DEFAULT 1);
+CREATE TABLE IF NOT EXISTS WF_MST (
+    WF_ID                integer PRIMARY KEY,
+    WF_NAME              varchar(200) NOT NULL,
+    SERVER_ID            integer,
+    NEXT_OBJ_ID          integer,
+    STATUS               integer NOT NULL DEFAULT 0,
+    FILE_ID              integer,
+    ZOOM_PIXEL           varchar(50),
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE IF NOT EXISTS WF_STAGE_DET (
+    WF_ID                integer NOT NULL,
+    STAGE_ID             integer NOT NULL,
+    STAGE_NAME           varchar(200),
+    STAGE_TYPE           integer,
+    IS_COND              integer,
+    RECEIPT_STAGE        integer,
+    APPROVAL_OF_STAGE    integer, APPROVAL_OF_PARALLEL_STAGES integer,
+    ACCEPTED             varchar(200), REJECTED varchar(200), MOREINFO varchar(200),
+    TIME_ALLOT           integer, PERCENT_COMP numeric(10, 2), DEF_MAIL_INTIMATE integer, TRANSMITTAL_NEEDED integer,
+    SINGLE_STAGE_CLOSE   integer, AUTO_ROUTE integer,
+    ALERT_DAYS_BEFORE_PLAN_FINISH integer, ALERT_DAYS_AFTER_PLAN_FINISH integer, RECURRING_ALERT_REQD_AFTER_PLAN_FINISH integer,
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp,
+    PRIMARY KEY (WF_ID, STAGE_ID)
+);
+CREATE TABLE IF NOT EXISTS WF_LINK_DET (
+    WF_ID                integer NOT NULL,
+    LINK_ID              integer NOT NULL,
+    SOURCE_STAGE_ID      integer,
+    DESTINATION_STAGE_ID integer,
+    LINK_TYPE            integer,
+    LINK_TEXT            varchar(200),
+    DROP_PCNT            numeric(10, 2),
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp,
+    PRIMARY KEY (WF_ID, LINK_ID)
+);
+CREATE TABLE IF NOT EXISTS WF_TEAM_MST (
+    WF_TEAM_ID           integer PRIMARY KEY,
+    WF_ID                integer NOT NULL,
+    WF_TEAM_NAME         varchar(200) NOT NULL,
+    STATUS               integer NOT NULL DEFAULT 1,
+    SHOW_ONLY_ASSIGNED_ORIGINS integer NOT NULL DEFAULT 0,
+    BYPASS_FIRST_STAGE_ON_START integer NOT NULL DEFAULT 0,
+    ALL_STAGE_RES_MANDATORY integer NOT NULL DEFAULT 0,
+    LAST_EDITED_BY       varchar(100),
+    LAST_EDITED_ON       timestamp
+);
+CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_DET (LIKE WF_STAGE_DET);
+ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer NOT NULL, ADD COLUMN IF NOT EXISTS BLOCK_PROGRESS_IF_REF_DOC_REVISED integer,
+    ADD COLUMN IF NOT EXISTS FILE_UPLOAD_MANDATORY integer, ADD COLUMN IF NOT EXISTS APP_STAT_CODE_MANDATORY integer,
+    ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_USR_USING_PRJ integer, ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_GRP_USING_PRJ integer;
+CREATE TABLE IF NOT EXISTS WF_TEAM_LINK_DET (LIKE WF_LINK_DET);
+ALTER TABLE WF_TEAM_LINK_DET ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer NOT NULL;
+CREATE TABLE IF NOT EXISTS WF_TEAM_RES_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100), USER_ID integer,
+    GROUP_CODE integer, SEQUENCE integer, SEND_MAIL integer, LOCK_SEQUENCE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_CC_RES_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100), USER_ID integer,
+    LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_RES_GROUP (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, GROUP_CODE integer,
+    SEQUENCE integer, SEND_MAIL integer, LOCK_SEQUENCE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_CC_RES_GROUP (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, GROUP_CODE integer,
+    LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_ESCAL_USER (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100), USER_ID integer,
+    ESC_DAYS integer, CALENDAR_ID integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_ESCAL_GROUP (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, GROUP_CODE integer,
+    ESC_DAYS integer, CALENDAR_ID integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_CUS_MAIL_RES_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100), USER_ID integer,
+    LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_CUS_MAIL_GROUP_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, GROUP_CODE integer,
+    LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_ORIGIN_DTLS (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, ORIGIN_ID integer);
+CREATE TABLE IF NOT EXISTS WF_MODULE_MANGER (WF_TEAM_ID integer NOT NULL, MODULE_ID integer NOT NULL);
+
+-- Custom characteristics (job 10): a characteristic names its column FIELD_NAME (CHAR_<id>), its kind DATA_TYPE and
+-- LOV_TYPE (CEnumerator.DBManager.DataTypes: 1 integer, 2 decimal, 3 string, 4 date and time), its size and default.
+CREATE TABLE IF NOT EXISTS CUSTOM_CHAR_MSTR (
+    CHAR_ID              integer PRIMARY KEY,
+    CHAR_NAME            varchar(200) NOT NULL,
+    FIELD_NAME           varchar(100) NOT NULL,
+    DATA_TYPE            integer NOT NULL,
+    FIELD_SIZE           integer,
+    DECIMAL_SIZE         integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         integer NOT NULL DEFAULT 0,
+    LOV_TYPE             integer,
+    DEFAULT_VALUE        varchar(1024),
+    TABLE_ID             integer,
+    QUERY                text
+);

@@ -275,14 +275,14 @@ namespace Wrench_Shared
         /// <summary>Message_Constants: the names the callers read (CMaster.84.cs).</summary>
         public enum Message_Constants
         {
-            IS_CALENDAR_IDS_EXISTS = 1,
-            IS_GROUP_CODES_EXISTS = 2,
-            IS_INVALID_ORIGIN_EXISTS = 16,
-            IS_INVALID_USERS_EXISTS = 4,
-            IS_USERS_EXISTS = 5,
-            IS_WF_ID_EXISTS = 9,
-            IS_WF_STAGE_EXISTS_FOR_WF_ID = 15,
-            IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID = 8,
+            IS_CALENDAR_IDS_EXISTS = 8401,
+            IS_GROUP_CODES_EXISTS = 8402,
+            IS_INVALID_ORIGIN_EXISTS = 8416,
+            IS_INVALID_USERS_EXISTS = 8404,
+            IS_USERS_EXISTS = 8405,
+            IS_WF_ID_EXISTS = 8409,
+            IS_WF_STAGE_EXISTS_FOR_WF_ID = 8415,
+            IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID = 8408,
         }
         /// <summary>MasterOpsCode: the names the callers read (CMaster.69.cs).</summary>
         public enum MasterOpsCode

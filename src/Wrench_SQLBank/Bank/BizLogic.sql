@@ -8,3 +8,19 @@ UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_I
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
 --#10 ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
+--#8409 IS_WF_ID_EXISTS: the workflow design {0} and its status
+SELECT WF_ID, WF_NAME, STATUS FROM WF_MST WHERE WF_ID = {0}
+--#8415 IS_WF_STAGE_EXISTS_FOR_WF_ID: the stages of workflow design {0}
+SELECT WF_ID, STAGE_ID, STAGE_NAME FROM WF_STAGE_DET WHERE WF_ID = {0}
+--#8408 IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID: the links between the stages of workflow design {0}
+SELECT WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID FROM WF_LINK_DET WHERE WF_ID = {0}
+--#8405 IS_USERS_EXISTS: of the user ids {0} (a comma list), those no user has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT USER_ID FROM USER_MSTR WHERE isnull(IS_DELETED, 0) = 0)
+--#8404 IS_INVALID_USERS_EXISTS: of the user ids {0} (a comma list), those of a disabled user
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM IN (SELECT USER_ID FROM USER_MSTR WHERE isnull(USERDISABLED, 0) <> 0)
+--#8402 IS_GROUP_CODES_EXISTS: of the group codes {0} (a comma list), those no user group has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT GROUP_CODE FROM USER_GROUP_MSTR)
+--#8401 IS_CALENDAR_IDS_EXISTS: of the calendar ids {0} (a comma list), those no calendar has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT CALENDAR_ID FROM CALENDAR_MASTER)
+--#8416 IS_INVALID_ORIGIN_EXISTS: of the origin ids {0} (a comma list), those no origin has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT ORIGIN_ID FROM ORIGIN)

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 15, 13 and 10: distribution lists, workflow teams and custom characteristics, through the CMaster gateway.</summary>
+    public class MasterSetupTests
+    {
+        private static string Unique(string sPrefix)
+        {
+            return sPrefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        private static DataRequest Request(string sToken, params (string, object)[] aoProperties)
+        {
+            return new DataRequest { Token = sToken, objectProperties = aoProperties.Select(p => new ObjectProperty { PROPERTY = p.Item1, PROPERTY_VALUE = p.Item2 }).ToList() };
+        }
+
+        private static void AssertSucceeded(ProcessResponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+
+        private static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        private static object Scalar(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+        }
+
+        private static int AdminUserId()
+        {
+            return Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
+        }
+
+        #region Job 15: distribution lists
+
+        private static ProcessResponse CreateDistributionList(string sToken, DistributonList oList)
+        {
+            return new GateWay.CMaster().CreateDistributionList(new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { oList } });
+        }
+
+        [Fact]
+        public void DistributionListCreatedWithAUserIsReadBackWithItsMember()
+        {
+            string sToken = TestSession.Open(9800);
+            string sName = Unique("DL");
+            DistributonList oList = new DistributonList
+            {
+                PROCESS_ID = 1,
+                dlHeader = new DlHeader { DL_CODE = sName, DL_DESC = sName, OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Master, OBJECT_ID = 0, DL_TYPE = (int)CEnumerator.DistributionListType.Manual, DL_CATEGORY = 1 },
+                dlUsers = new List<DlUser> { new DlUser { OPERATION_ID = 0, USER_ID = AdminUserId(), SL_NO = 1 } }
+            };
+            AssertSucceeded(CreateDistributionList(sToken, oList));
+            int iListId = oList.dlHeader.DL_ID.Value;
+
+            DataResponse oDetails = new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("DL_ID", iListId)));
+            AssertSucceeded(oDetails);
+            Assert.Equal(sName, Field(oDetails.DataList["DL_DETAILS"].Single(), "DL_DESC").ToString());
+            List<BaseDataType> oMember = oDetails.DataList["DL_USER"].Single();
+            Assert.Equal("ADMIN", Field(oMember, "LOGIN_NAME").ToString());
+            Assert.Empty(oDetails.DataList["DL_USER_GROUPS"]);
+        }
+
+        [Fact]
+        public void DistributionListIsRefusedForATakenNameAndAnUnknownUser()
+        {
+            string sToken = TestSession.Open(9801);
+            string sName = Unique("DL");
+            DlHeader oHeader = new DlHeader { DL_DESC = sName, OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Master, OBJECT_ID = 0, DL_TYPE = (int)CEnumerator.DistributionListType.Manual };
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 1, dlHeader = oHeader }));
+
+            DistributonList oAgain = new DistributonList
+            {
+                PROCESS_ID = 2,
+                dlHeader = new DlHeader { DL_DESC = sName, OBJECT_TYPE = oHeader.OBJECT_TYPE, OBJECT_ID = 0, DL_TYPE = oHeader.DL_TYPE },
+                dlUsers = new List<DlUser> { new DlUser { OPERATION_ID = 0, USER_ID = 987654 } }
+            };
+            ProcessResponse oRefused = CreateDistributionList(sToken, oAgain);
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            string sErrors = string.Join(" ", oRefused.ProcessDetails[0].Errors);
+            Assert.Contains("A distribution list with this name exists already", sErrors);
+            Assert.Contains("These users do not exist: (987654)", sErrors);
+            Assert.Null(oAgain.dlHeader.DL_ID);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DISTRIBUTION_LIST WHERE DL_DESC = {0}", sName)));
+        }
+
+        #endregion
+
+        #region Job 10: custom characteristics
+
+        private static ProcessResponse CreateCharacteristic(string sToken, CustomCharMaster oCharacteristic)
+        {
+            return new GateWay.CMaster().CreateCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oCharacteristic } });
+        }
+
+        [Fact]
+        public void CharacteristicCreatedGetsItsOwnFieldAndIsReadBack()
+        {
+            string sToken = TestSession.Open(9820);
+            string sName = Unique("Grade").Replace(" ", "");
+            CustomCharMaster oCharacteristic = new CustomCharMaster
+            {
+                PROCESS_ID = 1, CHAR_NAME = sName, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20,
+                CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, DEFAULT_VALUE = "B"
+            };
+            AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+            int iCharId = oCharacteristic.CHAR_ID.Value;
+
+            DataResponse oDetails = new GateWay.CMaster().GetCustomCharMasterDetails(Request(sToken, ("CHAR_ID", (long)iCharId)));
+            AssertSucceeded(oDetails);
+            List<BaseDataType> oRow = oDetails.DataList["Characters"].Single();
+            Assert.Equal(sName, Field(oRow, "CHAR_NAME").ToString());
+            Assert.Equal("CHAR_" + iCharId, Field(oRow, "FIELD_NAME").ToString());
+            Assert.Equal(20, Convert.ToInt32(Field(oRow, "FIELD_SIZE")));
+            Assert.Equal("B", Field(oRow, "DEFAULT_VALUE").ToString());
+            Assert.NotEmpty(oDetails.DataList["DataType"]);
+        }
+
+        [Fact]
+        public void CharacteristicIsRefusedForATakenNameOrABadNameAndSize()
+        {
+            string sToken = TestSession.Open(9821);
+            string sName = Unique("Class").Replace(" ", "");
+            AssertSucceeded(CreateCharacteristic(sToken, new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = sName, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, FIELD_SIZE = 5, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer }));
+
+            ProcessResponse oTaken = CreateCharacteristic(sToken, new CustomCharMaster { PROCESS_ID = 2, CHAR_NAME = sName, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, FIELD_SIZE = 5, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer });
+            Assert.Equal((int)ReturnCode.Failure, oTaken.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("A characteristic with this name exists already", string.Join(" ", oTaken.ProcessDetails[0].Errors));
+
+            ProcessResponse oBad = CreateCharacteristic(sToken, new CustomCharMaster { PROCESS_ID = 3, CHAR_NAME = "Grade, class", DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, FIELD_SIZE = 16, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, DEFAULT_VALUE = "1.5" });
+            string sErrors = string.Join(" ", oBad.ProcessDetails[0].Errors);
+            Assert.Contains("has a comma", sErrors);
+            Assert.Contains("at most 15 digits", sErrors);
+            Assert.Contains("An integer has no decimals", sErrors);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CHAR_MSTR WHERE CHAR_NAME IN ({0}, {1})", sName, "Grade, class")));
+        }
+
+        #endregion
+    }
+}
