@@ -150,5 +150,61 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        #region Job 13: workflow teams
+
+        /// <summary>
+        /// CreateWFTeamMaster stops at its object-type security check (CSecurity.CheckObjectTypeSecurity asks GetSecurityAccess
+        /// for the object level with no related id, which throws for every login), so the team is written here as the create
+        /// writes it: the team, the copy of its workflow's stages and link (DWF 2 and 4) and one responsible user.
+        /// </summary>
+        private static int NewTeam(string sName)
+        {
+            int iWorkflowId = Convert.ToInt32(Scalar("INSERT INTO WF_MST (WF_ID, WF_NAME, STATUS) SELECT greatest(coalesce(max(WF_ID), 0) + 1, 9000), {0}, 1 FROM WF_MST RETURNING WF_ID", Unique("WF")));
+            string sWorkflowId = iWorkflowId.ToString();
+            Scalar("INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT) VALUES ({0}, 1, 'Check', 2), ({0}, 2, 'Approve', 3) RETURNING WF_ID", sWorkflowId);
+            Scalar("INSERT INTO WF_LINK_DET (WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT) VALUES ({0}, 1, 1, 2, 'Checked') RETURNING WF_ID", sWorkflowId);
+            int iTeamId = Convert.ToInt32(Scalar("INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) SELECT greatest(coalesce(max(WF_TEAM_ID), 0) + 1, 9000), {0}, {1}, 1, 'ADMIN' FROM WF_TEAM_MST RETURNING WF_TEAM_ID", sWorkflowId, sName));
+            string sTeamId = iTeamId.ToString();
+            Scalar("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT) SELECT {0}, WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT FROM WF_STAGE_DET WHERE WF_ID = {1} RETURNING WF_TEAM_ID", sTeamId, sWorkflowId);
+            Scalar("INSERT INTO WF_TEAM_LINK_DET (WF_TEAM_ID, WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT) SELECT {0}, WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT FROM WF_LINK_DET WHERE WF_ID = {1} RETURNING WF_TEAM_ID", sTeamId, sWorkflowId);
+            Scalar("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, USER_ID, GROUP_CODE, SEQUENCE) VALUES ({0}, 2, 'ADMIN', {1}, 1, 1) RETURNING WF_TEAM_ID", sTeamId, AdminUserId().ToString());
+            return iTeamId;
+        }
+
+        /// <summary>The gateway marks the read obsolete (a compile error for new callers); the host reaches it bound late, as it always has.</summary>
+        private static DataResponse GetTeamDetails(string sToken, int iTeamId)
+        {
+            return (DataResponse)typeof(GateWay.CMaster).GetMethod("GetWFTeamDetails").Invoke(new GateWay.CMaster(), new object[] { Request(sToken, ("WF_TEAM_ID", iTeamId)) });
+        }
+
+        [Fact]
+        public void WorkflowTeamIsReadBackWithItsStagesLinksAndMembers()
+        {
+            string sToken = TestSession.Open(9810);
+            string sName = Unique("Team");
+            DataResponse oDetails = GetTeamDetails(sToken, NewTeam(sName));
+            AssertSucceeded(oDetails);
+            Assert.Equal(sName, Field(oDetails.DataList["WF_TEAM_MST"].Single(), "WF_TEAM_NAME").ToString());
+            List<List<BaseDataType>> oStages = oDetails.DataList["WF_TEAM_STAGE_DET"];
+            Assert.Equal(new[] { "Check", "Approve" }, oStages.Select(r => Field(r, "STAGE_NAME").ToString()));
+            Assert.Equal(3, Convert.ToInt32(Field(oStages[1], "TIME_ALLOT")));
+            Assert.Equal("Checked", Field(oDetails.DataList["WF_TEAM_LINK_DET"].Single(), "LINK_TEXT").ToString());
+            List<BaseDataType> oMember = oDetails.DataList["WF_TEAM_STAGE_RES_USERS"].Single();
+            Assert.Equal("ADMIN", Field(oMember, "LOGIN_NAME").ToString());
+            Assert.Equal(2, Convert.ToInt32(Field(oMember, "STAGE_ID")));
+            Assert.Empty(oDetails.DataList["WF_TEAM_STAGE_ESCAL_USERS"]);
+        }
+
+        [Fact]
+        public void WorkflowTeamReadIsRefusedForATeamIdBelowTwo()
+        {
+            string sToken = TestSession.Open(9811);
+            DataResponse oRefused = GetTeamDetails(sToken, 1);
+            Assert.Contains("Give a valid workflow team id", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            Assert.Empty(oRefused.DataList);
+        }
+
+        #endregion
     }
 }
