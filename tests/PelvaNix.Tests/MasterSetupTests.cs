@@ -98,6 +98,24 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DISTRIBUTION_LIST WHERE DL_DESC = {0}", sName)));
         }
 
+        [Fact]
+        public void PersonalDistributionListIsKeptToItsOwnerAndListedByOwner()
+        {
+            string sToken = TestSession.Open(9802);
+            int iAdminId = AdminUserId();
+            DistributonList oOthers = new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_DESC = Unique("Mine"), OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Project, OBJECT_ID = iAdminId + 1000 } };
+            ProcessResponse oRefused = CreateDistributionList(sToken, oOthers);
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("The distribution list data is not valid", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+
+            string sName = Unique("Mine");
+            DistributonList oOwn = new DistributonList { PROCESS_ID = 2, dlHeader = new DlHeader { DL_DESC = sName, OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Project, OBJECT_ID = iAdminId } };
+            AssertSucceeded(CreateDistributionList(sToken, oOwn));
+            DataResponse oMine = new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("OBJECT_TYPE", (int)CEnumerator.SecurityEunm.Project), ("OBJECT_ID", iAdminId)));
+            Assert.Contains(sName, oMine.DataList["DL_DETAILS"].Select(r => Field(r, "DL_DESC").ToString()));
+            Assert.Equal(0, Convert.ToInt32(Field(oMine.DataList["DL_DETAILS"].Single(r => Field(r, "DL_DESC").ToString() == sName), "DL_TYPE")));
+        }
+
         #endregion
 
         #region Job 10: custom characteristics
