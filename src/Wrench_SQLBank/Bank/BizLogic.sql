@@ -14,3 +14,19 @@ SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKA
 WHERE W.WBS_ID = {0}
 --#1 MEETING_GET_NEXT_ID (CMeeting.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
+--#8409 IS_WF_ID_EXISTS: the workflow design {0} and its status
+SELECT WF_ID, WF_NAME, STATUS FROM WF_MST WHERE WF_ID = {0}
+--#8415 IS_WF_STAGE_EXISTS_FOR_WF_ID: the stages of workflow design {0}
+SELECT WF_ID, STAGE_ID, STAGE_NAME FROM WF_STAGE_DET WHERE WF_ID = {0}
+--#8408 IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID: the links between the stages of workflow design {0}
+SELECT WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID FROM WF_LINK_DET WHERE WF_ID = {0}
+--#8405 IS_USERS_EXISTS: of the user ids {0} (a comma list), those no user has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT USER_ID FROM USER_MSTR WHERE isnull(IS_DELETED, 0) = 0)
+--#8404 IS_INVALID_USERS_EXISTS: of the user ids {0} (a comma list), those of a disabled user
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM IN (SELECT USER_ID FROM USER_MSTR WHERE isnull(USERDISABLED, 0) <> 0)
+--#8402 IS_GROUP_CODES_EXISTS: of the group codes {0} (a comma list), those no user group has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT GROUP_CODE FROM USER_GROUP_MSTR)
+--#8401 IS_CALENDAR_IDS_EXISTS: of the calendar ids {0} (a comma list), those no calendar has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT CALENDAR_ID FROM CALENDAR_MASTER)
+--#8416 IS_INVALID_ORIGIN_EXISTS: of the origin ids {0} (a comma list), those no origin has
+SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT ORIGIN_ID FROM ORIGIN)
