@@ -195,3 +195,18 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     LOGIN_ON             timestamp,
     IP_ADDRESS           varchar(64)
 );
+
+-- Mail: the mail operations and their system mail settings (CMail.ConfigureMailSettings/GetMailSettings) ----------------
+CREATE TABLE MAIL_OPERATIONS (
+    MAIL_OPERATION_ID        integer PRIMARY KEY,
+    MAIL_OPERATION_NAME      varchar(200) NOT NULL,
+    MAIL_SUBJECT             varchar(400),
+    ENABLE_INT_MAIL          integer NOT NULL DEFAULT 1,
+    ENABLE_EXT_MAIL          integer NOT NULL DEFAULT 0,
+    IMMEDIATE_EXT_MAIL_REQD  integer NOT NULL DEFAULT 0,
+    ENABLE_SMS               integer NOT NULL DEFAULT 0,
+    ENABLE_SUBJECT_PREFIX    integer NOT NULL DEFAULT 0,
+    ENABLE_LINK_IN_INT_MAIL  integer NOT NULL DEFAULT 0,
+    ENABLE_LINK_IN_EXT_MAIL  integer NOT NULL DEFAULT 0
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SUBJECT_PREFIX varchar(100);

@@ -461,9 +461,8 @@ namespace PelvaNix
                         oParms.Add(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.ENGINE, 1001, asParms));
                     }
                 }
-                // Statement 1007 wraps the collected statements. With an empty settings list and
-                // no prefix, it still runs, with an empty parameter list.
-                eReturnCode = oDbManager.ExecuteSQL(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.ENGINE, 1007, oParms));
+                // Statement 1007 wraps each collected statement; they run all or none.
+                eReturnCode = oDbManager.ExecuteSQL(oParms.ConvertAll(s => Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.ENGINE, 1007, new List<string> { s })));
 
             }
             catch (Exception e)

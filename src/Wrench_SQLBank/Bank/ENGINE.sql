@@ -1,0 +1,10 @@
+--#36 system mail settings of one mail operation ({0}), or of all with -1
+SELECT MAIL_OPERATION_ID, MAIL_OPERATION_NAME, MAIL_SUBJECT, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD, ENABLE_SMS,
+       ENABLE_SUBJECT_PREFIX, ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL
+FROM MAIL_OPERATIONS WHERE ({0} = -1 OR MAIL_OPERATION_ID = {0}) ORDER BY MAIL_OPERATION_ID
+--#1001 the mail subject prefix of the system ({0}: SET list)
+UPDATE SYS_CONFIG SET {0}
+--#1007 one statement of a mail-settings save
+{0}
+--#1013 the system mail settings of a mail operation ({0}: SET list, {1}: mail operation id)
+UPDATE MAIL_OPERATIONS SET {0} WHERE MAIL_OPERATION_ID = {1}
