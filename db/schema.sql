@@ -210,3 +210,49 @@ CREATE TABLE MAIL_OPERATIONS (
     ENABLE_LINK_IN_EXT_MAIL  integer NOT NULL DEFAULT 0
 );
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SUBJECT_PREFIX varchar(100);
+
+-- Mail: the in-app mailbox (CMail.ProcessInternalMail writes it; GetMailList/GetMailDetails read it) ---------------------
+CREATE TABLE MAIL_BOX (
+    MAIL_ID             integer PRIMARY KEY,
+    MAIL_FROM           varchar(100) NOT NULL,
+    SUBJECT             varchar(1000),
+    MESSAGE             text,
+    MESSAGE_FILE_ID     integer,
+    MESSAGE_CONTENT_ID  integer,
+    DATE_SENT           timestamp NOT NULL DEFAULT getdate(),
+    OBJECT_ID           integer,
+    OBJECT_TYPE         integer,
+    OBJECT_SUB_ID       integer,
+    PRIORITY            integer,
+    HAS_ATTACHMENT      integer NOT NULL DEFAULT 0,
+    POP_STATUS          integer NOT NULL DEFAULT 0,
+    OPERATION_ID        integer,
+    SUB_OPERATION_ID    integer,
+    SERVER_ID           integer,
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0
+);
+CREATE TABLE MAIL_RECIPIENTS (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    MAIL_TO             varchar(100) NOT NULL,
+    FOLDER_ID           integer,
+    MAIL_MODE           integer,
+    MAIL_STATUS         integer NOT NULL DEFAULT 0,
+    NOTIFICATION_STATUS integer NOT NULL DEFAULT 0,
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0,
+    SL_NO               integer
+);
+CREATE TABLE MAIL_RECIPIENTS_EXTERNAL (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    EXTERNAL_EMAIL_ID   varchar(400) NOT NULL,
+    MAIL_MODE           integer,
+    MAIL_STATUS         integer NOT NULL DEFAULT 0,
+    REMARKS             varchar(2000),
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0,
+    SL_NO               integer
+);
+CREATE TABLE MAIL_ATTACHMENTS (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    IDOC_ID             integer,
+    REV_NO              varchar(20),
+    WRENCH_DOC          integer NOT NULL DEFAULT 1
+);

@@ -104,7 +104,7 @@ namespace Wrench_Utilities
                 {
                     oRows.Add(oTable.Columns.Cast<DataColumn>().Select(c => new BaseDataType
                     {
-                        FieldName = c.ColumnName,
+                        FieldName = c.ColumnName.ToUpperInvariant(), // PostgreSQL folds unquoted names to lower case; the callers read them upper-case
                         Value = oRow[c] == DBNull.Value ? null : oRow[c],
                         ValueType = (int)KindOf(c.DataType)
                     }).ToList());

@@ -77,5 +77,43 @@ namespace PelvaNix.Tests
             Assert.NotEqual(1, oLink.ProcessDetails.Last().ProcessStatus);
             Assert.Equal("1", ReadSettings(sToken, 95021)["ENABLE_INT_MAIL"].ToString());
         }
+            private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO MAIL_BOX (MAIL_ID, MAIL_FROM, SUBJECT, MESSAGE, OPERATION_ID) VALUES ({0}, 'ADMIN', {1}, {2}, 14)",
+                          Parameter = new List<string> { iMailId.ToString(), sSubject, sMessage } },
+                new SQL { Query = "INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES ({0}, {1}, 1, 1)",
+                          Parameter = new List<string> { iMailId.ToString(), sTo } }
+            });
+        }
+
+        [Fact]
+        public void StoredMailIsListedForItsRecipientAndOpensWithItsBody()
+        {
+            string sToken = TestSession.Open(9503);
+            StoreMail(95031, "Mailbox test 95031", "Body of mail 95031", "ADMIN");
+            StoreMail(95032, "Mailbox test 95032", "Body of mail 95032", "SOMEONE.ELSE");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN" });
+            DataResponse oListed = oMail.GetMailList(oList);
+            List<string> oSubjects = oListed.DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName.ToUpperInvariant() == "SUBJECT").Value).ToList();
+            Assert.Contains("Mailbox test 95031", oSubjects);
+            Assert.DoesNotContain("Mailbox test 95032", oSubjects);
+
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 95031 }) });
+            DataResponse oOpened = oMail.GetMailDetails(oDetails);
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Dictionary<string, object> oHeader = oOpened.DataList["MAIL_BOX"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
+            Assert.Equal("Body of mail 95031", oHeader["MESSAGE"].ToString());
+            Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
+        }
     }
 }
