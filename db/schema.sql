@@ -256,3 +256,29 @@ CREATE TABLE MAIL_ATTACHMENTS (
     REV_NO              varchar(20),
     WRENCH_DOC          integer NOT NULL DEFAULT 1
 );
+
+-- Genealogy: the classification tree (CGenealogy) ------------------------------------------------------------------------
+CREATE TABLE GENEALOGY (
+    GENO_KEY            integer PRIMARY KEY,
+    PARENT_GENO_KEY     integer REFERENCES GENEALOGY (GENO_KEY),
+    OBJECT              integer NOT NULL,
+    LEVEL_NUMBER        integer NOT NULL DEFAULT 0,
+    LEVEL_CODE          varchar(100) NOT NULL,
+    LEVEL_DESCRIPTION   varchar(400),
+    DISP_ORDER          integer,
+    ACCESS_TYPE         integer,
+    CREATED_ON          timestamp NOT NULL DEFAULT getdate()
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_GENO_KEY integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
+    OPERATION_LOG_ID    integer PRIMARY KEY,
+    OPERATION_TYPE      integer NOT NULL,
+    MASTER_ID           integer NOT NULL,
+    OBJECT_ID           integer,
+    USER_ID             integer,
+    LOG_TIME            timestamp,
+    DESCRIPTION         varchar(2000),
+    IP_ADDRESS          varchar(64)
+);

@@ -70,8 +70,7 @@ namespace PelvaNix
                 // from a different counter table.
                 sServerID = "NATIVE_SERVER_ID";
                 sTable = "SYS_COUNTERS";
-                // An identifier with no branch here leaves sColumn empty, and the empty column
-                // name is still passed to the counter query.
+                // An identifier with no branch here takes the SYS_COUNTERS column NEXT_<identifier>.
                 if (eIdentifiers == CEnumerator.Utilities.Identifiers.CustomViewId)
                 {
                     sColumn = "NEXT_CUSTOM_VIEW_ID";
@@ -236,6 +235,7 @@ namespace PelvaNix
                     sColumn = "NEXT_MENU_SETTINGS_ID";
                 }
 
+                if (sColumn.Length == 0) sColumn = "NEXT_" + eIdentifiers.ToString().ToUpperInvariant();
                 poParam = new List<string>();
                 poParam.Add(sTable);
                 poParam.Add(sColumn);

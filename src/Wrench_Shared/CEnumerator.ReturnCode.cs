@@ -441,7 +441,7 @@ namespace Wrench_Shared
             NoResults = NoData,
             NO_RETURN_CODE = None,
             NoReturnCode = None,
-            NoReturnCodeSet = None,
+            NoReturnCodeSet = Failure,
             Normal = Success,
             NoRollBack = Failure,
             NoRows = NoData,

@@ -1,0 +1,4 @@
+--#2 InheritOrExtendSecurityDetails: the genealogy level ({0}) whose settings a new child inherits
+SELECT GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, ACCESS_TYPE FROM GENEALOGY WHERE GENO_KEY = {0}
+--#13 the parent level ({0}) of a new genealogy level
+SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}

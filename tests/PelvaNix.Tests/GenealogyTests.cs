@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Genealogy;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 68: genealogy levels created under a parent level and read back.</summary>
+    public class GenealogyTests
+    {
+        private static CGenealogy Open(int iLoginId, out CBaton oBaton)
+        {
+            string sToken = TestSession.Open(iLoginId);
+            oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            return new CGenealogy(ref oBaton);
+        }
+
+        /// <summary>A root level of task genealogy, as an installation has before levels are added under it.</summary>
+        private static void AddRoot(int iGenoKey)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
+            {
+                Query = "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}, {1}, 1, {2}, 'Root')",
+                Parameter = new List<string> { iGenoKey.ToString(), ((int)CEnumerator.Objects.TASK).ToString(), "ROOT" + iGenoKey }
+            } });
+        }
+
+        [Fact]
+        public void LevelCreatedUnderAParentIsListedAndReadBack()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(9581, out oBaton);
+            AddRoot(95811);
+
+            Genealogy oLevel = new Genealogy { PARENT_GENO_KEY = 95811, LEVEL_CODE = "civil", LEVEL_DESCRIPTION = "Civil works" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oLevel, false));
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (int)CEnumerator.Objects.TASK });
+            DataResponse oListed = new DataResponse();
+            oGenealogy.GetGenealogyList(oList, ref oListed);
+            List<Dictionary<string, object>> oRows = oListed.DataList["GENEALOGY_LIST"].Select(r => r.ToDictionary(x => x.FieldName, x => (object)x.Value)).ToList();
+            Assert.Contains(oRows, r => r["GENO_KEY"].ToString() == oLevel.GENO_KEY.ToString() && r["PARENT_GENO_KEY"].ToString() == "95811");
+
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oLevel.GENO_KEY.Value });
+            DataResponse oRead = new DataResponse();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+            Dictionary<string, object> oRow = oRead.DataList["GENEALOGY_DETAILS"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal("CIVIL", oRow["LEVEL_CODE"].ToString());
+            Assert.Equal("Civil works", oRow["LEVEL_DESCRIPTION"].ToString());
+            Assert.Equal("2", oRow["LEVEL_NUMBER"].ToString());
+        }
+
+        [Fact]
+        public void DuplicateCodeUnderTheSameParentIsRefusedAndNotStored()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(9582, out oBaton);
+            AddRoot(95821);
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(new Genealogy { PARENT_GENO_KEY = 95821, LEVEL_CODE = "DUP", LEVEL_DESCRIPTION = "First" }, false));
+
+            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = 95821, LEVEL_CODE = "DUP", LEVEL_DESCRIPTION = "Second" };
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
+            Assert.Null(oSecond.GENO_KEY);
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("already exists"));
+            CBaton oReader = new CBaton();
+            DataSet oWhere = null;
+            Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "PARENT_GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, "95821");
+            Assert.Equal(1, new CDBManager(ref oReader).GetRowCount("GENEALOGY", "GENO_KEY", oWhere));
+        }
+    }
+}
