@@ -282,3 +282,38 @@ CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
     DESCRIPTION         varchar(2000),
     IP_ADDRESS          varchar(64)
 );
+
+-- Personal folders (CPersonalFolder) -----------------------------------------------------------------------------------
+CREATE TABLE PERSONAL_FOLDER (
+    FOLDER_ID           integer PRIMARY KEY,
+    PARENT_FOLDER_ID    integer,
+    FOLDER_NAME         varchar(300) NOT NULL,
+    FOLDER_STRING       varchar(4000),
+    LEVEL_NUMBER        integer,
+    OBJECT_TYPE         integer,
+    OBJECT_SUB_TYPE     integer NOT NULL DEFAULT -1,
+    VIEW_MODE           integer,
+    RULE_EXTERNAL       text,
+    RULE_INTERNAL       text,
+    SYS_CRITERIA_ID     integer,
+    CUST_CRITERIA_ID    integer,
+    COUNT_REQURIED      integer NOT NULL DEFAULT 0,
+    BULK_OPERATION_ID   integer,
+    CREATED_ON          timestamp,
+    CREATED_USER_ID     integer,
+    LAST_EDITED_ON      timestamp,
+    LAST_EDITED_USER_ID integer
+);
+CREATE TABLE PERSONAL_FOLDER_PUBLISH (
+    FOLDER_ID           integer NOT NULL REFERENCES PERSONAL_FOLDER (FOLDER_ID),
+    OBJECT_TYPE         integer NOT NULL,
+    OBJECT_ID           integer NOT NULL,
+    CAN_MANAGE          integer NOT NULL DEFAULT 0
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PERSONAL_FOLDER integer NOT NULL DEFAULT 0;
+CREATE TABLE PERSONAL_FOLDER_SYS_CRITERIA (
+    SYS_CRITERIA_ID     integer PRIMARY KEY,
+    OBJECT_TYPE         integer NOT NULL,
+    SYS_CRITERIA_NAME   varchar(200) NOT NULL,
+    IS_VISIBLE          integer NOT NULL DEFAULT 1
+);
