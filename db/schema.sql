@@ -196,10 +196,11 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     IP_ADDRESS           varchar(64)
 );
 
--- Mail: the mail operations and their system mail settings (CMail.ConfigureMailSettings/GetMailSettings) ----------------
-CREATE TABLE MAIL_OPERATIONS (
-    MAIL_OPERATION_ID        integer PRIMARY KEY,
-    MAIL_OPERATION_NAME      varchar(200) NOT NULL,
+-- Mail: the system mail settings of each mail operation (OPERATION_ID: CMail.ConfigureMailSettings/GetMailSettings call it
+-- MAIL_OPERATION_ID, CMail.ProcessInternalMail reads it as OPERATION_ID) ----------------------------------------------
+CREATE TABLE MAIL_SETTINGS_SYS (
+    OPERATION_ID             integer PRIMARY KEY,
+    OPERATION_NAME           varchar(200) NOT NULL,
     MAIL_SUBJECT             varchar(400),
     ENABLE_INT_MAIL          integer NOT NULL DEFAULT 1,
     ENABLE_EXT_MAIL          integer NOT NULL DEFAULT 0,

@@ -16,7 +16,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = new CBaton();
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
             {
-                Query = "INSERT INTO MAIL_OPERATIONS (MAIL_OPERATION_ID, MAIL_OPERATION_NAME) VALUES ({0}, {1})",
+                Query = "INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME) VALUES ({0}, {1})",
                 Parameter = new List<string> { iMailOperationId.ToString(), "Test operation " + iMailOperationId }
             } });
         }
