@@ -77,7 +77,25 @@ namespace PelvaNix.Tests
             Assert.NotEqual(1, oLink.ProcessDetails.Last().ProcessStatus);
             Assert.Equal("1", ReadSettings(sToken, 95021)["ENABLE_INT_MAIL"].ToString());
         }
-            private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
+            [Fact]
+        public void SystemMailSettingsAreRefusedToAUserWhoIsNotTheAdministrator()
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {1}, 'en-US')", Parameter = new List<string> { "MAIL.USER.9504", "Mail user" } },
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (9504, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { "MAIL.USER.9504" } }
+            });
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", "9504", "MAIL.USER.9504", "127.0.0.1", "");
+            AddMailOperation(95041);
+
+            ProcessResponse oRefused = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95041, 0));
+            Assert.NotEqual(1, oRefused.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oRefused.ProcessDetails.Last().Errors, e => e.Contains("administrator"));
+            Assert.Equal("1", ReadSettings(TestSession.Open(9505), 95041)["ENABLE_INT_MAIL"].ToString());
+        }
+
+        private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
         {
             CBaton oBaton = new CBaton();
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>

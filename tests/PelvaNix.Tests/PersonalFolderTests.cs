@@ -63,5 +63,18 @@ namespace PelvaNix.Tests
             Assert.Equal("Mine 95611-->Reports 95611", oHeader["FOLDER_STRING"].ToString());
             Assert.Equal("2", oHeader["LEVEL_NUMBER"].ToString());
         }
+            [Fact]
+        public void DetailsRequestWithoutFetchModeIsRefused()
+        {
+            string sToken = TestSession.Open(9562);
+            AddOwnFolder(95621);
+            DataRequest oRequest = new DataRequest { Token = sToken };
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "FOLDER_ID", PROPERTY_VALUE = 95621L });
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "PERSONAL_FOLDER_PROPERTIES", PROPERTY_VALUE = JArray.FromObject(new[] { 2 }) });
+            DataResponse oRead = new GateWay.CPersonalFolder().GetPersonalFolderDetails(oRequest);
+            Assert.Equal(-1, oRead.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oRead.ProcessDetails.Last().Errors, e => e.Contains("fetch mode"));
+            Assert.False(oRead.DataList.ContainsKey("PERSONAL_FOLDER_HEADER"));
+        }
     }
 }
