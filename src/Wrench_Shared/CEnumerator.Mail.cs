@@ -278,11 +278,11 @@ namespace Wrench_Shared
                 BATCH = 1,
                 BatchMail = 2,
                 BatchMailId = 3,
-                EXT_MAIL_LOG = 4,
+                EXT_MAIL_LOG = EXT_MAIL_LOG_ID,
                 EXT_MAIL_LOG_ID = 5,
                 FETCH_MAIL_LOG_ID = 6,
-                MAIL = 7,
-                MAIL_FETCH_LOG = 8,
+                MAIL = MAIL_ID,
+                MAIL_FETCH_LOG = FETCH_MAIL_LOG_ID,
                 MAIL_ID = 9,
                 MailLog = 10,
             }
@@ -703,7 +703,7 @@ namespace Wrench_Shared
             {
                 Event = 1,
                 SYSTEM = 2,
-                System = SYSTEM,
+                System = USER, // IsMailRequired reads the per-user (login) settings under this name
                 USER = 3,
             }
             /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>
