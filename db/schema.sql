@@ -1222,3 +1222,150 @@ CREATE TABLE IF NOT EXISTS CUSTOM_CHAR_MSTR (
     TABLE_ID             integer,
     QUERY                text
 );
+
+-- Mail: the system mail settings of each mail operation (OPERATION_ID: CMail.ConfigureMailSettings/GetMailSettings call it
+-- MAIL_OPERATION_ID, CMail.ProcessInternalMail reads it as OPERATION_ID) ----------------------------------------------
+CREATE TABLE MAIL_SETTINGS_SYS (
+    OPERATION_ID             integer PRIMARY KEY,
+    OPERATION_NAME           varchar(200) NOT NULL,
+    MAIL_SUBJECT             varchar(400),
+    ENABLE_INT_MAIL          integer NOT NULL DEFAULT 1,
+    ENABLE_EXT_MAIL          integer NOT NULL DEFAULT 0,
+    IMMEDIATE_EXT_MAIL_REQD  integer NOT NULL DEFAULT 0,
+    ENABLE_SMS               integer NOT NULL DEFAULT 0,
+    ENABLE_SUBJECT_PREFIX    integer NOT NULL DEFAULT 0,
+    ENABLE_LINK_IN_INT_MAIL  integer NOT NULL DEFAULT 0,
+    ENABLE_LINK_IN_EXT_MAIL  integer NOT NULL DEFAULT 0
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SUBJECT_PREFIX varchar(100);
+
+-- Mail: the in-app mailbox (CMail.ProcessInternalMail writes it; GetMailList/GetMailDetails read it) ---------------------
+CREATE TABLE MAIL_BOX (
+    MAIL_ID             integer PRIMARY KEY,
+    MAIL_FROM           varchar(100) NOT NULL,
+    SUBJECT             varchar(1000),
+    MESSAGE             text,
+    MESSAGE_FILE_ID     integer,
+    MESSAGE_CONTENT_ID  integer,
+    DATE_SENT           timestamp NOT NULL DEFAULT getdate(),
+    OBJECT_ID           integer,
+    OBJECT_TYPE         integer,
+    OBJECT_SUB_ID       integer,
+    PRIORITY            integer,
+    HAS_ATTACHMENT      integer NOT NULL DEFAULT 0,
+    POP_STATUS          integer NOT NULL DEFAULT 0,
+    OPERATION_ID        integer,
+    SUB_OPERATION_ID    integer,
+    SERVER_ID           integer,
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0
+);
+CREATE TABLE MAIL_RECIPIENTS (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    MAIL_TO             varchar(100) NOT NULL,
+    FOLDER_ID           integer,
+    MAIL_MODE           integer,
+    MAIL_STATUS         integer NOT NULL DEFAULT 0,
+    NOTIFICATION_STATUS integer NOT NULL DEFAULT 0,
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0,
+    SL_NO               integer
+);
+CREATE TABLE MAIL_RECIPIENTS_EXTERNAL (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    EXTERNAL_EMAIL_ID   varchar(400) NOT NULL,
+    MAIL_MODE           integer,
+    MAIL_STATUS         integer NOT NULL DEFAULT 0,
+    REMARKS             varchar(2000),
+    EXT_MAIL_PENDING    integer NOT NULL DEFAULT 0,
+    SL_NO               integer
+);
+CREATE TABLE MAIL_ATTACHMENTS (
+    MAIL_ID             integer NOT NULL REFERENCES MAIL_BOX (MAIL_ID),
+    IDOC_ID             integer,
+    REV_NO              varchar(20),
+    WRENCH_DOC          integer NOT NULL DEFAULT 1
+);
+
+-- Genealogy: the classification tree (CGenealogy) ------------------------------------------------------------------------
+CREATE TABLE GENEALOGY (
+    GENO_KEY            integer PRIMARY KEY,
+    PARENT_GENO_KEY     integer REFERENCES GENEALOGY (GENO_KEY),
+    OBJECT              integer NOT NULL,
+    LEVEL_NUMBER        integer NOT NULL DEFAULT 0,
+    LEVEL_CODE          varchar(100) NOT NULL,
+    LEVEL_DESCRIPTION   varchar(400),
+    DISP_ORDER          integer,
+    ACCESS_TYPE         integer,
+    CREATED_ON          timestamp NOT NULL DEFAULT getdate()
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_GENO_KEY integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
+    OPERATION_LOG_ID    integer PRIMARY KEY,
+    OPERATION_TYPE      integer NOT NULL,
+    MASTER_ID           integer NOT NULL,
+    OBJECT_ID           integer,
+    USER_ID             integer,
+    LOG_TIME            timestamp,
+    DESCRIPTION         varchar(2000),
+    IP_ADDRESS          varchar(64)
+);
+
+-- Personal folders (CPersonalFolder) -----------------------------------------------------------------------------------
+CREATE TABLE PERSONAL_FOLDER (
+    FOLDER_ID           integer PRIMARY KEY,
+    PARENT_FOLDER_ID    integer,
+    FOLDER_NAME         varchar(300) NOT NULL,
+    FOLDER_STRING       varchar(4000),
+    LEVEL_NUMBER        integer,
+    OBJECT_TYPE         integer,
+    OBJECT_SUB_TYPE     integer NOT NULL DEFAULT -1,
+    VIEW_MODE           integer,
+    RULE_EXTERNAL       text,
+    RULE_INTERNAL       text,
+    SYS_CRITERIA_ID     integer,
+    CUST_CRITERIA_ID    integer,
+    COUNT_REQURIED      integer NOT NULL DEFAULT 0,
+    BULK_OPERATION_ID   integer,
+    CREATED_ON          timestamp,
+    CREATED_USER_ID     integer,
+    LAST_EDITED_ON      timestamp,
+    LAST_EDITED_USER_ID integer
+);
+CREATE TABLE PERSONAL_FOLDER_PUBLISH (
+    FOLDER_ID           integer NOT NULL REFERENCES PERSONAL_FOLDER (FOLDER_ID),
+    OBJECT_TYPE         integer NOT NULL,
+    OBJECT_ID           integer NOT NULL,
+    CAN_MANAGE          integer NOT NULL DEFAULT 0
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PERSONAL_FOLDER integer NOT NULL DEFAULT 0;
+CREATE TABLE PERSONAL_FOLDER_SYS_CRITERIA (
+    SYS_CRITERIA_ID     integer PRIMARY KEY,
+    OBJECT_TYPE         integer NOT NULL,
+    SYS_CRITERIA_NAME   varchar(200) NOT NULL,
+    IS_VISIBLE          integer NOT NULL DEFAULT 1
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ALLOW_INTERNAL_MAIL integer NOT NULL DEFAULT 1;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ALLOW_EXTERNAL_MAIL integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS CONFIG_MAIL (NEXT_MAIL_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE CONFIG_MAIL ADD COLUMN IF NOT EXISTS NEXT_MAIL_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE CONFIG_MAIL ADD COLUMN IF NOT EXISTS NEXT_EXT_MAIL_LOG_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE CONFIG_MAIL ADD COLUMN IF NOT EXISTS NEXT_FETCH_MAIL_LOG_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ALLOW_EXTERNAL_MAIL integer NOT NULL DEFAULT 1;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL integer NOT NULL DEFAULT 0;
+CREATE TABLE USER_MAIL_SETTINGS (
+    OPERATION_ID             integer NOT NULL,
+    LOGIN_NAME               varchar(100) NOT NULL,
+    USER_ID                  integer,
+    ENABLE_INT_MAIL          integer NOT NULL DEFAULT 1,
+    ENABLE_EXT_MAIL          integer NOT NULL DEFAULT 0,
+    IMMEDIATE_EXT_MAIL_REQD  integer NOT NULL DEFAULT 0,
+    PRIMARY KEY (OPERATION_ID, LOGIN_NAME)
+);
+CREATE TABLE MAIL_FOLDER_RULES (
+    LOGIN_NAME          varchar(100) NOT NULL,
+    FROM_LOGIN_NAME     varchar(100) NOT NULL,
+    FOLDER_ID           integer NOT NULL,
+    PRIMARY KEY (LOGIN_NAME, FROM_LOGIN_NAME)
+);
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS THREAD_ID integer;

@@ -703,7 +703,7 @@ namespace Wrench_Shared
             {
                 Event = 1,
                 SYSTEM = 2,
-                System = SYSTEM,
+                System = USER, // IsMailRequired reads the per-user (login) settings under this name
                 USER = 3,
             }
             /// <summary>MailSubOperation values as the callers name them; spellings of one name are aliases.</summary>

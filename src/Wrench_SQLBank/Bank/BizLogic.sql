@@ -30,3 +30,7 @@ SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT GROUP_
 SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT CALENDAR_ID FROM CALENDAR_MASTER)
 --#8416 IS_INVALID_ORIGIN_EXISTS: of the origin ids {0} (a comma list), those no origin has
 SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT ORIGIN_ID FROM ORIGIN)
+--#2 SQLGETMAILID: advances a mail counter ({0} table, {1} column) by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
+--#1 SQLGETMAILFOLDERINFO: the folder a recipient ({0}) files the mails of a sender ({1}) into
+SELECT FOLDER_ID FROM MAIL_FOLDER_RULES WHERE upper(LOGIN_NAME) = upper('{0}') AND upper(FROM_LOGIN_NAME) = upper('{1}')

@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Mail;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 63 and 64: mail settings through the gateway, and the in-app mailbox.</summary>
+    public class MailTests
+    {
+        private static void AddMailOperation(int iMailOperationId)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
+            {
+                Query = "INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME) VALUES ({0}, {1})",
+                Parameter = new List<string> { iMailOperationId.ToString(), "Test operation " + iMailOperationId }
+            } });
+        }
+
+        private static ConfigMailSettingRequest SettingRequest(string sToken, int iMailOperationId, int iLinkInIntMail)
+        {
+            return new ConfigMailSettingRequest
+            {
+                Token = sToken,
+                configMailSettings = new List<ConfigMailSettings> { new ConfigMailSettings
+                {
+                    PROCESS_ID = 1,
+                    mailSettings = new List<MailSetting> { new MailSetting
+                    {
+                        MAIL_OPERATION_ID = iMailOperationId, OPERATION_ID = 0, ENABLE_INT_MAIL = "0", ENABLE_EXT_MAIL = "1",
+                        IMMEDIATE_EXT_MAIL_REQD = "1", ENABLE_SMS = "0", ENABLE_SUBJECT_PREFIX = "1",
+                        ENABLE_LINK_IN_INT_MAIL = iLinkInIntMail, ENABLE_LINK_IN_EXT_MAIL = 0
+                    } }
+                } }
+            };
+        }
+
+        private static Dictionary<string, object> ReadSettings(string sToken, int iMailOperationId)
+        {
+            DataRequest oRequest = new DataRequest { Token = sToken };
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_OPERATION_ID", PROPERTY_VALUE = iMailOperationId.ToString() });
+            DataResponse oResponse = new GateWay.CMail().GetMailSettings_System(oRequest);
+            Assert.Equal(1, oResponse.ProcessDetails.Last().ProcessStatus);
+            return oResponse.DataList["MailSettings"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
+        }
+
+        [Fact]
+        public void SystemMailSettingsAreSavedAndReadBackThroughTheGateway()
+        {
+            string sToken = TestSession.Open(9501);
+            AddMailOperation(95011);
+
+            ProcessResponse oSaved = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95011, 0));
+            Assert.Equal(1, oSaved.ProcessDetails.Last().ProcessStatus);
+
+            Dictionary<string, object> oRow = ReadSettings(sToken, 95011);
+            Assert.Equal("0", oRow["ENABLE_INT_MAIL"].ToString());
+            Assert.Equal("1", oRow["ENABLE_EXT_MAIL"].ToString());
+            Assert.Equal("1", oRow["IMMEDIATE_EXT_MAIL_REQD"].ToString());
+        }
+
+        [Fact]
+        public void UnknownMailOperationOrLinkOnAnOperationWithoutLinksIsRefusedAndNothingChanges()
+        {
+            string sToken = TestSession.Open(9502);
+            AddMailOperation(95021);
+
+            ProcessResponse oUnknown = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95029, 0));
+            Assert.NotEqual(1, oUnknown.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oUnknown.ProcessDetails.Last().Errors, e => e.Contains("mail operation id"));
+
+            ProcessResponse oLink = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95021, 1));
+            Assert.NotEqual(1, oLink.ProcessDetails.Last().ProcessStatus);
+            Assert.Equal("1", ReadSettings(sToken, 95021)["ENABLE_INT_MAIL"].ToString());
+        }
+            [Fact]
+        public void SystemMailSettingsAreRefusedToAUserWhoIsNotTheAdministrator()
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {1}, 'en-US')", Parameter = new List<string> { "MAIL.USER.9504", "Mail user" } },
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (9504, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { "MAIL.USER.9504" } }
+            });
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", "9504", "MAIL.USER.9504", "127.0.0.1", "");
+            AddMailOperation(95041);
+
+            ProcessResponse oRefused = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95041, 0));
+            Assert.NotEqual(1, oRefused.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oRefused.ProcessDetails.Last().Errors, e => e.Contains("administrator"));
+            Assert.Equal("1", ReadSettings(TestSession.Open(9505), 95041)["ENABLE_INT_MAIL"].ToString());
+        }
+
+        [Fact]
+        public void InternalMailSavedThroughMailOperationsReachesItsRecipientsMailbox()
+        {
+            string sToken = TestSession.Open(9506);
+            AddMailOperation(95061);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+
+            System.Data.DataSet oInput = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
+            System.Data.DataRow oMain = oInput.Tables["INPUT_MAIN"].NewRow();
+            oMain["PROCESS_ID"] = 1;
+            oMain["SUBJECT"] = "Internal mail 95061";
+            oMain["MESSAGE"] = "Hello from the tests";
+            oMain["OPERATION_ID"] = 95061;
+            oMain["EXT_MAIL_TYPE"] = (int)CEnumerator.Mail.ExternalMailType.INTERNAL;
+            oMain["OBJECT_ID"] = 0;
+            oMain["OBJECT_TYPE"] = 0;
+            oMain["PRIORITY"] = 1;
+            oMain["SUB_OPERATION_ID"] = 0;
+            oMain["ACCESS_KEY"] = "-";
+            oMain["ACCESS_KEY_TYPE"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oMain);
+            System.Data.DataRow oTo = oInput.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].NewRow();
+            oTo["PROCESS_ID"] = 1;
+            oTo["LOGIN_NAME"] = "ADMIN";
+            oTo["MAIL_MODE"] = 1;
+            oTo["SL_NO"] = 1;
+            oInput.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Add(oTo);
+
+            Assert.True(oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN" });
+            List<string> oSubjects = oMail.GetMailList(oList).DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName == "SUBJECT").Value.ToString()).ToList();
+            Assert.Contains(oSubjects, x => x.EndsWith("Internal mail 95061"));
+        }
+
+        private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO MAIL_BOX (MAIL_ID, MAIL_FROM, SUBJECT, MESSAGE, OPERATION_ID) VALUES ({0}, 'ADMIN', {1}, {2}, 14)",
+                          Parameter = new List<string> { iMailId.ToString(), sSubject, sMessage } },
+                new SQL { Query = "INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES ({0}, {1}, 1, 1)",
+                          Parameter = new List<string> { iMailId.ToString(), sTo } }
+            });
+        }
+
+        [Fact]
+        public void StoredMailIsListedForItsRecipientAndOpensWithItsBody()
+        {
+            string sToken = TestSession.Open(9503);
+            StoreMail(95031, "Mailbox test 95031", "Body of mail 95031", "ADMIN");
+            StoreMail(95032, "Mailbox test 95032", "Body of mail 95032", "SOMEONE.ELSE");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN" });
+            DataResponse oListed = oMail.GetMailList(oList);
+            List<string> oSubjects = oListed.DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName.ToUpperInvariant() == "SUBJECT").Value).ToList();
+            Assert.Contains("Mailbox test 95031", oSubjects);
+            Assert.DoesNotContain("Mailbox test 95032", oSubjects);
+
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 95031 }) });
+            DataResponse oOpened = oMail.GetMailDetails(oDetails);
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Dictionary<string, object> oHeader = oOpened.DataList["MAIL_BOX"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
+            Assert.Equal("Body of mail 95031", oHeader["MESSAGE"].ToString());
+            Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
+        }
+    }
+}
