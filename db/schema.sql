@@ -577,8 +577,15 @@ CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
 CREATE TABLE IF NOT EXISTS CUSTOM_CHAR_MSTR (
     CHAR_ID              integer PRIMARY KEY,
     CHAR_NAME            varchar(200) NOT NULL,
-    CHAR_FIELD           varchar(100) NOT NULL,
-    DATA_TYPE            integer NOT NULL DEFAULT 1
+    FIELD_NAME           varchar(100) NOT NULL,
+    DATA_TYPE            integer NOT NULL,
+    FIELD_SIZE           integer,
+    DECIMAL_SIZE         integer NOT NULL DEFAULT 0,
+    IS_MANDATORY         integer NOT NULL DEFAULT 0,
+    LOV_TYPE             integer,
+    DEFAULT_VALUE        varchar(1024),
+    TABLE_ID             integer,
+    QUERY                text
 );
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_CHAR_MSTR (
     CLASS_ID             integer NOT NULL,
@@ -795,12 +802,6 @@ CREATE TABLE ORDER_FOLDER (
     ORDER_ID             integer NOT NULL,
     FOLDER_ID            integer
 );
-CREATE TABLE GENEALOGY (
-    GENO_KEY             integer PRIMARY KEY,
-    PARENT_GENO_KEY      integer,
-    GENO_NAME            varchar(400),
-    GENO_TYPE            integer
-);
 CREATE TABLE DP_LEVEL_PROJECT (
     GENO_KEY                   integer PRIMARY KEY,
     PROJECT_REVISION_SERIES_ID integer,
@@ -813,10 +814,6 @@ CREATE TABLE CUSTOMER_MSTR (
 CREATE TABLE REV_SERIES_HDR_MST (
     REV_SERIES_ID        integer PRIMARY KEY,
     REV_SERIES_NAME      varchar(200)
-);
-CREATE TABLE PERSONAL_FOLDER (
-    FOLDER_ID            integer PRIMARY KEY,
-    FOLDER_NAME          varchar(400)
 );
 CREATE TABLE CONFIG_ORDER (
     NEXT_ORDER_ID              integer NOT NULL DEFAULT 1,
@@ -1209,19 +1206,6 @@ CREATE TABLE IF NOT EXISTS WF_MODULE_MANGER (WF_TEAM_ID integer NOT NULL, MODULE
 
 -- Custom characteristics (job 10): a characteristic names its column FIELD_NAME (CHAR_<id>), its kind DATA_TYPE and
 -- LOV_TYPE (CEnumerator.DBManager.DataTypes: 1 integer, 2 decimal, 3 string, 4 date and time), its size and default.
-CREATE TABLE IF NOT EXISTS CUSTOM_CHAR_MSTR (
-    CHAR_ID              integer PRIMARY KEY,
-    CHAR_NAME            varchar(200) NOT NULL,
-    FIELD_NAME           varchar(100) NOT NULL,
-    DATA_TYPE            integer NOT NULL,
-    FIELD_SIZE           integer,
-    DECIMAL_SIZE         integer NOT NULL DEFAULT 0,
-    IS_MANDATORY         integer NOT NULL DEFAULT 0,
-    LOV_TYPE             integer,
-    DEFAULT_VALUE        varchar(1024),
-    TABLE_ID             integer,
-    QUERY                text
-);
 
 -- Mail: the system mail settings of each mail operation (OPERATION_ID: CMail.ConfigureMailSettings/GetMailSettings call it
 -- MAIL_OPERATION_ID, CMail.ProcessInternalMail reads it as OPERATION_ID) ----------------------------------------------

@@ -5,6 +5,6 @@ namespace Wrench_SQLBank
     /// </summary>
     public enum CSQLId
     {
-        MEETING_GET_NEXT_ID = 1,
+        MEETING_GET_NEXT_ID = 9111,
     }
 }

@@ -15,7 +15,7 @@ namespace Wrench_Shared
         }
         public enum QueryNames
         {
-            SQLGETMAILFOLDERINFO = 1,
+            SQLGETMAILFOLDERINFO = 9112,
             SQLGETMAILID = 2,
         }
     }

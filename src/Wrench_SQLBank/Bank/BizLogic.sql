@@ -12,7 +12,7 @@ DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKAGE_BASED_PROGRESS, O.STATUS, H.IS_LOCKED, H.LOCKED_BY
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
---#1 MEETING_GET_NEXT_ID (CMeeting.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
+--#9111 MEETING_GET_NEXT_ID (CMeeting.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 --#8409 IS_WF_ID_EXISTS: the workflow design {0} and its status
 SELECT WF_ID, WF_NAME, STATUS FROM WF_MST WHERE WF_ID = {0}
@@ -32,5 +32,5 @@ SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT CALEND
 SELECT ITEM FROM unnest(ARRAY[{0}]) AS L (ITEM) WHERE ITEM NOT IN (SELECT ORIGIN_ID FROM ORIGIN)
 --#2 SQLGETMAILID: advances a mail counter ({0} table, {1} column) by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
---#1 SQLGETMAILFOLDERINFO: the folder a recipient ({0}) files the mails of a sender ({1}) into
+--#9112 SQLGETMAILFOLDERINFO: the folder a recipient ({0}) files the mails of a sender ({1}) into
 SELECT FOLDER_ID FROM MAIL_FOLDER_RULES WHERE upper(LOGIN_NAME) = upper('{0}') AND upper(FROM_LOGIN_NAME) = upper('{1}')

@@ -1,4 +1,2 @@
 --#1035 GetNextId of CMaster: advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
---#1035 GetNextId: advances a counter ({0} table, {1} column) by {2} and returns its new value
-UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
