@@ -218,6 +218,7 @@ namespace PelvaNix
                 {
                     moSQLParameters.Add(string.Empty);
                 }
+                moSQLs.Add("RISK_REGISTER_LIST", CSQLManager.GetSQL(CEnumerator.Modules.RiskManagement, 5, moSQLParameters));
                 moResult = new DataResponse();
                 CDBManager moCDBManager = new CDBManager(ref moBaton);
                 moResult = moCDBManager.GetData(moSQLs);

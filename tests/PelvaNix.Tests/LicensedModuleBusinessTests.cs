@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.RiskManagement;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>
+    /// Licensed modules behind the check (DESIGN.md 5): a session opened as Login does once its seat is allotted,
+    /// ManageLogin without a module, and the licensed modules' business classes called directly.
+    /// </summary>
+    public class LicensedModuleBusinessTests
+    {
+        #region Helpers
+
+        private static CBaton SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        private static string Messages(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>Adds an order (project) row for the module to work on.</summary>
+        private static void Order(int iOrderId, string sOrderNo)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL
+            {
+                Query = "INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION) VALUES ({0}, {1}, {2})",
+                Parameter = new List<string> { iOrderId.ToString(), sOrderNo, sOrderNo + " project" }
+            } });
+        }
+
+        private static List<Dictionary<string, object>> Rows(DataResponse oResponse, string sTable)
+        {
+            return oResponse.DataList[sTable].Select(r => r.ToDictionary(f => f.FieldName, f => f.Value)).ToList();
+        }
+
+        #endregion
+
+        #region Job 48: Risk (the registers are made as the project creation makes them, SKIP_EDIT_SECURITY = 1)
+
+        [Fact]
+        public void Job48_CreatedRiskRegisterIsInTheRegisterList()
+        {
+            CBaton oBaton = SignedIn(9850);
+            Order(985001, "T-RISK-1");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 985001, RISK_REGISTER_REF_NO = "T-RBS-1", RISK_REGISTER_REMARKS = "Site risks", SKIP_EDIT_SECURITY = 1 };
+
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRegister.RISK_REGISTER_ID > 0);
+
+            DataResponse oList = oRisk.GetRiskRegisterList(new DataRequest());
+            Assert.NotNull(oList);
+            Dictionary<string, object> oRow = Assert.Single(Rows(oList, "RISK_REGISTER_LIST"), r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oRegister.RISK_REGISTER_ID);
+            Assert.Equal("T-RBS-1", oRow["RISK_REGISTER_REF_NO"]);
+            Assert.Equal(985001, System.Convert.ToInt32(oRow["ORDER_ID"]));
+            Assert.Equal("Site risks", oRow["RISK_REGISTER_REMARKS"]);
+        }
+
+        [Fact]
+        public void Job48_RiskRegisterOfAnUnknownOrderIsRefusedAndNotWritten()
+        {
+            CBaton oBaton = SignedIn(9851);
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 985101, RISK_REGISTER_REF_NO = "T-RBS-2", SKIP_EDIT_SECURITY = 1 };
+
+            Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskRegister(oRegister));
+            Assert.Null(oRegister.RISK_REGISTER_ID);
+            Assert.Contains("The order does not exist.", oBaton.Messages.Select(m => m.Message));
+            CBaton oCheck = new CBaton();
+            DataSet oWhere = new DataSet();
+            Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "RISK_REGISTER_REF_NO", CEnumerator.DBManager.DataTypes.String, "T-RBS-2", CEnumerator.DBManager.DBOperators.Equal);
+            Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
+        }
+
+        #endregion
+    }
+}
