@@ -516,3 +516,4 @@ CREATE TABLE IF NOT EXISTS RISK_REGISTER (
     LAST_EDITED_BY       integer,
     LAST_EDITED_ON       timestamp
 );
+ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS ORDER_STATUS integer;   -- 1: closed (no budget line item is added: CCost.ValidateCreateBudgetLineItem)

@@ -72,7 +72,7 @@ namespace PelvaNix
 
                 // ValidateCreateSnag reports its own failure, so nothing is added to the messages
                 // here.
-                if(ValidateCreateSnag(oSnagList) == ReturnCode.Failure)
+                if(ValidateCreateSnag(oSnagList) != ReturnCode.Success)
                 {
                     return liRetCode;
                 }

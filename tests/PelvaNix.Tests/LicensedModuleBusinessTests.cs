@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.DefectManagement;
 using Wrench_DataContract.RiskManagement;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -84,6 +86,49 @@ namespace PelvaNix.Tests
             DataSet oWhere = new DataSet();
             Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "RISK_REGISTER_REF_NO", CEnumerator.DBManager.DataTypes.String, "T-RBS-2", CEnumerator.DBManager.DBOperators.Equal);
             Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
+        }
+
+        #endregion
+
+        #region Job 45: Defects (snag groups and snags are refused before the order's rights are checked)
+
+        [Fact]
+        public void Job45_SnagGroupOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
+        {
+            CBaton oBaton = SignedIn(9860);
+            SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = 986001, GROUP_NAME = "T-SG-1" } };
+
+            Assert.Equal(ReturnCode.Failure, new CDefectManagement(ref oBaton).CreateSnagGroup(oGroup));
+            Assert.Null(oGroup.snagGroupHeader.SNAG_GROUP_ID);
+            Assert.Equal(new[] { "The order does not exist." }, oBaton.Messages.Select(m => m.Message));
+        }
+
+        [Fact]
+        public void Job45_SnagOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
+        {
+            CBaton oBaton = SignedIn(9861);
+            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = 986101, SNAG_REF_NO = "T-SN-1", SNAG_DESCRIPTION = "Cracked tile" } };
+
+            Assert.Equal(ReturnCode.Failure, new CDefectManagement(ref oBaton).CreateSnag(oSnag));
+            Assert.Equal(new[] { "The order does not exist." }, oBaton.Messages.Select(m => m.Message));
+        }
+
+        #endregion
+
+        #region Job 49: Cost
+
+        [Fact]
+        public void Job49_BudgetLineItemOfAClosedOrderIsRefused()
+        {
+            CBaton oBaton = SignedIn(9870);
+            Order(987001, "T-COST-1");
+            CBaton oSetup = new CBaton();
+            new CDBManager(ref oSetup).ExecuteSQL(new List<SQL> { new SQL { Query = "UPDATE ORDER_MASTER SET ORDER_STATUS = 1 WHERE ORDER_ID = {0}", Parameter = new List<string> { "987001" } } });
+            BudgetLineItem oItem = new BudgetLineItem { ORDER_ID = 987001, COST_CODE_ID = 1, BUDGET_LINEITEM_NO = "T-BLI-1", BUDGET_QUANTITY = 2, BUDGET_RATE = 10 };
+
+            Assert.Equal(ReturnCode.Failure, new CCost(ref oBaton).CreateBudgetLineItem(oItem));
+            Assert.Null(oItem.BUDGET_LINEITEM_ID);
+            Assert.Equal(new[] { "The order is closed: no budget line item can be added to it." }, oBaton.Messages.Select(m => m.Message));
         }
 
         #endregion
