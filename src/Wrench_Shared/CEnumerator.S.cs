@@ -522,7 +522,7 @@ namespace Wrench_Shared
         public enum SecurityLevel
         {
             Construct = 1,
-            EntireDocument = 2,
+            EntireDocument = OBJECT,
             EntireNetwork = 3,
             Folder = 4,
             GENEALOGY = 5,
@@ -546,7 +546,7 @@ namespace Wrench_Shared
             PROGRAMME = 19,
             PROJECT = 20,
             Project = PROJECT,
-            Related = 21,
+            Related = OBJECT,
             SD_PROJECTRISK = 22,
             SEC_APPLICATION = 23,
             SEC_GROUP = 24,

@@ -4,3 +4,8 @@ FROM USER_MSTR U CROSS JOIN SYS_CONFIG SC WHERE upper(U.LOGIN_NAME) = upper({0})
 --#21 SEL_OTP_SQL: the one-time passwords of a registration code ({1}: further AND conditions)
 SELECT OTP_ID, AUTHENTICATION_TYPE, AUTHENTICATION_ID, OTP, OBJECT_TYPE, OBJECT_ID, OTP_TYPE, OTP_COUNTER, CREATED_ON, LAST_EDITED_ON
 FROM WRENCH_OTP WHERE AUTHENTICATION_ID = '{0}' {1}
+--#20498 AddUserTransaction: a user's rights row on an object, once ({0} object type, {1} object id, {2} login, {3} by, {4} on, {5} object id)
+INSERT INTO OBJECT_USER_SECURITY (OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, CREATED_BY, CREATED_ON, IS_MODIFIED)
+SELECT {0}, {1}, '{2}', '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM OBJECT_USER_SECURITY WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND LOGIN_NAME = '{2}')
+--#20499 UpdateUserOnObject: sets the rights of a user on an object ({0} the SET list, {1} login, {2} object type, {3} object id)
+UPDATE OBJECT_USER_SECURITY SET {0} WHERE LOGIN_NAME = '{1}' AND OBJECT_TYPE = {2} AND OBJECT_ID = {3}

@@ -1,3 +1,7 @@
 --#70 the working day that ends a duration: the {5}th working day of calendar {1} counted from {0} ({3}: forward, ASC; backward, DESC)
 SELECT CALENDAR_DATE FROM (SELECT CALENDAR_DATE, row_number() OVER (ORDER BY CALENDAR_DATE {4}) AS DAY_NO FROM CALENDAR_DETAILS
 WHERE CALENDAR_ID = {1} AND DAY_STATUS = 1 AND CALENDAR_DATE {3} date '{0}') D WHERE DAY_NO >= {5} ORDER BY DAY_NO LIMIT 1
+--#20511 ValidateGroups: how many of the listed groups exist ({0} group ids, comma separated)
+SELECT COUNT(*) FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#20512 ValidateUsers: how many of the listed logins exist ({0} quoted login names, comma separated)
+SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ({0}) AND isnull(IS_DELETED, 0) = 0
