@@ -14,7 +14,7 @@ namespace Wrench_DataContract.Master
         [DataMember]
         public string BLOCK_CODE { get; set; }
         [DataMember]
-        public BLOCK_DESC BLOCK_DESC { get; set; }
+        public string BLOCK_DESC { get; set; }
         [DataMember]
         public int? BLOCK_ID { get; set; }
         [DataMember]
