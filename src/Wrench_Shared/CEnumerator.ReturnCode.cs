@@ -126,7 +126,7 @@ namespace Wrench_Shared
             DBErrors = Failure,
             DB_FAILED = Failure,
             DBFailure = Failure,
-            DBNoData = NoData,
+            DBNoData = Failure,
             DBOpReturnedSucces = Success,
             DBSuccess = Success,
             DB_SUCCESS = Success,

@@ -757,11 +757,11 @@ namespace Wrench_Shared
                 Group = 1,
                 OPERATION_LOG = 2,
                 OperationLog = OPERATION_LOG,
-                Request = 3,
+                Request = TimeRequest,
                 TimeRequest = 4,
                 TimeSheet = 5,
-                TimeSheetId = 6,
-                TIME_SHEET_OPERATION_LOG = 7,
+                TimeSheetId = TimeSheet,
+                TIME_SHEET_OPERATION_LOG = OPERATION_LOG,
             }
             /// <summary>MailObject values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailObject
@@ -849,7 +849,7 @@ namespace Wrench_Shared
                 PendingSupervisorApproval = 9,
                 Rejected = 10,
                 ReSubmit = 11,
-                Save = 12,
+                Save = Saved,
                 Saved = 13,
                 SendBack = 14,
                 Submit = 15,

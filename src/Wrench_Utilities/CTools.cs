@@ -223,7 +223,7 @@ namespace Wrench_Utilities
 
         /// <summary>
         /// Checks input tables: each named table is present, has every mandatory column, and every
-        /// mandatory column that is not nullable has a value in each row; with a parent table, each
+        /// column of the second list (the columns the callers check for nulls) has a value in each row; with a parent table, each
         /// row's PROCESS_ID is a PROCESS_ID of the parent. Each fault adds a message.
         /// </summary>
         public bool ValidateInputDataTable(Modules eModule, ref List<CMessage> rlstMessages, ref DataSet roInput, string sTableNames,
@@ -250,7 +250,7 @@ namespace Wrench_Utilities
                 }
                 for (int i = 0; i < oTable.Rows.Count; i++)
                 {
-                    foreach (string sColumn in oMandatory.Where(c => oTable.Columns.Contains(c) && !oNullable.Contains(c, StringComparer.OrdinalIgnoreCase)))
+                    foreach (string sColumn in oNullable.Where(c => oTable.Columns.Contains(c)))
                     {
                         object oValue = oTable.Rows[i][sColumn];
                         if (oValue == DBNull.Value || oValue.ToString().Trim().Length == 0)

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 61 and 62: time logs and time requests, on the business class a host creates after ManageLogin.</summary>
+    public class TimeSheetTests
+    {
+        private static object Scalar(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+        }
+
+        private static CTimeSheet Open(int iLoginId, out CBaton oBaton)
+        {
+            oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return new CTimeSheet(ref oBaton);
+        }
+
+        private static string Errors(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>An activity and a discipline of their own, and a time log row of today on them.</summary>
+        private static DataSet TimeLog(CTimeSheet oTimeSheet, string sRemarks, string sDuration, out int iActivityId)
+        {
+            string sCode = "D" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            iActivityId = Convert.ToInt32(Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ({0}) RETURNING ACTIVITY_ID", "Design " + sCode));
+            Scalar("INSERT INTO DISCIPLINE_MSTR (DISCPLINE_CODE, DISCPLINE_DESCRIPTION) VALUES ({0}, 'Civil') RETURNING DISCPLINE_ID", sCode);
+            DataSet oInput = oTimeSheet.GetSchemaCreateTimeSheet();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TL_DATE"] = DateTime.Today;
+            oRow["TIME_ZONE_ID"] = TimeZoneInfo.GetSystemTimeZones().Select(z => z.Id).OrderBy(s => s == "UTC" ? 0 : 1).First();
+            oRow["ACTIVITY_ID"] = iActivityId;
+            oRow["DISCIPLINE_CODE"] = sCode;
+            oRow["DURATION"] = sDuration;
+            oRow["REMARKS"] = sRemarks;
+            oRow["IS_BOOKING"] = 0;
+            oRow["IS_OVERTIME"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
+        }
+
+        [Fact]
+        public void TimeLogIsCreatedSavedAndReadBackInTheDetails()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(9760, out oBaton);
+            string sRemarks = "Drawing review " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int iActivityId;
+            DataSet oInput = TimeLog(oTimeSheet, sRemarks, "2.30", out iActivityId);
+            Assert.True(oTimeSheet.CreateTimeSheet(oInput) == ReturnCode.Success, Errors(oBaton));
+            int iTimeLogId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TL_ID"]);
+            Assert.Equal((int)CEnumerator.TimeSheet.Status.Saved, Convert.ToInt32(Scalar("SELECT STATUS FROM TSHT_TIME_LOGS WHERE TL_ID = {0} AND LOGIN_NAME = 'ADMIN'", iTimeLogId.ToString())));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0}", iTimeLogId.ToString())));
+
+            DataSet oDetails = oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + iTimeLogId);
+            DataRow oRead = Assert.Single(oDetails.Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal(sRemarks, oRead["REMARKS"]);
+            Assert.Equal(2.30m, Convert.ToDecimal(oRead["DURATION"]));
+            Assert.Equal(iActivityId, Convert.ToInt32(oRead["ACTIVITY_ID"]));
+        }
+
+        [Fact]
+        public void TimeLogOfMoreThanADayIsRefusedAndNotSaved()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(9761, out oBaton);
+            string sRemarks = "Too long " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int iActivityId;
+            DataSet oInput = TimeLog(oTimeSheet, sRemarks, "25", out iActivityId);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
+            Assert.Contains("cannot be more than 24 hours", Errors(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE REMARKS = {0}", sRemarks)));
+        }
+            /// <summary>A manual time request of the administrator over two hours of this morning, on an activity and an origin of its own.</summary>
+        private static DataSet TimeRequest(CTimeSheet oTimeSheet, DateTime dtStart, decimal dHours, out string sUserId)
+        {
+            sUserId = Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'").ToString();
+            string sActivityId = Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ('Site visit') RETURNING ACTIVITY_ID").ToString();
+            string sOriginId = Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) SELECT coalesce(MAX(ORIGIN_ID), 0) + 1, 'Remote office' FROM ORIGIN RETURNING ORIGIN_ID").ToString();
+            DataSet oInput = oTimeSheet.GetSchemaCreateTimeRequest();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["REQUEST_TYPE"] = ((int)CEnumerator.TRLAttributeType.Manual).ToString();
+            oRow["USER_ID"] = sUserId;
+            oRow["ACTIVITY_ID"] = sActivityId;
+            oRow["ORIGIN_ID"] = sOriginId;
+            oRow["START_TIME"] = dtStart;
+            oRow["END_TIME"] = dtStart.AddHours((double)dHours);
+            oRow["DURATION"] = dHours;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
+        }
+
+        [Fact]
+        public void TimeRequestIsCreatedOpenAndListedForItsUser()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(9770, out oBaton);
+            DateTime dtStart = DateTime.Today.AddHours(7).AddMinutes(new Random().Next(1, 59)).AddSeconds(new Random().Next(1, 59));
+            string sUserId;
+            DataSet oInput = TimeRequest(oTimeSheet, dtStart, 2m, out sUserId);
+            Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
+            object oRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp AND STATUS = 1", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss"));
+            Assert.NotNull(oRequestId);
+
+            DataSet oDetails = oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "");
+            DataRow oRead = Assert.Single(oDetails.Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == Convert.ToInt32(oRequestId)));
+            Assert.Equal(2m, Convert.ToDecimal(oRead["DURATION"]));
+            Assert.Equal("Remote office", oRead["ORIGIN_NAME"]);
+        }
+
+        [Fact]
+        public void TimeRequestEndingBeforeItStartsIsRefused()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(9771, out oBaton);
+            DateTime dtStart = DateTime.Today.AddHours(9).AddSeconds(new Random().Next(1, 3000));
+            string sUserId;
+            DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["END_TIME"] = dtStart.AddHours(-1);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeRequest(oInput));
+            Assert.Contains("The start time cannot be after the end time.", Errors(oBaton));
+            Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
+        }
+    }
+}
