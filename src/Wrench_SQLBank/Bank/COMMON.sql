@@ -11,3 +11,5 @@ INSERT INTO OBJECT_USER_SECURITY (OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, CREATED_BY
 SELECT {0}, {1}, '{2}', '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM OBJECT_USER_SECURITY WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND LOGIN_NAME = '{2}')
 --#20499 UpdateUserOnObject: sets the rights of a user on an object ({0} the SET list, {1} login, {2} object type, {3} object id)
 UPDATE OBJECT_USER_SECURITY SET {0} WHERE LOGIN_NAME = '{1}' AND OBJECT_TYPE = {2} AND OBJECT_ID = {3}
+--#1035 GetNextID of CTimeSheet: advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
