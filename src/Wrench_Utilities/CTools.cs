@@ -225,8 +225,6 @@ namespace Wrench_Utilities
         /// Checks input tables: each named table is present, has every mandatory column, and every
         /// key column (the callers' primary/key/required list) has a value in each row; with a parent
         /// table, each row's PROCESS_ID is a PROCESS_ID of the parent. Each fault adds a message.
-        /// column of the second list (the columns the callers check for nulls) has a value in each row; with a parent table, each
-        /// row's PROCESS_ID is a PROCESS_ID of the parent. Each fault adds a message.
         /// </summary>
         public bool ValidateInputDataTable(Modules eModule, ref List<CMessage> rlstMessages, ref DataSet roInput, string sTableNames,
                                            string sMandatoryColumns, string sKeyColumns = "", string sParentTable = null)
@@ -253,7 +251,6 @@ namespace Wrench_Utilities
                 for (int i = 0; i < oTable.Rows.Count; i++)
                 {
                     foreach (string sColumn in oKeys.Where(c => oTable.Columns.Contains(c)))
-                    foreach (string sColumn in oNullable.Where(c => oTable.Columns.Contains(c)))
                     {
                         object oValue = oTable.Rows[i][sColumn];
                         if (oValue == DBNull.Value || oValue.ToString().Trim().Length == 0)

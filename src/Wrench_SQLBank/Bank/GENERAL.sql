@@ -1,4 +1,2 @@
 --#302 GetNextId of CMaster for a master table: the highest key {0} of table {1} (0 when empty)
 SELECT coalesce(max({0}), 0) FROM {1}
---#302 the highest id {0} of table {1} (0 when the table is empty)
-SELECT coalesce(MAX({0}), 0) FROM {1}
