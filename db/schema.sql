@@ -1396,3 +1396,17 @@ CREATE TABLE IF NOT EXISTS OBJECT_USER_SECURITY (        -- one row per object a
 CREATE TABLE IF NOT EXISTS OBJECT_GROUP_SECURITY AS SELECT * FROM OBJECT_USER_SECURITY WITH NO DATA;   -- the same rights per group
 ALTER TABLE OBJECT_GROUP_SECURITY DROP COLUMN IF EXISTS LOGIN_NAME;
 ALTER TABLE OBJECT_GROUP_SECURITY ADD COLUMN IF NOT EXISTS GROUP_ID integer;
+
+-- Object-type security (CSecurity.GetSecurityAccess at Org level, BizLogic 20/15: rights on an object type, no object id) --
+CREATE TABLE IF NOT EXISTS ORG_USER_SECURITY (           -- one row per object type and user: the rights (1 allow, 0 deny) of GetSecurityAccessFields
+    OBJECT_TYPE integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL,
+    CAN_ADD integer, CAN_EDIT integer, CAN_DELETE integer, CAN_VIEW integer,
+    CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
+    PRIMARY KEY (OBJECT_TYPE, LOGIN_NAME)
+);
+CREATE TABLE IF NOT EXISTS ORG_GROUP_SECURITY (          -- the same rights per group
+    OBJECT_TYPE integer NOT NULL, GROUP_ID integer NOT NULL,
+    CAN_ADD integer, CAN_EDIT integer, CAN_DELETE integer, CAN_VIEW integer,
+    CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
+    PRIMARY KEY (OBJECT_TYPE, GROUP_ID)
+);

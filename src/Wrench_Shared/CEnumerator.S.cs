@@ -552,7 +552,7 @@ namespace Wrench_Shared
             SEC_GROUP = 24,
             SECTION = 25,
             SecurityByMaster = 26,
-            SecurityByObject = 27,
+            SecurityByObject = Org,
             SEC_USER = 28,
             TASK = 29,
             User = 30,

@@ -75,5 +75,18 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.SecurityAccess.Deny, oSecurity.CheckSecurity(CEnumerator.Objects.Document, 9951, CEnumerator.Document.Security.Delete, "V.SEC.DENY"));
             Assert.True(oBaton.Messages.Count > iMessages);
         }
+
+        [Fact]
+        public void ObjectTypeCheckWithNoRuleRefusesWithAMessageInsteadOfThrowing()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(8000), ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+
+            // No object id: the object-type (Org level) check; the workflow type has no right mapped at that level.
+            Assert.Equal(CEnumerator.SecurityAccess.Deny, oSecurity.CheckSecurity(CEnumerator.Objects.WorkflowTeamMaster, -1, CEnumerator.Workflow.Security.Create, "W.SEC.NORULE"));
+            Assert.NotEmpty(oBaton.Messages);
+        }
     }
 }

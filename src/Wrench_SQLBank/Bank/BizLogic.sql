@@ -39,3 +39,8 @@ SELECT S.* FROM OBJECT_USER_SECURITY S WHERE upper(S.LOGIN_NAME) = upper({0}) AN
 --#16 WithRelPrivilege: the rights a user holds on one object through the groups he is in ({0} login, {1} object id, {2} object kind as in #12, {3} further AND conditions)
 SELECT S.* FROM OBJECT_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = S.GROUP_ID
 WHERE upper(G.LOGIN_NAME) = upper('{0}') AND S.OBJECT_ID = {1} {3}
+--#20 HasOrgPrivilege: the rights a user holds on an object type, no object id ({0} login, {1} object type)
+SELECT S.* FROM ORG_USER_SECURITY S WHERE upper(S.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
+--#15 WithOrgPrivilege: the rights a user holds on an object type through the groups he is in ({0} login, {1} object type)
+SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = S.GROUP_ID
+WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
