@@ -1457,3 +1457,17 @@ CREATE TABLE IF NOT EXISTS TSHT_REQUEST (
     SUB_ACTIVITY_ID varchar(20), ORDER_ID varchar(20), ORIGIN_ID integer, REMARKS text, START_TIME timestamp, END_TIME timestamp, DURATION numeric(9,2),
     TASK_ID varchar(20), PARENT_TASK_ID varchar(20), IDOC_ID varchar(20), DOC_INT_REV_NO varchar(20), TIME_ZONE integer, CREATED_BY integer,
     LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
+
+-- Object-type security (CSecurity.GetSecurityAccess at Org level, BizLogic 20/15: rights on an object type, no object id) --
+CREATE TABLE IF NOT EXISTS ORG_USER_SECURITY (           -- one row per object type and user: the rights (1 allow, 0 deny) of GetSecurityAccessFields
+    OBJECT_TYPE integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL,
+    CAN_ADD integer, CAN_EDIT integer, CAN_DELETE integer, CAN_VIEW integer,
+    CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
+    PRIMARY KEY (OBJECT_TYPE, LOGIN_NAME)
+);
+CREATE TABLE IF NOT EXISTS ORG_GROUP_SECURITY (          -- the same rights per group
+    OBJECT_TYPE integer NOT NULL, GROUP_ID integer NOT NULL,
+    CAN_ADD integer, CAN_EDIT integer, CAN_DELETE integer, CAN_VIEW integer,
+    CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
+    PRIMARY KEY (OBJECT_TYPE, GROUP_ID)
+);

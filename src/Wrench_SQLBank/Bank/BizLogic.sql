@@ -48,3 +48,8 @@ FROM NGEN_BLOCK_MASTER WHERE '{0}' = '' OR BLOCK_ID::text = ANY (string_to_array
 SELECT D.BLOCK_ID, T.TEMPLATE_ID, T.TEMPLATE_CODE, T.TEMPLATE_DESC, D.POSITION
 FROM NGEN_TEMPLATE_DETAILS D JOIN NGEN_TEMPLATE_MASTER T ON T.TEMPLATE_ID = D.TEMPLATE_ID
 WHERE '{0}' = '' OR D.BLOCK_ID::text = ANY (string_to_array(replace('{0}', ' ', ''), ',')) ORDER BY D.BLOCK_ID, T.TEMPLATE_ID
+--#20 HasOrgPrivilege: the rights a user holds on an object type, no object id ({0} login, {1} object type)
+SELECT S.* FROM ORG_USER_SECURITY S WHERE upper(S.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
+--#15 WithOrgPrivilege: the rights a user holds on an object type through the groups he is in ({0} login, {1} object type)
+SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = S.GROUP_ID
+WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
