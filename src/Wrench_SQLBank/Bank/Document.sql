@@ -11,3 +11,18 @@ WHERE L.IDOC_ID = {0} AND L.LINK_TYPE = {1}
 SELECT COUNT(*) AS DOC_COUNT FROM DOC_INFO WHERE IDOC_ID = {0} AND DOC_STATUS = {1}
 --#9301 GetObjectInfo: the genealogy node and creator of a document ({0} document id)
 SELECT IDOC_ID, GENO_KEY, CREATED_BY FROM DOC_INFO WHERE IDOC_ID = {0}
+--#431 the origin of a user ({0} user id)
+SELECT U.ORIGIN_ID, O.ORIGIN_TYPE, O.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--#1001 updates a document ({0} set statement, {1} document id)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#1007 updates a file ({0} set statement, {1} file id)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#1031 marks a registered file ({0} set statement, {1} file id)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#20 the document that already has a number and sheet ({0} document id to leave out or -1, {1} document number, {2} sheet number)
+SELECT IDOC_ID, REV_NO_VALUE, USER_REV_NO_VALUE FROM DOC_INFO WHERE DOC_NO = '{1}' AND SHEET_NO = '{2}' AND IDOC_ID <> {0}
+--#317 a correspondence that holds a document number ({0} number, {1} document id to leave out)
+SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYPE = 28
+--#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
+SELECT R.RECIPIENTS AS EMAIL_ADDRESS FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE R.CORR_ID = {0}
+AND NOT EXISTS (SELECT 1 FROM EMAIL_ADDRESS_BOOK_MST B WHERE B.OBJECT_TYPE = 20 AND B.OBJECT_ID = '{1}' AND upper(B.EMAIL_ADDRESS) = upper(R.RECIPIENTS))
