@@ -88,5 +88,28 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        #region Job 28: edit and read documents
+
+        [Fact]
+        public void DocumentAddedIsReadBackInItsDetailsAndInTheList()
+        {
+            CDocument oDocument = SignedIn(9710, out CBaton oBaton);
+            string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Description of " + sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
+            Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+
+            DataSet oList = null;
+            Assert.True(oDocument.GetDocumentList(new[] { iDocId }, ref oList) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sDocNo, oList.Tables[0].Select("IDOC_ID = " + iDocId)[0]["DOC_NO"].ToString());
+        }
+
+        #endregion
     }
 }

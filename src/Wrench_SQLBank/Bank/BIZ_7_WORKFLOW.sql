@@ -1,0 +1,2 @@
+--#1 GET_ACTIVE_WF_TASKS_OF_OBJECT: the active workflow stages of a document ({0} document id)
+SELECT OBJECT_ID AS IDOC_ID, RUN_ID, ROUTING_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND IS_ACTIVE = 1

@@ -1,0 +1,4 @@
+--#54 the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name)
+SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
+--#41 the active workflow stages of an object ({0} object type code, {1} object id)
+SELECT * FROM WF_RUN_STAGES WHERE OBJECT_TYPE = '{0}' AND OBJECT_ID = {1} AND IS_ACTIVE = 1
