@@ -87,6 +87,20 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}", sDocId));
         }
 
+        [Fact]
+        public void SecondDocumentWithTheSameNumberAndSheetIsRefused()
+        {
+            CDocument oDocument = SignedIn(9701, out CBaton oBaton);
+            string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DataSet oFirst = AddInput(oDocument, sDocNo);
+            Assert.True(oDocument.AddDocument(ref oFirst) == ReturnCode.Success, Messages(oBaton));
+
+            DataSet oSecond = AddInput(oDocument, sDocNo);
+            Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oSecond));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("already exists"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
+        }
+
         #endregion
 
         #region Job 28: edit and read documents
