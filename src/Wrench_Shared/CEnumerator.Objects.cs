@@ -220,7 +220,7 @@ namespace Wrench_Shared
             Damage = 187,
             DATADIC = 188,
             DATAFEED_MANAGEMENT = 189,
-            DATA_INFO = 190,
+            DATA_INFO = DOCUMENT,
             DCN = 191,
             DCR = 192,
             Default = 193,

@@ -63,7 +63,7 @@ namespace PelvaNix.Tests
                 "INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0'), (1, 1, 'A'), (1, 2, 'B') ON CONFLICT DO NOTHING",
                 Parameter = new List<string>() } });
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
-                "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, GENO_NAME) VALUES (1, 0, 'Documents') ON CONFLICT DO NOTHING",
+                "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, GENO_NAME, GENEALOGY_STRING) VALUES (1, 0, 'Documents', '1') ON CONFLICT DO NOTHING",
                 Parameter = new List<string>() } });
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
                 "INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (1, 0, 1) ON CONFLICT DO NOTHING",

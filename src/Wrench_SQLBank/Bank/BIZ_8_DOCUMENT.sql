@@ -4,3 +4,5 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
 --#20 GET_DOCUMENT_INFO: the correspondence details of a document ({0} document id)
 SELECT * FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}
+--#22 GET_MULTIPLE_DOC_SERIES_MUST: the revision of a document and whether its genealogy node allows several revision series ({0} document id)
+SELECT D.IDOC_ID, D.REV_NO_INDEX, D.REV_SERIES_ID, D.USER_REV_NO_VALUE, D.USER_REV_SERIES_ID, L.ALLOW_MULT_DOC_REV FROM DOC_INFO D LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY WHERE D.IDOC_ID = {0}
