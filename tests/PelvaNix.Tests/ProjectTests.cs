@@ -97,5 +97,21 @@ namespace PelvaNix.Tests
             Assert.Equal(1, OrdersNumbered("PRJ-9403"));
         }
 
+        /// <summary>
+        /// CreateProject checks AddProject with the GENO_KEY of its input; CSecurity routes a Project right other than
+        /// SetMilestone/UpdateProgress to CheckProjectObjectSecurity, which reads that key as an ORDER_ID and, finding no
+        /// project, refuses (NOT_FOUND 60). No project is written: the first commit grants AddProject to no signed-in login.
+        /// </summary>
+        [Fact]
+        public void ProjectCreationIsRefusedByTheProjectRightCheck()
+        {
+            CBaton oBaton = SignedIn(8050);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, "PRJ-8050");
+
+            Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("has no genealogy record"));
+            Assert.Equal(0, OrdersNumbered("PRJ-8050"));
+        }
     }
 }
