@@ -213,11 +213,11 @@ namespace Wrench_SQLBank
 
         #region Query builders
 
-        /// <summary>Replaces the select list of a query by the given fields.</summary>
+        /// <summary>Replaces the select list of a query by the given fields (none given: the query's own).</summary>
         public static string FilterFields(string responseString, string headerFields)
         {
             int iSelect, iFrom;
-            if (!FindSelectList(responseString, out iSelect, out iFrom))
+            if (string.IsNullOrEmpty(headerFields) || !FindSelectList(responseString, out iSelect, out iFrom))
             {
                 return responseString;
             }

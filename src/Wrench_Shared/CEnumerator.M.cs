@@ -2025,9 +2025,9 @@ namespace Wrench_Shared
         /// <summary>ModuleSQLs values as the callers name them; spellings of one name are aliases.</summary>
         public enum ModuleSQLs
         {
-            ORDER_GET_EXIST = 1,
-            ORDER_GET_USAGE = 2,
-            PART_GET_DATA_LEN = 3,
+            ORDER_GET_EXIST = 101,
+            ORDER_GET_USAGE = 102,
+            PART_GET_DATA_LEN = 103,
         }
 
         /// <summary>ModuleSubOperations values as the callers name them; spellings of one name are aliases.</summary>

@@ -418,7 +418,7 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 LogOperationId = 1,
-                Part = 2,
+                Part = PartId,
                 PartDocId = 3,
                 PartId = 4,
                 PartPlantId = 5,
@@ -609,7 +609,7 @@ namespace Wrench_Shared
             /// <summary>PartPlantOperations: the OPERATION_ID that marks a plant row of a part to be added.</summary>
             public enum PartPlantOperations
             {
-                CREATE = 18,
+                CREATE = (int)LogOperations.PartPlantAdded,
             }
         }
 
@@ -632,9 +632,9 @@ namespace Wrench_Shared
         /// <summary>PartOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum PartOperation
         {
-            APPROVE = 1,
-            ATTACH_DOCUMENT = 2,
-            CREATE = 3,
+            APPROVE = 3,
+            ATTACH_DOCUMENT = 12,
+            CREATE = 1,
             DELETE = 4,
             DETACH_DOCUMENT = 5,
             OBSOLETE = 6,
@@ -643,7 +643,7 @@ namespace Wrench_Shared
             REPLACE = 9,
             REVISE = 10,
             REVOKE = 11,
-            UPDATE = 12,
+            UPDATE = 2,
         }
 
         /// <summary>PartOrderOperationType values as the callers name them; spellings of one name are aliases.</summary>

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Part;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 67: parts through the gateway CPart (ManagePart, GetPartDetails).</summary>
+    public class PartTests
+    {
+        private static DataTable Query(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oData = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oData != null && oData.Tables.Count > 0 ? oData.Tables[0] : null;
+        }
+
+        /// <summary>A part genealogy level with its number rules, a part type, a unit and ADMIN's default plant, as an installation has them.</summary>
+        private static int Prepare(int iGenoKey)
+        {
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}, {1}, 1, {2}, 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+                  iGenoKey.ToString(), ((int)CEnumerator.Objects.PART).ToString(), "PARTS" + iGenoKey);
+            Query("INSERT INTO DP_LEVEL_PART (GENO_KEY, REVISION_SERIES_ID, PART_NO_LEN, PART_DESC_LEN) VALUES ({0}, 1, 20, 200) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
+            Query("INSERT INTO PART_TYPE_MASTER (PART_TYPE_ID, PART_TYPE_DESC) VALUES (1, 'Component') ON CONFLICT DO NOTHING RETURNING PART_TYPE_ID");
+            Query("INSERT INTO UOM_MSTR (UOM_ID, UOM_CODE, UOM_DESC) VALUES (1, 'EA', 'Each') ON CONFLICT DO NOTHING RETURNING UOM_ID");
+            Query("INSERT INTO PLANT_MSTR (PLANT_ID, PLANT_CODE, PLANT_NAME) VALUES (1, 'MAIN', 'Main plant') ON CONFLICT DO NOTHING RETURNING PLANT_ID");
+            Query("INSERT INTO USER_PLANTS (USER_ID, LOGIN_NAME, PLANT_ID, IS_DEFAULT) SELECT 1, 'ADMIN', 1, 1 WHERE NOT EXISTS (SELECT 1 FROM USER_PLANTS WHERE LOGIN_NAME = 'ADMIN' AND IS_DEFAULT = 1) RETURNING PLANT_ID");
+            return Convert.ToInt32(Query("SELECT PLANT_ID FROM USER_PLANTS WHERE LOGIN_NAME = 'ADMIN' AND IS_DEFAULT = 1").Rows[0][0]);
+        }
+
+        [Fact]
+        public void PartOfThePlantIsReadBackByItsDetailsWithItsPlant()
+        {
+            string sPlantId = Prepare(81001).ToString();
+            Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, UOM_ID, PART_TYPE_ID, PART_STATUS, PLANT_ID) VALUES (810010, 'P-81001', 'Bearing housing', 81001, 0, 1, 1, 0, {0}) RETURNING PART_ID", sPlantId);
+            Query("INSERT INTO PART_PLANTS (PART_PLANT_ID, PART_ID, PLANT_ID) VALUES (810011, 810010, {0}) RETURNING PART_PLANT_ID", sPlantId);
+
+            DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = TestSession.Open(8100), PART_ID = 810010 });
+            Assert.True(oRead.DataList != null && oRead.DataList.ContainsKey("PART_DETAILS"), string.Join(" | ", oRead.ProcessDetails.SelectMany(p => p.Errors)));
+            Dictionary<string, object> oRow = oRead.DataList["PART_DETAILS"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal("P-81001", oRow["PART_NO"].ToString());
+            Assert.Equal("Bearing housing", oRow["PART_DESC"].ToString());
+            Dictionary<string, object> oPlant = oRead.DataList["Part_Plant_details"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal(sPlantId, oPlant["PLANT_ID"].ToString());
+            Assert.Empty(oRead.DataList["PartVendors"]);
+        }
+
+        [Fact]
+        public void ValidPartIsRefusedByThePartRightsOfTheUserAndNotStored()
+        {
+            Prepare(81002);
+            string sPartNo = "P-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            PartRequests oRequest = new PartRequests
+            {
+                Token = TestSession.Open(8101),
+                Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sPartNo, PART_DESC = "Shaft", GENO_KEY = 81002, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0 } } }
+            };
+
+            PartResponse oCreated = new PelvaNix.GateWay.CPart().ManagePart(oRequest);
+            List<string> oErrors = oCreated.ProcessDetails.SelectMany(p => p.Errors).ToList();
+            Assert.Null(oCreated.OutputCreatePart);
+            Assert.Contains(oErrors, e => e.Contains("genealogy level of the object could not be found"));
+            Assert.DoesNotContain(oErrors, e => e.Contains("part type") || e.Contains("must be given") || e.Contains("number rules"));
+            Assert.Empty(Query("SELECT PART_ID FROM PART_MASTER WHERE PART_NO = {0}", sPartNo).Rows);
+        }
+    }
+}
