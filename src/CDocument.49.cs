@@ -113,7 +113,7 @@ namespace PelvaNix
                     , ref oDsInput
                     , sIPTable
                     , sIPColumn
-                    , string.Join(",", sIPColumn.Split(',').Except(sMTColumn.Split(','))));
+                    , sMTColumn);
 
                 // The correspondence tables are only examined once INPUT_MAIN has passed. With a
                 // failed main table, only the custom property table is checked further.

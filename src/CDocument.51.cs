@@ -77,7 +77,7 @@ namespace PelvaNix
                 // The INPUT_MAIN result gates every later check except DOCUMENT_CUSTOM_PROPERTY.
                 // If INPUT_MAIN fails, those tables are skipped and keep their default true, so
                 // the main failure alone decides the outcome.
-                bcorrCircuDisValidSuccess = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader, string.Join(",", sColumnHeader.Split(',').Except(sNotNulls.Split(','))));
+                bcorrCircuDisValidSuccess = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader, sNotNulls);
 
                 sTableName = "INPUT_DOC_CORRESPONDENCE";
                 sColumnHeader = "PROCESS_ID,IDOC_ID,MAIL_FROM,MAIL_TO,MAIL_CC,MAIL_BCC,MAIL_RECEIPT_DATE,MAIL_SUBJECT,MAIL_BODY,MAIL_DIRECTION,REPLY_REQUIRED,"

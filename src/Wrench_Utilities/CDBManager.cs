@@ -34,8 +34,6 @@ namespace Wrench_Utilities
         private CBaton moBaton;
         private static readonly Regex moPlaceHolder = new Regex(@"N?'\{(\d+)\}'|\{(\d+)\}");
         private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
-        /// <summary>A T-SQL table hint given with a table name ("DOC_INFO WITH(NOLOCK)"): PostgreSQL reads never wait for writers, so it is dropped.</summary>
-        private static readonly Regex moTableHint = new Regex(@"\s+WITH\s*\(\s*NOLOCK\s*\)", RegexOptions.IgnoreCase);
 
         #endregion
 
@@ -232,7 +230,6 @@ namespace Wrench_Utilities
         {
             List<string> oValues = new List<string>();
             string sSQL = "SELECT " + FieldName + " FROM " + WithoutHints(TableName) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues) + " LIMIT 1";
-            string sSQL = "SELECT " + FieldName + " FROM " + moTableHint.Replace(TableName, string.Empty) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues) + " LIMIT 1";
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             if (oData.Tables[0].Rows.Count == 0)
             {
@@ -266,7 +263,6 @@ namespace Wrench_Utilities
         {
             List<string> oValues = new List<string>();
             string sSQL = "SELECT COUNT(*) FROM " + WithoutHints(TableName) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues);
-            string sSQL = "SELECT COUNT(*) FROM " + moTableHint.Replace(TableName, string.Empty) + Wrench_SQLBank.CSQLManager.MakeWhere(colNameValue, oValues);
             DataSet oData = GetData(new List<SQL> { new SQL { Query = sSQL, Parameter = oValues } });
             return Convert.ToInt32(oData.Tables[0].Rows[0][0]);
         }

@@ -40,7 +40,7 @@ namespace PelvaNix.Tests
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
             oRow["PROCESS_ID"] = 1;
             oRow["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.DOCUMENT;
-            oRow["GENO_KEY"] = 1;
+            oRow["GENO_KEY"] = 2;
             oRow["DOC_NO"] = sDocNo;
             oRow["DOC_DESCRIPTION"] = "Description of " + sDocNo;
             oRow["SHEET_NO"] = "1";
@@ -57,16 +57,16 @@ namespace PelvaNix.Tests
 
         public DocumentTests()
         {
-            // The revision series 1 (0, A, B) and genealogy node 1 that the documents are filed under.
+            // The revision series 1 (0, A, B) and genealogy node 2 that the documents are filed under.
             CBaton oBaton = new CBaton();
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
                 "INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0'), (1, 1, 'A'), (1, 2, 'B') ON CONFLICT DO NOTHING",
                 Parameter = new List<string>() } });
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
-                "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, GENO_NAME, GENEALOGY_STRING) VALUES (1, 0, 'Documents', '1') ON CONFLICT DO NOTHING",
+                "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING",
                 Parameter = new List<string>() } });
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
-                "INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (1, 0, 1) ON CONFLICT DO NOTHING",
+                "INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (2, 0, 1) ON CONFLICT DO NOTHING",
                 Parameter = new List<string>() } });
         }
 
