@@ -6,6 +6,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
@@ -24,13 +25,6 @@ namespace PelvaNix.Tests
         private static string Messages(CBaton oBaton)
         {
             return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
-        }
-
-        private static object Scalar(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
         }
 
         /// <summary>The add-document input for one document of type DOCUMENT under genealogy node 1.</summary>

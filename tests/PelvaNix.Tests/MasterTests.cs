@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 using TypeMasters = Wrench_DataContract.Master.TypeMasters;
 
@@ -15,32 +16,6 @@ namespace PelvaNix.Tests
     /// <summary>Jobs 14, 9, 8 and 12: the masters, through the CMaster gateway as the host calls it.</summary>
     public class MasterTests
     {
-        private static string Unique(string sPrefix)
-        {
-            return sPrefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static DataRequest Request(string sToken, params (string, object)[] aoProperties)
-        {
-            return new DataRequest { Token = sToken, objectProperties = aoProperties.Select(p => new ObjectProperty { PROPERTY = p.Item1, PROPERTY_VALUE = p.Item2 }).ToList() };
-        }
-
-        private static void AssertSucceeded(ProcessResponse oResponse)
-        {
-            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors)));
-        }
-
-        private static object Field(List<BaseDataType> oRow, string sField)
-        {
-            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
-        }
-
-        private static object Scalar(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
-        }
 
         #region Job 14: calendars
 

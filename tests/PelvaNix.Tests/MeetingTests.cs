@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using MeetingEnums = Wrench_Shared.CEnumerator.Meeting;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
@@ -15,10 +16,6 @@ namespace PelvaNix.Tests
     /// <summary>Job 41: meetings, through the CMeeting gateway as the host calls it.</summary>
     public class MeetingTests
     {
-        private static object Field(List<BaseDataType> oRow, string sField)
-        {
-            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
-        }
 
         private static Meeting NewMeeting(string sRefNo, DateTime dStart, DateTime dEnd)
         {

@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
@@ -14,10 +15,6 @@ namespace PelvaNix.Tests
     /// <summary>Job 65: in-app messages to users, through the CMaster gateway as the host calls it.</summary>
     public class NotificationTests
     {
-        private static object Field(List<BaseDataType> oRow, string sField)
-        {
-            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
-        }
 
         [Fact]
         public void MessageSentToAUserIsListedForThatUserAndItsStatusIsUpdated()

@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 using BlockType = Wrench_Shared.CEnumerator.NumberGenerator.BlockType;
 using BlockDataType = Wrench_Shared.CEnumerator.NumberGenerator.DataType;
@@ -16,12 +17,6 @@ namespace PelvaNix.Tests
     /// <summary>Job 11: number blocks, through the CMaster gateway as the host calls it.</summary>
     public class NumberingTests
     {
-        private static object Scalar(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
-        }
 
         private static ProcessResponse CreateBlock(string sToken, BlockMaster oBlock)
         {

@@ -1,7 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 // The tests share one database, so they run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -10,7 +16,8 @@ namespace PelvaNix.Tests
 {
     /// <summary>
     /// Opens a session of the administrator as Login does once a licence seat is allotted (no licence ships): the
-    /// LOGIN_DETAILS row and the token of GenerateToken. Each test class takes its own login ids.
+    /// LOGIN_DETAILS row and the token of GenerateToken. Each test class takes its own login ids. It also holds the small
+    /// helpers the job tests share.
     /// </summary>
     public static class TestSession
     {
@@ -24,5 +31,36 @@ namespace PelvaNix.Tests
             } });
             return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), "ADMIN", "127.0.0.1", "");
         }
+
+        #region Helpers shared by the job tests
+
+        public static string Unique(string sPrefix)
+        {
+            return sPrefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        public static DataRequest Request(string sToken, params (string, object)[] aoProperties)
+        {
+            return new DataRequest { Token = sToken, objectProperties = aoProperties.Select(p => new ObjectProperty { PROPERTY = p.Item1, PROPERTY_VALUE = p.Item2 }).ToList() };
+        }
+
+        public static void AssertSucceeded(ProcessResponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+
+        public static object Field(List<BaseDataType> oRow, string sField)
+        {
+            return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        public static object Scalar(string sQuery, params string[] asValues)
+        {
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
+            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+        }
+
+        #endregion
     }
 }

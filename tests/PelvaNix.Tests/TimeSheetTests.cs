@@ -6,6 +6,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
@@ -13,12 +14,6 @@ namespace PelvaNix.Tests
     /// <summary>Jobs 61 and 62: time logs and time requests, on the business class a host creates after ManageLogin.</summary>
     public class TimeSheetTests
     {
-        private static object Scalar(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
-        }
 
         private static CTimeSheet Open(int iLoginId, out CBaton oBaton)
         {
