@@ -139,7 +139,7 @@ namespace PelvaNix
                 odtTable.TableName = "ADD_GENO_AGEING_DAYS";
 
                 oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
-                oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String);
+                oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.Integer);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_LOW", CEnumerator.DBManager.DataTypes.String);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_MEDIUM", CEnumerator.DBManager.DataTypes.String);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_HIGH", CEnumerator.DBManager.DataTypes.String);
@@ -152,7 +152,7 @@ namespace PelvaNix
                 odtTable.TableName = "UPDATE_GENO_AGEING_DAYS";
 
                 oDBTools.AddInputDataColumn(ref odtTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String, bDoRequiredFieldValidation: false);
-                oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String);
+                oDBTools.AddInputDataColumn(ref odtTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.Integer);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_LOW", CEnumerator.DBManager.DataTypes.Integer);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_MEDIUM", CEnumerator.DBManager.DataTypes.Integer);
                 oDBTools.AddInputDataColumn(ref odtTable, "AGEING_DAYS_HIGH", CEnumerator.DBManager.DataTypes.Integer);

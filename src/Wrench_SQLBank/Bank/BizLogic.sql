@@ -53,3 +53,5 @@ SELECT S.* FROM ORG_USER_SECURITY S WHERE upper(S.LOGIN_NAME) = upper({0}) AND S
 --#15 WithOrgPrivilege: the rights a user holds on an object type through the groups he is in ({0} login, {1} object type)
 SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = S.GROUP_ID
 WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
+--#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
+DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
