@@ -1568,3 +1568,17 @@ CREATE TABLE IF NOT EXISTS PART_SOURCE_VENDOR_DETAILS (PART_ID integer NOT NULL,
 CREATE TABLE IF NOT EXISTS PART_UOM_CONV_FACTOR (PART_ID integer NOT NULL, CON_ID integer, CON_TYPE integer, CON_UOM_ID integer, CON_FACT numeric(18,6));
 CREATE TABLE IF NOT EXISTS PART_ORDER (PART_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0, ORDER_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_GENO_AGEING_DAYS (ORDER_ID integer NOT NULL, GENO_KEY integer NOT NULL, AGEING_DAYS_LOW integer, AGEING_DAYS_MEDIUM integer, AGEING_DAYS_HIGH integer);
+
+-- Rules of tasks (CWorkBreakdownStructure.CreateTaskRule, GetWBSTaskRuleList) -----------------------------------
+CREATE TABLE WBS_TASK_RULES (
+    WBS_TASK_RULE_ID     integer PRIMARY KEY,
+    TASK_ID              integer NOT NULL,
+    TASK_REV_NO          integer NOT NULL DEFAULT 0,
+    RULE_ID              integer,
+    RULE_TYPE            integer,
+    RULE_DESCRIPTION     varchar(4000),
+    PLAN_START_DATE      timestamp,
+    PLAN_FINISH_DATE     timestamp,
+    ACT_START_DATE       timestamp,
+    ACT_FINISH_DATE      timestamp
+);
