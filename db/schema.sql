@@ -1570,3 +1570,17 @@ CREATE TABLE IF NOT EXISTS PART_ORDER (PART_ID integer NOT NULL, INT_REV_NO inte
 CREATE TABLE IF NOT EXISTS ORDER_GENO_AGEING_DAYS (ORDER_ID integer NOT NULL, GENO_KEY integer NOT NULL, AGEING_DAYS_LOW integer, AGEING_DAYS_MEDIUM integer, AGEING_DAYS_HIGH integer);
 -- Transmittal types set up for a project (CProjects.ManageTranstype / ManageGroupWiseTransmittalTypeForProject)
 CREATE TABLE IF NOT EXISTS ORDER_TRANSMITTAL_TYPES (ORDER_ID integer NOT NULL, TRANS_TYPE_CODE varchar(50) NOT NULL, GROUP_CODE integer, NUM_TEMPLATE_ID integer, AGING_DAYS integer);
+
+-- Rules of tasks (CWorkBreakdownStructure.CreateTaskRule, GetWBSTaskRuleList) -----------------------------------
+CREATE TABLE WBS_TASK_RULES (
+    WBS_TASK_RULE_ID     integer PRIMARY KEY,
+    TASK_ID              integer NOT NULL,
+    TASK_REV_NO          integer NOT NULL DEFAULT 0,
+    RULE_ID              integer,
+    RULE_TYPE            integer,
+    RULE_DESCRIPTION     varchar(4000),
+    PLAN_START_DATE      timestamp,
+    PLAN_FINISH_DATE     timestamp,
+    ACT_START_DATE       timestamp,
+    ACT_FINISH_DATE      timestamp
+);
