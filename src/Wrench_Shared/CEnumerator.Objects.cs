@@ -497,7 +497,7 @@ namespace Wrench_Shared
             OrderItem2 = 433,
             OrderItem2Type = 434,
             OrderLine = 435,
-            ORDER_MASTER = 436,
+            ORDER_MASTER = PROJECT,
             OrderNoteHeader = 437,
             ORDERS = 438,
             Orders = ORDERS,
