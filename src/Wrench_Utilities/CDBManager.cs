@@ -109,7 +109,7 @@ namespace Wrench_Utilities
                 {
                     oRows.Add(oTable.Columns.Cast<DataColumn>().Select(c => new BaseDataType
                     {
-                        FieldName = c.ColumnName.ToUpperInvariant(), // PostgreSQL folds unquoted names to lower case; the callers read them upper-case
+                        FieldName = c.ColumnName,
                         Value = oRow[c] == DBNull.Value ? null : oRow[c],
                         ValueType = (int)KindOf(c.DataType)
                     }).ToList());

@@ -7,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 using UICustomization = Wrench_Shared.CEnumerator.UICustomization;
 
@@ -23,11 +24,6 @@ namespace PelvaNix.Tests
             return new CUICustomization(ref oBaton);
         }
 
-        private static DataTable Query(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            return new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false).Tables[0];
-        }
 
         /// <summary>A system screen (a list screen of object type 5) to customise.</summary>
         private static int SystemScreen(int iUIId)

@@ -7,19 +7,13 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 
 namespace PelvaNix.Tests
 {
     /// <summary>Job 67: parts through the gateway CPart (ManagePart, GetPartDetails).</summary>
     public class PartTests
     {
-        private static DataTable Query(string sQuery, params string[] asValues)
-        {
-            CBaton oBaton = new CBaton();
-            DataSet oData = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oData != null && oData.Tables.Count > 0 ? oData.Tables[0] : null;
-        }
-
         /// <summary>A part genealogy level with its number rules, a part type, a unit and ADMIN's default plant, as an installation has them.</summary>
         private static int Prepare(int iGenoKey)
         {

@@ -54,11 +54,16 @@ namespace PelvaNix.Tests
             return oRow.First(f => string.Equals(f.FieldName, sField, StringComparison.OrdinalIgnoreCase)).Value;
         }
 
-        public static object Scalar(string sQuery, params string[] asValues)
+        public static DataTable Query(string sQuery, params string[] asValues)
         {
             CBaton oBaton = new CBaton();
-            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false);
-            return oFound.Tables[0].Rows.Count == 0 ? null : oFound.Tables[0].Rows[0][0];
+            return new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = sQuery, Parameter = asValues.ToList() } }, false).Tables[0];
+        }
+
+        public static object Scalar(string sQuery, params string[] asValues)
+        {
+            DataTable oFound = Query(sQuery, asValues);
+            return oFound.Rows.Count == 0 ? null : oFound.Rows[0][0];
         }
 
         #endregion
