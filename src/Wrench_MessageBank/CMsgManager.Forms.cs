@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
@@ -43,12 +44,12 @@ namespace Wrench_MessageBank
             DataTable oDt = oDs.Tables.Add("MESSAGES");
             oDt.Columns.Add("MESSAGE_ID", typeof(int));
             oDt.Columns.Add("MESSAGE", typeof(string));
-            Dictionary<int, string> oTexts;
+            Dictionary<string, string> oTexts;
             if (moBank.Value.TryGetValue((int)eModule, out oTexts))
             {
-                foreach (KeyValuePair<int, string> oText in oTexts)
+                foreach (KeyValuePair<string, string> oText in oTexts.Where(t => t.Key.IndexOf('@') < 0))
                 {
-                    oDt.Rows.Add(oText.Key, oText.Value);
+                    oDt.Rows.Add(int.Parse(oText.Key), oText.Value);
                 }
             }
             return oDs;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using Wrench_Shared;
 using MessageType = Wrench_Shared.CEnumerator.MessageType;
@@ -33,8 +34,10 @@ namespace Wrench_MessageBank
 
         private const string RESOURCE_FOLDER = ".Wrench_MessageBank.Messages.";
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        private static readonly Lazy<Dictionary<int, Dictionary<int, string>>> moBank =
-            new Lazy<Dictionary<int, Dictionary<int, string>>>(LoadBank);
+        /// <summary>A text's number, "1", or "1@CTimeSheet" for the callers of one class (or "1@CTimeSheet.21", one file).</summary>
+        private static readonly Regex moEntry = new Regex(@"^(\d+)(@[\w.]+)?$");
+        private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
+            new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
 
         #endregion
 
@@ -48,93 +51,93 @@ namespace Wrench_MessageBank
         /// <param name="i">Message number.</param>
         /// <param name="forParams">Values for {0}, {1}...</param>
         /// <param name="subId">Level of the message (1 = normal).</param>
-        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams = null, int subId = 1)
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "")
         {
-            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, subId, MessageType.Error);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, subId, MessageType.Error, sCaller);
         }
 
         /// <summary>The message of a module and number, of a given type.</summary>
-        public static CMessage GetMessage(Modules intModule, int i, MessageType messageType)
+        public static CMessage GetMessage(Modules intModule, int i, MessageType messageType, [CallerFilePath] string sCaller = "")
         {
-            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, null, 1, messageType);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, null, 1, messageType, sCaller);
         }
 
         /// <summary>The message of a module and number with its arguments, of a given type.</summary>
-        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, MessageType messageType)
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, MessageType messageType, [CallerFilePath] string sCaller = "")
         {
-            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, 1, messageType);
+            return MakeMessage((int)intModule, Wrench_SQLBank.CSQLManager.ModuleName((int)intModule), i, forParams, 1, messageType, sCaller);
         }
 
         /// <summary>The message with its arguments, of a message type the caller gives as a short.</summary>
-        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, short messageType)
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, short messageType, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(intModule, i, forParams, (MessageType)messageType);
+            return GetMessage(intModule, i, forParams, (MessageType)messageType, sCaller);
         }
 
         /// <summary>The message whose number is an enum member.</summary>
-        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams = null, int subId = 1) where TNumber : struct, Enum
+        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "") where TNumber : struct, Enum
         {
-            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId, sCaller);
         }
 
         /// <summary>The message whose number is given as a long.</summary>
-        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams = null, int subId = 1)
+        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId);
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, subId, sCaller);
         }
 
         /// <summary>The message whose number is an enum member, of a given type.</summary>
-        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, MessageType messageType) where TNumber : struct, Enum
+        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, MessageType messageType, [CallerFilePath] string sCaller = "") where TNumber : struct, Enum
         {
-            return GetMessage(intModule, Convert.ToInt32(i), messageType);
+            return GetMessage(intModule, Convert.ToInt32(i), messageType, sCaller);
         }
 
         /// <summary>The message whose number is an enum member, with its arguments, of a given type.</summary>
-        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams, MessageType messageType) where TNumber : struct, Enum
+        public static CMessage GetMessage<TNumber>(Modules intModule, TNumber i, List<string> forParams, MessageType messageType, [CallerFilePath] string sCaller = "") where TNumber : struct, Enum
         {
-            return GetMessage(intModule, Convert.ToInt32(i), forParams, messageType);
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, messageType, sCaller);
         }
 
         /// <summary>The message of a module given by its number.</summary>
-        public static CMessage GetMessage(int intModule, int i, List<string> forParams = null, int subId = 1)
+        public static CMessage GetMessage(int intModule, int i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "")
         {
-            return MakeMessage(intModule, Wrench_SQLBank.CSQLManager.ModuleName(intModule), i, forParams, subId, MessageType.Error);
+            return MakeMessage(intModule, Wrench_SQLBank.CSQLManager.ModuleName(intModule), i, forParams, subId, MessageType.Error, sCaller);
         }
 
         /// <summary>The message of a module given by its name.</summary>
-        public static CMessage GetMessage(string intModule, int i, List<string> forParams = null, int subId = 1)
+        public static CMessage GetMessage(string intModule, int i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(Wrench_SQLBank.CSQLManager.ModuleKey(intModule), i, forParams, subId);
+            return GetMessage(Wrench_SQLBank.CSQLManager.ModuleKey(intModule), i, forParams, subId, sCaller);
         }
 
         /// <summary>
         /// The message with the language, resource or display option the caller names by an enum member. The bank
         /// keeps one text per number, so the option does not change the text.
         /// </summary>
-        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption) where TOption : struct, Enum
+        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption, [CallerFilePath] string sCaller = "") where TOption : struct, Enum
         {
-            return GetMessage(intModule, (int)i, forParams);
+            return GetMessage(intModule, (int)i, forParams, sCaller: sCaller);
         }
 
         /// <summary>The same message with the option named by an enum member, carrying a return code.</summary>
-        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption, ReturnCode eReturnCode)
+        public static CMessage GetMessage<TOption>(Modules intModule, long i, List<string> forParams, TOption eOption, ReturnCode eReturnCode, [CallerFilePath] string sCaller = "")
             where TOption : struct, Enum
         {
-            CMessage oMessage = GetMessage(intModule, i, forParams, eOption);
+            CMessage oMessage = GetMessage(intModule, i, forParams, eOption, sCaller);
             oMessage.ReturnCode = eReturnCode;
             return oMessage;
         }
 
         /// <summary>The message of a module named by a member of an enum (found by its name).</summary>
-        public static CMessage GetMessage<TModule>(TModule intModule, int i, List<string> forParams = null, int subId = 1) where TModule : struct, Enum
+        public static CMessage GetMessage<TModule>(TModule intModule, int i, List<string> forParams = null, int subId = 1, [CallerFilePath] string sCaller = "") where TModule : struct, Enum
         {
-            return GetMessage(intModule.ToString(), i, forParams, subId);
+            return GetMessage(intModule.ToString(), i, forParams, subId, sCaller);
         }
 
         /// <summary>The error code of a message (the code GetMessage gives it).</summary>
-        public static int GetErrorCode(Modules eModule, int iMessageNo)
+        public static int GetErrorCode(Modules eModule, int iMessageNo, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(eModule, iMessageNo).Code;
+            return GetMessage(eModule, iMessageNo, sCaller: sCaller).Code;
         }
 
         #endregion
@@ -142,26 +145,26 @@ namespace Wrench_MessageBank
         #region Add to the baton
 
         /// <summary>Adds an error message of the bank to a message list of the baton.</summary>
-        public static void AddErrorMessage(ref CBaton roBaton, Modules eModule, CMessages oMessages, int iMessageNo, List<string> oParams = null)
+        public static void AddErrorMessage(ref CBaton roBaton, Modules eModule, CMessages oMessages, int iMessageNo, List<string> oParams = null, [CallerFilePath] string sCaller = "")
         {
-            (oMessages ?? roBaton.Messages).Add(GetMessage(eModule, iMessageNo, oParams), MessageType: MessageType.Error, returnCode: ReturnCode.Failure);
+            (oMessages ?? roBaton.Messages).Add(GetMessage(eModule, iMessageNo, oParams, sCaller: sCaller), MessageType: MessageType.Error, returnCode: ReturnCode.Failure);
         }
 
         /// <summary>Adds an information message of the bank to the baton.</summary>
-        public static void AddMessage(ref CBaton roBaton, Modules eModule, int iMessageNo, List<string> oParams = null)
+        public static void AddMessage(ref CBaton roBaton, Modules eModule, int iMessageNo, List<string> oParams = null, [CallerFilePath] string sCaller = "")
         {
-            roBaton.Messages.Add(GetMessage(eModule, iMessageNo, oParams), MessageType: MessageType.Information, returnCode: ReturnCode.Success);
+            roBaton.Messages.Add(GetMessage(eModule, iMessageNo, oParams, sCaller: sCaller), MessageType: MessageType.Information, returnCode: ReturnCode.Success);
         }
 
         #endregion
 
         #region Private Methods
 
-        private static CMessage MakeMessage(int iModule, string sModuleName, int iNumber, List<string> oParams, int iLevel, MessageType eType)
+        private static CMessage MakeMessage(int iModule, string sModuleName, int iNumber, List<string> oParams, int iLevel, MessageType eType, string sCaller)
         {
-            string sText;
-            Dictionary<int, string> oTexts;
-            if (moBank.Value.TryGetValue(iModule, out oTexts) && oTexts.TryGetValue(iNumber, out sText))
+            string sText = null;
+            Dictionary<string, string> oTexts;
+            if (moBank.Value.TryGetValue(iModule, out oTexts) && (sText = Wrench_SQLBank.CSQLManager.BankEntry(oTexts, iNumber, sCaller)) != null)
             {
                 sText = moPlaceHolder.Replace(sText, m =>
                 {
@@ -185,9 +188,9 @@ namespace Wrench_MessageBank
             };
         }
 
-        private static Dictionary<int, Dictionary<int, string>> LoadBank()
+        private static Dictionary<int, Dictionary<string, string>> LoadBank()
         {
-            Dictionary<int, Dictionary<int, string>> oBank = new Dictionary<int, Dictionary<int, string>>();
+            Dictionary<int, Dictionary<string, string>> oBank = new Dictionary<int, Dictionary<string, string>>();
             Assembly oAssembly = typeof(CMsgManager).Assembly;
             foreach (string sResource in oAssembly.GetManifestResourceNames())
             {
@@ -199,10 +202,10 @@ namespace Wrench_MessageBank
                 string sModule = sResource.Substring(iAt + RESOURCE_FOLDER.Length);
                 sModule = sModule.Substring(0, sModule.Length - 4);
                 int iModule = Wrench_SQLBank.CSQLManager.ModuleKey(sModule);
-                Dictionary<int, string> oTexts;
+                Dictionary<string, string> oTexts;
                 if (!oBank.TryGetValue(iModule, out oTexts))
                 {
-                    oTexts = new Dictionary<int, string>();
+                    oTexts = new Dictionary<string, string>();
                     oBank[iModule] = oTexts;
                 }
                 using (StreamReader oReader = new StreamReader(oAssembly.GetManifestResourceStream(sResource)))
@@ -211,10 +214,10 @@ namespace Wrench_MessageBank
                     while ((sLine = oReader.ReadLine()) != null)
                     {
                         int iTab = sLine.IndexOf('\t');
-                        int iNumber;
-                        if (iTab > 0 && int.TryParse(sLine.Substring(0, iTab).Trim(), out iNumber))
+                        Match oEntry = iTab > 0 ? moEntry.Match(sLine.Substring(0, iTab).Trim()) : Match.Empty;
+                        if (oEntry.Success)
                         {
-                            oTexts[iNumber] = sLine.Substring(iTab + 1);
+                            oTexts[int.Parse(oEntry.Groups[1].Value) + oEntry.Groups[2].Value] = sLine.Substring(iTab + 1);
                         }
                     }
                 }
@@ -227,9 +230,9 @@ namespace Wrench_MessageBank
         #region Error flag
 
         /// <summary>The message with its arguments, flagged by the caller as an error (true) or as information (false).</summary>
-        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams, bool bIsError)
+        public static CMessage GetMessage(Modules intModule, long i, List<string> forParams, bool bIsError, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(intModule, (int)i, forParams, bIsError ? MessageType.Error : MessageType.Information);
+            return GetMessage(intModule, (int)i, forParams, bIsError ? MessageType.Error : MessageType.Information, sCaller);
         }
 
         #endregion
@@ -238,10 +241,10 @@ namespace Wrench_MessageBank
         /// The message whose number and display option are both enum members (CProjects.46.cs: a CMessage.MessageCode
         /// and a CMessage.MessageMode). The bank keeps one text per number, so the option does not change the text.
         /// </summary>
-        public static CMessage GetMessage<TNumber, TOption>(Modules intModule, TNumber i, List<string> forParams, TOption eOption)
+        public static CMessage GetMessage<TNumber, TOption>(Modules intModule, TNumber i, List<string> forParams, TOption eOption, [CallerFilePath] string sCaller = "")
             where TNumber : struct, Enum where TOption : struct, Enum
         {
-            return GetMessage(intModule, Convert.ToInt32(i), forParams);
+            return GetMessage(intModule, Convert.ToInt32(i), forParams, sCaller: sCaller);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using Wrench_Shared;
@@ -36,9 +37,9 @@ namespace Wrench_SQLBank
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        private static readonly Regex moEntry = new Regex(@"^--#(\d+)\b");
-        private static readonly Lazy<Dictionary<int, Dictionary<int, string>>> moBank =
-            new Lazy<Dictionary<int, Dictionary<int, string>>>(LoadBank);
+        private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
+        private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
+            new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
 
         #endregion
 
@@ -52,33 +53,35 @@ namespace Wrench_SQLBank
         /// <param name="enModule">Module of the query.</param>
         /// <param name="i">Number of the query.</param>
         /// <param name="forParams">Values for {0}, {1}...</param>
-        public static string GetSQL(Modules enModule, int i, List<string> forParams = null)
+        /// <param name="sCaller">The caller's file: a number that callers read as different queries has a text
+        /// per calling file ("--#1@CDocument.20") or class ("--#1@CDocument") beside the module's own.</param>
+        public static string GetSQL(Modules enModule, int i, List<string> forParams = null, [CallerFilePath] string sCaller = "")
         {
-            return GetSQL((int)enModule, ModuleName((int)enModule), i, forParams);
+            return GetSQL((int)enModule, ModuleName((int)enModule), i, forParams, sCaller);
         }
 
         /// <summary>The query whose number is given as a long.</summary>
-        public static string GetSQL(Modules enModule, long i, List<string> forParams = null)
+        public static string GetSQL(Modules enModule, long i, List<string> forParams = null, [CallerFilePath] string sCaller = "")
         {
-            return GetSQL(enModule, (int)i, forParams);
+            return GetSQL(enModule, (int)i, forParams, sCaller);
         }
 
         /// <summary>The query whose number is an enum member.</summary>
-        public static string GetSQL<TNumber>(Modules enModule, TNumber i, List<string> forParams = null) where TNumber : struct, Enum
+        public static string GetSQL<TNumber>(Modules enModule, TNumber i, List<string> forParams = null, [CallerFilePath] string sCaller = "") where TNumber : struct, Enum
         {
-            return GetSQL(enModule, Convert.ToInt32(i), forParams);
+            return GetSQL(enModule, Convert.ToInt32(i), forParams, sCaller);
         }
 
         /// <summary>The query of a module given by its number.</summary>
-        public static string GetSQL(int enModule, int i, List<string> forParams = null)
+        public static string GetSQL(int enModule, int i, List<string> forParams = null, [CallerFilePath] string sCaller = "")
         {
-            return GetSQL(enModule, ModuleName(enModule), i, forParams);
+            return GetSQL(enModule, ModuleName(enModule), i, forParams, sCaller);
         }
 
         /// <summary>The query of a module given by its name.</summary>
-        public static string GetSQL(string enModule, int i, List<string> forParams = null)
+        public static string GetSQL(string enModule, int i, List<string> forParams = null, [CallerFilePath] string sCaller = "")
         {
-            return GetSQL(ModuleKey(enModule), enModule, i, forParams);
+            return GetSQL(ModuleKey(enModule), enModule, i, forParams, sCaller);
         }
 
         #endregion
@@ -261,11 +264,11 @@ namespace Wrench_SQLBank
 
         #region Private Methods
 
-        private static string GetSQL(int iModule, string sModuleName, int iNumber, List<string> oParams)
+        private static string GetSQL(int iModule, string sModuleName, int iNumber, List<string> oParams, string sCaller)
         {
-            Dictionary<int, string> oQueries;
-            string sSQL;
-            if (!moBank.Value.TryGetValue(iModule, out oQueries) || !oQueries.TryGetValue(iNumber, out sSQL))
+            Dictionary<string, string> oQueries;
+            string sSQL = null;
+            if (!moBank.Value.TryGetValue(iModule, out oQueries) || (sSQL = BankEntry(oQueries, iNumber, sCaller)) == null)
             {
                 throw new NucleusException("The SQL bank has no query " + iNumber + " for module " + sModuleName + ".");
             }
@@ -403,6 +406,29 @@ namespace Wrench_SQLBank
         }
 
         /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
+        /// <summary>
+        /// The entry of a number for a caller: the one written for its file ("1@CDocument.20"), else for its class
+        /// ("1@CDocument"), else the module's own ("1"); null when there is none.
+        /// </summary>
+        internal static string BankEntry(Dictionary<string, string> oEntries, int iNumber, string sCaller)
+        {
+            string sFile = sCaller ?? string.Empty;
+            sFile = sFile.Substring(Math.Max(sFile.LastIndexOf('/'), sFile.LastIndexOf('\\')) + 1);
+            if (sFile.EndsWith(".cs", StringComparison.OrdinalIgnoreCase))
+            {
+                sFile = sFile.Substring(0, sFile.Length - 3);
+            }
+            string sEntry;
+            foreach (string sKey in new[] { iNumber + "@" + sFile, iNumber + "@" + sFile.Split('.')[0], iNumber.ToString() })
+            {
+                if (oEntries.TryGetValue(sKey, out sEntry))
+                {
+                    return sEntry;
+                }
+            }
+            return null;
+        }
+
         internal static string ModuleName(int iModule)
         {
             FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
@@ -415,9 +441,9 @@ namespace Wrench_SQLBank
             return (int)(Modules)Enum.Parse(typeof(Modules), sModule.Trim(), true);
         }
 
-        private static Dictionary<int, Dictionary<int, string>> LoadBank()
+        private static Dictionary<int, Dictionary<string, string>> LoadBank()
         {
-            Dictionary<int, Dictionary<int, string>> oBank = new Dictionary<int, Dictionary<int, string>>();
+            Dictionary<int, Dictionary<string, string>> oBank = new Dictionary<int, Dictionary<string, string>>();
             Assembly oAssembly = typeof(CSQLManager).Assembly;
             foreach (string sResource in oAssembly.GetManifestResourceNames())
             {
@@ -428,13 +454,13 @@ namespace Wrench_SQLBank
                 }
                 string sModule = sResource.Substring(iAt + RESOURCE_FOLDER.Length);
                 int iModule = ModuleKey(sModule.Substring(0, sModule.Length - 4));
-                Dictionary<int, string> oQueries;
+                Dictionary<string, string> oQueries;
                 if (!oBank.TryGetValue(iModule, out oQueries))
                 {
-                    oQueries = new Dictionary<int, string>();
+                    oQueries = new Dictionary<string, string>();
                     oBank[iModule] = oQueries;
                 }
-                int iNumber = -1;
+                string sNumber = null;
                 StringBuilder oText = new StringBuilder();
                 using (StreamReader oReader = new StreamReader(oAssembly.GetManifestResourceStream(sResource)))
                 {
@@ -443,18 +469,18 @@ namespace Wrench_SQLBank
                         Match oEntry = sLine == null ? Match.Empty : moEntry.Match(sLine);
                         if (sLine == null || oEntry.Success)
                         {
-                            if (iNumber >= 0)
+                            if (sNumber != null)
                             {
-                                oQueries[iNumber] = oText.ToString().Trim();
+                                oQueries[sNumber] = oText.ToString().Trim();
                             }
                             if (sLine == null)
                             {
                                 break;
                             }
-                            iNumber = int.Parse(oEntry.Groups[1].Value);
+                            sNumber = int.Parse(oEntry.Groups[1].Value) + oEntry.Groups[2].Value;
                             oText.Clear();
                         }
-                        else if (iNumber >= 0)
+                        else if (sNumber != null)
                         {
                             oText.AppendLine(sLine);
                         }
