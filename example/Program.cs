@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,9 +10,12 @@ using Wrench_Shared;
 namespace Example
 {
     /// <summary>
-    /// The start: does the part of the service layer that calls the library. A gateway method (PelvaNix.GateWay.X) takes
-    /// the request built from the JSON file; a business class with no gateway (PelvaNix.X) is created on a new baton after
-    /// ManageLogin with the token, as a gateway would, and takes the JSON file's array as its arguments.
+    /// The start: does the part of the service layer that calls the library. The JSON file gives the arguments (an array,
+    /// or one value: a gateway's request); the overload of the method that they fit is called. A gateway method
+    /// (PelvaNix.GateWay.X) is called as it is; a business class with no gateway (PelvaNix.X) is created on a new baton
+    /// after ManageLogin with the token, as a gateway would, and a DataSet argument is built on the shape that the class's
+    /// own schema method for the entry gives (GetSchema&lt;Entry&gt;, GetInputSchema&lt;Entry&gt;, or GetInputSchema by the
+    /// entry's operation), its rows filled from the JSON tables with each value converted to its column's type.
     /// </summary>
     public static class Program
     {
@@ -23,20 +27,18 @@ namespace Example
                 return 2;
             }
             JToken oInput = JToken.Parse(File.ReadAllText(args[2]));
+            JArray oArguments = oInput as JArray ?? new JArray(oInput);
             string sToken = args.Length > 3 ? args[3] : null;
             Assembly oLibrary = typeof(CBaton).Assembly;
             Type oGateway = oLibrary.GetType("PelvaNix.GateWay." + args[0]);
-            MethodInfo oMethod = oGateway?.GetMethods().FirstOrDefault(m => m.Name == args[1] && m.GetParameters().Length == 1);
+            MethodInfo oMethod = Pick(oGateway, args[1], oArguments);
             if (oMethod != null)
             {
-                object oRequest = oInput.ToObject(oMethod.GetParameters()[0].ParameterType);
-                Print(oMethod.Invoke(Activator.CreateInstance(oGateway), new[] { oRequest }));
+                Print(oMethod.Invoke(Activator.CreateInstance(oGateway), Values(oMethod, oArguments, null)));
                 return 0;
             }
             Type oClass = oLibrary.GetType("PelvaNix." + args[0], true);
-            JArray oArguments = oInput as JArray ?? new JArray(oInput);
-            oMethod = oClass.GetMethods().First(m => m.Name == args[1] && m.GetParameters().Length >= oArguments.Count
-                && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional));
+            oMethod = Pick(oClass, args[1], oArguments) ?? throw new MissingMethodException(args[0], args[1]);
             CBaton oBaton = new CBaton();
             if (sToken != null)
             {
@@ -48,13 +50,117 @@ namespace Example
                 }
             }
             object oBusiness = Activator.CreateInstance(oClass, new object[] { oBaton });
-            ParameterInfo[] oParameters = oMethod.GetParameters();
-            object[] oValues = oParameters.Select((p, i) => i < oArguments.Count
-                ? oArguments[i].ToObject(p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType)
-                : Type.Missing).ToArray();
+            object[] oValues = Values(oMethod, oArguments, oBusiness);
             object oResult = oMethod.Invoke(oBusiness, oValues);
             Print(new { Result = oResult, Arguments = oValues, oBaton.Messages.ProcessStatus, Messages = oBaton.Messages.Select(m => m.ToString()) });
             return 0;
+        }
+
+        /// <summary>The first public overload named sName whose parameters the JSON arguments fit.</summary>
+        private static MethodInfo Pick(Type oType, string sName, JArray oArguments)
+        {
+            return oType?.GetMethods().FirstOrDefault(m => m.Name == sName && m.GetParameters().Length >= oArguments.Count
+                && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional)
+                && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType))).All(b => b));
+        }
+
+        private static bool Fits(JToken oValue, Type oType)
+        {
+            if (oType == typeof(DataSet))
+            {
+                return oValue.Type == JTokenType.Null || oValue is JObject oTables && oTables.PropertyValues().All(t => t is JArray);
+            }
+            try
+            {
+                oValue.ToObject(oType);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static Type Plain(Type oType)
+        {
+            return oType.IsByRef ? oType.GetElementType() : oType;
+        }
+
+        /// <summary>The arguments converted to the parameters' types; a business entry's DataSet on its class's schema.</summary>
+        private static object[] Values(MethodInfo oMethod, JArray oArguments, object oBusiness)
+        {
+            ParameterInfo[] oParameters = oMethod.GetParameters();
+            bool[] bTables = oParameters.Select((p, i) => i < oArguments.Count && oArguments[i] is JObject && Plain(p.ParameterType) == typeof(DataSet)).ToArray();
+            object[] oValues = oParameters.Select((p, i) => i >= oArguments.Count ? Type.Missing : bTables[i] ? null : oArguments[i].ToObject(Plain(p.ParameterType))).ToArray();
+            for (int i = 0; i < oArguments.Count; i++)
+            {
+                DataSet oSchema = bTables[i] && oBusiness != null ? Schema(oBusiness, oMethod, oValues) : null;
+                oValues[i] = oSchema != null ? Fill(oSchema, (JObject)oArguments[i]) : bTables[i] ? oArguments[i].ToObject<DataSet>() : oValues[i];
+            }
+            return oValues;
+        }
+
+        /// <summary>
+        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; also GetSchema&lt;X&gt;) or
+        /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
+        /// GetInputSchema for the entry's operation. Null where the class has none.
+        /// </summary>
+        private static DataSet Schema(object oBusiness, MethodInfo oEntry, object[] oValues)
+        {
+            string sEntry = oEntry.Name;
+            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null, "GetInputSchema" };
+            ParameterInfo[] oEntryParameters = oEntry.GetParameters();
+            foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
+            {
+                ParameterInfo[] oParameters = oSchema.GetParameters();
+                object[] oArguments = new object[oParameters.Length];
+                bool bMatched = true;
+                for (int i = 0; i < oParameters.Length; i++)
+                {
+                    Type oType = Plain(oParameters[i].ParameterType);
+                    int iEntry = Array.FindIndex(oEntryParameters, p => Plain(p.ParameterType) == oType && oType != typeof(DataSet));
+                    if (iEntry >= 0 && oValues[iEntry] != Type.Missing)
+                    {
+                        oArguments[i] = oValues[iEntry];
+                    }
+                    else if (oType != typeof(DataSet))
+                    {
+                        bMatched = false;
+                        oArguments[i] = oParameters[i].IsOptional ? oParameters[i].DefaultValue
+                            : oType.IsArray ? Array.CreateInstance(oType.GetElementType(), 0) : oType.IsValueType ? Activator.CreateInstance(oType) : null;
+                    }
+                }
+                if (!bMatched && oSchema.Name == "GetInputSchema")
+                {
+                    continue;
+                }
+                DataSet oShape = oSchema.Invoke(oBusiness, oArguments) as DataSet ?? oArguments.OfType<DataSet>().FirstOrDefault();
+                if (oShape != null && oShape.Tables.Count > 0)
+                {
+                    return oShape;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Adds the JSON tables' rows to the schema, each value converted to its column's type; a table or column the schema lacks is added as the JSON gives it.</summary>
+        private static DataSet Fill(DataSet oSchema, JObject oTables)
+        {
+            foreach (JProperty oTable in oTables.Properties())
+            {
+                DataTable oDataTable = oSchema.Tables[oTable.Name] ?? oSchema.Tables.Add(oTable.Name);
+                foreach (JObject oRow in oTable.Value.Children<JObject>())
+                {
+                    DataRow oDataRow = oDataTable.NewRow();
+                    foreach (JProperty oCell in oRow.Properties())
+                    {
+                        DataColumn oColumn = oDataTable.Columns[oCell.Name] ?? oDataTable.Columns.Add(oCell.Name, (oCell.Value as JValue)?.Value?.GetType() ?? typeof(string));
+                        oDataRow[oColumn] = oCell.Value.Type == JTokenType.Null ? DBNull.Value : oCell.Value.ToObject(oColumn.DataType);
+                    }
+                    oDataTable.Rows.Add(oDataRow);
+                }
+            }
+            return oSchema;
         }
 
         private static void Print(object oValue)
