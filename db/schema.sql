@@ -1497,3 +1497,15 @@ CREATE TABLE WBS_TASK_RULES (
     ACT_START_DATE       timestamp,
     ACT_FINISH_DATE      timestamp
 );
+-- Job 8: where the key of a master engine record is used (RemoveMaster refuses to remove a record still used there).
+CREATE TABLE IF NOT EXISTS MASTER_USAGE (
+    MASTER_ID integer NOT NULL, USAGE_TABLE_NAME varchar(100) NOT NULL, USAGE_FIELD_NAME varchar(100) NOT NULL,
+    USAGE_PROPERTY_NAME varchar(200), USAGE_TABLE_DESC varchar(200));
+-- Job 8: risk categories, a tree of at most five levels (CMaster.90-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
+CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
+    RISK_CATEGORY_ID integer PRIMARY KEY, RISK_CATEGORY_PARENT_ID integer, CATEGORY_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
+    RISK_CATEGORY_CODE varchar(100) NOT NULL, RISK_CATEGORY_DESC varchar(400), SL_NO integer,
+    CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
+-- The risks of a register name their category (a category still used by a risk is not removed).
+CREATE TABLE IF NOT EXISTS RISK_REGISTER_DTL (RISK_ID integer, RISK_REGISTER_ID integer);
+ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_CATEGORY_ID integer;

@@ -183,7 +183,8 @@ namespace Wrench_SQLBank
             foreach (DataRow oRow in ParmRows(oDataSet))
             {
                 string sField = oRow["FIELD_NAME"].ToString();
-                string sValue = oRow["VALUE"] == DBNull.Value ? null : oRow["VALUE"].ToString();
+                // The callers give "NULL" for a field that has no value (a root's parent id).
+                string sValue = oRow["VALUE"] == DBNull.Value || oRow["VALUE"].ToString() == "NULL" ? null : oRow["VALUE"].ToString();
                 DBManager.DBOperators eOperator = (DBManager.DBOperators)Convert.ToInt32(oRow["OPERATOR"]);
                 Func<string, string> fnBind = v => { oValues.Add(v); return "{" + (oValues.Count - 1) + "}"; };
                 switch (eOperator)
@@ -205,6 +206,7 @@ namespace Wrench_SQLBank
                         break;
                     default:
                         oConditions.Add(sValue == null && eOperator == DBManager.DBOperators.Equal ? sField + " IS NULL"
+                                        : sValue == null && eOperator == DBManager.DBOperators.NotEqual ? sField + " IS NOT NULL"
                                         : sField + " " + OperatorText(eOperator) + " " + fnBind(sValue));
                         break;
                 }

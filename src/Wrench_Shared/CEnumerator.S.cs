@@ -1518,7 +1518,7 @@ namespace Wrench_Shared
         /// <summary>SQLErrorMessageID values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLErrorMessageID
         {
-            NoActivityMasterRowReturned = 1,
+            NoActivityMasterRowReturned = 7,
             NoNGenBlockMasterRowReturned = 2,
             NoOriginMasterRowReturned = 3,
             NoRowReturned = 4,

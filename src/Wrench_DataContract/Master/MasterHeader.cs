@@ -6,10 +6,20 @@ using System.Runtime.Serialization;
 namespace Wrench_DataContract.Master
 {
     /// <summary>
-    /// Master Header record (Master).
+    /// A master of the master engine (MASTER_HEADER), as GetMasterConfigData returns it.
     /// </summary>
     [DataContract]
     public class MasterHeader
     {
+        [DataMember]
+        public int MASTER_ID { get; set; }
+        [DataMember]
+        public string MASTER_NAME { get; set; }
+        [DataMember]
+        public string TABLE_NAME { get; set; }
+        [DataMember]
+        public int IS_READ_ONLY { get; set; }
+        [DataMember]
+        public int NEXT_ID { get; set; }
     }
 }

@@ -55,3 +55,9 @@ SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE
 WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#221@CMaster a risk category and its level, {0} its id
+SELECT RISK_CATEGORY_ID, RISK_CATEGORY_CODE, CATEGORY_LEVEL_NUMBER FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID = {0}
+--#1048@CMaster a new risk category without an order number ({0} its id) is listed in the order it was made
+UPDATE RISK_CATEGORY_MASTER SET SL_NO = {0} WHERE RISK_CATEGORY_ID = {0} AND SL_NO IS NULL
+--#1049@CMaster the level of the new risk category {0}: {1}
+UPDATE RISK_CATEGORY_MASTER SET CATEGORY_LEVEL_NUMBER = {1} WHERE RISK_CATEGORY_ID = {0}

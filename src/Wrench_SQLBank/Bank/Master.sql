@@ -34,3 +34,16 @@ SELECT USER_ID, LOGIN_NAME, USERDISABLED, IS_DELETED FROM USER_MSTR WHERE upper(
 SELECT ORIGIN_ID, ORIGIN, ORIGIN_NAME FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#20048 GET_USER_NAME_WITH_ID: the users of a user name ({0}, quotes doubled), other than user {1} when given
 SELECT USER_ID, USER_NAME, USERDISABLED FROM USER_MSTR WHERE upper(USER_NAME) = upper('{0}') AND isnull(IS_DELETED, 0) = 0 AND ('{1}' = '' OR CAST(USER_ID AS varchar) <> '{1}')
+--#1008 UpdateMaster: {0} the master's table, {1} the SET list of GetSetStatement, {2} the key condition
+UPDATE {0} SET {1} WHERE {2}
+--#2002 RemoveMaster: {0} the master's table, {1} the key condition
+DELETE FROM {0} WHERE {1}
+--#82 the tables and fields that use the key of master {0} (a record still used there is not removed)
+SELECT USAGE_TABLE_NAME, USAGE_FIELD_NAME, USAGE_PROPERTY_NAME, USAGE_TABLE_DESC FROM MASTER_USAGE WHERE MASTER_ID = {0}
+--#2124 RemoveRiskCategory: the sub-categories under risk category {0}, at every level
+DELETE FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID IN (WITH RECURSIVE SUB AS (
+    SELECT RISK_CATEGORY_ID FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_PARENT_ID = {0}
+    UNION SELECT C.RISK_CATEGORY_ID FROM RISK_CATEGORY_MASTER C JOIN SUB ON C.RISK_CATEGORY_PARENT_ID = SUB.RISK_CATEGORY_ID)
+    SELECT RISK_CATEGORY_ID FROM SUB)
+--#2122 RemoveRiskCategory: risk category {0}
+DELETE FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID = {0}
