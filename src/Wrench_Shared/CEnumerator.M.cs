@@ -829,12 +829,12 @@ namespace Wrench_Shared
             /// <summary>Master values as the callers name them (CMaster.94.cs).</summary>
             public enum Master
             {
-                ExistInAnotherMaster = 1,
+                ExistInAnotherMaster = 4,
             }
             /// <summary>System values as the callers name them (CMaster.94.cs).</summary>
             public enum System
             {
-                ApplicationError = 1,
+                ApplicationError = 5,
             }
         }
 
