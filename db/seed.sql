@@ -63,3 +63,6 @@ INSERT INTO TIMESHEET_COUNTERS (NEXT_TIMESHEET_ID) SELECT 0 WHERE NOT EXISTS (SE
 INSERT INTO CONFIG_WBS (WBS_LEVEL_DISPLAY_STYLE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WBS);
 -- Documents: the counters of CONFIG_DOC (one row).
 INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_DOC);
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;

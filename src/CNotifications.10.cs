@@ -417,7 +417,8 @@ namespace PelvaNix
                     sParams = sParams + "&principalEntityId=" + EncodeQueryValue(sPrincipleEntityID);
                 }
 
-                sURL = "https://enterprise.smsgupshup.com/GatewayAPI/rest?" + sParams;
+                // The host setting SmsGatewayUrl, when set, takes the place of the provider's address.
+                sURL = (System.Configuration.ConfigurationManager.AppSettings["SmsGatewayUrl"] ?? "https://enterprise.smsgupshup.com/GatewayAPI/rest") + "?" + sParams;
 
                 string sSMSResult = objWebApi.ExecuteAPI(sURL);
                 // Any response containing the lowercase word "success" counts as sent. The

@@ -69,10 +69,21 @@ namespace Wrench_Utilities
         }
 
         /// <summary>
-        /// Posts a request as JSON to a full URL and reads the JSON answer.
+        /// Posts a request as JSON to a URL and reads the JSON answer. A relative URL is taken under the base URL of this
+        /// manager's external API, the setting "ExternalApiUrl." and the API's name (e.g. ExternalApiUrl.FIREBASE_NOTIFICATION).
         /// </summary>
         public TResponse PostExternal<TRequest, TResponse>(string sUrl, TRequest oRequest)
         {
+            if (miExternalApi > 0 && !Uri.IsWellFormedUriString(sUrl, UriKind.Absolute))
+            {
+                string sSetting = "ExternalApiUrl." + (CEnumerator.ExternalApi)miExternalApi;
+                string sBaseUrl = ConfigurationManager.AppSettings[sSetting];
+                if (string.IsNullOrEmpty(sBaseUrl))
+                {
+                    throw new ConfigurationErrorsException("The setting " + sSetting + " is not set.");
+                }
+                sUrl = sBaseUrl.TrimEnd('/') + "/" + sUrl.TrimStart('/');
+            }
             using (WebClient oClient = MakeClient())
             {
                 oClient.Headers[HttpRequestHeader.ContentType] = "application/json";

@@ -256,7 +256,7 @@ namespace PelvaNix.StandIns
         public int ImportPOP3MailsUsingMailBee(ref string sToken, ref DataSet oDsInput, string sMailServer, string sPort, string sMailId, string sPassword, string sServerUrl, ref DataSet oDsMailDetails, ref string[] saMessages)
         {
             DataSet oInput = oDsInput, oDetails = oDsMailDetails;
-            int iResult = Run(ref saMessages, () => new CMailImport(LibraryTempFolder()).Import(false, oInput, sMailServer, sPort, sMailId, sPassword, ref oDetails));
+            int iResult = Run(ref saMessages, () => new CMailImport(moServers.TempFolder(string.Empty)).Import(false, oInput, sMailServer, sPort, sMailId, sPassword, ref oDetails));
             oDsMailDetails = oDetails;
             return iResult;
         }
@@ -265,7 +265,7 @@ namespace PelvaNix.StandIns
         public int ImportIMAPMailsUsingMailBee(ref string sToken, ref DataSet oDsInput, string sMailServer, string sPort, string sMailId, string sPassword, string sServerUrl, ref DataSet oDsMailDetails, ref string[] saMessages)
         {
             DataSet oInput = oDsInput, oDetails = oDsMailDetails;
-            int iResult = Run(ref saMessages, () => new CMailImport(LibraryTempFolder()).Import(true, oInput, sMailServer, sPort, sMailId, sPassword, ref oDetails));
+            int iResult = Run(ref saMessages, () => new CMailImport(moServers.TempFolder(string.Empty)).Import(true, oInput, sMailServer, sPort, sMailId, sPassword, ref oDetails));
             oDsMailDetails = oDetails;
             return iResult;
         }
@@ -303,15 +303,6 @@ namespace PelvaNix.StandIns
         {
             saMessages = new[] { "The satellite file server does not support " + sWork + " on this installation." };
             return FAILURE;
-        }
-
-        /// <summary>
-        /// The temporary folder of the library on this machine, where the caller of a mail import reads its files.
-        /// </summary>
-        private static string LibraryTempFolder()
-        {
-            Wrench_Shared.CBaton oBaton = new Wrench_Shared.CBaton();
-            return new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath();
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace PelvaNix.StandIns
             string sBody = CHttp.ReadBody(oContext);
             string sKind = oRequest.Url.AbsolutePath.Trim('/').Split('/').FirstOrDefault(s => s.Length > 0) ?? "root";
             StringBuilder oRecord = new StringBuilder();
-            oRecord.AppendLine(oRequest.HttpMethod + " " + oRequest.Url);
+            oRecord.AppendLine(oRequest.HttpMethod + " " + oRequest.RawUrl);
             foreach (string sHeader in oRequest.Headers.AllKeys)
             {
                 oRecord.AppendLine(sHeader + ": " + oRequest.Headers[sHeader]);

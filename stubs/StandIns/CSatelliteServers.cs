@@ -2,7 +2,9 @@
 // the proxies in src/WrenchSatelliteFileServer and src/WrenchSatelliteDocumentServer call, and the files of their
 // temporary folders, which other servers fetch over HTTP. One listener serves any number of servers: the part of the
 // URL before the service's name names the server ("http://localhost:8081/2/WrenchENTService.asmx" is server "2", whose
-// files are in the folder "2" under the root; the settings' URLs without a part are the server "default"). Our own code.
+// files are in the folder "2" under the root). The settings' URLs, without a part, are this machine's own server: its
+// files are the library's (the folder of FileManagerRoot, its temporary folder the library's), so that the file URLs
+// the library's file manager makes for its temporary files ("<server>/TEMP/<name>") are served. Our own code.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -43,16 +45,21 @@ namespace PelvaNix.StandIns
         /// </summary>
         public string ServerFolder(string sServer)
         {
-            string sFolder = Path.Combine(msRoot, string.IsNullOrEmpty(sServer) ? "default" : sServer.Replace('/', Path.DirectorySeparatorChar));
+            string sFolder = string.IsNullOrEmpty(sServer) ? Wrench_FileManager.CFileManager.RootPath : Path.Combine(msRoot, sServer.Replace('/', Path.DirectorySeparatorChar));
             Directory.CreateDirectory(sFolder);
             return sFolder;
         }
 
         /// <summary>
-        /// The temporary folder of a server (made when missing).
+        /// The temporary folder of a server (made when missing), without a separator at its end.
         /// </summary>
         public string TempFolder(string sServer)
         {
+            if (string.IsNullOrEmpty(sServer))
+            {
+                Wrench_Shared.CBaton oBaton = new Wrench_Shared.CBaton();
+                return new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath().TrimEnd(Path.DirectorySeparatorChar);
+            }
             string sFolder = Path.Combine(ServerFolder(sServer), TEMP_SEGMENT);
             Directory.CreateDirectory(sFolder);
             return sFolder;
