@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Data;
 using Wrench_Shared;
@@ -22,9 +23,9 @@ namespace Wrench_MessageBank
         #region Forms
 
         /// <summary>The message of a module and number with its arguments, in a language (the bank's one language).</summary>
-        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, Languages eLanguage)
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, Languages eLanguage, [CallerFilePath] string sCaller = "")
         {
-            return GetMessage(intModule, i, forParams);
+            return GetMessage(intModule, i, forParams, sCaller: sCaller);
         }
 
         /// <summary>The message made critical: an error that stops the process.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Wrench_Shared;
 using Modules = Wrench_Shared.CEnumerator.Modules;
 
@@ -12,11 +13,11 @@ namespace Wrench_MessageBank
         /// The message of a module and number at a level, placed at a source (none when empty), with
         /// further arguments following forParams.
         /// </summary>
-        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, int subId, string sSource, string[] asMoreParams)
+        public static CMessage GetMessage(Modules intModule, int i, List<string> forParams, int subId, string sSource, string[] asMoreParams, [CallerFilePath] string sCaller = "")
         {
             List<string> lstParams = new List<string>(forParams ?? new List<string>());
             lstParams.AddRange(asMoreParams ?? new string[0]);
-            CMessage oMessage = GetMessage(intModule, i, lstParams.Count > 0 ? lstParams : forParams, subId);
+            CMessage oMessage = GetMessage(intModule, i, lstParams.Count > 0 ? lstParams : forParams, subId, sCaller);
             if (!string.IsNullOrEmpty(sSource))
             {
                 oMessage.Source = sSource;

@@ -93,9 +93,9 @@ namespace Wrench_Shared
         }
 
         /// <summary>Adds a bank message that has no arguments.</summary>
-        public void AddNoParamMessage(Modules eModule, int iMessageNo)
+        public void AddNoParamMessage(Modules eModule, int iMessageNo, [System.Runtime.CompilerServices.CallerFilePath] string sCaller = "")
         {
-            Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(eModule, iMessageNo));
+            Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(eModule, iMessageNo, sCaller: sCaller));
         }
 
         #endregion

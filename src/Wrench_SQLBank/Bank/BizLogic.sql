@@ -8,7 +8,7 @@ UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_I
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
 --#10 ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
---#1 a WBS with the dates, status and progress mode of its project ({0} WBS_ID)
+--#1@CWorkBreakdownStructure.42 a WBS with the dates, status and progress mode of its project ({0} WBS_ID; STATUS is the project's, which ManageTask checks for a blocked order)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKAGE_BASED_PROGRESS, O.STATUS, H.IS_LOCKED, H.LOCKED_BY
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
@@ -55,3 +55,29 @@ SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE
 WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#1@CWorkBreakdownStructure a WBS with its own status and lock and the dates, calendar and progress settings of its project ({0} WBS_ID; CWorkBreakdownStructure.101 reads STATUS, .132 CALENDAR_ID and START_DATE)
+SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, H.LOCKED_BY, O.START_DATE, O.END_DATE, O.CALENDAR_ID,
+                      O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
+               FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
+WHERE W.WBS_ID = {0}
+--#1@CProjects the project (order) row ({0} ORDER_ID; CProjects.44/.45/.61 keep the columns they read with FilterFields)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#1@CDocument a document with the number of its project and the document settings of its genealogy node ({0} IDOC_ID; CDocument.20/.62/.93/UndoCheckOut keep the columns they read with FilterFields)
+SELECT * FROM (SELECT D.*, O.ORDER_NO, L.DEF_GENO_KEY_COMMENT, L.ADD_AS_RELEASED
+               FROM DOC_INFO D LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = D.ORDER_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY) DOC
+WHERE DOC.IDOC_ID = {0}
+--#1@CRequestForInformation an RFI with its project, status and coordinator ({0} RFI_ID)
+SELECT RFI_ID, ORDER_ID, RFI_STATUS, RFI_COORDINATOR FROM RFI_HDR WHERE RFI_ID = {0}
+--#1@CWorkflow the object and workflow team of a workflow run ({0} RUN_ID)
+SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}
+--#1@CCustomProperties the definition of a custom property field for an object type at a genealogy node or user group ({0} field name, {1} object type, {2} genealogy key or group id)
+SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD_SIZE, C.DECIMAL_SIZE, CC.IS_MANDATORY, C.LOV_TYPE, C.DEFAULT_VALUE, C.TABLE_ID,
+                      CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
+               FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
+WHERE upper(P.FIELD_NAME) = upper({0}) AND P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2}
+--#3@CPart.5 the stored row of a part ({0} PART_ID; ValidateUpdatePart keeps PART_ID, PART_NO, INT_REV_NO, PART_STATUS, PLANT_ID, GENO_KEY)
+SELECT * FROM PART_MASTER WHERE PART_ID = {0}
+--#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
+SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
+--#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
+SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
