@@ -8,3 +8,7 @@ UPDATE SYS_CONFIG SET {0}
 {0}
 --#1013 the system mail settings of a mail operation ({0}: SET list, {1}: mail operation id)
 UPDATE MAIL_SETTINGS_SYS SET {0} WHERE OPERATION_ID = {1}
+--#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#1007@CDocument updates a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}

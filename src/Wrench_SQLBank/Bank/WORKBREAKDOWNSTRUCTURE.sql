@@ -4,7 +4,12 @@ SELECT WBS_ID, LOGIN_NAME, WBS_PERMISSION FROM WBS_USERS WHERE WBS_ID = {0}
 SELECT max(SLNO) AS SLNO FROM WBS_DETAILS WHERE WBS_ID = {0}
 --#1004 makes room for a task at serial number {1} of WBS {0}
 UPDATE WBS_DETAILS SET SLNO = SLNO + 1 WHERE WBS_ID = {0} AND SLNO >= {1}
---#1 WBSName_Ascending: the task name of the WBS row prefix {0}
+--#1@CTimeSheet.13 WBSName_Ascending: the task name of the WBS row prefix {0}
 {0}TASK_NAME
 --#2 WBSName_HM_Ascending: the task name of the WBS row prefix {0} after the name of its parent
 coalesce((SELECT P.TASK_NAME || ' / ' FROM WBS_DETAILS P WHERE P.TASK_ID = {0}PARENT_ID), '') || {0}TASK_NAME
+--#1 a WBS with the dates and calendar of its project ({0} WBS_ID; the callers keep what they read with FilterFields: STATUS, WBS_REF_NO, ORDER_ID, IS_LOCKED, LOCKED_BY, CALENDAR_ID, START_DATE)
+SELECT * FROM (SELECT H.*, O.ORDER_NO, O.START_DATE, O.END_DATE, O.CALENDAR_ID FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
+WHERE W.WBS_ID = {0}
+--#1@CWorkBreakdownStructure.38 the project (order) a constraint points to ({0} ORDER_ID; STATUS is read)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
