@@ -81,3 +81,10 @@ SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
+--#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+--#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
+SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
+WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
