@@ -1497,3 +1497,73 @@ CREATE TABLE WBS_TASK_RULES (
     ACT_START_DATE       timestamp,
     ACT_FINISH_DATE      timestamp
 );
+
+-- Job 3: the rights CSecurity.ManageSecurity grants at the module, master and genealogy levels and the workflow level's
+-- stage rights: one row per level (CEnumerator.SecurityLevel: 10 module, 9 master, 5 genealogy, 32 workflow), related
+-- record (RELATED_ID: the module id, the master item or object type, the genealogy node, the workflow; STAGE_ID its
+-- stage) and login or group, a column per field of CSecurity.GetSecurityAccessFields (1 allow, 0 deny, null not set).
+-- CSecurity.GetSecurityAccess reads them back (BizLogic 20/15 by object type, 9301/9302 by level and related record).
+CREATE TABLE IF NOT EXISTS SECURITY_RIGHTS (
+    SECURITY_LEVEL integer NOT NULL, RELATED_ID integer NOT NULL, STAGE_ID integer, LOGIN_NAME varchar(100), GROUP_ID integer,
+    OBJECT_TYPE integer,
+    ADD_TENDER integer, APPR_REJ_CST_CHG_ORD integer, CAN_ADD integer, CAN_ADD_BOM integer, CAN_ADD_BOQ integer,
+    CAN_ADD_COMMENTS_MARKUPS integer, CAN_ADD_COP integer, CAN_ADD_JMS integer, CAN_ADD_RELATED_FILES integer,
+    CAN_ADD_REVERSE_BID integer, CAN_ADD_RFI integer, CAN_ADD_TENDER integer, CAN_ADD_TO_WRENCH integer,
+    CAN_ADMIN_SESSION integer, CAN_ADMIN_TIME_LOGS integer, CAN_APPROVE integer, CAN_APPROVE_CHANGE integer,
+    CAN_APPROVE_COP integer, CAN_APPROVE_JMS integer, CAN_APPROVE_PRINT_REQUEST integer,
+    CAN_APPROVE_SCAN_REQUEST integer, CAN_APPR_REJ_CST_CHG_ORD integer, CAN_APP_REJ_CN_REQUEST_BOM integer,
+    CAN_APP_REJ_CN_REQUEST_PART integer, CAN_APP_REJ_CR_REQUEST_BOM integer, CAN_APP_REJ_CR_REQUEST_PART integer,
+    CAN_ASSIGN_BID_EVALUATORS integer, CAN_ASSIGN_CHEKLIST integer, CAN_BYPASS integer,
+    CAN_CANCEL_OTHERS_CHECKOUT integer, CAN_CANCEL_REVERSE_BID integer, CAN_CERTIFY_COP integer, CAN_COMPLETE integer,
+    CAN_COMPLETE_BOM integer, CAN_CONVERTTO_PDF integer, CAN_COPY integer, CAN_COPY_TRANSREL_WFCOMP integer,
+    CAN_COPY_WIP integer, CAN_CREATE_FROM integer, CAN_CREATE_SPECIAL integer, CAN_DELETE integer,
+    CAN_DELETE_COP integer, CAN_DELETE_JMS integer, CAN_DELETE_REVERSE_BID integer, CAN_DELETE_RFI integer,
+    CAN_DELETE_TENDER integer, CAN_EDIT integer, CAN_EDIT_BOM integer, CAN_EDIT_BOQ integer, CAN_EDIT_COP integer,
+    CAN_EDIT_CST_BUDGET integer, CAN_EDIT_CST_CHG_ORD integer, CAN_EDIT_CST_CMTMNT integer, CAN_EDIT_CST_CR integer,
+    CAN_EDIT_JMS integer, CAN_EDIT_REVERSE_BID integer, CAN_EDIT_RFI integer, CAN_EDIT_TENDER integer,
+    CAN_EDIT_TRANSMITTAL_RELEASED integer, CAN_EDIT_WORKFLOW_COMPLETED integer, CAN_EDIT_WORK_IN_PROGRESS integer,
+    CAN_FAST_TRACK_REVISE_BOM integer, CAN_FAST_TRACK_REVISE_PART integer, CAN_FLUSH_WORKFLOW integer,
+    CAN_HANDLE_OBSELETE integer, CAN_HANDLE_OLD_REV integer, CAN_HANDLE_PR integer, CAN_HANDLE_SR integer,
+    CAN_MANAGE_RESOURCE_BOOKING integer, CAN_MANAGE_REVERSE_BID integer, CAN_MANAGE_RFI integer,
+    CAN_MANAGE_SECURITY integer, CAN_MANAGE_TASKCODE integer, CAN_MODERATOR integer, CAN_OBSOLETE integer,
+    CAN_OBSOLETE_TENDER integer, CAN_PRINT integer, CAN_PRINT_TRANSREL_WFCOMP integer, CAN_PRINT_WIP integer,
+    CAN_PUBLISH integer, CAN_PUBLISH_TENDER integer, CAN_RAISE_CHANGE integer, CAN_REASSIGN_ADD integer,
+    CAN_REASSIGN_REMOVE integer, CAN_REASSIGN_RESOURCES integer, CAN_REASSIGN_SELF integer, CAN_REDIRECT integer,
+    CAN_REGRET integer, CAN_REJECT integer, CAN_RELEASE integer, CAN_RELEASE_BOM integer, CAN_REMOVE_BOM integer,
+    CAN_REMOVE_BOQ integer, CAN_REPLACE integer, CAN_REPLACE_REMOVE_MARKUPS_COMMENTS integer,
+    CAN_REPLACE_REMOVE_RELATED_FILES integer, CAN_REVISE integer, CAN_REVISE_BOM integer, CAN_REVISE_TENDER integer,
+    CAN_REVOKE integer, CAN_SEND_PRINT_REQUEST integer, CAN_SEND_RFI integer, CAN_SEND_SCAN_REQUEST integer,
+    CAN_SHARE integer, CAN_STAMP integer, CAN_START_WORKFLOW integer, CAN_SUBMIT integer, CAN_SUBMIT_COP integer,
+    CAN_SUBMIT_JMS integer, CAN_TRANSMIT_OLD_REVISION integer, CAN_UPDATE_APP_STAT_CODE integer,
+    CAN_UPDATE_COMMENT_CODE integer, CAN_UPDATE_INT_APP_STAT_CODE integer, CAN_UPDATE_MULT_CHECKLIST integer,
+    CAN_VIEW integer, CAN_VIEW_BOM integer, CAN_VIEW_BOQ integer, CAN_VIEW_COMMENTS_MARKUPS integer,
+    CAN_VIEW_COP integer, CAN_VIEW_JMS integer, CAN_VIEW_OLD_REVISIONS integer, CAN_VIEW_RELATED_FILES integer,
+    CAN_VIEW_REVERSE_BID integer, CAN_VIEW_RFI integer, CAN_VIEW_SPECTOR integer, CAN_VIEW_TENDER integer,
+    CAN_VIEW_TRANSMITTAL_RELEASED integer, CAN_VIEW_WORKFLOW_COMPLETED integer, CAN_VIEW_WORK_IN_PROGRESS integer,
+    DELETE_TENDER integer, EDIT_CST_BUDGET integer, EDIT_CST_CHG_ORD integer, EDIT_CST_CMTMNT integer,
+    EDIT_CST_CR integer, EDIT_ISSUE integer, EDIT_NCR_QUALITY integer, EDIT_NCR_SAFETY integer, EDIT_PROJECT integer,
+    EDIT_RISK integer, EDIT_SNAG integer, EDIT_TENDER integer, EDIT_WBS integer, MANAGE_BOQ integer,
+    OBSOLETE_TENDER integer, PUBLISH_TENDER integer, REVISE_TENDER integer, USER_ACCESS_ATTACHMENT integer,
+    USER_ACCESS_CHECKIN_CHECKOUT integer, USER_ACCESS_CLIENT_COMMENTS integer, USER_ACCESS_COMMENT_MARKUP integer,
+    USER_ACCESS_COMMENT_MARKUP_MANDATORY integer, USER_ACCESS_EDIT_TRANSMITTAL_RELEASED integer,
+    USER_ACCESS_LINK integer, USER_ACCESS_REFER integer, USER_ACCESS_REFER_DOCUMENT integer,
+    USER_ACCESS_SPECTER integer, USER_ACCESS_SQUADCHECK integer, USER_ACCESS_VIEW_DOC integer, USR_ACCESS integer,
+    USR_ACCESS_PART integer, VIEW_CST integer, VIEW_TENDER integer,
+    IS_MODIFIED integer, CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+-- ManageGenealogySecurity reads a user's genealogy rights under this name.
+CREATE OR REPLACE VIEW SEC_GENEALOGY_USER AS SELECT R.RELATED_ID AS GENO_KEY, R.* FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 5 AND R.LOGIN_NAME IS NOT NULL;
+
+-- Job 3: the security operation log (CSecurity.ManageLog writes, GetSecuirtyOperationLog reads), the list of the rights
+-- with their ids and descriptions, the counters CSecurity.GetNextId raises, and the T-SQL function the log's callers use.
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_LOG_ID integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS NEXT_SEC_GROUP_PROPERTY_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_SEC_OBJECT_DTL_ID integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS NEXT_SEC_USER_PROPERTY_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_SEC_USER_OBJECT_DTL_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS SECURITY_ATTRIBUTES_MASTER (SECURITY_ID integer PRIMARY KEY, FIELD_NAME varchar(100) NOT NULL UNIQUE, DESCRIPTION varchar(400));
+CREATE TABLE IF NOT EXISTS SEC_OPERATION_LOG (
+    LOG_ID integer PRIMARY KEY, OBJECT_TYPE integer, USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100),
+    INHERITED_OBJECT_ID integer, INHERITED_MODE integer);
+CREATE TABLE IF NOT EXISTS SEC_OPERATION_LOG_DETAILS (
+    LOG_ID integer NOT NULL, SECURITY_ID integer, OBJECT_ID integer, RESOURCE_ID integer, RESOURCE_TYPE integer, OLD_VALUE integer, VALUE integer);
+CREATE SCHEMA IF NOT EXISTS dbo;
+CREATE OR REPLACE FUNCTION dbo.fnGetuserID(sLoginName text) RETURNS integer LANGUAGE sql STABLE AS
+$$ SELECT USER_ID FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper(sLoginName) $$;

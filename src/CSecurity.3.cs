@@ -49,13 +49,24 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(Modules.NONE, 2));
                 }
 
+                // Rights on an object type (CheckObjectTypeSecurity) and on a master item are kept per action for
+                // every object type, as the workflow level keeps them; a genealogy node keeps the rights of its objects.
+                bool bByAction = eSecrurityLevel == SecurityLevel.Org || eSecrurityLevel == SecurityLevel.Master;
+                if (bByAction)
+                {
+                    eSecrurityLevel = SecurityLevel.WORKFLOW;
+                }
+                else if (eSecrurityLevel == SecurityLevel.GENEALOGY)
+                {
+                    eSecrurityLevel = SecurityLevel.OBJECT;
+                }
+
                 //Get the Security model
                 if (SecurityLevel.WORKFLOW == eSecrurityLevel)
                 {
-                    // Actions are matched by their member name, not by their numeric value. A
-                    // nested action enum must use exactly the same member names as SecurityTypes,
-                    // or it falls through to the default branch and throws.
-                    sSecurityType = eSecurityType.ToString();
+                    // Actions are matched by the SecurityTypes spelling of their value
+                    // (GetSecurityTypeName); an action with none falls through to the default branch.
+                    sSecurityType = GetSecurityTypeName(eSecurityType);
                     switch (sSecurityType)
                     {
                         case nameof(SecurityTypes.Create):
@@ -343,6 +354,11 @@ namespace PelvaNix
                         // an error rather than returning an empty field.
                         default:
 
+                            // An object type or master item has no field for such an action: its check refuses.
+                            if (bByAction)
+                            {
+                                break;
+                            }
                             throw new NucleusException(CMsgManager.GetMessage(Modules.NONE, 2));
 
                     }
@@ -353,7 +369,7 @@ namespace PelvaNix
                 {
                     // From here on, an action with no case leaves sUserAccess empty, and the empty
                     // value is returned rather than thrown.
-                    string securityModel = eSecurityType.ToString();
+                    string securityModel = GetSecurityTypeName(eSecurityType);
 
                     switch (eEntityTypeBaton)
                     {

@@ -75,9 +75,9 @@ namespace PelvaNix
 
                         // Audit fields change on every save and would fill the log with noise, so
                         // they are removed before anything is compared.
-                        if ((drRow["FieldName"].ToString() == "LAST_EDITED_ON")
-                            || (drRow["FieldName"].ToString() == "LAST_EDITED_BY")
-                            || (drRow["FieldName"].ToString() == "IS_MODIFIED"))
+                        if ((drRow["FIELD_NAME"].ToString() == "LAST_EDITED_ON")
+                            || (drRow["FIELD_NAME"].ToString() == "LAST_EDITED_BY")
+                            || (drRow["FIELD_NAME"].ToString() == "IS_MODIFIED"))
                         {
                             drRow.Delete();
                         }
@@ -98,7 +98,7 @@ namespace PelvaNix
                     {
                         // This makes one database lookup per field. A field name that is not known
                         // throws, and this ends the whole method.
-                        oDsSetStatement.Tables[0].Rows[i]["SECURITY_ID"] = GetSecurityID(oDsSetStatement.Tables[0].Rows[i]["FieldName"].ToString());
+                        oDsSetStatement.Tables[0].Rows[i]["SECURITY_ID"] = GetSecurityID(oDsSetStatement.Tables[0].Rows[i]["FIELD_NAME"].ToString());
                     }
 
                 }
@@ -111,9 +111,9 @@ namespace PelvaNix
                     {
                         DataRow drRow = oDsSetUserGroupStatement.Tables[0].Rows[i];
 
-                        if ((drRow["FieldName"].ToString() == "LAST_EDITED_ON")
-                            || (drRow["FieldName"].ToString() == "LAST_EDITED_BY")
-                            || (drRow["FieldName"].ToString() == "IS_MODIFIED"))
+                        if ((drRow["FIELD_NAME"].ToString() == "LAST_EDITED_ON")
+                            || (drRow["FIELD_NAME"].ToString() == "LAST_EDITED_BY")
+                            || (drRow["FIELD_NAME"].ToString() == "IS_MODIFIED"))
                         {
                             drRow.Delete();
                         }
@@ -128,7 +128,7 @@ namespace PelvaNix
 
                     for (int i = 0; i < oDsSetUserGroupStatement.Tables[0].Rows.Count; i++)
                     {
-                        oDsSetUserGroupStatement.Tables[0].Rows[i]["SECURITY_ID"] = GetSecurityID(oDsSetUserGroupStatement.Tables[0].Rows[i]["FieldName"].ToString());
+                        oDsSetUserGroupStatement.Tables[0].Rows[i]["SECURITY_ID"] = GetSecurityID(oDsSetUserGroupStatement.Tables[0].Rows[i]["FIELD_NAME"].ToString());
                     }
                 }
 
@@ -247,8 +247,8 @@ namespace PelvaNix
                                         // value of "2" on a user with no stored row writes no
                                         // detail line for that field.
                                         sOldValueFromDb = "2";
-                                        sFieldName = oDsSetStatement.Tables[0].Rows[i]["FieldName"].ToString();
-                                        sValue = oDsSetStatement.Tables[0].Rows[i]["Value"].ToString();
+                                        sFieldName = oDsSetStatement.Tables[0].Rows[i]["FIELD_NAME"].ToString();
+                                        sValue = oDsSetStatement.Tables[0].Rows[i]["VALUE"].ToString();
 
                                         //OLD VALUE
                                         if ((oDrOldData != null) && (oDrOldData.Length > 0))
@@ -362,8 +362,8 @@ namespace PelvaNix
                                         // new value of "2" is treated as unchanged and writes no
                                         // detail line.
                                         sOldValueFromDb = "2";
-                                        sFieldName = oDsSetUserGroupStatement.Tables[0].Rows[i]["FieldName"].ToString();
-                                        sValue = oDsSetUserGroupStatement.Tables[0].Rows[i]["Value"].ToString();
+                                        sFieldName = oDsSetUserGroupStatement.Tables[0].Rows[i]["FIELD_NAME"].ToString();
+                                        sValue = oDsSetUserGroupStatement.Tables[0].Rows[i]["VALUE"].ToString();
 
                                         //OLD VALUE
                                         if ((oDrOldData != null) && (oDrOldData.Length > 0))

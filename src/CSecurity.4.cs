@@ -1001,6 +1001,29 @@ namespace PelvaNix
                                 break;
                             }
                     }
+
+                    // An object with no query of its own at this level reads the rights the level keeps for the
+                    // related record (a module's, a master item's, a genealogy node's, a workflow's), given to the
+                    // login or to the groups it is in.
+                    if (oSQLHasPrivilege.Count == 0 && oSQLWithPrivilege.Count == 0)
+                    {
+                        sParam = new List<string>();
+                        sParam.Add(sLoginName);
+                        sParam.Add(Convert.ToString((int)eObject));
+                        sParam.Add(iLevelRelatedId.ToString());
+                        sParam.Add(Convert.ToString((int)eSecurityLevel));
+
+                        oSQLHasPrivilege.Add(new SQL()
+                        {
+                            Query = CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, (int)CEnumerator.BizLogicBank.HasLevelPrivilege),
+                            Parameter = sParam
+                        });
+                        oSQLWithPrivilege.Add(new SQL()
+                        {
+                            Query = CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, (int)CEnumerator.BizLogicBank.WithLevelPrivilege),
+                            Parameter = sParam
+                        });
+                    }
                 }
 
                 // LibDocs and Order are decided differently from every other object. A "has" value

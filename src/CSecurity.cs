@@ -83,7 +83,8 @@ namespace PelvaNix
                         }
                         break;
                     case CEnumerator.Objects.Project:
-                        if ((eSecurityType.ToString() == CEnumerator.Project.Security.SetMilestone.ToString()) || (eSecurityType.ToString() == CEnumerator.Project.Security.UpdateProgress.ToString()))
+                        if ((eSecurityType.ToString() == CEnumerator.Project.Security.SetMilestone.ToString()) || (eSecurityType.ToString() == CEnumerator.Project.Security.UpdateProgress.ToString())
+                            || (eSecurityType.ToString() == CEnumerator.Project.Security.AddProject.ToString()))
                         {
                             eSecurityAccess = CheckGenealogySecurity(iObjectId, eSecurityType, sLoginName);
                         }

@@ -37,6 +37,7 @@ namespace Wrench_SQLBank
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
+        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*\+\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -323,6 +324,12 @@ namespace Wrench_SQLBank
                     if (decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dNumber))
                     {
                         return dNumber.ToString(CultureInfo.InvariantCulture);
+                    }
+                    // Callers give a number as an expression the database works out: a column raised by a number
+                    // ("NEXT_ID+1", "ISNULL(C, 0) + 1") or a function of a quoted text ("dbo.fnGetuserID('name')").
+                    if (moNumberExpression.IsMatch(sValue))
+                    {
+                        return sValue;
                     }
                     break;
                 case DBManager.DataTypes.Boolean:

@@ -485,6 +485,8 @@ namespace Wrench_Shared
             WithRelPrivilege = 16,
             WithSetupPrivilege = 17,
             WithWFTeamPrivilege = 18,
+            HasLevelPrivilege = 9301,
+            WithLevelPrivilege = 9302,
         }
 
         /// <summary>BizlogicErrorIDs values as the callers name them; spellings of one name are aliases.</summary>

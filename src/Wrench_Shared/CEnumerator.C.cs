@@ -603,7 +603,7 @@ namespace Wrench_Shared
                 AddRelateds = 5,
                 AssignResources = 6,
                 Change = 7,
-                CRCreation = 8,
+                CRCreation = Create,
                 Create = 9,
                 CRWorkflow = 10,
                 DeleteResources = 11,

@@ -273,7 +273,7 @@ namespace Wrench_Shared
                 CHANGE_REQUEST_INFO = 13,
                 COMMITMENT_EDIT = 14,
                 CommitmentEdit = COMMITMENT_EDIT,
-                COST_EDIT = 15,
+                COST_EDIT = Edit,
                 COST_FORECAST = 16,
                 COST_ITEM = 17,
                 Create = 18,

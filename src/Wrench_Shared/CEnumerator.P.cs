@@ -505,7 +505,7 @@ namespace Wrench_Shared
             public enum Security
             {
                 ADD_INSERT_SUB_ASSEMBLIES = 1,
-                AddPartWithParent = 2,
+                AddPartWithParent = CREATE,
                 Approve = 3,
                 AssignResources = 4,
                 BASIC_ALLOWED = 5,

@@ -359,7 +359,7 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                LogId = 1,
+                LogId = SEC_LOG_ID,
                 SEC_GROUP_ID = 2,
                 SEC_GROUP_PROPERTY_ID = 3,
                 SecGroupPropertyId = SEC_GROUP_PROPERTY_ID,
@@ -521,15 +521,15 @@ namespace Wrench_Shared
         /// <summary>SecurityLevel values as the callers name them; spellings of one name are aliases.</summary>
         public enum SecurityLevel
         {
-            Construct = 1,
+            Construct = GENEALOGY,
             EntireDocument = OBJECT,
-            EntireNetwork = 3,
+            EntireNetwork = GENEALOGY,
             Folder = 4,
             GENEALOGY = 5,
             Genealogy = GENEALOGY,
-            GenealogyRightLevel = 6,
-            GENO = 7,
-            HERITAGE = 8,
+            GenealogyRightLevel = GENEALOGY,
+            GENO = GENEALOGY,
+            HERITAGE = GENEALOGY,
             Master = 9,
             MODULE = 10,
             Module = MODULE,
@@ -543,19 +543,19 @@ namespace Wrench_Shared
             ORDER = 17,
             Order = ORDER,
             Org = 18,
-            PROGRAMME = 19,
-            PROJECT = 20,
+            PROGRAMME = MODULE,
+            PROJECT = MODULE,
             Project = PROJECT,
             Related = OBJECT,
             SD_PROJECTRISK = 22,
             SEC_APPLICATION = 23,
             SEC_GROUP = 24,
             SECTION = 25,
-            SecurityByMaster = 26,
+            SecurityByMaster = Master,
             SecurityByObject = Org,
             SEC_USER = 28,
             TASK = 29,
-            User = 30,
+            User = Master,
             WorkBreakdownStructure = 31,
             WORKFLOW = 32,
             Workflow = WORKFLOW,
@@ -566,11 +566,11 @@ namespace Wrench_Shared
         /// <summary>SecurityLevelObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum SecurityLevelObjectType
         {
-            WRENCH_DOCUMENT = 1,
-            WRENCH_PART = 2,
-            WRENCH_PRODUCT = 3,
-            WRENCH_PROJECT = 4,
-            WRENCH_TASK = 5,
+            WRENCH_DOCUMENT = (int)Objects.DOCUMENT,
+            WRENCH_PART = (int)Objects.PART,
+            WRENCH_PRODUCT = (int)Objects.PRODUCTSTRUCTURE,
+            WRENCH_PROJECT = (int)Objects.PROJECT,
+            WRENCH_TASK = (int)Objects.TASK,
         }
 
         /// <summary>SecurityManager groups the enums below.</summary>

@@ -58,7 +58,7 @@ namespace PelvaNix.Tests
             PartResponse oCreated = new PelvaNix.GateWay.CPart().ManagePart(oRequest);
             List<string> oErrors = oCreated.ProcessDetails.SelectMany(p => p.Errors).ToList();
             Assert.Null(oCreated.OutputCreatePart);
-            Assert.Contains(oErrors, e => e.Contains("genealogy level of the object could not be found"));
+            Assert.Contains(oErrors, e => e.Contains("You have not been given the right to add on the genealogy level"));
             Assert.DoesNotContain(oErrors, e => e.Contains("part type") || e.Contains("must be given") || e.Contains("number rules"));
             Assert.Empty(Query("SELECT PART_ID FROM PART_MASTER WHERE PART_NO = {0}", sPartNo).Rows);
         }

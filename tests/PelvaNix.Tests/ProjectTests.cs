@@ -98,9 +98,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// CreateProject checks AddProject with the GENO_KEY of its input; CSecurity routes a Project right other than
-        /// SetMilestone/UpdateProgress to CheckProjectObjectSecurity, which reads that key as an ORDER_ID and, finding no
-        /// project, refuses (NOT_FOUND 60). No project is written: the first commit grants AddProject to no signed-in login.
+        /// CreateProject checks AddProject on the genealogy node (GENO_KEY) of its input, a genealogy-level right
+        /// (SecurityTests grants it); no one has been given it here, so the project is refused and not written.
         /// </summary>
         [Fact]
         public void ProjectCreationIsRefusedByTheProjectRightCheck()
@@ -110,7 +109,7 @@ namespace PelvaNix.Tests
             DataSet oInput = NewProjectInput(oProjects, "PRJ-8050");
 
             Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
-            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("has no genealogy record"));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("You have not been given the right to add on the genealogy level"));
             Assert.Equal(0, OrdersNumbered("PRJ-8050"));
         }
     }

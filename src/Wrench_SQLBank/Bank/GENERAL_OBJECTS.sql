@@ -1,0 +1,8 @@
+--#58 GetSecurityList at the object level: the rights given on the objects of type {0}, one row per object, user or group and right (OBJECT_ID, LOGIN_NAME or GROUP_ID, SECURITY_ID, FIELD_NAME, the right's description in the language column {1}, VALUE 1 allow or 0 deny)
+SELECT S.OBJECT_ID, S.LOGIN_NAME, S.GROUP_ID, A.SECURITY_ID, A.FIELD_NAME, A.{1} AS DESCRIPTION, J.value::int AS VALUE
+FROM (SELECT OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, NULL::int AS GROUP_ID, to_jsonb(U) AS RIGHTS FROM OBJECT_USER_SECURITY U
+      UNION ALL SELECT OBJECT_TYPE, OBJECT_ID, NULL, GROUP_ID, to_jsonb(G) FROM OBJECT_GROUP_SECURITY G) S
+CROSS JOIN LATERAL jsonb_each_text(S.RIGHTS) J
+JOIN SECURITY_ATTRIBUTES_MASTER A ON A.FIELD_NAME = upper(J.key)
+WHERE S.OBJECT_TYPE = {0} AND J.value IS NOT NULL
+ORDER BY S.OBJECT_ID, S.LOGIN_NAME, S.GROUP_ID, A.SECURITY_ID
