@@ -47,7 +47,7 @@ namespace PelvaNix
                     return iReturnCode;
                 }
                 
-                if (ValidateUpdateRiskConsequence(oUpdateRiskConsequence) == CEnumerator.ReturnCode.NoResult)
+                if (ValidateUpdateRiskConsequence(oUpdateRiskConsequence) != CEnumerator.ReturnCode.ExecutionPass)
                 {
                     return iReturnCode;
                 }

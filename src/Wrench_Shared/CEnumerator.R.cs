@@ -587,8 +587,9 @@ namespace Wrench_Shared
             /// <summary>RiskConsequenceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskConsequenceType
             {
-                Financial = 1,
-                Income_Expenses = 2,
+                QualTive = 1,
+                Financial = 2,
+                Income_Expenses = Financial,
             }
             /// <summary>RiskCounter values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskCounter
