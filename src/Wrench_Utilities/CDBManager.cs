@@ -449,7 +449,8 @@ namespace Wrench_Utilities
         {
             if (!string.IsNullOrWhiteSpace(sFilter))
             {
-                sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + sFilter;
+                // Callers give the filter as a condition or as " AND (condition)", as they add it to their own WHERE.
+                sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + Regex.Replace(sFilter, @"^\s*AND\s+", string.Empty, RegexOptions.IgnoreCase);
             }
             oCommand.Parameters.Clear();
             HashSet<int> oUsed = new HashSet<int>();
