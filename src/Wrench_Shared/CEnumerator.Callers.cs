@@ -288,8 +288,8 @@ namespace Wrench_Shared
         public enum MasterOpsCode
         {
             Insert = 1,
-            Remove = 2,
-            Update = 3,
+            Remove = 3,
+            Update = 2,
         }
         /// <summary>PMSQLs: the names the callers read (CProjects.16.cs).</summary>
         public enum PMSQLs

@@ -310,7 +310,7 @@ namespace Wrench_Shared
                 CREATED = 5,
                 Created = CREATED,
                 CUSTOM_PROPERTIES = 6,
-                DELETE = 7,
+                DELETE = REMOVE,
                 Delete = DELETE,
                 DELETED = 8,
                 Deleted = DELETED,
