@@ -1567,3 +1567,17 @@ CREATE TABLE IF NOT EXISTS SEC_OPERATION_LOG_DETAILS (
 CREATE SCHEMA IF NOT EXISTS dbo;
 CREATE OR REPLACE FUNCTION dbo.fnGetuserID(sLoginName text) RETURNS integer LANGUAGE sql STABLE AS
 $$ SELECT USER_ID FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper(sLoginName) $$;
+-- Job 3: the workflow level's stage rights (ManageWorkflowSecurity, GENERIC 1015/1016) name the team of a controlled workflow.
+ALTER TABLE SECURITY_RIGHTS ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer;
+-- Job 3: CSecurity.CheckBOMObjectSecurity checks a product structure's rights on the part it is built for.
+CREATE TABLE IF NOT EXISTS BOM_HDR (BOM_ID integer PRIMARY KEY, PARENT_PART_ID integer);
+-- Job 3, property level: a custom property of an object type kept for users or groups (CSecurity.CreatePropertySecurity),
+-- within projects or genealogy nodes (the object details); CSecurity.CheckCustomPropertySecurity reads them (CORE 4).
+CREATE TABLE IF NOT EXISTS SEC_USER_PROPERTY_HDR (SEC_USER_PROPERTY_ID integer PRIMARY KEY, USER_ID integer NOT NULL, PROPERTY_ID integer NOT NULL,
+    PROPERTY_TYPE integer, CUSTOM_OBJECT_TYPE integer);
+CREATE TABLE IF NOT EXISTS SEC_USER_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID integer PRIMARY KEY, SEC_USER_PROPERTY_ID integer NOT NULL, ORDER_ID integer,
+    GENO_KEY integer, EXCLUDE_ACTIVE_WF_USER integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_HDR (SEC_GROUP_PROPERTY_ID integer PRIMARY KEY, GROUP_CODE integer NOT NULL, PROPERTY_ID integer NOT NULL,
+    PROPERTY_TYPE integer, CUSTOM_OBJECT_TYPE integer);
+CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID integer PRIMARY KEY, SEC_GROUP_PROPERTY_ID integer NOT NULL, ORDER_ID integer,
+    GENO_KEY integer, EXCLUDE_ACTIVE_WF_USER integer NOT NULL DEFAULT 0);

@@ -1330,7 +1330,7 @@ namespace Wrench_Shared
                 Edit_Link = 113,
                 Edit_Only_if_Suspended = 114,
                 EditOtherUsersCheckOut = 115,
-                EDIT_PROPERTY = 116,
+                EDIT_PROPERTY = EDIT,
                 EXTERNAL_DP_DOCUMENT_THAT_IS_NOT_A_MASTER = 117,
                 FLUSH_WORKFLOW = 118,
                 FormAccessView = 119,
@@ -1372,6 +1372,12 @@ namespace Wrench_Shared
                 View_Only_if_My_Document_or_Released = 154,
                 WRITE = 155,
                 XLSTEMPLATE_COLUMN_MAPPING_UPDATE = 156,
+                EditWorkInProgress = 158,
+                EditTransmittalReleased = 159,
+                EditWorkFlowCompleted = 160,
+                ViewWorkInProgress = 161,
+                ViewTransmittalReleased = 162,
+                ViewWorkFlowCompleted = 163,
             }
             /// <summary>SessionFileOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SessionFileOperations
@@ -1533,9 +1539,9 @@ namespace Wrench_Shared
                 UnderReview = 31,
                 Unknown = 32,
                 Void = 33,
-                WIP = 34,
+                WIP = WorkInProgress,
                 WorkflowCompleted = 35,
-                WorkInProgress = 36,
+                WorkInProgress = 0,
             }
             /// <summary>SubModule values as the callers name them; spellings of one name are aliases.</summary>
             public enum SubModule

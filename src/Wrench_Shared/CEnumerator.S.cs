@@ -360,7 +360,7 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 LogId = SEC_LOG_ID,
-                SEC_GROUP_ID = 2,
+                SEC_GROUP_ID = SEC_OBJECT_DTL_ID,
                 SEC_GROUP_PROPERTY_ID = 3,
                 SecGroupPropertyId = SEC_GROUP_PROPERTY_ID,
                 SEC_LOG_ID = 4,
@@ -370,8 +370,8 @@ namespace Wrench_Shared
                 SEC_USER_OBJECT_DTL_ID = 7,
                 SEC_USER_PROPERTY_ID = 8,
                 SecUserPropertyId = SEC_USER_PROPERTY_ID,
-                SEC_USER_PROPERTY_OBJECT_DTL = 9,
-                SecUserPropertyObjectDtlId = 10,
+                SEC_USER_PROPERTY_OBJECT_DTL = SEC_USER_OBJECT_DTL_ID,
+                SecUserPropertyObjectDtlId = SEC_USER_OBJECT_DTL_ID,
             }
             /// <summary>OperationMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum OperationMode
@@ -822,7 +822,7 @@ namespace Wrench_Shared
                 NONE = 0,
                 OBJECT_LEVEL = 6,
                 R = 7,
-                SNAGLIST_SAVE = 8,
+                SNAGLIST_SAVE = CREATE,
                 SnagListView = 9,
                 xModify = 10,
             }

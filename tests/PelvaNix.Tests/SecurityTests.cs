@@ -5,12 +5,16 @@ using Wrench_Shared;
 using Wrench_DataContract.Utilities;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 using SecurityLevel = Wrench_Shared.CEnumerator.SecurityLevel;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 3, security: ManageSecurity refuses what it cannot store, and says why; an object right it grants is what the run-time check reads back.</summary>
+    /// <summary>
+    /// Job 3, security: ManageSecurity refuses what it cannot store, and says why; a right it grants at each level is what
+    /// the run-time checks read back: a create is refused without it and passes its rights check with it.
+    /// </summary>
     public class SecurityTests
     {
         [Fact]
@@ -21,6 +25,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, new CSecurity(ref oBaton).ManageSecurity(SecurityLevel.Module, ref oNone));
             Assert.Contains("The security details are missing or name no security level.", oBaton.Messages.Select(x => x.Message));
 
+            // The object-type level (Org) is read by the checks but granted through the master level, not by ManageSecurity.
             oBaton = new CBaton();
             DataSet oInput = new DataSet();
             Assert.Equal(ReturnCode.Failure, new CSecurity(ref oBaton).ManageSecurity(SecurityLevel.Org, ref oInput));
@@ -29,6 +34,8 @@ namespace PelvaNix.Tests
             oBaton = new CBaton();
             Assert.Equal(ReturnCode.Failure, new CSecurity(ref oBaton).ManageSecurity(SecurityLevel.Module, ref oInput));
         }
+
+        #region Helpers
 
         /// <summary>A signed-in security handler and a document with a user (ids of this test's range).</summary>
         private static CSecurity SignedIn(int iLoginId, string sUser, out CBaton oBaton)
@@ -54,14 +61,63 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
+        /// <summary>A session of a new user who is not the administrator (a login row and its token, as TestSession.Open makes them).</summary>
+        private static CBaton SignedInAs(int iLoginId, out string sUser)
+        {
+            sUser = "R" + iLoginId + Unique("").Trim();
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, sUser);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
+            CBaton oBaton = new CBaton();
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            return oBaton;
+        }
+
+        /// <summary>The administrator's session, which grants the rights.</summary>
+        private static CBaton Administrator(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        /// <summary>ManageSecurity at a level on the input of its GetSchemaManageSecurity, filled by the caller; asserts it is stored.</summary>
+        private static void Give(CBaton oAdmin, SecurityLevel eLevel, System.Action<DataSet> fnFill)
+        {
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(eLevel, ref oInput));
+            fnFill(oInput);
+            Assert.True(oSecurity.ManageSecurity(eLevel, ref oInput) == ReturnCode.Success, string.Join(" | ", Messages(oAdmin)));
+        }
+
+        private static List<string> Messages(CBaton oBaton)
+        {
+            List<string> oMessages = oBaton.Messages.Select(m => m.Message).ToList();
+            oBaton.Messages.Clear();
+            return oMessages;
+        }
+
+        #endregion
+
+        #region Object level (jobs 3, 28)
+
         [Fact]
-        public void ObjectRightGrantedToAUserIsReadBackByTheDocumentCheck()
+        public void ObjectRightGrantedToAUserIsReadBackByTheDocumentCheckAndTheSecurityList()
         {
             CSecurity oSecurity = SignedIn(9950, "V.SEC.ALLOW", out CBaton oBaton);
             DataSet oInput = Grant(oSecurity, 9950, "V.SEC.ALLOW", CEnumerator.Document.Security.Delete, 1);
             Assert.True(oSecurity.ManageSecurity(SecurityLevel.Object, ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(x => x.Message)));
 
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.Document, 9950, CEnumerator.Document.Security.Delete, "V.SEC.ALLOW"));
+
+            DataResponse oList = new DataResponse();
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSecurityList(Request(null, ("OBJECT_TYPE", 0), ("SECURITY_LEVEL", (int)SecurityLevel.Object)), ref oList));
+            List<BaseDataType> oRow = oList.DataList["SECURITYLIST"].Single(r => System.Convert.ToString(Field(r, "OBJECT_ID")) == "9950" && System.Convert.ToString(Field(r, "LOGIN_NAME")) == "V.SEC.ALLOW");
+            Assert.Equal("CAN_DELETE", Field(oRow, "FIELD_NAME"));
+            Assert.Equal(1, System.Convert.ToInt32(Field(oRow, "VALUE")));
         }
 
         [Fact]
@@ -76,6 +132,18 @@ namespace PelvaNix.Tests
             Assert.True(oBaton.Messages.Count > iMessages);
         }
 
+        /// <summary>Job 28: UpdateDocument checks EDIT_PROPERTY, an edit whose field follows the document's status.</summary>
+        [Fact]
+        public void EditOfAWorkInProgressDocumentPassesOnceItsStatusRightIsGranted()
+        {
+            CSecurity oSecurity = SignedIn(10010, "R10010.EDITOR", out CBaton oBaton);
+            Assert.Equal(CEnumerator.SecurityAccess.Deny, oSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, 10010, CEnumerator.Document.Security.EDIT_PROPERTY, "R10010.EDITOR"));
+
+            DataSet oInput = Grant(oSecurity, 10010, "R10010.EDITOR", CEnumerator.Document.Security.EditWorkInProgress, 1);
+            Assert.True(oSecurity.ManageSecurity(SecurityLevel.Object, ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(x => x.Message)));
+            Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, 10010, CEnumerator.Document.Security.EDIT_PROPERTY, "R10010.EDITOR"));
+        }
+
         [Fact]
         public void ObjectTypeCheckWithNoRuleRefusesWithAMessageInsteadOfThrowing()
         {
@@ -84,9 +152,183 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(8000), ref bIdle));
             CSecurity oSecurity = new CSecurity(ref oBaton);
 
-            // No object id: the object-type (Org level) check; the workflow type has no right mapped at that level.
+            // No object id: the object-type (Org) check; no right on the workflow type was given to this login.
             Assert.Equal(CEnumerator.SecurityAccess.Deny, oSecurity.CheckSecurity(CEnumerator.Objects.WorkflowTeamMaster, -1, CEnumerator.Workflow.Security.Create, "W.SEC.NORULE"));
             Assert.NotEmpty(oBaton.Messages);
         }
+
+        #endregion
+
+        #region Master level, read by the object-type checks (jobs 13, 39, 49) and the master checks
+
+        [Fact]
+        public void MasterRightsOnAnObjectTypeLetItsCreatesPass()
+        {
+            CBaton oUser = SignedInAs(10020, out string sUser);
+            CBaton oAdmin = Administrator(10021);
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION) VALUES (10020, 'R-10020', 'rights') RETURNING ORDER_ID");
+            Wrench_DataContract.Master.WorkFlowTeamMaster oTeam = new Wrench_DataContract.Master.WorkFlowTeamMaster { wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_ID = 1, WF_TEAM_NAME = Unique("T") } };
+            Wrench_DataContract.Cost.BudgetLineItem oItem = new Wrench_DataContract.Cost.BudgetLineItem { ORDER_ID = 10020, COST_CODE_ID = 1, BUDGET_LINEITEM_NO = Unique("B"), BUDGET_QUANTITY = 2, BUDGET_RATE = 10 };
+
+            Assert.NotEqual(ReturnCode.Success, new CMaster(ref oUser).CreateWFTeamMaster(oTeam));
+            Assert.Contains("You have not been given the right to add on workflow objects.", Messages(oUser));
+            Assert.NotEqual(ReturnCode.Success, new CCost(ref oUser).CreateBudgetLineItem(oItem));
+            Assert.Contains("You have not been given the right to edit on cost objects.", Messages(oUser));
+
+            foreach ((CEnumerator.Objects eType, CEnumerator.Masters.Security eRight) in new[] { (CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create), (CEnumerator.Objects.COST, CEnumerator.Masters.Security.Edit) })
+            {
+                Give(oAdmin, SecurityLevel.Master, d =>
+                {
+                    d.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eType).ToString());
+                    d.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+                    d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+                });
+            }
+
+            // Past the rights check, each create stops at its next check of the input.
+            Assert.NotEqual(ReturnCode.Success, new CMaster(ref oUser).CreateWFTeamMaster(oTeam));
+            List<string> oMessages = Messages(oUser);
+            Assert.DoesNotContain(oMessages, m => m.StartsWith("You have not been given"));
+            Assert.Contains(oMessages, m => m.Contains("workflow of the team"));
+            new CCost(ref oUser).CreateBudgetLineItem(oItem);
+            Assert.DoesNotContain(Messages(oUser), m => m.StartsWith("You have not been given"));
+        }
+
+        #endregion
+
+        #region Module level (job 45)
+
+        [Fact]
+        public void ModuleRightLetsASnagBeRaisedOnTheProject()
+        {
+            CBaton oUser = SignedInAs(10030, out string sUser);
+            CBaton oAdmin = Administrator(10031);
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION) VALUES (10030, 'R-10030', 'rights') RETURNING ORDER_ID");
+            Wrench_DataContract.DefectManagement.Snaglist oSnag = new Wrench_DataContract.DefectManagement.Snaglist { snagHeader = new Wrench_DataContract.DefectManagement.SnagHeader { ORDER_ID = 10030, SNAG_REF_NO = Unique("SN"), SNAG_DESCRIPTION = "Cracked tile" } };
+
+            Assert.NotEqual(ReturnCode.Success, new CDefectManagement(ref oUser).CreateSnag(oSnag));
+            Assert.Contains("You have not been given the rights of this module on the project.", Messages(oUser));
+
+            Give(oAdmin, SecurityLevel.Module, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
+            });
+            new CDefectManagement(ref oUser).CreateSnag(oSnag);
+            Assert.DoesNotContain("You have not been given the rights of this module on the project.", Messages(oUser));
+        }
+
+        #endregion
+
+        #region Genealogy level (jobs 17, 60) and the security operation log
+
+        [Fact]
+        public void GenealogyRightsLetAProjectAndItsCertificateBeCreatedAndAreLogged()
+        {
+            CBaton oUser = SignedInAs(10040, out string sUser);
+            CBaton oAdmin = Administrator(10041);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (10040, {0}::int, 1, 'R10040', 'Projects', 'Projects 10040') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PROJECT).ToString());
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (10040, 'R-10040', 'rights', 10040) RETURNING ORDER_ID");
+            CProjects oProjects = new CProjects(ref oUser);
+            DataSet oProject = ProjectTests.NewProjectInput(oProjects, Unique("PRJ"));
+            oProject.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 10040;
+            Wrench_DataContract.CertificateOfPayment.COP oCOP = new Wrench_DataContract.CertificateOfPayment.COP { copDetails = new Wrench_DataContract.CertificateOfPayment.COPDetails { ORDER_ID = 10040, COMMITMENT_ID = 1, COP_REF_NO = Unique("COP"), CLAIMED_AMOUNT = 1m } };
+
+            Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oProject));
+            Assert.Contains("You have not been given the right to add on the genealogy level Projects 10040.", Messages(oUser));
+            Assert.NotEqual(ReturnCode.Success, new CCertificateOfPayment(ref oUser).CreateCOP(oCOP));
+            Assert.Contains(Messages(oUser), m => m.StartsWith("You have not been given the right to add certificates of payment on the genealogy level Projects 10040"));
+
+            Give(oAdmin, SecurityLevel.Genealogy, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, 10040, 0, 0, System.DBNull.Value);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
+            });
+            oProjects.CreateProject(oProject);
+            Assert.DoesNotContain(Messages(oUser), m => m.StartsWith("You have not been given"));
+            new CCertificateOfPayment(ref oUser).CreateCOP(oCOP);
+            Assert.DoesNotContain(Messages(oUser), m => m.StartsWith("You have not been given"));
+
+            DataResponse oLog = new CSecurity(ref oAdmin).GetSecuirtyOperationLog(Request(null));
+            List<List<BaseDataType>> oGiven = oLog.DataList["SECURITY_OPERATION_LOG"].Where(r => System.Convert.ToString(Field(r, "RESOURCE_NAME")) == sUser).ToList();
+            Assert.Equal(new[] { "CAN_ADD", "CAN_ADD_COP" }, oGiven.Select(r => Field(r, "FIELD_NAME").ToString()).OrderBy(f => f));
+            Assert.All(oGiven, r => Assert.Equal("10040", Field(r, "OBJECT_ID").ToString()));
+        }
+
+        #endregion
+
+        #region Workflow level
+
+        /// <summary>
+        /// A product structure in a running workflow may be edited by its stage's members as far as the stage's rights
+        /// (ManageWorkflowSecurity) allow; then its parent part's genealogy rights decide.
+        /// </summary>
+        [Fact]
+        public void WorkflowStageRightDecidesWhetherItsMemberMayEditTheProductStructure()
+        {
+            CBaton oUser = SignedInAs(10050, out string sUser);
+            CBaton oAdmin = Administrator(10051);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (10050, {0}::int, 1, 'R10050', 'Parts', 'Parts 10050') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PART).ToString());
+            Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (10050, 'RP-10050', 'Frame', 10050, 0, 0) RETURNING PART_ID");
+            Query("INSERT INTO BOM_HDR (BOM_ID, PARENT_PART_ID) VALUES (10050, 10050) RETURNING BOM_ID");
+            Query("INSERT INTO WF_MST (WF_ID, WF_NAME, STATUS) VALUES (10050, {0}, 1) RETURNING WF_ID", Unique("WF"));
+            Query("INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (10050, 10050, {0}, 1, 'ADMIN') RETURNING WF_TEAM_ID", Unique("Team"));
+            Query("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT) VALUES (10050, 10050, 2, 'Approve', 3) RETURNING WF_TEAM_ID");
+            Query("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, USER_ID, GROUP_CODE, SEQUENCE) VALUES (10050, 2, {0}, 0, 1, 1) RETURNING WF_TEAM_ID", sUser);
+            Query("INSERT INTO WF_RUN_STAGES (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, LOGIN_NAME, IS_ACTIVE) VALUES (10050, 10050, {0}, 10050, {1}, 1) RETURNING RUN_ID", Wrench_SQLBank.CSQLManager.GetObjectTypeCode(CEnumerator.Objects.ProductStructure, CEnumerator.Modules.WORKFLOW), sUser);
+            System.Action<int> fnStageRight = iValue => Give(oAdmin, SecurityLevel.Workflow, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, 10050, 2, (int)CEnumerator.WorkflowTypes.ControlledWorkflow);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.ProductStructure.Security.CanEdit, (int)CEnumerator.ObjectType.ProductStructure, iValue);
+            });
+            Give(oAdmin, SecurityLevel.Genealogy, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, 10050, 0, 0, System.DBNull.Value);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Part.Security.Edit, 1);
+            });
+            CSecurity oCheck = new CSecurity(ref oUser);
+
+            fnStageRight(0);
+            Assert.Equal(CEnumerator.SecurityAccess.Deny, oCheck.CheckSecurity(CEnumerator.Objects.ProductStructure, 10050, CEnumerator.ProductStructure.Security.CanEdit, sUser));
+            Assert.Contains(Messages(oUser), m => m.StartsWith("The product structure is in a workflow"));
+
+            fnStageRight(1);
+            Assert.Equal(CEnumerator.SecurityAccess.Allow, oCheck.CheckSecurity(CEnumerator.Objects.ProductStructure, 10050, CEnumerator.ProductStructure.Security.CanEdit, sUser));
+        }
+
+        #endregion
+
+        #region Property level
+
+        [Fact]
+        public void CustomPropertyKeptForAUserIsOpenToHimAndClosedToOthers()
+        {
+            CBaton oUser = SignedInAs(10060, out string sUser);
+            CBaton oAdmin = Administrator(10061);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (10060, {0}::int, 1, 'R10060', 'Projects') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PROJECT).ToString());
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (10060, 'R-10060', 'rights', 10060) RETURNING ORDER_ID");
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE) VALUES (10060, 'Contract value', 'R10060_VALUE', 1) RETURNING CHAR_ID");
+            CSecurity oProperties = new CSecurity(ref oAdmin);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oProperties.GetSchemaCreatePropertySecurity(CEnumerator.Security.OperationMode.USER_WISE, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sUser).ToString(), "10060", ((int)CEnumerator.Utilities.PropertType.CustomAttribute).ToString(), ((int)CEnumerator.Objects.ORDER).ToString());
+            oInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows.Add("1", "", "10060", "0");
+            Assert.Equal(ReturnCode.Success, oProperties.CreatePropertySecurity(CEnumerator.Security.OperationMode.USER_WISE, ref oInput));
+
+            foreach ((CBaton oBaton, int iExpected) in new[] { (oUser, 1), (SignedInAs(10062, out string sOther), 0) })
+            {
+                CBaton oWho = oBaton;
+                DataSet oRights = null;
+                Assert.Equal(ReturnCode.Success, new CSecurity(ref oWho).CheckCustomPropertySecurity(10060, CEnumerator.Objects.ORDER, ref oRights, oWho.msLoginName));
+                DataRow oRow = oRights.Tables[0].Select("CHAR_ID = 10060").Single();
+                Assert.Equal(iExpected, System.Convert.ToInt32(oRow["CAN_MODIFY"]));
+            }
+        }
+
+        #endregion
     }
 }

@@ -55,16 +55,22 @@ SELECT S.* FROM SECURITY_RIGHTS S WHERE S.SECURITY_LEVEL = 9 AND S.RELATED_ID = 
 AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text)))
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
---#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first
+--#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
-WHERE S.SECURITY_LEVEL = {3}::int AND upper(S.LOGIN_NAME) = upper({0}::text) AND (S.SECURITY_LEVEL = 10 OR N.GENO_KEY IS NOT NULL)
+WHERE S.SECURITY_LEVEL = {3}::int
+AND ((S.SECURITY_LEVEL = 10 OR (S.SECURITY_LEVEL <> 32 AND N.GENO_KEY IS NOT NULL)) AND upper(S.LOGIN_NAME) = upper({0}::text)
+     OR S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_RUN_STAGES R JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = R.WF_TEAM_ID JOIN WF_TEAM_RES_DET D ON D.WF_TEAM_ID = T.WF_TEAM_ID
+             WHERE R.RUN_ID = {2}::int AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text)
+             AND (S.WF_TEAM_ID = T.WF_TEAM_ID OR S.WF_TEAM_ID IS NULL AND S.RELATED_ID = T.WF_ID)))
 ORDER BY N.DEPTH
---#9302 WithLevelPrivilege: the same rights held by the user or through the groups he is in; at the workflow level (32) the rights of the stages of workflow {2} whose resource the user is
+--#9302 WithLevelPrivilege: the same rights held by the user or through the groups he is in
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
-WHERE S.SECURITY_LEVEL = {3}::int AND (S.SECURITY_LEVEL = 10 OR N.GENO_KEY IS NOT NULL)
-AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text))
-     OR (S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_TEAM_RES_DET D JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = D.WF_TEAM_ID
-             WHERE T.WF_ID = S.RELATED_ID AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text))))
+WHERE S.SECURITY_LEVEL = {3}::int
+AND ((S.SECURITY_LEVEL = 10 OR (S.SECURITY_LEVEL <> 32 AND N.GENO_KEY IS NOT NULL))
+     AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text)))
+     OR S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_RUN_STAGES R JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = R.WF_TEAM_ID JOIN WF_TEAM_RES_DET D ON D.WF_TEAM_ID = T.WF_TEAM_ID
+             WHERE R.RUN_ID = {2}::int AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text)
+             AND (S.WF_TEAM_ID = T.WF_TEAM_ID OR S.WF_TEAM_ID IS NULL AND S.RELATED_ID = T.WF_ID)))
 ORDER BY N.DEPTH
