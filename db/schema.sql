@@ -375,7 +375,7 @@ CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
     IP_ADDRESS           varchar(64)
 );
 
--- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 2 holiday (Calendar.Status).
+-- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 0 holiday (Calendar.Status).
 CREATE TABLE CALENDAR_MASTER (
     CALENDAR_ID          integer PRIMARY KEY,
     CALENDAR_NAME        varchar(200) NOT NULL,

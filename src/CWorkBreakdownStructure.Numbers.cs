@@ -20,8 +20,8 @@ namespace PelvaNix
         /// <summary>Query numbers of the task action and resource pieces (Modules.Workbreakdownstructure).</summary>
         public enum SQLValue
         {
-            FetchProgInfo = 1,
-            ViewActionRuleForTask = 2,
+            FetchProgInfo = 30207,
+            ViewActionRuleForTask = 30208,
             FetchRulesForTask = 3,
             UpdateTaskWithAction = 4,
             ResourceNames = 5,

@@ -96,7 +96,7 @@ namespace Wrench_MessageBank
             UpdateMeetingDirectoMemberStatus = 13,
             GetMeetingParticipantIncompletedMembers = 14,
             MeetingAlreadyCompleted = 15,
-            GetResponsiblePersons = 16,
+            GetResponsiblePersons = 30209,
             Unauthorised = 17,
             MeetingParticipantNotFound = 18,
         }

@@ -5,6 +5,6 @@ namespace Wrench_SQLBank
     /// </summary>
     public enum CProject_SQLIndexes
     {
-        SEL_DUE_DATE_OTP = 1,
+        SEL_DUE_DATE_OTP = 30210,
     }
 }

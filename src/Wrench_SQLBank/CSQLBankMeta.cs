@@ -8,7 +8,7 @@ namespace Wrench_SQLBank
         public enum CommandID
         {
             MEETING_TYPE_DETAILS = 1,
-            MEETING_TYPE_LIST_SEARCH = 2,
+            MEETING_TYPE_LIST_SEARCH = 30211,
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Wrench_SQLBank
         /// <summary>Queries of the COMMON bank.</summary>
         public enum COMMON
         {
-            ValidateLOV = 1,
+            ValidateLOV = 30212,
         }
 
         #endregion

@@ -8,6 +8,6 @@ namespace Wrench_SQLBank
         GETCOSTCODELIST = 1,
         GETDETAILEDCOSTCODE = 2,
         UPDATECOSTCODE = 3,
-        VALIDATECOSTCODE = 4,
+        VALIDATECOSTCODE = 30224,
     }
 }

@@ -5,7 +5,7 @@ namespace Wrench_SQLBank
     /// </summary>
     public static class ProjectSQLConstants
     {
-        public const int STR_ORDER_SQL_001 = 1;
+        public const int STR_ORDER_SQL_001 = 30031;
         public const int STR_ORDER_SQL_1001 = 2;
     }
 }

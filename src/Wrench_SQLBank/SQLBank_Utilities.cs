@@ -9,7 +9,7 @@ namespace Wrench_SQLBank
         {
             public enum SPNames
             {
-                UPDSYSCONFIGSYSID = 1,
+                UPDSYSCONFIGSYSID = 30225,
             }
         }
     }

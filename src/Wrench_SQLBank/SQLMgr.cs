@@ -28,7 +28,7 @@ namespace Wrench_SQLBank
         }
         public enum PROJECT
         {
-            GET_ORIGIN_CODE_FOR_LOGIN_USER = 1,
+            GET_ORIGIN_CODE_FOR_LOGIN_USER = 30226,
         }
         public enum PROJECT_FOLDER_OPTIONS
         {
@@ -37,7 +37,7 @@ namespace Wrench_SQLBank
         }
         public enum UTILITIES
         {
-            GET_ARCHIVED_FOLDER_POPULATE = 1,
+            GET_ARCHIVED_FOLDER_POPULATE = 30227,
             GET_ARCHIVED_FOLDER_POPULATE_COUNT = 2,
             GET_AREA_CONFIG_INTERNAL = 3,
             GET_BAU_OFF_PARA_FOLDER_POPULATE = 4,

@@ -20,7 +20,7 @@ namespace Wrench_SQLBank
         public const int GET_REMAINING_DURATION = 13;
         public const int INSERT_BALANCE_FORSINGLETASK = 14;
         public const int INSERT_PERCENTAGE_FORSINGLETASK = 15;
-        public const int POPULATE_ACT_PERCENT_PROGRESS = 16;
+        public const int POPULATE_ACT_PERCENT_PROGRESS = 30032;
         public const int POPULATE_REMAINING_DURATION = 17;
         public const int RE_CALC_DURTN_PERCENT_PROG_BEFORE_ROLLUP = 18;
     }

@@ -247,7 +247,7 @@ namespace Wrench_Shared
         /// <summary>BIZ_LOGIC_SQL_CODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum BIZ_LOGIC_SQL_CODE
         {
-            SUBMITTAL_DOC_TYPE = 1,
+            SUBMITTAL_DOC_TYPE = 30035,
         }
 
         /// <summary>BizChecklist groups the enums below.</summary>
@@ -265,8 +265,8 @@ namespace Wrench_Shared
         /// <summary>BIZLOGIC values as the callers name them; spellings of one name are aliases.</summary>
         public enum BIZLOGIC
         {
-            GET_SUBTASK_COUNT_IN_RULESET_ESSENTIAL_ACTION = 1,
-            UPDATE_RULE_SET_STATUS_BY_TASK_ID = 2,
+            GET_SUBTASK_COUNT_IN_RULESET_ESSENTIAL_ACTION = 30033,
+            UPDATE_RULE_SET_STATUS_BY_TASK_ID = 30034,
         }
 
         /// <summary>BizLogic groups the enums below and the numbers callers read from it directly.</summary>
@@ -289,23 +289,23 @@ namespace Wrench_Shared
             /// <summary>BizLogicFunctions values as the callers name them; spellings of one name are aliases.</summary>
             public enum BizLogicFunctions
             {
-                GET_SHAPEATTRIBUTES = 1,
+                GET_SHAPEATTRIBUTES = 30036,
             }
             /// <summary>BlRdTask values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlRdTask
             {
                 ERROR_CHECK_IGNORE_CHILD_SUMMARY_WEIGHTAGE = 28,
-                GET_RESOURCE_SPLIT_UP_HDR = 2,
+                GET_RESOURCE_SPLIT_UP_HDR = 30040,
                 GET_ROLE_SPLIT_UP_HDR = 17,
                 IS_SUMMARIZE_TASK = 4,
                 UPDATE_AUTO_SCHEDULE_MODE = 5,
-                GET_RESOURCE_SPLIT_UP_DTLS = 15,
-                GET_RESOURCE_SPLIT_UP_DTLS_DUMMY = 16,
+                GET_RESOURCE_SPLIT_UP_DTLS = 30038,
+                GET_RESOURCE_SPLIT_UP_DTLS_DUMMY = 30039,
                 GET_ROLE_SPLIT_UP_DTLS = 8,
                 GET_ROLE_SPLIT_UP_DTLS_DUMMY = 9,
-                GET_PROGRESS_TYPE_FOR_TASK = 20,
+                GET_PROGRESS_TYPE_FOR_TASK = 30037,
                 GET_PREDECESSOR_RULE_DETAIL = 11,
-                GET_SUCCESSOR_RULE_TO_REFORECAST = 12,
+                GET_SUCCESSOR_RULE_TO_REFORECAST = 30041,
             }
             /// <summary>BlTask values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlTask
@@ -335,8 +335,8 @@ namespace Wrench_Shared
             /// <summary>CSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum CSQL
             {
-                GET_RULE_BY_RULE_ID_AND_LOGIN_NAME_AND_OPTION_ID = 1,
-                GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS = 2,
+                GET_RULE_BY_RULE_ID_AND_LOGIN_NAME_AND_OPTION_ID = 30042,
+                GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS = 30043,
                 GET_TASK_NOTIFICATIONS_BY_NOTIFICATION_IDS = 9,
                 GET_TASK_RULE_NOTIFICATION_BY_TASK_RULE_ID_AND_LOGIN_NAMES_AND_OPTION_IDS = 4,
                 GET_TASK_RULE_NOTIFICATIONS_BY_NOTIFICATION_IDS = 5,
@@ -359,19 +359,19 @@ namespace Wrench_Shared
             /// <summary>ObjectOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectOperationId
             {
-                EXTERNAL_EMAIL_ADDRESS = 1,
-                GET_ROUTING_TIME_ZONE = 2,
+                EXTERNAL_EMAIL_ADDRESS = 30044,
+                GET_ROUTING_TIME_ZONE = 30045,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
             {
-                GET_DATA_FOR_MEETING_MARK_CANCEL = 1,
-                GET_DATA_FOR_MEETING_MARK_CANCEL_BODY = 2,
-                GET_DATA_FOR_MEETING_MARK_CANCEL_NOTIFY_BODY = 16,
+                GET_DATA_FOR_MEETING_MARK_CANCEL = 30046,
+                GET_DATA_FOR_MEETING_MARK_CANCEL_BODY = 30047,
+                GET_DATA_FOR_MEETING_MARK_CANCEL_NOTIFY_BODY = 30048,
                 GET_DATA_FOR_MEETING_MARK_CLOSE = 4,
                 GET_DATA_FOR_MEETING_MINUTE_MARK_CANCEL = 5,
-                GET_DATA_FOR_MEETING_MINUTE_MARK_CLOSE = 20,
-                GET_DATA_FOR_MEETING_USER_TYPE_BODY = 15,
+                GET_DATA_FOR_MEETING_MINUTE_MARK_CLOSE = 30049,
+                GET_DATA_FOR_MEETING_USER_TYPE_BODY = 30050,
                 GET_DATA_FOR_MEETING_USER_TYPE_BODY_CHECK_OBSERVERS = 8,
                 GET_MEETING_USER_TYPE_BODY = 9,
                 GET_MINUTES_BODY = 17,
@@ -467,8 +467,8 @@ namespace Wrench_Shared
         /// <summary>BizLogicBank values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicBank
         {
-            HasAccessByResource = 1,
-            HasFolderCompliancePrivilege = 2,
+            HasAccessByResource = 30051,
+            HasFolderCompliancePrivilege = 30052,
             HasFolderEditBudgetPrivilege = 29,
             HasFolderEditCommitmentPrivilege = 4,
             HasFolderOtherPrivilege = 5,
@@ -555,21 +555,21 @@ namespace Wrench_Shared
         /// <summary>BizLogicProjectsSQLCodes values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicProjectsSQLCodes
         {
-            SQL_GET_PROJECT_ORDER_AREA_USAGE = 1,
+            SQL_GET_PROJECT_ORDER_AREA_USAGE = 30053,
             SQL_GET_PROJECT_ORDER_AREA_USAGE_ONLY = 2,
         }
 
         /// <summary>BizLogicQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicQueries
         {
-            GetAllChildTasks = 1,
-            ViewByTask = 2,
+            GetAllChildTasks = 30054,
+            ViewByTask = 30055,
         }
 
         /// <summary>BizLogicSQLFile values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogicSQLFile
         {
-            RiskActionItemsCount = 1,
+            RiskActionItemsCount = 30056,
         }
 
         /// <summary>BizLogicSQLID values as the callers name them; spellings of one name are aliases.</summary>
@@ -587,9 +587,9 @@ namespace Wrench_Shared
         /// <summary>BizlogicSQLIds values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizlogicSQLIds
         {
-            GET_CHECKED_OUT_FOLDER_DOCS = 1,
-            GET_RECENT_DOCS = 2,
-            GET_RECYCLED_DOCS = 3,
+            GET_CHECKED_OUT_FOLDER_DOCS = 30060,
+            GET_RECENT_DOCS = 30061,
+            GET_RECYCLED_DOCS = 30062,
         }
 
         /// <summary>BizLogicSQLs values as the callers name them; spellings of one name are aliases.</summary>
@@ -600,7 +600,7 @@ namespace Wrench_Shared
             GetNGenBlockMasterDataMST = 3,
             GetORIGINMasterDataMST = 4,
             GetProjectDeadlineDate = 5,
-            GetUnCompletedTaskForReschedule = 15,
+            GetUnCompletedTaskForReschedule = 30057,
             GetUserGroupMasterDataMST = 7,
             GetUserMasterDataMST = 8,
             UpdateTaskRemainingDurationFromWBSId = 9,
@@ -615,8 +615,8 @@ namespace Wrench_Shared
         /// <summary>BizLogincCommonOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum BizLogincCommonOperations
         {
-            DocumentLinkedTask = 1,
-            LinkedTasks = 2,
+            DocumentLinkedTask = 30058,
+            LinkedTasks = 30059,
         }
 
         /// <summary>BizMessageCode values as the callers name them; spellings of one name are aliases.</summary>
@@ -781,24 +781,25 @@ namespace Wrench_Shared
         /// <summary>BulkOperation groups the enums below.</summary>
         public static class BulkOperation
         {
-            /// <summary>ProcessStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>ProcessStatus of a bulk operation (BULK_OPERATION.PROCESS_STATUS, as the literal callers write it:
+            /// 1 every item done, -1 every item failed, -3 some failed); an item's own status is its ReturnCode.</summary>
             public enum ProcessStatus
             {
-                Completed_With_Errors = 1,
-                Failed = 2,
-                PartiallySucceeded = 3,
-                SuccessResult = 4,
-                Sucess = 5,
+                Completed_With_Errors = -3,
+                Failed = -1,
+                PartiallySucceeded = Completed_With_Errors,
+                SuccessResult = (int)ReturnCode.Success,
+                Sucess = SuccessResult,
             }
         }
 
-        /// <summary>BulkOperationStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>BulkOperationStatus: BULK_OPERATION.PROCESS_STATUS as BulkOperation.ProcessStatus numbers it.</summary>
         public enum BulkOperationStatus
         {
-            Failed = 1,
-            PartialFailed = 2,
-            PartialySuccessfu = 3,
-            Success = 4,
+            Failed = (int)BulkOperation.ProcessStatus.Failed,
+            PartialFailed = (int)BulkOperation.ProcessStatus.Completed_With_Errors,
+            PartialySuccessfu = PartialFailed,
+            Success = (int)BulkOperation.ProcessStatus.SuccessResult,
         }
 
         /// <summary>Bulletin groups the enums below.</summary>

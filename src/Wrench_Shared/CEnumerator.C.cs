@@ -36,11 +36,12 @@ namespace Wrench_Shared
             public enum WeekType
             {
             }
-            /// <summary>Status (status of a calendar day) values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Status of a calendar day (DAY_STATUS): 1 a working day, 0 a holiday, as the timesheet, actuals and task
+            /// checks read it and UpdateCalendarMaster writes a holiday (YesNo.No).</summary>
             public enum Status
             {
                 WORKING = 1,
-                HOLIDAY = 2,
+                HOLIDAY = 0,
             }
         }
 
@@ -1488,7 +1489,7 @@ namespace Wrench_Shared
             /// <summary>SQLIndex values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLIndex
             {
-                GetSecuritySettings = 1,
+                GetSecuritySettings = 30063,
             }
             public const int InvalidInputData = 9301;
         }
@@ -1553,7 +1554,7 @@ namespace Wrench_Shared
         /// <summary>CommonFunctionalities values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommonFunctionalities
         {
-            GET_ALL_ADMINISTRATORS = 1,
+            GET_ALL_ADMINISTRATORS = 30064,
         }
 
         /// <summary>CommonMessage values as the callers name them; spellings of one name are aliases.</summary>
@@ -1617,8 +1618,8 @@ namespace Wrench_Shared
         /// <summary>CommonSQL values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommonSQL
         {
-            GetDefaultMailByOperationId = 1,
-            GetUserCountForObjectAndControlUserExistStatusSQL = 2,
+            GetDefaultMailByOperationId = 30065,
+            GetUserCountForObjectAndControlUserExistStatusSQL = 30066,
         }
 
         /// <summary>CommonSql values as the callers name them; spellings of one name are aliases.</summary>
@@ -1638,7 +1639,7 @@ namespace Wrench_Shared
         /// <summary>CommonSQLIds values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommonSQLIds
         {
-            GET_ALL_FILES_UNDER_FOLDER = 1,
+            GET_ALL_FILES_UNDER_FOLDER = 30067,
             GET_ALL_FILES_UNDER_FOLDER_NEW = 2,
             GET_MAX_LEVEL_OF_USER_IN_MASTER = 3,
         }
@@ -1646,7 +1647,7 @@ namespace Wrench_Shared
         /// <summary>CommonSQLName values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommonSQLName
         {
-            GetAttachmentDownloadDetails = 1,
+            GetAttachmentDownloadDetails = 30068,
         }
 
         /// <summary>CommonSQLs values as the callers name them; spellings of one name are aliases.</summary>
@@ -1947,47 +1948,49 @@ namespace Wrench_Shared
             Certified = 1,
         }
 
-        /// <summary>CopyProjectUpdateType values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>CopyProjectUpdateType: the codes GetSchemaUpdateProject takes, ProjectSettings (every area) first and the
+        /// areas in the order its switch lists them (CMaster.CreateUser passes 2 for resources and 3 for user roles,
+        /// CUtility.58 16 for document templates).</summary>
         public enum CopyProjectUpdateType
         {
-            AgeingDays = 1,
-            ApprovalRequirement = 2,
-            ApprovalStatus = 3,
-            Area = 4,
-            Correpondence = 5,
-            Disciplines = 6,
-            DocLinkTypes = 7,
-            DocTemplate = 8,
-            Document = 9,
-            FileMatchingRule = 10,
-            Genealogy = 11,
-            InternalStatus = 12,
-            LCSDistributionOption = 13,
-            Lifecycle = 14,
-            LineItem = 15,
-            MeetingBoards = 16,
+            ProjectSettings = 1,
+            Resource = 2,
+            UserRoles = 3,
+            Disciplines = 4,
+            TimesheetUsers = 5,
+            ServerConfigration = 6,
+            SysConfig = 7,
+            TransmittalTypes = 8,
+            ApprovalStatus = 9,
+            InternalStatus = 10,
+            MeetingBoards = 11,
+            ProjectTypes = 12,
+            ProjectReference = 13,
+            Area = 14,
+            Lifecycle = 15,
+            DocTemplate = 16,
             MeetingTemplate = 17,
-            NumberingTemplate = 18,
-            OrderViewResources = 19,
-            PackageIPAddress = 20,
-            ProjectReference = 21,
-            ProjectSettings = 22,
-            ProjectTypes = 23,
-            Resource = 24,
-            RoleCost = 25,
-            RuleAccess = 26,
-            Rules = 27,
-            RuleSet = 28,
-            ServerConfigration = 29,
-            SysConfig = 30,
-            TenderInternalDistributionList = 31,
-            TimesheetActivities = 32,
-            TimesheetLockExceptions = 33,
-            TimesheetUsers = 34,
-            TransmittalTypes = 35,
-            TransTypeDistributionList = 36,
-            TransTypeLCS = 37,
-            UserRoles = 38,
+            LineItem = 18,
+            RuleSet = 19,
+            Rules = 20,
+            Document = 21,
+            Correpondence = 22,
+            OrderViewResources = 23,
+            TimesheetActivities = 24,
+            FileMatchingRule = 25,
+            LCSDistributionOption = 26,
+            ApprovalRequirement = 27,
+            NumberingTemplate = 28,
+            TransTypeLCS = 29,
+            AgeingDays = 30,
+            Genealogy = 31,
+            DocLinkTypes = 32,
+            TransTypeDistributionList = 33,
+            TenderInternalDistributionList = 34,
+            PackageIPAddress = 35,
+            RoleCost = 36,
+            TimesheetLockExceptions = 37,
+            RuleAccess = 38,
         }
 
         /// <summary>CoreMessages values as the callers name them; spellings of one name are aliases.</summary>
@@ -2232,11 +2235,11 @@ namespace Wrench_Shared
         /// <summary>CustomCharMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomCharMaster
         {
-            AddTableColumn = 1,
+            AddTableColumn = 30198,
             Characteristics = 2,
             DropColumn = 3,
-            DropDBConstraint = 4,
-            GetCharDesignationInfo = 5,
+            DropDBConstraint = 30199,
+            GetCharDesignationInfo = 30200,
             GetColumnStructure = 6,
             GetCustomCharInfo = 7,
             UpdateCustomCharMaster = 8,
@@ -2326,7 +2329,7 @@ namespace Wrench_Shared
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes
             {
-                DOCUMENT = 1,
+                DOCUMENT = (int)Objects.DOCUMENT,
                 NCR_QUALITY = 2,
                 NCR_SAFETY = 3,
             }
@@ -2363,12 +2366,12 @@ namespace Wrench_Shared
         /// <summary>CustomPropertsQueryConstants values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomPropertsQueryConstants
         {
-            DELETE_FROM_CUSTOM_CLASS_WORKFLOW_LINK = 1,
-            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES = 2,
-            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 15,
+            DELETE_FROM_CUSTOM_CLASS_WORKFLOW_LINK = 30069,
+            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES = 30070,
+            DELETE_FROM_CUSTOM_OBJ_CHAR_VALUES_HISTORY = 30071,
             DELETE_FROM_CUSTOM_OBJ_TYPE_CLASS_LINK = 4,
             DELETE_FROM_REF_CUST_OBJ_TYP_CLS_LINK_ID = 5,
-            GET_CUST_CLASS_LST = 16,
+            GET_CUST_CLASS_LST = 30072,
             GET_CUSTOM_PROPERTIES_MST_LINK_ID = 9,
             INSERT_INTO_REF_LINK_ID = 8,
         }

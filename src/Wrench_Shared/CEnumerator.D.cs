@@ -257,7 +257,7 @@ namespace Wrench_Shared
         /// <summary>DB_Project values as the callers name them; spellings of one name are aliases.</summary>
         public enum DB_Project
         {
-            GET_REV_SERIES_ID_PRJ_LCS = 1,
+            GET_REV_SERIES_ID_PRJ_LCS = 30075,
         }
 
         /// <summary>DB_PWSP values as the callers name them; spellings of one name are aliases.</summary>

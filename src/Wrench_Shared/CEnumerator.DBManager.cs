@@ -10,15 +10,18 @@ namespace Wrench_Shared
         {
             /// <summary>Data type of a SQL parameter or field; spellings of one type are aliases. The kinds callers tell apart in their
             /// switches have values of their own: BIGINT, TINYINT, FLOAT and DOUBLE are numbers, and a type the builders do not
-            /// know as a number, date or flag (TEXT, UNIQUE_IDENTIFIER) is handled as text.</summary>
+            /// know as a number, date or flag (TEXT, UNIQUE_IDENTIFIER) is handled as text. The stored numbers are the first
+            /// commit's: 0 a number (CONFIG_DATA_TYPE 0 is checked as a decimal; default(DataTypes) types numeric input
+            /// columns), 1 text (a personal-folder "is empty" also matches ''), 3 a date (custom property and rule values), 4 a
+            /// yes/no flag (CONFIG_DATA_TYPE 4 takes only 0 or 1).</summary>
             public enum DataTypes
             {
-                Integer = 1,
-                Decimal = 2,
-                String = 3,
-                DateTime = 4,
+                Decimal = 0,
+                String = 1,
+                Integer = 2,
+                DateTime = 3,
+                Boolean = 4,
                 Date = 5,
-                Boolean = 6,
                 Binary = 7,
                 ADONUMERIC = Decimal,
                 AlNum = String,
@@ -777,8 +780,8 @@ namespace Wrench_Shared
                 /// <summary>Queries of the WBS reschedule (Modules.WorkBreakdownStructure).</summary>
                 public enum RescheduleWorkbreakdownStructure
                 {
-                    GetRescheduleWBSLockDetails = 1,
-                    GetSuccessorTaksInWBS = 2,
+                    GetRescheduleWBSLockDetails = 30073,
+                    GetSuccessorTaksInWBS = 30074,
                     GetParentTasksInWBS = 3,
                     GetRescheduleTaskDetails = 4,
                     CreateTemporarySchdTaskTable = 5,

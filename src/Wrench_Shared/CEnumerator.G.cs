@@ -14,11 +14,11 @@ namespace Wrench_Shared
         public static class Genealogy
         {
             public const int CHANGE_MGMT = 1;
-            public const int DELETE_BOOKGROUPING = 2;
+            public const int DELETE_BOOKGROUPING = 30001;
             public const int DELETE_CONTRACT_GENO_MAPPING = 3;
             public const int DELETE_DEALENTRY_REFAIL = 4;
             public const int DELETE_MATERIAL_GENEALOGY = 5;
-            public const int DELETE_WRENCHBACKGROUNDSETTINGDATA = 6;
+            public const int DELETE_WRENCHBACKGROUNDSETTINGDATA = 30002;
             public const string GENO_KEY = "GENO_KEY";
             public const int GET_GENEALOGY_BY_GENO_KEY = 8;
             public const int GET_LEVELNAME_BY_GENO_KEY = 9;
@@ -84,7 +84,7 @@ namespace Wrench_Shared
             public enum GenealogyManage
             {
                 GET_GENO_GROUPS = 1,
-                GET_GENO_USERS = 2,
+                GET_GENO_USERS = 30076,
             }
         }
 

@@ -453,7 +453,7 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                SelectGenericDocs = 1,
+                SelectGenericDocs = 30077,
             }
             /// <summary>User values as the callers name them; spellings of one name are aliases.</summary>
             public enum User
@@ -589,11 +589,11 @@ namespace Wrench_Shared
         /// <summary>MasterSQLs values as the callers name them; spellings of one name are aliases.</summary>
         public enum MasterSQLs
         {
-            TaskMaster_Del_PreviousPasswords = 1,
+            TaskMaster_Del_PreviousPasswords = 30078,
             TaskMaster_Get_Least_AssigningDate = 2,
             TaskMaster_Get_Old_User_Information = 3,
-            TaskMaster_Get_PasswordChanging_Configuration = 4,
-            TaskMaster_Sel_Users = 5,
+            TaskMaster_Get_PasswordChanging_Configuration = 30079,
+            TaskMaster_Sel_Users = 30080,
             Task_Update_For_Password_Change = 6,
         }
 
@@ -1264,11 +1264,11 @@ namespace Wrench_Shared
             Error = 1,
         }
 
-        /// <summary>MessageManagerStates values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>MessageManagerStates: the process statuses callers set into Messages.ProcessStatus (ReturnCode numbers).</summary>
         public enum MessageManagerStates
         {
-            INVALID_INPUT = 1,
-            SUCCESS = 2,
+            INVALID_INPUT = (int)ReturnCode.Failure,
+            SUCCESS = (int)ReturnCode.Success,
         }
 
         /// <summary>MessageMode values as the callers name them; spellings of one name are aliases.</summary>
@@ -1601,7 +1601,7 @@ namespace Wrench_Shared
         public enum MethodID
         {
             GetAgendaCommentsCountByStatus = 1,
-            GetAllMinutesStatus = 2,
+            GetAllMinutesStatus = 30094,
             GetMeetingMomReportedToby = 3,
             GetProcessMeetingValidationCriticalAttendeesCount = 4,
             TriggerMeetingMomMailToEscalationPreference = 5,
@@ -1653,11 +1653,11 @@ namespace Wrench_Shared
             GetTaskNameSelectionForUnionByFlag = 13,
             GetTaskNameSelectionForUnionForChineseByFlag = 14,
             GetWBSActFinishSchStartMinToNowDetails = 15,
-            GetWBSActFinishSchStartMinToNowDetails_WithIgnoreNext = 16,
+            GetWBSActFinishSchStartMinToNowDetails_WithIgnoreNext = 30095,
             GetWBSActirallyAvgTimeMinToNowDetails_WithIgnoreNext = 17,
             GetWBSAvgProgressByTaskID = 18,
             GetWBSAvgProgressByTaskIDBaseOnManhour = 19,
-            GetWBSCompletedDetails = 20,
+            GetWBSCompletedDetails = 30096,
             GetWBSLevelDetail_WBSNotExisted_Error = 21,
             GetWBSProgressDetailIsCompleted = 22,
             GetWBSProgressDetailIsCompleted_WithIgnoreNext = 23,
@@ -1998,8 +1998,8 @@ namespace Wrench_Shared
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL
             {
-                GetVersionReadFormatIDByVersionIDs = 1,
-                GetVersionReadIncomingEmailAccountInfoByVersionIDs = 2,
+                GetVersionReadFormatIDByVersionIDs = 30097,
+                GetVersionReadIncomingEmailAccountInfoByVersionIDs = 30098,
                 GetVersionReadOutgoingEmailAccountInfoBySenderIDs = 3,
             }
             /// <summary>ValidationMessage values as the callers name them; spellings of one name are aliases.</summary>

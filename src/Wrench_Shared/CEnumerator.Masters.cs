@@ -488,7 +488,7 @@ namespace Wrench_Shared
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed
             {
-                TM_GUEST_USER_GROUPS = 1,
+                TM_GUEST_USER_GROUPS = 30088,
             }
             /// <summary>Sql values as the callers name them; spellings of one name are aliases.</summary>
             public enum Sql
@@ -503,9 +503,9 @@ namespace Wrench_Shared
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL
             {
-                CHECK_WF_TEAM_EXISTS_BY_ID = 1,
-                REMOVE_PPS_LEVEL_BY_WF_TEAM_ID = 2,
-                REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID = 20,
+                CHECK_WF_TEAM_EXISTS_BY_ID = 30082,
+                REMOVE_PPS_LEVEL_BY_WF_TEAM_ID = 30083,
+                REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID = 30084,
                 REMOVE_WBS_CONSOLIDATED_ATTRIBUTES_BY_WF_TEAM_ID = 4,
                 REMOVE_WBS_USER_VISIBILITY_BY_WF_TEAM_ID = 5,
                 REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID = 28,
@@ -514,11 +514,11 @@ namespace Wrench_Shared
                 REMOVE_WF_PANELS_BY_WF_TEAM_ID = 9,
                 REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID = 30,
                 REMOVE_WF_SETTINGS_BY_WF_TEAM_ID = 11,
-                REMOVE_WF_TEAM_BY_WF_TEAM_ID = 12,
+                REMOVE_WF_TEAM_BY_WF_TEAM_ID = 30085,
                 REMOVE_WF_TEAM_EMAIL_RECEPIENTS_BY_WF_TEAM_ID = 13,
                 REMOVE_WF_TEAM_EMAIL_RECEPIENTS_MAIN_BY_WF_TEAM_ID = 14,
-                REMOVE_WF_TEAM_MEMBERS_PANEL_ACTIONS_BY_WF_TEAM_ID = 15,
-                REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID = 16,
+                REMOVE_WF_TEAM_MEMBERS_PANEL_ACTIONS_BY_WF_TEAM_ID = 30086,
+                REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID = 30087,
                 REMOVE_WORKFLOW_VIEW_USERS_BY_WF_TEAM_ID = 17,
                 UPDATE_FLD_WF_TEAM_MST_BY_ID = 18,
             }
@@ -628,7 +628,7 @@ namespace Wrench_Shared
                 /// <summary>OriginMaster message numbers values as the callers name them; spellings of one name are aliases.</summary>
                 public enum OriginMaster
                 {
-                    CODE_ALREADY_EXISTS = 1,
+                    CODE_ALREADY_EXISTS = 30081,
                 }
                 /// <summary>CheckPointMaster bank numbers values as the callers name them; spellings of one name are aliases.</summary>
                 public enum CheckPointMaster

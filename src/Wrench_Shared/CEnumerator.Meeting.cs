@@ -24,7 +24,7 @@ namespace Wrench_Shared
                 PreReSchedule_Count = 20254,
             }
             public const int GetEscalationResults = 1;
-            public const int GetItemComments = 2;
+            public const int GetItemComments = 30003;
             public const int GetMeeting = 3;
             public const int GetMinuteDetails = 4;
             public const int GetMinutesAttachments = 5;
@@ -56,7 +56,7 @@ namespace Wrench_Shared
             public enum Commit
             {
                 APPROVE_MEETING = 1,
-                CHANGE_MINUTES_STATUS = 2,
+                CHANGE_MINUTES_STATUS = 30089,
                 SIGNOFF_MEETING = 3,
             }
             /// <summary>CommonCode values as the callers name them; spellings of one name are aliases.</summary>
@@ -381,7 +381,7 @@ namespace Wrench_Shared
             public enum Queries
             {
                 DeleteMeetingInviteeDocumentTypesByMeetingId = 1,
-                GetMeetingById = 2,
+                GetMeetingById = 30090,
                 GetMeetingInviteesByMeetingId = 3,
                 UpdateMeetingInviteeStatusByMeetingIdAndUserName = 4,
                 UpdateMeetingStatus = 5,
@@ -400,7 +400,7 @@ namespace Wrench_Shared
             public enum Select
             {
                 GET_CONFIG_SETTINGS_COUNT = 1,
-                GET_MEETING_ATTENDEE_INVITED = 2,
+                GET_MEETING_ATTENDEE_INVITED = 30093,
                 GET_MEETING_USERS = 3,
                 GET_MINUTES = 4,
                 GET_MINUTES_STATUS = 5,
@@ -433,7 +433,7 @@ namespace Wrench_Shared
             public enum SQL
             {
                 GetMeetingByID = 1,
-                GetMeetingByIDAndUser = 2,
+                GetMeetingByIDAndUser = 30091,
                 GetMeetingExternalUsers = 3,
                 GetMeetingUsers = 4,
                 MarkAttendance_MEETING_EXTERNAL_USER = 5,
@@ -450,7 +450,7 @@ namespace Wrench_Shared
             public enum SQLs
             {
                 GET_AGENDA_BY_MEETING_ID = 1,
-                GET_MEETING = 2,
+                GET_MEETING = 30092,
                 GET_MEETING_DELIVERABLES = 3,
                 GET_MEETING_EXT_USERS = 4,
                 GET_MEETING_MEMBERS = 5,

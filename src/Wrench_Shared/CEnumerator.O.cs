@@ -550,12 +550,13 @@ namespace Wrench_Shared
             ORDER_ID = 2,
         }
 
-        /// <summary>OrderAck_DurationType values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>OrderAck_DurationType: whose actual time CheckTimeSpanforActvity leaves out of the total, as its callers
+        /// pass it (0 a time log of CTimeSheet, 1 a resource actual of CProjects.105, 2 a role/group actual of CProjects.95).</summary>
         public enum OrderAck_DurationType
         {
-            Group = 1,
-            Order = 2,
-            Resource = 3,
+            Order = 0,
+            Resource = 1,
+            Group = 2,
         }
 
         /// <summary>OrderBy values as the callers name them; spellings of one name are aliases.</summary>

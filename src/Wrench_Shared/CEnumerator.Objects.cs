@@ -5,7 +5,9 @@ namespace Wrench_Shared
 {
     public partial class CEnumerator
     {
-        /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>Objects values as the callers name them; spellings of one name are aliases. A document is object type 0
+        /// (OBJECT_TYPE 0 in custom property values, WBS objects and the other object tables the document code writes and
+        /// reads); NONE is -1, the "no object" the callers pass as (Objects)(-1).</summary>
         public enum Objects
         {
             AAR = 1,
@@ -246,7 +248,7 @@ namespace Wrench_Shared
             DOCMGR = 213,
             DocProfile = 214,
             DocSearch = 215,
-            DOCUMENT = 216,
+            DOCUMENT = 0,
             Document = DOCUMENT,
             DOCUMENT_DETAIL = 217,
             DocumentInformation = 218,
@@ -254,7 +256,7 @@ namespace Wrench_Shared
             DocumentPersonalFolder = 220,
             DOCUMENT_REVISION = 221,
             Document_Revision = DOCUMENT_REVISION,
-            Documents = 222,
+            Documents = DOCUMENT,
             DOCUMENT_SUBTYPE = 223,
             DOCUMENT_TYPE = 224,
             DOCUMENT_VERSION = 225,
@@ -328,7 +330,7 @@ namespace Wrench_Shared
             HSF = 290,
             HtmlMailTemp = 291,
             iBUDGET_ATTACHMENT = 292,
-            IDOC = 293,
+            IDOC = DOCUMENT,
             IDoc = IDOC,
             iDoc = IDOC,
             IDOC_DETAILS = 294,
@@ -460,7 +462,7 @@ namespace Wrench_Shared
             NonConformanceQualityClosure = 401,
             NonConformanceSafety = 402,
             NonConformanceSafetyClosure = 403,
-            NONE = 0,
+            NONE = -1,
             None = NONE,
             nOrderProject = 404,
             NOT_AVAILABLE = 405,

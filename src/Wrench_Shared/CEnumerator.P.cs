@@ -483,7 +483,7 @@ namespace Wrench_Shared
             {
                 DeletePart = 1,
                 DeletePartFromBOM = 2,
-                DeletePartFromGroup = 3,
+                DeletePartFromGroup = 30099,
                 DeletePartSecuritySettings = 4,
                 DeletePartUserPrefs = 5,
                 DeletePartWhereUsed = 6,
@@ -764,25 +764,25 @@ namespace Wrench_Shared
         /// <summary>PersonalFolderQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum PersonalFolderQueries
         {
-            DocumentsForSectionCount = 1,
-            DocumentsPlusSection = 2,
-            GetAddressBookValues = 3,
-            GetAddressBookValuesForCount = 4,
-            GetColumnInTempTable = 5,
-            GetContactValues = 6,
-            GetContactValuesForCount = 7,
-            GetDeletedItems = 8,
-            GetDeletedItemsCount = 9,
-            GetDocumentsForNonCompClause = 10,
-            GetDocumentsForNonCompClauseForCount = 11,
-            GetFolderItemCondition = 12,
-            GetFoldersColumnInTempTable = 13,
-            GetFoldersColumnIntoTempTable = 14,
-            GetFoldersColumnIntoTempTableCount = 15,
-            GetIdocs = 16,
-            GetIdocsCount = 17,
-            GetIssueItems = 18,
-            GetIssueItemsCount = 19,
+            DocumentsForSectionCount = 30100,
+            DocumentsPlusSection = 30101,
+            GetAddressBookValues = 30102,
+            GetAddressBookValuesForCount = 30103,
+            GetColumnInTempTable = 30104,
+            GetContactValues = 30105,
+            GetContactValuesForCount = 30106,
+            GetDeletedItems = 30107,
+            GetDeletedItemsCount = 30108,
+            GetDocumentsForNonCompClause = 30109,
+            GetDocumentsForNonCompClauseForCount = 30110,
+            GetFolderItemCondition = 30111,
+            GetFoldersColumnInTempTable = 30112,
+            GetFoldersColumnIntoTempTable = 30113,
+            GetFoldersColumnIntoTempTableCount = 30114,
+            GetIdocs = 30115,
+            GetIdocsCount = 30116,
+            GetIssueItems = 30117,
+            GetIssueItemsCount = 30118,
             GetLookupItems = 20,
             GetLookupItemsCount = 21,
             GetMaxOrderAreaLevel = 22,
@@ -821,12 +821,12 @@ namespace Wrench_Shared
         /// <summary>PersonalFolderSQL values as the callers name them; spellings of one name are aliases.</summary>
         public enum PersonalFolderSQL
         {
-            ExtentPersonalFolderRule = 1,
+            ExtentPersonalFolderRule = 30119,
             PERSONAL_FOLDER_HIDDEN_DELETE = 2,
-            PERSONAL_FOLDER_ID_VALIDATION = 3,
-            PersonalFolderResultDataTypeGroup = 4,
+            PERSONAL_FOLDER_ID_VALIDATION = 30120,
+            PersonalFolderResultDataTypeGroup = 30122,
             PERSONAL_FOLDER_UNHIDE_VALIDATE = 5,
-            PFPTD_ID_VALIDATION = 6,
+            PFPTD_ID_VALIDATION = 30121,
             GET_DOC_UNDER_REV_PROCESS = 20070,
             PF_FOLDER_TYPE_16 = 20071,
             PF_FOLDER_TYPE_16_COUNT = 20072,
@@ -871,25 +871,25 @@ namespace Wrench_Shared
         /// <summary>PersonalFolderSQLs values as the callers name them; spellings of one name are aliases.</summary>
         public enum PersonalFolderSQLs
         {
-            BEX_ADD_DETAILS = 1,
-            BEX_AMEND_DETAILS = 2,
-            BEX_REPLACE_DETAILS = 3,
-            CUSTOMLOV_DETAILS = 4,
-            DETAILSTR_LEVEL_FILTER = 5,
-            DETAILSTR_MULTIPLE_LEVEL_FILTER = 6,
-            FETCH_MODE_ALL_INFO_FILTER = 7,
-            FETCH_MODE_MULTIPLE_INFO_FILTER = 8,
-            FETCH_MODE_SINGLE_INFO_FILTER = 9,
-            HEADER_INFORMATION = 10,
-            NO_DETAIL_FILTER = 11,
-            OBJECT_INFO_DETAILS = 12,
-            OBJECT_LIST = 13,
-            PUBLISHED_GROUPS = 14,
-            PUBLISHED_ORDER = 15,
-            PUBLISHED_ORDER_ORIGIN = 16,
-            PUBLISHED_USERS = 17,
-            PUBLISHER_INFO = 18,
-            RULE_DETAILS = 19,
+            BEX_ADD_DETAILS = 30123,
+            BEX_AMEND_DETAILS = 30124,
+            BEX_REPLACE_DETAILS = 30125,
+            CUSTOMLOV_DETAILS = 30126,
+            DETAILSTR_LEVEL_FILTER = 30127,
+            DETAILSTR_MULTIPLE_LEVEL_FILTER = 30128,
+            FETCH_MODE_ALL_INFO_FILTER = 30129,
+            FETCH_MODE_MULTIPLE_INFO_FILTER = 30130,
+            FETCH_MODE_SINGLE_INFO_FILTER = 30131,
+            HEADER_INFORMATION = 30132,
+            NO_DETAIL_FILTER = 30133,
+            OBJECT_INFO_DETAILS = 30134,
+            OBJECT_LIST = 30135,
+            PUBLISHED_GROUPS = 30136,
+            PUBLISHED_ORDER = 30137,
+            PUBLISHED_ORDER_ORIGIN = 30138,
+            PUBLISHED_USERS = 30139,
+            PUBLISHER_INFO = 30140,
+            RULE_DETAILS = 30141,
             SELECTED_LEVEL = 20,
             SYS_CRITERIA_MATCH = 21,
             SYS_REPLACE_DETAILS = 22,
@@ -1037,7 +1037,7 @@ namespace Wrench_Shared
         /// <summary>PrimitiveQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum PrimitiveQueries
         {
-            PF_CRITRIA_RULE_TEXT = 1,
+            PF_CRITRIA_RULE_TEXT = 30142,
         }
 
         /// <summary>Priority values as the callers name them; spellings of one name are aliases.</summary>
@@ -1050,7 +1050,7 @@ namespace Wrench_Shared
         /// <summary>Procedure values as the callers name them; spellings of one name are aliases.</summary>
         public enum Procedure
         {
-            Get_Contact_Detail = 1,
+            Get_Contact_Detail = 30143,
             Get_Customer_Details = 2,
             Get_Default_Contact_Matrix = 3,
             Get_Default_Customer_Matrix = 4,
@@ -1441,7 +1441,7 @@ namespace Wrench_Shared
         /// <summary>ProjectQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum ProjectQueries
         {
-            MANAGE_ORDER_APR_REQ_CODE_DELETE = 1,
+            MANAGE_ORDER_APR_REQ_CODE_DELETE = 30147,
             VALIDATE_ORDER_APR_REQ_CODE = 2,
         }
 
@@ -1551,7 +1551,7 @@ namespace Wrench_Shared
         /// <summary>ProjectSql values as the callers name them; spellings of one name are aliases.</summary>
         public enum ProjectSql
         {
-            CO_09_010 = 1,
+            CO_09_010 = 30150,
             CO_09_011 = 2,
         }
 
@@ -1581,7 +1581,7 @@ namespace Wrench_Shared
             GET_VALID_STATUS_BY_LIFECYCLE = 2,
             REMOVE_ORDER_LIFECYCLE_DISTRIBUTION = 3,
             REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS = 4,
-            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS = 5,
+            REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS = 30149,
             REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL = 6,
             REMOVE_ORDER_MASTER_EMAIL_LIST = 7,
             VALIDATE_DISTRIBUTION_LIST = 8,
@@ -1591,7 +1591,7 @@ namespace Wrench_Shared
         /// <summary>ProjectSQLTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum ProjectSQLTypes
         {
-            LOAD_WORK_BREAKDOWN = 1,
+            LOAD_WORK_BREAKDOWN = 30148,
             TASK_AND_CHILD_TASKS = 2,
             TASK_DETAILS = 3,
         }
@@ -1603,7 +1603,7 @@ namespace Wrench_Shared
             GetOrderPrequalificationTemplate = 2,
             GetPrequalificationTempList = 3,
             ORDERLCSCHKLIST_DEL = 4,
-            ORDERLCSCHKLISTFAILED_CAUSE_DEL = 5,
+            ORDERLCSCHKLISTFAILED_CAUSE_DEL = 30151,
             ORDERLCSCHKLIST_MVMNT_DEL = 6,
             ORDERLCSCNTRLLIST_DEL = 7,
             ORDERLCS_DEL = 8,

@@ -341,7 +341,7 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                GET_PERSONAL_FOLDER = 1,
+                GET_PERSONAL_FOLDER = 30201,
                 GetPersonalFolderForUser = 2,
                 IS_DEFAULT_FOLDER = 3,
                 REMOVE_PERSONAL_FOLDER = 4,

@@ -34,7 +34,7 @@ namespace Wrench_Shared
             /// <summary>CSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum CSQL
             {
-                ORDER_GET_STARTENDDATE = 1,
+                ORDER_GET_STARTENDDATE = 30144,
             }
             /// <summary>DataFields values as the callers name them; spellings of one name are aliases.</summary>
             public enum DataFields
@@ -258,7 +258,7 @@ namespace Wrench_Shared
             /// <summary>ProjectCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProjectCodes
             {
-                GetProjectInfo = 1,
+                GetProjectInfo = 30145,
             }
             /// <summary>ProjectControlSetting groups the enums below.</summary>
             public static class ProjectControlSetting
@@ -696,7 +696,7 @@ namespace Wrench_Shared
                 SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_GROUP_BUDGETEDCOST = 15,
                 SELECT_GROUP_WISE_WBSBUDGET_SUM = 16,
                 Select_ORDER_TIMELOG_BOOKINGCODE = 4,
-                Select_ORDER_TIMELOG_BOOKINGCODE_Update = 5,
+                Select_ORDER_TIMELOG_BOOKINGCODE_Update = 30146,
                 SELECT_RESOURCE_WISE_WBSBUDGET_SUM = 17,
                 SELECT_TIME_BOOKING_DETAILS = 18,
                 SELECT_WBS_TASK_RESOURCE_ACTUAL_ALPHABETIC = 19,

@@ -45,7 +45,7 @@ namespace Wrench_Shared
             public const int ALLOW_OVER_RIDE = 2;
             public const int CheckInvitedUser = 3;
             public const int CREATE_CHECK_LIST_GROUP_LINK = 4;
-            public const int DELETE_RISK_ACTION = 5;
+            public const int DELETE_RISK_ACTION = 30004;
             public const int DELETE_RISK_ACTION_OWNER = 6;
             public const int DELETE_RISK_ACTION_STATUS = 7;
             public const int DELETE_TENDER_TECHNICAL_APPROVAL_BID_EVAL = 8;
@@ -56,7 +56,7 @@ namespace Wrench_Shared
             public const int GET_RISK_ACTION_DETAIL_FOR_VALIDATION = 13;
             public const int GET_RISK_ACTION_DETAILS = 14;
             public const int InsertMinuteCommentHistory = 15;
-            public const int InsertMinuteHistory = 16;
+            public const int InsertMinuteHistory = 30005;
             public const int InsertMinuteStatus = 17;
             public const int InsertOTPDtl = 18;
             public const int InsertOTPLeg = 19;
@@ -84,7 +84,7 @@ namespace Wrench_Shared
         /// <summary>QUERIES values as the callers name them; spellings of one name are aliases.</summary>
         public enum QUERIES
         {
-            GetCorrespondenceDocWorkorderList = 1,
+            GetCorrespondenceDocWorkorderList = 30152,
             UpdateCorrespondenceParentReferenceNumber = 2,
         }
 
@@ -122,7 +122,7 @@ namespace Wrench_Shared
             public enum SQLManager_7
             {
                 ApplicationException = 1,
-                GetOriginalTaskidList = 2,
+                GetOriginalTaskidList = 30153,
                 GetOriginalTaskList = 3,
                 MP_ORIGINAL_TASKID = 4,
                 NoGetOriginalTaskWBS = 5,
@@ -146,28 +146,28 @@ namespace Wrench_Shared
         /// <summary>QueryCode values as the callers name them; spellings of one name are aliases.</summary>
         public enum QueryCode
         {
-            DM660_IsEntityPINValidationReqd = 1,
+            DM660_IsEntityPINValidationReqd = 30154,
         }
 
         /// <summary>QueryIndex values as the callers name them; spellings of one name are aliases.</summary>
         public enum QueryIndex
         {
-            DELETE_DOC_NUM_TEMPLATE = 1,
-            DELETE_EMPLOYEE_BOOKING = 2,
-            DELETE_EMPLOYEE_BOOKING_MS = 16,
+            DELETE_DOC_NUM_TEMPLATE = 30155,
+            DELETE_EMPLOYEE_BOOKING = 30156,
+            DELETE_EMPLOYEE_BOOKING_MS = 30157,
             DELETE_EQUIPMENT_BOOKING = 4,
             DELETE_EQUIPMENT_BOOKING_MS = 5,
-            DELETE_MATERIAL_BOOKING = 15,
+            DELETE_MATERIAL_BOOKING = 30158,
             DELETE_MATERIAL_BOOKING_MS = 17,
             GET_DOC_NUM_TEMPLATE_COUNT = 8,
             GET_NUMBERING_TEMPLATE_LIST_IDS = 9,
-            GET_ORDER_INFO = 20,
+            GET_ORDER_INFO = 30159,
         }
 
         /// <summary>QueryList values as the callers name them; spellings of one name are aliases.</summary>
         public enum QueryList
         {
-            RING_GET_MASTER_MAIL_INFO = 1,
+            RING_GET_MASTER_MAIL_INFO = 30160,
         }
 
         /// <summary>QueryType values as the callers name them; spellings of one name are aliases.</summary>

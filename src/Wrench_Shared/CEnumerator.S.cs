@@ -1074,7 +1074,7 @@ namespace Wrench_Shared
             /// <summary>Project values as the callers name them; spellings of one name are aliases.</summary>
             public enum Project
             {
-                GetProjectDetails = 1,
+                GetProjectDetails = 30202,
             }
             /// <summary>SCD values as the callers name them; spellings of one name are aliases.</summary>
             public enum SCD
@@ -1150,12 +1150,12 @@ namespace Wrench_Shared
         /// <summary>SQL_Statements values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQL_Statements
         {
-            SEL_ACTION_OF_MINUTES = 1,
-            SEL_ATTENDANCEID = 2,
+            SEL_ACTION_OF_MINUTES = 30183,
+            SEL_ATTENDANCEID = 30184,
             SEL_MINUTES = 9,
             SEL_MINUTE_STATUS_TRACK_BEFORE_HOLD = 4,
             UPD_MINUTES_STATUS_MEETING_HELD = 5,
-            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 15,
+            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 30185,
         }
 
         /// <summary>SQLAction values as the callers name them; spellings of one name are aliases.</summary>
@@ -1181,11 +1181,11 @@ namespace Wrench_Shared
             public const int SEC_DELETE_LAST_MODIFIED_WBS_ON = 9;
             public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON = 28;
             public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON_FOR_RULE = 11;
-            public const int SEC_UPDATE_WBS_FLAT_LAST_ERROR = 12;
+            public const int SEC_UPDATE_WBS_FLAT_LAST_ERROR = 30006;
             public const int SEC_UPDATE_WBS_FLAT_LAST_MUTEX = 13;
             public const int SEC_UPDATE_WBS_LAST_ERROR = 14;
-            public const int SEC_UPDATE_WBS_LAST_MUTEX = 15;
-            public const int SEC_UPDATE_WBS_MUTEX = 16;
+            public const int SEC_UPDATE_WBS_LAST_MUTEX = 30007;
+            public const int SEC_UPDATE_WBS_MUTEX = 30008;
             public const int SEC_VERIFY_WBS_MODIFIED_BY_RULE = 17;
             public const int SELECT_DOC_INFO_BASIC = 18;
             public const int SELECT_OBJ_PROPERTIES_INHERITS = 19;
@@ -1194,8 +1194,8 @@ namespace Wrench_Shared
             /// <summary>BizLogic values as the callers name them; spellings of one name are aliases.</summary>
             public enum BizLogic
             {
-                CheckOutDocument = 1,
-                GetFileOriginDetails = 2,
+                CheckOutDocument = 30161,
+                GetFileOriginDetails = 30162,
                 IsUserRevisionExits = 9,
             }
             /// <summary>LINK values as the callers name them; spellings of one name are aliases.</summary>
@@ -1241,8 +1241,8 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                GetResourceLoadingListExport = 1,
-                TB_GetResourceLoadingDetails = 2,
+                GetResourceLoadingListExport = 30163,
+                TB_GetResourceLoadingDetails = 30164,
                 TB_GetResourceLoadingDistribution = 9,
             }
             /// <summary>DOC_INFO: the documents table and the columns read from it.</summary>
@@ -1438,8 +1438,8 @@ namespace Wrench_Shared
         /// <summary>SQLBiz values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLBiz
         {
-            ORDER_REPLICA_SERVER_CONFIG_DELETE = 1,
-            ORDER_VIEW_RESOURCES = 2,
+            ORDER_REPLICA_SERVER_CONFIG_DELETE = 30165,
+            ORDER_VIEW_RESOURCES = 30166,
             ORDER_VIEW_RESOURCES_DELETE = 9,
         }
 
@@ -1487,8 +1487,8 @@ namespace Wrench_Shared
         /// <summary>SQLCommandIndex_UI_CUSTOMIZATION values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLCommandIndex_UI_CUSTOMIZATION
         {
-            SEL_UI_FOR_OBJECT_AND_USER = 1,
-            SEL_UI_LIST_FOR_OBJECT_AND_GROUP = 2,
+            SEL_UI_FOR_OBJECT_AND_USER = 30167,
+            SEL_UI_LIST_FOR_OBJECT_AND_GROUP = 30168,
             SEL_UI_OBJECT_OF_USER = 3,
         }
 
@@ -1576,12 +1576,12 @@ namespace Wrench_Shared
         /// <summary>SQLID values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLID
         {
-            CustomManageUI_DeleteItemDetails = 1,
-            CustomManageUI_DeleteUIItems = 2,
+            CustomManageUI_DeleteItemDetails = 30169,
+            CustomManageUI_DeleteUIItems = 30170,
             CustomManageUI_DeleteUIMaster = 3,
             CustomManageUI_DeleteUIObjectLinks = 4,
             CustomManageUI_DeleteUIProfile = 5,
-            CustomManageUI_DeleteUISections = 6,
+            CustomManageUI_DeleteUISections = 30171,
             SQLID_2059 = 7,
             sqlidGetLogOperation_001 = 8,
             UICustomization_GetUICustomlayoutDefinition = 9,
@@ -1593,12 +1593,12 @@ namespace Wrench_Shared
         public enum SQLId
         {
             GET_ACTIVITY_BY_ID = 1,
-            GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT = 2,
+            GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT = 30172,
             GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID = 17,
             GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID = 4,
             GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO = 5,
-            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 15,
-            GET_PROJECT_ROLE_BY_ID = 16,
+            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 30173,
+            GET_PROJECT_ROLE_BY_ID = 30174,
             S_GET_BETA_DISTRIBUTION_PAYMENT_TERM = 8,
             S_GET_DATE_FORMAT_PREFERENCE = 9,
             S_GET_PARENT_PAYMENT_TERM = 10,
@@ -1679,7 +1679,7 @@ namespace Wrench_Shared
         /// <summary>SQLManage values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLManage
         {
-            GetProjectRFICoordinator = 1,
+            GetProjectRFICoordinator = 30175,
         }
 
         /// <summary>SQLMarkup values as the callers name them; spellings of one name are aliases.</summary>
@@ -1745,8 +1745,8 @@ namespace Wrench_Shared
         /// <summary>SQLPersonalFolder values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLPersonalFolder
         {
-            GetPersonalFolderCriteria = 1,
-            GetPersonalFolderPropertiesByCriteria = 2,
+            GetPersonalFolderCriteria = 30176,
+            GetPersonalFolderPropertiesByCriteria = 30177,
         }
 
         /// <summary>SQLProduction values as the callers name them; spellings of one name are aliases.</summary>
@@ -1920,15 +1920,15 @@ namespace Wrench_Shared
         public static class SQLStatement
         {
             public const int SQLGetServerDetails = 1;
-            public const int WBS_REQ_DTL = 2;
+            public const int WBS_REQ_DTL = 30009;
             public const int WBS_TASK_LEVEL_DETAILS = 9;
             public const int WBS_TASKS_BY_PROJID_PLUS_DURATION = 4;
             public const int WBS_TASKS_MIN_MAX = 5;
-            public const int WBS_UPD_TASK_CONSTRAINTS = 15;
+            public const int WBS_UPD_TASK_CONSTRAINTS = 30010;
             /// <summary>Code values as the callers name them; spellings of one name are aliases.</summary>
             public enum Code
             {
-                ConditionIsDocumentRecallOrNot = 1,
+                ConditionIsDocumentRecallOrNot = 30178,
                 DocumentIndexTables = 2,
                 FindAreaMatchInDocumentTable = 29,
                 FindGroupMatchInDocumentTable = 4,
@@ -1939,15 +1939,15 @@ namespace Wrench_Shared
                 JoinWFStageINDOCUMENTTABLE = 9,
                 JoinWFWORKFLOWINDOCUMENTTABLE = 31,
                 ListingFilterFieldsDefaultFields = 11,
-                ProcessAreaCodeINDOCTABLE = 12,
+                ProcessAreaCodeINDOCTABLE = 30179,
                 ProcessCNCodeFromDT = 13,
                 ProcessCompanyOrderTypeINDOCTABLE = 14,
-                ProcessCorrespondenceIndexItemsINDOCTABLE = 15,
-                ProcessCRCodeFromDT = 16,
+                ProcessCorrespondenceIndexItemsINDOCTABLE = 30181,
+                ProcessCRCodeFromDT = 30180,
                 ProcessWFStageINDOCTABLE = 17,
                 ProcessWFWORKFLOWINDOCTABLE = 18,
                 ProjectResourcesJoininDocTable = 19,
-                SimpleSearchFilterFieldsDefaultFields = 20,
+                SimpleSearchFilterFieldsDefaultFields = 30182,
                 TableCompanyOrderTypeINDOCUMENTTABLE = 21,
                 TableCorrespondenceIndexItemsINDOCUMENTTABLE = 22,
                 TableLatestTransDocINDOCUMENTTABLE = 23,

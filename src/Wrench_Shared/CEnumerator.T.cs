@@ -387,8 +387,8 @@ namespace Wrench_Shared
         /// <summary>Tasks groups the enums below and the numbers callers read from it directly.</summary>
         public static class Tasks
         {
-            public const int FetchRemainingLiveCommentSessionActivities = 1;
-            public const int LiveCommentingCheckLinkApproveLifecycle = 2;
+            public const int FetchRemainingLiveCommentSessionActivities = 30011;
+            public const int LiveCommentingCheckLinkApproveLifecycle = 30012;
             public const int LiveCommentingGetFileIdsForConsolidatedEntry = 9;
             public const int LiveCommetingPositionFileId = 4;
             /// <summary>MeetingMOM values as the callers name them; spellings of one name are aliases.</summary>
@@ -918,7 +918,7 @@ namespace Wrench_Shared
             ChkTimeSheetUserMappedInOEtOTOrRB = 5,
             ErrChkTimeSheet = 6,
             ErrOrderGroupBookingExceededLastBookingDate = 7,
-            ErrOrderGrpBookingIdResIdisTaskId = 8,
+            ErrOrderGrpBookingIdResIdisTaskId = 30189,
             ErrOrderGrpBookingIdString = 9,
             ErrOrderGrpBookingIdTaskId = 10,
             ErrOrderORTaskResourceBookingInsufficient = 11,

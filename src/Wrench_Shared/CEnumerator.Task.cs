@@ -321,8 +321,8 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                GET_ALLCON_FOR_SCH_ALERT = 1,
-                GET_TASK_MIN_DET_W_ID = 2,
+                GET_ALLCON_FOR_SCH_ALERT = 30186,
+                GET_TASK_MIN_DET_W_ID = 30187,
                 SET_DET_REMOVEFLOW = 9,
             }
             /// <summary>Start_Complete values as the callers name them; spellings of one name are aliases.</summary>

@@ -201,7 +201,7 @@ namespace Wrench_Shared
             public enum Queries
             {
                 ADD_INVITATION_ACCEPTED_STATUS = 1,
-                BID_CLOSING_DATE = 2,
+                BID_CLOSING_DATE = 30188,
                 GET_LIST = 3,
                 GET_TENDER_DETAILS = 4,
                 GET_VENDOR_DETAILS_FOR_ACCEPT = 5,

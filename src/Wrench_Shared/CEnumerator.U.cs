@@ -232,7 +232,7 @@ namespace Wrench_Shared
             ENDDATE_GREATERTHAN_TODAY = 6,
             EXCEPTION_OCCURED = 7,
             GENO_KEY_PROJECT_MISMATCH = 8,
-            GET_USER_CALENDAR = 9,
+            GET_USER_CALENDAR = 30190,
             INVALID_ACTIVITY = 10,
             INVALID_ACTIVITY_FOR_PROJECT = 11,
             INVALID_BOOKING_TL = 12,
@@ -460,7 +460,7 @@ namespace Wrench_Shared
         /// <summary>UtilitiesQuery values as the callers name them; spellings of one name are aliases.</summary>
         public enum UtilitiesQuery
         {
-            GetQuery_to_get_the_sp_fieldlist_from_serviceID = 1,
+            GetQuery_to_get_the_sp_fieldlist_from_serviceID = 30191,
         }
 
         /// <summary>UtilitiesSql values as the callers name them; spellings of one name are aliases.</summary>

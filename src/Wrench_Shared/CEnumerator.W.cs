@@ -46,7 +46,7 @@ namespace Wrench_Shared
             public const int INCONSISTENT_INPUT = 9;
             public const int INVALID_RULE_SET_TO_PROCESS = 10;
             public const int INVALID_RULE_TO_PROCESS = 11;
-            public const int UPDATE_ACT_TASK_BASED_ON_SUB_TASK = 12;
+            public const int UPDATE_ACT_TASK_BASED_ON_SUB_TASK = 30013;
             public const int UPDATE_CAL_WBSACTION_RESOURCE = 13;
             public const int UPDATE_CAL_WBSACTION_SUBRESOURCE = 14;
             public const int UPDATE_CAL_WBSACTION_VIOLATION = 15;
@@ -518,9 +518,9 @@ namespace Wrench_Shared
         /// <summary>WorkBreakdownStructure groups the enums below and the numbers callers read from it directly.</summary>
         public static class WorkBreakdownStructure
         {
-            public const int GetInjectionWBSTask = 1;
-            public const int GetOrderSecurityDetails = 2;
-            public const int GetOrderWBSTask = 15;
+            public const int GetInjectionWBSTask = 30014;
+            public const int GetOrderSecurityDetails = 30015;
+            public const int GetOrderWBSTask = 30016;
             public const int GetRelationshipDetails = 4;
             public const int GetTasksbyId = 5;
             public const int GetWBSDetails = 9;
@@ -661,8 +661,8 @@ namespace Wrench_Shared
             /// <summary>QueryIndex values as the callers name them; spellings of one name are aliases.</summary>
             public enum QueryIndex
             {
-                GetGenokeyOrderID = 1,
-                GetProjectResourceGenoHeader = 2,
+                GetGenokeyOrderID = 30192,
+                GetProjectResourceGenoHeader = 30193,
                 GetUserGenoHeader = 3,
             }
             /// <summary>ResourceBookedLevels values as the callers name them; spellings of one name are aliases.</summary>
@@ -726,8 +726,8 @@ namespace Wrench_Shared
             /// <summary>SQLIndex values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLIndex
             {
-                insertWBSProjectResourceGenoHeader = 1,
-                insertWBSUserGenoHeader = 2,
+                insertWBSProjectResourceGenoHeader = 30194,
+                insertWBSUserGenoHeader = 30195,
                 insertWBSWithHello = 3,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>

@@ -767,8 +767,8 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                DEL_ALL_ASSIGN_WASSIGN = 1,
-                GET_ASSIGNMENTS_W_TASK_ID = 2,
+                DEL_ALL_ASSIGN_WASSIGN = 30196,
+                GET_ASSIGNMENTS_W_TASK_ID = 30197,
                 SET_DET_REMOVEFLOW = 9,
             }
             /// <summary>Stage groups the enums below.</summary>

@@ -28,8 +28,8 @@ namespace Wrench_Shared
         /// <summary>YesNo values as the callers name them; spellings of one name are aliases.</summary>
         public enum YesNo
         {
-            No = 1,
-            YES = 2,
+            No = 0,
+            YES = 1,
             Yes = YES,
         }
 

@@ -7,7 +7,7 @@ namespace Wrench_Shared
     {
         public static class DocumentSQL
         {
-            public const int DELETE_CHECK_VERSION = 1;
+            public const int DELETE_CHECK_VERSION = 30017;
             public const int DELETE_DOC_MASTER_VERSION = 2;
             public const int GET_F_NAME_FROM_DOC_MASTER = 3;
             public const int UPDATE_DELETED_VERSION_IN_DOC_MASTER = 4;
@@ -21,7 +21,7 @@ namespace Wrench_Shared
         }
         public static class ProjectSQL
         {
-            public const int GET_PROJECT_DOC_REV_SERIES = 1;
+            public const int GET_PROJECT_DOC_REV_SERIES = 30018;
         }
     }
 }

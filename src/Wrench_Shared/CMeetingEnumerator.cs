@@ -20,7 +20,7 @@ namespace Wrench_Shared
                     public enum Operations
                     {
                         ManageQuickNotes = 1,
-                        MeetingHeaderUpdate = 2,
+                        MeetingHeaderUpdate = 30203,
                         MeetingLogGetStepDetail = 3,
                         MeetingUsersDelete = 4,
                         MeetingValidateStructured = 5,

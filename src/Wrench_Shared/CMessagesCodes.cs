@@ -12,7 +12,7 @@ namespace Wrench_Shared
         #region Constants
 
         public const int BIZCHECKLIST_ADDRULE_EXCEPTION = 1;
-        public const int BIZCHECKLIST_BAU_RULESQL = 2;
+        public const int BIZCHECKLIST_BAU_RULESQL = 30019;
         public const int BIZCHECKLIST_METADATA_MISSING = 3;
         public const int BIZCHECKLIST_RULESQL = 4;
         public const int BIZCHECKLIST_RULES_OBJECT_NULL = 5;

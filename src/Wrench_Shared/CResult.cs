@@ -14,7 +14,7 @@ namespace Wrench_Shared
         }
         public static class SQLIndex
         {
-            public const int GET_ORIGIN_TYPE = 1;
+            public const int GET_ORIGIN_TYPE = 30020;
             public const int NEW_UPDATE_EMAIL_CONFIG_EMP = 2;
             public const int NEW_UPDATE_FULL_NAME_EMP = 3;
             public const int NEW_UPDATE_USERNAME_EMP_DP = 4;

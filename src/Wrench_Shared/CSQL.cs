@@ -5,8 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public static class CSQL
     {
-        public const int DELETE_LINE_ITEM = 1;
-        public const int DELETE_LINE_ITEMS_DOCUMENT = 2;
+        public const int DELETE_LINE_ITEM = 30021;
+        public const int DELETE_LINE_ITEMS_DOCUMENT = 30022;
         public const int DELETE_LINE_ITEM_DOCUMENTS = 9;
         public const int SET_LINE_ITEM = 4;
     }

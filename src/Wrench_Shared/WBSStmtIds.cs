@@ -5,8 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public static class WBSStmtIds
     {
-        public const int GetChildNodeDetailsNameByWBSId = 1;
-        public const int GetPlanDistributionByTaskID = 2;
+        public const int GetChildNodeDetailsNameByWBSId = 30023;
+        public const int GetPlanDistributionByTaskID = 30024;
         public const int GetWBSInfoById = 3;
         public const int UpdateIsLocked = 4;
     }

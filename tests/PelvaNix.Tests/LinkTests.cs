@@ -14,7 +14,7 @@ namespace PelvaNix.Tests
     /// <summary>Job 7: links that share documents, made and read back through CUtility as the host calls it.</summary>
     public class LinkTests
     {
-        private static CUtility SignedIn(int iLoginId, out CBaton oBaton)
+        internal static CUtility SignedIn(int iLoginId, out CBaton oBaton)
         {
             oBaton = new CBaton();
             bool bIdle = false;
@@ -23,7 +23,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document with its main file, and the create-link input for it.</summary>
-        private static DataSet DocumentLinkInput(CUtility oUtility, int[] aiDocuments, int iEnableOtp, int iExternal)
+        internal static DataSet DocumentLinkInput(CUtility oUtility, int[] aiDocuments, int iEnableOtp, int iExternal)
         {
             CBaton oBaton = new CBaton();
             foreach (int iDocument in aiDocuments.Distinct())

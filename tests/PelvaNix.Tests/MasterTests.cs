@@ -44,7 +44,7 @@ namespace PelvaNix.Tests
 
             // The copy works Monday to Friday; with Monday 2027-01-04 made a holiday of the new calendar only, three working
             // days from Friday 2027-01-01 on the calendar of the user end on Wednesday.
-            Scalar("UPDATE CALENDAR_DETAILS SET DAY_STATUS = 2 WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = date '2027-01-04' RETURNING CALENDAR_ID", iCalendarId.ToString());
+            Scalar("UPDATE CALENDAR_DETAILS SET DAY_STATUS = 0 WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = date '2027-01-04' RETURNING CALENDAR_ID", iCalendarId.ToString());
             string sLogin = Unique("CAL").Replace(' ', '.');
             Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, CALENDAR_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sLogin, iCalendarId.ToString());
             CBaton oBaton = new CBaton();
