@@ -8,18 +8,18 @@ UPDATE USER_MSTR SET PASSWORD = 'TqVS8EyogenRVc//ZupFRQIvm0n4VHewp0brvTJGEqQ=', 
 INSERT INTO SYS_COUNTERS (NEXT_TOKEN_ID, NEXT_USER_LOG_ID, NEXT_OTP_ID, NEXT_GUEST_USER_ID, NEXT_GUEST_LOGIN_ID) VALUES (0, 0, 0, 0, 0);
 -- The system setting of the recent-items list length (object type 601: Objects.SYSTEM).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
-VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 1, '1', '5');
+VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 2, '1', '5');
 -- Masters: one counter row; the standard calendar (Monday to Friday, 09:00-17:00, 2024-2035), the system's default.
 INSERT INTO COUNTERS_MASTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MASTER);
 INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, HOURS_MONTH, WEEK_STARTS_ON, WEEK_TYPE) VALUES (1, 'Standard', 8, 40, 200, 2, 0);
 INSERT INTO WEEK_CALENDAR (CALENDAR_ID, WEEK_ID, WEEK_YEAR, WEEK_NAME, DAY_STATUS, SESSION1_FROM, SESSION1_TO)
-SELECT 1, D.WEEK_ID, Y.WEEK_YEAR, D.WEEK_NAME, CASE WHEN D.WEEK_ID IN (1, 7) THEN 2 ELSE 1 END,
+SELECT 1, D.WEEK_ID, Y.WEEK_YEAR, D.WEEK_NAME, CASE WHEN D.WEEK_ID IN (1, 7) THEN 0 ELSE 1 END,
        CASE WHEN D.WEEK_ID IN (1, 7) THEN NULL ELSE make_timestamp(Y.WEEK_YEAR, 1, 1, 9, 0, 0) END,
        CASE WHEN D.WEEK_ID IN (1, 7) THEN NULL ELSE make_timestamp(Y.WEEK_YEAR, 1, 1, 17, 0, 0) END
 FROM generate_series(2024, 2035) AS Y (WEEK_YEAR),
      (VALUES (1, 'SUNDAY'), (2, 'MONDAY'), (3, 'TUESDAY'), (4, 'WEDNESDAY'), (5, 'THURSDAY'), (6, 'FRIDAY'), (7, 'SATURDAY')) AS D (WEEK_ID, WEEK_NAME);
 INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS, DURATION, DAY_START_TIME, DAY_END_TIME)
-SELECT 1, G::date, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 2 ELSE 1 END, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 8 END,
+SELECT 1, G::date, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 1 END, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 8 END,
        G + interval '9 hours', G + interval '17 hours'
 FROM generate_series(timestamp '2024-01-01', timestamp '2035-12-31', interval '1 day') AS G;
 UPDATE SYS_CONFIG SET CALENDAR_ID = 1;
@@ -27,19 +27,19 @@ INSERT INTO COUNTERS_COST (NEXT_COST_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FRO
 -- The sheet-size master (master 20) of the master engine.
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (20, 'Sheet sizes', 'DOC_SIZE_MSTR');
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
-    (2001, 20, 'SHT_SIZE', 'Sheet size id', 1, 1, 0, 0, NULL, NULL, 1),
-    (2002, 20, 'SHEET_SIZE', 'Sheet size', 3, 0, 1, 1, NULL, NULL, 2),
-    (2003, 20, 'DESCRIPTION', 'Description', 3, 0, 0, 0, NULL, NULL, 3),
-    (2004, 20, 'CREATED_BY', 'Created by', 3, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 4),
-    (2005, 20, 'CREATED_ON', 'Created on', 4, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 5);
+    (2001, 20, 'SHT_SIZE', 'Sheet size id', 2, 1, 0, 0, NULL, NULL, 1),
+    (2002, 20, 'SHEET_SIZE', 'Sheet size', 1, 0, 1, 1, NULL, NULL, 2),
+    (2003, 20, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 3),
+    (2004, 20, 'CREATED_BY', 'Created by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 4),
+    (2005, 20, 'CREATED_ON', 'Created on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 5);
 INSERT INTO CONFIG_TRANSMITTAL (NEXT_TRANS_TYPE_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_TRANSMITTAL);
 -- The control settings a new user is given (CMaster.CreateUser)
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
-(332, 'Authorize projects when the user is assigned to them', 20, 'USER_SETTINGS', 'AUTHORIZE_PROJECT_ON_ASSIGN', 1, '1'),
-(333, 'Authorize all projects', 20, 'USER_SETTINGS', 'AUTHORIZE_ALL_PROJECTS', 1, '1'),
-(342, 'Default genealogy of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_GENO_KEY', 1, NULL),
-(343, 'Default sheet size of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_SHT_SIZE', 1, NULL),
-(429, 'Use commas in numeric values', 20, 'USER_SETTINGS', 'USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES', 1, '0');
+(332, 'Authorize projects when the user is assigned to them', 20, 'USER_SETTINGS', 'AUTHORIZE_PROJECT_ON_ASSIGN', 2, '1'),
+(333, 'Authorize all projects', 20, 'USER_SETTINGS', 'AUTHORIZE_ALL_PROJECTS', 2, '1'),
+(342, 'Default genealogy of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_GENO_KEY', 2, NULL),
+(343, 'Default sheet size of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_SHT_SIZE', 2, NULL),
+(429, 'Use commas in numeric values', 20, 'USER_SETTINGS', 'USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES', 2, '0');
 -- Projects: the counters and settings of projects, and one genealogy node projects are created under.
 INSERT INTO CONFIG_ORDER (NEXT_ORDER_ID, NEXT_OPERATION_LOG_ID, AUTO_ADD_USER_ROLE, CALC_PROGRESS_BASED_ON) VALUES (1, 1, 0, 0);
 INSERT INTO CONFIG_DOC (ALLOW_DUPLICATE_FILE_NAME) VALUES (0);
@@ -161,3 +161,6 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;

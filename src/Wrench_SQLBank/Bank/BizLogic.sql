@@ -2,13 +2,13 @@
 SELECT LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, LOGIN_TIME, LAST_ACCESS_TIME
 FROM LOGIN_DETAILS
 WHERE LOGIN_ID = {0} AND LOGOUT_TIME IS NULL
---#6 GetUpdateLoginDetailLogoutQry: closes a session
+--#6@CAccessControl GetUpdateLoginDetailLogoutQry: closes a session
 UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_ID = {0}
 --#7 GetUserCodeFromLoginName: the user of a login name
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
---#10 ReleaseUsedLicenceQry: frees the licence seat of a session
+--#10@CAccessControl ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
---#1 a WBS with the dates, status and progress mode of its project ({0} WBS_ID)
+--#1@CWorkBreakdownStructure.42 a WBS with the dates, status and progress mode of its project ({0} WBS_ID; STATUS is the project's, which ManageTask checks for a blocked order)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKAGE_BASED_PROGRESS, O.STATUS, H.IS_LOCKED, H.LOCKED_BY
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
@@ -74,3 +74,36 @@ AND ((S.SECURITY_LEVEL = 10 OR (S.SECURITY_LEVEL <> 32 AND N.GENO_KEY IS NOT NUL
              WHERE R.RUN_ID = {2}::int AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text)
              AND (S.WF_TEAM_ID = T.WF_TEAM_ID OR S.WF_TEAM_ID IS NULL AND S.RELATED_ID = T.WF_ID)))
 ORDER BY N.DEPTH
+--#1@CWorkBreakdownStructure a WBS with its own status and lock and the dates, calendar and progress settings of its project ({0} WBS_ID; CWorkBreakdownStructure.101 reads STATUS, .132 CALENDAR_ID and START_DATE)
+SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, H.LOCKED_BY, O.START_DATE, O.END_DATE, O.CALENDAR_ID,
+                      O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
+               FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
+WHERE W.WBS_ID = {0}
+--#1@CProjects the project (order) row ({0} ORDER_ID; CProjects.44/.45/.61 keep the columns they read with FilterFields)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#1@CDocument a document with the number of its project and the document settings of its genealogy node ({0} IDOC_ID; CDocument.20/.62/.93/UndoCheckOut keep the columns they read with FilterFields)
+SELECT * FROM (SELECT D.*, O.ORDER_NO, L.DEF_GENO_KEY_COMMENT, L.ADD_AS_RELEASED
+               FROM DOC_INFO D LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = D.ORDER_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY) DOC
+WHERE DOC.IDOC_ID = {0}
+--#1@CRequestForInformation an RFI with its project, status and coordinator ({0} RFI_ID)
+SELECT RFI_ID, ORDER_ID, RFI_STATUS, RFI_COORDINATOR FROM RFI_HDR WHERE RFI_ID = {0}
+--#1@CWorkflow the object and workflow team of a workflow run ({0} RUN_ID)
+SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}
+--#1@CCustomProperties the definition of a custom property field for an object type at a genealogy node or user group ({0} field name, {1} object type, {2} genealogy key or group id)
+SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD_SIZE, C.DECIMAL_SIZE, CC.IS_MANDATORY, C.LOV_TYPE, C.DEFAULT_VALUE, C.TABLE_ID,
+                      CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
+               FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
+WHERE upper(P.FIELD_NAME) = upper({0}) AND P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2}
+--#3@CPart.5 the stored row of a part ({0} PART_ID; ValidateUpdatePart keeps PART_ID, PART_NO, INT_REV_NO, PART_STATUS, PLANT_ID, GENO_KEY)
+SELECT * FROM PART_MASTER WHERE PART_ID = {0}
+--#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
+SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
+--#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
+SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
+--#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+--#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
+SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
+WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
