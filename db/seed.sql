@@ -165,3 +165,8 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
 INSERT INTO COUNTERS_DEFECT (NEXT_DEFECT_CATEGORY_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_DEFECT);
+-- The origin types (DOC_ORG_MSTR): internal, vendor, approver and customer, as CMaster's origin checks number them.
+INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR) SELECT * FROM (VALUES (0, 'INT', 'Internal'), (1, 'VEN', 'Vendor'), (2, 'APP', 'Approver'), (3, 'CUS', 'Customer')) T
+    WHERE NOT EXISTS (SELECT 1 FROM DOC_ORG_MSTR);
+-- The origin master (Masters.DOC_ORIGIN, Maxkeytype.Origin: master 1) keeps the counter of origin ids (CMaster.GetNextId).
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 1, 'Origins', 'ORIGIN' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 1);

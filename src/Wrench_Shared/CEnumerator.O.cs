@@ -417,7 +417,7 @@ namespace Wrench_Shared
             mOrder = 43,
             mOrder_ExportUpload = 44,
             mProcessEngine = 45,
-            NEW = 46,
+            NEW = 1,
             New = NEW,
             RecallImages = 47,
             RecallProcess = 48,

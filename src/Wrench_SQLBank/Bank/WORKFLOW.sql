@@ -2,3 +2,5 @@
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
 --#41 the active workflow stages of an object ({0} object type code, {1} object id)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_TYPE = '{0}' AND OBJECT_ID = {1} AND IS_ACTIVE = 1
+--#268 ValidateManageOrigin: the workflow teams of the origin of type {0} and code {1}
+SELECT COUNT(*) AS COUNT FROM WF_TEAM_ORIGINS T JOIN ORIGIN O ON O.ORIGIN_ID = T.ORIGIN_ID WHERE O.ORIGIN_STR = '{0}' AND O.ORIGIN_CODE = '{1}'
