@@ -14,3 +14,9 @@ SELECT ORIGIN_ID, SPECIALISATION_ID FROM ORIGIN_SPECIALISATION_LINK WHERE ORIGIN
 SELECT ORIGIN_ID, LOCATION_ID FROM ORIGIN_LOCATION_LINK WHERE ORIGIN_ID = {0}
 --#244 GetOriginList: the origin types, their description from column {0}
 SELECT ID, CODE, {0} AS DESCR FROM DOC_ORG_MSTR ORDER BY ID
+--#3014 ManageSubOrigin: origin {1} under origin {0}
+INSERT INTO ORIGIN_SUB_ORIGIN (ORIGIN_ID, SUB_ORIGIN_ID) VALUES ({0}, {1})
+--#2143 ManageSubOrigin: origin {1} no longer under origin {0}
+DELETE FROM ORIGIN_SUB_ORIGIN WHERE ORIGIN_ID = {0} AND SUB_ORIGIN_ID = {1}
+--#296 ValidateManageSubOrigin: the ids of {0} (a comma list) that are no origin
+SELECT V.ID FROM unnest(string_to_array('{0}', ',')::integer[]) AS V(ID) WHERE NOT EXISTS (SELECT 1 FROM ORIGIN O WHERE O.ORIGIN_ID = V.ID)
