@@ -94,7 +94,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDataSet_WR, "MEETING_TYPE_PARENT_ID", CEnumerator.DBManager.DataTypes.Number, iMeetingTypeParentID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(ref oDataSet_WR, "MEETING_TYPE_NAME", CEnumerator.DBManager.DataTypes.String, oMeetingType.MEETING_TYPE_NAME, CEnumerator.DBManager.DBOperators.Equal);
 
-                        if (SQL.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_ID", ref iMeeting_Type_ID, oDataSet_WR) == CEnumerator.ReturnCode.Failed)
+                        if (SQL.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_ID", ref iMeeting_Type_ID, oDataSet_WR) == CEnumerator.ReturnCode.Exception)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.OB, 450), CEnumerator.MessageType.Error);
                             bIsValid = false;
@@ -124,7 +124,7 @@ namespace PelvaNix
                         oDataSet_WR = new DataSet();
                         CSQLManager.MakeParm(ref oDataSet_WR, "MEETING_TYPE_NAME", CEnumerator.DBManager.DataTypes.String, oMeetingType.MEETING_TYPE_NAME, CEnumerator.DBManager.DBOperators.Equal);
 
-                        if (SQL.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_ID", ref iMeeting_Type_ID, oDataSet_WR) == CEnumerator.ReturnCode.Failed)
+                        if (SQL.GetFieldValue("MEETING_TYPE_MASTER", "MEETING_TYPE_ID", ref iMeeting_Type_ID, oDataSet_WR) == CEnumerator.ReturnCode.Exception)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.OB, 443), CEnumerator.MessageType.Error);
                             bIsValid = false;

@@ -89,7 +89,7 @@ namespace Wrench_Shared
                 MEETING_EXT_USER_ID = ExternalUserId,
                 MeetingId = 10,
                 MEETING_MINUTES_ESCALATION = MinutesEscalation,
-                MEETING_SETTING_ID = 12,
+                MEETING_SETTING_ID = MeetingType,
                 MeetingType = 13,
                 Minutes = MinutesId,
                 MinutesComments = 15,

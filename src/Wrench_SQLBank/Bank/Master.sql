@@ -58,3 +58,9 @@ SELECT COUNT(*) AS COUNT FROM USER_MSTR WHERE ORIGIN_CODE = '{1}'
 SELECT COUNT(*) AS COUNT FROM ORIGIN WHERE PARENT_ORIGIN_ID = {0}
 --#237 GetServerList: the servers of the installation, {0} the caller's " AND (<condition>)"
 SELECT SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID, SERVER_URL, DISABLED FROM SERVER_MST WHERE 1 = 1 {0} ORDER BY SERVER_ID
+--#285 ValidateCreateMeetingType: the parent meeting type {0} and its level
+SELECT MEETING_TYPE_ID, MEETING_TYPE_NAME, LEVEL_NUMBER FROM MEETING_TYPE_MASTER WHERE MEETING_TYPE_ID = {0}
+--#1069 CreateMeetingType: a new meeting type without an order number ({0} its id) is listed in the order it was made
+UPDATE MEETING_TYPE_MASTER SET SL_NO = {0} WHERE MEETING_TYPE_ID = {0} AND SL_NO IS NULL
+--#1070 CreateMeetingType: the level of the new meeting type {0}: {1}
+UPDATE MEETING_TYPE_MASTER SET LEVEL_NUMBER = {1} WHERE MEETING_TYPE_ID = {0}
