@@ -258,7 +258,7 @@ namespace Wrench_Shared
             /// <summary>ModificationOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ModificationOperation
             {
-                ALWAYS = 1,
+                ALWAYS = 3,
                 ON_ADD = 2,
             }
             /// <summary>MsgIds values as the callers name them; spellings of one name are aliases.</summary>
@@ -304,7 +304,7 @@ namespace Wrench_Shared
                 Add = ADD,
                 CostCodeEdit = 2,
                 CostCodeRemove = 3,
-                CREATE = 4,
+                CREATE = ADD,
                 Create = CREATE,
                 __Create = CREATE,
                 CREATED = 5,
@@ -343,7 +343,7 @@ namespace Wrench_Shared
                 Remove = REMOVE,
                 Removed = 30,
                 RemoveUser = 31,
-                RFI_TYPE_ID = 32,
+                RFI_TYPE_ID = REMOVE,
                 UPDATE = 2,
                 Update = UPDATE,
                 Updated = 34,
