@@ -40,7 +40,7 @@ namespace PelvaNix
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.GenericError, null);
                     return lnRC;
                 }
-                if (ValidateCreateActivityMaster(oActivityMasters) == CEnumerator.ReturnCode.GenericError)
+                if (ValidateCreateActivityMaster(oActivityMasters) != CEnumerator.ReturnCode.Successfull)
                 {
                     return lnRC;
                 }

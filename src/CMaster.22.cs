@@ -201,7 +201,7 @@ namespace PelvaNix
                         if (oActivityMasters.subActivityDetails != null)
                         {
                             poMasterTable = null;
-                            poMasterTable = CUtility.CreateDataTable<List<SubActivityDetails>>(oActivityMasters.subActivityDetails);
+                            poMasterTable = CUtility.CreateDataTable<SubActivityDetails>(oActivityMasters.subActivityDetails);
                             poMasterTable.TableName = "TSHT_ACTIVITY_DETAILS";
                             odNewDataSet.Tables.Add(poMasterTable);
                         }
@@ -210,7 +210,7 @@ namespace PelvaNix
                         if (oActivityMasters.activityDiscpline != null)
                         {
                             poMasterTable = null;
-                            poMasterTable = CUtility.CreateDataTable<List<ActivityDiscplines>>(oActivityMasters.activityDiscpline);
+                            poMasterTable = CUtility.CreateDataTable<ActivityDiscplines>(oActivityMasters.activityDiscpline);
                             poMasterTable.TableName = "TSHT_ACTIVITY_DISCIPLINE";
                             odNewDataSet.Tables.Add(poMasterTable);
                         }
@@ -219,7 +219,7 @@ namespace PelvaNix
                         if (oActivityMasters.activityProjectTypes != null)
                         {
                             poMasterTable = null;
-                            poMasterTable = CUtility.CreateDataTable<List<ActivityProjectTypes>>(oActivityMasters.activityProjectTypes);
+                            poMasterTable = CUtility.CreateDataTable<ActivityProjectTypes>(oActivityMasters.activityProjectTypes);
                             poMasterTable.TableName = "TSHT_ACTIVITY_ORDER_TYPE";
                             odNewDataSet.Tables.Add(poMasterTable);
                         }
@@ -228,7 +228,7 @@ namespace PelvaNix
                         if (oActivityMasters.activityWorkflow != null)
                         {
                             poMasterTable = null;
-                            poMasterTable = CUtility.CreateDataTable<List<ActivityWorkflow>>(oActivityMasters.activityWorkflow);
+                            poMasterTable = CUtility.CreateDataTable<ActivityWorkflow>(oActivityMasters.activityWorkflow);
                             poMasterTable.TableName = "TSHT_ACTIVITY_WORKFLOW";
                             odNewDataSet.Tables.Add(poMasterTable);
                         }

@@ -160,14 +160,14 @@ namespace Wrench_Shared
             invalidPartStatus = 28,
             invalidbomStatus = 29,
         }
-        /// <summary>PSTable: the names the callers read (CMasterMngr.cs).</summary>
-        public enum PSTable
+        /// <summary>PSTable: the tables of an activity as CMaster.UpdateActivityMaster and GetMasterOldData name them, read by CMasterMngr.cs with ToString().</summary>
+        public static class PSTable
         {
-            ACTIVITY_MASTER = 1,
-            TSHT_ACTIVITY_DETAILS = 2,
-            TSHT_ACTIVITY_DISCIPLINE = 3,
-            TSHT_ACTIVITY_ORDER_TYPE = 4,
-            TSHT_ACTIVITY_WORKFLOW = 5,
+            public const string ACTIVITY_MASTER = "TSHT_ACTIVITY_MASTER";
+            public const string TSHT_ACTIVITY_DETAILS = "TSHT_ACTIVITY_DETAILS";
+            public const string TSHT_ACTIVITY_DISCIPLINE = "TSHT_ACTIVITY_DISCIPLINE";
+            public const string TSHT_ACTIVITY_ORDER_TYPE = "TSHT_ACTIVITY_ORDER_TYPE";
+            public const string TSHT_ACTIVITY_WORKFLOW = "TSHT_ACTIVITY_WORKFLOW";
         }
         /// <summary>WorkflowMailSubOperation: the names the callers read (CMail.21.cs).</summary>
         public enum WorkflowMailSubOperation

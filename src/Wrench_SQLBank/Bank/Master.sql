@@ -73,3 +73,25 @@ SELECT RTM.RFI_TYPE_ID, UG.USER_GROUP_CODE, G.GROUP_NAME FROM RFI_TYPE_MASTER RT
     LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = UG.USER_GROUP_CODE WHERE 1 = 1 {0}
 --#2145 RemoveRFIType: the user groups of RFI type {0}
 DELETE FROM RFI_TYPE_USER_GROUPS WHERE RFI_TYPE_ID = {0}
+--#1015 UpdateActivityMaster: {0} the SET list of activity {1}
+UPDATE TSHT_ACTIVITY_MASTER SET {0} WHERE ACTIVITY_ID = {1}
+--#1016 UpdateActivityMaster: {0} the SET list of sub-activity {2} of activity {1}
+UPDATE TSHT_ACTIVITY_DETAILS SET {0} WHERE ACTIVITY_ID = {1} AND SUB_ACTIVITY_ID = {2}
+--#2016 UpdateActivityMaster: discipline {1} (quotes doubled) no longer of activity {0}
+DELETE FROM TSHT_ACTIVITY_DISCIPLINE WHERE ACTIVITY_ID = {0} AND DISCPLINE_CODE = '{1}'
+--#2017 UpdateActivityMaster: project type {1} no longer of activity {0}
+DELETE FROM TSHT_ACTIVITY_ORDER_TYPE WHERE ACTIVITY_ID = {0} AND ORDER_TYPE_ID = {1}
+--#2018 UpdateActivityMaster: stage {2} of workflow team {1} no longer of activity {0}
+DELETE FROM TSHT_ACTIVITY_WORKFLOW WHERE ACTIVITY_ID = {0} AND WF_TEAM_ID = {1} AND STAGE_ID = {2}
+--#2019 RemoveActivityMaster: activity {0}
+DELETE FROM TSHT_ACTIVITY_MASTER WHERE ACTIVITY_ID = {0}
+--#2020 RemoveActivityMaster: the sub-activities of activity {0}
+DELETE FROM TSHT_ACTIVITY_DETAILS WHERE ACTIVITY_ID = {0}
+--#2021 RemoveActivityMaster: the disciplines of activity {0}
+DELETE FROM TSHT_ACTIVITY_DISCIPLINE WHERE ACTIVITY_ID = {0}
+--#2022 RemoveActivityMaster: the project types of activity {0}
+DELETE FROM TSHT_ACTIVITY_ORDER_TYPE WHERE ACTIVITY_ID = {0}
+--#2023 RemoveActivityMaster: the workflow stages of activity {0}
+DELETE FROM TSHT_ACTIVITY_WORKFLOW WHERE ACTIVITY_ID = {0}
+--#211 GetActivityMasterList: the activities, {0} the caller's " AND (<condition>)"
+SELECT ACTIVITY_ID, ACTIVITY_CODE, ACTIVITY_DESCRIPTION, IS_ACTIVE FROM TSHT_ACTIVITY_MASTER WHERE coalesce(IS_DELETED, 0) = 0 {0} ORDER BY ACTIVITY_CODE
