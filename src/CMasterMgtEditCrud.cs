@@ -422,7 +422,7 @@ namespace PelvaNix
                     return eReturnCode;
                 }
 
-                if (ValidateManageCostCodeOrderTypeLink(oCostCodeOrderTypeLink) == CEnumerator.ReturnCode.Failed)
+                if (ValidateManageCostCodeOrderTypeLink(oCostCodeOrderTypeLink) != CEnumerator.ReturnCode.Valid)
                 {
                     return eReturnCode;
                 }
