@@ -337,7 +337,7 @@ namespace PelvaNix
                     return eReturn;
                 }
 
-                if (ValidateUpdateMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.NUCLEUS_EXCEPTION)
+                if (ValidateUpdateMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return eReturn;
                 }

@@ -136,6 +136,35 @@ namespace PelvaNix.Tests
             Assert.Equal(9, Convert.ToInt32(Scalar("SELECT max(COST_CODE_LEVEL) FROM COST_CODE_MASTER WHERE COST_CODE LIKE {0}", sCode + ".%")));
         }
 
+        /// <summary>Job 9: a cost code is updated, linked with project types for itself and its children (read back by GetCostCodeOrderTypeLinkList), and removed child first.</summary>
+        [Fact]
+        public void CostCodeIsUpdatedLinkedWithProjectTypesAndRemoved()
+        {
+            string sToken = TestSession.Open(18010);
+            string sCode = Unique("CL");
+            CostCodeMaster oParent = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode, COST_CODE_DESCRIPTION = "Structure" };
+            AssertSucceeded(CreateCostCode(sToken, oParent));
+            CostCodeMaster oChild = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = sCode + ".1", COST_CODE_DESCRIPTION = "Piles", COST_CODE_PARENT_ID = oParent.COST_CODE_ID };
+            AssertSucceeded(CreateCostCode(sToken, oChild));
+            AssertSucceeded(new GateWay.CMaster().UpdateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { new CostCodeMaster { PROCESS_ID = 1, COST_CODE_ID = oChild.COST_CODE_ID, COST_CODE_DESCRIPTION = "Bored piles" } } }));
+            DataResponse oDetails = new GateWay.CMaster().GetCostCodeDetails(Request(sToken, ("COST_CODE_ID", oChild.COST_CODE_ID)));
+            Assert.Equal("Bored piles", Field(oDetails.DataList["COST_CODE_DETAILS"].Single(), "COST_CODE_DESCRIPTION").ToString());
+            Assert.Equal(sCode, Field(oDetails.DataList["COST_CODE_DETAILS"].Single(), "COST_CODE_PARENT").ToString());
+
+            int iType = Convert.ToInt32(Scalar("INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_ID, ORDER_TYPE_DESC) SELECT greatest(coalesce(max(ORDER_TYPE_ID), 0) + 1, 18010), {0} FROM ORDER_TYPE_MSTR RETURNING ORDER_TYPE_ID", Unique("Type")));
+            CostCodeOrderTypeLinkRequest oLink = new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oParent.COST_CODE_ID, APPLY_TO_CHILDS = 1, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } };
+            AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(oLink));
+            DataResponse oLinked = new GateWay.CMaster().GetCostCodeOrderTypeLinkList(Request(sToken, ("ORDER_TYPE_ID", (long)iType)));
+            Assert.Equal(new[] { sCode, sCode + ".1" }, oLinked.DataList["COST_CODE_ORDER_TYPE_LINK"].Select(r => Field(r, "COST_CODE").ToString()));
+            ProcessResponse oTwice = new GateWay.CMaster().ManageCostCodeOrderTypeLink(oLink);
+            Assert.Contains("is linked with the cost code already", string.Join(" ", oTwice.ProcessDetails[0].Errors));
+
+            ProcessResponse oRefused = new GateWay.CMaster().RemoveCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { new CostCodeMaster { PROCESS_ID = 1, COST_CODE_ID = oParent.COST_CODE_ID } } });
+            Assert.Contains("has cost codes under it", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            AssertSucceeded(new GateWay.CMaster().RemoveCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { new CostCodeMaster { PROCESS_ID = 1, COST_CODE_ID = oChild.COST_CODE_ID } } }));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM COST_CODE_ORDER_TYPE_LINK WHERE ORDER_TYPE_ID = {0}", iType.ToString())));
+        }
+
         #endregion
 
         #region Job 8: the generic master engine (the sheet-size master, 20)
@@ -175,6 +204,69 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.ProcessStatus.Error, oAgain.ProcessDetails[0].ProcessStatus);
             Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oAgain.ProcessDetails[0].Errors));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_SIZE_MSTR WHERE SHEET_SIZE = {0}", sSize)));
+        }
+
+        private static MasterDataResponse ChangeSheetSize(string sToken, int iOperation, Dictionary<string, object> oRow)
+        {
+            MasterDataRequest oRequest = new MasterDataRequest { Token = sToken, MasterId = 20, Operation = iOperation };
+            oRequest.InputMasterData.Add(new List<Dictionary<string, object>> { oRow });
+            return new GateWay.CMaster().ManageMaster(oRequest);
+        }
+
+        /// <summary>Job 8: the engine updates and removes a record (MasterDataRequest: 2 update, 3 delete), read back by GetMasterData and GetMasterDetails.</summary>
+        [Fact]
+        public void MasterRecordIsUpdatedAndRemovedThroughTheEngine()
+        {
+            string sToken = TestSession.Open(18000);
+            string sFirst = Unique("A2"), sSecond = Unique("A3");
+            int iFirst = AddSheetSize(sToken, sFirst).ObjectInfo[0].ObjectId;
+            int iSecond = AddSheetSize(sToken, sSecond).ObjectInfo[0].ObjectId;
+
+            MasterDataResponse oUpdated = ChangeSheetSize(sToken, 2, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iFirst }, { "SHEET_SIZE", sFirst + "b" }, { "DESCRIPTION", "Changed" } });
+            Assert.True(oUpdated.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.OwnerSuccess, string.Join(" | ", oUpdated.ProcessDetails.SelectMany(d => d.Errors)));
+            DataResponse oData = new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 20, ObjectId = iFirst });
+            List<BaseDataType> oRow = oData.DataList["DOC_SIZE_MSTR"].Single();
+            Assert.Equal(sFirst + "b", Field(oRow, "SHEET_SIZE").ToString());
+            Assert.Equal("Changed", Field(oRow, "DESCRIPTION").ToString());
+
+            MasterDataResponse oTaken = ChangeSheetSize(sToken, 2, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iSecond }, { "SHEET_SIZE", sFirst + "b" } });
+            Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oTaken.ProcessDetails[0].Errors));
+
+            ChangeSheetSize(sToken, 3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iFirst } });
+            Assert.Empty(new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 20, ObjectId = iFirst }).DataList["DOC_SIZE_MSTR"]);
+            DataResponse oDetails = new GateWay.CMaster().GetMasterDetails(Request(sToken, ("MASTER_ID", 20L), ("OBJECT_ID", (long)iSecond)));
+            Assert.Equal(sSecond, Field(oDetails.DataList["DOC_SIZE_MSTR"].Single(), "SHEET_SIZE").ToString());
+        }
+
+        /// <summary>Job 8, the typed lookups kept as trees (defect categories here): a child takes its parent's type and path, a bulk import links children to the serial number of their parent.</summary>
+        [Fact]
+        public void DefectCategoryTreeIsCreatedImportedAndListedWithItsPath()
+        {
+            string sToken = TestSession.Open(18001);
+            string sCode = Unique("DC");
+            DefectCategory oTop = new DefectCategory { PROCESS_ID = 1, CATEGORY_CODE = sCode, CATEGORY_DESCRIPTION = "Finishes", DEFECT_TYPE = 1 };
+            AssertSucceeded(new GateWay.CMaster().CreateDefectCategory(new DefectCategoryRequest { Token = sToken, defectCategories = new List<DefectCategory> { oTop } }));
+            ProcessResponse oImported = new GateWay.CMaster().BulkImportDefectCategory(new DefectCategoryRequest
+            {
+                Token = sToken,
+                defectCategories = new List<DefectCategory>
+                {
+                    new DefectCategory { PROCESS_ID = 1, SL_NO = 1, CATEGORY_CODE = sCode + ".B", CATEGORY_DESCRIPTION = "Bulk top", DEFECT_TYPE = 1 },
+                    new DefectCategory { PROCESS_ID = 2, SL_NO = 2, PARENT_CATEGORY_ID = 1, CATEGORY_CODE = sCode + ".B1", CATEGORY_DESCRIPTION = "Paint" }
+                }
+            });
+            Assert.Equal(2, oImported.ObjectInfo.Count);
+
+            DataResponse oList = new GateWay.CMaster().GetDefectCategoryList(Request(sToken, ("DEFECT_TYPE", 1)));
+            List<BaseDataType> oChild = oList.DataList["DEFECT_CATEGORY_LIST"].Single(r => Field(r, "CATEGORY_CODE").ToString() == sCode + ".B1");
+            Assert.Equal(oImported.ObjectInfo[0].ObjectId, Convert.ToInt32(Field(oChild, "PARENT_CATEGORY_ID")));
+            Assert.Equal(1, Convert.ToInt32(Field(oChild, "CATEGORY_LEVEL")));
+            Assert.Equal(sCode + ".B", Field(oChild, "LEVEL_CODE_0").ToString());
+
+            ProcessResponse oAgain = new GateWay.CMaster().CreateDefectCategory(new DefectCategoryRequest { Token = sToken, defectCategories = new List<DefectCategory> { new DefectCategory { PROCESS_ID = 1, CATEGORY_CODE = sCode, CATEGORY_DESCRIPTION = "Again", DEFECT_TYPE = 1 } } });
+            Assert.Contains("A defect category with this code already exists", string.Join(" ", oAgain.ProcessDetails[0].Errors));
+            ProcessResponse oParent = new GateWay.CMaster().RemoveDefectCategory(new DefectCategoryRequest { Token = sToken, defectCategories = new List<DefectCategory> { new DefectCategory { PROCESS_ID = 1, DEFECT_CATEGORY_ID = oImported.ObjectInfo[0].ObjectId } } });
+            Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
         #endregion
