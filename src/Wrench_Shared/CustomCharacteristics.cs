@@ -6,6 +6,6 @@ namespace Wrench_Shared
     public static class CustomCharacteristics
     {
         public const int CUSTOMCHARACTCLASST_GET = 1;
-        public const int CustomCharacteristicClass = 2;
+        public const int CustomCharacteristicClass = (int)CEnumerator.Modules.CustomCharacteristics;
     }
 }

@@ -454,7 +454,8 @@ namespace Wrench_Utilities
             }
             oCommand.Parameters.Clear();
             HashSet<int> oUsed = new HashSet<int>();
-            oCommand.CommandText = moPlaceHolder.Replace(sQuery, m =>
+            // A query given without values was filled by GetSQL already: a placeholder left in it is text.
+            oCommand.CommandText = oValues == null ? sQuery : moPlaceHolder.Replace(sQuery, m =>
             {
                 int iIndex = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
                 oUsed.Add(iIndex);
