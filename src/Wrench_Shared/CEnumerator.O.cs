@@ -340,9 +340,9 @@ namespace Wrench_Shared
         /// <summary>operation values as the callers name them; spellings of one name are aliases.</summary>
         public enum operation
         {
-            CHECK_LOV_ADD = 1,
+            CHECK_LOV_ADD = 0,
             CHECK_LOV_DELETE = 2,
-            CHECK_LOV_UPDATE = 3,
+            CHECK_LOV_UPDATE = 1,
         }
 
         /// <summary>OperationLogic groups the enums below.</summary>
