@@ -563,7 +563,7 @@ namespace PelvaNix
                     nReturnValue = CEnumerator.ReturnCode.Success;
 
                     //In case if there are LOV details specified as part of Block master, then save it
-                    if (ManagePredefinedLov(oBlockMaster) == CEnumerator.ReturnCode.FailWithMessage)
+                    if (oBlockMaster.blockPredefinedLov != null && oBlockMaster.blockPredefinedLov.Count > 0 && ManagePredefinedLov(oBlockMaster) == CEnumerator.ReturnCode.FailWithMessage)
                     {
                         nReturnValue = CEnumerator.ReturnCode.SuccessWithWarning;
                     }

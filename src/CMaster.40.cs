@@ -196,7 +196,7 @@ namespace PelvaNix
                     // The block has already been saved by this point. A failure in the predefined
                     // value list is reported as Warning rather than Failure, so callers must treat
                     // Warning as a committed update.
-                    if( ManagePredefinedLov(oBlockMaster) == CEnumerator.ReturnCode.Failure)
+                    if (oBlockMaster.blockPredefinedLov != null && oBlockMaster.blockPredefinedLov.Count > 0 && ManagePredefinedLov(oBlockMaster) == CEnumerator.ReturnCode.Failure)
                     {
                         oRetCode = CEnumerator.ReturnCode.Warning;
                     }

@@ -62,7 +62,7 @@ namespace PelvaNix
                 oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 2035, oSqlParamValues));
                 // ManagePredefinedLov runs before the delete statement. If it fails, no SQL is
                 // executed and the result stays Failed.
-                if (ManagePredefinedLov(oBlockMasters) == CEnumerator.ReturnCode.Failed)
+                if (oBlockMasters.blockPredefinedLov != null && oBlockMasters.blockPredefinedLov.Count > 0 && ManagePredefinedLov(oBlockMasters) == CEnumerator.ReturnCode.Failed)
                 {
                     oReturnCode = CEnumerator.ReturnCode.Failed;
                 }

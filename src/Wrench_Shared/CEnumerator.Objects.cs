@@ -658,7 +658,7 @@ namespace Wrench_Shared
             Security_SnagList = 567,
             SESSIONS = 568,
             Settings = 569,
-            SettingsMasters = 570,
+            SettingsMasters = MASTERS,
             SETUP = 571,
             Setup = SETUP,
             Setup_Scale_Calibration = 572,

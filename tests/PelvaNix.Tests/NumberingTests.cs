@@ -60,5 +60,39 @@ namespace PelvaNix.Tests
             Assert.Null(oSecond.BLOCK_ID);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_CODE = {0}", sCode)));
         }
+            [Fact]
+        public void BlocksAreListedUpdatedAndRemovedAndAnUnknownBlockIsRefused()
+        {
+            string sToken = TestSession.Open(18100);
+            BlockMaster oFirst = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Area", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            BlockMaster oSecond = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5 };
+            AssertSucceeded(CreateBlock(sToken, oFirst));
+            AssertSucceeded(CreateBlock(sToken, oSecond));
+
+            DataResponse oList = new GateWay.CMaster().GetBlockMasterList(new DataRequest { Token = sToken });
+            List<string> oCodes = oList.DataList["BlockMaster"].Select(r => Convert.ToString(Field(r, "BLOCK_CODE"))).ToList();
+            Assert.Contains(oFirst.BLOCK_CODE, oCodes);
+            Assert.Contains(oSecond.BLOCK_CODE, oCodes);
+
+            BlockMaster oChange = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oFirst.BLOCK_ID, BLOCK_CODE = oFirst.BLOCK_CODE, BLOCK_DESC = "Area code", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 4 };
+            AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } }));
+            Assert.Equal("Area code|4", Scalar("SELECT BLOCK_DESC || '|' || LENGTH FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oFirst.BLOCK_ID.ToString()));
+
+            // Removing a block is checked on the masters object type, which the administrator grants at master level.
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Remove).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            AssertSucceeded(new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } }));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oSecond.BLOCK_ID.ToString())));
+
+            ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
+            Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+        }
     }
 }
