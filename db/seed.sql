@@ -66,3 +66,5 @@ INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CO
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
 UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);

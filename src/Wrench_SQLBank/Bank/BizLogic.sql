@@ -81,3 +81,9 @@ SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
+--#17@CProjects the users of a list of login names that are resources of a project ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
+--#65@CProjects the resources of a project that stay when a list of login names is removed ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
+--#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
+SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})

@@ -8,8 +8,8 @@ DELETE FROM ORDER_RESOURCES_TIMELOG WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
 DELETE FROM ORDER_RESOURCES_TS WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
 --#13 DEL_ORDERRESOURCE: a user's resource row on an order ({0}: order id, {1}: login name)
 DELETE FROM ORDER_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
---#14 DEL_CONFIG_ORDERS_USERS: the user role a user holds on an order ({0}: order id, {1}: login name)
-DELETE FROM CONFIG_ORDERS_USERS WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
+--#14 DEL_CONFIG_ORDERS_USERS: the user roles a user holds on an order ({0}: order id, {1}: login name)
+DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
 --#15 DEL_EMAIL_MAP_DTL: the mail map rows of an external contact ({0}: e-mail address id)
 DELETE FROM EMAIL_MAP_DTL WHERE EMAIL_ADDRESS_ID = {0}
 --#16 DEL_EMAIL_MAP: the mail map of an external contact ({0}: e-mail address id)
