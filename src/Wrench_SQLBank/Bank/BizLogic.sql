@@ -2,11 +2,11 @@
 SELECT LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, LOGIN_TIME, LAST_ACCESS_TIME
 FROM LOGIN_DETAILS
 WHERE LOGIN_ID = {0} AND LOGOUT_TIME IS NULL
---#6 GetUpdateLoginDetailLogoutQry: closes a session
+--#6@CAccessControl GetUpdateLoginDetailLogoutQry: closes a session
 UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_ID = {0}
 --#7 GetUserCodeFromLoginName: the user of a login name
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
---#10 ReleaseUsedLicenceQry: frees the licence seat of a session
+--#10@CAccessControl ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
 --#1@CWorkBreakdownStructure.42 a WBS with the dates, status and progress mode of its project ({0} WBS_ID; STATUS is the project's, which ManageTask checks for a blocked order)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKAGE_BASED_PROGRESS, O.STATUS, H.IS_LOCKED, H.LOCKED_BY
@@ -87,3 +87,10 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND OR
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
 --#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
 SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
+--#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+--#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
+SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
+WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
