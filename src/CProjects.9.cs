@@ -140,6 +140,25 @@ namespace PelvaNix
                 loTools.AddInputDataColumn(ref oTable, "UPDATE_RULE_ACTUAL_DATE_AS_FORECAST", CEnumerator.DBManager.DataTypes.Tinyint, true);
                 loTools.AddInputDataColumn(ref oTable, "LINK_TRANSMITAL_TYPE_ONLY_AGAINST_PRIMARY_ROLE", CEnumerator.DBManager.DataTypes.Tinyint, true);
                 loTools.AddInputDataColumn(ref oTable, "XCHANGE_INCOMING_TRANS_TYPE_CODE", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                // The rates, currencies and margin CreateProject reads from its input row.
+                loTools.AddInputDataColumn(ref oTable, "MARGIN_PERCENT", CEnumerator.DBManager.DataTypes.Decimal, true);
+                loTools.AddInputDataColumn(ref oTable, "FUNCTIONAL_ROLE_RATE_TYPE_ID", CEnumerator.DBManager.DataTypes.Int, true);
+                loTools.AddInputDataColumn(ref oTable, "FUNCTIONAL_ROLE_RATE_TYPE_CODE", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                loTools.AddInputDataColumn(ref oTable, "FUNCTIONAL_ROLE_HOUR_RATE", CEnumerator.DBManager.DataTypes.Decimal, true);
+                loTools.AddInputDataColumn(ref oTable, "BASE_CURRENCY_RATE_TYPE_ID_FOR_HOUR_RATE", CEnumerator.DBManager.DataTypes.Int, true);
+                loTools.AddInputDataColumn(ref oTable, "BASE_CURRENCY_RATE_TYPE_CODE_FOR_HOUR_RATE", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                loTools.AddInputDataColumn(ref oTable, "BASE_CURRENCY_HOUR_RATE", CEnumerator.DBManager.DataTypes.Decimal, true);
+                loTools.AddInputDataColumn(ref oTable, "GENERIC_SEARCH_RATE_TYPE_ID_FOR_HOUR_RATE", CEnumerator.DBManager.DataTypes.Int, true);
+                loTools.AddInputDataColumn(ref oTable, "GENERIC_SEARCH_RATE_TYPE_CODE_FOR_HOUR_RATE", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                loTools.AddInputDataColumn(ref oTable, "GENERIC_SEARCH_HOUR_RATE", CEnumerator.DBManager.DataTypes.Decimal, true);
+                loTools.AddInputDataColumn(ref oTable, "FUNCTIONAL_CURRENCY", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                loTools.AddInputDataColumn(ref oTable, "FUNCTIONAL_CURRENCY_DECIMAL_PRECISION", CEnumerator.DBManager.DataTypes.Decimal, true);
+                loTools.AddInputDataColumn(ref oTable, "OVERWRITE_MAN_HOUR_COST_MANUAL", CEnumerator.DBManager.DataTypes.Bit, true);
+                // The time zone and exchange settings CreateProject also reads from its input row.
+                loTools.AddInputDataColumn(ref oTable, "TIME_ZONE", CEnumerator.DBManager.DataTypes.NVarChar, true);
+                loTools.AddInputDataColumn(ref oTable, "BID_EVAL_OTP_EXPIRY_DUR_MIN", CEnumerator.DBManager.DataTypes.Int, true);
+                loTools.AddInputDataColumn(ref oTable, "RETAIN_WF_RES_ON_REV", CEnumerator.DBManager.DataTypes.Int, true);
+                loTools.AddInputDataColumn(ref oTable, "XCHANGE_USE_SOURCE_TRANS_NO", CEnumerator.DBManager.DataTypes.Int, true);
 
                 loRetDS.Tables.Add(oTable);
 

@@ -1,38 +1,38 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.10.cs.
+    /// Names and numbers read by CNumberGenerator.10.cs: the object types whose numbers IsNumberAlreadyUsed looks up, numbered as its cases note them.
     /// </summary>
     public static class CDBEnumManager
     {
         public enum EnumObjectType
         {
-            BOQhdr = 1,
-            BudgetFollowUp = 2,
-            CBSModule154 = 3,
-            COP = 4,
-            ChangeRequest = 5,
-            DCN = 6,
-            DocNumber = 7,
-            DocumentReview = 8,
-            Issue = 9,
-            ItemMaster = 10,
-            JMS = 11,
-            LiveComment = 12,
-            MoM = 13,
-            NCR = 14,
-            NCRDSB = 15,
-            PWO = 16,
-            PreQualification = 17,
-            RFI = 18,
-            RecordApprovalFlow = 19,
-            RecordResponse = 20,
-            Risk = 21,
-            Snag = 22,
-            TechnicalTender = 23,
-            Tender = 24,
-            Transmittal = 25,
-            clsSubmittal = 26,
+            BOQhdr = 30,
+            BudgetFollowUp = 26,
+            CBSModule154 = 54,
+            COP = 110,
+            ChangeRequest = 3,
+            DCN = 4,
+            DocNumber = 0,
+            DocumentReview = 19,
+            Issue = 70,
+            ItemMaster = 2,
+            JMS = 91,
+            LiveComment = 86,
+            MoM = 9,
+            NCR = 71,
+            NCRDSB = 40,
+            PWO = 5,
+            PreQualification = 84,
+            RFI = 93,
+            RecordApprovalFlow = 17,
+            RecordResponse = 53,
+            Risk = 72,
+            Snag = 69,
+            TechnicalTender = 101,
+            Tender = 90,
+            Transmittal = 13,
+            clsSubmittal = 39,
         }
     }
 }

@@ -24,20 +24,6 @@ namespace PelvaNix.Tests
         internal static DataSet NewProjectInput(CProjects oProjects, string sOrderNo)
         {
             DataSet oInput = oProjects.GetSchemaCreateProject();
-            // The rate and currency settings CreateProject reads beside the schema's columns, left empty as a host does.
-            foreach (string sColumn in new[] { "MARGIN_PERCENT", "FUNCTIONAL_ROLE_HOUR_RATE", "BASE_CURRENCY_HOUR_RATE", "GENERIC_SEARCH_HOUR_RATE", "FUNCTIONAL_CURRENCY_DECIMAL_PRECISION" })
-            {
-                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(decimal));
-            }
-            foreach (string sColumn in new[] { "FUNCTIONAL_ROLE_RATE_TYPE_ID", "BASE_CURRENCY_RATE_TYPE_ID_FOR_HOUR_RATE", "GENERIC_SEARCH_RATE_TYPE_ID_FOR_HOUR_RATE" })
-            {
-                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(int));
-            }
-            foreach (string sColumn in new[] { "FUNCTIONAL_CURRENCY", "FUNCTIONAL_ROLE_RATE_TYPE_CODE", "BASE_CURRENCY_RATE_TYPE_CODE_FOR_HOUR_RATE", "GENERIC_SEARCH_RATE_TYPE_CODE_FOR_HOUR_RATE" })
-            {
-                oInput.Tables["INPUT_MAIN"].Columns.Add(sColumn, typeof(string));
-            }
-            oInput.Tables["INPUT_MAIN"].Columns.Add("OVERWRITE_MAN_HOUR_COST_MANUAL", typeof(bool));
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
             oRow["PROCESS_ID"] = 1;
             oRow["ORDER_NO"] = sOrderNo;
