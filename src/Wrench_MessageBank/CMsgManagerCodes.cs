@@ -141,11 +141,11 @@ namespace Wrench_MessageBank
             UNKNOWN_EXCEPTION = 20200,
         }
 
-        /// <summary>CommonMsgConstants numbers.</summary>
+        /// <summary>CommonMsgConstants numbers (PROJECT messages beside ProjectMsgConstants 1-9, which CProjects.24 reads from the same module).</summary>
         public enum CommonMsgConstants
         {
-            STR_ERR_UNSUCCESSFUL = 1,
-            STR_REQUEST_IS_NOT_VALID = 2,
+            STR_ERR_UNSUCCESSFUL = 10,
+            STR_REQUEST_IS_NOT_VALID = 11,
         }
 
         /// <summary>DATABASE numbers.</summary>

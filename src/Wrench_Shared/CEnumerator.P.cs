@@ -1426,11 +1426,11 @@ namespace Wrench_Shared
             MISSING_EXECUTION_SEQUENCE = 1,
         }
 
-        /// <summary>ProjectOrderStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>ProjectOrderStatus values as the callers name them (ORDER_STATUS: 2 the release is completed, 1 the project is closed by CompleteProject); spellings of one name are aliases.</summary>
         public enum ProjectOrderStatus
         {
-            Completed = 1,
-            Inactive = 2,
+            Completed = 2,
+            Inactive = 1,
         }
 
         /// <summary>ProjectPO values as the callers name them; spellings of one name are aliases.</summary>
