@@ -1,0 +1,4 @@
+--#1 the project (order) row ({0} ORDER_ID); ReopenProject keeps ORDER_ID, ORDER_NO, INT_REV_NO, REV_SERIES_ID
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#1001 changes a project (order) row ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
