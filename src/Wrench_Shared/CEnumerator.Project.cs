@@ -162,13 +162,13 @@ namespace Wrench_Shared
                 HR_FORM_BATCH_REJECTION = 3,
                 HR_FORM_BATCH_RESUBMISSION = 4,
             }
-            /// <summary>MessageList values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>MessageList values as the callers name them (PROJ messages beside the module's own 1, 2 and 245 that CProjects.23 reads); spellings of one name are aliases.</summary>
             public enum MessageList
             {
-                EnquiryAssociatedWithDocument = 1,
-                EnquiryLimsLinkExists = 2,
-                OrderAssociatedWithDocument = 3,
-                OrderLimsLinkExists = 4,
+                EnquiryAssociatedWithDocument = 246,
+                EnquiryLimsLinkExists = 247,
+                OrderAssociatedWithDocument = 248,
+                OrderLimsLinkExists = 249,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
