@@ -375,7 +375,7 @@ CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
     IP_ADDRESS           varchar(64)
 );
 
--- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 2 holiday (Calendar.Status).
+-- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 0 holiday (Calendar.Status).
 CREATE TABLE CALENDAR_MASTER (
     CALENDAR_ID          integer PRIMARY KEY,
     CALENDAR_NAME        varchar(200) NOT NULL,
@@ -1667,3 +1667,29 @@ ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD
 -- The tenders of a project, which RemoveProject checks before it removes the project (the tender module adds its columns)
 CREATE TABLE IF NOT EXISTS TENDER_DTL (TENDER_ID integer, ORDER_ID integer);
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS TENDER_REF_NO varchar(255);
+-- Job 3: the workflow level's stage rights (ManageWorkflowSecurity, GENERIC 1015/1016) name the team of a controlled workflow.
+ALTER TABLE SECURITY_RIGHTS ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer;
+-- Job 3: CSecurity.CheckBOMObjectSecurity checks a product structure's rights on the part it is built for.
+CREATE TABLE IF NOT EXISTS BOM_HDR (BOM_ID integer PRIMARY KEY, PARENT_PART_ID integer);
+-- Job 3, property level: a custom property of an object type kept for users or groups (CSecurity.CreatePropertySecurity),
+-- within projects or genealogy nodes (the object details); CSecurity.CheckCustomPropertySecurity reads them (CORE 4).
+CREATE TABLE IF NOT EXISTS SEC_USER_PROPERTY_HDR (SEC_USER_PROPERTY_ID integer PRIMARY KEY, USER_ID integer NOT NULL, PROPERTY_ID integer NOT NULL,
+    PROPERTY_TYPE integer, CUSTOM_OBJECT_TYPE integer);
+CREATE TABLE IF NOT EXISTS SEC_USER_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID integer PRIMARY KEY, SEC_USER_PROPERTY_ID integer NOT NULL, ORDER_ID integer,
+    GENO_KEY integer, EXCLUDE_ACTIVE_WF_USER integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_HDR (SEC_GROUP_PROPERTY_ID integer PRIMARY KEY, GROUP_CODE integer NOT NULL, PROPERTY_ID integer NOT NULL,
+    PROPERTY_TYPE integer, CUSTOM_OBJECT_TYPE integer);
+CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID integer PRIMARY KEY, SEC_GROUP_PROPERTY_ID integer NOT NULL, ORDER_ID integer,
+    GENO_KEY integer, EXCLUDE_ACTIVE_WF_USER integer NOT NULL DEFAULT 0);
+-- The record queries that BizLogic #1 gives each calling class (CProjects, CDocument, CRequestForInformation, CWorkflow)
+ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS INT_REV_NO integer NOT NULL DEFAULT 0;
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS DEF_GENO_KEY_COMMENT integer, ADD COLUMN IF NOT EXISTS ADD_AS_RELEASED integer;
+CREATE TABLE IF NOT EXISTS RFI_HDR (RFI_ID integer PRIMARY KEY);
+ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer, ADD COLUMN IF NOT EXISTS RFI_STATUS integer, ADD COLUMN IF NOT EXISTS RFI_COORDINATOR integer;
+CREATE TABLE IF NOT EXISTS WF_RUN (RUN_ID integer PRIMARY KEY);
+ALTER TABLE WF_RUN ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE varchar(20), ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer;
+-- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.20) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
+ALTER TABLE WBS_HEADER ADD COLUMN IF NOT EXISTS WBS_REF_NO varchar(100);
+CREATE TABLE IF NOT EXISTS CACHE_DETAILS (CONFIG_CACHE_ID integer);
+ALTER TABLE CACHE_DETAILS ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS CACHE_TYPE integer, ADD COLUMN IF NOT EXISTS CACHE_ITEM_TYPE integer,
+    ADD COLUMN IF NOT EXISTS CACHE_ITEM_ID varchar(200), ADD COLUMN IF NOT EXISTS CACHE_VALUE text;
