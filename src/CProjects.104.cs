@@ -139,7 +139,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        eReturnCode = CEnumerator.ReturnCode.FAILED;
+                        eReturnCode = CEnumerator.ReturnCode.SUCCESS;
                     }
                 }
                 else

@@ -1701,7 +1701,7 @@ namespace Wrench_Shared
             ORDER_SPECIALISATION_LIST = 1,
         }
 
-        /// <summary>SQLObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>SQLObjectTypes values as the callers name them (GetCustomObjectTableName compares them with the object types its callers pass); spellings of one name are aliases.</summary>
         public enum SQLObjectTypes
         {
             ActionMaster = 1,
@@ -1719,7 +1719,7 @@ namespace Wrench_Shared
             PartMaster = 13,
             ProductStructure = 14,
             ProductStructureRevision = 15,
-            ProjectMaster = 16,
+            ProjectMaster = (int)Objects.PROJECT,
             ProjectOrderTypeMaster = 17,
             ProjectOrderTypeMasterRevision = 18,
             QualityMaster = 19,

@@ -243,3 +243,19 @@ SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#2003@CCustomProperties.2 RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
+DELETE FROM {2} WHERE OBJECT_ID = {1}
+--#2004@CCustomProperties.2 drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
+DELETE FROM {2} WHERE OBJECT_ID = {1}
+--#2005@CCustomProperties.2 drops the custom property values (list values) of an object ({0} object type, {1} object id)
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
+--#2006@CCustomProperties.2 drops the custom property details of an object ({0} object type, {1} object id)
+DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
+--#2007@CCustomProperties.2 drops one revision of an object's custom property row ({0} object type, {1} object id, {2} revision, {3} the table)
+DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#2008@CCustomProperties.2 drops one revision of an object's custom property revision rows ({0} object type, {1} object id, {2} revision, {3} the revision table)
+DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#2009@CCustomProperties.2 drops the custom property values of one revision of an object ({0} object type, {1} object id, {2} revision)
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
+--#2010@CCustomProperties.2 drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
+DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
