@@ -259,3 +259,5 @@ DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
 DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 --#2010@CCustomProperties.2 drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
