@@ -1648,18 +1648,17 @@ namespace PelvaNix
                 }
                 #endregion
 
+                // ORDER_ID is written back into the caller's input row, and the column is added if
+                // it is missing: CopyPasteProject, which passes its source project, reads it too.
+                if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("ORDER_ID") == false)
+                {
+                    oDsInput.Tables["INPUT_MAIN"].Columns.Add("ORDER_ID", typeof(int));
+                }
+
+                oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = p_iOrderId;
                 if (iSourceProjectID < 1) //Exclude in case of New Project From Quote
                 {
                     #region Checking and Updating Code generation
-                    // ORDER_ID is written back into the caller's input row, and the column is
-                    // added if it is missing. This happens only for projects not made from a
-                    // quote.
-                    if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("ORDER_ID") == false)
-                    {
-                        oDsInput.Tables["INPUT_MAIN"].Columns.Add("ORDER_ID", typeof(int));
-                    }
-
-                    oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = p_iOrderId;
                     CNumberGenerator oCNumGen = new CNumberGenerator(ref moBaton);
 
                     if (oCNumGen.UpdateNumberGenerationStatus(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_NO"].ToString(), ((int)Wrench_Shared.CEnumerator.NumberingGenerationModules.m_Project), p_iOrderId) != Wrench_Shared.CEnumerator.ReturnCode.m_Success)
