@@ -229,6 +229,7 @@ namespace PelvaNix.Tests
             CBaton oUser = SignedInAs(10040, out string sUser);
             CBaton oAdmin = Administrator(10041);
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (10040, {0}::int, 1, 'R10040', 'Projects', 'Projects 10040') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PROJECT).ToString());
+            Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY) VALUES (10040) RETURNING GENO_KEY");
             Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (10040, 'R-10040', 'rights', 10040) RETURNING ORDER_ID");
             CProjects oProjects = new CProjects(ref oUser);
             DataSet oProject = ProjectTests.NewProjectInput(oProjects, Unique("PRJ"));
