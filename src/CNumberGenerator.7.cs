@@ -409,7 +409,8 @@ namespace PelvaNix
                     }
                 }
 
-                //Start constructing the number by fetching the values
+                //Start constructing the number by fetching the values (the block values are in INPUT_BLOCK_DETAILS; ConstructNumber appends to sNumber)
+                sNumber = string.Empty;
                 if (ConstructNumber(odsBlockDetails, oDsInput, ref sNumber, ref sWrenchNo, ref sWrenchBlocks) != CEnumerator.ReturnCode.EXECUTED_SUCCESSFULLY)
                 {
                     iRetVal = CEnumerator.ReturnCode.IMPROPER_PATH;

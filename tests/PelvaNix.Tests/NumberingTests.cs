@@ -94,5 +94,41 @@ namespace PelvaNix.Tests
             ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
             Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+            [Fact]
+        public void TemplateMadeFromAnAutomaticBlockGivesConsecutiveNumbers()
+        {
+            string sToken = TestSession.Open(18101);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("SER"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Autogenerate, DATA_TYPE = (int)BlockDataType.Numeric, LENGTH = 4 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+
+            DataSet oTemplate = null;
+            Assert.Equal(ReturnCode.Success, oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Drawing numbers", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            string sTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString();
+
+            List<string> oNumbers = new List<string>();
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = oGenerator.GetSchemaGenerateNumber();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+                oInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+                Assert.True(oGenerator.GenerateNumber(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                oNumbers.Add(oInput.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            }
+            Assert.Equal(new List<string> { "0001", "0002" }, oNumbers);
+
+            oBaton.Messages.Clear();
+            DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, -5, 0);
+            oUnknown.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumber(ref oUnknown));
+            Assert.NotEmpty(oBaton.Messages);
+        }
     }
 }
