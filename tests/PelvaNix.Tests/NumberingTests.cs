@@ -111,6 +111,10 @@ namespace PelvaNix.Tests
             oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
             Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             string sTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString();
+            DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
+            Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
+            DataResponse oDetails = new GateWay.CMaster().GetNumberingTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", sTemplateId)));
+            Assert.Equal(oBlock.BLOCK_ID.ToString(), Convert.ToString(Field(Assert.Single(oDetails.DataList["BlockDetails"]), "BLOCK_ID")));
 
             List<string> oNumbers = new List<string>();
             for (int i = 0; i < 2; i++)
