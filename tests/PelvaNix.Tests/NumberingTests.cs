@@ -126,7 +126,10 @@ namespace PelvaNix.Tests
                 oNumbers.Add(oInput.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
             }
             Assert.Equal(new List<string> { "0001", "0002" }, oNumbers);
-
+            DataSet oNext = oGenerator.GetSchemaNextAutoNumber();
+            oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
+            Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
             oBaton.Messages.Clear();
             DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, -5, 0);
