@@ -377,7 +377,7 @@ namespace PelvaNix
 
 				//check business rule
 				//check user valid to use this method
-				if (oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.WORKFLOW, 45, Wrench_Shared.CEnumerator.Masters.Security.IsWrite, moBaton.msLoginName) != Wrench_Shared.CEnumerator.SecurityAccess.Granted)
+				if (oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.NumberGenerator, 45, Wrench_Shared.CEnumerator.Masters.Security.IsWrite, moBaton.msLoginName) != Wrench_Shared.CEnumerator.SecurityAccess.Granted)
 				{
 					returnValue = Wrench_Shared.CEnumerator.ReturnCode.Failure;
 					moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.SECURITY, 173));

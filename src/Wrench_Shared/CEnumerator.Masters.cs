@@ -433,7 +433,7 @@ namespace Wrench_Shared
                 FINANCE_PRODUCT_GROUP = 31,
                 FORMS__OPERATE__CUSTOM_PROPERTIES = VIEW,
                 Granted = 33,
-                IsWrite = 34,
+                IsWrite = EDIT,
                 Manage = 35,
                 ManageBusinessProcessTemplate = 36,
                 MANAGE_Create = CREATE,

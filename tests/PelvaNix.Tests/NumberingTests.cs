@@ -23,6 +23,20 @@ namespace PelvaNix.Tests
             return new GateWay.CMaster().CreateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oBlock } });
         }
 
+        /// <summary>Removing a block and changing a template are checked on the masters object type, which the administrator grants at master level.</summary>
+        private static void GrantOnMasters(string sToken, CEnumerator.Masters.Security eRight)
+        {
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+        }
+
         [Fact]
         public void ManualBlockIsCreatedAndReadBackWithItsDetails()
         {
@@ -78,16 +92,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } }));
             Assert.Equal("Area code|4", Scalar("SELECT BLOCK_DESC || '|' || LENGTH FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oFirst.BLOCK_ID.ToString()));
 
-            // Removing a block is checked on the masters object type, which the administrator grants at master level.
-            CBaton oAdmin = new CBaton();
-            bool bIdle = false;
-            new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
-            DataSet oGrant = null;
-            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Remove).ToString(), "1");
-            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.Remove);
             AssertSucceeded(new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } }));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oSecond.BLOCK_ID.ToString())));
 
@@ -130,6 +135,25 @@ namespace PelvaNix.Tests
             oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
             Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            // A template that has given numbers is not changed; another one is.
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.Edit);
+            DataSet oChange = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange);
+            oChange.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"], "Renamed", 1);
+            oChange.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Numbers have been generated from the numbering template: it cannot be changed.");
+            DataSet oOther = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther);
+            oOther.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Sheet numbers", 1);
+            oOther.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.Equal(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther));
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"];
+            oBaton.Messages.Clear();
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Renamed", Scalar("SELECT TEMPLATE_DESC FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID = {0}", oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString()));
+
             oBaton.Messages.Clear();
             DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, -5, 0);
