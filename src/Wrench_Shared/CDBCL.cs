@@ -5,7 +5,7 @@ namespace Wrench_Shared
     /// </summary>
     public static class CDBCL
     {
-        public const string DB_FIELD_MAX_REVNO = "DB_FIELD_MAX_REVNO";
-        public const string DB_REVSERIES_DTL_MSTR = "DB_REVSERIES_DTL_MSTR";
+        public const string DB_FIELD_MAX_REVNO = "isnull(MAX(INTERNAL_REV_NO), -1)";
+        public const string DB_REVSERIES_DTL_MSTR = "REV_SERIES_DTL_MSTR";
     }
 }

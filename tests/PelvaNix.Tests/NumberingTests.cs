@@ -161,5 +161,22 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumber(ref oUnknown));
             Assert.NotEmpty(oBaton.Messages);
         }
+            [Fact]
+        public void RevisionsAddedToASeriesAreListedAndAnUnknownRevisionIsNotRemoved()
+        {
+            string sToken = TestSession.Open(18102);
+            string sSeries = Scalar("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ((SELECT COALESCE(MAX(REV_SERIES_ID), 0) + 1 FROM REV_SERIES_HDR_MST), {0}) RETURNING REV_SERIES_ID", Unique("RS")).ToString();
+            RevisionSeriesListMaster oSeries = new RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = int.Parse(sSeries), revisionSeriesList = new List<RevisionSeriesListItem> {
+                new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 0, EXTERNAL_REV_NO = "A" }, new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 1, EXTERNAL_REV_NO = "B" } } };
+            AssertSucceeded(new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } }));
+
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
+            DataResponse oList = new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken, REV_SERIES_ID = oSeries.REV_SERIES_ID });
+            Assert.Equal(new[] { "A", "B" }, oList.DataList["RevisionSeriesList"].Select(r => Convert.ToString(Field(r, "EXTERNAL_REV_NO"))).ToArray());
+
+            oSeries.revisionSeriesList = new List<RevisionSeriesListItem> { new RevisionSeriesListItem { OPERATION_ID = 2, INTERNAL_REV_NO = 7, EXTERNAL_REV_NO = "H" } };
+            ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
+            Assert.Contains("The revision to remove is not in the series.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+        }
     }
 }
