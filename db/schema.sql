@@ -1801,3 +1801,7 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
 -- Job 11: a revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
 ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR varchar(20);
+-- Job 11: the list values of a value block of a numbering template, with the values of the blocks they depend on.
+CREATE TABLE IF NOT EXISTS NGEN_LIST_VALUE (NGEN_LIST_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, VALUE varchar(400) NOT NULL, DESCRIPTION varchar(1000),
+    DEPENDENT_BLOCK_ID_1 integer, DEPENDENT_BLOCK_VALUE_1 varchar(400), DEPENDENT_BLOCK_ID_2 integer, DEPENDENT_BLOCK_VALUE_2 varchar(400), DEPENDENT_BLOCK_ID_3 integer, DEPENDENT_BLOCK_VALUE_3 varchar(400),
+    DEPENDENT_BLOCK_ID_4 integer, DEPENDENT_BLOCK_VALUE_4 varchar(400), DEPENDENT_BLOCK_ID_5 integer, DEPENDENT_BLOCK_VALUE_5 varchar(400));

@@ -589,7 +589,7 @@ namespace Wrench_Shared
                 NOT_EQUAL_TO = NotEqual,
                 NotEqualTo = NotEqual,
                 NotEqualto = NotEqual,
-                Nothing = NotEqual,
+                Nothing = Equal,
                 NOT_SET = NotEqual,
                 NOT_USED = NotEqual,
                 OBSANIX_EQUAL = Equal,

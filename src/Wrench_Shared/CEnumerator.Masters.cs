@@ -449,7 +449,7 @@ namespace Wrench_Shared
                 OriginDetails = 45,
                 OriginEntry = 46,
                 Others_Delete = 47,
-                PERMISSION_VIEW = 48,
+                PERMISSION_VIEW = VIEW,
                 PKSEC_ADMIN_MASTER_APPROVER = 49,
                 PKSEC_ADMIN_MASTER_INTERNAL = 50,
                 PKSEC_ADMIN_MASTER_VENDOR = 51,

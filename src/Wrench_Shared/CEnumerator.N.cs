@@ -465,7 +465,7 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 AutomaticNumber = 1,
-                INDEX_LOV = 2,
+                INDEX_LOV = ListIds,
                 ListIds = 3,
                 NGEN_AUTO_ID = AutomaticNumber,
                 Template = 5,

@@ -178,5 +178,44 @@ namespace PelvaNix.Tests
             ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
             Assert.Contains("The revision to remove is not in the series.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+            [Fact]
+        public void ListValuesOfAValueBlockAreSavedAndReadBackAndATakenValueIsRefused()
+        {
+            string sToken = TestSession.Open(18103);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("DSC"), BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.VALUE_BLOCK, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Disciplines", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, null, null, 0, 1, null, null, null, null);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            object oTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
+            List<object> oListIds = new List<object>();
+            foreach (string sValue in new[] { "CIV", "MEC", "CIV" })
+            {
+                DataSet oValue = null;
+                oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue);
+                oValue.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, oBlock.BLOCK_ID, sValue, sValue + " works");
+                oBaton.Messages.Clear();
+                if (oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue) == ReturnCode.Success)
+                {
+                    oListIds.Add(oValue.Tables["INPUT_MAIN"].Rows[0]["NGEN_LIST_ID"]);
+                }
+            }
+            Assert.Equal(2, oListIds.Count);
+            Assert.Contains(oBaton.Messages, m => m.Message == "This value is already in the list of the block.");
+
+            DataSet oRead = oGenerator.GetSchemaGetLovDetails();
+            oRead.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, oBlock.BLOCK_ID);
+            DataSet oValues = null;
+            Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new[] { "CIV", "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+        }
     }
 }
