@@ -235,11 +235,9 @@ namespace PelvaNix
 
                 if (oDsInput.Tables["ADD_USER_DISCIPLINE"] != null && oDsInput.Tables["ADD_USER_DISCIPLINE"].Rows.Count > 0)
                 {
-                    oDsParms = new DataSet();
-
                     for (int nCtr = 0; nCtr < oDsInput.Tables["ADD_USER_DISCIPLINE"].Rows.Count; nCtr++)
                     {
-
+                        oDsParms = new DataSet();
                         CSQLManager.MakeParm(ref oDsParms, "ORDER_ID", CEnumerator.DBManager.DataTypes.NUMBER, oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                         CSQLManager.MakeParm(ref oDsParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, oDsInput.Tables["ADD_USER_DISCIPLINE"].Rows[nCtr]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                         CSQLManager.MakeParm(ref oDsParms, "DISCIPLINE_CODE", CEnumerator.DBManager.DataTypes.STRING, oDsInput.Tables["ADD_USER_DISCIPLINE"].Rows[nCtr]["DISCIPLINE_CODE"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);

@@ -261,3 +261,9 @@ DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID 
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#18@CProjects.34 how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
+--#2028@CProjects.34 drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
+DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER_GROUP_ID = {2}
+--#1004@CProjects.34 changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
+UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
