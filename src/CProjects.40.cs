@@ -26,7 +26,7 @@ namespace PelvaNix
             CDBManager objDb = null;
             CCustomProperties objCustomProps = null;
             ReturnCode eRetVal = ReturnCode.Failure;
-            ReturnCode eDBTransaction = ReturnCode.Pass;
+            ReturnCode eDBTransaction = ReturnCode.NoDBTransaction;
             CTools oTools = null;
             DataSet oDsInfo = null;
             DataSet oDSCustomProperties = null;
@@ -146,7 +146,7 @@ namespace PelvaNix
 
                         CSQLManager.MakeParm(ref oDsInfo, "ORDER_ID", DataTypes.Int, projectID.ToString(), DBOperators.Equals);
                         CSQLManager.MakeParm(ref oDsInfo, "ORD_SYS_ID", DataTypes.Int, iOrderSysId.ToString(), DBOperators.Equals);
-                        CSQLManager.MakeParm(ref oDsInfo, "PART_ID", DataTypes.String, oDsInput.Tables["ADD_SYSTEM"].Rows[i]["PART_ID"].ToString(), DBOperators.Equals);
+                        CSQLManager.MakeParm(ref oDsInfo, "PART_ID", DataTypes.Int, oDsInput.Tables["ADD_SYSTEM"].Rows[i]["PART_ID"].ToString(), DBOperators.Equals);
                         CSQLManager.MakeParm(ref oDsInfo, "SYSTEM_CODE", DataTypes.String, oDsInput.Tables["ADD_SYSTEM"].Rows[i]["SYSTEM_CODE"].ToString(), DBOperators.Equals);
                         CSQLManager.MakeParm(ref oDsInfo, "DESCRIPTION", DataTypes.String, GetSystemDescription(oDsInput.Tables["ADD_SYSTEM"].Rows[i]["SYSTEM_CODE"].ToString()), DBOperators.Equals);
                         CSQLManager.MakeParm(ref oDsInfo, "UOM", DataTypes.String, oDsInput.Tables["ADD_SYSTEM"].Rows[i]["UOM"].ToString(), DBOperators.Equals);
