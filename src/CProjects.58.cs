@@ -71,6 +71,7 @@ namespace PelvaNix
 			}
 			finally
 			{
+				if (lstMsgs != null && lstMsgs.Count > 0) { moBaton.Messages.AddRange(lstMsgs); }
 				oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.g_NCS_DIAGNOSIS_ENDS); oDiagnostics = null;
 				strTablesToCheck = null; strRequiredColumns = null;
 				lstMsgs = null; lstReplaceValues = null;

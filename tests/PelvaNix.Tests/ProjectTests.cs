@@ -43,6 +43,92 @@ namespace PelvaNix.Tests
             return oFound.Tables[0].Rows.Count;
         }
 
+        /// <summary>
+        /// A project genealogy node of this id (with its project settings) on which ADMIN is given the project rights
+        /// (add, edit, remove, view, approve) at the genealogy level, as the administrator grants them.
+        /// </summary>
+        internal static int ProjectNode(int iNode, CBaton oAdmin)
+        {
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES ({0}::int, {1}::int, 1, {2}, 'Projects', {2}) RETURNING GENO_KEY", iNode.ToString(), ((int)CEnumerator.Objects.PROJECT).ToString(), "P" + iNode);
+            TestSession.Query("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ({0}::int, {1}) RETURNING REV_SERIES_ID", iNode.ToString(), "R" + iNode);
+            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID) VALUES ({0}::int, {0}::int) RETURNING GENO_KEY", iNode.ToString());
+            TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) VALUES ({0}, {0}) RETURNING CUSTOMER_CODE", "C" + iNode);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            foreach (CEnumerator.Project.Security eRight in new[] { CEnumerator.Project.Security.AddProject, CEnumerator.Project.Security.EDIT, CEnumerator.Project.Security.Delete, CEnumerator.Project.Security.View, CEnumerator.Project.Security.Approve })
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            return iNode;
+        }
+
+        /// <summary>A project created on the node through CreateProject; its new ORDER_ID.</summary>
+        internal static int CreatedProject(CBaton oBaton, int iNode, string sOrderNo)
+        {
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = NewProjectInput(oProjects, sOrderNo);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = iNode;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["PROJECT_MANAGER"] = "ADMIN";
+            oInput.Tables["INPUT_MAIN"].Rows[0]["CUSTOMER"] = "C" + iNode;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["PROJECT_ENQUIRY"] = 0;
+            // A Warning: the project is stored, but no summary task is added where CONFIG_WBS names no genealogy node for it.
+            ReturnCode eCreated = oProjects.CreateProject(oInput);
+            Assert.True(eCreated == ReturnCode.Success || eCreated == ReturnCode.Warning, string.Join(" | ", oBaton.Messages));
+            oBaton.Messages.Clear();
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]);
+        }
+
+        /// <summary>An INPUT_MAIN of one row (PROCESS_ID 1, the project) on a GetSchema* shape.</summary>
+        internal static DataSet ProjectInput(DataSet oSchema, int iOrderId)
+        {
+            DataRow oRow = oSchema.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow[oSchema.Tables["INPUT_MAIN"].Columns.Contains("ORDER_ID") ? "ORDER_ID" : "PROJECT_ID"] = iOrderId;
+            oSchema.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oSchema;
+        }
+
+        /// <summary>
+        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is released,
+        /// completed and reopened (not without its remarks), the other archived; an unknown project is refused.
+        /// </summary>
+        [Fact]
+        public void ProjectsAreCreatedReadBackReleasedCompletedReopenedAndArchived()
+        {
+            CBaton oBaton = SignedIn(19000);
+            int iNode = ProjectNode(19000, oBaton);
+            string sFirst = TestSession.Unique("P17"), sSecond = TestSession.Unique("P17");
+            int iFirst = CreatedProject(oBaton, iNode, sFirst), iSecond = CreatedProject(oBaton, iNode, sSecond);
+            CProjects oProjects = new CProjects(ref oBaton);
+            foreach ((int iId, string sNo) in new[] { (iFirst, sFirst), (iSecond, sSecond) })
+            {
+                DataSet oDetails = null;
+                Assert.True(oProjects.GetProjectDetails(iId, "ADMIN", ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                Assert.Equal(sNo, oDetails.Tables["ORDER_DETAILS"].Rows[0]["ORDER_NO"].ToString());
+            }
+
+            Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // Completion needs the project's WBS marked for completion (STATUS 2), as the planning side marks it.
+            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE ORDER_ID = {0}::int RETURNING WBS_ID", iFirst.ToString());
+            Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            DataSet oReopen = ProjectInput(oProjects.GetSchemaReopenProject(), iFirst);
+            Assert.NotEqual(ReturnCode.Success, oProjects.ReopenProject(oReopen));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("REOPEN_REMARKS"));
+            oReopen.Tables["INPUT_MAIN"].Rows[0]["REOPEN_REMARKS"] = "More work";
+            Assert.True(oProjects.ReopenProject(oReopen) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("0", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
+
+            DataSet oNone = null;
+            Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));
+        }
+
         [Fact]
         public void ProjectWithoutOrderNumberIsRefusedAndOnlyKeyColumnsAreDemanded()
         {
