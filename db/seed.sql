@@ -166,6 +166,31 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
+INSERT INTO COUNTERS_DEFECT (NEXT_DEFECT_CATEGORY_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_DEFECT);
+-- The origin types (DOC_ORG_MSTR): internal, vendor, approver and customer, as CMaster's origin checks number them.
+INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR) SELECT * FROM (VALUES (0, 'INT', 'Internal'), (1, 'VEN', 'Vendor'), (2, 'APP', 'Approver'), (3, 'CUS', 'Customer')) T
+    WHERE NOT EXISTS (SELECT 1 FROM DOC_ORG_MSTR);
+-- The origin master (Masters.DOC_ORIGIN, Maxkeytype.Origin: master 1) keeps the counter of origin ids (CMaster.GetNextId).
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 1, 'Origins', 'ORIGIN' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 1);
+-- The standard results of a checklist check.
+INSERT INTO CHECKLIST_CHECK_RESULT_MASTER (CHECK_RESULT_ID, CHECK_RESULT_CODE, CHECK_RESULT_DESC)
+    SELECT * FROM (VALUES (1, 'PASS', 'Passed'), (2, 'FAIL', 'Failed'), (3, 'NA', 'Not applicable')) T WHERE NOT EXISTS (SELECT 1 FROM CHECKLIST_CHECK_RESULT_MASTER);
+-- The RFI-type master (master 120) of the master engine (CMaster.CreateRFIType/UpdateRFIType/RemoveRFIType).
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 120, 'RFI types', 'RFI_TYPE_MASTER' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 120);
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO)
+    SELECT * FROM (VALUES
+    (12001, 120, 'RFI_TYPE_ID', 'RFI type id', 2, 1, 0, 0, NULL, NULL, 1),
+    (12002, 120, 'RFI_TYPE', 'RFI type', 2, 0, 1, 1, NULL, NULL, 2),
+    (12003, 120, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 3),
+    (12004, 120, 'RFI_CATEGORY', 'Category', 2, 0, 0, 0, NULL, NULL, 4),
+    (12005, 120, 'AGEING_DAYS_HIGH', 'Ageing days (high)', 2, 0, 0, 0, NULL, NULL, 5),
+    (12006, 120, 'AGEING_DAYS_MEDIUM', 'Ageing days (medium)', 2, 0, 0, 0, NULL, NULL, 6),
+    (12007, 120, 'AGEING_DAYS_LOW', 'Ageing days (low)', 2, 0, 0, 0, NULL, NULL, 7),
+    (12008, 120, 'CREATED_BY', 'Created by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 8),
+    (12009, 120, 'CREATED_ON', 'Created on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 9),
+    (12010, 120, 'LAST_EDITED_BY', 'Last edited by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 3, 10),
+    (12011, 120, 'LAST_EDITED_ON', 'Last edited on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 3, 11)) T
+    WHERE NOT EXISTS (SELECT 1 FROM MASTER_DTL WHERE MASTER_ID = 120);
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
 -- Projects: the counters of specialisations and groups.

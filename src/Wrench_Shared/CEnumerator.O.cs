@@ -340,9 +340,9 @@ namespace Wrench_Shared
         /// <summary>operation values as the callers name them; spellings of one name are aliases.</summary>
         public enum operation
         {
-            CHECK_LOV_ADD = 1,
+            CHECK_LOV_ADD = 0,
             CHECK_LOV_DELETE = 2,
-            CHECK_LOV_UPDATE = 3,
+            CHECK_LOV_UPDATE = 1,
         }
 
         /// <summary>OperationLogic groups the enums below.</summary>
@@ -417,7 +417,7 @@ namespace Wrench_Shared
             mOrder = 43,
             mOrder_ExportUpload = 44,
             mProcessEngine = 45,
-            NEW = 46,
+            NEW = 1,
             New = NEW,
             RecallImages = 47,
             RecallProcess = 48,

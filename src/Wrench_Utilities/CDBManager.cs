@@ -449,11 +449,13 @@ namespace Wrench_Utilities
         {
             if (!string.IsNullOrWhiteSpace(sFilter))
             {
-                sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + sFilter;
+                // Callers give the filter as a condition or as " AND (condition)", as they add it to their own WHERE.
+                sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + Regex.Replace(sFilter, @"^\s*AND\s+", string.Empty, RegexOptions.IgnoreCase);
             }
             oCommand.Parameters.Clear();
             HashSet<int> oUsed = new HashSet<int>();
-            oCommand.CommandText = moPlaceHolder.Replace(sQuery, m =>
+            // A query given without values was filled by GetSQL already: a placeholder left in it is text.
+            oCommand.CommandText = oValues == null ? sQuery : moPlaceHolder.Replace(sQuery, m =>
             {
                 int iIndex = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
                 oUsed.Add(iIndex);

@@ -55,6 +55,12 @@ SELECT S.* FROM SECURITY_RIGHTS S WHERE S.SECURITY_LEVEL = 9 AND S.RELATED_ID = 
 AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text)))
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#221@CMaster a risk category and its level, {0} its id
+SELECT RISK_CATEGORY_ID, RISK_CATEGORY_CODE, CATEGORY_LEVEL_NUMBER FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID = {0}
+--#1048@CMaster a new risk category without an order number ({0} its id) is listed in the order it was made
+UPDATE RISK_CATEGORY_MASTER SET SL_NO = {0} WHERE RISK_CATEGORY_ID = {0} AND SL_NO IS NULL
+--#1049@CMaster the level of the new risk category {0}: {1}
+UPDATE RISK_CATEGORY_MASTER SET CATEGORY_LEVEL_NUMBER = {1} WHERE RISK_CATEGORY_ID = {0}
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
@@ -113,6 +119,15 @@ WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
 --#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
+--#166 GetBlockMasterList: the number blocks whose id is {0} {1} (">" and -1: all)
+SELECT BLOCK_ID, BLOCK_CODE, BLOCK_DESC, BLOCK_TYPE, LENGTH, DATA_TYPE, DEFAULT_VALUE, QUERY, DATE_FORMAT, DISPLAY_ORDER, LAST_EDITED_BY, LAST_EDITED_ON
+FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID {0} {1} ORDER BY BLOCK_CODE
+--#134@CMaster.42 ValidateRemoveBlockMaster: number block {0}
+SELECT BLOCK_ID, BLOCK_CODE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
+--#135@CMaster.42 ValidateRemoveBlockMaster: the numbering templates that use number block {0}
+SELECT TEMPLATE_ID, BLOCK_ID FROM NGEN_TEMPLATE_DETAILS WHERE BLOCK_ID = {0}
+--#2035 RemoveBlockMaster: number block {0} with its list of values
+WITH LOV AS (DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}) DELETE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
 --#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
