@@ -164,3 +164,13 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
+
+-- Job 12: the file types a template file may have, and the project fields a template can map (object 2, the main order, as
+-- CUtility.GetTemplateMappingData reads them).
+INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_EXTETION) VALUES ('doc'), ('docx'), ('xls'), ('xlsx'), ('pdf'), ('htm'), ('html'), ('txt'), ('rtf')
+ON CONFLICT DO NOTHING;
+INSERT INTO PROPERTY_MASTER (PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, DATA_TYPE) VALUES
+    (1, 1, 2, 'ORDER_NO', 'Project number', 3), (2, 1, 2, 'ORDER_DESCRIPTION', 'Project description', 3),
+    (3, 1, 2, 'CUSTOMER', 'Customer', 3), (4, 1, 2, 'PROJECT_MANAGER', 'Project manager', 3),
+    (5, 1, 2, 'START_DATE', 'Start date', 4), (6, 1, 2, 'END_DATE', 'End date', 4)
+ON CONFLICT DO NOTHING;

@@ -119,6 +119,8 @@ namespace PelvaNix
                             {
                                 sFieldsParameters = sFieldsParameters.Substring(0, sFieldsParameters.Length - 1);
                             }
+                            // The object's own read, alone: the template queries read before are not run again.
+                            oAlSQLs = new List<string>();
                             switch (Convert.ToInt32(odtTemplateMappingData.Rows[i]["OBJECT_TYPE_ID"].ToString()))
                             {
 
@@ -165,7 +167,7 @@ namespace PelvaNix
                                     odrow["ROW_ID"] = 1;
                                     odrow["SL_NO"] = j;
                                     odrow["PROPERTY_ID"] = odrowArray[j]["PROPERTY_ID"];
-                                    odrow["VALUE"] = odsTemplateData.Tables[0].Rows[j][odrowArray[j]["FIELD_NAME"].ToString()];
+                                    odrow["VALUE"] = odsTemplateData.Tables[0].Rows[0][odrowArray[j]["FIELD_NAME"].ToString()];
                                     odtMappingData.Rows.Add(odrow);
                                 }
                             }
@@ -269,6 +271,7 @@ namespace PelvaNix
                     }
                 }
 
+                oDataResponse.DataList = oTools.ConvertDataSetToDataResponse(new DataSet { Tables = { odtMappingData } }).DataList;
                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)

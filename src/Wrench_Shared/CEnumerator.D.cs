@@ -368,9 +368,9 @@ namespace Wrench_Shared
         /// <summary>DBOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum DBOperation
         {
-            Add = 1,
-            Delete = 2,
-            Modify = 3,
+            Add = OperationType.Add,
+            Delete = OperationType.Delete,
+            Modify = OperationType.Edit,
         }
 
         /// <summary>DBOperationMode values as the callers name them; spellings of one name are aliases.</summary>

@@ -448,7 +448,7 @@ namespace Wrench_Shared
                 NULL = 44,
                 OriginDetails = 45,
                 OriginEntry = 46,
-                Others_Delete = 47,
+                Others_Delete = DELETE,
                 PERMISSION_VIEW = 48,
                 PKSEC_ADMIN_MASTER_APPROVER = 49,
                 PKSEC_ADMIN_MASTER_INTERNAL = 50,

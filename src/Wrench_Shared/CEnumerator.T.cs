@@ -1310,8 +1310,8 @@ namespace Wrench_Shared
         /// <summary>TypeMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum TypeMaster
         {
-            ErrorInValidateType = 1,
-            ErrorInValidateTypeInConfigurationMaster = 2,
+            ErrorInValidateType = 3101,
+            ErrorInValidateTypeInConfigurationMaster = 3102,
             GetTypeCategory = 3,
             GetTypeMaprDetails = 4,
             GetTypeMasterDetails = 5,

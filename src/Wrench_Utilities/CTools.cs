@@ -179,7 +179,8 @@ namespace Wrench_Utilities
 
         #region Input tables
 
-        /// <summary>Adds a column of a kind to an input table (made when null); Success once it is added.</summary>
+        /// <summary>Adds a column of a kind to an input table (made when null); Success once it is added. bDoRequiredFieldValidation marks the
+        /// column as one the caller validates as required (kept in its extended properties); keys are the table's PrimaryKey.</summary>
         public ReturnCode AddInputDataColumn(ref DataTable oDataTable, string strColumnName, DBManager.DataTypes oType = DBManager.DataTypes.String,
                                        bool bIsNullable = true, bool bDoRequiredFieldValidation = false, string sDefaultValue = null,
                                        string sCaption = null, string sExpression = null, bool bReadOnly = false, bool bAutoIncrement = false,
@@ -191,7 +192,7 @@ namespace Wrench_Utilities
             }
             DataColumn oColumn = new DataColumn(strColumnName, TypeOf(oType));
             oColumn.AllowDBNull = bIsNullable;
-            oColumn.Unique = bDoRequiredFieldValidation;
+            oColumn.ExtendedProperties["REQUIRED_FIELD_VALIDATION"] = bDoRequiredFieldValidation;
             if (sDefaultValue != null)
             {
                 oColumn.DefaultValue = Convert.ChangeType(sDefaultValue, oColumn.DataType, CultureInfo.InvariantCulture);

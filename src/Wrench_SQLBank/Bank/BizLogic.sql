@@ -101,3 +101,5 @@ AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_COD
      OR (S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_TEAM_RES_DET D JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = D.WF_TEAM_ID
              WHERE T.WF_ID = S.RELATED_ID AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text))))
 ORDER BY N.DEPTH
+--#8@CGenealogy.11 the settings row of a genealogy level in the settings table of its object ({0} the table, DP_LEVEL_DOC/_TASK/_PART/_BOM/_PROJECT; {1} GENO_KEY)
+SELECT * FROM {0} WHERE GENO_KEY = {1}

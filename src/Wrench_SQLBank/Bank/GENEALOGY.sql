@@ -6,3 +6,5 @@ SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRI
 SELECT * FROM DP_LEVEL_DOC WHERE GENO_KEY = {0}
 --#3 the genealogy node {0} (genealogy key): its object type (OBJECT) and parent (PARENT_GENO_KEY) among its columns
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
+--#11 DELETE_DOC_TEMPLATES: document template {1} from genealogy node {0}
+DELETE FROM DOC_GENO_TEMPLATES WHERE GENO_KEY = {0} AND TEMPLATE_ID = {1}

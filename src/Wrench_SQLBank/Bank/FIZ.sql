@@ -1,0 +1,8 @@
+--#243 GetTemplateMappingData: the category and object type of template {0}
+SELECT TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE AS OBJECT_TYPE FROM TEMPLATE_HEADER WHERE TEMPLATE_ID = {0}
+--#244 GetTemplateMappingData: the system properties template {0} maps, with the object each is read from and its field, named in column {1}
+SELECT D.TEMPLATE_DETAILS_ID, D.SL_NO, D.SECTION, D.PROPERTY_ID, P.OBJECT_TYPE_ID, P.FIELD_NAME, P.{1} AS DISPLAY_FIELD_NAME
+FROM TEMPLATE_DETAILS D JOIN PROPERTY_MASTER P ON P.PROPERTY_ID = D.PROPERTY_ID
+WHERE D.TEMPLATE_ID = {0} AND D.PROPERTY_TYPE = 1 ORDER BY D.SECTION, D.SL_NO, D.TEMPLATE_DETAILS_ID
+--#248 GetTemplateMappingData: the fields {0} of the main order (the project) {1}
+SELECT {0} FROM ORDER_MASTER WHERE ORDER_ID = {1}
