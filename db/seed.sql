@@ -170,7 +170,7 @@ ON CONFLICT DO NOTHING;
 INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_EXTETION) VALUES ('doc'), ('docx'), ('xls'), ('xlsx'), ('pdf'), ('htm'), ('html'), ('txt'), ('rtf')
 ON CONFLICT DO NOTHING;
 INSERT INTO PROPERTY_MASTER (PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, DATA_TYPE) VALUES
-    (1, 1, 2, 'ORDER_NO', 'Project number', 3), (2, 1, 2, 'ORDER_DESCRIPTION', 'Project description', 3),
-    (3, 1, 2, 'CUSTOMER', 'Customer', 3), (4, 1, 2, 'PROJECT_MANAGER', 'Project manager', 3),
-    (5, 1, 2, 'START_DATE', 'Start date', 4), (6, 1, 2, 'END_DATE', 'End date', 4)
+    (1, 1, 2, 'ORDER_NO', 'Project number', 1), (2, 1, 2, 'ORDER_DESCRIPTION', 'Project description', 1),
+    (3, 1, 2, 'CUSTOMER', 'Customer', 1), (4, 1, 2, 'PROJECT_MANAGER', 'Project manager', 1),
+    (5, 1, 2, 'START_DATE', 'Start date', 3), (6, 1, 2, 'END_DATE', 'End date', 3)
 ON CONFLICT DO NOTHING;

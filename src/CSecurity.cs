@@ -153,6 +153,11 @@ namespace PelvaNix
                             }
 
                         }
+                        else if (iObjectId < 1)
+                        {
+                            // No workflow object (a design is checked with -1): the rights on the object type.
+                            eSecurityAccess = CheckObjectTypeSecurity(eSecurityType, sLoginName);
+                        }
                         else
                         {
                             eSecurityAccess = CheckGenealogySecurity(iObjectId, eSecurityType, sLoginName);

@@ -994,7 +994,7 @@ namespace Wrench_Shared
         /// <summary>WorkflowOperationType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkflowOperationType
         {
-            Edit = 1,
+            Edit = Masters.Operations.Modify,
         }
 
         /// <summary>WorkFlowQueries values as the callers name them; spellings of one name are aliases.</summary>

@@ -571,6 +571,8 @@ namespace Wrench_Shared
             /// <summary>Response values as the callers name them; spellings of one name are aliases.</summary>
             public enum Response
             {
+                Accepted = 0,
+                Rejected = 1,
             }
             /// <summary>RevisionStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RevisionStatus
@@ -650,7 +652,7 @@ namespace Wrench_Shared
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
             {
-                ADD = 1,
+                ADD = Create,
                 AddApproversNextAhead = 2,
                 AddApproversParallel = 3,
                 AddApproversSerial = 4,
@@ -675,12 +677,13 @@ namespace Wrench_Shared
                 Create = 23,
                 Create_Checklist_Rule = 42,
                 DELETE = 24,
-                Deletion = 25,
+                Deletion = DELETE,
                 LOGIN_IMPORT = 26,
                 ManageSecurity = 27,
                 MODIFY = 28,
                 Modify = MODIFY,
-                ModifyWorkflowTemplate = 29,
+                Edit = MODIFY,
+                ModifyWorkflowTemplate = MODIFY,
                 NOMINAL = 30,
                 PART_DETAIL_ADD = 31,
                 PART_DETAIL_EDIT = 32,
@@ -691,8 +694,8 @@ namespace Wrench_Shared
                 ROUTE = 37,
                 StartWorkFlow = 38,
                 StopWorkflow = 39,
-                UPDATE = 40,
-                WRITE = 41,
+                UPDATE = MODIFY,
+                WRITE = MODIFY,
             }
             /// <summary>SelectCommentId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SelectCommentId

@@ -122,3 +122,13 @@ AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_COD
 ORDER BY N.DEPTH
 --#8@CGenealogy.11 the settings row of a genealogy level in the settings table of its object ({0} the table, DP_LEVEL_DOC/_TASK/_PART/_BOM/_PROJECT; {1} GENO_KEY)
 SELECT * FROM {0} WHERE GENO_KEY = {1}
+--#1036@CMaster.78 sets {0} (a SET list) on workflow design {1}
+UPDATE WF_MST SET {0} WHERE WF_ID = {1}
+--#1037@CMaster.78 sets {0} on stage {2} of workflow design {1}
+UPDATE WF_STAGE_DET SET {0} WHERE WF_ID = {1} AND STAGE_ID = {2}
+--#2057@CMaster.78 removes stage {1} of workflow design {0}
+DELETE FROM WF_STAGE_DET WHERE WF_ID = {0} AND STAGE_ID = {1}
+--#1038@CMaster.78 sets {0} on link {2} of workflow design {1}
+UPDATE WF_LINK_DET SET {0} WHERE WF_ID = {1} AND LINK_ID = {2}
+--#2058@CMaster.78 removes link {1} of workflow design {0}
+DELETE FROM WF_LINK_DET WHERE WF_ID = {0} AND LINK_ID = {1}
