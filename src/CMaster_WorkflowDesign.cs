@@ -53,7 +53,7 @@ namespace PelvaNix
 
                 odsWFDesignMaster = new DataSet();
                 CSQLManager.MakeParm(ref odsWFDesignMaster, "WF_ID", CEnumerator.DBManager.DataTypes.NUMBER, iWF_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
-                if (oDBManager.GetFieldValue<string>("WF_MST", "WF_NAME", ref sWorkflowDesignTitle, odsWFDesignMaster) != CEnumerator.ReturnCode.Failure)
+                if (oDBManager.GetFieldValue<string>("WF_MST", "WF_NAME", ref sWorkflowDesignTitle, odsWFDesignMaster) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS_WORKFLOWDESIGNLAYOUT, (int)CEnumerator.MessageCode.MSG_NOT_EXIST_IN_DB, null, 1));
                     return iRetVal;
@@ -323,7 +323,7 @@ namespace PelvaNix
                     return iRetVal;
                 }
 
-                if (this.ValidateWFDesignMaster(oWorkFlowDesignMaster) == CEnumerator.ReturnCode.Success)
+                if (this.ValidateWFDesignMaster(oWorkFlowDesignMaster) != CEnumerator.ReturnCode.Success)
                 {
                     blnValid = false;
                 }

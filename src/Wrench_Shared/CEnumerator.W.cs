@@ -338,8 +338,8 @@ namespace Wrench_Shared
         /// <summary>WFInvolvementType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFInvolvementType
         {
-            CC = 1,
-            Resource = 2,
+            CC = USER_TYPE.INDIVIDUAL,
+            Resource = USER_TYPE.ALL,
         }
 
         /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>

@@ -194,7 +194,7 @@ namespace PelvaNix.Tests
         {
             string sToken = TestSession.Open(9811);
             DataResponse oRefused = GetTeamDetails(sToken, 1);
-            Assert.Contains("Give a valid workflow team id", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            Assert.Contains("Give a valid workflow team or design id", string.Join(" ", oRefused.ProcessDetails[0].Errors));
             Assert.Empty(oRefused.DataList);
         }
 
