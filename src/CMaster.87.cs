@@ -426,8 +426,8 @@ namespace PelvaNix
                 WFDesignMaster.wfMasterInfo.WF_ID = oWFTeamMaster.wfTeamMasterInfo.WF_ID.Value;
                 FillWFDesignDetails(WFDesignMaster);
 
-                // The release is blocked when ValidateWFDesignMaster returns Success.
-                if (ValidateWFDesignMaster(WFDesignMaster) == CEnumerator.ReturnCode.Success)
+                // The release is blocked when the design of the team fails ValidateWFDesignMaster.
+                if (ValidateWFDesignMaster(WFDesignMaster) != CEnumerator.ReturnCode.Success)
                     blnValidParameters = false;
 
 

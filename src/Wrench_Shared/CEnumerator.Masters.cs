@@ -594,7 +594,7 @@ namespace Wrench_Shared
             public enum WorkFlowTeamMasterMessage
             {
                 IS_WF_TEAM_ALREADY_RELEASED = 15,
-                WFTEAM_ASSOCIATED = 9,
+                WFTEAM_ASSOCIATED = 3110,
                 WF_TEAM_ERROR = 3,
                 WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
             }

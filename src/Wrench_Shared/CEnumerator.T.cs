@@ -456,7 +456,7 @@ namespace Wrench_Shared
         /// <summary>TEAM_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum TEAM_STATUS
         {
-            NEW = 1,
+            NEW = 0,
         }
 
         /// <summary>TeamMemberDetail values as the callers name them; spellings of one name are aliases.</summary>
