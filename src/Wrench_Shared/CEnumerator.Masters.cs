@@ -245,7 +245,7 @@ namespace Wrench_Shared
             /// <summary>MasterMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MasterMessageCodes
             {
-                ALREADYDELETED = 1,
+                ALREADYDELETED = 3111,
                 ALREADYUSED = 2,
                 NOTBUILTPROPERLY = 3,
                 RECORDSNOTFOUND = 4,
