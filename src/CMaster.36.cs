@@ -45,7 +45,7 @@ namespace PelvaNix
                 }
 
                 //validate the object
-                else if (ValidateUpdateCalendarMaster(oCalendarMaster) == CEnumerator.ReturnCode.Exception)
+                else if (ValidateUpdateCalendarMaster(oCalendarMaster) != CEnumerator.ReturnCode.Success)
                 {
                     return enmReturnCode;
                 }

@@ -66,3 +66,29 @@ SELECT CHAR_ID, CLASS_ID FROM CUSTOM_CLASS_CHAR_MSTR
 --#272 ValidateManageTemplateMaster: the genealogy nodes and projects business-process template {0} is linked to
 SELECT 10 AS OBJECT_TYPE, GENO_KEY AS OBJECT_ID FROM DOC_GENO_TEMPLATES WHERE TEMPLATE_ID = {0}
 UNION ALL SELECT 5, ORDER_ID FROM ORDER_DOC_TEMPLATES WHERE TEMPLATE_ID = {0}
+--#1021 UpdateCalendarMaster: sets {0} (a SET list) on calendar {1}
+UPDATE CALENDAR_MASTER SET {0} WHERE CALENDAR_ID = {1}
+--#3010 UpdateCalendarMaster: the working time of week day {1} of year {2} of calendar {0}: {3} (a SET list) on the stored day, else {4} (its INSERT)
+UPDATE WEEK_CALENDAR SET {3} WHERE CALENDAR_ID = {0} AND WEEK_ID = {1} AND WEEK_YEAR = {2};
+{4} ON CONFLICT DO NOTHING
+--#3001 UpdateCalendarMaster: the days from {0} to {1} that calendar {3} does not hold yet ({2}, the first day of its week, is not needed here)
+INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS)
+SELECT {3}, G::date, 1 FROM generate_series('{0}'::timestamp, '{1}'::timestamp, interval '1 day') AS G
+WHERE NOT EXISTS (SELECT 1 FROM CALENDAR_DETAILS D WHERE D.CALENDAR_ID = {3} AND D.CALENDAR_DATE = G::date)
+--#1058 UpdateCalendarMaster: the days from {0} to {1} of calendar {3} take the working time of their week day (WEEK_ID 1 Sunday .. 7 Saturday); holidays stay off
+UPDATE CALENDAR_DETAILS D SET DAY_STATUS = CASE WHEN EXISTS (SELECT 1 FROM HOLIDAY_CALENDER H WHERE H.CALENDAR_ID = D.CALENDAR_ID AND H.DATE::date = D.CALENDAR_DATE) THEN 0 ELSE W.DAY_STATUS END,
+    DURATION = CASE WHEN W.DAY_STATUS = 0 THEN 0 ELSE round(coalesce(extract(epoch FROM W.SESSION1_TO - W.SESSION1_FROM), 0) / 3600 + coalesce(extract(epoch FROM W.SESSION2_TO - W.SESSION2_FROM), 0) / 3600
+        + coalesce(extract(epoch FROM W.SESSION3_TO - W.SESSION3_FROM), 0) / 3600 + coalesce(extract(epoch FROM W.SESSION4_TO - W.SESSION4_FROM), 0) / 3600
+        + coalesce(extract(epoch FROM W.SESSION5_TO - W.SESSION5_FROM), 0) / 3600, 2) END,
+    DAY_START_TIME = D.CALENDAR_DATE + W.SESSION1_FROM::time, DAY_END_TIME = D.CALENDAR_DATE + coalesce(W.SESSION5_TO, W.SESSION4_TO, W.SESSION3_TO, W.SESSION2_TO, W.SESSION1_TO)::time
+FROM WEEK_CALENDAR W
+WHERE D.CALENDAR_ID = {3} AND D.CALENDAR_DATE BETWEEN '{0}'::date AND '{1}'::date AND W.CALENDAR_ID = D.CALENDAR_ID
+  AND W.WEEK_ID = extract(dow FROM D.CALENDAR_DATE) + 1 AND W.WEEK_YEAR = (SELECT max(X.WEEK_YEAR) FROM WEEK_CALENDAR X WHERE X.CALENDAR_ID = W.CALENDAR_ID AND X.WEEK_YEAR <= extract(year FROM D.CALENDAR_DATE))
+--#3002 UpdateCalendarMaster: holiday {0} of calendar {1} on {2}, described {3}
+INSERT INTO HOLIDAY_CALENDER (HOLIDAY_ID, CALENDAR_ID, DATE, DESCRIPTION) VALUES ({0}, {1}, '{2}', '{3}')
+--#1060 UpdateCalendarMaster: sets {0} on day {2} of calendar {1}
+UPDATE CALENDAR_DETAILS SET {0} WHERE CALENDAR_ID = {1} AND CALENDAR_DATE = '{2}'::date
+--#1059 UpdateCalendarMaster: sets {0} on holiday {1} (now on {2}; {3}, the first day of the week, is not needed here)
+UPDATE HOLIDAY_CALENDER SET {0} WHERE HOLIDAY_ID = {1}
+--#2129 UpdateCalendarMaster: removes holiday {1} of calendar {0}
+DELETE FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0} AND HOLIDAY_ID = {1}
