@@ -311,83 +311,88 @@ namespace PelvaNix
                 {
                     return lReturnCode;
                 }
-                DateTime.TryParse(oDsSchemaDueDate.Tables[0].Rows[0]["START_DATE"].ToString(), out ldStartDate);
-                decimal.TryParse(oDsSchemaDueDate.Tables[0].Rows[0]["DURATION"].ToString(), out ldDuration);
-                int.TryParse(oDsSchemaDueDate.Tables[0].Rows[0]["ORDER_ID"].ToString(), out liOrderID);
-                sLoginName = oDsSchemaDueDate.Tables[0].Rows[0]["LOGIN_NAME"].ToString();
-
-                oCDBManager = new CDBManager(ref this.moBaton);
-
-                if (liOrderID > 0)
+                // Every row of the input gets its due date, each on its own project, user or system calendar.
+                for (int iRow = 0; iRow < oDsSchemaDueDate.Tables[0].Rows.Count; iRow++)
                 {
-                    oDs = new DataSet();
-                    CSQLManager.MakeParm(ref oDs, "ORDER_ID", CEnumerator.DBManager.DataTypes.Numeric, liOrderID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oCDBManager.GetFieldValue<int>("ORDER_MASTER", "CALENDAR_ID", ref liCalendarID, oDs) == CEnumerator.ReturnCode.Failed)
+                    liCalendarID = 0;
+                    DateTime.TryParse(oDsSchemaDueDate.Tables[0].Rows[iRow]["START_DATE"].ToString(), out ldStartDate);
+                    decimal.TryParse(oDsSchemaDueDate.Tables[0].Rows[iRow]["DURATION"].ToString(), out ldDuration);
+                    int.TryParse(oDsSchemaDueDate.Tables[0].Rows[iRow]["ORDER_ID"].ToString(), out liOrderID);
+                    sLoginName = oDsSchemaDueDate.Tables[0].Rows[iRow]["LOGIN_NAME"].ToString();
+
+                    oCDBManager = new CDBManager(ref this.moBaton);
+
+                    if (liOrderID > 0)
                     {
-                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Order, 154, null, 1), String.Empty);
-                        return lReturnCode;
+                        oDs = new DataSet();
+                        CSQLManager.MakeParm(ref oDs, "ORDER_ID", CEnumerator.DBManager.DataTypes.Numeric, liOrderID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        if (oCDBManager.GetFieldValue<int>("ORDER_MASTER", "CALENDAR_ID", ref liCalendarID, oDs) == CEnumerator.ReturnCode.Failed)
+                        {
+                            this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Order, 154, null, 1), String.Empty);
+                            return lReturnCode;
+                        }
                     }
-                }
-                if (liCalendarID <= 0 && sLoginName.Length > 0)
-                {
-                    //Getting user calendar
-                    oDs = new DataSet();
-                    CSQLManager.MakeParm(ref oDs, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLoginName.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oCDBManager.GetFieldValue<int>("USER_MSTR", "CALENDAR_ID", ref liCalendarID, oDs) == CEnumerator.ReturnCode.Failed)
+                    if (liCalendarID <= 0 && sLoginName.Length > 0)
                     {
-                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Sheet, 237, null, 1), String.Empty);
-                        return lReturnCode;
+                        //Getting user calendar
+                        oDs = new DataSet();
+                        CSQLManager.MakeParm(ref oDs, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLoginName.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        if (oCDBManager.GetFieldValue<int>("USER_MSTR", "CALENDAR_ID", ref liCalendarID, oDs) == CEnumerator.ReturnCode.Failed)
+                        {
+                            this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Sheet, 237, null, 1), String.Empty);
+                            return lReturnCode;
+                        }
                     }
-                }
-                if (liCalendarID <= 0)
-                {
-                    if (oCDBManager.GetFieldValue<int>("SYS_CONFIG", "CALENDAR_ID", ref liCalendarID, null) == CEnumerator.ReturnCode.Failed)
+                    if (liCalendarID <= 0)
                     {
-                        lsMessageParameters = new List<string>();
-                        lsMessageParameters.Add("Global");
+                        if (oCDBManager.GetFieldValue<int>("SYS_CONFIG", "CALENDAR_ID", ref liCalendarID, null) == CEnumerator.ReturnCode.Failed)
+                        {
+                            lsMessageParameters = new List<string>();
+                            lsMessageParameters.Add("Global");
 
-                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 218, null, 1), String.Empty);
-                        return lReturnCode;
+                            this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Utilities, 218, null, 1), String.Empty);
+                            return lReturnCode;
+                        }
                     }
-                }
 
-                CalculateStartDateandDuration(ref ldStartDate, ref ldDuration, liCalendarID); //calling the utility method to get the date
+                    CalculateStartDateandDuration(ref ldStartDate, ref ldDuration, liCalendarID); //calling the utility method to get the date
 
-                lsMessageParams = new List<string>();
-                if (bForward)
-                {
-                    //used for Due date calculation
-                    lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
-                    lsMessageParams.Add(liCalendarID.ToString());
-                    lsMessageParams.Add("<=");
-                    lsMessageParams.Add(">=");
-                    lsMessageParams.Add("ASC");
-                    lsMessageParams.Add(ldDuration.ToString());
-                }
-                else
-                {
-                    //used when its scenario for Start date calculation
-                    lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
-                    lsMessageParams.Add(liCalendarID.ToString());
-                    lsMessageParams.Add(">=");
-                    lsMessageParams.Add("<=");
-                    lsMessageParams.Add("DESC");
-                    lsMessageParams.Add(ldDuration.ToString());
-                }
-
-                oDsList = new DataSet();
-                oDsList = oCDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Sheet, 70, lsMessageParams), false);
-                if (oDsList != null && oDsList.Tables.Count > 0 && oDsList.Tables[0].Rows.Count > 0)
-                {
-                    if (!oDsSchemaDueDate.Tables["INPUT_MAIN"].Columns.Contains("DUE_DATE"))
+                    lsMessageParams = new List<string>();
+                    if (bForward)
                     {
-                        oDsSchemaDueDate.Tables["INPUT_MAIN"].Columns.Add("DUE_DATE", typeof(System.DateTime));
+                        //used for Due date calculation
+                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
+                        lsMessageParams.Add(liCalendarID.ToString());
+                        lsMessageParams.Add("<=");
+                        lsMessageParams.Add(">=");
+                        lsMessageParams.Add("ASC");
+                        lsMessageParams.Add(ldDuration.ToString());
                     }
-                    oDsSchemaDueDate.Tables["INPUT_MAIN"].Rows[0]["DUE_DATE"] = oDsList.Tables[0].Rows[0]["CALENDAR_DATE"];
-                }
-                else
-                {
-                    lReturnCode = CEnumerator.ReturnCode.Failed;
+                    else
+                    {
+                        //used when its scenario for Start date calculation
+                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
+                        lsMessageParams.Add(liCalendarID.ToString());
+                        lsMessageParams.Add(">=");
+                        lsMessageParams.Add("<=");
+                        lsMessageParams.Add("DESC");
+                        lsMessageParams.Add(ldDuration.ToString());
+                    }
+
+                    oDsList = new DataSet();
+                    oDsList = oCDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Sheet, 70, lsMessageParams), false);
+                    if (oDsList != null && oDsList.Tables.Count > 0 && oDsList.Tables[0].Rows.Count > 0)
+                    {
+                        if (!oDsSchemaDueDate.Tables["INPUT_MAIN"].Columns.Contains("DUE_DATE"))
+                        {
+                            oDsSchemaDueDate.Tables["INPUT_MAIN"].Columns.Add("DUE_DATE", typeof(System.DateTime));
+                        }
+                        oDsSchemaDueDate.Tables["INPUT_MAIN"].Rows[iRow]["DUE_DATE"] = oDsList.Tables[0].Rows[0]["CALENDAR_DATE"];
+                    }
+                    else
+                    {
+                        lReturnCode = CEnumerator.ReturnCode.Failed;
+                    }
                 }
                 lReturnCode = CEnumerator.ReturnCode.Succeeded;
             }

@@ -185,7 +185,7 @@ namespace Wrench_Shared
             public enum DurationType
             {
                 Days = 1,
-                WorkingDays = 2,
+                WorkingDays = Days,
             }
             /// <summary>Etc values as the callers name them; spellings of one name are aliases.</summary>
             public enum Etc

@@ -5,3 +5,7 @@ WHERE CALENDAR_ID = {1} AND DAY_STATUS = 1 AND CALENDAR_DATE {3} date '{0}') D W
 SELECT COUNT(*) FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#20512 ValidateUsers: how many of the listed logins exist ({0} quoted login names, comma separated)
 SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ({0}) AND isnull(IS_DELETED, 0) = 0
+--#71 CalculateStartDateandDuration: the working hours calendar {1} has left on day {2} from {0} on (0 when the day is not worked)
+SELECT CALENDAR_DATE, CASE WHEN DAY_STATUS = 0 OR DAY_END_TIME IS NULL THEN 0
+    ELSE greatest(round(extract(epoch FROM DAY_END_TIME - greatest('{0}'::timestamp, coalesce(DAY_START_TIME, '{0}'::timestamp))) / 3600, 2), 0) END AS DURATION
+FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {1} AND CALENDAR_DATE = '{2}'::date
