@@ -233,8 +233,8 @@ namespace Wrench_Shared
             Delete = 2,
             DistributionList = 3,
             Domain = 4,
-            Insert = 5,
-            Update = 6,
+            Insert = 0,
+            Update = 1,
         }
 
         /// <summary>DB_IDOC values as the callers name them; spellings of one name are aliases.</summary>

@@ -13,3 +13,17 @@ LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = DLG.GROUP_CODE WHERE 1 = 1 {0}
 SELECT DL.DL_ID, DLU.USER_ID, DLU.LOGIN_NAME, U.USER_NAME, DLU.USER_TYPE, DLU.SL_NO
 FROM DISTRIBUTION_LIST DL JOIN DISTRIBUTION_LIST_USERS DLU ON DLU.DIST_LIST_ID = DL.DL_ID
 LEFT JOIN USER_MSTR U ON U.USER_ID = DLU.USER_ID WHERE 1 = 1 {0}
+--#20537 eDelDistributionListAdditionalGroup: the user groups of distribution list {0}
+DELETE FROM DISTRIBUTION_LIST_GROUP WHERE DIST_LIST_ID = {0}
+--#20538 eDelDistributionListAdditionalUsers: the users of distribution list {0}
+DELETE FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0}
+--#20539 eDelDistributionListExternalUsers: the external contacts of distribution list {0}
+DELETE FROM DISTRIBUTION_LIST_USERS_EXTERNAL WHERE DL_ID = {0}
+--#20540 eDelDistributionList: distribution list {0}
+DELETE FROM DISTRIBUTION_LIST WHERE DL_ID = {0}
+--#20546 eDLListForCorrespondance: the lists a user may write to: his own ({0} the user object type, {1} his id), the public ones when he may use them ({2} the public category, else -1), those of project {4} ({3} the project object type; {5}, the access asked for, is 0 here)
+SELECT DL.DL_ID, DL.DL_CODE, DL.DL_DESC, DL.OBJECT_TYPE, DL.OBJECT_ID, DL.DL_TYPE, DL.DL_CATEGORY FROM DISTRIBUTION_LIST DL
+WHERE (DL.OBJECT_TYPE = {0} AND DL.OBJECT_ID = {1}) OR DL.DL_CATEGORY = {2} OR (DL.OBJECT_TYPE = {3} AND DL.OBJECT_ID = {4}) ORDER BY DL.DL_DESC, DL.DL_ID
+--#20547 eDLListForCorrespondanceForProject: the public lists ({2}, the access asked for) and those of project {1} ({0} the project object type)
+SELECT DL.DL_ID, DL.DL_CODE, DL.DL_DESC, DL.OBJECT_TYPE, DL.OBJECT_ID, DL.DL_TYPE, DL.DL_CATEGORY FROM DISTRIBUTION_LIST DL
+WHERE DL.DL_CATEGORY = {2} OR (DL.OBJECT_TYPE = {0} AND DL.OBJECT_ID = {1}) ORDER BY DL.DL_DESC, DL.DL_ID
