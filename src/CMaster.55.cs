@@ -58,19 +58,19 @@ namespace PelvaNix
                 {
                     switch (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID.Value)
                     {
-                        case (int)CEnumerator.Objects.S:
+                        case (int)CEnumerator.Operations.ADD:
                             moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.C, moBaton.msLoginName, false);
                             break;
-                        case (int)CEnumerator.Objects.U:
+                        case (int)CEnumerator.Operations.MODIFY:
                             moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.U, moBaton.msLoginName, false);
                             break;
-                        case (int)CEnumerator.Objects.D:
+                        case (int)CEnumerator.Operations.DELETE:
                             moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.D, moBaton.msLoginName, false);
                             break;
                     }
                 }
 
-                if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Objects.S)
+                if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Operations.ADD)
                 {
                     if (oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE == null || oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE.Length == 0)
                     {
@@ -78,7 +78,7 @@ namespace PelvaNix
                         mbIsSuccess = false;
                     }
                 }
-                else if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Objects.U)
+                else if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Operations.MODIFY)
                 {
                     if (oMailTemplateMaster.mailTemplateHeader.TEMPLATE_ID == null || oMailTemplateMaster.mailTemplateHeader.TEMPLATE_ID == 0)
                     {
@@ -115,7 +115,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Objects.U || oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Objects.D)
+                if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Operations.MODIFY || oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Operations.DELETE)
                 {
                     if (oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE == null || oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE.Length == 0)
                     {
@@ -152,7 +152,7 @@ namespace PelvaNix
                     
                     for (int i = 0; i < oMailTemplateMaster.mailTemplateDetails.Count; i++)
                     {
-                        if (oMailTemplateMaster.mailTemplateDetails[i].OPERATION_ID == (int)CEnumerator.Objects.S)
+                        if (oMailTemplateMaster.mailTemplateDetails[i].OPERATION_ID == (int)CEnumerator.Operations.ADD)
                         {
                             if (oMailTemplateMaster.mailTemplateDetails[i].PROPERTY_TYPE == (int)CEnumerator.PropertyType.Standard)
                             {

@@ -67,7 +67,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oData, "DESCRIPTION", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.TEMPLATE_DESCRIPTION.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(ref oData, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.OBJECT_TYPE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(ref oData, "SUBJECT", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.SUBJECT.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                        CSQLManager.MakeParm(ref oData, "HEADER_MESSGE", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.HEADER_MESSAGE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        CSQLManager.MakeParm(ref oData, "HEADER_MESSAGE", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.HEADER_MESSAGE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         saSqls.Add(CSQLManager.MakeSQL("TRANS_MAIL_TMPL_MSTR", oData));
                         
                         if (oMailTemplateMaster.mailTemplateDetails != null)

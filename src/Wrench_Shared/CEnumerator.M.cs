@@ -1789,7 +1789,7 @@ namespace Wrench_Shared
         /// <summary>MiscTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum MiscTypes
         {
-            MailTemplateWithDetails = 1,
+            MailTemplateWithDetails = 4,
         }
 
         /// <summary>Modes groups the enums below.</summary>
