@@ -66,6 +66,8 @@ INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CO
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
 UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
 -- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
@@ -182,3 +184,5 @@ INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPR
 INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
+-- Projects: the operation log counter.
+INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
