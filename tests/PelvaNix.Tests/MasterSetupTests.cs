@@ -146,23 +146,63 @@ namespace PelvaNix.Tests
 
         #region Job 13: workflow teams
 
-        /// <summary>
-        /// CreateWFTeamMaster stops at its object-type security check (CSecurity.CheckObjectTypeSecurity asks GetSecurityAccess
-        /// for the object level with no related id, which throws for every login), so the team is written here as the create
-        /// writes it: the team, the copy of its workflow's stages and link (DWF 2 and 4) and one responsible user.
-        /// </summary>
-        private static int NewTeam(string sName)
+        /// <summary>The workflow master rights (create, edit, delete), granted to ADMIN at the master level, as the checks ask them of every login.</summary>
+        private static void GrantWorkflowRights(string sToken)
         {
-            int iWorkflowId = Convert.ToInt32(Scalar("INSERT INTO WF_MST (WF_ID, WF_NAME, STATUS) SELECT greatest(coalesce(max(WF_ID), 0) + 1, 9000), {0}, 1 FROM WF_MST RETURNING WF_ID", Unique("WF")));
-            string sWorkflowId = iWorkflowId.ToString();
-            Scalar("INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT) VALUES ({0}, 1, 'Check', 2), ({0}, 2, 'Approve', 3) RETURNING WF_ID", sWorkflowId);
-            Scalar("INSERT INTO WF_LINK_DET (WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT) VALUES ({0}, 1, 1, 2, 'Checked') RETURNING WF_ID", sWorkflowId);
-            int iTeamId = Convert.ToInt32(Scalar("INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) SELECT greatest(coalesce(max(WF_TEAM_ID), 0) + 1, 9000), {0}, {1}, 1, 'ADMIN' FROM WF_TEAM_MST RETURNING WF_TEAM_ID", sWorkflowId, sName));
-            string sTeamId = iTeamId.ToString();
-            Scalar("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT) SELECT {0}, WF_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT FROM WF_STAGE_DET WHERE WF_ID = {1} RETURNING WF_TEAM_ID", sTeamId, sWorkflowId);
-            Scalar("INSERT INTO WF_TEAM_LINK_DET (WF_TEAM_ID, WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT) SELECT {0}, WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TEXT FROM WF_LINK_DET WHERE WF_ID = {1} RETURNING WF_TEAM_ID", sTeamId, sWorkflowId);
-            Scalar("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, USER_ID, GROUP_CODE, SEQUENCE) VALUES ({0}, 2, 'ADMIN', {1}, 1, 1) RETURNING WF_TEAM_ID", sTeamId, AdminUserId().ToString());
-            return iTeamId;
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Workflow).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
+            {
+                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+        }
+
+        /// <summary>A design of a start stage (type 1) and an end stage (type 4), linked there and back.</summary>
+        private static WorkFlowDesignMaster NewDesign(string sName)
+        {
+            return new WorkFlowDesignMaster
+            {
+                PROCESS_ID = 1,
+                wfMasterInfo = new WorkFlowDesignMasterInfo { WF_NAME = sName, FILE_ID = 0 },
+                wfStageDetails = new List<WorkFlowDesignStageDetails>
+                {
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 1, STAGE_NAME = "Check", STAGE_TYPE = 1, IS_COND = 0, APPROVAL_OF_STAGE = 3, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Checked" },
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 2, STAGE_NAME = "Approve", STAGE_TYPE = 4, IS_COND = 0, APPROVAL_OF_STAGE = 3, LEAD_TIME_ALLOT = 3, ACCEPTED_TEXT = "Approved" }
+                },
+                wfStageLinkDetails = new List<WorkFlowDesignStageLinkDetails>
+                {
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 3, SOURCE_STAGE_ID = 1, DESTINATION_STAGE_ID = 2, LINK_TYPE = 0, LINK_TEXT = "Checked" },
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 4, SOURCE_STAGE_ID = 2, DESTINATION_STAGE_ID = 1, LINK_TYPE = 1, LINK_TEXT = "Returned" }
+                }
+            };
+        }
+
+        /// <summary>Creates and releases a design through the gateway, then a team on it with ADMIN on its second stage; returns the team id.</summary>
+        private static int NewTeam(string sToken, string sName)
+        {
+            GrantWorkflowRights(sToken);
+            WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
+            WorkFlowTeamMaster oTeam = new WorkFlowTeamMaster
+            {
+                PROCESS_ID = 1,
+                wfTeamMasterInfo = new WfTeamMasterInfo { WF_ID = oDesign.wfMasterInfo.WF_ID, WF_TEAM_NAME = sName },
+                wfTeamStageDetails = new List<WfTeamStageDetail>
+                {
+                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 1, OPERATION_ID = 1 } },
+                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 2, OPERATION_ID = 1 }, wfTeamResUsers = new List<WfTeamResUser> { new WfTeamResUser { USER_ID = AdminUserId(), OPERATION_ID = 1, SEQUENCE = 1, USER_TYPE = (int)CEnumerator.USER_TYPE.ALL } } }
+                }
+            };
+            AssertSucceeded(new GateWay.CMaster().CreateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { oTeam } }));
+            return oTeam.wfTeamMasterInfo.WF_TEAM_ID.Value;
         }
 
         /// <summary>The gateway marks the read obsolete (a compile error for new callers); the host reaches it bound late, as it always has.</summary>
@@ -174,25 +214,38 @@ namespace PelvaNix.Tests
         [Fact]
         public void WorkflowTeamIsReadBackWithItsStagesLinksAndMembers()
         {
-            string sToken = TestSession.Open(9810);
+            string sToken = TestSession.Open(20130);
             string sName = Unique("Team");
-            DataResponse oDetails = GetTeamDetails(sToken, NewTeam(sName));
+            DataResponse oDetails = GetTeamDetails(sToken, NewTeam(sToken, sName));
             AssertSucceeded(oDetails);
             Assert.Equal(sName, Field(oDetails.DataList["WF_TEAM_MST"].Single(), "WF_TEAM_NAME").ToString());
             List<List<BaseDataType>> oStages = oDetails.DataList["WF_TEAM_STAGE_DET"];
             Assert.Equal(new[] { "Check", "Approve" }, oStages.Select(r => Field(r, "STAGE_NAME").ToString()));
             Assert.Equal(3, Convert.ToInt32(Field(oStages[1], "TIME_ALLOT")));
-            Assert.Equal("Checked", Field(oDetails.DataList["WF_TEAM_LINK_DET"].Single(), "LINK_TEXT").ToString());
+            Assert.Equal(new[] { "Checked", "Returned" }, oDetails.DataList["WF_TEAM_LINK_DET"].Select(r => Field(r, "LINK_TEXT").ToString()).OrderBy(x => x));
             List<BaseDataType> oMember = oDetails.DataList["WF_TEAM_STAGE_RES_USERS"].Single();
             Assert.Equal("ADMIN", Field(oMember, "LOGIN_NAME").ToString());
             Assert.Equal(2, Convert.ToInt32(Field(oMember, "STAGE_ID")));
             Assert.Empty(oDetails.DataList["WF_TEAM_STAGE_ESCAL_USERS"]);
+
+            string sSecond = Unique("Team");
+            NewTeam(sToken, sSecond);
+            DataResponse oList = (DataResponse)typeof(GateWay.CMaster).GetMethod("GetWFTeamList").Invoke(new GateWay.CMaster(), new object[] { Request(sToken) });
+            AssertSucceeded(oList);
+            List<string> oNames = oList.DataList["ListWFTeams"].Select(r => Field(r, "WF_TEAM_NAME").ToString()).ToList();
+            Assert.Contains(sName, oNames);
+            Assert.Contains(sSecond, oNames);
         }
 
         [Fact]
         public void WorkflowTeamReadIsRefusedForATeamIdBelowTwo()
         {
-            string sToken = TestSession.Open(9811);
+            string sToken = TestSession.Open(20131);
+            GrantWorkflowRights(sToken);
+            WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
+            oDesign.wfStageDetails.RemoveAt(1);
+            ProcessResponse oDesignRefused = new GateWay.CMaster().CreateWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } });
+            Assert.Contains("A workflow needs at least two stages.", oDesignRefused.ProcessDetails[0].Errors);
             DataResponse oRefused = GetTeamDetails(sToken, 1);
             Assert.Contains("Give a valid workflow team or design id", string.Join(" ", oRefused.ProcessDetails[0].Errors));
             Assert.Empty(oRefused.DataList);
