@@ -191,6 +191,24 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (12010, 120, 'LAST_EDITED_BY', 'Last edited by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 3, 10),
     (12011, 120, 'LAST_EDITED_ON', 'Last edited on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 3, 11)) T
     WHERE NOT EXISTS (SELECT 1 FROM MASTER_DTL WHERE MASTER_ID = 120);
+
+-- Job 12: the file types a template file may have, and the project fields a template can map (object 2, the main order, as
+-- CUtility.GetTemplateMappingData reads them).
+INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_EXTETION) VALUES ('doc'), ('docx'), ('xls'), ('xlsx'), ('pdf'), ('htm'), ('html'), ('txt'), ('rtf')
+ON CONFLICT DO NOTHING;
+INSERT INTO PROPERTY_MASTER (PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, DATA_TYPE) VALUES
+    (1, 1, 2, 'ORDER_NO', 'Project number', 1), (2, 1, 2, 'ORDER_DESCRIPTION', 'Project description', 1),
+    (3, 1, 2, 'CUSTOMER', 'Customer', 1), (4, 1, 2, 'PROJECT_MANAGER', 'Project manager', 1),
+    (5, 1, 2, 'START_DATE', 'Start date', 3), (6, 1, 2, 'END_DATE', 'End date', 3)
+ON CONFLICT DO NOTHING;
+
+-- Job 13: the system workflow 1 and its team 1 that hold the un-guided workflow stages, with their start stage 1.
+INSERT INTO WF_MST (WF_ID, WF_NAME, SERVER_ID, NEXT_OBJ_ID, STATUS, LAST_EDITED_BY) VALUES (1, 'Un-guided workflow', 1, 2, 1, 'SYSTEM') ON CONFLICT DO NOTHING;
+INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
+    VALUES (1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0) ON CONFLICT DO NOTHING;
+INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
+INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
+    SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
 -- Projects: the counters of specialisations and groups.

@@ -245,7 +245,7 @@ namespace Wrench_Shared
             /// <summary>MasterMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MasterMessageCodes
             {
-                ALREADYDELETED = 1,
+                ALREADYDELETED = 3111,
                 ALREADYUSED = 2,
                 NOTBUILTPROPERLY = 3,
                 RECORDSNOTFOUND = 4,
@@ -448,7 +448,7 @@ namespace Wrench_Shared
                 NULL = 44,
                 OriginDetails = 45,
                 OriginEntry = 46,
-                Others_Delete = 47,
+                Others_Delete = DELETE,
                 PERMISSION_VIEW = 48,
                 PKSEC_ADMIN_MASTER_APPROVER = 49,
                 PKSEC_ADMIN_MASTER_INTERNAL = 50,
@@ -594,7 +594,7 @@ namespace Wrench_Shared
             public enum WorkFlowTeamMasterMessage
             {
                 IS_WF_TEAM_ALREADY_RELEASED = 15,
-                WFTEAM_ASSOCIATED = 9,
+                WFTEAM_ASSOCIATED = 3110,
                 WF_TEAM_ERROR = 3,
                 WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
             }

@@ -456,7 +456,7 @@ namespace Wrench_Shared
         /// <summary>TEAM_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum TEAM_STATUS
         {
-            NEW = 1,
+            NEW = 0,
         }
 
         /// <summary>TeamMemberDetail values as the callers name them; spellings of one name are aliases.</summary>
@@ -1310,8 +1310,8 @@ namespace Wrench_Shared
         /// <summary>TypeMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum TypeMaster
         {
-            ErrorInValidateType = 1,
-            ErrorInValidateTypeInConfigurationMaster = 2,
+            ErrorInValidateType = 3101,
+            ErrorInValidateTypeInConfigurationMaster = 3102,
             GetTypeCategory = 3,
             GetTypeMaprDetails = 4,
             GetTypeMasterDetails = 5,
