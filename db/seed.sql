@@ -63,6 +63,11 @@ INSERT INTO TIMESHEET_COUNTERS (NEXT_TIMESHEET_ID) SELECT 0 WHERE NOT EXISTS (SE
 INSERT INTO CONFIG_WBS (WBS_LEVEL_DISPLAY_STYLE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WBS);
 -- Documents: the counters of CONFIG_DOC (one row).
 INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_DOC);
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
 -- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
@@ -161,6 +166,5 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
--- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
--- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Projects: the operation log counter.
+INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);

@@ -100,6 +100,12 @@ SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
+--#17@CProjects the users of a list of login names that are resources of a project ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
+--#65@CProjects the resources of a project that stay when a list of login names is removed ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
+--#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
+SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
 --#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
 SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
@@ -107,3 +113,16 @@ WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
 --#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
+--#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first
+WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
+SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
+WHERE S.SECURITY_LEVEL = {3}::int AND upper(S.LOGIN_NAME) = upper({0}::text) AND (S.SECURITY_LEVEL = 10 OR N.GENO_KEY IS NOT NULL)
+ORDER BY N.DEPTH
+--#9302 WithLevelPrivilege: the same rights held by the user or through the groups he is in; at the workflow level (32) the rights of the stages of workflow {2} whose resource the user is
+WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
+SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
+WHERE S.SECURITY_LEVEL = {3}::int AND (S.SECURITY_LEVEL = 10 OR N.GENO_KEY IS NOT NULL)
+AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text))
+     OR (S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_TEAM_RES_DET D JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = D.WF_TEAM_ID
+             WHERE T.WF_ID = S.RELATED_ID AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text))))
+ORDER BY N.DEPTH
