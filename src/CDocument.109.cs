@@ -171,7 +171,7 @@ namespace PelvaNix
 
                 // The literal arguments are fixed defaults for a bulk upload. Only the file id,
                 // the name, the temp path and the source location come from the request.
-                if (ManageFile(iFileId, sFileName, sTempFilePath, bulkFileUpload.SOURCE_LOCATION, 0, "", -1, "", "", 0, 0, 0, null, -1, -1) == CEnumerator.ReturnCode.UnHandledException)
+                if (ManageFile(iFileId, sFileName, sTempFilePath, bulkFileUpload.SOURCE_LOCATION, 0, "", -1, "", "", 0, 0, 0, null, -1, -1) != CEnumerator.ReturnCode.Success)
                 {
                     return eReturnCode;
                 }

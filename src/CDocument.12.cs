@@ -116,6 +116,8 @@ namespace PelvaNix
                 Enum.TryParse(iDocType.ToString(), out eDocType);
                 switch (eDocType)
                 {
+                    case CEnumerator.Document.DocumentType.DOCUMENT:
+                    case CEnumerator.Document.DocumentType.DRAWING:
                     case CEnumerator.Document.DocumentType.File:
                     case CEnumerator.Document.DocumentType.Folder:
                     case CEnumerator.Document.DocumentType.Template:

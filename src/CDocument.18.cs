@@ -30,7 +30,7 @@ namespace PelvaNix
         {
             // Checks in the edited file of a document or other file-based object inside one
             // database transaction. The transaction is committed only when Begin returned Success,
-            // and it is committed or rolled back exactly once, because rc is reset to Okay after
+            // and it is committed or rolled back exactly once, because rc is reset to None after
             // the first commit or rollback. Returns Success, Warning when only the operation log
             // failed, or Fail.
             var WrenchDiag = new CDiagnostics(ref moBaton);
@@ -38,7 +38,7 @@ namespace PelvaNix
             var iutil = new CTools(ref moBaton);
             CDBManager Wrench = new CDBManager(ref moBaton);
 
-            var rc = CEnumerator.ReturnCode.Okay;
+            var rc = CEnumerator.ReturnCode.None;
             var rcReturn = CEnumerator.ReturnCode.Success;
             int iFileId = -1;
             int iNewFileId = -1;
@@ -95,7 +95,7 @@ namespace PelvaNix
                 iutil.CreateTableProcessDetails();
                 oCUtil = new CUtility(ref moBaton);
 
-                // Validation runs before the transaction begins. At this point rc is still Okay,
+                // Validation runs before the transaction begins. At this point rc is still None,
                 // so the finally block neither commits nor rolls back when this returns Fail.
                 if (ValidateCheckin(oDsInput) == CEnumerator.ReturnCode.Fail)
                 {
@@ -1266,13 +1266,13 @@ namespace PelvaNix
                     CreateAutoReplicationRequest(iNewFileId);
 
                 // The commit happens here, before logging and checklist processing. rc is set to
-                // Okay so the finally block does not commit again.
+                // None so the finally block does not commit again.
                 if ((rcReturn == CEnumerator.ReturnCode.Success) ||
                     (rcReturn == CEnumerator.ReturnCode.Warning))
                 {
                     if (rc == CEnumerator.ReturnCode.Success)
                     {
-                        rc = CEnumerator.ReturnCode.Okay;
+                        rc = CEnumerator.ReturnCode.None;
                         if (Wrench.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
                         {
                             iutil.TransactionErrorLogger("Method Name : CheckIn" + '\t' + " Transaction Commit Failed");
@@ -1351,7 +1351,7 @@ namespace PelvaNix
                 {
                     if (rc == CEnumerator.ReturnCode.Success)
                     {
-                        rc = CEnumerator.ReturnCode.Okay;
+                        rc = CEnumerator.ReturnCode.None;
                         if (Wrench.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
                         {
                             iutil.TransactionErrorLogger("Method Name : Checkin" + '\t' + " Transaction Commit Failed");
@@ -1363,7 +1363,7 @@ namespace PelvaNix
                 { 
                     if (rc == CEnumerator.ReturnCode.Success)
                     {
-                        rc = CEnumerator.ReturnCode.Okay;
+                        rc = CEnumerator.ReturnCode.None;
                         if (Wrench.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.Success)
                         {
                             iutil.TransactionErrorLogger("Method Name : Checkin" + '\t' + " Transaction Rollback Failed");

@@ -42,7 +42,7 @@ namespace PelvaNix
             string sVaultUserName = string.Empty;
             string sVaultPassword = string.Empty;
             string sRenFileAftUpload = string.Empty;
-            string? sWrenchDrivePath = null;
+            string? sWrenchDrivePath = string.Empty;
             DataSet? oDS = null;
             DataSet? oServerPathInfoDS = null;
             DataTable? oFilPropsDT = null;

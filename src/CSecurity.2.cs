@@ -57,11 +57,12 @@ namespace PelvaNix
                 switch (eStatus)
                 {
                     case CEnumerator.Document.Status.WorkInProgress:
-                        // Matching uses the upper-cased enum member name, so these labels must
-                        // stay in step with the member names of the security-type enum. A member
-                        // that is renamed or added without a label here falls through with no
-                        // field set.
-                        switch (eSecurityType.ToString().ToUpper())
+                        // Matching uses the upper-cased name of the action (the SecurityTypes
+                        // spelling among the member's aliases, else its own name), so these labels
+                        // must stay in step with the member names of the security-type enum. A
+                        // member that is renamed or added without a label here falls through with
+                        // no field set.
+                        switch (GetSecurityTypeName(eSecurityType).ToUpper())
                         {
                             case "EDIT":
                                 sSecurityFieldName = "CAN_EDIT_WORK_IN_PROGRESS";
@@ -94,7 +95,7 @@ namespace PelvaNix
                         }
                         break;
                     case CEnumerator.Document.Status.TransmittalReleased:
-                        switch (eSecurityType.ToString().ToUpper())
+                        switch (GetSecurityTypeName(eSecurityType).ToUpper())
                         {
                             case "EDIT":
                                 sSecurityFieldName = "CAN_EDIT_TRANSMITTAL_RELEASED";
@@ -127,7 +128,7 @@ namespace PelvaNix
                         }
                         break;
                     case CEnumerator.Document.Status.WorkflowCompleted:
-                        switch (eSecurityType.ToString().ToUpper())
+                        switch (GetSecurityTypeName(eSecurityType).ToUpper())
                         {
                             case "EDIT":
                                 sSecurityFieldName = "CAN_EDIT_WORKFLOW_COMPLETED";

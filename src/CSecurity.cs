@@ -61,6 +61,12 @@ namespace PelvaNix
                         {
                             eSecurityAccess = IsFileSharedCheck(iObjectId, sLoginName);
                         }
+                        else
+                        {
+                            // A file holds only its sharing rights; any other right of a file is no rule here
+                            // (None), and the caller decides by the file's document.
+                            eSecurityAccess = CEnumerator.SecurityAccess.None;
+                        }
                         break;
                     case CEnumerator.Objects.Document:
                         if ((eSecurityType.ToString() == CEnumerator.Document.Security.ViewChildren.ToString()) || (eSecurityType.ToString() == CEnumerator.Document.Security.AddDocumentWithParent.ToString()))

@@ -36,6 +36,8 @@ namespace Wrench_SQLBank
         private static readonly string[] masQuoteMarks = { SINGLE_QUOTES, "*_ZENDAVO_SINGLE_QUOTES_*" };
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
+        /// <summary>The day-first form CTools.GetDate gives (CustomDateFormat.dd_slash_mm_slash_yyyy), read before the invariant month-first one.</summary>
+        private static readonly string[] masDayFirstDates = { "dd/MM/yyyy" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
         private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*\+\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
@@ -345,7 +347,8 @@ namespace Wrench_SQLBank
                     {
                         return "NULL";
                     }
-                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
+                    if (DateTime.TryParseExact(sValue, masDayFirstDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
+                        DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
                         if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)

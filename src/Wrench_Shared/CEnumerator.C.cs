@@ -20,7 +20,7 @@ namespace Wrench_Shared
             /// <summary>ErrorCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum ErrorCode
             {
-                COMPLETED = 1,
+                COMPLETED = 2,
             }
         }
 

@@ -304,12 +304,12 @@ namespace Wrench_Shared
             /// <summary>DOCMGMT_SQL_QUERY_MAP_ENUM_V2406 values as the callers name them; spellings of one name are aliases.</summary>
             public enum DOCMGMT_SQL_QUERY_MAP_ENUM_V2406
             {
-                DELETE_DOCUMENT = 1,
+                DELETE_DOCUMENT = 22002,
             }
             /// <summary>DOCMGMT_SQL_QUERY_MAP_ENUM_V2529 values as the callers name them; spellings of one name are aliases.</summary>
             public enum DOCMGMT_SQL_QUERY_MAP_ENUM_V2529
             {
-                GET_COUNT_DOC_ASC_EVENT = 1,
+                GET_COUNT_DOC_ASC_EVENT = 22003,
             }
             /// <summary>DocProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocProperties
@@ -1225,6 +1225,7 @@ namespace Wrench_Shared
                 AddTprDocsAsso = 10,
                 AddUCPIArtifactsDoc = 11,
                 AdminVersionRollback = 12,
+                HandleOldRevisions = AdminVersionRollback,
                 ALLOW_TO_MANAGE_COMMENTS = 13,
                 Approve = 14,
                 AssignResources = 15,
@@ -1291,7 +1292,7 @@ namespace Wrench_Shared
                 DocOpenView = 73,
                 DOC_SEC_SFC_CONS_RO = 74,
                 DOCUMENT_10_1 = 75,
-                DOCUMENT_CHECKOUT = 76,
+                DOCUMENT_CHECKOUT = CHECKOUT,
                 DOCUMENT_CONTROL_ATTACH_MODIFY_DETAIL_ENHANCEMENT = 77,
                 DOCUMENT_CONTROL_MAP_ANNOTATION = 78,
                 DOCUMENT_CONTROL_MODIFY_GLOBAL_DD_ACCESSED_EXIT = 79,
@@ -1615,12 +1616,12 @@ namespace Wrench_Shared
             /// <summary>Upload values as the callers name them; spellings of one name are aliases.</summary>
             public enum Upload
             {
-                Complete = 1,
+                Complete = UploadStatus.Complete,
             }
             /// <summary>UploadStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum UploadStatus
             {
-                AVAILABLE_ON_SERVER = 1,
+                AVAILABLE_ON_SERVER = Complete,
                 Complete = 2,
                 Incomplete = 3,
                 Uploaded = 4,

@@ -23,7 +23,7 @@ namespace Wrench_Shared
             Information = 10,
             A = Success,
             Abort = Failure,
-            abort = Failure,
+            abort = Success,
             AbortClient = Failure,
             Aborted = Failure,
             AccessDenied = Failure,

@@ -87,7 +87,7 @@ namespace Wrench_Shared
         /// <summary>VaultUpload values as the callers name them; spellings of one name are aliases.</summary>
         public enum VaultUpload
         {
-            VaultUploaded = 1,
+            VaultUploaded = Document.UploadStatus.Complete,
         }
 
         /// <summary>Vendor groups the enums below.</summary>

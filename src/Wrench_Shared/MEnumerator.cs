@@ -1,7 +1,8 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.40.cs.
+    /// Names and numbers read by CDocument.40.cs: message numbers of module WRENCH_BUSINESS_LOGIC, from 101 up so that
+    /// they stay apart from the common messages 1 (exception) and 2 (invalid parameter) the same file reads there.
     /// </summary>
     public static class MEnumerator
     {
@@ -9,24 +10,24 @@ namespace Wrench_Shared
         {
             public enum MsgNumbers
             {
-                CHECK_REVISION_DUPLICATE_FAILED = 1,
-                COR_NOT_SUPPORTED = 2,
-                DATE_FROM_YEAR_MONTH_PERIOD_TYPE = 3,
-                DOCUMENT_ALREADY_EXISTS = 4,
-                DOC_ASSIGNED_TO_OTHER_PROJECT = 5,
-                FILE_DOES_NOT_EXISTS = 6,
-                INVALID_DOC_TYPE_ASSIGNED = 7,
-                INVALID_GENO_KEY = 8,
-                INVALID_INT_STATUS = 9,
-                OLD_VERSION_NEWVERIONEXISTS = 10,
-                PARAMETERS_NOT_CORRECT = 11,
-                PROJECT_ACCESS_DENIED = 12,
-                REQUIRED_PROHIBIT_FIELDS_MISSING = 13,
-                RESTRICT_FILE_ADDITION = 14,
-                RESTRICT_FILE_ADDITION_HIGHER = 15,
-                RESTRICT_FILE_ADDITION_SKIPPED = 16,
-                REVISION_NUMBERING_SERIES_NOT_FOUND = 17,
-                TEMPLATE_DOES_NOT_EXISTS = 18,
+                CHECK_REVISION_DUPLICATE_FAILED = 101,
+                COR_NOT_SUPPORTED = 102,
+                DATE_FROM_YEAR_MONTH_PERIOD_TYPE = 103,
+                DOCUMENT_ALREADY_EXISTS = 104,
+                DOC_ASSIGNED_TO_OTHER_PROJECT = 105,
+                FILE_DOES_NOT_EXISTS = 106,
+                INVALID_DOC_TYPE_ASSIGNED = 107,
+                INVALID_GENO_KEY = 108,
+                INVALID_INT_STATUS = 109,
+                OLD_VERSION_NEWVERIONEXISTS = 110,
+                PARAMETERS_NOT_CORRECT = 111,
+                PROJECT_ACCESS_DENIED = 112,
+                REQUIRED_PROHIBIT_FIELDS_MISSING = 113,
+                RESTRICT_FILE_ADDITION = 114,
+                RESTRICT_FILE_ADDITION_HIGHER = 115,
+                RESTRICT_FILE_ADDITION_SKIPPED = 116,
+                REVISION_NUMBERING_SERIES_NOT_FOUND = 117,
+                TEMPLATE_DOES_NOT_EXISTS = 118,
             }
         }
     }

@@ -19,6 +19,7 @@ namespace PelvaNix.Tests
             oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            GrantDocumentRights(oBaton);
             return new CDocument(ref oBaton);
         }
 
@@ -42,15 +43,44 @@ namespace PelvaNix.Tests
             oRow["REV_SERIES_ID"] = 1;
             oRow["REV_NO_INDEX"] = 0;
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            // The edit right on the genealogy node is a security grant of its own, not set up here; the
-            // host skips it the way the code lets a caller (SKIP_EDIT_SECURITY).
-            oInput.Tables["INPUT_MAIN"].Columns.Add("SKIP_EDIT_SECURITY", typeof(int));
-            oRow["SKIP_EDIT_SECURITY"] = 1;
             return oInput;
+        }
+
+        /// <summary>
+        /// The administrator's rights on documents, granted as ManageSecurity grants them: editing on the document object
+        /// type (the master level AddDocument checks) and, on genealogy node 2, editing work in progress (check-out and
+        /// check-in of a document in that status) and handling old revisions (rolling a version back).
+        /// </summary>
+        private static void GrantDocumentRights(CBaton oBaton)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.DOCUMENT).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
+        }
+
+        /// <summary>A file of the temporary folder, as CreateTempFile writes it for the host to hand on (its URL).</summary>
+        private static string TempFile(CDocument oDocument, string sContent)
+        {
+            string sUrl = string.Empty;
+            Assert.Equal(ReturnCode.Success, oDocument.CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = sContent }, ref sUrl));
+            return sUrl;
         }
 
         public DocumentTests()
         {
+            // The project documents are registered in.
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (22000, 'PRJ-22000', 'Documents', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
             // The revision series 1 (0, A, B) and genealogy node 2 that the documents are filed under.
             CBaton oBaton = new CBaton();
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
@@ -93,6 +123,72 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oSecond));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("already exists"));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
+        }
+
+        /// <summary>
+        /// A document registered in a project with its file (the URL of a temporary file, as the host uploads it) is
+        /// checked out, checked in as a new version, rolled back to its first version and its file renamed; each step
+        /// is read back through the file's properties. A second check-out of the same file is refused.
+        /// </summary>
+        [Fact]
+        public void DocumentRegisteredWithItsFileIsCheckedOutCheckedInRolledBackAndRenamed()
+        {
+            CDocument oDocument = SignedIn(22001, out CBaton oBaton);
+            string sName = Unique("spec").Replace(' ', '-');
+            DataSet oInput = AddInput(oDocument, Unique("DOC"));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 22000;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "first version");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = sName + ".txt";
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            int iFileId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
+            DataTable oFile = oDocument.GetFileProperties(iFileId);
+            Assert.Equal(sName + ".txt", oFile.Rows[0]["ORIGINAL_F_NAME"].ToString());
+            Assert.Equal(iDocId.ToString(), oFile.Rows[0]["IDOC_ID"].ToString());
+
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
+            oCheckOut = oDocument.GetSchemaCheckOut();
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
+            Assert.NotEqual(ReturnCode.Success, oDocument.CheckOut(ref oCheckOut, ref oXref));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("already checked out"));
+
+            DataSet oCheckIn = new DataSet();
+            DataTable oMain = oCheckIn.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "FILE_ID", "REV_NO_INDEX", "USER_REV_NO_INDEX", "USER_REV_NO_VALUE", "TEMP_FILE_URL", "COMMENTS", "SOURCE_LOCATION",
+                "FILE_COMPOSITION", "ORIGINAL_F_NAME", "FILE_TYPE", "FILE_LAST_MODIFIED_ON", "IS_PUBLISHED", "IS_ENCRYPTED", "NEW_FILE_ID", "MANAGE_PRESERVED_FILE", "LCS_CODE",
+                "USER_REV_SERIES_ID", "REV_NO_VALUE", "USER_REV_NO_STATUS", "GPS_LATITUDE", "GPS_LONGITUDE", "GPS_ALTITUDE", "GPS_LOCATION" })
+            {
+                oMain.Columns.Add(sColumn);
+            }
+            DataRow oRow = oMain.NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["FILE_ID"] = iFileId;
+            oRow["TEMP_FILE_URL"] = TempFile(oDocument, "second version");
+            oRow["COMMENTS"] = "second version";
+            oRow["FILE_COMPOSITION"] = 0;
+            oRow["ORIGINAL_F_NAME"] = sName + ".txt";
+            oRow["FILE_TYPE"] = ".txt";
+            oMain.Rows.Add(oRow);
+            Assert.True(oDocument.Checkin(oCheckIn, false) == ReturnCode.Success, Messages(oBaton));
+            int iNewFileId = Convert.ToInt32(oRow["NEW_FILE_ID"]);
+            oFile = oDocument.GetFileProperties(iNewFileId);
+            Assert.Equal("1", oFile.Rows[0]["VERSION_NO"].ToString());
+            Assert.Equal("0", oFile.Rows[0]["IS_CHECKEDOUT"].ToString());
+            Assert.Equal("0", oDocument.GetFileProperties(iFileId).Rows[0]["VERSION_NO"].ToString());
+
+            DataSet oRollBack = oDocument.GetSchemaRollBackVersion();
+            oRollBack.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, 0, 0);
+            Assert.True(oDocument.RollBackVersion(oRollBack) == ReturnCode.Success, Messages(oBaton));
+            int iRolledBackFileId = Convert.ToInt32(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            oFile = oDocument.GetFileProperties(iRolledBackFileId);
+            Assert.Equal("2", oFile.Rows[0]["VERSION_NO"].ToString());
+            Assert.Contains("rollbacked to old version 0", oFile.Rows[0]["CIN_COMMENT"].ToString());
+
+            Assert.True(oDocument.RenameFile(new Wrench_DataContract.Document.FileRename { FILE_ID = iRolledBackFileId, FILE_NAME = sName + "-renamed.txt" }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sName + "-renamed.txt", oDocument.GetFileProperties(iRolledBackFileId).Rows[0]["ORIGINAL_F_NAME"].ToString());
         }
 
         #endregion

@@ -126,3 +126,9 @@ AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_COD
      OR (S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_TEAM_RES_DET D JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = D.WF_TEAM_ID
              WHERE T.WF_ID = S.RELATED_ID AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text))))
 ORDER BY N.DEPTH
+--#269@CDocument the document and type of a file ({0} FILE_ID; IDOC_ID is empty for a file of no document)
+SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}
+--#1007@CDocument updates a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}

@@ -26,3 +26,48 @@ SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYP
 --#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
 SELECT R.RECIPIENTS AS EMAIL_ADDRESS FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE R.CORR_ID = {0}
 AND NOT EXISTS (SELECT 1 FROM EMAIL_ADDRESS_BOOK_MST B WHERE B.OBJECT_TYPE = 20 AND B.OBJECT_ID = '{1}' AND upper(B.EMAIL_ADDRESS) = upper(R.RECIPIENTS))
+--#185 the project of the document that has a number and sheet ({0} document number, {1} sheet number)
+SELECT IDOC_ID, ORDER_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND SHEET_NO = '{1}'
+--#7@CDocument.12 GET_FILE_PROPERTIES: a file record with its server's vault and the name of who has it checked out ({0} FILE_ID); GetFileProperties adds the document columns
+SELECT F.FILE_ID, F.VAULT_PATH, F.PDF_CREATION_STATUS, F.LOGIN_NAME, F.TN_STATUS, F.SERVER_ID, F.DOC_TYPE, F.UPLOAD_STATUS, F.FILE_TYPE, F.ORIGINAL_F_NAME, F.STATUS,
+       F.REGISTERED_ON, F.REGISTERED_BY, F.VAULT_TYPE, F.IS_CHECKEDOUT, F.COUT_BY, F.COUT_ON, F.COUT_MCID, F.COUT_PATH, F.CIN_COMMENT, F.IS_ENCRYPTED, F.SOURCE_LOCATION,
+       F.CACHE_FILE_ID, F.IS_DELETED, F.FILE_UPLOADED_ON, F.UPLOADED_BY, F.FILE_SIZE_B, F.FILE_SIZE_KB, F.CREATED_ON,
+       S.SERVER_URL, S.SERVER_VAULT_PATH, S.IS_VAULT_IN_DIFF_DOMAIN, S.VAULT_USER_NAME, S.VAULT_PASSWORD, S.WRENCH_DRIVE_SHARED_PATH, S.WRENCH_DRIVE_LETTER,
+       U.USER_NAME AS COUT_BY_USER_NAME
+FROM FILE_INDEX F LEFT JOIN SERVER_MST S ON S.SERVER_ID = F.SERVER_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = F.COUT_BY
+WHERE F.FILE_ID = {0}
+--#3@CDocument.12 GET_DOC_FOR_CHECK_LATEST_VER_REV: the document whose current file is the file ({0} FILE_ID)
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE FILE_ID = {0}
+--#2@CDocument.12 GET_DOC_FOR_CHECK_LATEST_REV: the version of a document's current revision that the file holds ({0} FILE_ID)
+SELECT * FROM (SELECT V.IDOC_ID, V.INT_REV_NO, V.VERSION_NO FROM DOC_INFO_VER V INNER JOIN DOC_INFO D ON D.IDOC_ID = V.IDOC_ID AND D.INT_REV_NO = V.INT_REV_NO WHERE V.FILE_ID = {0}) R
+--#1@CDocument.12 GET_DOC_FOR_CHECK_IMPLICIT_MAJ_VER: the current version of a revision of a document ({0} IDOC_ID, {1} INT_REV_NO), held by the document itself
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#4@CDocument.12 GET_DOC_FOR_CHECK_MAJ_VER: the older revision or version of a document that the file holds ({0} FILE_ID)
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO_REV WHERE FILE_ID = {0}
+UNION SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO_VER WHERE FILE_ID = {0}) R
+--#11@CDocument.64 DocumentServerData: a file with the server and vault it is kept on ({0} FILE_ID)
+SELECT * FROM (SELECT F.FILE_ID, F.SERVER_ID, F.VAULT_PATH, F.UPLOAD_STATUS, F.ORIGINAL_F_NAME, F.DOC_TYPE, F.VAULT_TYPE, S.SERVER_URL, S.IS_VAULT_IN_DIFF_DOMAIN,
+       S.VAULT_USER_NAME, S.VAULT_PASSWORD, S.WRENCH_DRIVE_SHARED_PATH, S.WRENCH_DRIVE_LETTER
+FROM FILE_INDEX F LEFT JOIN SERVER_MST S ON S.SERVER_ID = F.SERVER_ID WHERE F.FILE_ID = {0}) R
+--#6@CDocument.64 DocumentExists: the copy of a file kept on a server ({0} FILE_ID, {1} SERVER_ID; STATUS 2 when it is there)
+SELECT FILE_ID, SERVER_ID, VAULT_PATH, STATUS FROM FILE_REPLICA WHERE FILE_ID = {0} AND SERVER_ID = {1}
+--#8@CDocument.64 DocumentOrder: the project of the document of a file ({0} FILE_ID)
+SELECT IDOC_ID, ORDER_ID FROM DOC_INFO WHERE FILE_ID = {0}
+--#12@CDocument.64 GetParentDeatails: the server above a server ({0} SERVER_ID)
+SELECT * FROM (SELECT S.SERVER_ID, S.PARENT_SERVER_ID, P.SERVER_URL AS PARENT_SERVER_URL FROM SERVER_MST S LEFT JOIN SERVER_MST P ON P.SERVER_ID = S.PARENT_SERVER_ID WHERE S.SERVER_ID = {0}) R
+--#379 the files of a list that are in an open live comment session, whose files may not be edited ({0} FILE_IDs, comma separated)
+SELECT F.SESSION_ID, F.FILE_ID FROM LIVE_COMMENT_SESSION_FILES F INNER JOIN LIVE_COMMENT_SESSION S ON S.SESSION_ID = F.SESSION_ID WHERE F.FILE_ID IN ({0}) AND S.SESSION_STATUS = 1
+--#16@CDocument.95 ReadDocumentHeaderInfo: a document's record ({0} IDOC_ID)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CDocument.95 GetMaxVersionForName: the highest version kept of the current revision of a document ({0} IDOC_ID)
+SELECT MAX(V.VERSION_NO) AS VERSION_NO FROM DOC_INFO_VER V INNER JOIN DOC_INFO D ON D.IDOC_ID = V.IDOC_ID AND D.INT_REV_NO = V.INT_REV_NO WHERE V.IDOC_ID = {0}
+--#17@CDocument.95 UpdateDocument: updates a document ({0} set statement, {1} IDOC_ID)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#1@CDocument.17 GET_DOCNO_FROM_DTL_ID: the document a file is the current file of, as the object its file types are restricted for ({0} FILE_ID)
+SELECT IDOC_ID AS OBJECT_ID, 0 AS OBJECT_TYPE, 0 AS OBJECT_SUB_TYPE, ORDER_ID, DOC_NO FROM DOC_INFO WHERE FILE_ID = {0}
+--#1063 renames a file ({0} FILE_ID, {1} new name)
+UPDATE FILE_INDEX SET ORIGINAL_F_NAME = '{1}' WHERE FILE_ID = {0}
+--#385 the type of a file and the project of its document ({0} FILE_ID)
+SELECT F.FILE_ID, F.FILE_TYPE, D.ORDER_ID FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}
+--#384 whether files of a type are linked in a project, so that renaming one would break its links ({0} ORDER_ID, {1} file type)
+SELECT EXTENSION FROM DOC_LINK_TYPES WHERE ALLOW_LINKING = 1 AND upper(EXTENSION) = upper('{1}') AND (ORDER_ID = {0} OR ORDER_ID IS NULL)

@@ -4,3 +4,5 @@ SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, T
 SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
 SELECT COUNT(*) AS "COUNT" FROM CALENDAR_MASTER WHERE CALENDAR_ID IN ({0})
+--#302 the workstation address of a sign-in ({0} LOGIN_ID)
+SELECT LOGIN_ID, WORKSTATION_ID FROM LOGIN_DETAILS WHERE LOGIN_ID = {0}

@@ -1,0 +1,4 @@
+--#28 the document of a file ({0} FILE_ID)
+SELECT D.* FROM DOC_INFO D WHERE D.FILE_ID = {0}
+--#239 the name of a file ({0} FILE_ID)
+SELECT FILE_ID, ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = {0}

@@ -1,0 +1,12 @@
+--#294 the document of a file, with the type of the file ({0} FILE_ID)
+SELECT * FROM (SELECT D.IDOC_ID, D.GENO_KEY, F.DOC_TYPE, D.ORDER_ID, D.DOC_NO, D.SHEET_NO FROM DOC_INFO D INNER JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.FILE_ID = {0}) R
+--#323 the project of the document of a file ({0} FILE_ID)
+SELECT * FROM (SELECT D.IDOC_ID, D.ORDER_ID FROM DOC_INFO D WHERE D.FILE_ID = {0} AND D.ORDER_ID IS NOT NULL) R
+--#40 the vault of the server a file is kept on ({0} FILE_ID)
+SELECT * FROM (SELECT S.SERVER_ID, S.SERVER_VAULT_PATH FROM FILE_INDEX F INNER JOIN SERVER_MST S ON S.SERVER_ID = F.SERVER_ID WHERE F.FILE_ID = {0}) R
+--#28 the number and sheet of the document of a file ({0} FILE_ID)
+SELECT * FROM (SELECT D.IDOC_ID, D.DOC_NO, D.SHEET_NO FROM DOC_INFO D WHERE D.FILE_ID = {0}) R
+--#1007 updates a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#228 the tasks whose progress follows the document of a file ({0} FILE_ID)
+SELECT * FROM (SELECT O.TASK_ID FROM WBS_OBJECTS O INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID WHERE D.FILE_ID = {0} AND O.OBJECT_TYPE = 0 AND O.LINK_TYPE = 0) R

@@ -1,0 +1,4 @@
+--#4 GET_REPLICATION_SERVERS: the servers a project's files are replicated to ({0} ORDER_ID)
+SELECT SERVER_ID FROM ORDER_REPLICATION_SERVER WHERE ORDER_ID = {0}
+--#5 GET_ALL_CHILD_SERVERS: the servers below this installation's own server that are not disabled
+SELECT S.SERVER_ID FROM SERVER_MST S INNER JOIN SYS_CONFIG C ON S.PARENT_SERVER_ID = C.NATIVE_SERVER_ID WHERE S.DISABLED = 0
