@@ -742,7 +742,7 @@ namespace Wrench_Shared
         /// <summary>DMS_UPLOAD_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum DMS_UPLOAD_STATUS
         {
-            Completed = 1,
+            Completed = Document.UploadStatus.Complete,
         }
 
         /// <summary>DMSMain groups the enums below.</summary>

@@ -140,7 +140,7 @@ namespace Wrench_Shared
                 Dec = Decimal,
                 DECIMAL = Decimal,
                 _Decimal = Decimal,
-                decimal_ = Decimal,
+                decimal_ = String,
                 DecimalData = Decimal,
                 DECIMALNUMBER = Decimal,
                 DECIMAL_TYPE = Decimal,

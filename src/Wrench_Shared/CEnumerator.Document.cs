@@ -1365,7 +1365,7 @@ namespace Wrench_Shared
                 SPECIAL_OLD_REVISION_CHANGES = 144,
                 TN_CanCopy = 145,
                 UndoCheckOut = 146,
-                Update = 147,
+                Update = EDIT,
                 Upload = 148,
                 View = 149,
                 Viewable = 150,

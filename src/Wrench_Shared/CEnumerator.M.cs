@@ -1587,7 +1587,7 @@ namespace Wrench_Shared
         /// <summary>MetaSOAmementsRelations values as the callers name them; spellings of one name are aliases.</summary>
         public enum MetaSOAmementsRelations
         {
-            DMS = 1,
+            DMS = 2,
         }
 
         /// <summary>MethodAll values as the callers name them; spellings of one name are aliases.</summary>

@@ -99,7 +99,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void DocumentAddedIsStoredWithItsNumber()
         {
-            CDocument oDocument = SignedIn(9700, out CBaton oBaton);
+            CDocument oDocument = SignedIn(22000, out CBaton oBaton);
             string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             DataSet oInput = AddInput(oDocument, sDocNo);
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
@@ -114,7 +114,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SecondDocumentWithTheSameNumberAndSheetIsRefused()
         {
-            CDocument oDocument = SignedIn(9701, out CBaton oBaton);
+            CDocument oDocument = SignedIn(22002, out CBaton oBaton);
             string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             DataSet oFirst = AddInput(oDocument, sDocNo);
             Assert.True(oDocument.AddDocument(ref oFirst) == ReturnCode.Success, Messages(oBaton));
@@ -198,7 +198,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void DocumentAddedIsReadBackInItsDetailsAndInTheList()
         {
-            CDocument oDocument = SignedIn(9710, out CBaton oBaton);
+            CDocument oDocument = SignedIn(22010, out CBaton oBaton);
             string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             DataSet oInput = AddInput(oDocument, sDocNo);
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));

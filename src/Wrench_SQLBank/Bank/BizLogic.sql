@@ -132,3 +132,14 @@ SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 --#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
 UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#282@CDocument the files registered against documents, with their names ({0} further conditions, each beginning with AND, or nothing)
+SELECT * FROM (SELECT R.REGISTER_FILE_DTL_ID, R.ORDER_ID, R.FILE_PATH, R.IDOC_ID, R.FILE_ID, F.ORIGINAL_F_NAME FROM REGISTER_FILE_DETAILS R LEFT JOIN FILE_INDEX F ON F.FILE_ID = R.FILE_ID) R WHERE 1 = 1 {0}
+--#1025@CDocument updates a batch of files ({0} set statement, {1} BATCH_ID)
+UPDATE FILE_BATCH SET {0} WHERE BATCH_ID = {1}
+--#2046@CDocument drops the files of a batch ({0} BATCH_ID)
+DELETE FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}
+--#2047@CDocument drops a batch of files ({0} BATCH_ID)
+DELETE FROM FILE_BATCH WHERE BATCH_ID = {0}
+--#397@CDocument the object a file belongs to, with its revision and version: the document whose current file it is, else the object it is attached to ({0} IDOC_ID, {1} FILE_ID)
+SELECT IDOC_ID AS LINK_OBJECT_ID, INT_REV_NO AS LINK_OBJECT_INT_REV_NO, VERSION_NO AS LINK_OBJECT_VER_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1}
+UNION ALL SELECT LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO FROM DOC_INFO_ASSO WHERE FILE_ID = {1} AND NOT EXISTS (SELECT 1 FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1})

@@ -71,3 +71,17 @@ UPDATE FILE_INDEX SET ORIGINAL_F_NAME = '{1}' WHERE FILE_ID = {0}
 SELECT F.FILE_ID, F.FILE_TYPE, D.ORDER_ID FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}
 --#384 whether files of a type are linked in a project, so that renaming one would break its links ({0} ORDER_ID, {1} file type)
 SELECT EXTENSION FROM DOC_LINK_TYPES WHERE ALLOW_LINKING = 1 AND upper(EXTENSION) = upper('{1}') AND (ORDER_ID = {0} OR ORDER_ID IS NULL)
+--#2@CDocument.110 IS_OLD_REVISION: a revision of a document, its file, genealogy node and project, and whether it is an older revision than the current one ({0} IDOC_ID, {1} INT_REV_NO)
+SELECT 0 AS IS_OLD_REVISION, IDOC_ID, INT_REV_NO, FILE_ID, GENO_KEY, ORDER_ID FROM DOC_INFO WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+UNION ALL SELECT 1, R.IDOC_ID, R.INT_REV_NO, R.FILE_ID, R.GENO_KEY, R.ORDER_ID FROM DOC_INFO_REV R WHERE R.IDOC_ID = {0} AND R.INT_REV_NO = {1}
+AND NOT EXISTS (SELECT 1 FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND D.INT_REV_NO = {1})
+--#5@CDocument.110 UPDATE_UPLOAD_STATUS: the current revision of a document takes an uploaded file ({0} new FILE_ID, {1} IDOC_ID, {2} INT_REV_NO)
+UPDATE DOC_INFO SET FILE_ID = {0} WHERE IDOC_ID = {1} AND INT_REV_NO = {2}
+--#6@CDocument.110 UPDATE_UPLOAD_STATUS_FOR_OLD_REVISION: an older revision of a document takes an uploaded file ({0} new FILE_ID, {1} IDOC_ID, {2} INT_REV_NO)
+UPDATE DOC_INFO_REV SET FILE_ID = {0} WHERE IDOC_ID = {1} AND INT_REV_NO = {2}
+--#3@CDocument.110 UPDATE_FILE_INDEX_FOR_NEW_FILE_ID: the uploaded file is registered ({0} FILE_ID)
+UPDATE FILE_INDEX SET UPLOAD_STATUS = 2, STATUS = 4, REGISTERED_ON = getdate() WHERE FILE_ID = {0}
+--#4@CDocument.110 UPDATE_FILE_INDEX_FOR_OLD_FILE_ID: the uploaded file takes the type of the revision's placeholder file ({0} new FILE_ID, {1} old FILE_ID)
+UPDATE FILE_INDEX N SET DOC_TYPE = O.DOC_TYPE FROM FILE_INDEX O WHERE N.FILE_ID = {0} AND O.FILE_ID = {1}
+--#1@CDocument.110 DELETE_FILE_INDEX_FOR_OLD_FILE_ID: drops the revision's placeholder file ({0} old FILE_ID)
+DELETE FROM FILE_INDEX WHERE FILE_ID = {0}

@@ -1,0 +1,2 @@
+--#12 GetDocDataByIdocIds: documents of a list ({0} IDOC_IDs, comma separated)
+SELECT D.*, O.ORDER_NO, O.ORDER_DESCRIPTION FROM DOC_INFO D LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = D.ORDER_ID WHERE D.IDOC_ID IN ({0})

@@ -1,0 +1,2 @@
+--#1 GET_CHECKOUT_INFO: sets the check-out of a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
