@@ -1685,11 +1685,6 @@ CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID inte
 -- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.20) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
 ALTER TABLE CACHE_DETAILS ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS CACHE_TYPE integer, ADD COLUMN IF NOT EXISTS CACHE_ITEM_TYPE integer,
     ADD COLUMN IF NOT EXISTS CACHE_ITEM_ID varchar(200), ADD COLUMN IF NOT EXISTS CACHE_VALUE text;
--- A project's operation log (CProjects.LogOperation) and its counter (GetNextId OperationLog reads ORDER_COUNTER)
-CREATE TABLE IF NOT EXISTS ORDER_COUNTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
-CREATE TABLE IF NOT EXISTS ORDER_OPERATION_LOG (
-    OPERATION_ID bigint PRIMARY KEY, OPERATION_TYPE integer, OBJECT_TYPE integer, OBJECT_ID integer, LOGIN_NAME varchar(100), LOG_TIME timestamp,
-    DESCRIPTION text, REVISION_NO integer, IP_ADDRESS varchar(100));
 -- Jobs 27-29, documents: the servers' vaults and the credentials a server is reached with (CTools.GetServerRow), the file
 -- record's upload, check-out and location columns, the revisions (DOC_INFO_REV, the document's columns with the revision
 -- date) and versions (DOC_INFO_VER) of a document, and the file types that may be linked (DOC_LINK_TYPES; ORDER_ID NULL
@@ -1737,10 +1732,6 @@ ALTER TABLE LIVE_COMMENT_SESSION ADD COLUMN IF NOT EXISTS SESSION_NAME varchar(4
     ADD COLUMN IF NOT EXISTS VIEWER_TYPE_ID integer, ADD COLUMN IF NOT EXISTS REMARKS varchar(2000), ADD COLUMN IF NOT EXISTS SESSION_STATUS integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100), ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 CREATE TABLE IF NOT EXISTS LIVE_COMMENT_SESSION_FILES (SESSION_ID integer NOT NULL, FILE_ID integer NOT NULL, RELATED_IDOC_ID integer);
--- The addresses a project may be opened from (a range, or one address with no range end)
-CREATE TABLE IF NOT EXISTS ORDER_IP_ADDRESS (ORDER_IP_ADDRESS_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL);
-ALTER TABLE ORDER_IP_ADDRESS ADD COLUMN IF NOT EXISTS IP_ADDRESS_TYPE integer, ADD COLUMN IF NOT EXISTS IP_ADDRESS_START varchar(64),
-    ADD COLUMN IF NOT EXISTS IP_ADDRESS_END varchar(64), ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(400);
 -- Check-in: the versions a genealogy node keeps, the empty-file flag and revision remarks of a document, and the origins a file is shared with
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS NUMBER_OF_VERSIONS integer;
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS IS_EMPTY_FILE integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS REVISION_REMARKS varchar(2000);
