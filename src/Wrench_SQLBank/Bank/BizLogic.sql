@@ -203,6 +203,23 @@ DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
 SELECT WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
 --#1041@CMaster.88 sets {0} (a SET list) on team {1}
 UPDATE WF_TEAM_MST SET {0} WHERE WF_TEAM_ID = {1}
+--#269@CDocument the document and type of a file ({0} FILE_ID; IDOC_ID is empty for a file of no document)
+SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}
+--#1007@CDocument updates a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#282@CDocument the files registered against documents, with their names ({0} further conditions, each beginning with AND, or nothing)
+SELECT * FROM (SELECT R.REGISTER_FILE_DTL_ID, R.ORDER_ID, R.FILE_PATH, R.IDOC_ID, R.FILE_ID, F.ORIGINAL_F_NAME FROM REGISTER_FILE_DETAILS R LEFT JOIN FILE_INDEX F ON F.FILE_ID = R.FILE_ID) R WHERE 1 = 1 {0}
+--#1025@CDocument updates a batch of files ({0} set statement, {1} BATCH_ID)
+UPDATE FILE_BATCH SET {0} WHERE BATCH_ID = {1}
+--#2046@CDocument drops the files of a batch ({0} BATCH_ID)
+DELETE FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}
+--#2047@CDocument drops a batch of files ({0} BATCH_ID)
+DELETE FROM FILE_BATCH WHERE BATCH_ID = {0}
+--#397@CDocument the object a file belongs to, with its revision and version: the document whose current file it is, else the object it is attached to ({0} IDOC_ID, {1} FILE_ID)
+SELECT IDOC_ID AS LINK_OBJECT_ID, INT_REV_NO AS LINK_OBJECT_INT_REV_NO, VERSION_NO AS LINK_OBJECT_VER_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1}
+UNION ALL SELECT LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO FROM DOC_INFO_ASSO WHERE FILE_ID = {1} AND NOT EXISTS (SELECT 1 FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1})
 --#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
