@@ -1497,3 +1497,18 @@ CREATE TABLE WBS_TASK_RULES (
     ACT_START_DATE       timestamp,
     ACT_FINISH_DATE      timestamp
 );
+
+-- One-time passwords: the counters of their ids (GetNextId, one row) and the record of each code used (COREAPI #18, #19)
+CREATE TABLE IF NOT EXISTS COUNTERS_CONFIG (NEXT_OTP_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OTP_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OTP_DTL_ID integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS WRENCH_OTP_LOG (
+    OTP_LOG_ID           serial PRIMARY KEY,
+    LOG_TYPE             integer NOT NULL,
+    OTP_ID               integer NOT NULL,
+    OTP                  varchar(400),
+    OTP_COUNTER          integer,
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate()
+);
+-- Windows sign-in: the id CreateUser gives each Windows account of a user
+ALTER TABLE USER_AUTHENTICATION_DETAILS ADD COLUMN IF NOT EXISTS USER_AUTHENTICATION_ID integer;

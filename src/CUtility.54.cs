@@ -90,9 +90,9 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oDS, "AUTHENTICATION_TYPE", CEnumerator.DBManager.DataTypes.Integer, oGenerateOTP.AUTHENTICATION_TYPE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref oDS, "AUTHENTICATION_ID", CEnumerator.DBManager.DataTypes.String, oGenerateOTP.AUTHENTICATION_ID, CEnumerator.DBManager.DBOperators.Equal);
 
-                // Looks up any existing OTP row for the same object and authentication pair. Its
-                // presence decides whether the row is updated or newly inserted.
-                if (oDBManager.GetFieldValue("WRENCH_OTP", "OTP_ID", ref iOTPID, oDS) == CEnumerator.ReturnCode.Failed)
+                // Looks up any existing OTP row for the same object and authentication pair (none is
+                // no fault). Its presence decides whether the row is updated or newly inserted.
+                if (oDBManager.GetRowCount("WRENCH_OTP", "OTP_ID", oDS) > 0 && oDBManager.GetFieldValue("WRENCH_OTP", "OTP_ID", ref iOTPID, oDS) == CEnumerator.ReturnCode.Failed)
                 {
                     moBaton.Messages.Add(
                         CMsgManager.GetMessage(CEnumerator.Modules.COREAPI, (int)CEnumerator.Messages.Unable_to_get_OTP_ID, null),
@@ -105,7 +105,7 @@ namespace PelvaNix
                 CTools oTool = new CTools(ref moBaton);
                 // Creation time is taken to the minute. If parsing fails, dtCreatedOn stays at
                 // DateTime's default value.
-                DateTime.TryParse(oTool.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.yyyyMMddHHmmss), out dtCreatedOn);
+                DateTime.TryParseExact(oTool.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.yyyyMMddHHmmss), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtCreatedOn);
 
                 // An existing row keeps its OTP_ID. Only the code, counter, source, remarks and
                 // edit time change, and each new code is still added to WRENCH_OTP_DTL as history.
@@ -340,7 +340,7 @@ namespace PelvaNix
                 //Check OTP expiration date
                 //OTP expiration = OTP created on + 4 hours
                 CTools oTool = new CTools(ref moBaton);
-                DateTime.TryParse(oTool.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.yyyyMMddHHmmss), out dtCreatedOn);
+                DateTime.TryParseExact(oTool.GetDate(CEnumerator.TimeAccuracy.Minute, false, CEnumerator.Utilities.CustomDateFormat.yyyyMMddHHmmss), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtCreatedOn);
                 // If CREATED_ON cannot be parsed, the value stays at DateTime.MinValue, so the
                 // code is treated as expired.
                 DateTime.TryParse(oDSOTP.Tables[0].Rows[0]["CREATED_ON"].ToString(), out dtUnholdOn);

@@ -37,6 +37,8 @@ namespace Wrench_SQLBank
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
+        /// <summary>A column stepped by a whole number, the one expression a number column's value may be.</summary>
+        private static readonly Regex moCounterStep = new Regex(@"^\s*([A-Za-z_][A-Za-z0-9_]*)\s*([+-])\s*(\d+)\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -323,6 +325,11 @@ namespace Wrench_SQLBank
                     if (decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dNumber))
                     {
                         return dNumber.ToString(CultureInfo.InvariantCulture);
+                    }
+                    if (moCounterStep.IsMatch(sValue))
+                    {
+                        // A counter stepped in place ("OTP_COUNTER+1"), as the callers of GetSetStatement give it.
+                        return moCounterStep.Replace(sValue, "$1 $2 $3");
                     }
                     break;
                 case DBManager.DataTypes.Boolean:

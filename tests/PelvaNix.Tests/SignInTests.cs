@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
@@ -53,6 +57,60 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).Logout(sToken));
             oBaton = new CBaton();
             Assert.Equal(ReturnCode.Failure, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+        }
+
+        [Fact]
+        public void GuestSignsInOnceWithTheCodeOfTheirRegistration()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(15000), ref bIdle));
+            string sCode = TestSession.Unique("REG").Replace(" ", "-"), sOTP = null;
+            WrenchOTP oAsk = new WrenchOTP { AUTHENTICATION_ID = sCode, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = 7, OBJECT_ID = 15000, OTP_TYPE = 1, OTP_LENGTH = 6 };
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).GenerateOTP(oAsk, ref sOTP));
+
+            CBaton oGuest = new CBaton();
+            CAccessControl oAccess = new CAccessControl(ref oGuest);
+            List<BaseDataType> oCode = oAccess.GetOTP(TestSession.Request(null, ("REGISTRATION_CODE", sCode))).DataList["OTP"].Single();
+            Assert.Equal(sOTP, TestSession.Field(oCode, "OTP"));
+
+            GuestLoginRequest oLogin = new GuestLoginRequest { AUTHENTICATION_ID = sCode, AUTHENTICATION_KEY = sOTP, AUTHENTICATION_TYPE = 1 };
+            string sToken = (string)oAccess.GuestLogin(oLogin).DataList["LOGIN"][0].Single().Value;
+            CBaton oSession = new CBaton();
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oSession).ManageLogin(sToken, ref bIdle, true, Modules.None, SubModules.None, true));
+            Assert.True(oSession.bIsGuestLogin);
+            Assert.Equal(sCode, oSession.sGuestAuthenticationId);
+
+            Assert.Empty(oAccess.GuestLogin(oLogin).DataList["LOGIN"][0]);
+            Assert.Contains(oGuest.Messages, m => m.ToString().Contains("already been used"));
+        }
+
+        [Fact]
+        public void WindowsAndSamlSignInAreRefusedAtTheLicenceSeat()
+        {
+            CBaton oBaton = new CBaton();
+            CCryptography oCrypto = new CCryptography(ref oBaton);
+            string sLogin = TestSession.Unique("WIN").Replace(" ", "");
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID) VALUES ({0}, {0}, {1}, {2}) RETURNING USER_ID", sLogin, oCrypto.EncryptString("Pass@123"), sLogin + "@example.org");
+            TestSession.Query("INSERT INTO USER_AUTHENTICATION_DETAILS (USER_ID, LOGIN_NAME, WINDOWS_USER_NAME, DOMAIN_MACID) SELECT USER_ID, LOGIN_NAME, LOGIN_NAME, 'CORP' FROM USER_MSTR WHERE LOGIN_NAME = {0} RETURNING USER_ID", sLogin);
+            Func<string, WindowsLoginRequest> fnWindows = s => new WindowsLoginRequest
+            {
+                SERVER_ID = 1, WORKSTATION_ID = "127.0.0.1", WORKSTATION_NAME = "tests", DOMAIN = "CORP", DOMAIN_USER = sLogin,
+                HAND_SHAKE_CODE = oCrypto.EncryptString("CORP," + s + "," + DateTime.UtcNow.AddSeconds(-10).ToString("yyyy-MM-dd HH:mm:ss"))
+            };
+            CAccessControl oAccess = new CAccessControl(ref oBaton);
+            Assert.Equal(ReturnCode.Success, oAccess.AcceptPrivacyPolicy(fnWindows(sLogin)));
+
+            Assert.Empty(oAccess.WindowsLogin(fnWindows("someone-else")).DataList);
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("handshake code"));
+            oBaton.Messages.Clear();
+            Assert.Equal("", TestSession.Field(oAccess.WindowsLogin(fnWindows(sLogin)).DataList["LOGIN"][0], "TOKEN"));
+            Assert.Equal("No licence is available.", oBaton.Messages.Single().ToString());
+            oBaton.Messages.Clear();
+            SAMLLoginRequest oSaml = new SAMLLoginRequest { SERVER_ID = 1, WORKSTATION_ID = "127.0.0.1", WORKSTATION_NAME = "tests", TOKEN = "idp-token", HAND_SHAKE_CODE = oCrypto.EncryptString("idp-token"), IDENTITY = sLogin + "@example.org", IDENTITY_TYPE = 2 };
+            Assert.Equal("", TestSession.Field(oAccess.SAMLLogin(oSaml).DataList["LOGIN"][0], "TOKEN"));
+            Assert.Equal("No licence is available.", oBaton.Messages.Single().ToString());
+            Assert.Equal(0, Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM LOGIN_DETAILS WHERE LOGIN_NAME = {0}", sLogin)));
         }
     }
 }

@@ -51,3 +51,17 @@ WHERE (upper(LOGIN_NAME) = upper({0}) OR upper(EXT_MAIL_ID) = upper({0}) OR MOBI
 SELECT ORIGIN_ID, AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#319 the authentication settings of the system (CONFIG_DTL)
 SELECT AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG
+--#12 ValidateWindowsLogin: the user a Windows account ({0} domain, {1} user name) signs in as
+SELECT U.LOGIN_NAME, U.PASSWORD FROM USER_AUTHENTICATION_DETAILS A INNER JOIN USER_MSTR U ON U.USER_ID = A.USER_ID
+WHERE upper(A.DOMAIN_MACID) = upper({0}) AND upper(A.WINDOWS_USER_NAME) = upper({1}) AND isnull(U.IS_DELETED, 0) = 0
+--#20 ValidateSAMLLogin: the user whose e-mail address ({0}) the identity provider gives
+SELECT LOGIN_NAME, PASSWORD FROM USER_MSTR WHERE (upper(EXT_MAIL_ID) = upper({0}) OR upper(EMAIL_ADDRESS) = upper({0})) AND isnull(IS_DELETED, 0) = 0
+--#30 ValidateSAMLLogin: the user whose directory account ({0}, user name or domain\user name) the identity provider gives
+SELECT U.LOGIN_NAME, U.PASSWORD FROM USER_AUTHENTICATION_DETAILS A INNER JOIN USER_MSTR U ON U.USER_ID = A.USER_ID
+WHERE (upper(A.WINDOWS_USER_NAME) = upper({0}) OR upper(A.DOMAIN_MACID || '\' || A.WINDOWS_USER_NAME) = upper({0})) AND isnull(U.IS_DELETED, 0) = 0
+--#23 Login: the user and origin of a session ({0} login id)
+SELECT U.USER_ID, U.ORIGIN_ID FROM LOGIN_DETAILS LD INNER JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(LD.LOGIN_NAME) WHERE LD.LOGIN_ID = {0}
+--#1001 SAMLLogin: keeps the identity provider's token on a session ({0} the SET list, {1} login id)
+UPDATE LOGIN_DETAILS SET {0} WHERE LOGIN_ID = {1}
+--#1009 AcceptPrivacyPolicy: the user ({0} login name) accepts the privacy policy in force
+UPDATE USER_MSTR SET PRIVACY_POLICY_VERSION = (SELECT PRIVACY_POLICY_VERSION FROM SYS_CONFIG LIMIT 1) WHERE upper(LOGIN_NAME) = upper('{0}')

@@ -55,3 +55,6 @@ SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE
 WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#273 ValidateGenerateOTP: how many codes were handed out in the last hour for an authentication type ({0}), id ({1}) and object type ({2})
+SELECT COUNT(*) AS CNT FROM WRENCH_OTP_DTL D INNER JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
+WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
