@@ -1512,3 +1512,93 @@ CREATE TABLE IF NOT EXISTS WRENCH_OTP_LOG (
 );
 -- Windows sign-in: the id CreateUser gives each Windows account of a user
 ALTER TABLE USER_AUTHENTICATION_DETAILS ADD COLUMN IF NOT EXISTS USER_AUTHENTICATION_ID integer;
+-- User groups (CMaster.CreateUserGroupMaster/UpdateUserGroupMaster): kinds of group, server, calendar, self-registration, last edit
+ALTER TABLE USER_GROUP_MSTR ADD COLUMN IF NOT EXISTS IS_VEND integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS IS_PM integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS IS_CUST integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS IS_OU integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS SRV_ID integer, ADD COLUMN IF NOT EXISTS CALENDAR_ID integer,
+    ADD COLUMN IF NOT EXISTS ENABLE_SELF_REGISTRATION integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- The administrators of a user group (CMaster.ManageUsersInGroup's group admins)
+CREATE TABLE IF NOT EXISTS GROUP_ADMIN_USERS (
+    GROUP_CODE           integer NOT NULL,
+    USER_ID              integer NOT NULL,
+    LOGIN_NAME           varchar(100)
+);
+-- The external mail account of a user (CMaster.UpdateUser mirrors the user's external e-mail address into it)
+CREATE TABLE IF NOT EXISTS EXT_USER_ACCOUNTS (
+    USER_ID              integer NOT NULL,
+    EMAIL                varchar(200),
+    PASSWORD             varchar(400)
+);
+-- Passwords: the ones a user had (a new one must differ from the last DIFF_PREV_PASS_COUNT) and the stamp password
+CREATE TABLE IF NOT EXISTS USER_RECENT_PASSWORD (
+    SL_NO                integer NOT NULL,
+    LOGIN_NAME           varchar(100) NOT NULL,
+    PASSWORD             varchar(400),
+    USER_ID              integer,
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate()
+);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS DIFF_PREV_PASS_COUNT integer NOT NULL DEFAULT 3;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS STAMP_PASSWORD varchar(400);
+-- Users: who disabled them and when, the password of their external mail; the default user of an origin or user group
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DISABLED_BY integer, ADD COLUMN IF NOT EXISTS DISABLED_ON timestamp, ADD COLUMN IF NOT EXISTS EXT_MAIL_PWD varchar(400);
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS DEFAULT_USER_ID integer;
+ALTER TABLE USER_GROUP_MSTR ADD COLUMN IF NOT EXISTS DEFAULT_USER_ID integer;
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_USER_DISABLE_ID integer NOT NULL DEFAULT 1;   -- the numbers of users whose personal data was cleared
+ALTER TABLE USER_SETTINGS ADD COLUMN IF NOT EXISTS EXT_MAIL_PWD varchar(400);
+ALTER TABLE FILE_INDEX ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
+-- Bulk operations and their progress (CUtility.GetBulkOperationIdentifier, UpdateBulkOperation); ids from NEXT_BULK_OPERATION_ID
+CREATE TABLE IF NOT EXISTS BULK_OPERATIONS (
+    BULK_OPERATION_ID    integer PRIMARY KEY,
+    OBJECT_TYPE          integer,
+    OPERATION_ID         integer,
+    SUB_OPERATION_ID     integer,
+    BULK_OPERATION_CODE  varchar(100),
+    LOGIN_NAME           varchar(100),
+    TOTAL_COUNT          integer,
+    PROCESS_COUNT        integer,
+    PROCESS_STATUS       integer,
+    STATUS               integer,
+    FILE_ID              integer,
+    EXT_FILE_ID          integer,
+    REMARKS              varchar(4000),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
+    LAST_EDITED_ON       timestamp
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_BULK_OPERATION_ID integer NOT NULL DEFAULT 0;
+-- Operation logs of checklists and BOQs, as CChecklist and CBillOfQuantity write them (read by CUtility.GetObjectLogDetails)
+CREATE TABLE IF NOT EXISTS CHECKLIST_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY);
+ALTER TABLE CHECKLIST_OPERATION_LOG ADD COLUMN IF NOT EXISTS OPERATION_TYPE integer, ADD COLUMN IF NOT EXISTS CHECKLIST_ITEM_ID integer,
+    ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS USER_ID integer,
+    ADD COLUMN IF NOT EXISTS LOG_TIME timestamp, ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
+CREATE TABLE IF NOT EXISTS BOQ_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY);
+ALTER TABLE BOQ_OPERATION_LOG ADD COLUMN IF NOT EXISTS OPERATION_TYPE integer, ADD COLUMN IF NOT EXISTS BOQ_ID integer, ADD COLUMN IF NOT EXISTS BOQ_ITEM_ID integer,
+    ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS USER_ID integer, ADD COLUMN IF NOT EXISTS LOG_TIME timestamp,
+    ADD COLUMN IF NOT EXISTS LOG_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
+-- Personal settings of a user (CUtility.ManagePersonalSettings): kept on the user, the tracking of sent mail beside it
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ASSIGNED_DOC_CHECK_OUT_MODE integer, ADD COLUMN IF NOT EXISTS DEFAULT_CHECK_OUT_PATH varchar(1000),
+    ADD COLUMN IF NOT EXISTS DEFAULT_COPY_OUT_PATH varchar(1000), ADD COLUMN IF NOT EXISTS PERSONALFOLDER_SETTINGS integer,
+    ADD COLUMN IF NOT EXISTS XREF_GENO_KEY integer, ADD COLUMN IF NOT EXISTS XREF_SHT_SIZE integer, ADD COLUMN IF NOT EXISTS LOCAL_FILE_DELETION integer,
+    ADD COLUMN IF NOT EXISTS ON_ADDING_DELETE_LOCAL_FILE integer, ADD COLUMN IF NOT EXISTS ATTACH_TRANSMITTAL_REPORT integer,
+    ADD COLUMN IF NOT EXISTS NO_TIME_LOGS integer, ADD COLUMN IF NOT EXISTS MYDOC_DISPLAY_COUNT integer, ADD COLUMN IF NOT EXISTS AUTO_ARCHIVAL_DAYS integer,
+    ADD COLUMN IF NOT EXISTS AUTO_REFRESH_WS integer, ADD COLUMN IF NOT EXISTS EXT_MAIL_EXPIRY_DAYS integer, ADD COLUMN IF NOT EXISTS AUTO_MAIL_DEL_DAYS integer,
+    ADD COLUMN IF NOT EXISTS STARTUP_MODULE integer, ADD COLUMN IF NOT EXISTS ALERT_INTERVAL integer, ADD COLUMN IF NOT EXISTS WIND_ENABLED integer,
+    ADD COLUMN IF NOT EXISTS DEFAULT_SERVER_ID integer;
+CREATE TABLE IF NOT EXISTS USER_PERSONAL_SETTINGS (
+    LOGIN_NAME           varchar(100) NOT NULL,
+    TRACK_MAIL           integer,
+    PROMPT_TRACK_MAIL    integer
+);
+-- The menus a user or group has on a folder (copied by CUtility.CopyPasteSFMenus); ids from NEXT_MENU_SETTINGS_ID
+CREATE TABLE IF NOT EXISTS MENU_SETTINGS (
+    MENU_SETTINGS_ID     integer PRIMARY KEY,
+    LOGIN_NAME           varchar(100),
+    GROUP_ID             integer,
+    MENU_ID              integer,
+    MENU_ORDER           integer,
+    PRIMARY_PIN          integer,
+    SETTINGS_TYPE        integer,
+    OBJECT_ID            integer
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_MENU_SETTINGS_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_EMAIL_ADDRESS_ID integer NOT NULL DEFAULT 0;   -- address book entries (CUtility.ManageAddressBook)

@@ -419,8 +419,8 @@ namespace PelvaNix
 
 				// A user named as DEFAULT_USER_ID of an origin cannot be disabled. A found name
 				// blocks the disable and is shown in the message. An empty name means the user is
-				// not a default user of any origin.
-				if (oDBManager.GetFieldValue<string>("ORIGIN", "ORIGIN_NAME", ref sOriginName, dsData) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
+				// not a default user of any origin, as does no origin at all (no row is no fault).
+				if (oDBManager.GetRowCount("ORIGIN", "ORIGIN_ID", dsData) > 0 && oDBManager.GetFieldValue<string>("ORIGIN", "ORIGIN_NAME", ref sOriginName, dsData) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
 				{
 					bValidation = false;
 					moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.KernalAccessManager, 46, null, 1));

@@ -786,7 +786,7 @@ namespace Wrench_Shared
             kDocRev = 745,
             kDocument = 746,
             kEditor = 747,
-            KernalAccessManager = 748,
+            KernalAccessManager = Master,
             KernelAuthManager = 749,
             KEYMGMT = 750,
             kMessageBank = 751,

@@ -696,16 +696,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>Name of the input sheet of email addresses to add.</summary>
-        public const string SHEET_INPUT_ADD_EMAIL_ADDRESS = "SHEET_INPUT_ADD_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_ADD_EMAIL_ADDRESS = "INPUT_ADD_EMAIL_ADDRESS";
 
         /// <summary>Name of the main sheet of the input.</summary>
-        public const string SHEET_INPUT_MAIN = "SHEET_INPUT_MAIN";
+        public const string SHEET_INPUT_MAIN = "INPUT_MAIN";
 
         /// <summary>Name of the input sheet of email addresses to remove.</summary>
-        public const string SHEET_INPUT_REMOVE_EMAIL_ADDRESS = "SHEET_INPUT_REMOVE_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_REMOVE_EMAIL_ADDRESS = "INPUT_REMOVE_EMAIL_ADDRESS";
 
         /// <summary>Name of the input sheet of email addresses to update.</summary>
-        public const string SHEET_INPUT_UPDATE_EMAIL_ADDRESS = "SHEET_INPUT_UPDATE_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_UPDATE_EMAIL_ADDRESS = "INPUT_UPDATE_EMAIL_ADDRESS";
 
         /// <summary>SheetMetal values as the callers name them; spellings of one name are aliases.</summary>
         public enum SheetMetal

@@ -478,7 +478,7 @@ namespace Wrench_Shared
         /// <summary>TelbeBexMessage values as the callers name them; spellings of one name are aliases.</summary>
         public enum TelbeBexMessage
         {
-            INSUFFICIENT_INPUT_PARAMETERS = 1,
+            INSUFFICIENT_INPUT_PARAMETERS = 5,
         }
 
         /// <summary>Template groups the enums below.</summary>

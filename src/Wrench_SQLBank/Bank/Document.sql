@@ -26,3 +26,5 @@ SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYP
 --#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
 SELECT R.RECIPIENTS AS EMAIL_ADDRESS FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE R.CORR_ID = {0}
 AND NOT EXISTS (SELECT 1 FROM EMAIL_ADDRESS_BOOK_MST B WHERE B.OBJECT_TYPE = 20 AND B.OBJECT_ID = '{1}' AND upper(B.EMAIL_ADDRESS) = upper(R.RECIPIENTS))
+--#7 GET_FILE_PROPERTIES: the stored properties of file {0}
+SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}

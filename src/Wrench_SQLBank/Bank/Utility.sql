@@ -1,2 +1,4 @@
 --#59 fn_GetActivityLimitInfo: the time limits of activity {0}, per discipline
 SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, TIME_SPAN_TO FROM TSHT_ACTIVITY_LIMITS WHERE ACTIVITY_ID = {0}
+--#399 CopyPasteSFMenus: the menu settings of a folder ({0} folder id), which are copied to another folder
+SELECT MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE, OBJECT_ID FROM MENU_SETTINGS WHERE OBJECT_ID = {0} ORDER BY MENU_ORDER

@@ -1,0 +1,6 @@
+--#2065 ManageAddressBook: removes an address ({2}) from the address book of an object ({0} type, {1} id)
+DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0} AND OBJECT_ID = '{1}' AND upper(EMAIL_ADDRESS) = upper('{2}')
+--#2056 ManageAddressBook: removes address book entry {0}
+DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE EMAIL_ADDRESS_ID = {0}
+--#1026 ManageAddressBook: sets ({0} the SET list) address book entry {1}
+UPDATE EMAIL_ADDRESS_BOOK_MST SET {0} WHERE EMAIL_ADDRESS_ID = {1}
