@@ -145,7 +145,8 @@ namespace PelvaNix
                 }
                 dsPrimaryGroup = new DataSet(); //Get primary Group LIst
                 CSQLManager.MakeParm(ref dsPrimaryGroup, "USER_ID", CEnumerator.DBManager.DataTypes.BigInt, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "IS_PRIMARY", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
+                CSQLManager.MakeParm(ref dsPrimaryGroup, "IS_PRIMARY", CEnumerator.DBManager.DataTypes.BigInt, "1", CEnumerator.DBManager.DBOperators.Equal);
+                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "GROUP_CODE", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                     return CEnumerator.ReturnCode.ErrorWithMsg;
@@ -194,7 +195,8 @@ namespace PelvaNix
                                 //Get Details of Group Memeber
                                 dsPrimaryGroup = new DataSet();
                                 CSQLManager.MakeParm(ref dsPrimaryGroup, "USER_ID", CEnumerator.DBManager.DataTypes.BigInt, lUIObjectLinks[i].OBJECT_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "IS_PRIMARY", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
+                                CSQLManager.MakeParm(ref dsPrimaryGroup, "IS_PRIMARY", CEnumerator.DBManager.DataTypes.BigInt, "1", CEnumerator.DBManager.DBOperators.Equal);
+                                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "GROUP_CODE", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                                     return CEnumerator.ReturnCode.ErrorWithMsg;
@@ -226,7 +228,8 @@ namespace PelvaNix
                                 //Get Details of Group Memeber
                                 dsPrimaryGroup = new DataSet();
                                 CSQLManager.MakeParm(ref dsPrimaryGroup, "USER_ID", CEnumerator.DBManager.DataTypes.BigInt, lUIObjectLinks[i].OBJECT_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "IS_PRIMARY", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
+                                CSQLManager.MakeParm(ref dsPrimaryGroup, "IS_PRIMARY", CEnumerator.DBManager.DataTypes.BigInt, "1", CEnumerator.DBManager.DBOperators.Equal);
+                                if (oDB.GetFieldValue<Int32>("USERS_IN_GROUP", "GROUP_CODE", ref lGroupId, dsPrimaryGroup) != CEnumerator.ReturnCode.SuccessWithData)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                                     return CEnumerator.ReturnCode.ErrorWithMsg;

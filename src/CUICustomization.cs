@@ -421,6 +421,8 @@ namespace PelvaNix
                     oUIs.uiObjectLinks = new List<UIObjectLinks>();
                     oUIs.uiObjectLinks.Add(new UIObjectLinks()
                     {
+                        OBJECT_ID = oCustomUI.uiObjectLinks.OBJECT_ID,
+                        OBJECT_TYPE = oCustomUI.uiObjectLinks.OBJECT_TYPE,
                         PARENT_OBJECT_ID = oCustomUI.uiObjectLinks.PARENT_OBJECT_ID,
                         PARENT_OBJECT_TYPE = oCustomUI.uiObjectLinks.PARENT_OBJECT_TYPE,
                         IS_DEFAULT = oCustomUI.uiObjectLinks.IS_DEFAULT,

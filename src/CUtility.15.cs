@@ -653,6 +653,8 @@ namespace PelvaNix
 
                         break;
 
+                    case Wrench_Shared.CEnumerator.Objects.None:     // the general links, as the callers ask for them
+                    case Wrench_Shared.CEnumerator.Objects.NotSet:
                     case Wrench_Shared.CEnumerator.Objects.WEBPAGES:
                         oTools.AddInputDataColumn(ref oDtbReturn, "INTERNAL_ATOM_URL", Wrench_Shared.CEnumerator.DBManager.DataTypes.eText,
                                       true, false, null, null, null, false, false, 0);

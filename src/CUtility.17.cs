@@ -258,6 +258,7 @@ namespace PelvaNix
                         // The row is created from the table's schema but is only attached at the
                         // end of the iteration. A continue before that point discards it.
                         oDrNewRow = oDtOutput.NewRow();
+                        oDrNewRow["PROCESS_ID"] = iCounter + 1;   // the key of the output table, one row an object
 
                         switch (eObjectType)
                         {

@@ -503,7 +503,7 @@ namespace PelvaNix
 							{
 								//Fetching link ids
 								case (int)CEnumerator.F_LINK.CONDITION_LINK_ID:
-									sLinkId = oDsLinkFilter.Tables["INPUT_MAIN"].Rows[i]["VALUE"].ToString();
+									sLinkId = (sLinkId.Length > 0 ? sLinkId + "," : "") + oDsLinkFilter.Tables["INPUT_MAIN"].Rows[i]["VALUE"].ToString();
 									break;
 								//Fetching filter condition regarding , Created by me
 								case (int)CEnumerator.F_LINK.CONDITION_CREATED_BY_ME:

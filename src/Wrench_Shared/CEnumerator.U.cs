@@ -14,7 +14,7 @@ namespace Wrench_Shared
         /// <summary>UIAccessibility values as the callers name them; spellings of one name are aliases.</summary>
         public enum UIAccessibility
         {
-            PRIVATE = 1,
+            PRIVATE = 2,
         }
 
         /// <summary>UICustomization groups the enums below.</summary>

@@ -465,6 +465,8 @@ namespace Wrench_Shared
             /// <summary>ViewType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ViewType
             {
+                UTILITY_GRID_VIEW = CEnumerator.ViewTypes.UTILITY_GRID_VIEW,
+                UTILITY_TABLE_SCHEMA = CEnumerator.ViewTypes.UTILITY_TABLE_SCHEMA,
             }
             /// <summary>ViewUsage values as the callers name them; spellings of one name are aliases.</summary>
             public enum ViewUsage

@@ -202,7 +202,7 @@ namespace Wrench_Shared
         public CMessage Add(CMessage messages, string MessageLocation, int subObjectID, int subObjectCode, string inserts, ReturnCode returnCode,
                             List<SubObject> subObjects)
         {
-            return Add(messages, MessageLocation, subObjectID, subObjectCode, inserts, returnCode: returnCode, subObjects: subObjects);
+            return Add(messages, MessageLocation, subObjectID, subObjectCode, inserts, 1, null, MessageType.Error, null, returnCode, subObjects);
         }
 
         /// <summary>Adds a placed message (the form with time stamp, source, warp and clone).</summary>
@@ -221,13 +221,13 @@ namespace Wrench_Shared
         /// <summary>Adds a message from a source with a return code.</summary>
         public CMessage Add(CMessage messages, string MessageLocation, ReturnCode returnCode)
         {
-            return Add(messages, MessageLocation, returnCode: returnCode);
+            return Add(messages, MessageLocation, CMessage.UNASSIGNED, CMessage.UNASSIGNED, "", 1, null, MessageType.Error, null, returnCode, null);
         }
 
         /// <summary>Adds a placed message of a given type.</summary>
         public CMessage Add(CMessage messages, string MessageLocation, int MessageLine, int MessageColumn, string Terminator, MessageType MessageType)
         {
-            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, MessageType: MessageType);
+            return Add(messages, MessageLocation, MessageLine, MessageColumn, Terminator, 1, null, MessageType, null, ReturnCode.Failure, null);
         }
 
         /// <summary>Adds a placed message whose object type is given as an enum member.</summary>

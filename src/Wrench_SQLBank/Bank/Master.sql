@@ -141,3 +141,17 @@ UPDATE TSHT_TIME_LOGS SET GROUP_CODE = NULL WHERE GROUP_CODE = {0}
 DELETE FROM GROUP_ADMIN_USERS WHERE GROUP_CODE = {0}
 --#2@CUtility.25 ValidateManagePersonalSettings: the user of a login name ({0}) with the passwords it has
 SELECT USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, STAMP_PASSWORD FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2113 RemoveUserGroupMaster: the views published to user group {0}
+DELETE FROM VIEW_PUBLISH WHERE GROUP_CODE = {0}
+--#2115 RemoveUserGroupMaster: the menus of user group {0} on folders
+DELETE FROM MENU_SETTINGS WHERE GROUP_ID = {0}
+--#2116 RemoveUserGroupMaster: the screens linked to user group {0} (object type 52)
+DELETE FROM UI_OBJECT_LINKS WHERE OBJECT_TYPE = 52 AND OBJECT_ID = {0}
+--#2117 RemoveUserGroupMaster: the properties kept from user group {0}
+DELETE FROM PROPERTY_USER_GROUP_RESTRICTED_LIST WHERE GROUP_CODE = {0}
+--#2118 RemoveUserGroupMaster: the users who have user group {0} besides their primary group
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0} AND IS_PRIMARY = 0
+--#2119 RemoveUserGroupMaster: the users of user group {0}
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0}
+--#2120 RemoveUserGroupMaster: user group {0}
+DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}

@@ -9,3 +9,5 @@ SELECT FOLDER_ID, OBJECT_TYPE, OBJECT_SUB_TYPE FROM PERSONAL_FOLDER WHERE FOLDER
 --#19 SQLValidateUserParentFolder: the folder ({0}) when the user ({1}) owns it or it is published to the user
 SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = {0} AND (CREATED_USER_ID = {1}
     OR FOLDER_ID IN (SELECT FOLDER_ID FROM PERSONAL_FOLDER_PUBLISH WHERE OBJECT_ID = {1} AND CAN_MANAGE = 1))
+--#20188 GetParentFolderAccessUserDtls: the users who reach published folders through the user group {0} they are in
+SELECT DISTINCT USER_ID FROM USERS_IN_GROUP WHERE GROUP_CODE = {0}

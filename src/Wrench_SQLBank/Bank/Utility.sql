@@ -2,3 +2,34 @@
 SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, TIME_SPAN_TO FROM TSHT_ACTIVITY_LIMITS WHERE ACTIVITY_ID = {0}
 --#399 CopyPasteSFMenus: the menu settings of a folder ({0} folder id), which are copied to another folder
 SELECT MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE, OBJECT_ID FROM MENU_SETTINGS WHERE OBJECT_ID = {0} ORDER BY MENU_ORDER
+--#1@CUtility.7 GET_VIEW_INFO: the stored view {0}
+SELECT VIEW_ID, VIEW_NAME, FILE_ID, ACCESSIBILITY, MODULE, OBJECT_TYPE, VIEW_TYPE, IS_MODULE_DEFAULT, USAGE, OBJECT_SUB_CATEGORY, CREATED_BY FROM VIEW_HEADER WHERE VIEW_ID = {0}
+--#2@CUtility.7 DELETE_VIEW_USER_DEFAULTS_FOR_VIEW_ID: the users' defaults of view {0}
+DELETE FROM VIEW_USER_DEFAULTS WHERE VIEW_ID = {0}
+--#3@CUtility.7 DELETE_VIEW_VISIBILITIES_FOR_VIEW_ID: who sees view {0}
+DELETE FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0}
+--#4@CUtility.7 UPDATE_VIEW_NONDEFAULT_EXCEPT_NEW_VIEW: no view of module {0} and object type {1} stays the module default (the view being saved takes it after)
+UPDATE VIEW_HEADER SET IS_MODULE_DEFAULT = 0 WHERE MODULE = {0} AND OBJECT_TYPE = {1}
+--#5@CUtility.7 UPDATE_VIEWS: sets ({0} the SET list) view {1}
+UPDATE VIEW_HEADER SET {0} WHERE VIEW_ID = {1}
+--#1@CUtility.71 UTILITY_REMOVELINK_VALIDATE: the link {0} and who made it
+SELECT LINK_ID, CREATED_BY, OBJECT_TYPE FROM LINK_HDR WHERE LINK_ID = {0}
+--#20179 RemoveLink: the objects link {0} shares
+DELETE FROM LINK_OBJECTS WHERE LINK_ID = {0}
+--#20180 RemoveLink: the files of the objects link {0} shares
+DELETE FROM LINK_OBJECT_ATTACHMENTS WHERE LINK_ID = {0}
+--#20181 RemoveLink: the distribution options of link {0}
+DELETE FROM LINK_OBJECT_DIST_OPTIONS WHERE LINK_ID = {0}
+--#20182 RemoveLink: who opened link {0}
+DELETE FROM LINK_ACCESS_DTLS WHERE LINK_ID = {0}
+--#20183 RemoveLink: the one-time passwords sent for link {0}
+DELETE FROM LINK_OTP_DTLS WHERE LINK_ID = {0}
+--#20184 RemoveLink: link {0}
+DELETE FROM LINK_HDR WHERE LINK_ID = {0}
+--#389@CUtility.61 ReadQRCode: the order of the documents a code may name, the latest version first ({0} their condition, given before)
+ORDER BY VERSION_NO DESC
+--#386@CUtility.61 ReadQRCode: the documents a code may name (object type 216), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
+SELECT 216 AS OBJECT_TYPE, D.IDOC_ID AS OBJECT_ID, isnull(D.INT_REV_NO, 0) AS REVISION_NO, isnull(D.VERSION_NO, 0) AS VERSION_NO, D.DOC_NO, D.SHEET_NO, D.DOC_DESCRIPTION, D.ORDER_ID, D.FILE_ID
+FROM DOC_INFO D {0} {1}
+--#387@CUtility.61 ReadQRCode: the objects of a query ({0}) that match the fields of a code ({1})
+SELECT * FROM ({0}) Q WHERE {1}
