@@ -84,5 +84,71 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
             Assert.Equal(1, Query("SELECT UI_ID FROM UI_MASTER WHERE UI_DESCRIPTION LIKE {0}", "%" + sDescription).Rows.Count);
         }
+
+        [Fact]
+        public void ScreenIsChangedLinkedListedForItsGroupAndRemoved()
+        {
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ('K.SCREENS', 'Screens user') RETURNING USER_ID");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME, IS_PRIMARY) SELECT 15600, USER_ID, LOGIN_NAME, 1 FROM USER_MSTR WHERE LOGIN_NAME = 'K.SCREENS' RETURNING USER_ID");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(UserTests.OpenAs(15600, "K.SCREENS"), ref bIdle));
+            CUICustomization oCustomization = new CUICustomization(ref oBaton);
+            int iParent = SystemScreen(1560000);
+            string sDescription = Unique("Mine");
+            CustomUI oScreen = Screen(iParent, sDescription);
+            oScreen.uiObjectLinks.IS_DEFAULT = "0";
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(oScreen));
+            int iUIId = Convert.ToInt32(Scalar("SELECT UI_ID FROM UI_MASTER WHERE UI_DESCRIPTION = {0}", sDescription));
+            Assert.Equal(5, Convert.ToInt32(Scalar("SELECT OBJECT_TYPE FROM UI_OBJECT_LINKS WHERE UI_ID = {0}", iUIId.ToString())));
+
+            CustomUI oChange = new CustomUI { uiHeaderInfo = new UiHeaderInfo { OPERATION_ID = (int)UICustomization.Operations.Update, UI_ID = iUIId, STATUS = "0" } };
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(oChange));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT STATUS FROM UI_MASTER WHERE UI_ID = {0}", iUIId.ToString())));
+            oChange.uiHeaderInfo.STATUS = "1";
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(oChange));
+            UIs oLinks = new UIs { UI_ID = iUIId, uiObjectLinks = new List<UIObjectLinks> { new UIObjectLinks { OPERATION_ID = (int)UICustomization.Operations.Create, OBJECT_TYPE = 52, OBJECT_ID = 15600, IS_DEFAULT = "0", STATUS = 1 } } };
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageUIObjectLInks(oLinks));
+
+            DataResponse oList = new DataResponse();
+            Assert.Equal(ReturnCode.Success, oCustomization.GetUIList(Request(null, ("OBJECT_TYPE", 5)), ref oList));
+            Assert.Contains(oList.DataList.Values.Single(), r => Convert.ToInt32(Field(r, "UI_ID")) == iUIId);
+
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(new CustomUI { uiHeaderInfo = new UiHeaderInfo { OPERATION_ID = (int)UICustomization.Operations.Remove, UI_ID = iUIId } }));
+            Assert.Null(Scalar("SELECT UI_ID FROM UI_MASTER WHERE UI_ID = {0}", iUIId.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oCustomization.ManageCustomUI(new CustomUI { uiHeaderInfo = new UiHeaderInfo { OPERATION_ID = (int)UICustomization.Operations.Remove, UI_ID = iUIId } }));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The screen does not exist.");
+        }
+
+        [Fact]
+        public void SavedViewsAreMadeRenamedAndDeleted()
+        {
+            CUICustomization oSession = SignedIn(15601, out CBaton oBaton);
+            CUtility oUtility = new CUtility(ref oBaton);
+            string sName = Unique("View");
+            Func<string, int, DataSet> fnView = (s, iType) =>
+            {
+                DataSet oView = oUtility.GetSchemaCreateView();
+                oView.Tables["INPUT_MAIN"].Rows.Add(1, s, null, 1, (int)CEnumerator.Modules.Document, (int)CEnumerator.Objects.DOCUMENT, iType, 0, 1, null);
+                return oView;
+            };
+            Assert.Equal(ReturnCode.Success, oUtility.CreateView(fnView(sName, 1)));
+            Assert.Equal(ReturnCode.Success, oUtility.CreateView(fnView(sName + " 2", 2)));
+            int iView = Convert.ToInt32(Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_NAME = {0}", sName));
+            Assert.NotEqual(ReturnCode.Success, oUtility.CreateView(fnView(sName + " 3", 99)));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The type of the view is not valid.");
+
+            DataSet oRename = oUtility.GetSchemaUpdateView();
+            DataRow oRow = oRename.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["VIEW_ID"] = iView; oRow["VIEW_NAME"] = sName + " renamed";
+            oRename.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.Equal(ReturnCode.Success, oUtility.UpdateView(oRename));
+            Assert.Equal(sName + " renamed", Scalar("SELECT VIEW_NAME FROM VIEW_HEADER WHERE VIEW_ID = {0}", iView.ToString()));
+
+            DataSet oDelete = oUtility.GetSchemaDeleteView();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iView);
+            Assert.Equal(ReturnCode.Success, oUtility.DeleteView(oDelete));
+            Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_ID = {0}", iView.ToString()));
+        }
     }
 }

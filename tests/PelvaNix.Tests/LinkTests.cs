@@ -14,6 +14,17 @@ namespace PelvaNix.Tests
     /// <summary>Job 7: links that share documents, made and read back through CUtility as the host calls it.</summary>
     public class LinkTests
     {
+        /// <summary>
+        /// Links are URL- and HTML-encoded through System.Web. Under Mono its encoder, looked up first, reads a web
+        /// configuration this test host lacks and in doing so replaces the test assembly's configuration (the
+        /// connection string and key go); a service host has its configuration. The tests give it the default encoder.
+        /// </summary>
+        static LinkTests()
+        {
+            System.Type oEncoder = System.Type.GetType("System.Web.Util.HttpEncoder, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+            oEncoder.GetProperty("Current").SetValue(null, System.Activator.CreateInstance(oEncoder));
+        }
+
         private static CUtility SignedIn(int iLoginId, out CBaton oBaton)
         {
             oBaton = new CBaton();
@@ -99,6 +110,59 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("more than once"));
 
             Assert.Equal(iBefore, LinkCount());
+        }
+
+        [Fact]
+        public void LinksAreListedTogetherGivenURLsAndRemoved()
+        {
+            CUtility oUtility = SignedIn(15700, out CBaton oBaton);
+            int[] aiLinks = new[] { 1570001, 1570002 }.Select(iDocument =>
+            {
+                DataSet oInput = DocumentLinkInput(oUtility, new[] { iDocument }, 0, 1);
+                Assert.Equal(ReturnCode.Success, oUtility.ManageLink(Link.Operations.CREATE_LINK, ref oInput));
+                return (int)oInput.Tables["INPUT_MAIN"].Rows[0]["LINK_ID"];
+            }).ToArray();
+            DataSet oFilter = new DataSet();
+            DataTable oMain = oFilter.Tables.Add("INPUT_MAIN");
+            oMain.Columns.Add("CONDITION");
+            oMain.Columns.Add("VALUE");
+            foreach (int iLink in aiLinks)
+            {
+                oMain.Rows.Add(((int)CEnumerator.F_LINK.CONDITION_LINK_ID).ToString(), iLink.ToString());
+            }
+            DataSet oList = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GetLinkList(null, oFilter, false, ref oList));
+            Assert.Equal(aiLinks, oList.Tables[0].Rows.Cast<DataRow>().Select(r => System.Convert.ToInt32(r["LINK_ID"])).OrderBy(i => i));
+
+            DataSet oURLs = null;
+            Assert.Equal(ReturnCode.Success, oUtility.CreateLinkURL(aiLinks, ref oURLs));
+            Assert.All(oURLs.Tables["ATOM_LINK_URL"].Rows.Cast<DataRow>(), r => Assert.StartsWith("http://localhost:8080/Guest/DownloadDocs?token=", r["EXT_URL"].ToString()));
+
+            DataSet oRemove = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GetInputSchemaManageLink(Link.Operations.REMOVE_LINK, ref oRemove));
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, aiLinks[0]);
+            Assert.Equal(ReturnCode.Success, oUtility.ManageLink(Link.Operations.REMOVE_LINK, ref oRemove));
+            Assert.Equal(1, TestSession.Query("SELECT LINK_ID FROM LINK_HDR WHERE LINK_ID IN ({0}, {1})", aiLinks[0].ToString(), aiLinks[1].ToString()).Rows.Count);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageLink(Link.Operations.REMOVE_LINK, ref oRemove));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The link does not exist.");
+        }
+
+        [Fact]
+        public void DocumentGetsAWebLinkAndAQRCodeThatIsReadBack()
+        {
+            CUtility oUtility = SignedIn(15701, out CBaton oBaton);
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, FILE_ID, DOC_TYPE, INT_REV_NO, VERSION_NO, DOC_NO) VALUES (1570101, 1570201, 1, 0, 1, 'DOC-L-1') RETURNING IDOC_ID");
+            DataTable oLinks = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GenerateWebLink(new[] { 1570101 }, Objects.Documents, ref oLinks));
+            Assert.Contains("DocumentDetails/DisplayDocumentDetails?DocumentID=", oLinks.Rows.Cast<DataRow>().Single()["INTERNAL_ATOM_URL"].ToString());
+
+            string sCode = null;
+            Wrench_DataContract.Master.QRCode oCode = new Wrench_DataContract.Master.QRCode { OBJECT_TYPE = (int)Objects.DOCUMENT, OBJECT_ID = 1570101, INT_REV_NO = 0, INT_VER_NO = 1 };
+            Assert.Equal(ReturnCode.Success, oUtility.GenerateQRCode(oCode, ref sCode));
+            DataResponse oRead = oUtility.ReadQRCode(TestSession.Request(null, ("QR_CODE", sCode)));
+            Assert.Equal("DOC-L-1", TestSession.Field(oRead.DataList["OBJECT_INFO"].Single(), "DOC_NO"));
+            Assert.Empty(oUtility.ReadQRCode(TestSession.Request(null, ("QR_CODE", sCode.Replace("SYSTEM_ID:1", "SYSTEM_ID:9")))).DataList);
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The QR code was made by another installation.");
         }
     }
 }

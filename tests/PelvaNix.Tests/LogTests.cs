@@ -60,5 +60,53 @@ namespace PelvaNix.Tests
             ProcessResponse oResponse = new GateWay.CReports().OperationLogReport(new ReportOperationLogRequest { Token = TestSession.Open(9221), reportOperationLogs = new List<ReportOperationLog> { oLog } });
             Assert.Equal("Administrator", LoggedRow(Assert.Single(oResponse.ObjectInfo).ObjectId)["USER_NAME"]);
         }
+
+        private static CUtility SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return new CUtility(ref oBaton);
+        }
+
+        [Fact]
+        public void BulkOperationsAreFollowedFromStartToProgressAndListed()
+        {
+            CUtility oUtility = SignedIn(15400);
+            int iFirst = -1, iSecond = -1;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationIdentifier(CEnumerator.Objects.DOCUMENT, 3, ref iFirst));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationIdentifier(CEnumerator.Objects.DOCUMENT, 4, ref iSecond));
+            DataSet oProgress = oUtility.GetSchemaBulkOperation();
+            DataRow oRow = oProgress.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["BULK_OPERATION_ID"] = iFirst; oRow["TOTAL_COUNT"] = 10; oRow["PROCESS_COUNT"] = 4; oRow["REMARKS"] = "4 of 10 done";
+            oProgress.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.UpdateBulkOperation(oProgress));
+
+            DataSet oDetails = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationDetails(iFirst, ref oDetails));
+            Assert.Equal(new object[] { 10, 4, "4 of 10 done", "ADMIN" },
+                         new[] { "TOTAL_COUNT", "PROCESS_COUNT", "REMARKS", "LOGIN_NAME" }.Select(c => oDetails.Tables[0].Rows[0][c]).ToArray());
+            DataSet oList = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationList("BULK_OPERATION_ID IN (" + iFirst + ", " + iSecond + ")", ref oList));
+            Assert.Equal(new[] { iSecond, iFirst }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => (int)r["BULK_OPERATION_ID"]));
+
+            oProgress.Tables["INPUT_MAIN"].Rows[0]["BULK_OPERATION_ID"] = System.DBNull.Value;
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oUtility.UpdateBulkOperation(oProgress));
+        }
+
+        [Fact]
+        public void OperationLogsOfAUserAndOfAChecklistAreReadBack()
+        {
+            CUtility oUtility = SignedIn(15401);
+            TestSession.Query("INSERT INTO MASTER_OPERATION_LOG (OPERATION_LOG_ID, OPERATION_TYPE, MASTER_ID, OBJECT_ID, USER_ID, LOG_TIME, DESCRIPTION) VALUES (15401, 1, 88, 15401, 1, '2099-01-01', 'Made user L') RETURNING OPERATION_LOG_ID");
+            TestSession.Query("INSERT INTO CHECKLIST_OPERATION_LOG (OPERATION_LOG_ID, OPERATION_TYPE, CHECKLIST_ITEM_ID, OBJECT_TYPE, USER_ID, LOG_TIME, DESCRIPTION) VALUES (15401, 1, 5, 106, 1, getdate(), 'Checked item L') RETURNING OPERATION_LOG_ID");
+            DataSet oLogs = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetUserOperationLogs("ADMIN", ref oLogs, null, 1));
+            Assert.Equal("Made user L", oLogs.Tables[0].Rows.Cast<DataRow>().Single()["DESCRIPTION"]);
+
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetObjectLogDetails(106, 0, new List<int> { 15401 }, ref oLogs));
+            Assert.Equal("Checked item L", oLogs.Tables["OBJECT_LOG_DETAILS"].Rows.Cast<DataRow>().Single()["DESCRIPTION"]);
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oUtility.GetObjectLogDetails(5, 0, new List<int> { 15401 }, ref oLogs));
+        }
     }
 }

@@ -124,5 +124,47 @@ namespace PelvaNix.Tests
             new CDBManager(ref oBaton).GetFieldValue("SYS_CONFIG", "NUMBER_OF_OPENED_PROJECTS", ref iLength);
             Assert.Equal(5, iLength);
         }
+
+        [Fact]
+        public void PersonalSettingsAndAddressBookOfAUserAreSaved()
+        {
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LOGIN_ID) VALUES ('K.SETTINGS', 'Settings user', 15500) RETURNING USER_ID");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(UserTests.OpenAs(15500, "K.SETTINGS"), ref bIdle));
+            CUtility oUtility = new CUtility(ref oBaton);
+
+            System.Data.DataSet oSettings = oUtility.GetSchemaManagePersonalSettings();
+            System.Data.DataRow oRow = oSettings.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["LOGIN_NAME"] = "K.SETTINGS"; oRow["ALERT_INTERVAL"] = 15; oRow["DEFAULT_CHECK_OUT_PATH"] = "/tmp/checkout"; oRow["TRACK_MAIL"] = 1;
+            oSettings.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.Equal(ReturnCode.Success, oUtility.ManagePersonalSettings(oSettings));
+            Assert.Equal(new object[] { 15, "/tmp/checkout", 1 }, TestSession.Query("SELECT M.ALERT_INTERVAL, M.DEFAULT_CHECK_OUT_PATH, S.TRACK_MAIL FROM USER_MSTR M JOIN USER_PERSONAL_SETTINGS S ON S.LOGIN_NAME = M.LOGIN_NAME WHERE M.LOGIN_NAME = 'K.SETTINGS'").Rows[0].ItemArray);
+            System.Data.DataSet oNoRow = oUtility.GetSchemaManagePersonalSettings();
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManagePersonalSettings(oNoRow));
+            Assert.Contains(oBaton.Messages, m => m.ToString().EndsWith("The master data is missing."));
+
+            System.Data.DataSet oBook = oUtility.GetSchemaManageAddressBook();
+            oBook.Tables["INPUT_MAIN"].Rows.Add(1, (int)Objects.USER, "K.SETTINGS", -1);
+            oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "Jo", "jo@example.org", "Engineer", "ACME", "123");
+            oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "Kim", "kim@example.org", "Buyer", "ACME", "456");
+            Assert.Equal(ReturnCode.Success, oUtility.ManageAddressBook(ref oBook));
+            Assert.Equal(new object[] { "jo@example.org", "kim@example.org" }, TestSession.Query("SELECT EMAIL_ADDRESS FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0} AND OBJECT_ID = '15500' ORDER BY EMAIL_ADDRESS", ((int)Objects.USER).ToString()).Rows.Cast<System.Data.DataRow>().Select(r => r[0]).ToArray());
+            oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Clear();
+            oBaton.Messages.Clear();
+            oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "", "lee@example.org", "", "", "");
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageAddressBook(ref oBook));
+            Assert.Null(TestSession.Scalar("SELECT EMAIL_ADDRESS FROM EMAIL_ADDRESS_BOOK_MST WHERE EMAIL_ADDRESS = 'lee@example.org'"));
+        }
+
+        [Fact]
+        public void MenusOfAFolderAreCopiedToAnother()
+        {
+            CBaton oBaton = SignedIn(15501);
+            TestSession.Query("INSERT INTO MENU_SETTINGS (MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE, OBJECT_ID) VALUES (1550101, 'ADMIN', -1, 5, 1, 0, 1, 15501), (1550102, 'ADMIN', -1, 6, 2, 1, 1, 15501) RETURNING MENU_SETTINGS_ID");
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).CopyPasteSFMenus(15501, 15502));
+            Assert.Equal(new object[] { 5, 6 }, TestSession.Query("SELECT MENU_ID FROM MENU_SETTINGS WHERE OBJECT_ID = 15502 ORDER BY MENU_ORDER").Rows.Cast<System.Data.DataRow>().Select(r => r[0]).ToArray());
+            Assert.NotEqual(ReturnCode.Success, new CUtility(ref oBaton).CopyPasteSFMenus(15503, 15504));
+        }
     }
 }

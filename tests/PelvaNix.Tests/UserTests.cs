@@ -109,5 +109,78 @@ namespace PelvaNix.Tests
             CSQLManager.MakeParm(ref oMember, "USER_ID", CEnumerator.DBManager.DataTypes.Integer, iUserId.ToString());
             Assert.Equal(1, new CDBManager(ref oBaton).GetRowCount("USERS_IN_GROUP", "USER_ID", oMember));
         }
+
+        /// <summary>A session of another user than the administrator, opened as TestSession.Open does (ids of this area's range).</summary>
+        internal static string OpenAs(int iLoginId, string sLoginName)
+        {
+            TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID",
+                              iLoginId.ToString(), sLoginName);
+            CBaton oBaton = new CBaton();
+            return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLoginName, "127.0.0.1", "");
+        }
+
+        private static ProcessDetail Groups(System.Func<GateWay.CMaster, UserGroupMasterRequest, ProcessResponse> fnCall, string sToken, UserGroupMaster oGroup)
+        {
+            oGroup.PROCESS_ID = 1;
+            return fnCall(new GateWay.CMaster(), new UserGroupMasterRequest { Token = sToken, userGroupMaster = new List<UserGroupMaster> { oGroup } }).ProcessDetails.Single();
+        }
+
+        [Fact]
+        public void UserGroupsAreMadeRenamedListedAndRemoved()
+        {
+            string sToken = TestSession.Open(15100), sFirst = TestSession.Unique("Team"), sSecond = TestSession.Unique("Team");
+            Assert.Equal(1, Groups((g, r) => g.CreateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_DESC = sFirst }).ProcessStatus);
+            Assert.Equal(1, Groups((g, r) => g.CreateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_DESC = sSecond, IS_VEND = "1" }).ProcessStatus);
+            ProcessDetail oEmpty = Groups((g, r) => g.CreateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_DESC = "" });
+            Assert.Equal(-1, oEmpty.ProcessStatus);
+            Assert.Contains("Enter the name of the user group.", oEmpty.Errors);
+
+            System.Func<List<List<BaseDataType>>> fnList = () => new GateWay.CMaster().GetUserGroupMasterList(new DataRequest { Token = sToken }).DataList["UserGroupMaster"];
+            int iFirst = int.Parse(Field(fnList().Single(x => Field(x, "GROUP_DESC") == sFirst), "GROUP_CODE"));
+            int iSecond = int.Parse(Field(fnList().Single(x => Field(x, "GROUP_DESC") == sSecond), "GROUP_CODE"));
+            Assert.Equal("1", Field(fnList().Single(x => Field(x, "GROUP_CODE") == iSecond.ToString()), "IS_VEND"));
+
+            Assert.Equal(1, Groups((g, r) => g.UpdateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_CODE = iFirst, GROUP_DESC = sFirst + " renamed" }).ProcessStatus);
+            DataResponse oDetails = new GateWay.CMaster().GetUserGroupDetails(TestSession.Request(sToken, ("GROUP_CODE", iFirst)));
+            Assert.Equal(sFirst + " renamed", Field(oDetails.DataList["UserGroupMaster"].Single(), "GROUP_DESC"));
+
+            Assert.Equal(1, Groups((g, r) => g.RemoveUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_CODE = iSecond }).ProcessStatus);
+            Assert.DoesNotContain(fnList(), x => Field(x, "GROUP_CODE") == iSecond.ToString());
+            Assert.Contains("The user group does not exist.", Groups((g, r) => g.RemoveUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_CODE = iSecond }).Errors);
+        }
+
+        [Fact]
+        public void UserIsUpdatedGivenANewPasswordDisabledAndRemoved()
+        {
+            Fixture(15101, 15101);
+            string sToken = TestSession.Open(15101), sLogin = TestSession.Unique("K.U").Replace(" ", "");
+            User oUser = NewUser(sLogin, 15101, 15101);
+            int iUserId = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oUser } }).ObjectInfo.Single().ObjectId;
+            int iOtherId = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser(sLogin + "2", 15101, 15101) } }).ObjectInfo.Single().ObjectId;
+
+            User oChange = new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, CITY = "Bergen", DESIGNATION = "Lead" } };
+            Assert.Equal(1, new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oChange } }).ProcessDetails.Single().ProcessStatus);
+            CBaton oBaton = new CBaton();
+            string sPassword = new CCryptography(ref oBaton).EncryptString("Other@Pass1");
+            ProcessDetail oReset = new GateWay.CMaster().ResetPassword(new UserPasswordRequest { Token = sToken, UserPasswords = new List<UserPassword> { new UserPassword { PROCESS_ID = 1, USER_ID = iUserId, NEW_PASSWORD = sPassword, PASSWORD_TYPE = 0 } } }).ProcessDetails.Single();
+            Assert.Contains("The password was reset, but the user has no e-mail address to send it to.", oReset.Errors);
+            DataRow oRow = TestSession.Query("SELECT CITY, DESIGNATION, PASSWORD FROM USER_MSTR WHERE USER_ID = {0}", iUserId.ToString()).Rows[0];
+            Assert.Equal(new object[] { "Bergen", "Lead", sPassword }, oRow.ItemArray);
+
+            string sSelf = OpenAs(15102, sLogin);
+            oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sSelf, ref bIdle));
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CMaster(ref oBaton).ManageUserProfile(new UserProfile { USER_ID = iUserId, PHONE = "5550123", CITY = "Tromsø" }));
+
+            CBaton oAdmin = new CBaton();
+            new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CMaster(ref oAdmin).DisableUser(new DisableUser { PROCESS_ID = 1, USER_ID = iUserId, CLEAR_PERSONAL_DATA = false }));
+            Assert.Equal(new object[] { "5550123", "Tromsø", 1 }, TestSession.Query("SELECT PHONE, CITY, USERDISABLED FROM USER_MSTR WHERE USER_ID = {0}", iUserId.ToString()).Rows[0].ItemArray);
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, new CMaster(ref oAdmin).DisableUser(new DisableUser { PROCESS_ID = 1, USER_ID = 0 }));
+
+            Assert.Equal(1, new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().ProcessStatus);
+            Assert.Null(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE USER_ID = {0}", iOtherId.ToString()));
+        }
     }
 }
