@@ -37,8 +37,7 @@ namespace Wrench_SQLBank
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        /// <summary>A column stepped by a whole number, the one expression a number column's value may be.</summary>
-        private static readonly Regex moCounterStep = new Regex(@"^\s*([A-Za-z_][A-Za-z0-9_]*)\s*([+-])\s*(\d+)\s*$");
+        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -326,10 +325,11 @@ namespace Wrench_SQLBank
                     {
                         return dNumber.ToString(CultureInfo.InvariantCulture);
                     }
-                    if (moCounterStep.IsMatch(sValue))
+                    // Callers give a number as an expression the database works out: a column raised or lowered by a number
+                    // ("NEXT_ID+1", "ISNULL(C, 0) + 1") or a function of a quoted text ("dbo.fnGetuserID('name')").
+                    if (moNumberExpression.IsMatch(sValue))
                     {
-                        // A counter stepped in place ("OTP_COUNTER+1"), as the callers of GetSetStatement give it.
-                        return moCounterStep.Replace(sValue, "$1 $2 $3");
+                        return sValue;
                     }
                     break;
                 case DBManager.DataTypes.Boolean:

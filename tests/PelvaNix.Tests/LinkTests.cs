@@ -25,7 +25,7 @@ namespace PelvaNix.Tests
             oEncoder.GetProperty("Current").SetValue(null, System.Activator.CreateInstance(oEncoder));
         }
 
-        private static CUtility SignedIn(int iLoginId, out CBaton oBaton)
+        internal static CUtility SignedIn(int iLoginId, out CBaton oBaton)
         {
             oBaton = new CBaton();
             bool bIdle = false;
@@ -34,7 +34,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document with its main file, and the create-link input for it.</summary>
-        private static DataSet DocumentLinkInput(CUtility oUtility, int[] aiDocuments, int iEnableOtp, int iExternal)
+        internal static DataSet DocumentLinkInput(CUtility oUtility, int[] aiDocuments, int iEnableOtp, int iExternal)
         {
             CBaton oBaton = new CBaton();
             foreach (int iDocument in aiDocuments.Distinct())
