@@ -6,7 +6,7 @@ namespace Wrench_Shared
     public static class CTables
     {
         public const string CALENDARDETAILS = "CALENDAR_DETAILS";
-        public const string PROPERTYGROUPMASTER = "PROPERTYGROUPMASTER";
+        public const string PROPERTYGROUPMASTER = "PROPERTY_GROUP_MASTER";
         public const string USER = "USER";
     }
 }

@@ -133,7 +133,7 @@ namespace PelvaNix.Tests
             Assert.Equal(1, Groups((g, r) => g.CreateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_DESC = sSecond, IS_VEND = "1" }).ProcessStatus);
             ProcessDetail oEmpty = Groups((g, r) => g.CreateUserGroupMaster(r), sToken, new UserGroupMaster { GROUP_DESC = "" });
             Assert.Equal(-1, oEmpty.ProcessStatus);
-            Assert.Contains("Enter the name of the user group.", oEmpty.Errors);
+            Assert.Contains("Give the name of the user group.", oEmpty.Errors);
 
             System.Func<List<List<BaseDataType>>> fnList = () => new GateWay.CMaster().GetUserGroupMasterList(new DataRequest { Token = sToken }).DataList["UserGroupMaster"];
             int iFirst = int.Parse(Field(fnList().Single(x => Field(x, "GROUP_DESC") == sFirst), "GROUP_CODE"));

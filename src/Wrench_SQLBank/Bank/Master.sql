@@ -47,7 +47,7 @@ SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, U.PASSWORD, U.EXT_MAIL_ID, U.EXT_MA
 FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
 --#104 the origin of an id ({0}) with its kind and code
 SELECT ORIGIN_ID, ORIGIN, ORIGIN_CODE, ORIGIN_NAME FROM ORIGIN WHERE ORIGIN_ID = {0}
---#1@CMaster.15 TaskMaster_Del_PreviousPasswords: of the passwords a user ({0} login name) had, only as many as the system remembers stay
+--#30078 TaskMaster_Del_PreviousPasswords: of the passwords a user ({0} login name) had, only as many as the system remembers stay
 DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
 AND SL_NO <= (SELECT MAX(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}')) - (SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG LIMIT 1) + 1
 --#2@CMaster.15 TaskMaster_Get_Least_AssigningDate: the password a user ({0} login name) was given first goes
@@ -55,9 +55,9 @@ DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
 AND SL_NO = (SELECT MIN(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}'))
 --#3@CMaster.15 TaskMaster_Get_Old_User_Information: the number of the last password a user ({0} login name) was given (0: none)
 SELECT isnull(MAX(SL_NO), 0) AS SL_NO FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
---#4@CMaster.15 TaskMaster_Get_PasswordChanging_Configuration: how many earlier passwords a new one must differ from
+--#30079 TaskMaster_Get_PasswordChanging_Configuration: how many earlier passwords a new one must differ from
 SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG
---#5@CMaster.15 TaskMaster_Sel_Users: the user of an id ({0})
+--#30080 TaskMaster_Sel_Users: the user of an id ({0})
 SELECT USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID FROM USER_MSTR WHERE USER_ID = {0}
 --#6@CMaster.15 Task_Update_For_Password_Change: sets ({0} the SET list) the password of user {1}
 UPDATE USER_MSTR SET {0} WHERE USER_ID = {1}

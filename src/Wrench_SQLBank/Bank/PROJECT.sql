@@ -4,6 +4,6 @@ UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 SELECT ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT, TIMESHEET_LEVEL_ID FROM ORDER_RESOURCES WHERE ORDER_ID = {0}
 --#1 the project record ({0} ORDER_ID)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#1@CMaster.64 TM_GUEST_USER_GROUPS: the personal folders published to the user groups of the guest user, which a new user group is given too
+--#30088 TM_GUEST_USER_GROUPS: the personal folders published to the user groups of the guest user, which a new user group is given too
 SELECT DISTINCT P.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISH P INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = P.OBJECT_ID AND P.OBJECT_TYPE = 1
 INNER JOIN SYS_CONFIG S ON upper(G.LOGIN_NAME) = upper(S.GUEST_USER_LOGIN_NAME)

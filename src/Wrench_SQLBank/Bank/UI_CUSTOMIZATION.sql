@@ -12,11 +12,11 @@ SELECT UI_ID, UI_DESCRIPTION, PARENT_UI_ID, UI_TYPE, OBJECT_TYPE, OBJECT_SUB_TYP
 FROM UI_MASTER WHERE UI_ID = {0}
 --#10 UICustomization_UpdateUICustomLayout: sets ({0} the SET list) screen {1}
 UPDATE UI_MASTER SET {0} WHERE UI_ID = {1}
---#1@CUICustomization.2 CustomManageUI_DeleteItemDetails: the default values of the items of screen {0}
+--#30169 CustomManageUI_DeleteItemDetails: the default values of the items of screen {0}
 DELETE FROM UI_CUSTOMIZED_ITEM_DEFAULT_VALUES WHERE UI_CUSTOMIZED_ITEM_ID IN (SELECT UI_CUSTOMIZED_ITEM_ID FROM UI_CUSTOMIZED_ITEMS WHERE UI_ID = {0})
---#2@CUICustomization.2 CustomManageUI_DeleteUIItems: the items of screen {0} placed in a section
+--#30170 CustomManageUI_DeleteUIItems: the items of screen {0} placed in a section
 DELETE FROM UI_CUSTOMIZED_ITEMS WHERE UI_ID = {0} AND UI_ITEM_GROUP_ID IS NOT NULL
---#6@CUICustomization.2 CustomManageUI_DeleteUISections: the sections of screen {0} and the items outside one
+--#30171 CustomManageUI_DeleteUISections: the sections of screen {0} and the items outside one
 DELETE FROM UI_CUSTOMIZED_ITEMS WHERE UI_ID = {0}
 --#5@CUICustomization.2 CustomManageUI_DeleteUIProfile: the screens made from screen {0} take its parent as theirs
 UPDATE UI_MASTER SET PARENT_UI_ID = (SELECT P.PARENT_UI_ID FROM UI_MASTER P WHERE P.UI_ID = {0}) WHERE PARENT_UI_ID = {0}
@@ -24,7 +24,7 @@ UPDATE UI_MASTER SET PARENT_UI_ID = (SELECT P.PARENT_UI_ID FROM UI_MASTER P WHER
 DELETE FROM UI_OBJECT_LINKS WHERE UI_ID = {0}
 --#3@CUICustomization.2 CustomManageUI_DeleteUIMaster: screen {0}
 DELETE FROM UI_MASTER WHERE UI_ID = {0}
---#2@CUICustomization.7 SEL_UI_LIST_FOR_OBJECT_AND_GROUP: the screens linked to an object type ({3}; {2} object ids or -1) that user {4} (primary group {5}) may use ({0} one screen or -1, {1} the description column, {6} further AND conditions); STATUS 0 when screen and link are active
+--#30168 SEL_UI_LIST_FOR_OBJECT_AND_GROUP: the screens linked to an object type ({3}; {2} object ids or -1) that user {4} (primary group {5}) may use ({0} one screen or -1, {1} the description column, {6} further AND conditions); STATUS 0 when screen and link are active
 SELECT UI.UI_ID, UI.{1} AS UI_DESCRIPTION, UI.PARENT_UI_ID, UI.UI_TYPE, UI.OBJECT_TYPE, UI.UI_CATEGORY, UI.UI_ACCESSIBILITY, UI.CREATED_BY,
        L.UI_OBJECT_LINK_ID, L.OBJECT_ID AS LINK_OBJECT_ID, L.OBJECT_TYPE AS LINK_OBJECT_TYPE, L.IS_DEFAULT, L.PRIORITY,
        CASE WHEN isnull(UI.STATUS, 1) = 1 AND isnull(L.STATUS, 1) = 1 THEN 0 ELSE 1 END AS STATUS
@@ -32,7 +32,7 @@ FROM UI_MASTER UI INNER JOIN UI_OBJECT_LINKS L ON L.UI_ID = UI.UI_ID
 WHERE ({0} < 0 OR UI.UI_ID = {0}) AND ({3} < 0 OR L.OBJECT_TYPE = {3} OR (L.OBJECT_TYPE IS NULL AND UI.OBJECT_TYPE = {3}))
 AND (L.OBJECT_ID IS NULL OR L.OBJECT_ID IN ({2}) OR (L.OBJECT_TYPE = 52 AND L.OBJECT_ID = {5}))
 AND (UI.UI_ACCESSIBILITY <> 2 OR UI.CREATED_BY = {4}) {6}
---#1@CUICustomization.7 SEL_UI_FOR_OBJECT_AND_USER: the screens linked to object {2} of type {3} ({0} one screen or -1, {1} the description column, {4} further AND conditions)
+--#30167 SEL_UI_FOR_OBJECT_AND_USER: the screens linked to object {2} of type {3} ({0} one screen or -1, {1} the description column, {4} further AND conditions)
 SELECT UI.UI_ID, UI.{1} AS UI_DESCRIPTION, UI.PARENT_UI_ID, UI.UI_TYPE, UI.OBJECT_TYPE, UI.UI_CATEGORY, UI.UI_ACCESSIBILITY, UI.CREATED_BY,
        L.UI_OBJECT_LINK_ID, L.OBJECT_ID AS LINK_OBJECT_ID, L.OBJECT_TYPE AS LINK_OBJECT_TYPE, L.IS_DEFAULT, L.PRIORITY,
        CASE WHEN isnull(UI.STATUS, 1) = 1 AND isnull(L.STATUS, 1) = 1 THEN 0 ELSE 1 END AS STATUS

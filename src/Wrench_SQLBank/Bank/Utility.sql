@@ -28,8 +28,8 @@ DELETE FROM LINK_OTP_DTLS WHERE LINK_ID = {0}
 DELETE FROM LINK_HDR WHERE LINK_ID = {0}
 --#389@CUtility.61 ReadQRCode: the order of the documents a code may name, the latest version first ({0} their condition, given before)
 ORDER BY VERSION_NO DESC
---#386@CUtility.61 ReadQRCode: the documents a code may name (object type 216), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
-SELECT 216 AS OBJECT_TYPE, D.IDOC_ID AS OBJECT_ID, isnull(D.INT_REV_NO, 0) AS REVISION_NO, isnull(D.VERSION_NO, 0) AS VERSION_NO, D.DOC_NO, D.SHEET_NO, D.DOC_DESCRIPTION, D.ORDER_ID, D.FILE_ID
+--#386@CUtility.61 ReadQRCode: the documents a code may name (object type 0), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
+SELECT 0 AS OBJECT_TYPE, D.IDOC_ID AS OBJECT_ID, isnull(D.INT_REV_NO, 0) AS REVISION_NO, isnull(D.VERSION_NO, 0) AS VERSION_NO, D.DOC_NO, D.SHEET_NO, D.DOC_DESCRIPTION, D.ORDER_ID, D.FILE_ID
 FROM DOC_INFO D {0} {1}
 --#387@CUtility.61 ReadQRCode: the objects of a query ({0}) that match the fields of a code ({1})
 SELECT * FROM ({0}) Q WHERE {1}
