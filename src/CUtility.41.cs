@@ -168,10 +168,10 @@ namespace PelvaNix
                 oDtInput = new DataTable();
                 oDtInput.TableName = "ADD_PROPERTY_DTL";
                 oTools.AddInputDataColumn(ref oDtInput, "PROCESS_ID", CEnumerator.DBManager.DataTypes.eString, false);
-                oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.eString, false);
+                oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.INT, false);
                 oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_VALUE", CEnumerator.DBManager.DataTypes.eVarChar, true);
 
-                oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_TYPE", CEnumerator.DBManager.DataTypes.eString, false);
+                oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_TYPE", CEnumerator.DBManager.DataTypes.INT, false);
                 oTools.AddInputDataColumn(ref oDtInput, "PROPERTY_KEY_VALUE", CEnumerator.DBManager.DataTypes.eVarChar, true);
                 oDsOutput.Tables.Add(oDtInput);
 

@@ -309,7 +309,6 @@ namespace PelvaNix
 
                 #region Recoreds Property Set detail info
 
-                loSQLBank.Add(CSQLManager.GetSQL(CEnumerator.Modules.UTILS, CEnumerator.Utilities.UTIL_SQLBANK_GetCustomUIViewPropertySetHeader, loSQLHelperParams));
 
 
                 loSQLHelperParams.Add(Convert.ToString(iGenoKey));
@@ -318,6 +317,7 @@ namespace PelvaNix
 
 
 
+                loSQLBank.Add(CSQLManager.GetSQL(CEnumerator.Modules.UTILS, CEnumerator.Utilities.UTIL_SQLBANK_GetCustomUIViewPropertySetHeader, loSQLHelperParams));
                 loSQLBank.Add(CSQLManager.GetSQL(CEnumerator.Modules.UTILS, CEnumerator.Utilities.UTIL_SQLBANK_GetCustomUIViewPropertySetDetail, loSQLHelperParams));
                 #endregion
 

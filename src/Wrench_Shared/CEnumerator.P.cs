@@ -1669,9 +1669,9 @@ namespace Wrench_Shared
             DateTime = 3,
             Industry = 4,
             MultiSelect = 5,
-            pCharacteristic = 6,
-            PROPERTY_ELEMENT_TEXT = 7,
-            PROPERTY_PICK_LIST = 8,
+            pCharacteristic = PROPERTY_PICK_LIST,
+            PROPERTY_ELEMENT_TEXT = 0,
+            PROPERTY_PICK_LIST = 1,
             Select = 9,
             Standard = 10,
         }

@@ -143,8 +143,8 @@ namespace Wrench_Shared
         /// <summary>UIType values as the callers name them; spellings of one name are aliases.</summary>
         public enum UIType
         {
-            CHECK_BOX = 1,
-            COMBO_BOX = 2,
+            CHECK_BOX = 0,
+            COMBO_BOX = 1,
         }
 
         /// <summary>UITypes values as the callers name them; spellings of one name are aliases.</summary>

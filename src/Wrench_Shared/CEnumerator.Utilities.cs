@@ -270,7 +270,7 @@ namespace Wrench_Shared
                 WRENCH_DRIVE_PATH_LOG = DriveLogId,
                 WRENCH_OTP = OTPId,
                 WRENCH_OTP_DTL = OTPDetailsId,
-                CUSTOM_UI_VIEW_PROPERTY_SET = 67,
+                CUSTOM_UI_VIEW_PROPERTY_SET = PropertySetID,
                 ID_CUST_UI_VIEW_LINK = CustomViewLinkId_CUI,
                 CUSTOM_UI_VIEW_PROPERTY_SET_DTL = CustomViewPropertyDetailId_CUI,
                 ContractorOperatioinLog = GeneralCOPId,
