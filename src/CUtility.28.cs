@@ -387,7 +387,7 @@ namespace PelvaNix
                 odtInputData = new DataTable();
                 odtInputData.TableName = "INPUT_PUBLISH_USER_GROUP";
                 oTools.AddInputDataColumn(ref odtInputData, "PROCESS_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.NUMERIC, false, false, null);
-                oTools.AddInputDataColumn(ref odtInputData, "GROUP_CODE", Wrench_Shared.CEnumerator.DBManager.DataTypes.NUMERIC, true, false, null);
+                oTools.AddInputDataColumn(ref odtInputData, "GROUP_CODE", Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, true, false, null);
                 oTools.AddInputDataColumn(ref odtInputData, "IS_DEFAULT", Wrench_Shared.CEnumerator.DBManager.DataTypes.NUMERIC, true, false, null);
                 odsInput.Tables.Add(odtInputData);
 

@@ -40,3 +40,5 @@ SELECT GROUP_CODE, GROUP_DESC FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 UPDATE USERS_IN_GROUP SET {0} WHERE USER_ID = {1}
 --#20418 UpdateUserGroup: sets ({0} the SET list) the membership of user {2} in group {1}
 UPDATE USERS_IN_GROUP SET {0} WHERE GROUP_CODE = {1} AND USER_ID = {2}
+--#54 ManagePublishView: how many of the user groups {0} (codes, comma separated) exist
+SELECT COUNT(*) AS COUNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
