@@ -69,6 +69,11 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 (336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
 -- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
 UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
 -- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
@@ -167,6 +172,5 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
--- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
--- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Projects: the operation log counter.
+INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);

@@ -1,2 +1,23 @@
 --#260 GetRecentList: the user's recently opened objects, latest first ({0} row count, {1} user id)
 SELECT OBJECT_ID, OBJECT_TYPE, GROUP_TYPE, ACCESSED_ON FROM USER_RECENT_LIST WHERE USER_ID = {1} ORDER BY RECENT_ID DESC LIMIT {0}
+--#1 GET_ORDER_MASTER: the project (order) row ({0} ORDER_ID); callers keep the columns they read with FilterFields
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#2 UPDATE_ORDER_MASTER: changes a project ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#6 UPDATE_ORDER_SETTINGS: changes the settings of a project ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_SETTINGS SET {0} WHERE ORDER_ID = {1}
+--#1@CProjects.104 GetOrderDefects: the snags, issues and NCRs of a project ({0} ORDER_ID), each with its OBJECT_TYPE (SNAG, ISSUE, NCR) and OBJECT_ID
+SELECT 'SNAG' AS OBJECT_TYPE, SNAG_ID AS OBJECT_ID FROM SNAG_HDR WHERE ORDER_ID = {0}
+UNION ALL SELECT 'ISSUE', ISSUE_ID FROM ISSUE_HDR WHERE ORDER_ID = {0}
+UNION ALL SELECT 'NCR', NCR_ID FROM NCR_HDR WHERE ORDER_ID = {0}
+--#301 the roles (user groups) the users of a project hold there, to copy to another project ({0} ORDER_ID)
+SELECT LOGIN_NAME, USER_GROUP_ID, BUDGETED_DURATION FROM ORDER_RES_GROUP WHERE ORDER_ID = {0}
+--#302 the roles of a project whose user is no longer in the role's user group, which a copy of the project does not keep ({0} ORDER_ID)
+SELECT R.LOGIN_NAME, R.USER_GROUP_ID FROM ORDER_RES_GROUP R WHERE R.ORDER_ID = {0}
+AND NOT EXISTS (SELECT 1 FROM USERS_IN_GROUP G WHERE G.GROUP_CODE = R.USER_GROUP_ID AND upper(G.LOGIN_NAME) = upper(R.LOGIN_NAME))
+--#139 the resources of an area of a project ({0} ORDER_ID, {1} AREA_CODE)
+SELECT R.* FROM ORDER_AREA_RESOURCES R JOIN ORDER_AREA A ON A.ORD_AREA_ID = R.ORD_AREA_ID AND A.ORDER_ID = R.ORDER_ID WHERE A.ORDER_ID = {0} AND A.AREA_CODE = '{1}'
+--#140 the resources of a system of a project ({0} ORDER_ID, {1} SYSTEM_CODE)
+SELECT R.* FROM ORDER_SYSTEM_RESOURCES R JOIN ORDER_SYSTEM S ON S.ORD_SYS_ID = R.ORD_SYS_ID AND S.ORDER_ID = R.ORDER_ID WHERE S.ORDER_ID = {0} AND S.SYSTEM_CODE = '{1}'
+--#141 the vendors of a system of a project ({0} ORDER_ID, {1} SYSTEM_CODE)
+SELECT V.* FROM ORDER_SYSTEM_VENDORS V JOIN ORDER_SYSTEM S ON S.ORD_SYS_ID = V.ORD_SYS_ID AND S.ORDER_ID = V.ORDER_ID WHERE S.ORDER_ID = {0} AND S.SYSTEM_CODE = '{1}'

@@ -46,3 +46,7 @@ SELECT D.CUST_UI_VIEW_PROPERTY_DISPLAY_NAME AS PROPERTY_DISPLAY_NAME FROM CUSTOM
 AND D.PROPERTY_ID NOT IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {3})
 --#1024 CreatePropertySet: no property set of view link {0} is the active one
 UPDATE CUSTOM_UI_VIEW_PROPERTY_SET SET ACTIVE_PROPERTY_SET = 0 WHERE CUST_UI_VIEW_LINK_ID = {0}
+--#8@CProjects the users among a list of login names ({0}: the quoted login names, comma separated); ValidateManageResource compares COUNT with the number it adds
+SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
+SELECT COUNT(*) AS "COUNT" FROM CALENDAR_MASTER WHERE CALENDAR_ID IN ({0})
