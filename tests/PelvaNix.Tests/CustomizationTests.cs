@@ -145,6 +145,30 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oUtility.UpdateView(oRename));
             Assert.Equal(sName + " renamed", Scalar("SELECT VIEW_NAME FROM VIEW_HEADER WHERE VIEW_ID = {0}", iView.ToString()));
 
+            Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (15601, {0}) ON CONFLICT DO NOTHING RETURNING GROUP_CODE", sName);
+            Func<int, DataSet> fnPublish = iGroup =>
+            {
+                DataSet oPublish = oUtility.GetSchemaPublishView();
+                oPublish.Tables["INPUT_MAIN"].Rows.Add(1, iView, null, 0);
+                oPublish.Tables["INPUT_PUBLISH_USER_GROUP"].Rows.Add(1, iGroup, 1);
+                return oPublish;
+            };
+            Assert.True(oUtility.ManagePublishView(fnPublish(15601)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID IS NULL", iView.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManagePublishView(fnPublish(15699)));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "One of the user groups does not exist.");
+            DataSet oUnpublish = oUtility.GetSchemaUnPublishView();
+            oUnpublish.Tables["INPUT_MAIN"].Rows.Add(1, iView, null, 0);
+            oUnpublish.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows.Add(1, "15601");
+            Assert.Equal(ReturnCode.Success, oUtility.UnPublishView(oUnpublish));
+            Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE VIEW_ID = {0}", iView.ToString()));
+
+            DataSet oVisible = oUtility.GetSchemaManageViewVisibility();
+            oVisible.Tables["INPUT_MAIN"].Rows.Add(1, null, null);
+            oVisible.Tables["INPUT_VIEW_USER_VISIBILITY"].Rows.Add(1, iView);
+            Assert.True(oUtility.ManageViewVisibility(oVisible) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(1, Query("SELECT VIEW_ID FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0} AND LOGIN_NAME = 'ADMIN' AND OBJECT_ID = -1", iView.ToString()).Rows.Count);
+
             DataSet oDelete = oUtility.GetSchemaDeleteView();
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iView);
             Assert.Equal(ReturnCode.Success, oUtility.DeleteView(oDelete));
