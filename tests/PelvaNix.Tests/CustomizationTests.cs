@@ -169,6 +169,25 @@ namespace PelvaNix.Tests
             Assert.True(oUtility.ManageViewVisibility(oVisible) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(1, Query("SELECT VIEW_ID FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0} AND LOGIN_NAME = 'ADMIN' AND OBJECT_ID = -1", iView.ToString()).Rows.Count);
 
+            // A folder's view extended to its child folders, and taken back from them
+            Query("INSERT INTO PERSONAL_FOLDER (FOLDER_ID, PARENT_FOLDER_ID, FOLDER_NAME) VALUES (1560100, NULL, {0}), (1560101, 1560100, {0}) RETURNING FOLDER_ID", sName);
+            DataSet oFolderView = oUtility.GetSchemaCreateView();
+            oFolderView.Tables["INPUT_MAIN"].Rows.Add(1, sName + " folders", null, 1, (int)CEnumerator.Modules.PERSONAL_AREA, (int)CEnumerator.iObjectType.Document, 1, 0, 1, null);
+            Assert.True(oUtility.CreateView(oFolderView) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            string sFolderView = Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_NAME = {0}", sName + " folders").ToString();
+            DataSet oExtend = oUtility.GetSchemaPublishView();
+            oExtend.Tables["INPUT_MAIN"].Rows.Add(1, sFolderView, 1560100, 1);
+            oExtend.Tables["INPUT_PUBLISH_USER_GROUP"].Rows.Add(1, 15601, 1);
+            Assert.True(oUtility.ManagePublishView(oExtend) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(sFolderView, Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101").ToString());
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID = 1560101", sFolderView)));
+            oUnpublish = oUtility.GetSchemaUnPublishView();
+            oUnpublish.Tables["INPUT_MAIN"].Rows.Add(1, sFolderView, 1560100, 1);
+            oUnpublish.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows.Add(1, "15601");
+            Assert.Equal(ReturnCode.Success, oUtility.UnPublishView(oUnpublish));
+            Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE VIEW_ID = {0}", sFolderView));
+            Assert.Null(Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101 AND FIRST_VIEW_ID IS NOT NULL"));
+
             DataSet oDelete = oUtility.GetSchemaDeleteView();
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iView);
             Assert.Equal(ReturnCode.Success, oUtility.DeleteView(oDelete));
