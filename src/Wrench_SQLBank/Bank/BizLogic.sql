@@ -61,6 +61,9 @@ SELECT RISK_CATEGORY_ID, RISK_CATEGORY_CODE, CATEGORY_LEVEL_NUMBER FROM RISK_CAT
 UPDATE RISK_CATEGORY_MASTER SET SL_NO = {0} WHERE RISK_CATEGORY_ID = {0} AND SL_NO IS NULL
 --#1049@CMaster the level of the new risk category {0}: {1}
 UPDATE RISK_CATEGORY_MASTER SET CATEGORY_LEVEL_NUMBER = {1} WHERE RISK_CATEGORY_ID = {0}
+--#273 ValidateGenerateOTP: how many codes were handed out in the last hour for an authentication type ({0}), id ({1}) and object type ({2})
+SELECT COUNT(*) AS CNT FROM WRENCH_OTP_DTL D INNER JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
+WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
@@ -220,6 +223,26 @@ DELETE FROM FILE_BATCH WHERE BATCH_ID = {0}
 --#397@CDocument the object a file belongs to, with its revision and version: the document whose current file it is, else the object it is attached to ({0} IDOC_ID, {1} FILE_ID)
 SELECT IDOC_ID AS LINK_OBJECT_ID, INT_REV_NO AS LINK_OBJECT_INT_REV_NO, VERSION_NO AS LINK_OBJECT_VER_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1}
 UNION ALL SELECT LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO FROM DOC_INFO_ASSO WHERE FILE_ID = {1} AND NOT EXISTS (SELECT 1 FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1})
+--#1@CUtility.34 GET_DUPLICATE_GROUP_DETAILS: another property group of the same object type as group {0} with the name {1}
+SELECT O.PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER G JOIN PROPERTY_GROUP_MASTER O ON O.OBJECT_TYPE = G.OBJECT_TYPE AND O.PROPERTY_GROUP_ID <> G.PROPERTY_GROUP_ID
+WHERE G.PROPERTY_GROUP_ID = {0} AND upper(O.PROPERTY_GROUP_NAME) = upper('{1}')
+--#2@CUtility.34 GET_GROUP_DETAILS: property group {0} with PROPERTY_GROUP_ID set when a property of a custom view is in it, and its type
+SELECT (SELECT MAX(D.PROPERTY_GROUP_ID) FROM CUSTOM_UI_VIEW_DTL D WHERE D.PROPERTY_GROUP_ID = G.PROPERTY_GROUP_ID) AS PROPERTY_GROUP_ID, G.GROUP_TYPE
+FROM PROPERTY_GROUP_MASTER G WHERE G.PROPERTY_GROUP_ID = {0}
+--#3@CUtility.34 GET_PROPERTY_MNGMT_GROUP: the property groups of object type {0}
+SELECT PROPERTY_GROUP_ID, PROPERTY_GROUP_NAME, OBJECT_TYPE, GROUP_TYPE FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0} ORDER BY PROPERTY_GROUP_NAME
+--#4@CUtility.34 REMOVE_PROPERTY_GROUP: property group {0}
+DELETE FROM PROPERTY_GROUP_MASTER WHERE PROPERTY_GROUP_ID = {0}
+--#5@CUtility.34 UPDATE_PROPERTY_GROUP: sets ({0} the SET list) property group {1}
+UPDATE PROPERTY_GROUP_MASTER SET {0} WHERE PROPERTY_GROUP_ID = {1}
+--#129@CUtility.35 the properties of object type {0}, mandatory or not
+SELECT PROPERTY_ID, MANDATORY FROM PROPERTY_MASTER WHERE OBJECT_TYPE = {0}
+--#130@CUtility.35 the property groups of object type {0}
+SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
+--#2042 RemovePropertySet: the properties of property set {0}
+DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET_DTL WHERE PROPERTY_SET_ID = {0}
+--#2016 RemovePropertySet: property set {0}
+DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_ID = {0}
 --#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID

@@ -11,3 +11,7 @@ SELECT ACTIVITY_ID, ACTIVITY_CODE, ACTIVITY_DESCRIPTION, IS_ACTIVE FROM TSHT_ACT
 SELECT CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, HOURS_MONTH, WEEK_STARTS_ON, WEEK_TYPE FROM CALENDAR_MASTER WHERE CALENDAR_ID = {0}
 --#207 ValidateUpdateCalendarMaster: the holidays of calendar {0}
 SELECT HOLIDAY_ID, DATE AS HOLIDAY_DATE, DESCRIPTION FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0}
+--#7 GetMasterOldData: the stored row of a user group before a change ({0}{1}: "=" and the group code; {2} further AND conditions)
+SELECT * FROM USER_GROUP_MSTR WHERE GROUP_CODE {0} {1} {2}
+--#8 GetMasterOldData: the stored row of a user before a change ({0} user id)
+SELECT * FROM USER_MSTR WHERE USER_ID = {0}
