@@ -99,6 +99,12 @@ namespace PelvaNix
 						sFolderString = string.Empty + loDsFolderEntities.Tables[0].Rows[0]["FOLDER_STRING"].ToString() + "-->" + oCreatePersonalFolder.personalFolderHeader.FOLDER_NAME;
 						iFolderLevel = Convert.ToInt32(loDsFolderEntities.Tables[0].Rows[0]["LEVEL_NUMBER"].ToString()) + 1;
 					}
+					else
+					{
+						// A top-level folder: its path is its own name, at the first level.
+						sFolderString = oCreatePersonalFolder.personalFolderHeader.FOLDER_NAME;
+						iFolderLevel = 1;
+					}
 				}
 				iFolderId = oUtility.GetNextId(CEnumerator.Utilities.Identifiers.PERSONAL_FOLDER, 1);
 				loDsPersonalFolder = new DataSet();

@@ -775,7 +775,7 @@ namespace Wrench_Shared
             UserHyperLinkID = 659,
             UserLoginProfile = 660,
             USER_MGMT = 661,
-            USER_MSTR = 662,
+            USER_MSTR = USER,
             USERS = 663,
             Users = USERS,
             USER_SETTINGS = 664,

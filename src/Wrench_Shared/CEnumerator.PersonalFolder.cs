@@ -185,33 +185,37 @@ namespace Wrench_Shared
                 CalendarNode = 1,
                 EmailNode = 2,
             }
-            /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// Operations on personal folders: the OPERATION_ID of ManagePersonalFolder's items (a publish is 6, as
+            /// PersonalFolderCreate sets it) and the kind of an operation-log row. A caller logs under one name what
+            /// ManageLog reads under another (Update/Modify, Published/Publish, HIDE_FOLDER/Hide, ...): those are aliases.
+            /// </summary>
             public enum Operations
             {
-                Add_Custom_Attribute = 1,
-                AddFromRequest = 2,
-                Copy = 3,
-                CREATE = 4,
-                Create = CREATE,
-                DELINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = 5,
-                Hide = 6,
-                HIDE_FOLDER = 7,
-                Link_Object = 8,
-                LINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = 9,
-                Modify = 10,
-                ObjectDeLink = 11,
-                ObjectLink = 12,
-                Publish = 13,
-                Published = 14,
-                Remove = 15,
-                Remove_Custom_Attribute = 16,
-                RemoveObjectLink = 17,
-                Unhide = 18,
-                UNHIDE_FOLDER = 19,
-                Unlink_Object = 20,
-                UnPublish = 21,
+                Create = 1,
+                CREATE = Create,
+                Update = 2,
+                Modify = Update,
+                Remove = 3,
+                ObjectLink = 4,
+                Link_Object = ObjectLink,
+                AddFromRequest = ObjectLink,
+                ObjectDeLink = 5,
+                Unlink_Object = ObjectDeLink,
+                RemoveObjectLink = ObjectDeLink,
+                Publish = 6,
+                Published = Publish,
+                Copy = 7,
+                UnPublish = 8,
                 Unpublish = UnPublish,
-                Update = 22,
+                Hide = 9,
+                HIDE_FOLDER = Hide,
+                Unhide = 10,
+                UNHIDE_FOLDER = Unhide,
+                Add_Custom_Attribute = 11,
+                LINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = Add_Custom_Attribute,
+                Remove_Custom_Attribute = 12,
+                DELINK_PERSONAL_FOLDER_CUSTOM_CHARACTERISTIC = Remove_Custom_Attribute,
             }
             /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operator
@@ -278,12 +282,15 @@ namespace Wrench_Shared
                 NULL_NULL_REFERRANCE_US_11 = 20530,
                 NULL_PERSNAL_FOLDER_ALREADY_HIDDEN_25 = 20531,
             }
-            /// <summary>PersonalFolderNodeType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// Kinds of entity a folder is published to (OBJECT_TYPE of personalFolderPublish). A user is object type 20,
+            /// as the publish validation (Objects.USER_MSTR), the unpublish and PublishChild read it.
+            /// </summary>
             public enum PersonalFolderNodeType
             {
                 Groups = 1,
                 ProjectPublishingPlans = 2,
-                Users = 3,
+                Users = 20,
             }
             /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PropertyType

@@ -76,7 +76,7 @@ namespace Wrench_Shared
             InMinutes = Minute,
             Instant = Second,
             LowestAccuracy = Second,
-            M = Month,
+            M = Minute,
             Microsecond = Millisecond,
             Microseconds = Millisecond,
             Milisecondly = Second,

@@ -9,7 +9,7 @@ namespace Wrench_Shared
         {
             GROUP = 1,
             ORDER = 2,
-            USER = 3,
+            USER = 20,
         }
         public enum OrderProperties
         {

@@ -35,11 +35,12 @@ namespace Wrench_DataContract.PersonalFolder
         public List<PersonalFolderRule> personalFolderRules { get; set; }
 
         /// <summary>
-        /// The object properties a publish entry carries (ObjectProperty.PROPERTY).
+        /// The object properties a publish entry carries (ObjectProperty.PROPERTY): CAN_MANAGE is property 3, the one
+        /// ValidatePublishPersonalFolder accepts.
         /// </summary>
         public enum PersonalFolderPublishObjectProperties
         {
-            CAN_MANAGE = 1,
+            CAN_MANAGE = 3,
         }
 
         /// <summary>

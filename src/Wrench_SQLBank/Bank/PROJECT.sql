@@ -4,3 +4,5 @@ UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 SELECT ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT, TIMESHEET_LEVEL_ID FROM ORDER_RESOURCES WHERE ORDER_ID = {0}
 --#1 the project record ({0} ORDER_ID)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#1@CPersonalFolder.35 GetProjectFromProjectID: the descriptions of projects ({0}: 5,7,9) a personal folder is published to or withdrawn from, for its log
+SELECT ORDER_ID, ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID IN ({0})

@@ -1,0 +1,6 @@
+--#8 ValidateCreatePersonalFolderLink: the kind of a folder ({0}) objects are linked to ({1}: the user asking)
+SELECT FOLDER_ID, OBJECT_TYPE, OBJECT_SUB_TYPE, SYS_CRITERIA_ID, CUST_CRITERIA_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = {0}
+--#42 ValidateCreatePersonalFolderLink: the folder ({1}) when the user ({0}) may manage it: his own, or published to him or a group of his for managing
+SELECT FOLDER_ID, OBJECT_TYPE FROM PERSONAL_FOLDER WHERE FOLDER_ID = {1} AND (CREATED_USER_ID = {0}
+    OR FOLDER_ID IN (SELECT FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_USER WHERE USER_ID = {0} AND CAN_MANAGE = 1)
+    OR FOLDER_ID IN (SELECT PG.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_GROUP PG JOIN USER_GROUP UG ON UG.GROUP_CODE = PG.GROUP_CODE WHERE UG.USER_ID = {0} AND PG.CAN_MANAGE = 1))
