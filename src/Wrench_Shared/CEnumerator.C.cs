@@ -1527,7 +1527,8 @@ namespace Wrench_Shared
             {
                 ADD = 1,
                 DELETE = 2,
-                EDIT = 3,
+                /// <summary>A changed rule row: 11, as ExtentPersonalFolderRule asks ManagePersonalFolderRule to change a rule.</summary>
+                EDIT = 11,
             }
         }
 

@@ -201,8 +201,8 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 BackgroundProcessId = 1,
-                BulkOperation = 2,
                 BulkOperationId = 3,
+                BulkOperation = BulkOperationId,
                 BULK_OPERATIONS_ID = BulkOperationId,
                 CONFIG_CACHE_ID = ConfigId,
                 ConfigId = 6,
@@ -233,7 +233,7 @@ namespace Wrench_Shared
                 LinkOTPId = 29,
                 MENU_SETTINGS = MenuSettingsId,
                 MenuSettingsId = 31,
-                ModuleAccessControlPublish = 32,
+                ModuleAccessControlPublish = VIEW_PUBLISH_ID,
                 NOTIFICATION_ID = 33,
                 NotificationId = NOTIFICATION_ID,
                 NotificationLogId = 34,

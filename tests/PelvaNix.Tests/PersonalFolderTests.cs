@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -6,6 +7,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using static PelvaNix.Tests.TestSession;
 
 namespace PelvaNix.Tests
 {
@@ -75,6 +77,78 @@ namespace PelvaNix.Tests
             Assert.Equal(-1, oRead.ProcessDetails.Last().ProcessStatus);
             Assert.Contains(oRead.ProcessDetails.Last().Errors, e => e.Contains("fetch mode"));
             Assert.False(oRead.DataList.ContainsKey("PERSONAL_FOLDER_HEADER"));
+        }
+
+        private static PersonalFolder Folder(int iProcess, int? iFolderId, int? iParentId = null, string sName = null)
+        {
+            return new PersonalFolder
+            {
+                PROCESS_ID = iProcess,
+                personalFolderHeader = new PersonalFolderHeader
+                {
+                    FOLDER_ID = iFolderId, PARENT_FOLDER_ID = iParentId, FOLDER_NAME = sName, OBJECT_TYPE = (int)CEnumerator.iObjectType.User, OBJECT_SUB_TYPE = -1,
+                    VIEW_MODE = (int)CEnumerator.PersonalFolder.ViewMode.Details, SKIP_VALIDATION = sName == null ? (int?)null : 1
+                }
+            };
+        }
+
+        private static Dictionary<string, List<Dictionary<string, object>>> Details(string sToken, int iFolderId, params int[] aiProperties)
+        {
+            DataResponse oRead = new GateWay.CPersonalFolder().GetPersonalFolderDetails(Request(sToken, ("FOLDER_ID", (long)iFolderId), ("FETCH_MODE", 1L),
+                ("PERSONAL_FOLDER_PROPERTIES", JArray.FromObject(aiProperties))));
+            AssertSucceeded(oRead);
+            return oRead.DataList.ToDictionary(t => t.Key, t => t.Value.Select(r => r.ToDictionary(f => f.FieldName, f => (object)f.Value)).ToList());
+        }
+
+        [Fact]
+        public void FoldersAreManagedPublishedLinkedAndRemovedThroughTheGateway()
+        {
+            string sToken = Open(17001);
+            string sName = Unique("Top");
+            GateWay.CPersonalFolder oGateway = new GateWay.CPersonalFolder();
+            ProcessResponse oTop = oGateway.PersonalFolderCreate(new PersonalFolderCreateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, null, null, sName) } });
+            AssertSucceeded(oTop);
+            int iTop = oTop.ObjectInfo.Single().ObjectId;
+            PersonalFolder oCreate = Folder(1, null, iTop, "Team"), oTable = Folder(2, iTop);
+            oCreate.personalFolderHeader.OPERATION_ID = (int)CEnumerator.PersonalFolder.Operations.Create;
+            oTable.personalFolderHeader.OPERATION_ID = (int)CEnumerator.PersonalFolder.Operations.Update;
+            oTable.personalFolderHeader.VIEW_MODE = (int)CEnumerator.PersonalFolderViewMode.Table;
+            PersonalFolderReponse oMulti = oGateway.ManagePersonalFolder(new PersonalFolderRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oCreate, oTable } });
+            oMulti.ProcessDetails.ForEach(d => Assert.True(d.ProcessStatus == 1, string.Join(" | ", d.Errors)));
+            int iChild = oMulti.OutputCreatePersonalFolder.Single().FOLDER_ID;
+            Assert.Equal(sName, Details(sToken, iTop, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
+            Assert.Equal(sName + "-->Team", Details(sToken, iChild, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
+
+            PersonalFolder oRename = Folder(1, iChild);
+            oRename.personalFolderHeader.FOLDER_NAME = "Team 2";
+            oRename.personalFolderHeader.VIEW_MODE = (int)CEnumerator.PersonalFolderViewMode.Table;
+            AssertSucceeded(oGateway.PersonalFolderUpdate(new PersonalFolderUpdateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oRename } }));
+
+            int iGroup = Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            PersonalFolder oPublish = Folder(1, iChild);
+            oPublish.personalFolderHeader.SKIP_VALIDATION = 1;
+            oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
+                objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
+            AssertSucceeded(oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } }));
+            PersonalFolder oLink = Folder(1, iChild);
+            oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
+            AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
+
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 6, 9);
+            Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
+            Assert.Equal(iGroup.ToString(), oRead["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
+            Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
+
+            AssertSucceeded(oGateway.PersonalFolderHide(new PersonalFolderHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } }));
+            DataResponse oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.iObjectType.User)));
+            List<string> oSeen = oTree.DataList["PERSONAL_FOLDER_LEVEL_INFO"].Select(r => Field(r, "FOLDER_ID").ToString()).ToList();
+            Assert.Contains(iTop.ToString(), oSeen);
+            Assert.DoesNotContain(iChild.ToString(), oSeen);
+
+            AssertSucceeded(oGateway.PersonalFolderDelete(new PersonalFolderRemoveRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iTop) } }));
+            Assert.Empty(Query("SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID IN ({0}, {1})", iTop.ToString(), iChild.ToString()).Rows);
+            ProcessResponse oAgain = oGateway.PersonalFolderDelete(new PersonalFolderRemoveRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iTop) } });
+            Assert.Contains(oAgain.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("missing"));
         }
     }
 }

@@ -1,0 +1,5 @@
+--#278 ManagePublishView: the number of view publications of a folder ({0}) that are copied to a new folder ({1})
+SELECT count(*) AS COUNT FROM VIEW_PUBLISH WHERE OBJECT_ID = {0}
+--#3015 ManagePublishView: copies the view publications of a folder ({3}) to a new folder ({2}) by a user ({1}), with ids from {0} on
+INSERT INTO VIEW_PUBLISH (VIEW_PUBLISH_ID, VIEW_ID, OBJECT_ID, GROUP_CODE, IS_DEFAULT, PUBLISHED_ON, PUBLISHED_BY)
+SELECT {0} - 1 + row_number() OVER (ORDER BY VIEW_PUBLISH_ID), VIEW_ID, {2}, GROUP_CODE, IS_DEFAULT, getdate(), '{1}' FROM VIEW_PUBLISH WHERE OBJECT_ID = {3}
