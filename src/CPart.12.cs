@@ -254,7 +254,7 @@ namespace PelvaNix
                 int li_PartId = (int)oPart.PartInfo.PART_ID;
                 lKey = new List<string>();
                 lKey.Add(oPart.PartInfo.PART_ID.Value.ToString());
-                lPart = lRDbManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Part, SQLBank_Part.PART_INFO, lKey), "PART_NO,PART_TYPE_CODE,GENO_KEY,LEVEL_CODE,INT_REV_NO"));
+                lPart = lRDbManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Part, SQLBank_Part.PART_INFO, lKey), "PART_ID,PART_NO,PART_TYPE_CODE,GENO_KEY,LEVEL_CODE,INT_REV_NO"));
                 // A missing part row is reported through message 3 with "Part" as its data. The
                 // configuration check below reuses message 3 with "Configuration".
                 if (lPart == null || lPart.Tables.Count <= 0 || lPart.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)

@@ -204,8 +204,8 @@ namespace Wrench_Shared
         /// <summary>ActiveStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ActiveStatus
         {
-            APPROVED = 1,
-            INACTIVE = 2,
+            APPROVED = Part.Status.Approved,
+            INACTIVE = Part.Status.InActive,
         }
 
         /// <summary>Activity groups the enums below and the numbers callers read from it directly.</summary>

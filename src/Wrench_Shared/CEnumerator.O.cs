@@ -452,9 +452,10 @@ namespace Wrench_Shared
         /// <summary>OperationStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum OperationStatus
         {
-            eAPPROVED = 1,
-            eRELEASED = 2,
-            eREVOKED = 3,
+            eAPPROVED = Part.Status.Approved,
+            eRELEASED = Part.Status.RELEASED,
+            /// <summary>The status ReleasePart writes and ValidateRevokePart reads as released.</summary>
+            eREVOKED = eRELEASED,
         }
 
         /// <summary>OperationType values as the callers name them; spellings of one name are aliases.</summary>

@@ -517,7 +517,7 @@ namespace Wrench_Shared
             PART = 449,
             Part = PART,
             PART_BOM = 450,
-            PART_MASTER = 451,
+            PART_MASTER = PART,
             PartMaster = PART_MASTER,
             PART_PLANT = 452,
             PartPlant = PART_PLANT,

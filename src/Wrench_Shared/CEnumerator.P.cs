@@ -465,18 +465,18 @@ namespace Wrench_Shared
             /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operation
             {
-                ObsoletePart = 1,
-                RejectPart = 2,
+                ObsoletePart = PartOperation.OBSOLETE,
+                RejectPart = PartOperation.REJECT,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                ReplacePart = 1,
+                ReplacePart = PartOperation.REPLACE,
             }
             /// <summary>PartStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum PartStatuses
             {
-                Released = 1,
+                Released = Status.RELEASED,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
@@ -569,14 +569,18 @@ namespace Wrench_Shared
                 DeletePartOrder = 1,
                 DeletePartUOMConFactor = 2,
             }
-            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// The status of a part (PART_STATUS). A new part or revision is inactive: 0, as CreatePart writes it and
+            /// UpdatePart reads it; the other status names of the part code (ActiveStatus, OperationStatus,
+            /// PartStatusDetails, PartStatuses) are these values.
+            /// </summary>
             public enum Status
             {
                 Active = 1,
                 Approved = 2,
                 Cancelled = 3,
                 Closed = 4,
-                InActive = 5,
+                InActive = 0,
                 Inactive = InActive,
                 InEdit = 6,
                 InProgress = 7,
@@ -629,15 +633,19 @@ namespace Wrench_Shared
             eVALIDATE_PART = 11,
         }
 
-        /// <summary>PartOperation values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>
+        /// The OPERATION_ID of a part item of ManagePart: each is the code its validator reads (create 1 and update 2 as
+        /// written; approve as Operations.Edit, delete as Part.LogOperations.PartDeleted; the part-only codes of revise,
+        /// release, revoke, reject, obsolete and replace are these).
+        /// </summary>
         public enum PartOperation
         {
-            APPROVE = 3,
+            APPROVE = Operations.EDIT,
             ATTACH_DOCUMENT = 12,
             CREATE = 1,
-            DELETE = 4,
+            DELETE = Part.LogOperations.PartDeleted,
             DETACH_DOCUMENT = 5,
-            OBSOLETE = 6,
+            OBSOLETE = 4,
             REJECT = 7,
             RELEASE = 8,
             REPLACE = 9,
@@ -663,10 +671,11 @@ namespace Wrench_Shared
         /// <summary>PartsJsonOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum PartsJsonOperations
         {
-            eEDIT = 1,
-            eNEW_REVISION = 2,
-            eREJECT = 3,
-            eREVOKE = 4,
+            /// <summary>The status edit that releases a part (ValidateReleasePart).</summary>
+            eEDIT = PartOperation.RELEASE,
+            eNEW_REVISION = PartOperation.REVISE,
+            eREJECT = PartOperation.REJECT,
+            eREVOKE = PartOperation.REVOKE,
         }
 
         /// <summary>PartSQL values as the callers name them; spellings of one name are aliases.</summary>
@@ -679,11 +688,11 @@ namespace Wrench_Shared
         /// <summary>PartStatusDetails values as the callers name them; spellings of one name are aliases.</summary>
         public enum PartStatusDetails
         {
-            Discarded = 1,
-            Obsoleted = 2,
-            Rejected = 3,
-            Signed_Off = 4,
-            Waiting_for_approval = 5,
+            Discarded = Part.Status.Cancelled,
+            Obsoleted = Part.Status.Closed,
+            Rejected = 11,
+            Signed_Off = Part.Status.RELEASED,
+            Waiting_for_approval = Part.Status.InProgress,
         }
 
         /// <summary>PartyType values as the callers name them; spellings of one name are aliases.</summary>

@@ -316,7 +316,7 @@ namespace Wrench_Shared
         /// <summary>ReviseOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum ReviseOperations
         {
-            DATA = 1,
+            DATA = PartOperation.REVISE,
         }
 
         /// <summary>RevisionStatusLog values as the callers name them; spellings of one name are aliases.</summary>

@@ -679,7 +679,7 @@ namespace Wrench_Shared
             SUCCESSFUL_WITH_MESSAGE = Failure,
             SUCCESS_NO_DATA = NoData,
             SuccessNoData = NoData,
-            SuccessNoDataReturned = NoData,
+            SuccessNoDataReturned = Success,
             SuccessPartialFailure = PartialSuccess,
             SuccessResult = Success,
             Success_RF = Success,

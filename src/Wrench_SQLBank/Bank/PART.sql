@@ -18,3 +18,54 @@ SELECT PART_ID, CON_ID, CON_TYPE, CON_UOM_ID, CON_FACT FROM PART_UOM_CONV_FACTOR
 SELECT PP.PART_PLANT_ID, PP.PART_ID, PP.PLANT_ID, P.PLANT_CODE, P.PLANT_NAME, PP.ERP_STATUS FROM PART_PLANTS PP LEFT JOIN PLANT_MSTR P ON P.PLANT_ID = PP.PLANT_ID WHERE PP.PART_ID = {0}
 --#34 GetPartDetails UsageInformation: the orders that use part {0} at revision {1}
 SELECT PO.ORDER_ID, OM.ORDER_NO, OM.ORDER_DESCRIPTION FROM PART_ORDER PO LEFT JOIN ORDER_MASTER OM ON OM.ORDER_ID = PO.ORDER_ID WHERE PO.PART_ID = {0} AND PO.INT_REV_NO = {1}
+--#1@CPart.4 UpdatePart: sets the columns given ({0}: COL = value, ...) of a part ({1}) at its latest internal revision
+UPDATE PART_MASTER SET {0} WHERE PART_ID = {1} AND INT_REV_NO = (SELECT max(INT_REV_NO) FROM PART_MASTER WHERE PART_ID = {1})
+--#1002 ApprovePart/ObsoletePart: sets the status columns given ({0}: COL = value, ...) of a part ({1})
+UPDATE PART_MASTER SET {0} WHERE PART_ID = {1}
+--#1@CPart.3 ePART_STATUS_SEL_BY_PART_ID: the part ({0}) whose status is released or revoked
+SELECT * FROM PART_MASTER WHERE PART_ID = {0}
+--#2@CPart.3 ePART_STATUS_UPD_BY_PART_ID: sets the status columns given ({0}: COL = value, ...) of a part ({1})
+UPDATE PART_MASTER SET {0} WHERE PART_ID = {1}
+--#1@Part.RevisePart CHECK_COMPONENT_PART: the parts installed in a part ({0}), which make it a parent part
+SELECT PART_ID, RELATED_PART_ID FROM PART_RELATED_ITEMS WHERE RELATED_PART_ID = {0} AND RELATION_TYPE = 1
+--#2@Part.RevisePart GET_PART: the part ({0}) that is replaced
+SELECT * FROM PART_MASTER WHERE PART_ID = {0}
+--#3@Part.RevisePart GET_PART_PART_PLANT_IDs: the plant rows of a part ({0}) whose attributes are revised with it ({1}: their object type)
+SELECT PART_PLANT_ID, PART_ID, PLANT_ID FROM PART_PLANTS WHERE PART_ID = {0}
+--#4@Part.RevisePart REVISE_PART_COMMENTS: keeps the current revision of a part ({0}) in its history with the comment ({1}) of the user ({2}) who revises it at {3}
+INSERT INTO PART_MASTER_REV (PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, GENO_KEY, PLANT_ID, REV_SERIES_ID,
+    APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON, REV_COMMENTS, REVISED_BY, REVISED_ON)
+SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, GENO_KEY, PLANT_ID, REV_SERIES_ID,
+    APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON, '{1}', '{2}', '{3}' FROM PART_MASTER WHERE PART_ID = {0}
+--#6@Part.RevisePart UPDATE_PART_LATEST_REV_NO: records on the history of a part ({0}) the internal revision that becomes its latest
+UPDATE PART_MASTER_REV SET LATEST_INT_REV_NO = (SELECT INT_REV_NO + 1 FROM PART_MASTER WHERE PART_ID = {0}) WHERE PART_ID = {0}
+--#5@Part.RevisePart UPDATE_PART: sets the columns given ({0}: COL = value, ...) of a part ({1})
+UPDATE PART_MASTER SET {0} WHERE PART_ID = {1}
+--#1@CPart.13 DeletePart: a part ({0}) not released
+DELETE FROM PART_MASTER WHERE PART_ID = {0}
+--#2@CPart.13 DeletePartFromBOM: the bills of material headed by a part ({0})
+DELETE FROM BOM_HDR WHERE PARENT_PART_ID = {0}
+--#3@CPart.13 DeletePartFromGroup: the plants a part ({0}) belongs to
+DELETE FROM PART_PLANTS WHERE PART_ID = {0}
+--#4@CPart.13 DeletePartSecuritySettings: the documents, vendors and unit conversions of a part ({0})
+WITH D AS (DELETE FROM PART_DOCUMENTS WHERE PART_ID = {0}), V AS (DELETE FROM PART_SOURCE_VENDOR_DETAILS WHERE PART_ID = {0})
+DELETE FROM PART_UOM_CONV_FACTOR WHERE PART_ID = {0}
+--#5@CPart.13 DeletePartUserPrefs: the revision history of a part ({0})
+DELETE FROM PART_MASTER_REV WHERE PART_ID = {0}
+--#6@CPart.13 DeletePartWhereUsed: the projects that use a part ({0})
+DELETE FROM PART_ORDER WHERE PART_ID = {0}
+--#7@CPart.13 DeleteRelatedPart: the relations of a part ({0}) to other parts
+DELETE FROM PART_RELATED_ITEMS WHERE PART_ID = {0} OR RELATED_PART_ID = {0}
+--#8@CPart.13 GETPARTPLANTDETAILS: the plant rows of a part ({0}) whose attributes are removed with it ({1}: their object type)
+SELECT PART_PLANT_ID, PART_ID, PLANT_ID FROM PART_PLANTS WHERE PART_ID = {0}
+--#9@CPart.13 GetSinglePartDetail: the part ({0}) to delete
+SELECT * FROM PART_MASTER WHERE PART_ID = {0}
+--#2@CPart.12 PART_CONFIGURATION: the part configuration of the installation ({0}: the genealogy level of the part, when given)
+SELECT * FROM CONFIG_PART
+--#3@CPart.12 PART_INFO: the part ({0}) with the code of its part type and of its genealogy level
+SELECT * FROM (SELECT PM.*, PT.PART_TYPE_CODE, G.LEVEL_CODE FROM PART_MASTER PM LEFT JOIN PART_TYPE_MASTER PT ON PT.PART_TYPE_ID = PM.PART_TYPE_ID
+    LEFT JOIN GENEALOGY G ON G.GENO_KEY = PM.GENO_KEY WHERE PM.PART_ID = {0}) PART_INFO
+--#5@CPart.7 ValidateAttachDocument: the documents ({1}: 5,7,9) already attached to a part ({0})
+SELECT PART_ID, IDOC_ID FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID IN ({1})
+--#6@CPart.7 ValidateAttachDocument: the documents ({0}: 5,7,9) that exist, with their status
+SELECT IDOC_ID, DOC_NO, DOC_STATUS FROM DOC_INFO WHERE IDOC_ID IN ({0})
