@@ -80,11 +80,14 @@ namespace Wrench_Shared
         /// <summary>GenealogyProcessIds groups the enums below.</summary>
         public static class GenealogyProcessIds
         {
-            /// <summary>GenealogyManage values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// Queries of the GENEALOGY bank that CreateGenealogy runs to copy the parent's users and groups; numbered apart
+            /// from GenealogyProcedureId.InheritOrExtendSecurityDetails (2), which the same method reads as another query.
+            /// </summary>
             public enum GenealogyManage
             {
-                GET_GENO_GROUPS = 1,
-                GET_GENO_USERS = 2,
+                GET_GENO_GROUPS = 21,
+                GET_GENO_USERS = 22,
             }
         }
 

@@ -313,7 +313,7 @@ namespace Wrench_Shared
             FORMS = 276,
             FormType = 277,
             fqDocVersion = 278,
-            GENEALOGY = 279,
+            GENEALOGY = LEVEL_DOC,
             GENERAL_CONFIG = 280,
             Generic = 281,
             GenericNoteHeader1 = 282,

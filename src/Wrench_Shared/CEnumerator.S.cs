@@ -869,10 +869,11 @@ namespace Wrench_Shared
         }
 
         /// <summary>Sourcing values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>Queries of the MASTERDATA bank that UpdateGenealogy runs, numbered after MasterData's queries of the same bank and caller.</summary>
         public enum Sourcing
         {
-            MARK_GENO_FOR_DATA_RECALC = 1,
-            UPDATE_GENO = 2,
+            MARK_GENO_FOR_DATA_RECALC = 4,
+            UPDATE_GENO = 5,
         }
 
         /// <summary>Specialisation groups the enums below.</summary>

@@ -72,3 +72,7 @@ WHERE INT_REV_NO >= {1} ORDER BY INT_REV_NO
 --#36@CPart.15 GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
 SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_DESCRIPTION, PD.LAST_EDITED_BY, PD.LAST_EDITED_ON
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
+--#3@CGenealogy.11 ValidateSaveGenealogySettings: the genealogy level ({0}) whose settings are saved
+SELECT GENO_KEY, OBJECT, LEVEL_CODE, PARENT_GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}
+--#8@CGenealogy.11 ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
+SELECT * FROM {0} WHERE GENO_KEY = {1}
