@@ -800,7 +800,7 @@ namespace Wrench_Shared
             WrenchFunctionAborted = Failure,
             WrenchFunctionFailure = Failure,
             WrenchFunction_NoDataFound = NoData,
-            WrenchFunctionOK = Failure,
+            WrenchFunctionOK = Success,
             WRENCH_OK = Success,
             WrenchSucceed = Success,
             WRENCH_SUCCESS = Success,

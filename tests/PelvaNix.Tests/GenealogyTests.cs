@@ -77,5 +77,30 @@ namespace PelvaNix.Tests
             Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "PARENT_GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, "95821");
             Assert.Equal(1, new CDBManager(ref oReader).GetRowCount("GENEALOGY", "GENO_KEY", oWhere));
         }
+
+        [Fact]
+        public void LevelIsRenamedMovedAndRemovedButNotWhileLevelsStandUnderIt()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(17101, out oBaton);
+            AddRoot(171011);
+            AddRoot(171012);
+            Genealogy oLevel = new Genealogy { PARENT_GENO_KEY = 171011, LEVEL_CODE = "MECH", LEVEL_DESCRIPTION = "Mechanical" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oLevel, false));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(new Genealogy { PARENT_GENO_KEY = oLevel.GENO_KEY, LEVEL_CODE = "PUMPS", LEVEL_DESCRIPTION = "Pumps" }, false));
+
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.UpdateGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY, PARENT_GENO_KEY = 171012, LEVEL_CODE = "mech2", LEVEL_DESCRIPTION = "Mechanical works" }));
+            DataTable oRows = TestSession.Query("SELECT GENO_KEY, PARENT_GENO_KEY, LEVEL_CODE, LEVEL_NUMBER FROM GENEALOGY WHERE GENO_KEY = {0} OR PARENT_GENO_KEY = {0} ORDER BY LEVEL_NUMBER", oLevel.GENO_KEY.ToString());
+            Assert.Equal("171012", oRows.Rows[0]["PARENT_GENO_KEY"].ToString());
+            Assert.Equal("MECH2", oRows.Rows[0]["LEVEL_CODE"].ToString());
+            Assert.Equal("3", oRows.Rows[1]["LEVEL_NUMBER"].ToString());
+
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("cannot be removed"));
+            Genealogy oChild = new Genealogy { GENO_KEY = System.Convert.ToInt32(oRows.Rows[1]["GENO_KEY"]) };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(oChild));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
+            Assert.Empty(TestSession.Query("SELECT GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}", oLevel.GENO_KEY.ToString()).Rows);
+        }
     }
 }
