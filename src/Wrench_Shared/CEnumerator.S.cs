@@ -359,8 +359,8 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                LogId = 1,
-                SEC_GROUP_ID = 2,
+                LogId = SEC_LOG_ID,
+                SEC_GROUP_ID = SEC_OBJECT_DTL_ID,
                 SEC_GROUP_PROPERTY_ID = 3,
                 SecGroupPropertyId = SEC_GROUP_PROPERTY_ID,
                 SEC_LOG_ID = 4,
@@ -370,8 +370,8 @@ namespace Wrench_Shared
                 SEC_USER_OBJECT_DTL_ID = 7,
                 SEC_USER_PROPERTY_ID = 8,
                 SecUserPropertyId = SEC_USER_PROPERTY_ID,
-                SEC_USER_PROPERTY_OBJECT_DTL = 9,
-                SecUserPropertyObjectDtlId = 10,
+                SEC_USER_PROPERTY_OBJECT_DTL = SEC_USER_OBJECT_DTL_ID,
+                SecUserPropertyObjectDtlId = SEC_USER_OBJECT_DTL_ID,
             }
             /// <summary>OperationMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum OperationMode
@@ -521,15 +521,15 @@ namespace Wrench_Shared
         /// <summary>SecurityLevel values as the callers name them; spellings of one name are aliases.</summary>
         public enum SecurityLevel
         {
-            Construct = 1,
+            Construct = GENEALOGY,
             EntireDocument = OBJECT,
-            EntireNetwork = 3,
+            EntireNetwork = GENEALOGY,
             Folder = 4,
             GENEALOGY = 5,
             Genealogy = GENEALOGY,
-            GenealogyRightLevel = 6,
-            GENO = 7,
-            HERITAGE = 8,
+            GenealogyRightLevel = GENEALOGY,
+            GENO = GENEALOGY,
+            HERITAGE = GENEALOGY,
             Master = 9,
             MODULE = 10,
             Module = MODULE,
@@ -543,19 +543,19 @@ namespace Wrench_Shared
             ORDER = 17,
             Order = ORDER,
             Org = 18,
-            PROGRAMME = 19,
-            PROJECT = 20,
+            PROGRAMME = MODULE,
+            PROJECT = MODULE,
             Project = PROJECT,
             Related = OBJECT,
             SD_PROJECTRISK = 22,
             SEC_APPLICATION = 23,
             SEC_GROUP = 24,
             SECTION = 25,
-            SecurityByMaster = 26,
+            SecurityByMaster = Master,
             SecurityByObject = Org,
             SEC_USER = 28,
             TASK = 29,
-            User = 30,
+            User = Master,
             WorkBreakdownStructure = 31,
             WORKFLOW = 32,
             Workflow = WORKFLOW,
@@ -566,11 +566,11 @@ namespace Wrench_Shared
         /// <summary>SecurityLevelObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum SecurityLevelObjectType
         {
-            WRENCH_DOCUMENT = 1,
-            WRENCH_PART = 2,
-            WRENCH_PRODUCT = 3,
-            WRENCH_PROJECT = 4,
-            WRENCH_TASK = 5,
+            WRENCH_DOCUMENT = (int)Objects.DOCUMENT,
+            WRENCH_PART = (int)Objects.PART,
+            WRENCH_PRODUCT = (int)Objects.PRODUCTSTRUCTURE,
+            WRENCH_PROJECT = (int)Objects.PROJECT,
+            WRENCH_TASK = (int)Objects.TASK,
         }
 
         /// <summary>SecurityManager groups the enums below.</summary>
@@ -822,7 +822,7 @@ namespace Wrench_Shared
                 NONE = 0,
                 OBJECT_LEVEL = 6,
                 R = 7,
-                SNAGLIST_SAVE = 8,
+                SNAGLIST_SAVE = CREATE,
                 SnagListView = 9,
                 xModify = 10,
             }
@@ -1075,7 +1075,7 @@ namespace Wrench_Shared
             /// <summary>Project values as the callers name them; spellings of one name are aliases.</summary>
             public enum Project
             {
-                GetProjectDetails = 1,
+                GetProjectDetails = 30202,
             }
             /// <summary>SCD values as the callers name them; spellings of one name are aliases.</summary>
             public enum SCD
@@ -1151,12 +1151,12 @@ namespace Wrench_Shared
         /// <summary>SQL_Statements values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQL_Statements
         {
-            SEL_ACTION_OF_MINUTES = 1,
-            SEL_ATTENDANCEID = 2,
+            SEL_ACTION_OF_MINUTES = 30183,
+            SEL_ATTENDANCEID = 30184,
             SEL_MINUTES = 9,
             SEL_MINUTE_STATUS_TRACK_BEFORE_HOLD = 4,
             UPD_MINUTES_STATUS_MEETING_HELD = 5,
-            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 15,
+            UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD = 30185,
         }
 
         /// <summary>SQLAction values as the callers name them; spellings of one name are aliases.</summary>
@@ -1182,11 +1182,11 @@ namespace Wrench_Shared
             public const int SEC_DELETE_LAST_MODIFIED_WBS_ON = 9;
             public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON = 28;
             public const int SEC_UPDATE_LAST_WBS_MODIFIED_ON_FOR_RULE = 11;
-            public const int SEC_UPDATE_WBS_FLAT_LAST_ERROR = 12;
+            public const int SEC_UPDATE_WBS_FLAT_LAST_ERROR = 30006;
             public const int SEC_UPDATE_WBS_FLAT_LAST_MUTEX = 13;
             public const int SEC_UPDATE_WBS_LAST_ERROR = 14;
-            public const int SEC_UPDATE_WBS_LAST_MUTEX = 15;
-            public const int SEC_UPDATE_WBS_MUTEX = 16;
+            public const int SEC_UPDATE_WBS_LAST_MUTEX = 30007;
+            public const int SEC_UPDATE_WBS_MUTEX = 30008;
             public const int SEC_VERIFY_WBS_MODIFIED_BY_RULE = 17;
             public const int SELECT_DOC_INFO_BASIC = 18;
             public const int SELECT_OBJ_PROPERTIES_INHERITS = 19;
@@ -1195,8 +1195,8 @@ namespace Wrench_Shared
             /// <summary>BizLogic values as the callers name them; spellings of one name are aliases.</summary>
             public enum BizLogic
             {
-                CheckOutDocument = 1,
-                GetFileOriginDetails = 2,
+                CheckOutDocument = 30161,
+                GetFileOriginDetails = 30162,
                 IsUserRevisionExits = 9,
             }
             /// <summary>LINK values as the callers name them; spellings of one name are aliases.</summary>
@@ -1242,8 +1242,8 @@ namespace Wrench_Shared
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs
             {
-                GetResourceLoadingListExport = 1,
-                TB_GetResourceLoadingDetails = 2,
+                GetResourceLoadingListExport = 30163,
+                TB_GetResourceLoadingDetails = 30164,
                 TB_GetResourceLoadingDistribution = 9,
             }
             /// <summary>DOC_INFO: the documents table and the columns read from it.</summary>
@@ -1439,8 +1439,8 @@ namespace Wrench_Shared
         /// <summary>SQLBiz values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLBiz
         {
-            ORDER_REPLICA_SERVER_CONFIG_DELETE = 1,
-            ORDER_VIEW_RESOURCES = 2,
+            ORDER_REPLICA_SERVER_CONFIG_DELETE = 30165,
+            ORDER_VIEW_RESOURCES = 30166,
             ORDER_VIEW_RESOURCES_DELETE = 9,
         }
 
@@ -1488,8 +1488,8 @@ namespace Wrench_Shared
         /// <summary>SQLCommandIndex_UI_CUSTOMIZATION values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLCommandIndex_UI_CUSTOMIZATION
         {
-            SEL_UI_FOR_OBJECT_AND_USER = 1,
-            SEL_UI_LIST_FOR_OBJECT_AND_GROUP = 2,
+            SEL_UI_FOR_OBJECT_AND_USER = 30167,
+            SEL_UI_LIST_FOR_OBJECT_AND_GROUP = 30168,
             SEL_UI_OBJECT_OF_USER = 3,
         }
 
@@ -1577,12 +1577,12 @@ namespace Wrench_Shared
         /// <summary>SQLID values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLID
         {
-            CustomManageUI_DeleteItemDetails = 1,
-            CustomManageUI_DeleteUIItems = 2,
+            CustomManageUI_DeleteItemDetails = 30169,
+            CustomManageUI_DeleteUIItems = 30170,
             CustomManageUI_DeleteUIMaster = 3,
             CustomManageUI_DeleteUIObjectLinks = 4,
             CustomManageUI_DeleteUIProfile = 5,
-            CustomManageUI_DeleteUISections = 6,
+            CustomManageUI_DeleteUISections = 30171,
             SQLID_2059 = 7,
             sqlidGetLogOperation_001 = 8,
             UICustomization_GetUICustomlayoutDefinition = 9,
@@ -1594,12 +1594,12 @@ namespace Wrench_Shared
         public enum SQLId
         {
             GET_ACTIVITY_BY_ID = 1,
-            GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT = 2,
+            GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT = 30172,
             GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID = 17,
             GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID = 4,
             GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO = 5,
-            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 15,
-            GET_PROJECT_ROLE_BY_ID = 16,
+            GET_LINK_VALIDATION_LOGS_BY_ORDER_NO = 30173,
+            GET_PROJECT_ROLE_BY_ID = 30174,
             S_GET_BETA_DISTRIBUTION_PAYMENT_TERM = 8,
             S_GET_DATE_FORMAT_PREFERENCE = 9,
             S_GET_PARENT_PAYMENT_TERM = 10,
@@ -1680,7 +1680,7 @@ namespace Wrench_Shared
         /// <summary>SQLManage values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLManage
         {
-            GetProjectRFICoordinator = 1,
+            GetProjectRFICoordinator = 30175,
         }
 
         /// <summary>SQLMarkup values as the callers name them; spellings of one name are aliases.</summary>
@@ -1746,8 +1746,8 @@ namespace Wrench_Shared
         /// <summary>SQLPersonalFolder values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLPersonalFolder
         {
-            GetPersonalFolderCriteria = 1,
-            GetPersonalFolderPropertiesByCriteria = 2,
+            GetPersonalFolderCriteria = 30176,
+            GetPersonalFolderPropertiesByCriteria = 30177,
         }
 
         /// <summary>SQLProduction values as the callers name them; spellings of one name are aliases.</summary>
@@ -1921,15 +1921,15 @@ namespace Wrench_Shared
         public static class SQLStatement
         {
             public const int SQLGetServerDetails = 1;
-            public const int WBS_REQ_DTL = 2;
+            public const int WBS_REQ_DTL = 30009;
             public const int WBS_TASK_LEVEL_DETAILS = 9;
             public const int WBS_TASKS_BY_PROJID_PLUS_DURATION = 4;
             public const int WBS_TASKS_MIN_MAX = 5;
-            public const int WBS_UPD_TASK_CONSTRAINTS = 15;
+            public const int WBS_UPD_TASK_CONSTRAINTS = 30010;
             /// <summary>Code values as the callers name them; spellings of one name are aliases.</summary>
             public enum Code
             {
-                ConditionIsDocumentRecallOrNot = 1,
+                ConditionIsDocumentRecallOrNot = 30178,
                 DocumentIndexTables = 2,
                 FindAreaMatchInDocumentTable = 29,
                 FindGroupMatchInDocumentTable = 4,
@@ -1940,15 +1940,15 @@ namespace Wrench_Shared
                 JoinWFStageINDOCUMENTTABLE = 9,
                 JoinWFWORKFLOWINDOCUMENTTABLE = 31,
                 ListingFilterFieldsDefaultFields = 11,
-                ProcessAreaCodeINDOCTABLE = 12,
+                ProcessAreaCodeINDOCTABLE = 30179,
                 ProcessCNCodeFromDT = 13,
                 ProcessCompanyOrderTypeINDOCTABLE = 14,
-                ProcessCorrespondenceIndexItemsINDOCTABLE = 15,
-                ProcessCRCodeFromDT = 16,
+                ProcessCorrespondenceIndexItemsINDOCTABLE = 30181,
+                ProcessCRCodeFromDT = 30180,
                 ProcessWFStageINDOCTABLE = 17,
                 ProcessWFWORKFLOWINDOCTABLE = 18,
                 ProjectResourcesJoininDocTable = 19,
-                SimpleSearchFilterFieldsDefaultFields = 20,
+                SimpleSearchFilterFieldsDefaultFields = 30182,
                 TableCompanyOrderTypeINDOCUMENTTABLE = 21,
                 TableCorrespondenceIndexItemsINDOCUMENTTABLE = 22,
                 TableLatestTransDocINDOCUMENTTABLE = 23,

@@ -45,7 +45,7 @@ UPDATE PART_MASTER SET {0} WHERE PART_ID = {1}
 DELETE FROM PART_MASTER WHERE PART_ID = {0}
 --#2@CPart.13 DeletePartFromBOM: the bills of material headed by a part ({0})
 DELETE FROM BOM_HDR WHERE PARENT_PART_ID = {0}
---#3@CPart.13 DeletePartFromGroup: the plants a part ({0}) belongs to
+--#30099@CPart.13 DeletePartFromGroup: the plants a part ({0}) belongs to
 DELETE FROM PART_PLANTS WHERE PART_ID = {0}
 --#4@CPart.13 DeletePartSecuritySettings: the documents, vendors and unit conversions of a part ({0})
 WITH D AS (DELETE FROM PART_DOCUMENTS WHERE PART_ID = {0}), V AS (DELETE FROM PART_SOURCE_VENDOR_DETAILS WHERE PART_ID = {0})

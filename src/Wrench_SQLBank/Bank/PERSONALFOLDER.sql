@@ -135,18 +135,18 @@ SELECT DISTINCT U.USER_ID FROM USER_MSTR U WHERE U.ORIGIN_ID = {0}
 SELECT FOLDER_ID, FOLDER_NAME, OBJECT_TYPE, OBJECT_SUB_TYPE FROM PERSONAL_FOLDER WHERE FOLDER_ID = {0} AND (CREATED_USER_ID = {1}
     OR FOLDER_ID IN (SELECT FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_USER WHERE USER_ID = {1} AND CAN_MANAGE = 1)
     OR FOLDER_ID IN (SELECT PG.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_GROUP PG JOIN USER_GROUP UG ON UG.GROUP_CODE = PG.GROUP_CODE WHERE UG.USER_ID = {1} AND PG.CAN_MANAGE = 1))
---#6@CPersonalFolder.4.2 PFPTD_ID_VALIDATION: the rule criteria of a folder ({0}) whose rules are extended to the folders under it
+--#30121@CPersonalFolder.4.2 PFPTD_ID_VALIDATION: the rule criteria of a folder ({0}) whose rules are extended to the folders under it
 SELECT FOLDER_ID, PF_CRITERIA_ID FROM PERSONAL_FOLDER_CRITERIA WHERE FOLDER_ID = {0}
---#3@CPersonalFolder.4.2 PERSONAL_FOLDER_ID_VALIDATION: the folder ({0}) when the user ({1}) may manage it: his own, or published to him or a group of his for managing
+--#30120@CPersonalFolder.4.2 PERSONAL_FOLDER_ID_VALIDATION: the folder ({0}) when the user ({1}) may manage it: his own, or published to him or a group of his for managing
 SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = {0} AND (CREATED_USER_ID = {1}
     OR FOLDER_ID IN (SELECT FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_USER WHERE USER_ID = {1} AND CAN_MANAGE = 1)
     OR FOLDER_ID IN (SELECT PG.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISHED_GROUP PG JOIN USER_GROUP UG ON UG.GROUP_CODE = PG.GROUP_CODE WHERE UG.USER_ID = {1} AND PG.CAN_MANAGE = 1))
---#1@CPersonalFolder.4.2 ExtentPersonalFolderRule: the rule criteria ({1}: 5,7,9) of a folder ({0}) that are extended to the folders under it
+--#30119@CPersonalFolder.4.2 ExtentPersonalFolderRule: the rule criteria ({1}: 5,7,9) of a folder ({0}) that are extended to the folders under it
 SELECT PF_CRITERIA_ID, PROPERTY_ID, OPERATOR, PROPERTY_TYPE, PROPERTY_VALUE FROM PERSONAL_FOLDER_CRITERIA
 WHERE FOLDER_ID = {0} AND PF_CRITERIA_ID = ANY (string_to_array(NULLIF('{1}', ''), ',')::integer[])
---#1@CPersonalFolder.5.2 ExtentPersonalFolderRule: a rule criterion ({1}) of a folder ({0}) whose value is extended to the folders under it
+--#30119@CPersonalFolder.5.2 ExtentPersonalFolderRule: a rule criterion ({1}) of a folder ({0}) whose value is extended to the folders under it
 SELECT PF_CRITERIA_ID, PROPERTY_ID, OPERATOR, PROPERTY_TYPE, PROPERTY_VALUE FROM PERSONAL_FOLDER_CRITERIA WHERE FOLDER_ID = {0} AND PF_CRITERIA_ID = {1}
---#4@CPersonalFolder.5.2 PersonalFolderResultDataTypeGroup: the rule criteria of the folders under a folder ({0})
+--#30122@CPersonalFolder.5.2 PersonalFolderResultDataTypeGroup: the rule criteria of the folders under a folder ({0})
 WITH RECURSIVE F AS (SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE PARENT_FOLDER_ID = {0}
     UNION ALL SELECT C.FOLDER_ID FROM PERSONAL_FOLDER C JOIN F ON C.PARENT_FOLDER_ID = F.FOLDER_ID)
 SELECT PC.FOLDER_ID, PC.PF_CRITERIA_ID, PC.PROPERTY_ID, PC.OPERATOR, PC.PROPERTY_TYPE, PC.PROPERTY_VALUE FROM PERSONAL_FOLDER_CRITERIA PC JOIN F ON F.FOLDER_ID = PC.FOLDER_ID
@@ -172,7 +172,13 @@ SELECT CUST_CRITERIA_ID, OBJECT_TYPE, OBJECT_SUB_TYPE, CUST_CRITERIA_NAME, IS_VI
 SELECT PF.FOLDER_ID, PF.PARENT_FOLDER_ID, PF.FOLDER_NAME, PF.FOLDER_STRING, PF.LEVEL_NUMBER, PF.OBJECT_TYPE, PF.OBJECT_SUB_TYPE, PF.VIEW_MODE,
        PF.SYS_CRITERIA_ID, PF.CUST_CRITERIA_ID, PF.COUNT_REQURIED, PF.CREATED_USER_ID, PF.CREATED_ON
 FROM PERSONAL_FOLDER PF WHERE true {0} ORDER BY PF.LEVEL_NUMBER, PF.FOLDER_STRING
---#2@CPersonalFolder.26 GetPersonalFolderPropertiesByCriteria: the properties ({1}: 5,7,9) a folder rule of an object type ({0}) tests; {2}: the description column of the user's language
+--#30177@CPersonalFolder.26 GetPersonalFolderPropertiesByCriteria: the properties ({1}: 5,7,9) a folder rule of an object type ({0}) tests; {2}: the description column of the user's language
 SELECT CH.CHAR_ID AS PROPERTY_ID, CH.FIELD_NAME AS PROPERTY_NAME, CH.CHAR_NAME AS {2}, CH.DATA_TYPE, CH.LOV_TYPE, 2 AS PROPERTY_TYPE
 FROM CUSTOM_CHAR_MSTR CH WHERE CH.CHAR_ID IN ({1})
   AND CH.CHAR_ID IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0})
+--#30201 GET_PERSONAL_FOLDER: a folder ({0}) and the folders under it, the folder itself first (the user ({1}) when given is not compared)
+WITH RECURSIVE F AS (SELECT PF.*, 0 AS DEPTH FROM PERSONAL_FOLDER PF WHERE PF.FOLDER_ID = {0}
+    UNION ALL SELECT C.*, F.DEPTH + 1 FROM PERSONAL_FOLDER C JOIN F ON C.PARENT_FOLDER_ID = F.FOLDER_ID)
+SELECT * FROM F ORDER BY DEPTH, FOLDER_ID
+--#30176@CPersonalFolder.26 GetPersonalFolderCriteria: the folder ({0}) whose rules are validated
+SELECT FOLDER_ID, OBJECT_TYPE, OBJECT_SUB_TYPE, VIEW_MODE, SYS_CRITERIA_ID, CUST_CRITERIA_ID, RULE_INTERNAL FROM PERSONAL_FOLDER WHERE FOLDER_ID = {0}
