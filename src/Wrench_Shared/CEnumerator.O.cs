@@ -486,7 +486,8 @@ namespace Wrench_Shared
             OPTP_ADD = 21,
             OPTP_DELETE = 22,
             Order = 23,
-            PART = 24,
+            /// <summary>The create operation of a part, whose number and description ValidatePartProperties requires.</summary>
+            PART = PartOperation.CREATE,
             PendingAck = 25,
             ReAssign = 26,
             Redirect = 27,

@@ -543,6 +543,8 @@ namespace Wrench_Shared
                 PART_SAVE = 35,
                 PART_SUBMIT = 36,
                 PartsView = 37,
+                /// <summary>The right to see the old revisions of a part, which GetPartRevisionHistory checks as PartsView.</summary>
+                ViewOldRevisions = PartsView,
                 READ_EDIT = 38,
                 ReassignResources = 39,
                 Redirect = 40,

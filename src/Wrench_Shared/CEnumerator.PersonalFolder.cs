@@ -321,6 +321,10 @@ namespace Wrench_Shared
                 GroupFolderDelete = 3,
                 NONE = 0,
                 PersonalFolderUpdate = 4,
+                /// <summary>The rights on personal folder objects as they are granted (add, edit, delete).</summary>
+                Create = ADD_PERSONAL_FOLDER,
+                Edit = PersonalFolderUpdate,
+                Delete = GroupFolderDelete,
             }
             /// <summary>SqlId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SqlId

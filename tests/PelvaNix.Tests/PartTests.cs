@@ -62,5 +62,58 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oErrors, e => e.Contains("part type") || e.Contains("must be given") || e.Contains("number rules"));
             Assert.Empty(Query("SELECT PART_ID FROM PART_MASTER WHERE PART_NO = {0}", sPartNo).Rows);
         }
+
+        /// <summary>ManagePart on one part of a request, as the host sends it; answers the errors of the request.</summary>
+        private static List<string> Manage(string sToken, PartInfo oInfo, out PartResponse oResponse)
+        {
+            oResponse = new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = oInfo } } });
+            return oResponse.ProcessDetails.SelectMany(p => p.Errors).ToList();
+        }
+
+        [Fact]
+        public void PartCreatedOnAGrantedLevelIsApprovedReleasedRevisedAndReadBackWithItsHistory()
+        {
+            Prepare(81003);
+            Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, 'A'), (1, 1, 'B') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            string sToken = TestSession.Open(17201);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oRights = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oRights));
+            oRights.Tables["INPUT_MAIN"].Rows.Add(1, 81003, 0, 0, DBNull.Value);
+            oRights.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            foreach (CEnumerator.Part.Security eRight in new[] { CEnumerator.Part.Security.CREATE, CEnumerator.Part.Security.Edit, CEnumerator.Part.Security.Approve, CEnumerator.Part.Security.eRELEASE, CEnumerator.Part.Security.Revise, CEnumerator.Part.Security.PartsView })
+            {
+                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+
+            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
+            Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
+            Assert.Null(oEmpty.OutputCreatePart);
+            string sNo1 = Unique("P"), sNo2 = Unique("P");
+            List<string> oErrors = Manage(sToken, fnNew(sNo1), out PartResponse oFirst);
+            Assert.True(oFirst.OutputCreatePart != null, string.Join(" | ", oErrors));
+            Manage(sToken, fnNew(sNo2), out PartResponse oSecond);
+            int iPart = (int)oFirst.OutputCreatePart.Single().PART_ID, iHousing = (int)oSecond.OutputCreatePart.Single().PART_ID;
+            Query("INSERT INTO PART_RELATED_ITEMS (PART_ID, RELATED_PART_ID, RELATION_TYPE) VALUES ({0}::int, {1}::int, 1) RETURNING PART_ID", iPart.ToString(), iHousing.ToString());
+
+            foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE })
+            {
+                oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iPart }, out PartResponse oDone);
+                Assert.True(oDone.ProcessDetails.All(p => p.ProcessStatus == 1), eOperation + ": " + string.Join(" | ", oErrors));
+            }
+            // The revision is kept; with no custom properties defined for parts the revise still reports it saved none.
+            Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REVISE, PART_ID = iPart }, out PartResponse _);
+
+            DataResponse oHistory = new PelvaNix.GateWay.CPart().GetPartRevisionHistory(new GetPartDetails { Token = sToken, PART_ID = iPart });
+            Assert.True(oHistory.DataList != null && oHistory.DataList.Count > 0, string.Join(" | ", oHistory.ProcessDetails.SelectMany(p => p.Errors)));
+            List<string> oRevisions = oHistory.DataList["PART_RevDetails"].Select(r => (string)r.Single(x => x.FieldName == "INT_REV_NO").Value.ToString()).ToList();
+            Assert.Equal(new[] { "0", "1" }, oRevisions.OrderBy(r => r));
+            DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
+            Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
+        }
     }
 }

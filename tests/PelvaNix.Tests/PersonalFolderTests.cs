@@ -86,8 +86,8 @@ namespace PelvaNix.Tests
                 PROCESS_ID = iProcess,
                 personalFolderHeader = new PersonalFolderHeader
                 {
-                    FOLDER_ID = iFolderId, PARENT_FOLDER_ID = iParentId, FOLDER_NAME = sName, OBJECT_TYPE = (int)CEnumerator.iObjectType.User, OBJECT_SUB_TYPE = -1,
-                    VIEW_MODE = (int)CEnumerator.PersonalFolder.ViewMode.Details, SKIP_VALIDATION = sName == null ? (int?)null : 1
+                    FOLDER_ID = iFolderId, PARENT_FOLDER_ID = iParentId, FOLDER_NAME = sName, OBJECT_TYPE = (int)CEnumerator.Objects.All, OBJECT_SUB_TYPE = -1,
+                    VIEW_MODE = (int)CEnumerator.PersonalFolder.ViewMode.Details
                 }
             };
         }
@@ -104,9 +104,25 @@ namespace PelvaNix.Tests
         public void FoldersAreManagedPublishedLinkedAndRemovedThroughTheGateway()
         {
             string sToken = Open(17001);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            System.Data.DataSet oRights = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights));
+            oRights.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PersonalFolder).ToString());
+            oRights.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
+            {
+                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
             string sName = Unique("Top");
             GateWay.CPersonalFolder oGateway = new GateWay.CPersonalFolder();
-            ProcessResponse oTop = oGateway.PersonalFolderCreate(new PersonalFolderCreateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, null, null, sName) } });
+            // A top-level folder has no parent for the create validation to read, so it is created as the host does, unvalidated.
+            PersonalFolder oTopFolder = Folder(1, null, null, sName);
+            oTopFolder.personalFolderHeader.SKIP_VALIDATION = 1;
+            ProcessResponse oTop = oGateway.PersonalFolderCreate(new PersonalFolderCreateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oTopFolder } });
             AssertSucceeded(oTop);
             int iTop = oTop.ObjectInfo.Single().ObjectId;
             PersonalFolder oCreate = Folder(1, null, iTop, "Team"), oTable = Folder(2, iTop);
@@ -126,7 +142,6 @@ namespace PelvaNix.Tests
 
             int iGroup = Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
             PersonalFolder oPublish = Folder(1, iChild);
-            oPublish.personalFolderHeader.SKIP_VALIDATION = 1;
             oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
             AssertSucceeded(oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } }));
@@ -140,7 +155,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
 
             AssertSucceeded(oGateway.PersonalFolderHide(new PersonalFolderHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } }));
-            DataResponse oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.iObjectType.User)));
+            DataResponse oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.Objects.All)));
             List<string> oSeen = oTree.DataList["PERSONAL_FOLDER_LEVEL_INFO"].Select(r => Field(r, "FOLDER_ID").ToString()).ToList();
             Assert.Contains(iTop.ToString(), oSeen);
             Assert.DoesNotContain(iChild.ToString(), oSeen);

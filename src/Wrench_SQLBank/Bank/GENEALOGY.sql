@@ -10,11 +10,11 @@ SELECT GENO_KEY, coalesce(PARENT_GENO_KEY, 0) AS PARENT_GENO_KEY, OBJECT, LEVEL_
 SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
 --#9 GET_LEVELNAME_BY_GENO_KEY: the genealogy level ({0}) that is removed
 SELECT GENO_KEY, OBJECT, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
---#2@CGenealogy.3 DELETE_BOOKGROUPING: the book groupings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
+--#30001 DELETE_BOOKGROUPING: the book groupings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
 --#4@CGenealogy.3 DELETE_DEALENTRY_REFAIL: the deal-entry records of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
---#6@CGenealogy.3 DELETE_WRENCHBACKGROUNDSETTINGDATA: the background-process settings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
+--#30002 DELETE_WRENCHBACKGROUNDSETTINGDATA: the background-process settings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
 --#5@CGenealogy.3 DELETE_MATERIAL_GENEALOGY: the material links of a genealogy level ({0}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY WHERE false

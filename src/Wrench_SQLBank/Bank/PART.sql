@@ -30,7 +30,7 @@ UPDATE PART_MASTER SET {0} WHERE PART_ID = {1}
 SELECT PART_ID, RELATED_PART_ID FROM PART_RELATED_ITEMS WHERE RELATED_PART_ID = {0} AND RELATION_TYPE = 1
 --#2@Part.RevisePart GET_PART: the part ({0}) that is replaced
 SELECT * FROM PART_MASTER WHERE PART_ID = {0}
---#3@Part.RevisePart GET_PART_PART_PLANT_IDs: the plant rows of a part ({0}) whose attributes are revised with it ({1}: their object type)
+--#30028 GET_PART_PART_PLANT_IDs: the plant rows of a part ({0}) whose attributes are revised with it ({1}: their object type)
 SELECT PART_PLANT_ID, PART_ID, PLANT_ID FROM PART_PLANTS WHERE PART_ID = {0}
 --#4@Part.RevisePart REVISE_PART_COMMENTS: keeps the current revision of a part ({0}) in its history with the comment ({1}) of the user ({2}) who revises it at {3}
 INSERT INTO PART_MASTER_REV (PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, GENO_KEY, PLANT_ID, REV_SERIES_ID,
