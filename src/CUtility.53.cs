@@ -317,7 +317,8 @@ namespace PelvaNix
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.NET_DMS_SMTP_CONFIGURATION &&
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.DEVICE_PROFILING_CONFIGURATION &&
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.ACTIVITY_DETAIL &&
-                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.SMS_SERVER_CONFIGURATION_SETTING)
+                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.SMS_SERVER_CONFIGURATION_SETTING &&
+                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Objects.WRENCH_XCHANGE)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC, 208),
                     sTimeStamp: "",

@@ -91,8 +91,8 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oDS, "AUTHENTICATION_ID", CEnumerator.DBManager.DataTypes.String, oGenerateOTP.AUTHENTICATION_ID, CEnumerator.DBManager.DBOperators.Equal);
 
                 // Looks up any existing OTP row for the same object and authentication pair. Its
-                // presence decides whether the row is updated or newly inserted.
-                if (oDBManager.GetFieldValue("WRENCH_OTP", "OTP_ID", ref iOTPID, oDS) == CEnumerator.ReturnCode.Failed)
+                // presence decides whether the row is updated or newly inserted (none found: a new row).
+                if (oDBManager.GetRowCount("WRENCH_OTP", "OTP_ID", oDS) > 0 && oDBManager.GetFieldValue("WRENCH_OTP", "OTP_ID", ref iOTPID, oDS) == CEnumerator.ReturnCode.Failed)
                 {
                     moBaton.Messages.Add(
                         CMsgManager.GetMessage(CEnumerator.Modules.COREAPI, (int)CEnumerator.Messages.Unable_to_get_OTP_ID, null),

@@ -292,7 +292,7 @@ namespace PelvaNix
                 oOTPAuthentication.UPDATE_STATUS = (int)CEnumerator.Status.SUCCESS;
 
 
-                if (oUtilities.ValidateOTP(oOTPAuthentication) == CEnumerator.ReturnCode.Unknown)
+                if (oUtilities.ValidateOTP(oOTPAuthentication) == CEnumerator.ReturnCode.Failed)
                 {
                     return lReturnCode;
                 }

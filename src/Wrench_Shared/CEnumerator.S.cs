@@ -2056,8 +2056,10 @@ namespace Wrench_Shared
             STATUS_ACTIVE = 1,
             STATUS_WRENCH_XCHANGE_APPROVED = 2,
             STATUS_WRENCH_XCHANGE_DENIED = 3,
-            STATUS_WRENCH_XCHANGE_IN_APPROVAL = 4,
-            STATUS_WRENCH_XCHANGE_NOTAPPROVED = 5,
+            /// <summary>The status of an enrolment request (1, as EnrollWrenchXchange posts it), until the operator decides.</summary>
+            STATUS_WRENCH_XCHANGE_IN_APPROVAL = 1,
+            /// <summary>An enrolment kept but not approved (0: enrolling again updates it).</summary>
+            STATUS_WRENCH_XCHANGE_NOTAPPROVED = 0,
             Updated = 6,
         }
 

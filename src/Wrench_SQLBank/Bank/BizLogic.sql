@@ -128,3 +128,6 @@ WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
 --#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
+--#273@CUtility.53 ValidateGenerateOTP: how many one-time passwords were handed out (CNT) in the last hour by a channel ({0}) to an address ({1}) for a kind of object ({2})
+SELECT count(*) AS CNT FROM WRENCH_OTP_DTL D JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
+WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
