@@ -68,6 +68,11 @@ INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) SELECT 0 WHERE NOT EXISTS (SELECT 
 INSERT INTO CONFIG_CR (IS_CR_REQ_PART) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_CR);
 INSERT INTO GENEALOGY_CONFIG_TABLES (OBJECT, CONFIG_TABLE_NAME, SL_NO) SELECT * FROM (VALUES (NULL::integer, 'ORDER_GENO_AGEING_DAYS', 1), (216, 'DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL', 2),
     (216, 'DP_LEVEL_DOC', 3), (449, 'DP_LEVEL_PART', 3), (NULL::integer, 'GENEALOGY', 9)) V WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY_CONFIG_TABLES);
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
 -- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
@@ -170,3 +175,5 @@ ON CONFLICT DO NOTHING;
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
 UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
 INSERT INTO COUNTERS_CONFIG (NEXT_OTP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
+-- Projects: the operation log counter.
+INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);

@@ -121,6 +121,12 @@ SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
+--#17@CProjects the users of a list of login names that are resources of a project ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
+--#65@CProjects the resources of a project that stay when a list of login names is removed ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
+--#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
+SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
 --#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
 SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
@@ -131,3 +137,138 @@ WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID 
 --#273@CUtility.53 ValidateGenerateOTP: how many one-time passwords were handed out (CNT) in the last hour by a channel ({0}) to an address ({1}) for a kind of object ({2})
 SELECT count(*) AS CNT FROM WRENCH_OTP_DTL D JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
 WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
+--#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
+SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
+FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
+LEFT JOIN PERSONAL_FOLDER F ON F.FOLDER_ID = O.PF_FOLDER_ID LEFT JOIN USER_MSTR U ON U.USER_ID::varchar = O.TIME_SHEET_OVER_TIME_APPROVER WHERE O.ORDER_ID = {0}
+--#69@CProjects.42 ORDER_RESOURCES of GetProjectDetails: the users of a project with their rights and names ({0} ORDER_ID)
+SELECT R.*, R.BUDGETED_DURATION AS B_DURATION_ORG, U.USER_ID, U.USER_NAME, U.USERDISABLED FROM ORDER_RESOURCES R LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE R.ORDER_ID = {0} ORDER BY R.LOGIN_NAME
+--#70@CProjects.42 ORDER_GROUP_RESOURCE of GetProjectDetails: the roles (user groups) the users of a project hold there ({0} ORDER_ID)
+SELECT R.*, G.GROUP_NAME, U.USER_NAME FROM ORDER_RES_GROUP R LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = R.USER_GROUP_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE R.ORDER_ID = {0} ORDER BY R.USER_GROUP_ID, R.LOGIN_NAME
+--#71@CProjects.42 SYSTEM_DETAILS of GetProjectDetails: the systems of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_SYSTEM WHERE ORDER_ID = {0} ORDER BY ORD_SYS_ID
+--#73@CProjects.42 APP_CODE_DETAILS of GetProjectDetails: the approval status codes of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_APP_STATUS_CODES WHERE ORDER_ID = {0} ORDER BY APP_STAT_CODE
+--#74@CProjects.42 INT_STATUS_CODE_DETAILS of GetProjectDetails: the internal status codes of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_INT_STATUS_CODES WHERE ORDER_ID = {0} ORDER BY INT_STATUS_CODE
+--#75@CProjects.42 BOARDS_DETAILS of GetProjectDetails: the meeting boards of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_MOM_BOARD WHERE ORDER_ID = {0} ORDER BY BOARD_CODE
+--#76@CProjects.42 DOC_DETAILS of GetProjectDetails: the documents attached to a project ({0} ORDER_ID)
+SELECT O.*, D.DOC_NO FROM ORDER_DOCUMENTS O LEFT JOIN DOC_INFO D ON D.IDOC_ID = O.IDOC_ID WHERE O.ORDER_ID = {0} ORDER BY O.IDOC_ID
+--#77@CProjects.42 VIEW_RESOURCES_DETAILS of GetProjectDetails: the users who may view a project ({0} ORDER_ID)
+SELECT V.*, U.USER_NAME FROM ORDER_VIEW_RESOURCES V LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = V.LOGIN_NAME WHERE V.ORDER_ID = {0} ORDER BY V.LOGIN_NAME
+--#78@CProjects.42 TYPE_DETAILS of GetProjectDetails: the project types (items) of a project ({0} ORDER_ID)
+SELECT T.*, P.ORDER_TYPE_NAME FROM ORDER_TYPE T LEFT JOIN PROJECT_TYPES P ON P.ORDER_TYPE_ID = T.ORDER_TYPE_ID WHERE T.ORDER_ID = {0} ORDER BY T.ORD_ITEM_ID
+--#79@CProjects.42 CORRESPONDENCE_DETAILS of GetProjectDetails: the correspondence attached to a project ({0} ORDER_ID)
+SELECT * FROM ORDER_CORRESPONDENCE WHERE ORDER_ID = {0} ORDER BY CORR_ID
+--#80@CProjects.42 REF_DETAILS of GetProjectDetails: the projects a project refers to ({0} ORDER_ID)
+SELECT R.*, O.ORDER_NO AS REF_ORDER_NO, O.ORDER_DESCRIPTION AS REF_ORDER_DESCRIPTION FROM ORDER_REFERENCE R JOIN ORDER_MASTER O ON O.ORDER_ID = R.REF_ORDER_ID WHERE R.ORDER_ID = {0}
+--#81@CProjects.42 REFERED_DETAILS of GetProjectDetails: the projects that refer to a project ({0} ORDER_ID)
+SELECT R.*, O.ORDER_NO, O.ORDER_DESCRIPTION FROM ORDER_REFERENCE R JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID WHERE R.REF_ORDER_ID = {0}
+--#82@CProjects.42 AREA_DETAILS of GetProjectDetails: the areas of a project, with the serial numbers of each and of its parent ({0} ORDER_ID)
+SELECT A.*, A.SL_NO AS SL_NO_ORDER_AREA, P.SL_NO AS PARENT_SL_NO_ORDER_AREA FROM ORDER_AREA A LEFT JOIN ORDER_AREA P ON P.ORD_AREA_ID = A.PARENT_ORD_AREA_ID WHERE A.ORDER_ID = {0} ORDER BY A.SL_NO, A.ORD_AREA_ID
+--#83@CProjects.42 RULE_DETAILS of GetProjectDetails: the rules of a project's rule sets ({0} ORDER_ID)
+SELECT R.*, S.RULE_SET_NAME FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.ORDER_ID = {0} ORDER BY R.RULE_SET_ID, R.SL_NO
+--#183@CProjects.42 RULE_ATTRIBUTE_LIST of GetProjectDetails: the attributes a project's rules test ({0} ORDER_ID, {1} the attribute name column of the session's language)
+SELECT DISTINCT A.ATTRIBUTE_ID, A.{1} AS ATTRIBUTE_NAME, A.ATTRIBUTE_DATA_TYPE, D.ATTRIBUTE_VALUE FROM ORDER_RULE_DTLS D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID
+JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID JOIN RULE_ATTRIBUTE_MSTR A ON A.ATTRIBUTE_ID = D.ATTRIBUTE_ID WHERE S.ORDER_ID = {0}
+--#184@CProjects.42 RULE_ATTRIBUTE_DETAILS of GetProjectDetails: the attribute values of each rule of a project ({0} ORDER_ID, {1} the attribute name column of the session's language)
+SELECT D.RULE_ID, D.ATTRIBUTE_ID, A.{1} AS ATTRIBUTE_NAME, A.ATTRIBUTE_DATA_TYPE, D.ATTRIBUTE_VALUE FROM ORDER_RULE_DTLS D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID
+JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID LEFT JOIN RULE_ATTRIBUTE_MSTR A ON A.ATTRIBUTE_ID = D.ATTRIBUTE_ID WHERE S.ORDER_ID = {0} ORDER BY D.RULE_ID, D.ATTRIBUTE_ID
+--#90@CProjects.42 RULE_SET of GetProjectDetails: the rule sets of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_RULE_SET_MSTR WHERE ORDER_ID = {0} ORDER BY RULE_SET_ID
+--#85@CProjects.42 LCS_DETAILS of GetProjectDetails: the lifecycle (status codes) of a project ({0} ORDER_ID)
+SELECT L.*, L.USE_EXISTING_REV_SERIES AS USE_EXT_REV_SERIES FROM ORDER_LCS L WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID
+--#86@CProjects.42 TEMPLATE_DETAILS of GetProjectDetails: the document templates of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_DOC_TEMPLATES WHERE ORDER_ID = {0} ORDER BY TEMPLATE_ID
+--#233@CProjects.42 MEETING_TEMPLATE_DETAILS of GetProjectDetails: the meeting templates of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0} ORDER BY TEMPLATE_ID
+--#102@CProjects.42 TIMESHEET_ACTIVITY_DETAILS of GetProjectDetails: the timesheet activities of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} ORDER BY ACTIVITY_ID
+--#87@CProjects.42 LINEITEM_DETAILS of GetProjectDetails: the line items of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_LINE_ITEMS WHERE ORDER_ID = {0} ORDER BY ORD_LINE_ITEM_ID
+--#72@CProjects.42 TRANSMITTAL_DETAILS of GetProjectDetails: the transmittal types of a project ({0} ORDER_ID; {1} the transmittal categories, a comma list)
+SELECT T.*, T.DISTR_OPTION AS DISTRIBUTIONOPTION, T.OVERRIDE_DISTR_OPTION AS IS_OVERRIDE_DISTRIBUTIONOPTION, T.CONVERT_RPT_TO_PDF AS IS_CONVERT_RPT_TO_PDF
+FROM ORDER_TRANSMITTAL_TYPES T WHERE T.ORDER_ID = {0} AND coalesce(T.TRANS_CATEGORY, 0) IN ({1}) ORDER BY T.TRANS_TYPE_CODE
+--#177@CProjects.42 FILE_MATCHING_HDR of GetProjectDetails: the file matching options of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_FILE_MATCHING_HDR WHERE ORDER_ID = {0} ORDER BY FILE_MATCHING_ID
+--#178@CProjects.42 FILE_MATCHING_DTL of GetProjectDetails: the properties each file matching option of a project reads ({0} ORDER_ID)
+SELECT D.* FROM ORDER_FILE_MATCHING_DTL D JOIN ORDER_FILE_MATCHING_HDR H ON H.FILE_MATCHING_ID = D.FILE_MATCHING_ID WHERE H.ORDER_ID = {0} ORDER BY D.FILE_MATCHING_ID, D.SL_NO
+--#180@CProjects.42 LCS_DIST_OPTION_USER_DTL of GetProjectDetails: the users a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+SELECT D.*, U.USER_NAME FROM ORDER_LCS_USER_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = D.LOGIN_NAME WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.USER_SL_NO
+--#181@CProjects.42 LCS_DIST_OPTION_USER_GROUP_DTL of GetProjectDetails: the user groups a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+SELECT D.*, G.GROUP_NAME FROM ORDER_LCS_USER_GROUP_DISTRIBUTION D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.GROUP_CODE
+--#223@CProjects.42 LCS_DIST_OPTION_USER_EXT_DTL of GetProjectDetails: the external contacts a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+SELECT D.*, E.EMAIL_NAME, E.EMAIL_ADDRESS FROM ORDER_LCS_USER_DISTRIBUTION_EXT D LEFT JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = D.EMAIL_ADDRESS_ID WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.USER_SL_NO
+--#10@CProjects.42 APR_REQ_CODE_DETAILS of GetProjectDetails: the approval requirement codes of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} ORDER BY APR_REQ_CODE
+--#194@CProjects.42 TRANS_TYPE_LCS_DTL of GetProjectDetails: the status codes each transmittal type of a project may carry ({0} ORDER_ID)
+SELECT * FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, STATUS_CODE
+--#206@CProjects.42 DOC_NUM_TEMPLATES of GetProjectDetails: the document numbering templates of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_DOC_NUM_TEMPLATE WHERE ORDER_ID = {0} ORDER BY DOC_NUM_TEMPLATE_ID
+--#220@CProjects.42 ORDER_TRANS_TYPE_MAIL_TMPL of GetProjectDetails: the mail templates of a project's transmittal types ({0} ORDER_ID)
+SELECT M.*, M.OPERATION_ID AS MAIL_OPERATION_ID FROM ORDER_TRANS_TYPE_MAIL_TMPL M WHERE M.ORDER_ID = {0} ORDER BY M.TRANS_TYPE_CODE
+--#221@CProjects.42 PROJECT_SETTINGS of GetProjectDetails: the settings of a project, kept on its row ({0} ORDER_ID)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#330@CProjects.42 ORDER_SETTINGS of GetProjectDetails: the further settings of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
+--#222@CProjects.42 ORDER_RESOURCES_EXT of GetProjectDetails: the external contacts of a project ({0} ORDER_ID)
+SELECT R.*, E.EMAIL_NAME, E.EMAIL_ADDRESS, E.DESIGNATION, E.COMPANY, E.PHONE FROM ORDER_RESOURCES_EXT R JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = R.EMAIL_ADDRESS_ID WHERE R.ORDER_ID = {0} ORDER BY R.EMAIL_ADDRESS_ID
+--#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to ({0} ORDER_ID)
+SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
+--#225@CProjects.42 TRANS_TYPE_DIST_USER_GROUP_DTL of GetProjectDetails: the user groups each transmittal type of a project is distributed to ({0} ORDER_ID)
+SELECT D.*, G.GROUP_NAME FROM DISTRIBUTION_LIST_ORDER_GROUP D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.GROUP_CODE
+--#226@CProjects.42 TRANS_TYPE_DIST_USER_EXT_DTL of GetProjectDetails: the external contacts each transmittal type of a project is distributed to ({0} ORDER_ID)
+SELECT D.*, E.EMAIL_NAME, E.EMAIL_ADDRESS FROM ORDER_TRANS_DISTRIBUTION_EXT D LEFT JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = D.EMAIL_ADDRESS_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
+--#236@CProjects.42 AGEING_DAYS_DETAILS of GetProjectDetails: the ageing days of a project per genealogy node ({0} ORDER_ID)
+SELECT * FROM ORDER_GENO_AGEING_DAYS WHERE ORDER_ID = {0} ORDER BY GENO_KEY
+--#238@CProjects.42 GENEALOGY_DETAILS of GetProjectDetails: the genealogy nodes of a project with their workflow team and status ({0} ORDER_ID)
+SELECT O.*, G.LEVEL_CODE, G.LEVEL_DESCRIPTION FROM ORDER_GENEALOGY O LEFT JOIN GENEALOGY G ON G.GENO_KEY = O.GENO_KEY WHERE O.ORDER_ID = {0} ORDER BY O.GENO_KEY
+--#244@CProjects.42 TRANS_DISTRIBUTION_OPTION of GetProjectDetails: the distribution option of each transmittal type of a project ({0} ORDER_ID)
+SELECT TRANS_TYPE_CODE, DISTR_OPTION, OVERRIDE_DISTR_OPTION FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE
+--#276@CProjects.42 TENDER_INT_DIST_LIST of GetProjectDetails: the internal distribution list of a project's tenders ({0} ORDER_ID)
+SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TENDER_INT_DISTRIBUTION_LIST D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.USER_ID
+--#280@CProjects.42 ORDER_IP_ADDRESS_DTLS of GetProjectDetails: the IP addresses a project may be reached from ({0} ORDER_ID)
+SELECT * FROM ORDER_IP_ADDRESS WHERE ORDER_ID = {0} ORDER BY ORDER_IP_ADDRESS_ID
+--#295@CProjects.42 ROLE_COST_DETAILS of GetProjectDetails: the cost and overtime rate of each role (user group) on a project ({0} ORDER_ID)
+SELECT C.*, G.GROUP_NAME FROM ORDER_GROUP C LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = C.GROUP_ID WHERE C.ORDER_ID = {0} ORDER BY C.ORDER_GROUP_ID
+--#306@CProjects.42 BOOKINGCODE of GetProjectDetails: the time booking codes of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} ORDER BY BOOKING_CODE_ID
+--#324@CProjects.42 TIME_SHEET_LOCKING_EXCEPTIONS of GetProjectDetails: the timesheet locking exceptions of a project ({0} ORDER_ID)
+SELECT E.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TIMELOG_LOCK_EXCEPTIONS E LEFT JOIN USER_MSTR U ON U.USER_ID = E.USER_ID WHERE E.ORDER_ID = {0} ORDER BY E.EXCEPTION_ID
+--#326@CProjects.42 RULE_ACCESS of GetProjectDetails: the user groups that may use each rule of a project ({0} ORDER_ID)
+SELECT A.* FROM ORDER_RULE_ACCESS_USER_GROUP A JOIN ORDER_RULE R ON R.RULE_ID = A.RULE_ID JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.ORDER_ID = {0} ORDER BY A.RULE_ID, A.GROUP_ID
+--#331@CProjects.42 TRANS_TYPE_EXCHANGE_ORIGIN of GetProjectDetails: the exchange origins of each transmittal type of a project ({0} ORDER_ID)
+SELECT * FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, ORIGIN_ID
+--#338@CProjects.42 TRANS_AUTO_GEN_VALUES of GetProjectDetails: the numbering start of each transmittal type of a project ({0} ORDER_ID)
+SELECT TRANS_TYPE_CODE, NUM_TEMPLATE_ID AS BLK_ID, START_SERIAL_NO FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND NUM_TEMPLATE_ID IS NOT NULL ORDER BY TRANS_TYPE_CODE
+--#286@CProjects.42 CHECK_USER_TO_VIEW_ONLY_MEMBERS_DETAILS: a row when the login is a resource of the project and so may see its members ({0} login name, {1} ORDER_ID)
+SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE upper(LOGIN_NAME) = upper('{0}') AND ORDER_ID = {1}
+--#88@CProjects.42 CHECK_USER_TO_VIEW_PROJECT: whether a login with project security may see a project: as its resource, as a named viewer, or because all may ({0} login name, {1} ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER O WHERE O.ORDER_ID = {1} AND (coalesce(O.ORDER_VIEW_ALL_RESOURCES, 0) = 1
+    OR EXISTS (SELECT 1 FROM ORDER_RESOURCES R WHERE R.ORDER_ID = O.ORDER_ID AND upper(R.LOGIN_NAME) = upper('{0}'))
+    OR EXISTS (SELECT 1 FROM ORDER_VIEW_RESOURCES V WHERE V.ORDER_ID = O.ORDER_ID AND upper(V.LOGIN_NAME) = upper('{0}')))
+--#243@CProjects.42 DOC_LINK_TYPES of GetProjectDetails: the document link types a project allows, and how cross-references follow them ({0} ORDER_ID)
+SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
+--#255@CProjects.44 the tasks and milestones of a project that are not yet closed (marked for completion: STATUS 2, as WBSStatus.CLOSED marks its WBS) ({0} ORDER_ID); a row keeps the project from being completed
+SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
+--#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#2003@CCustomProperties.2 RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
+DELETE FROM {2} WHERE OBJECT_ID = {1}
+--#2004@CCustomProperties.2 drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
+DELETE FROM {2} WHERE OBJECT_ID = {1}
+--#2005@CCustomProperties.2 drops the custom property values (list values) of an object ({0} object type, {1} object id)
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
+--#2006@CCustomProperties.2 drops the custom property details of an object ({0} object type, {1} object id)
+DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
+--#2007@CCustomProperties.2 drops one revision of an object's custom property row ({0} object type, {1} object id, {2} revision, {3} the table)
+DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#2008@CCustomProperties.2 drops one revision of an object's custom property revision rows ({0} object type, {1} object id, {2} revision, {3} the revision table)
+DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#2009@CCustomProperties.2 drops the custom property values of one revision of an object ({0} object type, {1} object id, {2} revision)
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
+--#2010@CCustomProperties.2 drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
+DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
+--#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}

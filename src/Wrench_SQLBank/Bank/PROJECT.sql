@@ -6,3 +6,5 @@ SELECT ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT, TIMESHEET_LEVEL_ID FROM ORD
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#1@CPersonalFolder.35 GetProjectFromProjectID: the descriptions of projects ({0}: 5,7,9) a personal folder is published to or withdrawn from, for its log
 SELECT ORDER_ID, ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
+--#2 STR_ORDER_SQL_1001: changes a project (order) row ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
