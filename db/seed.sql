@@ -173,7 +173,6 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
 ON CONFLICT DO NOTHING;
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
 INSERT INTO COUNTERS_CONFIG (NEXT_OTP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);

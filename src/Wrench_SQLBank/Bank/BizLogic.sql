@@ -57,10 +57,6 @@ AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_COD
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
 --#3@CPart.5 ValidateUpdatePart: the part ({0}) at its latest internal revision
 SELECT * FROM PART_MASTER WHERE PART_ID = {0} ORDER BY INT_REV_NO DESC LIMIT 1
---#16@CCustomProperties.11 CheckMandatoryCustomProperties: the mandatory custom characteristics (CHAR_LIST: 5,7,9) of an object type ({0}); {1}: the module key of the object
-SELECT coalesce(string_agg(DISTINCT CC.CHAR_ID::text, ','), '') AS CHAR_LIST
-FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID
-WHERE L.OBJ_TYPE = {0} AND CC.IS_MANDATORY = 1 AND CC.IS_OBSOLETE = 0
 --#35@CPart.15 GetPartRevisionHistory PART_RevDetails: the revisions of a part ({0}) from revision {1} on, the kept ones and the current one
 SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
 FROM (SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
@@ -72,8 +68,6 @@ WHERE INT_REV_NO >= {1} ORDER BY INT_REV_NO
 --#36@CPart.15 GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
 SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_DESCRIPTION, PD.LAST_EDITED_BY, PD.LAST_EDITED_ON
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
---#3@CGenealogy.11 ValidateSaveGenealogySettings: the genealogy level ({0}) whose settings are saved
-SELECT GENO_KEY, OBJECT, LEVEL_CODE, PARENT_GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}
 --#8@CGenealogy.11 ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
 SELECT * FROM {0} WHERE GENO_KEY = {1}
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
@@ -115,8 +109,6 @@ SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD
                       CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
                FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
 WHERE upper(P.FIELD_NAME) = upper({0}) AND P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2}
---#3@CPart.5 the stored row of a part ({0} PART_ID; ValidateUpdatePart keeps PART_ID, PART_NO, INT_REV_NO, PART_STATUS, PLANT_ID, GENO_KEY)
-SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 --#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
@@ -127,10 +119,10 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND OR
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
 --#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
 SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
---#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+--#16@CCustomProperties.11 CheckMandatoryCustomProperties: the fields of the mandatory custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
 SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
-WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND CC.IS_OBSOLETE = 0
 --#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}

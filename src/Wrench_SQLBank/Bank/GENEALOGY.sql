@@ -20,5 +20,3 @@ SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
 SELECT {0} AS GENO_KEY WHERE false
 --#3@CGenealogy.3 DELETE_CONTRACT_GENO_MAPPING: the contracts mapped to a process genealogy level ({0}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY WHERE false
---#3 the genealogy node {0} (genealogy key): its object type (OBJECT) and parent (PARENT_GENO_KEY) among its columns
-SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
