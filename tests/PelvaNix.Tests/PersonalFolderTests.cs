@@ -26,6 +26,24 @@ namespace PelvaNix.Tests
             } });
         }
 
+        /// <summary>The personal folder rights (master level: create, edit, delete) granted to ADMIN, as the create and change checks read them.</summary>
+        private static void GrantFolderRights(string sToken)
+        {
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            System.Data.DataSet oRights = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights));
+            oRights.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PersonalFolder).ToString());
+            oRights.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
+            {
+                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+        }
+
         private static PersonalFolderCreateRequest CreateRequest(string sToken, int iParent, string sName)
         {
             return new PersonalFolderCreateRequest
@@ -37,7 +55,7 @@ namespace PelvaNix.Tests
                     personalFolderHeader = new PersonalFolderHeader
                     {
                         PARENT_FOLDER_ID = iParent, FOLDER_NAME = sName, OBJECT_TYPE = (int)CEnumerator.Objects.All, OBJECT_SUB_TYPE = -1,
-                        VIEW_MODE = (int)CEnumerator.PersonalFolder.ViewMode.Details, SKIP_VALIDATION = 1
+                        VIEW_MODE = (int)CEnumerator.PersonalFolder.ViewMode.Details
                     }
                 } }
             };
@@ -47,6 +65,7 @@ namespace PelvaNix.Tests
         public void FolderCreatedThroughTheGatewayIsReadBackWithItsPath()
         {
             string sToken = TestSession.Open(9561);
+            GrantFolderRights(sToken);
             AddOwnFolder(95611);
 
             ProcessResponse oCreated = new GateWay.CPersonalFolder().PersonalFolderCreate(CreateRequest(sToken, 95611, "Reports 95611"));
@@ -104,24 +123,11 @@ namespace PelvaNix.Tests
         public void FoldersAreManagedPublishedLinkedAndRemovedThroughTheGateway()
         {
             string sToken = Open(17001);
-            CBaton oAdmin = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            System.Data.DataSet oRights = null;
-            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights));
-            oRights.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PersonalFolder).ToString());
-            oRights.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
-            {
-                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            GrantFolderRights(sToken);
             string sName = Unique("Top");
             GateWay.CPersonalFolder oGateway = new GateWay.CPersonalFolder();
-            // A top-level folder has no parent for the create validation to read, so it is created as the host does, unvalidated.
-            PersonalFolder oTopFolder = Folder(1, null, null, sName);
-            oTopFolder.personalFolderHeader.SKIP_VALIDATION = 1;
+            AddOwnFolder(170011);
+            PersonalFolder oTopFolder = Folder(1, null, 170011, sName);
             ProcessResponse oTop = oGateway.PersonalFolderCreate(new PersonalFolderCreateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oTopFolder } });
             AssertSucceeded(oTop);
             int iTop = oTop.ObjectInfo.Single().ObjectId;
@@ -132,8 +138,8 @@ namespace PelvaNix.Tests
             PersonalFolderReponse oMulti = oGateway.ManagePersonalFolder(new PersonalFolderRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oCreate, oTable } });
             oMulti.ProcessDetails.ForEach(d => Assert.True(d.ProcessStatus == 1, string.Join(" | ", d.Errors)));
             int iChild = oMulti.OutputCreatePersonalFolder.Single().FOLDER_ID;
-            Assert.Equal(sName, Details(sToken, iTop, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
-            Assert.Equal(sName + "-->Team", Details(sToken, iChild, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
+            Assert.Equal("Mine 170011-->" + sName, Details(sToken, iTop, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
+            Assert.Equal("Mine 170011-->" + sName + "-->Team", Details(sToken, iChild, 2)["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_STRING"].ToString());
 
             PersonalFolder oRename = Folder(1, iChild);
             oRename.personalFolderHeader.FOLDER_NAME = "Team 2";
