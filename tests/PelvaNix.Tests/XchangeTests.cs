@@ -34,5 +34,45 @@ namespace PelvaNix.Tests
             Assert.True(oXchange.GetWrenchXchangeDetails(new DataRequest(), ref oRead) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(((int)CEnumerator.State.STATUS_WRENCH_XCHANGE_APPROVED).ToString(), Field(oRead.DataList["WRENCH_XCHANGE_DETAILS"].Single(), "WRENCH_XCHANGE_ENABLED").ToString());
         }
+        [Fact]
+        public void PropertyMappingIsAddedChangedAndRemoved()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17102), ref bIdle));
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            WrenchXchangePropertyMapping oMap = new WrenchXchangePropertyMapping
+            {
+                OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, OBJECT_TYPE = 171, SOURCE_SYSTEM_ID = 17102, SOURCE_PROPERTY_ID = 5, SOURCE_PROPERTY_TYPE = 1,
+                DESTINATION_PROPERTY_ID = 7, DESTINATION_PROPERTY_TYPE = 1,
+                wrenchXchangePropertyMappingValues = new List<WrenchXchangePropertyMappingValue>
+                {
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, SOURCE_VALUE = "11", DESTINATION_VALUE = "Approved" },
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, SOURCE_VALUE = "12", DESTINATION_VALUE = "Rejected" }
+                }
+            };
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(oMap) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sMap = oMap.PROPERTY_MAP_ID.ToString();
+            System.Data.DataTable oRows = Query("SELECT MAP_DTL_ID, SOURCE_VALUE, DESTINATION_VALUE, DESTINATION_PROPERTY_ID FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int ORDER BY MAP_DTL_ID NULLS FIRST", sMap);
+            Assert.Equal(3, oRows.Rows.Count);
+            Assert.Equal("7", oRows.Rows[0]["DESTINATION_PROPERTY_ID"].ToString());
+            Assert.Equal("Rejected", oRows.Rows[2]["DESTINATION_VALUE"].ToString());
+
+            int iSecond = System.Convert.ToInt32(oRows.Rows[2]["MAP_DTL_ID"]);
+            WrenchXchangePropertyMapping oChange = new WrenchXchangePropertyMapping
+            {
+                OPERATION_ID = (int)CEnumerator.ModificationMode.EditRecord, PROPERTY_MAP_ID = oMap.PROPERTY_MAP_ID, DESTINATION_PROPERTY_ID = 8,
+                wrenchXchangePropertyMappingValues = new List<WrenchXchangePropertyMappingValue>
+                {
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.EditRecord, MAP_DTL_ID = iSecond, DESTINATION_VALUE = "Declined" }
+                }
+            };
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(oChange) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("8", Scalar("SELECT DESTINATION_PROPERTY_ID FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int AND MAP_DTL_ID IS NULL", sMap).ToString());
+            Assert.Equal("Declined", Scalar("SELECT DESTINATION_VALUE FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE MAP_DTL_ID = {0}::int", iSecond.ToString()).ToString());
+
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(new WrenchXchangePropertyMapping { OPERATION_ID = (int)CEnumerator.ModificationMode.DeleteRecord, PROPERTY_MAP_ID = oMap.PROPERTY_MAP_ID }) == CEnumerator.ReturnCode.Success);
+            Assert.Empty(Query("SELECT 1 FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int", sMap).Rows);
+        }
     }
 }
