@@ -1784,3 +1784,7 @@ ALTER TABLE COUNTERS_WRENCH_XCHANGE ADD COLUMN IF NOT EXISTS NEXT_PROPERTY_MAP_I
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer NOT NULL, MAP_DTL_ID integer, OBJECT_TYPE bigint, SOURCE_SYSTEM_ID bigint,
     SOURCE_PROPERTY_ID bigint, SOURCE_PROPERTY_TYPE bigint, DESTINATION_PROPERTY_ID bigint, DESTINATION_PROPERTY_TYPE bigint,
     SOURCE_VALUE bigint, SOURCE_VALUE_INTERNAL varchar(4000), DESTINATION_VALUE varchar(4000), DESTINATION_VALUE_INTERNAL bigint);
+-- Xchange inbox: the requests this system has seen from others (FetchXChangeInbox writes one per code and source system;
+-- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);

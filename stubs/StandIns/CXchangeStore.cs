@@ -265,21 +265,21 @@ namespace PelvaNix.StandIns
             }).ToList()).ToList();
         }
 
-        /// <summary>The library's kind of a value (a missing value is text).</summary>
+        /// <summary>The library's kind of a value, a DBManager.DataTypes value as CDBManager writes it (a missing value is text).</summary>
         private static int Kind(JToken oValue)
         {
             switch (oValue?.Type)
             {
                 case JTokenType.Integer:
-                    return 1;
+                    return (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.Integer;
                 case JTokenType.Float:
-                    return 2;
+                    return (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.Decimal;
                 case JTokenType.Date:
-                    return 4;
+                    return (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.DateTime;
                 case JTokenType.Boolean:
-                    return 6;
+                    return (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.Boolean;
                 default:
-                    return 3;
+                    return (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.String;
             }
         }
 

@@ -74,5 +74,43 @@ namespace PelvaNix.Tests
             Assert.True(oXchange.ManageWrenchXchangePropertyMapping(new WrenchXchangePropertyMapping { OPERATION_ID = (int)CEnumerator.ModificationMode.DeleteRecord, PROPERTY_MAP_ID = oMap.PROPERTY_MAP_ID }) == CEnumerator.ReturnCode.Success);
             Assert.Empty(Query("SELECT 1 FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int", sMap).Rows);
         }
+        [Fact]
+        public void RequestFromAPartnerShowsInTheInboxAndHistory()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            string sSystem = Scalar("SELECT SYSTEM_ID FROM SYS_CONFIG").ToString(), sCode = "300-" + Unique("T").Replace(" ", "") + "-17103";
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (17103, 'Partner 17103', '17103') RETURNING ORIGIN_ID");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17103), ref bIdle));
+            // The partner system sends a request to this one through the exchange service.
+            ProcessResponse oSent = new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeInfoRequest, ProcessResponse>("Xchange/CreateXchangeRequest", new XchangeInfoRequest
+            {
+                xchangeInfo = new List<XchangeInfo> { new XchangeInfo { rowKey = sCode, partitionKey = "17103-" + sSystem, sourceSystemId = "17103", targetSystemId = sSystem,
+                    objectType = 300, objectId = 17103, objectRefNo = "TR-17103", status = 1 } }
+            });
+            AssertSucceeded(oSent);
+
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            DataResponse oInbox = oXchange.FetchXChangeInbox(new DataRequest());
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            List<BaseDataType> oReceived = oInbox.DataList["XchangeInfo"].Single(r => Field(r, "rowKey").ToString() == sCode);
+            Assert.Equal("Partner 17103", Field(oReceived, "OrganizationName").ToString());
+            Assert.Equal("Import Pending", Field(oReceived, "StatusDesc").ToString());
+
+            DataResponse oHistory = oXchange.GetXChangeHistory(new DataRequest());
+            List<BaseDataType> oSeen = oHistory.DataList["WRENCH_XCHANGE_HISTORY_DETAILS"].Single(r => Field(r, "XCHANGE_CODE").ToString() == sCode);
+            Assert.Equal("Partner 17103", Field(oSeen, "ORIGIN_NAME").ToString());
+            DataRequest oItem = new DataRequest();
+            oItem.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode });
+            Assert.Equal("17103", Field(oXchange.GetXChangeHistoryItemDetails(oItem).DataList["WRENCH_XCHANGE_DETAILS"].Single(), "SOURCE_SYSTEM_ID").ToString());
+
+            Assert.Equal(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChange(new XchangeInfo { rowKey = sCode, status = 2 }));
+            DataRequest oByCode = new DataRequest();
+            oByCode.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode });
+            Assert.Equal("Imported", Field(oXchange.FetchXChangeInbox(oByCode).DataList["XchangeInfo"].Single(), "StatusDesc").ToString());
+            Assert.NotEqual(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChange(null));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not complete"));
+        }
     }
 }
