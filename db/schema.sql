@@ -1685,6 +1685,76 @@ CREATE TABLE IF NOT EXISTS PROPERTY_USER_GROUP_RESTRICTED_LIST (PROPERTY_ID inte
 CREATE TABLE IF NOT EXISTS LINK_OTP_DTLS (OTP_ID integer PRIMARY KEY);
 ALTER TABLE LINK_OTP_DTLS ADD COLUMN IF NOT EXISTS LINK_ID integer, ADD COLUMN IF NOT EXISTS RECIPIENT varchar(200), ADD COLUMN IF NOT EXISTS OTP integer,
     ADD COLUMN IF NOT EXISTS STATUS integer, ADD COLUMN IF NOT EXISTS GENERATED_ON timestamp, ADD COLUMN IF NOT EXISTS VERIFIED_ON timestamp;
+-- Personal folder counters and operation log (CPersonalFolder.GetNextId, LogOperation) ---------------------------------
+CREATE TABLE IF NOT EXISTS COUNTERS_PERSONAL_FOLDER (
+    NEXT_FOLDER_ID        integer NOT NULL DEFAULT 0,
+    NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0,
+    NEXT_PF_CRITERIA_ID   integer NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_OPERATION_LOG (
+    ID             integer PRIMARY KEY,
+    OPERATION_TYPE integer,
+    OBJECT_ID      integer,
+    OBJECT_TYPE    integer,
+    USER_ID        varchar(50),
+    LOG_TIME       timestamp,
+    DESCRIPTION    varchar(4000),
+    IP_ADDRESS     varchar(100)
+);
+-- Personal folders published to users, groups, projects and project origins; hidden folders, manually linked objects,
+-- rule criteria, copies and custom characteristic value lists (CPersonalFolder.12/.22/.7/.28/PersonalFolderCopy/.21)
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_USER (FOLDER_ID integer NOT NULL, USER_ID integer NOT NULL, CAN_MANAGE integer NOT NULL DEFAULT 0,
+    PUBLISHED_USER_ID integer, PUBLISHED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_GROUP (FOLDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, CAN_MANAGE integer NOT NULL DEFAULT 0,
+    PUBLISHED_USER_ID integer, PUBLISHED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_ORDER (FOLDER_ID integer NOT NULL, ORDER_ID integer NOT NULL,
+    PUBLISHED_USER_ID integer, PUBLISHED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_ORDER_ORIGIN (FOLDER_ID integer NOT NULL, ORDER_ID integer NOT NULL, ORIGIN_ID integer NOT NULL,
+    PUBLISHED_USER_ID integer, PUBLISHED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_HIDDEN (FOLDER_ID integer NOT NULL, USER_ID integer NOT NULL, LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_OBJECTS (FOLDER_ID integer NOT NULL, OBJECT_ID integer NOT NULL);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_CRITERIA (PF_CRITERIA_ID integer PRIMARY KEY, FOLDER_ID integer NOT NULL, SL_NO integer, PROPERTY_ID integer,
+    PROPERTY_TYPE integer, PROPERTY_VALUE varchar(4000), OPERATOR integer, CONDITION1 varchar(50), CONDITION2 varchar(50), CONDITION3 varchar(50),
+    PROPERTY_KEY_VALUE varchar(4000));
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_COPY_LOG (FOLDER_ID integer NOT NULL, PARENT_FOLDER_ID integer, USER_ID integer, CREATED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_CUSTOM_CHAR_LOV (FOLDER_ID integer NOT NULL, LOV_ID integer NOT NULL);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_BULK_OPERATION_ID integer NOT NULL DEFAULT 0;
+-- Views published to groups for an object such as a personal folder, and the side-menu settings of a folder (CUtility.29, .55, .61)
+CREATE TABLE IF NOT EXISTS VIEW_PUBLISH (VIEW_PUBLISH_ID integer PRIMARY KEY, VIEW_ID integer, OBJECT_ID integer, GROUP_CODE integer, IS_DEFAULT integer,
+    PUBLISHED_ON timestamp, PUBLISHED_BY varchar(100));
+CREATE TABLE IF NOT EXISTS MENU_SETTINGS (MENU_SETTINGS_ID integer PRIMARY KEY, LOGIN_NAME varchar(100), GROUP_ID integer, MENU_ID integer, MENU_ORDER integer,
+    PRIMARY_PIN integer, SETTINGS_TYPE integer, OBJECT_ID integer);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_VIEW_PUBLISH_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_MENU_SETTINGS_ID integer NOT NULL DEFAULT 0;
+-- The values of custom characteristics with a value list (CMaster.56 writes them; personal folder criteria read them)
+CREATE TABLE IF NOT EXISTS CUSTOM_LOV_MSTR (LOV_ID integer PRIMARY KEY, CHAR_ID integer, CLASS_ID integer, ORDER_ID integer, LOV_VALUE varchar(1000),
+    LOV_DESCRIPTION varchar(2000), LOV_DISPLAY varchar(1000));
+-- The custom rules of personal folders per object type (ValidateUpdatePersonalFolder, GetPersonalFolderCriteria)
+CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_CUSTOM_CRITERIA (CUST_CRITERIA_ID integer PRIMARY KEY, OBJECT_TYPE integer NOT NULL, OBJECT_SUB_TYPE integer,
+    CUST_CRITERIA_NAME varchar(200) NOT NULL, RULE_INTERNAL text, IS_VISIBLE integer NOT NULL DEFAULT 1);
+ALTER TABLE PERSONAL_FOLDER_SYS_CRITERIA ADD COLUMN IF NOT EXISTS OBJECT_SUB_TYPE integer;
+-- The status marks of a part (ApprovePart, RejectPart, ReleasePart, RevokePart, ObsoletePart, ReplacePart)
+ALTER TABLE PART_MASTER ADD COLUMN IF NOT EXISTS ERP_STATUS integer, ADD COLUMN IF NOT EXISTS IS_WF_REQD integer,
+    ADD COLUMN IF NOT EXISTS APPROVED_BY varchar(100), ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS REJECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS REVOKED_BY varchar(100), ADD COLUMN IF NOT EXISTS REVOKED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS OBSOLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS COMMENT_ON_CURRENT_STATUS varchar(4000), ADD COLUMN IF NOT EXISTS OLD_PART_NO varchar(100);
+-- The revision history of parts (RevisePart keeps each revision; GetPartRevisionHistory reads it), the part configuration,
+-- change-request settings and bill-of-material headers the part checks read
+CREATE TABLE IF NOT EXISTS PART_MASTER_REV (PART_ID integer NOT NULL, INT_REV_NO integer NOT NULL, REV_NO_INDEX integer, PART_NO varchar(100),
+    PART_DESC varchar(400), PART_STATUS integer, GENO_KEY integer, PLANT_ID integer, REV_SERIES_ID integer, APPROVED_BY varchar(100),
+    APPROVED_ON timestamp, RELEASED_BY varchar(100), RELEASED_ON timestamp, REV_COMMENTS varchar(4000), REVISED_BY varchar(100),
+    REVISED_ON timestamp, LATEST_INT_REV_NO integer, PRIMARY KEY (PART_ID, INT_REV_NO));
+CREATE TABLE IF NOT EXISTS CONFIG_PART (REL_PART_ON_DOC_REL integer NOT NULL DEFAULT 0, DOC_NO_EQLTO_PART_NO integer NOT NULL DEFAULT 0,
+    DOC_NO_EQLTO_PART_NO_PART_TYPE integer NOT NULL DEFAULT 0, DOC_NO_EQLTO_PART_NO_GENO_CODE integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS CONFIG_CR (IS_CR_REQ_PART integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS BOM_HDR (BOM_ID integer PRIMARY KEY, PARENT_PART_ID integer, INT_REV_NO integer, BOM_STATUS integer, BOM_USAGE_ID integer, ORDER_ID integer);
+ALTER TABLE PART_TYPE_MASTER ADD COLUMN IF NOT EXISTS PART_TYPE_CODE varchar(50);
+-- The tables that hold the settings of a genealogy level, per object type (NULL: every object type); RemoveGenealogy clears them, the level itself last
+CREATE TABLE IF NOT EXISTS GENEALOGY_CONFIG_TABLES (OBJECT integer, CONFIG_TABLE_NAME varchar(100) NOT NULL, SL_NO integer NOT NULL DEFAULT 1);
+CREATE TABLE IF NOT EXISTS DP_LEVEL_TASK (GENO_KEY integer PRIMARY KEY);
 -- Job 3: the rights CSecurity.ManageSecurity grants at the module, master and genealogy levels and the workflow level's
 -- stage rights: one row per level (CEnumerator.SecurityLevel: 10 module, 9 master, 5 genealogy, 32 workflow), related
 -- record (RELATED_ID: the module id, the master item or object type, the genealogy node, the workflow; STAGE_ID its
@@ -2098,6 +2168,17 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_CUST_UI_VIEW_ID integer N
     ADD COLUMN IF NOT EXISTS NEXT_CUST_UI_VIEW_PROPERTY_SET_DTL_ID integer NOT NULL DEFAULT 0;
 -- A personal folder's first and default published views (CUtility.ManagePublishView/UnPublishView)
 ALTER TABLE PERSONAL_FOLDER ADD COLUMN IF NOT EXISTS FIRST_VIEW_ID integer, ADD COLUMN IF NOT EXISTS DEFAULT_VIEW_ID integer;
+
+-- Job 69 Xchange: the organisation this system enrols under and the state of its enrolment (CWrenchXchange)
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ORGANISATION_NAME varchar(200);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ORG_EMAIL varchar(200);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS WRENCH_XCHANGE_ENABLED integer;
+-- The counters of the one-time passwords (CUtility.GetNextId: OTPId, OTPDetailsId)
+CREATE TABLE IF NOT EXISTS COUNTERS_CONFIG (NEXT_OTP_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OTP_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OTP_DTL_ID integer NOT NULL DEFAULT 0;
+ALTER TABLE WRENCH_OTP_DTL ADD COLUMN IF NOT EXISTS DTL_TYPE integer;   -- 1 the code checked, 2 the code spent (ValidateOTP)
+ALTER TABLE WRENCH_OTP_DTL ADD COLUMN IF NOT EXISTS STATUS integer;
 -- The custom property values of projects (one column per custom field, added when a field is set up), and their revisions
 CREATE TABLE IF NOT EXISTS CUSTOM_PROJECT_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_PROJECT_CHAR_DETAILS_REV (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
@@ -2124,3 +2205,16 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS BLK_RESERVE_ID integer NOT NUL
 ALTER TABLE ORDER_SYSTEM ADD COLUMN IF NOT EXISTS LEVEL integer;
 CREATE TABLE IF NOT EXISTS PART_GROUP_MSTR (GROUP_ID integer PRIMARY KEY, GROUP_CODE varchar(100) NOT NULL, GROUP_DESC varchar(400));
 CREATE TABLE IF NOT EXISTS VENDOR_HDR_MST (VENDOR_CODE varchar(100) PRIMARY KEY, VENDOR_NAME varchar(400));
+-- Job 69 Xchange: the counters of CWrenchXchange.GetNextId (SYSMGMT #15 advances the column it names)
+CREATE TABLE IF NOT EXISTS COUNTERS_WRENCH_XCHANGE (NEXT_PROPERTY_MAP_ID integer NOT NULL DEFAULT 0);
+ALTER TABLE COUNTERS_WRENCH_XCHANGE ADD COLUMN IF NOT EXISTS NEXT_PROPERTY_MAP_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_MAP_DTL_ID integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS NEXT_XCHANGE_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_XCHANGE_OBJECT_LINK_ID integer NOT NULL DEFAULT 0;
+-- The property mappings of Xchange (ManageWrenchXchangePropertyMapping): a mapping row (MAP_DTL_ID null) and its value pairs
+-- (MAP_DTL_ID set) in one table, their ids from one counter
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer NOT NULL, MAP_DTL_ID integer, OBJECT_TYPE bigint, SOURCE_SYSTEM_ID bigint,
+    SOURCE_PROPERTY_ID bigint, SOURCE_PROPERTY_TYPE bigint, DESTINATION_PROPERTY_ID bigint, DESTINATION_PROPERTY_TYPE bigint,
+    SOURCE_VALUE bigint, SOURCE_VALUE_INTERNAL varchar(4000), DESTINATION_VALUE varchar(4000), DESTINATION_VALUE_INTERNAL bigint);
+-- Xchange inbox: the requests this system has seen from others (FetchXChangeInbox writes one per code and source system;
+-- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
+ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);
