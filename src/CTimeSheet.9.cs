@@ -88,7 +88,7 @@ namespace PelvaNix
                 {
                     odsParms = new DataSet();
                     CSQLManager.MakeParm(ref odsParms, "TL_ID", CEnumerator.DBManager.DataTypes.NumberDataType,
-                                            iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);
+                                            iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     oBlDBMgr.GetFieldValue<int>("TSHT_TIME_LOGS", "GROUP_ID", ref iTimesheetEntry, odsParms);
                 }
 
@@ -337,7 +337,7 @@ namespace PelvaNix
                 odsParms = new DataSet();
 
                 CSQLManager.MakeParm(ref odsParms, "TL_ID", CEnumerator.DBManager.DataTypes.NumberDataType,
-                                        iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);
+                                        iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 if (oBlDBMgr.GetFieldValue<int>("TSHT_TIME_LOGS", "STATUS", ref iCurStatus, odsParms) == ReturnCode.Failed)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL,
@@ -352,16 +352,16 @@ namespace PelvaNix
                 {
                     odsParms = new DataSet();
                     CSQLManager.MakeParm(ref odsParms, "TL_ID", CEnumerator.DBManager.DataTypes.NumberDataType,
-                                          iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);
+                                          iBasicSaveTLID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     oBlDBMgr.GetFieldValue<string>("TSHT_TIME_LOGS", "LOGIN_NAME", ref strUser, odsParms);
 
                     int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString(), out iLastDesPartnerID);
                     odsParms = new DataSet();
 
                     CSQLManager.MakeParm(ref odsParms, "ORDER_ID", CEnumerator.DBManager.DataTypes.NumberDataType,
-                                         iLastDesPartnerID.ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);
+                                         iLastDesPartnerID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref odsParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.StringDataType,
-                                         strUser, CEnumerator.DBManager.DBOperators.GreaterThan);
+                                         strUser, CEnumerator.DBManager.DBOperators.Equal);
                     oBlDBMgr.GetFieldValue<decimal>("ORDER_RESOURCES", "COST_PER_HOUR", ref dCurCostPerHr, odsParms);
                 }
 
@@ -550,7 +550,7 @@ namespace PelvaNix
                 {
                     odsTimeEntry = new DataSet();
                     CSQLManager.MakeParm(ref odsTimeEntry, "IDOC_ID", CEnumerator.DBManager.DataTypes.NumberDataType,
-                                    oDsInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);
+                                    oDsInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     oBlDBMgr.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", ref iRefDocIntRevNo, odsTimeEntry);
                     CSQLManager.MakeParm(ref odsParms, "DOC_INT_REV_NO", CEnumerator.DBManager.DataTypes.NumberDataType,
                                         iRefDocIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.GreaterThan);

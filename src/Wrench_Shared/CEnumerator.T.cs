@@ -838,22 +838,22 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Approve = 1,
+                Approve = Approved,
                 Approved = 2,
-                Booked = 3,
-                Deleted = 4,
+                Booked = 12,
+                Deleted = 17,
                 FormalSignOff = 5,
                 Generated = 6,
-                IsApproved = 7,
-                NotSubmitted = 8,
+                IsApproved = Approved,
+                NotSubmitted = Saved,
                 PendingSupervisorApproval = 9,
-                Rejected = 10,
+                Rejected = 3,
                 ReSubmit = 11,
                 Save = Saved,
-                Saved = 13,
-                SendBack = 14,
-                Submit = 15,
-                Submitted = 16,
+                Saved = 0,
+                SendBack = 4,
+                Submit = Submitted,
+                Submitted = 1,
             }
             /// <summary>Timesheet_Workflow_Mode values as the callers name them; spellings of one name are aliases.</summary>
             public enum Timesheet_Workflow_Mode
@@ -875,12 +875,12 @@ namespace Wrench_Shared
             /// <summary>TimeSheetStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeSheetStatus
             {
-                Approved = 1,
-                Recorded = 2,
-                Rejected = 3,
-                Rejected_Resubmit = 4,
-                Saved = 5,
-                Submitted = 6,
+                Approved = Status.Approved,
+                Recorded = Status.Saved,
+                Rejected = Status.Rejected,
+                Rejected_Resubmit = Status.SendBack,
+                Saved = Status.Saved,
+                Submitted = Status.Submitted,
             }
             /// <summary>TimesheetSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimesheetSubOperations
