@@ -41,7 +41,7 @@ namespace PelvaNix
                 // PROCESS_ID and TL_ID use the helper's default arguments, unlike REMARKS, which
                 // passes its type and flag explicitly.
                 loTools.AddInputDataColumn(ref loInputSchema, "PROCESS_ID");
-                loTools.AddInputDataColumn(ref loInputSchema, "TL_ID");
+                loTools.AddInputDataColumn(ref loInputSchema, "TL_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.DataTypeInteger);
                 loTools.AddInputDataColumn(ref loInputSchema, "REMARKS", Wrench_Shared.CEnumerator.DBManager.DataTypes.DataTypeString, true);
                 loSchemaDataSet.Tables.Add(loInputSchema);
                 // ADO.NET primary keys make each column non-null and unique, so every timesheet

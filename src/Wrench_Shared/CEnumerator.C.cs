@@ -1128,15 +1128,15 @@ namespace Wrench_Shared
         /// <summary>CMessage24 values as the callers name them; spellings of one name are aliases.</summary>
         public enum CMessage24
         {
-            ApproverNotHave = 1,
-            Mst_TimeSheetApproverDetailNotPassed = 2,
-            Mst_TimeSheetApproverNamesNotExist = 3,
-            Mst_TimeSheetApproverNotPassed = 4,
-            Mst_TimeSheetApproverUserNamesNotExist = 5,
-            Mst_TimeSheetApproverUsersNotPassed = 6,
-            Mst_TimeSheetUserNamesNotExist = 7,
-            Mst_TimeSheetUsersExists = 8,
-            Mst_UserNotApprover = 9,
+            ApproverNotHave = 101,
+            Mst_TimeSheetApproverDetailNotPassed = 102,
+            Mst_TimeSheetApproverNamesNotExist = 103,
+            Mst_TimeSheetApproverNotPassed = 104,
+            Mst_TimeSheetApproverUserNamesNotExist = 105,
+            Mst_TimeSheetApproverUsersNotPassed = 106,
+            Mst_TimeSheetUserNamesNotExist = 107,
+            Mst_TimeSheetUsersExists = 108,
+            Mst_UserNotApprover = 109,
         }
 
         /// <summary>CMManager values as the callers name them; spellings of one name are aliases.</summary>
@@ -1652,7 +1652,7 @@ namespace Wrench_Shared
         /// <summary>CommonSQLs values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommonSQLs
         {
-            DeleteTimesheetApprover = 1,
+            DeleteTimesheetApprover = 5,
         }
 
         /// <summary>CommonType values as the callers name them; spellings of one name are aliases.</summary>

@@ -339,11 +339,11 @@ namespace Wrench_Shared
         /// <summary>UserRecordStatus: the names the callers read (CTimeSheet.3.cs).</summary>
         public enum UserRecordStatus
         {
-            ApprovalRejected = 1,
-            Approved = 2,
-            Invoiced = 3,
-            New = 4,
-            Rejected = 5,
+            ApprovalRejected = TimeSheet.Status.SendBack,
+            Approved = TimeSheet.Status.Approved,
+            Invoiced = 7,
+            New = TimeSheet.Status.Submitted,
+            Rejected = TimeSheet.Status.Rejected,
         }
         /// <summary>MessageFlags: the names the callers read (CWorkBreakdownStructure.97.cs).</summary>
         public enum MessageFlags

@@ -55,3 +55,34 @@ SELECT S.* FROM ORG_GROUP_SECURITY S INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE
 WHERE upper(G.LOGIN_NAME) = upper({0}) AND S.OBJECT_TYPE = {1}
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#5@CTimeSheet.15 LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
+SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
+    UNION SELECT A.LOGIN_NAME AS APPROVER, NULL::integer AS ORDER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR U ON U.USER_ID = M.USER_ID
+    JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE U.LOGIN_NAME = '{0}') AP
+--#24@CTimeSheet.15 LogOperation: the latest operation of time log {0} that reached login {1}
+SELECT OPERATION_ID, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND SENT_TO = '{1}' ORDER BY OPERATION_ID DESC, ID DESC LIMIT 1
+--#25@CTimeSheet.15 LogOperation: operation {1} of time log {0}, whose receiver a send-back returns to
+SELECT SENT_TO, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND OPERATION_ID = {1} ORDER BY ID DESC LIMIT 1
+--#26@CTimeSheet.15 LogOperation: the latest operation of time log {0}
+SELECT MAX(OPERATION_ID) AS OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0}
+--#38@CTimeSheet.15 IsScheduleReassignAvailable: the user login {0} has delegated to at {1} (delegation in status {2}; project {3}, object {4} of type {5})
+SELECT U.LOGIN_NAME AS SCHEDULED_USER, R.DELEGATION_ID, D.USER_ID AS SCHEDULED_USER_ID
+FROM DELEGATION_REQUEST R JOIN USER_MSTR F ON F.USER_ID = R.FROM_USER JOIN DELEGATION_RESOURCE_DTL D ON D.DELEGATION_ID = R.DELEGATION_ID
+    JOIN USER_MSTR U ON U.USER_ID = D.USER_ID
+WHERE F.LOGIN_NAME = '{0}' AND CAST('{1}' AS timestamp) BETWEEN R.FROM_DATE AND R.TO_DATE AND R.STATUS = {2}
+ORDER BY R.DELEGATION_ID DESC LIMIT 1
+--#9202@CProjects.67 ValidateManageTimesheetActivity (GET_COUNT_EXISTED_ACTIVITIES): how many of the activities {0} project {1} already has
+SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {1} AND ACTIVITY_ID IN ({0})
+--#15@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO): how many of the booking codes {0} exist
+SELECT COUNT(*) AS CNT FROM ORDER_TIMELOG_BOOKINGCODE WHERE BOOKING_CODE_ID IN ({0})
+--#5@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO): how many of the origins (disciplines) {0} exist
+SELECT COUNT(*) AS CNT FROM ORIGIN WHERE ORIGIN_ID IN ({0})
+--#2@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT): the stored links of booking codes {0} to origins {1}, but for those being removed ({2}), as "code-origin"
+SELECT CAST(BOOKING_CODE_ID AS varchar) || '-' || CAST(ORIGIN_ID AS varchar) AS COM, BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN
+WHERE BOOKING_CODE_ID IN ({0}) AND ORIGIN_ID IN ({1}) AND BOOKING_CODE_ORIGIN_ID NOT IN ({2})
+--#16@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
+SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#4@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})

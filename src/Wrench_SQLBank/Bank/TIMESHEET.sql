@@ -15,3 +15,54 @@ UPDATE TSHT_TIME_LOGS SET {0} WHERE GROUP_ID = {1}
 --#44@CTimeSheet.2 ValidateSubmitTimeSheet: the timesheet settings that limit a day's and a week's hours
 SELECT RESTRICT_TL_MORE_THAN_CALENDER_HRS, RESTRICT_TL_LESS_THAN_CALENDER_HRS, ENABLE_DAILY_WORK_HOUR_LIMIT, DISALLOW_NORMAL_HOLIDAY_TIMELOG,
     DISALLOW_OVERTIME_HOLIDAY_TIMELOG FROM CONFIG_TIMESHEET
+--#1 the time log {0} (Approve, Reject and their checks read its owner, status, project and day)
+SELECT * FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#5 the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
+SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
+    UNION SELECT A.LOGIN_NAME AS APPROVER, NULL::integer AS ORDER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR U ON U.USER_ID = M.USER_ID
+    JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE U.LOGIN_NAME = '{0}') AP
+--#33 the users time log {0} was sent to in its operations of type {1}
+SELECT SENT_TO FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND OPERATION_TYPE = {1} ORDER BY OPERATION_ID DESC, ID DESC
+--#46 the task of time log {0} and the hours logged on it
+SELECT T.TASK_ID, (SELECT SUM(L.DURATION) FROM TSHT_TIME_LOGS L WHERE L.TASK_ID = T.TASK_ID) AS DURATION FROM TSHT_TIME_LOGS T WHERE T.TL_ID = {0} AND T.TASK_ID > 0
+--#1002 sets {0} on time log {1} (approve, reject)
+UPDATE TSHT_TIME_LOGS SET {0} WHERE TL_ID = {1}
+--#131@CTimeSheet.2 ValidateSubmitTimeSheet: the time log {0} ({1} is the client's UTC offset)
+SELECT TL_DATE, LOGIN_NAME, STATUS, ORDER_ID, ACTIVITY_ID FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#1@CTimeSheet.11 SubmitTimeSheet (EP_TIMESHEET_BUSINESS_ROLES): the project approvers to be told of the sign-off of time logs {0} (status {1}; {2} 1 when approvers go by discipline)
+SELECT T.TL_ID::bigint AS TL_ID, T.ORDER_ID, T.DISCIPLINE_CODE, T.ORDER_ID AS PROCESS_ID, A.APPROVER AS USER_NAME, 'TIMESHEET_APPROVER' AS ROLE_CODE
+FROM TSHT_TIME_LOGS T JOIN TSHT_APPROVAL_SETTINGS A ON A.ORDER_ID = T.ORDER_ID AND A.USERS = T.LOGIN_NAME WHERE T.TL_ID IN ({0})
+--#2@CTimeSheet.11 SubmitTimeSheet (EP_TIMESHEET_GET_ORDER_ID): the task of time log {0} and the hours logged on it
+SELECT T.TASK_ID, (SELECT SUM(L.DURATION) FROM TSHT_TIME_LOGS L WHERE L.TASK_ID = T.TASK_ID) AS DURATION FROM TSHT_TIME_LOGS T WHERE T.TL_ID = {0} AND T.TASK_ID > 0
+--#3@CTimeSheet.11 SubmitTimeSheet (EP_TIMESHEET_UPDATE_STATUS): sets {0} on time log {1}
+UPDATE TSHT_TIME_LOGS SET {0} WHERE TL_ID = {1}
+--#1@CTimeSheet.13 DeleteTimeSheet: keeps time log {0} among the deleted ones, deleted by user {1} on {2}
+INSERT INTO TSHT_TIME_LOGS_DELETED (TL_ID, TL_DATE, LOGIN_NAME, STATUS, ACTIVITY_ID, SUB_ACTIVITY_ID, ORDER_ID, DISCIPLINE_CODE, TASK_ID, REMARKS, START_TIME,
+    END_TIME, DURATION, CREATED_BY, DELETED_BY, DELETED_ON)
+SELECT TL_ID, TL_DATE, LOGIN_NAME, STATUS, ACTIVITY_ID, SUB_ACTIVITY_ID, ORDER_ID, DISCIPLINE_CODE, TASK_ID, REMARKS, START_TIME, END_TIME, DURATION, CREATED_BY,
+    {1}, CAST('{2}' AS timestamp) FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#2@CTimeSheet.13 DeleteTimeSheet (DeleteTimesheetTransactions): removes time log {0} and its operations
+DELETE FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0};
+DELETE FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#3@CTimeSheet.13 DeleteTimeSheet (GetActualCPSForTimeLogId): task {1} and the hours approved on it without time log {0}
+SELECT TASK_ID, COALESCE(SUM(DURATION), 0) AS DURATION FROM TSHT_TIME_LOGS WHERE TASK_ID = {1} AND TL_ID <> {0} AND STATUS = 2 GROUP BY TASK_ID
+--#4@CTimeSheet.13 GetDeletedTimeLogs: the deleted time logs that match {0}
+SELECT * FROM TSHT_TIME_LOGS_DELETED WHERE 1 = 1 {0}
+--#5@CTimeSheet.13 ValidateDeleteTimeSheet (GetTimeLogDetails): the time log {0}
+SELECT * FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#7@CTimeSheet.13 DeleteTimeSheet (GetTimeLogTaskDetails): the task and status of time log {0}
+SELECT TASK_ID, STATUS FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#8@CTimeSheet.2 ValidateSubmitTimeSheet: the hours login {0} has logged on day {1} ({2} is the client's UTC offset)
+SELECT COALESCE(SUM(DURATION), 0) AS DURATION FROM TSHT_TIME_LOGS WHERE LOGIN_NAME = '{0}' AND CAST(TL_DATE AS date) = CAST('{1}' AS date)
+--#11@CTimeSheet.2 ValidateSubmitTimeSheet: the duration of time log {0}
+SELECT DURATION FROM TSHT_TIME_LOGS WHERE TL_ID = {0}
+--#55@CTimeSheet.2 ValidateSubmitTimeSheet: the time logs {0} of login {1} with their day ({2} is the client's UTC offset)
+SELECT TL_ID, TL_DATE, STATUS, DURATION FROM TSHT_TIME_LOGS WHERE TL_ID IN ({0}) AND LOGIN_NAME = '{1}'
+--#120@CTimeSheet.2 ValidateSubmitTimeSheet: the booking codes of time logs {0}: the saved one, whether it still exists and its status, whether the project has an active one
+SELECT T.TL_ID, COALESCE(T.BOOKING_CODE_ID, 0) AS SAVED_BOOKINGCODE_ID,
+    (CASE WHEN EXISTS (SELECT 1 FROM ORDER_TIMELOG_BOOKINGCODE B WHERE B.BOOKING_CODE_ID = T.BOOKING_CODE_ID) THEN 1 ELSE 0 END) AS SAVED_BOOKINGCODE_ID_EXISTS,
+    (CASE WHEN EXISTS (SELECT 1 FROM ORDER_TIMELOG_BOOKINGCODE B WHERE B.ORDER_ID = T.ORDER_ID AND B.STATUS = 1) THEN 1 ELSE 0 END) AS LATEST_EXISTS,
+    (SELECT B.STATUS FROM ORDER_TIMELOG_BOOKINGCODE B WHERE B.BOOKING_CODE_ID = T.BOOKING_CODE_ID) AS SAVED_BOOKINGCODE_STATUS
+FROM TSHT_TIME_LOGS T WHERE T.TL_ID IN ({0})
+--#31 Reject: the users told of the rejection of time log {0} (its owner)
+SELECT U.USER_ID, U.LOGIN_NAME FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE T.TL_ID = {0}
