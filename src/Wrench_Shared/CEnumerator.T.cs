@@ -999,10 +999,10 @@ namespace Wrench_Shared
         /// <summary>TimeSheetStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TimeSheetStatus
         {
-            Approved = 1,
-            Pending = 2,
+            Approved = 2,
+            Pending = 4,
             Rejected = 3,
-            Withdrawn = 4,
+            Withdrawn = 5,
         }
 
         /// <summary>TM_Status values as the callers name them; spellings of one name are aliases.</summary>
@@ -1242,8 +1242,8 @@ namespace Wrench_Shared
         /// <summary>TRLRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TRLRequestStatus
         {
-            Approved = 1,
-            Cancelled = 2,
+            Approved = 2,
+            Cancelled = 5,
             Rejected = 3,
         }
 

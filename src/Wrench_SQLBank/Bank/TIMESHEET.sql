@@ -66,3 +66,15 @@ SELECT T.TL_ID, COALESCE(T.BOOKING_CODE_ID, 0) AS SAVED_BOOKINGCODE_ID,
 FROM TSHT_TIME_LOGS T WHERE T.TL_ID IN ({0})
 --#31 Reject: the users told of the rejection of time log {0} (its owner)
 SELECT U.USER_ID, U.LOGIN_NAME FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE T.TL_ID = {0}
+--#2@CTimeSheet.Validations ValidateSubmit/Review/RejectTimeRequest (GET_EMP_DETAILS_TO_SUBMIT): the time requests {0} with their user, status and project (0 when none)
+SELECT REQUEST_ID, USER_ID, STATUS, COALESCE(CAST(NULLIF(ORDER_ID, '') AS integer), 0) AS ORDER_ID FROM TSHT_REQUEST WHERE REQUEST_ID IN ({0})
+--#3@CTimeSheet.Validations ValidateSubmitTimeRequest (GET_ORDERS_TO_CHARGACCESS_BY_USER): the projects users {0} may charge time to (0: outside any project)
+SELECT U.USER_ID, R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID IN ({0}) AND COALESCE(R.ALLOW_TIMELOG, 1) = 1
+UNION SELECT USER_ID, 0 AS ORDER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
+--#89@CTimesheet.27 ReviewTimeRequest: the time requests {0} with their user, status and project (0 when none)
+SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS, COALESCE(CAST(NULLIF(R.ORDER_ID, '') AS integer), 0) AS ORDER_ID, R.REMARKS, R.START_TIME, R.END_TIME, R.DURATION
+FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
+--#101@CTimesheet.27 ReviewTimeRequest: the approvers of the time requests of projects {0}: the project's timesheet approvers of each request's user
+SELECT R.REQUEST_ID, CAST(R.ORDER_ID AS integer) AS ORDER_ID, S.APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
+    JOIN TSHT_APPROVAL_SETTINGS S ON S.ORDER_ID = CAST(NULLIF(R.ORDER_ID, '') AS integer) AND S.USERS = U.LOGIN_NAME JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER
+WHERE NULLIF(R.ORDER_ID, '') IS NOT NULL AND CAST(R.ORDER_ID AS integer) IN ({0})
