@@ -1539,3 +1539,24 @@ CREATE TABLE IF NOT EXISTS ORDER_TIMELOG_ACTIVITY (ORDER_ID integer NOT NULL, AC
 CREATE TABLE IF NOT EXISTS ORDER_TIMELOG_LOCK_EXCEPTIONS (
     EXCEPTION_ID integer PRIMARY KEY, USER_ID integer NOT NULL, ORDER_ID integer NOT NULL, DATE_FROM timestamp, DATE_TO timestamp, VALIDITY_DATE timestamp,
     STATUS integer, CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
+ALTER TABLE CONFIG_MAIL ADD COLUMN IF NOT EXISTS EXT_MAIL_EXPIRY_DAYS integer NOT NULL DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS EXT_MAIL_EXPIRY_DAYS integer NOT NULL DEFAULT 0;
+-- Background processes a business call asks for (CUtility.ScheduledProcessRequest); the gateway's ManageScheduledProcess runs them.
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PROCESS_BATCH integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_LIST (
+    BACKGROUND_PROCESS_ID integer PRIMARY KEY, OBJECT_ID integer, OBJECT_TYPE integer, OPERATION_ID integer, PARENT_PROCESS_ID integer, BATCH_PROCESS_ID integer,
+    REQUEST_DATE timestamp, STATUS integer NOT NULL DEFAULT 0);
+-- SendInBatch (CRUDMail.GetInternalMailId): of the mails given (a comma list), those with internal recipients; only the first when one mail is asked for.
+CREATE OR REPLACE FUNCTION pr_wr_get_internal_mail_id(i_process_id integer, i_mail_ids text, i_is_single_mail integer)
+RETURNS TABLE (MAIL_ID integer) AS $$
+    SELECT B.MAIL_ID FROM MAIL_BOX B
+    WHERE B.MAIL_ID = ANY (string_to_array(NULLIF(i_mail_ids, ''), ',')::integer[])
+      AND EXISTS (SELECT 1 FROM MAIL_RECIPIENTS R WHERE R.MAIL_ID = B.MAIL_ID)
+    ORDER BY B.MAIL_ID
+    LIMIT CASE WHEN i_is_single_mail = 1 THEN 1 END
+$$ LANGUAGE sql;
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID integer;
+-- The fields a mail template may name as <<placeholder>> per object type (CUtility.MessageInterpreter, Utility #77).
+CREATE TABLE IF NOT EXISTS MAIL_MAP_FIELDS (
+    FIELD_ID integer PRIMARY KEY, OBJECT_TYPE integer NOT NULL, FIELD_NAME varchar(200) NOT NULL, FIELD_NAME_DISPLAY varchar(200) NOT NULL,
+    FIELD_NAME_DISPLAY_ENGLISH varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);

@@ -535,6 +535,7 @@ namespace PelvaNix
                 }
                 if (bUserSetting)
                 {
+                    oParms.Add(moBaton.msLoginName);
                     oSQLParms.Add("MailSettings", Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.ENGINE, 37, oParms));
                 }
                 else

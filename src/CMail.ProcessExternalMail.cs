@@ -83,6 +83,10 @@ namespace PelvaNix
                     ManageFromEmailAddress(Convert.ToInt32(oRow["OBJECT_ID"]), Convert.ToInt32(oRow["OBJECT_TYPE"]), Convert.ToInt32(oRow["OPERATION_ID"]),
                         ref sFromEmailId, ref sFromEmailPwd, ref iUseObjectMailId);
                 }
+                if (string.IsNullOrEmpty(sFromEmailId))
+                {
+                    sFromEmailId = oRow["SENDER_EMAIL"].ToString();
+                }
                 oMessage = new NetMail.MailMessage();
                 if (!string.IsNullOrEmpty(sFromEmailId))
                 {

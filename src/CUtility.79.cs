@@ -164,6 +164,10 @@ namespace PelvaNix
                 }
 
                 oQueries = new List<string>();
+                if (liValues != null && liValues.Count > 0 && oMailHeader.OBJECT_ID != null && oMailHeader.OBJECT_ID.Count > 0)
+                {
+                    MessageInterpreterQueries(ref oDsFieldCnvt, ref oQueries, ref dictFieldNameValue, liValues, iObjectType, oMailHeader.OBJECT_ID[0], moBaton.iServerId, 0, 0, -1, 0, 0, -1, liAdditionalInfo);
+                }
                 // The user's name is looked up by the session login name. If the lookup fails or
                 // returns an empty name, the tag is left in place.
                 if (bHasLoginUserField)

@@ -277,7 +277,7 @@ namespace Wrench_Shared
             {
                 BATCH = 1,
                 BatchMail = 2,
-                BatchMailId = 3,
+                BatchMailId = MAIL_ID,
                 EXT_MAIL_LOG = EXT_MAIL_LOG_ID,
                 EXT_MAIL_LOG_ID = 5,
                 FETCH_MAIL_LOG_ID = 6,

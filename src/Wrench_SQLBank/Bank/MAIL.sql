@@ -1,7 +1,8 @@
---#9501 EXT_MAIL_HEADER: the subject and object of a saved mail
-SELECT MAIL_ID, SUBJECT, OBJECT_ID, OBJECT_TYPE, OPERATION_ID FROM MAIL_BOX WHERE MAIL_ID = {0}
+--#9501 EXT_MAIL_HEADER: the subject and object of a saved mail, and the e-mail address of its sender
+SELECT B.MAIL_ID, B.SUBJECT, B.OBJECT_ID, B.OBJECT_TYPE, B.OPERATION_ID, COALESCE(NULLIF(U.EXT_MAIL_ID, ''), U.EMAIL_ADDRESS) AS SENDER_EMAIL
+FROM MAIL_BOX B LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(B.MAIL_FROM) WHERE B.MAIL_ID = {0}
 --#9502 EXT_MAIL_RECIPIENTS: the external recipients of a saved mail
-SELECT EXTERNAL_MAIL_ID, MAIL_MODE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID = {0}
+SELECT EXTERNAL_EMAIL_ID AS EXTERNAL_MAIL_ID, MAIL_MODE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID = {0}
 --#9503 EXT_MAIL_SENT: a saved mail is no longer pending for external sending
 UPDATE MAIL_BOX SET EXT_MAIL_PENDING = 0 WHERE MAIL_ID = {0}
 --#9504 EXT_MAIL_RECIPIENT_STATUS: the send status and remarks of a mail's external recipients
@@ -15,3 +16,32 @@ WHERE upper(MAIL_TO) = upper('{0}') {1} {2}
 SELECT SUBJECT_PREFIX FROM SYS_CONFIG
 --#1012 a new mail ({0}) starts its own thread
 UPDATE MAIL_BOX SET THREAD_ID = MAIL_ID WHERE MAIL_ID = {0} AND THREAD_ID IS NULL
+--#2@CMail MailOperations: the system mail settings of mail operation {0}
+SELECT OPERATION_ID, OPERATION_NAME, MAIL_SUBJECT, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD, ENABLE_SMS FROM MAIL_SETTINGS_SYS WHERE OPERATION_ID = {0}
+--#1@CMail.2 ChangeFolder (CHANGE_FOLDER_DELETED_MAIL): sets {0} on mail {1} in the mailbox of login {2}
+UPDATE MAIL_RECIPIENTS SET {0} WHERE MAIL_ID = {1} AND upper(MAIL_TO) = upper('{2}')
+--#2@CMail.2 DeleteMail (DELETE_FROM_TRASH): removes mail {0} from the mailbox of login {1} for good
+DELETE FROM MAIL_RECIPIENTS WHERE MAIL_ID = {0} AND upper(MAIL_TO) = upper('{1}')
+--#3@CMail.2 DeleteMail (DELETE_TO_TRASH): moves mail {0} of login {1} to the deleted items (folder -1)
+UPDATE MAIL_RECIPIENTS SET FOLDER_ID = -1 WHERE MAIL_ID = {0} AND upper(MAIL_TO) = upper('{1}')
+--#4@CMail.2 ExternalMailOperations (EXTERNAL_MAILS): the mails sent since {0} whose internal recipients still wait for the copy to their e-mail, of the servers {1} (on MB.MAIL_ID as text)
+SELECT MB.MAIL_ID FROM (SELECT CAST(B.MAIL_ID AS varchar) AS MAIL_ID, B.DATE_SENT FROM MAIL_BOX B
+    WHERE EXISTS (SELECT 1 FROM MAIL_RECIPIENTS R WHERE R.MAIL_ID = B.MAIL_ID AND R.EXT_MAIL_PENDING = 1)) MB
+WHERE MB.DATE_SENT >= CAST('{0}' AS date) {1}
+--#5@CMail.2 ExternalMailOperations (EXT_MAILS_OUT): the mails sent since {0} that still wait to go to their external recipients, of the servers {1} (on MB.MAIL_ID as text)
+SELECT MB.MAIL_ID FROM (SELECT CAST(B.MAIL_ID AS varchar) AS MAIL_ID, B.DATE_SENT FROM MAIL_BOX B
+    WHERE B.EXT_MAIL_PENDING = 1 OR EXISTS (SELECT 1 FROM MAIL_RECIPIENTS_EXTERNAL E WHERE E.MAIL_ID = B.MAIL_ID AND E.EXT_MAIL_PENDING = 1)) MB
+WHERE MB.DATE_SENT >= CAST('{0}' AS date) {1}
+--#8@CMail.2 ExternalMailOperations (INCOMING_EXT_MAILS): the mails to login {0} since {1} whose copy to the login's e-mail still waits
+SELECT B.MAIL_ID FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID
+WHERE upper(R.MAIL_TO) = upper('{0}') AND R.EXT_MAIL_PENDING = 1 AND B.DATE_SENT >= CAST('{1}' AS date)
+--#13@CMail.2 ExternalMailOperations (OUTGOING_EXT_MAILS): the mails of login {0} since {1} that still wait to go to their external recipients
+SELECT B.MAIL_ID FROM MAIL_BOX B WHERE upper(B.MAIL_FROM) = upper('{0}') AND B.DATE_SENT >= CAST('{1}' AS date)
+    AND EXISTS (SELECT 1 FROM MAIL_RECIPIENTS_EXTERNAL E WHERE E.MAIL_ID = B.MAIL_ID AND E.EXT_MAIL_PENDING = 1)
+--#14@CMail.2 ExternalMailOperations (PENDING_EXT_MAILS): the mails of login {0} since {1} still pending for external sending
+SELECT B.MAIL_ID FROM MAIL_BOX B WHERE upper(B.MAIL_FROM) = upper('{0}') AND B.DATE_SENT >= CAST('{1}' AS date) AND B.EXT_MAIL_PENDING = 1
+--#3@CMail.20 ManageBatchMail (GetMailMessages): the mails {0}, ranked by their recipient: the mails of one rank go out as one batch mail
+SELECT B.MAIL_ID, DENSE_RANK() OVER (ORDER BY upper(R.MAIL_TO)) AS RNK FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID
+WHERE B.MAIL_ID IN ({0}) ORDER BY RNK, B.MAIL_ID
+--#6@CMail.20 ManageBatchMail (UpdateBatchMails): sets {0} on the mails {1} gathered into a batch mail
+UPDATE MAIL_BOX SET {0} WHERE MAIL_ID IN ({1})

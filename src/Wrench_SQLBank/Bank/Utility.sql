@@ -1,2 +1,4 @@
 --#59 fn_GetActivityLimitInfo: the time limits of activity {0}, per discipline
 SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, TIME_SPAN_TO FROM TSHT_ACTIVITY_LIMITS WHERE ACTIVITY_ID = {0}
+--#77 GetMessageMapFields: the template fields of object type {0} whose {1} is one of {2}, with their display names ({3} the user's language)
+SELECT FIELD_ID, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH FROM MAIL_MAP_FIELDS WHERE OBJECT_TYPE = {0} AND IS_ACTIVE = 1 AND {1} IN ({2})

@@ -1,0 +1,2 @@
+--#12@CDocument.76 CollectInfoForDocumentModificationMailBulk (GetDocDataByIdocIds): the documents {0} at their latest revision (no revision change is kept, REVISION_CHANGE 0)
+SELECT IDOC_ID, INT_REV_NO, DOC_NO, 0 AS REVISION_CHANGE FROM DOC_INFO WHERE IDOC_ID IN ({0})
