@@ -8,18 +8,18 @@ UPDATE USER_MSTR SET PASSWORD = 'TqVS8EyogenRVc//ZupFRQIvm0n4VHewp0brvTJGEqQ=', 
 INSERT INTO SYS_COUNTERS (NEXT_TOKEN_ID, NEXT_USER_LOG_ID, NEXT_OTP_ID, NEXT_GUEST_USER_ID, NEXT_GUEST_LOGIN_ID) VALUES (0, 0, 0, 0, 0);
 -- The system setting of the recent-items list length (object type 601: Objects.SYSTEM).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
-VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 1, '1', '5');
+VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 2, '1', '5');
 -- Masters: one counter row; the standard calendar (Monday to Friday, 09:00-17:00, 2024-2035), the system's default.
 INSERT INTO COUNTERS_MASTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MASTER);
 INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, HOURS_MONTH, WEEK_STARTS_ON, WEEK_TYPE) VALUES (1, 'Standard', 8, 40, 200, 2, 0);
 INSERT INTO WEEK_CALENDAR (CALENDAR_ID, WEEK_ID, WEEK_YEAR, WEEK_NAME, DAY_STATUS, SESSION1_FROM, SESSION1_TO)
-SELECT 1, D.WEEK_ID, Y.WEEK_YEAR, D.WEEK_NAME, CASE WHEN D.WEEK_ID IN (1, 7) THEN 2 ELSE 1 END,
+SELECT 1, D.WEEK_ID, Y.WEEK_YEAR, D.WEEK_NAME, CASE WHEN D.WEEK_ID IN (1, 7) THEN 0 ELSE 1 END,
        CASE WHEN D.WEEK_ID IN (1, 7) THEN NULL ELSE make_timestamp(Y.WEEK_YEAR, 1, 1, 9, 0, 0) END,
        CASE WHEN D.WEEK_ID IN (1, 7) THEN NULL ELSE make_timestamp(Y.WEEK_YEAR, 1, 1, 17, 0, 0) END
 FROM generate_series(2024, 2035) AS Y (WEEK_YEAR),
      (VALUES (1, 'SUNDAY'), (2, 'MONDAY'), (3, 'TUESDAY'), (4, 'WEDNESDAY'), (5, 'THURSDAY'), (6, 'FRIDAY'), (7, 'SATURDAY')) AS D (WEEK_ID, WEEK_NAME);
 INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS, DURATION, DAY_START_TIME, DAY_END_TIME)
-SELECT 1, G::date, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 2 ELSE 1 END, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 8 END,
+SELECT 1, G::date, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 1 END, CASE WHEN extract(dow FROM G) IN (0, 6) THEN 0 ELSE 8 END,
        G + interval '9 hours', G + interval '17 hours'
 FROM generate_series(timestamp '2024-01-01', timestamp '2035-12-31', interval '1 day') AS G;
 UPDATE SYS_CONFIG SET CALENDAR_ID = 1;
@@ -27,19 +27,19 @@ INSERT INTO COUNTERS_COST (NEXT_COST_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FRO
 -- The sheet-size master (master 20) of the master engine.
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (20, 'Sheet sizes', 'DOC_SIZE_MSTR');
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
-    (2001, 20, 'SHT_SIZE', 'Sheet size id', 1, 1, 0, 0, NULL, NULL, 1),
-    (2002, 20, 'SHEET_SIZE', 'Sheet size', 3, 0, 1, 1, NULL, NULL, 2),
-    (2003, 20, 'DESCRIPTION', 'Description', 3, 0, 0, 0, NULL, NULL, 3),
-    (2004, 20, 'CREATED_BY', 'Created by', 3, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 4),
-    (2005, 20, 'CREATED_ON', 'Created on', 4, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 5);
+    (2001, 20, 'SHT_SIZE', 'Sheet size id', 2, 1, 0, 0, NULL, NULL, 1),
+    (2002, 20, 'SHEET_SIZE', 'Sheet size', 1, 0, 1, 1, NULL, NULL, 2),
+    (2003, 20, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 3),
+    (2004, 20, 'CREATED_BY', 'Created by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 4),
+    (2005, 20, 'CREATED_ON', 'Created on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 5);
 INSERT INTO CONFIG_TRANSMITTAL (NEXT_TRANS_TYPE_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_TRANSMITTAL);
 -- The control settings a new user is given (CMaster.CreateUser)
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
-(332, 'Authorize projects when the user is assigned to them', 20, 'USER_SETTINGS', 'AUTHORIZE_PROJECT_ON_ASSIGN', 1, '1'),
-(333, 'Authorize all projects', 20, 'USER_SETTINGS', 'AUTHORIZE_ALL_PROJECTS', 1, '1'),
-(342, 'Default genealogy of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_GENO_KEY', 1, NULL),
-(343, 'Default sheet size of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_SHT_SIZE', 1, NULL),
-(429, 'Use commas in numeric values', 20, 'USER_SETTINGS', 'USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES', 1, '0');
+(332, 'Authorize projects when the user is assigned to them', 20, 'USER_SETTINGS', 'AUTHORIZE_PROJECT_ON_ASSIGN', 2, '1'),
+(333, 'Authorize all projects', 20, 'USER_SETTINGS', 'AUTHORIZE_ALL_PROJECTS', 2, '1'),
+(342, 'Default genealogy of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_GENO_KEY', 2, NULL),
+(343, 'Default sheet size of cross references', 20, 'USER_SETTINGS', 'DEFAULT_XREF_SHT_SIZE', 2, NULL),
+(429, 'Use commas in numeric values', 20, 'USER_SETTINGS', 'USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES', 2, '0');
 -- Projects: the counters and settings of projects, and one genealogy node projects are created under.
 INSERT INTO CONFIG_ORDER (NEXT_ORDER_ID, NEXT_OPERATION_LOG_ID, AUTO_ADD_USER_ROLE, CALC_PROGRESS_BASED_ON) VALUES (1, 1, 0, 0);
 INSERT INTO CONFIG_DOC (ALLOW_DUPLICATE_FILE_NAME) VALUES (0);
@@ -63,6 +63,104 @@ INSERT INTO TIMESHEET_COUNTERS (NEXT_TIMESHEET_ID) SELECT 0 WHERE NOT EXISTS (SE
 INSERT INTO CONFIG_WBS (WBS_LEVEL_DISPLAY_STYLE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WBS);
 -- Documents: the counters of CONFIG_DOC (one row).
 INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_DOC);
+
+-- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
+-- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
+INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VALUES
+    (1, 'ADD_TENDER', 'Add tender'), (2, 'APPR_REJ_CST_CHG_ORD', 'Appr rej cst chg ord'), (3, 'CAN_ADD', 'Can add'),
+    (4, 'CAN_ADD_BOM', 'Can add bom'), (5, 'CAN_ADD_BOQ', 'Can add boq'),
+    (6, 'CAN_ADD_COMMENTS_MARKUPS', 'Can add comments markups'), (7, 'CAN_ADD_COP', 'Can add cop'),
+    (8, 'CAN_ADD_JMS', 'Can add jms'), (9, 'CAN_ADD_RELATED_FILES', 'Can add related files'),
+    (10, 'CAN_ADD_REVERSE_BID', 'Can add reverse bid'), (11, 'CAN_ADD_RFI', 'Can add rfi'),
+    (12, 'CAN_ADD_TENDER', 'Can add tender'), (13, 'CAN_ADD_TO_WRENCH', 'Can add to wrench'),
+    (14, 'CAN_ADMIN_SESSION', 'Can admin session'), (15, 'CAN_ADMIN_TIME_LOGS', 'Can admin time logs'),
+    (16, 'CAN_APPROVE', 'Can approve'), (17, 'CAN_APPROVE_CHANGE', 'Can approve change'),
+    (18, 'CAN_APPROVE_COP', 'Can approve cop'), (19, 'CAN_APPROVE_JMS', 'Can approve jms'),
+    (20, 'CAN_APPROVE_PRINT_REQUEST', 'Can approve print request'),
+    (21, 'CAN_APPROVE_SCAN_REQUEST', 'Can approve scan request'),
+    (22, 'CAN_APPR_REJ_CST_CHG_ORD', 'Can appr rej cst chg ord'),
+    (23, 'CAN_APP_REJ_CN_REQUEST_BOM', 'Can app rej cn request bom'),
+    (24, 'CAN_APP_REJ_CN_REQUEST_PART', 'Can app rej cn request part'),
+    (25, 'CAN_APP_REJ_CR_REQUEST_BOM', 'Can app rej cr request bom'),
+    (26, 'CAN_APP_REJ_CR_REQUEST_PART', 'Can app rej cr request part'),
+    (27, 'CAN_ASSIGN_BID_EVALUATORS', 'Can assign bid evaluators'),
+    (28, 'CAN_ASSIGN_CHEKLIST', 'Can assign cheklist'), (29, 'CAN_BYPASS', 'Can bypass'),
+    (30, 'CAN_CANCEL_OTHERS_CHECKOUT', 'Can cancel others checkout'),
+    (31, 'CAN_CANCEL_REVERSE_BID', 'Can cancel reverse bid'), (32, 'CAN_CERTIFY_COP', 'Can certify cop'),
+    (33, 'CAN_COMPLETE', 'Can complete'), (34, 'CAN_COMPLETE_BOM', 'Can complete bom'),
+    (35, 'CAN_CONVERTTO_PDF', 'Can convertto pdf'), (36, 'CAN_COPY', 'Can copy'),
+    (37, 'CAN_COPY_TRANSREL_WFCOMP', 'Can copy transrel wfcomp'), (38, 'CAN_COPY_WIP', 'Can copy wip'),
+    (39, 'CAN_CREATE_FROM', 'Can create from'), (40, 'CAN_CREATE_SPECIAL', 'Can create special'),
+    (41, 'CAN_DELETE', 'Can delete'), (42, 'CAN_DELETE_COP', 'Can delete cop'),
+    (43, 'CAN_DELETE_JMS', 'Can delete jms'), (44, 'CAN_DELETE_REVERSE_BID', 'Can delete reverse bid'),
+    (45, 'CAN_DELETE_RFI', 'Can delete rfi'), (46, 'CAN_DELETE_TENDER', 'Can delete tender'),
+    (47, 'CAN_EDIT', 'Can edit'), (48, 'CAN_EDIT_BOM', 'Can edit bom'), (49, 'CAN_EDIT_BOQ', 'Can edit boq'),
+    (50, 'CAN_EDIT_COP', 'Can edit cop'), (51, 'CAN_EDIT_CST_BUDGET', 'Can edit cst budget'),
+    (52, 'CAN_EDIT_CST_CHG_ORD', 'Can edit cst chg ord'), (53, 'CAN_EDIT_CST_CMTMNT', 'Can edit cst cmtmnt'),
+    (54, 'CAN_EDIT_CST_CR', 'Can edit cst cr'), (55, 'CAN_EDIT_JMS', 'Can edit jms'),
+    (56, 'CAN_EDIT_REVERSE_BID', 'Can edit reverse bid'), (57, 'CAN_EDIT_RFI', 'Can edit rfi'),
+    (58, 'CAN_EDIT_TENDER', 'Can edit tender'),
+    (59, 'CAN_EDIT_TRANSMITTAL_RELEASED', 'Can edit transmittal released'),
+    (60, 'CAN_EDIT_WORKFLOW_COMPLETED', 'Can edit workflow completed'),
+    (61, 'CAN_EDIT_WORK_IN_PROGRESS', 'Can edit work in progress'),
+    (62, 'CAN_FAST_TRACK_REVISE_BOM', 'Can fast track revise bom'),
+    (63, 'CAN_FAST_TRACK_REVISE_PART', 'Can fast track revise part'),
+    (64, 'CAN_FLUSH_WORKFLOW', 'Can flush workflow'), (65, 'CAN_HANDLE_OBSELETE', 'Can handle obselete'),
+    (66, 'CAN_HANDLE_OLD_REV', 'Can handle old rev'), (67, 'CAN_HANDLE_PR', 'Can handle pr'),
+    (68, 'CAN_HANDLE_SR', 'Can handle sr'), (69, 'CAN_MANAGE_RESOURCE_BOOKING', 'Can manage resource booking'),
+    (70, 'CAN_MANAGE_REVERSE_BID', 'Can manage reverse bid'), (71, 'CAN_MANAGE_RFI', 'Can manage rfi'),
+    (72, 'CAN_MANAGE_SECURITY', 'Can manage security'), (73, 'CAN_MANAGE_TASKCODE', 'Can manage taskcode'),
+    (74, 'CAN_MODERATOR', 'Can moderator'), (75, 'CAN_OBSOLETE', 'Can obsolete'),
+    (76, 'CAN_OBSOLETE_TENDER', 'Can obsolete tender'), (77, 'CAN_PRINT', 'Can print'),
+    (78, 'CAN_PRINT_TRANSREL_WFCOMP', 'Can print transrel wfcomp'), (79, 'CAN_PRINT_WIP', 'Can print wip'),
+    (80, 'CAN_PUBLISH', 'Can publish'), (81, 'CAN_PUBLISH_TENDER', 'Can publish tender'),
+    (82, 'CAN_RAISE_CHANGE', 'Can raise change'), (83, 'CAN_REASSIGN_ADD', 'Can reassign add'),
+    (84, 'CAN_REASSIGN_REMOVE', 'Can reassign remove'), (85, 'CAN_REASSIGN_RESOURCES', 'Can reassign resources'),
+    (86, 'CAN_REASSIGN_SELF', 'Can reassign self'), (87, 'CAN_REDIRECT', 'Can redirect'),
+    (88, 'CAN_REGRET', 'Can regret'), (89, 'CAN_REJECT', 'Can reject'), (90, 'CAN_RELEASE', 'Can release'),
+    (91, 'CAN_RELEASE_BOM', 'Can release bom'), (92, 'CAN_REMOVE_BOM', 'Can remove bom'),
+    (93, 'CAN_REMOVE_BOQ', 'Can remove boq'), (94, 'CAN_REPLACE', 'Can replace'),
+    (95, 'CAN_REPLACE_REMOVE_MARKUPS_COMMENTS', 'Can replace remove markups comments'),
+    (96, 'CAN_REPLACE_REMOVE_RELATED_FILES', 'Can replace remove related files'), (97, 'CAN_REVISE', 'Can revise'),
+    (98, 'CAN_REVISE_BOM', 'Can revise bom'), (99, 'CAN_REVISE_TENDER', 'Can revise tender'),
+    (100, 'CAN_REVOKE', 'Can revoke'), (101, 'CAN_SEND_PRINT_REQUEST', 'Can send print request'),
+    (102, 'CAN_SEND_RFI', 'Can send rfi'), (103, 'CAN_SEND_SCAN_REQUEST', 'Can send scan request'),
+    (104, 'CAN_SHARE', 'Can share'), (105, 'CAN_STAMP', 'Can stamp'),
+    (106, 'CAN_START_WORKFLOW', 'Can start workflow'), (107, 'CAN_SUBMIT', 'Can submit'),
+    (108, 'CAN_SUBMIT_COP', 'Can submit cop'), (109, 'CAN_SUBMIT_JMS', 'Can submit jms'),
+    (110, 'CAN_TRANSMIT_OLD_REVISION', 'Can transmit old revision'),
+    (111, 'CAN_UPDATE_APP_STAT_CODE', 'Can update app stat code'),
+    (112, 'CAN_UPDATE_COMMENT_CODE', 'Can update comment code'),
+    (113, 'CAN_UPDATE_INT_APP_STAT_CODE', 'Can update int app stat code'),
+    (114, 'CAN_UPDATE_MULT_CHECKLIST', 'Can update mult checklist'), (115, 'CAN_VIEW', 'Can view'),
+    (116, 'CAN_VIEW_BOM', 'Can view bom'), (117, 'CAN_VIEW_BOQ', 'Can view boq'),
+    (118, 'CAN_VIEW_COMMENTS_MARKUPS', 'Can view comments markups'), (119, 'CAN_VIEW_COP', 'Can view cop'),
+    (120, 'CAN_VIEW_JMS', 'Can view jms'), (121, 'CAN_VIEW_OLD_REVISIONS', 'Can view old revisions'),
+    (122, 'CAN_VIEW_RELATED_FILES', 'Can view related files'), (123, 'CAN_VIEW_REVERSE_BID', 'Can view reverse bid'),
+    (124, 'CAN_VIEW_RFI', 'Can view rfi'), (125, 'CAN_VIEW_SPECTOR', 'Can view spector'),
+    (126, 'CAN_VIEW_TENDER', 'Can view tender'),
+    (127, 'CAN_VIEW_TRANSMITTAL_RELEASED', 'Can view transmittal released'),
+    (128, 'CAN_VIEW_WORKFLOW_COMPLETED', 'Can view workflow completed'),
+    (129, 'CAN_VIEW_WORK_IN_PROGRESS', 'Can view work in progress'), (130, 'DELETE_TENDER', 'Delete tender'),
+    (131, 'EDIT_CST_BUDGET', 'Edit cst budget'), (132, 'EDIT_CST_CHG_ORD', 'Edit cst chg ord'),
+    (133, 'EDIT_CST_CMTMNT', 'Edit cst cmtmnt'), (134, 'EDIT_CST_CR', 'Edit cst cr'),
+    (135, 'EDIT_ISSUE', 'Edit issue'), (136, 'EDIT_NCR_QUALITY', 'Edit ncr quality'),
+    (137, 'EDIT_NCR_SAFETY', 'Edit ncr safety'), (138, 'EDIT_PROJECT', 'Edit project'),
+    (139, 'EDIT_RISK', 'Edit risk'), (140, 'EDIT_SNAG', 'Edit snag'), (141, 'EDIT_TENDER', 'Edit tender'),
+    (142, 'EDIT_WBS', 'Edit wbs'), (143, 'MANAGE_BOQ', 'Manage boq'), (144, 'OBSOLETE_TENDER', 'Obsolete tender'),
+    (145, 'PUBLISH_TENDER', 'Publish tender'), (146, 'REVISE_TENDER', 'Revise tender'),
+    (147, 'USER_ACCESS_ATTACHMENT', 'User access attachment'),
+    (148, 'USER_ACCESS_CHECKIN_CHECKOUT', 'User access checkin checkout'),
+    (149, 'USER_ACCESS_CLIENT_COMMENTS', 'User access client comments'),
+    (150, 'USER_ACCESS_COMMENT_MARKUP', 'User access comment markup'),
+    (151, 'USER_ACCESS_COMMENT_MARKUP_MANDATORY', 'User access comment markup mandatory'),
+    (152, 'USER_ACCESS_EDIT_TRANSMITTAL_RELEASED', 'User access edit transmittal released'),
+    (153, 'USER_ACCESS_LINK', 'User access link'), (154, 'USER_ACCESS_REFER', 'User access refer'),
+    (155, 'USER_ACCESS_REFER_DOCUMENT', 'User access refer document'),
+    (156, 'USER_ACCESS_SPECTER', 'User access specter'), (157, 'USER_ACCESS_SQUADCHECK', 'User access squadcheck'),
+    (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
+    (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
+ON CONFLICT DO NOTHING;
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
 UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;

@@ -190,7 +190,7 @@ namespace Wrench_Shared
             CORRESPONDENCE = 7,
             CWorkFlowDesignMaster = 8,
             DOC = 9,
-            DOCUMENT = 10,
+            DOCUMENT = (int)Objects.DOCUMENT,
             Document = DOCUMENT,
             DOCUMENT_IN = 11,
             DRAWING = 12,
@@ -209,18 +209,18 @@ namespace Wrench_Shared
             NOTES = 25,
             Order = 26,
             OTHER_OPPORTUNITY = 27,
-            PART = 28,
+            PART = (int)Objects.PART,
             Part = PART,
             PlainDocumentFile = 29,
-            PRODUCT_STRUCTURE = 30,
+            PRODUCT_STRUCTURE = (int)Objects.PRODUCTSTRUCTURE,
             ProductStructure = PRODUCT_STRUCTURE,
-            PROJECT = 31,
+            PROJECT = (int)Objects.PROJECT,
             Radar = 32,
             REPORT = 33,
             REQUIREMENT = 34,
             RING = 35,
             SUBMITTAL = 36,
-            TASK = 37,
+            TASK = (int)Objects.TASK,
             Task = TASK,
             Template = 38,
             TRANSMITTAL = 39,
@@ -550,12 +550,13 @@ namespace Wrench_Shared
             ORDER_ID = 2,
         }
 
-        /// <summary>OrderAck_DurationType values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>OrderAck_DurationType: whose actual time CheckTimeSpanforActvity leaves out of the total, as its callers
+        /// pass it (0 a time log of CTimeSheet, 1 a resource actual of CProjects.105, 2 a role/group actual of CProjects.95).</summary>
         public enum OrderAck_DurationType
         {
-            Group = 1,
-            Order = 2,
-            Resource = 3,
+            Order = 0,
+            Resource = 1,
+            Group = 2,
         }
 
         /// <summary>OrderBy values as the callers name them; spellings of one name are aliases.</summary>
