@@ -263,9 +263,9 @@ namespace Wrench_Shared
             /// <summary>FetchMailServerTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum FetchMailServerTypes
             {
-                IMAP_MAIL = 1,
-                METHOD_EXCHANGE_WEB_SERVICE = 2,
-                POP3_MAIL = 3,
+                IMAP_MAIL = (int)MailManager.IMAP,
+                METHOD_EXCHANGE_WEB_SERVICE = (int)MailManager.EWS,
+                POP3_MAIL = (int)MailManager.POP,
             }
             /// <summary>Folder values as the callers name them; spellings of one name are aliases.</summary>
             public enum Folder

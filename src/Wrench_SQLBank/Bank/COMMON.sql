@@ -13,3 +13,5 @@ SELECT {0}, {1}, '{2}', '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM OBJECT
 UPDATE OBJECT_USER_SECURITY SET {0} WHERE LOGIN_NAME = '{1}' AND OBJECT_TYPE = {2} AND OBJECT_ID = {3}
 --#1035 GetNextID of CTimeSheet: advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
+--#30064@CMail.2 ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
+SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}

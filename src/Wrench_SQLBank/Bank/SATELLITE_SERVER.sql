@@ -1,0 +1,2 @@
+--#1 FetchMails (SELECT_SERVER_URL_TYPE): the kind and address of server {0}
+SELECT SERVER_ID, SERVER_TYPE, SERVER_URL FROM SERVER_MST WHERE SERVER_ID = {0}
