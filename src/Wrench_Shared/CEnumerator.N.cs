@@ -275,10 +275,14 @@ namespace Wrench_Shared
             /// <summary>ActineeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ActineeType
             {
+                Bidder = (int)CEnumerator.NotificationActionee.Bidder,
+                Requester = (int)CEnumerator.NotificationActionee.Requester,
             }
             /// <summary>EventType values as the callers name them; spellings of one name are aliases.</summary>
             public enum EventType
             {
+                BID_OPENING = (int)CEnumerator.BusinessRule.NotificationEventType.BID_OPENING,
+                MAIL = (int)CEnumerator.BusinessRule.NotificationEventType.MAIL,
             }
             /// <summary>MoreInfoType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MoreInfoType
@@ -308,11 +312,11 @@ namespace Wrench_Shared
             public enum ResourceType
             {
                 EMAIL_ADDRESS = 1,
-                ExternalId = 2,
+                ExternalId = EMAIL_ADDRESS,
                 GROUP = 3,
                 USER = 4,
                 User = USER,
-                UserGroup = 5,
+                UserGroup = GROUP,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
@@ -327,6 +331,7 @@ namespace Wrench_Shared
             /// <summary>TriggeringType values as the callers name them; spellings of one name are aliases.</summary>
             public enum TriggeringType
             {
+                ACTUAL = (int)CEnumerator.BusinessRule.NotificationTriggeringType.ACTUAL,
             }
         }
 

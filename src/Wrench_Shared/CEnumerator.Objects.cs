@@ -773,7 +773,7 @@ namespace Wrench_Shared
             User = USER,
             USER_GROUP = 656,
             UserGroup = USER_GROUP,
-            UserGroupAdministrator = 657,
+            UserGroupAdministrator = USER_GROUP,
             USER_GROUP_MSTR = 658,
             UserHyperLinkID = 659,
             UserLoginProfile = 660,

@@ -6,3 +6,23 @@ FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID
 --#90 submitTimeRequest: the timesheet approvers of users {0}: the project's (ORDER_ID) and the user's own (ORDER_ID 0)
 SELECT U.USER_ID, S.ORDER_ID, S.APPROVER FROM TSHT_APPROVAL_SETTINGS S JOIN USER_MSTR U ON U.LOGIN_NAME = S.USERS WHERE U.USER_ID IN ({0})
 UNION SELECT M.USER_ID, 0 AS ORDER_ID, A.LOGIN_NAME AS APPROVER FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE M.USER_ID IN ({0})
+--#1001 UpdateNotificationConfiguration: the settings of notification {1} ({0} the SET list)
+UPDATE NOTIFICATION_CONFIG SET {0} WHERE NOTIFICATION_ID = {1}
+--#2009 UpdateNotificationConfiguration: a resource taken off notification {0} ({1} kind, {2} mode, {3} id)
+DELETE FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0} AND RESOURCE_TYPE = {1} AND RESOURCE_MODE = {2} AND RESOURCE_ID = {3}
+--#2010 UpdateNotificationConfiguration: an actionee kind taken off notification {0} ({1} kind)
+DELETE FROM NOTIFICATION_ACTIONEE_TYPE WHERE NOTIFICATION_ID = {0} AND ACTIONEE_TYPE = {1}
+--#2013 UpdateNotificationConfiguration: a further-information kind taken off notification {0} ({1} kind)
+DELETE FROM NOTIFICATION_MORE_INFO WHERE NOTIFICATION_ID = {0} AND MORE_INFO_TYPE = {1}
+--#2015 RemoveNotificationConfiguration: the resources of the processed notifications of notification {0}
+DELETE FROM NOTIFICATION_PROCESS_RESOURCE WHERE NOTIFICATION_PROCESS_ID IN (SELECT NOTIFICATION_PROCESS_ID FROM NOTIFICATION_PROCESS WHERE NOTIFICATION_ID = {0})
+--#2011 RemoveNotificationConfiguration: the resources of notification {0}
+DELETE FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0}
+--#2012 RemoveNotificationConfiguration: the actionee kinds of notification {0}
+DELETE FROM NOTIFICATION_ACTIONEE_TYPE WHERE NOTIFICATION_ID = {0}
+--#2014 RemoveNotificationConfiguration: the further-information kinds of notification {0}
+DELETE FROM NOTIFICATION_MORE_INFO WHERE NOTIFICATION_ID = {0}
+--#2002 RemoveNotificationConfiguration: the processed notifications of notification {0}
+DELETE FROM NOTIFICATION_PROCESS WHERE NOTIFICATION_ID = {0}
+--#2001 RemoveNotificationConfiguration: notification {0}
+DELETE FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}

@@ -1,0 +1,4 @@
+--#1 GetLoginNameByUserIds: the login names of users {0} (a comma-joined list of user ids)
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#1@CUtility GetUserData: user {0} with the flags and dates that decide whether it may work
+SELECT USER_ID, LOGIN_NAME, USER_NAME, USERDISABLED, VALID_FROM, VALID_TO FROM USER_MSTR WHERE USER_ID = {0}
