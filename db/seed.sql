@@ -63,6 +63,11 @@ INSERT INTO TIMESHEET_COUNTERS (NEXT_TIMESHEET_ID) SELECT 0 WHERE NOT EXISTS (SE
 INSERT INTO CONFIG_WBS (WBS_LEVEL_DISPLAY_STYLE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WBS);
 -- Documents: the counters of CONFIG_DOC (one row).
 INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_DOC);
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
+-- Integration settings: no drive integration.
+INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
 -- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
@@ -170,3 +175,5 @@ SELECT V.* FROM (VALUES (66301, 663, 'LOGIN_NAME', 'Login Name', 'Login Name'), 
     (66303, 663, 'EMAIL_ADDRESS', 'Email Address', 'Email Address')) AS V
 WHERE NOT EXISTS (SELECT 1 FROM MAIL_MAP_FIELDS WHERE FIELD_ID = 66301);
 INSERT INTO COUNTERS_CONFIG (NEXT_NOTIFICATION_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
+-- Projects: the operation log counter.
+INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
