@@ -168,7 +168,6 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
 ON CONFLICT DO NOTHING;
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx' WHERE SERVER_ID = 1 AND SERVER_URL IS NULL;
 -- Mail-template placeholders of users (object type 663, CEnumerator.Objects.Users) that CUtility.MessageInterpreter fills.
 INSERT INTO MAIL_MAP_FIELDS (FIELD_ID, OBJECT_TYPE, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH)
 SELECT V.* FROM (VALUES (66301, 663, 'LOGIN_NAME', 'Login Name', 'Login Name'), (66302, 663, 'USER_NAME', 'User Name', 'User Name'),
