@@ -220,6 +220,14 @@ INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPR
 INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+-- Mail-template placeholders of users (object type 663, CEnumerator.Objects.Users) that CUtility.MessageInterpreter fills.
+INSERT INTO MAIL_MAP_FIELDS (FIELD_ID, OBJECT_TYPE, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH)
+SELECT V.* FROM (VALUES (66301, 663, 'LOGIN_NAME', 'Login Name', 'Login Name'), (66302, 663, 'USER_NAME', 'User Name', 'User Name'),
+    (66303, 663, 'EMAIL_ADDRESS', 'Email Address', 'Email Address')) AS V
+WHERE NOT EXISTS (SELECT 1 FROM MAIL_MAP_FIELDS WHERE FIELD_ID = 66301);
+INSERT INTO COUNTERS_CONFIG (NEXT_NOTIFICATION_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
 -- Projects: the counters of specialisations and groups.

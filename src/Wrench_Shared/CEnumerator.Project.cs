@@ -117,7 +117,7 @@ namespace Wrench_Shared
                 RuleSetsSets = 46,
                 StandingOrders = 47,
                 Systems = 48,
-                TIMELOG_BOOKINGCODEDISCIPLINELINK = 49,
+                TIMELOG_BOOKINGCODEDISCIPLINELINK = BookingCodeOrigins,
                 TimelogLockExceptions = 50,
                 TransMailTemplates = 51,
                 ORDER_GROUP_ACTUAL_ID = Groups,

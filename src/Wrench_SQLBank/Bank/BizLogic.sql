@@ -79,6 +79,43 @@ SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
 --#8@CGenealogy.11 ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
 SELECT * FROM {0} WHERE GENO_KEY = {1}
+--#5@CTimeSheet.15 LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
+SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
+    UNION SELECT A.LOGIN_NAME AS APPROVER, NULL::integer AS ORDER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR U ON U.USER_ID = M.USER_ID
+    JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE U.LOGIN_NAME = '{0}') AP
+--#24@CTimeSheet.15 LogOperation: the latest operation of time log {0} that reached login {1}
+SELECT OPERATION_ID, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND SENT_TO = '{1}' ORDER BY OPERATION_ID DESC, ID DESC LIMIT 1
+--#25@CTimeSheet.15 LogOperation: operation {1} of time log {0}, whose receiver a send-back returns to
+SELECT SENT_TO, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND OPERATION_ID = {1} ORDER BY ID DESC LIMIT 1
+--#26@CTimeSheet.15 LogOperation: the latest operation of time log {0}
+SELECT MAX(OPERATION_ID) AS OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0}
+--#38@CTimeSheet.15 IsScheduleReassignAvailable: the user login {0} has delegated to at {1} (delegation in status {2}; project {3}, object {4} of type {5})
+SELECT U.LOGIN_NAME AS SCHEDULED_USER, R.DELEGATION_ID, D.USER_ID AS SCHEDULED_USER_ID
+FROM DELEGATION_REQUEST R JOIN USER_MSTR F ON F.USER_ID = R.FROM_USER JOIN DELEGATION_RESOURCE_DTL D ON D.DELEGATION_ID = R.DELEGATION_ID
+    JOIN USER_MSTR U ON U.USER_ID = D.USER_ID
+WHERE F.LOGIN_NAME = '{0}' AND CAST('{1}' AS timestamp) BETWEEN R.FROM_DATE AND R.TO_DATE AND R.STATUS = {2}
+ORDER BY R.DELEGATION_ID DESC LIMIT 1
+--#9202@CProjects.67 ValidateManageTimesheetActivity (GET_COUNT_EXISTED_ACTIVITIES): how many of the activities {0} project {1} already has
+SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {1} AND ACTIVITY_ID IN ({0})
+--#15@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO): how many of the booking codes {0} exist
+SELECT COUNT(*) AS CNT FROM ORDER_TIMELOG_BOOKINGCODE WHERE BOOKING_CODE_ID IN ({0})
+--#5@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO): how many of the origins (disciplines) {0} exist
+SELECT COUNT(*) AS CNT FROM ORIGIN WHERE ORIGIN_ID IN ({0})
+--#2@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT): the stored links of booking codes {0} to origins {1}, but for those being removed ({2}), as "code-origin"
+SELECT CAST(BOOKING_CODE_ID AS varchar) || '-' || CAST(ORIGIN_ID AS varchar) AS COM, BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN
+WHERE BOOKING_CODE_ID IN ({0}) AND ORIGIN_ID IN ({1}) AND BOOKING_CODE_ORIGIN_ID NOT IN ({2})
+--#16@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
+SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#4@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#89@CTimeSheet.21 ValidateTimeRequest: time request {0}, its status and user
+SELECT REQUEST_ID, STATUS, USER_ID FROM TSHT_REQUEST WHERE REQUEST_ID = {0}
+--#90@CTimeSheet.21 ValidateTimeRequest: the projects user {0} is a resource of
+SELECT R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID = {0}
+--#1009@CTimeSheet.22 UpdateTimeRequest: sets {0} on time request {1}
+UPDATE TSHT_REQUEST SET {0} WHERE REQUEST_ID = {1}
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID

@@ -1,3 +1,5 @@
+--#2066@CProjects.68 ManageTimesheetActivity: removes activity {0} from the time-log activities of project {1}
+DELETE FROM ORDER_TIMELOG_ACTIVITY WHERE ACTIVITY_ID = {0} AND ORDER_ID = {1}
 --#1 SEC_USER: the drive (Windows) access an internal user holds on an object ({0} object id, {1} object type, {2} login name, {3} permission type 2 internal)
 SELECT OBJECT_ID, OBJECT_TYPE, USER_NAME, PERMISSION_TYPE FROM WINDOWS_ACCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND USER_NAME = '{2}' AND PERMISSION_TYPE = {3}
 --#2 DEL_PERMISSIONS: drops the drive (Windows) access of an internal user on an object (parameters as #1)
