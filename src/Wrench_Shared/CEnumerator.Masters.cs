@@ -460,6 +460,8 @@ namespace Wrench_Shared
                 Remove = DELETE,
                 REMOVE_TASK_ENABLED = 56,
                 RevisionSeries_Create = 57,
+                // The revise right of an object type (CAN_REVISE), which ReviseWBS checks.
+                Revise = 77,
                 RunWild = 58,
                 SALES_PRODUCT_GROUP = 59,
                 SEC_CREATECALENDAR = 60,

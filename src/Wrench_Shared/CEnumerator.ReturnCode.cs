@@ -418,7 +418,7 @@ namespace Wrench_Shared
             NoDataToReturn = NoData,
             NoDBTransaction = NoChange,
             NO_ERROR = Failure,
-            NoError = Failure,
+            NoError = Success,
             NO_ERROR_FAILED_RESULT = Failure,
             NoErrorFound = Failure,
             NoErrorOccured = Failure,

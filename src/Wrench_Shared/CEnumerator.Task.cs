@@ -182,7 +182,7 @@ namespace Wrench_Shared
                 Move_Down = 16,
                 Move_Up = 17,
                 Paste = 18,
-                REMOVE = 19,
+                REMOVE = Delete,
                 RemoveRelatedItems = 20,
                 Save = 21,
                 Schedule = 27,

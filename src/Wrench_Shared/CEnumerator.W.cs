@@ -256,7 +256,8 @@ namespace Wrench_Shared
         /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum WBSStatus
         {
-            Approved = 1,
+            // CompleteWBS writes CLOSED; ReopenWBS reopens a WBS in that state (CProjects.44 reads 2 as a completed WBS).
+            Approved = CLOSED,
             CLOSED = 2,
         }
 
@@ -702,7 +703,9 @@ namespace Wrench_Shared
                 CanEdit = 10,
                 CanView = 11,
                 CREATE_TASK = 12,
-                CRMI_WBS_LOCK_UNLOCK_BUTTON = 13,
+                // Locking a WBS (LockUnlockWBS) is an edit of it; TaskDelete (CompleteWBS) the delete right; WBSLevelReport,
+                // checked by ReviseWBS alone, the revise right: each reads the right field of the action it is checked for.
+                CRMI_WBS_LOCK_UNLOCK_BUTTON = EDIT,
                 DELETE = 14,
                 EDIT = 15,
                 Edit = EDIT,
@@ -712,10 +715,10 @@ namespace Wrench_Shared
                 NOMINAL = 19,
                 REMOVE_TASK_FROM_WBS = 20,
                 Revise = 21,
-                TaskDelete = 22,
+                TaskDelete = DELETE,
                 View = 23,
                 ViewWorkBreakdownStructureDetails = 24,
-                WBSLevelReport = 25,
+                WBSLevelReport = Revise,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL
@@ -775,7 +778,7 @@ namespace Wrench_Shared
             /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum WBSStatus
             {
-                Complete = 1,
+                Complete = (int)CEnumerator.WBSStatus.CLOSED,
             }
         }
 

@@ -90,6 +90,107 @@ namespace PelvaNix.Tests
             Assert.Equal(0, WBSCount(94119));
         }
 
+        /// <summary>A session of a user of its own (USER_MSTR and login rows, the token of GenerateToken), as SecurityTests opens one.</summary>
+        internal static CBaton SignedInAs(int iLoginId, out string sUser)
+        {
+            sUser = "W" + iLoginId + TestSession.Unique("").Trim();
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, "Planner " + iLoginId);
+            TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
+            CBaton oBaton = new CBaton();
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            return oBaton;
+        }
+
+        /// <summary>The administrator gives a user rights on the WBS object type (master level, as ManageSecurity stores them).</summary>
+        internal static void GrantWBSRights(int iAdminLoginId, string sUser, params CEnumerator.Masters.Security[] aeRights)
+        {
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.WorkBreakdownStructure).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+            foreach (CEnumerator.Masters.Security eRight in aeRights)
+            {
+                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+        }
+
+        private static void Succeeded(ReturnCode eReturn, CBaton oBaton)
+        {
+            Assert.True(eReturn == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+        }
+
+        private static DataRow Header(CWorkBreakdownStructure oWBS, int iWBSId)
+        {
+            DataSet oDetails = null;
+            ReturnCode eRead = oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.Header }, iWBSId, null, null, false, ref oDetails, null);
+            return eRead != ReturnCode.Success || oDetails.Tables["HEADER"].Rows.Count == 0 ? null : oDetails.Tables["HEADER"].Rows[0];
+        }
+
+        /// <summary>
+        /// Job 23: a WBS is locked (a second lock is refused), revised (before it has tasks: a task's revision is job 24), baselined twice, completed and reopened, each read
+        /// back through GetWBSDetails and GetBaselineList; a WBS with no tasks is refused a baseline and is removed.
+        /// Its task row is put in place directly (tasks are job 24).
+        /// </summary>
+        [Fact]
+        public void WBSIsLockedRevisedBaselinedCompletedReopenedAndRemoved()
+        {
+            CBaton oBaton = SignedInAs(21000, out string sUser);
+            GrantWBSRights(21001, sUser, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete, CEnumerator.Masters.Security.Revise);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            foreach (int iOrderId in new[] { 21000, 21002 })
+            {
+                PutProject(iOrderId, "PLN-" + iOrderId);
+                TestSession.Query("UPDATE ORDER_MASTER SET PROJECT_MANAGER = {0} WHERE ORDER_ID = {1}::int RETURNING ORDER_ID", sUser, iOrderId.ToString());
+                TestSession.Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT) VALUES ({0}::int, {1}, 1, 1) RETURNING ORDER_ID", iOrderId.ToString(), sUser);
+            }
+            int iWBSId = CreateWBS(oWBS, 21000);
+            int iEmptyWBSId = CreateWBS(oWBS, 21002);
+
+            Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            Assert.Equal(ReturnCode.Failure, oWBS.LockUnlockWBS(oLock));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The work breakdown structure is locked by Planner 21000.");
+            oLock.wbsHeader.IS_LOCKED = 0;
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+
+            DataTable oErrors = null;
+            Succeeded(oWBS.ReviseWBS(iWBSId, "Scope grew", ref oErrors), oBaton);
+            Assert.Equal(1, Convert.ToInt32(Header(oWBS, iWBSId)["WBS_REVNO"]));
+            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (21000, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
+                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
+
+            foreach (string sComment in new[] { "Plan of record", "After revision" })
+            {
+                DataSet oBaseline = new DataSet();
+                oBaseline.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("WBS_ID", typeof(int)), new DataColumn("COMMENTS", typeof(string)) });
+                oBaseline.Tables["INPUT_MAIN"].Rows.Add(1, iWBSId, sComment);
+                Succeeded(oWBS.BaselineWBS(oBaseline), oBaton);
+                oBaseline.Tables["INPUT_MAIN"].Rows[0]["WBS_ID"] = iEmptyWBSId;
+                Assert.NotEqual(ReturnCode.Success, oWBS.BaselineWBS(oBaseline));
+            }
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The work breakdown structure has no tasks to keep in a baseline.");
+            DataSet oBaselines = null;
+            Succeeded(oWBS.GetBaselineList(iWBSId, ref oBaselines), oBaton);
+            Assert.Equal(new[] { "1 Plan of record", "2 After revision" }, oBaselines.Tables[0].Rows.Cast<DataRow>().Select(r => r["BASELINE_NO"] + " " + r["COMMENTS"]));
+
+            Succeeded(oWBS.CompleteWBS(iWBSId), oBaton);
+            Assert.Equal((int)CEnumerator.WBSStatus.CLOSED, Convert.ToInt32(Header(oWBS, iWBSId)["STATUS"]));
+            Succeeded(oWBS.ReopenWBS(iWBSId), oBaton);
+            Assert.Equal((int)CEnumerator.WorkBreakdownStructure_Status.STARTED, Convert.ToInt32(Header(oWBS, iWBSId)["STATUS"]));
+
+            DataSet oRemove = null;
+            oWBS.GetInputSchemaManageWBS(WBSOperations.REMOVE, ref oRemove);
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iEmptyWBSId);
+            Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
+            Assert.Null(Header(oWBS, iEmptyWBSId));
+            Assert.Equal(1, WBSCount(21000));
+        }
+
         [Fact]
         public void TaskInAWBSThatDoesNotExistIsRefused()
         {

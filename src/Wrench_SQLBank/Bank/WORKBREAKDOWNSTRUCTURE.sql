@@ -13,3 +13,11 @@ SELECT * FROM (SELECT H.*, O.ORDER_NO, O.START_DATE, O.END_DATE, O.CALENDAR_ID F
 WHERE W.WBS_ID = {0}
 --#1@CWorkBreakdownStructure.38 the project (order) a constraint points to ({0} ORDER_ID; STATUS is read)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#19 GET_WBS: a WBS header ({0} WBS_ID; ValidateLockUnlockWBS keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
+SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
+--#4 UpdateIsLocked: locks or unlocks a WBS ({0} SET list, {1} WBS_ID)
+UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
+--#29 UPDATE_WBS: updates a WBS ({0} SET list, {1} WBS_ID)
+UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
+--#1001 updates a WBS ({0} SET list, {1} WBS_ID)
+UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
