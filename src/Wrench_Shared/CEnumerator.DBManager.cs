@@ -545,7 +545,7 @@ namespace Wrench_Shared
                 Equivalent = Equal,
                 ET = Equal,
                 EXACTMATCH = Like,
-                ExactMatching = Like,
+                ExactMatching = Equal,
                 ExpressionStart = Equal,
                 gci_IsEqual = Equal,
                 g_NCS_DBMAN_OPERATION_EQ = NotEqual,

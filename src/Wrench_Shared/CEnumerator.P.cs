@@ -1295,7 +1295,8 @@ namespace Wrench_Shared
             public enum TaskRuleType
             {
                 Default = 1,
-                Rule = 2,
+                // RULE_TYPE 0: a task rule taken from a rule of a rule set (CEnumerator.TaskRuleType.Rule).
+                Rule = 0,
             }
             /// <summary>TaskRuleUpdateOptions values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskRuleUpdateOptions

@@ -381,7 +381,8 @@ namespace Wrench_Shared
         public enum TaskRuleType
         {
             Milestone = 1,
-            Rule = 2,
+            // A task rule taken from a rule of a rule set is stored with RULE_TYPE 0, as CreateTaskRuleSet and the rule-set refreshes write it.
+            Rule = 0,
         }
 
         /// <summary>Tasks groups the enums below and the numbers callers read from it directly.</summary>

@@ -120,3 +120,27 @@ AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_COD
      OR (S.SECURITY_LEVEL = 32 AND EXISTS (SELECT 1 FROM WF_TEAM_RES_DET D JOIN WF_TEAM_MST T ON T.WF_TEAM_ID = D.WF_TEAM_ID
              WHERE T.WF_ID = S.RELATED_ID AND D.STAGE_ID = S.STAGE_ID AND upper(D.LOGIN_NAME) = upper({0}::text))))
 ORDER BY N.DEPTH
+--#2091@CProjects.18 the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0}))
+--#2090@CProjects.18 the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0})
+--#2049@CProjects.18 the attribute details, user groups and date criteria of a rule that is removed ({0} RULE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_ACCESS_USER_GROUP WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_ID = {0}
+--#2048@CProjects.18 removes a rule ({0} RULE_ID)
+DELETE FROM ORDER_RULE WHERE RULE_ID = {0}
+--#2053@CProjects.18 removes an attribute detail of a rule ({0} RULE_ID, {1} ATTRIBUTE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0} AND ATTRIBUTE_ID = {1}
+--#2093@CProjects.18 the list values of a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3})
+--#2092@CProjects.18 removes a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3}
+--#60@CProjects.18 the serial number the next rule of a rule set takes ({0} RULE_SET_ID; SL_NO is read; no row when the rule set does not exist)
+SELECT coalesce((SELECT max(R.SL_NO) FROM ORDER_RULE R WHERE R.RULE_SET_ID = S.RULE_SET_ID), 0) + 1 AS SL_NO FROM ORDER_RULE_SET_MSTR S WHERE S.RULE_SET_ID = {0}
+--#1015@CProjects.18 changes a rule ({0} SET list, {1} RULE_ID)
+UPDATE ORDER_RULE SET {0} WHERE RULE_ID = {1}
+--#62@CProjects.18 a rule ({0} RULE_ID; SL_NO and RULE_SET_ID are read)
+SELECT * FROM ORDER_RULE WHERE RULE_ID = {0}
+--#1018@CProjects.18 changes an attribute detail of a rule ({0} SET list, {1} RULE_ID, {2} ATTRIBUTE_ID)
+UPDATE ORDER_RULE_DTLS SET {0} WHERE RULE_ID = {1} AND ATTRIBUTE_ID = {2}
+--#252@CProjects.18 how many attribute and custom-property details decide a rule's actual date ({0} RULE_ID; CNT becomes ACT_DATE_MODE)
+SELECT (SELECT count(*) FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}) + (SELECT count(*) FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID = {0}) AS CNT

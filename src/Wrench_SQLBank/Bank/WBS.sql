@@ -16,3 +16,35 @@ DELETE FROM WBS_TASK_RULES WHERE TASK_ID IN (SELECT TASK_ID FROM WBS_DETAILS WHE
 DELETE FROM WBS_XSPONSORSHIPS WHERE WBS_ID = {0}
 --#45 the tasks of a WBS ({0} WBS_ID; RemoveWBS keeps TASK_ID, TASK_NAME, TASK_LEVEL)
 SELECT * FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#30234@CWorkBreakdownStructure.31 GET_TASK_DETAIL: a task ({0} TASK_ID; FindParentRule keeps PROGRESS_VALUE_TYPE)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#30233@CWorkBreakdownStructure.31 GET_RULE_WITH_ACT_FIN_DT: the first rule of a task still open at an actual date ({0} TASK_ID, {1} the date, bound)
+SELECT RULE_ID, RULE_DESCRIPTION FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND coalesce(PARENT_RULE_ID, 0) = 0
+AND (ACT_FINISH_DATE IS NULL OR ACT_FINISH_DATE >= to_timestamp({1}, 'YYYY/MM/DD HH24:MI:SS.MS')) ORDER BY SL_NO LIMIT 1
+--#30232@CWorkBreakdownStructure.31 GET_RULE_COUNT_FORKEYWORD: the sub-rules of a rule named with the keyword ({0} TASK_ID, {1} PARENT_RULE_ID, {2} keyword; CNT is read)
+SELECT count(*) AS CNT FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1} AND RULE_DESCRIPTION LIKE '%{2}%'
+--#30230@CWorkBreakdownStructure.31 GET_PARENT_COUNT: the child tasks of a task ({0} TASK_ID, bound; CNT is read)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
+--#30231@CWorkBreakdownStructure.31 GET_TASK_DETAILS: a task ({0} TASK_ID, bound; the callers keep PROGRESS_VALUE_TYPE, BUDGETED_QUANTITY, CONTRIBUTION_TOWARDS, WBS_ID)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#30229@CWorkBreakdownStructure.31 GET_CUMULATIVE_PERFORMANCE_QTY: the quantity earned by the closed rules of a task ({0} TASK_ID, bound; EARNED_VALUE is read)
+SELECT coalesce(sum(EARNED_VALUE), 0) AS EARNED_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND ACT_FINISH_DATE IS NOT NULL
+--#9@CWorkBreakdownStructure.31 DELETE_MANUAL_BALANCE: the balances of a task entered by hand, which a progress calculation replaces ({0} TASK_ID)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
+--#2@CWorkBreakdownStructure.31 CLEAR_CLIENT_OVERRIDE: the balances of a task entered by hand once its progress is calculated ({0} TASK_ID)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
+--#13@CWorkBreakdownStructure.31 GET_REMAINING_DURATION: the remaining duration of a task before it is worked out again ({0} TASK_ID, bound)
+SELECT TASK_ID, REMAINING_DURATION FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#3@CWorkBreakdownStructure.31 CLEAR_DURATION_BALANCE_BEFORECAL: the worked-out balances of a task ({0} TASK_ID, bound)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}::int AND IS_MANUAL = 0
+--#10@CWorkBreakdownStructure.31 DELETE_REMAINING_DURATION: clears the remaining duration of a task ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS SET REMAINING_DURATION = NULL WHERE TASK_ID = {0}::int
+--#11@CWorkBreakdownStructure.31 GET_CREATED_AT_WHEREDATES: the condition that picks the task out of its WBS ({0} TASK_ID)
+D.TASK_ID = {0}
+--#17@CWorkBreakdownStructure.31 POPULATE_REMAINING_DURATION: the remaining duration of tasks of a WBS, their budgeted duration less the percentage their closed rules reached ({0} WBS_ID, {1} condition)
+UPDATE WBS_DETAILS D SET REMAINING_DURATION = round(coalesce(D.BUDGETED_DURATION, 0) * (100 - coalesce((SELECT max(R.COMPLETION_PERCENTAGE) FROM WBS_TASK_RULES R
+WHERE R.TASK_ID = D.TASK_ID AND R.ACT_FINISH_DATE IS NOT NULL), 0)) / 100, 4) WHERE D.WBS_ID = {0} AND {1}
+--#1@CWorkBreakdownStructure.31 CLEAR_BALANCE_BEFORE_ROLLUP: the balances of a summary task before its children are rolled up ({0} TASK_ID, bound)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}::int
+--#18@CWorkBreakdownStructure.31 RE_CALC_DURTN_PERCENT_PROG_BEFORE_ROLLUP: the remaining duration of a summary task from its children ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS SET REMAINING_DURATION = (SELECT sum(C.REMAINING_DURATION) FROM WBS_DETAILS C WHERE C.PARENT_ID = {0}::int) WHERE TASK_ID = {0}::int
