@@ -8,3 +8,9 @@ SELECT S.RULE_SET_ID, R.RULE_ID, R.RULE_DESCRIPTION FROM ORDER_RULE_SET_MSTR S L
 SELECT count(*) AS "COUNT" FROM ORDER_RULE WHERE RULE_SET_ID = {0} AND RULE_DESCRIPTION = '{1}' AND RULE_ID <> {2}
 --#4@CProjects.65 PrjGetRuleCount: how many of the rules belong to the project ({0} ORDER_ID, {1} RULE_ID list; COUNT is read)
 SELECT count(*) AS "COUNT" FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.ORDER_ID = {0} AND R.RULE_ID IN ({1})
+--#1 GET_ORDER_MASTER: the project (order) row ({0} ORDER_ID); callers keep the columns they read with FilterFields
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#2 UPDATE_ORDER_MASTER: changes a project ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#6 UPDATE_ORDER_SETTINGS: changes the settings of a project ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_SETTINGS SET {0} WHERE ORDER_ID = {1}
