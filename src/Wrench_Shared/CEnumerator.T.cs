@@ -374,7 +374,8 @@ namespace Wrench_Shared
         /// <summary>TaskRulesSetType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskRulesSetType
         {
-            MANUAL = 1,
+            // A rule set progressed by hand is a percentage rule set as ManageRuleSet stores RULE_SET_TYPE.
+            MANUAL = (int)ProgressValueType.PERCENTAGE,
         }
 
         /// <summary>TaskRuleType values as the callers name them; spellings of one name are aliases.</summary>

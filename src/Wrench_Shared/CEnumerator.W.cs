@@ -264,7 +264,8 @@ namespace Wrench_Shared
         /// <summary>WBSType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WBSType
         {
-            GATE = 1,
+            // A gate rule set (ProcessTaskRule) is a disposition rule set as ManageRuleSet stores RULE_SET_TYPE.
+            GATE = (int)ProgressValueType.DISPOSITION,
         }
 
         /// <summary>WebLinkOperation values as the callers name them; spellings of one name are aliases.</summary>

@@ -119,6 +119,37 @@ namespace PelvaNix.Tests
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
         }
 
+        /// <summary>
+        /// A project made from the start by CreateProject, with the user as its manager (job 17). The set-up it needs is
+        /// the test's own: a project genealogy node with a revision series (DP_LEVEL_PROJECT), a customer, and the AddProject
+        /// right on the node, which the administrator gives the user through ManageSecurity. CreateProject makes the
+        /// project's WBS too; its id is returned.
+        /// </summary>
+        internal static int CreateProjectWithWBS(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sOrderNo)
+        {
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, 1, {2}, 'Projects') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+                iGenoKey.ToString(), ((int)CEnumerator.Objects.PROJECT).ToString(), "P" + iGenoKey);
+            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID) VALUES ({0}::int, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
+            TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) SELECT {0}::text, {0}::text WHERE NOT EXISTS (SELECT 1 FROM CUSTOMER_MSTR WHERE CUSTOMER_CODE = {0}::text) RETURNING CUSTOMER_CODE", "C" + iGenoKey);
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+
+            CProjects oProjects = new CProjects(ref oUser);
+            DataSet oProject = ProjectTests.NewProjectInput(oProjects, sOrderNo);
+            oProject.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = iGenoKey;
+            oProject.Tables["INPUT_MAIN"].Rows[0]["PROJECT_MANAGER"] = sUser;
+            oProject.Tables["INPUT_MAIN"].Rows[0]["CUSTOMER"] = "C" + iGenoKey;
+            Assert.NotEqual(ReturnCode.Failure, oProjects.CreateProject(oProject));
+            return Convert.ToInt32(TestSession.Scalar("SELECT H.WBS_ID FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE O.ORDER_NO = {0}", sOrderNo));
+        }
+
         private static void Succeeded(ReturnCode eReturn, CBaton oBaton)
         {
             Assert.True(eReturn == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -133,8 +164,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 23: a WBS is locked (a second lock is refused), revised (before it has tasks: a task's revision is job 24), baselined twice, completed and reopened, each read
-        /// back through GetWBSDetails and GetBaselineList; a WBS with no tasks is refused a baseline and is removed.
-        /// Its task row is put in place directly (tasks are job 24).
+        /// back through GetWBSDetails and GetBaselineList; a WBS with no tasks is refused a baseline and is removed. The
+        /// projects and their WBS are made by CreateProject; the task row is put in place directly (tasks are job 24).
         /// </summary>
         [Fact]
         public void WBSIsLockedRevisedBaselinedCompletedReopenedAndRemoved()
@@ -142,14 +173,8 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(21000, out string sUser);
             GrantWBSRights(21001, sUser, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete, CEnumerator.Masters.Security.Revise);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            foreach (int iOrderId in new[] { 21000, 21002 })
-            {
-                PutProject(iOrderId, "PLN-" + iOrderId);
-                TestSession.Query("UPDATE ORDER_MASTER SET PROJECT_MANAGER = {0} WHERE ORDER_ID = {1}::int RETURNING ORDER_ID", sUser, iOrderId.ToString());
-                TestSession.Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_WBS, EDIT_PROJECT) VALUES ({0}::int, {1}, 1, 1) RETURNING ORDER_ID", iOrderId.ToString(), sUser);
-            }
-            int iWBSId = CreateWBS(oWBS, 21000);
-            int iEmptyWBSId = CreateWBS(oWBS, 21002);
+            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21002, 21000, TestSession.Unique("PLN"));
+            int iEmptyWBSId = CreateProjectWithWBS(oBaton, sUser, 21003, 21000, TestSession.Unique("PLN"));
 
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
@@ -188,7 +213,7 @@ namespace PelvaNix.Tests
             oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iEmptyWBSId);
             Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
             Assert.Null(Header(oWBS, iEmptyWBSId));
-            Assert.Equal(1, WBSCount(21000));
+            Assert.NotNull(Header(oWBS, iWBSId));
         }
 
         [Fact]

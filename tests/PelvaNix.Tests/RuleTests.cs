@@ -1,14 +1,18 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 21, task rules: the gateway's rule list of a WBS. The task and its rule rows are put in place directly.
+    /// Job 21, task rules: the rule sets and rules of a project, the rules of its tasks taken from them, and the gateway's
+    /// rule list of a WBS that reads them back.
     /// </summary>
     public class RuleTests
     {
@@ -27,6 +31,97 @@ namespace PelvaNix.Tests
             List<BaseDataType> oRule = oList.DataList["WBS_TASK_RULES"].Single();
             Assert.Equal("Finish by Friday", TestSession.Field(oRule, "RULE_DESCRIPTION").ToString());
             Assert.Equal("98501", TestSession.Field(oRule, "TASK_ID").ToString());
+        }
+
+        /// <summary>
+        /// A project made by CreateProject gets a rule set with two rules (ManageRuleSet), a third rule and a user group's
+        /// access to it (ManageRule, ManageRuleAccess); a task of its WBS takes the rules of the set (CreateTaskRuleSet,
+        /// CreateTaskRule), which the gateway's rule list reads back and ProcessTaskRules processes. A second rule set of
+        /// the same name is refused. The task row is put in place directly (tasks are job 24).
+        /// </summary>
+        [Fact]
+        public void RulesOfARuleSetBecomeTheRulesOfATaskAndAreListed()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(21100, out string sUser);
+            int iWBSId = PlanningTests.CreateProjectWithWBS(oBaton, sUser, 21101, 21100, TestSession.Unique("RUL"));
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            int iTaskId = Convert.ToInt32(TestSession.Scalar("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, TASK_LEVEL, GENO_KEY, BUDGETED_DURATION, PROGRESS_VALUE_TYPE) VALUES (21100, {0}::int, 'Design', 0, 1, 1, 21100, 10, 1) RETURNING TASK_ID", iWBSId.ToString()));
+            CProjects oProjects = new CProjects(ref oBaton);
+
+            string sRuleSet = TestSession.Unique("Gates");
+            DataSet oRuleSet = oProjects.GetSchemaManageRuleSet();
+            oRuleSet.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oRuleSet.Tables["ADD_RULE_SET"].Rows.Add(1, sRuleSet, null, null, (int)CEnumerator.ProgressValueType.PERCENTAGE, null, 1);
+            DataTable oRules = oRuleSet.Tables["ADD_RULE_WITH_RULESET"];
+            foreach ((string sRule, double dPercent) in new[] { ("Drawings issued", 40.0), ("Design approved", 100.0) })
+            {
+                DataRow oRule = oRules.NewRow();
+                oRule["PROCESS_ID"] = 1;
+                oRule["RULE_DESCRIPTION"] = oRule["RULE_TEXT"] = sRule;
+                oRule["COMPLETION_PERCENTAGE_RULE"] = dPercent;
+                oRule["RULE_SET_SL_NO"] = 1;
+                oRules.Rows.Add(oRule);
+            }
+            Assert.True(oProjects.ManageRuleSet(oRuleSet) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iRuleSetId = Convert.ToInt32(TestSession.Scalar("SELECT RULE_SET_ID FROM ORDER_RULE_SET_MSTR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+
+            DataSet oRule3 = oProjects.GetSchemaManageRule();
+            oRule3.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            DataRow oAdd = oRule3.Tables["ADD_RULE"].NewRow();
+            oAdd["PROCESS_ID"] = 1;
+            oAdd["RULE_SET_ID"] = iRuleSetId;
+            oAdd["RULE_DESCRIPTION"] = oAdd["RULE_TEXT"] = "Handed over";
+            oAdd["COMPLETION_PERCENTAGE_RULE"] = 100;
+            oRule3.Tables["ADD_RULE"].Rows.Add(oAdd);
+            Assert.True(oProjects.ManageRule(oRule3) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataTable oStored = TestSession.Query("SELECT RULE_ID, RULE_DESCRIPTION, SL_NO FROM ORDER_RULE WHERE RULE_SET_ID = {0}::int ORDER BY SL_NO", iRuleSetId.ToString());
+            Assert.Equal(new[] { "1 Drawings issued", "2 Design approved", "3 Handed over" }, oStored.Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + r["RULE_DESCRIPTION"]));
+
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (21100, 'Planners 21100') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            DataSet oAccess = oProjects.GetSchemaManageRuleAccess();
+            oAccess.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oAccess.Tables["ADD_RULE_ACCESS"].Rows.Add(1, oStored.Rows[2]["RULE_ID"], 52, 21100);
+            Assert.True(oProjects.ManageRuleAccess(oAccess) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(21100, Convert.ToInt32(TestSession.Scalar("SELECT GROUP_ID FROM ORDER_RULE_ACCESS_USER_GROUP WHERE RULE_ID = {0}::int", oStored.Rows[2]["RULE_ID"].ToString())));
+
+            // The task takes the first rule of the set by hand, and the rest through CreateTaskRuleSet.
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            DataSet oTaskRules = new DataSet();
+            oTaskRules.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("TASK_ID", typeof(int)) });
+            oTaskRules.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            oTaskRules.Tables.Add("INPUT_RULE_SET_CREATE").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("RULE_SET_ID", typeof(int)) });
+            oTaskRules.Tables["INPUT_RULE_SET_CREATE"].Rows.Add(1, iRuleSetId);
+            DataTable oCreate = oTaskRules.Tables.Add("INPUT_RULE_CREATE");
+            foreach (string sColumn in "PROCESS_ID,RULE_TYPE,RULE_ID,SL_NO,PARENT_RULE_ID".Split(','))
+                oCreate.Columns.Add(sColumn, typeof(int));
+            foreach (string sColumn in "RULE_DESCRIPTION,SCHEDULE_CODE,REMARKS".Split(','))
+                oCreate.Columns.Add(sColumn, typeof(string));
+            foreach (string sColumn in "COMPLETION_PERCENTAGE,EARNED_VALUE,PLANNED_VALUE,FORECASTED_VALUE,CUST_PLANNED_VALUE,PREVIOUS_ACTUAL_VALUE".Split(','))
+                oCreate.Columns.Add(sColumn, typeof(decimal));
+            foreach (string sColumn in "FORECAST_FINISH_DATE,PLAN_FINISH_DATE,ACT_FINISH_DATE,LATE_FINISH_DATE,EARLY_FINISH_DATE".Split(','))
+                oCreate.Columns.Add(sColumn, typeof(DateTime));
+            DataRow oFirst = oCreate.NewRow();
+            oFirst["PROCESS_ID"] = 1;
+            oFirst["RULE_TYPE"] = (int)CEnumerator.TaskRuleType.Rule;
+            oFirst["RULE_ID"] = oStored.Rows[0]["RULE_ID"];
+            oFirst["SL_NO"] = 1;
+            oFirst["COMPLETION_PERCENTAGE"] = 40;
+            oCreate.Rows.Add(oFirst);
+            oTaskRules.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
+            Assert.True(oWBS.CreateTaskRuleSet(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(3, oCreate.Rows.Count);
+            Assert.True(oWBS.CreateTaskRule(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oWBS.ProcessTaskRules(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+
+            DataResponse oList = new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId)));
+            Assert.True(oList.DataList.ContainsKey("WBS_TASK_RULES"), string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal(new[] { "Design approved", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
+            Assert.All(oList.DataList["WBS_TASK_RULES"], r => Assert.Equal(iTaskId.ToString(), TestSession.Field(r, "TASK_ID").ToString()));
+
+            oRuleSet.Tables["ADD_RULE_WITH_RULESET"].Rows.Clear();
+            oRuleSet.Tables["ADD_RULE_SET"].Rows[0]["RULE_SET_ID"] = DBNull.Value;
+            Assert.Equal(ReturnCode.Failure, oProjects.ManageRuleSet(oRuleSet));
+            Assert.Contains("A rule set with this name exists already in the project.", oBaton.Messages.Select(m => m.ToString()));
         }
     }
 }

@@ -267,3 +267,5 @@ SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
+SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
