@@ -597,6 +597,8 @@ namespace Wrench_Shared
                 TenderSubmit = 105,
                 TenderUpdateStatus = 106,
                 TimeBooking = 107,
+                // The right ValidateManageResourceLoading checks as TimeBooking: booking roles and resources on the project.
+                ManageResourceBooking = TimeBooking,
                 Update = Edit,
                 UPDATE1 = Edit,
                 UPDATE_EXISTING_CONTRACT_SITEVISIT = 110,
@@ -734,17 +736,18 @@ namespace Wrench_Shared
             public enum TimeBookingMode
             {
                 Anonymous = 1,
-                By_Group = 2,
-                By_Resource = 3,
+                // TIME_BOOKING_MODE as CWorkBreakdownStructure.90 reads it: 0 books roles (groups), 1 resources.
+                By_Group = 0,
+                By_Resource = 1,
                 Date = 4,
-                Group = 5,
+                Group = By_Group,
                 GroupResource = 6,
                 IndividualResource = 7,
                 Managed = 8,
                 Mandays = 9,
                 Manhour = 10,
-                Resource = 11,
-                Role = 12,
+                Resource = By_Resource,
+                Role = By_Group,
                 Specific = 13,
                 Timelog = 14,
                 User = 15,

@@ -169,8 +169,9 @@ namespace Wrench_Shared
             /// <summary>BookingMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum BookingMode
             {
+                // TIME_BOOKING_MODE (Project.TimeBookingMode): 0 books roles, 1 resources.
                 ResouceBookModel = 1,
-                RoleBookMode = 2,
+                RoleBookMode = 0,
             }
             /// <summary>CUM groups the enums below.</summary>
             public static class CUM

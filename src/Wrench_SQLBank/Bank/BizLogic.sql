@@ -269,3 +269,13 @@ SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN 
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
 SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
+--#208@CProjects.92 the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
+SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
+--#2108@CProjects.92 removes a role booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_GROUP_BOOKING_DISTRIBUTION WHERE ORDER_GROUP_BOOKING_ID = {0}; DELETE FROM ORDER_GROUP_BOOKING WHERE ORDER_GROUP_BOOKING_ID = {0}
+--#1035@CProjects.92 changes a role booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_GROUP_BOOKING SET {0} WHERE ORDER_GROUP_BOOKING_ID = {1}
+--#2109@CProjects.92 removes a resource booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION WHERE ORDER_RESOURCE_BOOKING_ID = {0}; DELETE FROM ORDER_RESOURCE_BOOKING WHERE ORDER_RESOURCE_BOOKING_ID = {0}
+--#1036@CProjects.92 changes a resource booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_RESOURCE_BOOKING SET {0} WHERE ORDER_RESOURCE_BOOKING_ID = {1}
