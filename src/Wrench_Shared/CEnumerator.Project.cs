@@ -91,7 +91,7 @@ namespace Wrench_Shared
                 OrderFilePaths = 20,
                 ORDER_GENO_ID = 21,
                 ORDER_GROUP_BOOKING_DISTRIBUTION_ID = ResourceDistributions,
-                ORDER_GROUP_ID = 23,
+                ORDER_GROUP_ID = OrderGroups,
                 OrderGroups = 24,
                 OrderIPAddresses = 25,
                 OrderIPAddressID = 26,
