@@ -13,7 +13,7 @@ using WBSOperations = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Operation
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Jobs 23 and 24, planning: a work breakdown structure made for a project and read back, and its tasks.
+    /// Jobs 22 to 24, planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, and its tasks.
     /// The project row and its manager's team row are put in place directly, as CreateProject writes them (CreateProject stops at its security check, see ProjectTests).
     /// </summary>
     public class PlanningTests
@@ -122,10 +122,10 @@ namespace PelvaNix.Tests
         /// <summary>
         /// A project made from the start by CreateProject, with the user as its manager (job 17). The set-up it needs is
         /// the test's own: a project genealogy node with a revision series (DP_LEVEL_PROJECT), a customer, and the AddProject
-        /// right on the node, which the administrator gives the user through ManageSecurity. CreateProject makes the
+        /// and ViewProject rights (and those the test names) on the node, which the administrator gives the user through ManageSecurity. CreateProject makes the
         /// project's WBS too; its id is returned.
         /// </summary>
-        internal static int CreateProjectWithWBS(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sOrderNo)
+        internal static int CreateProjectWithWBS(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sOrderNo, params CEnumerator.Project.Security[] aeMoreRights)
         {
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, 1, {2}, 'Projects') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
                 iGenoKey.ToString(), ((int)CEnumerator.Objects.PROJECT).ToString(), "P" + iGenoKey);
@@ -139,6 +139,10 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
             oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+            foreach (CEnumerator.Project.Security eRight in aeMoreRights.Concat(new[] { CEnumerator.Project.Security.ViewProject }))
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
 
             CProjects oProjects = new CProjects(ref oUser);
@@ -214,6 +218,54 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
             Assert.Null(Header(oWBS, iEmptyWBSId));
             Assert.NotNull(Header(oWBS, iWBSId));
+        }
+
+        /// <summary>
+        /// Job 22: a project's role costs and its resource loading. Two roles get a cost (ManageRoleCost), read back through
+        /// GetProjectDetails; a role that does not exist is refused. Two roles are booked on the project (ManageResourceLoading,
+        /// the project booking by roles), read back through GetResourceBookingComparison; a booking of a role that does not
+        /// exist is refused. The project is made by CreateProject (job 17), the roles are the test's own.
+        /// </summary>
+        [Fact]
+        public void RoleCostsAndResourceLoadingOfAProjectAreReadBack()
+        {
+            CBaton oBaton = SignedInAs(21200, out string sUser);
+            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21201, 21200, TestSession.Unique("RES"), CEnumerator.Project.Security.TimeBooking);
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            foreach (int iGroup in new[] { 21200, 21201 })
+            {
+                TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES ({0}::int, {1}) ON CONFLICT DO NOTHING RETURNING GROUP_CODE", iGroup.ToString(), "Role " + iGroup);
+            }
+            CProjects oProjects = new CProjects(ref oBaton);
+
+            foreach (int iGroup in new[] { 21200, 21201, 21299 })
+            {
+                DataSet oCost = oProjects.GetSchemaManageRoleCost();
+                oCost.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                oCost.Tables["INPUT_ADD_ROLE_COST"].Rows.Add(1, iGroup, 50 + iGroup % 10, DBNull.Value, 75);
+                ReturnCode eCost = oProjects.ManageRoleCost(oCost);
+                Assert.True((eCost == ReturnCode.Success) == (iGroup != 21299), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "A role of the role costs does not exist or is given twice.");
+            DataSet oDetails = null;
+            Succeeded(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.IncludeRoleCosts }), oBaton);
+            Assert.Equal(new[] { "21200 50.00 Role 21200", "21201 51.00 Role 21201" }, oDetails.Tables["ROLE_COST_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_ID"] + " " + r["COST"] + " " + r["GROUP_NAME"]));
+
+            foreach (int iGroup in new[] { 21200, 21201, 21299 })
+            {
+                DataSet oLoading = oProjects.GetSchemaManageResourceLoading();
+                oLoading.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                DataRow oBooking = oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+                oBooking["PROCESS_ID"] = 1;
+                oBooking["RESOURCE_ID"] = iGroup;
+                oBooking["BUDGETED_DURATION"] = 40 + iGroup % 10;
+                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oBooking);
+                ReturnCode eLoading = oProjects.ManageResourceLoading(oLoading);
+                Assert.True((eLoading == ReturnCode.Success) == (iGroup != 21299), string.Join(" | ", oBaton.Messages));
+            }
+            DataSet oComparison = null;
+            Succeeded(oProjects.GetResourceBookingComparison(iOrderId, "21200", ref oComparison), oBaton);
+            Assert.Equal(new[] { "21200 40", "21201 41" }, oComparison.Tables["BOOKING_SUMMARY"].Rows.Cast<DataRow>().OrderBy(r => r["RESOURCE_ID"].ToString()).Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
         }
 
         [Fact]
