@@ -374,14 +374,16 @@ namespace Wrench_Shared
         /// <summary>TaskRulesSetType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskRulesSetType
         {
-            MANUAL = 1,
+            // A rule set progressed by hand is a percentage rule set as ManageRuleSet stores RULE_SET_TYPE.
+            MANUAL = (int)ProgressValueType.PERCENTAGE,
         }
 
         /// <summary>TaskRuleType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskRuleType
         {
             Milestone = 1,
-            Rule = 2,
+            // A task rule taken from a rule of a rule set is stored with RULE_TYPE 0, as CreateTaskRuleSet and the rule-set refreshes write it.
+            Rule = 0,
         }
 
         /// <summary>Tasks groups the enums below and the numbers callers read from it directly.</summary>

@@ -13,7 +13,7 @@ using WBSOperations = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Operation
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Jobs 23 and 24, planning: a work breakdown structure made for a project and read back, and its tasks.
+    /// Jobs 22 to 24, planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, and its tasks.
     /// The project row and its manager's team row are put in place directly, as CreateProject writes them (CreateProject stops at its security check, see ProjectTests).
     /// </summary>
     public class PlanningTests
@@ -88,6 +88,184 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(1, WBSCount(iOrderId));
             Assert.Equal(0, WBSCount(94119));
+        }
+
+        /// <summary>A session of a user of its own (USER_MSTR and login rows, the token of GenerateToken), as SecurityTests opens one.</summary>
+        internal static CBaton SignedInAs(int iLoginId, out string sUser)
+        {
+            sUser = "W" + iLoginId + TestSession.Unique("").Trim();
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, "Planner " + iLoginId);
+            TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
+            CBaton oBaton = new CBaton();
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            return oBaton;
+        }
+
+        /// <summary>The administrator gives a user rights on the WBS object type (master level, as ManageSecurity stores them).</summary>
+        internal static void GrantWBSRights(int iAdminLoginId, string sUser, params CEnumerator.Masters.Security[] aeRights)
+        {
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.WorkBreakdownStructure).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+            foreach (CEnumerator.Masters.Security eRight in aeRights)
+            {
+                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+        }
+
+        /// <summary>
+        /// A project made from the start by CreateProject, with the user as its manager (job 17). The set-up it needs is
+        /// the test's own: a project genealogy node with a revision series (DP_LEVEL_PROJECT), a customer, and the AddProject
+        /// and ViewProject rights (and those the test names) on the node, which the administrator gives the user through ManageSecurity. CreateProject makes the
+        /// project's WBS too; its id is returned.
+        /// </summary>
+        internal static int CreateProjectWithWBS(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sOrderNo, params CEnumerator.Project.Security[] aeMoreRights)
+        {
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, 1, {2}, 'Projects') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+                iGenoKey.ToString(), ((int)CEnumerator.Objects.PROJECT).ToString(), "P" + iGenoKey);
+            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID) VALUES ({0}::int, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
+            TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) SELECT {0}::text, {0}::text WHERE NOT EXISTS (SELECT 1 FROM CUSTOMER_MSTR WHERE CUSTOMER_CODE = {0}::text) RETURNING CUSTOMER_CODE", "C" + iGenoKey);
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+            foreach (CEnumerator.Project.Security eRight in aeMoreRights.Concat(new[] { CEnumerator.Project.Security.ViewProject }))
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+
+            CProjects oProjects = new CProjects(ref oUser);
+            DataSet oProject = ProjectTests.NewProjectInput(oProjects, sOrderNo);
+            oProject.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = iGenoKey;
+            oProject.Tables["INPUT_MAIN"].Rows[0]["PROJECT_MANAGER"] = sUser;
+            oProject.Tables["INPUT_MAIN"].Rows[0]["CUSTOMER"] = "C" + iGenoKey;
+            Assert.NotEqual(ReturnCode.Failure, oProjects.CreateProject(oProject));
+            return Convert.ToInt32(TestSession.Scalar("SELECT H.WBS_ID FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE O.ORDER_NO = {0}", sOrderNo));
+        }
+
+        private static void Succeeded(ReturnCode eReturn, CBaton oBaton)
+        {
+            Assert.True(eReturn == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+        }
+
+        private static DataRow Header(CWorkBreakdownStructure oWBS, int iWBSId)
+        {
+            DataSet oDetails = null;
+            ReturnCode eRead = oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.Header }, iWBSId, null, null, false, ref oDetails, null);
+            return eRead != ReturnCode.Success || oDetails.Tables["HEADER"].Rows.Count == 0 ? null : oDetails.Tables["HEADER"].Rows[0];
+        }
+
+        /// <summary>
+        /// Job 23: a WBS is locked (a second lock is refused), revised (before it has tasks: a task's revision is job 24), baselined twice, completed and reopened, each read
+        /// back through GetWBSDetails and GetBaselineList; a WBS with no tasks is refused a baseline and is removed. The
+        /// projects and their WBS are made by CreateProject; the task row is put in place directly (tasks are job 24).
+        /// </summary>
+        [Fact]
+        public void WBSIsLockedRevisedBaselinedCompletedReopenedAndRemoved()
+        {
+            CBaton oBaton = SignedInAs(21000, out string sUser);
+            GrantWBSRights(21001, sUser, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete, CEnumerator.Masters.Security.Revise);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21002, 21000, TestSession.Unique("PLN"));
+            int iEmptyWBSId = CreateProjectWithWBS(oBaton, sUser, 21003, 21000, TestSession.Unique("PLN"));
+
+            Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            Assert.Equal(ReturnCode.Failure, oWBS.LockUnlockWBS(oLock));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The work breakdown structure is locked by Planner 21000.");
+            oLock.wbsHeader.IS_LOCKED = 0;
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+
+            DataTable oErrors = null;
+            Succeeded(oWBS.ReviseWBS(iWBSId, "Scope grew", ref oErrors), oBaton);
+            Assert.Equal(1, Convert.ToInt32(Header(oWBS, iWBSId)["WBS_REVNO"]));
+            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (21000, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
+                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
+
+            foreach (string sComment in new[] { "Plan of record", "After revision" })
+            {
+                DataSet oBaseline = new DataSet();
+                oBaseline.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("WBS_ID", typeof(int)), new DataColumn("COMMENTS", typeof(string)) });
+                oBaseline.Tables["INPUT_MAIN"].Rows.Add(1, iWBSId, sComment);
+                Succeeded(oWBS.BaselineWBS(oBaseline), oBaton);
+                oBaseline.Tables["INPUT_MAIN"].Rows[0]["WBS_ID"] = iEmptyWBSId;
+                Assert.NotEqual(ReturnCode.Success, oWBS.BaselineWBS(oBaseline));
+            }
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The work breakdown structure has no tasks to keep in a baseline.");
+            DataSet oBaselines = null;
+            Succeeded(oWBS.GetBaselineList(iWBSId, ref oBaselines), oBaton);
+            Assert.Equal(new[] { "1 Plan of record", "2 After revision" }, oBaselines.Tables[0].Rows.Cast<DataRow>().Select(r => r["BASELINE_NO"] + " " + r["COMMENTS"]));
+
+            Succeeded(oWBS.CompleteWBS(iWBSId), oBaton);
+            Assert.Equal((int)CEnumerator.WBSStatus.CLOSED, Convert.ToInt32(Header(oWBS, iWBSId)["STATUS"]));
+            Succeeded(oWBS.ReopenWBS(iWBSId), oBaton);
+            Assert.Equal((int)CEnumerator.WorkBreakdownStructure_Status.STARTED, Convert.ToInt32(Header(oWBS, iWBSId)["STATUS"]));
+
+            DataSet oRemove = null;
+            oWBS.GetInputSchemaManageWBS(WBSOperations.REMOVE, ref oRemove);
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iEmptyWBSId);
+            Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
+            Assert.Null(Header(oWBS, iEmptyWBSId));
+            Assert.NotNull(Header(oWBS, iWBSId));
+        }
+
+        /// <summary>
+        /// Job 22: a project's role costs and its resource loading. Two roles get a cost (ManageRoleCost), read back through
+        /// GetProjectDetails; a role that does not exist is refused. Two roles are booked on the project (ManageResourceLoading,
+        /// the project booking by roles), read back through GetResourceBookingComparison; a booking of a role that does not
+        /// exist is refused. The project is made by CreateProject (job 17), the roles are the test's own.
+        /// </summary>
+        [Fact]
+        public void RoleCostsAndResourceLoadingOfAProjectAreReadBack()
+        {
+            CBaton oBaton = SignedInAs(21200, out string sUser);
+            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21201, 21200, TestSession.Unique("RES"), CEnumerator.Project.Security.TimeBooking);
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            foreach (int iGroup in new[] { 21200, 21201 })
+            {
+                TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES ({0}::int, {1}) ON CONFLICT DO NOTHING RETURNING GROUP_CODE", iGroup.ToString(), "Role " + iGroup);
+            }
+            CProjects oProjects = new CProjects(ref oBaton);
+
+            foreach (int iGroup in new[] { 21200, 21201, 21299 })
+            {
+                DataSet oCost = oProjects.GetSchemaManageRoleCost();
+                oCost.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                oCost.Tables["INPUT_ADD_ROLE_COST"].Rows.Add(1, iGroup, 50 + iGroup % 10, DBNull.Value, 75);
+                ReturnCode eCost = oProjects.ManageRoleCost(oCost);
+                Assert.True((eCost == ReturnCode.Success) == (iGroup != 21299), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "A role of the role costs does not exist or is given twice.");
+            DataSet oDetails = null;
+            Succeeded(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.IncludeRoleCosts }), oBaton);
+            Assert.Equal(new[] { "21200 50.00 Role 21200", "21201 51.00 Role 21201" }, oDetails.Tables["ROLE_COST_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_ID"] + " " + r["COST"] + " " + r["GROUP_NAME"]));
+
+            foreach (int iGroup in new[] { 21200, 21201, 21299 })
+            {
+                DataSet oLoading = oProjects.GetSchemaManageResourceLoading();
+                oLoading.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                DataRow oBooking = oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+                oBooking["PROCESS_ID"] = 1;
+                oBooking["RESOURCE_ID"] = iGroup;
+                oBooking["BUDGETED_DURATION"] = 40 + iGroup % 10;
+                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oBooking);
+                ReturnCode eLoading = oProjects.ManageResourceLoading(oLoading);
+                Assert.True((eLoading == ReturnCode.Success) == (iGroup != 21299), string.Join(" | ", oBaton.Messages));
+            }
+            DataSet oComparison = null;
+            Succeeded(oProjects.GetResourceBookingComparison(iOrderId, "21200", ref oComparison), oBaton);
+            Assert.Equal(new[] { "21200 40", "21201 41" }, oComparison.Tables["BOOKING_SUMMARY"].Rows.Cast<DataRow>().OrderBy(r => r["RESOURCE_ID"].ToString()).Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
         }
 
         [Fact]

@@ -296,6 +296,30 @@ DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_ID = {0}
 --#273@CUtility.53 ValidateGenerateOTP: how many one-time passwords were handed out (CNT) in the last hour by a channel ({0}) to an address ({1}) for a kind of object ({2})
 SELECT count(*) AS CNT FROM WRENCH_OTP_DTL D JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
 WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
+--#2091@CProjects.18 the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0}))
+--#2090@CProjects.18 the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0})
+--#2049@CProjects.18 the attribute details, user groups and date criteria of a rule that is removed ({0} RULE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_ACCESS_USER_GROUP WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_ID = {0}
+--#2048@CProjects.18 removes a rule ({0} RULE_ID)
+DELETE FROM ORDER_RULE WHERE RULE_ID = {0}
+--#2053@CProjects.18 removes an attribute detail of a rule ({0} RULE_ID, {1} ATTRIBUTE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0} AND ATTRIBUTE_ID = {1}
+--#2093@CProjects.18 the list values of a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3})
+--#2092@CProjects.18 removes a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3}
+--#60@CProjects.18 the serial number the next rule of a rule set takes ({0} RULE_SET_ID; SL_NO is read; no row when the rule set does not exist)
+SELECT coalesce((SELECT max(R.SL_NO) FROM ORDER_RULE R WHERE R.RULE_SET_ID = S.RULE_SET_ID), 0) + 1 AS SL_NO FROM ORDER_RULE_SET_MSTR S WHERE S.RULE_SET_ID = {0}
+--#1015@CProjects.18 changes a rule ({0} SET list, {1} RULE_ID)
+UPDATE ORDER_RULE SET {0} WHERE RULE_ID = {1}
+--#62@CProjects.18 a rule ({0} RULE_ID; SL_NO and RULE_SET_ID are read)
+SELECT * FROM ORDER_RULE WHERE RULE_ID = {0}
+--#1018@CProjects.18 changes an attribute detail of a rule ({0} SET list, {1} RULE_ID, {2} ATTRIBUTE_ID)
+UPDATE ORDER_RULE_DTLS SET {0} WHERE RULE_ID = {1} AND ATTRIBUTE_ID = {2}
+--#252@CProjects.18 how many attribute and custom-property details decide a rule's actual date ({0} RULE_ID; CNT becomes ACT_DATE_MODE)
+SELECT (SELECT count(*) FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}) + (SELECT count(*) FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID = {0}) AS CNT
 --#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
@@ -413,6 +437,20 @@ SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
+SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
+--#208@CProjects.92 the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
+SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
+--#2108@CProjects.92 removes a role booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_GROUP_BOOKING_DISTRIBUTION WHERE ORDER_GROUP_BOOKING_ID = {0}; DELETE FROM ORDER_GROUP_BOOKING WHERE ORDER_GROUP_BOOKING_ID = {0}
+--#1035@CProjects.92 changes a role booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_GROUP_BOOKING SET {0} WHERE ORDER_GROUP_BOOKING_ID = {1}
+--#2109@CProjects.92 removes a resource booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION WHERE ORDER_RESOURCE_BOOKING_ID = {0}; DELETE FROM ORDER_RESOURCE_BOOKING WHERE ORDER_RESOURCE_BOOKING_ID = {0}
+--#1036@CProjects.92 changes a resource booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_RESOURCE_BOOKING SET {0} WHERE ORDER_RESOURCE_BOOKING_ID = {1}
+--#30204@CProjects.121 GET_ORDER_SETTINGS: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
+SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#2003@CCustomProperties.2 RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
 DELETE FROM {2} WHERE OBJECT_ID = {1}
 --#2004@CCustomProperties.2 drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
