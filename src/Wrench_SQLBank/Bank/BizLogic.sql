@@ -181,8 +181,6 @@ SELECT BLOCK_ID, BLOCK_CODE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
 SELECT TEMPLATE_ID, BLOCK_ID FROM NGEN_TEMPLATE_DETAILS WHERE BLOCK_ID = {0}
 --#2035 RemoveBlockMaster: number block {0} with its list of values
 WITH LOV AS (DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}) DELETE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
---#8@CGenealogy.11 the settings row of a genealogy level in the settings table of its object ({0} the table, DP_LEVEL_DOC/_TASK/_PART/_BOM/_PROJECT; {1} GENO_KEY)
-SELECT * FROM {0} WHERE GENO_KEY = {1}
 --#1036@CMaster.78 sets {0} (a SET list) on workflow design {1}
 UPDATE WF_MST SET {0} WHERE WF_ID = {1}
 --#1037@CMaster.78 sets {0} on stage {2} of workflow design {1}

@@ -4,8 +4,6 @@ SELECT GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, ACCESS_TYPE FROM GENEALOGY WH
 SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
 --#6 the document settings of a genealogy node ({0} genealogy key)
 SELECT * FROM DP_LEVEL_DOC WHERE GENO_KEY = {0}
---#3 the genealogy node {0} (genealogy key): its object type (OBJECT) and parent (PARENT_GENO_KEY) among its columns
-SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#11 DELETE_DOC_TEMPLATES: document template {1} from genealogy node {0}
 DELETE FROM DOC_GENO_TEMPLATES WHERE GENO_KEY = {0} AND TEMPLATE_ID = {1}
 --#3 the genealogy level ({0}) with its parent (0 for a root level), object and level number

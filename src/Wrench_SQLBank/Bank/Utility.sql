@@ -46,8 +46,6 @@ SELECT D.CUST_UI_VIEW_PROPERTY_DISPLAY_NAME AS PROPERTY_DISPLAY_NAME FROM CUSTOM
 AND D.PROPERTY_ID NOT IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {3})
 --#1024 CreatePropertySet: no property set of view link {0} is the active one
 UPDATE CUSTOM_UI_VIEW_PROPERTY_SET SET ACTIVE_PROPERTY_SET = 0 WHERE CUST_UI_VIEW_LINK_ID = {0}
---#399 CopyPasteSFMenus: the side-menu settings of a folder ({0}) that are copied to a new folder
-SELECT MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE FROM MENU_SETTINGS WHERE OBJECT_ID = {0} ORDER BY MENU_SETTINGS_ID
 --#77 GetMessageMapFields: the template fields of object type {0} whose {1} is one of {2}, with their display names ({3} the user's language)
 SELECT FIELD_ID, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH FROM MAIL_MAP_FIELDS WHERE OBJECT_TYPE = {0} AND IS_ACTIVE = 1 AND {1} IN ({2})
 --#8@CProjects the users among a list of login names ({0}: the quoted login names, comma separated); ValidateManageResource compares COUNT with the number it adds
