@@ -233,8 +233,8 @@ namespace Wrench_Shared
             Delete = 2,
             DistributionList = 3,
             Domain = 4,
-            Insert = 5,
-            Update = 6,
+            Insert = 0,
+            Update = 1,
         }
 
         /// <summary>DB_IDOC values as the callers name them; spellings of one name are aliases.</summary>
@@ -368,9 +368,9 @@ namespace Wrench_Shared
         /// <summary>DBOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum DBOperation
         {
-            Add = 1,
-            Delete = 2,
-            Modify = 3,
+            Add = OperationType.Add,
+            Delete = OperationType.Delete,
+            Modify = OperationType.Edit,
         }
 
         /// <summary>DBOperationMode values as the callers name them; spellings of one name are aliases.</summary>
@@ -742,7 +742,7 @@ namespace Wrench_Shared
         /// <summary>DMS_UPLOAD_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum DMS_UPLOAD_STATUS
         {
-            Completed = 1,
+            Completed = Document.UploadStatus.Complete,
         }
 
         /// <summary>DMSMain groups the enums below.</summary>

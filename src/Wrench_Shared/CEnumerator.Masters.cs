@@ -245,7 +245,7 @@ namespace Wrench_Shared
             /// <summary>MasterMessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MasterMessageCodes
             {
-                ALREADYDELETED = 1,
+                ALREADYDELETED = 3111,
                 ALREADYUSED = 2,
                 NOTBUILTPROPERLY = 3,
                 RECORDSNOTFOUND = 4,
@@ -448,7 +448,7 @@ namespace Wrench_Shared
                 NULL = 44,
                 OriginDetails = 45,
                 OriginEntry = 46,
-                Others_Delete = 47,
+                Others_Delete = DELETE,
                 PERMISSION_VIEW = VIEW,
                 PKSEC_ADMIN_MASTER_APPROVER = 49,
                 PKSEC_ADMIN_MASTER_INTERNAL = 50,
@@ -460,6 +460,8 @@ namespace Wrench_Shared
                 Remove = DELETE,
                 REMOVE_TASK_ENABLED = 56,
                 RevisionSeries_Create = 57,
+                // The revise right of an object type (CAN_REVISE), which ReviseWBS checks.
+                Revise = 77,
                 RunWild = 58,
                 SALES_PRODUCT_GROUP = 59,
                 SEC_CREATECALENDAR = 60,
@@ -594,7 +596,7 @@ namespace Wrench_Shared
             public enum WorkFlowTeamMasterMessage
             {
                 IS_WF_TEAM_ALREADY_RELEASED = 15,
-                WFTEAM_ASSOCIATED = 9,
+                WFTEAM_ASSOCIATED = 3110,
                 WF_TEAM_ERROR = 3,
                 WFTEAM_HAS_BEEN_ALREADY_REMOVED = 4,
             }

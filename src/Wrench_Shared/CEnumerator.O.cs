@@ -452,9 +452,10 @@ namespace Wrench_Shared
         /// <summary>OperationStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum OperationStatus
         {
-            eAPPROVED = 1,
-            eRELEASED = 2,
-            eREVOKED = 3,
+            eAPPROVED = Part.Status.Approved,
+            eRELEASED = Part.Status.RELEASED,
+            /// <summary>The status ReleasePart writes and ValidateRevokePart reads as released.</summary>
+            eREVOKED = eRELEASED,
         }
 
         /// <summary>OperationType values as the callers name them; spellings of one name are aliases.</summary>
@@ -485,7 +486,8 @@ namespace Wrench_Shared
             OPTP_ADD = 21,
             OPTP_DELETE = 22,
             Order = 23,
-            PART = 24,
+            /// <summary>The create operation of a part, whose number and description ValidatePartProperties requires.</summary>
+            PART = PartOperation.CREATE,
             PendingAck = 25,
             ReAssign = 26,
             Redirect = 27,

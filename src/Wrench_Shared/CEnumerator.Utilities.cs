@@ -185,7 +185,7 @@ namespace Wrench_Shared
             public enum DurationType
             {
                 Days = 1,
-                WorkingDays = 2,
+                WorkingDays = Days,
             }
             /// <summary>Etc values as the callers name them; spellings of one name are aliases.</summary>
             public enum Etc
@@ -201,8 +201,8 @@ namespace Wrench_Shared
             public enum Identifiers
             {
                 BackgroundProcessId = 1,
-                BulkOperation = 2,
                 BulkOperationId = 3,
+                BulkOperation = BulkOperationId,
                 BULK_OPERATIONS_ID = BulkOperationId,
                 CONFIG_CACHE_ID = ConfigId,
                 ConfigId = 6,
@@ -233,11 +233,11 @@ namespace Wrench_Shared
                 LinkOTPId = 29,
                 MENU_SETTINGS = MenuSettingsId,
                 MenuSettingsId = 31,
-                ModuleAccessControlPublish = 32,
+                ModuleAccessControlPublish = VIEW_PUBLISH_ID,
                 NOTIFICATION_ID = 33,
                 NotificationId = NOTIFICATION_ID,
                 NotificationLogId = 34,
-                NOTIFICATION_OPERATION_LOG = 35,
+                NOTIFICATION_OPERATION_LOG = NotificationLogId,
                 NotificationProcess = 36,
                 NotificationProcessId = 37,
                 NWFGenericWFId = 38,
@@ -250,7 +250,7 @@ namespace Wrench_Shared
                 PropertyGroupID = 45,
                 PropertyGroup_ID = PropertyGroupID,
                 PropertySetID = 46,
-                PUSH_NOTIFICATION_REGISTER = 47,
+                PUSH_NOTIFICATION_REGISTER = PushNotificationRegisterId,
                 PushNotificationRegisterId = 48,
                 Report = JobId,
                 RiskRegisterOperationLogId = 50,
@@ -270,7 +270,7 @@ namespace Wrench_Shared
                 WRENCH_DRIVE_PATH_LOG = DriveLogId,
                 WRENCH_OTP = OTPId,
                 WRENCH_OTP_DTL = OTPDetailsId,
-                CUSTOM_UI_VIEW_PROPERTY_SET = 67,
+                CUSTOM_UI_VIEW_PROPERTY_SET = PropertySetID,
                 ID_CUST_UI_VIEW_LINK = CustomViewLinkId_CUI,
                 CUSTOM_UI_VIEW_PROPERTY_SET_DTL = CustomViewPropertyDetailId_CUI,
                 ContractorOperatioinLog = GeneralCOPId,
@@ -465,6 +465,8 @@ namespace Wrench_Shared
             /// <summary>ViewType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ViewType
             {
+                UTILITY_GRID_VIEW = CEnumerator.ViewTypes.UTILITY_GRID_VIEW,
+                UTILITY_TABLE_SCHEMA = CEnumerator.ViewTypes.UTILITY_TABLE_SCHEMA,
             }
             /// <summary>ViewUsage values as the callers name them; spellings of one name are aliases.</summary>
             public enum ViewUsage

@@ -118,3 +118,182 @@ FROM COST_CODE_ORDER_TYPE_LINK L JOIN COST_CODE_MASTER CCM ON CCM.COST_CODE_ID =
 WHERE L.ORDER_TYPE_ID IN ({0}) ORDER BY L.ORDER_TYPE_ID, CCM.COST_CODE_LEVEL, CCM.COST_CODE
 --#163@CMaster.59 GetRevisonSeriesList: the revisions of series {0} whose internal number is {1} {2}
 SELECT REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO, EXTERNAL_REV_NO_MINOR FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO {1} {2} ORDER BY INTERNAL_REV_NO
+--#6@CMaster.34 GetTypeMasterList: the types, {0} the caller's " WHERE ( <filter> )" or nothing
+SELECT TYPE_ID, TYPE_CODE, TYPE_DESC, CATEGORY, TEMPLATE_ID, IS_CLIENT_DOC_NO_MANDATORY, IS_CONVERT_RPT_TO_PDF, REF_DOC_DET_IN_COVERSHEET, IS_LCS_MANDATORY,
+    DIST_LIST_ID, AGING_DAYS, SEND_MAILS_IN_BCC, ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, OVRRIDE_DISTRIBUTION_LIST, AUTOMATIC_LIVE_COMMENTS,
+    ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK, SRV_ID, LAST_EDITED_BY, LAST_EDITED_ON FROM TYPE_MSTR {0}
+--#3@CMaster.34 GetTypeCategory: the category and code of type {0}
+SELECT TYPE_ID, TYPE_CODE, CATEGORY FROM TYPE_MSTR WHERE TYPE_ID = {0}
+--#8@CMaster.34 ValidateTypeInConfigurationMaster: the projects whose transmittal types use type code {0}
+SELECT ORDER_ID FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}'
+--#19@CMaster.53 GetTemplateMasterList: the templates whose category is {0} {1} and id {2} {3} ("=" or ">" and a value), {4} the caller's " AND ( <filter> )"
+SELECT T.TEMPLATE_ID, T.TEMPLATE_NAME, T.TEMPLATE_CATEGORY_ID, T.TEMPLATE_FILE_TYPE, T.TEMPLATE_OBJECT_TYPE AS OBJECT_TYPE, T.FILE_NAMING_LOGIC,
+    T.INSERT_TEMPLATE, T.FILE_ID, T.USE_DESKTOP_CONNECTOR, T.MAP_DESKTOP_CONNECTOR, T.REMARKS, T.CREATED_BY, T.CREATED_ON, T.LAST_EDITED_BY, T.LAST_EDITED_ON
+FROM TEMPLATE_HEADER T WHERE T.TEMPLATE_CATEGORY_ID {0} {1} AND T.TEMPLATE_ID {2} {3} {4}
+--#18@CMaster.53 GetTemplateDetails: the properties template {0} maps with their settings, named in column {1}
+SELECT D.TEMPLATE_ID, D.TEMPLATE_DETAILS_ID, D.SL_NO, D.CONTAINER, D.LOCATION, D.SECTION, D.PROPERTY_ID, D.PROPERTY_TYPE, D.RELATED_PROPERTY_ID,
+    D.MAPPING_MODE, CASE WHEN D.PROPERTY_TYPE = 1 THEN P.FIELD_NAME ELSE C.FIELD_NAME END AS FIELD_NAME,
+    CASE WHEN D.PROPERTY_TYPE = 1 THEN P.{1} ELSE C.CHAR_NAME END AS DISPLAY_FIELD_NAME,
+    M.WF_ID, M.WF_TEAM_ID, M.STAGE_ID, M.GROUP_CODE, M.UPDATE_IN_FIRST_REV_ONLY, M.IS_HIDDEN, M.IS_MANDATORY, M.CLASS_ID, M.INCLUDE_TIME
+FROM TEMPLATE_DETAILS D LEFT JOIN PROPERTY_MASTER P ON P.PROPERTY_ID = D.PROPERTY_ID LEFT JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = D.PROPERTY_ID
+LEFT JOIN TEMPLATE_DETAIL_MORE_INFO M ON M.TEMPLATE_DETAILS_ID = D.TEMPLATE_DETAILS_ID
+WHERE D.TEMPLATE_ID = {0} ORDER BY D.SECTION, D.SL_NO, D.TEMPLATE_DETAILS_ID
+--#20@CMaster.53 GetTemplatePropertiesList: the properties of template {0} itself
+SELECT TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_DESC, TEMPLATE_PROPERTY_TYPE, DATA_TYPE, IS_MANDATORY, GROUP_NAME,
+    MAX_SCORE, SL_NO, DEFECT_CATEGORY_ID FROM TEMPLATE_PROPERTIES WHERE TEMPLATE_ID = {0} ORDER BY SL_NO, TEMPLATE_PROPERTY_ID
+--#21@CMaster.53 GetTemplatePropertyLOVList: the value lists of the properties of template {0}
+SELECT TEMPLATE_ID, TEMPLATE_PROPERTY_ID, LOV_ID, LOV_VALUE, SL_NO FROM TEMPLATE_PROPERTY_LOV WHERE TEMPLATE_ID = {0} ORDER BY TEMPLATE_PROPERTY_ID, SL_NO
+--#150 ValidateManageTemplateMaster: the system properties a template can map, named in column {0}
+SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID AS OBJECT, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER WHERE PROPERTY_TYPE = 1
+--#151 ValidateManageTemplateMaster: the custom properties a template can map, by class
+SELECT CHAR_ID, CLASS_ID FROM CUSTOM_CLASS_CHAR_MSTR
+--#272 ValidateManageTemplateMaster: the genealogy nodes and projects business-process template {0} is linked to
+SELECT 10 AS OBJECT_TYPE, GENO_KEY AS OBJECT_ID FROM DOC_GENO_TEMPLATES WHERE TEMPLATE_ID = {0}
+UNION ALL SELECT 5, ORDER_ID FROM ORDER_DOC_TEMPLATES WHERE TEMPLATE_ID = {0}
+--#1021 UpdateCalendarMaster: sets {0} (a SET list) on calendar {1}
+UPDATE CALENDAR_MASTER SET {0} WHERE CALENDAR_ID = {1}
+--#3010 UpdateCalendarMaster: the working time of week day {1} of year {2} of calendar {0}: {3} (a SET list) on the stored day, else {4} (its INSERT)
+UPDATE WEEK_CALENDAR SET {3} WHERE CALENDAR_ID = {0} AND WEEK_ID = {1} AND WEEK_YEAR = {2};
+{4} ON CONFLICT DO NOTHING
+--#3001 UpdateCalendarMaster: the days from {0} to {1} that calendar {3} does not hold yet ({2}, the first day of its week, is not needed here)
+INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS)
+SELECT {3}, G::date, 1 FROM generate_series('{0}'::timestamp, '{1}'::timestamp, interval '1 day') AS G
+WHERE NOT EXISTS (SELECT 1 FROM CALENDAR_DETAILS D WHERE D.CALENDAR_ID = {3} AND D.CALENDAR_DATE = G::date)
+--#1058 UpdateCalendarMaster: the days from {0} to {1} of calendar {3} take the working time of their week day (WEEK_ID 1 Sunday .. 7 Saturday); holidays stay off
+UPDATE CALENDAR_DETAILS D SET DAY_STATUS = CASE WHEN EXISTS (SELECT 1 FROM HOLIDAY_CALENDER H WHERE H.CALENDAR_ID = D.CALENDAR_ID AND H.DATE::date = D.CALENDAR_DATE) THEN 0 ELSE W.DAY_STATUS END,
+    DURATION = CASE WHEN W.DAY_STATUS = 0 THEN 0 ELSE round(coalesce(extract(epoch FROM W.SESSION1_TO - W.SESSION1_FROM), 0) / 3600 + coalesce(extract(epoch FROM W.SESSION2_TO - W.SESSION2_FROM), 0) / 3600
+        + coalesce(extract(epoch FROM W.SESSION3_TO - W.SESSION3_FROM), 0) / 3600 + coalesce(extract(epoch FROM W.SESSION4_TO - W.SESSION4_FROM), 0) / 3600
+        + coalesce(extract(epoch FROM W.SESSION5_TO - W.SESSION5_FROM), 0) / 3600, 2) END,
+    DAY_START_TIME = D.CALENDAR_DATE + W.SESSION1_FROM::time, DAY_END_TIME = D.CALENDAR_DATE + coalesce(W.SESSION5_TO, W.SESSION4_TO, W.SESSION3_TO, W.SESSION2_TO, W.SESSION1_TO)::time
+FROM WEEK_CALENDAR W
+WHERE D.CALENDAR_ID = {3} AND D.CALENDAR_DATE BETWEEN '{0}'::date AND '{1}'::date AND W.CALENDAR_ID = D.CALENDAR_ID
+  AND W.WEEK_ID = extract(dow FROM D.CALENDAR_DATE) + 1 AND W.WEEK_YEAR = (SELECT max(X.WEEK_YEAR) FROM WEEK_CALENDAR X WHERE X.CALENDAR_ID = W.CALENDAR_ID AND X.WEEK_YEAR <= extract(year FROM D.CALENDAR_DATE))
+--#3002 UpdateCalendarMaster: holiday {0} of calendar {1} on {2}, described {3}
+INSERT INTO HOLIDAY_CALENDER (HOLIDAY_ID, CALENDAR_ID, DATE, DESCRIPTION) VALUES ({0}, {1}, '{2}', '{3}')
+--#1060 UpdateCalendarMaster: sets {0} on day {2} of calendar {1}
+UPDATE CALENDAR_DETAILS SET {0} WHERE CALENDAR_ID = {1} AND CALENDAR_DATE = '{2}'::date
+--#1059 UpdateCalendarMaster: sets {0} on holiday {1} (now on {2}; {3}, the first day of the week, is not needed here)
+UPDATE HOLIDAY_CALENDER SET {0} WHERE HOLIDAY_ID = {1}
+--#2129 UpdateCalendarMaster: removes holiday {1} of calendar {0}
+DELETE FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0} AND HOLIDAY_ID = {1}
+--#192 ValidateUpdateDistributionList: the distribution lists, {0} the caller's " AND <condition>"
+SELECT DL_ID, DL_CODE, DL_DESC, OBJECT_TYPE, OBJECT_ID, DL_TYPE, DL_CATEGORY FROM DISTRIBUTION_LIST WHERE 1 = 1 {0}
+--#1045 UpdateUserGroupMaster: sets ({0} the SET list) user group {1}
+UPDATE USER_GROUP_MSTR SET {0} WHERE GROUP_CODE = {1}
+--#1062 UpdateUserGroupMaster: one group at a time takes self-registered users; the others ({0} the group that does) stop
+UPDATE USER_GROUP_MSTR SET ENABLE_SELF_REGISTRATION = 0 WHERE GROUP_CODE <> {0}
+--#107 ValidateUpdateUser: the sign-in settings of the system a user's contact details are checked against
+SELECT ALLOW_LOGIN_WITH_EMAIL, ALLOW_LOGIN_WITH_MOBILE_NO, USER_NAME_DUPLICATION FROM SYS_CONFIG
+--#114 the user of an id ({0}) with its origin and sign-in settings
+SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, U.PASSWORD, U.EXT_MAIL_ID, U.EXT_MAIL_ID AS MAIL_ID, U.CREATED_BY, isnull(U.ORIGIN_ID, 0) AS ORIGIN_ID,
+       isnull(O.ORIGIN, 0) AS ORIGIN, U.USERDISABLED AS IS_USER_DISABLED, U.AUTHENTICATION_MODE, O.MULTI_FACTOR_AUTH_OTP_SOURCE,
+       O.CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE, U.COUNTRY_CODE AS MOBILE_COUNTRY_CODE, U.MOBILE_NO
+FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--#30078 TaskMaster_Del_PreviousPasswords: of the passwords a user ({0} login name) had, only as many as the system remembers stay
+DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
+AND SL_NO <= (SELECT MAX(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}')) - (SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG LIMIT 1) + 1
+--#2@CMaster.15 TaskMaster_Get_Least_AssigningDate: the password a user ({0} login name) was given first goes
+DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
+AND SL_NO = (SELECT MIN(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}'))
+--#3@CMaster.15 TaskMaster_Get_Old_User_Information: the number of the last password a user ({0} login name) was given (0: none)
+SELECT isnull(MAX(SL_NO), 0) AS SL_NO FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
+--#30079 TaskMaster_Get_PasswordChanging_Configuration: how many earlier passwords a new one must differ from
+SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG
+--#30080 TaskMaster_Sel_Users: the user of an id ({0})
+SELECT USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID FROM USER_MSTR WHERE USER_ID = {0}
+--#6@CMaster.15 Task_Update_For_Password_Change: sets ({0} the SET list) the password of user {1}
+UPDATE USER_MSTR SET {0} WHERE USER_ID = {1}
+--#113 ValidateDisableUser: the user ({0} login name) is the administrator, who cannot be disabled
+SELECT LOGIN_NAME FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper('{0}') AND upper(LOGIN_NAME) = 'ADMIN'
+--#278@CMaster.99 ValidateDisableUser: the user groups whose default user is user {0}
+SELECT GROUP_CODE, GROUP_DESC FROM USER_GROUP_MSTR WHERE DEFAULT_USER_ID = {0}
+--#278 CanRemoveUserPermanently: the work user {0} is assigned to (workflow teams, time requests)
+SELECT 1 AS ASSIGNED FROM WF_TEAM_MEMBERS WHERE USER_ID = {0} UNION ALL SELECT 1 FROM WF_TEAM_RES_DET WHERE USER_ID = {0} UNION ALL SELECT 1 FROM TSHT_REQUEST WHERE USER_ID = {0}
+--#271 CanRemoveUserPermanently: the records that name a user ({0} login name, {1} user id): sessions, projects, plans, time logs, workflow runs, meetings, documents
+SELECT 1 AS USED FROM LOGIN_DETAILS WHERE upper(LOGIN_NAME) = upper('{0}') UNION ALL SELECT 1 FROM ORDER_RESOURCES WHERE upper(LOGIN_NAME) = upper('{0}')
+UNION ALL SELECT 1 FROM WBS_USERS WHERE upper(LOGIN_NAME) = upper('{0}') UNION ALL SELECT 1 FROM TSHT_TIME_LOGS WHERE upper(LOGIN_NAME) = upper('{0}')
+UNION ALL SELECT 1 FROM WF_RUN_STAGES WHERE upper(LOGIN_NAME) = upper('{0}') UNION ALL SELECT 1 FROM MEETING_USERS WHERE upper(LOGIN_NAME) = upper('{0}')
+UNION ALL SELECT 1 FROM DOC_OPERATION_LOG WHERE upper(LOGIN_NAME) = upper('{0}') UNION ALL SELECT 1 FROM REPORT_OPERATION_LOG WHERE USER_ID = {1}
+--#1014 sets ({0} the SET list) user {1}
+UPDATE USER_MSTR SET {0} WHERE USER_ID = {1}
+--#1067 DisableUser: the operation log of a user whose personal data is cleared keeps only the given text ({0} the SET list, {1} user id, {2} master id of users)
+UPDATE MASTER_OPERATION_LOG SET {0} WHERE OBJECT_ID = {1} AND MASTER_ID = {2}
+--#2006 RemoveUser: the group memberships of user {0}
+DELETE FROM USERS_IN_GROUP WHERE USER_ID = {0}
+--#2007 RemoveUser: the Windows accounts of user {0}
+DELETE FROM USER_AUTHENTICATION_DETAILS WHERE USER_ID = {0}
+--#2008 RemoveUser: the plants of a user ({0} login name)
+DELETE FROM USER_PLANTS WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2009 RemoveUser: the object rights of a user ({0} login name)
+DELETE FROM OBJECT_USER_SECURITY WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2010 RemoveUser: the object-type rights of a user ({0} login name)
+DELETE FROM ORG_USER_SECURITY WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2011 RemoveUser: a user ({0} login name) in the distribution lists
+DELETE FROM DISTRIBUTION_LIST_USERS WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2012 RemoveUser: the mail settings of a user ({0} login name)
+DELETE FROM USER_MAIL_SETTINGS WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2013 RemoveUser: the groups a user ({0} login name) administers
+DELETE FROM GROUP_ADMIN_USERS WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2014 RemoveUser: the earlier passwords of a user ({0} login name)
+DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2138 RemoveUser: a user ({0} login name) in the escalations of workflow teams
+DELETE FROM WF_TEAM_ESCAL_USER WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2144 RemoveUser: a user ({0} login name) in the copied resources of workflow teams
+DELETE FROM WF_TEAM_CC_RES_DET WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2141 RemoveUser: the settings, recent items, external mail account and costs of user {0}
+WITH S AS (DELETE FROM USER_SETTINGS WHERE USER_ID = {0}), R AS (DELETE FROM USER_RECENT_LIST WHERE USER_ID = {0}), E AS (DELETE FROM EXT_USER_ACCOUNTS WHERE USER_ID = {0})
+DELETE FROM USER_COST_DETAILS WHERE USER_ID = {0}
+--#2015 RemoveUser: user {0}
+DELETE FROM USER_MSTR WHERE USER_ID = {0}
+--#2095 RemoveUserGroupMaster: the personal folders published to user group {0}
+DELETE FROM PERSONAL_FOLDER_PUBLISH WHERE OBJECT_TYPE = 1 AND OBJECT_ID = {0}
+--#2096 RemoveUserGroupMaster: the privileges of user group {0}
+DELETE FROM USER_GROUP_PRIVILEGE WHERE GROUP_CODE = {0}
+--#2097 RemoveUserGroupMaster: the rows of user group {0} in USER_GROUP
+DELETE FROM USER_GROUP WHERE GROUP_CODE = {0}
+--#2098 RemoveUserGroupMaster: the object rights of user group {0}
+DELETE FROM OBJECT_GROUP_SECURITY WHERE GROUP_ID = {0}
+--#2099 RemoveUserGroupMaster: the object-type rights of user group {0}
+DELETE FROM ORG_GROUP_SECURITY WHERE GROUP_ID = {0}
+--#2100 RemoveUserGroupMaster: user group {0} in the project teams
+DELETE FROM ORDER_RES_GROUP WHERE USER_GROUP_ID = {0}
+--#2101 RemoveUserGroupMaster: the group-wise transmittal types of user group {0}
+DELETE FROM ORDER_TRANSMITTAL_TYPES WHERE GROUP_CODE = {0}
+--#2102 RemoveUserGroupMaster: user group {0} in the distribution lists
+DELETE FROM DISTRIBUTION_LIST_GROUP WHERE GROUP_CODE = {0}
+--#2103 RemoveUserGroupMaster: the directory groups that sign users in to user group {0}
+DELETE FROM AD_GROUP_AUTHENTICATION WHERE GROUP_CODE = {0}
+--#2104 RemoveUserGroupMaster: the activity roles of user group {0}
+DELETE FROM ACTIVITY_USER_RANDR WHERE GROUP_CODE = {0}
+--#2105 RemoveUserGroupMaster: user group {0} in the custom mails of workflow teams
+DELETE FROM WF_TEAM_CUS_MAIL_GROUP_DET WHERE GROUP_CODE = {0}
+--#2106 RemoveUserGroupMaster: user group {0} in the escalations of workflow teams
+DELETE FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE = {0}
+--#2107 RemoveUserGroupMaster: user group {0} in the members of workflow teams
+DELETE FROM WF_TEAM_MEMBERS WHERE GROUP_CODE = {0}
+--#2108 RemoveUserGroupMaster: user group {0} in the resources of workflow teams
+DELETE FROM WF_TEAM_RES_DET WHERE GROUP_CODE = {0}
+--#2109 RemoveUserGroupMaster: user group {0} in the copied resources of workflow stages
+DELETE FROM WF_TEAM_STAGE_CC_RES_GROUP WHERE GROUP_CODE = {0}
+--#2110 RemoveUserGroupMaster: user group {0} in the resources of workflow stages
+DELETE FROM WF_TEAM_STAGE_RES_GROUP WHERE GROUP_CODE = {0}
+--#2111 RemoveUserGroupMaster: time logs keep their hours but lose user group {0}
+UPDATE TSHT_TIME_LOGS SET GROUP_CODE = NULL WHERE GROUP_CODE = {0}
+--#2112 RemoveUserGroupMaster: the administrators of user group {0}
+DELETE FROM GROUP_ADMIN_USERS WHERE GROUP_CODE = {0}
+--#2@CUtility.25 ValidateManagePersonalSettings: the user of a login name ({0}) with the passwords it has
+SELECT USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, STAMP_PASSWORD FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper('{0}')
+--#2113 RemoveUserGroupMaster: the views published to user group {0}
+DELETE FROM VIEW_PUBLISH WHERE GROUP_CODE = {0}
+--#2115 RemoveUserGroupMaster: the menus of user group {0} on folders
+DELETE FROM MENU_SETTINGS WHERE GROUP_ID = {0}
+--#2116 RemoveUserGroupMaster: the screens linked to user group {0} (object type 52)
+DELETE FROM UI_OBJECT_LINKS WHERE OBJECT_TYPE = 52 AND OBJECT_ID = {0}
+--#2117 RemoveUserGroupMaster: the properties kept from user group {0}
+DELETE FROM PROPERTY_USER_GROUP_RESTRICTED_LIST WHERE GROUP_CODE = {0}
+--#2118 RemoveUserGroupMaster: the users who have user group {0} besides their primary group
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0} AND IS_PRIMARY = 0
+--#2119 RemoveUserGroupMaster: the users of user group {0}
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0}
+--#2120 RemoveUserGroupMaster: user group {0}
+DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}

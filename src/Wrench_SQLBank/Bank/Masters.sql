@@ -81,3 +81,161 @@ DELETE FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO = 
 UPDATE REV_SERIES_HDR_MST SET MAX_INTERNAL_REV_NO = {1} WHERE REV_SERIES_ID = {0}
 --#12@CMaster.58 SQL_MASTERS_REVISIONSERIESSETMODULE: the documents of series {0} show the external revision their internal revision now has
 UPDATE DOC_INFO SET REV_NO_VALUE = D.EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR D WHERE DOC_INFO.REV_SERIES_ID = {0} AND D.REV_SERIES_ID = {0} AND D.INTERNAL_REV_NO = DOC_INFO.REV_NO_INDEX
+--#1@CMaster.32 SchemeMasters_UpdateTypeMasters: sets {0} (a SET list) on type {1}
+UPDATE TYPE_MSTR SET {0} WHERE TYPE_ID = {1}
+--#25@CMaster.51 UpdateTemplateHeader: sets {0} (a SET list) on template {1}
+UPDATE TEMPLATE_HEADER SET {0} WHERE TEMPLATE_ID = {1}
+--#6@CMaster.51 DeleteTemplateDetails: the mapped properties of template {0}
+DELETE FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0}
+--#10@CMaster.51 DeleteTemplateMoreInfo: the settings of the mapped properties of template {0}
+DELETE FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID IN (SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0})
+--#9@CMaster.51 DeleteTemplateHeader: template {0} with the properties and value lists of its own
+DELETE FROM TEMPLATE_PROPERTY_LOV WHERE TEMPLATE_ID = {0};
+DELETE FROM TEMPLATE_PROPERTIES WHERE TEMPLATE_ID = {0};
+DELETE FROM TEMPLATE_HEADER WHERE TEMPLATE_ID = {0}
+--#22@CMaster.51 ReadPlaceHoldersXML: the properties a template can map, named in column {0}
+SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER
+--#23@CMaster.51 UpdateTemplateDetails1: sets {0} on the mapped property {2} of template {1}
+UPDATE TEMPLATE_DETAILS SET {0} WHERE TEMPLATE_ID = {1} AND TEMPLATE_DETAILS_ID = {2}
+--#24@CMaster.51 UpdateTemplateDetails2: sets {3} on the mappings of property {1} of type {2} in template {0}
+UPDATE TEMPLATE_DETAILS SET {3} WHERE TEMPLATE_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}
+--#26@CMaster.51 UpdateTemplateMoreInfo1: sets {0} on the settings of the mapped property {1}
+UPDATE TEMPLATE_DETAIL_MORE_INFO SET {0} WHERE TEMPLATE_DETAILS_ID = {1}
+--#27@CMaster.51 UpdateTemplateMoreInfo2: sets {3} on the settings of the mappings of property {1} of type {2} in template {0}
+UPDATE TEMPLATE_DETAIL_MORE_INFO SET {3} WHERE TEMPLATE_DETAILS_ID IN (SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2})
+--#11@CMaster.51 DeleteTemplateMoreInfo2: the settings of property {1} of type {2} in template {0} that match {3} (" AND GROUP_CODE = ..." conditions)
+DELETE FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID IN (SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}) {3}
+--#12@CMaster.51 DeleteTemplateMoreInfo3: the settings of the mapped property {1} of template {0}
+DELETE FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID = {1} AND TEMPLATE_DETAILS_ID IN (SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0})
+--#7@CMaster.51 DeleteTemplateDetails1: the mapped property {1} of template {0}
+DELETE FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0} AND TEMPLATE_DETAILS_ID = {1}
+--#13@CMaster.51 DeleteTemplateMoreInfo4: the settings of the mappings of property {1} of type {2} in template {0}
+DELETE FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID IN (SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2})
+--#8@CMaster.51 DeleteTemplateDetails2: the mappings of property {1} of type {2} in template {0}
+DELETE FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}
+--#16@CMaster.51 DeleteWorkflowTemplateHeader: the workflow of business-process template {0}
+DELETE FROM WORKFLOW_TEMPLATE_HEADER WHERE TEMPLATE_ID = {0}
+--#15@CMaster.51 DeleteWorkflowTemplateDetails: the stages of the workflow of template {0}
+DELETE FROM WORKFLOW_TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0}
+--#14@CMaster.51 DeleteWorkflowActivityAlone: the activities of the workflow of template {0}
+DELETE FROM WORKFLOW_TEMPLATE_ACTIVITY WHERE TEMPLATE_ID = {0}
+--#7@CMasterUnGuidedWorkflow LIST_WF_DESIGN: the workflow designs with their stage counts
+SELECT W.WF_ID, W.WF_NAME, W.STATUS, W.FILE_ID, W.ZOOM_PIXEL, W.SERVER_ID, W.LAST_EDITED_BY, W.LAST_EDITED_ON,
+    (SELECT COUNT(*) FROM WF_STAGE_DET S WHERE S.WF_ID = W.WF_ID) AS STAGE_COUNT
+FROM WF_MST W ORDER BY W.WF_NAME, W.WF_ID
+--#3@CMasterUnGuidedWorkflow GET_WF_DESIGN_MST: workflow design {0}
+SELECT WF_ID, WF_NAME, SERVER_ID, NEXT_OBJ_ID, STATUS, FILE_ID, ZOOM_PIXEL, LAST_EDITED_BY, LAST_EDITED_ON FROM WF_MST WHERE WF_ID = {0}
+--#4@CMasterUnGuidedWorkflow GET_WF_DESIGN_STAGE_DET: the stages of workflow design {0}
+SELECT WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, RECEIPT_STAGE AS IS_RECEIPT_STAGE, APPROVAL_OF_STAGE, APPROVAL_OF_PARALLEL_STAGES,
+    ACCEPTED AS ACCEPTED_TEXT, REJECTED AS REJECTED_TEXT, MOREINFO AS MOREINFO_TEXT, TIME_ALLOT AS LEAD_TIME_ALLOT, PERCENT_COMP, DEF_MAIL_INTIMATE,
+    TRANSMITTAL_NEEDED, SINGLE_STAGE_CLOSE AS ALLOW_SINGLE_RES_ONLY, AUTO_ROUTE, ALERT_DAYS_BEFORE_PLAN_FINISH, ALERT_DAYS_AFTER_PLAN_FINISH,
+    RECURRING_ALERT_REQD_AFTER_PLAN_FINISH FROM WF_STAGE_DET WHERE WF_ID = {0} ORDER BY STAGE_ID
+--#2@CMasterUnGuidedWorkflow GET_WF_DESIGN_LINK_DET: the links between the stages of workflow design {0}
+SELECT WF_ID, LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TYPE, LINK_TEXT, DROP_PCNT AS DROP_PERCENTAGE FROM WF_LINK_DET WHERE WF_ID = {0} ORDER BY LINK_ID
+--#1@CMaster.79 WorkflowStatus: the status of workflow design {0} (0 draft, 1 released, 2 obsolete) and its word
+SELECT WF_ID, STATUS, CASE STATUS WHEN 0 THEN 'in draft' WHEN 1 THEN 'released' WHEN 2 THEN 'obsolete' ELSE 'in status ' || STATUS END AS STATUS_DESC FROM WF_MST WHERE WF_ID = {0}
+--#4@CMaster.80 GET_WORKFLOW_DESIGN_BASE_ITEMS_FOR_DELETION: workflow design {0} with who holds it open
+SELECT WF_ID, WF_NAME, STATUS, LOCKED_BY, LOCKED_ON FROM WF_MST WHERE WF_ID = {0}
+--#3@CMaster.80 DELETE_WORKFLOW_STATES_MASTER: the links and stages of workflow design {0}
+DELETE FROM WF_LINK_DET WHERE WF_ID = {0};
+DELETE FROM WF_STAGE_DET WHERE WF_ID = {0}
+--#2@CMaster.80 DELETE_WORKFLOW_OWNERS: the rights given on the stages of workflow design {0}
+DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 32 AND RELATED_ID = {0}
+--#1@CMaster.80 DELETE_WORKFLOW_MASTER: workflow design {0}
+DELETE FROM WF_MST WHERE WF_ID = {0}
+--#146@CMaster.75 the next stage id of the un-guided workflow 1
+SELECT coalesce(max(STAGE_ID), 1) + 1 AS STAGE_ID FROM (SELECT STAGE_ID FROM WF_STAGE_DET WHERE WF_ID = 1 UNION ALL SELECT STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1) S
+--#147@CMaster.75 the next link id of the un-guided workflow 1
+SELECT coalesce(max(LINK_ID), 0) + 1 AS LINK_ID FROM (SELECT LINK_ID FROM WF_LINK_DET WHERE WF_ID = 1 UNION ALL SELECT LINK_ID FROM WF_TEAM_LINK_DET WHERE WF_TEAM_ID = 1) L
+--#6@CMasterUnGuidedWorkflow LIST_UNGUIDED_WORKFLOW_STAGES: the un-guided workflow stages (team 1), its start stage aside
+SELECT STAGE_ID, STAGE_NAME, STAGE_TYPE, LAST_EDITED_BY, LAST_EDITED_ON FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID > 1 ORDER BY STAGE_NAME, STAGE_ID
+--#12@CMasterUnGuidedWorkflow UPDATE_UNGUIDED_WORKFLOW_STAGE: sets {0} on un-guided stage {1} of team 1
+UPDATE WF_TEAM_STAGE_DET SET {0} WHERE WF_TEAM_ID = 1 AND STAGE_ID = {1}
+--#11@CMasterUnGuidedWorkflow UPDATE_PROCESS_OR_STAGE: sets {0} on un-guided stage {1} of workflow 1
+UPDATE WF_STAGE_DET SET {0} WHERE WF_ID = 1 AND STAGE_ID = {1}
+--#5@CMasterUnGuidedWorkflow GET_WORKFLOW_STAGE_SIZE_BY_ID: the workflow runs sent to un-guided stage {0}
+SELECT RUN_ID FROM WF_RUN_STAGES WHERE WF_TEAM_ID = 1 AND SENT_TO_STAGE_ID = {0}
+--#8@CMasterUnGuidedWorkflow REMOVE_WF_TEAM_LINK_DET_BY_STAGE: the links of un-guided stage {0}
+DELETE FROM WF_TEAM_LINK_DET WHERE WF_TEAM_ID = 1 AND (SOURCE_STAGE_ID = {0} OR DESTINATION_STAGE_ID = {0});
+DELETE FROM WF_LINK_DET WHERE WF_ID = 1 AND (SOURCE_STAGE_ID = {0} OR DESTINATION_STAGE_ID = {0})
+--#9@CMasterUnGuidedWorkflow REMOVE_WF_WOW_STAGE_RULE_DET_BY_STAGE
+DELETE FROM WF_WOW_STAGE_RULE_DET WHERE STAGE_ID = {0}
+--#10@CMasterUnGuidedWorkflow REMOVE_WF_WOW_USER_RULE_DET_BY_STAGE
+DELETE FROM WF_WOW_USER_RULE_DET WHERE STAGE_ID = {0}
+--#1@CMasterUnGuidedWorkflow DELETE_UNGUIDED_WORKFLOW_STAGE: un-guided stage {0}
+DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = {0};
+DELETE FROM WF_STAGE_DET WHERE WF_ID = 1 AND STAGE_ID = {0}
+--#1@CMasters M_MAIL_TMPL_HDR_DELS: mail template {0}
+DELETE FROM TRANS_MAIL_TMPL_MSTR WHERE TRANS_MAIL_TMPL_ID = {0}
+--#2@CMasters M_MAIL_TMPL_HDR_UPDATE: sets {0} (a SET list) on mail template {1}
+UPDATE TRANS_MAIL_TMPL_MSTR SET {0} WHERE TRANS_MAIL_TMPL_ID = {1}
+--#3@CMasters M_MAIL_TMPL_PROPERTY_SELECT: the system properties a mail template can show, named in column {0}
+SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER
+--#4@CMasters M_MAIL_TMPL_PROPS_SETUP_DELETE: property {1} of type {2} from mail template {0} ({3} is not needed)
+DELETE FROM TRANS_MAIL_TMPL_DTLS WHERE TRANS_MAIL_TMPL_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}
+--#5@CMasters M_MAIL_TMPL_PROPS_SETUP_DELS: the properties of mail template {0}
+DELETE FROM TRANS_MAIL_TMPL_DTLS WHERE TRANS_MAIL_TMPL_ID = {0}
+--#6@CMasters M_MAIL_TMPL_PROPS_SETUP_UPDATE: sets {3} on property {1} of type {2} of mail template {0}
+UPDATE TRANS_MAIL_TMPL_DTLS SET {3} WHERE TRANS_MAIL_TMPL_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}
+--#1@CMaster.55 MailTemplate: the mail templates whose id is {0} {1}
+SELECT TRANS_MAIL_TMPL_ID AS MAIL_TEMPLATE_ID, CODE AS TEMPLATE_CODE, DESCRIPTION AS TEMPLATE_DESCRIPTION, OBJECT_TYPE, SUBJECT, HEADER_MESSAGE
+FROM TRANS_MAIL_TMPL_MSTR WHERE TRANS_MAIL_TMPL_ID {0} {1} ORDER BY TRANS_MAIL_TMPL_ID
+--#4@CMaster.55 MailTemplateWithDetails: the properties mail template {0} shows, named in column {1}
+SELECT D.TRANS_MAIL_TMPL_ID AS MAIL_TEMPLATE_ID, D.SLNO, D.PROPERTY_ID, D.PROPERTY_TYPE,
+    CASE WHEN D.PROPERTY_TYPE = 2 THEN C.CHAR_NAME ELSE P.{1} END AS DISPLAY_FIELD_NAME, CASE WHEN D.PROPERTY_TYPE = 2 THEN C.FIELD_NAME ELSE P.FIELD_NAME END AS FIELD_NAME
+FROM TRANS_MAIL_TMPL_DTLS D LEFT JOIN PROPERTY_MASTER P ON P.PROPERTY_ID = D.PROPERTY_ID LEFT JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = D.PROPERTY_ID
+WHERE D.TRANS_MAIL_TMPL_ID = {0} ORDER BY D.SLNO
+--#3@CMaster.55 MailTemplateProperties: the system properties a mail template can show, named in column {0}
+SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER
+--#2@CMaster.55 MailTemplateCustomProperties: the custom properties a mail template can show
+SELECT CHAR_ID, CHAR_NAME, FIELD_NAME FROM CUSTOM_CHAR_MSTR
+--#5 Masters_GetDocCorrTypeDetails: the user of an id ({0}) with the code of its origin
+SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, U.EXT_MAIL_ID, U.ORIGIN_ID, O.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--#20421 OldUserNames: the stored name, login and disabled flag of user {0}
+SELECT USER_NAME, LOGIN_NAME, USERDISABLED AS IS_USER_DISABLED FROM USER_MSTR WHERE USER_ID = {0}
+--#20403 NationalityId: the name and code of origin {0}, which the user takes as origin and discipline codes
+SELECT ORIGIN_NAME AS ORIGIN_STR, ORIGIN_CODE FROM ORIGIN WHERE ORIGIN_ID = {0}
+--#20405 UpdateUser: sets ({0} the SET list) user {1}
+UPDATE USER_MSTR SET {0} WHERE USER_ID = {1}
+--#20406 UpdateExtUserAccounts: the external mail account of user {1} takes the user's external e-mail address ({0} the SET list)
+UPDATE EXT_USER_ACCOUNTS SET {0} WHERE USER_ID = {1}
+--#20407 SetDefaultPlantForUser: no plant of user {0} stays the default ({1} the SET list)
+UPDATE USER_PLANTS SET {1} WHERE USER_ID = {0}
+--#20408 UpdateUserPlants: sets ({2} the SET list) plant {1} of user {0}
+UPDATE USER_PLANTS SET {2} WHERE USER_ID = {0} AND PLANT_ID = {1}
+--#20409 RemoveUserPlants: takes plant {1} from user {0}
+DELETE FROM USER_PLANTS WHERE USER_ID = {0} AND PLANT_ID = {1}
+--#20410 UpdateUserAuthentication: sets ({0} the SET list) Windows account {1} of a user
+UPDATE USER_AUTHENTICATION_DETAILS SET {0} WHERE USER_AUTHENTICATION_ID = {1}
+--#20411 RemoveUserAuthentication: removes Windows account {0} of a user
+DELETE FROM USER_AUTHENTICATION_DETAILS WHERE USER_AUTHENTICATION_ID = {0}
+--#20412 UpdateUserCostDetails: sets ({0} the SET list) cost row {1} of a user
+UPDATE USER_COST_DETAILS SET {0} WHERE USER_COST_ID = {1}
+--#20413 RemoveUserCostDetails: removes cost row {0} of a user
+DELETE FROM USER_COST_DETAILS WHERE USER_COST_ID = {0}
+--#20414 UpdateUSER_MSTR: user {1} takes the internal cost of its cost row in effect
+UPDATE USER_MSTR SET COST_PER_HR = (SELECT C.COST_INTERNAL FROM USER_COST_DETAILS C WHERE C.USER_ID = {1} AND C.WITH_EFFECT_FROM <= getdate() ORDER BY C.WITH_EFFECT_FROM DESC LIMIT 1) WHERE USER_ID = {1}
+--#20415 GetUserGroupDesc: the names of user groups ({0} group codes, comma separated)
+SELECT GROUP_CODE, GROUP_DESC FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#20417 UpdatePrimaryUserGroup: sets ({0} the SET list) every group membership of user {1}
+UPDATE USERS_IN_GROUP SET {0} WHERE USER_ID = {1}
+--#20418 UpdateUserGroup: sets ({0} the SET list) the membership of user {2} in group {1}
+UPDATE USERS_IN_GROUP SET {0} WHERE GROUP_CODE = {1} AND USER_ID = {2}
+--#54 ManagePublishView: how many of the user groups {0} (codes, comma separated) exist
+SELECT COUNT(*) AS COUNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#1@CMaster.44 ManageTimeSheetApprovers (GetTimeSheetApproversNames): the users {0} (a comma list of user ids)
+SELECT USER_ID, LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#2@CMaster.44 ValidateManageTimeSheetApprovers (GetTimeSheetExistingUsers): the users of {0} who are timesheet approvers themselves
+SELECT DISTINCT U.USER_ID, U.USER_NAME FROM USER_MSTR U JOIN TSHT_APROVERS_MST M ON M.APPROVER_USER_ID = U.USER_ID WHERE U.USER_ID IN ({0})
+--#3@CMaster.44 GetTimeSheetApprovers (TimesheetApprovers): the approvers whose user id is {0} {1}, with their users, that match {2}
+SELECT * FROM (SELECT M.APPROVER_USER_ID, A.LOGIN_NAME AS APPROVER_LOGIN_NAME, A.USER_NAME AS APPROVER_NAME, M.USER_ID, U.LOGIN_NAME, U.USER_NAME
+    FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID JOIN USER_MSTR U ON U.USER_ID = M.USER_ID) TA
+WHERE TA.APPROVER_USER_ID {0} {1} {2} ORDER BY TA.APPROVER_NAME, TA.USER_NAME
+--#4@CMaster.44 ValidateManageTimeSheetApprovers (ValidateUserApprovers): the users of {0} who have an approver other than {1}
+SELECT U.USER_ID, U.USER_NAME FROM USER_MSTR U JOIN TSHT_APROVERS_MST M ON M.USER_ID = U.USER_ID WHERE U.USER_ID IN ({0}) AND M.APPROVER_USER_ID <> {1}
+--#5@CMaster.44 ManageTimeSheetApprovers (DeleteTimesheetApprover): takes user {1} from approver {0}
+DELETE FROM TSHT_APROVERS_MST WHERE APPROVER_USER_ID = {0} AND USER_ID = {1}
+--#162 GetTimeSheetApproverUserList: the users of the approvers whose user id is {0} {1}, that match {2}
+SELECT * FROM (SELECT M.APPROVER_USER_ID, A.LOGIN_NAME AS APPROVER_LOGIN_NAME, A.USER_NAME AS APPROVER_NAME, M.USER_ID, U.LOGIN_NAME, U.USER_NAME
+    FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID JOIN USER_MSTR U ON U.USER_ID = M.USER_ID) TA
+WHERE TA.APPROVER_USER_ID {0} {1} {2} ORDER BY TA.APPROVER_NAME, TA.USER_NAME
