@@ -1831,3 +1831,22 @@ CREATE TABLE IF NOT EXISTS ISSUE_HDR (ISSUE_ID integer PRIMARY KEY, ORDER_ID int
 CREATE TABLE IF NOT EXISTS NCR_HDR (NCR_ID integer PRIMARY KEY, ORDER_ID integer);
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_HDR (PREQUALIFICATION_ID integer PRIMARY KEY, ORDER_ID integer);
 ALTER TABLE ORDER_RES_GROUP ADD COLUMN IF NOT EXISTS BUDGETED_DURATION numeric(18,2);
+-- Bulk operations and their progress (CUtility.GetBulkOperationIdentifier, UpdateBulkOperation); ids from NEXT_BULK_OPERATION_ID
+CREATE TABLE IF NOT EXISTS BULK_OPERATIONS (
+    BULK_OPERATION_ID    integer PRIMARY KEY,
+    OBJECT_TYPE          integer,
+    OPERATION_ID         integer,
+    SUB_OPERATION_ID     integer,
+    BULK_OPERATION_CODE  varchar(100),
+    LOGIN_NAME           varchar(100),
+    TOTAL_COUNT          integer,
+    PROCESS_COUNT        integer,
+    PROCESS_STATUS       integer,
+    STATUS               integer,
+    FILE_ID              integer,
+    EXT_FILE_ID          integer,
+    REMARKS              varchar(4000),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
+    LAST_EDITED_ON       timestamp
+);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_BULK_OPERATION_ID integer NOT NULL DEFAULT 0;

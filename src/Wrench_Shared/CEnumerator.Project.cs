@@ -54,11 +54,11 @@ namespace Wrench_Shared
                 Forecast = 1,
                 Plan = 2,
             }
-            /// <summary>DistRule values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>DistRule values as the callers name them; spellings of one name are aliases. The values are the DISTRIBUTION of a booking as BetaDistributeResDetails spreads it: 0 the planned hours, 1 the forecast hours.</summary>
             public enum DistRule
             {
-                BudgetedHours = 1,
-                Forecast = 2,
+                BudgetedHours = 0,
+                Forecast = 1,
             }
             /// <summary>Group values as the callers name them; spellings of one name are aliases.</summary>
             public enum Group
@@ -542,11 +542,13 @@ namespace Wrench_Shared
                 Management_Team_Work = 51,
                 MANAGE_PROJECT_SECURITY = 52,
                 MANAGE_PROJECT_SETTINGS = 53,
-                MANAGE_RESOURCE_ACTUAL_DURATION = 54,
+                // The right ManageResDistributionDetails checks to write the spread of a booking: managing the resource booking.
+                MANAGE_RESOURCE_ACTUAL_DURATION = TimeBooking,
                 ManageTechTender = 55,
                 MLP = 56,
                 MODIFY_TENDER_MANAGEMENT_TEAM = 57,
-                MY_PROJECT_DETAILS = 58,
+                // The right ValidateManageRuleCriteria checks to set the date criteria of a project's rule set: editing the project.
+                MY_PROJECT_DETAILS = EDIT,
                 nCreateBOQ = 59,
                 None = 0,
                 ObsoleteTender = 60,
@@ -568,7 +570,8 @@ namespace Wrench_Shared
                 READ = 76,
                 Related = 77,
                 RELEASE_BY_PROJECTS = Approve,
-                ResourceLoading = 79,
+                // The right ValidateBetaDistributeResDetails checks to spread the hours of a booking: managing the resource booking.
+                ResourceLoading = TimeBooking,
                 Results = 80,
                 RevTenderSubmit = 81,
                 RFI = 82,
@@ -578,7 +581,8 @@ namespace Wrench_Shared
                 RFILevel4 = 86,
                 RFILevel5 = 87,
                 RFILevel6 = 88,
-                SaveChanges = 89,
+                // The right ValidateCopyPasteProjectRule checks to copy a rule set within a project: editing the project.
+                SaveChanges = EDIT,
                 SendMail = 90,
                 SetMilestone = 91,
                 Setting = 92,
