@@ -36,8 +36,10 @@ namespace Wrench_SQLBank
         private static readonly string[] masQuoteMarks = { SINGLE_QUOTES, "*_ZENDAVO_SINGLE_QUOTES_*" };
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
         private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd" };
+        /// <summary>The day-first form CTools.GetDate gives (CustomDateFormat.dd_slash_mm_slash_yyyy), read before the invariant month-first one.</summary>
+        private static readonly string[] masDayFirstDates = { "dd/MM/yyyy" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*\+\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
+        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -184,7 +186,8 @@ namespace Wrench_SQLBank
             foreach (DataRow oRow in ParmRows(oDataSet))
             {
                 string sField = oRow["FIELD_NAME"].ToString();
-                string sValue = oRow["VALUE"] == DBNull.Value ? null : oRow["VALUE"].ToString();
+                // The callers give "NULL" for a field that has no value (a root's parent id).
+                string sValue = oRow["VALUE"] == DBNull.Value || oRow["VALUE"].ToString() == "NULL" ? null : oRow["VALUE"].ToString();
                 DBManager.DBOperators eOperator = (DBManager.DBOperators)Convert.ToInt32(oRow["OPERATOR"]);
                 Func<string, string> fnBind = v => { oValues.Add(v); return "{" + (oValues.Count - 1) + "}"; };
                 switch (eOperator)
@@ -206,6 +209,7 @@ namespace Wrench_SQLBank
                         break;
                     default:
                         oConditions.Add(sValue == null && eOperator == DBManager.DBOperators.Equal ? sField + " IS NULL"
+                                        : sValue == null && eOperator == DBManager.DBOperators.NotEqual ? sField + " IS NOT NULL"
                                         : sField + " " + OperatorText(eOperator) + " " + fnBind(sValue));
                         break;
                 }
@@ -325,7 +329,7 @@ namespace Wrench_SQLBank
                     {
                         return dNumber.ToString(CultureInfo.InvariantCulture);
                     }
-                    // Callers give a number as an expression the database works out: a column raised by a number
+                    // Callers give a number as an expression the database works out: a column raised or lowered by a number
                     // ("NEXT_ID+1", "ISNULL(C, 0) + 1") or a function of a quoted text ("dbo.fnGetuserID('name')").
                     if (moNumberExpression.IsMatch(sValue))
                     {
@@ -345,7 +349,8 @@ namespace Wrench_SQLBank
                     {
                         return "NULL";
                     }
-                    if (DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
+                    if (DateTime.TryParseExact(sValue, masDayFirstDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
+                        DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
                         if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)

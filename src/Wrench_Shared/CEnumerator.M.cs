@@ -829,12 +829,12 @@ namespace Wrench_Shared
             /// <summary>Master values as the callers name them (CMaster.94.cs).</summary>
             public enum Master
             {
-                ExistInAnotherMaster = 1,
+                ExistInAnotherMaster = 4,
             }
             /// <summary>System values as the callers name them (CMaster.94.cs).</summary>
             public enum System
             {
-                ApplicationError = 1,
+                ApplicationError = 5,
             }
         }
 
@@ -1587,7 +1587,7 @@ namespace Wrench_Shared
         /// <summary>MetaSOAmementsRelations values as the callers name them; spellings of one name are aliases.</summary>
         public enum MetaSOAmementsRelations
         {
-            DMS = 1,
+            DMS = 2,
         }
 
         /// <summary>MethodAll values as the callers name them; spellings of one name are aliases.</summary>
@@ -1789,7 +1789,7 @@ namespace Wrench_Shared
         /// <summary>MiscTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum MiscTypes
         {
-            MailTemplateWithDetails = 1,
+            MailTemplateWithDetails = 4,
         }
 
         /// <summary>Modes groups the enums below.</summary>

@@ -458,7 +458,7 @@ namespace Wrench_Shared
         /// <summary>TEAM_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum TEAM_STATUS
         {
-            NEW = 1,
+            NEW = 0,
         }
 
         /// <summary>TeamMemberDetail values as the callers name them; spellings of one name are aliases.</summary>
@@ -480,7 +480,7 @@ namespace Wrench_Shared
         /// <summary>TelbeBexMessage values as the callers name them; spellings of one name are aliases.</summary>
         public enum TelbeBexMessage
         {
-            INSUFFICIENT_INPUT_PARAMETERS = 1,
+            INSUFFICIENT_INPUT_PARAMETERS = 5,
         }
 
         /// <summary>Template groups the enums below.</summary>
@@ -840,22 +840,22 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Approve = 1,
+                Approve = Approved,
                 Approved = 2,
-                Booked = 3,
-                Deleted = 4,
+                Booked = 12,
+                Deleted = 17,
                 FormalSignOff = 5,
                 Generated = 6,
-                IsApproved = 7,
-                NotSubmitted = 8,
+                IsApproved = Approved,
+                NotSubmitted = Saved,
                 PendingSupervisorApproval = 9,
-                Rejected = 10,
+                Rejected = 3,
                 ReSubmit = 11,
                 Save = Saved,
-                Saved = 13,
-                SendBack = 14,
-                Submit = 15,
-                Submitted = 16,
+                Saved = 0,
+                SendBack = 4,
+                Submit = Submitted,
+                Submitted = 1,
             }
             /// <summary>Timesheet_Workflow_Mode values as the callers name them; spellings of one name are aliases.</summary>
             public enum Timesheet_Workflow_Mode
@@ -877,12 +877,12 @@ namespace Wrench_Shared
             /// <summary>TimeSheetStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeSheetStatus
             {
-                Approved = 1,
-                Recorded = 2,
-                Rejected = 3,
-                Rejected_Resubmit = 4,
-                Saved = 5,
-                Submitted = 6,
+                Approved = Status.Approved,
+                Recorded = Status.Saved,
+                Rejected = Status.Rejected,
+                Rejected_Resubmit = Status.SendBack,
+                Saved = Status.Saved,
+                Submitted = Status.Submitted,
             }
             /// <summary>TimesheetSubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimesheetSubOperations
@@ -1001,10 +1001,10 @@ namespace Wrench_Shared
         /// <summary>TimeSheetStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TimeSheetStatus
         {
-            Approved = 1,
-            Pending = 2,
+            Approved = 2,
+            Pending = 4,
             Rejected = 3,
-            Withdrawn = 4,
+            Withdrawn = 5,
         }
 
         /// <summary>TM_Status values as the callers name them; spellings of one name are aliases.</summary>
@@ -1244,8 +1244,8 @@ namespace Wrench_Shared
         /// <summary>TRLRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TRLRequestStatus
         {
-            Approved = 1,
-            Cancelled = 2,
+            Approved = 2,
+            Cancelled = 5,
             Rejected = 3,
         }
 
@@ -1312,8 +1312,8 @@ namespace Wrench_Shared
         /// <summary>TypeMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum TypeMaster
         {
-            ErrorInValidateType = 1,
-            ErrorInValidateTypeInConfigurationMaster = 2,
+            ErrorInValidateType = 3101,
+            ErrorInValidateTypeInConfigurationMaster = 3102,
             GetTypeCategory = 3,
             GetTypeMaprDetails = 4,
             GetTypeMasterDetails = 5,

@@ -1,0 +1,22 @@
+--#11@CWrenchXchange.7 ValidateXchangeEnabled: this system's id, the organisation's e-mail address and the state of Xchange on it
+SELECT SYSTEM_ID, ORG_EMAIL, WRENCH_XCHANGE_ENABLED FROM SYS_CONFIG
+--#1@CWrenchXchange.8 EnrollWrenchXchange: this system's id and the organisation's name it enrols under
+SELECT SYSTEM_ID, ORGANISATION_NAME FROM SYS_CONFIG
+--#1001@CWrenchXchange.8 EnrollWrenchXchange/GetWrenchXchangeDetails: sets the Xchange state of this system ({0}: COL = value)
+UPDATE SYS_CONFIG SET {0}
+--#2@CWrenchXchange.8 GetWrenchXchangeDetails WRENCH_XCHANGE_DETAILS: this system's Xchange settings and state
+SELECT SYSTEM_ID, ORGANISATION_NAME, ORG_EMAIL, WRENCH_XCHANGE_ENABLED FROM SYS_CONFIG
+--#4@CWrenchXchange.6 GetXchangeConfigData: this system's id and the organisation name it sends under
+SELECT SYSTEM_ID, ORGANISATION_NAME FROM SYS_CONFIG
+--#64 WRENCH_XCHANGE_DELETE_PROPERTY_MAP_BY_ID: removes a property mapping ({0} PROPERTY_MAP_ID) with its value pairs
+DELETE FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}
+--#65 WRENCH_XCHANGE_DELETE_PROPERTY_MAP_DTL_BY_ID: removes a value pair of a property mapping ({0} MAP_DTL_ID)
+DELETE FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE MAP_DTL_ID = {0}
+--#66 WRENCH_XCHANGE_UPDATE_PROPERTY_MAP_BY_ID: sets the columns given ({0}: COL = value, ...) of a property mapping or of a value pair ({1}: its PROPERTY_MAP_ID or MAP_DTL_ID; one counter numbers both)
+UPDATE WRENCH_XCHANGE_PROPERTY_MAP SET {0} WHERE coalesce(MAP_DTL_ID, PROPERTY_MAP_ID) = {1}
+--#10@CWrenchXchange.4 GetXChangeHistory WRENCH_XCHANGE_HISTORY_DETAILS: the requests this system has received, newest first, with the organisation of the sending system
+SELECT H.XCHANGE_CODE, H.SOURCE_SYSTEM_ID, O.ORIGIN_NAME, H.CREATED_ON, H.STATUS, H.REMARKS
+FROM WRENCH_XCHANGE_HISTORY H LEFT JOIN ORIGIN O ON O.SYSTEM_ID = H.SOURCE_SYSTEM_ID ORDER BY H.CREATED_ON DESC, H.XCHANGE_CODE
+--#11@CWrenchXchange.5 GetXChangeHistoryItemDetails WRENCH_XCHANGE_DETAILS: a received request ({0} XCHANGE_CODE) with the organisation of the sending system
+SELECT H.XCHANGE_CODE, H.SOURCE_SYSTEM_ID, O.ORIGIN_NAME, H.CREATED_ON, H.STATUS, H.REMARKS
+FROM WRENCH_XCHANGE_HISTORY H LEFT JOIN ORIGIN O ON O.SYSTEM_ID = H.SOURCE_SYSTEM_ID WHERE H.XCHANGE_CODE = '{0}'
