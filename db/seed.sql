@@ -236,9 +236,7 @@ INSERT INTO COUNTERS_ORDER (NEXT_ORDER_SPECIALISATION_ID, NEXT_ORDER_GROUP_ID) S
 UPDATE SERVER_MST SET SERVER_VAULT_PATH = 'vault' WHERE SERVER_ID = 1 AND SERVER_VAULT_PATH IS NULL;
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-INSERT INTO COUNTERS_CONFIG (NEXT_OTP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
 -- Projects: the operation log counter.
-INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
 -- Xchange: the counters of its ids.
 INSERT INTO COUNTERS_WRENCH_XCHANGE (NEXT_PROPERTY_MAP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_WRENCH_XCHANGE);
 -- Job 22: the counters of a project's role costs (CProjects.GetNextId reads COUNTERS_ORDER)

@@ -77,5 +77,3 @@ AND R.GROUP_ID IN ({1})
 SELECT * FROM SYS_COUNTERS
 --#1017 CSecurity.GetNextId: raises a counter ({0} the SET list: the counter plus one)
 UPDATE SYS_COUNTERS SET {0}
---#1011 UpdateBulkOperation: sets ({0} the SET list) bulk operation {1}
-UPDATE BULK_OPERATIONS SET {0} WHERE BULK_OPERATION_ID = {1}
