@@ -2455,3 +2455,10 @@ CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer 
 -- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
 ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);
+-- Job 21: when and by whom the task rules of a project were last refreshed (RefreshTaskRule, CWorkBreakdownStructure.ManageLastRefreshDate)
+ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS LAST_REFRESH_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_REFRESH_BY varchar(200);
+-- COUNTERS_CONFIG is made earlier with the OTP counters alone: the counters CUtility.GetNextId and the notifications read (seed.sql fills NEXT_NOTIFICATION_ID)
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_ID integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_PROCESS_ID integer NOT NULL DEFAULT 0;
+-- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
+ALTER TABLE COUNTERS_ORDER ADD COLUMN IF NOT EXISTS NEXT_ORDER_SPECIALISATION_ID integer NOT NULL DEFAULT 1;

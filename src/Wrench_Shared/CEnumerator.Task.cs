@@ -297,7 +297,8 @@ namespace Wrench_Shared
                 TaskFile_Modify = 51,
                 TASK_GENO_SETTING = 52,
                 TaskLevelMode = 53,
-                Update = 54,
+                // The right ValidateManageRuleCriteria checks to set the date criteria of a task's rule set: editing the task.
+                Update = EDIT,
                 UpdTaskWbs = 55,
                 VIEW = 56,
                 View = VIEW,
