@@ -224,7 +224,8 @@ namespace PelvaNix.Tests
         /// Job 22: a project's role costs and its resource loading. Two roles get a cost (ManageRoleCost), read back through
         /// GetProjectDetails; a role that does not exist is refused. Two roles are booked on the project (ManageResourceLoading,
         /// the project booking by roles), read back through GetResourceBookingComparison; a booking of a role that does not
-        /// exist is refused. The project is made by CreateProject (job 17), the roles are the test's own.
+        /// exist is refused. The first booking's hours are spread over dates (ManageResDistributionDetails) and read back through
+        /// GetResourceLoadingDetails. The project is made by CreateProject (job 17), the roles are the test's own.
         /// </summary>
         [Fact]
         public void RoleCostsAndResourceLoadingOfAProjectAreReadBack()
@@ -266,6 +267,22 @@ namespace PelvaNix.Tests
             DataSet oComparison = null;
             Succeeded(oProjects.GetResourceBookingComparison(iOrderId, "21200", ref oComparison), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oComparison.Tables["BOOKING_SUMMARY"].Rows.Cast<DataRow>().OrderBy(r => r["RESOURCE_ID"].ToString()).Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
+
+            // The hours of the first booking are spread over two dates (ManageResDistributionDetails), read back by GetResourceLoadingDetails;
+            // a date with more hours than the booking has is refused.
+            int iBookingId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_GROUP_BOOKING_ID FROM ORDER_GROUP_BOOKING WHERE ORDER_ID = {0}::int AND GROUP_ID = 21200", iOrderId.ToString()));
+            foreach (decimal dFirst in new[] { 25m, 45m })
+            {
+                DataSet oSpread = oProjects.GetSchemaManageResDistributionDetails();
+                oSpread.Tables["INPUT_MAIN"].Rows.Add(1, iBookingId);
+                oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 1, new DateTime(2026, 3, 6), dFirst, dFirst);
+                oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 2, new DateTime(2026, 3, 13), 40 - dFirst, 40 - dFirst);
+                Assert.True((oProjects.ManageResDistributionDetails(oSpread) == ReturnCode.Success) == (dFirst == 25m), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The budgeted hours of a date are more than the budgeted hours of the booking.", oBaton.Messages.Select(m => m.ToString()));
+            DataSet oSpreadDetails = null;
+            Succeeded(oProjects.GetResourceLoadingDetails(iBookingId, ref oSpreadDetails), oBaton);
+            Assert.Equal(new[] { "1 25", "2 15" }, oSpreadDetails.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
         }
 
         [Fact]

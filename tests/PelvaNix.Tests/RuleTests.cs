@@ -37,13 +37,13 @@ namespace PelvaNix.Tests
         /// A project made by CreateProject gets a rule set with two rules (ManageRuleSet), a third rule and a user group's
         /// access to it (ManageRule, ManageRuleAccess); a task of its WBS takes the rules of the set (CreateTaskRuleSet,
         /// CreateTaskRule), which the gateway's rule list reads back and ProcessTaskRules processes. A second rule set of
-        /// the same name is refused. The task row is put in place directly (tasks are job 24).
+        /// the same name is refused. The rule set gets date criteria and is copied. The task row is put in place directly (tasks are job 24).
         /// </summary>
         [Fact]
         public void RulesOfARuleSetBecomeTheRulesOfATaskAndAreListed()
         {
             CBaton oBaton = PlanningTests.SignedInAs(21100, out string sUser);
-            int iWBSId = PlanningTests.CreateProjectWithWBS(oBaton, sUser, 21101, 21100, TestSession.Unique("RUL"));
+            int iWBSId = PlanningTests.CreateProjectWithWBS(oBaton, sUser, 21101, 21100, TestSession.Unique("RUL"), CEnumerator.Project.Security.Edit);
             int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
             int iTaskId = Convert.ToInt32(TestSession.Scalar("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, TASK_LEVEL, GENO_KEY, BUDGETED_DURATION, PROGRESS_VALUE_TYPE) VALUES (21100, {0}::int, 'Design', 0, 1, 1, 21100, 10, 1) RETURNING TASK_ID", iWBSId.ToString()));
             CProjects oProjects = new CProjects(ref oBaton);
@@ -117,6 +117,31 @@ namespace PelvaNix.Tests
             Assert.True(oList.DataList.ContainsKey("WBS_TASK_RULES"), string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal(new[] { "Design approved", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
             Assert.All(oList.DataList["WBS_TASK_RULES"], r => Assert.Equal(iTaskId.ToString(), TestSession.Field(r, "TASK_ID").ToString()));
+
+            // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
+            // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule).
+            foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), ((object)21199, false) })
+            {
+                DataSet oCriteria = oProjects.GetSchemaManageRuleCriteria();
+                oCriteria.Tables["INPUT_MAIN"].Rows.Add(1, iRuleSetId, 1, 0);
+                DataRow oCriterion = oCriteria.Tables["INPUT_RULE_CRITERIA_DTL"].NewRow();
+                oCriterion["PROCESS_ID"] = 1;
+                oCriterion["RULE_ID"] = oStored.Rows[0]["RULE_ID"];
+                oCriterion["REF_TYPE"] = (int)CEnumerator.Project.RuleCriteriaRefType.Project;
+                oCriterion["REF_ID"] = oRefRule;
+                oCriterion["REF_CRITERIA_DATE_TYPE"] = (int)CEnumerator.Project.RuleCriteriaRefDateType.Planned;
+                oCriterion["CRITERIA_OPERATOR"] = "+";
+                oCriterion["DURATION"] = 5;
+                oCriteria.Tables["INPUT_RULE_CRITERIA_DTL"].Rows.Add(oCriterion);
+                Assert.True((oProjects.ManageRuleCriteria(oCriteria) == ReturnCode.Success) == bKnown, string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The reference rule of a date criterion is missing or does not exist.", oBaton.Messages.Select(m => m.ToString()));
+            DataRow oStoredCriterion = oProjects.GetOrderRuleDateCriteriaDetails(iRuleSetId).Tables["RULE_CRITERIA_DTL"].Rows.Cast<DataRow>().Single();
+            Assert.Equal("Drawings issued + 5 after " + oStored.Rows[1]["RULE_ID"], oStoredCriterion["RULE_DESCRIPTION"] + " " + oStoredCriterion["CRITERIA_OPERATOR"] + " " + Convert.ToInt32(oStoredCriterion["DURATION"]) + " after " + oStoredCriterion["REF_ID"]);
+            DataSet oCopy = oProjects.GetSchemaCopyPasteProjectRule();
+            oCopy.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, iRuleSetId, sRuleSet + " copy");
+            Assert.True(oProjects.CopyPasteProjectRule(oCopy) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(3, Convert.ToInt32(TestSession.Scalar("SELECT count(*) FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.RULE_SET_NAME = {0}", sRuleSet + " copy")));
 
             oRuleSet.Tables["ADD_RULE_WITH_RULESET"].Rows.Clear();
             oRuleSet.Tables["ADD_RULE_SET"].Rows[0]["RULE_SET_ID"] = DBNull.Value;

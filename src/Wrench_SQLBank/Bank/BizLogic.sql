@@ -485,7 +485,7 @@ DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER
 --#1004@CProjects.34 changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
 UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
 --#30037@CWorkBreakdownStructure.104 GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
-SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}
+SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
 --#11@CWorkBreakdownStructure.104 GET_PREDECESSOR_RULE_DETAIL: the rule of a task whose finish moves the forecasts of the rules after it ({0} TASK_ID, {1} RULE_ID)
 SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 --#30041@CWorkBreakdownStructure.104 GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
