@@ -746,8 +746,9 @@ namespace Wrench_Shared
                 GroupResource = 6,
                 IndividualResource = 7,
                 Managed = 8,
-                Mandays = 9,
-                Manhour = 10,
+                // TIME_BOOKING_MODE as ValidateManageResourceLoading (CWorkBreakdownStructure.89) reads it: Manhour books roles, Mandays resources.
+                Mandays = By_Resource,
+                Manhour = By_Group,
                 Resource = By_Resource,
                 Role = By_Group,
                 Specific = 13,

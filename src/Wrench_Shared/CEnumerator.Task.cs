@@ -296,7 +296,8 @@ namespace Wrench_Shared
                 START_WORKFLOW = 50,
                 TaskFile_Modify = 51,
                 TASK_GENO_SETTING = 52,
-                TaskLevelMode = 53,
+                // The right ValidateManageResourceLoading checks to book roles and resources on a task: editing the task.
+                TaskLevelMode = EDIT,
                 // The right ValidateManageRuleCriteria checks to set the date criteria of a task's rule set: editing the task.
                 Update = EDIT,
                 UpdTaskWbs = 55,

@@ -564,7 +564,8 @@ namespace Wrench_Shared
                 EventLogId = 3,
                 EventLogVerId = 4,
                 GroupActualId = 5,
-                GroupDistributionID = 6,
+                // The spread rows of task bookings (CWorkBreakdownStructure.91) take the WBS resource distribution counter.
+                GroupDistributionID = ResourceDistributionId,
                 ID_ROLE_ACTUAL = 7,
                 NOTIFICATION_GENO_ID = WBSTaskGenoNotificationId,
                 NotificationID = 9,
@@ -586,7 +587,8 @@ namespace Wrench_Shared
                 WBS_TASK_ID = WBSTask,
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
-                WTSTTaskId = 28,
+                // The key role and resource bookings of tasks share (CWorkBreakdownStructure.90): the WBS resource booking counter.
+                WTSTTaskId = ResourceBookingId,
                 TaskId = WBSTask,
                 TaskRuleId = WBSTaskRuleId,
             }
