@@ -2433,6 +2433,24 @@ ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR v
 CREATE TABLE IF NOT EXISTS NGEN_LIST_VALUE (NGEN_LIST_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, VALUE varchar(400) NOT NULL, DESCRIPTION varchar(1000),
     DEPENDENT_BLOCK_ID_1 integer, DEPENDENT_BLOCK_VALUE_1 varchar(400), DEPENDENT_BLOCK_ID_2 integer, DEPENDENT_BLOCK_VALUE_2 varchar(400), DEPENDENT_BLOCK_ID_3 integer, DEPENDENT_BLOCK_VALUE_3 varchar(400),
     DEPENDENT_BLOCK_ID_4 integer, DEPENDENT_BLOCK_VALUE_4 varchar(400), DEPENDENT_BLOCK_ID_5 integer, DEPENDENT_BLOCK_VALUE_5 varchar(400));
+-- Bulk operations and their progress (CUtility.GetBulkOperationIdentifier, UpdateBulkOperation); ids from NEXT_BULK_OPERATION_ID
+CREATE TABLE IF NOT EXISTS BULK_OPERATIONS (
+    BULK_OPERATION_ID    integer PRIMARY KEY,
+    OBJECT_TYPE          integer,
+    OPERATION_ID         integer,
+    SUB_OPERATION_ID     integer,
+    BULK_OPERATION_CODE  varchar(100),
+    LOGIN_NAME           varchar(100),
+    TOTAL_COUNT          integer,
+    PROCESS_COUNT        integer,
+    PROCESS_STATUS       integer,
+    STATUS               integer,
+    FILE_ID              integer,
+    EXT_FILE_ID          integer,
+    REMARKS              varchar(4000),
+    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
+    LAST_EDITED_ON       timestamp
+);
 -- The counters CProjects.GetNextId reads for a project's set-up rows (CONFIG_ORDER; COUNTERS_ORDER for specialisations and groups; SYS_COUNTERS for block reservations)
 ALTER TABLE CONFIG_ORDER ADD COLUMN IF NOT EXISTS NEXT_RULE_SET_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RULE_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_ORD_LCS_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_ORD_ITEM_ID integer NOT NULL DEFAULT 1,
@@ -2464,3 +2482,11 @@ CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer 
 -- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
 ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);
+-- Job 21: when and by whom the task rules of a project were last refreshed (RefreshTaskRule, CWorkBreakdownStructure.ManageLastRefreshDate)
+ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS LAST_REFRESH_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_REFRESH_BY varchar(200);
+-- COUNTERS_CONFIG is made earlier with the OTP counters alone: the counters CUtility.GetNextId and the notifications read (seed.sql fills NEXT_NOTIFICATION_ID)
+ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_ID integer NOT NULL DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_PROCESS_ID integer NOT NULL DEFAULT 0;
+-- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
+-- Job 22: the type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.89)
+ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS CONFIGURE_TYPE integer;

@@ -467,9 +467,24 @@ DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID 
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#46@CProjects.70 RULE_DATE_CRITERIA_DTL_DEL_1: the date criteria of the rules of a rule set, before they are written again ({0} RULE_SET_ID)
+DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_SET_ID = {0}
+--#45@CProjects.70 RULE_DATE_CRITERIA_DEL_1: the date criteria settings (calendar) of a rule set, before they are written again ({0} RULE_SET_ID)
+DELETE FROM ORDER_RULE_DATE_CRITERIA WHERE RULE_SET_ID = {0}
+--#44@CProjects.70 RULE_CRITERIA_DTL_SEL_1: the date criteria of the rules of a rule set with its calendar ({0} RULE_SET_ID)
+SELECT D.RULE_SET_ID, D.RULE_ID, R.RULE_DESCRIPTION, D.SL_NO, D.REF_TYPE, D.REF_ID, D.REF_CRITERIA_DATE_TYPE, D.CRITERIA_OPERATOR, D.DURATION, D.CONSTRAINT_OPERATOR,
+D.CONSTRAINT_REF_TYPE, D.CONSTRAINT_REF_ID, D.CONSTRAINT_REF_DATE_TYPE, C.CALENDAR_ID, C.IS_PLANNED_AS_FORECAST
+FROM ORDER_RULE_DATE_CRITERIA_DTL D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID LEFT JOIN ORDER_RULE_DATE_CRITERIA C ON C.RULE_SET_ID = D.RULE_SET_ID
+WHERE D.RULE_SET_ID = {0} ORDER BY D.SL_NO, D.RULE_ID
 --#18@CProjects.34 how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
 --#2028@CProjects.34 drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
 DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER_GROUP_ID = {2}
 --#1004@CProjects.34 changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
 UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
+--#30037@CWorkBreakdownStructure.104 GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
+SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
+--#11@CWorkBreakdownStructure.104 GET_PREDECESSOR_RULE_DETAIL: the rule of a task whose finish moves the forecasts of the rules after it ({0} TASK_ID, {1} RULE_ID)
+SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
+--#30041@CWorkBreakdownStructure.104 GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
+SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
