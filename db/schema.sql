@@ -1788,3 +1788,8 @@ CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer 
 -- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
 ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);
+-- Xchange receipts: the objects a received request was taken in as (UpdateXChangeReceiptDetails, GetXChangeReceiptDetails)
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200),
+    SOURCE_OBJECT_ID integer, SOURCE_OBJECT_TYPE integer, SOURCE_OBJECT_REV_NO integer, SOURCE_OBJECT_VER_NO integer, SOURCE_OBJECT_INT_REV_NO integer,
+    SOURCE_OBJECT_REV_NO_VALUE varchar(100), DESTINATION_OBJECT_ID integer, DESTINATION_OBJECT_TYPE integer, DESTINATION_OBJECT_REV_NO integer,
+    DESTINATION_OBJECT_VER_NO integer, DESTINATION_OBJECT_INT_REV_NO integer, CREATED_BY integer, CREATED_ON timestamp);

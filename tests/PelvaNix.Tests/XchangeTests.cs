@@ -109,8 +109,21 @@ namespace PelvaNix.Tests
             DataRequest oByCode = new DataRequest();
             oByCode.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode });
             Assert.Equal("Imported", Field(oXchange.FetchXChangeInbox(oByCode).DataList["XchangeInfo"].Single(), "StatusDesc").ToString());
-            Assert.NotEqual(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChange(null));
-            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not complete"));
+
+            // The request is taken in as a document: the receipt links it, and a link to no document is refused.
+            Query("INSERT INTO DOC_INFO (IDOC_ID) VALUES (17103) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            XchangeObjectLink oLink = new XchangeObjectLink { XCHANGE_CODE = sCode, SOURCE_OBJECT_ID = 5, SOURCE_OBJECT_TYPE = 300, SOURCE_OBJECT_REV_NO_VALUE = "A",
+                DESTINATION_OBJECT_ID = 17103, DESTINATION_OBJECT_TYPE = (int)CEnumerator.Objects.DOCUMENT };
+            oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { oLink });
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            DataRequest oReceipts = new DataRequest();
+            oReceipts.filterCriteria.Add(new FilterCriteria { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String });
+            DataResponse oLinks = oXchange.GetXChangeReceiptDetails(oReceipts);
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("17103", Field(oLinks.DataList["WRENCH_XCHANGE_OBJECT_LINK"].Single(), "DESTINATION_OBJECT_ID").ToString());
+            oLink.DESTINATION_OBJECT_ID = -17103;
+            oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { oLink });
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("does not exist"));
         }
     }
 }
