@@ -125,5 +125,24 @@ namespace PelvaNix.Tests
             oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { oLink });
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("does not exist"));
         }
+        [Fact]
+        public void RegisteredCustomApiRunsItsMethodAndAnUnknownCodeIsRefused()
+        {
+            Query("INSERT INTO WEI_CONFIG (WEI_CONFIG_ID, WEI_SRV_CLASS_NAME, WEI_SRV_METHOD_NAME, WEI_SRV_MODULE_ID) VALUES (17104, 'CWrenchXchange', 'GetXChangeHistory', 0) RETURNING WEI_CONFIG_ID");
+            Query("INSERT INTO WEI_REGISTRATION (REGISTRATION_ID, WEI_CONFIG_ID, LOGIN_NAME) VALUES (17104, 17104, 'ADMIN') RETURNING REGISTRATION_ID");
+            string sToken = Open(17104);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CUtility oUtility = new CUtility(ref oBaton);
+            string sCode = new Wrench_Utilities.CCryptography(ref oBaton).EncryptString("ADMIN:17104");
+
+            DataResponse oRan = oUtility.InvokeCustomAPI(new CustomAPI { REGISTRATION_CODE = sCode, TOKEN = sToken });
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Assert.True(oRan.DataList.ContainsKey("WRENCH_XCHANGE_HISTORY_DETAILS"));
+
+            oUtility.InvokeCustomAPI(new CustomAPI { REGISTRATION_CODE = new Wrench_Utilities.CCryptography(ref oBaton).EncryptString("ADMIN:17199"), TOKEN = sToken });
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not active"));
+        }
     }
 }
