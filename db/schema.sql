@@ -1797,3 +1797,8 @@ CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID in
 -- registrations (by id, inside the registration code) that may call it while active
 CREATE TABLE IF NOT EXISTS WEI_CONFIG (WEI_CONFIG_ID integer PRIMARY KEY, WEI_SRV_CLASS_NAME varchar(200), WEI_SRV_METHOD_NAME varchar(200), WEI_SRV_MODULE_ID integer);
 CREATE TABLE IF NOT EXISTS WEI_REGISTRATION (REGISTRATION_ID integer PRIMARY KEY, WEI_CONFIG_ID integer NOT NULL, LOGIN_NAME varchar(100), IS_ACTIVE integer NOT NULL DEFAULT 1);
+-- Xchange outbox: the requests this system sent (CreateXchangeRequest writes them; GetXChangeOutbox reads them), the systems each
+-- went to with their answer (STATUS 0: none yet) and the files sent with it
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_INFO (XCHANGE_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200), OBJECT_ID integer, OBJECT_TYPE integer, CREATED_ON timestamp, CREATED_BY integer);
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_SYSTEMS (XCHANGE_ID integer NOT NULL, SYSTEM_ID varchar(100), STATUS integer, XCHANGED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_FILE_INFO (XCHANGE_ID integer NOT NULL, FILE_ID integer, FILE_TYPE integer, STATUS integer, FILE_NAME varchar(1000), FILE_URL varchar(4000));

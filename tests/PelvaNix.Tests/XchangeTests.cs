@@ -98,6 +98,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Partner 17103", Field(oReceived, "OrganizationName").ToString());
             Assert.Equal("Import Pending", Field(oReceived, "StatusDesc").ToString());
 
+            Assert.True(oXchange.GetXChangeOutbox(new DataRequest()).DataList.ContainsKey("WRENCH_XCHANGE_DETAILS"), string.Join(" | ", oBaton.Messages));
             DataResponse oHistory = oXchange.GetXChangeHistory(new DataRequest());
             List<BaseDataType> oSeen = oHistory.DataList["WRENCH_XCHANGE_HISTORY_DETAILS"].Single(r => Field(r, "XCHANGE_CODE").ToString() == sCode);
             Assert.Equal("Partner 17103", Field(oSeen, "ORIGIN_NAME").ToString());
