@@ -20,3 +20,7 @@ SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
 SELECT {0} AS GENO_KEY WHERE false
 --#3@CGenealogy.3 DELETE_CONTRACT_GENO_MAPPING: the contracts mapped to a process genealogy level ({0}); this installation keeps none, so none are found to remove
 SELECT {0} AS GENO_KEY WHERE false
+--#30076 GET_GENO_USERS: the users (LOGIN_NAME) that hold rights on a genealogy level ({0} GENO_KEY; {1} its object type), which a new level under it takes over
+SELECT DISTINCT LOGIN_NAME FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0} AND LOGIN_NAME IS NOT NULL
+--#1@CGenealogy.2 GET_GENO_GROUPS: the user groups (USER_GROUP_ID) that hold rights on a genealogy level ({0} GENO_KEY; {1} its object type), which a new level under it takes over
+SELECT DISTINCT GROUP_ID AS USER_GROUP_ID FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0} AND GROUP_ID IS NOT NULL
