@@ -533,7 +533,8 @@ namespace Wrench_Shared
             Master = 9,
             MODULE = 10,
             Module = MODULE,
-            NC_SHELL_GENO_SECURITY = 11,
+            /// <summary>The genealogy level as GetSchemaGetSecurityDetails/GetSecurityDetails name it (their callers pass GENEALOGY).</summary>
+            NC_SHELL_GENO_SECURITY = GENEALOGY,
             NC_SHELL_MASTER_SECURITY = 12,
             NC_SHELL_MODULE_SECURITY = 13,
             NC_SHELL_SECURITY = 14,
