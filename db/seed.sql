@@ -63,6 +63,12 @@ INSERT INTO TIMESHEET_COUNTERS (NEXT_TIMESHEET_ID) SELECT 0 WHERE NOT EXISTS (SE
 INSERT INTO CONFIG_WBS (WBS_LEVEL_DISPLAY_STYLE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WBS);
 -- Documents: the counters of CONFIG_DOC (one row).
 INSERT INTO CONFIG_DOC (NEXT_DOC_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_DOC);
+INSERT INTO COUNTERS_CONFIG (NEXT_OTP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
+-- The control setting a user's profile saves with it (CMaster.ManageUserProfile): the password of the user's external mail account
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
+(336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
+-- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
+UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
 INSERT INTO COUNTERS_PERSONAL_FOLDER (NEXT_FOLDER_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_PERSONAL_FOLDER);
 INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_PART);
 INSERT INTO CONFIG_CR (IS_CR_REQ_PART) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_CR);
@@ -171,10 +177,67 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
     (158, 'USER_ACCESS_VIEW_DOC', 'User access view doc'), (159, 'USR_ACCESS', 'Usr access'),
     (160, 'USR_ACCESS_PART', 'Usr access part'), (161, 'VIEW_CST', 'View cst'), (162, 'VIEW_TENDER', 'View tender')
 ON CONFLICT DO NOTHING;
+INSERT INTO COUNTERS_DEFECT (NEXT_DEFECT_CATEGORY_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_DEFECT);
+-- The origin types (DOC_ORG_MSTR): internal, vendor, approver and customer, as CMaster's origin checks number them.
+INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR) SELECT * FROM (VALUES (0, 'INT', 'Internal'), (1, 'VEN', 'Vendor'), (2, 'APP', 'Approver'), (3, 'CUS', 'Customer')) T
+    WHERE NOT EXISTS (SELECT 1 FROM DOC_ORG_MSTR);
+-- The origin master (Masters.DOC_ORIGIN, Maxkeytype.Origin: master 1) keeps the counter of origin ids (CMaster.GetNextId).
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 1, 'Origins', 'ORIGIN' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 1);
+-- The standard results of a checklist check.
+INSERT INTO CHECKLIST_CHECK_RESULT_MASTER (CHECK_RESULT_ID, CHECK_RESULT_CODE, CHECK_RESULT_DESC)
+    SELECT * FROM (VALUES (1, 'PASS', 'Passed'), (2, 'FAIL', 'Failed'), (3, 'NA', 'Not applicable')) T WHERE NOT EXISTS (SELECT 1 FROM CHECKLIST_CHECK_RESULT_MASTER);
+-- The RFI-type master (master 120) of the master engine (CMaster.CreateRFIType/UpdateRFIType/RemoveRFIType).
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 120, 'RFI types', 'RFI_TYPE_MASTER' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 120);
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO)
+    SELECT * FROM (VALUES
+    (12001, 120, 'RFI_TYPE_ID', 'RFI type id', 2, 1, 0, 0, NULL, NULL, 1),
+    (12002, 120, 'RFI_TYPE', 'RFI type', 2, 0, 1, 1, NULL, NULL, 2),
+    (12003, 120, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 3),
+    (12004, 120, 'RFI_CATEGORY', 'Category', 2, 0, 0, 0, NULL, NULL, 4),
+    (12005, 120, 'AGEING_DAYS_HIGH', 'Ageing days (high)', 2, 0, 0, 0, NULL, NULL, 5),
+    (12006, 120, 'AGEING_DAYS_MEDIUM', 'Ageing days (medium)', 2, 0, 0, 0, NULL, NULL, 6),
+    (12007, 120, 'AGEING_DAYS_LOW', 'Ageing days (low)', 2, 0, 0, 0, NULL, NULL, 7),
+    (12008, 120, 'CREATED_BY', 'Created by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 1, 8),
+    (12009, 120, 'CREATED_ON', 'Created on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 1, 9),
+    (12010, 120, 'LAST_EDITED_BY', 'Last edited by', 1, 0, 0, 0, '_#WRENCH_TAG_START#_LOGIN_NAME_#WRENCH_TAG_END#_', 3, 10),
+    (12011, 120, 'LAST_EDITED_ON', 'Last edited on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 3, 11)) T
+    WHERE NOT EXISTS (SELECT 1 FROM MASTER_DTL WHERE MASTER_ID = 120);
+
+-- Job 12: the file types a template file may have, and the project fields a template can map (object 2, the main order, as
+-- CUtility.GetTemplateMappingData reads them).
+INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_EXTETION) VALUES ('doc'), ('docx'), ('xls'), ('xlsx'), ('pdf'), ('htm'), ('html'), ('txt'), ('rtf')
+ON CONFLICT DO NOTHING;
+INSERT INTO PROPERTY_MASTER (PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, DATA_TYPE) VALUES
+    (1, 1, 2, 'ORDER_NO', 'Project number', 1), (2, 1, 2, 'ORDER_DESCRIPTION', 'Project description', 1),
+    (3, 1, 2, 'CUSTOMER', 'Customer', 1), (4, 1, 2, 'PROJECT_MANAGER', 'Project manager', 1),
+    (5, 1, 2, 'START_DATE', 'Start date', 3), (6, 1, 2, 'END_DATE', 'End date', 3)
+ON CONFLICT DO NOTHING;
+
+-- Job 13: the system workflow 1 and its team 1 that hold the un-guided workflow stages, with their start stage 1.
+INSERT INTO WF_MST (WF_ID, WF_NAME, SERVER_ID, NEXT_OBJ_ID, STATUS, LAST_EDITED_BY) VALUES (1, 'Un-guided workflow', 1, 2, 1, 'SYSTEM') ON CONFLICT DO NOTHING;
+INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
+    VALUES (1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0) ON CONFLICT DO NOTHING;
+INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
+INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
+    SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
 -- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
 -- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
-INSERT INTO COUNTERS_CONFIG (NEXT_OTP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
+-- Mail-template placeholders of users (object type 663, CEnumerator.Objects.Users) that CUtility.MessageInterpreter fills.
+INSERT INTO MAIL_MAP_FIELDS (FIELD_ID, OBJECT_TYPE, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH)
+SELECT V.* FROM (VALUES (66301, 663, 'LOGIN_NAME', 'Login Name', 'Login Name'), (66302, 663, 'USER_NAME', 'User Name', 'User Name'),
+    (66303, 663, 'EMAIL_ADDRESS', 'Email Address', 'Email Address')) AS V
+WHERE NOT EXISTS (SELECT 1 FROM MAIL_MAP_FIELDS WHERE FIELD_ID = 66301);
+INSERT INTO COUNTERS_CONFIG (NEXT_NOTIFICATION_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CONFIG);
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
+-- Projects: the counters of specialisations and groups.
+INSERT INTO COUNTERS_ORDER (NEXT_ORDER_SPECIALISATION_ID, NEXT_ORDER_GROUP_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_ORDER);
+-- Documents: the vault of this server, a folder under the host's FileManagerRoot (a relative path is taken under it).
+UPDATE SERVER_MST SET SERVER_VAULT_PATH = 'vault' WHERE SERVER_ID = 1 AND SERVER_VAULT_PATH IS NULL;
+-- This server's URL (WrenchENTService.asmx; its FileManager.asmx and Document.asmx beside it): on this machine the
+-- stand-ins of stubs/StandIns answer there, as at the settings SatelliteFileServerUrl and SatelliteDocumentServerUrl.
+-- Projects: the operation log counter.
 -- Xchange: the counters of its ids.
 INSERT INTO COUNTERS_WRENCH_XCHANGE (NEXT_PROPERTY_MAP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_WRENCH_XCHANGE);
+-- Job 22: the counters of a project's role costs (CProjects.GetNextId reads COUNTERS_ORDER)
+INSERT INTO COUNTERS_ORDER (NEXT_ORDER_GROUP_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_ORDER);

@@ -1306,7 +1306,8 @@ namespace Wrench_Shared
             public enum TaskRuleType
             {
                 Default = 1,
-                Rule = 2,
+                // RULE_TYPE 0: a task rule taken from a rule of a rule set (CEnumerator.TaskRuleType.Rule).
+                Rule = 0,
             }
             /// <summary>TaskRuleUpdateOptions values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskRuleUpdateOptions
@@ -1680,9 +1681,9 @@ namespace Wrench_Shared
             DateTime = 3,
             Industry = 4,
             MultiSelect = 5,
-            pCharacteristic = 6,
-            PROPERTY_ELEMENT_TEXT = 7,
-            PROPERTY_PICK_LIST = 8,
+            pCharacteristic = PROPERTY_PICK_LIST,
+            PROPERTY_ELEMENT_TEXT = 0,
+            PROPERTY_PICK_LIST = 1,
             Select = 9,
             Standard = 10,
         }
