@@ -291,9 +291,6 @@ SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
 DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET_DTL WHERE PROPERTY_SET_ID = {0}
 --#2016 RemovePropertySet: property set {0}
 DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_ID = {0}
---#273@CUtility.53 ValidateGenerateOTP: how many one-time passwords were handed out (CNT) in the last hour by a channel ({0}) to an address ({1}) for a kind of object ({2})
-SELECT count(*) AS CNT FROM WRENCH_OTP_DTL D JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
-WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
 --#2091@CProjects.18 the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
 DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0}))
 --#2090@CProjects.18 the custom-property details of rules that are removed ({0} RULE_ID list)
