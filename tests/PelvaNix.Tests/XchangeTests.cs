@@ -11,15 +11,21 @@ namespace PelvaNix.Tests
     /// <summary>Job 69: this system enrols in Xchange with the one-time password mailed to its organisation.</summary>
     public class XchangeTests
     {
+        /// <summary>A baton signed in with the token, as a gateway would sign it in before the business call.</summary>
+        private static CBaton Session(string sToken)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            return oBaton;
+        }
         [Fact]
         public void SystemEnrolsWithItsOneTimePasswordAndReadsItsStateBack()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             Query("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 0 RETURNING SYSTEM_ID");
             string sToken = Open(17101);
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CBaton oBaton = Session(sToken);
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
 
             Assert.True(oXchange.GetEnrollWrenchXchangeOTP() == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -37,9 +43,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void PropertyMappingIsAddedChangedAndRemoved()
         {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17102), ref bIdle));
+            CBaton oBaton = Session(Open(17102));
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
             WrenchXchangePropertyMapping oMap = new WrenchXchangePropertyMapping
             {
@@ -80,9 +84,7 @@ namespace PelvaNix.Tests
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             string sSystem = Scalar("SELECT SYSTEM_ID FROM SYS_CONFIG").ToString(), sCode = "300-" + Unique("T").Replace(" ", "") + "-17103";
             Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (17103, 'Partner 17103', '17103') RETURNING ORIGIN_ID");
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17103), ref bIdle));
+            CBaton oBaton = Session(Open(17103));
             // The partner system sends a request to this one through the exchange service.
             ProcessResponse oSent = new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeInfoRequest, ProcessResponse>("Xchange/CreateXchangeRequest", new XchangeInfoRequest
             {
@@ -132,9 +134,7 @@ namespace PelvaNix.Tests
             Query("INSERT INTO WEI_CONFIG (WEI_CONFIG_ID, WEI_SRV_CLASS_NAME, WEI_SRV_METHOD_NAME, WEI_SRV_MODULE_ID) VALUES (17104, 'CWrenchXchange', 'GetXChangeHistory', 0) RETURNING WEI_CONFIG_ID");
             Query("INSERT INTO WEI_REGISTRATION (REGISTRATION_ID, WEI_CONFIG_ID, LOGIN_NAME) VALUES (17104, 17104, 'ADMIN') RETURNING REGISTRATION_ID");
             string sToken = Open(17104);
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CBaton oBaton = Session(sToken);
             CUtility oUtility = new CUtility(ref oBaton);
             string sCode = new Wrench_Utilities.CCryptography(ref oBaton).EncryptString("ADMIN:17104");
 
