@@ -102,5 +102,32 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
             Assert.Empty(TestSession.Query("SELECT GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}", oLevel.GENO_KEY.ToString()).Rows);
         }
+        [Fact]
+        public void LevelsAreMovedUnderAnotherLevelButNotUnderThemselves()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(17201, out oBaton);
+            AddRoot(172011);
+            AddRoot(172012);
+            Genealogy oFirst = new Genealogy { PARENT_GENO_KEY = 172011, LEVEL_CODE = "m1", LEVEL_DESCRIPTION = "Moved 1" };
+            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = 172011, LEVEL_CODE = "m2", LEVEL_DESCRIPTION = "Moved 2" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFirst, false));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
+
+            GenealogyCopy oMove = new GenealogyCopy { GENO_KEYS = new List<int> { oFirst.GENO_KEY.Value, oSecond.GENO_KEY.Value }, PARENT_GENO_KEY = 172012, DELETE_SOURCE = 1 };
+            Assert.True(oGenealogy.CopyGenealogy(oMove) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            foreach (Genealogy oMoved in new[] { oFirst, oSecond })
+            {
+                DataRequest oDetails = new DataRequest();
+                oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oMoved.GENO_KEY.Value });
+                DataResponse oRead = new DataResponse();
+                Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+                Assert.Equal("172012", oRead.DataList["GENEALOGY_DETAILS"].Single().Single(x => x.FieldName == "PARENT_GENO_KEY").Value.ToString());
+            }
+
+            oMove = new GenealogyCopy { GENO_KEYS = new List<int> { oFirst.GENO_KEY.Value }, PARENT_GENO_KEY = oFirst.GENO_KEY.Value, DELETE_SOURCE = 1 };
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.CopyGenealogy(oMove));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("under itself"));
+        }
     }
 }
