@@ -174,3 +174,7 @@ INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VA
 ON CONFLICT DO NOTHING;
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
+-- What an opened document link gives for each of its files (object type 0, documents)
+INSERT INTO LINK_CONFIG_FIELDS (OBJECT_TYPE, FIELD_NAME, DESCRIPTION, DISPLAY_ORDER) VALUES
+    (0, 'IDOC_ID', 'Document id', 1), (0, 'FILE_ID', 'File id', 2), (0, 'DOC_NO', 'Document number', 3), (0, 'DOC_DESCRIPTION', 'Title', 4),
+    (0, 'FILE_NAME', 'File name', 5), (0, 'INT_REV_NO', 'Revision', 6), (0, 'VERSION_NO', 'Version', 7) ON CONFLICT DO NOTHING;

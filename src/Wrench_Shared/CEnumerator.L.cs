@@ -146,7 +146,7 @@ namespace Wrench_Shared
             public enum LinkProperties
             {
                 ACCESS_DETAILS = 1,
-                BasicDetails = 2,
+                BasicDetails = LINK_DETAILS,
                 DIST_OPTIONS = 3,
                 LINK_DETAILS = 4,
                 LINK_OBJECTS = 5,

@@ -148,6 +148,34 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void LinkIsOpenedWithItsFilesAndALinkWithAPasswordAsksForTheRecipient()
+        {
+            CUtility oUtility = SignedIn(15702, out CBaton oBaton);
+            System.Func<int, int, int> fnLink = (iDocument, iOtp) =>
+            {
+                DataSet oInput = DocumentLinkInput(oUtility, new[] { iDocument }, iOtp, iOtp);
+                Assert.Equal(ReturnCode.Success, oUtility.ManageLink(Link.Operations.CREATE_LINK, ref oInput));
+                return (int)oInput.Tables["INPUT_MAIN"].Rows[0]["LINK_ID"];
+            };
+            System.Func<int, DataSet> fnOpen = iLink =>
+            {
+                DataSet oOpen = null;
+                Assert.Equal(ReturnCode.Success, oUtility.GetInputSchemaManageLink(Link.Operations.ACCESS_LINK, ref oOpen));
+                oOpen.Tables["INPUT_MAIN"].Rows.Add("1", iLink.ToString(), null, null);
+                return oOpen;
+            };
+            int iLink = fnLink(1570201, 0);
+            DataSet oAccess = fnOpen(iLink);
+            Assert.True(oUtility.ManageLink(Link.Operations.ACCESS_LINK, ref oAccess) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(1570301, System.Convert.ToInt32(oAccess.Tables["LINK_ATTACHMENT_DETAILS"].Rows.Cast<DataRow>().Single()["FILE_ID"]));
+            Assert.Equal("ADMIN", TestSession.Scalar("SELECT LOGIN_NAME FROM LINK_ACCESS_DTLS WHERE LINK_ID = {0}", iLink.ToString()));
+
+            oAccess = fnOpen(fnLink(1570202, 1));
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageLink(Link.Operations.ACCESS_LINK, ref oAccess));
+            Assert.Contains(oBaton.Messages, m => m.ToString().StartsWith("Give the e-mail address the one-time password"));
+        }
+
+        [Fact]
         public void DocumentGetsAWebLinkAndAQRCodeThatIsReadBack()
         {
             CUtility oUtility = SignedIn(15701, out CBaton oBaton);
