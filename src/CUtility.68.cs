@@ -74,10 +74,10 @@ namespace PelvaNix
 				loDB = new CDBManager(ref moBaton);
 				CTools loTools = new CTools(ref moBaton);
 
-				// Only ValidationInputError stops the update. A warning lets the update proceed
+				// A refusal (ValidationInputError, or NotDefined as ValidateUpdateLink gives it) stops the update. A warning lets the update proceed
 				// and is passed back at 501.
 				leRetValidInput = ValidateUpdateLink(roDsInput, ref loDsValidData);
-				if (leRetValidInput == CEnumerator.ReturnCode.ValidationInputError)
+				if (leRetValidInput == CEnumerator.ReturnCode.ValidationInputError || leRetValidInput == CEnumerator.ReturnCode.NotDefined)
 				{
 					return leRet;
 				}

@@ -145,6 +145,20 @@ namespace PelvaNix.Tests
             Assert.Equal(1, TestSession.Query("SELECT LINK_ID FROM LINK_HDR WHERE LINK_ID IN ({0}, {1})", aiLinks[0].ToString(), aiLinks[1].ToString()).Rows.Count);
             Assert.NotEqual(ReturnCode.Success, oUtility.ManageLink(Link.Operations.REMOVE_LINK, ref oRemove));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The link does not exist.");
+
+            System.Func<int, DataSet> fnUpdate = iLink =>
+            {
+                DataSet oUpdate = null;
+                Assert.Equal(ReturnCode.Success, oUtility.GetInputSchemaManageLink(Link.Operations.UPDATE_LINK, ref oUpdate));
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iLink, new System.DateTime(2098, 6, 30), null, null, null, 1);
+                return oUpdate;
+            };
+            DataSet oChange = fnUpdate(aiLinks[1]);
+            Assert.True(oUtility.ManageLink(Link.Operations.UPDATE_LINK, ref oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(1, System.Convert.ToInt32(TestSession.Scalar("SELECT DIRECT_DOWNLOAD FROM LINK_HDR WHERE LINK_ID = {0} AND EXPIRES_ON < '2099-01-01'", aiLinks[1].ToString())));
+            oChange = fnUpdate(aiLinks[0]);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageLink(Link.Operations.UPDATE_LINK, ref oChange));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The link no longer exists.");
         }
 
         [Fact]

@@ -50,3 +50,6 @@ UPDATE CUSTOM_UI_VIEW_PROPERTY_SET SET ACTIVE_PROPERTY_SET = 0 WHERE CUST_UI_VIE
 SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
 SELECT COUNT(*) AS "COUNT" FROM CALENDAR_MASTER WHERE CALENDAR_ID IN ({0})
+--#1@CUtility.67 ValidateUpdateLink: the files of documents {1} a link gives ({0} distribution options, {2} "=": the files given, "<>": the others); main files only, as LINK #146
+SELECT * FROM (SELECT D.IDOC_ID AS OBJECT_ID, D.DOC_NO AS OBJECT_DESC, D.IDOC_ID AS LINK_OBJECT_ID, D.INT_REV_NO AS LINK_OBJECT_INT_REV_NO, D.FILE_ID, 24 AS ASSOCIATION_TYPE, D.DOC_TYPE
+FROM DOC_INFO D WHERE D.IDOC_ID IN ({1}) AND D.FILE_ID IS NOT NULL) LINK_FILES WHERE '{2}' = '='
