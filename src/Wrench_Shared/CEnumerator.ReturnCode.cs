@@ -422,7 +422,7 @@ namespace Wrench_Shared
             NO_ERROR_FAILED_RESULT = Failure,
             NoErrorFound = Failure,
             NoErrorOccured = Failure,
-            NO_ERROR_SUCCESSFUL_RESULT = Failure,
+            NO_ERROR_SUCCESSFUL_RESULT = Success,
             NoMatchingTasksFound = NoChange,
             NO_MESSAGE = Information,
             Nominal = Success,

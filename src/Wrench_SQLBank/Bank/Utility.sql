@@ -77,3 +77,9 @@ LEFT JOIN GENEALOGY G ON G.GENO_KEY = L.GENO_KEY WHERE D.CUST_UI_VIEW_ID = {0} A
 DELETE FROM CUSTOM_UI_VIEW_DTL WHERE CUST_UI_VIEW_ID = {0} AND PROPERTY_ID = {1} AND PROPERTY_TYPE = {2}
 --#20257 UpdateCustomUIView: sets ({0} the SET list) custom view {1}
 UPDATE CUSTOM_UI_VIEW_HEADER SET {0} WHERE CUST_UI_VIEW_ID = {1}
+--#202 ValidateCustomUIViewOrderLink: the projects {0} (ids, comma separated) that exist
+SELECT ORDER_ID FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
+--#1020 CustomUIMakeDefault: no custom view linked to genealogy node {0} is its default any more
+UPDATE CUSTOM_UI_VIEW_LINK SET IS_DEFAULT = 0 WHERE GENO_KEY = {0}
+--#1021 CustomUIMakeDefault: custom view {1} is the default view of genealogy node {0}
+UPDATE CUSTOM_UI_VIEW_LINK SET IS_DEFAULT = 1 WHERE GENO_KEY = {0} AND CUST_UI_VIEW_ID = {1}
