@@ -121,6 +121,48 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void CustomViewIsLinkedToANodeGivenAPropertySetAndMadeItsDefault()
+        {
+            SignedIn(15603, out CBaton oBaton);
+            CUtility oUtility = new CUtility(ref oBaton);
+            string sName = Unique("Custom view");
+            Query("INSERT INTO UI_MASTER (UI_ID, UI_DESCRIPTION, UI_TYPE, OBJECT_TYPE, UI_CATEGORY, SYSTEM_UI_ID, UI_ACCESSIBILITY, STATUS) VALUES (6, 'Master data', 2, 490, 1, 6, 1, 1) ON CONFLICT DO NOTHING RETURNING UI_ID");
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (1560300, 490, 1, 'VIEWS', 'Views', 'Views') RETURNING GENO_KEY");
+            Query("INSERT INTO PROPERTY_MASTER (PROPERTY_ID, OBJECT_TYPE, DISPLAY_FIELD_NAME, MANDATORY) VALUES (1560301, 490, 'Title', 0) RETURNING PROPERTY_ID");
+            DataSet oGroup = oUtility.GetSchemaCreatePropertyGroup();
+            oGroup.Tables["INPUT_MAIN"].Rows.Add(1, sName, 490);
+            Assert.Equal(ReturnCode.Success, oUtility.CreatePropertyGroup(oGroup));
+            int iGroup = Convert.ToInt32(Scalar("SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE PROPERTY_GROUP_NAME = {0}", sName));
+            Func<CEnumerator.Utilities.CustomUIViewOperation, DataSet> fnInput = e =>
+            {
+                DataSet oInput = null;
+                Assert.Equal(ReturnCode.Success, oUtility.GetInputSchemaManageCustomUIView(e, ref oInput));
+                return oInput;
+            };
+
+            DataSet oView = fnInput(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW);
+            oView.Tables["INPUT_MAIN"].Rows.Add(1, sName, 6, 1560300);
+            oView.Tables["INPUT_PROPERTY_DTL"].Rows.Add(1, 1560301, "Title", 0, 0, iGroup, 1);
+            Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW, ref oView) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            int iView = Convert.ToInt32(Scalar("SELECT CUST_UI_VIEW_ID FROM CUSTOM_UI_VIEW_HEADER WHERE CUST_UI_VIEW_NAME = {0}", sName));
+            DataSet oTwice = fnInput(CEnumerator.Utilities.CustomUIViewOperation.UPD_CUST_VIEW);
+            oTwice.Tables["INPUT_MAIN"].Rows.Add(1, iView, null);
+            oTwice.Tables["INPUT_ADD_PROPERTY_DTL"].Rows.Add(1, 1560301, "Title", 0, 0, iGroup, 2);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.UPD_CUST_VIEW, ref oTwice));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The view already shows the property Title.");
+
+            DataSet oSet = fnInput(CEnumerator.Utilities.CustomUIViewOperation.ADD_PROPERTY_SET);
+            oSet.Tables["INPUT_MAIN"].Rows.Add(1, sName, iView, 1560300, 1);
+            oSet.Tables["ADD_PROPERTY_DTL"].Rows.Add(1, 1560301, "Hello", 0, null);
+            Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.ADD_PROPERTY_SET, ref oSet) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Hello", Scalar("SELECT D.PROPERTY_VALUE FROM CUSTOM_UI_VIEW_PROPERTY_SET S JOIN CUSTOM_UI_VIEW_PROPERTY_SET_DTL D ON D.PROPERTY_SET_ID = S.PROPERTY_SET_ID WHERE S.PROPERTY_SET_NAME = {0}", sName));
+            DataSet oDefault = fnInput(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW);
+            oDefault.Tables["INPUT_MAIN"].Rows.Add(1, 1560300, iView);
+            Assert.Equal(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, ref oDefault));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM CUSTOM_UI_VIEW_LINK WHERE GENO_KEY = 1560300 AND CUST_UI_VIEW_ID = {0}", iView.ToString())));
+        }
+
+        [Fact]
         public void SavedViewsAreMadeRenamedAndDeleted()
         {
             CUICustomization oSession = SignedIn(15601, out CBaton oBaton);
