@@ -160,14 +160,14 @@ namespace Wrench_Shared
             invalidPartStatus = 28,
             invalidbomStatus = 29,
         }
-        /// <summary>PSTable: the names the callers read (CMasterMngr.cs).</summary>
-        public enum PSTable
+        /// <summary>PSTable: the tables of an activity as CMaster.UpdateActivityMaster and GetMasterOldData name them, read by CMasterMngr.cs with ToString().</summary>
+        public static class PSTable
         {
-            ACTIVITY_MASTER = 1,
-            TSHT_ACTIVITY_DETAILS = 2,
-            TSHT_ACTIVITY_DISCIPLINE = 3,
-            TSHT_ACTIVITY_ORDER_TYPE = 4,
-            TSHT_ACTIVITY_WORKFLOW = 5,
+            public const string ACTIVITY_MASTER = "TSHT_ACTIVITY_MASTER";
+            public const string TSHT_ACTIVITY_DETAILS = "TSHT_ACTIVITY_DETAILS";
+            public const string TSHT_ACTIVITY_DISCIPLINE = "TSHT_ACTIVITY_DISCIPLINE";
+            public const string TSHT_ACTIVITY_ORDER_TYPE = "TSHT_ACTIVITY_ORDER_TYPE";
+            public const string TSHT_ACTIVITY_WORKFLOW = "TSHT_ACTIVITY_WORKFLOW";
         }
         /// <summary>WorkflowMailSubOperation: the names the callers read (CMail.21.cs).</summary>
         public enum WorkflowMailSubOperation
@@ -288,8 +288,8 @@ namespace Wrench_Shared
         public enum MasterOpsCode
         {
             Insert = 1,
-            Remove = 2,
-            Update = 3,
+            Remove = 3,
+            Update = 2,
         }
         /// <summary>PMSQLs: the names the callers read (CProjects.16.cs).</summary>
         public enum PMSQLs
@@ -339,11 +339,11 @@ namespace Wrench_Shared
         /// <summary>UserRecordStatus: the names the callers read (CTimeSheet.3.cs).</summary>
         public enum UserRecordStatus
         {
-            ApprovalRejected = 1,
-            Approved = 2,
-            Invoiced = 3,
-            New = 4,
-            Rejected = 5,
+            ApprovalRejected = TimeSheet.Status.SendBack,
+            Approved = TimeSheet.Status.Approved,
+            Invoiced = 7,
+            New = TimeSheet.Status.Submitted,
+            Rejected = TimeSheet.Status.Rejected,
         }
         /// <summary>MessageFlags: the names the callers read (CWorkBreakdownStructure.97.cs).</summary>
         public enum MessageFlags

@@ -169,8 +169,9 @@ namespace Wrench_Shared
             /// <summary>BookingMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum BookingMode
             {
+                // TIME_BOOKING_MODE (Project.TimeBookingMode): 0 books roles, 1 resources.
                 ResouceBookModel = 1,
-                RoleBookMode = 2,
+                RoleBookMode = 0,
             }
             /// <summary>CUM groups the enums below.</summary>
             public static class CUM
@@ -316,7 +317,7 @@ namespace Wrench_Shared
         /// <summary>ReviseOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum ReviseOperations
         {
-            DATA = 1,
+            DATA = PartOperation.REVISE,
         }
 
         /// <summary>RevisionStatusLog values as the callers name them; spellings of one name are aliases.</summary>
@@ -587,8 +588,9 @@ namespace Wrench_Shared
             /// <summary>RiskConsequenceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskConsequenceType
             {
-                Financial = 1,
-                Income_Expenses = 2,
+                QualTive = 1,
+                Financial = 2,
+                Income_Expenses = Financial,
             }
             /// <summary>RiskCounter values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskCounter

@@ -87,7 +87,7 @@ namespace Wrench_Utilities
         {
             { "DateOnly", "yyyy-MM-dd" }, { "DbDate", "yyyy-MM-dd" }, { "yyyy_MM_dd", "yyyy-MM-dd" }, { "SystemDate", "yyyy-MM-dd" },
             { "DD_MM_YYYY", "dd-MM-yyyy" }, { "MM_DD_YYYY", "MM-dd-yyyy" }, { "MMDDYYYY", "MMddyyyy" }, { "DDMMMYYYY", "ddMMMyyyy" },
-            { "DD_SLASH_MM_SLASH_YYYY", "dd/MM/yyyy" }, { "yyyyMMdd", "yyyyMMdd" }, { "yyyyMMddHHmmss", "yyyyMMddHHmmss" },
+            { "DD_SLASH_MM_SLASH_YYYY", "dd/MM/yyyy" }, { "yyyyMMdd", "yyyyMMdd" }, { "yyyyMMddHHmmss", "yyyy-MM-dd HH:mm:ss" },
             { "Serial", "yyyyMMddHHmmssfff" }, { "SQL_DATETIME_DB", "yyyy-MM-dd HH:mm:ss.fff" }, { "DBDateTime", "yyyy-MM-dd HH:mm:ss.fff" },
             { "DBTimeStamp", "yyyy-MM-dd HH:mm:ss.fff" }, { "DBTimeStampFormat", "yyyy-MM-dd HH:mm:ss.fff" },
             { "yyyymmdd_hyphen_with_time", "yyyy-MM-dd HH:mm:ss" }, { "mmm_dd_yyyy_hh_mm_AMPM", "MMM dd yyyy hh:mm tt" }
@@ -179,7 +179,8 @@ namespace Wrench_Utilities
 
         #region Input tables
 
-        /// <summary>Adds a column of a kind to an input table (made when null); Success once it is added.</summary>
+        /// <summary>Adds a column of a kind to an input table (made when null); Success once it is added. bDoRequiredFieldValidation marks the
+        /// column as one the caller validates as required (kept in its extended properties); keys are the table's PrimaryKey.</summary>
         public ReturnCode AddInputDataColumn(ref DataTable oDataTable, string strColumnName, DBManager.DataTypes oType = DBManager.DataTypes.String,
                                        bool bIsNullable = true, bool bDoRequiredFieldValidation = false, string sDefaultValue = null,
                                        string sCaption = null, string sExpression = null, bool bReadOnly = false, bool bAutoIncrement = false,
@@ -191,7 +192,7 @@ namespace Wrench_Utilities
             }
             DataColumn oColumn = new DataColumn(strColumnName, TypeOf(oType));
             oColumn.AllowDBNull = bIsNullable;
-            oColumn.Unique = bDoRequiredFieldValidation;
+            oColumn.ExtendedProperties["REQUIRED_FIELD_VALIDATION"] = bDoRequiredFieldValidation;
             if (sDefaultValue != null)
             {
                 oColumn.DefaultValue = Convert.ChangeType(sDefaultValue, oColumn.DataType, CultureInfo.InvariantCulture);

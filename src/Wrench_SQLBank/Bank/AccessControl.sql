@@ -51,6 +51,8 @@ WHERE (upper(LOGIN_NAME) = upper({0}) OR upper(EXT_MAIL_ID) = upper({0}) OR MOBI
 SELECT ORIGIN_ID, AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#319 the authentication settings of the system (CONFIG_DTL)
 SELECT AUTHENTICATION_MODE, MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG
+--#33 ValidateManageOrigin: the users of origin {0}
+SELECT COUNT(*) AS COUNT FROM USER_MSTR WHERE ORIGIN_ID = {0}
 --#12 ValidateWindowsLogin: the user a Windows account ({0} domain, {1} user name) signs in as
 SELECT U.LOGIN_NAME, U.PASSWORD FROM USER_AUTHENTICATION_DETAILS A INNER JOIN USER_MSTR U ON U.USER_ID = A.USER_ID
 WHERE upper(A.DOMAIN_MACID) = upper({0}) AND upper(A.WINDOWS_USER_NAME) = upper({1}) AND isnull(U.IS_DELETED, 0) = 0

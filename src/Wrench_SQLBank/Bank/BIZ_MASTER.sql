@@ -1,5 +1,7 @@
 --#108 the users of an id list ({0}{1}: "IN (" and "5,7,9)")
 SELECT USER_ID, LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE USER_ID {0}{1}
+--#244 GetOriginTypeList: the origin types, their description from column {0}
+SELECT ID, CODE, {0} AS DESCR FROM DOC_ORG_MSTR ORDER BY ID
 --#209 GetUserGroupMasterList: the user groups ({0} further AND conditions; {1} a user id, the groups of that user, or -1 for all)
 SELECT * FROM (SELECT GROUP_CODE, GROUP_DESC, IS_VEND, IS_PM, IS_CUST, IS_OU, CALENDAR_ID, ENABLE_SELF_REGISTRATION, IS_ACTIVE, SRV_ID, LAST_EDITED_BY, LAST_EDITED_ON FROM USER_GROUP_MSTR) G
 WHERE ({1} <= 0 OR GROUP_CODE IN (SELECT GROUP_CODE FROM USERS_IN_GROUP WHERE USER_ID = {1})) {0} ORDER BY GROUP_DESC

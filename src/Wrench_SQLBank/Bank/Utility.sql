@@ -46,6 +46,8 @@ SELECT D.CUST_UI_VIEW_PROPERTY_DISPLAY_NAME AS PROPERTY_DISPLAY_NAME FROM CUSTOM
 AND D.PROPERTY_ID NOT IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {3})
 --#1024 CreatePropertySet: no property set of view link {0} is the active one
 UPDATE CUSTOM_UI_VIEW_PROPERTY_SET SET ACTIVE_PROPERTY_SET = 0 WHERE CUST_UI_VIEW_LINK_ID = {0}
+--#77 GetMessageMapFields: the template fields of object type {0} whose {1} is one of {2}, with their display names ({3} the user's language)
+SELECT FIELD_ID, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH FROM MAIL_MAP_FIELDS WHERE OBJECT_TYPE = {0} AND IS_ACTIVE = 1 AND {1} IN ({2})
 --#8@CProjects the users among a list of login names ({0}: the quoted login names, comma separated); ValidateManageResource compares COUNT with the number it adds
 SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
@@ -83,3 +85,5 @@ SELECT ORDER_ID FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
 UPDATE CUSTOM_UI_VIEW_LINK SET IS_DEFAULT = 0 WHERE GENO_KEY = {0}
 --#1021 CustomUIMakeDefault: custom view {1} is the default view of genealogy node {0}
 UPDATE CUSTOM_UI_VIEW_LINK SET IS_DEFAULT = 1 WHERE GENO_KEY = {0} AND CUST_UI_VIEW_ID = {1}
+--#302 the workstation address of a sign-in ({0} LOGIN_ID)
+SELECT LOGIN_ID, WORKSTATION_ID FROM LOGIN_DETAILS WHERE LOGIN_ID = {0}
