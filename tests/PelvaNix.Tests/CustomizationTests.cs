@@ -128,7 +128,7 @@ namespace PelvaNix.Tests
             string sName = Unique("Custom view");
             Query("INSERT INTO UI_MASTER (UI_ID, UI_DESCRIPTION, UI_TYPE, OBJECT_TYPE, UI_CATEGORY, SYSTEM_UI_ID, UI_ACCESSIBILITY, STATUS) VALUES (6, 'Master data', 2, 490, 1, 6, 1, 1) ON CONFLICT DO NOTHING RETURNING UI_ID");
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (1560300, 490, 1, 'VIEWS', 'Views', 'Views') RETURNING GENO_KEY");
-            Query("INSERT INTO PROPERTY_MASTER (PROPERTY_ID, OBJECT_TYPE, DISPLAY_FIELD_NAME, MANDATORY) VALUES (1560301, 490, 'Title', 0) RETURNING PROPERTY_ID");
+            Query("INSERT INTO PROPERTY_MASTER (PROPERTY_ID, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, MANDATORY) VALUES (1560301, 490, 'TITLE', 'Title', 0) RETURNING PROPERTY_ID");
             DataSet oGroup = oUtility.GetSchemaCreatePropertyGroup();
             oGroup.Tables["INPUT_MAIN"].Rows.Add(1, sName, 490);
             Assert.Equal(ReturnCode.Success, oUtility.CreatePropertyGroup(oGroup));

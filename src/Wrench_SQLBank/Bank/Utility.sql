@@ -60,7 +60,7 @@ SELECT CUST_UI_VIEW_ID, CUST_UI_VIEW_NAME, UI_ID, SYSTEM_VIEW, CREATED_BY FROM C
 --#131 ValidateUpdateCustomUIView: the custom views named {0}
 SELECT CUST_UI_VIEW_ID, CUST_UI_VIEW_NAME FROM CUSTOM_UI_VIEW_HEADER WHERE upper(CUST_UI_VIEW_NAME) = upper('{0}')
 --#129 ValidateUpdateCustomUIView: the properties of object type {0}, mandatory or not; the caller picks the fields
-SELECT PROPERTY_ID, MANDATORY FROM PROPERTY_MASTER WHERE OBJECT_TYPE = {0}
+SELECT PROPERTY_ID, MANDATORY FROM PROPERTY_MASTER WHERE OBJECT_TYPE_ID = {0}
 --#130 ValidateUpdateCustomUIView: the property groups of object type {0}; the caller picks the fields
 SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
 --#132 ValidateUpdateCustomUIView: the properties custom view {0} already shows; the caller picks the fields
