@@ -8,7 +8,7 @@ namespace Wrench_Shared
         /// <summary>F_LINK values as the callers name them; spellings of one name are aliases.</summary>
         public enum F_LINK
         {
-            ACCESS_LINK_FAILED = 1,
+            ACCESS_LINK_FAILED = 7,
             CONDITION_ADDITIONAL_FILTER = 2,
             CONDITION_CREATED_BY_ME = 3,
             CONDITION_LINK_ID = 4,

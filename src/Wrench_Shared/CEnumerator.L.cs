@@ -164,7 +164,7 @@ namespace Wrench_Shared
             /// <summary>Links_Error_Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Links_Error_Messages
             {
-                ERROR_WHILE_LOGGING_AUDIT = 1,
+                ERROR_WHILE_LOGGING_AUDIT = 3,
                 PARAMETERS_PASSED_ARE_INVALID = 2,
             }
             /// <summary>LinkTables values as the callers name them; spellings of one name are aliases.</summary>
