@@ -231,6 +231,10 @@ INSERT INTO COUNTERS_CONFIG (NEXT_NOTIFICATION_ID) SELECT 0 WHERE NOT EXISTS (SE
 -- Projects: the operation log counter.
 INSERT INTO ORDER_COUNTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM ORDER_COUNTER);
 INSERT INTO CONFIG_NGEN (NEXT_NGEN_TEMPLATE_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_NGEN);
+-- What an opened document link gives for each of its files (object type 0, documents)
+INSERT INTO LINK_CONFIG_FIELDS (OBJECT_TYPE, FIELD_NAME, DESCRIPTION, DISPLAY_ORDER) VALUES
+    (0, 'IDOC_ID', 'Document id', 1), (0, 'FILE_ID', 'File id', 2), (0, 'DOC_NO', 'Document number', 3), (0, 'DOC_DESCRIPTION', 'Title', 4),
+    (0, 'FILE_NAME', 'File name', 5), (0, 'INT_REV_NO', 'Revision', 6), (0, 'VERSION_NO', 'Version', 7) ON CONFLICT DO NOTHING;
 -- Projects: the counters of specialisations and groups.
 INSERT INTO COUNTERS_ORDER (NEXT_ORDER_SPECIALISATION_ID, NEXT_ORDER_GROUP_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_ORDER);
 -- Documents: the vault of this server, a folder under the host's FileManagerRoot (a relative path is taken under it).

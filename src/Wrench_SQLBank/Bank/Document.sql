@@ -89,3 +89,5 @@ UPDATE FILE_INDEX N SET DOC_TYPE = O.DOC_TYPE FROM FILE_INDEX O WHERE N.FILE_ID 
 DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
 --#7 GET_FILE_PROPERTIES: the stored properties of file {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
+--#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
+SELECT IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO, FILE_ID FROM DOC_INFO WHERE IDOC_ID IN ({0})
