@@ -273,6 +273,7 @@ namespace PelvaNix
                             oTempRow["RESOURCE_TYPE"] = lstAdded[i].RESOURCE_TYPE;
                             oTempRow["RESOURCE_MODE"] = lstAdded[i].RESOURCE_MODE;
                             oTempRow["RESOURCE_ID"] = lstAdded[i].RESOURCE_ID;
+                            oDSSettingData.Tables[0].Rows.Add(oTempRow);
                         }
                         oDSSettingData.AcceptChanges();
 
@@ -280,8 +281,8 @@ namespace PelvaNix
                         if (oDSSettingData.Tables[0].AsEnumerable().Select(row => new
                         {
                             NOTIFICATION_ID = Convert.ToInt32(row.Field<Int32?>("NOTIFICATION_ID")),
-                            RESOURCE_TYPE = Convert.ToInt32(row.Field<byte>("RESOURCE_TYPE")),
-                            RESOURCE_MODE = Convert.ToInt32(row.Field<byte>("RESOURCE_MODE")),
+                            RESOURCE_TYPE = Convert.ToInt32(row["RESOURCE_TYPE"]),
+                            RESOURCE_MODE = Convert.ToInt32(row["RESOURCE_MODE"]),
                             RESOURCE_ID = Convert.ToInt32(row.Field<Int32?>("RESOURCE_ID"))
                         }).ToList().Distinct().Count() != oDSSettingData.Tables[0].Rows.Count)
                         {
@@ -381,6 +382,7 @@ namespace PelvaNix
                             DataRow oTempRow = oDSSettingData.Tables[0].NewRow();
                             oTempRow["NOTIFICATION_ID"] = oNotificationConfiguration.notificationSettings.NOTIFICATION_ID.ToString();
                             oTempRow["ACTIONEE_TYPE"] = lstAdded[i].ACTIONEE_TYPE;
+                            oDSSettingData.Tables[0].Rows.Add(oTempRow);
                         }
                         oDSSettingData.AcceptChanges();
 
@@ -474,6 +476,7 @@ namespace PelvaNix
                             DataRow oTempRow = oDSSettingData.Tables[0].NewRow();
                             oTempRow["NOTIFICATION_ID"] = oNotificationConfiguration.notificationSettings.NOTIFICATION_ID.ToString();
                             oTempRow["MORE_INFO_TYPE"] = lstAdded[i].MORE_INFO_TYPE;
+                            oDSSettingData.Tables[0].Rows.Add(oTempRow);
                         }
                         oDSSettingData.AcceptChanges();
 
@@ -481,7 +484,7 @@ namespace PelvaNix
                         if (oDSSettingData.Tables[0].AsEnumerable().Select(row => new
                         {
                             NOTIFICATION_ID = Convert.ToInt32(row.Field<Int32?>("NOTIFICATION_ID")),
-                            MORE_INFO_TYPE = Convert.ToInt32(row.Field<byte>("MORE_INFO_TYPE"))
+                            MORE_INFO_TYPE = Convert.ToInt32(row["MORE_INFO_TYPE"])
                         }).ToList().Distinct().Count() != oDSSettingData.Tables[0].Rows.Count)
                         {
                             bValidDetails = false;

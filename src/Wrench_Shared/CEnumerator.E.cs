@@ -29,7 +29,7 @@ namespace Wrench_Shared
             public const int ADD = 1;
             public const int ConversionFactorDelete = 2;
             public const int ConversionFactorInsert = 3;
-            public const int DELETE = 4;
+            public const int DELETE = 3;
             public const int DocDelete = 5;
             public const int DocInsert = 6;
             public const int PartUOMConversionDelete = 7;

@@ -725,8 +725,8 @@ namespace Wrench_Shared
             /// <summary>SmsOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SmsOperations
             {
-                APPROVE = 1,
-                INITIATION = 2,
+                APPROVE = 2,
+                INITIATION = 1,
             }
             /// <summary>Message bank numbers of the SMS module (Messages/SMS.txt).</summary>
             public enum SMSMessages

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Master;
+using Wrench_DataContract.Notifications;
+using Wrench_DataContract.ShortMessage;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -70,6 +72,92 @@ namespace PelvaNix.Tests
             Assert.Equal(iUserId, Convert.ToInt32(oStored.Rows[0]["SENT_TO_USER_ID"]));
             DataResponse oList = new GateWay.CMaster().GetMessageToUser(new DataRequest { Token = sToken });
             Assert.DoesNotContain(oList.DataList["USER_MESSAGE"], r => sSubject.Equals(Field(r, "SUBJECT")));
+        }
+
+        private static CBaton OpenBaton(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        private static NotificationResource Resource(int iOperation, int iMode)
+        {
+            return new NotificationResource { OPERATION_ID = iOperation, RESOURCE_TYPE = (int)CEnumerator.Notification.ResourceType.USER, RESOURCE_MODE = iMode, RESOURCE_ID = 1 };
+        }
+
+        [Fact]
+        public void NotificationRuleIsCreatedAndChangedAndAResourceItHasAlreadyIsRefused()
+        {
+            CBaton oBaton = OpenBaton(16001);
+            CNotifications oNotifications = new CNotifications(ref oBaton);
+            string sDescription = Unique("Rule");
+            NotificationConfiguration oRule = new NotificationConfiguration
+            {
+                notificationSettings = new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.UserGroupAdministrator, NOTIFICATION_EVENT_TYPE = (int)CEnumerator.Notification.EventType.MAIL, NOTIFICATION_TRIGGERING_TYPE = (int)CEnumerator.Notification.TriggeringType.ACTUAL, DURATION = 2, DESCRIPTION = sDescription },
+                notificationResources = new List<NotificationResource> { Resource(1, 1) },
+                notificationActioneeTypes = new List<NotificationActioneeType> { new NotificationActioneeType { OPERATION_ID = 1, ACTIONEE_TYPE = (int)CEnumerator.Notification.ActineeType.Bidder } }
+            };
+            Assert.Equal(ReturnCode.Success, oNotifications.CreateNotificationConfiguration(oRule));
+            string sId = oRule.notificationSettings.NOTIFICATION_ID.ToString();
+
+            NotificationConfiguration oChange = new NotificationConfiguration
+            {
+                notificationSettings = new NotificationSettings { NOTIFICATION_ID = oRule.notificationSettings.NOTIFICATION_ID, DESCRIPTION = sDescription + " changed" },
+                notificationResources = new List<NotificationResource> { Resource(CEnumerator.EditOperationType.DELETE, 1), Resource(CEnumerator.EditOperationType.ADD, 2) }
+            };
+            Assert.Equal(ReturnCode.Success, oNotifications.UpdateNotificationConfiguration(oChange));
+            Assert.Equal(sDescription + " changed", Scalar("SELECT DESCRIPTION FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}::int", sId));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT RESOURCE_MODE FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0}::int", sId)));
+
+            oChange.notificationResources = new List<NotificationResource> { Resource(CEnumerator.EditOperationType.ADD, 2) };
+            Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(oChange));
+            Assert.Contains("given more than once", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(1, Query("SELECT 1 FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0}::int", sId).Rows.Count);
+        }
+
+        [Fact]
+        public void SmsTemplateIsSavedListedAndSentThroughTheProviderAndALetterInTheNumberIsRefused()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            CBaton oBaton = OpenBaton(16002);
+            Query("UPDATE CONFIG_MAIL SET ALLOW_SMS = 1 RETURNING ALLOW_SMS");
+            Query("DELETE FROM SMS_TEMPLATE_MASTER WHERE SMS_OPERATION_ID = 1 RETURNING SMS_TEMPLATE_ID");
+            SMSConfigurations oConfiguration = new SMSConfigurations
+            {
+                sMSProviderDetails = new SMSProviderDetails { SMS_PROVIDER_ID = 1, SMS_ACCOUNT_USER_NAME = "account", SMS_ACCOUNT_PASSWORD = new CCryptography(ref oBaton).EncryptString("secret"), SMS_VERSION = "1.1", SMS_AUTH_SCHEME = "plain", SMS_METHOD = "sendMessage", SMS_FROMAT = "text" },
+                sMSTemplates = new List<SMSTemplate> { new SMSTemplate { OPERATION_ID = (int)CEnumerator.ShortMessage.MANAGE_OPERATIONS.INSERT, SMS_OPERATION_ID = (int)CEnumerator.ShortMessage.SmsOperations.INITIATION, SMS_CONTENT = "<<username of initiator>> started a request" } }
+            };
+            Assert.Equal(ReturnCode.Success, new CShortMessage(ref oBaton).ManageSMSConfiguration(oConfiguration));
+            DataResponse oTemplates = new DataResponse();
+            new CShortMessage(ref oBaton).GetSMSTemplates(Request(null, ("SMS_TEMPLATE_PROPERTIES", new List<int> { 0 })), ref oTemplates);
+            Assert.Contains(oTemplates.DataList["SMS_TEMPLATES"], r => "<<username of initiator>> started a request".Equals(Field(r, "SMS_CONTENT")));
+
+            CNotifications oNotifications = new CNotifications(ref oBaton);
+            Assert.Equal(ReturnCode.Success, oNotifications.SendSMS(new Sms { OPERATION_ID = (int)CEnumerator.ShortMessage.SmsOperations.INITIATION, SEND_TO = "447700900123" }));
+            Assert.NotEqual(ReturnCode.Success, oNotifications.SendSMS(new Sms { OPERATION_ID = (int)CEnumerator.ShortMessage.SmsOperations.INITIATION, SEND_TO = "4477OO" }));
+            Assert.Contains("digits only", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+        }
+
+        [Fact]
+        public void DeviceAndPushRegistrationsAreStoredOnceAndRemovedAndPushIsSent()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            CBaton oBaton = OpenBaton(16003);
+            DeviceRegistration oDevice = new DeviceRegistration { EXTERNAL_DEVICE_ID = Unique("PHONE") };
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).RegisterDivice(oDevice));
+            Assert.Equal(oDevice.EXTERNAL_DEVICE_ID, Scalar("SELECT EXTERNAL_DEVICE_ID FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = {0}", oDevice.REGISTRATION_CODE));
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).RemoveDivice(oDevice));
+            Assert.Null(Scalar("SELECT 1 FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = {0}", oDevice.REGISTRATION_CODE));
+
+            string sToken = Unique("push").Replace(" ", "-");
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(ReturnCode.Success, new CNotifications(ref oBaton).ManagePushNotificationRegister(new PushNotificationRegister { OPERATION_ID = (int)CEnumerator.Operations.CREATE, USER_ID = 1, REGISTRATION_TOKEN = sToken }));
+            }
+            Assert.Equal(1, Query("SELECT USER_ID FROM PUSH_NOTIFICATION_REGISTER WHERE REGISTRATION_TOKEN = {0}", sToken).Rows.Count);
+            Assert.Equal(ReturnCode.Success, new CNotifications(ref oBaton).SendMobileNotification(new IOTNotification { TITLE = "Mail", BODY = "A mail for you", REGISTRATION_TOKEN = new List<string> { sToken } }));
         }
     }
 }
