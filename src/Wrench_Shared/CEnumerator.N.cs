@@ -331,7 +331,8 @@ namespace Wrench_Shared
             /// <summary>TriggeringType values as the callers name them; spellings of one name are aliases.</summary>
             public enum TriggeringType
             {
-                ACTUAL = (int)CEnumerator.BusinessRule.NotificationTriggeringType.ACTUAL,
+                Event = (int)CBizLogicEnumerator.NotificationTiggeringType.Event,
+                EventGrouped = (int)CBizLogicEnumerator.NotificationTiggeringType.EventGrouped,
             }
         }
 

@@ -95,7 +95,7 @@ namespace PelvaNix.Tests
             string sDescription = Unique("Rule");
             NotificationConfiguration oRule = new NotificationConfiguration
             {
-                notificationSettings = new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.UserGroupAdministrator, NOTIFICATION_EVENT_TYPE = (int)CEnumerator.Notification.EventType.MAIL, NOTIFICATION_TRIGGERING_TYPE = (int)CEnumerator.Notification.TriggeringType.ACTUAL, DURATION = 2, DESCRIPTION = sDescription },
+                notificationSettings = new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.UserGroupAdministrator, NOTIFICATION_EVENT_TYPE = (int)CEnumerator.Notification.EventType.MAIL, NOTIFICATION_TRIGGERING_TYPE = (int)CEnumerator.Notification.TriggeringType.Event, DURATION = 2, DESCRIPTION = sDescription },
                 notificationResources = new List<NotificationResource> { Resource(1, 1) },
                 notificationActioneeTypes = new List<NotificationActioneeType> { new NotificationActioneeType { OPERATION_ID = 1, ACTIONEE_TYPE = (int)CEnumerator.Notification.ActineeType.Bidder } }
             };
