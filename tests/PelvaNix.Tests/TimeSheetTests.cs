@@ -102,6 +102,34 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void TimeLogIsSubmittedToItsApproverOnceAndThenDeletedByItsOwner()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(16010, out oBaton);
+            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
+            int[] aiTimeLogIds = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oLog = TimeLog(oTimeSheet, Unique("Submit"), "1.15", out int iActivityId);
+                Assert.True(oTimeSheet.CreateTimeSheet(oLog) == ReturnCode.Success, Errors(oBaton));
+                aiTimeLogIds[i] = Convert.ToInt32(oLog.Tables["INPUT_MAIN"].Rows[0]["TL_ID"]);
+            }
+            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeSheet();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, aiTimeLogIds[0], "For approval");
+            Assert.True(oTimeSheet.SubmitTimeSheet(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal((int)CEnumerator.TimeSheet.Status.Submitted, Convert.ToInt32(Scalar("SELECT STATUS FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", aiTimeLogIds[0].ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.SubmitTimeSheet(oSubmit));
+            Assert.Contains("The time log is already submitted.", Errors(oBaton));
+
+            DataSet oDelete = oTimeSheet.GetSchemaDeleteTimeSheet();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, aiTimeLogIds[0]);
+            Assert.True(oTimeSheet.DeleteTimeSheet(oDelete) == ReturnCode.Success, Errors(oBaton));
+            Assert.Empty(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[0]).Tables[0].Rows);
+            Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[1]).Tables[0].Rows);
+        }
+
+        [Fact]
         public void TimeRequestIsCreatedOpenAndListedForItsUser()
         {
             CBaton oBaton;
