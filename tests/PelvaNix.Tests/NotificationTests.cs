@@ -108,8 +108,10 @@ namespace PelvaNix.Tests
                 notificationResources = new List<NotificationResource> { Resource(CEnumerator.EditOperationType.DELETE, 1), Resource(CEnumerator.EditOperationType.ADD, 2) }
             };
             Assert.Equal(ReturnCode.Success, oNotifications.UpdateNotificationConfiguration(oChange));
-            Assert.Equal(sDescription + " changed", Scalar("SELECT DESCRIPTION FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}::int", sId));
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT RESOURCE_MODE FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0}::int", sId)));
+            DataResponse oRead = new CNotifications(ref oBaton).GetNotificationDetails(Request(null, ("NOTIFICATION_ID", (long)oRule.notificationSettings.NOTIFICATION_ID)));
+            Assert.Equal(sDescription + " changed", Field(Assert.Single(oRead.DataList["NOTIFICATION_CONFIG_DETAILS"]), "DESCRIPTION"));
+            Assert.Equal(2, Convert.ToInt32(Field(Assert.Single(oRead.DataList["NOTIFICATION_CONFIG_USER"]), "RESOURCE_MODE")));
+            Assert.Equal((int)CEnumerator.Notification.ActineeType.Bidder, Convert.ToInt32(Field(Assert.Single(oRead.DataList["NOTIFICATION_CONFIG_ACTIONEE_TYPE"]), "ACTIONEE_TYPE")));
 
             oChange.notificationResources = new List<NotificationResource> { Resource(CEnumerator.EditOperationType.ADD, 2) };
             Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(oChange));
