@@ -61,6 +61,12 @@ namespace PelvaNix
                         {
                             eSecurityAccess = IsFileSharedCheck(iObjectId, sLoginName);
                         }
+                        else
+                        {
+                            // A file holds only its sharing rights; any other right of a file is no rule here
+                            // (None), and the caller decides by the file's document.
+                            eSecurityAccess = CEnumerator.SecurityAccess.None;
+                        }
                         break;
                     case CEnumerator.Objects.Document:
                         if ((eSecurityType.ToString() == CEnumerator.Document.Security.ViewChildren.ToString()) || (eSecurityType.ToString() == CEnumerator.Document.Security.AddDocumentWithParent.ToString()))
@@ -152,6 +158,11 @@ namespace PelvaNix
                                 eSecurityAccess = CheckObjectTypeSecurity((CEnumerator.Workflow.Security.ManageSecurity), sLoginName);
                             }
 
+                        }
+                        else if (iObjectId < 1)
+                        {
+                            // No workflow object (a design is checked with -1): the rights on the object type.
+                            eSecurityAccess = CheckObjectTypeSecurity(eSecurityType, sLoginName);
                         }
                         else
                         {

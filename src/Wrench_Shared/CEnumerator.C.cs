@@ -20,7 +20,7 @@ namespace Wrench_Shared
             /// <summary>ErrorCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum ErrorCode
             {
-                COMPLETED = 1,
+                COMPLETED = 2,
             }
         }
 
@@ -1528,7 +1528,8 @@ namespace Wrench_Shared
             {
                 ADD = 1,
                 DELETE = 2,
-                EDIT = 3,
+                /// <summary>A changed rule row: 11, as ExtentPersonalFolderRule asks ManagePersonalFolderRule to change a rule.</summary>
+                EDIT = 11,
             }
         }
 

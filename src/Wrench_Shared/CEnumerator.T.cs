@@ -374,14 +374,16 @@ namespace Wrench_Shared
         /// <summary>TaskRulesSetType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskRulesSetType
         {
-            MANUAL = 1,
+            // A rule set progressed by hand is a percentage rule set as ManageRuleSet stores RULE_SET_TYPE.
+            MANUAL = (int)ProgressValueType.PERCENTAGE,
         }
 
         /// <summary>TaskRuleType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskRuleType
         {
             Milestone = 1,
-            Rule = 2,
+            // A task rule taken from a rule of a rule set is stored with RULE_TYPE 0, as CreateTaskRuleSet and the rule-set refreshes write it.
+            Rule = 0,
         }
 
         /// <summary>Tasks groups the enums below and the numbers callers read from it directly.</summary>
@@ -456,7 +458,7 @@ namespace Wrench_Shared
         /// <summary>TEAM_STATUS values as the callers name them; spellings of one name are aliases.</summary>
         public enum TEAM_STATUS
         {
-            NEW = 1,
+            NEW = 0,
         }
 
         /// <summary>TeamMemberDetail values as the callers name them; spellings of one name are aliases.</summary>
@@ -478,7 +480,7 @@ namespace Wrench_Shared
         /// <summary>TelbeBexMessage values as the callers name them; spellings of one name are aliases.</summary>
         public enum TelbeBexMessage
         {
-            INSUFFICIENT_INPUT_PARAMETERS = 1,
+            INSUFFICIENT_INPUT_PARAMETERS = 5,
         }
 
         /// <summary>Template groups the enums below.</summary>
@@ -1310,8 +1312,8 @@ namespace Wrench_Shared
         /// <summary>TypeMaster values as the callers name them; spellings of one name are aliases.</summary>
         public enum TypeMaster
         {
-            ErrorInValidateType = 1,
-            ErrorInValidateTypeInConfigurationMaster = 2,
+            ErrorInValidateType = 3101,
+            ErrorInValidateTypeInConfigurationMaster = 3102,
             GetTypeCategory = 3,
             GetTypeMaprDetails = 4,
             GetTypeMasterDetails = 5,

@@ -1,2 +1,33 @@
 --#108 the users of an id list ({0}{1}: "IN (" and "5,7,9)")
 SELECT USER_ID, LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE USER_ID {0}{1}
+--#244 GetOriginTypeList: the origin types, their description from column {0}
+SELECT ID, CODE, {0} AS DESCR FROM DOC_ORG_MSTR ORDER BY ID
+--#209 GetUserGroupMasterList: the user groups ({0} further AND conditions; {1} a user id, the groups of that user, or -1 for all)
+SELECT * FROM (SELECT GROUP_CODE, GROUP_DESC, IS_VEND, IS_PM, IS_CUST, IS_OU, CALENDAR_ID, ENABLE_SELF_REGISTRATION, IS_ACTIVE, SRV_ID, LAST_EDITED_BY, LAST_EDITED_ON FROM USER_GROUP_MSTR) G
+WHERE ({1} <= 0 OR GROUP_CODE IN (SELECT GROUP_CODE FROM USERS_IN_GROUP WHERE USER_ID = {1})) {0} ORDER BY GROUP_DESC
+--#251 GetUserGroupMasterList: the user groups user {0} administers ({1} a user id, the groups of that user, or -1 for all)
+SELECT G.GROUP_CODE, G.GROUP_DESC, G.IS_VEND, G.IS_PM, G.IS_CUST, G.IS_OU, G.CALENDAR_ID, G.ENABLE_SELF_REGISTRATION, G.IS_ACTIVE, G.SRV_ID, G.LAST_EDITED_BY, G.LAST_EDITED_ON
+FROM USER_GROUP_MSTR G WHERE G.GROUP_CODE IN (SELECT GROUP_CODE FROM GROUP_ADMIN_USERS WHERE USER_ID = {0})
+AND ({1} <= 0 OR G.GROUP_CODE IN (SELECT GROUP_CODE FROM USERS_IN_GROUP WHERE USER_ID = {1})) ORDER BY G.GROUP_DESC
+--#118 GetUserGroupDetails: the members of user groups ({0}{1}: group code "=" a code or "> -1"; {2}{3}: user id the same; {4} further AND conditions)
+SELECT * FROM (SELECT G.GROUP_CODE, M.GROUP_DESC, G.USER_ID, U.LOGIN_NAME, U.USER_NAME, G.IS_PRIMARY FROM USERS_IN_GROUP G
+INNER JOIN USER_GROUP_MSTR M ON M.GROUP_CODE = G.GROUP_CODE INNER JOIN USER_MSTR U ON U.USER_ID = G.USER_ID) X
+WHERE GROUP_CODE {0} {1} AND USER_ID {2} {3} {4} ORDER BY GROUP_DESC, USER_NAME
+--#119 GetUserGroupDetails: the user groups of user {0}, its primary group marked
+SELECT M.GROUP_CODE, M.GROUP_DESC, M.IS_VEND, M.IS_PM, M.IS_CUST, M.IS_OU, M.CALENDAR_ID, M.ENABLE_SELF_REGISTRATION, M.IS_ACTIVE, G.IS_PRIMARY
+FROM USER_GROUP_MSTR M INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = M.GROUP_CODE WHERE G.USER_ID = {0} ORDER BY M.GROUP_DESC
+--#120 GetUserGroupDetails: user groups ({0}{1}: group code "=" a code or "> -1"; {2} further AND conditions)
+SELECT * FROM (SELECT GROUP_CODE, GROUP_DESC, IS_VEND, IS_PM, IS_CUST, IS_OU, CALENDAR_ID, ENABLE_SELF_REGISTRATION, IS_ACTIVE, SRV_ID, LAST_EDITED_BY, LAST_EDITED_ON FROM USER_GROUP_MSTR) G
+WHERE GROUP_CODE {0} {1} {2} ORDER BY GROUP_DESC
+--#219 GetUserGroupDetails: the administrators of user groups ({0}{1}: group code "=" a code or "> -1"; {2}{3}: user id the same; {4} further AND conditions)
+SELECT * FROM (SELECT A.GROUP_CODE, M.GROUP_DESC, A.USER_ID, U.LOGIN_NAME, U.USER_NAME FROM GROUP_ADMIN_USERS A
+INNER JOIN USER_GROUP_MSTR M ON M.GROUP_CODE = A.GROUP_CODE INNER JOIN USER_MSTR U ON U.USER_ID = A.USER_ID) X
+WHERE GROUP_CODE {0} {1} AND USER_ID {2} {3} {4} ORDER BY GROUP_DESC, USER_NAME
+--#2004 ManageUsersInGroup: takes a user out of a group ({0} group code, {1} user id)
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0} AND USER_ID = {1}
+--#2128 ManageUsersInGroup: takes every user out of group {0} but from the group they have as primary
+DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0} AND IS_PRIMARY = 0
+--#2121 ManageUsersInGroup: a user ({1}) stops administering group {0}
+DELETE FROM GROUP_ADMIN_USERS WHERE GROUP_CODE = {0} AND USER_ID = {1}
+--#3011 ManageUsersInGroup: a user ({1}, login name {2}) administers group {0}
+INSERT INTO GROUP_ADMIN_USERS (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT {0}, {1}, '{2}' WHERE NOT EXISTS (SELECT 1 FROM GROUP_ADMIN_USERS WHERE GROUP_CODE = {0} AND USER_ID = {1})

@@ -1,8 +1,56 @@
 --#59 fn_GetActivityLimitInfo: the time limits of activity {0}, per discipline
 SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, TIME_SPAN_TO FROM TSHT_ACTIVITY_LIMITS WHERE ACTIVITY_ID = {0}
+--#399 CopyPasteSFMenus: the menu settings of a folder ({0} folder id), which are copied to another folder
+SELECT MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE, OBJECT_ID FROM MENU_SETTINGS WHERE OBJECT_ID = {0} ORDER BY MENU_ORDER
+--#1@CUtility.7 GET_VIEW_INFO: the stored view {0}
+SELECT VIEW_ID, VIEW_NAME, FILE_ID, ACCESSIBILITY, MODULE, OBJECT_TYPE, VIEW_TYPE, IS_MODULE_DEFAULT, USAGE, OBJECT_SUB_CATEGORY, CREATED_BY FROM VIEW_HEADER WHERE VIEW_ID = {0}
+--#2@CUtility.7 DELETE_VIEW_USER_DEFAULTS_FOR_VIEW_ID: the users' defaults of view {0}
+DELETE FROM VIEW_USER_DEFAULTS WHERE VIEW_ID = {0}
+--#3@CUtility.7 DELETE_VIEW_VISIBILITIES_FOR_VIEW_ID: who sees view {0}
+DELETE FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0}
+--#4@CUtility.7 UPDATE_VIEW_NONDEFAULT_EXCEPT_NEW_VIEW: no view of module {0} and object type {1} stays the module default (the view being saved takes it after)
+UPDATE VIEW_HEADER SET IS_MODULE_DEFAULT = 0 WHERE MODULE = {0} AND OBJECT_TYPE = {1}
+--#5@CUtility.7 UPDATE_VIEWS: sets ({0} the SET list) view {1}
+UPDATE VIEW_HEADER SET {0} WHERE VIEW_ID = {1}
+--#1@CUtility.71 UTILITY_REMOVELINK_VALIDATE: the link {0} and who made it
+SELECT LINK_ID, CREATED_BY, OBJECT_TYPE FROM LINK_HDR WHERE LINK_ID = {0}
+--#20179 RemoveLink: the objects link {0} shares
+DELETE FROM LINK_OBJECTS WHERE LINK_ID = {0}
+--#20180 RemoveLink: the files of the objects link {0} shares
+DELETE FROM LINK_OBJECT_ATTACHMENTS WHERE LINK_ID = {0}
+--#20181 RemoveLink: the distribution options of link {0}
+DELETE FROM LINK_OBJECT_DIST_OPTIONS WHERE LINK_ID = {0}
+--#20182 RemoveLink: who opened link {0}
+DELETE FROM LINK_ACCESS_DTLS WHERE LINK_ID = {0}
+--#20183 RemoveLink: the one-time passwords sent for link {0}
+DELETE FROM LINK_OTP_DTLS WHERE LINK_ID = {0}
+--#20184 RemoveLink: link {0}
+DELETE FROM LINK_HDR WHERE LINK_ID = {0}
+--#389@CUtility.61 ReadQRCode: the order of the documents a code may name, the latest version first ({0} their condition, given before)
+ORDER BY VERSION_NO DESC
+--#386@CUtility.61 ReadQRCode: the documents a code may name (object type 0), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
+SELECT 0 AS OBJECT_TYPE, D.IDOC_ID AS OBJECT_ID, isnull(D.INT_REV_NO, 0) AS REVISION_NO, isnull(D.VERSION_NO, 0) AS VERSION_NO, D.DOC_NO, D.SHEET_NO, D.DOC_DESCRIPTION, D.ORDER_ID, D.FILE_ID
+FROM DOC_INFO D {0} {1}
+--#387@CUtility.61 ReadQRCode: the objects of a query ({0}) that match the fields of a code ({1})
+SELECT * FROM ({0}) Q WHERE {1}
+--#134 CheckViewLinkAffectivity: custom view {0} with the object type of its screen
+SELECT H.CUST_UI_VIEW_ID, H.CUST_UI_VIEW_NAME, H.SYSTEM_VIEW, H.UI_ID, U.OBJECT_TYPE FROM CUSTOM_UI_VIEW_HEADER H LEFT JOIN UI_MASTER U ON U.UI_ID = H.UI_ID WHERE H.CUST_UI_VIEW_ID = {0}
+--#135 CheckViewLinkAffectivity: the genealogy links custom view {0} already has
+SELECT CUST_UI_VIEW_LINK_ID, GENO_KEY, CUST_UI_VIEW_ID FROM CUSTOM_UI_VIEW_LINK WHERE CUST_UI_VIEW_ID = {0}
+--#133 CheckViewLinkAffectivity: the properties of custom view {1} that another view of object type {2} linked to genealogy node {0} already shows ({3} unused)
+SELECT D.CUST_UI_VIEW_PROPERTY_DISPLAY_NAME AS PROPERTY_DISPLAY_NAME FROM CUSTOM_UI_VIEW_DTL D WHERE D.CUST_UI_VIEW_ID = {1} AND EXISTS (
+    SELECT 1 FROM CUSTOM_UI_VIEW_LINK L JOIN CUSTOM_UI_VIEW_DTL O ON O.CUST_UI_VIEW_ID = L.CUST_UI_VIEW_ID JOIN CUSTOM_UI_VIEW_HEADER H ON H.CUST_UI_VIEW_ID = L.CUST_UI_VIEW_ID
+    JOIN UI_MASTER U ON U.UI_ID = H.UI_ID WHERE L.GENO_KEY = {0} AND L.CUST_UI_VIEW_ID <> {1} AND U.OBJECT_TYPE = {2} AND O.PROPERTY_ID = D.PROPERTY_ID AND O.PROPERTY_TYPE = D.PROPERTY_TYPE)
+--#136 CheckViewLinkAffectivity: the custom property fields (PROPERTY_TYPE 6) of custom view {1} that object type {3} does not have ({0} node, {2} unused)
+SELECT D.CUST_UI_VIEW_PROPERTY_DISPLAY_NAME AS PROPERTY_DISPLAY_NAME FROM CUSTOM_UI_VIEW_DTL D WHERE D.CUST_UI_VIEW_ID = {1} AND D.PROPERTY_TYPE = 6
+AND D.PROPERTY_ID NOT IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {3})
+--#1024 CreatePropertySet: no property set of view link {0} is the active one
+UPDATE CUSTOM_UI_VIEW_PROPERTY_SET SET ACTIVE_PROPERTY_SET = 0 WHERE CUST_UI_VIEW_LINK_ID = {0}
 --#77 GetMessageMapFields: the template fields of object type {0} whose {1} is one of {2}, with their display names ({3} the user's language)
 SELECT FIELD_ID, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH FROM MAIL_MAP_FIELDS WHERE OBJECT_TYPE = {0} AND IS_ACTIVE = 1 AND {1} IN ({2})
 --#8@CProjects the users among a list of login names ({0}: the quoted login names, comma separated); ValidateManageResource compares COUNT with the number it adds
 SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
 SELECT COUNT(*) AS "COUNT" FROM CALENDAR_MASTER WHERE CALENDAR_ID IN ({0})
+--#302 the workstation address of a sign-in ({0} LOGIN_ID)
+SELECT LOGIN_ID, WORKSTATION_ID FROM LOGIN_DETAILS WHERE LOGIN_ID = {0}

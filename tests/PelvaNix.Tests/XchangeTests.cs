@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Utilities;
+using Wrench_DataContract.WrenchXchange;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 69: this system enrols in Xchange with the one-time password mailed to its organisation.</summary>
+    public class XchangeTests
+    {
+        [Fact]
+        public void SystemEnrolsWithItsOneTimePasswordAndReadsItsStateBack()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            Query("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 0 RETURNING SYSTEM_ID");
+            string sToken = Open(17101);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+
+            Assert.True(oXchange.GetEnrollWrenchXchangeOTP() == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sOTP = Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = 'xchange@localhost' ORDER BY OTP_ID DESC LIMIT 1").ToString();
+
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.EnrollWrenchXchange(new EnrollWrenchXchange { OTP = sOTP + "9" }));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("one-time password"));
+            oBaton.Messages.Clear();
+
+            Assert.True(oXchange.EnrollWrenchXchange(new EnrollWrenchXchange { OTP = sOTP }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataResponse oRead = new DataResponse();
+            Assert.True(oXchange.GetWrenchXchangeDetails(new DataRequest(), ref oRead) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(((int)CEnumerator.State.STATUS_WRENCH_XCHANGE_APPROVED).ToString(), Field(oRead.DataList["WRENCH_XCHANGE_DETAILS"].Single(), "WRENCH_XCHANGE_ENABLED").ToString());
+        }
+        [Fact]
+        public void PropertyMappingIsAddedChangedAndRemoved()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17102), ref bIdle));
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            WrenchXchangePropertyMapping oMap = new WrenchXchangePropertyMapping
+            {
+                OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, OBJECT_TYPE = 171, SOURCE_SYSTEM_ID = 17102, SOURCE_PROPERTY_ID = 5, SOURCE_PROPERTY_TYPE = 1,
+                DESTINATION_PROPERTY_ID = 7, DESTINATION_PROPERTY_TYPE = 1,
+                wrenchXchangePropertyMappingValues = new List<WrenchXchangePropertyMappingValue>
+                {
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, SOURCE_VALUE = "11", DESTINATION_VALUE = "Approved" },
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.AddRecord, SOURCE_VALUE = "12", DESTINATION_VALUE = "Rejected" }
+                }
+            };
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(oMap) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sMap = oMap.PROPERTY_MAP_ID.ToString();
+            System.Data.DataTable oRows = Query("SELECT MAP_DTL_ID, SOURCE_VALUE, DESTINATION_VALUE, DESTINATION_PROPERTY_ID FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int ORDER BY MAP_DTL_ID NULLS FIRST", sMap);
+            Assert.Equal(3, oRows.Rows.Count);
+            Assert.Equal("7", oRows.Rows[0]["DESTINATION_PROPERTY_ID"].ToString());
+            Assert.Equal("Rejected", oRows.Rows[2]["DESTINATION_VALUE"].ToString());
+
+            int iSecond = System.Convert.ToInt32(oRows.Rows[2]["MAP_DTL_ID"]);
+            WrenchXchangePropertyMapping oChange = new WrenchXchangePropertyMapping
+            {
+                OPERATION_ID = (int)CEnumerator.ModificationMode.EditRecord, PROPERTY_MAP_ID = oMap.PROPERTY_MAP_ID, DESTINATION_PROPERTY_ID = 8,
+                wrenchXchangePropertyMappingValues = new List<WrenchXchangePropertyMappingValue>
+                {
+                    new WrenchXchangePropertyMappingValue { OPERATION_ID = (int)CEnumerator.ModificationMode.EditRecord, MAP_DTL_ID = iSecond, DESTINATION_VALUE = "Declined" }
+                }
+            };
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(oChange) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("8", Scalar("SELECT DESTINATION_PROPERTY_ID FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int AND MAP_DTL_ID IS NULL", sMap).ToString());
+            Assert.Equal("Declined", Scalar("SELECT DESTINATION_VALUE FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE MAP_DTL_ID = {0}::int", iSecond.ToString()).ToString());
+
+            Assert.True(oXchange.ManageWrenchXchangePropertyMapping(new WrenchXchangePropertyMapping { OPERATION_ID = (int)CEnumerator.ModificationMode.DeleteRecord, PROPERTY_MAP_ID = oMap.PROPERTY_MAP_ID }) == CEnumerator.ReturnCode.Success);
+            Assert.Empty(Query("SELECT 1 FROM WRENCH_XCHANGE_PROPERTY_MAP WHERE PROPERTY_MAP_ID = {0}::int", sMap).Rows);
+        }
+        [Fact]
+        public void RequestFromAPartnerShowsInTheInboxAndHistory()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            string sSystem = Scalar("SELECT SYSTEM_ID FROM SYS_CONFIG").ToString(), sCode = "300-" + Unique("T").Replace(" ", "") + "-17103";
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (17103, 'Partner 17103', '17103') RETURNING ORIGIN_ID");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(17103), ref bIdle));
+            // The partner system sends a request to this one through the exchange service.
+            ProcessResponse oSent = new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeInfoRequest, ProcessResponse>("Xchange/CreateXchangeRequest", new XchangeInfoRequest
+            {
+                xchangeInfo = new List<XchangeInfo> { new XchangeInfo { rowKey = sCode, partitionKey = "17103-" + sSystem, sourceSystemId = "17103", targetSystemId = sSystem,
+                    objectType = 300, objectId = 17103, objectRefNo = "TR-17103", status = 1 } }
+            });
+            AssertSucceeded(oSent);
+
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            DataResponse oInbox = oXchange.FetchXChangeInbox(new DataRequest());
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            List<BaseDataType> oReceived = oInbox.DataList["XchangeInfo"].Single(r => Field(r, "rowKey").ToString() == sCode);
+            Assert.Equal("Partner 17103", Field(oReceived, "OrganizationName").ToString());
+            Assert.Equal("Import Pending", Field(oReceived, "StatusDesc").ToString());
+
+            DataResponse oHistory = oXchange.GetXChangeHistory(new DataRequest());
+            List<BaseDataType> oSeen = oHistory.DataList["WRENCH_XCHANGE_HISTORY_DETAILS"].Single(r => Field(r, "XCHANGE_CODE").ToString() == sCode);
+            Assert.Equal("Partner 17103", Field(oSeen, "ORIGIN_NAME").ToString());
+            DataRequest oItem = new DataRequest();
+            oItem.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode });
+            Assert.Equal("17103", Field(oXchange.GetXChangeHistoryItemDetails(oItem).DataList["WRENCH_XCHANGE_DETAILS"].Single(), "SOURCE_SYSTEM_ID").ToString());
+
+            Assert.Equal(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChange(new XchangeInfo { rowKey = sCode, status = 2 }));
+            DataRequest oByCode = new DataRequest();
+            oByCode.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode });
+            Assert.Equal("Imported", Field(oXchange.FetchXChangeInbox(oByCode).DataList["XchangeInfo"].Single(), "StatusDesc").ToString());
+            Assert.NotEqual(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChange(null));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not complete"));
+        }
+    }
+}
