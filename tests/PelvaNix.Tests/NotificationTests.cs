@@ -74,14 +74,6 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oList.DataList["USER_MESSAGE"], r => sSubject.Equals(Field(r, "SUBJECT")));
         }
 
-        private static CBaton OpenBaton(int iLoginId)
-        {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
-            return oBaton;
-        }
-
         private static NotificationResource Resource(int iOperation, int iMode)
         {
             return new NotificationResource { OPERATION_ID = iOperation, RESOURCE_TYPE = (int)CEnumerator.Notification.ResourceType.USER, RESOURCE_MODE = iMode, RESOURCE_ID = 1 };
@@ -90,7 +82,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void NotificationRuleIsCreatedAndChangedAndAResourceItHasAlreadyIsRefused()
         {
-            CBaton oBaton = OpenBaton(16001);
+            CBaton oBaton = ProjectTests.SignedIn(16001);
             CNotifications oNotifications = new CNotifications(ref oBaton);
             string sDescription = Unique("Rule");
             NotificationConfiguration oRule = new NotificationConfiguration
@@ -123,7 +115,7 @@ namespace PelvaNix.Tests
         public void SmsTemplateIsSavedListedAndSentThroughTheProviderAndALetterInTheNumberIsRefused()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
-            CBaton oBaton = OpenBaton(16002);
+            CBaton oBaton = ProjectTests.SignedIn(16002);
             Query("UPDATE CONFIG_MAIL SET ALLOW_SMS = 1 RETURNING ALLOW_SMS");
             Query("DELETE FROM SMS_TEMPLATE_MASTER WHERE SMS_OPERATION_ID = 1 RETURNING SMS_TEMPLATE_ID");
             SMSConfigurations oConfiguration = new SMSConfigurations
@@ -146,7 +138,7 @@ namespace PelvaNix.Tests
         public void DeviceAndPushRegistrationsAreStoredOnceAndRemovedAndPushIsSent()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
-            CBaton oBaton = OpenBaton(16003);
+            CBaton oBaton = ProjectTests.SignedIn(16003);
             DeviceRegistration oDevice = new DeviceRegistration { EXTERNAL_DEVICE_ID = Unique("PHONE") };
             Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).RegisterDivice(oDevice));
             Assert.Equal(oDevice.EXTERNAL_DEVICE_ID, Scalar("SELECT EXTERNAL_DEVICE_ID FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = {0}", oDevice.REGISTRATION_CODE));
