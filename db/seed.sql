@@ -235,6 +235,11 @@ INSERT INTO CONFIG_NGEN (NEXT_NGEN_TEMPLATE_ID) SELECT 1 WHERE NOT EXISTS (SELEC
 INSERT INTO LINK_CONFIG_FIELDS (OBJECT_TYPE, FIELD_NAME, DESCRIPTION, DISPLAY_ORDER) VALUES
     (0, 'IDOC_ID', 'Document id', 1), (0, 'FILE_ID', 'File id', 2), (0, 'DOC_NO', 'Document number', 3), (0, 'DOC_DESCRIPTION', 'Title', 4),
     (0, 'FILE_NAME', 'File name', 5), (0, 'INT_REV_NO', 'Revision', 6), (0, 'VERSION_NO', 'Version', 7) ON CONFLICT DO NOTHING;
+-- SMS: the configuration row (no provider chosen yet), the provider the code sends through, the operations an SMS is sent for, the counters.
+INSERT INTO CONFIG_SMS (SMS_PROVIDER_ID) SELECT NULL WHERE NOT EXISTS (SELECT 1 FROM CONFIG_SMS);
+INSERT INTO SMS_PROVIDERS (SMS_PROVIDER_ID, SMS_PROVIDER_NAME) VALUES (1, 'GupShup') ON CONFLICT DO NOTHING;
+INSERT INTO SMS_OPERATIONS (SMS_OPERATION_ID, SMS_OPERATION_NAME) VALUES (1, 'Initiation'), (2, 'Approval') ON CONFLICT DO NOTHING;
+INSERT INTO SMS_COUNTERS (NEXT_SMS_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM SMS_COUNTERS);
 -- Projects: the counters of specialisations and groups.
 INSERT INTO COUNTERS_ORDER (NEXT_ORDER_SPECIALISATION_ID, NEXT_ORDER_GROUP_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_ORDER);
 -- Documents: the vault of this server, a folder under the host's FileManagerRoot (a relative path is taken under it).

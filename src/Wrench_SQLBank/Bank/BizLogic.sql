@@ -480,6 +480,8 @@ SELECT CASE WHEN EXISTS (SELECT 1 FROM LINK_OTP_DTLS WHERE LINK_ID = {0} AND upp
 CASE WHEN EXISTS (SELECT 1 FROM LINK_OTP_DTLS WHERE LINK_ID = {0} AND upper(RECIPIENT) = upper('{1}') AND OTP = {2}) THEN 1 ELSE 0 END AS IS_VALID_OTP
 --#154 ValidateAccessLink: the objects of link {0} with the link's object type; the caller picks the fields
 SELECT * FROM (SELECT H.OBJECT_TYPE, O.OBJECT_ID, O.LINK_ID FROM LINK_HDR H INNER JOIN LINK_OBJECTS O ON O.LINK_ID = H.LINK_ID) LINK_OBJECTS WHERE LINK_ID = {0}
+--#2092@CUtility.53 RemoveDivice: the device registration of registration code {0}
+DELETE FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = '{0}'
 --#18@CProjects.34 how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
 --#2028@CProjects.34 drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
