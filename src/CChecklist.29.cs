@@ -313,7 +313,7 @@ namespace PelvaNix
                 for (int iCtr = 0; iCtr < oDtProperty.Columns.Count; iCtr++)
                 {
                     sColumnName = oDtProperty.Columns[iCtr].ColumnName;
-                    if (sColumnName != "IDOC_ID" && oData.Tables["INPUT_MAIN"].Columns.Contains(sColumnName))
+                    if (sColumnName != "IDOC_ID" && oData.Tables.Contains("INPUT_MAIN") && oData.Tables["INPUT_MAIN"].Columns.Contains(sColumnName))
                     {
                         if (oData.Tables["INPUT_MAIN"].Columns[sColumnName].DataType == typeof(DateTime))
                         {

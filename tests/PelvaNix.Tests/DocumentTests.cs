@@ -195,23 +195,47 @@ namespace PelvaNix.Tests
 
         #region Job 28: edit and read documents
 
+        /// <summary>
+        /// Two documents added are edited (UpdateDocument, on the rights GrantDocumentRights grants) and read back with their
+        /// new descriptions through GetDocumentDetails and GetDocumentList; editing a document that does not exist is refused.
+        /// </summary>
         [Fact]
-        public void DocumentAddedIsReadBackInItsDetailsAndInTheList()
+        public void DocumentsEditedAreReadBackInTheirDetailsAndInTheList()
         {
             CDocument oDocument = SignedIn(22010, out CBaton oBaton);
-            string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            DataSet oInput = AddInput(oDocument, sDocNo);
-            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-            int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            List<int> liDocIds = new List<int>();
+            foreach (string sDocNo in new[] { Unique("DOC").Replace(' ', '-'), Unique("DOC").Replace(' ', '-') })
+            {
+                DataSet oInput = AddInput(oDocument, sDocNo);
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+                DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+                oEdit["PROCESS_ID"] = "1";
+                oEdit["IDOC_ID"] = iDocId.ToString();
+                oEdit["DOC_DESCRIPTION"] = "Edited " + sDocNo;
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+                Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+                liDocIds.Add(iDocId);
 
-            DataSet oDetails = null;
-            Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("Description of " + sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
-            Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+                DataSet oDetails = null;
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("Edited " + sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
+                Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+            }
 
             DataSet oList = null;
-            Assert.True(oDocument.GetDocumentList(new[] { iDocId }, ref oList) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal(sDocNo, oList.Tables[0].Select("IDOC_ID = " + iDocId)[0]["DOC_NO"].ToString());
+            Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
+            Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+
+            DataSet oUnknown = oDocument.GetSchemaUpdateDocument();
+            DataRow oNone = oUnknown.Tables["INPUT_MAIN"].NewRow();
+            oNone["PROCESS_ID"] = "1";
+            oNone["IDOC_ID"] = "99922010";
+            oNone["DOC_DESCRIPTION"] = "nothing";
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(oNone);
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
         }
 
         #endregion

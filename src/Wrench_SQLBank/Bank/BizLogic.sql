@@ -265,3 +265,5 @@ DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID 
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#423@CDocument the genealogy node of the task a document is linked to (WBS_OBJECTS, object type 0 a document), from which its properties are inherited; no row when it is linked to none ({0} IDOC_ID)
+SELECT W.GENO_KEY, W.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0}
