@@ -1792,3 +1792,9 @@ ALTER TABLE TRANSMITTAL_DETAILS ADD COLUMN IF NOT EXISTS APP_STAT_CODE varchar(1
     ADD COLUMN IF NOT EXISTS EXPECTED_RECEIVE_BACK_DATE timestamp;
 -- Where a correspondence came from (CORR_SOURCE: the correspondence module or a document), read by UpdateDocument (PelvaNix 407)
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_SOURCE integer;
+-- Release of a document (ValidateRelease, BIZ_DOCUMENT #1): whether a genealogy node's documents need a transmittal, or an uploaded file, to be released
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS TRANSMITTAL_NEEDED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS FILE_UPLOAD_MANDATORY_FOR_APPROVE integer NOT NULL DEFAULT 0;
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS CONSIDER_DEPENDENT integer NOT NULL DEFAULT 0;
+ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
+-- Revise reads whether a revision clears the customer workspace details of a document (1) or keeps them
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_CUST_WS_DET_ON_REV integer NOT NULL DEFAULT 0;

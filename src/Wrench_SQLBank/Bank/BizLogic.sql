@@ -267,3 +267,5 @@ DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} 
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#423@CDocument the genealogy node of the task a document is linked to (WBS_OBJECTS, object type 0 a document), from which its properties are inherited; no row when it is linked to none ({0} IDOC_ID)
 SELECT W.GENO_KEY, W.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0}
+--#40@CDocument a file's upload status, when and by whom it was uploaded ({0} FILE_ID)
+SELECT FILE_ID, UPLOAD_STATUS, FILE_UPLOADED_ON, LOGIN_NAME FROM FILE_INDEX WHERE FILE_ID = {0}
