@@ -1,2 +1,2 @@
---#11 GetDocumentDetails: a document's current record ({0} IDOC_ID)
-SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#11 GetDocumentDetails: a document's current record with its file's name ({0} IDOC_ID)
+SELECT D.*, F.ORIGINAL_F_NAME FROM DOC_INFO D LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.IDOC_ID = {0}
