@@ -182,7 +182,7 @@ namespace Wrench_Shared
                 Move_Down = 16,
                 Move_Up = 17,
                 Paste = 18,
-                REMOVE = 19,
+                REMOVE = Delete,
                 RemoveRelatedItems = 20,
                 Save = 21,
                 Schedule = 27,
@@ -296,8 +296,10 @@ namespace Wrench_Shared
                 START_WORKFLOW = 50,
                 TaskFile_Modify = 51,
                 TASK_GENO_SETTING = 52,
-                TaskLevelMode = 53,
-                Update = 54,
+                // The right ValidateManageResourceLoading checks to book roles and resources on a task: editing the task.
+                TaskLevelMode = EDIT,
+                // The right ValidateManageRuleCriteria checks to set the date criteria of a task's rule set: editing the task.
+                Update = EDIT,
                 UpdTaskWbs = 55,
                 VIEW = 56,
                 View = VIEW,

@@ -256,14 +256,16 @@ namespace Wrench_Shared
         /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum WBSStatus
         {
-            Approved = 1,
+            // CompleteWBS writes CLOSED; ReopenWBS reopens a WBS in that state (CProjects.44 reads 2 as a completed WBS).
+            Approved = CLOSED,
             CLOSED = 2,
         }
 
         /// <summary>WBSType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WBSType
         {
-            GATE = 1,
+            // A gate rule set (ProcessTaskRule) is a disposition rule set as ManageRuleSet stores RULE_SET_TYPE.
+            GATE = (int)ProgressValueType.DISPOSITION,
         }
 
         /// <summary>WebLinkOperation values as the callers name them; spellings of one name are aliases.</summary>
@@ -338,8 +340,8 @@ namespace Wrench_Shared
         /// <summary>WFInvolvementType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFInvolvementType
         {
-            CC = 1,
-            Resource = 2,
+            CC = USER_TYPE.INDIVIDUAL,
+            Resource = USER_TYPE.ALL,
         }
 
         /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>
@@ -562,7 +564,8 @@ namespace Wrench_Shared
                 EventLogId = 3,
                 EventLogVerId = 4,
                 GroupActualId = 5,
-                GroupDistributionID = 6,
+                // The spread rows of task bookings (CWorkBreakdownStructure.91) take the WBS resource distribution counter.
+                GroupDistributionID = ResourceDistributionId,
                 ID_ROLE_ACTUAL = 7,
                 NOTIFICATION_GENO_ID = WBSTaskGenoNotificationId,
                 NotificationID = 9,
@@ -584,7 +587,8 @@ namespace Wrench_Shared
                 WBS_TASK_ID = WBSTask,
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
-                WTSTTaskId = 28,
+                // The key role and resource bookings of tasks share (CWorkBreakdownStructure.90): the WBS resource booking counter.
+                WTSTTaskId = ResourceBookingId,
                 TaskId = WBSTask,
                 TaskRuleId = WBSTaskRuleId,
             }
@@ -702,7 +706,9 @@ namespace Wrench_Shared
                 CanEdit = 10,
                 CanView = 11,
                 CREATE_TASK = 12,
-                CRMI_WBS_LOCK_UNLOCK_BUTTON = 13,
+                // Locking a WBS (LockUnlockWBS) is an edit of it; TaskDelete (CompleteWBS) the delete right; WBSLevelReport,
+                // checked by ReviseWBS alone, the revise right: each reads the right field of the action it is checked for.
+                CRMI_WBS_LOCK_UNLOCK_BUTTON = EDIT,
                 DELETE = 14,
                 EDIT = 15,
                 Edit = EDIT,
@@ -712,10 +718,10 @@ namespace Wrench_Shared
                 NOMINAL = 19,
                 REMOVE_TASK_FROM_WBS = 20,
                 Revise = 21,
-                TaskDelete = 22,
+                TaskDelete = DELETE,
                 View = 23,
                 ViewWorkBreakdownStructureDetails = 24,
-                WBSLevelReport = 25,
+                WBSLevelReport = Revise,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL
@@ -775,7 +781,7 @@ namespace Wrench_Shared
             /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum WBSStatus
             {
-                Complete = 1,
+                Complete = (int)CEnumerator.WBSStatus.CLOSED,
             }
         }
 
@@ -994,7 +1000,7 @@ namespace Wrench_Shared
         /// <summary>WorkflowOperationType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkflowOperationType
         {
-            Edit = 1,
+            Edit = Masters.Operations.Modify,
         }
 
         /// <summary>WorkFlowQueries values as the callers name them; spellings of one name are aliases.</summary>

@@ -26,6 +26,8 @@ SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYP
 --#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
 SELECT R.RECIPIENTS AS EMAIL_ADDRESS FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE R.CORR_ID = {0}
 AND NOT EXISTS (SELECT 1 FROM EMAIL_ADDRESS_BOOK_MST B WHERE B.OBJECT_TYPE = 20 AND B.OBJECT_ID = '{1}' AND upper(B.EMAIL_ADDRESS) = upper(R.RECIPIENTS))
+--#296 ValidateManageOrigin: the documents of origin type {0} and origin code {1}
+SELECT COUNT(*) AS COUNT FROM DOC_INFO WHERE DOC_ORIGIN_TYPE = '{0}' AND DOC_ORIGIN = '{1}'
 --#185 the project of the document that has a number and sheet ({0} document number, {1} sheet number)
 SELECT IDOC_ID, ORDER_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND SHEET_NO = '{1}'
 --#7@CDocument.12 GET_FILE_PROPERTIES: a file record with its server's vault and the name of who has it checked out ({0} FILE_ID); GetFileProperties adds the document columns
@@ -87,3 +89,5 @@ UPDATE FILE_INDEX N SET DOC_TYPE = O.DOC_TYPE FROM FILE_INDEX O WHERE N.FILE_ID 
 DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
 --#26 SelMasterData: a document's current record ({0} IDOC_ID)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#7 GET_FILE_PROPERTIES: the stored properties of file {0}
+SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}

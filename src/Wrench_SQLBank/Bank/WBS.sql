@@ -4,3 +4,64 @@ SELECT TASK_ID, ORDER_ID FROM WBS_DETAILS WHERE TASK_ID = {0}
 SELECT DISTINCT CCM.FIELD_NAME FROM WBS_TASK_RULES WF INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = WF.TASK_ID INNER JOIN CUSTOM_PROPERTY_DETAILS CPD ON CPD.OBJECT_TYPE = 611 AND CPD.OBJECT_ID = WF.WBS_TASK_RULE_ID INNER JOIN CUSTOM_CHAR_MSTR CCM ON CCM.CHAR_ID = CPD.CHAR_ID WHERE WD.WBS_ID = {0} {1} AND CCM.FIELD_NAME IS NOT NULL
 --#21 WBS_GetTaskRulesList: the task rules of a WBS ({0} WBS id, {1} task id condition, {2} filter, {3} extra fields)
 SELECT WF.WBS_TASK_RULE_ID, WF.TASK_ID, WF.TASK_REV_NO, WD.TASK_NAME, WF.RULE_ID, WF.RULE_TYPE, WF.RULE_DESCRIPTION, WF.PLAN_START_DATE, WF.PLAN_FINISH_DATE, WF.ACT_START_DATE, WF.ACT_FINISH_DATE {3} FROM WBS_TASK_RULES WF INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = WF.TASK_ID AND WD.TASK_REVNO = WF.TASK_REV_NO WHERE WD.WBS_ID = {0} {1} {2}
+--#1@CWorkBreakdownStructure.41 a WBS with the manager of its project ({0} WBS_ID; ValidateRemoveWBS reads PROJECT_MANAGER, RemoveWBS keeps the header columns with FilterFields)
+SELECT * FROM (SELECT H.*, (SELECT O.PROJECT_MANAGER FROM ORDER_MASTER O WHERE O.ORDER_ID = H.ORDER_ID) AS PROJECT_MANAGER FROM WBS_HEADER H) W WHERE W.WBS_ID = {0}
+--#54@CWorkBreakdownStructure.41 the time booked on the tasks of a WBS, which keeps it from being removed ({0} WBS_ID; CNT is read)
+SELECT count(*) AS CNT FROM TSHT_TIME_LOGS L JOIN WBS_DETAILS D ON D.TASK_ID = L.TASK_ID WHERE D.WBS_ID = {0}
+--#2040 removes a WBS: its users, its last access and its header ({0} WBS_ID; the header row was kept in WBS_HEADER_DEL before)
+DELETE FROM WBS_USERS WHERE WBS_ID = {0}; DELETE FROM WBS_ACCESS WHERE WBS_ID = {0}; DELETE FROM WBS_HEADER WHERE WBS_ID = {0}
+--#2005 removes the stage-gate rules of the tasks of a WBS ({0} WBS_ID)
+DELETE FROM WBS_TASK_RULES WHERE TASK_ID IN (SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0})
+--#2048 reverts the exchange sponsorships of a WBS that is removed ({0} WBS_ID)
+DELETE FROM WBS_XSPONSORSHIPS WHERE WBS_ID = {0}
+--#45 the tasks of a WBS ({0} WBS_ID; RemoveWBS keeps TASK_ID, TASK_NAME, TASK_LEVEL)
+SELECT * FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#30234@CWorkBreakdownStructure.31 GET_TASK_DETAIL: a task ({0} TASK_ID; FindParentRule keeps PROGRESS_VALUE_TYPE)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#30233@CWorkBreakdownStructure.31 GET_RULE_WITH_ACT_FIN_DT: the first rule of a task still open at an actual date ({0} TASK_ID, {1} the date, bound)
+SELECT RULE_ID, RULE_DESCRIPTION FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND coalesce(PARENT_RULE_ID, 0) = 0
+AND (ACT_FINISH_DATE IS NULL OR ACT_FINISH_DATE >= to_timestamp({1}, 'YYYY/MM/DD HH24:MI:SS.MS')) ORDER BY SL_NO LIMIT 1
+--#30232@CWorkBreakdownStructure.31 GET_RULE_COUNT_FORKEYWORD: the sub-rules of a rule named with the keyword ({0} TASK_ID, {1} PARENT_RULE_ID, {2} keyword; CNT is read)
+SELECT count(*) AS CNT FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1} AND RULE_DESCRIPTION LIKE '%{2}%'
+--#30230@CWorkBreakdownStructure.31 GET_PARENT_COUNT: the child tasks of a task ({0} TASK_ID, bound; CNT is read)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
+--#30231@CWorkBreakdownStructure.31 GET_TASK_DETAILS: a task ({0} TASK_ID, bound; the callers keep PROGRESS_VALUE_TYPE, BUDGETED_QUANTITY, CONTRIBUTION_TOWARDS, WBS_ID)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#30229@CWorkBreakdownStructure.31 GET_CUMULATIVE_PERFORMANCE_QTY: the quantity earned by the closed rules of a task ({0} TASK_ID, bound; EARNED_VALUE is read)
+SELECT coalesce(sum(EARNED_VALUE), 0) AS EARNED_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND ACT_FINISH_DATE IS NOT NULL
+--#9@CWorkBreakdownStructure.31 DELETE_MANUAL_BALANCE: the balances of a task entered by hand, which a progress calculation replaces ({0} TASK_ID)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
+--#2@CWorkBreakdownStructure.31 CLEAR_CLIENT_OVERRIDE: the balances of a task entered by hand once its progress is calculated ({0} TASK_ID)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
+--#13@CWorkBreakdownStructure.31 GET_REMAINING_DURATION: the remaining duration of a task before it is worked out again ({0} TASK_ID, bound)
+SELECT TASK_ID, REMAINING_DURATION FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#3@CWorkBreakdownStructure.31 CLEAR_DURATION_BALANCE_BEFORECAL: the worked-out balances of a task ({0} TASK_ID, bound)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}::int AND IS_MANUAL = 0
+--#10@CWorkBreakdownStructure.31 DELETE_REMAINING_DURATION: clears the remaining duration of a task ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS SET REMAINING_DURATION = NULL WHERE TASK_ID = {0}::int
+--#11@CWorkBreakdownStructure.31 GET_CREATED_AT_WHEREDATES: the condition that picks the task out of its WBS ({0} TASK_ID)
+D.TASK_ID = {0}
+--#17@CWorkBreakdownStructure.31 POPULATE_REMAINING_DURATION: the remaining duration of tasks of a WBS, their budgeted duration less the percentage their closed rules reached ({0} WBS_ID, {1} condition)
+UPDATE WBS_DETAILS D SET REMAINING_DURATION = round(coalesce(D.BUDGETED_DURATION, 0) * (100 - coalesce((SELECT max(R.COMPLETION_PERCENTAGE) FROM WBS_TASK_RULES R
+WHERE R.TASK_ID = D.TASK_ID AND R.ACT_FINISH_DATE IS NOT NULL), 0)) / 100, 4) WHERE D.WBS_ID = {0} AND {1}
+--#1@CWorkBreakdownStructure.31 CLEAR_BALANCE_BEFORE_ROLLUP: the balances of a summary task before its children are rolled up ({0} TASK_ID, bound)
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}::int
+--#18@CWorkBreakdownStructure.31 RE_CALC_DURTN_PERCENT_PROG_BEFORE_ROLLUP: the remaining duration of a summary task from its children ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS SET REMAINING_DURATION = (SELECT sum(C.REMAINING_DURATION) FROM WBS_DETAILS C WHERE C.PARENT_ID = {0}::int) WHERE TASK_ID = {0}::int
+--#267@CWorkBreakdownStructure.90 ManageResourceLoading: a task with the project of its WBS ({0} TASK_ID; ORDER_ID is kept)
+SELECT * FROM (SELECT D.TASK_ID, D.TASK_NAME, D.WBS_ID, D.TASK_REVNO, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
+--#271@CWorkBreakdownStructure.90 ManageResourceLoading: a role (BOOKING_MODE 0) or resource (1) booking of a task ({0} booking id)
+SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, TASK_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_GROUP_BOOKING
+UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
+--#2054@CWorkBreakdownStructure.90 ManageResourceLoading: removes a role booking of a task and its spread ({0} booking id)
+DELETE FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION WHERE WBS_TASK_GROUP_BOOKING_ID = {0}; DELETE FROM WBS_TASK_GROUP_BOOKING WHERE WBS_TASK_GROUP_BOOKING_ID = {0}
+--#277@CWorkBreakdownStructure.90 ManageResourceLoading: the other role bookings of the task, once one is removed (none left: the task books no resources) ({0} the removed booking, {1} TASK_ID)
+SELECT * FROM WBS_TASK_GROUP_BOOKING WHERE WBS_TASK_GROUP_BOOKING_ID <> {0} AND TASK_ID = {1}
+--#1145@CWorkBreakdownStructure.90 ManageResourceLoading: changes a role booking of a task ({0} SET list, {1} booking id)
+UPDATE WBS_TASK_GROUP_BOOKING SET {0} WHERE WBS_TASK_GROUP_BOOKING_ID = {1}
+--#2055@CWorkBreakdownStructure.90 ManageResourceLoading: removes a resource booking of a task and its spread ({0} booking id)
+DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKING_ID = {0}; DELETE FROM WBS_TASK_RESOURCE_BOOKING WHERE WBS_TASK_RESOURCE_BOOKING_ID = {0}
+--#278@CWorkBreakdownStructure.90 ManageResourceLoading: the other resource bookings of the task, once one is removed ({0} the removed booking, {1} TASK_ID)
+SELECT * FROM WBS_TASK_RESOURCE_BOOKING WHERE WBS_TASK_RESOURCE_BOOKING_ID <> {0} AND TASK_ID = {1}
+--#1146@CWorkBreakdownStructure.90 ManageResourceLoading: changes a resource booking of a task ({0} SET list, {1} booking id)
+UPDATE WBS_TASK_RESOURCE_BOOKING SET {0} WHERE WBS_TASK_RESOURCE_BOOKING_ID = {1}
