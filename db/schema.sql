@@ -2418,6 +2418,22 @@ CREATE TABLE IF NOT EXISTS ISSUE_HDR (ISSUE_ID integer PRIMARY KEY, ORDER_ID int
 CREATE TABLE IF NOT EXISTS NCR_HDR (NCR_ID integer PRIMARY KEY, ORDER_ID integer);
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_HDR (PREQUALIFICATION_ID integer PRIMARY KEY, ORDER_ID integer);
 ALTER TABLE ORDER_RES_GROUP ADD COLUMN IF NOT EXISTS BUDGETED_DURATION numeric(18,2);
+-- UpdateDocument and the WBS auto-link read whether a document's genealogy node passes to the tasks it is linked to
+ALTER TABLE CONFIG_WBS ADD COLUMN IF NOT EXISTS INHERIT_DOC_GENO_KEY_ON_AUTO_LINK integer NOT NULL DEFAULT 0;
+-- Transmittals as UpdateDocument reads and updates them for a document revision (Wrench_Radar 37/1002): the transmittal and the revisions sent with it
+CREATE TABLE IF NOT EXISTS TRANSMITTAL_MST (TRANS_ID integer PRIMARY KEY);
+ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS TRANS_STATUS integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS TRANS_REF_NO varchar(200), ADD COLUMN IF NOT EXISTS PROJECT_ID integer;
+CREATE TABLE IF NOT EXISTS TRANSMITTAL_DETAILS (TRANS_ID integer NOT NULL, IDOC_ID integer NOT NULL, INT_REV_NO integer NOT NULL);
+ALTER TABLE TRANSMITTAL_DETAILS ADD COLUMN IF NOT EXISTS APP_STAT_CODE varchar(100), ADD COLUMN IF NOT EXISTS CLIENT_REF varchar(1000), ADD COLUMN IF NOT EXISTS RECIVE_BACK_ON timestamp,
+    ADD COLUMN IF NOT EXISTS EXPECTED_RECEIVE_BACK_DATE timestamp;
+-- Where a correspondence came from (CORR_SOURCE: the correspondence module or a document), read by UpdateDocument (PelvaNix 407)
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_SOURCE integer;
+-- Release of a document (ValidateRelease, BIZ_DOCUMENT #1): whether a genealogy node's documents need a transmittal, or an uploaded file, to be released
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS TRANSMITTAL_NEEDED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS FILE_UPLOAD_MANDATORY_FOR_APPROVE integer NOT NULL DEFAULT 0;
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS CONSIDER_DEPENDENT integer NOT NULL DEFAULT 0;
+ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
+-- Revise reads whether a revision clears the customer workspace details of a document (1) or keeps them
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_CUST_WS_DET_ON_REV integer NOT NULL DEFAULT 0;
 -- Job 11: the counters of the number generator (template ids, list ids, automatic numbers), one row.
 CREATE TABLE IF NOT EXISTS CONFIG_NGEN (NEXT_NGEN_TEMPLATE_ID integer NOT NULL DEFAULT 1, NGEN_LIST_ID integer NOT NULL DEFAULT 1, NGEN_AUTO_ID integer NOT NULL DEFAULT 1);
 -- Job 11: the values automatic blocks gave (per template and block, with the values of the blocks they depend on) and the numbers generated.

@@ -464,6 +464,10 @@ DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID 
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#423@CDocument the genealogy node of the task a document is linked to (WBS_OBJECTS, object type 0 a document), from which its properties are inherited; no row when it is linked to none ({0} IDOC_ID)
+SELECT W.GENO_KEY, W.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0}
+--#40@CDocument a file's upload status, when and by whom it was uploaded ({0} FILE_ID)
+SELECT FILE_ID, UPLOAD_STATUS, FILE_UPLOADED_ON, LOGIN_NAME FROM FILE_INDEX WHERE FILE_ID = {0}
 --#46@CProjects.70 RULE_DATE_CRITERIA_DTL_DEL_1: the date criteria of the rules of a rule set, before they are written again ({0} RULE_SET_ID)
 DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_SET_ID = {0}
 --#45@CProjects.70 RULE_DATE_CRITERIA_DEL_1: the date criteria settings (calendar) of a rule set, before they are written again ({0} RULE_SET_ID)

@@ -87,6 +87,8 @@ UPDATE FILE_INDEX SET UPLOAD_STATUS = 2, STATUS = 4, REGISTERED_ON = getdate() W
 UPDATE FILE_INDEX N SET DOC_TYPE = O.DOC_TYPE FROM FILE_INDEX O WHERE N.FILE_ID = {0} AND O.FILE_ID = {1}
 --#1@CDocument.110 DELETE_FILE_INDEX_FOR_OLD_FILE_ID: drops the revision's placeholder file ({0} old FILE_ID)
 DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
+--#26 SelMasterData: a document's current record ({0} IDOC_ID)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#7 GET_FILE_PROPERTIES: the stored properties of file {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
 --#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
