@@ -594,7 +594,7 @@ namespace Wrench_Shared
             RetCodeSuccessful = Success,
             RetGenException = Exception,
             RetNegative = Failure,
-            RetObject = Success,
+            RetObject = Failure,
             RetPositive = Success,
             RetSuccess = Success,
             ReturnCodeError = Failure,

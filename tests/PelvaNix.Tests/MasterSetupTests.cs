@@ -144,6 +144,57 @@ namespace PelvaNix.Tests
 
         #endregion
 
+        #region Job 15: mail templates
+
+        private static ProcessResponse ManageMailTemplate(string sToken, MailTemplateHeader oHeader, CEnumerator.Operations eDetailOperation, params int[] aiProperties)
+        {
+            List<MailTemplateDetail> oDetails = aiProperties.Select(i => new MailTemplateDetail { OPERATION_ID = (int)eDetailOperation, PROPERTY_ID = i, PROPERTY_TYPE = (int)CEnumerator.PropertyType.Standard }).ToList();
+            return new GateWay.CMaster().ManageMailTemplateMaster(new MailTemplateMasterRequest { Token = sToken, mailTemplateMaster = new List<MailTemplateMaster> { new MailTemplateMaster { PROCESS_ID = 1, mailTemplateHeader = oHeader, mailTemplateDetails = oDetails } } });
+        }
+
+        [Fact]
+        public void MailTemplatesAreListedReadWithTheirFieldsAndChanged()
+        {
+            string sToken = TestSession.Open(20150);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Read).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+
+            string sFirst = Unique("MT"), sSecond = Unique("MT");
+            int iAdd = (int)CEnumerator.Operations.ADD;
+            AssertSucceeded(ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = iAdd, TEMPLATE_CODE = sFirst, TEMPLATE_DESCRIPTION = sFirst, OBJECT_TYPE = 2, SUBJECT = "Project", HEADER_MESSAGE = "Dear all" }, CEnumerator.Operations.ADD, 1, 2));
+            AssertSucceeded(ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = iAdd, TEMPLATE_CODE = sSecond, TEMPLATE_DESCRIPTION = sSecond, OBJECT_TYPE = 2, SUBJECT = "S", HEADER_MESSAGE = "H" }, CEnumerator.Operations.ADD));
+            int iFirst = Convert.ToInt32(Scalar("SELECT TRANS_MAIL_TMPL_ID FROM TRANS_MAIL_TMPL_MSTR WHERE CODE = {0}", sFirst));
+
+            DataResponse oList = new GateWay.CMaster().GetMailTemplateMaster(Request(sToken));
+            AssertSucceeded(oList);
+            List<string> oCodes = oList.DataList["TemplateHeader"].Select(r => Field(r, "TEMPLATE_CODE").ToString()).ToList();
+            Assert.Contains(sFirst, oCodes);
+            Assert.Contains(sSecond, oCodes);
+
+            // A change of the subject that drops the first of the two fields.
+            AssertSucceeded(ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = (int)CEnumerator.Operations.MODIFY, TEMPLATE_ID = iFirst, TEMPLATE_CODE = sFirst, SUBJECT = "Changed" }, CEnumerator.Operations.DELETE, 1));
+            DataResponse oDetails = new GateWay.CMaster().GetMailTemplateMaster(Request(sToken, ("MAIL_TEMPLATE_ID", iFirst)));
+            Assert.Equal("Changed", Field(oDetails.DataList["TemplateHeader"].Single(), "SUBJECT").ToString());
+            Assert.Equal("ORDER_DESCRIPTION", Field(oDetails.DataList["TemplateDetails"].Single(), "FIELD_NAME").ToString());
+
+            DataResponse oFields = new GateWay.CMaster().GetMailTemplateMappingFields(Request(sToken, ("OBJECT_TYPE_ID", 2)));
+            Assert.Contains(oFields.DataList["TemplateMappingFields"], r => Field(r, "FIELD_NAME").ToString() == "ORDER_NO");
+
+            ProcessResponse oRefused = ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = iAdd, TEMPLATE_CODE = "", TEMPLATE_DESCRIPTION = sFirst, SUBJECT = "S", HEADER_MESSAGE = "H" }, CEnumerator.Operations.ADD);
+            Assert.Contains("Enter the code of the mail template.", oRefused.ProcessDetails[0].Errors);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TRANS_MAIL_TMPL_MSTR WHERE DESCRIPTION = {0}", sFirst)));
+        }
+
+        #endregion
+
         #region Job 13: workflow teams
 
         /// <summary>The workflow master rights (create, edit, delete), granted to ADMIN at the master level, as the checks ask them of every login.</summary>
