@@ -23,6 +23,25 @@ namespace PelvaNix.Tests
 
         #region Job 15: distribution lists
 
+        /// <summary>ADMIN is given rights on an object type at the master level, where the checks ask them of every login (no ADMIN bypass there).</summary>
+        private static void Grant(string sToken, CEnumerator.Objects eType, params CEnumerator.Masters.Security[] aeRights)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eType).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in aeRights)
+            {
+                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+        }
+
+
         private static ProcessResponse CreateDistributionList(string sToken, DistributonList oList)
         {
             return new GateWay.CMaster().CreateDistributionList(new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { oList } });
@@ -156,16 +175,7 @@ namespace PelvaNix.Tests
         public void MailTemplatesAreListedReadWithTheirFieldsAndChanged()
         {
             string sToken = TestSession.Open(20150);
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Read).ToString(), "1");
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read);
 
             string sFirst = Unique("MT"), sSecond = Unique("MT");
             int iAdd = (int)CEnumerator.Operations.ADD;
@@ -193,27 +203,38 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TRANS_MAIL_TMPL_MSTR WHERE DESCRIPTION = {0}", sFirst)));
         }
 
-        #endregion
-
-        #region Job 13: workflow teams
-
-        /// <summary>The workflow master rights (create, edit, delete), granted to ADMIN at the master level, as the checks ask them of every login.</summary>
-        private static void GrantWorkflowRights(string sToken)
+        [Fact]
+        public void DistributionListMastersAreMadeChangedAndRemoved()
         {
+            string sToken = TestSession.Open(20151);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read);
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Workflow).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
-            {
-                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            CMaster oMaster = new CMaster(ref oBaton);
+            string sFirst = Unique("DLM"), sSecond = Unique("DLM");
+            DL_Masters oFirst = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sFirst, DIST_LIST_DESC = sFirst },
+                DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = AdminUserId(), USER_TYPE = 0 } } };
+            DL_Masters oSecond = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sSecond, DIST_LIST_DESC = sSecond } };
+            Assert.True(oMaster.CreateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oMaster.CreateDLMaster(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("ADMIN", Scalar("SELECT LOGIN_NAME FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0}", oFirst.DistributionListHeader.DIST_LIST_ID.ToString()));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oMaster.CreateDLMaster(new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sFirst, DIST_LIST_DESC = "again" } }));
+            Assert.Contains("A distribution list with this code exists already.", oBaton.Messages.Select(m => m.Message));
+
+            oFirst.DistributionListHeader.DIST_LIST_DESC = "Changed";
+            oFirst.DistributionListUsers = null;
+            Assert.Equal(ReturnCode.Success, oMaster.UpdateDLMaster(oFirst));
+            Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
+            Assert.Equal(ReturnCode.Success, oMaster.RemoveDLMaster(oSecond));
+            Assert.Null(Scalar("SELECT DIST_LIST_ID FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sSecond));
         }
+
+        #endregion
+
+        #region Job 13: workflow teams
 
         /// <summary>A design of a start stage (type 1) and an end stage (type 4), linked there and back.</summary>
         private static WorkFlowDesignMaster NewDesign(string sName)
@@ -238,7 +259,7 @@ namespace PelvaNix.Tests
         /// <summary>Creates and releases a design through the gateway, then a team on it with ADMIN on its second stage; returns the team id.</summary>
         private static int NewTeam(string sToken, string sName)
         {
-            GrantWorkflowRights(sToken);
+            Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
             WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
             AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
             AssertSucceeded(new GateWay.CMaster().ReleaseWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
@@ -292,7 +313,7 @@ namespace PelvaNix.Tests
         public void WorkflowTeamReadIsRefusedForATeamIdBelowTwo()
         {
             string sToken = TestSession.Open(20131);
-            GrantWorkflowRights(sToken);
+            Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
             WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
             oDesign.wfStageDetails.RemoveAt(1);
             ProcessResponse oDesignRefused = new GateWay.CMaster().CreateWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } });

@@ -116,3 +116,19 @@ WHERE D.TRANS_MAIL_TMPL_ID = {0} ORDER BY D.SLNO
 SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER
 --#2@CMaster.55 MailTemplateCustomProperties: the custom properties a mail template can show
 SELECT CHAR_ID, CHAR_NAME, FIELD_NAME FROM CUSTOM_CHAR_MSTR
+--#121 the users of {0} (a list of user ids) with their login names
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#1018 sets {0} (a SET list) on distribution list master {1}
+UPDATE DISTRIBUTION_LIST_MSTR SET {0} WHERE DIST_LIST_ID = {1}
+--#2024 takes user {1} off distribution list master {0}
+DELETE FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0} AND USER_ID = {1}
+--#2026 takes user group {1} off distribution list master {0}
+DELETE FROM DISTRIBUTION_LIST_GROUP WHERE DIST_LIST_ID = {0} AND GROUP_CODE = {1}
+--#1@CMaster.30 Masters_DistributionList_Fetch: the projects whose transmittal distribution uses distribution list master {0} (the list cannot be removed while there are any)
+SELECT ORDER_ID FROM ORDER_TRANS_DISTRIBUTION WHERE DIST_LIST_ID = {0} UNION SELECT ORDER_ID FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE DIST_LIST_ID = {0}
+--#3@CMaster.30 Masters_DLMaster_RemoveCriteria: the user groups of distribution list master {0}
+DELETE FROM DISTRIBUTION_LIST_GROUP WHERE DIST_LIST_ID = {0}
+--#4@CMaster.30 Masters_DLMaster_RemoveUserMapDrive: the users of distribution list master {0}
+DELETE FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0}
+--#2@CMaster.30 Masters_DLMaster_RemoveandDelete: distribution list master {0}
+DELETE FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID = {0}
