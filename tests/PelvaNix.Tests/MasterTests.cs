@@ -221,6 +221,35 @@ namespace PelvaNix.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
         }
 
+        private static ProcessResponse ManageTemplate(string sToken, string sName, params int[] aiProperties)
+        {
+            int iAdd = (int)CEnumerator.OperationType.Add;
+            TemplateMaster oTemplate = new TemplateMaster { PROCESS_ID = 1,
+                templateHeader = new TemplateHeader { OPERATION_ID = iAdd, TEMPLATE_NAME = sName, TEMPLATE_CATEGORY_ID = 1, OBJECT_TYPE = 5, SAVE_WITHOUT_PHYSICALFILE = 1, REMARKS = sName },
+                templateDetails = aiProperties.Select((p, i) => new TemplateDetail { OPERATION_ID = iAdd, PROPERTY_ID = p, PROPERTY_TYPE = 1, CONTAINER = "header", LOCATION = "A" + (i + 1), SL_NO = i + 1 }).ToList() };
+            return new GateWay.CMaster().ManageTemplateMaster(new TemplateMasterRequest { Token = sToken, templateMaster = new List<TemplateMaster> { oTemplate } });
+        }
+
+        [Fact]
+        public void TemplatesAreListedAndReadWithTheirFieldsAndANameIsTakenOnce()
+        {
+            string sToken = TestSession.Open(20120);
+            string sFirst = Unique("Cover"), sSecond = Unique("Cover");
+            AssertSucceeded(ManageTemplate(sToken, sFirst, 1, 3));
+            AssertSucceeded(ManageTemplate(sToken, sSecond));
+            Assert.Contains("A template with this name exists already.", ManageTemplate(sToken, sFirst).ProcessDetails[0].Errors);
+
+            DataResponse oList = new GateWay.CMaster().GetTemplateMasterList(Request(sToken, ("TEMPLATE_CATEGORY_ID", 1)));
+            AssertSucceeded(oList);
+            List<string> oNames = oList.DataList["TemplateMasterList"].Select(r => Field(r, "TEMPLATE_NAME").ToString()).ToList();
+            Assert.Contains(sFirst, oNames);
+            Assert.Contains(sSecond, oNames);
+            int iFirst = Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM TEMPLATE_HEADER WHERE TEMPLATE_NAME = {0}", sFirst));
+            DataResponse oDetails = new GateWay.CMaster().GetTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", iFirst)));
+            Assert.Equal(sFirst, Field(oDetails.DataList["TEMPLATE_HEADER"].Single(), "TEMPLATE_NAME").ToString());
+            Assert.Equal(new[] { "A1", "A2" }, oDetails.DataList["TEMPLATE_DETAILS"].Select(r => Field(r, "LOCATION").ToString()));
+        }
+
         #endregion
     }
 }
