@@ -41,6 +41,8 @@ namespace PelvaNix.Tests
             AssertSucceeded(oDetails);
             Assert.Equal(sName, Field(oDetails.DataList["CALENDAR_MASTER"][0], "CALENDAR_NAME").ToString());
             Assert.NotEmpty(oDetails.DataList["WEEK_CALENDAR"]);
+            DataResponse oList = new GateWay.CMaster().GetCalendarMasterList(Request(sToken));
+            Assert.Contains(oList.DataList["CALENDAR_MASTER_LIST"], r => Field(r, "CALENDAR_NAME").ToString() == sName);
 
             // The copy works Monday to Friday; with Monday 2027-01-04 made a holiday of the new calendar only, three working
             // days from Friday 2027-01-01 on the calendar of the user end on Wednesday.
@@ -53,8 +55,10 @@ namespace PelvaNix.Tests
             CUtility oUtility = new CUtility(ref oBaton);
             DataSet oDue = oUtility.GetSchemaDueDate();
             oDue.Tables[0].Rows.Add(1, new DateTime(2027, 1, 1), 3m, 0, sLogin);
+            oDue.Tables[0].Rows.Add(2, new DateTime(2027, 1, 1), 2m, 0, sLogin);
             Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
             Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
+            Assert.Equal(new DateTime(2027, 1, 5), Convert.ToDateTime(oDue.Tables[0].Rows[1]["DUE_DATE"]));
         }
 
         [Fact]
