@@ -340,9 +340,9 @@ namespace Wrench_Shared
         /// <summary>operation values as the callers name them; spellings of one name are aliases.</summary>
         public enum operation
         {
-            CHECK_LOV_ADD = 1,
+            CHECK_LOV_ADD = 0,
             CHECK_LOV_DELETE = 2,
-            CHECK_LOV_UPDATE = 3,
+            CHECK_LOV_UPDATE = 1,
         }
 
         /// <summary>OperationLogic groups the enums below.</summary>
@@ -417,7 +417,7 @@ namespace Wrench_Shared
             mOrder = 43,
             mOrder_ExportUpload = 44,
             mProcessEngine = 45,
-            NEW = 46,
+            NEW = 1,
             New = NEW,
             RecallImages = 47,
             RecallProcess = 48,
@@ -452,9 +452,10 @@ namespace Wrench_Shared
         /// <summary>OperationStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum OperationStatus
         {
-            eAPPROVED = 1,
-            eRELEASED = 2,
-            eREVOKED = 3,
+            eAPPROVED = Part.Status.Approved,
+            eRELEASED = Part.Status.RELEASED,
+            /// <summary>The status ReleasePart writes and ValidateRevokePart reads as released.</summary>
+            eREVOKED = eRELEASED,
         }
 
         /// <summary>OperationType values as the callers name them; spellings of one name are aliases.</summary>
@@ -485,7 +486,8 @@ namespace Wrench_Shared
             OPTP_ADD = 21,
             OPTP_DELETE = 22,
             Order = 23,
-            PART = 24,
+            /// <summary>The create operation of a part, whose number and description ValidatePartProperties requires.</summary>
+            PART = PartOperation.CREATE,
             PendingAck = 25,
             ReAssign = 26,
             Redirect = 27,

@@ -696,16 +696,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>Name of the input sheet of email addresses to add.</summary>
-        public const string SHEET_INPUT_ADD_EMAIL_ADDRESS = "SHEET_INPUT_ADD_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_ADD_EMAIL_ADDRESS = "INPUT_ADD_EMAIL_ADDRESS";
 
         /// <summary>Name of the main sheet of the input.</summary>
-        public const string SHEET_INPUT_MAIN = "SHEET_INPUT_MAIN";
+        public const string SHEET_INPUT_MAIN = "INPUT_MAIN";
 
         /// <summary>Name of the input sheet of email addresses to remove.</summary>
-        public const string SHEET_INPUT_REMOVE_EMAIL_ADDRESS = "SHEET_INPUT_REMOVE_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_REMOVE_EMAIL_ADDRESS = "INPUT_REMOVE_EMAIL_ADDRESS";
 
         /// <summary>Name of the input sheet of email addresses to update.</summary>
-        public const string SHEET_INPUT_UPDATE_EMAIL_ADDRESS = "SHEET_INPUT_UPDATE_EMAIL_ADDRESS";
+        public const string SHEET_INPUT_UPDATE_EMAIL_ADDRESS = "INPUT_UPDATE_EMAIL_ADDRESS";
 
         /// <summary>SheetMetal values as the callers name them; spellings of one name are aliases.</summary>
         public enum SheetMetal
@@ -869,10 +869,11 @@ namespace Wrench_Shared
         }
 
         /// <summary>Sourcing values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>Queries of the MASTERDATA bank that UpdateGenealogy runs, numbered after MasterData's queries of the same bank and caller.</summary>
         public enum Sourcing
         {
-            MARK_GENO_FOR_DATA_RECALC = 1,
-            UPDATE_GENO = 2,
+            MARK_GENO_FOR_DATA_RECALC = 4,
+            UPDATE_GENO = 5,
         }
 
         /// <summary>Specialisation groups the enums below.</summary>
@@ -1518,7 +1519,7 @@ namespace Wrench_Shared
         /// <summary>SQLErrorMessageID values as the callers name them; spellings of one name are aliases.</summary>
         public enum SQLErrorMessageID
         {
-            NoActivityMasterRowReturned = 1,
+            NoActivityMasterRowReturned = 7,
             NoNGenBlockMasterRowReturned = 2,
             NoOriginMasterRowReturned = 3,
             NoRowReturned = 4,
@@ -2055,8 +2056,10 @@ namespace Wrench_Shared
             STATUS_ACTIVE = 1,
             STATUS_WRENCH_XCHANGE_APPROVED = 2,
             STATUS_WRENCH_XCHANGE_DENIED = 3,
-            STATUS_WRENCH_XCHANGE_IN_APPROVAL = 4,
-            STATUS_WRENCH_XCHANGE_NOTAPPROVED = 5,
+            /// <summary>The status of an enrolment request (1, as EnrollWrenchXchange posts it), until the operator decides.</summary>
+            STATUS_WRENCH_XCHANGE_IN_APPROVAL = 1,
+            /// <summary>An enrolment kept but not approved (0: enrolling again updates it).</summary>
+            STATUS_WRENCH_XCHANGE_NOTAPPROVED = 0,
             Updated = 6,
         }
 

@@ -55,6 +55,67 @@ SELECT S.* FROM SECURITY_RIGHTS S WHERE S.SECURITY_LEVEL = 9 AND S.RELATED_ID = 
 AND (upper(S.LOGIN_NAME) = upper({0}::text) OR S.GROUP_ID IN (SELECT G.GROUP_CODE FROM USERS_IN_GROUP G WHERE upper(G.LOGIN_NAME) = upper({0}::text)))
 --#51 RemoveGenoAgeingDays: drops the ageing days of genealogy node {0} in project {1}
 DELETE FROM ORDER_GENO_AGEING_DAYS WHERE GENO_KEY = {0} AND ORDER_ID = {1}
+--#221@CMaster a risk category and its level, {0} its id
+SELECT RISK_CATEGORY_ID, RISK_CATEGORY_CODE, CATEGORY_LEVEL_NUMBER FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID = {0}
+--#1048@CMaster a new risk category without an order number ({0} its id) is listed in the order it was made
+UPDATE RISK_CATEGORY_MASTER SET SL_NO = {0} WHERE RISK_CATEGORY_ID = {0} AND SL_NO IS NULL
+--#1049@CMaster the level of the new risk category {0}: {1}
+UPDATE RISK_CATEGORY_MASTER SET CATEGORY_LEVEL_NUMBER = {1} WHERE RISK_CATEGORY_ID = {0}
+--#273 ValidateGenerateOTP: how many codes were handed out in the last hour for an authentication type ({0}), id ({1}) and object type ({2})
+SELECT COUNT(*) AS CNT FROM WRENCH_OTP_DTL D INNER JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
+WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
+--#3@CPart.5 ValidateUpdatePart: the part ({0}) at its latest internal revision
+SELECT * FROM PART_MASTER WHERE PART_ID = {0} ORDER BY INT_REV_NO DESC LIMIT 1
+--#35@CPart.15 GetPartRevisionHistory PART_RevDetails: the revisions of a part ({0}) from revision {1} on, the kept ones and the current one
+SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
+FROM (SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
+      FROM PART_MASTER_REV WHERE PART_ID = {0}
+      UNION ALL
+      SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, NULL, NULL, NULL, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
+      FROM PART_MASTER WHERE PART_ID = {0}) R
+WHERE INT_REV_NO >= {1} ORDER BY INT_REV_NO
+--#36@CPart.15 GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
+SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_DESCRIPTION, PD.LAST_EDITED_BY, PD.LAST_EDITED_ON
+FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
+--#8@CGenealogy.11 ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
+SELECT * FROM {0} WHERE GENO_KEY = {1}
+--#5@CTimeSheet.15 LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
+SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
+    UNION SELECT A.LOGIN_NAME AS APPROVER, NULL::integer AS ORDER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR U ON U.USER_ID = M.USER_ID
+    JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE U.LOGIN_NAME = '{0}') AP
+--#24@CTimeSheet.15 LogOperation: the latest operation of time log {0} that reached login {1}
+SELECT OPERATION_ID, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND SENT_TO = '{1}' ORDER BY OPERATION_ID DESC, ID DESC LIMIT 1
+--#25@CTimeSheet.15 LogOperation: operation {1} of time log {0}, whose receiver a send-back returns to
+SELECT SENT_TO, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND OPERATION_ID = {1} ORDER BY ID DESC LIMIT 1
+--#26@CTimeSheet.15 LogOperation: the latest operation of time log {0}
+SELECT MAX(OPERATION_ID) AS OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0}
+--#38@CTimeSheet.15 IsScheduleReassignAvailable: the user login {0} has delegated to at {1} (delegation in status {2}; project {3}, object {4} of type {5})
+SELECT U.LOGIN_NAME AS SCHEDULED_USER, R.DELEGATION_ID, D.USER_ID AS SCHEDULED_USER_ID
+FROM DELEGATION_REQUEST R JOIN USER_MSTR F ON F.USER_ID = R.FROM_USER JOIN DELEGATION_RESOURCE_DTL D ON D.DELEGATION_ID = R.DELEGATION_ID
+    JOIN USER_MSTR U ON U.USER_ID = D.USER_ID
+WHERE F.LOGIN_NAME = '{0}' AND CAST('{1}' AS timestamp) BETWEEN R.FROM_DATE AND R.TO_DATE AND R.STATUS = {2}
+ORDER BY R.DELEGATION_ID DESC LIMIT 1
+--#9202@CProjects.67 ValidateManageTimesheetActivity (GET_COUNT_EXISTED_ACTIVITIES): how many of the activities {0} project {1} already has
+SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {1} AND ACTIVITY_ID IN ({0})
+--#15@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO): how many of the booking codes {0} exist
+SELECT COUNT(*) AS CNT FROM ORDER_TIMELOG_BOOKINGCODE WHERE BOOKING_CODE_ID IN ({0})
+--#5@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO): how many of the origins (disciplines) {0} exist
+SELECT COUNT(*) AS CNT FROM ORIGIN WHERE ORIGIN_ID IN ({0})
+--#2@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT): the stored links of booking codes {0} to origins {1}, but for those being removed ({2}), as "code-origin"
+SELECT CAST(BOOKING_CODE_ID AS varchar) || '-' || CAST(ORIGIN_ID AS varchar) AS COM, BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN
+WHERE BOOKING_CODE_ID IN ({0}) AND ORIGIN_ID IN ({1}) AND BOOKING_CODE_ORIGIN_ID NOT IN ({2})
+--#16@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
+SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#4@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
+SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#89@CTimeSheet.21 ValidateTimeRequest: time request {0}, its status and user
+SELECT REQUEST_ID, STATUS, USER_ID FROM TSHT_REQUEST WHERE REQUEST_ID = {0}
+--#90@CTimeSheet.21 ValidateTimeRequest: the projects user {0} is a resource of
+SELECT R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID = {0}
+--#1009@CTimeSheet.22 UpdateTimeRequest: sets {0} on time request {1}
+UPDATE TSHT_REQUEST SET {0} WHERE REQUEST_ID = {1}
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) from every module he holds, each module naming its own fields; a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
 SELECT S.* FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
@@ -94,8 +155,6 @@ SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD
                       CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
                FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
 WHERE upper(P.FIELD_NAME) = upper({0}) AND P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2}
---#3@CPart.5 the stored row of a part ({0} PART_ID; ValidateUpdatePart keeps PART_ID, PART_NO, INT_REV_NO, PART_STATUS, PLANT_ID, GENO_KEY)
-SELECT * FROM PART_MASTER WHERE PART_ID = {0}
 --#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
@@ -106,15 +165,22 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND OR
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
 --#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
 SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
---#16@CCustomProperties.11 the fields of the custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+--#16@CCustomProperties.11 CheckMandatoryCustomProperties: the fields of the mandatory custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
 SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
-WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND CC.IS_OBSOLETE = 0
 --#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
---#8@CGenealogy.11 the settings row of a genealogy level in the settings table of its object ({0} the table, DP_LEVEL_DOC/_TASK/_PART/_BOM/_PROJECT; {1} GENO_KEY)
-SELECT * FROM {0} WHERE GENO_KEY = {1}
+--#166 GetBlockMasterList: the number blocks whose id is {0} {1} (">" and -1: all)
+SELECT BLOCK_ID, BLOCK_CODE, BLOCK_DESC, BLOCK_TYPE, LENGTH, DATA_TYPE, DEFAULT_VALUE, QUERY, DATE_FORMAT, DISPLAY_ORDER, LAST_EDITED_BY, LAST_EDITED_ON
+FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID {0} {1} ORDER BY BLOCK_CODE
+--#134@CMaster.42 ValidateRemoveBlockMaster: number block {0}
+SELECT BLOCK_ID, BLOCK_CODE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
+--#135@CMaster.42 ValidateRemoveBlockMaster: the numbering templates that use number block {0}
+SELECT TEMPLATE_ID, BLOCK_ID FROM NGEN_TEMPLATE_DETAILS WHERE BLOCK_ID = {0}
+--#2035 RemoveBlockMaster: number block {0} with its list of values
+WITH LOV AS (DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}) DELETE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
 --#1036@CMaster.78 sets {0} (a SET list) on workflow design {1}
 UPDATE WF_MST SET {0} WHERE WF_ID = {1}
 --#1037@CMaster.78 sets {0} on stage {2} of workflow design {1}
@@ -188,6 +254,70 @@ DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
 SELECT WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
 --#1041@CMaster.88 sets {0} (a SET list) on team {1}
 UPDATE WF_TEAM_MST SET {0} WHERE WF_TEAM_ID = {1}
+--#269@CDocument the document and type of a file ({0} FILE_ID; IDOC_ID is empty for a file of no document)
+SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}
+--#1007@CDocument updates a file ({0} set statement, {1} FILE_ID)
+UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
+--#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#282@CDocument the files registered against documents, with their names ({0} further conditions, each beginning with AND, or nothing)
+SELECT * FROM (SELECT R.REGISTER_FILE_DTL_ID, R.ORDER_ID, R.FILE_PATH, R.IDOC_ID, R.FILE_ID, F.ORIGINAL_F_NAME FROM REGISTER_FILE_DETAILS R LEFT JOIN FILE_INDEX F ON F.FILE_ID = R.FILE_ID) R WHERE 1 = 1 {0}
+--#1025@CDocument updates a batch of files ({0} set statement, {1} BATCH_ID)
+UPDATE FILE_BATCH SET {0} WHERE BATCH_ID = {1}
+--#2046@CDocument drops the files of a batch ({0} BATCH_ID)
+DELETE FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}
+--#2047@CDocument drops a batch of files ({0} BATCH_ID)
+DELETE FROM FILE_BATCH WHERE BATCH_ID = {0}
+--#397@CDocument the object a file belongs to, with its revision and version: the document whose current file it is, else the object it is attached to ({0} IDOC_ID, {1} FILE_ID)
+SELECT IDOC_ID AS LINK_OBJECT_ID, INT_REV_NO AS LINK_OBJECT_INT_REV_NO, VERSION_NO AS LINK_OBJECT_VER_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1}
+UNION ALL SELECT LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO FROM DOC_INFO_ASSO WHERE FILE_ID = {1} AND NOT EXISTS (SELECT 1 FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1})
+--#1@CUtility.34 GET_DUPLICATE_GROUP_DETAILS: another property group of the same object type as group {0} with the name {1}
+SELECT O.PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER G JOIN PROPERTY_GROUP_MASTER O ON O.OBJECT_TYPE = G.OBJECT_TYPE AND O.PROPERTY_GROUP_ID <> G.PROPERTY_GROUP_ID
+WHERE G.PROPERTY_GROUP_ID = {0} AND upper(O.PROPERTY_GROUP_NAME) = upper('{1}')
+--#2@CUtility.34 GET_GROUP_DETAILS: property group {0} with PROPERTY_GROUP_ID set when a property of a custom view is in it, and its type
+SELECT (SELECT MAX(D.PROPERTY_GROUP_ID) FROM CUSTOM_UI_VIEW_DTL D WHERE D.PROPERTY_GROUP_ID = G.PROPERTY_GROUP_ID) AS PROPERTY_GROUP_ID, G.GROUP_TYPE
+FROM PROPERTY_GROUP_MASTER G WHERE G.PROPERTY_GROUP_ID = {0}
+--#3@CUtility.34 GET_PROPERTY_MNGMT_GROUP: the property groups of object type {0}
+SELECT PROPERTY_GROUP_ID, PROPERTY_GROUP_NAME, OBJECT_TYPE, GROUP_TYPE FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0} ORDER BY PROPERTY_GROUP_NAME
+--#4@CUtility.34 REMOVE_PROPERTY_GROUP: property group {0}
+DELETE FROM PROPERTY_GROUP_MASTER WHERE PROPERTY_GROUP_ID = {0}
+--#5@CUtility.34 UPDATE_PROPERTY_GROUP: sets ({0} the SET list) property group {1}
+UPDATE PROPERTY_GROUP_MASTER SET {0} WHERE PROPERTY_GROUP_ID = {1}
+--#129@CUtility.35 the properties of object type {0}, mandatory or not
+SELECT PROPERTY_ID, MANDATORY FROM PROPERTY_MASTER WHERE OBJECT_TYPE = {0}
+--#130@CUtility.35 the property groups of object type {0}
+SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
+--#2042 RemovePropertySet: the properties of property set {0}
+DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET_DTL WHERE PROPERTY_SET_ID = {0}
+--#2016 RemovePropertySet: property set {0}
+DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_ID = {0}
+--#273@CUtility.53 ValidateGenerateOTP: how many one-time passwords were handed out (CNT) in the last hour by a channel ({0}) to an address ({1}) for a kind of object ({2})
+SELECT count(*) AS CNT FROM WRENCH_OTP_DTL D JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
+WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
+--#2091@CProjects.18 the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0}))
+--#2090@CProjects.18 the custom-property details of rules that are removed ({0} RULE_ID list)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0})
+--#2049@CProjects.18 the attribute details, user groups and date criteria of a rule that is removed ({0} RULE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_ACCESS_USER_GROUP WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_ID = {0}
+--#2048@CProjects.18 removes a rule ({0} RULE_ID)
+DELETE FROM ORDER_RULE WHERE RULE_ID = {0}
+--#2053@CProjects.18 removes an attribute detail of a rule ({0} RULE_ID, {1} ATTRIBUTE_ID)
+DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0} AND ATTRIBUTE_ID = {1}
+--#2093@CProjects.18 the list values of a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3})
+--#2092@CProjects.18 removes a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3}
+--#60@CProjects.18 the serial number the next rule of a rule set takes ({0} RULE_SET_ID; SL_NO is read; no row when the rule set does not exist)
+SELECT coalesce((SELECT max(R.SL_NO) FROM ORDER_RULE R WHERE R.RULE_SET_ID = S.RULE_SET_ID), 0) + 1 AS SL_NO FROM ORDER_RULE_SET_MSTR S WHERE S.RULE_SET_ID = {0}
+--#1015@CProjects.18 changes a rule ({0} SET list, {1} RULE_ID)
+UPDATE ORDER_RULE SET {0} WHERE RULE_ID = {1}
+--#62@CProjects.18 a rule ({0} RULE_ID; SL_NO and RULE_SET_ID are read)
+SELECT * FROM ORDER_RULE WHERE RULE_ID = {0}
+--#1018@CProjects.18 changes an attribute detail of a rule ({0} SET list, {1} RULE_ID, {2} ATTRIBUTE_ID)
+UPDATE ORDER_RULE_DTLS SET {0} WHERE RULE_ID = {1} AND ATTRIBUTE_ID = {2}
+--#252@CProjects.18 how many attribute and custom-property details decide a rule's actual date ({0} RULE_ID; CNT becomes ACT_DATE_MODE)
+SELECT (SELECT count(*) FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}) + (SELECT count(*) FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID = {0}) AS CNT
 --#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
@@ -305,6 +435,20 @@ SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
+SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
+--#208@CProjects.92 the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
+SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
+--#2108@CProjects.92 removes a role booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_GROUP_BOOKING_DISTRIBUTION WHERE ORDER_GROUP_BOOKING_ID = {0}; DELETE FROM ORDER_GROUP_BOOKING WHERE ORDER_GROUP_BOOKING_ID = {0}
+--#1035@CProjects.92 changes a role booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_GROUP_BOOKING SET {0} WHERE ORDER_GROUP_BOOKING_ID = {1}
+--#2109@CProjects.92 removes a resource booking of a project and its distribution ({0} booking id)
+DELETE FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION WHERE ORDER_RESOURCE_BOOKING_ID = {0}; DELETE FROM ORDER_RESOURCE_BOOKING WHERE ORDER_RESOURCE_BOOKING_ID = {0}
+--#1036@CProjects.92 changes a resource booking of a project ({0} SET list, {1} booking id)
+UPDATE ORDER_RESOURCE_BOOKING SET {0} WHERE ORDER_RESOURCE_BOOKING_ID = {1}
+--#30204@CProjects.121 GET_ORDER_SETTINGS: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
+SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#2003@CCustomProperties.2 RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
 DELETE FROM {2} WHERE OBJECT_ID = {1}
 --#2004@CCustomProperties.2 drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
@@ -323,3 +467,24 @@ DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID 
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
+--#46@CProjects.70 RULE_DATE_CRITERIA_DTL_DEL_1: the date criteria of the rules of a rule set, before they are written again ({0} RULE_SET_ID)
+DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_SET_ID = {0}
+--#45@CProjects.70 RULE_DATE_CRITERIA_DEL_1: the date criteria settings (calendar) of a rule set, before they are written again ({0} RULE_SET_ID)
+DELETE FROM ORDER_RULE_DATE_CRITERIA WHERE RULE_SET_ID = {0}
+--#44@CProjects.70 RULE_CRITERIA_DTL_SEL_1: the date criteria of the rules of a rule set with its calendar ({0} RULE_SET_ID)
+SELECT D.RULE_SET_ID, D.RULE_ID, R.RULE_DESCRIPTION, D.SL_NO, D.REF_TYPE, D.REF_ID, D.REF_CRITERIA_DATE_TYPE, D.CRITERIA_OPERATOR, D.DURATION, D.CONSTRAINT_OPERATOR,
+D.CONSTRAINT_REF_TYPE, D.CONSTRAINT_REF_ID, D.CONSTRAINT_REF_DATE_TYPE, C.CALENDAR_ID, C.IS_PLANNED_AS_FORECAST
+FROM ORDER_RULE_DATE_CRITERIA_DTL D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID LEFT JOIN ORDER_RULE_DATE_CRITERIA C ON C.RULE_SET_ID = D.RULE_SET_ID
+WHERE D.RULE_SET_ID = {0} ORDER BY D.SL_NO, D.RULE_ID
+--#18@CProjects.34 how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
+--#2028@CProjects.34 drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
+DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER_GROUP_ID = {2}
+--#1004@CProjects.34 changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
+UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
+--#30037@CWorkBreakdownStructure.104 GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
+SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
+--#11@CWorkBreakdownStructure.104 GET_PREDECESSOR_RULE_DETAIL: the rule of a task whose finish moves the forecasts of the rules after it ({0} TASK_ID, {1} RULE_ID)
+SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
+--#30041@CWorkBreakdownStructure.104 GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
+SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO

@@ -1,5 +1,13 @@
 --#302 GetNextId of CMaster for a master table: the highest key {0} of table {1} (0 when empty)
 SELECT coalesce(max({0}), 0) FROM {1}
+--#118 GetBulkOperationDetails: the bulk operation of an id ({0})
+SELECT BULK_OPERATION_ID, OBJECT_TYPE, OPERATION_ID, SUB_OPERATION_ID, BULK_OPERATION_CODE, LOGIN_NAME, TOTAL_COUNT, PROCESS_COUNT, PROCESS_STATUS, STATUS, FILE_ID, EXT_FILE_ID, REMARKS, CREATED_ON, LAST_EDITED_ON
+FROM BULK_OPERATIONS WHERE BULK_OPERATION_ID = {0}
+--#122 GetBulkOperationList: the bulk operations ({0} further AND conditions), the latest first
+SELECT BULK_OPERATION_ID, OBJECT_TYPE, OPERATION_ID, SUB_OPERATION_ID, BULK_OPERATION_CODE, LOGIN_NAME, TOTAL_COUNT, PROCESS_COUNT, PROCESS_STATUS, STATUS, FILE_ID, EXT_FILE_ID, REMARKS, CREATED_ON, LAST_EDITED_ON
+FROM BULK_OPERATIONS WHERE BULK_OPERATION_ID > 0 {0} ORDER BY BULK_OPERATION_ID DESC
+--#1011 UpdateBulkOperation: sets ({0} the SET list) bulk operation {1}
+UPDATE BULK_OPERATIONS SET {0} WHERE BULK_OPERATION_ID = {1}
 --#3001 ManageGenealogySecurity: the genealogy-level rights row of a login on genealogy node {0}, when it has none ({1} login, {2} the node's object type, {3} granted by, {4} on, {5} IS_MODIFIED: the node)
 INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, OBJECT_TYPE, CREATED_BY, CREATED_ON, IS_MODIFIED)
 SELECT 5, {0}, '{1}', {2}, '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0} AND upper(LOGIN_NAME) = upper('{1}'))
