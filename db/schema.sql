@@ -2492,3 +2492,17 @@ ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integ
 -- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
 -- Job 22: the type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.89)
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS CONFIGURE_TYPE integer;
+-- Xchange receipts: the objects a received request was taken in as (UpdateXChangeReceiptDetails, GetXChangeReceiptDetails)
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200),
+    SOURCE_OBJECT_ID integer, SOURCE_OBJECT_TYPE integer, SOURCE_OBJECT_REV_NO integer, SOURCE_OBJECT_VER_NO integer, SOURCE_OBJECT_INT_REV_NO integer,
+    SOURCE_OBJECT_REV_NO_VALUE varchar(100), DESTINATION_OBJECT_ID integer, DESTINATION_OBJECT_TYPE integer, DESTINATION_OBJECT_REV_NO integer,
+    DESTINATION_OBJECT_VER_NO integer, DESTINATION_OBJECT_INT_REV_NO integer, CREATED_BY integer, CREATED_ON timestamp);
+-- Registered custom APIs (CUtility.InvokeCustomAPI): the class and method a configured web extension runs, and the
+-- registrations (by id, inside the registration code) that may call it while active
+CREATE TABLE IF NOT EXISTS WEI_CONFIG (WEI_CONFIG_ID integer PRIMARY KEY, WEI_SRV_CLASS_NAME varchar(200), WEI_SRV_METHOD_NAME varchar(200), WEI_SRV_MODULE_ID integer);
+CREATE TABLE IF NOT EXISTS WEI_REGISTRATION (REGISTRATION_ID integer PRIMARY KEY, WEI_CONFIG_ID integer NOT NULL, LOGIN_NAME varchar(100), IS_ACTIVE integer NOT NULL DEFAULT 1);
+-- Xchange outbox: the requests this system sent (CreateXchangeRequest writes them; GetXChangeOutbox reads them), the systems each
+-- went to with their answer (STATUS 0: none yet) and the files sent with it
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_INFO (XCHANGE_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200), OBJECT_ID integer, OBJECT_TYPE integer, CREATED_ON timestamp, CREATED_BY integer);
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_SYSTEMS (XCHANGE_ID integer NOT NULL, SYSTEM_ID varchar(100), STATUS integer, XCHANGED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_FILE_INFO (XCHANGE_ID integer NOT NULL, FILE_ID integer, FILE_TYPE integer, STATUS integer, FILE_NAME varchar(1000), FILE_URL varchar(4000));
