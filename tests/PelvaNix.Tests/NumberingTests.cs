@@ -165,7 +165,7 @@ namespace PelvaNix.Tests
         public void RevisionsAddedToASeriesAreListedAndAnUnknownRevisionIsNotRemoved()
         {
             string sToken = TestSession.Open(18102);
-            string sSeries = Scalar("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ((SELECT COALESCE(MAX(REV_SERIES_ID), 0) + 1 FROM REV_SERIES_HDR_MST), {0}) RETURNING REV_SERIES_ID", Unique("RS")).ToString();
+            string sSeries = Scalar("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ((SELECT GREATEST(COALESCE(MAX(REV_SERIES_ID), 0), (SELECT COALESCE(MAX(REV_SERIES_ID), 0) FROM REV_SERIES_DTL_MSTR)) + 1 FROM REV_SERIES_HDR_MST), {0}) RETURNING REV_SERIES_ID", Unique("RS")).ToString();
             RevisionSeriesListMaster oSeries = new RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = int.Parse(sSeries), revisionSeriesList = new List<RevisionSeriesListItem> {
                 new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 0, EXTERNAL_REV_NO = "A" }, new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 1, EXTERNAL_REV_NO = "B" } } };
             AssertSucceeded(new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } }));
