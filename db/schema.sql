@@ -2434,6 +2434,8 @@ ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS CONSIDER_DEPENDENT integer NOT
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
 -- Revise reads whether a revision clears the customer workspace details of a document (1) or keeps them
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_CUST_WS_DET_ON_REV integer NOT NULL DEFAULT 0;
+-- Job 15: distribution list masters (CMaster.Create/Update/RemoveDLMaster); their users and groups go to DISTRIBUTION_LIST_USERS/GROUP.
+CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_MSTR (DIST_LIST_ID integer PRIMARY KEY, DIST_LIST_CODE varchar(100) NOT NULL, DIST_LIST_DESC varchar(400));
 -- Job 11: the counters of the number generator (template ids, list ids, automatic numbers), one row.
 CREATE TABLE IF NOT EXISTS CONFIG_NGEN (NEXT_NGEN_TEMPLATE_ID integer NOT NULL DEFAULT 1, NGEN_LIST_ID integer NOT NULL DEFAULT 1, NGEN_AUTO_ID integer NOT NULL DEFAULT 1);
 -- Job 11: the values automatic blocks gave (per template and block, with the values of the blocks they depend on) and the numbers generated.

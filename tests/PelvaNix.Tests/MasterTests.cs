@@ -41,6 +41,8 @@ namespace PelvaNix.Tests
             AssertSucceeded(oDetails);
             Assert.Equal(sName, Field(oDetails.DataList["CALENDAR_MASTER"][0], "CALENDAR_NAME").ToString());
             Assert.NotEmpty(oDetails.DataList["WEEK_CALENDAR"]);
+            DataResponse oList = new GateWay.CMaster().GetCalendarMasterList(Request(sToken));
+            Assert.Contains(oList.DataList["CALENDAR_MASTER_LIST"], r => Field(r, "CALENDAR_NAME").ToString() == sName);
 
             // The copy works Monday to Friday; with Monday 2027-01-04 made a holiday of the new calendar only, three working
             // days from Friday 2027-01-01 on the calendar of the user end on Wednesday.
@@ -53,8 +55,10 @@ namespace PelvaNix.Tests
             CUtility oUtility = new CUtility(ref oBaton);
             DataSet oDue = oUtility.GetSchemaDueDate();
             oDue.Tables[0].Rows.Add(1, new DateTime(2027, 1, 1), 3m, 0, sLogin);
+            oDue.Tables[0].Rows.Add(2, new DateTime(2027, 1, 1), 2m, 0, sLogin);
             Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
             Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
+            Assert.Equal(new DateTime(2027, 1, 5), Convert.ToDateTime(oDue.Tables[0].Rows[1]["DUE_DATE"]));
         }
 
         [Fact]
@@ -311,6 +315,35 @@ namespace PelvaNix.Tests
             ProcessResponse oBadCategory = CreateType(sToken, Unique("SD"), 7);
             Assert.Contains("category of the type is not valid", string.Join(" ", oBadCategory.ProcessDetails[0].Errors));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
+        }
+
+        private static ProcessResponse ManageTemplate(string sToken, string sName, params int[] aiProperties)
+        {
+            int iAdd = (int)CEnumerator.OperationType.Add;
+            TemplateMaster oTemplate = new TemplateMaster { PROCESS_ID = 1,
+                templateHeader = new TemplateHeader { OPERATION_ID = iAdd, TEMPLATE_NAME = sName, TEMPLATE_CATEGORY_ID = 1, OBJECT_TYPE = 5, SAVE_WITHOUT_PHYSICALFILE = 1, REMARKS = sName },
+                templateDetails = aiProperties.Select((p, i) => new TemplateDetail { OPERATION_ID = iAdd, PROPERTY_ID = p, PROPERTY_TYPE = 1, CONTAINER = "header", LOCATION = "A" + (i + 1), SL_NO = i + 1 }).ToList() };
+            return new GateWay.CMaster().ManageTemplateMaster(new TemplateMasterRequest { Token = sToken, templateMaster = new List<TemplateMaster> { oTemplate } });
+        }
+
+        [Fact]
+        public void TemplatesAreListedAndReadWithTheirFieldsAndANameIsTakenOnce()
+        {
+            string sToken = TestSession.Open(20120);
+            string sFirst = Unique("Cover"), sSecond = Unique("Cover");
+            AssertSucceeded(ManageTemplate(sToken, sFirst, 1, 3));
+            AssertSucceeded(ManageTemplate(sToken, sSecond));
+            Assert.Contains("A template with this name exists already.", ManageTemplate(sToken, sFirst).ProcessDetails[0].Errors);
+
+            DataResponse oList = new GateWay.CMaster().GetTemplateMasterList(Request(sToken, ("TEMPLATE_CATEGORY_ID", 1)));
+            AssertSucceeded(oList);
+            List<string> oNames = oList.DataList["TemplateMasterList"].Select(r => Field(r, "TEMPLATE_NAME").ToString()).ToList();
+            Assert.Contains(sFirst, oNames);
+            Assert.Contains(sSecond, oNames);
+            int iFirst = Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM TEMPLATE_HEADER WHERE TEMPLATE_NAME = {0}", sFirst));
+            DataResponse oDetails = new GateWay.CMaster().GetTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", iFirst)));
+            Assert.Equal(sFirst, Field(oDetails.DataList["TEMPLATE_HEADER"].Single(), "TEMPLATE_NAME").ToString());
+            Assert.Equal(new[] { "A1", "A2" }, oDetails.DataList["TEMPLATE_DETAILS"].Select(r => Field(r, "LOCATION").ToString()));
         }
 
         #endregion
