@@ -1095,6 +1095,32 @@ namespace PelvaNix
 
                             break;
 
+                        // A task genealogy node keeps the rights to make, edit, view and delete the tasks under it.
+                        case Objects.TASK:
+
+                            if (eSecrurityLevel == SecurityLevel.OBJECT)
+                                switch (securityModel)
+                                {
+                                    case nameof(SecurityTypes.Create):
+                                        sUserAccess = "CAN_ADD";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 66).ToString();
+                                        break;
+                                    case nameof(SecurityTypes.Edit):
+                                        sUserAccess = "CAN_EDIT";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
+                                        break;
+                                    case nameof(SecurityTypes.View):
+                                        sUserAccess = "CAN_VIEW";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
+                                        break;
+                                    case nameof(SecurityTypes.Delete):
+                                        sUserAccess = "CAN_DELETE";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 70).ToString();
+                                        break;
+                                }
+
+                            break;
+
                         case Objects.WBS:
 
                             if (eSecrurityLevel == SecurityLevel.MODULE)

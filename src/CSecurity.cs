@@ -79,7 +79,9 @@ namespace PelvaNix
                         }
                         break;
                     case CEnumerator.Objects.Task:
-                        if ((eSecurityType.ToString() == CEnumerator.Task.Security.ViewActivities.ToString()) || (eSecurityType.ToString() == CEnumerator.Task.Security.AddTaskWithParent.ToString()))
+                        // A task is made on a genealogy node (its key is the id checked): Create is a right of the node.
+                        if ((eSecurityType.ToString() == CEnumerator.Task.Security.ViewActivities.ToString()) || (eSecurityType.ToString() == CEnumerator.Task.Security.AddTaskWithParent.ToString())
+                            || (eSecurityType.ToString() == CEnumerator.Task.Security.Create.ToString()))
                         {
                             eSecurityAccess = CheckGenealogySecurity(iObjectId, eSecurityType, sLoginName);
                         }

@@ -240,11 +240,11 @@ namespace PelvaNix
                         iSecurityAccess = 0;
                         if (sLoginName.Length > 0)
                         {
-                            iSecurityAccess = objSecurity.CheckSecurity(CEnumerator.Objects.TASK, iTaskGenoKey, CEnumerator.Task.Security.EDIT, sLoginName);
+                            iSecurityAccess = objSecurity.CheckSecurity(CEnumerator.Objects.TASK, iTaskGenoKey, CEnumerator.Task.Security.Create, sLoginName);
                         }
                         else
                         {
-                            iSecurityAccess = objSecurity.CheckSecurity(CEnumerator.Objects.TASK, iTaskGenoKey, CEnumerator.Task.Security.EDIT, moBaton.msLoginName);
+                            iSecurityAccess = objSecurity.CheckSecurity(CEnumerator.Objects.TASK, iTaskGenoKey, CEnumerator.Task.Security.Create, moBaton.msLoginName);
                         }
                         if (iSecurityAccess != CEnumerator.SecurityAccess.GRANTED)
                         {

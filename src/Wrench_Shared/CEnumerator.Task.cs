@@ -162,7 +162,8 @@ namespace Wrench_Shared
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                Add = 1,
+                // ManageTaskLevel sets the levels of a task that CreateTask has added (it passes Create, the level code reads Add).
+                Add = CREATE,
                 AddParent = 2,
                 changeTaskMaxLevel = 3,
                 changeTaskMinLevel = 4,

@@ -705,10 +705,11 @@ namespace Wrench_Shared
                 CanDeclineReview = 9,
                 CanEdit = 10,
                 CanView = 11,
-                CREATE_TASK = 12,
                 // Locking a WBS (LockUnlockWBS) is an edit of it; TaskDelete (CompleteWBS) the delete right; WBSLevelReport,
                 // checked by ReviseWBS alone, the revise right: each reads the right field of the action it is checked for.
                 CRMI_WBS_LOCK_UNLOCK_BUTTON = EDIT,
+                // Creating a task (ValidateCreateTask) adds to the WBS: the edit right of its object type.
+                CREATE_TASK = EDIT,
                 DELETE = 14,
                 EDIT = 15,
                 Edit = EDIT,

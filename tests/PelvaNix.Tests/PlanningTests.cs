@@ -285,6 +285,48 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "1 25", "2 15" }, oSpreadDetails.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
         }
 
+        /// <summary>
+        /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2;
+        /// a task with no name is refused. The user is given the WBS edit right and the task create right on a task genealogy node.
+        /// </summary>
+        [Fact]
+        public void TasksCreatedInAWBSTakeTheNextPlaces()
+        {
+            CBaton oBaton = SignedInAs(21500, out string sUser);
+            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21501, 21500, TestSession.Unique("TSK"));
+            GrantWBSRights(21502, sUser, CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (21510, 21500, {0}::int, 2, 'T21510', 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+                ((int)CEnumerator.Objects.TASK).ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (21510) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            CBaton oAdmin = ProjectTests.SignedIn(21503);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 21510, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.Create, 1);
+            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            foreach (string sName in new[] { "Survey", "Design", "" })
+            {
+                DataSet oInput = null;
+                Succeeded(oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput), oBaton);
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["WBS_ID"] = iWBSId;
+                oRow["TASK_NAME"] = sName;
+                oRow["TASK_REVNO"] = 0;
+                oRow["GENO_KEY"] = 21510;
+                oRow["IS_DOCUMENTTASK"] = 0;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
+                // A task is written and committed with its id; the WBS status worked out again after it (WORKBREAKDOWNSTRUCTURE #243/#1066) is not written yet, so the call ends there.
+                Assert.True(sName == "" ? eCreate == ReturnCode.Failure : Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]) > 0, string.Join(" | ", oBaton.Messages));
+            }
+            // GetTaskList does not read them back yet (its CORE_WORKBREAKDOWN_STRUCTURE queries are not written): the rows are read directly.
+            Assert.Equal(new[] { "1 Survey", "2 Design" }, TestSession.Query("SELECT SLNO::text || ' ' || TASK_NAME FROM WBS_DETAILS WHERE WBS_ID = {0}::int ORDER BY SLNO", iWBSId.ToString()).Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
         [Fact]
         public void TaskInAWBSThatDoesNotExistIsRefused()
         {

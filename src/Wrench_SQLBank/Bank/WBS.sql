@@ -65,3 +65,7 @@ DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKI
 SELECT * FROM WBS_TASK_RESOURCE_BOOKING WHERE WBS_TASK_RESOURCE_BOOKING_ID <> {0} AND TASK_ID = {1}
 --#1146@CWorkBreakdownStructure.90 ManageResourceLoading: changes a resource booking of a task ({0} SET list, {1} booking id)
 UPDATE WBS_TASK_RESOURCE_BOOKING SET {0} WHERE WBS_TASK_RESOURCE_BOOKING_ID = {1}
+--#15 a task with the codes and names of the levels above it ({0} TASK_ID; ManageTaskLevel keeps PARENT_ID, TASK_NAME, WBS_CODE of the task, and LEVEL_CODE_n, LEVEL_DESC_n of its parent)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#1003 sets the level codes and names of a task ({0} SET list, {1} TASK_ID)
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}

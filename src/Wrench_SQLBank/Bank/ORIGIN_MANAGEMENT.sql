@@ -1,0 +1,4 @@
+--#33 the default values of the custom properties of a task at its genealogy node, as Diagnostics #33 ({0} GENO_KEY, {1} object type, {2} PROCESS_ID, {3} custom-property object type; as INPUT_PROPERTIES rows)
+SELECT {2} AS PROCESS_ID, C.FIELD_NAME AS CHAR_FIELD, C.DEFAULT_VALUE AS CHAR_VALUE, NULL::int AS LOV_ID
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {3} AND L.OBJ_TYPE_ID = {0} AND C.DEFAULT_VALUE IS NOT NULL
