@@ -93,11 +93,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is released,
+        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
         /// completed and reopened (not without its remarks), the other archived; an unknown project is refused.
         /// </summary>
         [Fact]
-        public void ProjectsAreCreatedReadBackReleasedCompletedReopenedAndArchived()
+        public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedAndArchived()
         {
             CBaton oBaton = SignedIn(19000);
             int iNode = ProjectNode(19000, oBaton);
@@ -110,6 +110,11 @@ namespace PelvaNix.Tests
                 Assert.True(oProjects.GetProjectDetails(iId, "ADMIN", ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
                 Assert.Equal(sNo, oDetails.Tables["ORDER_DETAILS"].Rows[0]["ORDER_NO"].ToString());
             }
+
+            DataSet oUpdate = ProjectInput(oProjects.GetSchemaUpdateProject(), iFirst);
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["ORDER_DESCRIPTION"] = "Revised " + sFirst;
+            Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), as the planning side marks it.
