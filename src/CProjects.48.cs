@@ -57,7 +57,7 @@ namespace PelvaNix
                         (int)CEnumerator.Messages.MissingInputData));
                 }
 
-                if (ValidateManageProjectTypes(oDsInput) == CEnumerator.ReturnCode.Error)
+                if (ValidateManageProjectTypes(oDsInput) != CEnumerator.ReturnCode.Successful)
                 {
                     return oReturnCode;
                 }

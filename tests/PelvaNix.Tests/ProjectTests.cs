@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed and reopened (not without its remarks), the other archived; an unknown project is refused.
+        /// completed and reopened (not without its remarks), the other given two project types (not one twice) and archived; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedAndArchived()
@@ -127,6 +127,19 @@ namespace PelvaNix.Tests
             oReopen.Tables["INPUT_MAIN"].Rows[0]["REOPEN_REMARKS"] = "More work";
             Assert.True(oProjects.ReopenProject(oReopen) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            TestSession.Query("INSERT INTO PROJECT_TYPES (ORDER_TYPE_ID, ORDER_TYPE_NAME) VALUES (19001, 'Type 19001'), (19002, 'Type 19002') RETURNING ORDER_TYPE_ID");
+            ReturnCode AddType(int iType)
+            {
+                DataSet oTypes = ProjectInput(oProjects.GetSchemaManageProjectTypes(), iSecond);
+                oTypes.Tables["ADD_ORDER_TYPE"].Rows.Add(1, "Item " + iType, iType, "Site");
+                return oProjects.ManageProjectTypes(oTypes);
+            }
+            Assert.True(AddType(19001) == ReturnCode.Success && AddType(19002) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotEqual(ReturnCode.Success, AddType(19001));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("given twice"));
+            DataSet oTypeDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oTypeDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TypeDetails }));
+            Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
 

@@ -10,3 +10,5 @@ DELETE FROM ORDER_SYSTEM WHERE ORD_SYS_ID = {0}
 DELETE FROM ORDER_SYSTEM_RESOURCES WHERE ORD_SYS_ID = {0} AND USER_GROUP_ID = {1} AND LOGIN_NAME = '{2}'
 --#2061 drops a vendor of a project system ({0} ORD_SYS_ID, {1} vendor code, quotes doubled)
 DELETE FROM ORDER_SYSTEM_VENDORS WHERE ORD_SYS_ID = {0} AND VENDOR_CODE = '{1}'
+--#25@CProjects.47 how many of the given project types exist ({0} ORDER_TYPE_IDs, comma separated)
+SELECT COUNT(*) AS "COUNT" FROM PROJECT_TYPES WHERE ORDER_TYPE_ID IN ({0})

@@ -25,3 +25,7 @@ SELECT V.* FROM ORDER_SYSTEM_VENDORS V JOIN ORDER_SYSTEM S ON S.ORD_SYS_ID = V.O
 SELECT MIN(FORECAST_START_DATE) AS "FORECAST_START_DATE", MAX(FORECAST_FINISH_DATE) AS "FORECAST_FINISH_DATE" FROM WBS_DETAILS WHERE ORDER_ID = {0}
 --#93 how many other projects have the number given ({0} ORDER_NO, quotes doubled, {1} ORDER_ID of the project changed)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER WHERE ORDER_NO = '{0}' AND ORDER_ID <> {1}
+--#162 the project types (order items) of a project ({0} ORDER_ID); the names as the caller reads them, ORDER_TYPE_ID numeric as the ADD_ORDER_TYPE rows merged into them for the duplicate check
+SELECT ORD_ITEM_ID AS "ORD_ITEM_ID", ORDER_TYPE_ID::numeric AS "ORDER_TYPE_ID", ITEM_NAME AS "ITEM_NAME", SITE_NAME AS "SITE_NAME" FROM ORDER_TYPE WHERE ORDER_ID = {0}
+--#50 how many of the given project type items a project has ({0} ORD_ITEM_IDs, comma separated, {1} ORDER_ID)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_TYPE WHERE ORD_ITEM_ID IN ({0}) AND ORDER_ID = {1}
