@@ -1,44 +1,74 @@
 using System.Collections.Generic;
 using System.Data;
-
-using Wrench_DataContract.Utilities;
+using System.Linq;
 using Wrench_Shared;
-using Wrench_Utilities;
 using Xunit;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using ProjectProperties = Wrench_Shared.CEnumerator.Project.ProjectProperties;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 18: a project's resources (CProjects.ManageResource).</summary>
+    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem).</summary>
     public class ProjectResourceTests
     {
-        static DataTable Table(DataSet oInput, string sName, string sColumns)
+        static DataTable Details(CProjects oProjects, CBaton oBaton, int iOrderId, ProjectProperties eProperty, string sTable)
         {
-            DataTable oTable = oInput.Tables.Add(sName);
-            foreach (string sColumn in sColumns.Split(','))
-            {
-                oTable.Columns.Add(sColumn.Trim());
-            }
-            return oTable;
+            DataSet oDetails = null;
+            Assert.True(oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<ProjectProperties> { eProperty }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            return oDetails.Tables[sTable];
         }
 
         /// <summary>
-        /// ManageResource reads its order through bank BizLogic #1, which another caller holds as a WBS query, so adding a
-        /// user cannot run yet; this shows the refusal before it: an input without the resource tables.
+        /// Two users made resources of a project created from the start, and two systems added to it, are read back by
+        /// GetProjectDetails; a user that does not exist is refused as a resource.
         /// </summary>
         [Fact]
-        public void ResourceInputWithoutItsTablesIsRefused()
+        public void ResourcesAndSystemsAddedToAProjectAreReadBack()
         {
-            CBaton oBaton = ProjectTests.SignedIn(8400);
-            int iOrderId = PlanningTests.PutProject(84000, "RES-84000");
-            DataSet oInput = new DataSet();
-            Table(oInput, "INPUT_MAIN", "PROCESS_ID,ORDER_ID").Rows.Add(1, iOrderId);
+            CBaton oBaton = ProjectTests.SignedIn(19100);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19100, oBaton), TestSession.Unique("P18"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            string[] asUsers = { TestSession.Unique("R18"), TestSession.Unique("R18") };
+            foreach (string sUser in asUsers)
+            {
+                TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+            }
 
-            ReturnCode eDone = new CProjects(ref oBaton).ManageResource(oInput);
+            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sUser in asUsers)
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["LOGIN_NAME"] = sUser;
+                oRow["EDIT_WBS"] = 0;
+                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
+            }
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            List<string> oStaff = Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES").Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()).ToList();
+            Assert.Contains(asUsers[0], oStaff);
+            Assert.Contains(asUsers[1], oStaff);
 
-            Assert.Equal(ReturnCode.Failure, eDone);
-            Assert.Contains("The resource input is incomplete", string.Join(" | ", oBaton.Messages));
-            Assert.Equal(1, System.Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = {0}", iOrderId.ToString())));
+            oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            DataRow oUnknown = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
+            oUnknown["PROCESS_ID"] = 1;
+            oUnknown["LOGIN_NAME"] = TestSession.Unique("NOBODY");
+            oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oUnknown);
+            Assert.Equal(ReturnCode.Failure, oProjects.ManageResource(oResources));
+            Assert.Contains("A user given as a project resource does not exist.", oBaton.Messages.Select(m => m.ToString()));
+
+            TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (19101, 'S19101', 'System 19101'), (19102, 'S19102', 'System 19102') RETURNING GROUP_ID");
+            DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
+            foreach (string sCode in new[] { "S19101", "S19102" })
+            {
+                DataRow oRow = oSystems.Tables["ADD_SYSTEM"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["SYSTEM_CODE"] = sCode;
+                oRow["QTY"] = 2;
+                oSystems.Tables["ADD_SYSTEM"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageSystem(oSystems) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("S19101|S19102", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.SystemTypes, "SYSTEM_DETAILS").Rows.Cast<DataRow>().Select(r => r["SYSTEM_CODE"].ToString()).OrderBy(s => s)));
         }
     }
 }
