@@ -23,8 +23,8 @@ namespace Wrench_Shared
             /// <summary>AreaReleased values as the callers name them; spellings of one name are aliases.</summary>
             public enum AreaReleased
             {
-                NO = 1,
-                YES = 2,
+                NO = 0,
+                YES = 1,
             }
             /// <summary>CMsg values as the callers name them; spellings of one name are aliases.</summary>
             public enum CMsg

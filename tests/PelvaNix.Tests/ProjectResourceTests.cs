@@ -8,7 +8,7 @@ using ProjectProperties = Wrench_Shared.CEnumerator.Project.ProjectProperties;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem).</summary>
+    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem, ManageArea, ReleaseArea, RevokeArea).</summary>
     public class ProjectResourceTests
     {
         static DataTable Details(CProjects oProjects, CBaton oBaton, int iOrderId, ProjectProperties eProperty, string sTable)
@@ -19,11 +19,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Two users made resources of a project created from the start, and two systems added to it, are read back by
-        /// GetProjectDetails; a user that does not exist is refused as a resource.
+        /// Two users made resources of a project created from the start, and two systems and two areas added to it, are read
+        /// back by GetProjectDetails; a user that does not exist and an area code in use are refused; the areas are released
+        /// and revoked.
         /// </summary>
         [Fact]
-        public void ResourcesAndSystemsAddedToAProjectAreReadBack()
+        public void ResourcesSystemsAndAreasAddedToAProjectAreReadBack()
         {
             CBaton oBaton = ProjectTests.SignedIn(19100);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19100, oBaton), TestSession.Unique("P18"));
@@ -69,6 +70,26 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oProjects.ManageSystem(oSystems) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("S19101|S19102", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.SystemTypes, "SYSTEM_DETAILS").Rows.Cast<DataRow>().Select(r => r["SYSTEM_CODE"].ToString()).OrderBy(s => s)));
+
+            DataSet AreaInput(string sCode)
+            {
+                DataSet oAreas = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                DataRow oRow = oAreas.Tables["ADD_AREA"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["AREA_CODE"] = sCode;
+                oRow["AREA_DESCRIPTION"] = "Area " + sCode;
+                oAreas.Tables["ADD_AREA"].Rows.Add(oRow);
+                return oAreas;
+            }
+            Assert.True(oProjects.ManageArea(AreaInput("A1")) == ReturnCode.Success && oProjects.ManageArea(AreaInput("A2")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A1|A2", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS").Rows.Cast<DataRow>().Select(r => r["AREA_CODE"].ToString()).OrderBy(s => s)));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaInput("A1")));
+            Assert.Contains("The area code A1 is already used in the project.", oBaton.Messages.Select(m => m.ToString()));
+
+            Assert.True(oProjects.ReleaseArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
+            Assert.True(oProjects.RevokeArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("0", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
         }
     }
 }

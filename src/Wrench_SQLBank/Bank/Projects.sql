@@ -29,3 +29,23 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER WHERE ORDER_NO = '{0}' AND ORDER_ID
 SELECT ORD_ITEM_ID AS "ORD_ITEM_ID", ORDER_TYPE_ID::numeric AS "ORDER_TYPE_ID", ITEM_NAME AS "ITEM_NAME", SITE_NAME AS "SITE_NAME" FROM ORDER_TYPE WHERE ORDER_ID = {0}
 --#50 how many of the given project type items a project has ({0} ORD_ITEM_IDs, comma separated, {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_TYPE WHERE ORD_ITEM_ID IN ({0}) AND ORDER_ID = {1}
+--#9@CProjects.63 GET_ORDER_STATUS: the project row, of which ValidateManageArea keeps PROJECT_ENQUIRY and ORDER_STATUS ({0} ORDER_ID)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#4@CProjects.63 GET_AREA_COUNT_BY_CODE: how many areas of a project have the code given ({0} ORDER_ID, {1} the quoted code)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_AREA WHERE ORDER_ID = {0} AND AREA_CODE = {1}
+--#5@CProjects.63 GET_AREA_COUNT_BY_ID: how many of the given areas are areas of the project ({0} ORDER_ID, {1} ORD_AREA_IDs, comma separated)
+SELECT COUNT(*) AS "COUNT" FROM ORDER_AREA WHERE ORDER_ID = {0} AND ORD_AREA_ID IN ({1})
+--#6@CProjects.63 GET_AREA_COUNT_BY_ORDERID: how many other areas of the project already have a code given to a changed area ({0} ORDER_ID, {1} the bracketed OR of (AREA_CODE = .. AND ORD_AREA_ID != ..))
+SELECT COUNT(*) AS "COUNT" FROM ORDER_AREA WHERE ORDER_ID = {0} AND {1}
+--#13@CProjects.63 SELECT_SUB_AREA: the areas below the areas to remove ({0} ORDER_ID, {1} ORD_AREA_IDs, comma separated)
+SELECT ORD_AREA_ID, PARENT_ORD_AREA_ID FROM ORDER_AREA WHERE ORDER_ID = {0} AND PARENT_ORD_AREA_ID IN ({1})
+--#7@CProjects.63 GET_AREAS_WEIGHTAGE_SUM_CREATE: 1 (CNT) where the area given sits below an area with no weightage, so may not take a weightage of its own ({0} ORD_AREA_ID)
+SELECT COUNT(*) AS "CNT" FROM ORDER_AREA A INNER JOIN ORDER_AREA P ON P.ORD_AREA_ID = A.PARENT_ORD_AREA_ID WHERE A.ORD_AREA_ID = {0} AND coalesce(P.WEIGHTAGE, 0) <= 0
+--#8@CProjects.63 GET_AREAS_WEIGHTAGE_SUM_UPDATE: 1 (CNT) where the area given has areas below it that carry a weightage, so its own weightage cannot be dropped ({0} ORD_AREA_ID)
+SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END AS "CNT" FROM ORDER_AREA WHERE PARENT_ORD_AREA_ID = {0} AND coalesce(WEIGHTAGE, 0) > 0
+--#111 the deepest area level a project area can take: the highest n of the LEVEL_n columns ORDER_AREA has, -1 when none (ManageAreaLevel adds LEVEL_n/LEVEL_DESC_n for a deeper level)
+SELECT coalesce(max(substring(column_name from 7)::int), -1) AS "MAX_LEVEL" FROM information_schema.columns WHERE table_name = 'order_area' AND column_name ~ '^level_[0-9]+$'
+--#112 a project area with the codes of its levels ({0} ORD_AREA_ID, the parent of the area being added)
+SELECT * FROM ORDER_AREA WHERE ORD_AREA_ID = {0}
+--#1027 changes the level codes of a project area ({0} the SET list, {1} ORD_AREA_ID)
+UPDATE ORDER_AREA SET {0} WHERE ORD_AREA_ID = {1}
