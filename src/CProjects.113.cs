@@ -410,7 +410,7 @@ namespace PelvaNix
                             }
 
                             
-                            if (CompareIPAddress(IPAddress.Parse(sIpAddress), IPAddress.Parse(sIpTo)) == -1)
+                            if (CompareIPAddress(IPAddress.Parse(sIpAddress), IPAddress.Parse(sIpTo)) == 1)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 394));
                                 bIsValid = false;
@@ -571,7 +571,7 @@ namespace PelvaNix
                                 }
 
 
-                                if (CompareIPAddress(IPAddress.Parse(sIpAddress), IPAddress.Parse(sIpTo)) == -1)
+                                if (CompareIPAddress(IPAddress.Parse(sIpAddress), IPAddress.Parse(sIpTo)) == 1)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 394));
                                     bIsValid = false;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -8,7 +9,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table.</summary>
+    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from.</summary>
     public class ProjectSettingsTests
     {
         private static DataTable AgeingRows(int iOrderId)
@@ -40,6 +41,41 @@ namespace PelvaNix.Tests
             eResult = oProjects.ManageAgeingDays(oInput);
             Assert.True(eResult == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Empty(AgeingRows(iOrderId).Rows);
+        }
+
+        /// <summary>
+        /// Job 19: two IP address ranges a project may be reached from, added through ManageProjectIPAddress on a project
+        /// created from the start, are read back by GetProjectDetails; a range whose start comes after its end is refused.
+        /// </summary>
+        [Fact]
+        public void IPAddressRangesAddedToAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(19200);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19200, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet Ranges(params (string, string)[] aRanges)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectIPAddress(), iOrderId);
+                foreach ((string sStart, string sEnd) in aRanges)
+                {
+                    DataRow oRow = oInput.Tables["ADD_IP_ADDRESS"].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["IP_ADDRESS_TYPE"] = (int)CEnumerator.IpAddressType.IPv4;
+                    oRow["IP_ADDRESS_START"] = sStart;
+                    oRow["IP_ADDRESS_END"] = sEnd;
+                    oRow["DESCRIPTION"] = "Range " + sStart;
+                    oInput.Tables["ADD_IP_ADDRESS"].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+
+            Assert.True(oProjects.ManageProjectIPAddress(Ranges(("10.1.0.1", "10.1.0.9"), ("10.2.0.5", "10.2.0.5"))) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.OrderIpAddressCheck }));
+            Assert.Equal("10.1.0.1-10.1.0.9|10.2.0.5-10.2.0.5", string.Join("|", oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Rows.Cast<DataRow>().Select(r => r["IP_ADDRESS_START"] + "-" + r["IP_ADDRESS_END"]).OrderBy(x => x)));
+
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectIPAddress(Ranges(("10.3.0.9", "10.3.0.1"))));
+            Assert.Contains("The start of an IP address range comes after its end.", oBaton.Messages.Select(m => m.ToString()));
         }
     }
 }
