@@ -77,5 +77,57 @@ namespace PelvaNix.Tests
             Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "PARENT_GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, "95821");
             Assert.Equal(1, new CDBManager(ref oReader).GetRowCount("GENEALOGY", "GENO_KEY", oWhere));
         }
+
+        [Fact]
+        public void LevelIsRenamedMovedAndRemovedButNotWhileLevelsStandUnderIt()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(17101, out oBaton);
+            AddRoot(171011);
+            AddRoot(171012);
+            Genealogy oLevel = new Genealogy { PARENT_GENO_KEY = 171011, LEVEL_CODE = "MECH", LEVEL_DESCRIPTION = "Mechanical" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oLevel, false));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(new Genealogy { PARENT_GENO_KEY = oLevel.GENO_KEY, LEVEL_CODE = "PUMPS", LEVEL_DESCRIPTION = "Pumps" }, false));
+
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.UpdateGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY, PARENT_GENO_KEY = 171012, LEVEL_CODE = "mech2", LEVEL_DESCRIPTION = "Mechanical works" }));
+            DataTable oRows = TestSession.Query("SELECT GENO_KEY, PARENT_GENO_KEY, LEVEL_CODE, LEVEL_NUMBER FROM GENEALOGY WHERE GENO_KEY = {0} OR PARENT_GENO_KEY = {0} ORDER BY LEVEL_NUMBER", oLevel.GENO_KEY.ToString());
+            Assert.Equal("171012", oRows.Rows[0]["PARENT_GENO_KEY"].ToString());
+            Assert.Equal("MECH2", oRows.Rows[0]["LEVEL_CODE"].ToString());
+            Assert.Equal("3", oRows.Rows[1]["LEVEL_NUMBER"].ToString());
+
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("cannot be removed"));
+            Genealogy oChild = new Genealogy { GENO_KEY = System.Convert.ToInt32(oRows.Rows[1]["GENO_KEY"]) };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(oChild));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
+            Assert.Empty(TestSession.Query("SELECT GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}", oLevel.GENO_KEY.ToString()).Rows);
+        }
+        [Fact]
+        public void LevelsAreMovedUnderAnotherLevelButNotUnderThemselves()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(17201, out oBaton);
+            AddRoot(172011);
+            AddRoot(172012);
+            Genealogy oFirst = new Genealogy { PARENT_GENO_KEY = 172011, LEVEL_CODE = "m1", LEVEL_DESCRIPTION = "Moved 1" };
+            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = 172011, LEVEL_CODE = "m2", LEVEL_DESCRIPTION = "Moved 2" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFirst, false));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
+
+            GenealogyCopy oMove = new GenealogyCopy { GENO_KEYS = new List<int> { oFirst.GENO_KEY.Value, oSecond.GENO_KEY.Value }, PARENT_GENO_KEY = 172012, DELETE_SOURCE = 1 };
+            Assert.True(oGenealogy.CopyGenealogy(oMove) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            foreach (Genealogy oMoved in new[] { oFirst, oSecond })
+            {
+                DataRequest oDetails = new DataRequest();
+                oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oMoved.GENO_KEY.Value });
+                DataResponse oRead = new DataResponse();
+                Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+                Assert.Equal("172012", oRead.DataList["GENEALOGY_DETAILS"].Single().Single(x => x.FieldName == "PARENT_GENO_KEY").Value.ToString());
+            }
+
+            oMove = new GenealogyCopy { GENO_KEYS = new List<int> { oFirst.GENO_KEY.Value }, PARENT_GENO_KEY = oFirst.GENO_KEY.Value, DELETE_SOURCE = 1 };
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.CopyGenealogy(oMove));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("under itself"));
+        }
     }
 }

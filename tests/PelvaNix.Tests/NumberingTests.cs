@@ -23,6 +23,20 @@ namespace PelvaNix.Tests
             return new GateWay.CMaster().CreateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oBlock } });
         }
 
+        /// <summary>Removing a block and changing a template are checked on the masters object type, which the administrator grants at master level.</summary>
+        private static void GrantOnMasters(string sToken, CEnumerator.Masters.Security eRight)
+        {
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+        }
+
         [Fact]
         public void ManualBlockIsCreatedAndReadBackWithItsDetails()
         {
@@ -59,6 +73,149 @@ namespace PelvaNix.Tests
             Assert.Contains("The default value is longer than the block.", sErrors);
             Assert.Null(oSecond.BLOCK_ID);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_CODE = {0}", sCode)));
+        }
+            [Fact]
+        public void BlocksAreListedUpdatedAndRemovedAndAnUnknownBlockIsRefused()
+        {
+            string sToken = TestSession.Open(18100);
+            BlockMaster oFirst = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Area", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            BlockMaster oSecond = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5 };
+            AssertSucceeded(CreateBlock(sToken, oFirst));
+            AssertSucceeded(CreateBlock(sToken, oSecond));
+
+            DataResponse oList = new GateWay.CMaster().GetBlockMasterList(new DataRequest { Token = sToken });
+            List<string> oCodes = oList.DataList["BlockMaster"].Select(r => Convert.ToString(Field(r, "BLOCK_CODE"))).ToList();
+            Assert.Contains(oFirst.BLOCK_CODE, oCodes);
+            Assert.Contains(oSecond.BLOCK_CODE, oCodes);
+
+            BlockMaster oChange = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oFirst.BLOCK_ID, BLOCK_CODE = oFirst.BLOCK_CODE, BLOCK_DESC = "Area code", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 4 };
+            AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } }));
+            Assert.Equal("Area code|4", Scalar("SELECT BLOCK_DESC || '|' || LENGTH FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oFirst.BLOCK_ID.ToString()));
+
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.Remove);
+            AssertSucceeded(new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } }));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oSecond.BLOCK_ID.ToString())));
+
+            ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
+            Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+            [Fact]
+        public void TemplateMadeFromAnAutomaticBlockGivesConsecutiveNumbers()
+        {
+            string sToken = TestSession.Open(18101);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("SER"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Autogenerate, DATA_TYPE = (int)BlockDataType.Numeric, LENGTH = 4 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+
+            DataSet oTemplate = null;
+            Assert.Equal(ReturnCode.Success, oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Drawing numbers", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            string sTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString();
+            DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
+            Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
+            DataResponse oDetails = new GateWay.CMaster().GetNumberingTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", sTemplateId)));
+            Assert.Equal(oBlock.BLOCK_ID.ToString(), Convert.ToString(Field(Assert.Single(oDetails.DataList["BlockDetails"]), "BLOCK_ID")));
+
+            List<string> oNumbers = new List<string>();
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = oGenerator.GetSchemaGenerateNumber();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+                oInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+                Assert.True(oGenerator.GenerateNumber(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                oNumbers.Add(oInput.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            }
+            Assert.Equal(new List<string> { "0001", "0002" }, oNumbers);
+            DataSet oNext = oGenerator.GetSchemaNextAutoNumber();
+            oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
+            Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            // A template that has given numbers is not changed; another one is.
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.Edit);
+            DataSet oChange = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange);
+            oChange.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"], "Renamed", 1);
+            oChange.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Numbers have been generated from the numbering template: it cannot be changed.");
+            DataSet oOther = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther);
+            oOther.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Sheet numbers", 1);
+            oOther.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
+            Assert.Equal(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther));
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"];
+            oBaton.Messages.Clear();
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Renamed", Scalar("SELECT TEMPLATE_DESC FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID = {0}", oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString()));
+
+            oBaton.Messages.Clear();
+            DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, -5, 0);
+            oUnknown.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumber(ref oUnknown));
+            Assert.NotEmpty(oBaton.Messages);
+        }
+            [Fact]
+        public void RevisionsAddedToASeriesAreListedAndAnUnknownRevisionIsNotRemoved()
+        {
+            string sToken = TestSession.Open(18102);
+            string sSeries = Scalar("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ((SELECT COALESCE(MAX(REV_SERIES_ID), 0) + 1 FROM REV_SERIES_HDR_MST), {0}) RETURNING REV_SERIES_ID", Unique("RS")).ToString();
+            RevisionSeriesListMaster oSeries = new RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = int.Parse(sSeries), revisionSeriesList = new List<RevisionSeriesListItem> {
+                new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 0, EXTERNAL_REV_NO = "A" }, new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 1, EXTERNAL_REV_NO = "B" } } };
+            AssertSucceeded(new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } }));
+
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
+            DataResponse oList = new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken, REV_SERIES_ID = oSeries.REV_SERIES_ID });
+            Assert.Equal(new[] { "A", "B" }, oList.DataList["RevisionSeriesList"].Select(r => Convert.ToString(Field(r, "EXTERNAL_REV_NO"))).ToArray());
+
+            oSeries.revisionSeriesList = new List<RevisionSeriesListItem> { new RevisionSeriesListItem { OPERATION_ID = 2, INTERNAL_REV_NO = 7, EXTERNAL_REV_NO = "H" } };
+            ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
+            Assert.Contains("The revision to remove is not in the series.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+            [Fact]
+        public void ListValuesOfAValueBlockAreSavedAndReadBackAndATakenValueIsRefused()
+        {
+            string sToken = TestSession.Open(18103);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("DSC"), BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.VALUE_BLOCK, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Disciplines", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, null, null, 0, 1, null, null, null, null);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            object oTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
+            List<object> oListIds = new List<object>();
+            foreach (string sValue in new[] { "CIV", "MEC", "CIV" })
+            {
+                DataSet oValue = null;
+                oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue);
+                oValue.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, oBlock.BLOCK_ID, sValue, sValue + " works");
+                oBaton.Messages.Clear();
+                if (oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue) == ReturnCode.Success)
+                {
+                    oListIds.Add(oValue.Tables["INPUT_MAIN"].Rows[0]["NGEN_LIST_ID"]);
+                }
+            }
+            Assert.Equal(2, oListIds.Count);
+            Assert.Contains(oBaton.Messages, m => m.Message == "This value is already in the list of the block.");
+
+            DataSet oRead = oGenerator.GetSchemaGetLovDetails();
+            oRead.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, oBlock.BLOCK_ID);
+            DataSet oValues = null;
+            Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new[] { "CIV", "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
         }
     }
 }

@@ -4,5 +4,36 @@ SELECT GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, ACCESS_TYPE FROM GENEALOGY WH
 SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
 --#6 the document settings of a genealogy node ({0} genealogy key)
 SELECT * FROM DP_LEVEL_DOC WHERE GENO_KEY = {0}
---#3 the genealogy node {0} (genealogy key): its object type (OBJECT) and parent (PARENT_GENO_KEY) among its columns
-SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
+--#11 DELETE_DOC_TEMPLATES: document template {1} from genealogy node {0}
+DELETE FROM DOC_GENO_TEMPLATES WHERE GENO_KEY = {0} AND TEMPLATE_ID = {1}
+--#3 the genealogy level ({0}) with its parent (0 for a root level), object and level number
+SELECT GENO_KEY, coalesce(PARENT_GENO_KEY, 0) AS PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
+--#8 GET_GENEALOGY_BY_GENO_KEY: the genealogy level ({0}) that is updated
+SELECT GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
+--#9 GET_LEVELNAME_BY_GENO_KEY: the genealogy level ({0}) that is removed
+SELECT GENO_KEY, OBJECT, LEVEL_CODE, LEVEL_DESCRIPTION FROM GENEALOGY WHERE GENO_KEY = {0}
+--#30001 DELETE_BOOKGROUPING: the book groupings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
+SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
+--#4@CGenealogy.3 DELETE_DEALENTRY_REFAIL: the deal-entry records of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
+SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
+--#30002 DELETE_WRENCHBACKGROUNDSETTINGDATA: the background-process settings of a genealogy level ({0}) of an object type ({1}); this installation keeps none, so none are found to remove
+SELECT {0} AS GENO_KEY, {1} AS OBJECT WHERE false
+--#5@CGenealogy.3 DELETE_MATERIAL_GENEALOGY: the material links of a genealogy level ({0}); this installation keeps none, so none are found to remove
+SELECT {0} AS GENO_KEY WHERE false
+--#3@CGenealogy.3 DELETE_CONTRACT_GENO_MAPPING: the contracts mapped to a process genealogy level ({0}); this installation keeps none, so none are found to remove
+SELECT {0} AS GENO_KEY WHERE false
+--#30076 GET_GENO_USERS: the users (LOGIN_NAME) that hold rights on a genealogy level ({0} GENO_KEY; {1} its object type), which a new level under it takes over
+SELECT DISTINCT LOGIN_NAME FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0} AND LOGIN_NAME IS NOT NULL
+--#1@CGenealogy.2 GET_GENO_GROUPS: the user groups (USER_GROUP_ID) that hold rights on a genealogy level ({0} GENO_KEY; {1} its object type), which a new level under it takes over
+SELECT DISTINCT GROUP_ID AS USER_GROUP_ID FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0} AND GROUP_ID IS NOT NULL
+--#1@CGenealogy.4 GENOLIST: a level to copy ({0} GENO_KEY) and every level under it, parents before their children; NEW_PARENT_GENO_KEY is filled in as the copies are made
+WITH RECURSIVE T AS (SELECT GENO_KEY, PARENT_GENO_KEY, LEVEL_CODE, LEVEL_DESCRIPTION, 0 AS DEPTH FROM GENEALOGY WHERE GENO_KEY = {0}
+    UNION ALL SELECT G.GENO_KEY, G.PARENT_GENO_KEY, G.LEVEL_CODE, G.LEVEL_DESCRIPTION, T.DEPTH + 1 FROM GENEALOGY G JOIN T ON G.PARENT_GENO_KEY = T.GENO_KEY)
+SELECT GENO_KEY, PARENT_GENO_KEY, LEVEL_CODE, LEVEL_DESCRIPTION, NULL::integer AS NEW_PARENT_GENO_KEY FROM T ORDER BY DEPTH, GENO_KEY
+--#30213 GENOPARENTLIST: a level to copy without the levels under it ({0} GENO_KEY)
+SELECT GENO_KEY, PARENT_GENO_KEY, LEVEL_CODE, LEVEL_DESCRIPTION, NULL::integer AS NEW_PARENT_GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}
+--#3@CGenealogy.4 DELETESTTNG: clears the rights kept on a copied level ({0} its GENO_KEY)
+DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0}
+--#4@CGenealogy.4 INSERTSTTNG: gives a copied level ({0}) the rights kept on the level it was copied under ({1}); {2}: the rights fields, each after a comma
+INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, GROUP_ID, OBJECT_TYPE {2})
+SELECT SECURITY_LEVEL, {0}, LOGIN_NAME, GROUP_ID, OBJECT_TYPE {2} FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {1}
