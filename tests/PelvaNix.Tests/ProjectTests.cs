@@ -94,10 +94,10 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed and reopened (not without its remarks), the other given two project types (not one twice) and archived; an unknown project is refused.
+        /// completed, reopened (not without its remarks) and removed, the other given two project types (not one twice) and archived; an unknown project is refused.
         /// </summary>
         [Fact]
-        public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedAndArchived()
+        public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
         {
             CBaton oBaton = SignedIn(19000);
             int iNode = ProjectNode(19000, oBaton);
@@ -142,6 +142,10 @@ namespace PelvaNix.Tests
             Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
+
+            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(0, OrdersNumbered(sFirst));
+            Assert.Equal(1, OrdersNumbered(sSecond));
 
             DataSet oNone = null;
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));
