@@ -93,11 +93,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is released,
-        /// completed and reopened (not without its remarks), the other archived; an unknown project is refused.
+        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
+        /// completed, reopened (not without its remarks) and removed, the other given two project types (not one twice) and archived; an unknown project is refused.
         /// </summary>
         [Fact]
-        public void ProjectsAreCreatedReadBackReleasedCompletedReopenedAndArchived()
+        public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
         {
             CBaton oBaton = SignedIn(19000);
             int iNode = ProjectNode(19000, oBaton);
@@ -111,6 +111,11 @@ namespace PelvaNix.Tests
                 Assert.Equal(sNo, oDetails.Tables["ORDER_DETAILS"].Rows[0]["ORDER_NO"].ToString());
             }
 
+            DataSet oUpdate = ProjectInput(oProjects.GetSchemaUpdateProject(), iFirst);
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["ORDER_DESCRIPTION"] = "Revised " + sFirst;
+            Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
+
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), as the planning side marks it.
             TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE ORDER_ID = {0}::int RETURNING WBS_ID", iFirst.ToString());
@@ -122,8 +127,25 @@ namespace PelvaNix.Tests
             oReopen.Tables["INPUT_MAIN"].Rows[0]["REOPEN_REMARKS"] = "More work";
             Assert.True(oProjects.ReopenProject(oReopen) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            TestSession.Query("INSERT INTO PROJECT_TYPES (ORDER_TYPE_ID, ORDER_TYPE_NAME) VALUES (19001, 'Type 19001'), (19002, 'Type 19002') RETURNING ORDER_TYPE_ID");
+            ReturnCode AddType(int iType)
+            {
+                DataSet oTypes = ProjectInput(oProjects.GetSchemaManageProjectTypes(), iSecond);
+                oTypes.Tables["ADD_ORDER_TYPE"].Rows.Add(1, "Item " + iType, iType, "Site");
+                return oProjects.ManageProjectTypes(oTypes);
+            }
+            Assert.True(AddType(19001) == ReturnCode.Success && AddType(19002) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotEqual(ReturnCode.Success, AddType(19001));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("given twice"));
+            DataSet oTypeDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oTypeDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TypeDetails }));
+            Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
+
+            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(0, OrdersNumbered(sFirst));
+            Assert.Equal(1, OrdersNumbered(sSecond));
 
             DataSet oNone = null;
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));

@@ -1,3 +1,9 @@
+--#1 the project row; the area release and revoke keep PROJECT_ENQUIRY, ORDER_STATUS and AREA_RELEASED with FilterFields ({0} ORDER_ID)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#146 the areas of a project; a project with none has no areas to release ({0} ORDER_ID)
+SELECT ORD_AREA_ID FROM ORDER_AREA WHERE ORDER_ID = {0}
+--#1001 changes a project row ({0} the SET list, {1} ORDER_ID)
+UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#98 RefreshRulesetTask: the rules of the rule sets the tasks of a project take, each marked U when the task has the rule already and I when it has not yet ({0} ORDER_ID, {1} {2} the task filter: the operator and the TASK_ID the callers give)
 SELECT H.WBS_ID, H.WBS_REVNO, D.TASK_ID, CASE WHEN EXISTS (SELECT 1 FROM WBS_TASK_RULES W WHERE W.TASK_ID = D.TASK_ID AND W.RULE_ID = R.RULE_ID) THEN 'U' ELSE 'I' END AS OP_TYPE,
 R.RULE_ID, R.RULE_DESCRIPTION, R.SL_NO, R.COMPLETION_PERCENTAGE_RULE, R.COMPLETION_CUST_PERCENTAGE_RULE, R.PLAN_FINISH_DATE, R.FORECAST_FINISH_DATE, R.RULE_TEXT, R.RULE_TEXT_INTERNAL, S.PROGRESS_VALUE_TYPE
