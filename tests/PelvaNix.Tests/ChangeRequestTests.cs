@@ -1,5 +1,5 @@
 using System.Data;
-using System.Linq;
+using Wrench_DataContract.ChangeManagement;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
@@ -8,31 +8,27 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 44: change requests, CChangeManagement on a baton after ManageLogin. CreateCR checks its rights
-    /// (CSecurity, ChangeProposal CRCreation, the object-type check) inside ValidateCreateCR, which no login is known to
-    /// pass yet (README: the create paths stop there); the test shows the
-    /// refusal ValidateCreateCR makes before it.
+    /// Job 44: change requests, CChangeManagement on a session (no gateway entry). CreateCR runs its checks (reference number
+    /// against CR_MST, category, the ChangeProposal create right, CONFIG_CR) and stops in the custom-property check of the change
+    /// request's genealogy node (README): the test shows the refusals made on the way.
     /// </summary>
     public class ChangeRequestTests
     {
         [Fact]
-        public void Job44_CreateCRWithoutItsRequestTablesIsRefused()
+        public void ChangeRequestWithAnUnknownCategoryOrIdIsRefused()
         {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(8250), ref bIdle));
+            CBaton oBaton = ProjectTests.SignedIn(24000);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(24000, oBaton), TestSession.Unique("P44"));
             CChangeManagement oChange = new CChangeManagement(ref oBaton);
             DataSet oInput = oChange.GetSchemaCreateCR();
-            oInput.Tables.Remove("INPUT_CR_REQUESTS");
-            oInput.Tables.Remove("CR_CUSTOM_PROPERTY");
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["CR_REF_NO"] = TestSession.Unique("CR");
-            oRow["CR_MODE"] = 1;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CR"), 0, 24999, iOrderId, "Remarks");
 
-            Assert.NotEqual(ReturnCode.Success, oChange.CreateCR(oInput));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The change request could not be created"));
+            Assert.Equal(ReturnCode.Failure, oChange.CreateCR(oInput));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request category does not exist.");
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999, REMARKS = "Revised" } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request does not exist.");
         }
     }
 }

@@ -1,0 +1,3 @@
+--#35 CR_HDR (GetCRDetails): the header of CR id {0}, {1} the caller's filter condition (empty or " AND (...)")
+SELECT CR_ID, CR_REF_NO, CR_CATEGORY, CR_MODE, STATUS, ORDER_ID, REMARKS, EXPECTED_COMP_DATE, CREATED_BY, CREATED_ON,
+LAST_EDITED_BY, LAST_EDITED_ON FROM CR_MST WHERE CR_ID = {0} {1}
