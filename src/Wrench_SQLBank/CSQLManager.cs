@@ -149,10 +149,11 @@ namespace Wrench_SQLBank
                    string.Join(", ", oRows.Select(r => Literal(r, null))) + ")";
         }
 
-        /// <summary>The same INSERT into the table an enum member names.</summary>
+        /// <summary>The same INSERT into the table an enum member names (or its Description names, where the member names the insert).</summary>
         public static string GetSQL<TTable>(TTable strPXName, DataSet oDataSet) where TTable : struct, Enum
         {
-            return GetSQL(strPXName.ToString(), oDataSet);
+            System.ComponentModel.DescriptionAttribute oTable = (System.ComponentModel.DescriptionAttribute)Attribute.GetCustomAttribute(typeof(TTable).GetField(strPXName.ToString()), typeof(System.ComponentModel.DescriptionAttribute));
+            return GetSQL(oTable == null ? strPXName.ToString() : oTable.Description, oDataSet);
         }
 
         /// <summary>The same INSERT into the table Wrench_Shared.CEnumerator.Tables numbers (callers pass the number of its name).</summary>

@@ -335,17 +335,17 @@ namespace Wrench_Shared
                 UPDATE = 25,
                 UpdateStatus = 26,
             }
-            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases. Each is an INSERT into the table its description names.</summary>
             public enum Queries
             {
-                InsertSnagClosureUsers = 1,
-                InsertSnagDocuments = 2,
-                InsertSnagFiles = 3,
-                InsertSnagHeader = 4,
-                InsertSnagImages = 5,
-                InsertSnagNotificationUsers = 6,
-                InsertSnagResolveUsers = 7,
-                InsertSnagTasks = 8,
+                [System.ComponentModel.Description("SNAG_CLOSURE_USERS")] InsertSnagClosureUsers = 1,
+                [System.ComponentModel.Description("SNAG_DOCUMENTS")] InsertSnagDocuments = 2,
+                [System.ComponentModel.Description("SNAG_FILES")] InsertSnagFiles = 3,
+                [System.ComponentModel.Description("SNAG_HDR")] InsertSnagHeader = 4,
+                [System.ComponentModel.Description("SNAG_IMAGES")] InsertSnagImages = 5,
+                [System.ComponentModel.Description("SNAG_NOTIFICATION_USERS")] InsertSnagNotificationUsers = 6,
+                [System.ComponentModel.Description("SNAG_RESOLVE_USERS")] InsertSnagResolveUsers = 7,
+                [System.ComponentModel.Description("SNAG_TASKS")] InsertSnagTasks = 8,
             }
             /// <summary>Query values as the callers name them; spellings of one name are aliases.</summary>
             public enum Query

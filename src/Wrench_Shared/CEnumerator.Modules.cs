@@ -1256,6 +1256,7 @@ namespace Wrench_Shared
             SNAG = 1169,
             SnagList = 1170,
             SNAGSHEET = 1171,
+            SNAG_DETAILS = 22101,
             SNG = SLS,
             SP = 1173,
             SPARE_PART = 1174,

@@ -113,6 +113,40 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The order does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Job 45: a snag group and a snag on a project are read back by the group list/details and the snag details; a second group of the same name is refused.</summary>
+        [Fact]
+        public void Job45_SnagGroupAndSnagOnAProjectAreReadBack()
+        {
+            CBaton oBaton = SignedIn(25000);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25000, oBaton), TestSession.Unique("SNG"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (25000, 'Snag origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } };
+            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25000 } };
+
+            Assert.True(oDefects.CreateSnagGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.CreateSnag(oSnag) == ReturnCode.Success, Messages(oBaton));
+
+            DataRequest oByOrder = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ORDER_ID", PROPERTY_VALUE = (long)iOrderId } } };
+            Assert.Equal("Level 1 finishes", Assert.Single(Rows(oDefects.GetSnagGroupList(oByOrder), "GROUP_HEADER"))["GROUP_NAME"]);
+            DataRequest oGroupId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_GROUP_ID", PROPERTY_VALUE = (long)oGroup.snagGroupHeader.SNAG_GROUP_ID } } };
+            Assert.Equal("Level 1 finishes", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
+            DataRequest oSnagId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 0L } } };
+            Assert.Equal("Cracked tile", Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
+
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
+            Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+        }
+
         #endregion
 
         #region Job 49: Cost
