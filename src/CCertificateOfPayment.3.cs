@@ -246,9 +246,9 @@ namespace PelvaNix
                     return iRetVal;
                 }
 
-                // Marks the record as a new row before ValidateInputData runs, so the
-                // mandatory-field check is made for an insert.
-                ocop.copDetails.OPERATION_ID = Convert.ToInt32(CEnumerator.DataOperation.ADDROW);
+                // Marks the record as a create, as ValidateManageCOP reads it (no stored
+                // certificate is looked up for a create).
+                ocop.copDetails.OPERATION_ID = (int)CEnumerator.OperationType.Create;
 
                 //Validate mandatory properties of the object class
                 if (oUtility.ValidateInputData(ocop) != CEnumerator.ReturnCode.Success)

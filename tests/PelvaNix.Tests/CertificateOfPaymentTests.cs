@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Wrench_DataContract.CertificateOfPayment;
+using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
@@ -11,21 +14,40 @@ namespace PelvaNix.Tests
     public class CertificateOfPaymentTests
     {
         /// <summary>
-        /// The rights check of CreateCOP (CertificateOfPayment right on the project) refuses every login that no role
-        /// grants, so the test shows the refusal before it: a certificate on a project that does not exist.
+        /// Job 60: two certificates created on a commitment of a project made as ProjectTests makes one (ADMIN given the
+        /// certificate right on the project's node) are stored as drafts; one on an unknown project is refused.
         /// </summary>
         [Fact]
-        public void Job60_COPOnUnknownProjectIsRefused()
+        public void CertificatesAreCreatedOnAProjectAndReadBack()
         {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(8550), ref bIdle));
+            CBaton oBaton = ProjectTests.SignedIn(27000);
+            int iNode = ProjectTests.ProjectNode(27000, oBaton);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
+            TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (27000, {0}::int, 'CM-27000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
 
-            COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = 855099, COMMITMENT_ID = 855099, COP_REF_NO = TestSession.Unique("COP"), CLAIMED_AMOUNT = 1250.5m } };
-            ReturnCode eCreated = new CCertificateOfPayment(ref oBaton).CreateCOP(oCOP);
+            CCertificateOfPayment oCOPs = new CCertificateOfPayment(ref oBaton);
+            List<int> oIds = new List<int>();
+            foreach (decimal dClaimed in new[] { 1250.5m, 800m })
+            {
+                COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = iOrder, COMMITMENT_ID = 27000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = dClaimed } };
+                Assert.True(oCOPs.CreateCOP(oCOP) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                oIds.Add(oCOP.copDetails.COP_ID.Value);
+            }
 
-            Assert.NotEqual(ReturnCode.Success, eCreated);
-            Assert.Null(oCOP.copDetails.COP_ID);
+            // GetCOPList and GetCOPDetails stop at their rights checks (README): the stored rows are read back here.
+            Assert.Equal(new[] { 800m, 1250.5m }, TestSession.Query("SELECT CLAIMED_AMOUNT FROM COP_HDR WHERE ORDER_ID = {0}::int AND COMMITMENT_ID = 27000 AND COP_STATUS = 1 ORDER BY CLAIMED_AMOUNT", iOrder.ToString()).AsEnumerable().Select(r => System.Convert.ToDecimal(r[0])));
+            Assert.Equal(oIds.Count, oIds.Distinct().Count());
+
+            COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 2709999, COMMITMENT_ID = 27000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
+            Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));
+            Assert.Null(oUnknown.copDetails.COP_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "The project of the certificate of payment was not found.");
         }
     }
