@@ -158,7 +158,7 @@ namespace Wrench_Shared
                 BASELINE = 1,
                 BASELINE_ID = 18,
                 BUDGET_DISTRIBUTION_DTL_ID = 19,
-                BUDGET_LINEITEM_ID = 2,
+                BUDGET_LINEITEM_ID = COST_ID,
                 CHANGE_ORDER_DTL_ID = 20,
                 CHANGE_ORDER_ID = 3,
                 CHANGE_REQUEST = 4,

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 49, budget line items: CCost behind the licence check, on a session from TestSession.Open.</summary>
+    public class BudgetTests
+    {
+        /// <summary>
+        /// Job 49: two budget line items created on a project, with cost codes of job 9, are read back through
+        /// GetBudgetLineItemList and GetBudgetLineItemDetails; a number used twice on the project is refused.
+        /// </summary>
+        [Fact]
+        public void TwoBudgetLineItemsOfAProjectAreListedAndADuplicateNumberIsRefused()
+        {
+            string sToken = Open(26000);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(26000, oBaton), Unique("P49"));
+            CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Civil works" };
+            CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Steel" };
+            AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
+
+            // CreateBudgetLineItem checks the Edit right on cost objects at the master level: ADMIN is given it.
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            System.Data.DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+
+            CCost oCost = new CCost(ref oBaton);
+            BudgetLineItem oFirst = new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_LINEITEM_DESC = "Excavation", BUDGET_QUANTITY = 12.5m, BUDGET_RATE = 40 };
+            BudgetLineItem oSecond = new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, COST_CODE_ID = oSteel.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-2", BUDGET_LINEITEM_DESC = "Rebar", BUDGET_QUANTITY = 3, BUDGET_RATE = 100 };
+            Assert.True(oCost.CreateBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oCost.CreateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+
+            DataResponse oList = oCost.GetBudgetLineItemList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new[] { "BLI-1", "BLI-2" }, oList.DataList["LINEITEM_LIST"].Select(r => Field(r, "BUDGET_LINEITEM_NO").ToString()).OrderBy(s => s));
+            DataResponse oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            List<BaseDataType> oRow = Assert.Single(oDetails.DataList["LINE_ITEM_DETAILS"]);
+            Assert.Equal("Rebar", Field(oRow, "BUDGET_LINEITEM_DESC").ToString());
+            Assert.Equal(300m, Convert.ToDecimal(Field(oRow, "BUDGET_AMOUNT")));
+
+            oBaton.Messages.Clear();
+            BudgetLineItem oAgain = new BudgetLineItem { PROCESS_ID = 3, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateBudgetLineItem(oAgain));
+            Assert.Null(oAgain.BUDGET_LINEITEM_ID);
+            Assert.Contains("already", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+        }
+    }
+}
