@@ -282,7 +282,7 @@ namespace Wrench_Shared
                 DETAIL_CHANGE_ORDER = 20,
                 DETAIL_CHANGE_ORDER_INFO = 21,
                 Edit = 22,
-                EDITBUDGETLINEITEM = 23,
+                EDITBUDGETLINEITEM = Edit,
                 NOMINAL = 24,
                 OTC = 25,
                 REMOVE_COMMITMENT = 26,

@@ -53,6 +53,11 @@ namespace PelvaNix.Tests
             Assert.Equal("Rebar", Field(oRow, "BUDGET_LINEITEM_DESC").ToString());
             Assert.Equal(300m, Convert.ToDecimal(Field(oRow, "BUDGET_AMOUNT")));
 
+            oSecond.BUDGET_QUANTITY = 4;
+            Assert.True(oCost.UpdateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            Assert.Equal(400m, Convert.ToDecimal(Field(oDetails.DataList["LINE_ITEM_DETAILS"][0], "BUDGET_AMOUNT")));
+
             oBaton.Messages.Clear();
             BudgetLineItem oAgain = new BudgetLineItem { PROCESS_ID = 3, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 };
             Assert.NotEqual(ReturnCode.Success, oCost.CreateBudgetLineItem(oAgain));
