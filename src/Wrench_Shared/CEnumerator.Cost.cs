@@ -263,7 +263,7 @@ namespace Wrench_Shared
                 Benchmark = 3,
                 BUDGET = 4,
                 BUDGET_EDIT = 5,
-                CHANGE = 6,
+                CHANGE = Edit,
                 CHANGE_ORDER = 7,
                 ChangeOrderReject = 8,
                 ChangeOrderRemove = 9,

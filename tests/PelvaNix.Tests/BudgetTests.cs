@@ -63,6 +63,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.CreateBudgetLineItem(oAgain));
             Assert.Null(oAgain.BUDGET_LINEITEM_ID);
             Assert.Contains("already", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+
+            oBaton.Messages.Clear();
+            Assert.True(oCost.RemoveBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oList = oCost.GetBudgetLineItemList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("BLI-2", Field(Assert.Single(oList.DataList["LINEITEM_LIST"]), "BUDGET_LINEITEM_NO").ToString());
         }
     }
 }
