@@ -16,10 +16,11 @@ namespace PelvaNix.Tests
     {
         /// <summary>
         /// Job 49: two budget line items created on a project, with cost codes of job 9, are read back through
-        /// GetBudgetLineItemList and GetBudgetLineItemDetails; a number used twice on the project is refused.
+        /// GetBudgetLineItemList/Details and GetBudget; one is updated, a number used twice on the project is refused,
+        /// and a removed line item leaves the list.
         /// </summary>
         [Fact]
-        public void TwoBudgetLineItemsOfAProjectAreListedAndADuplicateNumberIsRefused()
+        public void BudgetLineItemsOfAProjectAreListedUpdatedAndRemovedAndADuplicateNumberIsRefused()
         {
             string sToken = Open(26000);
             CBaton oBaton = new CBaton();
@@ -57,6 +58,9 @@ namespace PelvaNix.Tests
             Assert.True(oCost.UpdateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
             Assert.Equal(400m, Convert.ToDecimal(Field(oDetails.DataList["LINE_ITEM_DETAILS"][0], "BUDGET_AMOUNT")));
+
+            DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
 
             oBaton.Messages.Clear();
             BudgetLineItem oAgain = new BudgetLineItem { PROCESS_ID = 3, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 };
