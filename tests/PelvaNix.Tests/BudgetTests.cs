@@ -30,6 +30,10 @@ namespace PelvaNix.Tests
             CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Civil works" };
             CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Steel" };
             AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
+            // The project is of a project type that the civil cost code is linked with (job 9): GetProjectCostCodes gives it.
+            int iType = Convert.ToInt32(Scalar("INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_ID, ORDER_TYPE_DESC) SELECT greatest(coalesce(max(ORDER_TYPE_ID), 0) + 1, 26000), {0} FROM ORDER_TYPE_MSTR RETURNING ORDER_TYPE_ID", Unique("Type")));
+            Scalar("INSERT INTO ORDER_TYPE (ORDER_ID, ORDER_TYPE_ID) VALUES ({0}::int, {1}::int) RETURNING ORDER_ID", iOrderId.ToString(), iType.ToString());
+            AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oCivil.COST_CODE_ID, APPLY_TO_CHILDS = 0, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } }));
 
             // CreateBudgetLineItem checks the Edit right on cost objects at the master level: ADMIN is given it.
             CSecurity oSecurity = new CSecurity(ref oBaton);
@@ -41,6 +45,8 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
 
             CCost oCost = new CCost(ref oBaton);
+            DataResponse oCodes = oCost.GetProjectCostCodes(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(oCivil.COST_CODE, Field(Assert.Single(oCodes.DataList["COST_CODE_LIST"]), "COST_CODE").ToString());
             BudgetLineItem oFirst = new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_LINEITEM_DESC = "Excavation", BUDGET_QUANTITY = 12.5m, BUDGET_RATE = 40 };
             BudgetLineItem oSecond = new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, COST_CODE_ID = oSteel.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-2", BUDGET_LINEITEM_DESC = "Rebar", BUDGET_QUANTITY = 3, BUDGET_RATE = 100 };
             Assert.True(oCost.CreateBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
