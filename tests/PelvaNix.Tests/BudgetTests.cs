@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 49, budget line items: CCost behind the licence check, on a session from TestSession.Open.</summary>
+    public class BudgetTests
+    {
+        /// <summary>
+        /// Job 49: two budget line items created on a project, with cost codes of job 9, are read back through
+        /// GetBudgetLineItemList/Details and GetBudget; one is updated, a number used twice on the project is refused,
+        /// and a removed line item leaves the list.
+        /// </summary>
+        [Fact]
+        public void BudgetLineItemsOfAProjectAreListedUpdatedAndRemovedAndADuplicateNumberIsRefused()
+        {
+            string sToken = Open(26000);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(26000, oBaton), Unique("P49"));
+            CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Civil works" };
+            CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Steel" };
+            AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
+            // The project is of a project type that the civil cost code is linked with (job 9): GetProjectCostCodes gives it.
+            int iType = Convert.ToInt32(Scalar("INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_ID, ORDER_TYPE_DESC) SELECT greatest(coalesce(max(ORDER_TYPE_ID), 0) + 1, 26000), {0} FROM ORDER_TYPE_MSTR RETURNING ORDER_TYPE_ID", Unique("Type")));
+            Scalar("INSERT INTO ORDER_TYPE (ORDER_ID, ORDER_TYPE_ID) VALUES ({0}::int, {1}::int) RETURNING ORDER_ID", iOrderId.ToString(), iType.ToString());
+            AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oCivil.COST_CODE_ID, APPLY_TO_CHILDS = 0, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } }));
+
+            // CreateBudgetLineItem checks the Edit right on cost objects at the master level: ADMIN is given it.
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            System.Data.DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+
+            CCost oCost = new CCost(ref oBaton);
+            DataResponse oCodes = oCost.GetProjectCostCodes(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(oCivil.COST_CODE, Field(Assert.Single(oCodes.DataList["COST_CODE_LIST"]), "COST_CODE").ToString());
+            BudgetLineItem oFirst = new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_LINEITEM_DESC = "Excavation", BUDGET_QUANTITY = 12.5m, BUDGET_RATE = 40 };
+            BudgetLineItem oSecond = new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, COST_CODE_ID = oSteel.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-2", BUDGET_LINEITEM_DESC = "Rebar", BUDGET_QUANTITY = 3, BUDGET_RATE = 100 };
+            Assert.True(oCost.CreateBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oCost.CreateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+
+            DataResponse oList = oCost.GetBudgetLineItemList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new[] { "BLI-1", "BLI-2" }, oList.DataList["LINEITEM_LIST"].Select(r => Field(r, "BUDGET_LINEITEM_NO").ToString()).OrderBy(s => s));
+            DataResponse oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            List<BaseDataType> oRow = Assert.Single(oDetails.DataList["LINE_ITEM_DETAILS"]);
+            Assert.Equal("Rebar", Field(oRow, "BUDGET_LINEITEM_DESC").ToString());
+            Assert.Equal(300m, Convert.ToDecimal(Field(oRow, "BUDGET_AMOUNT")));
+
+            oSecond.BUDGET_QUANTITY = 4;
+            Assert.True(oCost.UpdateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            Assert.Equal(400m, Convert.ToDecimal(Field(oDetails.DataList["LINE_ITEM_DETAILS"][0], "BUDGET_AMOUNT")));
+
+            DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
+
+            oBaton.Messages.Clear();
+            BudgetLineItem oAgain = new BudgetLineItem { PROCESS_ID = 3, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateBudgetLineItem(oAgain));
+            Assert.Null(oAgain.BUDGET_LINEITEM_ID);
+            Assert.Contains("already", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+
+            oBaton.Messages.Clear();
+            Assert.True(oCost.RemoveBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oList = oCost.GetBudgetLineItemList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("BLI-2", Field(Assert.Single(oList.DataList["LINEITEM_LIST"]), "BUDGET_LINEITEM_NO").ToString());
+        }
+    }
+}
