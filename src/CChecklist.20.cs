@@ -189,7 +189,7 @@ namespace PelvaNix
                 {
                     iIdentifierCount = 1;
                 }
-                if (eIdentifiers == CEnumerator.Checklist.Identifiers.CHECKLIST_ITEMS)
+                if (eIdentifiers == CEnumerator.Checklist.Identifiers.CHECKLIST_ITEMS || eIdentifiers == CEnumerator.Checklist.Identifiers.CHECKLIST_ID)
                 {
                     strIDKeyColumn = "NEXT_CHECKLIST_ITEM_ID";
                 }

@@ -1,24 +1,70 @@
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
+using Wrench_DataContract.Checklist;
 using Wrench_DataContract.Utilities;
+using Wrench_Shared;
 using Xunit;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 39. CreateCheckList stops at its rights check for every login (CSecurity.CheckObjectTypeSecurity asks
-    /// GetSecurityAccess at object level with no related id, which refuses), so the test is of the read's own refusal.
+    /// Job 39: checklists made through the gateway once ADMIN holds the Create right on checklists (Objects.Masters, master level),
+    /// read back through GetCheckListDetails; a second checklist of the same name is refused.
     /// </summary>
     public class ChecklistTests
     {
-        [Fact]
-        public void ChecklistDetailsWithoutAChecklistIdAreRefusedWithNoRecordFound()
+        /// <summary>ADMIN is given a right on checklists at the master level, where the check asks it of every login.</summary>
+        private static void Grant(string sToken, params CEnumerator.Masters.Security[] aeRights)
         {
-            string sToken = TestSession.Open(8200);
-            DataResponse oRead = new GateWay.CChecklist().GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_PROPERTIES", 0L)));
-            Assert.Empty(oRead.DataList);
-            Assert.Equal((int)ReturnCode.Failure, oRead.ProcessDetails[0].ProcessStatus);
-            Assert.Contains("No checklist was found for the request.", oRead.ProcessDetails.SelectMany(d => d.Errors));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "356");
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in aeRights)
+            {
+                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+        }
+
+        private static ChecklistRequest Checklist(string sToken, int? iId, string sName)
+        {
+            return new ChecklistRequest
+            {
+                Token = sToken,
+                checklist = new List<Checklist> { new Checklist
+                {
+                    PROCESS_ID = 1,
+                    checklistHeader = new ChecklistHeader { CHECKLIST_ID = iId, OPERATION_ID = 0, RECURRING_TYPE = 0, CHECKLIST_HEADER = sName + " header", CHECKLIST_FOOTER = "footer" },
+                    checklistItemDetails = new List<ChecklistItemDetail> { new ChecklistItemDetail { CHECKLIST_ITEM_ID = iId, ITEM_DESCRIPTION = sName, OPERATION_ID = 0 } }
+                } }
+            };
+        }
+
+        [Fact]
+        public void ChecklistsCreatedAreReadBackAndANameTwiceIsRefused()
+        {
+            string sToken = TestSession.Open(23000);
+            Grant(sToken, (CEnumerator.Masters.Security)17);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            string sFirst = TestSession.Unique("CL"), sSecond = TestSession.Unique("CL");
+            ProcessResponse oFirst = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
+            TestSession.AssertSucceeded(oFirst);
+            TestSession.AssertSucceeded(oGateway.CreateCheckList(Checklist(sToken, null, sSecond)));
+            long lId = oFirst.ObjectInfo[0].ObjectId;
+
+            DataResponse oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => sFirst.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+
+            ProcessResponse oAgain = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
+            Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
+
         }
     }
 }
