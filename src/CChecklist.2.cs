@@ -56,7 +56,7 @@ namespace PelvaNix
 
                 CSecurity checkSecurity = new CSecurity(ref moBaton);
                 if (checkSecurity.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.Checklist,
-                    (int)CEnumerator.Checklist.Edit, CEnumerator.Masters.Security.None,
+                    (int)CEnumerator.Checklist.Edit, CEnumerator.Masters.Security.Edit,
                     moBaton.msLoginName) != CEnumerator.SecurityAccess.Authorized)
                 {
                     return xRetCode;

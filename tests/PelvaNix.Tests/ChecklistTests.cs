@@ -11,7 +11,7 @@ namespace PelvaNix.Tests
 {
     /// <summary>
     /// Job 39: checklists made through the gateway once ADMIN holds the Create right on checklists (Objects.Masters, master level),
-    /// read back through GetCheckListDetails; a second checklist of the same name is refused.
+    /// read back through GetCheckListDetails and renamed through UpdateCheckList (Edit right); a second checklist of the same name is refused.
     /// </summary>
     public class ChecklistTests
     {
@@ -48,10 +48,10 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ChecklistsCreatedAreReadBackAndANameTwiceIsRefused()
+        public void ChecklistsCreatedAreReadBackRenamedAndANameTwiceIsRefused()
         {
             string sToken = TestSession.Open(23000);
-            Grant(sToken, (CEnumerator.Masters.Security)17);
+            Grant(sToken, (CEnumerator.Masters.Security)17, CEnumerator.Masters.Security.Edit);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             string sFirst = TestSession.Unique("CL"), sSecond = TestSession.Unique("CL");
             ProcessResponse oFirst = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
@@ -64,6 +64,12 @@ namespace PelvaNix.Tests
 
             ProcessResponse oAgain = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
             Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
+
+            ChecklistRequest oRename = Checklist(sToken, (int)lId, sFirst);
+            oRename.checklist[0].checklistItemDetails = null;
+            oRename.checklist[0].checklistHeader.CHECKLIST_HEADER = sFirst + " renamed";
+            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oRename));
+            Assert.Equal(sFirst + " renamed", TestSession.Scalar("SELECT CHECKLIST_HEADER FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}", lId.ToString()));
 
         }
     }
