@@ -64,6 +64,7 @@ namespace PelvaNix.Tests
 
             ProcessResponse oAgain = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
             Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("A checklist item with this description already exists.", oAgain.ProcessDetails.SelectMany(d => d.Errors));
 
             ChecklistRequest oRename = Checklist(sToken, (int)lId, sFirst);
             oRename.checklist[0].checklistItemDetails = null;
