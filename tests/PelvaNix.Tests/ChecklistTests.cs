@@ -51,7 +51,7 @@ namespace PelvaNix.Tests
         public void ChecklistsCreatedAreReadBackRenamedAndANameTwiceIsRefused()
         {
             string sToken = TestSession.Open(23000);
-            Grant(sToken, (CEnumerator.Masters.Security)17, CEnumerator.Masters.Security.Edit);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.Edit);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             string sFirst = TestSession.Unique("CL"), sSecond = TestSession.Unique("CL");
             ProcessResponse oFirst = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
@@ -62,6 +62,9 @@ namespace PelvaNix.Tests
             DataResponse oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => sFirst.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
 
+            List<List<BaseDataType>> oList = oGateway.GetCheckLists(new DataRequest { Token = sToken }).DataList["CHECKLIST"];
+            Assert.Contains(oList, r => sSecond.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+
             ProcessResponse oAgain = oGateway.CreateCheckList(Checklist(sToken, null, sFirst));
             Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
             Assert.Contains("A checklist item with this description already exists.", oAgain.ProcessDetails.SelectMany(d => d.Errors));
@@ -71,7 +74,6 @@ namespace PelvaNix.Tests
             oRename.checklist[0].checklistHeader.CHECKLIST_HEADER = sFirst + " renamed";
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oRename));
             Assert.Equal(sFirst + " renamed", TestSession.Scalar("SELECT CHECKLIST_HEADER FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}", lId.ToString()));
-
         }
     }
 }
