@@ -2451,24 +2451,6 @@ ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR v
 CREATE TABLE IF NOT EXISTS NGEN_LIST_VALUE (NGEN_LIST_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, VALUE varchar(400) NOT NULL, DESCRIPTION varchar(1000),
     DEPENDENT_BLOCK_ID_1 integer, DEPENDENT_BLOCK_VALUE_1 varchar(400), DEPENDENT_BLOCK_ID_2 integer, DEPENDENT_BLOCK_VALUE_2 varchar(400), DEPENDENT_BLOCK_ID_3 integer, DEPENDENT_BLOCK_VALUE_3 varchar(400),
     DEPENDENT_BLOCK_ID_4 integer, DEPENDENT_BLOCK_VALUE_4 varchar(400), DEPENDENT_BLOCK_ID_5 integer, DEPENDENT_BLOCK_VALUE_5 varchar(400));
--- Bulk operations and their progress (CUtility.GetBulkOperationIdentifier, UpdateBulkOperation); ids from NEXT_BULK_OPERATION_ID
-CREATE TABLE IF NOT EXISTS BULK_OPERATIONS (
-    BULK_OPERATION_ID    integer PRIMARY KEY,
-    OBJECT_TYPE          integer,
-    OPERATION_ID         integer,
-    SUB_OPERATION_ID     integer,
-    BULK_OPERATION_CODE  varchar(100),
-    LOGIN_NAME           varchar(100),
-    TOTAL_COUNT          integer,
-    PROCESS_COUNT        integer,
-    PROCESS_STATUS       integer,
-    STATUS               integer,
-    FILE_ID              integer,
-    EXT_FILE_ID          integer,
-    REMARKS              varchar(4000),
-    CREATED_ON           timestamp NOT NULL DEFAULT getdate(),
-    LAST_EDITED_ON       timestamp
-);
 -- The fields a link of an object type gives when it is opened (CUtility.GetLinkConfiguredDetails, ManageLink ACCESS_LINK),
 -- and the counters of link accesses and link one-time passwords
 CREATE TABLE IF NOT EXISTS LINK_CONFIG_FIELDS (OBJECT_TYPE integer NOT NULL, FIELD_NAME varchar(100) NOT NULL, DESCRIPTION varchar(200), DISPLAY_ORDER integer NOT NULL DEFAULT 0,
