@@ -534,9 +534,10 @@ namespace PelvaNix
                     //Get WfRun wf team id to check id wf id is less then zero
                     CSQLManager.MakeParm(ref oDataset, SQLBank.WF_RUN_flds.OBJECT_ID, DBManager.DataTypes.Int32, iObjectId.ToString(), DBManager.DBOperators.EqualTo);
                     CSQLManager.MakeParm(ref oDataset, SQLBank.WF_RUN_flds.OBJECT_TYPE, DBManager.DataTypes.String, CSQLManager.GetObjectTypeCode(eObjectType, Modules.WORKFLOW), DBManager.DBOperators.EqualTo);
-                    // Only GeneralError is treated as a failure. Other return codes still go on
-                    // with whatever team id was read.
-                    if ((new CDBManager(ref moBaton)).GetFieldValue(SQLBank.WF_RUN.tbl, SQLBank.WF_RUN_flds.WF_TEAM_ID, ref nWFID, oDataset) != ReturnCode.GeneralError)
+                    // An object with no run row has no team yet (the read of a missing row answers Failure);
+                    // only a run row whose team cannot be read is a failure.
+                    if ((new CDBManager(ref moBaton)).GetRowCount(SQLBank.WF_RUN.tbl, SQLBank.WF_RUN_flds.WF_TEAM_ID, oDataset) == 0
+                        || (new CDBManager(ref moBaton)).GetFieldValue(SQLBank.WF_RUN.tbl, SQLBank.WF_RUN_flds.WF_TEAM_ID, ref nWFID, oDataset) != ReturnCode.GeneralError)
                     {
                         //if for the wf team id is less then zero recheck with in respective objects to get the value
                         if (nWFID < 1 && !bStartedWFOnly)

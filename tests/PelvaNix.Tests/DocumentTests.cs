@@ -14,7 +14,7 @@ namespace PelvaNix.Tests
     /// <summary>Jobs 27 and 28: documents registered, edited and read back through CDocument as the host calls it.</summary>
     public class DocumentTests
     {
-        private static CDocument SignedIn(int iLoginId, out CBaton oBaton)
+        internal static CDocument SignedIn(int iLoginId, out CBaton oBaton)
         {
             oBaton = new CBaton();
             bool bIdle = false;
@@ -29,7 +29,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>The add-document input for one document of type DOCUMENT under genealogy node 1.</summary>
-        private static DataSet AddInput(CDocument oDocument, string sDocNo)
+        internal static DataSet AddInput(CDocument oDocument, string sDocNo)
         {
             DataSet oInput = oDocument.GetSchemaAddDocument();
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();

@@ -257,7 +257,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>Creates and releases a design through the gateway, then a team on it with ADMIN on its second stage; returns the team id.</summary>
-        private static int NewTeam(string sToken, string sName)
+        internal static int NewTeam(string sToken, string sName)
         {
             Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
             WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));

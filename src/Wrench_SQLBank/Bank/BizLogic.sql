@@ -500,3 +500,18 @@ SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}
 SELECT OBJECT_ID FROM {2} WHERE OBJECT_ID = {1}
+--#175 a routing comment already stored: the message text of length {0} and text {1}
+SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}' LIMIT 1
+--#1032@CWorkflow.24 a started run ({0} RUN_ID): its stage resources given without a sequence act first (sequence 1)
+UPDATE WF_RUN_STAGE_RES_LIST SET SEQUENCE = 1 WHERE RUN_ID = {0} AND SEQUENCE IS NULL
+--#1033@CWorkflow.24 a started run ({0} RUN_ID) begins at no progress
+UPDATE WF_RUN SET PERCENTAGE_PROGRESS = 0 WHERE RUN_ID = {0} AND PERCENTAGE_PROGRESS IS NULL
+--#1021@CWorkflow.24 the stages a new routing ({0} ROUTING_ID) activates, per user it is sent to, as the object's active workflow stages (WF_RUN_STAGES)
+INSERT INTO WF_RUN_STAGES (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STAGE_TYPE, IS_EXTERNAL, OBJECT_ID, OBJECT_TYPE, STATUS, SENT_TO_STAGE_ID, APPROVAL_OF_STAGE, WF_TEAM_ID, LOGIN_NAME, IS_ACTIVE)
+SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, S.STAGE_TYPE, S.IS_EXTERNAL, R.OBJECT_ID, R.OBJECT_TYPE, S.STATUS, H.SENT_TO_STAGE_ID, S.APPROVAL_OF_STAGE, R.WF_TEAM_ID, H.SENT_TO, 1
+FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE H.ROUTING_ID = {0}
+--#1023@CWorkflow.24 the users a new routing ({0} ROUTING_ID) is sent to without a plan date are due after the lead time of the team's stage
+UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days => coalesce(T.TIME_ALLOT, 0)::int) FROM WF_RUN R, WF_TEAM_STAGE_DET T
+WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
+--#1024@CWorkflow.24 the users a new routing ({0} ROUTING_ID) is sent to without a sequence act first (sequence 1)
+UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Master;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using Operations = Wrench_Shared.CEnumerator.Workflow.Operations;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 38: a document routed through a released workflow team (job 13) by CWorkflow as the host calls it.</summary>
+    public class WorkflowTests
+    {
+        private static string Messages(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>The operation's input on the shape GetInputSchema gives it, with one INPUT_MAIN row of the given values.</summary>
+        private static DataSet Input(CWorkflow oWorkflow, Operations eOperation, params (string, object)[] aoMain)
+        {
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetInputSchema(eOperation, ref oInput));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            foreach ((string sColumn, object oValue) in aoMain)
+            {
+                oRow[sColumn] = oValue;
+            }
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
+        }
+
+        /// <summary>ADMIN may run workflows on the documents of genealogy node 2, the node DocumentTests files them under.</summary>
+        private static void GrantWorkflowRight(CBaton oBaton)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.iDocWorkflow, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
+        }
+
+        [Fact]
+        public void WorkflowIsNotStartedOnATeamNotReleased()
+        {
+            int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(28003, out CBaton oBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            GrantWorkflowRight(oBaton);
+
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
+            Assert.Contains("is not active", Messages(oBaton));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+    }
+}
