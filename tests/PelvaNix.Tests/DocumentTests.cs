@@ -239,5 +239,49 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        #region Job 30: associate files
+
+        /// <summary>
+        /// Two external links are associated with a document's file (AddAssoFile), one is edited (UpdateAssoFile) and the
+        /// other removed (DeleteAssoFile), each read back through GetAssoFileDetails; a link on a file that does not
+        /// exist is refused.
+        /// </summary>
+        [Fact]
+        public void LinksAssociatedWithAFileAreEditedAndRemoved()
+        {
+            CDocument oDocument = SignedIn(29000, out CBaton oBaton);
+            DataSet oInput = AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sFileId = oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString();
+            List<int> liAssoIds = new List<int>();
+            foreach (string sUrl in new[] { "https://example.org/first", "https://example.org/second" })
+            {
+                DataSet oAsso = oDocument.GetSchemaAddAssoFile();
+                oAsso.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, sFileId, DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, sUrl, "link " + sUrl);
+                Assert.True(oDocument.AddAssoFile(oAsso) == ReturnCode.Success, Messages(oBaton));
+                liAssoIds.Add(Convert.ToInt32(oAsso.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_ID"]));
+            }
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("https://example.org/second", oDetails.Tables["FILE_INFO_ASSO"].Rows[1]["FILE_ASSO_INFO"].ToString());
+
+            DataSet oUpdate = oDocument.GetSchemaUpdateAssoFile();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, liAssoIds[0], DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, "https://example.org/edited", "edited");
+            Assert.True(oDocument.UpdateAssoFile(oUpdate) == ReturnCode.Success, Messages(oBaton));
+
+            DataSet oDelete = oDocument.GetSchemaDeleteAssoFile();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, liAssoIds[1]);
+            Assert.True(oDocument.DeleteAssoFile(oDelete) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("https://example.org/edited", oDetails.Tables["FILE_INFO_ASSO"].Rows.Cast<DataRow>().Single()["FILE_ASSO_INFO"].ToString());
+
+            DataSet oUnknown = oDocument.GetSchemaAddAssoFile();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, 99929000, DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, "https://example.org/none", "none");
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddAssoFile(oUnknown));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+        }
+
+        #endregion
     }
 }

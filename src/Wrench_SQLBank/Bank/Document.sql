@@ -93,3 +93,7 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
 --#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO, FILE_ID FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#7@CDocument.83 DeleteAssoFile: removes a file association ({0} FILE_ASSO_ID)
+DELETE FROM FILE_INFO_ASSO WHERE FILE_ASSO_ID = {0}
+--#295 GetAssoFileDetails: the associations of a file, with the name of an associated file ({0} FILE_ID)
+SELECT A.FILE_ASSO_ID, A.PARENT_FILE_ASSO_ID, A.FILE_ID, A.ASSO_FILE_ID, A.FILE_ASSO_TYPE, A.FILE_ASSO_INFO, A.REMARKS, A.CREATED_BY, A.CREATED_ON, F.ORIGINAL_F_NAME AS ASSO_FILE_NAME FROM FILE_INFO_ASSO A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.ASSO_FILE_ID WHERE A.FILE_ID = {0} ORDER BY A.FILE_ASSO_ID
