@@ -366,6 +366,16 @@ namespace PelvaNix
                             sUpdateColumn = "NEXT_FILE_NAME_TEMPLATE_ID";
                             break;
                         }
+                    case CEnumerator.Document.Identifiers.LIVE_COMMENT_SESSION_ID:
+                        {
+                            sUpdateColumn = "NEXT_LIVE_COMMENT_SESSION_ID";
+                            break;
+                        }
+                    case CEnumerator.Document.Identifiers.LiveCommentSessionLog:
+                        {
+                            sUpdateColumn = "NEXT_LIVE_COMMENT_LOG_ID";
+                            break;
+                        }
                 }
 
                 // An identifier type not listed in the switch leaves the column empty, and that

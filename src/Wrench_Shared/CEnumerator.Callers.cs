@@ -1039,7 +1039,7 @@ namespace Wrench_Shared
         {
             Delete = 1,
             New = 2,
-            NoChange = 3,
+            NoChange = 0,
         }
         /// <summary>SQLQueryIndex: the names the callers read (CMail.39.cs).</summary>
         public enum SQLQueryIndex

@@ -925,13 +925,13 @@ namespace Wrench_Shared
             /// <summary>LiveCommentSessionStates values as the callers name them; spellings of one name are aliases.</summary>
             public enum LiveCommentSessionStates
             {
-                Closed = 1,
-                Opened = 2,
+                Closed = 2,
+                Opened = 1,
             }
             /// <summary>LiveCommentSessionStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum LiveCommentSessionStatus
             {
-                CLOSED = 1,
+                CLOSED = 2,
             }
             /// <summary>LiveCommentViewer values as the callers name them; spellings of one name are aliases.</summary>
             public enum LiveCommentViewer
@@ -1391,6 +1391,8 @@ namespace Wrench_Shared
             /// <summary>SessionTransmittalCCResource values as the callers name them; spellings of one name are aliases.</summary>
             public enum SessionTransmittalCCResource
             {
+                DO_NOT_INVITE = 0,
+                INVITE = 1,
             }
             /// <summary>ShareType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ShareType

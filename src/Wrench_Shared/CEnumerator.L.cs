@@ -258,7 +258,7 @@ namespace Wrench_Shared
             /// <summary>ResourceType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ResourceType
             {
-                LIVECOMMENTSESSION = 1,
+                LIVECOMMENTSESSION = 2,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security

@@ -423,7 +423,7 @@ namespace Wrench_Shared
             EmployeeCoLeadOrSecretory = 2,
             Host = 3,
             Invitee = 4,
-            LC_MST = 5,
+            LC_MST = 2,
             Observer = 6,
             QuorumRequired = 7,
         }

@@ -11,3 +11,5 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 SELECT * FROM CONFIG_TIMESHEET
 --#47@CProjects.95 the status of a day in a calendar ({0} CALENDAR_ID, {1} the day as yyyy/MM/dd; DAY_STATUS is read, 0 a holiday)
 SELECT CALENDAR_ID, CALENDAR_DATE, DAY_STATUS FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = to_date('{1}', 'YYYY/MM/DD')
+--#242 ValidateManageLiveCommentSessionResources: the users that exist, one row each ({0} USER_IDs, comma separated)
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})

@@ -93,3 +93,54 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
 --#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO, FILE_ID FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#1061 UpdateLiveCommentConfiguration: changes the configuration of a viewer type ({0} set statement, {1} VIEWER_TYPE_ID)
+UPDATE CONFIG_LIVE_COMMENT_SESSION SET {0} WHERE VIEWER_TYPE_ID = {1}
+--#2076 RemoveLiveCommentConfiguration: drops the configuration of a viewer type ({0} VIEWER_TYPE_ID)
+DELETE FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = {0}
+--#356 GetLiveCommentSessionConfigList: the configurations of the live comment viewer types, with the viewer's name
+SELECT C.VIEWER_TYPE_ID, V.VIEWER_TYPE_NAME, C.NUMBERING_TEMPLATE_ID, C.IS_DEFAULT_VIEWER, C.USE_SPECTOR_BY_DEFAULT, C.DENY_FILE_EDIT,
+    C.INVITE_WF_STAGE_CC_RESOURCES, C.INVITE_TRANSMITTAL_CC_RESOURCES
+FROM CONFIG_LIVE_COMMENT_SESSION C INNER JOIN LIVE_COMMENT_VIEWER_TYPES V ON V.VIEWER_TYPE_ID = C.VIEWER_TYPE_ID ORDER BY C.VIEWER_TYPE_ID
+--#357 GetLiveCommentSessionConfigDetails: the configuration of one viewer type ({0} VIEWER_TYPE_ID)
+SELECT C.VIEWER_TYPE_ID, V.VIEWER_TYPE_NAME, C.NUMBERING_TEMPLATE_ID, C.IS_DEFAULT_VIEWER, C.USE_SPECTOR_BY_DEFAULT, C.DENY_FILE_EDIT,
+    C.INVITE_WF_STAGE_CC_RESOURCES, C.INVITE_TRANSMITTAL_CC_RESOURCES
+FROM CONFIG_LIVE_COMMENT_SESSION C INNER JOIN LIVE_COMMENT_VIEWER_TYPES V ON V.VIEWER_TYPE_ID = C.VIEWER_TYPE_ID WHERE C.VIEWER_TYPE_ID = {0}
+--#289 ValidateManageLiveCommentSessionFiles: the files of a session that exist, one row each ({0} FILE_IDs, comma separated)
+SELECT FILE_ID FROM FILE_INDEX WHERE FILE_ID IN ({0})
+--#381 ValidateManageLiveCommentSessionFiles: the current files of the documents a session's files belong to ({0} IDOC_IDs, comma separated)
+SELECT FILE_ID, IDOC_ID FROM DOC_INFO WHERE IDOC_ID IN ({0}) AND FILE_ID IS NOT NULL
+--#110@CDocument.104 ValidateManageLiveCommentSessionFiles: how many of the documents exist ({0} IDOC_IDs, comma separated)
+SELECT COUNT(*) AS "COUNT" FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#365 ValidateManageLiveCommentSessionFiles: the files already in the session, other than those being taken out ({0} SESSION_ID, {1} FILE_IDs taken out or -1)
+SELECT FILE_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND FILE_ID NOT IN ({1})
+--#1@bizlogic.document DeleteExistingLiveCommentSessionFile: a file added to a session again replaces its earlier row ({0} SESSION_ID, {1} FILE_ID)
+DELETE FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND FILE_ID = {1}
+--#6@bizlogic.document DeleteUnNotifiedLiveUserDetailsFile: the activities of a file added to a session again ({0} SESSION_ID, {1} FILE_ID)
+DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0} AND FILE_ID = {1}
+--#3@CDocument.98 LiveCommentSessionResources_Delete: a participant taken out of a session ({0} SESSION_ID, {1} USER_ID)
+DELETE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0} AND USER_ID = {1}
+--#2@CDocument.98 LiveCommentSessionFiles_Delete_Bulk: the activities of a participant taken out of a session ({0} SESSION_ID, {1} USER_ID)
+DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0} AND USER_ID = {1}
+--#4@CDocument.98 LiveCommentSessionResources_Record_Check: a participant added to a session, once ({0} RESOURCE_TYPE, {1} SESSION_ID, {2} USER_ID)
+INSERT INTO LIVE_COMMENT_SESSION_RESOURCES (SESSION_ID, USER_ID, RESOURCE_TYPE) SELECT {1}, {2}, {0}
+WHERE NOT EXISTS (SELECT 1 FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {1} AND USER_ID = {2} AND RESOURCE_TYPE = {0})
+--#1@CDocument.98 LiveCommentSessionActvities_Delete: an activity of a session taken out ({0} SESSION_ID, {1} USER_ID, {2} FILE_ID, {3} COMMENT_FILE_ID)
+DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0} AND USER_ID = {1} AND FILE_ID = {2} AND COALESCE(COMMENT_FILE_ID, -1) = COALESCE(NULLIF('{3}', '')::integer, -1)
+--#372 ManageLiveCommentSessionResources: the documents of a session's files ({0} SESSION_ID)
+SELECT DISTINCT RELATED_IDOC_ID AS IDOC_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND RELATED_IDOC_ID IS NOT NULL
+--#364 ValidateManageLiveCommentSessionResources: the participants of a session other than those given again ({0} SESSION_ID, {1} USER_IDs or -1)
+SELECT USER_ID, RESOURCE_TYPE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0} AND USER_ID NOT IN ({1})
+--#3@bizlogic.document DeleteLiveCommentSessionfiles: the files of a session removed ({0} SESSION_ID)
+DELETE FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0}
+--#4@bizlogic.document DeleteLiveCommentSessionMembers: the session removed ({0} SESSION_ID)
+DELETE FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}
+--#5@bizlogic.document DeleteLiveCommentSessionResources: the participants of a session removed ({0} SESSION_ID)
+DELETE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0}
+--#2@bizlogic.document DeleteLiveCommentSessionActivities: the activities of a session removed ({0} SESSION_ID)
+DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0}
+--#7@bizlogic.document Modify_LiveCommentSession: closes or revises a session ({0} set statement, {1} SESSION_ID)
+UPDATE LIVE_COMMENT_SESSION SET {0} WHERE SESSION_ID = {1}
+--#9@bizlogic.document Select_LiveCommentSessionMembers: the participants of a revised session, mailed ({0} SESSION_ID)
+SELECT SESSION_ID, USER_ID, RESOURCE_TYPE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0}
+--#8@bizlogic.document Select_LiveCommentSessionFiles: the files of a revised session, mailed ({0} SESSION_ID)
+SELECT SESSION_ID, FILE_ID, RELATED_IDOC_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND RELATED_IDOC_ID IS NOT NULL

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Document;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 32 to 34: documents reviewed in live comment sessions, their files served, searched and opened in workspaces.</summary>
+    public class ReviewTests
+    {
+        private static CDocument SignedIn(int iLoginId, out CBaton oBaton)
+        {
+            oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.DOCUMENT).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return new CDocument(ref oBaton);
+        }
+
+        private static string Messages(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>A document registered under genealogy node 2 with its file (a temporary file, as the host uploads it); returns its id and file id.</summary>
+        private static (int, int) AddDocument(CDocument oDocument, CBaton oBaton, string sDocNo)
+        {
+            string sUrl = string.Empty;
+            Assert.Equal(ReturnCode.Success, oDocument.CreateTempFile(new CreateTempFile { CONTENT = "content of " + sDocNo }, ref sUrl));
+            DataSet oInput = oDocument.GetSchemaAddDocument();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.DOCUMENT;
+            oRow["GENO_KEY"] = 2;
+            oRow["DOC_NO"] = sDocNo;
+            oRow["DOC_DESCRIPTION"] = "Description of " + sDocNo;
+            oRow["SHEET_NO"] = "1";
+            oRow["NO_OF_SHEETS"] = 1;
+            oRow["REV_SERIES_ID"] = 1;
+            oRow["REV_NO_INDEX"] = 0;
+            oRow["FILE_URL"] = sUrl;
+            oRow["FILE_NAME"] = sDocNo + ".txt";
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return (Convert.ToInt32(oRow["IDOC_ID"]), Convert.ToInt32(oRow["FILE_ID"]));
+        }
+
+        public ReviewTests()
+        {
+            // The revision series 1 (0, A, B) and genealogy node 2 that the documents are filed under, as DocumentTests has them.
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
+                "INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0'), (1, 1, 'A'), (1, 2, 'B') ON CONFLICT DO NOTHING",
+                Parameter = new List<string>() } });
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
+                "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING",
+                Parameter = new List<string>() } });
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query =
+                "INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (2, 0, 1) ON CONFLICT DO NOTHING",
+                Parameter = new List<string>() } });
+        }
+
+        #region Job 32: live comment sessions
+
+        private static LiveCommentSessions Session(string sName, int iDocId, int iFileId, int iUserId)
+        {
+            return new LiveCommentSessions
+            {
+                LiveCommentSession = new LiveCommentSession { SESSION_NAME = sName, EXPIRY_DATE = DateTime.Today.AddDays(30), VIEWER_TYPE_ID = 1, REMINDER_DAYS = 2 },
+                LiveCommentSessionFiles = new List<LiveCommentSessionFiles> { new LiveCommentSessionFiles { FILE_ID = iFileId, RELATED_IDOC_ID = iDocId } },
+                LiveCommentSessionResources = new List<LiveCommentSessionResources> { new LiveCommentSessionResources { USER_ID = iUserId, RESOURCE_TYPE = 2 } },
+                LiveCommentSessionActvities = new List<LiveCommentSessionActvities>()
+            };
+        }
+
+        /// <summary>
+        /// Two documents go into two live comment sessions that the list reads back; a third session of the same name is refused.
+        /// The first is renamed, closed (a second close is refused), revised with a new expiry date and removed.
+        /// </summary>
+        [Fact]
+        public void LiveCommentSessionsAreCreatedListedClosedRevisedAndRemoved()
+        {
+            CDocument oDocument = SignedIn(30000, out CBaton oBaton);
+            (int iDoc1, int iFile1) = AddDocument(oDocument, oBaton, Unique("LCS").Replace(' ', '-'));
+            (int iDoc2, int iFile2) = AddDocument(oDocument, oBaton, Unique("LCS").Replace(' ', '-'));
+            string sName = Unique("Review");
+            LiveCommentSessions oFirst = Session(sName, iDoc1, iFile1, oBaton.iUserId);
+            Assert.True(oDocument.CreateLiveCommentSession(oFirst) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.CreateLiveCommentSession(Session(sName + " 2", iDoc2, iFile2, oBaton.iUserId)) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(ReturnCode.Failure, oDocument.CreateLiveCommentSession(Session(sName, iDoc2, iFile2, oBaton.iUserId)));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("has this name already"));
+
+            DataResponse oList = oDocument.GetLiveCommentSessionList(Request("", ("SESSION_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 6 }))));
+            List<string> asNames = oList.DataList["LIVE_SESSION_LIST"].Select(r => Field(r, "SESSION_NAME").ToString()).ToList();
+            Assert.Contains(sName, asNames);
+            Assert.Contains(sName + " 2", asNames);
+
+            int iSessionId = oFirst.LiveCommentSession.SESSION_ID;
+            Assert.Equal(iFile1.ToString(), Scalar("SELECT FILE_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0}", iSessionId.ToString()).ToString());
+            LiveCommentSessions oChange = new LiveCommentSessions { LiveCommentSession = new LiveCommentSession { SESSION_ID = iSessionId, SESSION_NAME = sName + " renamed", VIEWER_TYPE_ID = 1, EXPIRY_DATE = DateTime.Today.AddDays(40) } };
+            Assert.True(oDocument.UpdateLiveCommentSession(oChange) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.CloseLiveCommentSession(oChange) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(ReturnCode.Failure, oDocument.CloseLiveCommentSession(oChange));
+            Assert.Equal((sName + " renamed", 2), ((string)Scalar("SELECT SESSION_NAME FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}", iSessionId.ToString()),
+                Convert.ToInt32(Scalar("SELECT SESSION_STATUS FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}", iSessionId.ToString()))));
+            oChange.LiveCommentSession.EXPIRY_DATE = DateTime.Today.AddDays(50);
+            Assert.True(oDocument.ReviseLiveCommentSession(oChange) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT SESSION_STATUS FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}", iSessionId.ToString())));
+            Assert.True(oDocument.RemoveLiveCommentSession(oChange) == ReturnCode.Success, Messages(oBaton));
+            Assert.Null(Scalar("SELECT SESSION_ID FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}", iSessionId.ToString()));
+        }
+
+        /// <summary>The configuration of the PDF viewer is created, read back in the list, changed and removed; a second one for the same viewer is refused.</summary>
+        [Fact]
+        public void LiveCommentConfigurationOfAViewerIsCreatedChangedAndRemoved()
+        {
+            CDocument oDocument = SignedIn(30001, out CBaton oBaton);
+            LiveCommentSessionConfig oConfig = new LiveCommentSessionConfig { VIEWER_TYPE_ID = 1, DENY_FILE_EDIT = "1", USE_SPECTOR_BY_DEFAULT = "0", INVITE_WF_STAGE_CC_RESOURCES = "0", INVITE_TRANSMITTAL_CC_RESOURCES = 1 };
+            oDocument.RemoveLiveCommentConfiguration(oConfig);
+            Assert.True(oDocument.CreateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreateLiveCommentConfiguration(oConfig));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("has a live comment configuration already"));
+            DataResponse oList = oDocument.GetLiveCommentSessionConfigList(new GetLiveCommentSessionConfig());
+            Assert.Equal(1, Convert.ToInt32(Field(oList.DataList["CONFIG_LIST"].Single(r => Convert.ToInt32(Field(r, "VIEWER_TYPE_ID")) == 1), "DENY_FILE_EDIT")));
+            oConfig.DENY_FILE_EDIT = "0";
+            Assert.True(oDocument.UpdateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DENY_FILE_EDIT FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1")));
+            Assert.True(oDocument.RemoveLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
+            Assert.Null(Scalar("SELECT VIEWER_TYPE_ID FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1"));
+        }
+
+        #endregion
+    }
+}
