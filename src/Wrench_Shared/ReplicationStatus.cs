@@ -5,8 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public enum ReplicationStatus
     {
-        Completed = 1,
-        Failed = 2,
+        Completed = 2,
+        Failed = 4,
         Processing = 3,
     }
 }

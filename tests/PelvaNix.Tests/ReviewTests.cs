@@ -36,7 +36,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document registered under genealogy node 2 with its file (a temporary file, as the host uploads it); returns its id and file id.</summary>
-        private static (int, int) AddDocument(CDocument oDocument, CBaton oBaton, string sDocNo)
+        private static (int, int) AddDocument(CDocument oDocument, CBaton oBaton, string sDocNo, string sExtension = ".txt")
         {
             string sUrl = string.Empty;
             Assert.Equal(ReturnCode.Success, oDocument.CreateTempFile(new CreateTempFile { CONTENT = "content of " + sDocNo }, ref sUrl));
@@ -52,7 +52,7 @@ namespace PelvaNix.Tests
             oRow["REV_SERIES_ID"] = 1;
             oRow["REV_NO_INDEX"] = 0;
             oRow["FILE_URL"] = sUrl;
-            oRow["FILE_NAME"] = sDocNo + ".txt";
+            oRow["FILE_NAME"] = sDocNo + sExtension;
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             return (Convert.ToInt32(oRow["IDOC_ID"]), Convert.ToInt32(oRow["FILE_ID"]));
@@ -140,6 +140,46 @@ namespace PelvaNix.Tests
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DENY_FILE_EDIT FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1")));
             Assert.True(oDocument.RemoveLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
             Assert.Null(Scalar("SELECT VIEWER_TYPE_ID FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1"));
+        }
+
+        #endregion
+
+        #region Job 33: file services
+
+        /// <summary>
+        /// The files of two documents are asked for on satellite server 2: each request is kept (FILE_REPLICA, waiting) and logged,
+        /// and a second request of the same file counts one hit more. A request for a file that does not exist is refused.
+        /// </summary>
+        [Fact]
+        public void FilesAskedForOnASatelliteAreRecordedAndLogged()
+        {
+            Query("INSERT INTO SERVER_MST (SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID, SERVER_URL, SERVER_VAULT_PATH) VALUES (2, 'SATELLITE-2', 1, 1, " +
+                "'http://localhost:8081/2/WrenchENTService.asmx', 'vault') ON CONFLICT DO NOTHING RETURNING SERVER_ID");
+            CDocument oDocument = SignedIn(30002, out CBaton oBaton);
+            foreach (int iFileId in new[] { AddDocument(oDocument, oBaton, Unique("REP").Replace(' ', '-')).Item2, AddDocument(oDocument, oBaton, Unique("REP").Replace(' ', '-')).Item2 })
+            {
+                List<int> oHits = new List<int>();
+                for (int iTimes = 1; iTimes <= 2; iTimes++)
+                {
+                    DataSet oRequest = oDocument.GetSchemaCreateReplicationRequest();
+                    oRequest.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, 2, "tests", 0);
+                    Assert.True(oDocument.CreateReplicationRequest(oRequest) == ReturnCode.Success, Messages(oBaton));
+                    oHits.Add(Convert.ToInt32(Scalar("SELECT HIT_COUNT FROM FILE_REPLICA WHERE FILE_ID = {0} AND SERVER_ID = 2", iFileId.ToString())));
+                }
+                Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM FILE_REPLICATION_LOG WHERE FILE_ID = {0} AND RAISED_FROM_MACHINE = 'tests'", iFileId.ToString()));
+                Assert.Equal(oHits[0] + 1, oHits[1]);
+            }
+            // PDF files are merged (job 33) and their comments read (job 32, ExtractComment) by a renderer this installation lacks: the file manager says so.
+            List<int> oPdfs = new List<int> { AddDocument(oDocument, oBaton, Unique("PDF").Replace(' ', '-'), ".pdf").Item2, AddDocument(oDocument, oBaton, Unique("PDF").Replace(' ', '-'), ".pdf").Item2 };
+            string sMerged = string.Empty;
+            Assert.NotEqual(ReturnCode.Success, oDocument.MergeFiles(new MergeFiles { FILE_ID = oPdfs }, ref sMerged));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support merging PDF files"));
+            DataSet oComments = null;
+            Assert.NotEqual(ReturnCode.Success, oDocument.ExtractComment(oPdfs.ToArray(), ref oComments));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support reading PDF comments"));
+            DataSet oEmpty = oDocument.GetSchemaCreateReplicationRequest();
+            oEmpty.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, "tests", 0);
+            Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));
         }
 
         #endregion

@@ -1,0 +1,3 @@
+--#1 GET_PARENT_SERVER_INFO: the server above a satellite server, whose address a replication to the satellite goes through ({0} SERVER_ID)
+SELECT S.SERVER_ID, S.PARENT_SERVER_ID, P.SERVER_URL AS PARENT_SERVER_URL FROM SERVER_MST S LEFT JOIN SERVER_MST P ON P.SERVER_ID = S.PARENT_SERVER_ID
+WHERE S.SERVER_ID = {0}

@@ -1,0 +1,2 @@
+--#1 GetServerList: a server's type and address ({0} SERVER_ID)
+SELECT SERVER_ID, SERVER_NAME, SERVER_TYPE, SERVER_URL FROM SERVER_MST WHERE SERVER_ID = {0}
