@@ -401,12 +401,12 @@ namespace PelvaNix
                 }
                 // Select reports any row whose COMMENT_TYPE is null or outside 0 and 1. A single
                 // bad row rejects the whole request.
-                if (oDsInput.Tables.Contains("ADD_DOCUMENT_COMMENTING") && oDsInput.Tables["ADD_DOCUMENT_COMMENTING"].Rows.Count > 0 && oDsInput.Tables["ADD_DOCUMENT_COMMENTING"].Select("COMMENT_TYPE IS NULL OR COMMENT_TYPE IS NOT IN(0,1)").Length > 0)
+                if (oDsInput.Tables.Contains("ADD_DOCUMENT_COMMENTING") && oDsInput.Tables["ADD_DOCUMENT_COMMENTING"].Rows.Count > 0 && oDsInput.Tables["ADD_DOCUMENT_COMMENTING"].Select("COMMENT_TYPE IS NULL OR COMMENT_TYPE NOT IN(0,1)").Length > 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 247));
                     return ReturnCode; //ReturnCode=-1 for validation message
                 }
-                if (oDsInput.Tables.Contains("DELETE_DOCUMENT_COMMENTING") && oDsInput.Tables["DELETE_DOCUMENT_COMMENTING"].Rows.Count > 0 && oDsInput.Tables["DELETE_DOCUMENT_COMMENTING"].Select("COMMENT_TYPE IS NULL OR COMMENT_TYPE IS NOT IN(0,1)").Length > 0)
+                if (oDsInput.Tables.Contains("DELETE_DOCUMENT_COMMENTING") && oDsInput.Tables["DELETE_DOCUMENT_COMMENTING"].Rows.Count > 0 && oDsInput.Tables["DELETE_DOCUMENT_COMMENTING"].Select("COMMENT_TYPE IS NULL OR COMMENT_TYPE NOT IN(0,1)").Length > 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 247));
                     return ReturnCode; //ReturnCode=-1 for validation message

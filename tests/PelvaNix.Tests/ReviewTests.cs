@@ -87,7 +87,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Two documents go into two live comment sessions that the list reads back; a third session of the same name is refused.
+        /// A comment marker is kept on a document and read back. Two documents go into two live comment sessions that the list reads back; a third session of the same name is refused.
         /// The first is renamed, closed (a second close is refused), revised with a new expiry date and removed.
         /// </summary>
         [Fact]
@@ -96,6 +96,24 @@ namespace PelvaNix.Tests
             CDocument oDocument = SignedIn(30000, out CBaton oBaton);
             (int iDoc1, int iFile1) = AddDocument(oDocument, oBaton, Unique("LCS").Replace(' ', '-'));
             (int iDoc2, int iFile2) = AddDocument(oDocument, oBaton, Unique("LCS").Replace(' ', '-'));
+            // A comment marker kept on the first document is read back and taken away again; a marker of an unknown type is refused.
+            DataSet oMarker = new DataSet();
+            oMarker.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("IDOC_ID", typeof(int)), new DataColumn("FILE_ID", typeof(int)) });
+            oMarker.Tables.Add("ADD_DOCUMENT_COMMENTING").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("PATH"), new DataColumn("MACHINE_NAME"), new DataColumn("COMMENT_TYPE", typeof(int)) });
+            oMarker.Tables["INPUT_MAIN"].Rows.Add(1, iDoc1, iFile1);
+            oMarker.Tables["ADD_DOCUMENT_COMMENTING"].Rows.Add(1, "comments/" + iDoc1 + ".xml", "tests", 5);
+            Assert.NotEqual(ReturnCode.Sucessful, oDocument.ManageDocumentCommenting(ref oMarker));
+            oMarker.Tables["ADD_DOCUMENT_COMMENTING"].Rows[0]["COMMENT_TYPE"] = 1;
+            Assert.True(oDocument.ManageDocumentCommenting(ref oMarker) == ReturnCode.Sucessful, Messages(oBaton));
+            DataSet oMarkers = null;
+            Assert.Equal(ReturnCode.Success, oDocument.GetDocumentCommentingDetails(iDoc1, null, ref oMarkers));
+            Assert.Equal("comments/" + iDoc1 + ".xml", oMarkers.Tables[0].Rows.Cast<DataRow>().Single()["PATH"].ToString());
+            oMarker.Tables["ADD_DOCUMENT_COMMENTING"].Rows.Clear();
+            oMarker.Tables.Add("DELETE_DOCUMENT_COMMENTING").Columns.AddRange(new[] { new DataColumn("PROCESS_ID", typeof(int)), new DataColumn("COMMENT_TYPE", typeof(int)) });
+            oMarker.Tables["DELETE_DOCUMENT_COMMENTING"].Rows.Add(1, 1);
+            Assert.True(oDocument.ManageDocumentCommenting(ref oMarker) == ReturnCode.Sucessful, Messages(oBaton));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0}", iDoc1.ToString()));
+
             string sName = Unique("Review");
             LiveCommentSessions oFirst = Session(sName, iDoc1, iFile1, oBaton.iUserId);
             Assert.True(oDocument.CreateLiveCommentSession(oFirst) == ReturnCode.Success, Messages(oBaton));

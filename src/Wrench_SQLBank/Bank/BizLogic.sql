@@ -507,3 +507,13 @@ WHERE A.SESSION_ID = {0} AND F.UPLOAD_STATUS = 3
 SELECT S.FILE_ID FROM LIVE_COMMENT_SESSION_FILES S INNER JOIN FILE_INDEX F ON F.FILE_ID = S.FILE_ID WHERE S.SESSION_ID = {0} AND F.PDF_CREATION_STATUS < 0
 --#9@CDocument.11 UPDATE_FILE_REPLICA_HIT_COUNT: a file asked again on a server counts one hit more ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
+--#249@CDocument.80 ManageDocumentCommenting: the current revision and version of a document ({0} IDOC_ID)
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#2056@CDocument.80 ManageDocumentCommenting: a user's comment markers of one type on a document taken away ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+DELETE FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
+--#285@CDocument.80 GetDocumentCommentingDetails: a user's comment markers of one type on a document ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
+WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
+--#284@CDocument.80 GetDocumentCommentingDetails: a user's comment markers on a document ({0} IDOC_ID, {1} USER_ID)
+SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
+WHERE IDOC_ID = {0} AND USER_ID = {1}
