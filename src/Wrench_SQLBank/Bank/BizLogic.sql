@@ -515,3 +515,20 @@ UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days
 WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
 --#1024@CWorkflow.24 the users a new routing ({0} ROUTING_ID) is sent to without a sequence act first (sequence 1)
 UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
+--#1@CDocument.102 OB_VALIDATE_DOC_UPLOAD_FAILED: the comment files of a session's activities whose upload did not complete ({0} SESSION_ID)
+SELECT A.FILE_ID, A.COMMENT_FILE_ID FROM LIVE_COMMENT_SESSION_ACTVITIES A INNER JOIN FILE_INDEX F ON F.FILE_ID = A.COMMENT_FILE_ID
+WHERE A.SESSION_ID = {0} AND F.UPLOAD_STATUS = 3
+--#2@CDocument.102 OB_VALIDATE_PRINT_FAILED: the files of a session whose PDF could not be made ({0} SESSION_ID)
+SELECT S.FILE_ID FROM LIVE_COMMENT_SESSION_FILES S INNER JOIN FILE_INDEX F ON F.FILE_ID = S.FILE_ID WHERE S.SESSION_ID = {0} AND F.PDF_CREATION_STATUS < 0
+--#9@CDocument.11 UPDATE_FILE_REPLICA_HIT_COUNT: a file asked again on a server counts one hit more ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
+UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
+--#249@CDocument.80 ManageDocumentCommenting: the current revision and version of a document ({0} IDOC_ID)
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#2056@CDocument.80 ManageDocumentCommenting: a user's comment markers of one type on a document taken away ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+DELETE FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
+--#285@CDocument.80 GetDocumentCommentingDetails: a user's comment markers of one type on a document ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
+WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
+--#284@CDocument.80 GetDocumentCommentingDetails: a user's comment markers on a document ({0} IDOC_ID, {1} USER_ID)
+SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
+WHERE IDOC_ID = {0} AND USER_ID = {1}
