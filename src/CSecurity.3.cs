@@ -70,6 +70,8 @@ namespace PelvaNix
                     switch (sSecurityType)
                     {
                         case nameof(SecurityTypes.Create):
+                        // Processing (creating) a transmittal is the Create right of the transmittal object type.
+                        case nameof(CEnumerator.Transmittal.Security.ProcessTransmittal):
                             
                             // Snagging, issues and both NCR types have no separate add permission
                             // in this level. Creating one of them is checked against the edit
@@ -242,6 +244,7 @@ namespace PelvaNix
                             break;
 
                         case nameof(SecurityTypes.TransmitOldRevision):
+                        case nameof(CEnumerator.Transmittal.Security.SetTransmittalRevisionForOldDocuments):
 
                             sUserAccess = "CAN_TRANSMIT_OLD_REVISION";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 87).ToString();

@@ -93,8 +93,8 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                OPERATION_ID = 1,
                 OPERATION_LOG = 2,
+                OPERATION_ID = OPERATION_LOG,
                 ORIGIN = 3,
                 QUEUE_ID = TRANSMITTAL_QUEUE,
                 QueueId = QUEUE_ID,

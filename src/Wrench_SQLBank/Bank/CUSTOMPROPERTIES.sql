@@ -5,3 +5,6 @@ WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
 --#33 the custom property values of a genealogy node that a new document takes over ({0} genealogy key, {1} revision, {2} process id)
 SELECT {2} AS PROCESS_ID, C.CHAR_FIELD, V.CHAR_VALUE, V.LOV_ID FROM CUSTOM_OBJECT_CHAR_LOV_VALUES V JOIN CUSTOM_CLASS_CHAR_MSTR C ON C.CHAR_ID = V.CHAR_ID
 WHERE V.OBJECT_TYPE = 10 AND V.OBJECT_ID = {0} AND V.OBJECT_REV_NO = {1}
+--#4 GetObjectCustomPropertyList: the custom properties (FIELD_NAME, CHAR_NAME) of the classes linked to object type {0}, item {1}
+SELECT CH.FIELD_NAME, CH.CHAR_NAME FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
+JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}

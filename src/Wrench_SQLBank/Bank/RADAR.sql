@@ -1,2 +1,6 @@
 --#51 ValidateSubmitTimeSheet: the calendar of login {0}
 SELECT CALENDAR_ID FROM USER_MSTR WHERE LOGIN_NAME = '{0}'
+--#26 CreateTransmittal: the review package that transmittal {0} is made for
+SELECT PACKAGE_ID FROM PACKAGE_HDR WHERE TRANS_ID = {0}
+--#1002@CTransmittal.3 CreateTransmittal: the review package {1} takes the SET list {0} (its transmittal)
+UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}

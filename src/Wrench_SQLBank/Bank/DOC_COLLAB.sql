@@ -1,0 +1,2 @@
+--#1 DOC_OPTFIELDS_GET_OPT: the optional document fields (FIELDS_LIST: A,B,C) configured under parameter {0}
+SELECT FIELDS_LIST FROM CONFIG_LOOKUP_FIELDS WHERE CONFIG_PARAMETER = {0}

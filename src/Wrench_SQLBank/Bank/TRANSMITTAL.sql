@@ -1,0 +1,25 @@
+--#1011@CTransmittal.3 CreateTransmittal: records the reference number of a new transmittal as the last one generated for its type in the project ({0} the SET list, {1} ORDER_ID, {2} TRANS_TYPE_CODE, {3} the number's template)
+UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
+--#81@CTransmittal.3 CreateTransmittal: the e-mail addresses of the recipients of transmittal {0} other than its sender {1}, for the sender's address book
+SELECT U.EMAIL_ADDRESS FROM TRANS_TO_CC_DL_DET R JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0} AND U.LOGIN_NAME <> '{1}' AND coalesce(U.EMAIL_ADDRESS, '') <> ''
+--#7@CTransmittal.17 GetTransmittalDetails: the header of transmittal {0} with its project and type (TRANSMITTAL_HEADER)
+SELECT T.*, O.ORDER_NO, O.ORDER_DESCRIPTION, TT.TRANS_DESC AS TRANS_TYPE_DESC FROM TRANSMITTAL_MST T LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = T.PROJECT_ID
+LEFT JOIN TRANSMITTAL_TYPE_MSTR TT ON TT.TRANS_CODE = T.TRANS_TYPE_CODE AND TT.CATEGORY = 0 WHERE T.TRANS_ID = {0}
+--#5@CTransmittal.17 GetTransmittalDetails: the documents of transmittal {0}, {1} the optional document fields (",A,B" or empty) (DOC_DETAILS)
+SELECT D.TRANS_ID, D.IDOC_ID, D.INT_REV_NO, D.FILE_ID, I.DOC_NO, I.DOC_DESCRIPTION {1} FROM TRANS_DOC_DET D JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID WHERE D.TRANS_ID = {0} ORDER BY I.DOC_NO
+--#6@CTransmittal.17 GetTransmittalDetails: the report file of transmittal {0} (REPORT_DETAILS)
+SELECT T.TRANS_ID, T.REPORT_FILE_ID, F.ORIGINAL_F_NAME FROM TRANSMITTAL_MST T JOIN FILE_INDEX F ON F.FILE_ID = T.REPORT_FILE_ID WHERE T.TRANS_ID = {0}
+--#2@CTransmittal.17 GetTransmittalDetails: the attachments of transmittal {0} (ATTACHMENTS_DETAILS)
+SELECT A.TRANS_ID, A.FILE_ID, A.DESCRIPTION, F.ORIGINAL_F_NAME FROM TRANSMITTAL_ATTACHMENT A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID WHERE A.TRANS_ID = {0}
+--#9@CTransmittal.17 GetTransmittalDetails: the recipients of transmittal {0} in their order (USER_INFO)
+SELECT R.TRANS_ID, R.USER_ID AS LOGIN_NAME, R.TO_CC_DL AS USER_CATEGORY, R.NO_OF_COPIES, R.SL_NO, U.USER_NAME, U.EMAIL_ADDRESS
+FROM TRANS_TO_CC_DL_DET R LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0} ORDER BY R.SL_NO
+--#3@CTransmittal.17 GetTransmittalDetails: the distribution options of transmittal {0} (DISTRIBUTION_OPTION)
+SELECT TRANS_ID, DOC_TYPE, NEED_REF_DOC FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID = {0}
+--#1@CTransmittal.17 GetTransmittalDetails: the files attached to the acknowledgement of transmittal {0} (ACKNOWLEDGEMENT_ATTACHMENT)
+SELECT A.TRANS_ID, A.FILE_ID, A.DESCRIPTION, F.ORIGINAL_F_NAME FROM TRANS_ACK_ATTACHMENT A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID WHERE A.TRANS_ID = {0}
+--#4@CTransmittal.17 GetTransmittalDetails: the distribution option files of transmittal {0} as user {1} reads them (DISTRIBUTION_OPTION_FILES)
+SELECT D.TRANS_ID, D.DOC_TYPE, D.IDOC_ID, D.FILE_ID, D.IS_CHECKED, D.REMARKS, F.ORIGINAL_F_NAME FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES D
+LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0} AND {1} > 0
+--#8@CTransmittal.17 GetTransmittalDetails: the files of the documents sent with transmittal {0} (UPLOADED_FILES)
+SELECT D.TRANS_ID, D.IDOC_ID, F.FILE_ID, F.ORIGINAL_F_NAME FROM TRANS_DOC_DET D JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0}

@@ -1,0 +1,6 @@
+--#1 GET_TRANSMITTAL_DATA: the header of transmittal {0}
+SELECT * FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
+--#4 the distribution option files of transmittal {0}
+SELECT DOC_TYPE, IDOC_ID, FILE_ID, IS_CHECKED, REMARKS FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0}
+--#6 the distribution options (document types) of transmittal {0}
+SELECT DOC_TYPE, NEED_REF_DOC FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID = {0}

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 35, 36 and 37: transmittals, submittals and review packages, through their business classes as the host calls them.</summary>
+    public class DocControlTests
+    {
+        private static string Messages(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        private static CBaton SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
+        private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
+            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", iRight.ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
+        }
+
+        /// <summary>A project with the transmittal type TRA set up for it.</summary>
+        private static int PutProject(int iOrderId)
+        {
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES ({0}, {1}, 'Document control', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID", iOrderId.ToString(), "DC-" + iOrderId);
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, AGING_DAYS) SELECT {0}, 'TRA', 5 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = 'TRA') RETURNING ORDER_ID", iOrderId.ToString());
+            return iOrderId;
+        }
+
+        #region Job 35: transmittals
+
+        private static DataSet TransmittalInput(CTransmittal oTransmittal, int iOrderId, string sRefNo)
+        {
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Create, ref oInput));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TRANS_REF_NO"] = sRefNo;
+            oRow["TRANS_CATEGORY"] = (int)CEnumerator.Transmittal.Category.DISTRIBUTION;
+            oRow["TRANS_TYPE_CODE"] = "TRA";
+            oRow["PROJECT_ID"] = iOrderId;
+            oRow["TRANS_DESC"] = "Transmittal " + sRefNo;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
+        }
+
+        /// <summary>
+        /// Two transmittals created on a project are read back through GetTransmittalDetails; a second one with the
+        /// reference number of the first is refused.
+        /// </summary>
+        [Fact]
+        public void TransmittalsCreatedAreReadBackAndARepeatedNumberIsRefused()
+        {
+            CBaton oBaton = SignedIn(31000);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(31000);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            string sFirst = Unique("TR"), sSecond = Unique("TR");
+
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iFirstId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            oInput = TransmittalInput(oTransmittal, iOrderId, sSecond);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iSecondId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            Assert.NotEqual(iFirstId, iSecondId);
+
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sFirst, oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_REF_NO"].ToString());
+            Assert.True(oTransmittal.GetTransmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sSecond, oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_REF_NO"].ToString());
+
+            oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
+            Assert.Equal(ReturnCode.Failure, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
+            Assert.Contains("already", Messages(oBaton));
+        }
+
+        #endregion
+    }
+}
