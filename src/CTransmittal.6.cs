@@ -38,7 +38,7 @@ namespace PelvaNix
 
             ReturnCode retValue = ReturnCode.Failed;
 
-            ReturnCode dbTransactionCode = ReturnCode.SuccessCompleted;
+            ReturnCode dbTransactionCode = ReturnCode.Failed;
             DataSet dsTransParams = null;
             DataSet dsTransDocs = null;
             DataSet dsTransDocsUpdate = null;

@@ -1187,7 +1187,7 @@ namespace Wrench_Shared
         public enum TransmittalStatus
         {
             Concurrence = 1,
-            GeneratedSNo = 2,
+            GeneratedSNo = Concurrence,
             PENDING = 3,
         }
 

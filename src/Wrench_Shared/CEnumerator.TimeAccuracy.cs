@@ -20,7 +20,7 @@ namespace Wrench_Shared
             ACCURATED = Second,
             All = Second,
             Bil = Year,
-            BOY = Year,
+            BOY = Day,
             C_DATETIMEACCURACYTIME = Second,
             CurrentTime = Second,
             CurrentDateAndTime = Second,

@@ -90,6 +90,13 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sSecond, oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_REF_NO"].ToString());
 
+            // The new transmittal's description is updated (UpdateTransmittal) and read back.
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId, sFirst, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA", null, "Updated " + sFirst);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Updated " + sFirst, oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_DESC"].ToString());
+
             oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
             Assert.Equal(ReturnCode.Failure, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
             Assert.Contains("already", Messages(oBaton));

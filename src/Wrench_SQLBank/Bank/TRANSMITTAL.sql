@@ -23,3 +23,16 @@ SELECT D.TRANS_ID, D.DOC_TYPE, D.IDOC_ID, D.FILE_ID, D.IS_CHECKED, D.REMARKS, F.
 LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0} AND {1} > 0
 --#8@CTransmittal.17 GetTransmittalDetails: the files of the documents sent with transmittal {0} (UPLOADED_FILES)
 SELECT D.TRANS_ID, D.IDOC_ID, F.FILE_ID, F.ORIGINAL_F_NAME FROM TRANS_DOC_DET D JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0}
+--#2@CTransmittal.5 ValidateUpdateTransmittal (GET_TRANS_UPDATE): the header of transmittal {0} in the columns of the update input, with its creator
+SELECT TRANS_ID, TRANS_REF_NO, TRANS_CATEGORY, TRANS_TYPE_CODE, PROJECT_ID, TRANS_DESC, CREATED_ON, LCS_CODE, REPORT_FILE_ID AS TRANS_REPORT_FILE_ID, REMARKS,
+XCHANGE_CODE, DISTRIBUTION_LIST_ID, TRANSMIT_OLD_REVISION, CREATED_BY, TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
+--#11@CTransmittal.6 UpdateTransmittal (UPDATE_TRANSMITTAL_MAIN): transmittal {1} takes the SET list {0}
+UPDATE TRANSMITTAL_MST SET {0} WHERE TRANS_ID = {1}
+--#9@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_MAIL_DETAILS): the recipients of transmittal {0}, before they are written again
+DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}
+--#2@CTransmittal.6 UpdateTransmittal (GET_TRANSMITTAL_DETAILS_BY_ID): the header of transmittal {0}
+SELECT * FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
+--#10@CTransmittal.6 UpdateTransmittal (UPDATE_TRANS_LAST_GENERATED_NO): records the reference number as the last one generated for the type in the project ({0} the SET list, {1} ORDER_ID, {2} TRANS_TYPE_CODE, {3} the number's template)
+UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
+--#1@CTransmittal.5 ValidateUpdateTransmittal (DUP_TRANS_UPDATE): the transmittals other than {0} that carry reference number {1} (TRANS_COUNT)
+SELECT COUNT(*) AS TRANS_COUNT FROM TRANSMITTAL_MST WHERE TRANS_ID <> {0} AND TRANS_REF_NO = '{1}'
