@@ -72,6 +72,7 @@ namespace PelvaNix
                         case nameof(SecurityTypes.Create):
                         // Processing (creating) a transmittal is the Create right of the transmittal object type.
                         case nameof(CEnumerator.Transmittal.Security.ProcessTransmittal):
+                        case nameof(CEnumerator.Submittal.Security.CREATE_SUBMITTAL):
                             
                             // Snagging, issues and both NCR types have no separate add permission
                             // in this level. Creating one of them is checked against the edit

@@ -2153,7 +2153,7 @@ namespace Wrench_Shared
             {
                 OperationLog = 2,
                 Submittal = 3,
-                SUBMITTAL_ID = 1,
+                SUBMITTAL_ID = Submittal,
             }
             /// <summary>MessageCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageCode
