@@ -43,7 +43,7 @@ namespace PelvaNix
                 if (ValidateRemoveIssueGroup(oRemoveIssueGroup) == ReturnCode.Failure) { return oReturnCode; }
                 nGroupId = (int)oRemoveIssueGroup.issueGroupHeader.ISSUE_GROUP_ID;
                 SQLArguments = new List<string>(); SQLArguments.Add(nGroupId.ToString());
-                sSQL = CSQLManager.GetSQL(Modules.WPF_Project_Management, (int)ModulesSql.ZIssueGroupDetails);
+                sSQL = CSQLManager.GetSQL(Modules.WPF_Project_Management, (int)ModulesSql.ZIssueGroupDetails, new List<string> { nGroupId.ToString(), string.Empty });
                 SQLs = new List<Utilities.SQL>(); SQLs.Add(new Utilities.SQL() { Query = sSQL, Parameter = SQLArguments });
                 dsData = new DataSet();
                 dsData = oDB.GetData(SQLs);

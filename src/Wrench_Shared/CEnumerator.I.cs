@@ -472,7 +472,8 @@ namespace Wrench_Shared
             public enum Security
             {
                 AddEdit = 1,
-                CanCreateIssue = 2,
+                /// <summary>The right to create an issue group: the issue list's Create right.</summary>
+                CanCreateIssue = CREATE,
                 CREATE = 3,
                 DIRECT_ACCESS = 4,
                 Edit = 5,

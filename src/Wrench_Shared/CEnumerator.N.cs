@@ -51,19 +51,19 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>NCRHMTables values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>The parts of an NCR GetNCRDetails reads (NCR_PROPERTIES), numbered as GetSnagDetails numbers a snag's parts.</summary>
         public enum NCRHMTables
         {
-            CLOSURE_USERS = 1,
-            CUSTOM_PROPERTY = 2,
-            DOCUMENTS = 3,
-            FILES = 4,
-            HEADER = 5,
-            HISTORY = 6,
-            IMAGES = 7,
-            NOTIFICATION_USERS = 8,
-            RESOLVE_USERS = 9,
-            TASKS = 10,
+            HEADER = 0,
+            RESOLVE_USERS = 1,
+            NOTIFICATION_USERS = 2,
+            CLOSURE_USERS = 3,
+            IMAGES = 4,
+            DOCUMENTS = 5,
+            FILES = 6,
+            TASKS = 7,
+            CUSTOM_PROPERTY = 8,
+            HISTORY = 9,
         }
 
         /// <summary>NCRManagementFunctions values as the callers name them; spellings of one name are aliases.</summary>

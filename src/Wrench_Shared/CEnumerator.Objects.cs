@@ -364,7 +364,8 @@ namespace Wrench_Shared
             ISSUE_LIST = ISSUELIST,
             IssueList = ISSUELIST,
             IssueListItem = 318,
-            ISSUES = 319,
+            /// <summary>The issue list as the module-level rights name it (the object of IssueList.Security).</summary>
+            ISSUES = ISSUELIST,
             iTASK = 320,
             iTask = iTASK,
             Item = 321,

@@ -1688,19 +1688,19 @@ namespace Wrench_Shared
             Standard = 10,
         }
 
-        /// <summary>PropIssueRelatedDetail values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>The parts of an issue GetIssueDetails reads (ISSUE_PROPERTIES), numbered as GetSnagDetails numbers a snag's parts.</summary>
         public enum PropIssueRelatedDetail
         {
-            ClosureUsers = 1,
-            CustomProperty = 2,
-            Documents = 3,
-            Files = 4,
-            Images = 5,
-            Issue = 6,
-            IssueHistory = 7,
-            NotificationUser = 8,
-            ResolvedUserAssignment = 9,
-            Tasks = 10,
+            Issue = 0,
+            ResolvedUserAssignment = 1,
+            NotificationUser = 2,
+            ClosureUsers = 3,
+            Images = 4,
+            Documents = 5,
+            Files = 6,
+            Tasks = 7,
+            CustomProperty = 8,
+            IssueHistory = 9,
         }
 
         /// <summary>ProviderConstants values as the callers name them; spellings of one name are aliases.</summary>

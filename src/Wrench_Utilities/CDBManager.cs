@@ -238,7 +238,8 @@ namespace Wrench_Utilities
             object oValue = oData.Tables[0].Rows[0][0];
             if (oValue == DBNull.Value)
             {
-                FieldValue = default(T);
+                // A NULL reads as no value; as text it is the empty text the callers compare (DBNull's text).
+                FieldValue = typeof(T) == typeof(string) ? (T)(object)string.Empty : default(T);
                 return ReturnCode.Success;
             }
             Type oType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);

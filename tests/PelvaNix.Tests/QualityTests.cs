@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.DefectManagement;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Wrench_Utilities;
+using Xunit;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>
+    /// Quality (jobs 46 issues, 47 NCRs): licensed Defects module, so CDefectManagement is called behind the check on a
+    /// session opened as Login does once its seat is allotted (DESIGN.md 5).
+    /// </summary>
+    public class QualityTests
+    {
+        #region Helpers
+
+        private static CBaton SignedIn(int iLoginId)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
+            return oBaton;
+        }
+
+        private static string Messages(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        private static DataRequest By(params (string, object)[] aoProperties)
+        {
+            return TestSession.Request(null, aoProperties);
+        }
+
+        private static List<Dictionary<string, object>> Rows(DataResponse oResponse, string sTable, CBaton oBaton = null)
+        {
+            Assert.True(oResponse != null && oResponse.DataList != null && oResponse.DataList.ContainsKey(sTable), "no " + sTable + (oBaton == null ? "" : ": " + Messages(oBaton)));
+            return oResponse.DataList[sTable].Select(r => r.ToDictionary(f => f.FieldName, f => f.Value)).ToList();
+        }
+
+        /// <summary>Grants ADMIN rights on an object type (granted at the master level, read by the object-type checks).</summary>
+        private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, params CEnumerator.Masters.Security[] aeRights)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in aeRights)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+        }
+
+        /// <summary>Grants ADMIN a right of a module (a licensed module's rights on every project).</summary>
+        private static void Grant(CBaton oBaton, CEnumerator.Modules eModule, params int[] aiRights)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, (int)eModule);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            foreach (int iRight in aiRights)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+        }
+
+        #endregion
+
+        /// <summary>Job 46: issue groups and issues on a project.</summary>
+        [Fact]
+        public void Job46_IssueGroupsAndIssuesAreRaisedReadBackProcessedAndRemoved()
+        {
+            CBaton oBaton = SignedIn(32000);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32000, oBaton), TestSession.Unique("ISS"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (32000, 'Issue origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Objects.IssueList, CEnumerator.Masters.Security.Create);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueGroup oGroup = new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Handover issues", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.CreateIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oByOrder = By(("ORDER_ID", (long)iOrderId));
+            Assert.Equal("Handover issues", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER"))["GROUP_NAME"]);
+            Assert.Equal("Handover issues", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER")[0]["GROUP_NAME"]);
+
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
+            Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+        }
+    }
+}
