@@ -280,14 +280,14 @@ namespace Wrench_Shared
             /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>
             public enum NCRType
             {
-                QUALITY = 1,
-                SAFETY = 2,
+                QUALITY = 2,
+                SAFETY = 1,
             }
             /// <summary>NCRTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum NCRTypes
             {
-                Quality = 1,
-                Safety = 2,
+                Quality = 2,
+                Safety = 1,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations

@@ -103,7 +103,8 @@ namespace Wrench_Shared
                 CREATE = 3,
                 Delete = 4,
                 NCRQualityView = 5,
-                NEW = 6,
+                /// <summary>The right to create an NCR group: the Create right.</summary>
+                NEW = CREATE,
                 NONE = 0,
                 OBJECT_SECURITY = 7,
                 PROJECT_SECURITY = 8,
@@ -127,7 +128,8 @@ namespace Wrench_Shared
                 CREATE = 3,
                 Delete = 4,
                 NCRSafetyView = 5,
-                NEW = 6,
+                /// <summary>The right to create an NCR group: the Create right.</summary>
+                NEW = CREATE,
                 NONE = 0,
                 OBJECT_SECURITY = 7,
                 PROJECT_SECURITY = 8,
@@ -150,8 +152,8 @@ namespace Wrench_Shared
         /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>
         public enum NCRType
         {
-            Quality = 1,
-            Safety = 2,
+            Quality = 2,
+            Safety = 1,
         }
 
         /// <summary>NCRTypes values as the callers name them; spellings of one name are aliases.</summary>
@@ -164,8 +166,8 @@ namespace Wrench_Shared
         /// <summary>NCRTypOthers values as the callers name them; spellings of one name are aliases.</summary>
         public enum NCRTypOthers
         {
-            QUALITY = 1,
-            SAFETY = 2,
+            QUALITY = 2,
+            SAFETY = 1,
         }
 
         /// <summary>NO_GROUP values as the callers name them; spellings of one name are aliases.</summary>
@@ -205,8 +207,8 @@ namespace Wrench_Shared
             /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>
             public enum NCRType
             {
-                NonConformanceQuality = 1,
-                NonConformanceSafety = 2,
+                NonConformanceQuality = 2,
+                NonConformanceSafety = 1,
             }
         }
 
@@ -236,8 +238,8 @@ namespace Wrench_Shared
             /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>
             public enum NCRType
             {
-                QUALITY_CONCERN = 1,
-                SAFETY_CONCERN = 2,
+                QUALITY_CONCERN = 2,
+                SAFETY_CONCERN = 1,
             }
             /// <summary>TableNames values as the callers name them; spellings of one name are aliases.</summary>
             public static class TableNames

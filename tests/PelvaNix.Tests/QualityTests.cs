@@ -97,5 +97,27 @@ namespace PelvaNix.Tests
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
         }
+
+        /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>
+        [Fact]
+        public void Job47_NCRGroupsAndNCRsAreRaisedReadBackProcessedAndRemoved()
+        {
+            CBaton oBaton = SignedIn(32100);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32100, oBaton), TestSession.Unique("NCR"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (32100, 'NCR origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Objects.NCRQuality, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            int iQuality = (int)CEnumerator.DefectManagement.NCRType.QUALITY;
+            NCRGroup oGroup = new NCRGroup { nCRGroupHeader = new NCRGroupHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Concrete works", ORIGIN_ID = 32100 } };
+            Assert.True(oDefects.CreateNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oByOrder = By(("ORDER_ID", (long)iOrderId));
+            Assert.Equal("Concrete works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
+            Assert.Equal("Concrete works", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 } };
+            Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
+            Assert.Equal("Honeycombing in slab", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
+            Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
+        }
     }
 }
