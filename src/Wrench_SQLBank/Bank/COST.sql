@@ -6,3 +6,27 @@ SELECT L.BUDGET_LINEITEM_ID, L.BUDGET_LINEITEM_NO, L.BUDGET_LINEITEM_DESC, L.ORD
 SELECT * FROM (SELECT L.BUDGET_LINEITEM_ID, L.BUDGET_LINEITEM_NO, L.BUDGET_LINEITEM_DESC, L.ORDER_ID, L.COST_CODE_ID, C.COST_CODE, C.COST_CODE_DESCRIPTION, L.BUDGET_REVISION, L.BUDGET_QUANTITY, L.BUDGET_RATE, L.BUDGET_AMOUNT, L.PR_VALUE, L.RULE_SET_ID FROM COST_BUDGET_LINEITEM L LEFT JOIN COST_CODE_MASTER C ON C.COST_CODE_ID = L.COST_CODE_ID) LINEITEM_LIST WHERE ORDER_ID = {0} {1} ORDER BY BUDGET_LINEITEM_NO
 --#3 UpdateBudgetLineItem of CCost: the SET statement {0} on budget line item {1}
 UPDATE COST_BUDGET_LINEITEM SET {0} WHERE BUDGET_LINEITEM_ID = {1}
+--#19 GetCommitmentList of CCost: the commitments of order {0}, of category {1} (-1: every category), {2} the caller's filter (" AND (...)" or empty)
+SELECT * FROM (SELECT M.COMMITMENT_ID, M.COMMITMENT_REF_NO, M.COMMITMENT_DESCRIPTION, M.ORDER_ID, M.CATEGORY_ID, M.COMMITMENT_TYPE, M.COMMITMENT_STATUS, M.BUDGET_LINEITEM_ID, L.BUDGET_LINEITEM_NO, M.COST_CODE_ID, C.COST_CODE, C.COST_CODE_DESCRIPTION, M.TOTAL_AMOUNT, M.CURRENCY_ID, M.COMMITMENT_DATE, M.PAYMENT_DAYS, M.ORIGIN_ID, M.PO_NO, M.PR_NO, M.TENDER_ID, M.CREATED_ON FROM COST_COMMITMENT M LEFT JOIN COST_BUDGET_LINEITEM L ON L.BUDGET_LINEITEM_ID = M.BUDGET_LINEITEM_ID LEFT JOIN COST_CODE_MASTER C ON C.COST_CODE_ID = M.COST_CODE_ID) COMMITMENT_LISTS WHERE ORDER_ID = {0} AND ({1} = -1 OR CATEGORY_ID = {1}) {2} ORDER BY COMMITMENT_REF_NO
+--#1@CCost.16 GetCommitments of CCost (CCostQuerySnip.Base): the commitments of order {0}; {1} {2} {3} {4} the summary snippets #3, #5, #4, #2 of the report (ADVANCED 1) or empty, {5} the category (-1: every category), {6} " AND CC.BUDGET_LINEITEM_ID IS NOT NULL" or empty
+SELECT CC.COMMITMENT_ID, CC.COMMITMENT_REF_NO, CC.COMMITMENT_DESCRIPTION, CC.ORDER_ID, CC.CATEGORY_ID, CC.COMMITMENT_TYPE, CC.COMMITMENT_STATUS, CC.BUDGET_LINEITEM_ID, CC.COST_CODE_ID, C.COST_CODE, CC.TOTAL_AMOUNT, CC.CURRENCY_ID, CC.COMMITMENT_DATE, CC.PAYMENT_DAYS {2} FROM COST_COMMITMENT CC LEFT JOIN COST_CODE_MASTER C ON C.COST_CODE_ID = CC.COST_CODE_ID {4} WHERE CC.ORDER_ID = {0} AND ({5} = -1 OR CC.CATEGORY_ID = {5}) {6} {1} {3}
+--#2@CCost.16 GetCommitments of CCost (CCostQuerySnip.SummaryBaseJoin): the invoices of each commitment, for the report
+LEFT JOIN COST_COMMITMENT_INVOICE_REGISTER I ON I.COMMITMENT_ID = CC.COMMITMENT_ID
+--#3@CCost.16 GetCommitments of CCost (CCostQuerySnip.SummaryGroup): one report row per commitment
+GROUP BY CC.COMMITMENT_ID, C.COST_CODE_ID
+--#4@CCost.16 GetCommitments of CCost (CCostQuerySnip.SummaryOrderBy): the report in the order of the reference numbers
+ORDER BY CC.COMMITMENT_REF_NO
+--#5@CCost.16 GetCommitments of CCost (CCostQuerySnip.SummaryPrime): the invoiced, paid and open amounts of each commitment, for the report
+, coalesce(sum(I.INVOICE_AMOUNT), 0) AS INVOICED_AMOUNT, coalesce(sum(I.PAID_AMOUNT), 0) AS PAID_AMOUNT, CC.TOTAL_AMOUNT - coalesce(sum(I.INVOICE_AMOUNT), 0) AS BALANCE_AMOUNT
+--#13 ValidateUpdateCommitment of CCost: how many other commitments than {0} carry the reference number {1} (quotes doubled by the caller)
+SELECT count(*) AS CNT FROM COST_COMMITMENT WHERE COMMITMENT_ID <> {0} AND COMMITMENT_REF_NO = '{1}'
+--#79 ValidateUpdateCommitment of CCost: how many BOQ items of commitment {0}, other than those updated or removed ({1}), carry a budget line item of their own
+SELECT count(*) AS CNT FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0} AND COMMITMENT_BOQ_ID NOT IN ({1}) AND BUDGET_LINEITEM_ID > 0
+--#80 ValidateUpdateCommitment of CCost: how many BOQ items of commitment {0}, other than those updated or removed ({1}), carry no budget line item
+SELECT count(*) AS CNT FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0} AND COMMITMENT_BOQ_ID NOT IN ({1}) AND coalesce(BUDGET_LINEITEM_ID, 0) <= 0
+--#1004 UpdateCommitment of CCost: the SET statement {0} on commitment {1}
+UPDATE COST_COMMITMENT SET {0} WHERE COMMITMENT_ID = {1}
+--#2028 UpdateCommitment of CCost: removes the commitment BOQ item {0}
+DELETE FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_BOQ_ID = {0}
+--#66 UpdateCommitment of CCost: the BOQ items of commitment {0} (bound)
+SELECT BOQ_ITEM_ID FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0}::int AND BOQ_ITEM_ID IS NOT NULL

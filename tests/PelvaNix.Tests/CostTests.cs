@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 50-52, commitments, cost change requests and orders, cash flows: CCost behind the licence check.</summary>
+    public class CostTests
+    {
+        /// <summary>A project with two cost codes and a budget line item on each (job 49), ADMIN given the cost rights.</summary>
+        private static (CBaton, string, int, BudgetLineItem[]) Budgeted(int iLoginId)
+        {
+            string sToken = Open(iLoginId);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(iLoginId, oBaton), Unique("P50"));
+            CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Civil works" };
+            CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Steel" };
+            AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit })
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            CCost oCost = new CCost(ref oBaton);
+            BudgetLineItem[] aoItems = new[]
+            {
+                new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_LINEITEM_DESC = "Excavation", BUDGET_QUANTITY = 10, BUDGET_RATE = 100 },
+                new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, COST_CODE_ID = oSteel.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-2", BUDGET_LINEITEM_DESC = "Rebar", BUDGET_QUANTITY = 5, BUDGET_RATE = 200 },
+            };
+            foreach (BudgetLineItem oItem in aoItems)
+            {
+                Assert.True(oCost.CreateBudgetLineItem(oItem) == ReturnCode.Success, Said(oBaton));
+            }
+            return (oBaton, sToken, iOrderId, aoItems);
+        }
+
+        private static string Said(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 50: two commitments on the budget line items of a project are read back through GetCommitmentList and
+        /// GetCommitmentDetails; a reference number used twice is refused.
+        /// </summary>
+        [Fact]
+        public void CommitmentsOnBudgetLineItemsAreListedAndADuplicateReferenceIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33000);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1 }).ToArray();
+            foreach (Commitment oCommitment in aoCommitments)
+            {
+                Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
+            DataResponse oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
+            Assert.True(oReport?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))));
+
+            aoCommitments[1].TOTAL_AMOUNT = "900";
+            aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
+            Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
+            Assert.Equal(new[] { 600m, 900m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))));
+
+            oBaton.Messages.Clear();
+            Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(oAgain));
+            Assert.Null(oAgain.COMMITMENT_ID);
+            Assert.Contains("already exists", Said(oBaton));
+        }
+    }
+}
