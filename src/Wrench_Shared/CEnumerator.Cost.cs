@@ -52,6 +52,9 @@ namespace Wrench_Shared
             /// <summary>ChangeRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeRequestStatus
             {
+                Approved = 1,
+                DRAFT = 2,
+                REJECTED = 3,
             }
             /// <summary>ChangeRequestType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeRequestType
@@ -287,7 +290,7 @@ namespace Wrench_Shared
                 OTC = 25,
                 REMOVE_COMMITMENT = 26,
                 SAVEOBJECT = 27,
-                Update = 28,
+                Update = Edit,
                 UpdateCommitmentInvoicePaymentStatus = 29,
                 UPDATE_WITHIN_PROJECT_ORDER = 30,
                 WRITE = 31,

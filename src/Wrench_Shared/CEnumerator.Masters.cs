@@ -486,6 +486,7 @@ namespace Wrench_Shared
                 FinancialCodes = 76,
                 All = ALL_OPERATIONS,
                 ReadOnly = VIEW,
+                CreateChangeRequest = 78,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

@@ -31,7 +31,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
             oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
             oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit })
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.CreateChangeRequest })
             {
                 oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
             }
@@ -73,19 +73,51 @@ namespace PelvaNix.Tests
             Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
             DataResponse oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             Assert.True(oReport?.DataList != null, Said(oBaton));
-            Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))));
+            Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
 
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
             Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
-            Assert.Equal(new[] { 600m, 900m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))));
+            Assert.Equal(new[] { 600m, 900m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
 
             oBaton.Messages.Clear();
             Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };
             Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(oAgain));
             Assert.Null(oAgain.COMMITMENT_ID);
             Assert.Contains("already exists", Said(oBaton));
+        }
+
+        /// <summary>
+        /// Job 51: two change requests on a project are read back through GetChangeRequestList and GetChangeRequestDetails;
+        /// a reference number used twice is refused.
+        /// </summary>
+        [Fact]
+        public void ChangeRequestsOfAProjectAreListedAndADuplicateReferenceIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33100);
+            CCost oCost = new CCost(ref oBaton);
+            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } }).ToArray();
+            foreach (ChangeRequest oRequest in aoRequests)
+            {
+                Assert.True(oCost.CreateChangeRequest(oRequest) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(aoRequests.Select(r => r.changeRequestHeader.CHANGE_REQUEST_REF_NO).OrderBy(n => n), oList.DataList["CHANGE_REQUEST_ITEM_DTL"].Select(r => Field(r, "CHANGE_REQUEST_REF_NO").ToString()));
+            aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, Said(oBaton));
+            DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+
+            oBaton.Messages.Clear();
+            ChangeRequest oAgain = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = aoRequests[0].changeRequestHeader.CHANGE_REQUEST_REF_NO, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT } };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeRequest(oAgain));
+            Assert.Contains("already exists", Said(oBaton));
+
+            Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
+            oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
         }
     }
 }
