@@ -269,8 +269,11 @@ namespace Wrench_Shared
                 CHANGE = Edit,
                 CHANGE_ORDER = 7,
                 ChangeOrderReject = 8,
+                ApproveRejectChangeOrder = ChangeOrderReject,
                 ChangeOrderRemove = 9,
+                Delete = ChangeOrderRemove,
                 ChangeOrderSubmit = 10,
+                CreateChangeOrder = ChangeOrderSubmit,
                 CHANGE_REQUEST = 11,
                 CHANGE_REQUEST_AMOUNT = 12,
                 CHANGE_REQUEST_INFO = 13,
@@ -288,12 +291,12 @@ namespace Wrench_Shared
                 EDITBUDGETLINEITEM = Edit,
                 NOMINAL = 24,
                 OTC = 25,
-                REMOVE_COMMITMENT = 26,
+                REMOVE_COMMITMENT = Delete,
                 SAVEOBJECT = 27,
                 Update = Edit,
                 UpdateCommitmentInvoicePaymentStatus = 29,
                 UPDATE_WITHIN_PROJECT_ORDER = 30,
-                WRITE = 31,
+                WRITE = Edit,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL

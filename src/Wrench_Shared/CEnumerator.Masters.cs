@@ -487,6 +487,8 @@ namespace Wrench_Shared
                 All = ALL_OPERATIONS,
                 ReadOnly = VIEW,
                 CreateChangeRequest = 78,
+                CreateChangeOrder = 79,
+                ApproveRejectChangeOrder = 80,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

@@ -16,7 +16,7 @@ namespace PelvaNix.Tests
     public class CostTests
     {
         /// <summary>A project with two cost codes and a budget line item on each (job 49), ADMIN given the cost rights.</summary>
-        private static (CBaton, string, int, BudgetLineItem[]) Budgeted(int iLoginId)
+        internal static (CBaton, string, int, BudgetLineItem[]) Budgeted(int iLoginId)
         {
             string sToken = Open(iLoginId);
             CBaton oBaton = new CBaton();
@@ -31,7 +31,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
             oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
             oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.CreateChangeRequest })
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.CreateChangeRequest, CEnumerator.Masters.Security.CreateChangeOrder, CEnumerator.Masters.Security.ApproveRejectChangeOrder, CEnumerator.Masters.Security.Delete })
             {
                 oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
             }
@@ -89,11 +89,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 51: two change requests on a project are read back through GetChangeRequestList and GetChangeRequestDetails;
+        /// Job 51: two change requests and two change orders on a project are read back through their lists and details, updated and removed;
         /// a reference number used twice is refused.
         /// </summary>
         [Fact]
-        public void ChangeRequestsOfAProjectAreListedAndADuplicateReferenceIsRefused()
+        public void ChangeRequestsAndOrdersOfAProjectAreListedAndADuplicateReferenceIsRefused()
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33100);
             CCost oCost = new CCost(ref oBaton);
@@ -109,6 +109,25 @@ namespace PelvaNix.Tests
             Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, Said(oBaton));
             DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+
+            // Change orders of the same project: created (type 64), listed, read, updated and removed.
+            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();
+            oBaton.Messages.Clear();
+            foreach (ChangeOrder oNew in aoOrders)
+            {
+                Assert.True(oCost.CreateChangeOrder(oNew) == ReturnCode.Success, "create " + Said(oBaton));
+            }
+            DataResponse oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oOrders?.DataList != null, Said(oBaton));
+            Assert.Equal(aoOrders.Select(o => o.changeOrderHeader.CHANGE_ORDER_REF_NO).OrderBy(n => n), oOrders.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_REF_NO").ToString()));
+            aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
+            Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "update " + Said(oBaton));
+            DataResponse oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.True(oOrder?.DataList != null, Said(oBaton));
+            Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
+            Assert.True(oCost.RemoveChangeOrder(aoOrders[0]) == ReturnCode.Success, Said(oBaton));
+            oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
 
             oBaton.Messages.Clear();
             ChangeRequest oAgain = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = aoRequests[0].changeRequestHeader.CHANGE_REQUEST_REF_NO, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT } };

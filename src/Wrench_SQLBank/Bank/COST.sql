@@ -44,3 +44,13 @@ DELETE FROM COST_CHANGE_REQUEST_HDR WHERE CHANGE_REQUEST_ID = {0}
 SELECT count(*) AS "COUNT" FROM COST_CHANGE_REQUEST_HDR WHERE CHANGE_REQUEST_REF_NO = '{0}' AND CHANGE_REQUEST_ID <> {1}
 --#2@CCost.45 UpdateChangeRequest of CCost (UPDATE_CHANGE_REQUEST_HEADER): the SET statement {0} on change request {1}
 UPDATE COST_CHANGE_REQUEST_HDR SET {0} WHERE CHANGE_REQUEST_ID = {1}
+--#33 ValidateUpdateChangeOrder of CCost: change order {0} with its status and project
+SELECT CHANGE_ORDER_ID, CHANGE_ORDER_STATUS, ORDER_ID FROM COST_CHANGE_ORDER_HDR WHERE CHANGE_ORDER_ID = {0}
+--#51 ValidateUpdateChangeOrder of CCost: how many other change orders than {1} carry reference number {0}
+SELECT count(*) AS "COUNT" FROM COST_CHANGE_ORDER_HDR WHERE CHANGE_ORDER_REF_NO = '{0}' AND CHANGE_ORDER_ID <> {1}
+--#1010 UpdateChangeOrder of CCost: the SET statement {0} on change order {1}
+UPDATE COST_CHANGE_ORDER_HDR SET {0} WHERE CHANGE_ORDER_ID = {1}
+--#2016 RemoveChangeOrder of CCost: removes the items of change order {0}
+DELETE FROM COST_CHANGE_ORDER_DTL WHERE CHANGE_ORDER_ID = {0}
+--#2014 RemoveChangeOrder of CCost: removes change order {0}
+DELETE FROM COST_CHANGE_ORDER_HDR WHERE CHANGE_ORDER_ID = {0}
