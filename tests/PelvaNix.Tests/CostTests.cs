@@ -75,6 +75,16 @@ namespace PelvaNix.Tests
             Assert.True(oReport?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
 
+            // Payment terms of the first commitment, read back in their order.
+            foreach (decimal dShare in new[] { 40m, 60m })
+            {
+                PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Stage " + dShare, PAYMENT_PERCENTAGE = dShare, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 6 * dShare } };
+                Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
+            }
+            DataResponse oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.True(oTerms?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { 240m, 360m }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT"))));
+
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
             Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));

@@ -54,3 +54,19 @@ UPDATE COST_CHANGE_ORDER_HDR SET {0} WHERE CHANGE_ORDER_ID = {1}
 DELETE FROM COST_CHANGE_ORDER_DTL WHERE CHANGE_ORDER_ID = {0}
 --#2014 RemoveChangeOrder of CCost: removes change order {0}
 DELETE FROM COST_CHANGE_ORDER_HDR WHERE CHANGE_ORDER_ID = {0}
+--#1@CCost.18 ValidateCreatePaymentTerms of CCost (GET_COMMITMENT_ID_FOR_PAYMENT_TERM): the object of payment term {0}
+SELECT OBJECT_ID, OBJECT_TYPE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
+--#2@CCost.18 ValidateCreatePaymentTerms of CCost (GET_HEADER_LINEITEM_DATES): the start and end dates of the project of commitment {0}
+SELECT O.START_DATE, O.END_DATE FROM COST_COMMITMENT C JOIN ORDER_MASTER O ON O.ORDER_ID = C.ORDER_ID WHERE C.COMMITMENT_ID = {0}
+--#3@CCost.18 ValidateCreatePaymentTerms of CCost (GET_LINEITEM_COMMITMENT_CONTENTS): the commitment {0} on budget line item {1} (or with a BOQ item on it)
+SELECT C.COMMITMENT_ID FROM COST_COMMITMENT C WHERE C.COMMITMENT_ID = {0} AND (C.BUDGET_LINEITEM_ID = {1} OR EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ B WHERE B.COMMITMENT_ID = C.COMMITMENT_ID AND B.BUDGET_LINEITEM_ID = {1}))
+--#4@CCost.18 ValidateCreatePaymentTerms of CCost (GET_SUM_PAYMENTS_FOR_OBJECT): the percentage already given by the payment terms of object {0} under parent term {1} (0: the top level)
+SELECT coalesce(sum(PAYMENT_PERCENTAGE), 0) AS PAYMENT_PERCENTAGE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0} AND coalesce(PARENT_PAYMENT_TERM_ID, 0) = {1}
+--#5@CCost.18 ValidateCreatePaymentTerms of CCost (GET_SUM_PAYMENT_TERM_DATES): the certification dates of parent payment term {0}
+SELECT CERT_PLAN_START_DATE, CERT_PLAN_FINISH_DATE, CERT_FORECAST_START_DATE, CERT_FORECAST_FINISH_DATE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
+--#20 CreatePaymentTerms of CCost: the highest serial number of the payment terms of object {0} under parent term {1} (object type {2})
+SELECT coalesce(max(SL_NO), 0) AS MAX_SL_NO FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0} AND PARENT_PAYMENT_TERM_ID = {1} AND OBJECT_TYPE = {2}
+--#21 CreatePaymentTerms of CCost: the highest serial number of the top-level payment terms of object {0} (object type {1})
+SELECT coalesce(max(SL_NO), 0) AS MAX_SL_NO FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND PARENT_PAYMENT_TERM_ID IS NULL
+--#73 CreatePaymentTerms of CCost: level, object and id of the parent payment term {0}
+SELECT PAYMENT_TERM_LEVEL, OBJECT_ID, PAYMENT_TERM_ID, OBJECT_TYPE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
