@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 50-52, commitments, cost change requests and orders, cash flows: CCost behind the licence check.</summary>
+    public class CostTests
+    {
+        /// <summary>A project with two cost codes and a budget line item on each (job 49), ADMIN given the cost rights.</summary>
+        internal static (CBaton, string, int, BudgetLineItem[]) Budgeted(int iLoginId)
+        {
+            string sToken = Open(iLoginId);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(iLoginId, oBaton), Unique("P50"));
+            CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Civil works" };
+            CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Steel" };
+            AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.CreateChangeRequest, CEnumerator.Masters.Security.CreateChangeOrder, CEnumerator.Masters.Security.ApproveRejectChangeOrder, CEnumerator.Masters.Security.Delete })
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
+            }
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            CCost oCost = new CCost(ref oBaton);
+            BudgetLineItem[] aoItems = new[]
+            {
+                new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_LINEITEM_DESC = "Excavation", BUDGET_QUANTITY = 10, BUDGET_RATE = 100 },
+                new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, COST_CODE_ID = oSteel.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-2", BUDGET_LINEITEM_DESC = "Rebar", BUDGET_QUANTITY = 5, BUDGET_RATE = 200 },
+            };
+            foreach (BudgetLineItem oItem in aoItems)
+            {
+                Assert.True(oCost.CreateBudgetLineItem(oItem) == ReturnCode.Success, Said(oBaton));
+            }
+            return (oBaton, sToken, iOrderId, aoItems);
+        }
+
+        private static string Said(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 50: two commitments on the budget line items of a project are read back through GetCommitmentList and
+        /// GetCommitmentDetails; a reference number used twice is refused.
+        /// </summary>
+        [Fact]
+        public void CommitmentsOnBudgetLineItemsAreListedAndADuplicateReferenceIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33000);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1 }).ToArray();
+            foreach (Commitment oCommitment in aoCommitments)
+            {
+                Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
+            DataResponse oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
+            Assert.True(oReport?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
+
+            // Payment terms of the first commitment, read back in their order.
+            foreach (decimal dShare in new[] { 40m, 60m })
+            {
+                PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Stage " + dShare, PAYMENT_PERCENTAGE = dShare, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 6 * dShare, SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } };
+                Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
+            }
+            DataResponse oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.True(oTerms?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { 240m, 360m }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT"))));
+
+            // Job 52: the payment cash flow of the project gives the planned payments of those terms in their month.
+            DataResponse oFlow = oCost.GetPaymentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
+            Assert.True(oFlow?.DataList != null, Said(oBaton));
+            Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
+
+            aoCommitments[1].TOTAL_AMOUNT = "900";
+            aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
+            Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
+            Assert.Equal(new[] { 600m, 900m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
+
+            oBaton.Messages.Clear();
+            Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(oAgain));
+            Assert.Null(oAgain.COMMITMENT_ID);
+            Assert.Contains("already exists", Said(oBaton));
+        }
+
+        /// <summary>
+        /// Job 51: two change requests and two change orders on a project are read back through their lists and details, updated and removed;
+        /// a reference number used twice is refused.
+        /// </summary>
+        [Fact]
+        public void ChangeRequestsAndOrdersOfAProjectAreListedAndADuplicateReferenceIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33100);
+            CCost oCost = new CCost(ref oBaton);
+            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } }).ToArray();
+            foreach (ChangeRequest oRequest in aoRequests)
+            {
+                Assert.True(oCost.CreateChangeRequest(oRequest) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(aoRequests.Select(r => r.changeRequestHeader.CHANGE_REQUEST_REF_NO).OrderBy(n => n), oList.DataList["CHANGE_REQUEST_ITEM_DTL"].Select(r => Field(r, "CHANGE_REQUEST_REF_NO").ToString()));
+            aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, Said(oBaton));
+            DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+
+            // Change orders of the same project: created (type 64), listed, read, updated and removed.
+            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();
+            oBaton.Messages.Clear();
+            foreach (ChangeOrder oNew in aoOrders)
+            {
+                Assert.True(oCost.CreateChangeOrder(oNew) == ReturnCode.Success, "create " + Said(oBaton));
+            }
+            DataResponse oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oOrders?.DataList != null, Said(oBaton));
+            Assert.Equal(aoOrders.Select(o => o.changeOrderHeader.CHANGE_ORDER_REF_NO).OrderBy(n => n), oOrders.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_REF_NO").ToString()));
+            aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
+            Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "update " + Said(oBaton));
+            DataResponse oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.True(oOrder?.DataList != null, Said(oBaton));
+            Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
+            Assert.True(oCost.RemoveChangeOrder(aoOrders[0]) == ReturnCode.Success, Said(oBaton));
+            oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
+
+            oBaton.Messages.Clear();
+            ChangeRequest oAgain = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = aoRequests[0].changeRequestHeader.CHANGE_REQUEST_REF_NO, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT } };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeRequest(oAgain));
+            Assert.Contains("already exists", Said(oBaton));
+
+            Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
+            oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
+        }
+    }
+}
