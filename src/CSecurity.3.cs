@@ -884,6 +884,7 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.CreateTender):
+                                    case nameof(CEnumerator.Project.Security.TenderRFTCreator):
                                         sUserAccess = "CAN_ADD_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 216).ToString();
                                         break;

@@ -100,7 +100,7 @@ namespace PelvaNix
 
                             // A denied security check returns Failed without adding a message
                             // here; any message comes from CheckSecurity itself.
-                            if (oSecurity.CheckSecurity(CEnumerator.Objects.Projects, (int)oDraftTender.tenderDetails.ORDER_ID,
+                            if (oSecurity.CheckSecurity(CEnumerator.Objects.Project, (int)oDraftTender.tenderDetails.ORDER_ID,
                                 CEnumerator.Project.Security.TenderRFTCreator, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allow)
                             {
                                 return lnReturnCode;
@@ -157,7 +157,7 @@ namespace PelvaNix
                             // checked above.
                             CSecurity oSecurity = new CSecurity(ref moBaton);
 
-                            if (oSecurity.CheckSecurity(CEnumerator.Objects.Projects, (int)oDraftTender.tenderDetails.ORDER_ID,
+                            if (oSecurity.CheckSecurity(CEnumerator.Objects.Project, (int)oDraftTender.tenderDetails.ORDER_ID,
                                 CEnumerator.Project.Security.TenderPreMeetingCreator, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allow)
                             {
                                 return lnReturnCode;

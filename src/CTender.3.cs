@@ -77,7 +77,7 @@ namespace PelvaNix
 
                 // Validation runs before the next id is taken, so a rejected draft consumes no
                 // tender id.
-                if (ValidateDraftTender(oDraftTender) == CEnumerator.ReturnCode.Failed) return enRetCode;
+                if (ValidateDraftTender(oDraftTender) != CEnumerator.ReturnCode.Success) return enRetCode;
 
                 // The header, settings, specialisation, location and distribution inserts are only
                 // queued in this list. Nothing is written until the single ExecuteSQL call further

@@ -111,7 +111,7 @@ namespace PelvaNix
 						{
 							if (
 								new CSecurity(ref moBaton).CheckSecurity(
-									Wrench_Shared.CEnumerator.Objects.PROJECTS,
+									Wrench_Shared.CEnumerator.Objects.Project,
 									orderId,
 									Wrench_Shared.CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER,
 									moBaton.msLoginName
@@ -124,7 +124,7 @@ namespace PelvaNix
 						else if (
 							category == 2
 							&& new CSecurity(ref moBaton).CheckSecurity(
-								Wrench_Shared.CEnumerator.Objects.PROJECTS,
+								Wrench_Shared.CEnumerator.Objects.Project,
 								orderId,
 								Wrench_Shared.CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_SITEVISIT,
 								moBaton.msLoginName
@@ -140,7 +140,7 @@ namespace PelvaNix
 						{
 							if (
 								new CSecurity(ref moBaton).CheckSecurity(
-									Wrench_Shared.CEnumerator.Objects.PROJECTS,
+									Wrench_Shared.CEnumerator.Objects.Project,
 									orderId,
 									Wrench_Shared.CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_TENDER,
 									moBaton.msLoginName
@@ -153,7 +153,7 @@ namespace PelvaNix
 						else if (
 							category == 2
 							&& new CSecurity(ref moBaton).CheckSecurity(
-								Wrench_Shared.CEnumerator.Objects.PROJECTS,
+								Wrench_Shared.CEnumerator.Objects.Project,
 								orderId,
 								Wrench_Shared.CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_SITEVISIT,
 								moBaton.msLoginName

@@ -500,3 +500,9 @@ SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}
 SELECT OBJECT_ID FROM {2} WHERE OBJECT_ID = {1}
+--#1001@CTender.6 UpdateTenderProperties: the header of tender {1} at its latest revision takes the SET list {0}
+UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {1})
+--#2012@CTender.6 UpdateTenderProperties: removes specialisation {1} from tender {0}
+DELETE FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0} AND SPECIALISATION_ID = {1}
+--#2013@CTender.6 UpdateTenderProperties: removes location {1} from tender {0}
+DELETE FROM TENDER_LOCATION WHERE TENDER_ID = {0} AND LOCATION_ID = {1}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Tender;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 53 to 55, tenders: CTender behind the licence check, on a session from TestSession.Open.</summary>
+    public class TenderTests
+    {
+        /// <summary>A session of ADMIN on the given login id and a project made as job 17 makes it.</summary>
+        internal static (CBaton, string, int) TenderProject(int iLoginId)
+        {
+            string sToken = Open(iLoginId);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iNode = ProjectTests.ProjectNode(iLoginId, oBaton);
+            // Drafting a request for tender needs the project right TenderRFTCreator: ADMIN is given it on the project's node.
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            System.Data.DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.TenderRFTCreator, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Said(oBaton));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, Unique("P53"));
+            return (oBaton, sToken, iOrderId);
+        }
+
+        internal static string Said(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 53: two tenders drafted on a project are read back through GetTenderList and GetTenderDetails;
+        /// a tender on an unknown project is refused.
+        /// </summary>
+        [Fact]
+        public void TwoDraftTendersOfAProjectAreListedAndReadBackAndAnUnknownProjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34000);
+            CTender oTender = new CTender(ref oBaton);
+            Tender oFirst = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Earthworks", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) }, tenderSettings = new TenderSettings { BID_INVITATION_MANDATORY = 1 } };
+            Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" } };
+            Assert.True(oTender.DraftTender(oFirst) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.DraftTender(oSecond) == ReturnCode.Success, Said(oBaton));
+
+            DataResponse oList = oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { "Earthworks", "Steelwork" }, oList.DataList["TENDER_LIST"].Select(r => Field(r, "TENDER_DESCRIPTION").ToString()).OrderBy(s => s));
+            DataResponse oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oFirst.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList())));
+            Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("TENDER_DETAILS"), Said(oBaton) + " " + string.Join(",", oDetails?.DataList?.Keys ?? new List<string>().AsEnumerable()));
+            Assert.Equal(oFirst.tenderDetails.TENDER_REF_NO, Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_REF_NO").ToString());
+
+            oBaton.Messages.Clear();
+            Tender oLost = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = -34000, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_DESCRIPTION = "Nowhere" } };
+            Assert.NotEqual(ReturnCode.Success, oTender.DraftTender(oLost));
+            Assert.Null(oLost.tenderDetails.TENDER_ID);
+        }
+    }
+}
