@@ -59,10 +59,41 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("TENDER_DETAILS"), Said(oBaton) + " " + string.Join(",", oDetails?.DataList?.Keys ?? new List<string>().AsEnumerable()));
             Assert.Equal(oFirst.tenderDetails.TENDER_REF_NO, Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_REF_NO").ToString());
 
+            // RemoveTender takes the second tender away with its settings and lists: the list keeps the first.
+            Assert.True(oTender.RemoveTender(new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { TENDER_ID = oSecond.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            oList = oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal("Earthworks", Field(Assert.Single(oList.DataList["TENDER_LIST"]), "TENDER_DESCRIPTION").ToString());
+
             oBaton.Messages.Clear();
             Tender oLost = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = -34000, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_DESCRIPTION = "Nowhere" } };
             Assert.NotEqual(ReturnCode.Success, oTender.DraftTender(oLost));
             Assert.Null(oLost.tenderDetails.TENDER_ID);
+        }
+
+        /// <summary>
+        /// Job 55: the purchase orders placed on a tender (commitments that name it, written here as job 50 would write
+        /// them) are listed by GetPOList; a comparison asked for without its tender is refused.
+        /// </summary>
+        [Fact]
+        public void PurchaseOrdersOfATenderAreListedAndAComparisonWithoutTenderIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34100);
+            CTender oTender = new CTender(ref oBaton);
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T55"), TENDER_DESCRIPTION = "Cabling" } };
+            Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
+            foreach (int iCommitment in new[] { 34100, 34101 })
+            {
+                Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, TENDER_ID, PO_NO) VALUES ({0}::int, {1}::int, {2}::int, {3}) ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iCommitment.ToString(), iOrderId.ToString(), oDraft.tenderDetails.TENDER_ID.ToString(), "PO-" + iCommitment);
+            }
+
+            DataResponse oPOs = oTender.GetPOList(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
+            Assert.True(oPOs?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { "PO-34100", "PO-34101" }, oPOs.DataList["PO_LIST"].Select(r => Field(r, "PO_NO").ToString()).OrderBy(s => s));
+
+            oBaton.Messages.Clear();
+            DataResponse oNone = oTender.GetTenderComparisonDetails(Request(sToken));
+            Assert.True(oNone?.DataList == null || oNone.DataList.Count == 0);
+            Assert.Contains("Give the tender", Said(oBaton));
         }
     }
 }
