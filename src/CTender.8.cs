@@ -57,7 +57,7 @@ namespace PelvaNix {
                 }
 
                 // Validation is expected to add its own messages, so this only returns.
-                if (ValidateUpdateTenderSettings(oUpdateTenderSettings) == Wrench_Shared.CEnumerator.ReturnCode.ERROR_OCCURED)
+                if (ValidateUpdateTenderSettings(oUpdateTenderSettings) != Wrench_Shared.CEnumerator.ReturnCode.Success)
                 {
                     return UpdateTenderSettingsResult;
                 }

@@ -237,7 +237,7 @@ namespace Wrench_Shared
             JMS = 48,
             RiskRegister = 49,
             Risks = 50,
-            TENDER = 51,
+            TENDER = (int)Objects.TENDER,
         }
 
         /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
