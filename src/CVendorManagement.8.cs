@@ -376,7 +376,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref ofRefDataSet, "AUTHENTICATION_ID", DataTypes.UUID, oGenerateOTP.AUTHENTICATION_ID, DBOperators.EQUAL);
                 CSQLManager.MakeParm(ref ofRefDataSet, "OBJECT_TYPE", DataTypes.UUID, ((int)Wrench_Shared.CEnumerator.EntityOTP.VENDOR_REG_VERIFICATION).ToString(), DBOperators.EQUAL);
                 int iVendorRegistrationId = 0;
-                if (ofDBManager.GetFieldValue<int>("WRENCH_OTP", "OBJECT_ID", ref iVendorRegistrationId, ofRefDataSet) == ReturnCode.FAILURE)
+                if (ofDBManager.GetRowCount("WRENCH_OTP", "OBJECT_ID", ofRefDataSet) > 0 && ofDBManager.GetFieldValue<int>("WRENCH_OTP", "OBJECT_ID", ref iVendorRegistrationId, ofRefDataSet) == ReturnCode.FAILURE)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, 64), "", -1, -1, "", 1, null, MessageType.ERROR, null, ReturnCode.FAILURE, null);
                     return oReturnCode;

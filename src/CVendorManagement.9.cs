@@ -225,7 +225,7 @@ namespace PelvaNix
                 #region Vendor Header
 
                 oOriginMaster = new OriginMaster();
-                oOriginMaster.OPERATION_ID = (int)CEnumerator.Operations.Add;
+                oOriginMaster.OPERATION_ID = (int)CEnumerator.Masters.Operations.Add;
                 oOriginMaster.PROCESS_ID = (int)CEnumerator.Utilities.Process.Save;
 
                 oOriginMaster.ORIGIN_NAME = oDs.Tables["VENDOR_REGISTRATION_DTL"].Rows[0]["ORGANISATION_NAME"].ToString();

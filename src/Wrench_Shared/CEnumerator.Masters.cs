@@ -83,7 +83,7 @@ namespace Wrench_Shared
             /// <summary>CodeGeneration values as the callers name them; spellings of one name are aliases.</summary>
             public enum CodeGeneration
             {
-                NO = 1,
+                NO = 0,
             }
             /// <summary>CostCodeSecurity values as the callers name them; spellings of one name are aliases.</summary>
             public enum CostCodeSecurity
@@ -154,7 +154,7 @@ namespace Wrench_Shared
                 USER_DISABLE_ID = 42,
                 USER_GROUP = GROUP_CODE,
                 USER_LOGINS_ID = 44,
-                VENDOR_REGISTER_INDEX = 45,
+                VENDOR_REGISTER_INDEX = Vendor_Register_Index_ID,
                 Vendor_Register_Index_ID = 46,
                 WFIdNo = WORKFLOW_ID,
                 WORKFLOW_ID = 48,

@@ -745,7 +745,7 @@ namespace Wrench_Shared
         /// <summary>OTPAuthenticationObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum OTPAuthenticationObjectType
         {
-            VENDOR_REGISTRATION = 1,
+            VENDOR_REGISTRATION = (int)Objects.VENDOR_REGISTRATION,
         }
 
         /// <summary>OtpAuthenticationType values as the callers name them; spellings of one name are aliases.</summary>

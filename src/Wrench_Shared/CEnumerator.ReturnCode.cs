@@ -294,7 +294,7 @@ namespace Wrench_Shared
             GNRTL_BUSINESS_ERROR = Failure,
             GNRTL_NO_DATA_FOUND = NoData,
             GNRTL_SUCCESS = Success,
-            GoAhead = Continue,
+            GoAhead = Success,
             Good = Success,
             GoodCode = Success,
             GoodReturnCode = Success,

@@ -179,7 +179,7 @@ namespace Wrench_Shared
             public enum RegistrationStatus
             {
                 Approved = 1,
-                Certified = 2,
+                Certified = 7,
                 Confirmed = 3,
                 Declined = 4,
                 Pending = 5,
@@ -287,8 +287,8 @@ namespace Wrench_Shared
             public enum VendorRegisterIndexOperation
             {
                 Add = 1,
-                Delete = 2,
-                Edit = 3,
+                Delete = 3,
+                Edit = 2,
             }
             /// <summary>VendorRegistrationProperties values as the callers name them; spellings of one name are aliases.</summary>
             public enum VendorRegistrationProperties

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.Utilities;
+using Wrench_DataContract.VendorManagement;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Jobs 56 and 57, vendor registration and prequalification: CVendorManagement behind the licence check, on a session from TestSession.Open.</summary>
+    public class VendorTests
+    {
+        private static string Said(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 56: a vendor asks for a one-time code (the registration is made with it) and sets a password with it; a
+        /// second registration is made directly. Both are filed under a register index, updated and read back in the
+        /// registration list; the first is submitted and rejected, the second certified as a vendor. The same e-mail id
+        /// twice is refused.
+        /// </summary>
+        [Fact]
+        public void VendorsRegisterWithACodeAreFiledUpdatedSubmittedRejectedOrCertifiedAndAnEmailIdTwiceIsRefused()
+        {
+            string sToken = Open(35000);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CVendorManagement oVendor = new CVendorManagement(ref oBaton);
+
+            // Each vendor asks for a code (the registration is made with it) and sets its password with the code.
+            int[] aiRegistrations = new int[2];
+            string[] asMails = new string[2];
+            for (int i = 0; i < 2; i++)
+            {
+                asMails[i] = Guid.NewGuid().ToString("N").Substring(0, 10) + "@vendor.test";
+                Assert.True(oVendor.GenerateVendorRegistrationOTP(new WrenchOTP { AUTHENTICATION_ID = asMails[i], AUTHENTICATION_TYPE = 1 }) == ReturnCode.Success, Said(oBaton));
+                aiRegistrations[i] = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTRATION_ID FROM VENDOR_REGISTRATION WHERE REG_EMAIL_ID = {0}", asMails[i]));
+                string sOTP = Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0} ORDER BY OTP_ID DESC LIMIT 1", asMails[i]).ToString();
+                Assert.True(oVendor.CreateVendorRegistrationPassword(new OTPAuthentication { AUTHENTICATION_ID = asMails[i], OTP = sOTP, PASSWORD = "Vendor@123" }) == ReturnCode.Success, Said(oBaton));
+            }
+            int iFirst = aiRegistrations[0], iSecond = aiRegistrations[1];
+
+            // The register index the registrations are filed under, on a vendor registration template (category 5).
+            int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35000), {0}, 5 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Vendor form")));
+            VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Civil contractors"), TEMPLATE_ID = iTemplate, REMARKS = "Civil" };
+            Assert.True(oVendor.ManageVendorRegisterIndex(oIndex) == ReturnCode.Success, Said(oBaton));
+            int iIndex = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTER_INDEX_ID FROM VENDOR_REGISTER_INDEX WHERE REGISTER_NAME = {0}", oIndex.REGISTER_NAME));
+
+            foreach ((int iId, string sName) in new[] { (iFirst, Unique("Alpha Builders")), (iSecond, Unique("Beta Steel")) })
+            {
+                VendorRegistration oUpdate = new VendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iId, VENDOR_REGISTER_INDEX_ID = iIndex, ORGANISATION_NAME = sName, CITY = "Pune", EMAIL = "office@vendor.test" } };
+                Assert.True(oVendor.UpdateVendorRegistration(oUpdate) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oVendor.GetVendorRegistrationList(new DataRequest { Token = sToken });
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            List<List<BaseDataType>> oMine = oList.DataList["VENDOR_REGISTRATION_LIST"].Where(r => new[] { iFirst, iSecond }.Contains(Convert.ToInt32(Field(r, "VENDOR_REGISTRATION_ID")))).ToList();
+            Assert.Equal(2, oMine.Count);
+            Assert.All(oMine, r => Assert.Equal("Pune", Field(r, "CITY").ToString()));
+
+            // A file the vendor uploaded is attached to the first registration (operation 8 adds, as the class has it).
+            int iFile = Convert.ToInt32(Scalar("INSERT INTO FILE_INDEX (FILE_ID, FILE_SIZE_B) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 35000), 2048 FROM FILE_INDEX RETURNING FILE_ID"));
+            VendorRegistration oAttach = new VendorRegistration { vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = asMails[0] }, vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst },
+                vendorRegistrationAttachement = new List<VendorRegistrationAttachement> { new VendorRegistrationAttachement { OPERATION_ID = 8, FILE_ID = iFile, ATTACHMENT_DESC = "Trade licence" } } };
+            Assert.True(oVendor.ManageVendorRegistrationAttachment(oAttach) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Trade licence", Scalar("SELECT ATTACHMENT_DESC FROM VENDOR_REGISTRATION_ATTACHMENT WHERE VENDOR_REGISTRATION_ID = {0}::int AND FILE_ID = {1}::int", iFirst.ToString(), iFile.ToString()));
+
+            Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oVendor.RejectVendorRegistration(new RejectVendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst, REMARKS = "No licence copy" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iSecond } }) == ReturnCode.Success, Said(oBaton));
+            int iVendorId = Convert.ToInt32(Scalar("SELECT VENDOR_ID FROM VENDOR_REGISTRATION WHERE VENDOR_REGISTRATION_ID = {0}::int", iSecond.ToString()));
+            Assert.Equal(asMails[1], Scalar("SELECT AUTHENTICATION_ID FROM GUEST_USER_AUTHENTICATION WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int", iVendorId.ToString(), ((int)CEnumerator.Objects.VENDOR).ToString()));
+
+            DataResponse oVendors = oVendor.GetVendorList(Request(sToken));
+            Assert.True(oVendors?.DataList != null, Said(oBaton));
+            Assert.Contains(oVendors.DataList["VENDOR_LIST"], r => Convert.ToInt32(Field(r, "VENDOR_ID")) == iVendorId);
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.CreateVendorRegistration(new VendorRegistration { vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = asMails[0] } }));
+            Assert.Contains("already registered", Said(oBaton));
+        }
+    }
+}
