@@ -701,7 +701,7 @@ namespace Wrench_Shared
         public static class Origin
         {
             public const int SYSTEM_IDENTIFIER = 1;
-            public const int VENDOR = 2;
+            public const int VENDOR = 1;
             /// <summary>ShareType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ShareType
             {

@@ -84,5 +84,43 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.CreateVendorRegistration(new VendorRegistration { vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = asMails[0] } }));
             Assert.Contains("already registered", Said(oBaton));
         }
+
+        /// <summary>
+        /// Job 57: two prequalifications of a project, on a prequalification template and with two vendors each, are read
+        /// back in the project's prequalification list; a prequalification number used twice in the project is refused.
+        /// </summary>
+        [Fact]
+        public void PrequalificationsOfAProjectAreListedAndANumberUsedTwiceIsRefused()
+        {
+            string sToken = Open(35010);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(35010, oBaton), Unique("P57"));
+            int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE, FILE_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, {1}::int, 1 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID",
+                Unique("Prequalification form"), ((int)CEnumerator.Objects.VENDOR_MANAGEMENT).ToString()));
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 35010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            CVendorManagement oVendor = new CVendorManagement(ref oBaton);
+            // The prequalification right asks that the user be told of vendor registrations.
+            Assert.True(oVendor.ManageVendorRegistrationNotificationPool(new VendorRegistrationNotificationPool { OPERATION_ID = (int)CEnumerator.MetaOperations.Add, USER_ID = oBaton.iUserId, IS_ACTIVE = "1" }) == ReturnCode.Success, Said(oBaton));
+
+            VendorPrequalificationInfo Prequalification(string sNumber) => new VendorPrequalificationInfo
+            {
+                vendorPrequalificationHeader = new VendorPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iTemplate, PREQUALIFICATION_REF_NO = sNumber, PREQUALIFICATION_DESCR = "Piling", SUBMISSION_DUE_DATE = DateTime.Today.AddDays(10) },
+                vendorPrequalificationDetails = aiVendors.Select(v => new VendorPrequalificationDetail { VENDOR_ID = v }).ToList()
+            };
+            foreach (string sNumber in new[] { "PQ-1", "PQ-2" })
+            {
+                Assert.True(oVendor.CreatePrequalificationDetails(Prequalification(sNumber)) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oList?.DataList != null, Said(oBaton));
+            Assert.Equal(new[] { "PQ-1", "PQ-2" }, oList.DataList["PREQUALIFICATION_LIST"].Select(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).OrderBy(s => s));
+            Assert.All(oList.DataList["PREQUALIFICATION_LIST"], r => Assert.Equal(2, Convert.ToInt32(Field(r, "VENDOR_COUNT"))));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
+            Assert.Contains("already used", Said(oBaton));
+        }
     }
 }
