@@ -109,14 +109,22 @@ namespace PelvaNix.Tests
                 vendorPrequalificationHeader = new VendorPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iTemplate, PREQUALIFICATION_REF_NO = sNumber, PREQUALIFICATION_DESCR = "Piling", SUBMISSION_DUE_DATE = DateTime.Today.AddDays(10) },
                 vendorPrequalificationDetails = aiVendors.Select(v => new VendorPrequalificationDetail { VENDOR_ID = v }).ToList()
             };
+            VendorPrequalificationInfo oSecond = null;
             foreach (string sNumber in new[] { "PQ-1", "PQ-2" })
             {
-                Assert.True(oVendor.CreatePrequalificationDetails(Prequalification(sNumber)) == ReturnCode.Success, Said(oBaton));
+                oSecond = Prequalification(sNumber);
+                Assert.True(oVendor.CreatePrequalificationDetails(oSecond) == ReturnCode.Success, Said(oBaton));
             }
             DataResponse oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { "PQ-1", "PQ-2" }, oList.DataList["PREQUALIFICATION_LIST"].Select(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).OrderBy(s => s));
             Assert.All(oList.DataList["PREQUALIFICATION_LIST"], r => Assert.Equal(2, Convert.ToInt32(Field(r, "VENDOR_COUNT"))));
+            DataResponse oDetails = oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2 }) } } });
+            Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("PREQUALIFICATION_HEADER"), Said(oBaton));
+            Assert.Equal("PQ-2", Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_REF_NO").ToString());
+            Assert.Equal(aiVendors, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "VENDOR_ID"))).OrderBy(i => i));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
