@@ -90,6 +90,15 @@ namespace PelvaNix.Tests
             Assert.True(oPOs?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { "PO-34100", "PO-34101" }, oPOs.DataList["PO_LIST"].Select(r => Field(r, "PO_NO").ToString()).OrderBy(s => s));
 
+            // A bid evaluator of the tender (written here: ManageTenderBidEvaluators stops at its right) is refused a wrong OTP.
+            string sEvaluator = Unique("EVAL").Replace(" ", "");
+            object oEvaluatorId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator, sEvaluator + "@example.com");
+            Query("INSERT INTO TENDER_BID_EVALUATORS (TENDER_ID, USER_ID) VALUES ({0}::int, {1}::int) RETURNING TENDER_ID", oDraft.tenderDetails.TENDER_ID.ToString(), oEvaluatorId.ToString());
+            Wrench_DataContract.Utilities.WrenchOTP oOTP = new Wrench_DataContract.Utilities.WrenchOTP { OBJECT_ID = oDraft.tenderDetails.TENDER_ID.Value, OBJECT_TYPE = (int)Wrench_Shared.CDBEnumManager.EnumObjectType.Tender };
+            Wrench_DataContract.Mail.OTPVerification oWrong = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "not-the-otp" };
+            Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oWrong));
+            Assert.NotEmpty(oBaton.Messages);
+
             oBaton.Messages.Clear();
             DataResponse oNone = oTender.GetTenderComparisonDetails(Request(sToken));
             Assert.True(oNone?.DataList == null || oNone.DataList.Count == 0);

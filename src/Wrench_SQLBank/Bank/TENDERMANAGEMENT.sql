@@ -1,0 +1,2 @@
+--#20 ValidateManageBidEvaluators (SelectTenderStatusIdFromTender): project, status and category of tender {0} at its latest revision
+SELECT T.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY, T.INT_REV_NO FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
