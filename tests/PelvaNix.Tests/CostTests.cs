@@ -90,11 +90,25 @@ namespace PelvaNix.Tests
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
 
+            // Invoices against the commitments, listed for the project and read back by their details.
+            CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
+            foreach (CommitmentInvoice oInvoice in aoInvoices)
+            {
+                Assert.True(oCost.CreateCommitmentInvoice(oInvoice) == ReturnCode.Success, "invoice " + Said(oBaton));
+            }
+            DataResponse oInvoices = oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oInvoices?.DataList != null, Said(oBaton));
+            Assert.Equal(aoInvoices.Select(i => i.invoiceHeader.INVOICE_REF_NO).OrderBy(n => n), oInvoices.DataList["COMMITMENT_INVOICE_LIST"].Select(r => Field(r, "INVOICE_REF_NO").ToString()));
+            DataResponse oInvoiceDetails = oCost.GetCommitmentInvoiceDetails(Request(sToken, ("INVOICE_ID", (long)Convert.ToInt32(Field(oInvoices.DataList["COMMITMENT_INVOICE_LIST"][0], "INVOICE_ID")))));
+            Assert.True(oInvoiceDetails?.DataList != null, Said(oBaton));
+            Assert.Equal(100m, Convert.ToDecimal(Field(Assert.Single(oInvoiceDetails.DataList["COMMITMENT_INVOICE_HDR"]), "INVOICE_AMOUNT")));
+
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
             Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
-            Assert.Equal(new[] { 600m, 900m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
+            // The report's open amounts are the commitments' totals less the invoices of 100 on each.
+            Assert.Equal(new[] { 500m, 800m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
 
             oBaton.Messages.Clear();
             Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };
