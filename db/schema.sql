@@ -2662,3 +2662,5 @@ CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_OPERATION_LOG (OPERATION_LOG_
     USER_ID integer, LOG_TIME timestamp, DESCRIPTION varchar(4000), IP_ADDRESS varchar(100), TEMPLATE_FILE_ID integer);
 -- The users told of vendor registrations (ManageVendorRegistrationNotificationPool); the prequalification rights ask for them
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_NOTIFICATION_POOL (USER_ID integer, IS_ACTIVE integer);
+-- The prequalification templates a project offers (CProjects.ManageOrderPrequalificationTemplate)
+CREATE TABLE IF NOT EXISTS ORDER_PREQUALIFICATION_TEMPLATE (ORDER_ID integer NOT NULL, TEMPLATE_ID integer NOT NULL);

@@ -251,7 +251,7 @@ namespace PelvaNix
                 if (orderPrequalificationTemplate.orderPrequalificationHeader != null && orderPrequalificationTemplate.orderPrequalificationHeader.Count > 0)
                 {
                     oOrderPrequalificationHeader = orderPrequalificationTemplate.orderPrequalificationHeader.
-                                                   Where(x => x.OPERATION_ID == 35).ToList();
+                                                   Where(x => x.OPERATION_ID == (int)Wrench_Shared.CEnumerator.Project.Operations.LinkOrderTemplate).ToList();
                     // Only operation-35 headers are checked below. Other operations pass through
                     // unvalidated here.
                     if (oOrderPrequalificationHeader != null && oOrderPrequalificationHeader.Count > 0)
@@ -272,7 +272,7 @@ namespace PelvaNix
                             // A matching operation-36 entry for the same template and order skips
                             // the already-attached check. This lets one request remove and re-add
                             // the same template.
-                            if (!orderPrequalificationTemplate.orderPrequalificationHeader.Any(x => x.OPERATION_ID == 36 && x.TEMPLATE_ID == oOrderPrequalificationHeader[iTemplateId].TEMPLATE_ID.Value && x.ORDER_ID == oOrderPrequalificationHeader[iTemplateId].ORDER_ID.Value))
+                            if (!orderPrequalificationTemplate.orderPrequalificationHeader.Any(x => x.OPERATION_ID == (int)Wrench_Shared.CEnumerator.Project.Operations.UnlinkOrderTemplate && x.TEMPLATE_ID == oOrderPrequalificationHeader[iTemplateId].TEMPLATE_ID.Value && x.ORDER_ID == oOrderPrequalificationHeader[iTemplateId].ORDER_ID.Value))
                             {
                                 oDataSet = new DataSet();
                                 MakeParm(ref oDataSet, "TEMPLATE_ID", DataTypes.Number, oOrderPrequalificationHeader[iTemplateId].TEMPLATE_ID.Value.ToString(), DBOperators.Equal);
