@@ -100,6 +100,7 @@ namespace PelvaNix.Tests
             int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE, FILE_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, {1}::int, 1 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID",
                 Unique("Prequalification form"), ((int)CEnumerator.Objects.VENDOR_MANAGEMENT).ToString()));
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 35010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            Scalar("UPDATE ORIGIN SET EMAIL = 'vendor' || ORIGIN_ID || '@vendor.test' WHERE ORIGIN_ID IN ({0}::int, {1}::int) RETURNING ORIGIN_ID", aiVendors[0].ToString(), aiVendors[1].ToString());
             CVendorManagement oVendor = new CVendorManagement(ref oBaton);
             // The prequalification right asks that the user be told of vendor registrations.
             Assert.True(oVendor.ManageVendorRegistrationNotificationPool(new VendorRegistrationNotificationPool { OPERATION_ID = (int)CEnumerator.MetaOperations.Add, USER_ID = oBaton.iUserId, IS_ACTIVE = "1" }) == ReturnCode.Success, Said(oBaton));
@@ -125,6 +126,12 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("PREQUALIFICATION_HEADER"), Said(oBaton));
             Assert.Equal("PQ-2", Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_REF_NO").ToString());
             Assert.Equal(aiVendors, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "VENDOR_ID"))).OrderBy(i => i));
+
+            // The first vendor of the second prequalification asks for its one-time code with its e-mail id.
+            int iDetail = Convert.ToInt32(Scalar("SELECT PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int", oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID.Value.ToString(), aiVendors[0].ToString()));
+            string sMail = "vendor" + aiVendors[0] + "@vendor.test";
+            Assert.True(oVendor.GenerateVendorPrequalificationOTP(new WrenchOTP { AUTHENTICATION_ID = sMail, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = 1, OBJECT_ID = iDetail }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iDetail, Convert.ToInt32(Scalar("SELECT OBJECT_ID FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0}", sMail)));
 
             // The project offers a prequalification template (template object type 84, as the project's check has it).
             int iOffered = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, 84 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Offered form")));
