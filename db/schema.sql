@@ -2932,3 +2932,5 @@ CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_OPERATION_LOG (OPERATION_LOG_
 -- The users told of vendor registrations (ManageVendorRegistrationNotificationPool); the prequalification rights ask for them
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_NOTIFICATION_POOL (USER_ID integer, IS_ACTIVE integer);
 ALTER TABLE TENDER_BID_EVALUATORS ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_VALIDATED_ON timestamp;
+-- The prequalification templates a project offers (CProjects.ManageOrderPrequalificationTemplate)
+CREATE TABLE IF NOT EXISTS ORDER_PREQUALIFICATION_TEMPLATE (ORDER_ID integer NOT NULL, TEMPLATE_ID integer NOT NULL);
