@@ -282,6 +282,45 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
         }
 
+
+        /// <summary>
+        /// Two drawings are referenced by a third as its CAD xrefs (AddXrefFiles, each by its file) and one reference is
+        /// removed again (DeleteXrefFiles); an xref to a file that does not exist is refused.
+        /// </summary>
+        [Fact]
+        public void XrefsOfADrawingAreAddedAndRemoved()
+        {
+            CDocument oDocument = SignedIn(29001, out CBaton oBaton);
+            List<int> liDocIds = new List<int>(), liFileIds = new List<int>();
+            Query("INSERT INTO DOC_LINK_TYPES (EXTENSION, ALLOW_LINKING) SELECT '.DWG', 1 WHERE NOT EXISTS (SELECT 1 FROM DOC_LINK_TYPES WHERE EXTENSION = '.DWG' AND ORDER_ID IS NULL) RETURNING EXTENSION");
+            for (int i = 0; i < 3; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("DWG").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "drawing " + i);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("dwg").Replace(' ', '-') + ".dwg";
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                liDocIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                liFileIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            }
+            foreach (int iFileId in liFileIds.Skip(1))
+            {
+                DataSet oXref = oDocument.GetSchemaAddXrefFiles();
+                oXref.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, DBNull.Value, "xrefs", DBNull.Value, liFileIds[0], DBNull.Value, 1, "steel", 0);
+                Assert.True(oDocument.AddXrefFiles(oXref) == ReturnCode.Success, Messages(oBaton));
+            }
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM DOC_INFO_LINKS WHERE IDOC_ID = {0}", liDocIds[0].ToString()));
+
+            DataSet oDelete = oDocument.GetSchemaDeleteXrefFiles();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, liFileIds[2], DBNull.Value, liFileIds[0]);
+            Assert.True(oDocument.DeleteXrefFiles(oDelete) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(liDocIds[1].ToString(), Scalar("SELECT X_IDOC_ID FROM DOC_INFO_LINKS WHERE IDOC_ID = {0}", liDocIds[0].ToString()).ToString());
+
+            DataSet oUnknown = oDocument.GetSchemaAddXrefFiles();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, DBNull.Value, "xrefs", DBNull.Value, liFileIds[0], DBNull.Value, 1, "steel", 0);
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddXrefFiles(oUnknown));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+        }
+
         #endregion
     }
 }

@@ -500,3 +500,6 @@ SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}
 SELECT OBJECT_ID FROM {2} WHERE OBJECT_ID = {1}
+--#388 the files of a document and the files attached to it, checked for live comment sessions before it is deleted ({0} IDOC_ID, {1} INT_REV_NO or -1 for every revision)
+SELECT DISTINCT F.FILE_ID::int AS FILE_ID FROM (SELECT FILE_ID, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT FILE_ID, INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}
+UNION ALL SELECT FILE_ID, LINK_OBJECT_INT_REV_NO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0} AND LINK_OBJECT_TYPE = 0) F WHERE F.FILE_ID IS NOT NULL AND ({1} = -1 OR F.INT_REV_NO = {1})
