@@ -2935,3 +2935,9 @@ ALTER TABLE TENDER_BID_EVALUATORS ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_VALIDATE
 -- The prequalification templates a project offers (CProjects.ManageOrderPrequalificationTemplate)
 CREATE TABLE IF NOT EXISTS ORDER_PREQUALIFICATION_TEMPLATE (ORDER_ID integer NOT NULL, TEMPLATE_ID integer NOT NULL);
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS LINK_OBJECT_TYPE integer;
+-- Job 30 CAD xrefs (CDocument.AddXrefFiles): the versions a drawing's reference was made between, and the counter of references
+-- kept by file name until the referenced file is stored
+CREATE TABLE IF NOT EXISTS DOC_INFO_LINKS_VERSIONS (IDOC_ID integer NOT NULL, INT_REV_NO integer, VERSION_NO integer, X_IDOC_ID integer NOT NULL, X_INT_REV_NO integer,
+    X_VERSION_NO integer);
+ALTER TABLE DOC_INFO_LINKS_VERSIONS ADD COLUMN IF NOT EXISTS LINK_FILE_LOCATION varchar(1000), ADD COLUMN IF NOT EXISTS RESET_XREF_PATH integer;
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_DOC_INFO_LINKS_PRESERV_ID integer NOT NULL DEFAULT 0;
