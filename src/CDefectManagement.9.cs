@@ -37,7 +37,7 @@ namespace PelvaNix {
                     return oReturn;
                 }
                 // then validate the request.
-                if (ValidateCreateIssueGroup(oCreateIssueGroup) == ReturnCode.BAD_INPUT_PARAMS) {
+                if (ValidateCreateIssueGroup(oCreateIssueGroup) != ReturnCode.True) {
                     return oReturn;
                 }
                 // if it validates, then perform the insert process.

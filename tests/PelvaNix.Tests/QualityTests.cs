@@ -83,13 +83,21 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(32000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32000, oBaton), TestSession.Unique("ISS"));
             TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (32000, 'Issue origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
-            Grant(oBaton, CEnumerator.Objects.IssueList, CEnumerator.Masters.Security.Create);
+            Grant(oBaton, CEnumerator.Objects.IssueList, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
             CDefectManagement oDefects = new CDefectManagement(ref oBaton);
             IssueGroup oGroup = new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Handover issues", ORIGIN_ID = 32000 } };
             Assert.True(oDefects.CreateIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.CreateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Snag-free rooms", ORIGIN_ID = 32000 } }) == ReturnCode.Success, Messages(oBaton));
             DataRequest oByOrder = By(("ORDER_ID", (long)iOrderId));
-            Assert.Equal("Handover issues", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER"))["GROUP_NAME"]);
+            Assert.Equal(new object[] { "Handover issues", "Snag-free rooms" }, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Select(r => r["GROUP_NAME"]));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Snag-free rooms", ORIGIN_ID = 32000 } }));
+            Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.Equal("Handover issues", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER")[0]["GROUP_NAME"]);
+
+            Assert.True(oDefects.RemoveIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Snag-free rooms", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
 
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
             IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
@@ -111,8 +119,16 @@ namespace PelvaNix.Tests
             NCRGroup oGroup = new NCRGroup { nCRGroupHeader = new NCRGroupHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Concrete works", ORIGIN_ID = 32100 } };
             Assert.True(oDefects.CreateNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             DataRequest oByOrder = By(("ORDER_ID", (long)iOrderId));
-            Assert.Equal("Concrete works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
+            Assert.True(oDefects.CreateNCRGroup(new NCRGroup { nCRGroupHeader = new NCRGroupHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Steel works", ORIGIN_ID = 32100 } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Concrete works", "Steel works" }, Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton).Select(r => r["GROUP_NAME"]));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCRGroup(new NCRGroup { nCRGroupHeader = new NCRGroupHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Steel works", ORIGIN_ID = 32100 } }));
+            Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.Equal("Concrete works", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+
+            Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
 
             NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
