@@ -104,6 +104,8 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+            Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
+            Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
         }
 
         /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>
@@ -134,6 +136,8 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
             Assert.Equal("Honeycombing in slab", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
+            Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetNCRListStatusCount(oByOrder), "NCR_STATUS", oBaton))["STATUS_COUNT"]));
+            Assert.Equal("NCR origin", Assert.Single(Rows(oDefects.GetOriginWiseNCRStatusCount(oByOrder), "NCR_STATUS", oBaton))["ORIGIN_NAME"]);
         }
     }
 }

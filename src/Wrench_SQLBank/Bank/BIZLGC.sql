@@ -1,0 +1,8 @@
+--#62 (CDefectManagement.GetOriginWiseIssueStatusCount ISSUE_STATUS, a user of an internal origin): per origin and status, the issues of order {0}; {1} a further status condition or empty
+SELECT I.ORIGIN_ID, O.ORIGIN_NAME, I.ISSUE_STATUS, COUNT(*) AS STATUS_COUNT FROM ISSUE_HDR I LEFT JOIN ORIGIN O ON O.ORIGIN_ID = I.ORIGIN_ID
+WHERE I.ORDER_ID = {0} {1} GROUP BY I.ORIGIN_ID, O.ORIGIN_NAME, I.ISSUE_STATUS ORDER BY O.ORIGIN_NAME, I.ISSUE_STATUS
+--#79 (CDefectManagement.GetOriginWiseIssueStatusCount ISSUE_STATUS, a user of another origin): per origin and status, the issues of order {0} that user {1} raised, approves, resolves, closes or is told of; {2} a further status condition or empty
+SELECT I.ORIGIN_ID, O.ORIGIN_NAME, I.ISSUE_STATUS, COUNT(*) AS STATUS_COUNT FROM ISSUE_HDR I LEFT JOIN ORIGIN O ON O.ORIGIN_ID = I.ORIGIN_ID
+WHERE I.ORDER_ID = {0} {2} AND (I.CREATED_BY = {1} OR I.APPROVER = {1} OR I.ISSUE_ID IN (SELECT ISSUE_ID FROM ISSUE_RESOLVE_USERS WHERE USER_ID = {1}
+    UNION SELECT ISSUE_ID FROM ISSUE_CLOSURE_USERS WHERE USER_ID = {1} UNION SELECT ISSUE_ID FROM ISSUE_NOTIFICATION_USERS WHERE USER_ID = {1}))
+GROUP BY I.ORIGIN_ID, O.ORIGIN_NAME, I.ISSUE_STATUS ORDER BY O.ORIGIN_NAME, I.ISSUE_STATUS
