@@ -102,6 +102,7 @@ namespace PelvaNix.Tests
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
             IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
             Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            Assert.Single(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
