@@ -770,6 +770,7 @@ namespace PelvaNix
                                     for (int k = 0; k < drRoutingcomments.Length; k++)
                                     {
                                         oRow = oDsLogInputSchema.Tables["INPUT_MAIN"].NewRow();
+                                        oRow["PROCESS_ID"] = k + 1;
                                         // int.Parse throws on text that is not numeric. The
                                         // exception is caught by the outer handler and the call
                                         // reports failure after the assignment is already
@@ -816,6 +817,7 @@ namespace PelvaNix
                                 for (int i = 0; i < oDsInput.Tables["INPUT_RESOURCES"].Rows.Count; i++)
                                 {
                                     oRow = oDsLogInputSchema.Tables["INPUT_MAIN"].NewRow();
+                                    oRow["PROCESS_ID"] = i + 1;
                                     oRow["LOG_TIME"] = DateTime.Parse(sCurrentTime);
                                     oRow["RUN_ID"] = iWFRunId;
                                     oRow["USER_ID"] = moBaton.iUserId;
@@ -856,6 +858,7 @@ namespace PelvaNix
                                 for (int i = 0; i < oDsInput.Tables["INPUT_RESOURCES"].Rows.Count; i++)
                                 {
                                     oRow = oDsLogInputSchema.Tables["INPUT_MAIN"].NewRow();
+                                    oRow["PROCESS_ID"] = i + 1;
                                     oRow["LOG_TIME"] = DateTime.Parse(sCurrentTime);
                                     oRow["RUN_ID"] = iWFRunId;
                                     oRow["USER_ID"] = moBaton.iUserId;
@@ -903,6 +906,7 @@ namespace PelvaNix
                                 for (int i = 0; i < oDsInput.Tables["INPUT_MAIN"].Rows.Count; i++)
                                 {
                                     oRow = oDsLogInputSchema.Tables["INPUT_MAIN"].NewRow();
+                                    oRow["PROCESS_ID"] = i + 1;
                                     oRow["LOG_TIME"] = DateTime.Parse(sCurrentTime);
                                     if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("RUN_ID")
                                         && !string.IsNullOrEmpty(oDsInput.Tables["INPUT_MAIN"].Rows[i]["RUN_ID"].ToString()))

@@ -93,7 +93,7 @@ namespace Wrench_Shared
                 Max_DateTime = 49,
                 MicrosoftCompatibleDate = 50,
                 MMDDYYYY = 51,
-                MM_DD_YYYY = MMDDYYYY,
+                MM_DD_YYYY = 105,
                 MMDDYYYYAMPM = 52,
                 mmm_dd_yyyy_hh_mm_AMPM = 53,
                 MMMM_ddSpace_yyyy = 54,

@@ -48,6 +48,32 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void DocumentStartedOnAReleasedWorkflowHasItsRunAndFirstRouting()
+        {
+            string sToken = TestSession.Open(28000);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(28001, out CBaton oBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            GrantWorkflowRight(oBaton);
+
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+            // The start is committed; its operation-log description and assignment mail are not joined (a warning).
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+            Assert.Equal("ADMIN", Scalar("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId));
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0}", sRunId));
+            Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+        }
+
+        [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
             int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));

@@ -31,3 +31,15 @@ UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 --#1011 updates a workflow run's progress ({0} set statement, {1} RUN_ID) and gives its open routing the same share ({2})
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1};
 UPDATE WF_RUN_STAGE_STATUS SET PERCENTAGE = {2} WHERE RUN_ID = {1} AND STATUS = 0
+--#14 scheduled reassignment: the users of the open routings of run {3} (routing {4}, sub id {5}; -1 all) who have delegated their work on the day {0} (delegation pending, as ManageDelegation writes it, 9) with the kind {7}, and their delegates to add (LOGIN_NAME) as route type {8}; {6} a further AND condition on WRRH; {1} the order action and {2} the project are not compared for these objects
+SELECT * FROM (SELECT WRRH.RUN_ID, WRRH.ROUTING_ID, WRRH.SENT_TO_STAGE_ID AS STAGE_ID, WRRH.ROUTING_SUB_ID, DU.LOGIN_NAME, 1 AS ADD_UPDATE_DELETE_REOPEN, RSM.COMMENTS,
+    {8} AS ROUTE_SUB_TYPE, WRRH.SENT_TO AS USER_TO_DELETE,
+    (SELECT 1 FROM WF_RUN_ROUTING_HISTORY X WHERE X.ROUTING_ID = WRRH.ROUTING_ID AND upper(X.SENT_TO) = upper(DU.LOGIN_NAME) LIMIT 1) AS ALREADY_EXIST,
+    RSM.DELEGATION_ID, RSM.IS_ACTION, RSM.IS_FORWARD, RSM.IS_INFORMATION, WRRH.PROGRESS_MODE, NULL::int AS PROGRESS_AND_CLOSURE
+FROM WF_RUN_ROUTING_HISTORY WRRH JOIN WF_RUN_STAGE_STATUS WRSS ON WRSS.ROUTING_ID = WRRH.ROUTING_ID AND WRSS.STATUS = 0
+    JOIN USER_MSTR FU ON upper(FU.LOGIN_NAME) = upper(WRRH.SENT_TO)
+    JOIN DELEGATION_REQUEST RSM ON RSM.FROM_USER = FU.USER_ID AND RSM.STATUS = 9 AND CAST('{0}' AS date) BETWEEN CAST(RSM.FROM_DATE AS date) AND CAST(RSM.TO_DATE AS date)
+    JOIN DELEGATION_RESOURCE_DTL RSD ON RSD.DELEGATION_ID = RSM.DELEGATION_ID JOIN USER_MSTR DU ON DU.USER_ID = RSD.USER_ID
+WHERE WRRH.RUN_ID = {3} AND ({4} < 0 OR WRRH.ROUTING_ID = {4}) AND ({5} < 0 OR WRRH.ROUTING_SUB_ID = {5}) AND WRRH.STATUS = 0 {6} AND {7}) RSQ
+--#1022 a workflow started on an object ({0} object type as WBS_OBJECTS keeps it, {1} object id): the tasks it is linked to no longer name a workflow team of their own
+UPDATE WBS_DETAILS SET WF_TEAM_ID = NULL WHERE TASK_ID IN (SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1})
