@@ -26,12 +26,12 @@ namespace Wrench_SQLBank
         public static class TRANSMITTAL_MST
         {
             public const string PROJECT_ID = "PROJECT_ID";
-            public const string TABLE = "TABLE";
+            public const string TABLE = "TRANSMITTAL_MST";
         }
         public static class TRANS_DOC_DET
         {
             public const string IDOC_ID = "IDOC_ID";
-            public const string TABLE = "TABLE";
+            public const string TABLE = "TRANS_DOC_DET";
             public const string TRANS_ID = "TRANS_ID";
         }
         public static class USER_MST
