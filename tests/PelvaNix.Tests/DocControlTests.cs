@@ -46,6 +46,31 @@ namespace PelvaNix.Tests
             return iOrderId;
         }
 
+        /// <summary>A document registered in the project under genealogy node 2, as the host registers it (AddDocument).</summary>
+        private static int PutDocument(CBaton oBaton, int iOrderId)
+        {
+            Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (2, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Grant(oBaton, CEnumerator.Objects.DOCUMENT, (int)CEnumerator.Masters.Security.Edit);
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oInput = oDocument.GetSchemaAddDocument();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.DOCUMENT;
+            oRow["GENO_KEY"] = 2;
+            oRow["ORDER_ID"] = iOrderId;
+            oRow["DOC_NO"] = Unique("DOC").Replace(' ', '-');
+            oRow["DOC_DESCRIPTION"] = "Sent document";
+            oRow["SHEET_NO"] = "1";
+            oRow["NO_OF_SHEETS"] = 1;
+            oRow["REV_SERIES_ID"] = 1;
+            oRow["REV_NO_INDEX"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+        }
+
         #region Job 35: transmittals
 
         private static DataSet TransmittalInput(CTransmittal oTransmittal, int iOrderId, string sRefNo)
@@ -100,6 +125,18 @@ namespace PelvaNix.Tests
             oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
             Assert.Equal(ReturnCode.Failure, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
             Assert.Contains("already", Messages(oBaton));
+
+            // A document registered as the host registers it is attached to the first transmittal and read back.
+            int iDocId = PutDocument(oBaton, iOrderId);
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
+            DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oDoc["PROCESS_ID"] = 1;
+            oDoc["IDOC_ID"] = iDocId;
+            oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
         }
 
         #endregion
