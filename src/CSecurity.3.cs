@@ -1068,6 +1068,10 @@ namespace PelvaNix
 
                                         break;
 
+                                    case nameof(SecurityTypes.ManageBOQ):
+                                        sUserAccess = "MANAGE_BOQ";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 139).ToString();
+                                        break;
                                     case nameof(SecurityTypes.CreateCertificateOfPayment):
                                         sUserAccess = "CAN_ADD_COP";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 262).ToString();

@@ -575,7 +575,7 @@ namespace Wrench_Shared
                 msEQUAL = Equal,
                 NA = Equal,
                 ND = Equal,
-                nEqual = NotEqual,
+                nEqual = Equal,
                 NOCHECK = Equal,
                 NONE = Equal,
                 None = Equal,

@@ -466,7 +466,7 @@ namespace Wrench_Shared
             NonConformanceSafetyClosure = 403,
             NONE = -1,
             None = NONE,
-            nOrderProject = 404,
+            nOrderProject = PROJECT,
             NOT_AVAILABLE = 405,
             NoteHeader1 = 406,
             NoteHeader2 = 407,

@@ -548,6 +548,7 @@ namespace Wrench_Shared
                 // The right ValidateManageRuleCriteria checks to set the date criteria of a project's rule set: editing the project.
                 MY_PROJECT_DETAILS = EDIT,
                 nCreateBOQ = 59,
+                ManageBOQ = nCreateBOQ,
                 None = 0,
                 ObsoleteTender = 60,
                 ORDER_POST_APPROVALS_TO_PARTICIPANTS = 61,

@@ -1,0 +1,2 @@
+--#1 GET_NEXT_BOQ_IDS_SEQUENCE (CBillOfQuantity.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
