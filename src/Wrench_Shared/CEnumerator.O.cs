@@ -308,7 +308,7 @@ namespace Wrench_Shared
             GetBoqItemRateSplitup = 14,
             GetChildBoqDetails = 15,
             I = 16,
-            Insert = 17,
+            Insert = ADD,
             KPICriteriaTrack = 18,
             KPIUpdated = 19,
             KTPPSnagUpdated = 20,

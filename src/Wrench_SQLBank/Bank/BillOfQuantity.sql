@@ -1,2 +1,4 @@
 --#1 GET_NEXT_BOQ_IDS_SEQUENCE (CBillOfQuantity.GetNextId): advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
+--#10 GetBoqDetails (CBillOfQuantity.ValidateManageBOQ): the BOQ header {0} with its project, specialisation and revision
+SELECT H.BOQ_ID, H.ORDER_ID, H.ORDER_SPECIALISATION_ID, S.SPECIALISATION_ID, H.INT_REV_NO FROM BOQ_HDR H LEFT JOIN ORDER_SPECIALISATION S ON S.ORDER_SPECIALISATION_ID = H.ORDER_SPECIALISATION_ID WHERE H.BOQ_ID = {0}
