@@ -302,7 +302,7 @@ namespace PelvaNix
                     return eSecurityAccess;
                 }
 
-                eSecurityAccess = GetSecurityAccess(Wrench_Shared.CEnumerator.SecurityLevel.Project, eProjectSecurity, sLoginName, ref sFunctionName, iGenoKey);
+                eSecurityAccess = GetSecurityAccess(Wrench_Shared.CEnumerator.SecurityLevel.Genealogy, eProjectSecurity, sLoginName, ref sFunctionName, iGenoKey);
 
                 if (eSecurityAccess == Wrench_Shared.CEnumerator.SecurityAccess.Deny || eSecurityAccess == Wrench_Shared.CEnumerator.SecurityAccess.ReadOnly)
                 {

@@ -233,7 +233,7 @@ namespace Wrench_Shared
             WBS = 44,
             WorkBreakdownStructure = 45,
             COP = 46,
-            DPR_PRIME = 47,
+            DPR_PRIME = (int)Objects.RFI,
             JMS = 48,
             RiskRegister = 49,
             Risks = 50,

@@ -614,7 +614,7 @@ namespace Wrench_Shared
             RFA = 529,
             RFA_Approver = 530,
             RFA_Reviewer = 531,
-            RFI = 532,
+            RFI = REQUEST_FOR_INFORMATION,
             RFI_DOC = 533,
             RFIManage = 534,
             RISK = 535,

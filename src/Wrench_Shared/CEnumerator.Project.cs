@@ -579,6 +579,12 @@ namespace Wrench_Shared
                 RFILevel4 = 86,
                 RFILevel5 = 87,
                 RFILevel6 = 88,
+                // The RFI levels CheckRequestForInformationObjectSecurity asks for, named as the project rights store them.
+                CreateRequestForInformation = RFILevel1,
+                EditRequestForInformation = RFILevel2,
+                DeleteRequestForInformation = RFILevel3,
+                SendRequestForInformation = RFILevel4,
+                ManageRequestForInformation = RFILevel5,
                 // The right ValidateCopyPasteProjectRule checks to copy a rule set within a project: editing the project.
                 SaveChanges = EDIT,
                 SendMail = 90,

@@ -266,7 +266,7 @@ namespace Wrench_Shared
                 EDIT = 7,
                 INSERT_OTHER_CONVERSATION = 8,
                 MODIFY = 9,
-                ModuleAccess = 10,
+                ModuleAccess = CreateNew,
                 Operation = 11,
                 ReAssign = 12,
                 Reject = 13,

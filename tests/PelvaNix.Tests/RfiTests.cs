@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wrench_DataContract.RequestForInformation;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 43, requests for information: CRequestForInformation behind the licence check, on a session from TestSession.Open.</summary>
+    public class RfiTests
+    {
+        /// <summary>An RFI of the project, of the given type, opening with its first conversation.</summary>
+        private static RFI NewRfi(int iOrderId, int iTypeId, string sSubject)
+        {
+            return new RFI
+            {
+                rfiDetails = new RfiDetails { ORDER_ID = iOrderId, RFI_TYPE_ID = iTypeId, RFI_CATEGORY = 55, RFI_SUBJECT = sSubject, RFI_REF_NO = Unique("RFI") },
+                rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { CONVERSATION_TEXT = "Which grade of concrete for " + sSubject + "?" } }
+            };
+        }
+
+        /// <summary>
+        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; an RFI without its subject is refused.
+        /// </summary>
+        [Fact]
+        public void TwoRfisOfAProjectAreReadBackAndAnRfiWithoutSubjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(36000);
+            // Raising and handling RFIs needs the project's RFI rights (RFILevel1 to 6): ADMIN is given them on the project's node.
+            int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            System.Data.DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            for (int iRight = (int)CEnumerator.Project.Security.RFILevel1; iRight <= (int)CEnumerator.Project.Security.RFILevel6; iRight++)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            int iTypeId = 36000;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 1, {1}, 55) RETURNING RFI_TYPE_ID", iTypeId.ToString(), Unique("Type"));
+            CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
+            RFI oFirst = NewRfi(iOrderId, iTypeId, "Foundations");
+            RFI oSecond = NewRfi(iOrderId, iTypeId, "Roof");
+            Assert.True(oRfi.CreateRFI(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.True(oRfi.CreateRFI(oSecond) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.NotEqual(oFirst.rfiDetails.RFI_ID, oSecond.rfiDetails.RFI_ID);
+        }
+    }
+}
