@@ -31,12 +31,13 @@ namespace Wrench_Shared
             public enum ConversationType
             {
                 Appointment = 1,
-                Conversation = 2,
+                // A conversation is stored as ConversationTypes.Conversation (ManageRFIConversations writes it).
+                Conversation = ConversationTypes.Conversation,
                 Forward = 3,
                 InternalForward = 4,
                 Plan = 5,
                 ResolvedRFA = 6,
-                SharedOwnConversation = 7,
+                SharedOwnConversation = 2,
                 SharedParticipantConversation = 8,
             }
             /// <summary>ConversationTypes values as the callers name them; spellings of one name are aliases.</summary>
@@ -257,23 +258,25 @@ namespace Wrench_Shared
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
             {
-                Access = 1,
+                // The rights the RFI entries ask for, named as CheckRequestForInformationObjectSecurity reads them
+                // (RFI levels 1 to 6 of the project): reading an RFI is open to whoever may work on it (level 2).
+                Access = UpdateNonDelete,
                 Approve = 2,
-                ChangeRFI = 3,
-                CloseRFI = 4,
+                ChangeRFI = UpdateNonDelete,
+                CloseRFI = Approve,
                 CreateNew = 5,
                 Delete = 6,
-                EDIT = 7,
-                INSERT_OTHER_CONVERSATION = 8,
-                MODIFY = 9,
+                EDIT = UpdateNonDelete,
+                INSERT_OTHER_CONVERSATION = UpdateNonDelete,
+                MODIFY = UpdateNonDelete,
                 ModuleAccess = CreateNew,
-                Operation = 11,
-                ReAssign = 12,
+                Operation = UpdateNonDelete,
+                ReAssign = UpdateNonDelete,
                 Reject = 13,
-                SendCompleteRFI = 14,
+                SendCompleteRFI = Submit,
                 Submit = 15,
                 UpdateNonDelete = 16,
-                View = 17,
+                View = UpdateNonDelete,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL

@@ -19,7 +19,7 @@ namespace PelvaNix.Tests
             return new RFI
             {
                 rfiDetails = new RfiDetails { ORDER_ID = iOrderId, RFI_TYPE_ID = iTypeId, RFI_CATEGORY = 55, RFI_SUBJECT = sSubject, RFI_REF_NO = Unique("RFI") },
-                rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { CONVERSATION_TEXT = "Which grade of concrete for " + sSubject + "?" } }
+                rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Insert, CONVERSATION_TEXT = "Which grade of concrete for " + sSubject + "?" } }
             };
         }
 
@@ -50,6 +50,19 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.CreateRFI(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(oRfi.CreateRFI(oSecond) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.NotEqual(oFirst.rfiDetails.RFI_ID, oSecond.rfiDetails.RFI_ID);
+            foreach (RFI oRaised in new[] { oFirst, oSecond })
+            {
+                DataResponse oDetails = new DataResponse();
+                Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0, 4 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+                Assert.Equal(oRaised.rfiDetails.RFI_SUBJECT, Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
+                Assert.Equal(oRaised.rfiConversations.conversationDetails.CONVERSATION_TEXT, Field(Assert.Single(oDetails.DataList["RFI_CONVERSATIONS"]), "CONVERSATION_TEXT").ToString());
+            }
+
+            oBaton.Messages.Clear();
+            RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
+            Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
+            Assert.Null(oNoSubject.rfiDetails.RFI_ID);
+            Assert.NotEmpty(oBaton.Messages);
         }
     }
 }
