@@ -2949,3 +2949,6 @@ ALTER TABLE ISSUE_CLOSURE_USERS ADD COLUMN IF NOT EXISTS IS_CLOSED integer NOT N
 -- What was done on a workflow run, one row per user of a routing (CWorkflow.LogOperation; ids from WF_IDS.NEXT_LOG_ID).
 CREATE TABLE IF NOT EXISTS WF_OPERATION_LOG (LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, OPERATION_SUB_TYPE integer, RUN_ID integer, ROUTING_ID integer,
     ROUTING_SUB_ID integer, USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100), COMMENTS_ID integer);
+-- Job 40: a checklist assigned to an object (a document, task or user), by hand (ASSIGN_TYPE 1) or by rule (0).
+CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID integer PRIMARY KEY, CHECKLIST_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer,
+    IS_ACTIVE integer DEFAULT 1, ASSIGN_TYPE integer, RECURRING_TYPE integer, ASSIGNED_ON timestamp, INHERITED_OBJECT_ID integer, INHERITED_OBJECT_TYPE integer);

@@ -332,7 +332,7 @@ namespace PelvaNix
 
                     // This looks for an existing assignment of this checklist to this object,
                     // active or not. A match is reused instead of inserting a duplicate header.
-                    if (oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkLstAsgnId, dsCount) == CEnumerator.ReturnCode.Failed)
+                    if (oDBManager.GetRowCount("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", dsCount) > 0 && oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkLstAsgnId, dsCount) == CEnumerator.ReturnCode.Failed)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.CMessage.UnableToFetchDB, null),
                                                string.Empty, -1, -1, string.Empty, (int)CEnumerator.StackTraceType.Next, (int)CEnumerator.MessageType.Error);

@@ -1362,6 +1362,7 @@ namespace Wrench_Shared
                 Savetoworkspace = 140,
                 SEND = 141,
                 SetChecklist = 142,
+                AssignCheckList = SetChecklist,
                 SHARED = 143,
                 SPECIAL_OLD_REVISION_CHANGES = 144,
                 TN_CanCopy = 145,

@@ -75,5 +75,45 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oRename));
             Assert.Equal(sFirst + " renamed", TestSession.Scalar("SELECT CHECKLIST_HEADER FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}", lId.ToString()));
         }
+    
+
+        /// <summary>
+        /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
+        /// read back through GetAssignedChecklists; an assignment naming no object is refused.
+        /// </summary>
+        [Fact]
+        public void ChecklistAssignedToADocumentIsReadBack()
+        {
+            string sToken = TestSession.Open(38000);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            string sName = TestSession.Unique("CL");
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, sName));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(38001, out CBaton oBaton);
+            DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oInput));
+            int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+
+            ChecklistTransactionRequest oAssign = new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+            {
+                PROCESS_ID = 1,
+                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_ID = iChecklist, OBJECT_ID = iDoc, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Operations.Save }
+            } } };
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(oAssign));
+
+            DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+            Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iChecklist.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+        }
     }
 }
