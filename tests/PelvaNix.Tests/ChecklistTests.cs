@@ -47,6 +47,15 @@ namespace PelvaNix.Tests
             };
         }
 
+        private static ChecklistTransactionRequest Assignment(string sToken, int iChecklist, int iObject, int? iAssignment, CEnumerator.Operations eOperation)
+        {
+            return new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+            {
+                PROCESS_ID = 1,
+                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ID = iChecklist, OBJECT_ID = iObject, OBJECT_TYPE = 0, OPERATION_ID = (int)eOperation }
+            } } };
+        }
+
         [Fact]
         public void ChecklistsCreatedAreReadBackRenamedAndANameTwiceIsRefused()
         {
@@ -79,7 +88,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
-        /// read back through GetAssignedChecklists; an assignment naming no object is refused.
+        /// read back through GetAssignedChecklists; removing an assignment that does not exist is refused.
         /// </summary>
         [Fact]
         public void ChecklistAssignedToADocumentIsReadBack()
@@ -87,10 +96,12 @@ namespace PelvaNix.Tests
             string sToken = TestSession.Open(38000);
             Grant(sToken, CEnumerator.Masters.Security.CREATE);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
-            string sName = TestSession.Unique("CL");
-            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, sName));
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
             int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oOther);
+            int iOther = (int)oOther.ObjectInfo[0].ObjectId;
 
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(38001, out CBaton oBaton);
@@ -105,15 +116,15 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
             Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
 
-            ChecklistTransactionRequest oAssign = new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-            {
-                PROCESS_ID = 1,
-                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_ID = iChecklist, OBJECT_ID = iDoc, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Operations.Save }
-            } } };
-            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(oAssign));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, null, CEnumerator.Operations.Save)));
 
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iChecklist.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+            Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iOther.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+
+            ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
+            Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }
