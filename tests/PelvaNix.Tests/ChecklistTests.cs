@@ -47,6 +47,15 @@ namespace PelvaNix.Tests
             };
         }
 
+        private static ChecklistTransactionRequest Assignment(string sToken, int iChecklist, int iObject, int? iAssignment, CEnumerator.Operations eOperation)
+        {
+            return new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+            {
+                PROCESS_ID = 1,
+                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ID = iChecklist, OBJECT_ID = iObject, OBJECT_TYPE = 0, OPERATION_ID = (int)eOperation }
+            } } };
+        }
+
         [Fact]
         public void ChecklistsCreatedAreReadBackRenamedAndANameTwiceIsRefused()
         {
@@ -74,6 +83,48 @@ namespace PelvaNix.Tests
             oRename.checklist[0].checklistHeader.CHECKLIST_HEADER = sFirst + " renamed";
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oRename));
             Assert.Equal(sFirst + " renamed", TestSession.Scalar("SELECT CHECKLIST_HEADER FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}", lId.ToString()));
+        }
+    
+
+        /// <summary>
+        /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
+        /// read back through GetAssignedChecklists; removing an assignment that does not exist is refused.
+        /// </summary>
+        [Fact]
+        public void ChecklistAssignedToADocumentIsReadBack()
+        {
+            string sToken = TestSession.Open(38000);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oOther);
+            int iOther = (int)oOther.ObjectInfo[0].ObjectId;
+
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(38001, out CBaton oBaton);
+            DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oInput));
+            int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, null, CEnumerator.Operations.Save)));
+
+            DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+            Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iChecklist.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+            Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iOther.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+
+            ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
+            Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }
