@@ -64,7 +64,7 @@ namespace PelvaNix
                 dt = new DataTable();
                 dt.TableName = "INPUT_SUBMITTAL_RECIPIENTS_ADD";
 
-                ctl.AddInputDataColumn(ref dt, "PROCESS_ID");
+                ctl.AddInputDataColumn(ref dt, "PROCESS_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Integer);
                 ctl.AddInputDataColumn(ref dt, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, false);
                 ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
                 
@@ -180,7 +180,7 @@ namespace PelvaNix
                 dt = new DataTable();
                 dt.TableName = "INPUT_SUBMITTAL_RECIPIENTS_ADD";
 
-                ctl.AddInputDataColumn(ref dt, "PROCESS_ID");
+                ctl.AddInputDataColumn(ref dt, "PROCESS_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Integer);
                 ctl.AddInputDataColumn(ref dt, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.varchar, false);
                 ctl.AddInputDataColumn(ref dt, "RECIPIENT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.BigInt, false, sDefaultValue: "0");
 

@@ -140,5 +140,56 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        #region Job 36: submittals
+
+        /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>
+        private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, int iTemplateId, string sRefNo)
+        {
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES ({0}, {1}, {2}) RETURNING TEMPLATE_ID", iTemplateId.ToString(), sRefNo, ((int)CEnumerator.Modules.Submittal).ToString());
+            DataSet oInput = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", sRefNo, "Submittal " + sRefNo, "SUB", iOrderId, "", "", "");
+            oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "ADMIN", 0);
+            return oInput;
+        }
+
+        /// <summary>
+        /// Two submittals created on a project are read back through GetSubmittalDetails; a second one with the
+        /// reference number of the first is refused.
+        /// </summary>
+        [Fact]
+        public void SubmittalsCreatedAreReadBackAndARepeatedNumberIsRefused()
+        {
+            CBaton oBaton = SignedIn(31500);
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(31500);
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, TRANS_CATEGORY, NUM_TEMPLATE_ID) SELECT {0}, 'SUB', 1, 31500 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = 'SUB') RETURNING ORDER_ID", iOrderId.ToString());
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
+            CSubmittal oSubmittal = new CSubmittal(ref oBaton);
+            string sFirst = Unique("SB"), sSecond = Unique("SB");
+
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sFirst);
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iFirstId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sSecond);
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iSecondId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
+            Assert.NotEqual(iFirstId, iSecondId);
+
+            DataSet oDetails = null;
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_REF_NO"].ToString());
+            Assert.Equal("ADMIN", oDetails.Tables["RECIPIENT_DETAILS"].Rows[0]["LOGIN_NAME"].ToString());
+            Assert.True(oSubmittal.GetSubmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sSecond, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_REF_NO"].ToString());
+
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("already", Messages(oBaton));
+        }
+
+        #endregion
     }
 }
