@@ -95,6 +95,9 @@ namespace PelvaNix
                         case nameof(SecurityTypes.Edit):
                         case nameof(SecurityTypes.EditRisk):
                         case nameof(SecurityTypes.CreateRisk):
+                        // Editing a submittal is the Edit right of the submittal object type.
+                        case nameof(CEnumerator.Submittal.Security.EDIT_SUBMITTAL):
+                        case nameof(CEnumerator.Submittal.Security.Edit_Submittal):
 
                             sUserAccess = "CAN_EDIT";
                             // The permission field is the same for every object type here. Only

@@ -163,6 +163,7 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = SignedIn(31500);
             Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Create);
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Edit);
             int iOrderId = PutProject(31500);
             Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, TRANS_CATEGORY, NUM_TEMPLATE_ID) SELECT {0}, 'SUB', 1, 31500 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = 'SUB') RETURNING ORDER_ID", iOrderId.ToString());
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
@@ -184,6 +185,13 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", oDetails.Tables["RECIPIENT_DETAILS"].Rows[0]["LOGIN_NAME"].ToString());
             Assert.True(oSubmittal.GetSubmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sSecond, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_REF_NO"].ToString());
+
+            // The first submittal's description is updated (UpdateSubmittal) and read back.
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
 
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));

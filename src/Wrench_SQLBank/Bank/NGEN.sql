@@ -10,3 +10,5 @@ SELECT TEMPLATE_ID, GEN_NO, IS_USED FROM NGEN_NUMBER_DETAILS WHERE TEMPLATE_ID =
 UPDATE NGEN_AUTO_VALUE SET {0} WHERE TEMPLATE_ID = {1} AND BLOCK_ID = {2} AND isnull(BLOCK_RESERVE_ID, 0) = {3} {4}
 --#1013 GenerateNumber: marks number {2} of numbering template {1} with {0} (the SET list)
 UPDATE NGEN_NUMBER_DETAILS SET {0} WHERE TEMPLATE_ID = {1} AND GEN_NO = '{2}'
+--#1011 UpdateSubmittal: records the reference number as the last one generated for the submittal type in the project ({0} the SET list, {1} ORDER_ID, {2} the type code, {3} the number's template)
+UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
