@@ -1,0 +1,2 @@
+--#9 ValidateCreatePackage: the transmittal types set up for project {0} (TRANS_TYPE_CODE, NUM_TEMPLATE_ID)
+SELECT TRANS_TYPE_CODE, NUM_TEMPLATE_ID FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
