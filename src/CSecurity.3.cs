@@ -126,6 +126,8 @@ namespace PelvaNix
 
                         case nameof(SecurityTypes.View):
                         case nameof(SecurityTypes.ViewCost):
+                        // Viewing the work orders (certificates of payment) of a project is the View right of the project type.
+                        case nameof(CEnumerator.Project.Security.WO_SEC_View):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();

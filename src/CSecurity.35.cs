@@ -205,9 +205,9 @@ namespace PelvaNix
           moBaton.Messages.Add(CMsgManager.GetMessage(Modules.GENEALOGY, 60, null));
           return eAccessGranted;
         }
-        // The check runs at object level against the order's genealogy node. sDBUser is filled by
+        // The check reads the rights granted on the order's genealogy node (or a parent). sDBUser is filled by
         // this call and is used in the denial message below.
-        eAccessGranted = GetSecurityAccess(SecurityLevel.Object, eSecurityCase, sLoginName, ref sDBUser, nGenoKey, 0);
+        eAccessGranted = GetSecurityAccess(SecurityLevel.Genealogy, eSecurityCase, sLoginName, ref sDBUser, nGenoKey, 0);
         // DenyAccess is reduced to None, so callers see one refusal value. The genealogy string is
         // loaded only to fill in the denial message.
         if (eAccessGranted == SecurityAccess.None || eAccessGranted == SecurityAccess.DenyAccess)

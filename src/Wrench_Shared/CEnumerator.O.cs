@@ -232,7 +232,7 @@ namespace Wrench_Shared
             VENDOR_REGISTRATION = 43,
             WBS = 44,
             WorkBreakdownStructure = 45,
-            COP = 46,
+            COP = (int)Objects.CertificateOfPayment,
             DPR_PRIME = 47,
             JMS = 48,
             RiskRegister = 49,

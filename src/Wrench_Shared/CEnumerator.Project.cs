@@ -624,6 +624,7 @@ namespace Wrench_Shared
                 All = 127,
                 CertificateOfPaymentApprove = 128,
                 CertificateOfPaymentView = 129,
+                ViewCertificateOfPayment = CertificateOfPaymentView,
                 CertificateOfPaymentWrite = 130,
                 CertificateOfPaymentComment = 131,
                 CertificateOfPaymentEdit = 132,

@@ -20,32 +20,43 @@ namespace PelvaNix.Tests
         [Fact]
         public void CertificatesAreCreatedOnAProjectAndReadBack()
         {
-            CBaton oBaton = ProjectTests.SignedIn(27000);
-            int iNode = ProjectTests.ProjectNode(27000, oBaton);
+            CBaton oBaton = ProjectTests.SignedIn(42000);
+            int iNode = ProjectTests.ProjectNode(42000, oBaton);
             CSecurity oSecurity = new CSecurity(ref oBaton);
             DataSet oGrant = null;
             Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
             oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
             oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentView, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
-            TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (27000, {0}::int, 'CM-27000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
+            TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
 
             CCertificateOfPayment oCOPs = new CCertificateOfPayment(ref oBaton);
             List<int> oIds = new List<int>();
             foreach (decimal dClaimed in new[] { 1250.5m, 800m })
             {
-                COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = iOrder, COMMITMENT_ID = 27000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = dClaimed } };
+                COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = iOrder, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = dClaimed } };
                 Assert.True(oCOPs.CreateCOP(oCOP) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
                 oIds.Add(oCOP.copDetails.COP_ID.Value);
             }
 
-            // GetCOPList and GetCOPDetails stop at their rights checks (README): the stored rows are read back here.
-            Assert.Equal(new[] { 800m, 1250.5m }, TestSession.Query("SELECT CLAIMED_AMOUNT FROM COP_HDR WHERE ORDER_ID = {0}::int AND COMMITMENT_ID = 27000 AND COP_STATUS = 1 ORDER BY CLAIMED_AMOUNT", iOrder.ToString()).AsEnumerable().Select(r => System.Convert.ToDecimal(r[0])));
-            Assert.Equal(oIds.Count, oIds.Distinct().Count());
+            // The project right to view its certificates is a right on the project object type (master level, item 490).
+            oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PROJECT).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.VIEW).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataResponse oList = new DataResponse();
+            Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
+            DataResponse oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(1250.5m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
 
-            COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 2709999, COMMITMENT_ID = 27000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
+            COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 4209999, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
             Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));
             Assert.Null(oUnknown.copDetails.COP_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "The project of the certificate of payment was not found.");
