@@ -268,7 +268,7 @@ namespace Wrench_Shared
             /// <summary>RowBasedSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum RowBasedSQL
             {
-                UpdateCOPHeader = 1,
+                UpdateCOPHeader = 30001,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -284,9 +284,9 @@ namespace Wrench_Shared
                 Sign = 9,
                 Submit = 10,
                 View = 11,
-                ViewContract = 12,
+                ViewContract = View,
                 Write = 13,
-                WriteAccess = 14,
+                WriteAccess = Write,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL

@@ -626,6 +626,7 @@ namespace Wrench_Shared
                 CertificateOfPaymentView = 129,
                 ViewCertificateOfPayment = CertificateOfPaymentView,
                 CertificateOfPaymentWrite = 130,
+                EditCertificateOfPayment = CertificateOfPaymentWrite,
                 CertificateOfPaymentComment = 131,
                 CertificateOfPaymentEdit = 132,
                 CertificateOfPaymentSign = 133,

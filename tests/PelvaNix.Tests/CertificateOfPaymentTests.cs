@@ -15,7 +15,9 @@ namespace PelvaNix.Tests
     {
         /// <summary>
         /// Job 60: two certificates created on a commitment of a project made as ProjectTests makes one (ADMIN given the
-        /// certificate right on the project's node) are stored as drafts; one on an unknown project is refused.
+        /// certificate rights on the project's node and the view right on the project type) are listed (GetCOPList) and read
+        /// back (GetCOPDetails); a draft is updated and its operation log read (GetCOPOperationLog); one on an unknown project
+        /// is refused.
         /// </summary>
         [Fact]
         public void CertificatesAreCreatedOnAProjectAndReadBack()
@@ -29,6 +31,7 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentView, 1);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
@@ -55,6 +58,16 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new DataResponse();
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(1250.5m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
+
+            // A draft is updated and read back; the create and the update are in its operation log.
+            COP oChange = new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, CLAIMED_AMOUNT = 1300m } };
+            Assert.True(oCOPs.UpdateCOP(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(1300m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
+            DataResponse oLog = new DataResponse();
+            Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
 
             COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 4209999, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
             Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));
