@@ -320,10 +320,8 @@ namespace PelvaNix.Tests
                 oRow["IS_DOCUMENTTASK"] = 0;
                 oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
                 ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
-                // A task is written and committed with its id; the WBS status worked out again after it (WORKBREAKDOWNSTRUCTURE #243/#1066) is not written yet, so the call ends there.
-                Assert.True(sName == "" ? eCreate == ReturnCode.Failure : Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]) > 0, string.Join(" | ", oBaton.Messages));
+                Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
-            // GetTaskList does not read them back yet (its CORE_WORKBREAKDOWN_STRUCTURE queries are not written): the rows are read directly.
             Assert.Equal(new[] { "1 Survey", "2 Design" }, TestSession.Query("SELECT SLNO::text || ' ' || TASK_NAME FROM WBS_DETAILS WHERE WBS_ID = {0}::int ORDER BY SLNO", iWBSId.ToString()).Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }
 
