@@ -322,7 +322,9 @@ namespace PelvaNix.Tests
                 ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
                 Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
-            Assert.Equal(new[] { "1 Survey", "2 Design" }, TestSession.Query("SELECT SLNO::text || ' ' || TASK_NAME FROM WBS_DETAILS WHERE WBS_ID = {0}::int ORDER BY SLNO", iWBSId.ToString()).Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+            Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
         }
 
         [Fact]
