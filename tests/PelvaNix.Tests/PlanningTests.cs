@@ -293,38 +293,59 @@ namespace PelvaNix.Tests
         public void TasksCreatedInAWBSTakeTheNextPlaces()
         {
             CBaton oBaton = SignedInAs(21500, out string sUser);
-            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21501, 21500, TestSession.Unique("TSK"));
-            GrantWBSRights(21502, sUser, CEnumerator.Masters.Security.Edit);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (21510, 21500, {0}::int, 2, 'T21510', 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
-                ((int)CEnumerator.Objects.TASK).ToString());
-            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (21510) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            CBaton oAdmin = ProjectTests.SignedIn(21503);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 21510, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.Create, 1);
-            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            int iWBSId = WBSForTasks(oBaton, sUser, 21501, 21500, "TSK");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             foreach (string sName in new[] { "Survey", "Design", "" })
             {
-                DataSet oInput = null;
-                Succeeded(oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput), oBaton);
-                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["WBS_ID"] = iWBSId;
-                oRow["TASK_NAME"] = sName;
-                oRow["TASK_REVNO"] = 0;
-                oRow["GENO_KEY"] = 21510;
-                oRow["IS_DOCUMENTTASK"] = 0;
-                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
+                ReturnCode eCreate = CreateTask(oWBS, iWBSId, sName, 21500 + 10, out int iTaskId);
                 Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
+        }
+
+        /// <summary>
+        /// A WBS made by CreateProject (job 17) on genealogy node iGenoKey for a user who is given the WBS edit right and the task
+        /// create and edit rights on a task genealogy node under it (iGenoKey + 10); the administrators sign in with iAdminLoginId and the two ids after it.
+        /// </summary>
+        internal static int WBSForTasks(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sPrefix)
+        {
+            int iWBSId = CreateProjectWithWBS(oUser, sUser, iAdminLoginId, iGenoKey, TestSession.Unique(sPrefix));
+            GrantWBSRights(iAdminLoginId + 1, sUser, CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, {2}::int, 2, {3}, 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+                (iGenoKey + 10).ToString(), iGenoKey.ToString(), ((int)CEnumerator.Objects.TASK).ToString(), "T" + (iGenoKey + 10));
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", (iGenoKey + 10).ToString());
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId + 2);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey + 10, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            foreach (CEnumerator.Task.Security eRight in new[] { CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit })
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
+            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            return iWBSId;
+        }
+
+        /// <summary>A task created by ManageTask in a WBS on a task genealogy node, as the host sends it.</summary>
+        internal static ReturnCode CreateTask(CWorkBreakdownStructure oWBS, int iWBSId, string sName, int iGenoKey, out int iTaskId)
+        {
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["WBS_ID"] = iWBSId;
+            oRow["TASK_NAME"] = sName;
+            oRow["TASK_REVNO"] = 0;
+            oRow["GENO_KEY"] = iGenoKey;
+            oRow["IS_DOCUMENTTASK"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
+            iTaskId = oInput.Tables["INPUT_MAIN"].Columns.Contains("TASK_ID") ? Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]) : 0;
+            return eCreate;
         }
 
         [Fact]
