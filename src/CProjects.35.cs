@@ -46,7 +46,7 @@ namespace PelvaNix
                 dtInputMain.TableName = "ADD_TRANS_TYPE";
                 Tools.AddInputDataColumn(ref dtInputMain, "PROCESS_ID");
                 Tools.AddInputDataColumn(ref dtInputMain, "TRANS_TYPE_CODE", CEnumerator.DBManager.DataTypes.STR);
-                Tools.AddInputDataColumn(ref dtInputMain, "NUM_TEMPLATE_ID");
+                Tools.AddInputDataColumn(ref dtInputMain, "NUM_TEMPLATE_ID", CEnumerator.DBManager.DataTypes.Integer);
                 // Passing default(CEnumerator.DBManager.DataTypes) selects the enum's zero value,
                 // so these columns get the same type as those added with no type argument. Only
                 // the trailing true sets them apart from the first three columns.
@@ -64,7 +64,7 @@ namespace PelvaNix
                 Tools.AddInputDataColumn(ref dtInputMain, "FILTER_RESOURCES", CEnumerator.DBManager.DataTypes.STR, true);
                 Tools.AddInputDataColumn(ref dtInputMain, "ALLOW_MULT_TRANS_FOR_SAME_DOC_REV", default(CEnumerator.DBManager.DataTypes), true);
                 Tools.AddInputDataColumn(ref dtInputMain, "SEND_MAILS_IN_BCC", default(CEnumerator.DBManager.DataTypes), true);
-                Tools.AddInputDataColumn(ref dtInputMain, "REPORT_TEMPLATE_ID", default(CEnumerator.DBManager.DataTypes), true);
+                Tools.AddInputDataColumn(ref dtInputMain, "REPORT_TEMPLATE_ID", CEnumerator.DBManager.DataTypes.Integer, true);
                 Tools.AddInputDataColumn(ref dtInputMain, "TRANS_CATEGORY", default(CEnumerator.DBManager.DataTypes), true);
                 Tools.AddInputDataColumn(ref dtInputMain, "CAN_OVERRIDE_DISTRIBUTION_LIST", default(CEnumerator.DBManager.DataTypes), true);
                 Tools.AddInputDataColumn(ref dtInputMain, "AUTOMATIC_LIVE_COMMENTS", default(CEnumerator.DBManager.DataTypes), true);

@@ -1522,7 +1522,7 @@ namespace Wrench_Shared
             public const string ORDER_ID = "ORDER_ID";
             public const string ORDER_TRANSTYPE_MAIL_TMPL_ID = "ORDER_TRANSTYPE_MAIL_TMPL_ID";
             public const string REPORT_TEMPLATE_ID = "REPORT_TEMPLATE_ID";
-            public const string STRING_COMMA = "STRING_COMMA";
+            public const string STRING_COMMA = ",";
             public const string TRANS_CATEGORY = "TRANS_CATEGORY";
             public const string TRANS_TYPE_CODE = "TRANS_TYPE_CODE";
             public const string XCHANGE_INCOMING_TRANS_TYPE_CODE = "XCHANGE_INCOMING_TRANS_TYPE_CODE";

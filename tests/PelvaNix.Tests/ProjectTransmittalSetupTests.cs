@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -27,6 +28,43 @@ namespace PelvaNix.Tests
             string sMessages = string.Join(" | ", oBaton.Messages);
             Assert.True(eResult == ReturnCode.Failure, sMessages);
             Assert.Contains("The transmittal type TRX is not set up for the project.", sMessages);
+        }
+
+        /// <summary>
+        /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
+        /// GetProjectDetails (TRANSMITTAL_DETAILS); a type named twice in one request is refused.
+        /// </summary>
+        [Fact]
+        public void TransmittalTypesSetUpForAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(41000);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(41000, oBaton), TestSession.Unique("P20"));
+            string sCode = TestSession.Unique("T");
+            TestSession.Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC) VALUES ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 1 FROM TRANSMITTAL_TYPE_MSTR), {0}, {0}), ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 2 FROM TRANSMITTAL_TYPE_MSTR), {1}, {1}) RETURNING TRANS_TYPE_ID", sCode + "A", sCode + "B");
+            string sTemplate = TestSession.Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES ((SELECT coalesce(max(TEMPLATE_ID), 0) + 1 FROM NGEN_TEMPLATE_MASTER), {0}) RETURNING TEMPLATE_ID", sCode).ToString();
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet Types(params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+                foreach (string sType in asCodes)
+                {
+                    DataRow oRow = oInput.Tables["ADD_TRANS_TYPE"].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["TRANS_TYPE_CODE"] = sType;
+                    oRow["NUM_TEMPLATE_ID"] = int.Parse(sTemplate);
+                    oRow["AGING_DAYS"] = 7;
+                    oInput.Tables["ADD_TRANS_TYPE"].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+
+            Assert.True(oProjects.ManageTranstype(Types(sCode + "A", sCode + "B")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
+            Assert.Equal(sCode + "A|" + sCode + "B", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"].ToString())));
+
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
+            Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));
         }
     }
 }

@@ -27,3 +27,7 @@ UPDATE DOC_INFO SET VERSION_NO = {1} - 1 WHERE IDOC_ID = {0} AND VERSION_NO = {2
 DELETE FROM DOC_INFO_VER V USING DOC_INFO D WHERE D.IDOC_ID = {0} AND V.IDOC_ID = D.IDOC_ID AND V.INT_REV_NO = D.INT_REV_NO AND V.VERSION_NO = D.VERSION_NO
 --#30064@CMail.2 ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
 SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}
+--#31@CProjects.37 ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) the master names, as COUNT
+SELECT count(DISTINCT TRANS_CODE) AS COUNT FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_CODE IN ({0})
+--#32@CProjects.37 ValidateManageTranstype: how many of the numbering templates {0} (a comma list of TEMPLATE_ID) exist, as COUNT
+SELECT count(*) AS COUNT FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID IN ({0})

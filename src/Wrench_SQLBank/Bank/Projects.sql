@@ -75,3 +75,5 @@ UPDATE ORDER_AREA SET {0} WHERE ORD_AREA_ID = {1}
 SELECT RULE_SET_ID, ORDER_ID, RULE_SET_NAME FROM ORDER_RULE_SET_MSTR WHERE RULE_SET_ID = {0}
 --#104@CProjects.69 a rule of the rule set whose date criteria are set ({0} RULE_SET_ID, {1} RULE_ID; RULE_DESCRIPTION is read)
 SELECT RULE_ID, RULE_DESCRIPTION FROM ORDER_RULE WHERE RULE_SET_ID = {0} AND RULE_ID = {1}
+--#24@CProjects.37 ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) project {1} already has, as COUNT
+SELECT count(*) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
