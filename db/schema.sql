@@ -2949,3 +2949,5 @@ ALTER TABLE ISSUE_CLOSURE_USERS ADD COLUMN IF NOT EXISTS IS_CLOSED integer NOT N
 -- What was done on a workflow run, one row per user of a routing (CWorkflow.LogOperation; ids from WF_IDS.NEXT_LOG_ID).
 CREATE TABLE IF NOT EXISTS WF_OPERATION_LOG (LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, OPERATION_SUB_TYPE integer, RUN_ID integer, ROUTING_ID integer,
     ROUTING_SUB_ID integer, USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100), COMMENTS_ID integer);
+-- The lifecycle status codes a project's lifecycle and its transmittal types draw on (job 20)
+CREATE TABLE IF NOT EXISTS LIFECYCLE_STATUS_MASTER (STATUS_CODE varchar(255) NOT NULL, STATUS_DESC varchar(4000), REV_SERIES_ID integer);

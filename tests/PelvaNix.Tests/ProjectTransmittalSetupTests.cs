@@ -32,7 +32,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
-        /// GetProjectDetails (TRANSMITTAL_DETAILS); a type named twice in one request is refused.
+        /// GetProjectDetails (TRANSMITTAL_DETAILS), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
+        /// is read back (TRANS_TYPE_LCS_DTL); a type named twice in one request is refused.
         /// </summary>
         [Fact]
         public void TransmittalTypesSetUpForAProjectAreReadBack()
@@ -62,6 +63,15 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
             Assert.Equal(sCode + "A|" + sCode + "B", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"].ToString())));
+
+            TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE) VALUES ({0}) RETURNING STATUS_CODE", sCode + "S");
+            TestSession.Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sCode + "S");
+            DataSet oLcs = ProjectTests.ProjectInput(oProjects.GetSchemaManageTransTypeLCS(), iOrderId);
+            oLcs.Tables["ADD_TRANS_TYPE_LCS"].Rows.Add(1, sCode + "S", sCode + "A");
+            oLcs.Tables["ADD_TRANS_TYPE_LCS"].Rows.Add(1, sCode + "S", sCode + "B");
+            Assert.True(oProjects.ManageTransTypeLCS(oLcs) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TransTypeLcs }));
+            Assert.Equal(sCode + "A " + sCode + "S|" + sCode + "B " + sCode + "S", string.Join("|", oDetails.Tables["TRANS_TYPE_LCS_DTL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["STATUS_CODE"])));
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
             Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));

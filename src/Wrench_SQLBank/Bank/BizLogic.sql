@@ -549,3 +549,11 @@ DELETE FROM TENDER_LOCATION WHERE TENDER_ID = {0} AND LOCATION_ID = {1}
 --#388 the files of a document and the files attached to it, checked for live comment sessions before it is deleted ({0} IDOC_ID, {1} INT_REV_NO or -1 for every revision)
 SELECT DISTINCT F.FILE_ID::int AS FILE_ID FROM (SELECT FILE_ID, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT FILE_ID, INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}
 UNION ALL SELECT FILE_ID, LINK_OBJECT_INT_REV_NO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0} AND LINK_OBJECT_TYPE = 0) F WHERE F.FILE_ID IS NOT NULL AND ({1} = -1 OR F.INT_REV_NO = {1})
+--#24@CProjects.87 ValidateManageTransTypeLCS: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
+SELECT count(DISTINCT TRANS_TYPE_CODE) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
+--#27@CProjects.87 ValidateManageTransTypeLCS: how many of the status codes {0} (a quoted comma list) are in the lifecycle of project {1}, as COUNT
+SELECT count(DISTINCT STATUS_CODE) AS COUNT FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#193@CProjects.87 ValidateManageTransTypeLCS: how many of the (transmittal type, status code) pairs {1} (an OR of conditions) project {0} has already, as COUNT
+SELECT count(*) AS COUNT FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} AND {1}
+--#2104@CProjects.87 ManageTransTypeLCS: drops status code {0} from transmittal type {2} of project {1}
+DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}'
