@@ -33,7 +33,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
         /// GetProjectDetails (TRANSMITTAL_DETAILS), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
-        /// is read back (TRANS_TYPE_LCS_DTL); a type named twice in one request is refused.
+        /// is read back (TRANS_TYPE_LCS_DTL), and one given to a user group (ManageGroupWiseTransmittalTypeForProject); a type named twice in one request is refused.
         /// </summary>
         [Fact]
         public void TransmittalTypesSetUpForAProjectAreReadBack()
@@ -72,6 +72,14 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageTransTypeLCS(oLcs) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TransTypeLcs }));
             Assert.Equal(sCode + "A " + sCode + "S|" + sCode + "B " + sCode + "S", string.Join("|", oDetails.Tables["TRANS_TYPE_LCS_DTL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["STATUS_CODE"])));
+
+            string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", sCode).ToString();
+            DataSet oGroupWise = oProjects.GetSchemaManageGroupWiseTransmittalTypeForProject();
+            oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oGroupWise.Tables["INPUT_TRANS_TYPE_CODE_ADD"].Rows.Add(1, sCode + "B", int.Parse(sGroup));
+            Assert.True(oProjects.ManageGroupWiseTransmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
+            Assert.Equal("|" + sGroup, string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
             Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));
