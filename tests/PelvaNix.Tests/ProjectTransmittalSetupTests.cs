@@ -33,7 +33,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
         /// GetProjectDetails (TRANSMITTAL_DETAILS), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
-        /// is read back (TRANS_TYPE_LCS_DTL), and one given to a user group (ManageGroupWiseTransmittalTypeForProject); a type named twice in one request is refused.
+        /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type); a type named twice in one request is refused.
         /// </summary>
         [Fact]
         public void TransmittalTypesSetUpForAProjectAreReadBack()
@@ -41,7 +41,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(41000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(41000, oBaton), TestSession.Unique("P20"));
             string sCode = TestSession.Unique("T");
-            TestSession.Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC) VALUES ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 1 FROM TRANSMITTAL_TYPE_MSTR), {0}, {0}), ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 2 FROM TRANSMITTAL_TYPE_MSTR), {1}, {1}) RETURNING TRANS_TYPE_ID", sCode + "A", sCode + "B");
+            TestSession.Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 1 FROM TRANSMITTAL_TYPE_MSTR), {0}, {0}, 1), ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 2 FROM TRANSMITTAL_TYPE_MSTR), {1}, {1}, 0) RETURNING TRANS_TYPE_ID", sCode + "A", sCode + "B");
             string sTemplate = TestSession.Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES ((SELECT coalesce(max(TEMPLATE_ID), 0) + 1 FROM NGEN_TEMPLATE_MASTER), {0}) RETURNING TEMPLATE_ID", sCode).ToString();
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet Types(params string[] asCodes)
@@ -78,8 +78,12 @@ namespace PelvaNix.Tests
             oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
             oGroupWise.Tables["INPUT_TRANS_TYPE_CODE_ADD"].Rows.Add(1, sCode + "B", int.Parse(sGroup));
             Assert.True(oProjects.ManageGroupWiseTransmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oGroupWise = oProjects.GetSchemaManageGroupWiseSubmittalTypeForProject();
+            oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oGroupWise.Tables["INPUT_SUBMITTAL_TYPE_CODE_ADD"].Rows.Add(1, sCode + "A", int.Parse(sGroup));
+            Assert.True(oProjects.ManageGroupWiseSubmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
-            Assert.Equal("|" + sGroup, string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
+            Assert.Equal(sGroup + "|" + sGroup, string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
             Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));

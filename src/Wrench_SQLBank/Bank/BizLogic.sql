@@ -557,3 +557,7 @@ SELECT count(DISTINCT STATUS_CODE) AS COUNT FROM ORDER_LCS WHERE STATUS_CODE IN 
 SELECT count(*) AS COUNT FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} AND {1}
 --#2104@CProjects.87 ManageTransTypeLCS: drops status code {0} from transmittal type {2} of project {1}
 DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}'
+--#57@CProjects.54 SetGroupWiseSubmittalTypeForProject: gives submittal type {2} of project {0} to user group {1}
+UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = {1} WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{2}'
+--#43@CProjects.54 RemoveGroupWiseSubmittalTypeForProject: takes submittal type {2} of project {0} from user group {1}
+UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = NULL WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND TRANS_TYPE_CODE = '{2}'
