@@ -406,6 +406,8 @@ namespace PelvaNix
 
                                         break;
 
+                                    // A document's approval (ValidateRelease) is its release.
+                                    case nameof(SecurityTypes.Approve):
                                     case nameof(SecurityTypes.Release):
 
                                         sUserAccess = "CAN_RELEASE";

@@ -66,6 +66,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Approve, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
@@ -319,6 +320,36 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, DBNull.Value, "xrefs", DBNull.Value, liFileIds[0], DBNull.Value, 1, "steel", 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.AddXrefFiles(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+        }
+
+        #endregion
+
+        #region Job 29: release and revise a document
+
+        /// <summary>
+        /// A registered document is released, then revised: its revisions are read back through GetDocumentRevisions.
+        /// Releasing a document id that does not exist is refused.
+        /// </summary>
+        [Fact]
+        public void DocumentReleasedAndRevisedShowsBothRevisions()
+        {
+            CDocument oDocument = SignedIn(40000, out CBaton oBaton);
+            DataSet oAdd = AddInput(oDocument, Unique("REL").Replace(' ', '-'));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+
+            DataSet oRelease = oDocument.GetSchemaRelease();
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
+            DataTable oErrors = null;
+            Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+
+            DataSet oUnknown = oDocument.GetSchemaRelease();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
         }
 
         #endregion

@@ -161,3 +161,11 @@ SELECT * FROM (SELECT A.DOC_ID_ASSO, A.ASSO_ID FROM DOC_INFO_ASSO A INNER JOIN D
 WHERE A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_REV_NO = {1} AND A.CREATED_BY = '{2}' AND D.DOC_TYPE = {3} AND A.ASSOCIATION_TYPE = {4}) R
 --#386 the files of a list that are in an open live comment session, which keeps their document from being deleted ({0} FILE_IDs, comma separated)
 SELECT F.SESSION_ID, F.FILE_ID FROM LIVE_COMMENT_SESSION_FILES F INNER JOIN LIVE_COMMENT_SESSION S ON S.SESSION_ID = F.SESSION_ID WHERE F.FILE_ID IN ({0}) AND S.SESSION_STATUS = 1
+--#1@CDocument.Release Release: document {0} with its current revision, version and file (FILE_TYPE of its file) and the comments and follow-up due date of its correspondence; each caller keeps the columns it reads
+SELECT * FROM (SELECT D.IDOC_ID, D.INT_REV_NO, D.VERSION_NO, D.FILE_ID, F.FILE_TYPE, C.COMMENTS, C.FOLLOWUP_DUE_DATE FROM DOC_INFO D LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID LEFT JOIN DOC_CORRESPONDENCE C ON C.IDOC_ID = D.IDOC_ID) R WHERE R.IDOC_ID = {0}
+--#19@CDocument.Release Release: the WBS tasks whose progress follows document {0} (WBS_OBJECTS, object type 0 a document), completed with its release
+SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 0
+--#1026 the correspondence of document {1} from source {2} takes the SET list {0}
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
+--#1032 the correspondence of document {1} from source {2} takes the SET list {0} (its sender)
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
