@@ -326,7 +326,7 @@ namespace Wrench_Shared
             g_NCS_OBJECT_PROJECT = PROJECT,
             GROUP = 287,
             Group = GROUP,
-            HM = 288,
+            HM = DOCUMENT,
             HR_RISK_MGMT = 289,
             HSF = 290,
             HtmlMailTemp = 291,

@@ -67,6 +67,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Approve, 1);
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Revoke, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
@@ -346,6 +347,12 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+
+            DataSet oRevoke = oDocument.GetSchemaRevoke();
+            oRevoke.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "revoked");
+            // Only an obsolete document is revoked: the released one is refused.
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
 
             DataSet oUnknown = oDocument.GetSchemaRelease();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
