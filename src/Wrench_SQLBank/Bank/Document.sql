@@ -169,3 +169,5 @@ SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 0
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1032 the correspondence of document {1} from source {2} takes the SET list {0} (its sender)
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
+--#1@CDocument.31 Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
