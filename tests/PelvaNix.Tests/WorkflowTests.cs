@@ -67,8 +67,13 @@ namespace PelvaNix.Tests
             // The start is committed; its operation-log description and assignment mail are not joined (a warning).
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
-            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
-            Assert.Equal("ADMIN", Scalar("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = Assert.Single(oRouting.Tables[0].AsEnumerable());
+            Assert.Equal(("ADMIN", "ADMIN", 1, "Please check"), (oSent["SENT_BY"].ToString(), oSent["SENT_TO"].ToString(), Convert.ToInt32(oSent["SENT_TO_STAGE_ID"]), oSent["ROUTING_COMMENTS"].ToString()));
+            DataSet oSentItems = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 0, "", ref oSentItems));
+            Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].Select("RUN_ID = " + sRunId))["OBJECT_ID"]));
             Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0}", sRunId));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
         }
