@@ -3005,3 +3005,67 @@ ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), 
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_FOLLOW_UP_ON_REPLY smallint NOT NULL DEFAULT 0;
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS APPROVED_BY varchar(100), ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_STATUS integer;
+
+-- Minutes of meetings and their action items (job 42: ManageMeeting edit with minutes, GetMinutesDetails); ids from COUNTERS_MEETING.
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MINUTES_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_MINUTES_ESCALATION_ID integer NOT NULL DEFAULT 1;
+ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MINUTES_COMMENT_ID integer NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES (
+    MINUTES_ID           integer PRIMARY KEY,
+    MEETING_ID           integer NOT NULL,
+    TITLE                varchar(400),
+    DESCRIPTION          text,
+    DUE_DATE             timestamp,
+    REMARKS              text,
+    PRIORITY             integer,
+    REF_MINUTES_ID       integer,
+    AGENDA_ID            integer,
+    COMPLETION_TYPE      integer,
+    STATUS               integer,                          -- Meeting.MinutesStatus
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100),
+    LAST_EDITED_ON       timestamp,
+    LAST_EDITED_BY       varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_ACTIONEE (
+    MINUTES_ID           integer NOT NULL,
+    MEETING_ID           integer,
+    ACTIONEE             varchar(100),
+    STATUS               integer,
+    ACTIONEE_TYPE        integer
+);
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_NON_INVITEE (
+    MINUTES_ID           integer NOT NULL,
+    MEETING_ID           integer,
+    LOGIN_NAME           varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_ATTACHMENTS (
+    MINUTES_ID           integer NOT NULL,
+    MEETING_ID           integer,
+    OBJECT_ID            varchar(100),
+    OBJECT_TYPE          varchar(20),
+    ATTACHMENT_TYPE      varchar(20),
+    INT_REV_NO           varchar(20),
+    VERSION_NO           varchar(20),
+    ATTACHMENT_DESCRIPTION varchar(4000),
+    CREATED_ON           timestamp,
+    CREATED_BY           varchar(100)
+);
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_ESCALATION (
+    MINUTES_ESCALATION_ID integer PRIMARY KEY,
+    MINUTES_ID           integer NOT NULL,
+    MEETING_ID           integer,
+    USER_ID              varchar(100),
+    DURATION             numeric,
+    CREATED_USER_ID      varchar(100),
+    CREATED_ON           timestamp
+);
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_COMMENTS (
+    COMMENT_ID           integer PRIMARY KEY,
+    MINUTES_ID           integer NOT NULL,
+    MEETING_ID           integer,
+    COMMENTS             varchar(4000),
+    OPERATION_TYPE       integer,
+    USER_ID              varchar(100),
+    COMMENTED_ON         timestamp
+);

@@ -103,5 +103,22 @@ namespace PelvaNix.Tests
             Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
             Assert.Contains("not a user of this meeting", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+            [Fact]
+        public void MinutesOnAMeetingNotInProcessAreRefused()
+        {
+            string sToken = TestSession.Open(43000);
+            string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 4, 1, 10, 0, 0), new DateTime(2027, 4, 1, 11, 0, 0)) } });
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            // An edit that carries only minutes names the meeting and nothing else of its header.
+            Meeting oEdit = new Meeting { PROCESS_ID = 2, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId } };
+            oEdit.minutes = new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, TITLE = "Drawings", DESCRIPTION = "Send the drawings", DUE_DATE = new DateTime(2027, 4, 8), PRIORITY = "1" } } };
+            MeetingReponse oEdited = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } });
+            Assert.Contains("only while the meeting is in process", string.Join(" ", oEdited.ProcessDetails.SelectMany(d => d.Errors)));
+            CBaton oBaton = new CBaton();
+            DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0}", Parameter = new List<string> { iMeetingId.ToString() } } }, false);
+            Assert.Empty(oFound.Tables[0].Rows);
+        }
     }
 }
