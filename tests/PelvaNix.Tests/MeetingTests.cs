@@ -119,6 +119,10 @@ namespace PelvaNix.Tests
             CBaton oBaton = new CBaton();
             DataSet oFound = new CDBManager(ref oBaton).GetData(new List<SQL> { new SQL { Query = "SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0}", Parameter = new List<string> { iMeetingId.ToString() } } }, false);
             Assert.Empty(oFound.Tables[0].Rows);
+
+            DataResponse oCount = new GateWay.CMeeting().GetMeetingActionItemsCount(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = "ADMIN" } } });
+            Assert.True(oCount.DataList != null && oCount.DataList.ContainsKey("MeetingActionItemsCount"), string.Join(" | ", oCount.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.True(Convert.ToInt32(Field(oCount.DataList["MeetingActionItemsCount"].Single(), "ACTION_ITEMS_COUNT")) >= 0);
         }
     }
 }

@@ -24,3 +24,6 @@ SELECT COMMENT_ID, MINUTES_ID, COMMENTS, OPERATION_TYPE, USER_ID, COMMENTED_ON F
 --#39 the user {1} of meeting {0}: a row when he is in the meeting; USER_STATUS 1 (SecretaryUserStatus.Creator) for its organiser
 SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, CASE WHEN USER_TYPE = 1 THEN 1 ELSE 0 END AS USER_STATUS
 FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
+--#73 GetMeetingActionItemsCount: the action items given to user {0} on minutes not closed (Minute.Statuses.CLOSED 2)
+SELECT COUNT(*) AS ACTION_ITEMS_COUNT FROM MEETING_MINUTES_ACTIONEE A JOIN MEETING_MINUTES M ON M.MINUTES_ID = A.MINUTES_ID
+WHERE upper(A.ACTIONEE) = upper('{0}') AND COALESCE(M.STATUS, 0) <> 2
