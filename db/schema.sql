@@ -3055,9 +3055,9 @@ CREATE TABLE IF NOT EXISTS MEETING_MINUTES_ESCALATION (
     MINUTES_ESCALATION_ID integer PRIMARY KEY,
     MINUTES_ID           integer NOT NULL,
     MEETING_ID           integer,
-    USER_ID              varchar(100),
+    USER_ID              integer,
     DURATION             numeric,
-    CREATED_USER_ID      varchar(100),
+    CREATED_USER_ID      integer,
     CREATED_ON           timestamp
 );
 CREATE TABLE IF NOT EXISTS MEETING_MINUTES_COMMENTS (

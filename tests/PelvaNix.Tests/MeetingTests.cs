@@ -123,6 +123,9 @@ namespace PelvaNix.Tests
             DataResponse oCount = new GateWay.CMeeting().GetMeetingActionItemsCount(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = "ADMIN" } } });
             Assert.True(oCount.DataList != null && oCount.DataList.ContainsKey("MeetingActionItemsCount"), string.Join(" | ", oCount.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.True(Convert.ToInt32(Field(oCount.DataList["MeetingActionItemsCount"].Single(), "ACTION_ITEMS_COUNT")) >= 0);
+
+            MeetingEscalationReponse oEscalated = new GateWay.CMeeting().ProcessMomEscalation(new MeetingEscalation { Token = sToken, USER_ID = 43000 });
+            Assert.Empty(oEscalated.ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }

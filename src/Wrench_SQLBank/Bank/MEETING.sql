@@ -27,3 +27,8 @@ FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
 --#73 GetMeetingActionItemsCount: the action items given to user {0} on minutes not closed (Minute.Statuses.CLOSED 2)
 SELECT COUNT(*) AS ACTION_ITEMS_COUNT FROM MEETING_MINUTES_ACTIONEE A JOIN MEETING_MINUTES M ON M.MINUTES_ID = A.MINUTES_ID
 WHERE upper(A.ACTIONEE) = upper('{0}') AND COALESCE(M.STATUS, 0) <> 2
+--#3 ProcessMomEscalation: the escalations now due (the minute's due date plus DURATION days passed, the minute not closed) of user {0} {1} ("=" and an id, or "<>" and a blank for all)
+SELECT E.MINUTES_ESCALATION_ID, E.MINUTES_ID, E.MEETING_ID, E.USER_ID, E.DURATION, M.TITLE, M.DUE_DATE, M.STATUS
+FROM MEETING_MINUTES_ESCALATION E JOIN MEETING_MINUTES M ON M.MINUTES_ID = E.MINUTES_ID
+WHERE COALESCE(CAST(E.USER_ID AS varchar), '') {0} '{1}' AND COALESCE(M.STATUS, 0) <> 2
+  AND M.DUE_DATE + COALESCE(E.DURATION, 0) * interval '1 day' < now() ORDER BY E.MEETING_ID, E.MINUTES_ID
