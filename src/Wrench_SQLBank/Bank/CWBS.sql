@@ -1,0 +1,2 @@
+--#5 GetTaskOldData: a task's details as they stand before a change ({0} TASK_ID, bound; TASK_REVNO is read)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
