@@ -306,6 +306,30 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 25: a created task is completed by CompleteTask and GetTaskList reads it back at 100 percent; a task id of 0 is refused.
+        /// </summary>
+        [Fact]
+        public void CreatedTaskIsCompletedAndReadBackAtFullProgress()
+        {
+            CBaton oBaton = SignedInAs(39500, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 39501, 39500, "CMP");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Assert.True(CreateTask(oWBS, iWBSId, "Pour", 39500 + 10, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            foreach (int iTask in new[] { 0, iTaskId })
+            {
+                DataSet oInput = oWBS.GetSchemaCompleteTask();
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["TASK_ID"] = iTask;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+            }
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
+            Assert.Equal("Pour 100", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"])).Single());
+        }
+
+        /// <summary>
         /// A WBS made by CreateProject (job 17) on genealogy node iGenoKey for a user who is given the WBS edit right and the task
         /// create and edit rights on a task genealogy node under it (iGenoKey + 10); the administrators sign in with iAdminLoginId and the two ids after it.
         /// </summary>
