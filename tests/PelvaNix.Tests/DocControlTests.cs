@@ -54,19 +54,8 @@ namespace PelvaNix.Tests
             Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (2, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             Grant(oBaton, CEnumerator.Objects.DOCUMENT, (int)CEnumerator.Masters.Security.Edit);
             CDocument oDocument = new CDocument(ref oBaton);
-            DataSet oInput = oDocument.GetSchemaAddDocument();
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.DOCUMENT;
-            oRow["GENO_KEY"] = 2;
-            oRow["ORDER_ID"] = iOrderId;
-            oRow["DOC_NO"] = Unique("DOC").Replace(' ', '-');
-            oRow["DOC_DESCRIPTION"] = "Sent document";
-            oRow["SHEET_NO"] = "1";
-            oRow["NO_OF_SHEETS"] = 1;
-            oRow["REV_SERIES_ID"] = 1;
-            oRow["REV_NO_INDEX"] = 0;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            DataSet oInput = DocumentTests.AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }

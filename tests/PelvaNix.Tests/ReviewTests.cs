@@ -40,20 +40,10 @@ namespace PelvaNix.Tests
         {
             string sUrl = string.Empty;
             Assert.Equal(ReturnCode.Success, oDocument.CreateTempFile(new CreateTempFile { CONTENT = "content of " + sDocNo }, ref sUrl));
-            DataSet oInput = oDocument.GetSchemaAddDocument();
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.DOCUMENT;
-            oRow["GENO_KEY"] = 2;
-            oRow["DOC_NO"] = sDocNo;
-            oRow["DOC_DESCRIPTION"] = "Description of " + sDocNo;
-            oRow["SHEET_NO"] = "1";
-            oRow["NO_OF_SHEETS"] = 1;
-            oRow["REV_SERIES_ID"] = 1;
-            oRow["REV_NO_INDEX"] = 0;
+            DataSet oInput = DocumentTests.AddInput(oDocument, sDocNo);
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].Rows[0];
             oRow["FILE_URL"] = sUrl;
             oRow["FILE_NAME"] = sDocNo + sExtension;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             return (Convert.ToInt32(oRow["IDOC_ID"]), Convert.ToInt32(oRow["FILE_ID"]));
         }
