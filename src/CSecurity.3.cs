@@ -931,6 +931,8 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.CreateJointMeasurementSheet):
+                                    // ValidateManageJMS names the project right to add a sheet isJMSCreate.
+                                    case nameof(CEnumerator.Project.Security.isJMSCreate):
                                         sUserAccess = "CAN_ADD_JMS";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 228).ToString();
                                         break;

@@ -189,6 +189,11 @@ namespace Wrench_SQLBank
                 string sField = oRow["FIELD_NAME"].ToString();
                 // The callers give "NULL" for a field that has no value (a root's parent id).
                 string sValue = oRow["VALUE"] == DBNull.Value || oRow["VALUE"].ToString() == "NULL" ? null : oRow["VALUE"].ToString();
+                // A number given empty (a nullable id's ToString()) has no value, as Literal reads it.
+                if (sValue != null && sValue.Trim().Length == 0 && Literal(oRow, null) == "NULL")
+                {
+                    sValue = null;
+                }
                 DBManager.DBOperators eOperator = (DBManager.DBOperators)Convert.ToInt32(oRow["OPERATOR"]);
                 Func<string, string> fnBind = v => { oValues.Add(v); return "{" + (oValues.Count - 1) + "}"; };
                 switch (eOperator)

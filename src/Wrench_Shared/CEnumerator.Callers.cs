@@ -480,10 +480,12 @@ namespace Wrench_Shared
         public enum JMSStatus
         {
             Approved = 1,
-            NEW = 2,
+            // A sheet with no stored status reads 0 (ValidateManageJMS); ManageJMS stores a new sheet as Submitted and
+            // SubmitJMS takes only a sheet of status 0.
+            NEW = 0,
             POSTED = 3,
             SAVED = 4,
-            Submitted = 5,
+            Submitted = NEW,
         }
         /// <summary>ObjectOperation: the names the callers read (CMail.4.cs).</summary>
         public enum ObjectOperation

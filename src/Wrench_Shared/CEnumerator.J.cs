@@ -9,33 +9,34 @@ namespace Wrench_Shared
 
     public partial class CEnumeratorBase
     {
-        /// <summary>JMS groups the enums below and the numbers callers read from it directly.</summary>
+        /// <summary>JMS groups the enums below and the numbers callers read from it directly: ValidateManageJMS's MARITIME
+        /// messages, numbered from 101 apart from the message numbers 2, 4, 6 and 8 it names itself.</summary>
         public static class JMS
         {
-            public const int AlreadyPosted = 1;
-            public const int ATTACHMENT_DESCRIPTION_MISSING = 2;
-            public const int CommitmentIdCantChange = 3;
-            public const int CompletedOrderProject = 4;
-            public const int DESCRIPTION_MISSING = 5;
-            public const int DifferentCommitmentOrigin = 6;
-            public const int DOCUMENT_NOT_EXISTS = 7;
-            public const int DuplicateAttachments = 8;
-            public const int DuplicateBOQ = 9;
-            public const int DuplicateJMS_REF_NO = 10;
-            public const int EditNotAllowed = 11;
-            public const int INVALID_COMMITMENT_BOQ_ITEM = 12;
-            public const int JMSAPPROVALSUBMITQTY = 13;
-            public const int JMSAPPROVALVALQTYZERO = 14;
-            public const int JMSQTYCOMMITMENTQTY = 15;
-            public const int JMSQTYCOMMITMENTQTYBAL = 16;
-            public const int JMSQTYZERO = 17;
-            public const int JMS_SUBMIT_QTY_MISSING = 18;
-            public const int OBJECT_FILE_INVALID = 19;
-            public const int VALIDATE_COMMITMENT_BOQ = 20;
-            public const int VALIDATE_COMMITMENT_ORIGIN = 21;
-            public const int VALIDATE_MANAGE_JMS = 22;
-            public const int VALIDATE_POST_AGAINST_OTH_JMS = 23;
-            public const int VALIDATE_USER_DETAILS = 24;
+            public const int AlreadyPosted = 101;
+            public const int ATTACHMENT_DESCRIPTION_MISSING = 102;
+            public const int CommitmentIdCantChange = 103;
+            public const int CompletedOrderProject = 104;
+            public const int DESCRIPTION_MISSING = 105;
+            public const int DifferentCommitmentOrigin = 106;
+            public const int DOCUMENT_NOT_EXISTS = 107;
+            public const int DuplicateAttachments = 108;
+            public const int DuplicateBOQ = 109;
+            public const int DuplicateJMS_REF_NO = 110;
+            public const int EditNotAllowed = 111;
+            public const int INVALID_COMMITMENT_BOQ_ITEM = 112;
+            public const int JMSAPPROVALSUBMITQTY = 113;
+            public const int JMSAPPROVALVALQTYZERO = 114;
+            public const int JMSQTYCOMMITMENTQTY = 115;
+            public const int JMSQTYCOMMITMENTQTYBAL = 116;
+            public const int JMSQTYZERO = 117;
+            public const int JMS_SUBMIT_QTY_MISSING = 118;
+            public const int OBJECT_FILE_INVALID = 119;
+            public const int VALIDATE_COMMITMENT_BOQ = 120;
+            public const int VALIDATE_COMMITMENT_ORIGIN = 121;
+            public const int VALIDATE_MANAGE_JMS = 122;
+            public const int VALIDATE_POST_AGAINST_OTH_JMS = 123;
+            public const int VALIDATE_USER_DETAILS = 124;
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {

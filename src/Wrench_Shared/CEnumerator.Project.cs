@@ -566,7 +566,8 @@ namespace Wrench_Shared
                 PUBLISHTENDER = 73,
                 PurchaseTenderLocked = 74,
                 PurchaseTenderUpdateStatus = 75,
-                READ = 76,
+                // GetJMSList's read right on the project: its View right.
+                READ = View,
                 Related = 77,
                 RELEASE_BY_PROJECTS = Approve,
                 // The right ValidateBetaDistributeResDetails checks to spread the hours of a booking: managing the resource booking.

@@ -20,3 +20,5 @@ SELECT * FROM ORDER_GROUP WHERE ORDER_GROUP_ID IN ({0})
 DELETE FROM ORDER_GROUP WHERE ORDER_GROUP_ID = {0}
 --#1052@CProjects.8 changes a role cost of a project ({0} SET list, {1} ORDER_GROUP_ID)
 UPDATE ORDER_GROUP SET {0} WHERE ORDER_GROUP_ID = {1}
+--#1 the order properties of project {0}; callers keep the fields they need with FilterFields
+SELECT OM.* FROM ORDER_MASTER OM WHERE OM.ORDER_ID = {0}

@@ -1,0 +1,2 @@
+--#1035 GetNextId of CJointMeasurementSheet: advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Wrench_DataContract.BillOfQuantity;
+using Wrench_DataContract.Cost;
+using Wrench_DataContract.JointMeasurementSheet;
+using Wrench_DataContract.Utilities;
+using Wrench_Shared;
+using Xunit;
+using static PelvaNix.Tests.TestSession;
+using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+
+namespace PelvaNix.Tests
+{
+    /// <summary>Job 59, joint measurement sheets: CJointMeasurementSheet behind the licence check, on a session from TestSession.Open.</summary>
+    public class JointMeasurementSheetTests
+    {
+        private static string Said(CBaton oBaton)
+        {
+            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 59: on a project with a budget (CostTests.Budgeted), a BOQ (CreateBOQ) and a commitment on two of its items
+        /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); the
+        /// first is submitted (SubmitJMS), and only once; a sheet measuring more than is committed is refused.
+        /// </summary>
+        [Fact]
+        public void SheetsOnACommitmentAreRecordedListedAndSubmittedAndAnOvermeasureIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = CostTests.Budgeted(45000);
+            int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.isJMSCreate, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Said(oBaton));
+            // Submitting is the Approve right of the sheet object type (master level).
+            oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.JointMeasurementSheet).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Approve).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Said(oBaton));
+
+            int iSpec = Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, 45000), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString()));
+            BOQHdr oBOQ = new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec };
+            Assert.True(new CBillOfQuantity(ref oBaton).CreateBOQ(oBOQ) == ReturnCode.Success, Said(oBaton));
+            int iBOQId = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", iSpec.ToString()));
+            // The BOQ items are written here: ManageBOQ refuses every add at its rights check (BillOfQuantity.Security.Insert has no rights field).
+            int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 45000), {0}::int, 1, 0, {1}, {2}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQId.ToString(), "I" + i, "Item " + i))).ToArray();
+
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM59"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "3000", CURRENCY_ID = 1,
+                CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Cost.CommitmentOperation.NEW, BOQ_ITEM_ID = i, QUANTITY = "10", RATE = "100" }).ToList() };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            int[] aiLines = Query("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0}::int ORDER BY BOQ_ITEM_ID", oCommitment.COMMITMENT_ID.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+
+            CJointMeasurementSheet oSheets = new CJointMeasurementSheet(ref oBaton);
+            JMS[] aoSheets = new[] { 4m, 5m }.Select(d => new JMS
+            {
+                jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.ADD, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = Unique("JMS"), JMS_DESCRIPTION = "Measured " + d },
+                jmsItems = aiLines.Select((l, i) => new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.ADD, COMMITMENT_BOQ_ID = l, ITEM_SLNO = i + 1, WORK_DESCRIPTION = "Line " + (i + 1), SUBMITTED_QTY = d }).ToList(),
+            }).ToArray();
+            foreach (JMS oSheet in aoSheets)
+            {
+                Assert.True(oSheets.ManageJMS(oSheet) == ReturnCode.Success, Said(oBaton));
+            }
+            Assert.True(oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
+            DataResponse oList = new DataResponse();
+            Assert.True(oSheets.GetJMSList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oList) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aoSheets.Select(s => s.jmsDetails.JMS_REF_NO).OrderBy(s => s), oList.DataList["JMS_LIST"].Select(r => Field(r, "JMS_REF_NO").ToString()));
+            Assert.Equal(new[] { 8m, 10m }, oList.DataList["JMS_LIST"].Select(r => Convert.ToDecimal(Field(r, "SUBMITTED_QTY"))).OrderBy(d => d));
+            // The submitted sheet is waiting for approval (status 1), the other is new (0); a sheet is submitted once.
+            Assert.Equal(new[] { 1, 0 }, aoSheets.Select(o => Convert.ToInt32(Field(oList.DataList["JMS_LIST"].First(r => Convert.ToInt32(Field(r, "JMS_ID")) == o.jmsDetails.JMS_ID), "JMS_STATUS"))));
+            Assert.NotEqual(ReturnCode.Success, oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
+            Assert.Contains("Only a new joint measurement sheet can be submitted.", Said(oBaton));
+
+            // 4 and 5 are measured on each line of 10: a third sheet of 2 more is more than is committed.
+            oBaton.Messages.Clear();
+            JMS oOver = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.ADD, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = Unique("JMS"), JMS_DESCRIPTION = "Too much" },
+                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.ADD, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1", SUBMITTED_QTY = 2 } } };
+            Assert.NotEqual(ReturnCode.Success, oSheets.ManageJMS(oOver));
+            Assert.Null(oOver.jmsDetails.JMS_ID);
+            Assert.Contains("The measured quantity is more than the committed quantity left (1).", Said(oBaton));
+        }
+    }
+}
