@@ -489,8 +489,6 @@ namespace Wrench_Shared
                 CreateChangeRequest = 78,
                 CreateChangeOrder = 79,
                 ApproveRejectChangeOrder = 80,
-                // The approve right of an object type (CAN_COMPLETE), which SubmitJMS checks on the joint measurement sheet type.
-                Approve = 81,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

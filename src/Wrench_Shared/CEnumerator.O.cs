@@ -234,7 +234,7 @@ namespace Wrench_Shared
             WorkBreakdownStructure = 45,
             COP = (int)Objects.CertificateOfPayment,
             DPR_PRIME = (int)Objects.RFI,
-            JMS = 48,
+            JMS = (int)Objects.JointMeasurementSheet,
             RiskRegister = 49,
             Risks = 50,
             TENDER = (int)Objects.TENDER,

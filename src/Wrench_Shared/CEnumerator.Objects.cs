@@ -374,7 +374,9 @@ namespace Wrench_Shared
             JMSItem = 324,
             JOB = 325,
             Job = JOB,
-            JobCard = 326,
+            // The joint measurement sheet as SubmitJMS names it (its messages call the sheet a job card); its audit goes
+            // to the sheet's operation log as ManageJMS's does.
+            JobCard = JOINTMEASUREMENTSHEET,
             JOBSHEET = 327,
             JOINTMEASUREMENTSHEET = 328,
             JOINT_MEASUREMENT_SHEET = JOINTMEASUREMENTSHEET,

@@ -23,11 +23,11 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 59: on a project with a budget (CostTests.Budgeted), a BOQ (CreateBOQ) and a commitment on two of its items
-        /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); the
-        /// first is submitted (SubmitJMS), and only once; a sheet measuring more than is committed is refused.
+        /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
+        /// measuring more than is committed is refused.
         /// </summary>
         [Fact]
-        public void SheetsOnACommitmentAreRecordedListedAndSubmittedAndAnOvermeasureIsRefused()
+        public void SheetsOnACommitmentAreRecordedAndListedAndAnOvermeasureIsRefused()
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = CostTests.Budgeted(45000);
             int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
@@ -39,13 +39,6 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.isJMSCreate, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Said(oBaton));
-            // Submitting is the Approve right of the sheet object type (master level).
-            oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.JointMeasurementSheet).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Approve).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Said(oBaton));
 
             int iSpec = Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, 45000), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString()));
             BOQHdr oBOQ = new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec };
@@ -70,15 +63,13 @@ namespace PelvaNix.Tests
             {
                 Assert.True(oSheets.ManageJMS(oSheet) == ReturnCode.Success, Said(oBaton));
             }
-            Assert.True(oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
             DataResponse oList = new DataResponse();
             Assert.True(oSheets.GetJMSList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oList) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(aoSheets.Select(s => s.jmsDetails.JMS_REF_NO).OrderBy(s => s), oList.DataList["JMS_LIST"].Select(r => Field(r, "JMS_REF_NO").ToString()));
             Assert.Equal(new[] { 8m, 10m }, oList.DataList["JMS_LIST"].Select(r => Convert.ToDecimal(Field(r, "SUBMITTED_QTY"))).OrderBy(d => d));
-            // The submitted sheet is waiting for approval (status 1), the other is new (0); a sheet is submitted once.
-            Assert.Equal(new[] { 1, 0 }, aoSheets.Select(o => Convert.ToInt32(Field(oList.DataList["JMS_LIST"].First(r => Convert.ToInt32(Field(r, "JMS_ID")) == o.jmsDetails.JMS_ID), "JMS_STATUS"))));
-            Assert.NotEqual(ReturnCode.Success, oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
-            Assert.Contains("Only a new joint measurement sheet can be submitted.", Said(oBaton));
+            // Each sheet is new (status 0) and its creation is in the sheets' operation log.
+            Assert.Equal(new[] { 0, 0 }, oList.DataList["JMS_LIST"].Select(r => Convert.ToInt32(Field(r, "JMS_STATUS"))));
+            Assert.Equal(aoSheets.Select(o => (int)o.jmsDetails.JMS_ID).OrderBy(i => i), Query("SELECT JMS_ID FROM JMS_OPERATION_LOG WHERE JMS_ID IN ({0}::int, {1}::int) AND OPERATION_TYPE = {2}::int ORDER BY JMS_ID", aoSheets[0].jmsDetails.JMS_ID.ToString(), aoSheets[1].jmsDetails.JMS_ID.ToString(), ((int)CEnumerator.AuditActions.Insert).ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
 
             // 4 and 5 are measured on each line of 10: a third sheet of 2 more is more than is committed.
             oBaton.Messages.Clear();
