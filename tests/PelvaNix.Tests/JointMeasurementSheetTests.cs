@@ -51,6 +51,10 @@ namespace PelvaNix.Tests
             Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM59"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "3000", CURRENCY_ID = 1,
                 CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Cost.CommitmentOperation.NEW, BOQ_ITEM_ID = i, QUANTITY = "10", RATE = "100" }).ToList() };
             Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            // The items are read back through GetBOQItemHierarchy, marked as committed (status 2) by CreateCommitment.
+            DataResponse oItems = new DataResponse();
+            Assert.True(new CBillOfQuantity(ref oBaton).GetBOQItemHierarchy(Request(sToken, ("BOQ_ITEM_ID", aiItems.ToList())), ref oItems) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { 2, 2 }, oItems.DataList["BOQ_ITEMS"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_STATUS"))));
             int[] aiLines = Query("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0}::int ORDER BY BOQ_ITEM_ID", oCommitment.COMMITMENT_ID.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
 
             CJointMeasurementSheet oSheets = new CJointMeasurementSheet(ref oBaton);
