@@ -19,7 +19,7 @@ namespace Wrench_Shared
             public const string COLUMN_PROCESS_COUNT = "PROCESS_COUNT";
             public const string COLUMN_PROCESS_STATUS = "PROCESS_STATUS";
             public const string COLUMN_TOTAL_COUNT = "TOTAL_COUNT";
-            public const string ID_COL_BULK_OPERATION = "ID_COL_BULK_OPERATION";
+            public const string ID_COL_BULK_OPERATION = "BULK_OPERATION_ID";
         }
         public const string C_STRING_EMPTY = "";
         public static class CheckList
@@ -56,8 +56,8 @@ namespace Wrench_Shared
         {
             public const int FAIL = (int)CEnumerator.ReturnCode.Failure;
         }
-        public const string ID_COL_DOC = "ID_COL_DOC";
-        public const string ID_COL_PROCESS = "ID_COL_PROCESS";
+        public const string ID_COL_DOC = "IDOC_ID";
+        public const string ID_COL_PROCESS = "PROCESS_ID";
         public const string INPUT_MAIN = "INPUT_MAIN";
         public static class Revision
         {

@@ -157,6 +157,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.CheckOut(ref oCheckOut, ref oXref));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("already checked out"));
 
+            // A check-out undone leaves the file as it was; undoing it twice is refused.
+            DataSet oUndo = oDocument.GetSchemaUndoCheckOut();
+            oUndo.Tables["INPUT_MAIN"].Rows.Add(1, iFileId);
+            Assert.True(oDocument.UndoCheckOutDocument(ref oUndo) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
+            oUndo = oDocument.GetSchemaUndoCheckOut();
+            oUndo.Tables["INPUT_MAIN"].Rows.Add(1, iFileId);
+            Assert.NotEqual(ReturnCode.Success, oDocument.UndoCheckOutDocument(ref oUndo));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("is not checked out"));
+            oCheckOut = oDocument.GetSchemaCheckOut();
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+
             DataSet oCheckIn = new DataSet();
             DataTable oMain = oCheckIn.Tables.Add("INPUT_MAIN");
             foreach (string sColumn in new[] { "PROCESS_ID", "FILE_ID", "REV_NO_INDEX", "USER_REV_NO_INDEX", "USER_REV_NO_VALUE", "TEMP_FILE_URL", "COMMENTS", "SOURCE_LOCATION",
@@ -191,6 +204,195 @@ namespace PelvaNix.Tests
 
             Assert.True(oDocument.RenameFile(new Wrench_DataContract.Document.FileRename { FILE_ID = iRolledBackFileId, FILE_NAME = sName + "-renamed.txt" }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sName + "-renamed.txt", oDocument.GetFileProperties(iRolledBackFileId).Rows[0]["ORIGINAL_F_NAME"].ToString());
+            // The vault copy follows the new name.
+            Assert.True(oDocument.ManageVault(iRolledBackFileId) == ReturnCode.Success, Messages(oBaton));
+            Assert.EndsWith(iRolledBackFileId + "_" + sName + "-renamed.txt", oDocument.GetFileProperties(iRolledBackFileId).Rows[0]["VAULT_PATH"].ToString());
+
+            // The file is replaced by another: the document takes a new file with the new content.
+            DataSet oReplace = oDocument.GetSchemaReplace();
+            DataRow oNew = oReplace.Tables["INPUT_MAIN"].NewRow();
+            oNew["PROCESS_ID"] = 1;
+            oNew["FILE_ID"] = iRolledBackFileId;
+            oNew["TEMP_FILE_URL"] = TempFile(oDocument, "replaced");
+            oNew["ORIGINAL_F_NAME"] = sName + "-replaced.txt";
+            oNew["FILE_TYPE"] = ".txt";
+            oNew["FILE_COMPOSITION"] = 0;
+            oReplace.Tables["INPUT_MAIN"].Rows.Add(oNew);
+            Assert.True(oDocument.Replace(oReplace) == ReturnCode.Success, Messages(oBaton));
+            int iReplacedFileId = Convert.ToInt32(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            Assert.Equal(sName + "-replaced.txt", oDocument.GetFileProperties(iReplacedFileId).Rows[0]["ORIGINAL_F_NAME"].ToString());
+            Assert.Equal("replaced", System.IO.File.ReadAllText(VaultFile(oDocument, iReplacedFileId)));
+            // A checked-out file is not replaced.
+            oCheckOut = oDocument.GetSchemaCheckOut();
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iReplacedFileId, "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            oReplace.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"] = iReplacedFileId;
+            oReplace.Tables["INPUT_MAIN"].Rows[0]["TEMP_FILE_URL"] = TempFile(oDocument, "refused");
+            Assert.NotEqual(ReturnCode.Success, oDocument.Replace(oReplace));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("checked out"));
+        }
+
+        /// <summary>The local path of a file kept in the vault under FileManagerRoot.</summary>
+        private static string VaultFile(CDocument oDocument, int iFileId)
+        {
+            string sVaultPath = oDocument.GetFileProperties(iFileId).Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/');
+            return System.IO.Path.Combine(System.Configuration.ConfigurationManager.AppSettings["FileManagerRoot"], sVaultPath);
+        }
+
+        /// <summary>
+        /// Two documents registered in bulk (AddDocumentBulk) are read back with their details; a third row with a number
+        /// already taken is refused in its own row. Two documents registered without their files get them afterwards: one by
+        /// BulkFileUpload into its file record, one by BulkFileRegister of a file staged as an attachment (ManageFile); the
+        /// uploaded files are registered with their paths (RegisterFiles, read back by GetRegisteredFiles) and both are
+        /// replaced in bulk (BulkReplace). Each entry refuses its own mistake.
+        /// </summary>
+        [Fact]
+        public void DocumentsRegisteredInBulkGetTheirFilesUploadedRegisteredAndReplaced()
+        {
+            CDocument oDocument = SignedIn(48000, out CBaton oBaton);
+            string sDocNo = Unique("BULK").Replace(' ', '-');
+            DataSet oBulk = AddInput(oDocument, sDocNo + "-1");
+            DataRow oRow = oBulk.Tables["INPUT_MAIN"].Rows[0];
+            foreach (string sSuffix in new[] { "-2", "-1" })
+            {
+                DataRow oCopy = oBulk.Tables["INPUT_MAIN"].NewRow();
+                oCopy.ItemArray = oRow.ItemArray;
+                oCopy["PROCESS_ID"] = oBulk.Tables["INPUT_MAIN"].Rows.Count + 1;
+                oCopy["DOC_NO"] = sDocNo + sSuffix;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oCopy);
+            }
+            oDocument.AddDocumentBulk(ref oBulk, false, false);
+            foreach (string sSuffix in new[] { "-1", "-2" })
+            {
+                int iDocId = Convert.ToInt32(Scalar("SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + sSuffix));
+                DataSet oDetails = null;
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("Description of " + sDocNo + "-1", oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
+            }
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-1"));
+            Assert.Contains("already exists", oBulk.Tables["INPUT_MAIN"].Select("PROCESS_ID = 3")[0]["ERROR_MESSAGE_"].ToString());
+
+            List<int> liDocIds = new List<int>(), liFileIds = new List<int>();
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("PLACE").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["IS_PHYSICAL_FILE_AVAILABLE"] = 0;
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                liDocIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                liFileIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            }
+            Wrench_DataContract.Document.BulkFileUpload oUpload = new Wrench_DataContract.Document.BulkFileUpload { FILE_ID = liFileIds[0], FILE_NAME_WITH_EXTENSION = "uploaded.txt", TEMP_FILE_URL = TempFile(oDocument, "uploaded") };
+            Assert.True(oDocument.BulkFileUpload(oUpload) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("uploaded.txt", oDocument.GetFileProperties(liFileIds[0]).Rows[0]["ORIGINAL_F_NAME"].ToString());
+            Assert.Equal("uploaded", System.IO.File.ReadAllText(VaultFile(oDocument, liFileIds[0])));
+            Assert.NotEqual(ReturnCode.Success, oDocument.BulkFileUpload(oUpload));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("already been uploaded"));
+
+            DataSet oStaged = oDocument.GetSchemaManageFile();
+            oStaged.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, (int)CEnumerator.MetaSOAmementsRelations.DMS, DBNull.Value, "staged.txt", TempFile(oDocument, "staged"));
+            Assert.True(oDocument.ManageFile(ref oStaged) == ReturnCode.Success, Messages(oBaton));
+            int iStagedFileId = Convert.ToInt32(oStaged.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
+            Wrench_DataContract.Document.BulkFileRegister oRegister = new Wrench_DataContract.Document.BulkFileRegister { IDOC_ID = liDocIds[1], INT_REV_NO = 0, NEW_FILE_ID = liFileIds[0] };
+            Assert.NotEqual(ReturnCode.Success, oDocument.BulkFileRegister(oRegister));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only a file uploaded as a document attachment"));
+            oRegister.NEW_FILE_ID = iStagedFileId;
+            Assert.True(oDocument.BulkFileRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDocDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[1], ref oDocDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iStagedFileId.ToString(), oDocDetails.Tables["DOC_DETAILS"].Rows[0]["FILE_ID"].ToString());
+            liFileIds[1] = iStagedFileId;
+
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oFiles = oDocument.GetSchemaRegisterFiles();
+                oFiles.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[i], liFileIds[i], 22000, "/projects/22000/file-" + i + ".txt", DBNull.Value);
+                Assert.True(oDocument.RegisterFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+            }
+            DataSet oRegistered = null;
+            Assert.True(oDocument.GetRegisteredFiles(ref oRegistered, null) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("/projects/22000/file-1.txt", oRegistered.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["FILE_PATH"].ToString());
+            Assert.Equal("staged.txt", oRegistered.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["ORIGINAL_F_NAME"].ToString());
+            // A request without the document column is refused.
+            DataSet oNoDocument = oDocument.GetSchemaRegisterFiles();
+            oNoDocument.Tables["INPUT_MAIN"].Columns.Remove("IDOC_ID");
+            oNoDocument.Tables["INPUT_MAIN"].Rows.Add(1, liFileIds[0], 22000, "/projects/none.txt", DBNull.Value);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.RegisterFiles(oNoDocument));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("IDOC_ID"));
+
+            DataSet oReplace = oDocument.GetSchemaReplace();
+            for (int i = 0; i < 3; i++)
+            {
+                DataRow oNew = oReplace.Tables["INPUT_MAIN"].NewRow();
+                oNew["PROCESS_ID"] = i + 1;
+                oNew["FILE_ID"] = i < 2 ? liFileIds[i] : 99948000;
+                oNew["TEMP_FILE_URL"] = TempFile(oDocument, "bulk replaced " + i);
+                oNew["ORIGINAL_F_NAME"] = "bulk-replaced-" + i + ".txt";
+                oNew["FILE_TYPE"] = ".txt";
+                oNew["FILE_COMPOSITION"] = 0;
+                oReplace.Tables["INPUT_MAIN"].Rows.Add(oNew);
+            }
+            oDocument.BulkReplace(oReplace);
+            for (int i = 0; i < 2; i++)
+            {
+                int iFileId = Convert.ToInt32(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[i].ToString()));
+                Assert.Equal("bulk-replaced-" + i + ".txt", oDocument.GetFileProperties(iFileId).Rows[0]["ORIGINAL_F_NAME"].ToString());
+            }
+            Assert.NotEqual((int)ReturnCode.Success, Convert.ToInt32(oReplace.Tables["INPUT_MAIN"].Select("PROCESS_ID = 3")[0]["_PROCESS_STATUS_"]));
+            Assert.Contains("does not exist", oReplace.Tables["INPUT_MAIN"].Select("PROCESS_ID = 3")[0]["_NUCLEUS_ERROR_MESSAGE_"].ToString());
+        }
+
+        /// <summary>
+        /// A batch of two documents' files is created (CreateFileBatch), edited with a third file (UpdateFileBatch) and
+        /// removed (RemoveFileBatch), each read back from the batch tables; a file linked to a document that does not exist,
+        /// an edit of a batch that does not exist and the removal of a removed batch are refused.
+        /// </summary>
+        [Fact]
+        public void FileBatchIsCreatedEditedAndRemoved()
+        {
+            CDocument oDocument = SignedIn(48001, out CBaton oBaton);
+            List<int> liDocIds = new List<int>(), liFileIds = new List<int>();
+            for (int i = 0; i < 3; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("BATCH").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "batch " + i);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "batch-" + i + ".txt";
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                liDocIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                liFileIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            }
+            DataSet oBatch = oDocument.GetSchemaCreateFileBatch();
+            oBatch.Tables["INPUT_MAIN"].Rows.Add(1, DateTime.Now.AddDays(7), "for review", 0);
+            oBatch.Tables["INPUT_FILES"].Rows.Add(1, liFileIds[0], liDocIds[0], 0);
+            oBatch.Tables["INPUT_FILES"].Rows.Add(1, liFileIds[1], liDocIds[1], 0);
+            Assert.True(oDocument.CreateFileBatch(oBatch) == ReturnCode.Success, Messages(oBaton));
+            string sBatchId = oBatch.Tables["INPUT_MAIN"].Rows[0]["BATCH_ID"].ToString();
+            Assert.Equal("for review", Scalar("SELECT REMARKS FROM FILE_BATCH WHERE BATCH_ID = {0}", sBatchId));
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}", sBatchId));
+            DataSet oUnknownLink = oDocument.GetSchemaCreateFileBatch();
+            oUnknownLink.Tables["INPUT_MAIN"].Rows.Add(1, DateTime.Now.AddDays(7), "unknown", 0);
+            oUnknownLink.Tables["INPUT_FILES"].Rows.Add(1, liFileIds[2], 99948001, 0);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreateFileBatch(oUnknownLink));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+
+            DataSet oUpdate = oDocument.GetSchemaUpdateFileBatch();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, sBatchId, DBNull.Value, "reviewed", DBNull.Value);
+            oUpdate.Tables["INPUT_FILES"].Rows.Add(1, liFileIds[2], liDocIds[2], 0);
+            Assert.True(oDocument.UpdateFileBatch(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("reviewed", Scalar("SELECT REMARKS FROM FILE_BATCH WHERE BATCH_ID = {0}", sBatchId));
+            Assert.Equal(3L, Scalar("SELECT COUNT(*) FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}", sBatchId));
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["BATCH_ID"] = 99948002;
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateFileBatch(oUpdate));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("The batch does not exist"));
+
+            DataSet oRemove = oDocument.GetSchemaRemoveFileBatch();
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, sBatchId);
+            Assert.True(oDocument.RemoveFileBatch(oRemove) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM FILE_BATCH_DTL WHERE BATCH_ID = {0}", sBatchId));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM FILE_BATCH WHERE BATCH_ID = {0}", sBatchId));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.RemoveFileBatch(oRemove));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("The batch does not exist"));
         }
 
         #endregion
