@@ -276,7 +276,7 @@ namespace Wrench_Shared
             GENERIC_FAILURE = Failure,
             GenericFault = Failure,
             GenericNoData = NoData,
-            GENERIC_OUTPUT = 102,
+            GENERIC_OUTPUT = Success,
             GenericSuccess = Success,
             GetDataSucceded = Success,
             GetDataSuccessful = Success,

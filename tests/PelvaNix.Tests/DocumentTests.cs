@@ -395,6 +395,46 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The batch does not exist"));
         }
 
+        /// <summary>
+        /// Through the gateways: the thumbnail of a document's image file is kept for the file and given back (ManageThumbnail),
+        /// while a text file is refused; a guest signed in with a registration code is given the folder of
+        /// temporary files (GetTempFilePath), which a session token that is not a guest's is refused.
+        /// </summary>
+        [Fact]
+        public void GatewaysGiveTheThumbnailOfAnImageAndTheTempFolderToAGuest()
+        {
+            string sToken = TestSession.Open(48002);
+            CDocument oDocument = SignedIn(48003, out CBaton oBaton);
+            List<int> liFileIds = new List<int>();
+            foreach (string sExtension in new[] { ".png", ".txt" })
+            {
+                DataSet oInput = AddInput(oDocument, Unique("IMG").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "image bytes");
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "picture" + sExtension;
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                liFileIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            }
+            // The thumbnail made by the client is kept for the file and given back.
+            string sBase64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("thumbnail bytes"));
+            Wrench_DataContract.Utilities.ProcessResponse oResponse = new GateWay.CDocument().ManageThumbnail(new Wrench_DataContract.Document.ThumbnailRequest { Token = sToken,
+                thumbnailHeaders = new List<Wrench_DataContract.Document.ThumbnailHeader> { new Wrench_DataContract.Document.ThumbnailHeader { PROCESS_ID = 1, FILE_ID = liFileIds[0], BASE_64_STRING = sBase64 } } });
+            Assert.True(sBase64 == oResponse.ObjectInfo.Single().Info, string.Join(" | ", oResponse.ProcessDetails.SelectMany(p => p.Errors)));
+            Assert.Equal(sBase64, Scalar("SELECT BASE64_STRING FROM FILE_THUMBNAIL_INDEX WHERE FILE_ID = {0}", liFileIds[0].ToString()));
+            oResponse = new GateWay.CDocument().ManageThumbnail(new Wrench_DataContract.Document.ThumbnailRequest { Token = sToken,
+                thumbnailHeaders = new List<Wrench_DataContract.Document.ThumbnailHeader> { new Wrench_DataContract.Document.ThumbnailHeader { PROCESS_ID = 1, FILE_ID = liFileIds[1], BASE_64_STRING = sBase64 } } });
+            Assert.Contains(oResponse.ProcessDetails.SelectMany(p => p.Errors), m => m.Contains("only of an image file"));
+
+            string sCode = Unique("REG").Replace(' ', '-'), sOTP = null;
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).GenerateOTP(new WrenchOTP { AUTHENTICATION_ID = sCode, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = 7, OBJECT_ID = 48003, OTP_TYPE = 1, OTP_LENGTH = 6 }, ref sOTP));
+            CBaton oGuest = new CBaton();
+            string sGuestToken = (string)new CAccessControl(ref oGuest).GuestLogin(new GuestLoginRequest { AUTHENTICATION_ID = sCode, AUTHENTICATION_KEY = sOTP, AUTHENTICATION_TYPE = 1 }).DataList["LOGIN"][0].Single().Value;
+            DataResponse oTemp = new GateWay.CFileManager().GetTempFilePath(Request(sGuestToken));
+            Assert.Equal(new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath(), Field(oTemp.DataList["TEMP_PATH"].Single(), "TEMP_PATH"));
+            oTemp = new GateWay.CFileManager().GetTempFilePath(Request(sToken));
+            Assert.False(oTemp.DataList.ContainsKey("TEMP_PATH"));
+            Assert.Contains(oTemp.ProcessDetails.SelectMany(p => p.Errors), m => m.Contains("token"));
+        }
+
         #endregion
 
         #region Job 28: edit and read documents

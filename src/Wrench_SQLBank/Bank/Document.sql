@@ -171,3 +171,7 @@ UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1@CDocument.31 Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#101@CDocument_0 ManageThumbnail: the type of a file ({0} FILE_ID)
+SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX F WHERE F.FILE_ID = {0}) R
+--#116@CDocument_0 ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
+UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
