@@ -101,14 +101,16 @@ namespace Example
         }
 
         /// <summary>
-        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; also GetSchema&lt;X&gt;) or
+        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; also GetSchema&lt;X&gt;, an entry
+        /// &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
         private static DataSet Schema(object oBusiness, MethodInfo oEntry, object[] oValues)
         {
             string sEntry = oEntry.Name;
-            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null, "GetInputSchema" };
+            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
+                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
