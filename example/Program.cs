@@ -56,15 +56,23 @@ namespace Example
             return 0;
         }
 
-        /// <summary>The first public overload named sName whose parameters the JSON arguments fit.</summary>
+        /// <summary>
+        /// The first public overload named sName whose parameters the JSON arguments fit: first one whose request types
+        /// have every member the JSON objects name (so a WindowsLoginRequest is not read as a SAMLLoginRequest), else any.
+        /// </summary>
         private static MethodInfo Pick(Type oType, string sName, JArray oArguments)
+        {
+            return Pick(oType, sName, oArguments, MissingMemberHandling.Error) ?? Pick(oType, sName, oArguments, MissingMemberHandling.Ignore);
+        }
+
+        private static MethodInfo Pick(Type oType, string sName, JArray oArguments, MissingMemberHandling eMembers)
         {
             return oType?.GetMethods().FirstOrDefault(m => m.Name == sName && m.GetParameters().Length >= oArguments.Count
                 && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional)
-                && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType))).All(b => b));
+                && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType), eMembers)).All(b => b));
         }
 
-        private static bool Fits(JToken oValue, Type oType)
+        private static bool Fits(JToken oValue, Type oType, MissingMemberHandling eMembers)
         {
             if (oType == typeof(DataSet))
             {
@@ -72,7 +80,7 @@ namespace Example
             }
             try
             {
-                oValue.ToObject(oType);
+                oValue.ToObject(oType, JsonSerializer.Create(new JsonSerializerSettings { MissingMemberHandling = eMembers }));
                 return true;
             }
             catch (Exception)
@@ -101,14 +109,15 @@ namespace Example
         }
 
         /// <summary>
-        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; also GetSchema&lt;X&gt;) or
+        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; or Manage&lt;X&gt; also GetSchema&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
         private static DataSet Schema(object oBusiness, MethodInfo oEntry, object[] oValues)
         {
             string sEntry = oEntry.Name;
-            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null, "GetInputSchema" };
+            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
+                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
