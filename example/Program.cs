@@ -109,7 +109,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; or Manage&lt;X&gt; also GetSchema&lt;X&gt;) or
+        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt;, Manage&lt;X&gt; or Update&lt;X&gt; also GetSchema&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
@@ -117,7 +117,7 @@ namespace Example
         {
             string sEntry = oEntry.Name;
             string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
-                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
+                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
