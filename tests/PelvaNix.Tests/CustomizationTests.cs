@@ -160,6 +160,10 @@ namespace PelvaNix.Tests
             oDefault.Tables["INPUT_MAIN"].Rows.Add(1, 1560300, iView);
             Assert.Equal(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, ref oDefault));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM CUSTOM_UI_VIEW_LINK WHERE GENO_KEY = 1560300 AND CUST_UI_VIEW_ID = {0}", iView.ToString())));
+            DataSet oRemove = fnInput(CEnumerator.Utilities.CustomUIViewOperation.DEL_CUST_VIEW);
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iView);
+            Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEL_CUST_VIEW, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new object[] { 0L, 0L, 0L, 0L }, Query("SELECT (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_HEADER WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_DTL WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_LINK WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_NAME = {1})", iView.ToString(), sName).Rows[0].ItemArray);
         }
 
         [Fact]
@@ -234,6 +238,8 @@ namespace PelvaNix.Tests
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iView);
             Assert.Equal(ReturnCode.Success, oUtility.DeleteView(oDelete));
             Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_ID = {0}", iView.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oUtility.DeleteView(oDelete));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The view does not exist.");
         }
     }
 }

@@ -112,6 +112,11 @@ namespace PelvaNix.Tests
             Assert.True(oSecurity.ManageSecurity(SecurityLevel.Object, ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(x => x.Message)));
 
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.Document, 9950, CEnumerator.Document.Security.Delete, "V.SEC.ALLOW"));
+            DataSet oNoOne = oSecurity.GetSchemaManageObjectSecurity();
+            oNoOne.Tables["INPUT_MAIN"].Rows.Add(1, 9950, 0, 0);
+            oNoOne.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 0);
+            Assert.NotEqual(ReturnCode.Success, oSecurity.ManageSecurity(SecurityLevel.Object, ref oNoOne));
+            Assert.Contains("Choose at least one user or user group to give the rights to.", oBaton.Messages.Select(x => x.Message));
 
             DataResponse oList = new DataResponse();
             Assert.Equal(ReturnCode.Success, oSecurity.GetSecurityList(Request(null, ("OBJECT_TYPE", 0), ("SECURITY_LEVEL", (int)SecurityLevel.Object)), ref oList));
