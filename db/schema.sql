@@ -3077,3 +3077,9 @@ ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS IS_LOCKED integer, ADD COLUMN I
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_USERS (CUST_UI_VIEW_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_GROUPS (CUST_UI_VIEW_ID integer NOT NULL, GROUP_CODE integer NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_FILES (CUST_UI_VIEW_ID integer NOT NULL, FILE_ID integer NOT NULL);
+-- The rights checks of job 3: a measurement sheet's project (CheckJointMeasurementSheetObjectSecurity) and whether only a
+-- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.17; 1 = only the creator).
+ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer;
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ONLY_CREATOR_CAN_MODIFY_ATTACHMENT integer NOT NULL DEFAULT 0;
+-- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.30).
+CREATE TABLE IF NOT EXISTS DP_LEVEL_STAGE_RES_DOC_TYPES (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL);

@@ -162,6 +162,23 @@ namespace PelvaNix.Tests
             Assert.NotEmpty(oBaton.Messages);
         }
 
+        [Fact]
+        public void ChecksOnAnUnknownObjectRefuseWithTheirMessageAndCommentsAreManagedByTheDocumentsCreator()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(49900), ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            Assert.Equal("The task was not found in a work breakdown structure.", Assert.Throws<NucleusException>(() => oSecurity.CheckTaskObjectSecurity(49900, CEnumerator.Task.Security.Edit, "ADMIN")).Message);
+            DataSet oRights = null;
+            Assert.NotEqual(ReturnCode.Success, oSecurity.CheckCustomPropertySecurity(49900, CEnumerator.Objects.ORDER, ref oRights, "ADMIN"));
+            Assert.Contains("The project was not found.", oBaton.Messages.Select(x => x.Message));
+
+            Query("INSERT INTO DOC_INFO (IDOC_ID, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS) VALUES (49900, 1, 'W.SEC.AUTHOR', 'V-DOC-49900', 0) RETURNING IDOC_ID");
+            Assert.Equal(CEnumerator.SecurityAccess.CAN_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.AUTHOR"));
+            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
+        }
+
         #endregion
 
         #region Master level, read by the object-type checks (jobs 13, 39, 49) and the master checks
