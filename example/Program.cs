@@ -56,15 +56,23 @@ namespace Example
             return 0;
         }
 
-        /// <summary>The first public overload named sName whose parameters the JSON arguments fit.</summary>
+        /// <summary>
+        /// The first public overload named sName whose parameters the JSON arguments fit: first one whose request types
+        /// have every member the JSON objects name (so a WindowsLoginRequest is not read as a SAMLLoginRequest), else any.
+        /// </summary>
         private static MethodInfo Pick(Type oType, string sName, JArray oArguments)
+        {
+            return Pick(oType, sName, oArguments, MissingMemberHandling.Error) ?? Pick(oType, sName, oArguments, MissingMemberHandling.Ignore);
+        }
+
+        private static MethodInfo Pick(Type oType, string sName, JArray oArguments, MissingMemberHandling eMembers)
         {
             return oType?.GetMethods().FirstOrDefault(m => m.Name == sName && m.GetParameters().Length >= oArguments.Count
                 && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional)
-                && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType))).All(b => b));
+                && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType), eMembers)).All(b => b));
         }
 
-        private static bool Fits(JToken oValue, Type oType)
+        private static bool Fits(JToken oValue, Type oType, MissingMemberHandling eMembers)
         {
             if (oType == typeof(DataSet))
             {
@@ -72,7 +80,7 @@ namespace Example
             }
             try
             {
-                oValue.ToObject(oType);
+                oValue.ToObject(oType, JsonSerializer.Create(new JsonSerializerSettings { MissingMemberHandling = eMembers }));
                 return true;
             }
             catch (Exception)
@@ -101,8 +109,8 @@ namespace Example
         }
 
         /// <summary>
-        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt; also GetSchema&lt;X&gt;, an entry
-        /// &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt;) or
+        /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt;, Manage&lt;X&gt; or Update&lt;X&gt; also
+        /// GetSchema&lt;X&gt;, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
@@ -110,7 +118,8 @@ namespace Example
         {
             string sEntry = oEntry.Name;
             string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
-                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null, "GetInputSchema" };
+                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null,
+                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {

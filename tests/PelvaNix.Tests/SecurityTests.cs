@@ -112,6 +112,11 @@ namespace PelvaNix.Tests
             Assert.True(oSecurity.ManageSecurity(SecurityLevel.Object, ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(x => x.Message)));
 
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.Document, 9950, CEnumerator.Document.Security.Delete, "V.SEC.ALLOW"));
+            DataSet oNoOne = oSecurity.GetSchemaManageObjectSecurity();
+            oNoOne.Tables["INPUT_MAIN"].Rows.Add(1, 9950, 0, 0);
+            oNoOne.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 0);
+            Assert.NotEqual(ReturnCode.Success, oSecurity.ManageSecurity(SecurityLevel.Object, ref oNoOne));
+            Assert.Contains("Choose at least one user or user group to give the rights to.", oBaton.Messages.Select(x => x.Message));
 
             DataResponse oList = new DataResponse();
             Assert.Equal(ReturnCode.Success, oSecurity.GetSecurityList(Request(null, ("OBJECT_TYPE", 0), ("SECURITY_LEVEL", (int)SecurityLevel.Object)), ref oList));
@@ -155,6 +160,23 @@ namespace PelvaNix.Tests
             // No object id: the object-type (Org) check; no right on the workflow type was given to this login.
             Assert.Equal(CEnumerator.SecurityAccess.Deny, oSecurity.CheckSecurity(CEnumerator.Objects.WorkflowTeamMaster, -1, CEnumerator.Workflow.Security.Create, "W.SEC.NORULE"));
             Assert.NotEmpty(oBaton.Messages);
+        }
+
+        [Fact]
+        public void ChecksOnAnUnknownObjectRefuseWithTheirMessageAndCommentsAreManagedByTheDocumentsCreator()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(49900), ref bIdle));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            Assert.Equal("The task was not found in a work breakdown structure.", Assert.Throws<NucleusException>(() => oSecurity.CheckTaskObjectSecurity(49900, CEnumerator.Task.Security.Edit, "ADMIN")).Message);
+            DataSet oRights = null;
+            Assert.NotEqual(ReturnCode.Success, oSecurity.CheckCustomPropertySecurity(49900, CEnumerator.Objects.ORDER, ref oRights, "ADMIN"));
+            Assert.Contains("The project was not found.", oBaton.Messages.Select(x => x.Message));
+
+            Query("INSERT INTO DOC_INFO (IDOC_ID, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS) VALUES (49900, 1, 'W.SEC.AUTHOR', 'V-DOC-49900', 0) RETURNING IDOC_ID");
+            Assert.Equal(CEnumerator.SecurityAccess.CAN_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.AUTHOR"));
+            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
         }
 
         #endregion
