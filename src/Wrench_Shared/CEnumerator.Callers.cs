@@ -350,12 +350,12 @@ namespace Wrench_Shared
         {
             Show = 1,
         }
-        /// <summary>CustomCharClassLinkOperations: the names the callers read (CCustomProperties.6.cs).</summary>
+        /// <summary>CustomCharClassLinkOperations: the names the callers read (CCustomProperties.6.cs); 0, 1 and 2 as ValidateManageCustomCharClassLink (CCustomProperties.13.cs) treats them.</summary>
         public enum CustomCharClassLinkOperations
         {
-            Add = 1,
+            Add = 0,
+            Edit = 1,
             Delete = 2,
-            Edit = 3,
         }
         /// <summary>Preloaded_ErrorMsgs: the names the callers read (CMaster.33.cs).</summary>
         public enum Preloaded_ErrorMsgs
@@ -368,16 +368,16 @@ namespace Wrench_Shared
             TypeHasMoreThanOneDocumentOperationForAMailOperation = 6,
             TypeWithNoTemplateOperationMailAssign = 7,
         }
-        /// <summary>CustomPropertyActions: the names the callers read (CCustomProperties.6.cs).</summary>
+        /// <summary>CustomPropertyActions: the names the callers read (CCustomProperties.6.cs); numbered apart from CustomPropertiesActions, which the same file reads from the same module.</summary>
         public enum CustomPropertyActions
         {
-            CustomCharClassLinkObsolete = 1,
-            DeleteCustomCharClassLink = 2,
-            DeleteCustomClassChar = 3,
-            ErrManageCustomCharClassLink = 4,
-            GetCustomCharMstrProperties = 5,
-            GetCustomClassCharLinkProperties = 6,
-            UpdateCustomCharClassLink = 7,
+            CustomCharClassLinkObsolete = 101,
+            DeleteCustomCharClassLink = 102,
+            DeleteCustomClassChar = 103,
+            ErrManageCustomCharClassLink = 104,
+            GetCustomCharMstrProperties = 105,
+            GetCustomClassCharLinkProperties = 106,
+            UpdateCustomCharClassLink = 107,
         }
         /// <summary>ModulesSql: the names the callers read (CDefectManagement.11.cs).</summary>
         public enum ModulesSql

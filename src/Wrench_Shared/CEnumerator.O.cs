@@ -476,7 +476,8 @@ namespace Wrench_Shared
             Flush = 12,
             Forward = 13,
             Hold = 14,
-            INSERT = 15,
+            /// <summary>The add of a class link that ValidateManageCustomCharClassObjectLink checks as Masters.Operation.ADD.</summary>
+            INSERT = Add,
             Issue = 16,
             IssueGroup = 17,
             MAIL = 18,

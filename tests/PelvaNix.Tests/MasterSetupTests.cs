@@ -161,6 +161,46 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CHAR_MSTR WHERE CHAR_NAME IN ({0}, {1})", sName, "Grade, class")));
         }
 
+        /// <summary>
+        /// The class link gateway adds, changes and removes characteristics of a class (operations 0, 1 and 2 as its
+        /// validation reads them) and refuses an unknown class and a multiple-value link of a characteristic without a list.
+        /// </summary>
+        [Fact]
+        public void CharacteristicsAreLinkedToAClassChangedAndRemoved()
+        {
+            string sToken = TestSession.Open(50100);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE);
+            int[] aiChars = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Link").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
+                AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+                aiChars[i] = oCharacteristic.CHAR_ID.Value;
+            }
+            string sClass = Unique("Class");
+            AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass, INHERIT_ON_REVISE = 1 } } }));
+            int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
+
+            Func<int, List<Wrench_DataContract.CustomProperties.CustomCharClassChars>, ProcessResponse> Link = (iClass, oChars) => new GateWay.CCustomProperties().ManageCustomCharClassLink(
+                new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClass, customCharClassChars = oChars } } });
+            AssertSucceeded(Link(iClassId, aiChars.Select(i => new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = i, OPERATION_ID = 0 }).ToList()));
+            Assert.Equal("2 1", Scalar("SELECT COUNT(*) || ' ' || MIN(INHERIT_ON_REVISE) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString()).ToString());
+
+            AssertSucceeded(Link(iClassId, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars>
+            {
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[0], OPERATION_ID = 1, IS_MANDATORY = 1 },
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 2 }
+            }));
+            Assert.Equal(aiChars[0] + " 1", Scalar("SELECT STRING_AGG(CHAR_ID || ' ' || IS_MANDATORY, ',') FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString()).ToString());
+
+            ProcessResponse oUnknown = Link(99999, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[0], OPERATION_ID = 0 } });
+            Assert.Equal((int)ReturnCode.Failure, oUnknown.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("The characteristic class does not exist.", oUnknown.ProcessDetails[0].Errors);
+            ProcessResponse oMultiple = Link(iClassId, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 0, MULTIPLE_LOV = 1 } });
+            Assert.Equal((int)ReturnCode.Failure, oMultiple.ProcessDetails[0].ProcessStatus);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
+        }
+
         #endregion
 
         #region Job 15: mail templates

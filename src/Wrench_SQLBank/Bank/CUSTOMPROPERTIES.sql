@@ -14,3 +14,19 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 --#1 SelectCustomPropertyByObjectAndID: the custom properties (FIELD_NAME, CHAR_NAME) of the classes linked to object type {0}, item {1}
 SELECT CH.FIELD_NAME, CH.CHAR_NAME FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1}
+--#1@CCustomProperties.6 PopulateCharMasterDetails: the characteristics linked to class {0}, with how they are linked
+SELECT CC.CLASS_ID, CC.CHAR_ID, CH.CHAR_NAME, CH.FIELD_NAME, CH.DATA_TYPE, CH.FIELD_SIZE, CH.LOV_TYPE, CC.IS_MANDATORY, CC.MULTIPLE_LOV, CC.INHERIT_ON_REVISE, CC.IS_OBSOLETE
+FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CHAR_MSTR CH ON CH.CHAR_ID = CC.CHAR_ID WHERE CC.CLASS_ID = {0} ORDER BY CH.CHAR_NAME
+--#2@CCustomProperties.6 PopulateCharMastersFilterProperties: the classes whose CLASS_ID is {0} {1} ("=" one class, ">" 0 every class), with the number of characteristics linked
+SELECT C.CLASS_ID, C.CLASS_NAME, C.INHERIT_ON_REVISE, (SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR CC WHERE CC.CLASS_ID = C.CLASS_ID AND CC.IS_OBSOLETE = 0) AS CHAR_COUNT
+FROM CUSTOM_CLASS_MSTR C WHERE C.CLASS_ID {0} {1}
+--#101@CCustomProperties.6 CustomCharClassLinkObsolete: {0} the set clause (IS_OBSOLETE) for every characteristic link of class {1}
+UPDATE CUSTOM_CLASS_CHAR_MSTR SET {0} WHERE CLASS_ID = {1}
+--#102@CCustomProperties.6 DeleteCustomCharClassLink: the link of class {0} and characteristic {1}
+DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0} AND CHAR_ID = {1}
+--#103@CCustomProperties.6 DeleteCustomClassChar: characteristic {1} taken off the object types that had it through class {0}
+DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = {1} AND (OBJECT_TYPE, OBJECT_ID) IN (SELECT OBJ_TYPE, OBJ_TYPE_ID FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0})
+--#105@CCustomProperties.6 GetCustomCharMstrProperties: the names of the characteristics {0} (a comma list of ids)
+SELECT CHAR_ID, CHAR_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID IN ({0})
+--#107@CCustomProperties.6 UpdateCustomCharClassLink: {0} the set clause for the link of class {1} and characteristic {2}
+UPDATE CUSTOM_CLASS_CHAR_MSTR SET {0} WHERE CLASS_ID = {1} AND CHAR_ID = {2}

@@ -1,0 +1,2 @@
+--#106 GetCustomClassCharLinkProperties: characteristic class {0}
+SELECT CLASS_ID, CLASS_NAME, INHERIT_ON_REVISE FROM CUSTOM_CLASS_MSTR WHERE CLASS_ID = {0}
