@@ -203,6 +203,54 @@ namespace PelvaNix.Tests
 
         #endregion
 
+        #region Job 15: mail mappings
+
+        private static DataSet MailMapping(int iTeam, int iResponse, string sSubject, params int[] aiFields)
+        {
+            DataSet oInput = new DataSet();
+            DataTable oMain = oInput.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "WF_TEAM_ID", "OBJECT_TYPE", "SUBJECT", "MESSAGE", "SUBJECT_BULK", "MESSAGE_BULK", "SOURCE_STAGE_ID", "DESTINATION_STAGE_ID", "RESPONSE", "CONTENT_TYPE", "WF_MAIL_TYPE" })
+            {
+                oMain.Columns.Add(sColumn);
+            }
+            oMain.Rows.Add("1", iTeam == 0 ? null : iTeam.ToString(), "663", sSubject, "Body", "", "", "1", "2", iResponse.ToString(), "0", "1");
+            DataTable oFields = oInput.Tables.Add("INPUT_PROPERTIES");
+            oFields.Columns.Add("PROCESS_ID");
+            oFields.Columns.Add("SL_NO");
+            oFields.Columns.Add("FIELD_ID");
+            for (int i = 0; i < aiFields.Length; i++)
+            {
+                oFields.Rows.Add("1", (i + 1).ToString(), aiFields[i].ToString());
+            }
+            return oInput;
+        }
+
+        /// <summary>Job 15: a team's stage-move mail is mapped once per keys (a second save changes it and its fields), another response gets its own mapping, and removal takes a mapping with its fields.</summary>
+        [Fact]
+        public void MailMappingsAreSavedOncePerStageMoveAndRemoved()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(50101), ref bIdle);
+            CUtility oUtility = new CUtility(ref oBaton);
+            int iTeam = 50101;
+            Assert.Equal(ReturnCode.Success, oUtility.AddMailMappingDetails(MailMapping(iTeam, 1, "First [LOGIN_NAME]", 66301)));
+            Assert.Equal(ReturnCode.Success, oUtility.AddMailMappingDetails(MailMapping(iTeam, 1, "Changed [LOGIN_NAME]", 66301, 66302)));
+            Assert.Equal(ReturnCode.Success, oUtility.AddMailMappingDetails(MailMapping(iTeam, 2, "Rejected", 66303)));
+            Assert.Equal("1 Changed [LOGIN_NAME] 2,2 Rejected 1", Scalar("SELECT STRING_AGG(M.RESPONSE || ' ' || M.SUBJECT || ' ' || (SELECT COUNT(*) FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS P WHERE P.WF_MAIL_MAPPING_ID = M.WF_MAIL_MAPPING_ID), ',' ORDER BY M.RESPONSE) FROM WF_TEAM_MAIL_MAPPING_DTLS M WHERE M.WF_TEAM_ID = {0}", iTeam.ToString()).ToString());
+
+            Assert.NotEqual(ReturnCode.Success, oUtility.AddMailMappingDetails(MailMapping(0, 1, "No team", 66301)));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("WF_TEAM_ID"));
+
+            DataSet oRemove = MailMapping(iTeam, 2, null);
+            oRemove.Tables.Remove("INPUT_PROPERTIES");
+            Assert.Equal(ReturnCode.Success, oUtility.RemoveMailMappingDetails(oRemove));
+            Assert.Equal("1", Scalar("SELECT STRING_AGG(CAST(RESPONSE AS varchar), ',') FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0}", iTeam.ToString()).ToString());
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS P JOIN WF_TEAM_MAIL_MAPPING_DTLS M ON M.WF_MAIL_MAPPING_ID = P.WF_MAIL_MAPPING_ID WHERE M.WF_TEAM_ID = {0}", iTeam.ToString())));
+        }
+
+        #endregion
+
         #region Job 15: mail templates
 
         private static ProcessResponse ManageMailTemplate(string sToken, MailTemplateHeader oHeader, CEnumerator.Operations eDetailOperation, params int[] aiProperties)

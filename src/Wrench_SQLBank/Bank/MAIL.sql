@@ -49,3 +49,11 @@ UPDATE MAIL_BOX SET {0} WHERE MAIL_ID IN ({1})
 SELECT MAIL_SERVER_TYPE, COALESCE(MAIL_FETCH_SERVER_NAME, MAIL_SERVER_NAME) AS MAIL_FETCH_SERVER_NAME, COALESCE(MAIL_FETCH_PORT, MAIL_PORT) AS MAIL_FETCH_PORT FROM CONFIG_MAIL LIMIT 1
 --#1@CMail.13 FetchMails (FETCH_MAIL_CLOUD_SETTINGS): the cloud sign-in of the system's mail server
 SELECT CLIENT_ID, TENANT_ID, CLIENT_SECRET, SCOPE, OAUTH_TOKEN_URL, FETCH_MAIL_AUTHENTICATION_TYPE FROM CONFIG_MAIL LIMIT 1
+--#3001@CUtility.22 the mail mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {7}: {5} the INSERT of its keys when there is none yet, then {6} the set clause (subject, message, mail type, editor)
+DO $$ BEGIN
+IF NOT EXISTS (SELECT 1 FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {7}) = {7}) THEN {5}; END IF;
+UPDATE WF_TEAM_MAIL_MAPPING_DTLS SET {6} WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {7}) = {7};
+END $$
+--#2007@CUtility.22 the mail fields of content type {5} placed in the mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {6} (the new ones follow)
+DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE isnull(CONTENT_TYPE, {5}) = {5} AND WF_MAIL_MAPPING_ID IN (SELECT WF_MAIL_MAPPING_ID FROM WF_TEAM_MAIL_MAPPING_DTLS
+WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {6}) = {6})
