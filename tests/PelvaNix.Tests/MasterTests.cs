@@ -344,6 +344,17 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new GateWay.CMaster().GetTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", iFirst)));
             Assert.Equal(sFirst, Field(oDetails.DataList["TEMPLATE_HEADER"].Single(), "TEMPLATE_NAME").ToString());
             Assert.Equal(new[] { "A1", "A2" }, oDetails.DataList["TEMPLATE_DETAILS"].Select(r => Field(r, "LOCATION").ToString()));
+
+            // Job 12, template-object links: the template is linked with the root genealogy node, read back by its links, and an unknown template is refused.
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CUtility oUtility = new CUtility(ref oBaton);
+            Assert.Equal(ReturnCode.Success, oUtility.ManageTemplateObjectLink(new Wrench_DataContract.Genealogy.TemplateObjectLink { PROCESS_ID = 1, TEMPLATE_ID = iFirst, OBJECT_TYPE = 10, OBJECT_ID = 1, OPERATION_ID = 0 }));
+            DataResponse oLinks = oUtility.GetTemplateObjectLinks(Request(sToken, ("TEMPLATE_ID", iFirst), ("OBJECT_TYPE", 10)));
+            Assert.Equal("1", Field(oLinks.DataList["TEMPLATE_OBJECT_LINKS"].Single(), "OBJECT_ID").ToString());
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageTemplateObjectLink(new Wrench_DataContract.Genealogy.TemplateObjectLink { PROCESS_ID = 1, TEMPLATE_ID = 987654, OBJECT_TYPE = 10, OBJECT_ID = 1, OPERATION_ID = 0 }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The template does not exist.");
         }
 
         #endregion
