@@ -3081,3 +3081,7 @@ CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_DTLS (WF_MAIL_MAPPING_ID integer
     WF_MAIL_TYPE integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS (WF_MAIL_MAPPING_ID integer NOT NULL, FIELD_ID integer NOT NULL, SL_NO integer, CONTENT_TYPE integer);
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID integer NOT NULL DEFAULT 0;
+-- Job 10: the workflow stages at which a characteristic of a class linked with an object is asked for
+-- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
+CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
+    WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);

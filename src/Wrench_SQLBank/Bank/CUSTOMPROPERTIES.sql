@@ -30,3 +30,10 @@ DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = {1} AND (OBJECT_TYPE, O
 SELECT CHAR_ID, CHAR_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID IN ({0})
 --#107@CCustomProperties.6 UpdateCustomCharClassLink: {0} the set clause for the link of class {1} and characteristic {2}
 UPDATE CUSTOM_CLASS_CHAR_MSTR SET {0} WHERE CLASS_ID = {1} AND CHAR_ID = {2}
+--#1@CCustomProperties.14 CHECK_FOR_DUP_OBJECT_TYPE_LINK: the classes among {0} (a comma list of ids) linked with object {1} of type {2} already
+SELECT CLASS_ID FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID IN ({0}) AND OBJ_TYPE_ID = {1} AND OBJ_TYPE = {2}
+--#2@CCustomProperties.14 CHECK_FOR_DUP_ADD_OBJECT_TYPE_LINK: the characteristics of the classes {0} that object {1} of type {2} has already through another class linked with it
+SELECT DISTINCT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CLASS_CHAR_MSTR CO ON CO.CHAR_ID = CC.CHAR_ID AND CO.IS_OBSOLETE = 0 AND CO.CLASS_ID NOT IN ({0})
+JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CO.CLASS_ID AND L.OBJ_TYPE_ID = {1} AND L.OBJ_TYPE = {2} WHERE CC.CLASS_ID IN ({0}) AND CC.IS_OBSOLETE = 0
+--#3@CCustomProperties.14 CHK_WF_TEAM_STAGE_VALID: stage {1} of workflow team {0}
+SELECT WF_TEAM_ID, STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
