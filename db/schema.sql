@@ -3117,3 +3117,15 @@ ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ONLY_CREATOR_CAN_MODIFY_ATTACHMENT integer NOT NULL DEFAULT 0;
 -- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.30).
 CREATE TABLE IF NOT EXISTS DP_LEVEL_STAGE_RES_DOC_TYPES (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL);
+-- Job 15: the mails of a workflow team's stage moves (CUtility.AddMailMappingDetails / RemoveMailMappingDetails): one
+-- mapping per team, object type, source and destination stage, response and mail type, with the mail fields
+-- (MAIL_MAP_FIELDS) placed in it per content type; ids from NEXT_WF_MAIL_MAPPING_ID of SYS_COUNTERS.
+CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_DTLS (WF_MAIL_MAPPING_ID integer PRIMARY KEY, WF_TEAM_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL,
+    SOURCE_STAGE_ID integer, DESTINATION_STAGE_ID integer, RESPONSE integer, SUBJECT text, MESSAGE text, SUBJECT_BULK text, MESSAGE_BULK text,
+    WF_MAIL_TYPE integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS (WF_MAIL_MAPPING_ID integer NOT NULL, FIELD_ID integer NOT NULL, SL_NO integer, CONTENT_TYPE integer);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID integer NOT NULL DEFAULT 0;
+-- Job 10: the workflow stages at which a characteristic of a class linked with an object is asked for
+-- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
+CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
+    WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);
