@@ -608,7 +608,7 @@ namespace Wrench_Shared
             ReturnError = Failure,
             RETURN_FAIL = Failure,
             RETURN_NONE = Success,
-            ReturnOk = Failure,
+            ReturnOk = Success,
             RETURN_SUCCESS = Success,
             RETURN_WARNING = Warning,
             RetVal_Failure = Failure,

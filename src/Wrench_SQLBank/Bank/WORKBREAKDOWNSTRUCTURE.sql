@@ -46,3 +46,19 @@ FROM WBS_DETAILS WHERE WBS_ID = {0} GROUP BY PARENT_ID) C WHERE P.WBS_ID = {0} A
 --#7 GetWIPObjects: the objects linked to task {0} (OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS are kept; STATUS 1, unreleased, for a linked document still in work)
 SELECT * FROM (SELECT O.OBJECT_ID, O.OBJECT_TYPE, NULL::integer AS WF_TEAM_ID, CASE WHEN O.OBJECT_TYPE = 0 AND D.DOC_STATUS = 0 THEN 1 ELSE 0 END AS STATUS
 FROM WBS_OBJECTS O LEFT JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID AND O.OBJECT_TYPE = 0 WHERE O.TASK_ID = {0}) T
+--#1034 ManageConstraints, set: the forecast start of task {1} becomes its start constraint, set by {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_START = coalesce(FORECAST_START_DATE, PLAN_START_DATE), CONSTRAINT_CREATED_BY = '{0}' WHERE TASK_ID = {1}
+--#1035 ManageConstraints, set: the forecast finish of task {1} becomes its finish constraint, set by {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_FINISH = coalesce(FORECAST_FINISH_DATE, PLAN_FINISH_DATE), CONSTRAINT_CREATED_BY = '{0}' WHERE TASK_ID = {1}
+--#1036 ManageConstraints, remove: the constraints of task {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_START = NULL, CONSTRAINT_FINISH = NULL, CONSTRAINT_CREATED_BY = NULL WHERE TASK_ID = {0}
+--#1037 ManageConstraints, resolve: the forecast dates of task {1} take its constraint dates, by {0}
+UPDATE WBS_DETAILS SET FORECAST_START_DATE = coalesce(CONSTRAINT_START, FORECAST_START_DATE), FORECAST_FINISH_DATE = coalesce(CONSTRAINT_FINISH, FORECAST_FINISH_DATE), LAST_EDITED_BY = '{0}' WHERE TASK_ID = {1}
+--#1040 ManageConstraints, set: the forecast start of each task of WBS {1} becomes its start constraint, set by {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_START = coalesce(FORECAST_START_DATE, PLAN_START_DATE), CONSTRAINT_CREATED_BY = '{0}' WHERE WBS_ID = {1}
+--#1041 ManageConstraints, set: the forecast finish of each task of WBS {1} becomes its finish constraint, set by {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_FINISH = coalesce(FORECAST_FINISH_DATE, PLAN_FINISH_DATE), CONSTRAINT_CREATED_BY = '{0}' WHERE WBS_ID = {1}
+--#1042 ManageConstraints, remove: the constraints of the tasks of WBS {0}
+UPDATE WBS_DETAILS SET CONSTRAINT_START = NULL, CONSTRAINT_FINISH = NULL, CONSTRAINT_CREATED_BY = NULL WHERE WBS_ID = {0}
+--#1043 ManageConstraints, resolve: the forecast dates of the tasks of WBS {1} take their constraint dates, by {0}
+UPDATE WBS_DETAILS SET FORECAST_START_DATE = coalesce(CONSTRAINT_START, FORECAST_START_DATE), FORECAST_FINISH_DATE = coalesce(CONSTRAINT_FINISH, FORECAST_FINISH_DATE), LAST_EDITED_BY = '{0}' WHERE WBS_ID = {1}
