@@ -13,7 +13,7 @@ using WBSOperations = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Operation
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Jobs 22 to 24, planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, and its tasks.
+    /// Jobs 22 to 26, planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, its tasks, and their schedule.
     /// The project row and its manager's team row are put in place directly, as CreateProject writes them (CreateProject stops at its security check, see ProjectTests).
     /// </summary>
     public class PlanningTests
@@ -370,6 +370,137 @@ namespace PelvaNix.Tests
             ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
             iTaskId = oInput.Tables["INPUT_MAIN"].Columns.Contains("TASK_ID") ? Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]) : 0;
             return eCreate;
+        }
+
+        /// <summary>A task created by ManageTask with its plan dates and duration, after the predecessor iPreTaskId when it is positive (INPUT_TASK_LINKED_WBS_CREATE, finish to start).</summary>
+        internal static int CreateScheduledTask(CWorkBreakdownStructure oWBS, CBaton oBaton, int iWBSId, string sName, int iGenoKey, int iPreTaskId)
+        {
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["WBS_ID"] = iWBSId;
+            oRow["TASK_NAME"] = sName;
+            oRow["TASK_REVNO"] = 0;
+            oRow["GENO_KEY"] = iGenoKey;
+            oRow["IS_DOCUMENTTASK"] = 0;
+            oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
+            oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
+            oRow["BUDGETED_DURATION"] = 5;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            if (iPreTaskId > 0)
+            {
+                oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iPreTaskId, 1, "0d");
+            }
+            Succeeded(oWBS.ManageTask(ref oInput, TaskOperations.Create), oBaton);
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]);
+        }
+
+        /// <summary>
+        /// Job 26: two tasks, the second linked after the first, are scheduled. ManageAutoSchedule moves the second to start on
+        /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
+        /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
+        /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
+        /// neither date chosen and a task id of 0 are refused.
+        /// </summary>
+        [Fact]
+        public void LinkedTasksAreScheduledAndConstrained()
+        {
+            CBaton oBaton = SignedInAs(44100, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 44101, 44100, "SCH");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iDig = CreateScheduledTask(oWBS, oBaton, iWBSId, "Dig", 44110, 0);
+            int iPour = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 44110, iDig);
+
+            DataSet oSchedule = null;
+            Succeeded(oWBS.ManageAutoSchedule(iPour, 0, "2026-03-09", "", ref oSchedule), oBaton);
+            Assert.Equal(new[] { iDig + " " + iDig + "  ", iPour + " " + iDig + " 5 2026-03-09 2026-03-14" }, oSchedule.Tables[0].Rows.Cast<DataRow>().Select(r =>
+                r["TASK_ID"] + " " + r["PRE_TASK_ID"] + " " + r["NEW_BUDGETED_DURATION"] + " " + (r["NEW_PLAN_START_DATE"] is DateTime dStart ? dStart.ToString("yyyy-MM-dd") : "") + (r["NEW_PLAN_FINISH_DATE"] is DateTime dFinish ? " " + dFinish.ToString("yyyy-MM-dd") : "")));
+
+            Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
+
+            DataSet oConstraint = oWBS.GetSchemaManageConstraints();
+            oConstraint.Tables["INPUT_MAIN"].Rows.Add(1, iWBSId, iDig, 0, 1, 0);
+            Succeeded(oWBS.ManageConstraints(oConstraint), oBaton);
+            oConstraint.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = 0;
+            oConstraint.Tables["INPUT_MAIN"].Rows[0]["IS_FORECAST_START_CONSTRAINT"] = 0;
+            oConstraint.Tables["INPUT_MAIN"].Rows[0]["IS_FORECAST_FINISH_CONSTRAINT"] = 1;
+            Succeeded(oWBS.ManageConstraints(oConstraint), oBaton);
+            oConstraint.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = iPour;
+            oConstraint.Tables["INPUT_MAIN"].Rows[0]["IS_FORECAST_FINISH_CONSTRAINT"] = 0;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageConstraints(oConstraint));
+            Assert.Contains("A constraint to set needs the forecast start or the forecast finish chosen.", oBaton.Messages.Select(m => m.ToString()));
+
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "AUTO_SCHEDULE_ENABLED", "CONSTRAINT_START", "CONSTRAINT_FINISH" }, false, ref oTasks), oBaton);
+            Assert.Equal(new[] { "Dig 0 2026-03-02 2026-03-06", "Pour 1  2026-03-06" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r =>
+                r["TASK_NAME"] + " " + r["AUTO_SCHEDULE_ENABLED"] + " " + (r["CONSTRAINT_START"] is DateTime dStart ? dStart.ToString("yyyy-MM-dd") : "") + " " + (r["CONSTRAINT_FINISH"] is DateTime dFinish ? dFinish.ToString("yyyy-MM-dd") : "")));
+
+            DataRequest oRequest = new DataRequest();
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "WBS_ID", PROPERTY_VALUE = (long)iWBSId });
+            DataResponse oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
+            Assert.Equal(new[] { "Dig ", "Pour " + iDig + "1" }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+        }
+
+        /// <summary>
+        /// The date rules of job 26. CalculateScheduleDate counts a duration in days from a start or back from a finish, and takes
+        /// the days between two given dates as the duration. CUtility.BetaDistribution spreads 100 over March to May (alpha = beta = 2,
+        /// month ends, incremental): the cumulative share at day x of 91 is 3t² - 2t³ with t = x / 91, so 25.44 by 31 March,
+        /// 73.09 by 30 April and the rest by 31 May; an alpha under 1 and a distribution that starts and ends on one day are refused.
+        /// PrevalidateScheduleDates flags an actual finish on a task that is not completed.
+        /// </summary>
+        [Fact]
+        public void ScheduleDatesAndBetaSpreadFollowTheirRules()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(44200);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            DataSet oTasks = new DataSet();
+            DataTable oTable = oTasks.Tables.Add();
+            oTable.Columns.Add("TASK_ID", typeof(int));
+            oTable.Columns.Add("BUDGETED_DURATION", typeof(int));
+            oTable.Columns.Add("PLAN_START_DATE", typeof(DateTime));
+            foreach (string sColumn in new[] { "NEW_PLAN_START_DATE", "NEW_PLAN_FINISH_DATE" })
+            {
+                oTable.Columns.Add(sColumn, typeof(DateTime));
+            }
+            oTable.Columns.Add("NEW_BUDGETED_DURATION", typeof(int));
+            oTable.Rows.Add(1, 4, new DateTime(2026, 3, 2));
+            Succeeded(oWBS.CalculateScheduleDate(1, 0, "", "2026-03-20", ref oTasks, true), oBaton);
+            Assert.Equal("2026-03-16 2026-03-20 4", Convert.ToDateTime(oTable.Rows[0]["NEW_PLAN_START_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(oTable.Rows[0]["NEW_PLAN_FINISH_DATE"]).ToString("yyyy-MM-dd") + " " + oTable.Rows[0]["NEW_BUDGETED_DURATION"]);
+            Succeeded(oWBS.CalculateScheduleDate(1, 3, "", "", ref oTasks, true), oBaton);
+            Assert.Equal("2026-03-05 3", Convert.ToDateTime(oTable.Rows[0]["NEW_PLAN_FINISH_DATE"]).ToString("yyyy-MM-dd") + " " + oTable.Rows[0]["NEW_BUDGETED_DURATION"]);
+            Succeeded(oWBS.CalculateScheduleDate(1, 3, "2026-04-01", "2026-04-11", ref oTasks, true), oBaton);
+            Assert.Equal(10, Convert.ToInt32(oTable.Rows[0]["NEW_BUDGETED_DURATION"]));
+
+            CUtility oUtility = new CUtility(ref oBaton);
+            DataTable oSpread = null;
+            Succeeded(oUtility.BetaDistribution(2, 2, new DateTime(2026, 3, 1), new DateTime(2026, 5, 31), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
+                CEnumerator.Task.BetaDistributionCriteria.MONTH_END, -1, new DateTime(2026, 3, 1), 100m, 0m, ref oSpread), oBaton);
+            Assert.Equal(new[] { "1 2026-03-31 25.44", "2 2026-04-30 47.65", "3 2026-05-31 26.91" }, oSpread.Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
+            Assert.NotEqual(ReturnCode.Success, oUtility.BetaDistribution(0.5, 2, new DateTime(2026, 3, 1), new DateTime(2026, 5, 31), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
+                CEnumerator.Task.BetaDistributionCriteria.MONTH_END, -1, new DateTime(2026, 3, 1), 100m, 0m, ref oSpread));
+            Assert.NotEqual(ReturnCode.Success, oUtility.BetaDistribution(2, 2, new DateTime(2026, 3, 1, 8, 0, 0), new DateTime(2026, 3, 1, 17, 0, 0), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
+                CEnumerator.Task.BetaDistributionCriteria.MONTH_END, -1, new DateTime(2026, 3, 1), 100m, 0m, ref oSpread));
+            Assert.Equal(new[] { "The input is missing or invalid.", "The distribution needs a finish date later than its start date." }, oBaton.Messages.Select(m => m.ToString()).Skip(oBaton.Messages.Count - 2));
+
+            CBaton oPlanner = SignedInAs(44201, out string sUser);
+            int iWBSId = WBSForTasks(oPlanner, sUser, 44202, 44201, "PRV");
+            CWorkBreakdownStructure oPlan = new CWorkBreakdownStructure(ref oPlanner);
+            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Cure", 44211, 0);
+            DataSet oCheck = new DataSet();
+            DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "PARENT_ID", "VALIDATE_IF_CHANGED" })
+            {
+                oMain.Columns.Add(sColumn, typeof(int));
+            }
+            foreach (string sColumn in new[] { "PLAN_START_DATE", "PLAN_FINISH_DATE", "FORECAST_START_DATE", "FORECAST_FINISH_DATE", "ACT_START_DATE", "ACT_FINISH_DATE" })
+            {
+                oMain.Columns.Add(sColumn, typeof(DateTime));
+            }
+            oMain.Rows.Add(1, iTaskId, DBNull.Value, 0, new DateTime(2026, 3, 2), new DateTime(2026, 3, 6), DBNull.Value, DBNull.Value, DBNull.Value, new DateTime(2026, 3, 6));
+            DataRow oViolations = oPlan.PrevalidateScheduleDates(oCheck).Tables["TASK_DETAILS"].Rows[0];
+            Assert.Equal("0 0 1", oViolations["PLAN_START_VIOLATED"] + " " + oViolations["ACT_FINISH_VIOLATED"] + " " + oViolations["TASK_STATUS_VIOLATED"]);
         }
 
         [Fact]

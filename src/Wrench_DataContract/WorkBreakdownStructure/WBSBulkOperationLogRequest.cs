@@ -18,11 +18,11 @@ namespace Wrench_DataContract.WorkBreakdownStructure
         [DataMember]
         public string OperationMessage { get; set; }
         [DataMember]
-        public string ProcessedCount { get; set; }
+        public int ProcessedCount { get; set; }
         [DataMember]
         public int Status { get; set; }
         [DataMember]
-        public string TotalCount { get; set; }
+        public int TotalCount { get; set; }
         [DataMember]
         public int WBSId { get; set; }
     }
