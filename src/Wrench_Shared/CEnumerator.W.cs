@@ -715,7 +715,8 @@ namespace Wrench_Shared
                 Edit = EDIT,
                 ManageSecurity = 16,
                 ManageTemplate = 17,
-                ModifyWBS = 18,
+                // Updating the critical path (ValidateUpdateCriticalPath) changes the WBS's dates: its edit right.
+                ModifyWBS = EDIT,
                 NOMINAL = 19,
                 REMOVE_TASK_FROM_WBS = 20,
                 Revise = 21,

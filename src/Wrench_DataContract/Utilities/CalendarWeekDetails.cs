@@ -14,10 +14,10 @@ namespace Wrench_DataContract.Utilities
         [DataMember]
         public int CalendarId { get; set; }
         [DataMember]
-        public List<DateTime> Holidays { get; set; }
+        public List<DateTime> Holidays { get; set; } = new List<DateTime>();
         [DataMember]
         public decimal HoursPerDay { get; set; }
         [DataMember]
-        public List<Wrench_DataContract.Database.Outputs.CalendarWorkingDay> WorkingDays { get; set; }
+        public List<Wrench_DataContract.Database.Outputs.CalendarWorkingDay> WorkingDays { get; set; } = new List<Wrench_DataContract.Database.Outputs.CalendarWorkingDay>();
     }
 }
