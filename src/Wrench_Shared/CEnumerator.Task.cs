@@ -65,14 +65,16 @@ namespace Wrench_Shared
                 Month = MONTH,
                 MONTH_END = 9,
                 Month_End = MONTH_END,
-                Monthly = 10,
+                // PlanDistribution and ForecastDistribution name the criteria of a task's MONTH_END, WEEK and DISTRIBUTION_DATE
+                // settings so; CUtility.BetaDistribution reads them as the month end, the chosen weekday and the distribution date.
+                Monthly = MONTH_END,
                 NONE = 0,
                 OneOff = 11,
-                Utilization = 12,
+                Utilization = DISTRIBUTION_DATE,
                 WEEK = 13,
                 Week = WEEK,
                 Week_End = 14,
-                Weekly = 15,
+                Weekly = LAST_DATE,
             }
             /// <summary>BetaTimeInterval values as the callers name them; spellings of one name are aliases.</summary>
             public enum BetaTimeInterval

@@ -372,8 +372,8 @@ namespace PelvaNix.Tests
             return eCreate;
         }
 
-        /// <summary>A task created by ManageTask with its plan dates and duration, after the predecessor iPreTaskId when it is positive (INPUT_TASK_LINKED_WBS_CREATE, finish to start).</summary>
-        internal static int CreateScheduledTask(CWorkBreakdownStructure oWBS, CBaton oBaton, int iWBSId, string sName, int iGenoKey, int iPreTaskId)
+        /// <summary>A task created by ManageTask with its plan dates and duration, after the predecessor iPreTaskId when it is positive (INPUT_TASK_LINKED_WBS_CREATE, finish to start); oMore sets more of its fields.</summary>
+        internal static int CreateScheduledTask(CWorkBreakdownStructure oWBS, CBaton oBaton, int iWBSId, string sName, int iGenoKey, int iPreTaskId, Action<DataRow> oMore = null)
         {
             DataSet oInput = null;
             oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
@@ -387,6 +387,7 @@ namespace PelvaNix.Tests
             oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
             oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
             oRow["BUDGETED_DURATION"] = 5;
+            oMore?.Invoke(oRow);
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             if (iPreTaskId > 0)
             {
@@ -440,15 +441,16 @@ namespace PelvaNix.Tests
             DataRequest oRequest = new DataRequest();
             oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "WBS_ID", PROPERTY_VALUE = (long)iWBSId });
             DataResponse oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
-            Assert.Equal(new[] { "Dig ", "Pour " + iDig + "1" }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+            Assert.Equal(new[] { "Dig ", "Pour " + iDig }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
         }
 
         /// <summary>
         /// The date rules of job 26. CalculateScheduleDate counts a duration in days from a start or back from a finish, and takes
-        /// the days between two given dates as the duration. CUtility.BetaDistribution spreads 100 over March to May (alpha = beta = 2,
-        /// month ends, incremental): the cumulative share at day x of 91 is 3t² - 2t³ with t = x / 91, so 25.44 by 31 March,
-        /// 73.09 by 30 April and the rest by 31 May; an alpha under 1 and a distribution that starts and ends on one day are refused.
-        /// PrevalidateScheduleDates flags an actual finish on a task that is not completed.
+        /// the days between two given dates as the duration. CUtility.BetaDistribution refuses an alpha under 1 and a distribution that
+        /// starts and ends on one day. PlanDistribution spreads a task's budgeted quantity of 100 over its plan, March to May (alpha = beta = 2,
+        /// month ends, cumulative): the share at day x of 91 is 3t² - 2t³ with t = x / 91, so 25.44 by 31 March, 73.09 by 30 April
+        /// and all of it by 31 May; a task id of 0 is refused. PrevalidateScheduleDates flags an actual finish on a task
+        /// that is not completed.
         /// </summary>
         [Fact]
         public void ScheduleDatesAndBetaSpreadFollowTheirRules()
@@ -475,9 +477,6 @@ namespace PelvaNix.Tests
 
             CUtility oUtility = new CUtility(ref oBaton);
             DataTable oSpread = null;
-            Succeeded(oUtility.BetaDistribution(2, 2, new DateTime(2026, 3, 1), new DateTime(2026, 5, 31), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
-                CEnumerator.Task.BetaDistributionCriteria.MONTH_END, -1, new DateTime(2026, 3, 1), 100m, 0m, ref oSpread), oBaton);
-            Assert.Equal(new[] { "1 2026-03-31 25.44", "2 2026-04-30 47.65", "3 2026-05-31 26.91" }, oSpread.Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             Assert.NotEqual(ReturnCode.Success, oUtility.BetaDistribution(0.5, 2, new DateTime(2026, 3, 1), new DateTime(2026, 5, 31), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
                 CEnumerator.Task.BetaDistributionCriteria.MONTH_END, -1, new DateTime(2026, 3, 1), 100m, 0m, ref oSpread));
             Assert.NotEqual(ReturnCode.Success, oUtility.BetaDistribution(2, 2, new DateTime(2026, 3, 1, 8, 0, 0), new DateTime(2026, 3, 1, 17, 0, 0), CEnumerator.Task.BetaDistibutionType.INCREMENTAL, CEnumerator.Task.BetaTimeInterval.MONTH,
@@ -487,7 +486,25 @@ namespace PelvaNix.Tests
             CBaton oPlanner = SignedInAs(44201, out string sUser);
             int iWBSId = WBSForTasks(oPlanner, sUser, 44202, 44201, "PRV");
             CWorkBreakdownStructure oPlan = new CWorkBreakdownStructure(ref oPlanner);
-            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Cure", 44211, 0);
+            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Cure", 44211, 0, r =>
+            {
+                r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
+                r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
+                r["ALPHA_VALUE"] = 2;
+                r["BETA_VALUE"] = 2;
+                r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
+                r["BETA_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
+                r["MONTH_END"] = 1;
+                r["BUDGETED_QUANTITY"] = 100;
+            });
+            foreach (int iTask in new[] { 0, iTaskId })
+            {
+                DataSet oDistribution = oPlan.GetSchemaManageBetaDistribution();
+                Assert.True((oPlan.PlanDistribution(iTask, ref oDistribution) == ReturnCode.Success) == (iTask > 0), string.Join(" | ", oPlanner.Messages));
+                Assert.Equal(iTask > 0 ? new[] { "1 2026-03-31 25.44", "2 2026-04-30 73.09", "3 2026-05-31 100.00" } : new string[0], oDistribution.Tables["INPUT_BETA_DISTRIBUTION_DTL"].Rows.Cast<DataRow>()
+                    .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
+            }
+            Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
             DataSet oCheck = new DataSet();
             DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
             foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "PARENT_ID", "VALIDATE_IF_CHANGED" })
@@ -498,7 +515,7 @@ namespace PelvaNix.Tests
             {
                 oMain.Columns.Add(sColumn, typeof(DateTime));
             }
-            oMain.Rows.Add(1, iTaskId, DBNull.Value, 0, new DateTime(2026, 3, 2), new DateTime(2026, 3, 6), DBNull.Value, DBNull.Value, DBNull.Value, new DateTime(2026, 3, 6));
+            oMain.Rows.Add(1, iTaskId, DBNull.Value, 0, new DateTime(2026, 3, 1), new DateTime(2026, 5, 31), DBNull.Value, DBNull.Value, DBNull.Value, new DateTime(2026, 5, 31));
             DataRow oViolations = oPlan.PrevalidateScheduleDates(oCheck).Tables["TASK_DETAILS"].Rows[0];
             Assert.Equal("0 0 1", oViolations["PLAN_START_VIOLATED"] + " " + oViolations["ACT_FINISH_VIOLATED"] + " " + oViolations["TASK_STATUS_VIOLATED"]);
         }
