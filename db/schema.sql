@@ -3076,3 +3076,5 @@ ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS IS_LOCKED integer, ADD COLUMN I
 -- Task links (predecessors) written by ManageTask's task linking and read by the schedule (job 26)
 CREATE TABLE IF NOT EXISTS TASK_LINKED_WBS_DTL (TASK_ID integer NOT NULL, PRE_TASK_ID integer NOT NULL, TYPE varchar(20), LAG varchar(50), ELAG varchar(50),
     TASK_REVNO integer, CREATED_BY varchar(200), CREATED_ON timestamp);
+-- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish, job 26)
+ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS ACTUAL_VALUE numeric(18,4);

@@ -449,7 +449,7 @@ namespace PelvaNix.Tests
         /// the days between two given dates as the duration. CUtility.BetaDistribution refuses an alpha under 1 and a distribution that
         /// starts and ends on one day. PlanDistribution spreads a task's budgeted quantity of 100 over its plan, March to May (alpha = beta = 2,
         /// month ends, cumulative): the share at day x of 91 is 3t² - 2t³ with t = x / 91, so 25.44 by 31 March, 73.09 by 30 April
-        /// and all of it by 31 May; a task id of 0 is refused. PrevalidateScheduleDates flags an actual finish on a task
+        /// and all of it by 31 May; a task id of 0 is refused. ForecastDistribution refuses a task with no task rules to spread over. PrevalidateScheduleDates flags an actual finish on a task
         /// that is not completed.
         /// </summary>
         [Fact]
@@ -490,6 +490,8 @@ namespace PelvaNix.Tests
             {
                 r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
                 r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
+                r["FORECAST_START_DATE"] = new DateTime(2026, 4, 1);
+                r["FORECAST_FINISH_DATE"] = new DateTime(2026, 6, 30);
                 r["ALPHA_VALUE"] = 2;
                 r["BETA_VALUE"] = 2;
                 r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
@@ -505,6 +507,9 @@ namespace PelvaNix.Tests
                     .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             }
             Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
+            DataSet oForecast = oPlan.GetSchemaManageBetaDistribution();
+            Assert.NotEqual(ReturnCode.Success, oPlan.ForecastDistribution(iTaskId, ref oForecast));
+            Assert.Equal("The task has no task rules to spread its forecast over.", oPlanner.Messages[oPlanner.Messages.Count - 1].ToString());
             DataSet oCheck = new DataSet();
             DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
             foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "PARENT_ID", "VALIDATE_IF_CHANGED" })

@@ -1,4 +1,10 @@
---#4 a task with its distribution settings (alpha, beta, type, interval, month end, weekday, distribution date), quantity, progress type and dates ({0} TASK_ID)
+--#4 a task with its distribution settings (alpha, beta, type, interval, month end, weekday, distribution date), quantities, progress type and dates ({0} TASK_ID)
 SELECT TASK_ID, TASK_NAME, WBS_ID, ALPHA_VALUE, BETA_VALUE, BETA_DISTRIBUTION_TYPE, BETA_INTERVAL, BUDGETED_QUANTITY, PROGRESS_VALUE_TYPE, MONTH_END, WEEK, DISTRIBUTION_DATE,
-    PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACT_START_DATE, ACT_FINISH_DATE, FORECAST_DISTRIBUTE_FROM, PERCENT_COMPLETED, STATUS
+    PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACT_START_DATE, ACT_FINISH_DATE, FORECAST_DISTRIBUTE_FROM, FORECAST_QUANTITY, PERCENT_COMPLETED, STATUS
 FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#310 the task rules of task {0} with their plan, forecast and actual finish and the actual value reached (RULE_DETAILS of ForecastDistribution)
+SELECT WBS_TASK_RULE_ID, RULE_ID, SL_NO, RULE_DESCRIPTION, PLAN_FINISH_DATE, FORECAST_FINISH_DATE, ACT_FINISH_DATE, ACTUAL_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0} ORDER BY SL_NO
+--#311 the task rules of task {0} that are achieved (an actual finish is recorded)
+SELECT WBS_TASK_RULE_ID, RULE_ID, SL_NO, ACT_FINISH_DATE, ACTUAL_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE IS NOT NULL ORDER BY SL_NO
+--#388 the actual values the achieved task rules of task {0} had before their last update, with their actual finish
+SELECT WBS_TASK_RULE_ID, RULE_ID, ACT_FINISH_DATE, PREVIOUS_ACTUAL_VALUE AS ACTUAL_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE IS NOT NULL AND PREVIOUS_ACTUAL_VALUE IS NOT NULL
