@@ -291,7 +291,8 @@ namespace Wrench_Shared
                 ManageNotification = 43,
                 Manager_View = 44,
                 MANAGE_TASK_SECURITY = 45,
-                Modify = 46,
+                // Updating a task (ValidateUpdateTask, for a user who is not the active user of its workflow) is an edit of it.
+                Modify = EDIT,
                 None = 0,
                 ReassignResources = 47,
                 Redirect = 48,

@@ -499,6 +499,9 @@ namespace PelvaNix.Tests
                 r["MONTH_END"] = 1;
                 r["BUDGETED_QUANTITY"] = 100;
             });
+            DataSet oForecast = oPlan.GetSchemaManageBetaDistribution();
+            Assert.NotEqual(ReturnCode.Success, oPlan.ForecastDistribution(iTaskId, ref oForecast));
+            Assert.Equal("The task has no task rules to spread its forecast over.", oPlanner.Messages[oPlanner.Messages.Count - 1].ToString());
             foreach (int iTask in new[] { 0, iTaskId })
             {
                 DataSet oDistribution = oPlan.GetSchemaManageBetaDistribution();
@@ -507,9 +510,7 @@ namespace PelvaNix.Tests
                     .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             }
             Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
-            DataSet oForecast = oPlan.GetSchemaManageBetaDistribution();
-            Assert.NotEqual(ReturnCode.Success, oPlan.ForecastDistribution(iTaskId, ref oForecast));
-            Assert.Equal("The task has no task rules to spread its forecast over.", oPlanner.Messages[oPlanner.Messages.Count - 1].ToString());
+
             DataSet oCheck = new DataSet();
             DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
             foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "PARENT_ID", "VALIDATE_IF_CHANGED" })
