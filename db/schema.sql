@@ -3129,3 +3129,8 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID intege
 -- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
     WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);
+-- Task links (predecessors) written by ManageTask's task linking and read by the schedule (job 26)
+CREATE TABLE IF NOT EXISTS TASK_LINKED_WBS_DTL (TASK_ID integer NOT NULL, PRE_TASK_ID integer NOT NULL, TYPE varchar(20), LAG varchar(50), ELAG varchar(50),
+    TASK_REVNO integer, CREATED_BY varchar(200), CREATED_ON timestamp);
+-- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish, job 26)
+ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS ACTUAL_VALUE numeric(18,4);
