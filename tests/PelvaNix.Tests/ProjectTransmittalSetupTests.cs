@@ -94,5 +94,91 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
             Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));
         }
+
+        /// <summary>
+        /// Job 20: two project resources put on a transmittal type's distribution (AddOrderTransTypeDistributionList, on the shape of
+        /// GetSchemaManageTransTypeDistributionList) are read back by GetProjectDetails (TRANS_TYPE_DIST_USER_DTL); a user put on it
+        /// twice is refused; one is taken off again through ManageOrderTransTypeDistributionList and the other through
+        /// RemoveOrderTransTypeDistributionList. Two users put on the project's internal tender distribution list
+        /// (ManageTenderInternalDistributionList) are read back (TENDER_INT_DIST_LIST) and one given twice is refused.
+        /// </summary>
+        [Fact]
+        public void TransmittalTypeAndTenderDistributionListsOfAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(51000);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(51000, oBaton), TestSession.Unique("P20"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            string sType = TestSession.Unique("D");
+            TestSession.Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sType);
+            string sList = TestSession.Scalar("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES ((SELECT coalesce(max(DIST_LIST_ID), 0) + 1 FROM DISTRIBUTION_LIST_MSTR), {0}) RETURNING DIST_LIST_ID", sType).ToString();
+            string[] asUsers = { TestSession.Unique("U20"), TestSession.Unique("U20") };
+            List<string> oUserIds = asUsers.Select(s => TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", s).ToString()).ToList();
+            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sUser in asUsers)
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["LOGIN_NAME"] = sUser;
+                oRow["EDIT_WBS"] = 0;
+                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
+            }
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet Distribution(string sTable, params string[] asLogins)
+            {
+                DataSet oInput = oProjects.GetSchemaManageTransTypeDistributionList();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                int iSerial = 1;
+                foreach (string sLogin in asLogins)
+                {
+                    DataRow oRow = oInput.Tables[sTable].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["TRANS_TYPE_CODE"] = sType;
+                    oRow["LOGIN_NAME"] = sLogin;
+                    oRow["DIST_LIST_ID"] = int.Parse(sList);
+                    if (oInput.Tables[sTable].Columns.Contains("USER_TYPE"))
+                    {
+                        oRow["USER_TYPE"] = 1;
+                        oRow["USER_SL_NO"] = iSerial++;
+                        oRow["NO_OF_COPIES"] = 1;
+                    }
+                    oInput.Tables[sTable].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            string Distributed()
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TransTypeDistUser }));
+                return string.Join("|", oDetails.Tables["TRANS_TYPE_DIST_USER_DTL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["LOGIN_NAME"]));
+            }
+
+            Assert.True(oProjects.AddOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0], asUsers[1])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(sType + " " + asUsers[0] + "|" + sType + " " + asUsers[1], Distributed());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.AddOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])));
+            Assert.Contains("A user is already on this distribution of the transmittal type.", oBaton.Messages.Select(m => m.ToString()));
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageOrderTransTypeDistributionList(Distribution("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(sType + " " + asUsers[1], Distributed());
+            Assert.True(oProjects.RemoveOrderTransTypeDistributionList(Distribution("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[1])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("", Distributed());
+
+            DataSet Tender(params string[] asIds)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageTenderInternalDistributionList(), iOrderId);
+                foreach (string sId in asIds)
+                {
+                    oInput.Tables["ADD_TENDER_INT_DIST_LIST"].Rows.Add(1, int.Parse(sId));
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageTenderInternalDistributionList(Tender(oUserIds[0], oUserIds[1])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oTender = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oTender, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TenderIntDistList }));
+            Assert.Equal(asUsers[0] + "|" + asUsers[1], string.Join("|", oTender.Tables["TENDER_INT_DIST_LIST"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTenderInternalDistributionList(Tender(oUserIds[1])));
+            Assert.Contains("A user is already on the project's internal tender distribution list.", oBaton.Messages.Select(m => m.ToString()));
+        }
     }
 }

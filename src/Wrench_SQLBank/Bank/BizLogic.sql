@@ -398,8 +398,8 @@ SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#222@CProjects.42 ORDER_RESOURCES_EXT of GetProjectDetails: the external contacts of a project ({0} ORDER_ID)
 SELECT R.*, E.EMAIL_NAME, E.EMAIL_ADDRESS, E.DESIGNATION, E.COMPANY, E.PHONE FROM ORDER_RESOURCES_EXT R JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = R.EMAIL_ADDRESS_ID WHERE R.ORDER_ID = {0} ORDER BY R.EMAIL_ADDRESS_ID
---#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to ({0} ORDER_ID)
-SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
+--#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to, by login name ({0} ORDER_ID)
+SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
 --#225@CProjects.42 TRANS_TYPE_DIST_USER_GROUP_DTL of GetProjectDetails: the user groups each transmittal type of a project is distributed to ({0} ORDER_ID)
 SELECT D.*, G.GROUP_NAME FROM DISTRIBUTION_LIST_ORDER_GROUP D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.GROUP_CODE
 --#226@CProjects.42 TRANS_TYPE_DIST_USER_EXT_DTL of GetProjectDetails: the external contacts each transmittal type of a project is distributed to ({0} ORDER_ID)
@@ -566,3 +566,17 @@ SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID
 WHERE WFRH.SENT_BY = '{0}'
+--#24@CProjects.100 ValidateRemoveOrderTransTypeDistributionList: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
+SELECT count(DISTINCT TRANS_TYPE_CODE) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
+--#2134@CProjects.100 RemoveOrderTransTypeDistributionList: takes login {2} of distribution list {3} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND USER_ID = '{2}' AND DIST_LIST_ID = {3}
+--#2135@CProjects.100 RemoveOrderTransTypeDistributionList: takes user group {2} of distribution list {3} off transmittal type {1} of project {0}
+DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
+--#2127@CProjects.100 RemoveOrderTransTypeDistributionList: takes external contact {3} of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
+--#2141@CProjects.100 RemoveOrderTransTypeDistributionList: takes the users of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#2142@CProjects.100 RemoveOrderTransTypeDistributionList: takes the user groups of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#2143@CProjects.100 RemoveOrderTransTypeDistributionList: takes the external contacts of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
