@@ -53,7 +53,7 @@ namespace PelvaNix
                 oDT.TableName = "UPDATE_AREA";
                 oTool.AddInputDataColumn(ref oDT, "PROCESS_ID");
                 oTool.AddInputDataColumn(ref oDT, "SL_NO", CEnumerator.DBManager.DataTypes.STRING, true);
-                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID");
+                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID", CEnumerator.DBManager.DataTypes.Integer);
                 oTool.AddInputDataColumn(ref oDT, "AREA_CODE", CEnumerator.DBManager.DataTypes.STRING1, true);
                 oTool.AddInputDataColumn(ref oDT, "AREA_DESCRIPTION", CEnumerator.DBManager.DataTypes.STRING1, true);
                 oTool.AddInputDataColumn(ref oDT, "FILTER_TASK_RES_AREA", CEnumerator.DBManager.DataTypes.STRING, true);
@@ -65,7 +65,7 @@ namespace PelvaNix
                 oDT = new DataTable();
                 oDT.TableName = "REMOVE_AREA";
                 oTool.AddInputDataColumn(ref oDT, "PROCESS_ID");
-                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID");
+                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID", CEnumerator.DBManager.DataTypes.Integer);
                 oTool.AddInputDataColumn(ref oDT, "DELETE_SUB_AREA", CEnumerator.DBManager.DataTypes.STRING, true);
                 oDS.Tables.Add(oDT);
 
@@ -73,8 +73,8 @@ namespace PelvaNix
                 oDT = new DataTable();
                 oDT.TableName = "ADD_AREA_RESOURCES";
                 oTool.AddInputDataColumn(ref oDT, "PROCESS_ID");
-                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID");
-                oTool.AddInputDataColumn(ref oDT, "USER_GROUP_ID");
+                oTool.AddInputDataColumn(ref oDT, "ORD_AREA_ID", CEnumerator.DBManager.DataTypes.Integer);
+                oTool.AddInputDataColumn(ref oDT, "USER_GROUP_ID", CEnumerator.DBManager.DataTypes.Integer);
                 oTool.AddInputDataColumn(ref oDT, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING1);
                 // RESOURCE_TYPE defaults to "0" so rows that omit it still carry a value; the same
                 // default is used for removal so add and remove rows match.

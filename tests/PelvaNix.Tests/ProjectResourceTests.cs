@@ -20,8 +20,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Two users made resources of a project created from the start, and two systems and two areas added to it, are read
-        /// back by GetProjectDetails; a user that does not exist and an area code in use are refused; the areas are released
-        /// and revoked.
+        /// back by GetProjectDetails; a user that does not exist and an area code in use are refused; an area is changed (not to
+        /// the code of another); the areas are released and revoked.
         /// </summary>
         [Fact]
         public void ResourcesSystemsAndAreasAddedToAProjectAreReadBack()
@@ -85,6 +85,25 @@ namespace PelvaNix.Tests
             Assert.Equal("A1|A2", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS").Rows.Cast<DataRow>().Select(r => r["AREA_CODE"].ToString()).OrderBy(s => s)));
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaInput("A1")));
             Assert.Contains("The area code A1 is already used in the project.", oBaton.Messages.Select(m => m.ToString()));
+
+            DataTable oAreas = Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS");
+            DataSet AreaUpdate(string sId, string sCode)
+            {
+                DataSet oUpdate = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                DataRow oRow = oUpdate.Tables["UPDATE_AREA"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["ORD_AREA_ID"] = sId;
+                oRow["AREA_CODE"] = sCode;
+                oRow["AREA_DESCRIPTION"] = "Changed " + sCode;
+                oUpdate.Tables["UPDATE_AREA"].Rows.Add(oRow);
+                return oUpdate;
+            }
+            string sSecondArea = oAreas.Select("AREA_CODE = 'A2'")[0]["ORD_AREA_ID"].ToString();
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageArea(AreaUpdate(sSecondArea, "A3")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A1|A3 Changed A3", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS").Rows.Cast<DataRow>().Select(r => (r["AREA_CODE"] + " " + r["AREA_DESCRIPTION"]).Replace(" Area A1", "")).OrderBy(s => s)));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaUpdate(sSecondArea, "A1")));
+            Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
 
             Assert.True(oProjects.ReleaseArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
