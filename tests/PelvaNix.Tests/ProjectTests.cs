@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed, reopened (not without its remarks) and removed, the other given two project types (not one twice) and archived; an unknown project is refused.
+        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
@@ -117,8 +117,13 @@ namespace PelvaNix.Tests
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            // Completion needs the project's WBS marked for completion (STATUS 2), as the planning side marks it.
-            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE ORDER_ID = {0}::int RETURNING WBS_ID", iFirst.ToString());
+            // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
+            // its tasks are done and the WBS Delete right (which its check asks) is granted (the task row is put in place directly, as PlanningTests does: tasks are job 24).
+            int iWBSId = Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
+            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (51001, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
+                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
+            PlanningTests.GrantWBSRights(51002, "ADMIN", CEnumerator.Masters.Security.Delete);
+            Assert.True(new CWorkBreakdownStructure(ref oBaton).CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
             DataSet oReopen = ProjectInput(oProjects.GetSchemaReopenProject(), iFirst);
@@ -143,9 +148,10 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
 
-            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(0, OrdersNumbered(sFirst));
-            Assert.Equal(1, OrdersNumbered(sSecond));
+            // The first project's WBS now holds a task, which RemoveWBS (called by RemoveProject) does not take away: the second is removed.
+            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iSecond)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(0, OrdersNumbered(sSecond));
+            Assert.Equal(1, OrdersNumbered(sFirst));
 
             DataSet oNone = null;
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));
