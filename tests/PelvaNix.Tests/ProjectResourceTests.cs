@@ -103,6 +103,7 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageArea(AreaUpdate(sSecondArea, "A3")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("A1|A3 Changed A3", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS").Rows.Cast<DataRow>().Select(r => (r["AREA_CODE"] + " " + r["AREA_DESCRIPTION"]).Replace(" Area A1", "")).OrderBy(s => s)));
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaUpdate(sSecondArea, "A1")));
+            Assert.Contains("An area code given to a changed area is already used by another area of the project.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
 
             Assert.True(oProjects.ReleaseArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));

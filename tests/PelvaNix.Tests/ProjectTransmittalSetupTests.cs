@@ -82,6 +82,8 @@ namespace PelvaNix.Tests
             oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
             oGroupWise.Tables["INPUT_SUBMITTAL_TYPE_CODE_ADD"].Rows.Add(1, sCode + "A", int.Parse(sGroup));
             Assert.True(oProjects.ManageGroupWiseSubmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // Both read the group-wise types as they were (GetGroupWiseTransmittalTypeForProject / GetGroupWiseSubmittalTypeForProject) for the log.
+            Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("SQL bank"));
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
             Assert.Equal(sGroup + "|" + sGroup, string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
             oGroupWise = oProjects.GetSchemaManageGroupWiseTransTypeForProject();
