@@ -8,7 +8,7 @@ using ProjectProperties = Wrench_Shared.CEnumerator.Project.ProjectProperties;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem, ManageArea, ReleaseArea, RevokeArea).</summary>
+    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem, ManageArea, BulkImportArea, ManageOrderViewResources, ReleaseArea, RevokeArea).</summary>
     public class ProjectResourceTests
     {
         static DataTable Details(CProjects oProjects, CBaton oBaton, int iOrderId, ProjectProperties eProperty, string sTable)
@@ -21,7 +21,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Two users made resources of a project created from the start, and two systems and two areas added to it, are read
         /// back by GetProjectDetails; a user that does not exist and an area code in use are refused; an area is changed (not to
-        /// the code of another); the areas are released and revoked.
+        /// the code of another); two more are imported in bulk (a code in use is refused on its row); the two users are made view
+        /// resources (not twice) and one taken off again; the areas are released and revoked.
         /// </summary>
         [Fact]
         public void ResourcesSystemsAndAreasAddedToAProjectAreReadBack()
@@ -105,6 +106,45 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaUpdate(sSecondArea, "A1")));
             Assert.Contains("An area code given to a changed area is already used by another area of the project.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
+
+            DataSet BulkAreas(params string[] asCodes)
+            {
+                DataSet oBulk = ProjectTests.ProjectInput(oProjects.GetSchemaBulkImportArea(), iOrderId);
+                int iSerial = 1;
+                foreach (string sCode in asCodes)
+                {
+                    DataRow oRow = oBulk.Tables["INPUT_AREA_DTL"].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["SL_NO_ORDER_AREA"] = iSerial++;
+                    oRow["AREA_CODE"] = sCode;
+                    oRow["AREA_DESCRIPTION"] = "Area " + sCode;
+                    oBulk.Tables["INPUT_AREA_DTL"].Rows.Add(oRow);
+                }
+                return oBulk;
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.BulkImportArea(BulkAreas("B1", "B2")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A1|A3|B1|B2", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS").Rows.Cast<DataRow>().Select(r => r["AREA_CODE"].ToString()).OrderBy(s => s)));
+            DataSet oAgain = BulkAreas("B1");
+            oProjects.BulkImportArea(oAgain);
+            Assert.Equal("-1 The area code B1 is already used in the project.", oAgain.Tables["INPUT_MAIN"].Rows[0]["_PROCESS_STATUS_"] + " " + oAgain.Tables["INPUT_MAIN"].Rows[0]["_NUCLEUS_ERROR_MESSAGE_"]);
+
+            DataSet ViewResources(string sTable, params string[] asLogins)
+            {
+                DataSet oView = ProjectTests.ProjectInput(oProjects.GetSchemaManageOrderViewResources(), iOrderId);
+                foreach (string sLogin in asLogins)
+                {
+                    oView.Tables[sTable].Rows.Add(1, sLogin);
+                }
+                return oView;
+            }
+            string Viewers() => string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.ViewResources, "VIEW_RESOURCES_DETAILS").Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.True(oProjects.ManageOrderViewResources(ViewResources("ADD_ORDER_VIEW_RESOURCES", asUsers)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(string.Join("|", asUsers.OrderBy(s => s, System.StringComparer.Ordinal)), Viewers());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageOrderViewResources(ViewResources("ADD_ORDER_VIEW_RESOURCES", asUsers[0])));
+            Assert.Contains("A user is given twice, or may already view the project.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.True(oProjects.ManageOrderViewResources(ViewResources("REMOVE_ORDER_VIEW_RESOURCES", asUsers[0])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(asUsers[1], Viewers());
 
             Assert.True(oProjects.ReleaseArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());

@@ -580,3 +580,7 @@ DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = 
 DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
 --#2143@CProjects.100 RemoveOrderTransTypeDistributionList: takes the external contacts of distribution list {2} off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#30166@CProjects.25 ValidateManageOrderViewResources (ORDER_VIEW_RESOURCES): how many of the logins {0} (a quoted comma list) may already view project {1}, as COUNT
+SELECT COUNT(*) AS "COUNT" FROM ORDER_VIEW_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
+--#9@CProjects.25 ManageOrderViewResources (ORDER_VIEW_RESOURCES_DELETE): login {1} may no longer view project {0}
+DELETE FROM ORDER_VIEW_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
