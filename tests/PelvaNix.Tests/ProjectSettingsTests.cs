@@ -9,7 +9,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from.</summary>
+    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to.</summary>
     public class ProjectSettingsTests
     {
         private static DataTable AgeingRows(int iOrderId)
@@ -76,6 +76,43 @@ namespace PelvaNix.Tests
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectIPAddress(Ranges(("10.3.0.9", "10.3.0.1"))));
             Assert.Contains("The start of an IP address range comes after its end.", oBaton.Messages.Select(m => m.ToString()));
+        }
+
+        /// <summary>
+        /// Job 19: two satellite servers a project created from the start replicates to, added through ManageServerConfiguration, are
+        /// in ORDER_REPLICA_SERVER_CONFIG (no read entry of the project shows them) and one is taken off again; a server given again
+        /// and one that does not exist are refused.
+        /// </summary>
+        [Fact]
+        public void ReplicationServersOfAProjectAreAddedAndRemoved()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(51003);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(51003, oBaton), TestSession.Unique("P19"));
+            TestSession.Query("INSERT INTO SERVER_MST (SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID) VALUES (51003, 'Satellite 51003', 2, 1), (51004, 'Satellite 51004', 2, 1) RETURNING SERVER_ID");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet Servers(string sTable, params int[] aiServers)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageServerConfiguration(), iOrderId);
+                foreach (int iServer in aiServers)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iServer);
+                }
+                return oInput;
+            }
+            string Configured()
+            {
+                CBaton oRead = new CBaton();
+                DataSet oFound = new CDBManager(ref oRead).GetData(new List<SQL> { new SQL { Query = "SELECT SERVER_ID FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = {0} ORDER BY SERVER_ID", Parameter = new List<string> { iOrderId.ToString() } } }, false);
+                return string.Join("|", oFound.Tables[0].Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+            }
+
+            Assert.True(oProjects.ManageServerConfiguration(Servers("ADD_REPLICATION_SERVER", 51003, 51004)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("51003|51004", Configured());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageServerConfiguration(Servers("ADD_REPLICATION_SERVER", 51003)));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageServerConfiguration(Servers("ADD_REPLICATION_SERVER", 51999)));
+            Assert.Contains("Some of the servers given do not exist.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.True(oProjects.ManageServerConfiguration(Servers("REMOVE_REPLICATION_SERVER", 51003)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("51004", Configured());
         }
     }
 }
