@@ -192,7 +192,7 @@ namespace Wrench_Shared
             EC_NO_ERRORS = Success,
             eSuccsess = Success,
             EXCEPTION = Exception,
-            ExceptionError = Exception,
+            ExceptionError = Failure,
             ExceptionOccured = Exception,
             ExceptionOccuredButCanContinue = Exception,
             EXECUTED = Success,

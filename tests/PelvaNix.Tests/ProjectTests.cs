@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice), archived and removed; an unknown project is refused.
+        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject; an unknown source is refused), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
@@ -145,6 +145,29 @@ namespace PelvaNix.Tests
             DataSet oTypeDetails = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oTypeDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TypeDetails }));
             Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
+            DataSet oArea = ProjectInput(oProjects.GetSchemaManageArea(), iFirst);
+            DataRow oAreaRow = oArea.Tables["ADD_AREA"].NewRow();
+            oAreaRow["PROCESS_ID"] = 1;
+            oAreaRow["AREA_CODE"] = "C1";
+            oAreaRow["AREA_DESCRIPTION"] = "Copied area";
+            oArea.Tables["ADD_AREA"].Rows.Add(oAreaRow);
+            Assert.True(oProjects.ManageArea(oArea) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet CopyInput()
+            {
+                DataSet oCopy = oProjects.GetSchemaCopyPasteProject();
+                DataRow oRow = oCopy.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["DESTINATION_ORDER_ID"] = iSecond;
+                oCopy.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                return oCopy;
+            }
+            List<CEnumerator.Project.ProjectProperties> oAreasOnly = new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Areas };
+            Assert.True(oProjects.CopyPasteProject(iFirst, CopyInput(), oAreasOnly) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oCopied = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oCopied, oAreasOnly));
+            Assert.Equal("C1 Copied area", string.Join("|", oCopied.Tables["AREA_DETAILS"].Rows.Cast<DataRow>().Select(r => r["AREA_CODE"] + " " + r["AREA_DESCRIPTION"])));
+            Assert.Equal(ReturnCode.Failure, oProjects.CopyPasteProject(999999, CopyInput(), oAreasOnly));
+            Assert.Contains("The project to copy from, or the project to copy to, does not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
 
