@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject; an unknown source is refused), archived and removed; an unknown project is refused.
+        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; an unknown source is refused), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
@@ -166,6 +166,18 @@ namespace PelvaNix.Tests
             DataSet oCopied = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oCopied, oAreasOnly));
             Assert.Equal("C1 Copied area", string.Join("|", oCopied.Tables["AREA_DETAILS"].Rows.Cast<DataRow>().Select(r => r["AREA_CODE"] + " " + r["AREA_DESCRIPTION"])));
+            DataSet oBulk = oProjects.GetSchemaCopyPasteProjectBulk();
+            string[] asCopies = { TestSession.Unique("P17"), TestSession.Unique("P17") };
+            for (int i = 0; i < asCopies.Length; i++)
+            {
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(i + 1, iFirst, asCopies[i], "Copy " + asCopies[i], new DateTime(2026, 1, 5), new DateTime(2026, 12, 18));
+                oBulk.Tables["PROJECT_PROPERTIES"].Rows.Add(i + 1, (int)CEnumerator.Project.ProjectProperties.Areas);
+            }
+            Assert.True(oProjects.CopyPasteProjectBulk(oBulk) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            foreach (string sCopy in asCopies)
+            {
+                Assert.Equal("C1", TestSession.Scalar("SELECT A.AREA_CODE FROM ORDER_AREA A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE O.ORDER_NO = {0}", sCopy).ToString());
+            }
             Assert.Equal(ReturnCode.Failure, oProjects.CopyPasteProject(999999, CopyInput(), oAreasOnly));
             Assert.Contains("The project to copy from, or the project to copy to, does not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));

@@ -20,3 +20,5 @@ SELECT * FROM ORDER_GROUP WHERE ORDER_GROUP_ID IN ({0})
 DELETE FROM ORDER_GROUP WHERE ORDER_GROUP_ID = {0}
 --#1052@CProjects.8 changes a role cost of a project ({0} SET list, {1} ORDER_GROUP_ID)
 UPDATE ORDER_GROUP SET {0} WHERE ORDER_GROUP_ID = {1}
+--#2@CProjects.27 ValidateManageProjectReference (ORDER_SELECTCOUNTBYIDS): how many of the projects {0} (a comma list of ORDER_IDs) exist, as COUNT
+SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
