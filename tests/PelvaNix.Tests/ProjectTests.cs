@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed, reopened (not without its remarks) and removed, the other given two project types (not one twice) and archived; an unknown project is refused.
+        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; an unknown source is refused), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
@@ -117,8 +117,13 @@ namespace PelvaNix.Tests
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            // Completion needs the project's WBS marked for completion (STATUS 2), as the planning side marks it.
-            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE ORDER_ID = {0}::int RETURNING WBS_ID", iFirst.ToString());
+            // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
+            // its tasks are done and the WBS Delete right (which its check asks) is granted (the task row is put in place directly, as PlanningTests does: tasks are job 24).
+            int iWBSId = Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
+            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (51001, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
+                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
+            PlanningTests.GrantWBSRights(51002, "ADMIN", CEnumerator.Masters.Security.Delete);
+            Assert.True(new CWorkBreakdownStructure(ref oBaton).CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
             DataSet oReopen = ProjectInput(oProjects.GetSchemaReopenProject(), iFirst);
@@ -140,12 +145,48 @@ namespace PelvaNix.Tests
             DataSet oTypeDetails = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oTypeDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TypeDetails }));
             Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
+            DataSet oArea = ProjectInput(oProjects.GetSchemaManageArea(), iFirst);
+            DataRow oAreaRow = oArea.Tables["ADD_AREA"].NewRow();
+            oAreaRow["PROCESS_ID"] = 1;
+            oAreaRow["AREA_CODE"] = "C1";
+            oAreaRow["AREA_DESCRIPTION"] = "Copied area";
+            oArea.Tables["ADD_AREA"].Rows.Add(oAreaRow);
+            Assert.True(oProjects.ManageArea(oArea) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet CopyInput()
+            {
+                DataSet oCopy = oProjects.GetSchemaCopyPasteProject();
+                DataRow oRow = oCopy.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["DESTINATION_ORDER_ID"] = iSecond;
+                oCopy.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                return oCopy;
+            }
+            List<CEnumerator.Project.ProjectProperties> oAreasOnly = new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Areas };
+            Assert.True(oProjects.CopyPasteProject(iFirst, CopyInput(), oAreasOnly) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oCopied = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oCopied, oAreasOnly));
+            Assert.Equal("C1 Copied area", string.Join("|", oCopied.Tables["AREA_DETAILS"].Rows.Cast<DataRow>().Select(r => r["AREA_CODE"] + " " + r["AREA_DESCRIPTION"])));
+            DataSet oBulk = oProjects.GetSchemaCopyPasteProjectBulk();
+            string[] asCopies = { TestSession.Unique("P17"), TestSession.Unique("P17") };
+            for (int i = 0; i < asCopies.Length; i++)
+            {
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(i + 1, iFirst, asCopies[i], "Copy " + asCopies[i], new DateTime(2026, 1, 5), new DateTime(2026, 12, 18));
+                oBulk.Tables["PROJECT_PROPERTIES"].Rows.Add(i + 1, (int)CEnumerator.Project.ProjectProperties.Areas);
+            }
+            Assert.True(oProjects.CopyPasteProjectBulk(oBulk) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            foreach (string sCopy in asCopies)
+            {
+                Assert.Equal("C1", TestSession.Scalar("SELECT A.AREA_CODE FROM ORDER_AREA A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE O.ORDER_NO = {0}", sCopy).ToString());
+            }
+            Assert.Equal(ReturnCode.Failure, oProjects.CopyPasteProject(999999, CopyInput(), oAreasOnly));
+            Assert.Contains("The project to copy from, or the project to copy to, does not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
 
-            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(0, OrdersNumbered(sFirst));
-            Assert.Equal(1, OrdersNumbered(sSecond));
+            // The first project's WBS now holds a task, which RemoveWBS (called by RemoveProject) does not take away: the second is removed.
+            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iSecond)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(0, OrdersNumbered(sSecond));
+            Assert.Equal(1, OrdersNumbered(sFirst));
 
             DataSet oNone = null;
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));

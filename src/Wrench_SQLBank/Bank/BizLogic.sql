@@ -398,8 +398,8 @@ SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#222@CProjects.42 ORDER_RESOURCES_EXT of GetProjectDetails: the external contacts of a project ({0} ORDER_ID)
 SELECT R.*, E.EMAIL_NAME, E.EMAIL_ADDRESS, E.DESIGNATION, E.COMPANY, E.PHONE FROM ORDER_RESOURCES_EXT R JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = R.EMAIL_ADDRESS_ID WHERE R.ORDER_ID = {0} ORDER BY R.EMAIL_ADDRESS_ID
---#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to ({0} ORDER_ID)
-SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
+--#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to, by login name ({0} ORDER_ID)
+SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
 --#225@CProjects.42 TRANS_TYPE_DIST_USER_GROUP_DTL of GetProjectDetails: the user groups each transmittal type of a project is distributed to ({0} ORDER_ID)
 SELECT D.*, G.GROUP_NAME FROM DISTRIBUTION_LIST_ORDER_GROUP D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.GROUP_CODE
 --#226@CProjects.42 TRANS_TYPE_DIST_USER_EXT_DTL of GetProjectDetails: the external contacts each transmittal type of a project is distributed to ({0} ORDER_ID)
@@ -434,8 +434,8 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER O WHERE O.ORDER_ID = {1} AND (coale
     OR EXISTS (SELECT 1 FROM ORDER_VIEW_RESOURCES V WHERE V.ORDER_ID = O.ORDER_ID AND upper(V.LOGIN_NAME) = upper('{0}')))
 --#243@CProjects.42 DOC_LINK_TYPES of GetProjectDetails: the document link types a project allows, and how cross-references follow them ({0} ORDER_ID)
 SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
---#255@CProjects.44 the tasks and milestones of a project that are not yet closed (marked for completion: STATUS 2, as WBSStatus.CLOSED marks its WBS) ({0} ORDER_ID); a row keeps the project from being completed
-SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 2 AND coalesce(D.IS_INACTIVE, 0) = 0
+--#255@CProjects.44 the tasks and milestones of a project that are not yet marked completed (STATUS 1, WorkBreakdownStructure.TaskStatus.Completed, which CompleteWBS asks of every task) ({0} ORDER_ID); a row keeps the project from being completed
+SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 1 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
@@ -574,3 +574,23 @@ UNION SELECT D.TASK_ID FROM WBS_DETAILS D JOIN CHILDREN C ON D.PARENT_ID = C.TAS
 SELECT D.TASK_ID, D.TASK_NAME, D.SLNO FROM WBS_DETAILS D JOIN CHILDREN C ON C.TASK_ID = D.TASK_ID ORDER BY D.SLNO
 --#30055 ViewByTask: task {0} (BetaDistributeTask keeps TASK_NAME)
 SELECT TASK_ID, TASK_NAME, WBS_ID, TASK_REVNO, STATUS FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#24@CProjects.100 ValidateRemoveOrderTransTypeDistributionList: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
+SELECT count(DISTINCT TRANS_TYPE_CODE) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
+--#2134@CProjects.100 RemoveOrderTransTypeDistributionList: takes login {2} of distribution list {3} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND USER_ID = '{2}' AND DIST_LIST_ID = {3}
+--#2135@CProjects.100 RemoveOrderTransTypeDistributionList: takes user group {2} of distribution list {3} off transmittal type {1} of project {0}
+DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
+--#2127@CProjects.100 RemoveOrderTransTypeDistributionList: takes external contact {3} of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
+--#2141@CProjects.100 RemoveOrderTransTypeDistributionList: takes the users of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#2142@CProjects.100 RemoveOrderTransTypeDistributionList: takes the user groups of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#2143@CProjects.100 RemoveOrderTransTypeDistributionList: takes the external contacts of distribution list {2} off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#30166@CProjects.25 ValidateManageOrderViewResources (ORDER_VIEW_RESOURCES): how many of the logins {0} (a quoted comma list) may already view project {1}, as COUNT
+SELECT COUNT(*) AS "COUNT" FROM ORDER_VIEW_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
+--#9@CProjects.25 ManageOrderViewResources (ORDER_VIEW_RESOURCES_DELETE): login {1} may no longer view project {0}
+DELETE FROM ORDER_VIEW_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
+--#30165@CProjects.25 ManageServerConfiguration (ORDER_REPLICA_SERVER_CONFIG_DELETE): project {0} no longer replicates to server {1}
+DELETE FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = {0} AND SERVER_ID = {1}

@@ -22,3 +22,5 @@ DELETE FROM ORDER_GROUP WHERE ORDER_GROUP_ID = {0}
 UPDATE ORDER_GROUP SET {0} WHERE ORDER_GROUP_ID = {1}
 --#1 the order properties of project {0}; callers keep the fields they need with FilterFields
 SELECT OM.* FROM ORDER_MASTER OM WHERE OM.ORDER_ID = {0}
+--#2@CProjects.27 ValidateManageProjectReference (ORDER_SELECTCOUNTBYIDS): how many of the projects {0} (a comma list of ORDER_IDs) exist, as COUNT
+SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
