@@ -636,7 +636,7 @@ namespace Wrench_Shared
             /// <summary>RunStageStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RunStageStatus
             {
-                Active = 1,
+                Active = 0,
             }
             /// <summary>RunStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RunStatus

@@ -76,6 +76,29 @@ namespace PelvaNix.Tests
             Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].Select("RUN_ID = " + sRunId))["OBJECT_ID"]));
             Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0}", sRunId));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+
+            // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
+            // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
+            DataSet oRoute = Input(oWorkflow, Operations.RUN_ROUTE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])));
+            DataRow oStage = oRoute.Tables["INPUT_STAGES"].NewRow();
+            oStage["PROCESS_ID"] = 1;
+            oStage["STAGE_ID"] = 2;
+            oStage["ROUTING_COMMENTS"] = "Checked, please approve";
+            oRoute.Tables["INPUT_STAGES"].Rows.Add(oStage);
+            // The stage's resource and its owner (ValidateDataSend asks every stage routed to for one).
+            foreach (CEnumerator.Workflow.ResourceType eType in new[] { CEnumerator.Workflow.ResourceType.Resource, CEnumerator.Workflow.ResourceType.OwnerRole })
+            {
+                DataRow oResource = oRoute.Tables["INPUT_RESOURCES"].NewRow();
+                oResource["PROCESS_ID"] = 1;
+                oResource["STAGE_ID"] = 2;
+                oResource["LOGIN_NAME"] = "ADMIN";
+                oResource["RESOURCE_TYPE"] = (int)eType;
+                oResource["SEQUENCE"] = 1;
+                oRoute.Tables["INPUT_RESOURCES"].Rows.Add(oResource);
+            }
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
+            Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
         }
 
         [Fact]

@@ -566,3 +566,7 @@ SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID
 WHERE WFRH.SENT_BY = '{0}'
+--#1005@CWorkflow.42 LockProcess: the lock update of workflow run {1}, setting {0} (its own RUN_ID) so the run row stays locked for the transaction
+UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
+--#3002@CWorkflow.42 LockProcess: runs the lock update {1} of workflow run {0} as one batch
+{1}
