@@ -351,7 +351,7 @@ namespace Wrench_Shared
                 ReAssign = REASSIGN,
                 Reassign = REASSIGN,
                 ReassignUser = 78,
-                Receive = 79,
+                Receive = Approve,
                 REDIRECT = 80,
                 Redirect = REDIRECT,
                 RefreshResources = 81,
@@ -378,7 +378,7 @@ namespace Wrench_Shared
                 RUN_ASSIGN = ASSIGN,
                 RUN_BREAK = 100,
                 RUN_CLOSE = CLOSE_ROUTE,
-                RUN_COMPLETE = 102,
+                RUN_COMPLETE = COMPLETE,
                 RUN_DE_ACTIVATE_STAGE = 103,
                 RUN_DELEGATION = 104,
                 RUN_FLUSH = FLUSH_WF,
@@ -533,7 +533,7 @@ namespace Wrench_Shared
                 Accepted = 1,
                 Active = 2,
                 Approved = 3,
-                Available = 4,
+                Available = 0,
                 Disbanded = 5,
                 ForceClosed = 6,
                 Pending = 7,
@@ -798,7 +798,7 @@ namespace Wrench_Shared
             {
                 CONCURRENT = 1,
                 Sequential = 2,
-                SINGLE = 3,
+                SINGLE = 0,
             }
             /// <summary>StageID values as the callers name them; spellings of one name are aliases.</summary>
             public enum StageID

@@ -245,8 +245,8 @@ namespace PelvaNix.Tests
                 wfMasterInfo = new WorkFlowDesignMasterInfo { WF_NAME = sName, FILE_ID = 0 },
                 wfStageDetails = new List<WorkFlowDesignStageDetails>
                 {
-                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 1, STAGE_NAME = "Check", STAGE_TYPE = 1, IS_COND = 0, APPROVAL_OF_STAGE = 3, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Checked" },
-                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 2, STAGE_NAME = "Approve", STAGE_TYPE = 4, IS_COND = 0, APPROVAL_OF_STAGE = 3, LEAD_TIME_ALLOT = 3, ACCEPTED_TEXT = "Approved" }
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 1, STAGE_NAME = "Check", STAGE_TYPE = 1, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Checked" },
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 2, STAGE_NAME = "Approve", STAGE_TYPE = 4, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 3, ACCEPTED_TEXT = "Approved" }
                 },
                 wfStageLinkDetails = new List<WorkFlowDesignStageLinkDetails>
                 {

@@ -570,3 +570,5 @@ WHERE WFRH.SENT_BY = '{0}'
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 --#3002@CWorkflow.42 LockProcess: runs the lock update {1} of workflow run {0} as one batch
 {1}
+--#67@CWorkflow.4 ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
+SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}

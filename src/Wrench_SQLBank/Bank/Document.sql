@@ -171,3 +171,5 @@ UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1@CDocument.31 Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CWorkflow.4 ValidateCustomProperties: document {0}'s number, genealogy node and current revision
+SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
