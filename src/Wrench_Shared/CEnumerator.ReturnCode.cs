@@ -607,7 +607,7 @@ namespace Wrench_Shared
             ReturnCode_Success = Success,
             ReturnError = Failure,
             RETURN_FAIL = Failure,
-            RETURN_NONE = Success,
+            RETURN_NONE = None,
             ReturnOk = Failure,
             RETURN_SUCCESS = Success,
             RETURN_WARNING = Warning,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Master;
+using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
 using Xunit;
@@ -74,7 +75,10 @@ namespace PelvaNix.Tests
             DataSet oSentItems = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 0, "", ref oSentItems));
             Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].Select("RUN_ID = " + sRunId))["OBJECT_ID"]));
-            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0}", sRunId));
+            DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = "ADMIN", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.Equal(new[] { ("Check", "ADMIN"), ("Approve", "ADMIN") }, oResources.DataList["WF_RESOURCE_LIST"].Where(r => Field(r, "RUN_ID").ToString() == sRunId).Select(r => (Field(r, "STAGE_NAME").ToString(), Field(r, "LOGIN_NAME").ToString())));
+            Assert.Null(oWorkflow.GetWFRunStageResourceList(null));
+            Assert.Contains("missing a required value", Messages(oBaton));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
 
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
@@ -98,6 +102,7 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
+            Assert.DoesNotContain("Rollback Failed", Messages(oBaton));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
         }
 
