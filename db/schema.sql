@@ -3135,3 +3135,8 @@ CREATE TABLE IF NOT EXISTS TASK_LINKED_WBS_DTL (TASK_ID integer NOT NULL, PRE_TA
     TASK_REVNO integer, CREATED_BY varchar(200), CREATED_ON timestamp);
 -- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish, job 26)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS ACTUAL_VALUE numeric(18,4);
+-- job 38: a routing's progress/closure recipient kind (ProgressClosureType) that IsProgressBlocked/IsClosureBlocked read
+ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS PROGRESS_AND_CLOSURE integer;
+ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS GENERAL_TRANS_MANDATORY integer;
+-- job 38: the responses a team stage offers (ValidateSend asks for one where the stage has any)
+CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_RESPONSE_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, RESPONSE_ID integer NOT NULL);

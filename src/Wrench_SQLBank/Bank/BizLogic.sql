@@ -594,3 +594,9 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_VIEW_RESOURCES WHERE LOGIN_NAME IN ({0}) A
 DELETE FROM ORDER_VIEW_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
 --#30165@CProjects.25 ManageServerConfiguration (ORDER_REPLICA_SERVER_CONFIG_DELETE): project {0} no longer replicates to server {1}
 DELETE FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = {0} AND SERVER_ID = {1}
+--#1005@CWorkflow.42 LockProcess: the lock update of workflow run {1}, setting {0} (its own RUN_ID) so the run row stays locked for the transaction
+UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
+--#3002@CWorkflow.42 LockProcess: runs the lock update {1} of workflow run {0} as one batch
+{1}
+--#67@CWorkflow.4 ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
+SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}

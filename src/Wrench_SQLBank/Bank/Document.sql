@@ -175,3 +175,5 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX F WHERE F.FILE_ID = {0}) R
 --#116@CDocument_0 ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
 UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
+--#1@CWorkflow.4 ValidateCustomProperties: document {0}'s number, genealogy node and current revision
+SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
