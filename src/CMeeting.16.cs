@@ -61,7 +61,7 @@ namespace PelvaNix
                 }
 
                 // Validation adds its own messages, so only the failure code is returned here.
-                if (ValidateCreateMinutes(oCreateMinute) == ReturnCode.Failure)
+                if (ValidateCreateMinutes(oCreateMinute) != ReturnCode.Success)
                 {
                     return ReturnCode.Failure;
                 }

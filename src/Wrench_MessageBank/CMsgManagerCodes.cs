@@ -246,9 +246,9 @@ namespace Wrench_MessageBank
         /// <summary>MeetingStatusCode numbers.</summary>
         public enum MeetingStatusCode
         {
-            Open = 1,
-            Scheduled = 2,
-            Completed = 3,
+            Open = (int)Wrench_Shared.CEnumerator.MeetingStatus.Saved,
+            Scheduled = (int)Wrench_Shared.CEnumerator.MeetingStatus.Scheduled,
+            Completed = (int)Wrench_Shared.CEnumerator.MeetingStatus.Completed,
         }
 
         /// <summary>MessageID numbers.</summary>

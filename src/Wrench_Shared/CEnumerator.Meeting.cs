@@ -11,11 +11,11 @@ namespace Wrench_Shared
             /// <summary>SQL numbers of the meeting minutes (bank Modules.MEETING).</summary>
             public enum ModuleList
             {
-                Minutes_Minute_Details = 20244,
-                Minutes_Actionee = 20245,
-                Minutes_Non_Invitee = 20246,
-                Minutes_Attachments = 20247,
-                Minutes_Comments = 20248,
+                Minutes_Minute_Details = 3001,
+                Minutes_Actionee = 3002,
+                Minutes_Non_Invitee = 3003,
+                Minutes_Attachments = 3004,
+                Minutes_Comments = 3005,
                 Meeting_Minute_Fetch = 20249,
                 Get_Meeting = 20250,
                 Approve_minutes = 20251,
@@ -104,7 +104,7 @@ namespace Wrench_Shared
             /// <summary>Meeting_Process values as the callers name them; spellings of one name are aliases.</summary>
             public enum Meeting_Process
             {
-                M_in_process = 1,
+                M_in_process = (int)CEnumerator.MeetingStatus.Scheduled,
             }
             /// <summary>MeetingAccessType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingAccessType
@@ -281,7 +281,7 @@ namespace Wrench_Shared
                 ADD_MEETING_USER = 7,
                 AddMinutes = 8,
                 APPROVE_MEETING = 9,
-                APPROVE_MINUTE = 10,
+                APPROVE_MINUTE = 26,
                 APPROVE_MINUTES = 11,
                 Approve_Or_Reject_Meeting = 12,
                 ATTACH = 13,
@@ -298,7 +298,7 @@ namespace Wrench_Shared
                 Create = 24,
                 CREATE_MEETING = 25,
                 CreateMeeting = CREATE_MEETING,
-                CREATE_MINUTE = 26,
+                CREATE_MINUTE = 10,
                 CreateMOM = 27,
                 CreateMsg = 28,
                 CreateNewMeeting = 29,
@@ -484,7 +484,7 @@ namespace Wrench_Shared
             public enum Statuses
             {
                 In_Progress = 1,
-                New = 2,
+                New = (int)CEnumerator.MeetingStatus.Saved,
                 Paused = 3,
                 Rejected = 4,
             }

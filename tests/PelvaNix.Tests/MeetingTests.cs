@@ -41,7 +41,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void CreatedMeetingIsReadBackWithItsOrganizer()
         {
-            string sToken = TestSession.Open(9940);
+            string sToken = TestSession.Open(47003);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Meeting oMeeting = NewMeeting(sRefNo, new DateTime(2027, 3, 1, 10, 0, 0), new DateTime(2027, 3, 1, 11, 0, 0));
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void MeetingEndingBeforeItStartsOrWithAUsedReferenceIsRefused()
         {
-            string sToken = TestSession.Open(9941);
+            string sToken = TestSession.Open(47004);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             MeetingReponse oFirst = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 3, 2, 10, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0)) } });
             Assert.NotNull(oFirst.OutputCreateMeetings);
@@ -86,7 +86,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void InternalMeetingIsNotShownToAUserWhoIsNotInIt()
         {
-            string sToken = TestSession.Open(9942);
+            string sToken = TestSession.Open(47005);
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 3, 3, 10, 0, 0), new DateTime(2027, 3, 3, 11, 0, 0)) } });
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
 
@@ -96,17 +96,73 @@ namespace PelvaNix.Tests
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
             {
                 new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
-                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (9943, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { sLogin } }
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (47006, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { sLogin } }
             });
-            string sOutsider = new CAccessControl(ref oBaton).GenerateToken("1", "9943", sLogin, "127.0.0.1", "");
+            string sOutsider = new CAccessControl(ref oBaton).GenerateToken("1", "47006", sLogin, "127.0.0.1", "");
             DataResponse oRefused = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sOutsider, MEETING_ID = iMeetingId });
             Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
             Assert.Contains("not a user of this meeting", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
-            [Fact]
+        private static string Errors(MeetingReponse oResponse)
+        {
+            return string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
+        }
+
+        private static void AssertDone(MeetingReponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails.Count > 0 && oResponse.ProcessDetails.All(d => d.ProcessStatus == (int)ReturnCode.Success && d.Errors.Count == 0), oResponse.ProcessDetails.Count > 0 ? oResponse.ProcessDetails[0].ProcessStatus + ": " + Errors(oResponse) : "no process details");
+        }
+
+        private static MeetingReponse Operate(string sToken, int iMeetingId, MeetingEnums.Operations eOperation, List<Minute> oMinutes = null)
+        {
+            Meeting oMeeting = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)eOperation, MEETING_ID = iMeetingId }, minutes = oMinutes };
+            return new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+        }
+
+        [Fact]
+        public void EditedAndScheduledMeetingTakesMinutesThatAreReadBack()
+        {
+            string sToken = TestSession.Open(47001);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 5, 1, 10, 0, 0), new DateTime(2027, 5, 1, 11, 0, 0)),
+                NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 5, 2, 10, 0, 0), new DateTime(2027, 5, 2, 11, 0, 0))
+            } });
+            Assert.True(oCreated.OutputCreateMeetings != null && oCreated.OutputCreateMeetings.Count == 2, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
+            Assert.NotEqual(iMeetingId, oCreated.OutputCreateMeetings[1].MEETING_ID);
+
+            Meeting oEdit = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, SUBJECT = "Design review, second round" } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+
+            // Scheduled, the meeting is in process and takes minutes; the edit reports the new minute's id.
+            List<Minute> oMinutes = new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Drawings", DESCRIPTION = "Send the drawings", DUE_DATE = new DateTime(2027, 5, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } } };
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes);
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.True(oMinute.DataList != null && oMinute.DataList.ContainsKey("MINUTES_DETAILS"), string.Join(" | ", oMinute.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal("Send the drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
+            Assert.Equal(iMeetingId, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "MEETING_ID")));
+            Assert.Equal("ADMIN", Field(oMinute.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
+
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
+            List<BaseDataType> oHeader = oDetails.DataList["MEETING_DETAILS"].Single();
+            Assert.Equal("Design review, second round", Field(oHeader, "SUBJECT"));
+            Assert.Equal((int)CEnumerator.MeetingStatus.Scheduled, Convert.ToInt32(Field(oHeader, "STATUS")));
+
+            // A scheduled meeting is not open to be scheduled again.
+            MeetingReponse oAgain = Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule);
+            Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
+        }
+
+        [Fact]
         public void MinutesOnAMeetingNotInProcessAreRefused()
         {
-            string sToken = TestSession.Open(43000);
+            string sToken = TestSession.Open(47002);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 4, 1, 10, 0, 0), new DateTime(2027, 4, 1, 11, 0, 0)) } });
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;

@@ -32,3 +32,15 @@ SELECT E.MINUTES_ESCALATION_ID, E.MINUTES_ID, E.MEETING_ID, E.USER_ID, E.DURATIO
 FROM MEETING_MINUTES_ESCALATION E JOIN MEETING_MINUTES M ON M.MINUTES_ID = E.MINUTES_ID
 WHERE COALESCE(CAST(E.USER_ID AS varchar), '') {0} '{1}' AND COALESCE(M.STATUS, 0) <> 2
   AND M.DUE_DATE + COALESCE(E.DURATION, 0) * interval '1 day' < now() ORDER BY E.MEETING_ID, E.MINUTES_ID
+--#9@CMeeting.5 UpdateMeeting UPDATE_MEETING_HEADER: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#6@CMeeting.5 UpdateMeeting SEND_MEETING_DETAILS_EMAIL: marks meeting {0} for the mail of its changed details
+UPDATE MEETING_HEADER SET SEND_MAIL = 1 WHERE MEETING_ID = {0}
+--#3@CMeetings ValidateScheduleMeeting GetMeetingRoomsOfManager: a row when login {1} reserved meeting {0} (its organiser)
+SELECT MEETING_ID, LOGIN_NAME FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = 1
+--#6@CMeetings ScheduleMeeting UpdateMeetingHeaderStatus: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#7@CMeetings ScheduleMeeting UpdateDirectoryMemberCode: the set statement {0} on the user {2} of meeting {1}
+UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
+--#8@CMeetings ScheduleMeeting GetMeetingHeader: the header of meeting {0}
+SELECT MEETING_ID, MEETING_REF_NO, SUBJECT, START_TIME, END_TIME, STATUS, VENUE FROM MEETING_HEADER WHERE MEETING_ID = {0}
