@@ -3081,3 +3081,5 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
 -- Minutes of meeting as the number generator (CNumberGenerator.10, object type MoM 9) and CWorkflow.59 read them.
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
+-- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
+CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);

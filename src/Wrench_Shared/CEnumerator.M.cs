@@ -677,7 +677,7 @@ namespace Wrench_Shared
             Cancelled = 2,
             Closed = 3,
             Completed = 4,
-            Farewell = 5,
+            Farewell = Scheduled,
             InProgress = 6,
             Open = 7,
             Saved = 8,
@@ -1750,7 +1750,7 @@ namespace Wrench_Shared
         {
             APPROVED = 1,
             RESOLVED = 2,
-            SCHEDULED = 3,
+            SCHEDULED = 0,
             WaitingForApproval = 4,
             WaitingForReOpening = 5,
         }

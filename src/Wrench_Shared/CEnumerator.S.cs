@@ -895,7 +895,7 @@ namespace Wrench_Shared
         /// <summary>SpecialValues values as the callers name them; spellings of one name are aliases.</summary>
         public enum SpecialValues
         {
-            NotSet = 1,
+            NotSet = -1,
         }
 
         /// <summary>SPTypes values as the callers name them; spellings of one name are aliases.</summary>

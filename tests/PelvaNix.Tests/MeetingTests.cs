@@ -154,6 +154,15 @@ namespace PelvaNix.Tests
             Assert.Equal("Design review, second round", Field(oHeader, "SUBJECT"));
             Assert.Equal((int)CEnumerator.MeetingStatus.Scheduled, Convert.ToInt32(Field(oHeader, "STATUS")));
 
+            // The minute is approved, then closed.
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CLOSE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.Equal((int)CEnumerator.Minute.Statuses.CLOSED, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "STATUS")));
+            // Its last minute closed, the meeting that closes with its items is closed: a meeting closed while scheduled is cancelled.
+            Assert.Equal((int)CEnumerator.MeetingStatus.Cancelled, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
+
             // A scheduled meeting is not open to be scheduled again.
             MeetingReponse oAgain = Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule);
             Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);

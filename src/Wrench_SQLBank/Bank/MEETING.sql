@@ -44,3 +44,28 @@ UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
 --#8@CMeetings ScheduleMeeting GetMeetingHeader: the header of meeting {0}
 SELECT MEETING_ID, MEETING_REF_NO, SUBJECT, START_TIME, END_TIME, STATUS, VENUE FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#20249 ValidateApprovetMinutes Meeting_Minute_Fetch: the minute {0} with its meeting, status and description
+SELECT MINUTES_ID, MEETING_ID, STATUS, DESCRIPTION FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
+--#20250 ValidateApprovetMinutes Get_Meeting: the meeting {0} with its status
+SELECT MEETING_ID, MEETING_REF_NO, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#20251 ApproveMinute Approve_minutes: the set statement {0} on minute {1}
+UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
+--#20252 ValidateCloseMinutes Minutes_By_Id: the minute {0} with its description and status
+SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
+--#20253 ValidateCloseMinutes Scheduled_Count: 1 when minute {0} has an actionee, else 0
+SELECT CASE WHEN EXISTS (SELECT 1 FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID = {0}) THEN 1 ELSE 0 END AS CNT
+--#20254 ValidateCloseMinutes PreReSchedule_Count: a row when the login {1} (a quoted literal) is a user of the meeting of minute {0}
+SELECT M.MINUTES_ID, U.LOGIN_NAME FROM MEETING_MINUTES M JOIN MEETING_USERS U ON U.MEETING_ID = M.MEETING_ID
+WHERE M.MINUTES_ID = {0} AND upper(U.LOGIN_NAME) = upper({1})
+--#30209@CMeetings ValidateCloseMeeting GetResponsiblePersons: the users of meeting {0} with their types
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#30090@CMeeting.7 GetMeetingById: the header of meeting {0}
+SELECT MEETING_ID, MEETING_REF_NO, SUBJECT, START_TIME, END_TIME, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#1@CMeeting.7 DeleteMeetingInviteeDocumentTypesByMeetingId: the document types given to the invitees of meeting {0}
+DELETE FROM MEETING_INVITEE_DOCUMENT_TYPES WHERE MEETING_ID = {0}
+--#5@CMeeting.7 UpdateMeetingStatus: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#3@CMeeting.7 GetMeetingInviteesByMeetingId: the users of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#4@CMeeting.7 UpdateMeetingInviteeStatusByMeetingIdAndUserName: the set statement {0} on the user {2} of meeting {1}
+UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
