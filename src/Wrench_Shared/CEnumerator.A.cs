@@ -342,7 +342,7 @@ namespace Wrench_Shared
         /// <summary>AgendaMeetingStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum AgendaMeetingStatus
         {
-            Approved = 1,
+            Approved = Meeting.MeetingStatus.APPROVED,
         }
 
         /// <summary>Angular values as the callers name them; spellings of one name are aliases.</summary>

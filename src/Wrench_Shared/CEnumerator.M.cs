@@ -681,7 +681,7 @@ namespace Wrench_Shared
             InProgress = 6,
             Open = 7,
             Saved = 8,
-            Scheduled = 9,
+            Scheduled = 1,
         }
 
         /// <summary>MeetingTemplate values as the callers name them; spellings of one name are aliases.</summary>

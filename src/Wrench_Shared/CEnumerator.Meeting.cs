@@ -125,12 +125,12 @@ namespace Wrench_Shared
             /// <summary>MeetingHeader values as the callers name them; spellings of one name are aliases.</summary>
             public static class MeetingHeader
             {
-                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
-                public const string FLD_MEETING_REF_NO = "FLD_MEETING_REF_NO";
-                public const string FLD_STATUS = "FLD_STATUS";
-                public const string TABLE_NAME = "TABLE_NAME";
-                public const string FLD_LAST_EDITED_ON = "FLD_LAST_EDITED_ON";
-                public const string FLD_LAST_EDITED_BY = "FLD_LAST_EDITED_BY";
+                public const string FLD_MEETING_ID = "MEETING_ID";
+                public const string FLD_MEETING_REF_NO = "MEETING_REF_NO";
+                public const string FLD_STATUS = "STATUS";
+                public const string TABLE_NAME = "MEETING_HEADER";
+                public const string FLD_LAST_EDITED_ON = "LAST_EDITED_ON";
+                public const string FLD_LAST_EDITED_BY = "LAST_EDITED_BY";
             }
             /// <summary>MeetingMinutesStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingMinutesStatus
@@ -157,8 +157,8 @@ namespace Wrench_Shared
             /// <summary>MeetingStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingStatus
             {
-                APPROVED = 1,
-                Created = 2,
+                APPROVED = 10,
+                Created = (int)CEnumerator.MeetingStatus.Scheduled,
                 DRAFT = 3,
                 Planning = 4,
             }
@@ -177,10 +177,10 @@ namespace Wrench_Shared
             /// <summary>MeetingUsers values as the callers name them; spellings of one name are aliases.</summary>
             public static class MeetingUsers
             {
-                public const string FLD_LOGIN_NAME = "FLD_LOGIN_NAME";
-                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
-                public const string FLD_USER_TYPE = "FLD_USER_TYPE";
-                public const string TABLE_NAME = "TABLE_NAME";
+                public const string FLD_LOGIN_NAME = "LOGIN_NAME";
+                public const string FLD_MEETING_ID = "MEETING_ID";
+                public const string FLD_USER_TYPE = "USER_TYPE";
+                public const string TABLE_NAME = "MEETING_USERS";
             }
             /// <summary>MeetingUserStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingUserStatus
@@ -468,7 +468,7 @@ namespace Wrench_Shared
             /// <summary>States values as the callers name them; spellings of one name are aliases.</summary>
             public enum States
             {
-                Approved = 1,
+                Approved = MeetingStatus.APPROVED,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status

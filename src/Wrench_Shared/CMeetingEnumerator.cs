@@ -28,6 +28,6 @@ namespace Wrench_Shared
                 }
             }
         }
-        public const string paramMeetingId = "paramMeetingId";
+        public const string paramMeetingId = "MEETING_ID";
     }
 }

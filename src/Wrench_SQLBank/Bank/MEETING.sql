@@ -69,3 +69,37 @@ UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0}
 --#4@CMeeting.7 UpdateMeetingInviteeStatusByMeetingIdAndUserName: the set statement {0} on the user {2} of meeting {1}
 UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
+--#4@CMeeting.8 ValidateMeetingDecline GetMeetingByIDDecline: the header of meeting {0}
+SELECT MEETING_ID, MEETING_REF_NO, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#6@CMeeting.8 ValidateMeetingDecline GetMeetingByUsers: the users of meeting {0} with their type, status and attendance
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#9@CMeeting.8 MeetingDecline UpdateMeetingStaus: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#10@CMeeting.8 MeetingDecline UpdateUserStatus: the set statement {0} on the user {2} of meeting {1}
+UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
+--#5@CMeeting.8 ValidateMarkAttendance GetMeetingByIDMarkAttendance: the header of meeting {0}
+SELECT MEETING_ID, MEETING_REF_NO, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#3@CMeeting.8 ValidateMarkAttendance FindUserInMeeting: the user {1} of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
+--#8@CMeeting.8 ValidateMarkAttendance GetMeetingUsers: the users of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#7@CMeeting.8 ValidateMarkAttendance GetMeetingExternalUsers: the external users of meeting {0}
+SELECT MEETING_ID, EXTERNAL_EMAIL_ID FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
+--#6@CMeeting.9 MarkAttendance_MEETING_HEADER: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#7@CMeeting.9 MarkAttendance_MEETING_USER: the set statement {0} on the user {2} of meeting {1}
+UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
+--#8@CMeeting.9 MarkAttendance_MEETING_USER_EMAIL_SENT: the attendance mail of user {1} of meeting {0} is due again
+UPDATE MEETING_USERS SET EMAIL_SENT = 0 WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
+--#5@CMeeting.9 MarkAttendance_MEETING_EXTERNAL_USER: the set statement {0} on the external user {2} of meeting {1}
+UPDATE MEETING_EXT_USERS SET {0} WHERE MEETING_ID = {1} AND EXTERNAL_EMAIL_ID = '{2}'
+--#1@CMeeting.9 ValidateUnMarkAttendance GetMeetingByID: the header of meeting {0}
+SELECT MEETING_ID, MEETING_REF_NO, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#30091@CMeeting.9 ValidateUnMarkAttendance GetMeetingByIDAndUser: the user {1} of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
+--#4@CMeeting.9 ValidateUnMarkAttendance GetMeetingUsers: the users of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#3@CMeeting.9 ValidateUnMarkAttendance GetMeetingExternalUsers: the external users of meeting {0}
+SELECT MEETING_ID, EXTERNAL_EMAIL_ID, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
+--#1@CMeeting.10 ManageQuickNotes: the set statement {0} (the quick notes) on the user {2} of meeting {1}
+UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
