@@ -229,7 +229,7 @@ namespace PelvaNix
                 }
                 // Validation runs before the transaction begins, so a rejected meeting never opens
                 // a transaction.
-                if (ValidateProcessMeeting(oProcessMeeting) == CEnumerator.ReturnCode.InitFail)
+                if (ValidateProcessMeeting(oProcessMeeting) != CEnumerator.ReturnCode.Success)
                 {
                     return eRetval;
                 }

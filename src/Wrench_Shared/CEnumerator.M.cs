@@ -705,9 +705,9 @@ namespace Wrench_Shared
         /// <summary>MeetingUserTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum MeetingUserTypes
         {
-            Approver = 1,
+            Approver = 4,
             Chairperson = 2,
-            Organizer = 3,
+            Organizer = Meeting.MeetingUser.Organizer,
         }
 
         /// <summary>Menu groups the enums below.</summary>

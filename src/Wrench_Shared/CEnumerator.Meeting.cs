@@ -50,7 +50,7 @@ namespace Wrench_Shared
             /// <summary>AttendeeStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum AttendeeStatus
             {
-                INVITED = 1,
+                INVITED = MeetingUserInvitationStatus.Unattended,
             }
             /// <summary>Commit values as the callers name them; spellings of one name are aliases.</summary>
             public enum Commit
@@ -159,7 +159,7 @@ namespace Wrench_Shared
             {
                 APPROVED = 10,
                 Created = (int)CEnumerator.MeetingStatus.Scheduled,
-                DRAFT = 3,
+                DRAFT = Created,
                 Planning = 4,
             }
             /// <summary>MeetingUser values as the callers name them; spellings of one name are aliases.</summary>
@@ -224,7 +224,7 @@ namespace Wrench_Shared
                 MEETING_DOES_EXIST = 6,
                 METHOD_ARGUMENT_NULL = 7,
                 MINUTES_NOT_CLOSED_FOR_COMMENTING = 8,
-                NO_ATTENDEES_INVITED = 9,
+                NO_ATTENDEES_INVITED = 17,
                 NO_MINUTES_FOR_MEETING = 10,
                 NO_MINUTES_RELEASED = 11,
                 NOT_AUTHORISED_TO_APPROVE_MEETING = 12,
@@ -399,12 +399,12 @@ namespace Wrench_Shared
             /// <summary>Select values as the callers name them; spellings of one name are aliases.</summary>
             public enum Select
             {
-                GET_CONFIG_SETTINGS_COUNT = 1,
+                GET_CONFIG_SETTINGS_COUNT = 30094,
                 GET_MEETING_ATTENDEE_INVITED = 30093,
-                GET_MEETING_USERS = 3,
-                GET_MINUTES = 4,
-                GET_MINUTES_STATUS = 5,
-                GET_RELEASED_MINUTES_COUNT = 6,
+                GET_MEETING_USERS = 30095,
+                GET_MINUTES = 30096,
+                GET_MINUTES_STATUS = 30097,
+                GET_RELEASED_MINUTES_COUNT = 30098,
             }
             /// <summary>SPDMLOPERATION values as the callers name them; spellings of one name are aliases.</summary>
             public enum SPDMLOPERATION

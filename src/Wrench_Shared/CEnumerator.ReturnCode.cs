@@ -509,7 +509,7 @@ namespace Wrench_Shared
             OperationFailure = Failure,
             OperationFaulted = Failure,
             OperationLogError = Failure,
-            OperationOk = Failure,
+            OperationOk = Success,
             OperationPassed = Success,
             OperationSucceded = Success,
             Operation_Success = Success,

@@ -168,6 +168,69 @@ namespace PelvaNix.Tests
             Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
         }
 
+        /// <summary>A user of the meeting signed in as Login would open his session.</summary>
+        private static string OpenUser(int iLoginId, string sLogin)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { iLoginId.ToString(), sLogin } }
+            });
+            return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLogin, "127.0.0.1", "");
+        }
+
+        [Fact]
+        public void MeetingApprovedBySecretaryIsProcessedPublishedAndClosed()
+        {
+            string sToken = TestSession.Open(47007);
+            string sSecretary = "SECRETARY." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sApprover = "APPROVER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sSecretaryToken = OpenUser(47008, sSecretary);
+            OpenUser(47009, sApprover);
+            // A project whose settings want meetings approved keeps an approved meeting open until it is processed.
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, APPROVAL_MANDATORY_FOR_MEETING) VALUES (47007, 'P-47007', 1) RETURNING ORDER_ID");
+
+            Meeting oMeeting = NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 6, 1, 10, 0, 0), new DateTime(2027, 6, 1, 11, 0, 0));
+            oMeeting.meetingHeader.ORDER_ID = 47007;
+            oMeeting.meetingUsers = new List<MeetingUser>
+            {
+                new MeetingUser { LOGIN_NAME = sSecretary, USER_TYPE = (int)MeetingEnums.MeetingUserTypes.SECRETARY },
+                new MeetingUser { LOGIN_NAME = sApprover, USER_TYPE = (int)CEnumerator.MeetingUserTypes.Approver }
+            };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN" } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
+            Meeting oNotes = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.ManageQuickNotes, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", COMMENTS = "Bring the drawings" } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oNotes } }));
+
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Survey", DESCRIPTION = "Survey the site", DUE_DATE = new DateTime(2027, 6, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } } });
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+
+            // Not approved yet, the meeting is not processed.
+            MeetingReponse oEarly = Operate(sToken, iMeetingId, MeetingEnums.Operations.Process);
+            Assert.Contains("Only an approved meeting can be processed", Errors(oEarly));
+
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            // The secretary approves the meeting (its minutes published), which publishes it.
+            AssertDone(Operate(sSecretaryToken, iMeetingId, MeetingEnums.Operations.Processed));
+            Assert.Equal((int)MeetingEnums.MeetingStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
+            Assert.Equal((int)MeetingEnums.MeetingMinutesStatus.RELEASED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+
+            // The organiser processes it: those who attended took part, and the meeting is closed.
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Process));
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers } });
+            Assert.Equal((int)CEnumerator.MeetingStatus.Completed, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
+            Assert.Equal(3, oDetails.DataList["MEETING_USERS"].Count);
+            Assert.Equal("Bring the drawings", Scalar("SELECT COMMENTS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = 'ADMIN'", iMeetingId.ToString()));
+        }
+
         [Fact]
         public void MinutesOnAMeetingNotInProcessAreRefused()
         {

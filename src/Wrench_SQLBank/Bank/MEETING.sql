@@ -44,17 +44,17 @@ UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
 --#8@CMeetings ScheduleMeeting GetMeetingHeader: the header of meeting {0}
 SELECT MEETING_ID, MEETING_REF_NO, SUBJECT, START_TIME, END_TIME, STATUS, VENUE FROM MEETING_HEADER WHERE MEETING_ID = {0}
---#20249 ValidateApprovetMinutes Meeting_Minute_Fetch: the minute {0} with its meeting, status and description
+--#20249@CMeeting.29 ValidateApprovetMinutes Meeting_Minute_Fetch: the minute {0} with its meeting, status and description
 SELECT MINUTES_ID, MEETING_ID, STATUS, DESCRIPTION FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
---#20250 ValidateApprovetMinutes Get_Meeting: the meeting {0} with its status
+--#20250@CMeeting.29 ValidateApprovetMinutes Get_Meeting: the meeting {0} with its status
 SELECT MEETING_ID, MEETING_REF_NO, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
---#20251 ApproveMinute Approve_minutes: the set statement {0} on minute {1}
+--#20251@CMeeting.29 ApproveMinute Approve_minutes: the set statement {0} on minute {1}
 UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
---#20252 ValidateCloseMinutes Minutes_By_Id: the minute {0} with its description and status
+--#20252@CMeeting.29 ValidateCloseMinutes Minutes_By_Id: the minute {0} with its description and status
 SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
---#20253 ValidateCloseMinutes Scheduled_Count: 1 when minute {0} has an actionee, else 0
+--#20253@CMeeting.29 ValidateCloseMinutes Scheduled_Count: 1 when minute {0} has an actionee, else 0
 SELECT CASE WHEN EXISTS (SELECT 1 FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID = {0}) THEN 1 ELSE 0 END AS CNT
---#20254 ValidateCloseMinutes PreReSchedule_Count: a row when the login {1} (a quoted literal) is a user of the meeting of minute {0}
+--#20254@CMeeting.29 ValidateCloseMinutes PreReSchedule_Count: a row when the login {1} (a quoted literal) is a user of the meeting of minute {0}
 SELECT M.MINUTES_ID, U.LOGIN_NAME FROM MEETING_MINUTES M JOIN MEETING_USERS U ON U.MEETING_ID = M.MEETING_ID
 WHERE M.MINUTES_ID = {0} AND upper(U.LOGIN_NAME) = upper({1})
 --#30209@CMeetings ValidateCloseMeeting GetResponsiblePersons: the users of meeting {0} with their types
@@ -103,3 +103,45 @@ SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, COALESCE(ATTENDED, 0) AS ATTEN
 SELECT MEETING_ID, EXTERNAL_EMAIL_ID, COALESCE(ATTENDED, 0) AS ATTENDED FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
 --#1@CMeeting.10 ManageQuickNotes: the set statement {0} (the quick notes) on the user {2} of meeting {1}
 UPDATE MEETING_USERS SET {0} WHERE MEETING_ID = {1} AND upper(LOGIN_NAME) = upper('{2}')
+--#30097@CMeeting.11 ValidateApproveMeeting GET_MINUTES_STATUS: the minutes of meeting {0} with their status
+SELECT MINUTES_ID, STATUS FROM MEETING_MINUTES WHERE MEETING_ID = {0}
+--#30096@CMeeting.11 ValidateApproveMeeting GET_MINUTES: the minutes of meeting {0}
+SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0}
+--#1@CMeeting.11 ApproveMeeting APPROVE_MEETING: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#3@CMeeting.11 ApproveMeeting SIGNOFF_MEETING: the users of meeting {0} sign it off
+UPDATE MEETING_USERS SET SIGNOFF_ON = now() WHERE MEETING_ID = {0} AND SIGNOFF_ON IS NULL
+--#30089@CMeeting.11 ApproveMeeting CHANGE_MINUTES_STATUS: the minutes of meeting {0} get status {1}
+UPDATE MEETING_MINUTES SET STATUS = {1} WHERE MEETING_ID = {0}
+--#30094@CMeeting.11 ApproveMeeting GET_CONFIG_SETTINGS_COUNT: the project of meeting {0} when its settings keep an approved meeting open (approval mandatory for meetings)
+SELECT O.ORDER_ID FROM ORDER_MASTER O JOIN MEETING_HEADER H ON H.ORDER_ID = O.ORDER_ID WHERE H.MEETING_ID = {0} AND COALESCE(O.APPROVAL_MANDATORY_FOR_MEETING, 0) = 1
+--#30093@CMeeting.11 ValidatePublishMeeting GET_MEETING_ATTENDEE_INVITED: the users of meeting {0} still at invitation status {1}
+SELECT MEETING_ID, LOGIN_NAME, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND STATUS = {1}
+--#30095@CMeeting.11 ValidatePublishMeeting GET_MEETING_USERS: the users of meeting {0} with their types
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#30098@CMeeting.11 ValidatePublishMeeting GET_RELEASED_MINUTES_COUNT: the minutes of meeting {0} released (MeetingMinutesStatus.RELEASED 2)
+SELECT COUNT(*) AS CNT FROM MEETING_MINUTES WHERE MEETING_ID = {0} AND STATUS = 2
+--#1002@CMeeting.12 PublishMeeting: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#7@CMeeting.26 ValidateProcessMeeting ValidateProcessMeetingStatus: meeting {0} with its status and whether its project wants meetings approved
+SELECT H.MEETING_ID, H.STATUS, O.APPROVAL_MANDATORY_FOR_MEETING FROM MEETING_HEADER H LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE H.MEETING_ID = {0}
+--#6@CMeeting.26 ValidateProcessMeeting ValdateUserRoleForProcessMeeting: the users of meeting {0} with their types
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#1@CMeeting.26 ValidateProcessMeeting GetAgendaCommentsCountByStatus: the agenda items of meeting {0} with their status and minutes
+SELECT AGENDA_ID, MEETING_ID, STATUS, MINUTES_ID FROM MEETING_AGENDA WHERE MEETING_ID = {0}
+--#30094@CMeeting.26 ValidateProcessMeeting GetAllMinutesStatus: the minutes of meeting {0} with their status
+SELECT MINUTES_ID, STATUS FROM MEETING_MINUTES WHERE MEETING_ID = {0}
+--#4@CMeeting.26 ValidateProcessMeeting GetProcessMeetingValidationCriticalAttendeesCount: the users of meeting {0} whose attendance is marked
+SELECT COUNT(*) AS CNT FROM MEETING_USERS WHERE MEETING_ID = {0} AND COALESCE(ATTENDED, 0) = 1
+--#9@CMeetings ProcessMeeting ValidateMeetingOnProcess: meeting {0} when it is still at status {1} (scheduled, its participants cancelled)
+SELECT MEETING_ID, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0} AND STATUS = {1}
+--#10@CMeetings ProcessMeeting GetMeetingCancelledUsers: meeting {0} with its reference and the users who declined it (MeetingUserStatus.Declined 3)
+SELECT H.MEETING_ID, H.MEETING_REF_NO, U.LOGIN_NAME FROM MEETING_HEADER H LEFT JOIN MEETING_USERS U ON U.MEETING_ID = H.MEETING_ID AND U.STATUS = 3 WHERE H.MEETING_ID = {0}
+--#11@CMeetings ProcessMeeting UpSetMeetingCancelledUsers: the users of meeting {0} who declined get status {1} (cancelled)
+UPDATE MEETING_USERS SET STATUS = {1} WHERE MEETING_ID = {0} AND STATUS = 3
+--#12@CMeetings ProcessMeeting GetDirectoryKeyAndCodeOfLoginName: the users of meeting {0} with their codes
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#13@CMeetings ProcessMeeting UpdateMeetingDirectoMemberStatus: the users of meeting {0} who attended get status {1} (the meeting took place)
+UPDATE MEETING_USERS SET STATUS = {1} WHERE MEETING_ID = {0} AND COALESCE(ATTENDED, 0) = 1
+--#14@CMeetings ProcessMeeting GetMeetingParticipantIncompletedMembers: the users of meeting {0} who attended and are not yet marked as having taken part (status 2)
+SELECT MEETING_ID, LOGIN_NAME FROM MEETING_USERS WHERE MEETING_ID = {0} AND COALESCE(ATTENDED, 0) = 1 AND COALESCE(STATUS, 0) <> 2
