@@ -232,6 +232,36 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MailTemplatesLinkedToAMeetingTypeAreReadBackAndAnUnknownTypeIsRefused()
+        {
+            string sToken = TestSession.Open(47030);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            Query("INSERT INTO MEETING_TYPE_MASTER (MEETING_TYPE_ID, MEETING_TYPE_NAME) VALUES (47030, 'Site meetings') RETURNING MEETING_TYPE_ID");
+            Query("INSERT INTO MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID, TEMPLATE_NAME) VALUES (47030, 'Invitation'), (47031, 'Schedule') RETURNING MAIL_TEMPLATE_ID");
+            CMeeting oMeeting = new CMeeting(ref oBaton);
+
+            List<MeetingTypeMailOperationlink> oLinks = new List<MeetingTypeMailOperationlink>
+            {
+                new MeetingTypeMailOperationlink { OPERATION_ID = (int)MeetingEnums.Operations.CreateNewMeeting, MEETING_TYPE_ID = 47030, MEETING_OPERATION_ID = (int)MeetingEnums.Operations.Create, MEETING_TEMPLATE_ID = 47030 },
+                new MeetingTypeMailOperationlink { OPERATION_ID = (int)MeetingEnums.Operations.CreateNewMeeting, MEETING_TYPE_ID = 47030, MEETING_OPERATION_ID = (int)MeetingEnums.Operations.Schedule, MEETING_TEMPLATE_ID = 47031 }
+            };
+            Assert.Equal(ReturnCode.Success, oMeeting.ManageMeetingTypeOperationLink(oLinks));
+            DataResponse oDetails = oMeeting.GetMeetingTypeOperationLinkDetails(Request(sToken, ("MEETING_TYPE_ID", 47030L)));
+            List<List<BaseDataType>> oRows = oDetails.DataList["MEETING_TYPE_DETAILS"];
+            Assert.Equal(new[] { "Invitation", "Schedule" }, oRows.Select(r => (string)Field(r, "TEMPLATE_NAME")).ToArray());
+
+            // The same link again, and a link of a meeting type that does not exist, are refused.
+            Assert.Equal(ReturnCode.Failure, oMeeting.ManageMeetingTypeOperationLink(oLinks.Take(1).ToList()));
+            Assert.Contains("linked more than once", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            oLinks[0].MEETING_TYPE_ID = 47039;
+            Assert.Equal(ReturnCode.Failure, oMeeting.ManageMeetingTypeOperationLink(oLinks.Take(1).ToList()));
+            Assert.Contains("meeting types do not exist", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_TYPE_MAIL_OPERATION_LINK WHERE MEETING_TYPE_ID = 47030")));
+        }
+
+        [Fact]
         public void MinutesOnAMeetingNotInProcessAreRefused()
         {
             string sToken = TestSession.Open(47002);
