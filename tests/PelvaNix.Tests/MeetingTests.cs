@@ -262,6 +262,32 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MeetingTemplatesOfAProjectAreReadBackRemovedAndNotAddedTwice()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(47040);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(47040, oBaton), Unique("P41"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = oProjects.GetSchemaManageMeetingTemplates();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Add(1, 5);
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Add(2, 6);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
+
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.MeetingTemplate }));
+            Assert.Equal(new[] { 5, 6 }, oDetails.Tables["MEETING_TEMPLATE_DETAILS"].AsEnumerable().Select(r => Convert.ToInt32(r["TEMPLATE_ID"])).ToArray());
+
+            // A template the project has already is refused; a removed one leaves it.
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.RemoveAt(1);
+            Assert.Equal(ReturnCode.Failure, oProjects.ManageMeetingTemplates(oInput));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("already has one of these meeting templates"));
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Clear();
+            oInput.Tables["REMOVE_MEETING_TEMPLATES"].Rows.Add(1, 5);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
+            Assert.Equal(6, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0}", iOrderId.ToString())));
+        }
+
+        [Fact]
         public void MinutesOnAMeetingNotInProcessAreRefused()
         {
             string sToken = TestSession.Open(47002);
