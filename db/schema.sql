@@ -3140,3 +3140,25 @@ ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS PROGRESS_AND_CLOSURE
 ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS GENERAL_TRANS_MANDATORY integer;
 -- job 38: the responses a team stage offers (ValidateSend asks for one where the stage has any)
 CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_RESPONSE_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, RESPONSE_ID integer NOT NULL);
+-- Job 41: a meeting edited (SEND_MAIL: its details mail is due), scheduled (CMeetings.ScheduleMeeting) and closed (CMeeting.CloseMeeting).
+ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SEND_MAIL integer;
+ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_ON timestamp;
+ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_BY varchar(100);
+ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
+ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
+-- Minutes of meeting as the number generator (CNumberGenerator.10, object type MoM 9) and CWorkflow.59 read them.
+CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
+-- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
+CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);
+-- Job 41: attendance (CMeeting.8/.9) on meeting users and on the meeting's external users (CMeeting.5 adds them).
+ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS ATTENDED integer;
+ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS EMAIL_SENT integer;
+CREATE TABLE IF NOT EXISTS MEETING_EXT_USERS (MEETING_ID integer NOT NULL, EXTERNAL_EMAIL_ID varchar(200) NOT NULL, ATTENDED integer);
+-- Job 41: the users of an approved meeting sign it off (CMeeting.ApproveMeeting).
+ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS SIGNOFF_ON timestamp;
+-- Job 41: the agenda of a meeting (CMeeting.5 adds items; CMeeting.26 checks them before the meeting is processed).
+CREATE TABLE IF NOT EXISTS MEETING_AGENDA (AGENDA_ID integer, MEETING_ID integer NOT NULL, SL_NO integer, DESCRIPTION varchar(4000), STATUS integer, MINUTES_ID integer);
+-- Job 41: meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.25 reads HEADER_MESSGE).
+CREATE TABLE IF NOT EXISTS MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), SUBJECT varchar(400), HEADER_MESSGE text);
+ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MEETING_OPERATION_ID integer;
+ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MAIL_TEMPLATE_ID integer;

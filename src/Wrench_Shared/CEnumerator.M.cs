@@ -677,11 +677,11 @@ namespace Wrench_Shared
             Cancelled = 2,
             Closed = 3,
             Completed = 4,
-            Farewell = 5,
+            Farewell = Scheduled,
             InProgress = 6,
             Open = 7,
             Saved = 8,
-            Scheduled = 9,
+            Scheduled = 1,
         }
 
         /// <summary>MeetingTemplate values as the callers name them; spellings of one name are aliases.</summary>
@@ -705,9 +705,9 @@ namespace Wrench_Shared
         /// <summary>MeetingUserTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum MeetingUserTypes
         {
-            Approver = 1,
+            Approver = 4,
             Chairperson = 2,
-            Organizer = 3,
+            Organizer = Meeting.MeetingUser.Organizer,
         }
 
         /// <summary>Menu groups the enums below.</summary>
@@ -1750,7 +1750,7 @@ namespace Wrench_Shared
         {
             APPROVED = 1,
             RESOLVED = 2,
-            SCHEDULED = 3,
+            SCHEDULED = 0,
             WaitingForApproval = 4,
             WaitingForReOpening = 5,
         }

@@ -11,11 +11,11 @@ namespace Wrench_Shared
             /// <summary>SQL numbers of the meeting minutes (bank Modules.MEETING).</summary>
             public enum ModuleList
             {
-                Minutes_Minute_Details = 20244,
-                Minutes_Actionee = 20245,
-                Minutes_Non_Invitee = 20246,
-                Minutes_Attachments = 20247,
-                Minutes_Comments = 20248,
+                Minutes_Minute_Details = 3001,
+                Minutes_Actionee = 3002,
+                Minutes_Non_Invitee = 3003,
+                Minutes_Attachments = 3004,
+                Minutes_Comments = 3005,
                 Meeting_Minute_Fetch = 20249,
                 Get_Meeting = 20250,
                 Approve_minutes = 20251,
@@ -50,7 +50,7 @@ namespace Wrench_Shared
             /// <summary>AttendeeStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum AttendeeStatus
             {
-                INVITED = 1,
+                INVITED = MeetingUserInvitationStatus.Unattended,
             }
             /// <summary>Commit values as the callers name them; spellings of one name are aliases.</summary>
             public enum Commit
@@ -104,7 +104,7 @@ namespace Wrench_Shared
             /// <summary>Meeting_Process values as the callers name them; spellings of one name are aliases.</summary>
             public enum Meeting_Process
             {
-                M_in_process = 1,
+                M_in_process = (int)CEnumerator.MeetingStatus.Scheduled,
             }
             /// <summary>MeetingAccessType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingAccessType
@@ -125,12 +125,12 @@ namespace Wrench_Shared
             /// <summary>MeetingHeader values as the callers name them; spellings of one name are aliases.</summary>
             public static class MeetingHeader
             {
-                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
-                public const string FLD_MEETING_REF_NO = "FLD_MEETING_REF_NO";
-                public const string FLD_STATUS = "FLD_STATUS";
-                public const string TABLE_NAME = "TABLE_NAME";
-                public const string FLD_LAST_EDITED_ON = "FLD_LAST_EDITED_ON";
-                public const string FLD_LAST_EDITED_BY = "FLD_LAST_EDITED_BY";
+                public const string FLD_MEETING_ID = "MEETING_ID";
+                public const string FLD_MEETING_REF_NO = "MEETING_REF_NO";
+                public const string FLD_STATUS = "STATUS";
+                public const string TABLE_NAME = "MEETING_HEADER";
+                public const string FLD_LAST_EDITED_ON = "LAST_EDITED_ON";
+                public const string FLD_LAST_EDITED_BY = "LAST_EDITED_BY";
             }
             /// <summary>MeetingMinutesStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingMinutesStatus
@@ -157,9 +157,9 @@ namespace Wrench_Shared
             /// <summary>MeetingStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingStatus
             {
-                APPROVED = 1,
-                Created = 2,
-                DRAFT = 3,
+                APPROVED = 10,
+                Created = (int)CEnumerator.MeetingStatus.Scheduled,
+                DRAFT = Created,
                 Planning = 4,
             }
             /// <summary>MeetingUser values as the callers name them; spellings of one name are aliases.</summary>
@@ -177,10 +177,10 @@ namespace Wrench_Shared
             /// <summary>MeetingUsers values as the callers name them; spellings of one name are aliases.</summary>
             public static class MeetingUsers
             {
-                public const string FLD_LOGIN_NAME = "FLD_LOGIN_NAME";
-                public const string FLD_MEETING_ID = "FLD_MEETING_ID";
-                public const string FLD_USER_TYPE = "FLD_USER_TYPE";
-                public const string TABLE_NAME = "TABLE_NAME";
+                public const string FLD_LOGIN_NAME = "LOGIN_NAME";
+                public const string FLD_MEETING_ID = "MEETING_ID";
+                public const string FLD_USER_TYPE = "USER_TYPE";
+                public const string TABLE_NAME = "MEETING_USERS";
             }
             /// <summary>MeetingUserStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingUserStatus
@@ -224,7 +224,7 @@ namespace Wrench_Shared
                 MEETING_DOES_EXIST = 6,
                 METHOD_ARGUMENT_NULL = 7,
                 MINUTES_NOT_CLOSED_FOR_COMMENTING = 8,
-                NO_ATTENDEES_INVITED = 9,
+                NO_ATTENDEES_INVITED = 17,
                 NO_MINUTES_FOR_MEETING = 10,
                 NO_MINUTES_RELEASED = 11,
                 NOT_AUTHORISED_TO_APPROVE_MEETING = 12,
@@ -281,7 +281,7 @@ namespace Wrench_Shared
                 ADD_MEETING_USER = 7,
                 AddMinutes = 8,
                 APPROVE_MEETING = 9,
-                APPROVE_MINUTE = 10,
+                APPROVE_MINUTE = 26,
                 APPROVE_MINUTES = 11,
                 Approve_Or_Reject_Meeting = 12,
                 ATTACH = 13,
@@ -298,7 +298,7 @@ namespace Wrench_Shared
                 Create = 24,
                 CREATE_MEETING = 25,
                 CreateMeeting = CREATE_MEETING,
-                CREATE_MINUTE = 26,
+                CREATE_MINUTE = 10,
                 CreateMOM = 27,
                 CreateMsg = 28,
                 CreateNewMeeting = 29,
@@ -399,12 +399,12 @@ namespace Wrench_Shared
             /// <summary>Select values as the callers name them; spellings of one name are aliases.</summary>
             public enum Select
             {
-                GET_CONFIG_SETTINGS_COUNT = 1,
+                GET_CONFIG_SETTINGS_COUNT = 30094,
                 GET_MEETING_ATTENDEE_INVITED = 30093,
-                GET_MEETING_USERS = 3,
-                GET_MINUTES = 4,
-                GET_MINUTES_STATUS = 5,
-                GET_RELEASED_MINUTES_COUNT = 6,
+                GET_MEETING_USERS = 30095,
+                GET_MINUTES = 30096,
+                GET_MINUTES_STATUS = 30097,
+                GET_RELEASED_MINUTES_COUNT = 30098,
             }
             /// <summary>SPDMLOPERATION values as the callers name them; spellings of one name are aliases.</summary>
             public enum SPDMLOPERATION
@@ -468,7 +468,7 @@ namespace Wrench_Shared
             /// <summary>States values as the callers name them; spellings of one name are aliases.</summary>
             public enum States
             {
-                Approved = 1,
+                Approved = MeetingStatus.APPROVED,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
@@ -484,7 +484,7 @@ namespace Wrench_Shared
             public enum Statuses
             {
                 In_Progress = 1,
-                New = 2,
+                New = (int)CEnumerator.MeetingStatus.Saved,
                 Paused = 3,
                 Rejected = 4,
             }

@@ -41,7 +41,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void CreatedMeetingIsReadBackWithItsOrganizer()
         {
-            string sToken = TestSession.Open(9940);
+            string sToken = TestSession.Open(47003);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Meeting oMeeting = NewMeeting(sRefNo, new DateTime(2027, 3, 1, 10, 0, 0), new DateTime(2027, 3, 1, 11, 0, 0));
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void MeetingEndingBeforeItStartsOrWithAUsedReferenceIsRefused()
         {
-            string sToken = TestSession.Open(9941);
+            string sToken = TestSession.Open(47004);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             MeetingReponse oFirst = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 3, 2, 10, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0)) } });
             Assert.NotNull(oFirst.OutputCreateMeetings);
@@ -86,7 +86,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void InternalMeetingIsNotShownToAUserWhoIsNotInIt()
         {
-            string sToken = TestSession.Open(9942);
+            string sToken = TestSession.Open(47005);
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 3, 3, 10, 0, 0), new DateTime(2027, 3, 3, 11, 0, 0)) } });
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
 
@@ -96,17 +96,201 @@ namespace PelvaNix.Tests
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
             {
                 new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
-                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (9943, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { sLogin } }
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (47006, {0}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { sLogin } }
             });
-            string sOutsider = new CAccessControl(ref oBaton).GenerateToken("1", "9943", sLogin, "127.0.0.1", "");
+            string sOutsider = new CAccessControl(ref oBaton).GenerateToken("1", "47006", sLogin, "127.0.0.1", "");
             DataResponse oRefused = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sOutsider, MEETING_ID = iMeetingId });
             Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
             Assert.Contains("not a user of this meeting", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
-            [Fact]
+        private static string Errors(MeetingReponse oResponse)
+        {
+            return string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
+        }
+
+        private static void AssertDone(MeetingReponse oResponse)
+        {
+            Assert.True(oResponse.ProcessDetails.Count > 0 && oResponse.ProcessDetails.All(d => d.ProcessStatus == (int)ReturnCode.Success && d.Errors.Count == 0), oResponse.ProcessDetails.Count > 0 ? oResponse.ProcessDetails[0].ProcessStatus + ": " + Errors(oResponse) : "no process details");
+        }
+
+        private static MeetingReponse Operate(string sToken, int iMeetingId, MeetingEnums.Operations eOperation, List<Minute> oMinutes = null)
+        {
+            Meeting oMeeting = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)eOperation, MEETING_ID = iMeetingId }, minutes = oMinutes };
+            return new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+        }
+
+        [Fact]
+        public void EditedAndScheduledMeetingTakesMinutesThatAreReadBack()
+        {
+            string sToken = TestSession.Open(47001);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 5, 1, 10, 0, 0), new DateTime(2027, 5, 1, 11, 0, 0)),
+                NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 5, 2, 10, 0, 0), new DateTime(2027, 5, 2, 11, 0, 0))
+            } });
+            Assert.True(oCreated.OutputCreateMeetings != null && oCreated.OutputCreateMeetings.Count == 2, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
+            Assert.NotEqual(iMeetingId, oCreated.OutputCreateMeetings[1].MEETING_ID);
+
+            Meeting oEdit = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, SUBJECT = "Design review, second round" } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+
+            // Scheduled, the meeting is in process and takes minutes; the edit reports the new minute's id.
+            List<Minute> oMinutes = new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Drawings", DESCRIPTION = "Send the drawings", DUE_DATE = new DateTime(2027, 5, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } } };
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes);
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.True(oMinute.DataList != null && oMinute.DataList.ContainsKey("MINUTES_DETAILS"), string.Join(" | ", oMinute.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal("Send the drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
+            Assert.Equal(iMeetingId, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "MEETING_ID")));
+            Assert.Equal("ADMIN", Field(oMinute.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
+
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
+            List<BaseDataType> oHeader = oDetails.DataList["MEETING_DETAILS"].Single();
+            Assert.Equal("Design review, second round", Field(oHeader, "SUBJECT"));
+            Assert.Equal((int)CEnumerator.MeetingStatus.Scheduled, Convert.ToInt32(Field(oHeader, "STATUS")));
+
+            // The minute is approved, then closed.
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CLOSE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.Equal((int)CEnumerator.Minute.Statuses.CLOSED, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "STATUS")));
+            // Its last minute closed, the meeting that closes with its items is closed: a meeting closed while scheduled is cancelled.
+            Assert.Equal((int)CEnumerator.MeetingStatus.Cancelled, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
+
+            // A scheduled meeting is not open to be scheduled again.
+            MeetingReponse oAgain = Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule);
+            Assert.NotEqual((int)ReturnCode.Success, oAgain.ProcessDetails[0].ProcessStatus);
+        }
+
+        /// <summary>A user of the meeting signed in as Login would open his session.</summary>
+        private static string OpenUser(int iLoginId, string sLogin)
+        {
+            CBaton oBaton = new CBaton();
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
+                new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { iLoginId.ToString(), sLogin } }
+            });
+            return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLogin, "127.0.0.1", "");
+        }
+
+        [Fact]
+        public void MeetingApprovedBySecretaryIsProcessedPublishedAndClosed()
+        {
+            string sToken = TestSession.Open(47007);
+            string sSecretary = "SECRETARY." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sApprover = "APPROVER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sSecretaryToken = OpenUser(47008, sSecretary);
+            OpenUser(47009, sApprover);
+            // A project whose settings want meetings approved keeps an approved meeting open until it is processed.
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, APPROVAL_MANDATORY_FOR_MEETING) VALUES (47007, 'P-47007', 1) RETURNING ORDER_ID");
+
+            Meeting oMeeting = NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 6, 1, 10, 0, 0), new DateTime(2027, 6, 1, 11, 0, 0));
+            oMeeting.meetingHeader.ORDER_ID = 47007;
+            oMeeting.meetingUsers = new List<MeetingUser>
+            {
+                new MeetingUser { LOGIN_NAME = sSecretary, USER_TYPE = (int)MeetingEnums.MeetingUserTypes.SECRETARY },
+                new MeetingUser { LOGIN_NAME = sApprover, USER_TYPE = (int)CEnumerator.MeetingUserTypes.Approver }
+            };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN" } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
+            Meeting oNotes = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.ManageQuickNotes, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", COMMENTS = "Bring the drawings" } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oNotes } }));
+
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Survey", DESCRIPTION = "Survey the site", DUE_DATE = new DateTime(2027, 6, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } } });
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+
+            // Not approved yet, the meeting is not processed.
+            MeetingReponse oEarly = Operate(sToken, iMeetingId, MeetingEnums.Operations.Process);
+            Assert.Contains("Only an approved meeting can be processed", Errors(oEarly));
+
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
+            // The secretary approves the meeting (its minutes published), which publishes it.
+            AssertDone(Operate(sSecretaryToken, iMeetingId, MeetingEnums.Operations.Processed));
+            Assert.Equal((int)MeetingEnums.MeetingStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
+            Assert.Equal((int)MeetingEnums.MeetingMinutesStatus.RELEASED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+
+            // The organiser processes it: those who attended took part, and the meeting is closed.
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Process));
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers } });
+            Assert.Equal((int)CEnumerator.MeetingStatus.Completed, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
+            Assert.Equal(3, oDetails.DataList["MEETING_USERS"].Count);
+            Assert.Equal("Bring the drawings", Scalar("SELECT COMMENTS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = 'ADMIN'", iMeetingId.ToString()));
+        }
+
+        [Fact]
+        public void MailTemplatesLinkedToAMeetingTypeAreReadBackAndAnUnknownTypeIsRefused()
+        {
+            string sToken = TestSession.Open(47030);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            Query("INSERT INTO MEETING_TYPE_MASTER (MEETING_TYPE_ID, MEETING_TYPE_NAME) VALUES (47030, 'Site meetings') RETURNING MEETING_TYPE_ID");
+            Query("INSERT INTO MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID, TEMPLATE_NAME) VALUES (47030, 'Invitation'), (47031, 'Schedule') RETURNING MAIL_TEMPLATE_ID");
+            CMeeting oMeeting = new CMeeting(ref oBaton);
+
+            List<MeetingTypeMailOperationlink> oLinks = new List<MeetingTypeMailOperationlink>
+            {
+                new MeetingTypeMailOperationlink { OPERATION_ID = (int)MeetingEnums.Operations.CreateNewMeeting, MEETING_TYPE_ID = 47030, MEETING_OPERATION_ID = (int)MeetingEnums.Operations.Create, MEETING_TEMPLATE_ID = 47030 },
+                new MeetingTypeMailOperationlink { OPERATION_ID = (int)MeetingEnums.Operations.CreateNewMeeting, MEETING_TYPE_ID = 47030, MEETING_OPERATION_ID = (int)MeetingEnums.Operations.Schedule, MEETING_TEMPLATE_ID = 47031 }
+            };
+            Assert.Equal(ReturnCode.Success, oMeeting.ManageMeetingTypeOperationLink(oLinks));
+            DataResponse oDetails = oMeeting.GetMeetingTypeOperationLinkDetails(Request(sToken, ("MEETING_TYPE_ID", 47030L)));
+            List<List<BaseDataType>> oRows = oDetails.DataList["MEETING_TYPE_DETAILS"];
+            Assert.Equal(new[] { "Invitation", "Schedule" }, oRows.Select(r => (string)Field(r, "TEMPLATE_NAME")).ToArray());
+
+            // The same link again, and a link of a meeting type that does not exist, are refused.
+            Assert.Equal(ReturnCode.Failure, oMeeting.ManageMeetingTypeOperationLink(oLinks.Take(1).ToList()));
+            Assert.Contains("linked more than once", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            oLinks[0].MEETING_TYPE_ID = 47039;
+            Assert.Equal(ReturnCode.Failure, oMeeting.ManageMeetingTypeOperationLink(oLinks.Take(1).ToList()));
+            Assert.Contains("meeting types do not exist", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_TYPE_MAIL_OPERATION_LINK WHERE MEETING_TYPE_ID = 47030")));
+        }
+
+        [Fact]
+        public void MeetingTemplatesOfAProjectAreReadBackRemovedAndNotAddedTwice()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(47040);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(47040, oBaton), Unique("P41"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = oProjects.GetSchemaManageMeetingTemplates();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Add(1, 5);
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Add(2, 6);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
+
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.MeetingTemplate }));
+            Assert.Equal(new[] { 5, 6 }, oDetails.Tables["MEETING_TEMPLATE_DETAILS"].AsEnumerable().Select(r => Convert.ToInt32(r["TEMPLATE_ID"])).ToArray());
+
+            // A template the project has already is refused; a removed one leaves it.
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.RemoveAt(1);
+            Assert.Equal(ReturnCode.Failure, oProjects.ManageMeetingTemplates(oInput));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("already has one of these meeting templates"));
+            oInput.Tables["ADD_MEETING_TEMPLATES"].Rows.Clear();
+            oInput.Tables["REMOVE_MEETING_TEMPLATES"].Rows.Add(1, 5);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
+            Assert.Equal(6, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0}", iOrderId.ToString())));
+        }
+
+        [Fact]
         public void MinutesOnAMeetingNotInProcessAreRefused()
         {
-            string sToken = TestSession.Open(43000);
+            string sToken = TestSession.Open(47002);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(sRefNo, new DateTime(2027, 4, 1, 10, 0, 0), new DateTime(2027, 4, 1, 11, 0, 0)) } });
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;

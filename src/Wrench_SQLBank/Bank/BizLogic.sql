@@ -600,3 +600,7 @@ UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 {1}
 --#67@CWorkflow.4 ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
 SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}
+--#234@CProjects.45 ValidateManageMeetingTemplates: how many of the meeting templates {0} (comma list) project {1} has already
+SELECT COUNT(*) AS COUNT FROM ORDER_MEETING_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
+--#2144@CProjects.45 ManageMeetingTemplates: removes meeting template {1} from project {0}
+DELETE FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
