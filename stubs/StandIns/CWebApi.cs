@@ -5,7 +5,7 @@
 //    operator's approval, which the real service gets by the mail enrolment sends, is given at once.
 //  - The routes of this product's own service layer (FileManager/GetTempFilePath, Document/CopyDocument,
 //    WrenchXchange/UploadToFileShare, WrenchXchange/DownloadfromfileShare) run the library here on the caller's session
-//    (the token), as that service layer does: the file gateway, CDocument.CopyDocument, and the file share of the
+//    (the token), as that service layer does: the file manager's temporary folder, CDocument.CopyDocument, and the file share of the
 //    library's file manager (the storage account that Enrollment/GetXchangeServerConfiguration gives is empty).
 // Our own code, written from the callers (CWrenchXchange.2, .3, .4, .6, .8, .9, .10, .11).
 using System;
@@ -64,7 +64,7 @@ namespace PelvaNix.StandIns
                     oAnswer = moStore.Inbox(oRequest);
                     break;
                 case "filemanager/gettempfilepath":
-                    oAnswer = new PelvaNix.GateWay.CFileManager().GetTempFilePath(oRequest.ToObject<DataRequest>());
+                    oAnswer = TempFilePath(oRequest);
                     break;
                 case "document/copydocument":
                     oAnswer = CopyDocument(oRequest);
@@ -113,6 +113,26 @@ namespace PelvaNix.StandIns
                 DataRow oOut = oInput.Tables["INPUT_MAIN"].Rows[0];
                 return (bDone, oOut.Table.Columns.Contains("FILE_URL") ? oOut["FILE_URL"].ToString() : string.Empty);
             });
+        }
+
+        /// <summary>
+        /// The temporary folder of the file manager (TEMP_PATH, one row with one STRING field), on the caller's session
+        /// (the file gateway's GetTempFilePath takes only a guest's token; CWrenchXchange posts its user's token).
+        /// </summary>
+        private static DataResponse TempFilePath(JObject oRequest)
+        {
+            DataResponse oResponse = new DataResponse { Token = (string)oRequest["Token"] };
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            if (new CAccessControl(ref oBaton).ManageLogin(oResponse.Token, ref bIdle) != CEnumerator.ReturnCode.Success)
+            {
+                oResponse.ProcessDetails.Add(new ProcessDetail { ProcessStatus = (int)CEnumerator.ReturnCode.Failure, Errors = oBaton.Messages.Select(m => m.ToString()).ToList() });
+                return oResponse;
+            }
+            string sPath = new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath();
+            oResponse.DataList.Add("TEMP_PATH", new List<List<BaseDataType>> { new List<BaseDataType> { new BaseDataType { FieldName = "TEMP_PATH", ValueType = (int)BaseDataType.DataType.STRING, Value = sPath } } });
+            oResponse.ProcessDetails.Add(new ProcessDetail { ProcessStatus = (int)CEnumerator.ReturnCode.Success, Errors = new List<string>() });
+            return oResponse;
         }
 
         /// <summary>

@@ -129,6 +129,32 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("does not exist"));
         }
         [Fact]
+        public void TransmittalSentToAnEnrolledPartnerShowsInTheOutbox()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            string sSystem = Scalar("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 2 RETURNING SYSTEM_ID").ToString();
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (55001, 'Partner 55001', '55001') RETURNING ORIGIN_ID");
+            Query("INSERT INTO TRANSMITTAL_MST (TRANS_ID, TRANS_REF_NO, TRANS_DESC, CREATED_BY) VALUES (55001, 'TR-55001', 'Sent by Xchange', 'ADMIN') RETURNING TRANS_ID");
+            Query("INSERT INTO TRANS_ORIGIN (TRANS_ORIGIN_ID, TRANS_ID, ORIGIN_ID) VALUES (55001, 55001, 55001) RETURNING TRANS_ID");
+            CBaton oBaton = Session(Open(55001));
+            // The partner system has enrolled with the exchange service.
+            AssertSucceeded(new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeEnrollmentRequest, ProcessResponse>("Enrollment/EnrollWrenchXchange", new XchangeEnrollmentRequest
+            {
+                xchangeEnrollment = new List<XchangeEnrollment> { new XchangeEnrollment { partitionKey = "s1", rowKey = "55001", organisationName = "Partner 55001", status = 1 } }
+            }));
+
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            Assert.True(oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 55001, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sCode = (int)CEnumerator.ObjectType.Transmittal + "-55001-" + sSystem;
+            List<BaseDataType> oSent = oXchange.GetXChangeOutbox(new DataRequest()).DataList["WRENCH_XCHANGE_DETAILS"].Single(r => Field(r, "XCHANGE_CODE").ToString() == sCode);
+            Assert.Equal("Partner 55001", Field(oSent, "ORIGIN_NAME").ToString());
+            Assert.Equal("3", Scalar("SELECT XCHANGE_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = 55001").ToString());
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 0, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }));
+            Assert.NotEmpty(oBaton.Messages);
+        }
+        [Fact]
         public void RegisteredCustomApiRunsItsMethodAndAnUnknownCodeIsRefused()
         {
             Query("INSERT INTO WEI_CONFIG (WEI_CONFIG_ID, WEI_SRV_CLASS_NAME, WEI_SRV_METHOD_NAME, WEI_SRV_MODULE_ID) VALUES (17104, 'CWrenchXchange', 'GetXChangeHistory', 0) RETURNING WEI_CONFIG_ID");

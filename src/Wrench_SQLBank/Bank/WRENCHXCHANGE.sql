@@ -29,3 +29,15 @@ SELECT I.XCHANGE_ID, I.XCHANGE_CODE, I.OBJECT_ID, I.OBJECT_TYPE, I.CREATED_ON, I
     S.SYSTEM_ID, O.ORIGIN_NAME, S.STATUS, S.XCHANGED_ON
 FROM WRENCH_XCHANGE_INFO I LEFT JOIN WRENCH_XCHANGE_SYSTEMS S ON S.XCHANGE_ID = I.XCHANGE_ID LEFT JOIN ORIGIN O ON O.SYSTEM_ID = S.SYSTEM_ID
 LEFT JOIN USER_MSTR U ON U.USER_ID = I.CREATED_BY ORDER BY I.CREATED_ON DESC, I.XCHANGE_ID DESC
+--#2@CWrenchXchange.6 CreateXchangeRequest (GetRadarTransmittalQueryDtls): the reference and description of transmittal {0}
+SELECT TRANS_ID, TRANS_REF_NO, TRANS_DESC, TRANS_TYPE_CODE, PROJECT_ID FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
+--#1@CWrenchXchange.6 CreateXchangeRequest (GetRadarQueryXchngDtls): the Xchange systems of the organisations transmittal {0} goes to (its origins and its recipients' origins; {1} is this system)
+SELECT DISTINCT O.SYSTEM_ID FROM ORIGIN O WHERE COALESCE(O.SYSTEM_ID, '') NOT IN ('', '{1}')
+    AND (O.ORIGIN_ID IN (SELECT T.ORIGIN_ID FROM TRANS_ORIGIN T WHERE T.TRANS_ID = {0})
+    OR O.ORIGIN_ID IN (SELECT U.ORIGIN_ID FROM TRANS_TO_CC_DL_DET R JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0}))
+--#3@CWrenchXchange.6 CreateXchangeRequest (GetTransmittalRadarDetails, CUSTOM_MAPPING): the custom characteristic values of transmittal {2} ({0} the normal transmittal type, {1} the Radar object type)
+SELECT OBJECT_ID, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = 641 AND OBJECT_ID = {2}
+--#5@CWrenchXchange.6 CreateXchangeRequest (RetrieveCustomRadarDetails, XCHANGE_OBJECT_LINK): the receipt links that took a request in as transmittal {0}
+SELECT * FROM WRENCH_XCHANGE_OBJECT_LINK WHERE DESTINATION_OBJECT_ID = {0} AND DESTINATION_OBJECT_TYPE = 641
+--#6@CWrenchXchange.6 CreateXchangeRequest (UpdateXchangeFileInfo): the address {0}, state {1} and remark {2} of file {4} of request {3}
+UPDATE WRENCH_XCHANGE_FILE_INFO SET FILE_URL = '{0}', STATUS = {1}, REMARKS = '{2}' WHERE XCHANGE_ID = {3} AND FILE_ID = {4}
