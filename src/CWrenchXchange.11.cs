@@ -326,11 +326,10 @@ namespace PelvaNix
 
                         processResponse = oXchangeApiManager.Post<XchangeFileRequest, ProcessResponse>("Xchange/UpdateXchangeFileDetails", oXchangeFileRequest);
 
-                        // This check treats a ProcessStatus of zero or below as the outcome that
-                        // lets the status update continue. Any other status, or a null or empty
-                        // response, ends the method with Error. The per-file rows already written
-                        // to the database stay as they are.
-                        if (processResponse != null && processResponse.ProcessDetails != null && processResponse.ProcessDetails.Count > 0 && processResponse.ProcessDetails[0].ProcessStatus <= 0)
+                        // A successful answer lets the status update continue. Any other status, or
+                        // a null or empty response, ends the method with Error. The per-file rows
+                        // already written to the database stay as they are.
+                        if (processResponse != null && processResponse.ProcessDetails != null && processResponse.ProcessDetails.Count > 0 && processResponse.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.Success)
                         {
                             int xchgFileCount = 0;
 

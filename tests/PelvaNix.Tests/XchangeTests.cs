@@ -150,6 +150,15 @@ namespace PelvaNix.Tests
             Assert.Equal("Partner 55001", Field(oSent, "ORIGIN_NAME").ToString());
             Assert.Equal("3", Scalar("SELECT XCHANGE_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = 55001").ToString());
 
+            // The request's files are sent again through the file share; a file the request does not carry is refused.
+            int iXchange = System.Convert.ToInt32(Field(oSent, "XCHANGE_ID"));
+            int iFile = System.Convert.ToInt32(Scalar("SELECT FILE_ID FROM WRENCH_XCHANGE_FILE_INFO WHERE XCHANGE_ID = {0}::int", iXchange.ToString()));
+            Query("UPDATE WRENCH_XCHANGE_FILE_INFO SET FILE_URL = NULL, STATUS = 0 RETURNING FILE_ID");
+            oBaton.Messages.Clear();
+            Assert.True(oXchange.ManageXChangeFiles(new XchangeFileManage { XCHANGE_ID = iXchange, FILE_ID = new List<int> { iFile } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotEqual("", Scalar("SELECT COALESCE(FILE_URL, '') FROM WRENCH_XCHANGE_FILE_INFO WHERE XCHANGE_ID = {0}::int", iXchange.ToString()).ToString());
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.ManageXChangeFiles(new XchangeFileManage { XCHANGE_ID = iXchange, FILE_ID = new List<int> { iFile + 1000 } }));
+
             oBaton.Messages.Clear();
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 0, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }));
             Assert.NotEmpty(oBaton.Messages);

@@ -41,3 +41,17 @@ SELECT OBJECT_ID, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 SELECT * FROM WRENCH_XCHANGE_OBJECT_LINK WHERE DESTINATION_OBJECT_ID = {0} AND DESTINATION_OBJECT_TYPE = 641
 --#6@CWrenchXchange.6 CreateXchangeRequest (UpdateXchangeFileInfo): the address {0}, state {1} and remark {2} of file {4} of request {3}
 UPDATE WRENCH_XCHANGE_FILE_INFO SET FILE_URL = '{0}', STATUS = {1}, REMARKS = '{2}' WHERE XCHANGE_ID = {3} AND FILE_ID = {4}
+--#4@CWrenchXchange.11 ManageXChangeFiles (GetWrenchIdToUploadFolder): this system's id, the folder of the file share it uploads to, and the state of Xchange on it
+SELECT SYSTEM_ID, WRENCH_XCHANGE_ENABLED FROM SYS_CONFIG
+--#2@CWrenchXchange.11 ValidateManageXChangeFiles (GetMatchingIdCount): how many of the files {1} belong to request {0}
+SELECT COUNT(*) AS CNT FROM WRENCH_XCHANGE_FILE_INFO WHERE XCHANGE_ID = {0} AND FILE_ID IN ({1})
+--#5@CWrenchXchange.11 ManageXChangeFiles (GetWrenchXchangeInfo): the object request {0} sent
+SELECT XCHANGE_ID, XCHANGE_CODE, OBJECT_ID, OBJECT_TYPE FROM WRENCH_XCHANGE_INFO WHERE XCHANGE_ID = {0}
+--#1@CWrenchXchange.11 ManageXChangeFiles (GetFileDetailsToBeUploaded): the files {0} with their kind and name
+SELECT FILE_ID, DOC_TYPE, ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID IN ({0}) ORDER BY FILE_ID
+--#6@CWrenchXchange.11 ManageXChangeFiles (GetXchangeId): the files of request {0}
+SELECT FILE_ID FROM WRENCH_XCHANGE_FILE_INFO WHERE XCHANGE_ID = {0}
+--#7@CWrenchXchange.11 ManageXChangeFiles (UpdateFileURLInWXChange): the address {0}, state {1} and remark {2} of file {4} of request {3}
+UPDATE WRENCH_XCHANGE_FILE_INFO SET FILE_URL = '{0}', STATUS = {1}, REMARKS = '{2}' WHERE XCHANGE_ID = {3} AND FILE_ID = {4}
+--#3@CWrenchXchange.11 ManageXChangeFiles (GetSystemId): the systems request {0} went to, with its exchange code
+SELECT S.SYSTEM_ID, I.XCHANGE_CODE FROM WRENCH_XCHANGE_SYSTEMS S JOIN WRENCH_XCHANGE_INFO I ON I.XCHANGE_ID = S.XCHANGE_ID WHERE S.XCHANGE_ID = {0}
