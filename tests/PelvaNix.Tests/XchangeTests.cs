@@ -158,6 +158,7 @@ namespace PelvaNix.Tests
             Assert.True(oXchange.ManageXChangeFiles(new XchangeFileManage { XCHANGE_ID = iXchange, FILE_ID = new List<int> { iFile } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotEqual("", Scalar("SELECT COALESCE(FILE_URL, '') FROM WRENCH_XCHANGE_FILE_INFO WHERE XCHANGE_ID = {0}::int", iXchange.ToString()).ToString());
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.ManageXChangeFiles(new XchangeFileManage { XCHANGE_ID = iXchange, FILE_ID = new List<int> { iFile + 1000 } }));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not one of the files"));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 0, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }));
