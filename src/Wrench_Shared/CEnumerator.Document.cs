@@ -194,8 +194,8 @@ namespace Wrench_Shared
             /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
             public static class Columns
             {
-                public const string iDocId = "iDocId";
-                public const string ProcessId = "ProcessId";
+                public const string iDocId = "IDOC_ID";
+                public const string ProcessId = "PROCESS_ID";
             }
             /// <summary>ConfidentialFile values as the callers name them; spellings of one name are aliases.</summary>
             public enum ConfidentialFile
