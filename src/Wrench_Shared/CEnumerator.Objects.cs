@@ -616,7 +616,8 @@ namespace Wrench_Shared
             RFA_Reviewer = 531,
             RFI = REQUEST_FOR_INFORMATION,
             RFI_DOC = 533,
-            RFIManage = 534,
+            // CloseRFI and ReOpenRFI log their changes on the request itself.
+            RFIManage = REQUEST_FOR_INFORMATION,
             RISK = 535,
             Risk = RISK,
             RISKACTION = 536,

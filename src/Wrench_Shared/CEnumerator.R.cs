@@ -154,7 +154,8 @@ namespace Wrench_Shared
         public enum RequestForInformationStatus
         {
             CANCELLED = 1,
-            CLOSED = 2,
+            // Closing writes RequestForInformation.RFIStatuses.Closed (5).
+            CLOSED = 5,
         }
 
         /// <summary>ResMgmt values as the callers name them; spellings of one name are aliases.</summary>
@@ -372,7 +373,8 @@ namespace Wrench_Shared
         /// <summary>RFIConversationType values as the callers name them; spellings of one name are aliases.</summary>
         public enum RFIConversationType
         {
-            MESSAGE = 1,
+            // A request's opening message is stored as RequestForInformation.ConversationTypes.Conversation.
+            MESSAGE = 7,
         }
 
         /// <summary>RFIOperation values as the callers name them; spellings of one name are aliases.</summary>
@@ -406,7 +408,8 @@ namespace Wrench_Shared
         /// <summary>RFIStates values as the callers name them; spellings of one name are aliases.</summary>
         public enum RFIStates
         {
-            Initiated = 1,
+            // CreateRFI writes a new request with status 0.
+            Initiated = 0,
             WaitingForClarification = 2,
         }
 
@@ -414,9 +417,10 @@ namespace Wrench_Shared
         public enum RFIStatus
         {
             ANSWER = 1,
-            NEW = 2,
+            // CreateRFI writes a new request with status 0; SubmitRFI makes it pending (1).
+            NEW = 0,
             OPEN = 3,
-            PENDING = 4,
+            PENDING = 1,
             QUESTION = 5,
             RESPONSE = 6,
         }

@@ -50,7 +50,8 @@ namespace Wrench_Shared
                 ClarificationConversation = 5,
                 CloseRFI = 6,
                 Conversation = 7,
-                OpenConversation = 8,
+                // SendRFI looks for the opening conversation, which CreateRFI stores as Conversation.
+                OpenConversation = Conversation,
                 ReOpenedRFI = 9,
                 Response = 10,
                 ResponseWithFeedback = 11,
@@ -200,10 +201,12 @@ namespace Wrench_Shared
                 ReOpen = 22,
                 Reopen = ReOpen,
                 REPLY_FORWARD = 23,
-                Resolved = 24,
+                // CloseRFI mails the close of a request as its Resolved case.
+                Resolved = Close,
                 RFI_DELETE = 25,
-                RFI_SUBMIT = 26,
-                Send = 27,
+                // SendMail frames the mail of a raised request (its Create case) for a submitted or sent one.
+                RFI_SUBMIT = Create,
+                Send = Create,
                 Update = 28,
                 UPDATE_STATUS = 29,
             }
@@ -242,8 +245,9 @@ namespace Wrench_Shared
             /// <summary>RFIStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RFIStatus
             {
-                Invalid = 1,
-                OnHold = 2,
+                // A response is taken while the request is pending (1, SubmitRFI) or open (2, SendRFI).
+                OnHold = 1,
+                Invalid = 2,
                 Responded = 3,
                 PENDING = 20441,
                 UNASSIGNED = 20442,
@@ -251,8 +255,9 @@ namespace Wrench_Shared
             /// <summary>RFIStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum RFIStatuses
             {
-                Closed = 1,
-                New = 2,
+                // ValidateCloseRFI reads status 5 as closed.
+                Closed = 5,
+                New = 0,
                 Reopened = 3,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
@@ -322,12 +327,13 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
+                // CreateRFI writes a new (draft) request with status 0, SubmitRFI a pending one (1), SendRFI an open one (2).
                 ACTIVE = 1,
-                Dispatched = 2,
-                Draft = 3,
-                NEW = 4,
-                Open = 5,
-                PENDING = 6,
+                Dispatched = 4,
+                Draft = 0,
+                NEW = 0,
+                Open = 2,
+                PENDING = 1,
             }
             /// <summary>SQLBank values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLBank

@@ -23,13 +23,10 @@ namespace PelvaNix.Tests
             };
         }
 
-        /// <summary>
-        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; an RFI without its subject is refused.
-        /// </summary>
-        [Fact]
-        public void TwoRfisOfAProjectAreReadBackAndAnRfiWithoutSubjectIsRefused()
+        /// <summary>A project of login <paramref name="iLoginId"/> whose RFI rights (RFILevel1 to 6) ADMIN holds on its node, and an RFI type of it.</summary>
+        private static (CBaton, string, int, int) RfiProject(int iLoginId)
         {
-            (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(36000);
+            (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(iLoginId);
             // Raising and handling RFIs needs the project's RFI rights (RFILevel1 to 6): ADMIN is given them on the project's node.
             int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             CSecurity oSecurity = new CSecurity(ref oBaton);
@@ -42,11 +39,24 @@ namespace PelvaNix.Tests
                 oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
             }
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
-            int iTypeId = 36000;
+            int iTypeId = iLoginId;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 1, {1}, 55) RETURNING RFI_TYPE_ID", iTypeId.ToString(), Unique("Type"));
+            return (oBaton, sToken, iOrderId, iTypeId);
+        }
+
+        /// <summary>
+        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent (open), the first closed with a
+        /// note that GetRFIConversations reads back; closing it again and an RFI without its subject are refused.
+        /// </summary>
+        [Fact]
+        public void TwoRfisOfAProjectAreSentOrClosedAndReadBackAndAnRfiWithoutSubjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(52000);
             CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
             RFI oFirst = NewRfi(iOrderId, iTypeId, "Foundations");
             RFI oSecond = NewRfi(iOrderId, iTypeId, "Roof");
+            int iAdmin = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+            oSecond.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = (int)CEnumerator.RequestForInformation.RecipientType.NoneWillReceive } };
             Assert.True(oRfi.CreateRFI(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(oRfi.CreateRFI(oSecond) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.NotEqual(oFirst.rfiDetails.RFI_ID, oSecond.rfiDetails.RFI_ID);
@@ -58,11 +68,31 @@ namespace PelvaNix.Tests
                 Assert.Equal(oRaised.rfiConversations.conversationDetails.CONVERSATION_TEXT, Field(Assert.Single(oDetails.DataList["RFI_CONVERSATIONS"]), "CONVERSATION_TEXT").ToString());
             }
 
+            // The second is sent to its recipient (open), the first closed with a note; both read back.
+            Assert.True(oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oSecond.rfiDetails.RFI_ID } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            RFI oClose = new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID }, rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Insert, CONVERSATION_TEXT = "Answered on site" } } };
+            Assert.True(oRfi.CloseRFI(oClose) == ReturnCode.Success, TenderTests.Said(oBaton));
+            foreach ((RFI oRaised, int iStatus) in new[] { (oFirst, (int)CEnumerator.RequestForInformation.RFIStatuses.Closed), (oSecond, (int)CEnumerator.RequestForInformation.Status.Open) })
+            {
+                DataResponse oDetails = new DataResponse();
+                Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+                Assert.Equal(iStatus, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_STATUS")));
+            }
+            DataResponse oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)oFirst.rfiDetails.RFI_ID.Value)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
+
+            // A closed RFI is not closed again.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.CloseRFI(oClose));
+            Assert.NotEmpty(oBaton.Messages);
+
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
             Assert.NotEmpty(oBaton.Messages);
         }
+
     }
 }
