@@ -609,7 +609,8 @@ namespace Wrench_Shared
             RequestForInformation = REQUEST_FOR_INFORMATION,
             RESOURCE = 525,
             ResourceAvailability = 526,
-            RESPONSE = 527,
+            // UpdateRFIResponse and AddRFIClarification check and log the response on the request itself.
+            RESPONSE = REQUEST_FOR_INFORMATION,
             ReverseBidding = 528,
             RFA = 529,
             RFA_Approver = 530,

@@ -533,7 +533,7 @@ namespace Wrench_Shared
             Passed = Success,
             PassedValidation = Success,
             PassValue = Success,
-            PassWithError = Failure,
+            PassWithError = PartialSuccess,
             PASS_WITH_NOTE = Success,
             POSITIVE = Success,
             POSTPROCESSFAILURE = Failure,

@@ -5,7 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public enum RFI_STATUS
     {
-        Answered = 1,
+        // UpdateRFIResponse writes an answered request as RequestForInformation.RFIStatus.Responded (3).
+        Answered = 3,
         Rejected = 2,
     }
 }

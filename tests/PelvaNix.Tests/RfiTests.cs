@@ -23,6 +23,24 @@ namespace PelvaNix.Tests
             };
         }
 
+        /// <summary>An operation on RFI <paramref name="iRfiId"/> that adds a conversation with the given text.</summary>
+        private static RFI Said(int iRfiId, string sText)
+        {
+            return new RFI
+            {
+                rfiDetails = new RfiDetails { RFI_ID = iRfiId },
+                rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Insert, CONVERSATION_TEXT = sText } }
+            };
+        }
+
+        /// <summary>The status of an RFI as GetRFIDetails reads it back.</summary>
+        private static int Status(CRequestForInformation oRfi, string sToken, int iRfiId)
+        {
+            DataResponse oDetails = new DataResponse();
+            Assert.Equal(ReturnCode.Success, oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iRfiId), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
+            return Convert.ToInt32(Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_STATUS"));
+        }
+
         /// <summary>A project of login <paramref name="iLoginId"/> whose RFI rights (RFILevel1 to 6) ADMIN holds on its node, and an RFI type of it.</summary>
         private static (CBaton, string, int, int) RfiProject(int iLoginId)
         {
@@ -39,17 +57,25 @@ namespace PelvaNix.Tests
                 oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
             }
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            // Editing, answering and clarifying an RFI ask for the Edit right on RFI objects (master level).
+            oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.RequestForInformation).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
             int iTypeId = iLoginId;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 1, {1}, 55) RETURNING RFI_TYPE_ID", iTypeId.ToString(), Unique("Type"));
             return (oBaton, sToken, iOrderId, iTypeId);
         }
 
         /// <summary>
-        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent (open), the first closed with a
-        /// note that GetRFIConversations reads back; closing it again and an RFI without its subject are refused.
+        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
+        /// forwarded and replied to, the first edited, closed and reopened, each read back through GetRFIDetails and
+        /// GetRFIConversations; closing a closed RFI and an RFI without its subject are refused.
         /// </summary>
         [Fact]
-        public void TwoRfisOfAProjectAreSentOrClosedAndReadBackAndAnRfiWithoutSubjectIsRefused()
+        public void TwoRfisGoThroughTheirLifecycleAndAreReadBackAndAnRfiWithoutSubjectIsRefused()
         {
             (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(52000);
             CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
@@ -68,24 +94,41 @@ namespace PelvaNix.Tests
                 Assert.Equal(oRaised.rfiConversations.conversationDetails.CONVERSATION_TEXT, Field(Assert.Single(oDetails.DataList["RFI_CONVERSATIONS"]), "CONVERSATION_TEXT").ToString());
             }
 
-            // The second is sent to its recipient (open), the first closed with a note; both read back.
-            Assert.True(oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oSecond.rfiDetails.RFI_ID } }) == ReturnCode.Success, TenderTests.Said(oBaton));
-            RFI oClose = new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID }, rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Insert, CONVERSATION_TEXT = "Answered on site" } } };
-            Assert.True(oRfi.CloseRFI(oClose) == ReturnCode.Success, TenderTests.Said(oBaton));
-            foreach ((RFI oRaised, int iStatus) in new[] { (oFirst, (int)CEnumerator.RequestForInformation.RFIStatuses.Closed), (oSecond, (int)CEnumerator.RequestForInformation.Status.Open) })
-            {
-                DataResponse oDetails = new DataResponse();
-                Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
-                Assert.Equal(iStatus, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_STATUS")));
-            }
+            // The second is sent to its recipient (open), clarified, answered, forwarded and the forward replied to.
+            int iSecond = oSecond.rfiDetails.RFI_ID.Value;
+            Assert.True(oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.Status.Open, Status(oRfi, sToken, iSecond));
+            // Clarifications, answers and forwards frame no mail (SendMail has no case for them): they end with a warning.
+            Assert.True((int)oRfi.AddRFIClarification(Said(iSecond, "Which cement?")) > 0, TenderTests.Said(oBaton));
+            RFI oAnswer = Said(iSecond, "C30 with CEM II");
+            oAnswer.rfiConversations.conversationDetails.SEND = 1;
+            Assert.True((int)oRfi.UpdateRFIResponse(oAnswer) > 0, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatus.Responded, Status(oRfi, sToken, iSecond));
+            RFI oForward = Said(iSecond, "Please confirm the cover");
+            oForward.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = 1 } };
+            Assert.True((int)oRfi.ForwardRFI(oForward) > 0, TenderTests.Said(oBaton));
+            Assert.True((int)oRfi.ReplyForwardedRFI(Said(iSecond, "Cover 50 mm")) > 0, TenderTests.Said(oBaton));
             DataResponse oConversations = new DataResponse();
-            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)oFirst.rfiDetails.RFI_ID.Value)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
-            Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
+            Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
 
-            // A closed RFI is not closed again.
+            // The first is edited, closed with a note and reopened; a closed RFI is not closed again.
+            int iFirst = oFirst.rfiDetails.RFI_ID.Value;
+            Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, RFI_SUBJECT = "Deep foundations", PRIORITY = 2 } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.True(oRfi.CloseRFI(Said(iFirst, "Answered on site")) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Closed, Status(oRfi, sToken, iFirst));
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oRfi.CloseRFI(oClose));
+            Assert.NotEqual(ReturnCode.Success, oRfi.CloseRFI(Said(iFirst, "Again")));
             Assert.NotEmpty(oBaton.Messages);
+            Assert.True(oRfi.ReOpenRFI(Said(iFirst, "The soil report changed")) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Reopened, Status(oRfi, sToken, iFirst));
+            DataResponse oFirstDetails = new DataResponse();
+            Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iFirst), ("RFI_PROPERTIES", new List<int> { 0 })), ref oFirstDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("Deep foundations", Field(Assert.Single(oFirstDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
+            oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iFirst)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
 
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
@@ -93,6 +136,7 @@ namespace PelvaNix.Tests
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
             Assert.NotEmpty(oBaton.Messages);
         }
+
 
     }
 }

@@ -42,3 +42,5 @@ DELETE FROM RFI_OBJECTS WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE =
 DELETE FROM RFI_RECIPIENTS WHERE RFI_ID = {0} AND USER_ID = {1} AND RECIPIENT_TYPE = {2}
 --#6@CRequestForInformation.3 DeleteRFIReferences: one reference of a request ({0} RFI id, {1} object id, {2} object type)
 DELETE FROM RFI_REFFERENCES WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
+--#102@CRequestForInformation.13 UPDATE_RFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
+UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}

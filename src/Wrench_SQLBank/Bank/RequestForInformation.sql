@@ -34,3 +34,17 @@ FROM RFI_CONVERSATIONS RFIC JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID LEFT JOIN
 --#4@CRequestForInformation.18 GetRFIConversationsAttachmentsQuery: the attachments of a request's conversations ({0} condition on RH and the conversation's columns)
 SELECT RCA.RFI_CONVERSATION_ID, RCA.OBJECT_ID, RCA.OBJECT_TYPE, RCA.FILE_ID, RCA.IDOC_ID, RCA.FILE_NAME, RCA.FILE_URL, RCA.ATTACHMENT_DESCRIPTION, RCA.ATTACHED_BY, RCA.ATTACHED_ON
 FROM RFI_CONVERSATION_ATTACHMENTS RCA JOIN RFI_CONVERSATIONS RFIC ON RFIC.RFI_CONVERSATION_ID = RCA.RFI_CONVERSATION_ID JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID WHERE 1 = 1 {0}
+--#1@CRequestForInformation.14 GetRFIOrderDetails: the project and status of a request to forward ({0} RFI id)
+SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS, RH.RFI_COORDINATOR, RH.CREATED_BY FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
+--#2@CRequestForInformation.14 GetRFIConversationDetails: conversations of requests ({0} condition on the conversation's columns)
+SELECT RFI_CONVERSATION_ID, RFI_ID, INT_REV_NO, PARENT_RFI_CONVERSATION_ID, CONVERSATION_TYPE, CONVERSATION_TEXT, SEND_BY, SEND_ON, CREATED_BY FROM RFI_CONVERSATIONS WHERE 1 = 1 {0}
+--#3@CRequestForInformation.14 UpdateReplyForwardRFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
+UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
+--#102 GetRFIConversationDetails: conversations of requests ({0} condition on the conversation's columns)
+SELECT RFI_CONVERSATION_ID, RFI_ID, INT_REV_NO, PARENT_RFI_CONVERSATION_ID, CONVERSATION_TYPE, CONVERSATION_TEXT, SEND_BY, SEND_ON, CREATED_BY FROM RFI_CONVERSATIONS WHERE 1 = 1 {0}
+--#1@CRequestForInformation.12 GetRevNoDetails: a request's revision ({0} RFI id)
+SELECT RH.RFI_ID, RH.INT_REV_NO, RH.REVISION FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
+--#2@CRequestForInformation.12 GetRFIStatus: the project and status of a request ({0} RFI id)
+SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
+--#3@CRequestForInformation.12 UpdateRFIConvConvType: the conversations of a request of the given type take the SET list ({0} the SET list, {1} RFI id, {2} the conversation type)
+UPDATE RFI_CONVERSATIONS SET {0} WHERE RFI_ID = {1} AND CONVERSATION_TYPE = {2}
