@@ -120,7 +120,7 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Closed, Status(oRfi, sToken, iFirst));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRfi.CloseRFI(Said(iFirst, "Again")));
-            Assert.NotEmpty(oBaton.Messages);
+            Assert.Equal("The RFI is already closed.", Assert.Single(oBaton.Messages).Message);
             Assert.True(oRfi.ReOpenRFI(Said(iFirst, "The soil report changed")) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Reopened, Status(oRfi, sToken, iFirst));
             DataResponse oFirstDetails = new DataResponse();
@@ -134,7 +134,7 @@ namespace PelvaNix.Tests
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
-            Assert.NotEmpty(oBaton.Messages);
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the subject of the RFI.");
         }
 
 
