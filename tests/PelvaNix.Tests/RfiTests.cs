@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Wrench_DataContract.Projects;
 using Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -130,12 +131,24 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iFirst)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
 
+            // Once the project names its RFI types (ManageProjectRFITypes), an RFI of another type is refused and one of them raised.
+            int iDesign = iTypeId + 1;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, 55) RETURNING RFI_TYPE_ID", iDesign.ToString(), Unique("Design"));
+            ProjectRFITypes oTypes = new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, AGEING_DAYS_LOW = 2 } };
+            new CProjects(ref oBaton).ManageProjectRFITypes(oTypes);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT AGEING_DAYS_LOW FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0}::int AND RFI_TYPE_ID = {1}::int", iOrderId.ToString(), iDesign.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(NewRfi(iOrderId, iTypeId, "Windows")));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Choose an RFI type configured for the project.");
+            Assert.True(oRfi.CreateRFI(NewRfi(iOrderId, iDesign, "Windows")) == ReturnCode.Success, TenderTests.Said(oBaton));
+
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "Give the subject of the RFI.");
         }
+
 
 
     }

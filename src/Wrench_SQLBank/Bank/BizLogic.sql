@@ -568,3 +568,11 @@ FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JO
 WHERE WFRH.SENT_BY = '{0}'
 --#1001@CRequestForInformation SubmitRFI: an RFI's header takes the SET list ({0} the SET list, {1} RFI_ID)
 UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
+--#2165@CProjects.4 drops an RFI type from a project ({0} ORDER_ID, {1} RFI_TYPE_ID)
+DELETE FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
+--#2166@CProjects.4 drops the user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID)
+DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
+--#2164@CProjects.4 drops the given user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID, {2} the groups' codes, comma separated)
+DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1} AND USER_GROUP_CODE IN ({2})
+--#1051@CProjects.4 a project's RFI type takes the SET list ({0} the SET list, {1} RFI_TYPE_ID, {2} ORDER_ID)
+UPDATE ORDER_RFI_TYPES SET {0} WHERE RFI_TYPE_ID = {1} AND ORDER_ID = {2}
