@@ -114,6 +114,11 @@ namespace PelvaNix.Tests
             List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
             Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
 
+            // An RFI without its coordinator is not submitted.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Choose the RFI's coordinator before submitting it.");
+
             // The first is edited, closed with a note and reopened; a closed RFI is not closed again.
             int iFirst = oFirst.rfiDetails.RFI_ID.Value;
             Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, RFI_SUBJECT = "Deep foundations", PRIORITY = 2 } }) == ReturnCode.Success, TenderTests.Said(oBaton));
