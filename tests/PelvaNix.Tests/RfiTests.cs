@@ -113,6 +113,11 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
             Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
+            // Removing it clears its conversations (RemoveRFI deletes the RFI's rows of its satellite tables and conversations).
+            Assert.True(oRfi.RemoveRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Empty(oConversations.DataList["RFI_CONVERSATIONS"]);
 
             // An RFI without its coordinator is not submitted.
             oBaton.Messages.Clear();

@@ -576,3 +576,15 @@ DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1
 DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1} AND USER_GROUP_CODE IN ({2})
 --#1051@CProjects.4 a project's RFI type takes the SET list ({0} the SET list, {1} RFI_TYPE_ID, {2} ORDER_ID)
 UPDATE ORDER_RFI_TYPES SET {0} WHERE RFI_TYPE_ID = {1} AND ORDER_ID = {2}
+--#2006@CRequestForInformation RemoveRFI: an RFI's file deliveries ({0} RFI_ID)
+DELETE FROM RFI_FILE_DELIVERY WHERE RFI_ID = {0}
+--#2005@CRequestForInformation RemoveRFI: an RFI's notifications ({0} RFI_ID)
+DELETE FROM RFI_NOTIFICATIONS WHERE RFI_ID = {0}
+--#2004@CRequestForInformation RemoveRFI: an RFI's history ({0} RFI_ID)
+DELETE FROM RFI_HIST WHERE RFI_ID = {0}
+--#2003@CRequestForInformation RemoveRFI: an RFI's supporting files ({0} RFI_ID)
+DELETE FROM RFI_SUPPORTING_FILES WHERE RFI_ID = {0}
+--#2002@CRequestForInformation RemoveRFI: an RFI's ODAC rows ({0} RFI_ID)
+DELETE FROM RFI_ODAC WHERE RFI_ID = {0}
+--#2001@CRequestForInformation RemoveRFI: an RFI's conversations ({0} RFI_ID)
+DELETE FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}
