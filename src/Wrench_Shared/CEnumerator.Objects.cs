@@ -611,14 +611,16 @@ namespace Wrench_Shared
             RequestForInformation = REQUEST_FOR_INFORMATION,
             RESOURCE = 525,
             ResourceAvailability = 526,
-            RESPONSE = 527,
+            // UpdateRFIResponse and AddRFIClarification check and log the response on the request itself.
+            RESPONSE = REQUEST_FOR_INFORMATION,
             ReverseBidding = 528,
             RFA = 529,
             RFA_Approver = 530,
             RFA_Reviewer = 531,
             RFI = REQUEST_FOR_INFORMATION,
             RFI_DOC = 533,
-            RFIManage = 534,
+            // CloseRFI and ReOpenRFI log their changes on the request itself.
+            RFIManage = REQUEST_FOR_INFORMATION,
             RISK = 535,
             Risk = RISK,
             RISKACTION = 536,

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Wrench_DataContract.Projects;
 using Wrench_DataContract.RequestForInformation;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -23,13 +24,28 @@ namespace PelvaNix.Tests
             };
         }
 
-        /// <summary>
-        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; an RFI without its subject is refused.
-        /// </summary>
-        [Fact]
-        public void TwoRfisOfAProjectAreReadBackAndAnRfiWithoutSubjectIsRefused()
+        /// <summary>An operation on RFI <paramref name="iRfiId"/> that adds a conversation with the given text.</summary>
+        private static RFI Said(int iRfiId, string sText)
         {
-            (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(36000);
+            return new RFI
+            {
+                rfiDetails = new RfiDetails { RFI_ID = iRfiId },
+                rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Insert, CONVERSATION_TEXT = sText } }
+            };
+        }
+
+        /// <summary>The status of an RFI as GetRFIDetails reads it back.</summary>
+        private static int Status(CRequestForInformation oRfi, string sToken, int iRfiId)
+        {
+            DataResponse oDetails = new DataResponse();
+            Assert.Equal(ReturnCode.Success, oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iRfiId), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
+            return Convert.ToInt32(Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_STATUS"));
+        }
+
+        /// <summary>A project of login <paramref name="iLoginId"/> whose RFI rights (RFILevel1 to 6) ADMIN holds on its node, and an RFI type of it.</summary>
+        private static (CBaton, string, int, int) RfiProject(int iLoginId)
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(iLoginId);
             // Raising and handling RFIs needs the project's RFI rights (RFILevel1 to 6): ADMIN is given them on the project's node.
             int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             CSecurity oSecurity = new CSecurity(ref oBaton);
@@ -42,11 +58,32 @@ namespace PelvaNix.Tests
                 oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
             }
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
-            int iTypeId = 36000;
+            // Editing, answering and clarifying an RFI ask for the Edit right on RFI objects (master level).
+            oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.RequestForInformation).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            int iTypeId = iLoginId;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 1, {1}, 55) RETURNING RFI_TYPE_ID", iTypeId.ToString(), Unique("Type"));
+            return (oBaton, sToken, iOrderId, iTypeId);
+        }
+
+        /// <summary>
+        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
+        /// forwarded and replied to, the first edited, closed and reopened, each read back through GetRFIDetails and
+        /// GetRFIConversations; closing a closed RFI and an RFI without its subject are refused.
+        /// </summary>
+        [Fact]
+        public void TwoRfisGoThroughTheirLifecycleAndAreReadBackAndAnRfiWithoutSubjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(52000);
             CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
             RFI oFirst = NewRfi(iOrderId, iTypeId, "Foundations");
             RFI oSecond = NewRfi(iOrderId, iTypeId, "Roof");
+            int iAdmin = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+            oSecond.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = (int)CEnumerator.RequestForInformation.RecipientType.NoneWillReceive } };
             Assert.True(oRfi.CreateRFI(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(oRfi.CreateRFI(oSecond) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.NotEqual(oFirst.rfiDetails.RFI_ID, oSecond.rfiDetails.RFI_ID);
@@ -58,11 +95,71 @@ namespace PelvaNix.Tests
                 Assert.Equal(oRaised.rfiConversations.conversationDetails.CONVERSATION_TEXT, Field(Assert.Single(oDetails.DataList["RFI_CONVERSATIONS"]), "CONVERSATION_TEXT").ToString());
             }
 
+            // The second is sent to its recipient (open), clarified, answered, forwarded and the forward replied to.
+            int iSecond = oSecond.rfiDetails.RFI_ID.Value;
+            Assert.True(oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.Status.Open, Status(oRfi, sToken, iSecond));
+            // Clarifications, answers and forwards frame no mail (SendMail has no case for them): they end with a warning.
+            Assert.True((int)oRfi.AddRFIClarification(Said(iSecond, "Which cement?")) > 0, TenderTests.Said(oBaton));
+            RFI oAnswer = Said(iSecond, "C30 with CEM II");
+            oAnswer.rfiConversations.conversationDetails.SEND = 1;
+            Assert.True((int)oRfi.UpdateRFIResponse(oAnswer) > 0, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatus.Responded, Status(oRfi, sToken, iSecond));
+            RFI oForward = Said(iSecond, "Please confirm the cover");
+            oForward.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = 1 } };
+            Assert.True((int)oRfi.ForwardRFI(oForward) > 0, TenderTests.Said(oBaton));
+            Assert.True((int)oRfi.ReplyForwardedRFI(Said(iSecond, "Cover 50 mm")) > 0, TenderTests.Said(oBaton));
+            DataResponse oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
+            Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
+            // Removing it clears its conversations (RemoveRFI deletes the RFI's rows of its satellite tables and conversations).
+            Assert.True(oRfi.RemoveRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Empty(oConversations.DataList["RFI_CONVERSATIONS"]);
+
+            // An RFI without its coordinator is not submitted.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Choose the RFI's coordinator before submitting it.");
+
+            // The first is edited, closed with a note and reopened; a closed RFI is not closed again.
+            int iFirst = oFirst.rfiDetails.RFI_ID.Value;
+            Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, RFI_SUBJECT = "Deep foundations", PRIORITY = 2 } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.True(oRfi.CloseRFI(Said(iFirst, "Answered on site")) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Closed, Status(oRfi, sToken, iFirst));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.CloseRFI(Said(iFirst, "Again")));
+            Assert.Equal("The RFI is already closed.", Assert.Single(oBaton.Messages).Message);
+            Assert.True(oRfi.ReOpenRFI(Said(iFirst, "The soil report changed")) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Reopened, Status(oRfi, sToken, iFirst));
+            DataResponse oFirstDetails = new DataResponse();
+            Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iFirst), ("RFI_PROPERTIES", new List<int> { 0 })), ref oFirstDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("Deep foundations", Field(Assert.Single(oFirstDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
+            oConversations = new DataResponse();
+            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iFirst)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
+
+            // Once the project names its RFI types (ManageProjectRFITypes), an RFI of another type is refused and one of them raised.
+            int iDesign = iTypeId + 1;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, 55) RETURNING RFI_TYPE_ID", iDesign.ToString(), Unique("Design"));
+            ProjectRFITypes oTypes = new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, AGEING_DAYS_LOW = 2 } };
+            new CProjects(ref oBaton).ManageProjectRFITypes(oTypes);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT AGEING_DAYS_LOW FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0}::int AND RFI_TYPE_ID = {1}::int", iOrderId.ToString(), iDesign.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(NewRfi(iOrderId, iTypeId, "Windows")));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Choose an RFI type configured for the project.");
+            Assert.True(oRfi.CreateRFI(NewRfi(iOrderId, iDesign, "Windows")) == ReturnCode.Success, TenderTests.Said(oBaton));
+
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
-            Assert.NotEmpty(oBaton.Messages);
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the subject of the RFI.");
         }
+
+
+
     }
 }

@@ -604,3 +604,25 @@ SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.
 SELECT COUNT(*) AS COUNT FROM ORDER_MEETING_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
 --#2144@CProjects.45 ManageMeetingTemplates: removes meeting template {1} from project {0}
 DELETE FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
+--#1001@CRequestForInformation SubmitRFI: an RFI's header takes the SET list ({0} the SET list, {1} RFI_ID)
+UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
+--#2165@CProjects.4 drops an RFI type from a project ({0} ORDER_ID, {1} RFI_TYPE_ID)
+DELETE FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
+--#2166@CProjects.4 drops the user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID)
+DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
+--#2164@CProjects.4 drops the given user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID, {2} the groups' codes, comma separated)
+DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1} AND USER_GROUP_CODE IN ({2})
+--#1051@CProjects.4 a project's RFI type takes the SET list ({0} the SET list, {1} RFI_TYPE_ID, {2} ORDER_ID)
+UPDATE ORDER_RFI_TYPES SET {0} WHERE RFI_TYPE_ID = {1} AND ORDER_ID = {2}
+--#2006@CRequestForInformation RemoveRFI: an RFI's file deliveries ({0} RFI_ID)
+DELETE FROM RFI_FILE_DELIVERY WHERE RFI_ID = {0}
+--#2005@CRequestForInformation RemoveRFI: an RFI's notifications ({0} RFI_ID)
+DELETE FROM RFI_NOTIFICATIONS WHERE RFI_ID = {0}
+--#2004@CRequestForInformation RemoveRFI: an RFI's history ({0} RFI_ID)
+DELETE FROM RFI_HIST WHERE RFI_ID = {0}
+--#2003@CRequestForInformation RemoveRFI: an RFI's supporting files ({0} RFI_ID)
+DELETE FROM RFI_SUPPORTING_FILES WHERE RFI_ID = {0}
+--#2002@CRequestForInformation RemoveRFI: an RFI's ODAC rows ({0} RFI_ID)
+DELETE FROM RFI_ODAC WHERE RFI_ID = {0}
+--#2001@CRequestForInformation RemoveRFI: an RFI's conversations ({0} RFI_ID)
+DELETE FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}

@@ -25,3 +25,22 @@ FROM RFI_CONVERSATION_ATTACHMENTS RCA JOIN RFI_CONVERSATIONS RFIC ON RFIC.RFI_CO
 SELECT RCR.RFI_CONVERSATION_ID, RCR.USER_ID, UM.LOGIN_NAME, RCR.RECIPIENT_TYPE
 FROM RFI_CONVERSATION_RECIPIENTS RCR JOIN RFI_CONVERSATIONS RFIC ON RFIC.RFI_CONVERSATION_ID = RCR.RFI_CONVERSATION_ID JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID
 LEFT JOIN USER_MSTR UM ON UM.USER_ID = RCR.USER_ID WHERE 1 = 1 {0}
+--#1@CRequestForInformation.8 GetRfiDetailsForValidation: a request with its type's settings and its creator's origin ({0} RFI id; {1} the language's description field of the type; {2} unused)
+SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS, CAST(RH.RFI_STATUS AS varchar(20)) AS RFI_STATUS_DESC, RH.IS_CONFIDENTIAL, RH.RFI_COORDINATOR, RH.RFI_TYPE_ID, RTM.DESCRIPTION AS RFI_TYPE_DESCRIPTION,
+    RH.RFI_CATEGORY, RTM.IS_RFI_COORDINATOR_MANDATORY, RH.CREATED_BY, RH.CREATED_ON, O.ORIGIN_NAME AS CREATOR_ORIGIN_NAME
+FROM RFI_HDR RH LEFT JOIN RFI_TYPE_MASTER RTM ON RTM.RFI_TYPE_ID = RH.RFI_TYPE_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RH.CREATED_BY LEFT JOIN ORIGIN O ON O.ORIGIN_ID = UM.ORIGIN_ID
+WHERE RH.RFI_ID = {0}
+--#3@CRequestForInformation.8 SelectRFIObjectFromMap: the objects a request is raised on ({0} condition on RH)
+SELECT RO.RFI_ID, RO.OBJECT_ID, RO.OBJECT_TYPE FROM RFI_OBJECTS RO JOIN RFI_HDR RH ON RH.RFI_ID = RO.RFI_ID WHERE 1 = 1 {0}
+--#1001 an RFI's header takes the SET list (EditRFI, UpdateRFIResponse; {0} the SET list, {1} RFI id)
+UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
+--#101@CRequestForInformation.13 VALIDATE_Rfi: the project and status of a request ({0} RFI id)
+SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
+--#4@CRequestForInformation.3 DeleteRFIObjects: one object of a request ({0} RFI id, {1} object id, {2} object type)
+DELETE FROM RFI_OBJECTS WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
+--#5@CRequestForInformation.3 DeleteRFIRecipients: one recipient of a request ({0} RFI id, {1} user id, {2} recipient type)
+DELETE FROM RFI_RECIPIENTS WHERE RFI_ID = {0} AND USER_ID = {1} AND RECIPIENT_TYPE = {2}
+--#6@CRequestForInformation.3 DeleteRFIReferences: one reference of a request ({0} RFI id, {1} object id, {2} object type)
+DELETE FROM RFI_REFFERENCES WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
+--#102@CRequestForInformation.13 UPDATE_RFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
+UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
