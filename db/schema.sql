@@ -3129,3 +3129,6 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID intege
 -- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
     WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);
+-- The revision history of documents (job 35): a revision cancelled, or taken for a transmittal, as the detach of a transmittal's documents reads it
+CREATE TABLE IF NOT EXISTS DOC_LCS_HISTORY (IDOC_ID integer NOT NULL, INT_REV_NO integer, USER_REV_NO_VALUE varchar(100), REVISION_STATUS integer, TRANS_ID integer);
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_APP_STAT_CODE varchar(50);

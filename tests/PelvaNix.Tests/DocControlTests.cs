@@ -84,7 +84,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void TransmittalsCreatedAreReadBackAndARepeatedNumberIsRefused()
         {
-            CBaton oBaton = SignedIn(31000);
+            CBaton oBaton = SignedIn(57000);
             Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
             int iOrderId = PutProject(31000);
             CTransmittal oTransmittal = new CTransmittal(ref oBaton);
@@ -126,6 +126,20 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
+
+            // Detaching a document the second transmittal does not hold is refused; from the first it is detached.
+            DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId);
+            oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.DetachTransmittalDocs(oDetach));
+            Assert.Contains("its documents could not be read", Messages(oBaton));
+            oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
+            oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
+            Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
+            Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString());
         }
 
         #endregion

@@ -175,3 +175,17 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX F WHERE F.FILE_ID = {0}) R
 --#116@CDocument_0 ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
 UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
+--#1@CTransmittal.10 DetachTransmittalDocs: document {0}, narrowed by the caller to its revision, number and version
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1027 DetachTransmittalDocs: document {0} is marked as sent with the latest transmittal that still holds it (none when no other does)
+UPDATE DOC_INFO SET TRANS_ID = (SELECT MAX(TRANS_ID) FROM TRANS_DOC_DET WHERE IDOC_ID = {0}) WHERE IDOC_ID = {0}
+--#1028 DetachTransmittalDocs: the distribution option files of document {0} in transmittals that no longer hold it are dropped
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE IDOC_ID = {0} AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET D WHERE D.IDOC_ID = {0} AND D.TRANS_ID = TRANSMITTAL_DISTRIBUTION_OPTION_FILES.TRANS_ID)
+--#1029 DetachTransmittalDocs: the transmittal queue entries of document {0} that no transmittal holds any more are open again
+UPDATE TRANS_QUEUE SET STATUS = 0 WHERE IDOC_ID = {0} AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET D WHERE D.QUEUE_ID = TRANS_QUEUE.QUEUE_ID)
+--#1066 DetachTransmittalDocs: the user revision of document {0} goes back to the one the latest transmittal still holding it sent
+UPDATE DOC_INFO SET USER_REV_NO_VALUE = D.USER_REV_NO_VALUE, USER_REV_NO_INDEX = D.USER_REV_NO_INDEX FROM (SELECT USER_REV_NO_VALUE, USER_REV_NO_INDEX FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND USER_REV_NO_VALUE IS NOT NULL ORDER BY TRANS_ID DESC LIMIT 1) D WHERE DOC_INFO.IDOC_ID = {0}
+--#1067 DetachTransmittalDocs: the user revision status of document {0} goes back to the one the latest transmittal still holding it sent
+UPDATE DOC_INFO SET USER_REV_NO_STATUS = D.USER_REV_NO_STATUS FROM (SELECT USER_REV_NO_STATUS FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND USER_REV_NO_STATUS IS NOT NULL ORDER BY TRANS_ID DESC LIMIT 1) D WHERE DOC_INFO.IDOC_ID = {0}
+--#2048 ClearCustomerWorkSpceInformation: the kept revision {1} of document {0} loses its client approval status, receive-back date and client reference, as the document does
+UPDATE DOC_INFO_REV SET APP_STAT_CODE = NULL, RECIVE_BACK_ON = NULL, CLIENT_REF = NULL WHERE IDOC_ID = {0} AND INT_REV_NO = {1}

@@ -36,3 +36,11 @@ SELECT * FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
 --#1@CTransmittal.5 ValidateUpdateTransmittal (DUP_TRANS_UPDATE): the transmittals other than {0} that carry reference number {1} (TRANS_COUNT)
 SELECT COUNT(*) AS TRANS_COUNT FROM TRANSMITTAL_MST WHERE TRANS_ID <> {0} AND TRANS_REF_NO = '{1}'
+--#4@CTransmittal the header of transmittal {0}, narrowed by the caller to the fields it reads
+SELECT * FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}
+--#75 DetachTransmittalDocs: the transmittal document {0} was last sent with, if any
+SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0} AND TRANS_ID IS NOT NULL
+--#90 DetachTransmittalDocs: the latest transmittal that holds document {0}, before the detach
+SELECT MAX(TRANS_ID) AS TRANS_ID FROM TRANS_DOC_DET WHERE IDOC_ID = {0} HAVING MAX(TRANS_ID) IS NOT NULL
+--#2004 DetachTransmittalDocs: document {0} is taken out of transmittal {1}
+DELETE FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND TRANS_ID = {1}
