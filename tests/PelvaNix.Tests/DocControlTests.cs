@@ -140,6 +140,12 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
             Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString());
+
+            // A transmittal not yet distributed cannot be acknowledged.
+            DataSet oAck = oTransmittal.GetSchemaAcknowledge();
+            oAck.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId, "ADMIN", "2026-12-14 10:00:00", "received", "R1");
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.Acknowledge(oAck));
+            Assert.Contains("Only a distributed transmittal can be acknowledged.", Messages(oBaton));
         }
 
         #endregion

@@ -566,3 +566,11 @@ SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID
 WHERE WFRH.SENT_BY = '{0}'
+--#1005@CTransmittal.8 UpdateTransmittalDocs: transmittal {1} takes the SET list {0} (its own id), which holds its row for the update of its documents
+UPDATE TRANSMITTAL_MST SET {0} WHERE TRANS_ID = {1}
+--#4@CTransmittal.8 UpdateTransmittalDocs: the header of transmittal {0}, its project as ORDER_ID, narrowed by the caller to the fields it reads
+SELECT T.*, P.ORDER_ID FROM TRANSMITTAL_MST T JOIN LATERAL (SELECT T.PROJECT_ID AS ORDER_ID) P ON TRUE WHERE T.TRANS_ID = {0}
+--#1008@CTransmittal.8 UpdateTransmittalDocs: document {2} of transmittal {1} takes the SET list {0}
+UPDATE TRANS_DOC_DET SET {0} WHERE TRANS_ID = {1} AND IDOC_ID = {2}
+--#30020 GetUserOrigin (GET_ORIGIN_TYPE): the origin of user {0} with its type, code and name
+SELECT O.ORIGIN_TYPE AS ORIGIN, O.ORIGIN_CODE, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.LOGIN_NAME = '{0}'

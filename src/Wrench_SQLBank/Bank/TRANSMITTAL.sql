@@ -44,3 +44,5 @@ SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0} AND TRANS_ID IS NOT NULL
 SELECT MAX(TRANS_ID) AS TRANS_ID FROM TRANS_DOC_DET WHERE IDOC_ID = {0} HAVING MAX(TRANS_ID) IS NOT NULL
 --#2004 DetachTransmittalDocs: document {0} is taken out of transmittal {1}
 DELETE FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND TRANS_ID = {1}
+--#86 ValidateAcknowledge: the recipients of transmittal {0} with their kind (To, CC, DL), narrowed by the caller to the fields it reads
+SELECT TRANS_ID, USER_ID, TO_CC_DL, NO_OF_COPIES, SL_NO FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}
