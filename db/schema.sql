@@ -3180,3 +3180,6 @@ CREATE TABLE IF NOT EXISTS RFI_NOTIFICATIONS (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_HIST (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_SUPPORTING_FILES (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_ODAC (RFI_ID integer NOT NULL);
+-- The revision history of documents (job 35): a revision cancelled, or taken for a transmittal, as the detach of a transmittal's documents reads it
+CREATE TABLE IF NOT EXISTS DOC_LCS_HISTORY (IDOC_ID integer NOT NULL, INT_REV_NO integer, USER_REV_NO_VALUE varchar(100), REVISION_STATUS integer, TRANS_ID integer);
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_APP_STAT_CODE varchar(50);
