@@ -86,6 +86,63 @@ namespace PelvaNix.Tests
         }
     
 
+        private static ChecklistRuleRequest Rule(string sToken, int iChecklist, int iItem, string sName)
+        {
+            return new ChecklistRuleRequest { Token = sToken, checklistRule = new List<ChecklistRule> { new ChecklistRule
+            {
+                PROCESS_ID = 1,
+                checklistRuleHeader = new ChecklistRuleHeader { CHECKLIST_ID = iChecklist, OBJECT_TYPE = 0, RULE_NAME = sName, RULE_TYPE = (int)CEnumerator.Checklist.RuleType.LineItem, RELATED_RULE_ID = 0 },
+                checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { CHECKLIST_ITEM_ID = iItem, OPERATION_ID = (int)CEnumerator.Checklist.Operations.Create } }
+            } } };
+        }
+
+        /// <summary>
+        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules; a rule name twice,
+        /// a filter of an unknown rule and a group link to an unknown item are refused; a filter and a rule are removed; a user group linked
+        /// to the item shows in the linked-groups section of GetCheckListDetails.
+        /// </summary>
+        [Fact]
+        public void ChecklistRulesFiltersAndGroupLinksAreReadBack()
+        {
+            string sToken = TestSession.Open(53000);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.DELETE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            DataResponse oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            int iItem = System.Convert.ToInt32(TestSession.Field(oDetails.DataList["CHECKLIST_ITEM_DETAILS"][0], "CHECKLIST_ITEM_ID"));
+
+            ProcessResponse oFirst = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1"));
+            TestSession.AssertSucceeded(oFirst);
+            ProcessResponse oSecond = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R2"));
+            TestSession.AssertSucceeded(oSecond);
+            int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
+            Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
+            DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
+
+            System.Func<int, int, ChecklistRuleFilterRequest> fFilter = (iRule, iOperation) => new ChecklistRuleFilterRequest { Token = sToken,
+                checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { PROCESS_ID = 1, RULE_ID = iRule, CHECKLIST_ITEM_ID = iItem, OPERATION_ID = iOperation } } };
+            TestSession.AssertSucceeded(oGateway.ManageChecklistRuleFilter(fFilter(iFirst, (int)CEnumerator.Checklist.Operations.Delete)));
+            Assert.Contains("The rule of the filter was not found.", oGateway.ManageChecklistRuleFilter(fFilter(999999999, (int)CEnumerator.Checklist.Operations.Create)).ProcessDetails.SelectMany(d => d.Errors));
+            ChecklistRuleRequest oRemove = Rule(sToken, iChecklist, iItem, "R2");
+            oRemove.checklistRule[0].checklistRuleHeader.RULE_ID = iSecond;
+            TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemove));
+            oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Equal(new[] { "R1" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
+
+            int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));
+            System.Func<int, int, ChecklistUserGroupRequest> fLink = (iOn, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
+                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iGroup, OPERATION_ID = iOperation } } } } };
+            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, (int)CEnumerator.Operations.Insert)));
+            oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Contains(oDetails.DataList["CHECKLIST_LINKED_GROUPS"], r => iGroup.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "GROUP_CODE"))));
+            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+        }
+
         /// <summary>
         /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
         /// read back through GetAssignedChecklists; removing an assignment that does not exist is refused.
