@@ -65,7 +65,7 @@ namespace PelvaNix
                                       oUpdateTriggeredCheckList.checklistTransactionHeader.CHECKLIST_REMARKS, CEnumerator.DBManager.DBOperators.Equal);
                 }
                 CSQLManager.MakeParm(ref oDataSet, "LAST_EDITED_USER_ID", CEnumerator.DBManager.DataTypes.Numeral, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(ref oDataSet, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.Numeral, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(ref oDataSet, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DateTime, new CTools(ref moBaton).GetDate(CEnumerator.TimeAccuracy.Second), CEnumerator.DBManager.DBOperators.Equal);
                 sSetStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDataSet);
                 oParameter = new List<string>();
                 oParameter.Add(sSetStatement);

@@ -182,6 +182,35 @@ namespace PelvaNix.Tests
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
+
+            // Triggering is not joined: the checklist is triggered on the document by hand, pending with ADMIN.
+            int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
+            string sUser = TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString();
+            int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
+                + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID, CHECKLIST_ITEM_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), iItem.ToString());
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), sUser);
+
+            System.Func<ChecklistTransactionRequest> fFill = () => new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+            {
+                PROCESS_ID = 1,
+                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_REMARKS = "checked" },
+                checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, CHECK_RESULT = 1, ITEM_REMARKS = "passed" } }
+            } } };
+            TestSession.AssertSucceeded(oGateway.UpdateTriggeredChecklist(fFill()));
+            System.Func<DataResponse> fHistory = () => oGateway.GetCheckListHistory(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
+            DataResponse oHistory = fHistory();
+            Assert.Equal("checked", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Equal("passed", TestSession.Field(oHistory.DataList["CHECKLIST_DETAILS"].Single(), "ITEM_REMARKS"));
+
+            System.Func<int, ChecklistClosureRequest> fClose = iId => new ChecklistClosureRequest { Token = sToken,
+                checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
+            Assert.Contains("The triggered checklist was not found.", oGateway.CloseChecklist(fClose(999999999)).ProcessDetails.SelectMany(d => d.Errors));
+            TestSession.AssertSucceeded(oGateway.CloseChecklist(fClose(iTrigger)));
+            oHistory = fHistory();
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_STATUS")));
+            Assert.Equal("closed", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Contains("The triggered checklist is closed and cannot be changed.", oGateway.UpdateTriggeredChecklist(fFill()).ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }
