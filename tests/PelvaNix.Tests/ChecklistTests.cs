@@ -202,6 +202,9 @@ namespace PelvaNix.Tests
             DataResponse oHistory = fHistory();
             Assert.Equal("checked", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
             Assert.Equal("passed", TestSession.Field(oHistory.DataList["CHECKLIST_DETAILS"].Single(), "ITEM_REMARKS"));
+            DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
 
             System.Func<int, ChecklistClosureRequest> fClose = iId => new ChecklistClosureRequest { Token = sToken,
                 checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
