@@ -214,6 +214,14 @@ namespace PelvaNix.Tests
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_STATUS")));
             Assert.Equal("closed", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
             Assert.Contains("The triggered checklist is closed and cannot be changed.", oGateway.UpdateTriggeredChecklist(fFill()).ProcessDetails.SelectMany(d => d.Errors));
+
+            // A second checklist triggered on the document is closed by the automatic close of the document's checklists pending with ADMIN.
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int)",
+                iOther.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString());
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int + 9000000, {1}::int)", iOther.ToString(), sUser);
+            TestSession.AssertSucceeded(oGateway.AutoCloseChecklist(new ChecklistAutoClosureRequest { Token = sToken, checklistAutoClosureDetails = new List<ChecklistAutoClosureDetail>
+                { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
+            Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
         }
     }
 }
