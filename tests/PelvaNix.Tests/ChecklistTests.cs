@@ -205,6 +205,9 @@ namespace PelvaNix.Tests
             DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
+            DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC));
+            oCommon.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iDoc }) });
+            Assert.Equal(iChecklist.ToString(), System.Convert.ToString(TestSession.Field(oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Single(), "CHECKLIST_ID")));
 
             System.Func<int, ChecklistClosureRequest> fClose = iId => new ChecklistClosureRequest { Token = sToken,
                 checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
