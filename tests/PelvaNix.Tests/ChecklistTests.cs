@@ -213,6 +213,10 @@ namespace PelvaNix.Tests
                 checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
             Assert.Contains("The triggered checklist was not found.", oGateway.CloseChecklist(fClose(999999999)).ProcessDetails.SelectMany(d => d.Errors));
             TestSession.AssertSucceeded(oGateway.CloseChecklist(fClose(iTrigger)));
+            DataResponse oTrigger = oGateway.GetCheckListTriggerDetails(TestSession.Request(sToken, ("CHECKLIST_TRIGGER_ID", (long)iTrigger), ("EXCLUDE_THUMBNAIL", 1L)));
+            Assert.Equal("closed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Equal("passed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_DETAILS"].Single(), "ITEM_REMARKS"));
+            Assert.Empty(oTrigger.DataList["IMAGES"]);
             oHistory = fHistory();
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_STATUS")));
             Assert.Equal("closed", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
