@@ -45,7 +45,7 @@ namespace PelvaNix
                     return lreRemoveCheckListRuleStatus;
                 }
 
-                if (this.ValidateRemoveCheckListRule(oRemoveCheckListRule) == CEnumerator.ReturnCode.FAILURE)
+                if (this.ValidateRemoveCheckListRule(oRemoveCheckListRule) == CEnumerator.ReturnCode.UnHandledException)
                     return lreRemoveCheckListRuleStatus;
 
                 llStatements = new List<string>();

@@ -74,7 +74,7 @@ namespace PelvaNix
 
         // Validation runs after the transaction is opened, so a failed validation still returns
         // through the finally block, which rolls the transaction back.
-        if (ValidateUpdateCheckListRule(oUpdateCheckListRule) == CEnumerator.ReturnCode.UnHandledException)
+        if (ValidateUpdateCheckListRule(oUpdateCheckListRule) == CEnumerator.ReturnCode.TerminalError)
         {
           return retVal;
         }

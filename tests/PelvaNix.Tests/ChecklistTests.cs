@@ -123,6 +123,11 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
 
+            ChecklistRuleRequest oRename = Rule(sToken, iChecklist, iItem, "R9");
+            oRename.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
+            Assert.NotEqual((int)ReturnCode.Success, oGateway.UpdateCheckListRule(oRename).ProcessDetails[0].ProcessStatus);
+            Assert.Equal("R1", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
+
             System.Func<int, int, ChecklistRuleFilterRequest> fFilter = (iRule, iOperation) => new ChecklistRuleFilterRequest { Token = sToken,
                 checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { PROCESS_ID = 1, RULE_ID = iRule, CHECKLIST_ITEM_ID = iItem, OPERATION_ID = iOperation } } };
             TestSession.AssertSucceeded(oGateway.ManageChecklistRuleFilter(fFilter(iFirst, (int)CEnumerator.Checklist.Operations.Delete)));
