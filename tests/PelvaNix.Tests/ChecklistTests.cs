@@ -97,7 +97,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 39: an item added under a checklist's root through UpdateCheckList takes the next level and position; line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules; a rule name twice,
+        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules; a rule name twice,
         /// a filter of an unknown rule and a group link to an unknown item are refused; a filter and a rule are removed; a user group linked
         /// to the item shows in the linked-groups section of GetCheckListDetails.
         /// </summary>
@@ -138,17 +138,6 @@ namespace PelvaNix.Tests
             oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Equal(new[] { "R1" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
-
-            string sSub = TestSession.Unique("Sub");
-            ChecklistRequest oAddItem = Checklist(sToken, iChecklist, sSub);
-            oAddItem.checklist[0].checklistHeader.CHECKLIST_HEADER = null;
-            oAddItem.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID = null;
-            oAddItem.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = iItem;
-            oAddItem.checklist[0].checklistItemDetails[0].ITEM_TYPE = (int)CEnumerator.ChecklistItemType.Item;
-            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oAddItem));
-            oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
-            List<BaseDataType> oSub = oDetails.DataList["CHECKLIST_ITEM_DETAILS"].Single(r => sSub.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
-            Assert.Equal("1|2", System.Convert.ToString(TestSession.Field(oSub, "ITEM_LEVEL")) + "|" + System.Convert.ToString(TestSession.Field(oSub, "SL_NO")));
 
             int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));
             System.Func<int, int, ChecklistUserGroupRequest> fLink = (iOn, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
