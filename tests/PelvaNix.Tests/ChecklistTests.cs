@@ -86,6 +86,68 @@ namespace PelvaNix.Tests
         }
     
 
+        private static ChecklistRuleRequest Rule(string sToken, int iChecklist, int iItem, string sName)
+        {
+            return new ChecklistRuleRequest { Token = sToken, checklistRule = new List<ChecklistRule> { new ChecklistRule
+            {
+                PROCESS_ID = 1,
+                checklistRuleHeader = new ChecklistRuleHeader { CHECKLIST_ID = iChecklist, OBJECT_TYPE = 0, RULE_NAME = sName, RULE_TYPE = (int)CEnumerator.Checklist.RuleType.LineItem, RELATED_RULE_ID = 0 },
+                checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { CHECKLIST_ITEM_ID = iItem, OPERATION_ID = (int)CEnumerator.Checklist.Operations.Create } }
+            } } };
+        }
+
+        /// <summary>
+        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules; a rule name twice,
+        /// a filter of an unknown rule and a group link to an unknown item are refused; a filter and a rule are removed; a user group linked
+        /// to the item shows in the linked-groups section of GetCheckListDetails.
+        /// </summary>
+        [Fact]
+        public void ChecklistRulesFiltersAndGroupLinksAreReadBack()
+        {
+            string sToken = TestSession.Open(53000);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.DELETE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            DataResponse oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            int iItem = System.Convert.ToInt32(TestSession.Field(oDetails.DataList["CHECKLIST_ITEM_DETAILS"][0], "CHECKLIST_ITEM_ID"));
+
+            ProcessResponse oFirst = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1"));
+            TestSession.AssertSucceeded(oFirst);
+            ProcessResponse oSecond = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R2"));
+            TestSession.AssertSucceeded(oSecond);
+            int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
+            Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
+            DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
+
+            ChecklistRuleRequest oRename = Rule(sToken, iChecklist, iItem, "R9");
+            oRename.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
+            Assert.NotEqual((int)ReturnCode.Success, oGateway.UpdateCheckListRule(oRename).ProcessDetails[0].ProcessStatus);
+            Assert.Equal("R1", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
+
+            System.Func<int, int, ChecklistRuleFilterRequest> fFilter = (iRule, iOperation) => new ChecklistRuleFilterRequest { Token = sToken,
+                checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { PROCESS_ID = 1, RULE_ID = iRule, CHECKLIST_ITEM_ID = iItem, OPERATION_ID = iOperation } } };
+            TestSession.AssertSucceeded(oGateway.ManageChecklistRuleFilter(fFilter(iFirst, (int)CEnumerator.Checklist.Operations.Delete)));
+            Assert.Contains("The rule of the filter was not found.", oGateway.ManageChecklistRuleFilter(fFilter(999999999, (int)CEnumerator.Checklist.Operations.Create)).ProcessDetails.SelectMany(d => d.Errors));
+            ChecklistRuleRequest oRemove = Rule(sToken, iChecklist, iItem, "R2");
+            oRemove.checklistRule[0].checklistRuleHeader.RULE_ID = iSecond;
+            TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemove));
+            oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Equal(new[] { "R1" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
+
+            int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));
+            System.Func<int, int, ChecklistUserGroupRequest> fLink = (iOn, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
+                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iGroup, OPERATION_ID = iOperation } } } } };
+            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, (int)CEnumerator.Operations.Insert)));
+            oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
+            Assert.Contains(oDetails.DataList["CHECKLIST_LINKED_GROUPS"], r => iGroup.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "GROUP_CODE"))));
+            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+        }
+
         /// <summary>
         /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
         /// read back through GetAssignedChecklists; removing an assignment that does not exist is refused.
@@ -125,6 +187,53 @@ namespace PelvaNix.Tests
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
+
+            // Triggering is not joined: the checklist is triggered on the document by hand, pending with ADMIN.
+            int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
+            string sUser = TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString();
+            int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
+                + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID, CHECKLIST_ITEM_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), iItem.ToString());
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), sUser);
+
+            System.Func<ChecklistTransactionRequest> fFill = () => new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+            {
+                PROCESS_ID = 1,
+                checklistTransactionHeader = new ChecklistTransactionHeader { CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_REMARKS = "checked" },
+                checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, CHECK_RESULT = 1, ITEM_REMARKS = "passed" } }
+            } } };
+            TestSession.AssertSucceeded(oGateway.UpdateTriggeredChecklist(fFill()));
+            System.Func<DataResponse> fHistory = () => oGateway.GetCheckListHistory(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
+            DataResponse oHistory = fHistory();
+            Assert.Equal("checked", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Equal("passed", TestSession.Field(oHistory.DataList["CHECKLIST_DETAILS"].Single(), "ITEM_REMARKS"));
+            DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
+            DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC));
+            oCommon.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iDoc }) });
+            Assert.Equal(iChecklist.ToString(), System.Convert.ToString(TestSession.Field(oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Single(), "CHECKLIST_ID")));
+
+            System.Func<int, ChecklistClosureRequest> fClose = iId => new ChecklistClosureRequest { Token = sToken,
+                checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
+            Assert.Contains("The triggered checklist was not found.", oGateway.CloseChecklist(fClose(999999999)).ProcessDetails.SelectMany(d => d.Errors));
+            TestSession.AssertSucceeded(oGateway.CloseChecklist(fClose(iTrigger)));
+            DataResponse oTrigger = oGateway.GetCheckListTriggerDetails(TestSession.Request(sToken, ("CHECKLIST_TRIGGER_ID", (long)iTrigger), ("EXCLUDE_THUMBNAIL", 1L)));
+            Assert.Equal("closed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Equal("passed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_DETAILS"].Single(), "ITEM_REMARKS"));
+            Assert.Empty(oTrigger.DataList["IMAGES"]);
+            oHistory = fHistory();
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_STATUS")));
+            Assert.Equal("closed", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Contains("The triggered checklist is closed and cannot be changed.", oGateway.UpdateTriggeredChecklist(fFill()).ProcessDetails.SelectMany(d => d.Errors));
+
+            // A second checklist triggered on the document is closed by the automatic close of the document's checklists pending with ADMIN.
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int)",
+                iOther.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString());
+            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int + 9000000, {1}::int)", iOther.ToString(), sUser);
+            TestSession.AssertSucceeded(oGateway.AutoCloseChecklist(new ChecklistAutoClosureRequest { Token = sToken, checklistAutoClosureDetails = new List<ChecklistAutoClosureDetail>
+                { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
+            Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
         }
     }
 }
