@@ -3129,3 +3129,5 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID intege
 -- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
     WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);
+-- The internal recipients of a correspondence, as AddDocument writes them (CDocument.14) and SaveAsDocument copies them.
+CREATE TABLE IF NOT EXISTS CORRESPONDENCE_RECIPIENTS (CORR_ID integer NOT NULL, SL_NO integer, RECIPIENTS varchar(400), RECIPIENTS_TYPE integer, READ_STATUS integer NOT NULL DEFAULT 0, GROUP_ID integer, GROUP_TYPE integer);

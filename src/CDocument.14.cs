@@ -1066,6 +1066,7 @@ namespace PelvaNix
 					CSQLManager.MakeParm(ref oDsParams, "IDOC_ID", CEnumerator.DBManager.DataTypes.Integer, iDocID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 					CSQLManager.MakeParm(ref oDsParams, "GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, oDsInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
 					CSQLManager.MakeParm(ref oDsParams, "DOC_NO", CEnumerator.DBManager.DataTypes.String, oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"].ToString().Trim(), CEnumerator.DBManager.DBOperators.Equal);
+					CSQLManager.MakeParm(ref oDsParams, "DOC_TYPE", CEnumerator.DBManager.DataTypes.Integer, ((int)eDocType).ToString(), CEnumerator.DBManager.DBOperators.Equal);
 					if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_DESCRIPTION"].ToString().Trim().Length == 0 && eDocType == CEnumerator.Document.DocumentType.Correspondence && oDsInput.Tables.Count > 1 && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 0)
 					{
 						CSQLManager.MakeParm(ref oDsParams, "DOC_DESCRIPTION", CEnumerator.DBManager.DataTypes.String, oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows[0]["MAIL_SUBJECT"].ToString(), CEnumerator.DBManager.DBOperators.Equal);

@@ -384,7 +384,7 @@ namespace Wrench_Shared
                 COUT_BY = 13,
                 COUT_COMMENT = 14,
                 COUT_ON = 15,
-                DOC_BASE_LAYER = 16,
+                DOC_BASE_LAYER = DocumentDetails,
                 DocumentDetails = 17,
                 DocumentReferences = 18,
                 FILE_NAME = 19,

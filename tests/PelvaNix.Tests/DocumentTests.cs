@@ -472,6 +472,41 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
 
+            // Both edited again in one bulk update, each row reporting its own outcome.
+            DataSet oBulk = oDocument.GetschemaBulkUpdate();
+            for (int i = 0; i < liDocIds.Count; i++)
+            {
+                DataRow oRow = oBulk.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = (i + 1).ToString();
+                oRow["IDOC_ID"] = liDocIds[i].ToString();
+                oRow["DOC_DESCRIPTION"] = "Bulk " + i;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            Assert.True(oDocument.BulkUpdate(oBulk) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Bulk 1", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+
+            // A document with its file saved as a new document under another number: the copy keeps the type.
+            DataSet oWithFile = AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            oWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "saved as");
+            oWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("file").Replace(' ', '-') + ".txt";
+            Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
+            string sCopyNo = Unique("COPY").Replace(' ', '-');
+            DataSet oSaveAs = oDocument.GetSchemaSaveAsDocument();
+            DataRow oCopy = oSaveAs.Tables["INPUT_MAIN"].NewRow();
+            oCopy["PROCESS_ID"] = "1";
+            oCopy["IDOC_ID"] = oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            oCopy["DOC_NO"] = sCopyNo;
+            oCopy["SHEET_NO"] = "1";
+            oCopy["DOC_DESCRIPTION"] = "Saved as " + sCopyNo;
+            oSaveAs.Tables["INPUT_MAIN"].Rows.Add(oCopy);
+            Assert.True(oDocument.SaveAsDocument(oSaveAs) == ReturnCode.Success, Messages(oBaton));
+            DataSet oCopyDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(Convert.ToInt32(oSaveAs.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID_NEW"]), ref oCopyDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+            Assert.Equal("Saved as " + sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
+            Assert.Equal((int)CEnumerator.Document.DocumentType.DOCUMENT, Convert.ToInt32(oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
+
             DataSet oUnknown = oDocument.GetSchemaUpdateDocument();
             DataRow oNone = oUnknown.Tables["INPUT_MAIN"].NewRow();
             oNone["PROCESS_ID"] = "1";
