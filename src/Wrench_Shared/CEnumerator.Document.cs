@@ -8,12 +8,12 @@ namespace Wrench_Shared
         /// <summary>Document groups the enums below and the numbers callers read from it directly.</summary>
         public static class Document
         {
-            public const int DocumentCNDeleteFailed = 1;
-            public const int DocumentCRDeleteFailed = 2;
-            public const int DocumentDetailsNotFound = 3;
-            public const int DocumentPartDeleteFailed = 4;
-            public const int DocumentRevisionNotFound = 5;
-            public const int DocumentTaskDeleteFailed = 6;
+            public const int DocumentCNDeleteFailed = 101;
+            public const int DocumentCRDeleteFailed = 102;
+            public const int DocumentDetailsNotFound = 103;
+            public const int DocumentPartDeleteFailed = 104;
+            public const int DocumentRevisionNotFound = 105;
+            public const int DocumentTaskDeleteFailed = 106;
             public const int GetAssoDocReplicationDetails = 7;
             public const int GetAssoDocReplicationServerDetails = 8;
             public const int GetDocReplicationDetails = 9;

@@ -515,6 +515,13 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(oNone);
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+
+            // Deleting a document that does not exist is refused with its own text (not the exception text of the same number).
+            oBaton.Messages.Clear();
+            DataSet oDelete = oDocument.GetSchemaDeleteDocument();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, 99922010, -1);
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oDelete));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
         }
 
         #endregion
