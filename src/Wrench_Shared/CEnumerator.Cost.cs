@@ -158,7 +158,7 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                BASELINE = 1,
+                BASELINE = BASELINE_ID,
                 BASELINE_ID = 18,
                 BUDGET_DISTRIBUTION_DTL_ID = 19,
                 BUDGET_LINEITEM_ID = COST_ID,

@@ -68,6 +68,27 @@ namespace PelvaNix.Tests
             DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
 
+            // GetSummary totals the items entered; a baseline freezes them (CreateBaseline, GetBaselines/Details/ItemDetails).
+            DataResponse oSummary = oCost.GetSummary(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            List<BaseDataType> oTotals = Assert.Single(oSummary.DataList["BUDGET_SUMMARY"]);
+            Assert.Equal(900m, Convert.ToDecimal(Field(oTotals, "BUDGET_AMOUNT")));
+            Assert.Equal(2L, Convert.ToInt64(Field(oTotals, "LINEITEM_COUNT")));
+            // CreateBaseline stops at its rights check: Benchmark on the project maps to no rights field (GetSecurityAccessFields).
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateBaseline(new CostBaselineDetail { PROCESS_ID = 1, ORDER_ID = iOrderId, BASELINE_NO = "B1" }));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_BASELINE_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+            // Two baselines put in as CreateBaseline's batch (SQLs 3001-3008) would, for the read entries.
+            foreach (string sNo in new[] { "B1", "B2" })
+            {
+                string sId = Scalar("INSERT INTO COST_BASELINE_HDR (BASELINE_ID, BASELINE_NO, ORDER_ID, BASELINE_DATE) SELECT coalesce(max(BASELINE_ID), 0) + 1, {0}, {1}::int, now() FROM COST_BASELINE_HDR RETURNING BASELINE_ID", sNo, iOrderId.ToString()).ToString();
+                Assert.Equal(ReturnCode.Success, new Wrench_Utilities.CDBManager(ref oBaton).ExecuteSQL(Enumerable.Range(3001, 8).Select(i => Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.Cost_Management, i, new List<string> { iOrderId.ToString(), sId })).ToList()));
+            }
+            DataResponse oBaselines = oCost.GetBaselines(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(new[] { "B1", "B2" }, oBaselines.DataList["BASELINES"].Select(r => Field(r, "BASELINE_NO").ToString()));
+            long lBaselineId = Convert.ToInt64(Field(oBaselines.DataList["BASELINES"][0], "BASELINE_ID"));
+            Assert.Equal(900m, Convert.ToDecimal(Field(oBaselines.DataList["BASELINES"][0], "BUDGET_AMOUNT")));
+            DataResponse oFrozen = oCost.GetBaselineDetails(Request(sToken, ("BASELINE_ID", lBaselineId)));
+            Assert.Equal(new[] { 500m, 400m }, oFrozen.DataList["BASELINE_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT"))));
+
             oBaton.Messages.Clear();
             BudgetLineItem oAgain = new BudgetLineItem { PROCESS_ID = 3, ORDER_ID = iOrderId, COST_CODE_ID = oCivil.COST_CODE_ID, BUDGET_LINEITEM_NO = "BLI-1", BUDGET_QUANTITY = 1, BUDGET_RATE = 1 };
             Assert.NotEqual(ReturnCode.Success, oCost.CreateBudgetLineItem(oAgain));
@@ -78,6 +99,9 @@ namespace PelvaNix.Tests
             Assert.True(oCost.RemoveBudgetLineItem(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oList = oCost.GetBudgetLineItemList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("BLI-2", Field(Assert.Single(oList.DataList["LINEITEM_LIST"]), "BUDGET_LINEITEM_NO").ToString());
+            // The baseline keeps the removed item.
+            DataResponse oItems = oCost.GetBaselineItemDetails(Request(sToken, ("BASELINE_ID", lBaselineId), ("BUDGET_LINEITEM_ID", Newtonsoft.Json.Linq.JToken.FromObject(new[] { oFirst.BUDGET_LINEITEM_ID.Value }))));
+            Assert.Equal("Excavation", Field(Assert.Single(oItems.DataList["BASELINE_ITEMS"]), "BUDGET_LINEITEM_DESC").ToString());
         }
     }
 }
