@@ -183,7 +183,7 @@ namespace Wrench_Shared
                 NG_COST_COMM_ATTACH_ID = COMMITMENT_ATTACHMENT_ID,
                 NG_COST_COMMITMENTBOQ_ID = COMMITMENT_BOQ_ID,
                 OPERATION_LOG_ID = 16,
-                spBudgetDistributionId = 17,
+                spBudgetDistributionId = BUDGET_DISTRIBUTION_DTL_ID,
                 CostChangeRequestId = CHANGE_REQUEST,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>

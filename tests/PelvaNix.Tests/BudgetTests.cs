@@ -68,6 +68,22 @@ namespace PelvaNix.Tests
             DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
 
+            // ManageBudgetLineItemDistribution and BetaDistributeBudgetLineItem stop at their rights checks (UPDATE_WITHIN_PROJECT_ORDER,
+            // SAVEOBJECT map to no rights field); a distribution put in by hand is read back by GetBudgetLineItemDistributionDetails.
+            DateTime dFrom = DateTime.Today.AddDays(1);
+            BudgetDistribution oSpread = new BudgetDistribution { PROCESS_ID = 1, budgetDistributionHeader = new BudgetDistributionHeader { OPERATION_ID = 0, BUDGET_LINEITEM_ID = oFirst.BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTION = 1, BUDGET_DISTRIBUTION_MODE = 1, BUDGET_LOADING_TYPE = 1, BUDGET_DIST_FROM = dFrom, BUDGET_DIST_TO = dFrom.AddMonths(2), BUDGET_ALPHA_VALUE = 2, BUDGET_BETA_VALUE = 2, BUDGET_WEEK_START = 1, BUDGET_MONTH_MODE = 1, BUDGET_DISTRIBUTED = 1, BUDGET_DISTRIBUTION_INTERVAL = 1 } };
+            Assert.NotEqual(ReturnCode.Success, oCost.ManageBudgetLineItemDistribution(oSpread));
+            string sItem = oFirst.BUDGET_LINEITEM_ID.Value.ToString();
+            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_HDR (BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTED, BUDGET_ALPHA_VALUE, BUDGET_BETA_VALUE, BUDGET_DIST_FROM, BUDGET_DIST_TO) VALUES ({0}::int, 1, 2, 2, now(), now() + interval '2 months') RETURNING BUDGET_LINEITEM_ID", sItem);
+            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_DTL (BUDGET_LINEITEM_ID, SL_NO, BUDGET_DIST_DATE, BUDGET_DIST_AMOUNT) VALUES ({0}::int, 1, now(), 300), ({0}::int, 2, now() + interval '1 month', 200) RETURNING BUDGET_LINEITEM_ID", sItem);
+            oBaton.Messages.Clear();
+            DataResponse oBeta = oCost.BetaDistributeBudgetLineItem(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value)));
+            Assert.True(oBeta.DataList == null || oBeta.DataList.Count == 0, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Contains("You have not been given", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataResponse oSpreadRead = oCost.GetBudgetLineItemDistributionDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value), ("PROPERTY_LIST", 1L)));
+            Assert.Equal(new[] { 300m, 200m }, oSpreadRead.DataList["DISTRIBUTION_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT"))));
+            Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oSpreadRead.DataList["DISTRIBUTION_HEADER"]), "BUDGET_DISTRIBUTED")));
+
             // GetSummary totals the items entered; a baseline freezes them (CreateBaseline, GetBaselines/Details/ItemDetails).
             DataResponse oSummary = oCost.GetSummary(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             List<BaseDataType> oTotals = Assert.Single(oSummary.DataList["BUDGET_SUMMARY"]);
