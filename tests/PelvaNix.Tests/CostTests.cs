@@ -115,6 +115,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(oAgain));
             Assert.Null(oAgain.COMMITMENT_ID);
             Assert.Contains("already exists", Said(oBaton));
+
+            // RemoveCommitment refuses a commitment that a change request was made on (the link put in by hand: the request's input carries none), and removes the other with its invoice.
+            ChangeRequest oOnFirst = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } };
+            Assert.True(oCost.CreateChangeRequest(oOnFirst) == ReturnCode.Success, Said(oBaton));
+            Scalar("UPDATE COST_CHANGE_REQUEST_HDR SET COMMITMENT_ID = {0}::int WHERE CHANGE_REQUEST_ID = {1}::int RETURNING CHANGE_REQUEST_ID", aoCommitments[0].COMMITMENT_ID.ToString(), oOnFirst.changeRequestHeader.CHANGE_REQUEST_ID.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[0]));
+            Assert.Contains(oOnFirst.changeRequestHeader.CHANGE_REQUEST_REF_NO, Said(oBaton));
+            Assert.True(oCost.RemoveCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(aoCommitments[0].COMMITMENT_REF_NO, Field(Assert.Single(oList.DataList["COMMITMENT_LISTS"]), "COMMITMENT_REF_NO").ToString());
+            oInvoices = oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(aoInvoices[0].invoiceHeader.INVOICE_REF_NO, Field(Assert.Single(oInvoices.DataList["COMMITMENT_INVOICE_LIST"]), "INVOICE_REF_NO").ToString());
         }
 
         /// <summary>
