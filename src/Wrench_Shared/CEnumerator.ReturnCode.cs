@@ -497,7 +497,7 @@ namespace Wrench_Shared
             OK = Success,
             Ok = Success,
             Okay = Success,
-            OKContinue = Continue,
+            OKContinue = Success,
             OKWarning = Warning,
             One = Success,
             OnFaultRollback = Failure,

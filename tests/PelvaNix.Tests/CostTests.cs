@@ -90,6 +90,16 @@ namespace PelvaNix.Tests
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
 
+            // The first term is renamed (UpdatePaymentTerms) and the second removed (RemovePaymentTerms); an unknown term is refused.
+            int[] aiTerms = oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID"))).ToArray();
+            Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[0], PAYMENT_TERM_DESC = "Advance" } }) == ReturnCode.Success, "update term " + Said(oBaton));
+            Assert.True(oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }) == ReturnCode.Success, "remove term " + Said(oBaton));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.Equal("Advance", Field(Assert.Single(oTerms.DataList["PAYMENT_TERMS"]), "PAYMENT_TERM_DESC").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }));
+            Assert.Contains("not found", Said(oBaton));
+
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
             foreach (CommitmentInvoice oInvoice in aoInvoices)

@@ -117,3 +117,19 @@ SELECT DISTINCT BOQ_ITEM_ID FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_ID = {0} A
 UPDATE JMS_HDR SET COMMITMENT_ID = NULL WHERE COMMITMENT_ID = {0}
 --#11@CCosts RemoveCommitment of CCost (RESET_JMS_TENDER_REQUEST): the tender request of the joint measurement sheets of commitment {0} is reset
 UPDATE JMS_HDR SET TENDER_ID = NULL WHERE COMMITMENT_ID = {0}
+--#1005 CreatePaymentTerms, UpdatePaymentTerms, RemovePaymentTerms of CCost: the SET statement {0} on payment term {1}
+UPDATE COST_COMMITMENT_PAYMENT_TERMS SET {0} WHERE PAYMENT_TERM_ID = {1}
+--#2026@CCost.22 RemovePaymentTerms of CCost: the distribution header of payment term {0}
+DELETE FROM COST_COMMITMENT_PAYMENT_DISTRIBUTION_HDR WHERE PAYMENT_TERM_ID = {0}
+--#2027@CCost.22 RemovePaymentTerms of CCost: invoices booked against payment term {0} lose it
+UPDATE COST_COMMITMENT_INVOICE_REGISTER SET PAYMENT_TERM_ID = NULL WHERE PAYMENT_TERM_ID = {0}
+--#2019@CCost.22 RemovePaymentTerms of CCost: the child terms of payment term {0}
+DELETE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PARENT_PAYMENT_TERM_ID = {0}
+--#2020@CCost.22 RemovePaymentTerms of CCost: payment term {0}
+DELETE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
+--#22@CCost.22 RemovePaymentTerms of CCost: how many child terms payment term {0} has
+SELECT count(*) AS CHILD_COUNT FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PARENT_PAYMENT_TERM_ID = {0}
+--#3@CCost.20 ValidateUpdatePaymentTerms of CCost (GetParentPaymentTerm): payment term {0} with its level, object, parent and type
+SELECT * FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
+--#4@CCost.20 ValidateUpdatePaymentTerms of CCost (GetSumTermPercent): the share already given to the other terms than {2} under parent {1} (0: top level) of object {0}
+SELECT coalesce(sum(PAYMENT_PERCENTAGE), 0) AS PAYMENT_PERCENTAGE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0} AND coalesce(PARENT_PAYMENT_TERM_ID, 0) = {1} AND PAYMENT_TERM_ID <> {2}
