@@ -149,7 +149,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33100);
             CCost oCost = new CCost(ref oBaton);
-            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } }).ToArray();
+            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = b.BUDGET_LINEITEM_ID, QUANTITY = 2, RATE = "50", AMOUNT = 100, CHANGE_REQUEST_DTL_REMARKS = "Extra " + b.BUDGET_LINEITEM_DESC } } }).ToArray();
             foreach (ChangeRequest oRequest in aoRequests)
             {
                 Assert.True(oCost.CreateChangeRequest(oRequest) == ReturnCode.Success, Said(oBaton));
@@ -158,9 +159,14 @@ namespace PelvaNix.Tests
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoRequests.Select(r => r.changeRequestHeader.CHANGE_REQUEST_REF_NO).OrderBy(n => n), oList.DataList["CHANGE_REQUEST_ITEM_DTL"].Select(r => Field(r, "CHANGE_REQUEST_REF_NO").ToString()));
             aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
+            // A second item on a budget line item the request already has is refused; the header alone is then updated.
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeRequest(aoRequests[1]));
+            Assert.Contains("already has an item", Said(oBaton));
+            aoRequests[1].changeRequestDetail = null;
             Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, Said(oBaton));
             DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+            Assert.Equal("Extra Rebar", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_REMARKS").ToString());
 
             // Change orders of the same project: created (type 64), listed, read, updated and removed.
             ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();

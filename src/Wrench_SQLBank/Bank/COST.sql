@@ -133,3 +133,9 @@ SELECT count(*) AS CHILD_COUNT FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PARENT_P
 SELECT * FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}
 --#4@CCost.20 ValidateUpdatePaymentTerms of CCost (GetSumTermPercent): the share already given to the other terms than {2} under parent {1} (0: top level) of object {0}
 SELECT coalesce(sum(PAYMENT_PERCENTAGE), 0) AS PAYMENT_PERCENTAGE FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0} AND coalesce(PARENT_PAYMENT_TERM_ID, 0) = {1} AND PAYMENT_TERM_ID <> {2}
+--#25@CCost.46 ValidateCreateChangeRequestItem of CCost: the type of change request {0}
+SELECT CHANGE_REQUEST_ID, CHANGE_REQUEST_TYPE, CHANGE_REQUEST_STATUS FROM COST_CHANGE_REQUEST_HDR WHERE CHANGE_REQUEST_ID = {0}
+--#26@CCost.46 ValidateCreateChangeRequestItem of CCost: the project of change request {0}
+SELECT CHANGE_REQUEST_ID, ORDER_ID FROM COST_CHANGE_REQUEST_HDR WHERE CHANGE_REQUEST_ID = {0}
+--#26@PelvaNix.CCost ValidateChangeRequestItem of CCost: the items change request {0} already has
+SELECT CHANGE_REQUEST_DTL_ID, CHANGE_REQUEST_ID, OBJECT_ID FROM COST_CHANGE_REQUEST_DTL WHERE CHANGE_REQUEST_ID = {0}
