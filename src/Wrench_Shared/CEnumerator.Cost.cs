@@ -158,7 +158,7 @@ namespace Wrench_Shared
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
             {
-                BASELINE = 1,
+                BASELINE = BASELINE_ID,
                 BASELINE_ID = 18,
                 BUDGET_DISTRIBUTION_DTL_ID = 19,
                 BUDGET_LINEITEM_ID = COST_ID,
@@ -183,7 +183,7 @@ namespace Wrench_Shared
                 NG_COST_COMM_ATTACH_ID = COMMITMENT_ATTACHMENT_ID,
                 NG_COST_COMMITMENTBOQ_ID = COMMITMENT_BOQ_ID,
                 OPERATION_LOG_ID = 16,
-                spBudgetDistributionId = 17,
+                spBudgetDistributionId = BUDGET_DISTRIBUTION_DTL_ID,
                 CostChangeRequestId = CHANGE_REQUEST,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>

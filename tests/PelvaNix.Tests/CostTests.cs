@@ -90,6 +90,16 @@ namespace PelvaNix.Tests
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
 
+            // The first term is renamed (UpdatePaymentTerms) and the second removed (RemovePaymentTerms); an unknown term is refused.
+            int[] aiTerms = oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID"))).ToArray();
+            Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[0], PAYMENT_TERM_DESC = "Advance" } }) == ReturnCode.Success, "update term " + Said(oBaton));
+            Assert.True(oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }) == ReturnCode.Success, "remove term " + Said(oBaton));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.Equal("Advance", Field(Assert.Single(oTerms.DataList["PAYMENT_TERMS"]), "PAYMENT_TERM_DESC").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }));
+            Assert.Contains("not found", Said(oBaton));
+
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
             foreach (CommitmentInvoice oInvoice in aoInvoices)
@@ -115,6 +125,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(oAgain));
             Assert.Null(oAgain.COMMITMENT_ID);
             Assert.Contains("already exists", Said(oBaton));
+
+            // RemoveCommitment refuses a commitment that a change request was made on (the link put in by hand: the request's input carries none), and removes the other with its invoice.
+            ChangeRequest oOnFirst = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } };
+            Assert.True(oCost.CreateChangeRequest(oOnFirst) == ReturnCode.Success, Said(oBaton));
+            Scalar("UPDATE COST_CHANGE_REQUEST_HDR SET COMMITMENT_ID = {0}::int WHERE CHANGE_REQUEST_ID = {1}::int RETURNING CHANGE_REQUEST_ID", aoCommitments[0].COMMITMENT_ID.ToString(), oOnFirst.changeRequestHeader.CHANGE_REQUEST_ID.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[0]));
+            Assert.Contains(oOnFirst.changeRequestHeader.CHANGE_REQUEST_REF_NO, Said(oBaton));
+            Assert.True(oCost.RemoveCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(aoCommitments[0].COMMITMENT_REF_NO, Field(Assert.Single(oList.DataList["COMMITMENT_LISTS"]), "COMMITMENT_REF_NO").ToString());
+            oInvoices = oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(aoInvoices[0].invoiceHeader.INVOICE_REF_NO, Field(Assert.Single(oInvoices.DataList["COMMITMENT_INVOICE_LIST"]), "INVOICE_REF_NO").ToString());
         }
 
         /// <summary>
@@ -126,7 +149,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33100);
             CCost oCost = new CCost(ref oBaton);
-            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } }).ToArray();
+            ChangeRequest[] aoRequests = aoItems.Select(b => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_REMARKS = "More " + b.BUDGET_LINEITEM_DESC, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = b.BUDGET_LINEITEM_ID, QUANTITY = 2, RATE = "50", AMOUNT = 100, CHANGE_REQUEST_DTL_REMARKS = "Extra " + b.BUDGET_LINEITEM_DESC } } }).ToArray();
             foreach (ChangeRequest oRequest in aoRequests)
             {
                 Assert.True(oCost.CreateChangeRequest(oRequest) == ReturnCode.Success, Said(oBaton));
@@ -135,9 +159,14 @@ namespace PelvaNix.Tests
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoRequests.Select(r => r.changeRequestHeader.CHANGE_REQUEST_REF_NO).OrderBy(n => n), oList.DataList["CHANGE_REQUEST_ITEM_DTL"].Select(r => Field(r, "CHANGE_REQUEST_REF_NO").ToString()));
             aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
+            // A second item on a budget line item the request already has is refused; the header alone is then updated.
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeRequest(aoRequests[1]));
+            Assert.Contains("already has an item", Said(oBaton));
+            aoRequests[1].changeRequestDetail = null;
             Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, Said(oBaton));
             DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+            Assert.Equal("Extra Rebar", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_REMARKS").ToString());
 
             // Change orders of the same project: created (type 64), listed, read, updated and removed.
             ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();
