@@ -53,9 +53,9 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMessageBank.GetMessage(CEnumerator.Modules.ISSUE_GROUP, 2));
                     return eReturnCode;
                 }
-                // The validator's NOT_DEFINED_YET result stops the update here. No message is
+                // The validator's OperationFaulted result stops the update here. No message is
                 // added at this point.
-                if (ValidateUpdateIssueGroup(oUpdateIssueGroup) == Wrench_Shared.CEnumerator.ReturnCode.NOT_DEFINED_YET)
+                if (ValidateUpdateIssueGroup(oUpdateIssueGroup) == Wrench_Shared.CEnumerator.ReturnCode.OperationFaulted)
                 {
                     return eReturnCode;
                 }

@@ -480,7 +480,8 @@ namespace Wrench_Shared
                 IssueListView = 6,
                 NONE = 0,
                 OBJECT_LEVEL = 7,
-                PERFORM_UPDATE = 8,
+                /// <summary>The right to update an issue group: the issue list's Edit right.</summary>
+                PERFORM_UPDATE = Edit,
                 R = 9,
                 TASK_MAKE = 10,
             }

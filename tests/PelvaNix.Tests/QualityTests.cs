@@ -95,6 +95,15 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.Equal("Handover issues", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER")[0]["GROUP_NAME"]);
+            IssueGroup oRename = new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.UpdateIssueGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
+            oRename.issueGroupHeader.GROUP_NAME = "Snag-free rooms";
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(oRename));
+            Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
 
             Assert.True(oDefects.RemoveIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Snag-free rooms", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
