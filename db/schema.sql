@@ -3135,3 +3135,4 @@ CREATE TABLE IF NOT EXISTS TASK_LINKED_WBS_DTL (TASK_ID integer NOT NULL, PRE_TA
     TASK_REVNO integer, CREATED_BY varchar(200), CREATED_ON timestamp);
 -- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish, job 26)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS ACTUAL_VALUE numeric(18,4);
+ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;

@@ -116,6 +116,13 @@ namespace PelvaNix.Tests
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
+            Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>

@@ -3,3 +3,13 @@ SELECT * FROM (SELECT G.SNAG_GROUP_ID, G.ORDER_ID, G.GROUP_NAME, G.ORD_AREA_ID, 
     G.OPERATION_ID, G.IS_PPA_ENABLED, G.CREATED_BY, G.CREATED_ON, G.LAST_EDITED_BY, G.LAST_EDITED_ON
     FROM SNAG_GROUP_HDR G LEFT JOIN ORIGIN O ON O.ORIGIN_ID = G.ORIGIN_ID) GROUP_HEADER
 WHERE ORDER_ID = {0} {1} ORDER BY GROUP_NAME
+--#1005 (CDefectManagement.UpdateIssue): sets {0} (a SET list) on the header of issue {1}
+UPDATE ISSUE_HDR SET {0} WHERE ISSUE_ID = {1}
+--#2035 (CDefectManagement.UpdateIssue): unlinks resolve user {1} from issue {0}
+DELETE FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0} AND USER_ID = {1}
+--#2036 (CDefectManagement.UpdateIssue): unlinks notification user {1} from issue {0}
+DELETE FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0} AND USER_ID = {1}
+--#2037 (CDefectManagement.UpdateIssue): unlinks closure user {1} from issue {0}
+DELETE FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0} AND USER_ID = {1}
+--#20 (CDefectManagement.UpdateIssue, mail): the status and notification status of issue {0}
+SELECT ISSUE_STATUS, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID = {0}
