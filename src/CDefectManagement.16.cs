@@ -71,9 +71,9 @@ namespace PelvaNix
           return oRet;
         }
 
-        // Validation signals rejection with SQLNoRowsFound, and it has already posted its own
+        // Validation signals rejection with FAIL, and it has already posted its own
         // message, so this method just returns.
-        if (ValidateUpdateNCRGroup(oUpdateNCRGroup) == CEnumerator.ReturnCode.SQLNoRowsFound)//validation end..
+        if (ValidateUpdateNCRGroup(oUpdateNCRGroup) == CEnumerator.ReturnCode.FAIL)//validation end..
         {
           // no need to throw an error since it is taken care of by the security manager
           return oRet;

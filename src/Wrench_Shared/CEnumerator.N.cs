@@ -109,7 +109,9 @@ namespace Wrench_Shared
                 OBJECT_SECURITY = 7,
                 PROJECT_SECURITY = 8,
                 R = 9,
-                UPDATE_FULL = 10,
+                /// <summary>The right to update an NCR group: the Edit right.</summary>
+                Edit = 10,
+                UPDATE_FULL = Edit,
             }
         }
 

@@ -145,6 +145,14 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.Equal("Concrete works", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            NCRGroup oRename = new NCRGroup { nCRGroupHeader = new NCRGroupHeader { NCR_GROUP_ID = oGroup.nCRGroupHeader.NCR_GROUP_ID, ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Concrete works east", ORIGIN_ID = 32100 } };
+            Assert.True(oDefects.UpdateNCRGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Concrete works east", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
+            oRename.nCRGroupHeader.GROUP_NAME = "Steel works";
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCRGroup(oRename));
+            Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
 
             Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);

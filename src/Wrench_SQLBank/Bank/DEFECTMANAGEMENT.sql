@@ -51,3 +51,15 @@ WHERE ORDER_ID {0} {2} AND (CREATED_BY = {1} OR APPROVER = {1} OR ISSUE_ID IN (S
 GROUP BY ISSUE_STATUS ORDER BY ISSUE_STATUS
 --#3@CDefectManagement.35 MY_ORIGIN_ADMIN_BUG_STATUS_COUNT (GetIssueListStatusCount ISSUE_STATUS, a user of an internal origin): per status, the issues of the order {0} ("=<ORDER_ID>" or "> 0"), filter {1}
 SELECT ISSUE_STATUS, COUNT(*) AS STATUS_COUNT FROM ISSUE_HDR WHERE ORDER_ID {0} {1} GROUP BY ISSUE_STATUS ORDER BY ISSUE_STATUS
+--#1@CDefectManagement.15 GET_NCR_GROUP_BY_ID (CDefectManagement.ValidateUpdateNCRGroup): the stored header of NCR group {0} (ORDER_ID, NCR_TYPE_ID)
+SELECT * FROM NCR_GROUP_HDR WHERE NCR_GROUP_ID = {0}
+--#61 (CDefectManagement.UpdateNCRGroup): the stored header of NCR group {0} (ORDER_ID, NCR_TYPE_ID, GROUP_NAME)
+SELECT * FROM NCR_GROUP_HDR WHERE NCR_GROUP_ID = {0}
+--#1004 (CDefectManagement.UpdateNCRGroup): sets {0} (a SET list) on the header of NCR group {1}
+UPDATE NCR_GROUP_HDR SET {0} WHERE NCR_GROUP_ID = {1}
+--#2028 (CDefectManagement.UpdateNCRGroup): links resolve user {1} to NCR group {0}
+INSERT INTO NCR_GROUP_RESOLVE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
+--#2029 (CDefectManagement.UpdateNCRGroup): links notification user {1} to NCR group {0}
+INSERT INTO NCR_GROUP_NOTIFICATION_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
+--#2030 (CDefectManagement.UpdateNCRGroup): links closure user {1} to NCR group {0}
+INSERT INTO NCR_GROUP_CLOSURE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
