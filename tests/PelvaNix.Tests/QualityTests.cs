@@ -95,6 +95,15 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.Equal("Handover issues", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER")[0]["GROUP_NAME"]);
+            IssueGroup oRename = new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.UpdateIssueGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
+            oRename.issueGroupHeader.GROUP_NAME = "Snag-free rooms";
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(oRename));
+            Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
 
             Assert.True(oDefects.RemoveIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Snag-free rooms", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
@@ -107,6 +116,13 @@ namespace PelvaNix.Tests
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
+            Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>
@@ -129,6 +145,14 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.Equal("Concrete works", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            NCRGroup oRename = new NCRGroup { nCRGroupHeader = new NCRGroupHeader { NCR_GROUP_ID = oGroup.nCRGroupHeader.NCR_GROUP_ID, ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Concrete works east", ORIGIN_ID = 32100 } };
+            Assert.True(oDefects.UpdateNCRGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Concrete works east", Rows(oDefects.GetNCRGroupDetails(By(("NCR_GROUP_ID", (long)oGroup.nCRGroupHeader.NCR_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
+            oBaton.Messages.Clear();
+            oRename.nCRGroupHeader.GROUP_NAME = "Steel works";
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCRGroup(oRename));
+            Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
 
             Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
