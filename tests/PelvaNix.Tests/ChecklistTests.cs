@@ -146,6 +146,11 @@ namespace PelvaNix.Tests
             oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Contains(oDetails.DataList["CHECKLIST_LINKED_GROUPS"], r => iGroup.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "GROUP_CODE"))));
             Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+
+            // The rule names no validating event, so it would be applied to every document the later tests register.
+            ChecklistRuleRequest oRemoveFirst = Rule(sToken, iChecklist, iItem, "R1");
+            oRemoveFirst.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
+            TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemoveFirst));
         }
 
         /// <summary>
