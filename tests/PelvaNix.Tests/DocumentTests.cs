@@ -435,6 +435,43 @@ namespace PelvaNix.Tests
             Assert.Contains(oTemp.ProcessDetails.SelectMany(p => p.Errors), m => m.Contains("token"));
         }
 
+        /// <summary>
+        /// Job 31: two correspondences (DOC_TYPE 28) registered with their mail row are read back through
+        /// GetDocumentDetails, each subject following its document's description (query 1033); one without its
+        /// correspondence row is refused.
+        /// </summary>
+        [Fact]
+        public void CorrespondenceRegisteredIsReadBackWithItsSubject()
+        {
+            CDocument oDocument = SignedIn(59600, out CBaton oBaton);
+            foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
+            {
+                DataSet oInput = AddInput(oDocument, sDocNo);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
+                DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+                oMail["PROCESS_ID"] = 1;
+                oMail["MAIL_FROM"] = "sender@example.org";
+                oMail["MAIL_SUBJECT"] = "Subject of " + sDocNo;
+                oMail["MAIL_DIRECTION"] = 1;
+                oMail["CORR_MODE"] = 1;
+                oMail["TRACK_MAIL"] = 0;
+                oMail["IS_CONFIDENTIAL"] = 0;
+                oMail["AGEING_DAYS_PRIORITY"] = 0;
+                oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                DataSet oDetails = null;
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+                Assert.Equal((int)CEnumerator.Document.DocumentType.CORRESPONDENCE, Convert.ToInt32(oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
+                Assert.Equal("Description of " + sDocNo, Scalar("SELECT MAIL_SUBJECT FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString()));
+            }
+
+            DataSet oBare = AddInput(oDocument, Unique("COR").Replace(' ', '-'));
+            oBare.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
+            Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oBare));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("Give the correspondence details"));
+        }
         #endregion
 
         #region Job 28: edit and read documents

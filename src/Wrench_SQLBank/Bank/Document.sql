@@ -191,3 +191,5 @@ UPDATE DOC_INFO SET USER_REV_NO_VALUE = D.USER_REV_NO_VALUE, USER_REV_NO_INDEX =
 UPDATE DOC_INFO SET USER_REV_NO_STATUS = D.USER_REV_NO_STATUS FROM (SELECT USER_REV_NO_STATUS FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND USER_REV_NO_STATUS IS NOT NULL ORDER BY TRANS_ID DESC LIMIT 1) D WHERE DOC_INFO.IDOC_ID = {0}
 --#2048 ClearCustomerWorkSpceInformation: the kept revision {1} of document {0} loses its client approval status, receive-back date and client reference, as the document does
 UPDATE DOC_INFO_REV SET APP_STAT_CODE = NULL, RECIVE_BACK_ON = NULL, CLIENT_REF = NULL WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#1033 AddDocument: the correspondence of the new document {0} takes the document's description as its subject (as PelvaNix #1033 does in UpdateDocument)
+UPDATE DOC_CORRESPONDENCE C SET MAIL_SUBJECT = D.DOC_DESCRIPTION FROM DOC_INFO D WHERE D.IDOC_ID = C.IDOC_ID AND C.IDOC_ID = {0}
