@@ -866,8 +866,8 @@ namespace Wrench_Shared
             /// <summary>TimeSheetMessages values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeSheetMessages
             {
-                EDITABLE_TIMESHEETS_ONLY = 1,
-                SubmittedTimesheetEditDisabled = 2,
+                EDITABLE_TIMESHEETS_ONLY = 201,
+                SubmittedTimesheetEditDisabled = 202,
             }
             /// <summary>TimesheetProcesses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimesheetProcesses

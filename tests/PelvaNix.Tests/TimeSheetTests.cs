@@ -122,6 +122,32 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.SubmitTimeSheet(oSubmit));
             Assert.Contains("The time log is already submitted.", Errors(oBaton));
 
+            // The submitted log is resubmitted with new remarks; the log still saved (a Draft) is refused.
+            Scalar("UPDATE CONFIG_TIMESHEET SET ALLOW_EDITING_SUBMITTED_TIMELOGS = 1 RETURNING ALLOW_EDITING_SUBMITTED_TIMELOGS");
+            string sRemarks = Unique("Resubmitted");
+            DataSet oReSubmit = oTimeSheet.GetSchemaReSubmitTimeSheet();
+            oReSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            DataRow oLogRow = Query("SELECT * FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", aiTimeLogIds[0].ToString()).Rows[0];
+            DataRow oReRow = oReSubmit.Tables["RESUBMIT_DTL"].NewRow();
+            oReRow["PROCESS_ID"] = 1;
+            oReRow["TL_ID"] = aiTimeLogIds[0];
+            oReRow["TL_DATE"] = DateTime.Today.ToString("yyyy-MM-dd");
+            oReRow["ACTIVITY_ID"] = oLogRow["ACTIVITY_ID"].ToString();
+            oReRow["DISCIPLINE_CODE"] = oLogRow["DISCIPLINE_CODE"].ToString();
+            oReRow["DURATION"] = "1.45";
+            oReRow["REMARKS"] = sRemarks;
+            oReRow["TIME_ZONE_ID"] = TimeZoneInfo.GetSystemTimeZones().Select(z => z.Id).OrderBy(s => s == "UTC" ? 0 : 1).First();
+            oReRow["IS_BOOKING"] = "0";
+            oReRow["IS_OVERTIME"] = "0";
+            oReSubmit.Tables["RESUBMIT_DTL"].Rows.Add(oReRow);
+            Assert.True(oTimeSheet.ReSubmitTimeSheet(oReSubmit) == ReturnCode.Success, Errors(oBaton));
+            DataRow oRead = Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[0]).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal(sRemarks, oRead["REMARKS"]);
+            Assert.Equal((int)CEnumerator.TimeSheet.Status.Submitted, Convert.ToInt32(oRead["STATUS"]));
+            oReRow["TL_ID"] = aiTimeLogIds[1];
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReSubmitTimeSheet(oReSubmit));
+            Assert.Contains("Only submitted or rejected time logs can be resubmitted", Errors(oBaton));
+
             DataSet oDelete = oTimeSheet.GetSchemaDeleteTimeSheet();
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, aiTimeLogIds[0]);
             Assert.True(oTimeSheet.DeleteTimeSheet(oDelete) == ReturnCode.Success, Errors(oBaton));

@@ -78,3 +78,21 @@ FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID
 SELECT R.REQUEST_ID, CAST(R.ORDER_ID AS integer) AS ORDER_ID, S.APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
     JOIN TSHT_APPROVAL_SETTINGS S ON S.ORDER_ID = CAST(NULLIF(R.ORDER_ID, '') AS integer) AND S.USERS = U.LOGIN_NAME JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER
 WHERE NULLIF(R.ORDER_ID, '') IS NOT NULL AND CAST(R.ORDER_ID AS integer) IN ({0})
+--#5@CTimeSheet.28 ValidateReSubmitTimeSheet (ValidateSubmittedTimeSheets): the time logs {0} that may not be resubmitted, those in a status of the list {1} (GEN_LOV type, then its ids: Draft, ReSubmission)
+SELECT T.TL_ID, T.STATUS FROM TSHT_TIME_LOGS T JOIN GEN_LOV L ON L.LOV_VALUE = T.STATUS AND L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = ANY ((ARRAY[{1}])[2:])
+WHERE T.TL_ID IN ({0})
+--#6@CTimeSheet.28 ReSubmitTimeSheet (ValidateTimesheetCancel): the time log {0} when its status is none of the list {1} (GEN_LOV type, then its ids: Draft, ReSubmission)
+SELECT T.TL_ID FROM TSHT_TIME_LOGS T WHERE T.TL_ID = {0}
+    AND T.STATUS NOT IN (SELECT L.LOV_VALUE FROM GEN_LOV L WHERE L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = ANY ((ARRAY[{1}])[2:]))
+--#2@CTimeSheet.28 ReSubmitTimeSheet (CancelTimesheetDtl): clears the submission and approval of time log {0}
+UPDATE TSHT_TIME_LOGS SET SUBMITTED_ON = NULL, APPROVED_BY = NULL, APPROVED_ON = NULL WHERE TL_ID = {0}
+--#3@CTimeSheet.28 ReSubmitTimeSheet (CancelTimesheetHeader): puts time log {0} back to the first status of the list {1} (Draft) unless it is in a status of the list
+UPDATE TSHT_TIME_LOGS SET STATUS = (SELECT L.LOV_VALUE FROM GEN_LOV L WHERE L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = (ARRAY[{1}])[2]) WHERE TL_ID = {0}
+    AND STATUS NOT IN (SELECT L.LOV_VALUE FROM GEN_LOV L WHERE L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = ANY ((ARRAY[{1}])[2:]))
+--#1@CTimeSheet.28 ReSubmitTimeSheet (AuditTimeSheetMailTrigger): time log {2} when login {0} has edited it ({1} is its project)
+SELECT TL_ID FROM TSHT_TIME_LOGS WHERE TL_ID = {2} AND LAST_EDITED_BY = '{0}'
+--#4@CTimeSheet.28 ReSubmitTimeSheet (GetTimesheetApproversDetails): the approvers (user ids) of the time logs {0}: the user's own and the project's
+SELECT T.TL_ID::bigint AS TL_ID, M.APPROVER_USER_ID FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME JOIN TSHT_APROVERS_MST M ON M.USER_ID = U.USER_ID
+WHERE T.TL_ID IN ({0})
+UNION SELECT T.TL_ID::bigint AS TL_ID, A.USER_ID AS APPROVER_USER_ID FROM TSHT_TIME_LOGS T JOIN TSHT_APPROVAL_SETTINGS S ON S.ORDER_ID = T.ORDER_ID AND S.USERS = T.LOGIN_NAME
+    JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER WHERE T.TL_ID IN ({0})
