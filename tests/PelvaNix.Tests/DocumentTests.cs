@@ -678,6 +678,7 @@ namespace PelvaNix.Tests
             DataSet oUnknown = oDocument.GetSchemaRelease();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
         }
 
         /// <summary>Job 34: a document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>

@@ -324,6 +324,7 @@ namespace PelvaNix.Tests
                 oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
                 Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("The task id is required"));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
             Assert.Equal("Pour 100", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"])).Single());
