@@ -122,11 +122,9 @@ namespace PelvaNix.StandIns
         private static DataResponse TempFilePath(JObject oRequest)
         {
             DataResponse oResponse = new DataResponse { Token = (string)oRequest["Token"] };
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            if (new CAccessControl(ref oBaton).ManageLogin(oResponse.Token, ref bIdle) != CEnumerator.ReturnCode.Success)
+            CBaton oBaton = Session(oResponse.Token, oResponse.ProcessDetails);
+            if (oBaton == null)
             {
-                oResponse.ProcessDetails.Add(new ProcessDetail { ProcessStatus = (int)CEnumerator.ReturnCode.Failure, Errors = oBaton.Messages.Select(m => m.ToString()).ToList() });
                 return oResponse;
             }
             string sPath = new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath();
@@ -136,17 +134,31 @@ namespace PelvaNix.StandIns
         }
 
         /// <summary>
+        /// The caller's session opened from its token, as a gateway does; null, with the refusal added to oDetails, when the
+        /// token is refused.
+        /// </summary>
+        private static CBaton Session(string sToken, List<ProcessDetail> oDetails)
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            if (new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle) != CEnumerator.ReturnCode.Success)
+            {
+                oDetails.Add(new ProcessDetail { ProcessStatus = (int)CEnumerator.ReturnCode.Failure, Errors = oBaton.Messages.Select(m => m.ToString()).ToList() });
+                return null;
+            }
+            return oBaton;
+        }
+
+        /// <summary>
         /// Opens the caller's session from the request's token, as a gateway does, and runs the work on each item of
         /// the list; each item's outcome is a ProcessDetail and an ObjectInfo (its text in Info).
         /// </summary>
         private static ProcessResponse ForEach(JObject oRequest, string sList, Func<CBaton, JObject, (bool, string)> oWork)
         {
             ProcessResponse oResponse = new ProcessResponse { Token = (string)oRequest["Token"] };
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            if (new CAccessControl(ref oBaton).ManageLogin(oResponse.Token, ref bIdle) != CEnumerator.ReturnCode.Success)
+            CBaton oBaton = Session(oResponse.Token, oResponse.ProcessDetails);
+            if (oBaton == null)
             {
-                oResponse.ProcessDetails.Add(new ProcessDetail { ProcessStatus = (int)CEnumerator.ReturnCode.Failure, Errors = oBaton.Messages.Select(m => m.ToString()).ToList() });
                 return oResponse;
             }
             foreach (JObject oItem in (oRequest[sList] as JArray ?? new JArray()).OfType<JObject>())
