@@ -355,8 +355,8 @@ namespace PelvaNix.Tests
             return iWBSId;
         }
 
-        /// <summary>A task created by ManageTask in a WBS on a task genealogy node, as the host sends it.</summary>
-        internal static ReturnCode CreateTask(CWorkBreakdownStructure oWBS, int iWBSId, string sName, int iGenoKey, out int iTaskId)
+        /// <summary>A task created by ManageTask in a WBS on a task genealogy node, as the host sends it; oMore sets more of its input.</summary>
+        internal static ReturnCode CreateTask(CWorkBreakdownStructure oWBS, int iWBSId, string sName, int iGenoKey, out int iTaskId, Action<DataRow, DataSet> oMore = null)
         {
             DataSet oInput = null;
             oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
@@ -367,6 +367,7 @@ namespace PelvaNix.Tests
             oRow["TASK_REVNO"] = 0;
             oRow["GENO_KEY"] = iGenoKey;
             oRow["IS_DOCUMENTTASK"] = 0;
+            oMore?.Invoke(oRow, oInput);
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             ReturnCode eCreate = oWBS.ManageTask(ref oInput, TaskOperations.Create);
             iTaskId = oInput.Tables["INPUT_MAIN"].Columns.Contains("TASK_ID") ? Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]) : 0;
@@ -376,26 +377,18 @@ namespace PelvaNix.Tests
         /// <summary>A task created by ManageTask with its plan dates and duration, after the predecessor iPreTaskId when it is positive (INPUT_TASK_LINKED_WBS_CREATE, finish to start); oMore sets more of its fields.</summary>
         internal static int CreateScheduledTask(CWorkBreakdownStructure oWBS, CBaton oBaton, int iWBSId, string sName, int iGenoKey, int iPreTaskId, Action<DataRow> oMore = null)
         {
-            DataSet oInput = null;
-            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["WBS_ID"] = iWBSId;
-            oRow["TASK_NAME"] = sName;
-            oRow["TASK_REVNO"] = 0;
-            oRow["GENO_KEY"] = iGenoKey;
-            oRow["IS_DOCUMENTTASK"] = 0;
-            oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
-            oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
-            oRow["BUDGETED_DURATION"] = 5;
-            oMore?.Invoke(oRow);
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            if (iPreTaskId > 0)
+            Succeeded(CreateTask(oWBS, iWBSId, sName, iGenoKey, out int iTaskId, (oRow, oInput) =>
             {
-                oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iPreTaskId, 1, "0d");
-            }
-            Succeeded(oWBS.ManageTask(ref oInput, TaskOperations.Create), oBaton);
-            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"]);
+                oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
+                oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
+                oRow["BUDGETED_DURATION"] = 5;
+                oMore?.Invoke(oRow);
+                if (iPreTaskId > 0)
+                {
+                    oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iPreTaskId, 1, "0d");
+                }
+            }), oBaton);
+            return iTaskId;
         }
 
         /// <summary>
