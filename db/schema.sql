@@ -3258,3 +3258,6 @@ CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NO
 -- the mail handler of vendor registrations (CMail.18) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
+-- job 63: the default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
+CREATE TABLE IF NOT EXISTS MAIL_DEFAULT_MESSAGE (OPERATION_ID integer NOT NULL, SUB_OPERATION_ID integer NOT NULL, CONTENT_TYPE integer NOT NULL,
+    SUBJECT varchar(1000), MESSAGE text, PRIMARY KEY (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE));

@@ -273,3 +273,9 @@ INSERT INTO SEARCH_DISPLAY_DETAILS (SEARCH_DISPLAY_ID, SEARCHABLE_OBJECT, OBJECT
 VALUES (1, 8, 8, 0, 1, 'DOC_NO', 'Document No'), (2, 8, 8, 0, 2, 'DOC_TITLE', 'Title') ON CONFLICT DO NOTHING;
 -- time log statuses of GEN_LOV (GENLOVType.TimeLogStatus 1): Draft is a saved log (0), ReSubmission a log sent for resubmission (11)
 INSERT INTO GEN_LOV (LOV_TYPE, LOV_ID, LOV_VALUE, LOV_DESC) VALUES (1, 1, 0, 'Draft'), (1, 2, 11, 'ReSubmission') ON CONFLICT DO NOTHING;
+-- job 63: the document-modification mails (ModuleOperations.DOCUMENT 1; DOCUMENT_REVISED 4, DOCUMENT_UPDATED 5; content type 1)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (1, 4, 1, 'Documents revised', 'The documents you follow have been revised. Open them to see the new revision.'),
+    (1, 5, 1, 'Documents modified', 'The documents you follow have been modified. Open them to see the changes.') ON CONFLICT DO NOTHING;
+-- job 63: the mail operation of document-modification mails (MailOperationList.DocumentAlteration 44; CMail.ConsolidateAndSendMail)
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;

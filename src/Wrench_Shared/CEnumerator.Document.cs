@@ -1016,8 +1016,8 @@ namespace Wrench_Shared
                 Published = 6,
                 Release = 7,
                 Revised = 8,
-                Revision = 9,
-                Updated = 10,
+                Revision = Revised,
+                Updated = Modify,
             }
             /// <summary>ObjectSubtype values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectSubtype

@@ -173,5 +173,64 @@ namespace PelvaNix.Tests
             Assert.Equal("Body of mail 95031", oHeader["MESSAGE"].ToString());
             Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
         }
+
+        private static PelvaNix.CMail MailOf(string sLoginName, int iLoginId)
+        {
+            return MailOf(sLoginName, iLoginId, out CBaton _);
+        }
+
+        private static PelvaNix.CMail MailOf(string sLoginName, int iLoginId, out CBaton oSession)
+        {
+            CBaton oBaton = new CBaton();
+            if (sLoginName != "ADMIN")
+            {
+                new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLoginName } } });
+            }
+            new CDBManager(ref oBaton).ExecuteSQL(new List<SQL> { new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { iLoginId.ToString(), sLoginName } } });
+            string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLoginName, "127.0.0.1", "");
+            oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            oSession = oBaton;
+            return new PelvaNix.CMail(ref oBaton);
+        }
+
+        private static List<string> SubjectsOf(PelvaNix.CMail oMail, string sLoginName)
+        {
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = sLoginName });
+            return oMail.GetMailList(oList).DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName.ToUpperInvariant() == "SUBJECT").Value.ToString()).ToList();
+        }
+
+        [Fact]
+        public void ConsolidatedMailOfModifiedDocumentsReachesTheUsersOfEachDocumentAndItsLinksAndAnUnknownDocumentIsRefused()
+        {
+            PelvaNix.CMail oPeer = MailOf("MAIL.PEER.60811", 60811);
+            PelvaNix.CMail oLinker = MailOf("MAIL.LINK.60812", 60812);
+            CBaton oSeed = new CBaton();
+            new CDBManager(ref oSeed).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, CREATED_BY) VALUES (608101, 'DOC-608101', 0, 'MAIL.PEER.60811'), (608102, 'DOC-608102', 0, 'MAIL.LINK.60812')" },
+                new SQL { Query = "INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO) VALUES (608102, 0, 608101, 0)" }
+            });
+            PelvaNix.CMail oAdmin = MailOf("ADMIN", 60810, out CBaton oBaton);
+
+            System.Data.DataSet oInput = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oAdmin.GetSchemaSendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, "608101");
+            oInput.Tables["INPUT_MAIN"].Rows.Add(2, "608102");
+            Assert.Equal(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oInput));
+            Assert.All(oInput.Tables["INPUT_MAIN"].Rows.Cast<System.Data.DataRow>(), r => Assert.Equal("1", r["_PROCESS_STATUS_"].ToString()));
+
+            // 608101 is linked by 608102: both creators hear of it; 608102 has no links: only its creator.
+            Assert.Equal(new[] { "Documents modified" }, SubjectsOf(oPeer, "MAIL.PEER.60811"));
+            Assert.Equal(new[] { "Documents modified", "Documents modified" }, SubjectsOf(oLinker, "MAIL.LINK.60812"));
+
+            System.Data.DataSet oUnknown = null;
+            oAdmin.GetSchemaSendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown);
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, "608199");
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown));
+            Assert.Contains("None of the documents given exist.", oBaton.Messages.Select(m => m.ToString()));
+        }
     }
 }

@@ -57,3 +57,5 @@ END $$
 --#2007@CUtility.22 the mail fields of content type {5} placed in the mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {6} (the new ones follow)
 DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE isnull(CONTENT_TYPE, {5}) = {5} AND WF_MAIL_MAPPING_ID IN (SELECT WF_MAIL_MAPPING_ID FROM WF_TEAM_MAIL_MAPPING_DTLS
 WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {6}) = {6})
+--#10@CMail.22 GetDefaultMailStructure (Get_Default_Mail_WithoutObject): the default mail of operation {0}, sub-operation {1} and content type {2}
+SELECT SUBJECT, MESSAGE FROM MAIL_DEFAULT_MESSAGE WHERE OPERATION_ID = {0} AND SUB_OPERATION_ID = {1} AND CONTENT_TYPE = {2}
