@@ -3261,3 +3261,63 @@ CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NUL
 -- job 63: the default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
 CREATE TABLE IF NOT EXISTS MAIL_DEFAULT_MESSAGE (OPERATION_ID integer NOT NULL, SUB_OPERATION_ID integer NOT NULL, CONTENT_TYPE integer NOT NULL,
     SUBJECT varchar(1000), MESSAGE text, PRIMARY KEY (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE));
+-- job 63 Post (CMail.46 through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
+-- (its process, stage, workflow run and transmission), its transmissions with their tokens, the actions a transmission waits
+-- for, and the e-mail log of the posted mails (one row per internal recipient and per external address).
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PROCESS_ID integer, ADD COLUMN IF NOT EXISTS STAGE_ID integer, ADD COLUMN IF NOT EXISTS RUN_ID integer,
+    ADD COLUMN IF NOT EXISTS TL_ID integer;
+CREATE TABLE IF NOT EXISTS PM_TRANSMISSION (TL_ID integer PRIMARY KEY, PROCESS_ID integer, TL_TOKEN varchar(100), BY_MAIL integer, POSTED_ON timestamp);
+CREATE TABLE IF NOT EXISTS PM_ACTION (ACTION_ID integer PRIMARY KEY, PROCESS_ID integer, TL_ID integer, STATUS integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS PM_EMAIL_LOG (EMAIL_LOG_ID serial PRIMARY KEY, MAIL_ID integer NOT NULL, TL_ID integer, PROCESS_ID integer, STAGE_ID integer,
+    RUN_ID integer, RECIPIENT varchar(400) NOT NULL, IS_INTERNAL integer NOT NULL, SL_NO integer, MAIL_MODE integer, MAIL_OPERATION_IDS varchar(400),
+    ENABLE_LINK integer, LOGGED_BY varchar(100), LOGGED_ON timestamp NOT NULL DEFAULT getdate());
+-- CMailDA.getMailDetailById: cursor 1 one row per internal recipient of the mail (MAIL_ID as text; one row without MAIL_ID when it
+-- has none), each with the comma list of its external addresses; cursor 2 the mail settings of its operation (object level: OPERATION_ID 0).
+CREATE OR REPLACE FUNCTION pr_wr_get_mail_detail_by_id(i_mail_id integer) RETURNS SETOF refcursor AS $$
+DECLARE c_recipients refcursor := 'mail_detail_recipients'; c_settings refcursor := 'mail_detail_settings';
+BEGIN
+    OPEN c_recipients FOR
+        SELECT CASE WHEN R.MAIL_TO IS NULL THEN NULL ELSE B.MAIL_ID::text END AS MAIL_ID, B.TL_ID,
+               (SELECT string_agg(E.EXTERNAL_EMAIL_ID, ',' ORDER BY E.EXTERNAL_EMAIL_ID) FROM MAIL_RECIPIENTS_EXTERNAL E WHERE E.MAIL_ID = B.MAIL_ID) AS RECIPIENTS,
+               coalesce(B.PROCESS_ID, 0) AS PROCESS_ID, coalesce(B.STAGE_ID, 0) AS STAGE_ID, coalesce(B.RUN_ID, 0) AS RUN_ID, R.MAIL_TO AS LOGIN_NAME, R.SL_NO,
+               lower(coalesce(NULLIF(U.EXT_MAIL_ID, ''), NULLIF(U.EMAIL_ADDRESS, ''), R.MAIL_TO)) AS EXTERNAL_MAIL_ID, coalesce(R.MAIL_MODE, 0) AS MAIL_MODE
+        FROM MAIL_BOX B LEFT JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(R.MAIL_TO)
+        WHERE B.MAIL_ID = i_mail_id ORDER BY R.SL_NO;
+    RETURN NEXT c_recipients;
+    OPEN c_settings FOR
+        SELECT S.OPERATION_ID AS MAIL_OPERATION_ID, 0 AS OPERATION_ID, S.OPERATION_NAME AS MAIL_SUBJECT, S.ENABLE_INT_MAIL, S.ENABLE_EXT_MAIL,
+               S.IMMEDIATE_EXT_MAIL_REQD, S.ENABLE_SMS, S.ENABLE_SUBJECT_PREFIX, S.ENABLE_LINK_IN_INT_MAIL, S.ENABLE_LINK_IN_EXT_MAIL
+        FROM MAIL_BOX B JOIN MAIL_SETTINGS_SYS S ON S.OPERATION_ID = B.OPERATION_ID WHERE B.MAIL_ID = i_mail_id;
+    RETURN NEXT c_settings;
+END $$ LANGUAGE plpgsql;
+-- CMailDA.savePostMailData: logs the post of a mail to its internal recipients (the logins of the mails given) and its external
+-- addresses, with the reply slots (SL_NO, mode) of each; gives back the token of its transmission, the ids of the log rows and the
+-- substituted fields (none: a JSON list).
+CREATE OR REPLACE FUNCTION pr_wr_save_post_mail_data(i_mail_id integer, i_user_id text, i_internal_mail_ids text, i_single_mail text,
+    i_external_mail_ids text, i_tl_id text, i_stage_id integer, i_internal_reply_mail_ids text, i_external_reply_mail_ids text,
+    i_run_id integer, i_process_id integer, i_mail_operation_ids text, i_enable_link integer)
+RETURNS TABLE (O_TL_TOKEN varchar, O_EMAIL_LOG_IDS text, O_SUBSTITUTED_FIELDS text) AS $$
+DECLARE v_tl_id integer := NULLIF(i_tl_id, '')::integer; v_ids text;
+BEGIN
+    WITH logged AS (
+        INSERT INTO PM_EMAIL_LOG (MAIL_ID, TL_ID, PROCESS_ID, STAGE_ID, RUN_ID, RECIPIENT, IS_INTERNAL, SL_NO, MAIL_MODE, MAIL_OPERATION_IDS, ENABLE_LINK, LOGGED_BY)
+        SELECT i_mail_id, v_tl_id, i_process_id, i_stage_id, i_run_id, R.MAIL_TO, 1, R.SL_NO, R.MAIL_MODE, i_mail_operation_ids, i_enable_link, NULLIF(i_user_id, '')
+        FROM MAIL_RECIPIENTS R WHERE R.MAIL_ID = ANY (string_to_array(NULLIF(i_internal_mail_ids, ''), ',')::integer[])
+        UNION ALL
+        SELECT i_mail_id, v_tl_id, i_process_id, i_stage_id, i_run_id, X.ADDRESS, 0, NULL, NULL, i_mail_operation_ids, i_enable_link, NULLIF(i_user_id, '')
+        FROM unnest(string_to_array(NULLIF(i_external_mail_ids, ''), ',')) AS X(ADDRESS) WHERE X.ADDRESS <> ''
+        RETURNING EMAIL_LOG_ID)
+    SELECT string_agg(EMAIL_LOG_ID::text, ',' ORDER BY EMAIL_LOG_ID) INTO v_ids FROM logged;
+    RETURN QUERY SELECT coalesce((SELECT T.TL_TOKEN FROM PM_TRANSMISSION T WHERE T.TL_ID = v_tl_id), ''::varchar), coalesce(v_ids, ''), '[]'::text;
+END $$ LANGUAGE plpgsql;
+-- PMActionDA.getCompletedActionCount: 1 when the transmission exists and no action of it (and of the process, when given) is open.
+CREATE OR REPLACE FUNCTION pr_wr_get_completed_action_count(i_process_id integer, i_tl_id text) RETURNS TABLE (SUCCESSFUL_RESULT integer) AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM PM_TRANSMISSION T WHERE T.TL_ID = NULLIF(i_tl_id, '')::integer)
+                 AND NOT EXISTS (SELECT 1 FROM PM_ACTION A WHERE A.TL_ID = NULLIF(i_tl_id, '')::integer
+                                 AND (i_process_id IS NULL OR A.PROCESS_ID = i_process_id) AND A.STATUS = 0) THEN 1 ELSE 0 END
+$$ LANGUAGE sql;
+-- TL.Post: posts a transmission (by mail or not) and gives its token, made on its first post.
+CREATE OR REPLACE FUNCTION pr_wr_post_transmission(i_tl_id integer, i_by_mail integer) RETURNS TABLE (O_TL_TOKEN varchar) AS $$
+    UPDATE PM_TRANSMISSION SET TL_TOKEN = coalesce(TL_TOKEN, md5(TL_ID::text || clock_timestamp()::text)), BY_MAIL = i_by_mail, POSTED_ON = getdate()
+    WHERE TL_ID = i_tl_id RETURNING TL_TOKEN
+$$ LANGUAGE sql;

@@ -232,5 +232,33 @@ namespace PelvaNix.Tests
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown));
             Assert.Contains("None of the documents given exist.", oBaton.Messages.Select(m => m.ToString()));
         }
+
+        [Fact]
+        public void PostLogsAMailForItsInternalRecipientsOrPostsTheTransmissionOfAnExternalOneAndAnUnknownMailIsNotPosted()
+        {
+            PelvaNix.CMail oMail = MailOf("ADMIN", 60820);
+            StoreMail(608201, "Post test 608201", "Body of mail 608201", "ADMIN");
+            CBaton oSeed = new CBaton();
+            new CDBManager(ref oSeed).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO MAIL_BOX (MAIL_ID, MAIL_FROM, SUBJECT, OPERATION_ID, TL_ID) VALUES (608202, 'ADMIN', 'Post test 608202', 14, 6082)" },
+                new SQL { Query = "INSERT INTO MAIL_RECIPIENTS_EXTERNAL (MAIL_ID, EXTERNAL_EMAIL_ID, MAIL_MODE) VALUES (608202, 'vendor.608202@example.org', 1)" },
+                new SQL { Query = "INSERT INTO PM_TRANSMISSION (TL_ID, PROCESS_ID) VALUES (6082, 2)" }
+            });
+
+            PostMailOutput oInternal = oMail.Post(new InternalMailId { mailIds = new List<int> { 608201 }, PROCESS_ID = 1 });
+            Assert.Equal(1, oInternal.isAPIRequired);
+            Assert.Equal(1, oInternal.isSinglemail);
+            Assert.Equal("ADMIN", TestSession.Scalar("SELECT RECIPIENT FROM PM_EMAIL_LOG WHERE EMAIL_LOG_ID::text = {0} AND IS_INTERNAL = 1", oInternal.EmailLogIds).ToString());
+
+            PostMailOutput oExternal = oMail.Post(new InternalMailId { mailIds = new List<int> { 608202 }, PROCESS_ID = 2 });
+            Assert.Equal(1, oExternal.isAPIRequired);
+            Assert.Equal(0, oExternal.isSinglemail);
+            Assert.False(string.IsNullOrEmpty(oExternal.tlToken));
+            Assert.Equal(oExternal.tlToken, TestSession.Scalar("SELECT TL_TOKEN FROM PM_TRANSMISSION WHERE TL_ID = 6082 AND BY_MAIL = 1").ToString());
+            Assert.Equal("vendor.608202@example.org", TestSession.Scalar("SELECT RECIPIENT FROM PM_EMAIL_LOG WHERE EMAIL_LOG_ID::text = {0} AND IS_INTERNAL = 0", oExternal.EmailLogIds).ToString());
+
+            Assert.Equal(0, oMail.Post(new InternalMailId { mailIds = new List<int> { 608299 }, PROCESS_ID = 3 }).isAPIRequired);
+        }
     }
 }

@@ -131,6 +131,11 @@ namespace Wrench_SQLBank.ProcessManager
         /// </summary>
         private static bool IsCursor(NpgsqlConnection oConnection, string sName)
         {
+            // The unnamed portal of the running statement is listed under "" too: an empty value is no cursor.
+            if (string.IsNullOrEmpty(sName))
+            {
+                return false;
+            }
             using (NpgsqlCommand oCommand = new NpgsqlCommand("SELECT count(*) FROM pg_cursors WHERE name = @name", oConnection))
             {
                 oCommand.Parameters.AddWithValue("name", sName ?? string.Empty);
