@@ -3321,3 +3321,68 @@ CREATE OR REPLACE FUNCTION pr_wr_post_transmission(i_tl_id integer, i_by_mail in
     UPDATE PM_TRANSMISSION SET TL_TOKEN = coalesce(TL_TOKEN, md5(TL_ID::text || clock_timestamp()::text)), BY_MAIL = i_by_mail, POSTED_ON = getdate()
     WHERE TL_ID = i_tl_id RETURNING TL_TOKEN
 $$ LANGUAGE sql;
+-- job 64 ProcessMailReply (CMailReplyDA.getMailReplyPostInfo): the mail settings of a process action (whether its replies go on
+-- internally or by e-mail, and the envelope of the sender), the performers a reply to it is passed on to, the replies taken,
+-- and the mails each reply passes on (one per performer, with its mail id in the mailbox).
+CREATE TABLE IF NOT EXISTS PM_ACTION_MAIL_CONFIG (ACTION_ID integer PRIMARY KEY, EXECUTIONINFO_ID integer NOT NULL DEFAULT 0,
+    INTERNAL_REPLY integer NOT NULL DEFAULT 0, EXTERNAL_MAIL integer NOT NULL DEFAULT 0, ADDITIONAL_SENDER_NAME varchar(200),
+    ADDITIONAL_SENDER_MAIL_ID varchar(400), BATCH_OUT_HANDLER varchar(200) NOT NULL DEFAULT '', OBJECT_CAPTION_VARIABLE_NAME varchar(200) NOT NULL DEFAULT '',
+    SENDER_NAME_VAR varchar(200) NOT NULL DEFAULT '', SENDER_MAIL_ID_VAR varchar(200) NOT NULL DEFAULT '', SENDER_MAIL_ID_VAR2 varchar(200) NOT NULL DEFAULT '',
+    OBJECT_PROOF_ID integer NOT NULL DEFAULT 0, ACTION_PROOF_ID integer NOT NULL DEFAULT 0, PDF_BANK_ID integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS PM_ACTION_PERFORMER (ACTION_ID integer NOT NULL, RECIPIENT_USERID varchar(100) NOT NULL, MAIL_MODE integer NOT NULL DEFAULT 0,
+    APPROVER integer NOT NULL DEFAULT 0, PROC_NAME varchar(200), RUN_ID integer NOT NULL DEFAULT 0, PROCESS_ID integer NOT NULL DEFAULT 0,
+    FIELD_NAME varchar(200), FIELD_NAME_TL varchar(400));
+CREATE TABLE IF NOT EXISTS PM_MAIL_REPLY (REPLY_ID serial PRIMARY KEY, PROCESS_INSTANCE_ID varchar(100), STAGE_ID integer, CONFIG_STAGE_ID varchar(100),
+    ROUTING_ID varchar(100), CONFIG_ASSOCIATION_OBJECT_TYPE varchar(50), FIELD_NAME_STRING_XML text, CONNECTED_USER_ID varchar(100),
+    EXTERNAL_EMAIL_ID varchar(400), SL_NO varchar(50), ACTION_ID integer, LOGINFO_ID integer, REPLIED_ON timestamp NOT NULL DEFAULT getdate());
+CREATE TABLE IF NOT EXISTS PM_MAIL_REPLY_MAIL (REPLY_ID integer NOT NULL, MAIL_ID integer NOT NULL, EXECUTIONINFO_ID integer NOT NULL DEFAULT 0,
+    PROCESS_INSTANCE_ID varchar(100), RUN_ID integer NOT NULL DEFAULT 0, PROCESS_ID integer NOT NULL DEFAULT 0, MAIL_MODE integer NOT NULL DEFAULT 0,
+    STAGE_ID integer NOT NULL DEFAULT 0, RECIPIENT_USERID varchar(100), REGISTRATION_TOKEN varchar(100), MAIL_CONTENT text, MAIL_SUBJECT varchar(1000),
+    FROM_USER varchar(400), MAIL_TO varchar(100), MAIL_CC varchar(1000), MAIL_BCC varchar(1000), APPROVER integer NOT NULL DEFAULT 0, PROC_NAME varchar(200),
+    FIELD_NAME varchar(200), FIELD_NAME_TL varchar(400));
+-- CMailReplyDA.getMailReplyPostInfo: records a reply to action {i_action_id} and gives cursor 1 the action's mail settings, cursor 2 the
+-- reply, cursor 3 the mails it passes on to the action's performers (each with a new mail id and registration token).
+CREATE OR REPLACE FUNCTION pr_wr_post_mail_reply(i_process_instance_id text, i_stage_id integer, i_config_stage_id text, i_routing_id text,
+    i_config_association_object_type text, i_field_name_string_xml text, i_connected_user_id text, i_external_email_id text, i_sl_no text,
+    i_action_id integer, i_loginfo_id integer) RETURNS SETOF refcursor AS $$
+DECLARE v_reply_id integer; v_mail_id integer; r record;
+    c_config refcursor := 'mail_reply_config'; c_reply refcursor := 'mail_reply'; c_mails refcursor := 'mail_reply_mails';
+BEGIN
+    INSERT INTO PM_MAIL_REPLY (PROCESS_INSTANCE_ID, STAGE_ID, CONFIG_STAGE_ID, ROUTING_ID, CONFIG_ASSOCIATION_OBJECT_TYPE, FIELD_NAME_STRING_XML,
+        CONNECTED_USER_ID, EXTERNAL_EMAIL_ID, SL_NO, ACTION_ID, LOGINFO_ID)
+    VALUES (i_process_instance_id, i_stage_id, i_config_stage_id, i_routing_id, i_config_association_object_type, i_field_name_string_xml,
+        NULLIF(i_connected_user_id, ''), i_external_email_id, i_sl_no, i_action_id, i_loginfo_id) RETURNING REPLY_ID INTO v_reply_id;
+    FOR r IN SELECT P.*, coalesce(C.EXECUTIONINFO_ID, 0) AS EXECUTIONINFO_ID FROM PM_ACTION_PERFORMER P LEFT JOIN PM_ACTION_MAIL_CONFIG C ON C.ACTION_ID = P.ACTION_ID
+             WHERE P.ACTION_ID = i_action_id ORDER BY P.RECIPIENT_USERID LOOP
+        -- a mail id as CMail.GetNextId makes it: the server id, 0, the counter before its rise
+        UPDATE CONFIG_MAIL SET NEXT_MAIL_ID = NEXT_MAIL_ID + 1 RETURNING NEXT_MAIL_ID - 1 INTO v_mail_id;
+        v_mail_id := ((SELECT NATIVE_SERVER_ID FROM SYS_CONFIG LIMIT 1)::text || '0' || v_mail_id::text)::integer;
+        INSERT INTO PM_MAIL_REPLY_MAIL (REPLY_ID, MAIL_ID, EXECUTIONINFO_ID, PROCESS_INSTANCE_ID, RUN_ID, PROCESS_ID, MAIL_MODE, STAGE_ID, RECIPIENT_USERID,
+            REGISTRATION_TOKEN, MAIL_CONTENT, MAIL_SUBJECT, FROM_USER, MAIL_TO, APPROVER, PROC_NAME, FIELD_NAME, FIELD_NAME_TL)
+        VALUES (v_reply_id, v_mail_id, r.EXECUTIONINFO_ID, i_process_instance_id, r.RUN_ID, r.PROCESS_ID, r.MAIL_MODE, i_stage_id, r.RECIPIENT_USERID,
+            md5(v_reply_id::text || '.' || v_mail_id::text || clock_timestamp()::text), i_field_name_string_xml,
+            'Reply from ' || coalesce(i_external_email_id, '') || ' on ' || coalesce(i_process_instance_id, ''), coalesce(i_external_email_id, ''),
+            r.RECIPIENT_USERID, r.APPROVER, r.PROC_NAME, r.FIELD_NAME, r.FIELD_NAME_TL);
+    END LOOP;
+    OPEN c_config FOR SELECT C.EXECUTIONINFO_ID, C.INTERNAL_REPLY, C.EXTERNAL_MAIL, C.ADDITIONAL_SENDER_NAME, C.ADDITIONAL_SENDER_MAIL_ID, C.BATCH_OUT_HANDLER,
+        C.OBJECT_CAPTION_VARIABLE_NAME, C.SENDER_NAME_VAR, C.SENDER_MAIL_ID_VAR, C.SENDER_MAIL_ID_VAR2, C.OBJECT_PROOF_ID, C.ACTION_PROOF_ID, C.PDF_BANK_ID
+        FROM PM_ACTION_MAIL_CONFIG C WHERE C.ACTION_ID = i_action_id;
+    RETURN NEXT c_config;
+    OPEN c_reply FOR SELECT * FROM PM_MAIL_REPLY WHERE REPLY_ID = v_reply_id;
+    RETURN NEXT c_reply;
+    OPEN c_mails FOR SELECT M.EXECUTIONINFO_ID, M.FIELD_NAME, M.FIELD_NAME_TL, M.PROCESS_INSTANCE_ID, M.RUN_ID, M.PROCESS_ID, M.MAIL_MODE, M.STAGE_ID,
+        M.RECIPIENT_USERID, M.REGISTRATION_TOKEN, M.MAIL_CONTENT, M.MAIL_SUBJECT, M.FROM_USER, M.MAIL_TO, M.MAIL_CC, M.MAIL_BCC, M.MAIL_ID::text AS MAIL_ID,
+        M.APPROVER, M.PROC_NAME FROM PM_MAIL_REPLY_MAIL M WHERE M.REPLY_ID = v_reply_id ORDER BY M.MAIL_ID;
+    RETURN NEXT c_mails;
+END $$ LANGUAGE plpgsql;
+-- CMailReplyDA (pr_wr_insert_ext_mail_reply): a mail a reply passes on goes into the mailbox of its performer (read by GetMailList).
+CREATE OR REPLACE FUNCTION pr_wr_insert_ext_mail_reply(i_process_instance_id text, i_run_id integer, i_process_id integer, i_mail_mode integer,
+    i_stage_id integer, i_recipient_userid text, i_registration_token text, i_mail_content text, i_mail_subject text, i_from_user text, i_mail_to text,
+    i_mail_cc text, i_mail_bcc text, i_mail_id text, i_approver integer, i_config_stage_id text, i_routing_id text, i_proc_name text, i_action_id integer,
+    i_loginfo_id integer) RETURNS integer AS $$
+BEGIN
+    INSERT INTO MAIL_BOX (MAIL_ID, MAIL_FROM, SUBJECT, MESSAGE, PROCESS_ID, STAGE_ID, RUN_ID)
+    VALUES (i_mail_id::integer, i_from_user, i_mail_subject, i_mail_content, i_process_id, i_stage_id, i_run_id);
+    INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES (i_mail_id::integer, i_mail_to, 1, i_mail_mode);
+    RETURN 1;
+END $$ LANGUAGE plpgsql;

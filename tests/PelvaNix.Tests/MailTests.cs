@@ -260,5 +260,41 @@ namespace PelvaNix.Tests
 
             Assert.Equal(0, oMail.Post(new InternalMailId { mailIds = new List<int> { 608299 }, PROCESS_ID = 3 }).isAPIRequired);
         }
+
+        private static ActionMailList ReplyTo(int iAction, string sInstance, string sFrom)
+        {
+            return new ActionMailList
+            {
+                strProcessInstanceId = sInstance, intProcessInsId = 12, intStageId = 3, configStageId = "S3", strRoutingId = "R1", configAssociationObjectType = "2014",
+                int_field_name_string_xml = "<fields><decision>approve</decision></fields>", externalEmailID = sFrom, iSL_NO = "1", intActionId = iAction, logInfoId = 1, strUserId = "ADMIN"
+            };
+        }
+
+        [Fact]
+        public void MailRepliesToAnActionArePassedOnToItsPerformersMailboxAndAReplyWithoutActionMailsRecordsNothing()
+        {
+            PelvaNix.CMail oMail = MailOf("ADMIN", 60830);
+            CBaton oSeed = new CBaton();
+            new CDBManager(ref oSeed).ExecuteSQL(new List<SQL>
+            {
+                new SQL { Query = "INSERT INTO PM_ACTION_MAIL_CONFIG (ACTION_ID, EXECUTIONINFO_ID, INTERNAL_REPLY, EXTERNAL_MAIL) VALUES (6083, 7, 1, 0)" },
+                new SQL { Query = "INSERT INTO PM_ACTION_PERFORMER (ACTION_ID, RECIPIENT_USERID, MAIL_MODE, PROCESS_ID, FIELD_NAME, FIELD_NAME_TL) VALUES (6083, 'ADMIN', 1, 12, 'Site engineer', 'engineer@example.org')" }
+            });
+
+            MailReplyOutput oReplied = oMail.ProcessMailReply(new MailReplyInfo
+            {
+                content = "Approved, go ahead.",
+                actionMailList = new List<ActionMailList> { ReplyTo(6083, "PI-60831", "client.60831@example.org"), ReplyTo(6083, "PI-60832", "client.60832@example.org") }
+            });
+            Assert.Equal(2, oReplied.resultExtObj.Count);
+            Assert.All(oReplied.resultExtObj, r => Assert.Equal(3, r.STAGE_ID));
+
+            List<string> oSubjects = SubjectsOf(oMail, "ADMIN");
+            Assert.Contains("Reply from client.60831@example.org on PI-60831", oSubjects);
+            Assert.Contains("Reply from client.60832@example.org on PI-60832", oSubjects);
+
+            Assert.Empty(oMail.ProcessMailReply(new MailReplyInfo { content = "No action" }).resultExtObj);
+            Assert.Equal("2", TestSession.Scalar("SELECT count(*) FROM PM_MAIL_REPLY").ToString());
+        }
     }
 }
