@@ -153,5 +153,14 @@ namespace PelvaNix.Tests
             Assert.Equal(1, Query("SELECT USER_ID FROM PUSH_NOTIFICATION_REGISTER WHERE REGISTRATION_TOKEN = {0}", sToken).Rows.Count);
             Assert.Equal(ReturnCode.Success, new CNotifications(ref oBaton).SendMobileNotification(new IOTNotification { TITLE = "Mail", BODY = "A mail for you", REGISTRATION_TOKEN = new List<string> { sToken } }));
         }
+
+        [Fact]
+        public void ConfiguredNotificationsWithoutAnObjectTypeAreNotProcessedAndTheRunSaysWhy()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60850);
+            new CNotifications(ref oBaton).ProcessConfiguredNotification(new NotificationSettings { NOTIFICATION_TRIGGERING_TYPE = 1 });
+            Assert.Equal((int)ReturnCode.AbortClient, oBaton.Messages.ProcessStatus);
+            Assert.Contains("The notification cannot be processed: its settings, object type or sub type are missing or unknown.", oBaton.Messages.Select(m => m.Message));
+        }
     }
 }
