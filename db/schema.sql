@@ -3258,3 +3258,10 @@ CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NO
 -- the mail handler of vendor registrations (CMail.18) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
+-- Job 41 GetMeetingMails (CMeeting.23): a meeting's deliverables (CMeeting.3 writes them), its external users as
+-- CMeeting.3 writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
+-- mail; MEETING #8@CMeeting.23: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
+CREATE TABLE IF NOT EXISTS MEETING_DELIVERABLES (MEETING_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer, REMARKS varchar(4000));
+ALTER TABLE MEETING_EXT_USERS ADD COLUMN IF NOT EXISTS MEETING_EXT_USER_ID integer, ADD COLUMN IF NOT EXISTS USER_TYPE integer,
+    ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
+CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, CONFIG_OPERATION integer, SUBJECT varchar(1000), MESSAGE text);

@@ -311,5 +311,51 @@ namespace PelvaNix.Tests
             MeetingEscalationReponse oEscalated = new GateWay.CMeeting().ProcessMomEscalation(new MeetingEscalation { Token = sToken, USER_ID = 43000 });
             Assert.Empty(oEscalated.ProcessDetails.SelectMany(d => d.Errors));
         }
-    }
+    
+        /// <summary>A scheduled meeting of the organiser and one participant, with a minute for each of them; gives the minute ids.</summary>
+        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId)
+        {
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 7, 1, 10, 0, 0), new DateTime(2027, 7, 1, 11, 0, 0));
+            oMeeting.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
+            {
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Survey", DESCRIPTION = "Survey the site", DUE_DATE = new DateTime(2027, 7, 8), PRIORITY = "1" },
+                    MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } },
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Drawings", DESCRIPTION = "Send the drawings", DUE_DATE = new DateTime(2027, 7, 9), PRIORITY = "1" },
+                    MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sParticipant, IS_VALID = 1 } } }
+            });
+            AssertDone(oWritten);
+            iOwnMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes[0].MINUTE_ID;
+            iOtherMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes[1].MINUTE_ID;
+            return iMeetingId;
+        }
+
+        [Fact]
+        public void MinuteMailsGoToTheActioneesOfEachMinuteAndAnUnknownMeetingIsRefused()
+        {
+            string sToken = TestSession.Open(60500);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            OpenUser(60501, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Query("INSERT INTO MEETING_MAIL_CONFIG (OPERATION_ID, SUBJECT, MESSAGE) SELECT {0}, 'Minutes added', 'New minutes: <<Insert Minutes Table>>' WHERE NOT EXISTS (SELECT 1 FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0}) RETURNING OPERATION_ID",
+                ((int)MeetingEnums.Operations.ADD_MEETING_MINUTES).ToString());
+
+            Func<int, int, MeetingMail> fnMail = (iMeeting, iMinute) => new MeetingMail { PROCESS_ID = 1, meetingMailHeader = new MeetingMailHeader { MEETING_ID = iMeeting, OPERATION_ID = (int)MeetingEnums.Operations.ADD_MEETING_MINUTES, MINUTE_ID = new List<int> { iMinute } } };
+            DataResponse oMails = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId, iOwnMinuteId), fnMail(iMeetingId, iOtherMinuteId) } });
+            Assert.True(oMails.DataList.ContainsKey("INPUT_MAIN"), string.Join(" | ", oMails.ProcessDetails.SelectMany(d => d.Errors)));
+            // One mail a minute, each to the actionee of its minute, carrying its minute.
+            Assert.Equal(new[] { 1, 2 }, oMails.DataList["INPUT_MAIN"].Select(r => Convert.ToInt32(Field(r, "PROCESS_ID"))).ToArray());
+            Assert.Equal(new[] { "ADMIN", sParticipant }, oMails.DataList["INPUT_MAIL_RECIPIENTS_INTERNAL"].OrderBy(r => Convert.ToInt32(Field(r, "PROCESS_ID"))).Select(r => (string)Field(r, "LOGIN_NAME")).ToArray());
+            Assert.Equal("Minutes added", Field(oMails.DataList["INPUT_MAIN"][0], "SUBJECT"));
+            Assert.Contains("Survey the site", (string)Field(oMails.DataList["INPUT_MAIN"][0], "MESSAGE"));
+
+            DataResponse oUnknown = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId + 100000, iOwnMinuteId) } });
+            Assert.Contains("No meeting was found", string.Join(" ", oUnknown.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+}
 }
