@@ -486,7 +486,7 @@ namespace Wrench_Shared
                 In_Progress = 1,
                 New = (int)CEnumerator.MeetingStatus.Saved,
                 Paused = 3,
-                Rejected = 4,
+                Rejected = 9,
             }
             /// <summary>SubOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SubOperations

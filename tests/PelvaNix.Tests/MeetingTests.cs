@@ -357,5 +357,35 @@ namespace PelvaNix.Tests
             DataResponse oUnknown = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId + 100000, iOwnMinuteId) } });
             Assert.Contains("No meeting was found", string.Join(" ", oUnknown.ProcessDetails.SelectMany(d => d.Errors)));
         }
+
+        [Fact]
+        public void ScheduledMeetingRejectedByItsApproverIsReadBackAsRejectedAndNotRejectedTwice()
+        {
+            string sToken = TestSession.Open(60502);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 1, 10, 0, 0), new DateTime(2027, 8, 1, 11, 0, 0)),
+                NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 2, 10, 0, 0), new DateTime(2027, 8, 2, 11, 0, 0))
+            } });
+            int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
+            int iNewMeetingId = oCreated.OutputCreateMeetings[1].MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CMeeting oMeeting = new CMeeting(ref oBaton);
+            Func<int, Meeting> fnMeeting = iId => new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { MEETING_ID = iId } };
+            // The organiser, who stands as the approver of his meeting, rejects it while it is in progress.
+            Assert.Equal(ReturnCode.Success, oMeeting.RejectMeeting(fnMeeting(iMeetingId)));
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
+            Assert.Equal((int)MeetingEnums.Statuses.Rejected, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
+
+            // Rejected once, or never scheduled, it is not in progress.
+            Assert.Equal(ReturnCode.Failed, oMeeting.RejectMeeting(fnMeeting(iMeetingId)));
+            Assert.Equal(ReturnCode.Failed, oMeeting.RejectMeeting(fnMeeting(iNewMeetingId)));
+            Assert.Equal(2, oBaton.Messages.Count(m => m.ToString().Contains("Only a meeting in progress or paused can be rejected")));
+            Assert.Equal((int)MeetingEnums.Statuses.New, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iNewMeetingId.ToString())));
+        }
 }
 }

@@ -169,3 +169,11 @@ SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY SL_NO, AGENDA_ID) AS ROW_NUMBE
 SELECT MINUTES_ID, TITLE, DESCRIPTION AS MINUTES, DUE_DATE FROM MEETING_MINUTES WHERE MEETING_ID = {0} AND MINUTES_ID IN ({1}) ORDER BY MINUTES_ID
 --#8@CMeeting.23 GetMeetingMail GET_MEETING_MINUTES_REPLY_TEMPLATE: the mail of meeting operation {0} for config operation {1} (the reply to external users)
 SELECT SUBJECT, MESSAGE FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0} AND CONFIG_OPERATION = {1}
+--#5@CMeeting.10 ValidateRejectMeeting MeetingValidateStructured: the header of meeting {0}
+SELECT * FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#3@CMeeting.10 ValidateRejectMeeting MeetingLogGetStepDetail: the agenda items (steps) of meeting {0} with their status and minutes
+SELECT MEETING_ID, STATUS, MINUTES_ID FROM MEETING_AGENDA WHERE MEETING_ID = {0} AND STATUS IS NOT NULL ORDER BY SL_NO
+--#30203@CMeeting.10 RejectMeeting MeetingHeaderUpdate: the set statement {0} on meeting {1}
+UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
+--#4@CMeeting.10 RejectMeeting MeetingUsersDelete: the users of meeting {0} of type {1} (its managers, the resources of the stage it goes back to)
+SELECT * FROM MEETING_USERS WHERE MEETING_ID = {0} AND USER_TYPE = {1} ORDER BY LOGIN_NAME
