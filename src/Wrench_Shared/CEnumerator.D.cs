@@ -434,8 +434,8 @@ namespace Wrench_Shared
         /// <summary>DecisionStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum DecisionStatus
         {
-            DecisionHeld = 1,
-            DecisionPending = 2,
+            DecisionHeld = (int)MinutesStatusUpdateHistory.Hold,
+            DecisionPending = (int)MinuteStatus.APPROVED,
         }
 
         /// <summary>Default values as the callers name them; spellings of one name are aliases.</summary>

@@ -1742,7 +1742,7 @@ namespace Wrench_Shared
         /// <summary>MinutesStatusUpdateHistory values as the callers name them; spellings of one name are aliases.</summary>
         public enum MinutesStatusUpdateHistory
         {
-            Hold = 1,
+            Hold = 3,
         }
 
         /// <summary>MinuteStatus values as the callers name them; spellings of one name are aliases.</summary>

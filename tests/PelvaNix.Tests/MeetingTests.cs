@@ -387,5 +387,42 @@ namespace PelvaNix.Tests
             Assert.Equal(2, oBaton.Messages.Count(m => m.ToString().Contains("Only a meeting in progress or paused can be rejected")));
             Assert.Equal((int)MeetingEnums.Statuses.New, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iNewMeetingId.ToString())));
         }
+
+        private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
+        {
+            return Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)eOperation, MINUTES_ID = iMinuteId, COMMENTS = sComments } } });
+        }
+
+        private static int MinuteStatus(string sToken, int iMinuteId)
+        {
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            return Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "STATUS"));
+        }
+
+        [Fact]
+        public void ApprovedMinutesAreHeldAndResumedNotByAnAbsentUser()
+        {
+            string sToken = TestSession.Open(60503);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sParticipantToken = OpenUser(60504, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+
+            // Minutes not yet approved are not held.
+            Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE, "Waiting for the survey"));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iOwnMinuteId));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            Assert.Equal("Waiting for the survey", Field(oMinute.DataList["MINUTES_COMMENTS"].Single(r => Convert.ToInt32(Field(r, "OPERATION_TYPE")) == (int)MeetingEnums.Operations.HOLD_MINUTE), "COMMENTS"));
+
+            // Held once, the minutes are not held again, and a user of the meeting who was not present does not resume them.
+            Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
+            Assert.Contains("Only a user present at the meeting may take up the resuming", Errors(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE)));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iOwnMinuteId));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE, "Survey done"));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
+            Assert.Contains("The minutes are not on hold", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE)));
+        }
 }
 }

@@ -177,3 +177,8 @@ SELECT MEETING_ID, STATUS, MINUTES_ID FROM MEETING_AGENDA WHERE MEETING_ID = {0}
 UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 --#4@CMeeting.10 RejectMeeting MeetingUsersDelete: the users of meeting {0} of type {1} (its managers, the resources of the stage it goes back to)
 SELECT * FROM MEETING_USERS WHERE MEETING_ID = {0} AND USER_TYPE = {1} ORDER BY LOGIN_NAME
+--#17@CMeeting.28 ResumeMinute InsertMinuteStatus: the set statement {0} on minutes {1}
+UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
+--#30005@CMeeting.28 ResumeMinute InsertMinuteHistory: a status history row of minutes {1} by login {2}, with the set statement {0}
+INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
+UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
