@@ -1694,7 +1694,7 @@ namespace Wrench_Shared
             /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum Statuses
             {
-                CANCELLED = 1,
+                CANCELLED = 6,
                 CLOSED = 2,
             }
         }

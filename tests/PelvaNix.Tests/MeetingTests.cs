@@ -400,7 +400,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ApprovedMinutesAreHeldAndResumedNotByAnAbsentUser()
+        public void MinutesAreHeldResumedAndCancelledOnlyByTheUsersTheRulesAllow()
         {
             string sToken = TestSession.Open(60503);
             string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
@@ -423,6 +423,15 @@ namespace PelvaNix.Tests
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE, "Survey done"));
             Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
             Assert.Contains("The minutes are not on hold", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE)));
+
+            // The other minute is cancelled with its open actions, once; a user outside the meeting cancels none.
+            string sOutsiderToken = OpenUser(60505, "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper());
+            Assert.Contains("Only a user of the meeting may cancel its minutes", Errors(OperateMinute(sOutsiderToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE, "Drawings no longer needed"));
+            Assert.Equal((int)CEnumerator.Minute.Statuses.CANCELLED, MinuteStatus(sToken, iOtherMinuteId));
+            Assert.Equal((int)CEnumerator.Item.Statuses.INACTIVE, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID = {0}", iOtherMinuteId.ToString())));
+            Assert.Contains("The minutes are already cancelled", Errors(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
         }
 }
 }
