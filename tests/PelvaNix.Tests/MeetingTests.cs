@@ -433,5 +433,28 @@ namespace PelvaNix.Tests
             Assert.Contains("The minutes are already cancelled", Errors(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
             Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
         }
+
+        [Fact]
+        public void ClosedMinutesAreCommentedOnByAUserPresentAtTheMeeting()
+        {
+            string sToken = TestSession.Open(60506);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sParticipantToken = OpenUser(60507, sParticipant);
+            string sOutsiderToken = OpenUser(60508, "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper());
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
+
+            Assert.Contains("Only closed minutes can be commented on", Errors(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Too early")));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.CLOSE_MINUTE));
+
+            AssertDone(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Survey checked on site"));
+            Assert.Contains("not invited to the meeting", Errors(OperateMinute(sOutsiderToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "From outside")));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            List<List<BaseDataType>> oComments = oMinute.DataList["MINUTES_COMMENTS"].Where(r => Convert.ToInt32(Field(r, "OPERATION_TYPE")) == (int)MeetingEnums.Operations.COMMENTING_MINUTE).ToList();
+            Assert.Equal("Survey checked on site", Field(oComments.Single(), "COMMENTS"));
+        }
 }
 }

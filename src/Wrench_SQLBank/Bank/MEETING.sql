@@ -182,3 +182,12 @@ UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
 --#30005@CMeeting.28 ResumeMinute InsertMinuteHistory: a status history row of minutes {1} by login {2}, with the set statement {0}
 INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
 UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
+--#11@CMeeting.28 ValidateCommentMinutes GetMinuteDetails: the minutes {0} with their meeting, description and status
+SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
+--#10@CMeeting.28 ValidateCommentMinutes GetEmailFlagValues: the action of login {0} (a quoted literal) on minutes {1} with its status (Meeting.CommonCode.Checked 1: checked)
+SELECT MINUTES_ID, ACTIONEE, STATUS FROM MEETING_MINUTES_ACTIONEE WHERE ACTIONEE = {0} AND MINUTES_ID = {1}
+--#3@CMeeting.28 ValidateCommentMinutes CheckInvitedUser: login {1} in meeting {0}, USER_STATUS 3 (the Meeting.CommonCode.HighPriority the caller wants) when he was present, else 1
+SELECT LOGIN_NAME, CASE WHEN ATTENDED = 1 THEN 3 ELSE 1 END AS USER_STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
+--#15@CMeeting.28 CommentingMinutes InsertMinuteCommentHistory: a history row of minutes {1} by login {2} (a comment), with the set statement {0}
+INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
+UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
