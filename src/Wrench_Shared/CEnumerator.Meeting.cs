@@ -40,6 +40,8 @@ namespace Wrench_Shared
             /// <summary>AccessType values as the callers name them; spellings of one name are aliases.</summary>
             public enum AccessType
             {
+                EXTERNAL = MeetingAccessType.Hybrid,
+                INTERNAL = MeetingAccessType.Internal,
             }
             /// <summary>ActioneeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ActioneeType

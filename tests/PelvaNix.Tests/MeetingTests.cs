@@ -456,5 +456,51 @@ namespace PelvaNix.Tests
             List<List<BaseDataType>> oComments = oMinute.DataList["MINUTES_COMMENTS"].Where(r => Convert.ToInt32(Field(r, "OPERATION_TYPE")) == (int)MeetingEnums.Operations.COMMENTING_MINUTE).ToList();
             Assert.Equal("Survey checked on site", Field(oComments.Single(), "COMMENTS"));
         }
+
+        /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
+        private static CMeeting ExternalSession(string sAddress, out CBaton oGuest)
+        {
+            CBaton oBaton = new CBaton();
+            string sOTP = null;
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).GenerateOTP(new WrenchOTP { AUTHENTICATION_ID = sAddress, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = (int)CEnumerator.MeetingAssociateType.MEETING, OBJECT_ID = 1, OTP_TYPE = 1, OTP_LENGTH = 6 }, ref sOTP));
+            oGuest = new CBaton();
+            string sGuestToken = (string)new CAccessControl(ref oGuest).GuestLogin(new GuestLoginRequest { AUTHENTICATION_ID = sAddress, AUTHENTICATION_KEY = sOTP, AUTHENTICATION_TYPE = 1 }).DataList["LOGIN"][0].Single().Value;
+            oGuest = new CBaton();
+            bool bIdle = false;
+            Assert.NotEqual(ReturnCode.Break, new CAccessControl(ref oGuest).ManageLogin(sGuestToken, ref bIdle, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, true));
+            Assert.True(oGuest.bIsGuestLogin);
+            return new CMeeting(ref oGuest);
+        }
+
+        [Fact]
+        public void ExternalActioneeHoldsItsMinuteThroughItsOneTimeSessionAndAStrangerIsRefused()
+        {
+            string sToken = TestSession.Open(60509);
+            string sExternal = "ext." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com";
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 10, 1, 10, 0, 0), new DateTime(2027, 10, 1, 11, 0, 0));
+            oMeeting.meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = sExternal, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Quote", DESCRIPTION = "Send the quote", DUE_DATE = new DateTime(2027, 10, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sExternal, IS_VALID = 1 } } } });
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            AssertDone(OperateMinute(sToken, iMeetingId, iMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+
+            CBaton oGuest;
+            DataSet oMails = new DataSet();
+            Minutes oHold = new Minutes { MEETING_ID = iMeetingId, minutes = new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.HOLD_MINUTES, MINUTES_ID = iMinuteId, MEETING_ID = iMeetingId, COMMENTS = "Waiting for prices" } } } };
+            Assert.Equal(ReturnCode.Success, ExternalSession(sExternal, out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
+            Assert.Equal(sExternal, Scalar("SELECT ACTIONEE FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {0}", iMinuteId.ToString()));
+
+            // An address that is no external user of the meeting changes nothing.
+            oHold.minutes[0].MinuteHeader.OPERATION_ID = (int)MeetingEnums.Operations.RESUME_MINUTES;
+            Assert.NotEqual(ReturnCode.Success, ExternalSession("stranger." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com", out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
+            Assert.Contains("not a user of this meeting", string.Join(" ", oGuest.Messages.Select(m => m.ToString())));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
+        }
 }
 }
