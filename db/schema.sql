@@ -3386,3 +3386,13 @@ BEGIN
     INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES (i_mail_id::integer, i_mail_to, 1, i_mail_mode);
     RETURN 1;
 END $$ LANGUAGE plpgsql;
+-- Job 41 GetMeetingMails (CMeeting.23): a meeting's deliverables (CMeeting.3 writes them), its external users as
+-- CMeeting.3 writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
+-- mail; MEETING #8@CMeeting.23: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
+CREATE TABLE IF NOT EXISTS MEETING_DELIVERABLES (MEETING_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer, REMARKS varchar(4000));
+ALTER TABLE MEETING_EXT_USERS ADD COLUMN IF NOT EXISTS MEETING_EXT_USER_ID integer, ADD COLUMN IF NOT EXISTS USER_TYPE integer,
+    ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
+CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, CONFIG_OPERATION integer, SUBJECT varchar(1000), MESSAGE text);
+-- Job 42 Hold/ResumeMinute (CMeeting.27/.28): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
+CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRIMARY KEY, MINUTES_ID integer NOT NULL, ACTIONEE varchar(100),
+    STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));

@@ -311,5 +311,196 @@ namespace PelvaNix.Tests
             MeetingEscalationReponse oEscalated = new GateWay.CMeeting().ProcessMomEscalation(new MeetingEscalation { Token = sToken, USER_ID = 43000 });
             Assert.Empty(oEscalated.ProcessDetails.SelectMany(d => d.Errors));
         }
-    }
+    
+        /// <summary>A scheduled meeting of the organiser and one participant, with a minute for each of them; gives the minute ids.</summary>
+        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId)
+        {
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 7, 1, 10, 0, 0), new DateTime(2027, 7, 1, 11, 0, 0));
+            oMeeting.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
+            {
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Survey", DESCRIPTION = "Survey the site", DUE_DATE = new DateTime(2027, 7, 8), PRIORITY = "1" },
+                    MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } },
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Drawings", DESCRIPTION = "Send the drawings", DUE_DATE = new DateTime(2027, 7, 9), PRIORITY = "1" },
+                    MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sParticipant, IS_VALID = 1 } } }
+            });
+            AssertDone(oWritten);
+            iOwnMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes[0].MINUTE_ID;
+            iOtherMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes[1].MINUTE_ID;
+            return iMeetingId;
+        }
+
+        [Fact]
+        public void MinuteMailsGoToTheActioneesOfEachMinuteAndAnUnknownMeetingIsRefused()
+        {
+            string sToken = TestSession.Open(60500);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            OpenUser(60501, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Query("INSERT INTO MEETING_MAIL_CONFIG (OPERATION_ID, SUBJECT, MESSAGE) SELECT {0}, 'Minutes added', 'New minutes: <<Insert Minutes Table>>' WHERE NOT EXISTS (SELECT 1 FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0}) RETURNING OPERATION_ID",
+                ((int)MeetingEnums.Operations.ADD_MEETING_MINUTES).ToString());
+
+            Func<int, int, MeetingMail> fnMail = (iMeeting, iMinute) => new MeetingMail { PROCESS_ID = 1, meetingMailHeader = new MeetingMailHeader { MEETING_ID = iMeeting, OPERATION_ID = (int)MeetingEnums.Operations.ADD_MEETING_MINUTES, MINUTE_ID = new List<int> { iMinute } } };
+            DataResponse oMails = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId, iOwnMinuteId), fnMail(iMeetingId, iOtherMinuteId) } });
+            Assert.True(oMails.DataList.ContainsKey("INPUT_MAIN"), string.Join(" | ", oMails.ProcessDetails.SelectMany(d => d.Errors)));
+            // One mail a minute, each to the actionee of its minute, carrying its minute.
+            Assert.Equal(new[] { 1, 2 }, oMails.DataList["INPUT_MAIN"].Select(r => Convert.ToInt32(Field(r, "PROCESS_ID"))).ToArray());
+            Assert.Equal(new[] { "ADMIN", sParticipant }, oMails.DataList["INPUT_MAIL_RECIPIENTS_INTERNAL"].OrderBy(r => Convert.ToInt32(Field(r, "PROCESS_ID"))).Select(r => (string)Field(r, "LOGIN_NAME")).ToArray());
+            Assert.Equal("Minutes added", Field(oMails.DataList["INPUT_MAIN"][0], "SUBJECT"));
+            Assert.Contains("Survey the site", (string)Field(oMails.DataList["INPUT_MAIN"][0], "MESSAGE"));
+
+            DataResponse oUnknown = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId + 100000, iOwnMinuteId) } });
+            Assert.Contains("No meeting was found", string.Join(" ", oUnknown.ProcessDetails.SelectMany(d => d.Errors)));
+        }
+
+        [Fact]
+        public void ScheduledMeetingRejectedByItsApproverIsReadBackAsRejectedAndNotRejectedTwice()
+        {
+            string sToken = TestSession.Open(60502);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 1, 10, 0, 0), new DateTime(2027, 8, 1, 11, 0, 0)),
+                NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 2, 10, 0, 0), new DateTime(2027, 8, 2, 11, 0, 0))
+            } });
+            int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
+            int iNewMeetingId = oCreated.OutputCreateMeetings[1].MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CMeeting oMeeting = new CMeeting(ref oBaton);
+            Func<int, Meeting> fnMeeting = iId => new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { MEETING_ID = iId } };
+            // The organiser, who stands as the approver of his meeting, rejects it while it is in progress.
+            Assert.Equal(ReturnCode.Success, oMeeting.RejectMeeting(fnMeeting(iMeetingId)));
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
+            Assert.Equal((int)MeetingEnums.Statuses.Rejected, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
+
+            // Rejected once, or never scheduled, it is not in progress.
+            Assert.Equal(ReturnCode.Failed, oMeeting.RejectMeeting(fnMeeting(iMeetingId)));
+            Assert.Equal(ReturnCode.Failed, oMeeting.RejectMeeting(fnMeeting(iNewMeetingId)));
+            Assert.Equal(2, oBaton.Messages.Count(m => m.ToString().Contains("Only a meeting in progress or paused can be rejected")));
+            Assert.Equal((int)MeetingEnums.Statuses.New, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iNewMeetingId.ToString())));
+        }
+
+        private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
+        {
+            return Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)eOperation, MINUTES_ID = iMinuteId, COMMENTS = sComments } } });
+        }
+
+        private static int MinuteStatus(string sToken, int iMinuteId)
+        {
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            return Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "STATUS"));
+        }
+
+        [Fact]
+        public void MinutesAreHeldResumedAndCancelledOnlyByTheUsersTheRulesAllow()
+        {
+            string sToken = TestSession.Open(60503);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sParticipantToken = OpenUser(60504, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+
+            // Minutes not yet approved are not held.
+            Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE, "Waiting for the survey"));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iOwnMinuteId));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            Assert.Equal("Waiting for the survey", Field(oMinute.DataList["MINUTES_COMMENTS"].Single(r => Convert.ToInt32(Field(r, "OPERATION_TYPE")) == (int)MeetingEnums.Operations.HOLD_MINUTE), "COMMENTS"));
+
+            // Held once, the minutes are not held again, and a user of the meeting who was not present does not resume them.
+            Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
+            Assert.Contains("Only a user present at the meeting may take up the resuming", Errors(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE)));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iOwnMinuteId));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE, "Survey done"));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
+            Assert.Contains("The minutes are not on hold", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.RESUME_MINUTE)));
+
+            // The other minute is cancelled with its open actions, once; a user outside the meeting cancels none.
+            string sOutsiderToken = OpenUser(60505, "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper());
+            Assert.Contains("Only a user of the meeting may cancel its minutes", Errors(OperateMinute(sOutsiderToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE, "Drawings no longer needed"));
+            Assert.Equal((int)CEnumerator.Minute.Statuses.CANCELLED, MinuteStatus(sToken, iOtherMinuteId));
+            Assert.Equal((int)CEnumerator.Item.Statuses.INACTIVE, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID = {0}", iOtherMinuteId.ToString())));
+            Assert.Contains("The minutes are already cancelled", Errors(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
+        }
+
+        [Fact]
+        public void ClosedMinutesAreCommentedOnByAUserPresentAtTheMeeting()
+        {
+            string sToken = TestSession.Open(60506);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sParticipantToken = OpenUser(60507, sParticipant);
+            string sOutsiderToken = OpenUser(60508, "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper());
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant } } };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
+
+            Assert.Contains("Only closed minutes can be commented on", Errors(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Too early")));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.CLOSE_MINUTE));
+
+            AssertDone(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Survey checked on site"));
+            Assert.Contains("not invited to the meeting", Errors(OperateMinute(sOutsiderToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "From outside")));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            List<List<BaseDataType>> oComments = oMinute.DataList["MINUTES_COMMENTS"].Where(r => Convert.ToInt32(Field(r, "OPERATION_TYPE")) == (int)MeetingEnums.Operations.COMMENTING_MINUTE).ToList();
+            Assert.Equal("Survey checked on site", Field(oComments.Single(), "COMMENTS"));
+        }
+
+        /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
+        private static CMeeting ExternalSession(string sAddress, out CBaton oGuest)
+        {
+            CBaton oBaton = new CBaton();
+            string sOTP = null;
+            Assert.Equal(ReturnCode.Success, new CUtility(ref oBaton).GenerateOTP(new WrenchOTP { AUTHENTICATION_ID = sAddress, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = (int)CEnumerator.MeetingAssociateType.MEETING, OBJECT_ID = 1, OTP_TYPE = 1, OTP_LENGTH = 6 }, ref sOTP));
+            oGuest = new CBaton();
+            string sGuestToken = (string)new CAccessControl(ref oGuest).GuestLogin(new GuestLoginRequest { AUTHENTICATION_ID = sAddress, AUTHENTICATION_KEY = sOTP, AUTHENTICATION_TYPE = 1 }).DataList["LOGIN"][0].Single().Value;
+            oGuest = new CBaton();
+            bool bIdle = false;
+            Assert.NotEqual(ReturnCode.Break, new CAccessControl(ref oGuest).ManageLogin(sGuestToken, ref bIdle, true, CEnumerator.Modules.All, CEnumerator.SubModules.All, true));
+            Assert.True(oGuest.bIsGuestLogin);
+            return new CMeeting(ref oGuest);
+        }
+
+        [Fact]
+        public void ExternalActioneeHoldsItsMinuteThroughItsOneTimeSessionAndAStrangerIsRefused()
+        {
+            string sToken = TestSession.Open(60509);
+            string sExternal = "ext." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com";
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 10, 1, 10, 0, 0), new DateTime(2027, 10, 1, 11, 0, 0));
+            oMeeting.meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = sExternal, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Quote", DESCRIPTION = "Send the quote", DUE_DATE = new DateTime(2027, 10, 8), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sExternal, IS_VALID = 1 } } } });
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            AssertDone(OperateMinute(sToken, iMeetingId, iMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+
+            CBaton oGuest;
+            DataSet oMails = new DataSet();
+            Minutes oHold = new Minutes { MEETING_ID = iMeetingId, minutes = new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.HOLD_MINUTES, MINUTES_ID = iMinuteId, MEETING_ID = iMeetingId, COMMENTS = "Waiting for prices" } } } };
+            Assert.Equal(ReturnCode.Success, ExternalSession(sExternal, out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
+            Assert.Equal(sExternal, Scalar("SELECT ACTIONEE FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {0}", iMinuteId.ToString()));
+
+            // An address that is no external user of the meeting changes nothing.
+            oHold.minutes[0].MinuteHeader.OPERATION_ID = (int)MeetingEnums.Operations.RESUME_MINUTES;
+            Assert.NotEqual(ReturnCode.Success, ExternalSession("stranger." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com", out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
+            Assert.Contains("not a user of this meeting", string.Join(" ", oGuest.Messages.Select(m => m.ToString())));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
+        }
+}
 }
