@@ -167,9 +167,21 @@ namespace PelvaNix.Tests
             DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
             Assert.Equal("Extra Rebar", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_REMARKS").ToString());
+            // Its item is updated, then removed, through UpdateChangeRequest.
+            int iRequestItem = Convert.ToInt32(Field(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"][0], "CHANGE_REQUEST_DTL_ID"));
+            aoRequests[1].changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.UPDATE_CHANGE_REQUEST_ITEM, CHANGE_REQUEST_DTL_ID = iRequestItem, OBJECT_ID = aoItems[1].BUDGET_LINEITEM_ID, QUANTITY = 3, RATE = "50", AMOUNT = 150, CHANGE_REQUEST_DTL_REMARKS = "Three more" } };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, "update item " + Said(oBaton));
+            oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Equal(150m, Convert.ToDecimal(Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "AMOUNT")));
+            aoRequests[1].changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.REMOVE_CHANGE_REQUEST_ITEM, CHANGE_REQUEST_DTL_ID = iRequestItem } };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, "remove item " + Said(oBaton));
+            oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Empty(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]);
+            aoRequests[1].changeRequestDetail = null;
 
-            // Change orders of the same project: created (type 64), listed, read, updated and removed.
-            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();
+            // Change orders of the same project with an item each: created (type 64), listed, read, updated and removed.
+            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = b.BUDGET_LINEITEM_ID, QUANTITY = 3, RATE = "40", AMOUNT = 120, CHANGE_ORDER_DTL_REMARKS = "Order of " + b.BUDGET_LINEITEM_DESC } } }).ToArray();
             oBaton.Messages.Clear();
             foreach (ChangeOrder oNew in aoOrders)
             {
@@ -178,11 +190,28 @@ namespace PelvaNix.Tests
             DataResponse oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oOrders?.DataList != null, Said(oBaton));
             Assert.Equal(aoOrders.Select(o => o.changeOrderHeader.CHANGE_ORDER_REF_NO).OrderBy(n => n), oOrders.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_REF_NO").ToString()));
+            // The update renames the second order, changes its item and adds one on the other budget line item.
+            int iOrderItem = aoOrders[1].changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
             aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail>
+            {
+                new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iOrderItem, QUANTITY = 4, RATE = "40", AMOUNT = 160, CHANGE_ORDER_DTL_REMARKS = "Four" },
+                new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100, CHANGE_ORDER_DTL_REMARKS = "One" },
+            };
             Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "update " + Said(oBaton));
             DataResponse oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
             Assert.True(oOrder?.DataList != null, Said(oBaton));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
+            Assert.Equal(new[] { "Four:160", "One:100" }, oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0")));
+            // A second item on the same budget line item is refused; the changed item is then removed.
+            oBaton.Messages.Clear();
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
+            Assert.Contains("already has an item", Said(oBaton));
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderRemoveItem, CHANGE_ORDER_DTL_ID = iOrderItem } };
+            Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "remove item " + Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal("One", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_DTL_REMARKS").ToString());
             Assert.True(oCost.RemoveChangeOrder(aoOrders[0]) == ReturnCode.Success, Said(oBaton));
             oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
