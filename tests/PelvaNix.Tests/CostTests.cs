@@ -63,7 +63,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33000);
             CCost oCost = new CCost(ref oBaton);
-            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1 }).ToArray();
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 33010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", "Vendor " + i + Unique("V")))).ToArray();
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1, ORIGIN_ID = aiVendors[i] }).ToArray();
             foreach (Commitment oCommitment in aoCommitments)
             {
                 Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
@@ -71,6 +72,10 @@ namespace PelvaNix.Tests
             DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
+            // The vendor list of the project names the vendors of both commitments.
+            DataResponse oVendors = new DataResponse();
+            Assert.True(oCost.GetCommitmentVendorList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oVendors) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiVendors, oVendors.DataList["COMMITMENT_VENDOR_LIST"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))));
             DataResponse oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             Assert.True(oReport?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
@@ -119,6 +124,17 @@ namespace PelvaNix.Tests
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             // The report's open amounts are the commitments' totals less the invoices of 100 on each.
             Assert.Equal(new[] { 500m, 800m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
+
+            // An invoice whose goods were received (GRN) is not edited; one without a payment status is removed.
+            oBaton.Messages.Clear();
+            int iGrnInvoice = Convert.ToInt32(Field(oInvoices.DataList["COMMITMENT_INVOICE_LIST"][0], "INVOICE_ID"));
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iGrnInvoice, INVOICE_DESC = "Edited" } }));
+            Assert.Contains("cannot be edited", Said(oBaton));
+            CommitmentInvoice oOpen = new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = aoCommitments[0].COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Open invoice", INVOICE_DATE = new DateTime(2026, 5, 21), INVOICE_AMOUNT = 50, CONVERSION_RATE = 1 } };
+            Assert.True(oCost.CreateCommitmentInvoice(oOpen) == ReturnCode.Success, "open invoice " + Said(oBaton));
+            int iOpenInvoice = Convert.ToInt32(Field(oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Single(r => Field(r, "INVOICE_REF_NO").ToString() == oOpen.invoiceHeader.INVOICE_REF_NO), "INVOICE_ID"));
+            Assert.True(oCost.RemoveCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice } }) == ReturnCode.Success, "remove invoice " + Said(oBaton));
+            Assert.Equal(2, oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Count);
 
             oBaton.Messages.Clear();
             Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };

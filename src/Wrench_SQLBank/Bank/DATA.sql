@@ -1,0 +1,2 @@
+--#63 GetCommitmentVendorList of CCost: the vendors (origins) of the commitments of order {0}, of category {1} (-1: every category), {2} the caller's filter (" AND (...)" or empty)
+SELECT * FROM (SELECT O.ORIGIN_ID, O.ORIGIN_NAME FROM ORIGIN O WHERE O.ORIGIN_ID IN (SELECT M.ORIGIN_ID FROM COST_COMMITMENT M WHERE M.ORDER_ID = {0} AND ({1} = -1 OR M.CATEGORY_ID = {1}))) COMMITMENT_VENDOR_LIST WHERE 1 = 1 {2} ORDER BY ORIGIN_NAME
