@@ -95,6 +95,14 @@ namespace PelvaNix.Tests
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
 
+            // Terms of the second commitment come in one bulk import, in the order of their serial numbers.
+            PaymentTermsRequest oBulk = new PaymentTermsRequest { Token = sToken, paymentTerms = new[] { 70m, 30m }.Select((d, i) => new PaymentTerm { PROCESS_ID = i + 1, paymentTermDetail = new PaymentTermDetail { SL_NO = 2 - i, OBJECT_ID = aoCommitments[1].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Bulk " + d, PAYMENT_PERCENTAGE = d, CERT_PLAN_START_DATE = new DateTime(2026, 6, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 6, 30), CERT_PLAN_AMOUNT = 12 * d, SPENT_PLAN_DATE = new DateTime(2026, 7, 15) } }).ToList() };
+            ProcessResponse oImported = oCost.BulkImportCommitmentPaymentTerms(oBulk);
+            Assert.True(oImported?.ObjectInfo?.Count == 2, "bulk " + Said(oBaton));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[1].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.Equal(new[] { "Bulk 30", "Bulk 70" }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Field(r, "PAYMENT_TERM_DESC").ToString()));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+
             // The first term is renamed (UpdatePaymentTerms) and the second removed (RemovePaymentTerms); an unknown term is refused.
             int[] aiTerms = oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID"))).ToArray();
             Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[0], PAYMENT_TERM_DESC = "Advance" } }) == ReturnCode.Success, "update term " + Said(oBaton));
