@@ -113,6 +113,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }));
             Assert.Contains("not found", Said(oBaton));
 
+            // A term whose forecast is spread by a beta curve (alpha 2, beta 3) over four months to come (a forecast is spread only forward): BetaDistributeCommitmentPeymentTerm gives its monthly shares.
+            oBaton.Messages.Clear();
+            PaymentTerm oBeta = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Beta", PAYMENT_PERCENTAGE = 60, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 360, CERT_FORECAST_AMOUNT = 360 },
+                paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION = (int)CEnumerator.CompareAmountBasedOn.Forecast, PAYMENT_DISTRIBUTION_TYPE = (int)CEnumerator.Task.BetaDistibutionType.ETC, PAYMENT_ALPHA_VALUE = 2, PAYMENT_BETA_VALUE = 3, PAYMENT_DIST_FROM = DateTime.Today.AddDays(1), PAYMENT_DIST_TO = DateTime.Today.AddDays(121), PAYMENT_DISTRIBUTION_INTERVAL = (int)CEnumerator.Interval.DAYS, PAYMENT_WEEK_START = 1, SHOW_CUMULATIVE = 1 } };
+            Assert.True(oCost.CreatePaymentTerms(oBeta) == ReturnCode.Success, "beta term " + Said(oBaton));
+            DataResponse oCurve = oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", (long)oBeta.paymentTermDetail.PAYMENT_TERM_ID.Value)));
+            Assert.True(oCurve?.DataList != null && oCurve.DataList.ContainsKey("DISTRIBUTION_DTL"), "beta " + Said(oBaton));
+            Assert.Equal(360m, Math.Round(Convert.ToDecimal(Field(oCurve.DataList["DISTRIBUTION_DTL"].Last(), "TERM_FORECAST_AMOUNT")), 2));
+
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
             foreach (CommitmentInvoice oInvoice in aoInvoices)
