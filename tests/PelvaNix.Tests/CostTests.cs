@@ -121,6 +121,11 @@ namespace PelvaNix.Tests
             DataResponse oCurve = oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", (long)oBeta.paymentTermDetail.PAYMENT_TERM_ID.Value)));
             Assert.True(oCurve?.DataList != null && oCurve.DataList.ContainsKey("DISTRIBUTION_DTL"), "beta " + Said(oBaton));
             Assert.Equal(360m, Math.Round(Convert.ToDecimal(Field(oCurve.DataList["DISTRIBUTION_DTL"].Last(), "TERM_FORECAST_AMOUNT")), 2));
+            // ManageCommitmentPaymentTermDistribution keeps that forecast as child terms of the beta term, one a month.
+            PaymentTermsRequest oShares = new PaymentTermsRequest { Token = sToken, paymentTerms = new[] { 150m, 210m }.Select((d, i) => new PaymentTerm { PROCESS_ID = i + 1, paymentTermDetail = new PaymentTermDetail { PARENT_PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, CERT_FORECAST_FINISH_DATE = DateTime.Today.AddDays(31 + 30 * i), CERT_FORECAST_AMOUNT = d } }).ToList() };
+            Assert.NotNull(oCost.ManageCommitmentPaymentTermDistribution(oShares));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.True(new[] { 150m, 210m }.SequenceEqual(oTerms.DataList["PAYMENT_TERMS"].Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString()).Select(r => Convert.ToDecimal(Field(r, "CERT_FORECAST_AMOUNT")))), "distribution " + Said(oBaton));
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
