@@ -263,5 +263,45 @@ namespace PelvaNix.Tests
             oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
         }
+
+        /// <summary>
+        /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
+        /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
+        /// its start is refused.
+        /// </summary>
+        [Fact]
+        public void CashFlowsOfAProjectSumItsPaymentTermsPerMonth()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(60700);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1, CONVERSION_RATE = (i + 1).ToString() }).ToArray();
+            foreach (Commitment oCommitment in aoCommitments)
+            {
+                Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            }
+            // One term on each commitment, certified in April and spent in May; 200 of the second is invoiced.
+            PaymentTerm[] aoTerms = aoCommitments.Select((c, i) => new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = c.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "All of " + c.COMMITMENT_REF_NO, PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 20 + i), CERT_PLAN_AMOUNT = 600 * (i + 1), SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } }).ToArray();
+            foreach (PaymentTerm oTerm in aoTerms)
+            {
+                Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
+            }
+            Assert.True(oCost.CreateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = aoCommitments[1].COMMITMENT_ID, PAYMENT_TERM_ID = aoTerms[1].paymentTermDetail.PAYMENT_TERM_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Part of the rebar", INVOICE_DATE = new DateTime(2026, 4, 22), INVOICE_AMOUNT = 200, CONVERSION_RATE = 1 } }) == ReturnCode.Success, "invoice " + Said(oBaton));
+            (string, object)[] aoApril = { ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1)), ("TO_DATE", new DateTime(2026, 4, 30)), ("DISTRIBUTION_INTERVAL", 1L) };
+            decimal Planned(DataResponse oFlow, string sTable) => Convert.ToDecimal(Field(Assert.Single(Assert.IsType<DataResponse>(oFlow).DataList[sTable]), "PLANNED_AMOUNT"));
+            Assert.Equal(1800m, Planned(oCost.GetSpentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L))), "CASHFLOW_SPENT"));
+            Assert.Equal(1800m, Planned(oCost.GetVOWDCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
+            Assert.Equal(3000m, Planned(oCost.GetVOWDConvertedCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD_CONVERTED"));
+            Assert.Equal(1600m, Planned(oCost.GetVOWDReceivableCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
+
+            // The terms behind April for the second cost code: the second commitment's.
+            (string, object)[] aoMonth(int iCostCode) => new (string, object)[] { ("COST_CODE_ID", (long)iCostCode), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 4, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            Assert.Equal(1200m, Planned(oCost.GetVOWDCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+            Assert.Equal(2400m, Planned(oCost.GetVOWDConvertedCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "CASHFLOW_DETAILS"));
+            Assert.Equal(1000m, Planned(oCost.GetVOWDReceivableCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
+            Assert.Contains("from and to", Said(oBaton));
+        }
     }
 }
