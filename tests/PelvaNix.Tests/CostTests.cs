@@ -280,7 +280,7 @@ namespace PelvaNix.Tests
                 Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
             }
             // One term on each commitment, certified in April and spent in May; 200 of the second is invoiced.
-            PaymentTerm[] aoTerms = aoCommitments.Select((c, i) => new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = c.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "All of " + c.COMMITMENT_REF_NO, PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 20 + i), CERT_PLAN_AMOUNT = 600 * (i + 1), SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } }).ToArray();
+            PaymentTerm[] aoTerms = aoCommitments.Select((c, i) => new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = c.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "All of " + c.COMMITMENT_REF_NO, PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 20 + i), CERT_PLAN_AMOUNT = 600 * (i + 1), SPENT_PLAN_DATE = new DateTime(2026, 5, 15), SPENT_ACTUAL_DATE = new DateTime(2026, 5, 20), SPENT_AMOUNT = 100 } }).ToArray();
             foreach (PaymentTerm oTerm in aoTerms)
             {
                 Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
@@ -289,6 +289,11 @@ namespace PelvaNix.Tests
             (string, object)[] aoApril = { ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1)), ("TO_DATE", new DateTime(2026, 4, 30)), ("DISTRIBUTION_INTERVAL", 1L) };
             decimal Planned(DataResponse oFlow, string sTable) => Convert.ToDecimal(Field(Assert.Single(Assert.IsType<DataResponse>(oFlow).DataList[sTable]), "PLANNED_AMOUNT"));
             Assert.Equal(1800m, Planned(oCost.GetSpentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L))), "CASHFLOW_SPENT"));
+            // The budget cash flow sets the budget's time distribution (a row put in by hand: ManageBudgetLineItemDistribution stops at its right, job 49) beside what was spent.
+            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_DTL (BUDGET_LINEITEM_ID, BUDGET_DIST_DATE, BUDGET_DIST_AMOUNT) VALUES ({0}::int, '2026-05-10', 700) RETURNING BUDGET_LINEITEM_ID", aoItems[0].BUDGET_LINEITEM_ID.ToString());
+            DataResponse oBudgetFlow = oCost.GetBudgetCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
+            Assert.True(oBudgetFlow?.DataList != null, "budget " + Said(oBaton));
+            Assert.Equal("700:200", string.Join(",", oBudgetFlow.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
             Assert.Equal(1800m, Planned(oCost.GetVOWDCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
             Assert.Equal(3000m, Planned(oCost.GetVOWDConvertedCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD_CONVERTED"));
             Assert.Equal(1600m, Planned(oCost.GetVOWDReceivableCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
