@@ -113,6 +113,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }));
             Assert.Contains("not found", Said(oBaton));
 
+            // GetPaymentTermsDetails reads the terms of contracts and jobs (its rule): a contract's term, made on the first commitment, with its details; a request without a term is refused.
+            PaymentTerm oContractTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.CONTRACT, PAYMENT_TERM_DESC = "Contract stage", CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 50 } };
+            Assert.True(oCost.CreatePaymentTerms(oContractTerm) == ReturnCode.Success, "contract term " + Said(oBaton));
+            DataResponse oTermDetails = oCost.GetPaymentTermsDetails(Request(sToken, ("PAYMENT_TERM_ID", (long)oContractTerm.paymentTermDetail.PAYMENT_TERM_ID.Value)));
+            Assert.True(oTermDetails?.DataList != null, "term details " + Said(oBaton));
+            Assert.Equal("Contract stage", Field(Assert.Single(oTermDetails.DataList["PAYMENT_DETAILS"]), "PAYMENT_TERM_DESC").ToString());
+            Assert.Null(oCost.GetPaymentTermsDetails(Request(sToken, ("ORDER_ID", (long)iOrderId))));
+            Assert.Contains("Give the payment term", Said(oBaton));
+
             // A term whose forecast is spread by a beta curve (alpha 2, beta 3) over four months to come (a forecast is spread only forward): BetaDistributeCommitmentPeymentTerm gives its monthly shares.
             oBaton.Messages.Clear();
             PaymentTerm oBeta = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Beta", PAYMENT_PERCENTAGE = 60, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 360, CERT_FORECAST_AMOUNT = 360 },
