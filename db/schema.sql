@@ -3396,3 +3396,5 @@ CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, C
 -- Job 42 Hold/ResumeMinute (CMeeting.27/.28): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
 CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRIMARY KEY, MINUTES_ID integer NOT NULL, ACTIONEE varchar(100),
     STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));
+-- Job 50: the date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CUSTOM_DATE_FORMAT_WITH_OUT_TIME varchar(50);

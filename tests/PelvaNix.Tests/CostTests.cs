@@ -63,7 +63,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33000);
             CCost oCost = new CCost(ref oBaton);
-            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1 }).ToArray();
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 33010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", "Vendor " + i + Unique("V")))).ToArray();
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order " + i, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1, ORIGIN_ID = aiVendors[i] }).ToArray();
             foreach (Commitment oCommitment in aoCommitments)
             {
                 Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
@@ -71,6 +72,10 @@ namespace PelvaNix.Tests
             DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
+            // The vendor list of the project names the vendors of both commitments.
+            DataResponse oVendors = new DataResponse();
+            Assert.True(oCost.GetCommitmentVendorList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oVendors) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiVendors, oVendors.DataList["COMMITMENT_VENDOR_LIST"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))));
             DataResponse oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             Assert.True(oReport?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { 600m, 1200m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
@@ -90,6 +95,14 @@ namespace PelvaNix.Tests
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
 
+            // Terms of the second commitment come in one bulk import, in the order of their serial numbers.
+            PaymentTermsRequest oBulk = new PaymentTermsRequest { Token = sToken, paymentTerms = new[] { 70m, 30m }.Select((d, i) => new PaymentTerm { PROCESS_ID = i + 1, paymentTermDetail = new PaymentTermDetail { SL_NO = 2 - i, OBJECT_ID = aoCommitments[1].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Bulk " + d, PAYMENT_PERCENTAGE = d, CERT_PLAN_START_DATE = new DateTime(2026, 6, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 6, 30), CERT_PLAN_AMOUNT = 12 * d, SPENT_PLAN_DATE = new DateTime(2026, 7, 15) } }).ToList() };
+            ProcessResponse oImported = oCost.BulkImportCommitmentPaymentTerms(oBulk);
+            Assert.True(oImported?.ObjectInfo?.Count == 2, "bulk " + Said(oBaton));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[1].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.Equal(new[] { "Bulk 30", "Bulk 70" }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Field(r, "PAYMENT_TERM_DESC").ToString()));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+
             // The first term is renamed (UpdatePaymentTerms) and the second removed (RemovePaymentTerms); an unknown term is refused.
             int[] aiTerms = oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID"))).ToArray();
             Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[0], PAYMENT_TERM_DESC = "Advance" } }) == ReturnCode.Success, "update term " + Said(oBaton));
@@ -99,6 +112,29 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = aiTerms[1] } }));
             Assert.Contains("not found", Said(oBaton));
+
+            // GetPaymentTermsDetails reads the terms of contracts and jobs (its rule): a contract's term, made on the first commitment, with its details; a request without a term is refused.
+            PaymentTerm oContractTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.CONTRACT, PAYMENT_TERM_DESC = "Contract stage", CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 50 } };
+            Assert.True(oCost.CreatePaymentTerms(oContractTerm) == ReturnCode.Success, "contract term " + Said(oBaton));
+            DataResponse oTermDetails = oCost.GetPaymentTermsDetails(Request(sToken, ("PAYMENT_TERM_ID", (long)oContractTerm.paymentTermDetail.PAYMENT_TERM_ID.Value)));
+            Assert.True(oTermDetails?.DataList != null, "term details " + Said(oBaton));
+            Assert.Equal("Contract stage", Field(Assert.Single(oTermDetails.DataList["PAYMENT_DETAILS"]), "PAYMENT_TERM_DESC").ToString());
+            Assert.Null(oCost.GetPaymentTermsDetails(Request(sToken, ("ORDER_ID", (long)iOrderId))));
+            Assert.Contains("Give the payment term", Said(oBaton));
+
+            // A term whose forecast is spread by a beta curve (alpha 2, beta 3) over four months to come (a forecast is spread only forward): BetaDistributeCommitmentPeymentTerm gives its monthly shares.
+            oBaton.Messages.Clear();
+            PaymentTerm oBeta = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Beta", PAYMENT_PERCENTAGE = 60, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 360, CERT_FORECAST_AMOUNT = 360 },
+                paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION = (int)CEnumerator.CompareAmountBasedOn.Forecast, PAYMENT_DISTRIBUTION_TYPE = (int)CEnumerator.Task.BetaDistibutionType.ETC, PAYMENT_ALPHA_VALUE = 2, PAYMENT_BETA_VALUE = 3, PAYMENT_DIST_FROM = DateTime.Today.AddDays(1), PAYMENT_DIST_TO = DateTime.Today.AddDays(121), PAYMENT_DISTRIBUTION_INTERVAL = (int)CEnumerator.Interval.DAYS, PAYMENT_WEEK_START = 1, SHOW_CUMULATIVE = 1 } };
+            Assert.True(oCost.CreatePaymentTerms(oBeta) == ReturnCode.Success, "beta term " + Said(oBaton));
+            DataResponse oCurve = oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", (long)oBeta.paymentTermDetail.PAYMENT_TERM_ID.Value)));
+            Assert.True(oCurve?.DataList != null && oCurve.DataList.ContainsKey("DISTRIBUTION_DTL"), "beta " + Said(oBaton));
+            Assert.Equal(360m, Math.Round(Convert.ToDecimal(Field(oCurve.DataList["DISTRIBUTION_DTL"].Last(), "TERM_FORECAST_AMOUNT")), 2));
+            // ManageCommitmentPaymentTermDistribution keeps that forecast as child terms of the beta term, one a month.
+            PaymentTermsRequest oShares = new PaymentTermsRequest { Token = sToken, paymentTerms = new[] { 150m, 210m }.Select((d, i) => new PaymentTerm { PROCESS_ID = i + 1, paymentTermDetail = new PaymentTermDetail { PARENT_PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, CERT_FORECAST_FINISH_DATE = DateTime.Today.AddDays(31 + 30 * i), CERT_FORECAST_AMOUNT = d } }).ToList() };
+            Assert.NotNull(oCost.ManageCommitmentPaymentTermDistribution(oShares));
+            oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
+            Assert.True(new[] { 150m, 210m }.SequenceEqual(oTerms.DataList["PAYMENT_TERMS"].Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString()).Select(r => Convert.ToDecimal(Field(r, "CERT_FORECAST_AMOUNT")))), "distribution " + Said(oBaton));
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
@@ -119,6 +155,17 @@ namespace PelvaNix.Tests
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             // The report's open amounts are the commitments' totals less the invoices of 100 on each.
             Assert.Equal(new[] { 500m, 800m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
+
+            // An invoice whose goods were received (GRN) is not edited; one without a payment status is removed.
+            oBaton.Messages.Clear();
+            int iGrnInvoice = Convert.ToInt32(Field(oInvoices.DataList["COMMITMENT_INVOICE_LIST"][0], "INVOICE_ID"));
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iGrnInvoice, INVOICE_DESC = "Edited" } }));
+            Assert.Contains("cannot be edited", Said(oBaton));
+            CommitmentInvoice oOpen = new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = aoCommitments[0].COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Open invoice", INVOICE_DATE = new DateTime(2026, 5, 21), INVOICE_AMOUNT = 50, CONVERSION_RATE = 1 } };
+            Assert.True(oCost.CreateCommitmentInvoice(oOpen) == ReturnCode.Success, "open invoice " + Said(oBaton));
+            int iOpenInvoice = Convert.ToInt32(Field(oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Single(r => Field(r, "INVOICE_REF_NO").ToString() == oOpen.invoiceHeader.INVOICE_REF_NO), "INVOICE_ID"));
+            Assert.True(oCost.RemoveCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice } }) == ReturnCode.Success, "remove invoice " + Said(oBaton));
+            Assert.Equal(2, oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Count);
 
             oBaton.Messages.Clear();
             Commitment oAgain = new Commitment { PROCESS_ID = 3, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = aoCommitments[0].COMMITMENT_REF_NO, COMMITMENT_TYPE = 1, PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1" };
@@ -167,9 +214,21 @@ namespace PelvaNix.Tests
             DataResponse oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
             Assert.Equal("Extra Rebar", Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_REMARKS").ToString());
+            // Its item is updated, then removed, through UpdateChangeRequest.
+            int iRequestItem = Convert.ToInt32(Field(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"][0], "CHANGE_REQUEST_DTL_ID"));
+            aoRequests[1].changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.UPDATE_CHANGE_REQUEST_ITEM, CHANGE_REQUEST_DTL_ID = iRequestItem, OBJECT_ID = aoItems[1].BUDGET_LINEITEM_ID, QUANTITY = 3, RATE = "50", AMOUNT = 150, CHANGE_REQUEST_DTL_REMARKS = "Three more" } };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, "update item " + Said(oBaton));
+            oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Equal(150m, Convert.ToDecimal(Field(Assert.Single(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]), "AMOUNT")));
+            aoRequests[1].changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.REMOVE_CHANGE_REQUEST_ITEM, CHANGE_REQUEST_DTL_ID = iRequestItem } };
+            Assert.True(oCost.UpdateChangeRequest(aoRequests[1]) == ReturnCode.Success, "remove item " + Said(oBaton));
+            oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
+            Assert.Empty(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]);
+            aoRequests[1].changeRequestDetail = null;
 
-            // Change orders of the same project: created (type 64), listed, read, updated and removed.
-            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) } }).ToArray();
+            // Change orders of the same project with an item each: created (type 64), listed, read, updated and removed.
+            ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = b.BUDGET_LINEITEM_ID, QUANTITY = 3, RATE = "40", AMOUNT = 120, CHANGE_ORDER_DTL_REMARKS = "Order of " + b.BUDGET_LINEITEM_DESC } } }).ToArray();
             oBaton.Messages.Clear();
             foreach (ChangeOrder oNew in aoOrders)
             {
@@ -178,11 +237,28 @@ namespace PelvaNix.Tests
             DataResponse oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oOrders?.DataList != null, Said(oBaton));
             Assert.Equal(aoOrders.Select(o => o.changeOrderHeader.CHANGE_ORDER_REF_NO).OrderBy(n => n), oOrders.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_REF_NO").ToString()));
+            // The update renames the second order, changes its item and adds one on the other budget line item.
+            int iOrderItem = aoOrders[1].changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
             aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail>
+            {
+                new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iOrderItem, QUANTITY = 4, RATE = "40", AMOUNT = 160, CHANGE_ORDER_DTL_REMARKS = "Four" },
+                new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100, CHANGE_ORDER_DTL_REMARKS = "One" },
+            };
             Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "update " + Said(oBaton));
             DataResponse oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
             Assert.True(oOrder?.DataList != null, Said(oBaton));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
+            Assert.Equal(new[] { "Four:160", "One:100" }, oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0")));
+            // A second item on the same budget line item is refused; the changed item is then removed.
+            oBaton.Messages.Clear();
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
+            Assert.Contains("already has an item", Said(oBaton));
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderRemoveItem, CHANGE_ORDER_DTL_ID = iOrderItem } };
+            Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "remove item " + Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal("One", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_DTL_REMARKS").ToString());
             Assert.True(oCost.RemoveChangeOrder(aoOrders[0]) == ReturnCode.Success, Said(oBaton));
             oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
@@ -195,6 +271,51 @@ namespace PelvaNix.Tests
             Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
             oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
+        }
+
+        /// <summary>
+        /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
+        /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
+        /// its start is refused.
+        /// </summary>
+        [Fact]
+        public void CashFlowsOfAProjectSumItsPaymentTermsPerMonth()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(60700);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment[] aoCommitments = aoItems.Select((b, i) => new Commitment { PROCESS_ID = i + 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = b.BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = (600 * (i + 1)).ToString(), CURRENCY_ID = 1, CONVERSION_RATE = (i + 1).ToString() }).ToArray();
+            foreach (Commitment oCommitment in aoCommitments)
+            {
+                Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            }
+            // One term on each commitment, certified in April and spent in May; 200 of the second is invoiced.
+            PaymentTerm[] aoTerms = aoCommitments.Select((c, i) => new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = c.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "All of " + c.COMMITMENT_REF_NO, PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 20 + i), CERT_PLAN_AMOUNT = 600 * (i + 1), SPENT_PLAN_DATE = new DateTime(2026, 5, 15), SPENT_ACTUAL_DATE = new DateTime(2026, 5, 20), SPENT_AMOUNT = 100 } }).ToArray();
+            foreach (PaymentTerm oTerm in aoTerms)
+            {
+                Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
+            }
+            Assert.True(oCost.CreateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = aoCommitments[1].COMMITMENT_ID, PAYMENT_TERM_ID = aoTerms[1].paymentTermDetail.PAYMENT_TERM_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Part of the rebar", INVOICE_DATE = new DateTime(2026, 4, 22), INVOICE_AMOUNT = 200, CONVERSION_RATE = 1 } }) == ReturnCode.Success, "invoice " + Said(oBaton));
+            (string, object)[] aoApril = { ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1)), ("TO_DATE", new DateTime(2026, 4, 30)), ("DISTRIBUTION_INTERVAL", 1L) };
+            decimal Planned(DataResponse oFlow, string sTable) => Convert.ToDecimal(Field(Assert.Single(Assert.IsType<DataResponse>(oFlow).DataList[sTable]), "PLANNED_AMOUNT"));
+            Assert.Equal(1800m, Planned(oCost.GetSpentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L))), "CASHFLOW_SPENT"));
+            // The budget cash flow sets the budget's time distribution (a row put in by hand: ManageBudgetLineItemDistribution stops at its right, job 49) beside what was spent.
+            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_DTL (BUDGET_LINEITEM_ID, BUDGET_DIST_DATE, BUDGET_DIST_AMOUNT) VALUES ({0}::int, '2026-05-10', 700) RETURNING BUDGET_LINEITEM_ID", aoItems[0].BUDGET_LINEITEM_ID.ToString());
+            DataResponse oBudgetFlow = oCost.GetBudgetCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
+            Assert.True(oBudgetFlow?.DataList != null, "budget " + Said(oBaton));
+            Assert.Equal("700:200", string.Join(",", oBudgetFlow.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
+            Assert.Equal(1800m, Planned(oCost.GetVOWDCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
+            Assert.Equal(3000m, Planned(oCost.GetVOWDConvertedCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD_CONVERTED"));
+            Assert.Equal(1600m, Planned(oCost.GetVOWDReceivableCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
+
+            // The terms behind April for the second cost code: the second commitment's.
+            (string, object)[] aoMonth(int iCostCode) => new (string, object)[] { ("COST_CODE_ID", (long)iCostCode), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 4, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            Assert.Equal(1200m, Planned(oCost.GetVOWDCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+            Assert.Equal(2400m, Planned(oCost.GetVOWDConvertedCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "CASHFLOW_DETAILS"));
+            Assert.Equal(1000m, Planned(oCost.GetVOWDReceivableCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
+            Assert.Contains("from and to", Said(oBaton));
         }
     }
 }
