@@ -3258,3 +3258,11 @@ CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NO
 -- the mail handler of vendor registrations (CMail.18) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
+-- job 19, the code masters a project's document-control codes are chosen from: approval status codes, per customer and
+-- active (ManageApprovalStatusCode, PMGMT #5; also read by documents, genealogy settings and rules), internal status codes
+-- (ManageInternalStatusCode, COMM #39), approval requirement codes (ManageApprovalRequirementCode, COMMON_QUERIES #1; the
+-- WBS reads APR_REQ_DESC) and the document link types' ids (CMaster numbers LINK_TYPE_ID; ManageDocLinkTypes checks them).
+CREATE TABLE IF NOT EXISTS APPROV_STAT_MSTR (APP_STAT_CODE varchar(50) NOT NULL, DESCRIPTION varchar(4000), CUSTOMER varchar(255), ACTIVE integer NOT NULL DEFAULT 1);
+CREATE TABLE IF NOT EXISTS INT_STAT_MSTR (INTR_STAT_CODE varchar(50) NOT NULL, DESCRIPTION varchar(4000));
+CREATE TABLE IF NOT EXISTS APR_REQ_MSTR (APR_REQ_CODE varchar(50) NOT NULL, APR_REQ_DESC varchar(4000));
+ALTER TABLE DOC_LINK_TYPES ADD COLUMN IF NOT EXISTS LINK_TYPE_ID integer;

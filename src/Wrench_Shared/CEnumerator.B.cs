@@ -403,16 +403,16 @@ namespace Wrench_Shared
             /// <summary>eBaseReturnCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum eBaseReturnCode
             {
-                enInvalidInput = 1,
+                enInvalidInput = 2,
             }
             /// <summary>eInformationCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum eInformationCode
             {
-                enDestinationDocLinkTypeDoesNotExist = 1,
-                enDuplicateDocTypeExists = 2,
-                enModificationNotAllowedforProjectEnquiry = 3,
-                enModificationNotAllowedforProjectQuotation = 4,
-                enNotAllowedToSetAssociationLinkRules = 5,
+                enDestinationDocLinkTypeDoesNotExist = 201,
+                enDuplicateDocTypeExists = 202,
+                enModificationNotAllowedforProjectEnquiry = 203,
+                enModificationNotAllowedforProjectQuotation = 204,
+                enNotAllowedToSetAssociationLinkRules = 205,
             }
             /// <summary>enMessages values as the callers name them; spellings of one name are aliases.</summary>
             public enum enMessages

@@ -9,7 +9,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to.</summary>
+    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to; its code masters.</summary>
     public class ProjectSettingsTests
     {
         private static DataTable AgeingRows(int iOrderId)
@@ -113,6 +113,101 @@ namespace PelvaNix.Tests
             Assert.Contains("Some of the servers given do not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ManageServerConfiguration(Servers("REMOVE_REPLICATION_SERVER", 51003)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("51004", Configured());
+        }
+
+        /// <summary>
+        /// Job 19: the code masters of a project created from the start. Two approval status codes (active codes of the project's
+        /// customer), two internal status codes and two approval requirement codes from their code masters, and two document link
+        /// types, are read back by GetProjectDetails; a code the master lacks is refused, and so is a code given again; an approval
+        /// status code is changed and one of each is removed again.
+        /// </summary>
+        [Fact]
+        public void CodeMastersOfAProjectAreAddedChangedRemovedAndReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60100);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60100, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO APPROV_STAT_MSTR (APP_STAT_CODE, DESCRIPTION, CUSTOMER) VALUES ('A60101', 'Approved', 'C60100'), ('A60102', 'Commented', 'C60100'), ('A60103', 'Other customer', 'C60199') RETURNING APP_STAT_CODE");
+            TestSession.Query("INSERT INTO INT_STAT_MSTR (INTR_STAT_CODE, DESCRIPTION) VALUES ('I60101', 'Checked'), ('I60102', 'Reviewed') RETURNING INTR_STAT_CODE");
+            TestSession.Query("INSERT INTO APR_REQ_MSTR (APR_REQ_CODE, APR_REQ_DESC) VALUES ('R60101', 'For approval'), ('R60102', 'For information') RETURNING APR_REQ_CODE");
+            TestSession.Query("INSERT INTO DOC_LINK_TYPES (EXTENSION, LINK_TYPE_ID) VALUES ('dwg', 60101), ('pdf', 60102) RETURNING LINK_TYPE_ID");
+            string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, string sColumn)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return string.Join("|", oDetails.Tables[sTable].Rows.Cast<DataRow>().Select(r => r[sColumn].ToString()).OrderBy(x => x));
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Approval(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageApprovalStatusCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(sTable == "REMOVE_APP_STATUS_CODE" ? new object[] { 1, sCode } : new object[] { 1, sCode, "Code " + sCode, "C" + sCode, 50, 0, 1 });
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60101", "A60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A60101|A60102", Read(CEnumerator.Project.ProjectProperties.ApplicationCodes, "APP_CODE_DETAILS", "APP_STAT_CODE"));
+            Assert.Equal("An approval status code given is not valid for the project: it is not an active code of the project's customer, or not on the project.", Refusal(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60103"))));
+            Assert.Equal("An approval status code is given twice, or is already on the project.", Refusal(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60101"))));
+            DataSet oChange = Approval("UPDATE_APP_STATUS_CODE", "A60102");
+            oChange.Tables["UPDATE_APP_STATUS_CODE"].Rows[0]["DESCRIPTION"] = "Commented, resubmit";
+            oChange.Tables["UPDATE_APP_STATUS_CODE"].Rows[0]["FIRST_ANTICIPATED"] = "1";
+            Assert.True(oProjects.ManageApprovalStatusCode(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageApprovalStatusCode(Approval("REMOVE_APP_STATUS_CODE", "A60101")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A60102 Commented, resubmit 1", Read(CEnumerator.Project.ProjectProperties.ApplicationCodes, "APP_CODE_DETAILS", "APP_STAT_CODE") + " " + TestSession.Scalar("SELECT DESCRIPTION || ' ' || FIRST_ANTICIPATED FROM ORDER_APP_STATUS_CODES WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+
+            DataSet Internal(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageInternalStatusCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(sTable == "REMOVE_INT_STATUS_CODE" ? new object[] { 1, sCode } : new object[] { 1, sCode, "Code " + sCode, 0 });
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageInternalStatusCode(Internal("ADD_INT_STATUS_CODE", "I60101", "I60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("I60101|I60102", Read(CEnumerator.Project.ProjectProperties.StatusCodes, "INT_STATUS_CODE_DETAILS", "INT_STATUS_CODE"));
+            Assert.Equal("An internal status code given is not valid: it is not in the code master, or, to change or remove, not on the project.", Refusal(oProjects.ManageInternalStatusCode(Internal("ADD_INT_STATUS_CODE", "I60199"))));
+            Assert.True(oProjects.ManageInternalStatusCode(Internal("REMOVE_INT_STATUS_CODE", "I60101")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("I60102", Read(CEnumerator.Project.ProjectProperties.StatusCodes, "INT_STATUS_CODE_DETAILS", "INT_STATUS_CODE"));
+
+            DataSet Requirement(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageApprovalRequirementCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, sCode);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageApprovalRequirementCode(Requirement("ADD_APR_REQ_CODES", "R60101", "R60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("R60101|R60102", Read(CEnumerator.Project.ProjectProperties.AprReqCode, "APR_REQ_CODE_DETAILS", "APR_REQ_CODE"));
+            Assert.Equal("An approval requirement code given is already on the project.", Refusal(oProjects.ManageApprovalRequirementCode(Requirement("ADD_APR_REQ_CODES", "R60101"))));
+            Assert.True(oProjects.ManageApprovalRequirementCode(Requirement("REMOVE_APR_REQ_CODES", "R60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("R60101", Read(CEnumerator.Project.ProjectProperties.AprReqCode, "APR_REQ_CODE_DETAILS", "APR_REQ_CODE"));
+
+            DataSet LinkTypes(params int[] aiTypes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocLinkTypes(), iOrderId);
+                oInput.Tables["INPUT_MAIN"].Columns.Add("XREF_ENABLED", typeof(int));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["XREF_ENABLED"] = 1;
+                foreach (int iType in aiTypes)
+                {
+                    oInput.Tables["UPDATE_ORDER_DOC_LINK_TYPES"].Rows.Add(1, iType, 1, 1, 0);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60101, 60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60101|60102", Read(CEnumerator.Project.ProjectProperties.DocAndLinkTypes, "DOC_LINK_TYPES", "LINK_TYPE_ID"));
+            Assert.Equal("A document link type given does not exist.", Refusal(oProjects.ManageDocLinkTypes(LinkTypes(60199))));
         }
     }
 }

@@ -4,3 +4,6 @@ SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = {1} WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{2}'
 --#3 sRemoveProjectGroupWiseTransmittalTypeForSingleOrder: takes transmittal type {2} of project {0} from user group {1}
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = NULL WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND TRANS_TYPE_CODE = '{2}'
+--#2 sOrderDocLinkTypes: sets how project {0} allows links to document link type {1} ({2} allow linking, {3} cross-reference mandatory, {4} processed automatically)
+WITH OLD AS (DELETE FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} AND LINK_TYPE_ID = {1})
+INSERT INTO ORDER_DOC_LINK_TYPES (ORDER_ID, LINK_TYPE_ID, ALLOW_LINKING, IS_XREF_MANDATORY, PROCESS_XREF_AUTOMATICALLY) VALUES ({0}, {1}, nullif('{2}', '')::integer, nullif('{3}', '')::integer, nullif('{4}', '')::integer)

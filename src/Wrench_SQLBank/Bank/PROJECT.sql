@@ -62,3 +62,9 @@ UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DIS
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#21@CProjects.24 ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_REPLICA_SERVER_CONFIG WHERE SERVER_ID IN ({0}) AND ORDER_ID = {1}
+--#2@CProjects.84 VALIDATE_ORDER_APR_REQ_CODE: how many of the approval requirement codes given ({0}, quoted) project {1} has, as COUNT
+SELECT count(DISTINCT APR_REQ_CODE) AS "COUNT" FROM ORDER_APR_REQ_CODES WHERE APR_REQ_CODE IN ({0}) AND ORDER_ID = {1}
+--#30147@CProjects.84 MANAGE_ORDER_APR_REQ_CODE_DELETE: takes approval requirement code {1} from project {0}
+DELETE FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} AND APR_REQ_CODE = '{1}'
+--#9@CProjects.31 ORDERLCS_UPD: changes lifecycle status {1} of project {2} ({0} the SET list; {1} has its quotes doubled)
+UPDATE ORDER_LCS SET {0} WHERE STATUS_CODE = '{1}' AND ORDER_ID = {2}

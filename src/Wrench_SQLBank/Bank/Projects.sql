@@ -77,3 +77,11 @@ SELECT RULE_SET_ID, ORDER_ID, RULE_SET_NAME FROM ORDER_RULE_SET_MSTR WHERE RULE_
 SELECT RULE_ID, RULE_DESCRIPTION FROM ORDER_RULE WHERE RULE_SET_ID = {0} AND RULE_ID = {1}
 --#24@CProjects.37 ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) project {1} already has, as COUNT
 SELECT count(*) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
+--#37@CProjects.26 ValidateManageInternalStatusCode: how many of the internal status codes given ({0}, quoted) project {1} has, as COUNT
+SELECT count(DISTINCT INT_STATUS_CODE) AS "COUNT" FROM ORDER_INT_STATUS_CODES WHERE INT_STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#163@CProjects.26 ValidateManageInternalStatusCode: 1 when a document of project {1} holds one of the internal status codes given ({0}, quoted) as its latest status, else 0
+SELECT CASE WHEN EXISTS (SELECT 1 FROM DOC_INFO WHERE ORDER_ID = {1} AND INT_APPR_STATUS_CODE IN ({0})) THEN 1 ELSE 0 END AS "COUNT"
+--#2037@CProjects.26 ManageInternalStatusCode: takes internal status code {1} from project {0}
+DELETE FROM ORDER_INT_STATUS_CODES WHERE ORDER_ID = {0} AND INT_STATUS_CODE = '{1}'
+--#1008@CProjects.26 ManageInternalStatusCode: changes internal status code {1} of project {2} ({0} the SET list)
+UPDATE ORDER_INT_STATUS_CODES SET {0} WHERE INT_STATUS_CODE = '{1}' AND ORDER_ID = {2}

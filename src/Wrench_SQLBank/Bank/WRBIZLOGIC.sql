@@ -1,0 +1,6 @@
+--#50 REMOVE_APP_STATUS_CODE: takes approval status code {1} from project {0}
+DELETE FROM ORDER_APP_STATUS_CODES WHERE ORDER_ID = {0} AND APP_STAT_CODE = '{1}'
+--#57 UPDATE_APP_STATUS_CODE: changes approval status code {1} of project {2} ({0} the SET list)
+UPDATE ORDER_APP_STATUS_CODES SET {0} WHERE APP_STAT_CODE = '{1}' AND ORDER_ID = {2}
+--#59 UPDATE_PREV_APPSTATUSCODEALG: a code of project {0} set as first anticipated takes the mark from the one that had it
+UPDATE ORDER_APP_STATUS_CODES SET FIRST_ANTICIPATED = 0 WHERE ORDER_ID = {0}
