@@ -1516,8 +1516,8 @@ namespace Wrench_Shared
         public enum CommonCount
         {
             One = 1,
-            Three = 2,
-            Zero = 3,
+            Three = 3,
+            Zero = 0,
         }
 
         /// <summary>CommonData groups the enums below.</summary>

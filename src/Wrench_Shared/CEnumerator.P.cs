@@ -1489,8 +1489,8 @@ namespace Wrench_Shared
         /// <summary>PROJECTS_FETCHTASKS values as the callers name them; spellings of one name are aliases.</summary>
         public enum PROJECTS_FETCHTASKS
         {
-            GET_COUNT_FOR_OTHER_ORDERS_WITH_SAME_FILEPATH = 1,
-            GET_FILEPATH = 2,
+            GET_COUNT_FOR_OTHER_ORDERS_WITH_SAME_FILEPATH = 11,
+            GET_FILEPATH = 12,
         }
 
         /// <summary>PROJECTS_MANAGE values as the callers name them; spellings of one name are aliases.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -208,6 +209,131 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("60101|60102", Read(CEnumerator.Project.ProjectProperties.DocAndLinkTypes, "DOC_LINK_TYPES", "LINK_TYPE_ID"));
             Assert.Equal("A document link type given does not exist.", Refusal(oProjects.ManageDocLinkTypes(LinkTypes(60199))));
+        }
+
+        /// <summary>
+        /// Job 19: the lifecycle of a project created from the start. Two statuses of the lifecycle status master (each on a revision
+        /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
+        /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
+        /// by GetGroupWiseLCSForProject (a status the project lacks is refused); two document templates are given to the project through ManageDocTemplates (one
+        /// that does not exist is refused) and one is taken off again.
+        /// </summary>
+        [Fact]
+        public void LifecycleGroupWiseStatusesAndTemplatesOfAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60110);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60110, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC) VALUES ('L60111', 'For review'), ('L60112', 'For construction') RETURNING STATUS_CODE");
+            string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('G60110') RETURNING GROUP_CODE").ToString();
+            TestSession.Query("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) VALUES (60111, 'T60111', 1), (60112, 'T60112', 1) RETURNING TEMPLATE_ID");
+            string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, Func<DataRow, string> fnRow)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return string.Join("|", oDetails.Tables[sTable].Rows.Cast<DataRow>().Select(fnRow).OrderBy(x => x));
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Lifecycle(params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    DataRow oRow = oInput.Tables["ADD_LCS"].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["STATUS_CODE"] = sCode;
+                    oRow["REV_SERIES_ID"] = 60110;
+                    oRow["USE_EXISTING_REV_SERIES"] = 0;
+                    oInput.Tables["ADD_LCS"].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageLifecycle(Lifecycle("L60111", "L60112")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111 For review|L60112 For construction", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"]));
+            Assert.Equal("A lifecycle status code given is not valid: it is not in the lifecycle status master, or, to change or remove, not on the project.", Refusal(oProjects.ManageLifecycle(Lifecycle("L60199"))));
+            Assert.Equal("A lifecycle status code is given twice, or is already on the project.", Refusal(oProjects.ManageLifecycle(Lifecycle("L60111"))));
+            DataSet oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+            DataRow oChanged = oChange.Tables["UPDATE_LCS"].NewRow();
+            oChanged["PROCESS_ID"] = 1;
+            oChanged["STATUS_CODE"] = "L60112";
+            oChanged["STATUS_DESC"] = "Issued for construction";
+            oChanged["AGING_DAYS"] = 7;
+            oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
+            Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
+
+            DataSet GroupWise(string sTable, string sCode)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageGroupWiseLCSForProject(), iOrderId);
+                oInput.Tables[sTable].Rows.Add(1, sCode, sGroup);
+                return oInput;
+            }
+            string GroupWiseRead()
+            {
+                DataSet oLinks = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetGroupWiseLCSForProject(iOrderId, "", ref oLinks));
+                return string.Join("|", oLinks.Tables["LCS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["STATUS_CODE"] + " " + r["GROUP_CODE"] + " " + r["IS_EXISTS"]));
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("L60111 " + sGroup + " 1|L60112  0", GroupWiseRead());
+            Assert.Equal("The life cycle status is not a status of the project.", Refusal(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60199"))));
+            Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_REMOVE", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111  0|L60112  0", GroupWiseRead());
+
+            DataSet Templates(string sTable, params int[] aiTemplates)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocTemplates(), iOrderId);
+                foreach (int iTemplate in aiTemplates)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iTemplate);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageDocTemplates(Templates("ADD_DOC_TEMPLATES", 60111, 60112)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60111|60112", Read(CEnumerator.Project.ProjectProperties.TransmittalLetters, "TEMPLATE_DETAILS", r => r["TEMPLATE_ID"].ToString()));
+            Assert.Equal("A document template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageDocTemplates(Templates("ADD_DOC_TEMPLATES", 60199))));
+            Assert.True(oProjects.ManageDocTemplates(Templates("REMOVE_DOC_TEMPLATES", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60112", Read(CEnumerator.Project.ProjectProperties.TransmittalLetters, "TEMPLATE_DETAILS", r => r["TEMPLATE_ID"].ToString()));
+        }
+
+        /// <summary>
+        /// Job 19: two file paths of a project, added through ManageFilePath (operation 1), are read back by GetFilePath; the same
+        /// path again is refused; one is changed (operation 3) and the other removed (operation 2).
+        /// </summary>
+        [Fact]
+        public void FilePathsOfAProjectAreAddedChangedAndRemoved()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60120);
+            int iOrderId = PlanningTests.PutProject(60120, "SET-60120");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet FilePath(int iOperation, string sPath, object oId)
+            {
+                DataSet oInput = oProjects.GetSchemaManageFilePath();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, sPath, iOperation, oId);
+                return oInput;
+            }
+            string Paths()
+            {
+                DataSet oPaths = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetFilePath(ref oPaths, null));
+                return string.Join("|", oPaths.Tables[0].Select("ORDER_ID = " + iOrderId).Select(r => r["FILE_PATH"].ToString()));
+            }
+            Assert.True(oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\a", DBNull.Value)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\b", DBNull.Value)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(@"\\files\p60120\a|\\files\p60120\b", Paths());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\a", DBNull.Value)));
+            Assert.Equal("The project already has this file path.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            string sFirst = TestSession.Scalar("SELECT ORDER_FILE_PATH_ID FROM ORDER_FILE_PATH WHERE ORDER_ID = {0}::int ORDER BY ORDER_FILE_PATH_ID LIMIT 1", iOrderId.ToString()).ToString();
+            Assert.True(oProjects.ManageFilePath(FilePath(3, @"\\files\p60120\c", sFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageFilePath(FilePath(2, "", TestSession.Scalar("SELECT max(ORDER_FILE_PATH_ID) FROM ORDER_FILE_PATH WHERE ORDER_ID = {0}::int", iOrderId.ToString()))) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(@"\\files\p60120\c", Paths());
         }
     }
 }

@@ -634,3 +634,17 @@ SELECT T.*, P.ORDER_ID FROM TRANSMITTAL_MST T JOIN LATERAL (SELECT T.PROJECT_ID 
 UPDATE TRANS_DOC_DET SET {0} WHERE TRANS_ID = {1} AND IDOC_ID = {2}
 --#30020 GetUserOrigin (GET_ORIGIN_TYPE): the origin of user {0} with its type, code and name
 SELECT O.ORIGIN_TYPE AS ORIGIN, O.ORIGIN_CODE, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.LOGIN_NAME = '{0}'
+--#22@CProjects.45 ValidateManageDocTemplates: how many of the document templates given ({0}, a comma list of TEMPLATE_IDs) project {1} has, as COUNT
+SELECT count(DISTINCT TEMPLATE_ID) AS "COUNT" FROM ORDER_DOC_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
+--#2032@CProjects.45 ManageDocTemplates: takes document template {1} from project {0}
+DELETE FROM ORDER_DOC_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
+--#34@CProjects.54 GetOrderStatus: the project (order) row ({0} ORDER_ID; FilterFields keeps ORDER_STATUS and PROJECT_ENQUIRY)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#56@CProjects.54 SetGroupWiseLCSForProject: gives lifecycle status {2} of project {0} to user group {1} (once)
+INSERT INTO ORDER_LCS_GRP_LINK (ORDER_ID, GROUP_CODE, STATUS_CODE) SELECT {0}, {1}, '{2}'
+WHERE NOT EXISTS (SELECT 1 FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}')
+--#42@CProjects.54 RemoveGroupWiseLCSForProject: takes lifecycle status {2} of project {0} from user group {1}
+DELETE FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}'
+--#30@CProjects.54 GetGroupWiseLCSForProject1: the lifecycle statuses of project {0}, each with a user group it is given to (IS_EXISTS 1) or none (IS_EXISTS 0)
+SELECT L.ORDER_ID, L.ORD_LCS_ID, L.STATUS_CODE, L.STATUS_DESC, G.GROUP_CODE, CASE WHEN G.GROUP_CODE IS NULL THEN 0 ELSE 1 END AS IS_EXISTS
+FROM ORDER_LCS L LEFT JOIN ORDER_LCS_GRP_LINK G ON G.ORDER_ID = L.ORDER_ID AND G.STATUS_CODE = L.STATUS_CODE WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID, G.GROUP_CODE

@@ -31,3 +31,15 @@ UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 SELECT * FROM (SELECT R.SERVER_ID, R.VAULT_PATH FROM FILE_REPLICA R WHERE R.FILE_ID = {0}) R
 --#1010@CDocument.43 ManageVault: the copy of a file on a server after it was moved ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
+--#1@CProjects.ManageFilePath ALTER_FILE_PATH_DETAILS: changes a file path of a project ({0} the SET list, {1} ORDER_FILE_PATH_ID)
+UPDATE ORDER_FILE_PATH SET {0} WHERE ORDER_FILE_PATH_ID = {1}
+--#3@CProjects.ManageFilePath DELETE_FILE_PATH: removes file path {0} of a project
+DELETE FROM ORDER_FILE_PATH WHERE ORDER_FILE_PATH_ID = {0}
+--#12@CProjects.ManageFilePath GET_FILEPATH: the file paths of projects ({0} the caller's " AND ( ... ) " filter, or nothing)
+SELECT * FROM ORDER_FILE_PATH WHERE 1 = 1 {0} ORDER BY ORDER_FILE_PATH_ID
+--#2@CProjects.ManageFilePath ALTER_GENEALOGY_DETAILS: changes a genealogy node of a project ({0} the SET list, {1} ORDER_GENO_ID)
+UPDATE ORDER_GENEALOGY SET {0} WHERE ORDER_GENO_ID = {1}
+--#4@CProjects.ManageFilePath DELETE_GENEALOGY: removes genealogy node {0} of a project
+DELETE FROM ORDER_GENEALOGY WHERE ORDER_GENO_ID = {0}
+--#11@CProjects.ManageFilePath GET_COUNT_FOR_OTHER_ORDERS_WITH_SAME_FILEPATH: how many other file path rows already hold the path a file path is changed to, as COUNT ({0} ORDER_ID, {1} the path with its quotes doubled, {2} the ORDER_FILE_PATH_ID changed)
+SELECT count(*) AS "COUNT" FROM ORDER_FILE_PATH WHERE FILE_PATH = '{1}' AND ORDER_FILE_PATH_ID <> {2}
