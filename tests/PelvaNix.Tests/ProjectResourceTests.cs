@@ -151,5 +151,55 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.RevokeArea(iOrderId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
         }
+
+        /// <summary>
+        /// Job 18, area removal: of three areas added to a project created from the start, one set on a WBS task (the timeline)
+        /// and one on a document revision are refused with their usage messages and stay; the unused one is removed through
+        /// ManageArea and is gone from GetProjectDetails.
+        /// </summary>
+        [Fact]
+        public void AnUnusedAreaIsRemovedAndAnAreaInUseIsRefused()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60130);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60130, oBaton), TestSession.Unique("P18"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            foreach (string sCode in new[] { "R1", "R2", "R3" })
+            {
+                DataSet oAreas = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                DataRow oRow = oAreas.Tables["ADD_AREA"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["AREA_CODE"] = sCode;
+                oRow["AREA_DESCRIPTION"] = "Area " + sCode;
+                oAreas.Tables["ADD_AREA"].Rows.Add(oRow);
+                Assert.True(oProjects.ManageArea(oAreas) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            }
+            DataTable Areas() => Details(oProjects, oBaton, iOrderId, ProjectProperties.Areas, "AREA_DETAILS");
+            string AreaId(string sCode) => Areas().Select("AREA_CODE = '" + sCode + "'")[0]["ORD_AREA_ID"].ToString();
+            string sTimeline = AreaId("R1"), sRevision = AreaId("R2"), sUnused = AreaId("R3");
+            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, AREACODE_ID) VALUES (60130, 60130, 'Task in area R1', {0}::int) RETURNING TASK_ID", sTimeline);
+            TestSession.Query("INSERT INTO DOC_INFO_REV (IDOC_ID, AREACODE_ID) VALUES (60130, {0}::int) RETURNING IDOC_ID", sRevision);
+            DataSet Removal(string sAreaId)
+            {
+                DataSet oRemove = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                DataRow oRow = oRemove.Tables["REMOVE_AREA"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["ORD_AREA_ID"] = int.Parse(sAreaId);
+                oRemove.Tables["REMOVE_AREA"].Rows.Add(oRow);
+                return oRemove;
+            }
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(Removal(sTimeline)));
+            Assert.Contains("An area is used in the timeline and cannot be removed.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.DoesNotContain("An area is used in a revision and cannot be removed.", oBaton.Messages.Select(m => m.ToString()));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(Removal(sRevision)));
+            Assert.Contains("An area is used in a revision and cannot be removed.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("R1 1|R2 2|R3 3", string.Join("|", Areas().Rows.Cast<DataRow>().Select(r => r["AREA_CODE"] + " " + r["SL_NO"]).OrderBy(x => x)));
+
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageArea(Removal(sUnused)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("R1|R2", string.Join("|", Areas().Rows.Cast<DataRow>().Select(r => r["AREA_CODE"].ToString()).OrderBy(x => x)));
+        }
     }
 }

@@ -85,3 +85,9 @@ SELECT CASE WHEN EXISTS (SELECT 1 FROM DOC_INFO WHERE ORDER_ID = {1} AND INT_APP
 DELETE FROM ORDER_INT_STATUS_CODES WHERE ORDER_ID = {0} AND INT_STATUS_CODE = '{1}'
 --#1008@CProjects.26 ManageInternalStatusCode: changes internal status code {1} of project {2} ({0} the SET list)
 UPDATE ORDER_INT_STATUS_CODES SET {0} WHERE INT_STATUS_CODE = '{1}' AND ORDER_ID = {2}
+--#3@CProjects.63 ValidateManageArea, usage in the timeline (the name DELETE_AREA_RESOURCE is the caller's): a row (CNT) when a WBS task is set to one of the areas to remove ({0} ORD_AREA_IDs, comma separated)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE AREACODE_ID IN ({0}) HAVING count(*) > 0
+--#2@CProjects.63 ValidateManageArea, usage in revisions (the name DELETE_AREA is the caller's): a row (CNT) when a document's current or an earlier revision is set to one of the areas to remove ({0} ORD_AREA_IDs)
+SELECT count(*) AS CNT FROM (SELECT 1 FROM DOC_INFO WHERE AREACODE_ID IN ({0}) UNION ALL SELECT 1 FROM DOC_INFO_REV WHERE AREACODE_ID IN ({0})) R HAVING count(*) > 0
+--#1@CProjects.63 ValidateManageArea, usage in the responsibility logs (AREA_USAGE_CHECK): how many snag, issue and NCR groups are set to one of the areas to remove, as CNT ({0} ORD_AREA_IDs)
+SELECT (SELECT count(*) FROM SNAG_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) + (SELECT count(*) FROM ISSUE_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) + (SELECT count(*) FROM NCR_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) AS CNT
