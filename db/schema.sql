@@ -3268,3 +3268,5 @@ CREATE TABLE IF NOT EXISTS APR_REQ_MSTR (APR_REQ_CODE varchar(50) NOT NULL, APR_
 ALTER TABLE DOC_LINK_TYPES ADD COLUMN IF NOT EXISTS LINK_TYPE_ID integer;
 -- job 19 ManageGroupWiseLCSForProject: the user groups a lifecycle status of a project is given to (GetGroupWiseLCSForProject reads them)
 CREATE TABLE IF NOT EXISTS ORDER_LCS_GRP_LINK (ORDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
+-- job 19 ManageCorrespondence: the caption of the group a correspondence is attached to a project under
+ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(4000);

@@ -294,7 +294,7 @@ namespace PelvaNix
             CDiagnostics loDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager loDBManager = null;
             ReturnCode loRetCode = ReturnCode.Failed;
-            ReturnCode loDBTrnCode = ReturnCode.Success;
+            ReturnCode loDBTrnCode = ReturnCode.None;
             CTools loTools = null;
             DataSet loDsSQLParm = null;
             DataSet loDsSql = null;
@@ -399,14 +399,14 @@ namespace PelvaNix
                 
                 loTools = new CTools(ref moBaton);
 
-                // Normal commit path. loDBTrnCode is set to Success first so the finally block
+                // Normal commit path. loDBTrnCode is set to None first so the finally block
                 // sees the transaction as closed and does not commit or roll back a second time,
                 // even when this commit fails and returns.
                 if (loRetCode == ReturnCode.Passed)
                 {
                     if (loDBTrnCode == ReturnCode.Passed)
                     {
-                        loDBTrnCode = ReturnCode.Success;
+                        loDBTrnCode = ReturnCode.None;
                         if (loDBManager.DBTransaction(DBManager.DBTransactionCode.Commit) != ReturnCode.Passed)
                         {
                             loTools.TransactionErrorLogger("Method Name : Manage Document" + "\t" + " Transaction Commit Failed", null);
@@ -433,7 +433,7 @@ namespace PelvaNix
                 {
                     if (loDBTrnCode == ReturnCode.Passed)
                     {
-                        loDBTrnCode = ReturnCode.Success;
+                        loDBTrnCode = ReturnCode.None;
                         if (loDBManager.DBTransaction(DBManager.DBTransactionCode.Commit) != ReturnCode.Passed)
                         {
                             loTools.TransactionErrorLogger("Method Name : Manage Document" + "\t" + " Transaction Commit Failed", null);
@@ -445,7 +445,7 @@ namespace PelvaNix
                 {
                     if (loDBTrnCode == ReturnCode.Passed)
                     {
-                        loDBTrnCode = ReturnCode.Success;
+                        loDBTrnCode = ReturnCode.None;
                         if (loDBManager.DBTransaction(DBManager.DBTransactionCode.Rollback) != ReturnCode.Passed)
                         {
                             loTools.TransactionErrorLogger("Method Name :Manage Document" + "\t" + " Transaction Rollback Failed", null);

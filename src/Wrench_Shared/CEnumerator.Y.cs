@@ -60,9 +60,9 @@ namespace Wrench_Shared
         /// <summary>YesOrNo values as the callers name them; spellings of one name are aliases.</summary>
         public enum YesOrNo
         {
-            NO = 1,
+            NO = 0,
             No = NO,
-            Yes = 2,
+            Yes = 1,
         }
     }
 }

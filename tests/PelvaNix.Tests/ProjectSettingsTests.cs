@@ -216,7 +216,8 @@ namespace PelvaNix.Tests
         /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
         /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
         /// by GetGroupWiseLCSForProject (a status the project lacks is refused); two document templates are given to the project through ManageDocTemplates (one
-        /// that does not exist is refused) and one is taken off again.
+        /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
+        /// ManageNumberingTemplate (one on it already and one that does not exist are refused).
         /// </summary>
         [Fact]
         public void LifecycleGroupWiseStatusesAndTemplatesOfAProjectAreReadBack()
@@ -301,6 +302,26 @@ namespace PelvaNix.Tests
             Assert.Equal("A document template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageDocTemplates(Templates("ADD_DOC_TEMPLATES", 60199))));
             Assert.True(oProjects.ManageDocTemplates(Templates("REMOVE_DOC_TEMPLATES", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("60112", Read(CEnumerator.Project.ProjectProperties.TransmittalLetters, "TEMPLATE_DETAILS", r => r["TEMPLATE_ID"].ToString()));
+
+            TestSession.Query("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES (60111, 'N60111'), (60112, 'N60112') RETURNING TEMPLATE_ID");
+            DataSet Numbering(string sTable, params int[] aiTemplates)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageNumberingTemplate(), iOrderId);
+                foreach (int iTemplate in aiTemplates)
+                {
+                    DataRow oRow = oInput.Tables[sTable].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["DOC_NUM_TEMPLATE_ID"] = iTemplate;
+                    oInput.Tables[sTable].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111, 60112)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60111 1|60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
+            Assert.Equal("A numbering template given is already on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111))));
+            Assert.Equal("A numbering template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60199))));
+            Assert.True(oProjects.ManageNumberingTemplate(Numbering("REMOVE_DOC_NUM_TEMPLATE", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
         }
 
         /// <summary>
@@ -334,6 +355,68 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageFilePath(FilePath(3, @"\\files\p60120\c", sFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.ManageFilePath(FilePath(2, "", TestSession.Scalar("SELECT max(ORDER_FILE_PATH_ID) FROM ORDER_FILE_PATH WHERE ORDER_ID = {0}::int", iOrderId.ToString()))) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(@"\\files\p60120\c", Paths());
+        }
+
+        /// <summary>
+        /// Job 19: two documents and two correspondences attached to a project through ManageDocument and ManageCorrespondence
+        /// are read back by GetProjectDetails; a document that does not exist and a correspondence attached again are refused; one
+        /// of each is detached again, and the group caption of the correspondence left is renamed.
+        /// </summary>
+        [Fact]
+        public void DocumentsAndCorrespondenceAttachedToAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60140);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60140, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, ORDER_ID, INT_REV_NO) VALUES (60141, 'D60141', {0}::int, 0), (60142, 'D60142', {0}::int, 1), (60143, 'C60143', {0}::int, 0), (60144, 'C60144', {0}::int, 0) RETURNING IDOC_ID", iOrderId.ToString());
+            TestSession.Query("INSERT INTO DOC_CORRESPONDENCE (CORR_ID, IDOC_ID) VALUES (60143, 60143), (60144, 60144) RETURNING CORR_ID");
+            DataTable Read(CEnumerator.Project.ProjectProperties eSection, string sTable)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return oDetails.Tables[sTable];
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Documents(string sTable, params int[] aiDocuments)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocument(), iOrderId);
+                foreach (int iDocument in aiDocuments)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iDocument);
+                }
+                return oInput;
+            }
+            string Attached() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.Documents, "DOC_DETAILS").Rows.Cast<DataRow>().Select(r => r["DOC_NO"] + " " + r["INT_REV_NO"]));
+            Assert.True(oProjects.ManageDocument(Documents("ATTACH_DOCUMENT", 60141, 60142)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("D60141 0|D60142 1", Attached());
+            Assert.Equal("A document given does not exist, or is already attached to the project.", Refusal(oProjects.ManageDocument(Documents("ATTACH_DOCUMENT", 60199))));
+            Assert.True(oProjects.ManageDocument(Documents("DETACH_DOCUMENT", 60141)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("D60142 1", Attached());
+
+            DataSet Correspondence(string sTable, params object[] aoRows)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageCorrespondence(), iOrderId);
+                foreach (object oCorrespondence in aoRows)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, oCorrespondence, "Letters");
+                }
+                return oInput;
+            }
+            string Correspondences() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.Correspondence, "CORRESPONDENCE_DETAILS").Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["GROUP_CAPTION"]));
+            Assert.True(oProjects.ManageCorrespondence(Correspondence("ATTACH_CORRESPONDENCE", 60143, 60144)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60143 Letters|60144 Letters", Correspondences());
+            Assert.Equal("A correspondence given is already attached to the project.", Refusal(oProjects.ManageCorrespondence(Correspondence("ATTACH_CORRESPONDENCE", 60143))));
+            Assert.True(oProjects.ManageCorrespondence(Correspondence("DETACH_CORRESPONDENCE", 60143)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60144 Letters", Correspondences());
+            DataSet oRename = ProjectTests.ProjectInput(oProjects.GetSchemaManageCorrespondence(), iOrderId);
+            oRename.Tables["UPDATE_CORRESPONDENCE"].Rows.Add(1, "Letters", "Letters in");
+            Assert.True(oProjects.ManageCorrespondence(oRename) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60144 Letters in", Correspondences());
         }
     }
 }

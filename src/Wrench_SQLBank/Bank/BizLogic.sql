@@ -648,3 +648,15 @@ DELETE FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STA
 --#30@CProjects.54 GetGroupWiseLCSForProject1: the lifecycle statuses of project {0}, each with a user group it is given to (IS_EXISTS 1) or none (IS_EXISTS 0)
 SELECT L.ORDER_ID, L.ORD_LCS_ID, L.STATUS_CODE, L.STATUS_DESC, G.GROUP_CODE, CASE WHEN G.GROUP_CODE IS NULL THEN 0 ELSE 1 END AS IS_EXISTS
 FROM ORDER_LCS L LEFT JOIN ORDER_LCS_GRP_LINK G ON G.ORDER_ID = L.ORDER_ID AND G.STATUS_CODE = L.STATUS_CODE WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID, G.GROUP_CODE
+--#9@CProjects.88 GET_NUMBERING_TEMPLATE_LIST_IDS: the numbering templates project {0} has
+SELECT DOC_NUM_TEMPLATE_ID FROM ORDER_DOC_NUM_TEMPLATE WHERE ORDER_ID = {0} ORDER BY DOC_NUM_TEMPLATE_ID
+--#30159@CProjects.88 GET_ORDER_INFO: the project (order) row ({0} ORDER_ID; FilterFields keeps the status columns)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#30155@CProjects.88 DELETE_DOC_NUM_TEMPLATE: takes numbering template {0} from project {1}
+DELETE FROM ORDER_DOC_NUM_TEMPLATE WHERE DOC_NUM_TEMPLATE_ID = {0} AND ORDER_ID = {1}
+--#8@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the users given ({0}, a list of quoted login names) exist
+SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#74@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
+SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
+--#54@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
+SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})

@@ -68,3 +68,7 @@ SELECT count(DISTINCT APR_REQ_CODE) AS "COUNT" FROM ORDER_APR_REQ_CODES WHERE AP
 DELETE FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} AND APR_REQ_CODE = '{1}'
 --#9@CProjects.31 ORDERLCS_UPD: changes lifecycle status {1} of project {2} ({0} the SET list; {1} has its quotes doubled)
 UPDATE ORDER_LCS SET {0} WHERE STATUS_CODE = '{1}' AND ORDER_ID = {2}
+--#27@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#223@CProjects.80 ValidateAddOrderLifecycleDistributionOption: the external contacts the statuses of project {0} are distributed to
+SELECT * FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0}

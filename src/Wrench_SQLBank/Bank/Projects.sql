@@ -91,3 +91,17 @@ SELECT count(*) AS CNT FROM WBS_DETAILS WHERE AREACODE_ID IN ({0}) HAVING count(
 SELECT count(*) AS CNT FROM (SELECT 1 FROM DOC_INFO WHERE AREACODE_ID IN ({0}) UNION ALL SELECT 1 FROM DOC_INFO_REV WHERE AREACODE_ID IN ({0})) R HAVING count(*) > 0
 --#1@CProjects.63 ValidateManageArea, usage in the responsibility logs (AREA_USAGE_CHECK): how many snag, issue and NCR groups are set to one of the areas to remove, as CNT ({0} ORD_AREA_IDs)
 SELECT (SELECT count(*) FROM SNAG_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) + (SELECT count(*) FROM ISSUE_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) + (SELECT count(*) FROM NCR_GROUP_HDR WHERE ORD_AREA_ID IN ({0})) AS CNT
+--#66@CProjects.41 ValidateManageDocument: how many of the documents given ({1}, a comma list of IDOC_IDs) are attached to project {0}, as COUNT
+SELECT count(DISTINCT IDOC_ID) AS "COUNT" FROM ORDER_DOCUMENTS WHERE ORDER_ID = {0} AND IDOC_ID IN ({1})
+--#2052@CProjects.41 ManageDocument: detaches document {1} from project {0}
+DELETE FROM ORDER_DOCUMENTS WHERE ORDER_ID = {0} AND IDOC_ID = {1}
+--#89@CProjects.43 ValidateManageCorrespondence: how many of the correspondences given ({0}, "CORR_ID= n OR ...") are attached to project {1}, as COUNT
+SELECT count(*) AS "COUNT" FROM ORDER_CORRESPONDENCE WHERE ({0}) AND ORDER_ID = {1}
+--#2062@CProjects.43 ManageCorrespondence: detaches correspondence {1}, attached under no group caption, from project {0}
+DELETE FROM ORDER_CORRESPONDENCE WHERE ORDER_ID = {0} AND CORR_ID = {1} AND GROUP_CAPTION IS NULL
+--#2054@CProjects.43 ManageCorrespondence: detaches correspondence {1}, attached under group caption {2} (quotes doubled), from project {0}
+DELETE FROM ORDER_CORRESPONDENCE WHERE ORDER_ID = {0} AND CORR_ID = {1} AND GROUP_CAPTION = '{2}'
+--#1019@CProjects.43 ManageCorrespondence: renames group caption {2} (quotes doubled) of the correspondence of project {1} ({0} the SET list)
+UPDATE ORDER_CORRESPONDENCE SET {0} WHERE ORDER_ID = {1} AND GROUP_CAPTION = '{2}'
+--#1020@CProjects.43 ManageCorrespondence: gives the correspondence of project {1} attached under no group caption a caption ({0} the SET list)
+UPDATE ORDER_CORRESPONDENCE SET {0} WHERE ORDER_ID = {1} AND GROUP_CAPTION IS NULL
