@@ -215,7 +215,8 @@ namespace PelvaNix.Tests
         /// Job 19: the lifecycle of a project created from the start. Two statuses of the lifecycle status master (each on a revision
         /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
         /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
-        /// by GetGroupWiseLCSForProject (a status the project lacks is refused); two document templates are given to the project through ManageDocTemplates (one
+        /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
+        /// status's distribution (one already on it is refused) and RemoveOrderLifecycleDistributionOption takes one off; two document templates are given to the project through ManageDocTemplates (one
         /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
         /// ManageNumberingTemplate (one on it already and one that does not exist are refused).
         /// </summary>
@@ -287,6 +288,35 @@ namespace PelvaNix.Tests
             Assert.Equal("The life cycle status is not a status of the project.", Refusal(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60199"))));
             Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_REMOVE", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111  0|L60112  0", GroupWiseRead());
+
+            string sUser = TestSession.Unique("U19");
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+            TestSession.Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sUser);
+            TestSession.Query("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES (60110, 'DL60110') RETURNING DIST_LIST_ID");
+            DataSet Distribution(string sTable, params string[] asLogins)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageOrderLifecycleDistributionOption(), iOrderId);
+                foreach (string sLogin in asLogins)
+                {
+                    DataRow oRow = oInput.Tables[sTable].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["LOGIN_NAME"] = sLogin;
+                    oRow["STATUS_CODE"] = "L60112";
+                    oRow["DIST_LIST_ID"] = 60110;
+                    if (oInput.Tables[sTable].Columns.Contains("USER_TYPE"))
+                    {
+                        oRow["USER_TYPE"] = 1;
+                    }
+                    oInput.Tables[sTable].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            string Distributed() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.LcsDistListUser, "LCS_DIST_OPTION_USER_DTL", r => r["STATUS_CODE"] + " " + r["LOGIN_NAME"]));
+            Assert.True(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN", sUser)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60112 ADMIN|L60112 " + sUser, Distributed());
+            Assert.Equal("A user is already on the distribution of this lifecycle status.", Refusal(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN"))));
+            Assert.True(oProjects.RemoveOrderLifecycleDistributionOption(Distribution("INPUT_REMOVE_LCS_DIST_OPTION_USERS", "ADMIN")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60112 " + sUser, Distributed());
 
             DataSet Templates(string sTable, params int[] aiTemplates)
             {

@@ -72,3 +72,16 @@ UPDATE ORDER_LCS SET {0} WHERE STATUS_CODE = '{1}' AND ORDER_ID = {2}
 SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
 --#223@CProjects.80 ValidateAddOrderLifecycleDistributionOption: the external contacts the statuses of project {0} are distributed to
 SELECT * FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0}
+--#2@CProjects.82 GET_VALID_STATUS_BY_LIFECYCLE: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#30149@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS: takes user {2} off distribution list {3} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND LOGIN_NAME = '{2}' AND DIST_LIST_ID = {3}
+--#4@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS: takes user group {2} off distribution list {3} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
+--#6@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL: takes external contact {3} off distribution list {2} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
+--#7@CProjects.82 REMOVE_ORDER_MASTER_EMAIL_LIST: takes the external contacts off distribution list {2} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#3@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION: takes the users and user groups off distribution list {2} of lifecycle status {1} of project {0}
+WITH G AS (DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2})
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
