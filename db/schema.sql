@@ -3398,3 +3398,15 @@ CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRI
     STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));
 -- Job 50: the date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CUSTOM_DATE_FORMAT_WITH_OUT_TIME varchar(50);
+-- job 19, the code masters a project's document-control codes are chosen from: approval status codes, per customer and
+-- active (ManageApprovalStatusCode, PMGMT #5; also read by documents, genealogy settings and rules), internal status codes
+-- (ManageInternalStatusCode, COMM #39), approval requirement codes (ManageApprovalRequirementCode, COMMON_QUERIES #1; the
+-- WBS reads APR_REQ_DESC) and the document link types' ids (CMaster numbers LINK_TYPE_ID; ManageDocLinkTypes checks them).
+CREATE TABLE IF NOT EXISTS APPROV_STAT_MSTR (APP_STAT_CODE varchar(50) NOT NULL, DESCRIPTION varchar(4000), CUSTOMER varchar(255), ACTIVE integer NOT NULL DEFAULT 1);
+CREATE TABLE IF NOT EXISTS INT_STAT_MSTR (INTR_STAT_CODE varchar(50) NOT NULL, DESCRIPTION varchar(4000));
+CREATE TABLE IF NOT EXISTS APR_REQ_MSTR (APR_REQ_CODE varchar(50) NOT NULL, APR_REQ_DESC varchar(4000));
+ALTER TABLE DOC_LINK_TYPES ADD COLUMN IF NOT EXISTS LINK_TYPE_ID integer;
+-- job 19 ManageGroupWiseLCSForProject: the user groups a lifecycle status of a project is given to (GetGroupWiseLCSForProject reads them)
+CREATE TABLE IF NOT EXISTS ORDER_LCS_GRP_LINK (ORDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
+-- job 19 ManageCorrespondence: the caption of the group a correspondence is attached to a project under
+ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(4000);

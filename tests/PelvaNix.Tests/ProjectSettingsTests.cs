@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -9,7 +10,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to.</summary>
+    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to; its code masters.</summary>
     public class ProjectSettingsTests
     {
         private static DataTable AgeingRows(int iOrderId)
@@ -113,6 +114,339 @@ namespace PelvaNix.Tests
             Assert.Contains("Some of the servers given do not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ManageServerConfiguration(Servers("REMOVE_REPLICATION_SERVER", 51003)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("51004", Configured());
+        }
+
+        /// <summary>
+        /// Job 19: the code masters of a project created from the start. Two approval status codes (active codes of the project's
+        /// customer), two internal status codes and two approval requirement codes from their code masters, and two document link
+        /// types, are read back by GetProjectDetails; a code the master lacks is refused, and so is a code given again; an approval
+        /// status code is changed and one of each is removed again.
+        /// </summary>
+        [Fact]
+        public void CodeMastersOfAProjectAreAddedChangedRemovedAndReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60100);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60100, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO APPROV_STAT_MSTR (APP_STAT_CODE, DESCRIPTION, CUSTOMER) VALUES ('A60101', 'Approved', 'C60100'), ('A60102', 'Commented', 'C60100'), ('A60103', 'Other customer', 'C60199') RETURNING APP_STAT_CODE");
+            TestSession.Query("INSERT INTO INT_STAT_MSTR (INTR_STAT_CODE, DESCRIPTION) VALUES ('I60101', 'Checked'), ('I60102', 'Reviewed') RETURNING INTR_STAT_CODE");
+            TestSession.Query("INSERT INTO APR_REQ_MSTR (APR_REQ_CODE, APR_REQ_DESC) VALUES ('R60101', 'For approval'), ('R60102', 'For information') RETURNING APR_REQ_CODE");
+            TestSession.Query("INSERT INTO DOC_LINK_TYPES (EXTENSION, LINK_TYPE_ID) VALUES ('dwg', 60101), ('pdf', 60102) RETURNING LINK_TYPE_ID");
+            string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, string sColumn)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return string.Join("|", oDetails.Tables[sTable].Rows.Cast<DataRow>().Select(r => r[sColumn].ToString()).OrderBy(x => x));
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Approval(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageApprovalStatusCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(sTable == "REMOVE_APP_STATUS_CODE" ? new object[] { 1, sCode } : new object[] { 1, sCode, "Code " + sCode, "C" + sCode, 50, 0, 1 });
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60101", "A60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A60101|A60102", Read(CEnumerator.Project.ProjectProperties.ApplicationCodes, "APP_CODE_DETAILS", "APP_STAT_CODE"));
+            Assert.Equal("An approval status code given is not valid for the project: it is not an active code of the project's customer, or not on the project.", Refusal(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60103"))));
+            Assert.Equal("An approval status code is given twice, or is already on the project.", Refusal(oProjects.ManageApprovalStatusCode(Approval("ADD_APP_STATUS_CODE", "A60101"))));
+            DataSet oChange = Approval("UPDATE_APP_STATUS_CODE", "A60102");
+            oChange.Tables["UPDATE_APP_STATUS_CODE"].Rows[0]["DESCRIPTION"] = "Commented, resubmit";
+            oChange.Tables["UPDATE_APP_STATUS_CODE"].Rows[0]["FIRST_ANTICIPATED"] = "1";
+            Assert.True(oProjects.ManageApprovalStatusCode(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageApprovalStatusCode(Approval("REMOVE_APP_STATUS_CODE", "A60101")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A60102 Commented, resubmit 1", Read(CEnumerator.Project.ProjectProperties.ApplicationCodes, "APP_CODE_DETAILS", "APP_STAT_CODE") + " " + TestSession.Scalar("SELECT DESCRIPTION || ' ' || FIRST_ANTICIPATED FROM ORDER_APP_STATUS_CODES WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+
+            DataSet Internal(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageInternalStatusCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(sTable == "REMOVE_INT_STATUS_CODE" ? new object[] { 1, sCode } : new object[] { 1, sCode, "Code " + sCode, 0 });
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageInternalStatusCode(Internal("ADD_INT_STATUS_CODE", "I60101", "I60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("I60101|I60102", Read(CEnumerator.Project.ProjectProperties.StatusCodes, "INT_STATUS_CODE_DETAILS", "INT_STATUS_CODE"));
+            Assert.Equal("An internal status code given is not valid: it is not in the code master, or, to change or remove, not on the project.", Refusal(oProjects.ManageInternalStatusCode(Internal("ADD_INT_STATUS_CODE", "I60199"))));
+            Assert.True(oProjects.ManageInternalStatusCode(Internal("REMOVE_INT_STATUS_CODE", "I60101")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("I60102", Read(CEnumerator.Project.ProjectProperties.StatusCodes, "INT_STATUS_CODE_DETAILS", "INT_STATUS_CODE"));
+
+            DataSet Requirement(string sTable, params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageApprovalRequirementCode(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, sCode);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageApprovalRequirementCode(Requirement("ADD_APR_REQ_CODES", "R60101", "R60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("R60101|R60102", Read(CEnumerator.Project.ProjectProperties.AprReqCode, "APR_REQ_CODE_DETAILS", "APR_REQ_CODE"));
+            Assert.Equal("An approval requirement code given is already on the project.", Refusal(oProjects.ManageApprovalRequirementCode(Requirement("ADD_APR_REQ_CODES", "R60101"))));
+            Assert.True(oProjects.ManageApprovalRequirementCode(Requirement("REMOVE_APR_REQ_CODES", "R60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("R60101", Read(CEnumerator.Project.ProjectProperties.AprReqCode, "APR_REQ_CODE_DETAILS", "APR_REQ_CODE"));
+
+            DataSet LinkTypes(params int[] aiTypes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocLinkTypes(), iOrderId);
+                oInput.Tables["INPUT_MAIN"].Columns.Add("XREF_ENABLED", typeof(int));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["XREF_ENABLED"] = 1;
+                foreach (int iType in aiTypes)
+                {
+                    oInput.Tables["UPDATE_ORDER_DOC_LINK_TYPES"].Rows.Add(1, iType, 1, 1, 0);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60101, 60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60101|60102", Read(CEnumerator.Project.ProjectProperties.DocAndLinkTypes, "DOC_LINK_TYPES", "LINK_TYPE_ID"));
+            Assert.Equal("A document link type given does not exist.", Refusal(oProjects.ManageDocLinkTypes(LinkTypes(60199))));
+        }
+
+        /// <summary>
+        /// Job 19: the lifecycle of a project created from the start. Two statuses of the lifecycle status master (each on a revision
+        /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
+        /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
+        /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
+        /// status's distribution (one already on it is refused) and RemoveOrderLifecycleDistributionOption takes one off; two document templates are given to the project through ManageDocTemplates (one
+        /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
+        /// ManageNumberingTemplate (one on it already and one that does not exist are refused).
+        /// </summary>
+        [Fact]
+        public void LifecycleGroupWiseStatusesAndTemplatesOfAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60110);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60110, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC) VALUES ('L60111', 'For review'), ('L60112', 'For construction') RETURNING STATUS_CODE");
+            string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('G60110') RETURNING GROUP_CODE").ToString();
+            TestSession.Query("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) VALUES (60111, 'T60111', 1), (60112, 'T60112', 1) RETURNING TEMPLATE_ID");
+            string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, Func<DataRow, string> fnRow)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return string.Join("|", oDetails.Tables[sTable].Rows.Cast<DataRow>().Select(fnRow).OrderBy(x => x));
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Lifecycle(params string[] asCodes)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+                foreach (string sCode in asCodes)
+                {
+                    DataRow oRow = oInput.Tables["ADD_LCS"].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["STATUS_CODE"] = sCode;
+                    oRow["REV_SERIES_ID"] = 60110;
+                    oRow["USE_EXISTING_REV_SERIES"] = 0;
+                    oInput.Tables["ADD_LCS"].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageLifecycle(Lifecycle("L60111", "L60112")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111 For review|L60112 For construction", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"]));
+            Assert.Equal("A lifecycle status code given is not valid: it is not in the lifecycle status master, or, to change or remove, not on the project.", Refusal(oProjects.ManageLifecycle(Lifecycle("L60199"))));
+            Assert.Equal("A lifecycle status code is given twice, or is already on the project.", Refusal(oProjects.ManageLifecycle(Lifecycle("L60111"))));
+            DataSet oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+            DataRow oChanged = oChange.Tables["UPDATE_LCS"].NewRow();
+            oChanged["PROCESS_ID"] = 1;
+            oChanged["STATUS_CODE"] = "L60112";
+            oChanged["STATUS_DESC"] = "Issued for construction";
+            oChanged["AGING_DAYS"] = 7;
+            oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
+            Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
+
+            DataSet GroupWise(string sTable, string sCode)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageGroupWiseLCSForProject(), iOrderId);
+                oInput.Tables[sTable].Rows.Add(1, sCode, sGroup);
+                return oInput;
+            }
+            string GroupWiseRead()
+            {
+                DataSet oLinks = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetGroupWiseLCSForProject(iOrderId, "", ref oLinks));
+                return string.Join("|", oLinks.Tables["LCS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["STATUS_CODE"] + " " + r["GROUP_CODE"] + " " + r["IS_EXISTS"]));
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("L60111 " + sGroup + " 1|L60112  0", GroupWiseRead());
+            Assert.Equal("The life cycle status is not a status of the project.", Refusal(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60199"))));
+            Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_REMOVE", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60111  0|L60112  0", GroupWiseRead());
+
+            string sUser = TestSession.Unique("U19");
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+            TestSession.Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sUser);
+            TestSession.Query("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES (60110, 'DL60110') RETURNING DIST_LIST_ID");
+            DataSet Distribution(string sTable, params string[] asLogins)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageOrderLifecycleDistributionOption(), iOrderId);
+                foreach (string sLogin in asLogins)
+                {
+                    DataRow oRow = oInput.Tables[sTable].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["LOGIN_NAME"] = sLogin;
+                    oRow["STATUS_CODE"] = "L60112";
+                    oRow["DIST_LIST_ID"] = 60110;
+                    if (oInput.Tables[sTable].Columns.Contains("USER_TYPE"))
+                    {
+                        oRow["USER_TYPE"] = 1;
+                    }
+                    oInput.Tables[sTable].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            string Distributed() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.LcsDistListUser, "LCS_DIST_OPTION_USER_DTL", r => r["STATUS_CODE"] + " " + r["LOGIN_NAME"]));
+            Assert.True(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN", sUser)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60112 ADMIN|L60112 " + sUser, Distributed());
+            Assert.Equal("A user is already on the distribution of this lifecycle status.", Refusal(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN"))));
+            Assert.True(oProjects.RemoveOrderLifecycleDistributionOption(Distribution("INPUT_REMOVE_LCS_DIST_OPTION_USERS", "ADMIN")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60112 " + sUser, Distributed());
+
+            DataSet Templates(string sTable, params int[] aiTemplates)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocTemplates(), iOrderId);
+                foreach (int iTemplate in aiTemplates)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iTemplate);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageDocTemplates(Templates("ADD_DOC_TEMPLATES", 60111, 60112)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60111|60112", Read(CEnumerator.Project.ProjectProperties.TransmittalLetters, "TEMPLATE_DETAILS", r => r["TEMPLATE_ID"].ToString()));
+            Assert.Equal("A document template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageDocTemplates(Templates("ADD_DOC_TEMPLATES", 60199))));
+            Assert.True(oProjects.ManageDocTemplates(Templates("REMOVE_DOC_TEMPLATES", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60112", Read(CEnumerator.Project.ProjectProperties.TransmittalLetters, "TEMPLATE_DETAILS", r => r["TEMPLATE_ID"].ToString()));
+
+            TestSession.Query("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES (60111, 'N60111'), (60112, 'N60112') RETURNING TEMPLATE_ID");
+            DataSet Numbering(string sTable, params int[] aiTemplates)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageNumberingTemplate(), iOrderId);
+                foreach (int iTemplate in aiTemplates)
+                {
+                    DataRow oRow = oInput.Tables[sTable].NewRow();
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["DOC_NUM_TEMPLATE_ID"] = iTemplate;
+                    oInput.Tables[sTable].Rows.Add(oRow);
+                }
+                return oInput;
+            }
+            Assert.True(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111, 60112)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60111 1|60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
+            Assert.Equal("A numbering template given is already on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111))));
+            Assert.Equal("A numbering template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60199))));
+            Assert.True(oProjects.ManageNumberingTemplate(Numbering("REMOVE_DOC_NUM_TEMPLATE", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
+        }
+
+        /// <summary>
+        /// Job 19: two file paths of a project, added through ManageFilePath (operation 1), are read back by GetFilePath; the same
+        /// path again is refused; one is changed (operation 3) and the other removed (operation 2).
+        /// </summary>
+        [Fact]
+        public void FilePathsOfAProjectAreAddedChangedAndRemoved()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60120);
+            int iOrderId = PlanningTests.PutProject(60120, "SET-60120");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet FilePath(int iOperation, string sPath, object oId)
+            {
+                DataSet oInput = oProjects.GetSchemaManageFilePath();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, sPath, iOperation, oId);
+                return oInput;
+            }
+            string Paths()
+            {
+                DataSet oPaths = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetFilePath(ref oPaths, null));
+                return string.Join("|", oPaths.Tables[0].Select("ORDER_ID = " + iOrderId).Select(r => r["FILE_PATH"].ToString()));
+            }
+            Assert.True(oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\a", DBNull.Value)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\b", DBNull.Value)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(@"\\files\p60120\a|\\files\p60120\b", Paths());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageFilePath(FilePath(1, @"\\files\p60120\a", DBNull.Value)));
+            Assert.Equal("The project already has this file path.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            string sFirst = TestSession.Scalar("SELECT ORDER_FILE_PATH_ID FROM ORDER_FILE_PATH WHERE ORDER_ID = {0}::int ORDER BY ORDER_FILE_PATH_ID LIMIT 1", iOrderId.ToString()).ToString();
+            Assert.True(oProjects.ManageFilePath(FilePath(3, @"\\files\p60120\c", sFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageFilePath(FilePath(2, "", TestSession.Scalar("SELECT max(ORDER_FILE_PATH_ID) FROM ORDER_FILE_PATH WHERE ORDER_ID = {0}::int", iOrderId.ToString()))) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(@"\\files\p60120\c", Paths());
+        }
+
+        /// <summary>
+        /// Job 19: two documents and two correspondences attached to a project through ManageDocument and ManageCorrespondence
+        /// are read back by GetProjectDetails; a document that does not exist and a correspondence attached again are refused; one
+        /// of each is detached again, and the group caption of the correspondence left is renamed.
+        /// </summary>
+        [Fact]
+        public void DocumentsAndCorrespondenceAttachedToAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60140);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60140, oBaton), TestSession.Unique("P19"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, ORDER_ID, INT_REV_NO) VALUES (60141, 'D60141', {0}::int, 0), (60142, 'D60142', {0}::int, 1), (60143, 'C60143', {0}::int, 0), (60144, 'C60144', {0}::int, 0) RETURNING IDOC_ID", iOrderId.ToString());
+            TestSession.Query("INSERT INTO DOC_CORRESPONDENCE (CORR_ID, IDOC_ID) VALUES (60143, 60143), (60144, 60144) RETURNING CORR_ID");
+            DataTable Read(CEnumerator.Project.ProjectProperties eSection, string sTable)
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { eSection }));
+                return oDetails.Tables[sTable];
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+
+            DataSet Documents(string sTable, params int[] aiDocuments)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocument(), iOrderId);
+                foreach (int iDocument in aiDocuments)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iDocument);
+                }
+                return oInput;
+            }
+            string Attached() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.Documents, "DOC_DETAILS").Rows.Cast<DataRow>().Select(r => r["DOC_NO"] + " " + r["INT_REV_NO"]));
+            Assert.True(oProjects.ManageDocument(Documents("ATTACH_DOCUMENT", 60141, 60142)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("D60141 0|D60142 1", Attached());
+            Assert.Equal("A document given does not exist, or is already attached to the project.", Refusal(oProjects.ManageDocument(Documents("ATTACH_DOCUMENT", 60199))));
+            Assert.True(oProjects.ManageDocument(Documents("DETACH_DOCUMENT", 60141)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("D60142 1", Attached());
+
+            DataSet Correspondence(string sTable, params object[] aoRows)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageCorrespondence(), iOrderId);
+                foreach (object oCorrespondence in aoRows)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, oCorrespondence, "Letters");
+                }
+                return oInput;
+            }
+            string Correspondences() => string.Join("|", Read(CEnumerator.Project.ProjectProperties.Correspondence, "CORRESPONDENCE_DETAILS").Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["GROUP_CAPTION"]));
+            Assert.True(oProjects.ManageCorrespondence(Correspondence("ATTACH_CORRESPONDENCE", 60143, 60144)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60143 Letters|60144 Letters", Correspondences());
+            Assert.Equal("A correspondence given is already attached to the project.", Refusal(oProjects.ManageCorrespondence(Correspondence("ATTACH_CORRESPONDENCE", 60143))));
+            Assert.True(oProjects.ManageCorrespondence(Correspondence("DETACH_CORRESPONDENCE", 60143)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60144 Letters", Correspondences());
+            DataSet oRename = ProjectTests.ProjectInput(oProjects.GetSchemaManageCorrespondence(), iOrderId);
+            oRename.Tables["UPDATE_CORRESPONDENCE"].Rows.Add(1, "Letters", "Letters in");
+            Assert.True(oProjects.ManageCorrespondence(oRename) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("60144 Letters in", Correspondences());
         }
     }
 }

@@ -654,3 +654,29 @@ SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_PLAN_DATE) ELSE date_trun
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_FORECAST_DATE) ELSE date_trunc('month', SPENT_FORECAST_DATE) END, 0, coalesce(P.CERT_FORECAST_AMOUNT, P.CERT_PLAN_AMOUNT, 0), 0 FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {2}
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_ACTUAL_DATE) ELSE date_trunc('month', SPENT_ACTUAL_DATE) END, 0, 0, coalesce(P.SPENT_AMOUNT, 0) FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {3}
 ) CASHFLOW_SPENT GROUP BY PERIOD_START ORDER BY PERIOD_START
+--#22@CProjects.45 ValidateManageDocTemplates: how many of the document templates given ({0}, a comma list of TEMPLATE_IDs) project {1} has, as COUNT
+SELECT count(DISTINCT TEMPLATE_ID) AS "COUNT" FROM ORDER_DOC_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
+--#2032@CProjects.45 ManageDocTemplates: takes document template {1} from project {0}
+DELETE FROM ORDER_DOC_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
+--#34@CProjects.54 GetOrderStatus: the project (order) row ({0} ORDER_ID; FilterFields keeps ORDER_STATUS and PROJECT_ENQUIRY)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#56@CProjects.54 SetGroupWiseLCSForProject: gives lifecycle status {2} of project {0} to user group {1} (once)
+INSERT INTO ORDER_LCS_GRP_LINK (ORDER_ID, GROUP_CODE, STATUS_CODE) SELECT {0}, {1}, '{2}'
+WHERE NOT EXISTS (SELECT 1 FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}')
+--#42@CProjects.54 RemoveGroupWiseLCSForProject: takes lifecycle status {2} of project {0} from user group {1}
+DELETE FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}'
+--#30@CProjects.54 GetGroupWiseLCSForProject1: the lifecycle statuses of project {0}, each with a user group it is given to (IS_EXISTS 1) or none (IS_EXISTS 0)
+SELECT L.ORDER_ID, L.ORD_LCS_ID, L.STATUS_CODE, L.STATUS_DESC, G.GROUP_CODE, CASE WHEN G.GROUP_CODE IS NULL THEN 0 ELSE 1 END AS IS_EXISTS
+FROM ORDER_LCS L LEFT JOIN ORDER_LCS_GRP_LINK G ON G.ORDER_ID = L.ORDER_ID AND G.STATUS_CODE = L.STATUS_CODE WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID, G.GROUP_CODE
+--#9@CProjects.88 GET_NUMBERING_TEMPLATE_LIST_IDS: the numbering templates project {0} has
+SELECT DOC_NUM_TEMPLATE_ID FROM ORDER_DOC_NUM_TEMPLATE WHERE ORDER_ID = {0} ORDER BY DOC_NUM_TEMPLATE_ID
+--#30159@CProjects.88 GET_ORDER_INFO: the project (order) row ({0} ORDER_ID; FilterFields keeps the status columns)
+SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#30155@CProjects.88 DELETE_DOC_NUM_TEMPLATE: takes numbering template {0} from project {1}
+DELETE FROM ORDER_DOC_NUM_TEMPLATE WHERE DOC_NUM_TEMPLATE_ID = {0} AND ORDER_ID = {1}
+--#8@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the users given ({0}, a list of quoted login names) exist
+SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#74@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
+SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
+--#54@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
+SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})

@@ -62,3 +62,26 @@ UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DIS
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#21@CProjects.24 ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_REPLICA_SERVER_CONFIG WHERE SERVER_ID IN ({0}) AND ORDER_ID = {1}
+--#2@CProjects.84 VALIDATE_ORDER_APR_REQ_CODE: how many of the approval requirement codes given ({0}, quoted) project {1} has, as COUNT
+SELECT count(DISTINCT APR_REQ_CODE) AS "COUNT" FROM ORDER_APR_REQ_CODES WHERE APR_REQ_CODE IN ({0}) AND ORDER_ID = {1}
+--#30147@CProjects.84 MANAGE_ORDER_APR_REQ_CODE_DELETE: takes approval requirement code {1} from project {0}
+DELETE FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} AND APR_REQ_CODE = '{1}'
+--#9@CProjects.31 ORDERLCS_UPD: changes lifecycle status {1} of project {2} ({0} the SET list; {1} has its quotes doubled)
+UPDATE ORDER_LCS SET {0} WHERE STATUS_CODE = '{1}' AND ORDER_ID = {2}
+--#27@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#223@CProjects.80 ValidateAddOrderLifecycleDistributionOption: the external contacts the statuses of project {0} are distributed to
+SELECT * FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0}
+--#2@CProjects.82 GET_VALID_STATUS_BY_LIFECYCLE: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
+--#30149@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS: takes user {2} off distribution list {3} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND LOGIN_NAME = '{2}' AND DIST_LIST_ID = {3}
+--#4@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS: takes user group {2} off distribution list {3} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
+--#6@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL: takes external contact {3} off distribution list {2} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
+--#7@CProjects.82 REMOVE_ORDER_MASTER_EMAIL_LIST: takes the external contacts off distribution list {2} of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
+--#3@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION: takes the users and user groups off distribution list {2} of lifecycle status {1} of project {0}
+WITH G AS (DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2})
+DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
