@@ -3258,3 +3258,5 @@ CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NO
 -- the mail handler of vendor registrations (CMail.18) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
+-- Job 68: a genealogy setting may be linked to another (CGenealogy.InheritOrExtendGenealogySettings selects by either id).
+ALTER TABLE CONFIG_MSTR ADD COLUMN IF NOT EXISTS LINK_CONFIG_ID integer;

@@ -243,10 +243,10 @@ namespace Wrench_Shared
         /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum ObjectTypes
         {
-            BOM = 1,
+            BOM = (int)Objects.BOM,
             CDO = 2,
             DASHBOARD_PROPERTY = 3,
-            DOCUMENT = 4,
+            DOCUMENT = (int)Objects.DOCUMENT,
             Documents = 5,
             FILE = 6,
             File = FILE,
@@ -254,9 +254,9 @@ namespace Wrench_Shared
             LANDING = 8,
             Object = 9,
             OBJECT_TETHERED_PARTS = 10,
-            PART = 11,
+            PART = (int)Objects.PART,
             RADAR_TIMESHEET = 12,
-            TASK = 13,
+            TASK = (int)Objects.TASK,
             UOM = 14,
             UTILITY_VIEW = 15,
         }

@@ -129,5 +129,42 @@ namespace PelvaNix.Tests
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.CopyGenealogy(oMove));
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("under itself"));
         }
+    
+
+        [Fact]
+        public void LevelsAreCopiedAndBulkImportedUnderAParent()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(61001, out oBaton);
+            AddRoot(610011);
+            AddRoot(610012);
+            Genealogy oSource = new Genealogy { PARENT_GENO_KEY = 610011, LEVEL_CODE = "src", LEVEL_DESCRIPTION = "Source" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSource, false));
+
+            GenealogyCopy oCopy = new GenealogyCopy { GENO_KEYS = new List<int> { oSource.GENO_KEY.Value }, PARENT_GENO_KEY = 610012, DELETE_SOURCE = 0 };
+            Assert.True(oGenealogy.CopyGenealogy(oCopy) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataRequest oList = new DataRequest();
+            oList.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (int)CEnumerator.Objects.TASK });
+            DataResponse oListed = new DataResponse();
+            oGenealogy.GetGenealogyList(oList, ref oListed);
+            List<Dictionary<string, object>> oRows = oListed.DataList["GENEALOGY_LIST"].Select(r => r.ToDictionary(x => x.FieldName, x => (object)x.Value)).ToList();
+            Assert.Contains(oRows, r => System.Convert.ToString(r["PARENT_GENO_KEY"]) == "610012" && System.Convert.ToString(r["LEVEL_CODE"]) == "SRC");
+            Assert.Contains(oRows, r => r["GENO_KEY"].ToString() == oSource.GENO_KEY.ToString() && System.Convert.ToString(r["PARENT_GENO_KEY"]) == "610011");
+
+            GenealogyRequest oImport = new GenealogyRequest { genealogy = new List<Genealogy>
+            {
+                new Genealogy { PROCESS_ID = 1, OPERATION_ID = 0, SL_NO = 1, PARENT_GENO_KEY = 610012, LEVEL_CODE = "imp1", LEVEL_DESCRIPTION = "Imported 1" },
+                new Genealogy { PROCESS_ID = 2, OPERATION_ID = 0, SL_NO = 2, PARENT_SL_NO = 1, LEVEL_CODE = "imp2", LEVEL_DESCRIPTION = "Imported 2" },
+            } };
+            ProcessResponse oImported = oGenealogy.BulkImportGenealogy(oImport);
+            Assert.True(oImported.ObjectInfo.Count == 2, string.Join(" | ", oBaton.Messages));
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oImported.ObjectInfo[1].ObjectId });
+            DataResponse oRead = new DataResponse();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+            Dictionary<string, object> oRow = oRead.DataList["GENEALOGY_DETAILS"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal("IMP2", oRow["LEVEL_CODE"].ToString());
+            Assert.Equal(oImported.ObjectInfo[0].ObjectId.ToString(), oRow["PARENT_GENO_KEY"].ToString());
+        }
     }
 }

@@ -37,3 +37,5 @@ DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {0}
 --#4@CGenealogy.4 INSERTSTTNG: gives a copied level ({0}) the rights kept on the level it was copied under ({1}); {2}: the rights fields, each after a comma
 INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, GROUP_ID, OBJECT_TYPE {2})
 SELECT SECURITY_LEVEL, {0}, LOGIN_NAME, GROUP_ID, OBJECT_TYPE {2} FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {1}
+--#5@CGenealogy.4 UPDTGNGEY: records of the level a copy ({0}) was made from ({2}) under its new parent ({1}) that go over to the copy; this installation keeps none beyond the rights and settings copied before, so none are changed
+SELECT {0} AS GENO_KEY, {1} AS PARENT_GENO_KEY, {2} AS SOURCE_GENO_KEY WHERE false
