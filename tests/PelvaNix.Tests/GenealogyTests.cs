@@ -157,7 +157,7 @@ namespace PelvaNix.Tests
                 new Genealogy { PROCESS_ID = 2, OPERATION_ID = 0, SL_NO = 2, PARENT_SL_NO = 1, LEVEL_CODE = "imp2", LEVEL_DESCRIPTION = "Imported 2" },
             } };
             ProcessResponse oImported = oGenealogy.BulkImportGenealogy(oImport);
-            Assert.True(oImported.ObjectInfo.Count == 2, string.Join(" | ", oBaton.Messages));
+            Assert.True(oImported.ObjectInfo.Count == 2 && oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
             DataRequest oDetails = new DataRequest();
             oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oImported.ObjectInfo[1].ObjectId });
             DataResponse oRead = new DataResponse();

@@ -634,3 +634,5 @@ SELECT T.*, P.ORDER_ID FROM TRANSMITTAL_MST T JOIN LATERAL (SELECT T.PROJECT_ID 
 UPDATE TRANS_DOC_DET SET {0} WHERE TRANS_ID = {1} AND IDOC_ID = {2}
 --#30020 GetUserOrigin (GET_ORIGIN_TYPE): the origin of user {0} with its type, code and name
 SELECT O.ORIGIN_TYPE AS ORIGIN, O.ORIGIN_CODE, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.LOGIN_NAME = '{0}'
+--#85@CCustomProperties.17 InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
+SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
