@@ -3410,3 +3410,5 @@ ALTER TABLE DOC_LINK_TYPES ADD COLUMN IF NOT EXISTS LINK_TYPE_ID integer;
 CREATE TABLE IF NOT EXISTS ORDER_LCS_GRP_LINK (ORDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 -- job 19 ManageCorrespondence: the caption of the group a correspondence is attached to a project under
 ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(4000);
+-- Job 68: a genealogy setting may be linked to another (CGenealogy.InheritOrExtendGenealogySettings selects by either id).
+ALTER TABLE CONFIG_MSTR ADD COLUMN IF NOT EXISTS LINK_CONFIG_ID integer;

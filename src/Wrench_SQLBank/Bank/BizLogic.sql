@@ -680,3 +680,5 @@ SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN 
 SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
 --#54@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#85@CCustomProperties.17 InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
+SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
