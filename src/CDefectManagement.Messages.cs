@@ -18,15 +18,16 @@ namespace PelvaNix
 
         /// <summary>
         /// Query numbers of the defect-management SQL bank read by the issue removal; the two
-        /// spellings of the assignee queries are one query each.
+        /// spellings of the assignee queries are two queries: getAssignedToUser/getAssignedToRole
+        /// read the users told of the removal, GetAssignedToUser/GetAssignedToRole run in its delete batch.
         /// </summary>
         private enum CSQLFiles
         {
             ValidateRemoveIssue = 201,
             GetAssignedToUser = 202,
-            getAssignedToUser = GetAssignedToUser,
+            getAssignedToUser = 215,
             GetAssignedToRole = 203,
-            getAssignedToRole = GetAssignedToRole,
+            getAssignedToRole = 216,
             getCreatedBy = 204,
             GetIssueFile = 205,
             GetIssueFileTrans = 206,

@@ -58,7 +58,8 @@ namespace Wrench_Shared
             /// <summary>ApprovalStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ApprovalStatus
             {
-                Saved = 1,
+                /// <summary>RemoveIssue reads ISSUE_STATUS against it: an issue CreateIssue saved as a draft.</summary>
+                Saved = IssueStatus.Draft,
                 Verified = 2,
             }
             /// <summary>BOQTYPE values as the callers name them; spellings of one name are aliases.</summary>

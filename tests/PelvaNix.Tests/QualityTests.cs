@@ -123,6 +123,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.CreateIssue(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.RemoveIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Scratched glass", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM ISSUE_PROCESS_LOG WHERE ISSUE_ID = {0}", oIssue.issueHeader.ISSUE_ID.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID } }));
+            Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>

@@ -63,3 +63,35 @@ INSERT INTO NCR_GROUP_RESOLVE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
 INSERT INTO NCR_GROUP_NOTIFICATION_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
 --#2030 (CDefectManagement.UpdateNCRGroup): links closure user {1} to NCR group {0}
 INSERT INTO NCR_GROUP_CLOSURE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
+--#201@CDefectManagement.32 ValidateRemoveIssue (CDefectManagement.ValidateRemoveIssue, RemoveIssue table 0): the stored issue {0} (status, approver, creator, reference number, notification status)
+SELECT ISSUE_ID, ORDER_ID, ISSUE_REF_NO, ISSUE_STATUS, APPROVER, CREATED_BY, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#215@CDefectManagement.32 getAssignedToUser (RemoveIssue table 1, told with the creator): the resolve users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0}
+--#216@CDefectManagement.32 getAssignedToRole (RemoveIssue table 2, told with the approver): the closure users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0}
+--#204@CDefectManagement.32 getCreatedBy (RemoveIssue table 3, told with the approver): the notification users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0}
+--#205@CDefectManagement.32 GetIssueFile (RemoveIssue): the files (FILE_ID) of issue {0}, deleted from storage after the batch
+SELECT FILE_ID FROM ISSUE_FILES WHERE ISSUE_ID = {0}
+--#206@CDefectManagement.32 GetIssueFileTrans (RemoveIssue): the images (FILE_ID) of issue {0} and of its status changes, deleted from storage after the batch
+SELECT FILE_ID FROM ISSUE_IMAGES WHERE ISSUE_ID = {0}
+--#207@CDefectManagement.32 GetMailList (RemoveIssue delete batch): the attachments of the mails of issue {0} (mail operation 12, DefectManagement_Issues)
+DELETE FROM MAIL_ATTACHMENTS WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#208@CDefectManagement.32 GetMailInternal (RemoveIssue delete batch): the internal recipients of the mails of issue {0}
+DELETE FROM MAIL_RECIPIENTS WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#209@CDefectManagement.32 GetMailExtenalRecipients (RemoveIssue delete batch): the external recipients of the mails of issue {0}
+DELETE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#210@CDefectManagement.32 GetMailExtenalOthers (RemoveIssue delete batch): the notification users of issue {0}
+DELETE FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0}
+--#211@CDefectManagement.32 GetMailExtenalRoles (RemoveIssue delete batch): the closure users of issue {0}
+DELETE FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0}
+--#212@CDefectManagement.32 GetMailExtenalUsers (RemoveIssue delete batch): the documents, tasks and files linked to issue {0}
+WITH DOCS AS (DELETE FROM ISSUE_DOCS WHERE ISSUE_ID = {0}), TASKS AS (DELETE FROM ISSUE_TASKS WHERE ISSUE_ID = {0}) DELETE FROM ISSUE_FILES WHERE ISSUE_ID = {0}
+--#202@CDefectManagement.32 GetAssignedToUser (RemoveIssue delete batch): the resolve users of issue {0}
+DELETE FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0}
+--#203@CDefectManagement.32 GetAssignedToRole (RemoveIssue delete batch): the status changes of issue {0} and their images, with the issue's images
+WITH IMAGES AS (DELETE FROM ISSUE_IMAGES WHERE ISSUE_ID = {0}) DELETE FROM ISSUE_PROCESS_LOG WHERE ISSUE_ID = {0}
+--#213@CDefectManagement.32 GetNotificationStatus (RemoveIssue delete batch): the mails of issue {0} (their recipients and attachments are gone); {1}, the notification type, is not read
+DELETE FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0}
+--#214@CDefectManagement.32 GetCreatedByName (RemoveIssue delete batch, last): the issue {0}
+DELETE FROM ISSUE_HDR WHERE ISSUE_ID = {0}
