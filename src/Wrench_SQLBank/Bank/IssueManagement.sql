@@ -16,5 +16,5 @@ UPDATE ISSUE_PROCESS_LOG SET {0} WHERE ISSUE_PROCESS_ID = {1}
 UPDATE ISSUE_PROCESS_LOG SET {0} WHERE ISSUE_ID = {1}
 --#25 (CDefectManagement.ProcessIssue, mail TO): the resolve users of issue {0} ({1} a further condition or empty)
 SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0} {1}
---#26 (CDefectManagement.ProcessIssue, mail OWNER): the user who raised issue {0} ({1} a further condition or empty)
-SELECT CREATED_BY AS USER_ID FROM ISSUE_HDR WHERE ISSUE_ID = {0} {1}
+--#26 (CDefectManagement.ProcessIssue, mail OWNER): the user who raised issue {0} ({1} a further condition or empty); the caller's FilterFields keeps USER_ID of the outer select
+SELECT * FROM (SELECT CREATED_BY AS USER_ID FROM ISSUE_HDR WHERE ISSUE_ID = {0} {1}) OWNER
