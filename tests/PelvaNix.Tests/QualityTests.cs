@@ -114,6 +114,11 @@ namespace PelvaNix.Tests
             Assert.Single(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+            TestSession.Query("INSERT INTO ISSUE_TASKS (ISSUE_ID, TASK_ID) VALUES ({0}, 32000) RETURNING TASK_ID", oIssue.issueHeader.ISSUE_ID.ToString());
+            DataResponse oSections = oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", new List<int> { (int)CEnumerator.PropIssueRelatedDetail.Images, (int)CEnumerator.PropIssueRelatedDetail.Files, (int)CEnumerator.PropIssueRelatedDetail.Tasks })));
+            Assert.Empty(Rows(oSections, "IMAGES", oBaton));
+            Assert.Empty(Rows(oSections, "FILES", oBaton));
+            Assert.Equal(32000, System.Convert.ToInt32(Assert.Single(Rows(oSections, "TASKS", oBaton))["TASK_ID"]));
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
 
