@@ -271,9 +271,11 @@ namespace Wrench_Shared
             /// <summary>NCRStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum NCRStatus
             {
-                CLOSED = 1,
+                /// <summary>The NCR_STATUS ProcessNCR reads as NCRStatus.CLOSED.</summary>
+                CLOSED = Wrench_Shared.CEnumerator.NCRStatus.CLOSED,
                 Closed = CLOSED,
-                DRAFT = 2,
+                /// <summary>The NCR_STATUS CreateNCR writes as NonConformance.NCRStatus.Initial (saved for review).</summary>
+                DRAFT = NonConformance.NCRStatus.Initial,
                 OPEN = 3,
                 Pending = 4,
                 TO_BE_RECTIFIED = 5,

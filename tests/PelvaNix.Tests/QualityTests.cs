@@ -179,6 +179,23 @@ namespace PelvaNix.Tests
             Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetNCRListStatusCount(oByOrder), "NCR_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("NCR origin", Assert.Single(Rows(oDefects.GetOriginWiseNCRStatusCount(oByOrder), "NCR_STATUS", oBaton))["ORIGIN_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
+            Assert.Equal(new[] { "Only the approver of the NCR may take it on from here." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            NCRList oOpen = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-2", NCR_DESCRIPTION = "Rebar cover short", ORIGIN_ID = 32100, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId } }, nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateNCR(oOpen) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oOpenId = By(("NCR_ID", (long)oOpen.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L));
+            Assert.Equal(2, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oOpenId), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oOpen.nCRHeader.NCR_ID, NCR_STATUS = 6, COMMENTS = "Raised in error" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(6, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oOpenId), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            Assert.Equal("Raised in error", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oOpen.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
         }
     }
 }

@@ -95,3 +95,5 @@ WITH IMAGES AS (DELETE FROM ISSUE_IMAGES WHERE ISSUE_ID = {0}) DELETE FROM ISSUE
 DELETE FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0}
 --#214@CDefectManagement.32 GetCreatedByName (RemoveIssue delete batch, last): the issue {0}
 DELETE FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#1@CDefectManagement.48 GetNCRProcessData (CDefectManagement.ValidateProcessNCR): the stored NCR {0} (status, target date, approver, order, raised on)
+SELECT * FROM NCR_HDR WHERE NCR_ID = {0}
