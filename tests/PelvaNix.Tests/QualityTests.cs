@@ -196,6 +196,13 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oOpen.nCRHeader.NCR_ID, NCR_STATUS = 6, COMMENTS = "Raised in error" } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(6, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oOpenId), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
             Assert.Equal("Raised in error", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oOpen.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.True(oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("NCR-1", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_REF_NO"]);
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_PROCESS_LOG WHERE NCR_ID = {0}", oOpen.nCRHeader.NCR_ID.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
+            Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
     }
 }

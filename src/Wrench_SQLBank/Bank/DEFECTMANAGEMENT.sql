@@ -97,3 +97,35 @@ DELETE FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0}
 DELETE FROM ISSUE_HDR WHERE ISSUE_ID = {0}
 --#1@CDefectManagement.48 GetNCRProcessData (CDefectManagement.ValidateProcessNCR): the stored NCR {0} (status, target date, approver, order, raised on)
 SELECT * FROM NCR_HDR WHERE NCR_ID = {0}
+--#301@CDefectManagement.43 GetNCRHeaderDetails (CDefectManagement.ValidateRemoveNCR, RemoveNCR table 0): the stored NCR {0} (status, creator, approver, type, description, notification status)
+SELECT * FROM NCR_HDR WHERE NCR_ID = {0}
+--#302@CDefectManagement.43 GetNCRMyTaskDetails (RemoveNCR table 1, told with the creator): the closure users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_CLOSURE_USERS WHERE NCR_ID = {0}
+--#303@CDefectManagement.43 GetNCRResponderDetails (RemoveNCR table 2, told with the approver): the resolve users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_RESOLVE_USERS WHERE NCR_ID = {0}
+--#304@CDefectManagement.43 GetNCRWatcherDetails (RemoveNCR table 3, told with the approver): the notification users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_NOTIFICATION_USERS WHERE NCR_ID = {0}
+--#305@CDefectManagement.43 GetNCRAttachmentDetails (RemoveNCR): the files (FILE_ID) of NCR {0}, deleted from storage after the batch
+SELECT FILE_ID FROM NCR_FILES WHERE NCR_ID = {0}
+--#306@CDefectManagement.43 GetNCRResponseAttachmentDetails (RemoveNCR): the images (FILE_ID) of NCR {0} and of its status changes, deleted from storage after the batch
+SELECT FILE_ID FROM NCR_IMAGES WHERE NCR_ID = {0}
+--#307@CDefectManagement.43 DeleteNCRHdrExt (RemoveNCR delete batch): the status changes of NCR {0}
+DELETE FROM NCR_PROCESS_LOG WHERE NCR_ID = {0}
+--#308@CDefectManagement.43 DeleteNCRHdr (RemoveNCR delete batch): the header of NCR {0}
+DELETE FROM NCR_HDR WHERE NCR_ID = {0}
+--#309@CDefectManagement.43 DeleteNCRDet (RemoveNCR delete batch): the resolve and closure users of NCR {0}
+WITH RESOLVERS AS (DELETE FROM NCR_RESOLVE_USERS WHERE NCR_ID = {0}) DELETE FROM NCR_CLOSURE_USERS WHERE NCR_ID = {0}
+--#310@CDefectManagement.43 DeleteNCRAttachment (RemoveNCR delete batch): the files of NCR {0}
+DELETE FROM NCR_FILES WHERE NCR_ID = {0}
+--#311@CDefectManagement.43 DeleteNCRResponseAttachment (RemoveNCR delete batch): the images of NCR {0} and of its status changes
+DELETE FROM NCR_IMAGES WHERE NCR_ID = {0}
+--#312@CDefectManagement.43 DeleteNCRWatcher (RemoveNCR delete batch): the notification users of NCR {0}
+DELETE FROM NCR_NOTIFICATION_USERS WHERE NCR_ID = {0}
+--#313@CDefectManagement.43 DeleteNCRExtention (RemoveNCR delete batch): the tasks linked with NCR {0}
+DELETE FROM NCR_TASKS WHERE NCR_ID = {0}
+--#314@CDefectManagement.43 ClearParentNCRReference (RemoveNCR delete batch): the documents NCR {0} refers to
+DELETE FROM NCR_DOCS WHERE NCR_ID = {0}
+--#315@CDefectManagement.43 DeleteMyListForDefMgmt (RemoveNCR delete batch): the users' pending notifications of NCR {0} of notification type {1} (1 quality, 2 safety)
+DELETE FROM NOTIFICATION_PROCESS_RESOURCE WHERE NOTIFICATION_PROCESS_ID IN (SELECT NOTIFICATION_PROCESS_ID FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1})
+--#316@CDefectManagement.43 DeleteMyTaskForNotificationDefMgmt (RemoveNCR delete batch, last): the notifications of NCR {0} of notification type {1}
+DELETE FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
