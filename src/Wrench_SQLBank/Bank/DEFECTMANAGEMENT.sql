@@ -129,3 +129,25 @@ DELETE FROM NCR_DOCS WHERE NCR_ID = {0}
 DELETE FROM NOTIFICATION_PROCESS_RESOURCE WHERE NOTIFICATION_PROCESS_ID IN (SELECT NOTIFICATION_PROCESS_ID FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1})
 --#316@CDefectManagement.43 DeleteMyTaskForNotificationDefMgmt (RemoveNCR delete batch, last): the notifications of NCR {0} of notification type {1}
 DELETE FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
+--#35@CDefectManagement.22 GET_SNAG_INFO_BY_SNAG_ID (CDefectManagement.UpdateSnag, mail): the stored snag {0} (its status and notification status)
+SELECT * FROM SNAG_HDR WHERE SNAG_ID = {0}
+--#60@CDefectManagement.22 UPDATE_SNAG (CDefectManagement.UpdateSnag): sets {0} (a SET list) on the header of snag {1}
+UPDATE SNAG_HDR SET {0} WHERE SNAG_ID = {1}
+--#5@CDefectManagement.22 ADD_SNAG_RESOLVE_USERS (CDefectManagement.UpdateSnag): links resolve user {1} to snag {0}
+INSERT INTO SNAG_RESOLVE_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#4@CDefectManagement.22 ADD_SNAG_NOTIFICATION_USERS (CDefectManagement.UpdateSnag): links notification user {1} to snag {0}
+INSERT INTO SNAG_NOTIFICATION_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#1@CDefectManagement.22 ADD_SNAG_APPROVAL_USERS (CDefectManagement.UpdateSnag): links closure user {1} to snag {0}
+INSERT INTO SNAG_CLOSURE_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#2@CDefectManagement.22 ADD_SNAG_DOCS (CDefectManagement.UpdateSnag): links document {1} to snag {0}
+INSERT INTO SNAG_DOCS (SNAG_ID, IDOC_ID) VALUES ({0}, {1})
+--#3@CDefectManagement.22 ADD_SNAG_FILE (CDefectManagement.UpdateSnag): links file {1} to snag {0}
+INSERT INTO SNAG_FILES (SNAG_ID, FILE_ID) VALUES ({0}, {1})
+--#6@CDefectManagement.22 ADD_SNAG_TASK (CDefectManagement.UpdateSnag): links task {1} to snag {0}
+INSERT INTO SNAG_TASKS (SNAG_ID, TASK_ID) VALUES ({0}, {1})
+--#36@CDefectManagement.22 GET_SNAGS_IMAGES_INFO (CDefectManagement.UpdateSnag, removed images): the images of files {0} that belong to a status change of their snag, kept as history (soft-deleted, not unlinked)
+SELECT SNAG_ID, FILE_ID FROM SNAG_IMAGES WHERE FILE_ID IN ({0}) AND SNAG_PROCESS_ID IS NOT NULL
+--#61@CDefectManagement.22 UPDATE_SNAG_IMAGES (CDefectManagement.UpdateSnag, removed images kept as history): sets {0} (IS_DELETED) on image file {2} of snag {1}
+UPDATE SNAG_IMAGES SET {0} WHERE SNAG_ID = {1} AND FILE_ID = {2}
+--#24@CDefectManagement.22 DELETE_SNAG_IMAGES (CDefectManagement.UpdateSnag): unlinks image file {1} from snag {0}
+DELETE FROM SNAG_IMAGES WHERE SNAG_ID = {0} AND FILE_ID = {1}
