@@ -145,6 +145,10 @@ namespace PelvaNix.Tests
             Assert.True(oAll != null && oAll.DataList != null && oAll.DataList.ContainsKey("SNAG_HISTORY"), Messages(oBaton));
             Assert.Equal("Cracked tile", Rows(oAll, "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
             Assert.Empty(Rows(oAll, "IMAGES"));
+            Assert.Single(Rows(oAll, "SNAG_HISTORY"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessSnag(new SnagProcessLog { snagProcessHeader = new SnagProcessHeader { SNAG_ID = -1, SNAG_STATUS = 2 } }));
+            Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked floor tile" } }) == ReturnCode.Success, Messages(oBaton));

@@ -151,3 +151,25 @@ SELECT SNAG_ID, FILE_ID FROM SNAG_IMAGES WHERE FILE_ID IN ({0}) AND SNAG_PROCESS
 UPDATE SNAG_IMAGES SET {0} WHERE SNAG_ID = {1} AND FILE_ID = {2}
 --#24@CDefectManagement.22 DELETE_SNAG_IMAGES (CDefectManagement.UpdateSnag): unlinks image file {1} from snag {0}
 DELETE FROM SNAG_IMAGES WHERE SNAG_ID = {0} AND FILE_ID = {1}
+--#7@CDefectManagement.28 (CDefectManagement.ProcessSnag): the stored snag {0} (its reference, status and approver; {1}, where given, a further condition or empty)
+SELECT * FROM SNAG_HDR WHERE SNAG_ID = {0}
+--#1023@CDefectManagement.28 (CDefectManagement.ProcessSnag, reopening): sets {0} (IS_ACTIVE) on the status changes of snag {1}
+UPDATE SNAG_PROCESS_LOG SET {0} WHERE SNAG_ID = {1}
+--#1020@CDefectManagement.28 (CDefectManagement.ProcessSnag, recall): sets {0} (IS_ACTIVE) on status change {1}
+UPDATE SNAG_PROCESS_LOG SET {0} WHERE SNAG_PROCESS_ID = {1}
+--#1017@CDefectManagement.28 (CDefectManagement.ProcessSnag): sets {0} (the status change it belongs to) on image file {2} of snag {1}
+UPDATE SNAG_IMAGES SET {0} WHERE SNAG_ID = {1} AND FILE_ID = {2}
+--#109@CDefectManagement.28 (CDefectManagement.ProcessSnag, closing): the closure users of snag {0} other than user {1} that have not closed it yet (COUNT); while any remain the snag keeps its status
+SELECT COUNT(*) AS "COUNT" FROM SNAG_CLOSURE_USERS WHERE SNAG_ID = {0} AND USER_ID <> {1} AND IS_CLOSED = 0
+--#1007@CDefectManagement.28 (CDefectManagement.ProcessSnag, closing): sets {0} (IS_CLOSED, CLOSED_ON) on closure user {2} of snag {1}
+UPDATE SNAG_CLOSURE_USERS SET {0} WHERE SNAG_ID = {1} AND USER_ID = {2}
+--#1008@CDefectManagement.28 (CDefectManagement.ProcessSnag, reopening): sets {0} (IS_CLOSED, CLOSED_ON) on every closure user of snag {1}
+UPDATE SNAG_CLOSURE_USERS SET {0} WHERE SNAG_ID = {1}
+--#1002@CDefectManagement.28 (CDefectManagement.ProcessSnag): sets {0} (a SET list) on the header of snag {1}
+UPDATE SNAG_HDR SET {0} WHERE SNAG_ID = {1}
+--#13@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail to the thread): the user who raised snag {0} as USER_ID ({1} a further condition or empty)
+SELECT * FROM (SELECT CREATED_BY AS USER_ID FROM SNAG_HDR WHERE SNAG_ID = {0} {1}) OWNER
+--#11@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail when the snag opens): the resolve users of snag {0} ({1} a further condition or empty)
+SELECT * FROM (SELECT USER_ID FROM SNAG_RESOLVE_USERS WHERE SNAG_ID = {0} {1}) RESOLVE_USERS
+--#12@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail TO): the notification users of snag {0} ({1} a further condition or empty)
+SELECT * FROM (SELECT USER_ID FROM SNAG_NOTIFICATION_USERS WHERE SNAG_ID = {0} {1}) NOTIFICATION_USERS
