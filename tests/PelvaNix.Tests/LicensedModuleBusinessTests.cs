@@ -88,6 +88,38 @@ namespace PelvaNix.Tests
             Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
         }
 
+        /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
+        [Fact]
+        public void Job48_RisksOnARegisterAreCreatedAndReadBack()
+        {
+            CBaton oBaton = SignedIn(60601);
+            Order(606001, "T-RISK-3");
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (60601, 'SITE', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 606001, RISK_REGISTER_REF_NO = "T-RBS-3", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            RiskDetail oFlood = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_DESC = "Basement floods", RISK_CATEGORY_ID = 60601 } };
+            Assert.True(oRisk.CreateRisk(oFlood) == ReturnCode.Success, Messages(oBaton));
+            RiskDetail oCrane = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-2", RISK_NAME = "Crane failure", RISK_CATEGORY_ID = 60601 } };
+            Assert.True(oRisk.CreateRisk(oCrane) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(oFlood.risk.RISK_ID, oCrane.risk.RISK_ID);
+            Assert.Equal("Basement floods", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_DESC"]);
+            Assert.Equal("Crane failure", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oCrane.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.CreateRisk(new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding again", RISK_CATEGORY_ID = 60601 } }));
+            Assert.Equal(new[] { "A risk of this number already exists in the register." }, oBaton.Messages.Select(m => m.Message));
+        }
+
         #endregion
 
         #region Job 45: Defects (snag groups and snags are refused before the order's rights are checked)
