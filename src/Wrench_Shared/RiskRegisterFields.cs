@@ -10,7 +10,7 @@ namespace Wrench_Shared
         public const string FUTURE_SCORE_VALUE = "FUTURE_SCORE_VALUE";
         public const string LAST_EDITED_BY = "LAST_EDITED_BY";
         public const string LAST_EDITED_ON = "LAST_EDITED_ON";
-        public const string MAIN_TABLE = "MAIN_TABLE";
+        public const string MAIN_TABLE = "RISK_REGISTER_DTL";
         public const string NET_CONSEQUENCE_VALUE = "NET_CONSEQUENCE_VALUE";
         public const string NET_PROBABILITY_VALUE = "NET_PROBABILITY_VALUE";
         public const string NET_SCORE_VALUE = "NET_SCORE_VALUE";

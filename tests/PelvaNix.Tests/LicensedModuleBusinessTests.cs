@@ -118,6 +118,17 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.CreateRisk(new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding again", RISK_CATEGORY_ID = 60601 } }));
             Assert.Equal(new[] { "A risk of this number already exists in the register." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            DataRequest oFloodId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } };
+            Assert.True(oRisk.UpdateRisk(new RiskDetail { risk = new Risk { RISK_ID = oFlood.risk.RISK_ID, RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_DESC = "Basement and pit flood", RISK_CATEGORY_ID = 60601 } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Basement and pit flood", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_PROPERTIES"))["RISK_DESC"]);
+
+            oBaton.Messages.Clear();
+            RiskActionDetail oPumps = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Install pumps", RISK_ACTION_DESC = "Two sump pumps" } };
+            Assert.True(oRisk.CreateRiskAction(oPumps) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
         }
 
         #endregion
