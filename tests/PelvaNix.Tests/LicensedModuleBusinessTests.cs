@@ -129,6 +129,11 @@ namespace PelvaNix.Tests
             Assert.True(oRisk.CreateRiskAction(oPumps) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
+            Assert.True(oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oPumps.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Three sump pumps" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Three sump pumps", Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION")[0]["RISK_ACTION_DESC"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
+            Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         #endregion

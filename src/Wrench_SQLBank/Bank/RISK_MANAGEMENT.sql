@@ -41,3 +41,11 @@ SELECT A.RISK_ID, N.RISK_ACTION_ID, N.NOTIFY_USER_ID, N.NOTIFICATION_TYPE, U.USE
 LEFT JOIN USER_MSTR U ON U.USER_ID = N.NOTIFY_USER_ID WHERE A.RISK_ID IN ({0})
 --#45@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_RESPONSE_DTL): the responses of risks {0}
 SELECT * FROM RISK_REGISTER_RESPONSE_DTL WHERE RISK_ID IN ({0}) ORDER BY RISK_REGISTER_RESPONSE_ID
+--#2@CRiskManagement.20 Selectriskactionbasedonid (CRiskManagement.ValidateUpdateRiskAction, table 0): risk action {0} with its risk's owner, creator and due date and its project's dates
+SELECT * FROM (SELECT A.*, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY, D.RISK_DUE_DATE, O.START_DATE, O.END_DATE FROM RISK_ACTION A
+    JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID LEFT JOIN RISK_REGISTER R ON R.RISK_REGISTER_ID = D.RISK_REGISTER_ID
+    LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID) RISK_ACTION_RECORD WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.20 GetInvolvedActioneesbasedonactionid (CRiskManagement.ValidateUpdateRiskAction, table 1): the actionees of risk action {0}
+SELECT * FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.19 UPDATE_RISK_ACTION (CRiskManagement.UpdateRiskAction): sets {0} (a SET list) on risk action {1}
+UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
