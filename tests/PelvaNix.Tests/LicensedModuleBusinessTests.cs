@@ -88,6 +88,54 @@ namespace PelvaNix.Tests
             Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
         }
 
+        /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
+        [Fact]
+        public void Job48_RisksOnARegisterAreCreatedAndReadBack()
+        {
+            CBaton oBaton = SignedIn(60601);
+            Order(606001, "T-RISK-3");
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (60601, 'SITE', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 606001, RISK_REGISTER_REF_NO = "T-RBS-3", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            RiskDetail oFlood = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_DESC = "Basement floods", RISK_CATEGORY_ID = 60601 } };
+            Assert.True(oRisk.CreateRisk(oFlood) == ReturnCode.Success, Messages(oBaton));
+            RiskDetail oCrane = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-2", RISK_NAME = "Crane failure", RISK_CATEGORY_ID = 60601 } };
+            Assert.True(oRisk.CreateRisk(oCrane) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(oFlood.risk.RISK_ID, oCrane.risk.RISK_ID);
+            Assert.Equal("Basement floods", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_DESC"]);
+            Assert.Equal("Crane failure", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oCrane.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.CreateRisk(new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding again", RISK_CATEGORY_ID = 60601 } }));
+            Assert.Equal(new[] { "A risk of this number already exists in the register." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            DataRequest oFloodId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } };
+            Assert.True(oRisk.UpdateRisk(new RiskDetail { risk = new Risk { RISK_ID = oFlood.risk.RISK_ID, RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_DESC = "Basement and pit flood", RISK_CATEGORY_ID = 60601 } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Basement and pit flood", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_PROPERTIES"))["RISK_DESC"]);
+
+            oBaton.Messages.Clear();
+            RiskActionDetail oPumps = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Install pumps", RISK_ACTION_DESC = "Two sump pumps" } };
+            Assert.True(oRisk.CreateRiskAction(oPumps) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
+            Assert.True(oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oPumps.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Three sump pumps" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Three sump pumps", Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION")[0]["RISK_ACTION_DESC"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
+            Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
+        }
+
         #endregion
 
         #region Job 45: Defects (snag groups and snags are refused before the order's rights are checked)
@@ -141,6 +189,28 @@ namespace PelvaNix.Tests
             Assert.Equal("Level 1 finishes", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
             DataRequest oSnagId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 0L } } };
             Assert.Equal("Cracked tile", Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
+            DataResponse oAll = oDefects.GetSnagDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } });
+            Assert.True(oAll != null && oAll.DataList != null && oAll.DataList.ContainsKey("SNAG_HISTORY"), Messages(oBaton));
+            Assert.Equal("Cracked tile", Rows(oAll, "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
+            Assert.Empty(Rows(oAll, "IMAGES"));
+            Assert.Single(Rows(oAll, "SNAG_HISTORY"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessSnag(new SnagProcessLog { snagProcessHeader = new SnagProcessHeader { SNAG_ID = -1, SNAG_STATUS = 2 } }));
+            Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked floor tile" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Cracked floor tile", Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
+
+            oBaton.Messages.Clear();
+            Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
+            Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_ID = {0}", oSecond.snagHeader.SNAG_ID.ToString())));
+            Assert.Single(Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }));
+            Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));

@@ -114,6 +114,11 @@ namespace PelvaNix.Tests
             Assert.Single(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
             Assert.Equal("Door sticks", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+            TestSession.Query("INSERT INTO ISSUE_TASKS (ISSUE_ID, TASK_ID) VALUES ({0}, 32000) RETURNING TASK_ID", oIssue.issueHeader.ISSUE_ID.ToString());
+            DataResponse oSections = oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", new List<int> { (int)CEnumerator.PropIssueRelatedDetail.Images, (int)CEnumerator.PropIssueRelatedDetail.Files, (int)CEnumerator.PropIssueRelatedDetail.Tasks })));
+            Assert.Empty(Rows(oSections, "IMAGES", oBaton));
+            Assert.Empty(Rows(oSections, "FILES", oBaton));
+            Assert.Equal(32000, System.Convert.ToInt32(Assert.Single(Rows(oSections, "TASKS", oBaton))["TASK_ID"]));
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetIssueListStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
 
@@ -122,6 +127,17 @@ namespace PelvaNix.Tests
             Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
+            Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
+            Assert.True(oDefects.CreateIssue(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "The issuelist has no custom properties: no genealogy entry holds them.", "The issue is saved as a draft: it opens once it has an approver, a target date, resolve users and closure users." }, oBaton.Messages.Select(m => m.Message));
+            Assert.True(oDefects.RemoveIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Scratched glass", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM ISSUE_PROCESS_LOG WHERE ISSUE_ID = {0}", oIssue.issueHeader.ISSUE_ID.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID } }));
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
@@ -163,6 +179,30 @@ namespace PelvaNix.Tests
             Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetNCRListStatusCount(oByOrder), "NCR_STATUS", oBaton))["STATUS_COUNT"]));
             Assert.Equal("NCR origin", Assert.Single(Rows(oDefects.GetOriginWiseNCRStatusCount(oByOrder), "NCR_STATUS", oBaton))["ORIGIN_NAME"]);
+
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
+            Assert.Equal(new[] { "Only the approver of the NCR may take it on from here." }, oBaton.Messages.Select(m => m.Message));
+
+            oBaton.Messages.Clear();
+            NCRList oOpen = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-2", NCR_DESCRIPTION = "Rebar cover short", ORIGIN_ID = 32100, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId } }, nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateNCR(oOpen) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oOpenId = By(("NCR_ID", (long)oOpen.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L));
+            Assert.Equal(2, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oOpenId), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oOpen.nCRHeader.NCR_ID, NCR_STATUS = 6, COMMENTS = "Raised in error" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(6, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oOpenId), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            Assert.Equal("Raised in error", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oOpen.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.True(oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("NCR-1", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_REF_NO"]);
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_PROCESS_LOG WHERE NCR_ID = {0}", oOpen.nCRHeader.NCR_ID.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
+            Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
     }
 }

@@ -63,3 +63,113 @@ INSERT INTO NCR_GROUP_RESOLVE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
 INSERT INTO NCR_GROUP_NOTIFICATION_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
 --#2030 (CDefectManagement.UpdateNCRGroup): links closure user {1} to NCR group {0}
 INSERT INTO NCR_GROUP_CLOSURE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
+--#201@CDefectManagement.32 ValidateRemoveIssue (CDefectManagement.ValidateRemoveIssue, RemoveIssue table 0): the stored issue {0} (status, approver, creator, reference number, notification status)
+SELECT ISSUE_ID, ORDER_ID, ISSUE_REF_NO, ISSUE_STATUS, APPROVER, CREATED_BY, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#215@CDefectManagement.32 getAssignedToUser (RemoveIssue table 1, told with the creator): the resolve users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0}
+--#216@CDefectManagement.32 getAssignedToRole (RemoveIssue table 2, told with the approver): the closure users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0}
+--#204@CDefectManagement.32 getCreatedBy (RemoveIssue table 3, told with the approver): the notification users (USER_ID) of issue {0}
+SELECT USER_ID FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0}
+--#205@CDefectManagement.32 GetIssueFile (RemoveIssue): the files (FILE_ID) of issue {0}, deleted from storage after the batch
+SELECT FILE_ID FROM ISSUE_FILES WHERE ISSUE_ID = {0}
+--#206@CDefectManagement.32 GetIssueFileTrans (RemoveIssue): the images (FILE_ID) of issue {0} and of its status changes, deleted from storage after the batch
+SELECT FILE_ID FROM ISSUE_IMAGES WHERE ISSUE_ID = {0}
+--#207@CDefectManagement.32 GetMailList (RemoveIssue delete batch): the attachments of the mails of issue {0} (mail operation 12, DefectManagement_Issues)
+DELETE FROM MAIL_ATTACHMENTS WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#208@CDefectManagement.32 GetMailInternal (RemoveIssue delete batch): the internal recipients of the mails of issue {0}
+DELETE FROM MAIL_RECIPIENTS WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#209@CDefectManagement.32 GetMailExtenalRecipients (RemoveIssue delete batch): the external recipients of the mails of issue {0}
+DELETE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID IN (SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0})
+--#210@CDefectManagement.32 GetMailExtenalOthers (RemoveIssue delete batch): the notification users of issue {0}
+DELETE FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0}
+--#211@CDefectManagement.32 GetMailExtenalRoles (RemoveIssue delete batch): the closure users of issue {0}
+DELETE FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0}
+--#212@CDefectManagement.32 GetMailExtenalUsers (RemoveIssue delete batch): the documents, tasks and files linked to issue {0}
+WITH DOCS AS (DELETE FROM ISSUE_DOCS WHERE ISSUE_ID = {0}), TASKS AS (DELETE FROM ISSUE_TASKS WHERE ISSUE_ID = {0}) DELETE FROM ISSUE_FILES WHERE ISSUE_ID = {0}
+--#202@CDefectManagement.32 GetAssignedToUser (RemoveIssue delete batch): the resolve users of issue {0}
+DELETE FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0}
+--#203@CDefectManagement.32 GetAssignedToRole (RemoveIssue delete batch): the status changes of issue {0} and their images, with the issue's images
+WITH IMAGES AS (DELETE FROM ISSUE_IMAGES WHERE ISSUE_ID = {0}) DELETE FROM ISSUE_PROCESS_LOG WHERE ISSUE_ID = {0}
+--#213@CDefectManagement.32 GetNotificationStatus (RemoveIssue delete batch): the mails of issue {0} (their recipients and attachments are gone); {1}, the notification type, is not read
+DELETE FROM MAIL_BOX WHERE OPERATION_ID = 12 AND OBJECT_ID = {0}
+--#214@CDefectManagement.32 GetCreatedByName (RemoveIssue delete batch, last): the issue {0}
+DELETE FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#1@CDefectManagement.48 GetNCRProcessData (CDefectManagement.ValidateProcessNCR): the stored NCR {0} (status, target date, approver, order, raised on)
+SELECT * FROM NCR_HDR WHERE NCR_ID = {0}
+--#301@CDefectManagement.43 GetNCRHeaderDetails (CDefectManagement.ValidateRemoveNCR, RemoveNCR table 0): the stored NCR {0} (status, creator, approver, type, description, notification status)
+SELECT * FROM NCR_HDR WHERE NCR_ID = {0}
+--#302@CDefectManagement.43 GetNCRMyTaskDetails (RemoveNCR table 1, told with the creator): the closure users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_CLOSURE_USERS WHERE NCR_ID = {0}
+--#303@CDefectManagement.43 GetNCRResponderDetails (RemoveNCR table 2, told with the approver): the resolve users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_RESOLVE_USERS WHERE NCR_ID = {0}
+--#304@CDefectManagement.43 GetNCRWatcherDetails (RemoveNCR table 3, told with the approver): the notification users (USER_ID) of NCR {0}
+SELECT USER_ID FROM NCR_NOTIFICATION_USERS WHERE NCR_ID = {0}
+--#305@CDefectManagement.43 GetNCRAttachmentDetails (RemoveNCR): the files (FILE_ID) of NCR {0}, deleted from storage after the batch
+SELECT FILE_ID FROM NCR_FILES WHERE NCR_ID = {0}
+--#306@CDefectManagement.43 GetNCRResponseAttachmentDetails (RemoveNCR): the images (FILE_ID) of NCR {0} and of its status changes, deleted from storage after the batch
+SELECT FILE_ID FROM NCR_IMAGES WHERE NCR_ID = {0}
+--#307@CDefectManagement.43 DeleteNCRHdrExt (RemoveNCR delete batch): the status changes of NCR {0}
+DELETE FROM NCR_PROCESS_LOG WHERE NCR_ID = {0}
+--#308@CDefectManagement.43 DeleteNCRHdr (RemoveNCR delete batch): the header of NCR {0}
+DELETE FROM NCR_HDR WHERE NCR_ID = {0}
+--#309@CDefectManagement.43 DeleteNCRDet (RemoveNCR delete batch): the resolve and closure users of NCR {0}
+WITH RESOLVERS AS (DELETE FROM NCR_RESOLVE_USERS WHERE NCR_ID = {0}) DELETE FROM NCR_CLOSURE_USERS WHERE NCR_ID = {0}
+--#310@CDefectManagement.43 DeleteNCRAttachment (RemoveNCR delete batch): the files of NCR {0}
+DELETE FROM NCR_FILES WHERE NCR_ID = {0}
+--#311@CDefectManagement.43 DeleteNCRResponseAttachment (RemoveNCR delete batch): the images of NCR {0} and of its status changes
+DELETE FROM NCR_IMAGES WHERE NCR_ID = {0}
+--#312@CDefectManagement.43 DeleteNCRWatcher (RemoveNCR delete batch): the notification users of NCR {0}
+DELETE FROM NCR_NOTIFICATION_USERS WHERE NCR_ID = {0}
+--#313@CDefectManagement.43 DeleteNCRExtention (RemoveNCR delete batch): the tasks linked with NCR {0}
+DELETE FROM NCR_TASKS WHERE NCR_ID = {0}
+--#314@CDefectManagement.43 ClearParentNCRReference (RemoveNCR delete batch): the documents NCR {0} refers to
+DELETE FROM NCR_DOCS WHERE NCR_ID = {0}
+--#315@CDefectManagement.43 DeleteMyListForDefMgmt (RemoveNCR delete batch): the users' pending notifications of NCR {0} of notification type {1} (1 quality, 2 safety)
+DELETE FROM NOTIFICATION_PROCESS_RESOURCE WHERE NOTIFICATION_PROCESS_ID IN (SELECT NOTIFICATION_PROCESS_ID FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1})
+--#316@CDefectManagement.43 DeleteMyTaskForNotificationDefMgmt (RemoveNCR delete batch, last): the notifications of NCR {0} of notification type {1}
+DELETE FROM NOTIFICATION_PROCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
+--#35@CDefectManagement.22 GET_SNAG_INFO_BY_SNAG_ID (CDefectManagement.UpdateSnag, mail): the stored snag {0} (its status and notification status)
+SELECT * FROM SNAG_HDR WHERE SNAG_ID = {0}
+--#60@CDefectManagement.22 UPDATE_SNAG (CDefectManagement.UpdateSnag): sets {0} (a SET list) on the header of snag {1}
+UPDATE SNAG_HDR SET {0} WHERE SNAG_ID = {1}
+--#5@CDefectManagement.22 ADD_SNAG_RESOLVE_USERS (CDefectManagement.UpdateSnag): links resolve user {1} to snag {0}
+INSERT INTO SNAG_RESOLVE_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#4@CDefectManagement.22 ADD_SNAG_NOTIFICATION_USERS (CDefectManagement.UpdateSnag): links notification user {1} to snag {0}
+INSERT INTO SNAG_NOTIFICATION_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#1@CDefectManagement.22 ADD_SNAG_APPROVAL_USERS (CDefectManagement.UpdateSnag): links closure user {1} to snag {0}
+INSERT INTO SNAG_CLOSURE_USERS (SNAG_ID, USER_ID) VALUES ({0}, {1})
+--#2@CDefectManagement.22 ADD_SNAG_DOCS (CDefectManagement.UpdateSnag): links document {1} to snag {0}
+INSERT INTO SNAG_DOCS (SNAG_ID, IDOC_ID) VALUES ({0}, {1})
+--#3@CDefectManagement.22 ADD_SNAG_FILE (CDefectManagement.UpdateSnag): links file {1} to snag {0}
+INSERT INTO SNAG_FILES (SNAG_ID, FILE_ID) VALUES ({0}, {1})
+--#6@CDefectManagement.22 ADD_SNAG_TASK (CDefectManagement.UpdateSnag): links task {1} to snag {0}
+INSERT INTO SNAG_TASKS (SNAG_ID, TASK_ID) VALUES ({0}, {1})
+--#36@CDefectManagement.22 GET_SNAGS_IMAGES_INFO (CDefectManagement.UpdateSnag, removed images): the images of files {0} that belong to a status change of their snag, kept as history (soft-deleted, not unlinked)
+SELECT SNAG_ID, FILE_ID FROM SNAG_IMAGES WHERE FILE_ID IN ({0}) AND SNAG_PROCESS_ID IS NOT NULL
+--#61@CDefectManagement.22 UPDATE_SNAG_IMAGES (CDefectManagement.UpdateSnag, removed images kept as history): sets {0} (IS_DELETED) on image file {2} of snag {1}
+UPDATE SNAG_IMAGES SET {0} WHERE SNAG_ID = {1} AND FILE_ID = {2}
+--#24@CDefectManagement.22 DELETE_SNAG_IMAGES (CDefectManagement.UpdateSnag): unlinks image file {1} from snag {0}
+DELETE FROM SNAG_IMAGES WHERE SNAG_ID = {0} AND FILE_ID = {1}
+--#7@CDefectManagement.28 (CDefectManagement.ProcessSnag): the stored snag {0} (its reference, status and approver; {1}, where given, a further condition or empty)
+SELECT * FROM SNAG_HDR WHERE SNAG_ID = {0}
+--#1023@CDefectManagement.28 (CDefectManagement.ProcessSnag, reopening): sets {0} (IS_ACTIVE) on the status changes of snag {1}
+UPDATE SNAG_PROCESS_LOG SET {0} WHERE SNAG_ID = {1}
+--#1020@CDefectManagement.28 (CDefectManagement.ProcessSnag, recall): sets {0} (IS_ACTIVE) on status change {1}
+UPDATE SNAG_PROCESS_LOG SET {0} WHERE SNAG_PROCESS_ID = {1}
+--#1017@CDefectManagement.28 (CDefectManagement.ProcessSnag): sets {0} (the status change it belongs to) on image file {2} of snag {1}
+UPDATE SNAG_IMAGES SET {0} WHERE SNAG_ID = {1} AND FILE_ID = {2}
+--#109@CDefectManagement.28 (CDefectManagement.ProcessSnag, closing): the closure users of snag {0} other than user {1} that have not closed it yet (COUNT); while any remain the snag keeps its status
+SELECT COUNT(*) AS "COUNT" FROM SNAG_CLOSURE_USERS WHERE SNAG_ID = {0} AND USER_ID <> {1} AND IS_CLOSED = 0
+--#1007@CDefectManagement.28 (CDefectManagement.ProcessSnag, closing): sets {0} (IS_CLOSED, CLOSED_ON) on closure user {2} of snag {1}
+UPDATE SNAG_CLOSURE_USERS SET {0} WHERE SNAG_ID = {1} AND USER_ID = {2}
+--#1008@CDefectManagement.28 (CDefectManagement.ProcessSnag, reopening): sets {0} (IS_CLOSED, CLOSED_ON) on every closure user of snag {1}
+UPDATE SNAG_CLOSURE_USERS SET {0} WHERE SNAG_ID = {1}
+--#1002@CDefectManagement.28 (CDefectManagement.ProcessSnag): sets {0} (a SET list) on the header of snag {1}
+UPDATE SNAG_HDR SET {0} WHERE SNAG_ID = {1}
+--#13@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail to the thread): the user who raised snag {0} as USER_ID ({1} a further condition or empty)
+SELECT * FROM (SELECT CREATED_BY AS USER_ID FROM SNAG_HDR WHERE SNAG_ID = {0} {1}) OWNER
+--#11@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail when the snag opens): the resolve users of snag {0} ({1} a further condition or empty)
+SELECT * FROM (SELECT USER_ID FROM SNAG_RESOLVE_USERS WHERE SNAG_ID = {0} {1}) RESOLVE_USERS
+--#12@CDefectManagement.28 (CDefectManagement.ProcessSnag, mail TO): the notification users of snag {0} ({1} a further condition or empty)
+SELECT * FROM (SELECT USER_ID FROM SNAG_NOTIFICATION_USERS WHERE SNAG_ID = {0} {1}) NOTIFICATION_USERS

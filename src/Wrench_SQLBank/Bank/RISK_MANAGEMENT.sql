@@ -14,3 +14,38 @@ DELETE FROM RISK_ACTION WHERE RISK_ID = {0}
 DELETE FROM RISK WHERE RISK_ID = {0}
 --#5 Risk registers, each with its order ({0}: further conditions, " AND (...)" or empty)
 SELECT R.*, O.ORDER_NO FROM RISK_REGISTER R LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID WHERE 1 = 1 {0} ORDER BY R.RISK_REGISTER_ID
+--#5201@CRiskManagement.9 Risk_GetRecord (CRiskManagement.ValidateCreateRisk): register {0} with its status and the end date of its order
+SELECT * FROM (SELECT R.RISK_REGISTER_ID, R.ORDER_ID, R.RISK_REGISTER_STATUS, O.END_DATE FROM RISK_REGISTER R LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID) RISK_REGISTER_RECORD
+WHERE RISK_REGISTER_ID = {0}
+--#5202@CRiskManagement.9 Risk_CheckUser (CRiskManagement.ValidateCreateRisk): 1 (CNT) when owner {0} is a user and register {1} exists, else 0
+SELECT COUNT(*) AS CNT FROM USER_MSTR U WHERE U.USER_ID = {0} AND EXISTS (SELECT 1 FROM RISK_REGISTER R WHERE R.RISK_REGISTER_ID = {1})
+--#5203@CRiskManagement.9 Risk_CheckCategory (CRiskManagement.ValidateCreateRisk): category {0}, where it exists
+SELECT RISK_CATEGORY_ID FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_ID = {0}
+--#13@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_PROPERTIES): risks {0} (an id or a list of ids) with their register, category and owner
+SELECT D.*, R.RISK_REGISTER_REF_NO, R.ORDER_ID, C.RISK_CATEGORY_CODE, C.RISK_CATEGORY_DESC, U.USER_NAME AS RISK_OWNER_NAME
+FROM RISK_REGISTER_DTL D LEFT JOIN RISK_REGISTER R ON R.RISK_REGISTER_ID = D.RISK_REGISTER_ID LEFT JOIN RISK_CATEGORY_MASTER C ON C.RISK_CATEGORY_ID = D.RISK_CATEGORY_ID
+LEFT JOIN USER_MSTR U ON U.USER_ID = D.RISK_OWNER WHERE D.RISK_ID IN ({0}) ORDER BY D.SL_NO
+--#14@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_CAUSE_ANALYSIS): the cause analysis of risks {0}
+SELECT * FROM RISK_CAUSE_ANALYSIS WHERE RISK_ID IN ({0}) ORDER BY RISK_CAUSE_ANALYSIS_ID
+--#15@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_CONSEQUENCE_ANALYSIS): the consequence analysis of risks {0}
+SELECT * FROM RISK_CONSEQUENCE_ANALYSIS WHERE RISK_ID IN ({0}) ORDER BY RISK_CONSEQUENCE_ANALYSIS_ID
+--#16@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_OBJECT): the objects linked with risks {0}
+SELECT * FROM RISK_OBJECTS WHERE RISK_ID IN ({0})
+--#17@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_ACTION): the actions of risks {0}
+SELECT * FROM RISK_ACTION WHERE RISK_ID IN ({0}) ORDER BY RISK_ACTION_ID
+--#18@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_ACTIONEE_DTL): the actionees of the actions of risks {0}
+SELECT A.RISK_ID, E.RISK_ACTION_ID, E.ACTIONEE, U.USER_NAME FROM RISK_ACTIONEE E JOIN RISK_ACTION A ON A.RISK_ACTION_ID = E.RISK_ACTION_ID
+LEFT JOIN USER_MSTR U ON U.USER_ID = E.ACTIONEE WHERE A.RISK_ID IN ({0})
+--#19@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_NOTIFY_DTL): the users notified of the actions of risks {0}
+SELECT A.RISK_ID, N.RISK_ACTION_ID, N.NOTIFY_USER_ID, N.NOTIFICATION_TYPE, U.USER_NAME FROM RISK_ACTION_NOTIFICATION N JOIN RISK_ACTION A ON A.RISK_ACTION_ID = N.RISK_ACTION_ID
+LEFT JOIN USER_MSTR U ON U.USER_ID = N.NOTIFY_USER_ID WHERE A.RISK_ID IN ({0})
+--#45@CRiskManagement.13 (CRiskManagement.GetRiskDetails RISK_RESPONSE_DTL): the responses of risks {0}
+SELECT * FROM RISK_REGISTER_RESPONSE_DTL WHERE RISK_ID IN ({0}) ORDER BY RISK_REGISTER_RESPONSE_ID
+--#2@CRiskManagement.20 Selectriskactionbasedonid (CRiskManagement.ValidateUpdateRiskAction, table 0): risk action {0} with its risk's owner, creator and due date and its project's dates
+SELECT * FROM (SELECT A.*, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY, D.RISK_DUE_DATE, O.START_DATE, O.END_DATE FROM RISK_ACTION A
+    JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID LEFT JOIN RISK_REGISTER R ON R.RISK_REGISTER_ID = D.RISK_REGISTER_ID
+    LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID) RISK_ACTION_RECORD WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.20 GetInvolvedActioneesbasedonactionid (CRiskManagement.ValidateUpdateRiskAction, table 1): the actionees of risk action {0}
+SELECT * FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.19 UPDATE_RISK_ACTION (CRiskManagement.UpdateRiskAction): sets {0} (a SET list) on risk action {1}
+UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
