@@ -85,7 +85,9 @@ namespace Wrench_Utilities
                     {
                         oColumn.ColumnName = oColumn.ColumnName.ToUpperInvariant();
                     }
-                    oResult.Tables.Add(oTable);
+                    // A change of case alone leaves the old name in the table's name index (DataTable.Merge then
+                    // adds the column a second time): the copy indexes the upper-case names.
+                    oResult.Tables.Add(oTable.Copy());
                 }
             }, false);
             return oResult;

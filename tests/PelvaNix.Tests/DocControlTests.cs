@@ -127,6 +127,20 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
 
+            // The attached document's copies and remarks are updated (UpdateTransmittalDocs).
+            DataSet oUpdateDocs = oTransmittal.GetSchemaUpdateTransmittalDocs();
+            oUpdateDocs.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
+            oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Columns.Add("IS_OLD_REVISION", typeof(int));
+            DataRow oUpdateDoc = oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oUpdateDoc["PROCESS_ID"] = 1;
+            oUpdateDoc["IDOC_ID"] = iDocId;
+            oUpdateDoc["COPIES"] = 2;
+            oUpdateDoc["REMARKS"] = "Two copies";
+            oUpdateDoc["IS_OLD_REVISION"] = 0;
+            oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oUpdateDoc);
+            Assert.True(oTransmittal.UpdateTransmittalDocs(oUpdateDocs) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Two copies", Scalar("SELECT REMARKS FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", iFirstId.ToString(), iDocId.ToString()).ToString());
+
             // Detaching a document the second transmittal does not hold is refused; from the first it is detached.
             DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId);

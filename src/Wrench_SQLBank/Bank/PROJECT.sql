@@ -62,3 +62,7 @@ UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DIS
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#21@CProjects.24 ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_REPLICA_SERVER_CONFIG WHERE SERVER_ID IN ({0}) AND ORDER_ID = {1}
+--#9@CTransmittal.20 GetAgeingDays: the transmittal types of project {0} with their ageing days
+SELECT TRANS_TYPE_CODE, AGING_DAYS FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
+--#95@CTransmittal.20 GetAgeingDays: the ageing days of lifecycle state {0} in project {1}
+SELECT AGING_DAYS FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
