@@ -112,15 +112,18 @@ namespace Wrench_Shared
             {
                 return eSortOrder == SortOrder.Descending ? "DESC" : "ASC";
             }
-            /// <summary>DataType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// DataType values as the callers name them; spellings of one name are aliases. The numbers are those the
+            /// search filter builder reads from CRITERIA_DATA_TYPE: 0 and 2 numbers, 3 dates, any other (1) text.
+            /// </summary>
             public enum DataType
             {
-                DATE = 1,
+                DATE = 3,
                 Date = DATE,
                 DECIMAL = 2,
                 Decimal = DECIMAL,
-                INTEGER = 3,
-                Numeric = 4,
+                INTEGER = 0,
+                Numeric = INTEGER,
             }
             /// <summary>MakeFilterFor values as the callers name them; spellings of one name are aliases.</summary>
             public enum MakeFilterFor

@@ -164,6 +164,53 @@ namespace PelvaNix.Tests
 
         #endregion
 
+        #region Job 34: search
+
+        /// <summary>
+        /// Job 34: a document search by criteria (CSearch.Search, direct, DOC_NO equal to a value) finds the document
+        /// registered with that number and not the other one registered beside it; a criterion without a value is
+        /// refused; a branch search reads the branch criteria.
+        /// </summary>
+        [Fact]
+        public void ADocumentSearchByCriteriaFindsTheDocumentsRegisteredWithIt()
+        {
+            CBaton oBaton = SignedIn(60400);
+            int iOrderId = PutProject(60400);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            string sFirstNo = Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iFirst.ToString()).ToString();
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            // The schema holds the keyword, content and personal-folder tables only for a mail-folder search; the
+            // document search reads them all, so the caller hands them on empty.
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "DOC_NO", sFirstNo, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            List<string> oFound = oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
+            Assert.Contains(iFirst.ToString(), oFound);
+            Assert.DoesNotContain(iSecond.ToString(), oFound);
+
+            // A criterion given without a value is refused with its name.
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "";
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("A value is needed for the search criterion Document No.", Messages(oBaton));
+
+            // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
+            Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, 8, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString());
+            DataSet oCriteria = null;
+            Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.BRANCH_SEARCH, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
+        }
+
+        #endregion
+
         #region Job 36: submittals
 
         /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>

@@ -4,3 +4,5 @@ C.BRANCH_SEARCH IN (0)
 SELECT C.SEARCH_CRITERIA_ID, C.SL_NO, C.CRITERIA_FIELD_NAME, C.{2} AS CRITERIA_NAME, C.CRITERIA_DATA_TYPE, C.CRITERIA_FIELD_SIZE FROM SEARCH_CRITERIA C WHERE C.SEARCHABLE_OBJECT = {0} AND C.OBJECT_TYPE = {1} AND {3} ORDER BY C.SL_NO
 --#10 FLT_GET_SEARCH_DISPLAY_DETAILS: the display columns of a searchable object ({0} searchable object, {1} object type, {2} language DISPLAY_FIELD_NAME column, {3} in-clause fragment #9/#11)
 SELECT C.SEARCH_DISPLAY_ID, C.SL_NO, C.FIELD_NAME, C.{2} AS DISPLAY_FIELD_NAME FROM SEARCH_DISPLAY_DETAILS C WHERE C.SEARCHABLE_OBJECT = {0} AND C.OBJECT_TYPE = {1} AND {3} ORDER BY C.SL_NO
+--#9@CSearch.7 FLT_GET_SEARCH_BRANCH_IN_CLAUSE: the condition statements 10 and 62 take as {3} for a branch search (the branch-only criteria and columns); C is the criteria/display table
+C.BRANCH_SEARCH IN (1)

@@ -1,0 +1,2 @@
+--#13 Release (UPDATE_RELEASE_ATTRIBUTE): transmittal {1} takes the SET list {0}
+UPDATE TRANSMITTAL_MST SET {0} WHERE TRANS_ID = {1}
