@@ -3263,3 +3263,6 @@ CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID int
     FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
 -- Job 34: whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS RESTRICT_DOC_VISIBLITY_TO_USER integer NOT NULL DEFAULT 0;
+-- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header)
+ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
+ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS LCS_TYPE integer;
