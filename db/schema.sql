@@ -3266,3 +3266,5 @@ ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS RESTRICT_DOC_VISIBLITY_TO_USER i
 -- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header)
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS LCS_TYPE integer;
+-- Job 36: who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
+ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS SUBMITTED_BY varchar(100), ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
