@@ -3268,3 +3268,5 @@ ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS LCS_TYPE integer;
 -- Job 36: who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS SUBMITTED_BY varchar(100), ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
+-- Job 36: a submittal's file rows as AttachSubmittalFiles writes them and RemoveSubmittal reads them
+ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS SUBMITTAL_FILE_ID integer, ADD COLUMN IF NOT EXISTS UPLOADED_BY varchar(100), ADD COLUMN IF NOT EXISTS UPLOADED_ON timestamp;

@@ -274,6 +274,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
 
+            // The second submittal is removed (RemoveSubmittal): it leaves the workspace, the first stays.
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RemoveSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iSecondId.ToString());
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 0, "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            oInWorkspace = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["SUBMITTAL_ID"].ToString()).ToList();
+            Assert.Contains(iFirstId.ToString(), oInWorkspace);
+            Assert.DoesNotContain(iSecondId.ToString(), oInWorkspace);
+
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
