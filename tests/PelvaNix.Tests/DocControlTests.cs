@@ -283,6 +283,20 @@ namespace PelvaNix.Tests
             Assert.Contains(iFirstId.ToString(), oInWorkspace);
             Assert.DoesNotContain(iSecondId.ToString(), oInWorkspace);
 
+            // A file is attached to the first submittal (AttachSubmittalFiles, the file registered from its temporary URL)
+            // and read back with its details.
+            DataSet oFiles = new DataSet();
+            oFiles.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oFiles.Tables.Add("INPUT_SUBMITTAL_FILES_ADD").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FILE_URL"), new DataColumn("FILE_NAME"),
+                new DataColumn("REMARKS"), new DataColumn("SOURCE_LOCATION"), new DataColumn("IS_ENCRYPTED"), new DataColumn("SUBMITTAL_DOC_TYPE_ID") });
+            oFiles.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString());
+            string sUrl = string.Empty;
+            Assert.Equal(ReturnCode.Success, new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "specification" }, ref sUrl));
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows.Add("1", sUrl, "specification.txt", "Specification", "", "0", DBNull.Value);
+            Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("specification.txt", oDetails.Tables["FILE_DETAILS"].Rows[0]["ORIGINAL_F_NAME"].ToString());
+
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
