@@ -3454,3 +3454,15 @@ CREATE TABLE IF NOT EXISTS RISK_ACTION_NOTIFICATION (RISK_ACTION_ID integer NOT 
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_RESPONSE_DTL (RISK_REGISTER_RESPONSE_ID integer PRIMARY KEY, RISK_ID integer NOT NULL, RISK_RESPONSE varchar(4000), RISK_STATUS integer,
     CLOSED_BY integer, CLOSED_ON timestamp, CREATED_ON timestamp, LAST_EDITED_ON timestamp);
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS RISK_ACTIONEE_STATUS integer;
+-- Job 35: files being uploaded for an object (CDocument.77 writes them; a transmittal is not released while one is in process)
+CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, STATUS integer, LOGIN_NAME varchar(100),
+    FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
+-- Job 34: whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS RESTRICT_DOC_VISIBLITY_TO_USER integer NOT NULL DEFAULT 0;
+-- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header)
+ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
+ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS LCS_TYPE integer;
+-- Job 36: who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
+ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS SUBMITTED_BY varchar(100), ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
+-- Job 36: a submittal's file rows as AttachSubmittalFiles writes them and RemoveSubmittal reads them
+ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS SUBMITTAL_FILE_ID integer, ADD COLUMN IF NOT EXISTS UPLOADED_BY varchar(100), ADD COLUMN IF NOT EXISTS UPLOADED_ON timestamp;

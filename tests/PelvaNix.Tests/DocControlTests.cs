@@ -127,6 +127,20 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
 
+            // The attached document's copies and remarks are updated (UpdateTransmittalDocs).
+            DataSet oUpdateDocs = oTransmittal.GetSchemaUpdateTransmittalDocs();
+            oUpdateDocs.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
+            oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Columns.Add("IS_OLD_REVISION", typeof(int));
+            DataRow oUpdateDoc = oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oUpdateDoc["PROCESS_ID"] = 1;
+            oUpdateDoc["IDOC_ID"] = iDocId;
+            oUpdateDoc["COPIES"] = 2;
+            oUpdateDoc["REMARKS"] = "Two copies";
+            oUpdateDoc["IS_OLD_REVISION"] = 0;
+            oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oUpdateDoc);
+            Assert.True(oTransmittal.UpdateTransmittalDocs(oUpdateDocs) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Two copies", Scalar("SELECT REMARKS FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", iFirstId.ToString(), iDocId.ToString()).ToString());
+
             // Detaching a document the second transmittal does not hold is refused; from the first it is detached.
             DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId);
@@ -146,6 +160,53 @@ namespace PelvaNix.Tests
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId, "ADMIN", "2026-12-14 10:00:00", "received", "R1");
             Assert.NotEqual(ReturnCode.Success, oTransmittal.Acknowledge(oAck));
             Assert.Contains("Only a distributed transmittal can be acknowledged.", Messages(oBaton));
+        }
+
+        #endregion
+
+        #region Job 34: search
+
+        /// <summary>
+        /// Job 34: a document search by criteria (CSearch.Search, direct, DOC_NO equal to a value) finds the document
+        /// registered with that number and not the other one registered beside it; a criterion without a value is
+        /// refused; a branch search reads the branch criteria.
+        /// </summary>
+        [Fact]
+        public void ADocumentSearchByCriteriaFindsTheDocumentsRegisteredWithIt()
+        {
+            CBaton oBaton = SignedIn(60400);
+            int iOrderId = PutProject(60400);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            string sFirstNo = Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iFirst.ToString()).ToString();
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            // The schema holds the keyword, content and personal-folder tables only for a mail-folder search; the
+            // document search reads them all, so the caller hands them on empty.
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "DOC_NO", sFirstNo, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            List<string> oFound = oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
+            Assert.Contains(iFirst.ToString(), oFound);
+            Assert.DoesNotContain(iSecond.ToString(), oFound);
+
+            // A criterion given without a value is refused with its name.
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "";
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("A value is needed for the search criterion Document No.", Messages(oBaton));
+
+            // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
+            Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, 8, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString());
+            DataSet oCriteria = null;
+            Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.BRANCH_SEARCH, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
         #endregion
@@ -201,6 +262,40 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
+
+            // Both submittals are in the workspace of their creator and recipient (GetSubmittalWorkspace); a workspace
+            // asked for no one is refused.
+            DataSet oWorkspace = null;
+            Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 0, "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            List<string> oInWorkspace = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["SUBMITTAL_ID"].ToString()).ToList();
+            Assert.Contains(iFirstId.ToString(), oInWorkspace);
+            Assert.Contains(iSecondId.ToString(), oInWorkspace);
+            Assert.Equal(oInWorkspace.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
+            Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
+
+            // The second submittal is removed (RemoveSubmittal): it leaves the workspace, the first stays.
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RemoveSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iSecondId.ToString());
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 0, "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            oInWorkspace = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["SUBMITTAL_ID"].ToString()).ToList();
+            Assert.Contains(iFirstId.ToString(), oInWorkspace);
+            Assert.DoesNotContain(iSecondId.ToString(), oInWorkspace);
+
+            // A file is attached to the first submittal (AttachSubmittalFiles, the file registered from its temporary URL)
+            // and read back with its details.
+            DataSet oFiles = new DataSet();
+            oFiles.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oFiles.Tables.Add("INPUT_SUBMITTAL_FILES_ADD").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FILE_URL"), new DataColumn("FILE_NAME"),
+                new DataColumn("REMARKS"), new DataColumn("SOURCE_LOCATION"), new DataColumn("IS_ENCRYPTED"), new DataColumn("SUBMITTAL_DOC_TYPE_ID") });
+            oFiles.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString());
+            string sUrl = string.Empty;
+            Assert.Equal(ReturnCode.Success, new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "specification" }, ref sUrl));
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows.Add("1", sUrl, "specification.txt", "Specification", "", "0", DBNull.Value);
+            Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("specification.txt", oDetails.Tables["FILE_DETAILS"].Rows[0]["ORIGINAL_F_NAME"].ToString());
 
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
