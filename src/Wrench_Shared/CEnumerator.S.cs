@@ -1711,7 +1711,7 @@ namespace Wrench_Shared
             ChangeNoteMaster = 3,
             ChangeRequestMaster = 4,
             CorrespondenceMaster = 5,
-            DocumentMaster = 6,
+            DocumentMaster = (int)Objects.DOCUMENT,
             estimatingItem = 7,
             estimatingItemRevision = 8,
             GenericMaster = 9,

@@ -68,6 +68,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Approve, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Revoke, 1);
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
@@ -553,7 +554,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
 
-            // Deleting a document that does not exist is refused with its own text (not the exception text of the same number).
+            // The first document deleted is gone from its details and from the list; the second stays.
+            DataSet oDeleteFirst = oDocument.GetSchemaDeleteDocument();
+            oDeleteFirst.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], -1);
+            Assert.True(oDocument.DeleteDocument(oDeleteFirst) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { liDocIds[1].ToString() }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()));
+            DataSet oGone = null;
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oGone, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oGone.Tables["DOC_DETAILS"].Rows);
+
+            // Deleting a document that does not exist, or one already deleted, is refused with its own text (not the exception text of the same number).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oDeleteFirst));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
             oBaton.Messages.Clear();
             DataSet oDelete = oDocument.GetSchemaDeleteDocument();
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, 99922010, -1);

@@ -193,3 +193,11 @@ UPDATE DOC_INFO SET USER_REV_NO_STATUS = D.USER_REV_NO_STATUS FROM (SELECT USER_
 UPDATE DOC_INFO_REV SET APP_STAT_CODE = NULL, RECIVE_BACK_ON = NULL, CLIENT_REF = NULL WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
 --#1033 AddDocument: the correspondence of the new document {0} takes the document's description as its subject (as PelvaNix #1033 does in UpdateDocument)
 UPDATE DOC_CORRESPONDENCE C SET MAIL_SUBJECT = D.DOC_DESCRIPTION FROM DOC_INFO D WHERE D.IDOC_ID = C.IDOC_ID AND C.IDOC_ID = {0}
+--#6@CDocument.66 INSERT_FILE_MOVED_TO_RECYCLE_BIN: a deleted file is recorded in the recycle bin ({0} FILE_ID, {1} SERVER_ID)
+INSERT INTO FILE_RECYCLE_BIN (FILE_ID, SERVER_ID, MOVED_ON) VALUES ({0}, {1}, getdate())
+--#1@CDocument.66 DELETE_DOCUMENT_INDEX: a file deleted for good: its row in the file index ({0} FILE_ID)
+DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
+--#2@CDocument.66 DELETE_DOCUMENT_INTERNAL_REVISION: a file deleted for good: the revision rows that held it ({0} FILE_ID)
+DELETE FROM DOC_INFO_REV WHERE FILE_ID = {0}
+--#3@CDocument.66 DELETE_DOCUMENT_VERSION: a file deleted for good: the version rows that held it ({0} FILE_ID)
+DELETE FROM DOC_INFO_VER WHERE FILE_ID = {0}
