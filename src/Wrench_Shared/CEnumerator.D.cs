@@ -886,10 +886,10 @@ namespace Wrench_Shared
             GET_DOC_FROM_PER_CRITERIA_WITHOUT_LEVEL = 1,
         }
 
-        /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>DocStatus values as the callers name them; spellings of one name are aliases. Obsolete is the status Obsolete writes (CDocument.31: 4).</summary>
         public enum DocStatus
         {
-            Obsolete = 1,
+            Obsolete = 4,
             Released = 2,
         }
 

@@ -1157,11 +1157,11 @@ namespace Wrench_Shared
             {
                 AddNewRevision = 1,
             }
-            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases. ValidateGetRevisionInfo reads GetRevisionInfo's property type under these names (a life-cycle status is a Status).</summary>
             public enum PropertyType
             {
-                Format = 1,
-                Status = 2,
+                Format = (int)DocPropertyTypes.ORDER,
+                Status = (int)DocPropertyTypes.LIFE_CYCLE_STATUS,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries
@@ -1639,11 +1639,11 @@ namespace Wrench_Shared
             /// <summary>VersionInfo groups the enums below.</summary>
             public static class VersionInfo
             {
-                /// <summary>RevisionType values as the callers name them; spellings of one name are aliases.</summary>
+                /// <summary>RevisionType values as the callers name them; spellings of one name are aliases. ValidateGetRevisionInfo reads GetRevisionInfo's object type under these names (a document is a File).</summary>
                 public enum RevisionType
                 {
-                    DPFile = 1,
-                    File = 2,
+                    DPFile = (int)DataObjectTypes.ORDER,
+                    File = (int)DataObjectTypes.DOCUMENT,
                 }
             }
             /// <summary>WF_SQL_QUERY_MAP_ENUM values as the callers name them; spellings of one name are aliases.</summary>

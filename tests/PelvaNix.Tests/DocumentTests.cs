@@ -689,6 +689,16 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
 
+            // The revision the released document would be revised to under its life-cycle status.
+            Wrench_DataContract.Utilities.DataResponse oInfo = oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = iDocId, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS, CONSIDER_CURRENT_DOC_PROPERTY = true, CONSIDER_CURRENT_DOC_ORDER = true });
+            Assert.True(oInfo.DataList != null && oInfo.DataList.ContainsKey("REVISION_DTL"), Messages(oBaton));
+            List<BaseDataType> oNext = Assert.Single(oInfo.DataList["REVISION_DTL"]);
+            Assert.Equal(("0", "A"), (Field(oNext, "CURRENT_EXTERNAL_REV_NO").ToString(), Field(oNext, "NEXT_EXTERNAL_REV_NO").ToString()));
+            oBaton.Messages.Clear();
+            Assert.Empty(oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = 99929001, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS }).DataList);
+            Assert.Equal((int)ReturnCode.ERROR_INVALID_PARAMETER, oBaton.Messages.ProcessStatus);
+            Assert.Equal("The document does not exist.", Messages(oBaton));
+
             DataSet oUnknown = oDocument.GetSchemaRelease();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));

@@ -201,3 +201,13 @@ DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
 DELETE FROM DOC_INFO_REV WHERE FILE_ID = {0}
 --#3@CDocument.66 DELETE_DOCUMENT_VERSION: a file deleted for good: the version rows that held it ({0} FILE_ID)
 DELETE FROM DOC_INFO_VER WHERE FILE_ID = {0}
+--#1@CDocument.89 GetRevisionInfo S_DOC_INFO_BY_DOC_ID: document {0} with its life-cycle status (STATUS_ID of its LCS_CODE), project, genealogy node and revision series and indexes
+SELECT * FROM (SELECT D.IDOC_ID, L.STATUS_ID, D.ORDER_ID, D.USER_REV_SERIES_ID, D.USER_REV_NO_INDEX, D.REV_NO_INDEX, D.REV_SERIES_ID, D.GENO_KEY, D.USER_REV_NO_VALUE, D.REV_NO_VALUE FROM DOC_INFO D LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = D.LCS_CODE WHERE D.IDOC_ID = {0}) X
+--#5@CDocument.89 GetRevisionInfo S_REV_SERIES_FROM_GENO_BY_LCS: the revision series of a genealogy node's documents ({0} the node the caller passes)
+SELECT REVISION_SERIES_ID FROM DP_LEVEL_DOC WHERE GENO_KEY = {0}
+--#4@CDocument.89 GetRevisionInfo S_DOC_USER_REV_NO_INDEX: the latest user revision index document {0} took in revision series {3} ({1} life-cycle status, {2} project)
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX FROM DOC_INFO_REV) X WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {3} ORDER BY INT_REV_NO DESC LIMIT 1
+--#2@CDocument.89 GetRevisionInfo S_DOC_REV_NO_INDEX: the latest revision index document {0} took in revision series {3} ({1} project property, {2} project)
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO_REV) X WHERE IDOC_ID = {0} AND REV_SERIES_ID = {3} ORDER BY INT_REV_NO DESC LIMIT 1
+--#3@CDocument.89 GetRevisionInfo S_DOC_REV_NO_USER_BY_INDEX: the user revision that follows document {0}'s current one in revision series {1}
+SELECT R.INTERNAL_REV_NO, R.EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR R JOIN DOC_INFO D ON R.REV_SERIES_ID = {1} AND R.INTERNAL_REV_NO = COALESCE(D.USER_REV_NO_INDEX, -1) + 1 WHERE D.IDOC_ID = {0}
