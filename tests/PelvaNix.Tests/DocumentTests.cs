@@ -689,6 +689,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
 
+            // Issued (as a transmittal issues it): its status and who issued it; an unknown document is refused. Leaving an
+            // external stage checks the document's approval setting, and refuses an unknown document.
+            Assert.True(oDocument.IssueDocument(iDocId, DateTime.Now) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((int)CEnumerator.Document.DocumentStatus.ISSUED, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT RELEASED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            Assert.Equal(ReturnCode.Success, oDocument.LeaveExternalStage(iDocId, CEnumerator.Objects.Document));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.IssueDocument(99929001, DateTime.Now));
+            Assert.Contains("The file or document does not exist.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.LeaveExternalStage(99929001, CEnumerator.Objects.Document));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
+
             // The revision the released document would be revised to under its life-cycle status.
             Wrench_DataContract.Utilities.DataResponse oInfo = oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = iDocId, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS, CONSIDER_CURRENT_DOC_PROPERTY = true, CONSIDER_CURRENT_DOC_ORDER = true });
             Assert.True(oInfo.DataList != null && oInfo.DataList.ContainsKey("REVISION_DTL"), Messages(oBaton));

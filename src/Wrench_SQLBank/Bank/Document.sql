@@ -211,3 +211,7 @@ SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX
 SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO_REV) X WHERE IDOC_ID = {0} AND REV_SERIES_ID = {3} ORDER BY INT_REV_NO DESC LIMIT 1
 --#3@CDocument.89 GetRevisionInfo S_DOC_REV_NO_USER_BY_INDEX: the user revision that follows document {0}'s current one in revision series {1}
 SELECT R.INTERNAL_REV_NO, R.EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR R JOIN DOC_INFO D ON R.REV_SERIES_ID = {1} AND R.INTERNAL_REV_NO = COALESCE(D.USER_REV_NO_INDEX, -1) + 1 WHERE D.IDOC_ID = {0}
+--#1@CDocument.2.2 IssueDocument: document {0} as DOC_INFO keeps it (the caller keeps its id, number, revision and version)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CDocument.59 ValidateIssueDocument: document {0} as DOC_INFO keeps it (the caller keeps its id, status, number and file)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
