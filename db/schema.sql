@@ -3303,3 +3303,8 @@ ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_ID integer, 
 -- Job 29 IssueDocument: who issued (released) a document and when.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
 ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
+-- Job 31: the threads correspondences are linked into (LinkCorrespondence writes them; GetCorrespondenceHierarchy, Document #217 and
+-- following, reads them): a correspondence, the one it replies to (-1 for the first of a thread), the thread's first correspondence and caption,
+-- the object the thread belongs to, and who linked the reply when.
+CREATE TABLE IF NOT EXISTS DOC_CORRESPONDENCE_DET (CORR_ID integer NOT NULL, PARENT_CORR_ID integer, GROUP_CORR_ID integer, GROUP_CAPTION varchar(400),
+    OBJECT_TYPE integer, OBJECT_ID integer, REPLIED_BY varchar(100), REPLIED_ON timestamp);

@@ -243,8 +243,9 @@ namespace PelvaNix
                     oSQLSpesific.Add("DISTINCT");
                     oConversationSQL.Add(CSQLManager.GetSQL(Modules.Document, 299, oSQLSpesific));
                 }
-                // Only the statements collected in oConversationSQL are sent here. Each statement
-                // yields one result table, in the order the statements were added.
+                // The normal thread statement goes first, then the conversation statements. Each
+                // statement yields one result table, in the order the statements were added.
+                oConversationSQL.InsertRange(0, oSQLToBeExecute);
                 oDsCorresHierarchy = oDBManager.GetData(oConversationSQL, false);
 
                 // Table names are assigned by position. The order of entries in otbsName must

@@ -445,6 +445,7 @@ namespace PelvaNix.Tests
         public void CorrespondenceRegisteredIsReadBackWithItsSubject()
         {
             CDocument oDocument = SignedIn(59600, out CBaton oBaton);
+            List<int> liDocIds = new List<int>();
             foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
             {
                 DataSet oInput = AddInput(oDocument, sDocNo);
@@ -459,13 +460,33 @@ namespace PelvaNix.Tests
                 oMail["IS_CONFIDENTIAL"] = 0;
                 oMail["AGEING_DAYS_PRIORITY"] = 0;
                 oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+                // Both go to ADMIN.
+                DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
+                oRecipient["PROCESS_ID"] = 1;
+                oRecipient["RECIPIENTS_TYPE"] = 1;
+                oRecipient["RECIPIENTS"] = "ADMIN";
+                oRecipient["RECIPIENTS_MODE"] = 1;
+                oRecipient["GROUP_TYPE"] = 1;
+                oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
                 Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                liDocIds.Add(iDocId);
                 DataSet oDetails = null;
                 Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
                 Assert.Equal((int)CEnumerator.Document.DocumentType.CORRESPONDENCE, Convert.ToInt32(oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
                 Assert.Equal("Description of " + sDocNo, Scalar("SELECT MAIL_SUBJECT FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString()));
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("ADMIN", Assert.Single(oDetails.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable())["RECIPIENTS"].ToString());
+            }
+
+            // Each correspondence, not linked into a thread, is its own thread, also as ADMIN's conversation.
+            foreach (int iDocId in liDocIds)
+            {
+                DataSet oThread = null;
+                Assert.True(oDocument.GetCorrespondenceHierarchy(iDocId, ref oThread, new List<CEnumerator.Document.CorrespondenceHierarchy> { CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceNormal, CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceConversation }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_NORMAL"].AsEnumerable())["IDOC_ID"].ToString());
+                Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_CONVERSATION"].AsEnumerable())["IDOC_ID"].ToString());
             }
 
             DataSet oBare = AddInput(oDocument, Unique("COR").Replace(' ', '-'));
