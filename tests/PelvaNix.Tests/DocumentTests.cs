@@ -488,6 +488,9 @@ namespace PelvaNix.Tests
                 Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_NORMAL"].AsEnumerable())["IDOC_ID"].ToString());
                 Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_CONVERSATION"].AsEnumerable())["IDOC_ID"].ToString());
             }
+            DataSet oNoThread = null;
+            Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The document does not exist.");
 
             DataSet oBare = AddInput(oDocument, Unique("COR").Replace(' ', '-'));
             oBare.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
