@@ -3308,3 +3308,5 @@ ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD 
 -- the object the thread belongs to, and who linked the reply when.
 CREATE TABLE IF NOT EXISTS DOC_CORRESPONDENCE_DET (CORR_ID integer NOT NULL, PARENT_CORR_ID integer, GROUP_CORR_ID integer, GROUP_CAPTION varchar(400),
     OBJECT_TYPE integer, OBJECT_ID integer, REPLIED_BY varchar(100), REPLIED_ON timestamp);
+-- Job 31 LinkCorrespondence: the numbers of the documents a correspondence replies to.
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS PARENT_CORRESPONDENCE_REF_NUMBERS varchar(1024);

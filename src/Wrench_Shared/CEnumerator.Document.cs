@@ -1163,10 +1163,11 @@ namespace Wrench_Shared
                 Format = (int)DocPropertyTypes.ORDER,
                 Status = (int)DocPropertyTypes.LIFE_CYCLE_STATUS,
             }
-            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases. DocumentInfo is a DOC_CORE query
+            /// beside the LinkCorrespondence ones (1-6) that CDocument.26 reads from the same module.</summary>
             public enum Queries
             {
-                DocumentInfo = 1,
+                DocumentInfo = 7,
             }
             /// <summary>Query values as the callers name them; spellings of one name are aliases.</summary>
             public enum Query

@@ -460,7 +460,11 @@ namespace PelvaNix.Tests
                 oMail["IS_CONFIDENTIAL"] = 0;
                 oMail["AGEING_DAYS_PRIORITY"] = 0;
                 oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
-                // Both go to ADMIN.
+                // Both go to ADMIN; the second replies to the first.
+                if (liDocIds.Count > 0)
+                {
+                    oMail["PARENT_CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[0].ToString());
+                }
                 DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
                 oRecipient["PROCESS_ID"] = 1;
                 oRecipient["RECIPIENTS_TYPE"] = 1;
@@ -480,14 +484,24 @@ namespace PelvaNix.Tests
                 Assert.Equal("ADMIN", Assert.Single(oDetails.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable())["RECIPIENTS"].ToString());
             }
 
-            // Each correspondence, not linked into a thread, is its own thread, also as ADMIN's conversation.
+            // The reply is linked under the first (LinkCorrespondence): the thread of either holds both, the reply under the
+            // first, and so does ADMIN's conversation.
             foreach (int iDocId in liDocIds)
             {
                 DataSet oThread = null;
                 Assert.True(oDocument.GetCorrespondenceHierarchy(iDocId, ref oThread, new List<CEnumerator.Document.CorrespondenceHierarchy> { CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceNormal, CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceConversation }) == ReturnCode.Success, Messages(oBaton));
-                Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_NORMAL"].AsEnumerable())["IDOC_ID"].ToString());
-                Assert.Equal(iDocId.ToString(), Assert.Single(oThread.Tables["CORR_CONVERSATION"].AsEnumerable())["IDOC_ID"].ToString());
+                Assert.Equal(liDocIds.Select(i => i.ToString()), oThread.Tables["CORR_NORMAL"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
+                Assert.Equal(oThread.Tables["CORR_NORMAL"].Rows[0]["CORR_ID"].ToString(), oThread.Tables["CORR_NORMAL"].Rows[1]["PARENT_CORR_ID"].ToString());
+                Assert.Equal(liDocIds.Select(i => i.ToString()), oThread.Tables["CORR_CONVERSATION"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
             }
+            // A correspondence linked as a reply to itself is refused.
+            DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
+            DataRow oSelf = oLink.Tables["INPUT_MAIN"].NewRow();
+            oSelf["PROCESS_ID"] = 1;
+            oSelf["PARENT_CORR_ID"] = oSelf["REPLY_CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[1].ToString());
+            oLink.Tables["INPUT_MAIN"].Rows.Add(oSelf);
+            Assert.NotEqual(ReturnCode.Success, oDocument.LinkCorrespondence(oLink));
+            Assert.Contains(oBaton.Messages, m => m.Message == "A correspondence cannot be linked as a reply to itself.");
             DataSet oNoThread = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));
             Assert.Contains(oBaton.Messages, m => m.Message == "The document does not exist.");

@@ -227,3 +227,11 @@ SELECT T.CORR_ID, T.PARENT_CORR_ID, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET 
 C.CORR_ID IN (SELECT R.CORR_ID FROM CORRESPONDENCE_RECIPIENTS R WHERE R.RECIPIENTS = '{0}')
 --#299 GetCorrespondenceHierarchy: the deep scan: {3} (DISTINCT) the thread links {1} (#433) of the correspondences the condition {2} (#434, for login {0}) keeps
 SELECT {3} L.CORR_ID, L.PARENT_CORR_ID, L.GROUP_CORR_ID, C.IDOC_ID, C.MAIL_SUBJECT FROM ({1}) L JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = L.CORR_ID WHERE {2}
+--#44@CDocument.56 ValidateLinkCorrespondence: correspondence {0}, whether its genealogy node files correspondence (GENO_CORRES) and the thread it is in
+SELECT * FROM (SELECT C.CORR_ID, C.IDOC_ID, P.GENO_CORRES, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE C JOIN DOC_INFO D ON D.IDOC_ID = C.IDOC_ID LEFT JOIN DP_LEVEL_DOC P ON P.GENO_KEY = D.GENO_KEY LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID) X WHERE CORR_ID = {0}
+--#411@CDocument.56 ValidateLinkCorrespondence: how many thread rows correspondence {0} has (a fetched mail is linked only to one in a thread)
+SELECT COUNT(*) AS CNT FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0}
+--#218@CDocument.56 ValidateLinkCorrespondence: correspondence {0} and those above it in its threads
+WITH RECURSIVE U AS (SELECT {0}::int AS CORR_ID UNION SELECT T.PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN U ON T.CORR_ID = U.CORR_ID WHERE T.PARENT_CORR_ID > 0) SELECT CORR_ID FROM U
+--#219@CDocument.56 ValidateLinkCorrespondence: the replies below correspondence {0} in its threads (linking one of them above it would make a loop)
+WITH RECURSIVE L AS (SELECT T.CORR_ID FROM DOC_CORRESPONDENCE_DET T WHERE T.PARENT_CORR_ID = {0} UNION SELECT T.CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN L ON T.PARENT_CORR_ID = L.CORR_ID) SELECT CORR_ID FROM L
