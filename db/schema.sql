@@ -3310,3 +3310,5 @@ CREATE TABLE IF NOT EXISTS DOC_CORRESPONDENCE_DET (CORR_ID integer NOT NULL, PAR
     OBJECT_TYPE integer, OBJECT_ID integer, REPLIED_BY varchar(100), REPLIED_ON timestamp);
 -- Job 31 LinkCorrespondence: the numbers of the documents a correspondence replies to.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS PARENT_CORRESPONDENCE_REF_NUMBERS varchar(1024);
+-- Job 31 ManageCorrespondenceReadStatus and HideReplyPending: when a recipient read a correspondence, and whether its pending reply is hidden for the recipient.
+ALTER TABLE CORRESPONDENCE_RECIPIENTS ADD COLUMN IF NOT EXISTS READ_ON timestamp, ADD COLUMN IF NOT EXISTS HIDE_REPLY_PENDING integer NOT NULL DEFAULT 0;

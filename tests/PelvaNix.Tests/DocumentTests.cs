@@ -494,6 +494,24 @@ namespace PelvaNix.Tests
                 Assert.Equal(oThread.Tables["CORR_NORMAL"].Rows[0]["CORR_ID"].ToString(), oThread.Tables["CORR_NORMAL"].Rows[1]["PARENT_CORR_ID"].ToString());
                 Assert.Equal(liDocIds.Select(i => i.ToString()), oThread.Tables["CORR_CONVERSATION"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
             }
+            // ADMIN reads the first and hides the pending reply of the second: both read back as ADMIN's recipient row.
+            DataSet oRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
+            oRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 1, "ADMIN", 1, DateTime.Now);
+            Assert.True(oDocument.ManageCorrespondenceReadStatus(ref oRead) == ReturnCode.Success, Messages(oBaton));
+            DataSet oHide = oDocument.GetSchemaHideReplyPending();
+            DataRow oHideRow = oHide.Tables["INPUT_MAIN"].NewRow();
+            oHideRow["PROCESS_ID"] = 1;
+            oHideRow["CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[1].ToString());
+            oHideRow["RECIPIENTS"] = "ADMIN";
+            oHideRow["HIDE_REPLY_PENDING"] = 1;
+            oHide.Tables["INPUT_MAIN"].Rows.Add(oHideRow);
+            Assert.True(oDocument.HideReplyPending(oHide) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRecipients = null;
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(("1", "0"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[1], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(("0", "1"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
+
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
             DataRow oSelf = oLink.Tables["INPUT_MAIN"].NewRow();

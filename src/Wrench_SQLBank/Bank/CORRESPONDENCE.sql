@@ -1,2 +1,6 @@
 --#298 AddDocument: the users a correspondence is sent to, by login name ({0} quoted login names, comma separated)
 SELECT LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#192 ManageCorrespondenceReadStatus: recipient {1} of correspondence {0} (the caller keeps the read status)
+SELECT * FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0} AND RECIPIENTS = '{1}'
+--#1008 ManageCorrespondenceReadStatus: recipient {2} of correspondence {1} set as the caller's SET statement says ({0}), of the recipient type {3} {4}
+UPDATE CORRESPONDENCE_RECIPIENTS SET {0} WHERE CORR_ID = {1} AND RECIPIENTS = '{2}' AND RECIPIENTS_TYPE {3} {4}

@@ -1,0 +1,2 @@
+--#1008 HideReplyPending: recipient {2} of correspondence {1} set as the caller's SET statement says ({0}), of the recipient type {3} {4}
+UPDATE CORRESPONDENCE_RECIPIENTS SET {0} WHERE CORR_ID = {1} AND RECIPIENTS = '{2}' AND RECIPIENTS_TYPE {3} {4}
