@@ -1157,16 +1157,17 @@ namespace Wrench_Shared
             {
                 AddNewRevision = 1,
             }
-            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>PropertyType values as the callers name them; spellings of one name are aliases. ValidateGetRevisionInfo reads GetRevisionInfo's property type under these names (a life-cycle status is a Status).</summary>
             public enum PropertyType
             {
-                Format = 1,
-                Status = 2,
+                Format = (int)DocPropertyTypes.ORDER,
+                Status = (int)DocPropertyTypes.LIFE_CYCLE_STATUS,
             }
-            /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Queries values as the callers name them; spellings of one name are aliases. DocumentInfo is a DOC_CORE query
+            /// beside the LinkCorrespondence ones (1-6) that CDocument.26 reads from the same module.</summary>
             public enum Queries
             {
-                DocumentInfo = 1,
+                DocumentInfo = 7,
             }
             /// <summary>Query values as the callers name them; spellings of one name are aliases.</summary>
             public enum Query
@@ -1639,11 +1640,11 @@ namespace Wrench_Shared
             /// <summary>VersionInfo groups the enums below.</summary>
             public static class VersionInfo
             {
-                /// <summary>RevisionType values as the callers name them; spellings of one name are aliases.</summary>
+                /// <summary>RevisionType values as the callers name them; spellings of one name are aliases. ValidateGetRevisionInfo reads GetRevisionInfo's object type under these names (a document is a File).</summary>
                 public enum RevisionType
                 {
-                    DPFile = 1,
-                    File = 2,
+                    DPFile = (int)DataObjectTypes.ORDER,
+                    File = (int)DataObjectTypes.DOCUMENT,
                 }
             }
             /// <summary>WF_SQL_QUERY_MAP_ENUM values as the callers name them; spellings of one name are aliases.</summary>

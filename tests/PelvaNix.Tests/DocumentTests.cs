@@ -68,6 +68,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Approve, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Revoke, 1);
+            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
@@ -444,6 +445,7 @@ namespace PelvaNix.Tests
         public void CorrespondenceRegisteredIsReadBackWithItsSubject()
         {
             CDocument oDocument = SignedIn(59600, out CBaton oBaton);
+            List<int> liDocIds = new List<int>();
             foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
             {
                 DataSet oInput = AddInput(oDocument, sDocNo);
@@ -458,14 +460,69 @@ namespace PelvaNix.Tests
                 oMail["IS_CONFIDENTIAL"] = 0;
                 oMail["AGEING_DAYS_PRIORITY"] = 0;
                 oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+                // Both go to ADMIN; the second replies to the first.
+                if (liDocIds.Count > 0)
+                {
+                    oMail["PARENT_CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[0].ToString());
+                }
+                DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
+                oRecipient["PROCESS_ID"] = 1;
+                oRecipient["RECIPIENTS_TYPE"] = 1;
+                oRecipient["RECIPIENTS"] = "ADMIN";
+                oRecipient["RECIPIENTS_MODE"] = 1;
+                oRecipient["GROUP_TYPE"] = 1;
+                oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
                 Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                liDocIds.Add(iDocId);
                 DataSet oDetails = null;
                 Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
                 Assert.Equal((int)CEnumerator.Document.DocumentType.CORRESPONDENCE, Convert.ToInt32(oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
                 Assert.Equal("Description of " + sDocNo, Scalar("SELECT MAIL_SUBJECT FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString()));
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("ADMIN", Assert.Single(oDetails.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable())["RECIPIENTS"].ToString());
             }
+
+            // The reply is linked under the first (LinkCorrespondence): the thread of either holds both, the reply under the
+            // first, and so does ADMIN's conversation.
+            foreach (int iDocId in liDocIds)
+            {
+                DataSet oThread = null;
+                Assert.True(oDocument.GetCorrespondenceHierarchy(iDocId, ref oThread, new List<CEnumerator.Document.CorrespondenceHierarchy> { CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceNormal, CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceConversation }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(liDocIds.Select(i => i.ToString()), oThread.Tables["CORR_NORMAL"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
+                Assert.Equal(oThread.Tables["CORR_NORMAL"].Rows[0]["CORR_ID"].ToString(), oThread.Tables["CORR_NORMAL"].Rows[1]["PARENT_CORR_ID"].ToString());
+                Assert.Equal(liDocIds.Select(i => i.ToString()), oThread.Tables["CORR_CONVERSATION"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
+            }
+            // ADMIN reads the first and hides the pending reply of the second: both read back as ADMIN's recipient row.
+            DataSet oRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
+            oRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 1, "ADMIN", 1, DateTime.Now);
+            Assert.True(oDocument.ManageCorrespondenceReadStatus(ref oRead) == ReturnCode.Success, Messages(oBaton));
+            DataSet oHide = oDocument.GetSchemaHideReplyPending();
+            DataRow oHideRow = oHide.Tables["INPUT_MAIN"].NewRow();
+            oHideRow["PROCESS_ID"] = 1;
+            oHideRow["CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[1].ToString());
+            oHideRow["RECIPIENTS"] = "ADMIN";
+            oHideRow["HIDE_REPLY_PENDING"] = 1;
+            oHide.Tables["INPUT_MAIN"].Rows.Add(oHideRow);
+            Assert.True(oDocument.HideReplyPending(oHide) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRecipients = null;
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(("1", "0"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[1], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(("0", "1"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
+
+            // A correspondence linked as a reply to itself is refused.
+            DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
+            DataRow oSelf = oLink.Tables["INPUT_MAIN"].NewRow();
+            oSelf["PROCESS_ID"] = 1;
+            oSelf["PARENT_CORR_ID"] = oSelf["REPLY_CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[1].ToString());
+            oLink.Tables["INPUT_MAIN"].Rows.Add(oSelf);
+            Assert.NotEqual(ReturnCode.Success, oDocument.LinkCorrespondence(oLink));
+            Assert.Contains(oBaton.Messages, m => m.Message == "A correspondence cannot be linked as a reply to itself.");
+            DataSet oNoThread = null;
+            Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The document does not exist.");
 
             DataSet oBare = AddInput(oDocument, Unique("COR").Replace(' ', '-'));
             oBare.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
@@ -553,7 +610,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
 
-            // Deleting a document that does not exist is refused with its own text (not the exception text of the same number).
+            // The first document deleted is gone from its details and from the list; the second stays.
+            DataSet oDeleteFirst = oDocument.GetSchemaDeleteDocument();
+            oDeleteFirst.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], -1);
+            Assert.True(oDocument.DeleteDocument(oDeleteFirst) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { liDocIds[1].ToString() }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()));
+            DataSet oGone = null;
+            Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oGone, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oGone.Tables["DOC_DETAILS"].Rows);
+
+            // Deleting a document that does not exist, or one already deleted, is refused with its own text (not the exception text of the same number).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oDeleteFirst));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
             oBaton.Messages.Clear();
             DataSet oDelete = oDocument.GetSchemaDeleteDocument();
             oDelete.Tables["INPUT_MAIN"].Rows.Add(1, 99922010, -1);
@@ -674,6 +744,30 @@ namespace PelvaNix.Tests
             // Only an obsolete document is revoked: the released one is refused.
             Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
+
+            // Issued (as a transmittal issues it): its status and who issued it; an unknown document is refused. Leaving an
+            // external stage checks the document's approval setting, and refuses an unknown document.
+            Assert.True(oDocument.IssueDocument(iDocId, DateTime.Now) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((int)CEnumerator.Document.DocumentStatus.ISSUED, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT RELEASED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            Assert.Equal(ReturnCode.Success, oDocument.LeaveExternalStage(iDocId, CEnumerator.Objects.Document));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.IssueDocument(99929001, DateTime.Now));
+            Assert.Contains("The file or document does not exist.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.LeaveExternalStage(99929001, CEnumerator.Objects.Document));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
+
+            // The revision the released document would be revised to under its life-cycle status.
+            Wrench_DataContract.Utilities.DataResponse oInfo = oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = iDocId, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS, CONSIDER_CURRENT_DOC_PROPERTY = true, CONSIDER_CURRENT_DOC_ORDER = true });
+            Assert.True(oInfo.DataList != null && oInfo.DataList.ContainsKey("REVISION_DTL"), Messages(oBaton));
+            List<BaseDataType> oNext = Assert.Single(oInfo.DataList["REVISION_DTL"]);
+            Assert.Equal(("0", "A"), (Field(oNext, "CURRENT_EXTERNAL_REV_NO").ToString(), Field(oNext, "NEXT_EXTERNAL_REV_NO").ToString()));
+            oBaton.Messages.Clear();
+            Assert.Empty(oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = 99929001, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS }).DataList);
+            Assert.Equal((int)ReturnCode.ERROR_INVALID_PARAMETER, oBaton.Messages.ProcessStatus);
+            Assert.Equal("The document does not exist.", Messages(oBaton));
 
             DataSet oUnknown = oDocument.GetSchemaRelease();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);

@@ -25,3 +25,7 @@ INSERT INTO {1} (GENO_KEY, {2}) SELECT T.GENO_KEY, {2} FROM (SELECT {2} FROM {1}
 DELETE FROM {0} WHERE {1}
 --#10@CGenealogy INSERT_DATA_PRIVILEGE: the data privileges a level takes from its parent ({0} parent GENO_KEY, {1} level or -1); this installation keeps them in the settings tables written before, so nothing more is added
 SELECT {0} AS PARENT_GENO_KEY, {1} AS GENO_KEY WHERE false
+--#2@CDocument.89 GetRevisionInfo S_LCS_BY_LCS_ID: the revision series of life-cycle status {0}
+SELECT REV_SERIES_ID, USE_EXT_REV_SERIES FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_ID = {0}
+--#3@CDocument.89 GetRevisionInfo S_ORDER_REV_NO_BY_INDEX: the internal and external revision at index {1} of revision series {0}
+SELECT INTERNAL_REV_NO, EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO = {1}

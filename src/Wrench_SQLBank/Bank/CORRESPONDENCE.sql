@@ -4,3 +4,7 @@ SELECT LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 SELECT count(DISTINCT CORR_ID) AS "COUNT" FROM DOC_CORRESPONDENCE WHERE CORR_ID IN ({0})
 --#44@CProjects.43 ManageCorrespondence: a correspondence with its document's columns ({0} CORR_ID; INT_REV_NO is kept)
 SELECT C.CORR_ID, D.* FROM DOC_CORRESPONDENCE C JOIN DOC_INFO D ON D.IDOC_ID = C.IDOC_ID WHERE C.CORR_ID = {0}
+--#192 ManageCorrespondenceReadStatus: recipient {1} of correspondence {0} (the caller keeps the read status)
+SELECT * FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0} AND RECIPIENTS = '{1}'
+--#1008 ManageCorrespondenceReadStatus: recipient {2} of correspondence {1} set as the caller's SET statement says ({0}), of the recipient type {3} {4}
+UPDATE CORRESPONDENCE_RECIPIENTS SET {0} WHERE CORR_ID = {1} AND RECIPIENTS = '{2}' AND RECIPIENTS_TYPE {3} {4}

@@ -193,3 +193,49 @@ UPDATE DOC_INFO SET USER_REV_NO_STATUS = D.USER_REV_NO_STATUS FROM (SELECT USER_
 UPDATE DOC_INFO_REV SET APP_STAT_CODE = NULL, RECIVE_BACK_ON = NULL, CLIENT_REF = NULL WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
 --#1033 AddDocument: the correspondence of the new document {0} takes the document's description as its subject (as PelvaNix #1033 does in UpdateDocument)
 UPDATE DOC_CORRESPONDENCE C SET MAIL_SUBJECT = D.DOC_DESCRIPTION FROM DOC_INFO D WHERE D.IDOC_ID = C.IDOC_ID AND C.IDOC_ID = {0}
+--#6@CDocument.66 INSERT_FILE_MOVED_TO_RECYCLE_BIN: a deleted file is recorded in the recycle bin ({0} FILE_ID, {1} SERVER_ID)
+INSERT INTO FILE_RECYCLE_BIN (FILE_ID, SERVER_ID, MOVED_ON) VALUES ({0}, {1}, getdate())
+--#1@CDocument.66 DELETE_DOCUMENT_INDEX: a file deleted for good: its row in the file index ({0} FILE_ID)
+DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
+--#2@CDocument.66 DELETE_DOCUMENT_INTERNAL_REVISION: a file deleted for good: the revision rows that held it ({0} FILE_ID)
+DELETE FROM DOC_INFO_REV WHERE FILE_ID = {0}
+--#3@CDocument.66 DELETE_DOCUMENT_VERSION: a file deleted for good: the version rows that held it ({0} FILE_ID)
+DELETE FROM DOC_INFO_VER WHERE FILE_ID = {0}
+--#1@CDocument.89 GetRevisionInfo S_DOC_INFO_BY_DOC_ID: document {0} with its life-cycle status (STATUS_ID of its LCS_CODE), project, genealogy node and revision series and indexes
+SELECT * FROM (SELECT D.IDOC_ID, L.STATUS_ID, D.ORDER_ID, D.USER_REV_SERIES_ID, D.USER_REV_NO_INDEX, D.REV_NO_INDEX, D.REV_SERIES_ID, D.GENO_KEY, D.USER_REV_NO_VALUE, D.REV_NO_VALUE FROM DOC_INFO D LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = D.LCS_CODE WHERE D.IDOC_ID = {0}) X
+--#5@CDocument.89 GetRevisionInfo S_REV_SERIES_FROM_GENO_BY_LCS: the revision series of a genealogy node's documents ({0} the node the caller passes)
+SELECT REVISION_SERIES_ID FROM DP_LEVEL_DOC WHERE GENO_KEY = {0}
+--#4@CDocument.89 GetRevisionInfo S_DOC_USER_REV_NO_INDEX: the latest user revision index document {0} took in revision series {3} ({1} life-cycle status, {2} project)
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX FROM DOC_INFO_REV) X WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {3} ORDER BY INT_REV_NO DESC LIMIT 1
+--#2@CDocument.89 GetRevisionInfo S_DOC_REV_NO_INDEX: the latest revision index document {0} took in revision series {3} ({1} project property, {2} project)
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, REV_SERIES_ID, REV_NO_INDEX FROM DOC_INFO_REV) X WHERE IDOC_ID = {0} AND REV_SERIES_ID = {3} ORDER BY INT_REV_NO DESC LIMIT 1
+--#3@CDocument.89 GetRevisionInfo S_DOC_REV_NO_USER_BY_INDEX: the user revision that follows document {0}'s current one in revision series {1}
+SELECT R.INTERNAL_REV_NO, R.EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR R JOIN DOC_INFO D ON R.REV_SERIES_ID = {1} AND R.INTERNAL_REV_NO = COALESCE(D.USER_REV_NO_INDEX, -1) + 1 WHERE D.IDOC_ID = {0}
+--#1@CDocument.2.2 IssueDocument: document {0} as DOC_INFO keeps it (the caller keeps its id, number, revision and version)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CDocument.59 ValidateIssueDocument: document {0} as DOC_INFO keeps it (the caller keeps its id, status, number and file)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#217 GetCorrespondenceHierarchy CORR_NORMAL: the correspondence of document {0} and every correspondence of the threads it is linked into (DOC_CORRESPONDENCE_DET: its parent and the thread's first correspondence)
+SELECT DISTINCT C.CORR_ID, C.IDOC_ID, D.DOC_NO, C.MAIL_SUBJECT, C.MAIL_FROM, C.MAIL_DIRECTION, C.CORR_STATUS, T.PARENT_CORR_ID, T.GROUP_CORR_ID, T.GROUP_CAPTION FROM DOC_CORRESPONDENCE C JOIN DOC_INFO D ON D.IDOC_ID = C.IDOC_ID AND D.IS_DELETED = 0 LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID WHERE C.IDOC_ID = {0} OR C.CORR_ID IN (SELECT G.CORR_ID FROM DOC_CORRESPONDENCE_DET G WHERE G.GROUP_CORR_ID IN (SELECT M.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET M JOIN DOC_CORRESPONDENCE MC ON MC.CORR_ID = M.CORR_ID WHERE MC.IDOC_ID = {0})) ORDER BY C.CORR_ID
+--#432 GetCorrespondenceHierarchy CORR_CONVERSATION: the same thread as login {0} sees it, with the login's read status of each correspondence ({1} document id)
+SELECT DISTINCT C.CORR_ID, C.IDOC_ID, D.DOC_NO, C.MAIL_SUBJECT, C.MAIL_FROM, C.MAIL_DIRECTION, T.PARENT_CORR_ID, T.GROUP_CORR_ID, COALESCE(R.READ_STATUS, C.IS_READ) AS READ_STATUS FROM DOC_CORRESPONDENCE C JOIN DOC_INFO D ON D.IDOC_ID = C.IDOC_ID AND D.IS_DELETED = 0 LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID LEFT JOIN CORRESPONDENCE_RECIPIENTS R ON R.CORR_ID = C.CORR_ID AND R.RECIPIENTS = '{0}' WHERE C.IDOC_ID = {1} OR C.CORR_ID IN (SELECT G.CORR_ID FROM DOC_CORRESPONDENCE_DET G WHERE G.GROUP_CORR_ID IN (SELECT M.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET M JOIN DOC_CORRESPONDENCE MC ON MC.CORR_ID = M.CORR_ID WHERE MC.IDOC_ID = {1})) ORDER BY C.CORR_ID
+--#298 GetCorrespondenceHierarchy: the threads login {0} is a recipient in
+SELECT DISTINCT T.GROUP_CORR_ID, T.GROUP_CAPTION FROM DOC_CORRESPONDENCE_DET T JOIN CORRESPONDENCE_RECIPIENTS R ON R.CORR_ID = T.CORR_ID WHERE R.RECIPIENTS = '{0}'
+--#433 GetCorrespondenceHierarchy: the links of every thread, as the deep scan (#299) reads them
+SELECT T.CORR_ID, T.PARENT_CORR_ID, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET T
+--#434 GetCorrespondenceHierarchy: the deep scan's condition: the correspondence C has login {0} among its recipients
+C.CORR_ID IN (SELECT R.CORR_ID FROM CORRESPONDENCE_RECIPIENTS R WHERE R.RECIPIENTS = '{0}')
+--#299 GetCorrespondenceHierarchy: the deep scan: {3} (DISTINCT) the thread links {1} (#433) of the correspondences the condition {2} (#434, for login {0}) keeps
+SELECT {3} L.CORR_ID, L.PARENT_CORR_ID, L.GROUP_CORR_ID, C.IDOC_ID, C.MAIL_SUBJECT FROM ({1}) L JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = L.CORR_ID WHERE {2}
+--#44@CDocument.56 ValidateLinkCorrespondence: correspondence {0}, whether its genealogy node files correspondence (GENO_CORRES) and the thread it is in
+SELECT * FROM (SELECT C.CORR_ID, C.IDOC_ID, P.GENO_CORRES, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE C JOIN DOC_INFO D ON D.IDOC_ID = C.IDOC_ID LEFT JOIN DP_LEVEL_DOC P ON P.GENO_KEY = D.GENO_KEY LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID) X WHERE CORR_ID = {0}
+--#411@CDocument.56 ValidateLinkCorrespondence: how many thread rows correspondence {0} has (a fetched mail is linked only to one in a thread)
+SELECT COUNT(*) AS CNT FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0}
+--#218@CDocument.56 ValidateLinkCorrespondence: correspondence {0} and those above it in its threads
+WITH RECURSIVE U AS (SELECT {0}::int AS CORR_ID UNION SELECT T.PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN U ON T.CORR_ID = U.CORR_ID WHERE T.PARENT_CORR_ID > 0) SELECT CORR_ID FROM U
+--#219@CDocument.56 ValidateLinkCorrespondence: the replies below correspondence {0} in its threads (linking one of them above it would make a loop)
+WITH RECURSIVE L AS (SELECT T.CORR_ID FROM DOC_CORRESPONDENCE_DET T WHERE T.PARENT_CORR_ID = {0} UNION SELECT T.CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN L ON T.PARENT_CORR_ID = L.CORR_ID) SELECT CORR_ID FROM L
+--#82@CDocument.56 ValidateLinkCorrespondence: the threads of correspondence {0} that correspondence {1} is not yet a reply to it in
+SELECT T.CORR_ID, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET T WHERE T.CORR_ID = {0} AND NOT EXISTS (SELECT 1 FROM DOC_CORRESPONDENCE_DET X WHERE X.CORR_ID = {1} AND X.GROUP_CORR_ID = T.GROUP_CORR_ID AND X.PARENT_CORR_ID = {0})
+--#83@CDocument.56 ValidateLinkCorrespondence: the same in thread {2} only
+SELECT T.CORR_ID, T.GROUP_CORR_ID FROM DOC_CORRESPONDENCE_DET T WHERE T.CORR_ID = {0} AND T.GROUP_CORR_ID = {2} AND NOT EXISTS (SELECT 1 FROM DOC_CORRESPONDENCE_DET X WHERE X.CORR_ID = {1} AND X.GROUP_CORR_ID = T.GROUP_CORR_ID AND X.PARENT_CORR_ID = {0})
