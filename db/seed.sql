@@ -273,3 +273,5 @@ INSERT INTO SEARCH_DISPLAY_DETAILS (SEARCH_DISPLAY_ID, SEARCHABLE_OBJECT, OBJECT
 VALUES (1, 8, 8, 0, 1, 'DOC_NO', 'Document No'), (2, 8, 8, 0, 2, 'DOC_TITLE', 'Title') ON CONFLICT DO NOTHING;
 -- time log statuses of GEN_LOV (GENLOVType.TimeLogStatus 1): Draft is a saved log (0), ReSubmission a log sent for resubmission (11)
 INSERT INTO GEN_LOV (LOV_TYPE, LOV_ID, LOV_VALUE, LOV_DESC) VALUES (1, 1, 0, 'Draft'), (1, 2, 11, 'ReSubmission') ON CONFLICT DO NOTHING;
+-- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
+INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;

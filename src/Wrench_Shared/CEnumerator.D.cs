@@ -584,6 +584,13 @@ namespace Wrench_Shared
                 DELEGATE_REJECTION = 6,
                 DELEGATE_REJECTION_WITHATTACH = 7,
             }
+            /// <summary>Items a user may delegate (DELEGATION_ITEMS); 1 is every item.</summary>
+            public enum DelegationItems
+            {
+                ALL_ITEMS = 1,
+                WORKFLOW = 2,
+                TIMESHEET_APPROVAL = 3,
+            }
             /// <summary>Operations a delegation request carries (OPERATION_ID of the delegation and of its resources).</summary>
             public enum DelegationOperationIds
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Mail;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -10,6 +11,7 @@ using Xunit;
 using static PelvaNix.Tests.TestSession;
 using Operations = Wrench_Shared.CEnumerator.Workflow.Operations;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using Delegation = Wrench_DataContract.Mail.Delegation;
 
 namespace PelvaNix.Tests
 {
@@ -123,6 +125,61 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
             Assert.Contains("is not active", Messages(oBaton));
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+        private static int NewUser(string sLogin)
+        {
+            return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
+        }
+
+        private static Delegation NewDelegation(int iFromUser, int iToUser, DateTime dtFrom, DateTime dtTo)
+        {
+            return new Delegation
+            {
+                delegationDetails = new DelegationDetails { OPERATION_ID = 1, DELEGATION_ITEM_ID = 1, FROM_USER = iFromUser, FROM_DATE = dtFrom, TO_DATE = dtTo, COMMENTS = "Away" },
+                delegationResources = new List<DelegationResources> { new DelegationResources { OPERATION_ID = 1, USER_ID = iToUser } }
+            };
+        }
+
+        [Fact]
+        public void DelegationsAreMadeListedAndCancelled()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(60900), ref bIdle));
+            CDelegation oDelegation = new CDelegation(ref oBaton);
+            int iAway = NewUser(Unique("AWAY")), iAlsoAway = NewUser(Unique("AWAY")), iDelegate = NewUser(Unique("DELEGATE"));
+
+            // One that begins tomorrow and one that began today; the mails they send may end in a warning.
+            Delegation oLater = NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5));
+            Assert.True(oDelegation.ManageDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Delegation oNow = NewDelegation(iAlsoAway, iDelegate, DateTime.Today, DateTime.Today.AddDays(3));
+            Assert.True(oDelegation.ManageDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
+            Func<Dictionary<int, (int, int, string)>> fnList = () =>
+            {
+                DataResponse oList = new DataResponse();
+                Assert.True(oDelegation.GetDelegationList(new DataRequest(), ref oList) == ReturnCode.Success, Messages(oBaton));
+                return oList.DataList["DELEGATION_LIST"].Where(r => new[] { iAway, iAlsoAway }.Contains(Convert.ToInt32(Field(r, "FROM_USER"))))
+                    .ToDictionary(r => Convert.ToInt32(Field(r, "DELEGATION_ID")), r => (Convert.ToInt32(Field(r, "FROM_USER")), Convert.ToInt32(Field(r, "STATUS")), Field(r, "DELEGATED_TO").ToString()));
+            };
+            Dictionary<int, (int, int, string)> oListed = fnList();
+            string sDelegate = Scalar("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = {0}", iDelegate.ToString()).ToString();
+            Assert.Equal((iAway, 9, sDelegate), oListed[oLater.delegationDetails.DELEGATION_ID.Value]);
+            Assert.Equal((iAlsoAway, 9, sDelegate), oListed[oNow.delegationDetails.DELEGATION_ID.Value]);
+
+            // The same user cannot delegate twice for overlapping dates, nor a period that ends before it starts.
+            Assert.Equal(ReturnCode.Failure, oDelegation.ManageDelegation(NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(2), DateTime.Today.AddDays(8))));
+            Assert.Contains("already delegates this work", Messages(oBaton));
+            Assert.Equal(ReturnCode.Failure, oDelegation.ManageDelegation(NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(9), DateTime.Today.AddDays(7))));
+            Assert.Contains("ends before it starts", Messages(oBaton));
+
+            // Cancelled before it begins a delegation is gone; once begun it stays, cancelled, and is not cancelled twice.
+            Assert.True(oDelegation.CancelDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDelegation.CancelDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
+            oListed = fnList();
+            Assert.Equal(new[] { oNow.delegationDetails.DELEGATION_ID.Value }, oListed.Keys);
+            Assert.Equal(7, oListed[oNow.delegationDetails.DELEGATION_ID.Value].Item2);
+            Assert.Equal(ReturnCode.Failure, oDelegation.CancelDelegation(oNow));
+            Assert.Contains("has been cancelled", Messages(oBaton));
         }
     }
 }

@@ -47,3 +47,5 @@ LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(V.CREATED_BY)
 WHERE upper(V.VIEW_NAME) = upper('{0}') AND V.MODULE = {1} AND V.OBJECT_TYPE = {2} AND isnull(V.OBJECT_SUB_CATEGORY, -1) = CAST(NULLIF('{3}', '') AS integer) AND V.VIEW_ID <> {4}
 --#5@CUtility.3 GetCacheDetails: the cached values of the user ({0} login name, {1} cache type, {2} cache item type, {3} "= '<item id>'" or "IS NULL")
 SELECT * FROM CACHE_DETAILS WHERE upper(LOGIN_NAME) = upper('{0}') AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2} AND CACHE_ITEM_ID {3}
+--#20136@CDelegation GetNextId: advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
