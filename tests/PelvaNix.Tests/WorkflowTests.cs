@@ -83,6 +83,17 @@ namespace PelvaNix.Tests
             Assert.Contains("missing a required value", Messages(oBaton));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
 
+            // The comment log of the document: its routings with their comments, their cycles, and one routing's details.
+            DataResponse oLog = oWorkflow.GetWFCommentLogList(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)iDocId }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = 0L } } });
+            List<BaseDataType> oLogged = Assert.Single(oLog.DataList["WF_COMMENT_LOG_LIST"]);
+            Assert.Equal((sRunId, 1, "Please check"), (Field(oLogged, "RUN_ID").ToString(), Convert.ToInt32(Field(oLogged, "CYCLE")), Field(oLogged, "ROUTING_COMMENTS").ToString()));
+            DataResponse oCycles = oWorkflow.GetWFCommentLogList(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)iDocId }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = 0L }, new ObjectProperty { PROPERTY = "OBJECT_PROPERTIES", PROPERTY_VALUE = 2 } } });
+            Assert.Equal(sRunId, Field(Assert.Single(oCycles.DataList["WF_COMMENT_LOG_LIST_CYCLES"]), "RUN_ID").ToString());
+            DataResponse oLogDetails = oWorkflow.GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "ROUTING_ID")) }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "WF_OPERATION_ID")) }, new ObjectProperty { PROPERTY = "SENT_DATE", PROPERTY_VALUE = Convert.ToDateTime(Field(oLogged, "SENT_DATE")) } } });
+            Assert.True(oLogDetails != null && oLogDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS"), Messages(oBaton));
+            Assert.Equal(("ADMIN", "Please check"), (Field(Assert.Single(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"]), "SENT_TO").ToString(), Field(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"][0], "ROUTING_COMMENTS").ToString()));
+            Assert.Null(oWorkflow.GetWFCommentLogDetails(null));
+
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
             // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
             DataSet oRoute = Input(oWorkflow, Operations.RUN_ROUTE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])));

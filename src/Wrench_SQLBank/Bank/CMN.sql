@@ -1,0 +1,2 @@
+--#1 WF_SENDER (GetWFCommentLogDetails): the origin type (ORIGIN) and origin code of user {0}
+SELECT O.ORIGIN, U.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_CODE = U.ORIGIN_CODE WHERE U.USER_ID = {0}
