@@ -115,6 +115,19 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
+
+            // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
+            // checklist checks behind it; the route then stops at the BOM view links of the run (WORKFLOW #6, not joined).
+            DataSet oConfirm = oDocument.GetSchemaUpdateDocument();
+            DataRow oConfirmed = oConfirm.Tables["INPUT_MAIN"].NewRow();
+            oConfirmed["PROCESS_ID"] = "1";
+            oConfirmed["IDOC_ID"] = iDocId.ToString();
+            oConfirmed["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Confirmed).ToString();
+            oConfirm.Tables["INPUT_MAIN"].Rows.Add(oConfirmed);
+            Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
+            Assert.DoesNotContain("cannot be routed on in its present status", Messages(oBaton));
             Assert.DoesNotContain("Rollback Failed", Messages(oBaton));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
         }

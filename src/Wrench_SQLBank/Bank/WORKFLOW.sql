@@ -112,3 +112,8 @@ SELECT * FROM (SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, H.WF_OPERATION_I
         LEFT JOIN USER_MSTR SU ON upper(SU.LOGIN_NAME) = upper(H.SENT_BY)
     WHERE H.ROUTING_ID = {0} AND H.WF_OPERATION_ID = {1} AND ('{3}' = '' OR date_trunc('second', H.SENT_DATE) = CAST(NULLIF('{3}', '') AS timestamp))) WF_COMMENT_LOG_DETAILS
 WHERE 1 = 1 {2} {4} ORDER BY ROUTING_SUB_ID
+--#8@CWorkflow.41 GetRoutingHistoryStageRes: every resource routing (sub id) of routing {1} of run {0}: to whom, its status, route sub type and sequence
+SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_BY, SENT_TO, SENT_TO_STAGE_ID, STATUS, ROUTE_SUB_TYPE, SEQUENCE, WF_OPERATION_ID
+FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} ORDER BY ROUTING_SUB_ID
+--#2@CWorkflow.13 ValidateSend (GetStageLinkDetails): the link of workflow team {0} that leads from stage {1} to stage {2}, with its type
+SELECT LINK_ID, LINK_TYPE, LINK_TEXT FROM WF_TEAM_LINK_DET WHERE WF_TEAM_ID = {0} AND SOURCE_STAGE_ID = {1} AND DESTINATION_STAGE_ID = {2}
