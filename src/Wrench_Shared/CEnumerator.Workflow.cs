@@ -878,11 +878,11 @@ namespace Wrench_Shared
                 Active = 1,
                 Created = 2,
                 Draft = 3,
-                InProcess = 4,
-                InProgress = 5,
-                Ongoing = 6,
+                InProcess = Active,
+                InProgress = Active,
+                Ongoing = Active,
                 READY = 7,
-                Running = 8,
+                Running = Active,
             }
             /// <summary>StatusRouting values as the callers name them; spellings of one name are aliases.</summary>
             public enum StatusRouting

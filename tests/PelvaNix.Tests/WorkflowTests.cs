@@ -130,6 +130,12 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("cannot be routed on in its present status", Messages(oBaton));
             Assert.DoesNotContain("Rollback Failed", Messages(oBaton));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+
+            // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
+            oBaton.Messages.Clear();
+            DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
+            Assert.Equal("The Document cannot be held or resumed in its present status.", Messages(oBaton));
         }
 
         [Fact]
