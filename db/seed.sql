@@ -279,3 +279,5 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (1, 5, 1, 'Documents modified', 'The documents you follow have been modified. Open them to see the changes.') ON CONFLICT DO NOTHING;
 -- job 63: the mail operation of document-modification mails (MailOperationList.DocumentAlteration 44; CMail.ConsolidateAndSendMail)
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;
+-- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
+INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;

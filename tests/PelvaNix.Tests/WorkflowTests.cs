@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Mail;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -10,6 +11,7 @@ using Xunit;
 using static PelvaNix.Tests.TestSession;
 using Operations = Wrench_Shared.CEnumerator.Workflow.Operations;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using Delegation = Wrench_DataContract.Mail.Delegation;
 
 namespace PelvaNix.Tests
 {
@@ -81,6 +83,17 @@ namespace PelvaNix.Tests
             Assert.Contains("missing a required value", Messages(oBaton));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
 
+            // The comment log of the document: its routings with their comments, their cycles, and one routing's details.
+            DataResponse oLog = oWorkflow.GetWFCommentLogList(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)iDocId }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = 0L } } });
+            List<BaseDataType> oLogged = Assert.Single(oLog.DataList["WF_COMMENT_LOG_LIST"]);
+            Assert.Equal((sRunId, 1, "Please check"), (Field(oLogged, "RUN_ID").ToString(), Convert.ToInt32(Field(oLogged, "CYCLE")), Field(oLogged, "ROUTING_COMMENTS").ToString()));
+            DataResponse oCycles = oWorkflow.GetWFCommentLogList(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)iDocId }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = 0L }, new ObjectProperty { PROPERTY = "OBJECT_PROPERTIES", PROPERTY_VALUE = 2 } } });
+            Assert.Equal(sRunId, Field(Assert.Single(oCycles.DataList["WF_COMMENT_LOG_LIST_CYCLES"]), "RUN_ID").ToString());
+            DataResponse oLogDetails = oWorkflow.GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "ROUTING_ID")) }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "WF_OPERATION_ID")) }, new ObjectProperty { PROPERTY = "SENT_DATE", PROPERTY_VALUE = Convert.ToDateTime(Field(oLogged, "SENT_DATE")) } } });
+            Assert.True(oLogDetails != null && oLogDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS"), Messages(oBaton));
+            Assert.Equal(("ADMIN", "Please check"), (Field(Assert.Single(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"]), "SENT_TO").ToString(), Field(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"][0], "ROUTING_COMMENTS").ToString()));
+            Assert.Null(oWorkflow.GetWFCommentLogDetails(null));
+
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
             // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
             DataSet oRoute = Input(oWorkflow, Operations.RUN_ROUTE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])));
@@ -102,8 +115,27 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
+
+            // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
+            // checklist checks behind it; the route then stops at the BOM view links of the run (WORKFLOW #6, not joined).
+            DataSet oConfirm = oDocument.GetSchemaUpdateDocument();
+            DataRow oConfirmed = oConfirm.Tables["INPUT_MAIN"].NewRow();
+            oConfirmed["PROCESS_ID"] = "1";
+            oConfirmed["IDOC_ID"] = iDocId.ToString();
+            oConfirmed["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Confirmed).ToString();
+            oConfirm.Tables["INPUT_MAIN"].Rows.Add(oConfirmed);
+            Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
+            Assert.DoesNotContain("cannot be routed on in its present status", Messages(oBaton));
             Assert.DoesNotContain("Rollback Failed", Messages(oBaton));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+
+            // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
+            oBaton.Messages.Clear();
+            DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
+            Assert.Equal("The Document cannot be held or resumed in its present status.", Messages(oBaton));
         }
 
         [Fact]
@@ -123,6 +155,61 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
             Assert.Contains("is not active", Messages(oBaton));
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+        private static int NewUser(string sLogin)
+        {
+            return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
+        }
+
+        private static Delegation NewDelegation(int iFromUser, int iToUser, DateTime dtFrom, DateTime dtTo)
+        {
+            return new Delegation
+            {
+                delegationDetails = new DelegationDetails { OPERATION_ID = 1, DELEGATION_ITEM_ID = 1, FROM_USER = iFromUser, FROM_DATE = dtFrom, TO_DATE = dtTo, COMMENTS = "Away" },
+                delegationResources = new List<DelegationResources> { new DelegationResources { OPERATION_ID = 1, USER_ID = iToUser } }
+            };
+        }
+
+        [Fact]
+        public void DelegationsAreMadeListedAndCancelled()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(60900), ref bIdle));
+            CDelegation oDelegation = new CDelegation(ref oBaton);
+            int iAway = NewUser(Unique("AWAY")), iAlsoAway = NewUser(Unique("AWAY")), iDelegate = NewUser(Unique("DELEGATE"));
+
+            // One that begins tomorrow and one that began today; the mails they send may end in a warning.
+            Delegation oLater = NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5));
+            Assert.True(oDelegation.ManageDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Delegation oNow = NewDelegation(iAlsoAway, iDelegate, DateTime.Today, DateTime.Today.AddDays(3));
+            Assert.True(oDelegation.ManageDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
+            Func<Dictionary<int, (int, int, string)>> fnList = () =>
+            {
+                DataResponse oList = new DataResponse();
+                Assert.True(oDelegation.GetDelegationList(new DataRequest(), ref oList) == ReturnCode.Success, Messages(oBaton));
+                return oList.DataList["DELEGATION_LIST"].Where(r => new[] { iAway, iAlsoAway }.Contains(Convert.ToInt32(Field(r, "FROM_USER"))))
+                    .ToDictionary(r => Convert.ToInt32(Field(r, "DELEGATION_ID")), r => (Convert.ToInt32(Field(r, "FROM_USER")), Convert.ToInt32(Field(r, "STATUS")), Field(r, "DELEGATED_TO").ToString()));
+            };
+            Dictionary<int, (int, int, string)> oListed = fnList();
+            string sDelegate = Scalar("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = {0}", iDelegate.ToString()).ToString();
+            Assert.Equal((iAway, 9, sDelegate), oListed[oLater.delegationDetails.DELEGATION_ID.Value]);
+            Assert.Equal((iAlsoAway, 9, sDelegate), oListed[oNow.delegationDetails.DELEGATION_ID.Value]);
+
+            // The same user cannot delegate twice for overlapping dates, nor a period that ends before it starts.
+            Assert.Equal(ReturnCode.Failure, oDelegation.ManageDelegation(NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(2), DateTime.Today.AddDays(8))));
+            Assert.Contains("already delegates this work", Messages(oBaton));
+            Assert.Equal(ReturnCode.Failure, oDelegation.ManageDelegation(NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(9), DateTime.Today.AddDays(7))));
+            Assert.Contains("ends before it starts", Messages(oBaton));
+
+            // Cancelled before it begins a delegation is gone; once begun it stays, cancelled, and is not cancelled twice.
+            Assert.True(oDelegation.CancelDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDelegation.CancelDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
+            oListed = fnList();
+            Assert.Equal(new[] { oNow.delegationDetails.DELEGATION_ID.Value }, oListed.Keys);
+            Assert.Equal(7, oListed[oNow.delegationDetails.DELEGATION_ID.Value].Item2);
+            Assert.Equal(ReturnCode.Failure, oDelegation.CancelDelegation(oNow));
+            Assert.Contains("has been cancelled", Messages(oBaton));
         }
     }
 }

@@ -51,3 +51,5 @@ SELECT * FROM CACHE_DETAILS WHERE upper(LOGIN_NAME) = upper('{0}') AND CACHE_TYP
 SELECT DISTINCT D.DOC_NO FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE P ON P.CORR_ID = T.PARENT_CORR_ID JOIN DOC_INFO D ON D.IDOC_ID = P.IDOC_ID WHERE T.CORR_ID = {0}
 --#2@CDocument.91 UpdateCorrespondenceParentReferenceNumber: correspondence {1} set as the caller's SET statement says ({0})
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
+--#20136@CDelegation GetNextId: advances counter {1} of table {0} by {2} and returns its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
