@@ -543,5 +543,61 @@ namespace PelvaNix.Tests
             CBaton oReader = new CBaton();
             Assert.Empty(new CDBManager(ref oReader).GetData(new List<SQL> { new SQL { Query = "SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}", Parameter = new List<string> { "94219" } } }, false).Tables[0].Rows);
         }
+
+
+        /// <summary>
+        /// Job 24: ManageTaskBulk creates two tasks in one call (a third, nameless, is refused with its message in its row); ChangeTaskPosition
+        /// moves the second above the first, and a second move up of the first task is refused; CutCopyTask moves it back after the other's block.
+        /// GetTaskList reads each order back.
+        /// </summary>
+        [Fact]
+        public void TasksCreatedInBulkAreMovedAndReadBack()
+        {
+            CBaton oBaton = SignedInAs(60200, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60201, 60200, "BLK");
+            GrantWBSRights(60204, sUser, CEnumerator.Masters.Security.VIEW);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Func<string> Order = () =>
+            {
+                DataSet oTasks = null;
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+                return string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + ":" + r["TASK_NAME"]));
+            };
+
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            foreach (string sName in new[] { "Alpha", "Beta", "" })
+            {
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = oInput.Tables["INPUT_MAIN"].Rows.Count + 1;
+                oRow["WBS_ID"] = iWBSId;
+                oRow["TASK_NAME"] = sName;
+                oRow["TASK_REVNO"] = 0;
+                oRow["GENO_KEY"] = 60210;
+                oRow["IS_DOCUMENTTASK"] = 0;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageTaskBulk(TaskOperations.Create, ref oInput));
+            Assert.Equal(new[] { "1 ", "1 ", "-1 Column TASK_NAME of input table INPUT_MAIN has no value in row 1." }, oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"] + " " + r["_NUCLEUS_ERROR_MESSAGE_"].ToString().Split('\n')[0].Trim()));
+            Assert.Equal("1:Alpha 2:Beta", Order());
+            int[] aiTasks = oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Take(2).Select(r => Convert.ToInt32(r["TASK_ID"])).ToArray();
+
+            DataSet oMove = new DataSet();
+            DataTable oMain = oMove.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "MOVEUP_DOWN", "CHECK_IN_REQUIRED" })
+            {
+                oMain.Columns.Add(sColumn, typeof(int));
+            }
+            oMain.Rows.Add(1, aiTasks[1], 0, 0);
+            DataTable oMoved = new DataTable();
+            Succeeded(oWBS.ChangeTaskPosition(oMove, ref oMoved), oBaton);
+            Assert.Equal("1:Beta 2:Alpha", Order());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskPosition(oMove, ref oMoved));
+            Assert.Equal("The task is already the first of its level and cannot move up.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+
+            Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
+            Assert.Equal("1:Alpha 2:Beta", Order());
+        }
     }
 }

@@ -6,3 +6,19 @@ SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 UPDATE WBS_HEADER SET REVISED_BY = '{0}', REVISED_ON = '{1}', REVISED_REASON = '{3}' WHERE WBS_ID = {2}
 --#1001 updates a WBS ({0} SET list, {1} WBS_ID)
 UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
+--#4@CWorkBreakdownStructure.4 ChangeTaskPosition: a task ({0} TASK_ID; SLNO, PARENT_ID and WBS_ID are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#89 the last serial number of the block of a task: the task and all the tasks under it ({0} TASK_ID; MAX_SLNO is read)
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID) SELECT max(SLNO) AS MAX_SLNO FROM B
+--#87 the next sibling of a task: the first task after serial number {1} under parent {0} (0 for the top level) of WBS {2} (SLNO and TASK_ID are kept)
+SELECT * FROM WBS_DETAILS WHERE coalesce(PARENT_ID, 0) = {0} AND SLNO > {1} AND WBS_ID = {2} ORDER BY SLNO LIMIT 1
+--#84 the previous sibling of a task: the last task before serial number {1} under parent {0} (0 for the top level) of WBS {2} (SLNO and TASK_ID are read)
+SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE coalesce(PARENT_ID, 0) = {0} AND SLNO < {1} AND WBS_ID = {2} ORDER BY SLNO DESC LIMIT 1
+--#1060 sets aside a block of serial numbers of WBS {0}, from {1} to {2}, by negating them
+UPDATE WBS_DETAILS SET SLNO = -SLNO WHERE WBS_ID = {0} AND SLNO BETWEEN {1} AND {2}
+--#1058 shifts the serial numbers of WBS {1} from {2} to {3} by {0}
+UPDATE WBS_DETAILS SET SLNO = SLNO + {0} WHERE WBS_ID = {1} AND SLNO BETWEEN {2} AND {3}
+--#1059 puts a negated block of WBS {2} (from {3} to {4}) back, moved up by {0} - {1}
+UPDATE WBS_DETAILS SET SLNO = -SLNO - ({0} - {1}) WHERE WBS_ID = {2} AND SLNO BETWEEN {3} AND {4}
+--#91 a task after it moved ({0} TASK_ID)
+SELECT TASK_ID, WBS_ID, PARENT_ID, SLNO, TASK_LEVEL, TASK_NAME FROM WBS_DETAILS WHERE TASK_ID = {0}

@@ -6,3 +6,20 @@ SELECT C.RULE_ID, L.CUSTOM_RULE_ID, L.LOV_ID FROM ORDER_RULE_CUSTOM_LOV_DTLS L J
 SELECT * FROM (SELECT D.TASK_ID, D.WBS_ID, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
 --#1@CCustomProperties the genealogy node of task {0} (GENO_KEY, kept as MODULE_ID)
 SELECT GENO_KEY FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#4 a task ({0} TASK_ID, filled or bound; the callers keep what they read with FilterFields: SLNO, PARENT_ID, TASK_LEVEL, STATUS, IS_SUMMARY, IS_DOCUMENTTASK, TASK_NAME, GENO_KEY, TASK_REVNO, ORDER_ID)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#89 the last serial number of the block of a task: the task and all the tasks under it ({0} TASK_ID; MAX_SLNO is read)
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID) SELECT max(SLNO) AS MAX_SLNO FROM B
+--#99 the last serial number of the block of task {0} before serial number {1} (a task moved up after it; MAX_SLNO is read)
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID) SELECT max(SLNO) AS MAX_SLNO FROM B WHERE SLNO < {1}
+--#36 the last serial number of the tasks of a WBS ({0} WBS_ID; SLNO is read)
+SELECT coalesce(max(SLNO), 0) AS SLNO FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#1060 sets aside a block of serial numbers of WBS {0}, from {1} to {2}, by negating them
+UPDATE WBS_DETAILS SET SLNO = -SLNO WHERE WBS_ID = {0} AND SLNO BETWEEN {1} AND {2}
+--#1058 shifts the serial numbers of WBS {1} from {2} to {3} by {0}
+UPDATE WBS_DETAILS SET SLNO = SLNO + {0} WHERE WBS_ID = {1} AND SLNO BETWEEN {2} AND {3}
+--#1059 puts a negated block of WBS {2} (from {3} to {4}) back, moved up by {0} - {1}
+UPDATE WBS_DETAILS SET SLNO = -SLNO - ({0} - {1}) WHERE WBS_ID = {2} AND SLNO BETWEEN {3} AND {4}
+--#1063 numbers the block of task {0} (the task and the tasks under it, in their order) on from serial number {1}
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID)
+UPDATE WBS_DETAILS W SET SLNO = N.NEW_SLNO FROM (SELECT TASK_ID, {1} + row_number() OVER (ORDER BY SLNO) AS NEW_SLNO FROM B) N WHERE W.TASK_ID = N.TASK_ID

@@ -70,3 +70,7 @@ SELECT TASK_ID, WBS_ID, PLAN_START_DATE, PLAN_FINISH_DATE FROM WBS_DETAILS WHERE
 SELECT R.WBS_TASK_RULE_ID, R.RULE_ID, R.RULE_DESCRIPTION, R.PLAN_FINISH_DATE FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0} AND R.RULE_TYPE = 1
 --#178 the task rules of task {0} (PlanDistribution keeps RULE_ID: a new distribution replaces them)
 SELECT R.WBS_TASK_RULE_ID, R.RULE_ID, R.RULE_TYPE, R.RULE_DESCRIPTION FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}
+--#4@CWorkBreakdownStructure.34 ValidateChangeTaskPosition: a task ({0} TASK_ID; PARENT_ID, SLNO and WBS_ID are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#83 the lowest and highest serial numbers of the tasks under one parent ({0} PARENT_ID, 0 for the top level; {1} WBS_ID; MAX_SLNO and MIN_SLNO are kept)
+SELECT * FROM (SELECT max(SLNO) AS MAX_SLNO, min(SLNO) AS MIN_SLNO FROM WBS_DETAILS WHERE coalesce(PARENT_ID, 0) = {0} AND WBS_ID = {1}) S
