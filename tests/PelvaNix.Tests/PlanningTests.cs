@@ -599,5 +599,40 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
             Assert.Equal("1:Alpha 2:Beta", Order());
         }
+
+        /// <summary>
+        /// Job 24: tasks created under a summary task (ManageTask with PARENT_ID) go at the end of its block: Pour, under Build, comes
+        /// after it, and GetTaskList reads order and parents back. A task under a task that is not a summary is refused.
+        /// </summary>
+        [Fact]
+        public void TasksCreatedUnderASummaryTaskGoAtTheEndOfItsBlock()
+        {
+            CBaton oBaton = SignedInAs(60210, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60211, 60220, "LVL");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Dictionary<string, int> oIds = new Dictionary<string, int>();
+            foreach (string[] asTask in new[] { new[] { "Project", "" }, new[] { "Design", "Project" }, new[] { "Build", "Project" }, new[] { "Pour", "Build" }, new[] { "Drawing", "Design" } })
+            {
+                ReturnCode eCreate = CreateTask(oWBS, iWBSId, asTask[0], 60230, out int iTaskId, (oRow, oInput) =>
+                {
+                    if (asTask[1] != "")
+                    {
+                        oRow["PARENT_ID"] = oIds[asTask[1]];
+                    }
+                    oRow["IS_SUMMARY"] = asTask[0] == "Project" || asTask[0] == "Build" ? 1 : 0;
+                    oRow["WBS_CODE"] = asTask[0] == "Project" || asTask[0] == "Build" ? asTask[0].ToUpper() : "";
+                });
+                Assert.True(eCreate == (asTask[1] == "Design" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+                oIds[asTask[0]] = iTaskId;
+            }
+            Func<string> Tree = () =>
+            {
+                DataSet oTasks = null;
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PARENT_ID" }, false, ref oTasks), oBaton);
+                return string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + ":" + r["TASK_NAME"] + "<" + oIds.Where(p => p.Value.ToString() == r["PARENT_ID"].ToString()).Select(p => p.Key).FirstOrDefault()));
+            };
+            Assert.Equal("1:Project< 2:Design<Project 3:Build<Project 4:Pour<Build", Tree());
+            Assert.Contains("A task can be added only under a summary task.", oBaton.Messages.Select(m => m.ToString()));
+        }
     }
 }

@@ -74,3 +74,10 @@ SELECT R.WBS_TASK_RULE_ID, R.RULE_ID, R.RULE_TYPE, R.RULE_DESCRIPTION FROM WBS_T
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#83 the lowest and highest serial numbers of the tasks under one parent ({0} PARENT_ID, 0 for the top level; {1} WBS_ID; MAX_SLNO and MIN_SLNO are kept)
 SELECT * FROM (SELECT max(SLNO) AS MAX_SLNO, min(SLNO) AS MIN_SLNO FROM WBS_DETAILS WHERE coalesce(PARENT_ID, 0) = {0} AND WBS_ID = {1}) S
+--#4@CWorkBreakdownStructure.28 the parent of a new task ({0} TASK_ID, bound; TASK_LEVEL, STATUS, IS_PROJECTED_PROGRESS and AUTO_SCHEDULE_ENABLED are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#1003@CWorkBreakdownStructure.28 the parent of a new task becomes a summary task ({0} SET list, {1} TASK_ID)
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
+--#36@CWorkBreakdownStructure.28 where a new task goes: the last serial number of the block of its parent task {0} (the parent and the tasks under it), or, for a task at the top level, of WBS {0} (bound; SLNO is read)
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0}::int UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID)
+SELECT CASE WHEN EXISTS (SELECT 1 FROM B) THEN (SELECT max(SLNO) FROM B) ELSE (SELECT coalesce(max(SLNO), 0) FROM WBS_DETAILS WHERE WBS_ID = {0}::int) END AS SLNO
