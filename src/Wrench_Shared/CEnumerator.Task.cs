@@ -189,7 +189,7 @@ namespace Wrench_Shared
                 RemoveRelatedItems = 20,
                 Save = 21,
                 Schedule = 27,
-                TK_UPDATE = 22,
+                TK_UPDATE = UPDATE,
                 UPDATE = 23,
                 Update = UPDATE,
                 UpdateDetails = 24,
