@@ -634,5 +634,34 @@ namespace PelvaNix.Tests
             Assert.Equal("1:Project< 2:Design<Project 3:Build<Project 4:Pour<Build", Tree());
             Assert.Contains("A task can be added only under a summary task.", oBaton.Messages.Select(m => m.ToString()));
         }
+
+        /// <summary>
+        /// Job 25: ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
+        /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.
+        /// </summary>
+        [Fact]
+        public void ChildTasksTakeTheProjectedProgressOfTheirSummaryTask()
+        {
+            CBaton oBaton = SignedInAs(60240, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60241, 60250, "PRJ");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Build", 60260, out int iBuild, (oRow, oInput) =>
+            {
+                oRow["IS_SUMMARY"] = 1;
+                oRow["WBS_CODE"] = "BUILD";
+            }), oBaton);
+            foreach (string sName in new[] { "Dig", "Pour" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sName, 60260, out int iTaskId, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
+            }
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey", 60260, out int iSurvey), oBaton);
+
+            Assert.Equal(ReturnCode.NoError, oWBS.ManageProjectedProgressofChildTasks(iBuild, 1));
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageProjectedProgressofChildTasks(0, 1));
+            Assert.Equal("The task id is missing or the projected-progress flag is not valid.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "IS_PROJECTED_PROGRESS" }, false, ref oTasks), oBaton);
+            Assert.Equal("Build:0 Dig:1 Pour:1 Survey:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + (r["IS_PROJECTED_PROGRESS"] is DBNull ? 0 : Convert.ToInt32(r["IS_PROJECTED_PROGRESS"])))));
+        }
     }
 }

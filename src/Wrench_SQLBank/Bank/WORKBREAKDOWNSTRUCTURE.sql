@@ -81,3 +81,5 @@ UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 --#36@CWorkBreakdownStructure.28 where a new task goes: the last serial number of the block of its parent task {0} (the parent and the tasks under it), or, for a task at the top level, of WBS {0} (bound; SLNO is read)
 WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0}::int UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID)
 SELECT CASE WHEN EXISTS (SELECT 1 FROM B) THEN (SELECT max(SLNO) FROM B) ELSE (SELECT coalesce(max(SLNO), 0) FROM WBS_DETAILS WHERE WBS_ID = {0}::int) END AS SLNO
+--#18@CWorkBreakdownStructure.105 UPDATE_PROJECTED_PROGRESS: the child tasks of a task take its projected-progress setting ({0} SET list, {1} TASK_ID of the parent)
+UPDATE WBS_DETAILS SET {0} WHERE PARENT_ID = {1}
