@@ -110,7 +110,7 @@ namespace Example
 
         /// <summary>
         /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt;, Manage&lt;X&gt; or Update&lt;X&gt; also
-        /// GetSchema&lt;X&gt;, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt;) or
+        /// GetSchema&lt;X&gt;, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt; and GetInputSchema&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
@@ -118,7 +118,7 @@ namespace Example
         {
             string sEntry = oEntry.Name;
             string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
-                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null,
+                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null, sEntry.EndsWith("Bulk") ? "GetInputSchema" + sEntry.Substring(0, sEntry.Length - 4) : null,
                 sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
