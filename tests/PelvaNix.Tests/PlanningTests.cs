@@ -636,11 +636,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
+        /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules (a summary task is refused);
+        /// ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
         /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.
         /// </summary>
         [Fact]
-        public void ChildTasksTakeTheProjectedProgressOfTheirSummaryTask()
+        public void TaskProgressOnADateIsReadAndChildTasksTakeProjectedProgress()
         {
             CBaton oBaton = SignedInAs(60240, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 60241, 60250, "PRJ");
@@ -655,6 +656,20 @@ namespace PelvaNix.Tests
                 Succeeded(CreateTask(oWBS, iWBSId, sName, 60260, out int iTaskId, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
             }
             Succeeded(CreateTask(oWBS, iWBSId, "Survey", 60260, out int iSurvey), oBaton);
+
+            // GetPlannedProgressAsOn: on 15 March the rule planned to finish on 10 March (40 percent) is due, the one of 20 March is not;
+            // the forecast has the first rule late, on 16 March. A summary task is refused.
+            foreach ((int iRule, int iPercent, string sPlan, string sForecast) in new[] { (60261, 40, "2026-03-10", "2026-03-16"), (60262, 100, "2026-03-20", "2026-03-20") })
+            {
+                TestSession.Query("INSERT INTO WBS_TASK_RULES (WBS_TASK_RULE_ID, TASK_ID, TASK_REV_NO, RULE_ID, COMPLETION_PERCENTAGE, PLAN_FINISH_DATE, FORECAST_FINISH_DATE) VALUES ({0}::int, {1}::int, 0, {0}::int, {2}::int, {3}::timestamp, {4}::timestamp) RETURNING TASK_ID",
+                    iRule.ToString(), iSurvey.ToString(), iPercent.ToString(), sPlan, sForecast);
+            }
+            DataSet oProgress = null;
+            Assert.Equal(ReturnCode.NoError, oWBS.GetPlannedProgressAsOn(iSurvey, new DateTime(2026, 3, 15), ref oProgress));
+            DataRow oAsOn = oProgress.Tables[0].Rows[0];
+            Assert.Equal("40 0", Convert.ToDecimal(oAsOn["PLANNED_PROGRESS"]).ToString("0") + " " + Convert.ToDecimal(oAsOn["FORECAST_PROGRESS"]).ToString("0"));
+            Assert.Equal(ReturnCode.Failure, oWBS.GetPlannedProgressAsOn(iBuild, new DateTime(2026, 3, 15), ref oProgress));
+            Assert.Equal("The planned progress of a summary task is read from its child tasks, not on a date.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             Assert.Equal(ReturnCode.NoError, oWBS.ManageProjectedProgressofChildTasks(iBuild, 1));
             Assert.Equal(ReturnCode.Failure, oWBS.ManageProjectedProgressofChildTasks(0, 1));

@@ -83,3 +83,13 @@ WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0}::
 SELECT CASE WHEN EXISTS (SELECT 1 FROM B) THEN (SELECT max(SLNO) FROM B) ELSE (SELECT coalesce(max(SLNO), 0) FROM WBS_DETAILS WHERE WBS_ID = {0}::int) END AS SLNO
 --#18@CWorkBreakdownStructure.105 UPDATE_PROJECTED_PROGRESS: the child tasks of a task take its projected-progress setting ({0} SET list, {1} TASK_ID of the parent)
 UPDATE WBS_DETAILS SET {0} WHERE PARENT_ID = {1}
+--#30222@CWorkBreakdownStructure.105 GET_WBS_HUB: a task ({0} TASK_ID; PROGRESS_VALUE_TYPE, IS_SUMMARY, PLANNING_MODE and IS_PROJECTED_PROGRESS are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#14@CWorkBreakdownStructure.105 the planned progress of a task by completion on a date: the completion of its last rule planned to finish by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS PLANNED_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.PLAN_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#15@CWorkBreakdownStructure.105 the forecast progress of a task by completion on a date: the completion of its last rule forecast to finish by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS FORECAST_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.FORECAST_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#16@CWorkBreakdownStructure.105 the early progress of a task by completion on a date: the completion of its last rule to finish early by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS EARLY_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.EARLY_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#17@CWorkBreakdownStructure.105 the late progress of a task by completion on a date: the completion of its last rule to finish late by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS LATE_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.LATE_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
