@@ -547,8 +547,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: ManageTaskBulk creates two tasks in one call (a third, nameless, is refused with its message in its row); ChangeTaskPosition
-        /// moves the second above the first, and a second move up of the first task is refused; CutCopyTask moves it back after the other's block.
-        /// GetTaskList reads each order back.
+        /// moves the second above the first, and a second move up of the first task is refused; CutCopyTask moves it back after the other's block;
+        /// BulkImport adds a third task at the end. GetTaskList reads each order back.
         /// </summary>
         [Fact]
         public void TasksCreatedInBulkAreMovedAndReadBack()
@@ -598,6 +598,22 @@ namespace PelvaNix.Tests
 
             Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
             Assert.Equal("1:Alpha 2:Beta", Order());
+
+            DataSet oImport = oWBS.GetSchemaBulkImport();
+            DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
+            foreach (DataColumn oColumn in oImport.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Where(c => !c.AllowDBNull))
+            {
+                oImported[oColumn] = oColumn.DataType == typeof(string) ? (object)"" : Convert.ChangeType(0, oColumn.DataType);
+            }
+            oImported["PROCESS_ID"] = 1;
+            oImported["TASK_ID"] = -1;
+            oImported["WBS_ID"] = iWBSId;
+            oImported["TASK_NAME"] = "Gamma";
+            oImported["STATUS"] = (int)CEnumerator.Task.Status.Unassigned;
+            oImported["GENO_KEY"] = 60210;
+            oImport.Tables["INPUT_MAIN"].Rows.Add(oImported);
+            Succeeded(oWBS.BulkImport(ref oImport, iWBSId, 0), oBaton);
+            Assert.Equal("1:Alpha 2:Beta 3:Gamma", Order());
         }
 
         /// <summary>
