@@ -543,5 +543,156 @@ namespace PelvaNix.Tests
             CBaton oReader = new CBaton();
             Assert.Empty(new CDBManager(ref oReader).GetData(new List<SQL> { new SQL { Query = "SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}", Parameter = new List<string> { "94219" } } }, false).Tables[0].Rows);
         }
+
+
+        /// <summary>
+        /// Job 24: ManageTaskBulk creates two tasks in one call (a third, nameless, is refused with its message in its row); ChangeTaskPosition
+        /// moves the second above the first, and a second move up of the first task is refused; CutCopyTask moves it back after the other's block;
+        /// BulkImport adds a third task at the end. GetTaskList reads each order back.
+        /// </summary>
+        [Fact]
+        public void TasksCreatedInBulkAreMovedAndReadBack()
+        {
+            CBaton oBaton = SignedInAs(60200, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60201, 60200, "BLK");
+            GrantWBSRights(60204, sUser, CEnumerator.Masters.Security.VIEW);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Func<string> Order = () =>
+            {
+                DataSet oTasks = null;
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+                return string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + ":" + r["TASK_NAME"]));
+            };
+
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            foreach (string sName in new[] { "Alpha", "Beta", "" })
+            {
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = oInput.Tables["INPUT_MAIN"].Rows.Count + 1;
+                oRow["WBS_ID"] = iWBSId;
+                oRow["TASK_NAME"] = sName;
+                oRow["TASK_REVNO"] = 0;
+                oRow["GENO_KEY"] = 60210;
+                oRow["IS_DOCUMENTTASK"] = 0;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageTaskBulk(TaskOperations.Create, ref oInput));
+            Assert.Equal(new[] { "1 ", "1 ", "-1 Column TASK_NAME of input table INPUT_MAIN has no value in row 1." }, oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"] + " " + r["_NUCLEUS_ERROR_MESSAGE_"].ToString().Split('\n')[0].Trim()));
+            Assert.Equal("1:Alpha 2:Beta", Order());
+            int[] aiTasks = oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Take(2).Select(r => Convert.ToInt32(r["TASK_ID"])).ToArray();
+
+            DataSet oMove = new DataSet();
+            DataTable oMain = oMove.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "TASK_ID", "MOVEUP_DOWN", "CHECK_IN_REQUIRED" })
+            {
+                oMain.Columns.Add(sColumn, typeof(int));
+            }
+            oMain.Rows.Add(1, aiTasks[1], 0, 0);
+            DataTable oMoved = new DataTable();
+            Succeeded(oWBS.ChangeTaskPosition(oMove, ref oMoved), oBaton);
+            Assert.Equal("1:Beta 2:Alpha", Order());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskPosition(oMove, ref oMoved));
+            Assert.Equal("The task is already the first of its level and cannot move up.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+
+            Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
+            Assert.Equal("1:Alpha 2:Beta", Order());
+
+            DataSet oImport = oWBS.GetSchemaBulkImport();
+            DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
+            foreach (DataColumn oColumn in oImport.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Where(c => !c.AllowDBNull))
+            {
+                oImported[oColumn] = oColumn.DataType == typeof(string) ? (object)"" : Convert.ChangeType(0, oColumn.DataType);
+            }
+            oImported["PROCESS_ID"] = 1;
+            oImported["TASK_ID"] = -1;
+            oImported["WBS_ID"] = iWBSId;
+            oImported["TASK_NAME"] = "Gamma";
+            oImported["STATUS"] = (int)CEnumerator.Task.Status.Unassigned;
+            oImported["GENO_KEY"] = 60210;
+            oImport.Tables["INPUT_MAIN"].Rows.Add(oImported);
+            Succeeded(oWBS.BulkImport(ref oImport, iWBSId, 0), oBaton);
+            Assert.Equal("1:Alpha 2:Beta 3:Gamma", Order());
+        }
+
+        /// <summary>
+        /// Job 24: tasks created under a summary task (ManageTask with PARENT_ID) go at the end of its block: Pour, under Build, comes
+        /// after it, and GetTaskList reads order and parents back. A task under a task that is not a summary is refused.
+        /// </summary>
+        [Fact]
+        public void TasksCreatedUnderASummaryTaskGoAtTheEndOfItsBlock()
+        {
+            CBaton oBaton = SignedInAs(60210, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60211, 60220, "LVL");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Dictionary<string, int> oIds = new Dictionary<string, int>();
+            foreach (string[] asTask in new[] { new[] { "Project", "" }, new[] { "Design", "Project" }, new[] { "Build", "Project" }, new[] { "Pour", "Build" }, new[] { "Drawing", "Design" } })
+            {
+                ReturnCode eCreate = CreateTask(oWBS, iWBSId, asTask[0], 60230, out int iTaskId, (oRow, oInput) =>
+                {
+                    if (asTask[1] != "")
+                    {
+                        oRow["PARENT_ID"] = oIds[asTask[1]];
+                    }
+                    oRow["IS_SUMMARY"] = asTask[0] == "Project" || asTask[0] == "Build" ? 1 : 0;
+                    oRow["WBS_CODE"] = asTask[0] == "Project" || asTask[0] == "Build" ? asTask[0].ToUpper() : "";
+                });
+                Assert.True(eCreate == (asTask[1] == "Design" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+                oIds[asTask[0]] = iTaskId;
+            }
+            Func<string> Tree = () =>
+            {
+                DataSet oTasks = null;
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PARENT_ID" }, false, ref oTasks), oBaton);
+                return string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + ":" + r["TASK_NAME"] + "<" + oIds.Where(p => p.Value.ToString() == r["PARENT_ID"].ToString()).Select(p => p.Key).FirstOrDefault()));
+            };
+            Assert.Equal("1:Project< 2:Design<Project 3:Build<Project 4:Pour<Build", Tree());
+            Assert.Contains("A task can be added only under a summary task.", oBaton.Messages.Select(m => m.ToString()));
+        }
+
+        /// <summary>
+        /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules (a summary task is refused);
+        /// ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
+        /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.
+        /// </summary>
+        [Fact]
+        public void TaskProgressOnADateIsReadAndChildTasksTakeProjectedProgress()
+        {
+            CBaton oBaton = SignedInAs(60240, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 60241, 60250, "PRJ");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Build", 60260, out int iBuild, (oRow, oInput) =>
+            {
+                oRow["IS_SUMMARY"] = 1;
+                oRow["WBS_CODE"] = "BUILD";
+            }), oBaton);
+            foreach (string sName in new[] { "Dig", "Pour" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sName, 60260, out int iTaskId, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
+            }
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey", 60260, out int iSurvey), oBaton);
+
+            // GetPlannedProgressAsOn: on 15 March the rule planned to finish on 10 March (40 percent) is due, the one of 20 March is not;
+            // the forecast has the first rule late, on 16 March. A summary task is refused.
+            foreach ((int iRule, int iPercent, string sPlan, string sForecast) in new[] { (60261, 40, "2026-03-10", "2026-03-16"), (60262, 100, "2026-03-20", "2026-03-20") })
+            {
+                TestSession.Query("INSERT INTO WBS_TASK_RULES (WBS_TASK_RULE_ID, TASK_ID, TASK_REV_NO, RULE_ID, COMPLETION_PERCENTAGE, PLAN_FINISH_DATE, FORECAST_FINISH_DATE) VALUES ({0}::int, {1}::int, 0, {0}::int, {2}::int, {3}::timestamp, {4}::timestamp) RETURNING TASK_ID",
+                    iRule.ToString(), iSurvey.ToString(), iPercent.ToString(), sPlan, sForecast);
+            }
+            DataSet oProgress = null;
+            Assert.Equal(ReturnCode.NoError, oWBS.GetPlannedProgressAsOn(iSurvey, new DateTime(2026, 3, 15), ref oProgress));
+            DataRow oAsOn = oProgress.Tables[0].Rows[0];
+            Assert.Equal("40 0", Convert.ToDecimal(oAsOn["PLANNED_PROGRESS"]).ToString("0") + " " + Convert.ToDecimal(oAsOn["FORECAST_PROGRESS"]).ToString("0"));
+            Assert.Equal(ReturnCode.Failure, oWBS.GetPlannedProgressAsOn(iBuild, new DateTime(2026, 3, 15), ref oProgress));
+            Assert.Equal("The planned progress of a summary task is read from its child tasks, not on a date.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+
+            Assert.Equal(ReturnCode.NoError, oWBS.ManageProjectedProgressofChildTasks(iBuild, 1));
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageProjectedProgressofChildTasks(0, 1));
+            Assert.Equal("The task id is missing or the projected-progress flag is not valid.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "IS_PROJECTED_PROGRESS" }, false, ref oTasks), oBaton);
+            Assert.Equal("Build:0 Dig:1 Pour:1 Survey:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + (r["IS_PROJECTED_PROGRESS"] is DBNull ? 0 : Convert.ToInt32(r["IS_PROJECTED_PROGRESS"])))));
+        }
     }
 }

@@ -70,3 +70,26 @@ SELECT TASK_ID, WBS_ID, PLAN_START_DATE, PLAN_FINISH_DATE FROM WBS_DETAILS WHERE
 SELECT R.WBS_TASK_RULE_ID, R.RULE_ID, R.RULE_DESCRIPTION, R.PLAN_FINISH_DATE FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0} AND R.RULE_TYPE = 1
 --#178 the task rules of task {0} (PlanDistribution keeps RULE_ID: a new distribution replaces them)
 SELECT R.WBS_TASK_RULE_ID, R.RULE_ID, R.RULE_TYPE, R.RULE_DESCRIPTION FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}
+--#4@CWorkBreakdownStructure.34 ValidateChangeTaskPosition: a task ({0} TASK_ID; PARENT_ID, SLNO and WBS_ID are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#83 the lowest and highest serial numbers of the tasks under one parent ({0} PARENT_ID, 0 for the top level; {1} WBS_ID; MAX_SLNO and MIN_SLNO are kept)
+SELECT * FROM (SELECT max(SLNO) AS MAX_SLNO, min(SLNO) AS MIN_SLNO FROM WBS_DETAILS WHERE coalesce(PARENT_ID, 0) = {0} AND WBS_ID = {1}) S
+--#4@CWorkBreakdownStructure.28 the parent of a new task ({0} TASK_ID, bound; TASK_LEVEL, STATUS, IS_PROJECTED_PROGRESS and AUTO_SCHEDULE_ENABLED are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#1003@CWorkBreakdownStructure.28 the parent of a new task becomes a summary task ({0} SET list, {1} TASK_ID)
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
+--#36@CWorkBreakdownStructure.28 where a new task goes: the last serial number of the block of its parent task {0} (the parent and the tasks under it), or, for a task at the top level, of WBS {0} (bound; SLNO is read)
+WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0}::int UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID)
+SELECT CASE WHEN EXISTS (SELECT 1 FROM B) THEN (SELECT max(SLNO) FROM B) ELSE (SELECT coalesce(max(SLNO), 0) FROM WBS_DETAILS WHERE WBS_ID = {0}::int) END AS SLNO
+--#18@CWorkBreakdownStructure.105 UPDATE_PROJECTED_PROGRESS: the child tasks of a task take its projected-progress setting ({0} SET list, {1} TASK_ID of the parent)
+UPDATE WBS_DETAILS SET {0} WHERE PARENT_ID = {1}
+--#30222@CWorkBreakdownStructure.105 GET_WBS_HUB: a task ({0} TASK_ID; PROGRESS_VALUE_TYPE, IS_SUMMARY, PLANNING_MODE and IS_PROJECTED_PROGRESS are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#14@CWorkBreakdownStructure.105 the planned progress of a task by completion on a date: the completion of its last rule planned to finish by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS PLANNED_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.PLAN_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#15@CWorkBreakdownStructure.105 the forecast progress of a task by completion on a date: the completion of its last rule forecast to finish by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS FORECAST_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.FORECAST_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#16@CWorkBreakdownStructure.105 the early progress of a task by completion on a date: the completion of its last rule to finish early by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS EARLY_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.EARLY_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
+--#17@CWorkBreakdownStructure.105 the late progress of a task by completion on a date: the completion of its last rule to finish late by then ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
+SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS LATE_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.LATE_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
