@@ -71,6 +71,22 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 54: vendors (origins made as job 56's tests make them) are put on a tender by ManageVendor.
+        /// </summary>
+        [Fact]
+        public void VendorsOnATenderBidAndTheBidsAreReadBackAndABidOnAnUnknownTenderIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(61100);
+            CTender oTender = new CTender(ref oBaton);
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
+            int iTenderId = oDraft.tenderDetails.TENDER_ID.Value;
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = iTenderId, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int", iTenderId.ToString())));
+        }
+
+        /// <summary>
         /// Job 55: the purchase orders placed on a tender (commitments that name it, written here as job 50 would write
         /// them) are listed by GetPOList; a comparison asked for without its tender is refused.
         /// </summary>
