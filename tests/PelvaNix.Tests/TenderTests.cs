@@ -71,19 +71,45 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 54: vendors (origins made as job 56's tests make them) are put on a tender by ManageVendor.
+        /// Job 54: two vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor, accept
+        /// its invitation and bid; GetLiveBidSessionDetail reads both bids back. A bid on an unknown tender is refused.
         /// </summary>
         [Fact]
         public void VendorsOnATenderBidAndTheBidsAreReadBackAndABidOnAnUnknownTenderIsRefused()
         {
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(61100);
             CTender oTender = new CTender(ref oBaton);
-            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
-            int iTenderId = oDraft.tenderDetails.TENDER_ID.Value;
+            string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
-            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = iTenderId, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int", iTenderId.ToString())));
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+
+            // Published as PublishTender would publish it (it stops at TENDERS #5301): both vendors accept the invitation.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.TenderPublished).ToString(), sTenderId);
+            foreach (int iVendor in aiVendors)
+            {
+                Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
+            }
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
+
+            // Bidding reads the tender's status in its own numbering (TenderStatuses): the tender is set active for bids.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
+            foreach (int iVendor in aiVendors)
+            {
+                Assert.True(oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor, TENDER_INT_REV_NO = 0 } }) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
+            Assert.True(oLive?.DataList != null, Said(oBaton));
+            Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
+
+            // A second bid of the same vendor on an open tender is refused, as is a bid on an unknown tender.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("already made a bid", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = -61100, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("does not exist", Said(oBaton));
         }
 
         /// <summary>
