@@ -735,7 +735,7 @@ namespace Wrench_Shared
             Tenders = 622,
             TenderShortlisting = 623,
             TENDER_TECHNICAL_APPROVAL = 624,
-            TenderVendor = 625,
+            TenderVendor = TENDER,
             TENDER_VENDORS = 626,
             TEST = 627,
             TIMELINK = 628,

@@ -84,6 +84,7 @@ namespace PelvaNix.Tests
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
             // Published as PublishTender would publish it (it stops at TENDERS #5301): both vendors accept the invitation.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.TenderPublished).ToString(), sTenderId);
@@ -103,10 +104,26 @@ namespace PelvaNix.Tests
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
 
-            // A second bid of the same vendor on an open tender is refused, as is a bid on an unknown tender.
+            // A second bid of the same vendor on an open tender is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("already made a bid", Said(oBaton));
+
+            // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
+            // room and sees its bid; the auction closes by itself in its third session, and a bid on it is then refused.
+            Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour', SESSION_TIME = 30 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA }))));
+            Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
+            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
+            Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("13 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
+            Assert.Contains("not open for bids", Said(oBaton));
+
+            // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = -61100, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("does not exist", Said(oBaton));

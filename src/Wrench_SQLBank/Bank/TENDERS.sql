@@ -1,0 +1,8 @@
+--#105 EnterBidRoom: the invitation of origin {1} on tender {0} (INVITATION_ACCEPTED_ON empty until accepted); {2} the user entering the room
+SELECT V.TENDER_VENDOR_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, V.INVITATION_ACCEPTED_ON FROM TENDER_VENDORS V WHERE V.TENDER_ID = {0} AND V.ORIGIN_ID = {1}
+--#101 EnterBidRoom: whether the bidding session of tender {0} (its latest revision) is live now (IS_LIVE 1) or not (0)
+SELECT T.TENDER_ID, CASE WHEN T.BID_START_DATE <= now() AND (T.BID_END_DATE IS NULL OR T.BID_END_DATE >= now()) THEN 1 ELSE 0 END AS IS_LIVE FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#1024 EnterBidRoom: the participant row of user {2} in the bid room of tender {1} takes the SET list {0}
+UPDATE TENDER_BID_PARTICIPANTS SET {0} WHERE TENDER_ID = {1} AND USER_ID = {2}
+--#86 EnterBidRoom (BID_HEADER_DETAILS): the bid headers of origin {4} on tender {0}, {1} the caller's filter ({2} the language's description field, {3} the user)
+SELECT * FROM (SELECT V.TENDER_ID, V.TENDER_VENDOR_ID, V.ORIGIN_ID, O.ORIGIN_NAME, V.VENDOR_STATUS, B.BID_ID, B.BID_INT_REV_NO, B.TENDER_INT_REV_NO, B.SESSION_ID, B.CREATED_BY, B.CREATED_ON, B.LAST_EDITED_BY, B.LAST_EDITED_ON FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID LEFT JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID) BID_HEADER WHERE TENDER_ID = {0} AND ORIGIN_ID = {4} {1} ORDER BY BID_ID, BID_INT_REV_NO
