@@ -3268,3 +3268,5 @@ ALTER TABLE TENDER_BID_HDR ADD COLUMN IF NOT EXISTS TENDER_INT_REV_NO integer, A
 CREATE TABLE IF NOT EXISTS TENDER_BID_PARTICIPANTS (BID_PARTICIPANT_ID integer PRIMARY KEY, TENDER_ID integer NOT NULL, LOGIN_ID integer, USER_ID integer, LIVE_ON timestamp);
 -- The bidding session a reverse auction was closed in (CTender.AutoCloseBid).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
+-- Job 55: who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;

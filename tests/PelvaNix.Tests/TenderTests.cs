@@ -72,7 +72,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 54: two vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor, accept
-        /// its invitation and bid; GetLiveBidSessionDetail reads both bids back. A bid on an unknown tender is refused.
+        /// its invitation and bid; GetLiveBidSessionDetail and the bid comparison (job 55) read both bids back; the bid room and
+        /// the auction's closing run. A second bid, a bid on a closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
         public void VendorsOnATenderBidAndTheBidsAreReadBackAndABidOnAnUnknownTenderIsRefused()
@@ -103,6 +104,13 @@ namespace PelvaNix.Tests
             DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
+
+            // Job 55: the bids are opened and compared: one bid a vendor in the summary, the opening is written on the tender.
+            DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 }))));
+            Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
+            Assert.Equal(aiVendors, oSummary.DataList["BID_SUMMARY"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))));
+            Assert.All(oSummary.DataList["BID_SUMMARY"], r => Assert.Equal(1, Convert.ToInt32(Field(r, "BID_COUNT"))));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
             // A second bid of the same vendor on an open tender is refused.
             oBaton.Messages.Clear();
