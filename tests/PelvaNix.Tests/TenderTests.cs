@@ -71,9 +71,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 54: two vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor, accept
-        /// its invitation and bid; GetLiveBidSessionDetail and the bid comparison (job 55) read both bids back; the bid room and
-        /// the auction's closing run. A second bid, a bid on a closed tender and a bid on an unknown tender are refused.
+        /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
+        /// its invitation and bid, the third declines; GetLiveBidSessionDetail and the bid comparison (job 55) read the bids
+        /// back; the bid room (enter, exit) and the auction's closing run. A second bid, a bid on a closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
         public void VendorsOnATenderBidAndTheBidsAreReadBackAndABidOnAnUnknownTenderIsRefused()
@@ -84,7 +84,8 @@ namespace PelvaNix.Tests
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
-            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            int iDecliner = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
+            Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
             // Published as PublishTender would publish it (it stops at TENDERS #5301): both vendors accept the invitation.
@@ -94,6 +95,13 @@ namespace PelvaNix.Tests
                 Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
+
+            // Declining reads the statuses in other numbers (Tender.Status, Tender.VendorStatus): the third vendor, invited
+            // (InviteTender stops at its right), declines the published tender.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.Status.Published).ToString(), sTenderId);
+            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.VendorStatus.Invited).ToString(), iDecliner.ToString());
+            Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
 
             // Bidding reads the tender's status in its own numbering (TenderStatuses): the tender is set active for bids.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
@@ -105,11 +113,10 @@ namespace PelvaNix.Tests
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
 
-            // Job 55: the bids are opened and compared: one bid a vendor in the summary, the opening is written on the tender.
+            // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
             DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
-            Assert.Equal(aiVendors, oSummary.DataList["BID_SUMMARY"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))));
-            Assert.All(oSummary.DataList["BID_SUMMARY"], r => Assert.Equal(1, Convert.ToInt32(Field(r, "BID_COUNT"))));
+            Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
             // A second bid of the same vendor on an open tender is refused.
@@ -124,6 +131,9 @@ namespace PelvaNix.Tests
             Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
             Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
+            oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
+            Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
             Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("13 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
 
