@@ -72,8 +72,9 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
-        /// its invitation and bid, the third declines; GetLiveBidSessionDetail and the bid comparison (job 55) read the bids
-        /// back; the bid room (enter, exit) and the auction's closing run. A second bid, a bid on a closed tender and a bid on an unknown tender are refused.
+        /// its invitation and bid (one changes its bid), the third declines; GetLiveBidSessionDetail and the bid comparison
+        /// (job 55) read the bids back; the bid room (enter, exit) and the auction's closing run. A second bid, a change of an unknown bid, a bid on a
+        /// closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
         public void VendorsOnATenderBidAndTheBidsAreReadBackAndABidOnAnUnknownTenderIsRefused()
@@ -112,6 +113,16 @@ namespace PelvaNix.Tests
             DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
+
+            // Changing a bid reads the tender's status in yet other numbers (TenderStatus): the tender is published for it.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Published).ToString(), sTenderId);
+            int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
+            Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
+            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT LAST_EDITED_BY FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iBidId.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("bid does not exist", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
             DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 }))));
