@@ -3272,3 +3272,5 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;
 -- Whether a vendor may still edit a submitted bid (CTender.ValidateUpdateBid reads it; 0 refuses, empty allows).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
+-- The end of the next bidding session of a reverse auction when the last one was challenged (CTender.UpdateSessionStatus).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;

@@ -136,7 +136,8 @@ namespace PelvaNix.Tests
             Assert.Contains("already made a bid", Said(oBaton));
 
             // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
-            // room and sees its bid; the auction closes by itself in its third session, and a bid on it is then refused.
+            // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
+            // it is then refused.
             Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour', SESSION_TIME = 30 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
             DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA }))));
             Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
@@ -145,6 +146,8 @@ namespace PelvaNix.Tests
             oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
+            Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
             Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("13 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
 

@@ -80,3 +80,9 @@ SELECT V.TENDER_VENDOR_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, V.INVITATI
 SELECT S.TENDER_ID, S.INVITATION_EXPIRE_ON FROM TENDER_SETTINGS S WHERE S.TENDER_ID = {0}
 --#1007@CTender.38 RejectTender: the vendor row of origin {2} on tender {1} takes the SET list {0}
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#85@CTender.50 UpdateSessionStatus: the running reverse auction of tender {0}: its session now (sessions of SESSION_TIME minutes from the bid start), the session last recorded, whether a challenged session extends the bid, and when the session now ends
+SELECT T.TENDER_ID, floor(extract(epoch FROM now() - T.BID_START_DATE) / (T.SESSION_TIME * 60))::integer + 1 AS CURRENT_SESSION, coalesce(T.SESSION_ID, 0) AS EXISTING_SESSION, S.EXTEND_BID_HAS_WIN_BIDS_IN_LAST_SESSION AS IS_CHALLENGING_NEXT_SESSION, T.BID_START_DATE + (floor(extract(epoch FROM now() - T.BID_START_DATE) / (T.SESSION_TIME * 60)) + 1) * T.SESSION_TIME * interval '1 minute' AS CURRENT_SESSION_END_TIME FROM TENDER_DTL T LEFT JOIN TENDER_SETTINGS S ON S.TENDER_ID = T.TENDER_ID WHERE T.TENDER_ID = {0} AND T.SESSION_TIME > 0 AND T.BID_START_DATE <= now() AND (T.BID_END_DATE IS NULL OR T.BID_END_DATE >= now()) ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#113@CTender.50 UpdateSessionStatus: the bids of tender {0} made in the sessions {1} (a challenge of the session)
+SELECT B.BID_ID, B.SESSION_ID FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0} AND B.SESSION_ID IN ({1})
+--#95@CTender.50 UpdateSessionStatus: the bids of tender {0} with the user who made each (told that the bid has ended)
+SELECT B.BID_ID, B.CREATED_BY AS USER_ID FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0} ORDER BY B.BID_ID
