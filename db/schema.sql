@@ -3529,3 +3529,19 @@ ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_NON_ADMIN_DELEGATE integer N
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_DELEGATION_ID integer NOT NULL DEFAULT 1;
 
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WBS_CODE_COUNTER integer;
+-- Job 54, bids: a vendor's acceptance of the invitation (AcceptTender) and the bid headers it makes (CreateBid), one per
+-- tender vendor and revision, with the bidding session it belongs to.
+ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS INVITATION_ACCEPTED_ON timestamp;
+CREATE TABLE IF NOT EXISTS TENDER_BID_HDR (BID_ID integer NOT NULL, BID_INT_REV_NO integer NOT NULL DEFAULT 1, TENDER_VENDOR_ID integer NOT NULL);
+ALTER TABLE TENDER_BID_HDR ADD COLUMN IF NOT EXISTS TENDER_INT_REV_NO integer, ADD COLUMN IF NOT EXISTS SESSION_ID integer, ADD COLUMN IF NOT EXISTS CREATED_BY integer,
+    ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- Job 54, the bid room of a reverse auction (CTender.EnterBidRoom): who is in the room of a live tender, and since when.
+CREATE TABLE IF NOT EXISTS TENDER_BID_PARTICIPANTS (BID_PARTICIPANT_ID integer PRIMARY KEY, TENDER_ID integer NOT NULL, LOGIN_ID integer, USER_ID integer, LIVE_ON timestamp);
+-- The bidding session a reverse auction was closed in (CTender.AutoCloseBid).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
+-- Job 55: who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;
+-- Whether a vendor may still edit a submitted bid (CTender.ValidateUpdateBid reads it; 0 refuses, empty allows).
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
+-- The end of the next bidding session of a reverse auction when the last one was challenged (CTender.UpdateSessionStatus).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
