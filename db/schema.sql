@@ -3412,3 +3412,5 @@ CREATE TABLE IF NOT EXISTS ORDER_LCS_GRP_LINK (ORDER_ID integer NOT NULL, GROUP_
 ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(4000);
 -- Job 68: a genealogy setting may be linked to another (CGenealogy.InheritOrExtendGenealogySettings selects by either id).
 ALTER TABLE CONFIG_MSTR ADD COLUMN IF NOT EXISTS LINK_CONFIG_ID integer;
+-- The PDF server licence (job 33: ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
+CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));

@@ -185,6 +185,25 @@ namespace PelvaNix.Tests
             DataSet oComments = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.ExtractComment(oPdfs.ToArray(), ref oComments));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support reading PDF comments"));
+            // A PDF is asked for: with FORCE_CREATE its creation status is reset, and the request stops at the PDF server licence, none of which ships.
+            Query("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = {0} RETURNING FILE_ID", oPdfs[0].ToString());
+            DataSet oPdfRequest = oDocument.GetSchemaCreatePDFRequest();
+            oPdfRequest.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], "1", (int)CEnumerator.Vault.ObjectType.Document, 1, null, 0);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT PDF_CREATION_STATUS FROM FILE_INDEX WHERE FILE_ID = {0}", oPdfs[0].ToString())));
+            // Rendering and comparing PDF files reach the file manager, which says it lacks the renderer; a file that is no PDF is not compared.
+            DataSet oCreate = oDocument.GetSchemaCreatePDF();
+            oCreate.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[1]);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDF(ref oCreate));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support creating PDF files"));
+            DataSet oCompare = oDocument.GetSchemaComparePDF();
+            oCompare.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], oPdfs[1]);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ComparePDF(oCompare));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support comparing PDF files"));
+            oCompare = oDocument.GetSchemaComparePDF();
+            oCompare.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], AddDocument(oDocument, oBaton, Unique("TXT").Replace(' ', '-')).Item2);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ComparePDF(oCompare));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The file to compare is not a PDF file.");
             DataSet oEmpty = oDocument.GetSchemaCreateReplicationRequest();
             oEmpty.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, "tests", 0);
             Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));

@@ -193,3 +193,9 @@ UPDATE DOC_INFO SET USER_REV_NO_STATUS = D.USER_REV_NO_STATUS FROM (SELECT USER_
 UPDATE DOC_INFO_REV SET APP_STAT_CODE = NULL, RECIVE_BACK_ON = NULL, CLIENT_REF = NULL WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
 --#1033 AddDocument: the correspondence of the new document {0} takes the document's description as its subject (as PelvaNix #1033 does in UpdateDocument)
 UPDATE DOC_CORRESPONDENCE C SET MAIL_SUBJECT = D.DOC_DESCRIPTION FROM DOC_INFO D WHERE D.IDOC_ID = C.IDOC_ID AND C.IDOC_ID = {0}
+--#19@CDocument.81 CreatePDF: file {0} when it was attached to its document by the system (AUTO_ATTACH 1), which is then shown as it is
+SELECT FILE_ID FROM DOC_INFO_ASSO WHERE FILE_ID = {0} AND AUTO_ATTACH = 1 LIMIT 1
+--#30219 ValidatePdfGenerationLicence: the PDF server licence (mode and expiry date as stored, encrypted); none ships
+SELECT PDF_SERVER_LICENSE_MODE, LICENSE_EXPIRY_DATE FROM PDF_SERVER_LICENSE
+--#21@CDocument.81 GetFileDetails (CreatePDF): file {0}, its original name and whether it is kept encrypted
+SELECT FILE_ID, ORIGINAL_F_NAME, FILE_TYPE, SERVER_ID, VAULT_PATH, LOGIN_NAME, IS_ENCRYPTED FROM FILE_INDEX WHERE FILE_ID = {0}
