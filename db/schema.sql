@@ -3414,3 +3414,5 @@ ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(
 ALTER TABLE CONFIG_MSTR ADD COLUMN IF NOT EXISTS LINK_CONFIG_ID integer;
 -- The PDF server licence (job 33: ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
+-- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;

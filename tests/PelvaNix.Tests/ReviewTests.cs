@@ -209,6 +209,37 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));
         }
 
+        /// <summary>
+        /// The drive's check-out list (Checkout.xml in the TEMP folder of the server's drive share) is written again while the server is marked:
+        /// a checked-out file is added, a second one gives a second row, one is removed, and each write clears the mark. A request without its action is refused.
+        /// </summary>
+        [Fact]
+        public void TheDriveCheckOutListFollowsTheCheckedOutFiles()
+        {
+            string sShare = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelvanix-drive-" + Guid.NewGuid().ToString("N"));
+            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = {0} WHERE SERVER_ID = 1 RETURNING SERVER_ID", sShare);
+            CDocument oDocument = SignedIn(61201, out CBaton oBaton);
+            CUtility oUtility = new CUtility(ref oBaton);
+            int[] aiFiles = { AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2, AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2 };
+            Query("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 1, COUT_BY = 'ADMIN' WHERE FILE_ID IN ({0}, {1}) RETURNING FILE_ID", aiFiles[0].ToString(), aiFiles[1].ToString());
+            foreach ((int iFileId, int iAddRemove, int[] aiListed) in new[] { (aiFiles[0], 1, new[] { aiFiles[0] }), (aiFiles[1], 1, aiFiles), (aiFiles[0], 2, new[] { aiFiles[1] }) })
+            {
+                Query("UPDATE SERVER_MST SET DOC_DIRTY = 1 WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+                DataSet oInput = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, iAddRemove);
+                Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oInput) == ReturnCode.Success, Messages(oBaton));
+                DataSet oList = new DataSet();
+                oList.ReadXml(System.IO.Path.Combine(sShare, "TEMP", "Checkout.xml"));
+                Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).ToArray());
+                Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 1")));
+            }
+            DataSet oNoAction = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
+            oNoAction.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[0], null);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageWrenchDriveCheckOutXml(oNoAction));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Column ADD_REMOVE of input table INPUT_MAIN has no value in row 1.");
+            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+        }
+
         #endregion
     }
 }
