@@ -237,6 +237,12 @@ namespace PelvaNix.Tests
             oNoAction.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[0], null);
             Assert.NotEqual(ReturnCode.Success, oUtility.ManageWrenchDriveCheckOutXml(oNoAction));
             Assert.Contains(oBaton.Messages, m => m.Message == "Column ADD_REMOVE of input table INPUT_MAIN has no value in row 1.");
+            // A drive folder is not made for an order that does not exist.
+            DataSet oFolder = oUtility.GetSchemaWrenchDriveCreateFolder();
+            oFolder.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, 0);
+            oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Custom, "FOLDER", "Drawings");
+            Assert.NotEqual(ReturnCode.Success, oUtility.WrenchDriveCreateFolder(oFolder));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The order of the drive folder does not exist.");
             Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
         }
 
