@@ -3545,3 +3545,7 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUM
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
 -- The end of the next bidding session of a reverse auction when the last one was challenged (CTender.UpdateSessionStatus).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
+-- The PDF server licence (job 33: ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
+CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
+-- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;

@@ -185,9 +185,65 @@ namespace PelvaNix.Tests
             DataSet oComments = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.ExtractComment(oPdfs.ToArray(), ref oComments));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support reading PDF comments"));
+            // A PDF is asked for: with FORCE_CREATE its creation status is reset, and the request stops at the PDF server licence, none of which ships.
+            Query("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = {0} RETURNING FILE_ID", oPdfs[0].ToString());
+            DataSet oPdfRequest = oDocument.GetSchemaCreatePDFRequest();
+            oPdfRequest.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], "1", (int)CEnumerator.Vault.ObjectType.Document, 1, null, 0);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT PDF_CREATION_STATUS FROM FILE_INDEX WHERE FILE_ID = {0}", oPdfs[0].ToString())));
+            // Rendering and comparing PDF files reach the file manager, which says it lacks the renderer; a file that is no PDF is not compared.
+            DataSet oCreate = oDocument.GetSchemaCreatePDF();
+            oCreate.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[1]);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDF(ref oCreate));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support creating PDF files"));
+            DataSet oCompare = oDocument.GetSchemaComparePDF();
+            oCompare.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], oPdfs[1]);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ComparePDF(oCompare));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support comparing PDF files"));
+            oCompare = oDocument.GetSchemaComparePDF();
+            oCompare.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], AddDocument(oDocument, oBaton, Unique("TXT").Replace(' ', '-')).Item2);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ComparePDF(oCompare));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The file to compare is not a PDF file.");
             DataSet oEmpty = oDocument.GetSchemaCreateReplicationRequest();
             oEmpty.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, "tests", 0);
             Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));
+        }
+
+        /// <summary>
+        /// The drive's check-out list (Checkout.xml in the TEMP folder of the server's drive share) is written again while the server is marked:
+        /// a checked-out file is added, a second one gives a second row, one is removed, and each write clears the mark. A request without its action is refused.
+        /// </summary>
+        [Fact]
+        public void TheDriveCheckOutListFollowsTheCheckedOutFiles()
+        {
+            string sShare = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelvanix-drive-" + Guid.NewGuid().ToString("N"));
+            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = {0} WHERE SERVER_ID = 1 RETURNING SERVER_ID", sShare);
+            CDocument oDocument = SignedIn(61201, out CBaton oBaton);
+            CUtility oUtility = new CUtility(ref oBaton);
+            int[] aiFiles = { AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2, AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2 };
+            Query("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 1, COUT_BY = 'ADMIN' WHERE FILE_ID IN ({0}, {1}) RETURNING FILE_ID", aiFiles[0].ToString(), aiFiles[1].ToString());
+            foreach ((int iFileId, int iAddRemove, int[] aiListed) in new[] { (aiFiles[0], 1, new[] { aiFiles[0] }), (aiFiles[1], 1, aiFiles), (aiFiles[0], 2, new[] { aiFiles[1] }) })
+            {
+                Query("UPDATE SERVER_MST SET DOC_DIRTY = 1 WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+                DataSet oInput = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, iAddRemove);
+                Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oInput) == ReturnCode.Success, Messages(oBaton));
+                DataSet oList = new DataSet();
+                oList.ReadXml(System.IO.Path.Combine(sShare, "TEMP", "Checkout.xml"));
+                Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).ToArray());
+                Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 1")));
+            }
+            DataSet oNoAction = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
+            oNoAction.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[0], null);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageWrenchDriveCheckOutXml(oNoAction));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Column ADD_REMOVE of input table INPUT_MAIN has no value in row 1.");
+            // A drive folder is not made for an order that does not exist.
+            DataSet oFolder = oUtility.GetSchemaWrenchDriveCreateFolder();
+            oFolder.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, 0);
+            oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Custom, "FOLDER", "Drawings");
+            Assert.NotEqual(ReturnCode.Success, oUtility.WrenchDriveCreateFolder(oFolder));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The order of the drive folder does not exist.");
+            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
         }
 
         #endregion
