@@ -141,7 +141,7 @@ namespace PelvaNix
                         if (liRunId < 1)
                         {
                             loDs = new DataSet();
-                            oWF.GetInputSchema(CEnumerator.Workflow.Operations.Create, ref loDs);
+                            oWF.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref loDs);
 
 
                             loRow = loDs.Tables["INPUT_MAIN"].NewRow();
@@ -163,7 +163,7 @@ namespace PelvaNix
 
                             loDs.Tables["INPUT_RESOURCES"].Rows.Add(loRow);
 
-                            loReturnValue = oWF.WFProcess(CEnumerator.Workflow.Operations.Create, ref loDs, true);
+                            loReturnValue = oWF.WFProcess(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref loDs, true);
 
                             if (loReturnValue == CEnumerator.ReturnCode.Failed || loReturnValue == CEnumerator.ReturnCode.NoRecordsFound)
                             {
@@ -207,7 +207,7 @@ namespace PelvaNix
                        
 
                         loDs = new DataSet();
-                        oWF.GetInputSchema(CEnumerator.Workflow.Operations.Process, ref loDs);
+                        oWF.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ROUTE, ref loDs);
 
                         loRow = loDs.Tables["INPUT_MAIN"].NewRow();
                         loRow["PROCESS_ID"] = 1;
@@ -291,7 +291,7 @@ namespace PelvaNix
                                     liApprovers.Add(Convert.ToInt32(lrEmails[llEmails]["APPROVER_USER_ID"]));
                                 }
                             }
-                            loReturnValue = oWF.WFProcess(CEnumerator.Workflow.Operations.Process, ref loDs, true);
+                            loReturnValue = oWF.WFProcess(CEnumerator.Workflow.Operations.RUN_ROUTE, ref loDs, true);
 
                             if (loReturnValue == CEnumerator.ReturnCode.Failed || loReturnValue == CEnumerator.ReturnCode.NoRecordsFound)
                             {

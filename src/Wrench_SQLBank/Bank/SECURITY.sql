@@ -18,3 +18,5 @@ SELECT isnull(AUTHENTICATION_METHOD, 0) AS AUTHENTICATION_METHOD, isnull(AUTHENT
 FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#1008 CreateGuestPassword (CUtility.55): the guest {1} takes the SET list {0} (a new password)
 UPDATE GUEST_USER_AUTHENTICATION SET {0} WHERE GUEST_USER_ID = {1}
+--#32 WFProcess (CWorkflow.3): the origin of the signed-in user {0}, named in the comments of workflow reassignments
+SELECT U.USER_ID, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
