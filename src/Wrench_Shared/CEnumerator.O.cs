@@ -235,8 +235,8 @@ namespace Wrench_Shared
             COP = (int)Objects.CertificateOfPayment,
             DPR_PRIME = (int)Objects.RFI,
             JMS = (int)Objects.JointMeasurementSheet,
-            RiskRegister = 49,
-            Risks = 50,
+            RiskRegister = (int)Objects.CRUM_RISK,
+            Risks = (int)Objects.RISK,
             TENDER = (int)Objects.TENDER,
         }
 

@@ -638,7 +638,7 @@ namespace Wrench_Shared
             RiskItem = 545,
             RISK_MANAGEMENT = 546,
             RiskManagement_RiskUpdate = 547,
-            RISK_MGMT = 548,
+            RISK_MGMT = RISK,
             RISK_REGISTER = 549,
             RiskRegister = RISK_REGISTER,
             RISKS = 550,

@@ -459,7 +459,7 @@ namespace Wrench_Shared
             NOT_DEFINED_YET = None,
             NotExecuted = Failure,
             NOTFOUND = NoData,
-            NotFound = NoData,
+            NotFound = Failure,
             Nothing = NoChange,
             NothingFound = NoData,
             NothingProcessed = NoChange,

@@ -98,6 +98,8 @@ namespace PelvaNix.Tests
             CRiskManagement oRisk = new CRiskManagement(ref oBaton);
             RiskRegister oRegister = new RiskRegister { ORDER_ID = 606001, RISK_REGISTER_REF_NO = "T-RBS-3", SKIP_EDIT_SECURITY = 1 };
             Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_OPERATION_LOG WHERE RISK_REGISTER_ID = {0} AND OBJECT_ID = RISK_REGISTER_ID", oRegister.RISK_REGISTER_ID.ToString()));
 
             CSecurity oSecurity = new CSecurity(ref oBaton);
             DataSet oGrant = null;
@@ -112,6 +114,8 @@ namespace PelvaNix.Tests
             RiskDetail oCrane = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-2", RISK_NAME = "Crane failure", RISK_CATEGORY_ID = 60601 } };
             Assert.True(oRisk.CreateRisk(oCrane) == ReturnCode.Success, Messages(oBaton));
             Assert.NotEqual(oFlood.risk.RISK_ID, oCrane.risk.RISK_ID);
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0}", oCrane.risk.RISK_ID.ToString()));
             Assert.Equal("Basement floods", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_DESC"]);
             Assert.Equal("Crane failure", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oCrane.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_NAME"]);
 
