@@ -627,7 +627,7 @@ namespace Wrench_Shared
             RISK_ACTION = RISKACTION,
             RiskAction = RISKACTION,
             Risk_Action = RISKACTION,
-            RISK_ACTION_ITEM = 537,
+            RISK_ACTION_ITEM = RISK,
             RISK_ACTION_ITEM_DETAILS = 538,
             RISKACTIONSESSION = 539,
             RISK_ASSESSMENT = 540,

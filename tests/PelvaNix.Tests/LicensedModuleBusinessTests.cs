@@ -138,6 +138,19 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
+
+            // RemoveRiskAction: an action added as closed is removed and logged; an unknown one is refused.
+            oBaton.Messages.Clear();
+            RiskActionDetail oOldBarrier = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Old barrier", ADD_AS_CLOSED = 1 } };
+            Assert.True(oRisk.CreateRiskAction(oOldBarrier) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(3, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Count);
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oOldBarrier.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = 8 AND OBJECT_ID = {1}", oFlood.risk.RISK_ID.ToString(), oOldBarrier.riskAction.RISK_ACTION_ID.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oOldBarrier.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }));
+            Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         #endregion
