@@ -3549,3 +3549,5 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
 -- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
+-- Job 31 ManageCorrespondenceFollowUp: the follow-up status of a correspondence and who changed it last.
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS FOLLOWUP_STATUS integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;

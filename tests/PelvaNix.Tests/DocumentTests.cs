@@ -520,6 +520,25 @@ namespace PelvaNix.Tests
             oLink.Tables["INPUT_MAIN"].Rows.Add(oSelf);
             Assert.NotEqual(ReturnCode.Success, oDocument.LinkCorrespondence(oLink));
             Assert.Contains(oBaton.Messages, m => m.Message == "A correspondence cannot be linked as a reply to itself.");
+            // The first is followed up (due date and comments), the second stops being followed (BIZLOGIC #1038@CDocument.78):
+            // both read back through GetDocumentDetails; a document with no correspondence is refused.
+            DateTime dDue = DateTime.Today.AddDays(10);
+            foreach ((int iDocId, CEnumerator.Document.CorrespondenceFollowUp eStatus) in new[] { (liDocIds[0], CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE), (liDocIds[1], CEnumerator.Document.CorrespondenceFollowUp.STOP_FOLLOWING) })
+            {
+                DataSet oFollow = oDocument.GetSchemaManageCorrespondenceFollowUp();
+                oFollow.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, (int)eStatus, dDue, "Chase " + iDocId, DBNull.Value);
+                Assert.True(oDocument.ManageCorrespondenceFollowUp(ref oFollow) == ReturnCode.Success, Messages(oBaton));
+                DataSet oCorr = null;
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oCorr, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.RelatedCorrespondenceDetails }) == ReturnCode.Success, Messages(oBaton));
+                DataRow oCorrRow = Assert.Single(oCorr.Tables["RELEATED_CORRESPONDENCE_DETAILS"].AsEnumerable());
+                Assert.Equal(("Chase " + iDocId, dDue), (oCorrRow["COMMENTS"].ToString(), Convert.ToDateTime(oCorrRow["FOLLOWUP_DUE_DATE"])));
+                Assert.Equal(eStatus == CEnumerator.Document.CorrespondenceFollowUp.STOP_FOLLOWING ? ((int)eStatus).ToString() : "", oCorrRow["FOLLOWUP_STATUS"].ToString());
+            }
+            DataSet oNoCorr = oDocument.GetSchemaManageCorrespondenceFollowUp();
+            oNoCorr.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, (int)CEnumerator.Document.CorrespondenceFollowUp.STOP_FOLLOWING, dDue, "Chase", DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ManageCorrespondenceFollowUp(ref oNoCorr));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The document has no correspondence.");
+
             DataSet oNoThread = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));
             Assert.Contains(oBaton.Messages, m => m.Message == "The document does not exist.");

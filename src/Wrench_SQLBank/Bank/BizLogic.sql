@@ -682,3 +682,9 @@ SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#85@CCustomProperties.17 InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
 SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
+--#1038@CDocument.78 ManageCorrespondenceFollowUp: correspondence {1} takes the follow-up SET list {0}; login {2} is recorded as the one who changed it
+UPDATE DOC_CORRESPONDENCE SET {0}, LAST_EDITED_BY = '{2}', LAST_EDITED_ON = getdate() WHERE CORR_ID = {1}
+--#1004@CDocument.78 ManageCorrespondenceFollowUp: the correspondence of document {1} takes the follow-up SET list {0} (due date, comments)
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1}
+--#1042@CDocument.78 ManageCorrespondenceFollowUp on release: correspondence {1} takes the follow-up SET list {0}
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}

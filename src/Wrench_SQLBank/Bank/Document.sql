@@ -245,3 +245,11 @@ SELECT FILE_ID FROM DOC_INFO_ASSO WHERE FILE_ID = {0} AND AUTO_ATTACH = 1 LIMIT 
 SELECT PDF_SERVER_LICENSE_MODE, LICENSE_EXPIRY_DATE FROM PDF_SERVER_LICENSE
 --#21@CDocument.81 GetFileDetails (CreatePDF): file {0}, its original name and whether it is kept encrypted
 SELECT FILE_ID, ORIGINAL_F_NAME, FILE_TYPE, SERVER_ID, VAULT_PATH, LOGIN_NAME, IS_ENCRYPTED FROM FILE_INDEX WHERE FILE_ID = {0}
+--#408@CDocument.33 DeLinkCorrespondence: how many thread rows correspondence {0} has (a fetched mail linked into several threads loses only one link)
+SELECT COUNT(*) AS CNT FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0}
+--#2009@CDocument.33 DeLinkCorrespondence: the link of correspondence {0} as a reply to correspondence {1}
+DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1}
+--#2010@CDocument.33 DeLinkCorrespondence: the link of correspondence {0} as a reply to correspondence {1} in thread {2} (0: a thread not given, any thread)
+DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1} AND (GROUP_CORR_ID = {2} OR {2} = 0)
+--#1@CDocument.33 DeLinkCorrespondence: document {0} as DOC_INFO keeps it (the caller keeps its version, revision and number for the log)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
