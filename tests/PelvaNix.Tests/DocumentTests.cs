@@ -446,7 +446,8 @@ namespace PelvaNix.Tests
         {
             CDocument oDocument = SignedIn(59600, out CBaton oBaton);
             List<int> liDocIds = new List<int>();
-            foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
+            // Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.
+            int Register(string sDocNo, object oParentCorr, int iSource)
             {
                 DataSet oInput = AddInput(oDocument, sDocNo);
                 oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
@@ -459,11 +460,11 @@ namespace PelvaNix.Tests
                 oMail["TRACK_MAIL"] = 0;
                 oMail["IS_CONFIDENTIAL"] = 0;
                 oMail["AGEING_DAYS_PRIORITY"] = 0;
+                oMail["CORR_SOURCE"] = iSource;
                 oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
-                // Both go to ADMIN; the second replies to the first.
-                if (liDocIds.Count > 0)
+                if (oParentCorr != null)
                 {
-                    oMail["PARENT_CORR_ID"] = Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", liDocIds[0].ToString());
+                    oMail["PARENT_CORR_ID"] = oParentCorr;
                 }
                 DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
                 oRecipient["PROCESS_ID"] = 1;
@@ -473,7 +474,13 @@ namespace PelvaNix.Tests
                 oRecipient["GROUP_TYPE"] = 1;
                 oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
                 Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-                int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            }
+            object CorrOf(int iDocId) => Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString());
+            foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
+            {
+                // Both go to ADMIN; the second replies to the first.
+                int iDocId = Register(sDocNo, liDocIds.Count > 0 ? CorrOf(liDocIds[0]) : null, 0);
                 liDocIds.Add(iDocId);
                 DataSet oDetails = null;
                 Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
@@ -538,6 +545,32 @@ namespace PelvaNix.Tests
             oNoCorr.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, (int)CEnumerator.Document.CorrespondenceFollowUp.STOP_FOLLOWING, dDue, "Chase", DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.ManageCorrespondenceFollowUp(ref oNoCorr));
             Assert.Contains(oBaton.Messages, m => m.Message == "The document has no correspondence.");
+
+            // A fetched mail (CORR_SOURCE 1) replying to the second is linked into a second thread as well (LinkCorrespondence,
+            // under a reply there: a fetched mail goes only under one in a thread), then de-linked from it (DeLinkCorrespondence):
+            // that thread no longer shows it, the first's still does.
+            List<string> Thread(int iDocId)
+            {
+                DataSet oHierarchy = null;
+                Assert.True(oDocument.GetCorrespondenceHierarchy(iDocId, ref oHierarchy, new List<CEnumerator.Document.CorrespondenceHierarchy> { CEnumerator.Document.CorrespondenceHierarchy.CorrespondenceNormal }) == ReturnCode.Success, Messages(oBaton));
+                return oHierarchy.Tables["CORR_NORMAL"].AsEnumerable().Select(r => r["IDOC_ID"].ToString()).ToList();
+            }
+            int iThreadHead = Register(Unique("COR").Replace(' ', '-'), null, 0);
+            int iThread = Register(Unique("COR").Replace(' ', '-'), CorrOf(iThreadHead), 0);
+            int iFetched = Register(Unique("COR").Replace(' ', '-'), CorrOf(liDocIds[1]), 1);
+            DataSet oLinkFetched = oDocument.GetSchemaLinkCorrespondence();
+            DataRow oLinkRow = oLinkFetched.Tables["INPUT_MAIN"].NewRow();
+            oLinkRow["PROCESS_ID"] = 1;
+            oLinkRow["PARENT_CORR_ID"] = CorrOf(iThread);
+            oLinkRow["REPLY_CORR_ID"] = CorrOf(iFetched);
+            oLinkFetched.Tables["INPUT_MAIN"].Rows.Add(oLinkRow);
+            Assert.True(oDocument.LinkCorrespondence(oLinkFetched) == ReturnCode.Success, Messages(oBaton));
+            Assert.Contains(iFetched.ToString(), Thread(iThreadHead));
+            DataSet oDelink = oDocument.GetSchemaDelinkCorrespondence();
+            oDelink.Tables["INPUT_MAIN"].Rows.Add(1, CorrOf(iThread), CorrOf(iFetched), DBNull.Value);
+            Assert.True(oDocument.DeLinkCorrespondence(oDelink) == ReturnCode.Success, Messages(oBaton));
+            Assert.DoesNotContain(iFetched.ToString(), Thread(iThreadHead));
+            Assert.Contains(iFetched.ToString(), Thread(liDocIds[0]));
 
             DataSet oNoThread = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));
