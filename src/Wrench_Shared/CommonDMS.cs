@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public enum CommonDMS
     {
-        GetDocumentDetails = 1,
+        GetDocumentDetails = 2,
     }
 }

@@ -162,6 +162,27 @@ namespace PelvaNix.Tests
             Assert.Contains("Only a distributed transmittal can be acknowledged.", Messages(oBaton));
         }
 
+        /// <summary>
+        /// Job 35 ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.19): two registered documents that no
+        /// workflow drives need no queue entry; a document id not given and an unknown one are refused.
+        /// </summary>
+        [Fact]
+        public void TransmittalQueueTakesOnlyDocumentsAWorkflowDrives()
+        {
+            CBaton oBaton = SignedIn(61800);
+            int iOrderId = PutProject(61800);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            foreach (int iDocId in new[] { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) })
+            {
+                Assert.True(oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("0", Scalar("SELECT COUNT(*) FROM TRANS_QUEUE WHERE OBJECT_ID = {0}", iDocId.ToString()).ToString());
+            }
+            Assert.Equal(ReturnCode.Failure, oTransmittal.ManageTransmitalQueue(-1, 0, CEnumerator.Objects.DOCUMENT));
+            Assert.Contains("Give the task or document to queue for transmittal.", Messages(oBaton));
+            Assert.Equal(ReturnCode.Failure, oTransmittal.ManageTransmitalQueue(-1, 999999999, CEnumerator.Objects.DOCUMENT));
+            Assert.Contains("The document to queue for transmittal was not found.", Messages(oBaton));
+        }
+
         #endregion
 
         #region Job 34: search

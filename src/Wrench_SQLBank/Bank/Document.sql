@@ -253,3 +253,7 @@ DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1}
 DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1} AND (GROUP_CORR_ID = {2} OR {2} = 0)
 --#1@CDocument.33 DeLinkCorrespondence: document {0} as DOC_INFO keeps it (the caller keeps its version, revision and number for the log)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CTransmittal.19 ManageTransmitalQueue GetPhysicalFileTask: the tasks document {0} is linked to (WBS_OBJECTS, object type 0 a document) that are document tasks of kind {1} (IS_DOCUMENTTASK), with the document's workflow team
+SELECT T.TASK_ID, D.DOC_WF_TEAM_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS T ON T.TASK_ID = O.TASK_ID JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID WHERE O.OBJECT_ID = {0} AND O.OBJECT_TYPE = 0 AND T.IS_DOCUMENTTASK = {1}
+--#2@CTransmittal.19 ManageTransmitalQueue GetDocumentDetails: document {0} as DOC_INFO keeps it (the caller keeps its workflow team, DOC_WF_TEAM_ID)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
