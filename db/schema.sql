@@ -3549,3 +3549,5 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
 -- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
+-- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
+ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;

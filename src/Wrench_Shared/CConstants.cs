@@ -67,14 +67,14 @@ namespace Wrench_Shared
         public const string TASKTABLCOL_CLIENTREF = "CLIENT_REF";
         public const string TASKTABLCOL_REVISIONREQUIRED = "REVISION_REQUIRED";
         public const string TASKTABLCOL_STATUS = "STATUS";
-        public const string TASKTABL_RECEIVEBACKON = "RECIEVE_BACK_ON";
+        public const string TASKTABL_RECEIVEBACKON = "RECIVE_BACK_ON";
         public const string TASKTABL_RELEASEDBY = "RELEASED_BY";
         public const string TASKTABL_RELEASEDON = "RELEASED_ON";
         public const string TASKTABL_WARNING = "WARNING";
         public const int TWO = 2;
         public const string TopString = "TOP ";
         public const string WBSDETAILSTABL_FLDTASKID = "TASK_ID";
-        public const string WBSDETAILSTABL_FLDTASKREVNO = "TASK_REV_NO";
+        public const string WBSDETAILSTABL_FLDTASKREVNO = "TASK_REVNO";
         public const string WBSDETAILSTABL_WBSDETAILSTABL = "WBS_DETAILS";
         public const string WFRECIEVETABL_SENTDATE = "SENT_DATE";
         public const string WFRECIEVETABL_TABLEALIAS = "TABLE_ALIAS";

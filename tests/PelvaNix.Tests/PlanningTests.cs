@@ -694,5 +694,44 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "IS_PROJECTED_PROGRESS" }, false, ref oTasks), oBaton);
             Assert.Equal("Build:0 Dig:1 Pour:1 Survey:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + (r["IS_PROJECTED_PROGRESS"] is DBNull ? 0 : Convert.ToInt32(r["IS_PROJECTED_PROGRESS"])))));
         }
+            /// <summary>
+        /// Job 25: IssueTask issues the documents linked to a task (CDocument.IssueDocument) and closes the task, read back by
+        /// GetTaskList with who issued it; a second task with its own document gives a second; a task with no linked document is refused.
+        /// </summary>
+        [Fact]
+        public void TasksWithLinkedDocumentsAreIssued()
+        {
+            CBaton oBaton = SignedInAs(61700, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 61701, 61750, "ISS");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(61705, out CBaton oDocBaton);
+            List<int> liTasks = new List<int>();
+            foreach (string sName in new[] { "Drawing", "Report", "Meeting" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sName, 61760, out int iTaskId), oBaton);
+                liTasks.Add(iTaskId);
+            }
+            List<int> liDocs = new List<int>();
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oAdd = DocumentTests.AddInput(oDocument, TestSession.Unique("ISS").Replace(' ', '-'));
+                Succeeded(oDocument.AddDocument(ref oAdd), oDocBaton);
+                liDocs.Add(Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", liTasks[i].ToString(), liDocs[i].ToString());
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(oWBS.IssueTask(liTasks[i], new DateTime(2026, 3, 2)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                Assert.Equal((int)CEnumerator.Document.DocumentStatus.ISSUED, Convert.ToInt32(TestSession.Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", liDocs[i].ToString())));
+            }
+            Assert.Equal(ReturnCode.Failure, oWBS.IssueTask(liTasks[2], new DateTime(2026, 3, 2)));
+            Assert.Equal("No document is linked to the task, so it cannot be issued.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "STATUS", "RELEASED_BY" }, false, ref oTasks), oBaton);
+            string sClosed = " " + (int)CEnumerator.ObjectStatus.Closed + " ";
+            Assert.Equal(new[] { "Drawing" + sClosed + sUser, "Report" + sClosed + sUser, "Meeting" },
+                oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["RELEASED_BY"] is DBNull ? r["TASK_NAME"] + "" : r["TASK_NAME"] + " " + r["STATUS"] + " " + r["RELEASED_BY"]));
+        }
     }
 }
