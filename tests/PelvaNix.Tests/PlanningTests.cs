@@ -733,5 +733,51 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Drawing" + sClosed + sUser, "Report" + sClosed + sUser, "Meeting" },
                 oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["RELEASED_BY"] is DBNull ? r["TASK_NAME"] + "" : r["TASK_NAME"] + " " + r["STATUS"] + " " + r["RELEASED_BY"]));
         }
+        /// <summary>
+        /// Job 25: CompleteLinkedTasks (a document's workflow run complete) completes the tasks linked to the document when its
+        /// project completes such tasks, read back by GetTaskList at 100 percent; a project that does not keeps them open, and a
+        /// task whose linked document is still in work is refused.
+        /// </summary>
+        [Fact]
+        public void TasksLinkedToADocumentAreCompletedWithIt()
+        {
+            CBaton oBaton = SignedInAs(61720, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 61721, 61770, "LNK");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(61725, out CBaton oDocBaton);
+            List<int> liDocs = new List<int>();
+            foreach (bool bRelease in new[] { true, false })
+            {
+                DataSet oAdd = DocumentTests.AddInput(oDocument, TestSession.Unique("LNK").Replace(' ', '-'));
+                Succeeded(oDocument.AddDocument(ref oAdd), oDocBaton);
+                liDocs.Add(Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                if (bRelease)
+                {
+                    DataSet oRelease = oDocument.GetSchemaRelease();
+                    oRelease.Tables["INPUT_MAIN"].Rows.Add(1, liDocs[0], "released", 0, DBNull.Value, DBNull.Value);
+                    DataTable oErrors = null;
+                    Succeeded(oDocument.Release(oRelease, ref oErrors), oDocBaton);
+                }
+            }
+            foreach (string sName in new[] { "Drawing", "Check", "Report" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sName, 61780, out int iTaskId), oBaton);
+                TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", iTaskId.ToString(), liDocs[sName == "Report" ? 1 : 0].ToString());
+            }
+            Func<string> fProgress = () =>
+            {
+                DataSet oTasks = null;
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
+                return string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + (r["PERCENT_COMPLETED"] is DBNull ? 0 : Convert.ToInt32(r["PERCENT_COMPLETED"]))));
+            };
+            Assert.Equal(ReturnCode.Success, oWBS.CompleteLinkedTasks(liDocs[0]));
+            Assert.Equal("Drawing:0 Check:0 Report:0", fProgress());
+            TestSession.Query("UPDATE ORDER_MASTER SET COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            Assert.True(oWBS.CompleteLinkedTasks(liDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Fatal, oWBS.CompleteLinkedTasks(liDocs[1]));
+            Assert.True(oBaton.Messages.Any(m => m.Message == "A document linked to the task is not released yet, so the task cannot be completed."), string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Drawing:100 Check:100 Report:0", fProgress());
+        }
     }
 }
