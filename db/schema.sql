@@ -3549,3 +3549,5 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
 -- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
+-- The BOM view links of a task (job 38: ValidateSend, WORKFLOW #6@CWorkflow.13): a document it references at a revision.
+CREATE TABLE IF NOT EXISTS TASK_BOM_VIEW_LINK (TASK_ID integer NOT NULL, REF_IDOC_ID integer NOT NULL, REF_USER_REV_NO_VALUE varchar(50));

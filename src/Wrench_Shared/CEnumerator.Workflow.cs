@@ -271,7 +271,7 @@ namespace Wrench_Shared
                 ADD_DOCUMENT = 7,
                 AddNotes = 8,
                 Approve = 9,
-                Approved = 10,
+                Approved = SEND,
                 ApproveStage = 11,
                 ASSIGN = 12,
                 Assign = ASSIGN,

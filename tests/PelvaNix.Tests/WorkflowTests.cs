@@ -117,7 +117,7 @@ namespace PelvaNix.Tests
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
 
             // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
-            // checklist checks behind it; the route then stops at the BOM view links of the run (WORKFLOW #6, not joined).
+            // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.13).
             DataSet oConfirm = oDocument.GetSchemaUpdateDocument();
             DataRow oConfirmed = oConfirm.Tables["INPUT_MAIN"].NewRow();
             oConfirmed["PROCESS_ID"] = "1";
