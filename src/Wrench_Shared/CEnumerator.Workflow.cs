@@ -844,7 +844,7 @@ namespace Wrench_Shared
             public enum StageStatus
             {
                 Abort = 1,
-                Active = 2,
+                Active = 0,
                 Approved = 3,
                 CloseForced = 4,
                 Completed = 5,
@@ -930,9 +930,9 @@ namespace Wrench_Shared
                 ChangeManagement = 2,
                 Flexible = 3,
                 Guided = 1,
-                History = 5,
+                History = STANDARD,
                 Independant = 6,
-                Initial = 7,
+                Initial = Guided,
                 LateReview = 8,
                 Lightweight = 9,
                 NoFlow = 0,

@@ -117,7 +117,7 @@ namespace PelvaNix.Tests
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
 
             // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
-            // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.13).
+            // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.13): it is routed on.
             DataSet oConfirm = oDocument.GetSchemaUpdateDocument();
             DataRow oConfirmed = oConfirm.Tables["INPUT_MAIN"].NewRow();
             oConfirmed["PROCESS_ID"] = "1";
@@ -126,10 +126,12 @@ namespace PelvaNix.Tests
             oConfirm.Tables["INPUT_MAIN"].Rows.Add(oConfirmed);
             Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
-            Assert.DoesNotContain("cannot be routed on in its present status", Messages(oBaton));
-            Assert.DoesNotContain("Rollback Failed", Messages(oBaton));
-            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+            DataSet oRouted = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
+            Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
 
             // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
             oBaton.Messages.Clear();

@@ -124,3 +124,38 @@ LEFT JOIN DOC_INFO D ON D.IDOC_ID = L.REF_IDOC_ID
 LEFT JOIN WF_RUN_STAGE_STATUS RS ON RS.RUN_ID = R.RUN_ID AND RS.STATUS = 0
 LEFT JOIN WF_TEAM_STAGE_DET S ON S.WF_TEAM_ID = R.WF_TEAM_ID AND S.STAGE_ID = RS.STAGE_ID
 WHERE R.RUN_ID = {0} GROUP BY L.TASK_ID, L.REF_IDOC_ID, L.REF_USER_REV_NO_VALUE, D.USER_REV_NO_VALUE
+--#1003@CWorkflow.29 ProcessRoute: closes routing {2} of run {1} ({0} set statement)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
+--#1008@CWorkflow.29 ProcessRoute: closes the open entries of routing {2} of run {1} sent to users of the route sub types {3} (a comma list) ({0} set statement)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTE_SUB_TYPE IN ({3}) AND STATUS = 0
+--#1014@CWorkflow.29 ProcessRoute: closes the entries of routing {2} of run {1} sent to robos (route sub type {3}) ({0} set statement)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTE_SUB_TYPE = {3}
+--#1004@CWorkflow.29 ProcessRoute: the operation the user took on entry {3} of routing {2} of run {1} ({0} set statement)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#2029@CWorkflow.29 ProcessRoute: the operations taken on routing {1} of run {0} kept as the routing history's operation
+UPDATE WF_RUN_ROUTING_HISTORY SET WF_OPERATION_ID = OPERATION_ID WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND OPERATION_ID IS NOT NULL
+--#175@CWorkflow.29 ProcessRoute: the message content of a routing comment of length {0} and text {1}
+SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}'
+--#5@CWorkflow.29 ProcessRoute: entry {2} of routing {1} of run {0} (its stage, batch delegation and receiver)
+SELECT ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID, BATCH_DELEGATION_ID, SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}
+--#165@CWorkflow.29 ProcessRoute: the entries of routing {1} of run {0} (its stage, batch delegation and receiver)
+SELECT ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID, BATCH_DELEGATION_ID, SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} ORDER BY ROUTING_SUB_ID
+--#2006@CWorkflow.29 ProcessRoute: the resources of stage {1} of run {0} are cleared before those routed to are written
+DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0} AND STAGE_ID = {1}
+--#2011@CWorkflow.29 ProcessRoute: the CC users of stage {1} of run {0} are cleared before those routed to are written
+DELETE FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID = {0} AND STAGE_ID = {1}
+--#1032@CWorkflow.29 ProcessRoute: the stage resources of run {0} given without a sequence act first (sequence 1)
+UPDATE WF_RUN_STAGE_RES_LIST SET SEQUENCE = 1 WHERE RUN_ID = {0} AND SEQUENCE IS NULL
+--#1033@CWorkflow.29 ProcessRoute: run {0} begins at no progress when it has none
+UPDATE WF_RUN SET PERCENTAGE_PROGRESS = 0 WHERE RUN_ID = {0} AND PERCENTAGE_PROGRESS IS NULL
+--#1020@CWorkflow.29 ProcessRoute: the resources of stage {2} of run {1} take the SET list {0} (no sequence when the stage is not sequential)
+UPDATE WF_RUN_STAGE_RES_LIST SET {0} WHERE RUN_ID = {1} AND STAGE_ID = {2}
+--#1021@CWorkflow.29 ProcessRoute: the stages the new routing {0} activates, per user it is sent to, as the object's active workflow stages (WF_RUN_STAGES)
+INSERT INTO WF_RUN_STAGES (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STAGE_TYPE, IS_EXTERNAL, OBJECT_ID, OBJECT_TYPE, STATUS, SENT_TO_STAGE_ID, APPROVAL_OF_STAGE, WF_TEAM_ID, LOGIN_NAME, IS_ACTIVE)
+SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, S.STAGE_TYPE, S.IS_EXTERNAL, R.OBJECT_ID, R.OBJECT_TYPE, S.STATUS, H.SENT_TO_STAGE_ID, S.APPROVAL_OF_STAGE, R.WF_TEAM_ID, H.SENT_TO, 1
+FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE H.ROUTING_ID = {0}
+--#1023@CWorkflow.29 ProcessRoute: the users the new routing {0} is sent to without a plan date are due after the lead time of the team's stage
+UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days => coalesce(T.TIME_ALLOT, 0)::int) FROM WF_RUN R, WF_TEAM_STAGE_DET T
+WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
+--#1024@CWorkflow.29 ProcessRoute: the users the new routing {0} is sent to without a sequence act first (sequence 1)
+UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
