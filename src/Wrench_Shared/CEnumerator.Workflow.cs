@@ -531,7 +531,7 @@ namespace Wrench_Shared
             public enum ResourceStatus
             {
                 Accepted = 1,
-                Active = 2,
+                Active = Available,
                 Approved = 3,
                 Available = 0,
                 Disbanded = 5,
