@@ -691,3 +691,5 @@ UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#30059 CompleteLinkedTasks: the tasks linked to a document whose workflow is complete (WBS_OBJECTS, object type 0 a document), in projects that complete such tasks (ORDER_MASTER.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE) ({0} IDOC_ID)
 SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = W.WBS_ID JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
+--#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
+SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
