@@ -161,7 +161,7 @@ namespace PelvaNix.Tests
         public void ChecklistAssignedToADocumentIsReadBack()
         {
             string sToken = TestSession.Open(38000);
-            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
@@ -196,6 +196,14 @@ namespace PelvaNix.Tests
             // Triggering is not joined: the checklist is triggered on the document by hand, pending with ADMIN.
             int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
             string sUser = TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString();
+
+            // A rule validating on create, on the checklist assigned to the document, is read by the trigger with its assignment
+            // (CHECKLIST #3@CChecklist.17); it has no rule text and the document no workflow routing, so nothing is triggered.
+            ChecklistRuleRequest oOnCreate = Rule(sToken, iChecklist, iItem, "ON CREATE");
+            oOnCreate.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
+            TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oOnCreate));
+            Assert.Equal(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 }));
+            Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_TRIGGER_HDR WHERE OBJECT_ID = {0}::int", iDoc.ToString()).ToString());
             int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
                 + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));
             TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID, CHECKLIST_ITEM_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), iItem.ToString());
