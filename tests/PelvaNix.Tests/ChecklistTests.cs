@@ -202,8 +202,17 @@ namespace PelvaNix.Tests
             ChecklistRuleRequest oOnCreate = Rule(sToken, iChecklist, iItem, "ON CREATE");
             oOnCreate.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
             TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oOnCreate));
+            // A rule saved with no validating event (NULL, which the trigger cannot read) on a checklist not assigned to the document is not read.
+            int iUnassigned = (int)oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL"))).ObjectInfo[0].ObjectId;
+            int iUnassignedItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iUnassigned.ToString()));
+            TestSession.AssertSucceeded(oGateway.CreateCheckListRule(Rule(sToken, iUnassigned, iUnassignedItem, "NO EVENT")));
             Assert.Equal(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 }));
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_TRIGGER_HDR WHERE OBJECT_ID = {0}::int", iDoc.ToString()).ToString());
+            // The automatic assignment reads the document rules (#3@CChecklist.13) and the document's assignments (#8@CChecklist.13);
+            // the rule has no rule text, so nothing is assigned and the checklists assigned by hand stay.
+            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = (int)CEnumerator.Checklist.HeaderObjTypes.IDOC } } } }));
+            Assert.Equal(2, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"].Count);
             int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
                 + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));
             TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID, CHECKLIST_ITEM_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), iItem.ToString());
