@@ -3565,3 +3565,6 @@ ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD CO
     ADD COLUMN IF NOT EXISTS REQUEST text;
 -- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
+-- Document change notices (CWorkflow.4 names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
+CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
+CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);

@@ -766,6 +766,41 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
         }
 
+        /// <summary>
+        /// GetUsageInformation shows where a document is used: the two drawings that take it as a CAD xref (AddXrefFiles)
+        /// each give a row of LINKEDDOC_INFO, a drawing that takes none has none; a document that does not exist is refused.
+        /// </summary>
+        [Fact]
+        public void UsageOfADocumentShowsTheDrawingsThatUseIt()
+        {
+            CDocument oDocument = SignedIn(62000, out CBaton oBaton);
+            List<int> liDocIds = new List<int>(), liFileIds = new List<int>();
+            Query("INSERT INTO DOC_LINK_TYPES (EXTENSION, ALLOW_LINKING) SELECT '.DWG', 1 WHERE NOT EXISTS (SELECT 1 FROM DOC_LINK_TYPES WHERE EXTENSION = '.DWG' AND ORDER_ID IS NULL) RETURNING EXTENSION");
+            for (int i = 0; i < 3; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("USE").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "used " + i);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("use").Replace(' ', '-') + ".dwg";
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                liDocIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
+                liFileIds.Add(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            }
+            foreach (int iFileId in liFileIds.Skip(1))
+            {
+                DataSet oXref = oDocument.GetSchemaAddXrefFiles();
+                oXref.Tables["INPUT_MAIN"].Rows.Add(1, liFileIds[0], DBNull.Value, "xrefs", DBNull.Value, iFileId, DBNull.Value, 1, "steel", 0);
+                Assert.True(oDocument.AddXrefFiles(oXref) == ReturnCode.Success, Messages(oBaton));
+            }
+
+            int iRevNo = Convert.ToInt32(Scalar("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()));
+            DataSet oUsage = oDocument.GetUsageInformation(liDocIds[0], iRevNo);
+            Assert.Equal(12, oUsage.Tables.Count);
+            Assert.Equal(liDocIds.Skip(1).Select(i => i.ToString()), oUsage.Tables["LINKEDDOC_INFO"].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).OrderBy(s => s));
+            Assert.Empty(oDocument.GetUsageInformation(liDocIds[1], iRevNo).Tables["LINKEDDOC_INFO"].Rows);
+
+            Assert.Equal("The document was not found, or its usage information could not be read.", Assert.Throws<NucleusException>(() => oDocument.GetUsageInformation(99962000, 0)).Message);
+        }
+
         #endregion
 
         #region Job 29: release and revise a document
