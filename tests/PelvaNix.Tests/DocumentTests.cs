@@ -801,6 +801,45 @@ namespace PelvaNix.Tests
             Assert.Equal("The document was not found, or its usage information could not be read.", Assert.Throws<NucleusException>(() => oDocument.GetUsageInformation(99962000, 0)).Message);
         }
 
+        /// <summary>
+        /// AutoLinkDocument, as ManageTask calls it for a task whose category links documents automatically (AUTO_LINK_DOC),
+        /// gives back the document that already has the task's document number and sheet, for each of two tasks; a task
+        /// without a document number links nothing and is refused with its message.
+        /// </summary>
+        [Fact]
+        public void TaskIsAutoLinkedToTheDocumentOfItsNumber()
+        {
+            CDocument oDocument = SignedIn(62001, out CBaton oBaton);
+            Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY, AUTO_LINK_DOC) VALUES (62001, 1) ON CONFLICT (GENO_KEY) DO UPDATE SET AUTO_LINK_DOC = 1 RETURNING GENO_KEY");
+            foreach (string sDocNo in new[] { Unique("AUTO").Replace(' ', '-'), Unique("AUTO").Replace(' ', '-') })
+            {
+                DataSet oInput = AddInput(oDocument, sDocNo);
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                DataSet oTask = TaskInput(sDocNo);
+                DataSet oLinked = null;
+                Assert.True(oDocument.AutoLinkDocument(oTask, ref oLinked) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), oLinked.Tables[0].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
+            }
+
+            DataSet oNoNumber = TaskInput("");
+            DataSet oNone = null;
+            oDocument.AutoLinkDocument(oNoNumber, ref oNone);
+            Assert.Null(oNone);
+            Assert.Equal("The document number to link is missing.", Messages(oBaton));
+        }
+
+        private static DataSet TaskInput(string sDocNo)
+        {
+            DataSet oTask = new DataSet();
+            DataTable oMain = oTask.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "TASK_ID", "GENO_KEY", "WBS_ID", "TASK_NAME", "DOC_NO", "SHEET_NO" })
+            {
+                oMain.Columns.Add(sColumn);
+            }
+            oMain.Rows.Add("-1", "62001", "-1", "auto link", sDocNo, "1");
+            return oTask;
+        }
+
         #endregion
 
         #region Job 29: release and revise a document
