@@ -272,8 +272,8 @@ namespace Wrench_Shared
         /// <summary>GET_ORIGIN_WISE_SNAGSTATUS_COUNT_Q values as the callers name them; spellings of one name are aliases.</summary>
         public enum GET_ORIGIN_WISE_SNAGSTATUS_COUNT_Q
         {
-            INT_GET_SNAG_LIST_STATUS_COUNT_CONTRACTOR = 1,
-            INT_GET_SNAG_LIST_STATUS_ORIGIN_CODE = 2,
+            INT_GET_SNAG_LIST_STATUS_COUNT_CONTRACTOR = 4,
+            INT_GET_SNAG_LIST_STATUS_ORIGIN_CODE = 5,
         }
 
         /// <summary>GET_SNAGLIST_STATUS_COUNT_Q values as the callers name them; spellings of one name are aliases.</summary>

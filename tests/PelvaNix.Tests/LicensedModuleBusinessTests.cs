@@ -222,9 +222,17 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
             Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "Loose handrail", "Cracked floor tile" }, Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST").Select(r => r["SNAG_DESCRIPTION"]));
+            Assert.Equal(2L, Rows(oDefects.GetSnagListStatusCount(oByOrder), "SNAG_STATUS").Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"])));
+            Assert.Equal(2L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetOriginWiseSnagStatusCount(oByOrder), "SNAG_STATUS").GroupBy(r => r["ORIGIN_NAME"]), g => "Snag origin".Equals(g.Key)).Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"]))));
             Assert.True(oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_ID = {0}", oSecond.snagHeader.SNAG_ID.ToString())));
             Assert.Single(Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER"));
+            Assert.Equal("SN-1", Assert.Single(Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST"))["SNAG_REF_NO"]);
+            oBaton.Messages.Clear();
+            DataResponse oNoOrder = oDefects.GetOriginWiseSnagStatusCount(new DataRequest { objectProperties = new List<ObjectProperty>() });
+            Assert.True(oNoOrder.DataList == null || !oNoOrder.DataList.ContainsKey("SNAG_STATUS"));
+            Assert.Equal(new[] { "The request for the snag status counts is missing or incomplete (the order, or the origin of the user)." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }));
             Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
