@@ -3565,3 +3565,5 @@ ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD CO
     ADD COLUMN IF NOT EXISTS REQUEST text;
 -- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
+-- Job 45 NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
+ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
