@@ -3581,3 +3581,5 @@ ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN 
 -- Document change notices (CWorkflow.4 names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
+-- Job 45 NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
+ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
