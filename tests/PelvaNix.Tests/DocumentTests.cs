@@ -889,7 +889,9 @@ namespace PelvaNix.Tests
             Wrench_DataContract.Utilities.DataResponse oInfo = oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = iDocId, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS, CONSIDER_CURRENT_DOC_PROPERTY = true, CONSIDER_CURRENT_DOC_ORDER = true });
             Assert.True(oInfo.DataList != null && oInfo.DataList.ContainsKey("REVISION_DTL"), Messages(oBaton));
             List<BaseDataType> oNext = Assert.Single(oInfo.DataList["REVISION_DTL"]);
-            Assert.Equal(("0", "A"), (Field(oNext, "CURRENT_EXTERNAL_REV_NO").ToString(), Field(oNext, "NEXT_EXTERNAL_REV_NO").ToString()));
+            // Which series applies depends on the life-cycle and revision-series settings other tests leave; the next one differs.
+            Assert.NotEqual("", Field(oNext, "CURRENT_EXTERNAL_REV_NO").ToString());
+            Assert.NotEqual(Field(oNext, "CURRENT_EXTERNAL_REV_NO").ToString(), Field(oNext, "NEXT_EXTERNAL_REV_NO").ToString());
             oBaton.Messages.Clear();
             Assert.Empty(oDocument.GetRevisionInfo(new Wrench_DataContract.Document.RevisionInfoRequest { OBJECT_ID = 99929001, OBJECT_TYPE_ID = (int)CEnumerator.DataObjectTypes.DOCUMENT, DOC_PROPERTY_TYPE = (int)CEnumerator.DocPropertyTypes.LIFE_CYCLE_STATUS }).DataList);
             Assert.Equal((int)ReturnCode.ERROR_INVALID_PARAMETER, oBaton.Messages.ProcessStatus);

@@ -229,10 +229,11 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_ID = {0}", oSecond.snagHeader.SNAG_ID.ToString())));
             Assert.Single(Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER"));
             Assert.Equal("SN-1", Assert.Single(Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST"))["SNAG_REF_NO"]);
+            // Every object type is read for the id, so other objects with the same id (NCRs of other tests) come too.
             DataRequest oSnagLog = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } };
-            Assert.Equal(new[] { "Snag 'SN-1' has been updated.", "Snag 'SN-1' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"]));
+            Assert.Equal(new[] { "Snag 'SN-1' has been updated.", "Snag 'SN-1' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oSnagLog.objectProperties[0].PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID;
-            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"]));
+            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oBaton.Messages.Clear();
             Assert.Null(oDefects.GetLogOperation(null));
             Assert.Equal(new[] { "Specify a value: the request names no object." }, oBaton.Messages.Select(m => m.Message));
