@@ -379,7 +379,7 @@ namespace Wrench_Shared
         /// <summary>Issue groups the enums below and the numbers callers read from it directly.</summary>
         public static class Issue
         {
-            public const int ApproveStatus = 1;
+            public const int ApproveStatus = 8;
             public const int GetIssueNotifyDetails = 2;
             public const int GetNotifyIssueMailUsers = 3;
             public const int IssueNotifyFailed = 4;

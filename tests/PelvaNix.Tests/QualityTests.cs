@@ -133,6 +133,13 @@ namespace PelvaNix.Tests
             IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
             Assert.True(oDefects.CreateIssue(oSecond) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { "The issuelist has no custom properties: no genealogy entry holds them.", "The issue is saved as a draft: it opens once it has an approver, a target date, resolve users and closure users." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oSecond.issueHeader.ISSUE_ID }))));
+            Assert.Equal(new[] { "Only submitted or approved issues can be notified." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { -1 }))));
+            Assert.Equal(new[] { "No issue of the request was notified: none of them exists, or none has an approver or users to tell." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.True(oDefects.RemoveIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Scratched glass", Assert.Single(Rows(oDefects.GetIssueList(oByOrder), "ISSUE_LIST", oBaton))["ISSUE_DESCRIPTION"]);
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM ISSUE_PROCESS_LOG WHERE ISSUE_ID = {0}", oIssue.issueHeader.ISSUE_ID.ToString())));

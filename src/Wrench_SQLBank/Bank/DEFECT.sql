@@ -13,3 +13,9 @@ DELETE FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0} AND USER_ID = {1}
 DELETE FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0} AND USER_ID = {1}
 --#20 (CDefectManagement.UpdateIssue, mail): the status and notification status of issue {0}
 SELECT ISSUE_STATUS, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#2 GetIssueNotifyDetails (CDefectManagement.NotifyIssue): the issues {0} (a comma list of ISSUE_ID) with their status, approver and notification status; ids that match no issue drop out
+SELECT ISSUE_ID, ORDER_ID, ISSUE_REF_NO, ISSUE_DESCRIPTION, ISSUE_STATUS, APPROVER, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID IN ({0}) ORDER BY ISSUE_ID
+--#3 GetNotifyIssueMailUsers (CDefectManagement.NotifyIssue, read as USER_ID): the notification users of issue {0}; {1} a further condition or empty
+SELECT USER_ID FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0} {1}
+--#7 UpdateSetIssueNotifyStatus (CDefectManagement.NotifyIssue): sets {0} (NOTIFICATION_STATUS, NOTIFICATION_SENT_ON) on the issues {1} (a comma list of ISSUE_ID)
+UPDATE ISSUE_HDR SET {0} WHERE ISSUE_ID IN ({1})
