@@ -137,6 +137,9 @@ namespace PelvaNix.Tests
             oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oSecond.issueHeader.ISSUE_ID }))));
             Assert.Equal(new[] { "Only submitted or approved issues can be notified." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = -1, ISSUE_STATUS = (int)CEnumerator.Issue.IssueStatus.Approved } }));
+            Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { -1 }))));
             Assert.Equal(new[] { "No issue of the request was notified: none of them exists, or none has an approver or users to tell." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();

@@ -196,3 +196,5 @@ WHERE ORDER_ID {0} {2}
         UNION SELECT SNAG_ID FROM SNAG_CLOSURE_USERS WHERE USER_ID = {1} UNION SELECT SNAG_ID FROM SNAG_NOTIFICATION_USERS WHERE USER_ID = {1})) ORDER BY SNAG_ID DESC
 --#29@CDefectManagement.25 GET_PROJ_SECURITY_CONDITION_BASED_ON_USER (GetSnagList): the project-security condition for login {0} (project security on): only the orders the user is a resource of
 AND ORDER_ID IN (SELECT ORDER_ID FROM ORDER_RESOURCES WHERE LOGIN_NAME = '{0}')
+--#1@CDefectManagement.37 SQL_DEFECTMGMT_GET_ISSUE_DETAILS_FOR_BYID (CDefectManagement.ValidateProcessIssue): the stored issue {0} (status, target date, approver, order, raised on)
+SELECT ISSUE_ID, ISSUE_STATUS, TARGET_DATE, APPROVER, ORDER_ID, CREATED_ON FROM ISSUE_HDR WHERE ISSUE_ID = {0}
