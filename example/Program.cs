@@ -117,8 +117,9 @@ namespace Example
         private static DataSet Schema(object oBusiness, MethodInfo oEntry, object[] oValues)
         {
             string sEntry = oEntry.Name;
+            string sBulkOf = sEntry.EndsWith("Bulk") ? sEntry.Substring(0, sEntry.Length - 4) : null;
             string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
-                sEntry.EndsWith("Bulk") ? "GetSchema" + sEntry.Substring(0, sEntry.Length - 4) : null, sEntry.EndsWith("Bulk") ? "GetInputSchema" + sEntry.Substring(0, sEntry.Length - 4) : null,
+                sBulkOf == null ? null : "GetSchema" + sBulkOf, sBulkOf == null ? null : "GetInputSchema" + sBulkOf,
                 sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))

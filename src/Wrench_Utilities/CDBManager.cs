@@ -81,13 +81,18 @@ namespace Wrench_Utilities
                         oTable.Load(oReader);
                     }
                     // PostgreSQL folds unquoted names to lower case; the code names its columns in upper case.
+                    // A change of case alone would leave the old name in the table's name index (DataTable.Merge then
+                    // adds the column a second time), so a renamed column passes through a name no query gives.
                     foreach (DataColumn oColumn in oTable.Columns)
                     {
-                        oColumn.ColumnName = oColumn.ColumnName.ToUpperInvariant();
+                        string sName = oColumn.ColumnName.ToUpperInvariant();
+                        if (sName != oColumn.ColumnName)
+                        {
+                            oColumn.ColumnName = "\u0001" + sName;
+                            oColumn.ColumnName = sName;
+                        }
                     }
-                    // A change of case alone leaves the old name in the table's name index (DataTable.Merge then
-                    // adds the column a second time): the copy indexes the upper-case names.
-                    oResult.Tables.Add(oTable.Copy());
+                    oResult.Tables.Add(oTable);
                 }
             }, false);
             return oResult;

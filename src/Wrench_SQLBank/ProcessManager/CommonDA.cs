@@ -138,7 +138,7 @@ namespace Wrench_SQLBank.ProcessManager
             }
             using (NpgsqlCommand oCommand = new NpgsqlCommand("SELECT count(*) FROM pg_cursors WHERE name = @name", oConnection))
             {
-                oCommand.Parameters.AddWithValue("name", sName ?? string.Empty);
+                oCommand.Parameters.AddWithValue("name", sName);
                 return Convert.ToInt64(oCommand.ExecuteScalar()) > 0;
             }
         }
