@@ -218,7 +218,8 @@ namespace PelvaNix.Tests
         /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
         /// status's distribution (one already on it is refused) and RemoveOrderLifecycleDistributionOption takes one off; two document templates are given to the project through ManageDocTemplates (one
         /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
-        /// ManageNumberingTemplate (one on it already and one that does not exist are refused).
+        /// ManageNumberingTemplate (one on it already and one that does not exist are refused). An unused status is removed; one a
+        /// document holds is refused.
         /// </summary>
         [Fact]
         public void LifecycleGroupWiseStatusesAndTemplatesOfAProjectAreReadBack()
@@ -352,6 +353,21 @@ namespace PelvaNix.Tests
             Assert.Equal("A numbering template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60199))));
             Assert.True(oProjects.ManageNumberingTemplate(Numbering("REMOVE_DOC_NUM_TEMPLATE", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
+
+            DataSet Removal(string sCode)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+                DataRow oRow = oInput.Tables["REMOVE_LCS"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["STATUS_CODE"] = sCode;
+                oInput.Tables["REMOVE_LCS"].Rows.Add(oRow);
+                return oInput;
+            }
+            Assert.True(oProjects.ManageLifecycle(Removal("L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("L60112", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"].ToString()));
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, ORDER_ID, LCS_CODE) VALUES (63110, {0}::int, 'L60112') RETURNING IDOC_ID", iOrderId.ToString());
+            Assert.Equal("A lifecycle status to remove is held by documents of the project; it cannot be removed.", Refusal(oProjects.ManageLifecycle(Removal("L60112"))));
+            Assert.Equal("L60112", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"].ToString()));
         }
 
         /// <summary>

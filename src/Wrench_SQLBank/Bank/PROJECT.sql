@@ -89,3 +89,13 @@ DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '
 SELECT TRANS_TYPE_CODE, AGING_DAYS FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
 --#95@CTransmittal.20 GetAgeingDays: the ageing days of lifecycle state {0} in project {1}
 SELECT AGING_DAYS FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
+--#8@CProjects.31 ORDERLCS_DEL: takes lifecycle status {1} from project {0} ({1} has its quotes doubled)
+DELETE FROM ORDER_LCS WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
+--#4@CProjects.31 ORDERLCSCHKLIST_DEL: the check lists of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_CHKLIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
+--#30151@CProjects.31 ORDERLCSCHKLISTFAILED_CAUSE_DEL: the failure causes of the check lists of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_CHKLIST_FAILED_CAUSE WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
+--#6@CProjects.31 ORDERLCSCHKLIST_MVMNT_DEL: the check-list movements of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_CHKLIST_MVMNT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
+--#7@CProjects.31 ORDERLCSCNTRLLIST_DEL: the control lists of lifecycle status {1} of project {0}
+DELETE FROM ORDER_LCS_CNTRL_LIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
