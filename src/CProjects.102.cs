@@ -249,12 +249,12 @@ namespace PelvaNix
                 lDTTable = new DataTable();
                 lDTTable.TableName = "ADD_GENEALOGY";
 
-                oTool.AddInputDataColumn(ref lDTTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String);
+                oTool.AddInputDataColumn(ref lDTTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer);
                 // The trailing true is passed for the data columns but not for PROCESS_ID or
                 // ORDER_GENO_ID.
-                oTool.AddInputDataColumn(ref lDTTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String, true);
-                oTool.AddInputDataColumn(ref lDTTable, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.String, true);
-                oTool.AddInputDataColumn(ref lDTTable, "ORD_LCS_ID", CEnumerator.DBManager.DataTypes.String, true);
+                oTool.AddInputDataColumn(ref lDTTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, true);
+                oTool.AddInputDataColumn(ref lDTTable, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.Integer, true);
+                oTool.AddInputDataColumn(ref lDTTable, "ORD_LCS_ID", CEnumerator.DBManager.DataTypes.Integer, true);
 
 
                 lDSInputDataStructure.Tables.Add(lDTTable);
@@ -265,11 +265,11 @@ namespace PelvaNix
                 lDTTable = new DataTable();
                 lDTTable.TableName = "UPDATE_GENEALOGY";
 
-                oTool.AddInputDataColumn(ref lDTTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String);
-                oTool.AddInputDataColumn(ref lDTTable, "ORDER_GENO_ID", CEnumerator.DBManager.DataTypes.String);
-                oTool.AddInputDataColumn(ref lDTTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.String, true);
-                oTool.AddInputDataColumn(ref lDTTable, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.String, true);
-                oTool.AddInputDataColumn(ref lDTTable, "ORD_LCS_ID", CEnumerator.DBManager.DataTypes.String, true);
+                oTool.AddInputDataColumn(ref lDTTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer);
+                oTool.AddInputDataColumn(ref lDTTable, "ORDER_GENO_ID", CEnumerator.DBManager.DataTypes.Integer);
+                oTool.AddInputDataColumn(ref lDTTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.Integer, true);
+                oTool.AddInputDataColumn(ref lDTTable, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.Integer, true);
+                oTool.AddInputDataColumn(ref lDTTable, "ORD_LCS_ID", CEnumerator.DBManager.DataTypes.Integer, true);
 
 
                 lDSInputDataStructure.Tables.Add(lDTTable);
@@ -281,7 +281,7 @@ namespace PelvaNix
                 lDTTable.TableName = "REMOVE_GENEALOGY";
 
                 oTool.AddInputDataColumn(ref lDTTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.String);
-                oTool.AddInputDataColumn(ref lDTTable, "ORDER_GENO_ID", CEnumerator.DBManager.DataTypes.String);
+                oTool.AddInputDataColumn(ref lDTTable, "ORDER_GENO_ID", CEnumerator.DBManager.DataTypes.Integer);
 
                 lDSInputDataStructure.Tables.Add(lDTTable);
                 lDTTable = null;

@@ -464,5 +464,57 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageCorrespondence(oRename) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("60144 Letters in", Correspondences());
         }
+
+        /// <summary>
+        /// Job 19: ManageGenealogy gives two genealogy levels, each with a workflow team, to a project, read back by GetProjectDetails;
+        /// a level already on the project and a level that does not exist are refused; one is changed to another team and removed.
+        /// </summary>
+        [Fact]
+        public void GenealogyOfAProjectIsAddedChangedAndRemoved()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(63120);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63120, oBaton), TestSession.Unique("P19G"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (63121, 0, 1, 'D63121', 'Drawings'), (63122, 0, 1, 'D63122', 'Reports') RETURNING GENO_KEY");
+            TestSession.Query("INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME) VALUES (63121, 1, 'T63121'), (63122, 1, 'T63122') RETURNING WF_TEAM_ID");
+            DataSet Genealogy(string sTable, object oGenoId, int iGenoKey, int iTeam)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageGenealogy(), iOrderId);
+                DataRow oRow = oInput.Tables[sTable].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                if (oInput.Tables[sTable].Columns.Contains("ORDER_GENO_ID"))
+                {
+                    oRow["ORDER_GENO_ID"] = oGenoId;
+                }
+                if (oInput.Tables[sTable].Columns.Contains("GENO_KEY"))
+                {
+                    oRow["GENO_KEY"] = iGenoKey;
+                    oRow["WF_TEAM_ID"] = iTeam;
+                }
+                oInput.Tables[sTable].Rows.Add(oRow);
+                return oInput;
+            }
+            DataRow[] Read()
+            {
+                DataSet oDetails = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Genealogy }));
+                return oDetails.Tables["GENEALOGY_DETAILS"].Rows.Cast<DataRow>().OrderBy(r => r["GENO_KEY"]).ToArray();
+            }
+            string Refusal(ReturnCode eResult)
+            {
+                Assert.NotEqual(ReturnCode.Success, eResult);
+                return oBaton.Messages[oBaton.Messages.Count - 1].ToString();
+            }
+            Assert.True(oProjects.ManageGenealogy(Genealogy("ADD_GENEALOGY", null, 63121, 63121)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageGenealogy(Genealogy("ADD_GENEALOGY", null, 63122, 63121)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("63121 63121 Drawings|63122 63121 Reports", string.Join("|", Read().Select(r => r["GENO_KEY"] + " " + r["WF_TEAM_ID"] + " " + r["LEVEL_DESCRIPTION"])));
+            Assert.Equal("A genealogy level is given twice, or is already on the project, with the same lifecycle status.", Refusal(oProjects.ManageGenealogy(Genealogy("ADD_GENEALOGY", null, 63121, 63122))));
+            Assert.Equal("A genealogy level given does not exist.", Refusal(oProjects.ManageGenealogy(Genealogy("ADD_GENEALOGY", null, 63199, 63121))));
+            object oSecond = Read()[1]["ORDER_GENO_ID"];
+            Assert.True(oProjects.ManageGenealogy(Genealogy("UPDATE_GENEALOGY", oSecond, 63122, 63122)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("63121 63121|63122 63122", string.Join("|", Read().Select(r => r["GENO_KEY"] + " " + r["WF_TEAM_ID"])));
+            Assert.True(oProjects.ManageGenealogy(Genealogy("REMOVE_GENEALOGY", Read()[0]["ORDER_GENO_ID"], 0, 0)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("63122", string.Join("|", Read().Select(r => r["GENO_KEY"])));
+        }
     }
 }
