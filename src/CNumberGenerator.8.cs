@@ -458,7 +458,7 @@ namespace PelvaNix
 
                 if (iStatic == 0)
                 {
-                    sTemp = ((iNextNo + iBulkCounter)).ToString();
+                    sTemp = iNextNo.ToString();
                 }
                 else
                 {

@@ -135,6 +135,11 @@ namespace PelvaNix.Tests
             oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
             Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            DataSet oBulk = oGenerator.GetSchemaGenerateNumber();
+            oBulk.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+            oBulk.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.True(oGenerator.GenerateNumberBulk(ref oBulk, 3) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("0003|0004|0005", string.Join("|", oBulk.Tables["GENERATED_NUMBERS"].Rows.Cast<DataRow>().Select(r => r["GEN_NO"])));
             // A template that has given numbers is not changed; another one is.
             GrantOnMasters(sToken, CEnumerator.Masters.Security.Edit);
             DataSet oChange = null;
