@@ -3585,3 +3585,5 @@ CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integ
 ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
 -- Job 46 NotifyIssue (CDefectManagement.52): when an issue was notified
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
+-- Job 34 SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.70)
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS integer NOT NULL DEFAULT 0;

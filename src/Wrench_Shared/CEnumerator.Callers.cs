@@ -656,12 +656,12 @@ namespace Wrench_Shared
         {
             SNAG_CLOSURE_PENDING = 1,
         }
-        /// <summary>ListOfValuesType: the names the callers read (CDocument.67.cs).</summary>
+        /// <summary>ListOfValuesType: the names the callers read (CDocument.67.cs), numbered as the search's MakeFilterCondition (CDocument.70) reads DATA_TYPE: 0 and 2 numbers, 3 dates.</summary>
         public enum ListOfValuesType
         {
-            Date = 1,
+            Text = 0,
             Num = 2,
-            Text = 3,
+            Date = 3,
         }
         /// <summary>MailServerType: the names the callers read (CMail.12.cs).</summary>
         public enum MailServerType

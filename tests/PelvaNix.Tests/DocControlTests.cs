@@ -230,6 +230,36 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
+        /// <summary>
+        /// Job 34 CDocument.SearchDocument: a search by criteria (the folder, GENEALOGY_STRING) on the input of
+        /// GetSchemaDocumentSearch finds the document registered in that folder and not the one beside it, with its
+        /// count; a criterion on an unknown field is refused.
+        /// </summary>
+        [Fact]
+        public void SearchDocumentFindsTheDocumentRegisteredInTheFolder()
+        {
+            CBaton oBaton = SignedIn(63200);
+            int iOrderId = PutProject(63200);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (63200, 0, 1, 'SEARCHED', 'Searched', '63200') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("UPDATE DOC_INFO SET GENO_KEY = 63200 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iFirst.ToString());
+
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oInput = oDocument.GetSchemaDocumentSearch();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, "GENEALOGY_STRING", "63200", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            List<string> oFound = oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
+            Assert.Equal(new[] { iFirst.ToString() }, oFound);
+            Assert.Equal("1", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+
+            // A criterion on a field that is no document search field is refused.
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows[0]["FIELD_NAME"] = "NO_SUCH_FIELD";
+            Assert.NotEqual(ReturnCode.Success, oDocument.SearchDocument(oInput, ref oResults));
+            Assert.Contains("A search criterion names a field that is not a document search field.", Messages(oBaton));
+        }
         #endregion
 
         #region Job 36: submittals

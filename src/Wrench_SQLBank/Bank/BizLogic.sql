@@ -693,3 +693,5 @@ SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
 --#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
+--#30182@CDocument.69 SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
+IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
