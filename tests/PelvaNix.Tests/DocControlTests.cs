@@ -260,6 +260,41 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.SearchDocument(oInput, ref oResults));
             Assert.Contains("A search criterion names a field that is not a document search field.", Messages(oBaton));
         }
+
+        /// <summary>
+        /// Job 34 document workspaces: the documents the login registered come back in its workspace
+        /// (GetDocumentWorkspace) and its counts (GetDocumentWorkspaceCount), and in its own workspace
+        /// (GetMyDocumentWorkspaceData), narrowed to the documents asked for; a workspace without a login is refused.
+        /// </summary>
+        [Fact]
+        public void RegisteredDocumentsComeBackInTheWorkspace()
+        {
+            CBaton oBaton = SignedIn(63201);
+            int iOrderId = PutProject(63201);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            string sMine = Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE CREATED_BY = 'ADMIN' AND isnull(IS_DELETED, 0) = 0").ToString();
+
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oWorkspace = null;
+            Assert.True(oDocument.GetDocumentWorkspace("ADMIN", 0, "IDOC_ID, DOC_NO, ORDER_NO", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            List<string> oIds = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).ToList();
+            Assert.Contains(iFirst.ToString(), oIds);
+            Assert.Contains(iSecond.ToString(), oIds);
+            Assert.Equal("0", oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+
+            Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sMine, oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
+            Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "", "ORDER_ID = " + iOrderId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
+
+            Assert.True(oDocument.GetMyDocumentWorkspaceData(ref oWorkspace, "ADMIN", 0, "IDOC_ID, DOC_NO", new[] { iSecond }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iSecond.ToString() }, oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()));
+            Assert.Equal(sMine, oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+
+            Assert.NotEqual(ReturnCode.Success, oDocument.GetDocumentWorkspace("", 0, "", "", ref oWorkspace));
+            Assert.Contains("Give the login name whose document workspace is read.", Messages(oBaton));
+        }
         #endregion
 
         #region Job 36: submittals
