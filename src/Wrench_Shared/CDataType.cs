@@ -1,12 +1,13 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CSearch.8.cs.
+    /// Names and numbers read by CSearch.8.cs: the criteria data types of a log search, numbered as
+    /// CEnumerator.Search.DataType (0 a whole number, 3 a date; 1 is a text); BOOL is a type of its own.
     /// </summary>
     public enum CDataType
     {
-        BOOL = 1,
-        DATE = 2,
-        INT = 3,
+        INT = (int)CEnumerator.Search.DataType.INTEGER,
+        DATE = (int)CEnumerator.Search.DataType.DATE,
+        BOOL = 4,
     }
 }

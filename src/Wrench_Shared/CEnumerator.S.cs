@@ -146,7 +146,7 @@ namespace Wrench_Shared
             public enum MessageKeys
             {
                 SGUI_1 = 1,
-                SGUI_133 = 2,
+                SGUI_133 = 133,
             }
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
@@ -181,9 +181,9 @@ namespace Wrench_Shared
             /// <summary>QueryFragmentKeys values as the callers name them; spellings of one name are aliases.</summary>
             public enum QueryFragmentKeys
             {
-                SGUI_108 = 1,
-                SGUI_109 = 2,
-                SGUI_112 = 3,
+                SGUI_108 = 108,
+                SGUI_109 = 109,
+                SGUI_112 = 112,
             }
             /// <summary>QueryJoins values as the callers name them; spellings of one name are aliases.</summary>
             public enum QueryJoins
@@ -196,8 +196,8 @@ namespace Wrench_Shared
             /// <summary>QueryMethodKeys values as the callers name them; spellings of one name are aliases.</summary>
             public enum QueryMethodKeys
             {
-                SGUI_110 = 1,
-                SGUI_111 = 2,
+                SGUI_110 = 110,
+                SGUI_111 = 111,
             }
             /// <summary>SearchableObject values as the callers name them; spellings of one name are aliases.</summary>
             public enum SearchableObject

@@ -295,6 +295,66 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.GetDocumentWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("Give the login name whose document workspace is read.", Messages(oBaton));
         }
+
+        /// <summary>
+        /// Job 34 CSearch.LogSearch: a search of the user-management log (USER_LOG) by login name finds that
+        /// login's sign-ins and not another's; a criterion that is no log search criterion is refused.
+        /// </summary>
+        [Fact]
+        public void LogSearchFindsTheSignInsOfTheLogin()
+        {
+            CBaton oBaton = SignedIn(63202);
+            Query("INSERT INTO USER_LOG (LOG_ID, LOGIN_NAME, LOGIN_ON, IP_ADDRESS) VALUES (63202, 'LOGSEARCH-A', now(), '127.0.0.1'), (63203, 'LOGSEARCH-B', now(), '127.0.0.1') ON CONFLICT DO NOTHING RETURNING LOG_ID");
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "LOGIN_NAME", "LOGSEARCH-A", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "63202" }, oResults.Tables["LOG_SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["LOG_ID"].ToString()));
+
+            oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "NO_SUCH_FIELD", "X", DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
+            Assert.Contains("None of the criteria given is a log search criterion.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// Job 34 GetSearchCriteria by search mode (WRENCH_WEBUI #101): the display fields of the document search
+        /// and the custom property linked to documents come back; a custom-field criterion on a field that is no
+        /// searchable custom property is refused (SRCH #4).
+        /// </summary>
+        [Fact]
+        public void SearchModeCriteriaGiveTheDisplayFieldsAndTheCustomProperties()
+        {
+            CBaton oBaton = SignedIn(63203);
+            int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (63203, 'Searched property', 'CHAR_63203', 1, 50, 0) ON CONFLICT DO NOTHING RETURNING CHAR_ID");
+            Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (63203, 63203, 0) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (63203, {0}, 63203) RETURNING CLASS_ID", iCustomType.ToString());
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oCriteria = null;
+            Assert.True(oSearch.GetSearchCriteria((CEnumerator.Search.SearchMode)CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchableObject.DOCUMENT,
+                CEnumerator.Search.SearchType.Direct, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            List<string> oFields = oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["FIELD_NAME"].ToString()).ToList();
+            Assert.Contains("DOC_NO", oFields);
+            Assert.Contains("DOC_TITLE", oFields);
+            Assert.Contains("CHAR_63203", oFields);
+
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables["INPUT_CUST_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_NONE", "X", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
+        }
         #endregion
 
         #region Job 36: submittals
