@@ -230,6 +230,131 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
+        /// <summary>
+        /// Job 34 CDocument.SearchDocument: a search by criteria (the folder, GENEALOGY_STRING) on the input of
+        /// GetSchemaDocumentSearch finds the document registered in that folder and not the one beside it, with its
+        /// count; a criterion on an unknown field is refused.
+        /// </summary>
+        [Fact]
+        public void SearchDocumentFindsTheDocumentRegisteredInTheFolder()
+        {
+            CBaton oBaton = SignedIn(63200);
+            int iOrderId = PutProject(63200);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (63200, 0, 1, 'SEARCHED', 'Searched', '63200') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("UPDATE DOC_INFO SET GENO_KEY = 63200 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iFirst.ToString());
+
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oInput = oDocument.GetSchemaDocumentSearch();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, "GENEALOGY_STRING", "63200", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            List<string> oFound = oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
+            Assert.Equal(new[] { iFirst.ToString() }, oFound);
+            Assert.Equal("1", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+
+            // A criterion on a field that is no document search field is refused.
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows[0]["FIELD_NAME"] = "NO_SUCH_FIELD";
+            Assert.NotEqual(ReturnCode.Success, oDocument.SearchDocument(oInput, ref oResults));
+            Assert.Contains("A search criterion names a field that is not a document search field.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// Job 34 document workspaces: the documents the login registered come back in its workspace
+        /// (GetDocumentWorkspace) and its counts (GetDocumentWorkspaceCount), and in its own workspace
+        /// (GetMyDocumentWorkspaceData), narrowed to the documents asked for; a workspace without a login is refused.
+        /// </summary>
+        [Fact]
+        public void RegisteredDocumentsComeBackInTheWorkspace()
+        {
+            CBaton oBaton = SignedIn(63201);
+            int iOrderId = PutProject(63201);
+            int iFirst = PutDocument(oBaton, iOrderId);
+            int iSecond = PutDocument(oBaton, iOrderId);
+            string sMine = Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE CREATED_BY = 'ADMIN' AND isnull(IS_DELETED, 0) = 0").ToString();
+
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oWorkspace = null;
+            Assert.True(oDocument.GetDocumentWorkspace("ADMIN", 0, "IDOC_ID, DOC_NO, ORDER_NO", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            List<string> oIds = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).ToList();
+            Assert.Contains(iFirst.ToString(), oIds);
+            Assert.Contains(iSecond.ToString(), oIds);
+            Assert.Equal("0", oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+
+            Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sMine, oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
+            Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "", "ORDER_ID = " + iOrderId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
+
+            Assert.True(oDocument.GetMyDocumentWorkspaceData(ref oWorkspace, "ADMIN", 0, "IDOC_ID, DOC_NO", new[] { iSecond }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iSecond.ToString() }, oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()));
+            Assert.Equal(sMine, oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+
+            Assert.NotEqual(ReturnCode.Success, oDocument.GetDocumentWorkspace("", 0, "", "", ref oWorkspace));
+            Assert.Contains("Give the login name whose document workspace is read.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// Job 34 CSearch.LogSearch: a search of the user-management log (USER_LOG) by login name finds that
+        /// login's sign-ins and not another's; a criterion that is no log search criterion is refused.
+        /// </summary>
+        [Fact]
+        public void LogSearchFindsTheSignInsOfTheLogin()
+        {
+            CBaton oBaton = SignedIn(63202);
+            Query("INSERT INTO USER_LOG (LOG_ID, LOGIN_NAME, LOGIN_ON, IP_ADDRESS) VALUES (63202, 'LOGSEARCH-A', now(), '127.0.0.1'), (63203, 'LOGSEARCH-B', now(), '127.0.0.1') ON CONFLICT DO NOTHING RETURNING LOG_ID");
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "LOGIN_NAME", "LOGSEARCH-A", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "63202" }, oResults.Tables["LOG_SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["LOG_ID"].ToString()));
+
+            oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "NO_SUCH_FIELD", "X", DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
+            Assert.Contains("None of the criteria given is a log search criterion.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// Job 34 GetSearchCriteria by search mode (WRENCH_WEBUI #101): the display fields of the document search
+        /// and the custom property linked to documents come back; a custom-field criterion on a field that is no
+        /// searchable custom property is refused (SRCH #4).
+        /// </summary>
+        [Fact]
+        public void SearchModeCriteriaGiveTheDisplayFieldsAndTheCustomProperties()
+        {
+            CBaton oBaton = SignedIn(63203);
+            int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (63203, 'Searched property', 'CHAR_63203', 1, 50, 0) ON CONFLICT DO NOTHING RETURNING CHAR_ID");
+            Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (63203, 63203, 0) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (63203, {0}, 63203) RETURNING CLASS_ID", iCustomType.ToString());
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oCriteria = null;
+            Assert.True(oSearch.GetSearchCriteria((CEnumerator.Search.SearchMode)CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchableObject.DOCUMENT,
+                CEnumerator.Search.SearchType.Direct, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            List<string> oFields = oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["FIELD_NAME"].ToString()).ToList();
+            Assert.Contains("DOC_NO", oFields);
+            Assert.Contains("DOC_TITLE", oFields);
+            Assert.Contains("CHAR_63203", oFields);
+
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables["INPUT_CUST_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_NONE", "X", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
+        }
         #endregion
 
         #region Job 36: submittals
