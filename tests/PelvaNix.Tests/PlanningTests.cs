@@ -779,5 +779,28 @@ namespace PelvaNix.Tests
             Assert.True(oBaton.Messages.Any(m => m.Message == "A document linked to the task is not released yet, so the task cannot be completed."), string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("Drawing:100 Check:100 Report:0", fProgress());
         }
+
+        /// <summary>
+        /// Job 24: ReviseTask revises one of two tasks: GetTaskList reads its revision 1 back while the other stays at 0; a task id of 0 is refused.
+        /// The revision is asked for as a process's (RevisePurpose.Process), which the task's CreateSubtask right does not gate: that right maps to no rights field.
+        /// </summary>
+        [Fact]
+        public void RevisedTaskIsReadBackAtItsNextRevision()
+        {
+            CBaton oBaton = SignedInAs(62600, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 62601, 62600, "REV");
+            GrantWBSRights(62604, sUser, CEnumerator.Masters.Security.Revise);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Frame", 62610, out int iFrame), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Roof", 62610, out int iRoof), oBaton);
+            DataTable oErrors = null;
+            Assert.Equal(ReturnCode.Failure, oWBS.ReviseTask(0, ref oErrors));
+            Assert.Contains("The input is missing or not valid.", oBaton.Messages.Select(m => m.ToString()));
+            Succeeded(oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process), oBaton);
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
+            Assert.Equal("Frame:0 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
+        }
+
     }
 }

@@ -93,3 +93,17 @@ SELECT * FROM (SELECT D.*, H.STATUS AS WBS_STATUS FROM WBS_DETAILS D LEFT JOIN W
 --#5@CWorkBreakdownStructure.56 ValidateTaskScheduleAndStartWorkflow: a task with its project (ORDER_ID, the project's END_DATE and MIN_RULE_DATE_AS_SCH_START), its WBS, status (TASK_STATUS), name (OBJECT_NUMBER), plan dates and IS_SUMMARY ({0} TASK_ID)
 SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, M.END_DATE, D.WBS_ID, D.STATUS AS TASK_STATUS, D.TASK_NAME AS OBJECT_NUMBER, M.MIN_RULE_DATE_AS_SCH_START,
 D.PLAN_START_DATE, D.PLAN_FINISH_DATE, D.IS_SUMMARY FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
+--#78 ValidateReviseTask: the task to revise with its children, in its WBS ({0} TASK_ID, {1} WBS_ID; TASK_ID, TASK_NAME, WBS_ID are read; the tasks below it are found level by level through #72)
+SELECT TASK_ID, TASK_NAME, WBS_ID, STATUS FROM WBS_DETAILS WHERE TASK_ID = {0}::int AND WBS_ID = {1}::int
+--#94 ValidateReviseTask when the whole WBS is revised: the top tasks of the WBS ({0} TASK_ID, {1} WBS_ID; TASK_ID, TASK_NAME, WBS_ID are read)
+SELECT TASK_ID, TASK_NAME, WBS_ID, STATUS FROM WBS_DETAILS WHERE WBS_ID = {1}::int AND COALESCE(PARENT_ID, 0) = 0 ORDER BY SLNO
+--#72 ValidateReviseTask: the tasks one level below a task ({0} TASK_ID; TASK_ID is read)
+SELECT TASK_ID FROM WBS_DETAILS WHERE PARENT_ID = {0}::int ORDER BY SLNO
+--#51 ValidateReviseTask: the objects linked to a task ({0} TASK_ID; OBJECT_TYPE, OBJECT_ID are kept)
+SELECT OBJECT_TYPE, OBJECT_ID, LINK_TYPE FROM WBS_OBJECTS WHERE TASK_ID = {0}::int
+--#68 ValidateReviseTask: transmittals not yet released that carry a document linked to a task ({0} TASK_ID; a row blocks the revision)
+SELECT DISTINCT T.TRANS_ID FROM TRANSMITTAL_MST T JOIN TRANSMITTAL_DETAILS D ON D.TRANS_ID = T.TRANS_ID
+JOIN WBS_OBJECTS O ON O.OBJECT_ID = D.IDOC_ID AND O.OBJECT_TYPE = 0 WHERE O.TASK_ID = {0}::int AND T.RELEASED_ON IS NULL AND T.IS_DELETED = 0
+--#69 ValidateReviseTask: the files of the documents linked to a task that are checked out ({0} TASK_ID; CNT is read)
+SELECT COUNT(*) AS CNT FROM WBS_OBJECTS O JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID
+WHERE O.TASK_ID = {0}::int AND O.OBJECT_TYPE = 0 AND F.IS_CHECKEDOUT = 1
