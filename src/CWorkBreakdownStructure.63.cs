@@ -277,14 +277,13 @@ namespace PelvaNix
                 //create input data table for related items ADD columns
                 dtInputtable = new DataTable();
                 // A related item row ties a task, by PROCESS_ID, to an object identified by
-                // OBJECT_ID and OBJECT_TYPE. WEIGHTAGE is an integer here, while the WEIGHTAGE
-                // column in INPUT_MAIN is a float.
+                // OBJECT_ID and OBJECT_TYPE, with its WEIGHTAGE.
                 dtInputtable.TableName = "INPUT_TASK_RELATED_ITEMS_CREATE";
                 oTools.AddInputDataColumn(ref dtInputtable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.eInteger, false);
                 oTools.AddInputDataColumn(ref dtInputtable, "LINK_TYPE", CEnumerator.DBManager.DataTypes.eInteger);
                 oTools.AddInputDataColumn(ref dtInputtable, "OBJECT_ID", CEnumerator.DBManager.DataTypes.eInteger);
                 oTools.AddInputDataColumn(ref dtInputtable, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.eInteger);
-                oTools.AddInputDataColumn(ref dtInputtable, "WEIGHTAGE", CEnumerator.DBManager.DataTypes.eInteger);
+                oTools.AddInputDataColumn(ref dtInputtable, "WEIGHTAGE", CEnumerator.DBManager.DataTypes.eFloat);
                 oTools.AddInputDataColumn(ref dtInputtable, "PROGRESS_AND_CLOSURE", CEnumerator.DBManager.DataTypes.eInteger);
                 oOutputDataSet.Tables.Add(dtInputtable);
 

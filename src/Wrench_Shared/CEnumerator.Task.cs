@@ -178,7 +178,7 @@ namespace Wrench_Shared
                 Delete = 10,
                 EDIT = 11,
                 Edit = EDIT,
-                FullEdit = 12,
+                FullEdit = UPDATE,
                 m_Create = CREATE,
                 Modify = 14,
                 Move = 15,

@@ -722,7 +722,8 @@ namespace Wrench_Shared
                 Revise = 21,
                 TaskDelete = DELETE,
                 View = 23,
-                ViewWorkBreakdownStructureDetails = 24,
+                // Viewing the details of a WBS (ValidatePasteTask) is its view right.
+                ViewWorkBreakdownStructureDetails = View,
                 WBSLevelReport = Revise,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>

@@ -23,3 +23,7 @@ UPDATE WBS_DETAILS SET SLNO = -SLNO - ({0} - {1}) WHERE WBS_ID = {2} AND SLNO BE
 --#1063 numbers the block of task {0} (the task and the tasks under it, in their order) on from serial number {1}
 WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID)
 UPDATE WBS_DETAILS W SET SLNO = N.NEW_SLNO FROM (SELECT TASK_ID, {1} + row_number() OVER (ORDER BY SLNO) AS NEW_SLNO FROM B) N WHERE W.TASK_ID = N.TASK_ID
+--#96 PasteTask: the task to paste and the tasks below it, the task first and each parent before its children ({0} TASK_ID, bound)
+WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.* FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID) SELECT * FROM T ORDER BY SLNO
+--#105 PasteTask for a systematic copy (CUT_COPY 2): the task to paste and the tasks below it, parents first, with GENO_KEY, DOC_GENO_KEY, IS_DOCUMENTTASK, IS_SUMMARY ({0} TASK_ID, bound)
+WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.* FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID) SELECT * FROM T ORDER BY SLNO

@@ -95,3 +95,7 @@ SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS EARLY_PERCENT FROM WBS_TASK_
 SELECT coalesce(max(R.COMPLETION_PERCENTAGE), 0) AS LATE_PERCENT FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID AND D.TASK_REVNO = R.TASK_REV_NO WHERE R.TASK_ID = {0} AND coalesce(R.PARENT_RULE_ID, 0) = 0 AND R.LATE_FINISH_DATE <= to_timestamp('{1}', 'YYYY/MM/DD HH24:MI:SS')
 --#8 GetWIPObjectsForTask: how many documents linked to task {0} are still in work (DOC_STATUS 0, as #7 counts them unreleased) before the task is completed
 SELECT count(*) AS WIP_OBJECTS_COUNT FROM WBS_OBJECTS O JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID WHERE O.TASK_ID = {0} AND O.OBJECT_TYPE = 0 AND D.DOC_STATUS = 0
+--#96 ValidatePasteTask: the task to paste and the tasks below it, parents first ({0} TASK_ID; WBS_ID, GENO_KEY, TASK_ID, PARENT_ID and the task's fields are read)
+WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.* FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID) SELECT * FROM T ORDER BY SLNO
+--#105 ValidatePasteTask for a systematic copy (CUT_COPY 2): the task to paste and the tasks below it, parents first ({0} TASK_ID)
+WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.* FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID) SELECT * FROM T ORDER BY SLNO
