@@ -3585,3 +3585,9 @@ CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integ
 ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
 -- Job 46 NotifyIssue (CDefectManagement.52): when an issue was notified
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
+-- Job 28 DeleteDocument of one old revision (MarkupBank #2, MdrReportBank #1-#3): the markups and the MDR report rows of a
+-- document's revision, in their plainest form (nothing here fills them yet)
+CREATE TABLE IF NOT EXISTS DOC_MARKUPS (IDOC_ID integer NOT NULL, INT_REV_NO integer NOT NULL, FILE_ID integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT_SETTINGS_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);

@@ -653,6 +653,21 @@ namespace PelvaNix.Tests
             Assert.Equal("Saved as " + sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
             Assert.Equal((int)CEnumerator.Document.DocumentType.DOCUMENT, Convert.ToInt32(oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
 
+            // One old revision deleted: the document with its file is given an old revision 0 (Revise stops in its right, so
+            // the row is put in as Revise keeps it) and is current at revision 1; deleting revision 0 takes it out of the
+            // revisions, the current one stays, and the file the current revision still uses is kept.
+            string sWithFile = oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            Query("INSERT INTO DOC_INFO_REV (IDOC_ID, DOC_NO, DOC_DESCRIPTION, INT_REV_NO, VERSION_NO, FILE_ID, DOC_STATUS, GENO_KEY, ORDER_ID, REV_SERIES_ID, REV_NO_INDEX, REVISED_ON) " +
+                "SELECT IDOC_ID, DOC_NO, DOC_DESCRIPTION, 0, VERSION_NO, FILE_ID, DOC_STATUS, GENO_KEY, ORDER_ID, REV_SERIES_ID, REV_NO_INDEX, getdate() FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sWithFile);
+            Query("UPDATE DOC_INFO SET INT_REV_NO = 1, REV_NO_INDEX = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sWithFile);
+            DataSet oDeleteRevision = oDocument.GetSchemaDeleteDocument();
+            oDeleteRevision.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(sWithFile), 0);
+            Assert.True(oDocument.DeleteDocument(oDeleteRevision) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { Convert.ToInt32(sWithFile) }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "1" }, oRevisions.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["INT_REV_NO"].ToString()));
+            Assert.Equal("0", Scalar("SELECT F.IS_DELETED FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}::int", sWithFile).ToString());
+
             DataSet oUnknown = oDocument.GetSchemaUpdateDocument();
             DataRow oNone = oUnknown.Tables["INPUT_MAIN"].NewRow();
             oNone["PROCESS_ID"] = "1";

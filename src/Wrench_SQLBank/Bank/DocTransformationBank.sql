@@ -58,3 +58,31 @@ SELECT DISTINCT LINK_OBJECT_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_TYPE = 0 AND
 DELETE FROM DOC_INFO_ASSO WHERE LINK_OBJECT_TYPE = 0 AND LINK_OBJECT_ID = {0}
 --#14 GetTaskByDocumentId: the tasks that follow the document, as OBJECT_ID with Objects.TASK (605) ({0} IDOC_ID)
 SELECT TASK_ID AS OBJECT_ID, 605 AS OBJECT_TYPE FROM WBS_OBJECTS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}
+--#43 UpdateDocFileReviseDeleted: the file of a deleted old revision marked deleted, unless a record not deleted still uses it ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE FILE_INDEX SET IS_DELETED = 1 WHERE FILE_ID IN (SELECT FILE_ID FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND INT_REV_NO = {1}) AND FILE_ID NOT IN (SELECT U.FILE_ID FROM (SELECT FILE_ID FROM DOC_INFO WHERE IS_DELETED = 0 UNION SELECT FILE_ID FROM DOC_INFO_REV WHERE IS_DELETED = 0 UNION SELECT FILE_ID FROM DOC_INFO_VER WHERE IS_DELETED = 0) U WHERE U.FILE_ID IS NOT NULL)
+--#10 EditCorrespondenceDocSetFlags: the correspondence's reply and tracking flags are the current revision's: cleared only when the revision deleted is the current one, an old revision leaves them ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_CORRESPONDENCE SET REPLY_REQUIRED = 0, TRACK_MAIL = 0 WHERE IDOC_ID = {0} AND {1} IN (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0})
+--#9 EditCorrespondenceDocSetDXMLFlags: the DXML rows of the correspondence's revision marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_DXML SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1} AND IDOC_ID IN (SELECT IDOC_ID FROM DOC_CORRESPONDENCE)
+--#2 DocFileMarkFlags: the revision's file versions marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_INFO_VER SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#4 DocInfoRomMarkFlags: the revision's ROM rows marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_INFO_ROM SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#5 DocMarkuPfileMarkFlags: the revision's markup files marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_MARKUP_FILES SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#33 MarkDxmlsasDeleted_s: the revision's DXMLs marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_DXML SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#35 MarkProcessAndLogsAsDeleted_s: the revision's operation log marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_OPERATION_LOG SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#39 MarkTransmittalAndTransmittalDocAsDeleted_s: the revision's rows in transmittals marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE TRANS_DOC_DET SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#28 MarkDocRelatedLinksAsDeleted_s: the revision's links to other documents (both ways) marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_INFO_LINKS SET IS_DELETED = 1 WHERE (IDOC_ID = {0} AND INT_REV_NO = {1}) OR (X_IDOC_ID = {0} AND X_INT_REV_NO = {1})
+--#17 MarkDocCommentsAsDeleted_s: the revision's comments marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOCUMENT_COMMENTING SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#20 MarkDocDistributionAsDeleted_s: the revision's distribution marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE DOC_DISTRIBUTION SET IS_DELETED = 1 WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
+--#37 MarkRevisionRelatedItemsDeleted_s: tasks follow the document's current revision (WBS_OBJECTS, object type 0): taken out only when the revision deleted is the current one, an old revision leaves them ({0} IDOC_ID, {1} INT_REV_NO)
+DELETE FROM WBS_OBJECTS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0} AND {1} IN (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0})
+--#44 ValidateItemInFileForDeleteDocument: how many records not deleted (current, revisions, versions) still use a file ({0} FILE_ID)
+SELECT count(*) AS CNT FROM (SELECT FILE_ID FROM DOC_INFO WHERE FILE_ID = {0} AND IS_DELETED = 0 UNION ALL SELECT FILE_ID FROM DOC_INFO_REV WHERE FILE_ID = {0} AND IS_DELETED = 0 UNION ALL SELECT FILE_ID FROM DOC_INFO_VER WHERE FILE_ID = {0} AND IS_DELETED = 0) F

@@ -1,2 +1,4 @@
 --#2 MarkTransmittalDocDeleted: the transmittals left with no document that is not deleted marked deleted ({0} IDOC_ID)
 UPDATE TRANSMITTAL_MST SET IS_DELETED = 1 WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANS_DOC_DET WHERE IDOC_ID = {0}) AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET T WHERE T.TRANS_ID = TRANSMITTAL_MST.TRANS_ID AND T.IS_DELETED = 0)
+--#1 MarkRevisionTransmittalDocDeleted: the transmittals of a deleted revision left with no document that is not deleted marked deleted ({0} IDOC_ID, {1} INT_REV_NO)
+UPDATE TRANSMITTAL_MST SET IS_DELETED = 1 WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND INT_REV_NO = {1}) AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET T WHERE T.TRANS_ID = TRANSMITTAL_MST.TRANS_ID AND T.IS_DELETED = 0)
