@@ -571,6 +571,12 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.DeLinkCorrespondence(oDelink) == ReturnCode.Success, Messages(oBaton));
             Assert.DoesNotContain(iFetched.ToString(), Thread(iThreadHead));
             Assert.Contains(iFetched.ToString(), Thread(liDocIds[0]));
+            // An ordinary reply de-linked from its thread (the head's correspondence) leaves it, with its recipients; the head stays.
+            DataSet oDelinkReply = oDocument.GetSchemaDelinkCorrespondence();
+            oDelinkReply.Tables["INPUT_MAIN"].Rows.Add(1, CorrOf(iThreadHead), CorrOf(iThread), CorrOf(iThreadHead));
+            Assert.True(oDocument.DeLinkCorrespondence(oDelinkReply) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new List<string> { iThreadHead.ToString() }, Thread(iThreadHead));
+            Assert.Equal("0", Scalar("SELECT count(*) FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}::int", CorrOf(iThread).ToString()).ToString());
 
             DataSet oNoThread = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.GetCorrespondenceHierarchy(-1, ref oNoThread));

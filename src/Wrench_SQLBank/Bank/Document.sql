@@ -298,3 +298,9 @@ FROM CR_OBJECTS O INNER JOIN CR_MST C ON C.CR_ID = O.CR_ID WHERE O.OBJECT_TYPE =
 --#255 GetUsageInformation RFI_REFERENCE_INFO: the RFIs that refer to revision {1} {2} of document {0} (object type 0)
 SELECT R.RFI_ID, H.RFI_REF_NO, H.RFI_STATUS, R.OBJECT_REV_NO AS INT_REV_NO
 FROM RFI_REFFERENCES R INNER JOIN RFI_HDR H ON H.RFI_ID = R.RFI_ID WHERE R.OBJECT_TYPE = 0 AND R.OBJECT_ID = {0} AND R.OBJECT_REV_NO {1} {2}
+--#1055@CDocument.33 DeLinkCorrespondence: the users (internal recipients) of correspondence {0} removed
+DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
+--#1057@CDocument.33 DeLinkCorrespondence: the parties (external recipients) of correspondence {0} removed ({1} the same correspondence)
+DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} OR CORR_ID = {1}
+--#2065@CDocument.33 DeLinkCorrespondence: the address-book rows kept for correspondence {0} (object type 146, a correspondence) removed
+DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
