@@ -97,7 +97,7 @@ namespace PelvaNix
                             if (nRunID > 0)
                             {
                                 oWorkFlow = new CWorkflow(ref this.moBaton);
-                                if (oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.Complete, ref oDsInputWorkflow) != CEnumerator.ReturnCode.Success)
+                                if (oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.FLUSH_WF, ref oDsInputWorkflow) != CEnumerator.ReturnCode.Success)
                                 {
                                     return nReturnCode;
                                 }
@@ -121,7 +121,7 @@ namespace PelvaNix
                                 // The running workflow is completed before the document row is
                                 // updated. If completion fails, the method returns Failure and the
                                 // document is left unchanged.
-                                if (oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.Complete, ref oDsInputWorkflow) != CEnumerator.ReturnCode.Success)
+                                if (oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.FLUSH_WF, ref oDsInputWorkflow) != CEnumerator.ReturnCode.Success)
                                 {
                                     return nReturnCode;
                                 }
