@@ -3626,3 +3626,9 @@ ALTER TABLE WBS_RULE_DATE_CRITERIA ADD COLUMN IF NOT EXISTS TASK_REVNO integer;
 -- The columns ReviseTask sets on the revised task (PRSchedule #1003); AUTO_SCHEDULED_BY holds a login name, as every caller sets it
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLAN_STATUS integer, ADD COLUMN IF NOT EXISTS ACT_FINISH_DATE_MANUAL timestamp;
 ALTER TABLE WBS_DETAILS ALTER COLUMN AUTO_SCHEDULED_BY TYPE varchar(200);
+-- Job 28 DeleteDocument of one old revision (MarkupBank #2, MdrReportBank #1-#3): the markups and the MDR report rows of a
+-- document's revision, in their plainest form (nothing here fills them yet)
+CREATE TABLE IF NOT EXISTS DOC_MARKUPS (IDOC_ID integer NOT NULL, INT_REV_NO integer NOT NULL, FILE_ID integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS MDR_REPORT_SETTINGS_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);

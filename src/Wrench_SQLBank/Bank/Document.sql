@@ -301,3 +301,9 @@ FROM RFI_REFFERENCES R INNER JOIN RFI_HDR H ON H.RFI_ID = R.RFI_ID WHERE R.OBJEC
 --#25@CDocument.67 ValidateDocumentSearch: the document search criteria (SEARCH_CRITERIA of searchable object 8, a document) whose field is named by the condition {0} (WRENCH_FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, FIELD_CAPTION
 SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, FIELD_CAPTION FROM (SELECT S.CRITERIA_DATA_TYPE AS DATA_TYPE, S.CRITERIA_FIELD_SIZE AS FIELD_SIZE, S.CRITERIA_FIELD_NAME AS FIELD_NAME,
     S.CRITERIA_NAME AS FIELD_CAPTION, S.CRITERIA_FIELD_NAME AS WRENCH_FIELD_NAME FROM SEARCH_CRITERIA S WHERE S.SEARCHABLE_OBJECT = 8 AND S.BRANCH_SEARCH = 0) C WHERE {0}
+--#1055@CDocument.33 DeLinkCorrespondence: the users (internal recipients) of correspondence {0} removed
+DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
+--#1057@CDocument.33 DeLinkCorrespondence: the parties (external recipients) of correspondence {0} removed ({1} the same correspondence)
+DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} OR CORR_ID = {1}
+--#2065@CDocument.33 DeLinkCorrespondence: the address-book rows kept for correspondence {0} (object type 146, a correspondence) removed
+DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
