@@ -65,7 +65,7 @@ namespace PelvaNix
                     return oRetVal;
                 }
 
-                if (ValidateSubmitBid(oBid) == ReturnCode.Failure)
+                if (ValidateSubmitBid(oBid) != ReturnCode.Success)
                     return oRetVal;
 
                 // A bid with no BID_ID keeps -1, which is still used to look up the header; the

@@ -106,10 +106,20 @@ namespace PelvaNix.Tests
 
             // Bidding reads the tender's status in its own numbering (TenderStatuses): the tender is set active for bids.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
-            foreach (int iVendor in aiVendors)
+            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
+            // (it stops at its checks). Each vendor bids a rate for each item; the second leaves the second item at 0.
+            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
+            foreach (int iItem in aiItems)
             {
-                Assert.True(oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor, TENDER_INT_REV_NO = 0 } }) == ReturnCode.Success, Said(oBaton));
+                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
             }
+            decimal[][] aadRates = { new[] { 12.5m, 3m }, new[] { 11m, 0m } };
+            for (int i = 0; i < aiVendors.Length; i++)
+            {
+                Bid oBid = new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[i], TENDER_INT_REV_NO = 0 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = aadRates[i][j], MAKE = "M" + j }).ToList() };
+                Assert.True(oTender.CreateBid(oBid) == ReturnCode.Success, Said(oBaton));
+            }
+            Assert.Equal("50.00000000 30.00000000 44.00000000 0.00000000", Scalar("SELECT string_agg(D.AMOUNT::text, ' ' ORDER BY V.ORIGIN_ID, D.BOQ_ITEM_ID) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0}::int", sTenderId));
             DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
@@ -122,6 +132,16 @@ namespace PelvaNix.Tests
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT LAST_EDITED_BY FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iBidId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("bid does not exist", Said(oBaton));
+            oBaton.Messages.Clear();
+
+            // The first vendor submits its bid; the second, with a rate of 0 on its second item, is refused for that item.
+            Assert.True(oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.DMLStatus.Completed, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_BID_HDR WHERE BID_ID = {0}::int AND SUBMITTED_ON IS NOT NULL", iBidId.ToString())));
+            int iSecondBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[1]), "BID_ID"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
+            Assert.Contains("rate", Assert.Single(oBaton.Messages).Message);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iSecondBidId.ToString())));
             oBaton.Messages.Clear();
 
             // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.

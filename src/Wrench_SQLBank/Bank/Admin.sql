@@ -13,3 +13,5 @@ SELECT * FROM CONFIG_TIMESHEET
 SELECT CALENDAR_ID, CALENDAR_DATE, DAY_STATUS FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = to_date('{1}', 'YYYY/MM/DD')
 --#242 ValidateManageLiveCommentSessionResources: the users that exist, one row each ({0} USER_IDs, comma separated)
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#5401 SubmitBid (GetUserDetails): user {0} (by login name) with its latest sign-in (LOGIN_ID 0 when it has none)
+SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, coalesce((SELECT max(L.LOGIN_ID) FROM LOGIN_DETAILS L WHERE L.LOGIN_NAME = U.LOGIN_NAME), 0) AS LOGIN_ID FROM USER_MSTR U WHERE U.LOGIN_NAME = '{0}'
