@@ -145,8 +145,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
 
             // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
-            DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 }))));
+            DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2, 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
+            Assert.Equal(aiItems, oSummary.DataList["TENDER_BOQ"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
+            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:3", aiVendors[1] + ":M0:11", aiVendors[1] + ":M1:0" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
