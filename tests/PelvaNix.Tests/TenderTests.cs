@@ -144,11 +144,21 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iSecondBidId.ToString())));
             oBaton.Messages.Clear();
 
+            // The second vendor revises its bid: refused while the tender is only published; once the tender is current
+            // (ReviseBid reads TenderStatus.CurrentTender_Disp) its lines are replaced by the revised ones.
+            Bid oRevised = new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1], TENDER_INT_REV_NO = 1 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = 10m - 8m * j, MAKE = "M" + j }).ToList() };
+            Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
+            Assert.Contains("not open for revising", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
+            Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
+
             // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
             DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2, 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
             Assert.Equal(aiItems, oSummary.DataList["TENDER_BOQ"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
-            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:3", aiVendors[1] + ":M0:11", aiVendors[1] + ":M1:0" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:3", aiVendors[1] + ":M0:10", aiVendors[1] + ":M1:2" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
