@@ -186,6 +186,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
             Assert.Contains("not open for bids", Said(oBaton));
+            oBaton.Messages.Clear();
+            // Closing the auction by hand runs the same closing and tells the bidders; a closed auction is refused.
+            Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), sTenderId);
+            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }));
+            Assert.Contains("already closed", Said(oBaton));
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
