@@ -3600,3 +3600,7 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_CURRENCY (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_OTHER_CHARGES (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_TC (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_VENDOR_COMM (BID_ID integer NOT NULL);
+-- Job 54 CreateReverseBid: SubmitTender writes who submitted a tender and when (TENDER #1001 with CREATED_BY/ON), and
+-- DraftTender of a reverse auction reads the scheduler's interval (minutes; none set: 60 seconds) for its bid-start notice.
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SCHEDULER_INTERVAL integer;
