@@ -200,7 +200,7 @@ namespace PelvaNix.Tests
             Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
-            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = 30, MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
 
