@@ -106,10 +106,20 @@ namespace PelvaNix.Tests
 
             // Bidding reads the tender's status in its own numbering (TenderStatuses): the tender is set active for bids.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
-            foreach (int iVendor in aiVendors)
+            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
+            // (it stops at its checks). Each vendor bids a rate for each item; the second leaves the second item at 0.
+            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
+            foreach (int iItem in aiItems)
             {
-                Assert.True(oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor, TENDER_INT_REV_NO = 0 } }) == ReturnCode.Success, Said(oBaton));
+                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
             }
+            decimal[][] aadRates = { new[] { 12.5m, 3m }, new[] { 11m, 0m } };
+            for (int i = 0; i < aiVendors.Length; i++)
+            {
+                Bid oBid = new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[i], TENDER_INT_REV_NO = 0 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = aadRates[i][j], MAKE = "M" + j }).ToList() };
+                Assert.True(oTender.CreateBid(oBid) == ReturnCode.Success, Said(oBaton));
+            }
+            Assert.Equal("50.00000000 30.00000000 44.00000000 0.00000000", Scalar("SELECT string_agg(D.AMOUNT::text, ' ' ORDER BY V.ORIGIN_ID, D.BOQ_ITEM_ID) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0}::int", sTenderId));
             DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
@@ -118,15 +128,38 @@ namespace PelvaNix.Tests
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Published).ToString(), sTenderId);
             int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
             Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
-            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            // The change revises the rate of the second item (a REVISED line updates the bid's line of that item).
+            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.REVISED, BOQ_ITEM_ID = aiItems[1], RATE = 4m } } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT LAST_EDITED_BY FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iBidId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("bid does not exist", Said(oBaton));
             oBaton.Messages.Clear();
 
+            // The first vendor submits its bid; the second, with a rate of 0 on its second item, is refused for that item.
+            Assert.True(oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.DMLStatus.Completed, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_BID_HDR WHERE BID_ID = {0}::int AND SUBMITTED_ON IS NOT NULL", iBidId.ToString())));
+            int iSecondBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[1]), "BID_ID"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
+            Assert.Contains("rate", Assert.Single(oBaton.Messages).Message);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iSecondBidId.ToString())));
+            oBaton.Messages.Clear();
+
+            // The second vendor revises its bid: refused while the tender is only published; once the tender is current
+            // (ReviseBid reads TenderStatus.CurrentTender_Disp) its lines are replaced by the revised ones.
+            Bid oRevised = new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1], TENDER_INT_REV_NO = 1 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = 10m - 8m * j, MAKE = "M" + j }).ToList() };
+            Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
+            Assert.Contains("not open for revising", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
+            Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
+
             // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
-            DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 }))));
+            DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2, 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
+            Assert.Equal(aiItems, oSummary.DataList["TENDER_BOQ"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
+            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:4", aiVendors[1] + ":M0:10", aiVendors[1] + ":M1:2" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
@@ -154,6 +187,22 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
             Assert.Contains("not open for bids", Said(oBaton));
+            oBaton.Messages.Clear();
+            // Closing the auction by hand runs the same closing and tells the bidders; a closed auction is refused.
+            Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), sTenderId);
+            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }));
+            Assert.Contains("already closed", Said(oBaton));
+
+            // A reverse auction is drafted and submitted in one step (its currency written here as the master would be); one
+            // of category 2 stops at the project right RevTenderSubmit (no rights field) and leaves no tender behind.
+            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (61100, 'T54', 'T54') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
+            Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();

@@ -86,3 +86,45 @@ SELECT T.TENDER_ID, floor(extract(epoch FROM now() - T.BID_START_DATE) / (T.SESS
 SELECT B.BID_ID, B.SESSION_ID FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0} AND B.SESSION_ID IN ({1})
 --#95@CTender.50 UpdateSessionStatus: the bids of tender {0} with the user who made each (told that the bid has ended)
 SELECT B.BID_ID, B.CREATED_BY AS USER_ID FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0} ORDER BY B.BID_ID
+--#1@CTender.48 ManageBidDetails (GET_ITEM_AMOUNTS_QV): the quantities of the BOQ items {0} (comma separated) of tender {1}
+SELECT TB.BOQ_ITEM_ID, I.QTY FROM TENDER_BOQ TB JOIN BOQ_ITEM_DTL I ON I.BOQ_ITEM_ID = TB.BOQ_ITEM_ID WHERE TB.TENDER_ID = {1} AND TB.BOQ_ITEM_ID IN ({0})
+--#2@CTender.48 ManageBidDetails (GET_VERIFY_RECHECK): the submission (latest internal revision) of bid {0} that its new lines belong to
+SELECT B.BID_INT_REV_NO AS SUBMISSION FROM TENDER_BID_HDR B WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
+--#3@CTender.48 ManageBidDetails (IS_REVERSE_BID_EXIST): the lines bid {0} already holds (a bid that is bid again in its session)
+SELECT count(*) AS IS_REVERSE_BID_EXIST FROM TENDER_BID_DTL D WHERE D.BID_ID = {0}
+--#4@CTender.48 ManageBidDetails (UPDATE_BID_SPLIT_UP): the rate split-up of rate type {3} of item {2} of bid {1} takes the SET list {0}
+UPDATE TENDER_BID_DTL_RATE_SPLITUP SET {0} WHERE BID_ID = {1} AND BOQ_ITEM_ID = {2} AND RATE_TYPE_ID = {3}
+--#5@CTender.48 ManageBidDetails (UPDATE_REVISED_BID): the line of item {2} of bid {1} takes the SET list {0}
+UPDATE TENDER_BID_DTL SET {0} WHERE BID_ID = {1} AND BOQ_ITEM_ID = {2}
+--#5311 SubmitBid (GetBidHeaderDetailsForDML): bid {0} at its latest revision with its tender (reference, status at the latest revision), vendor origin and the bid's own status
+SELECT B.BID_ID, B.BID_INT_REV_NO, B.TENDER_INT_REV_NO, B.VENDOR_STATUS, V.TENDER_ID, V.ORIGIN_ID, T.TENDER_REF_NO, T.TENDER_STATUS FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
+--#5312 SubmitBid (UpdateBidHeader): the header of bid {1} at its latest revision takes the SET list {0}
+UPDATE TENDER_BID_HDR SET {0} WHERE BID_ID = {1} AND BID_INT_REV_NO = (SELECT max(R.BID_INT_REV_NO) FROM TENDER_BID_HDR R WHERE R.BID_ID = {1})
+--#4@CTender.28 GetTenderComparisonDetails (TENDER_BOQ): the BOQ items of tender {0} with code, description (column BOQ_ITEM_{3} of the caller's language), quantity and unit, {2} the caller's filter ({1} the origins asked for: the BOQ is the same for all)
+SELECT * FROM (SELECT TB.TENDER_ID, TB.TENDER_BOQ_ID, TB.BOQ_ITEM_ID, I.BOQ_ITEM_CODE, I.BOQ_ITEM_{3} AS BOQ_ITEM_DESCRIPTION, I.BOQ_ITEM_TYPE, I.BOQ_PARENT_ITEM_ID, I.LEVEL, I.QTY, I.UOM_ID, U.UOM_CODE, I.ESTIMATED_RATE, I.MAKE, I.MODEL FROM TENDER_BOQ TB JOIN BOQ_ITEM_DTL I ON I.BOQ_ITEM_ID = TB.BOQ_ITEM_ID LEFT JOIN UOM_MSTR U ON U.UOM_ID = I.UOM_ID) TENDER_BOQ WHERE TENDER_ID = {0} {2} ORDER BY BOQ_ITEM_ID
+--#2@CTender.28 GetTenderComparisonDetails (BID_DETAILS): the fields {7} of the bid lines (TBD, of each bid's latest revision) of the vendors (TV, ORIGIN) of tender {0} (only the origins {1} when given), joined with the fragments {3}-{6}, {2} the caller's filter
+SELECT {7} FROM TENDER_VENDORS TV JOIN ORIGIN ON ORIGIN.ORIGIN_ID = TV.ORIGIN_ID JOIN (SELECT D.TENDER_BID_DTL_ID, D.BID_ID, D.BOQ_ITEM_ID, D.RATE, D.AMOUNT, D.TAX_PERCENTAGE, D.TAX_AMOUNT, D.MAKE, D.MODEL, D.RATE AS VENDOR_RATE, D.AMOUNT AS VENDOR_AMOUNT, H.TENDER_VENDOR_ID FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR H ON H.BID_ID = D.BID_ID AND H.BID_INT_REV_NO = (SELECT max(R.BID_INT_REV_NO) FROM TENDER_BID_HDR R WHERE R.BID_ID = D.BID_ID)) TBD ON TBD.TENDER_VENDOR_ID = TV.TENDER_VENDOR_ID {3} {4} {5} {6} WHERE TV.TENDER_ID = {0} AND ('{1}' = '' OR TV.ORIGIN_ID = ANY (string_to_array('{1}', ',')::integer[])) {2} ORDER BY TV.ORIGIN_ID, TBD.BOQ_ITEM_ID
+--#106@CTender.47 ValidateManageBidDetails: the category of tender {0} (latest revision) and, for vendor origin {2} (user {1}) bidding in its auction, the winning amount (the lowest total of the vendors' bids) and the bounds of the next bid (the winning amount less the largest and the smallest decrement)
+SELECT T.TENDER_ID, T.CATEGORY, W.CURRENT_WINNG_AMOUNT, W.CURRENT_WINNG_AMOUNT - coalesce(T.MAX_BID_DECREMENT, 0) AS NEXT_BID_MINIMUM_VALUE, W.CURRENT_WINNG_AMOUNT - coalesce(T.MIN_BID_DECREMENT, 0) AS NEXT_BID_MAXIMUM_VALUE FROM TENDER_DTL T LEFT JOIN (SELECT V.TENDER_ID, min(S.TOTAL) AS CURRENT_WINNG_AMOUNT FROM TENDER_VENDORS V JOIN (SELECT H.TENDER_VENDOR_ID, sum(D.AMOUNT) AS TOTAL FROM TENDER_BID_HDR H JOIN TENDER_BID_DTL D ON D.BID_ID = H.BID_ID GROUP BY H.TENDER_VENDOR_ID) S ON S.TENDER_VENDOR_ID = V.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0} GROUP BY V.TENDER_ID) W ON W.TENDER_ID = T.TENDER_ID WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#101@CTender.47 ValidateManageBidDetails: whether the auction of tender {0} is live now (IS_LIVE 1 between its bid start and end; {1} user, {2} vendor origin)
+SELECT CASE WHEN T.BID_START_DATE <= now() AND now() < T.BID_END_DATE THEN 1 ELSE 0 END AS IS_LIVE FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#8@CTender.49 ValidateReviseBid, ReviseBid (GetTenderDetailForBid): bid {0} with its tender (reference, status at the latest revision) and vendor (origin, status)
+SELECT B.BID_ID, B.BID_INT_REV_NO, V.TENDER_VENDOR_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_REF_NO, T.TENDER_STATUS FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
+--#3@CTender.49 ReviseBid (DeleteBidHeaderPartial): the rate split-up of the lines of bid {0}
+DELETE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}
+--#5@CTender.49 ReviseBid (DeleteBidVendorComm): the vendor's communications on bid {0}
+DELETE FROM TENDER_BID_VENDOR_COMM WHERE BID_ID = {0}
+--#2@CTender.49 ReviseBid (DeleteBidHeaderOtherCharges): the other charges of bid {0}
+DELETE FROM TENDER_BID_OTHER_CHARGES WHERE BID_ID = {0}
+--#4@CTender.49 ReviseBid (DeleteBidHeaderTC): the terms and conditions of bid {0}
+DELETE FROM TENDER_BID_TC WHERE BID_ID = {0}
+--#1@CTender.49 ReviseBid (DeleteBidHeaderCurrency): the currencies of bid {0}
+DELETE FROM TENDER_BID_CURRENCY WHERE BID_ID = {0}
+--#6@CTender.49 ReviseBid (DeleteTenderBid): the lines of bid {0}
+DELETE FROM TENDER_BID_DTL WHERE BID_ID = {0}
+--#9@CTender.49 ReviseBid (S_UpdateTenderBid): the header of bid {1} at its latest revision takes the SET list {0}
+UPDATE TENDER_BID_HDR SET {0} WHERE BID_ID = {1} AND BID_INT_REV_NO = (SELECT max(R.BID_INT_REV_NO) FROM TENDER_BID_HDR R WHERE R.BID_ID = {1})
+--#47@CTender.47 ValidateManageBidDetails: bid {0} with the status of its vendor and of its tender (latest revision), the tender's category; IS_BID_SUBMISSION_DATE_OVER 1 once the submission date has passed
+SELECT B.BID_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_STATUS, T.CATEGORY, CASE WHEN T.BID_SUBMISSION_DATE < now() THEN 1 ELSE 0 END AS IS_BID_SUBMISSION_DATE_OVER FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
+--#69@CTender.47 ValidateManageBidDetails: the lines of bid {1} for the BOQ items {0} (comma separated) that are revised
+SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
