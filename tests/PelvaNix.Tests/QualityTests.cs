@@ -183,8 +183,17 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
 
-            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 } };
+            int iFile = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 63300), 'slab.jpg' FROM FILE_INDEX RETURNING FILE_ID"));
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES ({0}, 'pour-record.pdf') RETURNING FILE_ID", (iFile + 1).ToString());
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 },
+                nCRImages = new List<NCRImage> { new NCRImage { FILE_ID = iFile } }, nCRFiles = new List<NCRFile> { new NCRFile { FILE_ID = iFile + 1 } } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
+            TestSession.Query("INSERT INTO NCR_TASKS (NCR_ID, TASK_ID) VALUES ({0}, 32100) RETURNING TASK_ID", oNCR.nCRHeader.NCR_ID.ToString());
+            DataResponse oSections = oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", new List<int> { (int)CEnumerator.NCRHMTables.IMAGES, (int)CEnumerator.NCRHMTables.FILES, (int)CEnumerator.NCRHMTables.TASKS })));
+            // The image is the NCR's (type 1) and, as CreateNCR queues it for the status change it writes, that change's too (type 2).
+            Assert.Equal(new object[] { "slab.jpg", "slab.jpg" }, Rows(oSections, "IMAGES", oBaton).Select(r => r["ORIGINAL_F_NAME"]));
+            Assert.Equal("pour-record.pdf", Assert.Single(Rows(oSections, "FILES", oBaton))["ORIGINAL_F_NAME"]);
+            Assert.Equal(32100, System.Convert.ToInt32(Assert.Single(Rows(oSections, "TASKS", oBaton))["TASK_ID"]));
             Assert.Equal("Honeycombing in slab", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetNCRListStatusCount(oByOrder), "NCR_STATUS", oBaton))["STATUS_COUNT"]));
