@@ -223,5 +223,37 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
             Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
+
+        /// <summary>
+        /// Job 46: status changes by hand, as the UpdateIssueStatus gateway hands each log to ProcessIssue: the approver
+        /// approves, a resolve user takes it on, a closure user closes it (with its mail step); a change the rules do not
+        /// allow is refused and the status stays.
+        /// </summary>
+        [Fact]
+        public void Job46_IssueStatusIsChangedByHandAndAnIllegalChangeIsRefused()
+        {
+            CBaton oBaton = SignedIn(63301);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63301, oBaton), TestSession.Unique("IST"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (63301, 'Issue status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-9", ISSUE_DESCRIPTION = "Leak at the riser", ORIGIN_ID = 63301, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oHeader = By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L));
+            Assert.Equal((int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+            foreach (CEnumerator.enumIssueStatus eStatus in new[] { CEnumerator.enumIssueStatus.APPROVED, CEnumerator.enumIssueStatus.IN_PROGRESS, CEnumerator.enumIssueStatus.CLOSED })
+            {
+                oBaton.Messages.Clear();
+                Assert.True(oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)eStatus, COMMENTS = "To " + eStatus } }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Empty(oBaton.Messages);
+                Assert.Equal((int)eStatus, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+            }
+            Assert.Equal("To CLOSED", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.OPEN } }));
+            Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
+            Assert.Equal((int)CEnumerator.enumIssueStatus.CLOSED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+        }
     }
 }

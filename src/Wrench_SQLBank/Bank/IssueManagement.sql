@@ -18,3 +18,5 @@ UPDATE ISSUE_PROCESS_LOG SET {0} WHERE ISSUE_ID = {1}
 SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0} {1}
 --#26 (CDefectManagement.ProcessIssue, mail OWNER): the user who raised issue {0} ({1} a further condition or empty); the caller's FilterFields keeps USER_ID of the outer select
 SELECT * FROM (SELECT CREATED_BY AS USER_ID FROM ISSUE_HDR WHERE ISSUE_ID = {0} {1}) OWNER
+--#24 (CDefectManagement.ProcessIssue, mail to the responsible users when the issue reaches completion): the resolve users of issue {0} ({1} a further condition or empty)
+SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0} {1}
