@@ -255,5 +255,34 @@ namespace PelvaNix.Tests
             Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
             Assert.Equal((int)CEnumerator.enumIssueStatus.CLOSED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
         }
+
+        /// <summary>
+        /// Job 47: status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
+        /// completed, taken back to work in progress and sent back open; a change to the status it has is refused.
+        /// </summary>
+        [Fact]
+        public void Job47_NCRStatusIsChangedByHandAndAChangeToItsOwnStatusIsRefused()
+        {
+            CBaton oBaton = SignedIn(63302);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63302, oBaton), TestSession.Unique("NST"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (63302, 'NCR status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Objects.NCRQuality, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = (int)CEnumerator.DefectManagement.NCRType.QUALITY, NCR_REF_NO = "NCR-9", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 63302, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId } }, nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oHeader = By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L));
+            foreach (int iStatus in new[] { 4, 3, 2 })
+            {
+                oBaton.Messages.Clear();
+                Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = iStatus, COMMENTS = "To " + iStatus } }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Empty(oBaton.Messages);
+                Assert.Equal(iStatus, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oHeader), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            }
+            Assert.Equal("To 2", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
+            Assert.Equal(new[] { "The NCR is open already." }, oBaton.Messages.Select(m => m.Message));
+        }
     }
 }
