@@ -183,8 +183,17 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
 
-            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 } };
+            int iFile = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 63300), 'slab.jpg' FROM FILE_INDEX RETURNING FILE_ID"));
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES ({0}, 'pour-record.pdf') RETURNING FILE_ID", (iFile + 1).ToString());
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 },
+                nCRImages = new List<NCRImage> { new NCRImage { FILE_ID = iFile } }, nCRFiles = new List<NCRFile> { new NCRFile { FILE_ID = iFile + 1 } } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
+            TestSession.Query("INSERT INTO NCR_TASKS (NCR_ID, TASK_ID) VALUES ({0}, 32100) RETURNING TASK_ID", oNCR.nCRHeader.NCR_ID.ToString());
+            DataResponse oSections = oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", new List<int> { (int)CEnumerator.NCRHMTables.IMAGES, (int)CEnumerator.NCRHMTables.FILES, (int)CEnumerator.NCRHMTables.TASKS })));
+            // The image is the NCR's (type 1) and, as CreateNCR queues it for the status change it writes, that change's too (type 2).
+            Assert.Equal(new object[] { "slab.jpg", "slab.jpg" }, Rows(oSections, "IMAGES", oBaton).Select(r => r["ORIGINAL_F_NAME"]));
+            Assert.Equal("pour-record.pdf", Assert.Single(Rows(oSections, "FILES", oBaton))["ORIGINAL_F_NAME"]);
+            Assert.Equal(32100, System.Convert.ToInt32(Assert.Single(Rows(oSections, "TASKS", oBaton))["TASK_ID"]));
             Assert.Equal("Honeycombing in slab", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             Assert.Equal("Honeycombing in slab", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_DESCRIPTION"]);
             Assert.Equal(1L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetNCRListStatusCount(oByOrder), "NCR_STATUS", oBaton))["STATUS_COUNT"]));
@@ -213,6 +222,67 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
             Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 46: status changes by hand, as the UpdateIssueStatus gateway hands each log to ProcessIssue: the approver
+        /// approves, a resolve user takes it on, a closure user closes it (with its mail step); a change the rules do not
+        /// allow is refused and the status stays.
+        /// </summary>
+        [Fact]
+        public void Job46_IssueStatusIsChangedByHandAndAnIllegalChangeIsRefused()
+        {
+            CBaton oBaton = SignedIn(63301);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63301, oBaton), TestSession.Unique("IST"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (63301, 'Issue status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-9", ISSUE_DESCRIPTION = "Leak at the riser", ORIGIN_ID = 63301, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oHeader = By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L));
+            Assert.Equal((int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+            foreach (CEnumerator.enumIssueStatus eStatus in new[] { CEnumerator.enumIssueStatus.APPROVED, CEnumerator.enumIssueStatus.IN_PROGRESS, CEnumerator.enumIssueStatus.CLOSED })
+            {
+                oBaton.Messages.Clear();
+                Assert.True(oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)eStatus, COMMENTS = "To " + eStatus } }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Empty(oBaton.Messages);
+                Assert.Equal((int)eStatus, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+            }
+            Assert.Equal("To CLOSED", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.OPEN } }));
+            Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
+            Assert.Equal((int)CEnumerator.enumIssueStatus.CLOSED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+        }
+
+        /// <summary>
+        /// Job 47: status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
+        /// completed, taken back to work in progress and sent back open; a change to the status it has is refused.
+        /// </summary>
+        [Fact]
+        public void Job47_NCRStatusIsChangedByHandAndAChangeToItsOwnStatusIsRefused()
+        {
+            CBaton oBaton = SignedIn(63302);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63302, oBaton), TestSession.Unique("NST"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (63302, 'NCR status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Objects.NCRQuality, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = (int)CEnumerator.DefectManagement.NCRType.QUALITY, NCR_REF_NO = "NCR-9", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 63302, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId } }, nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oHeader = By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L));
+            foreach (int iStatus in new[] { 4, 3, 2 })
+            {
+                oBaton.Messages.Clear();
+                Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = iStatus, COMMENTS = "To " + iStatus } }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Empty(oBaton.Messages);
+                Assert.Equal(iStatus, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oHeader), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+            }
+            Assert.Equal("To 2", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
+
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
+            Assert.Equal(new[] { "The NCR is open already." }, oBaton.Messages.Select(m => m.Message));
         }
     }
 }
