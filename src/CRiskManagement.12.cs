@@ -121,7 +121,7 @@ namespace PelvaNix
                     // discarded. AuditChange compares oDataset with the stored row before the
                     // UPDATE runs, which is why it is called before ExecuteSQL.
                     oUpdateRisk.liLogDetails = new List<LogDetails>();
-                    oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, true);
+                    oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, true);
 
                     // Only a failure of the main UPDATE aborts the whole method. Later sections
                     // report failure through bRet instead.
@@ -153,7 +153,7 @@ namespace PelvaNix
                     {
                         sLogMsg = string.Format("Risk has been updated (Risk Number: {0}).", sRiskNumber);
                         oUpdateRisk.liLogDetails = new List<LogDetails>();
-                        oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, false);
+                        oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, false);
                     }
                     if (ManageRiskObjects(oUpdateRisk) == CEnumerator.ReturnCode.Failure) { bRet = false; }
                 }
@@ -194,7 +194,7 @@ namespace PelvaNix
                     {
                         sLogMsg = string.Format("Risk has been updated (Risk Number: {0}).", sRiskNumber);
                         oUpdateRisk.liLogDetails = new List<LogDetails>();
-                        oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK_REGISTER, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, false);
+                        oTools.AuditChange(oUpdateRisk.liLogDetails, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 0, (int)UserActions.ADD_LOG_ENTRY, CEnumerator.Objects.RISK, oUpdateRisk.risk.RISK_ID.Value, 1, RiskRegisterFields.MAIN_TABLE, RiskRegisterFields.RISK_ID, string.Empty, oDataset, sLogMsg, false);
                     }
 
                     if (ManageRiskRegisterResponseDetails(oUpdateRisk) == CEnumerator.ReturnCode.Failure) { bRet = false; }

@@ -181,7 +181,7 @@ namespace PelvaNix
                 // dropped.
                 oTools.AuditChange(
                     oUpdateRiskAction.liLogDetails,
-                    CEnumerator.Objects.RISK_MANAGEMENT,
+                    CEnumerator.Objects.RISK,
                     (int)oUpdateRiskAction.riskAction.RISK_ID.Value,           // Object ID
                     0,
                     (int)CEnumerator.AuditLogOperation.UPDATE,                         // operation Id 
