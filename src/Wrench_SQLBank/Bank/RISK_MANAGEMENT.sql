@@ -49,8 +49,8 @@ SELECT * FROM (SELECT A.*, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY, D.RISK
 SELECT * FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
 --#1@CRiskManagement.19 UPDATE_RISK_ACTION (CRiskManagement.UpdateRiskAction): sets {0} (a SET list) on risk action {1}
 UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
---#13@CRiskManagement.22 GET_RISK_ACTION_DETAIL_FOR_VALIDATION (CRiskManagement.RemoveRiskAction, ValidateRemoveRiskAction): risk action {0} with its risk's owner and creator
-SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_NAME, A.RISK_ACTION_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY
+--#13@CRiskManagement.22 GET_RISK_ACTION_DETAIL_FOR_VALIDATION (CRiskManagement.RemoveRiskAction, ValidateRemoveRiskAction): risk action {0} with its risk's owner and creator (the status of an action never closed reads 0)
+SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_NAME, isnull(A.RISK_ACTION_STATUS, 0) AS RISK_ACTION_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY
 FROM RISK_ACTION A LEFT JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID) RISK_ACTION_DETAIL WHERE RISK_ACTION_ID = {0}
 --#6@CRiskManagement.22 DELETE_RISK_ACTION_OWNER (CRiskManagement.RemoveRiskAction): removes the actionees of risk action {0}
 DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
