@@ -53,7 +53,7 @@ namespace PelvaNix
                     return oResult;
                 }
                
-                if (ValidateCreateRiskAction(oCreateRiskAction) != CEnumerator.ResultNotOk)
+                if (ValidateCreateRiskAction(oCreateRiskAction) != CEnumerator.ReturnCode.NullOrEmpty)
                 {
                     oBizUtility = new CUtility(ref moBaton);
                     CDBManager oCDBManager = new CDBManager(ref moBaton);

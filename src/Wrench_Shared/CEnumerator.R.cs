@@ -465,8 +465,8 @@ namespace Wrench_Shared
             /// <summary>AddAsClosed values as the callers name them; spellings of one name are aliases.</summary>
             public enum AddAsClosed
             {
-                No = 1,
-                Yes = 2,
+                No = 0,
+                Yes = 1,
             }
             /// <summary>Fields values as the callers name them; spellings of one name are aliases.</summary>
             public enum Fields
@@ -659,8 +659,8 @@ namespace Wrench_Shared
             /// <summary>YesNoOption values as the callers name them; spellings of one name are aliases.</summary>
             public enum YesNoOption
             {
-                No = 1,
-                Yes = 2,
+                No = 0,
+                Yes = 1,
             }
         }
 

@@ -127,6 +127,8 @@ namespace PelvaNix.Tests
             DataRequest oFloodId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } };
             Assert.True(oRisk.UpdateRisk(new RiskDetail { risk = new Risk { RISK_ID = oFlood.risk.RISK_ID, RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_DESC = "Basement and pit flood", RISK_CATEGORY_ID = 60601 } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Basement and pit flood", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_PROPERTIES"))["RISK_DESC"]);
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = {1}", oFlood.risk.RISK_ID.ToString(), ((int)UserActions.ADD_LOG_ENTRY).ToString()));
 
             oBaton.Messages.Clear();
             RiskActionDetail oPumps = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Install pumps", RISK_ACTION_DESC = "Two sump pumps" } };
@@ -135,6 +137,11 @@ namespace PelvaNix.Tests
             Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
             Assert.True(oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oPumps.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Three sump pumps" } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Three sump pumps", Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION")[0]["RISK_ACTION_DESC"]);
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("2", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = 536", oFlood.risk.RISK_ID.ToString(), oPumps.riskAction.RISK_ACTION_ID.ToString()));
+            Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }));
+            Assert.Equal(new[] { "An action of this name already exists for the risk." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(2, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Count);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
@@ -149,6 +156,8 @@ namespace PelvaNix.Tests
             Assert.Empty(oBaton.Messages);
             Assert.Equal(new object[] { "Install pumps", "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = 8 AND OBJECT_ID = {1}", oFlood.risk.RISK_ID.ToString(), oOldBarrier.riskAction.RISK_ACTION_ID.ToString()));
+            Assert.True(oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oPumps.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
             Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oOldBarrier.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
