@@ -123,7 +123,7 @@ namespace PelvaNix
         public Wrench_Shared.CEnumerator.ReturnCode CompleteRiskRegister(Wrench_DataContract.RiskManagement.RiskRegister oCompleteRiskRegister)
         {
             Wrench_Shared.CEnumerator.ReturnCode eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.GeneralError;
-            Wrench_Shared.CEnumerator.ReturnCode eDBTransactionResult = Wrench_Shared.CEnumerator.ReturnCode.Success;
+            Wrench_Shared.CEnumerator.ReturnCode eDBTransactionResult = Wrench_Shared.CEnumerator.ReturnCode.GeneralError;
             Wrench_Utilities.CDiagnostics oDiagLogger = new Wrench_Utilities.CDiagnostics(ref moBaton);
             Wrench_Utilities.CDBManager oDBManager = null;
             Wrench_DataContract.RiskManagement.RiskDetail oCloseRisk = null;
@@ -279,9 +279,9 @@ namespace PelvaNix
                     lsMessage = "Risk Breakdown Structure has been completed (Name: " + lsSQLRiskRegisterRefNo + ").";
 
                     // Audit Prepration
-                    oTools.AuditChange(lLogDetails, Wrench_Shared.CEnumerator.Objects.WBS,
+                    oTools.AuditChange(lLogDetails, Wrench_Shared.CEnumerator.Objects.CRUM_RISK,
                             (int)oCompleteRiskRegister.RISK_REGISTER_ID, 0, (int)Wrench_Shared.CEnumerator.AuditChange.StatusChange,
-                            Wrench_Shared.CEnumerator.Objects.WBS, (int)oCompleteRiskRegister.RISK_REGISTER_ID, (int)Wrench_Shared.CEnumerator.RFIOperation.Approve, "", "", "", null, lsMessage);
+                            Wrench_Shared.CEnumerator.Objects.CRUM_RISK, (int)oCompleteRiskRegister.RISK_REGISTER_ID, (int)Wrench_Shared.CEnumerator.RFIOperation.Approve, "", "", "", null, lsMessage);
 
                     PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref moBaton);
                     // The audit entry is logged before the commit. If the commit later fails, the

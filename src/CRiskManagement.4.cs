@@ -80,7 +80,7 @@ namespace PelvaNix
                     {
                         poMessageTitle = "Risk Breakdown Structure " + " has been reopened " + "(Name: " + sRiskRegisterRefNo + ")";
 
-                        moCTools.AuditChange(poLogDetailsList, CEnumerator.Objects.RiskRegister, oReopenRiskRegister.RISK_REGISTER_ID.Value, 0, 5, CEnumerator.Objects.RiskRegister, oReopenRiskRegister.RISK_REGISTER_ID.Value, 1, "", "", "", null, poMessageTitle, false);
+                        moCTools.AuditChange(poLogDetailsList, CEnumerator.Objects.CRUM_RISK, oReopenRiskRegister.RISK_REGISTER_ID.Value, 0, 5, CEnumerator.Objects.CRUM_RISK, oReopenRiskRegister.RISK_REGISTER_ID.Value, 1, "", "", "", null, poMessageTitle, false);
                         CUtility moUtility = new CUtility(ref moBaton);
                         moUtility.LogOperation(poLogDetailsList);
 

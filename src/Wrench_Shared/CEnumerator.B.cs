@@ -810,8 +810,8 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Completed = 1,
-                Proposed = 2,
+                Completed = 2,
+                Proposed = 1,
             }
         }
 

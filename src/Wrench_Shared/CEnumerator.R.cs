@@ -611,12 +611,12 @@ namespace Wrench_Shared
             /// <summary>RiskRegisterStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskRegisterStatus
             {
-                Completed = 1,
+                Completed = 2,
             }
             /// <summary>RiskStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskStatus
             {
-                Closed = 1,
+                Closed = 2,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -652,9 +652,9 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Closed = 1,
-                INPROGRESS = 2,
-                Open = 3,
+                Closed = 2,
+                INPROGRESS = 3,
+                Open = 1,
             }
             /// <summary>YesNoOption values as the callers name them; spellings of one name are aliases.</summary>
             public enum YesNoOption
@@ -765,7 +765,7 @@ namespace Wrench_Shared
         /// <summary>RiskStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum RiskStatus
         {
-            Closed = 1,
+            Closed = 2,
         }
 
         /// <summary>ROOTPATH_FIELD_TYPE values as the callers name them; spellings of one name are aliases.</summary>

@@ -388,7 +388,7 @@ namespace Wrench_Shared
             MailFailed = Failure,
             mFail = Failure,
             m_Failure = Failure,
-            MGR_RISK_OBJECT_NOT_UPDATED = Success,
+            MGR_RISK_OBJECT_NOT_UPDATED = Failure,
             MigrationFailure = Failure,
             MINUS_ONE = Failure,
             MinusOne = Failure,

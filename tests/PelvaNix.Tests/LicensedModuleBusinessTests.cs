@@ -162,6 +162,62 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Job 48: a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
+        [Fact]
+        public void Job48_RegisterIsCompletedWithItsRisksClosedAndIsReopened()
+        {
+            CBaton oBaton = SignedIn(62501);
+            Order(625001, "T-RISK-4");
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (62501, 'SITE4', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 625001, RISK_REGISTER_REF_NO = "T-RBS-4", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            RiskDetail oFire = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-41", RISK_NAME = "Fire", RISK_CATEGORY_ID = 62501 } };
+            RiskDetail oTheft = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-42", RISK_NAME = "Theft", RISK_CATEGORY_ID = 62501 } };
+            Assert.True(oRisk.CreateRisk(oFire) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRisk(oTheft) == ReturnCode.Success, Messages(oBaton));
+            RiskActionDetail oFence = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oTheft.risk.RISK_ID, RISK_ACTION_NAME = "Fence" } };
+            Assert.True(oRisk.CreateRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            System.Func<RiskDetail, object> Status = r => Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)r.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_STATUS"];
+            System.Func<object> RegisterStatus = () => Assert.Single(Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST"), r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oRegister.RISK_REGISTER_ID)["RISK_REGISTER_STATUS"];
+
+            // CloseRisk: an open risk is closed and logged; a risk with an open action and a closed risk are refused.
+            Assert.True(oRisk.CloseRisk(new RiskDetail { risk = new Risk { RISK_ID = oFire.risk.RISK_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(2, System.Convert.ToInt32(Status(oFire)));
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = 4", oFire.risk.RISK_ID.ToString()));
+            Assert.Equal(ReturnCode.Failure, oRisk.CloseRisk(new RiskDetail { risk = new Risk { RISK_ID = oFire.risk.RISK_ID } }));
+            Assert.Equal(new[] { "The risk is not open: it cannot be closed." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+
+            // CompleteRiskRegister closes the open risks; an open action on one of them refuses and rolls it all back.
+            Assert.NotEqual(ReturnCode.Success, oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }));
+            Assert.Equal(new[] { "The risk has actions that are not closed: it cannot be closed." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Null(RegisterStatus());
+            Assert.True(oRisk.RemoveRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", RegisterStatus());
+            Assert.Equal(2, System.Convert.ToInt32(Status(oTheft)));
+            Assert.NotEqual(ReturnCode.Success, oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }));
+            Assert.Equal(new[] { "The risk register is not open: it cannot be completed." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+
+            // ReopenRiskRegister: a completed register is reopened and logged; an open one is refused.
+            Assert.True(oRisk.ReopenRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", RegisterStatus());
+            Assert.Equal("3", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_OPERATION_LOG WHERE RISK_REGISTER_ID = {0}", oRegister.RISK_REGISTER_ID.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oRisk.ReopenRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }));
+            Assert.Equal(new[] { "The risk register is not completed: it cannot be reopened." }, oBaton.Messages.Select(m => m.Message));
+        }
+
         #endregion
 
         #region Job 45: Defects (snag groups and snags are refused before the order's rights are checked)

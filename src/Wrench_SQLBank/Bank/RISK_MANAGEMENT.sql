@@ -58,3 +58,15 @@ DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
 DELETE FROM RISK_ACTION_NOTIFICATION WHERE RISK_ACTION_ID = {0}
 --#30004 DELETE_RISK_ACTION (CRiskManagement.RemoveRiskAction): removes risk action {0}
 DELETE FROM RISK_ACTION WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.3 GetRiskByRiskRegisterID (CRiskManagement.CompleteRiskRegister): the risks of register {0} with their status
+SELECT RISK_ID, RISK_STATUS FROM RISK_REGISTER_DTL WHERE RISK_REGISTER_ID = {0} ORDER BY SL_NO
+--#2@CRiskManagement.3 GetRiskRegisterByID (CRiskManagement.ValidateCompleteRiskRegister, ValidateReopenRiskRegister): register {0} with its status (a register never completed reads 1, the open status ReopenRiskRegister writes)
+SELECT * FROM (SELECT RISK_REGISTER_ID, isnull(RISK_REGISTER_STATUS, '1') AS RISK_REGISTER_STATUS FROM RISK_REGISTER) RISK_REGISTER_RECORD WHERE RISK_REGISTER_ID = {0}
+--#3@CRiskManagement.3 UpdateRiskRegisters (CRiskManagement.CompleteRiskRegister): sets {0} (a SET list) on register {1}
+UPDATE RISK_REGISTER SET {0} WHERE RISK_REGISTER_ID = {1}
+--#1001 (CRiskManagement.ReopenRiskRegister): sets {0} (a SET list) on register {1}
+UPDATE RISK_REGISTER SET {0} WHERE RISK_REGISTER_ID = {1}
+--#3@CRiskManagement.16 (CRiskManagement.CloseRisk): risk {0} with its number
+SELECT * FROM (SELECT D.RISK_ID, D.RISK_NUMBER, D.RISK_NAME, D.RISK_STATUS FROM RISK_REGISTER_DTL D) RISK_RECORD WHERE RISK_ID = {0}
+--#1004 (CRiskManagement.CloseRisk, ReopenRisk): sets {0} (a SET list) on risk {1}
+UPDATE RISK_REGISTER_DTL SET {0} WHERE RISK_ID = {1}
