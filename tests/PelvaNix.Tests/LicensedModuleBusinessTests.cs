@@ -162,7 +162,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 48: a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
+        /// <summary>Job 48: risks and risk actions are closed; a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
         [Fact]
         public void Job48_RegisterIsCompletedWithItsRisksClosedAndIsReopened()
         {
@@ -201,7 +201,13 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }));
             Assert.Equal(new[] { "The risk has actions that are not closed: it cannot be closed." }, oBaton.Messages.Select(m => m.Message));
             Assert.Null(RegisterStatus());
-            Assert.True(oRisk.RemoveRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oFence.riskAction.RISK_ACTION_ID, RISK_ACTION_RESPONSE = "Fence built" } }) == ReturnCode.Success, Messages(oBaton));
+            Dictionary<string, object> oClosedFence = Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oTheft.risk.RISK_ID } } }), "RISK_ACTION"));
+            Assert.Equal(1, System.Convert.ToInt32(oClosedFence["RISK_ACTION_STATUS"]));
+            Assert.Equal("Fence built", oClosedFence["RISK_ACTION_RESPONSE"]);
+            Assert.NotEqual(ReturnCode.Success, oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1 } }));
+            Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.True(oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", RegisterStatus());
