@@ -222,7 +222,7 @@ namespace PelvaNix
                     strOldMessage = "Risk Action Item has been reopened (Action Name: " + sACTION_NAME + ")";
                     // The audit entry is recorded against the parent risk (ri), with the action as
                     // the sub-object, and the same message is used as both text arguments.
-                    oTools.AuditChange(oLogDetails, CEnumerator.Objects.RiskItem, ri, 0, (int)CEnumerator.Risk_Action_Log_Operations.update, CEnumerator.Objects.RiskAction, oReopenRiskAction.riskAction.RISK_ACTION_ID.Value, (int)CEnumerator.CRUD_Operations.Update, strOldMessage, "", "", null, strOldMessage, false);
+                    oTools.AuditChange(oLogDetails, CEnumerator.Objects.Risk, ri, 0, (int)CEnumerator.Risk_Action_Log_Operations.update, CEnumerator.Objects.RiskAction, oReopenRiskAction.riskAction.RISK_ACTION_ID.Value, (int)CEnumerator.CRUD_Operations.Update, strOldMessage, "", "", null, strOldMessage, false);
                     CUtility obj = new CUtility(ref moBaton);
                     obj.LogOperation(oLogDetails);
                     #endregion

@@ -676,7 +676,7 @@ namespace Wrench_Shared
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class FIELD_LIST
             {
-                public const string RISK_ACTION_SELECTION_FIELDS = "RISK_ACTION_SELECTION_FIELDS";
+                public const string RISK_ACTION_SELECTION_FIELDS = "RISK_ACTION_ID,RISK_ID,RISK_ACTION_NAME,RISK_ACTION_STATUS";
             }
             /// <summary>UPDATE_FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class UPDATE_FIELD_LIST
@@ -706,7 +706,7 @@ namespace Wrench_Shared
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class FIELD_LIST
             {
-                public const string RISK_SELECTION_FIELDS = "RISK_SELECTION_FIELDS";
+                public const string RISK_SELECTION_FIELDS = "RISK_ID,RISK_STATUS,RISK_ACTION_STATUS,RISK_OWNER,RISK_CREATED_BY";
             }
         }
 

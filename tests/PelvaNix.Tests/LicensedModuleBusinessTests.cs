@@ -209,6 +209,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1 } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            Assert.True(oRisk.ReopenRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_ACTION WHERE RISK_ACTION_ID = {0} AND RISK_ACTION_STATUS = 2 AND CLOSED_BY IS NULL", oFence.riskAction.RISK_ACTION_ID.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oRisk.ReopenRiskAction(oFence));
+            Assert.Equal(new[] { "The risk action is not closed: it cannot be reopened." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.RemoveRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", RegisterStatus());
             Assert.Equal(2, System.Convert.ToInt32(Status(oTheft)));

@@ -73,3 +73,12 @@ UPDATE RISK_REGISTER_DTL SET {0} WHERE RISK_ID = {1}
 --#3@CRiskManagement.26 (CRiskManagement.ValidateReopenRisk, ReopenRisk): risk {0} with its number, status and owner and the status of its register
 SELECT * FROM (SELECT D.RISK_ID, D.RISK_NUMBER, D.RISK_STATUS, D.RISK_OWNER, R.RISK_REGISTER_STATUS FROM RISK_REGISTER_DTL D
     LEFT JOIN RISK_REGISTER R ON R.RISK_REGISTER_ID = D.RISK_REGISTER_ID) RISK_RECORD WHERE RISK_ID = {0}
+--#2@CRiskManagement.27 GET_RISK_DETAIL_BY_RISK_ACTION_ID (CRiskManagement.ValidateReopenRiskAction): risk action {0} with the status, owner and creator of its risk
+SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_STATUS, D.RISK_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY FROM RISK_ACTION A
+    JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID) RISK_ACTION_RECORD WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.27 GET_RISK_ACTION_DETAIL_BY_ACTION_ID (CRiskManagement.ReopenRiskAction): risk action {0}
+SELECT * FROM RISK_ACTION WHERE RISK_ACTION_ID = {0}
+--#3@CRiskManagement.27 UPDATE_OPEN_RISK_ACTION (CRiskManagement.ReopenRiskAction): sets {0} (a SET list) on risk action {1}
+UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
+--#4@CRiskManagement.27 UPDATE_OPEN_RISK_ACTION_DETAIL (CRiskManagement.ReopenRiskAction): sets {0} (a SET list) on the actionees of risk action {1}
+UPDATE RISK_ACTIONEE SET {0} WHERE RISK_ACTION_ID = {1}
