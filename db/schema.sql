@@ -3590,3 +3590,5 @@ ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD CO
 -- Job 48 CloseRiskAction (CRiskManagement.24): who closed a risk action and when; what an actionee did and when
 ALTER TABLE RISK_ACTION ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS ACTION_TAKEN varchar(4000), ADD COLUMN IF NOT EXISTS ACTION_TAKEN_ON timestamp;
+-- Job 48 ManageRiskRegisterResponseDetails (CRiskManagement.26): who wrote and last edited a risk response
+ALTER TABLE RISK_REGISTER_RESPONSE_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer;

@@ -142,6 +142,18 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }));
             Assert.Equal(new[] { "An action of this name already exists for the risk." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(2, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Count);
+
+            // ManageRiskActionee adds (17) and removes (18) actionees; a user already an actionee is refused. Responses are added (24).
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.ManageRiskActionee(new RiskActionDetail { riskAction = oPumps.riskAction, riskActionee = new List<RiskActionee> { new RiskActionee { ACTIONEE = 1, OPERATION_ID = 17 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(1, System.Convert.ToInt32(Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTIONEE_DTL"))["ACTIONEE"]));
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskActionee(new RiskActionDetail { riskAction = oPumps.riskAction, riskActionee = new List<RiskActionee> { new RiskActionee { ACTIONEE = 1, OPERATION_ID = 17 } } }));
+            Assert.Equal(new[] { "The user is already an actionee of the risk action." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.ManageRiskActionee(new RiskActionDetail { riskAction = oPumps.riskAction, riskActionee = new List<RiskActionee> { new RiskActionee { ACTIONEE = 1, OPERATION_ID = 18 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTIONEE_DTL"));
+            Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_RESPONSE = "Pump out", OPERATION_ID = 24 }, new RiskRegisterResponseDetails { RISK_RESPONSE = "Seal walls", OPERATION_ID = 24 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Pump out", "Seal walls" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));

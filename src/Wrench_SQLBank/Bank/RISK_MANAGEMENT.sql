@@ -82,3 +82,9 @@ SELECT * FROM RISK_ACTION WHERE RISK_ACTION_ID = {0}
 UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
 --#4@CRiskManagement.27 UPDATE_OPEN_RISK_ACTION_DETAIL (CRiskManagement.ReopenRiskAction): sets {0} (a SET list) on the actionees of risk action {1}
 UPDATE RISK_ACTIONEE SET {0} WHERE RISK_ACTION_ID = {1}
+--#22@CRiskManagement.16 (CRiskManagement.ValidateManageRiskActionee, table 0): the users {0} (a list of ids) that can be actionees, where risk {1} exists
+SELECT U.USER_ID AS ACTIONEE FROM USER_MSTR U WHERE U.USER_ID IN ({0}) AND EXISTS (SELECT 1 FROM RISK_REGISTER_DTL D WHERE D.RISK_ID = {1})
+--#29@CRiskManagement.16 (CRiskManagement.ValidateManageRiskActionee, table 1): which of the users {0} are already actionees of risk action {1}
+SELECT ACTIONEE FROM RISK_ACTIONEE WHERE ACTIONEE IN ({0}) AND RISK_ACTION_ID = {1}
+--#2012 (CRiskManagement.ManageRiskActionee): removes actionee {1} from risk action {0}
+DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0} AND ACTIONEE = {1}
