@@ -465,8 +465,8 @@ namespace Wrench_Shared
             /// <summary>AddAsClosed values as the callers name them; spellings of one name are aliases.</summary>
             public enum AddAsClosed
             {
-                No = 1,
-                Yes = 2,
+                No = 0,
+                Yes = 1,
             }
             /// <summary>Fields values as the callers name them; spellings of one name are aliases.</summary>
             public enum Fields
@@ -611,12 +611,12 @@ namespace Wrench_Shared
             /// <summary>RiskRegisterStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskRegisterStatus
             {
-                Completed = 1,
+                Completed = 2,
             }
             /// <summary>RiskStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskStatus
             {
-                Closed = 1,
+                Closed = 2,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -652,15 +652,15 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Closed = 1,
-                INPROGRESS = 2,
-                Open = 3,
+                Closed = 2,
+                INPROGRESS = 3,
+                Open = 1,
             }
             /// <summary>YesNoOption values as the callers name them; spellings of one name are aliases.</summary>
             public enum YesNoOption
             {
-                No = 1,
-                Yes = 2,
+                No = 0,
+                Yes = 1,
             }
         }
 
@@ -676,7 +676,7 @@ namespace Wrench_Shared
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class FIELD_LIST
             {
-                public const string RISK_ACTION_SELECTION_FIELDS = "RISK_ACTION_SELECTION_FIELDS";
+                public const string RISK_ACTION_SELECTION_FIELDS = "RISK_ACTION_ID,RISK_ID,RISK_ACTION_NAME,RISK_ACTION_STATUS";
             }
             /// <summary>UPDATE_FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class UPDATE_FIELD_LIST
@@ -706,7 +706,7 @@ namespace Wrench_Shared
             /// <summary>FIELD_LIST values as the callers name them; spellings of one name are aliases.</summary>
             public static class FIELD_LIST
             {
-                public const string RISK_SELECTION_FIELDS = "RISK_SELECTION_FIELDS";
+                public const string RISK_SELECTION_FIELDS = "RISK_ID,RISK_STATUS,RISK_ACTION_STATUS,RISK_OWNER,RISK_CREATED_BY";
             }
         }
 
@@ -765,7 +765,7 @@ namespace Wrench_Shared
         /// <summary>RiskStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum RiskStatus
         {
-            Closed = 1,
+            Closed = 2,
         }
 
         /// <summary>ROOTPATH_FIELD_TYPE values as the callers name them; spellings of one name are aliases.</summary>

@@ -49,8 +49,8 @@ SELECT * FROM (SELECT A.*, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY, D.RISK
 SELECT * FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
 --#1@CRiskManagement.19 UPDATE_RISK_ACTION (CRiskManagement.UpdateRiskAction): sets {0} (a SET list) on risk action {1}
 UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
---#13@CRiskManagement.22 GET_RISK_ACTION_DETAIL_FOR_VALIDATION (CRiskManagement.RemoveRiskAction, ValidateRemoveRiskAction): risk action {0} with its risk's owner and creator
-SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_NAME, A.RISK_ACTION_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY
+--#13@CRiskManagement.22 GET_RISK_ACTION_DETAIL_FOR_VALIDATION (CRiskManagement.RemoveRiskAction, ValidateRemoveRiskAction): risk action {0} with its risk's owner and creator (the status of an action never closed reads 0)
+SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_NAME, isnull(A.RISK_ACTION_STATUS, 0) AS RISK_ACTION_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY
 FROM RISK_ACTION A LEFT JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID) RISK_ACTION_DETAIL WHERE RISK_ACTION_ID = {0}
 --#6@CRiskManagement.22 DELETE_RISK_ACTION_OWNER (CRiskManagement.RemoveRiskAction): removes the actionees of risk action {0}
 DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
@@ -58,3 +58,33 @@ DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0}
 DELETE FROM RISK_ACTION_NOTIFICATION WHERE RISK_ACTION_ID = {0}
 --#30004 DELETE_RISK_ACTION (CRiskManagement.RemoveRiskAction): removes risk action {0}
 DELETE FROM RISK_ACTION WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.3 GetRiskByRiskRegisterID (CRiskManagement.CompleteRiskRegister): the risks of register {0} with their status
+SELECT RISK_ID, RISK_STATUS FROM RISK_REGISTER_DTL WHERE RISK_REGISTER_ID = {0} ORDER BY SL_NO
+--#2@CRiskManagement.3 GetRiskRegisterByID (CRiskManagement.ValidateCompleteRiskRegister, ValidateReopenRiskRegister): register {0} with its status (a register never completed reads 1, the open status ReopenRiskRegister writes)
+SELECT * FROM (SELECT RISK_REGISTER_ID, isnull(RISK_REGISTER_STATUS, '1') AS RISK_REGISTER_STATUS FROM RISK_REGISTER) RISK_REGISTER_RECORD WHERE RISK_REGISTER_ID = {0}
+--#3@CRiskManagement.3 UpdateRiskRegisters (CRiskManagement.CompleteRiskRegister): sets {0} (a SET list) on register {1}
+UPDATE RISK_REGISTER SET {0} WHERE RISK_REGISTER_ID = {1}
+--#1001 (CRiskManagement.ReopenRiskRegister): sets {0} (a SET list) on register {1}
+UPDATE RISK_REGISTER SET {0} WHERE RISK_REGISTER_ID = {1}
+--#3@CRiskManagement.16 (CRiskManagement.CloseRisk): risk {0} with its number
+SELECT * FROM (SELECT D.RISK_ID, D.RISK_NUMBER, D.RISK_NAME, D.RISK_STATUS FROM RISK_REGISTER_DTL D) RISK_RECORD WHERE RISK_ID = {0}
+--#1004 (CRiskManagement.CloseRisk, ReopenRisk): sets {0} (a SET list) on risk {1}
+UPDATE RISK_REGISTER_DTL SET {0} WHERE RISK_ID = {1}
+--#3@CRiskManagement.26 (CRiskManagement.ValidateReopenRisk, ReopenRisk): risk {0} with its number, status and owner and the status of its register
+SELECT * FROM (SELECT D.RISK_ID, D.RISK_NUMBER, D.RISK_STATUS, D.RISK_OWNER, R.RISK_REGISTER_STATUS FROM RISK_REGISTER_DTL D
+    LEFT JOIN RISK_REGISTER R ON R.RISK_REGISTER_ID = D.RISK_REGISTER_ID) RISK_RECORD WHERE RISK_ID = {0}
+--#2@CRiskManagement.27 GET_RISK_DETAIL_BY_RISK_ACTION_ID (CRiskManagement.ValidateReopenRiskAction): risk action {0} with the status, owner and creator of its risk
+SELECT * FROM (SELECT A.RISK_ACTION_ID, A.RISK_ID, A.RISK_ACTION_STATUS, D.RISK_STATUS, D.RISK_OWNER, D.CREATED_BY AS RISK_CREATED_BY FROM RISK_ACTION A
+    JOIN RISK_REGISTER_DTL D ON D.RISK_ID = A.RISK_ID) RISK_ACTION_RECORD WHERE RISK_ACTION_ID = {0}
+--#1@CRiskManagement.27 GET_RISK_ACTION_DETAIL_BY_ACTION_ID (CRiskManagement.ReopenRiskAction): risk action {0}
+SELECT * FROM RISK_ACTION WHERE RISK_ACTION_ID = {0}
+--#3@CRiskManagement.27 UPDATE_OPEN_RISK_ACTION (CRiskManagement.ReopenRiskAction): sets {0} (a SET list) on risk action {1}
+UPDATE RISK_ACTION SET {0} WHERE RISK_ACTION_ID = {1}
+--#4@CRiskManagement.27 UPDATE_OPEN_RISK_ACTION_DETAIL (CRiskManagement.ReopenRiskAction): sets {0} (a SET list) on the actionees of risk action {1}
+UPDATE RISK_ACTIONEE SET {0} WHERE RISK_ACTION_ID = {1}
+--#22@CRiskManagement.16 (CRiskManagement.ValidateManageRiskActionee, table 0): the users {0} (a list of ids) that can be actionees, where risk {1} exists
+SELECT U.USER_ID AS ACTIONEE FROM USER_MSTR U WHERE U.USER_ID IN ({0}) AND EXISTS (SELECT 1 FROM RISK_REGISTER_DTL D WHERE D.RISK_ID = {1})
+--#29@CRiskManagement.16 (CRiskManagement.ValidateManageRiskActionee, table 1): which of the users {0} are already actionees of risk action {1}
+SELECT ACTIONEE FROM RISK_ACTIONEE WHERE ACTIONEE IN ({0}) AND RISK_ACTION_ID = {1}
+--#2012 (CRiskManagement.ManageRiskActionee): removes actionee {1} from risk action {0}
+DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0} AND ACTIONEE = {1}
