@@ -374,7 +374,7 @@ namespace PelvaNix
                                                 , CEnumerator.DBManager.DataTypes.Int32
                                                 , true);
                 oTools.AddInputDataColumn(ref odtTable, "TYPE"
-                                                , CEnumerator.DBManager.DataTypes.Int32
+                                                , CEnumerator.DBManager.DataTypes.String
                                                 , true);
                 // LAG is a String while ELAG is a Double, so the two lag columns take different
                 // value forms.

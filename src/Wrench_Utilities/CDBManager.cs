@@ -32,6 +32,8 @@ namespace Wrench_Utilities
         #region Private Members
 
         private CBaton moBaton;
+        /// <summary>The session a #temp table was made on outside a transaction: the manager's later statements see it.</summary>
+        private NpgsqlConnection moSession;
         private static readonly Regex moPlaceHolder = new Regex(@"N?'\{(\d+)\}'|\{(\d+)\}");
         private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
 
@@ -195,6 +197,10 @@ namespace Wrench_Utilities
         public ReturnCode ExecuteSQL(DataTable dtData, string sTableName, bool bCreate = false)
         {
             string sTable = sTableName.TrimStart('#');
+            if (bCreate && sTable != sTableName && moSession == null && (moBaton.moCMD as NpgsqlCommand)?.Transaction == null)
+            {
+                moSession = OpenConnection();
+            }
             List<string> oColumns = dtData.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
             Run(oCommand =>
             {
@@ -205,7 +211,7 @@ namespace Wrench_Utilities
                     oCommand.ExecuteNonQuery();
                 }
                 string sInsert = "INSERT INTO " + sTable + " (" + string.Join(", ", oColumns) + ") VALUES (" +
-                                 string.Join(", ", oColumns.Select((c, i) => "{" + i + "}")) + ")";
+                                 string.Join(", ", oColumns.Select((c, i) => "@p" + i)) + ")";
                 foreach (DataRow oRow in dtData.Rows)
                 {
                     PrepareCommand(oCommand, sInsert, null, null);
@@ -431,6 +437,14 @@ namespace Wrench_Utilities
                 using (NpgsqlCommand oCommand = oOpen.Connection.CreateCommand())
                 {
                     oCommand.Transaction = oOpen.Transaction;
+                    oWork(oCommand);
+                }
+                return;
+            }
+            if (moSession != null)
+            {
+                using (NpgsqlCommand oCommand = moSession.CreateCommand())
+                {
                     oWork(oCommand);
                 }
                 return;

@@ -520,6 +520,45 @@ namespace PelvaNix.Tests
             Assert.Equal("0 0 1", oViolations["PLAN_START_VIOLATED"] + " " + oViolations["ACT_FINISH_VIOLATED"] + " " + oViolations["TASK_STATUS_VIOLATED"]);
         }
 
+        /// <summary>
+        /// Job 26: UpdateCriticalPath on two tasks, the second linked finish to start after the first with a day's lag. The forward
+        /// pass gives Pour its early start the day after Dig's early finish; the backward pass counts back from the latest forecast
+        /// finish (12 March), so each task has late dates two days after its early ones and a total float of 2, read back by
+        /// GetSmartScheduledTaskList. A WBS locked for editing is refused.
+        /// </summary>
+        [Fact]
+        public void CriticalPathOfLinkedTasksIsReadBack()
+        {
+            CBaton oBaton = SignedInAs(62700, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 62701, 62700, "CRP");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iDig = CreateScheduledTask(oWBS, oBaton, iWBSId, "Dig", 62710, 0, r =>
+            {
+                r["FORECAST_START_DATE"] = new DateTime(2026, 3, 2);
+                r["FORECAST_FINISH_DATE"] = new DateTime(2026, 3, 6, 17, 0, 0);
+            });
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 62710, out int iPour, (oRow, oInput) =>
+            {
+                oRow["BUDGETED_DURATION"] = 3;
+                oRow["FORECAST_START_DATE"] = new DateTime(2026, 3, 8);
+                oRow["FORECAST_FINISH_DATE"] = new DateTime(2026, 3, 12, 17, 0, 0);
+                oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iDig, "FS", "1d");
+            }), oBaton);
+            Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId };
+            Succeeded(oWBS.UpdateCriticalPath(oRequest), oBaton);
+
+            DataRequest oRead = new DataRequest();
+            oRead.objectProperties.Add(new ObjectProperty { PROPERTY = "WBS_ID", PROPERTY_VALUE = (long)iWBSId });
+            Func<List<BaseDataType>, string, string> Date = (r, f) => r.First(x => x.FieldName == f).Value is DateTime d ? d.ToString("MM-dd HH") : "";
+            Assert.Equal(new[] { "Dig 03-02 00 03-06 17 03-04 08 03-08 17 2", "Pour 03-08 08 03-10 17 03-10 08 03-12 17 2" }, oWBS.GetSmartScheduledTaskList(oRead).DataList["TASK_LIST"].Select(r =>
+                r.First(f => f.FieldName == "TASK_NAME").Value + " " + Date(r, "EARLY_START_DATE") + " " + Date(r, "EARLY_FINISH_DATE") + " " + Date(r, "LATE_START_DATE") + " " + Date(r, "LATE_FINISH_DATE") + " " + Convert.ToInt32(r.First(f => f.FieldName == "TOTAL_FLOAT").Value)));
+
+            Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            Assert.NotEqual(ReturnCode.Success, oWBS.UpdateCriticalPath(oRequest));
+            Assert.Equal("The work breakdown structure is locked by Planner 62700: its schedule cannot be updated now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+        }
+
         [Fact]
         public void TaskInAWBSThatDoesNotExistIsRefused()
         {

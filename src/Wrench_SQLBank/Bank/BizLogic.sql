@@ -693,3 +693,5 @@ SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
 --#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
+--#5@CWorkBreakdownStructure.136 GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
+SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
