@@ -559,6 +559,23 @@ namespace PelvaNix.Tests
             Assert.Equal("The work breakdown structure is locked by Planner 62700: its schedule cannot be updated now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
 
+        /// <summary>
+        /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
+        /// an unlocked one goes on to the right AccessWBS, which maps to no rights field, so it stops there.
+        /// </summary>
+        [Fact]
+        public void UncompletedTasksOfALockedWBSAreNotRescheduled()
+        {
+            CBaton oBaton = SignedInAs(62720, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 62721, 62720, "RSC");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId, RescheduleZeroTasks = true, UncompletedTaskDate = new DateTime(2026, 3, 16) };
+            Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
+            Assert.Equal("The work breakdown structure is locked by Planner 62720: its tasks cannot be rescheduled now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+        }
+
         [Fact]
         public void TaskInAWBSThatDoesNotExistIsRefused()
         {
