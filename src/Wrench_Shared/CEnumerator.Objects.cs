@@ -823,6 +823,8 @@ namespace Wrench_Shared
             WORK_BREAKDOWN_STRUCTURE = WORKBREAKDOWNSTRUCTURE,
             WorkBreakDownStructure = WORKBREAKDOWNSTRUCTURE,
             WorkBreakdownStructure = WORKBREAKDOWNSTRUCTURE,
+            // CEnumerator.WorkbreakdownStructure.Security (ValidateRefreshTaskRule) names its object type so.
+            WorkbreakdownStructure = WORKBREAKDOWNSTRUCTURE,
             WORKCENTER = 692,
             WORKFLOW = 693,
             WorkFlow = WORKFLOW,

@@ -16,6 +16,30 @@ namespace PelvaNix.Tests
     /// </summary>
     public class RuleTests
     {
+        /// <summary>
+        /// Job 21: RefreshTaskRule checks the planner's edit right on the WBS of the project (CheckSecurity on
+        /// CEnumerator.WorkbreakdownStructure.Security, an object type of that spelling) and takes a WBS row of the project;
+        /// a task row is refused with its message.
+        /// </summary>
+        [Fact]
+        public void TaskRulesOfAWBSAreRefreshedAndATaskRowIsRefused()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(62740, out string sUser);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 62741, 62740, "RFR");
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = PlanningTests.CreateScheduledTask(oWBS, oBaton, iWBSId, "Dig", 62750, 0);
+            foreach (int iObjectType in new[] { (int)CEnumerator.Objects.WorkBreakDownStructure, (int)CEnumerator.Objects.TASK })
+            {
+                DataSet oInput = oWBS.GetSchemaRefreshTaskRule();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, 1, 1, 1, 1, 1);
+                oInput.Tables["INPUT_OBJECT_DTL"].Rows.Add(1, iObjectType, iObjectType == (int)CEnumerator.Objects.TASK ? iTaskId : iWBSId);
+                int iMessages = oBaton.Messages.Count;
+                Assert.True((oWBS.RefreshTaskRule(oInput) == Wrench_Shared.CEnumerator.ReturnCode.Success) == (iObjectType != (int)CEnumerator.Objects.TASK), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iObjectType == (int)CEnumerator.Objects.TASK ? new[] { "The object must be a WBS or a task." } : new string[0], oBaton.Messages.Cast<object>().Skip(iMessages).Select(m => m.ToString()));
+            }
+        }
+
         [Fact]
         public void TaskRuleListOfAWBSReadsItsRules()
         {
