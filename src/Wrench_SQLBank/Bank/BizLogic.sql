@@ -695,3 +695,7 @@ WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
 --#30182@CDocument.69 SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
+--#5@CWorkBreakdownStructure.136 GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
+SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
+--#30009@CWorkBreakdownStructure.137 WBS_REQ_DTL: the lock of WBS {0} (ValidateRescheduleUnCompletedTasks keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
+SELECT WBS_ID, IS_LOCKED, LOCKED_BY, LOCKED_ON FROM WBS_HEADER WHERE WBS_ID = {0}

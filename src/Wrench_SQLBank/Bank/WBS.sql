@@ -107,3 +107,33 @@ JOIN WBS_OBJECTS O ON O.OBJECT_ID = D.IDOC_ID AND O.OBJECT_TYPE = 0 WHERE O.TASK
 --#69 ValidateReviseTask: the files of the documents linked to a task that are checked out ({0} TASK_ID; CNT is read)
 SELECT COUNT(*) AS CNT FROM WBS_OBJECTS O JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID
 WHERE O.TASK_ID = {0}::int AND O.OBJECT_TYPE = 0 AND F.IS_CHECKEDOUT = 1
+--#1200 UpdateEarlyDates: the tasks of WBS {0} take the early dates staged in #WBS_DETAILS2 (a row for each link of a task, all with the same dates)
+UPDATE WBS_DETAILS D SET EARLY_START_DATE = T.EARLY_START_DATE, EARLY_FINISH_DATE = T.EARLY_FINISH_DATE
+FROM (SELECT DISTINCT ON (TASK_ID) TASK_ID, EARLY_START_DATE, EARLY_FINISH_DATE FROM WBS_DETAILS2) T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0}
+--#36@CWorkBreakdownStructure.135 the deepest task level of WBS {0} (TASK_LEVEL is read)
+SELECT max(TASK_LEVEL) AS TASK_LEVEL FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#1201 UpdateEarlyDates: the summary tasks at level {1} of WBS {2} take the span of the early dates of the tasks under them ({0} 1, the early dates)
+UPDATE WBS_DETAILS P SET EARLY_START_DATE = C.EARLY_START_DATE, EARLY_FINISH_DATE = C.EARLY_FINISH_DATE
+FROM (SELECT PARENT_ID, min(EARLY_START_DATE) AS EARLY_START_DATE, max(EARLY_FINISH_DATE) AS EARLY_FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {2} GROUP BY PARENT_ID) C
+WHERE P.WBS_ID = {2} AND P.TASK_ID = C.PARENT_ID AND P.TASK_LEVEL = {1} AND {0} = 1
+--#399 GetAllWBSLevels: the summary tasks of WBS {0} with their forecast dates and calendar (UpdateCriticalPath adds BUDGETED_DURATION and PROCESS_CODE)
+SELECT TASK_ID, WBS_ID, TASK_LEVEL, FORECAST_START_DATE, FORECAST_FINISH_DATE, TASK_CALENDAR_ID FROM WBS_DETAILS WHERE WBS_ID = {0} AND IS_SUMMARY = 1
+--#1202 UpdateSummaryDuration: the summary tasks of WBS {0} take the durations staged in #WBS_DETAILS3 (the rows stamped with PROCESS_CODE)
+UPDATE WBS_DETAILS D SET BUDGETED_DURATION = T.BUDGETED_DURATION FROM WBS_DETAILS3 T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0} AND coalesce(T.PROCESS_CODE, '') <> ''
+--#1203 UpdateLateDates: the tasks of WBS {0} take the late dates staged in #WBS_DETAILS4 (a row for each link of a task, all with the same dates)
+UPDATE WBS_DETAILS D SET LATE_START_DATE = T.LATE_START_DATE, LATE_FINISH_DATE = T.LATE_FINISH_DATE
+FROM (SELECT DISTINCT ON (TASK_ID) TASK_ID, LATE_START_DATE, LATE_FINISH_DATE FROM WBS_DETAILS4) T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0}
+--#1204 UpdateLateDates: the summary tasks of WBS {0} lose their late dates before the tasks under them roll up into them
+UPDATE WBS_DETAILS SET LATE_START_DATE = NULL, LATE_FINISH_DATE = NULL WHERE WBS_ID = {0} AND IS_SUMMARY = 1 AND TASK_ID NOT IN (SELECT TASK_ID FROM WBS_DETAILS4)
+--#1205 UpdateLateDates: the summary tasks at level {1} of WBS {2} take the span of the late dates of the tasks under them ({0} 1, the late dates)
+UPDATE WBS_DETAILS P SET LATE_START_DATE = C.LATE_START_DATE, LATE_FINISH_DATE = C.LATE_FINISH_DATE
+FROM (SELECT PARENT_ID, min(LATE_START_DATE) AS LATE_START_DATE, max(LATE_FINISH_DATE) AS LATE_FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {2} GROUP BY PARENT_ID) C
+WHERE P.WBS_ID = {2} AND P.TASK_ID = C.PARENT_ID AND P.TASK_LEVEL = {1} AND {0} = 1
+--#1218 UpdateLateDates: the tasks of WBS {0} with no late dates have no total float
+UPDATE WBS_DETAILS SET TOTAL_FLOAT = NULL WHERE WBS_ID = {0} AND LATE_START_DATE IS NULL AND LATE_FINISH_DATE IS NULL
+--#1206 UpdateLateDates: the late dates of WBS {0} are saved; the staging table #WBS_DETAILS4 goes
+DROP TABLE IF EXISTS pg_temp.WBS_DETAILS4
+--#400 GetAllWBSTasks: the tasks of WBS {0} with their early, late and actual dates (UpdateLateDates adds PRIORITY, TOTAL_FLOAT and PROCESS_CODE)
+SELECT TASK_ID, WBS_ID, EARLY_START_DATE, EARLY_FINISH_DATE, LATE_START_DATE, LATE_FINISH_DATE, ACT_FINISH_DATE, TASK_CALENDAR_ID FROM WBS_DETAILS WHERE WBS_ID = {0} ORDER BY SLNO
+--#1207 UpdateTotalFloat: the tasks of WBS {0} take the total float and priority staged in #WBS_DETAILS5 (the rows stamped with PROCESS_CODE)
+UPDATE WBS_DETAILS D SET TOTAL_FLOAT = T.TOTAL_FLOAT, PRIORITY = T.PRIORITY FROM WBS_DETAILS5 T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0} AND coalesce(T.PROCESS_CODE, '') <> ''
