@@ -587,8 +587,8 @@ namespace PelvaNix
 
         /// <summary>
         /// Closure counterpart of IsProgressBlocked, working on WF_RUN_ROUTING_HISTORY: open
-        /// closure-stage recipients first, then open pending-by entries. A failed lookup throws,
-        /// while a lookup that only finds nothing leaves the result false.
+        /// closure-stage recipients first, then open pending-by entries. A lookup that finds nothing
+        /// (GetFieldValue's Failure) leaves the result false.
         /// </summary>
         private Boolean IsClosureBlocked(int iRunId, ref String sBlockedBy)
         {
@@ -607,8 +607,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref ds, "STATUS", CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString((Int32)Wrench_Shared.CEnumerator.Letter.LETTER_STATUS.TX_OPEN), CEnumerator.DBManager.DBOperators.EQUAL);
 
                     oDbMgr = new CDBManager(ref moBaton);
-                    if (oDbMgr.GetFieldValue("WF_RUN_ROUTING_HISTORY", "SENT_TO", ref sBlockedBy, ds) == CEnumerator.ReturnCode.RETURN_FAIL)
-                        throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC_WORKFLOW, RUN_STAGE_ErrorMsg.INVALID_WORKFLOW_RUN_STAGE_DETAILS));
+                    oDbMgr.GetFieldValue("WF_RUN_ROUTING_HISTORY", "SENT_TO", ref sBlockedBy, ds);
 
                     // As in IsProgressBlocked, sBlockedBy must be empty on entry if the lookup
                     // finds nothing; otherwise the incoming value decides the result.
@@ -626,8 +625,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref ds, "PROGRESS_AND_CLOSURE", CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString((Int32)CEnumerator.Workflow.ProgressClosureType.PENDING_BY), CEnumerator.DBManager.DBOperators.EQUAL);
                         CSQLManager.MakeParm(ref ds, "STATUS", CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString((Int32)Wrench_Shared.CEnumerator.Letter.LETTER_STATUS.TX_OPEN), CEnumerator.DBManager.DBOperators.EQUAL);
 
-                        if (oDbMgr.GetFieldValue("WF_RUN_ROUTING_HISTORY", "SENT_TO", ref sBlockedBy, ds) == CEnumerator.ReturnCode.RETURN_FAIL)
-                            throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC_WORKFLOW, RUN_STAGE_ErrorMsg.INVALID_WORKFLOW_RUN_STAGE_DETAILS));
+                        oDbMgr.GetFieldValue("WF_RUN_ROUTING_HISTORY", "SENT_TO", ref sBlockedBy, ds);
                         if (sBlockedBy != null && sBlockedBy.Length > 0)
                             bFlag = true;
                     }

@@ -123,7 +123,7 @@ namespace Wrench_Shared
                 LOG_ID = 5,
                 LogId = LOG_ID,
                 MEET_DIA_ID = 6,
-                MESSAGE_CONTENT = 7,
+                MESSAGE_CONTENT = MEET_DIA_ID,
                 MessageContent = MEET_DIA_ID,
                 MessageContentID = MEET_DIA_ID,
                 MessageContentId = MEET_DIA_ID,
@@ -340,7 +340,7 @@ namespace Wrench_Shared
                 ProcessManager_PercentageUpdation = 67,
                 ProcessManager_Redirect = 68,
                 ProcessManager_Regret = REGRET,
-                ProcessManager_Reopen = 70,
+                ProcessManager_Reopen = COMPLETE,
                 ProcessManager_Resume = RESUME,
                 ProcessManager_Send = SEND,
                 ProcessRequest = 73,
@@ -398,7 +398,7 @@ namespace Wrench_Shared
                 Send = SEND,
                 SendApprovalRequest = 119,
                 SendBack = 120,
-                SET_COMPLETE = 121,
+                SET_COMPLETE = CANCEL,
                 Spoilback = 122,
                 StageActivate = 123,
                 StageDeactivate = 124,
@@ -577,7 +577,7 @@ namespace Wrench_Shared
             /// <summary>RevisionStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RevisionStatus
             {
-                COMPLETED = 1,
+                COMPLETED = 4,
             }
             /// <summary>RobosActivateOn values as the callers name them; spellings of one name are aliases.</summary>
             public enum RobosActivateOn
@@ -641,7 +641,7 @@ namespace Wrench_Shared
             /// <summary>RunStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RunStatus
             {
-                COMPLETED = 1,
+                COMPLETED = 4,
                 NotStarted = 2,
             }
             /// <summary>ScheduledProcesses values as the callers name them; spellings of one name are aliases.</summary>
@@ -864,7 +864,7 @@ namespace Wrench_Shared
                 GateKeeping = 3,
                 MultipleDoers = 13,
                 NON_STAGE = 5,
-                ProcessManual = 6,
+                ProcessManual = Approval,
                 REGULAR = 7,
                 Review = 8,
                 Robotic = 9,

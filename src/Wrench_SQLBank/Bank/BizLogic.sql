@@ -693,3 +693,15 @@ SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
 --#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
+--#1002@CWorkflow.26 ProcessComplete: the completed run {1} takes the SET list {0} (status, progress, last edit)
+UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
+--#1004@CWorkflow.26 ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#1009@CWorkflow.26 ProcessComplete: the assignments of run {1} still in status {2} (open) take the SET list {0} (completed)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
+--#2029@CWorkflow.26 ProcessComplete: the object's active workflow stages of run {0}, routing {1} are closed
+UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
+--#1003@CWorkflow.26 ProcessComplete: the stage of run {1}, routing {2} takes the SET list {0} (completed, with the object's revision)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
+--#1006@CWorkflow.26 ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
