@@ -159,3 +159,23 @@ UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days
 WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
 --#1024@CWorkflow.29 ProcessRoute: the users the new routing {0} is sent to without a sequence act first (sequence 1)
 UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
+--#2@CWorkflow.39 LogOperation (GetOperationLogDescByRouting): the object, team and entries of routing {1} of run {0} (entry {2}, every entry when not above 0) an operation ({3}) acted on
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
+WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND ({2} <= 0 OR H.ROUTING_SUB_ID = {2})) L ORDER BY ROUTING_SUB_ID
+--#3@CWorkflow.39 LogOperation (GetOperationLogDescByStage): the object, team and routings of run {0} at stage {1} (a reassign)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, S.ROUTING_ID FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND S.STAGE_ID = {1}) L ORDER BY ROUTING_ID
+--#4@CWorkflow.39 LogOperation (GetOperationLogDescForFlush): the object, team and every routing entry of run {0} (a flush)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0}) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
+--#5@CWorkflow.39 LogOperation (GetOperationLogDescForIndividualRouting): the object, team and the one entry {2} of routing {1} of run {0} (hold, resume, acknowledge, complete, close)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
+WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}) L
+--#6@CWorkflow.39 LogOperation (GetOperationLogDescForRedirect): the object, team and entries of routing {1} of run {0} a redirect ({2}) acted on
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1}) L ORDER BY ROUTING_SUB_ID
+--#7@CWorkflow.39 LogOperation (GetStageName): the name of the team stage routing {1} of run {0} is at
+SELECT T.STAGE_NAME FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID
+WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}
+--#8@CWorkflow.39 LogOperation (GetStageNameByStageID): the name of stage {1} of workflow team {0}
+SELECT STAGE_NAME FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
+--#9@CWorkflow.39 LogOperation (GetTowardStageName): the name of the team stage that routing {1} of run {0} was routed on to
+SELECT DISTINCT T.STAGE_NAME FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
+WHERE H.RUN_ID = {0} AND H.FROM_ROUTING_ID = {1}
