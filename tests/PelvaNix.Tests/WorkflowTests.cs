@@ -132,6 +132,8 @@ namespace PelvaNix.Tests
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
+            // The send is written to the operation log, one row per entry it opened (WORKFLOW #1/#7/#9@CWorkflow.39).
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%sent to the stage ''Approve''.'", sRunId)));
 
             // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
             oBaton.Messages.Clear();
@@ -150,7 +152,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oCompleted));
             Assert.Equal(1, Convert.ToInt32(oCompleted.Tables[0].Select("ROUTING_SUB_ID = " + oAtApprove["ROUTING_SUB_ID"]).Single()["STATUS"]));
             // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.39) with the stage it was completed in.
-            Assert.EndsWith("is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1}", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
+            Assert.EndsWith("is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1} AND DESCRIPTION LIKE '%Completed%'", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
             oBaton.Messages.Clear();
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));

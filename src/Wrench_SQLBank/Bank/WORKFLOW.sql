@@ -172,10 +172,11 @@ WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}) L
 --#6@CWorkflow.39 LogOperation (GetOperationLogDescForRedirect): the object, team and entries of routing {1} of run {0} a redirect ({2}) acted on
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1}) L ORDER BY ROUTING_SUB_ID
 --#7@CWorkflow.39 LogOperation (GetStageName): the name of the team stage routing {1} of run {0} is at
-SELECT T.STAGE_NAME FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID
-WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}
+SELECT T.STAGE_NAME FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}
 --#8@CWorkflow.39 LogOperation (GetStageNameByStageID): the name of stage {1} of workflow team {0}
 SELECT STAGE_NAME FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
 --#9@CWorkflow.39 LogOperation (GetTowardStageName): the name of the team stage that routing {1} of run {0} was routed on to
 SELECT DISTINCT T.STAGE_NAME FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
 WHERE H.RUN_ID = {0} AND H.FROM_ROUTING_ID = {1}
+--#1@CWorkflow.39 LogOperation (GetOperationLogDesc): the object, team and the open routing entries of run {0} (what a send routed on to)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.STATUS = 0) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
