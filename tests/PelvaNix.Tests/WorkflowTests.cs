@@ -127,6 +127,9 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1);
+            // only the route mail (MAIL 2) is left as a warning.
+            Assert.DoesNotContain("SQL bank", Messages(oBaton));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
             DataSet oRouted = null;
