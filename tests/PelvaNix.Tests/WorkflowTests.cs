@@ -127,17 +127,38 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1);
+            // only the route mail (MAIL 2) is left as a warning.
+            Assert.DoesNotContain("SQL bank", Messages(oBaton));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
+            // The send is written to the operation log, one row per entry it opened (WORKFLOW #1/#7/#9@CWorkflow.39).
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%sent to the stage ''Approve''.'", sRunId)));
 
             // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
             oBaton.Messages.Clear();
             DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
             Assert.Equal("The Document cannot be held or resumed in its present status.", Messages(oBaton));
+
+            // Completed at the approve stage (the design's end stage), the run is complete at 100% and the routing is closed,
+            // read back by GetRoutingDetails; the route mail after the commit is not joined (a warning). A second completion is refused.
+            oBaton.Messages.Clear();
+            DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
+            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(("4", "100.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
+            DataSet oCompleted = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oCompleted));
+            Assert.Equal(1, Convert.ToInt32(oCompleted.Tables[0].Select("ROUTING_SUB_ID = " + oAtApprove["ROUTING_SUB_ID"]).Single()["STATUS"]));
+            // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.39) with the stage it was completed in.
+            Assert.EndsWith("is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1} AND DESCRIPTION LIKE '%Completed%'", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
+            oBaton.Messages.Clear();
+            oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
         }
 
         [Fact]

@@ -699,3 +699,15 @@ IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
 SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
 --#30009@CWorkBreakdownStructure.137 WBS_REQ_DTL: the lock of WBS {0} (ValidateRescheduleUnCompletedTasks keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
 SELECT WBS_ID, IS_LOCKED, LOCKED_BY, LOCKED_ON FROM WBS_HEADER WHERE WBS_ID = {0}
+--#1002@CWorkflow.26 ProcessComplete: the completed run {1} takes the SET list {0} (status, progress, last edit)
+UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
+--#1004@CWorkflow.26 ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#1009@CWorkflow.26 ProcessComplete: the assignments of run {1} still in status {2} (open) take the SET list {0} (completed)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
+--#2029@CWorkflow.26 ProcessComplete: the object's active workflow stages of run {0}, routing {1} are closed
+UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
+--#1003@CWorkflow.26 ProcessComplete: the stage of run {1}, routing {2} takes the SET list {0} (completed, with the object's revision)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
+--#1006@CWorkflow.26 ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}

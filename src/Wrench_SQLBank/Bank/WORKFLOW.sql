@@ -162,3 +162,24 @@ UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUEN
 --#4@CWorkflow.22 ValidateFlushWF WORKFLOW_REPORT_CHECKOUT_DOCUMENTS: the documents of run {0} still checked out: the run's document (object type DOCUMENT) or the documents of the run's task (WBS_OBJECTS, object type 0)
 SELECT D.IDOC_ID, D.DOC_NO, F.COUT_BY FROM WF_RUN W JOIN DOC_INFO D ON (W.OBJECT_TYPE = 'DOCUMENT' AND D.IDOC_ID = W.OBJECT_ID) OR (W.OBJECT_TYPE <> 'DOCUMENT' AND D.IDOC_ID IN (SELECT O.OBJECT_ID FROM WBS_OBJECTS O WHERE O.OBJECT_TYPE = 0 AND O.TASK_ID = W.OBJECT_ID))
 JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE W.RUN_ID = {0} AND F.IS_CHECKEDOUT = 1
+--#2@CWorkflow.39 LogOperation (GetOperationLogDescByRouting): the object, team and entries of routing {1} of run {0} (entry {2}, every entry when not above 0) an operation ({3}) acted on
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
+WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND ({2} <= 0 OR H.ROUTING_SUB_ID = {2})) L ORDER BY ROUTING_SUB_ID
+--#3@CWorkflow.39 LogOperation (GetOperationLogDescByStage): the object, team and routings of run {0} at stage {1} (a reassign)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, S.ROUTING_ID FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND S.STAGE_ID = {1}) L ORDER BY ROUTING_ID
+--#4@CWorkflow.39 LogOperation (GetOperationLogDescForFlush): the object, team and every routing entry of run {0} (a flush)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0}) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
+--#5@CWorkflow.39 LogOperation (GetOperationLogDescForIndividualRouting): the object, team and the one entry {2} of routing {1} of run {0} (hold, resume, acknowledge, complete, close)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
+WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}) L
+--#6@CWorkflow.39 LogOperation (GetOperationLogDescForRedirect): the object, team and entries of routing {1} of run {0} a redirect ({2}) acted on
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1}) L ORDER BY ROUTING_SUB_ID
+--#7@CWorkflow.39 LogOperation (GetStageName): the name of the team stage routing {1} of run {0} is at
+SELECT T.STAGE_NAME FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}
+--#8@CWorkflow.39 LogOperation (GetStageNameByStageID): the name of stage {1} of workflow team {0}
+SELECT STAGE_NAME FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
+--#9@CWorkflow.39 LogOperation (GetTowardStageName): the name of the team stage that routing {1} of run {0} was routed on to
+SELECT DISTINCT T.STAGE_NAME FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
+WHERE H.RUN_ID = {0} AND H.FROM_ROUTING_ID = {1}
+--#1@CWorkflow.39 LogOperation (GetOperationLogDesc): the object, team and the open routing entries of run {0} (what a send routed on to)
+SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.STATUS = 0) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
