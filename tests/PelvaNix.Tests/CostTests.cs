@@ -317,5 +317,39 @@ namespace PelvaNix.Tests
             Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
             Assert.Contains("from and to", Said(oBaton));
         }
+
+        /// <summary>
+        /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
+        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1).
+        /// </summary>
+        [Fact]
+        public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = Budgeted(63400);
+            int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63400), 1, 0, {0}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", "I634" + i))).ToArray();
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM50"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "2000", CURRENCY_ID = 1,
+                CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Cost.CommitmentOperation.NEW, BOQ_ITEM_ID = i, QUANTITY = "10", RATE = "100" }).ToList() };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            // A sheet on the commitment's first line, and a non-conformance referred to by that line (test data: the NCR module is another job).
+            string sLine = Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString()).ToString();
+            string sSheet = Scalar("INSERT INTO JMS_HDR (JMS_ID, ORDER_ID, COMMITMENT_ID, JMS_REF_NO) SELECT greatest(coalesce(max(JMS_ID), 0) + 1, 63400), {0}::int, {1}::int, 'JMS-634' FROM JMS_HDR RETURNING JMS_ID", iOrderId.ToString(), oCommitment.COMMITMENT_ID.ToString()).ToString();
+            string sSheetLine = Scalar("INSERT INTO JMS_DTL (JMS_ITEM_ID, JMS_ID, COMMITMENT_BOQ_ID) SELECT greatest(coalesce(max(JMS_ITEM_ID), 0) + 1, 63400), {0}::int, {1}::int FROM JMS_DTL RETURNING JMS_ITEM_ID", sSheet, sLine).ToString();
+            string sNCR = Scalar("INSERT INTO NCR_HDR (NCR_ID, ORDER_ID, NCR_REF_NO) SELECT greatest(coalesce(max(NCR_ID), 0) + 1, 63400), {0}::int, 'NCR-634' FROM NCR_HDR RETURNING NCR_ID", iOrderId.ToString()).ToString();
+            Scalar("INSERT INTO JMS_REFFERENCES (JMS_ITEM_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, {1}::int, 383) RETURNING JMS_ITEM_ID", sSheetLine, sNCR);
+
+            oBaton.Messages.Clear();
+            Commitment oRemove = new Commitment { COMMITMENT_ID = oCommitment.COMMITMENT_ID, CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Operations.INSERT, BOQ_ITEM_ID = i }).ToList() };
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(oRemove));
+            Assert.Contains("non-conformances", Said(oBaton));
+            Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString())));
+
+            Scalar("DELETE FROM JMS_REFFERENCES WHERE JMS_ITEM_ID = {0}::int RETURNING JMS_ITEM_ID", sSheetLine);
+            Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));
+            Assert.Empty(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
+            Assert.Equal(new[] { 1, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.True(Scalar("SELECT COMMITMENT_ID FROM JMS_HDR WHERE JMS_ID = {0}::int", sSheet) is DBNull);
+        }
     }
 }
