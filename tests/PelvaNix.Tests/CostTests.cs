@@ -271,6 +271,32 @@ namespace PelvaNix.Tests
             Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
             oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
+
+            // Orders made without ORDER_ID take the project of their first item: a work order's (type 63) from its commitment, whose item is then
+            // updated through UpdateChangeOrder, and a transfer's (type 64) from its budget line item; an unknown commitment is refused.
+            Commitment oWork = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 };
+            Assert.True(oCost.CreateCommitment(oWork) == ReturnCode.Success, Said(oBaton));
+            ChangeOrder[] aoWithout = new[] { (63, oWork.COMMITMENT_ID), (64, aoItems[1].BUDGET_LINEITEM_ID) }.Select(t => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = t.Item1, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 4) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = t.Item2, QUANTITY = 2, RATE = "30", AMOUNT = 60, CHANGE_ORDER_DTL_REMARKS = "Type " + t.Item1 } } }).ToArray();
+            foreach (ChangeOrder oWithout in aoWithout)
+            {
+                Assert.True(oCost.CreateChangeOrder(oWithout) == ReturnCode.Success, "without ORDER_ID " + Said(oBaton));
+                Assert.Equal(iOrderId, oWithout.changeOrderHeader.ORDER_ID);
+            }
+            int iWorkItem = aoWithout[0].changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
+            aoWithout[0].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID };
+            aoWithout[0].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iWorkItem, OBJECT_ID = oWork.COMMITMENT_ID, QUANTITY = 3, RATE = "30", AMOUNT = 90, CHANGE_ORDER_DTL_REMARKS = "Three" } };
+            oBaton.Messages.Clear();
+            Assert.True(oCost.UpdateChangeOrder(aoWithout[0]) == ReturnCode.Success, "work order item " + Said(oBaton));
+            Assert.Equal("", Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal("Three:90", Assert.Single(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0"))));
+            Assert.Equal(3, oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["CHANGE_ORDER_ITEM_DTL"].Count);
+            oBaton.Messages.Clear();
+            ChangeOrder oUnknown = new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 63, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 4) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = 999999, QUANTITY = 1, RATE = "1", AMOUNT = 1 } } };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeOrder(oUnknown));
+            Assert.Contains("The commitment of the change order was not found.", Said(oBaton));
         }
 
         /// <summary>

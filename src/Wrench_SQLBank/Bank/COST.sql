@@ -180,3 +180,5 @@ UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_C
 UPDATE COST_CHANGE_ORDER_HDR SET CHANGE_ORDER_STATUS = 3 WHERE CHANGE_ORDER_ID = {0}
 --#14@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_REQUEST_STATUS): change request {0}, made on the commitment being removed, is rejected
 UPDATE COST_CHANGE_REQUEST_HDR SET CHANGE_REQUEST_STATUS = 3 WHERE CHANGE_REQUEST_ID = {0}
+--#27@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 63, an item on a work order): the commitment {0} with its project
+SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
