@@ -371,13 +371,9 @@ namespace PelvaNix
                             strSQL = CSQLManager.GetSQL(CEnumerator.Modules.COST, (int)CEnumerator.Cost.SQL.Enm_GET_COST_PARENT_ORDER_ID_BY_SEVERAL_ID, lstrObjectDtl);
 
                             dsDSQL = new DataSet();
-                            // The returned data set is not assigned, so the check below tests the
-                            // freshly created empty set. Any item with a positive referenced
-                            // request detail ID therefore fails with the invalid change request
-                            // detail message.
-                            oDBMgr.GetData(strSQL, bDistinct: false);
+                            dsRequestParentOrderId = oDBMgr.GetData(strSQL, bDistinct: false);
 
-                            if (dsDSQL == null || dsDSQL.Tables.Count < 1 || dsDSQL.Tables[0].Rows.Count < 1)
+                            if (dsRequestParentOrderId == null || dsRequestParentOrderId.Tables.Count < 1 || dsRequestParentOrderId.Tables[0].Rows.Count < 1)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.ErrorMsg.Enm_INVALID_CHANGE_REQUEST_DTL_ID, null));
                                 return enRetCode;

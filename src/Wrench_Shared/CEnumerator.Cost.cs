@@ -62,8 +62,8 @@ namespace Wrench_Shared
                 Enm_CR_TYPE_ADDITION = 1,
                 INBOUND = 2,
                 OUTBOUND = 3,
-                NewVessel = 4,
-                EditCost = 5,
+                NewVessel = 63,
+                EditCost = 64,
             }
             /// <summary>CMsg values as the callers name them; spellings of one name are aliases.</summary>
             public enum CMsg

@@ -297,6 +297,24 @@ namespace PelvaNix.Tests
                 changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = 999999, QUANTITY = 1, RATE = "1", AMOUNT = 1 } } };
             Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeOrder(oUnknown));
             Assert.Contains("The commitment of the change order was not found.", Said(oBaton));
+            // An order item may refer to an item of a change request of the order's type: kept on the transfer order (64), refused on the work order (63).
+            ChangeRequest oTransfer = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80 } } };
+            Assert.True(oCost.CreateChangeRequest(oTransfer) == ReturnCode.Success, Said(oBaton));
+            int iRequested = Convert.ToInt32(Field(Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oTransfer.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_ID"));
+            foreach (ChangeOrder oReferring in aoWithout)
+            {
+                oReferring.changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = oReferring.changeOrderHeader.CHANGE_ORDER_ID };
+                oReferring.changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80, CHANGE_ORDER_DTL_REMARKS = "As requested", REFERED_CHANGE_REQUEST_DTL_ID = iRequested } };
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oCost.UpdateChangeOrder(aoWithout[1]) == ReturnCode.Success, "referring item " + Said(oBaton));
+            Assert.Equal("", Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal(iRequested, Convert.ToInt32(Field(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Single(r => Field(r, "CHANGE_ORDER_DTL_REMARKS").ToString() == "As requested"), "REFERED_CHANGE_REQUEST_DTL_ID")));
+            oCost.UpdateChangeOrder(aoWithout[0]);
+            Assert.Contains("another type", Said(oBaton));
+            Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
         }
 
         /// <summary>
