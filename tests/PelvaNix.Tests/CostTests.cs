@@ -297,10 +297,16 @@ namespace PelvaNix.Tests
                 changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = 999999, QUANTITY = 1, RATE = "1", AMOUNT = 1 } } };
             Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeOrder(oUnknown));
             Assert.Contains("The commitment of the change order was not found.", Said(oBaton));
+            // Requests made without ORDER_ID take the project of their first item as well: a work-order request (63) from its commitment, a transfer (64) from its budget line item.
             // An order item may refer to an item of a change request of the order's type: kept on the transfer order (64), refused on the work order (63).
-            ChangeRequest oTransfer = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+            ChangeRequest oOnWork = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.NewVessel, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = oWork.COMMITMENT_ID, QUANTITY = 1, RATE = "70", AMOUNT = 70 } } };
+            Assert.True(oCost.CreateChangeRequest(oOnWork) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOrderId, oOnWork.changeRequestHeader.ORDER_ID);
+            ChangeRequest oTransfer = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
                 changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80 } } };
             Assert.True(oCost.CreateChangeRequest(oTransfer) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOrderId, oTransfer.changeRequestHeader.ORDER_ID);
             int iRequested = Convert.ToInt32(Field(Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oTransfer.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_ID"));
             foreach (ChangeOrder oReferring in aoWithout)
             {
