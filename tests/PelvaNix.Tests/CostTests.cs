@@ -271,6 +271,56 @@ namespace PelvaNix.Tests
             Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
             oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
+
+            // Orders made without ORDER_ID take the project of their first item: a work order's (type 63) from its commitment, whose item is then
+            // updated through UpdateChangeOrder, and a transfer's (type 64) from its budget line item; an unknown commitment is refused.
+            Commitment oWork = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 };
+            Assert.True(oCost.CreateCommitment(oWork) == ReturnCode.Success, Said(oBaton));
+            ChangeOrder[] aoWithout = new[] { (63, oWork.COMMITMENT_ID), (64, aoItems[1].BUDGET_LINEITEM_ID) }.Select(t => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = t.Item1, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 4) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = t.Item2, QUANTITY = 2, RATE = "30", AMOUNT = 60, CHANGE_ORDER_DTL_REMARKS = "Type " + t.Item1 } } }).ToArray();
+            foreach (ChangeOrder oWithout in aoWithout)
+            {
+                Assert.True(oCost.CreateChangeOrder(oWithout) == ReturnCode.Success, "without ORDER_ID " + Said(oBaton));
+                Assert.Equal(iOrderId, oWithout.changeOrderHeader.ORDER_ID);
+            }
+            int iWorkItem = aoWithout[0].changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
+            aoWithout[0].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID };
+            aoWithout[0].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iWorkItem, OBJECT_ID = oWork.COMMITMENT_ID, QUANTITY = 3, RATE = "30", AMOUNT = 90, CHANGE_ORDER_DTL_REMARKS = "Three" } };
+            oBaton.Messages.Clear();
+            Assert.True(oCost.UpdateChangeOrder(aoWithout[0]) == ReturnCode.Success, "work order item " + Said(oBaton));
+            Assert.Equal("", Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal("Three:90", Assert.Single(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0"))));
+            Assert.Equal(3, oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["CHANGE_ORDER_ITEM_DTL"].Count);
+            oBaton.Messages.Clear();
+            ChangeOrder oUnknown = new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 63, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 4) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = 999999, QUANTITY = 1, RATE = "1", AMOUNT = 1 } } };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeOrder(oUnknown));
+            Assert.Contains("The commitment of the change order was not found.", Said(oBaton));
+            // Requests made without ORDER_ID take the project of their first item as well: a work-order request (63) from its commitment, a transfer (64) from its budget line item.
+            // An order item may refer to an item of a change request of the order's type: kept on the transfer order (64), refused on the work order (63).
+            ChangeRequest oOnWork = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.NewVessel, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = oWork.COMMITMENT_ID, QUANTITY = 1, RATE = "70", AMOUNT = 70 } } };
+            Assert.True(oCost.CreateChangeRequest(oOnWork) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOrderId, oOnWork.changeRequestHeader.ORDER_ID);
+            ChangeRequest oTransfer = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80 } } };
+            Assert.True(oCost.CreateChangeRequest(oTransfer) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOrderId, oTransfer.changeRequestHeader.ORDER_ID);
+            int iRequested = Convert.ToInt32(Field(Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oTransfer.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_ID"));
+            foreach (ChangeOrder oReferring in aoWithout)
+            {
+                oReferring.changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = oReferring.changeOrderHeader.CHANGE_ORDER_ID };
+                oReferring.changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80, CHANGE_ORDER_DTL_REMARKS = "As requested", REFERED_CHANGE_REQUEST_DTL_ID = iRequested } };
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oCost.UpdateChangeOrder(aoWithout[1]) == ReturnCode.Success, "referring item " + Said(oBaton));
+            Assert.Equal("", Said(oBaton));
+            oOrder = oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[1].changeOrderHeader.CHANGE_ORDER_ID.Value)));
+            Assert.Equal(iRequested, Convert.ToInt32(Field(oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Single(r => Field(r, "CHANGE_ORDER_DTL_REMARKS").ToString() == "As requested"), "REFERED_CHANGE_REQUEST_DTL_ID")));
+            oCost.UpdateChangeOrder(aoWithout[0]);
+            Assert.Contains("another type", Said(oBaton));
+            Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
         }
 
         /// <summary>
@@ -316,6 +366,40 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
             Assert.Contains("from and to", Said(oBaton));
+        }
+
+        /// <summary>
+        /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
+        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1).
+        /// </summary>
+        [Fact]
+        public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = Budgeted(63400);
+            int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63400), 1, 0, {0}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", "I634" + i))).ToArray();
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM50"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "2000", CURRENCY_ID = 1,
+                CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Cost.CommitmentOperation.NEW, BOQ_ITEM_ID = i, QUANTITY = "10", RATE = "100" }).ToList() };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            // A sheet on the commitment's first line, and a non-conformance referred to by that line (test data: the NCR module is another job).
+            string sLine = Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString()).ToString();
+            string sSheet = Scalar("INSERT INTO JMS_HDR (JMS_ID, ORDER_ID, COMMITMENT_ID, JMS_REF_NO) SELECT greatest(coalesce(max(JMS_ID), 0) + 1, 63400), {0}::int, {1}::int, 'JMS-634' FROM JMS_HDR RETURNING JMS_ID", iOrderId.ToString(), oCommitment.COMMITMENT_ID.ToString()).ToString();
+            string sSheetLine = Scalar("INSERT INTO JMS_DTL (JMS_ITEM_ID, JMS_ID, COMMITMENT_BOQ_ID) SELECT greatest(coalesce(max(JMS_ITEM_ID), 0) + 1, 63400), {0}::int, {1}::int FROM JMS_DTL RETURNING JMS_ITEM_ID", sSheet, sLine).ToString();
+            string sNCR = Scalar("INSERT INTO NCR_HDR (NCR_ID, ORDER_ID, NCR_REF_NO) SELECT greatest(coalesce(max(NCR_ID), 0) + 1, 63400), {0}::int, 'NCR-634' FROM NCR_HDR RETURNING NCR_ID", iOrderId.ToString()).ToString();
+            Scalar("INSERT INTO JMS_REFFERENCES (JMS_ITEM_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, {1}::int, 383) RETURNING JMS_ITEM_ID", sSheetLine, sNCR);
+
+            oBaton.Messages.Clear();
+            Commitment oRemove = new Commitment { COMMITMENT_ID = oCommitment.COMMITMENT_ID, CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Operations.INSERT, BOQ_ITEM_ID = i }).ToList() };
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(oRemove));
+            Assert.Contains("non-conformances", Said(oBaton));
+            Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString())));
+
+            Scalar("DELETE FROM JMS_REFFERENCES WHERE JMS_ITEM_ID = {0}::int RETURNING JMS_ITEM_ID", sSheetLine);
+            Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));
+            Assert.Empty(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
+            Assert.Equal(new[] { 1, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.True(Scalar("SELECT COMMITMENT_ID FROM JMS_HDR WHERE JMS_ID = {0}::int", sSheet) is DBNull);
         }
     }
 }
