@@ -2259,7 +2259,8 @@ namespace Wrench_Shared
         /// <summary>CustomFieldDataTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum CustomFieldDataTypes
         {
-            Date_Time = 1,
+            // A characteristic's DATA_TYPE as CMaster stores it (DBManager.DataTypes).
+            Date_Time = (int)DBManager.DataTypes.DateTime,
         }
 
         /// <summary>CustomFieldType values as the callers name them; spellings of one name are aliases.</summary>

@@ -201,6 +201,67 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
         }
 
+        /// <summary>
+        /// The custom property values documents (object type 0, table pair CUSTOM_DOC_CHAR_DETAILS) hold are read through
+        /// GetCustomProperties, one value per document; RemoveCustomProperties drops those of one document and leaves the
+        /// other's; a removal without an object is refused with its message.
+        /// </summary>
+        [Fact]
+        public void CustomPropertiesOfDocumentsAreReadAndRemoved()
+        {
+            string sToken = TestSession.Open(64100);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE);
+            CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Paper").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
+            AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+            string sField = Scalar("SELECT FIELD_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}", oCharacteristic.CHAR_ID.Value.ToString()).ToString();
+            string sClass = Unique("PaperClass");
+            AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass, INHERIT_ON_REVISE = 1 } } }));
+            int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
+            AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
+            // The characteristic as a field of the document table pair, as ManageObjectCustomProperty would add it (it stops at BIZLOGIC #78).
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS " + sField + " varchar(20)");
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS " + sField + " varchar(20)");
+
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
+            CCustomProperties oCustom = new CCustomProperties(ref oBaton);
+            int[] aiDocs = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oDoc = DocumentTests.AddInput(oDocument, Unique("CP-DOC").Replace(" ", ""));
+                Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
+                aiDocs[i] = Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                // The class linked to the document and the value it holds (SaveCustomProperties stops at the property security check).
+                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", aiDocs[i].ToString(), iClassId.ToString());
+                Query("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, " + sField + ") VALUES (0, {0}::int, 0, {1})", aiDocs[i].ToString(), "A" + i);
+            }
+            Func<int, string> Value = iDoc =>
+            {
+                DataSet oRead = null;
+                Assert.True(oCustom.GetCustomProperties(CEnumerator.Objects.Documents, iDoc, -1, ref oRead) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                return oRead.Tables[0].Select("CHAR_FIELD = '" + sField + "'")[0]["CHAR_VALUE"].ToString();
+            };
+            Assert.Equal("A0", Value(aiDocs[0]));
+            Assert.Equal("A1", Value(aiDocs[1]));
+
+            Func<object, ReturnCode> Remove = oObjectId =>
+            {
+                DataSet oInput = oCustom.GetSchemaRemoveCustomProperties();
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["OBJECT_TYPE"] = 0;
+                oRow["OBJECT_ID"] = oObjectId;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                return oCustom.RemoveCustomProperties(ref oInput);
+            };
+            Assert.True(Remove(aiDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(string.Empty, Value(aiDocs[0]));
+            Assert.Equal("A1", Value(aiDocs[1]));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, Remove(DBNull.Value));
+            Assert.NotEmpty(oBaton.Messages);
+        }
+
         #endregion
 
         #region Job 15: mail mappings

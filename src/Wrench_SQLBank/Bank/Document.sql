@@ -307,3 +307,5 @@ DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
 DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} OR CORR_ID = {1}
 --#2065@CDocument.33 DeLinkCorrespondence: the address-book rows kept for correspondence {0} (object type 146, a correspondence) removed
 DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
+--#1@CCustomProperties.8 ValidateSaveCustomProperties: document {0} as DOC_INFO keeps it (the caller keeps its genealogy node, current revision and project)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
