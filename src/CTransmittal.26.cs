@@ -461,6 +461,7 @@ namespace PelvaNix
                             return oRet;
                         }
                     }
+                }
                     if (oRetCommit == CEnumerator.ReturnCode.SUCCESS)
                     {
                         // Resetting the flag before the commit attempt keeps the finally block
@@ -474,7 +475,6 @@ namespace PelvaNix
                         }
                     }
                     oRet = CEnumerator.ReturnCode.SUCCESS;
-                }
 
             }
             catch (Exception err)

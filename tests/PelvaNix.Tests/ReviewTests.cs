@@ -152,6 +152,68 @@ namespace PelvaNix.Tests
 
         #endregion
 
+        #region Job 35: legacy transmittals
+
+        /// <summary>A legacy transmittal (no release date) on project 64300 with transmittal type TRA; returns what the call answers.</summary>
+        private static ReturnCode CreateLegacy(CTransmittal oTransmittal, string sRefNo, ref DataSet oInput, int iDocId = 0)
+        {
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Create_Legacy_Transmittal, ref oInput));
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TRANS_REF_NO"] = sRefNo;
+            oRow["TRANS_CATEGORY"] = (int)CEnumerator.Transmittal.Category.DISTRIBUTION;
+            oRow["TRANS_TYPE_CODE"] = "TRA";
+            oRow["PROJECT_ID"] = 64300;
+            oRow["TRANS_CREATED_ON"] = new DateTime(2020, 1, 2);
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            if (iDocId > 0)
+            {
+                DataRow oDoc = oInput.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+                oDoc["PROCESS_ID"] = 1;
+                oDoc["IDOC_ID"] = iDocId;
+                oDoc["INT_REV_NO"] = 0;
+                oInput.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            }
+            return oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create_Legacy_Transmittal, ref oInput);
+        }
+
+        /// <summary>
+        /// Job 35 CreateLegacyTransmittal: two legacy transmittals given no release date are created (and kept) and read
+        /// back through GetTransmittalDetails; a repeated reference number is refused.
+        /// </summary>
+        [Fact]
+        public void LegacyTransmittalsAreCreatedAndReadBack()
+        {
+            CDocument oDocument = SignedIn(64300, out CBaton oBaton);
+            (int iDocId, int _) = AddDocument(oDocument, oBaton, Unique("LTD").Replace(' ', '-'));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Transmittal).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Create).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (64300, 'RV-64300', 'Legacy', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, AGING_DAYS) SELECT 64300, 'TRA', 5 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = 64300 AND TRANS_TYPE_CODE = 'TRA') RETURNING ORDER_ID");
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            string sFirst = Unique("LTR"), sSecond = Unique("LTR");
+            DataSet oInput = null;
+            Assert.True(CreateLegacy(oTransmittal, sFirst, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(CreateLegacy(oTransmittal, sSecond, ref oInput, iDocId) == ReturnCode.Success, Messages(oBaton));
+            foreach (string sRefNo in new[] { sFirst, sSecond })
+            {
+                int iTransId = Convert.ToInt32(Scalar("SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE TRANS_REF_NO = {0}", sRefNo));
+                DataSet oDetails = null;
+                Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(sRefNo, oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_REF_NO"].ToString());
+                Assert.Equal(sRefNo == sSecond ? iDocId.ToString() : null, oDetails.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).FirstOrDefault());
+            }
+            Assert.Equal(ReturnCode.Failure, CreateLegacy(oTransmittal, sFirst, ref oInput));
+            Assert.Contains("already", Messages(oBaton));
+        }
+
+        #endregion
+
         #region Job 33: file services
 
         /// <summary>
