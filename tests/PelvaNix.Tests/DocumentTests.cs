@@ -847,17 +847,47 @@ namespace PelvaNix.Tests
             oDocument.AutoLinkDocument(oNoNumber, ref oNone);
             Assert.Null(oNone);
             Assert.Equal("The document number to link is missing.", Messages(oBaton));
+
+            // A task of a project whose sheet of the number is not registered yet gets it registered (CORE_BIZLOGIC #117,
+            // #6, #114, NetBLtask #4: the task's client number), and the next call links the task to that document (#118).
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY, DOC_REV_SERIES_ID, INHERIT_CUSTOM_PROPERTY_TO_LINK_OBJECT) VALUES (64310, 'AL-64310', 'Auto link', 1, 1, 0) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
+            Query("INSERT INTO WBS_HEADER (WBS_ID, ORDER_ID) VALUES (64310, 64310) ON CONFLICT DO NOTHING RETURNING WBS_ID");
+            string[] asDocNos = { Unique("AUTO").Replace(' ', '-'), Unique("AUTO").Replace(' ', '-') };
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oSheetOne = AddInput(oDocument, asDocNos[i]);
+                Assert.True(oDocument.AddDocument(ref oSheetOne) == ReturnCode.Success, Messages(oBaton));
+                string sTaskId = (64310 + i).ToString();
+                Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, DOC_NO, SHEET_NO, CLIENT_DOC_NO) VALUES ({0}, 64310, 'auto link', {1}, '2', {2}) RETURNING TASK_ID", sTaskId, asDocNos[i], "C-" + asDocNos[i]);
+                DataSet oRegistered = null;
+                Assert.True(oDocument.AutoLinkDocument(TaskInput(asDocNos[i], sTaskId, "64310", "2"), ref oRegistered) == ReturnCode.Success, Messages(oBaton));
+                string sDocId = oRegistered.Tables[0].Rows[0]["IDOC_ID"].ToString();
+                Assert.NotEqual(oSheetOne.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), sDocId);
+                DataSet oLinked = null;
+                Assert.True(oDocument.AutoLinkDocument(TaskInput(asDocNos[i], sTaskId, "64310", "2"), ref oLinked) == ReturnCode.Success, Messages(oBaton));
+                DataRow oDoc = oLinked.Tables[0].Rows.Cast<DataRow>().Single();
+                Assert.Equal(sDocId, oDoc["IDOC_ID"].ToString());
+                Assert.Equal("64310", oDoc["ORDER_ID"].ToString());
+                Assert.Equal("C-" + asDocNos[i], Scalar("SELECT CLIENT_DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", sDocId).ToString());
+            }
+
+            // A number that no document carries is not registered (with its message; the code answers success, as for 149).
+            DataSet oUnknown = null;
+            oBaton.Messages.Clear();
+            oDocument.AutoLinkDocument(TaskInput(Unique("NONE").Replace(' ', '-'), "64310", "64310", "2"), ref oUnknown);
+            Assert.Empty(oUnknown.Tables[0].Rows);
+            Assert.Equal("No document with the task's document number is registered.", Messages(oBaton));
         }
 
-        private static DataSet TaskInput(string sDocNo)
+        private static DataSet TaskInput(string sDocNo, string sTaskId = "-1", string sWbsId = "-1", string sSheetNo = "1")
         {
             DataSet oTask = new DataSet();
             DataTable oMain = oTask.Tables.Add("INPUT_MAIN");
-            foreach (string sColumn in new[] { "TASK_ID", "GENO_KEY", "WBS_ID", "TASK_NAME", "DOC_NO", "SHEET_NO" })
+            foreach (string sColumn in new[] { "TASK_ID", "GENO_KEY", "WBS_ID", "TASK_NAME", "DOC_NO", "SHEET_NO", "DOC_GENO_KEY" })
             {
                 oMain.Columns.Add(sColumn);
             }
-            oMain.Rows.Add("-1", "62001", "-1", "auto link", sDocNo, "1");
+            oMain.Rows.Add(sTaskId, "62001", sWbsId, "auto link", sDocNo, sSheetNo, "2");
             return oTask;
         }
 
