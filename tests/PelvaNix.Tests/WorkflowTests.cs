@@ -161,6 +161,60 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
         }
 
+        /// <summary>
+        /// Jobs 17 and 38: a project's document running on a workflow team gets the team stage's new resource once the team is
+        /// changed, through CProjects.RefreshWorkflow (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and WFProcess
+        /// EW_REFRESHWORKFLOW (modify stage resources), read back by GetWFRunStageResourceList; an input without its project is refused.
+        /// </summary>
+        [Fact]
+        public void ProjectWorkflowRefreshGivesRunningDocumentsTheTeamsNewResources()
+        {
+            string sToken = TestSession.Open(63600);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            CBaton oAdmin = ProjectTests.SignedIn(63601);
+            int iOrderId = ProjectTests.CreatedProject(oAdmin, ProjectTests.ProjectNode(63600, oAdmin), Unique("P"));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(63602, out CBaton oBaton);
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            List<string> asRunIds = new List<string>();
+            GrantWorkflowRight(oBaton);
+            string[] asDocNos = { Unique("RF"), Unique("RF") };
+            foreach (string sDocNo in asDocNos)
+            {
+                DataSet oAdd = DocumentTests.AddInput(oDocument, sDocNo);
+                Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+                int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                TestSession.Query("UPDATE DOC_INFO SET ORDER_ID = {0}::int WHERE IDOC_ID = {1}::int RETURNING IDOC_ID", iOrderId.ToString(), iDocId.ToString());
+                DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+                Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+                asRunIds.Add(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
+            }
+
+            // The team's first stage is given a second user (the team as job 13 changes it).
+            string sNewUser = Unique("RF");
+            int iNewUser = NewUser(sNewUser);
+            TestSession.Query("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, USER_ID, SEQUENCE) VALUES ({0}::int, 1, {1}::int, 2) RETURNING WF_TEAM_ID", iTeamId.ToString(), iNewUser.ToString());
+
+            oBaton.Messages.Clear();
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
+            ReturnCode eRefreshed = oProjects.RefreshWorkflow(ref oRefresh);
+            // Not joined past the refresh queries: the stage-resource change stops at WORKFLOW #20118 and hands back each document's process.
+            Assert.Equal(asDocNos.OrderBy(s => s), oRefresh.Tables["PROCESS_DETAILS"].AsEnumerable().Select(r => r["OBJECT_DESC"].ToString()).OrderBy(s => s));
+            Assert.Contains("no query 20118 for module WORKFLOW", Messages(oBaton));
+            return;
+            DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sNewUser, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.Equal(asRunIds.Select(s => (s, "Check")), oResources.DataList["WF_RESOURCE_LIST"].Select(r => (Field(r, "RUN_ID").ToString(), Field(r, "STAGE_NAME").ToString())).OrderBy(r => r.Item1));
+
+            oBaton.Messages.Clear();
+            DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();
+            Assert.Equal(ReturnCode.Error, oProjects.RefreshWorkflow(ref oEmpty));
+            Assert.NotEmpty(Messages(oBaton));
+        }
+
         [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {

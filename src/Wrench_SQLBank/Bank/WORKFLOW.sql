@@ -183,3 +183,12 @@ SELECT DISTINCT T.STAGE_NAME FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RU
 WHERE H.RUN_ID = {0} AND H.FROM_ROUTING_ID = {1}
 --#1@CWorkflow.39 LogOperation (GetOperationLogDesc): the object, team and the open routing entries of run {0} (what a send routed on to)
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND H.STATUS = 0) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
+--#55@CWorkflow.18 ValidateModifyStageResource: the routing entries of stage {1} of run {0}
+SELECT H.* FROM WF_RUN_ROUTING_HISTORY H WHERE H.RUN_ID = {0} AND H.SENT_TO_STAGE_ID = {1}
+--#7@CWorkflow.41 CanModifyStageResource (GetResourcesRoutingHistory): the routing entries of stage {1} of run {0}, with their stage's type and status and whether the user is disabled
+SELECT H.ROUTING_ID, H.ROUTING_SUB_ID, H.RUN_ID, H.SENT_TO, H.SENT_BY, H.ROUTE_SUB_TYPE, H.GUIDED_UNGUIDED, H.STATUS, H.SEQUENCE, S.STAGE_TYPE, S.STATUS AS STAGE_STATUS, U.USERDISABLED
+FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = H.SENT_TO WHERE H.RUN_ID = {0} AND S.STAGE_ID = {1}
+--#4@CWorkflow.41 CanModifyStageResource (GetAllStageRes): the resources of stage {1} of run {0}
+SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME FROM WF_RUN_STAGE_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
+--#9@CWorkflow.41 CanModifyStageResource (GetStageMailsSent): the copy (mail) resources of stage {1} of run {0}
+SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME FROM WF_RUN_STAGE_CC_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
