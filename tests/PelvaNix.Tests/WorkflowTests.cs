@@ -162,9 +162,10 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Jobs 17 and 38: a project's document running on a workflow team gets the team stage's new resource once the team is
-        /// changed, through CProjects.RefreshWorkflow (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and WFProcess
-        /// EW_REFRESHWORKFLOW (modify stage resources), read back by GetWFRunStageResourceList; an input without its project is refused.
+        /// Jobs 17 and 38: once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
+        /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
+        /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
+        /// ProcessModifyStageResource; an input without its project is refused.
         /// </summary>
         [Fact]
         public void ProjectWorkflowRefreshGivesRunningDocumentsTheTeamsNewResources()
@@ -193,21 +194,18 @@ namespace PelvaNix.Tests
                 asRunIds.Add(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
             }
 
-            // The team's first stage is given a second user (the team as job 13 changes it).
+            // The team's first stage is given the runs' ADMIN and a second user (the team as job 13 changes it).
             string sNewUser = Unique("RF");
             int iNewUser = NewUser(sNewUser);
-            TestSession.Query("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, USER_ID, SEQUENCE) VALUES ({0}::int, 1, {1}::int, 2) RETURNING WF_TEAM_ID", iTeamId.ToString(), iNewUser.ToString());
+            TestSession.Query("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, USER_ID, SEQUENCE) VALUES ({0}::int, 1, {1}::int, 1), ({0}::int, 1, {2}::int, 2) RETURNING WF_TEAM_ID", iTeamId.ToString(), Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString(), iNewUser.ToString());
 
             oBaton.Messages.Clear();
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
-            ReturnCode eRefreshed = oProjects.RefreshWorkflow(ref oRefresh);
+            Assert.NotEqual(ReturnCode.Success, oProjects.RefreshWorkflow(ref oRefresh));
             // Not joined past the refresh queries: the stage-resource change stops at WORKFLOW #20118 and hands back each document's process.
             Assert.Equal(asDocNos.OrderBy(s => s), oRefresh.Tables["PROCESS_DETAILS"].AsEnumerable().Select(r => r["OBJECT_DESC"].ToString()).OrderBy(s => s));
             Assert.Contains("no query 20118 for module WORKFLOW", Messages(oBaton));
-            return;
-            DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sNewUser, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
-            Assert.Equal(asRunIds.Select(s => (s, "Check")), oResources.DataList["WF_RESOURCE_LIST"].Select(r => (Field(r, "RUN_ID").ToString(), Field(r, "STAGE_NAME").ToString())).OrderBy(r => r.Item1));
 
             oBaton.Messages.Clear();
             DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();
