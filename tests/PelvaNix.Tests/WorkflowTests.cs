@@ -190,7 +190,9 @@ namespace PelvaNix.Tests
                 DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
                 oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
                 oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
-                Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+                // The second document is started through WFProcess, which runs the operation per process and writes its status back.
+                Assert.True((asRunIds.Count == 0 ? oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) : oWorkflow.WFProcess(Operations.RUN_ASSIGN, ref oAssign)) != ReturnCode.Failure, Messages(oBaton));
+                Assert.True(asRunIds.Count == 0 || Convert.ToInt32(oAssign.Tables["INPUT_MAIN"].Rows[0]["_PROCESS_STATUS_"]) != (int)ReturnCode.Failure);
                 asRunIds.Add(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
             }
 
