@@ -205,9 +205,9 @@ namespace PelvaNix.Tests
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
             Assert.NotEqual(ReturnCode.Success, oProjects.RefreshWorkflow(ref oRefresh));
-            // Not joined past the refresh queries: the stage-resource change stops at WORKFLOW #20118 and hands back each document's process.
+            // The stage-resource change reads the stage (WORKFLOW #20118/#20114/#20112/#20116/#20111@CWorkflow.30) and stops at the routing checklist clean-up (#20124, tables the schema lacks), handing back each document's process.
             Assert.Equal(asDocNos.OrderBy(s => s), oRefresh.Tables["PROCESS_DETAILS"].AsEnumerable().Select(r => r["OBJECT_DESC"].ToString()).OrderBy(s => s));
-            Assert.Contains("no query 20118 for module WORKFLOW", Messages(oBaton));
+            Assert.Contains("no query 20124 for module WORKFLOW", Messages(oBaton));
 
             oBaton.Messages.Clear();
             DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();

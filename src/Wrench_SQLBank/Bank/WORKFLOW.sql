@@ -192,3 +192,16 @@ FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROU
 SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME FROM WF_RUN_STAGE_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
 --#9@CWorkflow.41 CanModifyStageResource (GetStageMailsSent): the copy (mail) resources of stage {1} of run {0}
 SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME FROM WF_RUN_STAGE_CC_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
+--#20118@CWorkflow.30 ProcessModifyStageResource (GetWorkFlowRoutingInfo): the resources of stage {1} of run {0}, with the routing entry each holds in the stage's open routing (the caller picks its fields)
+SELECT * FROM (SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME, L.SEQUENCE, L.SEND_MAIL, L.PLAN_DATE, L.LOCK_SEQUENCE, L.REASSIGN_DETAILS, H.ROUTING_SUB_ID, H.WF_OPERATION_ID, H.REASSIGN_TYPE
+FROM WF_RUN_STAGE_RES_LIST L LEFT JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = L.RUN_ID AND S.STAGE_ID = L.STAGE_ID AND S.STATUS = 0
+LEFT JOIN WF_RUN_ROUTING_HISTORY H ON H.ROUTING_ID = S.ROUTING_ID AND H.SENT_TO = L.LOGIN_NAME AND H.ROUTE_SUB_TYPE = 2 WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}) R
+--#20114@CWorkflow.30 ProcessModifyStageResource (GetRunResourceList): the routing entries of status {2} at stage {1} of run {0}
+SELECT H.* FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID WHERE H.RUN_ID = {0} AND S.STAGE_ID = {1} AND H.STATUS = {2}
+--#20112@CWorkflow.30 ProcessModifyStageResource (GetRoutingPropagationStatus): how routing entry {2} of routing {1} of run {0} progresses, its comments, request and dates
+SELECT H.PROGRESS_AND_CLOSURE, H.PROGRESS_MODE, H.ROUTING_COMMENTS_ID, H.REQUEST, H.PLAN_DATE, H.ALERT_DATE, H.DUE_DATE FROM WF_RUN_ROUTING_HISTORY H
+WHERE H.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}
+--#20116@CWorkflow.30 ProcessModifyStageResource (GetUserNameId): the user id of login {0}
+SELECT U.USER_ID AS USERNAME_ID FROM USER_MSTR U WHERE U.LOGIN_NAME = '{0}'
+--#20111@CWorkflow.30 ProcessModifyStageResource (GetMessageContentId): a stored message text {1} of length {0}
+SELECT M.MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER M WHERE length(M.MESSAGE_CONTENT) = {0} AND M.MESSAGE_CONTENT = '{1}' ORDER BY M.MESSAGE_CONTENT_ID LIMIT 1
