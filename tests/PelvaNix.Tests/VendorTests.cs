@@ -86,6 +86,68 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 56: each of two registrations answers the properties of its register index's template (with a pick-list
+        /// value) through UpdateVendorRegistration; the answers are read back through GetVendorRegistrationDetails, a
+        /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused.
+        /// </summary>
+        [Fact]
+        public void RegistrationsAnswerTheirTemplateAndAPropertyTheTemplateLacksIsRefused()
+        {
+            string sToken = Open(64000);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CVendorManagement oVendor = new CVendorManagement(ref oBaton);
+            int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 64000), {0}, 5 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Vendor form")));
+            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, SL_NO) VALUES ({0}::int, 1, 'Turnover', 10, 1, 1), ({0}::int, 2, 'Trade', 10, 0, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Suppliers"), TEMPLATE_ID = iTemplate };
+            Assert.True(oVendor.ManageVendorRegisterIndex(oIndex) == ReturnCode.Success, Said(oBaton));
+            int iIndex = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTER_INDEX_ID FROM VENDOR_REGISTER_INDEX WHERE REGISTER_NAME = {0}", oIndex.REGISTER_NAME));
+
+            VendorRegistration Answers(int iId, string sMail, string sTurnover) => new VendorRegistration
+            {
+                vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = sMail },
+                vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iId, VENDOR_REGISTER_INDEX_ID = iIndex },
+                vendorRegistrationTemplateProperty = new List<VendorRegistrationTemplateProperty> {
+                    new VendorRegistrationTemplateProperty { PROPERTY_ID = 1, PROPERTY_VALUE = sTurnover },
+                    new VendorRegistrationTemplateProperty { PROPERTY_ID = 2, PROPERTY_VALUE = "Steel", vendorRegistrationTemplatePropertyLov = new List<VendorRegistrationTemplatePropertyLov> {
+                        new VendorRegistrationTemplatePropertyLov { PROPERTY_ID = 2, LOV_ID = 7, LOV_VALUE = "Steel" } } } }
+            };
+            DataResponse Read(int iId) => oVendor.GetVendorRegistrationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "VENDOR_REGISTRATION_ID", PROPERTY_VALUE = (long)iId } } });
+
+            int[] aiRegistrations = new int[2];
+            string[] asMails = new string[2];
+            for (int i = 0; i < 2; i++)
+            {
+                asMails[i] = Guid.NewGuid().ToString("N").Substring(0, 10) + "@vendor.test";
+                Assert.True(oVendor.GenerateVendorRegistrationOTP(new WrenchOTP { AUTHENTICATION_ID = asMails[i], AUTHENTICATION_TYPE = 1 }) == ReturnCode.Success, Said(oBaton));
+                aiRegistrations[i] = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTRATION_ID FROM VENDOR_REGISTRATION WHERE REG_EMAIL_ID = {0}", asMails[i]));
+                Assert.True(oVendor.UpdateVendorRegistration(Answers(aiRegistrations[i], asMails[i], "10" + i)) == ReturnCode.Success, Said(oBaton));
+            }
+            // A second update replaces the first registration's answers.
+            Assert.True(oVendor.UpdateVendorRegistration(Answers(aiRegistrations[0], asMails[0], "500")) == ReturnCode.Success, Said(oBaton));
+            for (int i = 0; i < 2; i++)
+            {
+                DataResponse oDetails = Read(aiRegistrations[i]);
+                Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("VENDOR_REGISRATION_TEMPLATE_PROPERTIES"), Said(oBaton));
+                Assert.Equal(new[] { i == 0 ? "500" : "101", "Steel" }, oDetails.DataList["VENDOR_REGISRATION_TEMPLATE_PROPERTIES"].OrderBy(r => Convert.ToInt32(Field(r, "PROPERTY_ID"))).Select(r => Field(r, "PROPERTY_VALUE").ToString()));
+                Assert.Equal(7, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV"]), "LOV_ID")));
+                Assert.Equal(aiRegistrations[i], Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_PROPERTIES"]), "VENDOR_REGISTRATION_ID")));
+            }
+
+            oBaton.Messages.Clear();
+            VendorRegistration oUnknown = Answers(aiRegistrations[1], asMails[1], "1");
+            oUnknown.vendorRegistrationTemplateProperty[1].PROPERTY_ID = 99;
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(oUnknown));
+            Assert.Contains("not a property of", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(Answers(aiRegistrations[1], asMails[1], "")));
+            Assert.Contains("must be answered", Said(oBaton));
+            Assert.Equal("101", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_REGISTRATION_TEMPLATE_PROPERTIES WHERE VENDOR_REGISTRATION_ID = {0}::int AND PROPERTY_ID = 1", aiRegistrations[1].ToString()));
+        }
+
+        /// <summary>
         /// Job 57: two prequalifications of a project, on a prequalification template and with two vendors each, are read
         /// back in the project's prequalification list; a prequalification number used twice in the project is refused.
         /// </summary>
