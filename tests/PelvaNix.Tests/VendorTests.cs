@@ -201,6 +201,23 @@ namespace PelvaNix.Tests
                 new Wrench_DataContract.Projects.OrderPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iOffered, OPERATION_ID = (int)CEnumerator.Project.Operations.LinkOrderTemplate } } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
 
+            // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
+            // on the object type; ManageSecurity's master rights offer no Publish, so it is written as the check reads it).
+            VendorPrequalificationHeader oPublish = new VendorPrequalificationHeader { PREQUALIFICATION_ID = oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
+            Assert.Contains("right to publish", Said(oBaton));
+            Scalar("INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, CAN_PUBLISH) VALUES (9, {0}::int, {1}, 1) RETURNING RELATED_ID", ((int)CEnumerator.Objects.VendorManagement).ToString(), oBaton.msLoginName);
+            Assert.True(oVendor.PublishPrequalificationDetails(oPublish) == ReturnCode.Success, Said(oBaton));
+            oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(new[] { 1, 3 }, oList.DataList["PREQUALIFICATION_LIST"].OrderBy(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            Assert.Equal(new[] { 3, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 2 }) } } }).DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
+            Assert.Contains("already published", Said(oBaton));
+
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));
