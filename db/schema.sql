@@ -3673,3 +3673,5 @@ CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTIES (VENDOR_REGIS
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV (VENDOR_REGISTRATION_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));
 -- Job 57: when a prequalification was published (CVendorManagement.PublishPrequalificationDetails)
 ALTER TABLE VENDOR_PREQUALIFICATION_HDR ADD COLUMN IF NOT EXISTS PUBLISHED_ON timestamp;
+-- Job 57: the vendor's answered prequalification template (UpdatePrequalificationRequest) and when it was submitted (SubmitPrequalificationRequest)
+ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS TEMPLATE_FILE_ID integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;

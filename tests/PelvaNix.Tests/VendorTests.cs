@@ -218,6 +218,21 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
             Assert.Contains("already published", Said(oBaton));
 
+            // The first vendor submits its answers: refused before its answered template is uploaded (UpdatePrequalificationRequest
+            // records it, TEMPLATE_FILE_ID; that entry stops earlier, so the upload is recorded here), then submitted once.
+            VendorPrequalification oSubmit = new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.SubmitVendorPrequal } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
+            Assert.Contains("not been uploaded", Said(oBaton));
+            Scalar("UPDATE VENDOR_PREQUALIFICATION_DTL SET TEMPLATE_FILE_ID = 1 WHERE PREQUALIFICATION_DTL_ID = {0}::int RETURNING TEMPLATE_FILE_ID", iDetail.ToString());
+            Assert.True(oVendor.ManagePrequalificationRequest(oSubmit) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { 4, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 2 }) } } }).DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
+            Assert.Contains("already submitted", Said(oBaton));
+
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));
