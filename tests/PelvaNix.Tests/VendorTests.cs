@@ -220,6 +220,9 @@ namespace PelvaNix.Tests
 
             // The first vendor submits its answers: refused before its answered template is uploaded (UpdatePrequalificationRequest
             // records it, TEMPLATE_FILE_ID; that entry stops earlier, so the upload is recorded here), then submitted once.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal } }));
+            Assert.Contains("answered template file", Said(oBaton));
             VendorPrequalification oSubmit = new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.SubmitVendorPrequal } };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
