@@ -3675,3 +3675,6 @@ CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV (VENDOR_REG
 ALTER TABLE VENDOR_PREQUALIFICATION_HDR ADD COLUMN IF NOT EXISTS PUBLISHED_ON timestamp;
 -- Job 57: the vendor's answered prequalification template (UpdatePrequalificationRequest) and when it was submitted (SubmitPrequalificationRequest)
 ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS TEMPLATE_FILE_ID integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
+-- Job 57: a vendor's answers to its prequalification template and their pick-list values (ManagePrequalificationProperties)
+CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, PROPERTY_VALUE varchar(4000), SCORE numeric(18, 2));
+CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY_LOV (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));

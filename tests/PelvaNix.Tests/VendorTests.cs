@@ -218,8 +218,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
             Assert.Contains("already published", Said(oBaton));
 
-            // The first vendor submits its answers: refused before its answered template is uploaded (UpdatePrequalificationRequest
-            // records it, TEMPLATE_FILE_ID; that entry stops earlier, so the upload is recorded here), then submitted once.
+            // The first vendor submits its answers: refused before its answered template is uploaded, then submitted once.
+            // UpdatePrequalificationRequest records the upload (TEMPLATE_FILE_ID); it reads the answered form through System.Web's
+            // HttpUtility, which under this test runner on Mono drops the runner's connection string, so it runs from the host
+            // and here the upload is recorded as it records it.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal } }));
             Assert.Contains("answered template file", Said(oBaton));
