@@ -3677,3 +3677,14 @@ ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS REASSIGN_TYPE intege
     ADD COLUMN IF NOT EXISTS HOLD_DURATION numeric(18,2), ADD COLUMN IF NOT EXISTS HELD_DETAILS varchar(4000), ADD COLUMN IF NOT EXISTS CHECK_OUT_DURATION numeric(18,2),
     ADD COLUMN IF NOT EXISTS ALERT_DATE timestamp, ADD COLUMN IF NOT EXISTS DUE_DATE timestamp, ADD COLUMN IF NOT EXISTS REASSIGNED_USER varchar(100),
     ADD COLUMN IF NOT EXISTS REASSIGN_DETAILS varchar(4000), ADD COLUMN IF NOT EXISTS REASSIGNED_ON timestamp;
+-- Job 56: a vendor registration's answers to the properties of its register index's template and their pick-list values
+-- (CVendorManagement.ManageVendorRegistrationTemplate writes them; GetVendorRegistrationDetails reads them)
+CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTIES (VENDOR_REGISTRATION_ID integer, PROPERTY_ID integer, PROPERTY_VALUE varchar(4000));
+CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV (VENDOR_REGISTRATION_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));
+-- Job 57: when a prequalification was published (CVendorManagement.PublishPrequalificationDetails)
+ALTER TABLE VENDOR_PREQUALIFICATION_HDR ADD COLUMN IF NOT EXISTS PUBLISHED_ON timestamp;
+-- Job 57: the vendor's answered prequalification template (UpdatePrequalificationRequest) and when it was submitted (SubmitPrequalificationRequest)
+ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS TEMPLATE_FILE_ID integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
+-- Job 57: a vendor's answers to its prequalification template and their pick-list values (ManagePrequalificationProperties)
+CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, PROPERTY_VALUE varchar(4000), SCORE numeric(18, 2));
+CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY_LOV (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));

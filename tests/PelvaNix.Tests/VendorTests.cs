@@ -86,6 +86,68 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 56: each of two registrations answers the properties of its register index's template (with a pick-list
+        /// value) through UpdateVendorRegistration; the answers are read back through GetVendorRegistrationDetails, a
+        /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused.
+        /// </summary>
+        [Fact]
+        public void RegistrationsAnswerTheirTemplateAndAPropertyTheTemplateLacksIsRefused()
+        {
+            string sToken = Open(64000);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CVendorManagement oVendor = new CVendorManagement(ref oBaton);
+            int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 64000), {0}, 5 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Vendor form")));
+            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, SL_NO) VALUES ({0}::int, 1, 'Turnover', 10, 1, 1), ({0}::int, 2, 'Trade', 10, 0, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Suppliers"), TEMPLATE_ID = iTemplate };
+            Assert.True(oVendor.ManageVendorRegisterIndex(oIndex) == ReturnCode.Success, Said(oBaton));
+            int iIndex = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTER_INDEX_ID FROM VENDOR_REGISTER_INDEX WHERE REGISTER_NAME = {0}", oIndex.REGISTER_NAME));
+
+            VendorRegistration Answers(int iId, string sMail, string sTurnover) => new VendorRegistration
+            {
+                vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = sMail },
+                vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iId, VENDOR_REGISTER_INDEX_ID = iIndex },
+                vendorRegistrationTemplateProperty = new List<VendorRegistrationTemplateProperty> {
+                    new VendorRegistrationTemplateProperty { PROPERTY_ID = 1, PROPERTY_VALUE = sTurnover },
+                    new VendorRegistrationTemplateProperty { PROPERTY_ID = 2, PROPERTY_VALUE = "Steel", vendorRegistrationTemplatePropertyLov = new List<VendorRegistrationTemplatePropertyLov> {
+                        new VendorRegistrationTemplatePropertyLov { PROPERTY_ID = 2, LOV_ID = 7, LOV_VALUE = "Steel" } } } }
+            };
+            DataResponse Read(int iId) => oVendor.GetVendorRegistrationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "VENDOR_REGISTRATION_ID", PROPERTY_VALUE = (long)iId } } });
+
+            int[] aiRegistrations = new int[2];
+            string[] asMails = new string[2];
+            for (int i = 0; i < 2; i++)
+            {
+                asMails[i] = Guid.NewGuid().ToString("N").Substring(0, 10) + "@vendor.test";
+                Assert.True(oVendor.GenerateVendorRegistrationOTP(new WrenchOTP { AUTHENTICATION_ID = asMails[i], AUTHENTICATION_TYPE = 1 }) == ReturnCode.Success, Said(oBaton));
+                aiRegistrations[i] = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTRATION_ID FROM VENDOR_REGISTRATION WHERE REG_EMAIL_ID = {0}", asMails[i]));
+                Assert.True(oVendor.UpdateVendorRegistration(Answers(aiRegistrations[i], asMails[i], "10" + i)) == ReturnCode.Success, Said(oBaton));
+            }
+            // A second update replaces the first registration's answers.
+            Assert.True(oVendor.UpdateVendorRegistration(Answers(aiRegistrations[0], asMails[0], "500")) == ReturnCode.Success, Said(oBaton));
+            for (int i = 0; i < 2; i++)
+            {
+                DataResponse oDetails = Read(aiRegistrations[i]);
+                Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("VENDOR_REGISRATION_TEMPLATE_PROPERTIES"), Said(oBaton));
+                Assert.Equal(new[] { i == 0 ? "500" : "101", "Steel" }, oDetails.DataList["VENDOR_REGISRATION_TEMPLATE_PROPERTIES"].OrderBy(r => Convert.ToInt32(Field(r, "PROPERTY_ID"))).Select(r => Field(r, "PROPERTY_VALUE").ToString()));
+                Assert.Equal(7, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV"]), "LOV_ID")));
+                Assert.Equal(aiRegistrations[i], Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_PROPERTIES"]), "VENDOR_REGISTRATION_ID")));
+            }
+
+            oBaton.Messages.Clear();
+            VendorRegistration oUnknown = Answers(aiRegistrations[1], asMails[1], "1");
+            oUnknown.vendorRegistrationTemplateProperty[1].PROPERTY_ID = 99;
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(oUnknown));
+            Assert.Contains("not a property of", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(Answers(aiRegistrations[1], asMails[1], "")));
+            Assert.Contains("must be answered", Said(oBaton));
+            Assert.Equal("101", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_REGISTRATION_TEMPLATE_PROPERTIES WHERE VENDOR_REGISTRATION_ID = {0}::int AND PROPERTY_ID = 1", aiRegistrations[1].ToString()));
+        }
+
+        /// <summary>
         /// Job 57: two prequalifications of a project, on a prequalification template and with two vendors each, are read
         /// back in the project's prequalification list; a prequalification number used twice in the project is refused.
         /// </summary>
@@ -138,6 +200,43 @@ namespace PelvaNix.Tests
             Assert.True(new CProjects(ref oBaton).ManageOrderPrequalificationTemplate(new Wrench_DataContract.Projects.OrderPrequalificationTemplate { orderPrequalificationHeader = new List<Wrench_DataContract.Projects.OrderPrequalificationHeader> {
                 new Wrench_DataContract.Projects.OrderPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iOffered, OPERATION_ID = (int)CEnumerator.Project.Operations.LinkOrderTemplate } } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+
+            // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
+            // on the object type; ManageSecurity's master rights offer no Publish, so it is written as the check reads it).
+            VendorPrequalificationHeader oPublish = new VendorPrequalificationHeader { PREQUALIFICATION_ID = oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
+            Assert.Contains("right to publish", Said(oBaton));
+            Scalar("INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, CAN_PUBLISH) VALUES (9, {0}::int, {1}, 1) RETURNING RELATED_ID", ((int)CEnumerator.Objects.VendorManagement).ToString(), oBaton.msLoginName);
+            Assert.True(oVendor.PublishPrequalificationDetails(oPublish) == ReturnCode.Success, Said(oBaton));
+            oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Equal(new[] { 1, 3 }, oList.DataList["PREQUALIFICATION_LIST"].OrderBy(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            Assert.Equal(new[] { 3, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 2 }) } } }).DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
+            Assert.Contains("already published", Said(oBaton));
+
+            // The first vendor submits its answers: refused before its answered template is uploaded, then submitted once.
+            // UpdatePrequalificationRequest records the upload (TEMPLATE_FILE_ID); it reads the answered form through System.Web's
+            // HttpUtility, which under this test runner on Mono drops the runner's connection string, so it runs from the host
+            // and here the upload is recorded as it records it.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal } }));
+            Assert.Contains("answered template file", Said(oBaton));
+            VendorPrequalification oSubmit = new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.SubmitVendorPrequal } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
+            Assert.Contains("not been uploaded", Said(oBaton));
+            Scalar("UPDATE VENDOR_PREQUALIFICATION_DTL SET TEMPLATE_FILE_ID = 1 WHERE PREQUALIFICATION_DTL_ID = {0}::int RETURNING TEMPLATE_FILE_ID", iDetail.ToString());
+            Assert.True(oVendor.ManagePrequalificationRequest(oSubmit) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { 4, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 2 }) } } }).DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
+            Assert.Contains("already submitted", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
