@@ -71,6 +71,47 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 53: a drafted tender with vendors on it is published: its status is read back through GetTenderDetails.
+        /// </summary>
+        [Fact]
+        public void ADraftedTenderIsPublishedAndReadBack()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(63800);
+            CTender oTender = new CTender(ref oBaton);
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Paving", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
+            string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
+            // Two vendors (origins as job 56's tests make them), each with a contact user that has a mail address.
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V53").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            oBaton.Messages.Clear();
+            Tender oPublish = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            // Two BOQ items put on the tender as ManageBOQ puts them (it stops at its checks).
+            foreach (decimal dQty in new[] { 2m, 5m })
+            {
+                int iItem = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()));
+                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 63800), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
+            }
+            // Publishing to a vendor that has no contact user is refused, and the tender stays a draft.
+            int iNoContact = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
+            Assert.True(oTender.ManageVendor(new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact } }) == ReturnCode.Success, Said(oBaton));
+            Tender oRefused = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Append(new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact }).ToList() };
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oRefused));
+            Assert.Contains("has no contact user", Said(oBaton));
+            Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
+            oBaton.Messages.Clear();
+            // Publishing changes the status of a tender ready for publishing (nothing sets that status: SubmitTender stops
+            // at its right), so the test sets it by hand.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            Assert.True(oTender.PublishTender(oPublish) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sTenderId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
+            DataResponse oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList())));
+            Assert.True(oDetails?.DataList != null, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Published, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT PUBLISHED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
+        }
+
+        /// <summary>
         /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
         /// its invitation and bid (one changes its bid), the third declines; GetLiveBidSessionDetail and the bid comparison
         /// (job 55) read the bids back; the bid room (enter, exit) and the auction's closing run. A second bid, a change of an unknown bid, a bid on a
@@ -89,7 +130,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
-            // Published as PublishTender would publish it (it stops at TENDERS #5301): both vendors accept the invitation.
+            // Published by hand (AcceptTender reads the status in its own enum TenderStatus): both vendors accept the invitation.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.TenderPublished).ToString(), sTenderId);
             foreach (int iVendor in aiVendors)
             {

@@ -59,3 +59,5 @@ DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE isnull(CONTENT_TYPE, {5}) =
 WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {6}) = {6})
 --#10@CMail.22 GetDefaultMailStructure (Get_Default_Mail_WithoutObject): the default mail of operation {0}, sub-operation {1} and content type {2}
 SELECT SUBJECT, MESSAGE FROM MAIL_DEFAULT_MESSAGE WHERE OPERATION_ID = {0} AND SUB_OPERATION_ID = {1} AND CONTENT_TYPE = {2}
+--#289 PublishTender: the vendors (origins {0}: 12,15) a tender is published to, with their contact users
+SELECT O.ORIGIN_ID, O.ORIGIN_NAME, O.ORIGIN_CODE, O.DEFAULT_USER_ID FROM ORIGIN O WHERE O.ORIGIN_ID IN ({0}) ORDER BY O.ORIGIN_ID

@@ -6,3 +6,13 @@ SELECT T.TENDER_ID, CASE WHEN T.BID_START_DATE <= now() AND (T.BID_END_DATE IS N
 UPDATE TENDER_BID_PARTICIPANTS SET {0} WHERE TENDER_ID = {1} AND USER_ID = {2}
 --#86 EnterBidRoom (BID_HEADER_DETAILS): the bid headers of origin {4} on tender {0}, {1} the caller's filter ({2} the language's description field, {3} the user)
 SELECT * FROM (SELECT V.TENDER_ID, V.TENDER_VENDOR_ID, V.ORIGIN_ID, O.ORIGIN_NAME, V.VENDOR_STATUS, B.BID_ID, B.BID_INT_REV_NO, B.TENDER_INT_REV_NO, B.SESSION_ID, B.CREATED_BY, B.CREATED_ON, B.LAST_EDITED_BY, B.LAST_EDITED_ON FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID LEFT JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID) BID_HEADER WHERE TENDER_ID = {0} AND ORIGIN_ID = {4} {1} ORDER BY BID_ID, BID_INT_REV_NO
+--#5301 ValidatePublishTender (TenderDetails): the latest revision of tender {0}: its status, dates, project, category and auction limits
+SELECT T.TENDER_ID, T.INT_REV_NO, T.TENDER_STATUS, T.BID_SUBMISSION_DATE, T.BID_START_DATE, T.BID_END_DATE, T.ORDER_ID, T.CATEGORY, T.SESSION_TIME, T.MAX_BID_DECREMENT, T.MIN_BID_DECREMENT FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#5302 ValidatePublishTender (TenderLineItemCnt): the number of BOQ line items on tender {0}, as COUNT
+SELECT count(*) AS "COUNT" FROM TENDER_BOQ WHERE TENDER_ID = {0}
+--#5303 ValidatePublishTender (TenderVendorCnt): the number of vendors on tender {0}, as COUNT
+SELECT count(*) AS "COUNT" FROM TENDER_VENDORS WHERE TENDER_ID = {0}
+--#5304 ValidatePublishTender (ValidateInvitees): vendor (origin) {0} on tender {1}: its status, its default user and that user's mail, its code and name
+SELECT V.VENDOR_STATUS, O.DEFAULT_USER_ID, U.EXT_MAIL_ID, O.ORIGIN_CODE, O.ORIGIN_NAME FROM TENDER_VENDORS V JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID LEFT JOIN USER_MSTR U ON U.USER_ID = O.DEFAULT_USER_ID WHERE V.ORIGIN_ID = {0} AND V.TENDER_ID = {1}
+--#5305 ValidatePublishTender (ConfirmationInvitationMandatory): the settings of tender {0}: whether an invitation must be confirmed
+SELECT S.BID_INVITATION_MANDATORY FROM TENDER_SETTINGS S WHERE S.TENDER_ID = {0}
