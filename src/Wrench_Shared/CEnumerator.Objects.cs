@@ -729,7 +729,8 @@ namespace Wrench_Shared
             TENDER_ATTACHMENTS = 617,
             TenderAttachments = TENDER_ATTACHMENTS,
             Tender_Bid = 618,
-            TENDERMANAGEMENT = 619,
+            // ManageTenderManagementTeam logs its changes on the tender (the object id is the tender id).
+            TENDERMANAGEMENT = TENDER,
             TenderOfferLetterHTML = 620,
             TENDER_RECOMMENDATION = 621,
             Tenders = 622,

@@ -71,10 +71,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 53: a drafted tender with vendors on it is published: its status is read back through GetTenderDetails.
+        /// Job 53: a drafted tender with vendors on it is published (its status is read back through GetTenderDetails) and
+        /// gets a management team; a vendor without contact and a second entry of a team member are refused.
         /// </summary>
         [Fact]
-        public void ADraftedTenderIsPublishedAndReadBack()
+        public void ADraftedTenderIsPublishedAndGetsATeamAndReadBack()
         {
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(63800);
             CTender oTender = new CTender(ref oBaton);
@@ -109,6 +110,15 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Published, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT PUBLISHED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
+            // ManageTenderManagementTeam puts a project resource on the tender's management team; GetTenderDetails reads it back.
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
+            oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"]), "USER_ID")));
+            // The same user again is refused.
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }));
+            Assert.Contains("already on the management team", Said(oBaton));
         }
 
         /// <summary>

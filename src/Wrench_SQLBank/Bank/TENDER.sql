@@ -132,3 +132,7 @@ SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID =
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#1022 PublishTender, ReviseTender: the closing statement of the change of tender {0}: its latest revision is marked edited now
 UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
+--#1@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID): how many of the users {0} (comma separated) are resources of project {1}, as COUNT
+SELECT count(DISTINCT U.USER_ID) AS "COUNT" FROM USER_MSTR U JOIN ORDER_RESOURCES R ON R.LOGIN_NAME = U.LOGIN_NAME WHERE U.USER_ID IN ({0}) AND R.ORDER_ID = {1}
+--#2@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID_TENDER_TEAM): how many of the users {1} (comma separated) are already on the management team of tender {0}, as COUNT
+SELECT count(*) AS "COUNT" FROM TENDER_MANAGEMENT_TEAM WHERE TENDER_ID = {0} AND USER_ID IN ({1})
