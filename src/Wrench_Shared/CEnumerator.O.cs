@@ -352,9 +352,10 @@ namespace Wrench_Shared
             public enum OperationTypes
             {
                 DELETERECORD = 1,
-                MODIFY_RECORD = 2,
+                // ManageBOQ reads the operation that ValidateManageBOQ reads as Operations.EDIT / UPLOAD.
+                MODIFY_RECORD = Operations.EDIT,
                 MODIFY_VENDOR_RECORD = 3,
-                NEW_DELETE_RECORD = 4,
+                NEW_DELETE_RECORD = Operations.UPLOAD,
                 NEW_VENDOR_RECORD = 5,
             }
         }

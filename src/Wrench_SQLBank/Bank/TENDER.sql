@@ -136,3 +136,7 @@ UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_R
 SELECT count(DISTINCT U.USER_ID) AS "COUNT" FROM USER_MSTR U JOIN ORDER_RESOURCES R ON R.LOGIN_NAME = U.LOGIN_NAME WHERE U.USER_ID IN ({0}) AND R.ORDER_ID = {1}
 --#2@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID_TENDER_TEAM): how many of the users {1} (comma separated) are already on the management team of tender {0}, as COUNT
 SELECT count(*) AS "COUNT" FROM TENDER_MANAGEMENT_TEAM WHERE TENDER_ID = {0} AND USER_ID IN ({1})
+--#1@CTender.10 ManageTenderAttachments, ValidateManageBOQ (TENDER_GET_TENDER): revision, project, status and category of tender {0} at its latest revision
+SELECT T.TENDER_ID, T.INT_REV_NO, T.TENDER_REF_NO, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#3@CTender.10 ValidateManageBOQ (TENDER_GET_TENDER_BOQ_BY_TENDER_BOQ_ID): the tender of BOQ line {0} with its project, status and category (latest revision)
+SELECT B.TENDER_BOQ_ID, B.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY FROM TENDER_BOQ B JOIN TENDER_DTL T ON T.TENDER_ID = B.TENDER_ID WHERE B.TENDER_BOQ_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
