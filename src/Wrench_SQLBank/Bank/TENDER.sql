@@ -128,3 +128,15 @@ UPDATE TENDER_BID_HDR SET {0} WHERE BID_ID = {1} AND BID_INT_REV_NO = (SELECT ma
 SELECT B.BID_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_STATUS, T.CATEGORY, CASE WHEN T.BID_SUBMISSION_DATE < now() THEN 1 ELSE 0 END AS IS_BID_SUBMISSION_DATE_OVER FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
 --#69@CTender.47 ValidateManageBidDetails: the lines of bid {1} for the BOQ items {0} (comma separated) that are revised
 SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
+--#1007@CTender.18 PublishTender: the vendor row of origin {2} on tender {1} takes the SET list {0}
+UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#1022 PublishTender, ReviseTender: the closing statement of the change of tender {0}: its latest revision is marked edited now
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
+--#1@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID): how many of the users {0} (comma separated) are resources of project {1}, as COUNT
+SELECT count(DISTINCT U.USER_ID) AS "COUNT" FROM USER_MSTR U JOIN ORDER_RESOURCES R ON R.LOGIN_NAME = U.LOGIN_NAME WHERE U.USER_ID IN ({0}) AND R.ORDER_ID = {1}
+--#2@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID_TENDER_TEAM): how many of the users {1} (comma separated) are already on the management team of tender {0}, as COUNT
+SELECT count(*) AS "COUNT" FROM TENDER_MANAGEMENT_TEAM WHERE TENDER_ID = {0} AND USER_ID IN ({1})
+--#1@CTender.10 ManageTenderAttachments, ValidateManageBOQ (TENDER_GET_TENDER): revision, project, status and category of tender {0} at its latest revision
+SELECT T.TENDER_ID, T.INT_REV_NO, T.TENDER_REF_NO, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
+--#3@CTender.10 ValidateManageBOQ (TENDER_GET_TENDER_BOQ_BY_TENDER_BOQ_ID): the tender of BOQ line {0} with its project, status and category (latest revision)
+SELECT B.TENDER_BOQ_ID, B.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY FROM TENDER_BOQ B JOIN TENDER_DTL T ON T.TENDER_ID = B.TENDER_ID WHERE B.TENDER_BOQ_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
