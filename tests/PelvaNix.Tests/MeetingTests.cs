@@ -408,6 +408,9 @@ namespace PelvaNix.Tests
             int iOwnMinuteId, iOtherMinuteId;
             int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
 
+            // CompleteMinute (ValidateCompleteMinutes) refuses minutes that do not exist.
+            Assert.Contains("The minutes do not exist", Errors(OperateMinute(sToken, iMeetingId, 0, MeetingEnums.Operations.COMPLETE_MINUTE)));
+
             // Minutes not yet approved are not held.
             Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
