@@ -285,6 +285,13 @@ namespace PelvaNix.Tests
             oInput.Tables["REMOVE_MEETING_TEMPLATES"].Rows.Add(1, 5);
             Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
             Assert.Equal(6, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0}", iOrderId.ToString())));
+
+            // ManageMeetingBoard: a board the project does not have is not updated.
+            DataSet oBoards = oProjects.GetSchemaManageMeetingBoard();
+            oBoards.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oBoards.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is not valid"));
         }
 
         [Fact]

@@ -711,3 +711,5 @@ UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
 --#1006@CWorkflow.26 ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
+--#9201@CProjects.67 ValidateManageMeetingBoard (GET_COUNT_EXISTED_MOM_BOARD): how many of the meeting boards {0} project {1} already has
+SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
