@@ -285,6 +285,13 @@ namespace PelvaNix.Tests
             oInput.Tables["REMOVE_MEETING_TEMPLATES"].Rows.Add(1, 5);
             Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
             Assert.Equal(6, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0}", iOrderId.ToString())));
+
+            // ManageMeetingBoard: a board the project does not have is not updated.
+            DataSet oBoards = oProjects.GetSchemaManageMeetingBoard();
+            oBoards.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oBoards.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is not valid"));
         }
 
         [Fact]
@@ -407,6 +414,9 @@ namespace PelvaNix.Tests
             string sParticipantToken = OpenUser(60504, sParticipant);
             int iOwnMinuteId, iOtherMinuteId;
             int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+
+            // CompleteMinute (ValidateCompleteMinutes) refuses minutes that do not exist.
+            Assert.Contains("The minutes do not exist", Errors(OperateMinute(sToken, iMeetingId, 0, MeetingEnums.Operations.COMPLETE_MINUTE)));
 
             // Minutes not yet approved are not held.
             Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
