@@ -216,34 +216,38 @@ namespace PelvaNix.Tests
         [Fact]
         public void TheDriveCheckOutListFollowsTheCheckedOutFiles()
         {
+            // The drive runs on a server of its own (a virtual server of this one, with its own share and mark), so no other test's server row is read or changed.
             string sShare = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelvanix-drive-" + Guid.NewGuid().ToString("N"));
-            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = {0} WHERE SERVER_ID = 1 RETURNING SERVER_ID", sShare);
-            CDocument oDocument = SignedIn(61201, out CBaton oBaton);
-            CUtility oUtility = new CUtility(ref oBaton);
+            Query("INSERT INTO SERVER_MST (SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID, WRENCH_DRIVE_SHARED_PATH) VALUES (63500, 'DRIVE-63500', 4, 1, {0}) RETURNING SERVER_ID", sShare);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (63500, 'ADMIN', '127.0.0.1', 'tests', 63500) RETURNING LOGIN_ID");
+            CDocument oDocument = SignedIn(63501, out CBaton oBaton);
+            CBaton oDrive = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oDrive).ManageLogin(new CAccessControl(ref oDrive).GenerateToken("63500", "63500", "ADMIN", "127.0.0.1", ""), ref bIdle));
+            CUtility oUtility = new CUtility(ref oDrive);
             int[] aiFiles = { AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2, AddDocument(oDocument, oBaton, Unique("OUT").Replace(' ', '-')).Item2 };
             Query("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 1, COUT_BY = 'ADMIN' WHERE FILE_ID IN ({0}, {1}) RETURNING FILE_ID", aiFiles[0].ToString(), aiFiles[1].ToString());
             foreach ((int iFileId, int iAddRemove, int[] aiListed) in new[] { (aiFiles[0], 1, new[] { aiFiles[0] }), (aiFiles[1], 1, aiFiles), (aiFiles[0], 2, new[] { aiFiles[1] }) })
             {
-                Query("UPDATE SERVER_MST SET DOC_DIRTY = 1 WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+                Query("UPDATE SERVER_MST SET DOC_DIRTY = 1 WHERE SERVER_ID = 63500 RETURNING SERVER_ID");
                 DataSet oInput = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
                 oInput.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, iAddRemove);
-                Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oInput) == ReturnCode.Success, Messages(oBaton));
+                Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oInput) == ReturnCode.Success, Messages(oDrive));
                 DataSet oList = new DataSet();
                 oList.ReadXml(System.IO.Path.Combine(sShare, "TEMP", "Checkout.xml"));
                 Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).ToArray());
-                Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 1")));
+                Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 63500")));
             }
             DataSet oNoAction = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
             oNoAction.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[0], null);
             Assert.NotEqual(ReturnCode.Success, oUtility.ManageWrenchDriveCheckOutXml(oNoAction));
-            Assert.Contains(oBaton.Messages, m => m.Message == "Column ADD_REMOVE of input table INPUT_MAIN has no value in row 1.");
+            Assert.Contains(oDrive.Messages, m => m.Message == "Column ADD_REMOVE of input table INPUT_MAIN has no value in row 1.");
             // A drive folder is not made for an order that does not exist.
             DataSet oFolder = oUtility.GetSchemaWrenchDriveCreateFolder();
             oFolder.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, 0);
             oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Custom, "FOLDER", "Drawings");
             Assert.NotEqual(ReturnCode.Success, oUtility.WrenchDriveCreateFolder(oFolder));
-            Assert.Contains(oBaton.Messages, m => m.Message == "The order of the drive folder does not exist.");
-            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            Assert.Contains(oDrive.Messages, m => m.Message == "The order of the drive folder does not exist.");
         }
 
         #endregion
