@@ -504,11 +504,11 @@ namespace PelvaNix
         /// </summary>
         private static bool IsPathWithinFolder(string sBase, string sPath)
         {
-            // A single trailing backslash is appended after trimming any trailing separators, so
+            // A single trailing separator (the one GetFullPath gives, a backslash on Windows) is appended after trimming any trailing separators, so
             // that a base of "\\srv\share\Root" does not accept the sibling "\\srv\share\Root2\x".
             // Without it the plain prefix test would pass for that sibling.
-            string sFullBase = System.IO.Path.GetFullPath(sBase).TrimEnd('\\', '/') + @"\";
-            string sFullPath = System.IO.Path.GetFullPath(sPath).TrimEnd('\\', '/') + @"\";
+            string sFullBase = System.IO.Path.GetFullPath(sBase).TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
+            string sFullPath = System.IO.Path.GetFullPath(sPath).TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
             return sFullPath.StartsWith(sFullBase, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -534,13 +534,13 @@ namespace PelvaNix
                 oDt = new DataTable();
                 oDt.TableName = "INPUT_MAIN";
 
-                oCls.AddInputDataColumn(ref oDt, "PROCESS_ID", CEnumerator.DBManager.DataTypes.dtCharacter, true);
-                oCls.AddInputDataColumn(ref oDt, "ORDER_ID", CEnumerator.DBManager.DataTypes.dtCharacter, true);
-                oCls.AddInputDataColumn(ref oDt, "GENO_KEY", CEnumerator.DBManager.DataTypes.dtCharacter, false);
+                oCls.AddInputDataColumn(ref oDt, "PROCESS_ID", CEnumerator.DBManager.DataTypes.DBInt, true);
+                oCls.AddInputDataColumn(ref oDt, "ORDER_ID", CEnumerator.DBManager.DataTypes.DBInt, true);
+                oCls.AddInputDataColumn(ref oDt, "GENO_KEY", CEnumerator.DBManager.DataTypes.DBInt, false);
                 // PATH and CONFIG_TYPE appear as optional in the schema, but the data validation
-                // rejects null values for both.
+                // rejects null values for both. The numbers are typed as WrenchDriveCreateFolder's input (and its CONFIG_TYPE) has them, whose INPUT_MAIN is merged in.
                 oCls.AddInputDataColumn(ref oDt, "PATH", CEnumerator.DBManager.DataTypes.dtNVarChar, false);                
-                oCls.AddInputDataColumn(ref oDt, "CONFIG_TYPE", CEnumerator.DBManager.DataTypes.dtCharacter, false);
+                oCls.AddInputDataColumn(ref oDt, "CONFIG_TYPE", CEnumerator.DBManager.DataTypes.DBInt, false);
                 oDs.Tables.Add(oDt);
 
 

@@ -248,6 +248,24 @@ namespace PelvaNix.Tests
             oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Custom, "FOLDER", "Drawings");
             Assert.NotEqual(ReturnCode.Success, oUtility.WrenchDriveCreateFolder(oFolder));
             Assert.Contains(oDrive.Messages, m => m.Message == "The order of the drive folder does not exist.");
+            // Drive folders of a project, made automatically from its folder options under the drive share (root W:\Projects on drive W): the genealogy level's code
+            // (a dynamic node) and a custom name; each is logged with its nodes. A second folder gives a second log.
+            Query("UPDATE SERVER_MST SET WRENCH_DRIVE_LETTER = 'W' WHERE SERVER_ID = 63500 RETURNING SERVER_ID");
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63502, oBaton), Unique("DRV"));
+            Query("INSERT INTO SYSTEM_OPTION (ORDER_ID, CONFIG_TYPE, ROOT_PATH, PATH_CREATION_TYPE, GEN_DISP_STYLE) VALUES ({0}::int, 2, 'W:\\Projects', 0, 0) RETURNING ORDER_ID", iOrderId.ToString());
+            foreach (string sFolder in new[] { "Drawings", "Letters" })
+            {
+                oFolder = oUtility.GetSchemaWrenchDriveCreateFolder();
+                oFolder.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, 2, 0);
+                oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Dynamic, "LEVEL1", null);
+                oFolder.Tables["FOLDER_CREATION_LOGIC"].Rows.Add(1, (int)CEnumerator.NodeType.Custom, "FOLDER", sFolder);
+                Assert.True(oUtility.WrenchDriveCreateFolder(oFolder) == ReturnCode.Success, Messages(oDrive));
+                Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(sShare, "Projects", "DOCUMENTS", sFolder)));
+                Assert.Equal("W:\\Projects\\DOCUMENTS\\" + sFolder, oFolder.Tables["INPUT_MAIN"].Rows[0]["PATH"]);
+            }
+            DataTable oLogs = Query("SELECT L.FOLDER_PATH, D.PATH_NODE_FIELD_VALUE FROM WRENCH_DRIVE_PATH_LOG L JOIN WRENCH_DRIVE_PATH_LOG_DET D ON D.LOG_ID = L.LOG_ID " +
+                "WHERE L.ORDER_ID = {0}::int AND D.PATH_NODE_TYPE = 1 ORDER BY L.LOG_ID", iOrderId.ToString());
+            Assert.Equal(new[] { "Drawings", "Letters" }, oLogs.Rows.Cast<DataRow>().Select(r => r["PATH_NODE_FIELD_VALUE"].ToString()).ToArray());
         }
 
         #endregion
