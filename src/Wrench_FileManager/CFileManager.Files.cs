@@ -83,12 +83,16 @@ namespace Wrench_FileManager
 
         #region Paths
 
-        /// <summary>The root folder: the setting FileManagerRoot, else the folder GetTempFilePath falls back to.</summary>
+        /// <summary>The root folder of another server whose calls this thread serves (the satellite stand-in sets it); null: this server's.</summary>
+        [ThreadStatic]
+        public static string ServerRoot;
+
+        /// <summary>The root folder: ServerRoot when set, else the setting FileManagerRoot, else the folder GetTempFilePath falls back to.</summary>
         public static string RootPath
         {
             get
             {
-                string sRoot = ConfigurationManager.AppSettings[ROOT_SETTING];
+                string sRoot = ServerRoot ?? ConfigurationManager.AppSettings[ROOT_SETTING];
                 if (string.IsNullOrWhiteSpace(sRoot))
                 {
                     sRoot = Path.Combine(Path.GetTempPath(), "PelvaNix");
@@ -98,7 +102,7 @@ namespace Wrench_FileManager
         }
 
         /// <summary>
-        /// The local path of a path or URL: a URL of the TEMP folder maps into the temp folder, a
+        /// The local path of a path or URL: a URL of the TEMP folder maps into the temp folder (not for another server's thread), a
         /// relative path goes under the root, and backslashes become this system's separator.
         /// </summary>
         public string GetLocalPath(string sPath)
@@ -111,7 +115,8 @@ namespace Wrench_FileManager
             int iTemp = sPath.Replace('\\', '/').IndexOf(sSegment, StringComparison.OrdinalIgnoreCase);
             if (sPath.Contains("://"))
             {
-                if (iTemp < 0)
+                // A thread serving another server fetches every URL: its temporary files are not this server's.
+                if (iTemp < 0 || ServerRoot != null)
                 {
                     return sPath;
                 }

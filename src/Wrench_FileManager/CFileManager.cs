@@ -34,12 +34,7 @@ namespace Wrench_FileManager
         /// <summary>The temporary folder of the file store (made when missing), ending with a separator.</summary>
         public string GetTempFilePath()
         {
-            string sRoot = ConfigurationManager.AppSettings["FileManagerRoot"];
-            if (string.IsNullOrWhiteSpace(sRoot))
-            {
-                sRoot = Path.Combine(Path.GetTempPath(), "PelvaNix");
-            }
-            string sPath = Path.Combine(sRoot, TEMP_FOLDER);
+            string sPath = Path.Combine(RootPath, TEMP_FOLDER);
             Directory.CreateDirectory(sPath);
             return sPath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? sPath : sPath + Path.DirectorySeparatorChar;
         }

@@ -110,7 +110,16 @@ namespace PelvaNix.StandIns
             }
             else if (sName.Equals("Document.asmx", StringComparison.OrdinalIgnoreCase))
             {
-                moDocumentEndpoint.Handle(oContext, new CDocumentService());
+                // The library runs the call as the server of the URL, on that server's folder.
+                Wrench_FileManager.CFileManager.ServerRoot = sServer.Length > 0 ? ServerFolder(sServer) : null;
+                try
+                {
+                    moDocumentEndpoint.Handle(oContext, new CDocumentService());
+                }
+                finally
+                {
+                    Wrench_FileManager.CFileManager.ServerRoot = null;
+                }
             }
             else
             {

@@ -307,3 +307,5 @@ DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
 DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} OR CORR_ID = {1}
 --#2065@CDocument.33 DeLinkCorrespondence: the address-book rows kept for correspondence {0} (object type 146, a correspondence) removed
 DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
+--#15@CDocument.64 CopyFromVault (ReplicaUpdate): the state of a file's replica on a server ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
+UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
