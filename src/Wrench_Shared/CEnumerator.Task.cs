@@ -184,7 +184,8 @@ namespace Wrench_Shared
                 Move = 15,
                 Move_Down = 16,
                 Move_Up = 17,
-                Paste = 18,
+                // UpdateTask passes Paste for the level codes of a renamed task, which ManageTaskLevel works out as for a moved (pasted) task.
+                Paste = Move,
                 REMOVE = Delete,
                 RemoveRelatedItems = 20,
                 Save = 21,

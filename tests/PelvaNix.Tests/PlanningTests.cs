@@ -857,5 +857,45 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
             Assert.Equal("Frame:0 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
         }
+    
+        /// <summary>
+        /// Job 24: BulkUpdate edits two tasks in one call (each row a full task edit through UpdateTask) and GetTaskList reads their new
+        /// names and remarks back; a row whose name is emptied is refused with its message in its row (UpdateTask answers its validation's refusal as Exception) and keeps its old name.
+        /// </summary>
+        [Fact]
+        public void TasksEditedInBulkAreReadBack()
+        {
+            CBaton oBaton = SignedInAs(64200, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 64201, 64200, "BUP");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Excavate", 64210, out int iFirst), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Backfill", 64210, out int iSecond), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Compact", 64210, out int iThird), oBaton);
+            DataSet oInput = oWBS.GetSchemaBulkUpdate();
+            int iProcess = 0;
+            foreach (KeyValuePair<int, string> oTask in new Dictionary<int, string> { { iFirst, "Excavate trench" }, { iSecond, "Backfill trench" }, { iThird, "" } })
+            {
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                foreach (DataColumn oColumn in oInput.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Where(c => !c.AllowDBNull))
+                {
+                    oRow[oColumn] = oColumn.DataType == typeof(string) ? (object)"" : Convert.ChangeType(0, oColumn.DataType);
+                }
+                oRow["PROCESS_ID"] = ++iProcess;
+                oRow["TASK_ID"] = oTask.Key;
+                oRow["WBS_ID"] = iWBSId;
+                oRow["TASK_NAME"] = oTask.Value;
+                oRow["REMARKS"] = "Edited " + iProcess;
+                oRow["GENO_KEY"] = 64210;
+                oRow["STATUS"] = (int)CEnumerator.Task.Status.Unassigned;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            oWBS.BulkUpdate(ref oInput);
+            Assert.True(string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) == "1 1 -99", string.Join(" | ", oBaton.Messages));
+            Assert.Contains("The task name cannot be empty.", oInput.Tables["INPUT_MAIN"].Rows[2]["_NUCLEUS_ERROR_MESSAGE_"].ToString());
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "REMARKS" }, false, ref oTasks), oBaton);
+            Assert.Equal("Excavate trench:Edited 1 Backfill trench:Edited 2 Compact:", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["REMARKS"])));
+        }
     }
 }

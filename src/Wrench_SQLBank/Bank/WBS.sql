@@ -137,3 +137,7 @@ DROP TABLE IF EXISTS pg_temp.WBS_DETAILS4
 SELECT TASK_ID, WBS_ID, EARLY_START_DATE, EARLY_FINISH_DATE, LATE_START_DATE, LATE_FINISH_DATE, ACT_FINISH_DATE, TASK_CALENDAR_ID FROM WBS_DETAILS WHERE WBS_ID = {0} ORDER BY SLNO
 --#1207 UpdateTotalFloat: the tasks of WBS {0} take the total float and priority staged in #WBS_DETAILS5 (the rows stamped with PROCESS_CODE)
 UPDATE WBS_DETAILS D SET TOTAL_FLOAT = T.TOTAL_FLOAT, PRIORITY = T.PRIORITY FROM WBS_DETAILS5 T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0} AND coalesce(T.PROCESS_CODE, '') <> ''
+--#1133 ManageTaskLevel (move, or a renamed task): sets the level code and name of task {1} at its own level ({0} SET list) on the task and on the tasks under it, which carry it
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID IN (WITH RECURSIVE T AS (SELECT TASK_ID FROM WBS_DETAILS WHERE TASK_ID = {1} UNION ALL SELECT D.TASK_ID FROM WBS_DETAILS D JOIN T ON D.PARENT_ID = T.TASK_ID) SELECT TASK_ID FROM T)
+--#66 UpdateTask: the documents linked to task {0} (WBS_OBJECTS of object type 0, a document; the caller keeps OBJECT_ID with FilterFields)
+SELECT * FROM (SELECT O.TASK_ID, O.TASK_REV_NO, O.OBJECT_ID, O.OBJECT_TYPE, O.LINK_TYPE FROM WBS_OBJECTS O WHERE O.TASK_ID = {0}::int AND O.OBJECT_TYPE = 0) O
