@@ -225,7 +225,7 @@ namespace PelvaNix
                 {
                     bSkipEditSecurity = true;
                 }
-                if (!bSkipEditSecurity && oSecurity.CheckSecurity(CEnumerator.Objects.Project,
+                if (!bSkipEditSecurity && oSecurity.CheckSecurity(CEnumerator.Objects.BreakdownStructure,
                                     iWBSID,
                                     CEnumerator.WorkBreakdownStructure.Security.Calendar,
                                     moBaton.msLoginName,

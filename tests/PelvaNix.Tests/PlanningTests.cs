@@ -897,5 +897,22 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "REMARKS" }, false, ref oTasks), oBaton);
             Assert.Equal("Excavate trench:Edited 1 Backfill trench:Edited 2 Compact:", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["REMARKS"])));
         }
+        /// <summary>
+        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no
+        /// longer cast to a project right); that right maps to no rights field at the WBS level, so the schedule is refused with its message.
+        /// </summary>
+        [Fact]
+        public void TaskScheduleChecksTheCalendarRightOfItsWBS()
+        {
+            CBaton oBaton = SignedInAs(64220, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 64221, 64220, "TSW");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 64230, 0);
+            DataSet oInput = oWBS.GetSchemaTaskScheduleAndStartWorkflow();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
+            Assert.Equal("You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+        }
     }
 }
