@@ -3667,3 +3667,20 @@ ALTER TABLE OPERATION_LOG ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF
     ADD COLUMN IF NOT EXISTS OPERATION_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_ID integer,
     ADD COLUMN IF NOT EXISTS REVISION_NO integer, ADD COLUMN IF NOT EXISTS VERSION_NO integer, ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100),
     ADD COLUMN IF NOT EXISTS LOG_TIME timestamp, ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
+-- A flushed workflow's routing kept per object (CWorkflow.SaveOldRoutingDetails): its last stage resources and CC users, its routings (stage status)
+-- and, per cycle, every routing entry with the names of its stages and users
+CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_RES_LIST_PRES (WF_RES_PRES_ID integer, FROM_SERVER_ID integer, OBJECT_TYPE varchar(20), OBJECT_ID integer, RUN_ID integer, STAGE_ID integer,
+    LOGIN_NAME varchar(100), SEQUENCE integer, SEND_MAIL integer, PLAN_DATE timestamp, LOCK_SEQUENCE integer, WF_TEAM_ID integer);
+CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_CC_RES_LIST_PRES (OBJECT_TYPE varchar(20), OBJECT_ID integer, RUN_ID integer, STAGE_ID integer, LOGIN_NAME varchar(100), WF_TEAM_ID integer);
+CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_STATUS_PRES (ROUTING_ID integer, RUN_ID integer, STAGE_ID integer, STATUS integer, IS_HELD integer, ACTIVATED_ON timestamp, COMPLETED_ON timestamp,
+    CONSIDER_ENTRY integer, APPROVAL_OF_STAGE integer, STAGE_TYPE integer, IS_EXTERNAL integer, INT_REV_NO integer, INT_USER_REV_NO integer, VERSION_NO integer, PERCENTAGE numeric(18,2),
+    PREV_ROUTING_ID integer, CLOSED_ON timestamp, REDIRECTED_BY varchar(100), REDIRECTED_ON timestamp);
+CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO integer, OBJECT_TYPE varchar(20), OBJECT_ID integer, WF_TEAM_ID integer, WF_TEAM_NAME varchar(200), CLIP integer,
+    ROUTING_ID integer, ROUTING_SUB_ID integer, RUN_ID integer, SENT_TO_STAGE_ID integer, SEQUENCE varchar(20), PLAN_DATE timestamp, STAGE_NAME varchar(200), SENT_TO varchar(100),
+    SENTTO varchar(200), USER_NAME varchar(200), SENT_BY varchar(100), SENTBY varchar(200), SENT_DATE timestamp, STATUS integer, ROUTING_COMMENTS text, REASSIGN_DETAILS varchar(4000),
+    LAST_EDITED_ON timestamp, REQUEST varchar(4000), FROM_STAGE_NAME varchar(200), PERCENT_USER_COMPLETED numeric(18,2), USER_PERCENT_DESC varchar(4000), DUR_HH_MM varchar(20),
+    TIME_SPENT_FORMAT varchar(100), FROM_ROUTING_ID integer, FROM_ROUTING_SUB_ID integer, FROM_STAGE_ID integer, ROUTE_SUB_TYPE integer, CHECK_OUT_DURATION numeric(18,2),
+    GUIDED_UNGUIDED integer, PROGRESS_MODE integer, RESPONSE integer, USR_ACCESS integer, LAST_EDITED_BY varchar(100), ALERT_DATE timestamp, DUE_DATE timestamp, ALERT_STATUS integer,
+    SEND_MAIL integer, ROUTE_STATUS integer, HELD_ON timestamp, HOLD_DURATION numeric(18,2), IS_READ integer, HELD_DETAILS varchar(4000), IS_REDIRECTED integer, WF_ON_HOLD integer,
+    OPERATION_ID integer, OPERATION_ON timestamp, IS_FORWARDED integer, INT_USER_REV_NO integer, INT_REV_NO integer, VERSION_NO integer, RECEIVERS_COMMENTS text, CLOSED_ON timestamp,
+    ROUTING_COMMENTS_ID integer, RECEIVERS_COMMENTS_ID integer, RESPONSE_ID integer);

@@ -161,6 +161,63 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
         }
 
+        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
+        private static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        {
+            string sToken = TestSession.Open(iLoginId);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(iLoginId + 1, out CBaton oBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            GrantWorkflowRight(oBaton);
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            return (oDocument, oWorkflow, oBaton, iDocId, Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
+        }
+
+        [Fact]
+        public void ObsoleteFlushesTheDocumentsRunningWorkflow()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63700);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Obsolete, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataSet oObsolete = oDocument.GetSchemaObsolete();
+            oObsolete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "Superseded");
+            Assert.True(oDocument.Obsolete(oObsolete) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("", Messages(oBaton));
+
+            // The run is flushed: its routing entries are closed (GetRoutingDetails), it ends with no progress, and its routing is
+            // kept as the object's first cycle (SaveOldRoutingDetails); the flush is logged. The document is obsolete.
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(new[] { 1 }, oRouting.Tables[0].AsEnumerable().Select(r => Convert.ToInt32(r["STATUS"])).Distinct());
+            Assert.Equal(("4", "0.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
+            Assert.Equal(("1", "Check", "Please check"), (Scalar("SELECT max(CYCLE) FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT STAGE_NAME FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0} AND SL_NO = 0", sRunId).ToString(), Scalar("SELECT ROUTING_COMMENTS FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0} AND SL_NO = 0", sRunId).ToString()));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_STAGE_RES_LIST_PRES WHERE RUN_ID = {0}", sRunId)));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN_STAGES WHERE RUN_ID = {0}", sRunId));
+            Assert.NotNull(Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%Flushed%'", sRunId));
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((((int)CEnumerator.Document.Status.Obsolete).ToString(), "Superseded"), (oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_STATUS"].ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["OBSOLETE_COMMENTS"].ToString()));
+
+            // An obsolete document is not made obsolete again.
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oDocument.Obsolete(oObsolete));
+            Assert.Contains("released or obsoleted", Messages(oBaton));
+        }
+
         [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
