@@ -953,7 +953,7 @@ namespace PelvaNix
                         // The generic log runs for every committed operation except stage-resource
                         // changes. A failure here only adds an information message and a warning,
                         // because the change is already committed.
-                        iLogRetVal = LogOperation(iWFRunId, eOperations, oDtInputParams, iInputRoutingId, iRoutingSubId, iStageId);
+                        iLogRetVal = LogOperation(iWFRunId, eOperations, oDtInputParams, iInputRoutingId > 0 ? iInputRoutingId : iRoutingId, iRoutingSubId, iStageId);
 
                         if (iLogRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
                         {

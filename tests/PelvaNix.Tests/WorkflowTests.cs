@@ -67,7 +67,7 @@ namespace PelvaNix.Tests
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
-            // The start is committed; its operation-log description and assignment mail are not joined (a warning).
+            // The start is committed; its assignment mail is not joined (a warning).
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
             DataSet oRouting = null;
@@ -178,7 +178,10 @@ namespace PelvaNix.Tests
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
-            return (oDocument, oWorkflow, oBaton, iDocId, Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            // The start is logged against the routing it opened (WORKFLOW #2@CWorkflow.39).
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG L JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = L.ROUTING_ID AND S.RUN_ID = L.RUN_ID WHERE L.RUN_ID = {0}", sRunId)));
+            return (oDocument, oWorkflow, oBaton, iDocId, sRunId);
         }
 
         [Fact]
