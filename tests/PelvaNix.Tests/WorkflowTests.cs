@@ -222,6 +222,35 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void ActiveDocumentsRunIsNeitherHeldNorResumed()
+        {
+            // An active document passes RUN_HOLD's status rule (only pending or active ones are held), but WFOperations hands
+            // the hold to ProcessRoute, which takes only the send, assist, redirect and forward operations: refused, nothing held.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63702);
+            DataSet oActive = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
+            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+
+            // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.20) and resumes only an approved or released document.
+            oBaton.Messages.Clear();
+            DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
+            Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
+        }
+
+        [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
             int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));

@@ -33,3 +33,5 @@ DELETE FROM NOTIFICATION_PROCESS WHERE NOTIFICATION_ID = {0}
 DELETE FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}
 --#147 the tasks an object is linked to ({0} object id, {1} its object type as WBS_OBJECTS keeps it: 0 a document)
 SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
+--#1@CWorkflow.20 ValidateResume and ValidateRegret (GetRunInfo): the object of workflow run {0} (object id and object type code)
+SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
