@@ -142,7 +142,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
-            Assert.Equal("The Document cannot be held or resumed in its present status.", Messages(oBaton));
+            Assert.Equal("The Document cannot be held, resumed or forwarded in its present status.", Messages(oBaton));
 
             // Completed at the approve stage (the design's end stage), the run is complete at 100% and the routing is closed,
             // read back by GetRoutingDetails; the route mail after the commit is not joined (a warning). A second completion is refused.
@@ -248,6 +248,12 @@ namespace PelvaNix.Tests
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
+
+            // Acknowledging has its own status rule: only a draft or revised document is acknowledged.
+            oBaton.Messages.Clear();
+            DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The Document cannot be acknowledged in its present status.", Messages(oBaton));
         }
 
         [Fact]
