@@ -67,7 +67,7 @@ namespace PelvaNix.Tests
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
-            // The start is committed; its operation-log description and assignment mail are not joined (a warning).
+            // The start is committed; its assignment mail is not joined (a warning).
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
             DataSet oRouting = null;
@@ -142,7 +142,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
-            Assert.Equal("The Document cannot be held or resumed in its present status.", Messages(oBaton));
+            Assert.Equal("The Document cannot be held, resumed or forwarded in its present status.", Messages(oBaton));
 
             // Completed at the approve stage (the design's end stage), the run is complete at 100% and the routing is closed,
             // read back by GetRoutingDetails; the route mail after the commit is not joined (a warning). A second completion is refused.
@@ -213,6 +213,101 @@ namespace PelvaNix.Tests
             DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();
             Assert.Equal(ReturnCode.Error, oProjects.RefreshWorkflow(ref oEmpty));
             Assert.NotEmpty(Messages(oBaton));
+        }
+
+        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
+        private static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        {
+            string sToken = TestSession.Open(iLoginId);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(iLoginId + 1, out CBaton oBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            GrantWorkflowRight(oBaton);
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            // The start is logged against the routing it opened (WORKFLOW #2@CWorkflow.39).
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG L JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = L.ROUTING_ID AND S.RUN_ID = L.RUN_ID WHERE L.RUN_ID = {0}", sRunId)));
+            return (oDocument, oWorkflow, oBaton, iDocId, sRunId);
+        }
+
+        [Fact]
+        public void ObsoleteFlushesTheDocumentsRunningWorkflow()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63700);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Obsolete, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataSet oObsolete = oDocument.GetSchemaObsolete();
+            oObsolete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "Superseded");
+            Assert.True(oDocument.Obsolete(oObsolete) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("", Messages(oBaton));
+
+            // The run is flushed: its routing entries are closed (GetRoutingDetails), it ends with no progress, and its routing is
+            // kept as the object's first cycle (SaveOldRoutingDetails); the flush is logged. The document is obsolete.
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(new[] { 1 }, oRouting.Tables[0].AsEnumerable().Select(r => Convert.ToInt32(r["STATUS"])).Distinct());
+            Assert.Equal(("4", "0.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
+            Assert.Equal(("1", "Check", "Please check"), (Scalar("SELECT max(CYCLE) FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT STAGE_NAME FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0} AND SL_NO = 0", sRunId).ToString(), Scalar("SELECT ROUTING_COMMENTS FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID = {0} AND SL_NO = 0", sRunId).ToString()));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_STAGE_RES_LIST_PRES WHERE RUN_ID = {0}", sRunId)));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN_STAGES WHERE RUN_ID = {0}", sRunId));
+            Assert.NotNull(Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%Flushed%'", sRunId));
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((((int)CEnumerator.Document.Status.Obsolete).ToString(), "Superseded"), (oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_STATUS"].ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["OBSOLETE_COMMENTS"].ToString()));
+
+            // An obsolete document is not made obsolete again.
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oDocument.Obsolete(oObsolete));
+            Assert.Contains("released or obsoleted", Messages(oBaton));
+        }
+
+        [Fact]
+        public void ActiveDocumentsRunIsNeitherHeldNorResumed()
+        {
+            // An active document passes RUN_HOLD's status rule (only pending or active ones are held), but WFOperations hands
+            // the hold to ProcessRoute, which takes only the send, assist, redirect and forward operations: refused, nothing held.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63702);
+            DataSet oActive = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
+            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+
+            // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.20) and resumes only an approved or released document.
+            oBaton.Messages.Clear();
+            DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
+            Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
+
+            // Acknowledging has its own status rule: only a draft or revised document is acknowledged.
+            oBaton.Messages.Clear();
+            DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The Document cannot be acknowledged in its present status.", Messages(oBaton));
         }
 
         [Fact]
