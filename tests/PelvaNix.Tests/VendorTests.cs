@@ -238,6 +238,22 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
             Assert.Contains("already submitted", Said(oBaton));
 
+            // The vendor's answers to the template's properties are read back through its own read entry; an unknown detail is refused.
+            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, MAX_SCORE, SL_NO) VALUES ({0}::int, 1, 'Turnover', 5, 0, 10, 1), ({0}::int, 2, 'Staff', 5, 0, 5, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            oBaton.Messages.Clear();
+            Assert.True(oVendor.ManagePrequalificationProperties(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail },
+                vendorPrequalificationProperties = new List<VendorPrequalificationProperty> { new VendorPrequalificationProperty { PROPERTY_ID = 1, PROPERTY_VALUE = "2 million" }, new VendorPrequalificationProperty { PROPERTY_ID = 2, PROPERTY_VALUE = "40" } } }) == ReturnCode.Success, Said(oBaton));
+            DataResponse VendorAnswers(long nDetail) => oVendor.GetVendorPrequalificationDetails(new DataAuthenticationRequest { objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_DTL_ID", PROPERTY_VALUE = nDetail },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 10, 11, 12 }) } } });
+            DataResponse oAnswers = VendorAnswers(iDetail);
+            Assert.True(oAnswers?.DataList != null && oAnswers.DataList.ContainsKey("PREQUALIFICATION_PROPERTIES"), Said(oBaton));
+            Assert.Equal(4, Convert.ToInt32(Field(Assert.Single(oAnswers.DataList["PREQUALIFICATION_DETAILS"]), "STATUS")));
+            Assert.Equal(new[] { "Turnover=2 million", "Staff=40" }, oAnswers.DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Field(r, "PROPERTY_NAME") + "=" + Field(r, "PROPERTY_VALUE")));
+            oBaton.Messages.Clear();
+            VendorAnswers(0);
+            Assert.Contains("PREQUALIFICATION_DTL_ID", Said(oBaton));
+
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));
