@@ -153,14 +153,16 @@ namespace Wrench_Shared
                 Saved = 3,
                 Submited = 4,
             }
-            /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Progress values as the callers name them; spellings of one name are aliases. A vendor is approved as
+            /// PrequalificationStatus.Qualified, declined as Disqualified and submitted as Submited; a published prequalification
+            /// (Status.PUBLISHED) is validated.</summary>
             public enum Progress
             {
-                Approved = 1,
-                Declined = 2,
-                Submitted = 3,
-                Terminated = 4,
-                Validated = 5,
+                Approved = 2,
+                Declined = 1,
+                Submitted = 4,
+                Terminated = 5,
+                Validated = 3,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries

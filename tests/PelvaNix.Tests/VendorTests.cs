@@ -254,6 +254,27 @@ namespace PelvaNix.Tests
             VendorAnswers(0);
             Assert.Contains("PREQUALIFICATION_DTL_ID", Said(oBaton));
 
+            // The submitted request is processed once its due date has passed: its answers are scored, the vendor qualified,
+            // and the prequalification qualified with it; processing before the due date is refused.
+            ProcessPrequalification oProcess = new ProcessPrequalification
+            {
+                vendorPrequalificationHeader = new VendorPrequalificationHeader { PREQUALIFICATION_ID = oPublish.PREQUALIFICATION_ID },
+                vendorPrequalificationDetails = new List<VendorPrequalificationDetail> { new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, STATUS = (int)CEnumerator.VendorManagement.PrequalificationStatus.Qualified } },
+                vendorPrequalificationProperty = new List<VendorPrequalificationProperty> { new VendorPrequalificationProperty { PREQUALIFICATION_DTL_ID = iDetail, PROPERTY_ID = 1, SCORE = 4 }, new VendorPrequalificationProperty { PREQUALIFICATION_DTL_ID = iDetail, PROPERTY_ID = 2, SCORE = 3 } }
+            };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ProcessPrequalificationRequest(oProcess));
+            Assert.Contains("due date", Said(oBaton));
+            Scalar("UPDATE VENDOR_PREQUALIFICATION_HDR SET SUBMISSION_DUE_DATE = now() - interval '1 day' WHERE PREQUALIFICATION_ID = {0}::int RETURNING PREQUALIFICATION_ID", oPublish.PREQUALIFICATION_ID.Value.ToString());
+            oBaton.Messages.Clear();
+            Assert.True(oVendor.ProcessPrequalificationRequest(oProcess) == ReturnCode.Success, Said(oBaton));
+            oDetails = oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2 }) } } });
+            Assert.Equal(2, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "STATUS")));
+            Assert.Equal(new[] { 2, 3 }, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
+            Assert.Equal(new[] { 4m, 3m }, VendorAnswers(iDetail).DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Convert.ToDecimal(Field(r, "SCORE"))));
+
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));

@@ -50,3 +50,19 @@ SELECT TEMPLATE_PROPERTY_ID AS PROPERTY_ID, TEMPLATE_PROPERTY_NAME AS PROPERTY_N
 DELETE FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {0}
 --#8@CVendorManagement.24 PURGE_VENDOR_PREQUAL_PROPERTY_LOV (ManagePrequalificationProperties): the pick-list answers of vendor detail {0}
 DELETE FROM VENDOR_PREQUALIFICATION_PROPERTY_LOV WHERE PREQUALIFICATION_DTL_ID = {0}
+--#4@CVendorManagement.17 ReadPrequalificationHeader (ValidateProcessPrequalificationRequest, RemovePrequalificationDetails): prequalification {0} with its due date, status and number
+SELECT * FROM (SELECT H.PREQUALIFICATION_ID, H.PREQUALIFICATION_REF_NO, H.PREQUALIFICATION_DESCR, H.ORDER_ID, H.TEMPLATE_ID, H.SUBMISSION_DUE_DATE, H.STATUS FROM VENDOR_PREQUALIFICATION_HDR H WHERE H.PREQUALIFICATION_ID = {0}) VENDOR_PREQUALIFICATION_HDR
+--#3@CVendorManagement.17 ReadPrequalificationDetailStatus (ValidateProcessPrequalificationRequest): the status and vendor name of vendor detail {1} of prequalification {0}
+SELECT * FROM (SELECT D.PREQUALIFICATION_DTL_ID, D.PREQUALIFICATION_ID, D.VENDOR_ID, V.ORIGIN_NAME, D.STATUS FROM VENDOR_PREQUALIFICATION_DTL D LEFT JOIN ORIGIN V ON V.ORIGIN_ID = D.VENDOR_ID WHERE D.PREQUALIFICATION_ID = {0} AND D.PREQUALIFICATION_DTL_ID = {1}) VENDOR_PREQUALIFICATION_DTL
+--#5@CVendorManagement.18 SelectPrequalificationHeader (ProcessPrequalificationRequest): the vendors of prequalification {0} with their names and answered template files, {1} a further condition (empty)
+SELECT * FROM (SELECT D.PREQUALIFICATION_DTL_ID, D.PREQUALIFICATION_ID, D.VENDOR_ID, V.ORIGIN_NAME AS VENDOR_NAME, D.TEMPLATE_FILE_ID, D.STATUS, H.PREQUALIFICATION_REF_NO FROM VENDOR_PREQUALIFICATION_DTL D JOIN VENDOR_PREQUALIFICATION_HDR H ON H.PREQUALIFICATION_ID = D.PREQUALIFICATION_ID LEFT JOIN ORIGIN V ON V.ORIGIN_ID = D.VENDOR_ID WHERE D.PREQUALIFICATION_ID = {0} {1}) PREQUALIFICATION_HEADER ORDER BY PREQUALIFICATION_DTL_ID
+--#2@CVendorManagement.18 PrequalificationPropertyScore (ProcessPrequalificationRequest): the answer of vendor detail {1} to property {2} takes the SET list {0} (its score)
+UPDATE VENDOR_PREQUALIFICATION_PROPERTY SET {0} WHERE PREQUALIFICATION_DTL_ID = {1} AND PROPERTY_ID = {2}
+--#6@CVendorManagement.18 TotalPropertyScore (ProcessPrequalificationRequest): the sum of the scores of the answers of vendor detail {0}
+SELECT coalesce(SUM(SCORE), 0) AS CONSOLIDATED_SCORE FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {0}
+--#1@CVendorManagement.18 PrequalificationDtlsScore (ProcessPrequalificationRequest): vendor detail {1} takes the SET list {0} (its consolidated score and status)
+UPDATE VENDOR_PREQUALIFICATION_DTL SET {0} WHERE PREQUALIFICATION_DTL_ID = {1}
+--#4@CVendorManagement.18 SelectPrequalDetailCountQualified (ProcessPrequalificationRequest): how many vendors of prequalification {0} are qualified (STATUS 2, PrequalificationStatus.Qualified)
+SELECT COUNT(*) AS CNT FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0} AND STATUS = 2
+--#3@CVendorManagement.18 PrequalificationStatus (ProcessPrequalificationRequest): prequalification {1} takes the SET list {0} (its status, qualified or disqualified)
+UPDATE VENDOR_PREQUALIFICATION_HDR SET {0} WHERE PREQUALIFICATION_ID = {1}
