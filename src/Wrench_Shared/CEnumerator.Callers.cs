@@ -811,10 +811,11 @@ namespace Wrench_Shared
         {
             Approved = 1,
         }
-        /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.20.cs). WORK is the genealogy node whose key
+        /// CreateCR's custom properties take as OBJECT_ID: object type 10, as CChangeManagement.3 passes it.</summary>
         public enum ENUM_TYPE
         {
-            WORK = 1,
+            WORK = (int)Objects.GENEALOGY,
         }
         /// <summary>TaskState: the names the callers read (CDocument.20.cs).</summary>
         public enum TaskState
