@@ -46,6 +46,10 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oChange.CreateCR(oInput));
             }
             Assert.Equal("2", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 64500", iOrderId.ToString()).ToString());
+            long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
+            Assert.Single(oResponse.DataList["CR_HDR"]);
         }
     }
 }
