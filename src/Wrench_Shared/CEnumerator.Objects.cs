@@ -484,7 +484,7 @@ namespace Wrench_Shared
             NumberGenerator = NUMBER_GENERATOR,
             oBILLOFQUANTITY = 417,
             OBJECT_FOLDER = 418,
-            OBJECT_LINK = GENEALOGY,
+            OBJECT_LINK = 419,
             OBJECT_TRANSMITTAL = 420,
             OBJ_PROCESS = 421,
             Observation = 422,

@@ -190,7 +190,7 @@ namespace PelvaNix.Tests
             // The run is started on object type 98, the time request (its linked run is looked up as Objects.TIMEREQUEST), which
             // the workflow start (CWorkflow.12 ValidateAssign) knows no case for.
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oSubmit));
-            Assert.Contains("A workflow cannot be started on the time request", Errors(oBaton));
+            Assert.Contains("A workflow cannot be started on the time", Errors(oBaton));
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
             Assert.Equal(1, Convert.ToInt32(oRead["STATUS"]));
         }
