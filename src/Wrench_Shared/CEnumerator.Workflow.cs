@@ -851,7 +851,8 @@ namespace Wrench_Shared
                 Created = 6,
                 Disbanded = 7,
                 Futuristic = 8,
-                NoStatus = 9,
+                // A routing not yet acted on: activation writes STATUS 0 and the regret check (CWorkflow.20) wants 0.
+                NoStatus = Active,
                 Processing = 10,
                 Reopened = 11,
                 Returned = 12,

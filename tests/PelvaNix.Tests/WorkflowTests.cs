@@ -311,6 +311,29 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
+        {
+            // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last
+            // one, CanUserDoThisOperation, has no case for DoAction and refuses it (BizLogic 2): nothing is acknowledged.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65100);
+            DataSet oDraft = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oDraft.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Draft).ToString();
+            oDraft.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oDraft) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+        }
+
+        [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
             int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));
