@@ -334,6 +334,30 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void ActiveDocumentsRoutingIsNotForwardedToItsOwner()
+        {
+            // An active document's routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE,
+            // WORKFLOW #30@CWorkflow.33); a forward to the user himself is refused and nothing is written.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65102);
+            DataSet oActive = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
+            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
+            oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
+            Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
+        }
+
+        [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
             int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));

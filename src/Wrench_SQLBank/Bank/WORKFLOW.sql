@@ -248,3 +248,5 @@ DELETE FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID = {0}
 UPDATE WF_RUN_STAGE_STATUS SET IS_HELD = 0, PERCENTAGE = 0 WHERE RUN_ID = {0}
 --#2022@CWorkflow.31 ProcessFlushWF: no routing entry of run {0} keeps a progress share
 UPDATE WF_RUN_ROUTING_HISTORY SET PERCENTAGE = 0 WHERE RUN_ID = {0}
+--#30@CWorkflow.33 CanForward: how entry {2} of routing {1} of run {0} moves on (PROGRESS_MODE, 0 without the owner's action)
+SELECT PROGRESS_MODE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}
