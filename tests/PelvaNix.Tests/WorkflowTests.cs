@@ -93,6 +93,14 @@ namespace PelvaNix.Tests
             Assert.True(oLogDetails != null && oLogDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS"), Messages(oBaton));
             Assert.Equal(("ADMIN", "Please check"), (Field(Assert.Single(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"]), "SENT_TO").ToString(), Field(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"][0], "ROUTING_COMMENTS").ToString()));
             Assert.Null(oWorkflow.GetWFCommentLogDetails(null));
+            // Operations 4, 5 and 6 read the routing's entries (4 and 5 at their sent date) with their comments; 11 only entries of that operation.
+            foreach (long lOperation in new[] { 4L, 5L, 6L, 11L })
+            {
+                DataResponse oOperationDetails = oWorkflow.GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "ROUTING_ID")) }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = lOperation }, new ObjectProperty { PROPERTY = "SENT_DATE", PROPERTY_VALUE = Convert.ToDateTime(Field(oLogged, "SENT_DATE")) } } });
+                Assert.True(oOperationDetails != null, Messages(oBaton));
+                List<List<BaseDataType>> oEntries = oOperationDetails.DataList != null && oOperationDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS") ? oOperationDetails.DataList["WF_COMMENT_LOG_DETAILS"] : new List<List<BaseDataType>>();
+                Assert.Equal(lOperation == 11L ? "" : "ADMIN/Please check", string.Join(";", oEntries.Select(e => Field(e, "SENT_TO") + "/" + Field(e, "ROUTING_COMMENTS"))));
+            }
 
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
             // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
