@@ -93,6 +93,14 @@ namespace PelvaNix.Tests
             Assert.True(oLogDetails != null && oLogDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS"), Messages(oBaton));
             Assert.Equal(("ADMIN", "Please check"), (Field(Assert.Single(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"]), "SENT_TO").ToString(), Field(oLogDetails.DataList["WF_COMMENT_LOG_DETAILS"][0], "ROUTING_COMMENTS").ToString()));
             Assert.Null(oWorkflow.GetWFCommentLogDetails(null));
+            // Operations 4, 5 and 6 read the routing's entries (4 and 5 at their sent date) with their comments; 11 only entries of that operation.
+            foreach (long lOperation in new[] { 4L, 5L, 6L, 11L })
+            {
+                DataResponse oOperationDetails = oWorkflow.GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = Convert.ToInt64(Field(oLogged, "ROUTING_ID")) }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = lOperation }, new ObjectProperty { PROPERTY = "SENT_DATE", PROPERTY_VALUE = Convert.ToDateTime(Field(oLogged, "SENT_DATE")) } } });
+                Assert.True(oOperationDetails != null, Messages(oBaton));
+                List<List<BaseDataType>> oEntries = oOperationDetails.DataList != null && oOperationDetails.DataList.ContainsKey("WF_COMMENT_LOG_DETAILS") ? oOperationDetails.DataList["WF_COMMENT_LOG_DETAILS"] : new List<List<BaseDataType>>();
+                Assert.Equal(lOperation == 11L ? "" : "ADMIN/Please check", string.Join(";", oEntries.Select(e => Field(e, "SENT_TO") + "/" + Field(e, "ROUTING_COMMENTS"))));
+            }
 
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
             // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
@@ -308,6 +316,53 @@ namespace PelvaNix.Tests
             DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The Document cannot be acknowledged in its present status.", Messages(oBaton));
+        }
+
+        [Fact]
+        public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
+        {
+            // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last
+            // one, CanUserDoThisOperation, has no case for DoAction and refuses it (BizLogic 2): nothing is acknowledged.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65100);
+            DataSet oDraft = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oDraft.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Draft).ToString();
+            oDraft.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oDraft) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+        }
+
+        [Fact]
+        public void ActiveDocumentsRoutingIsNotForwardedToItsOwner()
+        {
+            // An active document's routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE,
+            // WORKFLOW #30@CWorkflow.33); a forward to the user himself is refused and nothing is written.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65102);
+            DataSet oActive = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
+            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
+            oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
+            Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
         [Fact]
