@@ -5,12 +5,12 @@ namespace Wrench_Shared
     /// </summary>
     public static class KVPConstants
     {
-        /// <summary>The operation a request row carries (its OPERATION_ID): the same numbers as UserActions.</summary>
+        /// <summary>The operation a request row carries (its OPERATION_ID): 12 create, 13 update, 14 remove, as CRiskManagement.ManageRiskConsequenceAnalysis reads them.</summary>
         public enum OPERATION_ENUMS
         {
-            CREATE = UserActions.ADD,
-            UPDATE = UserActions.EDIT,
-            DELETE = UserActions.DELETE,
+            CREATE = 12,
+            UPDATE = 13,
+            DELETE = 14,
         }
     }
 }

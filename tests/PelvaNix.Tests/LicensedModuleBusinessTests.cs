@@ -154,6 +154,17 @@ namespace PelvaNix.Tests
             Assert.Empty(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTIONEE_DTL"));
             Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_RESPONSE = "Pump out", OPERATION_ID = 24 }, new RiskRegisterResponseDetails { RISK_RESPONSE = "Seal walls", OPERATION_ID = 24 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Pump out", "Seal walls" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
+            // ManageRiskConsequenceAnalysis adds (12), updates (13) and removes (14) consequences of the master; an unknown consequence is refused.
+            TestSession.Query("INSERT INTO RISK_CONSEQUENCE_MASTER (RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_CODE) VALUES (60601, 'DELAY'), (60602, 'COST') RETURNING RISK_CONSEQUENCE_ID");
+            Assert.True(oRisk.ManageRiskConsequenceAnalysis(new RiskDetail { risk = oFlood.risk, riskConsequenseAnalysis = new List<RiskConsequenceAnalysis> { new RiskConsequenceAnalysis { RISK_CONSEQUENCE_ID = 60601, WORST_CONSEQUENCE_VALUE = "4 weeks", OPERATION_ID = 12 }, new RiskConsequenceAnalysis { RISK_CONSEQUENCE_ID = 60602, WORST_CONSEQUENCE_VALUE = "50000", OPERATION_ID = 12 } } }) == ReturnCode.Success, Messages(oBaton));
+            List<Dictionary<string, object>> oConsequences = Rows(oRisk.GetRiskDetails(oFloodId), "RISK_CONSEQUENCE_ANALYSIS");
+            Assert.Equal(new object[] { "4 weeks", "50000" }, oConsequences.Select(r => r["WORST_CONSEQUENCE_VALUE"]));
+            int iDelay = System.Convert.ToInt32(oConsequences[0]["RISK_CONSEQUENCE_ANALYSIS_ID"]), iCost = System.Convert.ToInt32(oConsequences[1]["RISK_CONSEQUENCE_ANALYSIS_ID"]);
+            Assert.True(oRisk.ManageRiskConsequenceAnalysis(new RiskDetail { risk = oFlood.risk, riskConsequenseAnalysis = new List<RiskConsequenceAnalysis> { new RiskConsequenceAnalysis { RISK_CONSEQUENCE_ANALYSIS_ID = iDelay, RISK_CONSEQUENCE_ID = 60601, NET_CONSEQUENCE_VALUE = "1 week", OPERATION_ID = 13 }, new RiskConsequenceAnalysis { RISK_CONSEQUENCE_ANALYSIS_ID = iCost, OPERATION_ID = 14 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1 week", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_CONSEQUENCE_ANALYSIS"))["NET_CONSEQUENCE_VALUE"]);
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskConsequenceAnalysis(new RiskDetail { risk = oFlood.risk, riskConsequenseAnalysis = new List<RiskConsequenceAnalysis> { new RiskConsequenceAnalysis { RISK_CONSEQUENCE_ID = 60699, OPERATION_ID = 12 } } }));
+            Assert.Equal(new[] { "A risk consequence given does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1, RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_DESC = "Nowhere" } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
