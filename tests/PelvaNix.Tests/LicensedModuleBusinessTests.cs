@@ -152,6 +152,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oRisk.ManageRiskActionee(new RiskActionDetail { riskAction = oPumps.riskAction, riskActionee = new List<RiskActionee> { new RiskActionee { ACTIONEE = 1, OPERATION_ID = 18 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Empty(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTIONEE_DTL"));
+            // ManageRiskNotify adds (19) a user to notify of an action; an unknown user is refused.
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 64799, OPERATION_ID = 19 } } }));
+            Assert.Equal(new[] { "A user to notify does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, OPERATION_ID = 19 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(1, System.Convert.ToInt32(Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_NOTIFY_DTL"))["NOTIFY_USER_ID"]));
             Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_RESPONSE = "Pump out", OPERATION_ID = 24 }, new RiskRegisterResponseDetails { RISK_RESPONSE = "Seal walls", OPERATION_ID = 24 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Pump out", "Seal walls" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
             List<Dictionary<string, object>> oResponses = Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL");
