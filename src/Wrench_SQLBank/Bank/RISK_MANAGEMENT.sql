@@ -88,3 +88,11 @@ SELECT U.USER_ID AS ACTIONEE FROM USER_MSTR U WHERE U.USER_ID IN ({0}) AND EXIST
 SELECT ACTIONEE FROM RISK_ACTIONEE WHERE ACTIONEE IN ({0}) AND RISK_ACTION_ID = {1}
 --#2012 (CRiskManagement.ManageRiskActionee): removes actionee {1} from risk action {0}
 DELETE FROM RISK_ACTIONEE WHERE RISK_ACTION_ID = {0} AND ACTIONEE = {1}
+--#1@CRiskManagement.7 GET_RISK_CONSEQUENCES_BY_IDS (CRiskManagement.ValidateManageRiskConsequenseAnalysis): the consequences {0} (a list of ids) that exist, one row each
+SELECT RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_CODE FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID IN ({0})
+--#2@CRiskManagement.7 GET_ID_AND_TIMESTAMP_FOR_CONSEQUENSE_ANALYSIS (CRiskManagement.ValidateManageRiskConsequenseAnalysis): the consequence analysis rows stored for risk {0}
+SELECT RISK_CONSEQUENCE_ANALYSIS_ID, RISK_ID, RISK_CONSEQUENCE_ID FROM RISK_CONSEQUENCE_ANALYSIS WHERE RISK_ID = {0}
+--#2017 (CRiskManagement.ManageRiskRegisterResponseDetails): removes risk response {0}
+DELETE FROM RISK_REGISTER_RESPONSE_DTL WHERE RISK_REGISTER_RESPONSE_ID = {0}
+--#1015 (CRiskManagement.ManageRiskRegisterResponseDetails): sets {0} (a SET list) on risk response {1}
+UPDATE RISK_REGISTER_RESPONSE_DTL SET {0} WHERE RISK_REGISTER_RESPONSE_ID = {1}
