@@ -142,6 +142,13 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Design approved", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
             Assert.All(oList.DataList["WBS_TASK_RULES"], r => Assert.Equal(iTaskId.ToString(), TestSession.Field(r, "TASK_ID").ToString()));
 
+            // The rule set's second rule is renamed and its share changed (ManageRule); RefreshRulesetTask carries that into the task's rule.
+            TestSession.Query("UPDATE ORDER_RULE SET RULE_DESCRIPTION = 'Design signed off', COMPLETION_PERCENTAGE_RULE = 90 WHERE RULE_ID = {0}::int RETURNING RULE_ID", oStored.Rows[1]["RULE_ID"].ToString());
+            Assert.True(oProjects.RefreshRulesetTask(iOrderId, 1, 1, 1, 1, iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oList = new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId)));
+            Assert.Equal(new[] { "Design signed off", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
+            Assert.Equal(90m, Convert.ToDecimal(TestSession.Scalar("SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Design signed off'", iTaskId.ToString())));
+
             // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
             // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule).
             foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), ((object)21199, false) })
