@@ -148,6 +148,11 @@ namespace PelvaNix.Tests
             oList = new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId)));
             Assert.Equal(new[] { "Design signed off", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
             Assert.Equal(90m, Convert.ToDecimal(TestSession.Scalar("SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Design signed off'", iTaskId.ToString())));
+            // RefreshRulesetWBS does the same for every task of the project's WBS (the WBS percentage, last flag, is UpdateWBSPercentage's);
+            // the completion of a rule set of progress type 1 (slider) stays the task's own.
+            TestSession.Query("UPDATE ORDER_RULE SET RULE_DESCRIPTION = 'Design accepted', COMPLETION_PERCENTAGE_RULE = 80 WHERE RULE_ID = {0}::int RETURNING RULE_ID", oStored.Rows[1]["RULE_ID"].ToString());
+            Assert.True(oProjects.RefreshRulesetWBS(iOrderId, 1, 1, 1, 1, 0) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(90m, Convert.ToDecimal(TestSession.Scalar("SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Design accepted'", iTaskId.ToString())));
 
             // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
             // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule).
