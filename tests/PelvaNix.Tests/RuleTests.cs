@@ -154,6 +154,26 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.RefreshRulesetWBS(iOrderId, 1, 1, 1, 1, 0) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(90m, Convert.ToDecimal(TestSession.Scalar("SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Design accepted'", iTaskId.ToString())));
 
+            // A rule given its actual date through the task update (UpdateTaskRule) starts the task on that date; the task is not finished while other rules are open.
+            DataSet oUpdate = null;
+            Assert.Equal(ReturnCode.Success, oWBS.GetInputSchemaManageTask(CEnumerator.Task.Operations.TK_UPDATE, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Columns.Add("SKIP_TASK_RULE_CUSTOM_PROPERTY", typeof(int));
+            DataRow oMain = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oMain["PROCESS_ID"] = 1;
+            oMain["TASK_ID"] = iTaskId;
+            oMain["SKIP_TASK_RULE_CUSTOM_PROPERTY"] = 1;
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oMain);
+            DataRow oDone = oUpdate.Tables["INPUT_RULE_UPDATE"].NewRow();
+            oDone["PROCESS_ID"] = 1;
+            oDone["RULE_ID"] = oStored.Rows[0]["RULE_ID"];
+            oDone["RULE_TYPE"] = (int)CEnumerator.TaskRuleType.Rule;
+            oDone["ACT_FINISH_DATE"] = new DateTime(2026, 3, 2, 10, 0, 0);
+            oUpdate.Tables["INPUT_RULE_UPDATE"].Rows.Add(oDone);
+            Assert.True(oWBS.ManageTask(ref oUpdate, CEnumerator.Task.Operations.TK_UPDATE) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataRow oTaskDates = TestSession.Query("SELECT ACT_START_DATE, ACT_FINISH_DATE FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows[0];
+            Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), Convert.ToDateTime(oTaskDates["ACT_START_DATE"]));
+            Assert.Equal(DBNull.Value, oTaskDates["ACT_FINISH_DATE"]);
+
             // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
             // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule).
             foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), ((object)21199, false) })
