@@ -3715,3 +3715,12 @@ CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO inte
     SEND_MAIL integer, ROUTE_STATUS integer, HELD_ON timestamp, HOLD_DURATION numeric(18,2), IS_READ integer, HELD_DETAILS varchar(4000), IS_REDIRECTED integer, WF_ON_HOLD integer,
     OPERATION_ID integer, OPERATION_ON timestamp, IS_FORWARDED integer, INT_USER_REV_NO integer, INT_REV_NO integer, VERSION_NO integer, RECEIVERS_COMMENTS text, CLOSED_ON timestamp,
     ROUTING_COMMENTS_ID integer, RECEIVERS_COMMENTS_ID integer, RESPONSE_ID integer);
+
+-- Planned progress roll-up of a WBS (CWorkBreakdownStructure.54, BIZLOGIC_TASK #1-#3/#13/#14/#17-#20) ------------------------------
+CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
+    WBS_ID               integer NOT NULL,
+    TASK_ID              integer NOT NULL,
+    PLANNED_PERCENT      numeric(18,4),
+    BASELINE_PERCENT     numeric(18,4)
+);
+ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);

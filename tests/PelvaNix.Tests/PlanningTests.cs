@@ -891,11 +891,17 @@ namespace PelvaNix.Tests
             }
             oBaton.Messages.Clear();
             oWBS.BulkUpdate(ref oInput);
-            Assert.True(string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) == "1 1 -99", string.Join(" | ", oBaton.Messages));
+            Assert.True(string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) == "1 1 -99", string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) + " | " + string.Join(" | ", oBaton.Messages));
             Assert.Contains("The task name cannot be empty.", oInput.Tables["INPUT_MAIN"].Rows[2]["_NUCLEUS_ERROR_MESSAGE_"].ToString());
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "REMARKS" }, false, ref oTasks), oBaton);
             Assert.Equal("Excavate trench:Edited 1 Backfill trench:Edited 2 Compact:", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["REMARKS"])));
+            Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("BIZLOGIC_TASK"));
+            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '20 days', PLAN_FINISH_DATE = getdate() - interval '10 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iFirst.ToString());
+            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() + interval '10 days', PLAN_FINISH_DATE = getdate() + interval '20 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iSecond.ToString());
+            oWBS.UpdateWBSPercentage(iWBSId);
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PLANNED_PERCENT" }, false, ref oTasks), oBaton);
+            Assert.Equal("Excavate trench:100 Backfill trench:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Take(2).Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PLANNED_PERCENT"]).ToString("0.##"))));
         }
         /// <summary>
         /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no
