@@ -896,12 +896,12 @@ namespace PelvaNix.Tests
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "REMARKS" }, false, ref oTasks), oBaton);
             Assert.Equal("Excavate trench:Edited 1 Backfill trench:Edited 2 Compact:", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["REMARKS"])));
-            Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("BIZLOGIC_TASK"));
-            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '20 days', PLAN_FINISH_DATE = getdate() - interval '10 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iFirst.ToString());
+            Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("BIZLOGIC_TASK") || m.Contains("query 1101 ") || m.Contains("query 1016 "));
+            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '20 days', PLAN_FINISH_DATE = getdate() - interval '10 days', WORK_PERCENT = 40 WHERE TASK_ID::text = {0} RETURNING TASK_ID", iFirst.ToString());
             TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() + interval '10 days', PLAN_FINISH_DATE = getdate() + interval '20 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iSecond.ToString());
             oWBS.UpdateWBSPercentage(iWBSId);
-            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PLANNED_PERCENT" }, false, ref oTasks), oBaton);
-            Assert.Equal("Excavate trench:100 Backfill trench:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Take(2).Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PLANNED_PERCENT"]).ToString("0.##"))));
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PLANNED_PERCENT", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
+            Assert.Equal("Excavate trench:100/40 Backfill trench:0/0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Take(2).Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PLANNED_PERCENT"]).ToString("0.##") + "/" + Convert.ToDecimal(r["PERCENT_COMPLETED"]).ToString("0.##"))));
         }
         /// <summary>
         /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no

@@ -9,3 +9,9 @@ SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, O.IS_PACKAGE_BASED_PROGRES
 WHERE W.WBS_ID = {0}
 --#274 CreateGuestPassword (CUtility.55): the one-time code {1} given to authentication id {0}, with the object it was given for and the guest already made for that id and object (0: none yet)
 SELECT O.OBJECT_ID, O.OBJECT_TYPE, coalesce((SELECT max(G.GUEST_USER_ID) FROM GUEST_USER_AUTHENTICATION G WHERE upper(G.AUTHENTICATION_ID) = upper(O.AUTHENTICATION_ID) AND G.OBJECT_ID = O.OBJECT_ID AND G.OBJECT_TYPE = O.OBJECT_TYPE), 0) AS GUEST_USER_ID FROM WRENCH_OTP O WHERE O.AUTHENTICATION_ID = {0} AND O.OTP = {1}
+--#1101 UpdateActualCompletionPercentage (CWorkBreakdownStructure.53): the actual percentage of the quantity tasks of WBS {0} (not summary tasks) from their actual against their budgeted quantity, at most 100
+UPDATE WBS_DETAILS SET PERCENT_COMPLETED = least(100, round(100 * ACTUAL_QUANTITY / BUDGETED_QUANTITY, 4))
+WHERE WBS_ID = {0} AND coalesce(IS_SUMMARY, 0) = 0 AND coalesce(BUDGETED_QUANTITY, 0) > 0 AND ACTUAL_QUANTITY IS NOT NULL
+--#1016 UpdateActualCompletionPercentage (CWorkBreakdownStructure.53): the actual percentage of the other tasks of WBS {0} (not summary tasks) from their work percentage
+UPDATE WBS_DETAILS SET PERCENT_COMPLETED = coalesce(WORK_PERCENT, PERCENT_COMPLETED, 0)
+WHERE WBS_ID = {0} AND coalesce(IS_SUMMARY, 0) = 0 AND NOT (coalesce(BUDGETED_QUANTITY, 0) > 0 AND ACTUAL_QUANTITY IS NOT NULL)
