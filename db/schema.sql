@@ -3715,3 +3715,5 @@ CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO inte
     SEND_MAIL integer, ROUTE_STATUS integer, HELD_ON timestamp, HOLD_DURATION numeric(18,2), IS_READ integer, HELD_DETAILS varchar(4000), IS_REDIRECTED integer, WF_ON_HOLD integer,
     OPERATION_ID integer, OPERATION_ON timestamp, IS_FORWARDED integer, INT_USER_REV_NO integer, INT_REV_NO integer, VERSION_NO integer, RECEIVERS_COMMENTS text, CLOSED_ON timestamp,
     ROUTING_COMMENTS_ID integer, RECEIVERS_COMMENTS_ID integer, RESPONSE_ID integer);
+-- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
+ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;

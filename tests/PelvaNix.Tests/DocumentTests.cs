@@ -922,6 +922,28 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
 
+            // Obsoleting the current revision wants an earlier one in the revision history, no active workflow stage and no
+            // revision obsoleted before; past these checks it stops at the Revise right (which maps to no rights field).
+            DataSet oObsoleteRevision = oDocument.GetSchemaObsoleteRevision();
+            oObsoleteRevision.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "obsoleted");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("The document has no earlier revision to take the place of the current one.", Messages(oBaton));
+            Query("INSERT INTO DOC_LCS_HISTORY (IDOC_ID, INT_REV_NO, INT_USER_REV_NO, USER_REV_NO_VALUE, LCS_CODE) VALUES ({0}, 0, 1, '0', '') RETURNING IDOC_ID", iDocId.ToString());
+            Query("INSERT INTO WF_RUN_STAGES (RUN_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE) VALUES (99929001, {0}, {1}, 1) RETURNING RUN_ID", iDocId.ToString(), Wrench_SQLBank.CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Document, CEnumerator.Modules.Document));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("The revision cannot be obsoleted while the document is in a workflow.", Messages(oBaton));
+            Query("DELETE FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} RETURNING RUN_ID", iDocId.ToString());
+            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = now() WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("A revision of this document has already been obsoleted.", Messages(oBaton));
+            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = NULL WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.DoesNotContain("revision", Messages(oBaton));
+
             // Issued (as a transmittal issues it): its status and who issued it; an unknown document is refused. Leaving an
             // external stage checks the document's approval setting, and refuses an unknown document.
             Assert.True(oDocument.IssueDocument(iDocId, DateTime.Now) == ReturnCode.Success, Messages(oBaton));

@@ -311,3 +311,7 @@ DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#15@CDocument.64 CopyFromVault (ReplicaUpdate): the state of a file's replica on a server ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
+--#279@CDocument.31 ValidateObsoleteRevision: the latest revision in the revision history of document {0}, which takes the place of the current one (its LCS_CODE is read)
+SELECT * FROM (SELECT * FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} ORDER BY INT_USER_REV_NO DESC LIMIT 1) L
+--#286@CDocument.31 ValidateObsoleteRevision: the active workflow stages of document {0}, which keep its revision from being obsoleted
+SELECT OBJECT_ID AS IDOC_ID, RUN_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND IS_ACTIVE = 1
