@@ -877,6 +877,24 @@ namespace PelvaNix.Tests
             oDocument.AutoLinkDocument(TaskInput(Unique("NONE").Replace(' ', '-'), "64310", "64310", "2"), ref oUnknown);
             Assert.Empty(oUnknown.Tables[0].Rows);
             Assert.Equal("No document with the task's document number is registered.", Messages(oBaton));
+
+            // The file of a registered document is replicated to another server unless its project blocks manual replication.
+            string sFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE ORDER_ID = 64310 AND DOC_NO = {0} AND SHEET_NO = '2'", asDocNos[0]).ToString();
+            Query("UPDATE ORDER_MASTER SET BLOCK_MANUAL_REPLICATION = 1 WHERE ORDER_ID = 64310 RETURNING ORDER_ID");
+            DataSet oReplicate = oDocument.GetSchemaCreateReplicationRequest();
+            DataRow oReplicateRow = oReplicate.Tables["INPUT_MAIN"].NewRow();
+            oReplicateRow["PROCESS_ID"] = (int)CEnumerator.ProcessType.AddNew;
+            oReplicateRow["FILE_ID"] = sFileId;
+            oReplicateRow["SERVER_ID"] = 99929001;
+            oReplicateRow["RAISED_FROM_MACHINE"] = "tests";
+            oReplicate.Tables["INPUT_MAIN"].Rows.Add(oReplicateRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreateReplicationRequest(oReplicate));
+            Query("UPDATE ORDER_MASTER SET BLOCK_MANUAL_REPLICATION = NULL WHERE ORDER_ID = 64310 RETURNING ORDER_ID");
+            Assert.Equal("The project of the document blocks manual replication of its files.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oDocument.CreateReplicationRequest(oReplicate);
+            Assert.DoesNotContain("IDocuments", Messages(oBaton));
         }
 
         private static DataSet TaskInput(string sDocNo, string sTaskId = "-1", string sWbsId = "-1", string sSheetNo = "1")
