@@ -877,6 +877,24 @@ namespace PelvaNix.Tests
             oDocument.AutoLinkDocument(TaskInput(Unique("NONE").Replace(' ', '-'), "64310", "64310", "2"), ref oUnknown);
             Assert.Empty(oUnknown.Tables[0].Rows);
             Assert.Equal("No document with the task's document number is registered.", Messages(oBaton));
+
+            // The file of a registered document is replicated to another server unless its project blocks manual replication.
+            string sFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE ORDER_ID = 64310 AND DOC_NO = {0} AND SHEET_NO = '2'", asDocNos[0]).ToString();
+            Query("UPDATE ORDER_MASTER SET BLOCK_MANUAL_REPLICATION = 1 WHERE ORDER_ID = 64310 RETURNING ORDER_ID");
+            DataSet oReplicate = oDocument.GetSchemaCreateReplicationRequest();
+            DataRow oReplicateRow = oReplicate.Tables["INPUT_MAIN"].NewRow();
+            oReplicateRow["PROCESS_ID"] = (int)CEnumerator.ProcessType.AddNew;
+            oReplicateRow["FILE_ID"] = sFileId;
+            oReplicateRow["SERVER_ID"] = 99929001;
+            oReplicateRow["RAISED_FROM_MACHINE"] = "tests";
+            oReplicate.Tables["INPUT_MAIN"].Rows.Add(oReplicateRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreateReplicationRequest(oReplicate));
+            Query("UPDATE ORDER_MASTER SET BLOCK_MANUAL_REPLICATION = NULL WHERE ORDER_ID = 64310 RETURNING ORDER_ID");
+            Assert.Equal("The project of the document blocks manual replication of its files.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oDocument.CreateReplicationRequest(oReplicate);
+            Assert.DoesNotContain("IDocuments", Messages(oBaton));
         }
 
         private static DataSet TaskInput(string sDocNo, string sTaskId = "-1", string sWbsId = "-1", string sSheetNo = "1")
@@ -921,6 +939,28 @@ namespace PelvaNix.Tests
             // Only an obsolete document is revoked: the released one is refused.
             Assert.NotEqual(ReturnCode.Success, oDocument.Revoke(oRevoke));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
+
+            // Obsoleting the current revision wants an earlier one in the revision history, no active workflow stage and no
+            // revision obsoleted before; past these checks it stops at the Revise right (which maps to no rights field).
+            DataSet oObsoleteRevision = oDocument.GetSchemaObsoleteRevision();
+            oObsoleteRevision.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "obsoleted");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("The document has no earlier revision to take the place of the current one.", Messages(oBaton));
+            Query("INSERT INTO DOC_LCS_HISTORY (IDOC_ID, INT_REV_NO, INT_USER_REV_NO, USER_REV_NO_VALUE, LCS_CODE) VALUES ({0}, 0, 1, '0', '') RETURNING IDOC_ID", iDocId.ToString());
+            Query("INSERT INTO WF_RUN_STAGES (RUN_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE) VALUES (99929001, {0}, {1}, 1) RETURNING RUN_ID", iDocId.ToString(), Wrench_SQLBank.CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Document, CEnumerator.Modules.Document));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("The revision cannot be obsoleted while the document is in a workflow.", Messages(oBaton));
+            Query("DELETE FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} RETURNING RUN_ID", iDocId.ToString());
+            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = now() WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.Equal("A revision of this document has already been obsoleted.", Messages(oBaton));
+            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = NULL WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
+            Assert.DoesNotContain("revision", Messages(oBaton));
 
             // Issued (as a transmittal issues it): its status and who issued it; an unknown document is refused. Leaving an
             // external stage checks the document's approval setting, and refuses an unknown document.
