@@ -370,7 +370,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
-        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1).
+        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1). UpdateCommitment
+        /// refuses a change to a BOQ row measured on a sheet, and updates and removes the other rows.
         /// </summary>
         [Fact]
         public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
@@ -388,12 +389,29 @@ namespace PelvaNix.Tests
             string sNCR = Scalar("INSERT INTO NCR_HDR (NCR_ID, ORDER_ID, NCR_REF_NO) SELECT greatest(coalesce(max(NCR_ID), 0) + 1, 63400), {0}::int, 'NCR-634' FROM NCR_HDR RETURNING NCR_ID", iOrderId.ToString()).ToString();
             Scalar("INSERT INTO JMS_REFFERENCES (JMS_ITEM_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, {1}::int, 383) RETURNING JMS_ITEM_ID", sSheetLine, sNCR);
 
+            // UpdateCommitment: a changed BOQ row measured on the sheet is refused, naming the sheet; the other row is
+            // updated (operation 24), then removed (25), and its BOQ item goes back to added (1).
+            int iOtherLine = Convert.ToInt32(Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString()));
+            oBaton.Messages.Clear();
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 24, COMMITMENT_BOQ_ID = int.Parse(sLine), QUANTITY = "12" } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(oCommitment));
+            Assert.Contains("measured on the joint measurement sheets", Said(oBaton));
+            Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
+            oBaton.Messages.Clear();
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 24, COMMITMENT_BOQ_ID = iOtherLine, QUANTITY = "12" } };
+            Assert.True(oCost.UpdateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT QUANTITY FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_BOQ_ID = {0}::int", iOtherLine.ToString())));
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 25, COMMITMENT_BOQ_ID = iOtherLine } };
+            Assert.True(oCost.UpdateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            Assert.Single(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
+            Assert.Equal(new[] { 2, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+
             oBaton.Messages.Clear();
             Commitment oRemove = new Commitment { COMMITMENT_ID = oCommitment.COMMITMENT_ID, CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Operations.INSERT, BOQ_ITEM_ID = i }).ToList() };
             Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(oRemove));
             Assert.Contains("non-conformances", Said(oBaton));
             Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString())));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString())));
 
             Scalar("DELETE FROM JMS_REFFERENCES WHERE JMS_ITEM_ID = {0}::int RETURNING JMS_ITEM_ID", sSheetLine);
             Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));

@@ -188,3 +188,16 @@ SELECT D.CHANGE_REQUEST_DTL_ID, D.CHANGE_REQUEST_ID, D.OBJECT_ID, H.CHANGE_REQUE
 SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
 --#28@CCost.44 ValidateCreateChangeRequest of CCost (an EditCost (64, transfer) request without ORDER_ID): the budget line item {0} of its first item with its project
 SELECT BUDGET_LINEITEM_ID, ORDER_ID FROM COST_BUDGET_LINEITEM WHERE BUDGET_LINEITEM_ID = {0}
+--#65 ValidateUpdateCommitment of CCost: the joint measurement sheets that measure the commitment BOQ rows {0} (ids "a,b,...") being updated or removed, one rank (RNK) per BOQ item
+SELECT DENSE_RANK() OVER (ORDER BY CB.BOQ_ITEM_ID) AS RNK, JH.JMS_ID, JH.JMS_REF_NO, CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE
+FROM JMS_HDR JH JOIN JMS_DTL JD ON JD.JMS_ID = JH.JMS_ID JOIN COST_COMMITMENT_BOQ CB ON CB.COMMITMENT_BOQ_ID = JD.COMMITMENT_BOQ_ID LEFT JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = CB.BOQ_ITEM_ID
+WHERE JD.COMMITMENT_BOQ_ID IN ({0})
+GROUP BY CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, JH.JMS_ID, JH.JMS_REF_NO ORDER BY CB.BOQ_ITEM_ID, JH.JMS_REF_NO
+--#1013 UpdateCommitment of CCost: the SET statement {0} on the commitment BOQ row {1}
+UPDATE COST_COMMITMENT_BOQ SET {0} WHERE COMMITMENT_BOQ_ID = {1}
+--#1014 UpdateCommitment of CCost: the BOQ items {0} (ids "a,b,...") of the saved commitment and of its removed rows stay committed (status 2, iCost #1) while a commitment holds them, else go back to added (1)
+UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 1 END WHERE BOQ_ITEM_ID IN ({0})
+--#1015 UpdateCommitment of CCost: the SET statement {0} on the commitment attachment {1}
+UPDATE COST_COMMITMENT_ATTACHMENTS SET {0} WHERE COMMITMENT_ATTACHMENT_ID = {1}
+--#2030 UpdateCommitment of CCost: removes the commitment attachment {0}
+DELETE FROM COST_COMMITMENT_ATTACHMENTS WHERE COMMITMENT_ATTACHMENT_ID = {0}
