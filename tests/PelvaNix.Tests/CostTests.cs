@@ -135,6 +135,9 @@ namespace PelvaNix.Tests
             Assert.NotNull(oCost.ManageCommitmentPaymentTermDistribution(oShares));
             oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
             Assert.True(new[] { 150m, 210m }.SequenceEqual(oTerms.DataList["PAYMENT_TERMS"].Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString()).Select(r => Convert.ToDecimal(Field(r, "CERT_FORECAST_AMOUNT")))), "distribution " + Said(oBaton));
+            // UpdatePaymentTerms changes the distribution header of the beta term (its beta value) beside the term itself.
+            Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Beta, revised" }, paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_BETA_VALUE = 4 } }) == ReturnCode.Success, "update beta " + Said(oBaton));
+            Assert.Equal(4m, Convert.ToDecimal(Scalar("SELECT PAYMENT_BETA_VALUE FROM COST_COMMITMENT_PAYMENT_DISTRIBUTION_HDR WHERE PAYMENT_TERM_ID = {0}::int", oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString())));
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
