@@ -365,6 +365,13 @@ namespace PelvaNix.Tests
             Assert.Equal(1200m, Planned(oCost.GetVOWDCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
             Assert.Equal(2400m, Planned(oCost.GetVOWDConvertedCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "CASHFLOW_DETAILS"));
             Assert.Equal(1000m, Planned(oCost.GetVOWDReceivableCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+            // The terms behind May (their SPENT dates), spent and paid, for the second cost code; the payment details need the period's date.
+            (string, object)[] aoMay = { ("COST_CODE_ID", (long)aoItems[1].COST_CODE_ID.Value), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 5, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            Assert.Equal(1200m, Planned(oCost.GetSpentCashFlowDetails(Request(sToken, aoMay)), "CASHFLOW_DETAILS"));
+            Assert.Equal(1200m, Planned(oCost.GetPaymentCashFlowDetails(Request(sToken, aoMay)), "CASHFLOW_DETAILS"));
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetPaymentCashFlowDetails(Request(sToken, aoMay.Take(2).ToArray()))?.DataList);
+            Assert.Contains("date of the period", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
