@@ -414,6 +414,17 @@ namespace PelvaNix.Tests
             oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 25, COMMITMENT_BOQ_ID = iOtherLine } };
             Assert.True(oCost.UpdateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
             Assert.Single(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
+            // GetCommitmentDetails reads commitments of a tender only (its rule: a tender is put on by hand, test data): the header, the one BOQ row left, the amounts; one without the commitment is refused.
+            Scalar("UPDATE COST_COMMITMENT SET TENDER_ID = 63400 WHERE COMMITMENT_ID = {0}::int RETURNING TENDER_ID", oCommitment.COMMITMENT_ID.ToString());
+            DataResponse oDetails = oCost.GetCommitmentDetails(Request(sToken, ("COMMITMENT_ID", (long)oCommitment.COMMITMENT_ID.Value)));
+            Assert.True(oDetails?.DataList != null, "details " + Said(oBaton));
+            Assert.Equal(oCommitment.COMMITMENT_REF_NO, Field(Assert.Single(oDetails.DataList["COMMITMENT_DETAILS"]), "COMMITMENT_REF_NO").ToString());
+            Assert.Equal(aiItems[0], Convert.ToInt32(Field(Assert.Single(oDetails.DataList["BOQ_DETAILS"]), "BOQ_ITEM_ID")));
+            Assert.Equal(2000m, Convert.ToDecimal(Field(Assert.Single(oDetails.DataList["CALCULATED_COMMITMENT_AMOUNT"]), "BALANCE_AMOUNT")));
+            oBaton.Messages.Clear();
+            oCost.GetCommitmentDetails(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Contains("Give the commitment", Said(oBaton));
+            Scalar("UPDATE COST_COMMITMENT SET TENDER_ID = NULL WHERE COMMITMENT_ID = {0}::int RETURNING COMMITMENT_ID", oCommitment.COMMITMENT_ID.ToString());
             Assert.Equal(new[] { 2, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
 
             oBaton.Messages.Clear();
