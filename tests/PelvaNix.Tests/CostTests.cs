@@ -72,6 +72,14 @@ namespace PelvaNix.Tests
             DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
+            // A work order on a tender is made only once the tender is accepted (or further on): an open tender, and an unknown one, are refused.
+            Scalar("INSERT INTO TENDER_DTL (TENDER_ID, ORDER_ID, TENDER_STATUS) VALUES (33000, {0}::int, 0) RETURNING TENDER_ID", iOrderId.ToString());
+            foreach ((int iTender, string sSaid) in new[] { (33000, "once the tender is accepted"), (33001, "does not exist") })
+            {
+                oBaton.Messages.Clear();
+                Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "100", CURRENCY_ID = 1, ORIGIN_ID = aiVendors[0], TENDER_ID = iTender }));
+                Assert.True(Said(oBaton).Contains(sSaid), Said(oBaton));
+            }
             // The vendor list of the project names the vendors of both commitments.
             DataResponse oVendors = new DataResponse();
             Assert.True(oCost.GetCommitmentVendorList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oVendors) == ReturnCode.Success, Said(oBaton));
@@ -135,6 +143,9 @@ namespace PelvaNix.Tests
             Assert.NotNull(oCost.ManageCommitmentPaymentTermDistribution(oShares));
             oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
             Assert.True(new[] { 150m, 210m }.SequenceEqual(oTerms.DataList["PAYMENT_TERMS"].Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString()).Select(r => Convert.ToDecimal(Field(r, "CERT_FORECAST_AMOUNT")))), "distribution " + Said(oBaton));
+            // UpdatePaymentTerms changes the distribution header of the beta term (its beta value) beside the term itself.
+            Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Beta, revised" }, paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_BETA_VALUE = 4 } }) == ReturnCode.Success, "update beta " + Said(oBaton));
+            Assert.Equal(4m, Convert.ToDecimal(Scalar("SELECT PAYMENT_BETA_VALUE FROM COST_COMMITMENT_PAYMENT_DISTRIBUTION_HDR WHERE PAYMENT_TERM_ID = {0}::int", oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString())));
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
@@ -362,6 +373,13 @@ namespace PelvaNix.Tests
             Assert.Equal(1200m, Planned(oCost.GetVOWDCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
             Assert.Equal(2400m, Planned(oCost.GetVOWDConvertedCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "CASHFLOW_DETAILS"));
             Assert.Equal(1000m, Planned(oCost.GetVOWDReceivableCashFlowDetails(Request(sToken, aoMonth(aoItems[1].COST_CODE_ID.Value))), "VOWD_CASHFLOW_DETAILS"));
+            // The terms behind May (their SPENT dates), spent and paid, for the second cost code; the payment details need the period's date.
+            (string, object)[] aoMay = { ("COST_CODE_ID", (long)aoItems[1].COST_CODE_ID.Value), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 5, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            Assert.Equal(1200m, Planned(oCost.GetSpentCashFlowDetails(Request(sToken, aoMay)), "CASHFLOW_DETAILS"));
+            Assert.Equal(1200m, Planned(oCost.GetPaymentCashFlowDetails(Request(sToken, aoMay)), "CASHFLOW_DETAILS"));
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetPaymentCashFlowDetails(Request(sToken, aoMay.Take(2).ToArray()))?.DataList);
+            Assert.Contains("date of the period", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
@@ -370,7 +388,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
-        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1).
+        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1). UpdateCommitment
+        /// refuses a change to a BOQ row measured on a sheet, and updates and removes the other rows.
         /// </summary>
         [Fact]
         public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
@@ -388,12 +407,40 @@ namespace PelvaNix.Tests
             string sNCR = Scalar("INSERT INTO NCR_HDR (NCR_ID, ORDER_ID, NCR_REF_NO) SELECT greatest(coalesce(max(NCR_ID), 0) + 1, 63400), {0}::int, 'NCR-634' FROM NCR_HDR RETURNING NCR_ID", iOrderId.ToString()).ToString();
             Scalar("INSERT INTO JMS_REFFERENCES (JMS_ITEM_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, {1}::int, 383) RETURNING JMS_ITEM_ID", sSheetLine, sNCR);
 
+            // UpdateCommitment: a changed BOQ row measured on the sheet is refused, naming the sheet; the other row is
+            // updated (operation 24), then removed (25), and its BOQ item goes back to added (1).
+            int iOtherLine = Convert.ToInt32(Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString()));
+            oBaton.Messages.Clear();
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 24, COMMITMENT_BOQ_ID = int.Parse(sLine), QUANTITY = "12" } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(oCommitment));
+            Assert.Contains("measured on the joint measurement sheets", Said(oBaton));
+            Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
+            oBaton.Messages.Clear();
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 24, COMMITMENT_BOQ_ID = iOtherLine, QUANTITY = "12" } };
+            Assert.True(oCost.UpdateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT QUANTITY FROM COST_COMMITMENT_BOQ WHERE COMMITMENT_BOQ_ID = {0}::int", iOtherLine.ToString())));
+            oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 25, COMMITMENT_BOQ_ID = iOtherLine } };
+            Assert.True(oCost.UpdateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            Assert.Single(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
+            // GetCommitmentDetails reads commitments of a tender only (its rule: a tender is put on by hand, test data): the header, the one BOQ row left, the amounts; one without the commitment is refused.
+            Scalar("UPDATE COST_COMMITMENT SET TENDER_ID = 63400 WHERE COMMITMENT_ID = {0}::int RETURNING TENDER_ID", oCommitment.COMMITMENT_ID.ToString());
+            DataResponse oDetails = oCost.GetCommitmentDetails(Request(sToken, ("COMMITMENT_ID", (long)oCommitment.COMMITMENT_ID.Value)));
+            Assert.True(oDetails?.DataList != null, "details " + Said(oBaton));
+            Assert.Equal(oCommitment.COMMITMENT_REF_NO, Field(Assert.Single(oDetails.DataList["COMMITMENT_DETAILS"]), "COMMITMENT_REF_NO").ToString());
+            Assert.Equal(aiItems[0], Convert.ToInt32(Field(Assert.Single(oDetails.DataList["BOQ_DETAILS"]), "BOQ_ITEM_ID")));
+            Assert.Equal(2000m, Convert.ToDecimal(Field(Assert.Single(oDetails.DataList["CALCULATED_COMMITMENT_AMOUNT"]), "BALANCE_AMOUNT")));
+            oBaton.Messages.Clear();
+            oCost.GetCommitmentDetails(Request(sToken, ("ORDER_ID", (long)iOrderId)));
+            Assert.Contains("Give the commitment", Said(oBaton));
+            Scalar("UPDATE COST_COMMITMENT SET TENDER_ID = NULL WHERE COMMITMENT_ID = {0}::int RETURNING COMMITMENT_ID", oCommitment.COMMITMENT_ID.ToString());
+            Assert.Equal(new[] { 2, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+
             oBaton.Messages.Clear();
             Commitment oRemove = new Commitment { COMMITMENT_ID = oCommitment.COMMITMENT_ID, CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Operations.INSERT, BOQ_ITEM_ID = i }).ToList() };
             Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(oRemove));
             Assert.Contains("non-conformances", Said(oBaton));
             Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString())));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString())));
 
             Scalar("DELETE FROM JMS_REFFERENCES WHERE JMS_ITEM_ID = {0}::int RETURNING JMS_ITEM_ID", sSheetLine);
             Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));
