@@ -246,6 +246,22 @@ namespace PelvaNix.Tests
             return (oDocument, oWorkflow, oBaton, iDocId, sRunId);
         }
 
+        /// <summary>A document started on a released team, set to a status, with its run's routing (GetRoutingDetails).</summary>
+        private static (CWorkflow, CBaton, string, DataSet) StartedAt(int iLoginId, CEnumerator.Document.Status eStatus)
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(iLoginId);
+            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+            DataRow oRow = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = iDocId.ToString();
+            oRow["DOC_STATUS"] = ((int)eStatus).ToString();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            return (oWorkflow, oBaton, sRunId, oRouting);
+        }
+
         [Fact]
         public void ObsoleteFlushesTheDocumentsRunningWorkflow()
         {
@@ -284,20 +300,11 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ActiveDocumentsRunIsNeitherHeldNorResumed()
+        public void ActiveDocumentsRunIsNotHeldResumedAcknowledgedOrForwardedToItsOwner()
         {
             // An active document passes RUN_HOLD's status rule (only pending or active ones are held), but WFOperations hands
             // the hold to ProcessRoute, which takes only the send, assist, redirect and forward operations: refused, nothing held.
-            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63702);
-            DataSet oActive = oDocument.GetSchemaUpdateDocument();
-            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = "1";
-            oRow["IDOC_ID"] = iDocId.ToString();
-            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
-            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
-            DataSet oRouting = null;
-            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(63702, CEnumerator.Document.Status.Active);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
@@ -316,6 +323,15 @@ namespace PelvaNix.Tests
             DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The Document cannot be acknowledged in its present status.", Messages(oBaton));
+
+            // The routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE, WORKFLOW #30@CWorkflow.33);
+            // a forward to the user himself is refused and nothing is written.
+            oBaton.Messages.Clear();
+            DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
+            oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
+            Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
         [Fact]
@@ -323,46 +339,13 @@ namespace PelvaNix.Tests
         {
             // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last
             // one, CanUserDoThisOperation, has no case for DoAction and refuses it (BizLogic 2): nothing is acknowledged.
-            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65100);
-            DataSet oDraft = oDocument.GetSchemaUpdateDocument();
-            DataRow oRow = oDraft.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = "1";
-            oRow["IDOC_ID"] = iDocId.ToString();
-            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Draft).ToString();
-            oDraft.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            Assert.True(oDocument.UpdateDocument(oDraft) == ReturnCode.Success, Messages(oBaton));
-            DataSet oRouting = null;
-            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(65100, CEnumerator.Document.Status.Draft);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
-        }
-
-        [Fact]
-        public void ActiveDocumentsRoutingIsNotForwardedToItsOwner()
-        {
-            // An active document's routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE,
-            // WORKFLOW #30@CWorkflow.33); a forward to the user himself is refused and nothing is written.
-            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(65102);
-            DataSet oActive = oDocument.GetSchemaUpdateDocument();
-            DataRow oRow = oActive.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = "1";
-            oRow["IDOC_ID"] = iDocId.ToString();
-            oRow["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Active).ToString();
-            oActive.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            Assert.True(oDocument.UpdateDocument(oActive) == ReturnCode.Success, Messages(oBaton));
-            DataSet oRouting = null;
-            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
-            DataRow oSent = oRouting.Tables[0].Rows[0];
-            oBaton.Messages.Clear();
-            DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
-            oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
-            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
-            Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
-            Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
         [Fact]
