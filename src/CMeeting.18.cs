@@ -215,7 +215,7 @@ namespace PelvaNix
                     return nReturnCode;
                 }
 
-                if (ValidateReopenMinutes(oReopenMinute) == CEnumerator.ReturnCode.GenericError)
+                if (ValidateReopenMinutes(oReopenMinute) == CEnumerator.ReturnCode.NotSet)
                     return nReturnCode;
 
                 oSQLs = new List<string>();
@@ -306,7 +306,7 @@ namespace PelvaNix
                     return nReturnCode;
                 }
 
-                if (ValidateRejectMinutes(oRejectMinute) == CEnumerator.ReturnCode.GenericError)
+                if (ValidateRejectMinutes(oRejectMinute) == CEnumerator.ReturnCode.NotSet)
                     return nReturnCode;
 
                 oSQLs = new List<string>();

@@ -157,6 +157,10 @@ namespace PelvaNix.Tests
             // The minute is approved, then closed.
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
             Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+            // Approved minutes are not waiting for reopening: reopening them is refused, and they stay approved.
+            MeetingReponse oReopen = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.REOPEN_MINUTE, MINUTES_ID = iMinuteId } } });
+            Assert.Equal("Only minutes waiting for reopening can be reopened.", Errors(oReopen));
+            Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CLOSE_MINUTE, MINUTES_ID = iMinuteId } } }));
             oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
             Assert.Equal((int)CEnumerator.Minute.Statuses.CLOSED, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "STATUS")));

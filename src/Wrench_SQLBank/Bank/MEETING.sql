@@ -191,3 +191,7 @@ SELECT LOGIN_NAME, CASE WHEN ATTENDED = 1 THEN 3 ELSE 1 END AS USER_STATUS FROM 
 --#15@CMeeting.28 CommentingMinutes InsertMinuteCommentHistory: a history row of minutes {1} by login {2} (a comment), with the set statement {0}
 INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
 UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
+--#4@CMeeting.22 ValidateReopenMinutes / ValidateRejectMinutes GetMinuteDetails: minute {0} with its meeting, status, remarks and description
+SELECT MINUTES_ID, MEETING_ID, STATUS, REMARKS, DESCRIPTION, TITLE FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
+--#6@CMeeting.22 ValidateReopenMinutes GetUserType: the user type of login {1} (given quoted) in the meeting of minute {0}
+SELECT U.USER_TYPE FROM MEETING_USERS U JOIN MEETING_MINUTES M ON M.MEETING_ID = U.MEETING_ID WHERE M.MINUTES_ID = {0} AND U.LOGIN_NAME = {1}
