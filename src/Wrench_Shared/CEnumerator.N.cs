@@ -434,7 +434,7 @@ namespace Wrench_Shared
         /// <summary>NullValues values as the callers name them; spellings of one name are aliases.</summary>
         public enum NullValues
         {
-            Integer = 1,
+            Integer = (int)ReturnCode.Failure,
         }
 
         /// <summary>NumberGenerator groups the enums below.</summary>

@@ -820,7 +820,7 @@ namespace Wrench_Shared
             ZENDAVO_DBIndexOutBounds = Failure,
             ZENDAVO_Normal = Success,
             ZENDAVO_OptionDefaulted = Failure,
-            ZeroBased_NotSet = None,
+            ZeroBased_NotSet = Failure,
             eInvalid = INVALID,
             e_general_failure = Failure,
             DATA_FETCH_FAILURE = Failure,

@@ -83,6 +83,15 @@ namespace PelvaNix.Tests
             oRename.checklist[0].checklistHeader.CHECKLIST_HEADER = sFirst + " renamed";
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oRename));
             Assert.Equal(sFirst + " renamed", TestSession.Scalar("SELECT CHECKLIST_HEADER FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}", lId.ToString()));
+
+            ChecklistRequest oOrphan = Checklist(sToken, (int)lId, sFirst + " orphan");
+            oOrphan.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID = null;
+            oOrphan.checklist[0].checklistItemDetails[0].ITEM_TYPE = (int)CEnumerator.Checklist.ItemType.Parent;
+            oOrphan.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = 999999999;
+            ProcessResponse oRefused = oGateway.UpdateCheckList(oOrphan);
+            Assert.NotEqual((int)ReturnCode.Success, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("The checklist item was not found.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan")));
         }
     
 
