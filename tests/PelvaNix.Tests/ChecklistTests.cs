@@ -92,6 +92,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual((int)ReturnCode.Success, oRefused.ProcessDetails[0].ProcessStatus);
             Assert.Contains("The checklist item was not found.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan")));
+
+            oOrphan.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}", lId.ToString()));
+            Assert.Contains("A checklist item cannot be added under a child item.", oGateway.UpdateCheckList(oOrphan).ProcessDetails.SelectMany(d => d.Errors));
         }
     
 
