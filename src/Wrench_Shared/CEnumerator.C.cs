@@ -840,9 +840,9 @@ namespace Wrench_Shared
             /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ItemType
             {
-                Child = 1,
-                OP_Item = 2,
-                Parent = 3,
+                Child = 0,
+                OP_Item = 1,
+                Parent = 2,
             }
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
             public enum Message
@@ -1008,9 +1008,9 @@ namespace Wrench_Shared
         /// <summary>ChecklistItemType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ChecklistItemType
         {
-            Checkpoint = 1,
-            Header = 2,
-            Item = 3,
+            Checkpoint = 0,
+            Header = 1,
+            Item = 2,
         }
 
         /// <summary>ChecklistMaster values as the callers name them; spellings of one name are aliases.</summary>

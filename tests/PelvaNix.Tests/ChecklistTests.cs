@@ -94,7 +94,9 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan")));
 
             oOrphan.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}", lId.ToString()));
-            Assert.Contains("A checklist item cannot be added under a child item.", oGateway.UpdateCheckList(oOrphan).ProcessDetails.SelectMany(d => d.Errors));
+            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oOrphan));
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " orphan").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
         }
     
 
