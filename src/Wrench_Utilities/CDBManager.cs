@@ -441,28 +441,29 @@ namespace Wrench_Utilities
                 }
                 return;
             }
-            if (moSession != null)
+            // A manager holding a #temp table's session keeps it; else the work has a connection of its own.
+            NpgsqlConnection oOwn = moSession == null ? OpenConnection() : null;
+            try
             {
-                using (NpgsqlCommand oCommand = moSession.CreateCommand())
+                NpgsqlConnection oConnection = moSession ?? oOwn;
+                using (NpgsqlCommand oCommand = oConnection.CreateCommand())
                 {
-                    oWork(oCommand);
+                    if (!bAtomic)
+                    {
+                        oWork(oCommand);
+                        return;
+                    }
+                    using (NpgsqlTransaction oTransaction = oConnection.BeginTransaction())
+                    {
+                        oCommand.Transaction = oTransaction;
+                        oWork(oCommand);
+                        oTransaction.Commit();
+                    }
                 }
-                return;
             }
-            using (NpgsqlConnection oConnection = OpenConnection())
-            using (NpgsqlCommand oCommand = oConnection.CreateCommand())
+            finally
             {
-                if (!bAtomic)
-                {
-                    oWork(oCommand);
-                    return;
-                }
-                using (NpgsqlTransaction oTransaction = oConnection.BeginTransaction())
-                {
-                    oCommand.Transaction = oTransaction;
-                    oWork(oCommand);
-                    oTransaction.Commit();
-                }
+                oOwn?.Dispose();
             }
         }
 
