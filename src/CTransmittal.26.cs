@@ -462,19 +462,19 @@ namespace PelvaNix
                         }
                     }
                 }
-                    if (oRetCommit == CEnumerator.ReturnCode.SUCCESS)
+                if (oRetCommit == CEnumerator.ReturnCode.SUCCESS)
+                {
+                    // Resetting the flag before the commit attempt keeps the finally block
+                    // from committing a second time or rolling back a transaction that has
+                    // already been committed, whatever the commit returns.
+                    oRetCommit = CEnumerator.ReturnCode.FAILED;
+                    if (oDbManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.COMMIT) != CEnumerator.ReturnCode.SUCCESS)
                     {
-                        // Resetting the flag before the commit attempt keeps the finally block
-                        // from committing a second time or rolling back a transaction that has
-                        // already been committed, whatever the commit returns.
-                        oRetCommit = CEnumerator.ReturnCode.FAILED;
-                        if (oDbManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.COMMIT) != CEnumerator.ReturnCode.SUCCESS)
-                        {
-                            oTools.TransactionErrorLogger("Method Name : Create Legacy Transmittal" + "\t" + " Transaction Commit Failed");
-                            return CEnumerator.ReturnCode.FAILED;
-                        }
+                        oTools.TransactionErrorLogger("Method Name : Create Legacy Transmittal" + "\t" + " Transaction Commit Failed");
+                        return CEnumerator.ReturnCode.FAILED;
                     }
-                    oRet = CEnumerator.ReturnCode.SUCCESS;
+                }
+                oRet = CEnumerator.ReturnCode.SUCCESS;
 
             }
             catch (Exception err)
