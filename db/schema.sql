@@ -3735,3 +3735,7 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
+-- Job 55: the award recommendation of a tender and its attachments (CTender.CreateRecommendation, RemoveRecommendation, Add/Update/RemoveRecommendationAttachment)
+CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
+CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,
+    OBJECT_TYPE integer, DESCRIPTION varchar(4000), ATTACHED_BY integer, ATTACHED_ON timestamp);

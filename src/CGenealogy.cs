@@ -81,6 +81,7 @@ namespace PelvaNix
 						break;
 					case CEnumerator.Objects.ORDER_MASTER:
 					case CEnumerator.Objects.ORDER:
+					case CEnumerator.Objects.ORDERS:
 						CSQLManager.MakeParm(ref oParms, "ORDER_ID", CEnumerator.DBManager.DataTypes.INT, iObjectId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 						if (oDBManager.GetFieldValue("ORDER_MASTER", "GENO_KEY", ref iGenoKey, oParms) != CEnumerator.ReturnCode.SingleRowFound)
 						{

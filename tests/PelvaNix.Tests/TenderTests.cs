@@ -300,6 +300,20 @@ namespace PelvaNix.Tests
             DataResponse oNone = oTender.GetTenderComparisonDetails(Request(sToken));
             Assert.True(oNone?.DataList == null || oNone.DataList.Count == 0);
             Assert.Contains("Give the tender", Said(oBaton));
+
+            // The recommendation's attachments and its removal run their checks: an attachment on the tender reaches the
+            // tender's right (the project right TENDERER, which maps to no rights field); an unknown attachment or
+            // recommendation has no tender and is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS, FILE_NAME = "award.txt", FILE_URL = "http://localhost/award.txt" } }));
+            Assert.Contains("project right this tender action needs", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = -34100 } }));
+            Assert.Contains("not given or not known", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = -34100 } }));
+            Assert.Contains("not given or not known", Said(oBaton));
         }
-    }
+    
+}
 }
