@@ -250,6 +250,12 @@ namespace PelvaNix.Tests
             Assert.True(oAnswers?.DataList != null && oAnswers.DataList.ContainsKey("PREQUALIFICATION_PROPERTIES"), Said(oBaton));
             Assert.Equal(4, Convert.ToInt32(Field(Assert.Single(oAnswers.DataList["PREQUALIFICATION_DETAILS"]), "STATUS")));
             Assert.Equal(new[] { "Turnover=2 million", "Staff=40" }, oAnswers.DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Field(r, "PROPERTY_NAME") + "=" + Field(r, "PROPERTY_VALUE")));
+            // Asked without a table list, the details give every table, the answers' attachments too (written here as
+            // UpdatePrequalificationRequest writes them; it runs from the host, see above).
+            Scalar("INSERT INTO VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID, FILE_ID, ATTACHMENT_DESC) VALUES ({0}::int, 1, 'Balance sheet'), ({0}::int, 2, 'Staff list') RETURNING FILE_ID", iDetail.ToString());
+            DataResponse oAll = oVendor.GetVendorPrequalificationDetails(new DataAuthenticationRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "PREQUALIFICATION_DTL_ID", PROPERTY_VALUE = (long)iDetail } } });
+            Assert.True(oAll?.DataList != null && oAll.DataList.ContainsKey("PREQUALIFICATION_ATTACHMENTS"), Said(oBaton));
+            Assert.Equal(new[] { "Balance sheet", "Staff list" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "ATTACHMENT_DESC").ToString()));
             oBaton.Messages.Clear();
             VendorAnswers(0);
             Assert.Contains("PREQUALIFICATION_DTL_ID", Said(oBaton));
