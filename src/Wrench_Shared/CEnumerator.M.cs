@@ -679,7 +679,7 @@ namespace Wrench_Shared
             Completed = 4,
             Farewell = Scheduled,
             InProgress = 6,
-            Open = 7,
+            Open = Scheduled,
             Saved = 8,
             Scheduled = 1,
         }
@@ -1706,7 +1706,7 @@ namespace Wrench_Shared
         /// <summary>MinuteMeeting values as the callers name them; spellings of one name are aliases.</summary>
         public enum MinuteMeeting
         {
-            mnDeleteMinute = 1,
+            mnDeleteMinute = 4,
             mnRejectMinutes422 = 2,
             mnReopenMinutes422 = 3,
         }
@@ -1733,10 +1733,10 @@ namespace Wrench_Shared
         public enum MinutesStatus
         {
             Active = 1,
-            Cancelled = 2,
-            Completed = 3,
-            Deleted = 4,
-            Pending = 5,
+            Cancelled = (int)Minute.Statuses.CANCELLED,
+            Completed = (int)MinuteStatus.WaitingForApproval,
+            Deleted = 7,
+            Pending = (int)MinuteStatus.SCHEDULED,
         }
 
         /// <summary>MinutesStatusUpdateHistory values as the callers name them; spellings of one name are aliases.</summary>
@@ -2076,7 +2076,7 @@ namespace Wrench_Shared
         /// <summary>MsgAction values as the callers name them; spellings of one name are aliases.</summary>
         public enum MsgAction
         {
-            mnMeetingSaveAccess = 1,
+            mnMeetingSaveAccess = 5,
             mnRejectMinutes422 = 2,
             mnReopenMinutes422 = 3,
         }

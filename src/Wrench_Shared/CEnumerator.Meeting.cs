@@ -261,9 +261,9 @@ namespace Wrench_Shared
             /// <summary>NextAction values as the callers name them; spellings of one name are aliases.</summary>
             public enum NextAction
             {
-                Completed = 1,
-                Reject = 2,
-                Reopen = 3,
+                Completed = (int)CEnumerator.MinutesStatus.Completed,
+                Reject = (int)CEnumerator.MinuteStatus.WaitingForReOpening,
+                Reopen = (int)CEnumerator.MinutesStatus.Pending,
             }
             /// <summary>NonInviteeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum NonInviteeType

@@ -420,7 +420,7 @@ namespace Wrench_Shared
         public enum UserType
         {
             Actionee = 1,
-            EmployeeCoLeadOrSecretory = 2,
+            EmployeeCoLeadOrSecretory = (int)Meeting.MeetingUserTypes.SECRETARY,
             Host = 3,
             Invitee = 4,
             LC_MST = 2,

@@ -324,10 +324,10 @@ namespace PelvaNix.Tests
         }
     
         /// <summary>A scheduled meeting of the organiser and one participant, with a minute for each of them; gives the minute ids.</summary>
-        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId)
+        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId, int iParticipantType = (int)CEnumerator.UserType.Invitee)
         {
             Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 7, 1, 10, 0, 0), new DateTime(2027, 7, 1, 11, 0, 0));
-            oMeeting.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            oMeeting.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant, USER_TYPE = iParticipantType } };
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
             Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
@@ -446,6 +446,32 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.Item.Statuses.INACTIVE, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID = {0}", iOtherMinuteId.ToString())));
             Assert.Contains("The minutes are already cancelled", Errors(OperateMinute(sToken, iMeetingId, iOtherMinuteId, MeetingEnums.Operations.CANCEL_MINUTE)));
             Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, MinuteStatus(sToken, iOwnMinuteId));
+        }
+
+        [Fact]
+        public void MinutesAreCompletedRejectedAndReopened()
+        {
+            string sToken = TestSession.Open(65750);
+            string sSecretary = "SECRETARY." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sSecretaryToken = OpenUser(65751, sSecretary);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sSecretary, out iOwnMinuteId, out iOtherMinuteId, (int)CEnumerator.UserType.EmployeeCoLeadOrSecretory);
+
+            // New (pending) minutes are completed by their actionee and wait for approval; completing them twice is refused.
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMPLETE_MINUTE, "Surveyed"));
+            Assert.Equal((int)CEnumerator.MinutesStatus.Completed, MinuteStatus(sToken, iOwnMinuteId));
+            Assert.Equal("ADMIN", Convert.ToString(Scalar("SELECT COMPLETED_BY FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iOwnMinuteId.ToString())));
+            Assert.Contains("already completed", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMPLETE_MINUTE)));
+            Assert.Equal((int)CEnumerator.MinutesStatus.Pending, MinuteStatus(sToken, iOtherMinuteId));
+
+            // Completed minutes are rejected by the meeting's secretary, not its organiser, and wait for reopening; reopened, they are pending again.
+            Assert.Contains("You are not allowed to take up these minutes", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.REJECT_MINUTE)));
+            MeetingReponse oRejected = OperateMinute(sSecretaryToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.REJECT_MINUTE, "Survey incomplete");
+            Assert.True(Errors(oRejected) == "", Errors(oRejected));
+            Assert.Equal((int)CEnumerator.MinuteStatus.WaitingForReOpening, MinuteStatus(sToken, iOwnMinuteId));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.REOPEN_MINUTE, "Survey again"));
+            Assert.Equal((int)CEnumerator.MinutesStatus.Pending, MinuteStatus(sToken, iOwnMinuteId));
+            Assert.Equal((int)MeetingEnums.MinutesWorkflowStatus.Active, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {0} AND ACTIONEE = 'ADMIN'", iOwnMinuteId.ToString())));
         }
 
         [Fact]

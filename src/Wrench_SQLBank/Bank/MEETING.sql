@@ -195,3 +195,17 @@ UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HIS
 SELECT MINUTES_ID, MEETING_ID, STATUS, REMARKS, DESCRIPTION, TITLE FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
 --#6@CMeeting.22 ValidateReopenMinutes GetUserType: the user type of login {1} (given quoted) in the meeting of minute {0}
 SELECT U.USER_TYPE FROM MEETING_USERS U JOIN MEETING_MINUTES M ON M.MEETING_ID = U.MEETING_ID WHERE M.MINUTES_ID = {0} AND U.LOGIN_NAME = {1}
+--#70@CMeeting.18 CompleteMinute: the other actionees of minute {0} (not login {1}) who have not completed it yet (no status history row of theirs in MinutesWorkflowStatus.List 2)
+SELECT A.ACTIONEE FROM MEETING_MINUTES_ACTIONEE A WHERE A.MINUTES_ID = {0} AND A.ACTIONEE <> '{1}'
+AND NOT EXISTS (SELECT 1 FROM MEETING_MINUTES_STATUS_HISTORY H WHERE H.MINUTES_ID = A.MINUTES_ID AND H.ACTIONEE = A.ACTIONEE AND H.STATUS = 2)
+--#71@CMeeting.18 CompleteMinute: minute {0} when one actionee's completion completes it (COMPLETION_TYPE MinuteCompletionType.Item 1); {1} the acting login, not used
+SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MINUTES_ID = {0} AND COMPLETION_TYPE = 1
+--#1004@CMeeting.18 CompleteMinute / ReOpenMinute / RejectMinute: the set statement {0} on minute {1}
+UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
+--#1021@CMeeting.18 CompleteMinute: a status history row of minute {1} by login {2} (his review of the minute), with the set statement {0}
+INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
+UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
+--#3@CMeeting.22 ValidateRejectMinutes GetMeeting: the header of meeting {0} (narrowed by the caller to MEETING_ID, STATUS)
+SELECT * FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#1005@CMeeting.18 ReOpenMinute: the set statement {0} on the completion rows of minute {1} (its status history rows in MinutesWorkflowStatus.List 2), so that its actionees complete it again
+UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE MINUTES_ID = {1} AND STATUS = 2
