@@ -524,11 +524,11 @@ namespace PelvaNix
         /// </summary>
         private static string QuoteFieldName(string sFieldName)
         {
-            SqlCommandBuilder oBuilder = new SqlCommandBuilder();
+            SqlCommandBuilder oBuilder = new SqlCommandBuilder { QuotePrefix = "\"", QuoteSuffix = "\"" };
             string[] sParts = sFieldName.Split('.');
             for (int iPart = 0; iPart < sParts.Length; iPart++)
             {
-                sParts[iPart] = oBuilder.QuoteIdentifier(sParts[iPart]);
+                sParts[iPart] = oBuilder.QuoteIdentifier(sParts[iPart].ToLowerInvariant());
             }
             return string.Join(".", sParts);
         }

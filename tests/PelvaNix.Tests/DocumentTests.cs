@@ -1011,6 +1011,28 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "DOC_NO", "DOC_TITLE" }, oDisplay.Tables[0].Rows.Cast<DataRow>().Select(r => r["FIELD_NAME"].ToString()));
         }
 
+        /// <summary>Job 34 CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it.</summary>
+        [Fact]
+        public void SearchDocumentByNumberFindsThatDocumentOnly()
+        {
+            CDocument oDocument = SignedIn(65700, out CBaton oBaton);
+            string sDocNo = "S-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            List<string> oIds = new List<string>();
+            foreach (string sSuffix in new[] { "-A", "-B" })
+            {
+                DataSet oAdd = AddInput(oDocument, sDocNo + sSuffix);
+                Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+                oIds.Add(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString());
+            }
+            DataSet oInput = oDocument.GetSchemaDocumentSearch();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, "DOC_NO", sDocNo + "-A", DBNull.Value, DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oIds[0] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+            Assert.Equal("1", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+        }
+
         #endregion
     }
 }
