@@ -647,8 +647,8 @@ namespace Wrench_Shared
             /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
             public enum Progress
             {
-                Effort = 1,
-                Manual = 2,
+                Effort = 0,
+                Manual = 1,
             }
             /// <summary>ProgressValueType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProgressValueType

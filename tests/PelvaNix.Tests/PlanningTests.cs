@@ -899,10 +899,46 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("BIZLOGIC_TASK") || m.Contains("query 1101 ") || m.Contains("query 1016 "));
             TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '20 days', PLAN_FINISH_DATE = getdate() - interval '10 days', WORK_PERCENT = 40 WHERE TASK_ID::text = {0} RETURNING TASK_ID", iFirst.ToString());
             TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() + interval '10 days', PLAN_FINISH_DATE = getdate() + interval '20 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iSecond.ToString());
-            oWBS.UpdateWBSPercentage(iWBSId);
+            oBaton.Messages.Clear();
+            Assert.True(oWBS.UpdateWBSPercentage(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PLANNED_PERCENT", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
             Assert.Equal("Excavate trench:100/40 Backfill trench:0/0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Take(2).Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PLANNED_PERCENT"]).ToString("0.##") + "/" + Convert.ToDecimal(r["PERCENT_COMPLETED"]).ToString("0.##"))));
         }
+        /// <summary>
+        /// Job 24: UpdateWBSPercentage (BulkUpdate's last step) rolls the tasks up by budgeted duration (the project's default progress basis):
+        /// Build, a summary task over Pour (100 percent, 3 days, its forecast gone by) and Cure (0, 1 day), comes to 75 percent actual and forecast;
+        /// the WBS, Build and Clean (50 percent) 4 days each, comes to 62.5, kept on its project as 63. Pour, planned to start before Build,
+        /// marks both with a schedule violation. A WBS id of 0 is refused.
+        /// </summary>
+        [Fact]
+        public void WBSPercentageRollsUpThroughSummaryTasks()
+        {
+            CBaton oBaton = SignedInAs(65650, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 65651, 65650, "RUP");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Dictionary<string, int> oIds = new Dictionary<string, int>();
+            foreach (string[] asTask in new[] { new[] { "Build", "", "4", "0" }, new[] { "Pour", "Build", "3", "100" }, new[] { "Cure", "Build", "1", "0" }, new[] { "Clean", "", "4", "50" } })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, asTask[0], 65660, out int iTaskId, (oRow, oInput) =>
+                {
+                    oRow["PARENT_ID"] = asTask[1] == "" ? (object)DBNull.Value : oIds[asTask[1]];
+                    oRow["IS_SUMMARY"] = asTask[0] == "Build" ? 1 : 0;
+                    oRow["WBS_CODE"] = asTask[0] == "Build" ? "BUILD" : "";
+                }), oBaton);
+                oIds[asTask[0]] = iTaskId;
+                TestSession.Query("UPDATE WBS_DETAILS SET BUDGETED_DURATION = {1}::numeric, WORK_PERCENT = {2}::numeric, PLAN_START_DATE = date_trunc('day', getdate()) - interval '5 days', PLAN_FINISH_DATE = date_trunc('day', getdate()) + interval '5 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iTaskId.ToString(), asTask[2], asTask[3]);
+            }
+            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '9 days', FORECAST_START_DATE = getdate() - interval '9 days', FORECAST_FINISH_DATE = getdate() - interval '1 day' WHERE TASK_ID::text = {0} RETURNING TASK_ID", oIds["Pour"].ToString());
+            oBaton.Messages.Clear();
+            Assert.True(oWBS.UpdateWBSPercentage(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "FORECAST_PERCENT", "SCHEDULE_VIOLATION" }, false, ref oTasks), oBaton);
+            Assert.Equal("Build:75/75/1 Pour:100/100/1 Cure:0/0/0 Clean:50/0/0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"]))
+                .Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PERCENT_COMPLETED"]).ToString("0.##") + "/" + Convert.ToDecimal(r["FORECAST_PERCENT"]).ToString("0.##") + "/" + r["SCHEDULE_VIOLATION"])));
+            Assert.Equal("63", TestSession.Scalar("SELECT O.PERCENTAGE_COMPLETED_ORDER::text FROM ORDER_MASTER O JOIN WBS_HEADER H ON H.ORDER_ID = O.ORDER_ID WHERE H.WBS_ID::text = {0}", iWBSId.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oWBS.UpdateWBSPercentage(0));
+        }
+
         /// <summary>
         /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no
         /// longer cast to a project right); that right maps to no rights field at the WBS level, so the schedule is refused with its message.
