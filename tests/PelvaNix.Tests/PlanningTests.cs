@@ -521,6 +521,45 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 26: the plan spread of a task whose progress its user enters (PlanDistribution, then PlanDistribution kept with that spread) becomes
+        /// its task rules Month 1-3 at 25.44, 73.09 and 100 percent through the task update and its progress roll-up (CalculatePercentageProgress: no rule
+        /// achieved yet, so 0 percent and a balance of all 100);
+        /// ForecastDistribution then spreads the forecast quantity of 100 over the forecast period, April to June (24.46 by 30 April, 74.07 by 31 May).
+        /// </summary>
+        [Fact]
+        public void KeptPlanSpreadBecomesTaskRulesThatTheForecastSpreadsOver()
+        {
+            CBaton oPlanner = SignedInAs(65670, out string sUser);
+            int iWBSId = WBSForTasks(oPlanner, sUser, 65671, 65670, "KPS");
+            CWorkBreakdownStructure oPlan = new CWorkBreakdownStructure(ref oPlanner);
+            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Lay", 65680, 0, r =>
+            {
+                r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
+                r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
+                r["FORECAST_START_DATE"] = new DateTime(2026, 4, 1);
+                r["FORECAST_FINISH_DATE"] = new DateTime(2026, 6, 30);
+                r["ALPHA_VALUE"] = 2;
+                r["BETA_VALUE"] = 2;
+                r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
+                r["BETA_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
+                r["MONTH_END"] = 1;
+                r["BUDGETED_QUANTITY"] = 100;
+                r["FORECAST_QUANTITY"] = 100;
+                r["PROGRESS_VALUE_TYPE"] = (int)CEnumerator.ProgressValueType.UserInput;
+            });
+            DataSet oDistribution = oPlan.GetSchemaManageBetaDistribution();
+            Succeeded(oPlan.PlanDistribution(iTaskId, ref oDistribution), oPlanner);
+            oPlanner.Messages.Clear();
+            Assert.True(oPlan.PlanDistribution(ref oDistribution) == ReturnCode.Success, string.Join(" | ", oPlanner.Messages));
+            Assert.Equal("Month 1 2026-03-31 25.44|Month 2 2026-04-30 73.09|Month 3 2026-05-31 100.00", TestSession.Scalar("SELECT string_agg(RULE_DESCRIPTION || ' ' || to_char(PLAN_FINISH_DATE, 'YYYY-MM-DD') || ' ' || to_char(COMPLETION_PERCENTAGE, 'FM990.00'), '|' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID::text = {0}", iTaskId.ToString()));
+            Assert.Equal("0.0000 100.0000", TestSession.Scalar("SELECT D.PERCENT_COMPLETED || ' ' || B.BALANCE FROM WBS_DETAILS D JOIN WBS_TASK_BALANCE B ON B.TASK_ID = D.TASK_ID AND B.IS_MANUAL = 0 WHERE D.TASK_ID::text = {0}", iTaskId.ToString()));
+            DataSet oForecast = oPlan.GetSchemaManageBetaDistribution();
+            oPlanner.Messages.Clear();
+            Assert.True(oPlan.ForecastDistribution(iTaskId, ref oForecast) == ReturnCode.Success, string.Join(" | ", oPlanner.Messages));
+            Assert.Equal("1 2026-04-30 24.46|2 2026-05-31 74.07|3 2026-06-30 100.00", string.Join("|", oForecast.Tables["INPUT_BETA_DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00"))));
+        }
+
+        /// <summary>
         /// Job 26: UpdateCriticalPath on two tasks, the second linked finish to start after the first with a day's lag. The forward
         /// pass gives Pour its early start the day after Dig's early finish; the backward pass counts back from the latest forecast
         /// finish (12 March), so each task has late dates two days after its early ones and a total float of 2, read back by

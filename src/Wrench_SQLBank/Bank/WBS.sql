@@ -141,3 +141,15 @@ UPDATE WBS_DETAILS D SET TOTAL_FLOAT = T.TOTAL_FLOAT, PRIORITY = T.PRIORITY FROM
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID IN (WITH RECURSIVE T AS (SELECT TASK_ID FROM WBS_DETAILS WHERE TASK_ID = {1} UNION ALL SELECT D.TASK_ID FROM WBS_DETAILS D JOIN T ON D.PARENT_ID = T.TASK_ID) SELECT TASK_ID FROM T)
 --#66 UpdateTask: the documents linked to task {0} (WBS_OBJECTS of object type 0, a document; the caller keeps OBJECT_ID with FilterFields)
 SELECT * FROM (SELECT O.TASK_ID, O.TASK_REV_NO, O.OBJECT_ID, O.OBJECT_TYPE, O.LINK_TYPE FROM WBS_OBJECTS O WHERE O.TASK_ID = {0}::int AND O.OBJECT_TYPE = 0) O
+--#1156@CWorkBreakdownStructure.31 the progress of a task whose progress is entered by its user (PROGRESS_VALUE_TYPE 3): the completion percentage its rules with an actual finish reached ({0} WBS_ID, {1} condition)
+UPDATE WBS_DETAILS D SET PERCENT_COMPLETED = coalesce((SELECT max(R.COMPLETION_PERCENTAGE) FROM WBS_TASK_RULES R
+WHERE R.TASK_ID = D.TASK_ID AND R.TASK_REV_NO = coalesce(D.TASK_REVNO, 0) AND R.ACT_FINISH_DATE IS NOT NULL), 0) WHERE D.WBS_ID = {0} AND {1}
+--#1159@CWorkBreakdownStructure.31 the actual quantity of that task from its progress and budgeted quantity ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS SET ACTUAL_QUANTITY = round(coalesce(BUDGETED_QUANTITY, 0) * coalesce(PERCENT_COMPLETED, 0) / 100, 4) WHERE TASK_ID = {0}::int
+--#1157@CWorkBreakdownStructure.31 the planned and earned quantities of the rules of that task: each rule's share of the budgeted quantity, earned once the rule has an actual finish ({0} TASK_ID, bound)
+UPDATE WBS_TASK_RULES R SET PLANNED_VALUE = round(coalesce(D.BUDGETED_QUANTITY, 0) * coalesce(R.COMPLETION_PERCENTAGE, 0) / 100, 4),
+       EARNED_VALUE = CASE WHEN R.ACT_FINISH_DATE IS NULL THEN 0 ELSE round(coalesce(D.BUDGETED_QUANTITY, 0) * coalesce(R.COMPLETION_PERCENTAGE, 0) / 100, 4) END
+FROM WBS_DETAILS D WHERE D.TASK_ID = R.TASK_ID AND R.TASK_REV_NO = coalesce(D.TASK_REVNO, 0) AND R.TASK_ID = {0}::int
+--#1158@CWorkBreakdownStructure.31 the balance of that task today: its budgeted quantity less its actual quantity, worked out (IS_MANUAL 0) ({0} WBS_ID, {1} condition)
+INSERT INTO WBS_TASK_BALANCE (TASK_ID, AS_ON_DATE, BALANCE, IS_MANUAL)
+SELECT D.TASK_ID, getdate(), coalesce(D.BUDGETED_QUANTITY, 0) - coalesce(D.ACTUAL_QUANTITY, 0), 0 FROM WBS_DETAILS D WHERE D.WBS_ID = {0} AND {1}
