@@ -295,12 +295,12 @@ namespace Wrench_Shared
             /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PropertyType
             {
-                Custom = 1,
+                Custom = 2,
                 CustomProperty = 2,
                 DATETIME = 3,
                 DOUBLE = 4,
                 INTEGER = 5,
-                Standard = 6,
+                Standard = 1,
                 StandardProperty = 7,
                 StartsFrom = 8,
                 STRING = 9,

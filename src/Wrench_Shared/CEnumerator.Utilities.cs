@@ -329,7 +329,7 @@ namespace Wrench_Shared
                 EndsWith = ENDS_WITH,
                 Equal = 6,
                 EQUALS = 7,
-                EqualTo = 31,
+                EqualTo = Equal,
                 EXCLUDE = 8,
                 EXISTS = 9,
                 Fuzzy = 10,
@@ -356,7 +356,7 @@ namespace Wrench_Shared
                 NotContaining = 37,
                 NotEqual = 23,
                 NOT_EQUALS = 24,
-                NotEqualTo = 38,
+                NotEqualTo = NotEqual,
                 NOT_EXISTS = 25,
                 NotInGroup = 39,
                 NOT_LIKE = 26,
@@ -488,8 +488,8 @@ namespace Wrench_Shared
             {
                 switch (eOperator)
                 {
-                    case Operator.Equal: case Operator.EQUALS: case Operator.EqualTo: case Operator.IsEqual: return "=";
-                    case Operator.NotEqual: case Operator.NOT_EQUALS: case Operator.NotEqualTo: return "<>";
+                    case Operator.Equal: case Operator.EQUALS: case Operator.IsEqual: return "=";
+                    case Operator.NotEqual: case Operator.NOT_EQUALS: return "<>";
                     case Operator.Greater: case Operator.GreaterThan: return ">";
                     case Operator.GreaterOrEqual: case Operator.GREATER_THAN_OR_EQUALS: case Operator.GreaterThanOrEqualTo: return ">=";
                     case Operator.Less: case Operator.LessThan: return "<";

@@ -129,13 +129,28 @@ namespace PelvaNix.Tests
 
             ProcessResponse oFirst = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1"));
             TestSession.AssertSucceeded(oFirst);
-            ProcessResponse oSecond = oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R2"));
+            // R2 carries a condition on a custom characteristic of documents: GenerateRuleText makes its rule text.
+            int iChar = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE) SELECT greatest(coalesce(max(CHAR_ID), 0) + 1, 65850), 'Discipline', 'CL_DISCIPLINE', 1 FROM CUSTOM_CHAR_MSTR RETURNING CHAR_ID"));
+            TestSession.Scalar("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID) VALUES ({0}::int, {0}::int)", iChar.ToString());
+            TestSession.Scalar("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {0}::int)", iChar.ToString());
+            System.Func<int, string, ChecklistRuleRequest> fConditioned = (iProperty, sName) =>
+            {
+                ChecklistRuleRequest oRule = Rule(sToken, iChecklist, iItem, sName);
+                oRule.checklistRule[0].checklistRuleDetails = new List<ChecklistRuleDetails> { new ChecklistRuleDetails
+                    { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iProperty, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = "Civil" } };
+                return oRule;
+            };
+            ProcessResponse oSecond = oGateway.CreateCheckListRule(fConditioned(iChar, "R2"));
             TestSession.AssertSucceeded(oSecond);
+            Assert.Contains("The properties of the rule conditions were not found.", oGateway.CreateCheckListRule(fConditioned(999999999, "R3")).ProcessDetails.SelectMany(d => d.Errors));
+            TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
             DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
+            Assert.Matches(@"^CUSTOM_OBJECT_CHAR_DETAILS\.CL_DISCIPLINE\s+= N'Civil'$", System.Convert.ToString(TestSession.Field(oRules.DataList["CHECKLIST_RULE_HEADER"][1], "RULE_TEXT")).Trim());
+            Assert.Contains(oRules.DataList["CHECKLIST_RULE_DETAILS"], r => "Civil".Equals(TestSession.Field(r, "PROPERTY_VALUE")));
 
             ChecklistRuleRequest oRename = Rule(sToken, iChecklist, iItem, "R9");
             oRename.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
