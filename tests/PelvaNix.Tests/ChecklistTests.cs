@@ -221,6 +221,10 @@ namespace PelvaNix.Tests
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
+            // A check point assigned by hand to an unknown checklist assignment is refused (CHECKLIST_ASSIGNMENT #28).
+            ProcessResponse oNoCheckpoint = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_ASSIGN_ID = 999999999, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "extra" } } } } });
+            Assert.Contains("The checklist assignment was not found or is not active.", oNoCheckpoint.ProcessDetails.SelectMany(d => d.Errors));
 
             // Triggering is not joined: the checklist is triggered on the document by hand, pending with ADMIN.
             int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
