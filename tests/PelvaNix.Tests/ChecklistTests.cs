@@ -143,6 +143,11 @@ namespace PelvaNix.Tests
             ProcessResponse oSecond = oGateway.CreateCheckListRule(fConditioned(iChar, "R2"));
             TestSession.AssertSucceeded(oSecond);
             Assert.Contains("The properties of the rule conditions were not found.", oGateway.CreateCheckListRule(fConditioned(999999999, "R3")).ProcessDetails.SelectMany(d => d.Errors));
+            // The characteristic and its list value are offered as criteria of document rules (GetCheckListCriteria, #1/#2@CChecklist.19).
+            TestSession.Scalar("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) SELECT coalesce(max(LOV_ID), 0) + 1, {0}::int, 'Civil' FROM CUSTOM_LOV_MSTR", iChar.ToString());
+            DataResponse oCriteria = oGateway.GetCheckListCriteria(new DataRequest { Token = sToken });
+            Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA"], r => "Discipline".Equals(TestSession.Field(r, "DISPLAY_FIELD_NAME")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
+            Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA_LOV"], r => "Civil".Equals(TestSession.Field(r, "LOV_VALUE")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
