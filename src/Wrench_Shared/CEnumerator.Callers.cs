@@ -543,8 +543,8 @@ namespace Wrench_Shared
         /// <summary>SnagsStatus: the names the callers read (CDefectManagement.51.cs).</summary>
         public enum SnagsStatus
         {
-            Cancelled = 1,
-            Closed = 2,
+            Closed = 5,
+            Cancelled = 6,
         }
         /// <summary>DocState: the names the callers read (CDocument.20.cs).</summary>
         public enum DocState

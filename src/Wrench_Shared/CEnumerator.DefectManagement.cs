@@ -393,12 +393,12 @@ namespace Wrench_Shared
             /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagStatus
             {
-                CLOSED = 3,
+                CLOSED = 5,
                 Closed = CLOSED,
                 CONTRACTOR_ASSIGNED = 4,
                 Created = 1,
                 Draft = 2,
-                NEW_OR_CREATED = 5,
+                NEW_OR_CREATED = Created,
             }
             /// <summary>SnagTasksOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagTasksOperationId

@@ -846,12 +846,12 @@ namespace Wrench_Shared
         /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum SnagStatus
         {
-            Closed = 1,
-            Due = 3,
-            InQA = 4,
-            New = 5,
-            Open = 7,
-            Resolved = 8,
+            New = 1,
+            Open = 2,
+            InQA = 3,
+            Resolved = 4,
+            Closed = 5,
+            Due = 6,
         }
     }
 

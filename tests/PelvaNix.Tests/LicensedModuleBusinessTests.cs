@@ -351,8 +351,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Specify a value: the request names no object." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             DataRequest oNotify = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { oSecond.snagHeader.SNAG_ID.Value, oSnag.snagHeader.SNAG_ID.Value }) } } };
+            // SN-1 stands as Draft (2): only Closed (5) or Cancelled (6) snags are notified.
             oDefects.NotifySnag(oNotify);
-            Assert.Equal(new[] { "No snag of the request was notified: none of them exists, or none has an approver or users to tell." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(new[] { "Only closed or cancelled snags can be notified." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             DataResponse oNoOrder = oDefects.GetOriginWiseSnagStatusCount(new DataRequest { objectProperties = new List<ObjectProperty>() });
             Assert.True(oNoOrder.DataList == null || !oNoOrder.DataList.ContainsKey("SNAG_STATUS"));
