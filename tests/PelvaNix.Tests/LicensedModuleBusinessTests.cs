@@ -337,6 +337,8 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Loose handrail", "Cracked floor tile" }, Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST").Select(r => r["SNAG_DESCRIPTION"]));
             Assert.Equal(2L, Rows(oDefects.GetSnagListStatusCount(oByOrder), "SNAG_STATUS").Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"])));
             Assert.Equal(2L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetOriginWiseSnagStatusCount(oByOrder), "SNAG_STATUS").GroupBy(r => r["ORIGIN_NAME"]), g => "Snag origin".Equals(g.Key)).Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"]))));
+            // The dashboard counts the open snags the user acts on: SN-2 (its approver), not SN-1 (no approver, no users).
+            Assert.Equal(1L, System.Convert.ToInt64(Rows(oDefects.GetDefectDashboardDetails(new DataRequest()), "DEFECT_DASHBOARD_ACTION_COUNT")[0]["ACTION_COUNT"]));
             Assert.True(oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_ID = {0}", oSecond.snagHeader.SNAG_ID.ToString())));
             Assert.Single(Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER"));

@@ -198,3 +198,6 @@ WHERE ORDER_ID {0} {2}
 AND ORDER_ID IN (SELECT ORDER_ID FROM ORDER_RESOURCES WHERE LOGIN_NAME = '{0}')
 --#1@CDefectManagement.37 SQL_DEFECTMGMT_GET_ISSUE_DETAILS_FOR_BYID (CDefectManagement.ValidateProcessIssue): the stored issue {0} (status, target date, approver, order, raised on)
 SELECT ISSUE_ID, ISSUE_STATUS, TARGET_DATE, APPROVER, ORDER_ID, CREATED_ON FROM ISSUE_HDR WHERE ISSUE_ID = {0}
+--#118@CDefectManagement.54 (CDefectManagement.GetDefectDashboardDetails, DEFECT_DASHBOARD_ACTION_COUNT): the open defects (neither closed 5 nor cancelled 6) on which user {0} acts, as approver (ValidateProcessSnag) or as a resolve or closure user
+SELECT COUNT(*) AS "ACTION_COUNT" FROM SNAG_HDR S WHERE S.SNAG_STATUS NOT IN (5, 6)
+    AND (S.APPROVER = {0} OR S.SNAG_ID IN (SELECT SNAG_ID FROM SNAG_RESOLVE_USERS WHERE USER_ID = {0}) OR S.SNAG_ID IN (SELECT SNAG_ID FROM SNAG_CLOSURE_USERS WHERE USER_ID = {0}))
