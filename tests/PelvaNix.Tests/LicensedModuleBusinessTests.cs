@@ -337,6 +337,8 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Loose handrail", "Cracked floor tile" }, Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST").Select(r => r["SNAG_DESCRIPTION"]));
             Assert.Equal(2L, Rows(oDefects.GetSnagListStatusCount(oByOrder), "SNAG_STATUS").Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"])));
             Assert.Equal(2L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetOriginWiseSnagStatusCount(oByOrder), "SNAG_STATUS").GroupBy(r => r["ORIGIN_NAME"]), g => "Snag origin".Equals(g.Key)).Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"]))));
+            // The dashboard counts the open snags the user acts on: SN-2 (its approver), not SN-1 (no approver, no users).
+            Assert.Equal(1L, System.Convert.ToInt64(Rows(oDefects.GetDefectDashboardDetails(new DataRequest()), "DEFECT_DASHBOARD_ACTION_COUNT")[0]["ACTION_COUNT"]));
             Assert.True(oDefects.RemoveSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_ID = {0}", oSecond.snagHeader.SNAG_ID.ToString())));
             Assert.Single(Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER"));
@@ -351,8 +353,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Specify a value: the request names no object." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             DataRequest oNotify = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { oSecond.snagHeader.SNAG_ID.Value, oSnag.snagHeader.SNAG_ID.Value }) } } };
+            // SN-1 stands as Draft (2): only Closed (5) or Cancelled (6) snags are notified.
             oDefects.NotifySnag(oNotify);
-            Assert.Equal(new[] { "No snag of the request was notified: none of them exists, or none has an approver or users to tell." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(new[] { "Only closed or cancelled snags can be notified." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             DataResponse oNoOrder = oDefects.GetOriginWiseSnagStatusCount(new DataRequest { objectProperties = new List<ObjectProperty>() });
             Assert.True(oNoOrder.DataList == null || !oNoOrder.DataList.ContainsKey("SNAG_STATUS"));
