@@ -243,7 +243,7 @@ namespace PelvaNix
 
                     if (lnGenoKey > 0)
                     {
-                        if (oCSecurity.CheckSecurity(CEnumerator.Objects.Task, lnGenoKey, CEnumerator.Task.Security.View, moBaton.msLoginName) != SecurityAccess.Allowed)
+                        if (oCSecurity.CheckSecurity(CEnumerator.Objects.Task, lnParentID, CEnumerator.Task.Security.View, moBaton.msLoginName) != SecurityAccess.Allowed)
                         {
                             return nrtn;
                         }
@@ -393,14 +393,14 @@ namespace PelvaNix
                 }
 
                 // Check source schedule security
-                oDt1 = new DataView(oSrcDs.Tables[0]).ToTable(true, "GENO_KEY");
+                oDt1 = new DataView(oSrcDs.Tables[0]).ToTable(true, "TASK_ID");
 
                 // Check if the user has individual task view security in source schedule.
                 for (int lnCnt = 0; lnCnt < oDt1.Rows.Count; lnCnt++)
                 {
-                    Int32.TryParse(oDt1.Rows[lnCnt]["GENO_KEY"].ToString(), out lnGenoKey);
+                    Int32.TryParse(oDt1.Rows[lnCnt]["TASK_ID"].ToString(), out lnFieldValue);
 
-                    if ((oCSecurity.CheckSecurity(CEnumerator.Objects.Task, lnGenoKey, CEnumerator.Task.Security.View, moBaton.msLoginName) != SecurityAccess.Allowed))
+                    if ((oCSecurity.CheckSecurity(CEnumerator.Objects.Task, lnFieldValue, CEnumerator.Task.Security.View, moBaton.msLoginName) != SecurityAccess.Allowed))
                     {
                         return nrtn;
                     }

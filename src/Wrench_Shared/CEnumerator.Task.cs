@@ -166,7 +166,8 @@ namespace Wrench_Shared
             {
                 // ManageTaskLevel sets the levels of a task that CreateTask has added (it passes Create, the level code reads Add).
                 Add = CREATE,
-                AddParent = 2,
+                // PasteTask passes AddParent for each task it adds under its new parent: the levels are worked out as for an added task.
+                AddParent = Add,
                 changeTaskMaxLevel = 3,
                 changeTaskMinLevel = 4,
                 changeTaskPositionDown = 5,

@@ -673,6 +673,44 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 24: PasteTask copies a task (CUT_COPY 1) with its remarks under a summary task, twice: GetTaskList reads both copies back
+        /// under it. A move of the summary task under itself is refused.
+        /// </summary>
+        [Fact]
+        public void TaskCopiedByPasteTaskIsReadBackUnderItsNewParent()
+        {
+            CBaton oBaton = SignedInAs(65600, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 65601, 65610, "PST");
+            GrantWBSRights(65604, sUser, CEnumerator.Masters.Security.VIEW);
+            CBaton oAdmin = ProjectTests.SignedIn(65605);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 65620, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.View, 1);
+            Succeeded(new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Phase", 65620, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Alpha", 65620, out int iAlphaId, (oRow, oInput) => oRow["REMARKS"] = "Alpha notes"), oBaton);
+            Func<int, int, ReturnCode> Paste = (iTaskId, iCutCopy) =>
+            {
+                DataSet oPaste = oWBS.GetSchemaPasteTask();
+                oPaste.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, iCutCopy, iWBSId, iPhaseId);
+                oPaste.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, iCutCopy == 0 ? "0" : ((int)CTask.PasteOptions.Remarks).ToString());
+                return oWBS.PasteTask(oPaste);
+            };
+            Succeeded(Paste(iAlphaId, 1), oBaton);
+            Succeeded(Paste(iAlphaId, 1), oBaton);
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PARENT_ID", "REMARKS" }, false, ref oTasks), oBaton);
+            Assert.Equal("1:Phase<0 2:Alpha<" + iPhaseId + " Alpha notes 3:Alpha<" + iPhaseId + " Alpha notes 4:Alpha<0 Alpha notes",
+                string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => (r["SLNO"] + ":" + r["TASK_NAME"] + "<" + (r["PARENT_ID"] == DBNull.Value ? "0" : r["PARENT_ID"]) + " " + r["REMARKS"]).Trim())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, Paste(iPhaseId, 0));
+            Assert.NotEmpty(oBaton.Messages);
+        }
+
+        /// <summary>
         /// Job 24: tasks created under a summary task (ManageTask with PARENT_ID) go at the end of its block: Pour, under Build, comes
         /// after it, and GetTaskList reads order and parents back. A task under a task that is not a summary is refused.
         /// </summary>

@@ -11,8 +11,8 @@ coalesce((SELECT P.TASK_NAME || ' / ' FROM WBS_DETAILS P WHERE P.TASK_ID = {0}PA
 --#1 a WBS with the dates and calendar of its project ({0} WBS_ID; the callers keep what they read with FilterFields: STATUS, WBS_REF_NO, ORDER_ID, IS_LOCKED, LOCKED_BY, CALENDAR_ID, START_DATE)
 SELECT * FROM (SELECT H.*, O.ORDER_NO, O.START_DATE, O.END_DATE, O.CALENDAR_ID FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
---#1@CWorkBreakdownStructure.38 the project (order) a constraint points to ({0} ORDER_ID; STATUS is read)
-SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#1@CWorkBreakdownStructure.38 ValidatePasteTask: the target WBS ({0} WBS_ID; its STATUS is read)
+SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 --#19 GET_WBS: a WBS header ({0} WBS_ID; ValidateLockUnlockWBS keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 --#4 UpdateIsLocked: locks or unlocks a WBS ({0} SET list, {1} WBS_ID)
