@@ -715,7 +715,5 @@ UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
 --#9@CRiskManagement.23 USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
---#4@CWorkBreakdownStructure.42 ValidateCreateTask: the adjacent task {0}, narrowed by the caller to WBS_ID, PARENT_ID
-SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.104 IS_SUMMARIZE_TASK (CheckIgnoreChildSummaryWeightage): how many summary tasks above task {0} ignore their children's weightage, as CNT
 WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.PARENT_ID FROM WBS_DETAILS C JOIN P ON C.TASK_ID = P.PARENT_ID) SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN P ON D.TASK_ID = P.PARENT_ID WHERE D.IGNORE_CHILD_SUMMARY_WEIGHTAGE = 1
