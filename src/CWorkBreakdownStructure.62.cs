@@ -244,14 +244,12 @@ namespace PelvaNix
                 loDS.Tables.Add(loDT);
 
                 loDT = new DataTable();
-                // In this table WEIGHTAGE is INTEGER, while the WEIGHTAGE column in INPUT_MAIN is
-                // FLOAT. Values moved between the two are converted by the DataTable column type.
                 loDT.TableName = "INPUT_TASK_RELATED_ITEMS_CREATE";
                 loTools.AddInputDataColumn(ref loDT, "PROCESS_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, false, false);
                 loTools.AddInputDataColumn(ref loDT, "LINK_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, true, false);
                 loTools.AddInputDataColumn(ref loDT, "OBJECT_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, true, false);
                 loTools.AddInputDataColumn(ref loDT, "OBJECT_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, true, false);
-                loTools.AddInputDataColumn(ref loDT, "WEIGHTAGE", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, true, false);
+                loTools.AddInputDataColumn(ref loDT, "WEIGHTAGE", Wrench_Shared.CEnumerator.DBManager.DataTypes.FLOAT, true, false);
                 loTools.AddInputDataColumn(ref loDT, "PROGRESS_AND_CLOSURE", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, true, false);
                 loDS.Tables.Add(loDT);
 

@@ -69,7 +69,7 @@ namespace PelvaNix
                 // them in already. Each row's outcome is written back into the caller's set
                 // through the ref parameter.
                 if (!oDsInput.Tables["INPUT_MAIN"].Columns.Contains("_PROCESS_STATUS_"))
-                    oDsInput.Tables["INPUT_MAIN"].Columns.Add("_PROCESS_STATUS_", typeof(int), "1"); // default to success
+                    oDsInput.Tables["INPUT_MAIN"].Columns.Add(new DataColumn("_PROCESS_STATUS_", typeof(int)) { DefaultValue = 1 }); // default to success
 
                 if (!oDsInput.Tables["INPUT_MAIN"].Columns.Contains("_NUCLEUS_ERROR_MESSAGE_"))
                     oDsInput.Tables["INPUT_MAIN"].Columns.Add("_NUCLEUS_ERROR_MESSAGE_", typeof(string));

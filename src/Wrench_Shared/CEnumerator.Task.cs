@@ -190,7 +190,8 @@ namespace Wrench_Shared
                 REMOVE = Delete,
                 RemoveRelatedItems = 20,
                 Save = 21,
-                Schedule = 27,
+                // BulkAttachRelatedItems passes Schedule for the update of each task with its related items (UpdateTask's input).
+                Schedule = UPDATE,
                 TK_UPDATE = UPDATE,
                 UPDATE = 23,
                 Update = UPDATE,
