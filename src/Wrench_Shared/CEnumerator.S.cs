@@ -199,7 +199,8 @@ namespace Wrench_Shared
                 SGUI_110 = 110,
                 SGUI_111 = 111,
             }
-            /// <summary>SearchableObject values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>SearchableObject values as the callers name them; spellings of one name are aliases. CSearch.7 casts a searchable object
+            /// straight to Objects, so a document is Objects.DOCUMENT (0) and NONE is Objects.NONE (-1).</summary>
             public enum SearchableObject
             {
                 Action = 1,
@@ -209,7 +210,7 @@ namespace Wrench_Shared
                 DISCIPLINE = 5,
                 Discrepancy = 6,
                 Distribution = 7,
-                DOCUMENT = 8,
+                DOCUMENT = (int)Objects.DOCUMENT,
                 Document = DOCUMENT,
                 E_Infotransmittal = 9,
                 File = 10,
@@ -218,7 +219,7 @@ namespace Wrench_Shared
                 MATERIAL = 13,
                 Meeting = 14,
                 Minutes = 15,
-                NONE = 0,
+                NONE = (int)Objects.NONE,
                 Order = 16,
                 Package = 17,
                 PART = 18,

@@ -224,7 +224,7 @@ namespace PelvaNix.Tests
             Assert.Contains("A value is needed for the search criterion Document No.", Messages(oBaton));
 
             // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
-            Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, 8, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString());
+            Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, {1}, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString(), ((int)CEnumerator.Search.SearchableObject.DOCUMENT).ToString());
             DataSet oCriteria = null;
             Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.BRANCH_SEARCH, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
             Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));

@@ -1000,7 +1000,7 @@ namespace PelvaNix.Tests
         {
             SignedIn(59000, out CBaton oBaton);
             CSearch oSearch = new CSearch(ref oBaton);
-            Scalar("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (59000, 8, 8, 1, 3, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID");
+            Scalar("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (59000, 0, 0, 1, 3, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID");
             DataSet oCriteria = null;
             Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.Advanced, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
             Assert.Equal(new[] { "DOC_NO", "DOC_TITLE", "GENEALOGY_STRING" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
@@ -1031,6 +1031,40 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { oIds[0] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             Assert.Equal("1", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+        }
+
+        /// <summary>Job 34 CSearch.Search with a custom-field criterion: the document holding the property value is found, its neighbour is not.</summary>
+        [Fact]
+        public void SearchByCustomPropertyFindsTheDocumentHoldingTheValue()
+        {
+            CDocument oDocument = SignedIn(66100, out CBaton oBaton);
+            // A property linked to documents (its class under the documents' custom-field object type), a field of their value table.
+            int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (66100, 'Paper size', 'CHAR_66100', 1, 20, 0) ON CONFLICT DO NOTHING RETURNING CHAR_ID");
+            Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (66100, 66100, 0) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (66100, {0}, 66100) RETURNING CLASS_ID", iCustomType.ToString());
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_66100 varchar(20)");
+            string sValue = "A" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            List<string> oIds = new List<string>();
+            foreach (string sHeld in new[] { sValue, "B4" })
+            {
+                DataSet oAdd = AddInput(oDocument, "CF-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+                Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+                oIds.Add(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString());
+                Query("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_66100) VALUES (0, {0}::int, 0, {1})", oIds[oIds.Count - 1], sHeld);
+            }
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables["INPUT_CUST_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_66100", sValue, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oIds[0] }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
         }
 
         #endregion

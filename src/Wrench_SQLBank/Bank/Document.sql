@@ -298,9 +298,9 @@ FROM CR_OBJECTS O INNER JOIN CR_MST C ON C.CR_ID = O.CR_ID WHERE O.OBJECT_TYPE =
 --#255 GetUsageInformation RFI_REFERENCE_INFO: the RFIs that refer to revision {1} {2} of document {0} (object type 0)
 SELECT R.RFI_ID, H.RFI_REF_NO, H.RFI_STATUS, R.OBJECT_REV_NO AS INT_REV_NO
 FROM RFI_REFFERENCES R INNER JOIN RFI_HDR H ON H.RFI_ID = R.RFI_ID WHERE R.OBJECT_TYPE = 0 AND R.OBJECT_ID = {0} AND R.OBJECT_REV_NO {1} {2}
---#25@CDocument.67 ValidateDocumentSearch: the document search criteria (SEARCH_CRITERIA of searchable object 8, a document) whose field is named by the condition {0} (WRENCH_FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, FIELD_CAPTION
+--#25@CDocument.67 ValidateDocumentSearch: the document search criteria (SEARCH_CRITERIA of searchable object 0, a document) whose field is named by the condition {0} (WRENCH_FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, FIELD_CAPTION
 SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, FIELD_CAPTION FROM (SELECT S.CRITERIA_DATA_TYPE AS DATA_TYPE, S.CRITERIA_FIELD_SIZE AS FIELD_SIZE, S.CRITERIA_FIELD_NAME AS FIELD_NAME,
-    S.CRITERIA_NAME AS FIELD_CAPTION, S.CRITERIA_FIELD_NAME AS WRENCH_FIELD_NAME FROM SEARCH_CRITERIA S WHERE S.SEARCHABLE_OBJECT = 8 AND S.BRANCH_SEARCH = 0) C WHERE {0}
+    S.CRITERIA_NAME AS FIELD_CAPTION, S.CRITERIA_FIELD_NAME AS WRENCH_FIELD_NAME FROM SEARCH_CRITERIA S WHERE S.SEARCHABLE_OBJECT = 0 AND S.BRANCH_SEARCH = 0) C WHERE {0}
 --#1055@CDocument.33 DeLinkCorrespondence: the users (internal recipients) of correspondence {0} removed
 DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
 --#1057@CDocument.33 DeLinkCorrespondence: the parties (external recipients) of correspondence {0} removed ({1} the same correspondence)
