@@ -268,9 +268,9 @@ INSERT INTO COUNTERS_RFI (NEXT_RFI_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM 
 INSERT INTO COUNTERS_JMS (NEXT_JMS_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_JMS);
 -- Job 34: the search criteria and display columns of a document search (searchable object and object type 8)
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
-VALUES (1, 8, 8, 0, 1, 'DOC_NO', 'Document No', 1, 100), (2, 8, 8, 0, 2, 'DOC_TITLE', 'Title', 1, 400) ON CONFLICT DO NOTHING;
+VALUES (1, 0, 0, 0, 1, 'DOC_NO', 'Document No', 1, 100), (2, 0, 0, 0, 2, 'DOC_TITLE', 'Title', 1, 400) ON CONFLICT DO NOTHING;
 INSERT INTO SEARCH_DISPLAY_DETAILS (SEARCH_DISPLAY_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, FIELD_NAME, DISPLAY_FIELD_NAME)
-VALUES (1, 8, 8, 0, 1, 'DOC_NO', 'Document No'), (2, 8, 8, 0, 2, 'DOC_TITLE', 'Title') ON CONFLICT DO NOTHING;
+VALUES (1, 0, 0, 0, 1, 'DOC_NO', 'Document No'), (2, 0, 0, 0, 2, 'DOC_TITLE', 'Title') ON CONFLICT DO NOTHING;
 -- time log statuses of GEN_LOV (GENLOVType.TimeLogStatus 1): Draft is a saved log (0), ReSubmission a log sent for resubmission (11)
 INSERT INTO GEN_LOV (LOV_TYPE, LOV_ID, LOV_VALUE, LOV_DESC) VALUES (1, 1, 0, 'Draft'), (1, 2, 11, 'ReSubmission') ON CONFLICT DO NOTHING;
 -- job 63: the document-modification mails (ModuleOperations.DOCUMENT 1; DOCUMENT_REVISED 4, DOCUMENT_UPDATED 5; content type 1)
@@ -281,12 +281,9 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;
 -- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
 INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;
--- Job 34 SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion)
+-- Job 34 SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.7 casts one to the other)
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
-VALUES (3, 8, 8, 0, 3, 'GENEALOGY_STRING', 'Folder', 1, 400) ON CONFLICT DO NOTHING;
+VALUES (3, 0, 0, 0, 3, 'GENEALOGY_STRING', 'Folder', 1, 400) ON CONFLICT DO NOTHING;
 -- Job 34 LogSearch: the user-management log (searchable object 31) is searched by login name and user group
 INSERT INTO LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (1, 31, 1, 'LOGIN_NAME', 'Login name', 1, 100), (2, 31, 2, 'GROUP_CODE', 'User group', 0, 10) ON CONFLICT DO NOTHING;
--- Job 34: a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.7 casts one to the other); the document search rows above move to it
-UPDATE SEARCH_CRITERIA SET SEARCHABLE_OBJECT = 0, OBJECT_TYPE = 0 WHERE SEARCH_CRITERIA_ID IN (1, 2, 3) AND SEARCHABLE_OBJECT = 8 AND OBJECT_TYPE = 8;
-UPDATE SEARCH_DISPLAY_DETAILS SET SEARCHABLE_OBJECT = 0, OBJECT_TYPE = 0 WHERE SEARCH_DISPLAY_ID IN (1, 2) AND SEARCHABLE_OBJECT = 8 AND OBJECT_TYPE = 8;
