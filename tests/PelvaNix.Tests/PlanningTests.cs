@@ -837,6 +837,48 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
+        /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
+        /// and the task's START_WORKFLOW right, even granted on its genealogy node, maps to no rights field there, so the start is refused.
+        /// </summary>
+        [Fact]
+        public void TaskWorkflowStartIsRefusedAtItsStartRight()
+        {
+            CBaton oBaton = SignedInAs(66050, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
+            string sToken = TestSession.Open(66054);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            CBaton oAdmin = ProjectTests.SignedIn(66053);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 66060, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.START_WORKFLOW, 1);
+            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
+            TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
+            foreach (string sTask in new[] { "", iTaskId.ToString() })
+            {
+                DataSet oStart = oWBS.GetSchemaStartWorkFlow();
+                DataRow oRow = oStart.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["OBJECT_ID"] = sTask == "" ? 0 : iTaskId;
+                oRow["OBJECT_TYPE"] = (int)CEnumerator.Objects.TASK;
+                oRow["WF_ID"] = 0;
+                oRow["ROUTING_COMMENTS"] = "Please review";
+                oRow["MAIL_REQUIRED"] = 0;
+                oStart.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+                oBaton.Messages.Clear();
+                Assert.Equal(ReturnCode.DV_EXCEPTION, oWBS.StartWorkFlow(oStart));
+                Assert.Equal(sTask == "" ? "The task whose workflow is to start is not given or does not exist." : " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            }
+            Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
+        }
+
+        /// <summary>
         /// Job 24: ReviseTask revises one of two tasks: GetTaskList reads its revision 1 back while the other stays at 0; a task id of 0 is refused.
         /// The revision is asked for as a process's (RevisePurpose.Process), which the task's CreateSubtask right does not gate: that right maps to no rights field.
         /// </summary>

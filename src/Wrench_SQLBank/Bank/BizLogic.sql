@@ -715,3 +715,5 @@ UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
 --#9@CRiskManagement.23 USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
+--#30187 GET_TASK_MIN_DET_W_ID (CWorkBreakdownStructure ValidateStartWorkflow, ValidateRemoveWorkflow): the task row of task {0} (FilterFields keeps APP_STATUS_CODE, TASK_NAME)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
