@@ -125,14 +125,14 @@ namespace Wrench_SQLBank
         /// <summary>InputFields names.</summary>
         public static class InputFields
         {
-            public const string PROCESSID = "PROCESSID";
-            public const string LOGINNAME = "LOGINNAME";
-            public const string ONEVENT = "ONEVENT";
-            public const string BEFOREEVENT = "BEFOREEVENT";
-            public const string AFTEREVENT = "AFTEREVENT";
-            public const string ONDELAYEVENT = "ONDELAYEVENT";
-            public const string NOTIFICATIONID = "NOTIFICATIONID";
-            public const string RULEID = "RULEID";
+            public const string PROCESSID = "PROCESS_ID";
+            public const string LOGINNAME = "LOGIN_NAME";
+            public const string ONEVENT = "ON_EVENT";
+            public const string BEFOREEVENT = "BEFORE_EVENT";
+            public const string AFTEREVENT = "AFTER_EVENT";
+            public const string ONDELAYEVENT = "ON_DELAY_EVENT";
+            public const string NOTIFICATIONID = "NOTIFICATION_ID";
+            public const string RULEID = "RULE_ID";
         }
 
         /// <summary>PARAMETER_FIELD_NAME names.</summary>
