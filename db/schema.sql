@@ -3735,3 +3735,5 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
+-- Job 25: a task's user notifications (CWorkBreakdownStructure.ManageNotification).
+CREATE TABLE IF NOT EXISTS WBS_TASK_NOTIFICATION (NOTIFICATION_ID integer PRIMARY KEY, TASK_ID integer, LOGIN_NAME varchar(255), NOTIFICATION_EVENT_TYPE integer, ON_EVENT integer, BEFORE_EVENT timestamp, AFTER_EVENT timestamp, ON_DELAY_EVENT integer, CREATED_BY varchar(255), CREATED_ON timestamp, LAST_EDITED_BY varchar(255), LAST_EDITED_ON timestamp);

@@ -837,6 +837,35 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 25: ManageNotification checks a task's new user notifications (the users exist, Interface #1; the task has none for
+        /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none.
+        /// </summary>
+        [Fact]
+        public void TaskNotificationOfAnUnknownEventTypeIsRefused()
+        {
+            CBaton oBaton = SignedInAs(66070, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 66071, 66070, "NTF");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Notify", 66080, out int iTaskId), oBaton);
+            DataSet oInput = oWBS.GetSchemaManageNotification();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            foreach (string sLogin in new[] { sUser, "NOBODY66070" })
+            {
+                DataRow oRow = oInput.Tables["INPUT_ADD_TASK_NOTIFICATION"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["LOGIN_NAME"] = sLogin;
+                oRow["NOTIFICATION_EVENT_TYPE"] = 1;
+                oRow["ON_EVENT"] = 1;
+                oRow["ON_DELAY_EVENT"] = 0;
+                oInput.Tables["INPUT_ADD_TASK_NOTIFICATION"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageNotification(ref oInput));
+            Assert.Equal("A notification names an event type that task notifications do not know. | A user named for a notification does not exist.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0}", iTaskId.ToString())));
+        }
+
+        /// <summary>
         /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and the task's START_WORKFLOW right, even granted on its genealogy node, maps to no rights field there, so the start is refused.

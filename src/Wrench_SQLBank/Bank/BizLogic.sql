@@ -717,3 +717,5 @@ SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID =
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
 --#30187 GET_TASK_MIN_DET_W_ID (CWorkBreakdownStructure ValidateStartWorkflow, ValidateRemoveWorkflow): the task row of task {0} (FilterFields keeps APP_STATUS_CODE, TASK_NAME)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#30043 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS (CWorkBreakdownStructure ValidateManageNotification): how many notifications task {0} already has for the (login, event type) pairs of condition {1}, as COUNT
+SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1})
