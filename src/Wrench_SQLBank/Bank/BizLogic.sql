@@ -717,3 +717,7 @@ SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID =
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
 --#4@CWorkBreakdownStructure.104 IS_SUMMARIZE_TASK (CheckIgnoreChildSummaryWeightage): how many summary tasks above task {0} ignore their children's weightage, as CNT
 WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.PARENT_ID FROM WBS_DETAILS C JOIN P ON C.TASK_ID = P.PARENT_ID) SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN P ON D.TASK_ID = P.PARENT_ID WHERE D.IGNORE_CHILD_SUMMARY_WEIGHTAGE = 1
+--#30187 GET_TASK_MIN_DET_W_ID (CWorkBreakdownStructure ValidateStartWorkflow, ValidateRemoveWorkflow): the task row of task {0} (FilterFields keeps APP_STATUS_CODE, TASK_NAME)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#30043 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS (CWorkBreakdownStructure ValidateManageNotification): how many notifications task {0} already has for the (login, event type) pairs of condition {1}, as COUNT
+SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1})
