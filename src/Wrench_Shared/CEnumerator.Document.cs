@@ -850,7 +850,7 @@ namespace Wrench_Shared
                 DocId = 12,
                 DocInfoLinksPreservationId = 13,
                 DOC_OPERATION_LOG = OperationLogId,
-                DOC_OPERATION_LOG_ID = 15,
+                DOC_OPERATION_LOG_ID = OperationLogId,
                 DocOriginId = 16,
                 DOC_REGISTER_FILE_DTL_ID = RegisterFileDtlId,
                 Document = DocId,

@@ -341,7 +341,7 @@ namespace Wrench_Shared
             Incident = 298,
             INCIDENT_RESPONSE_SHEET = 299,
             INCOMINGTRANSMITTAL = 300,
-            Independant_Column = 301,
+            Independant_Column = OBJECT_LINK,
             INFOEXP = 302,
             INFORMATION_LIFECYCLE_MANAGEMENT = 303,
             INFORMATION_LIFECYCLE_MANAGEMENT_STAGE_ACTIONEE = 304,

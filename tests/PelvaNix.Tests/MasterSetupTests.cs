@@ -201,9 +201,29 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
         }
 
+        /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema.</summary>
+        private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue)
+        {
+            DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["OBJECT_ID"] = iDoc;
+            oRow["OBJECT_TYPE"] = 0;
+            oRow["OBJECT_REV_NO"] = DBNull.Value;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["CHAR_FIELD"] = sField;
+            oRow["CHAR_VALUE"] = sValue;
+            oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
+            oInput.AcceptChanges();
+            return oCustom.SaveCustomProperties(ref oInput);
+        }
+
         /// <summary>
-        /// The custom property values documents (object type 0, table pair CUSTOM_DOC_CHAR_DETAILS) hold are read through
-        /// GetCustomProperties, one value per document; RemoveCustomProperties drops those of one document and leaves the
+        /// The custom property values SaveCustomProperties writes on documents (object type 0, table pair CUSTOM_DOC_CHAR_DETAILS)
+        /// are read through GetCustomProperties, one value per document; a second save changes one in place and logs the change,
+        /// a value longer than its field is refused; RemoveCustomProperties drops those of one document and leaves the
         /// other's; a removal without an object is refused with its message.
         /// </summary>
         [Fact]
@@ -231,9 +251,14 @@ namespace PelvaNix.Tests
                 DataSet oDoc = DocumentTests.AddInput(oDocument, Unique("CP-DOC").Replace(" ", ""));
                 Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
                 aiDocs[i] = Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-                // The class linked to the document and the value it holds (SaveCustomProperties stops at the property security check).
+                // The class linked (ManageCustomCharClassObjectLink stops at BIZLOGIC #78) at the document's genealogy node (a copy of
+                // the shared node 2, whose document edits other tests make), where SaveCustomProperties looks for it, and to the
+                // document, where GetCustomProperties does; Save writes the value.
+                Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65900}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65900)");
+                Query("UPDATE DOC_INFO SET GENO_KEY = 65900 WHERE IDOC_ID = {0}::int", aiDocs[i].ToString());
+                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT 65900, 0, {0}::int WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L WHERE L.OBJ_TYPE_ID = 65900 AND L.OBJ_TYPE = 0 AND L.CLASS_ID = {0}::int)", iClassId.ToString());
                 Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", aiDocs[i].ToString(), iClassId.ToString());
-                Query("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, " + sField + ") VALUES (0, {0}::int, 0, {1})", aiDocs[i].ToString(), "A" + i);
+                Assert.True(Save(oCustom, aiDocs[i], sField, "A" + i) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
             Func<int, string> Value = iDoc =>
             {
@@ -243,6 +268,14 @@ namespace PelvaNix.Tests
             };
             Assert.Equal("A0", Value(aiDocs[0]));
             Assert.Equal("A1", Value(aiDocs[1]));
+            // A second save changes the value in place; one longer than the characteristic's size is refused.
+            Assert.True(Save(oCustom, aiDocs[1], sField, "B1") == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("B1", Value(aiDocs[1]));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, new string('x', 21)));
+            Assert.Equal("B1", Value(aiDocs[1]));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The value of " + oCharacteristic.CHAR_NAME + " is longer than its field.");
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
 
             Func<object, ReturnCode> Remove = oObjectId =>
             {
@@ -256,7 +289,7 @@ namespace PelvaNix.Tests
             };
             Assert.True(Remove(aiDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(string.Empty, Value(aiDocs[0]));
-            Assert.Equal("A1", Value(aiDocs[1]));
+            Assert.Equal("B1", Value(aiDocs[1]));
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Remove(DBNull.Value));
             Assert.NotEmpty(oBaton.Messages);

@@ -715,3 +715,7 @@ UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
 --#9@CRiskManagement.23 USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
+--#14@CCustomProperties.8 ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id)
+SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0

@@ -37,3 +37,14 @@ SELECT DISTINCT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CLASS_CHAR
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CO.CLASS_ID AND L.OBJ_TYPE_ID = {1} AND L.OBJ_TYPE = {2} WHERE CC.CLASS_ID IN ({0}) AND CC.IS_OBSOLETE = 0
 --#3@CCustomProperties.14 CHK_WF_TEAM_STAGE_VALID: stage {1} of workflow team {0}
 SELECT WF_TEAM_ID, STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
+--#25@CCustomProperties SaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) of object {1} of type {0} at revision {2}: the fields of the characteristics linked to its object type that stand as columns of the custom property tables
+SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
+FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
+WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
+--#10@CCustomProperties SaveCustomProperties: the custom property row of object {1} of type {0} at revision {2} with the fields {3}, from its object type's table {4}, else from its revision table {5}
+SELECT * FROM (SELECT 0 AS SRC, OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
+UNION ALL SELECT 1, OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
+--#2003@CCustomProperties SaveCustomProperties: drops an object's custom property row of its object type's table before the new row goes in ({0} object type, {1} object id, {2} the table)
+DELETE FROM {2} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
+--#1001@CCustomProperties SaveCustomProperties: the custom property row of object {1} of type {3} at revision {2} in its object type's table {4} takes the SET list {0}
+UPDATE {4} SET {0} WHERE OBJECT_ID = {1} AND OBJECT_REV_NO = {2} AND OBJECT_TYPE = {3}
