@@ -3735,3 +3735,6 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
+-- Job 44: the custom property values kept on a genealogy node (SQLObjectTypes.GenericMaster, the Independant_Column key CreateCR validates on)
+CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);

@@ -812,10 +812,10 @@ namespace Wrench_Shared
             Approved = 1,
         }
         /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.20.cs). WORK is the genealogy node whose key
-        /// CreateCR's custom properties take as OBJECT_ID: object type 10, as CChangeManagement.3 passes it.</summary>
+        /// CreateCR's custom properties take as OBJECT_ID: ValidateSaveCustomProperties reads such a key as Independant_Column.</summary>
         public enum ENUM_TYPE
         {
-            WORK = (int)Objects.GENEALOGY,
+            WORK = (int)Objects.Independant_Column,
         }
         /// <summary>TaskState: the names the callers read (CDocument.20.cs).</summary>
         public enum TaskState

@@ -1717,7 +1717,7 @@ namespace Wrench_Shared
             DocumentMaster = (int)Objects.DOCUMENT,
             estimatingItem = 7,
             estimatingItemRevision = 8,
-            GenericMaster = 9,
+            GenericMaster = (int)Objects.Independant_Column,
             GenericObject = 10,
             GenericObjectRevision = 11,
             IssueMaster = 12,

@@ -9,11 +9,33 @@ namespace PelvaNix.Tests
 {
     /// <summary>
     /// Job 44: change requests, CChangeManagement on a session (no gateway entry). CreateCR runs its checks (reference number
-    /// against CR_MST, category, the ChangeProposal create right, CONFIG_CR) and stops in the custom-property check of the change
-    /// request's genealogy node (README): the test shows the refusals made on the way.
+    /// against CR_MST, category, the ChangeProposal create right, CONFIG_CR, the custom properties of the change request's
+    /// genealogy node) and writes CR_MST; an unknown category and request are refused.
     /// </summary>
     public class ChangeRequestTests
     {
+        /// <summary>Job 44: two change requests pass their custom-property check (the change request genealogy node) and are written; GetCRDetails reads one's header.</summary>
+        [Fact]
+        public void ChangeRequestsAreCreatedPastTheirCustomPropertyCheck()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(65900);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(65900, oBaton), TestSession.Unique("P44"));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int)", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
+            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES (65900, 'Design') ON CONFLICT DO NOTHING");
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            foreach (string sRefNo in new[] { TestSession.Unique("CR1"), TestSession.Unique("CR2") })
+            {
+                DataSet oInput = oChange.GetSchemaCreateCR();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, sRefNo, 0, 65900, iOrderId, "Remarks");
+                Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            }
+            Assert.Equal("2", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
+            long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
+            Assert.Single(oResponse.DataList["CR_HDR"]);
+        }
+
         [Fact]
         public void ChangeRequestWithAnUnknownCategoryOrIdIsRefused()
         {

@@ -254,9 +254,9 @@ namespace PelvaNix.Tests
                 // The class linked (ManageCustomCharClassObjectLink stops at BIZLOGIC #78) at the document's genealogy node (a copy of
                 // the shared node 2, whose document edits other tests make), where SaveCustomProperties looks for it, and to the
                 // document, where GetCustomProperties does; Save writes the value.
-                Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65900}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65900)");
-                Query("UPDATE DOC_INFO SET GENO_KEY = 65900 WHERE IDOC_ID = {0}::int", aiDocs[i].ToString());
-                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT 65900, 0, {0}::int WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L WHERE L.OBJ_TYPE_ID = 65900 AND L.OBJ_TYPE = 0 AND L.CLASS_ID = {0}::int)", iClassId.ToString());
+                Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
+                Query("UPDATE DOC_INFO SET GENO_KEY = 65948 WHERE IDOC_ID = {0}::int", aiDocs[i].ToString());
+                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT 65948, 0, {0}::int WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L WHERE L.OBJ_TYPE_ID = 65948 AND L.OBJ_TYPE = 0 AND L.CLASS_ID = {0}::int)", iClassId.ToString());
                 Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", aiDocs[i].ToString(), iClassId.ToString());
                 Assert.True(Save(oCustom, aiDocs[i], sField, "A" + i) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
