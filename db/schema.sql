@@ -3759,3 +3759,6 @@ ALTER TABLE WBS_TASK_EXTERNAL_LINKS ADD COLUMN IF NOT EXISTS EXT_LINK_ID varchar
     ADD COLUMN IF NOT EXISTS REF_OBJECT_ID varchar(255), ADD COLUMN IF NOT EXISTS REF_OBJECT_TYPE varchar(255);
 -- Job 25: a task's user notifications (CWorkBreakdownStructure.ManageNotification).
 CREATE TABLE IF NOT EXISTS WBS_TASK_NOTIFICATION (NOTIFICATION_ID integer PRIMARY KEY, TASK_ID integer, LOGIN_NAME varchar(255), NOTIFICATION_EVENT_TYPE integer, ON_EVENT integer, BEFORE_EVENT timestamp, AFTER_EVENT timestamp, ON_DELAY_EVENT integer, CREATED_BY varchar(255), CREATED_ON timestamp, LAST_EDITED_BY varchar(255), LAST_EDITED_ON timestamp);
+-- Job 44: the custom property values kept on a genealogy node (SQLObjectTypes.GenericMaster, the Independant_Column key CreateCR validates on)
+CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
+CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);

@@ -721,3 +721,7 @@ WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#30043 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS (CWorkBreakdownStructure ValidateManageNotification): how many notifications task {0} already has for the (login, event type) pairs of condition {1}, as COUNT
 SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1})
+--#14@CCustomProperties.8 ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id)
+SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0
