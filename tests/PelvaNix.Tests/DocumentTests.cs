@@ -1040,10 +1040,12 @@ namespace PelvaNix.Tests
             CDocument oDocument = SignedIn(66100, out CBaton oBaton);
             // A property linked to documents (its class under the documents' custom-field object type), a field of their value table.
             int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
+            // the value columns stand before the link makes the property visible to other tests reading documents' properties
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_66100 varchar(20)");
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS CHAR_66100 varchar(20)");
             Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (66100, 'Paper size', 'CHAR_66100', 1, 20, 0) ON CONFLICT DO NOTHING RETURNING CHAR_ID");
             Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (66100, 66100, 0) RETURNING CLASS_ID");
             Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (66100, {0}, 66100) RETURNING CLASS_ID", iCustomType.ToString());
-            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_66100 varchar(20)");
             string sValue = "A" + Guid.NewGuid().ToString("N").Substring(0, 8);
             List<string> oIds = new List<string>();
             foreach (string sHeld in new[] { sValue, "B4" })
