@@ -188,21 +188,13 @@ namespace Wrench_Utilities
         }
 
         /// <summary>
-        /// Takes the next id of a counter: column NEXT_&lt;identifier&gt; of SYS_COUNTERS is raised by the count asked
-        /// for, and the first id of the range is returned.
+        /// Takes the next id of a transmittal counter, as CTransmittal.GetNextId takes it (CONFIG_TRANSMITTAL).
         /// </summary>
         /// <param name="eIdentifier">The counter.</param>
         /// <param name="iCount">How many ids to take.</param>
         public int GetNextId(CEnumerator.Transmittal.Identifiers eIdentifier, int iCount = 1)
         {
-            string sColumn = "NEXT_" + eIdentifier.ToString().ToUpperInvariant();
-            iCount = Math.Max(iCount, 1);
-            DataSet oDsId = new CDBManager(ref moBaton).GetData(new List<SQL> { new SQL { Query = "UPDATE SYS_COUNTERS SET " + sColumn + " = " + sColumn + " + {0} RETURNING " + sColumn, Parameter = new List<string> { iCount.ToString() } } }, false);
-            if (oDsId == null || oDsId.Tables.Count == 0 || oDsId.Tables[0].Rows.Count == 0)
-            {
-                return -1;
-            }
-            return Convert.ToInt32(oDsId.Tables[0].Rows[0][0]) - iCount;
+            return new PelvaNix.CTransmittal(ref moBaton).GetNextId(eIdentifier, iCount);
         }
 
         #endregion

@@ -183,6 +183,39 @@ namespace PelvaNix.Tests
             Assert.Contains("The document to queue for transmittal was not found.", Messages(oBaton));
         }
 
+        /// <summary>
+        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4) the
+        /// routing that reached the stage, from the routing it was sent from (WORKFLOW #1@CTransmittal.19), is queued for transmittal,
+        /// one entry per document; a second call for the same stage adds none.
+        /// </summary>
+        [Fact]
+        public void TransmittalQueueTakesTheNextRoutingOfADocumentAtARecordStage()
+        {
+            CBaton oBaton = SignedIn(66000);
+            int iOrderId = PutProject(66000);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            foreach (int iDocId in new[] { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) })
+            {
+                string sRun = (660000 + iDocId % 10000).ToString(), sSent = (6600000 + iDocId % 100000).ToString(), sRecord = (6700000 + iDocId % 100000).ToString();
+                Query("UPDATE DOC_INFO SET DOC_WF_TEAM_ID = 2 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'DOCUMENT', 2, 0) RETURNING RUN_ID", sRun, iDocId.ToString());
+                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
+                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it'), ({0}, 2, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
+                Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
+
+                Assert.True(oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT) == ReturnCode.Success, Messages(oBaton));
+                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOCUMENT'", iDocId.ToString());
+                Assert.Single(oQueue.Rows);
+                Assert.Equal(sSent, oQueue.Rows[0]["ROUTING_ID"].ToString());
+                Assert.Equal(sRecord, oQueue.Rows[0]["NEXT_ROUTING_ID"].ToString());
+                Assert.Equal("2", oQueue.Rows[0]["NEXT_STAGE_USER_COUNT"].ToString());
+                Assert.Equal(sRun, oQueue.Rows[0]["RUN_ID"].ToString());
+                Assert.Equal("Record it", oQueue.Rows[0]["REQUEST"].ToString());
+                Assert.Equal(ReturnCode.SucceedWithExceptions, oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT));
+                Assert.Equal("1", Scalar("SELECT COUNT(*) FROM TRANS_QUEUE WHERE OBJECT_ID = {0}", iDocId.ToString()).ToString());
+            }
+        }
+
         #endregion
 
         #region Job 34: search

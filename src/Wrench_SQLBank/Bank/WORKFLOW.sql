@@ -346,3 +346,6 @@ SELECT * FROM (SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, H.WF_OPERATION_I
         LEFT JOIN USER_MSTR SU ON upper(SU.LOGIN_NAME) = upper(H.SENT_BY)
     WHERE H.ROUTING_ID = {0} AND H.WF_OPERATION_ID = {1} AND ('{3}' = '' OR date_trunc('second', H.SENT_DATE) = CAST(NULLIF('{3}', '') AS timestamp))) WF_COMMENT_LOG_DETAILS
 WHERE 1 = 1 {2} ORDER BY ROUTING_SUB_ID
+--#1@CTransmittal.19 ManageTransmitalQueue (GetOutPutStageDetail): routing {0} as the stage its queue entry is headed for: its first sub entry and the number of users it went to
+SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_SUB_ID, COUNT(*) AS NEXT_STAGE_USER_COUNT
+FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
