@@ -333,9 +333,9 @@ namespace Wrench_Shared
             /// <summary>TransmittalVersion values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmittalVersion
             {
-                Latest = 1,
+                Latest = 0,
+                Revised = 1,
                 Legacy = 2,
-                Revised = 3,
             }
             /// <summary>Type values as the callers name them; spellings of one name are aliases.</summary>
             public enum Type
