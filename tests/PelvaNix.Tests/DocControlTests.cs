@@ -218,6 +218,75 @@ namespace PelvaNix.Tests
 
         #endregion
 
+        #region Job 37: review packages
+
+        /// <summary>A package input as CreatePackage reads it: the header, no documents, one reviewer, no transmittal users.</summary>
+        private static DataSet PackageInput(int iOrderId, string sNumber, string sDueOn)
+        {
+            DataSet oInput = new DataSet();
+            DataTable oMain = oInput.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "PACKAGE_NUMBER", "PACKAGE_CATEGORY", "DESCRIPTION", "ORDER_ID", "PACKAGE_TYPE", "LEAD_REVIEWER",
+                "COMPLETION_DUE_ON", "APPROVAL_DUE_ON", "TRANS_CATEGORY", "TRANS_TYPE", "LCS_CODE", "TRANS_DESCRIPTION", "TRANS_REAMARKS" })
+            {
+                oMain.Columns.Add(sColumn);
+            }
+            oMain.Rows.Add("1", sNumber, "1", "Package " + sNumber, iOrderId.ToString(), "TRA", "ADMIN", sDueOn, sDueOn, "1", "TRA", "", "", "");
+            DataTable oDocs = oInput.Tables.Add("INPUT_PACKAGE_DOC_ADD");
+            foreach (string sColumn in new[] { "PROCESS_ID", "IDOC_ID", "INT_REV_NO", "DOC_VERSION_NO" })
+            {
+                oDocs.Columns.Add(sColumn);
+            }
+            DataTable oUsers = oInput.Tables.Add("INPUT_PACKAGE_USERS_ADD");
+            foreach (string sColumn in new[] { "PROCESS_ID", "LOGIN_NAME", "TYPE", "SEQUENCE", "PLAN_FINISH_DATE" })
+            {
+                oUsers.Columns.Add(sColumn);
+            }
+            oUsers.Rows.Add("1", "ADMIN", "2", "1", sDueOn);
+            DataTable oTrans = oInput.Tables.Add("INPUT_TRANS_USERS");
+            foreach (string sColumn in new[] { "PROCESS_ID", "LOGIN_NAME", "TYPE" })
+            {
+                oTrans.Columns.Add(sColumn);
+            }
+            return oInput;
+        }
+
+        /// <summary>
+        /// Job 37: two review packages are created on a project (with the Create right on package objects granted at master level),
+        /// each with its users and log; a repeated package number is refused.
+        /// </summary>
+        [Fact]
+        public void PackagesCreatedAreReadBack()
+        {
+            CBaton oBaton = SignedIn(66010);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(66010);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            CPackage oPackage = new CPackage(ref oBaton);
+            string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
+            List<string> oNumbers = new List<string> { Unique("PKG").Replace(' ', '-'), Unique("PKG").Replace(' ', '-') };
+            foreach (string sNumber in oNumbers)
+            {
+                // The package number is one the number generator gave out (NGEN_NUMBER_DETAILS, object type package).
+                Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+                DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+                Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                string sPackageId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
+                Assert.Equal(sNumber, Scalar("SELECT PACKAGE_NUMBER FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sPackageId).ToString());
+                // The initiator and the reviewer given are the package's users; the creation is logged.
+                Assert.Equal("2", Scalar("SELECT COUNT(*) FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}", sPackageId).ToString());
+                Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sPackageId).ToString());
+            }
+            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE ORDER_ID = {0} AND PACKAGE_NUMBER IN ({1}, {2})", iOrderId.ToString(), oNumbers[0], oNumbers[1]).ToString());
+
+            // A package number already taken is refused.
+            DataSet oRepeat = PackageInput(iOrderId, oNumbers[0], sDueOn);
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oRepeat));
+            Assert.Contains("The package number is already used by another package.", Messages(oBaton));
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
+        }
+
+        #endregion
+
         #region Job 34: search
 
         /// <summary>

@@ -1,2 +1,6 @@
 --#11 ValidateCreatePackage: the packages other than {1} that carry package number {0} (CNT)
 SELECT COUNT(*) AS CNT FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = '{0}' AND PACKAGE_ID <> {1}
+--#13 ValidateCreatePackage/ValidateUpdatePackage: the users of package {0} at version {1} (LOGIN_NAME, TYPE, PACKAGE_SUB_ID)
+SELECT PACKAGE_ID, PACKAGE_SUB_ID, VERSION_NO, LOGIN_NAME, TYPE, SEQUENCE, PLAN_FINISH_DATE, STATUS FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} ORDER BY PACKAGE_SUB_ID
+--#7 ValidatePackageProperties: the transmittal users of package {0} (LOGIN_NAME, TYPE)
+SELECT PACKAGE_ID, LOGIN_NAME, TYPE FROM PACKAGE_TRANS_USERS WHERE PACKAGE_ID = {0} ORDER BY LOGIN_NAME

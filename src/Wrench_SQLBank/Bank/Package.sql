@@ -2,3 +2,7 @@
 SELECT COUNT(*) AS CNT FROM PACKAGE_DOC_DET WHERE IDOC_ID = {0}
 --#8 IsUserPkgCreator: how many of the packages that hold a document a user created ({0} IDOC_ID, {1} login name)
 SELECT COUNT(*) AS CNT FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID WHERE D.IDOC_ID = {0} AND upper(H.CREATED_BY) = upper('{1}')
+--#2@CPackage.7 GetNextId: raises counter {1} of {0} by {2} and gives its new value
+UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
+--#1011@CPackage.2 CreatePackage: records the package number as the last one generated for its type in the project ({0} the SET list, {1} ORDER_ID, {2} TRANS_TYPE_CODE, {3} the number's template)
+UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
