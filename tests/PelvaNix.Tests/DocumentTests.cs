@@ -1009,6 +1009,11 @@ namespace PelvaNix.Tests
             DataSet oDisplay = null;
             Assert.True(oSearch.GetSearchDisplayDetails(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.Advanced, ref oDisplay) == ReturnCode.OK, Messages(oBaton));
             Assert.Equal(new[] { "DOC_NO", "DOC_TITLE" }, oDisplay.Tables[0].Rows.Cast<DataRow>().Select(r => r["FIELD_NAME"].ToString()));
+
+            // Another searchable object is cast straight to its object type, so a transmittal's criteria stand under its Objects number twice.
+            Scalar("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (66300, {0}, {0}, 0, 1, 'TRANS_REF_NO', 'Transmittal No') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.TRANSMITTAL).ToString());
+            Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.TRANSMITTAL, CEnumerator.Search.SearchType.Advanced, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            Assert.Equal(new[] { "TRANS_REF_NO" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
         /// <summary>Job 34 CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it.</summary>
