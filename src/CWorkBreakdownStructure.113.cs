@@ -377,7 +377,7 @@ namespace PelvaNix
                     }
                     if (oDsInput.Tables["INPUT_RULE_UPDATE"].Rows[iRow]["FORECASTED_VALUE"] != DBNull.Value)
                     {
-                        CSQLManager.MakeParm(ref oDs, "FORECASTED_VALUE", CEnumerator.DBManager.DataTypes.STRING, oDsInput.Tables["INPUT_RULE_UPDATE"].Rows[iRow]["FORECASTED_VALUE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref oDs, "FORECASTED_VALUE", CEnumerator.DBManager.DataTypes.DECIMAL, oDsInput.Tables["INPUT_RULE_UPDATE"].Rows[iRow]["FORECASTED_VALUE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                     }
                     if (oDsInput.Tables["INPUT_RULE_UPDATE"].Rows[iRow]["CUST_PLANNED_VALUE"] != DBNull.Value)
                     {
