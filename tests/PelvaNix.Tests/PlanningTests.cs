@@ -526,7 +526,7 @@ namespace PelvaNix.Tests
         /// achieved yet, so 0 percent and a balance of all 100);
         /// ForecastDistribution then spreads the forecast quantity of 100 over the forecast period, April to June (24.46 by 30 April, 74.07 by 31 May);
         /// kept (ForecastDistribution(DataSet)), that forecast lands on the rules not before its start (Month 2 and 3) and a new rule Month 4 for 30 June,
-        /// Month 1 losing its forecast; GetPlannedProgressAsOn on 1 May then has the forecast as far as the plan (73 percent).
+        /// Month 1 losing its forecast (a task that does not exist is refused); GetPlannedProgressAsOn on 1 May then has the forecast as far as the plan (73 percent).
         /// </summary>
         [Fact]
         public void KeptPlanSpreadBecomesTaskRulesThatTheForecastSpreadsOver()
@@ -562,6 +562,9 @@ namespace PelvaNix.Tests
             oPlanner.Messages.Clear();
             Assert.True(oPlan.ForecastDistribution(ref oForecast) == ReturnCode.Success, string.Join(" | ", oPlanner.Messages));
             Assert.Equal("Month 1 2026-03-31 -|Month 2 2026-04-30 2026-04-30 24.46|Month 3 2026-05-31 2026-05-31 74.07|Month 4 - 2026-06-30 100.00", TestSession.Scalar("SELECT string_agg(RULE_DESCRIPTION || ' ' || coalesce(to_char(PLAN_FINISH_DATE, 'YYYY-MM-DD'), '-') || ' ' || coalesce(to_char(FORECAST_FINISH_DATE, 'YYYY-MM-DD') || ' ' || to_char(FORECASTED_VALUE, 'FM990.00'), '-'), '|' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID::text = {0}", iTaskId.ToString()));
+            oForecast.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = 0;
+            Assert.NotEqual(ReturnCode.Success, oPlan.ForecastDistribution(ref oForecast));
+            Assert.Equal("The task does not exist.", oPlanner.Messages[oPlanner.Messages.Count - 1].ToString());
             DataSet oProgress = null;
             Assert.Equal(ReturnCode.NoError, oPlan.GetPlannedProgressAsOn(iTaskId, new DateTime(2026, 5, 1), ref oProgress));
             Assert.Equal("73 73", Convert.ToDecimal(oProgress.Tables[0].Rows[0]["PLANNED_PROGRESS"]).ToString("0") + " " + Convert.ToDecimal(oProgress.Tables[0].Rows[0]["FORECAST_PROGRESS"]).ToString("0"));
