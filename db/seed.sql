@@ -289,3 +289,10 @@ INSERT INTO LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, SL_N
 VALUES (1, 31, 1, 'LOGIN_NAME', 'Login name', 1, 100), (2, 31, 2, 'GROUP_CODE', 'User group', 0, 10) ON CONFLICT DO NOTHING;
 -- Job 37: the package id counters (CPackage.GetNextId).
 INSERT INTO CONFIG_PACKAGE (NEXT_PACKAGE_ID, NEXT_OPERATION_LOG_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_PACKAGE);
+-- Job 68: the settings of project genealogy levels (object type 10, genealogy levels; sub type 490, projects), kept in
+-- DP_LEVEL_PROJECT, which the project code reads; a level takes them from its parent (CGenealogy.InheritOrExtendGenealogySettings).
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
+(4901, 'Revision series of projects', 10, 490, 'DP_LEVEL_PROJECT', 'PROJECT_REVISION_SERIES_ID', 2, NULL),
+(4902, 'Timesheet level of projects', 10, 490, 'DP_LEVEL_PROJECT', 'TIMESHEET_LEVEL_ID', 2, NULL),
+(4903, 'Line items are mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_LINE_ITEM_MANDATORY', 2, '0'),
+(4904, 'Release is mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_RELEASE_MANDATORY', 2, '0') ON CONFLICT DO NOTHING;

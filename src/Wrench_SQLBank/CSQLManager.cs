@@ -39,7 +39,7 @@ namespace Wrench_SQLBank
         /// <summary>The day-first form CTools.GetDate gives (CustomDateFormat.dd_slash_mm_slash_yyyy), read before the invariant month-first one.</summary>
         private static readonly string[] masDayFirstDates = { "dd/MM/yyyy" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\))\s*$");
+        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\)|[A-Za-z_]\w*\.[A-Za-z_]\w*)\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -109,6 +109,8 @@ namespace Wrench_SQLBank
                 oTable.Columns.Add("DATA_TYPE", typeof(int));
                 oTable.Columns.Add("VALUE", typeof(string));
                 oTable.Columns.Add("OPERATOR", typeof(int));
+                // Callers (CGenealogy.8, CTimeSheet.9) read the field name of a parameter row as FieldName.
+                oTable.Columns.Add("FieldName", typeof(string), "FIELD_NAME");
             }
             oDataSet.Tables[PARM_TABLE].Rows.Add(strParameter, (int)oDataType, strValue, (int)oDBOperator);
             return ReturnCode.Success;
@@ -336,7 +338,8 @@ namespace Wrench_SQLBank
                         return dNumber.ToString(CultureInfo.InvariantCulture);
                     }
                     // Callers give a number as an expression the database works out: a column raised or lowered by a number
-                    // ("NEXT_ID+1", "ISNULL(C, 0) + 1") or a function of a quoted text ("dbo.fnGetuserID('name')").
+                    // ("NEXT_ID+1", "ISNULL(C, 0) + 1"), a function of a quoted text ("dbo.fnGetuserID('name')") or a column of
+                    // another row of the statement ("D.COLUMN", CGenealogy.8).
                     if (moNumberExpression.IsMatch(sValue))
                     {
                         return sValue;

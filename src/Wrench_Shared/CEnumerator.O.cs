@@ -251,7 +251,8 @@ namespace Wrench_Shared
             FILE = 6,
             File = FILE,
             GENEALOGY = 7,
-            LANDING = 8,
+            // GetObjectDPTable reads a project genealogy level's OBJECT (Objects.PROJECT, 490) as LANDING.
+            LANDING = (int)Objects.PROJECT,
             Object = 9,
             OBJECT_TETHERED_PARTS = 10,
             PART = (int)Objects.PART,

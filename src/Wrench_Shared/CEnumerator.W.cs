@@ -356,7 +356,8 @@ namespace Wrench_Shared
         /// <summary>WFObjectType values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFObjectType
         {
-            GENO_KEY = 1,
+            // GetControlSettings reads a genealogy level's settings as object type 10 (Objects.GENEALOGY).
+            GENO_KEY = (int)Objects.GENEALOGY,
         }
 
         /// <summary>WFObjectTypes values as the callers name them; spellings of one name are aliases.</summary>

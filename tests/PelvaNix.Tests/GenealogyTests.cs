@@ -166,5 +166,42 @@ namespace PelvaNix.Tests
             Assert.Equal("IMP2", oRow["LEVEL_CODE"].ToString());
             Assert.Equal(oImported.ObjectInfo[0].ObjectId.ToString(), oRow["PARENT_GENO_KEY"].ToString());
         }
+            /// <summary>The settings of a project genealogy level, read as the settings read entry gives them.</summary>
+        private static string ProjectSetting(CGenealogy oGenealogy, int iGenoKey, string sField)
+        {
+            DataRequest oRequest = new DataRequest();
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = iGenoKey });
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "SETTINGS_PROPERTIES", PROPERTY_VALUE = 13 });
+            DataResponse oRead = new DataResponse();
+            oGenealogy.GetGenealogySettings(oRequest, ref oRead);
+            return System.Convert.ToString(oRead.DataList["GENEALOGY_SETTINGS"].Single(r => r[3].Value.ToString() == sField)[6].Value);
+        }
+
+        [Fact]
+        public void ProjectLevelsInheritAndExtendTheirSettings()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(66450, out oBaton);
+            Genealogy oParent = new Genealogy { PARENT_GENO_KEY = 1, LEVEL_CODE = "PRJ66450", LEVEL_DESCRIPTION = "Project level" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oParent, false));
+            Assert.True(oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oParent.GENO_KEY.Value, INHERIT_FROM_PARENT = 1 } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("0", ProjectSetting(oGenealogy, oParent.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
+            TestSession.Query("UPDATE DP_LEVEL_PROJECT SET IS_RELEASE_MANDATORY = 1 WHERE GENO_KEY = {0} RETURNING GENO_KEY", oParent.GENO_KEY.ToString());
+
+            Genealogy oFirst = new Genealogy { PARENT_GENO_KEY = oParent.GENO_KEY, LEVEL_CODE = "A", LEVEL_DESCRIPTION = "First" };
+            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = oParent.GENO_KEY, LEVEL_CODE = "B", LEVEL_DESCRIPTION = "Second" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFirst, false));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
+            Assert.True(oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oFirst.GENO_KEY.Value, INHERIT_FROM_PARENT = 1 } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1", ProjectSetting(oGenealogy, oFirst.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
+
+            TestSession.Query("UPDATE DP_LEVEL_PROJECT SET IS_LINE_ITEM_MANDATORY = 1 WHERE GENO_KEY = {0} RETURNING GENO_KEY", oParent.GENO_KEY.ToString());
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oParent.GENO_KEY.Value, EXTEND_TO_CHILD = 1 } }));
+            Assert.Equal("1", ProjectSetting(oGenealogy, oFirst.GENO_KEY.Value, "IS_LINE_ITEM_MANDATORY"));
+            Assert.Equal("1", ProjectSetting(oGenealogy, oSecond.GENO_KEY.Value, "IS_LINE_ITEM_MANDATORY"));
+            Assert.Equal("1", ProjectSetting(oGenealogy, oSecond.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
+
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oFirst.GENO_KEY.Value, INHERIT_FROM_PARENT = 1, EXTEND_TO_CHILD = 1 } }));
+        }
     }
 }

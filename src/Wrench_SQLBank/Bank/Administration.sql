@@ -3,8 +3,8 @@ SELECT string_agg(CHAR_FIELD, ',') AS CHAR_LIST FROM CUSTOM_CLASS_CHAR_MSTR WHER
 --#45 the custom property values of documents shown at a display level ({0} level, {1} document ids)
 SELECT V.OBJECT_ID AS IDOC_ID, C.CHAR_FIELD, V.CHAR_VALUE, V.LOV_ID FROM CUSTOM_OBJECT_CHAR_LOV_VALUES V JOIN CUSTOM_CLASS_CHAR_MSTR C ON C.CHAR_ID = V.CHAR_ID
 WHERE V.OBJECT_TYPE = 0 AND V.OBJECT_ID IN ({1}) AND C.DISPLAY_LEVEL = {0}
---#6@CGenealogy GET_DATA_PRIVILEGE_FOR_OBJ_TYPE: the settings of an object type's genealogy levels and where each is stored ({0} 1: every setting, {1} object type, {2} comparison, {3} setting id)
-SELECT CONFIG_ID, LINK_CONFIG_ID, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE FROM CONFIG_MSTR WHERE OBJECT_TYPE = {1} AND CONFIG_ID {2} {3} ORDER BY CONFIG_ID
+--#6@CGenealogy GET_DATA_PRIVILEGE_FOR_OBJ_TYPE: the settings of an object type's genealogy levels (kept as the settings of object type 10, genealogy levels, with the object type as sub type) and where each is stored ({0} 1: every setting, {1} object type, {2} comparison, {3} setting id)
+SELECT CONFIG_ID, LINK_CONFIG_ID, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE FROM CONFIG_MSTR WHERE OBJECT_TYPE = 10 AND OBJECT_SUB_TYPE = {1} AND CONFIG_ID {2} {3} ORDER BY CONFIG_ID
 --#2@CGenealogy GET_CONFIG_ATTRIBUTES: the stored settings of a level in one settings table ({0} table, {1} key column, {2} level key)
 SELECT * FROM {0} WHERE {1} = {2}
 --#3@CGenealogy GET_CONFIG_IN_USE_LIST: inheriting from the parent, the level itself, with its count of rows in the data-privilege table ({0} GENO_KEY, {1} key column, {2} data-privilege table)

@@ -4,3 +4,5 @@ C.IS_LOV, C.IS_MANDATORY, C.OBJECT_SUB_TYPE, C.DEFAULT_VALUE, C.REFERENCE_TABLE,
 FROM CONFIG_MSTR C WHERE C.OBJECT_TYPE IN ({0}) AND ({1} = -1 OR C.OBJECT_SUB_TYPE = {1}) AND C.CONFIG_ID {2} {3} ORDER BY C.CONFIG_ID
 --#1028 SaveControlSettings: stores settings in their table ({0} table, {1} SET list, {2} condition)
 UPDATE {0} SET {1} WHERE {2}
+--#3 GetControlSettings: the genealogy level whose settings are read, with its object type ({0} GENO_KEY)
+SELECT GENO_KEY, OBJECT FROM GENEALOGY WHERE GENO_KEY = {0}
