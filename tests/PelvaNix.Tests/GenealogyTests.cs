@@ -182,21 +182,23 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton;
             CGenealogy oGenealogy = Open(66450, out oBaton);
-            Genealogy oParent = new Genealogy { PARENT_GENO_KEY = 1, LEVEL_CODE = "PRJ66450", LEVEL_DESCRIPTION = "Project level" };
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oParent, false));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (664501, 490, 1, 'PRJ66450', 'Projects') RETURNING GENO_KEY");
+            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY) VALUES (664501) RETURNING GENO_KEY");
+            Genealogy oParent = new Genealogy { PARENT_GENO_KEY = 664501, LEVEL_CODE = "PRJ", LEVEL_DESCRIPTION = "Project level" };
+            Assert.True(oGenealogy.CreateGenealogy(oParent, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oParent.GENO_KEY.Value, INHERIT_FROM_PARENT = 1 } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", ProjectSetting(oGenealogy, oParent.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
             TestSession.Query("UPDATE DP_LEVEL_PROJECT SET IS_RELEASE_MANDATORY = 1 WHERE GENO_KEY = {0} RETURNING GENO_KEY", oParent.GENO_KEY.ToString());
 
             Genealogy oFirst = new Genealogy { PARENT_GENO_KEY = oParent.GENO_KEY, LEVEL_CODE = "A", LEVEL_DESCRIPTION = "First" };
             Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = oParent.GENO_KEY, LEVEL_CODE = "B", LEVEL_DESCRIPTION = "Second" };
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFirst, false));
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
+            Assert.True(oGenealogy.CreateGenealogy(oFirst, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oGenealogy.CreateGenealogy(oSecond, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oFirst.GENO_KEY.Value, INHERIT_FROM_PARENT = 1 } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", ProjectSetting(oGenealogy, oFirst.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
 
             TestSession.Query("UPDATE DP_LEVEL_PROJECT SET IS_LINE_ITEM_MANDATORY = 1 WHERE GENO_KEY = {0} RETURNING GENO_KEY", oParent.GENO_KEY.ToString());
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oParent.GENO_KEY.Value, EXTEND_TO_CHILD = 1 } }));
+            Assert.True(oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oParent.GENO_KEY.Value, EXTEND_TO_CHILD = 1 } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", ProjectSetting(oGenealogy, oFirst.GENO_KEY.Value, "IS_LINE_ITEM_MANDATORY"));
             Assert.Equal("1", ProjectSetting(oGenealogy, oSecond.GENO_KEY.Value, "IS_LINE_ITEM_MANDATORY"));
             Assert.Equal("1", ProjectSetting(oGenealogy, oSecond.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
