@@ -204,6 +204,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1", ProjectSetting(oGenealogy, oSecond.GENO_KEY.Value, "IS_RELEASE_MANDATORY"));
 
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oFirst.GENO_KEY.Value, INHERIT_FROM_PARENT = 1, EXTEND_TO_CHILD = 1 } }));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("one choice only"));
         }
     }
 }
