@@ -369,6 +369,61 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>
+        /// Job 45: a snag made by CreateSnag goes through the status changes ProcessSnag offers, each by the user the step
+        /// asks for (approver, resolve user, closure user), read back through GetSnagDetails (header and history); a step by
+        /// a user who may not take it is refused and the status stays.
+        /// </summary>
+        [Fact]
+        public void Job45_SnagStatusIsChangedByHandAndAStepByAnotherUserIsRefused()
+        {
+            CBaton oBaton = SignedIn(66550);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66550, oBaton), TestSession.Unique("SNS"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (66550, 'Snag status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            int iOther = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", TestSession.Unique("SNAGQA")));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-S1", SNAG_DESCRIPTION = "Chipped skirting", ORIGIN_ID = 66550, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { USER_ID = oBaton.iUserId } }, snagClosureUsers = new List<SnagClosureUser> { new SnagClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateSnag(oSnag) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oHeader = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 0L } } };
+            DataRequest oHistory = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 9L } } };
+            Assert.Equal((int)CEnumerator.SnagStatus.New, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]));
+            // Opened, cancelled and reopened (approver), in QA and resolved (resolve user), closed, reopened and closed again (closure user):
+            // it ends closed, so the dashboard of the user (Job45_SnagGroupAndSnagOnAProjectAreReadBack) does not count it.
+            foreach (CEnumerator.SnagStatus eStatus in new[] { CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.Due, CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.InQA,
+                CEnumerator.SnagStatus.Resolved, CEnumerator.SnagStatus.Closed, CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.Closed })
+            {
+                int iBefore = System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]);
+                oBaton.Messages.Clear();
+                Assert.True(oDefects.ProcessSnag(new SnagProcessLog { snagProcessHeader = new SnagProcessHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_STATUS = (int)eStatus, COMMENTS = "To " + eStatus } }) == ReturnCode.Success, iBefore + " to " + eStatus + ": " + Messages(oBaton));
+                Assert.Empty(oBaton.Messages);
+                Assert.Equal((int)eStatus, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]));
+                Dictionary<string, object> oLast = Rows(oDefects.GetSnagDetails(oHistory), "SNAG_HISTORY")[0];
+                Assert.Equal(new object[] { (int)eStatus, iBefore, "To " + eStatus }, new object[] { System.Convert.ToInt32(oLast["SNAG_STATUS"]), System.Convert.ToInt32(oLast["SNAG_PREVIOUS_STATUS"]), oLast["COMMENTS"] });
+            }
+            Assert.Equal(10, Rows(oDefects.GetSnagDetails(oHistory), "SNAG_HISTORY").Count);
+
+            // A snag another user approves, resolves and closes: this user may not cancel it, and it stays open.
+            oBaton.Messages.Clear();
+            Snaglist oOthers = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-S2", SNAG_DESCRIPTION = "Scratched door", ORIGIN_ID = 66550, APPROVER = iOther, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { USER_ID = iOther } }, snagClosureUsers = new List<SnagClosureUser> { new SnagClosureUser { USER_ID = iOther } } };
+            Assert.True(oDefects.CreateSnag(oOthers) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            oHeader.objectProperties[0].PROPERTY_VALUE = (long)oOthers.snagHeader.SNAG_ID;
+            Assert.Equal((int)CEnumerator.SnagStatus.Open, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]));
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessSnag(new SnagProcessLog { snagProcessHeader = new SnagProcessHeader { SNAG_ID = oOthers.snagHeader.SNAG_ID, SNAG_STATUS = (int)CEnumerator.SnagStatus.Due } }));
+            Assert.Equal(new[] { "Only the approver of the snag can cancel it." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal((int)CEnumerator.SnagStatus.Open, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]));
+        }
+
         #endregion
 
         #region Job 49: Cost
