@@ -394,8 +394,9 @@ namespace Wrench_Shared
             /// <summary>IssueStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum IssueStatus
             {
-                Approved = 1,
-                Submitted = 2,
+                /// <summary>CDefectManagement.52 (NotifyIssue) reads Submitted as 1; an approved issue is open, 2 (GetStatusMessage).</summary>
+                Submitted = 1,
+                Approved = 2,
             }
             /// <summary>MailOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailOperations
