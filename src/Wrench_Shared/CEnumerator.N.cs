@@ -141,14 +141,16 @@ namespace Wrench_Shared
         }
 
         /// <summary>NCRStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <remarks>Numbered as ProcessNCR's steps stand to the first commit's literals of ValidateProcessNCR and ProcessSnag
+        /// (1 created, 2 open, 4 resolved, 5 closed, 6 cancelled; a 2 to 1 step is read from 1, as ProcessSnag does).</remarks>
         public enum NCRStatus
         {
-            APPROVED_QC_VERIFY = 1,
-            CLOSED = 2,
-            COMPLIANCE_PENDING = 3,
-            OPEN = 4,
-            PENDING = 5,
-            REJECT_QC_VERIFY = 6,
+            APPROVED_QC_VERIFY = 6,
+            CLOSED = 5,
+            COMPLIANCE_PENDING = 4,
+            OPEN = 1,
+            PENDING = 2,
+            REJECT_QC_VERIFY = 1,
         }
 
         /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>

@@ -260,7 +260,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 47: status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
-        /// completed, taken back to work in progress and sent back open; a change to the status it has is refused.
+        /// completed, taken back to work in progress, sent back open, closed by its closure user and reopened; a change to the
+        /// status it has is refused.
         /// </summary>
         [Fact]
         public void Job47_NCRStatusIsChangedByHandAndAChangeToItsOwnStatusIsRefused()
@@ -274,12 +275,14 @@ namespace PelvaNix.Tests
                 nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId } }, nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId } } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.Success, Messages(oBaton));
             DataRequest oHeader = By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L));
-            foreach (int iStatus in new[] { 4, 3, 2 })
+            // Resolved, in progress, open, closed by its closure user (who is marked closed) and reopened (closure cleared).
+            foreach (int iStatus in new[] { 4, 3, 2, 5, 2 })
             {
                 oBaton.Messages.Clear();
                 Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = iStatus, COMMENTS = "To " + iStatus } }) == ReturnCode.Success, Messages(oBaton));
                 Assert.Empty(oBaton.Messages);
                 Assert.Equal(iStatus, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(oHeader), "NCR_HEADER", oBaton)[0]["NCR_STATUS"]));
+                Assert.Equal(iStatus == 5 ? "1" : "0", TestSession.Scalar("SELECT COALESCE(IS_CLOSED, 0) || '' FROM NCR_CLOSURE_USERS WHERE NCR_ID = {0}", oNCR.nCRHeader.NCR_ID.ToString()));
             }
             Assert.Equal("To 2", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", (long)CEnumerator.NCRHMTables.HISTORY))), "NCR_HISTORY", oBaton)[0]["COMMENTS"]);
 
