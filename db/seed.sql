@@ -289,3 +289,9 @@ INSERT INTO LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, SL_N
 VALUES (1, 31, 1, 'LOGIN_NAME', 'Login name', 1, 100), (2, 31, 2, 'GROUP_CODE', 'User group', 0, 10) ON CONFLICT DO NOTHING;
 -- Job 37: the package id counters (CPackage.GetNextId).
 INSERT INTO CONFIG_PACKAGE (NEXT_PACKAGE_ID, NEXT_OPERATION_LOG_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_PACKAGE);
+-- job 56: the default mail a vendor gets when it asks for its registration code (CVendorManagement.GenerateVendorRegistrationOTP:
+-- operation 100 MailOperationList.VendorRegistration, sub-operation 1, content type 1; CMail.NotifyVendorRegistration)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (100, 1, 1, 'Vendor registration', 'A vendor registration was started with this e-mail id. Enter the verification code you were given to set your password and go on with the registration.') ON CONFLICT DO NOTHING;
+-- job 56: the mail operation of the vendor registration mails (MailOperationList.VendorRegistration 100), sent to the vendor's e-mail id at once
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (100, 'Vendor registration', 1, 1, 1) ON CONFLICT DO NOTHING;

@@ -46,6 +46,16 @@ namespace PelvaNix.Tests
             }
             int iFirst = aiRegistrations[0], iSecond = aiRegistrations[1];
 
+            // Each code request frames the vendor registration mail (operation 100, its seeded default text) and saves it,
+            // on a background task, in the mail box for the vendor's e-mail id.
+            foreach (string sMail in asMails)
+            {
+                object oSubject = null;
+                for (int iTry = 0; iTry < 40 && oSubject == null; iTry++, System.Threading.Thread.Sleep(250))
+                    oSubject = Scalar("SELECT B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS_EXTERNAL R ON R.MAIL_ID = B.MAIL_ID WHERE R.EXTERNAL_EMAIL_ID = {0} AND B.OPERATION_ID = 100 AND B.OBJECT_ID = {1}", sMail, aiRegistrations[Array.IndexOf(asMails, sMail)].ToString());
+                Assert.Equal("Vendor registration", oSubject);
+            }
+
             // The register index the registrations are filed under, on a vendor registration template (category 5).
             int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35000), {0}, 5 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Vendor form")));
             VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Civil contractors"), TEMPLATE_ID = iTemplate, REMARKS = "Civil" };
