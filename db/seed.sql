@@ -296,3 +296,9 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_
 (4902, 'Timesheet level of projects', 10, 490, 'DP_LEVEL_PROJECT', 'TIMESHEET_LEVEL_ID', 2, NULL),
 (4903, 'Line items are mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_LINE_ITEM_MANDATORY', 2, '0'),
 (4904, 'Release is mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_RELEASE_MANDATORY', 2, '0') ON CONFLICT DO NOTHING;
+-- job 56: the default mail a vendor gets when it asks for its registration code (CVendorManagement.GenerateVendorRegistrationOTP:
+-- operation 100 MailOperationList.VendorRegistration, sub-operation 1, content type 1; CMail.NotifyVendorRegistration)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (100, 1, 1, 'Vendor registration', 'A vendor registration was started with this e-mail id. Enter the verification code you were given to set your password and go on with the registration.') ON CONFLICT DO NOTHING;
+-- job 56: the mail operation of the vendor registration mails (MailOperationList.VendorRegistration 100), sent to the vendor's e-mail id at once
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (100, 'Vendor registration', 1, 1, 1) ON CONFLICT DO NOTHING;
