@@ -1187,7 +1187,7 @@ namespace Wrench_Shared
         public enum TransmittalStatus
         {
             Concurrence = 1,
-            GeneratedSNo = Concurrence,
+            GeneratedSNo = 0,
             PENDING = 3,
         }
 
@@ -1200,7 +1200,7 @@ namespace Wrench_Shared
         /// <summary>TransmittalSts values as the callers name them; spellings of one name are aliases.</summary>
         public enum TransmittalSts
         {
-            CREATEDOPEN = 1,
+            CREATEDOPEN = 0,
         }
 
         /// <summary>TransmittalType values as the callers name them; spellings of one name are aliases.</summary>

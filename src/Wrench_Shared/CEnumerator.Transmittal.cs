@@ -224,10 +224,10 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                ACKNOWLEDGED = 1,
+                ACKNOWLEDGED = 4,
                 CLOSED = 2,
                 Distribute = 3,
-                RELEASED = 4,
+                RELEASED = 1,
                 Released = RELEASED,
                 Withdraw = 5,
             }
@@ -328,7 +328,7 @@ namespace Wrench_Shared
             /// <summary>TransmittalStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmittalStatus
             {
-                Acknowledged = 1,
+                Acknowledged = 4,
             }
             /// <summary>TransmittalVersion values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmittalVersion

@@ -87,7 +87,7 @@ namespace Wrench_Utilities
         {
             { "DateOnly", "yyyy-MM-dd" }, { "DbDate", "yyyy-MM-dd" }, { "yyyy_MM_dd", "yyyy-MM-dd" }, { "SystemDate", "yyyy-MM-dd" },
             { "DD_MM_YYYY", "dd-MM-yyyy" }, { "MM_DD_YYYY", "MM-dd-yyyy" }, { "MMDDYYYY", "MMddyyyy" }, { "DDMMMYYYY", "ddMMMyyyy" },
-            { "DD_SLASH_MM_SLASH_YYYY", "dd/MM/yyyy" }, { "yyyyMMdd", "yyyyMMdd" }, { "yyyyMMddHHmmss", "yyyyMMddHHmmss" },
+            { "DD_SLASH_MM_SLASH_YYYY", "dd/MM/yyyy" }, { "yyyyMMdd", "yyyy-MM-dd" }, { "yyyyMMddHHmmss", "yyyyMMddHHmmss" },
             { "Serial", "yyyyMMddHHmmssfff" }, { "SQL_DATETIME_DB", "yyyy-MM-dd HH:mm:ss.fff" }, { "DBDateTime", "yyyy-MM-dd HH:mm:ss.fff" },
             { "DBTimeStamp", "yyyy-MM-dd HH:mm:ss.fff" }, { "DBTimeStampFormat", "yyyy-MM-dd HH:mm:ss.fff" },
             { "yyyymmdd_hyphen_with_time", "yyyy-MM-dd HH:mm:ss" }, { "mmm_dd_yyyy_hh_mm_AMPM", "MMM dd yyyy hh:mm tt" }

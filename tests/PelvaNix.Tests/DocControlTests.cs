@@ -216,6 +216,44 @@ namespace PelvaNix.Tests
             }
         }
 
+        /// <summary>
+        /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
+        /// (TRANSMITTAL #7@CTransmittal.11) and is refused for want of the release right, and stays unreleased.
+        /// </summary>
+        [Fact]
+        public void ReleaseChecksTheDocumentsOfTheTransmittal()
+        {
+            CBaton oBaton = SignedIn(66350);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(66350);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            DataSet oRelease = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("The transmittal has no documents to release.", Messages(oBaton));
+
+            int iDocId = PutDocument(oBaton, iOrderId);
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oDoc["PROCESS_ID"] = 1;
+            oDoc["IDOC_ID"] = iDocId;
+            oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("on transmittal objects", Messages(oBaton));
+            Assert.DoesNotContain("no documents", Messages(oBaton));
+            Assert.DoesNotContain("released", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+        }
+
         #endregion
 
         #region Job 37: review packages
