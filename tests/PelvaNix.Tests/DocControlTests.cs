@@ -217,6 +217,43 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 35 ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
+        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
+        /// document task needs none; a task not given and an unknown one are refused.
+        /// </summary>
+        [Fact]
+        public void TransmittalQueueTakesADocumentTaskAtARecordStage()
+        {
+            CBaton oBaton = SignedIn(66351);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            foreach (int iTaskId in new[] { 663510, 663511 })
+            {
+                string sTask = iTaskId.ToString(), sRun = (iTaskId + 1000).ToString(), sSent = (iTaskId + 2000).ToString(), sRecord = (iTaskId + 3000).ToString();
+                Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, IS_DOCUMENTTASK, WF_TEAM_ID) VALUES ({0}, 66351, 'Document task', 1, 2) RETURNING TASK_ID", sTask);
+                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'TASK', 2, 0) RETURNING RUN_ID", sRun, sTask);
+                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
+                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
+                Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
+
+                Assert.True(oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK) == ReturnCode.Success, Messages(oBaton));
+                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TASK'", sTask);
+                Assert.Single(oQueue.Rows);
+                Assert.Equal(sSent, oQueue.Rows[0]["ROUTING_ID"].ToString());
+                Assert.Equal(sRecord, oQueue.Rows[0]["NEXT_ROUTING_ID"].ToString());
+                Assert.Equal("1", oQueue.Rows[0]["NEXT_STAGE_USER_COUNT"].ToString());
+                Assert.Equal(sRun, oQueue.Rows[0]["RUN_ID"].ToString());
+                Assert.Equal("Record it", oQueue.Rows[0]["REQUEST"].ToString());
+                Assert.Equal(ReturnCode.SucceedWithExceptions, oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK));
+            }
+            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, IS_DOCUMENTTASK, WF_TEAM_ID) VALUES (663512, 66351, 'Plain task', 0, 2) RETURNING TASK_ID");
+            Assert.True(oTransmittal.ManageTransmitalQueue(663512, 0, CEnumerator.Objects.TASK) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM TRANS_QUEUE WHERE OBJECT_ID = 663512").ToString());
+            Assert.Equal(ReturnCode.Failure, oTransmittal.ManageTransmitalQueue(0, 0, CEnumerator.Objects.TASK));
+            Assert.Equal(ReturnCode.Failure, oTransmittal.ManageTransmitalQueue(999999999, 0, CEnumerator.Objects.TASK));
+            Assert.Contains("The task to queue for transmittal was not found.", Messages(oBaton));
+        }
+
+        /// <summary>
         /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
         /// (TRANSMITTAL #7@CTransmittal.11) and is refused for want of the release right, and stays unreleased.
         /// </summary>
