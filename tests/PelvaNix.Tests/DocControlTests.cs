@@ -358,6 +358,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oRepeat));
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
+
+            // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
+            // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
+            string sFirstId = Scalar("SELECT PACKAGE_ID FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString();
+            DataSet oComplete = oPackage.GetSchemaCompletePackage();
+            oComplete.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
+            Assert.NotEqual(ReturnCode.Success, oPackage.CompletePackage(ref oComplete));
+            Assert.Contains("Only a closed package can be completed.", Messages(oBaton));
+            DataSet oResponse = oPackage.GetSchemaManagePackageDocsResponse();
+            oResponse.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId), 1);
+            oResponse.Tables["INPUT_RESPONSE"].Rows.Add(1, 1, "A", "ok");
+            Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
+            Assert.Contains("You are not a user of this package who has accepted it.", Messages(oBaton));
         }
 
         #endregion

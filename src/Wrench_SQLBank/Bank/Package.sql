@@ -6,3 +6,5 @@ SELECT COUNT(*) AS CNT FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACK
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 --#1011@CPackage.2 CreatePackage: records the package number as the last one generated for its type in the project ({0} the SET list, {1} ORDER_ID, {2} TRANS_TYPE_CODE, {3} the number's template)
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
+--#4@Package.ValidateApi (GET_PACKAGE_DETAILS): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to the fields it reads (STATUS, VERSION_NO, PACKAGE_CATEGORY, PACKAGE_NUMBER)
+SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
