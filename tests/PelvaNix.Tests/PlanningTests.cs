@@ -712,6 +712,36 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 24: GetAdvancedTaskList, by the current week (PURPOSE 1, PLAN_CONDITION 2) with the pending tasks, gives the two tasks of the WBS asked
+        /// for, with their display names (BIZ_WBS #356), and not the task of another WBS; a missing request is refused.
+        /// </summary>
+        [Fact]
+        public void AdvancedTaskListGivesTheTasksOfItsWBS()
+        {
+            CBaton oBaton = SignedInAs(66200, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 66201, 66200, "ADV");
+            int iOtherWBSId = WBSForTasks(oBaton, sUser, 66204, 66220, "ADW");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Action<DataRow, DataSet> ThisWeek = (oRow, oInput) => { oRow["PLAN_START_DATE"] = DateTime.Today.AddDays(-1); oRow["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(1); };
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 66210, out int iPour, ThisWeek), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Cure", 66210, out int iCure, ThisWeek), oBaton);
+            Succeeded(CreateTask(oWBS, iOtherWBSId, "Other", 66230, out int iOther, ThisWeek), oBaton);
+
+            DataRequest oRequest = new DataRequest();
+            foreach (var oProperty in new[] { ("PURPOSE", 1L), ("PLAN_CONDITION", 2L), ("WBS_ID", (long)iWBSId), ("SHOW_PENDING", 1L) })
+            {
+                oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = oProperty.Item1, PROPERTY_VALUE = oProperty.Item2 });
+            }
+            DataResponse oList = oWBS.GetAdvancedTaskList(oRequest);
+            Assert.True(oList != null && oList.DataList.ContainsKey("TASK_LIST"), string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Cure:Cure Pour:Pour", string.Join(" ", oList.DataList["TASK_LIST"].Select(r => TestSession.Field(r, "TASK_NAME") + ":" + TestSession.Field(r, "WBS_NAME")).OrderBy(s => s)));
+
+            oBaton.Messages.Clear();
+            Assert.Null(oWBS.GetAdvancedTaskList(null));
+            Assert.Equal("The input is missing or not valid.", oBaton.Messages[0].ToString());
+        }
+
+        /// <summary>
         /// Job 24: PasteTask copies a task (CUT_COPY 1) with its remarks under a summary task, twice: GetTaskList reads both copies back
         /// under it. A move of the summary task under itself is refused.
         /// </summary>
