@@ -712,8 +712,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: GetAdvancedTaskList, by the current week (PURPOSE 1, PLAN_CONDITION 2) with the pending tasks, gives the two tasks of the WBS asked
-        /// for, with their display names (BIZ_WBS #356), and not the task of another WBS; a missing request is refused.
+        /// Job 24: GetAdvancedTaskList, by the current week of the project's calendar (PURPOSE 1, PLAN_CONDITION 2), gives the two tasks of the WBS
+        /// asked for that are planned in it, with their display names (BIZ_WBS #356), and not the task of another WBS; with the pending tasks
+        /// (SHOW_PENDING) a task planned later comes too. A missing request is refused.
         /// </summary>
         [Fact]
         public void AdvancedTaskListGivesTheTasksOfItsWBS()
@@ -721,20 +722,27 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(66200, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 66201, 66200, "ADV");
             int iOtherWBSId = WBSForTasks(oBaton, sUser, 66204, 66220, "ADW");
+            TestSession.Query("UPDATE ORDER_MASTER SET START_DATE = current_date - 30, END_DATE = current_date + 60 WHERE ORDER_ID IN (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID IN ({0}::int, {1}::int)) RETURNING ORDER_ID", iWBSId.ToString(), iOtherWBSId.ToString());
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Action<DataRow, DataSet> ThisWeek = (oRow, oInput) => { oRow["PLAN_START_DATE"] = DateTime.Today.AddDays(-1); oRow["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(1); };
             Succeeded(CreateTask(oWBS, iWBSId, "Pour", 66210, out int iPour, ThisWeek), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Cure", 66210, out int iCure, ThisWeek), oBaton);
             Succeeded(CreateTask(oWBS, iOtherWBSId, "Other", 66230, out int iOther, ThisWeek), oBaton);
-
-            DataRequest oRequest = new DataRequest();
-            foreach (var oProperty in new[] { ("PURPOSE", 1L), ("PLAN_CONDITION", 2L), ("WBS_ID", (long)iWBSId), ("SHOW_PENDING", 1L) })
+            Succeeded(CreateTask(oWBS, iWBSId, "Seal", 66210, out int iSeal, (oRow, oInput) => { oRow["PLAN_START_DATE"] = DateTime.Today.AddDays(8); oRow["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(9); }), oBaton);
+            Func<long, string> List = lPending =>
             {
-                oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = oProperty.Item1, PROPERTY_VALUE = oProperty.Item2 });
-            }
-            DataResponse oList = oWBS.GetAdvancedTaskList(oRequest);
-            Assert.True(oList != null && oList.DataList.ContainsKey("TASK_LIST"), string.Join(" | ", oBaton.Messages));
-            Assert.Equal("Cure:Cure Pour:Pour", string.Join(" ", oList.DataList["TASK_LIST"].Select(r => TestSession.Field(r, "TASK_NAME") + ":" + TestSession.Field(r, "WBS_NAME")).OrderBy(s => s)));
+                DataRequest oRequest = new DataRequest();
+                foreach (var oProperty in new[] { ("PURPOSE", 1L), ("PLAN_CONDITION", 2L), ("WBS_ID", (long)iWBSId), ("SHOW_PENDING", lPending) })
+                {
+                    oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = oProperty.Item1, PROPERTY_VALUE = oProperty.Item2 });
+                }
+                oBaton.Messages.Clear();
+                DataResponse oList = oWBS.GetAdvancedTaskList(oRequest);
+                Assert.True(oList != null && oList.DataList.ContainsKey("TASK_LIST") && oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+                return string.Join(" ", oList.DataList["TASK_LIST"].Select(r => TestSession.Field(r, "TASK_NAME") + ":" + TestSession.Field(r, "WBS_NAME")).OrderBy(s => s));
+            };
+            Assert.Equal("Cure:Cure Pour:Pour", List(0));
+            Assert.Equal("Cure:Cure Pour:Pour Seal:Seal", List(1));
 
             oBaton.Messages.Clear();
             Assert.Null(oWBS.GetAdvancedTaskList(null));

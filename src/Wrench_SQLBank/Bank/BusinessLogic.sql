@@ -75,3 +75,10 @@ SELECT coalesce(CASE WHEN sum(coalesce(BUDGETED_DURATION, 0)) > 0 THEN sum(coale
 FROM WBS_DETAILS WHERE WBS_ID = {0}
 --#1020 UpdateSummaryTaskDetailsForWBS (CWorkBreakdownStructure.53): the completed percentage {0} of WBS {1} stands on its project (PERCENTAGE_COMPLETED_ORDER)
 UPDATE ORDER_MASTER SET PERCENTAGE_COMPLETED_ORDER = round(CAST({0} AS numeric)) WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {1})
+--#279 GetCalenderStartEnd, by day: the day of {1} (FROM_DATE its start, TO_DATE its last second) in calendar {0}
+SELECT C.CALENDAR_ID, '{1}'::date::timestamp AS FROM_DATE, '{1}'::date + interval '1 day' - interval '1 second' AS TO_DATE FROM CALENDAR_MASTER C WHERE C.CALENDAR_ID = {0}
+--#280 GetCalenderStartEnd, by week: the week of calendar {0} that holds {1}, from the calendar's first day of the week (WEEK_STARTS_ON, 1 Sunday .. 7 Saturday) to the last second of its seventh day
+SELECT C.CALENDAR_ID, W.FROM_DATE, W.FROM_DATE + interval '7 days' - interval '1 second' AS TO_DATE FROM CALENDAR_MASTER C
+CROSS JOIN LATERAL (SELECT ('{1}'::date - ((extract(dow FROM '{1}'::date)::int + 1 - coalesce(C.WEEK_STARTS_ON, 1) + 7) % 7))::timestamp AS FROM_DATE) W WHERE C.CALENDAR_ID = {0}
+--#281 GetCalenderStartEnd, by month: the month of {1} (FROM_DATE its first day, TO_DATE the last second of its last day) in calendar {0}
+SELECT C.CALENDAR_ID, date_trunc('month', '{1}'::date::timestamp) AS FROM_DATE, date_trunc('month', '{1}'::date::timestamp) + interval '1 month' - interval '1 second' AS TO_DATE FROM CALENDAR_MASTER C WHERE C.CALENDAR_ID = {0}
