@@ -408,13 +408,13 @@ namespace Wrench_Shared
         {
             Initial = 1,
         }
-        /// <summary>SQLTask: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>SQLTask: the names the callers read (CWorkBreakdownStructure.30.cs); GetTask is the plain task query #4 that the same file reads by its number.</summary>
         public enum SQLTask
         {
-            GetTask = 1,
+            GetTask = 4,
             InsertIntoTaskTemplateItemDetails = 2,
             UpdateTask = 3,
-            UpdateTaskTemplateForAllProcesses = 4,
+            UpdateTaskTemplateForAllProcesses = 1,
             UpdateTaskTemplateForAllWFActivities = 5,
             UpdateTaskTemplateForAllWFItems = 6,
             UpdateTaskTemplateItemDetails = 7,

@@ -88,7 +88,8 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                CLOSED = 1,
+                // A WBS that CompleteWBS closed (WBSStatus.CLOSED); a new WBS is 1.
+                CLOSED = (int)WBSStatus.CLOSED,
                 Completed = 2,
             }
             /// <summary>Task values as the callers name them; spellings of one name are aliases.</summary>
