@@ -42,3 +42,9 @@ FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} ORDER BY RH.ROUTING_SUB
 --#1@CTransmittal.19 ManageTransmitalQueue (CheckRoutingIdForCondition): routing {0} when its stage is a conditional stage of its run's workflow team (none otherwise)
 SELECT SS.ROUTING_ID FROM WF_RUN_STAGE_STATUS SS JOIN WF_RUN WR ON WR.RUN_ID = SS.RUN_ID
 JOIN WF_TEAM_STAGE_DET TS ON TS.WF_TEAM_ID = WR.WF_TEAM_ID AND TS.STAGE_ID = SS.STAGE_ID WHERE SS.ROUTING_ID = {0} AND TS.IS_COND = 1
+--#5@CWorkBreakdownStructure.37 TASK_GET_TASK_DETAILS_BY_ID: a task ({0} TASK_ID; the callers keep what they read with FilterFields: TASK_NAME, WBS_ID, STATUS, IS_SUMMARY, TASK_REVNO, WF_TEAM_ID, IS_DOCUMENTTASK, DOC_GENO_KEY, DOC_NO, ..., GENO_KEY)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#7@CWorkBreakdownStructure.37 TASK_SELECT_DEPENDENCIES_BY_TASK_ID: the items linked to a task ({0} TASK_ID; OBJECT_ID, OBJECT_TYPE and LINK_TYPE are kept)
+SELECT * FROM WBS_OBJECTS WHERE TASK_ID = {0}::int
+--#6@CWorkBreakdownStructure.37 TASK_GET_WBS_DETAILS_BY_ID: a WBS ({0} WBS_ID; STATUS is kept)
+SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}::int
