@@ -440,9 +440,9 @@ namespace Wrench_Shared
         /// <summary>BidVendorStatus: the names the callers read (CTender.40.cs).</summary>
         public enum BidVendorStatus
         {
-            Accepted = 1,
-            Invited = 2,
-            Submitted = 3,
+            Accepted = Tender.VendorStatus.Accepted,
+            Invited = Tender.VendorStatus.Invited,
+            Submitted = Tender.VendorStatus.Submitted,
         }
         /// <summary>DataContractMessages: the names the callers read (CTimeSheet.28.cs).</summary>
         public enum DataContractMessages

@@ -280,19 +280,19 @@ namespace Wrench_Shared
                 APPOINTED_AGENCY_STRICTWARNING = 2,
                 APPOINTED_AGENCY_WARNING = 3,
                 APPOINTED_VENDOR = 4,
-                Approved = 5,
+                Approved = TenderStatus.Approved,
                 AWARDED = 6,
-                CLOSED = 7,
+                CLOSED = CEnumerator.TenderStatus.Closed,
                 Completed = 8,
                 Opened = 9,
-                Published = 10,
+                Published = CEnumerator.TenderStatus.Published,
                 Reopened = 11,
                 Rescinded = 12,
             }
             /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum Statuses
             {
-                Draft = 1,
+                Draft = CEnumerator.TenderStatus.Draft,
             }
             /// <summary>Tables values as the callers name them; spellings of one name are aliases.</summary>
             public enum Tables
@@ -412,11 +412,11 @@ namespace Wrench_Shared
             /// <summary>TenderStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatus
             {
-                CANCEL = 1,
-                CLOSED = 2,
-                Draft = 3,
-                Open = 4,
-                Published = 5,
+                CANCEL = 30,
+                CLOSED = CEnumerator.TenderStatus.Closed,
+                Draft = CEnumerator.TenderStatus.Draft,
+                Open = CEnumerator.TenderStatus.Open,
+                Published = CEnumerator.TenderStatus.Published,
                 Ready = 6,
                 Ready_For_Publish = 7,
                 Re_bid = 8,
@@ -425,16 +425,16 @@ namespace Wrench_Shared
                 Submitted = SUBMITTED,
                 TENDER_CANCELLED = 11,
                 TENDER_CLOSED = 12,
-                TimeErrors = 13,
+                TimeErrors = 28,
                 WON = 14,
                 Approved = 15,
-                Live = 16,
-                Obsoleted = 17,
+                Live = CEnumerator.TenderStatus.LIVE,
+                Obsoleted = 29,
             }
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses
             {
-                ACTIVE = 1,
+                ACTIVE = 31,
                 CANCELLED = 2,
                 U_PENDING = 3,
             }
@@ -448,15 +448,15 @@ namespace Wrench_Shared
             /// <summary>TEStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TEStatus
             {
-                BidOpened = 1,
+                BidOpened = CEnumerator.TenderStatus.BID_OPENED,
             }
             /// <summary>VendorStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum VendorStatus
             {
-                Accepted = 1,
+                Accepted = CEnumerator.TenderStatus.Accepted,
                 Invited = 2,
                 NotSelected = 3,
-                Rejected = 4,
+                Rejected = CEnumerator.TenderStatus.Declined,
                 ReSolicitation = 5,
                 Submitted = 6,
             }

@@ -141,35 +141,36 @@ namespace PelvaNix.Tests
             Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
-            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V54").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
             int iDecliner = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
             Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
-            // Published by hand (AcceptTender reads the status in its own enum TenderStatus): both vendors accept the invitation.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.TenderPublished).ToString(), sTenderId);
+            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
+            // (it stops at its checks).
+            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
+            foreach (int iItem in aiItems)
+            {
+                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
+            }
+            // PublishTender publishes the tender to the two vendors (it takes a tender ready for publishing: nothing sets that
+            // status, so it is set by hand); AcceptTender reads the status it writes as TenderStatus.TenderPublished.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.OK, Said(oBaton));
             foreach (int iVendor in aiVendors)
             {
                 Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
 
-            // Declining reads the statuses in other numbers (Tender.Status, Tender.VendorStatus): the third vendor, invited
-            // (InviteTender stops at its right), declines the published tender.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.Status.Published).ToString(), sTenderId);
+            // The third vendor, invited by hand (InviteTender stops at its right), declines the published tender.
             Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.VendorStatus.Invited).ToString(), iDecliner.ToString());
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
 
-            // Bidding reads the tender's status in its own numbering (TenderStatuses): the tender is set active for bids.
+            // Bidding reads the tender's status as TenderStatuses, whose ACTIVE nothing writes: the tender is set active for bids.
+            // Each vendor bids a rate for each item; the second leaves the second item at 0.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
-            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
-            // (it stops at its checks). Each vendor bids a rate for each item; the second leaves the second item at 0.
-            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
-            foreach (int iItem in aiItems)
-            {
-                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
-            }
             decimal[][] aadRates = { new[] { 12.5m, 3m }, new[] { 11m, 0m } };
             for (int i = 0; i < aiVendors.Length; i++)
             {
@@ -177,11 +178,16 @@ namespace PelvaNix.Tests
                 Assert.True(oTender.CreateBid(oBid) == ReturnCode.Success, Said(oBaton));
             }
             Assert.Equal("50.00000000 30.00000000 44.00000000 0.00000000", Scalar("SELECT string_agg(D.AMOUNT::text, ' ' ORDER BY V.ORIGIN_ID, D.BOQ_ITEM_ID) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID WHERE V.TENDER_ID = {0}::int", sTenderId));
+            // A second bid of the same vendor on an open tender is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("already made a bid", Said(oBaton));
+            oBaton.Messages.Clear();
             DataResponse oLive = oTender.GetLiveBidSessionDetail(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
 
-            // Changing a bid reads the tender's status in yet other numbers (TenderStatus): the tender is published for it.
+            // Changing a bid takes a published tender: the status PublishTender wrote is set back by hand.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Published).ToString(), sTenderId);
             int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
             Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
@@ -220,11 +226,6 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
 
-            // A second bid of the same vendor on an open tender is refused.
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
-            Assert.Contains("already made a bid", Said(oBaton));
-
             // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
             // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
             // it is then refused.
@@ -239,17 +240,16 @@ namespace PelvaNix.Tests
             Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
             Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal("13 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED) + " 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
             Assert.Contains("not open for bids", Said(oBaton));
             oBaton.Messages.Clear();
-            // Closing the auction by hand runs the same closing and tells the bidders; a closed auction is refused.
-            Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), sTenderId);
+            // Closing it by hand is refused: the status 13 that AutoCloseBid writes is the TenderStatus.CLOSED CloseReverseBid reads.
             Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }));
             Assert.Contains("already closed", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // A reverse auction is drafted and submitted in one step (its currency written here as the master would be); one
             // of category 2 stops at the project right RevTenderSubmit (no rights field) and leaves no tender behind.
@@ -257,6 +257,10 @@ namespace PelvaNix.Tests
             Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
+            // Closing this auction by hand runs the same closing as AutoCloseBid and tells its bidders (none yet).
+            oBaton.Messages.Clear();
+            Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oAuction.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
             Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
