@@ -67,7 +67,7 @@ namespace PelvaNix
                 // The first item's operation decides which lookup runs, so the tender id and
                 // revision for the whole batch come from item 0. Later items must belong to the
                 // same tender, or their rows and audit entries get item 0's tender.
-                if (tenderAttachment[0].OPERATION_ID == (int)CEnumerator.Operations.INSERT)
+                if (tenderAttachment[0].OPERATION_ID == (int)CEnumerator.Operations.ADD)
                 {
                     nTenderId = (int)tenderAttachment[0].TENDER_ID;
                     oParamTender = new List<string>();
@@ -157,7 +157,7 @@ namespace PelvaNix
                                 CEnumerator.Objects.NONE, -1, (int)CEnumerator.AuditType.UPDATE, "TENDER_ATTACHMENTS", "",
                                 "TENDER_ID = " + nTenderId + " AND TENDER_ATTACHMENT_ID = " + tenderAttachment[i].TENDER_ATTACHMENT_ID.Value, oDS);
                         }
-                        else if (tenderAttachment[i].OPERATION_ID == (int)CEnumerator.Operations.INSERT)  //Insert
+                        else if (tenderAttachment[i].OPERATION_ID == (int)CEnumerator.Operations.ADD)  //Insert
                         {
                             oDocument = new CDocument(ref moBaton);
                             // A new key is taken for each inserted item, before any file handling.

@@ -124,7 +124,7 @@ namespace Wrench_Shared
                 BID_PARTICIPANT_ID = 6,
                 OPERATION_LOG = 7,
                 OperationLogId = OPERATION_LOG,
-                PK_ID = 9,
+                PK_ID = TENDER_ATTACHMENT,
                 RECOMMENDATION = 10,
                 RECOMMENDATION_ATTACHMENT = 11,
                 TENDER = 12,

@@ -110,6 +110,18 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Published, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT PUBLISHED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
+            // ManageTenderAttachments refuses a published tender; it takes an open one (RePublishTender writes Open, and stops at
+            // the project right PUBLISHTENDER, so the status is set by hand); GetTenderDetails reads the attachment back.
+            List<TenderAttachment> oAttachments = new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, ATTACHMENT_DESCRIPTION = "Addendum 1", CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(oAttachments));
+            Assert.Contains("present status", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Open).ToString(), sTenderId);
+            Assert.True(oTender.ManageTenderAttachments(oAttachments) == ReturnCode.Success, Said(oBaton));
+            oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            Assert.True(oDetails?.DataList != null, Said(oBaton));
+            Assert.Equal("Addendum 1", Field(Assert.Single(oDetails.DataList["TENDER_ATTACHMENTS"]), "ATTACHMENT_DESCRIPTION").ToString());
             // ManageTenderManagementTeam puts a project resource on the tender's management team; GetTenderDetails reads it back.
             oBaton.Messages.Clear();
             Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
