@@ -40,6 +40,11 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.SubmitCR(new SubmitCR { CR_ID = (int)iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails(), submitWFResources = new System.Collections.Generic.List<SubmitWFResource>() }));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects.");
+            oBaton.Messages.Clear();
+            DataSet oApprove = oChange.GetSchemaApproveCR();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
             Assert.Equal("1", TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
         }
 
