@@ -45,6 +45,14 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
+            oBaton.Messages.Clear();
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAccept.Tables["INPUT_MAIN"].NewRow());
+            oAccept.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"] = 1;
+            oAccept.Tables["INPUT_MAIN"].Rows[0]["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 65999, "Accepted");
+            Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The request does not exist in the change request.");
             Assert.Equal("1", TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
         }
 
