@@ -47,9 +47,10 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
             oBaton.Messages.Clear();
             DataSet oAccept = oChange.GetSchemaAcceptRequest();
-            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAccept.Tables["INPUT_MAIN"].NewRow());
-            oAccept.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"] = 1;
-            oAccept.Tables["INPUT_MAIN"].Rows[0]["CR_ID"] = iCrId;
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
             oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 65999, "Accepted");
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The request does not exist in the change request.");
