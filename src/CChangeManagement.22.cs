@@ -50,7 +50,7 @@ namespace PelvaNix
                 {
                     // Validation runs before any statement is prepared, so a rejected request adds
                     // nothing to the batch.
-                    if (ValidateAcceptRequest(oDsInput) == CEnumerator.ReturnCode.FAILURE) { return eReturnCode; }
+                    if (ValidateAcceptRequest(oDsInput) != CEnumerator.ReturnCode.Successful) { return eReturnCode; }
 
                     CTools oTools = new CTools(ref moBaton);
                     oLstPreparedSQL = new List<string>();
