@@ -54,6 +54,9 @@ namespace PelvaNix.Tests
             oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 65999, "Accepted");
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The request does not exist in the change request.");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = (int)iCrId, PROCESS_ID = 1 }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no workflow in progress.");
             Assert.Equal("1", TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
         }
 
