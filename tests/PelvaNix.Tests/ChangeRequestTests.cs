@@ -57,6 +57,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = (int)iCrId, PROCESS_ID = 1 }));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no workflow in progress.");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a completed change request can be closed.");
             Assert.Equal("1", TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
         }
 
