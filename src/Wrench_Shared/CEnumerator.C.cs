@@ -686,7 +686,7 @@ namespace Wrench_Shared
         /// <summary>ChangeRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ChangeRequestStatus
         {
-            REJECTED = 1,
+            REJECTED = (int)CEnumerator.ChangeProposal.Status.Rejected,
         }
 
         /// <summary>CheckList groups the enums below.</summary>

@@ -62,7 +62,14 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "Only a completed change request can be closed.");
             Assert.Equal(ReturnCode.Success, oChange.RemoveCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
-            Assert.Equal("1", TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
+            iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
+            Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request is already completed or rejected.");
         }
 
         [Fact]
