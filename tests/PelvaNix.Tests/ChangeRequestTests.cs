@@ -34,6 +34,42 @@ namespace PelvaNix.Tests
             Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
             Assert.Single(oResponse.DataList["CR_HDR"]);
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
+            Assert.Equal(new[] { "CR_ATTACHMENTS", "CR_HDR", "CR_OBJECTS", "CR_OBJECT_RESOURCES", "CR_REQUESTS", "CR_REQUEST_ATTACHMENTS", "CR_REQUEST_COMMENTS" }, System.Linq.Enumerable.OrderBy(oResponse.DataList.Keys, k => k, System.StringComparer.Ordinal));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.SubmitCR(new SubmitCR { CR_ID = (int)iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails(), submitWFResources = new System.Collections.Generic.List<SubmitWFResource>() }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects.");
+            oBaton.Messages.Clear();
+            DataSet oApprove = oChange.GetSchemaApproveCR();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
+            oBaton.Messages.Clear();
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 65999, "Accepted");
+            Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The request does not exist in the change request.");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = (int)iCrId, PROCESS_ID = 1 }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no workflow in progress.");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a completed change request can be closed.");
+            Assert.Equal(ReturnCode.Success, oChange.RemoveCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
+            iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
+            Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request is already completed or rejected.");
         }
 
         [Fact]
