@@ -54,7 +54,7 @@ namespace PelvaNix
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Package, 2), "", -1, -1, "");
                     return iRetValue;
                 }
-                if (ValidateSubmitPackage(oDsInput) == CEnumerator.ReturnCode.Undefined)
+                if (ValidateSubmitPackage(oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     return iRetValue;
                 }
@@ -415,9 +415,9 @@ namespace PelvaNix
                     return iRetValue;
                 }
 
-                // If ValidateApprovePackage reports Undefined, the method returns before anything
+                // If ValidateApprovePackage refuses (Failure), the method returns before anything
                 // is read or written.
-                if (ValidateApprovePackage(oDsInput) == CEnumerator.ReturnCode.Undefined)
+                if (ValidateApprovePackage(oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     return iRetValue;
                 }

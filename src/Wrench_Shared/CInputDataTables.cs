@@ -5,6 +5,6 @@ namespace Wrench_Shared
     /// </summary>
     public static class CInputDataTables
     {
-        public const string MAIN = "MAIN";
+        public const string MAIN = "INPUT_MAIN";
     }
 }

@@ -371,6 +371,19 @@ namespace PelvaNix.Tests
             oResponse.Tables["INPUT_RESPONSE"].Rows.Add(1, 1, "A", "ok");
             Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
             Assert.Contains("You are not a user of this package who has accepted it.", Messages(oBaton));
+
+            // A package just created is neither registered nor sent back for changes, so it is not submitted (BizLogicNew #1);
+            // its users are not active reviewers, so it is not approved; neither refusal writes anything.
+            DataSet oSubmit = oPackage.GetSchemaSubmitPackage();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
+            Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));
+            Assert.Contains("Only a registered package or one sent back for changes can be submitted.", Messages(oBaton));
+            DataSet oApprove = oPackage.GetSchemaApprovePackage();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
         }
 
         #endregion
