@@ -382,6 +382,16 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            // Its documents are detached only while it is registered; an unknown package is not deleted.
+            DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
+            oDetach.Tables["INPUT_PACKAGE_DOC_REMOVE"].Rows.Add("1", "1");
+            Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
+            Assert.Contains("Documents can be detached only from a registered package.", Messages(oBaton));
+            DataSet oDelete = oPackage.GetSchemaDeletePackage();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
+            Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
+            Assert.Contains("The package was not found.", Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
         }
