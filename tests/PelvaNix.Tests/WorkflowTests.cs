@@ -170,6 +170,24 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// A GetWFRunStageResourceList filter on a number column: MakeFilterCondition writes RUN_ID = N'...', which PostgreSQL
+        /// compares as SQL Server does through the T-SQL comparison operators of db/schema.sql; it finds the run and not its neighbour.
+        /// </summary>
+        [Fact]
+        public void StageResourceListFilteredOnANumberColumnFindsThatRunOnly()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(66900), ref bIdle));
+            string sRunId = Scalar("INSERT INTO WF_RUN (RUN_ID) SELECT greatest(coalesce(max(RUN_ID), 0) + 1, 66900001) FROM WF_RUN RETURNING RUN_ID").ToString();
+            Scalar("INSERT INTO WF_RUN (RUN_ID) VALUES ({0}::int + 1)", sRunId);
+            Scalar("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, SEQUENCE) VALUES ({0}::int, 1, 'ADMIN', 1), ({0}::int + 1, 1, 'ADMIN', 1)", sRunId);
+            DataResponse oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
+            Assert.True(oResources != null, Messages(oBaton));
+            Assert.Equal(sRunId, Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "RUN_ID").ToString());
+        }
+
+        /// <summary>
         /// Jobs 17 and 38: once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
         /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
