@@ -302,3 +302,8 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (100, 1, 1, 'Vendor registration', 'A vendor registration was started with this e-mail id. Enter the verification code you were given to set your password and go on with the registration.') ON CONFLICT DO NOTHING;
 -- job 56: the mail operation of the vendor registration mails (MailOperationList.VendorRegistration 100), sent to the vendor's e-mail id at once
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (100, 'Vendor registration', 1, 1, 1) ON CONFLICT DO NOTHING;
+-- job 61: the mail the approvers of resubmitted time logs get (CTimeSheet.ReSubmitTimeSheet: operation 138 MailOperationList.TSApproval,
+-- sub-operation 1 TimesheetSubOperations.PENDINGMAIL, content type 1; CMail.NotifyTimesheet), saved as an internal mail
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (138, 1, 1, 'Time logs resubmitted for your approval', 'Time logs you approve have been changed and resubmitted. Open your timesheet approvals to review them.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (138, 'Timesheet approval', 1) ON CONFLICT DO NOTHING;

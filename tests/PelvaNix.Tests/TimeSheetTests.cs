@@ -144,6 +144,12 @@ namespace PelvaNix.Tests
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[0]).Tables[0].Rows.Cast<DataRow>());
             Assert.Equal(sRemarks, oRead["REMARKS"]);
             Assert.Equal((int)CEnumerator.TimeSheet.Status.Submitted, Convert.ToInt32(oRead["STATUS"]));
+            // The approver (ADMIN) gets the timesheet approval mail (operation 138, its seeded default text), saved on a
+            // background task in the mail box.
+            object oSubject = null;
+            for (int iTry = 0; iTry < 40 && oSubject == null; iTry++, System.Threading.Thread.Sleep(250))
+                oSubject = Scalar("SELECT B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE upper(R.MAIL_TO) = 'ADMIN' AND B.OPERATION_ID = 138 AND B.OBJECT_ID = {0}", aiTimeLogIds[0].ToString());
+            Assert.Equal("Time logs resubmitted for your approval", oSubject);
             oReRow["TL_ID"] = aiTimeLogIds[1];
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReSubmitTimeSheet(oReSubmit));
             Assert.Contains("Only submitted or rejected time logs can be resubmitted", Errors(oBaton));
