@@ -283,7 +283,8 @@ namespace Wrench_Shared
                 EDIT = 34,
                 Edit = EDIT,
                 Edit_Only_If_Task_Suspended = 35,
-                EDIT_TASK = 36,
+                // The edit right ValidateRemoveTask checks on each task it removes: editing the task.
+                EDIT_TASK = EDIT,
                 FLUSH_WORKFLOW = 37,
                 FULL_CONTROL = 38,
                 FullControl = FULL_CONTROL,

@@ -720,7 +720,8 @@ namespace Wrench_Shared
                 // Updating the critical path (ValidateUpdateCriticalPath) changes the WBS's dates: its edit right.
                 ModifyWBS = EDIT,
                 NOMINAL = 19,
-                REMOVE_TASK_FROM_WBS = 20,
+                // Removing a task from the WBS (ValidateRemoveTask) changes the WBS, as creating one does: its edit right.
+                REMOVE_TASK_FROM_WBS = EDIT,
                 Revise = 21,
                 TaskDelete = DELETE,
                 View = 23,

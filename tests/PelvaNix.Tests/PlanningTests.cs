@@ -334,9 +334,9 @@ namespace PelvaNix.Tests
         /// A WBS made by CreateProject (job 17) on genealogy node iGenoKey for a user who is given the WBS edit right and the task
         /// create and edit rights on a task genealogy node under it (iGenoKey + 10); the administrators sign in with iAdminLoginId and the two ids after it.
         /// </summary>
-        internal static int WBSForTasks(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sPrefix)
+        internal static int WBSForTasks(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sPrefix, params CEnumerator.Project.Security[] aeMoreRights)
         {
-            int iWBSId = CreateProjectWithWBS(oUser, sUser, iAdminLoginId, iGenoKey, TestSession.Unique(sPrefix));
+            int iWBSId = CreateProjectWithWBS(oUser, sUser, iAdminLoginId, iGenoKey, TestSession.Unique(sPrefix), aeMoreRights);
             GrantWBSRights(iAdminLoginId + 1, sUser, CEnumerator.Masters.Security.Edit);
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, {2}::int, 2, {3}, 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
                 (iGenoKey + 10).ToString(), iGenoKey.ToString(), ((int)CEnumerator.Objects.TASK).ToString(), "T" + (iGenoKey + 10));

@@ -192,6 +192,30 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));
         }
 
+        /// <summary>
+        /// Job 17: RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask takes each task through
+        /// ValidateRemoveTask (the task and the tasks under it, the WBS's remove-task right, each task's edit right, the WBS's lock):
+        /// a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the project, its WBS and the task stay.
+        /// </summary>
+        [Fact]
+        public void ProjectWhoseWBSIsLockedIsNotRemovedWithItsTasks()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(66850, out string sUser);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 66851, 66850, "P17R", CEnumerator.Project.Security.Delete);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Survey", 66860, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oWBS.LockUnlockWBS(new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            CProjects oProjects = new CProjects(ref oBaton);
+
+            Assert.NotEqual(ReturnCode.Success, oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iOrderId)));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The work breakdown structure is locked by Planner 66850.");
+            DataSet oDetails = null;
+            Assert.True(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(1, PlanningTests.WBSCount(iOrderId));
+            Assert.Equal(iTaskId.ToString(), TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+        }
+
         [Fact]
         public void ProjectWithoutOrderNumberIsRefusedAndOnlyKeyColumnsAreDemanded()
         {
