@@ -1020,14 +1020,15 @@ namespace Wrench_Shared
             {
                 GetRequestForInformationType = 1,
             }
-            /// <summary>Core values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Core values as the callers name them; spellings of one name are aliases. Numbered after
+            /// SQL.ChangeManagement: CChangeManagement.4 reads both in module CORE.</summary>
             public enum Core
             {
-                GET_ACTIVE_CR_FOR_OBJECT = 1,
-                GET_AUTO_CN_ALLOWED = 2,
-                GET_BOM_STATUS = 3,
-                GET_DOC_STATUS_UPLOAD_STATUS = 4,
-                GET_PART_STATUS = 5,
+                GET_ACTIVE_CR_FOR_OBJECT = 4,
+                GET_AUTO_CN_ALLOWED = 5,
+                GET_BOM_STATUS = 6,
+                GET_DOC_STATUS_UPLOAD_STATUS = 7,
+                GET_PART_STATUS = 8,
             }
             /// <summary>FIN values as the callers name them; spellings of one name are aliases.</summary>
             public enum FIN

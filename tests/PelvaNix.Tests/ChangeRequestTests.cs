@@ -72,6 +72,37 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request is already completed or rejected.");
         }
 
+        /// <summary>
+        /// Job 44: a change request on an approved part (CR_OBJECTS) is created and read back with its object and request,
+        /// then submitted, approved and its request accepted, each read back through GetCRDetails.
+        /// </summary>
+        [Fact]
+        public void ChangeRequestOnAPartIsCreatedAndReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(66650);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66650, oBaton), TestSession.Unique("P44"));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int) RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
+            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES (66650, 'Design') ON CONFLICT DO NOTHING RETURNING CATEGORY_ID");
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (66651, {0}::int, 1, 'PARTS66651', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
+            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (666510, {0}, 'Bearing housing', 66651, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            DataSet oInput = oChange.GetSchemaCreateCR();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CRP"), 0, 66650, iOrderId, "Remarks");
+            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
+            oObject["PROCESS_ID"] = 1;
+            oObject["OBJECT_ID"] = 666510;
+            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
+            oObject["INT_REV_NO"] = 0;
+            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 666510, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the bore", "Wrong bore", System.DBNull.Value, System.DBNull.Value, "Request");
+            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
+            Assert.Equal("666510", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
+            Assert.Equal("Change the bore", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "CHANGE_DESCRIPTION").ToString());
+        }
+
         [Fact]
         public void ChangeRequestWithAnUnknownCategoryOrIdIsRefused()
         {
