@@ -548,10 +548,11 @@ namespace Wrench_Shared
             {
                 NEW = 1,
             }
-            /// <summary>CRStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>CRStatus values as the callers name them; spellings of one name are aliases. A new change request
+            /// (CreateCR) is not yet submitted: AcceptRequest reads status 0 as not submitted, SubmitCR writes 1.</summary>
             public enum CRStatus
             {
-                NEW = 1,
+                NEW = 0,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
@@ -663,15 +664,17 @@ namespace Wrench_Shared
                     Approved = 1,
                 }
             }
-            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Status values as the callers name them; spellings of one name are aliases. CR_MST.STATUS as the change
+            /// request code writes it: Active is the 1 SubmitCR writes as it starts the workflow (FlushCRWorkflow flushes an
+            /// Active request), Rejected and Closed are the statuses RejectCR and CloseCR write; Accepted is none of them.</summary>
             public enum Status
             {
-                Accepted = 1,
-                Active = 2,
+                Accepted = 8,
+                Active = 1,
                 Applied = 3,
-                Closed = 4,
+                Closed = CEnumerator.ChangeProposal.Status.Closed,
                 Obsoleted = 5,
-                Rejected = 6,
+                Rejected = CEnumerator.ChangeProposal.Status.Rejected,
                 UnderEditing = 7,
             }
         }

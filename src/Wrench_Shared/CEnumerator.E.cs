@@ -18,7 +18,7 @@ namespace Wrench_Shared
             /// <summary>CRStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum CRStatus
             {
-                Draft = 1,
+                Draft = CEnumerator.ChangeProposal.CRStatus.NEW,
                 IN_BACKLOG = 2,
             }
         }

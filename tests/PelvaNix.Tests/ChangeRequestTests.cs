@@ -44,7 +44,7 @@ namespace PelvaNix.Tests
             DataSet oApprove = oChange.GetSchemaApproveCR();
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
-            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a submitted change request can be approved.");
             oBaton.Messages.Clear();
             DataSet oAccept = oChange.GetSchemaAcceptRequest();
             DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
@@ -74,7 +74,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 44: a change request on an approved part (CR_OBJECTS) is created and read back with its object and request,
-        /// then submitted, approved and its request accepted, each read back through GetCRDetails.
+        /// its request is not accepted before the change request is submitted.
         /// </summary>
         [Fact]
         public void ChangeRequestOnAPartIsCreatedAndReadBack()
@@ -93,6 +93,8 @@ namespace PelvaNix.Tests
             oObject["OBJECT_ID"] = 666510;
             oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
             oObject["INT_REV_NO"] = 0;
+            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
+            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
             oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
             oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 666510, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the bore", "Wrong bore", System.DBNull.Value, System.DBNull.Value, "Request");
             Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
@@ -101,6 +103,17 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
             Assert.Equal("666510", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
             Assert.Equal("Change the bore", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "CHANGE_DESCRIPTION").ToString());
+            // Its request is not accepted before the change request is submitted (a new request has status 0).
+            oBaton.Messages.Clear();
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()), "Accepted");
+            Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
+            Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed.");
         }
 
         [Fact]
