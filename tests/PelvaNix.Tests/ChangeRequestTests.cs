@@ -114,6 +114,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
             Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed.");
+            oBaton.Messages.Clear();
+            // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
+            Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request does not exist.");
         }
 
         [Fact]
