@@ -543,10 +543,11 @@ namespace Wrench_Shared
             {
                 NEW = 1,
             }
-            /// <summary>CrRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>CrRequestStatus values as the callers name them; spellings of one name are aliases. A new request
+            /// (CreateCR) is not yet accepted: the Open request ApproveCR waits for.</summary>
             public enum CrRequestStatus
             {
-                NEW = 1,
+                NEW = (int)CPLMEnumerator.CR.Request_Status.Open,
             }
             /// <summary>CRStatus values as the callers name them; spellings of one name are aliases. A new change request
             /// (CreateCR) is not yet submitted: AcceptRequest reads status 0 as not submitted, SubmitCR writes 1.</summary>

@@ -12,17 +12,18 @@ namespace Wrench_Utilities
         /// <summary>Status of a change request.</summary>
         public enum ChangeManagementRequest_Status
         {
-            CREATED = 1,
-            COMPLETED = 2,
+            CREATED = CEnumerator.ChangeProposal.CrRequestStatus.NEW,
+            COMPLETED = CPLMEnumerator.CR.Request_Status.Complete,
             CANCELLED = 3,
             FORCECLOSED = 4,
         }
 
-        /// <summary>Status of an object within a change request.</summary>
+        /// <summary>Status of an object within a change request. RevokeRequest sets a request back to CREATED, the status
+        /// CreateCR gives a new one; COMPLETED is the Complete request ApproveCR counts.</summary>
         public enum ChangeManagementObject_RequestStatus
         {
-            CREATED = 1,
-            COMPLETED = 2,
+            CREATED = (int)CEnumerator.ChangeProposal.CrRequestStatus.NEW,
+            COMPLETED = (int)CPLMEnumerator.CR.Request_Status.Complete,
             DECLINED = 3,
         }
 

@@ -113,7 +113,7 @@ namespace PelvaNix.Tests
             oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()), "Accepted");
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
-            Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed.");
+            Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
             oBaton.Messages.Clear();
             // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
             Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
