@@ -3834,3 +3834,5 @@ CREATE OPERATOR < (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_lt)
 CREATE OPERATOR <= (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_le);
 CREATE OPERATOR > (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_gt);
 CREATE OPERATOR >= (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_ge);
+-- Job 44: SubmitCR marks the change request submitted (CHANGEMGMT #1011), FlushCRWorkflow clears it
+ALTER TABLE CR_MST ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer;

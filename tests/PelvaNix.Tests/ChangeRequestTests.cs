@@ -44,7 +44,7 @@ namespace PelvaNix.Tests
             DataSet oApprove = oChange.GetSchemaApproveCR();
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
-            Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects to approve.");
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a submitted change request can be approved.");
             oBaton.Messages.Clear();
             DataSet oAccept = oChange.GetSchemaAcceptRequest();
             DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
@@ -70,6 +70,54 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request is already completed or rejected.");
+        }
+
+        /// <summary>
+        /// Job 44: a change request on an approved part (CR_OBJECTS) is created and read back with its object and request,
+        /// its request is not accepted before the change request is submitted.
+        /// </summary>
+        [Fact]
+        public void ChangeRequestOnAPartIsCreatedAndReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(66650);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66650, oBaton), TestSession.Unique("P44"));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int) RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
+            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES (66650, 'Design') ON CONFLICT DO NOTHING RETURNING CATEGORY_ID");
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (66651, {0}::int, 1, 'PARTS66651', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
+            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (666510, {0}, 'Bearing housing', 66651, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            DataSet oInput = oChange.GetSchemaCreateCR();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CRP"), 0, 66650, iOrderId, "Remarks");
+            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
+            oObject["PROCESS_ID"] = 1;
+            oObject["OBJECT_ID"] = 666510;
+            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
+            oObject["INT_REV_NO"] = 0;
+            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
+            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
+            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 666510, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the bore", "Wrong bore", System.DBNull.Value, System.DBNull.Value, "Request");
+            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
+            Assert.Equal("666510", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
+            Assert.Equal("Change the bore", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "CHANGE_DESCRIPTION").ToString());
+            // Its request is not accepted before the change request is submitted (a new request has status 0).
+            oBaton.Messages.Clear();
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()), "Accepted");
+            Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
+            Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
+            oBaton.Messages.Clear();
+            // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
+            Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request does not exist.");
         }
 
         [Fact]
