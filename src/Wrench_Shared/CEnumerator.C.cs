@@ -2394,10 +2394,10 @@ namespace Wrench_Shared
             /// <summary>CustomPropertyTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyTypes
             {
-                Date = 1,
-                Decimal = 2,
-                Integer = 3,
-                Text = 4,
+                Date = (int)global::Wrench_Shared.CEnumerator.DBManager.DataTypes.DateTime,
+                Decimal = (int)global::Wrench_Shared.CEnumerator.DBManager.DataTypes.Decimal,
+                Integer = (int)global::Wrench_Shared.CEnumerator.DBManager.DataTypes.Integer,
+                Text = (int)global::Wrench_Shared.CEnumerator.DBManager.DataTypes.String,
             }
             /// <summary>MessageCode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageCode

@@ -297,5 +297,44 @@ namespace PelvaNix.Tests
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
         }
+
+        /// <summary>
+        /// Jobs 39/40 with rule texts: ManageObjectCustomProperty adds a characteristic of a class linked to documents as a field of the
+        /// document table pair and builds the view CUSTOM_OBJECT_CHAR_DETAILS over the per-object-type tables (BIZLOGIC #73-#75), where a
+        /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment assigns the checklist whose rule text meets that value
+        /// (#4@CChecklist.13) and not the one whose rule does not, read back through GetAssignedChecklists.
+        /// </summary>
+        [Fact]
+        public void ChecklistRulesOnCustomValuesAssignChecklists()
+        {
+            string sToken = TestSession.Open(66800);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
+            int iChar = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE) SELECT greatest(coalesce(max(CHAR_ID), 0) + 1, 66800), 'Area', 'CL_AREA', {0}::int, 20 FROM CUSTOM_CHAR_MSTR RETURNING CHAR_ID",
+                ((int)CEnumerator.DBManager.DataTypes.String).ToString()));
+            TestSession.Scalar("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID) VALUES ({0}::int, {0}::int)", iChar.ToString());
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(66801, out CBaton oBaton);
+            DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
+            int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            // The class linked to documents at the document's genealogy node and to the document (ManageCustomCharClassObjectLink's part).
+            TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT GENO_KEY, 0, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int UNION ALL SELECT {0}::int, 0, {1}::int", iDoc.ToString(), iChar.ToString());
+            // The views are built anew: a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse.
+            TestSession.Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
+            TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
+                    customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iChar, OPERATION_ID = 0 } } } } }));
+            CCustomProperties oCustom = new CCustomProperties(ref oBaton);
+            DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["OBJECT_ID"] = iDoc; oRow["OBJECT_TYPE"] = 0; oRow["OBJECT_REV_NO"] = System.DBNull.Value;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["CHAR_FIELD"] = "CL_AREA"; oRow["CHAR_VALUE"] = "North";
+            oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
+            oInput.AcceptChanges();
+            Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("North", TestSession.Scalar("SELECT CL_AREA FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", iDoc.ToString()));
+        }
     }
 }

@@ -741,3 +741,38 @@ SELECT CAST(NULL AS integer) AS PROCESS_ID, CAST(NULL AS varchar(500)) AS PROCES
 --#16@CChangeManagement.21 ValidateAcceptRequest: request {1} of CR id {0} with its object
 SELECT R.REQUEST_ID, R.REQUEST_STATUS, O.OBJECT_ID, O.OBJECT_TYPE FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 WHERE R.CR_ID = {0} AND R.REQUEST_ID = {1}
+--#78@CCustomProperties.17 ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)
+SELECT DISTINCT L.OBJ_TYPE AS OBJECT_TYPE, CH.CHAR_ID, CH.FIELD_NAME, coalesce(CH.LOV_TYPE, 0) AS LOV_TYPE, CH.DATA_TYPE, coalesce(CH.FIELD_SIZE, 0) AS FIELD_SIZE, CH.DECIMAL_SIZE
+FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CHAR_MSTR CH ON CH.CHAR_ID = CC.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
+WHERE CC.CLASS_ID = {0} AND CC.IS_OBSOLETE = 0 AND NOT EXISTS (SELECT 1 FROM CUSTOM_OBJECT_TYPE_CHAR_LINK T WHERE T.OBJECT_TYPE = L.OBJ_TYPE AND T.CHAR_ID = CH.CHAR_ID AND T.OBJECT_ID IS NULL)
+--#4001@CCustomProperties.17 ManageObjectCustomProperty: table {0} takes the column {1} of the type {2} (NVARCHAR(n), INT, DECIMAL(p,s), DATETIME as the caller names them)
+DO $$ BEGIN EXECUTE 'ALTER TABLE {0} ADD COLUMN IF NOT EXISTS {1} ' || regexp_replace(regexp_replace('{2}', '^NVARCHAR', 'varchar', 'i'), '^DATETIME$', 'timestamp', 'i'); END $$
+--#79@CCustomProperties.17 ManageObjectCustomProperty: the fields of object types (OBJECT_TYPE, CHAR_ID, FIELD_NAME) whose characteristic no class linked to the type gives any more (after a change of class {0}); they are dropped
+SELECT T.OBJECT_TYPE, T.CHAR_ID, T.FIELD_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK T
+WHERE T.OBJECT_ID IS NULL AND NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0 WHERE L.OBJ_TYPE = T.OBJECT_TYPE AND CC.CHAR_ID = T.CHAR_ID)
+--#86@CCustomProperties.17 ManageObjectCustomProperty: the default bound to column {1} of table {0} (DEFAULT_NAME: the column, whose default is dropped before the column)
+SELECT column_name AS DEFAULT_NAME FROM information_schema.columns WHERE table_name = lower('{0}') AND column_name = lower('{1}') AND column_default IS NOT NULL
+--#4003@CCustomProperties.17 ManageObjectCustomProperty: the default {1} (a column) of table {0} is dropped
+ALTER TABLE {0} ALTER COLUMN {1} DROP DEFAULT
+--#2019@CCustomProperties.17 ManageObjectCustomProperty: the field link of characteristic {0} to object type {1} is dropped
+DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = {0} AND OBJECT_TYPE = {1} AND OBJECT_ID IS NULL
+--#4002@CCustomProperties.17 ManageObjectCustomProperty: column {1} of table {0} is dropped, with the view over it (ModifyCustomObjectView builds it again)
+ALTER TABLE {0} DROP COLUMN IF EXISTS {1} CASCADE
+--#73@CCustomProperties.17 ModifyCustomObjectView: the object types that custom property classes are linked to (OBJECT_TYPE), whose table pairs the views CUSTOM_OBJECT_CHAR_DETAILS(_REV) join
+SELECT DISTINCT OBJ_TYPE AS OBJECT_TYPE FROM CUSTOM_OBJ_TYPE_CLASS_LINK ORDER BY 1
+--#74@CCustomProperties.17 ModifyCustomObjectView: per table pair of the session table {0} (CUSTOM_OBJECT_TABLES: OBJECT_TYPE, TABLE_NAME, TABLE_NAME_REV, loaded just before) that stands in the database, the part of the view (QUERY) and of the revision view (QUERY_REV): OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO and every custom field column of the tables (NULL where a table lacks it), so that the parts UNION ALL
+WITH T AS (SELECT DISTINCT ON (lower(O.TABLE_NAME)) O.OBJECT_TYPE, lower(O.TABLE_NAME) AS TNAME, lower(O.TABLE_NAME_REV) AS RNAME FROM CUSTOM_OBJECT_TABLES O
+           WHERE EXISTS (SELECT 1 FROM information_schema.tables I WHERE I.table_name = lower(O.TABLE_NAME)) AND EXISTS (SELECT 1 FROM information_schema.tables I WHERE I.table_name = lower(O.TABLE_NAME_REV))
+           ORDER BY lower(O.TABLE_NAME), O.OBJECT_TYPE),
+     C AS (SELECT I.table_name, I.column_name FROM information_schema.columns I WHERE I.table_name IN (SELECT TNAME FROM T UNION SELECT RNAME FROM T)),
+     F AS (SELECT DISTINCT column_name FROM C WHERE column_name NOT IN ('object_type', 'object_id', 'object_rev_no', 'int_rev_no')),
+     P AS (SELECT T.OBJECT_TYPE, N.TABLE_NAME, N.SEQ FROM T CROSS JOIN LATERAL (VALUES (T.TNAME, 0), (T.RNAME, 1)) AS N(TABLE_NAME, SEQ)),
+     Q AS (SELECT P.OBJECT_TYPE, P.SEQ, 'SELECT '
+                  || CASE WHEN EXISTS (SELECT 1 FROM C WHERE C.table_name = P.TABLE_NAME AND C.column_name = 'object_type') THEN 'coalesce(OBJECT_TYPE, ' || P.OBJECT_TYPE || ')' ELSE P.OBJECT_TYPE::text END || ' AS OBJECT_TYPE, OBJECT_ID, '
+                  || CASE WHEN NOT EXISTS (SELECT 1 FROM C WHERE C.table_name = P.TABLE_NAME AND C.column_name = 'object_rev_no') THEN 'INT_REV_NO'
+                          WHEN EXISTS (SELECT 1 FROM C WHERE C.table_name = P.TABLE_NAME AND C.column_name = 'int_rev_no') THEN 'coalesce(OBJECT_REV_NO, INT_REV_NO)' ELSE 'OBJECT_REV_NO' END || ' AS OBJECT_REV_NO'
+                  || coalesce((SELECT string_agg(', ' || CASE WHEN EXISTS (SELECT 1 FROM C WHERE C.table_name = P.TABLE_NAME AND C.column_name = F.column_name) THEN F.column_name ELSE 'NULL AS ' || F.column_name END, '' ORDER BY F.column_name) FROM F), '')
+                  || ' FROM ' || P.TABLE_NAME AS QUERY FROM P)
+SELECT A.OBJECT_TYPE, A.QUERY, B.QUERY AS QUERY_REV FROM Q A JOIN Q B ON B.OBJECT_TYPE = A.OBJECT_TYPE AND B.SEQ = 1 WHERE A.SEQ = 0 ORDER BY A.OBJECT_TYPE
+--#75@CCustomProperties.17 ModifyCustomObjectView: whether the view {0} stands (VIEW_EXISTS 1 or 0)
+SELECT CASE WHEN EXISTS (SELECT 1 FROM information_schema.views WHERE table_name = lower('{0}')) THEN 1 ELSE 0 END AS VIEW_EXISTS
