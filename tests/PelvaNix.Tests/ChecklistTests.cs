@@ -308,7 +308,7 @@ namespace PelvaNix.Tests
         public void ChecklistRulesOnCustomValuesAssignChecklists()
         {
             string sToken = TestSession.Open(66800);
-            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
             int iChar = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE) SELECT greatest(coalesce(max(CHAR_ID), 0) + 1, 66800), 'Area', 'CL_AREA', {0}::int, 20 FROM CUSTOM_CHAR_MSTR RETURNING CHAR_ID",
                 ((int)CEnumerator.DBManager.DataTypes.String).ToString()));
             TestSession.Scalar("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID) VALUES ({0}::int, {0}::int)", iChar.ToString());
@@ -335,6 +335,32 @@ namespace PelvaNix.Tests
             oInput.AcceptChanges();
             Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("North", TestSession.Scalar("SELECT CL_AREA FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", iDoc.ToString()));
+
+            // Two checklists with a rule on the area each (CL_AREA = North and = South): the automatic assignment assigns the first only.
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            int[] aiChecklists = new int[2];
+            string[] asAreas = { "North", "South" };
+            for (int i = 0; i < 2; i++)
+            {
+                ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+                TestSession.AssertSucceeded(oCreated);
+                aiChecklists[i] = (int)oCreated.ObjectInfo[0].ObjectId;
+                int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", aiChecklists[i].ToString()));
+                ChecklistRuleRequest oRule = Rule(sToken, aiChecklists[i], iItem, "AREA " + asAreas[i]);
+                oRule.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
+                oRule.checklistRule[0].checklistRuleDetails = new List<ChecklistRuleDetails> { new ChecklistRuleDetails
+                    { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iChar, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = asAreas[i] } };
+                TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
+            }
+            // An automatic assignment of the first checklist that was taken off (inactive; written here: a first automatic assignment
+            // stops at GetFieldValue on CHECKLIST_ASSIGNMENT_HDR, which answers Failure where no assignment row stands, and the
+            // removal stops at CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13).
+            TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, 0, {3}::int)",
+                aiChecklists[0].ToString(), iDoc.ToString(), ((int)CEnumerator.Checklist.HeaderObjTypes.IDOC).ToString(), ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
+            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = (int)CEnumerator.Checklist.HeaderObjTypes.IDOC } } } }));
+            DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.Checklist.HeaderObjTypes.IDOC)));
+            Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
         }
     }
 }
