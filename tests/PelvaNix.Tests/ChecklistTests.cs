@@ -301,8 +301,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Jobs 39/40 with rule texts: ManageObjectCustomProperty adds a characteristic of a class linked to documents as a field of the
         /// document table pair and builds the view CUSTOM_OBJECT_CHAR_DETAILS over the per-object-type tables (BIZLOGIC #73-#75), where a
-        /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment assigns the checklist whose rule text meets that value
-        /// (#4@CChecklist.13) and not the one whose rule does not, read back through GetAssignedChecklists.
+        /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets
+        /// that value active again (#4/#14@CChecklist.13) and assigns not the one whose rule does not, read back through GetAssignedChecklists.
         /// </summary>
         [Fact]
         public void ChecklistRulesOnCustomValuesAssignChecklists()
