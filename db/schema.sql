@@ -3836,3 +3836,5 @@ CREATE OPERATOR > (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_gt)
 CREATE OPERATOR >= (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_ge);
 -- Job 44: SubmitCR marks the change request submitted (CHANGEMGMT #1011), FlushCRWorkflow clears it
 ALTER TABLE CR_MST ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer;
+-- The field links ManageObjectCustomProperty adds per object type carry no object (OBJECT_ID is set only on per-object links)
+ALTER TABLE CUSTOM_OBJECT_TYPE_CHAR_LINK ALTER COLUMN OBJECT_ID DROP NOT NULL;

@@ -297,5 +297,70 @@ namespace PelvaNix.Tests
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
         }
+
+        /// <summary>
+        /// Jobs 39/40 with rule texts: ManageObjectCustomProperty adds a characteristic of a class linked to documents as a field of the
+        /// document table pair and builds the view CUSTOM_OBJECT_CHAR_DETAILS over the per-object-type tables (BIZLOGIC #73-#75), where a
+        /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets
+        /// that value active again (#4/#14@CChecklist.13) and assigns not the one whose rule does not, read back through GetAssignedChecklists.
+        /// </summary>
+        [Fact]
+        public void ChecklistRulesOnCustomValuesAssignChecklists()
+        {
+            string sToken = TestSession.Open(66800);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
+            int iChar = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE) SELECT greatest(coalesce(max(CHAR_ID), 0) + 1, 66800), 'Area', 'CL_AREA', {0}::int, 20 FROM CUSTOM_CHAR_MSTR RETURNING CHAR_ID",
+                ((int)CEnumerator.DBManager.DataTypes.String).ToString()));
+            TestSession.Scalar("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID) VALUES ({0}::int, {0}::int)", iChar.ToString());
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(66801, out CBaton oBaton);
+            DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
+            int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            // The class linked to documents at the document's genealogy node and to the document (ManageCustomCharClassObjectLink's part).
+            TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT GENO_KEY, 0, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int UNION ALL SELECT {0}::int, 0, {1}::int", iDoc.ToString(), iChar.ToString());
+            // The views are built anew: a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse.
+            TestSession.Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
+            TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
+                    customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iChar, OPERATION_ID = 0 } } } } }));
+            CCustomProperties oCustom = new CCustomProperties(ref oBaton);
+            DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["OBJECT_ID"] = iDoc; oRow["OBJECT_TYPE"] = 0; oRow["OBJECT_REV_NO"] = System.DBNull.Value;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
+            oRow["PROCESS_ID"] = 1; oRow["CHAR_FIELD"] = "CL_AREA"; oRow["CHAR_VALUE"] = "North";
+            oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
+            oInput.AcceptChanges();
+            Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("North", TestSession.Scalar("SELECT CL_AREA FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", iDoc.ToString()));
+
+            // Two checklists with a rule on the area each (CL_AREA = North and = South): the automatic assignment assigns the first only.
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            int[] aiChecklists = new int[2];
+            string[] asAreas = { "North", "South" };
+            for (int i = 0; i < 2; i++)
+            {
+                ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+                TestSession.AssertSucceeded(oCreated);
+                aiChecklists[i] = (int)oCreated.ObjectInfo[0].ObjectId;
+                int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", aiChecklists[i].ToString()));
+                ChecklistRuleRequest oRule = Rule(sToken, aiChecklists[i], iItem, "AREA " + asAreas[i]);
+                oRule.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
+                oRule.checklistRule[0].checklistRuleDetails = new List<ChecklistRuleDetails> { new ChecklistRuleDetails
+                    { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iChar, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = asAreas[i] } };
+                TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
+            }
+            // An automatic assignment of the first checklist that was taken off (inactive; written here: a first automatic assignment
+            // stops at GetFieldValue on CHECKLIST_ASSIGNMENT_HDR, which answers Failure where no assignment row stands, and the
+            // removal stops at CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13).
+            TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, 0, {3}::int)",
+                aiChecklists[0].ToString(), iDoc.ToString(), ((int)CEnumerator.Checklist.HeaderObjTypes.IDOC).ToString(), ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
+            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = (int)CEnumerator.Checklist.HeaderObjTypes.IDOC } } } }));
+            DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.Checklist.HeaderObjTypes.IDOC)));
+            Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
+        }
     }
 }
