@@ -317,6 +317,9 @@ namespace PelvaNix.Tests
             DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
             Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
             int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            // The document moves to a genealogy node of its own (a copy of its node), so the class links below reach no other test's documents.
+            TestSession.Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 66849}')).* FROM GENEALOGY G WHERE G.GENO_KEY = (SELECT GENO_KEY FROM DOC_INFO WHERE IDOC_ID = {0}::int) AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 66849)", iDoc.ToString());
+            TestSession.Query("UPDATE DOC_INFO SET GENO_KEY = 66849 WHERE IDOC_ID = {0}::int", iDoc.ToString());
             // The class linked to documents at the document's genealogy node and to the document (ManageCustomCharClassObjectLink's part).
             TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT GENO_KEY, 0, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int UNION ALL SELECT {0}::int, 0, {1}::int", iDoc.ToString(), iChar.ToString());
             // The views are built anew: a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse.
