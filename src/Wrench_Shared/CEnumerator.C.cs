@@ -450,12 +450,13 @@ namespace Wrench_Shared
             {
                 DOCUMENT = 1,
             }
-            /// <summary>RequestUpload values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>RequestUpload values as the callers name them; spellings of one name are aliases. The two updates are
+            /// CHANGEMANAGEMENT queries of their own: CR_SQLS, read in the same file, takes 1 to 3.</summary>
             public enum RequestUpload
             {
                 REJECTED = 1,
-                UPDATE_REJECTREQUEST = 2,
-                UPDATE_RUPROCESSREJECT = 3,
+                UPDATE_REJECTREQUEST = 60,
+                UPDATE_RUPROCESSREJECT = 61,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security

@@ -114,6 +114,23 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
             Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
+            // RejectRequest (CHANGEMANAGEMENT #1-#3/#60/#61@CChangeManagement.8): a new request is rejected only where its category
+            // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
+            oBaton.Messages.Clear();
+            int iRequestId = System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()));
+            CRRequests oReject = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId, COMMENTS = "Bore stays" } } };
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The approval of the change request has not started.");
+            TestSession.Query("UPDATE CR_CATEGORY_MSTR SET APPROVE_CR_WITHOUT_SUBMISSION = 1 WHERE CATEGORY_ID = 66650 RETURNING CATEGORY_ID");
+            oBaton.Messages.Clear();
+            Assert.True(oChange.RejectRequest(oReject) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
+            Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeManagement.Status.REJECTED).ToString(), TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "REQUEST_STATUS").ToString());
+            Assert.Equal("Bore stays", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUEST_COMMENTS"]), "COMMENT").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The request is already rejected.");
             oBaton.Messages.Clear();
             // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
             Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
