@@ -93,6 +93,7 @@ namespace PelvaNix
                             strJMSObjectColumnName = "JMS_ID";
                             break;
                         case (int)ObjectType.TENDER:
+                        case (int)Objects.TENDER_ATTACHMENTS:
                             intIdOperationLog = GetNextId(Identifiers.TENDER_OPERATION_LOG);
                             strJMSObjectLogTable = "TENDER_OPERATION_LOG";
                             strJMSObjectLogDetailTable = "TENDER_OPERATION_LOG_DTL";

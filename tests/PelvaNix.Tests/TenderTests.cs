@@ -122,6 +122,9 @@ namespace PelvaNix.Tests
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.Equal("Addendum 1", Field(Assert.Single(oDetails.DataList["TENDER_ATTACHMENTS"]), "ATTACHMENT_DESCRIPTION").ToString());
+            // The add is logged in the tender's operation log, on the tender, naming the attachment.
+            string sAttachmentId = Scalar("SELECT TENDER_ATTACHMENT_ID::text FROM TENDER_ATTACHMENTS WHERE TENDER_ID = {0}::int", sTenderId).ToString();
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE OPERATION_LOG_ID > 0 AND TENDER_ID = {0}::int AND OPERATION_TYPE = {1}::int AND LOG_DESCRIPTION = {2}", sTenderId, ((int)CEnumerator.Operations.INSERT).ToString(), "TENDER_ID = " + sTenderId + " AND TENDER_ATTACHMENT_ID = " + sAttachmentId)));
             // ManageTenderManagementTeam puts a project resource on the tender's management team; GetTenderDetails reads it back.
             oBaton.Messages.Clear();
             Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
