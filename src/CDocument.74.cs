@@ -234,6 +234,7 @@ namespace PelvaNix {
                         sParamArr.Add(oDsCustomProps.Tables[0].Rows[0]["CHAR_FIELD"].ToString());
                         sParamArr.Add(moBaton.msLoginName);
                         sParamArr.Add(0.ToString());
+                        oCP = new CCustomProperties(ref moBaton);
                         sParamArr.Add(oCP.GetCustomObjectTableName(0, false));
                         sParamArr.Add(oCP.GetCustomObjectTableName(0, true));
                         oDsCustomProps_1 = new System.Data.DataSet();

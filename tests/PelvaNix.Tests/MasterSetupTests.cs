@@ -275,6 +275,23 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, new string('x', 21)));
             Assert.Equal("B1", Value(aiDocs[1]));
             Assert.Contains(oBaton.Messages, m => m.Message == "The value of " + oCharacteristic.CHAR_NAME + " is longer than its field.");
+            // UpdateDocument of a document whose node has the class linked writes the value given in its DOCUMENT_CUSTOM_PROPERTY table.
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oBaton).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 65948, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
+            Assert.True(new CSecurity(ref oBaton).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oBaton.Messages.Clear();
+            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+            DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oEdit["PROCESS_ID"] = "1";
+            oEdit["IDOC_ID"] = aiDocs[1].ToString();
+            oEdit["DOC_DESCRIPTION"] = "Edited with its custom property";
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+            oUpdate.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add("1", aiDocs[1].ToString(), "0", sField, "C1", DBNull.Value);
+            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("C1", Value(aiDocs[1]));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
 
             Func<object, ReturnCode> Remove = oObjectId =>
@@ -289,7 +306,15 @@ namespace PelvaNix.Tests
             };
             Assert.True(Remove(aiDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(string.Empty, Value(aiDocs[0]));
-            Assert.Equal("B1", Value(aiDocs[1]));
+            Assert.Equal("C1", Value(aiDocs[1]));
+            // An edit without values of the document whose values were removed passes the mandatory check at the node's class.
+            DataSet oPlain = oDocument.GetSchemaUpdateDocument();
+            DataRow oPlainEdit = oPlain.Tables["INPUT_MAIN"].NewRow();
+            oPlainEdit["PROCESS_ID"] = "1";
+            oPlainEdit["IDOC_ID"] = aiDocs[0].ToString();
+            oPlainEdit["DOC_DESCRIPTION"] = "Edited without custom properties";
+            oPlain.Tables["INPUT_MAIN"].Rows.Add(oPlainEdit);
+            Assert.True(oDocument.UpdateDocument(oPlain) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Remove(DBNull.Value));
             Assert.NotEmpty(oBaton.Messages);
