@@ -291,6 +291,8 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
             oUpdate.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add("1", aiDocs[1].ToString(), "0", sField, "C1", DBNull.Value);
             Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            // Its checks of the values given (MainRepository #86, ADMINISTRATION #82 with CAST(.. AS NVARCHAR)) report nothing.
+            Assert.DoesNotContain(oBaton.Messages, m => m.Message.Contains("MainRepository") || m.Message.Contains("ADMINISTRATION") || m.Message.Contains("nvarchar"));
             Assert.Equal("C1", Value(aiDocs[1]));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
 
