@@ -400,6 +400,20 @@ namespace PelvaNix.Tests
 
         #region Job 34: search
 
+        /// <summary>The input of a direct document search (CSearch.Search) by one criterion of the given criteria table.</summary>
+        internal static DataSet DocumentSearchInput(CSearch oSearch, string sCriteriaTable, string sField, string sValue)
+        {
+            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
+            // The schema holds the keyword, content and personal-folder tables only for a mail-folder search; the
+            // document search reads them all, so the caller hands them on empty.
+            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
+            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
+            oInput.Tables[sCriteriaTable].Rows.Add("1", sField, sValue, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            return oInput;
+        }
+
         /// <summary>
         /// Job 34: a document search by criteria (CSearch.Search, direct, DOC_NO equal to a value) finds the document
         /// registered with that number and not the other one registered beside it; a criterion without a value is
@@ -415,14 +429,7 @@ namespace PelvaNix.Tests
             string sFirstNo = Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iFirst.ToString()).ToString();
 
             CSearch oSearch = new CSearch(ref oBaton);
-            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
-            // The schema holds the keyword, content and personal-folder tables only for a mail-folder search; the
-            // document search reads them all, so the caller hands them on empty.
-            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
-            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "DOC_NO", sFirstNo, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oInput = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_NO", sFirstNo);
             DataSet oResults = null;
             Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));

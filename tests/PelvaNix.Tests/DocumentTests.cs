@@ -1062,12 +1062,7 @@ namespace PelvaNix.Tests
             }
 
             CSearch oSearch = new CSearch(ref oBaton);
-            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
-            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
-            oInput.Tables["INPUT_CUST_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_66100", sValue, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oInput = DocControlTests.DocumentSearchInput(oSearch, "INPUT_CUST_CRITERIA_DETAILS", "CHAR_66100", sValue);
             DataSet oResults = null;
             Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
