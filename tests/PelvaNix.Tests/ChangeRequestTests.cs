@@ -14,14 +14,21 @@ namespace PelvaNix.Tests
     /// </summary>
     public class ChangeRequestTests
     {
+        /// <summary>A user signed in with a project of his, the change request genealogy node and a category numbered as the login.</summary>
+        private static int ProjectWithCategory(int iLoginId, out CBaton oBaton)
+        {
+            oBaton = ProjectTests.SignedIn(iLoginId);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(iLoginId, oBaton), TestSession.Unique("P44"));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int) RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
+            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES ({0}::int, 'Design') ON CONFLICT DO NOTHING RETURNING CATEGORY_ID", iLoginId.ToString());
+            return iOrderId;
+        }
+
         /// <summary>Job 44: two change requests pass their custom-property check (the change request genealogy node) and are written; GetCRDetails reads one's header.</summary>
         [Fact]
         public void ChangeRequestsAreCreatedPastTheirCustomPropertyCheck()
         {
-            CBaton oBaton = ProjectTests.SignedIn(65900);
-            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(65900, oBaton), TestSession.Unique("P44"));
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int)", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
-            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES (65900, 'Design') ON CONFLICT DO NOTHING");
+            int iOrderId = ProjectWithCategory(65900, out CBaton oBaton);
             CChangeManagement oChange = new CChangeManagement(ref oBaton);
             foreach (string sRefNo in new[] { TestSession.Unique("CR1"), TestSession.Unique("CR2") })
             {
@@ -79,10 +86,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ChangeRequestOnAPartIsCreatedAndReadBack()
         {
-            CBaton oBaton = ProjectTests.SignedIn(66650);
-            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66650, oBaton), TestSession.Unique("P44"));
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) SELECT 65949, {0}::int, 1, 'CR', 'Change requests', '65949' WHERE NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE OBJECT = {0}::int) RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.CR).ToString());
-            TestSession.Query("INSERT INTO CR_CATEGORY_MSTR (CATEGORY_ID, CATEGORY_NAME) VALUES (66650, 'Design') ON CONFLICT DO NOTHING RETURNING CATEGORY_ID");
+            int iOrderId = ProjectWithCategory(66650, out CBaton oBaton);
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (66651, {0}::int, 1, 'PARTS66651', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
             TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (666510, {0}, 'Bearing housing', 66651, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
             CChangeManagement oChange = new CChangeManagement(ref oBaton);
