@@ -297,14 +297,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(25000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25000, oBaton), TestSession.Unique("SNG"));
             TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (25000, 'Snag origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant) == ReturnCode.Success, Messages(oBaton));
-            oBaton.Messages.Clear();
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
             CDefectManagement oDefects = new CDefectManagement(ref oBaton);
             SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } };
             Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25000 } };
@@ -381,14 +374,7 @@ namespace PelvaNix.Tests
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66550, oBaton), TestSession.Unique("SNS"));
             TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (66550, 'Snag status origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
             int iOther = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", TestSession.Unique("SNAGQA")));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Module, ref oGrant) == ReturnCode.Success, Messages(oBaton));
-            oBaton.Messages.Clear();
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
             CDefectManagement oDefects = new CDefectManagement(ref oBaton);
             Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-S1", SNAG_DESCRIPTION = "Chipped skirting", ORIGIN_ID = 66550, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
                 snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { USER_ID = oBaton.iUserId } }, snagClosureUsers = new List<SnagClosureUser> { new SnagClosureUser { USER_ID = oBaton.iUserId } } };

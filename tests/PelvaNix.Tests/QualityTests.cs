@@ -59,7 +59,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>Grants ADMIN a right of a module (a licensed module's rights on every project).</summary>
-        private static void Grant(CBaton oBaton, CEnumerator.Modules eModule, params int[] aiRights)
+        internal static void Grant(CBaton oBaton, CEnumerator.Modules eModule, params int[] aiRights)
         {
             CSecurity oSecurity = new CSecurity(ref oBaton);
             DataSet oGrant = null;
