@@ -438,6 +438,21 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Dig ", "Pour " + iDig }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
         }
 
+        /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>
+        private static void SpreadOverSpring(DataRow r)
+        {
+            r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
+            r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
+            r["FORECAST_START_DATE"] = new DateTime(2026, 4, 1);
+            r["FORECAST_FINISH_DATE"] = new DateTime(2026, 6, 30);
+            r["ALPHA_VALUE"] = 2;
+            r["BETA_VALUE"] = 2;
+            r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
+            r["BETA_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
+            r["MONTH_END"] = 1;
+            r["BUDGETED_QUANTITY"] = 100;
+        }
+
         /// <summary>
         /// The date rules of job 26. CalculateScheduleDate counts a duration in days from a start or back from a finish, and takes
         /// the days between two given dates as the duration. CUtility.BetaDistribution refuses an alpha under 1 and a distribution that
@@ -480,19 +495,7 @@ namespace PelvaNix.Tests
             CBaton oPlanner = SignedInAs(44201, out string sUser);
             int iWBSId = WBSForTasks(oPlanner, sUser, 44202, 44201, "PRV");
             CWorkBreakdownStructure oPlan = new CWorkBreakdownStructure(ref oPlanner);
-            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Cure", 44211, 0, r =>
-            {
-                r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
-                r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
-                r["FORECAST_START_DATE"] = new DateTime(2026, 4, 1);
-                r["FORECAST_FINISH_DATE"] = new DateTime(2026, 6, 30);
-                r["ALPHA_VALUE"] = 2;
-                r["BETA_VALUE"] = 2;
-                r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
-                r["BETA_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
-                r["MONTH_END"] = 1;
-                r["BUDGETED_QUANTITY"] = 100;
-            });
+            int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Cure", 44211, 0, SpreadOverSpring);
             DataSet oForecast = oPlan.GetSchemaManageBetaDistribution();
             Assert.NotEqual(ReturnCode.Success, oPlan.ForecastDistribution(iTaskId, ref oForecast));
             Assert.Equal("The task has no task rules to spread its forecast over.", oPlanner.Messages[oPlanner.Messages.Count - 1].ToString());
@@ -536,16 +539,7 @@ namespace PelvaNix.Tests
             CWorkBreakdownStructure oPlan = new CWorkBreakdownStructure(ref oPlanner);
             int iTaskId = CreateScheduledTask(oPlan, oPlanner, iWBSId, "Lay", 65680, 0, r =>
             {
-                r["PLAN_START_DATE"] = new DateTime(2026, 3, 1);
-                r["PLAN_FINISH_DATE"] = new DateTime(2026, 5, 31);
-                r["FORECAST_START_DATE"] = new DateTime(2026, 4, 1);
-                r["FORECAST_FINISH_DATE"] = new DateTime(2026, 6, 30);
-                r["ALPHA_VALUE"] = 2;
-                r["BETA_VALUE"] = 2;
-                r["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
-                r["BETA_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
-                r["MONTH_END"] = 1;
-                r["BUDGETED_QUANTITY"] = 100;
+                SpreadOverSpring(r);
                 r["FORECAST_QUANTITY"] = 100;
                 r["PROGRESS_VALUE_TYPE"] = (int)CEnumerator.ProgressValueType.UserInput;
             });
