@@ -564,12 +564,7 @@ namespace PelvaNix.Tests
             Assert.Contains("DOC_TITLE", oFields);
             Assert.Contains("CHAR_63203", oFields);
 
-            DataSet oInput = oSearch.GetSchemaSearch(CEnumerator.Search.SearchableObject.DOCUMENT);
-            oInput.Tables.Add("INPUT_KEYWORD_SERACH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_CONTENT_SEARCH_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("VALUE") });
-            oInput.Tables.Add("INPUT_PERSONAL_FOLDER_CRITERIA_DETAILS").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FOLDER_ID") });
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "100", "1", "");
-            oInput.Tables["INPUT_CUST_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_NONE", "X", DBNull.Value, DBNull.Value);
+            DataSet oInput = DocumentSearchInput(oSearch, "INPUT_CUST_CRITERIA_DETAILS", "CHAR_NONE", "X");
             DataSet oResults = null;
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct));
