@@ -3844,3 +3844,7 @@ ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS REQUEST_STATUS integer, ADD COLU
     ADD COLUMN IF NOT EXISTS REJECTED_REMARKS varchar(4000);
 -- T-SQL's nvarchar for the given SQL's CAST(x AS NVARCHAR) (CChecklist.29, ADMINISTRATION #82).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THEN CREATE DOMAIN nvarchar AS varchar; END IF; END $$;
+-- SQL Server's tinyint (0 to 255), a column its callers read as a byte: CDBManager.GetData gives a column of this domain
+-- back as Byte (PostgreSQL reports it as smallint). Job 48: ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
+DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'tinyint') THEN CREATE DOMAIN tinyint AS smallint CHECK (VALUE BETWEEN 0 AND 255); END IF; END $$;
+ALTER TABLE RISK_ACTION_NOTIFICATION ALTER COLUMN NOTIFICATION_TYPE TYPE tinyint;

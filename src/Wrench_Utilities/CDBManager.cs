@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
@@ -7,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Npgsql;
+using Npgsql.Schema;
 using NpgsqlTypes;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -36,6 +38,8 @@ namespace Wrench_Utilities
         private NpgsqlConnection moSession;
         private static readonly Regex moPlaceHolder = new Regex(@"N?'\{(\d+)\}'|\{(\d+)\}");
         private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
+        /// <summary>The columns ("table oid.attribute number") of the tinyint domain, read once from the catalogue.</summary>
+        private static HashSet<string> moTinyIntColumns;
 
         #endregion
 
@@ -76,11 +80,20 @@ namespace Wrench_Utilities
             {
                 for (int i = 0; i < sSqlI.Count; i++)
                 {
+                    HashSet<string> oTinyInt = TinyIntColumns(oCommand);
                     PrepareCommand(oCommand, sSqlI[i].Query, sSqlI[i].Parameter, sSqlI[i].FilterCriteria);
                     DataTable oTable = new DataTable(string.IsNullOrEmpty(sSqlI[i].TableName) ? "Table" + (i == 0 ? string.Empty : i.ToString()) : sSqlI[i].TableName);
-                    using (DbDataReader oReader = oCommand.ExecuteReader())
+                    using (NpgsqlDataReader oReader = oCommand.ExecuteReader())
                     {
+                        // A column of the tinyint domain comes to the client as smallint: it is read as the Byte SQL Server gives.
+                        // (A name the query gives twice is left as Npgsql reads it.)
+                        ReadOnlyCollection<NpgsqlDbColumn> oSchema = oReader.GetColumnSchema();
+                        List<NpgsqlDbColumn> oBytes = oSchema.Where(c => oTinyInt.Contains(c.TableOID + "." + c.ColumnAttributeNumber) &&
+                                                                         oSchema.Count(x => x.ColumnName == c.ColumnName) == 1).ToList();
+                        oBytes.ForEach(c => oTable.Columns.Add(c.ColumnName, typeof(byte)));
                         oTable.Load(oReader);
+                        oBytes.ForEach(c => oTable.Columns[c.ColumnName].SetOrdinal(oTable.Columns.Count - 1));
+                        oBytes.ForEach(c => oTable.Columns[c.ColumnName].SetOrdinal(c.ColumnOrdinal ?? 0));
                     }
                     // PostgreSQL folds unquoted names to lower case; the code names its columns in upper case.
                     // A change of case alone would leave the old name in the table's name index (DataTable.Merge then
@@ -465,6 +478,25 @@ namespace Wrench_Utilities
             {
                 oOwn?.Dispose();
             }
+        }
+
+        /// <summary>The tinyint columns of the database (SQL Server's tinyint, a domain over smallint in db/schema.sql).</summary>
+        private static HashSet<string> TinyIntColumns(NpgsqlCommand oCommand)
+        {
+            if (moTinyIntColumns == null)
+            {
+                HashSet<string> oColumns = new HashSet<string>();
+                PrepareCommand(oCommand, "SELECT A.ATTRELID::bigint, A.ATTNUM FROM pg_attribute A JOIN pg_type T ON T.oid = A.ATTTYPID WHERE T.TYPNAME = 'tinyint'", null, null);
+                using (NpgsqlDataReader oReader = oCommand.ExecuteReader())
+                {
+                    while (oReader.Read())
+                    {
+                        oColumns.Add(oReader.GetInt64(0) + "." + oReader.GetInt16(1));
+                    }
+                }
+                moTinyIntColumns = oColumns;
+            }
+            return moTinyIntColumns;
         }
 
         /// <summary>Sets the text of a command with {n} (or '{n}') turned into bound parameters @pn.</summary>

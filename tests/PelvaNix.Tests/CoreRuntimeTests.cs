@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_Shared;
@@ -46,6 +47,21 @@ namespace PelvaNix.Tests
             Assert.Contains("987654", sMessage);
             Assert.Contains("bizlogic", sMessage.ToLowerInvariant());
             Assert.Contains("PROJECT-7", sMessage);
+        }
+
+        [Fact]
+        public void TinyIntColumnIsReadAsAByteInItsPlace()
+        {
+            CBaton oBaton = new CBaton();
+            CDBManager oDBManager = new CDBManager(ref oBaton);
+            Assert.Equal(ReturnCode.Success, oDBManager.DBTransaction(DBManager.DBTransactionCode.Begin));
+            Assert.Equal(ReturnCode.Success, oDBManager.ExecuteSQL(new List<SQL> { new SQL { Query = "INSERT INTO RISK_ACTION_NOTIFICATION (RISK_ACTION_ID, NOTIFY_USER_ID, NOTIFICATION_TYPE) VALUES (67080, 1, 2)", Parameter = new List<string>() } }));
+            DataTable oFound = oDBManager.GetData(new List<SQL> { new SQL { Query = "SELECT NOTIFY_USER_ID, NOTIFICATION_TYPE, RISK_ACTION_ID FROM RISK_ACTION_NOTIFICATION WHERE RISK_ACTION_ID = {0}", Parameter = new List<string> { "67080" } } }).Tables[0];
+            Assert.Equal(ReturnCode.Success, oDBManager.DBTransaction(DBManager.DBTransactionCode.Rollback));
+
+            Assert.Equal(new[] { "NOTIFY_USER_ID", "NOTIFICATION_TYPE", "RISK_ACTION_ID" }, oFound.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal((byte)2, oFound.Rows[0].Field<byte>("NOTIFICATION_TYPE"));
+            Assert.Equal(67080, oFound.Rows[0].Field<int>("RISK_ACTION_ID"));
         }
 
         [Fact]

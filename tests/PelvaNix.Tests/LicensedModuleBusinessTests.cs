@@ -158,6 +158,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, OPERATION_ID = 19 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(1, System.Convert.ToInt32(Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_NOTIFY_DTL"))["NOTIFY_USER_ID"]));
+            // On an action with users to notify (NOTIFICATION_TYPE a tinyint, read as a byte): the same user and type again is refused; removing (20) it leaves none.
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 1, OPERATION_ID = 19 } } }));
+            Assert.Equal(new[] { "A user is already notified of the risk action this way." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 1, OPERATION_ID = 20 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_NOTIFY_DTL"));
             Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_RESPONSE = "Pump out", OPERATION_ID = 24 }, new RiskRegisterResponseDetails { RISK_RESPONSE = "Seal walls", OPERATION_ID = 24 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Pump out", "Seal walls" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
             List<Dictionary<string, object>> oResponses = Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL");
