@@ -1337,6 +1337,8 @@ namespace Wrench_Shared
                 EDIT_PROPERTY = EDIT,
                 EXTERNAL_DP_DOCUMENT_THAT_IS_NOT_A_MASTER = 117,
                 FLUSH_WORKFLOW = 118,
+                // Flushing a document's workflow is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.3 maps.
+                FlushWorkflow = FLUSH_WORKFLOW,
                 FormAccessView = 119,
                 GENEALOGY_EDIT_TARGET = 120,
                 GN_DOC_MAIN_ADD_REV = 121,

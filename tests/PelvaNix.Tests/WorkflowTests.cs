@@ -439,5 +439,31 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDelegation.CancelDelegation(oNow));
             Assert.Contains("has been cancelled", Messages(oBaton));
         }
+            [Fact]
+        public void FlushCalledDirectlyNeedsTheFlushRightAndThenEndsTheRun()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(67050);
+            oBaton.Messages.Clear();
+            DataSet oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush));
+            Assert.Contains("the right to flush workflow", Messages(oBaton));
+            Assert.Equal("1", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+
+            // Document.Security.FLUSH_WORKFLOW is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) of the document's genealogy node.
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.FLUSH_WORKFLOW, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(new[] { 1 }, oRouting.Tables[0].AsEnumerable().Select(r => Convert.ToInt32(r["STATUS"])).Distinct());
+            Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+        }
     }
 }
