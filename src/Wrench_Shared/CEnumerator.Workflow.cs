@@ -343,7 +343,8 @@ namespace Wrench_Shared
                 ProcessManager_Reopen = COMPLETE,
                 ProcessManager_Resume = RESUME,
                 ProcessManager_Send = SEND,
-                ProcessRequest = 73,
+                // ReviewTimeRequest moves a request's run on to its next stage with the send input (run, routing, stages, resources).
+                ProcessRequest = SEND,
                 ProcessRun = 74,
                 Progress = 75,
                 RAD_HOLD_CANCEL_RESOURCES = 76,

@@ -214,5 +214,26 @@ namespace PelvaNix.Tests
             Assert.Contains("The start time cannot be after the end time.", Errors(oBaton));
             Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
         }
+        [Fact]
+        public void TimeRequestReviewFindsNoWorkflowStepOfItsRequestAndIsRefused()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(67040, out oBaton);
+            DateTime dtStart = DateTime.Today.AddHours(15).AddSeconds(new Random().Next(1, 3000));
+            string sUserId;
+            DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
+            Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
+            string sRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
+            // Given by hand the status submit writes (2; its workflow start refuses time requests), on a project whose timesheet approver is ADMIN.
+            Scalar("UPDATE TSHT_REQUEST SET STATUS = 2, ORDER_ID = '67040' WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId);
+            Scalar("INSERT INTO TSHT_APPROVAL_SETTINGS (ORDER_ID, APPROVER, USERS) VALUES (67040, 'ADMIN', 'ADMIN') RETURNING ORDER_ID");
+            DataSet oReview = oTimeSheet.GetSchemaReviewTimeRequest();
+            oReview.Tables["INPUT_MAIN"].Rows.Add(1);
+            oReview.Tables["REVIEW_DTL"].Rows.Add(1, int.Parse(sRequestId), "Looks right");
+            // No open step of the request (WORKFLOW #149): the send (ProcessRequest) on no run is refused and nothing is approved.
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(oReview));
+            Assert.Equal("The workflow run or team asked for is not found.", Errors(oBaton));
+            Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+        }
     }
 }
