@@ -3844,3 +3844,8 @@ ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS REQUEST_STATUS integer, ADD COLU
     ADD COLUMN IF NOT EXISTS REJECTED_REMARKS varchar(4000);
 -- T-SQL's nvarchar for the given SQL's CAST(x AS NVARCHAR) (CChecklist.29, ADMINISTRATION #82).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THEN CREATE DOMAIN nvarchar AS varchar; END IF; END $$;
+-- Job 31: the mail template a correspondence is sent with (Document #304@CDocument.96), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_MAIL_TEMPLATE_ID integer;
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS UNIFORM_CORRESPONDENCE_MAIL integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS CORRESPONDENCE_DISTRIBUTION_OPTION_FILES (CORR_DISTRIBUTION_FILES_ID integer PRIMARY KEY, CORR_ID integer NOT NULL, DOC_TYPE integer, IDOC_ID integer,
+    FILE_ID integer, IS_CHECKED integer, REMARKS varchar(4000));

@@ -373,7 +373,7 @@ namespace Wrench_Shared
                 ASSO_ATTACHMENT = 2,
                 AssociatedData = 3,
                 AssociatedDocumentInformation = 4,
-                AssociatedDocuments = 5,
+                AssociatedDocuments = AssociatedData,
                 Attachment = 6,
                 BasicInfo = 7,
                 ClientComment = 8,

@@ -315,3 +315,15 @@ UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
 SELECT * FROM (SELECT * FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} ORDER BY INT_USER_REV_NO DESC LIMIT 1) L
 --#286@CDocument.31 ValidateObsoleteRevision: the active workflow stages of document {0}, which keep its revision from being obsoleted
 SELECT OBJECT_ID AS IDOC_ID, RUN_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND IS_ACTIVE = 1
+--#304@CDocument.96 SendCorrespondenceInternalMail: the mail template a correspondence is sent with (CORR_MAIL_TEMPLATE_ID; none: the default mail) ({0} IDOC_ID)
+SELECT CORR_MAIL_TEMPLATE_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}
+--#48@CDocument.96 SendCorrespondenceInternalMail: the mail header of a correspondence ({0} IDOC_ID)
+SELECT MAIL_FROM, MAIL_TO, MAIL_CC, MAIL_SUBJECT FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}
+--#305@CDocument.96 SendCorrespondenceInternalMail: the uploaded file of a correspondence, whose content goes into its mail body; none while it has only the placeholder file registered with it ({0} IDOC_ID)
+SELECT D.FILE_ID FROM DOC_INFO D INNER JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.IDOC_ID = {0} AND coalesce(F.ORIGINAL_F_NAME, '') <> ''
+--#308@CDocument.96 SendCorrespondenceInternalMail: the internal recipients (login names) of a correspondence with their mail mode ({0} CORR_ID)
+SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0} ORDER BY SL_NO
+--#309@CDocument.96 SendCorrespondenceInternalMail: the external recipients (addresses) of a correspondence with their mail mode ({0} CORR_ID)
+SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} ORDER BY SL_NO
+--#326 the distribution option files of a correspondence ({0} CORR_ID)
+SELECT DOC_TYPE, IDOC_ID, FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES WHERE CORR_ID = {0}
