@@ -3848,3 +3848,8 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THE
 -- back as Byte (PostgreSQL reports it as smallint). Job 48: ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'tinyint') THEN CREATE DOMAIN tinyint AS smallint CHECK (VALUE BETWEEN 0 AND 255); END IF; END $$;
 ALTER TABLE RISK_ACTION_NOTIFICATION ALTER COLUMN NOTIFICATION_TYPE TYPE tinyint;
+-- Job 31: the mail template a correspondence is sent with (Document #304@CDocument.96), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_MAIL_TEMPLATE_ID integer;
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS UNIFORM_CORRESPONDENCE_MAIL integer NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS CORRESPONDENCE_DISTRIBUTION_OPTION_FILES (CORR_DISTRIBUTION_FILES_ID integer PRIMARY KEY, CORR_ID integer NOT NULL, DOC_TYPE integer, IDOC_ID integer,
+    FILE_ID integer, IS_CHECKED integer, REMARKS varchar(4000));
