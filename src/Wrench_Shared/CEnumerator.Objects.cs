@@ -85,7 +85,8 @@ namespace Wrench_Shared
             BoqBidroom = 66,
             BoqClarification = 67,
             BoqDoc = 68,
-            BOQ_HDR = 69,
+            /// <summary>A BOQ header: the object CheckSecurity takes as BillOfQuantity (its id a BOQ_ID) and CheckBOQObjectSecurity reads as BOQ_HDR.</summary>
+            BOQ_HDR = BILLOFQUANTITY,
             BOQ_ITEM = 70,
             BOQREVISION = 71,
             BOQ_TREE = 72,
