@@ -570,6 +570,44 @@ namespace PelvaNix.Tests
                 CEnumerator.Search.SearchType.Direct));
             Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
         }
+
+        /// <summary>
+        /// Job 34 CSearch.Search with value-list criteria (INPUT_CUST_LOV_CRITERIA_DETAILS): two values of one
+        /// value-list property find the two documents holding them and not the third; a list naming a field that is
+        /// no searchable custom property beside one that is, is refused.
+        /// </summary>
+        [Fact]
+        public void AValueListSearchFindsTheDocumentsHoldingAnyOfItsValues()
+        {
+            CBaton oBaton = SignedIn(67100);
+            int iOrderId = PutProject(67100);
+            int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(20)");
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(20)");
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (67100, 'Discipline list', 'CHAR_67100', 1, 20, {0}) ON CONFLICT DO NOTHING RETURNING CHAR_ID", ((int)CEnumerator.Search.Properties.LovType.Character).ToString());
+            Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (67100, 67100, 0) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (67100, {0}, 67100) RETURNING CLASS_ID", iCustomType.ToString());
+            string sTag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            List<string> oIds = new List<string>();
+            foreach (string sHeld in new[] { "CIV" + sTag, "MEC" + sTag, "ELE" + sTag })
+            {
+                oIds.Add(PutDocument(oBaton, iOrderId).ToString());
+                Query("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_67100) VALUES (0, {0}::int, 0, {1})", oIds[oIds.Count - 1], sHeld);
+            }
+
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = DocumentSearchInput(oSearch, "INPUT_CUST_LOV_CRITERIA_DETAILS", "CHAR_67100", "CIV" + sTag);
+            oInput.Tables["INPUT_CUST_LOV_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_67100", "MEC" + sTag, ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            DataSet oResults = null;
+            Assert.True(oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oIds[0], oIds[1] }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).OrderBy(s => int.Parse(s)));
+
+            oInput.Tables["INPUT_CUST_LOV_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_NONE", "X", ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
+        }
         #endregion
 
         #region Job 36: submittals
