@@ -568,7 +568,7 @@ namespace PelvaNix.Tests
             DataSet oResults = null;
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
+            Assert.Contains("A search criterion given is not a searchable field or custom property of this object.", Messages(oBaton));
         }
 
         /// <summary>
@@ -582,8 +582,8 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(67100);
             int iOrderId = PutProject(67100);
             int iCustomType = new CCustomProperties(ref oBaton).GetCustomFieldObjectType((int)CEnumerator.Search.SearchableObject.DOCUMENT);
-            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(20)");
-            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(20)");
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(1024)");
+            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS CHAR_67100 varchar(1024)");
             Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (67100, 'Discipline list', 'CHAR_67100', 1, 20, {0}) ON CONFLICT DO NOTHING RETURNING CHAR_ID", ((int)CEnumerator.Search.Properties.LovType.Character).ToString());
             Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (67100, 67100, 0) RETURNING CLASS_ID");
             Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (67100, {0}, 67100) RETURNING CLASS_ID", iCustomType.ToString());
@@ -606,7 +606,54 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CUST_LOV_CRITERIA_DETAILS"].Rows.Add("1", "CHAR_NONE", "X", ((int)CEnumerator.Search.Operator.oEquals).ToString(), DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("None of the custom-field criteria given is a searchable custom property.", Messages(oBaton));
+            Assert.Contains("A search criterion given is not a searchable field or custom property of this object.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// Job 34 CDocument.SearchDocument with custom-property criteria (INPUT_DOC_CUST_CRITERIA_DETAILS): a plain
+        /// property is matched on its column of CUSTOM_DOC_CHAR_DETAILS, a value-list property on the list value the
+        /// document holds (CUSTOM_OBJECT_CHAR_LOV_VALUES); each finds the two documents holding the value and not the
+        /// third; a field that is no custom property of documents is refused.
+        /// </summary>
+        [Fact]
+        public void SearchDocumentFindsTheDocumentsHoldingTheCustomPropertyValue()
+        {
+            CBaton oBaton = SignedIn(67102);
+            int iOrderId = PutProject(67102);
+            foreach (string sTable in new[] { "CUSTOM_DOC_CHAR_DETAILS", "CUSTOM_DOC_CHAR_DETAILS_REV" })
+            {
+                Query("ALTER TABLE " + sTable + " ADD COLUMN IF NOT EXISTS CHAR_67102 varchar(20), ADD COLUMN IF NOT EXISTS CHAR_67103 varchar(1024)");
+            }
+            Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (67102, 'Sheet', 'CHAR_67102', 1, 20, 0), (67103, 'Trade', 'CHAR_67103', 1, 1024, 1) ON CONFLICT DO NOTHING RETURNING CHAR_ID");
+            Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_OBSOLETE) VALUES (67102, 67102, 0), (67102, 67103, 0) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (67102, 0, 67102) RETURNING CLASS_ID");
+            Query("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) VALUES (67102, 67103, 'Civil'), (67103, 67103, 'Mechanical') ON CONFLICT DO NOTHING RETURNING LOV_ID");
+            string sTag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            List<string> oIds = new List<string>();
+            foreach (string sHeld in new[] { "1", "2", "1" })
+            {
+                oIds.Add(PutDocument(oBaton, iOrderId).ToString());
+                Query("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_67102) VALUES (0, {0}::int, 0, {1})", oIds[oIds.Count - 1], sTag + sHeld);
+                Query("INSERT INTO CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE, OBJECT_ID, CHAR_ID, LOV_ID) VALUES (0, {0}::int, 67103, {1}::int)", oIds[oIds.Count - 1], "6710" + (sHeld == "1" ? "2" : "3"));
+            }
+
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oResults = null;
+            foreach (string[] sCriterion in new[] { new[] { "CHAR_67102", sTag + "1" }, new[] { "CHAR_67103", "Civil" } })
+            {
+                DataSet oInput = oDocument.GetSchemaDocumentSearch();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+                oInput.Tables["INPUT_DOC_CUST_CRITERIA_DETAILS"].Rows.Add(1, sCriterion[0], sCriterion[1], DBNull.Value, DBNull.Value);
+                Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(new[] { oIds[0], oIds[2] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).OrderBy(s => int.Parse(s)));
+                Assert.Equal("2", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+            }
+
+            DataSet oWrong = oDocument.GetSchemaDocumentSearch();
+            oWrong.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+            oWrong.Tables["INPUT_DOC_CUST_CRITERIA_DETAILS"].Rows.Add(1, "CHAR_NONE", "X", DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oDocument.SearchDocument(oWrong, ref oResults));
+            Assert.Contains("A search criterion names a field that is not a document search field.", Messages(oBaton));
         }
         #endregion
 

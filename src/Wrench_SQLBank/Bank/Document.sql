@@ -315,3 +315,7 @@ UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
 SELECT * FROM (SELECT * FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} ORDER BY INT_USER_REV_NO DESC LIMIT 1) L
 --#286@CDocument.31 ValidateObsoleteRevision: the active workflow stages of document {0}, which keep its revision from being obsoleted
 SELECT OBJECT_ID AS IDOC_ID, RUN_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND IS_ACTIVE = 1
+--#26@CDocument.67 ValidateDocumentSearch: the custom-property criteria of a document search (active custom properties of the classes linked to documents, custom field object type 0) whose field is named by the condition {0} (FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION
+SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION FROM (SELECT DISTINCT CH.DATA_TYPE, CH.FIELD_SIZE, CH.FIELD_NAME, CH.LOV_TYPE, CH.CHAR_ID, CH.CHAR_NAME AS FIELD_CAPTION
+    FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
+    JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = 0) C WHERE {0}

@@ -1,0 +1,4 @@
+--#2 SearchDocument DocumentIndexTables: FIELDS_LIST, the custom property fields of object type {0} (active properties of the classes linked to it) as columns added to the documents of a search, each the value the document holds in its value table CUSTOM_DOC_CHAR_DETAILS (fields with no column there are left out)
+SELECT string_agg(DISTINCT '(SELECT C.' || CM.FIELD_NAME || ' FROM CUSTOM_DOC_CHAR_DETAILS C WHERE C.OBJECT_TYPE = ' || L.OBJ_TYPE || ' AND C.OBJECT_ID = DOC_INFO.IDOC_ID ORDER BY C.OBJECT_REV_NO DESC LIMIT 1) AS ' || CM.FIELD_NAME, ' , ') AS FIELDS_LIST
+FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0 JOIN CUSTOM_CHAR_MSTR CM ON CM.CHAR_ID = CC.CHAR_ID
+WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns I WHERE I.table_name = 'custom_doc_char_details' AND I.column_name = lower(CM.FIELD_NAME))
