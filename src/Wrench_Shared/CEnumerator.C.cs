@@ -592,10 +592,11 @@ namespace Wrench_Shared
                 EDITCR = 1,
                 Update = 2,
             }
-            /// <summary>Request values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Request values as the callers name them; spellings of one name are aliases. Requested is the open request
+            /// (RejectCR: "still in the Requested state. Even one open request fails validation").</summary>
             public enum Request
             {
-                Requested = 1,
+                Requested = (int)CPLMEnumerator.CR.Request_Status.Open,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security

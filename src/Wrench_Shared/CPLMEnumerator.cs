@@ -23,10 +23,12 @@ namespace Wrench_Shared
             public const int CR_Select_Changerequests_Out = 7;
             public const int CR_Select_Relations_Out = 8;
             public const int CR_Status_Use2 = 9;
+            /// <summary>CR_REQUESTS.REQUEST_STATUS: Open is the new request (CreateCR's CrRequestStatus.NEW), the status 0 that
+            /// CChangeManagement.3 reads as a request neither submitted nor rejected, which alone may be updated or removed.</summary>
             public enum Request_Status
             {
                 Complete = 1,
-                Open = 2,
+                Open = 0,
             }
             public enum Status
             {

@@ -118,6 +118,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
             Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
+            // RejectCR (ValidateRejectCR) refuses a change request while a request is still open (Requested, a new request).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request cannot be rejected in its status.");
             // RejectRequest (CHANGEMANAGEMENT #1-#3/#60/#61@CChangeManagement.8): a new request is rejected only where its category
             // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
             oBaton.Messages.Clear();
@@ -135,6 +139,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The request is already rejected.");
+            // Its only request rejected, the change request itself is rejected (the notification mail stops at CHANGEMANAGEMENT #51).
+            oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
+            Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString());
             oBaton.Messages.Clear();
             // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
             Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
