@@ -240,6 +240,11 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:4", aiVendors[1] + ":M0:10", aiVendors[1] + ":M1:2" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
+            // Section 2 with the lowest vendor (MV, TENDER #1@CTender.28): the lowest rate of each item among the vendors
+            // compared, all of them or only the origins asked for.
+            string sMinRates(params long[] alOrigins) => string.Join(" ", oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", 2L), ("ORIGIN_ID", Newtonsoft.Json.Linq.JArray.FromObject(alOrigins)), ("FIELD_LIST", "TV.ORIGIN_ID,TBD.BOQ_ITEM_ID,MV.MIN_VENDOR_RATE"))).DataList["BID_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "MIN_VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.Equal("10 2 10 2", sMinRates());
+            Assert.Equal("12.5 4", sMinRates(aiVendors[0]));
 
             // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
             // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
