@@ -785,7 +785,7 @@ namespace Wrench_Shared
             WARNING = Warning,
             WarningFailure = Failure,
             WarningInExecution = Warning,
-            WarningOperationFailed = Failure,
+            WarningOperationFailed = Warning,
             WarningReturn = Warning,
             Warnings = Warning,
             WFTeamManagementFailed = Failure,

@@ -226,7 +226,7 @@ namespace Wrench_Shared
             {
                 ACKNOWLEDGED = 4,
                 CLOSED = 2,
-                Distribute = 3,
+                Distribute = RELEASED,
                 RELEASED = 1,
                 Released = RELEASED,
                 Withdraw = 5,

@@ -163,6 +163,41 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 35 Acknowledge: a transmittal released to a To recipient (TRANS_STATUS 1, RELEASED_ON and RELEASED_BY as Release
+        /// writes them; Release itself stops at its right) is distributed: an acknowledgement dated before the release is refused,
+        /// one after it is recorded (Biz_Transmittal #1) and read back as Acknowledged.
+        /// </summary>
+        [Fact]
+        public void AReleasedTransmittalIsAcknowledgedByItsRecipient()
+        {
+            CBaton oBaton = SignedIn(67160);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            DataSet oInput = TransmittalInput(oTransmittal, PutProject(67160), Unique("TR"));
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT 67160, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = 67160) RETURNING ORDER_ID");
+            string sPrimary = Unique("PRIMARY");
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sPrimary);
+            oInput.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, sPrimary, (int)CTransmittal.e_MailUserType.CC_USER, 1);
+            oInput.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, "ADMIN", (int)CEnumerator.Transmittal.Recipients.To, 1);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sTransId = oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString();
+            Query("UPDATE TRANSMITTAL_MST SET TRANS_STATUS = 1, RELEASED_BY = 'RELEASER', RELEASED_ON = '2026-12-10' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+
+            DataSet oAck = oTransmittal.GetSchemaAcknowledge();
+            oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-09 10:00:00", "received", "R1");
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck));
+            Assert.Contains("before the day it was distributed", Messages(oBaton));
+
+            oAck = oTransmittal.GetSchemaAcknowledge();
+            oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-11 10:00:00", "received", "R1");
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged).ToString(), oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
+            Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
+        }
+
+        /// <summary>
         /// Job 35 ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.19): two registered documents that no
         /// workflow drives need no queue entry; a document id not given and an unknown one are refused.
         /// </summary>
