@@ -76,7 +76,7 @@ namespace Wrench_Shared
             /// <summary>PackageSystemStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum PackageSystemStatus
             {
-                Submitted = 1,
+                Submitted = (int)Status.Submitted,
                 WIP = 2,
             }
             /// <summary>PackageUserType values as the callers name them; spellings of one name are aliases.</summary>
@@ -321,7 +321,7 @@ namespace Wrench_Shared
             Closed = 2,
             Open = 3,
             Rejected = 4,
-            Submitted = 5,
+            Submitted = (int)Package.Status.Submitted,
         }
 
         /// <summary>PackageUserResponse values as the callers name them; spellings of one name are aliases.</summary>
