@@ -59,7 +59,7 @@ namespace Wrench_Shared
             BONull = ObjectNull,
             BOOLTrue = Success,
             Break = Failure,
-            BreakSilent = Failure,
+            BreakSilent = NoChange,
             BREError = Failure,
             BuildFaliedWithMessage = Failure,
             bulkOperationfailed = Failure,

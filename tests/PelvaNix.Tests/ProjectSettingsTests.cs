@@ -120,7 +120,7 @@ namespace PelvaNix.Tests
         /// Job 19: the code masters of a project created from the start. Two approval status codes (active codes of the project's
         /// customer), two internal status codes and two approval requirement codes from their code masters, and two document link
         /// types, are read back by GetProjectDetails; a code the master lacks is refused, and so is a code given again; an approval
-        /// status code is changed and one of each is removed again.
+        /// status code is changed and one of each is removed again; cross-referencing turned off removes the project's drawing references.
         /// </summary>
         [Fact]
         public void CodeMastersOfAProjectAreAddedChangedRemovedAndReadBack()
@@ -194,21 +194,29 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageApprovalRequirementCode(Requirement("REMOVE_APR_REQ_CODES", "R60102")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("R60101", Read(CEnumerator.Project.ProjectProperties.AprReqCode, "APR_REQ_CODE_DETAILS", "APR_REQ_CODE"));
 
-            DataSet LinkTypes(params int[] aiTypes)
+            DataSet LinkTypes(int iXRefEnabled, params int[] aiTypes)
             {
                 DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocLinkTypes(), iOrderId);
                 oInput.Tables["INPUT_MAIN"].Columns.Add("XREF_ENABLED", typeof(int));
-                oInput.Tables["INPUT_MAIN"].Rows[0]["XREF_ENABLED"] = 1;
+                oInput.Tables["INPUT_MAIN"].Rows[0]["XREF_ENABLED"] = iXRefEnabled;
                 foreach (int iType in aiTypes)
                 {
                     oInput.Tables["UPDATE_ORDER_DOC_LINK_TYPES"].Rows.Add(1, iType, 1, 1, 0);
                 }
                 return oInput;
             }
-            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60101, 60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(1, 60101, 60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(1, 60102)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("60101|60102", Read(CEnumerator.Project.ProjectProperties.DocAndLinkTypes, "DOC_LINK_TYPES", "LINK_TYPE_ID"));
-            Assert.Equal("A document link type given does not exist.", Refusal(oProjects.ManageDocLinkTypes(LinkTypes(60199))));
+            Assert.Equal("A document link type given does not exist.", Refusal(oProjects.ManageDocLinkTypes(LinkTypes(1, 60199))));
+
+            // Cross-referencing turned off: the project's drawing references (no LINK_TYPE) and those kept by file name go; a typed link stays.
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, ORDER_ID) VALUES (67120, {0}::int), (67121, {0}::int) RETURNING IDOC_ID", iOrderId.ToString());
+            TestSession.Query("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO, LINK_TYPE) VALUES (67120, 0, 67121, 0, NULL), (67121, 0, 67120, 0, 1) RETURNING IDOC_ID");
+            TestSession.Query("INSERT INTO DOC_INFO_LINKS_PRESERV (ID, PARENT_FILE_NAME, LINK_FILE_NAME, ORDER_ID) VALUES (67120, 'a.dwg', 'b.dwg', {0}::int) RETURNING ID", iOrderId.ToString());
+            TestSession.Query("UPDATE ORDER_MASTER SET XREF_ENABLED = 1 WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString());
+            Assert.True(oProjects.ManageDocLinkTypes(LinkTypes(0)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("67121 0", TestSession.Scalar("SELECT string_agg(L.IDOC_ID || ' ' || coalesce((SELECT count(*) FROM DOC_INFO_LINKS_PRESERV WHERE ORDER_ID = {0}::int), -1), '|') FROM DOC_INFO_LINKS L WHERE L.IDOC_ID IN (67120, 67121)", iOrderId.ToString()));
         }
 
         /// <summary>
@@ -216,7 +224,7 @@ namespace PelvaNix.Tests
         /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
         /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
         /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
-        /// status's distribution (one already on it is refused) and RemoveOrderLifecycleDistributionOption takes one off; two document templates are given to the project through ManageDocTemplates (one
+        /// status's distribution (one already on it is refused) and ManageOrderLifecycleDistributionOption with only a removal takes one off; two document templates are given to the project through ManageDocTemplates (one
         /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
         /// ManageNumberingTemplate (one on it already and one that does not exist are refused). An unused status is removed; one a
         /// document holds is refused.
@@ -316,7 +324,7 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN", sUser)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60112 ADMIN|L60112 " + sUser, Distributed());
             Assert.Equal("A user is already on the distribution of this lifecycle status.", Refusal(oProjects.AddOrderLifecycleDistributionOption(Distribution("INPUT_ADD_LCS_DIST_OPTION_USERS", "ADMIN"))));
-            Assert.True(oProjects.RemoveOrderLifecycleDistributionOption(Distribution("INPUT_REMOVE_LCS_DIST_OPTION_USERS", "ADMIN")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageOrderLifecycleDistributionOption(Distribution("INPUT_REMOVE_LCS_DIST_OPTION_USERS", "ADMIN")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60112 " + sUser, Distributed());
 
             DataSet Templates(string sTable, params int[] aiTemplates)
