@@ -32,7 +32,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
-        /// GetProjectDetails (TRANSMITTAL_DETAILS), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
+        /// GetProjectDetails (TRANSMITTAL_DETAILS), one is changed (a change the project's Xchange incoming type may not take is refused), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
         /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type), the transmittal type taken from it again (ManageGroupWiseTransTypeForProject); a type named twice in one request is refused.
         /// </summary>
         [Fact]
@@ -63,6 +63,25 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
             Assert.Equal(sCode + "A|" + sCode + "B", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"].ToString())));
+            DataSet Change(string sColumn, string sValue)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+                DataRow oRow = oInput.Tables["UPDATE_TRANS_TYPE"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["TRANS_TYPE_CODE"] = sCode + "A";
+                oRow["NUM_TEMPLATE_ID"] = sTemplate;
+                oRow[sColumn] = sValue;
+                oInput.Tables["UPDATE_TRANS_TYPE"].Rows.Add(oRow);
+                return oInput;
+            }
+            Assert.True(oProjects.ManageTranstype(Change("AGING_DAYS", "12")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
+            Assert.Equal("12|7", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["AGING_DAYS"].ToString())));
+            // The project's Xchange incoming type may not require a revision for external agency documents.
+            TestSession.Query("UPDATE ORDER_MASTER SET XCHANGE_INCOMING_TRANS_TYPE_CODE = {1} WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString(), sCode + "A");
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Change("REV_REQ_EXT_AGENCY_DOCS", "1")));
+            Assert.Contains("The project's Xchange incoming transmittal type cannot require a revision for external agency documents.", oBaton.Messages.Select(m => m.ToString()));
+            oBaton.Messages.Clear();
 
             TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE) VALUES ({0}) RETURNING STATUS_CODE", sCode + "S");
             TestSession.Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sCode + "S");
