@@ -1520,7 +1520,7 @@ namespace Wrench_Shared
             public const string NUM_TEMPLATE_ID = "NUM_TEMPLATE_ID";
             public const string OPERATION_ID = "OPERATION_ID";
             public const string ORDER_ID = "ORDER_ID";
-            public const string ORDER_TRANSTYPE_MAIL_TMPL_ID = "ORDER_TRANSTYPE_MAIL_TMPL_ID";
+            public const string ORDER_TRANSTYPE_MAIL_TMPL_ID = "ORDER_TRANS_TYPE_MAIL_TMPL_ID";
             public const string REPORT_TEMPLATE_ID = "REPORT_TEMPLATE_ID";
             public const string STRING_COMMA = ",";
             public const string TRANS_CATEGORY = "TRANS_CATEGORY";

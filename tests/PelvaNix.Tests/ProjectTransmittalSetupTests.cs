@@ -32,7 +32,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
-        /// GetProjectDetails (TRANSMITTAL_DETAILS), one is changed (a change the project's Xchange incoming type may not take is refused), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
+        /// GetProjectDetails (TRANSMITTAL_DETAILS), one is changed (a change the project's Xchange incoming type may not take is refused), a mail template and Xchange origins are set on them and taken off (an origin given twice is refused), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
         /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type), the transmittal type taken from it again (ManageGroupWiseTransTypeForProject); a type named twice in one request is refused.
         /// </summary>
         [Fact]
@@ -81,6 +81,29 @@ namespace PelvaNix.Tests
             TestSession.Query("UPDATE ORDER_MASTER SET XCHANGE_INCOMING_TRANS_TYPE_CODE = {1} WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString(), sCode + "A");
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Change("REV_REQ_EXT_AGENCY_DOCS", "1")));
             Assert.Contains("The project's Xchange incoming transmittal type cannot require a revision for external agency documents.", oBaton.Messages.Select(m => m.ToString()));
+            oBaton.Messages.Clear();
+
+            // A mail template and two Xchange origins on a type, read back; an origin given again is refused; the template and an origin are taken off.
+            DataSet oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oSettings.Tables["ADD_TRANS_TYPE_MAIL_TMPL"].Rows.Add(1, sCode + "A", (int)CEnumerator.Mail.MailOperationList.ORDER_RESUBMISSION, 67120);
+            oSettings.Tables["ADD_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, sCode + "A", 67120);
+            oSettings.Tables["ADD_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, sCode + "B", 67121);
+            Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string Settings()
+            {
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters, CEnumerator.Project.ProjectProperties.TransTypeExchangeOrigin }));
+                return string.Join("|", oDetails.Tables["ORDER_TRANS_TYPE_MAIL_TMPL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["MAIL_TMPL_ID"]).Concat(oDetails.Tables["TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["ORIGIN_ID"])));
+            }
+            Assert.Equal(sCode + "A 67120|" + sCode + "A 67120|" + sCode + "B 67121", Settings());
+            oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oSettings.Tables["ADD_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, sCode + "B", 67120);
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(oSettings));
+            Assert.Contains("The Xchange origin is already given to a transmittal type of the project.", oBaton.Messages.Select(m => m.ToString()));
+            oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oSettings.Tables["REMOVE_TRANS_TYPE_MAIL_TMPL"].Rows.Add(1, oDetails.Tables["ORDER_TRANS_TYPE_MAIL_TMPL"].Rows[0]["ORDER_TRANS_TYPE_MAIL_TMPL_ID"]);
+            oSettings.Tables["REMOVE_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, 67120);
+            Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(sCode + "B 67121", Settings());
             oBaton.Messages.Clear();
 
             TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE) VALUES ({0}) RETURNING STATUS_CODE", sCode + "S");

@@ -778,3 +778,7 @@ SELECT A.OBJECT_TYPE, A.QUERY, B.QUERY AS QUERY_REV FROM Q A JOIN Q B ON B.OBJEC
 SELECT CASE WHEN EXISTS (SELECT 1 FROM information_schema.views WHERE table_name = lower('{0}')) THEN 1 ELSE 0 END AS VIEW_EXISTS
 --#14@CProjects.38 ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_TYPES): sets {0} (a SET list) on transmittal type {1} of project {2}
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE TRANS_TYPE_CODE = '{1}' AND ORDER_ID = {2}
+--#30218@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPE_MAIL_TMPL): takes mail template setting {0} off a transmittal type of the project
+DELETE FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_TRANS_TYPE_MAIL_TMPL_ID = {0}
+--#19@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_TYPE_XCHANGE_ORIGIN): takes Xchange origin {1} off the transmittal type of project {0} that has it
+DELETE FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} AND ORIGIN_ID = {1}

@@ -141,3 +141,7 @@ WHERE D.ORDER_ID = {0} AND U.LOGIN_NAME NOT IN (SELECT coalesce(TU.LOGIN_NAME, T
 SELECT Q.* FROM ({0}) Q WHERE Q.LOGIN_NAME IN ({1})
 --#334@CProjects.37 ValidateManageTranstype: the project's Xchange incoming transmittal type (ORDER_MASTER) when it is one of the codes {0} (a quoted comma list) to change on project {1}
 SELECT XCHANGE_INCOMING_TRANS_TYPE_CODE FROM ORDER_MASTER WHERE ORDER_ID = {1} AND XCHANGE_INCOMING_TRANS_TYPE_CODE IN ({0})
+--#220@CProjects.37 ValidateManageTranstype: the mail templates set on the transmittal types of project {0}
+SELECT ORDER_TRANS_TYPE_MAIL_TMPL_ID, TRANS_TYPE_CODE, OPERATION_ID, MAIL_TMPL_ID FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_ID = {0}
+--#9@CProjects.37 ValidateManageTranstype: the transmittal types set up for project {0}
+SELECT TRANS_TYPE_CODE FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
