@@ -72,6 +72,11 @@ namespace PelvaNix.Tests
                 oRow["NUM_TEMPLATE_ID"] = sTemplate;
                 oRow[sColumn] = sValue;
                 oInput.Tables["UPDATE_TRANS_TYPE"].Rows.Add(oRow);
+                oRow = oInput.Tables["UPDATE_TRANS_TYPE"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["TRANS_TYPE_CODE"] = sCode + "B";
+                oRow["NUM_TEMPLATE_ID"] = sTemplate;
+                oInput.Tables["UPDATE_TRANS_TYPE"].Rows.Add(oRow);
                 return oInput;
             }
             Assert.True(oProjects.ManageTranstype(Change("AGING_DAYS", "12")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -79,6 +84,7 @@ namespace PelvaNix.Tests
             Assert.Equal("12|7", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["AGING_DAYS"].ToString())));
             // The project's Xchange incoming type may not require a revision for external agency documents.
             TestSession.Query("UPDATE ORDER_MASTER SET XCHANGE_INCOMING_TRANS_TYPE_CODE = {1} WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString(), sCode + "A");
+            Assert.True(oProjects.ManageTranstype(Change("AGING_DAYS", "15")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Change("REV_REQ_EXT_AGENCY_DOCS", "1")));
             Assert.Contains("The project's Xchange incoming transmittal type cannot require a revision for external agency documents.", oBaton.Messages.Select(m => m.ToString()));
             oBaton.Messages.Clear();

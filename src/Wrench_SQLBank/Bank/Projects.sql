@@ -139,8 +139,9 @@ JOIN WF_RUN_STAGE_RES_LIST L ON L.RUN_ID = R.RUN_ID AND L.STAGE_ID = WRSS.STAGE_
 WHERE D.ORDER_ID = {0} AND U.LOGIN_NAME NOT IN (SELECT coalesce(TU.LOGIN_NAME, TM.LOGIN_NAME) FROM WF_TEAM_RES_DET TU LEFT JOIN USER_MSTR TM ON TM.USER_ID = TU.USER_ID WHERE TU.WF_TEAM_ID = R.WF_TEAM_ID AND TU.STAGE_ID = WRSS.STAGE_ID UNION SELECT GM.LOGIN_NAME FROM WF_TEAM_STAGE_RES_GROUP TG JOIN USER_GROUP UG ON UG.GROUP_CODE = TG.GROUP_CODE JOIN USER_MSTR GM ON GM.USER_ID = UG.USER_ID WHERE TG.WF_TEAM_ID = R.WF_TEAM_ID AND TG.STAGE_ID = WRSS.STAGE_ID) AND EXISTS (SELECT 1 FROM USER_GROUP RG WHERE RG.USER_ID = U.USER_ID) {1}
 --#33@CProjects.49 RefreshWorkflow_ToUsers: the rows of refresh query {0} for the login names {1} (N'...' literals) only
 SELECT Q.* FROM ({0}) Q WHERE Q.LOGIN_NAME IN ({1})
---#334@CProjects.37 ValidateManageTranstype: the project's Xchange incoming transmittal type (ORDER_MASTER) when it is one of the codes {0} (a quoted comma list) to change on project {1}
-SELECT XCHANGE_INCOMING_TRANS_TYPE_CODE FROM ORDER_MASTER WHERE ORDER_ID = {1} AND XCHANGE_INCOMING_TRANS_TYPE_CODE IN ({0})
+--#334@CProjects.37 ValidateManageTranstype: a row for each of the codes {0} (a quoted comma list) to change on project {1} (the caller reads row i for input row i), XCHANGE_INCOMING_TRANS_TYPE_CODE the code when it is the project's Xchange incoming type (ORDER_MASTER), else NULL
+SELECT CASE WHEN T.TRANS_TYPE_CODE = M.XCHANGE_INCOMING_TRANS_TYPE_CODE THEN T.TRANS_TYPE_CODE END AS XCHANGE_INCOMING_TRANS_TYPE_CODE
+FROM ORDER_TRANSMITTAL_TYPES T JOIN ORDER_MASTER M ON M.ORDER_ID = T.ORDER_ID WHERE T.ORDER_ID = {1} AND T.TRANS_TYPE_CODE IN ({0}) ORDER BY T.TRANS_TYPE_CODE
 --#220@CProjects.37 ValidateManageTranstype: the mail templates set on the transmittal types of project {0}
 SELECT ORDER_TRANS_TYPE_MAIL_TMPL_ID, TRANS_TYPE_CODE, OPERATION_ID, MAIL_TMPL_ID FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_ID = {0}
 --#9@CProjects.37 ValidateManageTranstype: the transmittal types set up for project {0}
