@@ -180,8 +180,8 @@ namespace PelvaNix {
                 oDsCorrTemplate = oDBManager.GetData(lstLQ);
 
                 if (null != oDsCorrTemplate && oDsCorrTemplate.Tables.Count > 0 && oDsCorrTemplate.Tables[0].Rows.Count > 0) {
-                    for (int iRowCount = 0; iRowCount < oDsDocumentDetails.Tables[0].Rows.Count; iRowCount++) {
-                        int.TryParse(oDsCorrTemplate.Tables[0].Rows[iRowCount]["FILE_ID"].ToString(), out iAssociatedAttachmentFileId);
+                    for (int iRowCount = 0; iRowCount < oDsCorrTemplate.Tables[4].Rows.Count; iRowCount++) {
+                        int.TryParse(oDsCorrTemplate.Tables[4].Rows[iRowCount]["FILE_ID"].ToString(), out iAssociatedAttachmentFileId);
                         lstAttachIds.Add(iAssociatedAttachmentFileId);
                     }
                 }

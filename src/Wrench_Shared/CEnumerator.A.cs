@@ -659,7 +659,7 @@ namespace Wrench_Shared
         public enum AssociatedDataType
         {
             Attachment = 1,
-            ClientComment = 2,
+            ClientComment = (int)Document.AssociationType.CUSTOMER_COMMENTS,
             Comment = 3,
             HistoricalData = 4,
             Link = 5,
