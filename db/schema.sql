@@ -3861,3 +3861,9 @@ ALTER TABLE BOQ_HDR_REV ADD COLUMN IF NOT EXISTS REV_NUMBER varchar(200), ADD CO
 -- Job 35 Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_BY varchar(100), ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_ON timestamp, ADD COLUMN IF NOT EXISTS ACK_REF varchar(400),
     ADD COLUMN IF NOT EXISTS ACK_BY_SYS varchar(100), ADD COLUMN IF NOT EXISTS ACK_ON_SYS timestamp;
+-- Job 20 ManageTranstype (CProjects.38): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
+-- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.38), read back as TRANS_AUTO_GEN_VALUES
+CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, TRANS_TYPE_CODE varchar(50) NOT NULL,
+    NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
+-- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
+CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;

@@ -92,6 +92,9 @@ namespace PelvaNix.Tests
             // A mail template and two Xchange origins on a type, read back; an origin given again is refused; the template and an origin are taken off.
             DataSet oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
             oSettings.Tables["ADD_TRANS_TYPE_MAIL_TMPL"].Rows.Add(1, sCode + "A", (int)CEnumerator.Mail.MailOperationList.ORDER_RESUBMISSION, 67120);
+            // Distribution options are checked against the project's types read with the mail templates.
+            oSettings.Tables["ADD_TRANS_DISTRIBUTION_OPTION"].Rows.Add(1, sCode + "A", 1, 0);
+            oSettings.Tables["ADD_TRANS_DISTRIBUTION_OPTION"].Rows.Add(1, sCode + "A", 2, 1);
             oSettings.Tables["ADD_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, sCode + "A", 67120);
             oSettings.Tables["ADD_TRANS_TYPE_EXCHANGE_ORIGIN"].Rows.Add(1, sCode + "B", 67121);
             Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -111,6 +114,25 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(sCode + "B 67121", Settings());
             oBaton.Messages.Clear();
+
+            // Numbering blocks on the types: added, read back (TRANS_AUTO_GEN_VALUES), one changed and the other taken off with a distribution option.
+            oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oSettings.Tables["ADD_TRANS_AUTO_GEN_VALUES"].Rows.Add(1, sCode + "A", 67130, 5);
+            oSettings.Tables["ADD_TRANS_AUTO_GEN_VALUES"].Rows.Add(1, sCode + "B", 67131, 9);
+            Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string Blocks()
+            {
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
+                return string.Join("|", oDetails.Tables["TRANS_AUTO_GEN_VALUES"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["BLK_ID"] + " " + r["START_SERIAL_NO"] + " " + r["NUM_TEMPLATE_ID"]));
+            }
+            Assert.Equal(sCode + "A 67130 5 " + sTemplate + "|" + sCode + "B 67131 9 " + sTemplate, Blocks());
+            oSettings = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oSettings.Tables["UPDATE_TRANS_AUTO_GEN_VALUES"].Rows.Add(1, oDetails.Tables["TRANS_AUTO_GEN_VALUES"].Rows[0]["BLK_RESERVE_ID"], 20);
+            oSettings.Tables["REMOVE_TRANS_AUTO_GEN_VALUES"].Rows.Add(1, oDetails.Tables["TRANS_AUTO_GEN_VALUES"].Rows[1]["BLK_RESERVE_ID"]);
+            oSettings.Tables["REMOVE_TRANS_DISTRIBUTION_OPTION"].Rows.Add(1, sCode + "A", 1);
+            Assert.True(oProjects.ManageTranstype(oSettings) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(sCode + "A 67130 20 " + sTemplate, Blocks());
+            Assert.Equal("2 1", TestSession.Scalar("SELECT string_agg(DOC_TYPE || ' ' || NEED_REF_DOC, '|') FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
 
             TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE) VALUES ({0}) RETURNING STATUS_CODE", sCode + "S");
             TestSession.Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sCode + "S");

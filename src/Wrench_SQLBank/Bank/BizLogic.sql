@@ -425,7 +425,7 @@ SELECT A.* FROM ORDER_RULE_ACCESS_USER_GROUP A JOIN ORDER_RULE R ON R.RULE_ID = 
 --#331@CProjects.42 TRANS_TYPE_EXCHANGE_ORIGIN of GetProjectDetails: the exchange origins of each transmittal type of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, ORIGIN_ID
 --#338@CProjects.42 TRANS_AUTO_GEN_VALUES of GetProjectDetails: the numbering start of each transmittal type of a project ({0} ORDER_ID)
-SELECT TRANS_TYPE_CODE, NUM_TEMPLATE_ID AS BLK_ID, START_SERIAL_NO FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND NUM_TEMPLATE_ID IS NOT NULL ORDER BY TRANS_TYPE_CODE
+SELECT BLK_RESERVE_ID, TRANS_TYPE_CODE, NUM_TEMPLATE_ID, BLK_ID, START_SERIAL_NO FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, BLK_RESERVE_ID
 --#286@CProjects.42 CHECK_USER_TO_VIEW_ONLY_MEMBERS_DETAILS: a row when the login is a resource of the project and so may see its members ({0} login name, {1} ORDER_ID)
 SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE upper(LOGIN_NAME) = upper('{0}') AND ORDER_ID = {1}
 --#88@CProjects.42 CHECK_USER_TO_VIEW_PROJECT: whether a login with project security may see a project: as its resource, as a named viewer, or because all may ({0} login name, {1} ORDER_ID)
@@ -782,3 +782,9 @@ UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE TRANS_TYPE_CODE = '{1}' AND ORDER_I
 DELETE FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_TRANS_TYPE_MAIL_TMPL_ID = {0}
 --#19@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_TYPE_XCHANGE_ORIGIN): takes Xchange origin {1} off the transmittal type of project {0} that has it
 DELETE FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} AND ORIGIN_ID = {1}
+--#30214@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): takes the numbering block reserved as {0} (BLK_RESERVE_ID) off a transmittal type of the project
+DELETE FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE BLK_RESERVE_ID = {0}
+--#17@CProjects.38 ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): sets {0} (a SET list, START_SERIAL_NO) on the numbering block reserved as {1}
+UPDATE ORDER_TRANS_AUTO_GEN_VALUES SET {0} WHERE BLK_RESERVE_ID = {1}
+--#18@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_DISTR_OPTIONS): takes distribution option (document type {2}) off transmittal type {1} of project {0}
+DELETE FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DOC_TYPE = {2}
