@@ -13,14 +13,22 @@ namespace Wrench_SQLBank
     {
         #region Object types
 
+        /// <summary>The code a time request's workflow run is stored and read under (CTimeSheet.24/.25/.27 read "TRQ").</summary>
+        private const string sTimeRequestCode = "TRQ";
+
         /// <summary>
         /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
-        /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module).
+        /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module); a time request's is
+        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by.
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
         public static string GetObjectTypeCode(Wrench_Shared.CEnumerator.Objects eObject, Wrench_Shared.CEnumerator.Modules eModule)
         {
+            if (eObject == Wrench_Shared.CEnumerator.Objects.TIMEREQUEST)
+            {
+                return sTimeRequestCode;
+            }
             return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }
 
@@ -31,6 +39,10 @@ namespace Wrench_SQLBank
         {
             Wrench_Shared.CEnumerator.Objects eObject;
             string sName = (sCode ?? string.Empty).Trim();
+            if (string.Equals(sName, sTimeRequestCode, StringComparison.OrdinalIgnoreCase))
+            {
+                return (int)Wrench_Shared.CEnumerator.Objects.TIMEREQUEST;
+            }
             if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
             {
                 return -1;

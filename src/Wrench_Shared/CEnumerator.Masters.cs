@@ -430,7 +430,7 @@ namespace Wrench_Shared
                 EditRemove = 27,
                 EDIT_RIGHT = 28,
                 FacilityEntry = 29,
-                Fetch = 30,
+                Fetch = VIEW,
                 FINANCE_PRODUCT_GROUP = 31,
                 FORMS__OPERATE__CUSTOM_PROPERTIES = VIEW,
                 Granted = 33,

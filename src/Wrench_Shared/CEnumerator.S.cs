@@ -2082,7 +2082,7 @@ namespace Wrench_Shared
         public enum States
         {
             WF_APPROVAL = 1,
-            WF_REJECT = 2,
+            WF_REJECT = (int)TRLRequestStatus.Rejected,
         }
 
         /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>

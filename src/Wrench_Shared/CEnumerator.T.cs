@@ -1001,10 +1001,10 @@ namespace Wrench_Shared
         /// <summary>TimeSheetStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TimeSheetStatus
         {
-            Approved = 2,
-            Pending = 4,
-            Rejected = 3,
-            Withdrawn = 5,
+            Approved = (int)TRLRequestStatus.Approved,
+            Pending = Approved,
+            Rejected = (int)TRLRequestStatus.Rejected,
+            Withdrawn = (int)TRLRequestStatus.Cancelled,
         }
 
         /// <summary>TM_Status values as the callers name them; spellings of one name are aliases.</summary>
@@ -1224,7 +1224,7 @@ namespace Wrench_Shared
         /// <summary>TrdReqApprovalStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TrdReqApprovalStatus
         {
-            REJECTED = 1,
+            REJECTED = (int)TRLRequestStatus.Rejected,
         }
 
         /// <summary>TriggerRecurringType values as the callers name them; spellings of one name are aliases.</summary>
@@ -1241,10 +1241,15 @@ namespace Wrench_Shared
             RemoteLogin = 2,
         }
 
-        /// <summary>TRLRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>
+        /// Status of a time request (TSHT_REQUEST.STATUS) as the first commit's literals give it: new or edited 1 (Create/UpdateTimeRequest),
+        /// submitted 2 (submitTimeRequest), routed back to its requester 3 (ReviewTimeRequest), approved by its reviewer and so waiting at
+        /// its approver 4 (ReviewTimeRequest marks it approved; ApproveTimeRequest checks approver rights at 4), cancelled 5 (refused by
+        /// ApproveTimeRequest with 1). TimeSheetStatus, WRTimeStatus, TrdReqApprovalStatus and States name the same values.
+        /// </summary>
         public enum TRLRequestStatus
         {
-            Approved = 2,
+            Approved = 4,
             Cancelled = 5,
             Rejected = 3,
         }

@@ -1364,7 +1364,7 @@ namespace Wrench_Shared
         /// <summary>WRTimeStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum WRTimeStatus
         {
-            Approved = 1,
+            Approved = (int)TRLRequestStatus.Approved,
         }
 
         /// <summary>WXChange values as the callers name them; spellings of one name are aliases.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Wrench_Utilities;
@@ -234,6 +235,71 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(oReview));
             Assert.Equal("The workflow run or team asked for is not found.", Errors(oBaton));
             Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+        }
+
+        [Fact]
+        public void TimeRequestSubmittedIsRejectableButOneApprovedByItsReviewerIsRefused()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(67220, out oBaton);
+            DateTime dtStart = DateTime.Today.AddHours(17).AddSeconds(new Random().Next(1, 3000));
+            string sUserId;
+            Assert.True(oTimeSheet.CreateTimeRequest(TimeRequest(oTimeSheet, dtStart, 1m, out sUserId)) == ReturnCode.Success, Errors(oBaton));
+            string sRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
+            DataSet oReject = oTimeSheet.GetSchemaRejectTimeRequest();
+            oReject.Tables["INPUT_MAIN"].Rows.Add(1);
+            oReject.Tables["REJECT_DTL"].Rows.Add(1, int.Parse(sRequestId), "Not this week");
+            // Submitted (2, as submitTimeRequest writes it; its workflow start refuses time requests): the checks pass and the
+            // reject looks for the request's open step (run code TRQ), which no run gives here.
+            Scalar("UPDATE TSHT_REQUEST SET STATUS = 2 WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
+            Assert.Equal("The time request has not reached you in its workflow.", Errors(oBaton));
+            Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+            // Approved by its reviewer (ReviewTimeRequest's WRTimeStatus.Approved): TIMESHEET 135 refuses it.
+            oBaton.Messages = new CMessages();
+            Scalar("UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId, ((int)CEnumerator.WRTimeStatus.Approved).ToString());
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
+            Assert.Contains("A time request that is approved, pending", Errors(oBaton));
+        }
+
+        [Fact]
+        public void TimeSheetApproversAreManagedOnceTheMasterEditRightIsGranted()
+        {
+            CBaton oBaton;
+            Open(67221, out oBaton);
+            int iApprover = Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, 'Approver 67221') RETURNING USER_ID", Unique("TSAPP")));
+            int iUser = Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, 'Logger 67221') RETURNING USER_ID", Unique("TSUSR")));
+            TimeSheetApprovers oApprovers = new TimeSheetApprovers { PROCESS_ID = 1, oTimeSheetApproverHeader = new OTimeSheetApproverHeader { APPROVER_USER_ID = iApprover },
+                oTimeSheetApproverUsers = new List<OTimeSheetApproverUser> { new OTimeSheetApproverUser { OPERATION_ID = 0, USER_ID = iUser } } };
+            // CheckSecurity(TimeSheetApprover, 70, Masters.Security.Modify) reads the right CAN_EDIT on the object type Masters.
+            Assert.NotEqual(ReturnCode.Success, new CMaster(ref oBaton).ManageTimeSheetApprovers(oApprovers));
+            Assert.Contains("right to edit", Errors(oBaton));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = oSecurity.GetSchemaManageMasterSecurity();
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Modify, CEnumerator.Masters.Security.Fetch })
+            {
+                DataRow oRight = oGrant.Tables["INPUT_SECURITY_DETAILS"].NewRow();
+                oRight["PROCESS_ID"] = "1";
+                oRight["SECURITY_ID"] = ((int)eRight).ToString();
+                oRight["VALUE"] = "1";
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(oRight);
+            }
+            try
+            {
+                oBaton.Messages = new CMessages();
+                Assert.True(oSecurity.ManageMasterSecurity(oGrant) == ReturnCode.Success, Errors(oBaton));
+                Assert.True(new CMaster(ref oBaton).ManageTimeSheetApprovers(oApprovers) == ReturnCode.Success, Errors(oBaton));
+                DataResponse oList = new CMaster(ref oBaton).GetTimeSheetApprovers(new DataRequest());
+                Assert.True(oList.DataList.ContainsKey("TimeSheetApprovers"), Errors(oBaton));
+                Assert.Single(oList.DataList["TimeSheetApprovers"], r => Convert.ToInt32(r.First(f => f.FieldName == "USER_ID").Value) == iUser
+                    && Convert.ToInt32(r.First(f => f.FieldName == "APPROVER_USER_ID").Value) == iApprover);
+            }
+            finally
+            {
+                Scalar("DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0} AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Masters).ToString());
+            }
         }
     }
 }

@@ -1,0 +1,2 @@
+--#149 RejectTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to
+SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC
