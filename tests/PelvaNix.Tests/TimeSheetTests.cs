@@ -271,7 +271,9 @@ namespace PelvaNix.Tests
             int iUser = Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, 'Logger 67221') RETURNING USER_ID", Unique("TSUSR")));
             TimeSheetApprovers oApprovers = new TimeSheetApprovers { PROCESS_ID = 1, oTimeSheetApproverHeader = new OTimeSheetApproverHeader { APPROVER_USER_ID = iApprover },
                 oTimeSheetApproverUsers = new List<OTimeSheetApproverUser> { new OTimeSheetApproverUser { OPERATION_ID = 0, USER_ID = iUser } } };
-            // CheckSecurity(TimeSheetApprover, 70, Masters.Security.Modify) reads the right CAN_EDIT on the object type Masters.
+            // CheckSecurity(TimeSheetApprover, 70, Masters.Security.Modify) reads the right CAN_EDIT on the object type Masters,
+            // which other tests grant ADMIN: it is taken away first.
+            RevokeMasters();
             Assert.NotEqual(ReturnCode.Success, new CMaster(ref oBaton).ManageTimeSheetApprovers(oApprovers));
             Assert.Contains("right to edit", Errors(oBaton));
             CSecurity oSecurity = new CSecurity(ref oBaton);
@@ -298,8 +300,13 @@ namespace PelvaNix.Tests
             }
             finally
             {
-                Scalar("DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0} AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Masters).ToString());
+                RevokeMasters();
             }
+        }
+
+        private static void RevokeMasters()
+        {
+            Scalar("DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0} AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Masters).ToString());
         }
     }
 }
