@@ -307,3 +307,10 @@ INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, EN
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (138, 1, 1, 'Time logs resubmitted for your approval', 'Time logs you approve have been changed and resubmitted. Open your timesheet approvals to review them.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (138, 'Timesheet approval', 1) ON CONFLICT DO NOTHING;
+-- job 46: the mails CDefectManagement.NotifyIssue sends for a submitted issue (operation Mail.Operations.IssueManagement 33,
+-- MailOperationList.Dashboard_Issue; sub-operations Issue.MailOperations NotifyIssueApprover 1, NotifyIssueUsers 2; content type 1;
+-- CMail.NotifyIssue), saved as internal mails
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (33, 1, 1, 'An issue awaits your approval', 'An issue you approve has been raised. Open the issue list to review and approve it.'),
+    (33, 2, 1, 'An issue was raised', 'An issue you are told of has been raised. Open the issue list to see it.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (33, 'Issue notification', 1) ON CONFLICT DO NOTHING;

@@ -83,7 +83,7 @@ namespace Wrench_Shared
                 EBody = 3,
                 Email = 4,
                 ExecutionRequest = 5,
-                HTML = 6,
+                HTML = 1, // the full mail with recipients: the handlers (CMail.NotifyIssue, NotifyJointMeasurementSheet) frame it as content type 1
                 Inline = 7,
                 iRTF = 8,
                 Item = 9,
@@ -363,7 +363,7 @@ namespace Wrench_Shared
             public enum MailContentType
             {
                 Auto_Route = 1,
-                Content = 2,
+                Content = HTML, // CDefectManagement.NotifyIssue's mail with its recipients, framed by CMail.NotifyIssue only as HTML
                 HTML = 1, // the full mail with recipients: content type 1, as the mail handlers and CTimeSheet.24 give it
                 HTML_Pattern = 4,
                 NoContent = 8,
@@ -515,12 +515,12 @@ namespace Wrench_Shared
                 CRFI = 25,
                 CRRESOURCEDELETED = 26,
                 CSSheet = 27,
-                Dashboard_Issue = 28,
-                Dashboard_NCR = 29,
+                Dashboard_Issue = 33, // CDefectManagement.NotifyIssue frames with Mail.Operations.IssueManagement (33)
+                Dashboard_NCR = 96, // CDefectManagement.NotifyNCR frames with the literal 96
                 Dashboard_Risk = 30,
-                Dashboard_Snag = 31,
+                Dashboard_Snag = 93, // CDefectManagement.NotifySnag frames with Mail.Operations.SnagClosed (93)
                 DebitNote = 32,
-                DECISION_ASSIGNED = 33,
+                DECISION_ASSIGNED = 179,
                 DEDocComment = 34,
                 DelegateRequest = 144,
                 Doc_Comment = 36,
@@ -538,7 +538,7 @@ namespace Wrench_Shared
                 Hold = 48,
                 ImplementReq = 49,
                 Invoice = 50,
-                IssueReply = 51,
+                IssueReply = 94, // CDefectManagement.ProcessIssue frames its status-change mails with the literal 94
                 Item = 52,
                 LC_AcceptLC = 53,
                 LC_Rejected = 54,
@@ -580,10 +580,10 @@ namespace Wrench_Shared
                 OpeningRFQ = 90,
                 OpeningTechnicalProposal = 91,
                 ORDER_NEW_REPORT_RELEASE_M = 92,
-                ORDER_NEW_REPORT_RELEASE_MS = 93,
-                ORDER_RESUBMISSION = 94,
+                ORDER_NEW_REPORT_RELEASE_MS = 181,
+                ORDER_RESUBMISSION = 180,
                 PreQualification = 95,
-                ProformaInvoice = 96,
+                ProformaInvoice = 182,
                 Project = 97,
                 ProposalCall = 98,
                 PurchaseOrder = 99,
@@ -935,15 +935,15 @@ namespace Wrench_Shared
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
                 SendMail = 82,
-                SendMailAsMailBeeEmail = 83,
-                SendMailAsMailBeeObject = 84,
+                SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
+                SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,
                 SendMailViaApplication = 87,
                 SendNewCommentAlert = 88,
                 SendReceive = 89,
                 SendTaskSchedule = 90,
                 SetToMail = 91,
-                SingleMail = 92,
+                SingleMail = INTERNAL_MAIL, // CMail.NotifyIssue's schema of one mail with its internal and external recipients
                 SnagClosed = 93,
                 Templates = 100,
                 TEST_MAIL = 94,

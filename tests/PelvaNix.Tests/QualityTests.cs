@@ -289,5 +289,33 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
             Assert.Equal(new[] { "The NCR is open already." }, oBaton.Messages.Select(m => m.Message));
         }
+
+        /// <summary>
+        /// Job 46: NotifyIssue of an approved issue frames its mails under MailOperationList.Dashboard_Issue (Mail.Operations.IssueManagement),
+        /// saves them for the approver and the issue's users, and marks the issue notified; a second notice is refused.
+        /// </summary>
+        [Fact]
+        public void Job46_NotifyIssueMailsTheApproverAndUsersAndMarksTheIssueNotified()
+        {
+            CBaton oBaton = SignedIn(67020);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(67020, oBaton), TestSession.Unique("INM"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (67020, 'Issue notify origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-N", ISSUE_DESCRIPTION = "Loose handrail", ORIGIN_ID = 67020, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } },
+                issueNotificationUsers = new List<IssueNotificationUser> { new IssueNotificationUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.APPROVED } }) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataRequest oNotify = By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oIssue.issueHeader.ISSUE_ID })));
+            oDefects.NotifyIssue(oNotify);
+            Assert.True(oBaton.Messages.ProcessStatus == (int)ReturnCode.Success && oBaton.Messages.Count == 0, Messages(oBaton));
+            Assert.Equal("1", TestSession.Scalar("SELECT NOTIFICATION_STATUS || '' FROM ISSUE_HDR WHERE ISSUE_ID = {0}", oIssue.issueHeader.ISSUE_ID.ToString()));
+            // One mail to the approver, one to the issue's notification users, both in ADMIN's mailbox.
+            Assert.Equal("An issue awaits your approval|An issue was raised", TestSession.Scalar("SELECT string_agg(B.SUBJECT || '', '|' ORDER BY B.SUB_OPERATION_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 33 AND B.OBJECT_ID = {0} AND R.MAIL_TO = 'ADMIN'", oIssue.issueHeader.ISSUE_ID.ToString()));
+            oDefects.NotifyIssue(oNotify);
+            Assert.Equal(new[] { "An issue of the request has already been notified." }, oBaton.Messages.Select(m => m.Message));
+        }
     }
 }
