@@ -314,3 +314,18 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (33, 1, 1, 'An issue awaits your approval', 'An issue you approve has been raised. Open the issue list to review and approve it.'),
     (33, 2, 1, 'An issue was raised', 'An issue you are told of has been raised. Open the issue list to see it.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (33, 'Issue notification', 1) ON CONFLICT DO NOTHING;
+-- job 46: the mails CDefectManagement.ProcessIssue sends on a status change (operation 94, MailOperationList.IssueReply; content type 1;
+-- CMail.NotifyIssue), as its comments name them: 3 the owners of a closed new issue, 6 the resolve users of an issue sent for completion,
+-- 7 the approver, users and owners of an issue completed, closed, cancelled or reopened, 8 the owners of a resolved issue
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (94, 3, 1, 'An issue was closed', 'An issue you own has been closed. Open the issue list to see it.'),
+    (94, 6, 1, 'An issue awaits completion', 'An issue you resolve has been sent for completion. Open the issue list to complete it.'),
+    (94, 7, 1, 'An issue changed its status', 'An issue you take part in has changed its status. Open the issue list to see it.'),
+    (94, 8, 1, 'An issue was resolved', 'An issue you own has been resolved. Open the issue list to see it.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (94, 'Issue status change', 1) ON CONFLICT DO NOTHING;
+-- job 47: the mails CDefectManagement.UpdateNCR sends when an NCR's users change (operation 97, MailOperationList.NCR; content type 1;
+-- CMail.NotifyNCR): 2 the newly added notification users, 4 the removed users and the previous approver
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (97, 2, 1, 'You were added to an NCR', 'You have been added to the users told of an NCR. Open the NCR list to see it.'),
+    (97, 4, 1, 'You were taken off an NCR', 'You are no longer among the users of an NCR.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (97, 'NCR users changed', 1) ON CONFLICT DO NOTHING;

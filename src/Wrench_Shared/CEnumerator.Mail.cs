@@ -563,7 +563,7 @@ namespace Wrench_Shared
                 MEETING_PARTICIPANT_NOTIFICATION = 73,
                 MEETING_POSTPONED = 74,
                 MVPO = 75,
-                NCR = 76,
+                NCR = 97, // CDefectManagement.UpdateNCR frames the mails of an NCR's changed approver and users with the literal 97
                 NCRApprove = 77,
                 NCRRecommend = 78,
                 NCRReply = 79,
@@ -584,7 +584,7 @@ namespace Wrench_Shared
                 ORDER_RESUBMISSION = 180,
                 PreQualification = 95,
                 ProformaInvoice = 182,
-                Project = 97,
+                Project = 183,
                 ProposalCall = 98,
                 PurchaseOrder = 99,
                 Quotation = 176,
@@ -846,7 +846,7 @@ namespace Wrench_Shared
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                ADD = 1,
+                ADD = INTERNAL_MAIL, // the framed mails handed on to be saved (CDefectManagement.ProcessIssue, CDelegation, CTender.55): the internal-mail schema the handlers fill
                 Add = ADD,
                 Add_Edit = 2,
                 ADD_EMAIL = 3,
@@ -945,7 +945,7 @@ namespace Wrench_Shared
                 SetToMail = 91,
                 SingleMail = INTERNAL_MAIL, // CMail.NotifyIssue's schema of one mail with its internal and external recipients
                 SnagClosed = 93,
-                Templates = 100,
+                Templates = INTERNAL_MAIL, // CMail.NotifyNCR's schema of one mail with its operation, object and recipients
                 TEST_MAIL = 94,
                 Transmit = 95,
                 TransmittalRelease = 96,

@@ -252,6 +252,14 @@ namespace PelvaNix.Tests
                 Assert.Equal((int)eStatus, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
             }
             Assert.Equal("To CLOSED", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton)[0]["COMMENTS"]);
+            // The change to 2 mails the resolve users (operation 94, MailOperationList.IssueReply, sub-operation 6), saved on a background task.
+            string sSaved = null;
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(sSaved); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                sSaved = TestSession.Scalar("SELECT string_agg(B.SUBJECT || '', '|') FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 94 AND B.OBJECT_ID = {0} AND R.MAIL_TO = 'ADMIN'", oIssue.issueHeader.ISSUE_ID.ToString()) as string;
+            }
+            Assert.Equal("An issue awaits completion", sSaved);
 
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.OPEN } }));
             Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
@@ -288,6 +296,25 @@ namespace PelvaNix.Tests
 
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
             Assert.Equal(new[] { "The NCR is open already." }, oBaton.Messages.Select(m => m.Message));
+
+            // UpdateNCR mails a newly added notification user (operation 97, MailOperationList.NCR, sub-operation 2), saved on a background task.
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID },
+                nCRNotificationUsers = new List<NCRNotificationUser> { new NCRNotificationUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.ADD_NOTIFICATION_USER } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oBaton.Messages.Count == 0, Messages(oBaton));
+            string sSaved = null;
+            for (int i = 0; i < 50 && string.IsNullOrEmpty(sSaved); i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                sSaved = TestSession.Scalar("SELECT string_agg(B.SUBJECT || '', '|') FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 97 AND B.OBJECT_ID = {0} AND R.MAIL_TO = 'ADMIN'", oNCR.nCRHeader.NCR_ID.ToString()) as string;
+            }
+            Assert.Equal("You were added to an NCR", sSaved);
+
+            // NotifyNCR (its mails frame on MailOperationList.Dashboard_NCR 96) takes only raised (2) or justified (1) NCRs.
+            Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 4 } }) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            oDefects.NotifyNCR(By(("NCR_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oNCR.nCRHeader.NCR_ID }))));
+            Assert.Equal(new[] { "Only raised NCRs and NCRs whose justification is given can be notified." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>
