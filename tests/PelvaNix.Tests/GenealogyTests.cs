@@ -206,5 +206,50 @@ namespace PelvaNix.Tests
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.InheritOrExtendGenealogySettings(new GenealogyInheritOrExtendSettings { oHeaderInfo = new GenealogyInheritOrExtendSettingsHeader { GENO_KEY = oFirst.GENO_KEY.Value, INHERIT_FROM_PARENT = 1, EXTEND_TO_CHILD = 1 } }));
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("one choice only"));
         }
+
+        [Fact]
+        public void DocumentLevelResourcePoolAndCopyOutPathsAreSavedReadBackAndChecked()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(67300, out oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (673001, 0, 1, 'DOC67300', 'Documents') RETURNING GENO_KEY");
+            int iFirst = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ('GENO.POOL1', 'Pool one') RETURNING USER_ID"));
+            int iSecond = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ('GENO.POOL2', 'Pool two') RETURNING USER_ID"));
+            GenealogySettings oSettings = new GenealogySettings
+            {
+                GENO_KEY = 673001,
+                genoDOCResourcePool = new List<GenoDOCResourcePool>
+                {
+                    new GenoDOCResourcePool { USER_ID = iFirst, USER_TYPE = 1, FLTR_WF_RES = 0 },
+                    new GenoDOCResourcePool { USER_ID = iSecond, USER_TYPE = 2, FLTR_WF_RES = 1 }
+                },
+                genoDOCCopyoutPathConfig = new List<GenoDOCCopyoutPathConfig> { new GenoDOCCopyoutPathConfig { COPYOUT_PATH = "out/all", IS_OVERRIDE_PATH = "1" } }
+            };
+            Assert.True(oGenealogy.SaveGenealogySettings(oSettings) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
+
+            // The second user's type is changed and the copy-out path for all projects (-2) is removed.
+            GenealogySettings oChange = new GenealogySettings
+            {
+                GENO_KEY = 673001,
+                genoDOCResourcePool = new List<GenoDOCResourcePool> { new GenoDOCResourcePool { OPERATION_ID = 1, USER_ID = iSecond, USER_TYPE = 0 } },
+                genoDOCCopyoutPathConfig = new List<GenoDOCCopyoutPathConfig> { new GenoDOCCopyoutPathConfig { OPERATION_ID = 2, COPYOUT_PATH = "out/all" } }
+            };
+            Assert.True(oGenealogy.SaveGenealogySettings(oChange) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
+
+            DataRequest oRequest = new DataRequest();
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = 673001 });
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "SETTINGS_PROPERTIES", PROPERTY_VALUE = new List<int> { 4, 8 } });
+            DataResponse oRead = new DataResponse();
+            Assert.Equal(CEnumerator.ReturnCode.Processed, oGenealogy.GetGenealogySettings(oRequest, ref oRead));
+            List<List<BaseDataType>> oPool = oRead.DataList["DP_LEVEL_DOC_RESOURCE_POOL"];
+            Assert.Equal(new[] { "GENO.POOL1:1", "GENO.POOL2:0" }, oPool.Select(r => TestSession.Field(r, "LOGIN_NAME") + ":" + TestSession.Field(r, "USER_TYPE")).ToArray());
+            Assert.Empty(oRead.DataList["DOC_COPYOUT_PATH_CONFIG"]);
+
+            // A user already in the pool is refused and nothing more is stored.
+            GenealogySettings oAgain = new GenealogySettings { GENO_KEY = 673001, genoDOCResourcePool = new List<GenoDOCResourcePool> { new GenoDOCResourcePool { USER_ID = iFirst, USER_TYPE = 1, FLTR_WF_RES = 0 } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oAgain));
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("already in the resource pool"));
+            Assert.Equal(2L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_RESOURCE_POOL WHERE GENO_KEY = 673001")));
+        }
     }
 }

@@ -39,3 +39,41 @@ INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, GROUP_ID, O
 SELECT SECURITY_LEVEL, {0}, LOGIN_NAME, GROUP_ID, OBJECT_TYPE {2} FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = {1}
 --#5@CGenealogy.4 UPDTGNGEY: records of the level a copy ({0}) was made from ({2}) under its new parent ({1}) that go over to the copy; this installation keeps none beyond the rights and settings copied before, so none are changed
 SELECT {0} AS GENO_KEY, {1} AS PARENT_GENO_KEY, {2} AS SOURCE_GENO_KEY WHERE false
+--#1@CGenealogy.7 DELETE_DISTRIBUTION_OPTION_GENEALOGY: the distribution option of a document type ({1}) on a genealogy level ({0})
+DELETE FROM DISTRIBUTION_OPTION_GENEALOGY WHERE GENO_KEY = {0} AND DOC_TYPE = {1}
+--#30025@CGenealogy.7 DELETE_DOC_AD_NUMBER_OPTION: the numbering-from-file option of an object property ('{1}') on a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_AD_NUMBER_OPTION WHERE GENO_KEY = {0} AND OBJECT_PROPERTIES = '{1}'
+--#3@CGenealogy.7 DELETE_DOC_APPR_MAP: the approval-code map of an approval status code ('{1}') on a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_APPR_MAP WHERE GENO_KEY = {0} AND APP_STAT_CODE = '{1}'
+--#4@CGenealogy.7 DELETE_DOC_CHECKOUT_PATH_CONFIG: the check-out path of a project ({1}; -2 for all projects) on a genealogy level ({0})
+DELETE FROM DOC_CHECKOUT_PATH_CONFIG WHERE GENO_KEY = {0} AND PROJECT_ID = {1}
+--#5@CGenealogy.7 DELETE_DOC_COPYOUT_PATH_CONFIG: the copy-out path of a project ({1}; -2 for all projects) on a genealogy level ({0})
+DELETE FROM DOC_COPYOUT_PATH_CONFIG WHERE GENO_KEY = {0} AND PROJECT_ID = {1}
+--#30026@CGenealogy.7 DELETE_DOC_DEFAULT_GENO_KEY: the default level ({2}) of a level type ({1}) on a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_DEFAULT_GENO_KEY WHERE GENO_KEY = {0} AND DEF_GENO_TYPE = {1} AND DEF_GENO_KEY = {2}
+--#7@CGenealogy.7 DELETE_DOC_GRP_RESOURCE_POOL: a user group ({1}) from the resource pool of a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_GRP_RESOURCE_POOL WHERE GENO_KEY = {0} AND GROUP_CODE = {1}
+--#8@CGenealogy.7 DELETE_DOC_NOTIFICATION_GROUP_POOL: a user group ({1}) from the notification pool of a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL WHERE GENO_KEY = {0} AND GROUP_CODE = {1}
+--#9@CGenealogy.7 DELETE_DOC_NOTIFICATION_RESOURCE_POOL: a user ({1}) from the notification pool of a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = {0} AND USER_ID = {1}
+--#10@CGenealogy.7 DELETE_DOC_RESOURCE_POOL: a user ({1}) from the resource pool of a genealogy level ({0})
+DELETE FROM DP_LEVEL_DOC_RESOURCE_POOL WHERE GENO_KEY = {0} AND USER_ID = {1}
+--#12@CGenealogy.7 UPDATE_DISTRIBUTION_OPTION_GENEALOGY: {0} the SET list of the distribution option of a document type ({2}) on a genealogy level ({1})
+UPDATE DISTRIBUTION_OPTION_GENEALOGY SET {0} WHERE GENO_KEY = {1} AND DOC_TYPE = {2}
+--#30027@CGenealogy.7 UPDATE_DOC_AD_NUMBER_OPTION: {0} the SET list of the numbering-from-file option of an object property ('{2}') on a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_AD_NUMBER_OPTION SET {0} WHERE GENO_KEY = {1} AND OBJECT_PROPERTIES = '{2}'
+--#14@CGenealogy.7 UPDATE_DOC_APPR_MAP: {0} the SET list of the approval-code map of an approval status code ('{2}') on a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_APPR_MAP SET {0} WHERE GENO_KEY = {1} AND APP_STAT_CODE = '{2}'
+--#15@CGenealogy.7 UPDATE_DOC_CHECKOUT_PATH_CONFIG: {0} the SET list of the check-out path of a project ({2}) on a genealogy level ({1})
+UPDATE DOC_CHECKOUT_PATH_CONFIG SET {0} WHERE GENO_KEY = {1} AND PROJECT_ID = {2}
+--#16@CGenealogy.7 UPDATE_DOC_COPYOUT_PATH_CONFIG: {0} the SET list of the copy-out path of a project ({2}) on a genealogy level ({1})
+UPDATE DOC_COPYOUT_PATH_CONFIG SET {0} WHERE GENO_KEY = {1} AND PROJECT_ID = {2}
+--#17@CGenealogy.7 UPDATE_DOC_GRP_RESOURCE_POOL: {0} the SET list of a user group ({2}) in the resource pool of a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_GRP_RESOURCE_POOL SET {0} WHERE GENO_KEY = {1} AND GROUP_CODE = {2}
+--#18@CGenealogy.7 UPDATE_DOC_NOTIFICATION_GROUP_POOL: {0} the SET list of a user group ({2}) in the notification pool of a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL SET {0} WHERE GENO_KEY = {1} AND GROUP_CODE = {2}
+--#19@CGenealogy.7 UPDATE_DOC_NOTIFICATION_RESOURCE_POOL: {0} the SET list of a user ({2}) in the notification pool of a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL SET {0} WHERE GENO_KEY = {1} AND USER_ID = {2}
+--#20@CGenealogy.7 UPDATE_DOC_RESOURCE_POOL: {0} the SET list of a user ({2}) in the resource pool of a genealogy level ({1})
+UPDATE DP_LEVEL_DOC_RESOURCE_POOL SET {0} WHERE GENO_KEY = {1} AND USER_ID = {2}
