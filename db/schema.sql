@@ -3884,3 +3884,28 @@ CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_GRP_RESOURCE_POOL (GENO_KEY integer NOT 
     DURATION integer);
 CREATE TABLE IF NOT EXISTS DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL, NEED_REF_DOC integer);
 CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_DEFAULT_GENO_KEY (GENO_KEY integer NOT NULL, DEF_GENO_TYPE integer NOT NULL, DEF_GENO_KEY integer NOT NULL);
+-- Tables the document paths name that stop before them or read them only (tab_docs list; see README rows 3, 18, 27, 28, 30, 31, 33, 61):
+-- DOC_REF_DOC: reference links LinkDocument/UpdateAssoDocumentWithLatest write and check (job 30, behind their rights check).
+CREATE TABLE IF NOT EXISTS DOC_REF_DOC (IDOC_ID integer NOT NULL, DOC_INT_REV_NO integer, REF_IDOC_ID integer NOT NULL, REF_INT_REV_NO integer, REF_VERSION_NO integer,
+    REF_FILE_ID integer, REF_USER_REV_NO_VALUE varchar(200), DESCRIPTION varchar(4000), LOGIN_NAME varchar(100), REFERRED_BY integer, REFERRED_ON timestamp,
+    LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+-- DOC_ANNOT_COMMENTS: comments AddAssoDocument copies with a replicated associated document (job 30, behind its rights check).
+CREATE TABLE IF NOT EXISTS DOC_ANNOT_COMMENTS (COMMENT_ID integer PRIMARY KEY, ASSO_ID integer, IDOC_ID_ASSO integer, ASSOCIATION_TYPE integer, COMMENT_TEXT varchar(4000),
+    COMMENT_BY varchar(200), LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
+-- DOC_INFO_DEL: deleted documents (ValidateTimeSheet, job 61, looks a document up here when DOC_INFO has it no longer; GetDeletedDocumentDetails).
+CREATE TABLE IF NOT EXISTS DOC_INFO_DEL (IDOC_ID integer NOT NULL);
+-- GTT_INFO: the GTT a GTT document belongs to (ValidateCheckin, job 27).
+CREATE TABLE IF NOT EXISTS GTT_INFO (GTT_ID integer NOT NULL, DOC_ID integer);
+-- PDF_CONVERSION_INSTANCES: which object operations convert to PDF (NeedPDFConversion on Checkin/Release); PDF_CONVERSION_REQUEST: the queue CreatePDFRequest writes (job 33, behind its PDF licence check).
+CREATE TABLE IF NOT EXISTS PDF_CONVERSION_INSTANCES (OBJECT_TYPE integer NOT NULL, OPERATION_ID integer NOT NULL, CHECK_STATE integer);
+CREATE TABLE IF NOT EXISTS PDF_CONVERSION_REQUEST (QUEUE_ID integer PRIMARY KEY, PROCESS_QUEUE integer, FILE_ID integer, IS_MAIN integer, LOGIN_NAME varchar(100), STATUS integer,
+    CREATED_BY varchar(100), CREATED_ON timestamp, ORIGINAL_FILENAME varchar(1000), PUBLISH_SERV_ID integer, OBJECT_TYPE integer, OBJECT_ID integer, OBJECT_ASSO_TYPE integer,
+    PARENT_ID integer, DOC_REV_NO integer, DOC_VER_NO integer, PRIORITY integer);
+-- TEMPLATE_HDR: templates AddDocument/UpdateDocument accept beside TEMPLATE_HEADER (jobs 27/28); TEMPLATE_HTML_LINK: a correspondence template's HTML file (Checkin, job 27).
+CREATE TABLE IF NOT EXISTS TEMPLATE_HDR (TEMPLATE_ID integer PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS TEMPLATE_HTML_LINK (TEMPLATE_ID integer NOT NULL, FILE_ID integer);
+-- WRENCH_DRIVE_AFFECTIVITY(_STATUS): drive access changes CreateWindowsAffectivityFlag records per user and per server (UpdateDocument, ManageResource,
+-- ManageGenealogySecurity when the drive integration is on; it stops before them at WRENCH_DRIVE #55).
+CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY (WS_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, SERVER_ID integer, LOGIN_ID integer, OPERATION_ID integer,
+    MODIFIED_DATE timestamp);
+CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NULL, SERVER_ID integer, STATUS integer, ATTEMPTS integer, REMARKS varchar(4000));
