@@ -115,6 +115,32 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void DocumentAddedFromATemplateNeedsAKnownTemplate()
+        {
+            CDocument oDocument = SignedIn(67301, out CBaton oBaton);
+            // The template's file: a file registered with a document, as a template's file is kept in the vault.
+            DataSet oFileDoc = AddInput(oDocument, Unique("TPL"));
+            oFileDoc.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "template sheet");
+            oFileDoc.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("sheet").Replace(' ', '-') + ".txt";
+            Assert.True(oDocument.AddDocument(ref oFileDoc) == ReturnCode.Success, Messages(oBaton));
+            Query("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, FILE_ID, FILE_NAMING_LOGIC) VALUES (673011, 'Sheet template', 1, {0}, 3) ON CONFLICT DO NOTHING RETURNING TEMPLATE_ID",
+                  oFileDoc.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString());
+            DataSet oInput = AddInput(oDocument, "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = 673011;
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(673011, Scalar("SELECT TEMPLATE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
+            // The document gets its own copy of the template's file, named after the document's number (the template's naming logic 3).
+            DataTable oCopy = Query("SELECT F.FILE_ID, F.ORIGINAL_F_NAME FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString());
+            Assert.NotEqual(oFileDoc.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString(), oCopy.Rows[0]["FILE_ID"].ToString());
+            Assert.Equal(oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"] + ".txt", oCopy.Rows[0]["ORIGINAL_F_NAME"].ToString());
+
+            DataSet oUnknown = AddInput(oDocument, "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            oUnknown.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = 673019;
+            Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oUnknown));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("template"));
+        }
+
+        [Fact]
         public void SecondDocumentWithTheSameNumberAndSheetIsRefused()
         {
             CDocument oDocument = SignedIn(22002, out CBaton oBaton);
