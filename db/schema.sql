@@ -3867,3 +3867,13 @@ CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer P
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
 CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;
+-- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.9/.11), the risk log names its code (CUtility.57)
+CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
+-- Files put on a bid (ManageBidAttachments, CTender.43, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
+CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));
+-- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.25, for a template holding <<Signature>>)
+CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
+-- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.10); the scheduled move of contents skips them (CUtility.59)
+CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
+-- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.4/.14), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
+CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));

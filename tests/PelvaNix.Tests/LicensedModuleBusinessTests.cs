@@ -111,17 +111,23 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             RiskDetail oFlood = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_DESC = "Basement floods", RISK_CATEGORY_ID = 60601 } };
             Assert.True(oRisk.CreateRisk(oFlood) == ReturnCode.Success, Messages(oBaton));
-            RiskDetail oCrane = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-2", RISK_NAME = "Crane failure", RISK_CATEGORY_ID = 60601 } };
+            TestSession.Query("INSERT INTO RISK_SOURCE_MASTER (RISK_SOURCE_ID, RISK_SOURCE_CODE) VALUES (67401, 'LIFTING') RETURNING RISK_SOURCE_ID");
+            RiskDetail oCrane = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-2", RISK_NAME = "Crane failure", RISK_CATEGORY_ID = 60601, RISK_SOURCE_ID = 67401 } };
             Assert.True(oRisk.CreateRisk(oCrane) == ReturnCode.Success, Messages(oBaton));
             Assert.NotEqual(oFlood.risk.RISK_ID, oCrane.risk.RISK_ID);
             Assert.Empty(oBaton.Messages);
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0}", oCrane.risk.RISK_ID.ToString()));
             Assert.Equal("Basement floods", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_DESC"]);
-            Assert.Equal("Crane failure", Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oCrane.risk.RISK_ID } } }), "RISK_PROPERTIES"))["RISK_NAME"]);
+            Dictionary<string, object> oCraneRow = Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oCrane.risk.RISK_ID } } }), "RISK_PROPERTIES"));
+            Assert.Equal("Crane failure", oCraneRow["RISK_NAME"]);
+            Assert.Equal(67401, System.Convert.ToInt32(oCraneRow["RISK_SOURCE_ID"]));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.CreateRisk(new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding again", RISK_CATEGORY_ID = 60601 } }));
             Assert.Equal(new[] { "A risk of this number already exists in the register." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.CreateRisk(new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-9", RISK_NAME = "Unknown source", RISK_CATEGORY_ID = 60601, RISK_SOURCE_ID = 67419 } }));
+            Assert.Equal(new[] { "The risk source does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             DataRequest oFloodId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oFlood.risk.RISK_ID } } };

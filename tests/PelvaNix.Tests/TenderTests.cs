@@ -209,6 +209,16 @@ namespace PelvaNix.Tests
             // The change revises the rate of the second item (a REVISED line updates the bid's line of that item).
             Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.REVISED, BOQ_ITEM_ID = aiItems[1], RATE = 4m } } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT LAST_EDITED_BY FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iBidId.ToString())));
+            // A revised line's rate split-up: added (ADD_SPLIT_UP), then revised (REVISED_SPLIT_UP) after its rate type is
+            // checked against RATE_TYPE_MASTER (TENDER #68); an unknown rate type is refused.
+            Query("INSERT INTO RATE_TYPE_MASTER (RATE_TYPE_ID, RATE_TYPE_DESCRIPTION) VALUES (67401, 'Labour') RETURNING RATE_TYPE_ID");
+            Func<int, int, int, Bid> fSplitUp = (iOperation, iRateType, iRate) => new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.REVISED, BOQ_ITEM_ID = aiItems[1], RATE = 4m, bidsplitupdetails = new List<BidSplitUpDetails> { new BidSplitUpDetails { OPERATION_ID = iOperation, RATE_TYPE_ID = iRateType, RATE = iRate } } } } };
+            Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.ADD_SPLIT_UP, 67401, 3)) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67401, 2)) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(2m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
+            Assert.Contains("names a rate type that does not exist", Said(oBaton));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("bid does not exist", Said(oBaton));
             oBaton.Messages.Clear();
