@@ -219,6 +219,14 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
             oBaton.Messages.Clear();
+            // Attachments put on a bid (as the writer numbers an insert, Operation.I) are written to TENDER_BID_ATTACHMENTS;
+            // one with no file is left out and the change is not a full success.
+            Func<int?, string, BidAttachments> fAttachment = (iFile, sDescription) => new BidAttachments { OPERATION_ID = (int)CEnumerator.Operation.I, FILE_ID = iFile, DESCRIPTION = sDescription };
+            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidAttachments = new List<BidAttachments> { fAttachment(67401, "Method statement"), fAttachment(67402, "Programme") } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("67401 Method statement;67402 Programme", Scalar("SELECT string_agg(FILE_ID || ' ' || DESCRIPTION, ';' ORDER BY BID_ATTACHMENT_ID) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidAttachments = new List<BidAttachments> { fAttachment(null, "No file") } }));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString())));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("bid does not exist", Said(oBaton));
             oBaton.Messages.Clear();
