@@ -3915,3 +3915,13 @@ CREATE TABLE IF NOT EXISTS TEMPLATE_HTML_LINK (TEMPLATE_ID integer NOT NULL, FIL
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY (WS_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, SERVER_ID integer, LOGIN_ID integer, OPERATION_ID integer,
     MODIFIED_DATE timestamp);
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NULL, SERVER_ID integer, STATUS integer, ATTEMPTS integer, REMARKS varchar(4000));
+-- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.9/.11), the risk log names its code (CUtility.57)
+CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
+-- Files put on a bid (ManageBidAttachments, CTender.43, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
+CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));
+-- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.25, for a template holding <<Signature>>)
+CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
+-- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.10); the scheduled move of contents skips them (CUtility.59)
+CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
+-- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.4/.14), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
+CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
