@@ -3867,3 +3867,6 @@ CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer P
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
 CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;
+-- Who may hand out a user group: ValidateCreateUser/ValidateUpdateUser/ValidateManageUsersInGroup count a non-superuser
+-- caller's row for the group, then the group's rows (a group with rows is refused to callers without one)
+CREATE TABLE IF NOT EXISTS USER_GROUP_ACCESS (GROUP_CODE integer NOT NULL, USER_ID integer NOT NULL);

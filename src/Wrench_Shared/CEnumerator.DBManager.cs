@@ -544,7 +544,7 @@ namespace Wrench_Shared
                 _Equalto = Equal,
                 Equivalent = Equal,
                 ET = Equal,
-                EXACTMATCH = Like,
+                EXACTMATCH = Equal,
                 ExactMatching = Equal,
                 ExpressionStart = Equal,
                 gci_IsEqual = Equal,

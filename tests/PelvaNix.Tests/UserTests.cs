@@ -182,5 +182,23 @@ namespace PelvaNix.Tests
             Assert.Equal(1, new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().ProcessStatus);
             Assert.Null(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE USER_ID = {0}", iOtherId.ToString()));
         }
+
+        [Fact]
+        public void GroupIsAddedToAUserOnceAndAGroupGivenOnlyByOthersIsRefusedToANonAdministrator()
+        {
+            Fixture(67360, 67360);
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (67361, 'Group 67361') RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USER_GROUP_ACCESS (GROUP_CODE, USER_ID) VALUES (67361, 1) RETURNING GROUP_CODE");
+            string sToken = TestSession.Open(67360), sLogin = TestSession.Unique("K.G").Replace(" ", "");
+            int iUserId = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser(sLogin, 67360, 67360) } }).ObjectInfo.Single().ObjectId;
+            new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser(sLogin + "N", 67360, 67360) } });
+            System.Func<string, int, int, int?, ProcessDetail> fnGive = (sBy, iGroup, iOperation, iSkip) => new GateWay.CMaster().UpdateUser(new UserRequest { Token = sBy, oUser = new List<User> { new User { PROCESS_ID = 1,
+                userInfo = new UserInfo { USER_ID = iUserId, SKIP_SECURITY = iSkip }, userGroup = new List<UserGroup> { new UserGroup { GROUP_CODE = iGroup, OPERATION_ID = iOperation } } } } }).ProcessDetails.Single();
+
+            Assert.Equal(1, fnGive(sToken, 67361, 0, null).ProcessStatus);
+            Assert.Equal("67360 67361", TestSession.Scalar("SELECT string_agg(GROUP_CODE::text, ' ' ORDER BY GROUP_CODE) FROM USERS_IN_GROUP WHERE USER_ID = {0}", iUserId.ToString()));
+            Assert.Contains("The user already belongs to the user group Group 67361.", fnGive(sToken, 67361, 0, null).Errors);
+            Assert.Contains("You are not authorized to give users this user group.", fnGive(OpenAs(67361, sLogin + "N"), 67361, 1, 1).Errors);
+        }
     }
 }

@@ -299,3 +299,5 @@ DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = {0}
 DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}
 --#30077 SelectGenericDocs (CertifyVendorRegistration): the sign-in (AUTHENTICATION_ID, PASSWORD) the vendor of object {0} of type {1} set with its one-time code
 SELECT GUEST_USER_ID, AUTHENTICATION_ID, PASSWORD FROM GUEST_USER_AUTHENTICATION WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
+--#110 ValidateUpdateUser: the group ({1} its code) that user {0} already belongs to, with its name (GROUP_DESC); no row when the user is not in it
+SELECT M.GROUP_CODE, M.GROUP_DESC FROM USERS_IN_GROUP U JOIN USER_GROUP_MSTR M ON M.GROUP_CODE = U.GROUP_CODE WHERE U.USER_ID = {0} AND U.GROUP_CODE = {1}
