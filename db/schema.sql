@@ -3870,3 +3870,6 @@ CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_
 -- Who may hand out a user group: ValidateCreateUser/ValidateUpdateUser/ValidateManageUsersInGroup count a non-superuser
 -- caller's row for the group, then the group's rows (a group with rows is refused to callers without one)
 CREATE TABLE IF NOT EXISTS USER_GROUP_ACCESS (GROUP_CODE integer NOT NULL, USER_ID integer NOT NULL);
+-- Transmittal (report) templates: ValidateCreateTypeMaster checks a document type's TEMPLATE_ID against those of object type
+-- TRANSMITTAL_DOCUMENT_LINKS, ValidateUpdateTypeMaster whether one is taken, and the project log names a REPORT_TEMPLATE_ID by TEMPLATE_NAME
+CREATE TABLE IF NOT EXISTS TRANSMITTAL_TEMPLATE (TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), OBJECT_TYPE integer);

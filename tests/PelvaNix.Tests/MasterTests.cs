@@ -314,6 +314,8 @@ namespace PelvaNix.Tests
 
             ProcessResponse oBadCategory = CreateType(sToken, Unique("SD"), 7);
             Assert.Contains("category of the type is not valid", string.Join(" ", oBadCategory.ProcessDetails[0].Errors));
+            TypeMasters oCover = new TypeMasters { PROCESS_ID = 1, TypeMasterHeader = new TypeMasterHeader { TYPE_CODE = Unique("SD"), TYPE_DESC = "Cover", CATEGORY = 1, AGING_DAYS = "5", TEMPLATE_ID = 67362 } };
+            Assert.Contains("The transmittal template does not exist.", new GateWay.CMaster().CreateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oCover } }).ProcessDetails[0].Errors);
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
         }
 
