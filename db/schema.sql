@@ -3873,3 +3873,5 @@ CREATE TABLE IF NOT EXISTS USER_GROUP_ACCESS (GROUP_CODE integer NOT NULL, USER_
 -- Transmittal (report) templates: ValidateCreateTypeMaster checks a document type's TEMPLATE_ID against those of object type
 -- TRANSMITTAL_DOCUMENT_LINKS, ValidateUpdateTypeMaster whether one is taken, and the project log names a REPORT_TEMPLATE_ID by TEMPLATE_NAME
 CREATE TABLE IF NOT EXISTS TRANSMITTAL_TEMPLATE (TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), OBJECT_TYPE integer);
+-- The files attached to a meeting (CMeeting.CreateMeeting/UpdateMeeting through CDocument.ManageFile), read by MEETING #18
+CREATE TABLE IF NOT EXISTS MEETING_ATTACHMENTS (MEETING_ID integer NOT NULL, FILE_ID integer NOT NULL, REMARKS varchar(4000));

@@ -44,6 +44,12 @@ namespace PelvaNix.Tests
             string sToken = TestSession.Open(47003);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Meeting oMeeting = NewMeeting(sRefNo, new DateTime(2027, 3, 1, 10, 0, 0), new DateTime(2027, 3, 1, 11, 0, 0));
+            // Two files, registered from their temporary URLs, are attached and read back.
+            CBaton oBaton = new CBaton();
+            string sAgenda = string.Empty, sPlan = string.Empty;
+            new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "agenda" }, ref sAgenda);
+            new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "plan" }, ref sPlan);
+            oMeeting.meetingAttachments = new List<MeetingAttachment> { new MeetingAttachment { FILE_NAME = "agenda.pdf", FILE_URL = sAgenda, REMARKS = "Agenda" }, new MeetingAttachment { FILE_NAME = "plan.dwg", FILE_URL = sPlan } };
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
             Assert.True(oCreated.OutputCreateMeetings != null, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
@@ -52,7 +58,7 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting
             {
                 Token = sToken, MEETING_ID = iMeetingId,
-                meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers }
+                meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers, MeetingEnums.MeetingProperty.MeetingAttachments }
             });
             Assert.True(oDetails.DataList.ContainsKey("MEETING_DETAILS"), string.Join(" | ", oDetails.ProcessDetails.SelectMany(d => d.Errors)));
             List<BaseDataType> oHeader = oDetails.DataList["MEETING_DETAILS"].Single();
@@ -64,6 +70,7 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", Field(oUser, "LOGIN_NAME"));
             Assert.Equal((int)MeetingEnums.MeetingUser.Organizer, Convert.ToInt32(Field(oUser, "USER_TYPE")));
             Assert.Equal((int)MeetingEnums.MeetingUserInvitationStatus.Accepted, Convert.ToInt32(Field(oUser, "STATUS")));
+            Assert.Equal("agenda.pdf Agenda|plan.dwg ", string.Join("|", oDetails.DataList["MEETING_ATTACHMENTS"].Select(r => Field(r, "ORIGINAL_F_NAME") + " " + Field(r, "REMARKS"))));
         }
 
         [Fact]

@@ -209,3 +209,5 @@ UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HIS
 SELECT * FROM MEETING_HEADER WHERE MEETING_ID = {0}
 --#1005@CMeeting.18 ReOpenMinute: the set statement {0} on the completion rows of minute {1} (its status history rows in MinutesWorkflowStatus.List 2), so that its actionees complete it again
 UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE MINUTES_ID = {1} AND STATUS = 2
+--#18 GetMeetingDetails MEETING_ATTACHMENTS: the files attached to meeting {0}, with their names
+SELECT A.MEETING_ID, A.FILE_ID, A.REMARKS, F.ORIGINAL_F_NAME FROM MEETING_ATTACHMENTS A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID WHERE A.MEETING_ID = {0} ORDER BY A.FILE_ID
