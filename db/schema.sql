@@ -3875,3 +3875,5 @@ CREATE TABLE IF NOT EXISTS USER_GROUP_ACCESS (GROUP_CODE integer NOT NULL, USER_
 CREATE TABLE IF NOT EXISTS TRANSMITTAL_TEMPLATE (TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), OBJECT_TYPE integer);
 -- The files attached to a meeting (CMeeting.CreateMeeting/UpdateMeeting through CDocument.ManageFile), read by MEETING #18
 CREATE TABLE IF NOT EXISTS MEETING_ATTACHMENTS (MEETING_ID integer NOT NULL, FILE_ID integer NOT NULL, REMARKS varchar(4000));
+-- The cause codes a change request's requests may name (ValidateCreateCR, ValidateUpdateCR count the code; no entry writes them)
+CREATE TABLE IF NOT EXISTS CAUSE_CODE_MSTR (CAUSE_CODE integer PRIMARY KEY);

@@ -6,6 +6,6 @@ namespace Wrench_Shared
     public static class CAUSE_CODE_MSTR
     {
         public const string COLUMN_CAUSE_CODE = "CAUSE_CODE";
-        public const string PRIMARY_KEY = "PRIMARY_KEY";
+        public const string PRIMARY_KEY = COLUMN_CAUSE_CODE;
     }
 }

@@ -156,9 +156,11 @@ namespace PelvaNix.Tests
             CChangeManagement oChange = new CChangeManagement(ref oBaton);
             DataSet oInput = oChange.GetSchemaCreateCR();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CR"), 0, 24999, iOrderId, "Remarks");
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 24999, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the bore", "Wrong bore", 24999, System.DBNull.Value, "Request");
 
             Assert.Equal(ReturnCode.Failure, oChange.CreateCR(oInput));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request category does not exist.");
+            Assert.Contains(oBaton.Messages, m => m.Message == "The cause code of the change request does not exist.");
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999, REMARKS = "Revised" } }));
