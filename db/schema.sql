@@ -3877,3 +3877,6 @@ CREATE TABLE IF NOT EXISTS TRANSMITTAL_TEMPLATE (TEMPLATE_ID integer PRIMARY KEY
 CREATE TABLE IF NOT EXISTS MEETING_ATTACHMENTS (MEETING_ID integer NOT NULL, FILE_ID integer NOT NULL, REMARKS varchar(4000));
 -- The cause codes a change request's requests may name (ValidateCreateCR, ValidateUpdateCR count the code; no entry writes them)
 CREATE TABLE IF NOT EXISTS CAUSE_CODE_MSTR (CAUSE_CODE integer PRIMARY KEY);
+-- The shapes and sources a part may name (CPart.ValidatePartProperties counts the id; no entry writes them)
+CREATE TABLE IF NOT EXISTS SHAPE_MASTER (SHAPE_ID integer PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS SOURCE_MASTER (SOURCE_ID integer PRIMARY KEY);

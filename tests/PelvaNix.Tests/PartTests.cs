@@ -93,6 +93,12 @@ namespace PelvaNix.Tests
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
             Assert.Null(oEmpty.OutputCreatePart);
+            PartInfo oUnknown = fnNew(Unique("P"));
+            oUnknown.SHAPE_ID = 81003;
+            oUnknown.SOURCE_ID = 81003;
+            List<string> oUnknownErrors = Manage(sToken, oUnknown, out PartResponse _);
+            Assert.Contains("The shape of the part is not valid.", oUnknownErrors);
+            Assert.Contains("The source of the part is not valid.", oUnknownErrors);
             string sNo1 = Unique("P"), sNo2 = Unique("P");
             List<string> oErrors = Manage(sToken, fnNew(sNo1), out PartResponse oFirst);
             Assert.True(oFirst.OutputCreatePart != null, string.Join(" | ", oErrors));
