@@ -3880,3 +3880,5 @@ CREATE TABLE IF NOT EXISTS CAUSE_CODE_MSTR (CAUSE_CODE integer PRIMARY KEY);
 -- The shapes and sources a part may name (CPart.ValidatePartProperties counts the id; no entry writes them)
 CREATE TABLE IF NOT EXISTS SHAPE_MASTER (SHAPE_ID integer PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS SOURCE_MASTER (SOURCE_ID integer PRIMARY KEY);
+-- The product structure usages a class may be linked to (ValidateManageCustomCharClassObjectLink counts the id; no entry writes them)
+CREATE TABLE IF NOT EXISTS BOM_USAGE_MASTER (BOM_USAGE_ID integer PRIMARY KEY);

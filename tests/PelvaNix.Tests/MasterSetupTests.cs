@@ -199,6 +199,13 @@ namespace PelvaNix.Tests
             ProcessResponse oMultiple = Link(iClassId, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 0, MULTIPLE_LOV = 1 } });
             Assert.Equal((int)ReturnCode.Failure, oMultiple.ProcessDetails[0].ProcessStatus);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
+
+            // The class is not linked to a product structure usage that does not exist.
+            Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
+            ProcessResponse oUsage = new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 50100,
+                    OBJECT_TYPE = (int)CEnumerator.Modules.BOM_MO_USAGE, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 0 } } } } });
+            Assert.Contains("The product structure usage does not exist.", oUsage.ProcessDetails[0].Errors);
         }
 
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema.</summary>
