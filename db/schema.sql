@@ -3882,3 +3882,5 @@ CREATE TABLE IF NOT EXISTS SHAPE_MASTER (SHAPE_ID integer PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS SOURCE_MASTER (SOURCE_ID integer PRIMARY KEY);
 -- The product structure usages a class may be linked to (ValidateManageCustomCharClassObjectLink counts the id; no entry writes them)
 CREATE TABLE IF NOT EXISTS BOM_USAGE_MASTER (BOM_USAGE_ID integer PRIMARY KEY);
+-- The documents (at their revision) linked to a project's line items (CProjects.ManageLineItems)
+CREATE TABLE IF NOT EXISTS ORDER_LINE_ITEMS_DOCUMENTS (ORD_LINE_ITEM_ID integer NOT NULL, IDOC_ID integer NOT NULL, INT_REV_NO integer);

@@ -283,6 +283,27 @@ namespace PelvaNix.Tests
             DataSet oSpreadDetails = null;
             Succeeded(oProjects.GetResourceLoadingDetails(iBookingId, ref oSpreadDetails), oBaton);
             Assert.Equal(new[] { "1 25", "2 15" }, oSpreadDetails.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
+
+            // A line item of the project is linked to two documents at their revisions and detached from one (ManageLineItems).
+            TestSession.Query("INSERT INTO ORDER_LINE_ITEMS (ORDER_ID, ORD_LINE_ITEM_ID, LINE_ITEM_STATUS) VALUES ({0}::int, 21200, 0) RETURNING ORD_LINE_ITEM_ID", iOrderId.ToString());
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, ORDER_ID, INT_REV_NO) VALUES (21200, {0}::int, 2), (21201, {0}::int, 0) RETURNING IDOC_ID", iOrderId.ToString());
+            foreach (string sTable in new[] { "LINK_LINE_ITEMS_DOCS", "DETACH_LINE_ITEMS_DOCS" })
+            {
+                DataSet oItems = oProjects.GetSchemaManageLineItems();
+                oItems.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                oItems.Tables[sTable].Rows.Add(1, 21200, 21201);
+                if (sTable == "LINK_LINE_ITEMS_DOCS")
+                {
+                    oItems.Tables[sTable].Rows.Add(1, 21200, 21200);
+                }
+                Succeeded(oProjects.ManageLineItems(oItems), oBaton);
+            }
+            Assert.Equal("21200 2", TestSession.Scalar("SELECT string_agg(IDOC_ID || ' ' || INT_REV_NO, '|') FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = 21200").ToString());
+            DataSet oUnknown = oProjects.GetSchemaManageLineItems();
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oUnknown.Tables["LINK_LINE_ITEMS_DOCS"].Rows.Add(1, 21200, 21299);
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageLineItems(oUnknown));
+            Assert.Contains("A document of the request does not exist.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>

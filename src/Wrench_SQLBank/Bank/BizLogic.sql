@@ -788,3 +788,11 @@ DELETE FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE BLK_RESERVE_ID = {0}
 UPDATE ORDER_TRANS_AUTO_GEN_VALUES SET {0} WHERE BLK_RESERVE_ID = {1}
 --#18@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_DISTR_OPTIONS): takes distribution option (document type {2}) off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DOC_TYPE = {2}
+--#4@CProjects.13 ManageLineItems SET_LINE_ITEM: sets {0} (a SET list) on line item {1} of project {2}
+UPDATE ORDER_LINE_ITEMS SET {0} WHERE ORD_LINE_ITEM_ID = {1} AND ORDER_ID = {2}
+--#9@CProjects.13 ManageLineItems DELETE_LINE_ITEM_DOCUMENTS: the document links of line item {0}, removed before the item
+DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0}
+--#30021@CProjects.13 ManageLineItems DELETE_LINE_ITEM: line item {1} of project {0}
+DELETE FROM ORDER_LINE_ITEMS WHERE ORDER_ID = {0} AND ORD_LINE_ITEM_ID = {1}
+--#30022@CProjects.13 ManageLineItems DELETE_LINE_ITEMS_DOCUMENT: the link of line item {0} to document {1}
+DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0} AND IDOC_ID = {1}
