@@ -3925,3 +3925,20 @@ CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CO
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
 -- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.4/.14), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
 CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
+-- Who may hand out a user group: ValidateCreateUser/ValidateUpdateUser/ValidateManageUsersInGroup count a non-superuser
+-- caller's row for the group, then the group's rows (a group with rows is refused to callers without one)
+CREATE TABLE IF NOT EXISTS USER_GROUP_ACCESS (GROUP_CODE integer NOT NULL, USER_ID integer NOT NULL);
+-- Transmittal (report) templates: ValidateCreateTypeMaster checks a document type's TEMPLATE_ID against those of object type
+-- TRANSMITTAL_DOCUMENT_LINKS, ValidateUpdateTypeMaster whether one is taken, and the project log names a REPORT_TEMPLATE_ID by TEMPLATE_NAME
+CREATE TABLE IF NOT EXISTS TRANSMITTAL_TEMPLATE (TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), OBJECT_TYPE integer);
+-- The files attached to a meeting (CMeeting.CreateMeeting/UpdateMeeting through CDocument.ManageFile), read by MEETING #18
+CREATE TABLE IF NOT EXISTS MEETING_ATTACHMENTS (MEETING_ID integer NOT NULL, FILE_ID integer NOT NULL, REMARKS varchar(4000));
+-- The cause codes a change request's requests may name (ValidateCreateCR, ValidateUpdateCR count the code; no entry writes them)
+CREATE TABLE IF NOT EXISTS CAUSE_CODE_MSTR (CAUSE_CODE integer PRIMARY KEY);
+-- The shapes and sources a part may name (CPart.ValidatePartProperties counts the id; no entry writes them)
+CREATE TABLE IF NOT EXISTS SHAPE_MASTER (SHAPE_ID integer PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS SOURCE_MASTER (SOURCE_ID integer PRIMARY KEY);
+-- The product structure usages a class may be linked to (ValidateManageCustomCharClassObjectLink counts the id; no entry writes them)
+CREATE TABLE IF NOT EXISTS BOM_USAGE_MASTER (BOM_USAGE_ID integer PRIMARY KEY);
+-- The documents (at their revision) linked to a project's line items (CProjects.ManageLineItems)
+CREATE TABLE IF NOT EXISTS ORDER_LINE_ITEMS_DOCUMENTS (ORD_LINE_ITEM_ID integer NOT NULL, IDOC_ID integer NOT NULL, INT_REV_NO integer);
