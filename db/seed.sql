@@ -329,3 +329,12 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (97, 2, 1, 'You were added to an NCR', 'You have been added to the users told of an NCR. Open the NCR list to see it.'),
     (97, 4, 1, 'You were taken off an NCR', 'You are no longer among the users of an NCR.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (97, 'NCR users changed', 1) ON CONFLICT DO NOTHING;
+-- job 31: the default mail of a released correspondence without a mail template (CDocument.SendCorrespondenceInternalMail:
+-- operation 25, sub-operation 1, content type 1; the marker @#$NCS$#@ takes the correspondence's body file), saved for its
+-- internal and external recipients and sent to the external ones at once (SendCorrespondenceExternalMail)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (25, 1, 1, 'Correspondence', 'A correspondence has been sent to you.<br/>@#$NCS$#@') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (25, 'Correspondence', 1, 1, 1) ON CONFLICT DO NOTHING;
+-- job 27: the mail operation of the document-added mail (CDocument.AddDocument, the literal 27, MailOperationList.Document),
+-- saved for the users the document's genealogy node notifies on add
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (27, 'Document added', 1) ON CONFLICT DO NOTHING;

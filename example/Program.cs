@@ -21,6 +21,9 @@ namespace Example
     {
         public static int Main(string[] args)
         {
+            // Under Mono, System.Web's HttpUtility first reads its encoder from the web configuration, which puts that
+            // configuration in place of this host's (connection string, settings): the host sets the plain encoder.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             if (args.Length < 3)
             {
                 Console.Error.WriteLine("usage: Example.exe <class> <method> <request.json> [token]");

@@ -512,9 +512,9 @@ namespace Wrench_Shared
                 COMPONENT_EFL = 22,
                 COMPONENT_PRICELIST = 23,
                 CreateCnsdrtm = 24,
-                CRFI = 25,
-                CRRESOURCEDELETED = 26,
-                CSSheet = 27,
+                CRFI = 184,
+                CRRESOURCEDELETED = 142, // CChangeManagement.SendMail compares the literal 142 (query 50, CR_OBJ_ID), the shape of its CRRESOURCEDELETED caller
+                CSSheet = 185,
                 Dashboard_Issue = 33, // CDefectManagement.NotifyIssue frames with Mail.Operations.IssueManagement (33)
                 Dashboard_NCR = 96, // CDefectManagement.NotifyNCR frames with the literal 96
                 Dashboard_Risk = 30,
@@ -524,7 +524,7 @@ namespace Wrench_Shared
                 DEDocComment = 34,
                 DelegateRequest = 144,
                 Doc_Comment = 36,
-                Document = 37,
+                Document = 27, // CDocument.AddDocument saves its document-added mail under the literal 27
                 DocumentAlteration = 44,
                 DOCUMENT_ATTACHMENT = 39,
                 DocumentCompleted = 40,
@@ -629,7 +629,7 @@ namespace Wrench_Shared
                 Weekday = 139,
                 WFReDirect = 140,
                 WF_RESTART_ASSIGNED = 141,
-                WF_START_ASSIGNED = 142,
+                WF_START_ASSIGNED = 186,
                 WORKFLOW_ITEM_STATUS_CHANGE = 143,
                 WorkOrder = 178,
                 WrenchXchangeInvite = 145,
@@ -890,7 +890,7 @@ namespace Wrench_Shared
                 MAIL_OPERATION_APPLICATION = 37,
                 MailOperations = 38,
                 MAIL_PROCESS = 39,
-                MailSave = 40,
+                MailSave = INTERNAL_MAIL, // CDocument.SendCorrespondenceInternalMail saves its mails in the internal-mail schema and reads MAIL_ID back
                 MailSend = 41,
                 MailSendManagement = 42,
                 MailSendReceive = INTERNAL_MAIL,

@@ -1069,6 +1069,68 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { oIds[0] }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
         }
 
+        /// <summary>
+        /// Job 31: a correspondence with no mail template is mailed to its internal recipient with the default
+        /// correspondence mail (operation 25, sub-operation 1).
+        /// </summary>
+        [Fact]
+        public void CorrespondenceMailGoesToItsInternalRecipient()
+        {
+            CDocument oDocument = SignedIn(67380, out CBaton oBaton);
+            string sDocNo = Unique("CORM").Replace(' ', '-');
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
+            DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+            oMail["PROCESS_ID"] = 1;
+            oMail["MAIL_FROM"] = "sender@example.org";
+            oMail["MAIL_SUBJECT"] = "Subject of " + sDocNo;
+            oMail["MAIL_DIRECTION"] = 1;
+            oMail["CORR_MODE"] = 1;
+            oMail["TRACK_MAIL"] = 0;
+            oMail["IS_CONFIDENTIAL"] = 0;
+            oMail["AGEING_DAYS_PRIORITY"] = 0;
+            oMail["CORR_SOURCE"] = 0;
+            oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+            DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
+            oRecipient["PROCESS_ID"] = 1;
+            oRecipient["RECIPIENTS_TYPE"] = 1;
+            oRecipient["RECIPIENTS"] = "ADMIN";
+            oRecipient["RECIPIENTS_MODE"] = 1;
+            oRecipient["GROUP_TYPE"] = 1;
+            oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            // The mail of the internal recipient is saved in its mailbox with the default text; the save then sends it on
+            // at once (its EXT_MAIL_TYPE is left at the schema's 0), finds no external recipient and stops there.
+            DataSet oExternal = null;
+            oDocument.SendCorrespondenceInternalMail(iDocId, "", 0, ref oExternal);
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 25 AND OBJECT_ID = {0} AND SUBJECT = 'Correspondence'", iDocId.ToString()).ToString());
+            Assert.Equal("ADMIN", Scalar("SELECT R.MAIL_TO FROM MAIL_RECIPIENTS R JOIN MAIL_BOX M ON M.MAIL_ID = R.MAIL_ID WHERE M.OPERATION_ID = 25 AND M.OBJECT_ID = {0}", iDocId.ToString()));
+        }
+
+        /// <summary>
+        /// Job 27: a document added under a node whose notification resources ask to be told on add mails them (the
+        /// document-added mail, operation 27) into their mailbox; a document under a node with none mails nobody.
+        /// </summary>
+        [Fact]
+        public void DocumentAddedMailGoesToTheNodesSubscribers()
+        {
+            CDocument oDocument = SignedIn(67381, out CBaton oBaton);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (67381, 0, 1, 'DOCS67381', 'Documents', '67381') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (67381, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY, USER_ID, OPERATION_TYPE, NOTIFY_ON_ADD) SELECT 67381, USER_ID, 1, 1 FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' AND NOT EXISTS (SELECT 1 FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 67381) RETURNING GENO_KEY");
+            string sDocNo = Unique("ADDM").Replace(' ', '-');
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 67381;
+            Assert.True(oDocument.AddDocument(ref oInput) != ReturnCode.Failure, Messages(oBaton));
+            string sDocId = oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            Assert.Equal("Document '" + sDocNo + "' has been added.", Scalar("SELECT SUBJECT FROM MAIL_BOX WHERE OPERATION_ID = 27 AND OBJECT_ID = {0}::int", sDocId));
+            Assert.Equal("ADMIN", Scalar("SELECT R.MAIL_TO FROM MAIL_RECIPIENTS R JOIN MAIL_BOX M ON M.MAIL_ID = R.MAIL_ID WHERE M.OPERATION_ID = 27 AND M.OBJECT_ID = {0}::int", sDocId));
+            DataSet oOther = AddInput(oDocument, Unique("ADDM").Replace(' ', '-'));
+            Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oOther));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 27 AND OBJECT_ID = {0}::int", oOther.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+        }
+
         #endregion
     }
 }

@@ -21,6 +21,15 @@ namespace PelvaNix.Tests
     /// </summary>
     public static class TestSession
     {
+        /// <summary>
+        /// Under Mono, System.Web's HttpUtility (GenerateWebLink) first reads its encoder from the web configuration, which
+        /// puts that configuration in place of this host's (connection string, settings); the host sets the plain encoder.
+        /// </summary>
+        static TestSession()
+        {
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
+        }
+
         public static string Open(int iLoginId)
         {
             CBaton oBaton = new CBaton();
