@@ -3861,3 +3861,11 @@ ALTER TABLE BOQ_HDR_REV ADD COLUMN IF NOT EXISTS REV_NUMBER varchar(200), ADD CO
 -- Job 35 Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_BY varchar(100), ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_ON timestamp, ADD COLUMN IF NOT EXISTS ACK_REF varchar(400),
     ADD COLUMN IF NOT EXISTS ACK_BY_SYS varchar(100), ADD COLUMN IF NOT EXISTS ACK_ON_SYS timestamp;
+-- Job 22, task level: the actual effort booked on a task by role (CWorkBreakdownStructure.ManageRoleActualDuration) and by
+-- resource (ManageResourceActualDuration); ids from WBS_COUNTERS, as their project-level twins ORDER_GROUP_ACTUAL/ORDER_RESOURCE_ACTUAL.
+CREATE TABLE IF NOT EXISTS WBS_TASK_GROUP_ACTUAL (
+    WBS_TASK_GROUP_ACTUAL_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, GROUP_ID integer NOT NULL, ACTIVITY_ID integer, DISCIPLINE_CODE varchar(50),
+    ACTUAL_DATE timestamp, ACTUAL_DURATION numeric(18,4), BOOKING_CODE_ID integer);
+CREATE TABLE IF NOT EXISTS WBS_TASK_RESOURCE_ACTUAL (
+    WBS_TASK_RESOURCE_ACTUAL_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, GROUP_ID integer, ACTIVITY_ID integer,
+    DISCIPLINE_CODE varchar(50), ACTUAL_DATE timestamp, ACTUAL_DURATION numeric(18,4), BOOKING_CODE_ID integer);

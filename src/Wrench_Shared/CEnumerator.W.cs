@@ -568,7 +568,8 @@ namespace Wrench_Shared
                 GroupActualId = 5,
                 // The spread rows of task bookings (CWorkBreakdownStructure.91) take the WBS resource distribution counter.
                 GroupDistributionID = ResourceDistributionId,
-                ID_ROLE_ACTUAL = 7,
+                // The role actual durations of a task (CWorkBreakdownStructure.95) are the rows of WBS_TASK_GROUP_ACTUAL.
+                ID_ROLE_ACTUAL = GroupActualId,
                 NOTIFICATION_GENO_ID = WBSTaskGenoNotificationId,
                 NotificationID = 9,
                 OperationLog = 10,

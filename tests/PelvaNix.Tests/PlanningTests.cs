@@ -1147,5 +1147,73 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
             Assert.Equal("You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
         }
+    
+
+        /// <summary>
+        /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
+        /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
+        /// task's rows back) and the first removed; a date before the project's start is refused. The user has the task View right.
+        /// </summary>
+        [Fact]
+        public void ActualDurationsOfATaskAreBookedByRoleAndByResource()
+        {
+            CBaton oBaton = SignedInAs(67340, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67341, 67340, "ACT");
+            CBaton oAdmin = ProjectTests.SignedIn(67344);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 67350, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.View, 1);
+            Succeeded(new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 67350, out int iTaskId), oBaton);
+            string sActivity = TestSession.Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ('Pouring') RETURNING ACTIVITY_ID").ToString();
+            TestSession.Query("INSERT INTO DISCIPLINE_MSTR (DISCPLINE_CODE, DISCPLINE_DESCRIPTION) VALUES ('D67340', 'Civil') RETURNING DISCPLINE_ID");
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (67340, 'Role 67340') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            string[] asKind = { "ROLE", "RESOURCE" };
+            string[] asTable = { "WBS_TASK_GROUP_ACTUAL", "WBS_TASK_RESOURCE_ACTUAL" };
+            for (int iKind = 0; iKind < 2; iKind++)
+            {
+                Func<DataSet> Schema = () => iKind == 0 ? oWBS.GetSchemaManageRoleActualDuration() : oWBS.GetSchemaManageResourceActualDuration();
+                Func<DataSet, ReturnCode> Manage = oIn => iKind == 0 ? oWBS.ManageRoleActualDuration(oIn) : oWBS.ManageResourceActualDuration(oIn);
+                Action<DataRow, DateTime, decimal> Fill = (oRow, dtDate, dHours) =>
+                {
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["ACTIVITY_ID"] = sActivity;
+                    oRow["DISCIPLINE_CODE"] = "D67340";
+                    oRow["ACTUAL_DATE"] = dtDate;
+                    oRow["ACTUAL_DURATION"] = dHours;
+                };
+                foreach (DateTime dtDate in new[] { new DateTime(2026, 3, 2), new DateTime(2026, 3, 3), new DateTime(2025, 6, 1) })
+                {
+                    DataSet oAdd = Schema();
+                    oAdd.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                    DataRow oRow = oAdd.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                    Fill(oRow, dtDate, dtDate.Day + 2);
+                    oRow["GROUP_ID"] = 67340;
+                    if (iKind == 1)
+                    {
+                        oRow["LOGIN_NAME"] = sUser;
+                    }
+                    oAdd.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oRow);
+                    Assert.True((Manage(oAdd) == ReturnCode.Success) == (dtDate.Year == 2026), string.Join(" | ", oBaton.Messages));
+                }
+                Assert.Contains("The date of an actual duration is outside the dates of the project.", oBaton.Messages.Select(m => m.ToString()));
+                string sIdColumn = asTable[iKind] + "_ID";
+                int[] aiIds = TestSession.Query("SELECT " + sIdColumn + " FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int ORDER BY ACTUAL_DATE", iTaskId.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+                Assert.Equal(2, aiIds.Length);
+                DataSet oChange = Schema();
+                oChange.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                DataRow oUpdate = oChange.Tables["INPUT_UPDATE_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                Fill(oUpdate, new DateTime(2026, 3, 4), 8);
+                oUpdate[sIdColumn] = aiIds[1];
+                oChange.Tables["INPUT_UPDATE_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oUpdate);
+                oChange.Tables["INPUT_REMOVE_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(1, aiIds[0]);
+                Succeeded(Manage(oChange), oBaton);
+                Assert.Equal(aiIds[1] + " 2026-03-04 8", string.Join(",", TestSession.Query("SELECT " + sIdColumn + ", ACTUAL_DATE, ACTUAL_DURATION FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows.Cast<DataRow>()
+                    .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
+            }
+        }
     }
 }

@@ -153,3 +153,11 @@ FROM WBS_DETAILS D WHERE D.TASK_ID = R.TASK_ID AND R.TASK_REV_NO = coalesce(D.TA
 --#1158@CWorkBreakdownStructure.31 the balance of that task today: its budgeted quantity less its actual quantity, worked out (IS_MANUAL 0) ({0} WBS_ID, {1} condition)
 INSERT INTO WBS_TASK_BALANCE (TASK_ID, AS_ON_DATE, BALANCE, IS_MANUAL)
 SELECT D.TASK_ID, getdate(), coalesce(D.BUDGETED_QUANTITY, 0) - coalesce(D.ACTUAL_QUANTITY, 0), 0 FROM WBS_DETAILS D WHERE D.WBS_ID = {0} AND {1}
+--#2062@CWorkBreakdownStructure.95 removes an actual duration booked on a task by role ({0} WBS_TASK_GROUP_ACTUAL_ID)
+DELETE FROM WBS_TASK_GROUP_ACTUAL WHERE WBS_TASK_GROUP_ACTUAL_ID = {0}
+--#1154@CWorkBreakdownStructure.95 changes an actual duration booked on a task by role ({0} the SET list, {1} WBS_TASK_GROUP_ACTUAL_ID)
+UPDATE WBS_TASK_GROUP_ACTUAL SET {0} WHERE WBS_TASK_GROUP_ACTUAL_ID = {1}
+--#1@CWorkBreakdownStructure.96 WBS_TASK_PARENT_PROJECTS: the project of a task ({0} TASK_ID; ORDER_ID is kept)
+SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = (SELECT WBS_ID FROM WBS_DETAILS WHERE TASK_ID = {0})
+--#2@CWorkBreakdownStructure.96 WBS_TASK_RESOURCE_LIST_FOR_EXPORT: the actual durations booked on a task by resource ({0} TASK_ID; rows picked by WBS_TASK_RESOURCE_ACTUAL_ID, ACTIVITY_ID, DISCIPLINE_CODE, GROUP_ID, BOOKING_CODE_ID read)
+SELECT * FROM WBS_TASK_RESOURCE_ACTUAL WHERE TASK_ID = {0}

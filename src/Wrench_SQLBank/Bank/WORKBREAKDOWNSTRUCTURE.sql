@@ -118,3 +118,7 @@ FROM WBS_DETAILS D LEFT JOIN TASK_LINKED_WBS_DTL L ON L.PRE_TASK_ID = D.TASK_ID 
 SELECT TASK_ID, STATUS FROM WBS_DETAILS WHERE PARENT_ID = {0}
 --#30013@CWorkBreakdownStructure.40 UpdateSummaryTaskStatus: the status a summary task ({1} = IS_SUMMARY 1) takes from its children ({0} SET list, {2} TASK_ID)
 UPDATE WBS_DETAILS SET {0} WHERE IS_SUMMARY = {1} AND TASK_ID = {2}
+--#13@CWorkBreakdownStructure.97 DELETE_RESOURCE_ACTUAL_DURATION: removes an actual duration booked on a task by resource ({0} WBS_TASK_RESOURCE_ACTUAL_ID)
+DELETE FROM WBS_TASK_RESOURCE_ACTUAL WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {0}
+--#23@CWorkBreakdownStructure.97 UPDATE_RESOURCE_ACTUAL_DURATION: changes an actual duration booked on a task by resource ({0} the SET list, {1} WBS_TASK_RESOURCE_ACTUAL_ID)
+UPDATE WBS_TASK_RESOURCE_ACTUAL SET {0} WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {1}
