@@ -3869,3 +3869,13 @@ CREATE TABLE IF NOT EXISTS WBS_TASK_GROUP_ACTUAL (
 CREATE TABLE IF NOT EXISTS WBS_TASK_RESOURCE_ACTUAL (
     WBS_TASK_RESOURCE_ACTUAL_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, GROUP_ID integer, ACTIVITY_ID integer,
     DISCIPLINE_CODE varchar(50), ACTUAL_DATE timestamp, ACTUAL_DURATION numeric(18,4), BOOKING_CODE_ID integer);
+-- Job 24: the files related to a task. The code writes and checks them under TASK_RELATED_FILES (ManageTask's related-file create:
+-- ValidateAttachRelatedFile, AttachRelatedFile; RemoveRelatedFile) and the task details read them under WBS_TASK_RELATED_FILES
+-- (BIZ_WorkBreakdown #1): one table, the view gives it the code's name.
+ALTER TABLE WBS_TASK_RELATED_FILES ADD COLUMN IF NOT EXISTS REF_OBJECT_ID varchar(400), ADD COLUMN IF NOT EXISTS REF_OBJECT_TYPE varchar(100),
+    ADD COLUMN IF NOT EXISTS ATTACHED_BY integer, ADD COLUMN IF NOT EXISTS ATTACHED_ON timestamp;
+CREATE OR REPLACE VIEW TASK_RELATED_FILES AS SELECT * FROM WBS_TASK_RELATED_FILES;
+-- The purposes a file is related to a task for (PURPOSE_ID checked by ValidateAttachRelatedFile/ValidateUpdateRelatedFile; the task log names ASSOC_PURPOSE).
+CREATE TABLE IF NOT EXISTS ASSOCIATION_PURPOSE (PURPOSE_ID integer PRIMARY KEY, ASSOC_PURPOSE varchar(400));
+-- Job 39: the check points a checklist item (ITEM_TYPE 0) may name (UpdateCheckList checks CHECK_POINT_ID and takes CHECK_POINT_DESCRIPTION for its log).
+CREATE TABLE IF NOT EXISTS CHECK_POINT_MASTER (CHECK_POINT_ID integer PRIMARY KEY, CHECK_POINT_DESCRIPTION varchar(4000));

@@ -93,10 +93,29 @@ namespace PelvaNix.Tests
             Assert.Contains("The checklist item was not found.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan")));
 
-            oOrphan.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}", lId.ToString()));
+            int iRoot = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}", lId.ToString()));
+            oOrphan.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = iRoot;
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oOrphan));
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " orphan").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+
+            // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
+            TestSession.Query("INSERT INTO CHECK_POINT_MASTER (CHECK_POINT_ID, CHECK_POINT_DESCRIPTION) VALUES (67345, 'Cover checked') RETURNING CHECK_POINT_ID");
+            foreach (int iPoint in new[] { 67346, 67345 })
+            {
+                ChecklistRequest oPoint = Checklist(sToken, (int)lId, sFirst + " point " + iPoint);
+                oPoint.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID = null;
+                oPoint.checklist[0].checklistItemDetails[0].ITEM_TYPE = (int)CEnumerator.Checklist.ItemType.Child;
+                oPoint.checklist[0].checklistItemDetails[0].CHECK_POINT_ID = iPoint;
+                oPoint.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = iRoot;
+                ProcessResponse oPointResponse = oGateway.UpdateCheckList(oPoint);
+                Assert.True((oPointResponse.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success) == (iPoint == 67345), string.Join(" | ", oPointResponse.ProcessDetails.SelectMany(d => d.Errors)));
+                if (iPoint == 67346)
+                {
+                    Assert.Contains("The check point was not found.", oPointResponse.ProcessDetails.SelectMany(d => d.Errors));
+                }
+            }
+            Assert.Equal("67345", TestSession.Scalar("SELECT CHECK_POINT_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0} AND CHECK_POINT_ID IS NOT NULL", lId.ToString()).ToString());
         }
     
 
