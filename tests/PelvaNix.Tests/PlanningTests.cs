@@ -1215,5 +1215,30 @@ namespace PelvaNix.Tests
                     .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
             }
         }
+    
+
+        /// <summary>
+        /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
+        /// </summary>
+        [Fact]
+        public void TaskOfAnOtherUnitOriginNamesAKnownUnit()
+        {
+            CBaton oBaton = SignedInAs(67347, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67348, 67370, "OTH");
+            TestSession.Query("INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR) VALUES ({0}::int, 'OTH', 'Others') ON CONFLICT DO NOTHING RETURNING ID", ((int)CEnumerator.Document.OriginType.OTHERS).ToString());
+            TestSession.Query("INSERT INTO OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE) VALUES ('OU67370') RETURNING OTHER_UNIT_CODE");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            foreach (string sUnit in new[] { "OU67399", "OU67370" })
+            {
+                ReturnCode eCreate = CreateTask(oWBS, iWBSId, "Survey " + sUnit, 67380, out int iTaskId, (oRow, oInput) =>
+                {
+                    oRow["DOC_ORGIN_CODE"] = (int)CEnumerator.Document.OriginType.OTHERS;
+                    oRow["ORGIN_NAME_CODE"] = sUnit;
+                });
+                Assert.True((eCreate == ReturnCode.Success) == (sUnit == "OU67370"), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The origin of the task was not found.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("Survey OU67370", TestSession.Scalar("SELECT string_agg(TASK_NAME, ',') FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+        }
     }
 }
