@@ -3881,3 +3881,15 @@ CREATE TABLE IF NOT EXISTS ASSOCIATION_PURPOSE (PURPOSE_ID integer PRIMARY KEY, 
 CREATE TABLE IF NOT EXISTS CHECK_POINT_MASTER (CHECK_POINT_ID integer PRIMARY KEY, CHECK_POINT_DESCRIPTION varchar(4000));
 -- Job 24: the other units a task's origin of type OTHERS names (ValidateCreateTask/ValidateUpdateTask check ORGIN_NAME_CODE against OTHER_UNIT_CODE).
 CREATE TABLE IF NOT EXISTS OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE varchar(100) PRIMARY KEY);
+-- Job 25: the checklist a task names (WBS_DETAILS.CHECKLIST_ID): ValidateCompleteTask refuses to complete the task while its STATUS is 0, the task log names it by DESCR.
+CREATE TABLE IF NOT EXISTS CHKL_TRN_HDR (CHKL_TRN_ID integer PRIMARY KEY, STATUS integer, DESCR varchar(4000));
+-- Job 24: a task's resources with their share of its duration (AddTaskResource on ManageTask's INPUT_TASK_RESOURCES_CREATE; PasteTask copies them).
+CREATE TABLE IF NOT EXISTS WBS_TASK_RESOURCE_DUR (TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, TASK_REVNO integer, DURATION numeric(18,4),
+    GROUP_CODE integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
+-- Job 24: the correspondence attached to a task (ManageTask's update through ManageCorrespondence; PasteTask copies them).
+CREATE TABLE IF NOT EXISTS TASK_CORRESPONDENCE (TASK_ID integer NOT NULL, INT_REV_NO integer, CORR_ID integer NOT NULL, GROUP_CAPTION varchar(400));
+-- Job 24: the action items of minutes a task may be related to (ValidateAttachRelatedItem checks ITEM_ID; the task log names ITEM_HEADER;
+-- CWorkflow.GetStatus_ActionItem reads STATUS).
+CREATE TABLE IF NOT EXISTS MOM_DETAILS (ITEM_ID integer PRIMARY KEY, ITEM_HEADER varchar(4000), STATUS integer);
+-- Job 38: the purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
+CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PRIMARY KEY, IS_ACTIVE integer NOT NULL DEFAULT 1);

@@ -1240,5 +1240,33 @@ namespace PelvaNix.Tests
             Assert.Contains("The origin of the task was not found.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("Survey OU67370", TestSession.Scalar("SELECT string_agg(TASK_NAME, ',') FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
         }
+    
+
+        /// <summary>
+        /// Job 25: a task that names a checklist (CHKL_TRN_HDR, put on the task directly) is not completed while the checklist is open (STATUS 0); once it is closed, CompleteTask completes it.
+        /// </summary>
+        [Fact]
+        public void TaskWithAnOpenChecklistIsNotCompleted()
+        {
+            CBaton oBaton = SignedInAs(67351, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67352, 67390, "CKL");
+            TestSession.Query("INSERT INTO CHKL_TRN_HDR (CHKL_TRN_ID, STATUS, DESCR) VALUES (67351, 0, 'Pre-pour checks') RETURNING CHKL_TRN_ID");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 67400, out int iTaskId), oBaton);
+            // ManageTask stops at CHECKLIST #6 when it is given a checklist (see README row 24): the checklist is put on the task directly.
+            TestSession.Query("UPDATE WBS_DETAILS SET CHECKLIST_ID = 67351 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            foreach (int iStatus in new[] { 0, 1 })
+            {
+                TestSession.Query("UPDATE CHKL_TRN_HDR SET STATUS = {0}::int WHERE CHKL_TRN_ID = 67351 RETURNING STATUS", iStatus.ToString());
+                DataSet oInput = oWBS.GetSchemaCompleteTask();
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["TASK_ID"] = iTaskId;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                Assert.True((oWBS.CompleteTask(oInput) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The checklist of the task is not closed.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal(100, Convert.ToInt32(TestSession.Scalar("SELECT PERCENT_COMPLETED FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString())));
+        }
     }
 }
