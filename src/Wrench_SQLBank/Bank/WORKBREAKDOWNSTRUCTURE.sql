@@ -122,3 +122,5 @@ UPDATE WBS_DETAILS SET {0} WHERE IS_SUMMARY = {1} AND TASK_ID = {2}
 DELETE FROM WBS_TASK_RESOURCE_ACTUAL WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {0}
 --#23@CWorkBreakdownStructure.97 UPDATE_RESOURCE_ACTUAL_DURATION: changes an actual duration booked on a task by resource ({0} the SET list, {1} WBS_TASK_RESOURCE_ACTUAL_ID)
 UPDATE WBS_TASK_RESOURCE_ACTUAL SET {0} WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {1}
+--#6@CWorkBreakdownStructure.47 Resources: the resources a task revision already has ({0} TASK_ID, {1} TASK_REVNO; TASK_ID and LOGIN_NAME are kept, a login given twice is refused)
+SELECT TASK_ID, LOGIN_NAME FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = {0} AND TASK_REVNO = {1}
