@@ -1168,5 +1168,126 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
             Assert.Equal("You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
         }
+    
+
+        /// <summary>
+        /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
+        /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
+        /// task's rows back) and the first removed; a date before the project's start is refused. The user has the task View right.
+        /// </summary>
+        [Fact]
+        public void ActualDurationsOfATaskAreBookedByRoleAndByResource()
+        {
+            CBaton oBaton = SignedInAs(67340, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67341, 67340, "ACT");
+            CBaton oAdmin = ProjectTests.SignedIn(67344);
+            DataSet oGrant = null;
+            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 67350, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.View, 1);
+            Succeeded(new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 67350, out int iTaskId), oBaton);
+            string sActivity = TestSession.Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ('Pouring') RETURNING ACTIVITY_ID").ToString();
+            TestSession.Query("INSERT INTO DISCIPLINE_MSTR (DISCPLINE_CODE, DISCPLINE_DESCRIPTION) VALUES ('D67340', 'Civil') RETURNING DISCPLINE_ID");
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (67340, 'Role 67340') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            string[] asKind = { "ROLE", "RESOURCE" };
+            string[] asTable = { "WBS_TASK_GROUP_ACTUAL", "WBS_TASK_RESOURCE_ACTUAL" };
+            for (int iKind = 0; iKind < 2; iKind++)
+            {
+                Func<DataSet> Schema = () => iKind == 0 ? oWBS.GetSchemaManageRoleActualDuration() : oWBS.GetSchemaManageResourceActualDuration();
+                Func<DataSet, ReturnCode> Manage = oIn => iKind == 0 ? oWBS.ManageRoleActualDuration(oIn) : oWBS.ManageResourceActualDuration(oIn);
+                Action<DataRow, DateTime, decimal> Fill = (oRow, dtDate, dHours) =>
+                {
+                    oRow["PROCESS_ID"] = 1;
+                    oRow["ACTIVITY_ID"] = sActivity;
+                    oRow["DISCIPLINE_CODE"] = "D67340";
+                    oRow["ACTUAL_DATE"] = dtDate;
+                    oRow["ACTUAL_DURATION"] = dHours;
+                };
+                foreach (DateTime dtDate in new[] { new DateTime(2026, 3, 2), new DateTime(2026, 3, 3), new DateTime(2025, 6, 1) })
+                {
+                    DataSet oAdd = Schema();
+                    oAdd.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                    DataRow oRow = oAdd.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                    Fill(oRow, dtDate, dtDate.Day + 2);
+                    oRow["GROUP_ID"] = 67340;
+                    if (iKind == 1)
+                    {
+                        oRow["LOGIN_NAME"] = sUser;
+                    }
+                    oAdd.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oRow);
+                    Assert.True((Manage(oAdd) == ReturnCode.Success) == (dtDate.Year == 2026), string.Join(" | ", oBaton.Messages));
+                }
+                Assert.Contains("The date of an actual duration is outside the dates of the project.", oBaton.Messages.Select(m => m.ToString()));
+                string sIdColumn = asTable[iKind] + "_ID";
+                int[] aiIds = TestSession.Query("SELECT " + sIdColumn + " FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int ORDER BY ACTUAL_DATE", iTaskId.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+                Assert.Equal(2, aiIds.Length);
+                DataSet oChange = Schema();
+                oChange.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                DataRow oUpdate = oChange.Tables["INPUT_UPDATE_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                Fill(oUpdate, new DateTime(2026, 3, 4), 8);
+                oUpdate[sIdColumn] = aiIds[1];
+                oChange.Tables["INPUT_UPDATE_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oUpdate);
+                oChange.Tables["INPUT_REMOVE_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(1, aiIds[0]);
+                Succeeded(Manage(oChange), oBaton);
+                Assert.Equal(aiIds[1] + " 2026-03-04 8", string.Join(",", TestSession.Query("SELECT " + sIdColumn + ", ACTUAL_DATE, ACTUAL_DURATION FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows.Cast<DataRow>()
+                    .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
+            }
+        }
+    
+
+        /// <summary>
+        /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
+        /// </summary>
+        [Fact]
+        public void TaskOfAnOtherUnitOriginNamesAKnownUnit()
+        {
+            CBaton oBaton = SignedInAs(67347, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67348, 67370, "OTH");
+            TestSession.Query("INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR) VALUES ({0}::int, 'OTH', 'Others') ON CONFLICT DO NOTHING RETURNING ID", ((int)CEnumerator.Document.OriginType.OTHERS).ToString());
+            TestSession.Query("INSERT INTO OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE) VALUES ('OU67370') RETURNING OTHER_UNIT_CODE");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            foreach (string sUnit in new[] { "OU67399", "OU67370" })
+            {
+                ReturnCode eCreate = CreateTask(oWBS, iWBSId, "Survey " + sUnit, 67380, out int iTaskId, (oRow, oInput) =>
+                {
+                    oRow["DOC_ORGIN_CODE"] = (int)CEnumerator.Document.OriginType.OTHERS;
+                    oRow["ORGIN_NAME_CODE"] = sUnit;
+                });
+                Assert.True((eCreate == ReturnCode.Success) == (sUnit == "OU67370"), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The origin of the task was not found.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("Survey OU67370", TestSession.Scalar("SELECT string_agg(TASK_NAME, ',') FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+        }
+    
+
+        /// <summary>
+        /// Job 25: a task that names a checklist (CHKL_TRN_HDR, put on the task directly) is not completed while the checklist is open (STATUS 0); once it is closed, CompleteTask completes it.
+        /// </summary>
+        [Fact]
+        public void TaskWithAnOpenChecklistIsNotCompleted()
+        {
+            CBaton oBaton = SignedInAs(67351, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 67352, 67390, "CKL");
+            TestSession.Query("INSERT INTO CHKL_TRN_HDR (CHKL_TRN_ID, STATUS, DESCR) VALUES (67351, 0, 'Pre-pour checks') RETURNING CHKL_TRN_ID");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 67400, out int iTaskId), oBaton);
+            // ManageTask stops at CHECKLIST #6 when it is given a checklist (see README row 24): the checklist is put on the task directly.
+            TestSession.Query("UPDATE WBS_DETAILS SET CHECKLIST_ID = 67351 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            foreach (int iStatus in new[] { 0, 1 })
+            {
+                TestSession.Query("UPDATE CHKL_TRN_HDR SET STATUS = {0}::int WHERE CHKL_TRN_ID = 67351 RETURNING STATUS", iStatus.ToString());
+                DataSet oInput = oWBS.GetSchemaCompleteTask();
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["TASK_ID"] = iTaskId;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                Assert.True((oWBS.CompleteTask(oInput) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The checklist of the task is not closed.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal(100, Convert.ToInt32(TestSession.Scalar("SELECT PERCENT_COMPLETED FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString())));
+        }
     }
 }
