@@ -472,36 +472,7 @@ namespace PelvaNix.Tests
         {
             CDocument oDocument = SignedIn(59600, out CBaton oBaton);
             List<int> liDocIds = new List<int>();
-            // Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.
-            int Register(string sDocNo, object oParentCorr, int iSource)
-            {
-                DataSet oInput = AddInput(oDocument, sDocNo);
-                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
-                DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
-                oMail["PROCESS_ID"] = 1;
-                oMail["MAIL_FROM"] = "sender@example.org";
-                oMail["MAIL_SUBJECT"] = "Subject of " + sDocNo;
-                oMail["MAIL_DIRECTION"] = 1;
-                oMail["CORR_MODE"] = 1;
-                oMail["TRACK_MAIL"] = 0;
-                oMail["IS_CONFIDENTIAL"] = 0;
-                oMail["AGEING_DAYS_PRIORITY"] = 0;
-                oMail["CORR_SOURCE"] = iSource;
-                oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
-                if (oParentCorr != null)
-                {
-                    oMail["PARENT_CORR_ID"] = oParentCorr;
-                }
-                DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
-                oRecipient["PROCESS_ID"] = 1;
-                oRecipient["RECIPIENTS_TYPE"] = 1;
-                oRecipient["RECIPIENTS"] = "ADMIN";
-                oRecipient["RECIPIENTS_MODE"] = 1;
-                oRecipient["GROUP_TYPE"] = 1;
-                oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
-                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-                return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            }
+            int Register(string sDocNo, object oParentCorr, int iSource) => RegisterCorrespondence(oDocument, oBaton, sDocNo, oParentCorr, iSource);
             object CorrOf(int iDocId) => Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString());
             foreach (string sDocNo in new[] { Unique("COR").Replace(' ', '-'), Unique("COR").Replace(' ', '-') })
             {
@@ -1103,29 +1074,7 @@ namespace PelvaNix.Tests
         public void CorrespondenceMailGoesToItsInternalRecipient()
         {
             CDocument oDocument = SignedIn(67380, out CBaton oBaton);
-            string sDocNo = Unique("CORM").Replace(' ', '-');
-            DataSet oInput = AddInput(oDocument, sDocNo);
-            oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
-            DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
-            oMail["PROCESS_ID"] = 1;
-            oMail["MAIL_FROM"] = "sender@example.org";
-            oMail["MAIL_SUBJECT"] = "Subject of " + sDocNo;
-            oMail["MAIL_DIRECTION"] = 1;
-            oMail["CORR_MODE"] = 1;
-            oMail["TRACK_MAIL"] = 0;
-            oMail["IS_CONFIDENTIAL"] = 0;
-            oMail["AGEING_DAYS_PRIORITY"] = 0;
-            oMail["CORR_SOURCE"] = 0;
-            oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
-            DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
-            oRecipient["PROCESS_ID"] = 1;
-            oRecipient["RECIPIENTS_TYPE"] = 1;
-            oRecipient["RECIPIENTS"] = "ADMIN";
-            oRecipient["RECIPIENTS_MODE"] = 1;
-            oRecipient["GROUP_TYPE"] = 1;
-            oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
-            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-            int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            int iDocId = RegisterCorrespondence(oDocument, oBaton, Unique("CORM").Replace(' ', '-'), null, 0);
             // The mail of the internal recipient is saved in its mailbox with the default text; the save then sends it on
             // at once (its EXT_MAIL_TYPE is left at the schema's 0), finds no external recipient and stops there.
             DataSet oExternal = null;
@@ -1155,6 +1104,37 @@ namespace PelvaNix.Tests
             DataSet oOther = AddInput(oDocument, Unique("ADDM").Replace(' ', '-'));
             Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oOther));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 27 AND OBJECT_ID = {0}::int", oOther.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+        }
+
+        /// <summary>Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.</summary>
+        private static int RegisterCorrespondence(CDocument oDocument, CBaton oBaton, string sDocNo, object oParentCorr, int iSource)
+        {
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
+            DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+            oMail["PROCESS_ID"] = 1;
+            oMail["MAIL_FROM"] = "sender@example.org";
+            oMail["MAIL_SUBJECT"] = "Subject of " + sDocNo;
+            oMail["MAIL_DIRECTION"] = 1;
+            oMail["CORR_MODE"] = 1;
+            oMail["TRACK_MAIL"] = 0;
+            oMail["IS_CONFIDENTIAL"] = 0;
+            oMail["AGEING_DAYS_PRIORITY"] = 0;
+            oMail["CORR_SOURCE"] = iSource;
+            oInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+            if (oParentCorr != null)
+            {
+                oMail["PARENT_CORR_ID"] = oParentCorr;
+            }
+            DataRow oRecipient = oInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
+            oRecipient["PROCESS_ID"] = 1;
+            oRecipient["RECIPIENTS_TYPE"] = 1;
+            oRecipient["RECIPIENTS"] = "ADMIN";
+            oRecipient["RECIPIENTS_MODE"] = 1;
+            oRecipient["GROUP_TYPE"] = 1;
+            oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
 
         #endregion
