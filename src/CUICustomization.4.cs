@@ -175,7 +175,7 @@ namespace PelvaNix
                                 // still holds the parameters from an earlier item, or it is null.
                                 oDS = new DataSet();
                                 CSQLManager.MakeParm(ref oDS, "FILE_ID", CEnumerator.DBManager.DataTypes.Integer, oCustomUI.uiItemDetails[i].UI_ITEM_FILE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDBM.GetRowCount("FILLE_INDEX", "FILE_ID", oDS) < 1)
+                                if (oDBM.GetRowCount("FILE_INDEX", "FILE_ID", oDS) < 1)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UICU, (int)CEnumerator.MessageIndexes.MNG_UI_ITEMS_MSG_WRN_0013), string.Empty, -1, -1, string.Empty, 1);
                                     return iRetVal;

@@ -1198,17 +1198,17 @@ namespace Wrench_Shared
             Low = 2,
         }
 
-        /// <summary>MessageIndexes values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>MessageIndexes values as the callers name them (UICU message N for ..._000N: UICU 2 is a literal of its own); spellings of one name are aliases.</summary>
         public enum MessageIndexes
         {
             MNG_UI_ITEM_MSG_ERR_0001 = 1,
-            MNG_UI_ITEM_MSG_WRN_0003 = 2,
-            MNG_UI_ITEM_MSG_WRN_0007 = 3,
-            MNG_UI_ITEMS_MSG_WRN_0011 = 4,
-            MNG_UI_ITEMS_MSG_WRN_0012 = 5,
-            MNG_UI_ITEMS_MSG_WRN_0013 = 6,
-            MNG_UI_ITEMS_MSG_WRN_0014 = 7,
-            MNG_UI_ITEMS_MSG_WRN_0015 = 8,
+            MNG_UI_ITEM_MSG_WRN_0003 = 3,
+            MNG_UI_ITEM_MSG_WRN_0007 = 7,
+            MNG_UI_ITEMS_MSG_WRN_0011 = 11,
+            MNG_UI_ITEMS_MSG_WRN_0012 = 12,
+            MNG_UI_ITEMS_MSG_WRN_0013 = 13,
+            MNG_UI_ITEMS_MSG_WRN_0014 = 14,
+            MNG_UI_ITEMS_MSG_WRN_0015 = 15,
         }
 
         /// <summary>MessageIndices values as the callers name them; spellings of one name are aliases.</summary>

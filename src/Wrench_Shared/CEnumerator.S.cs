@@ -1655,12 +1655,12 @@ namespace Wrench_Shared
             UpdateUserStatus = 10,
         }
 
-        /// <summary>SQLIndexes groups the enums below and the numbers callers read from it directly.</summary>
+        /// <summary>SQLIndexes groups the enums below and the numbers callers read from it directly (MNG_UI_ITEMS_SQL_00N is UICU #N: UICU #1 is ValidateManageUIItems' header query).</summary>
         public static class SQLIndexes
         {
-            public const int MNG_UI_ITEMS_SQL_004 = 1;
-            public const int MNG_UI_ITEMS_SQL_005 = 2;
-            public const int MNG_UI_ITEMS_SQL_011 = 3;
+            public const int MNG_UI_ITEMS_SQL_004 = 4;
+            public const int MNG_UI_ITEMS_SQL_005 = 5;
+            public const int MNG_UI_ITEMS_SQL_011 = 11;
             /// <summary>Pro values as the callers name them; spellings of one name are aliases.</summary>
             public enum Pro
             {
