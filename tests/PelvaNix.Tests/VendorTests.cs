@@ -229,9 +229,7 @@ namespace PelvaNix.Tests
             Assert.Contains("already published", Said(oBaton));
 
             // The first vendor submits its answers: refused before its answered template is uploaded, then submitted once.
-            // UpdatePrequalificationRequest records the upload (TEMPLATE_FILE_ID); it reads the answered form through System.Web's
-            // HttpUtility, which under this test runner on Mono drops the runner's connection string, so it runs from the host
-            // and here the upload is recorded as it records it.
+            // UpdatePrequalificationRequest stores the answered form (TEMPLATE_FILE_ID); a request without it is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail, OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal } }));
             Assert.Contains("answered template file", Said(oBaton));
@@ -239,7 +237,17 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(oSubmit));
             Assert.Contains("not been uploaded", Said(oBaton));
-            Scalar("UPDATE VENDOR_PREQUALIFICATION_DTL SET TEMPLATE_FILE_ID = 1 WHERE PREQUALIFICATION_DTL_ID = {0}::int RETURNING TEMPLATE_FILE_ID", iDetail.ToString());
+            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, MAX_SCORE, SL_NO) VALUES ({0}::int, 1, 'Turnover', 5, 0, 10, 1), ({0}::int, 2, 'Staff', 5, 0, 5, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            string sForm = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("answers").Replace(' ', '-') + ".html");
+            System.IO.File.WriteAllText(sForm, "<div class=\"w_row\" data-maxscore=\"10\" data-key=\"Turnover\" data-propertytype=\"4\" data-value=\"2&#32;million\"></div>");
+            // It uploads the answers' attachments with it (operation 213; read back below).
+            List<VendorPrequalificationAttachment> loAttachments = new[] { "Balance sheet", "Staff list" }.Select(d => new VendorPrequalificationAttachment { ATTACHEMENT_DESC = d, FILE_NAME = d.Replace(' ', '-') + ".txt",
+                FILE_URL = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("att").Replace(' ', '-') + ".txt"), OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY }).ToList();
+            loAttachments.ForEach(a => System.IO.File.WriteAllText(a.FILE_URL, a.ATTACHEMENT_DESC));
+            Assert.True(oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationAttachments = loAttachments, vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail,
+                OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal, FILE_URL = sForm, FILE_NAME = "answers.html" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_DTL_ID = {0}::int AND TEMPLATE_FILE_ID > 0", iDetail.ToString()));
+            Assert.Equal("2 million", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {0}::int AND PROPERTY_ID = 1", iDetail.ToString()));
             Assert.True(oVendor.ManagePrequalificationRequest(oSubmit) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { 4, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
@@ -249,7 +257,6 @@ namespace PelvaNix.Tests
             Assert.Contains("already submitted", Said(oBaton));
 
             // The vendor's answers to the template's properties are read back through its own read entry; an unknown detail is refused.
-            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, MAX_SCORE, SL_NO) VALUES ({0}::int, 1, 'Turnover', 5, 0, 10, 1), ({0}::int, 2, 'Staff', 5, 0, 5, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
             oBaton.Messages.Clear();
             Assert.True(oVendor.ManagePrequalificationProperties(new VendorPrequalification { vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail },
                 vendorPrequalificationProperties = new List<VendorPrequalificationProperty> { new VendorPrequalificationProperty { PROPERTY_ID = 1, PROPERTY_VALUE = "2 million" }, new VendorPrequalificationProperty { PROPERTY_ID = 2, PROPERTY_VALUE = "40" } } }) == ReturnCode.Success, Said(oBaton));
@@ -260,12 +267,11 @@ namespace PelvaNix.Tests
             Assert.True(oAnswers?.DataList != null && oAnswers.DataList.ContainsKey("PREQUALIFICATION_PROPERTIES"), Said(oBaton));
             Assert.Equal(4, Convert.ToInt32(Field(Assert.Single(oAnswers.DataList["PREQUALIFICATION_DETAILS"]), "STATUS")));
             Assert.Equal(new[] { "Turnover=2 million", "Staff=40" }, oAnswers.DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Field(r, "PROPERTY_NAME") + "=" + Field(r, "PROPERTY_VALUE")));
-            // Asked without a table list, the details give every table, the answers' attachments too (written here as
-            // UpdatePrequalificationRequest writes them; it runs from the host, see above).
-            Scalar("INSERT INTO VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID, FILE_ID, ATTACHMENT_DESC) VALUES ({0}::int, 1, 'Balance sheet'), ({0}::int, 2, 'Staff list') RETURNING FILE_ID", iDetail.ToString());
+            // Asked without a table list, the details give every table, the answers' attachments too.
             DataResponse oAll = oVendor.GetVendorPrequalificationDetails(new DataAuthenticationRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "PREQUALIFICATION_DTL_ID", PROPERTY_VALUE = (long)iDetail } } });
             Assert.True(oAll?.DataList != null && oAll.DataList.ContainsKey("PREQUALIFICATION_ATTACHMENTS"), Said(oBaton));
             Assert.Equal(new[] { "Balance sheet", "Staff list" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "ATTACHMENT_DESC").ToString()));
+            Assert.Equal(new[] { "Balance-sheet.txt", "Staff-list.txt" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "FILE_NAME").ToString()));
             oBaton.Messages.Clear();
             VendorAnswers(0);
             Assert.Contains("PREQUALIFICATION_DTL_ID", Said(oBaton));
