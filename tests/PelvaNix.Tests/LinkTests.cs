@@ -14,17 +14,6 @@ namespace PelvaNix.Tests
     /// <summary>Job 7: links that share documents, made and read back through CUtility as the host calls it.</summary>
     public class LinkTests
     {
-        /// <summary>
-        /// Links are URL- and HTML-encoded through System.Web. Under Mono its encoder, looked up first, reads a web
-        /// configuration this test host lacks and in doing so replaces the test assembly's configuration (the
-        /// connection string and key go); a service host has its configuration. The tests give it the default encoder.
-        /// </summary>
-        static LinkTests()
-        {
-            System.Type oEncoder = System.Type.GetType("System.Web.Util.HttpEncoder, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
-            oEncoder.GetProperty("Current").SetValue(null, System.Activator.CreateInstance(oEncoder));
-        }
-
         internal static CUtility SignedIn(int iLoginId, out CBaton oBaton)
         {
             oBaton = new CBaton();
