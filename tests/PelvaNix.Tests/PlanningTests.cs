@@ -308,6 +308,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2;
+        /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails;
         /// a task with no name is refused. The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -316,14 +317,31 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(21500, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 21501, 21500, "TSK");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iFirstTaskId = 0;
             foreach (string sName in new[] { "Survey", "Design", "" })
             {
                 ReturnCode eCreate = CreateTask(oWBS, iWBSId, sName, 21500 + 10, out int iTaskId);
                 Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+                iFirstTaskId = iFirstTaskId == 0 ? iTaskId : iFirstTaskId;
             }
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
+            // The update of ManageTask attaches a correspondence (ATTACH_CORRESPONDENCE) at its document's revision;
+            // a second update attaches a second, and GetTaskDetails reads both back (CORRESPONDENCE_DETAILS).
+            foreach (int iCorrId in new[] { 67460, 67461 })
+            {
+                TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES ({0}::int, 2) RETURNING IDOC_ID", iCorrId.ToString());
+                TestSession.Query("INSERT INTO DOC_CORRESPONDENCE (CORR_ID, IDOC_ID) VALUES ({0}::int, {0}::int) RETURNING CORR_ID", iCorrId.ToString());
+                DataSet oUpdate = null;
+                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                oUpdate.Tables["ATTACH_CORRESPONDENCE"].Rows.Add(1, iCorrId, "Letters");
+                Assert.True(oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            }
+            DataSet oDetails = null;
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, iFirstTaskId, 0), oBaton);
+            Assert.Equal(new[] { "67460 2 Letters", "67461 2 Letters" }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
         }
 
         /// <summary>
