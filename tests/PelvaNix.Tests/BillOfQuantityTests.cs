@@ -44,20 +44,20 @@ namespace PelvaNix.Tests
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
             foreach (int iSpec in aiSpec)
             {
-                Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec }) == ReturnCode.Success, Said(oBaton));
+                Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec }) == ReturnCode.Success, TenderTests.Said(oBaton));
             }
             int[] aiBOQ = Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int ORDER BY BOQ_ID", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
             Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 67060), {0}::int, 1, 0, 'I1', 0, 5, 10 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", aiBOQ[1].ToString());
 
-            Assert.True(oBOQ.RemoveBOQ(new BOQHdr { PROCESS_ID = 1, BOQ_ID = aiBOQ[0] }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oBOQ.RemoveBOQ(new BOQHdr { PROCESS_ID = 1, BOQ_ID = aiBOQ[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { aiBOQ[1] }, Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.RemoveBOQ(new BOQHdr { PROCESS_ID = 1, BOQ_ID = aiBOQ[0] }));
-            Assert.Contains("does not exist", Said(oBaton));
+            Assert.Contains("does not exist", TenderTests.Said(oBaton));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.RemoveBOQ(new BOQHdr { PROCESS_ID = 1, BOQ_ID = aiBOQ[1] }));
-            Assert.Contains("has items", Said(oBaton));
+            Assert.Contains("has items", TenderTests.Said(oBaton));
         }
 
         /// <summary>
@@ -73,10 +73,10 @@ namespace PelvaNix.Tests
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
 
             Assert.NotEqual(ReturnCode.Success, oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = int.MaxValue, REVISION_NUMBER = Unique("R58") }));
-            Assert.Contains("does not exist", Said(oBaton));
+            Assert.Contains("does not exist", TenderTests.Said(oBaton));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.RemoveBOQRevision(new BOQRevision { BOQ_REV_ID = int.MaxValue }));
-            Assert.Contains("does not exist", Said(oBaton));
+            Assert.Contains("does not exist", TenderTests.Said(oBaton));
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>
@@ -94,15 +94,10 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
             oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
             int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, Unique("P58"));
             int[] aiSpec = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, {1}::int), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString(), iLoginId.ToString()))).ToArray();
             return (oBaton, iOrderId, aiSpec);
-        }
-
-        private static string Said(CBaton oBaton)
-        {
-            return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
         }
     }
 }
