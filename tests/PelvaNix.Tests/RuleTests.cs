@@ -40,6 +40,37 @@ namespace PelvaNix.Tests
             }
         }
 
+        /// <summary>
+        /// Job 21: ManageTaskRuleLinking on a stage-based task (progress value type 1): the daily muster links each closed
+        /// milestone to the first stage not closed before it, read back by the gateway's rule list; a pack-repro unlinks
+        /// them, and a second pack-repro, with nothing linked, is refused.
+        /// </summary>
+        [Fact]
+        public void ClosedMilestonesOfATaskAreLinkedToTheirStages()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(67521, out string sUser);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 67522, 67520, "LNK");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = PlanningTests.CreateScheduledTask(oWBS, oBaton, iWBSId, "Frame", 67530, 0, r => r["PROGRESS_VALUE_TYPE"] = 1);
+            foreach ((int iRuleId, int iType, string sRule, string sClosed) in new[] { (67521, 0, "Design", "2026-03-03"), (67522, 0, "Build", null), (67523, 1, "Drawings", "2026-03-02"), (67524, 1, "Slab poured", "2026-03-05") })
+            {
+                TestSession.Query("INSERT INTO WBS_TASK_RULES (WBS_TASK_RULE_ID, TASK_ID, TASK_REV_NO, RULE_ID, RULE_TYPE, RULE_DESCRIPTION, SL_NO, ACT_FINISH_DATE) VALUES ({0}::int, {1}::int, 0, {0}::int, {2}::int, {3}, {0}::int, {4}::timestamp) RETURNING RULE_ID",
+                    iRuleId.ToString(), iTaskId.ToString(), iType.ToString(), sRule, sClosed);
+            }
+            Wrench_DataContract.WorkBreakdownStructure.Tasks oLink = new Wrench_DataContract.WorkBreakdownStructure.Tasks { taskDetail = new Wrench_DataContract.WorkBreakdownStructure.TaskDetail { TASK_ID = iTaskId, OPERATION_ID = (int)CEnumerator.WrenchSLTCreationStages.DAILY_MUSTER } };
+            Func<string[]> oLinks = () => new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId))).DataList["WBS_TASK_RULES"]
+                .Select(r => TestSession.Field(r, "RULE_DESCRIPTION") + " " + (object)r.FirstOrDefault(f => f.FieldName == "PARENT_RULE_ID")?.Value).OrderBy(s => s).ToArray();
+
+            Assert.True(oWBS.ManageTaskRuleLinking(oLink) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { "Build ", "Design ", "Drawings 67521", "Slab poured 67522" }, oLinks());
+
+            oLink.taskDetail.OPERATION_ID = (int)CEnumerator.WrenchSLTCreationStages.PACK_REPRO;
+            Assert.True(oWBS.ManageTaskRuleLinking(oLink) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { "Build ", "Design ", "Drawings ", "Slab poured " }, oLinks());
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageTaskRuleLinking(oLink));
+            Assert.Equal("The task has no milestones linked to its stages.", oBaton.Messages.Cast<object>().Last().ToString());
+        }
+
         [Fact]
         public void TaskRuleListOfAWBSReadsItsRules()
         {
