@@ -157,7 +157,7 @@ namespace PelvaNix
                     {
                         // Checking for the Staff IDs passed in the input (whether they are valid in the Database):
                         if (!(from row in oDsInput.Tables["ADD_LINE_ITEMS"].AsEnumerable()
-                              select row.Field<string>("COMPLETED_BY")).Distinct<string>().ToArray<string>().Length.ToString().Equals(dsTemp.Tables[1].Rows[0]["COUNT"].ToString()))
+                              select row.Field<string>("COMPLETED_BY")).Distinct<string>().ToArray<string>().Length.ToString().Equals(dsTemp.Tables[oSQLs.Count - 1].Rows[0]["COUNT"].ToString()))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 323, null), "", -1, -1, "", 1);
                             blnValidateReturn = false;

@@ -154,6 +154,13 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(TestSession.Scalar("SELECT H.WBS_ID FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE O.ORDER_NO = {0}", sOrderNo));
         }
 
+        private static IEnumerable<DataRow> LineItems(CProjects oProjects, int iOrderId, string sUser)
+        {
+            DataSet oDetails = null;
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.LINE_ITEM }));
+            return oDetails.Tables["LINEITEM_DETAILS"].Rows.Cast<DataRow>();
+        }
+
         private static void Succeeded(ReturnCode eReturn, CBaton oBaton)
         {
             Assert.True(eReturn == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -225,7 +232,8 @@ namespace PelvaNix.Tests
         /// GetProjectDetails; a role that does not exist is refused. Two roles are booked on the project (ManageResourceLoading,
         /// the project booking by roles), read back through GetResourceBookingComparison; a booking of a role that does not
         /// exist is refused. The first booking's hours are spread over dates (ManageResDistributionDetails) and read back through
-        /// GetResourceLoadingDetails. The project is made by CreateProject (job 17), the roles are the test's own.
+        /// GetResourceLoadingDetails. Two line items are added, changed and accepted (ManageLineItems), read back through GetProjectDetails,
+        /// and linked to documents. The project is made by CreateProject (job 17), the roles are the test's own.
         /// </summary>
         [Fact]
         public void RoleCostsAndResourceLoadingOfAProjectAreReadBack()
@@ -284,24 +292,42 @@ namespace PelvaNix.Tests
             Succeeded(oProjects.GetResourceLoadingDetails(iBookingId, ref oSpreadDetails), oBaton);
             Assert.Equal(new[] { "1 25", "2 15" }, oSpreadDetails.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => r["SL_NO"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
 
-            // A line item of the project is linked to two documents at their revisions and detached from one (ManageLineItems).
-            TestSession.Query("INSERT INTO ORDER_LINE_ITEMS (ORDER_ID, ORD_LINE_ITEM_ID, LINE_ITEM_STATUS) VALUES ({0}::int, 21200, 0) RETURNING ORD_LINE_ITEM_ID", iOrderId.ToString());
+            // Two line items are added to the project (ManageLineItems), the first is changed and the second accepted, read back by
+            // GetProjectDetails; a change naming a user who does not exist is refused.
+            DataSet oAdd = oProjects.GetSchemaManageLineItems();
+            oAdd.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oAdd.Tables["ADD_LINE_ITEMS"].Rows.Add(1, DBNull.Value, 0, "Pump", "EA", "P-1", 4, DBNull.Value, new DateTime(2026, 4, 1), sUser, DBNull.Value);
+            oAdd.Tables["ADD_LINE_ITEMS"].Rows.Add(1, DBNull.Value, 0, "Valve", "EA", "V-1", 2, DBNull.Value, new DateTime(2026, 4, 2), sUser, DBNull.Value);
+            Succeeded(oProjects.ManageLineItems(oAdd), oBaton);
+            int[] aiItems = LineItems(oProjects, iOrderId, sUser).Select(r => Convert.ToInt32(r["ORD_LINE_ITEM_ID"])).ToArray();
+            foreach (string sCompletedBy in new[] { "NOBODY-21200", sUser })
+            {
+                DataSet oChange = oProjects.GetSchemaManageLineItems();
+                oChange.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                oChange.Tables["UPDATE_LINE_ITEMS"].Rows.Add(1, aiItems[0], "P-2", "6", "Pump set", "SET", "2026-03-20", "2026-04-10", sCompletedBy, "2026-03-21");
+                oChange.Tables["ACCEPT_LINE_ITEMS"].Rows.Add(1, aiItems[1]);
+                Assert.True((oProjects.ManageLineItems(oChange) == ReturnCode.Success) == (sCompletedBy == sUser), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("A user who completed a line item does not exist.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal(new[] { "P-2 Pump set 6.00 2 " + sUser, "V-1 Valve 2.00 1 " + sUser }, LineItems(oProjects, iOrderId, sUser).Select(r => r["CUSTOMER_PART_NUMBER"] + " " + r["DESCRIPTION"] + " " + r["QUANTITY"] + " " + r["LINE_ITEM_STATUS"] + " " + r["COMPLETED_BY"]));
+
+            // The first line item is linked to two documents at their revisions and detached from one.
             TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, ORDER_ID, INT_REV_NO) VALUES (21200, {0}::int, 2), (21201, {0}::int, 0) RETURNING IDOC_ID", iOrderId.ToString());
             foreach (string sTable in new[] { "LINK_LINE_ITEMS_DOCS", "DETACH_LINE_ITEMS_DOCS" })
             {
                 DataSet oItems = oProjects.GetSchemaManageLineItems();
                 oItems.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
-                oItems.Tables[sTable].Rows.Add(1, 21200, 21201);
+                oItems.Tables[sTable].Rows.Add(1, aiItems[0], 21201);
                 if (sTable == "LINK_LINE_ITEMS_DOCS")
                 {
-                    oItems.Tables[sTable].Rows.Add(1, 21200, 21200);
+                    oItems.Tables[sTable].Rows.Add(1, aiItems[0], 21200);
                 }
                 Succeeded(oProjects.ManageLineItems(oItems), oBaton);
             }
-            Assert.Equal("21200 2", TestSession.Scalar("SELECT string_agg(IDOC_ID || ' ' || INT_REV_NO, '|') FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = 21200").ToString());
+            Assert.Equal("21200 2", TestSession.Scalar("SELECT string_agg(IDOC_ID || ' ' || INT_REV_NO, '|') FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0}::int", aiItems[0].ToString()).ToString());
             DataSet oUnknown = oProjects.GetSchemaManageLineItems();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
-            oUnknown.Tables["LINK_LINE_ITEMS_DOCS"].Rows.Add(1, 21200, 21299);
+            oUnknown.Tables["LINK_LINE_ITEMS_DOCS"].Rows.Add(1, aiItems[0], 21299);
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageLineItems(oUnknown));
             Assert.Contains("A document of the request does not exist.", oBaton.Messages.Select(m => m.ToString()));
         }
