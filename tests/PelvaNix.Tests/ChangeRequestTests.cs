@@ -38,7 +38,15 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("2", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
             long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            // GetCRList (CHANGEMANAGEMENT #18) lists both, filtered on their project; no request is refused.
             Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Wrench_DataContract.Utilities.DataRequest oList = new Wrench_DataContract.Utilities.DataRequest { filterCriteria = new System.Collections.Generic.List<Wrench_DataContract.Utilities.FilterCriteria> { new Wrench_DataContract.Utilities.FilterCriteria { PROPERTY = "ORDER_ID", PROPERTY_VALUE = iOrderId.ToString(), OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } };
+            oChange.GetCRList(oList, ref oResponse);
+            Assert.Equal(iCrId.ToString(), TestSession.Field(oResponse.DataList["CR_LIST"][1], "CR_ID").ToString());
+            Assert.Equal(2, oResponse.DataList["CR_LIST"].Count);
+            oChange.GetCRList(null, ref oResponse);
+            Assert.Contains(oBaton.Messages, m => m.Message == "The input is missing or not valid.");
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
             Assert.Single(oResponse.DataList["CR_HDR"]);
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
