@@ -48,10 +48,10 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// The administrator's rights on documents, granted as ManageSecurity grants them: editing on the document object
-        /// type (the master level AddDocument checks) and, on genealogy node 2, editing work in progress (check-out and
+        /// type (the master level AddDocument checks) and, on genealogy node iGenoKey (2 unless given), editing work in progress (check-out and
         /// check-in of a document in that status) and handling old revisions (rolling a version back).
         /// </summary>
-        private static void GrantDocumentRights(CBaton oBaton)
+        private static void GrantDocumentRights(CBaton oBaton, int iGenoKey = 2)
         {
             CSecurity oSecurity = new CSecurity(ref oBaton);
             DataSet oInput = null;
@@ -62,7 +62,7 @@ namespace PelvaNix.Tests
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
             oInput = null;
             Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
             oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
             oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
@@ -1104,6 +1104,48 @@ namespace PelvaNix.Tests
             DataSet oOther = AddInput(oDocument, Unique("ADDM").Replace(' ', '-'));
             Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oOther));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 27 AND OBJECT_ID = {0}::int", oOther.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+        }
+
+        /// <summary>
+        /// Job 28: two documents edited in bulk under a node whose notification resources ask to be told on edit mail them
+        /// (SendMailForDocumentModificationBulk on the bulk input): one mail for both, in their mailbox; a document id below
+        /// zero stops the whole run.
+        /// </summary>
+        [Fact]
+        public void DocumentsEditedInBulkMailTheNodesSubscribers()
+        {
+            CDocument oDocument = SignedIn(67540, out CBaton oBaton);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (67540, 0, 1, 'DOCS67540', 'Documents', '67540') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (67540, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            GrantDocumentRights(oBaton, 67540);
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) SELECT 'DOCM.67541', 'DOCM.67541', 'en-US' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'DOCM.67541') RETURNING LOGIN_NAME");
+            Query("INSERT INTO DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY, USER_ID, OPERATION_TYPE, NOTIFY_ON_EDIT) SELECT 67540, USER_ID, 1, 1 FROM USER_MSTR WHERE LOGIN_NAME = 'DOCM.67541' AND NOT EXISTS (SELECT 1 FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 67540) RETURNING GENO_KEY");
+            DataSet oBulk = oDocument.GetschemaBulkUpdate();
+            for (int i = 1; i <= 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("EDM").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 67540;
+                Assert.True(oDocument.AddDocument(ref oInput) != ReturnCode.Failure, Messages(oBaton));
+                DataRow oRow = oBulk.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = i.ToString();
+                oRow["IDOC_ID"] = oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+                oRow["DOC_DESCRIPTION"] = "Bulk " + i;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            Assert.True(oDocument.BulkUpdate(oBulk) == ReturnCode.Success, Messages(oBaton));
+            string sErr = string.Empty;
+            Assert.True(oDocument.SendMailForDocumentModificationBulk(ref oBulk, ref sErr) == ReturnCode.Success, Messages(oBaton) + sErr);
+            // Both documents have the same recipients, so they share one mail (its OBJECT_ID -1: more than one object).
+            Assert.Equal("-1", Scalar("SELECT string_agg(M.OBJECT_ID::text, ',') FROM MAIL_BOX M JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = M.MAIL_ID WHERE M.OPERATION_ID = 44 AND R.MAIL_TO = 'DOCM.67541'").ToString());
+
+            DataSet oWrong = oDocument.GetschemaBulkUpdate();
+            DataRow oNone = oWrong.Tables["INPUT_MAIN"].NewRow();
+            oNone["PROCESS_ID"] = "1";
+            oNone["IDOC_ID"] = "-1";
+            oWrong.Tables["INPUT_MAIN"].Rows.Add(oNone);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.SendMailForDocumentModificationBulk(ref oWrong, ref sErr));
+            Assert.Equal("A document id given for the modification mail is not valid.", Messages(oBaton));
         }
 
         /// <summary>Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.</summary>
