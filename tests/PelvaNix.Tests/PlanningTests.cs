@@ -308,7 +308,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2;
-        /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails;
+        /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
+        /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused. The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -342,6 +343,36 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { "67460 2 Letters", "67461 2 Letters" }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
+            // One update detaches the first and renames the caption group "Letters"; a detach of a correspondence that does not
+            // exist is refused and its request's caption change is not made; a change with no group clears every caption.
+            foreach (object[] aoChange in new[] { new object[] { 67460, "Letters", "Site letters", "Site letters" }, new object[] { 67619, "", "", "Site letters" }, new object[] { null, "", "", "" } })
+            {
+                DataSet oUpdate = null;
+                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                if (aoChange[0] != null)
+                {
+                    oUpdate.Tables["DETACH_CORRESPONDENCE"].Rows.Add(1, aoChange[0], "Letters");
+                }
+                oUpdate.Tables["UPDATE_CORRESPONDENCE"].Rows.Add(1, aoChange[1], aoChange[2]);
+                oWBS.ManageTask(ref oUpdate, TaskOperations.Update);
+                oDetails = null;
+                Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, iFirstTaskId, 0), oBaton);
+                Assert.Equal(new[] { "67461 2 " + aoChange[3] }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
+            }
+            Assert.Contains("A required input is missing or was not found.", oBaton.Messages.Select(m => m.ToString()));
+            // A minute item related to the task is checked against MOM_DETAILS: an unknown one is refused.
+            TestSession.Query("INSERT INTO MOM_DETAILS (ITEM_ID, ITEM_HEADER) VALUES (67600, 'Fix the gate') RETURNING ITEM_ID");
+            foreach (int iItem in new[] { 67600, 67619 })
+            {
+                DataSet oUpdate = null;
+                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(1, 0, iItem, (int)CEnumerator.Objects.MOM_ITEM, 10, 0);
+                oBaton.Messages.Clear();
+                oWBS.ManageTask(ref oUpdate, TaskOperations.Update);
+                Assert.Equal(iItem == 67619, oBaton.Messages.Any(m => m.ToString() == "The minute item related to the task does not exist."));
+            }
         }
 
         /// <summary>
