@@ -99,7 +99,7 @@ namespace PelvaNix
                         // Passing false is part of the call contract; a denied check returns
                         // FunctionError without adding a message here, so any explanation must
                         // come from CSecurity.
-                        bool bMaintainCheckpoint = oSecurity.CheckSecurity<CEnumerator.Document.Security>(CEnumerator.Objects.PROJECT, lnObjItemId, CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS, this.moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Allowed;
+                        bool bMaintainCheckpoint = oSecurity.CheckSecurity<CEnumerator.Document.Security>(CEnumerator.Objects.DOCUMENT, lnObjItemId, CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS, this.moBaton.msLoginName, false) == CEnumerator.SecurityAccess.Allowed;
                         if (!bMaintainCheckpoint)
                             return rc;
                     }

@@ -384,5 +384,46 @@ namespace PelvaNix.Tests
             DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.Checklist.HeaderObjTypes.IDOC)));
             Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
         }
+
+        /// <summary>
+        /// Job 40: a check point added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment) asks the
+        /// MAINTAIN_CHECKPOINTS right of the document (Objects.DOCUMENT) on its genealogy node; that right maps to no rights field,
+        /// so the addition is refused there even where it is granted.
+        /// </summary>
+        [Fact]
+        public void ManualCheckpointOnADocumentsChecklistAsksTheDocumentsRight()
+        {
+            string sToken = TestSession.Open(67640);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(67641, out CBaton oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (67640, 0, 1, 'DOCS67640', 'Documents', '67640') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            TestSession.Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (67640, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 67640;
+            Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oInput));
+            int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 67640, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS, 1);
+            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
+            DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+            int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));
+
+            ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
+                    { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "Cover sheet signed", OPERATION_ID = (int)CEnumerator.ClientState.NEW_ADD_TO_ALL } } } } });
+            Assert.NotEqual((int)ReturnCode.Success, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.EndsWith(" on the genealogy level 67640."));
+        }
     }
 }
