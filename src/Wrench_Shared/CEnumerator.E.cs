@@ -621,9 +621,9 @@ namespace Wrench_Shared
         /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
         public static class ExternalMailType
         {
-            public const int All = 1;
+            public const int All = 3;
             public const int ExtAlert = 2;
-            public const int External = 3;
+            public const int External = (int)Mail.ExternalMailType.EXTERNAL; // CTender_Remove_O sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
             public const int NoContext = 4;
             public const int Sellatro = 5;
             public const int SuccessMsg = 6;
@@ -670,7 +670,7 @@ namespace Wrench_Shared
         public enum ExtMailType
         {
             Approve_TRQ = 2,
-            INTERNAL = 3,
+            INTERNAL = (int)Mail.ExternalMailType.INTERNAL, // CRiskManagement.24 sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
             mSingleMail = 4,
         }
 

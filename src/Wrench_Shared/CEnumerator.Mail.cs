@@ -188,12 +188,12 @@ namespace Wrench_Shared
             /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ExternalMailType
             {
-                BCC = 1,
-                EXTERNAL = 2,
+                BCC = 5,
+                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.96, CChangeManagement.6, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
                 External = EXTERNAL,
                 EXTERNAL_ONLY = 3,
                 INCOMING = 4,
-                INTERNAL = 5,
+                INTERNAL = 0, // the internal-mail schema's default "0" (CMail.7): a mail saved with it is not sent on at once; CDocument.96 queues its correspondence mails for the external send itself
                 Mail = 6,
                 Notification = 7,
                 OUTGOING = 8,
@@ -680,7 +680,7 @@ namespace Wrench_Shared
                 SEND = 3,
                 Send = SEND,
                 SendFromLogin = 4,
-                SendFromPlatform = 5,
+                SendFromPlatform = (int)ExternalMailType.INTERNAL, // CDefectManagement.52 saves the issue mails under this EXT_MAIL_TYPE and then queues them for the external send itself, as CDocument.96 does with INTERNAL's
             }
             /// <summary>MailPriority values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailPriority
@@ -749,7 +749,7 @@ namespace Wrench_Shared
             public enum MailType
             {
                 Email = 1,
-                InApp = 2,
+                InApp = (int)ExternalMailType.INTERNAL, // CDefectManagement.51 saves the snag mails under this EXT_MAIL_TYPE and then queues them for the external send (Email) itself
                 Mail = 3,
                 None = 0,
                 Ticked = 4,

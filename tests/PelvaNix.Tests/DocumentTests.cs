@@ -1075,12 +1075,14 @@ namespace PelvaNix.Tests
         {
             CDocument oDocument = SignedIn(67380, out CBaton oBaton);
             int iDocId = RegisterCorrespondence(oDocument, oBaton, Unique("CORM").Replace(' ', '-'), null, 0);
-            // The mail of the internal recipient is saved in its mailbox with the default text; the save then sends it on
-            // at once (its EXT_MAIL_TYPE is left at the schema's 0), finds no external recipient and stops there.
+            // The mail of the internal recipient is saved in its mailbox with the default text (EXT_MAIL_TYPE left at the
+            // internal-mail schema's 0, INTERNAL: not sent on by the save) and queued for the external send (EXT_MAIL_TYPE 1,
+            // EXTERNAL).
             DataSet oExternal = null;
-            oDocument.SendCorrespondenceInternalMail(iDocId, "", 0, ref oExternal);
+            Assert.True(oDocument.SendCorrespondenceInternalMail(iDocId, "", 0, ref oExternal) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 25 AND OBJECT_ID = {0} AND SUBJECT = 'Correspondence'", iDocId.ToString()).ToString());
             Assert.Equal("ADMIN", Scalar("SELECT R.MAIL_TO FROM MAIL_RECIPIENTS R JOIN MAIL_BOX M ON M.MAIL_ID = R.MAIL_ID WHERE M.OPERATION_ID = 25 AND M.OBJECT_ID = {0}", iDocId.ToString()));
+            Assert.Equal(Scalar("SELECT MAIL_ID FROM MAIL_BOX WHERE OPERATION_ID = 25 AND OBJECT_ID = {0}", iDocId.ToString()).ToString() + "/1", oExternal.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"] + "/" + oExternal.Tables["INPUT_MAIN"].Rows[0]["EXT_MAIL_TYPE"]);
         }
 
         /// <summary>
