@@ -338,3 +338,8 @@ INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, EN
 -- job 27: the mail operation of the document-added mail (CDocument.AddDocument, the literal 27, MailOperationList.Document),
 -- saved for the users the document's genealogy node notifies on add
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (27, 'Document added', 1) ON CONFLICT DO NOTHING;
+-- job 48: the risk-cause master (master 109) of the master engine: a cause is added, changed and removed through ManageMaster
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 109, 'Risk causes', 'RISK_CAUSE_MASTER' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 109);
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (10901, 109, 'RISK_CAUSE_ID', 'Risk cause id', 2, 1, 0, 0, NULL, NULL, 1),
+    (10902, 109, 'RISK_CAUSE_CODE', 'Risk cause code', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;

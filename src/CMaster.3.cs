@@ -187,7 +187,7 @@ namespace PelvaNix
                 }
 
                 //  Additional Validation Checks
-                if (AdditionalValidateRemoveMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.NUCLEUS_EXCEPTION)
+                if (AdditionalValidateRemoveMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     bReturnStatusForUsageCheck = false;
                 }

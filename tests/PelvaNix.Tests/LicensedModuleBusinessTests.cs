@@ -209,6 +209,53 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Job 48: risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
+        /// an unknown cause is refused, and the engine refuses to remove a cause the analysis uses.</summary>
+        [Fact]
+        public void Job48_RiskCausesOfTheMasterEngineAreAnalysedAndReadBack()
+        {
+            string sToken = TestSession.Open(67661);
+            System.Func<int, Dictionary<string, object>, Wrench_DataContract.Master.MasterDataResponse> Cause = (iOperation, oRow) =>
+            {
+                Wrench_DataContract.Master.MasterDataRequest oRequest = new Wrench_DataContract.Master.MasterDataRequest { Token = sToken, MasterId = 109, Operation = iOperation };
+                oRequest.InputMasterData.Add(new List<Dictionary<string, object>> { oRow });
+                return new GateWay.CMaster().ManageMaster(oRequest);
+            };
+            int iWeather = Cause(1, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "RISK_CAUSE_CODE", TestSession.Unique("WEATHER") } }).ObjectInfo[0].ObjectId;
+            int iDesign = Cause(1, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "RISK_CAUSE_CODE", TestSession.Unique("DESIGN") } }).ObjectInfo[0].ObjectId;
+
+            CBaton oBaton = SignedIn(67660);
+            Order(676601, "T-RISK-C");
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE) VALUES (67660, 'CAUSES') RETURNING RISK_CATEGORY_ID");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 676601, RISK_REGISTER_REF_NO = "T-RBS-C", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            RiskDetail oSlip = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-C1", RISK_NAME = "Programme slip", RISK_CATEGORY_ID = 67660 } };
+            Assert.True(oRisk.CreateRisk(oSlip) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+
+            Assert.True(oRisk.ManageRiskCauseAnalysis(new RiskDetail { risk = oSlip.risk, riskCauseAnalysis = new List<RiskCauseAnalysis> { new RiskCauseAnalysis { RISK_CAUSE_ID = iWeather, CAUSE_ANALYSIS_COMMENTS = "Monsoon", OPERATION_ID = 1 }, new RiskCauseAnalysis { RISK_CAUSE_ID = iDesign, CAUSE_ANALYSIS_COMMENTS = "Late drawings", OPERATION_ID = 1 } } }) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oSlipId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oSlip.risk.RISK_ID } } };
+            List<Dictionary<string, object>> oCauses = Rows(oRisk.GetRiskDetails(oSlipId), "RISK_CAUSE_ANALYSIS");
+            Assert.Equal(new[] { iWeather, iDesign }, oCauses.Select(r => System.Convert.ToInt32(r["RISK_CAUSE_ID"])));
+            Assert.Equal(new object[] { "Monsoon", "Late drawings" }, oCauses.Select(r => r["CAUSE_ANALYSIS_COMMENTS"]));
+
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskCauseAnalysis(new RiskDetail { risk = oSlip.risk, riskCauseAnalysis = new List<RiskCauseAnalysis> { new RiskCauseAnalysis { RISK_CAUSE_ID = iWeather, OPERATION_ID = 1 }, new RiskCauseAnalysis { RISK_CAUSE_ID = 67679, OPERATION_ID = 1 } } }));
+            Assert.Equal(new[] { "A risk cause given does not exist." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(2, Rows(oRisk.GetRiskDetails(oSlipId), "RISK_CAUSE_ANALYSIS").Count);
+
+            Wrench_DataContract.Master.MasterDataResponse oInUse = Cause(3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "RISK_CAUSE_ID", iWeather } });
+            Assert.Contains("The risk cause is used in the cause analysis of a risk: it cannot be removed.", oInUse.ProcessDetails[0].Errors);
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_CAUSE_MASTER WHERE RISK_CAUSE_ID = {0}", iWeather.ToString()));
+        }
+
         /// <summary>Job 48: risks and risk actions are closed; a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
         [Fact]
         public void Job48_RegisterIsCompletedWithItsRisksClosedAndIsReopened()

@@ -96,3 +96,7 @@ SELECT RISK_CONSEQUENCE_ANALYSIS_ID, RISK_ID, RISK_CONSEQUENCE_ID FROM RISK_CONS
 DELETE FROM RISK_REGISTER_RESPONSE_DTL WHERE RISK_REGISTER_RESPONSE_ID = {0}
 --#1015 (CRiskManagement.ManageRiskRegisterResponseDetails): sets {0} (a SET list) on risk response {1}
 UPDATE RISK_REGISTER_RESPONSE_DTL SET {0} WHERE RISK_REGISTER_RESPONSE_ID = {1}
+--#6@CRiskManagement.5 (CRiskManagement.ValidateManageRiskCauseAnalysis): the risk causes {0} (a list of ids) that exist, one row each
+SELECT RISK_CAUSE_ID, RISK_CAUSE_CODE FROM RISK_CAUSE_MASTER WHERE RISK_CAUSE_ID IN ({0})
+--#7@CRiskManagement.5 (CRiskManagement.ValidateManageRiskCauseAnalysis): the cause analysis rows stored for risk {0}
+SELECT RISK_CAUSE_ANALYSIS_ID, RISK_ID, RISK_CAUSE_ID FROM RISK_CAUSE_ANALYSIS WHERE RISK_ID = {0}

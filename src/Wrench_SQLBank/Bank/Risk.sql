@@ -9,3 +9,12 @@ SELECT RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_CODE FROM RISK_CONSEQUENCE_MASTER W
 DELETE FROM RISK_CONSEQUENCE_ANALYSIS WHERE RISK_CONSEQUENCE_ANALYSIS_ID = {0}
 --#1003@CRiskManagement.8 (CRiskManagement.ManageRiskConsequenceAnalysis): sets {0} (a SET list) on consequence analysis row {1}
 UPDATE RISK_CONSEQUENCE_ANALYSIS SET {0} WHERE RISK_CONSEQUENCE_ANALYSIS_ID = {1}
+--#2@CRiskManagement.6 GetRiskCause (CRiskManagement.ManageRiskCauseAnalysis): the risk causes {0} (a list of ids) with their codes
+SELECT RISK_CAUSE_ID, RISK_CAUSE_CODE FROM RISK_CAUSE_MASTER WHERE RISK_CAUSE_ID IN ({0})
+--#3@CRiskManagement.6 GetRiskCauseAnalysis (CRiskManagement.ManageRiskCauseAnalysis): the cause analysis rows {0} (a list of ids) with their cause codes
+SELECT A.RISK_CAUSE_ANALYSIS_ID, A.RISK_CAUSE_ID, M.RISK_CAUSE_CODE FROM RISK_CAUSE_ANALYSIS A
+    LEFT JOIN RISK_CAUSE_MASTER M ON M.RISK_CAUSE_ID = A.RISK_CAUSE_ID WHERE A.RISK_CAUSE_ANALYSIS_ID IN ({0})
+--#1@CRiskManagement.6 DeleteRiskCauseAnalysis (CRiskManagement.ManageRiskCauseAnalysis): removes cause analysis row {0}
+DELETE FROM RISK_CAUSE_ANALYSIS WHERE RISK_CAUSE_ANALYSIS_ID = {0}
+--#4@CRiskManagement.6 UpdateRiskCauseAnalysis (CRiskManagement.ManageRiskCauseAnalysis): sets {0} (a SET list) on cause analysis row {1}
+UPDATE RISK_CAUSE_ANALYSIS SET {0} WHERE RISK_CAUSE_ANALYSIS_ID = {1}
