@@ -732,8 +732,9 @@ namespace Wrench_Shared
         /// <summary>RiskCauseAnalysisOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum RiskCauseAnalysisOperations
         {
-            roAdd = 1,
-            roManage = 2,
+            roAdd = Risk.Operation.Risk_Cause_Analysis_Create,
+            /// <summary>An edited cause row (ValidateManageRiskCauseAnalysis): the OPERATION_ID ManageRiskCauseAnalysis reads as Risk_Cause_Analysis_Set.</summary>
+            roManage = Risk.Operation.Risk_Cause_Analysis_Set,
         }
 
         /// <summary>RiskManagement groups the enums below and the numbers callers read from it directly.</summary>

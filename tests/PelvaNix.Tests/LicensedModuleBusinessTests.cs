@@ -250,6 +250,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskCauseAnalysis(new RiskDetail { risk = oSlip.risk, riskCauseAnalysis = new List<RiskCauseAnalysis> { new RiskCauseAnalysis { RISK_CAUSE_ID = iWeather, OPERATION_ID = 1 }, new RiskCauseAnalysis { RISK_CAUSE_ID = 67679, OPERATION_ID = 1 } } }));
             Assert.Equal(new[] { "A risk cause given does not exist." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(2, Rows(oRisk.GetRiskDetails(oSlipId), "RISK_CAUSE_ANALYSIS").Count);
+            oBaton.Messages.Clear();
+            // Set (3) changes a row, Delete (2) removes one; the cause no longer used is then removed through the engine.
+            Assert.True(oRisk.ManageRiskCauseAnalysis(new RiskDetail { risk = oSlip.risk, riskCauseAnalysis = new List<RiskCauseAnalysis> { new RiskCauseAnalysis { RISK_CAUSE_ANALYSIS_ID = System.Convert.ToInt32(oCauses[0]["RISK_CAUSE_ANALYSIS_ID"]), RISK_CAUSE_ID = iWeather, CAUSE_ANALYSIS_COMMENTS = "Monsoon and floods", OPERATION_ID = 3 }, new RiskCauseAnalysis { RISK_CAUSE_ANALYSIS_ID = System.Convert.ToInt32(oCauses[1]["RISK_CAUSE_ANALYSIS_ID"]), OPERATION_ID = 2 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Monsoon and floods", Assert.Single(Rows(oRisk.GetRiskDetails(oSlipId), "RISK_CAUSE_ANALYSIS"))["CAUSE_ANALYSIS_COMMENTS"]);
+            Assert.Empty(Cause(3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "RISK_CAUSE_ID", iDesign } }).ProcessDetails[0].Errors);
+            Assert.Equal("0", TestSession.Scalar("SELECT count(*) || '' FROM RISK_CAUSE_MASTER WHERE RISK_CAUSE_ID = {0}", iDesign.ToString()));
 
             Wrench_DataContract.Master.MasterDataResponse oInUse = Cause(3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "RISK_CAUSE_ID", iWeather } });
             Assert.Contains("The risk cause is used in the cause analysis of a risk: it cannot be removed.", oInUse.ProcessDetails[0].Errors);
