@@ -3974,3 +3974,5 @@ CREATE TABLE IF NOT EXISTS TASK_CORRESPONDENCE (TASK_ID integer NOT NULL, INT_RE
 CREATE TABLE IF NOT EXISTS MOM_DETAILS (ITEM_ID integer PRIMARY KEY, ITEM_HEADER varchar(4000), STATUS integer);
 -- Job 38: the purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
 CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PRIMARY KEY, IS_ACTIVE integer NOT NULL DEFAULT 1);
+-- Job 36: who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
+ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;

@@ -141,6 +141,8 @@ namespace PelvaNix
                         // the message depends on the object type.
                         case nameof(SecurityTypes.Approve):
                         case nameof(SecurityTypes.Complete):
+                        // Completing a submittal is the Complete right of the submittal object type.
+                        case nameof(CEnumerator.Submittal.Security.COMPLETE_SUBMITTAL):
 
                             sUserAccess = "CAN_COMPLETE";
                             if (eEntityTypeBaton == Objects.JMS || eEntityTypeBaton == Objects.TASK || eEntityTypeBaton == Objects.CHANGE_NOTE)
@@ -230,6 +232,8 @@ namespace PelvaNix
                             break;
 
                         case nameof(SecurityTypes.Submit):
+                        // Submitting a submittal is the Submit right of the submittal object type.
+                        case nameof(CEnumerator.Submittal.Security.SUBMIT_SUBMITTAL):
 
                             sUserAccess = "CAN_SUBMIT";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 84).ToString();

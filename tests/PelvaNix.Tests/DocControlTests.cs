@@ -783,6 +783,62 @@ namespace PelvaNix.Tests
             Assert.Contains("already", Messages(oBaton));
         }
 
+        /// <summary>
+        /// Job 36 SubmitSubmittal and CompleteSubmittal, each refused without its right on the submittal object type
+        /// (SUBMIT_SUBMITTAL is its Submit right, CAN_SUBMIT; COMPLETE_SUBMITTAL its Complete right, CAN_COMPLETE): a
+        /// submittal with a file is submitted and then completed, each read back by GetSubmittalDetails.
+        /// </summary>
+        [Fact]
+        public void ASubmittalIsSubmittedAndCompletedWithItsRights()
+        {
+            CBaton oBaton = SignedIn(67620);
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Create);
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Edit);
+            // No master-level right names Submit or Complete, so their fields are set as ManageSecurity sets a field.
+            void Right(string sField, string sValue) => Query("UPDATE SECURITY_RIGHTS SET " + sField + " = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID",
+                sValue, ((int)CEnumerator.Objects.SUBMITTAL).ToString());
+            Right("CAN_SUBMIT", "0");
+            Right("CAN_COMPLETE", "0");
+            int iOrderId = PutProject(67620);
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, TRANS_CATEGORY, NUM_TEMPLATE_ID) SELECT {0}, 'SUB', 1, 67620 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = 'SUB') RETURNING ORDER_ID", iOrderId.ToString());
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
+            CSubmittal oSubmittal = new CSubmittal(ref oBaton);
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 67620, Unique("SB"));
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"].ToString();
+            DataSet oFiles = new DataSet();
+            oFiles.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oFiles.Tables.Add("INPUT_SUBMITTAL_FILES_ADD").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("FILE_URL"), new DataColumn("FILE_NAME"),
+                new DataColumn("REMARKS"), new DataColumn("SOURCE_LOCATION"), new DataColumn("IS_ENCRYPTED"), new DataColumn("SUBMITTAL_DOC_TYPE_ID") });
+            oFiles.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            string sUrl = string.Empty;
+            Assert.Equal(ReturnCode.Success, new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "drawing list" }, ref sUrl));
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows.Add("1", sUrl, "drawings.txt", "Drawing list", "", "0", DBNull.Value);
+            Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+
+            DataSet oSubmit = null, oComplete = null, oDetails = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            Assert.Contains("the right to submit", Messages(oBaton));
+            Right("CAN_SUBMIT", "1");
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
+            Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
+            oComplete.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
+            Assert.Contains("the right to approve or release", Messages(oBaton));
+            Right("CAN_COMPLETE", "1");
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
+            Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
+        }
+
         #endregion
     }
 }
