@@ -98,6 +98,11 @@ namespace PelvaNix
                         // Editing a submittal is the Edit right of the submittal object type.
                         case nameof(CEnumerator.Submittal.Security.EDIT_SUBMITTAL):
                         case nameof(CEnumerator.Submittal.Security.Edit_Submittal):
+                        // Modifying an object (a package, a risk register) is its Edit right, as Masters.Security's Modify is EDIT;
+                        // CheckModify (a checklist rule) and xModify (a snag group) are spellings of the same right.
+                        case nameof(CEnumerator.Package.Security.Modify):
+                        case nameof(CEnumerator.Masters.Security.CheckModify):
+                        case nameof(CEnumerator.SnagList.Security.xModify):
 
                             sUserAccess = "CAN_EDIT";
                             // The permission field is the same for every object type here. Only
@@ -264,6 +269,8 @@ namespace PelvaNix
                         // change request) share one edit field.
                         case nameof(SecurityTypes.EditBudget):
                         case nameof(SecurityTypes.CreateBudget):
+                        // BUDGET_EDIT (payment terms of a budget line item) is the EditBudget right.
+                        case nameof(CEnumerator.Cost.Security.BUDGET_EDIT):
 
                             sUserAccess = "CAN_EDIT_CST_BUDGET";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 88).ToString();
@@ -900,6 +907,8 @@ namespace PelvaNix
 
                                     case nameof(SecurityTypes.CreateTender):
                                     case nameof(CEnumerator.Project.Security.TenderRFTCreator):
+                                    // InviteTender's right to add a tender (CAN_ADD_TENDER).
+                                    case nameof(CEnumerator.Project.Security.ADD_TENDER):
                                         sUserAccess = "CAN_ADD_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 216).ToString();
                                         break;

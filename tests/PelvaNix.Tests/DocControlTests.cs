@@ -431,6 +431,43 @@ namespace PelvaNix.Tests
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
         }
 
+        /// <summary>
+        /// Job 37 UpdatePackage asks the package's Modify right, its Edit right on package objects: refused without it; with it
+        /// the description of a package is updated and read back.
+        /// </summary>
+        [Fact]
+        public void APackageIsUpdatedWithItsEditRight()
+        {
+            CBaton oBaton = SignedIn(67622);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Create);
+            Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Package).ToString());
+            int iOrderId = PutProject(67622);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            CPackage oPackage = new CPackage(ref oBaton);
+            string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
+            string sNumber = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+            // The lead reviewer is a user other than the initiator.
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
+            oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
+            Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
+
+            DataSet oUpdate = oPackage.GetSchemaUpdatePackage();
+            DataRow oMain = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oMain["PROCESS_ID"] = "1";
+            oMain["PACKAGE_ID"] = sId;
+            oMain["DESCRIPTION"] = "Updated " + sNumber;
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oMain);
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Contains("the right to edit", Messages(oBaton));
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
+            Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
+        }
+
         #endregion
 
         #region Job 34: search
