@@ -181,9 +181,13 @@ namespace Wrench_Utilities
             return ExecuteSQL(oSQL.Select(x => new SQL { Query = x }).ToList());
         }
 
-        /// <summary>Runs statements with bound parameters, all or none.</summary>
+        /// <summary>Runs statements with bound parameters, all or none; no list (a caller that built no statement) runs nothing.</summary>
         public ReturnCode ExecuteSQL(List<SQL> oSQL)
         {
+            if (oSQL == null)
+            {
+                return ReturnCode.Success;
+            }
             try
             {
                 Run(oCommand =>

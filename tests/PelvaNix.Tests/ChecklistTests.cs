@@ -130,7 +130,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules; a rule name twice,
+        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules, and one is renamed
+        /// (UpdateCheckListRule, refused without the Edit right); a rule name twice,
         /// a filter of an unknown rule and a group link to an unknown item are refused; a filter and a rule are removed; a user group linked
         /// to the item shows in the linked-groups section of GetCheckListDetails.
         /// </summary>
@@ -178,8 +179,13 @@ namespace PelvaNix.Tests
 
             ChecklistRuleRequest oRename = Rule(sToken, iChecklist, iItem, "R9");
             oRename.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
-            Assert.NotEqual((int)ReturnCode.Success, oGateway.UpdateCheckListRule(oRename).ProcessDetails[0].ProcessStatus);
+            // UpdateCheckListRule asks CheckModify, the Edit right: refused without it, with it the rule is renamed.
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = 356 AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID");
+            Assert.Contains(oGateway.UpdateCheckListRule(oRename).ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to edit"));
             Assert.Equal("R1", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
+            Grant(sToken, CEnumerator.Masters.Security.Edit);
+            TestSession.AssertSucceeded(oGateway.UpdateCheckListRule(oRename));
+            Assert.Equal("R9", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
 
             System.Func<int, int, ChecklistRuleFilterRequest> fFilter = (iRule, iOperation) => new ChecklistRuleFilterRequest { Token = sToken,
                 checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { PROCESS_ID = 1, RULE_ID = iRule, CHECKLIST_ITEM_ID = iItem, OPERATION_ID = iOperation } } };
@@ -189,7 +195,7 @@ namespace PelvaNix.Tests
             oRemove.checklistRule[0].checklistRuleHeader.RULE_ID = iSecond;
             TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemove));
             oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
-            Assert.Equal(new[] { "R1" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            Assert.Equal(new[] { "R9" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
 
             int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));

@@ -91,3 +91,11 @@ WHERE 1 = 1 {0} ORDER BY R.PROPERTY_ID, R.LOV_ID
 SELECT DOC_INFO.IDOC_ID FROM DOC_INFO LEFT JOIN CUSTOM_OBJECT_CHAR_DETAILS ON CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_TYPE = 0 AND CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_ID = DOC_INFO.IDOC_ID WHERE 1 = 1 {0}
 --#14@CChecklist.13 MODIFY_ASSIGN_RECORD: an assignment of the checklist whose rule the object meets is active again, assigned now ({0} checklist assignment id)
 UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGNED_ON = getdate() WHERE CHECKLIST_ASSIGN_ID = {0}
+--#4@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_HEADER): sets a rule's header fields ({0} SET list, {1} rule id)
+UPDATE CHECKLIST_RULE_HEADER SET {0} WHERE RULE_ID = {1}
+--#1@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_FOR_DELETE): removes a rule condition ({0} rule detail id)
+DELETE FROM CHECKLIST_RULE_DETAILS WHERE RULE_DETAIL_ID = {0}
+--#3@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_SL_NO_FOR_DELETE): closes the gap a removed condition leaves in its rule's serial numbers ({0} rule id, {1} the removed SL_NO)
+UPDATE CHECKLIST_RULE_DETAILS SET SL_NO = SL_NO - 1 WHERE RULE_ID = {0} AND SL_NO > {1}
+--#2@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_FOR_MODIFY): sets a rule condition's fields ({0} SET list, {1} rule detail id)
+UPDATE CHECKLIST_RULE_DETAILS SET {0} WHERE RULE_DETAIL_ID = {1}
