@@ -88,6 +88,39 @@ namespace PelvaNix.Tests
             Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
         }
 
+        /// <summary>
+        /// Job 48: UpdateRiskRegister and RemoveRiskRegister ask Risk.Security.Modify, the Edit right on risk objects: an update is
+        /// refused without it; with it a register's remarks are updated, read back by GetRiskRegisterList, and another register is removed.
+        /// </summary>
+        [Fact]
+        public void Job48_RiskRegistersAreUpdatedAndRemovedWithTheEditRight()
+        {
+            CBaton oBaton = SignedIn(67624);
+            Order(676240, "T-RISK-67624");
+            Order(676241, "T-RISK-67625");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oKept = new RiskRegister { ORDER_ID = 676240, RISK_REGISTER_REF_NO = "T-RBS-67624A", SKIP_EDIT_SECURITY = 1 };
+            RiskRegister oRemoved = new RiskRegister { ORDER_ID = 676241, RISK_REGISTER_REF_NO = "T-RBS-67624B", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oKept) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRiskRegister(oRemoved) == ReturnCode.Success, Messages(oBaton));
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Risk).ToString());
+            RiskRegister oUpdate = new RiskRegister { RISK_REGISTER_ID = oKept.RISK_REGISTER_ID, RISK_REGISTER_REMARKS = "Checked" };
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(oUpdate));
+            Assert.Contains("the right to edit", Messages(oBaton));
+
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.UpdateRiskRegister(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
+            Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
+        }
+
         /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
         [Fact]
         public void Job48_RisksOnARegisterAreCreatedAndReadBack()
