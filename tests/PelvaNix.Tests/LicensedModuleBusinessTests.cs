@@ -44,6 +44,18 @@ namespace PelvaNix.Tests
             } });
         }
 
+        /// <summary>The Edit right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
+        private static void GrantEdit(CBaton oBaton, CEnumerator.Objects eObject)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+        }
+
         private static List<Dictionary<string, object>> Rows(DataResponse oResponse, string sTable)
         {
             return oResponse.DataList[sTable].Select(r => r.ToDictionary(f => f.FieldName, f => f.Value)).ToList();
@@ -108,13 +120,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(oUpdate));
             Assert.Contains("the right to edit", Messages(oBaton));
 
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantEdit(oBaton, CEnumerator.Objects.Risk);
             Assert.True(oRisk.UpdateRiskRegister(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
@@ -405,6 +411,31 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 45 UpdateSnagGroup asks SnagList.Security.xModify, the Edit right on snag objects: refused without it; with it the
+        /// group is renamed, read back by GetSnagGroupDetails.
+        /// </summary>
+        [Fact]
+        public void Job45_SnagGroupIsRenamedWithTheEditRight()
+        {
+            CBaton oBaton = SignedIn(67626);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(67626, oBaton), TestSession.Unique("SNG"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (67626, 'Snag group origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.SnagList).ToString());
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 2 finishes", ORIGIN_ID = 67626 } };
+            Assert.True(oDefects.CreateSnagGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            SnagGroup oRename = new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGroup.snagGroupHeader.SNAG_GROUP_ID, GROUP_NAME = "Level 2 fit-out", ORIGIN_ID = 67626 } };
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(oRename));
+            Assert.Contains("the right to edit", Messages(oBaton));
+
+            GrantEdit(oBaton, CEnumerator.Objects.SnagList);
+            Assert.True(oDefects.UpdateSnagGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oGroupId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_GROUP_ID", PROPERTY_VALUE = (long)oGroup.snagGroupHeader.SNAG_GROUP_ID } } };
+            Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
         }
 
         /// <summary>
