@@ -178,7 +178,10 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
 
-            // The third vendor, invited by hand (InviteTender stops at its right), declines the published tender.
+            // InviteTender passes its project right (ADD_TENDER, the right to add tenders) and refuses the third vendor, whose status
+            // COPY_VENDORS wrote is not one it invites; the vendor is invited by hand and declines the published tender.
+            Assert.NotEqual(ReturnCode.Success, oTender.InviteTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderVendor = new List<TenderVendor> { new TenderVendor { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } } }));
+            Assert.Contains("cannot be invited", Said(oBaton));
             Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.VendorStatus.Invited).ToString(), iDecliner.ToString());
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
