@@ -55,6 +55,29 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 50: a payment term on a budget line item asks BUDGET_EDIT, the EditBudget right (CAN_EDIT_CST_BUDGET): refused
+        /// without it; with it the term is written.
+        /// </summary>
+        [Fact]
+        public void APaymentTermOnABudgetLineItemNeedsTheBudgetEditRight()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(67628);
+            CCost oCost = new CCost(ref oBaton);
+            // No master-level right names EditBudget, so its field is set as ManageSecurity sets a field.
+            string sRight = "UPDATE SECURITY_RIGHTS SET CAN_EDIT_CST_BUDGET = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID";
+            Query(sRight, "0", ((int)CEnumerator.Objects.COST).ToString());
+            PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_BUDGET_LINEITEM, PAYMENT_TERM_DESC = "Budget stage", PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 1000, SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } };
+            Assert.NotEqual(ReturnCode.Success, oCost.CreatePaymentTerms(oTerm));
+            Assert.Contains("budget", Said(oBaton));
+            Query(sRight, "1", ((int)CEnumerator.Objects.COST).ToString());
+            oBaton.Messages.Clear();
+            Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, Said(oBaton));
+            // GetPaymentTerms and GetPaymentTermsDetails read only commitment and vendor-request terms: the row is read here.
+            Assert.Equal(1000m, Convert.ToDecimal(Scalar("SELECT CERT_PLAN_AMOUNT FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OBJECT_ID = {2}::int",
+                oTerm.paymentTermDetail.PAYMENT_TERM_ID.ToString(), ((int)CEnumerator.Objects.COST_BUDGET_LINEITEM).ToString(), aoItems[0].BUDGET_LINEITEM_ID.ToString())));
+        }
+
+        /// <summary>
         /// Job 50: two commitments on the budget line items of a project are read back through GetCommitmentList and
         /// GetCommitmentDetails; a reference number used twice is refused.
         /// </summary>
