@@ -44,6 +44,18 @@ namespace PelvaNix.Tests
             } });
         }
 
+        /// <summary>The Edit right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
+        private static void GrantEdit(CBaton oBaton, CEnumerator.Objects eObject)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+        }
+
         private static List<Dictionary<string, object>> Rows(DataResponse oResponse, string sTable)
         {
             return oResponse.DataList[sTable].Select(r => r.ToDictionary(f => f.FieldName, f => f.Value)).ToList();
@@ -86,6 +98,33 @@ namespace PelvaNix.Tests
             DataSet oWhere = new DataSet();
             Wrench_SQLBank.CSQLManager.MakeParm(ref oWhere, "RISK_REGISTER_REF_NO", CEnumerator.DBManager.DataTypes.String, "T-RBS-2", CEnumerator.DBManager.DBOperators.Equal);
             Assert.Equal(0, new CDBManager(ref oCheck).GetRowCount("RISK_REGISTER", "RISK_REGISTER_ID", oWhere));
+        }
+
+        /// <summary>
+        /// Job 48: UpdateRiskRegister and RemoveRiskRegister ask Risk.Security.Modify, the Edit right on risk objects: an update is
+        /// refused without it; with it a register's remarks are updated, read back by GetRiskRegisterList, and another register is removed.
+        /// </summary>
+        [Fact]
+        public void Job48_RiskRegistersAreUpdatedAndRemovedWithTheEditRight()
+        {
+            CBaton oBaton = SignedIn(67624);
+            Order(676240, "T-RISK-67624");
+            Order(676241, "T-RISK-67625");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oKept = new RiskRegister { ORDER_ID = 676240, RISK_REGISTER_REF_NO = "T-RBS-67624A", SKIP_EDIT_SECURITY = 1 };
+            RiskRegister oRemoved = new RiskRegister { ORDER_ID = 676241, RISK_REGISTER_REF_NO = "T-RBS-67624B", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oKept) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRiskRegister(oRemoved) == ReturnCode.Success, Messages(oBaton));
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Risk).ToString());
+            RiskRegister oUpdate = new RiskRegister { RISK_REGISTER_ID = oKept.RISK_REGISTER_ID, RISK_REGISTER_REMARKS = "Checked" };
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(oUpdate));
+            Assert.Contains("the right to edit", Messages(oBaton));
+
+            GrantEdit(oBaton, CEnumerator.Objects.Risk);
+            Assert.True(oRisk.UpdateRiskRegister(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
+            Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
         }
 
         /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
@@ -425,6 +464,31 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
+        }
+
+        /// <summary>
+        /// Job 45 UpdateSnagGroup asks SnagList.Security.xModify, the Edit right on snag objects: refused without it; with it the
+        /// group is renamed, read back by GetSnagGroupDetails.
+        /// </summary>
+        [Fact]
+        public void Job45_SnagGroupIsRenamedWithTheEditRight()
+        {
+            CBaton oBaton = SignedIn(67626);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(67626, oBaton), TestSession.Unique("SNG"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (67626, 'Snag group origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.SnagList).ToString());
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 2 finishes", ORIGIN_ID = 67626 } };
+            Assert.True(oDefects.CreateSnagGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            SnagGroup oRename = new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGroup.snagGroupHeader.SNAG_GROUP_ID, GROUP_NAME = "Level 2 fit-out", ORIGIN_ID = 67626 } };
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(oRename));
+            Assert.Contains("the right to edit", Messages(oBaton));
+
+            GrantEdit(oBaton, CEnumerator.Objects.SnagList);
+            Assert.True(oDefects.UpdateSnagGroup(oRename) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oGroupId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_GROUP_ID", PROPERTY_VALUE = (long)oGroup.snagGroupHeader.SNAG_GROUP_ID } } };
+            Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
         }
 
         /// <summary>
