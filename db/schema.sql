@@ -3977,3 +3977,5 @@ CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PR
 -- Job 48: risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.6 refuses to remove a cause
 -- RISK_CAUSE_ANALYSIS uses); ManageRiskCauseAnalysis checks and names the causes by RISK_CAUSE_ID and RISK_CAUSE_CODE.
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY, RISK_CAUSE_CODE varchar(100) NOT NULL);
+-- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;

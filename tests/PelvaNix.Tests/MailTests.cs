@@ -135,6 +135,62 @@ namespace PelvaNix.Tests
             Assert.Contains(oSubjects, x => x.EndsWith("Internal mail 95061"));
         }
 
+        private static int SaveInternalMail(PelvaNix.CMail oMail, int iOperationId, string sSubject, string sTo)
+        {
+            System.Data.DataSet oInput = null;
+            oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput);
+            System.Data.DataRow oMain = oInput.Tables["INPUT_MAIN"].NewRow();
+            oMain["PROCESS_ID"] = 1;
+            oMain["SUBJECT"] = sSubject;
+            oMain["MESSAGE"] = "<html><body><p>Your <b>drawing</b> is ready</p></body></html>";
+            oMain["OPERATION_ID"] = iOperationId;
+            oMain["EXT_MAIL_TYPE"] = (int)CEnumerator.Mail.ExternalMailType.INTERNAL;
+            oMain["OBJECT_ID"] = 0;
+            oMain["OBJECT_TYPE"] = 0;
+            oMain["PRIORITY"] = 1;
+            oMain["SUB_OPERATION_ID"] = 0;
+            oMain["ACCESS_KEY"] = "-";
+            oMain["ACCESS_KEY_TYPE"] = 0;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oMain);
+            oInput.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Add(1, sTo, 1, 1);
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
+            return System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"]);
+        }
+
+        [Fact]
+        public void ExternalMailIsPushedToItsRecipientsRegisteredDeviceOnceAndARecipientWithoutDeviceIsNotPushed()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            MailOf("PUSH.USER.67681", 67681);
+            MailOf("PUSH.USER.67682", 67682);
+            PelvaNix.CMail oMail = MailOf("ADMIN", 67680, out CBaton oBaton);
+            AddMailOperation(676801);
+            string sDevice = "device-67681-" + System.Guid.NewGuid().ToString("N");
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CNotifications(ref oBaton).ManagePushNotificationRegister(new Wrench_DataContract.Notifications.PushNotificationRegister
+            {
+                OPERATION_ID = (int)CEnumerator.Operations.CREATE, REGISTRATION_TOKEN = sDevice,
+                USER_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'PUSH.USER.67681'"))
+            }));
+            int iPushed = SaveInternalMail(oMail, 676801, "Pushed mail 67681", "PUSH.USER.67681");
+            int iNotPushed = SaveInternalMail(oMail, 676801, "Unpushed mail 67682", "PUSH.USER.67682");
+
+            foreach (int iMailId in new[] { iPushed, iNotPushed, iPushed })
+            {
+                System.Data.DataSet oExternal = null;
+                oMail.GetInputSchema(CEnumerator.Mail.Operations.EXTERNAL_MAIL, ref oExternal);
+                oExternal.Tables["INPUT_MAIN"].Rows.Add(1, iMailId, null, (int)CEnumerator.Mail.ExternalMailType.EXTERNAL, 0, "-", 0);
+                Assert.Equal(CEnumerator.ReturnCode.Success, oMail.MailOperations(CEnumerator.Mail.Operations.EXTERNAL_MAIL, ref oExternal));
+            }
+
+            string sRecords = System.IO.Path.Combine(PelvaNix.StandIns.CStandIns.RootPath, "records");
+            List<string> oPushes = System.IO.Directory.GetFiles(sRecords, "*-push.txt").Select(System.IO.File.ReadAllText).Where(r => r.Contains(sDevice)).ToList();
+            Assert.Single(oPushes);
+            Assert.Contains("Pushed mail 67681", oPushes[0]);
+            Assert.Contains("Your drawing is ready", oPushes[0]);
+            Assert.Equal("1", TestSession.Scalar("SELECT PUSH_NOTIFICATION_STATUS FROM MAIL_BOX WHERE MAIL_ID = {0}::int", iPushed.ToString()).ToString());
+            Assert.Equal("0", TestSession.Scalar("SELECT PUSH_NOTIFICATION_STATUS FROM MAIL_BOX WHERE MAIL_ID = {0}::int", iNotPushed.ToString()).ToString());
+        }
+
         private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
         {
             CBaton oBaton = new CBaton();
