@@ -33,6 +33,18 @@ namespace PelvaNix.Tests
             return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Grants ADMIN the Edit right on risks at master level, which CreateRisk checks.</summary>
+        private static void GrantRiskEdit(CBaton oBaton)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+        }
+
         /// <summary>Adds an order (project) row for the module to work on.</summary>
         private static void Order(int iOrderId, string sOrderNo)
         {
@@ -140,13 +152,7 @@ namespace PelvaNix.Tests
             Assert.Empty(oBaton.Messages);
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_OPERATION_LOG WHERE RISK_REGISTER_ID = {0} AND OBJECT_ID = RISK_REGISTER_ID", oRegister.RISK_REGISTER_ID.ToString()));
 
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantRiskEdit(oBaton);
             oBaton.Messages.Clear();
             RiskDetail oFlood = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_DESC = "Basement floods", RISK_CATEGORY_ID = 60601 } };
             Assert.True(oRisk.CreateRisk(oFlood) == ReturnCode.Success, Messages(oBaton));
@@ -269,13 +275,7 @@ namespace PelvaNix.Tests
             CRiskManagement oRisk = new CRiskManagement(ref oBaton);
             RiskRegister oRegister = new RiskRegister { ORDER_ID = 676601, RISK_REGISTER_REF_NO = "T-RBS-C", SKIP_EDIT_SECURITY = 1 };
             Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantRiskEdit(oBaton);
             RiskDetail oSlip = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-C1", RISK_NAME = "Programme slip", RISK_CATEGORY_ID = 67660 } };
             Assert.True(oRisk.CreateRisk(oSlip) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
@@ -311,13 +311,7 @@ namespace PelvaNix.Tests
             CRiskManagement oRisk = new CRiskManagement(ref oBaton);
             RiskRegister oRegister = new RiskRegister { ORDER_ID = 625001, RISK_REGISTER_REF_NO = "T-RBS-4", SKIP_EDIT_SECURITY = 1 };
             Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantRiskEdit(oBaton);
             RiskDetail oFire = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-41", RISK_NAME = "Fire", RISK_CATEGORY_ID = 62501 } };
             RiskDetail oTheft = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-42", RISK_NAME = "Theft", RISK_CATEGORY_ID = 62501 } };
             Assert.True(oRisk.CreateRisk(oFire) == ReturnCode.Success, Messages(oBaton));
