@@ -27,6 +27,8 @@ namespace PelvaNix
         /// MAIL_MODE: TO, CC, BCC) and clears its EXT_MAIL_PENDING flag once sent. The sender is the
         /// address passed in, else the one of the mail's object (ManageFromEmailAddress), else the
         /// host's SMTP settings; with MailPickupDirectory set the mail is written to that folder.
+        /// The outcome is recorded on the external recipients as CMail.47 does (UpdateRecepientStatus:
+        /// MAIL_STATUS 1 sent, 0 failed with the error as REMARKS, which RetryFailedExternalMail resets).
         /// A failed send leaves the mail pending; with bFailureMailRequired the sender is told of
         /// the failure by a mail of its own.
         /// </summary>
@@ -119,6 +121,7 @@ namespace PelvaNix
                 {
                     CMessage oFailure = CMsgManager.GetMessage(CEnumerator.Modules.MAIL, MSG_EXT_MAIL_FAILED, new List<string> { sMailTo });
                     moBaton.Messages.Add(new CMessage(oFailure + "\n\r" + exSend.Message), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, null);
+                    UpdateRecepientStatus(new Wrench_DataContract.Mail.ReceipientDetails { MAIL_ID = iMailId, MAIL_STATUS = 0, REMARKS = exSend.Message.Length > 1000 ? exSend.Message.Substring(0, 1000) : exSend.Message });
                     if (bFailureMailRequired && oMessage.From != null)
                     {
                         using (NetMail.MailMessage oFailureMail = new NetMail.MailMessage(oMessage.From, oMessage.From))
@@ -131,6 +134,7 @@ namespace PelvaNix
                     return eReturn;
                 }
 
+                UpdateRecepientStatus(new Wrench_DataContract.Mail.ReceipientDetails { MAIL_ID = iMailId, MAIL_STATUS = 1, REMARKS = string.Empty });
                 if (oDBManager.ExecuteSQL(new List<SQL> { new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.MAIL, SQL_EXT_MAIL_SENT), Parameter = lstParams } })
                     != CEnumerator.ReturnCode.Success)
                 {

@@ -885,7 +885,7 @@ namespace Wrench_Shared
                 iSEND_MAIL = 32,
                 IssueManagement = 33,
                 LAZY_WRENCH_MAIL = 34,
-                MailHarvet = 35,
+                MailHarvet = EXTERNAL_MAIL, // CMail.RetryFailedExternalMail sends the reset mail again on the external-mail schema (MAIL_ID, EXT_MAIL_TYPE 1, SEND_RECEIVE 0)
                 MAIL_INSERT = 36,
                 MAIL_OPERATION_APPLICATION = 37,
                 MailOperations = 38,
@@ -894,7 +894,7 @@ namespace Wrench_Shared
                 MailSend = 41,
                 MailSendManagement = 42,
                 MailSendReceive = INTERNAL_MAIL,
-                MainOperation = 44,
+                MainOperation = EXTERNAL_MAIL, // CChangeManagement.SubmitCR sends the workflow's mails (MAIL_IDS) on the external-mail schema (MAIL_ID, EXT_MAIL_TYPE 1, SEND_RECEIVE 0)
                 ManageMailDetails = 45,
                 m_Create = 46,
                 MOVE_MAIL = 47,

@@ -191,6 +191,45 @@ namespace PelvaNix.Tests
             Assert.Equal("0", TestSession.Scalar("SELECT PUSH_NOTIFICATION_STATUS FROM MAIL_BOX WHERE MAIL_ID = {0}::int", iNotPushed.ToString()).ToString());
         }
 
+        [Fact]
+        public void FailedExternalMailsAreResetAndSentAgainByTheRetryAndAnUnknownMailIsRefused()
+        {
+            string sPickup = System.IO.Directory.CreateDirectory(System.Configuration.ConfigurationManager.AppSettings["MailPickupDirectory"]).FullName;
+            PelvaNix.CMail oMail = MailOf("RETRY.USER.67701", 67701, out CBaton oBaton);
+            TestSession.Scalar("INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (677011, {0}, 1, 1) RETURNING OPERATION_ID", "Retry 677011");
+            List<int> oMailIds = new List<int>();
+            string sRun = System.Guid.NewGuid().ToString("N");
+            foreach (string sSubject in new[] { "Retried mail 677011 " + sRun, "Retried mail 677012 " + sRun })
+            {
+                System.Data.DataSet oInput = null;
+                oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput);
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, sSubject, "Retry body", 0, 0, 1, 677011, (int)CEnumerator.Mail.ExternalMailType.EXTERNAL, 0, "-", 0);
+                oInput.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Rows.Add(1, "client.67701@example.org", (int)CEnumerator.MailMode.TO, 1);
+                // The sender has no e-mail address yet: the immediate external send fails and is recorded as failed.
+                Assert.Equal(CEnumerator.ReturnCode.PartialSuccess, oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
+                oMailIds.Add(System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"]));
+                Assert.Equal("0", TestSession.Scalar("SELECT MAIL_STATUS FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID = {0}::int AND REMARKS <> ''", oMailIds.Last().ToString()).ToString());
+            }
+            TestSession.Scalar("UPDATE USER_MSTR SET EMAIL_ADDRESS = 'retry.67701@example.org' WHERE LOGIN_NAME = {0} RETURNING USER_ID", "RETRY.USER.67701");
+
+            foreach (int iMailId in oMailIds.Concat(new[] { 677099 }))
+            {
+                System.Data.DataSet oRetry = null;
+                oMail.GetInputSchema(CEnumerator.Mail.Operations.RETRY_FAILED_EXTERNAL_MAIL, ref oRetry);
+                oRetry.Tables["INPUT_MAIN"].Rows.Add(1, iMailId);
+                Assert.True((iMailId == 677099 ? CEnumerator.ReturnCode.Failure : CEnumerator.ReturnCode.Success) == oMail.MailOperations(CEnumerator.Mail.Operations.RETRY_FAILED_EXTERNAL_MAIL, ref oRetry), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains(oBaton.Messages, m => m.ToString().Contains("could not be found"));
+            foreach (int iMailId in oMailIds)
+            {
+                Assert.Equal("1", TestSession.Scalar("SELECT E.MAIL_STATUS + E.EXT_MAIL_PENDING + B.EXT_MAIL_PENDING FROM MAIL_RECIPIENTS_EXTERNAL E JOIN MAIL_BOX B ON B.MAIL_ID = E.MAIL_ID WHERE E.MAIL_ID = {0}::int", iMailId.ToString()).ToString());
+            }
+            List<string> oSent = System.IO.Directory.GetFiles(sPickup, "*.eml").Select(System.IO.File.ReadAllText).Where(m => m.Contains(sRun)).ToList();
+            Assert.Equal(2, oSent.Count);
+            Assert.All(oSent, m => Assert.Contains("retry.67701@example.org", m));
+            Assert.Contains(oSent, m => m.Contains("Retried mail 677012") && m.Contains("client.67701@example.org"));
+        }
+
         private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
         {
             CBaton oBaton = new CBaton();

@@ -3,8 +3,8 @@ SELECT B.MAIL_ID, B.SUBJECT, B.OBJECT_ID, B.OBJECT_TYPE, B.OPERATION_ID, COALESC
 FROM MAIL_BOX B LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(B.MAIL_FROM) WHERE B.MAIL_ID = {0}
 --#9502 EXT_MAIL_RECIPIENTS: the external recipients of a saved mail
 SELECT EXTERNAL_EMAIL_ID AS EXTERNAL_MAIL_ID, MAIL_MODE FROM MAIL_RECIPIENTS_EXTERNAL WHERE MAIL_ID = {0}
---#9503 EXT_MAIL_SENT: a saved mail is no longer pending for external sending
-UPDATE MAIL_BOX SET EXT_MAIL_PENDING = 0 WHERE MAIL_ID = {0}
+--#9503 EXT_MAIL_SENT: a saved mail is no longer pending for external sending, nor are its external recipients (ProcessInternalMail saves them pending; the sweeps read either flag)
+UPDATE MAIL_BOX SET EXT_MAIL_PENDING = 0 WHERE MAIL_ID = {0}; UPDATE MAIL_RECIPIENTS_EXTERNAL SET EXT_MAIL_PENDING = 0 WHERE MAIL_ID = {0}
 --#9504 EXT_MAIL_RECIPIENT_STATUS: the send status and remarks of a mail's external recipients
 UPDATE MAIL_RECIPIENTS_EXTERNAL SET MAIL_STATUS = {1}, REMARKS = '{2}' WHERE MAIL_ID = {0}
 --#66 the mails sent to a login ({0}), with an operation clause ({1}) and a filter clause ({2})
