@@ -168,6 +168,8 @@ namespace PelvaNix
                 string sPickup = ConfigurationManager.AppSettings["MailPickupDirectory"];
                 if (!string.IsNullOrEmpty(sPickup))
                 {
+                    // The folder stands in for the mail server, so it is made on first use.
+                    System.IO.Directory.CreateDirectory(sPickup);
                     oClient.DeliveryMethod = NetMail.SmtpDeliveryMethod.SpecifiedPickupDirectory;
                     oClient.PickupDirectoryLocation = sPickup;
                 }
