@@ -105,29 +105,7 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
             PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
 
-            System.Data.DataSet oInput = null;
-            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
-            System.Data.DataRow oMain = oInput.Tables["INPUT_MAIN"].NewRow();
-            oMain["PROCESS_ID"] = 1;
-            oMain["SUBJECT"] = "Internal mail 95061";
-            oMain["MESSAGE"] = "Hello from the tests";
-            oMain["OPERATION_ID"] = 95061;
-            oMain["EXT_MAIL_TYPE"] = (int)CEnumerator.Mail.ExternalMailType.INTERNAL;
-            oMain["OBJECT_ID"] = 0;
-            oMain["OBJECT_TYPE"] = 0;
-            oMain["PRIORITY"] = 1;
-            oMain["SUB_OPERATION_ID"] = 0;
-            oMain["ACCESS_KEY"] = "-";
-            oMain["ACCESS_KEY_TYPE"] = 0;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oMain);
-            System.Data.DataRow oTo = oInput.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].NewRow();
-            oTo["PROCESS_ID"] = 1;
-            oTo["LOGIN_NAME"] = "ADMIN";
-            oTo["MAIL_MODE"] = 1;
-            oTo["SL_NO"] = 1;
-            oInput.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Add(oTo);
-
-            Assert.True(oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            SaveInternalMail(oMail, 95061, "Internal mail 95061", "ADMIN");
 
             DataRequest oList = new DataRequest();
             oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN" });
