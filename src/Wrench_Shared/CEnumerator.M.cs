@@ -809,8 +809,10 @@ namespace Wrench_Shared
             /// <summary>ManageWorkBreakdownStructure values as the callers name them; spellings of one name are aliases.</summary>
             public enum ManageWorkBreakdownStructure
             {
-                ACTION_ITEM_NOT_FOUND = 1,
-                CORRESPONDENCE_NOT_FOUND = 2,
+                // 1 and 2 are Message.Common's NO_DATA_AVAILABLE and SERVICE_ERROR, which CWorkBreakdownStructure.3 also asks of this
+                // module: these two take numbers of their own.
+                ACTION_ITEM_NOT_FOUND = 12,
+                CORRESPONDENCE_NOT_FOUND = 13,
                 GENEALOGY_NOT_FOUND = 3,
                 GET_TASK_FAILED = 4,
                 LOG_NOT_FOUND = 5,

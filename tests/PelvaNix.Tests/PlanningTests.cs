@@ -369,6 +369,12 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { "67460 2 Letters", "67461 2 Letters" }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
+            // Asked without a revision, the task's current one is read (ManageWorkBreakdownStructure #2); an unknown task is refused.
+            oDetails = null;
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, iFirstTaskId), oBaton);
+            Assert.Equal(2, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Count);
+            Assert.NotEqual(ReturnCode.Success, oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.CorrespondenceDetails }, ref oDetails, 67619));
+            Assert.Contains("The task could not be read: The task does not exist.", oBaton.Messages.Select(m => m.ToString()));
             // One update detaches the first and renames the caption group "Letters"; a detach of a correspondence that does not
             // exist is refused and its request's caption change is not made; a change with no group clears every caption.
             foreach (object[] aoChange in new[] { new object[] { 67460, "Letters", "Site letters", "Site letters" }, new object[] { 67619, "", "", "Site letters" }, new object[] { null, "", "", "" } })
