@@ -141,20 +141,20 @@ namespace Wrench_Shared
         /// <summary>MailMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailMode
         {
-            BCC = 1,
-            CC = 2,
+            BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.29, .31, .45)
+            CC = 1,
             HyperLink = 3,
             Normal = 4,
             Send = 5,
-            TO = 6,
+            TO = 0,
             To = TO,
         }
 
         /// <summary>MailModeType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailModeType
         {
-            CC = 1,
-            TO = 2,
+            CC = 1, // MAIL_MODE 1 is Cc, 0 To (CMail.29, .31)
+            TO = 0,
         }
 
         /// <summary>MailMsgType values as the callers name them; spellings of one name are aliases.</summary>

@@ -9,10 +9,10 @@ namespace Wrench_Shared
         public class Mail : MailBase
         {
             public const int MAIL_FAILED = 20424;
-            public const int Bcc = 1;
-            public const int Cc = 2;
+            public const int Bcc = 2; // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31)
+            public const int Cc = 1;
             public const int External = 3;
-            public const int To = 4;
+            public const int To = 0;
             /// <summary>Action values as the callers name them; spellings of one name are aliases.</summary>
             public enum Action
             {
@@ -146,19 +146,19 @@ namespace Wrench_Shared
             /// <summary>eMailMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum eMailMode
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>EmailRecipientMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum EmailRecipientMode
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>EmailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum EmailType
             {
-                BCC_EMAIL = 1,
-                CC_EMAIL = 2,
-                TO_EMAIL = 3,
+                BCC_EMAIL = 2, // NotifyRisk writes MAIL_MODE 0, 1 and 2 under these names (To, Cc, Bcc)
+                CC_EMAIL = 1,
+                TO_EMAIL = 0,
             }
             /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
             public enum Errors
@@ -183,7 +183,7 @@ namespace Wrench_Shared
             /// <summary>ExternalMailSource values as the callers name them; spellings of one name are aliases.</summary>
             public enum ExternalMailSource
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ExternalMailType
@@ -337,7 +337,7 @@ namespace Wrench_Shared
             /// <summary>InternalUsers values as the callers name them; spellings of one name are aliases.</summary>
             public enum InternalUsers
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>InterpreterSource values as the callers name them; spellings of one name are aliases.</summary>
             public enum InterpreterSource
@@ -453,20 +453,20 @@ namespace Wrench_Shared
             /// <summary>MailMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailMode
             {
-                BCC = 1,
-                CC = 2,
+                BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.29, .31, .45)
+                CC = 1,
                 General = 3,
                 MailTo = 4,
-                TO = 5,
+                TO = 0,
                 To = TO,
             }
             /// <summary>MailModes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailModes
             {
-                TO = 1,
-                To = 2,
-                Cc = 3,
-                Bcc = 4,
+                TO = 0, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31); TO and To are one mode
+                To = TO,
+                Cc = 1,
+                Bcc = 2,
             }
             /// <summary>MailObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailObjectType
@@ -762,7 +762,7 @@ namespace Wrench_Shared
             /// <summary>MailUserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailUserType
             {
-                To = 1,
+                To = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>MailViewSubOption values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailViewSubOption
@@ -820,18 +820,18 @@ namespace Wrench_Shared
             /// <summary>Mode values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mode
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
                 To = TO,
             }
             /// <summary>Modes values as the callers name them; spellings of one name are aliases.</summary>
             public enum Modes
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>ModeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ModeType
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>ModuleSettings values as the callers name them; spellings of one name are aliases.</summary>
             public enum ModuleSettings
@@ -982,20 +982,20 @@ namespace Wrench_Shared
             /// <summary>Recepient values as the callers name them; spellings of one name are aliases.</summary>
             public enum Recepient
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
             }
             /// <summary>Recipient values as the callers name them; spellings of one name are aliases.</summary>
             public enum Recipient
             {
-                TO = 1,
+                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
                 To = TO,
             }
             /// <summary>RecipientMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum RecipientMode
             {
-                BCC = 1,
-                CC = 2,
-                TO = 3,
+                BCC = 2, // CMail.45 stamps MAIL_MODE 0, 1 and 2 as TO, CC and BCC
+                CC = 1,
+                TO = 0,
                 To = TO,
             }
             /// <summary>RecipientModes values as the callers name them; spellings of one name are aliases.</summary>

@@ -1055,9 +1055,9 @@ namespace Wrench_Shared
         /// <summary>ToRCCMailMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum ToRCCMailMode
         {
-            Bcc = 1,
-            Cc = 2,
-            To = 3,
+            Bcc = 2, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31)
+            Cc = 1,
+            To = 0,
         }
 
         /// <summary>TraceLevel values as the callers name them; spellings of one name are aliases.</summary>

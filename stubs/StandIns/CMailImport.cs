@@ -24,8 +24,8 @@ namespace PelvaNix.StandIns
     internal sealed class CMailImport
     {
         #region Members
-        private const int MODE_TO = 1;
-        private const int MODE_CC = 2;
+        private const int MODE_TO = 0; // MAIL_MODE as CMail.14 writes the RECIPIENTS rows (MailModeType: 0 To, 1 Cc, as the first commit's framers number them)
+        private const int MODE_CC = 1;
         private readonly string msFolder;
         #endregion
 

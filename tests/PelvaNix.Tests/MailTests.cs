@@ -182,7 +182,9 @@ namespace PelvaNix.Tests
                 System.Data.DataSet oInput = null;
                 oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput);
                 oInput.Tables["INPUT_MAIN"].Rows.Add(1, sSubject, "Retry body", 0, 0, 1, 677011, (int)CEnumerator.Mail.ExternalMailType.EXTERNAL, 0, "-", 0);
-                oInput.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Rows.Add(1, "client.67701@example.org", (int)CEnumerator.MailMode.TO, 1);
+                // The modes as the framers write them: Recepient.TO (the vendor registration mail's), Mail.MailMode.CC.
+                oInput.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Rows.Add(1, "client.67701@example.org", (int)CEnumerator.Mail.Recepient.TO, 1);
+                oInput.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Rows.Add(1, "copy.67701@example.org", (int)CEnumerator.Mail.MailMode.CC, 2);
                 // The sender has no e-mail address yet: the immediate external send fails and is recorded as failed.
                 Assert.Equal(CEnumerator.ReturnCode.PartialSuccess, oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
                 oMailIds.Add(System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"]));
@@ -206,6 +208,8 @@ namespace PelvaNix.Tests
             Assert.Equal(2, oSent.Count);
             Assert.All(oSent, m => Assert.Contains("retry.67701@example.org", m));
             Assert.Contains(oSent, m => m.Contains("Retried mail 677012") && m.Contains("client.67701@example.org"));
+            Assert.All(oSent, m => Assert.Matches("(?m)^To: .*client\\.67701@example\\.org", m));
+            Assert.All(oSent, m => Assert.Matches("(?m)^Cc: .*copy\\.67701@example\\.org", m));
         }
 
         private static void StoreMail(int iMailId, string sSubject, string sMessage, string sTo)
