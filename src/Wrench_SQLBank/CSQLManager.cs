@@ -259,8 +259,10 @@ namespace Wrench_SQLBank
                 return sSQL;
             }
             string sDirection = eOrder == DBManager.OrderBy.Descending ? " DESC" : " ASC";
-            return sSQL + " ORDER BY " + string.Join(", ", sFields.Split(',').Select(f => f.Trim())
-                       .Select(f => Regex.IsMatch(f, @"\s(ASC|DESC)$", RegexOptions.IgnoreCase) ? f : f + sDirection));
+            // A page from MakePageWise ends in LIMIT/OFFSET, which must follow the ORDER BY.
+            Match oPage = Regex.Match(sSQL, @"\sLIMIT\s+\d+\s+OFFSET\s+\d+\s*$", RegexOptions.IgnoreCase);
+            return sSQL.Substring(0, oPage.Success ? oPage.Index : sSQL.Length) + " ORDER BY " + string.Join(", ", sFields.Split(',').Select(f => f.Trim())
+                       .Select(f => Regex.IsMatch(f, @"\s(ASC|DESC)$", RegexOptions.IgnoreCase) ? f : f + sDirection)) + (oPage.Success ? oPage.Value : "");
         }
 
         /// <summary>Page iPageNo (from 1) of iPageSize rows of a query; all rows when iPageSize is not above 0.</summary>

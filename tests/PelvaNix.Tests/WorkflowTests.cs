@@ -77,6 +77,8 @@ namespace PelvaNix.Tests
             DataSet oSentItems = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 0, "", ref oSentItems));
             Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].Select("RUN_ID = " + sRunId))["OBJECT_ID"]));
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 10, "", 1, ref oSentItems, " AND WFRH.RUN_ID = " + sRunId));
+            Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].AsEnumerable())["OBJECT_ID"]));
             DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = "ADMIN", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
             Assert.Equal(new[] { ("Check", "ADMIN"), ("Approve", "ADMIN") }, oResources.DataList["WF_RESOURCE_LIST"].Where(r => Field(r, "RUN_ID").ToString() == sRunId).Select(r => (Field(r, "STAGE_NAME").ToString(), Field(r, "LOGIN_NAME").ToString())));
             Assert.Null(oWorkflow.GetWFRunStageResourceList(null));
