@@ -69,7 +69,7 @@ namespace PelvaNix
 
                 }
 
-                if (eDocumentProperties.Count < 0)
+                if ((eDocumentProperties = eDocumentProperties ?? new List<Wrench_Shared.CEnumerator.Document.DocumentProperties>()).Count <= 0)
                 {
                     bGetAll = true;
                 }

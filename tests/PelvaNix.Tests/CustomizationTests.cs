@@ -227,6 +227,12 @@ namespace PelvaNix.Tests
             Assert.True(oUtility.ManagePublishView(oExtend) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(sFolderView, Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101").ToString());
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID = 1560101", sFolderView)));
+            // The child folder's publications copied onto its parent (ManagePublishView(folder, new folder)); a folder id 0 refused
+            int iParentRows = Query("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE OBJECT_ID = 1560100").Rows.Count;
+            Assert.Equal(ReturnCode.Success, oUtility.ManagePublishView(1560101, 1560100));
+            Assert.Equal(iParentRows + 1, Query("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE OBJECT_ID = 1560100").Rows.Count);
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManagePublishView(0, 1560100));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "Give a folder and a new folder id of 1 or more.");
             oUnpublish = oUtility.GetSchemaUnPublishView();
             oUnpublish.Tables["INPUT_MAIN"].Rows.Add(1, sFolderView, 1560100, 1);
             oUnpublish.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows.Add(1, "15601");

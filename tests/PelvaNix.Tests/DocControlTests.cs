@@ -520,6 +520,9 @@ namespace PelvaNix.Tests
             DataSet oCriteria = null;
             Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.BRANCH_SEARCH, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
             Assert.Equal(new[] { "BRANCH_ID" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
+            // Asked without a search type (the overload a host picks with two arguments), the criteria of every search of the object.
+            Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
+            Assert.Contains("DOC_NO", oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
         /// <summary>
