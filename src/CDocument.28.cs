@@ -69,7 +69,8 @@ namespace PelvaNix
 
                 }
 
-                if ((eDocumentProperties = eDocumentProperties ?? new List<Wrench_Shared.CEnumerator.Document.DocumentProperties>()).Count <= 0)
+                eDocumentProperties = eDocumentProperties ?? new List<Wrench_Shared.CEnumerator.Document.DocumentProperties>();
+                if (eDocumentProperties.Count <= 0)
                 {
                     bGetAll = true;
                 }
