@@ -26,7 +26,8 @@ namespace Wrench_Shared
             /// <summary>BudgetProviderValidation values as the callers name them; spellings of one name are aliases.</summary>
             public enum BudgetProviderValidation
             {
-                NODATAFOUND = 1,
+                // CCost.8 also asks Cost message 1 for BetaDistribution.EMPTYDISTROPTIONS: this one takes a number of its own.
+                NODATAFOUND = 201,
             }
             /// <summary>BudgetStartDateMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum BudgetStartDateMode

@@ -129,7 +129,8 @@ namespace Wrench_Shared
                 InvalidInputData = 1,
                 NO_DATA_EXISTS = 2,
                 StatusOfTheDocument = 3,
-                UNHANDLED = 4,
+                // 4 is Workflow.Messages.MANDATORY_INFO_MISSING, which CWorkBreakdownStructure.26 also asks of BizLogic: this one takes a number of its own.
+                UNHANDLED = 99,
                 ValidateDataSetProcess = 5,
             }
             /// <summary>SQLNames values as the callers name them; spellings of one name are aliases.</summary>

@@ -784,7 +784,8 @@ namespace Wrench_Shared
             /// <summary>Application values as the callers name them; spellings of one name are aliases.</summary>
             public enum Application
             {
-                INVALID_OPERATION = 1,
+                // 1 is Common.NO_DATA_AVAILABLE, which CWorkBreakdownStructure.3 also asks of ManageWorkBreakdownStructure: this one takes a number of its own.
+                INVALID_OPERATION = 14,
                 NO_DATA_AVAILABLE = 2,
             }
             /// <summary>Code values as the callers name them; spellings of one name are aliases.</summary>

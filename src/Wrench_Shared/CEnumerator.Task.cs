@@ -157,8 +157,10 @@ namespace Wrench_Shared
                 FAILED_TO_UPDATE_INPUT = 1,
                 RESULT_FOUND_UNKNOWN = 2,
                 TASK_CONSTRAINTS_WARNING_DESC = 3,
-                TASK_INVALID = 4,
-                TASK_WITH_ASSIGNMENTS = 5,
+                // 4 and 5 are Workflow.Messages' MANDATORY_INFO_MISSING and WORKFLOW_IN_PROGRESS, which CWorkBreakdownStructure.26 and
+                // .ValidateStartWorkflow also ask of BizLogic: these two take numbers of their own.
+                TASK_INVALID = 97,
+                TASK_WITH_ASSIGNMENTS = 98,
                 UpdateTask_NotAvailable = 6,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>

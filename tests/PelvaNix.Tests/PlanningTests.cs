@@ -1124,7 +1124,7 @@ namespace PelvaNix.Tests
                 oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
                 oBaton.Messages.Clear();
                 Assert.Equal(ReturnCode.DV_EXCEPTION, oWBS.StartWorkFlow(oStart));
-                Assert.Equal(sTask == "" ? "The task whose workflow is to start is not given or does not exist." : " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                Assert.Equal(sTask == "" ? "The task whose workflow is to start is not given." : " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
             Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
         }
