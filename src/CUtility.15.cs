@@ -440,8 +440,10 @@ namespace PelvaNix
 
                                     oDrArray = null;
                                     // iFileId is an int here, so the filter string holds only
-                                    // digits and a sign.
-                                    oDrArray = oDsCheckOutXml.Tables[0].Select("FILE_ID = " + iFileId + "");
+                                    // digits and a sign. It is quoted: read back from the XML, FILE_ID
+                                    // is text, and a number sought in that text key misses ids of
+                                    // another length (1099 beside 10100).
+                                    oDrArray = oDsCheckOutXml.Tables[0].Select("FILE_ID = '" + iFileId + "'");
                                     if (oDrArray != null && oDrArray.Length > 0)
                                     {
                                         // Only the first match is removed. If the file had no key

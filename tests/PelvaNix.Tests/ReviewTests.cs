@@ -297,8 +297,7 @@ namespace PelvaNix.Tests
                 Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oInput) == ReturnCode.Success, Messages(oDrive));
                 DataSet oList = new DataSet();
                 oList.ReadXml(System.IO.Path.Combine(sShare, "TEMP", "Checkout.xml"));
-                // Other tests may check files out as ADMIN meanwhile: only this test's files are compared.
-                Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).Where(aiFiles.Contains).ToArray());
+                Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).ToArray());
                 Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 63500")));
             }
             DataSet oNoAction = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
