@@ -103,6 +103,22 @@ namespace PelvaNix.Tests
             return oBaton;
         }
 
+        /// <summary>The administrator gives a user task rights on a genealogy node (genealogy level, as ManageSecurity stores them).</summary>
+        internal static void GrantTaskRights(int iAdminLoginId, int iGenoKey, string sUser, params CEnumerator.Task.Security[] aeRights)
+        {
+            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            DataSet oGrant = null;
+            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            foreach (CEnumerator.Task.Security eRight in aeRights)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
+            }
+            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+        }
+
         /// <summary>The administrator gives a user rights on the WBS object type (master level, as ManageSecurity stores them).</summary>
         internal static void GrantWBSRights(int iAdminLoginId, string sUser, params CEnumerator.Masters.Security[] aeRights)
         {
@@ -443,17 +459,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, {2}::int, 2, {3}, 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
                 (iGenoKey + 10).ToString(), iGenoKey.ToString(), ((int)CEnumerator.Objects.TASK).ToString(), "T" + (iGenoKey + 10));
             TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", (iGenoKey + 10).ToString());
-            CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId + 2);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey + 10, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            foreach (CEnumerator.Task.Security eRight in new[] { CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit })
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
-            }
-            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            GrantTaskRights(iAdminLoginId + 2, iGenoKey + 10, sUser, CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
             return iWBSId;
         }
 
@@ -866,13 +872,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(65600, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 65601, 65610, "PST");
             GrantWBSRights(65604, sUser, CEnumerator.Masters.Security.VIEW);
-            CBaton oAdmin = ProjectTests.SignedIn(65605);
-            DataSet oGrant = null;
-            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 65620, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.View, 1);
-            Succeeded(new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            GrantTaskRights(65605, 65620, sUser, CEnumerator.Task.Security.View);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 65620, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Alpha", 65620, out int iAlphaId, (oRow, oInput) => oRow["REMARKS"] = "Alpha notes"), oBaton);
@@ -1099,14 +1099,7 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
             string sToken = TestSession.Open(66054);
             int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
-            CBaton oAdmin = ProjectTests.SignedIn(66053);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 66060, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.START_WORKFLOW, 1);
-            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            GrantTaskRights(66053, 66060, sUser, CEnumerator.Task.Security.START_WORKFLOW);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
             TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
@@ -1261,13 +1254,7 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = SignedInAs(67340, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 67341, 67340, "ACT");
-            CBaton oAdmin = ProjectTests.SignedIn(67344);
-            DataSet oGrant = null;
-            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 67350, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Task.Security.View, 1);
-            Succeeded(new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            GrantTaskRights(67344, 67350, sUser, CEnumerator.Task.Security.View);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Pour", 67350, out int iTaskId), oBaton);
             string sActivity = TestSession.Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ('Pouring') RETURNING ACTIVITY_ID").ToString();
