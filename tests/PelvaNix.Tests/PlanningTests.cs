@@ -930,7 +930,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules (a summary task is refused);
+        /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules, or by time from its dates (a summary task is refused);
         /// ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
         /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.
         /// </summary>
@@ -962,6 +962,11 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.NoError, oWBS.GetPlannedProgressAsOn(iSurvey, new DateTime(2026, 3, 15), ref oProgress));
             DataRow oAsOn = oProgress.Tables[0].Rows[0];
             Assert.Equal("40 0", Convert.ToDecimal(oAsOn["PLANNED_PROGRESS"]).ToString("0") + " " + Convert.ToDecimal(oAsOn["FORECAST_PROGRESS"]).ToString("0"));
+            // A task of progress by time (PROGRESS_VALUE_TYPE 1) has the share of each period gone by the date: on 11 March half its plan
+            // (1-21 March) and forecast (6-16 March), none of its early period (from 11 March), all of its late one (ended 1 March).
+            int iDig = Convert.ToInt32(TestSession.Scalar("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 1, PLAN_START_DATE = '2026-03-01', PLAN_FINISH_DATE = '2026-03-21', FORECAST_START_DATE = '2026-03-06', FORECAST_FINISH_DATE = '2026-03-16', EARLY_START_DATE = '2026-03-11', EARLY_FINISH_DATE = '2026-03-21', LATE_START_DATE = '2026-02-19', LATE_FINISH_DATE = '2026-03-01' WHERE WBS_ID = {0}::int AND TASK_NAME = 'Dig' RETURNING TASK_ID", iWBSId.ToString()));
+            Assert.Equal(ReturnCode.NoError, oWBS.GetPlannedProgressAsOn(iDig, new DateTime(2026, 3, 11), ref oProgress));
+            Assert.Equal("50 50 0 100", string.Join(" ", new[] { "PLANNED_PROGRESS", "FORECAST_PROGRESS", "EARLY_PROGRESS", "LATE_PROGRESS" }.Select(c => Convert.ToDecimal(oProgress.Tables[0].Rows[0][c]).ToString("0"))));
             Assert.Equal(ReturnCode.Failure, oWBS.GetPlannedProgressAsOn(iBuild, new DateTime(2026, 3, 15), ref oProgress));
             Assert.Equal("The planned progress of a summary task is read from its child tasks, not on a date.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
