@@ -349,7 +349,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2;
+        /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused. The user is given the WBS edit right and the task create right on a task genealogy node.
@@ -370,6 +370,11 @@ namespace PelvaNix.Tests
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
+            // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
+            TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
+            DataSet oPage = null;
+            Succeeded(oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.TasksList }, iWBSId, null, new[] { "TASK_NAME" }, false, ref oPage, null, 1, 2), oBaton);
+            Assert.Equal(new[] { "Design JIRA-7" }, oPage.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + " " + r["EXT_LINK_ID"]));
             // The update of ManageTask attaches a correspondence (ATTACH_CORRESPONDENCE) at its document's revision;
             // a second update attaches a second, and GetTaskDetails reads both back (CORRESPONDENCE_DETAILS).
             foreach (int iCorrId in new[] { 67460, 67461 })
