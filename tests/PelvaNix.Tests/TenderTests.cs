@@ -340,6 +340,26 @@ namespace PelvaNix.Tests
             Wrench_DataContract.Mail.OTPVerification oWrong = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "not-the-otp" };
             Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oWrong));
             Assert.NotEmpty(oBaton.Messages);
+            // Each evaluator validates its own code (written here as GenerateOTP writes it: GenerateBidEvaluatorsOTP stops at
+            // its object-type check); only one that has not validated yet is taken, and once all have, the tender is verified
+            // and no new codes are made.
+            object oSecondId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator + "B", sEvaluator + "B@example.com");
+            Query("INSERT INTO TENDER_BID_EVALUATORS (TENDER_ID, USER_ID) VALUES ({0}::int, {1}::int) RETURNING TENDER_ID", oDraft.tenderDetails.TENDER_ID.ToString(), oSecondId.ToString());
+            foreach (object oUser in new[] { oEvaluatorId, oSecondId })
+            {
+                Query("INSERT INTO WRENCH_OTP (OTP_ID, AUTHENTICATION_TYPE, AUTHENTICATION_ID, OTP, OBJECT_TYPE, OBJECT_ID, OTP_COUNTER) SELECT greatest(coalesce(max(OTP_ID), 0) + 1, 67880), 1, {0}, '67880', 90, {1}::int, 1 FROM WRENCH_OTP RETURNING OTP_ID", oUser.ToString(), oDraft.tenderDetails.TENDER_ID.ToString());
+            }
+            oBaton.Messages.Clear();
+            Wrench_DataContract.Mail.OTPVerification oRight = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "67880" };
+            Assert.True(oTender.ValidateBidEvaluatorsOTP(oRight) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oRight));
+            Assert.Contains("already validated", Said(oBaton));
+            Assert.Equal("0", Scalar("SELECT coalesce(max(BID_EVAL_OTP_VERIFIED), 0)::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oDraft.tenderDetails.TENDER_ID.ToString()));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ValidateBidEvaluatorsOTP(new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oSecondId), OTP = "67880" }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_EVALUATORS WHERE TENDER_ID = {0}::int AND BID_EVAL_OTP_VALIDATED_ON IS NOT NULL", oDraft.tenderDetails.TENDER_ID.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.GenerateBidEvaluatorsOTP(oOTP));
+            Assert.Contains("have all validated", Said(oBaton));
 
             oBaton.Messages.Clear();
             DataResponse oNone = oTender.GetTenderComparisonDetails(Request(sToken));
