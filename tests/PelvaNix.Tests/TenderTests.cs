@@ -222,13 +222,24 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
             oBaton.Messages.Clear();
-            // Attachments put on a bid (as the writer numbers an insert, Operation.I) are written to TENDER_BID_ATTACHMENTS;
-            // one with no file is left out and the change is not a full success.
-            Func<int?, string, BidAttachments> fAttachment = (iFile, sDescription) => new BidAttachments { OPERATION_ID = (int)CEnumerator.Operation.I, FILE_ID = iFile, DESCRIPTION = sDescription };
-            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidAttachments = new List<BidAttachments> { fAttachment(67401, "Method statement"), fAttachment(67402, "Programme") } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal("67401 Method statement;67402 Programme", Scalar("SELECT string_agg(FILE_ID || ' ' || DESCRIPTION, ';' ORDER BY BID_ATTACHMENT_ID) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString()));
-            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidAttachments = new List<BidAttachments> { fAttachment(null, "No file") } }));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString())));
+            // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
+            // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
+            // and one with no file is left out, so the change is not a full success.
+            foreach (string sFile in new[] { "67880", "67881" })
+            {
+                Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES ({0}::int, {0}) ON CONFLICT DO NOTHING RETURNING FILE_ID", sFile);
+            }
+            Func<int, int?, int?, string, Bid> fAttachment = (iOperation, iAttachment, iFile, sDescription) => new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidAttachments = new List<BidAttachments> { new BidAttachments { OPERATION_ID = iOperation, BID_ATTACHMENT_ID = iAttachment, FILE_ID = iFile, DESCRIPTION = sDescription } } };
+            Assert.True(oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Add, null, 67880, "Method statement")) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Add, null, 67881, "Programme")) == ReturnCode.Success, Said(oBaton));
+            int[] aiAttachments = Query("SELECT BID_ATTACHMENT_ID FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int ORDER BY BID_ATTACHMENT_ID", iBidId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+            Assert.True(oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Edit, aiAttachments[0], null, "Method statement B")) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Delete, aiAttachments[1], null, null)) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("67880 Method statement B", Scalar("SELECT string_agg(FILE_ID || ' ' || DESCRIPTION, ';' ORDER BY BID_ATTACHMENT_ID) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Add, null, null, "No file")));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fAttachment((int)CEnumerator.Operation.Add, null, 67899, "Not stored")));
+            Assert.Contains("file that is not stored", Said(oBaton));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_ATTACHMENTS WHERE BID_ID = {0}::int", iBidId.ToString())));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = -61100, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
             Assert.Contains("bid does not exist", Said(oBaton));
