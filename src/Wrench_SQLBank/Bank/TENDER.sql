@@ -147,3 +147,17 @@ SELECT RATE_TYPE_ID FROM RATE_TYPE_MASTER WHERE RATE_TYPE_ID IN ({0})
 --#20@CTender.15 ValidateInviteTender: the vendor row of origin {0} on tender {1}, with the vendor's code, name, default user and that user's mail (VENDOR_STATUS, DEFAULT_USER_ID, EXT_MAIL_ID, ORIGIN_CODE, ORIGIN_NAME)
 SELECT V.TENDER_VENDOR_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, O.ORIGIN_CODE, O.ORIGIN_NAME, O.DEFAULT_USER_ID, U.EXT_MAIL_ID FROM TENDER_VENDORS V
 INNER JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID LEFT JOIN USER_MSTR U ON U.USER_ID = O.DEFAULT_USER_ID WHERE V.ORIGIN_ID = {0} AND V.TENDER_ID = {1}
+--#1026 ValidateBidEvaluatorsOTP: evaluator {2} of tender {1} takes the SET list {0} (the time the evaluator's OTP was validated)
+UPDATE TENDER_BID_EVALUATORS SET {0} WHERE TENDER_ID = {1} AND USER_ID = {2}
+--#1027 ValidateBidEvaluatorsOTP: tender {0} is marked BID_EVAL_OTP_VERIFIED 1 once every bid evaluator of it has validated an OTP
+UPDATE TENDER_DTL SET BID_EVAL_OTP_VERIFIED = 1 WHERE TENDER_ID = {0} AND EXISTS (SELECT 1 FROM TENDER_BID_EVALUATORS E WHERE E.TENDER_ID = {0}) AND NOT EXISTS (SELECT 1 FROM TENDER_BID_EVALUATORS E WHERE E.TENDER_ID = {0} AND E.BID_EVAL_OTP_VALIDATED_ON IS NULL)
+--#124 ValidateBidEvaluatorsOTP: the bid evaluators of tender {0} with their external mail address (told once all have validated)
+SELECT TENDER_ID, USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID, BID_EVAL_OTP_VALIDATED_ON FROM (SELECT E.TENDER_ID, E.USER_ID, U.LOGIN_NAME, U.USER_NAME, U.EXT_MAIL_ID, E.BID_EVAL_OTP_VALIDATED_ON FROM TENDER_BID_EVALUATORS E JOIN USER_MSTR U ON U.USER_ID = E.USER_ID WHERE E.TENDER_ID = {0}) V ORDER BY USER_ID
+--#2@CTender.42 ValidateManageBidAttachments (GetTenderStatusByTenderID, given the bid's id): bid {0} with the status of its vendor and of its tender (latest revision); IS_BID_SUBMISSION_DATE_OVER 1 once the submission date has passed
+SELECT B.BID_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_STATUS, CASE WHEN T.BID_SUBMISSION_DATE < now() THEN 1 ELSE 0 END AS IS_BID_SUBMISSION_DATE_OVER FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
+--#1@CTender.42 ValidateManageBidAttachments (GetBidAttachmentsByAttachmentIds): the bid attachments {0} (comma separated), one row each
+SELECT A.BID_ATTACHMENT_ID, A.BID_ID, A.FILE_ID, A.DESCRIPTION FROM TENDER_BID_ATTACHMENTS A WHERE A.BID_ATTACHMENT_ID = ANY (string_to_array('{0}', ',')::integer[])
+--#1@CTender.43 ManageBidAttachments (UpdateBidAttachment): bid attachment {1} takes the SET list {0}
+UPDATE TENDER_BID_ATTACHMENTS SET {0} WHERE BID_ATTACHMENT_ID = {1}
+--#2@CTender.43 ManageBidAttachments (DestroyBidAttachment): removes bid attachment {0}
+DELETE FROM TENDER_BID_ATTACHMENTS WHERE BID_ATTACHMENT_ID = {0}
