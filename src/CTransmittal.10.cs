@@ -349,7 +349,7 @@ namespace PelvaNix
                                     }
                                 }
                                 oInputSchema = new DataSet();
-                                if (oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.Start, ref oInputSchema) != CEnumerator.ReturnCode.Success)
+                                if (oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ROUTE, ref oInputSchema) != CEnumerator.ReturnCode.Success)
                                 {
                                     return eReturnCode;
                                 }
@@ -390,7 +390,7 @@ namespace PelvaNix
 
                                 // On success the next queue is processed. Any failure aborts, and
                                 // changes from earlier queues stay in place.
-                                if (oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.Start, ref oInputSchema, lstSMRecipients) == CEnumerator.ReturnCode.Success)
+                                if (oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.RUN_ROUTE, ref oInputSchema, lstSMRecipients) == CEnumerator.ReturnCode.Success)
                                 {
                                     continue;
                                 }

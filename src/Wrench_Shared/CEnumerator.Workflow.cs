@@ -551,7 +551,7 @@ namespace Wrench_Shared
                 Groups = 5,
                 IndividuallyAssignedResource = Resource,
                 Initiator = 7,
-                Normal = 8,
+                Normal = Resource,
                 OwnerRole = 9,
                 PrimaryResource = Resource,
                 REASSIGN = Resource,
