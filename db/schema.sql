@@ -3981,3 +3981,6 @@ CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY,
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
 -- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
+-- Job 35 DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's
+-- NEXT_TRANS_DOC_DET_DEL_ID, the detaching user's id and the time).
+CREATE TABLE IF NOT EXISTS TRANS_DOC_DET_DEL (ID integer PRIMARY KEY, DELETED_BY integer, DELETED_ON timestamp, IDOC_ID integer, TRANS_ID integer);

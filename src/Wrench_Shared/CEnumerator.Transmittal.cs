@@ -98,7 +98,7 @@ namespace Wrench_Shared
                 ORIGIN = 3,
                 QUEUE_ID = TRANSMITTAL_QUEUE,
                 QueueId = QUEUE_ID,
-                TransLogId = OPERATION_LOG,
+                TransLogId = TRANSMITTAL_DOCUMENT_DETACH_LOG,
                 TRANSMITTAL = 6,
                 TRANSMITTAL_DISTRIBUTION_FILES = 7,
                 TRANSMITTAL_DISTRIBUTION_OPTION_FILES_ID = TRANSMITTAL_DISTRIBUTION_FILES,

@@ -163,6 +163,48 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 35 DetachTransmittalDocs on a released transmittal (TRANS_STATUS 1 as Release writes it; Release itself stops at
+        /// its right): the document is detached and the detach is logged with its own id (TRANSMITTAL #3002, TRANS_DOC_DET_DEL).
+        /// </summary>
+        [Fact]
+        public void ADocumentDetachedFromAReleasedTransmittalIsLogged()
+        {
+            CBaton oBaton = SignedIn(67860);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(67860);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            int[] aiDocIds = { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) };
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            foreach (int iDocId in aiDocIds)
+            {
+                DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+                oDoc["PROCESS_ID"] = 1;
+                oDoc["IDOC_ID"] = iDocId;
+                oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            }
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Query("UPDATE TRANSMITTAL_MST SET TRANS_STATUS = 1, RELEASED_BY = 'ADMIN', RELEASED_ON = '2026-12-10' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+
+            DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            foreach (int iDocId in aiDocIds)
+            {
+                oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
+            }
+            Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
+            DataTable oLog = Query("SELECT ID, IDOC_ID FROM TRANS_DOC_DET_DEL WHERE TRANS_ID = {0} ORDER BY IDOC_ID", iTransId.ToString());
+            Assert.Equal(aiDocIds.OrderBy(i => i).Select(i => i.ToString()), oLog.AsEnumerable().Select(r => r["IDOC_ID"].ToString()));
+            Assert.NotEqual(oLog.Rows[0]["ID"].ToString(), oLog.Rows[1]["ID"].ToString());
+        }
+
+        /// <summary>
         /// Job 35 Acknowledge: a transmittal released to a To recipient (TRANS_STATUS 1, RELEASED_ON and RELEASED_BY as Release
         /// writes them; Release itself stops at its right) is distributed: an acknowledgement dated before the release is refused,
         /// one after it is recorded (Biz_Transmittal #1) and read back as Acknowledged.

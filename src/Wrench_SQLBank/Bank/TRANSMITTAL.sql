@@ -58,3 +58,5 @@ I.SPECTER_DISPOSITION, I.EXT_AGENCY_TRN_NO, I.EXT_AGENCY_TRN_RCPT_DATE, L.DOC_OR
 FROM TRANS_DOC_DET D JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = I.GENO_KEY LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0} ORDER BY I.DOC_NO
 --#10@CTransmittal.11 ValidateRelease (QUERY_GET_ORDER_TRANSMITTAL_TYPES): the settings of transmittal type {0} in project {1}, narrowed by the caller to the fields it reads
 SELECT * FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}' AND ORDER_ID = {1}
+--#3002 DetachTransmittalDocs: document {3} detached from released transmittal {4} is logged under id {0} with the id of the user {1} who detached it and the time {2}
+INSERT INTO TRANS_DOC_DET_DEL (ID, DELETED_BY, DELETED_ON, IDOC_ID, TRANS_ID) VALUES ({0}, {1}, {2}, {3}, {4})
