@@ -3981,3 +3981,5 @@ CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY,
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
 -- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
+-- Job 18: a specialisation's name, read by CProjects.ManageOrderSpecialisation for its log line.
+ALTER TABLE SPECIALISATION_MASTER ADD COLUMN IF NOT EXISTS SPECIALISATION_NAME varchar(255);

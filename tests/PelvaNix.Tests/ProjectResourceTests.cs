@@ -201,5 +201,77 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageArea(Removal(sUnused)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("R1|R2", string.Join("|", Areas().Rows.Cast<DataRow>().Select(r => r["AREA_CODE"].ToString()).OrderBy(x => x)));
         }
+
+        /// <summary>
+        /// Job 18, specialisations: two specialisations added to a project (one with an area and the project manager, a resource of the project) are
+        /// stored each with its BOQ header; the same one added twice is refused; the resource's BOQ rights are changed; a removal
+        /// takes the specialisation with its area, resource and BOQ.
+        /// </summary>
+        [Fact]
+        public void SpecialisationsAddedToAProjectAreStoredChangedAndRemoved()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(67980);
+            int iNode = ProjectTests.ProjectNode(67980, oBaton);
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // ManageOrderSpecialisation asks the edit right on the object type Order, which CheckSecurity takes as a right on the
+            // project object type (master level, item 490).
+            oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PROJECT).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.EDIT).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P18"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (67981, 'Civil 67981'), (67982, 'Piping 67982') RETURNING SPECIALISATION_ID");
+            DataSet oArea = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+            DataRow oAreaRow = oArea.Tables["ADD_AREA"].NewRow();
+            oAreaRow["PROCESS_ID"] = 1;
+            oAreaRow["AREA_CODE"] = "SA1";
+            oAreaRow["AREA_DESCRIPTION"] = "Area SA1";
+            oArea.Tables["ADD_AREA"].Rows.Add(oAreaRow);
+            Assert.True(oProjects.ManageArea(oArea) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iArea = System.Convert.ToInt32(TestSession.Scalar("SELECT ORD_AREA_ID FROM ORDER_AREA WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+
+            Wrench_DataContract.Projects.Specialisation Added(int iSpecialisation) => new Wrench_DataContract.Projects.Specialisation
+            {
+                PROCESS_ID = 1,
+                specialisationDetails = new Wrench_DataContract.Projects.SpecialisationDetails { OPERATION_ID = 0, ORDER_ID = iOrderId, SPECIALISATION_ID = iSpecialisation }
+            };
+            Wrench_DataContract.Projects.Specialisation oFirst = Added(67981);
+            oFirst.specialisationAreas = new List<Wrench_DataContract.Projects.SpecialisationArea> { new Wrench_DataContract.Projects.SpecialisationArea { OPERATION_ID = 0, ORD_AREA_ID = iArea } };
+            oFirst.specialisationResources = new List<Wrench_DataContract.Projects.SpecialisationResource> { new Wrench_DataContract.Projects.SpecialisationResource { OPERATION_ID = 0, USER_ID = iAdmin, CAN_VIEW_BOQ = 1 } };
+            Assert.True(oProjects.ManageOrderSpecialisation(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.ManageOrderSpecialisation(Added(67982)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string Stored() => string.Join("|", TestSession.Query("SELECT S.SPECIALISATION_ID, (SELECT count(*) FROM BOQ_HDR H WHERE H.ORDER_SPECIALISATION_ID = S.ORDER_SPECIALISATION_ID) AS BOQS FROM ORDER_SPECIALISATION S WHERE S.ORDER_ID = {0}::int ORDER BY 1", iOrderId.ToString()).Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1]));
+            Assert.Equal("67981 1|67982 1", Stored());
+            int iFirst = oFirst.specialisationDetails.ORDER_SPECIALISATION_ID.Value;
+            Assert.Equal(iArea.ToString(), TestSession.Scalar("SELECT ORD_AREA_ID FROM ORDER_SPECIALISATION_AREA WHERE ORDER_SPECIALISATION_ID = {0}::int", iFirst.ToString()).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageOrderSpecialisation(Added(67981)));
+            Assert.Contains("The specialisation is already on the project.", oBaton.Messages.Select(m => m.ToString()));
+
+            Wrench_DataContract.Projects.Specialisation oChange = new Wrench_DataContract.Projects.Specialisation
+            {
+                PROCESS_ID = 1,
+                specialisationDetails = new Wrench_DataContract.Projects.SpecialisationDetails { OPERATION_ID = 1, ORDER_SPECIALISATION_ID = iFirst },
+                specialisationResources = new List<Wrench_DataContract.Projects.SpecialisationResource> { new Wrench_DataContract.Projects.SpecialisationResource { OPERATION_ID = 1, USER_ID = iAdmin, CAN_EDIT_BOQ = 1 } }
+            };
+            Assert.True(oProjects.ManageOrderSpecialisation(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1 1", string.Join(" ", TestSession.Query("SELECT CAN_VIEW_BOQ, CAN_EDIT_BOQ FROM ORDER_SPECIALISATION_RESOURCES WHERE ORDER_SPECIALISATION_ID = {0}::int", iFirst.ToString()).Rows[0].ItemArray));
+
+            oChange.specialisationDetails.OPERATION_ID = 2;
+            oChange.specialisationResources = null;
+            Assert.True(oProjects.ManageOrderSpecialisation(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("67982 1", Stored());
+            Assert.Equal("0", TestSession.Scalar("SELECT (SELECT count(*) FROM ORDER_SPECIALISATION_AREA WHERE ORDER_SPECIALISATION_ID = {0}::int) + (SELECT count(*) FROM ORDER_SPECIALISATION_RESOURCES WHERE ORDER_SPECIALISATION_ID = {0}::int)", iFirst.ToString()).ToString());
+        }
     }
 }
