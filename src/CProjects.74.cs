@@ -183,9 +183,9 @@ namespace PelvaNix
                     rowInputProj["IS_CONFIDENTIAL"] = oDsProject.Tables["ORDER_DETAILS"].Rows[0]["IS_CONFIDENTIAL"];
                     rowInputProj["BASE_CURRENCY"] = oDsProject.Tables["ORDER_DETAILS"].Rows[0]["BASE_CURRENCY"];
                     rowInputProj["XCHANGE_INCOMING_TRANS_TYPE_CODE"] = oDsProject.Tables["ORDER_DETAILS"].Rows[0]["XCHANGE_INCOMING_TRANS_TYPE_CODE"];
-                    // eProjectProperties is dereferenced here without a null check, so the create
-                    // path needs a non-null list even though the parameter defaults to null.
-                    if (!eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Custom_Properties))
+                    // Without a property list (the default) no property group is copied, custom
+                    // properties included.
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Custom_Properties) != true)
                     {
                         oCustomProperty.GetCustomProperties(CEnumerator.Objects.Projects, iCopiedGenoKey, 0, ref oDsCustomProperties);
 
@@ -204,7 +204,7 @@ namespace PelvaNix
                     }
                     // GetProjectDetails is re-queried for each property group with a fresh
                     // collated list, so oDsProject only holds the tables for the current group.
-                    if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Options))
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Options) == true)
                     {
                         eProjectPropertiesCollated = new List<CEnumerator.Project.ProjectProperties>();
                         eProjectPropertiesCollated.Add(CEnumerator.Project.ProjectProperties.Options);
@@ -307,7 +307,7 @@ namespace PelvaNix
                             }
                         }
                     }
-                    if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Additional_Settings))
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Additional_Settings) == true)
                     {
                         eProjectPropertiesCollated = new List<CEnumerator.Project.ProjectProperties>();
                         eProjectPropertiesCollated.Add(CEnumerator.Project.ProjectProperties.Options);
@@ -328,7 +328,7 @@ namespace PelvaNix
                                 rowInputProj["FETCH_CORRES_AS_DRAFT"] = oDsProject.Tables["PROJECT_SETTINGS"].Rows[0]["FETCH_CORRES_AS_DRAFT"];
                                 // CALENDAR_ID is taken here only when Options did not already set
                                 // it, so the Options value wins when both groups are requested.
-                                if (!eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Options))
+                                if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Options) != true)
                                 {
                                     rowInputProj["CALENDAR_ID"] = oDsProject.Tables["PROJECT_SETTINGS"].Rows[0]["CALENDAR_ID"];
                                 }
@@ -340,7 +340,7 @@ namespace PelvaNix
                     oDsInputCreateProject.Tables["INPUT_MAIN"].Rows.Add(rowInputProj);
                     oDsInputCreateProject.AcceptChanges();
 
-                    if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Custom_Properties))
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Custom_Properties) == true)
                     {
                         oDsCustomProperties = new DataSet();
                         if (oCustomProperty.GetCustomProperties(CEnumerator.Objects.Orders, iProjectID, 0, ref oDsCustomProperties) == CEnumerator.ReturnCode.Successful)
@@ -387,7 +387,7 @@ namespace PelvaNix
                         }
                     }
 
-                    if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Approval_Code))
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Approval_Code) == true)
                     {
                         eProjectPropertiesCollated = new List<CEnumerator.Project.ProjectProperties>();
                         eProjectPropertiesCollated.Add(CEnumerator.Project.ProjectProperties.Approval_Code);
@@ -411,7 +411,7 @@ namespace PelvaNix
                             }
                         }
                     }
-                    if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Internal_Status_Code))
+                    if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Internal_Status_Code) == true)
                     {
                         eProjectPropertiesCollated = new List<CEnumerator.Project.ProjectProperties>();
                         eProjectPropertiesCollated.Add(CEnumerator.Project.ProjectProperties.Internal_Status_Code);
@@ -462,7 +462,7 @@ namespace PelvaNix
 
                 // IP address ranges are sent in a separate UpdateProject call, scoped to the
                 // IP_Addresses schema only.
-                if (eProjectProperties.Contains(CEnumerator.Project.ProjectProperties.Options))
+                if (eProjectProperties?.Contains(CEnumerator.Project.ProjectProperties.Options) == true)
                 {
                     iUpdateOptions = new int[1];
                     iUpdateOptions[0] = (int)CEnumerator.Project.ProjectProperties.IP_Addresses;

@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
-        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; an unknown source is refused), archived and removed; an unknown project is refused.
+        /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; a new project copied without a property list has none of it; an unknown source is refused), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
         public void ProjectsAreCreatedReadBackRevisedReleasedCompletedReopenedRemovedAndArchived()
@@ -178,6 +178,12 @@ namespace PelvaNix.Tests
             {
                 Assert.Equal("C1", TestSession.Scalar("SELECT A.AREA_CODE FROM ORDER_AREA A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE O.ORDER_NO = {0}", sCopy).ToString());
             }
+            // Without a property list (the default) a new project is made from the source's general settings only.
+            DataSet oPlain = oProjects.GetSchemaCopyPasteProject();
+            string sPlain = TestSession.Unique("P17");
+            oPlain.Tables["INPUT_MAIN"].Rows.Add(1, sPlain, "Copy " + sPlain, new DateTime(2026, 1, 5), new DateTime(2026, 12, 18));
+            Assert.True(oProjects.CopyPasteProject(iFirst, oPlain) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Copy " + sPlain + " 0", TestSession.Scalar("SELECT O.ORDER_DESCRIPTION || ' ' || count(A.AREA_CODE) FROM ORDER_MASTER O LEFT JOIN ORDER_AREA A ON A.ORDER_ID = O.ORDER_ID WHERE O.ORDER_NO = {0} GROUP BY O.ORDER_DESCRIPTION", sPlain).ToString());
             Assert.Equal(ReturnCode.Failure, oProjects.CopyPasteProject(999999, CopyInput(), oAreasOnly));
             Assert.Contains("The project to copy from, or the project to copy to, does not exist.", oBaton.Messages.Select(m => m.ToString()));
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
