@@ -3984,3 +3984,5 @@ ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer N
 -- Job 35 DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's
 -- NEXT_TRANS_DOC_DET_DEL_ID, the detaching user's id and the time).
 CREATE TABLE IF NOT EXISTS TRANS_DOC_DET_DEL (ID integer PRIMARY KEY, DELETED_BY integer, DELETED_ON timestamp, IDOC_ID integer, TRANS_ID integer);
+-- Job 18: a specialisation's name, read by CProjects.ManageOrderSpecialisation for its log line.
+ALTER TABLE SPECIALISATION_MASTER ADD COLUMN IF NOT EXISTS SPECIALISATION_NAME varchar(255);
