@@ -480,9 +480,15 @@ namespace PelvaNix.Tests
             Assert.Contains("the right to edit", Messages(oBaton));
 
             GrantEdit(oBaton, CEnumerator.Objects.SnagList);
+            oRename.snagGroupResolveUsers = new List<SnagGroupResolveUser> { new SnagGroupResolveUser { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagGroupOperations.ResolveUsersAdd, USER_ID = oBaton.iUserId } };
+            oRename.snagGroupClosureUsers = new List<SnagGroupClosureUser> { new SnagGroupClosureUser { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagGroupOperations.ClosureUsersAdd, USER_ID = oBaton.iUserId } };
             Assert.True(oDefects.UpdateSnagGroup(oRename) == ReturnCode.Success, Messages(oBaton));
             DataRequest oGroupId = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_GROUP_ID", PROPERTY_VALUE = (long)oGroup.snagGroupHeader.SNAG_GROUP_ID } } };
-            Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
+            DataResponse oDetails = oDefects.GetSnagGroupDetails(oGroupId);
+            Assert.Equal("Level 2 fit-out", Rows(oDetails, "GROUP_HEADER")[0]["GROUP_NAME"]);
+            Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "RESOLVE_USERS").Select(r => r["USER_ID"].ToString()));
+            Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "CLOSURE_USERS").Select(r => r["USER_ID"].ToString()));
+            Assert.Empty(Rows(oDetails, "NOTIFICATION_USERS"));
         }
 
         /// <summary>
