@@ -853,9 +853,11 @@ namespace Wrench_Shared
             /// <summary>Message values as the callers name them; spellings of one name are aliases.</summary>
             public enum Message
             {
-                CantChangeParentLevel = 1,
-                InvalidParent = 2,
-                IsRedundentChild = 3,
+                // ChecklistManager messages of ValidateUpdateChecklist: 1, 2 and 3 are its literals for an exception, a missing
+                // request and an unknown item, so these take numbers apart from them.
+                CantChangeParentLevel = 6,
+                InvalidParent = 7,
+                IsRedundentChild = 8,
                 IsRedundentParent = 4,
                 OP = 5,
             }

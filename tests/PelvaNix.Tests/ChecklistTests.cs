@@ -99,6 +99,18 @@ namespace PelvaNix.Tests
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " orphan").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
 
+            // An item is edited (OPERATION_ID 1) and read back; the description of another item of the checklist is refused.
+            ChecklistRequest oEdit = Checklist(sToken, (int)lId, sFirst + " edited");
+            oEdit.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan"));
+            oEdit.checklist[0].checklistItemDetails[0].ITEM_TYPE = (int)CEnumerator.Checklist.ItemType.Parent;
+            oEdit.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = iRoot;
+            oEdit.checklist[0].checklistItemDetails[0].OPERATION_ID = 1;
+            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+            oEdit.checklist[0].checklistItemDetails[0].ITEM_DESCRIPTION = sFirst;
+            Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+
             // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
             TestSession.Query("INSERT INTO CHECK_POINT_MASTER (CHECK_POINT_ID, CHECK_POINT_DESCRIPTION) VALUES (67345, 'Cover checked') RETURNING CHECK_POINT_ID");
             foreach (int iPoint in new[] { 67346, 67345 })

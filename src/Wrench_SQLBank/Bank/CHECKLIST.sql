@@ -99,3 +99,7 @@ DELETE FROM CHECKLIST_RULE_DETAILS WHERE RULE_DETAIL_ID = {0}
 UPDATE CHECKLIST_RULE_DETAILS SET SL_NO = SL_NO - 1 WHERE RULE_ID = {0} AND SL_NO > {1}
 --#2@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_FOR_MODIFY): sets a rule condition's fields ({0} SET list, {1} rule detail id)
 UPDATE CHECKLIST_RULE_DETAILS SET {0} WHERE RULE_DETAIL_ID = {1}
+--#14@CChecklist.3 UpdateChecklist (UpdateChecklistItemDetails): sets an item's fields ({0} SET list of code, description and remarks, {1} checklist item id)
+UPDATE CHECKLIST_ITEM_DETAILS SET {0} WHERE CHECKLIST_ITEM_ID = {1}
+--#5@CChecklist.3 UpdateChecklist (GetChecklistItemDetails): a checklist item, whose SL_NO and ITEM_DESCRIPTION the caller reads ({0} checklist item id)
+SELECT * FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}
