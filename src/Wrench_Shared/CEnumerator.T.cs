@@ -1296,7 +1296,8 @@ namespace Wrench_Shared
         /// <summary>TxnObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum TxnObjectTypes
         {
-            IDOC = 1,
+            // CChecklist.17 reads a rule of OBJECT_TYPE 0 as a document's, and CChecklist.21 an assignment of type 0 as a document's.
+            IDOC = 0,
             TASK = 2,
         }
 

@@ -283,6 +283,10 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.CreateCheckListRule(Rule(sToken, iUnassigned, iUnassignedItem, "NO EVENT")));
             Assert.Equal(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 }));
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_TRIGGER_HDR WHERE OBJECT_ID = {0}::int", iDoc.ToString()).ToString());
+            // A trigger on a document (type 0, TxnObjectTypes.IDOC) that does not exist is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
+            Assert.Equal(new[] { "The document was not found." }, oBaton.Messages.Select(m => m.Message));
             // The automatic assignment reads the document rules (#3@CChecklist.13) and the document's assignments (#8@CChecklist.13);
             // the rule has no rule text, so nothing is assigned and the checklists assigned by hand stay.
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
