@@ -110,6 +110,9 @@ namespace PelvaNix.Tests
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
             oEdit.checklist[0].checklistItemDetails[0].ITEM_DESCRIPTION = sFirst;
             Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = iRoot, OPERATION_ID = 2 };
+            Assert.Contains("The root item of a checklist cannot be removed.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}::int", iRoot.ToString())));
 
             // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
             TestSession.Query("INSERT INTO CHECK_POINT_MASTER (CHECK_POINT_ID, CHECK_POINT_DESCRIPTION) VALUES (67345, 'Cover checked') RETURNING CHECK_POINT_ID");
