@@ -99,6 +99,21 @@ namespace PelvaNix.Tests
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " orphan").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
 
+            // An item is edited (OPERATION_ID 1) and read back; the description of another item of the checklist is refused.
+            ChecklistRequest oEdit = Checklist(sToken, (int)lId, sFirst + " edited");
+            oEdit.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " orphan"));
+            oEdit.checklist[0].checklistItemDetails[0].ITEM_TYPE = (int)CEnumerator.Checklist.ItemType.Parent;
+            oEdit.checklist[0].checklistItemDetails[0].PARENT_ITEM_ID = iRoot;
+            oEdit.checklist[0].checklistItemDetails[0].OPERATION_ID = 1;
+            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+            oEdit.checklist[0].checklistItemDetails[0].ITEM_DESCRIPTION = sFirst;
+            Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = iRoot, OPERATION_ID = 2 };
+            Assert.Contains("The root item of a checklist cannot be removed.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}::int", iRoot.ToString())));
+
             // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
             TestSession.Query("INSERT INTO CHECK_POINT_MASTER (CHECK_POINT_ID, CHECK_POINT_DESCRIPTION) VALUES (67345, 'Cover checked') RETURNING CHECK_POINT_ID");
             foreach (int iPoint in new[] { 67346, 67345 })
@@ -271,6 +286,10 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.CreateCheckListRule(Rule(sToken, iUnassigned, iUnassignedItem, "NO EVENT")));
             Assert.Equal(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 }));
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_TRIGGER_HDR WHERE OBJECT_ID = {0}::int", iDoc.ToString()).ToString());
+            // A trigger on a document (type 0, TxnObjectTypes.IDOC) that does not exist is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
+            Assert.Equal(new[] { "The document was not found." }, oBaton.Messages.Select(m => m.Message));
             // The automatic assignment reads the document rules (#3@CChecklist.13) and the document's assignments (#8@CChecklist.13);
             // the rule has no rule text, so nothing is assigned and the checklists assigned by hand stay.
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
