@@ -621,6 +621,18 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
 
+            // A task linked to the second document (WBS_OBJECTS, as ManageTask links it) comes back in its details'
+            // linked tasks (ValidateDocumentIfExists #66); the first document has none.
+            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, STATUS) VALUES (67940, 67940, 'linked task', 1) RETURNING TASK_ID");
+            Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES (67940, 0, 0, {0}::int, 0) RETURNING TASK_ID", liDocIds[1].ToString());
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oTasks = null;
+                Assert.True(oDocument.GetDocumentDetails(liDocIds[i], ref oTasks, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.LinkedTask }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(i == 1 ? new[] { "67940/linked task/" + liDocIds[1] } : new string[0],
+                    oTasks.Tables["TASK_INFO"].Rows.Cast<DataRow>().Select(r => r["TASK_ID"] + "/" + r["TASK_NAME"] + "/" + r["MAIN_IDOC_ID"]));
+            }
+
             // Both edited again in one bulk update, each row reporting its own outcome.
             DataSet oBulk = oDocument.GetschemaBulkUpdate();
             for (int i = 0; i < liDocIds.Count; i++)
