@@ -521,7 +521,7 @@ namespace PelvaNix
                                 {
                                     // Call Management of Task deletion
                                     oDsRemoveDocumentRelatedLink = null;
-                                    if (oCWorkBreakdownStructure.GetInputSchemaManageTask(CEnumerator.Task.Operations.RemoveRelatedItems, ref oDsRemoveDocumentRelatedLink) != CEnumerator.ReturnCode.Successful)
+                                    if (oCWorkBreakdownStructure.GetInputSchemaManageTask(CEnumerator.Task.Operations.Update, ref oDsRemoveDocumentRelatedLink) != CEnumerator.ReturnCode.Successful)
                                     {
                                         return result;
                                     }
@@ -556,7 +556,7 @@ namespace PelvaNix
                                     oDsRemoveDocumentRelatedLink.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows.Add(odr);
                                     oDsRemoveDocumentRelatedLink.AcceptChanges();
 
-                                    if (oCWorkBreakdownStructure.ManageTask(ref oDsRemoveDocumentRelatedLink, CEnumerator.Task.Operations.RemoveRelatedItems) != CEnumerator.ReturnCode.Successful)
+                                    if (oCWorkBreakdownStructure.ManageTask(ref oDsRemoveDocumentRelatedLink, CEnumerator.Task.Operations.Update) != CEnumerator.ReturnCode.Successful)
                                     {
                                         strMsgParams = new List<string>();
                                         // strProcessName is always empty in this case, because
@@ -660,14 +660,14 @@ namespace PelvaNix
                     if (oDsAccessGroup != null && oDsAccessGroup.Tables.Count > 0 && oDsAccessGroup.Tables[0].Rows.Count > 0)
                     {
                         // Each row detaches one correspondence, identified by CORR_ID, from its
-                        // task through the task-management RemoveRelatedItems operation.
+                        // task through the task-management Update operation.
                         for (int i = 0; i < oDsAccessGroup.Tables[0].Rows.Count; i++)
                         {
                             _ = int.TryParse(oDsAccessGroup.Tables[0].Rows[i]["TASK_ID"].ToString(), out iTask);
 
                             // Call Management of Task deletion
                             oDsRemoveDocumentRelatedLink = null;
-                            if (oCWorkBreakdownStructure.GetInputSchemaManageTask(CEnumerator.Task.Operations.RemoveRelatedItems, ref oDsRemoveDocumentRelatedLink) != CEnumerator.ReturnCode.Successful)
+                            if (oCWorkBreakdownStructure.GetInputSchemaManageTask(CEnumerator.Task.Operations.Update, ref oDsRemoveDocumentRelatedLink) != CEnumerator.ReturnCode.Successful)
                             {
                                 return result;
                             }
@@ -696,7 +696,7 @@ namespace PelvaNix
                             oDsRemoveDocumentRelatedLink.AcceptChanges();
 
 
-                            if (oCWorkBreakdownStructure.ManageTask(ref oDsRemoveDocumentRelatedLink, CEnumerator.Task.Operations.RemoveRelatedItems) != CEnumerator.ReturnCode.Successful)
+                            if (oCWorkBreakdownStructure.ManageTask(ref oDsRemoveDocumentRelatedLink, CEnumerator.Task.Operations.Update) != CEnumerator.ReturnCode.Successful)
                             {
                                 strMsgParams = new List<string>();
                                 strMsgParams.Add(strProcessName);

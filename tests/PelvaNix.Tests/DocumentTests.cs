@@ -623,7 +623,7 @@ namespace PelvaNix.Tests
 
             // A task linked to the second document (WBS_OBJECTS, as ManageTask links it) comes back in its details'
             // linked tasks (ValidateDocumentIfExists #66); the first document has none.
-            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, STATUS) VALUES (67940, 67940, 'linked task', 1) RETURNING TASK_ID");
+            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME) VALUES (67940, 67940, 'linked task') RETURNING TASK_ID");
             Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES (67940, 0, 0, {0}::int, 0) RETURNING TASK_ID", liDocIds[1].ToString());
             for (int i = 0; i < 2; i++)
             {
