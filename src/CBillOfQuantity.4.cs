@@ -101,7 +101,7 @@ namespace PelvaNix
 
                 #region Check the BOQ ID is exists
 
-                if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Insert)
+                if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                 {
                     // An insert must name an existing BOQ with a positive id. A missing, zero or
                     // unknown id all give message 3.
@@ -174,11 +174,11 @@ namespace PelvaNix
 
                             // Any operation other than delete or update keeps the Insert
                             // permission set at the top.
-                            if (oBOQItem.boqItemDetails.OPERATION_ID.Value == (int)CEnum.Operation.Delete)
+                            if (oBOQItem.boqItemDetails.OPERATION_ID.Value == (int)CEnum.BillOfQuantity.Operations.DELETE)
                             {
                                 enmSecurity = CEnum.BillOfQuantity.Security.Delete;
                             }
-                            else if (oBOQItem.boqItemDetails.OPERATION_ID.Value == (int)CEnum.Operation.Update)
+                            else if (oBOQItem.boqItemDetails.OPERATION_ID.Value == (int)CEnum.BillOfQuantity.Operations.EDIT)
                             {
                                 enmSecurity = CEnum.BillOfQuantity.Security.Update;
                             }
@@ -286,7 +286,7 @@ namespace PelvaNix
 
                 // Operations other than insert, update or delete pass through to the final result
                 // with only the order-status check applied.
-                if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Delete)
+                if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.DELETE)
                 {
                     #region Check for the dependency
                     // A grouping can be deleted only while no child items point to it. Any
@@ -335,11 +335,11 @@ namespace PelvaNix
 
                 #region Common for Add and Update Operations
 
-                else if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Insert || oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Update)
+                else if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD || oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.EDIT)
                 {
                     #region Add BOQ Item Code
 
-                    if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Insert)
+                    if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                     {
                         dsCheckDependency = new DataSet();
                         // Item codes must be unique within one BOQ, item type and parent.
@@ -499,7 +499,7 @@ namespace PelvaNix
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BillOfQuantity, 27), "", -1, -1, "");
                             bValidInput = false;
                         }
-                        else if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Update)
+                        else if (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.EDIT)
                         {
                             // On edit, any row returned for this item and parent pair blocks the
                             // move to that parent.
@@ -577,7 +577,7 @@ namespace PelvaNix
                             {
                                 // Only inserted attachments are checked. Updates and deletes are
                                 // passed through as sent.
-                                if (oBOQItem.boqItemAttachments[iCounter].OPERATION_ID == (int)CEnum.Operation.Insert)
+                                if (oBOQItem.boqItemAttachments[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                                 {
                                     dsCheckDependency = new DataSet();
                                     Wrench_SQLBank.CSQLManager.MakeParm(ref dsCheckDependency, "BOQ_ITEM_ID", CEnum.DBManager.DataTypes.Int, iBOQItemId.ToString(), CEnum.DBManager.DBOperators.Equals);
@@ -648,7 +648,7 @@ namespace PelvaNix
                             }
                             for (int iCounter = 0; iCounter < oBOQItem.boqItemImages.Count; iCounter++)
                             {
-                                if (oBOQItem.boqItemImages[iCounter].OPERATION_ID == (int)CEnum.Operation.Insert)
+                                if (oBOQItem.boqItemImages[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                                 {
                                     // An inserted image either points to an existing FILE_INDEX
                                     // entry or must give both a file name and a URL.
@@ -723,7 +723,7 @@ namespace PelvaNix
                             }
                             for (int iCounter = 0; iCounter < oBOQItem.boqItemAreaQuantity.Count; iCounter++)
                             {
-                                if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.Operation.Insert)
+                                if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                                 {
                                     dsCheckDependency = new DataSet();
                                     // The area must belong to this order and must not already
@@ -759,7 +759,7 @@ namespace PelvaNix
                                         }
                                     }
                                 }
-                                else if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.Operation.Delete)
+                                else if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.DELETE)
                                 {
                                     //Need not check for order id and area id existence becasue this operation should happen when deleting an order.
                                     if (dictAreas != null)
@@ -772,7 +772,7 @@ namespace PelvaNix
                                         }
                                     }
                                 }
-                                else if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.Operation.Update)
+                                else if (oBOQItem.boqItemAreaQuantity[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.EDIT)
                                 {
                                     if (dictAreas != null)
                                     {
@@ -893,7 +893,7 @@ namespace PelvaNix
                             {
                                 // The Operation values compared here come from the static import,
                                 // not from CEnum.Operation as in the rest of the method.
-                                if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)Operation.Insert || oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)Operation.Update)
+                                if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD || oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.EDIT)
                                 {
                                     // Tax is rejected on a split-up whose rate is missing or not
                                     // positive. That covers a positive percentage, or a positive
@@ -947,7 +947,7 @@ namespace PelvaNix
                                         }
                                         // An inserted split-up must not reuse a rate type this
                                         // item already has. For a new item the id is -1.
-                                        if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.Operation.Insert)
+                                        if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD)
                                         {
                                             dsTempData = new DataSet();
                                             Wrench_SQLBank.CSQLManager.MakeParm(ref dsTempData, "BOQ_ITEM_ID", CEnum.DBManager.DataTypes.Int, iBOQItemId.ToString(), CEnum.DBManager.DBOperators.Equals);
@@ -1051,7 +1051,7 @@ namespace PelvaNix
 
                                 }
 
-                                else if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.Operation.Delete)
+                                else if (oBOQItem.boqItemRateSplitUp[iCounter].OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.DELETE)
                                 {
                                     // A deleted split-up stays in the list with zeros, so it no
                                     // longer adds to the item rate or tax.
@@ -1181,8 +1181,8 @@ namespace PelvaNix
                             drDsSaveInputParameters["PROCESS_ID"] = oBOQItem.PROCESS_ID.Value;
                             // A new item has no id yet, so its properties are validated against
                             // the order specialisation. An edit uses the item itself.
-                            drDsSaveInputParameters["OBJECT_ID"] = (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Insert ? iSpecializationID : iBOQItemId);
-                            drDsSaveInputParameters["OBJECT_TYPE"] = (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.Operation.Insert ? (int)CEnum.CoreModules.ORDER_SPECIALISATION : (int)CEnum.CoreModules.ORDER_OPERATIONS);
+                            drDsSaveInputParameters["OBJECT_ID"] = (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD ? iSpecializationID : iBOQItemId);
+                            drDsSaveInputParameters["OBJECT_TYPE"] = (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnum.BillOfQuantity.Operations.ADD ? (int)CEnum.CoreModules.ORDER_SPECIALISATION : (int)CEnum.CoreModules.ORDER_OPERATIONS);
                             drDsSaveInputParameters["OBJECT_REV_NO"] = iRevNo;
                             dsSaveCustomProperties.Tables["INPUT_MAIN"].Rows.Add(drDsSaveInputParameters);
 

@@ -73,6 +73,8 @@ namespace PelvaNix
                         // Processing (creating) a transmittal is the Create right of the transmittal object type.
                         case nameof(CEnumerator.Transmittal.Security.ProcessTransmittal):
                         case nameof(CEnumerator.Submittal.Security.CREATE_SUBMITTAL):
+                        // Inserting a BOQ item (ManageBOQ's add) is the Create right of the bill of quantities object type.
+                        case nameof(CEnumerator.BillOfQuantity.Security.Insert):
                             
                             // Snagging, issues and both NCR types have no separate add permission
                             // in this level. Creating one of them is checked against the edit

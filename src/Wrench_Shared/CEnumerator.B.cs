@@ -140,11 +140,12 @@ namespace Wrench_Shared
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                ADD = 1,
-                BOQ_CLEAR = 2,
+                // An item's OPERATION_ID: 0 add, 1 edit, 2 delete (ValidateManageBOQ's comment; BulkImportBOQ's "OPERATION_ID == 0 //ADD").
+                ADD = 0,
+                EDIT = 1,
+                DELETE = 2,
                 CREATE_BOQ = 3,
-                DELETE = 4,
-                EDIT = 5,
+                BOQ_CLEAR = 4,
                 GetBOQItemList = 6,
                 GetBOQItemList_Recursive = 7,
                 GetBOQItemList_TotalCount = 8,

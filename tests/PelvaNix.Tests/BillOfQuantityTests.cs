@@ -79,6 +79,42 @@ namespace PelvaNix.Tests
             Assert.Contains("does not exist", TenderTests.Said(oBaton));
         }
 
+        /// <summary>
+        /// Job 58: ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
+        /// Insert); BulkImportBOQ adds a grouping and one below it that names its parent by the parent's PROCESS_ID (an item's
+        /// OPERATION_ID 0 is an add); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
+        /// </summary>
+        [Fact]
+        public void BOQItemsAreAddedByManageBOQAndBulkImportAndADuplicateCodeIsRefused()
+        {
+            (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67900);
+            CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
+            Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            System.Data.DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.BillOfQuantity).ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Create).ToString(), "1");
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Func<int, string, int?, BOQItem> fGroup = (iProcess, sCode, iParent) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ,
+                BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_PARENT_ITEM_ID = iParent, BOQ_ITEM_CODE = sCode, BOQ_ITEM_DESCRIPTION = "Works " + sCode } };
+
+            BOQItem oFirst = fGroup(1, "G1", null);
+            Assert.True(oBOQ.ManageBOQ(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
+            List<BOQItem> oImport = new List<BOQItem> { fGroup(11, "G2", null), fGroup(12, "G21", 11) };
+            Assert.Equal(2, oBOQ.BulkImportBOQ(new BOQItemRequest { boqItem = oImport }).ObjectInfo.Count);
+            DataResponse oItems = new DataResponse();
+            Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value, oImport[0].boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { "G1/0/", "G2/0/", "G21/1/" + oImport[0].boqItemDetails.BOQ_ITEM_ID }, oItems.DataList["BOQ_ITEMS"].Select(r => Field(r, "BOQ_ITEM_CODE") + "/" + Field(r, "LEVEL") + "/" + Field(r, "BOQ_PARENT_ITEM_ID")));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fGroup(2, "G1", null)));
+            Assert.Contains("already", TenderTests.Said(oBaton));
+            Assert.Equal(3, Query("SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ID = {0}::int", iBOQ.ToString()).Rows.Count);
+        }
+
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>
         private static (CBaton, int, int[]) ProjectWithSpecialisations(int iLoginId)
         {

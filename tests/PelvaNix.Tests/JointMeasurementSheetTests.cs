@@ -44,7 +44,7 @@ namespace PelvaNix.Tests
             BOQHdr oBOQ = new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec };
             Assert.True(new CBillOfQuantity(ref oBaton).CreateBOQ(oBOQ) == ReturnCode.Success, Said(oBaton));
             int iBOQId = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", iSpec.ToString()));
-            // The BOQ items are written here: ManageBOQ refuses every add at its rights check (BillOfQuantity.Security.Insert has no rights field).
+            // The BOQ items are written here: ManageBOQ adds groupings, but a component stops at its custom property check (BizLogic #25@CCustomProperties.8, job 58).
             int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 45000), {0}::int, 1, 0, {1}, {2}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQId.ToString(), "I" + i, "Item " + i))).ToArray();
 
             CCost oCost = new CCost(ref oBaton);

@@ -7,3 +7,10 @@ WITH RECURSIVE BOQ_TREE AS (SELECT I.* FROM BOQ_ITEM_DTL I WHERE I.BOQ_ITEM_ID I
 SELECT DISTINCT T.* FROM BOQ_TREE T ORDER BY T.LEVEL, T.BOQ_ITEM_ID
 --#1@CBillOfQuantity.13 GetOrderBOQItemList (GetBOQIdFromOrder): the BOQ ids of the BOQ headers BH matching the conditions {0} (" AND BH.ORDER_ID = 5 AND BH.ORDER_SPECIALISATION_ID IN(7,8)")
 SELECT BH.BOQ_ID FROM BOQ_HDR BH WHERE 1 = 1 {0} ORDER BY BH.BOQ_ID
+--#12@CBillOfQuantity.3 Update_BOQ_HDR (ManageBOQ): the BOQ header {1} takes the SET list {0} (who last edited its items, and when)
+UPDATE BOQ_HDR SET {0} WHERE BOQ_ID = {1}
+--#13@CBillOfQuantity.4 GetBoqItemLinkedAreaWiseQty (ValidateManageBOQ): the area quantities (area, quantity) stored for the BOQ items BID matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )")
+SELECT BID.BOQ_ITEM_ID, BID.ORD_AREA_ID, BID.QTY FROM BOQ_ITEM_AREA_QTY BID WHERE 1 = 1 {0} ORDER BY BID.ORD_AREA_ID
+--#14@CBillOfQuantity.4 GetBoqItemRateSplitup (ValidateManageBOQ): the rate split-up rows of the BOQ items BID matching the conditions {0}, each with its rate plus tax amount (RATE_WITH_TAX)
+SELECT BID.BOQ_ITEM_ID, BID.RATE_TYPE_ID, BID.BOQ_ITEM_RATE, BID.BOQ_ITEM_TAX_PERCENTAGE, BID.BOQ_ITEM_TAX_AMOUNT, BID.RATE_WITH_TAX
+FROM (SELECT S.*, S.BOQ_ITEM_RATE + coalesce(S.BOQ_ITEM_TAX_AMOUNT, 0) AS RATE_WITH_TAX FROM BOQ_ITEM_RATE_SPLITUP S) BID WHERE 1 = 1 {0} ORDER BY BID.RATE_TYPE_ID
