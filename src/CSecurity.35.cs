@@ -167,6 +167,8 @@ namespace PelvaNix
         switch (eSecurityType)
         {
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.CopApprover:
+          // ApproveCOP asks the right to approve a certificate as Approve (its id a COP_ID, resolved above).
+          case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Approve:
             eSecurityCase = Project.Security.CertificateOfPaymentApprove;
             break;
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.View:

@@ -631,6 +631,7 @@ namespace Wrench_Shared
                 eEdit = EDIT,
                 All = 127,
                 CertificateOfPaymentApprove = 128,
+                ApproveCertificateOfPayment = CertificateOfPaymentApprove,
                 CertificateOfPaymentView = 129,
                 ViewCertificateOfPayment = CertificateOfPaymentView,
                 CertificateOfPaymentWrite = 130,

@@ -658,7 +658,7 @@ namespace Wrench_Shared
             Success2 = Success,
             SuccessAll = Success,
             SuccessAndChangesMade = Success,
-            SuccessAndPostFunctionFailed = Failure,
+            SuccessAndPostFunctionFailed = PartialSuccess,
             SuccessAny = Success,
             SuccessButWithInformation = Success,
             SuccessCompleted = Success,

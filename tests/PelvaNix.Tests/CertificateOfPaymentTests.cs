@@ -32,6 +32,7 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentView, 1);
             oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, 1);
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, 1);
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
@@ -68,6 +69,12 @@ namespace PelvaNix.Tests
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
+
+            // The second certificate is approved (CertificateOfPaymentApprove on the node) and read back as approved.
+            Assert.True(oCOPs.ApproveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[1])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Approved, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
 
             COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 4209999, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
             Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));

@@ -16,3 +16,5 @@ SELECT COP_ID, OBJECT_ID, OBJECT_TYPE, CERTIFYING_AMOUNT, CREATED_BY, CREATED_ON
 --#1@CCertificateOfPayment.3 GetCOPOperationLog (COPQueries.GetOperationLog): the operation log of certificate {0} with the names of its users (the caller orders it by LOG_TIME)
 SELECT * FROM (SELECT L.OPERATION_LOG_ID, L.COP_ID, L.OPERATION_TYPE, L.INT_REV_NO, L.OBJECT_ID, L.OBJECT_TYPE, L.LOG_DESCRIPTION, L.USER_ID, U.LOGIN_NAME, U.USER_NAME, L.LOG_TIME, L.IP_ADDRESS
 FROM COP_OPERATION_LOG L LEFT JOIN USER_MSTR U ON U.USER_ID = L.USER_ID WHERE L.COP_ID = {0}) LOG
+--#1@CCertificateOfPayment.8 COPUpdate (ApproveCOP, RejectCOP): certificate {1} takes the SET list {0} (its status, who approved or rejected it, when, and the remarks)
+UPDATE COP_HDR SET {0} WHERE COP_ID = {1}
