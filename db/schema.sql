@@ -3986,3 +3986,11 @@ ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer N
 CREATE TABLE IF NOT EXISTS TRANS_DOC_DET_DEL (ID integer PRIMARY KEY, DELETED_BY integer, DELETED_ON timestamp, IDOC_ID integer, TRANS_ID integer);
 -- Job 18: a specialisation's name, read by CProjects.ManageOrderSpecialisation for its log line.
 ALTER TABLE SPECIALISATION_MASTER ADD COLUMN IF NOT EXISTS SPECIALISATION_NAME varchar(255);
+-- Job 58: ManageBOQ marks the BOQ header whose items it changed (BILLOFQUANTITY #12) and checks a component's BOQ type against its master.
+ALTER TABLE BOQ_HDR ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+CREATE TABLE IF NOT EXISTS BOQ_TYPE_MASTER (BOQ_TYPE_ID integer PRIMARY KEY, BOQ_TYPE_NAME varchar(200));
+-- ManageBOQ's area quantities of a BOQ item (BOQ_ITEM_AREA_QTY, read by BILLOFQUANTITY #13) and who last edited a rate split-up row (#14 reads only those).
+CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY (BOQ_ITEM_ID integer NOT NULL, ORD_AREA_ID integer NOT NULL, QTY numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
+ALTER TABLE BOQ_ITEM_RATE_SPLITUP ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- Job 60: who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.8).
+ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY integer, ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
