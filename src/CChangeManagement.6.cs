@@ -112,7 +112,7 @@ namespace PelvaNix
 
 
 
-                if (oCWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.START, ref oDsWFInp) != CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult)
+                if (oCWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsWFInp) != CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult)
                 {
                     return eReturnCode;
                 }
@@ -176,7 +176,7 @@ namespace PelvaNix
                     oDsWFInp.Tables["INPUT_RESOURCES"].Rows.Add(oWFInputRow);
                     oDsWFInp.AcceptChanges();
                 }
-                eWFReturnCode = oCWorkflow.WFProcess(CEnumerator.Workflow.Operations.START, ref oDsWFInp, true);
+                eWFReturnCode = oCWorkflow.WFProcess(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsWFInp, true);
 
                 // A zero return code is treated as failure, the same as ErrorInExecution.
                 if (eWFReturnCode == CEnumerator.ReturnCode.ErrorInExecution || eWFReturnCode == 0)

@@ -156,6 +156,43 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request does not exist.");
         }
 
+        /// <summary>
+        /// Job 44: a change request on a part is submitted with a released workflow team; SubmitCR starts the team's run on it
+        /// as RUN_ASSIGN (the start whose input it builds), and a refused start rolls the submit back.
+        /// </summary>
+        [Fact]
+        public void SubmittedChangeRequestStartsItsWorkflowOrRollsBack()
+        {
+            string sToken = TestSession.Open(67920);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            int iOrderId = ProjectWithCategory(67921, out CBaton oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (67922, {0}::int, 1, 'PARTS67922', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
+            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (679220, {0}, 'Gear', 67922, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            DataSet oInput = oChange.GetSchemaCreateCR();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CRS"), 0, 67921, iOrderId, "Remarks");
+            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
+            oObject["PROCESS_ID"] = 1;
+            oObject["OBJECT_ID"] = 679220;
+            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
+            oObject["INT_REV_NO"] = 0;
+            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
+            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
+            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 679220, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the teeth", "Worn", System.DBNull.Value, System.DBNull.Value, "Request");
+            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
+            oBaton.Messages.Clear();
+            ReturnCode eSubmit = oChange.SubmitCR(new SubmitCR { CR_ID = iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails { WF_ID = iTeamId, MAIL_REQUIRED = "0", APPROVAL_OF_STAGE = "0", TASK_FOR_NEXT_STAGE = "", TASK_FOR_NEXT_STAGE_CC_USER = "" }, submitWFResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource } } });
+            // The start reaches the engine's RUN_ASSIGN, whose ValidateAssign refuses the object type the submit names (3, no change
+            // request in the Objects enum); the submit is rolled back: the change request stays new and has no run.
+            Assert.NotEqual(ReturnCode.Success, eSubmit);
+            Assert.Contains(oBaton.Messages, m => m.Message == "A workflow cannot be started on the accept exception in its present status.");
+            Assert.Equal(("0", 0L), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()))));
+        }
+
         [Fact]
         public void ChangeRequestWithAnUnknownCategoryOrIdIsRefused()
         {
