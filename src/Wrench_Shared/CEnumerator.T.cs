@@ -1122,7 +1122,9 @@ namespace Wrench_Shared
         /// <summary>TransmittalDocumentRoutingStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TransmittalDocumentRoutingStatus
         {
-            eAttached = 1,
+            /// <summary>A transmittal queue entry taken onto a transmittal (AttachTransmittalDocs); apart from the open
+            /// state 1 (Queues.CheckIn, TransmittalStatus.PENDING, Transmittal.ObjectStatus.Active) that its writers give it.</summary>
+            eAttached = 2,
         }
 
         /// <summary>TransmittalMaster values as the callers name them; spellings of one name are aliases.</summary>
@@ -1188,7 +1190,9 @@ namespace Wrench_Shared
         {
             Concurrence = 1,
             GeneratedSNo = 0,
-            PENDING = 3,
+            /// <summary>An open transmittal queue entry (TRANS_QUEUE.STATUS) as ManageTransmitalQueue writes it: the state
+            /// CWorkflow.29 writes as Transmittal.ObjectStatus.Active and DetachTransmittalDocs restores as Queues.CheckIn.</summary>
+            PENDING = (int)Queues.CheckIn,
         }
 
         /// <summary>TransmittalStatusType values as the callers name them; spellings of one name are aliases.</summary>

@@ -271,7 +271,8 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(66000);
             int iOrderId = PutProject(66000);
             CTransmittal oTransmittal = new CTransmittal(ref oBaton);
-            foreach (int iDocId in new[] { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) })
+            int[] aiDocIds = { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) };
+            foreach (int iDocId in aiDocIds)
             {
                 string sRun = (660000 + iDocId % 10000).ToString(), sSent = (6600000 + iDocId % 100000).ToString(), sRecord = (6700000 + iDocId % 100000).ToString();
                 Query("UPDATE DOC_INFO SET DOC_WF_TEAM_ID = 2 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
@@ -291,6 +292,37 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.SucceedWithExceptions, oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT));
                 Assert.Equal("1", Scalar("SELECT COUNT(*) FROM TRANS_QUEUE WHERE OBJECT_ID = {0}", iDocId.ToString()).ToString());
             }
+
+            // The queued documents are attached from their queue entries (eTransmittal #3), which are marked attached;
+            // detaching one (TRANSMITTAL #28/#1004) puts its entry back in the queue.
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_CATEGORY"] = (int)CEnumerator.Transmittal.Categories.Manual;
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            foreach (int iDocId in aiDocIds)
+            {
+                DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+                oDoc["PROCESS_ID"] = 1;
+                oDoc["IDOC_ID"] = iDocId;
+                oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            }
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(2, oDetails.Tables["DOC_DETAILS"].Rows.Count);
+            string sQueue = "SELECT D.QUEUE_ID = Q.QUEUE_ID, Q.STATUS FROM TRANS_DOC_DET D JOIN TRANS_QUEUE Q ON Q.OBJECT_ID = D.IDOC_ID WHERE D.TRANS_ID = {0} ORDER BY D.IDOC_ID";
+            Assert.Equal(new[] { "True 2", "True 2" }, Query(sQueue, iTransId.ToString()).AsEnumerable().Select(r => r[0] + " " + r[1]));
+
+            DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, aiDocIds[0]);
+            Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(aiDocIds[1].ToString(), oDetails.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
+            Assert.Equal("1", Scalar("SELECT STATUS FROM TRANS_QUEUE WHERE OBJECT_ID = {0}", aiDocIds[0].ToString()).ToString());
         }
 
         /// <summary>

@@ -60,3 +60,7 @@ FROM TRANS_DOC_DET D JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID LEFT JOIN DP_LEVEL
 SELECT * FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}' AND ORDER_ID = {1}
 --#3002 DetachTransmittalDocs: document {3} detached from released transmittal {4} is logged under id {0} with the id of the user {1} who detached it and the time {2}
 INSERT INTO TRANS_DOC_DET_DEL (ID, DELETED_BY, DELETED_ON, IDOC_ID, TRANS_ID) VALUES ({0}, {1}, {2}, {3}, {4})
+--#28@CTransmittal.10 DetachTransmittalDocs: the documents attached from transmittal queue entry {0} (TRANS_DOC_DET.QUEUE_ID), all detached together
+SELECT IDOC_ID FROM TRANS_DOC_DET WHERE QUEUE_ID = {0}
+--#1004@CTransmittal.10 DetachTransmittalDocs: transmittal queue entry {1} takes the SET list {0} (its status back to CheckIn)
+UPDATE TRANS_QUEUE SET {0} WHERE QUEUE_ID = {1}
