@@ -179,11 +179,13 @@ namespace Wrench_Shared
                 CREATE = 9,
                 Create = CREATE,
                 Delete = 10,
-                EDIT = 11,
+                // SubmitTimeSheet and UpdateDocument hand ManageTask their task edit as EDIT; it is the Update that ManageTask handles.
+                EDIT = UPDATE,
                 Edit = EDIT,
                 FullEdit = UPDATE,
                 m_Create = CREATE,
-                Modify = 14,
+                // ApproveCR and ManageTaskBulk hand ManageTask a task modification as Modify: ManageTask's Update.
+                Modify = UPDATE,
                 Move = 15,
                 Move_Down = 16,
                 Move_Up = 17,

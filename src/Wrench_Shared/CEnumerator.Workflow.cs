@@ -266,7 +266,8 @@ namespace Wrench_Shared
                 ActionProgress = 3,
                 ACTIVATE_STAGE = 4,
                 ActivateStage = ACTIVATE_STAGE,
-                Add = 5,
+                // ProcessAssign hands UpdatePercentage the start of a run as Assign; UpdatePercentage reads it as Add (the start stage's percent).
+                Add = ASSIGN,
                 AddAttachments = 6,
                 ADD_DOCUMENT = 7,
                 AddNotes = 8,

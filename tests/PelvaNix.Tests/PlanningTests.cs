@@ -827,6 +827,17 @@ namespace PelvaNix.Tests
             oImport.Tables["INPUT_MAIN"].Rows.Add(oImported);
             Succeeded(oWBS.BulkImport(ref oImport, iWBSId, 0), oBaton);
             Assert.Equal("1:Alpha 2:Beta 3:Gamma", Order());
+
+            // A bulk Modify is ManageTask's Update: it renames the first task.
+            DataSet oModify = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Modify, ref oModify);
+            oModify.Tables["INPUT_MAIN"].Rows.Add(oModify.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)aiTasks[0] : o).ToArray());
+            DataRow oRenamed = oModify.Tables["INPUT_TASK_DETAILS"].NewRow();
+            oRenamed["PROCESS_ID"] = 1;
+            oRenamed["TASK_NAME"] = "Alef";
+            oModify.Tables["INPUT_TASK_DETAILS"].Rows.Add(oRenamed);
+            Succeeded(oWBS.ManageTaskBulk(TaskOperations.Modify, ref oModify), oBaton);
+            Assert.Equal("1:Alef 2:Beta 3:Gamma", Order());
         }
 
         /// <summary>
