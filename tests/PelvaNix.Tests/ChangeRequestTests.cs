@@ -185,12 +185,14 @@ namespace PelvaNix.Tests
             int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
             oBaton.Messages.Clear();
+            // Other tests' runs may share the change request's id as their object's: the runs are counted before the submit.
+            long lRuns = System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()));
             ReturnCode eSubmit = oChange.SubmitCR(new SubmitCR { CR_ID = iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails { WF_ID = iTeamId, MAIL_REQUIRED = "0", APPROVAL_OF_STAGE = "0", TASK_FOR_NEXT_STAGE = "", TASK_FOR_NEXT_STAGE_CC_USER = "" }, submitWFResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource } } });
             // The start reaches the engine's RUN_ASSIGN, whose ValidateAssign refuses the object type the submit names (3, no change
             // request in the Objects enum); the submit is rolled back: the change request stays new and has no run.
             Assert.NotEqual(ReturnCode.Success, eSubmit);
             Assert.Contains(oBaton.Messages, m => m.Message == "A workflow cannot be started on the accept exception in its present status.");
-            Assert.Equal(("0", 0L), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()))));
+            Assert.Equal(("0", lRuns), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()))));
         }
 
         [Fact]
