@@ -91,13 +91,7 @@ namespace PelvaNix.Tests
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
             Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
             int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            System.Data.DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.BillOfQuantity).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Create).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create);
             Func<int, string, int?, BOQItem> fGroup = (iProcess, sCode, iParent) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ,
                 BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_PARENT_ITEM_ID = iParent, BOQ_ITEM_CODE = sCode, BOQ_ITEM_DESCRIPTION = "Works " + sCode } };
 
@@ -124,13 +118,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
             int iNode = ProjectTests.ProjectNode(iLoginId, oBaton);
             // CreateBOQ and RemoveBOQ check the project right CreateBOQ: ADMIN is given it on the project's genealogy node.
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            System.Data.DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ);
             int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, Unique("P58"));
             int[] aiSpec = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, {1}::int), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString(), iLoginId.ToString()))).ToArray();
             return (oBaton, iOrderId, aiSpec);

@@ -36,13 +36,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oCivil.COST_CODE_ID, APPLY_TO_CHILDS = 0, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } }));
 
             // CreateBudgetLineItem checks the Edit right on cost objects at the master level: ADMIN is given it.
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            System.Data.DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.COST, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
 
             CCost oCost = new CCost(ref oBaton);
             DataResponse oCodes = oCost.GetProjectCostCodes(Request(sToken, ("ORDER_ID", (long)iOrderId)));

@@ -24,16 +24,7 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = ProjectTests.SignedIn(42000);
             int iNode = ProjectTests.ProjectNode(42000, oBaton);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentView, 1);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, 1);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove);
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
 
@@ -47,12 +38,7 @@ namespace PelvaNix.Tests
             }
 
             // The project right to view its certificates is a right on the project object type (master level, item 490).
-            oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PROJECT).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.VIEW).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.VIEW);
             DataResponse oList = new DataResponse();
             Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));

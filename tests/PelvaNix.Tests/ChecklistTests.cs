@@ -21,16 +21,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", "356");
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in aeRights)
-            {
-                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            TestSession.GrantOnMasterItem(oBaton, 356, "ADMIN", aeRights.Select(e => (int)e).ToArray());
         }
 
         private static ChecklistRequest Checklist(string sToken, int? iId, string sName)
@@ -249,13 +240,7 @@ namespace PelvaNix.Tests
             DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
             Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oInput));
             int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, System.DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            TestSession.GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist);
 
             TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
             TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, null, CEnumerator.Operations.Save)));
@@ -432,14 +417,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 67640;
             Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oInput));
             int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 67640, 0, 0, System.DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.SetChecklist, 1);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS, 1);
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            TestSession.GrantOnNode(oBaton, 67640, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS);
             TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));

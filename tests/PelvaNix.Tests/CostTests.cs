@@ -26,16 +26,7 @@ namespace PelvaNix.Tests
             CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Civil works" };
             CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC50"), COST_CODE_DESCRIPTION = "Steel" };
             AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.COST).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.CreateChangeRequest, CEnumerator.Masters.Security.CreateChangeOrder, CEnumerator.Masters.Security.ApproveRejectChangeOrder, CEnumerator.Masters.Security.Delete })
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.COST, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.CreateChangeRequest, (int)CEnumerator.Masters.Security.CreateChangeOrder, (int)CEnumerator.Masters.Security.ApproveRejectChangeOrder, (int)CEnumerator.Masters.Security.Delete);
             CCost oCost = new CCost(ref oBaton);
             BudgetLineItem[] aoItems = new[]
             {

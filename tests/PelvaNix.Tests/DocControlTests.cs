@@ -29,13 +29,7 @@ namespace PelvaNix.Tests
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", iRight.ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            GrantOnMasterItem(oBaton, (int)eObject, "ADMIN", iRight);
         }
 
         /// <summary>A project with the transmittal type TRA set up for it.</summary>

@@ -53,23 +53,8 @@ namespace PelvaNix.Tests
         /// </summary>
         private static void GrantDocumentRights(CBaton oBaton, int iGenoKey = 2)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.DOCUMENT).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
-            oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
-            oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.AdminVersionRollback, 1);
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Approve, 1);
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Revoke, 1);
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.DOCUMENT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            GrantOnNode(oBaton, iGenoKey, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress, (int)CEnumerator.Document.Security.AdminVersionRollback, (int)CEnumerator.Document.Security.Approve, (int)CEnumerator.Document.Security.Revoke, (int)CEnumerator.Document.Security.Delete);
         }
 
         /// <summary>A file of the temporary folder, as CreateTempFile writes it for the host to hand on (its URL).</summary>

@@ -36,13 +36,7 @@ namespace PelvaNix.Tests
         /// <summary>Grants ADMIN the Edit right on risks at master level, which CreateRisk checks.</summary>
         private static void GrantRiskEdit(CBaton oBaton)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Risk).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Risk, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
         }
 
         /// <summary>Adds an order (project) row for the module to work on.</summary>
@@ -59,13 +53,7 @@ namespace PelvaNix.Tests
         /// <summary>The Edit right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void GrantEdit(CBaton oBaton, CEnumerator.Objects eObject)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            TestSession.GrantOnMasterItem(oBaton, (int)eObject, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
         }
 
         private static List<Dictionary<string, object>> Rows(DataResponse oResponse, string sTable)

@@ -29,16 +29,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput);
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eType).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in aeRights)
-            {
-                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.Equal(ReturnCode.Success, oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
+            GrantOnMasterItem(oBaton, (int)eType, "ADMIN", aeRights.Select(e => (int)e).ToArray());
         }
 
 
@@ -283,12 +274,7 @@ namespace PelvaNix.Tests
             Assert.Equal("B1", Value(aiDocs[1]));
             Assert.Contains(oBaton.Messages, m => m.Message == "The value of " + oCharacteristic.CHAR_NAME + " is longer than its field.");
             // UpdateDocument of a document whose node has the class linked writes the value given in its DOCUMENT_CUSTOM_PROPERTY table.
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, new CSecurity(ref oBaton).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 65948, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.EditWorkInProgress, 1);
-            Assert.True(new CSecurity(ref oBaton).ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            GrantOnNode(oBaton, 65948, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
             oBaton.Messages.Clear();
             DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
             DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();

@@ -29,12 +29,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
-            DataSet oGrant = null;
-            new CSecurity(ref oAdmin).GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Masters).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, "ADMIN", (int)eRight);
         }
 
         [Fact]

@@ -79,16 +79,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oRights = null;
-            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oRights));
-            oRights.Tables["INPUT_MAIN"].Rows.Add(1, 81003, 0, 0, DBNull.Value);
-            oRights.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            foreach (CEnumerator.Part.Security eRight in new[] { CEnumerator.Part.Security.CREATE, CEnumerator.Part.Security.Edit, CEnumerator.Part.Security.Approve, CEnumerator.Part.Security.eRELEASE, CEnumerator.Part.Security.Revise, CEnumerator.Part.Security.PartsView })
-            {
-                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView);
 
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));

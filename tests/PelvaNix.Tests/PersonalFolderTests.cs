@@ -32,16 +32,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            System.Data.DataSet oRights = null;
-            Assert.Equal(CEnumerator.ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights));
-            oRights.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PersonalFolder).ToString());
-            oRights.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in new[] { CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete })
-            {
-                oRights.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oRights) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.PersonalFolder, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.Delete);
         }
 
         private static PersonalFolderCreateRequest CreateRequest(string sToken, int iParent, string sName)

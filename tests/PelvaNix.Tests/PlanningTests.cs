@@ -107,32 +107,14 @@ namespace PelvaNix.Tests
         internal static void GrantTaskRights(int iAdminLoginId, int iGenoKey, string sUser, params CEnumerator.Task.Security[] aeRights)
         {
             CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            foreach (CEnumerator.Task.Security eRight in aeRights)
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
-            }
-            Succeeded(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant), oAdmin);
+            TestSession.GrantOnNode(oAdmin, iGenoKey, sUser, aeRights.Select(e => (int)e).ToArray());
         }
 
         /// <summary>The administrator gives a user rights on the WBS object type (master level, as ManageSecurity stores them).</summary>
         internal static void GrantWBSRights(int iAdminLoginId, string sUser, params CEnumerator.Masters.Security[] aeRights)
         {
             CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.WorkBreakdownStructure).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", sUser);
-            foreach (CEnumerator.Masters.Security eRight in aeRights)
-            {
-                oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            TestSession.GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.WorkBreakdownStructure, sUser, aeRights.Select(e => (int)e).ToArray());
         }
 
         /// <summary>

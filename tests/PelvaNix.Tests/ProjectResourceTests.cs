@@ -212,21 +212,10 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = ProjectTests.SignedIn(67980);
             int iNode = ProjectTests.ProjectNode(67980, oBaton);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.nCreateBOQ, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ);
             // ManageOrderSpecialisation asks the edit right on the object type Order, which CheckSecurity takes as a right on the
             // project object type (master level, item 490).
-            oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.PROJECT).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.EDIT).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.EDIT);
             int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P18"));
             CProjects oProjects = new CProjects(ref oBaton);
             TestSession.Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (67981, 'Civil 67981'), (67982, 'Piping 67982') RETURNING SPECIALISATION_ID");

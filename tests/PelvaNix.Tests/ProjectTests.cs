@@ -53,16 +53,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ({0}::int, {1}) RETURNING REV_SERIES_ID", iNode.ToString(), "R" + iNode);
             TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID) VALUES ({0}::int, {0}::int) RETURNING GENO_KEY", iNode.ToString());
             TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) VALUES ({0}, {0}) RETURNING CUSTOMER_CODE", "C" + iNode);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            foreach (CEnumerator.Project.Security eRight in new[] { CEnumerator.Project.Security.AddProject, CEnumerator.Project.Security.EDIT, CEnumerator.Project.Security.Delete, CEnumerator.Project.Security.View, CEnumerator.Project.Security.Approve })
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            TestSession.GrantOnNode(oAdmin, iNode, "ADMIN", (int)CEnumerator.Project.Security.AddProject, (int)CEnumerator.Project.Security.EDIT, (int)CEnumerator.Project.Security.Delete, (int)CEnumerator.Project.Security.View, (int)CEnumerator.Project.Security.Approve);
             return iNode;
         }
 

@@ -45,16 +45,7 @@ namespace PelvaNix.Tests
         /// <summary>Grants ADMIN rights on an object type (granted at the master level, read by the object-type checks).</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, params CEnumerator.Masters.Security[] aeRights)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)eObject).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            foreach (CEnumerator.Masters.Security eRight in aeRights)
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)eRight).ToString(), "1");
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            TestSession.GrantOnMasterItem(oBaton, (int)eObject, "ADMIN", aeRights.Select(e => (int)e).ToArray());
             oBaton.Messages.Clear();
         }
 

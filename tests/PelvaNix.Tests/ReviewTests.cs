@@ -20,13 +20,7 @@ namespace PelvaNix.Tests
             oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.DOCUMENT).ToString());
-            oInput.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.DOCUMENT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
             return new CDocument(ref oBaton);
         }
 
@@ -186,13 +180,7 @@ namespace PelvaNix.Tests
         {
             CDocument oDocument = SignedIn(64300, out CBaton oBaton);
             (int iDocId, int _) = AddDocument(oDocument, oBaton, Unique("LTD").Replace(' ', '-'));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Transmittal).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Create).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Transmittal, "ADMIN", (int)CEnumerator.Masters.Security.Create);
             Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (64300, 'RV-64300', 'Legacy', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
             Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, AGING_DAYS) SELECT 64300, 'TRA', 5 WHERE NOT EXISTS (SELECT 1 FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = 64300 AND TRANS_TYPE_CODE = 'TRA') RETURNING ORDER_ID");
             CTransmittal oTransmittal = new CTransmittal(ref oBaton);

@@ -48,23 +48,9 @@ namespace PelvaNix.Tests
             (CBaton oBaton, string sToken, int iOrderId) = TenderTests.TenderProject(iLoginId);
             // Raising and handling RFIs needs the project's RFI rights (RFILevel1 to 6): ADMIN is given them on the project's node.
             int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            System.Data.DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            for (int iRight = (int)CEnumerator.Project.Security.RFILevel1; iRight <= (int)CEnumerator.Project.Security.RFILevel6; iRight++)
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            GrantOnNode(oBaton, iNode, "ADMIN", Enumerable.Range((int)CEnumerator.Project.Security.RFILevel1, 6).ToArray());
             // Editing, answering and clarifying an RFI ask for the Edit right on RFI objects (master level).
-            oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.RequestForInformation).ToString());
-            oGrant.Tables["INPUT_USERS"].Rows.Add("1", "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Edit).ToString(), "1");
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, TenderTests.Said(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.RequestForInformation, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
             int iTypeId = iLoginId;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 1, {1}, 55) RETURNING RFI_TYPE_ID", iTypeId.ToString(), Unique("Type"));
             return (oBaton, sToken, iOrderId, iTypeId);

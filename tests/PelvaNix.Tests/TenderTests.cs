@@ -22,13 +22,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
             int iNode = ProjectTests.ProjectNode(iLoginId, oBaton);
             // Drafting a request for tender needs the project right TenderRFTCreator: ADMIN is given it on the project's node.
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            System.Data.DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.TenderRFTCreator, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Said(oBaton));
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator);
             int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, Unique("P53"));
             return (oBaton, sToken, iOrderId);
         }

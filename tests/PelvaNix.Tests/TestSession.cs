@@ -75,6 +75,40 @@ namespace PelvaNix.Tests
             return oFound.Rows.Count == 0 ? null : oFound.Rows[0][0];
         }
 
+        /// <summary>
+        /// Grants a user rights on a genealogy node through CSecurity.ManageSecurity, as the administrator of the baton does.
+        /// </summary>
+        public static void GrantOnNode(CBaton oBaton, int iNode, string sUser, params int[] aiRights)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+            foreach (int iRight in aiRights)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+        }
+
+        /// <summary>
+        /// Grants a user rights on a master item (an object type such as PROJECT or DOCUMENT) through CSecurity.ManageSecurity.
+        /// </summary>
+        public static void GrantOnMasterItem(CBaton oBaton, int iItem, string sUser, params int[] aiRights)
+        {
+            CSecurity oSecurity = new CSecurity(ref oBaton);
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add("1", iItem.ToString());
+            oGrant.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+            foreach (int iRight in aiRights)
+            {
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", iRight.ToString(), "1");
+            }
+            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Master, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+        }
+
         #endregion
     }
 }

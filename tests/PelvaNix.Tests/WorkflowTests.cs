@@ -41,13 +41,7 @@ namespace PelvaNix.Tests
         /// <summary>ADMIN may run workflows on the documents of genealogy node 2, the node DocumentTests files them under.</summary>
         private static void GrantWorkflowRight(CBaton oBaton)
         {
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oInput = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput));
-            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
-            oInput.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.iDocWorkflow, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.iDocWorkflow);
         }
 
         [Fact]
@@ -286,13 +280,7 @@ namespace PelvaNix.Tests
         public void ObsoleteFlushesTheDocumentsRunningWorkflow()
         {
             (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63700);
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Obsolete, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.Obsolete);
             oBaton.Messages.Clear();
             DataSet oObsolete = oDocument.GetSchemaObsolete();
             oObsolete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "Superseded");
@@ -452,13 +440,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
 
             // Document.Security.FLUSH_WORKFLOW is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) of the document's genealogy node.
-            CSecurity oSecurity = new CSecurity(ref oBaton);
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 2, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.FLUSH_WORKFLOW, 1);
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, Messages(oBaton));
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.FLUSH_WORKFLOW);
             oBaton.Messages.Clear();
             oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush) == ReturnCode.Success, Messages(oBaton));
