@@ -641,7 +641,8 @@ namespace Wrench_Shared
         /// <summary>TenderStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TenderStatus
         {
-            Accepted = 1,
+            /// <summary>A vendor's acceptance (AcceptTender); not the invited vendor's 1 (Tender.VendorStatus.Invited).</summary>
+            Accepted = 17,
             AcceptedPendingBid = 2,
             BID_AWARDED = 3,
             BID_BUDGETED = 4,

@@ -454,8 +454,10 @@ namespace Wrench_Shared
             public enum VendorStatus
             {
                 Accepted = CEnumerator.TenderStatus.Accepted,
-                Invited = 2,
-                NotSelected = 3,
+                /// <summary>InviteTender marks each invited vendor VENDOR_STATUS 1 (CTender.16).</summary>
+                Invited = 1,
+                /// <summary>ManageVendor adds vendors not yet selected; InviteTender selects only vendors of status 0 or 9 (CTender.15).</summary>
+                NotSelected = 0,
                 Rejected = CEnumerator.TenderStatus.Declined,
                 ReSolicitation = 5,
                 Submitted = 6,
@@ -463,7 +465,8 @@ namespace Wrench_Shared
             /// <summary>VendorStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum VendorStatuses
             {
-                ACTIVE = 1,
+                /// <summary>The vendor that bids: AcceptTender writes it as Accepted, CreateBid reads it as ACTIVE.</summary>
+                ACTIVE = VendorStatus.Accepted,
                 BID_IN_PROGRESS = 2,
             }
             /// <summary>BidProperties (parts of a bid a caller asks for) values as the callers name them; spellings of one name are aliases.</summary>

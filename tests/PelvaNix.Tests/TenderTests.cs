@@ -178,11 +178,19 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
 
-            // InviteTender passes its project right (ADD_TENDER, the right to add tenders) and refuses the third vendor, whose status
-            // COPY_VENDORS wrote is not one it invites; the vendor is invited by hand and declines the published tender.
-            Assert.NotEqual(ReturnCode.Success, oTender.InviteTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderVendor = new List<TenderVendor> { new TenderVendor { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } } }));
+            // InviteTender (project right ADD_TENDER, the right to add tenders) invites the third vendor, not selected as
+            // COPY_VENDORS put it on (VENDOR_STATUS 1, Invited); the invited vendor declines the published tender.
+            Tender oInvite = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = 17, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } } };
+            Assert.NotEqual(ReturnCode.Success, oTender.InviteTender(oInvite));
+            Assert.Contains("has no user to receive the invitation", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("UPDATE ORIGIN SET DEFAULT_USER_ID = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V54").Replace(" ", ""), "decliner@example.com").ToString(), iDecliner.ToString());
+            Assert.True(oTender.InviteTender(oInvite) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.VendorStatus.Invited, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
+            // An accepted vendor is not invited again.
+            Assert.NotEqual(ReturnCode.Success, oTender.InviteTender(new Tender { tenderDetails = oInvite.tenderDetails, tenderVendor = new List<TenderVendor> { new TenderVendor { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } } }));
             Assert.Contains("cannot be invited", Said(oBaton));
-            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.VendorStatus.Invited).ToString(), iDecliner.ToString());
+            oBaton.Messages.Clear();
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
 
@@ -256,12 +264,14 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
 
             // The second vendor revises its bid: refused while the tender is only published; once the tender is current
-            // (ReviseBid reads TenderStatus.CurrentTender_Disp) its lines are replaced by the revised ones.
+            // (ReviseBid reads TenderStatus.CurrentTender_Disp, and the vendor's TenderVendorStatus.CurrentTender_VEN; nothing writes
+            // either, so both are set by hand) its lines are replaced by the revised ones.
             Bid oRevised = new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1], TENDER_INT_REV_NO = 1 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = 10m - 8m * j, MAKE = "M" + j }).ToList() };
             Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
             Assert.Contains("not open for revising", Said(oBaton));
             oBaton.Messages.Clear();
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
+            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.TenderVendorStatus.CurrentTender_VEN).ToString(), aiVendors[1].ToString());
             Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
 
