@@ -79,6 +79,12 @@ namespace PelvaNix.Tests
                 vendorRegistrationAttachement = new List<VendorRegistrationAttachement> { new VendorRegistrationAttachement { OPERATION_ID = 8, FILE_ID = iFile, ATTACHMENT_DESC = "Trade licence" } } };
             Assert.True(oVendor.ManageVendorRegistrationAttachment(oAttach) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Trade licence", Scalar("SELECT ATTACHMENT_DESC FROM VENDOR_REGISTRATION_ATTACHMENT WHERE VENDOR_REGISTRATION_ID = {0}::int AND FILE_ID = {1}::int", iFirst.ToString(), iFile.ToString()));
+            // An uploaded file given by its path (FILE_URL) is stored first (CDocument.ManageFile), then attached under its name.
+            string sUpload = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("licence").Replace(' ', '-') + ".txt");
+            System.IO.File.WriteAllText(sUpload, "licence copy");
+            oAttach.vendorRegistrationAttachement = new List<VendorRegistrationAttachement> { new VendorRegistrationAttachement { OPERATION_ID = 8, FILE_URL = sUpload, FILE_NAME = "licence.txt", ATTACHMENT_DESC = "Licence copy" } };
+            Assert.True(oVendor.ManageVendorRegistrationAttachment(oAttach) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("licence.txt", Scalar("SELECT F.ORIGINAL_F_NAME FROM VENDOR_REGISTRATION_ATTACHMENT A JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID WHERE A.VENDOR_REGISTRATION_ID = {0}::int AND A.ATTACHMENT_DESC = 'Licence copy'", iFirst.ToString()));
 
             Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oVendor.RejectVendorRegistration(new RejectVendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst, REMARKS = "No licence copy" } }) == ReturnCode.Success, Said(oBaton));
