@@ -2015,8 +2015,10 @@ namespace Wrench_Shared
         {
             DOCUMENTS = 1,
             LINK = 2,
-            ORDER_OPERATIONS = 3,
-            ORDER_SPECIALISATION = 4,
+            /// <summary>A BOQ item's custom-property object (ValidateManageBOQ gives it the item's id), GetBOQItemDetails' oBILLOFQUANTITY.</summary>
+            ORDER_OPERATIONS = (int)Objects.oBILLOFQUANTITY,
+            /// <summary>The specialisation a new BOQ item's custom properties are checked on (ValidateManageBOQ gives it the SPECIALISATION_ID), GetBOQItemDetails' oSPECIALISATION.</summary>
+            ORDER_SPECIALISATION = (int)Objects.oSPECIALISATION,
         }
 
         /// <summary>CoreOperation values as the callers name them; spellings of one name are aliases.</summary>
@@ -2319,7 +2321,7 @@ namespace Wrench_Shared
             /// <summary>CustomPropertyObjects values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyObjects
             {
-                BILLOFQUANTITYITEM = 1,
+                BILLOFQUANTITYITEM = (int)Objects.oBILLOFQUANTITY, // a BOQ item (ManageBOQ saves its properties by its id), as GetBOQItemDetails reads them
             }
             /// <summary>INPUT values as the callers name them; spellings of one name are aliases.</summary>
             public enum INPUT

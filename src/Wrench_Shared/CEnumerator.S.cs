@@ -1717,7 +1717,7 @@ namespace Wrench_Shared
             ChangeRequestMaster = 4,
             CorrespondenceMaster = 5,
             DocumentMaster = (int)Objects.DOCUMENT,
-            estimatingItem = 7,
+            estimatingItem = (int)Objects.oBILLOFQUANTITY, // the BOQ item: GetBOQItemDetails asks its table pair (CUSTOM_BOQ_CHAR_DETAILS) under oBILLOFQUANTITY
             estimatingItemRevision = 8,
             GenericMaster = (int)Objects.Independant_Column,
             GenericObject = 10,
