@@ -858,7 +858,7 @@ namespace Wrench_Shared
                 BATCH_SEND = 8,
                 CONFIGURE_WRENCH_MARKET = 9,
                 Contact = 10,
-                CREATE = 11,
+                CREATE = ADD, // the framed mails CAccessControl.6, CProjects.15, CTender.38 and CVendorManagement.17 hand on, and CWorkflow.47's schema: the internal-mail schema
                 Create = CREATE,
                 DefectManagement_Issues = 12,
                 DELETE = 13,
@@ -877,7 +877,7 @@ namespace Wrench_Shared
                 frame = 25,
                 GetloginNames = 26,
                 GS_MAIL_ADD = 27,
-                INSERT = 28,
+                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.24, CMail.27, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.22 hand framed mails on
                 Insert = INSERT,
                 InsertMail = 29,
                 INTERNAL_MAIL = 31,

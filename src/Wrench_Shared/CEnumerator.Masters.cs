@@ -325,7 +325,7 @@ namespace Wrench_Shared
                 EditMeeting = 15,
                 eDLRemove = 16,
                 eUpdate = 17,
-                INSERT = 18,
+                INSERT = ADD, // the add that CRiskManagement passes to AuditChangeMangeLog, which reads it as Add
                 Insert = INSERT,
                 MasterPWDReset = 19,
                 MEETING_TYPE = 20,

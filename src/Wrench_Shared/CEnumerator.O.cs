@@ -435,7 +435,7 @@ namespace Wrench_Shared
             SYNCING = 75,
             TEMP = 76,
             Tender = 78,
-            UPDATE = 79,
+            UPDATE = EDIT, // ManageTenderAttachments reads as UPDATE the update ValidateManageTenderAttachments reads as EDIT
             Update = UPDATE,
             UpdateSubmittal = 80,
             UpdateSubmittalFiles = 81,
