@@ -125,6 +125,9 @@ namespace PelvaNix.Tests
             // The add is logged in the tender's operation log, on the tender, naming the attachment.
             string sAttachmentId = Scalar("SELECT TENDER_ATTACHMENT_ID::text FROM TENDER_ATTACHMENTS WHERE TENDER_ID = {0}::int", sTenderId).ToString();
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE OPERATION_LOG_ID > 0 AND TENDER_ID = {0}::int AND OPERATION_TYPE = {1}::int AND LOG_DESCRIPTION = {2}", sTenderId, ((int)CEnumerator.Operations.INSERT).ToString(), "TENDER_ID = " + sTenderId + " AND TENDER_ATTACHMENT_ID = " + sAttachmentId)));
+            // An UPDATE (the validation's EDIT) changes the description.
+            Assert.True(oTender.ManageTenderAttachments(new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.UPDATE, TENDER_ATTACHMENT_ID = int.Parse(sAttachmentId), ATTACHMENT_DESCRIPTION = "Addendum 1a" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Addendum 1a", Scalar("SELECT ATTACHMENT_DESCRIPTION FROM TENDER_ATTACHMENTS WHERE TENDER_ID = {0}::int", sTenderId));
             // ManageTenderManagementTeam puts a project resource on the tender's management team; GetTenderDetails reads it back.
             oBaton.Messages.Clear();
             Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
