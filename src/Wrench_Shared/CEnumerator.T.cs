@@ -418,10 +418,10 @@ namespace Wrench_Shared
             GetTaskWBSOrderInfo = 1,
         }
 
-        /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases. COMPLETED is a finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60).</summary>
         public enum TaskStatus
         {
-            COMPLETED = 1,
+            COMPLETED = 4,
         }
 
         /// <summary>TaskStatusDefinition values as the callers name them; spellings of one name are aliases.</summary>

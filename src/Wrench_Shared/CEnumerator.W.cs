@@ -759,7 +759,8 @@ namespace Wrench_Shared
             /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskStatus
             {
-                Completed = 1,
+                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60).</summary>
+                Completed = 4,
             }
             /// <summary>WBS values as the callers name them; spellings of one name are aliases.</summary>
             public enum WBS

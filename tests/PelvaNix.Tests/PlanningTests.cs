@@ -203,6 +203,20 @@ namespace PelvaNix.Tests
             int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21002, 21000, TestSession.Unique("PLN"));
             int iEmptyWBSId = CreateProjectWithWBS(oBaton, sUser, 21003, 21000, TestSession.Unique("PLN"));
 
+            DataSet oUpdate = null;
+            oWBS.GetInputSchemaManageWBS(WBSOperations.UPDATE, ref oUpdate);
+            DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oEdit["PROCESS_ID"] = 1;
+            oEdit["WBS_ID"] = iWBSId;
+            oEdit["REMARKS"] = "Plan after review";
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+            Succeeded(oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate), oBaton);
+            Assert.Equal("Plan after review", Header(oWBS, iWBSId)["REMARKS"].ToString());
+            oEdit["ORDER_ID"] = Header(oWBS, iEmptyWBSId)["ORDER_ID"];
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate));
+            Assert.Contains("You cannot update the project of a work breakdown structure that has resources.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Contains("The project already has a work breakdown structure.", oBaton.Messages.Select(m => m.ToString()));
+
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.LockUnlockWBS(oLock));
@@ -1185,6 +1199,7 @@ namespace PelvaNix.Tests
                 oRow["STATUS"] = (int)CEnumerator.Task.Status.Unassigned;
                 oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             }
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 1 WHERE TASK_ID::text = {0} RETURNING TASK_ID", iSecond.ToString());
             oBaton.Messages.Clear();
             oWBS.BulkUpdate(ref oInput);
             Assert.True(string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) == "1 1 -99", string.Join(" ", oInput.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"].ToString())) + " | " + string.Join(" | ", oBaton.Messages));
