@@ -434,8 +434,8 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER O WHERE O.ORDER_ID = {1} AND (coale
     OR EXISTS (SELECT 1 FROM ORDER_VIEW_RESOURCES V WHERE V.ORDER_ID = O.ORDER_ID AND upper(V.LOGIN_NAME) = upper('{0}')))
 --#243@CProjects.42 DOC_LINK_TYPES of GetProjectDetails: the document link types a project allows, and how cross-references follow them ({0} ORDER_ID)
 SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
---#255@CProjects.44 the tasks and milestones of a project that are not yet marked completed (STATUS 1, WorkBreakdownStructure.TaskStatus.Completed, which CompleteWBS asks of every task) ({0} ORDER_ID); a row keeps the project from being completed
-SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 1 AND coalesce(D.IS_INACTIVE, 0) = 0
+--#255@CProjects.44 the tasks and milestones of a project that are not yet marked completed (STATUS 4, WorkBreakdownStructure.TaskStatus.Completed, which CompleteWBS asks of every task) ({0} ORDER_ID); a row keeps the project from being completed
+SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 4 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
