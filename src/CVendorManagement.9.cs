@@ -259,7 +259,7 @@ namespace PelvaNix
                         if (iLovId == (int)CEnumerator.Master.PropertyTypeLov.Specialisation)
                         {
                             oOriginSpecialisationLink = new OriginSpecialistaionLink();
-                            oOriginSpecialisationLink.OPERATION_ID = ((int)CEnumerator.Operations.Add);
+                            oOriginSpecialisationLink.OPERATION_ID = ((int)CEnumerator.MasterOpsCode.Insert);
                             // This is a direct unboxing cast, so LOV_ID must come back as an int
                             // column. Any other type, or DBNull, throws, and the catch below turns
                             // that into the generic error message.
@@ -269,7 +269,7 @@ namespace PelvaNix
                         if (iLovId == (int)CEnumerator.Master.PropertyTypeLov.Location)
                         {
                             oOriginLocationLink = new OriginLocationLink();
-                            oOriginLocationLink.OPERATION_ID = ((int)CEnumerator.Operations.Add);
+                            oOriginLocationLink.OPERATION_ID = ((int)CEnumerator.MasterOpsCode.Insert);
                             // This uses the same unboxing rule as the specialisation branch above.
                             oOriginLocationLink.LOCATION_ID = (int)oDs.Tables["PROPERTY_INFO"].Rows[i]["LOV_ID"];
                             oOriginMaster.originLocationLink.Add(oOriginLocationLink);
