@@ -14,6 +14,30 @@ namespace PelvaNix.Tests
     /// </summary>
     public class ChangeRequestTests
     {
+        /// <summary>
+        /// CreateCR on an approved part of its own (genealogy node iNode, part iNode * 10) of a project made by ProjectWithCategory
+        /// (category iCategory), with one request; the change management object that made it.
+        /// </summary>
+        private static CChangeManagement CreatedOnAPart(CBaton oBaton, int iCategory, int iOrderId, int iNode, string sPart, string sChange, string sReason)
+        {
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({1}::int, {0}::int, 1, {2}, 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString(), iNode.ToString(), "PARTS" + iNode);
+            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES ({2}::int, {0}, {3}, {4}::int, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString(), (iNode * 10).ToString(), sPart, iNode.ToString());
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            DataSet oInput = oChange.GetSchemaCreateCR();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CR"), 0, iCategory, iOrderId, "Remarks");
+            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
+            oObject["PROCESS_ID"] = 1;
+            oObject["OBJECT_ID"] = iNode * 10;
+            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
+            oObject["INT_REV_NO"] = 0;
+            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
+            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
+            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, iNode * 10, (int)Wrench_Shared.CEnumerator.Objects.PART, sChange, sReason, System.DBNull.Value, System.DBNull.Value, "Request");
+            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            return oChange;
+        }
+
         /// <summary>A user signed in with a project of his, the change request genealogy node and a category numbered as the login.</summary>
         private static int ProjectWithCategory(int iLoginId, out CBaton oBaton)
         {
@@ -95,21 +119,7 @@ namespace PelvaNix.Tests
         public void ChangeRequestOnAPartIsCreatedAndReadBack()
         {
             int iOrderId = ProjectWithCategory(66650, out CBaton oBaton);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (66651, {0}::int, 1, 'PARTS66651', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
-            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (666510, {0}, 'Bearing housing', 66651, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
-            CChangeManagement oChange = new CChangeManagement(ref oBaton);
-            DataSet oInput = oChange.GetSchemaCreateCR();
-            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CRP"), 0, 66650, iOrderId, "Remarks");
-            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
-            oObject["PROCESS_ID"] = 1;
-            oObject["OBJECT_ID"] = 666510;
-            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
-            oObject["INT_REV_NO"] = 0;
-            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
-            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
-            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
-            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 666510, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the bore", "Wrong bore", System.DBNull.Value, System.DBNull.Value, "Request");
-            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 66650, iOrderId, 66651, "Bearing housing", "Change the bore", "Wrong bore");
             long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
@@ -167,21 +177,7 @@ namespace PelvaNix.Tests
             int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
             TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
             int iOrderId = ProjectWithCategory(67921, out CBaton oBaton);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (67922, {0}::int, 1, 'PARTS67922', 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
-            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (679220, {0}, 'Gear', 67922, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString());
-            CChangeManagement oChange = new CChangeManagement(ref oBaton);
-            DataSet oInput = oChange.GetSchemaCreateCR();
-            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CRS"), 0, 67921, iOrderId, "Remarks");
-            DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
-            oObject["PROCESS_ID"] = 1;
-            oObject["OBJECT_ID"] = 679220;
-            oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
-            oObject["INT_REV_NO"] = 0;
-            oObject["NEXT_USER_REV_NO_VALUE"] = "B";
-            oObject["NEXT_USER_REV_NO_INDEX"] = 1;
-            oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
-            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, 679220, (int)Wrench_Shared.CEnumerator.Objects.PART, "Change the teeth", "Worn", System.DBNull.Value, System.DBNull.Value, "Request");
-            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 67921, iOrderId, 67922, "Gear", "Change the teeth", "Worn");
             int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
             oBaton.Messages.Clear();
