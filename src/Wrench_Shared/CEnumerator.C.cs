@@ -816,8 +816,9 @@ namespace Wrench_Shared
             /// <summary>HeaderObjTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum HeaderObjTypes
             {
-                IDOC = 1,
-                TASK = 2,
+                // ProcessCheckList hands ManageAutoChecklistAssignment a document as 0 (CDocument.14/.18) and a task as 1 (CWorkBreakdownStructure.13).
+                IDOC = 0,
+                TASK = 1,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers

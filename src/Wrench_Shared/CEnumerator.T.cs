@@ -1298,7 +1298,8 @@ namespace Wrench_Shared
         {
             // CChecklist.17 reads a rule of OBJECT_TYPE 0 as a document's, and CChecklist.21 an assignment of type 0 as a document's.
             IDOC = 0,
-            TASK = 2,
+            // ProcessCheckList hands TriggerChecklist a task as 1 (CWorkBreakdownStructure.13).
+            TASK = 1,
         }
 
         /// <summary>TYPE values as the callers name them; spellings of one name are aliases.</summary>

@@ -381,7 +381,8 @@ namespace Wrench_Shared
                 RUN_CLOSE = CLOSE_ROUTE,
                 RUN_COMPLETE = COMPLETE,
                 RUN_DE_ACTIVATE_STAGE = 103,
-                RUN_DELEGATION = 104,
+                // GetInputSchema/ValidateInputData take a delegation as ProcessManager_Delegation: its input is the one ProcessDelegation reads.
+                RUN_DELEGATION = ProcessManager_Delegation,
                 RUN_FLUSH = FLUSH_WF,
                 RUN_FORWARD = FORWARD,
                 RUN_HOLD = HOLD,

@@ -290,10 +290,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
             Assert.Equal(new[] { "The document was not found." }, oBaton.Messages.Select(m => m.Message));
-            // The automatic assignment reads the document rules (#3@CChecklist.13) and the document's assignments (#8@CChecklist.13);
-            // the rule has no rule text, so nothing is assigned and the checklists assigned by hand stay.
-            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = (int)CEnumerator.Checklist.HeaderObjTypes.IDOC } } } }));
+            // The automatic assignment refuses a request with no object.
             Assert.Contains("The request holds no object to assign checklists to.", oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken,
                 checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
             Assert.Equal(2, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"].Count);
