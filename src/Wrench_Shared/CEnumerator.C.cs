@@ -998,8 +998,9 @@ namespace Wrench_Shared
         /// <summary>Checklist_Type values as the callers name them; spellings of one name are aliases.</summary>
         public enum Checklist_Type
         {
-            DOCUMENTS = 1,
-            PROCESSES = 2,
+            // CWorkflow.31 hands ProcessCheckList a document run's object as DOCUMENTS and any other as PROCESSES: the types 0 and 1 of HeaderObjTypes.
+            DOCUMENTS = 0,
+            PROCESSES = 1,
         }
 
         /// <summary>ChecklistExecutionStatus values as the callers name them; spellings of one name are aliases.</summary>

@@ -396,14 +396,15 @@ namespace PelvaNix.Tests
                     { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iChar, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = asAreas[i] } };
                 TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
             }
+            // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18).
             // An automatic assignment of the first checklist that was taken off (inactive; written here: a first automatic assignment
             // stops at GetFieldValue on CHECKLIST_ASSIGNMENT_HDR, which answers Failure where no assignment row stands, and the
             // removal stops at CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13).
             TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, 0, {3}::int)",
-                aiChecklists[0].ToString(), iDoc.ToString(), ((int)CEnumerator.Checklist.HeaderObjTypes.IDOC).ToString(), ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
+                aiChecklists[0].ToString(), iDoc.ToString(), "0", ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = (int)CEnumerator.Checklist.HeaderObjTypes.IDOC } } } }));
-            DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.Checklist.HeaderObjTypes.IDOC)));
+                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 } } } }));
+            DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
         }
 
