@@ -103,13 +103,13 @@ namespace PelvaNix
                 }
 
                 // Any conversation data sent by the caller is replaced; only the found ID, the
-                // Create operation and the show flag are used.
+                // Update operation and the show flag are used.
                 orfi.rfiConversations = new RequestForInformation.RFIConversation()
                 {
                     conversationDetails = new RequestForInformation.ConversationDetails()
                     {
                         RFI_CONVERSATION_ID = rfiConvId,
-                        OPERATION_ID = (int)CEnumerator.RequestForInformation.Operations.Create,
+                        OPERATION_ID = (int)CEnumerator.Utilities.Operations.Update,
                         SEND = (int)CEnumerator.RequestForInformation.ConversationHistoryCode.ShowInConversation,
                     }
                 };

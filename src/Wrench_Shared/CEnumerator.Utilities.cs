@@ -312,9 +312,11 @@ namespace Wrench_Shared
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                Delete = 1,
-                Insert = 2,
-                Update = 3,
+                // An RFI's conversations, attachments and recipients carry OPERATION_ID 0 for a new entry, 1 for a
+                // change of a stored one and 2 for a removal (the RFI validators' literals); ManageRFIConversations reads them here.
+                Insert = 0,
+                Update = 1,
+                Delete = 2,
             }
             /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operator

@@ -85,18 +85,42 @@ namespace PelvaNix.Tests
             int iSecond = oSecond.rfiDetails.RFI_ID.Value;
             Assert.True(oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RequestForInformation.Status.Open, Status(oRfi, sToken, iSecond));
+            // Sending stamps the opening conversation as sent (an update of it, logged), and adds none.
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}::int", iSecond.ToString())));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_OPERATION_LOG L JOIN RFI_CONVERSATIONS C ON C.RFI_CONVERSATION_ID = L.OBJECT_ID WHERE L.RFI_ID = {0}::int AND C.RFI_ID = {0}::int AND L.LOG_DESCRIPTION LIKE 'RFI_ID = %'", iSecond.ToString())));
             // Clarifications, answers and forwards frame no mail (SendMail has no case for them): they end with a warning.
             Assert.True((int)oRfi.AddRFIClarification(Said(iSecond, "Which cement?")) > 0, TenderTests.Said(oBaton));
+            // The answer is saved as a draft, then changed (OPERATION_ID 1 on the stored response) and sent.
+            Assert.True((int)oRfi.UpdateRFIResponse(Said(iSecond, "C30")) > 0, TenderTests.Said(oBaton));
+            DataResponse oConversations = new DataResponse();
+            Func<string, int> Conversation = sText =>
+            {
+                oConversations = new DataResponse();
+                Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+                return Convert.ToInt32(Field(Assert.Single(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == sText), "RFI_CONVERSATION_ID"));
+            };
             RFI oAnswer = Said(iSecond, "C30 with CEM II");
+            oAnswer.rfiConversations.conversationDetails.OPERATION_ID = (int)CEnumerator.Utilities.Operations.Update;
+            oAnswer.rfiConversations.conversationDetails.RFI_CONVERSATION_ID = Conversation("C30");
             oAnswer.rfiConversations.conversationDetails.SEND = 1;
             Assert.True((int)oRfi.UpdateRFIResponse(oAnswer) > 0, TenderTests.Said(oBaton));
+            Assert.Equal(oAnswer.rfiConversations.conversationDetails.RFI_CONVERSATION_ID, Conversation("C30 with CEM II"));
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatus.Responded, Status(oRfi, sToken, iSecond));
+            // The forward goes to its recipient, who replies to it; a reply to a conversation one did not receive is refused.
             RFI oForward = Said(iSecond, "Please confirm the cover");
             oForward.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = 1 } };
             Assert.True((int)oRfi.ForwardRFI(oForward) > 0, TenderTests.Said(oBaton));
-            Assert.True((int)oRfi.ReplyForwardedRFI(Said(iSecond, "Cover 50 mm")) > 0, TenderTests.Said(oBaton));
-            DataResponse oConversations = new DataResponse();
-            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
+            RFI oReply = Said(iSecond, "Cover 50 mm");
+            int iForward = Conversation("Please confirm the cover");
+            oReply.rfiConversations.conversationDetails.PARENT_RFI_CONVERSATION_ID = iForward;
+            Assert.True((int)oRfi.ReplyForwardedRFI(oReply) > 0, TenderTests.Said(oBaton));
+            Conversation("Cover 50 mm");
+            Assert.Equal(iForward, Convert.ToInt32(Field(oConversations.DataList["RFI_CONVERSATIONS"].Single(r => Field(r, "CONVERSATION_TEXT").ToString() == "Cover 50 mm"), "PARENT_RFI_CONVERSATION_ID")));
+            oBaton.Messages.Clear();
+            oReply = Said(iSecond, "Cover 40 mm");
+            oReply.rfiConversations.conversationDetails.PARENT_RFI_CONVERSATION_ID = Conversation("Which cement?");
+            Assert.True((int)oRfi.ReplyForwardedRFI(oReply) <= 0);
+            Assert.Equal("You are not a recipient of the conversation you reply to.", Assert.Single(oBaton.Messages).Message);
             List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
             Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
             // Removing it clears its conversations (RemoveRFI deletes the RFI's rows of its satellite tables and conversations).

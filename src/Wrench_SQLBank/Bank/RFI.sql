@@ -44,3 +44,5 @@ DELETE FROM RFI_RECIPIENTS WHERE RFI_ID = {0} AND USER_ID = {1} AND RECIPIENT_TY
 DELETE FROM RFI_REFFERENCES WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
 --#102@CRequestForInformation.13 UPDATE_RFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
 UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
+--#7@CRequestForInformation.11 a conversation of requests, to check the response an answer changes ({0} condition on the conversation's columns)
+SELECT RFI_CONVERSATION_ID, RFI_ID, INT_REV_NO, PARENT_RFI_CONVERSATION_ID, CONVERSATION_TYPE, CONVERSATION_TEXT, SEND_BY, SEND_ON, CREATED_BY FROM RFI_CONVERSATIONS WHERE 1 = 1 {0}
