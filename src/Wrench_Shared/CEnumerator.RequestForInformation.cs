@@ -166,8 +166,9 @@ namespace Wrench_Shared
             /// <summary>ObjectMapOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectMapOperation
             {
-                DELETE = 1,
-                INSERT = 2,
+                // EditRFI's check reads the objects that ManageRFI then writes: OPERATION_ID 0 inserts, 2 deletes.
+                INSERT = 0,
+                DELETE = 2,
             }
             /// <summary>ObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectTypes

@@ -136,7 +136,13 @@ namespace PelvaNix.Tests
 
             // The first is edited, closed with a note and reopened; a closed RFI is not closed again.
             int iFirst = oFirst.rfiDetails.RFI_ID.Value;
-            Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, RFI_SUBJECT = "Deep foundations", PRIORITY = 2 } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            // Its type changes to another of its category, so the objects it is raised on are checked: the one it adds counts.
+            int iSite = iTypeId + 2;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 3, {1}, 55) RETURNING RFI_TYPE_ID", iSite.ToString(), Unique("Site"));
+            RFI oEdit = new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, ORDER_ID = iOrderId, RFI_TYPE_ID = iSite, RFI_SUBJECT = "Deep foundations", PRIORITY = 2 } };
+            oEdit.rfiObjects = new List<RfiObject> { new RfiObject { OPERATION_ID = 0, OBJECT_ID = iOrderId, OBJECT_TYPE = 55 } };
+            Assert.True(oRfi.EditRFI(oEdit) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_OBJECTS WHERE RFI_ID = {0}::int AND OBJECT_ID = {1}::int AND OBJECT_TYPE = 55", iFirst.ToString(), iOrderId.ToString())));
             Assert.True(oRfi.CloseRFI(Said(iFirst, "Answered on site")) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Closed, Status(oRfi, sToken, iFirst));
             oBaton.Messages.Clear();
