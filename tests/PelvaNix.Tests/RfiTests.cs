@@ -143,6 +143,11 @@ namespace PelvaNix.Tests
             oEdit.rfiObjects = new List<RfiObject> { new RfiObject { OPERATION_ID = 0, OBJECT_ID = iOrderId, OBJECT_TYPE = 55 } };
             Assert.True(oRfi.EditRFI(oEdit) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_OBJECTS WHERE RFI_ID = {0}::int AND OBJECT_ID = {1}::int AND OBJECT_TYPE = 55", iFirst.ToString(), iOrderId.ToString())));
+            // An edit that removes its only object is refused.
+            oBaton.Messages.Clear();
+            oEdit = new RFI { rfiDetails = new RfiDetails { RFI_ID = iFirst, ORDER_ID = iOrderId, RFI_TYPE_ID = iTypeId }, rfiObjects = new List<RfiObject> { new RfiObject { OPERATION_ID = 2, OBJECT_ID = iOrderId, OBJECT_TYPE = 55 } } };
+            Assert.NotEqual(ReturnCode.Success, oRfi.EditRFI(oEdit));
+            Assert.Equal("Link the RFI to at least one object of its category.", Assert.Single(oBaton.Messages).Message);
             Assert.True(oRfi.CloseRFI(Said(iFirst, "Answered on site")) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Closed, Status(oRfi, sToken, iFirst));
             oBaton.Messages.Clear();
