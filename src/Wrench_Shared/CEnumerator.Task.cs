@@ -359,11 +359,13 @@ namespace Wrench_Shared
                 Closed = 3,
                 COMPLETE = 4,
                 Complete = COMPLETE,
-                COmpleted = 5,
+                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60), as GetStatus_Task reads it.</summary>
+                COmpleted = COMPLETE,
                 Completed = COmpleted,
                 CreateByFile = 6,
                 Created = 7,
-                Defined = 8,
+                /// <summary>A new task's WBS_DETAILS.STATUS (0: copies start at 0, CWorkBreakdownStructure.13; GetTaskList's behind-schedule filter, .60; a workflow needs 0 or 1, .46).</summary>
+                Defined = 0,
                 Execute = 9,
                 External = 10,
                 FailedSystemAbort = 11,
@@ -373,10 +375,12 @@ namespace Wrench_Shared
                 INPROGRESS = 15,
                 InProgress = INPROGRESS,
                 InProgressWithErrors = 16,
-                New = 17,
+                /// <summary>A task not yet scheduled, as ScheduleTask reads WBS_DETAILS.STATUS: a new task (0, see Defined).</summary>
+                New = Defined,
                 NONE = 0,
                 None = NONE,
-                NOTSTARTED = 18,
+                /// <summary>A task not started (0, see Defined): UpdateTaskStatus clears its actual dates.</summary>
+                NOTSTARTED = Defined,
                 NotStarted = NOTSTARTED,
                 OnHold = 19,
                 Open = 20,
@@ -430,9 +434,11 @@ namespace Wrench_Shared
             {
                 Active = 1,
                 Closed = 2,
-                Completed = 3,
-                Inprogress = 4,
-                NotStarted = 5,
+                /// <summary>A finished task's WBS_DETAILS.STATUS (4, as CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).</summary>
+                Completed = 4,
+                Inprogress = 3,
+                /// <summary>A task not started: a new task's WBS_DETAILS.STATUS (0, as Task.Status.Defined).</summary>
+                NotStarted = 0,
                 Suspended = 6,
             }
             /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>

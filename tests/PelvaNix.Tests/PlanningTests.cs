@@ -348,7 +348,8 @@ namespace PelvaNix.Tests
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
-        /// a task with no name is refused. The user is given the WBS edit right and the task create right on a task genealogy node.
+        /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team.
+        /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
         public void TasksCreatedInAWBSTakeTheNextPlaces()
@@ -366,6 +367,27 @@ namespace PelvaNix.Tests
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
+            // A new task is not started (STATUS 0): once its forecast start has passed, the behind-schedule filter lists it.
+            TestSession.Query("UPDATE WBS_DETAILS SET FORECAST_START_DATE = now() + CASE WHEN TASK_NAME = 'Survey' THEN interval '-1 day' ELSE interval '1 day' END, FORECAST_FINISH_DATE = now() + interval '9 day' WHERE WBS_ID = {0}::int RETURNING TASK_ID", iWBSId.ToString());
+            DataSet oFilter = new DataSet();
+            oFilter.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("CONDITION"), new DataColumn("VALUE") });
+            oFilter.Tables["INPUT_MAIN"].Rows.Add((int)CEnumerator.FilterCondition.FORECAST_BEHIND_SCHEDULE, 1);
+            Succeeded(oWBS.GetTaskList(iWBSId, oFilter, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+            Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
+            // A finished task (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 4 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
+            DataSet oFinished = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oFinished);
+            oFinished.Tables["INPUT_MAIN"].Rows.Add(oFinished.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+            DataRow oTeam = oFinished.Tables["INPUT_TASK_DETAILS"].NewRow();
+            oTeam["PROCESS_ID"] = 1;
+            oTeam["TASK_NAME"] = "Survey";
+            oTeam["WF_TEAM_ID"] = 1;
+            oFinished.Tables["INPUT_TASK_DETAILS"].Rows.Add(oTeam);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
+            Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
             TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
             DataSet oPage = null;
