@@ -444,7 +444,7 @@ namespace PelvaNix.Tests
             // The thumbnail made by the client is kept for the file and given back.
             string sBase64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("thumbnail bytes"));
             Wrench_DataContract.Utilities.ProcessResponse oResponse = new GateWay.CDocument().ManageThumbnail(new Wrench_DataContract.Document.ThumbnailRequest { Token = sToken,
-                thumbnailHeaders = new List<Wrench_DataContract.Document.ThumbnailHeader> { new Wrench_DataContract.Document.ThumbnailHeader { PROCESS_ID = 1, FILE_ID = liFileIds[0], BASE_64_STRING = sBase64 } } });
+                thumbnailHeaders = new List<Wrench_DataContract.Document.ThumbnailHeader> { new Wrench_DataContract.Document.ThumbnailHeader { PROCESS_ID = 1, FILE_ID = liFileIds[0], BASE_64_STRING = sBase64, SIZE = 64 } } });
             Assert.True(sBase64 == oResponse.ObjectInfo.Single().Info, string.Join(" | ", oResponse.ProcessDetails.SelectMany(p => p.Errors)));
             Assert.Equal(sBase64, Scalar("SELECT BASE64_STRING FROM FILE_THUMBNAIL_INDEX WHERE FILE_ID = {0}", liFileIds[0].ToString()));
             oResponse = new GateWay.CDocument().ManageThumbnail(new Wrench_DataContract.Document.ThumbnailRequest { Token = sToken,

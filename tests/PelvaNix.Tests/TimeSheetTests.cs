@@ -68,6 +68,25 @@ namespace PelvaNix.Tests
             Assert.Equal(sRemarks, oRead["REMARKS"]);
             Assert.Equal(2.30m, Convert.ToDecimal(oRead["DURATION"]));
             Assert.Equal(iActivityId, Convert.ToInt32(oRead["ACTIVITY_ID"]));
+
+            // BulkImport saves each row of its schema as a time log; an empty import is refused with its message.
+            DataSet oBulk = oTimeSheet.GetSchemaBulkOperation();
+            foreach (int iProcess in new[] { 1, 2 })
+            {
+                DataRow oRow = oBulk.Tables["INPUT_MAIN"].NewRow();
+                foreach (string sColumn in new[] { "TL_DATE", "TIME_ZONE_ID", "ACTIVITY_ID", "DISCIPLINE_CODE", "DURATION", "IS_BOOKING", "IS_OVERTIME" })
+                {
+                    oRow[sColumn] = oInput.Tables["INPUT_MAIN"].Rows[0][sColumn];
+                }
+                oRow["PROCESS_ID"] = iProcess;
+                oRow["REMARKS"] = sRemarks + " bulk " + iProcess;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            Assert.True(oTimeSheet.BulkImport(oBulk) == ReturnCode.Successful, Errors(oBaton));
+            Assert.Equal(2, oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "REMARKS LIKE '" + sRemarks + " bulk %'").Tables[0].Rows.Count);
+            oBulk.Tables["INPUT_MAIN"].Clear();
+            Assert.NotEqual(ReturnCode.Successful, oTimeSheet.BulkImport(oBulk));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The time logs to import are missing.");
         }
 
         [Fact]
