@@ -96,7 +96,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void InternalMailSavedThroughMailOperationsReachesItsRecipientsMailbox()
+        public void InternalMailSavedThroughMailOperationsReachesItsRecipientsMailboxAndOneWithoutRecipientIsRefused()
         {
             string sToken = TestSession.Open(9506);
             AddMailOperation(95061);
@@ -111,6 +111,13 @@ namespace PelvaNix.Tests
             oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN" });
             List<string> oSubjects = oMail.GetMailList(oList).DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName == "SUBJECT").Value.ToString()).ToList();
             Assert.Contains(oSubjects, x => x.EndsWith("Internal mail 95061"));
+
+            // A mail with no recipient is refused with its message.
+            System.Data.DataSet oInput = null;
+            oMail.GetInputSchema(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, "Nobody 95061", "x", 0, 0, 1, 95061, (int)CEnumerator.Mail.ExternalMailType.INTERNAL, 0, "-", 0);
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oInput));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "Give each mail at least one internal or external recipient.");
         }
 
         private static int SaveInternalMail(PelvaNix.CMail oMail, int iOperationId, string sSubject, string sTo)
