@@ -743,7 +743,7 @@ namespace Wrench_Shared
             Unidentified = None,
             UNINITIALIZED = None,
             UNKNOWN = None,
-            UnKnown = None,
+            UnKnown = Failure, // CPersonalFolder.9 (its only user) returns it for each refusal, which its callers read as Failure
             Unknown = None,
             UNKNOWN_ERROR = Failure,
             UnKnownError = Failure,

@@ -83,6 +83,14 @@ namespace PelvaNix.Tests
             Assert.Equal("95611", oHeader["PARENT_FOLDER_ID"].ToString());
             Assert.Equal("Mine 95611-->Reports 95611", oHeader["FOLDER_STRING"].ToString());
             Assert.Equal("2", oHeader["LEVEL_NUMBER"].ToString());
+
+            // Copying asks the right CanCopyPersonalFolder, which maps to no rights field: the copy is refused and nothing is copied.
+            AddOwnFolder(95612);
+            ProcessResponse oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(new PersonalFolderCopyRequest { Token = sToken,
+                personalfolder = new List<PersonalFolder> { new PersonalFolder { PROCESS_ID = 1, personalFolderHeader = new PersonalFolderHeader { FOLDER_ID = iFolderId, PARENT_FOLDER_ID = 95612 } } } });
+            Assert.Equal(-1, oCopied.ProcessDetails.Last().ProcessStatus);
+            Assert.Empty(oCopied.ObjectInfo);
+            Assert.Equal("1", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
         }
             [Fact]
         public void DetailsRequestWithoutFetchModeIsRefused()
