@@ -405,7 +405,7 @@ namespace Wrench_Shared
             nFail = Failure,
             nFailure = Failure,
             NOACTION = NoChange,
-            NO_ACTION = NoChange,
+            NO_ACTION = Failure, // CSecurity.11 (its only user) returns it for each refusal of a genealogy grant and reads its data check's Failure as it
             NoAction = NoChange,
             noaction = NoChange,
             NOCHANGE = NoChange,

@@ -263,6 +263,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CCertificateOfPayment(ref oUser).CreateCOP(oCOP));
             Assert.Contains(Messages(oUser), m => m.StartsWith("You have not been given the right to add certificates of payment on the genealogy level Projects 10040"));
 
+            // A grant to a login that does not exist is refused with its message.
+            DataSet oUnknown = null;
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).GetSchemaManageSecurity(SecurityLevel.Genealogy, ref oUnknown));
+            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 10040, 0, 0, System.DBNull.Value);
+            oUnknown.Tables["INPUT_USERS"].Rows.Add(1, "NO.SUCH.USER.10040");
+            oUnknown.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+            Assert.NotEqual(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(SecurityLevel.Genealogy, ref oUnknown));
+            Assert.Contains("A user given the rights does not exist.", Messages(oAdmin));
+
             Give(oAdmin, SecurityLevel.Genealogy, d =>
             {
                 d.Tables["INPUT_MAIN"].Rows.Add(1, 10040, 0, 0, System.DBNull.Value);
