@@ -163,6 +163,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 0, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }));
             Assert.NotEmpty(oBaton.Messages);
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 55099, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The transmittal to send was not found.");
         }
         [Fact]
         public void RegisteredCustomApiRunsItsMethodAndAnUnknownCodeIsRefused()
