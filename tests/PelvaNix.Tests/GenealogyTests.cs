@@ -250,6 +250,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oAgain));
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("already in the resource pool"));
             Assert.Equal(2L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_RESOURCE_POOL WHERE GENO_KEY = 673001")));
+
+            // Copy-out paths turned on without a path are refused with their message.
+            GenealogySettings oNoPath = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 228, OPERATION_ID = 2, VALUE = 1 } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoPath));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "Copy-out paths are turned on for the genealogy level, but none is given.");
         }
     }
 }
