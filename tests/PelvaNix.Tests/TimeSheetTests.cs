@@ -279,6 +279,19 @@ namespace PelvaNix.Tests
             Scalar("UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId, ((int)CEnumerator.WRTimeStatus.Approved).ToString());
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
             Assert.Contains("A time request that is approved, pending", Errors(oBaton));
+            // An approval that names the request twice is refused before anything is read.
+            oBaton.Messages = new CMessages();
+            DataSet oApprove = oTimeSheet.GetSchemaApproveTimeRequest();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1);
+            foreach (int iProcess in new[] { 1, 2 })
+            {
+                DataRow oRow = oApprove.Tables["APPROVE_DTL"].NewRow();
+                oRow["PROCESS_ID"] = iProcess;
+                oRow["REQUEST_ID"] = int.Parse(sRequestId);
+                oApprove.Tables["APPROVE_DTL"].Rows.Add(oRow);
+            }
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ApproveTimeRequest(oApprove));
+            Assert.Equal("A time request is given more than once.", Errors(oBaton));
         }
 
         [Fact]
