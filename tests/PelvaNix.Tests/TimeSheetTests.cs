@@ -68,6 +68,25 @@ namespace PelvaNix.Tests
             Assert.Equal(sRemarks, oRead["REMARKS"]);
             Assert.Equal(2.30m, Convert.ToDecimal(oRead["DURATION"]));
             Assert.Equal(iActivityId, Convert.ToInt32(oRead["ACTIVITY_ID"]));
+
+            // BulkImport saves each row of its schema as a time log; an empty import is refused with its message.
+            DataSet oBulk = oTimeSheet.GetSchemaBulkOperation();
+            foreach (int iProcess in new[] { 1, 2 })
+            {
+                DataRow oRow = oBulk.Tables["INPUT_MAIN"].NewRow();
+                foreach (string sColumn in new[] { "TL_DATE", "TIME_ZONE_ID", "ACTIVITY_ID", "DISCIPLINE_CODE", "DURATION", "IS_BOOKING", "IS_OVERTIME" })
+                {
+                    oRow[sColumn] = oInput.Tables["INPUT_MAIN"].Rows[0][sColumn];
+                }
+                oRow["PROCESS_ID"] = iProcess;
+                oRow["REMARKS"] = sRemarks + " bulk " + iProcess;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            }
+            Assert.True(oTimeSheet.BulkImport(oBulk) == ReturnCode.Successful, Errors(oBaton));
+            Assert.Equal(2, oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "REMARKS LIKE '" + sRemarks + " bulk %'").Tables[0].Rows.Count);
+            oBulk.Tables["INPUT_MAIN"].Clear();
+            Assert.NotEqual(ReturnCode.Successful, oTimeSheet.BulkImport(oBulk));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The time logs to import are missing.");
         }
 
         [Fact]
@@ -260,6 +279,19 @@ namespace PelvaNix.Tests
             Scalar("UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId, ((int)CEnumerator.WRTimeStatus.Approved).ToString());
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
             Assert.Contains("A time request that is approved, pending", Errors(oBaton));
+            // An approval that names the request twice is refused before anything is read.
+            oBaton.Messages = new CMessages();
+            DataSet oApprove = oTimeSheet.GetSchemaApproveTimeRequest();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1);
+            foreach (int iProcess in new[] { 1, 2 })
+            {
+                DataRow oRow = oApprove.Tables["APPROVE_DTL"].NewRow();
+                oRow["PROCESS_ID"] = iProcess;
+                oRow["REQUEST_ID"] = int.Parse(sRequestId);
+                oApprove.Tables["APPROVE_DTL"].Rows.Add(oRow);
+            }
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ApproveTimeRequest(oApprove));
+            Assert.Equal("A time request is given more than once.", Errors(oBaton));
         }
 
         [Fact]
