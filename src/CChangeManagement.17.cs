@@ -213,10 +213,10 @@ namespace PelvaNix
                             int.TryParse(dsApprove.Tables[0].Rows[0]["ROUTING_SUB_ID"].ToString(), out nObjectStatus);
 
                             dsCheckPartsCnt = new DataSet();
-                            // A workflow ApproveStage request is built and only validated, not
+                            // A workflow completion request is built and only validated, not
                             // executed. This lets the workflow's own rules reject the approval
                             // early.
-                            oWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.ApproveStage, ref dsCheckPartsCnt);
+                            oWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.Complete, ref dsCheckPartsCnt);
                             drWFInputMain = dsCheckPartsCnt.Tables["INPUT_MAIN"].NewRow();
                             drWFInputMain["PROCESS_ID"] = 1;
                             drWFInputMain["RUN_ID"] = ownerTypeId;
@@ -229,7 +229,7 @@ namespace PelvaNix
                             if (!dsCheckPartsCnt.Tables["INPUT_MAIN"].Columns.Contains("AUTO_CLOSE_CHECKLIST")) { dsCheckPartsCnt.Tables["INPUT_MAIN"].Columns.Add("AUTO_CLOSE_CHECKLIST", typeof(int)); }
                             dsCheckPartsCnt.Tables["INPUT_MAIN"].Rows[0]["AUTO_CLOSE_CHECKLIST"] = 1;
 
-                            if (oWorkflow.ValidateWFOperations(CEnumerator.Workflow.Operations.ApproveStage, ref dsCheckPartsCnt) != CEnumerator.ReturnCode.Success)
+                            if (oWorkflow.ValidateWFOperations(CEnumerator.Workflow.Operations.Complete, ref dsCheckPartsCnt) != CEnumerator.ReturnCode.Success)
                             {
                                 sTemp2 = String.Empty;
                                 sTemp2 = "CR Approve";

@@ -351,7 +351,7 @@ namespace PelvaNix
                 moDataSet = new DataSet();
                 // The input schema must be loaded first; it supplies the INPUT_MAIN table that is
                 // filled below.
-                if (wObj.GetInputSchema(CEnumerator.Workflow.Operations.FlushWorkflow, ref moDataSet) != ReturnCode.Successful)
+                if (wObj.GetInputSchema(CEnumerator.Workflow.Operations.FLUSH_WF, ref moDataSet) != ReturnCode.Successful)
                 {
                     return lRetCode;
                 }
@@ -378,7 +378,7 @@ namespace PelvaNix
                 moDataSet1 = new DataSet();
                 // The request row is updated only after the workflow flush succeeds. A failed
                 // flush leaves the request's status and submission data as they were.
-                if (wObj.WFOperations(CEnumerator.Workflow.Operations.FlushWorkflow, ref moDataSet, messages) != ReturnCode.Successful)
+                if (wObj.WFOperations(CEnumerator.Workflow.Operations.FLUSH_WF, ref moDataSet, messages) != ReturnCode.Successful)
                 {
                     return lRetCode;
                 }

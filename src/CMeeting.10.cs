@@ -348,7 +348,7 @@ namespace PelvaNix
 
                             loWorkflow = new CWorkflow(ref moBaton);
                             loDs1 = new DataSet();
-                            loWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.ProcessRun, ref loDs1);
+                            loWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ROUTE, ref loDs1);
                             loDr = loDs1.Tables["INPUT_MAIN"].NewRow();
                             loDr["PROCESS_ID"] = (int)CEnumerator.Workflow.Processes.Meeting;
                             loDr["RUN_ID"] = loDs.Tables[0].Rows[0]["RUN_ID"].ToString();
@@ -387,7 +387,7 @@ namespace PelvaNix
                             loDs1.AcceptChanges();
                             // A workflow failure is not rolled back here: the status change,
                             // notification and user removal already ran.
-                            if (loWorkflow.WFOperations(CEnumerator.Workflow.Operations.ProcessRun, ref loDs1) != CEnumerator.ReturnCode.Success)
+                            if (loWorkflow.WFOperations(CEnumerator.Workflow.Operations.RUN_ROUTE, ref loDs1) != CEnumerator.ReturnCode.Success)
                             {
                                 lbSuccess = false;
                             }

@@ -1628,7 +1628,7 @@ namespace PelvaNix
 
                                     oDsReassign = new DataSet();
 
-                                    oWf.GetInputSchema(CEnumerator.Workflow.Operations.REASSIGN, ref oDsReassign);
+                                    oWf.GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_ModifyStageResources, ref oDsReassign);
 
                                     if (!oDsReassign.Tables["INPUT_MAIN"].Columns.Contains("SKIP_REASSIGN_SECURITY"))
                                     {
@@ -1664,7 +1664,7 @@ namespace PelvaNix
                                     oDsReassign.Tables["INPUT_RESOURCES"].Rows.Add(oDRNewRow);
                                     oDsReassign.AcceptChanges();
 
-                                    if (oWf.WFOperations(CEnumerator.Workflow.Operations.REASSIGN, ref oDsReassign, null) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
+                                    if (oWf.WFOperations(CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE, ref oDsReassign, null) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
                                     {
 
                                         return eRetCode;
@@ -1756,7 +1756,7 @@ namespace PelvaNix
 
                                     oDsAddDoc = new DataSet();
 
-                                    oWf.GetInputSchema(CEnumerator.Workflow.Operations.ADD_DOCUMENT, ref oDsAddDoc);
+                                    oWf.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ROUTE, ref oDsAddDoc);
 
                                     oDRAddDoc = oDsAddDoc.Tables["INPUT_MAIN"].NewRow();
 
@@ -1855,7 +1855,7 @@ namespace PelvaNix
                                     // using the last baton message. hyperlinkissue is then set to
                                     // false, which stops the plan step and aborts the release once
                                     // all runs are processed.
-                                    if (oWf.WFOperations(CEnumerator.Workflow.Operations.ADD_DOCUMENT, ref oDsAddDoc, oShortMessages) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
+                                    if (oWf.WFOperations(CEnumerator.Workflow.Operations.RUN_ROUTE, ref oDsAddDoc, oShortMessages) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
                                     {
 
                                         if (sObjType == CSQLManager.GetObjectTypeCode(CEnumerator.Objects.DOC, CEnumerator.Modules.InnovaDocs))
@@ -2225,7 +2225,7 @@ namespace PelvaNix
                                         {
 
                                             oDsReassignInput = new DataSet();
-                                            if (oWf.GetInputSchema(CEnumerator.Workflow.Operations.REASSIGN, ref oDsReassignInput) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
+                                            if (oWf.GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_ModifyStageResources, ref oDsReassignInput) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
                                             {
                                                 return eRetCode;
                                             }
@@ -2307,7 +2307,7 @@ namespace PelvaNix
                                             {
                                                 // A reassignment failure only sets the event-error
                                                 // flag. The loop and the release continue.
-                                                if (oWf.WFProcess(CEnumerator.Workflow.Operations.REASSIGN, ref oDsReassignInput, true) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
+                                                if (oWf.WFProcess(CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE, ref oDsReassignInput, true) == CEnumerator.ReturnCode.WRN_GENERAL_ERROR)
                                                 {
                                                     bAddAsynFailTaskRes = true;
                                                 }

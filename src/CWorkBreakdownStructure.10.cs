@@ -162,10 +162,10 @@ namespace PelvaNix
                             // The workflow steps overwrite iReturnValue. The outcome is settled
                             // after the loop, where WARNING is kept and only other codes are
                             // raised to SUCCESS.
-                            iReturnValue = oWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.START, ref odWorkflowParm);
+                            iReturnValue = oWorkflow.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref odWorkflowParm);
                             if (iReturnValue == CEnumerator.ReturnCode.SUCCESS && odWorkflowParm != null && odWorkflowParm.Tables.Count > 0)
                             {
-                                // The column is added only when the start schema lacks it, so
+                                // The column is added only when the assign schema lacks it, so
                                 // ROUTING_COMMENTS_ID can be set below in either case.
                                 if (!odWorkflowParm.Tables["INPUT_MAIN"].Columns.Contains("ROUTING_COMMENTS_ID"))
                                 {
@@ -194,7 +194,7 @@ namespace PelvaNix
                                 }
                                 odWorkflowParm.Tables["INPUT_RESOURCES"].Merge(odInputDataSet1.Tables[0]);
                                 odWorkflowParm.AcceptChanges();
-                                iReturnValue = oWorkflow.WFOperations(CEnumerator.Workflow.Operations.START, ref odWorkflowParm, oObjectShortMsgList);
+                                iReturnValue = oWorkflow.WFOperations(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref odWorkflowParm, oObjectShortMsgList);
                                 if (iReturnValue != CEnumerator.ReturnCode.SUCCESS)
                                 {
                                     // A workflow that fails to start only downgrades the result to

@@ -215,7 +215,7 @@ namespace PelvaNix
         {
             // Restarts, on the copied task iNewTaskId, the workflow that is running on the source
             // task iTaskId. It copies the stages, reviewers and CC users of that run into the
-            // Start input of CWorkflow.
+            // assign input of CWorkflow.
             CDiagnostics oDia = new CDiagnostics(ref moBaton);
             CDBManager oDBMgr;
             CWorkflow oWorkFlow;
@@ -265,12 +265,12 @@ namespace PelvaNix
                     if (oDsData != null && oDsData.Tables.Count > 0 && oDsData.Tables[0].Rows.Count > 0)
                     {
                         oWorkFlow = new CWorkflow(ref moBaton);
-                        eReturnCode = oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.Start, ref oDsInput);
+                        eReturnCode = oWorkFlow.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsInput);
                         if (eReturnCode != SUCCESS)
                         {
                             return eReturnCode;
                         }
-                        // The Start schema may lack ROUTING_COMMENTS_ID. The column is added so
+                        // The assign schema may lack ROUTING_COMMENTS_ID. The column is added so
                         // that the assignment of the routing comment id further down does not
                         // throw.
                         if (!oDsInput.Tables[CParameter.DST_PRIMARY].Columns.Contains("ROUTING_COMMENTS_ID"))
@@ -379,7 +379,7 @@ namespace PelvaNix
                             }
                         }
                         eReturnCode = CEnumerator.ReturnCode.FAILED;
-                        eReturnCode = oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.Start, ref oDsInput, oLsShortMsg);
+                        eReturnCode = oWorkFlow.WFOperations(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsInput, oLsShortMsg);
                     }
                 }
                 if (oLsShortMsg != null && oLsShortMsg.Count > 0)

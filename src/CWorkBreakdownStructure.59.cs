@@ -244,7 +244,7 @@ namespace PelvaNix
                                     {
                                         // Crude Way
 
-                                        if (oWFBizLogic.GetInputSchema(CEnumerator.Workflow.Operations.Start, ref oDsInputWFFirstStageRes) == CEnumerator.ReturnCode.Success && oDsInputWFFirstStageRes != null && oDsInputWFFirstStageRes.Tables.Count > 0)
+                                        if (oWFBizLogic.GetInputSchema(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsInputWFFirstStageRes) == CEnumerator.ReturnCode.Success && oDsInputWFFirstStageRes != null && oDsInputWFFirstStageRes.Tables.Count > 0)
                                         {
                                             nUserID = 0;
                                             // Template 1 is handled separately. Its approver comes
@@ -315,7 +315,7 @@ namespace PelvaNix
                                             // Warning left by an earlier task is lost when this
                                             // start succeeds. The method's final status reflects
                                             // the last task that reached this point.
-                                            nReturnStatus = oWFBizLogic.WFProcess(CEnumerator.Workflow.Operations.Start, ref oDsInputWFFirstStageRes);
+                                            nReturnStatus = oWFBizLogic.WFProcess(CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsInputWFFirstStageRes);
                                             if (nReturnStatus != CEnumerator.ReturnCode.Success)
                                             {
                                                 nReturnStatus = CEnumerator.ReturnCode.Warning; // 'if above method fails send warning

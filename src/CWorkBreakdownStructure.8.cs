@@ -269,7 +269,7 @@ namespace PelvaNix
 
                             loWorkflow = new CWorkflow(ref moBaton);
 
-                            loFunRet = loWorkflow.GetInputSchema(Workflow.Operations.SendApprovalRequest, ref loPsOut);
+                            loFunRet = loWorkflow.GetInputSchema(Workflow.Operations.Complete, ref loPsOut);
 
                             if (loFunRet == ReturnCode.Failure)
                             {
@@ -288,7 +288,7 @@ namespace PelvaNix
                             loPsOut.Tables["INPUT_MAIN"].Rows.Add(loDr);
 
                             loFunRet = ReturnCode.Failure;
-                            loFunRet = loWorkflow.WFOperations(Workflow.Operations.SendApprovalRequest, ref loPsOut, null);
+                            loFunRet = loWorkflow.WFOperations(Workflow.Operations.Complete, ref loPsOut, null);
 
                             // Process details from the workflow call are copied back to the caller
                             // before the failure check, so the caller still sees them when the

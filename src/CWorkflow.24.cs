@@ -450,7 +450,7 @@ namespace PelvaNix
                 // Call Scheduled reassign activation
                 if (IsScheduledReassignAvailable(iRunId, -1, -1, -1, ref oDSTemp1, -1))    // Atleast one -ve is required
                 {
-                    ReturnCode = WFOperations(CEnumerator.Workflow.Operations.ScheduledReassign, ref oDSTemp1, lstShortMessages);
+                    ReturnCode = WFOperations(CEnumerator.Workflow.Operations.RUN_DELEGATION, ref oDSTemp1, lstShortMessages);
                     if (lstShortMessages != null && lstShortMessages.Count > 0)
                     {
                         new CShortMessage(ref moBaton);

@@ -294,7 +294,7 @@ namespace PelvaNix
 
                     if (IsScheduledReassignAvailable(iRunId,iPlanId,iFromRoutingSubId,iToStageId, ref oDsOutput,1))
                     {
-                        if (WFOperations(CEnumerator.Workflow.Operations.ChangeStatusofScheduledReassignment, ref oDsOutput, oMessageList) == CEnumerator.ReturnCode.Failure)
+                        if (WFOperations(CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE, ref oDsOutput, oMessageList) == CEnumerator.ReturnCode.Failure)
                         {
                             ///Reverse the Error Message for Priority
                             sErrorMesssage = moBaton.Messages[(moBaton.Messages.Count) - 1];

@@ -1021,7 +1021,7 @@ namespace PelvaNix
           for (int iStageIndex = 0; iStageIndex < oDsInput.Tables["INPUT_STAGES"].Rows.Count; iStageIndex++)
           {
             _ = int.TryParse(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["STAGE_ID"].ToString(), out iStageId);
-            if (IsScheduledReassignAvailable(iRunId, iRoutingId, iRoutingSubId, iStageId, ref dsTemp, -1) && (int)WFOperations(CEnumerator.Workflow.Operations.ReAssign, ref dsTemp, lsShortMessages) == -1)
+            if (IsScheduledReassignAvailable(iRunId, iRoutingId, iRoutingSubId, iStageId, ref dsTemp, -1) && (int)WFOperations(CEnumerator.Workflow.Operations.RUN_DELEGATION, ref dsTemp, lsShortMessages) == -1)
             {
               errMsg = moBaton.Messages[moBaton.Messages.Count - 1];
               moBaton.Messages[moBaton.Messages.Count - 1] = (string)CMsgManager.GetMessage(CEnumerator.Modules.Workflow, 110);

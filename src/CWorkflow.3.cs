@@ -223,7 +223,7 @@ namespace PelvaNix
                                     // They are the resources in the request that are not yet on
                                     // the stage. This pass goes through ValidateWFOperations,
                                     // while the second pass runs WFOperations.
-                                    CancelHoldResources = ValidateWFOperations(CEnumerator.Workflow.Operations.RAD_HOLD_CANCEL_RESOURCES, ref resourcesToBeHeld);
+                                    CancelHoldResources = ValidateWFOperations(CEnumerator.Workflow.Operations.MODIFY_STAGE_RESOURCE, ref resourcesToBeHeld);
                                     if (CancelHoldResources == CEnumerator.ReturnCode.Failure)
                                     {
                                         // Leaves the stage loop without trying the remaining
@@ -301,7 +301,7 @@ namespace PelvaNix
                                 }
                                 if (resourcesToBeHeld.Tables["INPUT_RESOURCES"].Rows.Count > 0)
                                 {
-                                    CancelHoldResources = WFOperations(CEnumerator.Workflow.Operations.RAD_HOLD_CANCEL_RESOURCES, ref resourcesToBeHeld, oShortMessage);
+                                    CancelHoldResources = WFOperations(CEnumerator.Workflow.Operations.MODIFY_STAGE_RESOURCE, ref resourcesToBeHeld, oShortMessage);
                                     if (CancelHoldResources == CEnumerator.ReturnCode.Failure)
                                     {
                                         break;

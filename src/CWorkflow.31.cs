@@ -140,7 +140,7 @@ namespace PelvaNix
                     }
                 }
                 if (oDsInputMain.Tables["INPUT_RESOURCES"].Rows.Count > 0)
-                    if ((iDelegationStatus = WFOperations(CEnumerator.Workflow.Operations.ReassignUser, ref oDsInputMain, oShMsgs)) == CEnumerator.ReturnCode.Failed)
+                    if ((iDelegationStatus = WFOperations(CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE, ref oDsInputMain, oShMsgs)) == CEnumerator.ReturnCode.Failed)
                         return iDelegationStatus;
             }
             catch (Exception ex)

@@ -326,10 +326,10 @@ namespace PelvaNix
                     roDsReass = roManager.GetData(lsQuery);
                     if (roDsReass != null && roDsReass.Tables.Count > 0 && roDsReass.Tables[0].Rows.Count > 0)
                     {
-                        // The schema comes from the shared reassign input definition. The columns
+                        // The schema comes from the modify-stage-resource input definition. The columns
                         // below are added only when that definition lacks them, so a second call
                         // does not try to add them twice.
-                        if (GetInputSchema(CEnumerator.Workflow.Operations.Reassign, ref roDsData) != CEnumerator.ReturnCode.Success)
+                        if (GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_ModifyStageResources, ref roDsData) != CEnumerator.ReturnCode.Success)
                         {
                             throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WorkFlow, 148, null, 1)); //148-Unable to retrieve input schema
                         }
@@ -454,7 +454,7 @@ namespace PelvaNix
                         // when no action rows exist.
                         if (roDsReass.Tables[0].Rows.Count > 0)
                         {
-                            if (GetInputSchema(CEnumerator.Workflow.Operations.ScheduledReassignProcesses, ref roDsData) != CEnumerator.ReturnCode.Success)
+                            if (GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_Delegation, ref roDsData) != CEnumerator.ReturnCode.Success)
                             {
                                 throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WorkFlow, 148, null, 1)); //148-Unable to retrieve input schema
                             }
@@ -489,7 +489,7 @@ namespace PelvaNix
                         }
                         else if (roDsReass.Tables[1].Rows.Count > 0)
                         {
-                            if (GetInputSchema(CEnumerator.Workflow.Operations.ScheduledReassignProcesses, ref roDsData) != CEnumerator.ReturnCode.Success)
+                            if (GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_Delegation, ref roDsData) != CEnumerator.ReturnCode.Success)
                             {
                                 throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.WorkFlow, 148, null, 1)); //148-Unable to retrieve input schema
                             }

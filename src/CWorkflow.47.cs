@@ -187,7 +187,7 @@ namespace PelvaNix
 
                         // Only ProcessingError stops the auto send here. Any other non-success
                         // code from the resource change is ignored and routing continues.
-                        if (WFProcess(CEnumerator.Workflow.Operations.ModifyStageResources, ref oDsInputTemp, false) == CEnumerator.ReturnCode.ProcessingError)
+                        if (WFProcess(CEnumerator.Workflow.Operations.MODIFY_STAGE_RESOURCE, ref oDsInputTemp, false) == CEnumerator.ReturnCode.ProcessingError)
                         {
                             eRet = CEnumerator.ReturnCode.ProcessingError;
                             return eRet;

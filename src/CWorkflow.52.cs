@@ -123,12 +123,12 @@ namespace PelvaNix
                     if (oDrMandatoryRes == null || oDrMandatoryRes.Length == 0)
                     {
                         bAssignUserToRunResFlag = true;
-                        eReturnCodeRoute = GetInputSchema(CEnumerator.Workflow.Operations.Route, ref oInDs);
+                        eReturnCodeRoute = GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_ModifyStageResources, ref oInDs);
 
                         if (eReturnCodeRoute == ReturnCode.Failure)
                             return eReturnCodeAutoRoute;
 
-                        // These columns are added only if the Route input schema lacks them.
+                        // These columns are added only if the modify-stage-resource input schema lacks them.
                         // SKIP_REASSIGN_SECURITY = 1 lets the reassignment run without the usual
                         // reassign check, and ROUTING_COMMENTS_ID marks the comment as an
                         // auto-send assignment.
@@ -159,7 +159,7 @@ namespace PelvaNix
 
                         // If adding the user fails, the method stops with Failure before any auto
                         // route is attempted or any attempt is counted.
-                        eReturnCodeRoute = WFOperations(CEnumerator.Workflow.Operations.Route, ref oInDs);
+                        eReturnCodeRoute = WFOperations(CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE, ref oInDs);
 
                         if (eReturnCodeRoute == ReturnCode.Failure)
                             return eReturnCodeAutoRoute;
@@ -269,9 +269,9 @@ namespace PelvaNix
                 oDsAutoRoute = new DataSet();
 
                 // The return code of GetInputSchema is not checked here. The row writes below
-                // assume the RouteComplete schema contains INPUT_MAIN, INPUT_STAGES and
+                // assume the send (route) schema contains INPUT_MAIN, INPUT_STAGES and
                 // INPUT_RESOURCES.
-                GetInputSchema(CEnumerator.Workflow.Operations.RouteComplete, ref oDsAutoRoute);
+                GetInputSchema(CEnumerator.Workflow.Operations.ProcessManager_Send, ref oDsAutoRoute);
 
                 oRow = oDsAutoRoute.Tables["INPUT_MAIN"].NewRow();
                 oRow["PROCESS_ID"] = 1;
