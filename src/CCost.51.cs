@@ -48,8 +48,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZCOST, 2), string.Empty, -1,
                         -1, string.Empty, 1, null, Wrench_Shared.CEnumerator.MessageType.ERROR, null, Wrench_Shared.CEnumerator.ReturnCode.UNKNOWN);
 
-                    // Every early exit returns UNKNOWN, never FAILED. Callers that compare only
-                    // against FAILED will carry on past these exits.
+                    // Every early exit returns UNKNOWN, never FAILED.
                     return rtnCode;
                 }
 
@@ -186,10 +185,8 @@ namespace PelvaNix
                     return rtnCode;
                 }
 
-                // The validation returns UNKNOWN on its own failures, not FAILED. A rejected
-                // request therefore passes this test and the updates below still run; only its
-                // messages in moBaton record the rejection.
-                if(ValidateUpdateChangeOrderItem(oUpdateChangeOrder) == Wrench_Shared.CEnumerator.ReturnCode.FAILED)
+                // The validation returns UNKNOWN on its own failures and SUCCESS only when the request passes.
+                if(ValidateUpdateChangeOrderItem(oUpdateChangeOrder) != Wrench_Shared.CEnumerator.ReturnCode.SUCCESS)
                 {
                     return rtnCode;
                 }
@@ -315,9 +312,8 @@ namespace PelvaNix
                 sqlLst = new List<string>();
 
 
-                // Removal reuses the update validation, with the same merged-item check and the
-                // same UNKNOWN-versus-FAILED behaviour.
-                if(ValidateUpdateChangeOrderItem(oRemoveChangeOrder) == Wrench_Shared.CEnumerator.ReturnCode.FAILED)
+                // Removal reuses the update validation, with the same merged-item check.
+                if(ValidateUpdateChangeOrderItem(oRemoveChangeOrder) != Wrench_Shared.CEnumerator.ReturnCode.SUCCESS)
                 {
                     return rtnCode;
                 }

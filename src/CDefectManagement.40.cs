@@ -55,7 +55,7 @@ namespace PelvaNix
 
                 // Validation reports its own messages. A failure returns TransactionFailed before
                 // any id is reserved.
-                if (ValidateCreateNCR(oNCRList) == CEnumerator.ReturnCode.TransactionFailed)
+                if (ValidateCreateNCR(oNCRList) != CEnumerator.ReturnCode.SUCCESS)
                     return iRetCode;
                 // The status is PendingClosure only when the current user is the approver, a
                 // target date is set, and there is at least one resolve user and at least one

@@ -432,7 +432,7 @@ namespace PelvaNix
                     return oRetCode;
                 }
 
-                if (ValidateDataUpdateMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.Failure)
+                if (ValidateDataUpdateMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return oRetCode;
                 }

@@ -68,9 +68,8 @@ namespace PelvaNix
                     return nReturnCode;
                 }
 
-                // The validator adds its own messages. This method only turns an InternalError
-                // result into an early return.
-                if (ValidateUpdateDLMaster(oDistributionListMasters) == CEnumerator.ReturnCode.InternalError)
+                // The validator adds its own messages; anything but Successful is an early return.
+                if (ValidateUpdateDLMaster(oDistributionListMasters) != CEnumerator.ReturnCode.Successful)
                 {
                     nReturnCode = CEnumerator.ReturnCode.InternalError;
                     return nReturnCode;

@@ -77,7 +77,7 @@ namespace PelvaNix
                     return eReturnCode;
                 }
 
-                if (ValidateCreateNumberingTemplate(ref oDsInput) == ReturnCode.Failure)
+                if (ValidateCreateNumberingTemplate(ref oDsInput) != ReturnCode.SUCCESS)
                 {
                     eReturnCode = ReturnCode.Failure;
                     return eReturnCode;

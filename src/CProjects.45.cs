@@ -607,7 +607,7 @@ namespace PelvaNix
 					throw new NucleusException(CMsgManager.GetMessage(Modules.BizLogic, 2));
 				}
 
-				if (ValidateDataManageMeetingTemplates(oDsInput) == ReturnCode.Error)
+				if (ValidateDataManageMeetingTemplates(oDsInput) != ReturnCode.QueryInputDataValidationSucced)
 				{
 					return loRtn;
 				}

@@ -84,7 +84,7 @@ namespace PelvaNix
                 }
 
                 // Validate Main Data Set.
-                if (ValidateDataManageProjectTypes(oDsInput) == CEnumerator.ReturnCode.ExceptionError)
+                if (ValidateDataManageProjectTypes(oDsInput) != CEnumerator.ReturnCode.QueryInputDataValidationSucced)
                 {
                     // Data Error.
                     return oCode;

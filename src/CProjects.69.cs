@@ -94,7 +94,7 @@ namespace PelvaNix
 
                 // Runs before the rule set id check. Its failure returns at once and adds nothing
                 // further here.
-                if (ValidateDataManageRuleCriteria(oDsInput) == CEnumerator.ReturnCode.Failure)
+                if (ValidateDataManageRuleCriteria(oDsInput) != CEnumerator.ReturnCode.SUCCESS)
                 {
                     return lnReturn;
                 }

@@ -41,7 +41,7 @@ namespace PelvaNix
                 }
                 
                 // Validate Income
-                if (ValidateManageRiskObjects(oRiskObjects) == Wrench_Shared.CEnumerator.ReturnCode.MGR_RISK_OBJECT_NOT_UPDATED)
+                if (ValidateManageRiskObjects(oRiskObjects) != Wrench_Shared.CEnumerator.ReturnCode.Success)
                     return oReturnCode;
 
                 // All statements collected below go into liSQL and run in a single ExecuteSQL

@@ -84,7 +84,7 @@ namespace PelvaNix
                     return iRC;
                 }
 
-                if (ValidateDataAttachTransmittalDocs(oDsInput) == CEnumerator.ReturnCode.EC_FATAL_ERRORS)
+                if (ValidateDataAttachTransmittalDocs(oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return iRC;
                 }

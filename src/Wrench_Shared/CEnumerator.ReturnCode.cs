@@ -55,7 +55,7 @@ namespace Wrench_Shared
             BizLogicError = Failure,
             BizLogic_Fatal = Failure,
             BIZ_WARNING = Warning,
-            BLANK = NoData,
+            BLANK = Failure, // CProjects.97 (its only user) returns it for each refusal of ValidateDataAddOrderTransTypeDistributionList, whose caller tests ValidationError
             BONull = ObjectNull,
             BOOLTrue = Success,
             Break = Failure,
@@ -227,7 +227,7 @@ namespace Wrench_Shared
             FailedWithError = Failure,
             FailedWithErrors = Failure,
             FAILED_WITH_EXCEPTION = Exception,
-            FailedWithinException = Exception,
+            FailedWithinException = Failure, // CWorkBreakdownStructure.77 (its only user) returns it for each refusal of ValidateManageRuleCriteria (its caller tests Failure) and tests it for the FAILURE of ValidateDataManageRuleCriteria and CheckCyclicRefExists
             Failed_with_Warning = PartialSuccess,
             FAILURE = Failure,
             failure = Failure,
@@ -407,7 +407,7 @@ namespace Wrench_Shared
             NOACTION = NoChange,
             NO_ACTION = Failure, // CSecurity.11 (its only user) returns it for each refusal of a genealogy grant and reads its data check's Failure as it
             NoAction = NoChange,
-            noaction = NoChange,
+            noaction = Failure, // CProjects_ManageResource (its only user) returns it for each refusal of ValidateDataManageResource, whose caller tests Unsuccess
             NOCHANGE = NoChange,
             NO_CHANGE = NoChange,
             NODATA = NoData,
@@ -451,12 +451,12 @@ namespace Wrench_Shared
             NOT_AOK = Failure,
             NotApplicable = NoChange,
             NOTASSIGNED = None,
-            NotAssigned = None,
+            NotAssigned = Failure, // CDocument.105 (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
             NOT_ATTEMPTED = Failure,
             NOTCOMPLETED = Failure,
             NOT_CONSTRUCTED = Failure,
             NotDefined = None,
-            NOT_DEFINED_YET = None,
+            NOT_DEFINED_YET = Failure, // CDefectManagement.10 (its only user) returns it for each refusal of UpdateIssueGroup and ValidateRemoveIssueGroup, whose caller tests Failure
             NotExecuted = Failure,
             NOTFOUND = NoData,
             NotFound = Failure,
@@ -642,7 +642,7 @@ namespace Wrench_Shared
             SQLNoRowsFound = NoData,
             SQL_SUCCESSFUL = Success,
             SQLTransactionError = Failure,
-            StarCore = 110,
+            StarCore = Failure, // CWorkBreakdownStructure.68 (its only user) returns it for each refusal of its correspondence checks, whose callers test it and SystemError
             SubmitSuccessAndChangesMade = Success,
             SUCCEDED = Success,
             SUCCEED = Success,

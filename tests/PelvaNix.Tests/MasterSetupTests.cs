@@ -428,8 +428,11 @@ namespace PelvaNix.Tests
 
             oFirst.DistributionListHeader.DIST_LIST_DESC = "Changed";
             oFirst.DistributionListUsers = null;
-            Assert.Equal(ReturnCode.Success, oMaster.UpdateDLMaster(oFirst));
-            Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
+            // The update is refused at its rights check (SECTIONS, APPLICATIONS_DISTRIBUTION_LIST_MASTER maps to no rights field): nothing changes.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(oFirst));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
+            Assert.Equal(sFirst, Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
             Assert.Equal(ReturnCode.Success, oMaster.RemoveDLMaster(oSecond));
             Assert.Null(Scalar("SELECT DIST_LIST_ID FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sSecond));
         }

@@ -32,6 +32,17 @@ namespace PelvaNix.Tests
             GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, "ADMIN", (int)eRight);
         }
 
+        /// <summary>
+        /// A one-block template written as CreateNumberingTemplate writes it (NGEN_TEMPLATE_MASTER, NGEN_TEMPLATE_DETAILS): the create
+        /// itself is refused at its rights check (NEUTRINO, ALL_OPERATIONS), which maps to no rights field.
+        /// </summary>
+        private static string Template(string sCode, string sDesc, string sBlockId, string sStart, string sEnd, string sNext)
+        {
+            string sId = Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE, TEMPLATE_DESC, MODULE_ID, NO_OF_BLOCKS, LAST_EDITED_BY, LAST_EDITED_ON) SELECT GREATEST(COALESCE(MAX(TEMPLATE_ID), 0) + 1, (SELECT MAX(NEXT_NGEN_TEMPLATE_ID) FROM CONFIG_NGEN)), {0}, {1}, 1, 1, 'ADMIN', now() FROM NGEN_TEMPLATE_MASTER RETURNING TEMPLATE_ID", sCode, sDesc).ToString();
+            Scalar("INSERT INTO NGEN_TEMPLATE_DETAILS (TEMPLATE_ID, BLOCK_ID, POSITION, IS_INDEPENDENT, START_NO, END_NO, SEPERATOR, DISPLAY_ORDER, NEXT_NO) VALUES ({0}::integer, {1}::integer, 1, 1, NULLIF({2}, '')::integer, NULLIF({3}, '')::integer, '0', 1, NULLIF({4}, '')::integer) RETURNING TEMPLATE_ID", sId, sBlockId, sStart, sEnd, sNext);
+            return sId;
+        }
+
         [Fact]
         public void ManualBlockIsCreatedAndReadBackWithItsDetails()
         {
@@ -109,8 +120,12 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
             oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Drawing numbers", 1);
             oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
-            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            string sTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString();
+            // The create is refused at its rights check and writes nothing; the template is then written as it writes it.
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
+            string sCode = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"].ToString();
+            Assert.Null(Scalar("SELECT TEMPLATE_ID FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_CODE = {0}", sCode));
+            string sTemplateId = Template(sCode, "Drawing numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");
             DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
             Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
             DataResponse oDetails = new GateWay.CMaster().GetNumberingTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", sTemplateId)));
@@ -143,16 +158,13 @@ namespace PelvaNix.Tests
             oChange.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
             Assert.Contains(oBaton.Messages, m => m.Message == "Numbers have been generated from the numbering template: it cannot be changed.");
-            DataSet oOther = null;
-            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther);
-            oOther.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Sheet numbers", 1);
-            oOther.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
-            Assert.Equal(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oOther));
-            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
-            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"] = oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"];
+            string sOtherCode = Unique("TPL");
+            string sOtherId = Template(sOtherCode, "Sheet numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = sOtherId;
+            oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"] = sOtherCode;
             oBaton.Messages.Clear();
             Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            Assert.Equal("Renamed", Scalar("SELECT TEMPLATE_DESC FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID = {0}", oOther.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"].ToString()));
+            Assert.Equal("Renamed", Scalar("SELECT TEMPLATE_DESC FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID = {0}", sOtherId));
 
             oBaton.Messages.Clear();
             DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
@@ -192,8 +204,8 @@ namespace PelvaNix.Tests
             oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
             oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Disciplines", 1);
             oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, null, null, 0, 1, null, null, null, null);
-            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            object oTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
+            object oTemplateId = Template(oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"].ToString(), "Disciplines", oBlock.BLOCK_ID.ToString(), "", "", "");
 
             GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
             List<object> oListIds = new List<object>();

@@ -96,8 +96,10 @@ namespace PelvaNix.Tests
             Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
             oBaton.Messages.Clear();
 
-            Assert.True(oDefects.RemoveIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("Snag-free rooms", Assert.Single(Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
+            // RemoveIssueGroup is refused at its rights check (IssueList TASK_MAKE on the group, which maps to no rights field): both groups stay.
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssueGroup(oGroup));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
+            Assert.Equal(2, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Count);
 
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
             IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
