@@ -235,6 +235,9 @@ namespace PelvaNix.Tests
 
             MasterDataResponse oTaken = ChangeSheetSize(sToken, 2, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iSecond }, { "SHEET_SIZE", sFirst + "b" } });
             Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oTaken.ProcessDetails[0].Errors));
+            // A blank mandatory field is refused by ValidateDataUpdateMaster; the record keeps its value (read back below).
+            MasterDataResponse oBlank = ChangeSheetSize(sToken, 2, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iSecond }, { "SHEET_SIZE", "" } });
+            Assert.NotEqual((int)CEnumerator.ProcessStatus.OwnerSuccess, oBlank.ProcessDetails[0].ProcessStatus);
 
             ChangeSheetSize(sToken, 3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iFirst } });
             Assert.Empty(new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 20, ObjectId = iFirst }).DataList["DOC_SIZE_MSTR"]);
