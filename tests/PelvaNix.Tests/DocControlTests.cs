@@ -26,6 +26,21 @@ namespace PelvaNix.Tests
             return oBaton;
         }
 
+        /// <summary>
+        /// A transmittal created by TransmittalOperations Create on a project of its own for login iLoginId, who is given the
+        /// create right on transmittals; its TRANS_ID.
+        /// </summary>
+        private static int CreatedTransmittal(int iLoginId, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId)
+        {
+            oBaton = SignedIn(iLoginId);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            iOrderId = PutProject(iLoginId);
+            oTransmittal = new CTransmittal(ref oBaton);
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+        }
+
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
@@ -163,13 +178,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ADocumentDetachedFromAReleasedTransmittalIsLogged()
         {
-            CBaton oBaton = SignedIn(67860);
-            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
-            int iOrderId = PutProject(67860);
-            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
-            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
-            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
-            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            int iTransId = CreatedTransmittal(67860, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
             int[] aiDocIds = { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) };
             DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
             oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
@@ -363,13 +372,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
         {
-            CBaton oBaton = SignedIn(66350);
-            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
-            int iOrderId = PutProject(66350);
-            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
-            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
-            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
-            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            int iTransId = CreatedTransmittal(66350, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
             DataSet oRelease = null;
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
