@@ -131,17 +131,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
             TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) SELECT {0}::text, {0}::text WHERE NOT EXISTS (SELECT 1 FROM CUSTOMER_MSTR WHERE CUSTOMER_CODE = {0}::text) RETURNING CUSTOMER_CODE", "C" + iGenoKey);
             CBaton oAdmin = ProjectTests.SignedIn(iAdminLoginId);
-            CSecurity oSecurity = new CSecurity(ref oAdmin);
-            DataSet oGrant = null;
-            oSecurity.GetSchemaManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant);
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, iGenoKey, 0, 0, DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
-            foreach (CEnumerator.Project.Security eRight in aeMoreRights.Concat(new[] { CEnumerator.Project.Security.ViewProject }))
-            {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)eRight, 1);
-            }
-            Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            TestSession.GrantOnNode(oAdmin, iGenoKey, sUser, new[] { CEnumerator.Project.Security.AddProject }.Concat(aeMoreRights).Concat(new[] { CEnumerator.Project.Security.ViewProject }).Select(e => (int)e).ToArray());
 
             CProjects oProjects = new CProjects(ref oUser);
             DataSet oProject = ProjectTests.NewProjectInput(oProjects, sOrderNo);
