@@ -26,6 +26,21 @@ namespace PelvaNix.Tests
             return oBaton;
         }
 
+        /// <summary>AttachTransmittalDocs puts the documents on transmittal iTransId, and succeeds.</summary>
+        private static void Attach(CTransmittal oTransmittal, CBaton oBaton, int iTransId, params int[] aiDocIds)
+        {
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            foreach (int iDocId in aiDocIds)
+            {
+                DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+                oDoc["PROCESS_ID"] = 1;
+                oDoc["IDOC_ID"] = iDocId;
+                oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            }
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+        }
+
         /// <summary>
         /// A transmittal created by TransmittalOperations Create on a project of its own for login iLoginId, who is given the
         /// create right on transmittals; its TRANS_ID.
@@ -126,13 +141,7 @@ namespace PelvaNix.Tests
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
             int iDocId = PutDocument(oBaton, iOrderId);
-            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
-            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
-            DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
-            oDoc["PROCESS_ID"] = 1;
-            oDoc["IDOC_ID"] = iDocId;
-            oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
-            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Attach(oTransmittal, oBaton, iFirstId, iDocId);
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
 
@@ -180,16 +189,7 @@ namespace PelvaNix.Tests
         {
             int iTransId = CreatedTransmittal(67860, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
             int[] aiDocIds = { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) };
-            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
-            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
-            foreach (int iDocId in aiDocIds)
-            {
-                DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
-                oDoc["PROCESS_ID"] = 1;
-                oDoc["IDOC_ID"] = iDocId;
-                oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
-            }
-            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Attach(oTransmittal, oBaton, iTransId, aiDocIds);
             Query("UPDATE TRANSMITTAL_MST SET TRANS_STATUS = 1, RELEASED_BY = 'ADMIN', RELEASED_ON = '2026-12-10' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
 
             DataSet oDetach = oTransmittal.GetSchemaDetachTransmittalDocs();
@@ -303,16 +303,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_CATEGORY"] = (int)CEnumerator.Transmittal.Categories.Manual;
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
-            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
-            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
-            foreach (int iDocId in aiDocIds)
-            {
-                DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
-                oDoc["PROCESS_ID"] = 1;
-                oDoc["IDOC_ID"] = iDocId;
-                oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
-            }
-            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Attach(oTransmittal, oBaton, iTransId, aiDocIds);
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(2, oDetails.Tables["DOC_DETAILS"].Rows.Count);
@@ -380,13 +371,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The transmittal has no documents to release.", Messages(oBaton));
 
             int iDocId = PutDocument(oBaton, iOrderId);
-            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
-            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
-            DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
-            oDoc["PROCESS_ID"] = 1;
-            oDoc["IDOC_ID"] = iDocId;
-            oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
-            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            Attach(oTransmittal, oBaton, iTransId, iDocId);
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
