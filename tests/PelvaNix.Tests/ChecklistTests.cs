@@ -99,6 +99,9 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+            // Narrowed to that item (CHECKLIST_ITEM_ID, CHECKLIST #11@CChecklist.6), the details hold it alone.
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_ITEM_ID", (long)oEdit.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Equal(new[] { sFirst + " edited" }, oRead.DataList["CHECKLIST_ITEM_DETAILS"].Select(r => (string)TestSession.Field(r, "ITEM_DESCRIPTION")));
             oEdit.checklist[0].checklistItemDetails[0].ITEM_DESCRIPTION = sFirst;
             Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
             oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = iRoot, OPERATION_ID = 2 };

@@ -5,9 +5,9 @@ SELECT H.* FROM CHECKLIST_TRIGGER_HDR H WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYP
 --#1 ACTIVE_CHECKLIST_RECORDS: the items of the checklists triggered on an object, in a status ({0} object id, {1} object type, {2} status)
 SELECT D.*, H.OBJECT_ID, H.OBJECT_TYPE FROM CHECKLIST_TRIGGER_DTL D INNER JOIN CHECKLIST_TRIGGER_HDR H ON H.CHECKLIST_TRIGGER_ID = D.CHECKLIST_TRIGGER_ID
 WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} AND H.STATUS = {2}
---#9 CHECKLIST_HEADER: the header of a checklist ({0} checklist id)
+--#9@CChecklist.6 GetCheckListDetails CHECKLIST_HEADER: the header of a checklist ({0} checklist id)
 SELECT M.CHECKLIST_ID, M.RECURRING_TYPE, M.CHECKLIST_HEADER, M.CHECKLIST_FOOTER FROM CHECKLIST_MASTER M WHERE M.CHECKLIST_ID = {0}
---#10 CHECKLIST_ITEM_DETAILS: the items of a checklist, in their order ({0} checklist id)
+--#10@CChecklist.6 GetCheckListDetails CHECKLIST_ITEM_DETAILS: the items of a checklist, in their order ({0} checklist id)
 SELECT D.* FROM CHECKLIST_ITEM_DETAILS D WHERE D.CHECKLIST_ID = {0} ORDER BY D.ITEM_LEVEL, D.SL_NO
 --#13@CChecklist.3 UpdateChecklistHeaders: sets a checklist's header fields ({0} SET list, {1} checklist id)
 UPDATE CHECKLIST_MASTER SET {0} WHERE CHECKLIST_ID = {1}
@@ -103,3 +103,5 @@ UPDATE CHECKLIST_RULE_DETAILS SET {0} WHERE RULE_DETAIL_ID = {1}
 UPDATE CHECKLIST_ITEM_DETAILS SET {0} WHERE CHECKLIST_ITEM_ID = {1}
 --#5@CChecklist.3 UpdateChecklist (GetChecklistItemDetails): a checklist item, whose SL_NO and ITEM_DESCRIPTION the caller reads ({0} checklist item id)
 SELECT * FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}
+--#11@CChecklist.6 GetCheckListDetails CHECKLIST_ITEM_DETAILS: the given items of a checklist, in their order ({0} checklist item ids, comma-separated)
+SELECT D.* FROM CHECKLIST_ITEM_DETAILS D WHERE D.CHECKLIST_ITEM_ID IN ({0}) ORDER BY D.ITEM_LEVEL, D.SL_NO
