@@ -1,8 +1,8 @@
 --#3 CHECKLIST_RECORDS: the checklist rules of an object's kind that may trigger a checklist on it ({0} object id, {1} object type)
 SELECT R.* FROM CHECKLIST_RULE_HEADER R WHERE R.OBJECT_TYPE = {1} AND {0} > 0
---#4 CHECKLIST_RULE_RECORDS: the checklists triggered on an object, in a status ({0} object id, {1} object type, {2} status)
+--#4@CChecklist.17 TriggerChecklist CHECKLIST_RULE_RECORDS: the checklists triggered on an object, in a status ({0} object id, {1} object type, {2} status)
 SELECT H.* FROM CHECKLIST_TRIGGER_HDR H WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} AND H.STATUS = {2}
---#1 ACTIVE_CHECKLIST_RECORDS: the items of the checklists triggered on an object, in a status ({0} object id, {1} object type, {2} status)
+--#1@CChecklist.17 TriggerChecklist ACTIVE_CHECKLIST_RECORDS: the items of the checklists triggered on an object, in a status ({0} object id, {1} object type, {2} status)
 SELECT D.*, H.OBJECT_ID, H.OBJECT_TYPE FROM CHECKLIST_TRIGGER_DTL D INNER JOIN CHECKLIST_TRIGGER_HDR H ON H.CHECKLIST_TRIGGER_ID = D.CHECKLIST_TRIGGER_ID
 WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} AND H.STATUS = {2}
 --#9@CChecklist.6 GetCheckListDetails CHECKLIST_HEADER: the header of a checklist ({0} checklist id)
