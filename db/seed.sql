@@ -343,3 +343,7 @@ INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 109, 'Risk
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (10901, 109, 'RISK_CAUSE_ID', 'Risk cause id', 2, 1, 0, 0, NULL, NULL, 1),
     (10902, 109, 'RISK_CAUSE_CODE', 'Risk cause code', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;
+-- job 56: the default mail a vendor gets when its registration is rejected (CVendorManagement.RejectVendorRegistration:
+-- operation 100 MailOperationList.VendorRegistration, sub-operation 5 RejectVendor, content type 1; CMail.NotifyVendorRegistration)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (100, 5, 1, 'Vendor registration rejected', 'The vendor registration made with this e-mail id was rejected.') ON CONFLICT DO NOTHING;

@@ -102,7 +102,7 @@ namespace PelvaNix
                     oMailList.mailHeader = new Wrench_DataContract.Mail.MailHeader()
                     {
                         OBJECT_ID = new List<int> { oRejectVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTRATION_ID.Value },
-                        OPERATION_ID = (int)CEnumerator.Mail.Operations.REJECT_VENDOR_REGISTRATION,
+                        OPERATION_ID = (int)CEnumerator.Mail.MailOperationList.VendorRegistration,
                         SUB_OPERATION_ID = 5,
                         EXT_MAIL_TYPE = 1,
                         CONTENT_TYPE = 1,

@@ -851,7 +851,7 @@ namespace Wrench_Shared
                 Add_Edit = 2,
                 ADD_EMAIL = 3,
                 ADD_MAIL_TO_QUEUE = INTERNAL_MAIL,
-                ADD_MULTIPLE_USERS = 5,
+                ADD_MULTIPLE_USERS = INTERNAL_MAIL, // CVendorManagement.RejectVendorRegistration hands on the mail CMail.NotifyVendorRegistration framed: the internal-mail schema
                 AppSaveTask = 6,
                 BATCH_MAIL = 7,
                 BatchMail = BATCH_MAIL,

@@ -53,13 +53,13 @@ namespace Wrench_Shared
                 CancelVendorPQ = 2,
                 FwdApprovedVendor = 3,
                 FwdRegistration = 4,
-                FwdRejectedVendor = 5,
+                FwdRejectedVendor = 11,
                 InviteResendPQ = 6,
                 PreQualification = 7,
                 PreQualVendor = 8,
                 Registration = 9,
                 ReInviteVendor = 10,
-                RejectVendor = 11,
+                RejectVendor = 5, // CVendorManagement.RejectVendorRegistration frames the rejection, an external mail to the vendor (EXT_MAIL_TYPE 1), with the literal 5
             }
             /// <summary>MessageCatalogue values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageCatalogue
