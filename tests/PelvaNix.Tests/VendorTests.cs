@@ -250,15 +250,35 @@ namespace PelvaNix.Tests
             Assert.Contains("not been uploaded", Said(oBaton));
             Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, MAX_SCORE, SL_NO) VALUES ({0}::int, 1, 'Turnover', 5, 0, 10, 1), ({0}::int, 2, 'Staff', 5, 0, 5, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
             string sForm = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("answers").Replace(' ', '-') + ".html");
-            System.IO.File.WriteAllText(sForm, "<div class=\"w_row\" data-maxscore=\"10\" data-key=\"Turnover\" data-propertytype=\"4\" data-value=\"2&#32;million\"></div>");
-            // It uploads the answers' attachments with it (operation 213; read back below).
+            string sAnswers = "<div class=\"w_row\" data-maxscore=\"10\" data-key=\"Turnover\" data-propertytype=\"4\" data-value=\"2&#32;million\"></div>";
+            System.IO.File.WriteAllText(sForm, sAnswers);
+            // It uploads the answers' attachments with it (operation 8, staged in the file manager's temp folder, where the check
+            // finds their sizes; read back below).
             List<VendorPrequalificationAttachment> loAttachments = new[] { "Balance sheet", "Staff list" }.Select(d => new VendorPrequalificationAttachment { ATTACHEMENT_DESC = d, FILE_NAME = d.Replace(' ', '-') + ".txt",
-                FILE_URL = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("att").Replace(' ', '-') + ".txt"), OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY }).ToList();
+                FILE_URL = System.IO.Path.Combine(new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath(), Unique("att").Replace(' ', '-') + ".txt"), OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY }).ToList();
             loAttachments.ForEach(a => System.IO.File.WriteAllText(a.FILE_URL, a.ATTACHEMENT_DESC));
             Assert.True(oVendor.ManagePrequalificationRequest(new VendorPrequalification { vendorPrequalificationAttachments = loAttachments, vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail,
                 OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal, FILE_URL = sForm, FILE_NAME = "answers.html" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_DTL_ID = {0}::int AND TEMPLATE_FILE_ID > 0", iDetail.ToString()));
             Assert.Equal("2 million", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {0}::int AND PROPERTY_ID = 1", iDetail.ToString()));
+            // One update removes an attachment (operation 9) and links a stored file (operation 8 with its FILE_ID); the check
+            // counts what the record keeps, so four more uploads (six in all) are refused.
+            int iStored = Convert.ToInt32(Scalar("INSERT INTO FILE_INDEX (FILE_ID, FILE_SIZE_B, ORIGINAL_F_NAME) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 68460), 1024, 'audit.pdf' FROM FILE_INDEX RETURNING FILE_ID"));
+            int iStaff = Convert.ToInt32(Scalar("SELECT FILE_ID FROM VENDOR_PREQUALIFICATION_ATTACHMENT WHERE PREQUALIFICATION_DTL_ID = {0}::int AND ATTACHMENT_DESC = 'Staff list'", iDetail.ToString()));
+            VendorPrequalification Attaching(List<VendorPrequalificationAttachment> loChanges)
+            {
+                System.IO.File.WriteAllText(sForm, sAnswers); // each update takes the answered form again (the stored one was moved away)
+                return new VendorPrequalification { vendorPrequalificationAttachments = loChanges, vendorPrequalificationDetail = new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iDetail,
+                    OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal, FILE_URL = sForm, FILE_NAME = "answers.html" } };
+            }
+            Assert.True(oVendor.ManagePrequalificationRequest(Attaching(new List<VendorPrequalificationAttachment> { new VendorPrequalificationAttachment { OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ADDITIONAL_DOCUMENT_TEMPORARY, FILE_ID = iStaff },
+                new VendorPrequalificationAttachment { OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY, FILE_ID = iStored, ATTACHEMENT_DESC = "Audit report" } })) == ReturnCode.Success, Said(oBaton));
+            List<VendorPrequalificationAttachment> loMore = Enumerable.Range(1, 4).Select(i => new VendorPrequalificationAttachment { ATTACHEMENT_DESC = "Copy " + i, FILE_NAME = "copy.txt", OPERATION_ID = (int)CEnumerator.Document.DocumentType.VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY,
+                FILE_URL = System.IO.Path.Combine(new Wrench_FileManager.CFileManager(ref oBaton).GetTempFilePath(), Unique("copy").Replace(' ', '-') + ".txt") }).ToList();
+            loMore.ForEach(a => System.IO.File.WriteAllText(a.FILE_URL, a.ATTACHEMENT_DESC));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.ManagePrequalificationRequest(Attaching(loMore)));
+            Assert.Contains("at most five", Said(oBaton));
             Assert.True(oVendor.ManagePrequalificationRequest(oSubmit) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { 4, 3 }, oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)oPublish.PREQUALIFICATION_ID.Value },
@@ -281,8 +301,7 @@ namespace PelvaNix.Tests
             // Asked without a table list, the details give every table, the answers' attachments too.
             DataResponse oAll = oVendor.GetVendorPrequalificationDetails(new DataAuthenticationRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "PREQUALIFICATION_DTL_ID", PROPERTY_VALUE = (long)iDetail } } });
             Assert.True(oAll?.DataList != null && oAll.DataList.ContainsKey("PREQUALIFICATION_ATTACHMENTS"), Said(oBaton));
-            Assert.Equal(new[] { "Balance sheet", "Staff list" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "ATTACHMENT_DESC").ToString()));
-            Assert.Equal(new[] { "Balance-sheet.txt", "Staff-list.txt" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "FILE_NAME").ToString()));
+            Assert.Equal(new[] { "Audit report=audit.pdf", "Balance sheet=Balance-sheet.txt" }, oAll.DataList["PREQUALIFICATION_ATTACHMENTS"].Select(r => Field(r, "ATTACHMENT_DESC") + "=" + Field(r, "FILE_NAME")).OrderBy(x => x));
             oBaton.Messages.Clear();
             VendorAnswers(0);
             Assert.Contains("PREQUALIFICATION_DTL_ID", Said(oBaton));
