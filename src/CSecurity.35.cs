@@ -174,6 +174,13 @@ namespace PelvaNix
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.View:
             eSecurityCase = Project.Security.CertificateOfPaymentView;
             break;
+          // SubmitCOP and CertifyCOP ask the project's rights to submit and to certify a certificate.
+          case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Submit:
+            eSecurityCase = Project.Security.SubmitCertificateOfPayment;
+            break;
+          case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Certify:
+            eSecurityCase = Project.Security.CertifyCertificateOfPayment;
+            break;
          
 
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Write:

@@ -170,14 +170,15 @@ namespace Wrench_Shared
                 GET = 6,
                 INCIDENTAL_WORKS = 7,
                 Insert = 8,
-                oBOQ_VIEW = 9,
+                // GetBOQItemDetails' and GetBOQList's rights to read a BOQ are the View right of the object type (CAN_VIEW).
+                oBOQ_VIEW = VIEW,
                 READ = 10,
                 REPORTS = 11,
                 Update = 12,
                 VALUE_ADDED_ADJUSTMENTS = 13,
                 VIEW = 14,
                 View = VIEW,
-                ViewBOQ = 15,
+                ViewBOQ = VIEW,
                 VIEW_DATA = 16,
             }
             /// <summary>SQLCode values as the callers name them; spellings of one name are aliases.</summary>

@@ -641,6 +641,9 @@ namespace Wrench_Shared
                 CertificateOfPaymentSign = 133,
                 CertificateOfPaymentRevision = 134,
                 Approve = 135,
+                // The project rights to submit and to certify a certificate of payment (CAN_SUBMIT_COP, CAN_CERTIFY_COP).
+                SubmitCertificateOfPayment = 136,
+                CertifyCertificateOfPayment = 137,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

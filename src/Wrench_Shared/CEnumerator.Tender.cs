@@ -232,6 +232,8 @@ namespace Wrench_Shared
                 TENDER_ACTIONS_REOPEN = 10,
                 TENDER_ACTIONS_ROLLBACK = 11,
                 UPDATE = 12,
+                // CreateRecommendation asks the right to update the recommendations as UPDATE: the Edit right of the object type (CAN_EDIT).
+                Edit = UPDATE,
             }
             /// <summary>Source values as the callers name them; spellings of one name are aliases.</summary>
             public enum Source
