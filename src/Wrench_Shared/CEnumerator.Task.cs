@@ -354,7 +354,7 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Blank = 1,
+                Blank = 31,
                 Cancelled = 2,
                 Closed = 3,
                 COMPLETE = 4,
@@ -387,14 +387,16 @@ namespace Wrench_Shared
                 Paused = 21,
                 PENDING = 22,
                 Plannable = 23,
-                PLANNED = 24,
+                /// <summary>A task that ScheduleTask reports as Scheduled: WBSScheduleAndBaseline starts its workflow (see Scheduled).</summary>
+                PLANNED = Scheduled,
                 ProgressClosed = 25,
                 Progressing = 26,
                 Propose = 27,
                 Rejected = 28,
                 Released = 29,
                 Review = 30,
-                Scheduled = 31,
+                /// <summary>A scheduled task's WBS_DETAILS.STATUS (1: WBSScheduleAndBaseline writes it, AutoTaskLinking resumes the workflow of a task at 1, a workflow needs 0 or 1, CWorkBreakdownStructure.10/.84/.46).</summary>
+                Scheduled = 1,
                 STOPPED = 32,
                 Superseded = 33,
                 Unassigned = 34,

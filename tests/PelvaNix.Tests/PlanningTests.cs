@@ -517,7 +517,7 @@ namespace PelvaNix.Tests
         /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
         /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
         /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
-        /// neither date chosen and a task id of 0 are refused.
+        /// neither date chosen and a task id of 0 are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
         /// </summary>
         [Fact]
         public void LinkedTasksAreScheduledAndConstrained()
@@ -557,6 +557,16 @@ namespace PelvaNix.Tests
             oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "WBS_ID", PROPERTY_VALUE = (long)iWBSId });
             DataResponse oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
             Assert.Equal(new[] { "Dig ", "Pour " + iDig }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+
+            // Job 24: a scheduled task (STATUS 1, as WBSScheduleAndBaseline leaves it) loses its predecessor through ManageTask's update.
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iPour.ToString());
+            DataSet oUnlink = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUnlink);
+            oUnlink.Tables["INPUT_MAIN"].Rows.Add(oUnlink.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iPour : o).ToArray());
+            oUnlink.Tables["INPUT_TASK_LINKED_WBS_REMOVE"].Rows.Add(1, iDig, 0);
+            Succeeded(oWBS.ManageTask(ref oUnlink, TaskOperations.Update), oBaton);
+            oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
+            Assert.Equal(new[] { "Dig ", "Pour " }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>

@@ -163,3 +163,7 @@ SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = (SELECT WBS_ID FROM WBS_DETAILS W
 SELECT * FROM WBS_TASK_RESOURCE_ACTUAL WHERE TASK_ID = {0}
 --#28@CWorkBreakdownStructure.48 GetTaskCorrespondenceDetails (CORRESPONDENCE_DETAILS of GetTaskDetails): the correspondence attached to task {0}
 SELECT * FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0} ORDER BY CORR_ID
+--#2024@CWorkBreakdownStructure.56 RemoveTaskLinking, CLEAR_ALL_PREDECESSORS: removes every predecessor of task {0} (TASK_LINKED_WBS_DTL, where TaskLinking adds them)
+DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
+--#2019@CWorkBreakdownStructure.56 RemoveTaskLinking: removes predecessor {1} (PRE_TASK_ID) of task {0}
+DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} AND PRE_TASK_ID = {1}
