@@ -338,7 +338,8 @@ namespace PelvaNix.Tests
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
-        /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team.
+        /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
+        /// a related item's weightage is updated, and a task with none is refused.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -434,6 +435,19 @@ namespace PelvaNix.Tests
                 oWBS.ManageTask(ref oUpdate, TaskOperations.Update);
                 Assert.Equal(iItem == 67619, oBaton.Messages.Any(m => m.ToString() == "The minute item related to the task does not exist."));
             }
+            // A related item's weightage and progress are updated (INPUT_TASK_RELATED_ITEMS_UPDATE); a task with no related items is refused.
+            TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE, WEIGHTAGE) VALUES ({0}::int, 0, 0, 68365, 0, 1) RETURNING TASK_ID", iFirstTaskId.ToString());
+            foreach (string sTask in new[] { "Survey", "Design" })
+            {
+                DataSet oUpdate = null;
+                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = {1}", iWBSId.ToString(), sTask) : o).ToArray());
+                oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_UPDATE"].Rows.Add(1, 68365, 0, 3, 40);
+                oBaton.Messages.Clear();
+                Assert.Equal(sTask == "Survey", oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success);
+            }
+            Assert.Contains("The task has no related items.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
         }
 
         /// <summary>
