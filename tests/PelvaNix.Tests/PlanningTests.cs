@@ -339,7 +339,7 @@ namespace PelvaNix.Tests
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
-        /// a related item's weightage is updated, and a task with none is refused.
+        /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -448,6 +448,15 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("The task has no related items.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
+            // A user is taken off the task's access list (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
+            TestSession.Query("INSERT INTO WBS_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES ({0}::int, {1}), ({0}::int, 'GONE21500') RETURNING TASK_ID", iFirstTaskId.ToString(), sUser);
+            DataSet oAccess = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oAccess);
+            oAccess.Tables["INPUT_MAIN"].Rows.Add(oAccess.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+            oAccess.Tables["INPUT_TASK_ACCESS_RESOURCES_REMOVE"].Rows.Add(1, "GONE21500");
+            Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
+            Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
         }
 
         /// <summary>

@@ -167,3 +167,5 @@ SELECT * FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0} ORDER BY CORR_ID
 DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
 --#2019@CWorkBreakdownStructure.56 RemoveTaskLinking: removes predecessor {1} (PRE_TASK_ID) of task {0}
 DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} AND PRE_TASK_ID = {1}
+--#2016@CWorkBreakdownStructure.24 RemoveTaskResource: removes login {1} from the access list of task {0} (WBS_TASK_USERS, TASK_ACCESS_RESOURCE of GetTaskResourceDetails)
+DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0} AND LOGIN_NAME = {1}
