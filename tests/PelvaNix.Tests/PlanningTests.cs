@@ -338,7 +338,8 @@ namespace PelvaNix.Tests
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
-        /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team.
+        /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
+        /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -434,6 +435,28 @@ namespace PelvaNix.Tests
                 oWBS.ManageTask(ref oUpdate, TaskOperations.Update);
                 Assert.Equal(iItem == 67619, oBaton.Messages.Any(m => m.ToString() == "The minute item related to the task does not exist."));
             }
+            // A related item's weightage and progress are updated (INPUT_TASK_RELATED_ITEMS_UPDATE); a task with no related items is refused.
+            TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE, WEIGHTAGE) VALUES ({0}::int, 0, 0, 68365, 0, 1) RETURNING TASK_ID", iFirstTaskId.ToString());
+            foreach (string sTask in new[] { "Survey", "Design" })
+            {
+                DataSet oUpdate = null;
+                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
+                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = {1}", iWBSId.ToString(), sTask) : o).ToArray());
+                oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_UPDATE"].Rows.Add(1, 68365, 0, 3, 40);
+                oBaton.Messages.Clear();
+                Assert.Equal(sTask == "Survey", oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success);
+            }
+            Assert.Contains("The task has no related items.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
+            // A user is taken off the task's access list (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
+            TestSession.Query("INSERT INTO WBS_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES ({0}::int, {1}), ({0}::int, 'GONE21500') RETURNING TASK_ID", iFirstTaskId.ToString(), sUser);
+            DataSet oAccess = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oAccess);
+            oAccess.Tables["INPUT_MAIN"].Rows.Add(oAccess.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+            oAccess.Tables["INPUT_TASK_ACCESS_RESOURCES_REMOVE"].Rows.Add(1, "GONE21500");
+            Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
+            Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
         }
 
         /// <summary>
@@ -517,7 +540,7 @@ namespace PelvaNix.Tests
         /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
         /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
         /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
-        /// neither date chosen and a task id of 0 are refused.
+        /// neither date chosen and a task id of 0 are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
         /// </summary>
         [Fact]
         public void LinkedTasksAreScheduledAndConstrained()
@@ -557,6 +580,16 @@ namespace PelvaNix.Tests
             oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "WBS_ID", PROPERTY_VALUE = (long)iWBSId });
             DataResponse oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
             Assert.Equal(new[] { "Dig ", "Pour " + iDig }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+
+            // Job 24: a scheduled task (STATUS 1, as WBSScheduleAndBaseline leaves it) loses its predecessor through ManageTask's update.
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iPour.ToString());
+            DataSet oUnlink = null;
+            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUnlink);
+            oUnlink.Tables["INPUT_MAIN"].Rows.Add(oUnlink.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iPour : o).ToArray());
+            oUnlink.Tables["INPUT_TASK_LINKED_WBS_REMOVE"].Rows.Add(1, iDig, 0);
+            Succeeded(oWBS.ManageTask(ref oUnlink, TaskOperations.Update), oBaton);
+            oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
+            Assert.Equal(new[] { "Dig ", "Pour " }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>
