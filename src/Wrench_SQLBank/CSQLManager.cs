@@ -35,7 +35,7 @@ namespace Wrench_SQLBank
         private const string RESOURCE_FOLDER = ".Wrench_SQLBank.Bank.";
         private static readonly string[] masQuoteMarks = { SINGLE_QUOTES, "*_ZENDAVO_SINGLE_QUOTES_*" };
         /// <summary>The compact forms CTools.GetDate gives (CustomDateFormat.YYYYmmDDhhMMss and the like).</summary>
-        private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd", "MMddyyyy" };
+        private static readonly string[] masCompactDates = { "yyyyMMddHHmmss", "yyyyMMddHHmmssfff", "yyyyMMdd", "MMddyyyy", "MMddyyyyHHmmss" };
         /// <summary>The day-first form CTools.GetDate gives (CustomDateFormat.dd_slash_mm_slash_yyyy), read before the invariant month-first one.</summary>
         private static readonly string[] masDayFirstDates = { "dd/MM/yyyy" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");

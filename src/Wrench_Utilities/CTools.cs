@@ -78,6 +78,12 @@ namespace Wrench_Utilities
             if (mdicFormats.TryGetValue(eFormat.ToString(), out sNamed))
             {
                 sFormat = sNamed;
+                // MMDDYYYY names the order of the date's parts: an accuracy finer than a day keeps its time (UpdateTask stamps
+                // LAST_EDITED_ON and ACT_START_DATE_MANUAL with the current date and time in this form).
+                if (eFormat == CustomDateFormat.MMDDYYYY && eAccuracy > TimeAccuracy.Day)
+                {
+                    sFormat += "HHmmss";
+                }
             }
             return dtNow.ToString(sFormat, CultureInfo.InvariantCulture);
         }

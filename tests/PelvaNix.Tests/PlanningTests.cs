@@ -846,6 +846,8 @@ namespace PelvaNix.Tests
             oModify.Tables["INPUT_TASK_DETAILS"].Rows.Add(oRenamed);
             Succeeded(oWBS.ManageTaskBulk(TaskOperations.Modify, ref oModify), oBaton);
             Assert.Equal("1:Alef 2:Beta 3:Gamma", Order());
+            // The update stamps the task with its edit time (LAST_EDITED_ON, given in the MMDDYYYY form at second accuracy).
+            Assert.InRange(Convert.ToDateTime(TestSession.Scalar("SELECT LAST_EDITED_ON FROM WBS_DETAILS WHERE TASK_ID = {0}::int", aiTasks[0].ToString())), DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(1));
         }
 
         /// <summary>
