@@ -167,6 +167,20 @@ namespace PelvaNix.Tests
             Assert.Equal(3, oCreate.Rows.Count);
             Assert.True(oWBS.CreateTaskRule(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oWBS.ProcessTaskRules(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // The task's own date criteria (CWorkBreakdownStructure.ManageRuleCriteria, checked against the task edit right of the task
+            // object type): a second save replaces the first, read back by GetTaskRuleDateCriteriaDetails; a rule not of the set is refused.
+            TestSession.GrantOnMasterItem(ProjectTests.SignedIn(68340), (int)CEnumerator.Objects.Task, sUser, (int)CEnumerator.Masters.Security.Edit);
+            foreach ((object oRule, int iDays) in new[] { (oStored.Rows[0]["RULE_ID"], 5), (oStored.Rows[0]["RULE_ID"], 7), ((object)68341, 9) })
+            {
+                DataSet oTaskCriteria = oWBS.GetSchemaManageRuleCriteria();
+                oTaskCriteria.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, iRuleSetId, 1, 0);
+                oTaskCriteria.Tables["INPUT_RULE_CRITERIA_DTL"].Rows.Add(1, oRule, (int)CEnumerator.Project.RuleCriteriaRefType.WorkingParameter, oStored.Rows[1]["RULE_ID"],
+                    (int)CEnumerator.Project.RuleCriteriaRefDateType.Current, "+", iDays);
+                Assert.True((oWBS.ManageRuleCriteria(oTaskCriteria) == ReturnCode.Success) == (iDays != 9), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Equal("A rule of the date criteria is missing or not in the rule set.", oBaton.Messages.Cast<object>().Last().ToString());
+            DataRow oTaskCriterion = oWBS.GetTaskRuleDateCriteriaDetails(iTaskId).Tables["RULE_CRITERIA_DTL"].Rows.Cast<DataRow>().Single();
+            Assert.Equal("Drawings issued + 7 after " + oStored.Rows[1]["RULE_ID"] + " of " + iRuleSetId, oTaskCriterion["RULE_DESCRIPTION"] + " " + oTaskCriterion["CRITERIA_OPERATOR"] + " " + Convert.ToInt32(oTaskCriterion["DURATION"]) + " after " + oTaskCriterion["REF_ID"] + " of " + oTaskCriterion["RULE_SET_ID"]);
 
             DataResponse oList = new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId)));
             Assert.True(oList.DataList.ContainsKey("WBS_TASK_RULES"), string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));

@@ -138,3 +138,5 @@ SELECT count(*) AS CNT FROM WBS_USERS WHERE WBS_ID = {0}
 SELECT count(*) AS CNT FROM WBS_USERS WHERE WBS_ID = {0} AND LOGIN_NAME IN ({1})
 --#65@CWorkBreakdownStructure.20 ValidateUpdateWBS: the project a WBS is given ({0} ORDER_ID) with its START_DATE, END_DATE and its WBS (WBS_ID, NULL when it has none)
 SELECT M.ORDER_ID, M.START_DATE, M.END_DATE, (SELECT min(H.WBS_ID) FROM WBS_HEADER H WHERE H.ORDER_ID = M.ORDER_ID) AS WBS_ID FROM ORDER_MASTER M WHERE M.ORDER_ID = {0}
+--#104@CWorkBreakdownStructure.77 ValidateManageRuleCriteria: the rule {1} of rule set {0} (its RULE_DESCRIPTION labels the criterion; no row when the rule is not of the set)
+SELECT RULE_ID, RULE_DESCRIPTION FROM ORDER_RULE WHERE RULE_SET_ID = {0} AND RULE_ID = {1}
