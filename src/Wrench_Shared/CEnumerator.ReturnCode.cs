@@ -740,7 +740,7 @@ namespace Wrench_Shared
             UNHANDLED_EXCEPTION = Exception,
             UnHandledException = Exception,
             UnhandledException = Failure,
-            Unidentified = None,
+            Unidentified = Failure, // CWorkBreakdownStructure.107 (its only user) returns it for each refusal and reads ValidatePlanDistribution's refusal (FailWithError) as it
             UNINITIALIZED = None,
             UNKNOWN = None,
             UnKnown = Failure, // CPersonalFolder.9 (its only user) returns it for each refusal, which its callers read as Failure

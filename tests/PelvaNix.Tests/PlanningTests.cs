@@ -628,6 +628,12 @@ namespace PelvaNix.Tests
                     .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             }
             Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
+            // A task with no plan dates is refused its plan spread (ValidatePlanDistribution).
+            Succeeded(CreateTask(oPlan, iWBSId, "Bare", 44211, out int iBareTaskId), oPlanner);
+            DataSet oBareSpread = oPlan.GetSchemaManageBetaDistribution();
+            int iBareMessages = oPlanner.Messages.Count;
+            Assert.NotEqual(ReturnCode.Success, oPlan.PlanDistribution(iBareTaskId, ref oBareSpread));
+            Assert.Equal(new[] { "The task needs its plan start and finish dates for a plan distribution." }, oPlanner.Messages.Cast<object>().Skip(iBareMessages).Select(m => m.ToString()));
 
             DataSet oCheck = new DataSet();
             DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
