@@ -661,6 +661,12 @@ namespace PelvaNix.Tests
                     .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             }
             Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
+            // A task with no plan dates is refused its plan spread (ValidatePlanDistribution).
+            Succeeded(CreateTask(oPlan, iWBSId, "Bare", 44211, out int iBareTaskId), oPlanner);
+            DataSet oBareSpread = oPlan.GetSchemaManageBetaDistribution();
+            int iBareMessages = oPlanner.Messages.Count;
+            Assert.NotEqual(ReturnCode.Success, oPlan.PlanDistribution(iBareTaskId, ref oBareSpread));
+            Assert.Equal(new[] { "The task needs its plan start and finish dates for a plan distribution." }, oPlanner.Messages.Cast<object>().Skip(iBareMessages).Select(m => m.ToString()));
 
             DataSet oCheck = new DataSet();
             DataTable oMain = oCheck.Tables.Add("INPUT_MAIN");
@@ -879,6 +885,8 @@ namespace PelvaNix.Tests
             oModify.Tables["INPUT_TASK_DETAILS"].Rows.Add(oRenamed);
             Succeeded(oWBS.ManageTaskBulk(TaskOperations.Modify, ref oModify), oBaton);
             Assert.Equal("1:Alef 2:Beta 3:Gamma", Order());
+            // The update stamps the task with its edit time (LAST_EDITED_ON, given in the MMDDYYYY form at second accuracy).
+            Assert.InRange(Convert.ToDateTime(TestSession.Scalar("SELECT LAST_EDITED_ON FROM WBS_DETAILS WHERE TASK_ID = {0}::int", aiTasks[0].ToString())), DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(1));
         }
 
         /// <summary>
