@@ -426,14 +426,13 @@ namespace PelvaNix
                     GetMinutesDetails(Convert.ToInt32(getMeeting.MEETING_ID), ref oLocalResponse);
                     
                     // When all sections are wanted, every entry from the minutes response is
-                    // copied over. A key that is already in oResponse.DataList would make Add
-                    // throw, and the catch would then turn the call into an error.
+                    // copied over. MINUTES_ESCALATION is in both (the same rows), so it is set, not added.
                     if (bAllProps)
                     {
                         for (int i = 0; i < oLocalResponse.DataList.Count; i++)
                         {
                             var MinutesData = oLocalResponse.DataList.ElementAt(i);
-                            ((oResponse).DataList).Add(MinutesData.Key, MinutesData.Value);                            
+                            ((oResponse).DataList)[MinutesData.Key] = MinutesData.Value;                            
                         }                                               
                     }
 

@@ -156,9 +156,13 @@ namespace PelvaNix.Tests
             Assert.Equal(iMeetingId, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "MEETING_ID")));
             Assert.Equal("ADMIN", Field(oMinute.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
 
-            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
+            // With no sections named, every section comes back, the meeting's minutes with their actionees among them.
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId });
+            TestSession.AssertSucceeded(oDetails);
             List<BaseDataType> oHeader = oDetails.DataList["MEETING_DETAILS"].Single();
             Assert.Equal("Design review, second round", Field(oHeader, "SUBJECT"));
+            Assert.Equal(iMinuteId, Convert.ToInt32(Field(oDetails.DataList["MINUTES_DETAILS"].Single(), "MINUTES_ID")));
+            Assert.Equal(iMinuteId, Convert.ToInt32(Field(oDetails.DataList["MINUTES_ACTIONIEE"].Single(), "MINUTES_ID")));
             Assert.Equal((int)CEnumerator.MeetingStatus.Scheduled, Convert.ToInt32(Field(oHeader, "STATUS")));
 
             // The minute is approved, then closed.
