@@ -380,7 +380,8 @@ namespace Wrench_Shared
         /// <summary>RFIOperation values as the callers name them; spellings of one name are aliases.</summary>
         public enum RFIOperation
         {
-            Add = 1,
+            // A new recipient: the number ManageRFI and ValidateManageRFI read on the same rfiRecipients rows (0 insert, 2 delete).
+            Add = 0,
             Approve = 2,
         }
 

@@ -112,6 +112,17 @@ namespace PelvaNix.Tests
             Assert.True((int)oRfi.ForwardRFI(oForward) > 0, TenderTests.Said(oBaton));
             RFI oReply = Said(iSecond, "Cover 50 mm");
             int iForward = Conversation("Please confirm the cover");
+            // A change of the forward (no note) that adds a new recipient outside the project is refused for both reasons.
+            string sOutsider = Unique("RFI-OUT").Replace(" ", "");
+            int iOutsider = Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US') RETURNING USER_ID", sOutsider));
+            RFI oChange = Said(iSecond, "Please confirm the cover, 40 mm");
+            oChange.rfiConversations.conversationDetails.OPERATION_ID = 1;
+            oChange.rfiConversations.conversationDetails.RFI_CONVERSATION_ID = iForward;
+            oChange.rfiConversations.conversationRecipients = oForward.rfiConversations.conversationRecipients;
+            oChange.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iOutsider, RECIPIENT_TYPE = 1 } };
+            oBaton.Messages.Clear();
+            Assert.True((int)oRfi.ForwardRFI(oChange) <= 0);
+            Assert.Equal(new[] { "The conversation is missing: a conversation to send needs its text, and only an existing note can be changed.", "A recipient is not a member of the RFI's project." }, oBaton.Messages.Select(m => m.Message).ToArray());
             oReply.rfiConversations.conversationDetails.PARENT_RFI_CONVERSATION_ID = iForward;
             Assert.True((int)oRfi.ReplyForwardedRFI(oReply) > 0, TenderTests.Said(oBaton));
             Conversation("Cover 50 mm");
