@@ -135,7 +135,9 @@ namespace Wrench_Shared
         {
             ADD = 1,
             DELETE = 2,
-            Process = 3,
+            // ProcessMomEscalation's meeting mail: the minute reminder, the one GetRoleBasedMeetingMail branch that reads the
+            // overdue minutes (LOGIN_NAME, MINUTES_ID) it passes.
+            Process = Meeting.Operations.MEETING_MINUTE_REMINDER,
         }
 
         /// <summary>ActioneeType values as the callers name them; spellings of one name are aliases.</summary>
