@@ -638,7 +638,8 @@ namespace Wrench_Shared
                 Closed = 6,
                 Completed = 7,
                 CRProposed = 8,
-                DRAFT = 9,
+                // The status CreateCR writes for a new change request (CRStatus.NEW), which ValidateSubmitCR reads as ECR.CRStatus.Draft.
+                DRAFT = CRStatus.NEW,
                 Drafted = 10,
                 Established = 11,
                 InProcess = 12,

@@ -125,6 +125,11 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
             Assert.Equal("666510", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
             Assert.Equal("Change the bore", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "CHANGE_DESCRIPTION").ToString());
+            // A new change request is a draft: its header is updated and read back.
+            Assert.True(oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId, REMARKS = "Bore to be checked" } }) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
+            Assert.Equal("Bore to be checked", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_HDR"]), "REMARKS").ToString());
             // Its request is not accepted before the change request is submitted (a new request has status 0).
             oBaton.Messages.Clear();
             DataSet oAccept = oChange.GetSchemaAcceptRequest();
@@ -160,6 +165,10 @@ namespace PelvaNix.Tests
             // Its only request rejected, the change request itself is rejected (the notification mail stops at CHANGEMANAGEMENT #51).
             oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
             Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString());
+            // Rejected, it is no draft: it is not updated.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId, REMARKS = "Bore checked" } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request can be changed only while it is a draft or waiting to be submitted.");
             oBaton.Messages.Clear();
             // RevokeRequest reads the change request's status first (CHANGEMANAGEMENT #20236): an unknown one is refused.
             Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(new CRRequests { CR_ID = 66699, cRRequestList = new System.Collections.Generic.List<CRRequestListItem>() }));
