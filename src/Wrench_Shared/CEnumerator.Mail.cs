@@ -439,9 +439,9 @@ namespace Wrench_Shared
             /// <summary>MailIMEMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailIMEMode
             {
-                eBcc = 1,
-                eCc = 2,
-                eTo = 3,
+                eBcc = 2, // CMail.NotifyMail: "0(To), 1(Cc), 2(Bcc)", the MAIL_MODE its callers set (CDocument.97/.98: MAIL_MODE = 0)
+                eCc = 1,
+                eTo = 0,
             }
             /// <summary>MailMessages values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailMessages
@@ -867,7 +867,7 @@ namespace Wrench_Shared
                 EmailNotification = 16,
                 EmailOutBox = 17,
                 ENTRY = 18,
-                eSendMail = 19,
+                eSendMail = INTERNAL_MAIL, // CMail.NotifyMail fills the internal-mail schema (INPUT_MAIN with SUBJECT, MESSAGE, OPERATION_ID, PRIORITY, OBJECT_ID/TYPE, EXT_MAIL_TYPE; internal recipients by LOGIN_NAME and MAIL_MODE; external by EXTERNAL_MAIL_ID)
                 EXTERNAL_MAIL = 20,
                 ExternalMail = EXTERNAL_MAIL,
                 ExtMailSend = 21,

@@ -287,6 +287,46 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void ReminderMailIsFramedWithItsDefaultMailForEachRecipientAndSavedToTheirMailboxAndOneWithoutObjectIsRefused()
+        {
+            PelvaNix.CMail oFirst = MailOf("REMIND.USER.68481", 68481);
+            PelvaNix.CMail oSecond = MailOf("REMIND.USER.68482", 68482);
+            PelvaNix.CMail oMail = MailOf("ADMIN", 68480, out CBaton oBaton);
+            int iOperation = (int)CEnumerator.Mail.MailOperationList.ReminderMail;
+            TestSession.Scalar("INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES ({0}::int, 1, 1, 'Reminder 68480', 'A reminder.') ON CONFLICT DO NOTHING RETURNING 1", iOperation.ToString());
+            TestSession.Scalar("INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES ({0}::int, 'Reminder', 1) ON CONFLICT DO NOTHING RETURNING 1", iOperation.ToString());
+            string sSubject = TestSession.Scalar("SELECT SUBJECT FROM MAIL_DEFAULT_MESSAGE WHERE OPERATION_ID = {0}::int AND SUB_OPERATION_ID = 1 AND CONTENT_TYPE = 1", iOperation.ToString()).ToString();
+            MailRequest oRequest = new MailRequest { mailList = new List<MailList>() };
+            foreach (string sLogin in new[] { "REMIND.USER.68481", "REMIND.USER.68482" })
+            {
+                oRequest.mailList.Add(new MailList
+                {
+                    PROCESS_ID = oRequest.mailList.Count + 1,
+                    mailHeader = new MailHeader { OBJECT_ID = new List<int> { 68480 }, OPERATION_ID = iOperation, SUB_OPERATION_ID = 1, EXT_MAIL_TYPE = 0, CONTENT_TYPE = 1 },
+                    mailInternalUsers = new List<MailInternalUser> { new MailInternalUser { MAIL_MODE = 0,
+                        USER_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sLogin)) } }
+                });
+            }
+            System.Data.DataSet oFramed = new System.Data.DataSet();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.FrameMailStructure(oRequest, ref oFramed));
+            Assert.True(oFramed.Tables.Contains("INPUT_MAIN"), string.Join(" | ", oBaton.Messages));
+            Assert.Equal(2, oFramed.Tables["INPUT_MAIN"].Rows.Count);
+            Assert.Equal(new[] { "REMIND.USER.68481", "REMIND.USER.68482" }, oFramed.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Cast<System.Data.DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.True(CEnumerator.ReturnCode.Success == oMail.MailOperationsBulk(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oFramed, true, false), string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { sSubject }, SubjectsOf(oFirst, "REMIND.USER.68481"));
+            Assert.Equal(new[] { sSubject }, SubjectsOf(oSecond, "REMIND.USER.68482"));
+
+            // A mail with no object id is refused with its message.
+            oRequest.mailList[0].mailHeader.OBJECT_ID = new List<int>();
+            oRequest.mailList.RemoveAt(1);
+            int iMessages = oBaton.Messages.Count;
+            oFramed = new System.Data.DataSet();
+            oMail.FrameMailStructure(oRequest, ref oFramed);
+            Assert.Equal(0, oFramed.Tables.Count);
+            Assert.True(oBaton.Messages.Count > iMessages);
+        }
+
+        [Fact]
         public void ConsolidatedMailOfModifiedDocumentsReachesTheUsersOfEachDocumentAndItsLinksAndAnUnknownDocumentIsRefused()
         {
             PelvaNix.CMail oPeer = MailOf("MAIL.PEER.60811", 60811);
