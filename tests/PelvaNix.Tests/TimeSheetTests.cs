@@ -329,6 +329,11 @@ namespace PelvaNix.Tests
                 Assert.True(oList.DataList.ContainsKey("TimeSheetApprovers"), Errors(oBaton));
                 Assert.Single(oList.DataList["TimeSheetApprovers"], r => Convert.ToInt32(r.First(f => f.FieldName == "USER_ID").Value) == iUser
                     && Convert.ToInt32(r.First(f => f.FieldName == "APPROVER_USER_ID").Value) == iApprover);
+                DataRequest oByApprover = new DataRequest();
+                oByApprover.objectProperties.Add(new ObjectProperty { PROPERTY = "APPROVER_USER_ID", PROPERTY_VALUE = iApprover.ToString() });
+                DataResponse oUsers = new CMaster(ref oBaton).GetTimeSheetApproverUserList(oByApprover);
+                Assert.True(oUsers.DataList.ContainsKey("TimeSheetApproversUserList"), Errors(oBaton));
+                Assert.Equal(new[] { iUser }, oUsers.DataList["TimeSheetApproversUserList"].Select(r => Convert.ToInt32((object)r.First(f => f.FieldName == "USER_ID").Value)).ToArray());
             }
             finally
             {
