@@ -327,6 +327,29 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MailSentThroughSmtpIsLoggedAndDeliveredAndOneToAnInvalidAddressIsLoggedWithItsError()
+        {
+            string sPickup = System.IO.Directory.CreateDirectory(System.Configuration.ConfigurationManager.AppSettings["MailPickupDirectory"]).FullName;
+            PelvaNix.CMail oMail = MailOf("ADMIN", 68483, out CBaton oBaton);
+            string sRun = System.Guid.NewGuid().ToString("N");
+            ExternalMail oServer = new ExternalMail { MAIL_ID = 68483, SMTP = new Smtp { SMTP_SERVER_NAME = "localhost", SMTP_PORT = 25 } };
+            foreach (string sTo in new[] { "client.68483@example.org", "no address 68483" })
+            {
+                MailBee.Mime.MailMessage oMessage = new MailBee.Mime.MailMessage { Subject = "SMTP mail " + sRun, BodyHtmlText = "<p>Hello</p>", From = new MailBee.Mime.EmailAddress("sender.68483@example.org") };
+                oMessage.To.Add(sTo);
+                string sError = string.Empty;
+                Assert.True((sTo.Contains("@") ? CEnumerator.ReturnCode.Success : CEnumerator.ReturnCode.Failed) == oMail.SendMailUsingSMTP(oServer, oMessage, ref sError), sTo + ": " + sError + " | " + string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Single(System.IO.Directory.GetFiles(sPickup, "*.eml").Select(System.IO.File.ReadAllText).Where(m => m.Contains(sRun) && m.Contains("client.68483@example.org")));
+            System.Data.DataTable oLog = TestSession.Query("SELECT MAIL_TO, ERROR FROM EXT_MAIL_LOG WHERE MAIL_ID = 68483 ORDER BY LOG_ID");
+            Assert.Equal(2, oLog.Rows.Count);
+            Assert.Contains("client.68483@example.org", oLog.Rows[0]["MAIL_TO"].ToString());
+            Assert.Equal(string.Empty, oLog.Rows[0]["ERROR"].ToString());
+            Assert.Equal("no address 68483", oLog.Rows[1]["MAIL_TO"].ToString());
+            Assert.NotEqual(string.Empty, oLog.Rows[1]["ERROR"].ToString());
+        }
+
+        [Fact]
         public void ConsolidatedMailOfModifiedDocumentsReachesTheUsersOfEachDocumentAndItsLinksAndAnUnknownDocumentIsRefused()
         {
             PelvaNix.CMail oPeer = MailOf("MAIL.PEER.60811", 60811);
