@@ -159,7 +159,7 @@ namespace PelvaNix
         /// <returns>Result of the operation (SUCCESS, FAILED)</returns>
         public Wrench_Shared.CEnumerator.ReturnCode UpdateChangeOrderItem(Wrench_DataContract.Cost.ChangeOrder oUpdateChangeOrder)
         {
-            Wrench_Shared.CEnumerator.ReturnCode rtnCode = Wrench_Shared.CEnumerator.ReturnCode.UNKNOWN;     //SUCCESS or FAILED;
+            Wrench_Shared.CEnumerator.ReturnCode rtnCode = Wrench_Shared.CEnumerator.ReturnCode.FAILED;     //SUCCESS or FAILED;
 
             List<string> sqlLst = null;
             List<string> purPrm = null;
@@ -243,7 +243,7 @@ namespace PelvaNix
 
                 // The reference number is read after the writes have run. If this lookup fails,
                 // the changes are already made but no log entry is written, and the method returns
-                // UNKNOWN.
+                // FAILED.
                 if ((int)oDBMgr.GetFieldValue<string>("COST_CHANGE_ORDER_HDR", "CHANGE_ORDER_REF_NO", ref strChangeOrderRefNo, inputDS) == -1)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZCOST, 73), string.Empty, -1,
@@ -287,7 +287,7 @@ namespace PelvaNix
         /// <returns>Result of the operation - SUCCESS or FAILED</returns>
         public Wrench_Shared.CEnumerator.ReturnCode RemoveChangeOrderItem(Wrench_DataContract.Cost.ChangeOrder oRemoveChangeOrder)
         {
-            Wrench_Shared.CEnumerator.ReturnCode rtnCode = Wrench_Shared.CEnumerator.ReturnCode.UNKNOWN;  //SUCCESS or FAILED;
+            Wrench_Shared.CEnumerator.ReturnCode rtnCode = Wrench_Shared.CEnumerator.ReturnCode.FAILED;  //SUCCESS or FAILED;
 
             List<string> sqlLst = null;
             List<string> purPrm = null;

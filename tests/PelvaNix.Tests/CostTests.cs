@@ -275,6 +275,14 @@ namespace PelvaNix.Tests
             Assert.True(oOrder?.DataList != null, Said(oBaton));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
             Assert.Equal(new[] { "Four:160", "One:100" }, oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0")));
+            // An update or removal of an item the order does not hold is refused, and so is the order's update.
+            foreach (int iOperation in new[] { (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, (int)CEnumerator.Cost.Operations.ChangeOrderRemoveItem })
+            {
+                oBaton.Messages.Clear();
+                aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = iOperation, CHANGE_ORDER_DTL_ID = int.MaxValue, QUANTITY = 2, RATE = "40", AMOUNT = 80 } };
+                Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
+                Assert.Contains("could not be read", Said(oBaton));
+            }
             // A second item on the same budget line item is refused; the changed item is then removed.
             oBaton.Messages.Clear();
             aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
