@@ -173,7 +173,8 @@ namespace Wrench_Shared
                 oBOQ_VIEW = 9,
                 READ = 10,
                 REPORTS = 11,
-                Update = 12,
+                // ManageBOQ asks the edit of a BOQ item as Update: the EDIT right of the bill of quantities object type (CAN_EDIT).
+                Update = EDIT,
                 VALUE_ADDED_ADJUSTMENTS = 13,
                 VIEW = 14,
                 View = VIEW,

@@ -83,6 +83,7 @@ namespace PelvaNix.Tests
         /// Job 58: ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
         /// Insert); BulkImportBOQ adds a grouping and one below it that names its parent by the parent's PROCESS_ID (an item's
         /// OPERATION_ID 0 is an add); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
+        /// An edit (OPERATION_ID 1) needs the Edit right of the object type (asked as Update), is logged and read back.
         /// </summary>
         [Fact]
         public void BOQItemsAreAddedByManageBOQAndBulkImportAndADuplicateCodeIsRefused()
@@ -107,6 +108,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fGroup(2, "G1", null)));
             Assert.Contains("already", TenderTests.Said(oBaton));
             Assert.Equal(3, Query("SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ID = {0}::int", iBOQ.ToString()).Rows.Count);
+
+            // An edit (OPERATION_ID 1) asks Update, the Edit right of the object type: refused without it, then saved, logged and read back.
+            BOQItem oEdit = new BOQItem { PROCESS_ID = 3, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ITEM_ID = oFirst.boqItemDetails.BOQ_ITEM_ID, BOQ_ITEM_DESCRIPTION = "Works G1, revised" } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(oEdit));
+            Assert.Contains("You have not been given", TenderTests.Said(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.True(oBOQ.ManageBOQ(oEdit) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("", TenderTests.Said(oBaton));
+            oItems = new DataResponse();
+            Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("Works G1, revised", Field(Assert.Single(oItems.DataList["BOQ_ITEMS"]), "BOQ_ITEM_DESCRIPTION").ToString());
+            Assert.EndsWith("to Works G1, revised", Scalar("SELECT LOG_DESCRIPTION FROM BOQ_OPERATION_LOG WHERE BOQ_ITEM_ID = {0}::int AND OPERATION_TYPE = 1", oFirst.boqItemDetails.BOQ_ITEM_ID.ToString()).ToString());
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>

@@ -14,3 +14,12 @@ SELECT BID.BOQ_ITEM_ID, BID.ORD_AREA_ID, BID.QTY FROM BOQ_ITEM_AREA_QTY BID WHER
 --#14@CBillOfQuantity.4 GetBoqItemRateSplitup (ValidateManageBOQ): the rate split-up rows of the BOQ items BID matching the conditions {0}, each with its rate plus tax amount (RATE_WITH_TAX)
 SELECT BID.BOQ_ITEM_ID, BID.RATE_TYPE_ID, BID.BOQ_ITEM_RATE, BID.BOQ_ITEM_TAX_PERCENTAGE, BID.BOQ_ITEM_TAX_AMOUNT, BID.RATE_WITH_TAX
 FROM (SELECT S.*, S.BOQ_ITEM_RATE + coalesce(S.BOQ_ITEM_TAX_AMOUNT, 0) AS RATE_WITH_TAX FROM BOQ_ITEM_RATE_SPLITUP S) BID WHERE 1 = 1 {0} ORDER BY BID.RATE_TYPE_ID
+--#12@CBillOfQuantity.4 GetBoqItemDetails (ValidateManageBOQ, edit and delete): the BOQ item {0} with its BOQ's project, specialisation and revision, its type, parent, quantity, rate and tax
+SELECT I.BOQ_ITEM_ID, I.BOQ_ID, H.ORDER_ID, H.ORDER_SPECIALISATION_ID, S.SPECIALISATION_ID, I.BOQ_ITEM_TYPE, I.BOQ_PARENT_ITEM_ID, H.INT_REV_NO, I.QTY, I.RATE, I.TAX_PERCENTAGE, I.TAX_AMOUNT
+FROM BOQ_ITEM_DTL I JOIN BOQ_HDR H ON H.BOQ_ID = I.BOQ_ID LEFT JOIN ORDER_SPECIALISATION S ON S.ORDER_SPECIALISATION_ID = H.ORDER_SPECIALISATION_ID WHERE I.BOQ_ITEM_ID = {0}
+--#15@CBillOfQuantity.4 GetChildBoqDetails (ValidateManageBOQ, delete of a grouping): the items whose parent is the BOQ item {0}; any row blocks the delete
+SELECT C.BOQ_ITEM_ID FROM BOQ_ITEM_DTL C WHERE C.BOQ_PARENT_ITEM_ID = {0}
+--#11@CBillOfQuantity.3 GET_BOQ_ITEM_DETAILS (ManageBOQ, edit and delete): the stored BOQ item {0} with its BOQ header's internal revision
+SELECT I.*, H.INT_REV_NO FROM BOQ_ITEM_DTL I JOIN BOQ_HDR H ON H.BOQ_ID = I.BOQ_ID WHERE I.BOQ_ITEM_ID = {0}
+--#15@CBillOfQuantity.3 UPDATE_BOQ_ITEM_DTL (ManageBOQ, edit): the BOQ item {1} takes the SET list {0}
+UPDATE BOQ_ITEM_DTL SET {0} WHERE BOQ_ITEM_ID = {1}
