@@ -386,6 +386,14 @@ namespace PelvaNix.Tests
             DataResponse oBudgetFlow = oCost.GetBudgetCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
             Assert.True(oBudgetFlow?.DataList != null, "budget " + Said(oBaton));
             Assert.Equal("700:200", string.Join(",", oBudgetFlow.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
+            // Behind May for the first cost code: its budget line item's distribution row and what its commitment spent; the date is needed.
+            (string, object)[] aoBudgetMay = { ("COST_CODE_ID", (long)aoItems[0].COST_CODE_ID.Value), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 5, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            DataResponse oBudgetMay = oCost.GetBudgetCashFlowDetails(Request(sToken, aoBudgetMay));
+            Assert.True(oBudgetMay?.DataList != null, "budget details " + Said(oBaton));
+            Assert.Equal("700:0,0:100", string.Join(",", oBudgetMay.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetBudgetCashFlowDetails(Request(sToken, aoBudgetMay.Take(2).ToArray()))?.DataList);
+            Assert.Contains("date of the period", Said(oBaton));
             Assert.Equal(1800m, Planned(oCost.GetVOWDCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
             Assert.Equal(3000m, Planned(oCost.GetVOWDConvertedCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD_CONVERTED"));
             Assert.Equal(1600m, Planned(oCost.GetVOWDReceivableCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
