@@ -299,10 +299,13 @@ namespace Wrench_Shared
                 COPUpdate = 1,
                 GetCOPDetails = 2,
             }
-            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Status values as the callers name them; spellings of one name are aliases. A certificate's status
+            /// (COP_HDR.COP_STATUS) is set and read under CertificateOfPayment.COPStatus, CertificateOfPaymentStatus, this enum
+            /// and COPStatus, so they share one numbering: 1 draft (pending submission), 2 rejected, 3 returned, 4 submitted,
+            /// 5 approved, 6 certified.</summary>
             public enum Status
             {
-                Approved = 1,
+                Approved = 5,
                 Rejected = 2,
                 Returned = 3,
                 Submitted = 4,
@@ -329,7 +332,8 @@ namespace Wrench_Shared
         {
             PendingSubmission = 1,
             Rejected = 2,
-            Submitted = 3,
+            // SubmitCOP sets it, ApproveCOP/RejectCOP/CertifyCOP read it as CertificateOfPayment.Status.Submitted.
+            Submitted = 4,
         }
 
         /// <summary>CertificationBreakdownStructure groups the enums below.</summary>
@@ -1956,7 +1960,8 @@ namespace Wrench_Shared
         /// <summary>COPStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum COPStatus
         {
-            Certified = 1,
+            // The numbering of CertificateOfPayment.Status: a certified certificate is neither a draft nor approved.
+            Certified = 6,
         }
 
         /// <summary>CopyProjectUpdateType: the codes GetSchemaUpdateProject takes, ProjectSettings (every area) first and the

@@ -16,8 +16,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 60: two certificates created on a commitment of a project made as ProjectTests makes one (ADMIN given the
         /// certificate rights on the project's node and the view right on the project type) are listed (GetCOPList) and read
-        /// back (GetCOPDetails); a draft is updated and its operation log read (GetCOPOperationLog); one on an unknown project
-        /// is refused.
+        /// back (GetCOPDetails); a draft is updated and its operation log read (GetCOPOperationLog); an approved one is no
+        /// longer changed; one on an unknown project is refused.
         /// </summary>
         [Fact]
         public void CertificatesAreCreatedOnAProjectAndReadBack()
@@ -61,6 +61,10 @@ namespace PelvaNix.Tests
             oDetails = new DataResponse();
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[1])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Approved, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
+            // An approved certificate is no longer a draft: its update is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder, CLAIMED_AMOUNT = 900m } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a draft or a rejected certificate of payment can be changed.");
 
             COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 4209999, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
             Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));
