@@ -479,7 +479,8 @@ namespace Wrench_Shared
         /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.2.cs, CJointMeasurementSheet.3.cs).</summary>
         public enum JMSStatus
         {
-            Approved = 1,
+            // SubmitJMS marks a submitted sheet with 1, and ApproveJMS approves only a sheet of status 1: an approved one takes 2.
+            Approved = 2,
             // A sheet with no stored status reads 0 (ValidateManageJMS); ManageJMS stores a new sheet as Submitted and
             // SubmitJMS takes only a sheet of status 0.
             NEW = 0,
