@@ -275,6 +275,14 @@ namespace PelvaNix.Tests
             Assert.True(oOrder?.DataList != null, Said(oBaton));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrder.DataList["CHANGE_ORDER_HDR"]), "CHANGE_ORDER_REMARKS").ToString());
             Assert.Equal(new[] { "Four:160", "One:100" }, oOrder.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_DTL_REMARKS") + ":" + Convert.ToDecimal(Field(r, "AMOUNT")).ToString("0")));
+            // An update or removal of an item the order does not hold is refused, and so is the order's update.
+            foreach (int iOperation in new[] { (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, (int)CEnumerator.Cost.Operations.ChangeOrderRemoveItem })
+            {
+                oBaton.Messages.Clear();
+                aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = iOperation, CHANGE_ORDER_DTL_ID = int.MaxValue, QUANTITY = 2, RATE = "40", AMOUNT = 80 } };
+                Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
+                Assert.Contains("could not be read", Said(oBaton));
+            }
             // A second item on the same budget line item is refused; the changed item is then removed.
             oBaton.Messages.Clear();
             aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
@@ -378,6 +386,14 @@ namespace PelvaNix.Tests
             DataResponse oBudgetFlow = oCost.GetBudgetCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
             Assert.True(oBudgetFlow?.DataList != null, "budget " + Said(oBaton));
             Assert.Equal("700:200", string.Join(",", oBudgetFlow.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
+            // Behind May for the first cost code: its budget line item's distribution row and what its commitment spent; the date is needed.
+            (string, object)[] aoBudgetMay = { ("COST_CODE_ID", (long)aoItems[0].COST_CODE_ID.Value), ("ORDER_ID", (long)iOrderId), ("DATE", new DateTime(2026, 5, 15)), ("DISTRIBUTION_INTERVAL", 1L) };
+            DataResponse oBudgetMay = oCost.GetBudgetCashFlowDetails(Request(sToken, aoBudgetMay));
+            Assert.True(oBudgetMay?.DataList != null, "budget details " + Said(oBaton));
+            Assert.Equal("700:0,0:100", string.Join(",", oBudgetMay.DataList["CASHFLOW_BUDGET"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_AMOUNT")).ToString("0") + ":" + Convert.ToDecimal(Field(r, "ACTUAL_AMOUNT")).ToString("0"))));
+            oBaton.Messages.Clear();
+            Assert.Null(oCost.GetBudgetCashFlowDetails(Request(sToken, aoBudgetMay.Take(2).ToArray()))?.DataList);
+            Assert.Contains("date of the period", Said(oBaton));
             Assert.Equal(1800m, Planned(oCost.GetVOWDCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
             Assert.Equal(3000m, Planned(oCost.GetVOWDConvertedCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD_CONVERTED"));
             Assert.Equal(1600m, Planned(oCost.GetVOWDReceivableCashFlow(Request(sToken, aoApril)), "CASHFLOW_VOWD"));
