@@ -284,12 +284,13 @@ namespace Wrench_Shared
             }
             /// <summary>
             /// Kinds of entity a folder is published to (OBJECT_TYPE of personalFolderPublish). A user is object type 20,
-            /// as the publish validation (Objects.USER_MSTR), the unpublish and PublishChild read it.
+            /// as the publish validation (Objects.USER_MSTR), the unpublish and PublishChild read it; PublishChild, handed
+            /// the same publication, reads a group as 52 and a project as 5.
             /// </summary>
             public enum PersonalFolderNodeType
             {
-                Groups = 1,
-                ProjectPublishingPlans = 2,
+                Groups = 52,
+                ProjectPublishingPlans = 5,
                 Users = 20,
             }
             /// <summary>PropertyType values as the callers name them; spellings of one name are aliases.</summary>

@@ -344,7 +344,7 @@ namespace Wrench_Shared
             Init = None,
             INIT_FAIL = Failure,
             InitFail = Failure,
-            InitialValue = None,
+            InitialValue = Failure, // CPersonalFolder.11 and CMail.9 (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
             I_None = Success,
             INPUT_DATA_IS_VALID = Success,
             InputDataValid = Success,

@@ -150,6 +150,9 @@ namespace PelvaNix.Tests
             oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
             AssertSucceeded(oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } }));
+            oPublish.personalFolderPublish[0].OBJECT_ID = -5;
+            ProcessResponse oNoGroup = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
+            Assert.Contains("The group the folder is to be published to was not found.", oNoGroup.ProcessDetails.SelectMany(d => d.Errors));
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
