@@ -280,7 +280,7 @@ namespace Wrench_Shared
             /// <summary>Object values as the callers name them; spellings of one name are aliases.</summary>
             public enum Object
             {
-                UserGroup = 1,
+                UserGroup = 52, // CMaster.64 publishes a folder to a group under it: PersonalFoldePublish reads PersonalFolderNodeType.Groups
             }
             /// <summary>ObjectsOfOpLog values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectsOfOpLog

@@ -7,8 +7,8 @@ namespace Wrench_Shared
     {
         public enum EntityType
         {
-            GROUP = 1,
-            ORDER = 2,
+            GROUP = 52, // the publication PersonalFoldePublish reads (PersonalFolderNodeType.Groups, PublishChild's 52)
+            ORDER = 5, // PersonalFolderNodeType.ProjectPublishingPlans, PublishChild's 5
             USER = 20,
         }
         public enum OrderProperties

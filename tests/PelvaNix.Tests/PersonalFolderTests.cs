@@ -156,11 +156,21 @@ namespace PelvaNix.Tests
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
+            Query("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) VALUES (685011, 1, 'Red'), (685012, 1, 'Blue') ON CONFLICT DO NOTHING RETURNING LOV_ID");
+            PersonalFolder oValues = Folder(1, iChild);
+            oValues.personalFolderCustomCharacteristics = new List<PersonalFolderCustomCharacteristic> { new PersonalFolderCustomCharacteristic { LOV_ID = 685011 }, new PersonalFolderCustomCharacteristic { LOV_ID = 685012 } };
+            AssertSucceeded(oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } }));
+            oValues.personalFolderCustomCharacteristics.RemoveAt(0);
+            AssertSucceeded(oGateway.PersonalFolderDeLinkCustomCharacteristic(new PersonalFolderDeLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } }));
+            oValues.personalFolderCustomCharacteristics.Add(new PersonalFolderCustomCharacteristic { LOV_ID = 685019 });
+            ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
+            Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 6, 9);
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 6, 9);
             Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
             Assert.Equal(iGroup.ToString(), oRead["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
+            Assert.Equal("685011", oRead["PERSONAL_FOLDER_CUSTOMLOV_DETAILS"].Single()["LOV_ID"].ToString());
 
             AssertSucceeded(oGateway.PersonalFolderHide(new PersonalFolderHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } }));
             DataResponse oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.Objects.All)));
