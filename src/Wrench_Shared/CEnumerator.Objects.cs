@@ -783,7 +783,7 @@ namespace Wrench_Shared
             USER_GROUP = 656,
             UserGroup = USER_GROUP,
             UserGroupAdministrator = USER_GROUP,
-            USER_GROUP_MSTR = 52, // the publish validation (CPersonalFolder.11) checks a group publication under it; PublishChild reads the same publication's group as 52
+            USER_GROUP_MSTR = 658,
             UserHyperLinkID = 659,
             UserLoginProfile = 660,
             USER_MGMT = 661,

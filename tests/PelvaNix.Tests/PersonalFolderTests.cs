@@ -145,14 +145,14 @@ namespace PelvaNix.Tests
             oRename.personalFolderHeader.VIEW_MODE = (int)CEnumerator.PersonalFolderViewMode.Table;
             AssertSucceeded(oGateway.PersonalFolderUpdate(new PersonalFolderUpdateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oRename } }));
 
-            int iGroup = Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            string sUser = Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'").ToString();
             PersonalFolder oPublish = Folder(1, iChild);
-            oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
+            oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Users, OBJECT_ID = Convert.ToInt32(sUser),
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
             AssertSucceeded(oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } }));
             oPublish.personalFolderPublish[0].OBJECT_ID = -5;
-            ProcessResponse oNoGroup = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
-            Assert.Contains("The group the folder is to be published to was not found.", oNoGroup.ProcessDetails.SelectMany(d => d.Errors));
+            ProcessResponse oNoUser = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
+            Assert.Contains("The user the folder is to be published to was not found.", oNoUser.ProcessDetails.SelectMany(d => d.Errors));
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
@@ -166,9 +166,9 @@ namespace PelvaNix.Tests
             ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
             Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 6, 9);
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 5, 9);
             Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
-            Assert.Equal(iGroup.ToString(), oRead["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
+            Assert.Equal(sUser, oRead["PERSONAL_FOLDER_PUBLISHED_USER"].Single()["USER_ID"].ToString());
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
             Assert.Equal("685011", oRead["PERSONAL_FOLDER_CUSTOMLOV_DETAILS"].Single()["LOV_ID"].ToString());
 
