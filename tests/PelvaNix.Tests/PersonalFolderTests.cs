@@ -145,19 +145,32 @@ namespace PelvaNix.Tests
             oRename.personalFolderHeader.VIEW_MODE = (int)CEnumerator.PersonalFolderViewMode.Table;
             AssertSucceeded(oGateway.PersonalFolderUpdate(new PersonalFolderUpdateRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oRename } }));
 
-            int iGroup = Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            string sUser = Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'").ToString();
             PersonalFolder oPublish = Folder(1, iChild);
-            oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
+            oPublish.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Users, OBJECT_ID = Convert.ToInt32(sUser),
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
             AssertSucceeded(oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } }));
+            oPublish.personalFolderPublish[0].OBJECT_ID = -5;
+            ProcessResponse oNoUser = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
+            Assert.Contains("The user the folder is to be published to was not found.", oNoUser.ProcessDetails.SelectMany(d => d.Errors));
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
+            Query("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) VALUES (685011, 1, 'Red'), (685012, 1, 'Blue') ON CONFLICT DO NOTHING RETURNING LOV_ID");
+            PersonalFolder oValues = Folder(1, iChild);
+            oValues.personalFolderCustomCharacteristics = new List<PersonalFolderCustomCharacteristic> { new PersonalFolderCustomCharacteristic { LOV_ID = 685011 }, new PersonalFolderCustomCharacteristic { LOV_ID = 685012 } };
+            AssertSucceeded(oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } }));
+            oValues.personalFolderCustomCharacteristics.RemoveAt(0);
+            AssertSucceeded(oGateway.PersonalFolderDeLinkCustomCharacteristic(new PersonalFolderDeLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } }));
+            oValues.personalFolderCustomCharacteristics.Add(new PersonalFolderCustomCharacteristic { LOV_ID = 685019 });
+            ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
+            Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 6, 9);
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 5, 9);
             Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
-            Assert.Equal(iGroup.ToString(), oRead["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
+            Assert.Equal(sUser, oRead["PERSONAL_FOLDER_PUBLISHED_USER"].Single()["USER_ID"].ToString());
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
+            Assert.Equal("685011", oRead["PERSONAL_FOLDER_CUSTOMLOV_DETAILS"].Single()["LOV_ID"].ToString());
 
             AssertSucceeded(oGateway.PersonalFolderHide(new PersonalFolderHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } }));
             DataResponse oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.Objects.All)));
