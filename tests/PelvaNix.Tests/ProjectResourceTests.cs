@@ -58,6 +58,25 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oProjects.ManageResource(oResources));
             Assert.Contains("A user given as a project resource does not exist.", oBaton.Messages.Select(m => m.ToString()));
 
+            // Two external contacts are put on the project and one taken off again (its mail map cleared, RESOURCE #15/#16).
+            oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sName in new[] { "Ext1", "Ext2" })
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES_EXTERNAL"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["EMAIL_NAME"] = sName;
+                oRow["EMAIL_ADDRESS"] = TestSession.Unique("x").Replace(" ", "") + "@example.com";
+                oResources.Tables["ADD_ORDER_RESOURCES_EXTERNAL"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataTable oExternal = Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES_EXT");
+            Assert.Equal("Ext1|Ext2", string.Join("|", oExternal.Rows.Cast<DataRow>().Select(r => r["EMAIL_NAME"].ToString()).OrderBy(s => s)));
+            oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            oResources.Tables["REMOVE_ORDER_RESOURCES_EXTERNAL"].Rows.Add(1, oExternal.Select("EMAIL_NAME = 'Ext1'")[0]["EMAIL_ADDRESS_ID"]);
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Ext2", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES_EXT").Rows.Cast<DataRow>().Select(r => r["EMAIL_NAME"].ToString())));
+
             TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (19101, 'S19101', 'System 19101'), (19102, 'S19102', 'System 19102') RETURNING GROUP_ID");
             DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
             foreach (string sCode in new[] { "S19101", "S19102" })
