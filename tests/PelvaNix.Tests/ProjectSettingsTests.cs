@@ -45,6 +45,45 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 19: two projects a project refers to, added through ManageProjectReference, are read back by GetProjectDetails
+        /// (REF_DETAILS) and one is taken off again; a project referring to itself, or to one it already refers to, is refused.
+        /// </summary>
+        [Fact]
+        public void ProjectReferencesAddedToAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(68330);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(68330, oBaton), TestSession.Unique("P19"));
+            PlanningTests.PutProject(68331, "REF-68331");
+            PlanningTests.PutProject(68332, "REF-68332");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet References(string sTable, params int[] aiOrders)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectReference(), iOrderId);
+                foreach (int iRef in aiOrders)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iRef);
+                }
+                return oInput;
+            }
+            string Referred()
+            {
+                DataSet oDetails = null;
+                Assert.True(oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Reference }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                return string.Join("|", oDetails.Tables["REF_DETAILS"].Rows.Cast<DataRow>().Select(r => r["REF_ORDER_NO"].ToString()).OrderBy(s => s));
+            }
+
+            Assert.True(oProjects.ManageProjectReference(References("ADD_ORDER_REF", 68331, 68332)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("REF-68331|REF-68332", Referred());
+            Assert.True(oProjects.ManageProjectReference(References("REMOVE_ORDER_REF", 68331)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("REF-68332", Referred());
+
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectReference(References("ADD_ORDER_REF", iOrderId)));
+            Assert.Contains("A project cannot refer to itself.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectReference(References("ADD_ORDER_REF", 68332)));
+            Assert.Contains("A project given is already referred to by this project, or is given more than once.", oBaton.Messages.Select(m => m.ToString()));
+        }
+
+        /// <summary>
         /// Job 19: two IP address ranges a project may be reached from, added through ManageProjectIPAddress on a project
         /// created from the start, are read back by GetProjectDetails; a range whose start comes after its end is refused.
         /// </summary>
