@@ -613,7 +613,7 @@ namespace Wrench_Shared
             RETURN_WARNING = Warning,
             RetVal_Failure = Failure,
             RetVal_FunctionFailure = Failure,
-            RetVal_None = Success,
+            RetVal_None = None,
             RetVal_Success = Success,
             RetVal_ValidationFailure = Failure,
             RollbackAsExpected = Failure,
