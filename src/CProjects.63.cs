@@ -532,7 +532,7 @@ namespace PelvaNix
                             {
                                 drSelect = oDsInput.Tables["ADD_AREA_RESOURCES"].Select("USER_GROUP_ID=" + oDsParms.Tables[0].Rows[iRow]["USER_GROUP_ID"].ToString() +
                                     " AND LOGIN_NAME='" + oTools.CompileSQL(oDsParms.Tables[0].Rows[iRow]["LOGIN_NAME"].ToString()) +
-                                    "AND RESOURCE_TYPE=" + oDsParms.Tables[0].Rows[iRow]["RESOURCE_TYPE"].ToString() + "'");
+                                    "' AND RESOURCE_TYPE=" + oDsParms.Tables[0].Rows[iRow]["RESOURCE_TYPE"].ToString());
                                 if (drSelect != null && drSelect.Length > 0)
                                 {
                                     for (int iCnt = 0; iCnt < drSelect.Length; iCnt++)

@@ -126,6 +126,30 @@ namespace PelvaNix.Tests
             Assert.Contains("An area code given to a changed area is already used by another area of the project.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
 
+            // A role held on the project (ManageUserRoles) is made a resource of area A1, once though given twice (PROJECTS
+            // #11/#12/#10@CProjects.63); a role the user does not hold on the project is refused.
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (68323, 'G68323') RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 68323, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' RETURNING GROUP_CODE");
+            DataSet oRoles = ProjectTests.ProjectInput(oProjects.GetSchemaManageUserRoles(), iOrderId);
+            DataRow oRole = oRoles.Tables["ADD_USER_ROLE"].NewRow();
+            oRole["PROCESS_ID"] = 1;
+            oRole["LOGIN_NAME"] = "ADMIN";
+            oRole["USER_GROUP_ID"] = 68323;
+            oRoles.Tables["ADD_USER_ROLE"].Rows.Add(oRole);
+            Assert.True(oProjects.ManageUserRoles(oRoles) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sFirstArea = oAreas.Select("AREA_CODE = 'A1'")[0]["ORD_AREA_ID"].ToString();
+            DataSet AreaResource(int iGroup)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                oInput.Tables["ADD_AREA_RESOURCES"].Rows.Add(1, sFirstArea, iGroup, "ADMIN", 1);
+                return oInput;
+            }
+            Assert.True(oProjects.ManageArea(AreaResource(68323)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oProjects.ManageArea(AreaResource(68323));
+            Assert.Equal("1", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_AREA_RESOURCES WHERE ORD_AREA_ID = {0}::int AND LOGIN_NAME = 'ADMIN' AND USER_GROUP_ID = 68323", sFirstArea).ToString());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaResource(68324)));
+            Assert.Contains("A user or user group given for an area resource does not exist.", oBaton.Messages.Select(m => m.ToString()));
+
             DataSet BulkAreas(params string[] asCodes)
             {
                 DataSet oBulk = ProjectTests.ProjectInput(oProjects.GetSchemaBulkImportArea(), iOrderId);

@@ -150,3 +150,9 @@ SELECT TRANS_TYPE_CODE FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
 SELECT COUNT(DISTINCT ORD_LINE_ITEM_ID) AS COUNT FROM ORDER_LINE_ITEMS WHERE ORD_LINE_ITEM_ID IN ({0}) AND ORDER_ID = {1}
 --#49@CProjects.60 ValidateManageLineItems: how many of the documents {0} (a comma list) exist, as COUNT
 SELECT COUNT(DISTINCT IDOC_ID) AS COUNT FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#11@CProjects.63 GET_USER_COUNT_BY_LOGIN: how many of the given (user, role) pairs are roles held on the project, so may be area resources ({0} ORDER_ID, {1} the pairs as an OR of (LOGIN_NAME = .. AND USER_GROUP_ID = ..)); COUNT is compared with the number of pairs
+SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND ({1})
+--#12@CProjects.63 GET_USER_COUNT_RESOURCE: the area resources the project already has among the given (user, role) pairs ({0} ORDER_ID, {1} the pairs as in #11); a row sends the caller to #10
+SELECT ORD_AREA_ID, USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE ORDER_ID = {0} AND ({1})
+--#10@CProjects.63 GET_ROLE_COUNT: the (user, role, resource type) rows an area already holds among the given pairs, which the caller drops from the additions ({0} ORDER_ID, {1} ORD_AREA_ID, {2} the pairs as in #11)
+SELECT USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE ORDER_ID = {0} AND ORD_AREA_ID = {1} AND ({2})
