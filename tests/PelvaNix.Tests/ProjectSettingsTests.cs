@@ -116,6 +116,16 @@ namespace PelvaNix.Tests
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectIPAddress(Ranges(("10.3.0.9", "10.3.0.1"))));
             Assert.Contains("The start of an IP address range comes after its end.", oBaton.Messages.Select(m => m.ToString()));
+
+            // The first range is narrowed and the second taken off (BizLogic #278@CProjects.113, #1050/#2163@CProjects.114).
+            DataRow[] aoRanges = oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Select("", "IP_ADDRESS_START");
+            DataSet oChange = Ranges();
+            oChange.Tables["UPDATE_IP_ADDRESS"].Rows.Add(1, aoRanges[0]["ORDER_IP_ADDRESS_ID"], (int)CEnumerator.IpAddressType.IPv4, "10.1.0.2", "10.1.0.8", "Narrowed");
+            oChange.Tables["REMOVE_IP_ADDRESS"].Rows.Add(1, aoRanges[1]["ORDER_IP_ADDRESS_ID"]);
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageProjectIPAddress(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.OrderIpAddressCheck }));
+            Assert.Equal("10.1.0.2-10.1.0.8 Narrowed", string.Join("|", oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Rows.Cast<DataRow>().Select(r => r["IP_ADDRESS_START"] + "-" + r["IP_ADDRESS_END"] + " " + r["DESCRIPTION"])));
         }
 
         /// <summary>
