@@ -36,6 +36,13 @@ namespace PelvaNix.Tests
             Assert.Single(oRows.Rows);
             Assert.Equal("1|5|10|20", string.Join("|", oRows.Rows[0].ItemArray));
 
+            // The limits are changed (BizLogic #58, UpdateGenoAgeingDays).
+            oInput = oProjects.GetSchemaManageAgeingDays();
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iOrderId.ToString());
+            oInput.Tables["UPDATE_GENO_AGEING_DAYS"].Rows.Add("1", 1, "6", "11", "21");
+            Assert.True(oProjects.ManageAgeingDays(oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1|6|11|21", string.Join("|", AgeingRows(iOrderId).Rows[0].ItemArray));
+
             oInput = oProjects.GetSchemaManageAgeingDays();
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iOrderId.ToString());
             oInput.Tables["REMOVE_GENO_AGEING_DAYS"].Rows.Add("1", "1");

@@ -802,3 +802,5 @@ SELECT ORDER_IP_ADDRESS_ID, ORDER_ID, IP_ADDRESS_TYPE, IP_ADDRESS_START, IP_ADDR
 DELETE FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0}
 --#1050@CProjects.114 ManageProjectIPAddress: sets {0} (a SET list) on IP address range {1} (ORDER_IP_ADDRESS_ID)
 UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
+--#58 UpdateGenoAgeingDays: sets {0} (a SET list of the ageing limits) on the ageing days of genealogy node {1} in project {2}
+UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
