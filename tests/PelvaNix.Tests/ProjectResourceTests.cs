@@ -58,6 +58,25 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oProjects.ManageResource(oResources));
             Assert.Contains("A user given as a project resource does not exist.", oBaton.Messages.Select(m => m.ToString()));
 
+            // Two external contacts are put on the project and one taken off again (its mail map cleared, RESOURCE #15/#16).
+            oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sName in new[] { "Ext1", "Ext2" })
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES_EXTERNAL"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["EMAIL_NAME"] = sName;
+                oRow["EMAIL_ADDRESS"] = TestSession.Unique("x").Replace(" ", "") + "@example.com";
+                oResources.Tables["ADD_ORDER_RESOURCES_EXTERNAL"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataTable oExternal = Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES_EXT");
+            Assert.Equal("Ext1|Ext2", string.Join("|", oExternal.Rows.Cast<DataRow>().Select(r => r["EMAIL_NAME"].ToString()).OrderBy(s => s)));
+            oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            oResources.Tables["REMOVE_ORDER_RESOURCES_EXTERNAL"].Rows.Add(1, oExternal.Select("EMAIL_NAME = 'Ext1'")[0]["EMAIL_ADDRESS_ID"]);
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Ext2", string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES_EXT").Rows.Cast<DataRow>().Select(r => r["EMAIL_NAME"].ToString())));
+
             TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (19101, 'S19101', 'System 19101'), (19102, 'S19102', 'System 19102') RETURNING GROUP_ID");
             DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
             foreach (string sCode in new[] { "S19101", "S19102" })
@@ -106,6 +125,30 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaUpdate(sSecondArea, "A1")));
             Assert.Contains("An area code given to a changed area is already used by another area of the project.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
+
+            // A role held on the project (ManageUserRoles) is made a resource of area A1, once though given twice (PROJECTS
+            // #11/#12/#10@CProjects.63); a role the user does not hold on the project is refused.
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (68323, 'G68323') RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 68323, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' RETURNING GROUP_CODE");
+            DataSet oRoles = ProjectTests.ProjectInput(oProjects.GetSchemaManageUserRoles(), iOrderId);
+            DataRow oRole = oRoles.Tables["ADD_USER_ROLE"].NewRow();
+            oRole["PROCESS_ID"] = 1;
+            oRole["LOGIN_NAME"] = "ADMIN";
+            oRole["USER_GROUP_ID"] = 68323;
+            oRoles.Tables["ADD_USER_ROLE"].Rows.Add(oRole);
+            Assert.True(oProjects.ManageUserRoles(oRoles) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sFirstArea = oAreas.Select("AREA_CODE = 'A1'")[0]["ORD_AREA_ID"].ToString();
+            DataSet AreaResource(int iGroup)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageArea(), iOrderId);
+                oInput.Tables["ADD_AREA_RESOURCES"].Rows.Add(1, sFirstArea, iGroup, "ADMIN", 1);
+                return oInput;
+            }
+            Assert.True(oProjects.ManageArea(AreaResource(68323)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oProjects.ManageArea(AreaResource(68323));
+            Assert.Equal("1", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_AREA_RESOURCES WHERE ORD_AREA_ID = {0}::int AND LOGIN_NAME = 'ADMIN' AND USER_GROUP_ID = 68323", sFirstArea).ToString());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageArea(AreaResource(68324)));
+            Assert.Contains("A user or user group given for an area resource does not exist.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet BulkAreas(params string[] asCodes)
             {

@@ -36,12 +36,58 @@ namespace PelvaNix.Tests
             Assert.Single(oRows.Rows);
             Assert.Equal("1|5|10|20", string.Join("|", oRows.Rows[0].ItemArray));
 
+            // The limits are changed (BizLogic #58, UpdateGenoAgeingDays).
+            oInput = oProjects.GetSchemaManageAgeingDays();
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iOrderId.ToString());
+            oInput.Tables["UPDATE_GENO_AGEING_DAYS"].Rows.Add("1", 1, "6", "11", "21");
+            Assert.True(oProjects.ManageAgeingDays(oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1|6|11|21", string.Join("|", AgeingRows(iOrderId).Rows[0].ItemArray));
+
             oInput = oProjects.GetSchemaManageAgeingDays();
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iOrderId.ToString());
             oInput.Tables["REMOVE_GENO_AGEING_DAYS"].Rows.Add("1", "1");
             eResult = oProjects.ManageAgeingDays(oInput);
             Assert.True(eResult == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Empty(AgeingRows(iOrderId).Rows);
+        }
+
+        /// <summary>
+        /// Job 19: two projects a project refers to, added through ManageProjectReference, are read back by GetProjectDetails
+        /// (REF_DETAILS) and one is taken off again; a project referring to itself, or to one it already refers to, is refused.
+        /// </summary>
+        [Fact]
+        public void ProjectReferencesAddedToAProjectAreReadBack()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(68330);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(68330, oBaton), TestSession.Unique("P19"));
+            PlanningTests.PutProject(68331, "REF-68331");
+            PlanningTests.PutProject(68332, "REF-68332");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet References(string sTable, params int[] aiOrders)
+            {
+                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectReference(), iOrderId);
+                foreach (int iRef in aiOrders)
+                {
+                    oInput.Tables[sTable].Rows.Add(1, iRef);
+                }
+                return oInput;
+            }
+            string Referred()
+            {
+                DataSet oDetails = null;
+                Assert.True(oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Reference }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                return string.Join("|", oDetails.Tables["REF_DETAILS"].Rows.Cast<DataRow>().Select(r => r["REF_ORDER_NO"].ToString()).OrderBy(s => s));
+            }
+
+            Assert.True(oProjects.ManageProjectReference(References("ADD_ORDER_REF", 68331, 68332)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("REF-68331|REF-68332", Referred());
+            Assert.True(oProjects.ManageProjectReference(References("REMOVE_ORDER_REF", 68331)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("REF-68332", Referred());
+
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectReference(References("ADD_ORDER_REF", iOrderId)));
+            Assert.Contains("A project cannot refer to itself.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectReference(References("ADD_ORDER_REF", 68332)));
+            Assert.Contains("A project given is already referred to by this project, or is given more than once.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>
@@ -77,6 +123,16 @@ namespace PelvaNix.Tests
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectIPAddress(Ranges(("10.3.0.9", "10.3.0.1"))));
             Assert.Contains("The start of an IP address range comes after its end.", oBaton.Messages.Select(m => m.ToString()));
+
+            // The first range is narrowed and the second taken off (BizLogic #278@CProjects.113, #1050/#2163@CProjects.114).
+            DataRow[] aoRanges = oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Select("", "IP_ADDRESS_START");
+            DataSet oChange = Ranges();
+            oChange.Tables["UPDATE_IP_ADDRESS"].Rows.Add(1, aoRanges[0]["ORDER_IP_ADDRESS_ID"], (int)CEnumerator.IpAddressType.IPv4, "10.1.0.2", "10.1.0.8", "Narrowed");
+            oChange.Tables["REMOVE_IP_ADDRESS"].Rows.Add(1, aoRanges[1]["ORDER_IP_ADDRESS_ID"]);
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageProjectIPAddress(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.OrderIpAddressCheck }));
+            Assert.Equal("10.1.0.2-10.1.0.8 Narrowed", string.Join("|", oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Rows.Cast<DataRow>().Select(r => r["IP_ADDRESS_START"] + "-" + r["IP_ADDRESS_END"] + " " + r["DESCRIPTION"])));
         }
 
         /// <summary>

@@ -806,3 +806,11 @@ SELECT BID.BOQ_ITEM_ID, BID.OBJECT_ID, BID.OBJECT_TYPE, BID.DESCRIPTION FROM BOQ
 SELECT BID.* FROM BOQ_ITEM_RATE_SPLITUP BID WHERE 1 = 1 {0} ORDER BY BID.RATE_TYPE_ID
 --#7@CBillOfQuantity.6 GetOldData BOQ_ITEM_AREA_QTY: the area quantities of the BOQ items BID matching the conditions {0}
 SELECT BID.* FROM BOQ_ITEM_AREA_QTY BID WHERE 1 = 1 {0} ORDER BY BID.ORD_AREA_ID
+--#278@CProjects.113 ValidateManageProjectIPAddress: IP address range {0} (ORDER_IP_ADDRESS_ID) of project {1}, whose type, start and end a change is checked against
+SELECT ORDER_IP_ADDRESS_ID, ORDER_ID, IP_ADDRESS_TYPE, IP_ADDRESS_START, IP_ADDRESS_END, DESCRIPTION FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0} AND ORDER_ID = {1}
+--#2163@CProjects.114 ManageProjectIPAddress: removes IP address range {0} (ORDER_IP_ADDRESS_ID)
+DELETE FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0}
+--#1050@CProjects.114 ManageProjectIPAddress: sets {0} (a SET list) on IP address range {1} (ORDER_IP_ADDRESS_ID)
+UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
+--#58 UpdateGenoAgeingDays: sets {0} (a SET list of the ageing limits) on the ageing days of genealogy node {1} in project {2}
+UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
