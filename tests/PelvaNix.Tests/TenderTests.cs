@@ -396,6 +396,33 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = -34100 } }));
             Assert.Contains("not given or not known", Said(oBaton));
+
+            // The award recommendation (CreateRecommendation through ManageRecommendation, operation 22) asks the Edit right of
+            // the tender object type; it takes a vendor proceeded with (nothing writes TenderVendorStatus.PROCEEDED: set by
+            // hand) on a tender whose bids are opened. The tender and the vendor are then RECOMMENDED, read back through
+            // GetTenderDetails; a second recommendation of a vendor is refused.
+            string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
+            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 68540), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Query("UPDATE TENDER_DTL SET BID_SUBMISSION_DATE = now() - interval '2 days', BID_OPENING_DATE = now() - interval '1 day' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            Func<int, TenderRecommendation> fRecommend = iVendor => new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 22, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } };
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Tender, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
+            Assert.Contains("Only a vendor proceeded with", Said(oBaton));
+            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.TenderVendorStatus.PROCEEDED).ToString(), sTenderId);
+            oBaton.Messages.Clear();
+            foreach (int iVendor in aiVendors)
+            {
+                Assert.True(oTender.ManageRecommendation(fRecommend(iVendor)) == ReturnCode.Success, Said(oBaton));
+            }
+            DataResponse oRecommended = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("TENDER_PROPERTIES", new List<int> { (int)CEnumerator.Tender.DataType.TenderDetails, (int)CEnumerator.Tender.DataType.VendorDetails })));
+            Assert.True(oRecommended?.DataList != null, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.RECOMMENDED, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Tender.TenderVendorStatus.TENDER_RECOMMENDED), oRecommended.DataList["VENDOR_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")).OrderBy(s => s));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND RECOMMENDED_BY = {1}::int", sTenderId, oBaton.iUserId.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
+            Assert.Contains("already exists", Said(oBaton));
         }
     
 }
