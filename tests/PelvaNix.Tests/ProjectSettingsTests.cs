@@ -63,15 +63,7 @@ namespace PelvaNix.Tests
             PlanningTests.PutProject(68331, "REF-68331");
             PlanningTests.PutProject(68332, "REF-68332");
             CProjects oProjects = new CProjects(ref oBaton);
-            DataSet References(string sTable, params int[] aiOrders)
-            {
-                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectReference(), iOrderId);
-                foreach (int iRef in aiOrders)
-                {
-                    oInput.Tables[sTable].Rows.Add(1, iRef);
-                }
-                return oInput;
-            }
+            DataSet References(string sTable, params int[] aiOrders) => ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectReference(), iOrderId, sTable, aiOrders);
             string Referred()
             {
                 DataSet oDetails = null;
@@ -147,15 +139,7 @@ namespace PelvaNix.Tests
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(51003, oBaton), TestSession.Unique("P19"));
             TestSession.Query("INSERT INTO SERVER_MST (SERVER_ID, SERVER_NAME, SERVER_TYPE, PARENT_SERVER_ID) VALUES (51003, 'Satellite 51003', 2, 1), (51004, 'Satellite 51004', 2, 1) RETURNING SERVER_ID");
             CProjects oProjects = new CProjects(ref oBaton);
-            DataSet Servers(string sTable, params int[] aiServers)
-            {
-                DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageServerConfiguration(), iOrderId);
-                foreach (int iServer in aiServers)
-                {
-                    oInput.Tables[sTable].Rows.Add(1, iServer);
-                }
-                return oInput;
-            }
+            DataSet Servers(string sTable, params int[] aiServers) => ProjectTests.ProjectInput(oProjects.GetSchemaManageServerConfiguration(), iOrderId, sTable, aiServers);
             string Configured()
             {
                 CBaton oRead = new CBaton();

@@ -83,6 +83,17 @@ namespace PelvaNix.Tests
             return oSchema;
         }
 
+        /// <summary>ProjectInput with one row (process 1, id) in table sTable for each id given.</summary>
+        internal static DataSet ProjectInput(DataSet oSchema, int iOrderId, string sTable, params int[] aiIds)
+        {
+            ProjectInput(oSchema, iOrderId);
+            foreach (int iId in aiIds)
+            {
+                oSchema.Tables[sTable].Rows.Add(1, iId);
+            }
+            return oSchema;
+        }
+
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
         /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; a new project copied without a property list has none of it; an unknown source is refused), archived and removed; an unknown project is refused.
