@@ -152,8 +152,9 @@ namespace Wrench_Shared
         /// <summary>ObjectStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ObjectStatus
         {
-            CLOSED = 1,
-            Closed = CLOSED,
+            Closed = 1,
+            /// <summary>The spelling only CloseRiskAction writes (RISK_ACTION_STATUS, RISK_ACTIONEE_STATUS): the risk action's closed status.</summary>
+            CLOSED = (int)RiskActionStatus.Closed,
         }
 
         /// <summary>ObjectSubType values as the callers name them; spellings of one name are aliases.</summary>

@@ -584,7 +584,7 @@ namespace Wrench_Shared
             /// <summary>RiskActionStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskActionStatus
             {
-                CLOSED = 1,
+                CLOSED = (int)CEnumerator.RiskActionStatus.Closed,
                 Closed = CLOSED,
             }
             /// <summary>RiskApproach values as the callers name them; spellings of one name are aliases.</summary>
@@ -713,10 +713,12 @@ namespace Wrench_Shared
         }
 
         /// <summary>RiskActionStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <remarks>Numbered as ValidateCloseRiskAction's first-commit literals read them (an action or actionee at 2 is closed
+        /// already) and as RemoveRiskAction mails for an open action (1); ObjectStatus.CLOSED, which CloseRiskAction writes, is its alias.</remarks>
         public enum RiskActionStatus
         {
-            Closed = 1,
-            Open = 2,
+            Open = 1,
+            Closed = 2,
         }
 
         /// <summary>RiskActionSubOperation values as the callers name them; spellings of one name are aliases.</summary>

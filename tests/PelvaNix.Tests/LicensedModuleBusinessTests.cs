@@ -325,16 +325,22 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oFence.riskAction.RISK_ACTION_ID, RISK_ACTION_RESPONSE = "Fence built" } }) == ReturnCode.Success, Messages(oBaton));
             Dictionary<string, object> oClosedFence = Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oTheft.risk.RISK_ID } } }), "RISK_ACTION"));
-            Assert.Equal(1, System.Convert.ToInt32(oClosedFence["RISK_ACTION_STATUS"]));
+            Assert.Equal(2, System.Convert.ToInt32(oClosedFence["RISK_ACTION_STATUS"]));
             Assert.Equal("Fence built", oClosedFence["RISK_ACTION_RESPONSE"]);
             Assert.NotEqual(ReturnCode.Success, oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = -1 } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oFence.riskAction.RISK_ACTION_ID } }));
+            Assert.Equal(new[] { "The risk action cannot be closed in its present status." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.True(oRisk.ReopenRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_ACTION WHERE RISK_ACTION_ID = {0} AND RISK_ACTION_STATUS = 2 AND CLOSED_BY IS NULL", oFence.riskAction.RISK_ACTION_ID.ToString()));
+            Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_ACTION WHERE RISK_ACTION_ID = {0} AND RISK_ACTION_STATUS = 1 AND CLOSED_BY IS NULL", oFence.riskAction.RISK_ACTION_ID.ToString()));
             Assert.NotEqual(ReturnCode.Success, oRisk.ReopenRiskAction(oFence));
             Assert.Equal(new[] { "The risk action is not closed: it cannot be reopened." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            // A reopened action is open (1) again: it is closed again (2).
+            Assert.True(oRisk.CloseRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oFence.riskAction.RISK_ACTION_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(2, System.Convert.ToInt32(Assert.Single(Rows(oRisk.GetRiskDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "RISK_ID", PROPERTY_VALUE = (long)oTheft.risk.RISK_ID } } }), "RISK_ACTION"))["RISK_ACTION_STATUS"]));
             Assert.True(oRisk.RemoveRiskAction(oFence) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.CompleteRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", RegisterStatus());
