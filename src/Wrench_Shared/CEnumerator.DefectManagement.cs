@@ -277,7 +277,8 @@ namespace Wrench_Shared
                 /// <summary>The NCR_STATUS CreateNCR writes as NonConformance.NCRStatus.Initial (saved for review).</summary>
                 DRAFT = NonConformance.NCRStatus.Initial,
                 OPEN = 3,
-                Pending = 4,
+                /// <summary>A created NCR awaiting its approver (ValidateRemoveNCR lets its creator remove it, RemoveNCR tells only a notified approver): DRAFT.</summary>
+                Pending = DRAFT,
                 TO_BE_RECTIFIED = 5,
             }
             /// <summary>NCRType values as the callers name them; spellings of one name are aliases.</summary>

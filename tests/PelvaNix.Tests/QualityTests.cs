@@ -217,6 +217,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
             Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
+            // NCR-1 is still pending (created, 1) and names no approver: its creator removes it.
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE ORDER_ID = {0}", iOrderId.ToString())));
         }
 
         /// <summary>
