@@ -149,7 +149,7 @@ namespace Wrench_Shared
             GET_OBJECT_CUSTOM_PROPERTIES = 1,
         }
 
-        /// <summary>ObjectStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>ObjectStatus values as the callers name them; Closed (WBS) and CLOSED (risk actions) are read for different columns, so they are not aliases.</summary>
         public enum ObjectStatus
         {
             Closed = 1,
