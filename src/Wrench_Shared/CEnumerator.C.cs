@@ -1955,7 +1955,8 @@ namespace Wrench_Shared
         /// <summary>COPOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum COPOperations
         {
-            Certification = 1,
+            // CertifyCOP's update of the certificate in module CER, whose 1 is SendMail's read of the same file (CER #1).
+            Certification = 2,
         }
 
         /// <summary>COPStatus values as the callers name them; spellings of one name are aliases.</summary>

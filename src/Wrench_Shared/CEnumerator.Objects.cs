@@ -173,7 +173,8 @@ namespace Wrench_Shared
             CONTRACTOR_REGISTRATION = 141,
             CONTRACTS = 142,
             ConversationLog = 143,
-            COP = 144,
+            /// <summary>The certificate of payment as CertifyCOP and UpdateCOP's item logs name it; LogOperation finds its log under ObjectType.COP, the value of CertificateOfPayment.</summary>
+            COP = CertificateOfPayment,
             CORE_APP = 145,
             CORRESPONDENCE = 146,
             Correspondence = CORRESPONDENCE,

@@ -24,7 +24,7 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = ProjectTests.SignedIn(42000);
             int iNode = ProjectTests.ProjectNode(42000, oBaton);
-            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove);
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, (int)CEnumerator.Project.Security.SubmitCertificateOfPayment, (int)CEnumerator.Project.Security.CertifyCertificateOfPayment);
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
 
@@ -47,7 +47,7 @@ namespace PelvaNix.Tests
             Assert.Equal(1250.5m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
 
             // A draft is updated and read back; the create and the update are in its operation log.
-            COP oChange = new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, CLAIMED_AMOUNT = 1300m } };
+            COP oChange = new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, CLAIMED_AMOUNT = 1300m, CERTIFICATION_AMOUNT = 1200m } };
             Assert.True(oCOPs.UpdateCOP(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             oDetails = new DataResponse();
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -55,6 +55,20 @@ namespace PelvaNix.Tests
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
+
+            // The draft, given its certification amount, is submitted and then certified (SubmitCertificateOfPayment and
+            // CertifyCertificateOfPayment on the node); GetCOPDetails reads it back submitted, then certified.
+            oBaton.Messages.Clear();
+            Assert.True(oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
+            oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Submitted, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
+            oBaton.Messages.Clear();
+            Assert.True(oCOPs.CertifyCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
+            oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Assert.Equal((int)CEnumerator.COPStatus.Certified, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
 
             // The second certificate is approved (CertificateOfPaymentApprove on the node) and read back as approved.
             Assert.True(oCOPs.ApproveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));

@@ -18,3 +18,5 @@ SELECT * FROM (SELECT L.OPERATION_LOG_ID, L.COP_ID, L.OPERATION_TYPE, L.INT_REV_
 FROM COP_OPERATION_LOG L LEFT JOIN USER_MSTR U ON U.USER_ID = L.USER_ID WHERE L.COP_ID = {0}) LOG
 --#1@CCertificateOfPayment.8 COPUpdate (ApproveCOP, RejectCOP): certificate {1} takes the SET list {0} (its status, who approved or rejected it, when, and the remarks)
 UPDATE COP_HDR SET {0} WHERE COP_ID = {1}
+--#2@CCertificateOfPayment.8 GetCOPDetails (ValidateRejectCOP, ValidateCertifyCOP): the stored header of certificate {0} (its status and certification amount)
+SELECT COP_ID, ORDER_ID, COMMITMENT_ID, COP_REF_NO, COP_STATUS, CURRENCY_ID, CLAIMED_AMOUNT, CERTIFICATION_AMOUNT FROM COP_HDR WHERE COP_ID = {0}
