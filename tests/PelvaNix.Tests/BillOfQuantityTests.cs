@@ -26,7 +26,22 @@ namespace PelvaNix.Tests
             {
                 Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
-            Assert.Equal(2, Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()).Rows.Count);
+            int[] aiBOQ = Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int ORDER BY BOQ_ID", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+            Assert.Equal(2, aiBOQ.Length);
+
+            // Each BOQ is given a grouping (ManageBOQ) and read back through GetBOQList (ViewBOQ, and GetBOQItemDetails' oBOQ_VIEW:
+            // the View right of the object type).
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.VIEW);
+            for (int i = 0; i < aiBOQ.Length; i++)
+            {
+                Assert.True(oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 1, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = aiBOQ[i], BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_ITEM_CODE = "G" + i, BOQ_ITEM_DESCRIPTION = "Works " + i } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            }
+            for (int i = 0; i < aiBOQ.Length; i++)
+            {
+                DataResponse oList = oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)aiBOQ[i])));
+                Assert.True(oList.DataList.ContainsKey("BOQ_ITEM_DETAILS"), TenderTests.Said(oBaton));
+                Assert.Equal("G" + i, Field(Assert.Single(oList.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
+            }
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }));

@@ -1,0 +1,18 @@
+--#3 GetBOQItemIDPriceBook (CBillOfQuantity.GetBOQItemDetails): the ids of the BOQ items BID matching the conditions {1} (" AND BID.BOQ_ID = 5"; {0} the BOQ)
+SELECT BID.BOQ_ITEM_ID FROM BOQ_ITEM_DTL BID WHERE 1 = 1 {1} ORDER BY BID.LEVEL, BID.BOQ_ITEM_ID
+--#6 GetBOQItemPriceBook (GetBOQItemDetails, BOQ_ITEM_DETAILS): the BOQ items BID matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN(5,6) AND BID.BOQ_ID = 2"; {1} the BOQ), each with its amount (quantity times its rate plus tax, as the rate split-up reads RATE_WITH_TAX)
+SELECT BID.*, coalesce(BID.QTY, 0) * (coalesce(BID.RATE, 0) + coalesce(BID.TAX_AMOUNT, 0)) AS TOTAL_AMOUNT FROM BOQ_ITEM_DTL BID WHERE 1 = 1 {0} ORDER BY BID.LEVEL, BID.BOQ_ITEM_ID
+--#4 GetBOQItemImagesPriceBook (GetBOQItemDetails, BOQ_ITEM_IMAGES): the images linked to the BOQ items BID matching the conditions {0} (ManageBOQ links them with LINK_TYPE BillOfQuantity.LinkTypes.Image, 2)
+SELECT R.BOQ_ITEM_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.DESCRIPTION FROM BOQ_ITEM_DTL BID JOIN BOQ_ITEM_RELATED_OBJECTS R ON R.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE R.LINK_TYPE = 2 {0} ORDER BY R.BOQ_ITEM_ID, R.OBJECT_ID
+--#2 GetBOQItemAttachmentsPriceBook (GetBOQItemDetails, BOQ_ITEM_ATTACHMENTS): the attachments of the BOQ items BID matching the conditions {0} (LINK_TYPE BillOfQuantity.LinkTypes.Attached, 1)
+SELECT R.BOQ_ITEM_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.DESCRIPTION FROM BOQ_ITEM_DTL BID JOIN BOQ_ITEM_RELATED_OBJECTS R ON R.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE R.LINK_TYPE = 1 {0} ORDER BY R.BOQ_ITEM_ID, R.OBJECT_ID
+--#7 GetBOQItemRatesSplitup (GetBOQItemDetails, BOQ_ITEM_RATESPLITUP): the rate split-up rows of the BOQ items BID matching the conditions {0}, each with its rate plus tax amount (RATE_WITH_TAX)
+SELECT S.BOQ_ITEM_ID, S.RATE_TYPE_ID, S.BOQ_ITEM_RATE, S.BOQ_ITEM_TAX_PERCENTAGE, S.BOQ_ITEM_TAX_AMOUNT, S.BOQ_ITEM_RATE + coalesce(S.BOQ_ITEM_TAX_AMOUNT, 0) AS RATE_WITH_TAX
+FROM BOQ_ITEM_DTL BID JOIN BOQ_ITEM_RATE_SPLITUP S ON S.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE 1 = 1 {0} ORDER BY S.BOQ_ITEM_ID, S.RATE_TYPE_ID
+--#1 GetBOQItemAreaQty (GetBOQItemDetails, BOQ_ITEM_AREA_QTY): the area quantities BIAQ of the BOQ items BID matching the conditions {0} (" AND BIAQ.ORD_AREA_ID IN(3,4)" when areas are named)
+SELECT BIAQ.BOQ_ITEM_ID, BIAQ.ORD_AREA_ID, BIAQ.QTY FROM BOQ_ITEM_DTL BID JOIN BOQ_ITEM_AREA_QTY BIAQ ON BIAQ.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE 1 = 1 {0} ORDER BY BIAQ.BOQ_ITEM_ID, BIAQ.ORD_AREA_ID
+--#9 GetBOQSpecialisationDetailsV1 (GetBOQItemDetails): BOQ {0} with its specialisation and its project's decimal precision (DECIMAL_PRECISION_GENERAL)
+SELECT H.BOQ_ID, H.ORDER_ID, H.ORDER_SPECIALISATION_ID, S.SPECIALISATION_ID, OM.DECIMAL_PRECISION_GENERAL FROM BOQ_HDR H JOIN ORDER_MASTER OM ON OM.ORDER_ID = H.ORDER_ID
+LEFT JOIN ORDER_SPECIALISATION S ON S.ORDER_SPECIALISATION_ID = H.ORDER_SPECIALISATION_ID WHERE H.BOQ_ID = {0}
+--#5 GetBOQItemLinkedTasksPriceBook (GetBOQItemDetails, LINKED_TASKS): the tasks linked to the BOQ items BID matching the conditions {0} (a task names its BOQ item in WBS_DETAILS.BOQ_ITEM_ID)
+SELECT W.BOQ_ITEM_ID, W.TASK_ID, W.WBS_ID, W.TASK_CODE, W.TASK_NAME FROM BOQ_ITEM_DTL BID JOIN WBS_DETAILS W ON W.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE 1 = 1 {0} ORDER BY W.BOQ_ITEM_ID, W.TASK_ID
