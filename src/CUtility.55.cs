@@ -439,7 +439,8 @@ namespace PelvaNix
 
                             if (itemsList1 != null)
                             {
-                                itemsList1.ForEach(x => x.Value = (x.Value != DBNull.Value) ?
+                                // A field's Value is dynamic and an empty column comes back null: both are compared as objects.
+                                itemsList1.ForEach(x => x.Value = ((object)x.Value != DBNull.Value && (object)x.Value != null) ?
                                                     Math.Round((decimal)x.Value, iPrecision) : x.Value);
                             }
                         }

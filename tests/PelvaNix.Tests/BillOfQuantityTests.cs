@@ -38,10 +38,15 @@ namespace PelvaNix.Tests
             }
             for (int i = 0; i < aiBOQ.Length; i++)
             {
+                oBaton.Messages.Clear();
                 DataResponse oList = oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)aiBOQ[i])));
-                Assert.True(oList.DataList.ContainsKey("BOQ_ITEM_DETAILS"), TenderTests.Said(oBaton));
+                Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
                 Assert.Equal("G" + i, Field(Assert.Single(oList.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
             }
+            // Given the BOQ alone, GetBOQItemDetails finds its items itself.
+            DataResponse oDetails = new DataResponse();
+            Assert.True(oBOQ.GetBOQItemDetails(Request(null, ("BOQ_ID", (long)aiBOQ[1])), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("G1", Field(Assert.Single(oDetails.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }));
