@@ -3993,7 +3993,7 @@ CREATE TABLE IF NOT EXISTS BOQ_TYPE_MASTER (BOQ_TYPE_ID integer PRIMARY KEY, BOQ
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY (BOQ_ITEM_ID integer NOT NULL, ORD_AREA_ID integer NOT NULL, QTY numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 ALTER TABLE BOQ_ITEM_RATE_SPLITUP ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 -- Job 60: who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.8).
-ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY integer, ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
+ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
 -- job 63: the log of mails sent through SMTP (CMail.SendMailUsingSMTP writes a row before each send of a saved mail, numbered by
 -- CONFIG_MAIL.NEXT_EXT_MAIL_LOG_ID, and puts the error, at most 1000 characters, on it when the send fails)
 CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID integer NOT NULL, MAIL_FROM varchar(400), MAIL_TO text,
@@ -4006,3 +4006,6 @@ CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NUL
 -- Job 18: the mail map of an external contact and its rows, which ManageResource clears when it takes the contact off a project (RESOURCE #2/#15/#16).
 CREATE TABLE IF NOT EXISTS EMAIL_MAP (EMAIL_ADDRESS_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS EMAIL_MAP_DTL (EMAIL_ADDRESS_ID integer NOT NULL);
+-- Job 60: SubmitCOP records when a certificate was submitted; CertifyCOP who certified it and when it ran. REJECTED_BY
+-- (above) is text: SubmitCOP and CertifyCOP blank it as a text, ApproveCOP and RejectCOP write it as a number.
+ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS CERTIFIED_BY integer, ADD COLUMN IF NOT EXISTS CERTIFIED_ON_SYS timestamp;
