@@ -3998,3 +3998,6 @@ ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF
 -- CONFIG_MAIL.NEXT_EXT_MAIL_LOG_ID, and puts the error, at most 1000 characters, on it when the send fails)
 CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID integer NOT NULL, MAIL_FROM varchar(400), MAIL_TO text,
     SUBJECT varchar(1000), SEND_DATE timestamp, ERROR varchar(1000));
+-- Scheduled processes run (CUtility.ManageScheduledProcess): one row per request processed, with the status its operation left.
+CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
+    BACKGROUND_PROCESS_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, OPERATION_ID integer, PARENT_PROCESS_ID integer, PROCESS_DATE timestamp, STATUS integer);

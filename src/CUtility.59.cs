@@ -324,7 +324,7 @@ namespace PelvaNix
                                 // Success.
                                 if (iMessageFileId < 1 && !string.IsNullOrEmpty(sMessageValue))
                                 {
-                                    if (oCMail.WriteMailMessage(sMessageValue, iMailId, ref iMessageFileId, 4) != WrenchEnumerator.ReturnCode.Success)
+                                    if (oCMail.WriteMailMessage(sMessageValue, iBatchMailID, ref iMessageFileId, 4) != WrenchEnumerator.ReturnCode.Success)
                                         return oReturnCode;
 
                                     if (iMessageFileId > 0)
@@ -358,11 +358,6 @@ namespace PelvaNix
                                         {
                                             oStringParameters = new List<string>();
                                             oStringParameters.Add(iMessageFileId.ToString());
-                                            // Operation 4 builds its SQL from iBatchMailID alone,
-                                            // yet WriteMailMessage receives iMailId, which is set
-                                            // only in the operation 3 branch and so still holds
-                                            // the value from an earlier row of this batch or -1 if
-                                            // none ran.
                                             oStringParameters.Add(iBatchMailID.ToString());
                                             sbListMailSQL.Add(SQLBank.CSQLManager.GetSQL(Shared.CEnumerator.Modules.WORKFLOW, 1020, oStringParameters));
                                         }

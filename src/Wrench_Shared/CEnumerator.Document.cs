@@ -1073,9 +1073,8 @@ namespace Wrench_Shared
                 LiveSessionDeleted = 22,
                 LiveSessionRevised = 23,
                 LoginFailed = 24,
-                MailImport = 25,
+                MailImport = 27,
                 MakeWIP = 26,
-                Modified = 27,
                 Modify_Client_Comment = 28,
                 MODIFY_DOCUMENTS = 29,
                 Obsolete = 30,
@@ -1122,6 +1121,7 @@ namespace Wrench_Shared
                 eReferDoc = 63,
                 eLaunchDocument = 64,
                 eArchive = 65,
+                Modified = 66,
                 Xref_Linking = XREF,
             }
             /// <summary>Operator values as the callers name them; spellings of one name are aliases.</summary>

@@ -289,7 +289,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ReminderMailIsFramedWithItsDefaultMailForEachRecipientAndSavedToTheirMailboxAndOneWithoutObjectIsRefused()
         {
-            PelvaNix.CMail oFirst = MailOf("REMIND.USER.68481", 68481);
+            PelvaNix.CMail oFirst = MailOf("REMIND.USER.68481", 68481, out CBaton oFirstBaton);
             PelvaNix.CMail oSecond = MailOf("REMIND.USER.68482", 68482);
             PelvaNix.CMail oMail = MailOf("ADMIN", 68480, out CBaton oBaton);
             int iOperation = (int)CEnumerator.Mail.MailOperationList.ReminderMail;
@@ -312,9 +312,17 @@ namespace PelvaNix.Tests
             Assert.True(oFramed.Tables.Contains("INPUT_MAIN"), string.Join(" | ", oBaton.Messages));
             Assert.Equal(2, oFramed.Tables["INPUT_MAIN"].Rows.Count);
             Assert.Equal(new[] { "REMIND.USER.68481", "REMIND.USER.68482" }, oFramed.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Cast<System.Data.DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
-            Assert.True(CEnumerator.ReturnCode.Success == oMail.MailOperationsBulk(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oFramed, true, false), string.Join(" | ", oBaton.Messages));
+            // As the host calls it (isFromThread left to its default): the saved mails' queued deliveries are run.
+            Assert.True(CEnumerator.ReturnCode.Success == oMail.MailOperationsBulk(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oFramed), string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { sSubject }, SubjectsOf(oFirst, "REMIND.USER.68481"));
             Assert.Equal(new[] { sSubject }, SubjectsOf(oSecond, "REMIND.USER.68482"));
+            string sMailId = TestSession.Scalar("SELECT MAX(MAIL_ID) FROM MAIL_RECIPIENTS WHERE MAIL_TO = 'REMIND.USER.68481'").ToString();
+            Assert.Null(TestSession.Scalar("SELECT STATUS FROM SCHEDULED_PROCESS_LIST WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OPERATION_ID = 4", sMailId, ((int)CEnumerator.Objects.MAIL).ToString()));
+            Assert.Equal("1", TestSession.Scalar("SELECT STATUS FROM SCHEDULED_PROCESS_HISTORY WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OPERATION_ID = 4", sMailId, ((int)CEnumerator.Objects.MAIL).ToString()).ToString());
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { int.Parse(sMailId) }) });
+            string sBody = oFirst.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MESSAGE").Value.ToString();
+            Assert.True(sBody.StartsWith("A reminder.<p"), sBody + " MSGS " + string.Join(" | ", oFirstBaton.Messages));
 
             // A mail with no object id is refused with its message.
             oRequest.mailList[0].mailHeader.OBJECT_ID = new List<int>();

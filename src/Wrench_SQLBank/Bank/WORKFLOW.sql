@@ -351,3 +351,11 @@ SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
 --#149@CTimesheet.27 ReviewTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to
 SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC
+--#76@CUtility.59 ManageScheduledProcess: the message of mail {0} (a saved mail, or the batch mail of a batch) and the file it was moved to, if any
+SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID FROM MAIL_BOX WHERE MAIL_ID = {0}
+--#78@CUtility.59 ManageScheduledProcess: how many mails carry mail {0} as their batch mail (BATCH_MAIL_ID); a batch split into its mails shares its message file with them
+SELECT COUNT(*) AS EXT FROM MAIL_BOX WHERE BATCH_MAIL_ID = {0}
+--#1003@CUtility.59 ManageScheduledProcess: mail {1} takes the SET list {0} (its message file and the message's plain text)
+UPDATE MAIL_BOX SET {0} WHERE MAIL_ID = {1}
+--#1020@CUtility.59 ManageScheduledProcess: the mails of batch mail {1} take its message file {0}
+UPDATE MAIL_BOX SET MESSAGE_FILE_ID = {0} WHERE BATCH_MAIL_ID = {1}
