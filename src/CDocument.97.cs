@@ -207,7 +207,7 @@ namespace PelvaNix
                                     // the request's baton, and it is started before the commit
                                     // below, so reviewers may be mailed even if the commit then
                                     // fails or is rolled back.
-                                    Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.FORMAL_MAIL, ref oDsMailDetails, true, true));
+                                    Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oDsMailDetails, true, true));
                                 }
                             }
                         }
@@ -506,7 +506,7 @@ namespace PelvaNix
                                 var oMailThread = new CMail(ref Pobjcontext);
                                 // As on create, the mails are sent from a copied baton on a
                                 // background task, and the method does not wait for them.
-                                Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.FORMAL_MAIL, ref oDsMailDetails, true, true));
+                                Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref oDsMailDetails, true, true));
                             }
                         }
                     }

@@ -98,9 +98,18 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.ManageDocumentCommenting(ref oMarker) == ReturnCode.Sucessful, Messages(oBaton));
             Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0}", iDoc1.ToString()));
 
+            // The participants are mailed the default mail of the session's mail operation 139 (handed on in the background).
+            Scalar("INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES (139, 1, 1, 'Live comment session', 'You are invited to review.') ON CONFLICT DO NOTHING RETURNING 1");
+            Scalar("INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (139, 'Live comment session', 1) ON CONFLICT DO NOTHING RETURNING 1");
             string sName = Unique("Review");
             LiveCommentSessions oFirst = Session(sName, iDoc1, iFile1, oBaton.iUserId);
             Assert.True(oDocument.CreateLiveCommentSession(oFirst) == ReturnCode.Success, Messages(oBaton));
+            object oMailId = null;
+            for (int iTry = 0; iTry < 40 && oMailId == null; iTry++, System.Threading.Thread.Sleep(250))
+                oMailId = Scalar("SELECT MAX(MAIL_ID) FROM MAIL_BOX WHERE OPERATION_ID = 139 AND OBJECT_ID = {0}::int HAVING COUNT(*) > 0", oFirst.LiveCommentSession.SESSION_ID.ToString());
+            Assert.NotNull(oMailId);
+            DataResponse oMailRead = new CMail(ref oBaton).GetMailDetails(Request("", ("MAIL_IDS", Newtonsoft.Json.Linq.JArray.FromObject(new[] { Convert.ToInt32(oMailId) }))));
+            Assert.Equal("Live comment session", Field(oMailRead.DataList["MAIL_BOX"].Single(), "SUBJECT").ToString());
             Assert.True(oDocument.CreateLiveCommentSession(Session(sName + " 2", iDoc2, iFile2, oBaton.iUserId)) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(ReturnCode.Failure, oDocument.CreateLiveCommentSession(Session(sName, iDoc2, iFile2, oBaton.iUserId)));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("has this name already"));
