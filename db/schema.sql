@@ -4001,3 +4001,6 @@ CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID int
 -- Scheduled processes run (CUtility.ManageScheduledProcess): one row per request processed, with the status its operation left.
 CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
     BACKGROUND_PROCESS_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, OPERATION_ID integer, PARENT_PROCESS_ID integer, PROCESS_DATE timestamp, STATUS integer);
+-- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.24) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
+ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID integer;
+ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;

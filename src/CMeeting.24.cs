@@ -1110,7 +1110,7 @@ namespace PelvaNix
 
                             sTableContent = oTools.CreateHTMLTable(dsConfigMailData.Tables[0], true);
 
-                            drOperationLogs = dsData.Tables[0].Select("OPERATION_ID = " + (int)eMeetingOperation);
+                            drOperationLogs = dsData.Tables[0].Select("OPERATION_ID = " + (int)eMeetingOperation + " AND SUB_OPERATION_ID = " + ((int)liSubOps[iOuter]));
 
                             if (drOperationLogs != null && drOperationLogs.Length > 0)
                             {

@@ -500,7 +500,7 @@ namespace PelvaNix
 
                                     dsInputData = oTools.GetSingleProcessInputData<DataSet>(processID, dsInput, true);
 
-                                    objreturn = oMail.MailOperations(CEnumerator.Mail.Operations.Process, ref dsInputData, true);
+                                    objreturn = oMail.MailOperations(CEnumerator.Mail.Operations.INTERNAL_MAIL, ref dsInputData, true);
 
                                     // Both Success and Failure from the mail call lead on to
                                     // recording the escalation. Any other code marks the run as

@@ -378,6 +378,25 @@ namespace PelvaNix.Tests
 
             DataResponse oUnknown = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { fnMail(iMeetingId + 100000, iOwnMinuteId) } });
             Assert.Contains("No meeting was found", string.Join(" ", oUnknown.ProcessDetails.SelectMany(d => d.Errors)));
+
+            // The participant's minute is overdue past its escalation: ProcessMomEscalation mails him the minute reminder (its text per
+            // operation and sub-operation, with his overdue minutes) and marks the escalation mailed.
+            string sUserId = Query("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sParticipant).Rows[0][0].ToString();
+            Query("UPDATE MEETING_MINUTES SET DUE_DATE = now() - interval '3 days' WHERE MINUTES_ID = {0}::int RETURNING MINUTES_ID", iOtherMinuteId.ToString());
+            Query("INSERT INTO MEETING_MINUTES_ESCALATION (MINUTES_ESCALATION_ID, MINUTES_ID, MEETING_ID, USER_ID, DURATION) SELECT COALESCE(MAX(MINUTES_ESCALATION_ID), 0) + 1, {0}::int, {1}::int, {2}::int, 1 FROM MEETING_MINUTES_ESCALATION RETURNING 1",
+                iOtherMinuteId.ToString(), iMeetingId.ToString(), sUserId);
+            Query("INSERT INTO MEETING_MAIL_CONFIG (OPERATION_ID, SUB_OPERATION_ID, SUBJECT, MESSAGE) SELECT {0}::int, {1}::int, 'Minutes overdue', 'Overdue: <<Minutes Table>>' WHERE NOT EXISTS (SELECT 1 FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0}::int AND SUB_OPERATION_ID = {1}::int) RETURNING 1",
+                ((int)MeetingEnums.Operations.MEETING_MINUTE_REMINDER).ToString(), ((int)MeetingEnums.SubOperations.MEETING_MINUTE_REMINDER).ToString());
+            Query("INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES ({0}::int, 'Minute reminder', 1) ON CONFLICT DO NOTHING RETURNING 1",
+                ((int)CEnumerator.Mail.MailOperationList.Mail_Meeting_Minute_Reminder).ToString());
+            MeetingEscalationReponse oEscalated = new GateWay.CMeeting().ProcessMomEscalation(new MeetingEscalation { Token = sToken, USER_ID = int.Parse(sUserId) });
+            // (The gateway's scheduled delivery moves the saved mail's message to a file; ManageFile's xref step answers for a file with no document.)
+            Assert.Empty(oEscalated.ProcessDetails.SelectMany(d => d.Errors).Where(e => !e.Contains("drawing references kept for its name")));
+            DataTable oReminder = Query("SELECT B.SUBJECT, B.MESSAGE FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0}::int AND B.OBJECT_TYPE = {1}::int AND R.MAIL_TO = {2}",
+                iMeetingId.ToString(), ((int)CEnumerator.Objects.MEETING).ToString(), sParticipant);
+            Assert.Equal("Minutes overdue", oReminder.Rows.Cast<DataRow>().Single()["SUBJECT"].ToString()); // one mail: the text of the reminder sub-operation (none is configured for GENERIC)
+            Assert.Contains("Send the drawings", oReminder.Rows[0]["MESSAGE"].ToString());
+            Assert.Equal("1", Query("SELECT MINUTES_ESCALATION_STATUS FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID = {0}::int", iOtherMinuteId.ToString()).Rows[0][0].ToString());
         }
 
         [Fact]
