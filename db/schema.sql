@@ -4009,3 +4009,9 @@ CREATE TABLE IF NOT EXISTS EMAIL_MAP_DTL (EMAIL_ADDRESS_ID integer NOT NULL);
 -- Job 60: SubmitCOP records when a certificate was submitted; CertifyCOP who certified it and when it ran. REJECTED_BY
 -- (above) is text: SubmitCOP and CertifyCOP blank it as a text, ApproveCOP and RejectCOP write it as a number.
 ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS CERTIFIED_BY integer, ADD COLUMN IF NOT EXISTS CERTIFIED_ON_SYS timestamp;
+-- Scheduled processes run (CUtility.ManageScheduledProcess): one row per request processed, with the status its operation left.
+CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
+    BACKGROUND_PROCESS_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, OPERATION_ID integer, PARENT_PROCESS_ID integer, PROCESS_DATE timestamp, STATUS integer);
+-- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.24) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
+ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID integer;
+ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;

@@ -814,3 +814,5 @@ DELETE FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0}
 UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
 --#58 UpdateGenoAgeingDays: sets {0} (a SET list of the ageing limits) on the ageing days of genealogy node {1} in project {2}
 UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
+--#17@CMeeting.24 GetRoleBasedMeetingMail GET_MINUTES_BODY: the minutes {1} (ids, comma separated) of meeting {0}, the minutes table of the reminder (as MEETING #7@CMeeting.23 gives it to the meeting mails)
+SELECT MINUTES_ID, TITLE, DESCRIPTION AS MINUTES, DUE_DATE FROM MEETING_MINUTES WHERE MEETING_ID = {0} AND MINUTES_ID IN ({1}) ORDER BY MINUTES_ID
