@@ -740,6 +740,13 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, 99929000, DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, "https://example.org/none", "none");
             Assert.NotEqual(ReturnCode.Success, oDocument.AddAssoFile(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+
+            // An associated document that does not exist is not removed.
+            oBaton.Messages.Clear();
+            DataSet oDeleteAsso = oDocument.GetSchemaDeleteAssoDocument();
+            oDeleteAsso.Tables["INPUT_MAIN"].Rows.Add(1, 99968640);
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteAssoDocument(oDeleteAsso));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The association does not exist.");
         }
 
 
