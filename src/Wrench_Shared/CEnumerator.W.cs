@@ -987,16 +987,18 @@ namespace Wrench_Shared
             INVALID_PARAMS = 1,
         }
 
-        /// <summary>WorkflowObjects values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>WorkflowObjects values as the callers name them; spellings of one name are aliases.
+        /// CWorkflow.39 compares them with a run's object type as GetObjectTypeId gives it (an Objects value),
+        /// so each is the Objects member of its object.</summary>
         public enum WorkflowObjects
         {
-            BOM = 1,
-            ChangeNote = 2,
-            ChangeRequest = 3,
-            Document = 4,
+            BOM = Objects.BOM,
+            ChangeNote = Objects.ChangeNote,
+            ChangeRequest = Objects.ChangeRequest,
+            Document = Objects.Document,
             MOM = 5,
-            Parts = 6,
-            Task = 7,
+            Parts = Objects.Part,
+            Task = Objects.Task,
         }
 
         /// <summary>WorkFlowObjectType values as the callers name them; spellings of one name are aliases.</summary>

@@ -158,8 +158,8 @@ namespace PelvaNix.Tests
             DataSet oCompleted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oCompleted));
             Assert.Equal(1, Convert.ToInt32(oCompleted.Tables[0].Select("ROUTING_SUB_ID = " + oAtApprove["ROUTING_SUB_ID"]).Single()["STATUS"]));
-            // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.39) with the stage it was completed in.
-            Assert.EndsWith("is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1} AND DESCRIPTION LIKE '%Completed%'", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
+            // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.39) with the document and the stage it was completed in.
+            Assert.Equal("Document  " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1} AND DESCRIPTION LIKE '%Completed%'", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
             oBaton.Messages.Clear();
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
