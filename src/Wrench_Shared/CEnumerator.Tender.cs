@@ -190,12 +190,15 @@ namespace Wrench_Shared
             public enum Operations
             {
                 AcceptTender = 1,
-                ADD = 2,
-                ADD_SPLIT_UP = 3,
+                // ManageBidDetails writes the bid lines and split-ups that ValidateManageBidDetails checks under the names of
+                // CEnumerator.Operations: new lines SCRATCHBID, revised lines BIDDETAILS, new split-ups BIDSPLITUPDETAILS (checked
+                // against the rate types) and revised ones BIDSPLITUPTYPE (checked against the line's split-up).
+                ADD = CEnumerator.Operations.SCRATCHBID,
+                ADD_SPLIT_UP = CEnumerator.Operations.BIDSPLITUPDETAILS,
                 Reject = 4,
-                REVISED = 5,
-                REVISED_SPLIT_UP = 6,
-                LOG_BUYER_TENDER = 7,
+                REVISED = CEnumerator.Operations.BIDDETAILS,
+                REVISED_SPLIT_UP = CEnumerator.Operations.BIDSPLITUPTYPE,
+                LOG_BUYER_TENDER = 8,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries

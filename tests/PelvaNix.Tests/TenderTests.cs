@@ -227,6 +227,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
             oBaton.Messages.Clear();
+            // A new line (ADD, which the validation reads as SCRATCHBID) of a BOQ item that does not exist is refused (TENDER #67).
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = -61100, RATE = 1m } } }));
+            Assert.Contains("BOQ item that does not exist", Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_DTL WHERE BOQ_ITEM_ID = -61100")));
+            oBaton.Messages.Clear();
             // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
             // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
             // and one with no file is left out, so the change is not a full success.

@@ -165,3 +165,9 @@ DELETE FROM TENDER_BID_ATTACHMENTS WHERE BID_ATTACHMENT_ID = {0}
 SELECT A.TENDER_ATTACHMENT_ID, A.TENDER_ID, T.INT_REV_NO FROM TENDER_ATTACHMENTS A JOIN TENDER_DTL T ON T.TENDER_ID = A.TENDER_ID WHERE A.TENDER_ATTACHMENT_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
 --#5@CTender.10 ManageTenderAttachments (TENDER_UPDATE_TENDER_ATTACHMENT): tender attachment {1} takes the SET list {0}
 UPDATE TENDER_ATTACHMENTS SET {0} WHERE TENDER_ATTACHMENT_ID = {1}
+--#67@CTender.47 ValidateManageBidDetails: the BOQ items {0} (comma separated) of a bid's new lines that exist, one row each
+SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0})
+--#82@CTender.47 ValidateManageBidDetails: the lines bid {1} already holds for the BOQ items {0} (comma separated) of its new lines
+SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
+--#70@CTender.47 ValidateManageBidDetails: the rate types {0} (comma separated) that the rate split-up of item {1} of bid {2} holds, one row each (the split-ups a revised line revises)
+SELECT DISTINCT S.RATE_TYPE_ID FROM TENDER_BID_DTL_RATE_SPLITUP S WHERE S.RATE_TYPE_ID IN ({0}) AND S.BOQ_ITEM_ID = {1} AND S.BID_ID = {2}
