@@ -439,7 +439,8 @@ namespace Wrench_Shared
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses
             {
-                ACTIVE = 31,
+                /// <summary>The tender open for bids: CreateBid takes it as ACTIVE, UpdateBid, which changes the bid it made, as Published (CTender.40), the status PublishTender writes.</summary>
+                ACTIVE = CEnumerator.TenderStatus.Published,
                 CANCELLED = 2,
                 U_PENDING = 3,
             }

@@ -191,9 +191,8 @@ namespace PelvaNix.Tests
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
 
-            // Bidding reads the tender's status as TenderStatuses, whose ACTIVE nothing writes: the tender is set active for bids.
+            // Bidding takes the published tender (CreateBid reads it as TenderStatuses.ACTIVE, UpdateBid as Published).
             // Each vendor bids a rate for each item; the second leaves the second item at 0.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
             decimal[][] aadRates = { new[] { 12.5m, 3m }, new[] { 11m, 0m } };
             for (int i = 0; i < aiVendors.Length; i++)
             {
@@ -210,8 +209,7 @@ namespace PelvaNix.Tests
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
 
-            // Changing a bid takes a published tender: the status PublishTender wrote is set back by hand.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Published).ToString(), sTenderId);
+            // Changing a bid takes the published tender too.
             int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
             Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
             // The change revises the rate of the second item (a REVISED line updates the bid's line of that item).
