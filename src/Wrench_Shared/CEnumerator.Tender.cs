@@ -400,7 +400,8 @@ namespace Wrench_Shared
             public enum TenderManagementTeamOperations
             {
                 INSERT = 1,
-                UPDATE = 2,
+                /// <summary>The removal of a member (TENDERMANAGEMENT #2033): ValidateManageTenderManagementTeam reads it as Operation.DELETE_TENDER_MANAGEMENT_TEAM.</summary>
+                UPDATE = Operation.DELETE_TENDER_MANAGEMENT_TEAM,
             }
             /// <summary>TenderQueries values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderQueries

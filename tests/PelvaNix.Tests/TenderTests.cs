@@ -131,9 +131,9 @@ namespace PelvaNix.Tests
             // The same user again is refused.
             Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }));
             Assert.Contains("already on the management team", Said(oBaton));
-            // An UPDATE entry (TENDER #2033) takes the member off the team; GetTenderDetails no longer lists it.
+            // A DELETE entry (the writer's UPDATE, TENDER #2033) takes the member off the team; GetTenderDetails no longer lists it.
             oBaton.Messages.Clear();
-            Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.TenderManagementTeamOperations.UPDATE, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.DELETE_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
