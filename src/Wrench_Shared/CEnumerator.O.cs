@@ -352,8 +352,9 @@ namespace Wrench_Shared
             /// <summary>OperationTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum OperationTypes
             {
-                DELETERECORD = 1,
-                // ManageBOQ reads the operation that ValidateManageBOQ reads as Operations.EDIT / UPLOAD.
+                // ManageBOQ reads the operation that ValidateManageBOQ reads as Operations.SYNCING / EDIT / UPLOAD (its lookups
+                // by the BOQ line pair SYNCING with EDIT as ManageBOQ's pair DELETERECORD with MODIFY_RECORD).
+                DELETERECORD = Operations.SYNCING,
                 MODIFY_RECORD = Operations.EDIT,
                 MODIFY_VENDOR_RECORD = 3,
                 NEW_DELETE_RECORD = Operations.UPLOAD,

@@ -171,3 +171,5 @@ SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0})
 SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
 --#70@CTender.47 ValidateManageBidDetails: the rate types {0} (comma separated) that the rate split-up of item {1} of bid {2} holds, one row each (the split-ups a revised line revises)
 SELECT DISTINCT S.RATE_TYPE_ID FROM TENDER_BID_DTL_RATE_SPLITUP S WHERE S.RATE_TYPE_ID IN ({0}) AND S.BOQ_ITEM_ID = {1} AND S.BID_ID = {2}
+--#10@CTender.11 ManageBOQ: the tender of BOQ line {0} and its latest revision (TENDER_ID, INT_REV_NO)
+SELECT B.TENDER_BOQ_ID, B.TENDER_ID, T.INT_REV_NO FROM TENDER_BOQ B JOIN TENDER_DTL T ON T.TENDER_ID = B.TENDER_ID WHERE B.TENDER_BOQ_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
