@@ -131,9 +131,9 @@ namespace PelvaNix.Tests
             // The same user again is refused.
             Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }));
             Assert.Contains("already on the management team", Said(oBaton));
-            // An UPDATE entry (TENDER #2033) takes the member off the team; GetTenderDetails no longer lists it.
+            // A DELETE entry (the writer's UPDATE, TENDER #2033) takes the member off the team; GetTenderDetails no longer lists it.
             oBaton.Messages.Clear();
-            Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.TenderManagementTeamOperations.UPDATE, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageTenderManagementTeam(new List<TenderManagementTeam> { new TenderManagementTeam { OPERATION_ID = (int)CEnumerator.Tender.Operation.DELETE_TENDER_MANAGEMENT_TEAM, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } }) == ReturnCode.Success, Said(oBaton));
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
@@ -191,9 +191,8 @@ namespace PelvaNix.Tests
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
 
-            // Bidding reads the tender's status as TenderStatuses, whose ACTIVE nothing writes: the tender is set active for bids.
+            // Bidding takes the published tender (CreateBid reads it as TenderStatuses.ACTIVE, UpdateBid as Published).
             // Each vendor bids a rate for each item; the second leaves the second item at 0.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatuses.ACTIVE).ToString(), sTenderId);
             decimal[][] aadRates = { new[] { 12.5m, 3m }, new[] { 11m, 0m } };
             for (int i = 0; i < aiVendors.Length; i++)
             {
@@ -210,8 +209,7 @@ namespace PelvaNix.Tests
             Assert.True(oLive?.DataList != null, Said(oBaton));
             Assert.Equal(aiVendors, oLive.DataList["LIVE_BID_SESSTION_DETAIL"].Select(r => Convert.ToInt32(Field(r, "ORIGIN_ID"))).OrderBy(i => i));
 
-            // Changing a bid takes a published tender: the status PublishTender wrote is set back by hand.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Published).ToString(), sTenderId);
+            // Changing a bid takes the published tender too.
             int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
             Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
             // The change revises the rate of the second item (a REVISED line updates the bid's line of that item).
@@ -226,6 +224,11 @@ namespace PelvaNix.Tests
             Assert.Equal(2m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
+            oBaton.Messages.Clear();
+            // A new line (ADD, which the validation reads as SCRATCHBID) of a BOQ item that does not exist is refused (TENDER #67).
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = -61100, RATE = 1m } } }));
+            Assert.Contains("BOQ item that does not exist", Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_DTL WHERE BOQ_ITEM_ID = -61100")));
             oBaton.Messages.Clear();
             // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
             // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
