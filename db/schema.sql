@@ -4015,3 +4015,5 @@ CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
 -- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.24) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
 ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID integer;
 ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;
+-- ManageScheduledProcess (operation 3) moves a workflow message content's text into a file of the vault (MAIL #1034@CUtility.59); GetWFCommentLogDetails reads it back from there.
+ALTER TABLE MESSAGE_CONTENT_MASTER ADD COLUMN IF NOT EXISTS MESSAGE_FILE_ID integer;

@@ -258,6 +258,30 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
         }
 
+        [Fact]
+        public void WorkflowMessageContentsQueuedForTheSchedulerAreMovedToTheVaultAndTheirMailOpensFromThere()
+        {
+            PelvaNix.CMail oMail = MailOf("ADMIN", 68680, out CBaton oBaton);
+            string sLong = "Routing comment 68681: " + new string('x', 120);
+            string sOther = "Routing comment 68682: " + new string('y', 120);
+            TestSession.Scalar("INSERT INTO MESSAGE_CONTENT_MASTER (MESSAGE_CONTENT_ID, MESSAGE_CONTENT, OBJECT_ID, OBJECT_TYPE) VALUES (686810, {0}, 1, 693), (686820, {1}, 1, 693) RETURNING 1", sLong, sOther);
+            StoreMail(686811, "Workflow mail 686811", sLong, "ADMIN");
+            TestSession.Scalar("UPDATE MAIL_BOX SET MESSAGE_CONTENT_ID = 686810 WHERE MAIL_ID = 686811 RETURNING 1");
+            // As ProcessRoute queues a routing comment it saved (operation 3), run at the gateway's exit.
+            PelvaNix.CUtility oUtility = new PelvaNix.CUtility(ref oBaton);
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.ScheduledProcessRequest(686810, CEnumerator.Objects.Workflow, 3, 0));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.ScheduledProcessRequest(686820, CEnumerator.Objects.Workflow, 3, 0));
+            Assert.True(CEnumerator.ReturnCode.Success == oUtility.ManageScheduledProcess(), string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1", TestSession.Scalar("SELECT MIN(STATUS) FROM SCHEDULED_PROCESS_HISTORY WHERE OBJECT_ID IN (686810, 686820) AND OPERATION_ID = 3").ToString());
+            string sFileId = TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = 686810 AND MESSAGE_CONTENT IS NULL").ToString();
+            Assert.Equal(sFileId, TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MAIL_BOX WHERE MAIL_ID = 686811").ToString());
+            Assert.NotEqual(sFileId, TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = 686820 AND MESSAGE_CONTENT IS NULL").ToString());
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 686811 }) });
+            string sBody = oMail.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MESSAGE").Value.ToString();
+            Assert.Equal(sLong, sBody);
+        }
+
         private static PelvaNix.CMail MailOf(string sLoginName, int iLoginId)
         {
             return MailOf(sLoginName, iLoginId, out CBaton _);

@@ -67,3 +67,5 @@ SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 SELECT S.OPERATION_ID, S.ENABLE_INT_MAIL, S.ENABLE_EXT_MAIL, S.IMMEDIATE_EXT_MAIL_REQD FROM MAIL_BOX B JOIN MAIL_SETTINGS_SYS S ON S.OPERATION_ID = B.OPERATION_ID WHERE B.MAIL_ID = {0}
 --#1@CMail.45 SendMailUsingSMTP (Internal.Operations.UpdateMail): sets {0} (the ERROR of a failed send) on the SMTP log row {1}
 UPDATE EXT_MAIL_LOG SET {0} WHERE LOG_ID = {1}
+--#1034@CUtility.59 ManageScheduledProcess (operation 3): message content {1} takes the SET list {0} (the file its text was moved to, and the text cleared)
+UPDATE MESSAGE_CONTENT_MASTER SET {0} WHERE MESSAGE_CONTENT_ID = {1}
