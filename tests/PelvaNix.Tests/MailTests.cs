@@ -280,6 +280,11 @@ namespace PelvaNix.Tests
             oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 686811 }) });
             string sBody = oMail.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MESSAGE").Value.ToString();
             Assert.Equal(sLong, sBody);
+            // The routing comment without a mail opens from its file through the workflow's comment log.
+            TestSession.Scalar("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE) VALUES (686830, 1, 693) RETURNING 1");
+            TestSession.Scalar("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_BY, SENT_TO, SENT_DATE, WF_OPERATION_ID, ROUTING_COMMENTS_ID) VALUES (686830, 686830, 1, 'ADMIN', 'ADMIN', getdate(), 6, 686820) RETURNING 1");
+            DataResponse oLog = new PelvaNix.CWorkflow(ref oBaton).GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = 686830L }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = 6L } } });
+            Assert.Equal(sOther, oLog.DataList["WF_COMMENT_LOG_DETAILS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "ROUTING_COMMENTS").Value.ToString());
         }
 
         private static PelvaNix.CMail MailOf(string sLoginName, int iLoginId)
