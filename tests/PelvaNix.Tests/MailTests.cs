@@ -276,15 +276,12 @@ namespace PelvaNix.Tests
             string sFileId = TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = 686810 AND MESSAGE_CONTENT IS NULL").ToString();
             Assert.Equal(sFileId, TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MAIL_BOX WHERE MAIL_ID = 686811").ToString());
             Assert.NotEqual(sFileId, TestSession.Scalar("SELECT MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = 686820 AND MESSAGE_CONTENT IS NULL").ToString());
-            DataRequest oDetails = new DataRequest();
-            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 686811 }) });
-            string sBody = oMail.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MESSAGE").Value.ToString();
-            Assert.Equal(sLong, sBody);
+            Assert.Equal(sLong, MessageOf(oMail, 686811));
             // The routing comment without a mail opens from its file through the workflow's comment log.
             TestSession.Scalar("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE) VALUES (686830, 1, 693) RETURNING 1");
             TestSession.Scalar("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_BY, SENT_TO, SENT_DATE, WF_OPERATION_ID, ROUTING_COMMENTS_ID) VALUES (686830, 686830, 1, 'ADMIN', 'ADMIN', getdate(), 6, 686820) RETURNING 1");
             DataResponse oLog = new PelvaNix.CWorkflow(ref oBaton).GetWFCommentLogDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = 686830L }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = 6L } } });
-            Assert.Equal(sOther, oLog.DataList["WF_COMMENT_LOG_DETAILS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "ROUTING_COMMENTS").Value.ToString());
+            Assert.Equal(sOther, TestSession.Field(oLog.DataList["WF_COMMENT_LOG_DETAILS"].Single(), "ROUTING_COMMENTS").ToString());
         }
 
         private static PelvaNix.CMail MailOf(string sLoginName, int iLoginId)
@@ -313,6 +310,14 @@ namespace PelvaNix.Tests
             DataRequest oList = new DataRequest();
             oList.objectProperties.Add(new ObjectProperty { PROPERTY = "SENT_TO", PROPERTY_VALUE = sLoginName });
             return oMail.GetMailList(oList).DataList["MAIL_DETAILS"].Select(r => (string)r.Single(x => x.FieldName.ToUpperInvariant() == "SUBJECT").Value.ToString()).ToList();
+        }
+
+        /// <summary>The MESSAGE of one mail as GetMailDetails opens it.</summary>
+        private static string MessageOf(PelvaNix.CMail oMail, int iMailId)
+        {
+            DataRequest oDetails = new DataRequest();
+            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iMailId }) });
+            return TestSession.Field(oMail.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single(), "MESSAGE").ToString();
         }
 
         [Fact]
@@ -348,9 +353,7 @@ namespace PelvaNix.Tests
             string sMailId = TestSession.Scalar("SELECT MAX(MAIL_ID) FROM MAIL_RECIPIENTS WHERE MAIL_TO = 'REMIND.USER.68481'").ToString();
             Assert.Null(TestSession.Scalar("SELECT STATUS FROM SCHEDULED_PROCESS_LIST WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OPERATION_ID = 4", sMailId, ((int)CEnumerator.Objects.MAIL).ToString()));
             Assert.Equal("1", TestSession.Scalar("SELECT STATUS FROM SCHEDULED_PROCESS_HISTORY WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OPERATION_ID = 4", sMailId, ((int)CEnumerator.Objects.MAIL).ToString()).ToString());
-            DataRequest oDetails = new DataRequest();
-            oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_IDS", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { int.Parse(sMailId) }) });
-            string sBody = oFirst.GetMailDetails(oDetails).DataList["MAIL_BOX"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MESSAGE").Value.ToString();
+            string sBody = MessageOf(oFirst, int.Parse(sMailId));
             Assert.True(sBody.StartsWith("A reminder.<p"), sBody + " MSGS " + string.Join(" | ", oFirstBaton.Messages));
 
             // A mail with no object id is refused with its message.
