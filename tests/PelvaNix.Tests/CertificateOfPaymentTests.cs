@@ -42,16 +42,18 @@ namespace PelvaNix.Tests
             DataResponse oList = new DataResponse();
             Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
-            DataResponse oDetails = new DataResponse();
-            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(1250.5m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
+            object Detail(int iCopId, string sField)
+            {
+                DataResponse oDetails = new DataResponse();
+                Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)iCopId)), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                return TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), sField);
+            }
+            Assert.Equal(1250.5m, System.Convert.ToDecimal(Detail(oIds[0], "CLAIMED_AMOUNT")));
 
             // A draft is updated and read back; the create and the update are in its operation log.
             COP oChange = new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, CLAIMED_AMOUNT = 1300m, CERTIFICATION_AMOUNT = 1200m } };
             Assert.True(oCOPs.UpdateCOP(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            oDetails = new DataResponse();
-            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(1300m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "CLAIMED_AMOUNT")));
+            Assert.Equal(1300m, System.Convert.ToDecimal(Detail(oIds[0], "CLAIMED_AMOUNT")));
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
@@ -60,21 +62,16 @@ namespace PelvaNix.Tests
             // CertifyCertificateOfPayment on the node); GetCOPDetails reads it back submitted, then certified.
             oBaton.Messages.Clear();
             Assert.True(oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
-            oDetails = new DataResponse();
-            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Submitted, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
+            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Submitted, System.Convert.ToInt32(Detail(oIds[0], "COP_STATUS")));
             oBaton.Messages.Clear();
             Assert.True(oCOPs.CertifyCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
-            oDetails = new DataResponse();
-            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iCertified = System.Convert.ToInt32(Detail(oIds[0], "COP_STATUS"));
             Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
-            Assert.Equal((int)CEnumerator.COPStatus.Certified, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
+            Assert.Equal((int)CEnumerator.COPStatus.Certified, iCertified);
 
             // The second certificate is approved (CertificateOfPaymentApprove on the node) and read back as approved.
             Assert.True(oCOPs.ApproveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            oDetails = new DataResponse();
-            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[1])), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Approved, System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_DETAILS"]), "COP_STATUS")));
+            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Approved, System.Convert.ToInt32(Detail(oIds[1], "COP_STATUS")));
             // An approved certificate is no longer a draft: its update is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder, CLAIMED_AMOUNT = 900m } }));
