@@ -154,6 +154,15 @@ namespace PelvaNix.Tests
             Assert.True(eReturn == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
         }
 
+        /// <summary>ManageTask's input for an operation on one task: its schema with the INPUT_MAIN row of process 1 and the task.</summary>
+        private static DataSet TaskInput(CWorkBreakdownStructure oWBS, TaskOperations eOperation, object oTaskId)
+        {
+            DataSet oInput = null;
+            oWBS.GetInputSchemaManageTask(eOperation, ref oInput);
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oInput.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? oTaskId : o).ToArray());
+            return oInput;
+        }
+
         private static DataRow Header(CWorkBreakdownStructure oWBS, int iWBSId)
         {
             DataSet oDetails = null;
@@ -367,9 +376,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
             // A finished task (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 4 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
-            DataSet oFinished = null;
-            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oFinished);
-            oFinished.Tables["INPUT_MAIN"].Rows.Add(oFinished.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+            DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
             DataRow oTeam = oFinished.Tables["INPUT_TASK_DETAILS"].NewRow();
             oTeam["PROCESS_ID"] = 1;
             oTeam["TASK_NAME"] = "Survey";
@@ -390,9 +397,7 @@ namespace PelvaNix.Tests
             {
                 TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES ({0}::int, 2) RETURNING IDOC_ID", iCorrId.ToString());
                 TestSession.Query("INSERT INTO DOC_CORRESPONDENCE (CORR_ID, IDOC_ID) VALUES ({0}::int, {0}::int) RETURNING CORR_ID", iCorrId.ToString());
-                DataSet oUpdate = null;
-                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
-                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                DataSet oUpdate = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
                 oUpdate.Tables["ATTACH_CORRESPONDENCE"].Rows.Add(1, iCorrId, "Letters");
                 Assert.True(oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             }
@@ -409,9 +414,7 @@ namespace PelvaNix.Tests
             // exist is refused and its request's caption change is not made; a change with no group clears every caption.
             foreach (object[] aoChange in new[] { new object[] { 67460, "Letters", "Site letters", "Site letters" }, new object[] { 67619, "", "", "Site letters" }, new object[] { null, "", "", "" } })
             {
-                DataSet oUpdate = null;
-                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
-                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                DataSet oUpdate = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
                 if (aoChange[0] != null)
                 {
                     oUpdate.Tables["DETACH_CORRESPONDENCE"].Rows.Add(1, aoChange[0], "Letters");
@@ -427,9 +430,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO MOM_DETAILS (ITEM_ID, ITEM_HEADER) VALUES (67600, 'Fix the gate') RETURNING ITEM_ID");
             foreach (int iItem in new[] { 67600, 67619 })
             {
-                DataSet oUpdate = null;
-                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
-                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+                DataSet oUpdate = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
                 oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(1, 0, iItem, (int)CEnumerator.Objects.MOM_ITEM, 10, 0);
                 oBaton.Messages.Clear();
                 oWBS.ManageTask(ref oUpdate, TaskOperations.Update);
@@ -439,9 +440,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE, WEIGHTAGE) VALUES ({0}::int, 0, 0, 68365, 0, 1) RETURNING TASK_ID", iFirstTaskId.ToString());
             foreach (string sTask in new[] { "Survey", "Design" })
             {
-                DataSet oUpdate = null;
-                oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUpdate);
-                oUpdate.Tables["INPUT_MAIN"].Rows.Add(oUpdate.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = {1}", iWBSId.ToString(), sTask) : o).ToArray());
+                DataSet oUpdate = TaskInput(oWBS, TaskOperations.Update, TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = {1}", iWBSId.ToString(), sTask));
                 oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_UPDATE"].Rows.Add(1, 68365, 0, 3, 40);
                 oBaton.Messages.Clear();
                 Assert.Equal(sTask == "Survey", oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success);
@@ -450,9 +449,7 @@ namespace PelvaNix.Tests
             Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
             // A user is taken off the task's access list (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
             TestSession.Query("INSERT INTO WBS_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES ({0}::int, {1}), ({0}::int, 'GONE21500') RETURNING TASK_ID", iFirstTaskId.ToString(), sUser);
-            DataSet oAccess = null;
-            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oAccess);
-            oAccess.Tables["INPUT_MAIN"].Rows.Add(oAccess.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iFirstTaskId : o).ToArray());
+            DataSet oAccess = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
             oAccess.Tables["INPUT_TASK_ACCESS_RESOURCES_REMOVE"].Rows.Add(1, "GONE21500");
             Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
@@ -583,9 +580,7 @@ namespace PelvaNix.Tests
 
             // Job 24: a scheduled task (STATUS 1, as WBSScheduleAndBaseline leaves it) loses its predecessor through ManageTask's update.
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iPour.ToString());
-            DataSet oUnlink = null;
-            oWBS.GetInputSchemaManageTask(TaskOperations.Update, ref oUnlink);
-            oUnlink.Tables["INPUT_MAIN"].Rows.Add(oUnlink.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)iPour : o).ToArray());
+            DataSet oUnlink = TaskInput(oWBS, TaskOperations.Update, iPour);
             oUnlink.Tables["INPUT_TASK_LINKED_WBS_REMOVE"].Rows.Add(1, iDig, 0);
             Succeeded(oWBS.ManageTask(ref oUnlink, TaskOperations.Update), oBaton);
             oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
@@ -876,9 +871,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1:Alpha 2:Beta 3:Gamma", Order());
 
             // A bulk Modify is ManageTask's Update: it renames the first task.
-            DataSet oModify = null;
-            oWBS.GetInputSchemaManageTask(TaskOperations.Modify, ref oModify);
-            oModify.Tables["INPUT_MAIN"].Rows.Add(oModify.Tables["INPUT_MAIN"].NewRow().ItemArray.Select((o, i) => i == 0 ? 1 : i == 1 ? (object)aiTasks[0] : o).ToArray());
+            DataSet oModify = TaskInput(oWBS, TaskOperations.Modify, aiTasks[0]);
             DataRow oRenamed = oModify.Tables["INPUT_TASK_DETAILS"].NewRow();
             oRenamed["PROCESS_ID"] = 1;
             oRenamed["TASK_NAME"] = "Alef";
