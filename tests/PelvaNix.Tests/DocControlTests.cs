@@ -181,6 +181,57 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 35: an older revision of a document (its DOC_INFO_REV row, as a revision writes it) is attached with that
+        /// revision's number and description, and UpdateTransmittalDocs reads it again; a revision the document lacks is refused.
+        /// </summary>
+        [Fact]
+        public void AnOlderRevisionIsAttachedAndUpdatedWithItsOwnDetails()
+        {
+            int iTransId = CreatedTransmittal(68820, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
+            int iDocId = PutDocument(oBaton, iOrderId);
+            string sDoc = iDocId.ToString(), sTrans = iTransId.ToString();
+            string sOldDescription = Scalar("SELECT DOC_DESCRIPTION FROM DOC_INFO WHERE IDOC_ID = {0}", sDoc).ToString();
+            Query("INSERT INTO DOC_INFO_REV (IDOC_ID, INT_REV_NO, DOC_NO, DOC_DESCRIPTION, DOC_STATUS, VERSION_NO, ORDER_ID, GENO_KEY) " +
+                "SELECT IDOC_ID, INT_REV_NO, DOC_NO, DOC_DESCRIPTION, DOC_STATUS, VERSION_NO, ORDER_ID, GENO_KEY FROM DOC_INFO WHERE IDOC_ID = {0} RETURNING IDOC_ID", sDoc);
+            Query("UPDATE DOC_INFO SET INT_REV_NO = 1, DOC_DESCRIPTION = 'Revision 1' WHERE IDOC_ID = {0} RETURNING IDOC_ID", sDoc);
+
+            DataSet oAttach = oTransmittal.GetSchemaAttachTransmittalDocs();
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            DataRow oDoc = oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oDoc["PROCESS_ID"] = 1;
+            oDoc["IDOC_ID"] = iDocId;
+            oDoc["IS_OLD_REVISION"] = 1;
+            oDoc["INT_REV_NO"] = 0;
+            oDoc["VERSION_NO"] = 0;
+            oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0", oDetails.Tables["DOC_DETAILS"].Rows[0]["INT_REV_NO"].ToString());
+            Assert.Equal(sOldDescription, Scalar("SELECT DOC_DESCRIPTION FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", sTrans, sDoc).ToString());
+
+            DataSet oUpdate = oTransmittal.GetSchemaUpdateTransmittalDocs();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
+            oUpdate.Tables["INPUT_TRANS_DOC_DETAILS"].Columns.Add("IS_OLD_REVISION", typeof(int));
+            DataRow oRow = oUpdate.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["IDOC_ID"] = iDocId;
+            oRow["REMARKS"] = "Revision 0 again";
+            oRow["IS_OLD_REVISION"] = 1;
+            oRow["INT_REV_NO"] = 0;
+            oUpdate.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oRow);
+            Assert.True(oTransmittal.UpdateTransmittalDocs(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Revision 0 again", Scalar("SELECT REMARKS FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", sTrans, sDoc).ToString());
+            Assert.Equal(sOldDescription, Scalar("SELECT DOC_DESCRIPTION FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", sTrans, sDoc).ToString());
+
+            oRow["INT_REV_NO"] = 7;
+            oRow["REMARKS"] = "No such revision";
+            oTransmittal.UpdateTransmittalDocs(oUpdate);
+            Assert.Contains("older revision of the document was not found", Messages(oBaton));
+            Assert.Equal("Revision 0 again", Scalar("SELECT REMARKS FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", sTrans, sDoc).ToString());
+        }
+
+        /// <summary>
         /// Job 35 DetachTransmittalDocs on a released transmittal (TRANS_STATUS 1 as Release writes it; Release itself stops at
         /// its right): the document is detached and the detach is logged with its own id (TRANSMITTAL #3002, TRANS_DOC_DET_DEL).
         /// </summary>
