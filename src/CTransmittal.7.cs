@@ -507,6 +507,8 @@ namespace PelvaNix
                 oTools.AddInputDataColumn(ref dt, "INT_APPR_STATUS_CODE", CEnumerator.DBManager.DataTypes.STRING, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref dt, "INT_REV_NO", CEnumerator.DBManager.DataTypes.INTEGER, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref dt, "VERSION_NO", CEnumerator.DBManager.DataTypes.INTEGER, true, false, null, null, null, false, false, 0);
+                // UpdateTransmittalDocs reads IS_OLD_REVISION on every row; as in the attach schema, 0 is the current revision.
+                oTools.AddInputDataColumn(ref dt, "IS_OLD_REVISION", CEnumerator.DBManager.DataTypes.INTEGER, true, false, "0", null, null, false, false, 0);
 
                 odsSchema.Tables.Add(dt);
 

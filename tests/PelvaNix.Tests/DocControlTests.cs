@@ -148,13 +148,11 @@ namespace PelvaNix.Tests
             // The attached document's copies and remarks are updated (UpdateTransmittalDocs).
             DataSet oUpdateDocs = oTransmittal.GetSchemaUpdateTransmittalDocs();
             oUpdateDocs.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId);
-            oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Columns.Add("IS_OLD_REVISION", typeof(int));
             DataRow oUpdateDoc = oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
             oUpdateDoc["PROCESS_ID"] = 1;
             oUpdateDoc["IDOC_ID"] = iDocId;
             oUpdateDoc["COPIES"] = 2;
             oUpdateDoc["REMARKS"] = "Two copies";
-            oUpdateDoc["IS_OLD_REVISION"] = 0;
             oUpdateDocs.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oUpdateDoc);
             Assert.True(oTransmittal.UpdateTransmittalDocs(oUpdateDocs) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Two copies", Scalar("SELECT REMARKS FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IDOC_ID = {1}", iFirstId.ToString(), iDocId.ToString()).ToString());
@@ -212,7 +210,6 @@ namespace PelvaNix.Tests
 
             DataSet oUpdate = oTransmittal.GetSchemaUpdateTransmittalDocs();
             oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId);
-            oUpdate.Tables["INPUT_TRANS_DOC_DETAILS"].Columns.Add("IS_OLD_REVISION", typeof(int));
             DataRow oRow = oUpdate.Tables["INPUT_TRANS_DOC_DETAILS"].NewRow();
             oRow["PROCESS_ID"] = 1;
             oRow["IDOC_ID"] = iDocId;
