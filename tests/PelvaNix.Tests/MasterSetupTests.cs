@@ -199,15 +199,15 @@ namespace PelvaNix.Tests
             Assert.Contains("The product structure usage does not exist.", oUsage.ProcessDetails[0].Errors);
         }
 
-        /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema.</summary>
-        private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue)
+        /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>
+        private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue, object oRevision = null)
         {
             DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
             oRow["PROCESS_ID"] = 1;
             oRow["OBJECT_ID"] = iDoc;
             oRow["OBJECT_TYPE"] = 0;
-            oRow["OBJECT_REV_NO"] = DBNull.Value;
+            oRow["OBJECT_REV_NO"] = oRevision ?? DBNull.Value;
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
             oRow["PROCESS_ID"] = 1;
@@ -266,9 +266,14 @@ namespace PelvaNix.Tests
             };
             Assert.Equal("A0", Value(aiDocs[0]));
             Assert.Equal("A1", Value(aiDocs[1]));
-            // A second save changes the value in place; one longer than the characteristic's size is refused.
-            Assert.True(Save(oCustom, aiDocs[1], sField, "B1") == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            // A second save, naming the document's revision (BizLogic #25/#10 read its stored row), changes the value in place; a
+            // revision after the document's own and a value longer than the characteristic's size are refused.
+            int iRevision = Convert.ToInt32(Scalar("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}::int", aiDocs[1].ToString()));
+            Assert.True(Save(oCustom, aiDocs[1], sField, "B1", iRevision) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("B1", Value(aiDocs[1]));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, "B2", iRevision + 1));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The input is missing or not valid.");
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, new string('x', 21)));
             Assert.Equal("B1", Value(aiDocs[1]));

@@ -506,6 +506,13 @@ SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}
 SELECT OBJECT_ID FROM {2} WHERE OBJECT_ID = {1}
+--#25@CCustomProperties.8 ValidateSaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) that the stored row of object {1} of type {0} at revision {2} is read with: the fields of the characteristics linked to the object type that stand as columns of the custom property tables
+SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
+FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
+WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
+--#10@CCustomProperties.8 ValidateSaveCustomProperties: the stored custom property row of object {1} of type {0} at revision {2} with the fields {3}: from its object type's table {4}, else from its revision table {5}
+SELECT * FROM (SELECT 0 AS SRC, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
+UNION ALL SELECT 1, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
 --#175 a routing comment already stored: the message text of length {0} and text {1}
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}' LIMIT 1
 --#1032@CWorkflow.24 a started run ({0} RUN_ID): its stage resources given without a sequence act first (sequence 1)
