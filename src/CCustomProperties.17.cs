@@ -681,6 +681,16 @@ namespace PelvaNix
                             oParams.Add(oResultDS.Tables[0].Rows[j]["FIELD_NAME"].ToString());
                             oParams.Add(strCustomFieldType);
                             oSQLStrings.Add(SQLManager.GetSQL(SharedEnumerators.Modules.BIZLOGIC, 4001, oParams));
+                            // A list field also keeps the ids of the entries picked, which SaveCustomProperties writes
+                            // to <field>_LOV_ID beside their display text.
+                            if (int.Parse(oResultDS.Tables[0].Rows[j]["LOV_TYPE"].ToString()) == (int)SharedEnumerators.CustomProperty.CustomPropertyLOVTypes.List)
+                            {
+                                foreach (bool bRevTable in new[] { false, true })
+                                {
+                                    oParams = new List<string> { GetCustomObjectTableName(int.Parse(oResultDS.Tables[0].Rows[j]["OBJECT_TYPE"].ToString()), bRevTable), oResultDS.Tables[0].Rows[j]["FIELD_NAME"] + "_LOV_ID", strCustomFieldType };
+                                    oSQLStrings.Add(SQLManager.GetSQL(SharedEnumerators.Modules.BIZLOGIC, 4001, oParams));
+                                }
+                            }
                         }
                     }
 

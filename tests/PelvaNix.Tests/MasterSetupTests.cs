@@ -200,7 +200,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>
-        private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue, object oRevision = null)
+        private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue, object oRevision = null, object oLovId = null)
         {
             DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
@@ -213,6 +213,7 @@ namespace PelvaNix.Tests
             oRow["PROCESS_ID"] = 1;
             oRow["CHAR_FIELD"] = sField;
             oRow["CHAR_VALUE"] = sValue;
+            oRow["LOV_ID"] = oLovId ?? DBNull.Value;
             oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
             oInput.AcceptChanges();
             return oCustom.SaveCustomProperties(ref oInput);
@@ -232,52 +233,80 @@ namespace PelvaNix.Tests
             CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Paper").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
             AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
             string sField = Scalar("SELECT FIELD_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}", oCharacteristic.CHAR_ID.Value.ToString()).ToString();
+            CustomCharMaster oList = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Format").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 100, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.String };
+            AssertSucceeded(CreateCharacteristic(sToken, oList));
+            string sListField = "CHAR_" + oList.CHAR_ID.Value;
             string sClass = Unique("PaperClass");
             AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass, INHERIT_ON_REVISE = 1 } } }));
             int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
-            AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
-            // The characteristic as a field of the document table pair, as ManageObjectCustomProperty would add it (it stops at BIZLOGIC #78).
-            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS " + sField + " varchar(20)");
-            Query("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS " + sField + " varchar(20)");
-
+            AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 },
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
+            // The list's two values in the class.
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Modify);
+            foreach (string sFormat in new[] { "A4", "A3" })
+            {
+                AssertSucceeded(new GateWay.CMaster().ManageCustomCharLOVMaster(new CustomCharLOVMasterRequest { Token = sToken, customCharLOVMaster = new List<CustomCharLOVMaster> { new CustomCharLOVMaster { PROCESS_ID = 1, CHAR_ID = oList.CHAR_ID, CLASS_ID = iClassId, LOV_VALUE = sFormat, LOV_DESCRIPTION = "Sheet " + sFormat, OPERATION_ID = 0 } } }));
+            }
+            Func<string, string> LovId = sFormat => Scalar("SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = {0}::int AND LOV_VALUE = {1}", oList.CHAR_ID.Value.ToString(), sFormat).ToString();
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
             CCustomProperties oCustom = new CCustomProperties(ref oBaton);
+            // The class linked (ManageCustomCharClassObjectLink stops at BIZLOGIC #78) at a genealogy node of the documents below (a copy of
+            // the shared node 2, whose document edits other tests make), where SaveCustomProperties looks for it; ManageObjectCustomProperty
+            // adds its characteristics as fields of the document table pair, the list's with its entry ids (<field>_LOV_ID); the views it
+            // builds anew (a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse).
+            Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (65948, 0, {0}::int)", iClassId.ToString());
+            Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
+            AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
+                    customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 0 } } } } }));
+
             int[] aiDocs = new int[2];
             for (int i = 0; i < 2; i++)
             {
                 DataSet oDoc = DocumentTests.AddInput(oDocument, Unique("CP-DOC").Replace(" ", ""));
                 Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
                 aiDocs[i] = Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-                // The class linked (ManageCustomCharClassObjectLink stops at BIZLOGIC #78) at the document's genealogy node (a copy of
-                // the shared node 2, whose document edits other tests make), where SaveCustomProperties looks for it, and to the
-                // document, where GetCustomProperties does; Save writes the value.
-                Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
+                // The document at that node, and the class linked to it, where GetCustomProperties looks; Save writes the value.
                 Query("UPDATE DOC_INFO SET GENO_KEY = 65948 WHERE IDOC_ID = {0}::int", aiDocs[i].ToString());
-                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT 65948, 0, {0}::int WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L WHERE L.OBJ_TYPE_ID = 65948 AND L.OBJ_TYPE = 0 AND L.CLASS_ID = {0}::int)", iClassId.ToString());
                 Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", aiDocs[i].ToString(), iClassId.ToString());
                 Assert.True(Save(oCustom, aiDocs[i], sField, "A" + i) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
-            Func<int, string> Value = iDoc =>
+            Func<int, string, string> Value = (iDoc, sOf) =>
             {
                 DataSet oRead = null;
                 Assert.True(oCustom.GetCustomProperties(CEnumerator.Objects.Documents, iDoc, -1, ref oRead) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-                return oRead.Tables[0].Select("CHAR_FIELD = '" + sField + "'")[0]["CHAR_VALUE"].ToString();
+                return oRead.Tables[0].Select("CHAR_FIELD = '" + sOf + "'")[0]["CHAR_VALUE"].ToString();
             };
-            Assert.Equal("A0", Value(aiDocs[0]));
-            Assert.Equal("A1", Value(aiDocs[1]));
+            Assert.Equal("A0", Value(aiDocs[0], sField));
+            Assert.Equal("A1", Value(aiDocs[1], sField));
             // A second save, naming the document's revision (BizLogic #25/#10 read its stored row), changes the value in place; a
             // revision after the document's own and a value longer than the characteristic's size are refused.
             int iRevision = Convert.ToInt32(Scalar("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}::int", aiDocs[1].ToString()));
             Assert.True(Save(oCustom, aiDocs[1], sField, "B1", iRevision) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            Assert.Equal("B1", Value(aiDocs[1]));
+            Assert.Equal("B1", Value(aiDocs[1], sField));
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, "B2", iRevision + 1));
             Assert.Contains(oBaton.Messages, m => m.Message == "The input is missing or not valid.");
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, new string('x', 21)));
-            Assert.Equal("B1", Value(aiDocs[1]));
+            Assert.Equal("B1", Value(aiDocs[1], sField));
             Assert.Contains(oBaton.Messages, m => m.Message == "The value of " + oCharacteristic.CHAR_NAME + " is longer than its field.");
+            // A list value is saved by its entry (BizLogic #42@CCustomProperties.8, CUSTOMPROPERTIES #2001) and shown by its display
+            // text (the value, as SYS_CONFIG.FORMAT_CUST_LOV 0 makes it); a second pick, by its value (BizLogic #39), replaces it and
+            // logs the change (CUSTOMPROPERTIES #18); a value the list lacks is refused.
+            Assert.True(Save(oCustom, aiDocs[0], sListField, string.Empty, null, LovId("A4")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("A4", Value(aiDocs[0], sListField));
+            Assert.True(Save(oCustom, aiDocs[0], sListField, "A3") == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("A3", Value(aiDocs[0], sListField));
+            Assert.Equal(LovId("A3"), Scalar("SELECT string_agg(LOV_ID::text, ',') FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_ID = {0}::int AND CHAR_ID = {1}::int", aiDocs[0].ToString(), oList.CHAR_ID.Value.ToString()).ToString());
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A4'' to ''A3''%'", aiDocs[0].ToString())));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[0], sListField, "A5"));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The value given for " + oList.CHAR_NAME + " is not in its list.");
+            Assert.Equal("A3", Value(aiDocs[0], sListField));
+            oBaton.Messages.Clear();
             // UpdateDocument of a document whose node has the class linked writes the value given in its DOCUMENT_CUSTOM_PROPERTY table.
             GrantOnNode(oBaton, 65948, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
             oBaton.Messages.Clear();
@@ -291,7 +320,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             // Its checks of the values given (MainRepository #86, ADMINISTRATION #82 with CAST(.. AS NVARCHAR)) report nothing.
             Assert.DoesNotContain(oBaton.Messages, m => m.Message.Contains("MainRepository") || m.Message.Contains("ADMINISTRATION") || m.Message.Contains("nvarchar"));
-            Assert.Equal("C1", Value(aiDocs[1]));
+            Assert.Equal("C1", Value(aiDocs[1], sField));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
 
             Func<object, ReturnCode> Remove = oObjectId =>
@@ -305,8 +334,8 @@ namespace PelvaNix.Tests
                 return oCustom.RemoveCustomProperties(ref oInput);
             };
             Assert.True(Remove(aiDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            Assert.Equal(string.Empty, Value(aiDocs[0]));
-            Assert.Equal("C1", Value(aiDocs[1]));
+            Assert.Equal(string.Empty, Value(aiDocs[0], sField));
+            Assert.Equal("C1", Value(aiDocs[1], sField));
             // An edit without values of the document whose values were removed passes the mandatory check at the node's class.
             DataSet oPlain = oDocument.GetSchemaUpdateDocument();
             DataRow oPlainEdit = oPlain.Tables["INPUT_MAIN"].NewRow();

@@ -513,6 +513,10 @@ WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC W
 --#10@CCustomProperties.8 ValidateSaveCustomProperties: the stored custom property row of object {1} of type {0} at revision {2} with the fields {3}: from its object type's table {4}, else from its revision table {5}
 SELECT * FROM (SELECT 0 AS SRC, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 UNION ALL SELECT 1, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
+--#39@CCustomProperties.8 ValidateSaveCustomProperties: the entries of the list of characteristic {0} in class {1} whose value is {2} (a list value given as text, without its LOV_ID)
+SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND LOV_VALUE = {2}
+--#42@CCustomProperties.8 ValidateSaveCustomProperties: the value and display text of list entry {0}
+SELECT LOV_VALUE, LOV_DISPLAY FROM CUSTOM_LOV_MSTR WHERE LOV_ID = {0}
 --#175 a routing comment already stored: the message text of length {0} and text {1}
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}' LIMIT 1
 --#1032@CWorkflow.24 a started run ({0} RUN_ID): its stage resources given without a sequence act first (sequence 1)

@@ -48,3 +48,10 @@ UNION ALL SELECT 1, OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OB
 DELETE FROM {2} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
 --#1001@CCustomProperties SaveCustomProperties: the custom property row of object {1} of type {3} at revision {2} in its object type's table {4} takes the SET list {0}
 UPDATE {4} SET {0} WHERE OBJECT_ID = {1} AND OBJECT_REV_NO = {2} AND OBJECT_TYPE = {3}
+--#2001@CCustomProperties SaveCustomProperties: drops the list values object {0} of type {1} holds for characteristic {2} at its latest revision, before the entries picked go in
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND CHAR_ID = {2}
+--#2002@CCustomProperties SaveCustomProperties: drops the list values object {0} of type {2} holds for characteristic {3} at its older revision {1}, before the entries picked go in
+DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES_REV WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
+--#18@CCustomProperties SaveCustomProperties: the list values (LOV_VALUES, the display texts as the save joins them) that object {1} of type {2} holds for characteristic {0}, logged as the value changed
+SELECT string_agg(M.LOV_DISPLAY, ',' ORDER BY M.LOV_VALUE) AS LOV_VALUES FROM CUSTOM_OBJECT_CHAR_LOV_VALUES V JOIN CUSTOM_LOV_MSTR M ON M.LOV_ID = V.LOV_ID
+WHERE V.CHAR_ID = {0} AND V.OBJECT_ID = {1} AND V.OBJECT_TYPE = {2}
