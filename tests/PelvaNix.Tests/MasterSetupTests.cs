@@ -251,10 +251,11 @@ namespace PelvaNix.Tests
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
             CCustomProperties oCustom = new CCustomProperties(ref oBaton);
-            // The class linked (ManageCustomCharClassObjectLink stops at BIZLOGIC #78) at a genealogy node of the documents below (a copy of
-            // the shared node 2, whose document edits other tests make), where SaveCustomProperties looks for it; ManageObjectCustomProperty
-            // adds its characteristics as fields of the document table pair, the list's with its entry ids (<field>_LOV_ID); the views it
-            // builds anew (a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse).
+            // The class linked (ManageCustomCharClassObjectLink takes no document node: README row 10) at a genealogy node of the
+            // documents below (a copy of the shared node 2, whose document edits other tests make), where SaveCustomProperties looks
+            // for it; ManageObjectCustomProperty adds its characteristics as fields of the document table pair, the list's with its
+            // entry ids (<field>_LOV_ID); the views it builds anew (a rebuild of views that stand stops at ALTER VIEW ... AS, which
+            // PostgreSQL cannot parse).
             Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
             Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (65948, 0, {0}::int)", iClassId.ToString());
             Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
