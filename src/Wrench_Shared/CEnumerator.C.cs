@@ -27,14 +27,23 @@ namespace Wrench_Shared
         /// <summary>Calendar groups the enums below.</summary>
         public static class Calendar
         {
-            /// <summary>Weekdays values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>The days of a week as WEEK_CALENDAR numbers them (WEEK_ID 1 to 7) and names them (WEEK_NAME, the member's name);
+            /// WEEK_STARTS_ON is one of them.</summary>
             public enum Weekdays
             {
                 SUNDAY = 1,
+                MONDAY = 2,
+                TUESDAY = 3,
+                WEDNESDAY = 4,
+                THURSDAY = 5,
+                FRIDAY = 6,
+                SATURDAY = 7,
             }
-            /// <summary>WeekType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>A calendar's WEEK_TYPE, as the timesheets read it (CEnumerator.WeekType).</summary>
             public enum WeekType
             {
+                DefinedWeeks = (int)CEnumerator.WeekType.DefinedWeeks,
+                DividedWeek = (int)CEnumerator.WeekType.DividedWeek,
             }
             /// <summary>Status of a calendar day (DAY_STATUS): 1 a working day, 0 a holiday, as the timesheet, actuals and task
             /// checks read it and UpdateCalendarMaster writes a holiday (YesNo.No).</summary>

@@ -24,7 +24,7 @@ namespace PelvaNix.Tests
         #region Job 15: distribution lists
 
         /// <summary>ADMIN is given rights on an object type at the master level, where the checks ask them of every login (no ADMIN bypass there).</summary>
-        private static void Grant(string sToken, CEnumerator.Objects eType, params CEnumerator.Masters.Security[] aeRights)
+        internal static void Grant(string sToken, CEnumerator.Objects eType, params CEnumerator.Masters.Security[] aeRights)
         {
             CBaton oBaton = new CBaton();
             bool bIdle = false;

@@ -59,6 +59,32 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
             Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
             Assert.Equal(new DateTime(2027, 1, 5), Convert.ToDateTime(oDue.Tables[0].Rows[1]["DUE_DATE"]));
+
+            // The week is changed to start on Monday with Mondays off in 2027: WEEK_CALENDAR names the day and the header keeps
+            // its first day; a week type the timesheets do not know is refused.
+            oCalendar.calendarMasterHeader = new CalendarMasterHeader { CALENDAR_ID = iCalendarId, CALENDAR_NAME = sName + " 2", WEEK_STARTS_ON = 2, WEEK_TYPE = 5,
+                CALENDAR_YEAR_FROM = new DateTime(2027, 1, 1), CALENDAR_YEAR_TO = new DateTime(2027, 12, 31) };
+            oCalendar.calendarMasterWeekDetails = Enumerable.Range(1, 7).Select(d => d < 3 ? new CalendarMasterWeekDetails { WEEK_ID = d, DAY_STATUS = 0 }
+                : new CalendarMasterWeekDetails { WEEK_ID = d, DAY_STATUS = 1, SESSION1_FROM = new DateTime(2027, 1, 1, 8, 0, 0), SESSION1_TO = new DateTime(2027, 1, 1, 15, 0, 0) }).ToList();
+            CalendarMasterRequest oUpdate = new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } };
+            MasterSetupTests.Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Delete);
+            Assert.Contains("The week type of the calendar is not valid.", new GateWay.CMaster().UpdateCalendarMaster(oUpdate).ProcessDetails[0].Errors);
+            oCalendar.calendarMasterHeader.WEEK_TYPE = 1;
+            AssertSucceeded(new GateWay.CMaster().UpdateCalendarMaster(oUpdate));
+            oDetails = new GateWay.CMaster().GetCalendarMasterDetails(Request(sToken, ("CALENDAR_ID", iCalendarId)));
+            Assert.Equal(2, Convert.ToInt32(Field(oDetails.DataList["CALENDAR_MASTER"][0], "WEEK_STARTS_ON")));
+            List<BaseDataType> oMonday = oDetails.DataList["WEEK_CALENDAR"].Single(r => Convert.ToInt32(Field(r, "WEEK_YEAR")) == 2027 && Convert.ToInt32(Field(r, "WEEK_ID")) == 2);
+            Assert.Equal("MONDAY", Field(oMonday, "WEEK_NAME").ToString());
+            Assert.Equal(0, Convert.ToInt32(Field(oMonday, "DAY_STATUS")));
+
+            // A calendar a user works on is kept; a second one, not in use, is removed.
+            Assert.Contains("The calendar is used by users or projects and cannot be removed.", new GateWay.CMaster().RemoveCalendarMaster(oUpdate).ProcessDetails[0].Errors);
+            CalendarMaster oSecond = new CalendarMaster { PROCESS_ID = 1, calendarMasterHeader = new CalendarMasterHeader { CALENDAR_NAME = Unique("Calendar"), CREATE_FROM_CALENDAR_ID = iCalendarId } };
+            AssertSucceeded(new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oSecond } }));
+            AssertSucceeded(new GateWay.CMaster().RemoveCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oSecond } }));
+            List<string> oNames = new GateWay.CMaster().GetCalendarMasterList(Request(sToken)).DataList["CALENDAR_MASTER_LIST"].Select(r => Field(r, "CALENDAR_NAME").ToString()).ToList();
+            Assert.Contains(sName + " 2", oNames);
+            Assert.DoesNotContain(oSecond.calendarMasterHeader.CALENDAR_NAME, oNames);
         }
 
         [Fact]
