@@ -44,9 +44,17 @@ namespace Wrench_Shared
                 OPERATION_ID = 3,
                 SUB_OPERATION_ID = 4,
             }
-            /// <summary>DaysOfWeek values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>The day of the week a weekly timesheet lock falls on (LOCKING_INTERVAL_VALUE), numbered as the calendars number
+            /// them (Calendar.Weekdays).</summary>
             public enum DaysOfWeek
             {
+                Sunday = (int)CEnumerator.Calendar.Weekdays.SUNDAY,
+                Monday = (int)CEnumerator.Calendar.Weekdays.MONDAY,
+                Tuesday = (int)CEnumerator.Calendar.Weekdays.TUESDAY,
+                Wednesday = (int)CEnumerator.Calendar.Weekdays.WEDNESDAY,
+                Thursday = (int)CEnumerator.Calendar.Weekdays.THURSDAY,
+                Friday = (int)CEnumerator.Calendar.Weekdays.FRIDAY,
+                Saturday = (int)CEnumerator.Calendar.Weekdays.SATURDAY,
             }
             /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
             public enum Distribution
@@ -137,16 +145,20 @@ namespace Wrench_Shared
             {
                 Project = 1,
             }
-            /// <summary>LockingIntervelType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>
+            /// How a project's timesheets are locked (LOCKING_INTERVAL_TYPE): on a date of each month, on a day of each week, or at the
+            /// end of each month (no value), as the project log names them; CreateProject, UpdateProject and the log spell each one
+            /// differently (Monthly/Month, Weekly/Week, Monthly_Last_Day/Day/EachEndMonth).
+            /// </summary>
             public enum LockingIntervelType
             {
-                Day = 1,
-                EachEndMonth = 2,
-                Month = 3,
-                Monthly = 4,
-                Monthly_Last_Day = 5,
-                Week = 6,
-                Weekly = 7,
+                Monthly = 1,
+                Month = Monthly,
+                Weekly = 2,
+                Week = Weekly,
+                EachEndMonth = 3,
+                Monthly_Last_Day = EachEndMonth,
+                Day = EachEndMonth,
             }
             /// <summary>Mail values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mail

@@ -58,7 +58,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A project created on the node through CreateProject; its new ORDER_ID.</summary>
-        internal static int CreatedProject(CBaton oBaton, int iNode, string sOrderNo)
+        internal static int CreatedProject(CBaton oBaton, int iNode, string sOrderNo, Action<DataRow> oSettings = null)
         {
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oInput = NewProjectInput(oProjects, sOrderNo);
@@ -66,6 +66,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["PROJECT_MANAGER"] = "ADMIN";
             oInput.Tables["INPUT_MAIN"].Rows[0]["CUSTOMER"] = "C" + iNode;
             oInput.Tables["INPUT_MAIN"].Rows[0]["PROJECT_ENQUIRY"] = 0;
+            oSettings?.Invoke(oInput.Tables["INPUT_MAIN"].Rows[0]);
             // A Warning: the project is stored, but no summary task is added where CONFIG_WBS names no genealogy node for it.
             ReturnCode eCreated = oProjects.CreateProject(oInput);
             Assert.True(eCreated == ReturnCode.Success || eCreated == ReturnCode.Warning, string.Join(" | ", oBaton.Messages));
@@ -222,6 +223,39 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(1, PlanningTests.WBSCount(iOrderId));
             Assert.Equal(iTaskId.ToString(), TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+        }
+
+        /// <summary>
+        /// Timesheet locking: CreateProject takes a weekly lock (Weekly, a day of the week) and UpdateProject a monthly one (Month, a
+        /// date) under their own names of the same types; a weekly lock on no day of the week is refused.
+        /// </summary>
+        [Fact]
+        public void ProjectTimesheetLockIsKeptWeeklyOrMonthlyAndAWeekdayOutsideTheWeekIsRefused()
+        {
+            CBaton oBaton = SignedIn(69041);
+            int iOrderId = CreatedProject(oBaton, ProjectNode(69041, oBaton), TestSession.Unique("P17"), r =>
+            {
+                r["ENABLE_TIMESHEET_LOCKING"] = 1;
+                r["LOCKING_INTERVAL_TYPE"] = (int)CEnumerator.Project.LockingIntervelType.Weekly;
+                r["LOCKING_INTERVAL_VALUE"] = (int)CEnumerator.Project.DaysOfWeek.Friday;
+            });
+            string sLock = "SELECT LOCKING_INTERVAL_TYPE || ' ' || LOCKING_INTERVAL_VALUE FROM ORDER_MASTER WHERE ORDER_ID = {0}::int";
+            Assert.Equal("2 6", TestSession.Scalar(sLock, iOrderId.ToString()).ToString());
+
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet UpdateLock(CEnumerator.Project.LockingIntervelType eType, int iValue)
+            {
+                DataSet oUpdate = ProjectInput(oProjects.GetSchemaUpdateProject(), iOrderId);
+                oUpdate.Tables["INPUT_MAIN"].Rows[0]["ENABLE_TIMESHEET_LOCKING"] = 1;
+                oUpdate.Tables["INPUT_MAIN"].Rows[0]["LOCKING_INTERVAL_TYPE"] = (int)eType;
+                oUpdate.Tables["INPUT_MAIN"].Rows[0]["LOCKING_INTERVAL_VALUE"] = iValue;
+                return oUpdate;
+            }
+            Assert.Equal(ReturnCode.Failure, oProjects.UpdateProject(UpdateLock(CEnumerator.Project.LockingIntervelType.Week, 9)));
+            Assert.Contains("The locking interval value is not valid for its type.", oBaton.Messages.Select(m => m.ToString()));
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.UpdateProject(UpdateLock(CEnumerator.Project.LockingIntervelType.Month, 28)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("1 28", TestSession.Scalar(sLock, iOrderId.ToString()).ToString());
         }
 
         [Fact]
