@@ -105,6 +105,9 @@ namespace PelvaNix
                         case nameof(CEnumerator.Package.Security.Modify):
                         case nameof(CEnumerator.Masters.Security.CheckModify):
                         case nameof(CEnumerator.SnagList.Security.xModify):
+                        // Writing on the distribution list master section (UpdateDLMaster) is the Edit right of the masters, beside
+                        // the VIEW its create and the DEL its remove ask of them.
+                        case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
 
                             sUserAccess = "CAN_EDIT";
                             // The permission field is the same for every object type here. Only

@@ -428,11 +428,15 @@ namespace PelvaNix.Tests
 
             oFirst.DistributionListHeader.DIST_LIST_DESC = "Changed";
             oFirst.DistributionListUsers = null;
-            // The update is refused at its rights check (SECTIONS, APPLICATIONS_DISTRIBUTION_LIST_MASTER maps to no rights field): nothing changes.
+            // The update writes on the distribution list master section: the Edit right of the masters.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(oFirst));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
             Assert.Equal(sFirst, Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.True(oMaster.UpdateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
             Assert.Equal(ReturnCode.Success, oMaster.RemoveDLMaster(oSecond));
             Assert.Null(Scalar("SELECT DIST_LIST_ID FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sSecond));
         }
