@@ -37,7 +37,9 @@ namespace Wrench_MessageBank
         }
 
         /// <summary>
-        /// The messages of a module's bank: table MESSAGES with MESSAGE_ID (number) and MESSAGE (text), one row a message.
+        /// The messages of a module's bank: table MESSAGES with MESSAGE_ID (number) and MESSAGE (text), one row a message. The
+        /// texts saved for the module by CUtility.SaveCustomMessage (CUSTOM_MSG/MODULE_&lt;id&gt;.xml beside the host, rows of
+        /// MODULE_ID, MESSAGE_ID and MESSAGE) stand in place of the bank's.
         /// </summary>
         public static DataSet GetMessages(Modules eModule)
         {
@@ -45,12 +47,30 @@ namespace Wrench_MessageBank
             DataTable oDt = oDs.Tables.Add("MESSAGES");
             oDt.Columns.Add("MESSAGE_ID", typeof(int));
             oDt.Columns.Add("MESSAGE", typeof(string));
+            oDt.PrimaryKey = new DataColumn[] { oDt.Columns["MESSAGE_ID"] };
             Dictionary<string, string> oTexts;
             if (moBank.Value.TryGetValue((int)eModule, out oTexts))
             {
                 foreach (KeyValuePair<string, string> oText in oTexts.Where(t => t.Key.IndexOf('@') < 0))
                 {
                     oDt.Rows.Add(int.Parse(oText.Key), oText.Value);
+                }
+            }
+            string sCustom = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "CUSTOM_MSG", "MODULE_" + (int)eModule + ".xml");
+            if (System.IO.File.Exists(sCustom))
+            {
+                DataSet oSaved = new DataSet();
+                oSaved.ReadXml(sCustom);
+                if (oSaved.Tables.Count > 0 && oSaved.Tables[0].Columns.Contains("MESSAGE_ID") && oSaved.Tables[0].Columns.Contains("MESSAGE"))
+                {
+                    foreach (DataRow oRow in oSaved.Tables[0].Rows)
+                    {
+                        if (int.TryParse(oRow["MESSAGE_ID"].ToString(), out int iId))
+                        {
+                            DataRow oText = oDt.Rows.Find(iId) ?? oDt.Rows.Add(iId);
+                            oText["MESSAGE"] = oRow["MESSAGE"].ToString();
+                        }
+                    }
                 }
             }
             return oDs;

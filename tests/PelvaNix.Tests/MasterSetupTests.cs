@@ -403,6 +403,23 @@ namespace PelvaNix.Tests
             ProcessResponse oRefused = ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = iAdd, TEMPLATE_CODE = "", TEMPLATE_DESCRIPTION = sFirst, SUBJECT = "S", HEADER_MESSAGE = "H" }, CEnumerator.Operations.ADD);
             Assert.Contains("Enter the code of the mail template.", oRefused.ProcessDetails[0].Errors);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TRANS_MAIL_TMPL_MSTR WHERE DESCRIPTION = {0}", sFirst)));
+
+            // A module's messages saved by SaveCustomMessage are read back by GetCustomMessages in place of the bank's; none is refused.
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CUtility oUtility = new CUtility(ref oBaton);
+            int iModule = (int)CEnumerator.Modules.ModuleList_Utilities;
+            DataSet oCustom = new DataSet();
+            oCustom.Tables.Add("MESSAGES").Columns.AddRange(new[] { new DataColumn("MODULE_ID", typeof(int)), new DataColumn("MESSAGE_ID", typeof(int)), new DataColumn("MESSAGE") });
+            oCustom.Tables[0].Rows.Add(iModule, 10, sFirst);
+            Assert.True(oUtility.SaveCustomMessage(oCustom) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataSet oMessages = null;
+            Assert.True(oUtility.GetCustomMessages(iModule, ref oMessages) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(sFirst, oMessages.Tables["MESSAGES"].Rows.Find(10)["MESSAGE"]);
+            Assert.Equal("Give the module of the custom messages.", oMessages.Tables["MESSAGES"].Rows.Find(7)["MESSAGE"]);
+            Assert.Equal(ReturnCode.Failure, oUtility.SaveCustomMessage(new DataSet()));
+            Assert.Contains("Give the custom messages to save, with the id of their module.", oBaton.Messages.Select(m => m.Message));
         }
 
         [Fact]
