@@ -1371,6 +1371,35 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
+        /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
+        /// project books time at task level (TIME_BOOKING_LEVEL 1, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
+        /// </summary>
+        [Fact]
+        public void TaskTakesRoleBookingsOnlyWhenItsProjectBooksAtTaskLevel()
+        {
+            CBaton oBaton = SignedInAs(69080, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 69081, 69080, "BKG");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Formwork", 69090, out int iTaskId), oBaton);
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69080, 'Role 69080') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            foreach (int iLevel in new[] { 0, 1 })
+            {
+                TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 0, TIME_BOOKING_LEVEL = {0}::int WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {1}::int) RETURNING ORDER_ID", iLevel.ToString(), iWBSId.ToString());
+                DataSet oLoading = oWBS.GetSchemaManageResourceLoading();
+                oLoading.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                DataRow oRow = oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["RESOURCE_ID"] = "69080";
+                oRow["BUDGETED_DURATION"] = 16;
+                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oRow);
+                oBaton.Messages.Clear();
+                oWBS.ManageResourceLoading(oLoading);
+                Assert.Equal(iLevel == 0, oBaton.Messages.Select(m => m.ToString()).Contains("The project books time at project level: its tasks take no role or resource bookings."));
+                Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
+            }
+        }
+
+        /// <summary>
         /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
         /// </summary>
         [Fact]
