@@ -600,6 +600,9 @@ namespace PelvaNix.Tests
                 Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal("Edited " + sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
                 Assert.Equal(sDocNo, oDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
+                // Its operation log (ValidateDocumentIfExists #253) holds its own addition.
+                Assert.True(oDocument.GetDocumentDetails(iDocId, ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.OperationLog }) == ReturnCode.Success, Messages(oBaton));
+                Assert.Contains("Document '" + sDocNo + "' has been added.", oDetails.Tables["OPERATION_LOG"].Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
             }
 
             DataSet oList = null;
