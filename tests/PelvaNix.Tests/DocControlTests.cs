@@ -618,6 +618,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
             Assert.Contains("A value is needed for the search criterion Document No.", Messages(oBaton));
+            // So is one whose operator is none of the search's operators (SRCH 13).
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = sFirstNo;
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["OPERATOR"] = "99";
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("The operator given for the search criterion Document No is not valid.", Messages(oBaton));
 
             // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
             Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, {1}, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString(), ((int)CEnumerator.Search.SearchableObject.DOCUMENT).ToString());
