@@ -202,6 +202,11 @@ namespace PelvaNix.Tests
             oDoc["INT_REV_NO"] = 0;
             oDoc["VERSION_NO"] = 0;
             oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            // A revision the document never had is refused (eTransmittal 10).
+            oDoc["INT_REV_NO"] = 7;
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.AttachTransmittalDocs(oAttach));
+            Assert.Contains("The document or the revision given was not found, so it was not attached.", Messages(oBaton));
+            oDoc["INT_REV_NO"] = 0;
             Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
