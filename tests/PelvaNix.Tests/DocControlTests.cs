@@ -502,6 +502,14 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oRepeat));
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
+            // So is a user planned to finish after the package's completion date (CPackage 51).
+            string sLate = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sLate, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            DataSet oLate = PackageInput(iOrderId, sLate, sDueOn);
+            oLate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(20).ToString("yyyy-MM-dd");
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
+            Assert.Contains("A package user's planned finish date is later than the package's completion date.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
             // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
