@@ -944,6 +944,13 @@ namespace PelvaNix.Tests
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
+
+            // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.2).
+            string sNotGiven = Unique("SUB");
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sNotGiven);
+            Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
         }
 
         /// <summary>
