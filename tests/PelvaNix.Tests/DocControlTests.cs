@@ -202,6 +202,11 @@ namespace PelvaNix.Tests
             oDoc["INT_REV_NO"] = 0;
             oDoc["VERSION_NO"] = 0;
             oAttach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(oDoc);
+            // A revision the document never had is refused (eTransmittal 10).
+            oDoc["INT_REV_NO"] = 7;
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.AttachTransmittalDocs(oAttach));
+            Assert.Contains("The document or the revision given was not found, so it was not attached.", Messages(oBaton));
+            oDoc["INT_REV_NO"] = 0;
             Assert.True(oTransmittal.AttachTransmittalDocs(oAttach) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
@@ -497,6 +502,14 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oRepeat));
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
+            // So is a user planned to finish after the package's completion date (CPackage 51).
+            string sLate = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sLate, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            DataSet oLate = PackageInput(iOrderId, sLate, sDueOn);
+            oLate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(20).ToString("yyyy-MM-dd");
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
+            Assert.Contains("A package user's planned finish date is later than the package's completion date.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
             // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
@@ -618,6 +631,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
             Assert.Contains("A value is needed for the search criterion Document No.", Messages(oBaton));
+            // So is one whose operator is none of the search's operators (SRCH 13).
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = sFirstNo;
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["OPERATOR"] = "99";
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("The operator given for the search criterion Document No is not valid.", Messages(oBaton));
 
             // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
             Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, {1}, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString(), ((int)CEnumerator.Search.SearchableObject.DOCUMENT).ToString());
@@ -925,6 +944,13 @@ namespace PelvaNix.Tests
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
+
+            // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.2).
+            string sNotGiven = Unique("SUB");
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sNotGiven);
+            Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
         }
 
         /// <summary>
