@@ -16,10 +16,13 @@ namespace Wrench_SQLBank
         /// <summary>The code a time request's workflow run is stored and read under (CTimeSheet.24/.25/.27 read "TRQ").</summary>
         private const string sTimeRequestCode = "TRQ";
 
+        /// <summary>The code a change request's workflow run is stored and read under (CChangeManagement.5/.17/.18 read "DCR").</summary>
+        private const string sChangeRequestCode = "DCR";
+
         /// <summary>
         /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
         /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module); a time request's is
-        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by.
+        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, and a change request's DCR (sChangeRequestCode).
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
@@ -28,6 +31,10 @@ namespace Wrench_SQLBank
             if (eObject == Wrench_Shared.CEnumerator.Objects.TIMEREQUEST)
             {
                 return sTimeRequestCode;
+            }
+            if (eObject == Wrench_Shared.CEnumerator.Objects.DCR)
+            {
+                return sChangeRequestCode;
             }
             return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }

@@ -337,6 +337,11 @@ namespace Wrench_SQLBank
                     }
                     if (decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dNumber))
                     {
+                        // Callers clear a column with int.MinValue (FlushCRWorkflow: "so that ... SUBMITTED_BY are cleared").
+                        if (dNumber == int.MinValue)
+                        {
+                            return "NULL";
+                        }
                         return dNumber.ToString(CultureInfo.InvariantCulture);
                     }
                     // Callers give a number as an expression the database works out: a column raised or lowered by a number
@@ -364,6 +369,11 @@ namespace Wrench_SQLBank
                         DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
+                        // and a date column with DateTime.MinValue (CRiskManagement.4's reopen, CTender.20).
+                        if (dtValue == DateTime.MinValue)
+                        {
+                            return "NULL";
+                        }
                         if (oClientTimeZone != null && (DBManager.DataTypes)Convert.ToInt32(oRow["DATA_TYPE"]) == DBManager.DataTypes.DateTime)
                         {
                             dtValue = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(dtValue, DateTimeKind.Unspecified), oClientTimeZone, TimeZoneInfo.Local);

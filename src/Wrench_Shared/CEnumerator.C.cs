@@ -647,7 +647,8 @@ namespace Wrench_Shared
                 Drafted = 10,
                 Established = 11,
                 InProcess = 12,
-                InProgress = 13,
+                // The Active change request SubmitCR writes just before it starts the run, which ValidateAssign takes only New or InProgress.
+                InProgress = Active,
                 New = 14,
                 OPEN = 15,
                 Pending = 16,

@@ -914,13 +914,15 @@ namespace Wrench_Shared
             {
                 WAITING = 1,
             }
-            /// <summary>WorkflowBaseType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>WorkflowBaseType values as the callers name them; spellings of one name are aliases. CWorkflow.40 compares
+            /// them with a run's object type (an Objects value): Invoice and Order are those Objects members; sales orders and
+            /// supplier quotes have no Objects member, so no run's type is theirs.</summary>
             public enum WorkflowBaseType
             {
-                Invoice = 1,
-                Order = 2,
-                SalesOrder = 3,
-                SupplierQuote = 4,
+                Invoice = CEnumerator.Objects.Invoice,
+                Order = CEnumerator.Objects.Order,
+                SalesOrder = -3,
+                SupplierQuote = -4,
             }
             /// <summary>WorkFlowEventTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum WorkFlowEventTypes

@@ -177,10 +177,10 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 44: a change request on a part is submitted with a released workflow team; SubmitCR starts the team's run on it
-        /// as RUN_ASSIGN (the start whose input it builds), and a refused start rolls the submit back.
+        /// as RUN_ASSIGN (the start whose input it builds); it is not approved at the first stage, and FlushCRWorkflow ends the run.
         /// </summary>
         [Fact]
-        public void SubmittedChangeRequestStartsItsWorkflowOrRollsBack()
+        public void SubmittedChangeRequestStartsItsWorkflowAndIsFlushed()
         {
             string sToken = TestSession.Open(67920);
             int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
@@ -193,11 +193,17 @@ namespace PelvaNix.Tests
             // Other tests' runs may share the change request's id as their object's: the runs are counted before the submit.
             long lRuns = System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()));
             ReturnCode eSubmit = oChange.SubmitCR(new SubmitCR { CR_ID = iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails { WF_ID = iTeamId, MAIL_REQUIRED = "0", APPROVAL_OF_STAGE = "0", TASK_FOR_NEXT_STAGE = "", TASK_FOR_NEXT_STAGE_CC_USER = "" }, submitWFResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource } } });
-            // The start reaches the engine's RUN_ASSIGN, whose ValidateAssign refuses the object type the submit names (3, no change
-            // request in the Objects enum); the submit is rolled back: the change request stays new and has no run.
-            Assert.NotEqual(ReturnCode.Success, eSubmit);
-            Assert.Contains(oBaton.Messages, m => m.Message == "A workflow cannot be started on the accept exception in its present status.");
-            Assert.Equal(("0", lRuns), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString()))));
+            // The run starts on the change request as a workflow object (OBJECT_TYPE 3, stored as DCR); only the mail warns.
+            Assert.NotEqual(ReturnCode.Failure, eSubmit);
+            Assert.Equal(("1", lRuns + 1, "1"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NOT NULL", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString())), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));
+            oBaton.Messages.Clear();
+            DataSet oApprove = oChange.GetSchemaApproveCR();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The workflow can be completed only at its end stage.");
+            // The flush ends the run and puts the change request back in the backlog (2), its submission cleared.
+            Assert.Equal(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = iCrId, PROCESS_ID = 1 }));
+            Assert.Equal(("2", "4"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NULL AND SUBMITTED_ON IS NULL", iCrId.ToString()).ToString(), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));
         }
 
         [Fact]

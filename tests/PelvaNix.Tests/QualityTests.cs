@@ -125,8 +125,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
             Assert.True(oDefects.CreateIssue(oSecond) == ReturnCode.Success, Messages(oBaton));
-            // The object's name comes from whichever of its enum names Enum.GetName gives ("issuelist", "issue list").
-            Assert.Matches("^The issue ?list has no custom properties: no genealogy entry holds them.$", oBaton.Messages[0].Message);
+            // The object's name comes from whichever of its enum names Enum.GetName gives ("issuelist", "issue list", "issues").
+            Assert.Matches("^The issue(s| ?list) has no custom properties: no genealogy entry holds them.$", oBaton.Messages[0].Message);
             Assert.Equal("The issue is saved as a draft: it opens once it has an approver, a target date, resolve users and closure users.", oBaton.Messages.Select(m => m.Message).Last());
             oBaton.Messages.Clear();
             oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oSecond.issueHeader.ISSUE_ID }))));

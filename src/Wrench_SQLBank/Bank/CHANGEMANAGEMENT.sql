@@ -7,6 +7,8 @@ SELECT CR_ID, CR_REF_NO, CR_CATEGORY, STATUS, ORDER_ID, REMARKS, CREATED_BY FROM
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
 --#17 GET_CR_DETAILS_FOR_VALIDATIONS (ValidateUpdateCR): owner and project of CR id {0}
 SELECT CR_ID, CREATED_BY, ORDER_ID, STATUS FROM CR_MST WHERE CR_ID = {0}
+--#2@CChangeManagement.7 FLUSH_CR (FlushCRWorkflow): sets the columns of SET list {0} (STATUS, SUBMITTED_ON, SUBMITTED_BY) on CR id {1}
+UPDATE CR_MST SET {0} WHERE CR_ID = {1}
 --#3@CChangeManagement.7 GetCRInfo (ValidateSubmitCR): the header of CR id {0} (STATUS, CR_CATEGORY, CREATED_BY)
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, STATUS, ORDER_ID, CREATED_BY FROM CR_MST WHERE CR_ID = {0}
 --#1@CChangeManagement.7 CHECK_CR_WO (ValidateSubmitCR): objects of CR id {0} that another submitted, still open change request holds (submitted: not new 0; open: not closed 6, completed 7 or rejected 18)

@@ -1,5 +1,7 @@
 --#54 the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
+--#1@CChangeManagement.17 Get_Users_Assigned_Stage (ValidateApproveCR): the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name), as #54
+SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
 --#41 the active workflow stages of an object ({0} object type code, {1} object id)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_TYPE = '{0}' AND OBJECT_ID = {1} AND IS_ACTIVE = 1
 --#355 whether a document must have run a workflow to be released: a task it is linked to demands it (WF_MANDATORY_FOR_LINKED_DOC 1) ({0} IDOC_ID)
