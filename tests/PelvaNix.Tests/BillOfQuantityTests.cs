@@ -39,9 +39,10 @@ namespace PelvaNix.Tests
             for (int i = 0; i < aiBOQ.Length; i++)
             {
                 oBaton.Messages.Clear();
-                DataResponse oList = oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)aiBOQ[i])));
+                DataResponse oList = oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)aiBOQ[i]), ("IS_TOTAL_COUNT_REQUIRED", 1L)));
                 Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
                 Assert.Equal("G" + i, Field(Assert.Single(oList.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
+                Assert.Equal(1L, Convert.ToInt64(Field(Assert.Single(oList.DataList["TOTAL_COUNT"]), "TOTAL_COUNT")));
             }
             // Given the BOQ alone, GetBOQItemDetails finds its items itself.
             DataResponse oDetails = new DataResponse();

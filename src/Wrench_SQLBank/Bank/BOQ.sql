@@ -9,3 +9,5 @@ SELECT BID.BOQ_ITEM_ID, BID.BOQ_PARENT_ITEM_ID, BID.LEVEL FROM BOQ_ITEM_DTL BID 
 --#7@CBillOfQuantity_Read GetBOQItemList_Recursive (GetBOQList, fetch mode 3): the items {0} (ids "a,b,...") and the items below them, ids first
 WITH RECURSIVE BOQ_TREE AS (SELECT I.BOQ_ITEM_ID FROM BOQ_ITEM_DTL I WHERE I.BOQ_ITEM_ID IN ({0}) UNION SELECT C.BOQ_ITEM_ID FROM BOQ_ITEM_DTL C JOIN BOQ_TREE P ON C.BOQ_PARENT_ITEM_ID = P.BOQ_ITEM_ID)
 SELECT T.BOQ_ITEM_ID FROM BOQ_TREE T ORDER BY T.BOQ_ITEM_ID
+--#8@CBillOfQuantity_Read GetBOQItemList_TotalCount (GetBOQList with IS_TOTAL_COUNT_REQUIRED): how many items the list query {0} (#6@CBillOfQuantity_Read with its conditions, its quotes masked) gives before paging
+SELECT count(*) AS TOTAL_COUNT FROM ({0}) BOQ_ITEMS
