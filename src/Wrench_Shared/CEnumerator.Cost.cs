@@ -45,10 +45,13 @@ namespace Wrench_Shared
             /// <summary>ChangeOrderType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeOrderType
             {
-                Enm_CO_TYPE_ADDITIONAL = 1,
-                Enm_CO_TYPE_PAY_ITEM = 2,
-                Issue = 3,
-                Return = 4,
+                // Orders are made as 63 (a work order: items on commitments) and 64 (a transfer: items on budget line items),
+                // the numbers ValidateCreateChangeOrder accepts and ChangeRequestType gives the requests an order item refers to;
+                // ValidateUpdateChangeOrder reads the same two as Issue/Return, ValidateChangeOrderItem as PAY_ITEM/ADDITIONAL.
+                Enm_CO_TYPE_PAY_ITEM = 63,
+                Enm_CO_TYPE_ADDITIONAL = 64,
+                Issue = Enm_CO_TYPE_PAY_ITEM,
+                Return = Enm_CO_TYPE_ADDITIONAL,
             }
             /// <summary>ChangeRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeRequestStatus

@@ -262,9 +262,9 @@ namespace PelvaNix.Tests
             DataResponse oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oOrders?.DataList != null, Said(oBaton));
             Assert.Equal(aoOrders.Select(o => o.changeOrderHeader.CHANGE_ORDER_REF_NO).OrderBy(n => n), oOrders.DataList["CHANGE_ORDER_ITEM_DTL"].Select(r => Field(r, "CHANGE_ORDER_REF_NO").ToString()));
-            // The update renames the second order, changes its item and adds one on the other budget line item.
+            // The update renames the second order (naming its type), changes its item and adds one on the other budget line item.
             int iOrderItem = aoOrders[1].changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
-            aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
+            aoOrders[1].changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_REMARKS = "Rebar order, revised" };
             aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail>
             {
                 new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iOrderItem, QUANTITY = 4, RATE = "40", AMOUNT = 160, CHANGE_ORDER_DTL_REMARKS = "Four" },
@@ -283,8 +283,11 @@ namespace PelvaNix.Tests
                 Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
                 Assert.Contains("could not be read", Said(oBaton));
             }
-            // A second item on the same budget line item is refused; the changed item is then removed.
+            // An item on an unknown budget line item and a second item on the same budget line item are refused; the changed item is then removed.
             oBaton.Messages.Clear();
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = int.MaxValue, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
+            Assert.Contains("budget line item of the change order item was not found", Said(oBaton));
             aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "100", AMOUNT = 100 } };
             Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
             Assert.Contains("already has an item", Said(oBaton));
@@ -307,8 +310,12 @@ namespace PelvaNix.Tests
 
             // Orders made without ORDER_ID take the project of their first item: a work order's (type 63) from its commitment, whose item is then
             // updated through UpdateChangeOrder, and a transfer's (type 64) from its budget line item; an unknown commitment is refused.
-            Commitment oWork = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Work order", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 };
-            Assert.True(oCost.CreateCommitment(oWork) == ReturnCode.Success, Said(oBaton));
+            Commitment[] aoWork = new[] { "Work order", "More work" }.Select(d => new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = d, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 }).ToArray();
+            foreach (Commitment oNew in aoWork)
+            {
+                Assert.True(oCost.CreateCommitment(oNew) == ReturnCode.Success, Said(oBaton));
+            }
+            Commitment oWork = aoWork[0];
             ChangeOrder[] aoWithout = new[] { (63, oWork.COMMITMENT_ID), (64, aoItems[1].BUDGET_LINEITEM_ID) }.Select(t => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = t.Item1, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 4) },
                 changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = t.Item2, QUANTITY = 2, RATE = "30", AMOUNT = 60, CHANGE_ORDER_DTL_REMARKS = "Type " + t.Item1 } } }).ToArray();
             foreach (ChangeOrder oWithout in aoWithout)
@@ -344,7 +351,7 @@ namespace PelvaNix.Tests
             foreach (ChangeOrder oReferring in aoWithout)
             {
                 oReferring.changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = oReferring.changeOrderHeader.CHANGE_ORDER_ID };
-                oReferring.changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80, CHANGE_ORDER_DTL_REMARKS = "As requested", REFERED_CHANGE_REQUEST_DTL_ID = iRequested } };
+                oReferring.changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = oReferring == aoWithout[0] ? aoWork[1].COMMITMENT_ID : aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "80", AMOUNT = 80, CHANGE_ORDER_DTL_REMARKS = "As requested", REFERED_CHANGE_REQUEST_DTL_ID = iRequested } };
             }
             oBaton.Messages.Clear();
             Assert.True(oCost.UpdateChangeOrder(aoWithout[1]) == ReturnCode.Success, "referring item " + Said(oBaton));

@@ -184,6 +184,10 @@ UPDATE COST_CHANGE_REQUEST_HDR SET CHANGE_REQUEST_STATUS = 3 WHERE CHANGE_REQUES
 SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
 --#6@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PARENT_ORDER_ID_BY_SEVERAL_ID): the change request item {1} that an order item refers to, with the type and project of its request ({0}: the item's object or the change order, not needed to find it)
 SELECT D.CHANGE_REQUEST_DTL_ID, D.CHANGE_REQUEST_ID, D.OBJECT_ID, H.CHANGE_REQUEST_TYPE, H.ORDER_ID FROM COST_CHANGE_REQUEST_DTL D JOIN COST_CHANGE_REQUEST_HDR H ON H.CHANGE_REQUEST_ID = D.CHANGE_REQUEST_ID WHERE D.CHANGE_REQUEST_DTL_ID = {1}
+--#7@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PAY_ITEM_ORDER_ID_BY_ID_MANAGE_CALC_QTY, a work order (63)): the commitment {0} an order item is on, with its project
+SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
+--#8@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_TENDER_ADD_ITEM_ORDER_ID_BY_ID, a transfer (64)): the budget line item {0} an order item is on, with its project
+SELECT BUDGET_LINEITEM_ID, ORDER_ID FROM COST_BUDGET_LINEITEM WHERE BUDGET_LINEITEM_ID = {0}
 --#27@CCost.44 ValidateCreateChangeRequest of CCost (a NewVessel (63, work order) request without ORDER_ID): the commitment {0} of its first item with its project
 SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
 --#28@CCost.44 ValidateCreateChangeRequest of CCost (an EditCost (64, transfer) request without ORDER_ID): the budget line item {0} of its first item with its project
