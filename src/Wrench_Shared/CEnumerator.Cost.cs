@@ -64,8 +64,9 @@ namespace Wrench_Shared
             public enum ChangeRequestType
             {
                 Enm_CR_TYPE_ADDITION = 1,
-                INBOUND = 2,
-                OUTBOUND = 3,
+                // Requests are made as 63 and 64 (ValidateCreateChangeRequest); ValidateUpdateChangeRequest reads the same two as INBOUND/OUTBOUND.
+                INBOUND = NewVessel,
+                OUTBOUND = EditCost,
                 NewVessel = 63,
                 EditCost = 64,
             }

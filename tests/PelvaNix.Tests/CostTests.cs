@@ -230,8 +230,8 @@ namespace PelvaNix.Tests
             DataResponse oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoRequests.Select(r => r.changeRequestHeader.CHANGE_REQUEST_REF_NO).OrderBy(n => n), oList.DataList["CHANGE_REQUEST_ITEM_DTL"].Select(r => Field(r, "CHANGE_REQUEST_REF_NO").ToString()));
-            aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
-            // A second item on a budget line item the request already has is refused; the header alone is then updated.
+            aoRequests[1].changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_REMARKS = "Rebar, revised" };
+            // A second item on a budget line item the request already has is refused; the header alone (naming its type) is then updated.
             Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeRequest(aoRequests[1]));
             Assert.Contains("already has an item", Said(oBaton));
             aoRequests[1].changeRequestDetail = null;
