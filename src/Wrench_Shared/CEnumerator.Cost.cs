@@ -297,10 +297,12 @@ namespace Wrench_Shared
                 NOMINAL = 24,
                 OTC = 25,
                 REMOVE_COMMITMENT = Delete,
-                SAVEOBJECT = 27,
+                // BetaDistributeBudgetLineItem saves a budget line item's distribution under SAVEOBJECT and ManageBudgetLineItemDistribution
+                // under UPDATE_WITHIN_PROJECT_ORDER: the edit of a budget line item, as UpdateBudgetLineItem's EDITBUDGETLINEITEM.
+                SAVEOBJECT = Edit,
                 Update = Edit,
                 UpdateCommitmentInvoicePaymentStatus = 29,
-                UPDATE_WITHIN_PROJECT_ORDER = 30,
+                UPDATE_WITHIN_PROJECT_ORDER = Edit,
                 WRITE = Edit,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>

@@ -47,7 +47,9 @@ namespace Wrench_Shared
                 INCREMENTAL = 2,
                 LAC = 3,
                 PLUS = 4,
-                RATIO = 5,
+                // BetaDistributeBudgetLineItem asks RATIO for each period's share of the total (it multiplies every row by the
+                // amount): the period-by-period values CUtility.BetaDistribution gives as INCREMENTAL.
+                RATIO = INCREMENTAL,
             }
             /// <summary>BetaDistributionCriteria values as the callers name them; spellings of one name are aliases.</summary>
             public enum BetaDistributionCriteria

@@ -62,18 +62,17 @@ namespace PelvaNix.Tests
             DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
 
-            // ManageBudgetLineItemDistribution and BetaDistributeBudgetLineItem stop at their rights checks (UPDATE_WITHIN_PROJECT_ORDER,
-            // SAVEOBJECT map to no rights field); a distribution put in by hand is read back by GetBudgetLineItemDistributionDetails.
+            // ManageBudgetLineItemDistribution spreads the first line item over two months (its header and two rows); BetaDistributeBudgetLineItem
+            // spreads it by its alpha and beta values; GetBudgetLineItemDistributionDetails reads the stored rows back.
             DateTime dFrom = DateTime.Today.AddDays(1);
-            BudgetDistribution oSpread = new BudgetDistribution { PROCESS_ID = 1, budgetDistributionHeader = new BudgetDistributionHeader { OPERATION_ID = 0, BUDGET_LINEITEM_ID = oFirst.BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTION = 1, BUDGET_DISTRIBUTION_MODE = 1, BUDGET_LOADING_TYPE = 1, BUDGET_DIST_FROM = dFrom, BUDGET_DIST_TO = dFrom.AddMonths(2), BUDGET_ALPHA_VALUE = 2, BUDGET_BETA_VALUE = 2, BUDGET_WEEK_START = 1, BUDGET_MONTH_MODE = 1, BUDGET_DISTRIBUTED = 1, BUDGET_DISTRIBUTION_INTERVAL = 1 } };
-            Assert.NotEqual(ReturnCode.Success, oCost.ManageBudgetLineItemDistribution(oSpread));
-            string sItem = oFirst.BUDGET_LINEITEM_ID.Value.ToString();
-            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_HDR (BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTED, BUDGET_ALPHA_VALUE, BUDGET_BETA_VALUE, BUDGET_DIST_FROM, BUDGET_DIST_TO) VALUES ({0}::int, 1, 2, 2, now(), now() + interval '2 months') RETURNING BUDGET_LINEITEM_ID", sItem);
-            Scalar("INSERT INTO COST_BUDGET_DISTRIBUTION_DTL (BUDGET_LINEITEM_ID, SL_NO, BUDGET_DIST_DATE, BUDGET_DIST_AMOUNT) VALUES ({0}::int, 1, now(), 300), ({0}::int, 2, now() + interval '1 month', 200) RETURNING BUDGET_LINEITEM_ID", sItem);
+            BudgetDistribution oSpread = new BudgetDistribution { PROCESS_ID = 1, budgetDistributionHeader = new BudgetDistributionHeader { OPERATION_ID = 0, BUDGET_LINEITEM_ID = oFirst.BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTION = 1, BUDGET_DISTRIBUTION_MODE = 1, BUDGET_LOADING_TYPE = 1, BUDGET_DIST_FROM = dFrom, BUDGET_DIST_TO = dFrom.AddMonths(2), BUDGET_ALPHA_VALUE = 2, BUDGET_BETA_VALUE = 2, BUDGET_WEEK_START = 1, BUDGET_MONTH_MODE = 1, BUDGET_DISTRIBUTED = 1, BUDGET_DISTRIBUTION_INTERVAL = 1 },
+                budgetDistributionDetails = new[] { 300m, 200m }.Select((d, i) => new BudgetDistributionDetail { OPERATION_ID = 0, SL_NO = i + 1, BUDGET_DIST_DATE = dFrom.AddMonths(i), BUDGET_DIST_AMOUNT = d, DISTRIBUTION_RULE_ID = 1 }).ToList() };
+            Assert.True(oCost.ManageBudgetLineItemDistribution(oSpread) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oBaton.Messages.Clear();
             DataResponse oBeta = oCost.BetaDistributeBudgetLineItem(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value)));
-            Assert.True(oBeta.DataList == null || oBeta.DataList.Count == 0, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            Assert.Contains("You have not been given", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oBeta.DataList != null && oBeta.DataList.Count > 0, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            // Alpha and beta of 2 spread the 500 of the line item evenly over its two months.
+            Assert.Equal(new[] { 250m, 250m }, oBeta.DataList["DISTRIBUTION_DTL"].Select(r => Math.Round(Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT")), 2)));
             DataResponse oSpreadRead = oCost.GetBudgetLineItemDistributionDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value), ("PROPERTY_LIST", 1L)));
             Assert.Equal(new[] { 300m, 200m }, oSpreadRead.DataList["DISTRIBUTION_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT"))));
             Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oSpreadRead.DataList["DISTRIBUTION_HEADER"]), "BUDGET_DISTRIBUTED")));
