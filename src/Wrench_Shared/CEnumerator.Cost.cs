@@ -45,10 +45,13 @@ namespace Wrench_Shared
             /// <summary>ChangeOrderType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeOrderType
             {
-                Enm_CO_TYPE_ADDITIONAL = 1,
-                Enm_CO_TYPE_PAY_ITEM = 2,
-                Issue = 3,
-                Return = 4,
+                // Orders are made as 63 (a work order: items on commitments) and 64 (a transfer: items on budget line items),
+                // the numbers ValidateCreateChangeOrder accepts and ChangeRequestType gives the requests an order item refers to;
+                // ValidateUpdateChangeOrder reads the same two as Issue/Return, ValidateChangeOrderItem as PAY_ITEM/ADDITIONAL.
+                Enm_CO_TYPE_PAY_ITEM = 63,
+                Enm_CO_TYPE_ADDITIONAL = 64,
+                Issue = Enm_CO_TYPE_PAY_ITEM,
+                Return = Enm_CO_TYPE_ADDITIONAL,
             }
             /// <summary>ChangeRequestStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeRequestStatus
@@ -61,8 +64,9 @@ namespace Wrench_Shared
             public enum ChangeRequestType
             {
                 Enm_CR_TYPE_ADDITION = 1,
-                INBOUND = 2,
-                OUTBOUND = 3,
+                // Requests are made as 63 and 64 (ValidateCreateChangeRequest); ValidateUpdateChangeRequest reads the same two as INBOUND/OUTBOUND.
+                INBOUND = NewVessel,
+                OUTBOUND = EditCost,
                 NewVessel = 63,
                 EditCost = 64,
             }
@@ -293,10 +297,12 @@ namespace Wrench_Shared
                 NOMINAL = 24,
                 OTC = 25,
                 REMOVE_COMMITMENT = Delete,
-                SAVEOBJECT = 27,
+                // BetaDistributeBudgetLineItem saves a budget line item's distribution under SAVEOBJECT and ManageBudgetLineItemDistribution
+                // under UPDATE_WITHIN_PROJECT_ORDER: the edit of a budget line item, as UpdateBudgetLineItem's EDITBUDGETLINEITEM.
+                SAVEOBJECT = Edit,
                 Update = Edit,
                 UpdateCommitmentInvoicePaymentStatus = 29,
-                UPDATE_WITHIN_PROJECT_ORDER = 30,
+                UPDATE_WITHIN_PROJECT_ORDER = Edit,
                 WRITE = Edit,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>

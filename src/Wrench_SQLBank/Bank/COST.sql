@@ -92,6 +92,9 @@ FROM ORDER_MASTER O WHERE O.ORDER_ID = {0}
 --#6@CCost.8 ValidateBetaDistributeBudgetLineItem of CCost: budget line item {0} with its project, amount and distribution header
 SELECT L.BUDGET_LINEITEM_ID, L.ORDER_ID, L.BUDGET_QUANTITY, L.BUDGET_RATE, L.BUDGET_AMOUNT, H.BUDGET_ALPHA_VALUE, H.BUDGET_BETA_VALUE, H.BUDGET_DIST_FROM, H.BUDGET_DIST_TO, H.BUDGET_DISTRIBUTION_DATE, H.BUDGET_DISTRIBUTION_INTERVAL, H.BUDGET_WEEK_START, H.BUDGET_MONTH_MODE
 FROM COST_BUDGET_LINEITEM L LEFT JOIN COST_BUDGET_DISTRIBUTION_HDR H ON H.BUDGET_LINEITEM_ID = L.BUDGET_LINEITEM_ID WHERE L.BUDGET_LINEITEM_ID = {0}
+--#1@CCost.8 BetaDistributeBudgetLineItem of CCost (SQL.BUDGETLINEITEM): budget line item {0} with its quantity, rate, amount and rule set, and its distribution header (alpha, beta, range, interval, week start, month mode, distribution date, rule)
+SELECT L.BUDGET_LINEITEM_ID, L.ORDER_ID, L.BUDGET_QUANTITY, L.BUDGET_RATE, L.BUDGET_AMOUNT, L.RULE_SET_ID, H.BUDGET_ALPHA_VALUE, H.BUDGET_BETA_VALUE, H.BUDGET_DIST_FROM, H.BUDGET_DIST_TO, H.BUDGET_DISTRIBUTION_DATE, H.BUDGET_DISTRIBUTION_INTERVAL, H.BUDGET_WEEK_START, H.BUDGET_MONTH_MODE, H.RULE_ID
+FROM COST_BUDGET_LINEITEM L LEFT JOIN COST_BUDGET_DISTRIBUTION_HDR H ON H.BUDGET_LINEITEM_ID = L.BUDGET_LINEITEM_ID WHERE L.BUDGET_LINEITEM_ID = {0}
 --#1@CCosts ValidateRemoveCommitment/RemoveCommitment of CCost (CHANGE_ORDER_BY_COMMITMENT): the change orders made on commitment {0}
 SELECT CHANGE_ORDER_ID, CHANGE_ORDER_REF_NO, CHANGE_ORDER_STATUS FROM COST_CHANGE_ORDER_HDR WHERE COMMITMENT_ID = {0} ORDER BY CHANGE_ORDER_REF_NO
 --#2@CCosts ValidateRemoveCommitment/RemoveCommitment of CCost (CHANGE_REQUEST_BY_COMMITMENT): the change requests made on commitment {0}
@@ -184,6 +187,10 @@ UPDATE COST_CHANGE_REQUEST_HDR SET CHANGE_REQUEST_STATUS = 3 WHERE CHANGE_REQUES
 SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
 --#6@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PARENT_ORDER_ID_BY_SEVERAL_ID): the change request item {1} that an order item refers to, with the type and project of its request ({0}: the item's object or the change order, not needed to find it)
 SELECT D.CHANGE_REQUEST_DTL_ID, D.CHANGE_REQUEST_ID, D.OBJECT_ID, H.CHANGE_REQUEST_TYPE, H.ORDER_ID FROM COST_CHANGE_REQUEST_DTL D JOIN COST_CHANGE_REQUEST_HDR H ON H.CHANGE_REQUEST_ID = D.CHANGE_REQUEST_ID WHERE D.CHANGE_REQUEST_DTL_ID = {1}
+--#7@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PAY_ITEM_ORDER_ID_BY_ID_MANAGE_CALC_QTY, a work order (63)): the commitment {0} an order item is on, with its project
+SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
+--#8@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_TENDER_ADD_ITEM_ORDER_ID_BY_ID, a transfer (64)): the budget line item {0} an order item is on, with its project
+SELECT BUDGET_LINEITEM_ID, ORDER_ID FROM COST_BUDGET_LINEITEM WHERE BUDGET_LINEITEM_ID = {0}
 --#27@CCost.44 ValidateCreateChangeRequest of CCost (a NewVessel (63, work order) request without ORDER_ID): the commitment {0} of its first item with its project
 SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
 --#28@CCost.44 ValidateCreateChangeRequest of CCost (an EditCost (64, transfer) request without ORDER_ID): the budget line item {0} of its first item with its project
