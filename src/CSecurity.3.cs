@@ -105,6 +105,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Package.Security.Modify):
                         case nameof(CEnumerator.Masters.Security.CheckModify):
                         case nameof(CEnumerator.SnagList.Security.xModify):
+                        // Updating a vendor prequalification's information is the Edit right of vendor management.
+                        case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
                             sUserAccess = "CAN_EDIT";
                             // The permission field is the same for every object type here. Only

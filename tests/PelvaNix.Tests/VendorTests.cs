@@ -210,6 +210,20 @@ namespace PelvaNix.Tests
             Assert.Equal("PQ-2", Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_REF_NO").ToString());
             Assert.Equal(aiVendors, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "VENDOR_ID"))).OrderBy(i => i));
 
+            // The first prequalification's description and due date are changed under the Edit right of vendor management
+            // (refused without it) and read back by GetPrequalificationDetails.
+            int iFirst = Convert.ToInt32(Scalar("SELECT PREQUALIFICATION_ID FROM VENDOR_PREQUALIFICATION_HDR WHERE ORDER_ID = {0}::int AND PREQUALIFICATION_REF_NO = 'PQ-1'", iOrderId.ToString()));
+            VendorPrequalificationInfo oChange = new VendorPrequalificationInfo { vendorPrequalificationHeader = new VendorPrequalificationHeader { PREQUALIFICATION_ID = iFirst,
+                PREQUALIFICATION_REF_NO = "PQ-1", PREQUALIFICATION_DESCR = "Piling and shoring", SUBMISSION_DUE_DATE = DateTime.Today.AddDays(20) } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdatePrequalificationDetails(oChange));
+            Assert.Contains("right to edit on vendor management", Said(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.VendorManagement, oBaton.msLoginName, (int)CEnumerator.Masters.Security.Edit);
+            Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Piling and shoring", Field(Assert.Single(oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)iFirst },
+                new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1 }) } } }).DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_DESCR").ToString());
+
             // The first vendor of the second prequalification asks for its one-time code with its e-mail id.
             int iDetail = Convert.ToInt32(Scalar("SELECT PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int", oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID.Value.ToString(), aiVendors[0].ToString()));
             string sMail = "vendor" + aiVendors[0] + "@vendor.test";
@@ -223,12 +237,12 @@ namespace PelvaNix.Tests
             Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
-            // on the object type; ManageSecurity's master rights offer no Publish, so it is written as the check reads it).
+            // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
             VendorPrequalificationHeader oPublish = new VendorPrequalificationHeader { PREQUALIFICATION_ID = oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
             Assert.Contains("right to publish", Said(oBaton));
-            Scalar("INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, LOGIN_NAME, CAN_PUBLISH) VALUES (9, {0}::int, {1}, 1) RETURNING RELATED_ID", ((int)CEnumerator.Objects.VendorManagement).ToString(), oBaton.msLoginName);
+            Scalar("UPDATE SECURITY_RIGHTS SET CAN_PUBLISH = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = {1} RETURNING RELATED_ID", ((int)CEnumerator.Objects.VendorManagement).ToString(), oBaton.msLoginName);
             Assert.True(oVendor.PublishPrequalificationDetails(oPublish) == ReturnCode.Success, Said(oBaton));
             oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 1, 3 }, oList.DataList["PREQUALIFICATION_LIST"].OrderBy(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).Select(r => Convert.ToInt32(Field(r, "STATUS"))));
