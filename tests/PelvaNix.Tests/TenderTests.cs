@@ -73,7 +73,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(63800);
             CTender oTender = new CTender(ref oBaton);
-            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Paving", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (69240, 'S53', 'S53') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Paving", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 69240 } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             // Two vendors (origins as job 56's tests make them), each with a contact user that has a mail address.
@@ -95,8 +96,14 @@ namespace PelvaNix.Tests
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
             oBaton.Messages.Clear();
-            // Publishing changes the status of a tender ready for publishing (nothing sets that status: SubmitTender stops
-            // at its right), so the test sets it by hand.
+            // SubmitTender submits the draft (an open tender asks no project right; read back by GetTenderDetails); a second
+            // submit of the submitted tender changes nothing and is refused, as the code has it, without a message.
+            Tender oSubmit = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } };
+            Assert.True(oTender.SubmitTender(oSubmit) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Submitted, Convert.ToInt32(Field(Assert.Single(oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L),
+                ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList()))).DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.NotEqual(ReturnCode.Success, oTender.SubmitTender(oSubmit));
+            // Publishing changes the status of a tender ready for publishing (nothing sets that status), so the test sets it by hand.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
             Assert.True(oTender.PublishTender(oPublish) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sTenderId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
