@@ -108,6 +108,8 @@ namespace PelvaNix
                         // Writing on the distribution list master section (UpdateDLMaster) is the Edit right of the masters, beside
                         // the VIEW its create and the DEL its remove ask of them.
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
+                        // Updating a vendor prequalification's information is the Edit right of vendor management.
+                        case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
                             sUserAccess = "CAN_EDIT";
                             // The permission field is the same for every object type here. Only
