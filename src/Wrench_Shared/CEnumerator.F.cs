@@ -384,16 +384,18 @@ namespace Wrench_Shared
             SYS_PUBLISHER = 11,
         }
 
-        /// <summary>FolderRuleExtendMsgs values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>FolderRuleExtendMsgs values as the callers name them; spellings of one name are aliases.
+        /// ValidateMangePersonalFolderRule (CPersonalFolder.26) reads these, FolderRuleSystemCriteriaMsg and RuleMessage as
+        /// PERSONAL_FOLDER message numbers: each refusal has a number of its own.</summary>
         public enum FolderRuleExtendMsgs
         {
-            InvalidSystemCriteriaToExtend = 1,
+            InvalidSystemCriteriaToExtend = 5,
         }
 
         /// <summary>FolderRuleSystemCriteriaMsg values as the callers name them; spellings of one name are aliases.</summary>
         public enum FolderRuleSystemCriteriaMsg
         {
-            InvalidSubFolderCriteriaToUpdate = 1,
+            InvalidSubFolderCriteriaToUpdate = 4,
         }
 
         /// <summary>FolderRuleType values as the callers name them; spellings of one name are aliases.</summary>
