@@ -256,6 +256,27 @@ namespace PelvaNix.Tests
             Dictionary<string, object> oHeader = oOpened.DataList["MAIL_BOX"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
             Assert.Equal("Body of mail 95031", oHeader["MESSAGE"].ToString());
             Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
+
+            // The recipient's mails are moved to another folder and deleted (to the deleted items, folder -1); a mail id of 0 is refused.
+            StoreMail(692821, "Mailbox test 692821", "Body", "ADMIN");
+            StoreMail(692822, "Mailbox test 692822", "Body", "ADMIN");
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.ChangeFolder(692821, 2));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.DeleteMail(CEnumerator.Mail.Operations.DELETE, 692822));
+            Assert.Equal("2,-1", string.Join(",", TestSession.Query("SELECT FOLDER_ID FROM MAIL_RECIPIENTS WHERE MAIL_ID IN (692821, 692822) ORDER BY MAIL_ID").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString())));
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.DeleteMail(CEnumerator.Mail.Operations.DELETE, 0));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the mail to change.");
+
+            // GetMyMailInfo counts a mailbox's mails, the deleted ones apart; a request naming nothing is refused.
+            StoreMail(692823, "Mailbox test 692823", "Body", "MAILBOX.69282");
+            StoreMail(692824, "Mailbox test 692824", "Body", "MAILBOX.69282");
+            TestSession.Query("UPDATE MAIL_RECIPIENTS SET FOLDER_ID = -1 WHERE MAIL_ID = 692824 RETURNING MAIL_ID");
+            DataResponse oInfo = oMail.GetMyMailInfo(TestSession.Request(null, ("LOGIN_NAME", "MAILBOX.69282"), ("PAGE_COUNT", 10L), ("PAGE_NO", 1L)));
+            Dictionary<string, object> oCounts = oInfo.DataList["MY_MAIL_INFO"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal("2", oCounts["TOTAL_MAILS"].ToString());
+            Assert.Equal("1", oCounts["DELETED_MAILS"].ToString());
+            oMail.GetMyMailInfo(new DataRequest());
+            Assert.Equal(-1, oBaton.Messages.ProcessStatus);
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the login name and the page whose mail information is to be read.");
         }
 
         [Fact]
