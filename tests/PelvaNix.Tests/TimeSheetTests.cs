@@ -179,6 +179,11 @@ namespace PelvaNix.Tests
             Assert.True(oTimeSheet.DeleteTimeSheet(oDelete) == ReturnCode.Success, Errors(oBaton));
             Assert.Empty(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[0]).Tables[0].Rows);
             Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[1]).Tables[0].Rows);
+            // The deleted log is no more to approve.
+            DataSet oApprove = oTimeSheet.GetSchemaApprove();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, aiTimeLogIds[0], "Approved", 0);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.Approve(oApprove));
+            Assert.Contains("The time log was not found.", Errors(oBaton));
         }
 
         [Fact]
@@ -254,6 +259,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(oReview));
             Assert.Equal("The workflow run or team asked for is not found.", Errors(oBaton));
             Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+            oBaton.Messages = new CMessages();
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(new DataSet()));
+            Assert.Equal("The time requests to review are missing.", Errors(oBaton));
         }
 
         [Fact]
@@ -279,6 +287,9 @@ namespace PelvaNix.Tests
             Scalar("UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId, ((int)CEnumerator.WRTimeStatus.Approved).ToString());
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
             Assert.Contains("A time request that is approved, pending", Errors(oBaton));
+            oBaton.Messages = new CMessages();
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(new DataSet()));
+            Assert.Equal("The time requests to reject are missing.", Errors(oBaton));
             // An approval that names the request twice is refused before anything is read.
             oBaton.Messages = new CMessages();
             DataSet oApprove = oTimeSheet.GetSchemaApproveTimeRequest();
