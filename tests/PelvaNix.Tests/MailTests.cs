@@ -280,6 +280,26 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void InternalMailsAreGatheredIntoOneBatchMailAndAnEmptyBatchIsRefused()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(69283), ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+            StoreMail(692831, "Batch test 692831", "Body one", "ADMIN");
+            StoreMail(692832, "Batch test 692832", "Body two", "ADMIN");
+
+            List<BatchMailOutput> oBatches = oMail.ManageBatchMail(new BatchMailRequest { ObjectType = (int)CEnumerator.Objects.Document,
+                internalMailIds = new List<InternalMailId> { new InternalMailId { mailIds = new List<int> { 692831, 692832 } } } }).ToList();
+            int? iBatch = oBatches.Single().internalBatchMail.Select(m => m.batchMailId).Distinct().Single();
+            Assert.True(iBatch > 0, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(iBatch + "," + iBatch, string.Join(",", TestSession.Query("SELECT BATCH_MAIL_ID FROM MAIL_BOX WHERE MAIL_ID IN (692831, 692832)").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString())));
+
+            Assert.Empty(oMail.ManageBatchMail(new BatchMailRequest()));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the internal mails to put in a batch.");
+        }
+
+        [Fact]
         public void WorkflowMessageContentsQueuedForTheSchedulerAreMovedToTheVaultAndTheirMailOpensFromThere()
         {
             PelvaNix.CMail oMail = MailOf("ADMIN", 68680, out CBaton oBaton);
