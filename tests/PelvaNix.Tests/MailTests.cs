@@ -256,6 +256,47 @@ namespace PelvaNix.Tests
             Dictionary<string, object> oHeader = oOpened.DataList["MAIL_BOX"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
             Assert.Equal("Body of mail 95031", oHeader["MESSAGE"].ToString());
             Assert.Equal("ADMIN", oOpened.DataList["MAIL_RECIPIENTS"].Single().Single(x => x.FieldName.ToUpperInvariant() == "MAIL_TO").Value.ToString());
+
+            // The recipient's mails are moved to another folder and deleted (to the deleted items, folder -1); a mail id of 0 is refused.
+            StoreMail(692821, "Mailbox test 692821", "Body", "ADMIN");
+            StoreMail(692822, "Mailbox test 692822", "Body", "ADMIN");
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.ChangeFolder(692821, 2));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.DeleteMail(CEnumerator.Mail.Operations.DELETE, 692822));
+            Assert.Equal("2,-1", string.Join(",", TestSession.Query("SELECT FOLDER_ID FROM MAIL_RECIPIENTS WHERE MAIL_ID IN (692821, 692822) ORDER BY MAIL_ID").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString())));
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.DeleteMail(CEnumerator.Mail.Operations.DELETE, 0));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the mail to change.");
+
+            // GetMyMailInfo counts a mailbox's mails, the deleted ones apart; a request naming nothing is refused.
+            StoreMail(692823, "Mailbox test 692823", "Body", "MAILBOX.69282");
+            StoreMail(692824, "Mailbox test 692824", "Body", "MAILBOX.69282");
+            TestSession.Query("UPDATE MAIL_RECIPIENTS SET FOLDER_ID = -1 WHERE MAIL_ID = 692824 RETURNING MAIL_ID");
+            DataResponse oInfo = oMail.GetMyMailInfo(TestSession.Request(null, ("LOGIN_NAME", "MAILBOX.69282"), ("PAGE_COUNT", 10L), ("PAGE_NO", 1L)));
+            Dictionary<string, object> oCounts = oInfo.DataList["MY_MAIL_INFO"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
+            Assert.Equal("2", oCounts["TOTAL_MAILS"].ToString());
+            Assert.Equal("1", oCounts["DELETED_MAILS"].ToString());
+            oMail.GetMyMailInfo(new DataRequest());
+            Assert.Equal(-1, oBaton.Messages.ProcessStatus);
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the login name and the page whose mail information is to be read.");
+        }
+
+        [Fact]
+        public void InternalMailsAreGatheredIntoOneBatchMailAndAnEmptyBatchIsRefused()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(69283), ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+            StoreMail(692831, "Batch test 692831", "Body one", "ADMIN");
+            StoreMail(692832, "Batch test 692832", "Body two", "ADMIN");
+
+            List<BatchMailOutput> oBatches = oMail.ManageBatchMail(new BatchMailRequest { ObjectType = (int)CEnumerator.Objects.Document,
+                internalMailIds = new List<InternalMailId> { new InternalMailId { mailIds = new List<int> { 692831, 692832 } } } }).ToList();
+            int? iBatch = oBatches.Single().internalBatchMail.Select(m => m.batchMailId).Distinct().Single();
+            Assert.True(iBatch > 0, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(iBatch + "," + iBatch, string.Join(",", TestSession.Query("SELECT BATCH_MAIL_ID FROM MAIL_BOX WHERE MAIL_ID IN (692831, 692832)").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString())));
+
+            Assert.Empty(oMail.ManageBatchMail(new BatchMailRequest()));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Give the internal mails to put in a batch.");
         }
 
         [Fact]
