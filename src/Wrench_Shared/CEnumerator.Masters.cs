@@ -329,7 +329,7 @@ namespace Wrench_Shared
                 Insert = INSERT,
                 MasterPWDReset = 19,
                 MEETING_TYPE = 20,
-                MODIFY = 21,
+                MODIFY = UPDATE, // a row changed (the workflow design update's spelling of the UPDATE the origins compare)
                 Modify = MODIFY,
                 ModifyCustomCharMaster = 22,
                 NEW = 23,

@@ -535,6 +535,35 @@ namespace PelvaNix.Tests
             Assert.Contains(sSecond, oNames);
         }
 
+        /// <summary>Two designs: the first has a stage renamed (a row of OPERATION_ID UPDATE), is released and made obsolete; the
+        /// second, not released, cannot be made obsolete and is removed.</summary>
+        [Fact]
+        public void WorkflowDesignIsChangedReleasedMadeObsoleteOrRemoved()
+        {
+            string sToken = TestSession.Open(69043);
+            Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
+            WorkFlowDesignMaster oFirst = NewDesign(Unique("WF")), oSecond = NewDesign(Unique("WF"));
+            WorkFlowDesignMasterRequest Designs(WorkFlowDesignMaster oDesign) => new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } };
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(Designs(oFirst)));
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(Designs(oSecond)));
+
+            WorkFlowDesignStageDetails oStage = oFirst.wfStageDetails[0];
+            WorkFlowDesignMaster oChange = new WorkFlowDesignMaster { PROCESS_ID = 1, wfMasterInfo = oFirst.wfMasterInfo, wfStageLinkDetails = new List<WorkFlowDesignStageLinkDetails>(),
+                wfStageDetails = new List<WorkFlowDesignStageDetails> { new WorkFlowDesignStageDetails { OPERATION_ID = (int)CEnumerator.Masters.Operations.UPDATE, STAGE_ID = 1, STAGE_NAME = "Check twice",
+                    STAGE_TYPE = oStage.STAGE_TYPE, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Checked" } } };
+            AssertSucceeded(new GateWay.CMaster().UpdateWFDesignMaster(Designs(oChange)));
+            DataResponse oDetails = new GateWay.CMaster().GetWFDesignDetails(Request(sToken, ("WF_ID", oFirst.wfMasterInfo.WF_ID)));
+            Assert.Equal(new[] { "Check twice", "Approve" }, oDetails.DataList["WF_STAGE_DET"].Select(r => Field(r, "STAGE_NAME").ToString()));
+
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFDesignMaster(Designs(oFirst)));
+            AssertSucceeded(new GateWay.CMaster().ObsoleteWFDesignMaster(Designs(oFirst)));
+            Assert.Contains("Only a released workflow design can be made obsolete.", new GateWay.CMaster().ObsoleteWFDesignMaster(Designs(oSecond)).ProcessDetails[0].Errors);
+            AssertSucceeded(new GateWay.CMaster().RemoveWFDesignMaster(Designs(oSecond)));
+            List<List<BaseDataType>> oList = new GateWay.CMaster().GetWFDesignList(Request(sToken)).DataList["ListWFDesigns"];
+            Assert.Equal(2, Convert.ToInt32(Field(oList.Single(r => Field(r, "WF_NAME").ToString() == oFirst.wfMasterInfo.WF_NAME), "STATUS")));
+            Assert.DoesNotContain(oList, r => Field(r, "WF_NAME").ToString() == oSecond.wfMasterInfo.WF_NAME);
+        }
+
         [Fact]
         public void WorkflowTeamReadIsRefusedForATeamIdBelowTwo()
         {
