@@ -445,12 +445,12 @@ namespace PelvaNix.Tests
 
             oFirst.DistributionListHeader.DIST_LIST_DESC = "Changed";
             oFirst.DistributionListUsers = null;
-            // The update writes on the distribution list master section: the Edit right of the masters.
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(oFirst));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
-            Assert.Equal(sFirst, Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
+            // The update writes on the distribution list master section: the Edit right of the masters. A list that does not exist is refused.
             Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_ID = 987654, DIST_LIST_CODE = sFirst, DIST_LIST_DESC = "Changed" } }));
+            Assert.Contains("The distribution list does not exist.", oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(sFirst, Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
             oBaton.Messages.Clear();
             Assert.True(oMaster.UpdateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
