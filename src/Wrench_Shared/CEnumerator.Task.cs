@@ -255,7 +255,8 @@ namespace Wrench_Shared
                 ACTUALS_START_DATE = 2,
                 ADD_INSERT = 3,
                 AddTaskWithParent = 4,
-                AllowToBook = 5,
+                // The right BetaDistributeResDetails checks to spread a booking of a task: booking on the task (TaskLevelMode), editing it.
+                AllowToBook = EDIT,
                 ApplyBaseline = 6,
                 AssignSelf = 7,
                 ATTACHMENT_DELETE = 8,

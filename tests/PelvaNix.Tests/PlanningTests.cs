@@ -1373,6 +1373,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
         /// project books time at task level (TIME_BOOKING_LEVEL 1, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
+        /// Then the task-level bulk booking, beta spread and spread-details entries.
         /// </summary>
         [Fact]
         public void TaskTakesRoleBookingsOnlyWhenItsProjectBooksAtTaskLevel()
@@ -1397,6 +1398,45 @@ namespace PelvaNix.Tests
                 Assert.Equal(iLevel == 0, oBaton.Messages.Select(m => m.ToString()).Contains("The project books time at project level: its tasks take no role or resource bookings."));
                 Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
             }
+
+            // ManageResourceloadingBulk books two more roles, one with its plan dates and beta spread, and refuses an unknown role in its row;
+            // BetaDistributeResDetails spreads the hours of that booking over its plan dates; a spread of more hours in a day than the
+            // first booking has is refused (ManageResDistributionDetails).
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69081, 'Role 69081') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            DataSet oBulk = oWBS.GetSchemaManageResourceLoading();
+            foreach (int iRole in new[] { 69081, 69080, 69089 })
+            {
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(iRole, iTaskId);
+                DataRow oRow = oBulk.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+                oRow["PROCESS_ID"] = iRole;
+                oRow["RESOURCE_ID"] = iRole.ToString();
+                oRow["BUDGETED_DURATION"] = 20;
+                oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
+                oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
+                oRow["DISTRIBUTION"] = 0;
+                oRow["DISTRIBUTION_MODE"] = 0;
+                oRow["ALPHA_VALUE"] = 2;
+                oRow["BETA_VALUE"] = 2;
+                oRow["DISTRIBUTION_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
+                oRow["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
+                oBulk.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oRow);
+            }
+            oBaton.Messages.Clear();
+            oWBS.ManageResourceloadingBulk(oBulk);
+            Assert.Equal("1,1,-1 The role of the booking does not exist.", string.Join(",", oBulk.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"] + (r["_NUCLEUS_ERROR_MESSAGE_"].ToString().Length > 0 ? " " + r["_NUCLEUS_ERROR_MESSAGE_"] : ""))));
+            DataTable oBookings = TestSession.Query("SELECT WBS_TASK_GROUP_BOOKING_ID, GROUP_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int ORDER BY WBS_TASK_GROUP_BOOKING_ID", iTaskId.ToString());
+            Assert.Equal("69080,69081,69080", string.Join(",", oBookings.Rows.Cast<DataRow>().Select(r => r["GROUP_ID"])));
+
+            DataSet oBeta = oWBS.GetSchemaBetaDistributeResDetails();
+            oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
+            Succeeded(oWBS.BetaDistributeResDetails(oBeta), oBaton);
+            Assert.Equal(20m, oBeta.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["BUDGETED_DURATION"])));
+
+            DataSet oSpread = oWBS.GetSchemaManageResDistributionDetails();
+            oSpread.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[0][0]);
+            oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 1, new DateTime(2026, 3, 2), 17m);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageResDistributionDetails(oSpread));
+            Assert.Contains("The budgeted hours of a date are more than the budgeted hours of the booking.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>
