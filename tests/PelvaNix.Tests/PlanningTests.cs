@@ -1399,7 +1399,8 @@ namespace PelvaNix.Tests
                 Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
             }
 
-            // ManageResourceloadingBulk books two more roles, one with its plan dates and beta spread, and refuses an unknown role in its row;
+            // ManageResourceloadingBulk books two more roles with their plan dates and beta spread, and refuses an unknown role in its row
+            // (GetResourceLoadingDetails reads the bookings back);
             // BetaDistributeResDetails spreads the hours of that booking over its plan dates; a spread of more hours in a day than the
             // first booking has is refused (ManageResDistributionDetails).
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69081, 'Role 69081') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
@@ -1424,8 +1425,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             oWBS.ManageResourceloadingBulk(oBulk);
             Assert.Equal("1,1,-1 The role of the booking does not exist.", string.Join(",", oBulk.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => r["_PROCESS_STATUS_"] + (r["_NUCLEUS_ERROR_MESSAGE_"].ToString().Length > 0 ? " " + r["_NUCLEUS_ERROR_MESSAGE_"] : ""))));
-            DataTable oBookings = TestSession.Query("SELECT WBS_TASK_GROUP_BOOKING_ID, GROUP_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int ORDER BY WBS_TASK_GROUP_BOOKING_ID", iTaskId.ToString());
-            Assert.Equal("69080,69081,69080", string.Join(",", oBookings.Rows.Cast<DataRow>().Select(r => r["GROUP_ID"])));
+            DataTable oBookings = TestSession.Query("SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int ORDER BY WBS_TASK_GROUP_BOOKING_ID", iTaskId.ToString());
+            DataSet oRead = null;
+            Succeeded(oWBS.GetResourceLoadingDetails(oBookings.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToList(), ref oRead), oBaton);
+            Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables["RES_LOADING_HDR"].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
 
             DataSet oBeta = oWBS.GetSchemaBetaDistributeResDetails();
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
