@@ -1383,44 +1383,46 @@ namespace PelvaNix.Tests
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Formwork", 69090, out int iTaskId), oBaton);
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69080, 'Role 69080') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            // A booking of a role in process iProcess of a ManageResourceLoading input; with a spread, its plan dates and beta curve.
+            void Book(DataSet oIn, int iProcess, int iRole, decimal dHours, bool bSpread)
+            {
+                oIn.Tables["INPUT_MAIN"].Rows.Add(iProcess, iTaskId);
+                DataRow oRow = oIn.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+                oRow["PROCESS_ID"] = iProcess;
+                oRow["RESOURCE_ID"] = iRole.ToString();
+                oRow["BUDGETED_DURATION"] = dHours;
+                if (bSpread)
+                {
+                    oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
+                    oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
+                    oRow["DISTRIBUTION"] = 0;
+                    oRow["DISTRIBUTION_MODE"] = 0;
+                    oRow["ALPHA_VALUE"] = 2;
+                    oRow["BETA_VALUE"] = 2;
+                    oRow["DISTRIBUTION_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
+                    oRow["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
+                }
+                oIn.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oRow);
+            }
             foreach (int iLevel in new[] { 0, 1 })
             {
                 TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 0, TIME_BOOKING_LEVEL = {0}::int WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {1}::int) RETURNING ORDER_ID", iLevel.ToString(), iWBSId.ToString());
                 DataSet oLoading = oWBS.GetSchemaManageResourceLoading();
-                oLoading.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-                DataRow oRow = oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["RESOURCE_ID"] = "69080";
-                oRow["BUDGETED_DURATION"] = 16;
-                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oRow);
+                Book(oLoading, 1, 69080, 16, false);
                 oBaton.Messages.Clear();
                 oWBS.ManageResourceLoading(oLoading);
                 Assert.Equal(iLevel == 0, oBaton.Messages.Select(m => m.ToString()).Contains("The project books time at project level: its tasks take no role or resource bookings."));
                 Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
             }
 
-            // ManageResourceloadingBulk books two more roles with their plan dates and beta spread, and refuses an unknown role in its row
-            // (GetResourceLoadingDetails reads the bookings back);
-            // BetaDistributeResDetails spreads the hours of that booking over its plan dates; a spread of more hours in a day than the
-            // first booking has is refused (ManageResDistributionDetails).
+            // ManageResourceloadingBulk books two more roles with their plan dates and beta curve and refuses an unknown role in its row;
+            // GetResourceLoadingDetails reads the bookings back; BetaDistributeResDetails spreads the hours of one over its plan dates;
+            // ManageResDistributionDetails refuses a date with more hours than the first booking has.
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69081, 'Role 69081') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
             DataSet oBulk = oWBS.GetSchemaManageResourceLoading();
             foreach (int iRole in new[] { 69081, 69080, 69089 })
             {
-                oBulk.Tables["INPUT_MAIN"].Rows.Add(iRole, iTaskId);
-                DataRow oRow = oBulk.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
-                oRow["PROCESS_ID"] = iRole;
-                oRow["RESOURCE_ID"] = iRole.ToString();
-                oRow["BUDGETED_DURATION"] = 20;
-                oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2);
-                oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 6);
-                oRow["DISTRIBUTION"] = 0;
-                oRow["DISTRIBUTION_MODE"] = 0;
-                oRow["ALPHA_VALUE"] = 2;
-                oRow["BETA_VALUE"] = 2;
-                oRow["DISTRIBUTION_INTERVAL"] = (int)CEnumerator.Task.BetaTimeInterval.MONTH;
-                oRow["BETA_DISTRIBUTION_TYPE"] = (int)CEnumerator.Task.BetaDistibutionType.ETC;
-                oBulk.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oRow);
+                Book(oBulk, iRole, iRole, 20, true);
             }
             oBaton.Messages.Clear();
             oWBS.ManageResourceloadingBulk(oBulk);
