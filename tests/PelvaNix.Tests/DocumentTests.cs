@@ -137,6 +137,13 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oSecond));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("already exists"));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
+
+            // So is one with a life-cycle status that does not exist (Document 319@CDocument.50).
+            DataSet oNoStatus = AddInput(oDocument, sDocNo + "-LCS");
+            oNoStatus.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "NO-SUCH-LCS";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oNoStatus));
+            Assert.Equal("The life-cycle status does not exist.", Messages(oBaton));
         }
 
         /// <summary>
