@@ -949,6 +949,11 @@ namespace PelvaNix.Tests
             DataSet oRelease = oDocument.GetSchemaRelease();
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
             DataTable oErrors = null;
+            // While it carries a placeholder number (IS_DUMMY_DOC_NO, as AddDocument keeps it) it is not released (BizDocument 178).
+            Query("UPDATE DOC_INFO SET IS_DUMMY_DOC_NO = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Contains("A document with a placeholder number cannot be released.", Messages(oBaton));
+            Query("UPDATE DOC_INFO SET IS_DUMMY_DOC_NO = 0 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
             Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
             DataSet oRevisions = null;
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
