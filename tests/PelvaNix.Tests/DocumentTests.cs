@@ -188,6 +188,12 @@ namespace PelvaNix.Tests
             oCheckOut = oDocument.GetSchemaCheckOut();
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            // A checked-out document is not deleted (BizLogic 26@CDocument.UndoCheckOut, the delete check).
+            DataSet oDelete = oDocument.GetSchemaDeleteDocument();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, -1);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oDelete));
+            Assert.Contains("A checked-out document cannot be deleted.", Messages(oBaton));
 
             DataSet oCheckIn = new DataSet();
             DataTable oMain = oCheckIn.Tables.Add("INPUT_MAIN");
