@@ -500,6 +500,12 @@ namespace PelvaNix.Tests
             DataSet oRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
             oRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 1, "ADMIN", 1, DateTime.Now);
             Assert.True(oDocument.ManageCorrespondenceReadStatus(ref oRead) == ReturnCode.Success, Messages(oBaton));
+            // A recipient type that is none of the correspondence's is refused (Correspondence 2@CDocument.15).
+            DataSet oBadRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
+            oBadRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 9, "ADMIN", 1, DateTime.Now);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.ManageCorrespondenceReadStatus(ref oBadRead));
+            Assert.Contains("The correspondence, read status or recipient type given is not valid.", Messages(oBaton));
             DataSet oHide = oDocument.GetSchemaHideReplyPending();
             DataRow oHideRow = oHide.Tables["INPUT_MAIN"].NewRow();
             oHideRow["PROCESS_ID"] = 1;
