@@ -137,6 +137,13 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oSecond));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("already exists"));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
+
+            // So is one with a life-cycle status that does not exist (Document 319@CDocument.50).
+            DataSet oNoStatus = AddInput(oDocument, sDocNo + "-LCS");
+            oNoStatus.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "NO-SUCH-LCS";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oNoStatus));
+            Assert.Equal("The life-cycle status does not exist.", Messages(oBaton));
         }
 
         /// <summary>
@@ -181,6 +188,12 @@ namespace PelvaNix.Tests
             oCheckOut = oDocument.GetSchemaCheckOut();
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            // A checked-out document is not deleted (BizLogic 26@CDocument.UndoCheckOut, the delete check).
+            DataSet oDelete = oDocument.GetSchemaDeleteDocument();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, -1);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oDelete));
+            Assert.Contains("A checked-out document cannot be deleted.", Messages(oBaton));
 
             DataSet oCheckIn = new DataSet();
             DataTable oMain = oCheckIn.Tables.Add("INPUT_MAIN");
@@ -487,6 +500,12 @@ namespace PelvaNix.Tests
             DataSet oRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
             oRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 1, "ADMIN", 1, DateTime.Now);
             Assert.True(oDocument.ManageCorrespondenceReadStatus(ref oRead) == ReturnCode.Success, Messages(oBaton));
+            // A recipient type that is none of the correspondence's is refused (Correspondence 2@CDocument.15).
+            DataSet oBadRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
+            oBadRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 9, "ADMIN", 1, DateTime.Now);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.ManageCorrespondenceReadStatus(ref oBadRead));
+            Assert.Contains("The correspondence, read status or recipient type given is not valid.", Messages(oBaton));
             DataSet oHide = oDocument.GetSchemaHideReplyPending();
             DataRow oHideRow = oHide.Tables["INPUT_MAIN"].NewRow();
             oHideRow["PROCESS_ID"] = 1;
@@ -942,6 +961,11 @@ namespace PelvaNix.Tests
             DataSet oRelease = oDocument.GetSchemaRelease();
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
             DataTable oErrors = null;
+            // While it carries a placeholder number (IS_DUMMY_DOC_NO, as AddDocument keeps it) it is not released (BizDocument 178).
+            Query("UPDATE DOC_INFO SET IS_DUMMY_DOC_NO = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Contains("A document with a placeholder number cannot be released.", Messages(oBaton));
+            Query("UPDATE DOC_INFO SET IS_DUMMY_DOC_NO = 0 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
             Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
             DataSet oRevisions = null;
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
