@@ -568,7 +568,7 @@ namespace Wrench_Shared
                 CHANGE_REQUEST_COMMENT = 3,
                 CHANGE_REQUEST_OBJECT = 4,
                 COMMENT = CHANGE_REQUEST_COMMENT,
-                CommentCode = 6,
+                CommentCode = CHANGE_REQUEST_COMMENT,
                 CrCommentId = CHANGE_REQUEST_COMMENT,
                 CR_ID = CHANGE_PROPOSAL,
                 CrObjectID = CHANGE_REQUEST_OBJECT,

@@ -201,6 +201,17 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oChange.ApproveCR(oApprove));
             Assert.Contains(oBaton.Messages, m => m.Message == "The workflow can be completed only at its end stage.");
+            // Once submitted, its request is accepted by a user who may edit the part (1, with the acceptance on the request and its
+            // object row, and a comment).
+            TestSession.GrantOnNode(oBaton, 67922, "ADMIN", (int)CEnumerator.Part.Security.Edit);
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString())), "Fits");
+            Assert.Equal(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Equal("1 1 Fits 1", TestSession.Scalar("SELECT R.REQUEST_STATUS || ' ' || O.REQUEST_STATUS || ' ' || O.ACCEPTED_REMARKS || ' ' || (SELECT count(*) FROM CR_REQUEST_COMMENTS C WHERE C.REQUEST_ID = R.REQUEST_ID) FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.CR_ID = {0}::int AND R.ACCEPTED_BY IS NOT NULL", iCrId.ToString()).ToString());
             // The flush ends the run and puts the change request back in the backlog (2), its submission cleared.
             Assert.Equal(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = iCrId, PROCESS_ID = 1 }));
             Assert.Equal(("2", "4"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NULL AND SUBMITTED_ON IS NULL", iCrId.ToString()).ToString(), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));

@@ -44,6 +44,10 @@ LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN 
 UPDATE CR_REQUESTS SET {0} WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int
 --#61@CChangeManagement.8 UPDATE_RUPROCESSREJECT (RejectRequest): sets the same SET list {0} on the object (unit) row of request {2} of CR id {1}
 UPDATE CR_OBJECTS SET {0} WHERE CR_ID = {1}::int AND CR_OBJ_ID IN (SELECT CR_OBJ_ID FROM CR_REQUESTS WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int)
+--#1004 AcceptRequest: sets the acceptance columns of SET list {0} (REQUEST_STATUS, ACCEPTED_BY/ON/REMARKS) on request {2} of CR id {1}
+UPDATE CR_REQUESTS SET {0} WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int
+--#1005 AcceptRequest: sets the same SET list {0} on the object row of request {2} of CR id {1}, as RejectRequest's #61
+UPDATE CR_OBJECTS SET {0} WHERE CR_ID = {1}::int AND CR_OBJ_ID IN (SELECT CR_OBJ_ID FROM CR_REQUESTS WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int)
 --#18 CR_LIST (GetCRList): the change requests with their header columns, {0} the caller's filter condition (empty or " AND (...)"), {1} the further columns the caller asks (empty or ",COLUMNS")
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, CR_MODE, STATUS, ORDER_ID, REMARKS, EXPECTED_COMP_DATE, CREATED_BY, CREATED_ON,
 LAST_EDITED_BY, LAST_EDITED_ON {1} FROM CR_MST WHERE 1 = 1 {0} ORDER BY CR_ID
