@@ -181,6 +181,10 @@ namespace PelvaNix
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Certify:
             eSecurityCase = Project.Security.CertifyCertificateOfPayment;
             break;
+          // RemoveCOP (ValidateRemoveCOP) asks ManageCertificateOfPayment: the project's right to delete a certificate.
+          case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.ManageCertificateOfPayment:
+            eSecurityCase = Project.Security.DeleteCertificateOfPayment;
+            break;
          
 
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Write:

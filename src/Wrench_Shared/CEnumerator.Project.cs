@@ -644,6 +644,8 @@ namespace Wrench_Shared
                 // The project rights to submit and to certify a certificate of payment (CAN_SUBMIT_COP, CAN_CERTIFY_COP).
                 SubmitCertificateOfPayment = 136,
                 CertifyCertificateOfPayment = 137,
+                // The project right to remove a certificate of payment (CAN_DELETE_COP), which RemoveCOP asks as ManageCertificateOfPayment.
+                DeleteCertificateOfPayment = 138,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

@@ -24,13 +24,13 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = ProjectTests.SignedIn(42000);
             int iNode = ProjectTests.ProjectNode(42000, oBaton);
-            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, (int)CEnumerator.Project.Security.SubmitCertificateOfPayment, (int)CEnumerator.Project.Security.CertifyCertificateOfPayment);
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, (int)CEnumerator.Project.Security.SubmitCertificateOfPayment, (int)CEnumerator.Project.Security.CertifyCertificateOfPayment, (int)CEnumerator.Project.Security.DeleteCertificateOfPayment);
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
 
             CCertificateOfPayment oCOPs = new CCertificateOfPayment(ref oBaton);
             List<int> oIds = new List<int>();
-            foreach (decimal dClaimed in new[] { 1250.5m, 800m })
+            foreach (decimal dClaimed in new[] { 1250.5m, 800m, 50m })
             {
                 COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = iOrder, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = dClaimed } };
                 Assert.True(oCOPs.CreateCOP(oCOP) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -41,7 +41,7 @@ namespace PelvaNix.Tests
             TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.VIEW);
             DataResponse oList = new DataResponse();
             Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(new[] { 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
+            Assert.Equal(new[] { 50m, 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
             object Detail(int iCopId, string sField)
             {
                 DataResponse oDetails = new DataResponse();
@@ -76,6 +76,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder, CLAIMED_AMOUNT = 900m } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Only a draft or a rejected certificate of payment can be changed.");
+            // The third, a draft, is removed (DeleteCertificateOfPayment on the node, which RemoveCOP asks as ManageCertificateOfPayment)
+            // and leaves the list; the approved one is not removed.
+            Assert.True(oCOPs.RemoveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oList = new DataResponse();
+            Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { 800m, 1300m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCOPs.RemoveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only a draft or a rejected certificate of payment can be removed.");
 
             COP oUnknown = new COP { copDetails = new COPDetails { ORDER_ID = 4209999, COMMITMENT_ID = 42000, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 1, CLAIMED_AMOUNT = 1m } };
             Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oUnknown));
