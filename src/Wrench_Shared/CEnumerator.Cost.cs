@@ -301,7 +301,8 @@ namespace Wrench_Shared
                 // under UPDATE_WITHIN_PROJECT_ORDER: the edit of a budget line item, as UpdateBudgetLineItem's EDITBUDGETLINEITEM.
                 SAVEOBJECT = Edit,
                 Update = Edit,
-                UpdateCommitmentInvoicePaymentStatus = 29,
+                // UpdateCommitmentInvoice's right on the invoice's commitment: the edit, as CreateCommitmentInvoice's is the Create right.
+                UpdateCommitmentInvoicePaymentStatus = Edit,
                 UPDATE_WITHIN_PROJECT_ORDER = Edit,
                 WRITE = Edit,
             }

@@ -181,7 +181,7 @@ namespace PelvaNix.Tests
             // The report's open amounts are the commitments' totals less the invoices of 100 on each.
             Assert.Equal(new[] { 500m, 800m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
 
-            // An invoice whose goods were received (GRN) is not edited; one without a payment status is removed.
+            // An invoice whose goods were received (GRN) is not edited; one without a payment status is edited, read back and removed.
             oBaton.Messages.Clear();
             int iGrnInvoice = Convert.ToInt32(Field(oInvoices.DataList["COMMITMENT_INVOICE_LIST"][0], "INVOICE_ID"));
             Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iGrnInvoice, INVOICE_DESC = "Edited" } }));
@@ -189,6 +189,10 @@ namespace PelvaNix.Tests
             CommitmentInvoice oOpen = new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = aoCommitments[0].COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Open invoice", INVOICE_DATE = new DateTime(2026, 5, 21), INVOICE_AMOUNT = 50, CONVERSION_RATE = 1 } };
             Assert.True(oCost.CreateCommitmentInvoice(oOpen) == ReturnCode.Success, "open invoice " + Said(oBaton));
             int iOpenInvoice = Convert.ToInt32(Field(oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Single(r => Field(r, "INVOICE_REF_NO").ToString() == oOpen.invoiceHeader.INVOICE_REF_NO), "INVOICE_ID"));
+            Assert.True(oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice, INVOICE_DESC = "Open invoice, revised", INVOICE_AMOUNT = 60 } }) == ReturnCode.Success, "update invoice " + Said(oBaton));
+            List<BaseDataType> oEdited = Assert.Single(oCost.GetCommitmentInvoiceDetails(Request(sToken, ("INVOICE_ID", (long)iOpenInvoice))).DataList["COMMITMENT_INVOICE_HDR"]);
+            Assert.Equal("Open invoice, revised", Field(oEdited, "INVOICE_DESC").ToString());
+            Assert.Equal(60m, Convert.ToDecimal(Field(oEdited, "INVOICE_AMOUNT")));
             Assert.True(oCost.RemoveCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice } }) == ReturnCode.Success, "remove invoice " + Said(oBaton));
             Assert.Equal(2, oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Count);
 
