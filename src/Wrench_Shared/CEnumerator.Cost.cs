@@ -268,7 +268,8 @@ namespace Wrench_Shared
             {
                 Admin = 1,
                 APPROVE = 2,
-                Benchmark = 3,
+                // CreateBaseline freezes the project's budget under Benchmark on the project: the edit of its costs, as CreateBudgetLineItem's COST_EDIT on the project.
+                Benchmark = Edit,
                 BUDGET = 4,
                 BUDGET_EDIT = 5,
                 CHANGE = Edit,

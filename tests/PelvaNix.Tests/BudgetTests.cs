@@ -82,14 +82,10 @@ namespace PelvaNix.Tests
             List<BaseDataType> oTotals = Assert.Single(oSummary.DataList["BUDGET_SUMMARY"]);
             Assert.Equal(900m, Convert.ToDecimal(Field(oTotals, "BUDGET_AMOUNT")));
             Assert.Equal(2L, Convert.ToInt64(Field(oTotals, "LINEITEM_COUNT")));
-            // CreateBaseline stops at its rights check: Benchmark on the project maps to no rights field (GetSecurityAccessFields).
-            Assert.NotEqual(ReturnCode.Success, oCost.CreateBaseline(new CostBaselineDetail { PROCESS_ID = 1, ORDER_ID = iOrderId, BASELINE_NO = "B1" }));
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_BASELINE_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
-            // Two baselines put in as CreateBaseline's batch (SQLs 3001-3008) would, for the read entries.
+            // CreateBaseline freezes them, twice (B1, B2), read back by GetBaselines, GetBaselineDetails and GetBaselineItemDetails.
             foreach (string sNo in new[] { "B1", "B2" })
             {
-                string sId = Scalar("INSERT INTO COST_BASELINE_HDR (BASELINE_ID, BASELINE_NO, ORDER_ID, BASELINE_DATE) SELECT coalesce(max(BASELINE_ID), 0) + 1, {0}, {1}::int, now() FROM COST_BASELINE_HDR RETURNING BASELINE_ID", sNo, iOrderId.ToString()).ToString();
-                Assert.Equal(ReturnCode.Success, new Wrench_Utilities.CDBManager(ref oBaton).ExecuteSQL(Enumerable.Range(3001, 8).Select(i => Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.Cost_Management, i, new List<string> { iOrderId.ToString(), sId })).ToList()));
+                Assert.True(oCost.CreateBaseline(new CostBaselineDetail { PROCESS_ID = 1, ORDER_ID = iOrderId, BASELINE_NO = sNo }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
             DataResponse oBaselines = oCost.GetBaselines(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { "B1", "B2" }, oBaselines.DataList["BASELINES"].Select(r => Field(r, "BASELINE_NO").ToString()));
