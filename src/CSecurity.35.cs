@@ -179,6 +179,8 @@ namespace PelvaNix
             eSecurityCase = Project.Security.SubmitCertificateOfPayment;
             break;
           case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Certify:
+          // RejectCOP is the certifier's other answer: it takes the certificates CertifyCOP takes (submitted or returned).
+          case Wrench_Shared.CEnumerator.CertificateOfPayment.Security.Reject:
             eSecurityCase = Project.Security.CertifyCertificateOfPayment;
             break;
           // RemoveCOP (ValidateRemoveCOP) asks ManageCertificateOfPayment: the project's right to delete a certificate.

@@ -76,8 +76,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[1], ORDER_ID = iOrder, CLAIMED_AMOUNT = 900m } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Only a draft or a rejected certificate of payment can be changed.");
-            // The third, a draft, is removed (DeleteCertificateOfPayment on the node, which RemoveCOP asks as ManageCertificateOfPayment)
-            // and leaves the list; the approved one is not removed.
+            // The third, given its certification amount and submitted, is rejected with remarks (RejectCOP asks the certifier's right) and read
+            // back rejected; the rejected certificate is removed (DeleteCertificateOfPayment on the node, which RemoveCOP asks as
+            // ManageCertificateOfPayment) and leaves the list; the approved one is not removed.
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, CERTIFICATION_AMOUNT = 40m } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
+            oBaton.Messages.Clear();
+            Assert.True(oCOPs.RejectCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, REJECT_REMARKS = "Quantities not agreed" } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
+            Assert.Equal((int)CEnumerator.CertificateOfPayment.Status.Rejected, System.Convert.ToInt32(Detail(oIds[2], "COP_STATUS")));
+            Assert.Equal("Quantities not agreed", Detail(oIds[2], "REJECT_REMARKS").ToString());
             Assert.True(oCOPs.RemoveCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             oList = new DataResponse();
             Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
