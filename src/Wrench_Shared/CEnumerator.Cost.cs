@@ -268,7 +268,8 @@ namespace Wrench_Shared
             {
                 Admin = 1,
                 APPROVE = 2,
-                Benchmark = 3,
+                // CreateBaseline freezes the project's budget under Benchmark on the project: the edit of its costs, as CreateBudgetLineItem's COST_EDIT on the project.
+                Benchmark = Edit,
                 BUDGET = 4,
                 BUDGET_EDIT = 5,
                 CHANGE = Edit,
@@ -301,7 +302,8 @@ namespace Wrench_Shared
                 // under UPDATE_WITHIN_PROJECT_ORDER: the edit of a budget line item, as UpdateBudgetLineItem's EDITBUDGETLINEITEM.
                 SAVEOBJECT = Edit,
                 Update = Edit,
-                UpdateCommitmentInvoicePaymentStatus = 29,
+                // UpdateCommitmentInvoice's right on the invoice's commitment: the edit, as CreateCommitmentInvoice's is the Create right.
+                UpdateCommitmentInvoicePaymentStatus = Edit,
                 UPDATE_WITHIN_PROJECT_ORDER = Edit,
                 WRITE = Edit,
             }
