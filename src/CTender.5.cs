@@ -18,7 +18,7 @@ namespace PelvaNix
         #region "Mange Tender"
 
         /// <summary>
-        /// Validates a tender before it is saved. Returns Continue whenever any check fails or an
+        /// Validates a tender before it is saved. Returns Failure whenever any check fails or an
         /// exception is caught, and NoErrorFound only when every check passes. Every failure is
         /// reported by adding an Exception-type message to moBaton.Messages, so callers must read
         /// the messages as well as the return code.
@@ -26,7 +26,7 @@ namespace PelvaNix
         public CEnumerator.ReturnCode ValidateTenderProperties(Wrench_DataContract.Tender.Tender oTenderProperties)
         {
             #region "Declaration"
-            CEnumerator.ReturnCode functionReturnValue = CEnumerator.ReturnCode.Continue;
+            CEnumerator.ReturnCode functionReturnValue = CEnumerator.ReturnCode.Failure;
             
             CDiagnostics log = new CDiagnostics(ref moBaton);
 
@@ -665,7 +665,7 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 // An exception is turned into a general message that carries its text, and the
-                // method returns Continue.
+                // method returns Failure.
                 lstMsg = new System.Collections.Generic.List<string>();
                 lstMsg.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PelvaNix, (int)CRuleSet.WrenchMsgID.Exception_General, lstMsg), string.Empty,

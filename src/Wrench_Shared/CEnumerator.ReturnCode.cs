@@ -420,7 +420,7 @@ namespace Wrench_Shared
             NO_ERROR = Failure,
             NoError = Success,
             NO_ERROR_FAILED_RESULT = Failure,
-            NoErrorFound = Failure,
+            NoErrorFound = Success,
             NoErrorOccured = Failure,
             NO_ERROR_SUCCESSFUL_RESULT = Success,
             NoMatchingTasksFound = NoChange,

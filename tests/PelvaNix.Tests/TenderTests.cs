@@ -96,12 +96,23 @@ namespace PelvaNix.Tests
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
             oBaton.Messages.Clear();
+            DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
+            // read back by GetTenderDetails; a reference number that another tender of the project has is refused.
+            Assert.True(oTender.UpdateTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Paving and kerbs" },
+                tenderSettings = new TenderSettings { TENDER_ID = oDraft.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Sealed bids" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Paving and kerbs", Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_DESCRIPTION").ToString());
+            Assert.Equal("Sealed bids", Field(Assert.Single(Details().DataList["BID_SETTINGS"]), "BIDDING_INSTRUCTION").ToString());
+            Tender oOther = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
+            Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
+            Assert.Contains("already used by another tender", Said(oBaton));
+            oBaton.Messages.Clear();
             // SubmitTender submits the draft (an open tender asks no project right; read back by GetTenderDetails); a second
             // submit of the submitted tender changes nothing and is refused, as the code has it, without a message.
             Tender oSubmit = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } };
             Assert.True(oTender.SubmitTender(oSubmit) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Submitted, Convert.ToInt32(Field(Assert.Single(oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L),
-                ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList()))).DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Submitted, Convert.ToInt32(Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.NotEqual(ReturnCode.Success, oTender.SubmitTender(oSubmit));
             // Publishing changes the status of a tender ready for publishing (nothing sets that status), so the test sets it by hand.
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
