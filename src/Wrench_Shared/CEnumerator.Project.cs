@@ -558,7 +558,8 @@ namespace Wrench_Shared
                 PART_STATION_EDIT = 65,
                 PART_STATION_RESOURCE_ADD = 66,
                 ProjectCompletion = Approve,
-                ProjectDetailsTab = 68,
+                // The right ValidateUpdateTenderProperties checks to update the project details tab of a project's tender: editing the project.
+                ProjectDetailsTab = EDIT,
                 PROJECT_MANAGER_AND_ADMIN = 69,
                 PROJECT_MODIFY = Edit,
                 ProjectTenderManagement = 71,
