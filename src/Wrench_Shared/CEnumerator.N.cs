@@ -289,6 +289,8 @@ namespace Wrench_Shared
             {
                 BID_OPENING = (int)CEnumerator.BusinessRule.NotificationEventType.BID_OPENING,
                 MAIL = (int)CEnumerator.BusinessRule.NotificationEventType.MAIL,
+                // The tender submission reminder that DraftTender and UpdateTenderSettings configure.
+                TenderReminderMail = (int)CEnumerator.NotificationEventType.TenderReminderMail,
             }
             /// <summary>MoreInfoType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MoreInfoType
@@ -365,7 +367,8 @@ namespace Wrench_Shared
         public enum NotificationEventType
         {
             ReverseBidStarted = 1,
-            TenderReminderMail = 2,
+            // UpdateTenderSettings configures the same reminder with the literal event type 4.
+            TenderReminderMail = 4,
         }
 
         /// <summary>NotificationHandlingMessages values as the callers name them; spellings of one name are aliases.</summary>

@@ -98,9 +98,13 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
-            // read back by GetTenderDetails; a reference number that another tender of the project has is refused.
+            // read back by GetTenderDetails, and configures the submission reminder (a notification of the tender, every 3 days);
+            // a reference number that another tender of the project has is refused.
             Assert.True(oTender.UpdateTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Paving and kerbs" },
-                tenderSettings = new TenderSettings { TENDER_ID = oDraft.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Sealed bids" } }) == ReturnCode.Success, Said(oBaton));
+                tenderSettings = new TenderSettings { TENDER_ID = oDraft.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Sealed bids", REMINDER_MAIL_DAYS = 3 } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
+            Assert.Equal(3m, Convert.ToDecimal(Scalar("SELECT DURATION FROM NOTIFICATION_CONFIG WHERE OBJECT_TYPE = {0}::int AND OBJECT_ID = {1}::int AND NOTIFICATION_EVENT_TYPE = {2}::int",
+                ((int)CEnumerator.Objects.TENDER).ToString(), sTenderId, ((int)CEnumerator.NotificationEventType.TenderReminderMail).ToString())));
             Assert.Equal("Paving and kerbs", Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_DESCRIPTION").ToString());
             Assert.Equal("Sealed bids", Field(Assert.Single(Details().DataList["BID_SETTINGS"]), "BIDDING_INSTRUCTION").ToString());
             Tender oOther = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
