@@ -277,6 +277,10 @@ namespace PelvaNix.Tests
             oMail.GetMyMailInfo(new DataRequest());
             Assert.Equal(-1, oBaton.Messages.ProcessStatus);
             Assert.Contains(oBaton.Messages, m => m.Message == "Give the login name and the page whose mail information is to be read.");
+            // FetchMails without a request is refused before any mail server is asked.
+            System.Data.DataSet oNoRequest = new System.Data.DataSet(), oFetched = null;
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.FetchMails(ref oNoRequest, ref oFetched));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The mails cannot be fetched"));
         }
 
         [Fact]
