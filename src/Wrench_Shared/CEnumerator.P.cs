@@ -535,7 +535,8 @@ namespace Wrench_Shared
                 LOGIN_IMPORT = 28,
                 MANAGE_PART_SECURITY = 29,
                 ManagePlants = 30,
-                MODIFY = 31,
+                /// <summary>The right UpdatePart checks to change a part: its Edit right (as Masters.Security.Modify is EDIT).</summary>
+                MODIFY = Edit,
                 None = 0,
                 PART_DETAILS_ADD = 32,
                 PART_DETAILS_EDIT = 33,
@@ -549,6 +550,8 @@ namespace Wrench_Shared
                 ReassignResources = 39,
                 Redirect = 40,
                 RejectPart = 41,
+                /// <summary>The part's Reject right (CAN_REJECT), which ValidateObsoletePart checks as RejectPart.</summary>
+                Reject = RejectPart,
                 ReplacePart = 42,
                 Revise = 43,
                 ROUTE = 44,

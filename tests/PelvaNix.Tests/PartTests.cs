@@ -79,7 +79,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView);
+            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject);
 
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
@@ -109,8 +109,24 @@ namespace PelvaNix.Tests
             Assert.True(oHistory.DataList != null && oHistory.DataList.Count > 0, string.Join(" | ", oHistory.ProcessDetails.SelectMany(p => p.Errors)));
             List<string> oRevisions = oHistory.DataList["PART_RevDetails"].Select(r => (string)r.Single(x => x.FieldName == "INT_REV_NO").Value.ToString()).ToList();
             Assert.Equal(new[] { "0", "1" }, oRevisions.OrderBy(r => r));
+            // The second part is changed (UpdatePart's MODIFY right is the Edit right), released and made obsolete
+            // (ValidateObsoletePart's RejectPart right is the Reject right); the revised first part, not released, is refused.
+            PartInfo oChange = fnNew(sNo2);
+            oChange.OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE;
+            oChange.PART_ID = iHousing;
+            oChange.PART_DESC = "Pump housing";
+            oErrors = Manage(sToken, oChange, out PartResponse oChanged);
+            Assert.True(oChanged.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oErrors));
+            foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE, CEnumerator.PartOperation.OBSOLETE })
+            {
+                oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iHousing }, out PartResponse oDone);
+                Assert.True(oDone.ProcessDetails.All(p => p.ProcessStatus == 1), eOperation + ": " + string.Join(" | ", oErrors));
+            }
+            Assert.Equal("ADMIN", Query("SELECT OBSOLETED_BY FROM PART_MASTER WHERE PART_ID = {0}", iHousing.ToString()).Rows[0][0].ToString());
+            Assert.Contains("Only a released part can be made obsolete.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.OBSOLETE, PART_ID = iPart }, out PartResponse _));
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
+            Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
         }
     }
 }
