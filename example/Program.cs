@@ -113,7 +113,8 @@ namespace Example
 
         /// <summary>
         /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt;, Manage&lt;X&gt; or Update&lt;X&gt; also
-        /// GetSchema&lt;X&gt;, an entry Search&lt;X&gt; also GetSchema&lt;X&gt;Search, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt; and GetInputSchema&lt;X&gt;) or
+        /// GetSchema&lt;X&gt;, an entry Search&lt;X&gt; also GetSchema&lt;X&gt;Search, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt; and GetInputSchema&lt;X&gt;,
+        /// an entry Add&lt;X&gt; or Remove&lt;X&gt; that Manage&lt;X&gt; runs also GetSchemaManage&lt;X&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
@@ -124,7 +125,8 @@ namespace Example
             string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
                 sEntry.StartsWith("Search") ? "GetSchema" + sEntry.Substring(6) + "Search" : null,
                 sBulkOf == null ? null : "GetSchema" + sBulkOf, sBulkOf == null ? null : "GetInputSchema" + sBulkOf,
-                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null, "GetInputSchema" };
+                sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null,
+                sEntry.StartsWith("Add") ? "GetSchemaManage" + sEntry.Substring(3) : null, sEntry.StartsWith("Remove") ? "GetSchemaManage" + sEntry.Substring(6) : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
