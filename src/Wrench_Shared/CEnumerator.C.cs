@@ -39,9 +39,11 @@ namespace Wrench_Shared
                 FRIDAY = 6,
                 SATURDAY = 7,
             }
-            /// <summary>A calendar's WEEK_TYPE, as the timesheets read it (CEnumerator.WeekType).</summary>
+            /// <summary>A calendar's WEEK_TYPE: 0 as CreateCalendarMaster writes it unless defined weeks are asked, or the defined or
+            /// divided weeks the timesheets read (CEnumerator.WeekType).</summary>
             public enum WeekType
             {
+                Standard = 0,
                 DefinedWeeks = (int)CEnumerator.WeekType.DefinedWeeks,
                 DividedWeek = (int)CEnumerator.WeekType.DividedWeek,
             }
