@@ -74,7 +74,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void MeetingEndingBeforeItStartsOrWithAUsedReferenceIsRefused()
+        public void MeetingEndingBeforeItStartsOrWithAUsedReferenceOrAUserTwiceIsRefused()
         {
             string sToken = TestSession.Open(47004);
             string sRefNo = "MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -82,11 +82,13 @@ namespace PelvaNix.Tests
             Assert.NotNull(oFirst.OutputCreateMeetings);
 
             Meeting oRefused = NewMeeting(sRefNo, new DateTime(2027, 3, 2, 12, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0));
+            oRefused.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant }, new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant } };
             MeetingReponse oResponse = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oRefused } });
             Assert.Null(oResponse.OutputCreateMeetings);
             string sErrors = string.Join(" ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Contains("start time", sErrors);
             Assert.Contains("reference number already exists", sErrors);
+            Assert.Contains("The same user is given twice with the same role in the meeting.", sErrors);
             Assert.Equal(1, MeetingCount(sRefNo));
         }
 
