@@ -105,6 +105,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Package.Security.Modify):
                         case nameof(CEnumerator.Masters.Security.CheckModify):
                         case nameof(CEnumerator.SnagList.Security.xModify):
+                        // Modifying a tender's management team (ManageTenderBidEvaluators) is the project object type's Edit right.
+                        case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 

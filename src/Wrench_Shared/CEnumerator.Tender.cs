@@ -341,8 +341,9 @@ namespace Wrench_Shared
             /// <summary>TenderBidEvaluatorsOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderBidEvaluatorsOperations
             {
-                INSERT = 1,
-                TENDER_BID_EVAL_OTP = 2,
+                // ManageTenderBidEvaluators adds an evaluator on the literal 49 and removes one on 50.
+                INSERT = 49,
+                TENDER_BID_EVAL_OTP = 50,
             }
             /// <summary>TenderCategory values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderCategory

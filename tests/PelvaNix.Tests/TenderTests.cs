@@ -118,6 +118,14 @@ namespace PelvaNix.Tests
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
+            // ManageTenderBidEvaluators adds a bid evaluator to the draft (operation 49, the literal it adds with) under the project object type's
+            // Edit right (MODIFY_TENDER_MANAGEMENT_TEAM; refused without it); GetTenderDetails reads it back.
+            List<TenderBidEvaluators> loEvaluators = new List<TenderBidEvaluators> { new TenderBidEvaluators { OPERATION_ID = (int)CEnumerator.Tender.TenderBidEvaluatorsOperations.INSERT, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } };
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderBidEvaluators(loEvaluators));
+            Assert.Contains("right to edit", Said(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            Assert.True(oTender.ManageTenderBidEvaluators(loEvaluators) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Field(Assert.Single(Details().DataList["TENDER_BID_EVALUATORS"]), "USER_ID")));
             // SubmitTender submits the draft (an open tender asks no project right; read back by GetTenderDetails); a second
             // submit of the submitted tender changes nothing and is refused, as the code has it, without a message.
             Tender oSubmit = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } };
