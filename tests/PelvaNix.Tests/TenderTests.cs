@@ -389,10 +389,13 @@ namespace PelvaNix.Tests
             Assert.True(oPOs?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { "PO-34100", "PO-34101" }, oPOs.DataList["PO_LIST"].Select(r => Field(r, "PO_NO").ToString()).OrderBy(s => s));
 
-            // A bid evaluator of the tender (written here: ManageTenderBidEvaluators stops at its right) is refused a wrong OTP.
+            // A bid evaluator of the tender (added by ManageTenderBidEvaluators, job 53) is refused a wrong OTP.
             string sEvaluator = Unique("EVAL").Replace(" ", "");
             object oEvaluatorId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator, sEvaluator + "@example.com");
-            Query("INSERT INTO TENDER_BID_EVALUATORS (TENDER_ID, USER_ID) VALUES ({0}::int, {1}::int) RETURNING TENDER_ID", oDraft.tenderDetails.TENDER_ID.ToString(), oEvaluatorId.ToString());
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            void AddEvaluator(object oUser) => Assert.True(oTender.ManageTenderBidEvaluators(new List<TenderBidEvaluators> { new TenderBidEvaluators {
+                OPERATION_ID = (int)CEnumerator.Tender.TenderBidEvaluatorsOperations.INSERT, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = Convert.ToInt32(oUser) } }) == ReturnCode.Success, Said(oBaton));
+            AddEvaluator(oEvaluatorId);
             Wrench_DataContract.Utilities.WrenchOTP oOTP = new Wrench_DataContract.Utilities.WrenchOTP { OBJECT_ID = oDraft.tenderDetails.TENDER_ID.Value, OBJECT_TYPE = (int)Wrench_Shared.CDBEnumManager.EnumObjectType.Tender };
             Wrench_DataContract.Mail.OTPVerification oWrong = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "not-the-otp" };
             Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oWrong));
@@ -401,7 +404,7 @@ namespace PelvaNix.Tests
             // its object-type check); only one that has not validated yet is taken, and once all have, the tender is verified
             // and no new codes are made.
             object oSecondId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator + "B", sEvaluator + "B@example.com");
-            Query("INSERT INTO TENDER_BID_EVALUATORS (TENDER_ID, USER_ID) VALUES ({0}::int, {1}::int) RETURNING TENDER_ID", oDraft.tenderDetails.TENDER_ID.ToString(), oSecondId.ToString());
+            AddEvaluator(oSecondId);
             foreach (object oUser in new[] { oEvaluatorId, oSecondId })
             {
                 Query("INSERT INTO WRENCH_OTP (OTP_ID, AUTHENTICATION_TYPE, AUTHENTICATION_ID, OTP, OBJECT_TYPE, OBJECT_ID, OTP_COUNTER) SELECT greatest(coalesce(max(OTP_ID), 0) + 1, 67880), 1, {0}, '67880', 90, {1}::int, 1 FROM WRENCH_OTP RETURNING OTP_ID", oUser.ToString(), oDraft.tenderDetails.TENDER_ID.ToString());
