@@ -108,6 +108,8 @@ namespace PelvaNix
                         // Writing on the distribution list master section (UpdateDLMaster) is the Edit right of the masters, beside
                         // the VIEW its create and the DEL its remove ask of them.
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
+                        // Modifying a tender's management team (ManageTenderBidEvaluators) is the project object type's Edit right.
+                        case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
