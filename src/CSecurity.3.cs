@@ -1128,7 +1128,7 @@ namespace PelvaNix
 
                             break;
 
-                        // A task genealogy node keeps the rights to make, edit, view and delete the tasks under it.
+                        // A task genealogy node keeps the rights to make, edit, view and delete the tasks under it, and to start their workflow.
                         case Objects.TASK:
 
                             if (eSecrurityLevel == SecurityLevel.OBJECT)
@@ -1149,6 +1149,10 @@ namespace PelvaNix
                                     case nameof(SecurityTypes.Delete):
                                         sUserAccess = "CAN_DELETE";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 70).ToString();
+                                        break;
+                                    case nameof(SecurityTypes.StartWorkFlow):
+                                        sUserAccess = "CAN_START_WORKFLOW";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 82).ToString();
                                         break;
                                 }
 

@@ -307,6 +307,8 @@ namespace Wrench_Shared
                 Redirect = 48,
                 SetChecklist = 49,
                 START_WORKFLOW = 50,
+                // The right StartWorkFlow checks on a task is the start-workflow right (SecurityTypes.StartWorkFlow, CAN_START_WORKFLOW).
+                StartWorkFlow = START_WORKFLOW,
                 TaskFile_Modify = 51,
                 TASK_GENO_SETTING = 52,
                 // The right ValidateManageResourceLoading checks to book roles and resources on a task: editing the task.

@@ -1153,7 +1153,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
-        /// and the task's START_WORKFLOW right, even granted on its genealogy node, maps to no rights field there, so the start is refused.
+        /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
+        /// right passes and the start is refused further on (see README row 25), so no run is written.
         /// </summary>
         [Fact]
         public void TaskWorkflowStartIsRefusedAtItsStartRight()
@@ -1162,12 +1163,16 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
             string sToken = TestSession.Open(66054);
             int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
-            GrantTaskRights(66053, 66060, sUser, CEnumerator.Task.Security.START_WORKFLOW);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
             TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
-            foreach (string sTask in new[] { "", iTaskId.ToString() })
+            const string sNoRight = " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.";
+            foreach (string sTask in new[] { "", iTaskId.ToString(), "granted" })
             {
+                if (sTask == "granted")
+                {
+                    GrantTaskRights(69082, 66060, sUser, CEnumerator.Task.Security.START_WORKFLOW);
+                }
                 DataSet oStart = oWBS.GetSchemaStartWorkFlow();
                 DataRow oRow = oStart.Tables["INPUT_MAIN"].NewRow();
                 oRow["PROCESS_ID"] = 1;
@@ -1179,8 +1184,9 @@ namespace PelvaNix.Tests
                 oStart.Tables["INPUT_MAIN"].Rows.Add(oRow);
                 oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
                 oBaton.Messages.Clear();
-                Assert.Equal(ReturnCode.DV_EXCEPTION, oWBS.StartWorkFlow(oStart));
-                Assert.Equal(sTask == "" ? "The task whose workflow is to start is not given." : " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                Assert.NotEqual(ReturnCode.Success, oWBS.StartWorkFlow(oStart));
+                string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
+                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sMessages.Contains(sNoRight) == (sTask != "granted"), sMessages);
             }
             Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
         }
