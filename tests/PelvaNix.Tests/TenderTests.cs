@@ -121,6 +121,8 @@ namespace PelvaNix.Tests
             // ManageTenderBidEvaluators adds a bid evaluator to the draft (operation 49, the literal it adds with) under the project object type's
             // Edit right (MODIFY_TENDER_MANAGEMENT_TEAM; refused without it); GetTenderDetails reads it back.
             List<TenderBidEvaluators> loEvaluators = new List<TenderBidEvaluators> { new TenderBidEvaluators { OPERATION_ID = (int)CEnumerator.Tender.TenderBidEvaluatorsOperations.INSERT, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } };
+            // Other tests grant ADMIN that right at master level (ProjectResourceTests): it is taken away first.
+            Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.PROJECT).ToString());
             Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderBidEvaluators(loEvaluators));
             Assert.Contains("right to edit", Said(oBaton));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
