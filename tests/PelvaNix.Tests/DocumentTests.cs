@@ -699,14 +699,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
             // An edit naming a template that does not exist is refused (BIZ_8_DOCUMENT 315).
-            DataSet oNoTemplate = oDocument.GetSchemaUpdateDocument();
-            DataRow oTemplate = oNoTemplate.Tables["INPUT_MAIN"].NewRow();
-            oTemplate["PROCESS_ID"] = "1";
-            oTemplate["IDOC_ID"] = liDocIds[1].ToString();
-            oTemplate["TEMPLATE_ID"] = "99922010";
-            oNoTemplate.Tables["INPUT_MAIN"].Rows.Add(oTemplate);
+            oNone["IDOC_ID"] = liDocIds[1].ToString();
+            oNone["TEMPLATE_ID"] = "99922010";
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oNoTemplate));
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Equal("The template does not exist.", Messages(oBaton));
 
             // The first document deleted is gone from its details and from the list; the second stays.
