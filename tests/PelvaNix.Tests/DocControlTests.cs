@@ -425,6 +425,11 @@ namespace PelvaNix.Tests
 
             int iDocId = PutDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iTransId, iDocId);
+            // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.11).
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("The release date cannot be earlier than the date the transmittal was created.", Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
