@@ -814,6 +814,11 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, DBNull.Value, "xrefs", DBNull.Value, liFileIds[0], DBNull.Value, 1, "steel", 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.AddXrefFiles(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+            // Removing an xref whose file does not exist is refused too (DOCUMENT 312@CDocument.3.2).
+            oDelete.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"] = 99929001;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteXrefFiles(oDelete));
+            Assert.Contains("The xref file does not exist.", Messages(oBaton));
         }
 
         /// <summary>
