@@ -68,8 +68,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    // No type row leaves the order ID at 0. ValidateChangeOrderItem resets this
-                    // value for each item anyway.
+                    // No type row leaves the order ID at 0: ValidateChangeOrderItem takes the first item's.
                     iOrderID = 0;
                 }
 
@@ -256,9 +255,7 @@ namespace PelvaNix
 
                 for (int i = 0; i < oDtItemDetails.Rows.Count; i++)
                 {
-                    // Resetting each pass means a row cannot inherit the previous item's order
-                    // IDs. It also discards the iOrderID argument from the first pass onward.
-                    iOrderID = -1;
+                    // iOrderID keeps the change order's project (or, where it has none, the first item's).
                     iParentOrderIdCheck = -1;
                     iReferedRequestDtl = -1;
 
@@ -276,9 +273,6 @@ namespace PelvaNix
                             return enRetCode;
                         }
 
-                        // iOrderID was just set to -1 at the start of this pass, so this branch
-                        // always runs. Both parses read the same cell, so iOrderID and
-                        // iParentOrderIdCheck end up equal.
                         if (iOrderID < 1)
                         {
                             int.TryParse(dsRequestParentOrderId.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderID);

@@ -367,6 +367,19 @@ namespace PelvaNix.Tests
             Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
         }
 
+        /// <summary>Job 51: an order item on another project's budget line item is refused, and nothing of the order is kept.</summary>
+        [Fact]
+        public void AnOrderItemOnAnotherProjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(69320);
+            BudgetLineItem oElsewhere = Budgeted(69321).Item4[0];
+            ChangeOrder oOrder = new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = oElsewhere.BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "10", AMOUNT = 10 } } };
+            Assert.NotEqual(ReturnCode.Success, new CCost(ref oBaton).CreateChangeOrder(oOrder));
+            Assert.Contains("different projects", Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_ORDER_DTL WHERE OBJECT_ID = {0}::int", oElsewhere.BUDGET_LINEITEM_ID.ToString())));
+        }
+
         /// <summary>
         /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
