@@ -156,19 +156,28 @@ namespace PelvaNix
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel1;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.UpdateNonDelete:
+                    // ManageJMS asks an edit of a sheet as isPost, its removal as isEdit (below).
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.isPost:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel2;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Submit:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel4;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Approve:
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Approve_JMS:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel5;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Reject:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel6;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Delete:
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.isEdit:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel3;
+                        break;
+                    // GetJMSDetails and GetJMSSummary read a sheet.
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.CAN_READ_JOINTMEASUREMENTSHEET:
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.ReadAccess:
+                        eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.ViewJointMeasurementSheet;
                         break;
                 }
 
@@ -181,7 +190,7 @@ namespace PelvaNix
                     return eSecurityAccess;
                 }
 
-                eSecurityAccess = GetSecurityAccess(Wrench_Shared.CEnumerator.SecurityLevel.Project, eProjectSecurity, sLoginName, ref sFunctionName, iGenoKey);
+                eSecurityAccess = GetSecurityAccess(Wrench_Shared.CEnumerator.SecurityLevel.Genealogy, eProjectSecurity, sLoginName, ref sFunctionName, iGenoKey);
 
                 if (eSecurityAccess == Wrench_Shared.CEnumerator.SecurityAccess.Deny || eSecurityAccess == Wrench_Shared.CEnumerator.SecurityAccess.ReadOnly)
                 {

@@ -659,6 +659,14 @@ namespace Wrench_Shared
                 CertifyCertificateOfPayment = 137,
                 // The project right to remove a certificate of payment (CAN_DELETE_COP), which RemoveCOP asks as ManageCertificateOfPayment.
                 DeleteCertificateOfPayment = 138,
+                // The sheet rights CheckJointMeasurementSheetObjectSecurity asks (JMSLevel1-5) are the project's JMS rights on its node
+                // (CAN_ADD_JMS, CAN_EDIT_JMS, CAN_DELETE_JMS, CAN_SUBMIT_JMS, CAN_APPROVE_JMS); reading a sheet is CAN_VIEW_JMS.
+                CreateJointMeasurementSheet = JMSLevel1,
+                EditJointMeasurementSheet = JMSLevel2,
+                DeleteJointMeasurementSheet = JMSLevel3,
+                SubmitJointMeasurementSheet = JMSLevel4,
+                ApproveJointMeasurementSheet = JMSLevel5,
+                ViewJointMeasurementSheet = 139,
             }
             /// <summary>SecurityRight values as the callers name them; spellings of one name are aliases.</summary>
             public enum SecurityRight

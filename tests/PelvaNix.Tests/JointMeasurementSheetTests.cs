@@ -75,6 +75,21 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSheets.ManageJMS(oOver));
             Assert.Null(oOver.jmsDetails.JMS_ID);
             Assert.Contains("The measured quantity is more than the committed quantity left (1).", Said(oBaton));
+
+            // The first sheet is submitted (SubmitJMS asks the approver's right on the project's node), read back, and approved.
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.ApproveJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
+            oBaton.Messages.Clear();
+            Assert.True(oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
+            DataResponse oDetails = new DataResponse();
+            Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["JMS_DETAILS"]), "JMS_STATUS")));
+            DataResponse oSummary = new DataResponse();
+            Assert.True(oSheets.GetJMSSummary(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oSummary) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { "I1:4", "I2:4" }, oSummary.DataList["JMS_BOQ_SUMMARY"].Select(r => Field(r, "BOQ_ITEM_CODE") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
+            Assert.Equal(new[] { 9m, 9m }, oSummary.DataList["JMS_COMMITMENT_SUMMARY"].Select(r => Convert.ToDecimal(Field(r, "SUBMITTED_QTY"))));
+            // A sheet whose items carry no approved quantity is not approved.
+            Assert.NotEqual(ReturnCode.Success, oSheets.ApproveJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
+            Assert.Contains("A measured item has no approved quantity.", Said(oBaton));
         }
     }
 }

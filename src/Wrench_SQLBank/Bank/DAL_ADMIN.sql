@@ -1,0 +1,2 @@
+--#114 ValidateApproveJMS of CJointMeasurementSheet: the origin of user {0}
+SELECT U.USER_ID, U.LOGIN_NAME, isnull(U.ORIGIN_ID, 0) AS ORIGIN_ID, isnull(O.ORIGIN, 0) AS ORIGIN FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
