@@ -24,7 +24,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 59: on a project with a budget (CostTests.Budgeted), a BOQ (CreateBOQ) and a commitment on two of its items
         /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
-        /// measuring more than is committed is refused.
+        /// measuring more than is committed is refused. One is submitted (SubmitJMS) and read back (GetJMSDetails, GetJMSSummary),
+        /// the other edited; each with the right on the project's node, refused without it.
         /// </summary>
         [Fact]
         public void SheetsOnACommitmentAreRecordedAndListedAndAnOvermeasureIsRefused()
@@ -77,8 +78,10 @@ namespace PelvaNix.Tests
             Assert.Contains("The measured quantity is more than the committed quantity left (1).", Said(oBaton));
 
             // The first sheet is submitted (SubmitJMS asks the approver's right on the project's node), read back, and approved.
-            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.ApproveJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
+            Assert.Contains("You do not have this right on the project.", Said(oBaton));
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.ApproveJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
             Assert.True(oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
             DataResponse oDetails = new DataResponse();
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
@@ -87,6 +90,15 @@ namespace PelvaNix.Tests
             Assert.True(oSheets.GetJMSSummary(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oSummary) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { "I1:4", "I2:4" }, oSummary.DataList["JMS_BOQ_SUMMARY"].Select(r => Field(r, "BOQ_ITEM_CODE") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
             Assert.Equal(new[] { 9m, 9m }, oSummary.DataList["JMS_COMMITMENT_SUMMARY"].Select(r => Convert.ToDecimal(Field(r, "SUBMITTED_QTY"))));
+            // The second sheet's first line is edited (ManageJMS, the edit right CAN_EDIT_JMS) and read back.
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
+            Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
+            int iLine = Convert.ToInt32(Field(oDetails.DataList["JMS_ITEMS"][0], "JMS_ITEM_ID"));
+            JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.DataBaseOperation.Edit, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
+                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.DataBaseOperation.Edit, JMS_ITEM_ID = iLine, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1, remeasured", SUBMITTED_QTY = 3 } } };
+            Assert.True(oSheets.ManageJMS(oEdit) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { "Line 1, remeasured:3", "Line 2:5" }, oDetails.DataList["JMS_ITEMS"].Select(r => Field(r, "WORK_DESCRIPTION") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
             // A sheet whose items carry no approved quantity is not approved.
             Assert.NotEqual(ReturnCode.Success, oSheets.ApproveJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
             Assert.Contains("A measured item has no approved quantity.", Said(oBaton));
