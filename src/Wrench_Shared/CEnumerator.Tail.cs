@@ -49,9 +49,10 @@ namespace Wrench_Shared
         /// <summary>DataBaseOperation (the operation logged on a row) values as the callers name them; spellings of one name are aliases.</summary>
         public enum DataBaseOperation
         {
-            Add = 1,
-            Edit = 2,
-            Delete = 3,
+            // ManageJMS writes the sheet and item operations ValidateManageJMS reads as Operation's ADD, EDIT and DELETE: one number each.
+            Add = Operation.ADD,
+            Edit = Operation.EDIT,
+            Delete = Operation.DELETE,
         }
         /// <summary>DocumentsCL (input columns of a document link) values as the callers name them; spellings of one name are aliases.</summary>
         public enum DocumentsCL

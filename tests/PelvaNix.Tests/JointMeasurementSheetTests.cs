@@ -25,7 +25,7 @@ namespace PelvaNix.Tests
         /// Job 59: on a project with a budget (CostTests.Budgeted), a BOQ (CreateBOQ) and a commitment on two of its items
         /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
         /// measuring more than is committed is refused. One is submitted (SubmitJMS) and read back (GetJMSDetails, GetJMSSummary),
-        /// the other edited; each with the right on the project's node, refused without it.
+        /// the other edited and removed; each with the right on the project's node, refused without it.
         /// </summary>
         [Fact]
         public void SheetsOnACommitmentAreRecordedAndListedAndAnOvermeasureIsRefused()
@@ -94,11 +94,16 @@ namespace PelvaNix.Tests
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             int iLine = Convert.ToInt32(Field(oDetails.DataList["JMS_ITEMS"][0], "JMS_ITEM_ID"));
-            JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.DataBaseOperation.Edit, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
-                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.DataBaseOperation.Edit, JMS_ITEM_ID = iLine, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1, remeasured", SUBMITTED_QTY = 3 } } };
+            JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
+                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ITEM_ID = iLine, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1, remeasured", SUBMITTED_QTY = 3 } } };
             Assert.True(oSheets.ManageJMS(oEdit) == ReturnCode.Success, Said(oBaton));
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { "Line 1, remeasured:3", "Line 2:5" }, oDetails.DataList["JMS_ITEMS"].Select(r => Field(r, "WORK_DESCRIPTION") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
+            // It is then removed (CAN_DELETE_JMS): the list keeps the first.
+            GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.DeleteJointMeasurementSheet, (int)CEnumerator.Project.Security.View);
+            Assert.True(oSheets.ManageJMS(new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.DELETE, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oSheets.GetJMSList(Request(sToken, ("ORDER_ID", (long)iOrderId)), ref oList) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aoSheets[0].jmsDetails.JMS_REF_NO, Field(Assert.Single(oList.DataList["JMS_LIST"]), "JMS_REF_NO").ToString());
             // A sheet whose items carry no approved quantity is not approved.
             Assert.NotEqual(ReturnCode.Success, oSheets.ApproveJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
             Assert.Contains("A measured item has no approved quantity.", Said(oBaton));
