@@ -82,6 +82,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
             Assert.Contains("You do not have this right on the project.", Said(oBaton));
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.ApproveJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
+            // Nor is a sheet of a project of status 1 (not approved).
+            string sStatus = Scalar("SELECT coalesce(ORDER_STATUS, 0) FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString();
+            Query("UPDATE ORDER_MASTER SET ORDER_STATUS = 1 WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
+            Assert.Contains("The joint measurement sheet cannot be submitted: the project is not approved", Said(oBaton));
+            Query("UPDATE ORDER_MASTER SET ORDER_STATUS = {1}::int WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString(), sStatus);
             Assert.True(oSheets.SubmitJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
             DataResponse oDetails = new DataResponse();
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
