@@ -20,13 +20,29 @@ namespace Wrench_Shared
                 EMAIL = 1,
                 SMS = 2,
             }
-            /// <summary>CacheItemType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>CacheItemType values as CUtility.23's CACHE_DETAILS inserts write them: 0 with an empty CACHE_ITEM_ID, 1 with the setting's label as CACHE_ITEM_ID.</summary>
             public enum CacheItemType
             {
+                NoItem = 0,
+                NamedItem = 1,
             }
-            /// <summary>CacheType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>CacheType values as CUtility.23's CACHE_DETAILS inserts write them, named by the USER_CACHE and MESSAGE_SETTING columns they copy.</summary>
             public enum CacheType
             {
+                MY_DOC_GENO_KEY = 28,
+                PROJECT_GENO_KEY = 29,
+                EXPLORER_GENO_KEY = 30,
+                SHOW_ALL_REVISIONS = 32,
+                CHECK_OUT_MANAGER_HIDE = 33,
+                CHECK_IN_MANAGER_HIDE = 34,
+                CHECK_IN_KEEP_DOC_AS_CHECKOUT = 35,
+                MAIL_DRAG_DROP = 36,
+                HIDE_PRJ_HDR_DTLS = 37,
+                DOUBLE_CLICK_OPERATION = 38,
+                INHERIT_DOC_PROPS = 39,
+                SEARCH_BOTH = 40,
+                TASK_CLIENT_VENDER_DUP = 41,
+                DOCUMENT_VIEW = 42,
             }
             /// <summary>Date format CUtility applies when it writes a date as text; None is the default format, every other name its own format.</summary>
             public enum CustomDateFormat

@@ -57,3 +57,7 @@ UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 SELECT C.CONFIG_ID, C.CONFIG_DESCRIPTION, C.OBJECT_TYPE, C.CONFIG_FIELD_NAME, C.CONFIG_DATA_TYPE, C.CONFIG_TABLE_NAME, C.DEFAULT_VALUE AS VALUE, C.DEFAULT_VALUE AS VALUE_DESC, C.CONFIG_TYPE,
 C.IS_LOV, C.IS_MANDATORY, C.OBJECT_SUB_TYPE, C.DEFAULT_VALUE, C.REFERENCE_TABLE, C.REFERENCE_FIELD
 FROM CONFIG_MSTR C WHERE C.OBJECT_TYPE = {0} AND ({1} = -1 OR C.OBJECT_SUB_TYPE = {1}) AND C.CONFIG_TABLE_NAME = '{2}' AND C.CONFIG_ID {3} {4} ORDER BY C.CONFIG_ID
+--#1@CUtility.2 CreateCache (CACHE_UPDATE): the user's cache of a type, item type and item id set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type, {4} item id)
+UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3} AND CACHE_ITEM_ID = '{4}'
+--#2@CUtility.2 CreateCache (CACHE_UPDATE_EXCLUDE_ITEM_ID): the user's cache of a type and item type set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type)
+UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3}
