@@ -24,7 +24,7 @@ namespace PelvaNix.Tests
             Assert.Equal(13, System.Convert.ToInt32(oDetails.Tables["LINK_DIST_OPTIONS"].Rows.Cast<DataRow>().Single()["DIST_OPTION"]));
         }
 
-        /// <summary>A user cache of the types CUtility.23 writes is stored, and stored again in place; a type it never writes is refused.</summary>
+        /// <summary>A user cache of the types CUtility.23 writes is stored, stored again in place and removed; a type it never writes is refused.</summary>
         [Fact]
         public void CacheTakesTheTypesTheUpgradeWrites()
         {
@@ -37,6 +37,10 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("1", oUtility.GetCacheDetails(39, 1, "Inherit Document properties").Tables[0].Rows.Cast<DataRow>().Single()["CACHE_VALUE"]);
             Assert.Equal("G2", TestSession.Query("SELECT CACHE_VALUE FROM CACHE_DETAILS WHERE LOGIN_NAME = {0} AND CACHE_TYPE = 28", "ADMIN").Rows.Cast<DataRow>().Single()[0]);
+            DataSet oRemove = oUtility.GetSchemaDeleteCache();
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, 28, 0, "");
+            Assert.True(oUtility.DeleteCache(oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Null(TestSession.Scalar("SELECT CACHE_VALUE FROM CACHE_DETAILS WHERE LOGIN_NAME = {0} AND CACHE_TYPE = 28", "ADMIN"));
 
             DataSet oUnknown = oUtility.GetSchemaCreateCache();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 31, 0, "1", "");

@@ -61,3 +61,7 @@ FROM CONFIG_MSTR C WHERE C.OBJECT_TYPE = {0} AND ({1} = -1 OR C.OBJECT_SUB_TYPE 
 UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3} AND CACHE_ITEM_ID = '{4}'
 --#2@CUtility.2 CreateCache (CACHE_UPDATE_EXCLUDE_ITEM_ID): the user's cache of a type and item type set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type)
 UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3}
+--#2001 DeleteCache: drops the user's cache of a type, item type and item id ({0} login name, {1} cache type, {2} cache item type, {3} item id)
+DELETE FROM CACHE_DETAILS WHERE LOGIN_NAME = '{0}' AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2} AND CACHE_ITEM_ID = '{3}'
+--#2096 DeleteCache: drops the user's caches of a type and item type ({0} login name, {1} cache type, {2} cache item type)
+DELETE FROM CACHE_DETAILS WHERE LOGIN_NAME = '{0}' AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2}
