@@ -185,7 +185,8 @@ namespace Wrench_Shared
                 Confirmed = 3,
                 Declined = 4,
                 Pending = 5,
-                UnCertified = 6,
+                /// <summary>A submitted registration not yet certified: SubmitVendorRegistration writes it as Status.PendingApproval, the status RejectVendorRegistration refuses or takes, and CertifyVendorRegistration takes it as UnCertified.</summary>
+                UnCertified = Status.PendingApproval,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security

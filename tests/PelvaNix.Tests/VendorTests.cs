@@ -93,7 +93,12 @@ namespace PelvaNix.Tests
             for (int iTry = 0; iTry < 40 && oRejected == null; iTry++, System.Threading.Thread.Sleep(250))
                 oRejected = Scalar("SELECT B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS_EXTERNAL R ON R.MAIL_ID = B.MAIL_ID WHERE R.EXTERNAL_EMAIL_ID LIKE {0} AND B.OPERATION_ID = 100 AND B.SUB_OPERATION_ID = 5 AND B.OBJECT_ID = {1}", asMails[0] + "%", iFirst.ToString());
             Assert.Equal("Vendor registration rejected", oRejected);
+            // A submitted registration is certified; the rejected one is not.
+            Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iSecond } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iSecond } }) == ReturnCode.Success, Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iFirst } }));
+            Assert.Contains("can be certified", Said(oBaton));
             int iVendorId = Convert.ToInt32(Scalar("SELECT VENDOR_ID FROM VENDOR_REGISTRATION WHERE VENDOR_REGISTRATION_ID = {0}::int", iSecond.ToString()));
             Assert.Equal(asMails[1], Scalar("SELECT AUTHENTICATION_ID FROM GUEST_USER_AUTHENTICATION WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int", iVendorId.ToString(), ((int)CEnumerator.Objects.VENDOR).ToString()));
 
