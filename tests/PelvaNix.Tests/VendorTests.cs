@@ -21,8 +21,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 56: a vendor asks for a one-time code (the registration is made with it) and sets a password with it; a
         /// second registration is made directly. Both are filed under a register index, updated and read back in the
-        /// registration list; the first is submitted and rejected, the second certified as a vendor. The same e-mail id
-        /// twice is refused.
+        /// registration list; the first is submitted and rejected, the second submitted and certified as a vendor. Certifying the rejected
+        /// one and the same e-mail id twice are refused.
         /// </summary>
         [Fact]
         public void VendorsRegisterWithACodeAreFiledUpdatedSubmittedRejectedOrCertifiedAndAnEmailIdTwiceIsRefused()
