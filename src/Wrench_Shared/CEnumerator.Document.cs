@@ -1346,6 +1346,8 @@ namespace Wrench_Shared
                 StartWorkFlow = iDocWorkflow,
                 LinkOtherDocument = 123,
                 MAINTAIN_CHECKPOINTS = 124,
+                // Maintaining a checklist's check points is the UpdateMultipleCheckList right (CAN_UPDATE_MULT_CHECKLIST) that CSecurity.3 maps.
+                UpdateMultipleCheckList = MAINTAIN_CHECKPOINTS,
                 MAINTAIN_INTERNAL_REVISION = 125,
                 MANAGE_DOCUMENT_SECURITY = 126,
                 MANAGE_FILES = 127,

@@ -397,37 +397,48 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 40: a check point added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment) asks the
-        /// MAINTAIN_CHECKPOINTS right of the document (Objects.DOCUMENT) on its genealogy node; that right maps to no rights field,
-        /// so the addition is refused there even where it is granted.
+        /// Job 40: check points added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment, given the
+        /// document's MAINTAIN_CHECKPOINTS right on its genealogy node) are written to the assignment once each; a description
+        /// the assignment already has is refused.
         /// </summary>
         [Fact]
-        public void ManualCheckpointOnADocumentsChecklistAsksTheDocumentsRight()
+        public void ManualCheckpointsAreAddedToADocumentsChecklistOnceEach()
         {
-            string sToken = TestSession.Open(67640);
+            string sToken = TestSession.Open(69400);
             Grant(sToken, CEnumerator.Masters.Security.CREATE);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
             int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
             new DocumentTests();
-            CDocument oDocument = DocumentTests.SignedIn(67641, out CBaton oBaton);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (67640, 0, 1, 'DOCS67640', 'Documents', '67640') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            TestSession.Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (67640, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            CDocument oDocument = DocumentTests.SignedIn(69401, out CBaton oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (69400, 0, 1, 'DOCS69400', 'Documents', '69400') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            TestSession.Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (69400, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
-            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 67640;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 69400;
             Assert.NotEqual(ReturnCode.Failure, oDocument.AddDocument(ref oInput));
             int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            TestSession.GrantOnNode(oBaton, 67640, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS);
+            TestSession.GrantOnNode(oBaton, 69400, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.MAINTAIN_CHECKPOINTS);
             TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));
 
-            ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
-                    { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "Cover sheet signed", OPERATION_ID = (int)CEnumerator.ClientState.NEW_ADD_TO_ALL } } } } });
-            Assert.NotEqual((int)ReturnCode.Success, oRefused.ProcessDetails[0].ProcessStatus);
-            Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.EndsWith(" on the genealogy level 67640."));
+            string[] asCheckpoints = { "Cover sheet signed", "Drawing list attached", "cover sheet signed" };
+            for (int i = 0; i < asCheckpoints.Length; i++)
+            {
+                ProcessResponse oAdded = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                    { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
+                        { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = asCheckpoints[i], OPERATION_ID = (int)CEnumerator.ClientState.NEW_ADD_TO_ALL } } } } });
+                if (i < 2)
+                {
+                    TestSession.AssertSucceeded(oAdded);
+                }
+                else
+                {
+                    Assert.Contains(oAdded.ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The check point is already in the checklist assignment"));
+                }
+            }
+            Assert.Equal("Cover sheet signed|Drawing list attached", System.Convert.ToString(TestSession.Scalar("SELECT string_agg(MANUAL_ITEM_DESCRIPTION, '|' ORDER BY CHECKLIST_ITEM_ID) FROM CHECKLIST_ASSIGNMENT_DTL WHERE IS_MANUAL = 1 AND CHECKLIST_ASSIGN_ID = {0}", iAssignment.ToString())));
         }
     }
 }
