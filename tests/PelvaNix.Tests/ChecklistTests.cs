@@ -438,7 +438,15 @@ namespace PelvaNix.Tests
                     Assert.Contains(oAdded.ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The check point is already in the checklist assignment"));
                 }
             }
-            Assert.Equal("Cover sheet signed|Drawing list attached", System.Convert.ToString(TestSession.Scalar("SELECT string_agg(MANUAL_ITEM_DESCRIPTION, '|' ORDER BY CHECKLIST_ITEM_ID) FROM CHECKLIST_ASSIGNMENT_DTL WHERE IS_MANUAL = 1 AND CHECKLIST_ASSIGN_ID = {0}", iAssignment.ToString())));
+            string sRead = "SELECT string_agg(MANUAL_ITEM_DESCRIPTION, '|' ORDER BY CHECKLIST_ITEM_ID) FROM CHECKLIST_ASSIGNMENT_DTL WHERE IS_MANUAL = 1 AND CHECKLIST_ASSIGN_ID = {0}";
+            Assert.Equal("Cover sheet signed|Drawing list attached", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
+
+            // A check point removed by hand (DELETE) leaves the assignment's other one.
+            int iDrawingList = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0} AND MANUAL_ITEM_DESCRIPTION = 'Drawing list attached'", iAssignment.ToString()));
+            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
+                    { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = iDrawingList, OPERATION_ID = (int)CEnumerator.ClientState.DELETE } } } } }));
+            Assert.Equal("Cover sheet signed", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
         }
     }
 }
