@@ -310,8 +310,8 @@ namespace PelvaNix.Tests
         [Fact]
         public void ActiveDocumentsRunIsNotHeldResumedAcknowledgedOrForwardedToItsOwner()
         {
-            // An active document passes RUN_HOLD's status rule (only pending or active ones are held), but WFOperations hands
-            // the hold to ProcessRoute, which takes only the send, assist, redirect and forward operations: refused, nothing held.
+            // An active document passes RUN_HOLD's status rule (only pending or active ones are held); ValidateHold's last check,
+            // CanUserDoThisOperation, has no case for Hold and refuses it (BizLogic 2): nothing held.
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(63702, CEnumerator.Document.Status.Active);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
