@@ -112,6 +112,34 @@ namespace PelvaNix.Tests
             Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
             Assert.Contains("not a user of this meeting", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+        [Fact]
+        public void HybridMeetingIsShownToAResourceOfItsProjectAndRefusedToAnOutsiderWhoCannotRemoveIt()
+        {
+            string sToken = TestSession.Open(69480);
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO) VALUES (69480, 'P-69480') RETURNING ORDER_ID");
+            Meeting oMeeting = NewMeeting("MTG-" + Guid.NewGuid().ToString("N").Substring(0, 8), new DateTime(2027, 3, 4, 10, 0, 0), new DateTime(2027, 3, 4, 11, 0, 0));
+            oMeeting.meetingHeader.ORDER_ID = 69480;
+            oMeeting.meetingHeader.MEETING_ACCESS_TYPE = (int)MeetingEnums.MeetingAccessType.Hybrid;
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            // A resource of the project who is not in the meeting still reads it.
+            string sResource = "RESOURCE." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sResourceToken = OpenUser(69481, sResource);
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (69480, {0}) RETURNING ORDER_ID", sResource);
+            DataResponse oShown = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sResourceToken, MEETING_ID = iMeetingId });
+            Assert.True(oShown.DataList.ContainsKey("MEETING_DETAILS"), string.Join(" | ", oShown.ProcessDetails.SelectMany(d => d.Errors)));
+
+            // An outsider neither reads it nor removes it.
+            string sOutsider = OpenUser(69482, "OUTSIDER." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper());
+            DataResponse oRefused = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sOutsider, MEETING_ID = iMeetingId });
+            Assert.False(oRefused.DataList.ContainsKey("MEETING_DETAILS"));
+            Assert.Contains("neither a user of this meeting nor a resource of its project", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Contains("not a user of this meeting, so you cannot remove it", Errors(Operate(sOutsider, iMeetingId, MeetingEnums.Operations.Delete)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
+        }
+
         private static string Errors(MeetingReponse oResponse)
         {
             return string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
