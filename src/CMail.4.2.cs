@@ -102,8 +102,10 @@ namespace PelvaNix
                             resultObj.MAIL_TYPE = 1;
                         }
 
+                        // The subject of the reply's mail operation (its system mail settings, ENGINE #36).
+                        objMailSetting.MAIL_SUBJECT = GetMailSettings(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "MAIL_OPERATION_ID", PROPERTY_VALUE = objMailSetting.MAIL_OPERATION_ID.ToString() } } }, false)
+                            .DataList.Values.SelectMany(r => r).SelectMany(r => r).Where(f => string.Equals(f.FieldName, "MAIL_SUBJECT", StringComparison.OrdinalIgnoreCase)).Select(f => Convert.ToString(f.Value)).FirstOrDefault();
                         ext.Add(objMailSetting);
-                        // objMailSetting is new, so MAIL_SUBJECT is unset at this point.
                         subject = "Re: " + objMailSetting.MAIL_SUBJECT;
 
                         resultObj.MAIL_SUBJECT = subject;

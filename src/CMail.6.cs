@@ -443,6 +443,11 @@ namespace PelvaNix
                         Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "ENABLE_SUBJECT_PREFIX", CEnumerator.DBManager.DataTypes._NUMBER, oConfigMailSettings.mailSettings[i].ENABLE_SUBJECT_PREFIX.ToString(), CEnumerator.DBManager.DBOperators.SET_STATEMENT);
                         Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "ENABLE_LINK_IN_INT_MAIL", CEnumerator.DBManager.DataTypes._NUMBER, oConfigMailSettings.mailSettings[i].ENABLE_LINK_IN_INT_MAIL.ToString(), CEnumerator.DBManager.DBOperators.SET_STATEMENT);
                         Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "ENABLE_LINK_IN_EXT_MAIL", CEnumerator.DBManager.DataTypes._NUMBER, oConfigMailSettings.mailSettings[i].ENABLE_LINK_IN_EXT_MAIL.ToString(), CEnumerator.DBManager.DBOperators.SET_STATEMENT);
+                        if (oConfigMailSettings.mailSettings[i].MAIL_SUBJECT != null)
+                        {
+                            // The operation's subject, which GetMailSettings (#36) gives back and a mail reply takes.
+                            Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "MAIL_SUBJECT", CEnumerator.DBManager.DataTypes.STRING, oConfigMailSettings.mailSettings[i].MAIL_SUBJECT, CEnumerator.DBManager.DBOperators.SET_STATEMENT);
+                        }
                         asParms = new List<string>();
                         asParms.Add(Wrench_SQLBank.CSQLManager.GetSetStatement(moBaton.clientTimeZone, roDsInput));
                         asParms.Add(oConfigMailSettings.mailSettings[i].MAIL_OPERATION_ID.ToString());

@@ -21,7 +21,7 @@ namespace PelvaNix.Tests
             } });
         }
 
-        private static ConfigMailSettingRequest SettingRequest(string sToken, int iMailOperationId, int iLinkInIntMail)
+        private static ConfigMailSettingRequest SettingRequest(string sToken, int iMailOperationId, int iLinkInIntMail, string sSubject = null)
         {
             return new ConfigMailSettingRequest
             {
@@ -33,7 +33,7 @@ namespace PelvaNix.Tests
                     {
                         MAIL_OPERATION_ID = iMailOperationId, OPERATION_ID = 0, ENABLE_INT_MAIL = "0", ENABLE_EXT_MAIL = "1",
                         IMMEDIATE_EXT_MAIL_REQD = "1", ENABLE_SMS = "0", ENABLE_SUBJECT_PREFIX = "1",
-                        ENABLE_LINK_IN_INT_MAIL = iLinkInIntMail, ENABLE_LINK_IN_EXT_MAIL = 0
+                        ENABLE_LINK_IN_INT_MAIL = iLinkInIntMail, ENABLE_LINK_IN_EXT_MAIL = 0, MAIL_SUBJECT = sSubject
                     } }
                 } }
             };
@@ -54,13 +54,14 @@ namespace PelvaNix.Tests
             string sToken = TestSession.Open(9501);
             AddMailOperation(95011);
 
-            ProcessResponse oSaved = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95011, 0));
+            ProcessResponse oSaved = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95011, 0, "Drawing issued"));
             Assert.Equal(1, oSaved.ProcessDetails.Last().ProcessStatus);
 
             Dictionary<string, object> oRow = ReadSettings(sToken, 95011);
             Assert.Equal("0", oRow["ENABLE_INT_MAIL"].ToString());
             Assert.Equal("1", oRow["ENABLE_EXT_MAIL"].ToString());
             Assert.Equal("1", oRow["IMMEDIATE_EXT_MAIL_REQD"].ToString());
+            Assert.Equal("Drawing issued", oRow["MAIL_SUBJECT"]);
         }
 
         [Fact]
@@ -513,6 +514,10 @@ namespace PelvaNix.Tests
                 new SQL { Query = "INSERT INTO PM_ACTION_PERFORMER (ACTION_ID, RECIPIENT_USERID, MAIL_MODE, PROCESS_ID, FIELD_NAME, FIELD_NAME_TL) VALUES (6083, 'ADMIN', 1, 12, 'Site engineer', 'engineer@example.org')" }
             });
 
+            // A reply to internal action mails is of mail operation 126, whose subject it takes.
+            AddMailOperation(126);
+            Assert.Equal(1, new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(TestSession.Open(69521), 126, 0, "Action reply")).ProcessDetails.Last().ProcessStatus);
+
             MailReplyOutput oReplied = oMail.ProcessMailReply(new MailReplyInfo
             {
                 content = "Approved, go ahead.",
@@ -520,6 +525,7 @@ namespace PelvaNix.Tests
             });
             Assert.Equal(2, oReplied.resultExtObj.Count);
             Assert.All(oReplied.resultExtObj, r => Assert.Equal(3, r.STAGE_ID));
+            Assert.All(oReplied.resultExtObj, r => Assert.Equal("Re: Action reply", r.MAIL_SUBJECT));
 
             List<string> oSubjects = SubjectsOf(oMail, "ADMIN");
             Assert.Contains("Reply from client.60831@example.org on PI-60831", oSubjects);
