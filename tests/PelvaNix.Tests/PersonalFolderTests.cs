@@ -174,8 +174,10 @@ namespace PelvaNix.Tests
             ProcessResponse oNoUser = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
             Assert.Contains("The user the folder is to be published to was not found.", oNoUser.ProcessDetails.SelectMany(d => d.Errors));
             PersonalFolder oLink = Folder(1, iChild);
-            oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 } };
+            oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 }, new PersonalFolderLink { OBJECT_ID = 2 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
+            oLink.personalFolderLink.RemoveAt(0);
+            AssertSucceeded(oGateway.PersonalFolderObjectDeLink(new PersonalFolderRemoveLinkRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
             Query("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) VALUES (685011, 1, 'Red'), (685012, 1, 'Blue') ON CONFLICT DO NOTHING RETURNING LOV_ID");
             PersonalFolder oValues = Folder(1, iChild);
             oValues.personalFolderCustomCharacteristics = new List<PersonalFolderCustomCharacteristic> { new PersonalFolderCustomCharacteristic { LOV_ID = 685011 }, new PersonalFolderCustomCharacteristic { LOV_ID = 685012 } };
@@ -197,6 +199,11 @@ namespace PelvaNix.Tests
             List<string> oSeen = oTree.DataList["PERSONAL_FOLDER_LEVEL_INFO"].Select(r => Field(r, "FOLDER_ID").ToString()).ToList();
             Assert.Contains(iTop.ToString(), oSeen);
             Assert.DoesNotContain(iChild.ToString(), oSeen);
+            AssertSucceeded(oGateway.PersonalFolderUnHide(new PersonalFolderUnHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } }));
+            oTree = oGateway.GetPersonalFolderStructure(Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.Objects.All)));
+            Assert.Contains(iChild.ToString(), oTree.DataList["PERSONAL_FOLDER_LEVEL_INFO"].Select(r => Field(r, "FOLDER_ID").ToString()));
+            ProcessResponse oShown = oGateway.PersonalFolderUnHide(new PersonalFolderUnHideRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iChild) } });
+            Assert.Contains("The personal folder is not hidden.", oShown.ProcessDetails.SelectMany(d => d.Errors));
 
             AssertSucceeded(oGateway.PersonalFolderDelete(new PersonalFolderRemoveRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iTop) } }));
             Assert.Empty(Query("SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID IN ({0}, {1})", iTop.ToString(), iChild.ToString()).Rows);
