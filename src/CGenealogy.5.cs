@@ -167,6 +167,7 @@ namespace PelvaNix
 
                 odataResponse.DataList = oDBManager.GetData(sqlList).DataList;
                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
+                oReturnCode = CEnumerator.ReturnCode.Success;
 
             }
             catch (Exception oEx)

@@ -46,7 +46,7 @@ namespace PelvaNix.Tests
             DataRequest oList = new DataRequest();
             oList.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (int)CEnumerator.Objects.TASK });
             DataResponse oListed = new DataResponse();
-            oGenealogy.GetGenealogyList(oList, ref oListed);
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyList(oList, ref oListed));
             List<Dictionary<string, object>> oRows = oListed.DataList["GENEALOGY_LIST"].Select(r => r.ToDictionary(x => x.FieldName, x => (object)x.Value)).ToList();
             Assert.Contains(oRows, r => r["GENO_KEY"].ToString() == oLevel.GENO_KEY.ToString() && r["PARENT_GENO_KEY"].ToString() == "95811");
 
