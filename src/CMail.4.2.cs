@@ -103,8 +103,8 @@ namespace PelvaNix
                         }
 
                         // The subject of the reply's mail operation (its system mail settings, ENGINE #36).
-                        objMailSetting.MAIL_SUBJECT = GetMailSettings(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "MAIL_OPERATION_ID", PROPERTY_VALUE = objMailSetting.MAIL_OPERATION_ID.ToString() } } }, false)
-                            .DataList.Values.SelectMany(r => r).SelectMany(r => r).Where(f => string.Equals(f.FieldName, "MAIL_SUBJECT", StringComparison.OrdinalIgnoreCase)).Select(f => Convert.ToString(f.Value)).FirstOrDefault();
+                        DataSet dsSettings = new CDBManager(ref moBaton).GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.ENGINE, 36, new List<string> { objMailSetting.MAIL_OPERATION_ID.ToString() }));
+                        objMailSetting.MAIL_SUBJECT = dsSettings != null && dsSettings.Tables.Count > 0 && dsSettings.Tables[0].Rows.Count > 0 ? dsSettings.Tables[0].Rows[0]["MAIL_SUBJECT"].ToString() : null;
                         ext.Add(objMailSetting);
                         subject = "Re: " + objMailSetting.MAIL_SUBJECT;
 
