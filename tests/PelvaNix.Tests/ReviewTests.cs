@@ -244,6 +244,14 @@ namespace PelvaNix.Tests
             DataSet oComments = null;
             Assert.NotEqual(ReturnCode.Success, oDocument.ExtractComment(oPdfs.ToArray(), ref oComments));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not support reading PDF comments"));
+            // Comments consolidated onto a PDF that no document holds are refused once its server and file are read (onto a document's PDF
+            // the consolidation goes on to the file server of this server, which lacks the renderer too: run from the start).
+            Query("INSERT INTO FILE_INDEX (FILE_ID, FILE_TYPE, ORIGINAL_F_NAME, LOGIN_NAME) VALUES (69840001, '.pdf', 'loose.pdf', 'ADMIN') ON CONFLICT DO NOTHING RETURNING FILE_ID");
+            DataSet oConsolidate = oDocument.GetSchemaCommentConsolidation();
+            oConsolidate.Tables["INPUT_MAIN"].Rows.Add(1, 69840001, 0);
+            oConsolidate.Tables["INPUT_COMMENTS"].Rows.Add(1, oPdfs[1]);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CommentConsolidation(oConsolidate));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The reviewed file or its document was not found.");
             // A PDF is asked for: with FORCE_CREATE its creation status is reset, and the request stops at the PDF server licence, none of which ships.
             Query("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = {0} RETURNING FILE_ID", oPdfs[0].ToString());
             DataSet oPdfRequest = oDocument.GetSchemaCreatePDFRequest();

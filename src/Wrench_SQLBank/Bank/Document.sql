@@ -160,6 +160,8 @@ FROM FILE_INDEX F INNER JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID LEFT JOIN USER_
 --#3@CDocument.38 GetAssociatedDoc: the comments a login attached earlier to a document's revision ({0} IDOC_ID, {1} INT_REV_NO, {2} login, {3} DOC_TYPE, {4} ASSOCIATION_TYPE)
 SELECT * FROM (SELECT A.DOC_ID_ASSO, A.ASSO_ID FROM DOC_INFO_ASSO A INNER JOIN DOC_INFO D ON D.IDOC_ID = A.DOC_ID_ASSO
 WHERE A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_REV_NO = {1} AND A.CREATED_BY = '{2}' AND D.DOC_TYPE = {3} AND A.ASSOCIATION_TYPE = {4}) R
+--#2@CDocument.38 GetConsolidationDataComments: a comment file to consolidate with the login that keeps it ({0} FILE_ID)
+SELECT * FROM (SELECT F.LOGIN_NAME, U.USER_NAME, F.FILE_ID, F.ORIGINAL_F_NAME FROM FILE_INDEX F LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = F.LOGIN_NAME WHERE F.FILE_ID = {0}) R
 --#386 the files of a list that are in an open live comment session, which keeps their document from being deleted ({0} FILE_IDs, comma separated)
 SELECT F.SESSION_ID, F.FILE_ID FROM LIVE_COMMENT_SESSION_FILES F INNER JOIN LIVE_COMMENT_SESSION S ON S.SESSION_ID = F.SESSION_ID WHERE F.FILE_ID IN ({0}) AND S.SESSION_STATUS = 1
 --#1@CDocument.Release Release: document {0} with its current revision, version and file (FILE_TYPE of its file) and the comments and follow-up due date of its correspondence; each caller keeps the columns it reads
