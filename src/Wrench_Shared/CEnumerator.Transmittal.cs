@@ -11,7 +11,8 @@ namespace Wrench_Shared
             public const int Inward = 1;
             public const int Outward = 2;
             public const int Plan = 3;
-            public const int QUERY_GET_ALLOW_DOC_WITH_DUPLICATE_REV_NO = 4;
+            // Not 4: TRANSMITTAL #4 is the transmittal header that the class's other files read (#4@CTransmittal).
+            public const int QUERY_GET_ALLOW_DOC_WITH_DUPLICATE_REV_NO = 18;
             public const int QUERY_GET_DATES_FOR_TRANSMITTAL = 5;
             public const int QUERY_GET_DUPLICATE_REV_NO_TRANSMITTAL_REPORTWISE = 6;
             public const int QUERY_GET_EDRTRANSMITTAL_DOC_LIST = 7;
