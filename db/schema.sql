@@ -3740,6 +3740,10 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
+-- Job 29: the status and user revision index and series an entry keeps (as the edits of CDocument.14/.61 write them), which
+-- ObsoleteRevision gives back to the document, and who obsoleted it and why.
+ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX integer,
+    ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_USER_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_REMARKS varchar(4000);
 -- Job 55: the award recommendation of a tender and its attachments (CTender.CreateRecommendation, RemoveRecommendation, Add/Update/RemoveRecommendationAttachment)
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,

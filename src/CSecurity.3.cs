@@ -431,6 +431,14 @@ namespace PelvaNix
 
                                         break;
 
+                                    // As at the workflow level, where a document's rights (CSecurity.18) take the same field.
+                                    case nameof(SecurityTypes.Revise):
+
+                                        sUserAccess = "CAN_REVISE";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 144).ToString();
+
+                                        break;
+
                                     // A document's approval (ValidateRelease) is its release.
                                     case nameof(SecurityTypes.Approve):
                                     case nameof(SecurityTypes.Release):

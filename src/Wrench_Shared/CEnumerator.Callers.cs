@@ -547,11 +547,12 @@ namespace Wrench_Shared
             Closed = 5,
             Cancelled = 6,
         }
-        /// <summary>DocState: the names the callers read (CDocument.20.cs).</summary>
+        /// <summary>DocState: the names the callers read (CDocument.20.cs). Revise makes a released document work in
+        /// progress again (NONE, Document.Status.WorkInProgress as stored); RELEASED is the status Release writes.</summary>
         public enum DocState
         {
-            NONE = 1,
-            RELEASED = 2,
+            NONE = Document.Status.WorkInProgress,
+            RELEASED = DocumentStatus.Released,
         }
         /// <summary>DocumentModuleMessage: the names the callers read (CDocument.73.cs).</summary>
         public enum DocumentModuleMessage

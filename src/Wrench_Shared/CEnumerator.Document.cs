@@ -1541,7 +1541,8 @@ namespace Wrench_Shared
                 Pending = 21,
                 ReadyForApproval = 22,
                 REGISTERED = 23,
-                Released = 24,
+                // The status Release writes (CEnumerator.DocumentStatus.Released), which GetStatus reads back.
+                Released = Wrench_Shared.CEnumerator.DocumentStatus.Released,
                 ReleasedForUseByOther = 25,
                 Released_NON_STD = 26,
                 Released_STD = 27,

@@ -54,7 +54,7 @@ namespace PelvaNix.Tests
         private static void GrantDocumentRights(CBaton oBaton, int iGenoKey = 2)
         {
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.DOCUMENT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
-            GrantOnNode(oBaton, iGenoKey, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress, (int)CEnumerator.Document.Security.AdminVersionRollback, (int)CEnumerator.Document.Security.Approve, (int)CEnumerator.Document.Security.Revoke, (int)CEnumerator.Document.Security.Delete);
+            GrantOnNode(oBaton, iGenoKey, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress, (int)CEnumerator.Document.Security.AdminVersionRollback, (int)CEnumerator.Document.Security.Approve, (int)CEnumerator.Document.Security.Revoke, (int)CEnumerator.Document.Security.Delete, (int)CEnumerator.Document.Security.Revise);
         }
 
         /// <summary>A file of the temporary folder, as CreateTempFile writes it for the host to hand on (its URL).</summary>
@@ -980,26 +980,25 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Only an obsolete document"));
 
             // Obsoleting the current revision wants an earlier one in the revision history, no active workflow stage and no
-            // revision obsoleted before; past these checks it stops at the Revise right (which maps to no rights field).
+            // revision obsoleted before; with the Revise right the document takes back the user revision of the history's
+            // latest entry, which is marked obsoleted, and a second one is refused.
             DataSet oObsoleteRevision = oDocument.GetSchemaObsoleteRevision();
             oObsoleteRevision.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "obsoleted");
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
             Assert.Equal("The document has no earlier revision to take the place of the current one.", Messages(oBaton));
-            Query("INSERT INTO DOC_LCS_HISTORY (IDOC_ID, INT_REV_NO, INT_USER_REV_NO, USER_REV_NO_VALUE, LCS_CODE) VALUES ({0}, 0, 1, '0', '') RETURNING IDOC_ID", iDocId.ToString());
+            Query("INSERT INTO DOC_LCS_HISTORY (IDOC_ID, INT_REV_NO, INT_USER_REV_NO, USER_REV_NO_VALUE, LCS_CODE, USER_REV_NO_INDEX, USER_REV_SERIES_ID) VALUES ({0}, 0, 1, 'P1', '', 0, 1) RETURNING IDOC_ID", iDocId.ToString());
             Query("INSERT INTO WF_RUN_STAGES (RUN_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE) VALUES (99929001, {0}, {1}, 1) RETURNING RUN_ID", iDocId.ToString(), Wrench_SQLBank.CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Document, CEnumerator.Modules.Document));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
             Assert.Equal("The revision cannot be obsoleted while the document is in a workflow.", Messages(oBaton));
             Query("DELETE FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} RETURNING RUN_ID", iDocId.ToString());
-            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = now() WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
+            Assert.True(oDocument.ObsoleteRevision(oObsoleteRevision) == ReturnCode.Passed, Messages(oBaton));
+            Assert.Equal("P1", Scalar("SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT REVISION_STATUS FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND OBSOLETED_ON IS NOT NULL", iDocId.ToString())));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
             Assert.Equal("A revision of this document has already been obsoleted.", Messages(oBaton));
-            Query("UPDATE DOC_LCS_HISTORY SET OBSOLETED_ON = NULL WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Passed, oDocument.ObsoleteRevision(oObsoleteRevision));
-            Assert.DoesNotContain("revision", Messages(oBaton));
 
             // Issued (as a transmittal issues it): its status and who issued it; an unknown document is refused. Leaving an
             // external stage checks the document's approval setting, and refuses an unknown document.

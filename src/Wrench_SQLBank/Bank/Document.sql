@@ -316,6 +316,14 @@ UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
 SELECT * FROM (SELECT * FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} ORDER BY INT_USER_REV_NO DESC LIMIT 1) L
 --#286@CDocument.31 ValidateObsoleteRevision: the active workflow stages of document {0}, which keep its revision from being obsoleted
 SELECT OBJECT_ID AS IDOC_ID, RUN_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND IS_ACTIVE = 1
+--#3@CDocument.32 ObsoleteRevision GetDocumentOnLatestandObsoletedRevision: the latest revision in the revision history of document {0} (as #279@CDocument.31 finds it), whose user revision the document takes back and which is marked obsoleted
+SELECT * FROM (SELECT * FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} ORDER BY INT_USER_REV_NO DESC LIMIT 1) L
+--#2@CDocument.32 ObsoleteRevision GetDocumentAllInfo: document {0} as DOC_INFO keeps it (the caller keeps its revision, user revision, life-cycle status, number and version)
+SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
+--#4@CDocument.32 ObsoleteRevision UpdateRevision: document {1} takes back the user revision of that history entry ({0} set statement)
+UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
+--#5@CDocument.32 ObsoleteRevision UpdateRevisionObsoleteCondition: the history entry {2} (INT_USER_REV_NO) of document {1} is marked obsoleted ({0} set statement: its status, when, by whom, remarks)
+UPDATE DOC_LCS_HISTORY SET {0} WHERE IDOC_ID = {1} AND INT_USER_REV_NO = {2}
 --#304@CDocument.96 SendCorrespondenceInternalMail: the mail template a correspondence is sent with (CORR_MAIL_TEMPLATE_ID; none: the default mail) ({0} IDOC_ID)
 SELECT CORR_MAIL_TEMPLATE_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}
 --#48@CDocument.96 SendCorrespondenceInternalMail: the mail header of a correspondence ({0} IDOC_ID)
