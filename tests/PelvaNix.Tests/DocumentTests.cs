@@ -675,8 +675,8 @@ namespace PelvaNix.Tests
             Assert.Equal("Saved as " + sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
             Assert.Equal((int)CEnumerator.Document.DocumentType.DOCUMENT, Convert.ToInt32(oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
 
-            // One old revision deleted: the document with its file is given an old revision 0 (Revise stops in its right, so
-            // the row is put in as Revise keeps it) and is current at revision 1; deleting revision 0 takes it out of the
+            // One old revision deleted: the document with its file is given an old revision 0 (Revise stops before it writes a
+            // revision, at BIZLOGIC #3001, so the row is put in here) and is current at revision 1; deleting revision 0 takes it out of the
             // revisions, the current one stays, and the file the current revision still uses is kept.
             string sWithFile = oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
             Query("INSERT INTO DOC_INFO_REV (IDOC_ID, DOC_NO, DOC_DESCRIPTION, INT_REV_NO, VERSION_NO, FILE_ID, DOC_STATUS, GENO_KEY, ORDER_ID, REV_SERIES_ID, REV_NO_INDEX, REVISED_ON) " +
