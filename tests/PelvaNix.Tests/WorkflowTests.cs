@@ -64,6 +64,12 @@ namespace PelvaNix.Tests
             // The start is committed; its assignment mail is not joined (a warning).
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            // A second start on the document, which has its run, is refused (WORKFLOW 28).
+            oBaton.Messages.Clear();
+            DataSet oAgain = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Again"), ("MAIL_REQUIRED", 0));
+            oAgain.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAgain));
+            Assert.Contains("A workflow has already been started on the document.", Messages(oBaton));
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             DataRow oSent = Assert.Single(oRouting.Tables[0].AsEnumerable());
