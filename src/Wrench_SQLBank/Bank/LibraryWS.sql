@@ -8,3 +8,6 @@ SELECT D.IDOC_ID,
     (SELECT COUNT(*) FROM DOC_INFO_ASSO A WHERE A.LINK_OBJECT_ID = D.IDOC_ID AND A.LINK_OBJECT_TYPE = 0 AND A.DOC_ID_ASSO IS NOT NULL)::int AS REFER_DOC_COUNT,
     0 AS INTR_APPR_STAT_DOC_COUNT
 FROM DOC_INFO D WHERE D.IDOC_ID = {0}
+--#10 GetDefaultMailMessage: the document a workflow mail tells of, its number, description and revision (Object_Number, Object_Desc, Object_Revision) and its project (OrderNumber, OrderName) ({0} document id)
+SELECT D.DOC_NO AS Object_Number, D.DOC_DESCRIPTION AS Object_Desc, D.REV_NO_VALUE AS Object_Revision, O.ORDER_NO AS OrderNumber, O.ORDER_DESCRIPTION AS OrderName
+FROM DOC_INFO D LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = D.ORDER_ID WHERE D.IDOC_ID = {0}
