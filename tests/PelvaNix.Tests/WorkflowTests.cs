@@ -158,7 +158,13 @@ namespace PelvaNix.Tests
             // read back by GetRoutingDetails; the route mail after the commit is not joined (a warning). A second completion is refused.
             oBaton.Messages.Clear();
             DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
-            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
+            // The stage's plain resource entry is not the one that completes it (BizLogic 154@CWorkflow.35).
+            DataRow oPlain = oRouted.Tables[0].AsEnumerable().First(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
+            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oPlain["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oPlain["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
+            Assert.Equal("The workflow step is not a work review step, so it cannot be completed.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete) != ReturnCode.Failure, Messages(oBaton));
             Assert.Equal(("4", "100.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
             DataSet oCompleted = null;
@@ -169,6 +175,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
+            Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
         }
 
         /// <summary>
