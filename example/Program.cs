@@ -126,7 +126,8 @@ namespace Example
                 sEntry.StartsWith("Search") ? "GetSchema" + sEntry.Substring(6) + "Search" : null,
                 sBulkOf == null ? null : "GetSchema" + sBulkOf, sBulkOf == null ? null : "GetInputSchema" + sBulkOf,
                 sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null,
-                sEntry.StartsWith("Add") ? "GetSchemaManage" + sEntry.Substring(3) : null, sEntry.StartsWith("Remove") ? "GetSchemaManage" + sEntry.Substring(6) : null, "GetInputSchema" };
+                sEntry.StartsWith("Add") ? "GetSchemaManage" + sEntry.Substring(3) : null, sEntry.StartsWith("Remove") ? "GetSchemaManage" + sEntry.Substring(6) : null,
+                sEntry.StartsWith("Bulk") ? "GetSchemaBulkOperation" : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
