@@ -409,7 +409,7 @@ namespace PelvaNix.Tests
             oFramed = new System.Data.DataSet();
             oMail.FrameMailStructure(oRequest, ref oFramed);
             Assert.Equal(0, oFramed.Tables.Count);
-            Assert.True(oBaton.Messages.Count > iMessages);
+            Assert.Equal("A mail to frame needs its object and its sub-operation.", oBaton.Messages[iMessages].Message);
         }
 
         [Fact]
