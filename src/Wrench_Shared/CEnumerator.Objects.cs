@@ -289,7 +289,8 @@ namespace Wrench_Shared
             Engineering = 246,
             EngineeringBOMHeader = 247,
             EngineeringDocuments = 248,
-            ePart = 249,
+            /// <summary>The part object type as CPart.3 spells it (an e before every name), checking a part's revoke right.</summary>
+            ePart = PART,
             ePARTPLANT = 250,
             ePJPProject = 5,
             Equipment = 252,

@@ -528,6 +528,8 @@ namespace Wrench_Shared
                 EditPdAsBuilt = 21,
                 eRELEASE = 22,
                 eREVOKE = 23,
+                /// <summary>The part's Revoke right (CAN_REVOKE), which ValidateRevokePart checks as eREVOKE (CPart.3 spells every name with an e).</summary>
+                Revoke = eREVOKE,
                 FLUSH_WORKFLOW = 24,
                 GENEALOGY_EDIT_TARGET = 25,
                 GN_PART_MAIN_ADD_REV = 26,

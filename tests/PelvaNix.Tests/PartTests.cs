@@ -79,7 +79,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject);
+            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke);
 
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
@@ -124,6 +124,17 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("ADMIN", Query("SELECT OBSOLETED_BY FROM PART_MASTER WHERE PART_ID = {0}", iHousing.ToString()).Rows[0][0].ToString());
             Assert.Contains("Only a released part can be made obsolete.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.OBSOLETE, PART_ID = iPart }, out PartResponse _));
+            // A released part is revoked (ValidateRevokePart checks the part's Revoke right as CPart.3 spells it, eREVOKE on
+            // Objects.ePart); the revised first part, not released, is refused.
+            Manage(sToken, fnNew(Unique("P")), out PartResponse oThird);
+            int iThird = (int)oThird.OutputCreatePart.Single().PART_ID;
+            foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE, CEnumerator.PartOperation.REVOKE })
+            {
+                oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iThird }, out PartResponse oDone);
+                Assert.True(oDone.ProcessDetails.All(p => p.ProcessStatus == 1), eOperation + ": " + string.Join(" | ", oErrors));
+            }
+            Assert.Equal("ADMIN", Query("SELECT REVOKED_BY FROM PART_MASTER WHERE PART_ID = {0}", iThird.ToString()).Rows[0][0].ToString());
+            Assert.Contains("Only a released part can be revoked.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REVOKE, PART_ID = iPart }, out PartResponse _));
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
