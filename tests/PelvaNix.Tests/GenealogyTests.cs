@@ -255,6 +255,9 @@ namespace PelvaNix.Tests
             GenealogySettings oNoPath = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 228, OPERATION_ID = 2, VALUE = 1 } } };
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoPath));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "Copy-out paths are turned on for the genealogy level, but none is given.");
+            GenealogySettings oNoNumber = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 202, OPERATION_ID = 2, VALUE = 1 } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoNumber));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 202 is turned on, but the object number (setting 204) is not given.");
         }
     }
 }
