@@ -187,6 +187,31 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void TimeLogSubmittedIsApprovedOnceWhenItsApprovalAsksNoApproverRight()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(70010, out oBaton);
+            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
+            DataSet oLog = TimeLog(oTimeSheet, Unique("Approve"), "0.45", out int iActivityId);
+            Assert.True(oTimeSheet.CreateTimeSheet(oLog) == ReturnCode.Success, Errors(oBaton));
+            int iTimeLogId = Convert.ToInt32(oLog.Tables["INPUT_MAIN"].Rows[0]["TL_ID"]);
+            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeSheet();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iTimeLogId, "For approval");
+            Assert.True(oTimeSheet.SubmitTimeSheet(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            // NEED_AUTO_APPROVE (an optional column of the approval) skips the approver's own-rights check.
+            DataSet oApprove = oTimeSheet.GetSchemaApprove();
+            oApprove.Tables["INPUT_MAIN"].Columns.Add("NEED_AUTO_APPROVE");
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iTimeLogId, "Approved", 0, "1");
+            Assert.True(oTimeSheet.Approve(oApprove) == ReturnCode.Success, Errors(oBaton));
+            DataRow oRead = Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + iTimeLogId).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal((int)CEnumerator.TimeSheet.Status.Approved, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", iTimeLogId.ToString()));
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.Approve(oApprove));
+            Assert.Contains("Only a submitted time log can be approved.", Errors(oBaton));
+        }
+
+        [Fact]
         public void TimeRequestIsCreatedOpenAndListedForItsUser()
         {
             CBaton oBaton;
