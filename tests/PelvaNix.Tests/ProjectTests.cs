@@ -196,6 +196,9 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iSecond)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(0, OrdersNumbered(sSecond));
             Assert.Equal(1, OrdersNumbered(sFirst));
+            DataSet oRemoved = null;
+            Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oRemoved));
+            Assert.Contains("The project does not exist.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet oNone = null;
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(-1, "ADMIN", ref oNone));
