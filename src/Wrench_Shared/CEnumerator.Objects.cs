@@ -204,7 +204,8 @@ namespace Wrench_Shared
             CUSTOM_CHARACTERISTISC = 167,
             Custom_Char_Class = 168,
             CustomCharClassLink = 169,
-            Customcharlov = 170,
+            // The custom characteristics' value lists, master item 30 (CProjects.2 checks Access on it as GetCustomCharLOVMaster does on Masters).
+            Customcharlov = MASTERS,
             CustomCharLOVMaster = 171,
             Customer = 172,
             CUSTOM_PROPERTIES = 173,

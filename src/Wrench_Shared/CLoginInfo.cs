@@ -7,11 +7,11 @@ namespace Wrench_Shared
     {
         #region Enums
 
-        /// <summary>What the client asks for a row it sends back (its OPERATION_ID).</summary>
+        /// <summary>What the client asks for a row it sends back (its OPERATION_ID): 0 a new link (ValidateManageCustomCharLOVProjectLink), 2 a removal, as the other custom property requests number them.</summary>
         public enum ActionType
         {
-            INSERT = 1,
-            DELETE = 3,
+            INSERT = 0,
+            DELETE = 2,
         }
 
         #endregion

@@ -248,6 +248,20 @@ namespace PelvaNix.Tests
                 AssertSucceeded(new GateWay.CMaster().ManageCustomCharLOVMaster(new CustomCharLOVMasterRequest { Token = sToken, customCharLOVMaster = new List<CustomCharLOVMaster> { new CustomCharLOVMaster { PROCESS_ID = 1, CHAR_ID = oList.CHAR_ID, CLASS_ID = iClassId, LOV_VALUE = sFormat, LOV_DESCRIPTION = "Sheet " + sFormat, OPERATION_ID = 0 } } }));
             }
             Func<string, string> LovId = sFormat => Scalar("SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = {0}::int AND LOV_VALUE = {1}", oList.CHAR_ID.Value.ToString(), sFormat).ToString();
+            // A4 kept for a project (CProjects.ManageCustomCharLOVProjectLink, operations 0 and 2): that project's list shows both
+            // values, another project's only A3; linked again it is refused; taken off, every project sees it again.
+            CBaton oProjectBaton = ProjectTests.SignedIn(69730);
+            int iOrderId = ProjectTests.CreatedProject(oProjectBaton, ProjectTests.ProjectNode(69730, oProjectBaton), Unique("P10"));
+            Func<int, ProcessResponse> ProjectLov = iOperation => new GateWay.CProjects().ManageCustomCharLOVProjectLink(new Wrench_DataContract.Projects.CustomCharLOVProjectLinkRequest { Token = sToken,
+                customCharLOVProjectLinkMaster = new List<Wrench_DataContract.Projects.CustomCharLOVProjectLink> { new Wrench_DataContract.Projects.CustomCharLOVProjectLink { PROCESS_ID = 1, ORDER_ID = iOrderId,
+                    customCharLOVProjectLinkLOVs = new List<Wrench_DataContract.Projects.CustomCharLOVProjectLinkLOV> { new Wrench_DataContract.Projects.CustomCharLOVProjectLinkLOV { LOV_ID = int.Parse(LovId("A4")), OPERATION_ID = iOperation } } } } });
+            Func<int, string> Values = iOrder => string.Join("|", new GateWay.CMaster().GetCustomCharLOVMaster(new GetCustomCharLOVMasterRequest { Token = sToken, CHAR_ID = oList.CHAR_ID, CLASS_ID = iClassId, ORDER_ID = iOrder })
+                .DataList["LOV"].Select(r => Field(r, "LOV_VALUE").ToString()));
+            AssertSucceeded(ProjectLov(0));
+            Assert.Equal("A3|A4 A3", Values(iOrderId) + " " + Values(iOrderId + 1));
+            Assert.Contains("A value-list entry is linked with the project already.", ProjectLov(0).ProcessDetails[0].Errors);
+            AssertSucceeded(ProjectLov(2));
+            Assert.Equal("A3|A4", Values(iOrderId + 1));
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
             CCustomProperties oCustom = new CCustomProperties(ref oBaton);
