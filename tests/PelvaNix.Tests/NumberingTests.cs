@@ -104,6 +104,9 @@ namespace PelvaNix.Tests
 
             ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
             Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+            // A block given without its PROCESS_ID stops the request, with the message of the removal (BLOCK 1).
+            oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { BLOCK_ID = oFirst.BLOCK_ID } } });
+            Assert.StartsWith("The number blocks could not be removed: ", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
             [Fact]
         public void TemplateMadeFromAnAutomaticBlockGivesConsecutiveNumbers()
