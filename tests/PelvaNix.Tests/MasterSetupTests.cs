@@ -262,6 +262,9 @@ namespace PelvaNix.Tests
             Assert.Contains("A value-list entry is linked with the project already.", ProjectLov(0).ProcessDetails[0].Errors);
             AssertSucceeded(ProjectLov(2));
             Assert.Equal("A3|A4", Values(iOrderId + 1));
+            // Requests that stop (no list of links given) answer with their messages.
+            Assert.StartsWith("The project request stopped: ", new GateWay.CProjects().ManageCustomCharLOVProjectLink(new Wrench_DataContract.Projects.CustomCharLOVProjectLinkRequest { Token = sToken }).ProcessDetails[0].Errors[0]);
+            Assert.StartsWith("The custom property request stopped: ", new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken }).ProcessDetails[0].Errors[0]);
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
             CCustomProperties oCustom = new CCustomProperties(ref oBaton);

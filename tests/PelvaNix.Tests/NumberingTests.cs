@@ -188,6 +188,7 @@ namespace PelvaNix.Tests
             GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
             DataResponse oList = new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken, REV_SERIES_ID = oSeries.REV_SERIES_ID });
             Assert.Equal(new[] { "A", "B" }, oList.DataList["RevisionSeriesList"].Select(r => Convert.ToString(Field(r, "EXTERNAL_REV_NO"))).ToArray());
+            Assert.Contains("Give the revision series to list.", new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken }).ProcessDetails[0].Errors);
 
             oSeries.revisionSeriesList = new List<RevisionSeriesListItem> { new RevisionSeriesListItem { OPERATION_ID = 2, INTERNAL_REV_NO = 7, EXTERNAL_REV_NO = "H" } };
             ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
