@@ -564,5 +564,26 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageGenealogy(Genealogy("REMOVE_GENEALOGY", Read()[0]["ORDER_GENO_ID"], 0, 0)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("63122", string.Join("|", Read().Select(r => r["GENO_KEY"])));
         }
+
+        /// <summary>Jobs 18 to 20: an input without its tables is refused by each settings entry with a message that says so.</summary>
+        [Fact]
+        public void SettingsGivenNoInputTablesAreRefusedWithTheirMessages()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(69740);
+            CProjects oProjects = new CProjects(ref oBaton);
+            foreach ((Func<DataSet, ReturnCode> Entry, string sMessage) in new (Func<DataSet, ReturnCode>, string)[]
+            {
+                (oProjects.BulkImportArea, "The request failed: The input is missing or not valid: give the project (ORDER_ID) and the rows of its tables."),
+                (oProjects.ManageGroupWiseLCSForProject, "The request failed: The input is missing: give the project (ORDER_ID) and the tables of its group-wise lifecycle statuses."),
+                (oProjects.ManageTranstype, "The transmittal types could not be saved: The input is missing or not valid: give the project (ORDER_ID) and the tables of GetSchemaManageTranstype."),
+                (oProjects.ManageTransTypeLCS, "The input is missing: give the project (ORDER_ID)."),
+                (oProjects.RemoveOrderLifecycleDistributionOption, "The lifecycle distribution could not be changed: The input is missing or not valid: give the project (ORDER_ID) and the distribution tables."),
+            })
+            {
+                oBaton.Messages.Clear();
+                Assert.NotEqual(ReturnCode.Success, Entry(new DataSet()));
+                Assert.Equal(sMessage, oBaton.Messages[0].ToString());
+            }
+        }
     }
 }
