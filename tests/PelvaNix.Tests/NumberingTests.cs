@@ -104,6 +104,9 @@ namespace PelvaNix.Tests
 
             ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
             Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+            // A block given without its PROCESS_ID stops the request, with the message of the removal (BLOCK 1).
+            oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { BLOCK_ID = oFirst.BLOCK_ID } } });
+            Assert.StartsWith("The number blocks could not be removed: ", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
             [Fact]
         public void TemplateMadeFromAnAutomaticBlockGivesConsecutiveNumbers()
@@ -185,6 +188,7 @@ namespace PelvaNix.Tests
             GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
             DataResponse oList = new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken, REV_SERIES_ID = oSeries.REV_SERIES_ID });
             Assert.Equal(new[] { "A", "B" }, oList.DataList["RevisionSeriesList"].Select(r => Convert.ToString(Field(r, "EXTERNAL_REV_NO"))).ToArray());
+            Assert.Contains("Give the revision series to list.", new GateWay.CMaster().GetRevisonSeriesList(new GetRevisionSeriesListRequest { Token = sToken }).ProcessDetails[0].Errors);
 
             oSeries.revisionSeriesList = new List<RevisionSeriesListItem> { new RevisionSeriesListItem { OPERATION_ID = 2, INTERNAL_REV_NO = 7, EXTERNAL_REV_NO = "H" } };
             ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
