@@ -411,7 +411,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
-        /// (TRANSMITTAL #7@CTransmittal.11) and is refused for want of the release right, and stays unreleased.
+        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is refused for want of the release right, and stays unreleased.
         /// </summary>
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
@@ -435,6 +435,8 @@ namespace PelvaNix.Tests
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             Assert.Contains("on transmittal objects", Messages(oBaton));
+            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file).
+            Assert.DoesNotContain("could not be read", Messages(oBaton));
             Assert.DoesNotContain("no documents", Messages(oBaton));
             Assert.DoesNotContain("released", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());

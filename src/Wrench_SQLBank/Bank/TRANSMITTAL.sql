@@ -16,8 +16,8 @@ SELECT R.TRANS_ID, R.USER_ID AS LOGIN_NAME, R.TO_CC_DL AS USER_CATEGORY, R.NO_OF
 FROM TRANS_TO_CC_DL_DET R LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0} ORDER BY R.SL_NO
 --#3@CTransmittal.17 GetTransmittalDetails: the distribution options of transmittal {0} (DISTRIBUTION_OPTION)
 SELECT TRANS_ID, DOC_TYPE, NEED_REF_DOC FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID = {0}
---#1@CTransmittal.17 GetTransmittalDetails: the files attached to the acknowledgement of transmittal {0} (ACKNOWLEDGEMENT_ATTACHMENT)
-SELECT A.TRANS_ID, A.FILE_ID, A.DESCRIPTION, F.ORIGINAL_F_NAME FROM TRANS_ACK_ATTACHMENT A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID WHERE A.TRANS_ID = {0}
+--#1@CTransmittal.17 GetTransmittalDetails: the files attached to the acknowledgement of transmittal {0} (ACKNOWLEDGEMENT_ATTACHMENT), kept as ManageAcknowledgeAttachment writes them (ACK_FILE_ID, ACK_FILE_REMARKS), under the attachment input's names
+SELECT A.TRANS_ID, A.ACK_FILE_ID AS FILE_ID, A.ACK_FILE_REMARKS AS DESCRIPTION, F.ORIGINAL_F_NAME FROM TRANS_ACK_ATTACHMENT A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.ACK_FILE_ID WHERE A.TRANS_ID = {0}
 --#4@CTransmittal.17 GetTransmittalDetails: the distribution option files of transmittal {0} as user {1} reads them (DISTRIBUTION_OPTION_FILES)
 SELECT D.TRANS_ID, D.DOC_TYPE, D.IDOC_ID, D.FILE_ID, D.IS_CHECKED, D.REMARKS, F.ORIGINAL_F_NAME FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES D
 LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0} AND {1} > 0
@@ -52,10 +52,11 @@ SELECT T.*, L.LCS_TYPE FROM TRANSMITTAL_MST T LEFT JOIN LIFECYCLE_STATUS_MASTER 
 SELECT VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_NO_INDEX FROM DOC_INFO WHERE IDOC_ID = {0}
 --#2@CTransmittal.26 CreateLegacyTransmittal: the version and user revision of document {0} at its older revision {1}, narrowed by the caller to the fields it reads
 SELECT VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_NO_INDEX FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
---#7@CTransmittal.11 ValidateRelease (QUERY_GET_EDRTRANSMITTAL_DOC_LIST): the documents of transmittal {0} (Latest flavour) with their revision, status, disposition, the origin and receipt rule of their level and the check-out of their file (TRANS_DOCS)
-SELECT D.IDOC_ID, D.INT_REV_NO, D.FILE_ID, coalesce(D.IS_OLD_REVISION, 0) AS IS_OLD_REVISION, I.DOC_NO, I.REV_NO_VALUE, I.USER_REV_NO_VALUE, I.VERSION_NO, I.CLIENT_DOC_NO, I.DOC_STATUS,
+--#7@CTransmittal.11 ValidateRelease (QUERY_GET_EDRTRANSMITTAL_DOC_LIST): the documents of transmittal {0} (Latest flavour) with their revision, status, disposition, the origin and receipt rule of their level and the file of the attached revision (DOC_INFO's, or DOC_INFO_REV's for an older revision; the attach keeps no file) with its check-out (TRANS_DOCS)
+SELECT D.IDOC_ID, D.INT_REV_NO, F.FILE_ID, coalesce(D.IS_OLD_REVISION, 0) AS IS_OLD_REVISION, I.DOC_NO, I.REV_NO_VALUE, I.USER_REV_NO_VALUE, I.VERSION_NO, I.CLIENT_DOC_NO, I.DOC_STATUS,
 I.SPECTER_DISPOSITION, I.EXT_AGENCY_TRN_NO, I.EXT_AGENCY_TRN_RCPT_DATE, L.DOC_ORIGIN_CODE, L.RECEIPT_DETAILS, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT
-FROM TRANS_DOC_DET D JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = I.GENO_KEY LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE D.TRANS_ID = {0} ORDER BY I.DOC_NO
+FROM TRANS_DOC_DET D JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = I.GENO_KEY
+LEFT JOIN DOC_INFO_REV R ON R.IDOC_ID = D.IDOC_ID AND R.INT_REV_NO = D.INT_REV_NO AND D.IS_OLD_REVISION = 1 LEFT JOIN FILE_INDEX F ON F.FILE_ID = coalesce(R.FILE_ID, I.FILE_ID) WHERE D.TRANS_ID = {0} ORDER BY I.DOC_NO
 --#10@CTransmittal.11 ValidateRelease (QUERY_GET_ORDER_TRANSMITTAL_TYPES): the settings of transmittal type {0} in project {1}, narrowed by the caller to the fields it reads
 SELECT * FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}' AND ORDER_ID = {1}
 --#3002 DetachTransmittalDocs: document {3} detached from released transmittal {4} is logged under id {0} with the id of the user {1} who detached it and the time {2}
