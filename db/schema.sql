@@ -4025,3 +4025,5 @@ ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID intege
 ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;
 -- ManageScheduledProcess (operation 3) moves a workflow message content's text into a file of the vault (MAIL #1034@CUtility.59); GetWFCommentLogDetails reads it back from there.
 ALTER TABLE MESSAGE_CONTENT_MASTER ADD COLUMN IF NOT EXISTS MESSAGE_FILE_ID integer;
+-- A task started or completed before its predecessor met the link keeps the warning on the link (BIZLOGIC_WBS #7, ProcessTaskLinkingConstraints).
+ALTER TABLE TASK_LINKED_WBS_DTL ADD COLUMN IF NOT EXISTS WARNING varchar(1000);

@@ -6,6 +6,8 @@ SELECT C.RULE_ID, L.CUSTOM_RULE_ID, L.LOV_ID FROM ORDER_RULE_CUSTOM_LOV_DTLS L J
 SELECT * FROM (SELECT D.TASK_ID, D.WBS_ID, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
 --#1@CCustomProperties the genealogy node of task {0} (GENO_KEY, kept as MODULE_ID)
 SELECT GENO_KEY FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#1@CWorkBreakdownStructure.15 ValidateTaskLinkingConstraints (WBS_TASK_LINK_CONSTRAINTS_SELECT): the predecessor links of task {0} (PRE_TASK_ID, TYPE: SS/FS checked on a start, FF/SF on a completion)
+SELECT PRE_TASK_ID, TYPE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
 --#4 a task ({0} TASK_ID, filled or bound; the callers keep what they read with FilterFields: SLNO, PARENT_ID, TASK_LEVEL, STATUS, IS_SUMMARY, IS_DOCUMENTTASK, TASK_NAME, GENO_KEY, TASK_REVNO, ORDER_ID)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
 --#89 the last serial number of the block of a task: the task and all the tasks under it ({0} TASK_ID; MAX_SLNO is read)
