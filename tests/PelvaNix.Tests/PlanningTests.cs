@@ -364,6 +364,9 @@ namespace PelvaNix.Tests
                 Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
                 iFirstTaskId = iFirstTaskId == 0 ? iTaskId : iFirstTaskId;
             }
+            // A task planned to start before its project (5 January 2026) is refused with its message.
+            Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Early", 21510, out _, (oRow, oInput) => { oRow["PLAN_START_DATE"] = new DateTime(2025, 12, 1); oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 1, 9); }));
+            Assert.Contains("The plan start date of the task is before the start date of the project.", oBaton.Messages.Select(m => m.ToString()));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
@@ -457,7 +460,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: a created task is completed by CompleteTask and GetTaskList reads it back at 100 percent; a task id of 0 is refused.
+        /// Job 25: two created tasks are completed by CompleteTask and GetTaskList reads them back at 100 percent; a task id of 0 is refused.
+        /// Cure, linked finish to finish after Pour, is completed first: its link keeps the warning that Pour had not finished (BIZLOGIC_WBS #7).
         /// </summary>
         [Fact]
         public void CreatedTaskIsCompletedAndReadBackAtFullProgress()
@@ -466,7 +470,8 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 39501, 39500, "CMP");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Assert.True(CreateTask(oWBS, iWBSId, "Pour", 39500 + 10, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            foreach (int iTask in new[] { 0, iTaskId })
+            Succeeded(CreateTask(oWBS, iWBSId, "Cure", 39500 + 10, out int iCureId, (oRow, oInput) => oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iTaskId, "FF", "0d")), oBaton);
+            foreach (int iTask in new[] { 0, iCureId, iTaskId })
             {
                 DataSet oInput = oWBS.GetSchemaCompleteTask();
                 DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
@@ -476,9 +481,10 @@ namespace PelvaNix.Tests
                 Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The task id is required"));
+            Assert.StartsWith("Started or completed by " + sUser + " on ", TestSession.Scalar("SELECT WARNING FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}::int", iCureId.ToString()).ToString());
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
-            Assert.Equal("Pour 100", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"])).Single());
+            Assert.Equal("Pour 100|Cure 100", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"]))));
         }
 
         /// <summary>
