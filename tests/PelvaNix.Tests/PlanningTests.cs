@@ -561,6 +561,14 @@ namespace PelvaNix.Tests
 
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
+            // Pour is still scheduled automatically: its plan dates are not changed by hand unless it is checked in for schedule editing.
+            DataSet oByHand = TaskInput(oWBS, TaskOperations.Update, iPour);
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows.Add(oByHand.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = "Pour";
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PLAN_START_DATE"] = new DateTime(2026, 3, 16);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oByHand, TaskOperations.Update));
+            Assert.Contains("The task is scheduled automatically: the plan dates cannot be changed by hand unless the task is checked in for schedule editing.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet oConstraint = oWBS.GetSchemaManageConstraints();
             oConstraint.Tables["INPUT_MAIN"].Rows.Add(1, iWBSId, iDig, 0, 1, 0);

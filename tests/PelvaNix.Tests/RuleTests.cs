@@ -193,6 +193,9 @@ namespace PelvaNix.Tests
             oList = new GateWay.CWorkBreakdownStructure().GetWBSTaskRuleList(TestSession.Request(oBaton.msToken, ("WBS_ID", iWBSId)));
             Assert.Equal(new[] { "Design signed off", "Drawings issued", "Handed over" }, oList.DataList["WBS_TASK_RULES"].Select(r => TestSession.Field(r, "RULE_DESCRIPTION").ToString()).OrderBy(d => d));
             Assert.Equal(90m, Convert.ToDecimal(TestSession.Scalar("SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Design signed off'", iTaskId.ToString())));
+            // A task that takes no rule set of the project has nothing to refresh, and says so.
+            Assert.NotEqual(ReturnCode.Success, oProjects.RefreshRulesetTask(iOrderId, 1, 1, 1, 1, iTaskId + 1));
+            Assert.Equal("The task takes the rules of no rule set of the project: there is nothing to refresh.", oBaton.Messages.Cast<object>().Last().ToString());
             // RefreshRulesetWBS does the same for every task of the project's WBS (the WBS percentage, last flag, is UpdateWBSPercentage's);
             // the completion of a rule set of progress type 1 (slider) stays the task's own.
             TestSession.Query("UPDATE ORDER_RULE SET RULE_DESCRIPTION = 'Design accepted', COMPLETION_PERCENTAGE_RULE = 80 WHERE RULE_ID = {0}::int RETURNING RULE_ID", oStored.Rows[1]["RULE_ID"].ToString());
