@@ -404,7 +404,8 @@ namespace Wrench_Shared
                 Scheduled = 1,
                 STOPPED = 32,
                 Superseded = 33,
-                Unassigned = 34,
+                /// <summary>A task that may still change level (ChangeTaskLevel): a new task, not yet scheduled or started (0, see Defined).</summary>
+                Unassigned = Defined,
                 UnderRevision = 35,
                 WIP = 36,
                 YetToRevise = 37,

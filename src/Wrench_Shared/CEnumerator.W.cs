@@ -704,6 +704,8 @@ namespace Wrench_Shared
                 CanCancel = 5,
                 CanComplete = 6,
                 CanCreate = 7,
+                // ChangeTaskLevel asks CanCreate of the WBS object type: its Create right (SecurityTypes.Create, CAN_ADD).
+                Create = CanCreate,
                 CanDeclineApprove = 8,
                 CanDeclineReview = 9,
                 CanEdit = 10,

@@ -867,6 +867,14 @@ namespace PelvaNix.Tests
 
             Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
             Assert.Equal("1:Alpha 2:Beta", Order());
+            // ChangeTaskLevel (the WBS object type's Create right, asked for as CanCreate) indents a task only under a summary task.
+            GrantWBSRights(69761, sUser, CEnumerator.Masters.Security.Create);
+            DataSet oLevel = new DataSet();
+            oLevel.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { "PROCESS_ID", "TASK_ID", "INDENT_OUTDENT", "CHECK_IN_REQUIRED" }.Select(c => new DataColumn(c, typeof(int))).ToArray());
+            oLevel.Tables["INPUT_MAIN"].Rows.Add(1, aiTasks[1], CEnumerator.Task.Indent, 0);
+            oLevel.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
+            Assert.Equal("The task cannot change its level: The task it would go under is not a summary task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oImport = oWBS.GetSchemaBulkImport();
             DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();

@@ -1,0 +1,2 @@
+--#6 ChangeTaskLevel (SQLID_GetTaskBasicInfo): a task ({0} TASK_ID; PARENT_ID, SLNO, TASK_LEVEL, WBS_ID, WF_TEAM_ID, STATUS are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
