@@ -972,6 +972,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, Paste(iPhaseId, 0));
             Assert.NotEmpty(oBaton.Messages);
+            Assert.NotEqual(ReturnCode.Success, Paste(iAlphaId + 1000, 1));
+            Assert.Equal("The task to paste does not exist.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
 
         /// <summary>
