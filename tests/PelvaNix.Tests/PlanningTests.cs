@@ -1231,6 +1231,11 @@ namespace PelvaNix.Tests
             DataTable oErrors = null;
             Assert.Equal(ReturnCode.Failure, oWBS.ReviseTask(0, ref oErrors));
             Assert.Contains("The input is missing or not valid.", oBaton.Messages.Select(m => m.ToString()));
+            // A task of a completed WBS (STATUS 2, as CompleteWBS writes it) is not revised.
+            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process));
+            Assert.Contains("The work breakdown structure of the task is completed: its tasks cannot be revised.", oBaton.Messages.Select(m => m.ToString()));
+            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 1 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
             Succeeded(oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process), oBaton);
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
