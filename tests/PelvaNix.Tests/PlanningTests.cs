@@ -1337,9 +1337,14 @@ namespace PelvaNix.Tests
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 64230, 0);
             DataSet oInput = oWBS.GetSchemaTaskScheduleAndStartWorkflow();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-            oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
-            Assert.Equal("You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+            // A project that has not ended (its end date is after today) gives only the right's refusal; one that has ended is refused for that too.
+            foreach (string sEnd in new[] { "now() + interval '1 year'", "now() - interval '1 day'" })
+            {
+                TestSession.Query("UPDATE ORDER_MASTER SET END_DATE = " + sEnd + " WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+                oBaton.Messages.Clear();
+                Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
+                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+            }
         }
     
 
