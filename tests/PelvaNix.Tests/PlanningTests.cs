@@ -364,6 +364,9 @@ namespace PelvaNix.Tests
                 Assert.True(eCreate == (sName == "" ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
                 iFirstTaskId = iFirstTaskId == 0 ? iTaskId : iFirstTaskId;
             }
+            // A task planned to start before its project (5 January 2026) is refused with its message.
+            Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Early", 21510, out _, (oRow, oInput) => { oRow["PLAN_START_DATE"] = new DateTime(2025, 12, 1); oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 1, 9); }));
+            Assert.Contains("The plan start date of the task is before the start date of the project.", oBaton.Messages.Select(m => m.ToString()));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
@@ -457,7 +460,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: a created task is completed by CompleteTask and GetTaskList reads it back at 100 percent; a task id of 0 is refused.
+        /// Job 25: two created tasks are completed by CompleteTask and GetTaskList reads them back at 100 percent; a task id of 0 is refused.
+        /// Cure, linked finish to finish after Pour, is completed first: its link keeps the warning that Pour had not finished (BIZLOGIC_WBS #7).
         /// </summary>
         [Fact]
         public void CreatedTaskIsCompletedAndReadBackAtFullProgress()
@@ -466,7 +470,8 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 39501, 39500, "CMP");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Assert.True(CreateTask(oWBS, iWBSId, "Pour", 39500 + 10, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            foreach (int iTask in new[] { 0, iTaskId })
+            Succeeded(CreateTask(oWBS, iWBSId, "Cure", 39500 + 10, out int iCureId, (oRow, oInput) => oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iTaskId, "FF", "0d")), oBaton);
+            foreach (int iTask in new[] { 0, iCureId, iTaskId })
             {
                 DataSet oInput = oWBS.GetSchemaCompleteTask();
                 DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
@@ -476,9 +481,10 @@ namespace PelvaNix.Tests
                 Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The task id is required"));
+            Assert.StartsWith("Started or completed by " + sUser + " on ", TestSession.Scalar("SELECT WARNING FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}::int", iCureId.ToString()).ToString());
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
-            Assert.Equal("Pour 100", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"])).Single());
+            Assert.Equal("Pour 100|Cure 100", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"]))));
         }
 
         /// <summary>
@@ -555,6 +561,14 @@ namespace PelvaNix.Tests
 
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
+            // Pour is still scheduled automatically: its plan dates are not changed by hand unless it is checked in for schedule editing.
+            DataSet oByHand = TaskInput(oWBS, TaskOperations.Update, iPour);
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows.Add(oByHand.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = "Pour";
+            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PLAN_START_DATE"] = new DateTime(2026, 3, 16);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oByHand, TaskOperations.Update));
+            Assert.Contains("The task is scheduled automatically: the plan dates cannot be changed by hand unless the task is checked in for schedule editing.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet oConstraint = oWBS.GetSchemaManageConstraints();
             oConstraint.Tables["INPUT_MAIN"].Rows.Add(1, iWBSId, iDig, 0, 1, 0);
@@ -853,6 +867,14 @@ namespace PelvaNix.Tests
 
             Succeeded(oWBS.CutCopyTask(iWBSId, aiTasks[1], aiTasks[0], 1, 0), oBaton);
             Assert.Equal("1:Alpha 2:Beta", Order());
+            // ChangeTaskLevel (the WBS object type's Create right, asked for as CanCreate) indents a task only under a summary task.
+            GrantWBSRights(69761, sUser, CEnumerator.Masters.Security.Create);
+            DataSet oLevel = new DataSet();
+            oLevel.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { "PROCESS_ID", "TASK_ID", "INDENT_OUTDENT", "CHECK_IN_REQUIRED" }.Select(c => new DataColumn(c, typeof(int))).ToArray());
+            oLevel.Tables["INPUT_MAIN"].Rows.Add(1, aiTasks[1], CEnumerator.Task.Indent, 0);
+            oLevel.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
+            Assert.Equal("The task cannot change its level: The task it would go under is not a summary task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oImport = oWBS.GetSchemaBulkImport();
             DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
@@ -950,6 +972,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, Paste(iPhaseId, 0));
             Assert.NotEmpty(oBaton.Messages);
+            Assert.NotEqual(ReturnCode.Success, Paste(iAlphaId + 1000, 1));
+            Assert.Equal("The task to paste does not exist.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
 
         /// <summary>
@@ -1207,6 +1231,11 @@ namespace PelvaNix.Tests
             DataTable oErrors = null;
             Assert.Equal(ReturnCode.Failure, oWBS.ReviseTask(0, ref oErrors));
             Assert.Contains("The input is missing or not valid.", oBaton.Messages.Select(m => m.ToString()));
+            // A task of a completed WBS (STATUS 2, as CompleteWBS writes it) is not revised.
+            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 2 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process));
+            Assert.Contains("The work breakdown structure of the task is completed: its tasks cannot be revised.", oBaton.Messages.Select(m => m.ToString()));
+            TestSession.Query("UPDATE WBS_HEADER SET STATUS = 1 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
             Succeeded(oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process), oBaton);
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
@@ -1308,9 +1337,14 @@ namespace PelvaNix.Tests
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 64230, 0);
             DataSet oInput = oWBS.GetSchemaTaskScheduleAndStartWorkflow();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-            oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
-            Assert.Equal("You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+            // A project that has not ended (its end date is after today) gives only the right's refusal; one that has ended is refused for that too.
+            foreach (string sEnd in new[] { "now() + interval '1 year'", "now() - interval '1 day'" })
+            {
+                TestSession.Query("UPDATE ORDER_MASTER SET END_DATE = " + sEnd + " WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+                oBaton.Messages.Clear();
+                Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
+                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+            }
         }
     
 
