@@ -29,7 +29,7 @@ namespace PelvaNix.Tests
             oRow["ORDER_NO"] = sOrderNo;
             oRow["ORDER_DESCRIPTION"] = "Project " + sOrderNo;
             oRow["START_DATE"] = new DateTime(2026, 1, 5);
-            oRow["END_DATE"] = new DateTime(2026, 12, 18);
+            oRow["END_DATE"] = new DateTime(2027, 12, 17);
             oRow["GENO_KEY"] = 1;
             oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
             oInput.AcceptChanges();
@@ -173,7 +173,7 @@ namespace PelvaNix.Tests
             string[] asCopies = { TestSession.Unique("P17"), TestSession.Unique("P17") };
             for (int i = 0; i < asCopies.Length; i++)
             {
-                oBulk.Tables["INPUT_MAIN"].Rows.Add(i + 1, iFirst, asCopies[i], "Copy " + asCopies[i], new DateTime(2026, 1, 5), new DateTime(2026, 12, 18));
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(i + 1, iFirst, asCopies[i], "Copy " + asCopies[i], new DateTime(2026, 1, 5), new DateTime(2027, 12, 17));
                 oBulk.Tables["PROJECT_PROPERTIES"].Rows.Add(i + 1, (int)CEnumerator.Project.ProjectProperties.Areas);
             }
             Assert.True(oProjects.CopyPasteProjectBulk(oBulk) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
@@ -184,7 +184,7 @@ namespace PelvaNix.Tests
             // Without a property list (the default) a new project is made from the source's general settings only.
             DataSet oPlain = oProjects.GetSchemaCopyPasteProject();
             string sPlain = TestSession.Unique("P17");
-            oPlain.Tables["INPUT_MAIN"].Rows.Add(1, sPlain, "Copy " + sPlain, new DateTime(2026, 1, 5), new DateTime(2026, 12, 18));
+            oPlain.Tables["INPUT_MAIN"].Rows.Add(1, sPlain, "Copy " + sPlain, new DateTime(2026, 1, 5), new DateTime(2027, 12, 17));
             Assert.True(oProjects.CopyPasteProject(iFirst, oPlain) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("Copy " + sPlain + " 0", TestSession.Scalar("SELECT O.ORDER_DESCRIPTION || ' ' || count(A.AREA_CODE) FROM ORDER_MASTER O LEFT JOIN ORDER_AREA A ON A.ORDER_ID = O.ORDER_ID WHERE O.ORDER_NO = {0} GROUP BY O.ORDER_DESCRIPTION", sPlain).ToString());
             Assert.Equal(ReturnCode.Failure, oProjects.CopyPasteProject(999999, CopyInput(), oAreasOnly));
