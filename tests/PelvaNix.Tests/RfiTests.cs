@@ -140,7 +140,10 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Empty(oConversations.DataList["RFI_CONVERSATIONS"]);
 
-            // An RFI without its coordinator is not submitted.
+            // An RFI without recipients is not sent, nor one without its coordinator submitted.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Name the recipients of the RFI before sending it.");
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Choose the RFI's coordinator before submitting it.");
