@@ -450,6 +450,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Chipped tile" } }));
+            Assert.Equal("A snag with this reference number already exists on the order.", oBaton.Messages[0].Message);
+            oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
         }
