@@ -83,12 +83,14 @@ namespace PelvaNix.Tests
 
             Meeting oRefused = NewMeeting(sRefNo, new DateTime(2027, 3, 2, 12, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0));
             oRefused.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant }, new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant } };
+            oRefused.meetingHeader.MEETING_ACCESS_TYPE = 9;
             MeetingReponse oResponse = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oRefused } });
             Assert.Null(oResponse.OutputCreateMeetings);
             string sErrors = string.Join(" ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Contains("start time", sErrors);
             Assert.Contains("reference number already exists", sErrors);
             Assert.Contains("The same user is given twice with the same role in the meeting.", sErrors);
+            Assert.Contains("The access type of the meeting is not valid.", sErrors);
             Assert.Equal(1, MeetingCount(sRefNo));
         }
 
