@@ -181,6 +181,8 @@ namespace PelvaNix.Tests
             MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes);
             AssertDone(oWritten);
             int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            oMinutes[0].MinuteHeader.COMPLETION_TYPE = 99;
+            Assert.Contains("The completion type of the minutes is not valid.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes)));
 
             DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
             Assert.True(oMinute.DataList != null && oMinute.DataList.ContainsKey("MINUTES_DETAILS"), string.Join(" | ", oMinute.ProcessDetails.SelectMany(d => d.Errors)));
