@@ -125,6 +125,9 @@ namespace PelvaNix.Tests
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
             Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(new RiskRegister { RISK_REGISTER_ID = -1, RISK_REGISTER_REMARKS = "Checked" }));
+            Assert.Contains("The risk register does not exist.", Messages(oBaton));
         }
 
         /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
