@@ -171,6 +171,8 @@ namespace PelvaNix.Tests
             Assert.Equal("Basement and pit flood", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_PROPERTIES"))["RISK_DESC"]);
             Assert.Empty(oBaton.Messages);
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = {1}", oFlood.risk.RISK_ID.ToString(), ((int)UserActions.ADD_LOG_ENTRY).ToString()));
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRisk(new RiskDetail { risk = new Risk { RISK_ID = oFlood.risk.RISK_ID, RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_DUE_DATE = new System.DateTime(2001, 1, 1) } }));
+            Assert.Equal(new[] { "The due date of the risk is in the past." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             RiskActionDetail oPumps = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Install pumps", RISK_ACTION_DESC = "Two sump pumps" } };
