@@ -145,6 +145,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Name the recipients of the RFI before sending it.");
             oBaton.Messages.Clear();
+            Assert.True((int)oRfi.AddRFIClarification(Said(oFirst.rfiDetails.RFI_ID.Value, "Which sand?")) <= 0);
+            Assert.Equal("A clarification can be added only to a pending, open or answered RFI.", Assert.Single(oBaton.Messages).Message);
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Choose the RFI's coordinator before submitting it.");
 
