@@ -235,6 +235,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oChange.CreateCR(oInput));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request category does not exist.");
             Assert.Contains(oBaton.Messages, m => m.Message == "The cause code of the change request does not exist.");
+            Assert.Contains(oBaton.Messages, m => m.Message == "A request of the change request names an object that is not one of its objects.");
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999, REMARKS = "Revised" } }));
