@@ -95,6 +95,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32999 } }));
+            Assert.Equal(new[] { "The origin of the issue group does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
 
             // RemoveIssueGroup is refused at its rights check (IssueList TASK_MAKE on the group, which maps to no rights field): both groups stay.
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssueGroup(oGroup));
