@@ -475,12 +475,13 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Cancelled = 1,
-                Completed = 2,
-                Draft = 3,
-                NACompleted = 4,
+                // ValidateUpdateMinutes reads the meeting's STATUS under these names: the statuses MeetingStatus writes.
+                Cancelled = CEnumerator.MeetingStatus.Cancelled,
+                Completed = CEnumerator.MeetingStatus.Completed,
+                Draft = CEnumerator.MeetingStatus.Saved,
+                NACompleted = 7,
                 Rescheduled = 5,
-                Scheduled = 6,
+                Scheduled = CEnumerator.MeetingStatus.Scheduled,
             }
             /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum Statuses

@@ -189,6 +189,13 @@ namespace PelvaNix.Tests
             Assert.Equal("Send the drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
             Assert.Equal(iMeetingId, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "MEETING_ID")));
             Assert.Equal("ADMIN", Field(oMinute.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
+            // UPDATE_MINUTE rewrites the minute's header, read back; an unknown completion type is refused.
+            Minute oUpdate = new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.UPDATE_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId, DESCRIPTION = "Send the revised drawings", DUE_DATE = new DateTime(2027, 5, 9) } };
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oUpdate }));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.Equal("Send the revised drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
+            oUpdate.MinuteHeader.COMPLETION_TYPE = 99;
+            Assert.Equal("The completion type of the minutes is not valid.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oUpdate })));
 
             // With no sections named, every section comes back, the meeting's minutes with their actionees among them.
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId });
