@@ -494,6 +494,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "RESOLVE_USERS").Select(r => r["USER_ID"].ToString()));
             Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "CLOSURE_USERS").Select(r => r["USER_ID"].ToString()));
             Assert.Empty(Rows(oDetails, "NOTIFICATION_USERS"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = -1, GROUP_NAME = "Level 9", ORIGIN_ID = 67626 } }));
+            Assert.Equal(new[] { "The snag group does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>
