@@ -240,6 +240,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999, REMARKS = "Revised" } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request does not exist.");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999 } }));
+            Assert.Equal(new[] { "The change request does not exist." }, System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message));
         }
     }
 }
