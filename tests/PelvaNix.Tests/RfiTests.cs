@@ -195,6 +195,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "Give the subject of the RFI.");
+            oBaton.Messages.Clear();
+            DataResponse oNone = new DataResponse();
+            Assert.NotEqual(ReturnCode.Success, oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", 0L)), ref oNone));
+            Assert.Equal("Give the RFI to read.", Assert.Single(oBaton.Messages).Message);
         }
 
 
