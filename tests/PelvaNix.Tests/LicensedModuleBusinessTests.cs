@@ -125,6 +125,9 @@ namespace PelvaNix.Tests
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
             Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(new RiskRegister { RISK_REGISTER_ID = -1, RISK_REGISTER_REMARKS = "Checked" }));
+            Assert.Contains("The risk register does not exist.", Messages(oBaton));
         }
 
         /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
@@ -168,6 +171,8 @@ namespace PelvaNix.Tests
             Assert.Equal("Basement and pit flood", Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_PROPERTIES"))["RISK_DESC"]);
             Assert.Empty(oBaton.Messages);
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OPERATION_TYPE = {1}", oFlood.risk.RISK_ID.ToString(), ((int)UserActions.ADD_LOG_ENTRY).ToString()));
+            Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRisk(new RiskDetail { risk = new Risk { RISK_ID = oFlood.risk.RISK_ID, RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_DUE_DATE = new System.DateTime(2001, 1, 1) } }));
+            Assert.Equal(new[] { "The due date of the risk is in the past." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             RiskActionDetail oPumps = new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Install pumps", RISK_ACTION_DESC = "Two sump pumps" } };
@@ -415,6 +420,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked floor tile" } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Cracked floor tile", Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "" } }));
+            Assert.Equal(new[] { "Give the description of the snag." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
@@ -450,6 +458,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Chipped tile" } }));
+            Assert.Equal("A snag with this reference number already exists on the order.", oBaton.Messages[0].Message);
+            oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
         }
@@ -483,6 +494,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "RESOLVE_USERS").Select(r => r["USER_ID"].ToString()));
             Assert.Equal(new[] { oBaton.iUserId.ToString() }, Rows(oDetails, "CLOSURE_USERS").Select(r => r["USER_ID"].ToString()));
             Assert.Empty(Rows(oDetails, "NOTIFICATION_USERS"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = -1, GROUP_NAME = "Level 9", ORIGIN_ID = 67626 } }));
+            Assert.Equal(new[] { "The snag group does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>

@@ -83,12 +83,14 @@ namespace PelvaNix.Tests
 
             Meeting oRefused = NewMeeting(sRefNo, new DateTime(2027, 3, 2, 12, 0, 0), new DateTime(2027, 3, 2, 11, 0, 0));
             oRefused.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant }, new MeetingUser { LOGIN_NAME = "ADMIN", USER_TYPE = (int)MeetingEnums.MeetingUser.Participant } };
+            oRefused.meetingHeader.MEETING_ACCESS_TYPE = 9;
             MeetingReponse oResponse = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oRefused } });
             Assert.Null(oResponse.OutputCreateMeetings);
             string sErrors = string.Join(" ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Contains("start time", sErrors);
             Assert.Contains("reference number already exists", sErrors);
             Assert.Contains("The same user is given twice with the same role in the meeting.", sErrors);
+            Assert.Contains("The access type of the meeting is not valid.", sErrors);
             Assert.Equal(1, MeetingCount(sRefNo));
         }
 
@@ -179,12 +181,21 @@ namespace PelvaNix.Tests
             MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes);
             AssertDone(oWritten);
             int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            oMinutes[0].MinuteHeader.COMPLETION_TYPE = 99;
+            Assert.Contains("The completion type of the minutes is not valid.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes)));
 
             DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
             Assert.True(oMinute.DataList != null && oMinute.DataList.ContainsKey("MINUTES_DETAILS"), string.Join(" | ", oMinute.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("Send the drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
             Assert.Equal(iMeetingId, Convert.ToInt32(Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "MEETING_ID")));
             Assert.Equal("ADMIN", Field(oMinute.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
+            // UPDATE_MINUTE rewrites the minute's header, read back; an unknown completion type is refused.
+            Minute oUpdate = new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.UPDATE_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId, DESCRIPTION = "Send the revised drawings", DUE_DATE = new DateTime(2027, 5, 9) } };
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oUpdate }));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
+            Assert.Equal("Send the revised drawings", Field(oMinute.DataList["MINUTES_DETAILS"].Single(), "DESCRIPTION"));
+            oUpdate.MinuteHeader.COMPLETION_TYPE = 99;
+            Assert.Equal("The completion type of the minutes is not valid.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oUpdate })));
 
             // With no sections named, every section comes back, the meeting's minutes with their actionees among them.
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId });

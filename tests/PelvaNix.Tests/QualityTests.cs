@@ -95,6 +95,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal("Handover issues east", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER", oBaton)[0]["GROUP_NAME"]);
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32999 } }));
+            Assert.Equal(new[] { "The origin of the issue group does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
 
             // RemoveIssueGroup is refused at its rights check (IssueList TASK_MAKE on the group, which maps to no rights field): both groups stay.
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssueGroup(oGroup));
@@ -196,6 +199,9 @@ namespace PelvaNix.Tests
 
             oBaton.Messages.Clear();
             Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge" } }) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "" } }));
+            Assert.Equal(new[] { "Give the description of the NCR." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));

@@ -140,7 +140,13 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Empty(oConversations.DataList["RFI_CONVERSATIONS"]);
 
-            // An RFI without its coordinator is not submitted.
+            // An RFI without recipients is not sent, nor one without its coordinator submitted.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.SendRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Name the recipients of the RFI before sending it.");
+            oBaton.Messages.Clear();
+            Assert.True((int)oRfi.AddRFIClarification(Said(oFirst.rfiDetails.RFI_ID.Value, "Which sand?")) <= 0);
+            Assert.Equal("A clarification can be added only to a pending, open or answered RFI.", Assert.Single(oBaton.Messages).Message);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oFirst.rfiDetails.RFI_ID } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Choose the RFI's coordinator before submitting it.");
@@ -189,6 +195,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oNoSubject));
             Assert.Null(oNoSubject.rfiDetails.RFI_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "Give the subject of the RFI.");
+            oBaton.Messages.Clear();
+            DataResponse oNone = new DataResponse();
+            Assert.NotEqual(ReturnCode.Success, oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", 0L)), ref oNone));
+            Assert.Equal("Give the RFI to read.", Assert.Single(oBaton.Messages).Message);
         }
 
 
