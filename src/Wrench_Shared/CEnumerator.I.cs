@@ -11,8 +11,9 @@ namespace Wrench_Shared
             /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
             public enum Category
             {
-                Approval = 1,
-                Tender = 2,
+                // ValidatePublishTender's event types: "1 is a tender and 2 is an approval", its literals beside these names.
+                Tender = 1,
+                Approval = 2,
             }
             /// <summary>OrderStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum OrderStatus
@@ -24,7 +25,8 @@ namespace Wrench_Shared
         /// <summary>IDCTenderStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum IDCTenderStatus
         {
-            NEGOTIATION = 1,
+            // The tender status ValidatePublishTender reads (TENDER_DTL.TENDER_STATUS), which the tender code names TenderStatus.Negotiation.
+            NEGOTIATION = TenderStatus.Negotiation,
         }
 
         /// <summary>IDCTenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>

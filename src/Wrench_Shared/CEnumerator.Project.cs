@@ -563,8 +563,9 @@ namespace Wrench_Shared
                 ManageBOQ = nCreateBOQ,
                 None = 0,
                 ObsoleteTender = 60,
-                ORDER_POST_APPROVALS_TO_PARTICIPANTS = 61,
-                ORDER_POST_TENDERS_TO_VENDORS = 62,
+                // ValidatePublishTender's rights, "security to publish this tender" (a tender, an approval): the PublishTender right.
+                ORDER_POST_APPROVALS_TO_PARTICIPANTS = PUBLISHTENDER,
+                ORDER_POST_TENDERS_TO_VENDORS = PUBLISHTENDER,
                 OverwriteSchedule = 63,
                 PART_EDIT = 64,
                 PART_STATION_EDIT = 65,

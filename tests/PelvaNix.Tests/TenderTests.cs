@@ -114,7 +114,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5 } };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) } };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
@@ -175,6 +175,24 @@ namespace PelvaNix.Tests
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
+            // The tender of category 2 is published as ValidatePublishTender's approval (its literals: 1 a tender, 2 an approval),
+            // under the right to publish tenders on the project's node and only in negotiation (nothing writes that status: set
+            // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
+            string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT (SELECT max(TENDER_BOQ_ID) + 1 FROM TENDER_BOQ), {0}::int, min(BOQ_ITEM_ID) FROM TENDER_BOQ WHERE TENDER_ID = {1}::int RETURNING TENDER_BOQ_ID", sReverseId, sTenderId);
+            Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
+            Assert.Contains("right to publish tenders", Said(oBaton));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
+            Assert.Contains("only in negotiation", Said(oBaton));
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Negotiation).ToString(), sReverseId);
+            oBaton.Messages.Clear();
+            Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
         }
 
         /// <summary>
