@@ -124,6 +124,10 @@ namespace PelvaNix.Tests
             DataResponse oItems = new DataResponse();
             Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value, oImport[0].boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { "G1/0/", "G2/0/", "G21/1/" + oImport[0].boqItemDetails.BOQ_ITEM_ID }, oItems.DataList["BOQ_ITEMS"].Select(r => Field(r, "BOQ_ITEM_CODE") + "/" + Field(r, "LEVEL") + "/" + Field(r, "BOQ_PARENT_ITEM_ID")));
+            // Asked without an item, the hierarchy is refused with its message.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ID", (long)iBOQ)), ref oItems));
+            Assert.Contains("missing its input", TenderTests.Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fGroup(2, "G1", null)));
