@@ -420,6 +420,10 @@ namespace PelvaNix.Tests
             Wrench_DataContract.Mail.OTPVerification oWrong = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "not-the-otp" };
             Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oWrong));
             Assert.NotEmpty(oBaton.Messages);
+            // Codes for an unknown tender are refused with their message.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.GenerateBidEvaluatorsOTP(new Wrench_DataContract.Utilities.WrenchOTP { OBJECT_ID = -34100, OBJECT_TYPE = oOTP.OBJECT_TYPE }));
+            Assert.Contains("The tender was not found.", Said(oBaton));
             // Each evaluator validates its own code (written here as GenerateOTP writes it: GenerateBidEvaluatorsOTP stops at
             // its object-type check); only one that has not validated yet is taken, and once all have, the tender is verified
             // and no new codes are made.
