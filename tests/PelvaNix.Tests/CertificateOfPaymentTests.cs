@@ -54,6 +54,11 @@ namespace PelvaNix.Tests
             COP oChange = new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, CLAIMED_AMOUNT = 1300m, CERTIFICATION_AMOUNT = 1200m } };
             Assert.True(oCOPs.UpdateCOP(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(1300m, System.Convert.ToDecimal(Detail(oIds[0], "CLAIMED_AMOUNT")));
+            // An update giving the same attachment twice is refused with its message (ValidateManageCOP).
+            oBaton.Messages.Clear();
+            CopAttachment oTwice = new CopAttachment { OPERATION_ID = (int)CEnumerator.OperationType.Create, OBJECT_ID = 42000, OBJECT_TYPE = (int)CEnumerator.ObjectType.IntegratedFile, DESCRIPTION = "Measurement" };
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice, oTwice } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "An attachment is given more than once.");
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
