@@ -132,6 +132,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fGroup(2, "G1", null)));
             Assert.Contains("already", TenderTests.Said(oBaton));
+            // A grouping without a description is refused with ValidateManageBOQ's message.
+            oBaton.Messages.Clear();
+            BOQItem oUnnamed = fGroup(4, "G9", null);
+            oUnnamed.boqItemDetails.BOQ_ITEM_DESCRIPTION = "";
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(oUnnamed));
+            Assert.Contains("The BOQ item needs a description.", TenderTests.Said(oBaton));
             Assert.Equal(3, Query("SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ID = {0}::int", iBOQ.ToString()).Rows.Count);
 
             // An edit (OPERATION_ID 1) asks Update, the Edit right of the object type: refused without it, then saved, logged and read back.
