@@ -58,6 +58,10 @@ namespace PelvaNix.Tests
             Assert.True(oCost.UpdateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
             Assert.Equal(400m, Convert.ToDecimal(Field(oDetails.DataList["LINE_ITEM_DETAILS"][0], "BUDGET_AMOUNT")));
+            // An update to the number of another line item of the project is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateBudgetLineItem(new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, BUDGET_LINEITEM_ID = oSecond.BUDGET_LINEITEM_ID, BUDGET_LINEITEM_NO = "BLI-1" }));
+            Assert.Contains("A budget line item with this number already exists in the project.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
 
             DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));

@@ -108,6 +108,10 @@ namespace PelvaNix.Tests
                 PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Stage " + dShare, PAYMENT_PERCENTAGE = dShare, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 6 * dShare, SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } };
                 Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, "term " + Said(oBaton));
             }
+            // A third term that takes the commitment's terms beyond 100 percent is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.CreatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoCommitments[0].COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Extra", PAYMENT_PERCENTAGE = 10m, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 60m, SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } }));
+            Assert.Contains("The payment percentages of the terms go beyond 100.", Said(oBaton));
             DataResponse oTerms = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)aoCommitments[0].COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS)));
             Assert.True(oTerms?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { 240m, 360m }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT"))));
