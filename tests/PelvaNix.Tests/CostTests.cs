@@ -181,6 +181,9 @@ namespace PelvaNix.Tests
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
             Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(new Commitment { PROCESS_ID = 1, COMMITMENT_ID = -34100, COMMITMENT_DESCRIPTION = "Nowhere" }));
+            Assert.Contains("The commitment was not found.", Said(oBaton));
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             // The report's open amounts are the commitments' totals less the invoices of 100 on each.
             Assert.Equal(new[] { 500m, 800m }, oReport.DataList["COMMITMENTS"].Select(r => Convert.ToDecimal(Field(r, "BALANCE_AMOUNT"))).OrderBy(d => d));
