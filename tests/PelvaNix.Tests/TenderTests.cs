@@ -62,6 +62,7 @@ namespace PelvaNix.Tests
             Tender oLost = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = -34000, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_DESCRIPTION = "Nowhere" } };
             Assert.NotEqual(ReturnCode.Success, oTender.DraftTender(oLost));
             Assert.Null(oLost.tenderDetails.TENDER_ID);
+            Assert.Contains("The project of the tender was not found.", Said(oBaton));
         }
 
         /// <summary>
