@@ -77,6 +77,10 @@ namespace PelvaNix.Tests
             Assert.True(oBeta.DataList != null && oBeta.DataList.Count > 0, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             // Alpha and beta of 2 spread the 500 of the line item evenly over its two months.
             Assert.Equal(new[] { 250m, 250m }, oBeta.DataList["DISTRIBUTION_DTL"].Select(r => Math.Round(Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT")), 2)));
+            // A line item without a distribution has no alpha and beta values to spread by: refused.
+            oBaton.Messages.Clear();
+            oCost.BetaDistributeBudgetLineItem(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            Assert.Contains("The alpha and beta values of the distribution must be above zero.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             DataResponse oSpreadRead = oCost.GetBudgetLineItemDistributionDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value), ("PROPERTY_LIST", 1L)));
             Assert.Equal(new[] { 300m, 200m }, oSpreadRead.DataList["DISTRIBUTION_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT"))));
             Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oSpreadRead.DataList["DISTRIBUTION_HEADER"]), "BUDGET_DISTRIBUTED")));
