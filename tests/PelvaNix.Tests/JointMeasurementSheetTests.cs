@@ -96,6 +96,10 @@ namespace PelvaNix.Tests
             Assert.True(oSheets.GetJMSSummary(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oSummary) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { "I1:4", "I2:4" }, oSummary.DataList["JMS_BOQ_SUMMARY"].Select(r => Field(r, "BOQ_ITEM_CODE") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
             Assert.Equal(new[] { 9m, 9m }, oSummary.DataList["JMS_COMMITMENT_SUMMARY"].Select(r => Convert.ToDecimal(Field(r, "SUBMITTED_QTY"))));
+            // The details of an unknown sheet are refused with their message.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", -69960L)), ref oDetails));
+            Assert.Contains("The joint measurement sheet could not be read: ", Said(oBaton));
             // The second sheet's first line is edited (ManageJMS, the edit right CAN_EDIT_JMS) and read back.
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
