@@ -151,6 +151,10 @@ namespace PelvaNix.Tests
             Assert.Contains("present status", Said(oBaton));
             oBaton.Messages.Clear();
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Open).ToString(), sTenderId);
+            // An addendum without a description is refused with its message.
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } }));
+            Assert.Contains("An addendum of the tender needs a description.", Said(oBaton));
+            oBaton.Messages.Clear();
             Assert.True(oTender.ManageTenderAttachments(oAttachments) == ReturnCode.Success, Said(oBaton));
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
@@ -247,6 +251,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
+            // The vendor that declined cannot bid.
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner, TENDER_INT_REV_NO = 0 } }));
+            Assert.Contains("This vendor has not accepted the invitation to the tender.", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // Bidding takes the published tender (CreateBid reads it as TenderStatuses.ACTIVE, UpdateBid as Published).
             // Each vendor bids a rate for each item; the second leaves the second item at 0.
