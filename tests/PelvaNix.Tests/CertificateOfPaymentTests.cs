@@ -42,6 +42,8 @@ namespace PelvaNix.Tests
             DataResponse oList = new DataResponse();
             Assert.True(oCOPs.GetCOPList(TestSession.Request(null, ("ORDER_ID", (long)iOrder)), ref oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 50m, 800m, 1250.5m }, oList.DataList["COP_LIST"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "CLAIMED_AMOUNT"))).OrderBy(d => d));
+            Assert.NotEqual(ReturnCode.Success, oCOPs.GetCOPList(TestSession.Request(null), ref oList));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The certificates of payment cannot be listed"));
             object Detail(int iCopId, string sField)
             {
                 DataResponse oDetails = new DataResponse();
