@@ -124,10 +124,20 @@ namespace PelvaNix.Tests
             DataResponse oItems = new DataResponse();
             Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value, oImport[0].boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { "G1/0/", "G2/0/", "G21/1/" + oImport[0].boqItemDetails.BOQ_ITEM_ID }, oItems.DataList["BOQ_ITEMS"].Select(r => Field(r, "BOQ_ITEM_CODE") + "/" + Field(r, "LEVEL") + "/" + Field(r, "BOQ_PARENT_ITEM_ID")));
+            // Asked without an item, the hierarchy is refused with its message.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ID", (long)iBOQ)), ref oItems));
+            Assert.Contains("missing its input", TenderTests.Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fGroup(2, "G1", null)));
             Assert.Contains("already", TenderTests.Said(oBaton));
+            // A grouping without a description is refused with ValidateManageBOQ's message.
+            oBaton.Messages.Clear();
+            BOQItem oUnnamed = fGroup(4, "G9", null);
+            oUnnamed.boqItemDetails.BOQ_ITEM_DESCRIPTION = "";
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(oUnnamed));
+            Assert.Contains("The BOQ item needs a description.", TenderTests.Said(oBaton));
             Assert.Equal(3, Query("SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ID = {0}::int", iBOQ.ToString()).Rows.Count);
 
             // An edit (OPERATION_ID 1) asks Update, the Edit right of the object type: refused without it, then saved, logged and read back.

@@ -58,6 +58,10 @@ namespace PelvaNix.Tests
             Assert.True(oCost.UpdateBudgetLineItem(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
             Assert.Equal(400m, Convert.ToDecimal(Field(oDetails.DataList["LINE_ITEM_DETAILS"][0], "BUDGET_AMOUNT")));
+            // An update to the number of another line item of the project is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateBudgetLineItem(new BudgetLineItem { PROCESS_ID = 2, ORDER_ID = iOrderId, BUDGET_LINEITEM_ID = oSecond.BUDGET_LINEITEM_ID, BUDGET_LINEITEM_NO = "BLI-1" }));
+            Assert.Contains("A budget line item with this number already exists in the project.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
 
             DataResponse oBudget = oCost.GetBudget(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 500m, 400m }, new[] { oCivil, oSteel }.Select(c => Convert.ToDecimal(Field(oBudget.DataList["BUDGET"].Single(r => Convert.ToInt32(Field(r, "COST_CODE_ID")) == c.COST_CODE_ID), "BUDGET_AMOUNT"))));
@@ -73,6 +77,10 @@ namespace PelvaNix.Tests
             Assert.True(oBeta.DataList != null && oBeta.DataList.Count > 0, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             // Alpha and beta of 2 spread the 500 of the line item evenly over its two months.
             Assert.Equal(new[] { 250m, 250m }, oBeta.DataList["DISTRIBUTION_DTL"].Select(r => Math.Round(Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT")), 2)));
+            // A line item without a distribution has no alpha and beta values to spread by: refused.
+            oBaton.Messages.Clear();
+            oCost.BetaDistributeBudgetLineItem(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oSecond.BUDGET_LINEITEM_ID.Value)));
+            Assert.Contains("The alpha and beta values of the distribution must be above zero.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             DataResponse oSpreadRead = oCost.GetBudgetLineItemDistributionDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)oFirst.BUDGET_LINEITEM_ID.Value), ("PROPERTY_LIST", 1L)));
             Assert.Equal(new[] { 300m, 200m }, oSpreadRead.DataList["DISTRIBUTION_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "BUDGET_DIST_AMOUNT"))));
             Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oSpreadRead.DataList["DISTRIBUTION_HEADER"]), "BUDGET_DISTRIBUTED")));

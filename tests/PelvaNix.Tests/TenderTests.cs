@@ -62,6 +62,7 @@ namespace PelvaNix.Tests
             Tender oLost = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = -34000, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_DESCRIPTION = "Nowhere" } };
             Assert.NotEqual(ReturnCode.Success, oTender.DraftTender(oLost));
             Assert.Null(oLost.tenderDetails.TENDER_ID);
+            Assert.Contains("The project of the tender was not found.", Said(oBaton));
         }
 
         /// <summary>
@@ -114,7 +115,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5 } };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) } };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
@@ -150,6 +151,10 @@ namespace PelvaNix.Tests
             Assert.Contains("present status", Said(oBaton));
             oBaton.Messages.Clear();
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Open).ToString(), sTenderId);
+            // An addendum without a description is refused with its message.
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } }));
+            Assert.Contains("An addendum of the tender needs a description.", Said(oBaton));
+            oBaton.Messages.Clear();
             Assert.True(oTender.ManageTenderAttachments(oAttachments) == ReturnCode.Success, Said(oBaton));
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
@@ -175,6 +180,24 @@ namespace PelvaNix.Tests
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
+            // The tender of category 2 is published as ValidatePublishTender's approval (its literals: 1 a tender, 2 an approval),
+            // under the right to publish tenders on the project's node and only in negotiation (nothing writes that status: set
+            // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
+            string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT (SELECT max(TENDER_BOQ_ID) + 1 FROM TENDER_BOQ), {0}::int, min(BOQ_ITEM_ID) FROM TENDER_BOQ WHERE TENDER_ID = {1}::int RETURNING TENDER_BOQ_ID", sReverseId, sTenderId);
+            Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
+            Assert.Contains("right to publish tenders", Said(oBaton));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
+            Assert.Contains("only in negotiation", Said(oBaton));
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Negotiation).ToString(), sReverseId);
+            oBaton.Messages.Clear();
+            Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
         }
 
         /// <summary>
@@ -228,6 +251,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
+            // The vendor that declined cannot bid.
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner, TENDER_INT_REV_NO = 0 } }));
+            Assert.Contains("This vendor has not accepted the invitation to the tender.", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // Bidding takes the published tender (CreateBid reads it as TenderStatuses.ACTIVE, UpdateBid as Published).
             // Each vendor bids a rate for each item; the second leaves the second item at 0.
@@ -402,6 +429,10 @@ namespace PelvaNix.Tests
             Wrench_DataContract.Mail.OTPVerification oWrong = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "not-the-otp" };
             Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oWrong));
             Assert.NotEmpty(oBaton.Messages);
+            // Codes for an unknown tender are refused with their message.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.GenerateBidEvaluatorsOTP(new Wrench_DataContract.Utilities.WrenchOTP { OBJECT_ID = -34100, OBJECT_TYPE = oOTP.OBJECT_TYPE }));
+            Assert.Contains("The tender was not found.", Said(oBaton));
             // Each evaluator validates its own code (written here as GenerateOTP writes it: GenerateBidEvaluatorsOTP stops at
             // its object-type check); only one that has not validated yet is taken, and once all have, the tender is verified
             // and no new codes are made.
