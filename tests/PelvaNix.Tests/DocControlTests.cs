@@ -144,6 +144,8 @@ namespace PelvaNix.Tests
             Attach(oTransmittal, oBaton, iFirstId, iDocId);
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
+            Assert.Equal(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID > 0", iDocId.ToString()).ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["FILE_ID"].ToString());
+            Assert.Equal(iDocId.ToString(), oDetails.Tables["UPLOADED_FILES"].Rows[0]["IDOC_ID"].ToString());
 
             // The attached document's copies and remarks are updated (UpdateTransmittalDocs).
             DataSet oUpdateDocs = oTransmittal.GetSchemaUpdateTransmittalDocs();
