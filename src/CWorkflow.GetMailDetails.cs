@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Wrench_MessageBank;
 using Wrench_Shared;
+using Wrench_SQLBank;
 using Wrench_Utilities;
 
 namespace PelvaNix
@@ -13,7 +14,7 @@ namespace PelvaNix
 
         /// <summary>
         /// Fills the mail input (the schema of CMail's insert) with the notification of a workflow
-        /// operation: one mail (PROCESS_ID 1) about the object of INPUT_MAIN, its subject and text from
+        /// operation: one mail (PROCESS_ID 1) about the object of INPUT_MAIN (or of the run it names), its subject and text from
         /// the operation's default notification (GetDefaultMailMessage), its text the routing comments
         /// of INPUT_MAIN when they are given, sent to every LOGIN_NAME of INPUT_RESOURCES. With no
         /// resource to notify no mail row is added and the result is still Success.
@@ -48,8 +49,20 @@ namespace PelvaNix
                 }
 
                 oDrMain = oDsInput.Tables["INPUT_MAIN"].Rows[0];
-                int.TryParse(oDrMain["OBJECT_ID"].ToString(), out iObjectId);
-                int.TryParse(oDrMain["OBJECT_TYPE"].ToString(), out iObjectType);
+                if (oDrMain.Table.Columns.Contains("OBJECT_ID"))
+                {
+                    int.TryParse(oDrMain["OBJECT_ID"].ToString(), out iObjectId);
+                    int.TryParse(oDrMain["OBJECT_TYPE"].ToString(), out iObjectType);
+                }
+                else
+                {
+                    // An operation on a run (route, complete, ...) names its run: the object is the run's, as WFOperations reads it.
+                    int iRunId = -1;
+                    int.TryParse(oDrMain["RUN_ID"].ToString(), out iRunId);
+                    DataTable oDtRun = GetWFRunDetails(iRunId);
+                    int.TryParse(oDtRun.Rows[0]["OBJECT_ID"].ToString(), out iObjectId);
+                    iObjectType = CSQLManager.GetObjectTypeId(oDtRun.Rows[0]["OBJECT_TYPE"].ToString());
+                }
                 if (oDrMain.Table.Columns.Contains("STAGE_NAME"))
                 {
                     sStageName = oDrMain["STAGE_NAME"].ToString();

@@ -61,9 +61,13 @@ namespace PelvaNix.Tests
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
-            // The start is committed; its assignment mail is not joined (a warning).
+            // The start is committed and its assignment mail saved for its resource (mail operation 54, Operations.Route); only the
+            // mail's link settings stay unread (WORKFLOW #107 is asked by workflow operation, a key no mail settings table keeps).
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            string sMails = "SELECT string_agg(R.MAIL_TO || ':' || B.SUBJECT, ' | ' ORDER BY B.MAIL_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54";
+            Assert.Equal("ADMIN:Document " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " has been assigned to you in its workflow by Administrator.", Scalar(sMails, iDocId.ToString()));
             // A second start on the document, which has its run, is refused (WORKFLOW 28).
             oBaton.Messages.Clear();
             DataSet oAgain = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Again"), ("MAIL_REQUIRED", 0));
@@ -137,9 +141,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
-            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1);
-            // only the route mail (MAIL 2) is left as a warning.
-            Assert.DoesNotContain("SQL bank", Messages(oBaton));
+            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
+            // mail, about the run's object, is saved for the stage's resource; as the start's, it stops only at its link settings (#107).
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
             DataSet oRouted = null;
@@ -410,9 +415,10 @@ namespace PelvaNix.Tests
             CDelegation oDelegation = new CDelegation(ref oBaton);
             int iAway = NewUser(Unique("AWAY")), iAlsoAway = NewUser(Unique("AWAY")), iDelegate = NewUser(Unique("DELEGATE"));
 
-            // One that begins tomorrow and one that began today; the mails they send may end in a warning.
+            // One that begins tomorrow and one that began today; their mails are framed on the internal-mail schema (SendMail), with no warning.
             Delegation oLater = NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5));
             Assert.True(oDelegation.ManageDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("", Messages(oBaton));
             Delegation oNow = NewDelegation(iAlsoAway, iDelegate, DateTime.Today, DateTime.Today.AddDays(3));
             Assert.True(oDelegation.ManageDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
             Func<Dictionary<int, (int, int, string)>> fnList = () =>
