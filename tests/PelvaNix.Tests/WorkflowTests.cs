@@ -160,7 +160,7 @@ namespace PelvaNix.Tests
             Assert.Equal("The Document cannot be held, resumed or forwarded in its present status.", Messages(oBaton));
 
             // Completed at the approve stage (the design's end stage), the run is complete at 100% and the routing is closed,
-            // read back by GetRoutingDetails; the route mail after the commit is not joined (a warning). A second completion is refused.
+            // read back by GetRoutingDetails, with no message (its input names no resource to mail). A second completion is refused.
             oBaton.Messages.Clear();
             DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
             // The stage's plain resource entry is not the one that completes it (BizLogic 154@CWorkflow.35).
@@ -171,6 +171,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal("", Messages(oBaton));
             Assert.Equal(("4", "100.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
             DataSet oCompleted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oCompleted));
