@@ -291,7 +291,7 @@ namespace PelvaNix
                             odrs = odsMailApproval.Tables[0].Select("BATCH_MAIL_ID IS NULL");
                             if (odrs != null && odrs.Length > 0)
                             {
-                                oMail.GetInputSchema(Mail.Operations.SendMail, ref oDsMailSchema);
+                                oMail.GetInputSchema(Mail.Operations.SendMailAsMailBeeEmail, ref oDsMailSchema);
                                 // PROCESS_ID restarts at 1 for each separate bulk request.
                                 iProcessId = 1;
                                 for (int iBatchCnt = 0; iBatchCnt < odrs.Length; iBatchCnt++)
@@ -315,7 +315,7 @@ namespace PelvaNix
                                 // or the notified flag.
                                 Task.Factory.StartNew(() =>
                                 {
-                                    ReturnCode oMailOutReturnCode = oMailThread.MailOperationsBulk(Mail.Operations.SendMail, ref oDsMailSchema, true, true);
+                                    ReturnCode oMailOutReturnCode = oMailThread.MailOperationsBulk(Mail.Operations.SendMailAsMailBeeEmail, ref oDsMailSchema, true, true);
                                 });
                             }
                         }
