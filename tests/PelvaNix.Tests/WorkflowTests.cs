@@ -66,7 +66,7 @@ namespace PelvaNix.Tests
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
-            string sMails = "SELECT string_agg(R.MAIL_TO || ':' || B.SUBJECT, ' | ' ORDER BY B.MAIL_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54";
+            string sMails = "SELECT string_agg(R.MAIL_TO || ':' || B.SUBJECT, ' | ' ORDER BY B.MAIL_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54";
             Assert.Equal("ADMIN:Document " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " has been assigned to you in its workflow by Administrator.", Scalar(sMails, iDocId.ToString()));
             // A second start on the document, which has its run, is refused (WORKFLOW 28).
             oBaton.Messages.Clear();
@@ -144,7 +144,7 @@ namespace PelvaNix.Tests
             // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
             // mail, about the run's object, is saved for the stage's resource; as the start's, it stops only at its link settings (#107).
             Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
             DataSet oRouted = null;
