@@ -114,7 +114,7 @@ namespace Example
         /// <summary>
         /// The input shape the entry's class gives for it: GetSchema&lt;Entry&gt; (an entry Get&lt;X&gt;, Manage&lt;X&gt; or Update&lt;X&gt; also
         /// GetSchema&lt;X&gt;, an entry Search&lt;X&gt; also GetSchema&lt;X&gt;Search, an entry &lt;X&gt;Bulk, which runs &lt;X&gt; on each row, also GetSchema&lt;X&gt; and GetInputSchema&lt;X&gt;,
-        /// an entry Add&lt;X&gt; or Remove&lt;X&gt; that Manage&lt;X&gt; runs also GetSchemaManage&lt;X&gt;) or
+        /// an entry Add&lt;X&gt; or Remove&lt;X&gt; that Manage&lt;X&gt; runs also GetSchemaManage&lt;X&gt;, a DataSet parameter oDs&lt;Y&gt; also GetSchema&lt;Y&gt;) or
         /// GetInputSchema&lt;Entry&gt;, whose other parameters take the entry's arguments of their type; else the class's
         /// GetInputSchema for the entry's operation. Null where the class has none.
         /// </summary>
@@ -129,6 +129,9 @@ namespace Example
                 sEntry.StartsWith("Add") ? "GetSchemaManage" + sEntry.Substring(3) : null, sEntry.StartsWith("Remove") ? "GetSchemaManage" + sEntry.Substring(6) : null,
                 sEntry.StartsWith("Bulk") ? "GetSchemaBulkOperation" : null, "GetInputSchema" };
             ParameterInfo[] oEntryParameters = oEntry.GetParameters();
+            // A DataSet parameter named after its schema (oDsManageBetaDistribution: GetSchemaManageBetaDistribution) is tried before the class's GetInputSchema.
+            sNames = sNames.Take(sNames.Length - 1).Concat(oEntryParameters.Where(p => Plain(p.ParameterType) == typeof(DataSet) && p.Name.StartsWith("oDs"))
+                .Select(p => "GetSchema" + p.Name.Substring(3))).Concat(new[] { "GetInputSchema" }).ToArray();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
                 ParameterInfo[] oParameters = oSchema.GetParameters();
