@@ -32,7 +32,7 @@ namespace PelvaNix
             CChecklist oChecklist = null;
             CCustomProperties oCustomProperty;
             CEnumerator.ReturnCode iRetCode = CEnumerator.ReturnCode.gkErrorCode;
-            CEnumerator.ReturnCode iDBTransCode = CEnumerator.ReturnCode.gkSuccess;
+            CEnumerator.ReturnCode iDBTransCode = CEnumerator.ReturnCode.None;
             CEnumerator.Task.Status iStatus = CEnumerator.Task.Status.Defined;
             List<string> gsParameters = new List<string>();
             List<string> gsParm = new List<string>();

@@ -55,6 +55,8 @@ namespace PelvaNix.Tests
 
             Assert.Equal(ReturnCode.Failure, oWBS.ManageTask(ref oTask, TaskOperations.Create));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The project of the WBS is blocked: its tasks cannot be changed.");
+            // A create refused before its transaction began has nothing to roll back.
+            Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("Rollback Failed"));
         }
 
         [Fact]
