@@ -320,12 +320,15 @@ namespace PelvaNix.Tests
 
             // The first vendor submits its bid; the second, with a rate of 0 on its second item, is refused for that item.
             Assert.True(oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal((int)CEnumerator.Tender.DMLStatus.Completed, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_BID_HDR WHERE BID_ID = {0}::int AND SUBMITTED_ON IS NOT NULL", iBidId.ToString())));
+            Assert.Equal((int)CEnumerator.Tender.VendorStatus.Submitted, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int AND SUBMITTED_ON IS NOT NULL", aiVendors[0].ToString())));
+            // A vendor that has submitted its bid cannot decline the tender.
+            Assert.NotEqual(ReturnCode.Success, oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("already submitted a bid", Said(oBaton));
             int iSecondBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[1]), "BID_ID"));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.SubmitBid(new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
             Assert.Contains("rate", Assert.Single(oBaton.Messages).Message);
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iSecondBidId.ToString())));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", aiVendors[1].ToString())));
             oBaton.Messages.Clear();
 
             // The second vendor revises its bid: refused while the tender is only published; once the tender is current
