@@ -345,7 +345,7 @@ namespace Wrench_Shared
             INIT_FAIL = Failure,
             InitFail = Failure,
             InitialValue = Failure, // CPersonalFolder.11 and CMail.9 (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
-            I_None = Success,
+            I_None = None, // CSubmittal.4 (its only user) marks with it a transaction not begun or already committed, which its finally block must leave alone
             INPUT_DATA_IS_VALID = Success,
             InputDataValid = Success,
             InternalAppError = Failure,
