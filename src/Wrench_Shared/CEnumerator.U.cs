@@ -173,7 +173,8 @@ namespace Wrench_Shared
             IN_PROCESS = 1,
             Pending = 2,
             Removed = 3,
-            SUCCESS = 4,
+            /// <summary>A file whose upload completed (FILE_INDEX.UPLOAD_STATUS), as Release (CTransmittal.11) reads it and AddDocument (CDocument.26) writes it.</summary>
+            SUCCESS = Document.UploadStatus.Complete,
             UPLOADED = 5,
             Uploaded = UPLOADED,
         }
