@@ -122,16 +122,16 @@ namespace Example
         {
             string sEntry = oEntry.Name;
             string sBulkOf = sEntry.EndsWith("Bulk") ? sEntry.Substring(0, sEntry.Length - 4) : null;
-            string[] sNames = { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
+            ParameterInfo[] oEntryParameters = oEntry.GetParameters();
+            string[] sNames = new[] { "GetSchema" + sEntry, "GetInputSchema" + sEntry, sEntry.StartsWith("Get") ? "GetSchema" + sEntry.Substring(3) : null,
                 sEntry.StartsWith("Search") ? "GetSchema" + sEntry.Substring(6) + "Search" : null,
                 sBulkOf == null ? null : "GetSchema" + sBulkOf, sBulkOf == null ? null : "GetInputSchema" + sBulkOf,
                 sEntry.StartsWith("Manage") ? "GetSchema" + sEntry.Substring(6) : null, sEntry.StartsWith("Update") ? "GetSchema" + sEntry.Substring(6) : null,
                 sEntry.StartsWith("Add") ? "GetSchemaManage" + sEntry.Substring(3) : null, sEntry.StartsWith("Remove") ? "GetSchemaManage" + sEntry.Substring(6) : null,
-                sEntry.StartsWith("Bulk") ? "GetSchemaBulkOperation" : null, "GetInputSchema" };
-            ParameterInfo[] oEntryParameters = oEntry.GetParameters();
-            // A DataSet parameter named after its schema (oDsManageBetaDistribution: GetSchemaManageBetaDistribution) is tried before the class's GetInputSchema.
-            sNames = sNames.Take(sNames.Length - 1).Concat(oEntryParameters.Where(p => Plain(p.ParameterType) == typeof(DataSet) && p.Name.StartsWith("oDs"))
-                .Select(p => "GetSchema" + p.Name.Substring(3))).Concat(new[] { "GetInputSchema" }).ToArray();
+                sEntry.StartsWith("Bulk") ? "GetSchemaBulkOperation" : null }
+                // A DataSet parameter named after its schema (oDsManageBetaDistribution: GetSchemaManageBetaDistribution).
+                .Concat(oEntryParameters.Where(p => Plain(p.ParameterType) == typeof(DataSet) && p.Name.StartsWith("oDs")).Select(p => "GetSchema" + p.Name.Substring(3)))
+                .Concat(new[] { "GetInputSchema" }).ToArray();
             foreach (MethodInfo oSchema in sNames.SelectMany(s => oBusiness.GetType().GetMethods().Where(m => string.Equals(m.Name, s, StringComparison.OrdinalIgnoreCase))))
             {
                 ParameterInfo[] oParameters = oSchema.GetParameters();
