@@ -654,8 +654,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Bulk 1", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
 
-            // A document with its file saved as a new document under another number: the copy keeps the type.
+            // A document of a project, with its file, saved as a new document under another number: the copy keeps the type
+            // and the project (the edit's project check reads the original's revisions, BIZ_8_DOCUMENT #18).
             DataSet oWithFile = AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            oWithFile.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 22000;
             oWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "saved as");
             oWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("file").Replace(' ', '-') + ".txt";
             Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
@@ -674,6 +676,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_NO"].ToString());
             Assert.Equal("Saved as " + sCopyNo, oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_DESCRIPTION"].ToString());
             Assert.Equal((int)CEnumerator.Document.DocumentType.DOCUMENT, Convert.ToInt32(oCopyDetails.Tables["DOC_DETAILS"].Rows[0]["DOC_TYPE"]));
+            Assert.Equal(22000, Convert.ToInt32(Scalar("SELECT ORDER_ID FROM DOC_INFO WHERE IDOC_ID = {0}::int", oSaveAs.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID_NEW"].ToString())));
 
             // One old revision deleted: the document with its file is given an old revision 0 (Revise stops before it writes a
             // revision, at BIZLOGIC #3001, so the row is put in here) and is current at revision 1; deleting revision 0 takes it out of the
