@@ -422,7 +422,8 @@ namespace Wrench_Shared
                 ApprovedRestricted = 4,
                 ISSUED = 1,
                 Issued = ISSUED,
-                released = 2,
+                // The status Release writes (CEnumerator.DocumentStatus.Released), which ValidateAddAssoDocument reads from DOC_STATUS.
+                released = Wrench_Shared.CEnumerator.DocumentStatus.Released,
             }
             /// <summary>DocumentType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentType
