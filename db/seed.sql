@@ -352,3 +352,15 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
 -- job 38: the mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.52
 -- and CWorkflow.GetMailDetails save them: the start's assignment, the route and completion mails), saved as internal mails
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (54, 'Workflow routing', 1) ON CONFLICT DO NOTHING;
+-- job 38: the delegation mails (CDelegation: operation 144, MailOperationList.DelegateRequest; content type 1; CMail.NotifyDelegateRequest),
+-- as their writers send them: 1 the delegate of a new delegation, 2 the user whose work ADMIN delegated, 3 the delegates of a changed one,
+-- 4/6 the delegates and the delegating user of a cancelled one, 5/7 the delegating user of one that ended (4/5 with the status sheet attached)
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (144, 1, 1, 'Work delegated to you', 'A user has delegated work to you for a period. Open the delegation list to see it.'),
+    (144, 2, 1, 'Your work was delegated', 'Your work has been delegated to another user for a period. Open the delegation list to see it.'),
+    (144, 3, 1, 'A delegation was changed', 'A delegation you take part in has been changed. Open the delegation list to see it.'),
+    (144, 4, 1, 'A delegation was cancelled', 'A delegation you take part in has been cancelled. The attached sheet lists the work handed on under it.'),
+    (144, 5, 1, 'Your delegation has ended', 'Your delegation has ended. The attached sheet lists the work handed on under it.'),
+    (144, 6, 1, 'A delegation was cancelled', 'A delegation you take part in has been cancelled.'),
+    (144, 7, 1, 'Your delegation has ended', 'Your delegation has ended.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (144, 'Delegation', 1) ON CONFLICT DO NOTHING;

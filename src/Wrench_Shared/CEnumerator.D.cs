@@ -573,16 +573,18 @@ namespace Wrench_Shared
         /// <summary>Delegation groups the enums below.</summary>
         public static class Delegation
         {
-            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>MailSubOperations values as the callers name them; spellings of one name are aliases. CDelegation writes them as
+            /// literals: 1 the delegate's mail, 2 the delegating user's when ADMIN made it, 3 a change, 4/6 a cancel and 5/7 an end with and
+            /// without the status sheet it attaches; CMail.NotifyDelegateRequest frames attachments for the WITHATTACH names.</summary>
             public enum MailSubOperations
             {
-                DELEGATE_APPROVAL = 1,
-                DELEGATE_APPROVAL_WITHATTACH = 2,
-                DELEGATE_ASSIGNEDMODE = 3,
-                DELEGATE_ASSIGNEDMODEWITHRESPONSE = 4,
-                DELEGATE_BASICMODE = 5,
+                DELEGATE_BASICMODE = 1,
+                DELEGATE_ASSIGNEDMODE = 2,
+                DELEGATE_ASSIGNEDMODEWITHRESPONSE = 3,
+                DELEGATE_REJECTION_WITHATTACH = 4,
+                DELEGATE_APPROVAL_WITHATTACH = 5,
                 DELEGATE_REJECTION = 6,
-                DELEGATE_REJECTION_WITHATTACH = 7,
+                DELEGATE_APPROVAL = 7,
             }
             /// <summary>Items a user may delegate (DELEGATION_ITEMS); 1 is every item.</summary>
             public enum DelegationItems

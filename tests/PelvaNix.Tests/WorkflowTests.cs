@@ -398,6 +398,17 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
         }
 
+        /// <summary>The delegation's mails (operation 144) as "recipient: subject", once the background save has written the given count of them.</summary>
+        private static string DelegationMails(int iDelegationId, int iExpected)
+        {
+            string sFrom = " FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 144 AND B.OBJECT_ID = {0}::int";
+            for (int i = 0; i < 50 && Convert.ToInt32(Scalar("SELECT COUNT(*)" + sFrom, iDelegationId.ToString())) < iExpected; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
+            return Scalar("SELECT string_agg(R.MAIL_TO || ': ' || B.SUBJECT, '|' ORDER BY B.SUB_OPERATION_ID, R.MAIL_TO)" + sFrom, iDelegationId.ToString()) as string;
+        }
+
         private static Delegation NewDelegation(int iFromUser, int iToUser, DateTime dtFrom, DateTime dtTo)
         {
             return new Delegation
@@ -433,6 +444,9 @@ namespace PelvaNix.Tests
             string sDelegate = Scalar("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = {0}", iDelegate.ToString()).ToString();
             Assert.Equal((iAway, 9, sDelegate), oListed[oLater.delegationDetails.DELEGATION_ID.Value]);
             Assert.Equal((iAlsoAway, 9, sDelegate), oListed[oNow.delegationDetails.DELEGATION_ID.Value]);
+            // Made by ADMIN, each mails the delegate (sub-operation 1) and the user whose work it is (2), saved on a background task.
+            Assert.Equal(sDelegate + ": Work delegated to you|" + Scalar("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = {0}", iAway.ToString()) + ": Your work was delegated",
+                DelegationMails(oLater.delegationDetails.DELEGATION_ID.Value, 2));
 
             // The same user cannot delegate twice for overlapping dates, nor a period that ends before it starts.
             Assert.Equal(ReturnCode.Failure, oDelegation.ManageDelegation(NewDelegation(iAway, iDelegate, DateTime.Today.AddDays(2), DateTime.Today.AddDays(8))));
@@ -441,11 +455,18 @@ namespace PelvaNix.Tests
             Assert.Contains("ends before it starts", Messages(oBaton));
 
             // Cancelled before it begins a delegation is gone; once begun it stays, cancelled, and is not cancelled twice.
+            Assert.True(oDelegation.ManageDelegationHistory(new Wrench_DataContract.Delegation.DelegationHistory { DELEGATION_ID = oNow.delegationDetails.DELEGATION_ID.Value, OBJECT_ID = 1, OBJECT_TYPE = 0, DELEGATED_USER_ID = iDelegate }) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDelegation.CancelDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDelegation.CancelDelegation(oNow) == ReturnCode.Success, Messages(oBaton));
             oListed = fnList();
             Assert.Equal(new[] { oNow.delegationDetails.DELEGATION_ID.Value }, oListed.Keys);
             Assert.Equal(7, oListed[oNow.delegationDetails.DELEGATION_ID.Value].Item2);
+            // The begun one's cancel mails its delegate and its user with the sheet of the work handed on under it attached (sub-operation 4).
+            string sAlsoAway = Scalar("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = {0}", iAlsoAway.ToString()).ToString();
+            Assert.Equal(sDelegate + ": Work delegated to you|" + sAlsoAway + ": Your work was delegated|" + sAlsoAway + ": A delegation was cancelled|" + sDelegate + ": A delegation was cancelled",
+                DelegationMails(oNow.delegationDetails.DELEGATION_ID.Value, 4));
+            Assert.Equal("4:1:1,4:1:1", Scalar("SELECT string_agg(B.SUB_OPERATION_ID || ':' || B.HAS_ATTACHMENT || ':' || (SELECT COUNT(*) FROM MAIL_ATTACHMENTS A WHERE A.MAIL_ID = B.MAIL_ID), ',') FROM MAIL_BOX B"
+                + " WHERE B.OPERATION_ID = 144 AND B.OBJECT_ID = {0}::int AND B.SUBJECT LIKE '%cancelled'", oNow.delegationDetails.DELEGATION_ID.Value.ToString()));
             Assert.Equal(ReturnCode.Failure, oDelegation.CancelDelegation(oNow));
             Assert.Contains("has been cancelled", Messages(oBaton));
         }

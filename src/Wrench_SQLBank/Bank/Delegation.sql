@@ -65,3 +65,5 @@ FROM DELEGATION_REQUEST R JOIN DELEGATION_RESOURCE_DTL D ON D.DELEGATION_ID = R.
 WHERE R.STATUS = {0} AND CAST(R.TO_DATE AS date) < CAST('{1}' AS date)
 --#20155 CompleteDelegation: the delegations in status {1} that ended before {2} are set {0}
 UPDATE DELEGATION_REQUEST SET {0} WHERE STATUS = {1} AND CAST(TO_DATE AS date) < CAST('{2}' AS date)
+--#243 CMail.NotifyDelegateRequest (read as LOGIN_NAME): the recipients {0} (a comma list of USER_ID) of a delegation mail with their login names
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
