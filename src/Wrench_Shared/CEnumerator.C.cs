@@ -794,11 +794,12 @@ namespace Wrench_Shared
             public enum ChecklistTransactionHeader
             {
             }
-            /// <summary>ChecklistTransactionType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>ChecklistTransactionType values as the callers name them; spellings of one name are aliases. The manual assignment's
+            /// OPERATION_ID: its validator reads it under these names, ManageManualChecklistAssignment runs it as Operations.Delete and Save.</summary>
             public enum ChecklistTransactionType
             {
-                REMOVE = 1,
-                SET = 2,
+                REMOVE = (int)CEnumerator.Operations.Delete,
+                SET = (int)CEnumerator.Operations.Save,
             }
             /// <summary>CheckPoint_Category values as the callers name them; spellings of one name are aliases.</summary>
             public enum CheckPoint_Category

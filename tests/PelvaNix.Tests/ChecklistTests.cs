@@ -180,6 +180,7 @@ namespace PelvaNix.Tests
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist request is missing or not valid.", oGateway.GetCheckListRules(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
             DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
@@ -208,12 +209,13 @@ namespace PelvaNix.Tests
             Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
 
             int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));
-            System.Func<int, int, ChecklistUserGroupRequest> fLink = (iOn, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
-                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iGroup, OPERATION_ID = iOperation } } } } };
-            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, (int)CEnumerator.Operations.Insert)));
+            System.Func<int, int, int, ChecklistUserGroupRequest> fLink = (iOn, iCode, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
+                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iCode, OPERATION_ID = iOperation } } } } };
+            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, iGroup, (int)CEnumerator.Operations.Insert)));
             oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Contains(oDetails.DataList["CHECKLIST_LINKED_GROUPS"], r => iGroup.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "GROUP_CODE"))));
-            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, iGroup, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The user group was not found.", oGateway.ManageCheckListUserGroupLink(fLink(iItem, 999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
 
             // The rule names no validating event, so it would be applied to every document the later tests register.
             ChecklistRuleRequest oRemoveFirst = Rule(sToken, iChecklist, iItem, "R1");
@@ -254,6 +256,7 @@ namespace PelvaNix.Tests
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist was not found.", oGateway.ManageManualChecklistAssignment(Assignment(sToken, 999999999, iDoc, null, CEnumerator.Operations.Save)).ProcessDetails.SelectMany(d => d.Errors));
             // A check point assigned by hand to an unknown checklist assignment is refused (CHECKLIST_ASSIGNMENT #28).
             ProcessResponse oNoCheckpoint = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
                 { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_ASSIGN_ID = 999999999, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "extra" } } } } });

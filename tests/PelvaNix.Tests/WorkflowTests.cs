@@ -489,6 +489,13 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             Assert.Equal(new[] { 1 }, oRouting.Tables[0].AsEnumerable().Select(r => Convert.ToInt32(r["STATUS"])).Distinct());
             Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+
+            // An ended run is not resumed (BIZ 34@CWorkflow.20, the validators' "not in progress").
+            oBaton.Messages.Clear();
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
+            Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
         }
     }
 }
