@@ -917,7 +917,8 @@ namespace Wrench_Shared
                 REASSIGN_CHECKLIST = 11,
                 REMOVE = 12,
                 RemoveChecklist = 13,
-                removeCheckpointAttachment = 14,
+                // RemoveChecklistTriggerAttachment takes the attachments its one caller, UpdateTriggeredChecklist, hands it as replaced.
+                removeCheckpointAttachment = (int)CEnumerator.AttachmentOperation.Replaced,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases.</summary>
             public enum Queries

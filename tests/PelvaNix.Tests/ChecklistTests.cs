@@ -304,6 +304,23 @@ namespace PelvaNix.Tests
             DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
+            // Evidence: a file attached to the check point (AttachmentOperation.New) is stored and shows in the trigger's IMAGES; handed back as replaced it goes.
+            string sEvidence = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(sEvidence, "evidence");
+            ChecklistTransactionRequest oAttach = fFill();
+            oAttach.checklistTransaction[0].checklistTriggerAttachments = new List<ChecklistTriggerAttachment> { new ChecklistTriggerAttachment
+                { OPERATION_ID = (int)CEnumerator.AttachmentOperation.New, CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, FILE_NAME = "evidence.txt", FILE_URL = sEvidence } };
+            // (CDocument.ManageFile's linking look-up finds no document of the stored file and adds MODULE_DOCUMENT 258 as a warning.)
+            Assert.Equal(new[] { "The document of the file could not be read, so the drawing references kept for its name were not linked." }, oGateway.UpdateTriggeredChecklist(oAttach).ProcessDetails.SelectMany(d => d.Errors));
+            System.Func<List<List<BaseDataType>>> fImages = () => oGateway.GetCheckListTriggerDetails(TestSession.Request(sToken, ("CHECKLIST_TRIGGER_ID", (long)iTrigger), ("EXCLUDE_THUMBNAIL", 1L))).DataList["IMAGES"];
+            List<BaseDataType> oImage = fImages().Single();
+            Assert.Equal("evidence.txt", TestSession.Field(oImage, "FILE_NAME"));
+            oAttach.checklistTransaction[0].checklistTriggerAttachments = new List<ChecklistTriggerAttachment> { new ChecklistTriggerAttachment { OPERATION_ID = (int)CEnumerator.AttachmentOperation.Replaced,
+                CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, TRIGGER_ATTACHMENTS_ID = System.Convert.ToInt32(TestSession.Field(oImage, "TRIGGER_ATTACHMENTS_ID")) } };
+            TestSession.AssertSucceeded(oGateway.UpdateTriggeredChecklist(oAttach));
+            Assert.Empty(fImages());
+            oAttach.checklistTransaction[0].checklistTriggerAttachments[0] = new ChecklistTriggerAttachment { OPERATION_ID = (int)CEnumerator.AttachmentOperation.New, CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, FILE_ID = 999999999 };
+            Assert.Contains("The file of the attachment was not found.", oGateway.UpdateTriggeredChecklist(oAttach).ProcessDetails.SelectMany(d => d.Errors));
             DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC));
             oCommon.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iDoc }) });
             Assert.Equal(iChecklist.ToString(), System.Convert.ToString(TestSession.Field(oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Single(), "CHECKLIST_ID")));
