@@ -180,6 +180,7 @@ namespace PelvaNix.Tests
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist request is missing or not valid.", oGateway.GetCheckListRules(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
             DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Equal(new[] { "R1", "R2" }, oRules.DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             Assert.Equal(2, oRules.DataList["CHECKLIST_RULE_FILTER"].Count);
@@ -208,12 +209,13 @@ namespace PelvaNix.Tests
             Assert.Empty(oRules.DataList["CHECKLIST_RULE_FILTER"]);
 
             int iGroup = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", TestSession.Unique("Group")));
-            System.Func<int, int, ChecklistUserGroupRequest> fLink = (iOn, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
-                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iGroup, OPERATION_ID = iOperation } } } } };
-            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, (int)CEnumerator.Operations.Insert)));
+            System.Func<int, int, int, ChecklistUserGroupRequest> fLink = (iOn, iCode, iOperation) => new ChecklistUserGroupRequest { Token = sToken, checklistUserGroups = new List<ChecklistUserGroup> { new ChecklistUserGroup
+                { PROCESS_ID = 1, checklistUserGroups = new List<ChecklistUserGroupHeader> { new ChecklistUserGroupHeader { CHECKLIST_ITEM_ID = iOn, GROUP_CODE = iCode, OPERATION_ID = iOperation } } } } };
+            TestSession.AssertSucceeded(oGateway.ManageCheckListUserGroupLink(fLink(iItem, iGroup, (int)CEnumerator.Operations.Insert)));
             oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             Assert.Contains(oDetails.DataList["CHECKLIST_LINKED_GROUPS"], r => iGroup.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "GROUP_CODE"))));
-            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist item was not found.", oGateway.ManageCheckListUserGroupLink(fLink(999999999, iGroup, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The user group was not found.", oGateway.ManageCheckListUserGroupLink(fLink(iItem, 999999999, (int)CEnumerator.Operations.Delete)).ProcessDetails.SelectMany(d => d.Errors));
 
             // The rule names no validating event, so it would be applied to every document the later tests register.
             ChecklistRuleRequest oRemoveFirst = Rule(sToken, iChecklist, iItem, "R1");
@@ -254,6 +256,7 @@ namespace PelvaNix.Tests
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Contains("The checklist was not found.", oGateway.ManageManualChecklistAssignment(Assignment(sToken, 999999999, iDoc, null, CEnumerator.Operations.Save)).ProcessDetails.SelectMany(d => d.Errors));
             // A check point assigned by hand to an unknown checklist assignment is refused (CHECKLIST_ASSIGNMENT #28).
             ProcessResponse oNoCheckpoint = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
                 { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_ASSIGN_ID = 999999999, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "extra" } } } } });
@@ -301,6 +304,23 @@ namespace PelvaNix.Tests
             DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
             Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
+            // Evidence: a file attached to the check point (AttachmentOperation.New) is stored and shows in the trigger's IMAGES; handed back as replaced it goes.
+            string sEvidence = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(sEvidence, "evidence");
+            ChecklistTransactionRequest oAttach = fFill();
+            oAttach.checklistTransaction[0].checklistTriggerAttachments = new List<ChecklistTriggerAttachment> { new ChecklistTriggerAttachment
+                { OPERATION_ID = (int)CEnumerator.AttachmentOperation.New, CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, FILE_NAME = "evidence.txt", FILE_URL = sEvidence } };
+            // (CDocument.ManageFile's linking look-up finds no document of the stored file and adds MODULE_DOCUMENT 258 as a warning.)
+            Assert.Equal(new[] { "The document of the file could not be read, so the drawing references kept for its name were not linked." }, oGateway.UpdateTriggeredChecklist(oAttach).ProcessDetails.SelectMany(d => d.Errors));
+            System.Func<List<List<BaseDataType>>> fImages = () => oGateway.GetCheckListTriggerDetails(TestSession.Request(sToken, ("CHECKLIST_TRIGGER_ID", (long)iTrigger), ("EXCLUDE_THUMBNAIL", 1L))).DataList["IMAGES"];
+            List<BaseDataType> oImage = fImages().Single();
+            Assert.Equal("evidence.txt", TestSession.Field(oImage, "FILE_NAME"));
+            oAttach.checklistTransaction[0].checklistTriggerAttachments = new List<ChecklistTriggerAttachment> { new ChecklistTriggerAttachment { OPERATION_ID = (int)CEnumerator.AttachmentOperation.Replaced,
+                CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, TRIGGER_ATTACHMENTS_ID = System.Convert.ToInt32(TestSession.Field(oImage, "TRIGGER_ATTACHMENTS_ID")) } };
+            TestSession.AssertSucceeded(oGateway.UpdateTriggeredChecklist(oAttach));
+            Assert.Empty(fImages());
+            oAttach.checklistTransaction[0].checklistTriggerAttachments[0] = new ChecklistTriggerAttachment { OPERATION_ID = (int)CEnumerator.AttachmentOperation.New, CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, FILE_ID = 999999999 };
+            Assert.Contains("The file of the attachment was not found.", oGateway.UpdateTriggeredChecklist(oAttach).ProcessDetails.SelectMany(d => d.Errors));
             DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC));
             oCommon.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iDoc }) });
             Assert.Equal(iChecklist.ToString(), System.Convert.ToString(TestSession.Field(oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Single(), "CHECKLIST_ID")));
