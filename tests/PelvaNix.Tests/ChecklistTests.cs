@@ -231,7 +231,7 @@ namespace PelvaNix.Tests
         public void ChecklistAssignedToADocumentIsReadBack()
         {
             string sToken = TestSession.Open(38000);
-            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
