@@ -480,7 +480,8 @@ namespace Wrench_Shared
                 VIEW = 70,
                 View_Access = 71,
                 W = 72,
-                WRITE = 73,
+                // The write right (RemoveLOV's check), as IsWrite: the Edit right of an object type (CAN_EDIT).
+                WRITE = EDIT,
                 CREATE_USER = 75,
                 SecurityObject = 20156,
                 Permission = 20157,

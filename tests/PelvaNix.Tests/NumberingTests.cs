@@ -232,6 +232,15 @@ namespace PelvaNix.Tests
             DataSet oValues = null;
             Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(new[] { "CIV", "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+
+            // A value is taken off with the write right on the masters, which is their Edit right (Masters.Security.WRITE).
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.EDIT);
+            DataSet oRemove = null;
+            oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove);
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, oListIds[0]);
+            Assert.True(oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success);
+            Assert.Equal(new[] { "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
         }
     }
 }
