@@ -505,7 +505,8 @@ namespace Wrench_Shared
             public enum Messages
             {
                 InvalidColumnCount = 1,
-                UnHandledError = 2,
+                // The catch blocks' message, with the exception text: NUMBERGENERATOR 1, as the module's other callers read it (2 is their missing input).
+                UnHandledError = 1,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations

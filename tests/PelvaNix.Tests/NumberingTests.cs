@@ -241,6 +241,10 @@ namespace PelvaNix.Tests
             Assert.True(oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success);
             Assert.Equal(new[] { "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+            oBaton.Messages.Clear();
+            DataSet oNothing = new DataSet();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oNothing));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The number generator request could not be processed: The input is missing or not valid.");
         }
     }
 }
