@@ -61,7 +61,8 @@ namespace PelvaNix
                     return returnCode;
                 }
 
-                if (ValidateUpdateDistributionList(oDistributionList) == xpert.ReturnCode.Failure)
+                // The check answers SUCCESS or, on each refusal, UNKNOWN (never Failure): any other answer stops here.
+                if (ValidateUpdateDistributionList(oDistributionList) != xpert.ReturnCode.Success)
                 {
                     return returnCode;
                 }

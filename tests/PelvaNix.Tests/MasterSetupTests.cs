@@ -58,6 +58,21 @@ namespace PelvaNix.Tests
             List<BaseDataType> oMember = oDetails.DataList["DL_USER"].Single();
             Assert.Equal("ADMIN", Field(oMember, "LOGIN_NAME").ToString());
             Assert.Empty(oDetails.DataList["DL_USER_GROUPS"]);
+
+            // Renamed, it reads back under its new name; a list that does not exist is refused and nothing is written
+            // (UpdateDistributionList went on after its check refused: the check answers UNKNOWN, its caller compared Failure).
+            DistributonListRequest oRename = new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_ID = iListId, DL_DESC = sName + " 2", OBJECT_TYPE = oList.dlHeader.OBJECT_TYPE, OBJECT_ID = 0, DL_TYPE = oList.dlHeader.DL_TYPE } } } };
+            AssertSucceeded(new GateWay.CMaster().UpdateDistributionList(oRename));
+            Assert.Equal(sName + " 2", Field(new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("DL_ID", iListId))).DataList["DL_DETAILS"].Single(), "DL_DESC").ToString());
+            oRename.distributonList[0].dlHeader.DL_ID = 987654;
+            ProcessResponse oUnknown = new GateWay.CMaster().UpdateDistributionList(oRename);
+            Assert.Equal((int)ReturnCode.Failure, oUnknown.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("The distribution list does not exist.", oUnknown.ProcessDetails[0].Errors);
+
+            // Removed, the list is gone; removing it again is refused with its message (eBizLogicMaster 412).
+            DistributonListRequest oRemove = new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_ID = iListId } } } };
+            AssertSucceeded(new GateWay.CMaster().RemoveDistributionList(oRemove));
+            Assert.Contains("The distribution list does not exist.", new GateWay.CMaster().RemoveDistributionList(oRemove).ProcessDetails[0].Errors);
         }
 
         [Fact]
