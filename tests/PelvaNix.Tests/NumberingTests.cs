@@ -148,6 +148,12 @@ namespace PelvaNix.Tests
             oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
             Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            // Without its block the request is refused with its message (BIZ 1@CNumberGenerator.9 had no text).
+            DataSet oNoBlock = oGenerator.GetSchemaNextAutoNumber();
+            oNoBlock.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, null, 0);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GetNextAutoNumber(ref oNoBlock));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The number request is not valid.");
             DataSet oBulk = oGenerator.GetSchemaGenerateNumber();
             oBulk.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
             oBulk.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
