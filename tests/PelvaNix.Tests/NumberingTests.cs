@@ -148,6 +148,12 @@ namespace PelvaNix.Tests
             oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
             Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
+            // Without its block the request is refused with its message (BIZ 1@CNumberGenerator.9 had no text).
+            DataSet oNoBlock = oGenerator.GetSchemaNextAutoNumber();
+            oNoBlock.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, null, 0);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GetNextAutoNumber(ref oNoBlock));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The number request is not valid.");
             DataSet oBulk = oGenerator.GetSchemaGenerateNumber();
             oBulk.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
             oBulk.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
@@ -232,6 +238,19 @@ namespace PelvaNix.Tests
             DataSet oValues = null;
             Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(new[] { "CIV", "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+
+            // A value is taken off with the write right on the masters, which is their Edit right (Masters.Security.WRITE).
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.EDIT);
+            DataSet oRemove = null;
+            oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove);
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, oListIds[0]);
+            Assert.True(oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success);
+            Assert.Equal(new[] { "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+            oBaton.Messages.Clear();
+            DataSet oNothing = new DataSet();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oNothing));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The number generator request could not be processed: The input is missing or not valid.");
         }
     }
 }
