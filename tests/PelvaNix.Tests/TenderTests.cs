@@ -295,6 +295,13 @@ namespace PelvaNix.Tests
             Assert.Contains("BOQ item that does not exist", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_DTL WHERE BOQ_ITEM_ID = -61100")));
             oBaton.Messages.Clear();
+            // On a reverse auction (category 2, TenderTypes.OVERALL; set by hand) a new line is refused outside the auction's
+            // bidding session (TENDER 113@CTender.47).
+            Query("UPDATE TENDER_DTL SET CATEGORY = 2 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
+            Assert.Contains("not in its bidding session", Said(oBaton));
+            Query("UPDATE TENDER_DTL SET CATEGORY = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.Category.OPEN).ToString(), sTenderId);
+            oBaton.Messages.Clear();
             // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
             // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
             // and one with no file is left out, so the change is not a full success.

@@ -169,6 +169,8 @@ UPDATE TENDER_ATTACHMENTS SET {0} WHERE TENDER_ATTACHMENT_ID = {1}
 SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0})
 --#82@CTender.47 ValidateManageBidDetails: the lines bid {1} already holds for the BOQ items {0} (comma separated) of its new lines
 SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
+--#88@CTender.47 ValidateManageBidDetails (a reverse auction, TenderTypes.OVERALL): the BOQ items {0} (comma separated) of a bid's new lines that tender {1} holds, with their quantity (QTY), one row each
+SELECT TB.BOQ_ITEM_ID, BI.QTY FROM TENDER_BOQ TB JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = TB.BOQ_ITEM_ID WHERE TB.TENDER_ID = {1} AND TB.BOQ_ITEM_ID IN ({0})
 --#70@CTender.47 ValidateManageBidDetails: the rate types {0} (comma separated) that the rate split-up of item {1} of bid {2} holds, one row each (the split-ups a revised line revises)
 SELECT DISTINCT S.RATE_TYPE_ID FROM TENDER_BID_DTL_RATE_SPLITUP S WHERE S.RATE_TYPE_ID IN ({0}) AND S.BOQ_ITEM_ID = {1} AND S.BID_ID = {2}
 --#10@CTender.11 ManageBOQ: the tender of BOQ line {0} and its latest revision (TENDER_ID, INT_REV_NO)
