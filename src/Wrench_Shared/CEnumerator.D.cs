@@ -1113,7 +1113,9 @@ namespace Wrench_Shared
             EmailWithAttachment = 6,
             External = 19,
             ISSUANCE_FILE = 32,
-            JMSAttachment = 33,
+            /// <summary>A file attached to a joint measurement sheet: ManageJMS stores it (an upload, or the stored file it names) where
+            /// ValidateManageJMS checks it as the object type FILES (a stored FILE_INDEX id, or a new file's name and path).</summary>
+            JMSAttachment = Objects.FILES,
             JointMeasurementSheet = 34,
             Other = 38,
             Picture = 39,

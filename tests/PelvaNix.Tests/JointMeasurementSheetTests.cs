@@ -105,10 +105,19 @@ namespace PelvaNix.Tests
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             int iLine = Convert.ToInt32(Field(oDetails.DataList["JMS_ITEMS"][0], "JMS_ITEM_ID"));
             JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
-                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ITEM_ID = iLine, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1, remeasured", SUBMITTED_QTY = 3 } } };
+                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ITEM_ID = iLine, COMMITMENT_BOQ_ID = aiLines[0], ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1, remeasured", SUBMITTED_QTY = 3 } },
+                // A stored file is attached (a file attachment, object type FILES, as ValidateManageJMS checks it).
+                jmsAttachments = new List<JmsAttachment> { new JmsAttachment { OPERATION_ID = (int)CEnumerator.Operation.ADD, OBJECT_TYPE = (int)CEnumerator.Objects.FILES, OBJECT_ID = Convert.ToInt32(Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (45000, 'sketch.pdf') ON CONFLICT DO NOTHING RETURNING FILE_ID") ?? 45000), DESCRIPTION = "Sketch" } } };
             Assert.True(oSheets.ManageJMS(oEdit) == ReturnCode.Success, Said(oBaton));
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(new[] { "Line 1, remeasured:3", "Line 2:5" }, oDetails.DataList["JMS_ITEMS"].Select(r => Field(r, "WORK_DESCRIPTION") + ":" + Convert.ToDecimal(Field(r, "SUBMITTED_QTY")).ToString("0")));
+            Assert.Equal("45000 Sketch", Field(Assert.Single(oDetails.DataList["JMS_ATTACHMENTS"]), "OBJECT_ID") + " " + Field(oDetails.DataList["JMS_ATTACHMENTS"][0], "ATTACHMENT_DESCRIPTION"));
+            // A file to upload that is not there is refused.
+            oEdit.jmsItems = null;
+            oEdit.jmsAttachments = new List<JmsAttachment> { new JmsAttachment { OPERATION_ID = (int)CEnumerator.Operation.ADD, OBJECT_TYPE = (int)CEnumerator.Objects.FILES, FILE_NAME = "gone.pdf", FILE_URL = "/nonexistent/gone.pdf", DESCRIPTION = "Gone" } };
+            Assert.NotEqual(ReturnCode.Success, oSheets.ManageJMS(oEdit));
+            Assert.Contains("The attached file could not be stored", Said(oBaton));
+            oBaton.Messages.Clear();
             // It is then removed (CAN_DELETE_JMS): the list keeps the first.
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.DeleteJointMeasurementSheet, (int)CEnumerator.Project.Security.View);
             Assert.True(oSheets.ManageJMS(new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.DELETE, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId } }) == ReturnCode.Success, Said(oBaton));
