@@ -91,7 +91,7 @@ namespace PelvaNix
                     {
                         // OPERATION_ID selects Add, Delete or Update; any other value is ignored
                         // silently for that entry.
-                        if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.Operations.Add)
+                        if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.OperationType.Create)
                         {
                             if (ocop.copAttachments[i].OBJECT_TYPE == (int)CEnumerator.Objects.Document)
                             {
@@ -169,7 +169,7 @@ namespace PelvaNix
                                 "COP_ID", "", dsParm,
                                 "", false);
                         }
-                        else if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.Operations.Delete)
+                        else if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.OperationType.Delete)
                         {
                             // Delete statement 2007 takes its parameters positionally: COP id,
                             // object id, object type, in that order.
@@ -196,7 +196,7 @@ namespace PelvaNix
                                 null, "", false);
 
                         }
-                        else if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.Operations.Update)
+                        else if (ocop.copAttachments[i].OPERATION_ID == (int)CEnumerator.OperationType.Update)
                         {
                             dsParm = new DataSet();
 

@@ -201,7 +201,9 @@ namespace Wrench_Shared
             FRAMEWORK_CONTRACT = 16,
             IMPLEMENTATION = 17,
             IMPORT = 18,
-            IntegratedFile = 19,
+            /// <summary>A certificate of payment's attachment of a file (ValidateManageCOP checks it in FILE_INDEX): ManageCOP stores it as
+            /// Objects.Document, an upload or the stored file it names; PlainDocumentFile is an attachment of a document.</summary>
+            IntegratedFile = DOCUMENT,
             Issue = 20,
             JOC = 21,
             Manufacturer = 22,

@@ -64,6 +64,22 @@ namespace PelvaNix.Tests
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
+            // Given once, the stored file (an integrated file, checked in FILE_INDEX) is attached and read back.
+            oBaton.Messages.Clear();
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (42000, 'measurement.pdf') ON CONFLICT DO NOTHING RETURNING FILE_ID");
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataResponse oAttached = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("42000 Measurement", TestSession.Field(Assert.Single(oAttached.DataList["COP_ATTACHMENTS"]), "OBJECT_ID") + " " + TestSession.Field(oAttached.DataList["COP_ATTACHMENTS"][0], "ATTACHMENT_DESCRIPTION"));
+            // Its description is changed, then it is removed.
+            oTwice.OPERATION_ID = (int)CEnumerator.OperationType.Update;
+            oTwice.DESCRIPTION = "Measurement B";
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("Measurement B", TestSession.Scalar("SELECT ATTACHMENT_DESCRIPTION FROM COP_ATTACHMENTS WHERE COP_ID = {0}::int", oIds[0].ToString()));
+            oTwice.OPERATION_ID = (int)CEnumerator.OperationType.Delete;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Empty(oAttached.DataList["COP_ATTACHMENTS"]);
 
             // The draft, given its certification amount, is submitted and then certified (SubmitCertificateOfPayment and
             // CertifyCertificateOfPayment on the node); GetCOPDetails reads it back submitted, then certified.
