@@ -180,7 +180,16 @@ namespace PelvaNix.Tests
 
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
+            // The update attaches a stored file (an added attachment, operation 26, of object type FILE, as ValidateUpdateCommitment checks it).
+            aoCommitments[1].commitmentAttachments = new List<CommitmentAttachments> { new CommitmentAttachments { OPERATION_ID = 26, OBJECT_TYPE = (int)CEnumerator.ObjectTypes.FILE, OBJECT_ID = Convert.ToInt32(Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (33000, 'rebar.pdf') ON CONFLICT DO NOTHING RETURNING FILE_ID") ?? 33000), DESCRIPTION = "Bar schedule" } };
             Assert.True(oCost.UpdateCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("33000 Bar schedule", Scalar("SELECT OBJECT_ID || ' ' || ATTACHMENT_DESCRIPTION FROM COST_COMMITMENT_ATTACHMENTS WHERE COMMITMENT_ID = {0}::int", aoCommitments[1].COMMITMENT_ID.ToString()));
+            // An added document that does not exist is refused (an attachment of any other object type is taken as a document).
+            aoCommitments[1].commitmentAttachments = new List<CommitmentAttachments> { new CommitmentAttachments { OPERATION_ID = 26, OBJECT_TYPE = (int)CEnumerator.ObjectTypes.CDO, OBJECT_ID = -33000, DESCRIPTION = "Nothing" } };
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(aoCommitments[1]));
+            Assert.Contains("The attached document was not found.", Said(oBaton));
+            oBaton.Messages.Clear();
+            aoCommitments[1].commitmentAttachments = null;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(new Commitment { PROCESS_ID = 1, COMMITMENT_ID = -34100, COMMITMENT_DESCRIPTION = "Nowhere" }));
             Assert.Contains("The commitment was not found.", Said(oBaton));
