@@ -1002,7 +1002,9 @@ namespace Wrench_Shared
         public enum DocumentObjectType
         {
             Attachments = 1,
-            InvoiceDocument = 2,
+            /// <summary>A document attached to a commitment invoice: CreateCommitmentInvoice pins it to the document's revision as object type 0
+            /// (its literal), the type ValidateCreateCommitmentInvoice checks as InvoiceDocument.</summary>
+            InvoiceDocument = (int)Objects.DOCUMENT,
         }
 
         /// <summary>DocumentOrigin values as the callers name them; spellings of one name are aliases.</summary>

@@ -167,6 +167,9 @@ namespace PelvaNix.Tests
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
+            // The first carries a document (written here as job 26 writes it), checked and pinned to its revision.
+            Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES (33000, 3) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            aoInvoices[0].invoiceAttachments = new List<InvoiceAttachment> { new InvoiceAttachment { OPERATION_ID = (int)CEnumerator.Operation.AddInvoiceAttachment, OBJECT_TYPE = (int)CEnumerator.DocumentObjectType.InvoiceDocument, OBJECT_ID = 33000 } };
             foreach (CommitmentInvoice oInvoice in aoInvoices)
             {
                 Assert.True(oCost.CreateCommitmentInvoice(oInvoice) == ReturnCode.Success, "invoice " + Said(oBaton));
@@ -177,6 +180,7 @@ namespace PelvaNix.Tests
             DataResponse oInvoiceDetails = oCost.GetCommitmentInvoiceDetails(Request(sToken, ("INVOICE_ID", (long)Convert.ToInt32(Field(oInvoices.DataList["COMMITMENT_INVOICE_LIST"][0], "INVOICE_ID")))));
             Assert.True(oInvoiceDetails?.DataList != null, Said(oBaton));
             Assert.Equal(100m, Convert.ToDecimal(Field(Assert.Single(oInvoiceDetails.DataList["COMMITMENT_INVOICE_HDR"]), "INVOICE_AMOUNT")));
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT OBJECT_REV_NO FROM COST_COMMITMENT_INVOICE_ATTACHMENTS WHERE OBJECT_ID = 33000 AND INVOICE_ID = {0}::int", aoInvoices[0].invoiceHeader.INVOICE_ID.ToString())));
 
             aoCommitments[1].TOTAL_AMOUNT = "900";
             aoCommitments[1].COMMITMENT_DESCRIPTION = "Rebar, revised";
