@@ -1004,7 +1004,9 @@ namespace Wrench_Shared
         public enum DocumentObjectType
         {
             Attachments = 1,
-            InvoiceDocument = 2,
+            /// <summary>A document attached to a commitment invoice: CreateCommitmentInvoice pins it to the document's revision as object type 0
+            /// (its literal), the type ValidateCreateCommitmentInvoice checks as InvoiceDocument.</summary>
+            InvoiceDocument = (int)Objects.DOCUMENT,
         }
 
         /// <summary>DocumentOrigin values as the callers name them; spellings of one name are aliases.</summary>
@@ -1115,7 +1117,9 @@ namespace Wrench_Shared
             EmailWithAttachment = 6,
             External = 19,
             ISSUANCE_FILE = 32,
-            JMSAttachment = 33,
+            /// <summary>A file attached to a joint measurement sheet: ManageJMS stores it (an upload, or the stored file it names) where
+            /// ValidateManageJMS checks it as the object type FILES (a stored FILE_INDEX id, or a new file's name and path).</summary>
+            JMSAttachment = Objects.FILES,
             JointMeasurementSheet = 34,
             Other = 38,
             Picture = 39,
