@@ -152,7 +152,8 @@ namespace Wrench_Shared
         /// <summary>ObjectStatus values as the callers name them; Closed (WBS) and CLOSED (risk actions) are read for different columns, so they are not aliases.</summary>
         public enum ObjectStatus
         {
-            Closed = 1,
+            /// <summary>The STATUS IssueTask writes on the task it closes: a closed task's WBS_DETAILS.STATUS, as Task.Status.Closed (it was 1, a scheduled task's).</summary>
+            Closed = (int)Task.Status.Closed,
             /// <summary>The spelling only CloseRiskAction writes (RISK_ACTION_STATUS, RISK_ACTIONEE_STATUS): the risk action's closed status.</summary>
             CLOSED = (int)RiskActionStatus.Closed,
         }

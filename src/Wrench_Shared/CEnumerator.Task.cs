@@ -441,10 +441,12 @@ namespace Wrench_Shared
             public enum TaskStatus
             {
                 Active = 1,
-                Closed = 2,
+                /// <summary>A closed task's WBS_DETAILS.STATUS (ValidateCompleteTask refuses it), as IssueTask writes it: Task.Status.Closed (it was 2, which nothing writes).</summary>
+                Closed = (int)Status.Closed,
                 /// <summary>A finished task's WBS_DETAILS.STATUS (4, as CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).</summary>
                 Completed = 4,
-                Inprogress = 3,
+                /// <summary>A task under way (WBS_DETAILS.STATUS), as Task.Status.InProgress.</summary>
+                Inprogress = (int)Status.InProgress,
                 /// <summary>A task not started: a new task's WBS_DETAILS.STATUS (0, as Task.Status.Defined).</summary>
                 NotStarted = 0,
                 Suspended = 6,

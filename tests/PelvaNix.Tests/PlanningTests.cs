@@ -1097,6 +1097,14 @@ namespace PelvaNix.Tests
             string sClosed = " " + (int)CEnumerator.ObjectStatus.Closed + " ";
             Assert.Equal(new[] { "Drawing" + sClosed + sUser, "Report" + sClosed + sUser, "Meeting" },
                 oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["RELEASED_BY"] is DBNull ? r["TASK_NAME"] + "" : r["TASK_NAME"] + " " + r["STATUS"] + " " + r["RELEASED_BY"]));
+            // An issued task is closed: CompleteTask refuses it (its STATUS is the Closed that ValidateCompleteTask reads).
+            DataSet oComplete = oWBS.GetSchemaCompleteTask();
+            DataRow oRow = oComplete.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TASK_ID"] = liTasks[0];
+            oComplete.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteTask(oComplete));
+            Assert.Equal("The task is closed (issued), so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
         /// <summary>
         /// Job 25: CompleteLinkedTasks (a document's workflow run complete) completes the tasks linked to the document when its
