@@ -473,18 +473,32 @@ namespace PelvaNix.Tests
             Succeeded(CreateTask(oWBS, iWBSId, "Cure", 39500 + 10, out int iCureId, (oRow, oInput) => oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iTaskId, "FF", "0d")), oBaton);
             foreach (int iTask in new[] { 0, iCureId, iTaskId })
             {
-                DataSet oInput = oWBS.GetSchemaCompleteTask();
-                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["TASK_ID"] = iTask;
-                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+                Assert.True(oWBS.CompleteTask(CompleteTaskInput(oWBS, iTask)) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The task id is required"));
             Assert.StartsWith("Started or completed by " + sUser + " on ", TestSession.Scalar("SELECT WARNING FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}::int", iCureId.ToString()).ToString());
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
             Assert.Equal("Pour 100|Cure 100", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"]))));
+            // A summary task (its progress comes from its child tasks) and a document task with no document linked are not completed.
+            foreach (string sFlag in new[] { "IS_SUMMARY", "IS_DOCUMENTTASK" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sFlag, 39500 + 10, out int iOtherId, (oRow, oInput) => { oRow[sFlag] = 1; oRow["WBS_CODE"] = sFlag == "IS_SUMMARY" ? sFlag : null; }), oBaton);
+                Assert.Equal(ReturnCode.Failure, oWBS.CompleteTask(CompleteTaskInput(oWBS, iOtherId)));
+                Assert.Equal(sFlag == "IS_SUMMARY" ? "A summary task whose actuals are not edited by hand takes its progress from its child tasks, so it cannot be completed by itself."
+                    : "No document is linked to the document task, so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            }
+        }
+
+        /// <summary>CompleteTask's input for one task.</summary>
+        private static DataSet CompleteTaskInput(CWorkBreakdownStructure oWBS, int iTaskId)
+        {
+            DataSet oInput = oWBS.GetSchemaCompleteTask();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TASK_ID"] = iTaskId;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
         }
 
         /// <summary>
@@ -1098,12 +1112,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Drawing" + sClosed + sUser, "Report" + sClosed + sUser, "Meeting" },
                 oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["RELEASED_BY"] is DBNull ? r["TASK_NAME"] + "" : r["TASK_NAME"] + " " + r["STATUS"] + " " + r["RELEASED_BY"]));
             // An issued task is closed: CompleteTask refuses it (its STATUS is the Closed that ValidateCompleteTask reads).
-            DataSet oComplete = oWBS.GetSchemaCompleteTask();
-            DataRow oRow = oComplete.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1;
-            oRow["TASK_ID"] = liTasks[0];
-            oComplete.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteTask(oComplete));
+            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteTask(CompleteTaskInput(oWBS, liTasks[0])));
             Assert.Equal("The task is closed (issued), so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
         /// <summary>
@@ -1533,12 +1542,7 @@ namespace PelvaNix.Tests
             foreach (int iStatus in new[] { 0, 1 })
             {
                 TestSession.Query("UPDATE CHKL_TRN_HDR SET STATUS = {0}::int WHERE CHKL_TRN_ID = 67351 RETURNING STATUS", iStatus.ToString());
-                DataSet oInput = oWBS.GetSchemaCompleteTask();
-                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["TASK_ID"] = iTaskId;
-                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                Assert.True((oWBS.CompleteTask(oInput) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
+                Assert.True((oWBS.CompleteTask(CompleteTaskInput(oWBS, iTaskId)) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains("The checklist of the task is not closed.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal(100, Convert.ToInt32(TestSession.Scalar("SELECT PERCENT_COMPLETED FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString())));
