@@ -389,6 +389,25 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
             Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
+            // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.33); 150 percent,
+            // and the completion of a summary task with a child task, are refused.
+            Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21510, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Dig", 21510, out _, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
+            foreach (int iPercent in new[] { 150, 30, 40 })
+            {
+                DataSet oProgress = TaskInput(oWBS, TaskOperations.Update, iPercent == 30 ? iPhaseId : iFirstTaskId);
+                oProgress.Tables["INPUT_TASK_DETAILS"].Rows.Add(oProgress.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
+                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
+                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = iPercent == 30 ? "Phase" : "Survey";
+                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["PERCENT_COMPLETED"] = iPercent;
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oProgress, TaskOperations.Update) == ReturnCode.Success) == (iPercent == 40), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iPercent == 40 ? new string[0] : new[] { iPercent == 150 ? "The percentage completed must be between 0 and 100."
+                    : "The completion of the task comes from its child tasks, its workflow or its linked documents, so it cannot be changed by hand.",
+                    "The completion of a summary task is rolled up from its child tasks unless its actuals are edited by hand." }.Take(iPercent == 30 ? 2 : 1), oBaton.Messages.Select(m => m.ToString()));
+            }
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
+            Assert.Equal(40, Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["PERCENT_COMPLETED"]));
             // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
             TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
             DataSet oPage = null;

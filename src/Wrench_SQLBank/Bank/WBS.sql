@@ -173,3 +173,5 @@ DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0} AND LOGIN_NAME = {1}
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetCInfigureTask): the type of a task, as WSA_WI_WBS #368 ({0} TASK_ID; CONFIGURE_TYPE and TASK_NAME are read)
 SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#2@CWorkBreakdownStructure.33 GetChildTasksByAnId: the number of child tasks of a task whose completion is changed by hand; a task with children is refused (WBS 246) ({0} TASK_ID, bound; CNT is read)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
