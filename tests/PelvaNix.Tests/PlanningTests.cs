@@ -163,6 +163,18 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
+        /// <summary>ManageTask's update input that keeps a task's name and sets one field of its details.</summary>
+        private static DataSet TaskUpdate(CWorkBreakdownStructure oWBS, int iTaskId, string sName, string sField, object oValue)
+        {
+            DataSet oInput = TaskInput(oWBS, TaskOperations.Update, iTaskId);
+            DataRow oRow = oInput.Tables["INPUT_TASK_DETAILS"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TASK_NAME"] = sName;
+            oRow[sField] = oValue;
+            oInput.Tables["INPUT_TASK_DETAILS"].Rows.Add(oRow);
+            return oInput;
+        }
+
         private static DataRow Header(CWorkBreakdownStructure oWBS, int iWBSId)
         {
             DataSet oDetails = null;
@@ -395,19 +407,25 @@ namespace PelvaNix.Tests
             Succeeded(CreateTask(oWBS, iWBSId, "Dig", 21510, out _, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
             foreach (int iPercent in new[] { 150, 30, 40 })
             {
-                DataSet oProgress = TaskInput(oWBS, TaskOperations.Update, iPercent == 30 ? iPhaseId : iFirstTaskId);
-                oProgress.Tables["INPUT_TASK_DETAILS"].Rows.Add(oProgress.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
-                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
-                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = iPercent == 30 ? "Phase" : "Survey";
-                oProgress.Tables["INPUT_TASK_DETAILS"].Rows[0]["PERCENT_COMPLETED"] = iPercent;
+                DataSet oProgress = TaskUpdate(oWBS, iPercent == 30 ? iPhaseId : iFirstTaskId, iPercent == 30 ? "Phase" : "Survey", "PERCENT_COMPLETED", iPercent);
                 oBaton.Messages.Clear();
                 Assert.True((oWBS.ManageTask(ref oProgress, TaskOperations.Update) == ReturnCode.Success) == (iPercent == 40), string.Join(" | ", oBaton.Messages));
                 Assert.Equal(iPercent == 40 ? new string[0] : new[] { iPercent == 150 ? "The percentage completed must be between 0 and 100."
                     : "The completion of the task comes from its child tasks, its workflow or its linked documents, so it cannot be changed by hand.",
                     "The completion of a summary task is rolled up from its child tasks unless its actuals are edited by hand." }.Take(iPercent == 30 ? 2 : 1), oBaton.Messages.Select(m => m.ToString()));
             }
-            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
+            // It changes a summary task's WBS code to one no other task has (WBS #9@CWorkBreakdownStructure.33); one in use is refused.
+            TestSession.Query("UPDATE WBS_DETAILS SET WBS_CODE = 'SURVEY' WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
+            foreach (string sCode in new[] { "SURVEY", "YARD" })
+            {
+                DataSet oCode = TaskUpdate(oWBS, iPhaseId, "Phase", "WBS_CODE", sCode);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oCode, TaskOperations.Update) == ReturnCode.Success) == (sCode == "YARD"), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(sCode == "YARD" ? new string[0] : new[] { "The WBS code is already used by another task of the work breakdown structure." }, oBaton.Messages.Select(m => m.ToString()));
+            }
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "WBS_CODE" }, false, ref oTasks), oBaton);
             Assert.Equal(40, Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["PERCENT_COMPLETED"]));
+            Assert.Equal("YARD", oTasks.Tables["TASKS"].Select("TASK_NAME = 'Phase'")[0]["WBS_CODE"]);
             // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
             TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
             DataSet oPage = null;

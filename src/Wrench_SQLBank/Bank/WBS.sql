@@ -175,3 +175,5 @@ SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAI
 SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#2@CWorkBreakdownStructure.33 GetChildTasksByAnId: the number of child tasks of a task whose completion is changed by hand; a task with children is refused (WBS 246) ({0} TASK_ID, bound; CNT is read)
 SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
+--#9@CWorkBreakdownStructure.33 IsWBSCodeAvailable: the number of other tasks of the work breakdown structure that have the WBS code given to a summary task ({0} WBS_ID, {1} TASK_ID, {2} WBS_CODE, bound; CNT is read; a code in use is refused, WBS 335)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_ID <> {1}::int AND WBS_CODE = {2}
