@@ -613,11 +613,7 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
             // Pour is still scheduled automatically: its plan dates are not changed by hand unless it is checked in for schedule editing.
-            DataSet oByHand = TaskInput(oWBS, TaskOperations.Update, iPour);
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows.Add(oByHand.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = "Pour";
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PLAN_START_DATE"] = new DateTime(2026, 3, 16);
+            DataSet oByHand = TaskUpdate(oWBS, iPour, "Pour", "PLAN_START_DATE", new DateTime(2026, 3, 16));
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oByHand, TaskOperations.Update));
             Assert.Contains("The task is scheduled automatically: the plan dates cannot be changed by hand unless the task is checked in for schedule editing.", oBaton.Messages.Select(m => m.ToString()));
 
@@ -650,6 +646,17 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oUnlink, TaskOperations.Update), oBaton);
             oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
             Assert.Equal(new[] { "Dig ", "Pour " }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+            // Its calendar is not changed by hand either (the update's check of the task read no CALENDAR_ID and threw), unless it is
+            // checked in for schedule editing (CHECK_IN_REQUIRED 1).
+            foreach (int iCheckIn in new[] { 0, 1 })
+            {
+                DataSet oCalendar = TaskUpdate(oWBS, iPour, "Pour", "CALENDAR_ID", 1);
+                oCalendar.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = iCheckIn;
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oCalendar, TaskOperations.Update) == ReturnCode.Success) == (iCheckIn == 1), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iCheckIn == 1 ? new string[0] : new[] { "The task is scheduled automatically: the calendar cannot be changed by hand unless the task is checked in for schedule editing." }, oBaton.Messages.Select(m => m.ToString()));
+            }
+            Assert.Equal(1, Convert.ToInt32(TestSession.Scalar("SELECT CALENDAR_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString())));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>
