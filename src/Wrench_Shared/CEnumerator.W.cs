@@ -555,8 +555,9 @@ namespace Wrench_Shared
             /// <summary>EditActual values as the callers name them; spellings of one name are aliases.</summary>
             public enum EditActual
             {
-                NO = 1,
-                YES = 2,
+                /// <summary>WBS_DETAILS.EDIT_ACTUAL as CompleteTask and ValidateCompleteTask read it (1: a summary task whose actuals are edited by hand); they were 1 and 2.</summary>
+                NO = 0,
+                YES = 1,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
@@ -603,8 +604,9 @@ namespace Wrench_Shared
             /// <summary>IsSummary values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsSummary
             {
-                NO = 1,
-                YES = 2,
+                /// <summary>WBS_DETAILS.IS_SUMMARY as ManageTask writes it and ValidateUpdateTask's own "iSummary == 1" reads it (1 a summary task); they were 1 and 2.</summary>
+                NO = 0,
+                YES = 1,
             }
             /// <summary>LockStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum LockStatus

@@ -657,6 +657,12 @@ namespace PelvaNix.Tests
                 Assert.Equal(iCheckIn == 1 ? new string[0] : new[] { "The task is scheduled automatically: the calendar cannot be changed by hand unless the task is checked in for schedule editing." }, oBaton.Messages.Select(m => m.ToString()));
             }
             Assert.Equal(1, Convert.ToInt32(TestSession.Scalar("SELECT CALENDAR_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString())));
+            // Checked in, a plan finish after the end of the project is still refused: the check reads the project's dates
+            // (WBS #1@CWorkBreakdownStructure.33; WorkBreakdownStructure.IsSummary had a plain task as 1, a summary task's IS_SUMMARY).
+            DataSet oLate = TaskUpdate(oWBS, iPour, "Pour", "PLAN_FINISH_DATE", new DateTime(2028, 2, 1));
+            oLate.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oLate, TaskOperations.Update));
+            Assert.Contains("The plan finish date of the task is after the end date of the project.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>
