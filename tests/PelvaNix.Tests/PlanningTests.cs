@@ -663,6 +663,13 @@ namespace PelvaNix.Tests
             oLate.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oLate, TaskOperations.Update));
             Assert.Contains("The plan finish date of the task is after the end date of the project.", oBaton.Messages.Select(m => m.ToString()));
+            // Checked in, its budgeted duration is changed: the outstanding duration and, from its project's man-hour rate, its
+            // budgeted cost follow (WBS #4/#135@CWorkBreakdownStructure_UpdateTask).
+            TestSession.Query("UPDATE ORDER_MASTER SET MAN_HOUR_RATE = 50 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            DataSet oDuration = TaskUpdate(oWBS, iPour, "Pour", "BUDGETED_DURATION", 6);
+            oDuration.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
+            Succeeded(oWBS.ManageTask(ref oDuration, TaskOperations.Update), oBaton);
+            Assert.Equal("6 6 300", TestSession.Scalar("SELECT BUDGETED_DURATION::int || ' ' || OUTSTANDING_DURATION::int || ' ' || BUDGETED_COST::int FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>

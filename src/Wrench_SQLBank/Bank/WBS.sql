@@ -177,3 +177,7 @@ SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}
 SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
 --#9@CWorkBreakdownStructure.33 IsWBSCodeAvailable: the number of other tasks of the work breakdown structure that have the WBS code given to a summary task ({0} WBS_ID, {1} TASK_ID, {2} WBS_CODE, bound; CNT is read; a code in use is refused, WBS 335)
 SELECT count(*) AS CNT FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_ID <> {1}::int AND WBS_CODE = {2}
+--#4@CWorkBreakdownStructure_UpdateTask the durations a task has, which UpdateTask takes for the one of the pair not given when it works out the outstanding duration ({0} TASK_ID, bound; ACTUAL_DURATION, BUDGETED_DURATION are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#135@CWorkBreakdownStructure_UpdateTask the man-hour rate of the project of a task, from which UpdateTask works out a budgeted cost not given ({0} TASK_ID, bound; MAN_HOUR_RATE is read)
+SELECT O.MAN_HOUR_RATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE D.TASK_ID = {0}::int
