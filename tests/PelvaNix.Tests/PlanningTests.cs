@@ -426,6 +426,10 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "WBS_CODE" }, false, ref oTasks), oBaton);
             Assert.Equal(40, Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["PERCENT_COMPLETED"]));
             Assert.Equal("YARD", oTasks.Tables["TASKS"].Select("TASK_NAME = 'Phase'")[0]["WBS_CODE"]);
+            // An actual start of a plain task in the future is refused (its actual dates are checked once IsSummary reads a plain task's 0).
+            DataSet oFuture = TaskUpdate(oWBS, iFirstTaskId, "Survey", "ACT_START_DATE", DateTime.Today.AddDays(10));
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFuture, TaskOperations.Update));
+            Assert.Contains("The actual start date of the task cannot be after today.", oBaton.Messages.Select(m => m.ToString()));
             // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
             TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
             DataSet oPage = null;
