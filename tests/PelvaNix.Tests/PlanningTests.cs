@@ -163,6 +163,18 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
+        /// <summary>ManageTask's update input that keeps a task's name and sets one field of its details.</summary>
+        private static DataSet TaskUpdate(CWorkBreakdownStructure oWBS, int iTaskId, string sName, string sField, object oValue)
+        {
+            DataSet oInput = TaskInput(oWBS, TaskOperations.Update, iTaskId);
+            DataRow oRow = oInput.Tables["INPUT_TASK_DETAILS"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TASK_NAME"] = sName;
+            oRow[sField] = oValue;
+            oInput.Tables["INPUT_TASK_DETAILS"].Rows.Add(oRow);
+            return oInput;
+        }
+
         private static DataRow Header(CWorkBreakdownStructure oWBS, int iWBSId)
         {
             DataSet oDetails = null;
@@ -389,6 +401,35 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
             Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
+            // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.33); 150 percent,
+            // and the completion of a summary task with a child task, are refused.
+            Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21510, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Dig", 21510, out _, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
+            foreach (int iPercent in new[] { 150, 30, 40 })
+            {
+                DataSet oProgress = TaskUpdate(oWBS, iPercent == 30 ? iPhaseId : iFirstTaskId, iPercent == 30 ? "Phase" : "Survey", "PERCENT_COMPLETED", iPercent);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oProgress, TaskOperations.Update) == ReturnCode.Success) == (iPercent == 40), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iPercent == 40 ? new string[0] : new[] { iPercent == 150 ? "The percentage completed must be between 0 and 100."
+                    : "The completion of the task comes from its child tasks, its workflow or its linked documents, so it cannot be changed by hand.",
+                    "The completion of a summary task is rolled up from its child tasks unless its actuals are edited by hand." }.Take(iPercent == 30 ? 2 : 1), oBaton.Messages.Select(m => m.ToString()));
+            }
+            // It changes a summary task's WBS code to one no other task has (WBS #9@CWorkBreakdownStructure.33); one in use is refused.
+            TestSession.Query("UPDATE WBS_DETAILS SET WBS_CODE = 'SURVEY' WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
+            foreach (string sCode in new[] { "SURVEY", "YARD" })
+            {
+                DataSet oCode = TaskUpdate(oWBS, iPhaseId, "Phase", "WBS_CODE", sCode);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oCode, TaskOperations.Update) == ReturnCode.Success) == (sCode == "YARD"), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(sCode == "YARD" ? new string[0] : new[] { "The WBS code is already used by another task of the work breakdown structure." }, oBaton.Messages.Select(m => m.ToString()));
+            }
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "WBS_CODE" }, false, ref oTasks), oBaton);
+            Assert.Equal(40, Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["PERCENT_COMPLETED"]));
+            Assert.Equal("YARD", oTasks.Tables["TASKS"].Select("TASK_NAME = 'Phase'")[0]["WBS_CODE"]);
+            // An actual start of a plain task in the future is refused (its actual dates are checked once IsSummary reads a plain task's 0).
+            DataSet oFuture = TaskUpdate(oWBS, iFirstTaskId, "Survey", "ACT_START_DATE", DateTime.Today.AddDays(10));
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFuture, TaskOperations.Update));
+            Assert.Contains("The actual start date of the task cannot be after today.", oBaton.Messages.Select(m => m.ToString()));
             // GetWBSDetails lists the tasks a page at a time (one a page: the second is Design), each with its external link.
             TestSession.Query("INSERT INTO WBS_TASK_EXTERNAL_LINKS (TASK_ID, EXT_LINK_ID, EXT_LINK_TYPE) SELECT TASK_ID, 'JIRA-7', 1 FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design' RETURNING TASK_ID", iWBSId.ToString());
             DataSet oPage = null;
@@ -473,18 +514,32 @@ namespace PelvaNix.Tests
             Succeeded(CreateTask(oWBS, iWBSId, "Cure", 39500 + 10, out int iCureId, (oRow, oInput) => oInput.Tables["INPUT_TASK_LINKED_WBS_CREATE"].Rows.Add(1, iTaskId, "FF", "0d")), oBaton);
             foreach (int iTask in new[] { 0, iCureId, iTaskId })
             {
-                DataSet oInput = oWBS.GetSchemaCompleteTask();
-                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["TASK_ID"] = iTask;
-                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                Assert.True(oWBS.CompleteTask(oInput) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
+                Assert.True(oWBS.CompleteTask(CompleteTaskInput(oWBS, iTask)) == (iTask == 0 ? ReturnCode.Failure : ReturnCode.Success), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The task id is required"));
             Assert.StartsWith("Started or completed by " + sUser + " on ", TestSession.Scalar("SELECT WARNING FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}::int", iCureId.ToString()).ToString());
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED" }, false, ref oTasks), oBaton);
             Assert.Equal("Pour 100|Cure 100", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToInt32(r["PERCENT_COMPLETED"]))));
+            // A summary task (its progress comes from its child tasks) and a document task with no document linked are not completed.
+            foreach (string sFlag in new[] { "IS_SUMMARY", "IS_DOCUMENTTASK" })
+            {
+                Succeeded(CreateTask(oWBS, iWBSId, sFlag, 39500 + 10, out int iOtherId, (oRow, oInput) => { oRow[sFlag] = 1; oRow["WBS_CODE"] = sFlag == "IS_SUMMARY" ? sFlag : null; }), oBaton);
+                Assert.Equal(ReturnCode.Failure, oWBS.CompleteTask(CompleteTaskInput(oWBS, iOtherId)));
+                Assert.Equal(sFlag == "IS_SUMMARY" ? "A summary task whose actuals are not edited by hand takes its progress from its child tasks, so it cannot be completed by itself."
+                    : "No document is linked to the document task, so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            }
+        }
+
+        /// <summary>CompleteTask's input for one task.</summary>
+        private static DataSet CompleteTaskInput(CWorkBreakdownStructure oWBS, int iTaskId)
+        {
+            DataSet oInput = oWBS.GetSchemaCompleteTask();
+            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["TASK_ID"] = iTaskId;
+            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oInput;
         }
 
         /// <summary>
@@ -562,11 +617,7 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
             // Pour is still scheduled automatically: its plan dates are not changed by hand unless it is checked in for schedule editing.
-            DataSet oByHand = TaskInput(oWBS, TaskOperations.Update, iPour);
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows.Add(oByHand.Tables["INPUT_TASK_DETAILS"].NewRow().ItemArray);
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PROCESS_ID"] = 1;
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["TASK_NAME"] = "Pour";
-            oByHand.Tables["INPUT_TASK_DETAILS"].Rows[0]["PLAN_START_DATE"] = new DateTime(2026, 3, 16);
+            DataSet oByHand = TaskUpdate(oWBS, iPour, "Pour", "PLAN_START_DATE", new DateTime(2026, 3, 16));
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oByHand, TaskOperations.Update));
             Assert.Contains("The task is scheduled automatically: the plan dates cannot be changed by hand unless the task is checked in for schedule editing.", oBaton.Messages.Select(m => m.ToString()));
 
@@ -599,6 +650,30 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oUnlink, TaskOperations.Update), oBaton);
             oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
             Assert.Equal(new[] { "Dig ", "Pour " }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
+            // Its calendar is not changed by hand either (the update's check of the task read no CALENDAR_ID and threw), unless it is
+            // checked in for schedule editing (CHECK_IN_REQUIRED 1).
+            foreach (int iCheckIn in new[] { 0, 1 })
+            {
+                DataSet oCalendar = TaskUpdate(oWBS, iPour, "Pour", "CALENDAR_ID", 1);
+                oCalendar.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = iCheckIn;
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oCalendar, TaskOperations.Update) == ReturnCode.Success) == (iCheckIn == 1), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iCheckIn == 1 ? new string[0] : new[] { "The task is scheduled automatically: the calendar cannot be changed by hand unless the task is checked in for schedule editing." }, oBaton.Messages.Select(m => m.ToString()));
+            }
+            Assert.Equal(1, Convert.ToInt32(TestSession.Scalar("SELECT CALENDAR_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString())));
+            // Checked in, a plan finish after the end of the project is still refused: the check reads the project's dates
+            // (WBS #1@CWorkBreakdownStructure.33; WorkBreakdownStructure.IsSummary had a plain task as 1, a summary task's IS_SUMMARY).
+            DataSet oLate = TaskUpdate(oWBS, iPour, "Pour", "PLAN_FINISH_DATE", new DateTime(2028, 2, 1));
+            oLate.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oLate, TaskOperations.Update));
+            Assert.Contains("The plan finish date of the task is after the end date of the project.", oBaton.Messages.Select(m => m.ToString()));
+            // Checked in, its budgeted duration is changed: the outstanding duration and, from its project's man-hour rate, its
+            // budgeted cost follow (WBS #4/#135@CWorkBreakdownStructure_UpdateTask).
+            TestSession.Query("UPDATE ORDER_MASTER SET MAN_HOUR_RATE = 50 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            DataSet oDuration = TaskUpdate(oWBS, iPour, "Pour", "BUDGETED_DURATION", 6);
+            oDuration.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
+            Succeeded(oWBS.ManageTask(ref oDuration, TaskOperations.Update), oBaton);
+            Assert.Equal("6 6 300", TestSession.Scalar("SELECT BUDGETED_DURATION::int || ' ' || OUTSTANDING_DURATION::int || ' ' || BUDGETED_COST::int FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
         }
 
         /// <summary>A task planned March to May and forecast April to June, of 100 units spread monthly (alpha and beta 2, to the month's end).</summary>
@@ -1097,6 +1172,9 @@ namespace PelvaNix.Tests
             string sClosed = " " + (int)CEnumerator.ObjectStatus.Closed + " ";
             Assert.Equal(new[] { "Drawing" + sClosed + sUser, "Report" + sClosed + sUser, "Meeting" },
                 oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["RELEASED_BY"] is DBNull ? r["TASK_NAME"] + "" : r["TASK_NAME"] + " " + r["STATUS"] + " " + r["RELEASED_BY"]));
+            // An issued task is closed: CompleteTask refuses it (its STATUS is the Closed that ValidateCompleteTask reads).
+            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteTask(CompleteTaskInput(oWBS, liTasks[0])));
+            Assert.Equal("The task is closed (issued), so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
         /// <summary>
         /// Job 25: CompleteLinkedTasks (a document's workflow run complete) completes the tasks linked to the document when its
@@ -1525,12 +1603,7 @@ namespace PelvaNix.Tests
             foreach (int iStatus in new[] { 0, 1 })
             {
                 TestSession.Query("UPDATE CHKL_TRN_HDR SET STATUS = {0}::int WHERE CHKL_TRN_ID = 67351 RETURNING STATUS", iStatus.ToString());
-                DataSet oInput = oWBS.GetSchemaCompleteTask();
-                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["TASK_ID"] = iTaskId;
-                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                Assert.True((oWBS.CompleteTask(oInput) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
+                Assert.True((oWBS.CompleteTask(CompleteTaskInput(oWBS, iTaskId)) == ReturnCode.Success) == (iStatus == 1), string.Join(" | ", oBaton.Messages));
             }
             Assert.Contains("The checklist of the task is not closed.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal(100, Convert.ToInt32(TestSession.Scalar("SELECT PERCENT_COMPLETED FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString())));

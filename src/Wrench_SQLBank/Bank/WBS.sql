@@ -69,8 +69,8 @@ UPDATE WBS_TASK_RESOURCE_BOOKING SET {0} WHERE WBS_TASK_RESOURCE_BOOKING_ID = {1
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#1003 sets the level codes and names of a task ({0} SET list, {1} TASK_ID)
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
---#1@CWorkBreakdownStructure.33 GetTaskDetails: a task before ManageTask/UpdateTask changes it ({0} TASK_ID, bound; FilterFields keeps the columns checked; TASK_STATUS is its STATUS, DOC_GENO/PART_GENO the names of its document and part nodes, WF_TEAM_NAME its workflow team)
-SELECT * FROM (SELECT D.*, D.STATUS AS TASK_STATUS, (SELECT G.LEVEL_DESCRIPTION FROM GENEALOGY G WHERE G.GENO_KEY = D.DOC_GENO_KEY) AS DOC_GENO, (SELECT G.LEVEL_DESCRIPTION FROM GENEALOGY G WHERE G.GENO_KEY = D.PART_GENO_KEY) AS PART_GENO, D.ORGIN_NAME_CODE AS ORIGIN_NAME, (SELECT F.WF_TEAM_NAME FROM WF_TEAM_MST F WHERE F.WF_TEAM_ID = D.WF_TEAM_ID) AS WF_TEAM_NAME FROM WBS_DETAILS D) T WHERE T.TASK_ID = {0}::int
+--#1@CWorkBreakdownStructure.33 GetTaskDetails: a task before ManageTask/UpdateTask changes it ({0} TASK_ID, bound; FilterFields keeps the columns checked; TASK_STATUS is its STATUS, DOC_GENO/PART_GENO the names of its document and part nodes, WF_TEAM_NAME its workflow team; ORDER_ID, START_DATE, END_DATE are those of the project of its WBS, which the checks compare the task's dates with)
+SELECT * FROM (SELECT (jsonb_populate_record(D, jsonb_build_object('order_id', H.ORDER_ID, 'start_date', O.START_DATE, 'end_date', O.END_DATE))).*, D.STATUS AS TASK_STATUS, (SELECT G.LEVEL_DESCRIPTION FROM GENEALOGY G WHERE G.GENO_KEY = D.DOC_GENO_KEY) AS DOC_GENO, (SELECT G.LEVEL_DESCRIPTION FROM GENEALOGY G WHERE G.GENO_KEY = D.PART_GENO_KEY) AS PART_GENO, D.ORGIN_NAME_CODE AS ORIGIN_NAME, (SELECT F.WF_TEAM_NAME FROM WF_TEAM_MST F WHERE F.WF_TEAM_ID = D.WF_TEAM_ID) AS WF_TEAM_NAME FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#7@CWorkBreakdownStructure.87 GetOrderInfoByWbsTaskId: the project of a task's WBS and whether it is confidential ({0} TASK_ID, bound; FilterFields keeps IS_CONFIDENTIAL, ORDER_ID)
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.IS_CONFIDENTIAL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#243@CWorkBreakdownStructure_UpdateTask fragment of #1066: the summary task above task {0}, as WORKBREAKDOWNSTRUCTURE #243
@@ -173,3 +173,11 @@ DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0} AND LOGIN_NAME = {1}
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetCInfigureTask): the type of a task, as WSA_WI_WBS #368 ({0} TASK_ID; CONFIGURE_TYPE and TASK_NAME are read)
 SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#2@CWorkBreakdownStructure.33 GetChildTasksByAnId: the number of child tasks of a task whose completion is changed by hand; a task with children is refused (WBS 246) ({0} TASK_ID, bound; CNT is read)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0}::int
+--#9@CWorkBreakdownStructure.33 IsWBSCodeAvailable: the number of other tasks of the work breakdown structure that have the WBS code given to a summary task ({0} WBS_ID, {1} TASK_ID, {2} WBS_CODE, bound; CNT is read; a code in use is refused, WBS 335)
+SELECT count(*) AS CNT FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_ID <> {1}::int AND WBS_CODE = {2}
+--#4@CWorkBreakdownStructure_UpdateTask the durations a task has, which UpdateTask takes for the one of the pair not given when it works out the outstanding duration ({0} TASK_ID, bound; ACTUAL_DURATION, BUDGETED_DURATION are kept)
+SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#135@CWorkBreakdownStructure_UpdateTask the man-hour rate of the project of a task, from which UpdateTask works out a budgeted cost not given ({0} TASK_ID, bound; MAN_HOUR_RATE is read)
+SELECT O.MAN_HOUR_RATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE D.TASK_ID = {0}::int
