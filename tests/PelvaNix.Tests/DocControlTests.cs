@@ -437,11 +437,22 @@ namespace PelvaNix.Tests
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             Assert.Contains("on transmittal objects", Messages(oBaton));
-            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file).
+            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file), and
+            // the type's setting for revisions sent before is read (#18@CTransmittal.11): the release stops only at its right.
             Assert.DoesNotContain("could not be read", Messages(oBaton));
             Assert.DoesNotContain("no documents", Messages(oBaton));
             Assert.DoesNotContain("released", Messages(oBaton));
+            Assert.DoesNotContain("no query", Messages(oBaton));
+            Assert.DoesNotContain("uploaded completely", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+            // A document whose file is still being uploaded is refused (TRANSMITTAL 116@CTransmittal.11).
+            Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
+                ((int)CEnumerator.Document.UploadStatus.Incomplete).ToString(), iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("The file of a document has not been uploaded completely.", Messages(oBaton));
         }
 
         #endregion
@@ -1017,6 +1028,7 @@ namespace PelvaNix.Tests
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
         }
+
 
         #endregion
     }

@@ -67,3 +67,6 @@ INSERT INTO TRANS_DOC_DET_DEL (ID, DELETED_BY, DELETED_ON, IDOC_ID, TRANS_ID) VA
 SELECT IDOC_ID FROM TRANS_DOC_DET WHERE QUEUE_ID = {0}
 --#1004@CTransmittal.10 DetachTransmittalDocs: transmittal queue entry {1} takes the SET list {0} (its status back to CheckIn)
 UPDATE TRANS_QUEUE SET {0} WHERE QUEUE_ID = {1}
+--#18@CTransmittal.11 ValidateRelease (QUERY_GET_ALLOW_DOC_WITH_DUPLICATE_REV_NO): whether transmittal {0} may send a document revision that another transmittal has sent, its type's setting in its project (ORDER_TRANSMITTAL_TYPES.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV; a type updated with no value takes 1, as UpdateProject writes it); no row when the transmittal has no project type
+SELECT coalesce(OT.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, 1) AS ALLOW FROM TRANSMITTAL_MST TM
+JOIN ORDER_TRANSMITTAL_TYPES OT ON OT.ORDER_ID = TM.PROJECT_ID AND OT.TRANS_TYPE_CODE = TM.TRANS_TYPE_CODE WHERE TM.TRANS_ID = {0}
