@@ -1189,7 +1189,9 @@ namespace Wrench_Shared
         /// <summary>TransmittalStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TransmittalStatus
         {
-            Concurrence = 1,
+            /// <summary>A transmittal under concurrence, at which ValidateDetachTransmittalDocs lets any user detach; no entry here
+            /// writes it. Not 1, the TRANS_STATUS Release writes (Transmittal.Status.RELEASED): a released transmittal read as one under concurrence.</summary>
+            Concurrence = 3,
             GeneratedSNo = 0,
             /// <summary>An open transmittal queue entry (TRANS_QUEUE.STATUS) as ManageTransmitalQueue writes it: the state
             /// CWorkflow.29 writes as Transmittal.ObjectStatus.Active and DetachTransmittalDocs restores as Queues.CheckIn.</summary>

@@ -253,6 +253,15 @@ namespace PelvaNix.Tests
             {
                 oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
             }
+            // A user who neither created the released transmittal nor administers is refused (SP 60).
+            string sOther = Unique("DC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sOther);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (70362, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sOther);
+            CBaton oOther = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oOther).ManageLogin(new CAccessControl(ref oOther).GenerateToken("1", "70362", sOther, "127.0.0.1", ""), ref bIdle));
+            Assert.NotEqual(ReturnCode.Success, new CTransmittal(ref oOther).DetachTransmittalDocs(oDetach.Copy()));
+            Assert.Contains("Only the creator of the transmittal or an administrator may detach its documents.", Messages(oOther));
             Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
