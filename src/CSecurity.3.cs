@@ -128,6 +128,8 @@ namespace PelvaNix
                             break;
 
                         case nameof(SecurityTypes.Delete):
+                        // Removing a submittal in authoring is the Delete right of the submittal object type.
+                        case nameof(CEnumerator.Submittal.Security.REMOVE_IN_AUTH):
 
                             sUserAccess = "CAN_DELETE";
                             if (eEntityTypeBaton == Objects.BOM)

@@ -2218,11 +2218,14 @@ namespace Wrench_Shared
                 SUBMITTALS = 1,
             }
             /// <summary>SubmittalStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <remarks>SUBMITTAL_MST.SUBMITTAL_STATUS as the entries write it: 0 when CreateSubmittal makes it (submitted only from 0,
+            /// ValidateSubmitSubmittal), 1 when SubmitSubmittal submits it, 2 when CompleteSubmittal completes it, the last any entry
+            /// writes. Numbered 1/2/3 here before, a submitted submittal read as closed and a completed one as in authoring.</remarks>
             public enum SubmittalStatus
             {
-                CLOSED = 1,
-                IN_AUTHORING = 2,
-                SUBMITTED = 3,
+                CLOSED = 2,
+                IN_AUTHORING = 0,
+                SUBMITTED = 1,
             }
         }
 

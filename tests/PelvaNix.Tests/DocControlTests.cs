@@ -947,9 +947,13 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
 
-            // The second submittal is removed (RemoveSubmittal): it leaves the workspace, the first stays.
+            // The second submittal, in authoring, is removed (RemoveSubmittal) with the Delete right (REMOVE_IN_AUTH), refused
+            // without it: it leaves the workspace, the first stays.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RemoveSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iSecondId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput));
+            Assert.Contains("the right to delete", Messages(oBaton));
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Delete);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 0, "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
             oInWorkspace = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["SUBMITTAL_ID"].ToString()).ToList();
@@ -1026,6 +1030,14 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // A submitted submittal takes no new recipient unless the configuration allows editing in submitted status.
+            DataSet oUpdate = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
+            oUpdate.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "ADMIN", 1);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            Assert.Contains("The recipients of a submitted submittal cannot be changed", Messages(oBaton));
+            Assert.DoesNotContain("completed submittal", Messages(oBaton));
 
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
             oComplete.Tables["INPUT_MAIN"].Rows.Add("1", sId);
@@ -1036,6 +1048,11 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
+            // A completed submittal is changed no more.
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            Assert.Contains("A completed submittal cannot be changed.", Messages(oBaton));
         }
 
 
