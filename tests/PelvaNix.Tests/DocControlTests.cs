@@ -539,6 +539,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
             Assert.Contains("A package user's planned finish date is later than the package's completion date.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
+            // And a package due before today (PackageMgmt 157).
+            oLate = PackageInput(iOrderId, sLate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
+            Assert.Contains("The completion due date of the package cannot be earlier than today.", Messages(oBaton));
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
             // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
@@ -610,6 +614,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
             Assert.Contains("the right to edit", Messages(oBaton));
             Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
+            // The package's initiator cannot be made its lead reviewer (PackageMgmt 137).
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "ADMIN";
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Contains("The lead reviewer cannot be the initiator of the package.", Messages(oBaton));
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = DBNull.Value;
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
