@@ -1062,6 +1062,14 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
             Assert.Contains("A completed submittal cannot be changed.", Messages(oBaton));
+            // Nor are its files detached (DetachSubmittalFiles, BIZ_SUBMITTAL 2).
+            DataSet oDetach = new DataSet();
+            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(oDetach));
+            Assert.Contains("Files cannot be detached from a submittal in this status.", Messages(oBaton));
         }
 
 
