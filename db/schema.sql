@@ -3464,9 +3464,10 @@ CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID int
     FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
 -- Job 34: whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS RESTRICT_DOC_VISIBLITY_TO_USER integer NOT NULL DEFAULT 0;
--- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header)
+-- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header as
+-- LCS_TYPE; ValidateTransmittalProperties and ValidateTransmittalDocs name it STATUS_TYPE)
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
-ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS LCS_TYPE integer;
+ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_TYPE integer;
 -- Job 36: who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS SUBMITTED_BY varchar(100), ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
 -- Job 36: a submittal's file rows as AttachSubmittalFiles writes them and RemoveSubmittal reads them

@@ -138,6 +138,16 @@ namespace PelvaNix.Tests
             oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
             Assert.Equal(ReturnCode.Failure, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
             Assert.Contains("already", Messages(oBaton));
+            // So is one whose lifecycle status does not exist (ZENDAVO_CARRIER_BIZ_TRANSMITTAL 17).
+            oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "NO-SUCH-LCS";
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
+            Assert.Contains("The lifecycle status (LCS code) of the transmittal does not exist.", Messages(oBaton));
+            // One whose lifecycle status exists is created with it (the status's type is LIFECYCLE_STATUS_MASTER.STATUS_TYPE).
+            Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-IFR', 'For review', 0 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-IFR') RETURNING STATUS_CODE");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "DC-IFR";
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("DC-IFR", Scalar("SELECT LCS_CODE FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString()).ToString());
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
             int iDocId = PutDocument(oBaton, iOrderId);

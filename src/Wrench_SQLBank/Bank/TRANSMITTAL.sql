@@ -49,7 +49,7 @@ DELETE FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND TRANS_ID = {1}
 --#86 ValidateAcknowledge: the recipients of transmittal {0} with their kind (To, CC, DL), narrowed by the caller to the fields it reads
 SELECT TRANS_ID, USER_ID, TO_CC_DL, NO_OF_COPIES, SL_NO FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}
 --#11@CTransmittal.11 ValidateRelease (QUERY_GET_TRANSMITTAL): the header of transmittal {0} with the type of its lifecycle state, narrowed by the caller to the fields it reads
-SELECT T.*, L.LCS_TYPE FROM TRANSMITTAL_MST T LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = T.LCS_CODE WHERE T.TRANS_ID = {0}
+SELECT * FROM (SELECT T.*, L.STATUS_TYPE AS LCS_TYPE FROM TRANSMITTAL_MST T LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = T.LCS_CODE) TRANS_HDR WHERE TRANS_ID = {0}
 --#1@CTransmittal.26 CreateLegacyTransmittal: the version and user revision of document {0} at its current revision, narrowed by the caller to the fields it reads
 SELECT VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_NO_INDEX FROM DOC_INFO WHERE IDOC_ID = {0}
 --#2@CTransmittal.26 CreateLegacyTransmittal: the version and user revision of document {0} at its older revision {1}, narrowed by the caller to the fields it reads
