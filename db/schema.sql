@@ -3788,9 +3788,10 @@ CREATE TABLE IF NOT EXISTS PACKAGE_OPERATION_LOG (OPERATION_LOG_ID integer PRIMA
 -- Job 35 Release (TRANSMITTAL #7@CTransmittal.11): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RECEIPT_DETAILS integer NOT NULL DEFAULT 0;
--- Job 35 Release (DOCUMENT_INDEX #2@CTransmittal.11): whether older versions may be sent, and whether release-category transmittals skip the document status checks.
+-- Job 35 Release (DOCUMENT_INDEX #2@CTransmittal.11): whether older versions may be sent, and whether release-category transmittals skip the document status checks
+-- (a document setting: ValidateTransmittalDocs reads CONFIG_DOC.ALLOW_STATUS_INDPNDNT_LCS).
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_OLD_VERSION_DOCUMENTS integer NOT NULL DEFAULT 0;
-ALTER TABLE CONFIG_TRANSMITTAL ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
 -- Job 35 ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.4) and a task's version counters (TASK_VERSION).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS STAGE_MAX_COUNTER integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS IS_PARALLEL_TASK integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS STAGE_SEQ_NO integer;

@@ -147,7 +147,8 @@ namespace PelvaNix.Tests
             Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-IFR', 'For review', 0 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-IFR') RETURNING STATUS_CODE");
             oInput.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "DC-IFR";
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("DC-IFR", Scalar("SELECT LCS_CODE FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString()).ToString());
+            int iLcsTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            Assert.Equal("DC-IFR", Scalar("SELECT LCS_CODE FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iLcsTransId.ToString()).ToString());
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
             int iDocId = PutDocument(oBaton, iOrderId);
@@ -182,6 +183,11 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
             Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString());
+
+            // The document is attached to the transmittal with a lifecycle status too (PREFERENCE #95, PROJMGMT #80@CTransmittal.16).
+            Attach(oTransmittal, oBaton, iLcsTransId, iDocId);
+            Assert.True(oTransmittal.GetTransmittalDetails(iLcsTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
 
             // A transmittal not yet distributed cannot be acknowledged.
             DataSet oAck = oTransmittal.GetSchemaAcknowledge();
