@@ -953,6 +953,8 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", oDetails.Tables["RECIPIENT_DETAILS"].Rows[0]["LOGIN_NAME"].ToString());
             Assert.True(oSubmittal.GetSubmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sSecond, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_REF_NO"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalDetails(-1, ref oDetails));
+            Assert.Contains("Give a valid submittal.", Messages(oBaton));
 
             // The first submittal's description is updated (UpdateSubmittal) and read back.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
