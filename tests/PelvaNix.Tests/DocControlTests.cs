@@ -583,6 +583,10 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            // An approval that names no package is refused (PACKAGE 3@CPackage.5).
+            oApprove = oPackage.GetSchemaApprovePackage();
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Contains("Give the package to approve.", Messages(oBaton));
             // Its documents are detached only while it is registered; an unknown package is not deleted.
             DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
