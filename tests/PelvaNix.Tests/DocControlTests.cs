@@ -138,6 +138,17 @@ namespace PelvaNix.Tests
             oInput = TransmittalInput(oTransmittal, iOrderId, sFirst);
             Assert.Equal(ReturnCode.Failure, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
             Assert.Contains("already", Messages(oBaton));
+            // So is one whose lifecycle status does not exist (ZENDAVO_CARRIER_BIZ_TRANSMITTAL 17).
+            oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "NO-SUCH-LCS";
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput));
+            Assert.Contains("The lifecycle status (LCS code) of the transmittal does not exist.", Messages(oBaton));
+            // One whose lifecycle status exists is created with it (the status's type is LIFECYCLE_STATUS_MASTER.STATUS_TYPE).
+            Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-IFR', 'For review', 0 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-IFR') RETURNING STATUS_CODE");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "DC-IFR";
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iLcsTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            Assert.Equal("DC-IFR", Scalar("SELECT LCS_CODE FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iLcsTransId.ToString()).ToString());
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
             int iDocId = PutDocument(oBaton, iOrderId);
@@ -172,6 +183,11 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
             Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString());
+
+            // The document is attached to the transmittal with a lifecycle status too (PREFERENCE #95, PROJMGMT #80@CTransmittal.16).
+            Attach(oTransmittal, oBaton, iLcsTransId, iDocId);
+            Assert.True(oTransmittal.GetTransmittalDetails(iLcsTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
 
             // A transmittal not yet distributed cannot be acknowledged.
             DataSet oAck = oTransmittal.GetSchemaAcknowledge();
@@ -253,6 +269,15 @@ namespace PelvaNix.Tests
             {
                 oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
             }
+            // A user who neither created the released transmittal nor administers is refused (SP 60).
+            string sOther = Unique("DC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sOther);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (70362, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sOther);
+            CBaton oOther = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oOther).ManageLogin(new CAccessControl(ref oOther).GenerateToken("1", "70362", sOther, "127.0.0.1", ""), ref bIdle));
+            Assert.NotEqual(ReturnCode.Success, new CTransmittal(ref oOther).DetachTransmittalDocs(oDetach.Copy()));
+            Assert.Contains("Only the creator of the transmittal or an administrator may detach its documents.", Messages(oOther));
             Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
@@ -437,11 +462,22 @@ namespace PelvaNix.Tests
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
             Assert.Contains("on transmittal objects", Messages(oBaton));
-            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file).
+            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file), and
+            // the type's setting for revisions sent before is read (#18@CTransmittal.11): the release stops only at its right.
             Assert.DoesNotContain("could not be read", Messages(oBaton));
             Assert.DoesNotContain("no documents", Messages(oBaton));
             Assert.DoesNotContain("released", Messages(oBaton));
+            Assert.DoesNotContain("no query", Messages(oBaton));
+            Assert.DoesNotContain("uploaded completely", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+            // A document whose file is still being uploaded is refused (TRANSMITTAL 116@CTransmittal.11).
+            Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
+                ((int)CEnumerator.Document.UploadStatus.Incomplete).ToString(), iDocId.ToString());
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("The file of a document has not been uploaded completely.", Messages(oBaton));
         }
 
         #endregion
@@ -519,6 +555,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
             Assert.Contains("A package user's planned finish date is later than the package's completion date.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
+            // And a package due before today (PackageMgmt 157).
+            oLate = PackageInput(iOrderId, sLate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
+            Assert.Contains("The completion due date of the package cannot be earlier than today.", Messages(oBaton));
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
             // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
@@ -543,6 +583,10 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            // An approval that names no package is refused (PACKAGE 3@CPackage.5).
+            oApprove = oPackage.GetSchemaApprovePackage();
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Contains("Give the package to approve.", Messages(oBaton));
             // Its documents are detached only while it is registered; an unknown package is not deleted.
             DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
@@ -590,6 +634,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
             Assert.Contains("the right to edit", Messages(oBaton));
             Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
+            // The package's initiator cannot be made its lead reviewer (PackageMgmt 137).
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "ADMIN";
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Contains("The lead reviewer cannot be the initiator of the package.", Messages(oBaton));
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = DBNull.Value;
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
@@ -908,6 +957,8 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", oDetails.Tables["RECIPIENT_DETAILS"].Rows[0]["LOGIN_NAME"].ToString());
             Assert.True(oSubmittal.GetSubmittalDetails(iSecondId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sSecond, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_REF_NO"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalDetails(-1, ref oDetails));
+            Assert.Contains("Give a valid submittal.", Messages(oBaton));
 
             // The first submittal's description is updated (UpdateSubmittal) and read back.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
@@ -927,9 +978,13 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
 
-            // The second submittal is removed (RemoveSubmittal): it leaves the workspace, the first stays.
+            // The second submittal, in authoring, is removed (RemoveSubmittal) with the Delete right (REMOVE_IN_AUTH), refused
+            // without it: it leaves the workspace, the first stays.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RemoveSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iSecondId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput));
+            Assert.Contains("the right to delete", Messages(oBaton));
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Delete);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RemoveSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 0, "", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
             oInWorkspace = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["SUBMITTAL_ID"].ToString()).ToList();
@@ -1006,6 +1061,14 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // A submitted submittal takes no new recipient unless the configuration allows editing in submitted status.
+            DataSet oUpdate = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
+            oUpdate.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "ADMIN", 1);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            Assert.Contains("The recipients of a submitted submittal cannot be changed", Messages(oBaton));
+            Assert.DoesNotContain("completed submittal", Messages(oBaton));
 
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
             oComplete.Tables["INPUT_MAIN"].Rows.Add("1", sId);
@@ -1016,7 +1079,21 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
+            // A completed submittal is changed no more.
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
+            Assert.Contains("A completed submittal cannot be changed.", Messages(oBaton));
+            // Nor are its files detached (DetachSubmittalFiles, BIZ_SUBMITTAL 2).
+            DataSet oDetach = new DataSet();
+            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(oDetach));
+            Assert.Contains("Files cannot be detached from a submittal in this status.", Messages(oBaton));
         }
+
 
         #endregion
     }

@@ -49,7 +49,7 @@ DELETE FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND TRANS_ID = {1}
 --#86 ValidateAcknowledge: the recipients of transmittal {0} with their kind (To, CC, DL), narrowed by the caller to the fields it reads
 SELECT TRANS_ID, USER_ID, TO_CC_DL, NO_OF_COPIES, SL_NO FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}
 --#11@CTransmittal.11 ValidateRelease (QUERY_GET_TRANSMITTAL): the header of transmittal {0} with the type of its lifecycle state, narrowed by the caller to the fields it reads
-SELECT T.*, L.LCS_TYPE FROM TRANSMITTAL_MST T LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = T.LCS_CODE WHERE T.TRANS_ID = {0}
+SELECT * FROM (SELECT T.*, L.STATUS_TYPE AS LCS_TYPE FROM TRANSMITTAL_MST T LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = T.LCS_CODE) TRANS_HDR WHERE TRANS_ID = {0}
 --#1@CTransmittal.26 CreateLegacyTransmittal: the version and user revision of document {0} at its current revision, narrowed by the caller to the fields it reads
 SELECT VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_NO_INDEX FROM DOC_INFO WHERE IDOC_ID = {0}
 --#2@CTransmittal.26 CreateLegacyTransmittal: the version and user revision of document {0} at its older revision {1}, narrowed by the caller to the fields it reads
@@ -67,3 +67,6 @@ INSERT INTO TRANS_DOC_DET_DEL (ID, DELETED_BY, DELETED_ON, IDOC_ID, TRANS_ID) VA
 SELECT IDOC_ID FROM TRANS_DOC_DET WHERE QUEUE_ID = {0}
 --#1004@CTransmittal.10 DetachTransmittalDocs: transmittal queue entry {1} takes the SET list {0} (its status back to CheckIn)
 UPDATE TRANS_QUEUE SET {0} WHERE QUEUE_ID = {1}
+--#18@CTransmittal.11 ValidateRelease (QUERY_GET_ALLOW_DOC_WITH_DUPLICATE_REV_NO): whether transmittal {0} may send a document revision that another transmittal has sent, its type's setting in its project (ORDER_TRANSMITTAL_TYPES.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV; a type updated with no value takes 1, as UpdateProject writes it); no row when the transmittal has no project type
+SELECT coalesce(OT.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, 1) AS ALLOW FROM TRANSMITTAL_MST TM
+JOIN ORDER_TRANSMITTAL_TYPES OT ON OT.ORDER_ID = TM.PROJECT_ID AND OT.TRANS_TYPE_CODE = TM.TRANS_TYPE_CODE WHERE TM.TRANS_ID = {0}
