@@ -77,6 +77,11 @@ namespace PelvaNix.Tests
             ProcessResponse oLink = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95021, 1));
             Assert.NotEqual(1, oLink.ProcessDetails.Last().ProcessStatus);
             Assert.Equal("1", ReadSettings(sToken, 95021)["ENABLE_INT_MAIL"].ToString());
+
+            // A setting without PROCESS_ID stops the gateway, which reports the error in MAIL 1 (not another CMail text).
+            ConfigMailSettingRequest oNoProcess = SettingRequest(sToken, 95021, 0);
+            oNoProcess.configMailSettings[0].PROCESS_ID = null;
+            Assert.Contains(new GateWay.CMail().ConfigureMailSettings_System(oNoProcess).ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The mail request failed: "));
         }
             [Fact]
         public void SystemMailSettingsAreRefusedToAUserWhoIsNotTheAdministrator()
@@ -433,6 +438,7 @@ namespace PelvaNix.Tests
             Assert.Equal(string.Empty, oLog.Rows[0]["ERROR"].ToString());
             Assert.Equal("no address 68483", oLog.Rows[1]["MAIL_TO"].ToString());
             Assert.NotEqual(string.Empty, oLog.Rows[1]["ERROR"].ToString());
+            Assert.Contains(oBaton.Messages, m => m.ToString().StartsWith("The mail to no address 68483 could not be sent"));
         }
 
         [Fact]
