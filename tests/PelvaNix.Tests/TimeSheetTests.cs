@@ -263,6 +263,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeRequest(oInput));
             Assert.Contains("The start time cannot be after the end time.", Errors(oBaton));
             Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
+
+            // A task or a parent task that does not exist is refused with its message.
+            oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = 977101;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["PARENT_TASK_ID"] = 977102;
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeRequest(oInput));
+            Assert.Contains("The task of the time request does not exist", Errors(oBaton));
+            Assert.Contains("The parent task of the time request does not exist.", Errors(oBaton));
+            Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
         }
         [Fact]
         public void TimeRequestReviewFindsNoWorkflowStepOfItsRequestAndIsRefused()
