@@ -109,6 +109,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(oChange));
             Assert.Contains("given more than once", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(1, Query("SELECT 1 FROM NOTIFICATION_RESOURCE WHERE NOTIFICATION_ID = {0}::int", sId).Rows.Count);
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(null));
+            Assert.Contains("The notification configuration is missing.", oBaton.Messages.Select(m => m.Message));
         }
 
         [Fact]
