@@ -30,6 +30,19 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void LoginPrerequisitesOfAUserAreReadAndTheSystemLoginIsRefused()
+        {
+            CBaton oBaton = new CBaton();
+            DataResponse oRead = new CAccessControl(ref oBaton).GetLoginPrerequisites(TestSession.Request("", ("LOGIN_NAME", "ADMIN")));
+            Assert.Equal("ADMIN", TestSession.Field(Assert.Single(oRead.DataList["USER_DTL"]), "LOGIN_NAME"));
+
+            oBaton = new CBaton();
+            oRead = new CAccessControl(ref oBaton).GetLoginPrerequisites(TestSession.Request("", ("LOGIN_NAME", "system")));
+            Assert.Null(oRead);
+            Assert.Contains("SYSTEM is the login of the system itself and cannot sign in.", oBaton.Messages.Select(m => m.Message));
+        }
+
+        [Fact]
         public void OpenSessionTokenIsAcceptedAndFillsTheBaton()
         {
             string sToken = TestSession.Open(9001);
