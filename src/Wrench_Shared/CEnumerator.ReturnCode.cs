@@ -472,9 +472,11 @@ namespace Wrench_Shared
             NotOK = Failure,
             NotOk = Failure,
             NoTransaction = NoChange,
-            NOTSET = None,
-            NOT_SET = None,
-            NotSet = None,
+            // The result of a check or step that did not pass (ValidateUpdateUser, whose caller reads its refusal as
+            // GenericError; the project, meeting, WBS baseline and personal-folder pieces return it on failure).
+            NOTSET = Failure,
+            NOT_SET = Failure,
+            NotSet = Failure,
             NotSpecified = None,
             NoUpdate = NoChange,
             NO_UPDATES = NoChange,
