@@ -744,7 +744,9 @@ namespace Wrench_Shared
             UnhandledException = Failure,
             Unidentified = Failure, // CWorkBreakdownStructure.107 (its only user) returns it for each refusal and reads ValidatePlanDistribution's refusal (FailWithError) as it
             UNINITIALIZED = None,
-            UNKNOWN = None,
+            // A step that did not pass: ManagePersonalFolderRule returns it for each refusal and reads its validator's refusal
+            // (Failure) under it; ManagePart reports it as -1 ("ProcessStatus = -1;//UNKNOWN"); the others return it on failure.
+            UNKNOWN = Failure,
             UnKnown = Failure, // CPersonalFolder.9 (its only user) returns it for each refusal, which its callers read as Failure
             Unknown = None,
             UNKNOWN_ERROR = Failure,
