@@ -280,7 +280,9 @@ namespace Wrench_Shared
                 ADD_MEETING_INVITEE = 4,
                 ADD_MEETING_MINUTES = 5,
                 ADD_MEETING_NON_INVITEE = 6,
-                ADD_MEETING_USER = 7,
+                // ReAssignMeeting hands the users it marks so to UpdateMeeting, which adds those at Operation.ADD and removes
+                // those at Operation.DELETE.
+                ADD_MEETING_USER = CEnumerator.Operation.ADD,
                 AddMinutes = 8,
                 APPROVE_MEETING = 9,
                 APPROVE_MINUTE = 26,
@@ -307,7 +309,7 @@ namespace Wrench_Shared
                 Decline = 30,
                 Declined = 31,
                 Delete = 32,
-                DELETE_MEETING_USER = 33,
+                DELETE_MEETING_USER = CEnumerator.Operation.DELETE,
                 DELETE_MINUTE = 34,
                 Edit = 35,
                 EDIT_MEETING_MINUTES = 36,

@@ -470,6 +470,54 @@ namespace PelvaNix.Tests
             Assert.Equal((int)MeetingEnums.Statuses.New, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}", iNewMeetingId.ToString())));
         }
 
+        [Fact]
+        public void ReassignedMeetingTakesAndDropsItsUsersAndAnEditDropsAGuest()
+        {
+            string sToken = TestSession.Open(70440);
+            string sUser = Unique("REASSIGN").Replace(' ', '.');
+            OpenUser(70441, sUser);
+            Meeting oGuestMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 9, 2, 10, 0, 0), new DateTime(2027, 9, 2, 11, 0, 0));
+            oGuestMeeting.meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = "guest.70440@example.org" } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                NewMeeting(Unique("MTG-"), new DateTime(2027, 9, 1, 10, 0, 0), new DateTime(2027, 9, 1, 11, 0, 0)), oGuestMeeting
+            } });
+            int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
+            int iGuestMeetingId = oCreated.OutputCreateMeetings[1].MEETING_ID;
+            Func<int, MeetingEnums.Operations, MeetingReponse> fnReAssign = (iId, eUserOperation) => new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.ReAssign, MEETING_ID = iId },
+                meetingUsers = new List<MeetingUser> { new MeetingUser { OPERATION_ID = (int)eUserOperation, LOGIN_NAME = sUser, USER_TYPE = (int)CEnumerator.UserType.Invitee } }
+            } } });
+            Func<int, string, List<string>> fnRead = (iId, sSection) => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iId })
+                .DataList[sSection].Select(r => Convert.ToString(Field(r, sSection == "MEETING_USERS" ? "LOGIN_NAME" : "EXTERNAL_EMAIL_ID"))).ToList();
+
+            // ReAssign hands the users it adds and removes to the meeting's update, which reads them the same way.
+            AssertDone(fnReAssign(iMeetingId, MeetingEnums.Operations.ADD_MEETING_USER));
+            Assert.Equal(new[] { "ADMIN", sUser }, fnRead(iMeetingId, "MEETING_USERS").OrderBy(s => s == "ADMIN" ? 0 : 1));
+            Assert.Equal(new[] { "ADMIN" }, fnRead(iGuestMeetingId, "MEETING_USERS"));
+            AssertDone(fnReAssign(iMeetingId, MeetingEnums.Operations.DELETE_MEETING_USER));
+            Assert.Equal(new[] { "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
+
+            // An edit removes an external guest.
+            Assert.Equal(new[] { "guest.70440@example.org" }, fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iGuestMeetingId },
+                meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.DELETE, EXTERNAL_EMAIL_ID = "guest.70440@example.org" } }
+            } } }));
+            Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
+
+            // Closed while saved, the meeting is completed: its users are not changed, nor is it edited.
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Close));
+            Assert.Equal("The users of a completed or cancelled meeting cannot be changed.", Errors(fnReAssign(iMeetingId, MeetingEnums.Operations.ADD_MEETING_USER)));
+            Assert.Equal(new[] { "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
+            Assert.Equal("Only a saved or scheduled meeting can be edited.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, SUBJECT = "Late change" } }
+            } })));
+        }
+
         private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
         {
             return Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)eOperation, MINUTES_ID = iMinuteId, COMMENTS = sComments } } });

@@ -36,6 +36,10 @@ WHERE COALESCE(CAST(E.USER_ID AS varchar), '') {0} '{1}' AND COALESCE(M.STATUS, 
 UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 --#6@CMeeting.5 UpdateMeeting SEND_MEETING_DETAILS_EMAIL: marks meeting {0} for the mail of its changed details
 UPDATE MEETING_HEADER SET SEND_MAIL = 1 WHERE MEETING_ID = {0}
+--#4@CMeeting.5 UpdateMeeting DELETE_MEETING_USERS: removes the user {1} of type {2} from meeting {0}
+DELETE FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = {2}
+--#5@CMeeting.5 UpdateMeeting DELETE_MEETING_USERS_EXTERNAL: removes the external user {1} from meeting {0}
+DELETE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0} AND upper(EXTERNAL_EMAIL_ID) = upper('{1}')
 --#3@CMeetings ValidateScheduleMeeting GetMeetingRoomsOfManager: a row when login {1} reserved meeting {0} (its organiser)
 SELECT MEETING_ID, LOGIN_NAME FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = 1
 --#6@CMeetings ScheduleMeeting UpdateMeetingHeaderStatus: the set statement {0} on meeting {1}
@@ -244,5 +248,7 @@ SELECT C.COMMENT_ID, C.MINUTES_ID, C.COMMENTS, C.OPERATION_TYPE, C.USER_ID, C.CO
 FROM MEETING_MINUTES_COMMENTS C JOIN MEETING_MINUTES M ON M.MINUTES_ID = C.MINUTES_ID WHERE M.MEETING_ID = {0} ORDER BY C.COMMENT_ID
 --#3@CMeeting.4 ValidateUpdateMeeting: the users of meeting {0} as stored (the caller keeps LOGIN_NAME, USER_TYPE, CREATED_BY, STATUS)
 SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, CREATED_BY, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} ORDER BY USER_TYPE, LOGIN_NAME
+--#55@CMeeting.4 ValidateUpdateMeeting: the external users of meeting {0} as stored (EXTERNAL_EMAIL_ID, USER_TYPE), as GetMeetingDetails' #55
+SELECT MEETING_ID, EXTERNAL_EMAIL_ID, USER_TYPE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
 --#5@CMeeting.26 ProcessMomEscalation TriggerMeetingMomMailToEscalationPreference: the escalations of meeting {1} to user {2} take the set statement {0} (MINUTES_ESCALATION_STATUS 1 once mailed)
 UPDATE MEETING_MINUTES_ESCALATION SET {0} WHERE MEETING_ID = {1} AND USER_ID = {2}
