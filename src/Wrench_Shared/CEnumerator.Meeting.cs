@@ -413,8 +413,9 @@ namespace Wrench_Shared
             /// <summary>SPDMLOPERATION values as the callers name them; spellings of one name are aliases.</summary>
             public enum SPDMLOPERATION
             {
-                ADD = 1,
-                DELETE = 2,
+                // ValidateUpdateMinutes checks the actionees and non-invitees that UpdateMinute then adds (8) and removes (9).
+                ADD = 8,
+                DELETE = 9,
                 EDIT = 3,
             }
             /// <summary>SPId values as the callers name them; spellings of one name are aliases.</summary>

@@ -518,6 +518,35 @@ namespace PelvaNix.Tests
             } })));
         }
 
+        [Fact]
+        public void UpdatedMinuteTakesTheActioneesAndNonInviteesItsCheckTakesAndRefusesAnUnknownUser()
+        {
+            string sToken = TestSession.Open(70444);
+            string sParticipant = Unique("ACTIONEE").Replace(' ', '.');
+            string sGuest = Unique("NONINVITEE").Replace(' ', '.');
+            OpenUser(70445, sParticipant);
+            OpenUser(70446, sGuest);
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iMinuteId, out int iOtherMinuteId);
+            Func<List<MinuteActionee>, List<MinuteNonInvitee>, MeetingReponse> fnUpdate = (oActionees, oNonInvitees) => Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
+            {
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.UPDATE_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId, DESCRIPTION = "Survey the site again" },
+                    MinuteActionee = oActionees, MinuteNonInvitee = oNonInvitees }
+            });
+            Func<string, string, List<string>> fnRead = (sSection, sField) => new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId })
+                .DataList[sSection].Select(r => Convert.ToString(Field(r, sField))).OrderBy(s => s).ToList();
+
+            // UpdateMinute writes the actionees and non-invitees that ValidateUpdateMinutes checks as added, and removes a non-invitee it checks as removed.
+            AssertDone(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = sParticipant, ACTIONEE_TYPE = 1 } },
+                new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, LOGIN_NAME = sGuest } }));
+            Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
+            Assert.Equal(new[] { sGuest }, fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
+            AssertDone(fnUpdate(null, new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.DELETE, LOGIN_NAME = sGuest } }));
+            Assert.Empty(fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
+
+            Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null)));
+            Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
+        }
+
         private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
         {
             return Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)eOperation, MINUTES_ID = iMinuteId, COMMENTS = sComments } } });

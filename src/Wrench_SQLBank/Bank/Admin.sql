@@ -15,3 +15,5 @@ SELECT CALENDAR_ID, CALENDAR_DATE, DAY_STATUS FROM CALENDAR_DETAILS WHERE CALEND
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 --#5401 SubmitBid (GetUserDetails): user {0} (by login name) with its latest sign-in (LOGIN_ID 0 when it has none)
 SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, coalesce((SELECT max(L.LOGIN_ID) FROM LOGIN_DETAILS L WHERE L.LOGIN_NAME = U.LOGIN_NAME), 0) AS LOGIN_ID FROM USER_MSTR U WHERE U.LOGIN_NAME = '{0}'
+--#87 ValidateUpdateMinutes UserIds: the users whose login is one of {0} (quoted names), whatever their case
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE upper(LOGIN_NAME) IN (SELECT upper(N) FROM unnest(ARRAY[{0}]::varchar[]) AS N)
