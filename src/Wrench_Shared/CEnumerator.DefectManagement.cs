@@ -360,8 +360,9 @@ namespace Wrench_Shared
             /// <summary>SnagClosureOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagClosureOperationId
             {
-                Save = 1,
-                SaveNew = 2,
+                // ValidateUpdateSnag checks the users UpdateSnag then adds (Save) and removes (SaveNew).
+                Save = Operations.SNAG_CLOSURE_USER_ADD,
+                SaveNew = Operations.SNAG_CLOSURE_USER_DELETE,
             }
             /// <summary>SnagDocumentsOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagDocumentsOperationId
@@ -382,14 +383,16 @@ namespace Wrench_Shared
             /// <summary>SnagNotificationOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagNotificationOperationId
             {
-                Save = 1,
-                SaveNew = 2,
+                // ValidateUpdateSnag checks the users UpdateSnag then adds (Save) and removes (SaveNew).
+                Save = Operations.SNAG_NOTIFICATION_USER_ADD,
+                SaveNew = Operations.SNAG_NOTIFICATION_USER_DELETE,
             }
             /// <summary>SnagResolveOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagResolveOperationId
             {
-                Save = 1,
-                SaveNew = 2,
+                // ValidateUpdateSnag checks the users UpdateSnag then adds (Save) and removes (SaveNew).
+                Save = Operations.SNAG_RESOLVE_USER_ADD,
+                SaveNew = Operations.SNAG_RESOLVE_USER_DELETE,
             }
             /// <summary>SnagStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagStatus

@@ -427,6 +427,22 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
             Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            // UpdateSnag, by the snag's approver, adds the resolve user its check takes as added, read back; the user again, or the removal of the snag's last one, is refused.
+            System.Func<int, Snaglist> fnResolveUser = iOperation => new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Loose handrail" },
+                snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { OPERATION_ID = iOperation, USER_ID = oBaton.iUserId } } };
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateSnag(fnResolveUser((int)CEnumerator.DefectManagement.SnagResolveOperationId.Save)) == ReturnCode.Success, Messages(oBaton));
+            DataRequest oUsers = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID } } };
+            Assert.Equal(oBaton.iUserId, System.Convert.ToInt32(Assert.Single(Rows(oDefects.GetSnagDetails(oUsers), "RESOLVE_USERS"))["USER_ID"]));
+            foreach ((CEnumerator.DefectManagement.SnagResolveOperationId eOperation, string sRefusal) in new[] {
+                (CEnumerator.DefectManagement.SnagResolveOperationId.Save, "The user is a resolve user of the snag already."),
+                (CEnumerator.DefectManagement.SnagResolveOperationId.SaveNew, "The snag must keep at least one resolve user.") })
+            {
+                oBaton.Messages.Clear();
+                Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(fnResolveUser((int)eOperation)));
+                Assert.Equal(new[] { sRefusal }, oBaton.Messages.Select(m => m.Message));
+            }
+            Assert.Single(Rows(oDefects.GetSnagDetails(oUsers), "RESOLVE_USERS"));
             Assert.Equal(new[] { "Loose handrail", "Cracked floor tile" }, Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST").Select(r => r["SNAG_DESCRIPTION"]));
             Assert.Equal(2L, Rows(oDefects.GetSnagListStatusCount(oByOrder), "SNAG_STATUS").Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"])));
             Assert.Equal(2L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetOriginWiseSnagStatusCount(oByOrder), "SNAG_STATUS").GroupBy(r => r["ORIGIN_NAME"]), g => "Snag origin".Equals(g.Key)).Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"]))));
@@ -440,7 +456,7 @@ namespace PelvaNix.Tests
             DataRequest oSnagLog = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } };
             Assert.Equal(new[] { "Snag 'SN-1' has been updated.", "Snag 'SN-1' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oSnagLog.objectProperties[0].PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID;
-            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
+            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oBaton.Messages.Clear();
             Assert.Null(oDefects.GetLogOperation(null));
             Assert.Equal(new[] { "Specify a value: the request names no object." }, oBaton.Messages.Select(m => m.Message));

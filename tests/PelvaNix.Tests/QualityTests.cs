@@ -85,6 +85,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Snag-free rooms", ORIGIN_ID = 32000 } }));
             Assert.Equal(new[] { "An issue group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ORDER_ID = int.MaxValue, GROUP_NAME = "Nowhere", ORIGIN_ID = 32000 } }));
+            Assert.Equal(new[] { "The project of the issue group does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.Equal("Handover issues", Rows(oDefects.GetIssueGroupDetails(By(("ISSUE_GROUP_ID", (long)oGroup.issueGroupHeader.ISSUE_GROUP_ID))), "GROUP_HEADER")[0]["GROUP_NAME"]);
             IssueGroup oRename = new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32000 } };
             Assert.True(oDefects.UpdateIssueGroup(oRename) == ReturnCode.Success, Messages(oBaton));
