@@ -35,7 +35,7 @@ namespace PelvaNix
             List<string> liParameters                  = new List<string>();
             List<string> liData                        = new List<string>();
 
-            CEnumerator.ReturnCode eRetVal             = CEnumerator.ReturnCode.Unknown;
+            CEnumerator.ReturnCode eRetVal             = CEnumerator.ReturnCode.Failure;
             DataSet odataSetLabelAndLookups            = null;
             DataSet odataSetMailTemplate               = null;
 
@@ -808,7 +808,7 @@ namespace PelvaNix
                 sMessage = sMessage.Replace("_#WRENCH_DEFAULT_MAIL_HTML_TABLE#_", sWebAccessURL);
 
                 // Success is reported even when no template was found or no case matched. Only an
-                // exception leaves the result as Unknown.
+                // exception leaves the result as Failure, which its callers test (Failed, GetFailed, -1).
                 eRetVal = CEnumerator.ReturnCode.Successfull;
             }
             catch (Exception oEx)

@@ -119,7 +119,7 @@ namespace PelvaNix
 
                             if (nNotificationTemplateId > 0)
                             {
-                                if (GetConfiguredMail(nNotificationTemplateId, Objects.NonConformance, oMailList.mailHeader.OBJECT_ID[0], oMailList.mailHeader.SUB_OBJECT_ID, ref sSubject, ref sMessage, null) == ReturnCode.Undefined)
+                                if (GetConfiguredMail(nNotificationTemplateId, Objects.NonConformance, oMailList.mailHeader.OBJECT_ID[0], oMailList.mailHeader.SUB_OBJECT_ID, ref sSubject, ref sMessage, null) == ReturnCode.Failed)
                                     return eRetCode;
 
                                 // The configured template is followed by a sign-off with the

@@ -290,6 +290,21 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void ConfiguredMailWhoseTemplateCannotBeReadIsRefusedAsItsCallersTestIt()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(70580), ref bIdle));
+            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+            string sSubject = "Plain 70580", sMessage = "A plain mail.";
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.GetConfiguredMail(70580, CEnumerator.Objects.MAIL, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
+            Assert.Equal("Plain 70580", sSubject);
+            // The document template's queries are not in the bank: the mail is refused, as CMail.27/.30/.33 test it.
+            Assert.Equal(CEnumerator.ReturnCode.Failed, oMail.GetConfiguredMail(70580, CEnumerator.Objects.Document, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
+            Assert.Contains(oBaton.Messages, m => m.Message.Contains("no query 306"));
+        }
+
+        [Fact]
         public void InternalMailsAreGatheredIntoOneBatchMailAndAnEmptyBatchIsRefused()
         {
             CBaton oBaton = new CBaton();
