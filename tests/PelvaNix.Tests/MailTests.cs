@@ -292,10 +292,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ConfiguredMailWhoseTemplateCannotBeReadIsRefusedAsItsCallersTestIt()
         {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(70580), ref bIdle));
-            PelvaNix.CMail oMail = new PelvaNix.CMail(ref oBaton);
+            PelvaNix.CMail oMail = MailOf("ADMIN", 70580, out CBaton oBaton);
             string sSubject = "Plain 70580", sMessage = "A plain mail.";
             Assert.Equal(CEnumerator.ReturnCode.Success, oMail.GetConfiguredMail(70580, CEnumerator.Objects.MAIL, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
             Assert.Equal("Plain 70580", sSubject);
