@@ -416,7 +416,8 @@ namespace Wrench_Shared
                 // ValidateUpdateMinutes checks the actionees and non-invitees that UpdateMinute then adds (8) and removes (9).
                 ADD = 8,
                 DELETE = 9,
-                EDIT = 3,
+                // It checks as edited the escalations that UpdateMinute edits (35); nothing else reads EDIT.
+                EDIT = 35,
             }
             /// <summary>SPId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SPId

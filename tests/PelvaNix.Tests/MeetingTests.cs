@@ -527,24 +527,36 @@ namespace PelvaNix.Tests
             OpenUser(70445, sParticipant);
             OpenUser(70446, sGuest);
             int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iMinuteId, out int iOtherMinuteId);
-            Func<List<MinuteActionee>, List<MinuteNonInvitee>, MeetingReponse> fnUpdate = (oActionees, oNonInvitees) => Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
+            Func<List<MinuteActionee>, List<MinuteNonInvitee>, List<MinuteEscalation>, MeetingReponse> fnUpdate = (oActionees, oNonInvitees, oEscalations) => Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
             {
                 new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.UPDATE_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId, DESCRIPTION = "Survey the site again" },
-                    MinuteActionee = oActionees, MinuteNonInvitee = oNonInvitees }
+                    MinuteActionee = oActionees, MinuteNonInvitee = oNonInvitees, MinuteEscalations = oEscalations }
             });
             Func<string, string, List<string>> fnRead = (sSection, sField) => new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId })
                 .DataList[sSection].Select(r => Convert.ToString(Field(r, sField))).OrderBy(s => s).ToList();
 
             // UpdateMinute writes the actionees and non-invitees that ValidateUpdateMinutes checks as added, and removes a non-invitee it checks as removed.
             AssertDone(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = sParticipant, ACTIONEE_TYPE = 1 } },
-                new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, LOGIN_NAME = sGuest } }));
+                new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, LOGIN_NAME = sGuest } }, null));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
             Assert.Equal(new[] { sGuest }, fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
-            AssertDone(fnUpdate(null, new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.DELETE, LOGIN_NAME = sGuest } }));
+            AssertDone(fnUpdate(null, new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.DELETE, LOGIN_NAME = sGuest } }, null));
             Assert.Empty(fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
 
-            Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null)));
+            Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null, null)));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
+
+            // UpdateMinute adds an escalation (33) and edits it (35); the edit is checked as ValidateUpdateMinutes' EDIT, so a duration of 1 hour 70 is refused.
+            int iUserId = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sParticipant));
+            AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 2 } }));
+            Func<string, List<string>> fnEscalations = sField => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId })
+                .DataList["MINUTES_ESCALATION"].Select(r => Convert.ToString(Field(r, sField))).ToList();
+            int iEscalationId = Convert.ToInt32(fnEscalations("MINUTES_ESCALATION_ID").Single());
+            AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.EDIT, MINUTES_ESCALATION_ID = iEscalationId, USER_ID = iUserId, DURATION = 3 } }));
+            Assert.Equal(new[] { "3" }, fnEscalations("DURATION"));
+            Assert.Equal("The duration of an escalation is in hours and minutes: its minutes cannot exceed 59.", Errors(fnUpdate(null, null,
+                new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.EDIT, MINUTES_ESCALATION_ID = iEscalationId, USER_ID = iUserId, DURATION = 1.7 } })));
+            Assert.Equal(new[] { "3" }, fnEscalations("DURATION"));
         }
 
         private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
