@@ -546,7 +546,7 @@ namespace PelvaNix.Tests
             Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null, null)));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
 
-            // UpdateMinute adds an escalation (33) and edits it (35); the edit is checked as ValidateUpdateMinutes' EDIT, so a duration of 1 hour 70 is refused.
+            // UpdateMinute adds an escalation (33), edits it (35) and removes it (34); the edit is checked as ValidateUpdateMinutes' EDIT, so a duration of 1 hour 70 is refused.
             int iUserId = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sParticipant));
             AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 2 } }));
             Func<string, List<string>> fnEscalations = sField => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId })
@@ -557,6 +557,8 @@ namespace PelvaNix.Tests
             Assert.Equal("The duration of an escalation is in hours and minutes: its minutes cannot exceed 59.", Errors(fnUpdate(null, null,
                 new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.EDIT, MINUTES_ESCALATION_ID = iEscalationId, USER_ID = iUserId, DURATION = 1.7 } })));
             Assert.Equal(new[] { "3" }, fnEscalations("DURATION"));
+            AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 34, MINUTES_ESCALATION_ID = iEscalationId } }));
+            Assert.Empty(fnEscalations("DURATION"));
         }
 
         private static MeetingReponse OperateMinute(string sToken, int iMeetingId, int iMinuteId, MeetingEnums.Operations eOperation, string sComments = null)
