@@ -484,7 +484,8 @@ namespace Wrench_Shared
             // A sheet with no stored status reads 0 (ValidateManageJMS); ManageJMS stores a new sheet as Submitted and
             // SubmitJMS takes only a sheet of status 0.
             NEW = 0,
-            POSTED = 3,
+            // ValidateManageJMS checks the approver's quantities on a POSTED sheet, the one ApproveJMS then takes: SubmitJMS's 1.
+            POSTED = 1,
             SAVED = 4,
             Submitted = NEW,
         }

@@ -102,6 +102,10 @@ namespace PelvaNix.Tests
             Assert.Contains("The joint measurement sheet could not be read: ", Said(oBaton));
             // The second sheet's first line is edited (ManageJMS, the edit right CAN_EDIT_JMS) and read back.
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
+            // The submitted (posted) first sheet is not edited with the edit right alone: ValidateManageJMS asks isUnPost, which no right answers.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSheets.ManageJMS(new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[0].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[0].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Approved" } }));
+            Assert.Contains("You do not have this right on the project.", Said(oBaton));
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             int iLine = Convert.ToInt32(Field(oDetails.DataList["JMS_ITEMS"][0], "JMS_ITEM_ID"));
             JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
