@@ -569,7 +569,7 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < ocop.copObjects.Count; i++)
                     {
-                        if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.Operations.Add)
+                        if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.OperationType.Create)
                         {
                             dsParm = new DataSet();
                             MakeParm(ref dsParm, "COP_ID", CEnumerator.DBManager.DataTypes.Int, copId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
@@ -595,7 +595,7 @@ namespace PelvaNix
                                 "COP_ID", "", dsParm,
                                 "", false);
                         }
-                        else if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.Operations.Delete)
+                        else if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.OperationType.Delete)
                         {
                             lstAuxParms = new List<string>();
                             lstAuxParms.Add(copId.ToString());
@@ -618,7 +618,7 @@ namespace PelvaNix
                                 " AND COP_ID = " + copId,
                                 null, "", false);
                         }
-                        else if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.Operations.Update)
+                        else if (ocop.copObjects[i].OPERATION_ID == (int)CEnumerator.OperationType.Update)
                         {
                             dsParm = new DataSet();
 

@@ -80,6 +80,24 @@ namespace PelvaNix.Tests
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Empty(oAttached.DataList["COP_ATTACHMENTS"]);
+            // A JOC invoice of its commitment is certified by the draft (COP_OBJECTS), read back, its amount changed, and removed;
+            // an amount beyond the invoice is refused.
+            TestSession.Query("INSERT INTO COST_COMMITMENT_INVOICE_REGISTER (INVOICE_ID, INVOICE_REF_NO, COMMITMENT_ID, INVOICE_AMOUNT) VALUES (42000, 'INV-42000', 42000, 1000) ON CONFLICT DO NOTHING RETURNING INVOICE_ID");
+            CopObject oJOC = new CopObject { OPERATION_ID = (int)CEnumerator.OperationType.Create, OBJECT_ID = 42000, OBJECT_TYPE = (int)CEnumerator.ObjectType.JOC, CERTIFYING_AMOUNT = 1100m };
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The certifying amount goes beyond the invoice amount.");
+            oBaton.Messages.Clear();
+            oJOC.CERTIFYING_AMOUNT = 300m;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oJOC.OPERATION_ID = (int)CEnumerator.OperationType.Update;
+            oJOC.CERTIFYING_AMOUNT = 400m;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(400m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oAttached.DataList["COP_OBJECTS"]), "CERTIFYING_AMOUNT")));
+            oJOC.OPERATION_ID = (int)CEnumerator.OperationType.Delete;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Empty(oAttached.DataList["COP_OBJECTS"]);
 
             // The draft, given its certification amount, is submitted and then certified (SubmitCertificateOfPayment and
             // CertifyCertificateOfPayment on the node); GetCOPDetails reads it back submitted, then certified.

@@ -837,3 +837,7 @@ UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, 
 DELETE FROM COP_ATTACHMENTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
 --#1002@CCertificateOfPayment.6 ManageCOP: the attachment of certificate {1} that is object {2} of object type {3} takes the SET list {0} (its description)
 UPDATE COP_ATTACHMENTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
+--#2011@CCertificateOfPayment.6 ManageCOP: removes the object {1} of object type {2} that certificate {0} certifies
+DELETE FROM COP_OBJECTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
+--#1006@CCertificateOfPayment.6 ManageCOP: the object {2} of object type {3} that certificate {1} certifies takes the SET list {0} (its certifying amount)
+UPDATE COP_OBJECTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
