@@ -298,7 +298,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Plain 70580", sSubject);
             // The document template's queries are not in the bank: the mail is refused, as CMail.27/.30/.33 test it.
             Assert.Equal(CEnumerator.ReturnCode.Failed, oMail.GetConfiguredMail(70580, CEnumerator.Objects.Document, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
-            Assert.Contains(oBaton.Messages, m => m.Message.Contains("no query 306"));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The configured mail could not be built:") && m.Message.Contains("no query 306"));
         }
 
         [Fact]
