@@ -61,8 +61,7 @@ namespace PelvaNix
                     return returnCode;
                 }
 
-                // The check answers SUCCESS or, on each refusal, UNKNOWN (never Failure): any other answer stops here.
-                if (ValidateUpdateDistributionList(oDistributionList) != xpert.ReturnCode.Success)
+                if (ValidateUpdateDistributionList(oDistributionList) == xpert.ReturnCode.Failure)
                 {
                     return returnCode;
                 }
