@@ -128,24 +128,24 @@ namespace PelvaNix
                                         CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.UNHANDLED_EXCEPTION);
                             }
 
-                            if (((decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.START_NO])
-                                > (decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.END_NO])
+                            if ((Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.START_NO]))
+                                > Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.END_NO]))
                             {
                                 iRetVal = CEnumerator.ReturnCode.UNHANDLED_EXCEPTION;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NEUTRINO, NEUTRINO_MESSAGES.INVALID_START_NO), "", -1, -1, "", 1, null,
                                         CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.UNHANDLED_EXCEPTION);
                             }
 
-                            if (((decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.START_NO])
-                                > (decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.NEXT_NO])
+                            if ((Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.START_NO]))
+                                > Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.NEXT_NO]))
                             {
                                 iRetVal = CEnumerator.ReturnCode.UNHANDLED_EXCEPTION;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NEUTRINO, NEUTRINO_MESSAGES.START_NO_GREATER_THAN_NEXT_NO), "", -1, -1, "", 1, null,
                                         CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.UNHANDLED_EXCEPTION);
                             }
 
-                            if (((decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.NEXT_NO])
-                                > (decimal)oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.END_NO])
+                            if ((Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.NEXT_NO]))
+                                > Convert.ToDecimal(oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[i][NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS.END_NO]))
                             {
                                 iRetVal = CEnumerator.ReturnCode.UNHANDLED_EXCEPTION;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NEUTRINO, NEUTRINO_MESSAGES.NEXTNO_GREATER_THAN_END_NO), "", -1, -1, "", 1, null,

@@ -422,7 +422,7 @@ namespace PelvaNix
 				}
 
 				//now we look at the details of the numbering template
-				if (ValidateNumberingTemplate(ref oDsInput) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
+				if (ValidateNumberingTemplate(ref oDsInput) != Wrench_Shared.CEnumerator.ReturnCode.SUCCESS)
 				{
 					returnValue = Wrench_Shared.CEnumerator.ReturnCode.Failure;
 					return returnValue;

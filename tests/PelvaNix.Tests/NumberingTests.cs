@@ -174,6 +174,11 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("Renamed", Scalar("SELECT TEMPLATE_DESC FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID = {0}", sOtherId));
+            Assert.Empty(oBaton.Messages);
+            // The template check reads each block's master (NEUTRINO #1): two blocks at one display order are refused.
+            oChange.Tables["INPUT_BLOCK_DETAILS"].ImportRow(oChange.Tables["INPUT_BLOCK_DETAILS"].Rows[0]);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Two blocks of the numbering template have the same display order.");
 
             oBaton.Messages.Clear();
             DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
