@@ -269,6 +269,7 @@ namespace PelvaNix.Tests
             // A blank mandatory field is refused by ValidateDataUpdateMaster; the record keeps its value (read back below).
             MasterDataResponse oBlank = ChangeSheetSize(sToken, 2, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iSecond }, { "SHEET_SIZE", "" } });
             Assert.NotEqual((int)CEnumerator.ProcessStatus.OwnerSuccess, oBlank.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("Sheet size may not be left empty.", oBlank.ProcessDetails[0].Errors);
 
             ChangeSheetSize(sToken, 3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iFirst } });
             Assert.Empty(new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 20, ObjectId = iFirst }).DataList["DOC_SIZE_MSTR"]);
