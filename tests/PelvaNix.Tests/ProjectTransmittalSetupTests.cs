@@ -143,7 +143,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TransTypeLcs }));
             Assert.Equal(sCode + "A " + sCode + "S|" + sCode + "B " + sCode + "S", string.Join("|", oDetails.Tables["TRANS_TYPE_LCS_DTL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"] + " " + r["STATUS_CODE"])));
 
-            string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", sCode).ToString();
+            string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME, GROUP_DESC) VALUES ({0}, {0}) RETURNING GROUP_CODE", sCode).ToString();
             DataSet oGroupWise = oProjects.GetSchemaManageGroupWiseTransmittalTypeForProject();
             oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
             oGroupWise.Tables["INPUT_TRANS_TYPE_CODE_ADD"].Rows.Add(1, sCode + "B", int.Parse(sGroup));
@@ -154,6 +154,8 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageGroupWiseSubmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Both read the group-wise types as they were (GetGroupWiseTransmittalTypeForProject / GetGroupWiseSubmittalTypeForProject) for the log.
             Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("SQL bank"));
+            // ... and log each change on the project (TT9Management, 43; the old rows' IS_EXISTS tells an assignment already made).
+            Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_OPERATION_LOG WHERE OBJECT_ID = {0}::int AND OPERATION_TYPE = 43 AND DESCRIPTION LIKE '%' || {1} || '%'", iOrderId.ToString(), sCode).ToString());
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
             Assert.Equal(sGroup + "|" + sGroup, string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
             oGroupWise = oProjects.GetSchemaManageGroupWiseTransTypeForProject();
