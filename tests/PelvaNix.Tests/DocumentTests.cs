@@ -144,6 +144,13 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oNoStatus));
             Assert.Equal("The life-cycle status does not exist.", Messages(oBaton));
+
+            // And a document of the attachment type, checked as a correspondence, without its correspondence details (94@CDocument.50).
+            DataSet oAttachment = AddInput(oDocument, sDocNo + "-ATT");
+            oAttachment.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
+            Assert.Equal("Give the correspondence details of the document, with its mail direction.", Messages(oBaton));
         }
 
         /// <summary>
