@@ -1233,5 +1233,26 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        /// <summary>
+        /// Job 29: a document in a workflow is released only by a login that holds a stage of its current workflow
+        /// (ValidateRelease, WORKFLOW_ENGINE #54); another login's stage is refused with its text.
+        /// </summary>
+        [Fact]
+        public void DocumentInAWorkflowIsReleasedByAHolderOfItsStage()
+        {
+            (CDocument oDocument, CWorkflow _, CBaton oBaton, int iDocId, string sRunId) = WorkflowTests.Started(70722);
+            DataSet oRelease = oDocument.GetSchemaRelease();
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
+            DataTable oErrors = null;
+            Query("UPDATE WF_RUN_STAGES SET LOGIN_NAME = 'S41C-OTHER' WHERE RUN_ID = {0}::int RETURNING RUN_ID", sRunId);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Contains("holds no stage of the document's current workflow", Messages(oBaton));
+            Query("UPDATE WF_RUN_STAGES SET LOGIN_NAME = 'ADMIN' WHERE RUN_ID = {0}::int RETURNING RUN_ID", sRunId);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+        }
     }
 }

@@ -257,7 +257,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
-        private static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
         {
             string sToken = TestSession.Open(iLoginId);
             int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
