@@ -521,6 +521,11 @@ namespace PelvaNix.Tests
             oHideRow["HIDE_REPLY_PENDING"] = 1;
             oHide.Tables["INPUT_MAIN"].Rows.Add(oHideRow);
             Assert.True(oDocument.HideReplyPending(oHide) == ReturnCode.Success, Messages(oBaton));
+            // A login that is no recipient of the correspondence is refused (Mod_Document_Management 2).
+            oHide.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"] = "NO-SUCH-LOGIN";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.HideReplyPending(oHide));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             DataSet oRecipients = null;
             Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(("1", "0"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
@@ -773,6 +778,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.DeleteAssoFile(oDelete) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("https://example.org/edited", oDetails.Tables["FILE_INFO_ASSO"].Rows.Cast<DataRow>().Single()["FILE_ASSO_INFO"].ToString());
+            // The removed link is not removed again (Document 9@CDocument.83).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteAssoFile(oDelete));
+            Assert.Equal("The file association does not exist.", Messages(oBaton));
 
             DataSet oUnknown = oDocument.GetSchemaAddAssoFile();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, 99929000, DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, "https://example.org/none", "none");
