@@ -139,14 +139,14 @@ namespace PelvaNix.Tests
         public void LiveCommentConfigurationOfAViewerIsCreatedChangedAndRemoved()
         {
             CDocument oDocument = SignedIn(30001, out CBaton oBaton);
-            LiveCommentSessionConfig oConfig = new LiveCommentSessionConfig { VIEWER_TYPE_ID = 1, DENY_FILE_EDIT = "1", USE_SPECTOR_BY_DEFAULT = "0", INVITE_WF_STAGE_CC_RESOURCES = "0", INVITE_TRANSMITTAL_CC_RESOURCES = 1 };
+            LiveCommentSessionConfig oConfig = new LiveCommentSessionConfig { VIEWER_TYPE_ID = 1, DENY_FILE_EDIT = 1, USE_SPECTOR_BY_DEFAULT = 0, INVITE_WF_STAGE_CC_RESOURCES = 0, INVITE_TRANSMITTAL_CC_RESOURCES = 1 };
             oDocument.RemoveLiveCommentConfiguration(oConfig);
             Assert.True(oDocument.CreateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
             Assert.NotEqual(ReturnCode.Success, oDocument.CreateLiveCommentConfiguration(oConfig));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("has a live comment configuration already"));
             DataResponse oList = oDocument.GetLiveCommentSessionConfigList(new GetLiveCommentSessionConfig());
             Assert.Equal(1, Convert.ToInt32(Field(oList.DataList["CONFIG_LIST"].Single(r => Convert.ToInt32(Field(r, "VIEWER_TYPE_ID")) == 1), "DENY_FILE_EDIT")));
-            oConfig.DENY_FILE_EDIT = "0";
+            oConfig.DENY_FILE_EDIT = 0;
             Assert.True(oDocument.UpdateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DENY_FILE_EDIT FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1")));
             Assert.True(oDocument.RemoveLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));

@@ -12,17 +12,17 @@ namespace Wrench_DataContract.Document
     public class LiveCommentSessionConfig
     {
         [DataMember]
-        public string DENY_FILE_EDIT { get; set; }
+        public int DENY_FILE_EDIT { get; set; }
         [DataMember]
         public int INVITE_TRANSMITTAL_CC_RESOURCES { get; set; }
         [DataMember]
-        public string INVITE_WF_STAGE_CC_RESOURCES { get; set; }
+        public int INVITE_WF_STAGE_CC_RESOURCES { get; set; }
         [DataMember]
         public int IS_DEFAULT_VIEWER { get; set; }
         [DataMember]
         public int? NUMBERING_TEMPLATE_ID { get; set; }
         [DataMember]
-        public string USE_SPECTOR_BY_DEFAULT { get; set; }
+        public int USE_SPECTOR_BY_DEFAULT { get; set; }
         [DataMember]
         public int VIEWER_TYPE_ID { get; set; }
     }
