@@ -144,6 +144,13 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oNoStatus));
             Assert.Equal("The life-cycle status does not exist.", Messages(oBaton));
+
+            // And a document of the attachment type, checked as a correspondence, without its correspondence details (94@CDocument.50).
+            DataSet oAttachment = AddInput(oDocument, sDocNo + "-ATT");
+            oAttachment.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
+            Assert.Equal("Give the correspondence details of the document, with its mail direction.", Messages(oBaton));
         }
 
         /// <summary>
@@ -514,6 +521,11 @@ namespace PelvaNix.Tests
             oHideRow["HIDE_REPLY_PENDING"] = 1;
             oHide.Tables["INPUT_MAIN"].Rows.Add(oHideRow);
             Assert.True(oDocument.HideReplyPending(oHide) == ReturnCode.Success, Messages(oBaton));
+            // A login that is no recipient of the correspondence is refused (Mod_Document_Management 2).
+            oHide.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"] = "NO-SUCH-LOGIN";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.HideReplyPending(oHide));
+            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             DataSet oRecipients = null;
             Assert.True(oDocument.GetDocumentDetails(liDocIds[0], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(("1", "0"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
@@ -766,6 +778,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.DeleteAssoFile(oDelete) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("https://example.org/edited", oDetails.Tables["FILE_INFO_ASSO"].Rows.Cast<DataRow>().Single()["FILE_ASSO_INFO"].ToString());
+            // The removed link is not removed again (Document 9@CDocument.83).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteAssoFile(oDelete));
+            Assert.Equal("The file association does not exist.", Messages(oBaton));
 
             DataSet oUnknown = oDocument.GetSchemaAddAssoFile();
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, 99929000, DBNull.Value, (int)CEnumerator.Document.FileAssociationType.ExternalLink, "https://example.org/none", "none");
@@ -1226,5 +1242,26 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        /// <summary>
+        /// Job 29: a document in a workflow is released only by a login that holds a stage of its current workflow
+        /// (ValidateRelease, WORKFLOW_ENGINE #54); another login's stage is refused with its text.
+        /// </summary>
+        [Fact]
+        public void DocumentInAWorkflowIsReleasedByAHolderOfItsStage()
+        {
+            (CDocument oDocument, CWorkflow _, CBaton oBaton, int iDocId, string sRunId) = WorkflowTests.Started(70722);
+            DataSet oRelease = oDocument.GetSchemaRelease();
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
+            DataTable oErrors = null;
+            Query("UPDATE WF_RUN_STAGES SET LOGIN_NAME = 'S41C-OTHER' WHERE RUN_ID = {0}::int RETURNING RUN_ID", sRunId);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Contains("holds no stage of the document's current workflow", Messages(oBaton));
+            Query("UPDATE WF_RUN_STAGES SET LOGIN_NAME = 'ADMIN' WHERE RUN_ID = {0}::int RETURNING RUN_ID", sRunId);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+        }
     }
 }
