@@ -423,8 +423,21 @@ namespace PelvaNix.Tests
                 Assert.True((oWBS.ManageTask(ref oCode, TaskOperations.Update) == ReturnCode.Success) == (sCode == "YARD"), string.Join(" | ", oBaton.Messages));
                 Assert.Equal(sCode == "YARD" ? new string[0] : new[] { "The WBS code is already used by another task of the work breakdown structure." }, oBaton.Messages.Select(m => m.ToString()));
             }
-            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "WBS_CODE" }, false, ref oTasks), oBaton);
+            // A system made for the project by ManageSystem (level 0, its LEVEL_0 column) is stored on the task: the task log names it by its code (CWBS #5
+            // gives the old names the log compares), and GetTaskList reads its level back (SYSTEM_LEVEL_0, the task's system OS in CORE_WORKBREAKDOWN_STRUCTURE #7).
+            TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (70680, 'S70680', 'System 70680') ON CONFLICT DO NOTHING RETURNING GROUP_ID");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString())));
+            oSystems.Tables["ADD_SYSTEM"].Rows.Add(oSystems.Tables["ADD_SYSTEM"].NewRow().ItemArray.Select((o, i) => oSystems.Tables["ADD_SYSTEM"].Columns[i].ColumnName switch { "PROCESS_ID" => 1, "SYSTEM_CODE" => "S70680", "QTY" => 1, _ => o }).ToArray());
+            Succeeded(oProjects.ManageSystem(oSystems), oBaton);
+            DataSet oSystem = TaskUpdate(oWBS, iFirstTaskId, "Survey", "SYSTEM_ID", TestSession.Scalar("SELECT ORD_SYS_ID FROM ORDER_SYSTEM WHERE SYSTEM_CODE = 'S70680'"));
+            oBaton.Messages.Clear();
+            Succeeded(oWBS.ManageTask(ref oSystem, TaskOperations.Update), oBaton);
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal(1, Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM WBS_OPERATION_LOG WHERE OBJECT_ID = {0}::int AND DESCRIPTION LIKE '%SYSTEM_ID: to S70680%'", iFirstTaskId.ToString())));
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "PERCENT_COMPLETED", "WBS_CODE", "SYSTEM_LEVEL_0" }, false, ref oTasks), oBaton);
             Assert.Equal(40, Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["PERCENT_COMPLETED"]));
+            Assert.Equal("S70680", oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["SYSTEM_LEVEL_0"]);
             Assert.Equal("YARD", oTasks.Tables["TASKS"].Select("TASK_NAME = 'Phase'")[0]["WBS_CODE"]);
             // An actual start of a plain task in the future is refused (its actual dates are checked once IsSummary reads a plain task's 0).
             DataSet oFuture = TaskUpdate(oWBS, iFirstTaskId, "Survey", "ACT_START_DATE", DateTime.Today.AddDays(10));
