@@ -47,7 +47,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 50: a payment term on a budget line item asks BUDGET_EDIT, the EditBudget right (CAN_EDIT_CST_BUDGET): refused
-        /// without it; with it the term is written.
+        /// without it; with it the term is written, and a baseline (job 49) freezes it.
         /// </summary>
         [Fact]
         public void APaymentTermOnABudgetLineItemNeedsTheBudgetEditRight()
@@ -66,6 +66,9 @@ namespace PelvaNix.Tests
             // GetPaymentTerms and GetPaymentTermsDetails read only commitment and vendor-request terms: the row is read here.
             Assert.Equal(1000m, Convert.ToDecimal(Scalar("SELECT CERT_PLAN_AMOUNT FROM COST_COMMITMENT_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}::int AND OBJECT_TYPE = {1}::int AND OBJECT_ID = {2}::int",
                 oTerm.paymentTermDetail.PAYMENT_TERM_ID.ToString(), ((int)CEnumerator.Objects.COST_BUDGET_LINEITEM).ToString(), aoItems[0].BUDGET_LINEITEM_ID.ToString())));
+            // A baseline of the project freezes the term with its budget line item.
+            Assert.True(oCost.CreateBaseline(new CostBaselineDetail { PROCESS_ID = 1, ORDER_ID = iOrderId, BASELINE_NO = "B1" }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aoItems[0].BUDGET_LINEITEM_ID.ToString(), Scalar("SELECT BUDGET_LINEITEM_ID FROM COST_BASELINE_PAYMENT_TERMS WHERE PAYMENT_TERM_ID = {0}::int", oTerm.paymentTermDetail.PAYMENT_TERM_ID.ToString())?.ToString());
         }
 
         /// <summary>
@@ -222,7 +225,7 @@ namespace PelvaNix.Tests
             Assert.Null(oAgain.COMMITMENT_ID);
             Assert.Contains("already exists", Said(oBaton));
 
-            // RemoveCommitment refuses a commitment that a change request was made on (the link put in by hand: the request's input carries none), and removes the other with its invoice.
+            // RemoveCommitment refuses a commitment that a change request was made on (the link put in by hand: the request's input carries none), and removes the other with its invoice and payment terms.
             ChangeRequest oOnFirst = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } };
             Assert.True(oCost.CreateChangeRequest(oOnFirst) == ReturnCode.Success, Said(oBaton));
             Scalar("UPDATE COST_CHANGE_REQUEST_HDR SET COMMITMENT_ID = {0}::int WHERE CHANGE_REQUEST_ID = {1}::int RETURNING CHANGE_REQUEST_ID", aoCommitments[0].COMMITMENT_ID.ToString(), oOnFirst.changeRequestHeader.CHANGE_REQUEST_ID.ToString());
@@ -230,6 +233,8 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[0]));
             Assert.Contains(oOnFirst.changeRequestHeader.CHANGE_REQUEST_REF_NO, Said(oBaton));
             Assert.True(oCost.RemoveCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int",
+                aoCommitments[1].COMMITMENT_ID.ToString(), ((int)CEnumerator.Objects.COST_COMMITMENT).ToString())));
             oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(aoCommitments[0].COMMITMENT_REF_NO, Field(Assert.Single(oList.DataList["COMMITMENT_LISTS"]), "COMMITMENT_REF_NO").ToString());
             oInvoices = oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
