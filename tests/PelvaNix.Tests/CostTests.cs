@@ -225,10 +225,10 @@ namespace PelvaNix.Tests
             Assert.Null(oAgain.COMMITMENT_ID);
             Assert.Contains("already exists", Said(oBaton));
 
-            // RemoveCommitment refuses a commitment that a change request was made on (the link put in by hand: the request's input carries none), and removes the other with its invoice and payment terms.
-            ChangeRequest oOnFirst = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) } };
+            // RemoveCommitment refuses a commitment that a change request was made on (a work-order request with an item on it), and removes the other with its invoice and payment terms.
+            ChangeRequest oOnFirst = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.NewVessel, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoCommitments[0].COMMITMENT_ID, QUANTITY = 1, RATE = "70", AMOUNT = 70 } } };
             Assert.True(oCost.CreateChangeRequest(oOnFirst) == ReturnCode.Success, Said(oBaton));
-            Scalar("UPDATE COST_CHANGE_REQUEST_HDR SET COMMITMENT_ID = {0}::int WHERE CHANGE_REQUEST_ID = {1}::int RETURNING CHANGE_REQUEST_ID", aoCommitments[0].COMMITMENT_ID.ToString(), oOnFirst.changeRequestHeader.CHANGE_REQUEST_ID.ToString());
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[0]));
             Assert.Contains(oOnFirst.changeRequestHeader.CHANGE_REQUEST_REF_NO, Said(oBaton));
