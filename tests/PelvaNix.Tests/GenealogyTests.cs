@@ -258,6 +258,10 @@ namespace PelvaNix.Tests
             GenealogySettings oNoNumber = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 202, OPERATION_ID = 2, VALUE = 1 } } };
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoNumber));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 202 is turned on, but the object number (setting 204) is not given.");
+            // Numbering by template (setting 312 option 1) names a template that does not exist (BizLogic 29@CGenealogy.11, which had no text).
+            GenealogySettings oNoTemplate = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 312, OPERATION_ID = 2, VALUE = 1 }, new Config { CONFIG_ID = 314, OPERATION_ID = 2, VALUE = 673009 } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoTemplate));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The document numbering template given for the genealogy level does not exist.");
         }
     }
 }

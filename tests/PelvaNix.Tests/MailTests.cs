@@ -287,6 +287,10 @@ namespace PelvaNix.Tests
             System.Data.DataSet oNoRequest = new System.Data.DataSet(), oFetched = null;
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.FetchMails(ref oNoRequest, ref oFetched));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The mails cannot be fetched"));
+            // The four-argument GetMailDetails refuses a mail without its object (CMAIL 2 in CMAIL 1, which had no texts).
+            System.Data.DataSet oNoObject = null;
+            Assert.NotEqual(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(0, 1, 14, ref oNoObject));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The mail request failed: The object of the mail, or the data the mail is built from, is missing.");
         }
 
         [Fact]
