@@ -341,19 +341,23 @@ namespace Wrench_Shared
         /// <summary>Number of an XAMW_BIZ query (Bank/XAMW_BIZ).</summary>
         public const int InvalidUserOperation = 1;
 
-        /// <summary>iObjectType values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>
+        /// iObjectType values as the callers name them; spellings of one name are aliases. CUtility.isValidObject compares
+        /// them with the object types its callers pass, Objects values (the QR code's, checked against Objects), so the
+        /// members named as Objects members are those values; AreaMap and TimeLog, which no Objects member names, keep theirs.
+        /// </summary>
         public enum iObjectType
         {
             AreaMap = 1,
-            BOM = 2,
-            Document = 3,
-            Part = 4,
-            Project = 5,
-            Task = 6,
+            BOM = Objects.BOM,
+            Document = Objects.DOCUMENT,
+            Part = Objects.PART,
+            Project = Objects.PROJECT,
+            Task = Objects.TASK,
             TimeLog = 7,
-            Transmittal = 8,
-            User = 9,
-            WBS = 10,
+            Transmittal = Objects.TRANSMITTAL,
+            User = Objects.USER,
+            WBS = Objects.WBS,
         }
 
         /// <summary>IpAddressType values as the callers name them; spellings of one name are aliases.</summary>

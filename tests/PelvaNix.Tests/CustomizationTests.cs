@@ -246,6 +246,9 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_ID = {0}", iView.ToString()));
             Assert.NotEqual(ReturnCode.Success, oUtility.DeleteView(oDelete));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The view does not exist.");
+            // A delete naming no view is refused with its message (DS_CA_DOCRECORD 2@CUtility_Module, which had no text).
+            Assert.NotEqual(ReturnCode.Success, oUtility.DeleteView(oUtility.GetSchemaDeleteView()));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The view to delete is missing.");
         }
     }
 }

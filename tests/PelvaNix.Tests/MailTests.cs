@@ -486,6 +486,9 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, "608199");
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown));
             Assert.Contains("None of the documents given exist.", oBaton.Messages.Select(m => m.ToString()));
+            // A mail operation other than the document-modification approval has no consolidated mail (ENGINE 2@CMail.6, which had no text).
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.GetSchemaSendConsolidatedMail(CEnumerator.Mail.MailOperationList.ReminderMail, ref oUnknown));
+            Assert.Contains("The mail request is missing, or its mail operation takes no consolidated mail.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         [Fact]

@@ -100,6 +100,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
             Assert.Contains("cannot be more than 24 hours", Errors(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE REMARKS = {0}", sRemarks)));
+            // A create without time logs is refused with its message (QMS 2@CTimeSheet.5, which had no text).
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oTimeSheet.GetSchemaCreateTimeSheet()));
+            Assert.Contains("The time logs to create are missing.", Errors(oBaton));
         }
             /// <summary>A manual time request of the administrator over two hours of this morning, on an activity and an origin of its own.</summary>
         private static DataSet TimeRequest(CTimeSheet oTimeSheet, DateTime dtStart, decimal dHours, out string sUserId)
