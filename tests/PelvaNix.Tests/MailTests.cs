@@ -287,6 +287,10 @@ namespace PelvaNix.Tests
             System.Data.DataSet oNoRequest = new System.Data.DataSet(), oFetched = null;
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oMail.FetchMails(ref oNoRequest, ref oFetched));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The mails cannot be fetched"));
+            // The four-argument GetMailDetails refuses a mail without its object (CMAIL 2 in CMAIL 1, which had no texts).
+            System.Data.DataSet oNoObject = null;
+            Assert.NotEqual(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(0, 1, 14, ref oNoObject));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The mail request failed: The object of the mail, or the data the mail is built from, is missing.");
         }
 
         [Fact]
@@ -482,6 +486,9 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, "608199");
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown));
             Assert.Contains("None of the documents given exist.", oBaton.Messages.Select(m => m.ToString()));
+            // A mail operation other than the document-modification approval has no consolidated mail (ENGINE 2@CMail.6, which had no text).
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.GetSchemaSendConsolidatedMail(CEnumerator.Mail.MailOperationList.ReminderMail, ref oUnknown));
+            Assert.Contains("The mail request is missing, or its mail operation takes no consolidated mail.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         [Fact]
