@@ -106,6 +106,7 @@ namespace PelvaNix
                             strJMSObjectColumnName = "RFI_ID";
                             break;
                         case (int)ObjectType.RiskRegister:
+                        case (int)Objects.RISK_MANAGEMENT:
                             intIdOperationLog = GetNextId(Identifiers.RiskRegisterOperationLog);
                             strJMSObjectLogTable = "RISK_REGISTER_OPERATION_LOG";
                             strJMSObjectLogDetailTable = "RISK_REGISTER_OPERATION_LOG_DTL";

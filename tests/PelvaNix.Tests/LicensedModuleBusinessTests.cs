@@ -121,8 +121,16 @@ namespace PelvaNix.Tests
             Assert.Contains("the right to edit", Messages(oBaton));
 
             GrantEdit(oBaton, CEnumerator.Objects.Risk);
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (67624, 'SITE', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            RiskDetail oGone = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_CATEGORY_ID = 67624 } };
+            Assert.True(oRisk.CreateRisk(oGone) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
             Assert.True(oRisk.UpdateRiskRegister(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            // Both are logged on their register (they log it as Objects.RISK_MANAGEMENT), and the removal of its risk is kept.
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("2 2", TestSession.Scalar("SELECT count(*) FILTER (WHERE RISK_REGISTER_ID = {0}) || ' ' || count(*) FILTER (WHERE RISK_REGISTER_ID = {1}) FROM RISK_REGISTER_OPERATION_LOG", oKept.RISK_REGISTER_ID.ToString(), oRemoved.RISK_REGISTER_ID.ToString()));
+            Assert.Equal("0", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_DTL WHERE RISK_ID = {0}", oGone.risk.RISK_ID.ToString()));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
             Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
             oBaton.Messages.Clear();
