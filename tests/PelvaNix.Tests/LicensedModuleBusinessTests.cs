@@ -435,6 +435,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
             Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("The snag is saved as a draft: it is created once it has a target date, resolve users and closure users, with you as its approver.", oBaton.Messages.Select(m => m.Message).Last());
             // UpdateSnag, by the snag's approver, adds the resolve user its check takes as added, read back; the user again, or the removal of the snag's last one, is refused.
             System.Func<int, Snaglist> fnResolveUser = iOperation => new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Loose handrail" },
                 snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { OPERATION_ID = iOperation, USER_ID = oBaton.iUserId } } };

@@ -135,6 +135,9 @@ namespace PelvaNix.Tests
             Assert.Matches("^The issue(s| ?list) has no custom properties: no genealogy entry holds them.$", oBaton.Messages[0].Message);
             Assert.Equal("The issue is saved as a draft: it opens once it has an approver, a target date, resolve users and closure users.", oBaton.Messages.Select(m => m.Message).Last());
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssue(new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Cracked tile" } }));
+            Assert.Equal("An issue with this reference number already exists on the order.", oBaton.Messages[0].Message);
+            oBaton.Messages.Clear();
             oDefects.NotifyIssue(By(("ISSUE_ID", Newtonsoft.Json.Linq.JToken.FromObject(new List<long> { (long)oSecond.issueHeader.ISSUE_ID }))));
             Assert.Equal(new[] { "Only submitted or approved issues can be notified." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
