@@ -261,6 +261,8 @@ namespace PelvaNix.Tests
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
             Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN" } } };
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
+            Meeting oStranger = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.UnMarkAttendance, MEETING_ID = iMeetingId }, meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = "stranger@example.com" } } };
+            Assert.Contains("An external user whose attendance is unmarked is not a user of this meeting.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oStranger } })));
             Meeting oNotes = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.ManageQuickNotes, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN", COMMENTS = "Bring the drawings" } } };
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oNotes } }));
 
