@@ -305,6 +305,12 @@ namespace PelvaNix.Tests
 
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
             Assert.Equal(new[] { "The NCR is open already." }, oBaton.Messages.Select(m => m.Message));
+            System.Func<int, ReturnCode> fnTo = iStatus => oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = iStatus } });
+            Assert.True(fnTo(5) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, fnTo(5));
+            Assert.Equal(new[] { "The NCR is closed already." }, oBaton.Messages.Select(m => m.Message));
+            Assert.True(fnTo(2) == ReturnCode.Success, Messages(oBaton));
 
             // UpdateNCR mails a newly added notification user (operation 97, MailOperationList.NCR, sub-operation 2), saved on a background task.
             oBaton.Messages.Clear();
