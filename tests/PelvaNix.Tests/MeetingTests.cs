@@ -183,6 +183,10 @@ namespace PelvaNix.Tests
             int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
             oMinutes[0].MinuteHeader.COMPLETION_TYPE = 99;
             Assert.Contains("The completion type of the minutes is not valid.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, oMinutes)));
+            // An external actionee's minute due before the meeting starts is refused (its check reads the meeting's START_TIME).
+            Minute oGuestMinute = new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Guest", DESCRIPTION = "Send the guest the drawings", DUE_DATE = new DateTime(2027, 4, 30), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "guest@example.com", ACTIONEE_TYPE = (int)MeetingEnums.ActioneeType.NS, IS_VALID = 1 } } };
+            Assert.Equal("The due date of the minutes is before the start of the meeting.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oGuestMinute })));
 
             DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iMinuteId });
             Assert.True(oMinute.DataList != null && oMinute.DataList.ContainsKey("MINUTES_DETAILS"), string.Join(" | ", oMinute.ProcessDetails.SelectMany(d => d.Errors)));

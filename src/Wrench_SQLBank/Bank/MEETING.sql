@@ -1,5 +1,5 @@
---#2 GetMeetingDetails: the meeting {0} with its order and access type, to check the reader may see it
-SELECT MEETING_ID, ORDER_ID, MEETING_ACCESS_TYPE, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
+--#2 GetMeetingDetails (and ValidateCreateMinutes, which compares a minute's due date with START_TIME): the meeting {0} with its order, access type, status and start
+SELECT MEETING_ID, ORDER_ID, MEETING_ACCESS_TYPE, STATUS, START_TIME FROM MEETING_HEADER WHERE MEETING_ID = {0}
 --#16 GetMeetingDetails MEETING_DETAILS: the header of meeting {0}
 SELECT MEETING_ID, MEETING_REF_NO, SUBJECT, START_TIME, END_TIME, ORDER_ID, ADDL_DETAILS, STATUS, VENUE, CLOSE_ON_ALL_ITEM_CLOSE,
        MEETING_ACCESS_TYPE, MEETING_TYPE_ID, CREATED_ON, CREATED_BY, LAST_EDITED_ON, LAST_EDITED_BY
