@@ -193,6 +193,9 @@ namespace PelvaNix.Tests
             Assert.Equal("2", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = 536", oFlood.risk.RISK_ID.ToString(), oPumps.riskAction.RISK_ACTION_ID.ToString()));
             Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }));
             Assert.Equal(new[] { "An action of this name already exists for the risk." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail()));
+            Assert.Equal(new[] { "The risk action details are missing." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(2, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Count);
 
             // ManageRiskActionee adds (17) and removes (18) actionees; a user already an actionee is refused. Responses are added (24).
@@ -253,6 +256,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new object[] { "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
             Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oOldBarrier.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail()));
+            Assert.Equal(new[] { "The risk action request is missing." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>Job 48: risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
