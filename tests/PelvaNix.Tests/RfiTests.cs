@@ -172,6 +172,9 @@ namespace PelvaNix.Tests
             Assert.Equal("The RFI is already closed.", Assert.Single(oBaton.Messages).Message);
             Assert.True(oRfi.ReOpenRFI(Said(iFirst, "The soil report changed")) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RequestForInformation.RFIStatuses.Reopened, Status(oRfi, sToken, iFirst));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.ReOpenRFI(Said(iFirst, "Again")));
+            Assert.Equal("Only a closed RFI can be reopened.", Assert.Single(oBaton.Messages).Message);
             DataResponse oFirstDetails = new DataResponse();
             Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iFirst), ("RFI_PROPERTIES", new List<int> { 0 })), ref oFirstDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal("Deep foundations", Field(Assert.Single(oFirstDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
