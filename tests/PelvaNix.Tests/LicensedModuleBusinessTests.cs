@@ -121,8 +121,16 @@ namespace PelvaNix.Tests
             Assert.Contains("the right to edit", Messages(oBaton));
 
             GrantEdit(oBaton, CEnumerator.Objects.Risk);
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (67624, 'SITE', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            RiskDetail oGone = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID, RISK_NUMBER = "R-1", RISK_NAME = "Flooding", RISK_CATEGORY_ID = 67624 } };
+            Assert.True(oRisk.CreateRisk(oGone) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
             Assert.True(oRisk.UpdateRiskRegister(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
+            // Both are logged on their register (they log it as Objects.RISK_MANAGEMENT), and the removal of its risk is kept.
+            Assert.Empty(oBaton.Messages);
+            Assert.Equal("2 2", TestSession.Scalar("SELECT count(*) FILTER (WHERE RISK_REGISTER_ID = {0}) || ' ' || count(*) FILTER (WHERE RISK_REGISTER_ID = {1}) FROM RISK_REGISTER_OPERATION_LOG", oKept.RISK_REGISTER_ID.ToString(), oRemoved.RISK_REGISTER_ID.ToString()));
+            Assert.Equal("0", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_DTL WHERE RISK_ID = {0}", oGone.risk.RISK_ID.ToString()));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
             Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
             oBaton.Messages.Clear();
@@ -185,6 +193,9 @@ namespace PelvaNix.Tests
             Assert.Equal("2", TestSession.Scalar("SELECT count(*) || '' FROM RISK_OPERATION_LOG WHERE RISK_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = 536", oFlood.risk.RISK_ID.ToString(), oPumps.riskAction.RISK_ACTION_ID.ToString()));
             Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ID = oFlood.risk.RISK_ID, RISK_ACTION_NAME = "Raise barriers" } }));
             Assert.Equal(new[] { "An action of this name already exists for the risk." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskAction(new RiskActionDetail()));
+            Assert.Equal(new[] { "The risk action details are missing." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(2, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Count);
 
             // ManageRiskActionee adds (17) and removes (18) actionees; a user already an actionee is refused. Responses are added (24).
@@ -245,6 +256,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new object[] { "Raise barriers" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_ACTION").Select(r => r["RISK_ACTION_NAME"]));
             Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail { riskAction = new RiskAction { RISK_ACTION_ID = oOldBarrier.riskAction.RISK_ACTION_ID, RISK_ID = oFlood.risk.RISK_ID } }));
             Assert.Equal(new[] { "The risk action does not exist." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRisk.RemoveRiskAction(new RiskActionDetail()));
+            Assert.Equal(new[] { "The risk action request is missing." }, oBaton.Messages.Select(m => m.Message));
         }
 
         /// <summary>Job 48: risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
@@ -427,6 +441,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
             Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("The snag is saved as a draft: it is created once it has a target date, resolve users and closure users, with you as its approver.", oBaton.Messages.Select(m => m.Message).Last());
             // UpdateSnag, by the snag's approver, adds the resolve user its check takes as added, read back; the user again, or the removal of the snag's last one, is refused.
             System.Func<int, Snaglist> fnResolveUser = iOperation => new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Loose handrail" },
                 snagResolveUsers = new List<SnagResolveUser> { new SnagResolveUser { OPERATION_ID = iOperation, USER_ID = oBaton.iUserId } } };
