@@ -58,7 +58,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A file of the temporary folder, as CreateTempFile writes it for the host to hand on (its URL).</summary>
-        private static string TempFile(CDocument oDocument, string sContent)
+        internal static string TempFile(CDocument oDocument, string sContent)
         {
             string sUrl = string.Empty;
             Assert.Equal(ReturnCode.Success, oDocument.CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = sContent }, ref sUrl));

@@ -256,8 +256,10 @@ namespace PelvaNix.Tests
             Assert.NotEmpty(Messages(oBaton));
         }
 
-        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
-        private static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        /// <summary>
+        /// A released team and a new document (its add input given to fnAdd first) that ADMIN may run workflows on, not yet started.
+        /// </summary>
+        private static (CDocument, CWorkflow, CBaton, int, int, DataSet) Ready(int iLoginId, Action<CDocument, DataSet> fnAdd = null)
         {
             string sToken = TestSession.Open(iLoginId);
             int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
@@ -265,10 +267,16 @@ namespace PelvaNix.Tests
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(iLoginId + 1, out CBaton oBaton);
             DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            fnAdd?.Invoke(oDocument, oAdd);
             Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
-            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
             GrantWorkflowRight(oBaton);
-            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            return (oDocument, new CWorkflow(ref oBaton), oBaton, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]), iTeamId, oAdd);
+        }
+
+        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
+        private static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(iLoginId);
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
@@ -393,6 +401,38 @@ namespace PelvaNix.Tests
             Assert.Contains("is not active", Messages(oBaton));
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
         }
+
+        /// <summary>
+        /// ValidateAssign refuses a start whose resources are planned before today (WORKFLOW 114) or whose plan dates go back along
+        /// their sequence (81), and one on a document whose file is checked out (31); no run is written.
+        /// </summary>
+        [Fact]
+        public void WorkflowIsNotStartedOnPastOrUnorderedPlanDatesOrACheckedOutDocument()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet oAdd) = Ready(70810, (oDoc, oInput) =>
+            {
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDoc, "under review");
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "review.txt";
+            });
+            Func<DateTime, DateTime, string> fnStart = (dtFirst, dtSecond) =>
+            {
+                oBaton.Messages.Clear();
+                DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource, 1, dtFirst);
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource, 2, dtSecond);
+                Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
+                return Messages(oBaton);
+            };
+            Assert.Equal("The plan date of a resource is before today.", fnStart(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(2)));
+            Assert.Equal("The plan dates of the resources go back along their sequence: a resource is planned before the one ahead of it.", fnStart(DateTime.Today.AddDays(3), DateTime.Today.AddDays(1)));
+
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("The document, or a document of the task, is checked out: check it in first.", fnStart(DateTime.Today.AddDays(1), DateTime.Today.AddDays(2)));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+
         private static int NewUser(string sLogin)
         {
             return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
