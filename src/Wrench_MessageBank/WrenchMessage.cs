@@ -7,8 +7,9 @@ namespace Wrench_MessageBank
     {
         public enum MessagesID
         {
-            EMPTY_INPUT = 1,
-            EXCEPTION = 2,
+            // Utility message 1 wraps an exception's text and 2 refuses a missing input, as the first commit's Utility callers read them.
+            EXCEPTION = 1,
+            EMPTY_INPUT = 2,
             NO_RECORDS_MODIFY = 3,
         }
     }

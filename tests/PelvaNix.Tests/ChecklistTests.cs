@@ -467,6 +467,9 @@ namespace PelvaNix.Tests
                 { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
                     { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = iDrawingList, OPERATION_ID = (int)CEnumerator.ClientState.DELETE } } } } }));
             Assert.Equal("Cover sheet signed", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
+            // A request with no check points is refused as a missing input (Utility 2, WrenchMessage EMPTY_INPUT).
+            Assert.Equal(new[] { "The input is missing." }, oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken,
+                checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }
