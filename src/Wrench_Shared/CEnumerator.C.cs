@@ -827,8 +827,9 @@ namespace Wrench_Shared
             /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
             public enum Errors
             {
-                CHECKLIST_OBJECT_REQUIRE_INFORMATION = 1,
-                ERROR_WHILE_UPDATING_CHECKLIST = 2,
+                // CHECKLIST 2 refuses a missing request and 1 wraps an exception's text, as the first commit's CChecklist callers read them.
+                CHECKLIST_OBJECT_REQUIRE_INFORMATION = 2,
+                ERROR_WHILE_UPDATING_CHECKLIST = 1,
                 UNABLE_TO_GET_CHECKLIST_ITEM = 3,
             }
             /// <summary>HeaderObjTypes values as the callers name them; spellings of one name are aliases.</summary>

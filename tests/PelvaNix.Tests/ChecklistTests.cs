@@ -106,6 +106,14 @@ namespace PelvaNix.Tests
             Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
             oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = iRoot, OPERATION_ID = 2 };
             Assert.Contains("The root item of a checklist cannot be removed.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            // A checklist without its header fails its check with the exception's text (ChecklistManager 1); no checklist is a missing request (CHECKLIST 2).
+            oEdit.checklist[0].checklistHeader = null;
+            Assert.StartsWith("The checklist could not be checked: ", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors).Single());
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).UpdateChecklist(null));
+            Assert.Equal(new[] { "The checklist request is missing or not valid." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}::int", iRoot.ToString())));
 
             // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
