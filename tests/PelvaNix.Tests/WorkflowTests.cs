@@ -366,6 +366,18 @@ namespace PelvaNix.Tests
             oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
+            // Nor is one planned for another user in the past, nor one whose alert date has passed (WF_MsgId 6 and 5 of ValidateForward).
+            string sOther = Unique("FWD");
+            NewUser(sOther);
+            oForward.Tables["INPUT_RESOURCES"].Rows[0]["LOGIN_NAME"] = sOther;
+            oForward.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(-1);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The plan date of a resource is in the past.", Messages(oBaton));
+            oForward.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"] = DateTime.Today.AddDays(-1);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The alert date of the forward is in the past.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
