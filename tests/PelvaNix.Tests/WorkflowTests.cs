@@ -378,6 +378,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.Equal("The alert date of the forward is in the past.", Messages(oBaton));
+            // Nor one to a disabled user (LOGIN 1@CWorkflow.17).
+            Query("UPDATE USER_MSTR SET USERDISABLED = 1 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
+            oForward.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
