@@ -182,6 +182,12 @@ namespace PelvaNix.Tests
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
             Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
+            // Nor is the ended run forwarded (WORKFLOW 8@CWorkflow.17).
+            oBaton.Messages.Clear();
+            DataSet oLate = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Late"));
+            oLate.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oLate));
+            Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
         }
 
         /// <summary>
