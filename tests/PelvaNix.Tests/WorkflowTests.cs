@@ -374,7 +374,8 @@ namespace PelvaNix.Tests
             Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
             // Nor is one planned for another user in the past, nor one whose alert date has passed (WF_MsgId 6 and 5 of ValidateForward).
             string sOther = Unique("FWD");
-            NewUser(sOther);
+            // (An id of this test's range, apart from the serial ids other classes' users take and the ids CreateUser counts out.)
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (70812, {0}, {0}) RETURNING USER_ID", sOther);
             oForward.Tables["INPUT_RESOURCES"].Rows[0]["LOGIN_NAME"] = sOther;
             oForward.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(-1);
             oBaton.Messages.Clear();
