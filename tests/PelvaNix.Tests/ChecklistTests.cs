@@ -106,6 +106,14 @@ namespace PelvaNix.Tests
             Assert.Contains("Another item of the checklist has this description already.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
             oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = iRoot, OPERATION_ID = 2 };
             Assert.Contains("The root item of a checklist cannot be removed.", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors));
+            // A checklist without its header fails its check with the exception's text (ChecklistManager 1); no checklist is a missing request (CHECKLIST 2).
+            oEdit.checklist[0].checklistHeader = null;
+            Assert.StartsWith("The checklist could not be checked: ", oGateway.UpdateCheckList(oEdit).ProcessDetails.SelectMany(d => d.Errors).Single());
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).UpdateChecklist(null));
+            Assert.Equal(new[] { "The checklist request is missing or not valid." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}::int", iRoot.ToString())));
 
             // A check point item names a check point of CHECK_POINT_MASTER; one that is not there is refused.
@@ -253,6 +261,8 @@ namespace PelvaNix.Tests
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iChecklist.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
             Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iOther.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+            // Without an object type the read is refused (CHECKLISTASSIGN 15; the gateway then reads the null response, as its code has it).
+            Assert.Contains("The assigned checklists need an object id and an object type.", oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc))).ProcessDetails.SelectMany(d => d.Errors));
 
             ProcessResponse oUnknown = oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, 999999999, CEnumerator.Operations.Delete));
             Assert.Contains("The checklist assignment was not found.", oUnknown.ProcessDetails.SelectMany(d => d.Errors));
@@ -467,6 +477,9 @@ namespace PelvaNix.Tests
                 { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
                     { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = iDrawingList, OPERATION_ID = (int)CEnumerator.ClientState.DELETE } } } } }));
             Assert.Equal("Cover sheet signed", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
+            // A request with no check points is refused as a missing input (Utility 2, WrenchMessage EMPTY_INPUT).
+            Assert.Equal(new[] { "The input is missing." }, oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken,
+                checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
         }
     }
 }

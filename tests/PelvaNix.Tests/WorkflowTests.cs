@@ -182,6 +182,12 @@ namespace PelvaNix.Tests
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
             Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
+            // Nor is the ended run forwarded (WORKFLOW 8@CWorkflow.17).
+            oBaton.Messages.Clear();
+            DataSet oLate = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Late"));
+            oLate.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oLate));
+            Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
         }
 
         /// <summary>
@@ -256,8 +262,10 @@ namespace PelvaNix.Tests
             Assert.NotEmpty(Messages(oBaton));
         }
 
-        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
-        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        /// <summary>
+        /// A released team and a new document (its add input given to fnAdd first) that ADMIN may run workflows on, not yet started.
+        /// </summary>
+        private static (CDocument, CWorkflow, CBaton, int, int, DataSet) Ready(int iLoginId, Action<CDocument, DataSet> fnAdd = null)
         {
             string sToken = TestSession.Open(iLoginId);
             int iTeamId = MasterSetupTests.NewTeam(sToken, Unique("Team"));
@@ -265,10 +273,16 @@ namespace PelvaNix.Tests
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(iLoginId + 1, out CBaton oBaton);
             DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            fnAdd?.Invoke(oDocument, oAdd);
             Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
-            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
             GrantWorkflowRight(oBaton);
-            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            return (oDocument, new CWorkflow(ref oBaton), oBaton, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]), iTeamId, oAdd);
+        }
+
+        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
+        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(iLoginId);
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
@@ -358,6 +372,25 @@ namespace PelvaNix.Tests
             oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.StartsWith("The document cannot be forwarded to yourself (", Messages(oBaton));
+            // Nor is one planned for another user in the past, nor one whose alert date has passed (WF_MsgId 6 and 5 of ValidateForward).
+            string sOther = Unique("FWD");
+            // (An id of this test's range, apart from the serial ids other classes' users take and the ids CreateUser counts out.)
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (70812, {0}, {0}) RETURNING USER_ID", sOther);
+            oForward.Tables["INPUT_RESOURCES"].Rows[0]["LOGIN_NAME"] = sOther;
+            oForward.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(-1);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The plan date of a resource is in the past.", Messages(oBaton));
+            oForward.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"] = DateTime.Today.AddDays(-1);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The alert date of the forward is in the past.", Messages(oBaton));
+            // Nor one to a disabled user (LOGIN 1@CWorkflow.17).
+            Query("UPDATE USER_MSTR SET USERDISABLED = 1 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
+            oForward.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
         }
 
@@ -393,6 +426,38 @@ namespace PelvaNix.Tests
             Assert.Contains("is not active", Messages(oBaton));
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
         }
+
+        /// <summary>
+        /// ValidateAssign refuses a start whose resources are planned before today (WORKFLOW 114) or whose plan dates go back along
+        /// their sequence (81), and one on a document whose file is checked out (31); no run is written.
+        /// </summary>
+        [Fact]
+        public void WorkflowIsNotStartedOnPastOrUnorderedPlanDatesOrACheckedOutDocument()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet oAdd) = Ready(70810, (oDoc, oInput) =>
+            {
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDoc, "under review");
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "review.txt";
+            });
+            Func<DateTime, DateTime, string> fnStart = (dtFirst, dtSecond) =>
+            {
+                oBaton.Messages.Clear();
+                DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource, 1, dtFirst);
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource, 2, dtSecond);
+                Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
+                return Messages(oBaton);
+            };
+            Assert.Equal("The plan date of a resource is before today.", fnStart(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(2)));
+            Assert.Equal("The plan dates of the resources go back along their sequence: a resource is planned before the one ahead of it.", fnStart(DateTime.Today.AddDays(3), DateTime.Today.AddDays(1)));
+
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("The document, or a document of the task, is checked out: check it in first.", fnStart(DateTime.Today.AddDays(1), DateTime.Today.AddDays(2)));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+
         private static int NewUser(string sLogin)
         {
             return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
