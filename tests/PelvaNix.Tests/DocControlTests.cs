@@ -1096,5 +1096,58 @@ namespace PelvaNix.Tests
 
 
         #endregion
+
+        /// <summary>
+        /// Job 35: a transmittal is created with a distribution option and an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
+        /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and read back; an update swaps
+        /// both (TRANSMITTAL #4-#8@CTransmittal.6) and may name only the transmittal's own recipients (#7).
+        /// </summary>
+        [Fact]
+        public void DistributionOptionsOfATransmittalAreKeptAndChanged()
+        {
+            CBaton oBaton = SignedIn(70770);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(70770);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            int iDocId = PutDocument(oBaton, iOrderId);
+            int iFileId = Convert.ToInt32(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            int iCad = (int)CEnumerator.DocType.CAD, iPart = (int)CEnumerator.DocType.ACADPART;
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            string sRefNo = Unique("TR");
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, sRefNo);
+            oInput.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 1);
+            DataRow oDoc = oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].NewRow();
+            oDoc["PROCESS_ID"] = 1;
+            oDoc["IDOC_ID"] = iDocId;
+            oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].Rows.Add(oDoc);
+            oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iCad, 0);
+            oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iCad, iDocId, iFileId, 1, "For CAD");
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iCad.ToString(), oDetails.Tables["DISTRIBUTION_OPTION"].Rows[0]["DOC_TYPE"].ToString());
+            Assert.Equal(iFileId.ToString(), oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows[0]["FILE_ID"].ToString());
+
+            DataSet oUpdate = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, sRefNo, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA", null, "Other options");
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 2);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_REMOVE"].Rows.Add(1, iCad);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iPart, 1);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iCad, iDocId, iFileId);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "For parts");
+            // A recipient to change who is not one of the transmittal's is refused.
+            DataSet oStranger = oUpdate.Copy();
+            string sStranger = Unique("DC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sStranger);
+            oStranger.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows[0]["LOGIN_NAME"] = sStranger;
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oStranger));
+            Assert.Contains("A recipient of the transmittal is not a known user.", Messages(oBaton));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
+            Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
+        }
     }
 }

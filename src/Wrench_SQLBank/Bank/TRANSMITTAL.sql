@@ -70,3 +70,13 @@ UPDATE TRANS_QUEUE SET {0} WHERE QUEUE_ID = {1}
 --#18@CTransmittal.11 ValidateRelease (QUERY_GET_ALLOW_DOC_WITH_DUPLICATE_REV_NO): whether transmittal {0} may send a document revision that another transmittal has sent, its type's setting in its project (ORDER_TRANSMITTAL_TYPES.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV; a type updated with no value takes 1, as UpdateProject writes it); no row when the transmittal has no project type
 SELECT coalesce(OT.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, 1) AS ALLOW FROM TRANSMITTAL_MST TM
 JOIN ORDER_TRANSMITTAL_TYPES OT ON OT.ORDER_ID = TM.PROJECT_ID AND OT.TRANS_TYPE_CODE = TM.TRANS_TYPE_CODE WHERE TM.TRANS_ID = {0}
+--#4@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_DISTRIBUTIONOPTIONS_FOR_TRANSID): distribution option {1} (its document type) is taken off transmittal {0}
+DELETE FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID = {0} AND DOC_TYPE = {1}
+--#5@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_DISTRIBUTIONOPTIONS_FOR_TRANSID_DOCTYPE): the distribution option files of document type {1} are taken off transmittal {0}
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_TYPE = {1}
+--#6@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_DISTRIBUTIONOPTIONS_FOR_TRANSID_DOCTYPE_FILEID): the distribution option file {2} of document type {1} is taken off transmittal {0}
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_TYPE = {1} AND FILE_ID = {2}
+--#7@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_DISTRIBUTIONOPTIONS_FOR_TRANSID_DOCTYPE_IDOCID): the distribution option files of document type {1} for document {2} are taken off transmittal {0}
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_TYPE = {1} AND IDOC_ID = {2}
+--#8@CTransmittal.6 UpdateTransmittal (REMOVE_TRANSMITTAL_DISTRIBUTIONOPTIONS_FOR_TRANSID_DOCTYPE_IDOCID_FILEID): the distribution option file {3} of document type {1} for document {2} is taken off transmittal {0}
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_TYPE = {1} AND IDOC_ID = {2} AND FILE_ID = {3}
