@@ -598,9 +598,9 @@ namespace PelvaNix
                 // Transmittal users are added and removed by LOGIN_NAME and TYPE. They have no
                 // sub-id, unlike package users.
                 oDataTable.TableName = "INPUT_TRANS_USERS_ADD";
-                oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.STRING, false, false);
+                oTools.AddInputDataColumn(ref oDataTable, "PROCESS_ID", CEnumerator.DBManager.DataTypes.INTEGER, false, false);
                 oTools.AddInputDataColumn(ref oDataTable, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.TEXT, true, false);
-                oTools.AddInputDataColumn(ref oDataTable, "TYPE", CEnumerator.DBManager.DataTypes.STRING, true, false);
+                oTools.AddInputDataColumn(ref oDataTable, "TYPE", CEnumerator.DBManager.DataTypes.INTEGER, true, false);
                 oDsInput.Tables.Add(oDataTable);
 
                 oDataTable = new DataTable();

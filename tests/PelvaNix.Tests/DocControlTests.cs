@@ -598,7 +598,8 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
             Assert.Contains("The package was not found.", Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());            // The workspace's failed-work list stops at its own unwritten query (PACKAGE #1@CPackage.7), not at another caller's text.
+            Assert.Contains("no query 1 for module PACKAGE", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 1, 10)).Message);
         }
 
         /// <summary>
@@ -1148,6 +1149,54 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
+        }
+
+        /// <summary>
+        /// Job 37 UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
+        /// #12@CPackage.7; the transmittal users' rows merge with the package's as the create schema types them) and a user is
+        /// changed; a user to change who is not one of the package's is refused (CPackage #14).
+        /// </summary>
+        [Fact]
+        public void APackageUpdateAddsAndChangesItsUsers()
+        {
+            CBaton oBaton = SignedIn(70771);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Create);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
+            int iOrderId = PutProject(70771);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            foreach (string sUser in new[] { "PKG.LEAD", "PKG.REV2" })
+            {
+                Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT {0}::varchar, {0}::varchar WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = {0}::varchar) RETURNING USER_ID", sUser);
+            }
+            CPackage oPackage = new CPackage(ref oBaton);
+            string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
+            string sNumber = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
+            oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
+            Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
+
+            DataSet oUpdate = oPackage.GetSchemaUpdatePackage();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oUpdate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Add("1", "PKG.REV2", "2", "2", sDueOn);
+            oUpdate.Tables["INPUT_TRANS_USERS_ADD"].Rows.Add(1, "PKG.REV2", 1);
+            Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            DataTable oUsers = Query("SELECT PACKAGE_SUB_ID, LOGIN_NAME, SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int ORDER BY PACKAGE_SUB_ID", sId);
+            Assert.Equal(new[] { "ADMIN", "PKG.LEAD", "PKG.REV2" }, oUsers.AsEnumerable().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.Equal(3, oUsers.AsEnumerable().Select(r => r["PACKAGE_SUB_ID"].ToString()).Distinct().Count());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_TRANS_USERS WHERE PACKAGE_ID = {0}::int AND LOGIN_NAME = 'PKG.REV2'", sId).ToString());
+
+            string sSubId = oUsers.Rows[2]["PACKAGE_SUB_ID"].ToString();
+            oUpdate = oPackage.GetSchemaUpdatePackage();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oUpdate.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows.Add("1", "99", "PKG.REV2", "2", "3", sDueOn);
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Contains("A package user to be updated does not belong to the package.", Messages(oBaton));
+            oUpdate.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows[0]["PACKAGE_SUB_ID"] = sSubId;
+            Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("3", Scalar("SELECT SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int AND PACKAGE_SUB_ID = {1}::int", sId, sSubId).ToString());
         }
     }
 }

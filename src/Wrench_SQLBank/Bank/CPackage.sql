@@ -6,3 +6,5 @@ SELECT PACKAGE_ID, PACKAGE_SUB_ID, VERSION_NO, LOGIN_NAME, TYPE, SEQUENCE, PLAN_
 SELECT PACKAGE_ID, LOGIN_NAME, TYPE FROM PACKAGE_TRANS_USERS WHERE PACKAGE_ID = {0} ORDER BY LOGIN_NAME
 --#4 ValidatePackageProperties: package {0} as PACKAGE_HDR keeps it, narrowed by the caller to VERSION_NO, STATUS, PACKAGE_CATEGORY, COMPLETION_DUE_ON, CREATED_ON
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#14 ValidatePackageProperties: how many of the package users named ({0}, a list of quoted PACKAGE_SUB_IDs) are users of package {1} at version {2}, whose rows an update changes or removes
+SELECT COUNT(*) AS CNT FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND PACKAGE_SUB_ID IN ({0})

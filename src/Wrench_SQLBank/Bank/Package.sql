@@ -1,6 +1,6 @@
---#1 DocCinEditable: how many packages hold a document ({0} IDOC_ID)
+--#1@CPackage.13 DocCinEditable: how many packages hold a document ({0} IDOC_ID)
 SELECT COUNT(*) AS CNT FROM PACKAGE_DOC_DET WHERE IDOC_ID = {0}
---#8 IsUserPkgCreator: how many of the packages that hold a document a user created ({0} IDOC_ID, {1} login name)
+--#8@CPackage.13 IsUserPkgCreator: how many of the packages that hold a document a user created ({0} IDOC_ID, {1} login name)
 SELECT COUNT(*) AS CNT FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID WHERE D.IDOC_ID = {0} AND upper(H.CREATED_BY) = upper('{1}')
 --#2@CPackage.7 GetNextId: raises counter {1} of {0} by {2} and gives its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
@@ -8,3 +8,5 @@ UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
 --#4@Package.ValidateApi (GET_PACKAGE_DETAILS): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to the fields it reads (STATUS, VERSION_NO, PACKAGE_CATEGORY, PACKAGE_NUMBER)
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#12@CPackage.7 GetNextPackageSubId (UpdatePackageSubId): package {1} takes the SET list {0} (its next package user sub id raised by one)
+UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
