@@ -964,9 +964,14 @@ namespace PelvaNix.Tests
             // The first submittal's description is updated (UpdateSubmittal) and read back.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+            // A recipient added on the way, whose address goes to the editor's address book (SUBMITTALS #18@CSubmittal.6).
+            string sCc = Unique("CC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sCc, sCc + "@example.com");
+            oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, sCc, 1);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
+            Assert.Contains(sCc, oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
 
             // Both submittals are in the workspace of their creator and recipient (GetSubmittalWorkspace); a workspace
             // asked for no one is refused.
