@@ -1104,12 +1104,13 @@ namespace PelvaNix.Tests
         #endregion
 
         /// <summary>
-        /// Job 35: a transmittal is created with a distribution option and an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
-        /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and read back; an update swaps
-        /// both (TRANSMITTAL #4-#8@CTransmittal.6) and may name only the transmittal's own recipients (#7).
+        /// Job 35: a transmittal is created with a distribution option, an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
+        /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and an attached file (ZENDAVO_BIZ_TRANSMITTAL
+        /// #5, TRANSMITTAL_ATTACHMENT.ATTACHED_BY/ON) and read back; an update swaps the options (TRANSMITTAL #4-#8@CTransmittal.6), takes
+        /// the file off (#3) and may name only the transmittal's own recipients and files (ZENDAVO_CARRIER_BIZ_TRANSMITTAL #7, #3).
         /// </summary>
         [Fact]
-        public void DistributionOptionsOfATransmittalAreKeptAndChanged()
+        public void DistributionOptionsAndAttachmentsOfATransmittalAreKeptAndChanged()
         {
             CBaton oBaton = SignedIn(70770);
             Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
@@ -1128,12 +1129,14 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].Rows.Add(oDoc);
             oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iCad, 0);
             oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iCad, iDocId, iFileId, 1, "For CAD");
+            oInput.Tables["INPUT_TRANS_ATTACHMENTS_ADD"].Rows.Add(1, iFileId, "Cover letter");
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iCad.ToString(), oDetails.Tables["DISTRIBUTION_OPTION"].Rows[0]["DOC_TYPE"].ToString());
             Assert.Equal(iFileId.ToString(), oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows[0]["FILE_ID"].ToString());
+            Assert.Equal("Cover letter", oDetails.Tables["ATTACHMENTS_DETAILS"].Rows[0]["DESCRIPTION"].ToString());
 
             DataSet oUpdate = null;
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
@@ -1143,17 +1146,21 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iPart, 1);
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iCad, iDocId, iFileId);
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "For parts");
+            oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows.Add(1, iFileId);
             // A recipient to change who is not one of the transmittal's is refused.
             DataSet oStranger = oUpdate.Copy();
             string sStranger = Unique("DC").Replace(' ', '-');
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sStranger);
             oStranger.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows[0]["LOGIN_NAME"] = sStranger;
+            oStranger.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows[0]["FILE_ID"] = iFileId + 1000;
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oStranger));
             Assert.Contains("A recipient of the transmittal is not a known user.", Messages(oBaton));
+            Assert.Contains("A file to remove is not attached to the transmittal.", Messages(oBaton));
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
+            Assert.Equal(0, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Count);
         }
 
         /// <summary>
