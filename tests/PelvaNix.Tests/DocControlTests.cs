@@ -966,7 +966,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
             // A recipient added on the way, whose address goes to the editor's address book (SUBMITTALS #18@CSubmittal.6).
             string sCc = Unique("CC").Replace(' ', '-');
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sCc, sCc + "@example.com");
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (70775, {0}, {0}, {1}) RETURNING USER_ID", sCc, sCc + "@example.com");
             oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, sCc, 1);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
@@ -1150,7 +1150,7 @@ namespace PelvaNix.Tests
             // A recipient to change who is not one of the transmittal's is refused.
             DataSet oStranger = oUpdate.Copy();
             string sStranger = Unique("DC").Replace(' ', '-');
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sStranger);
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (70772, {0}, {0}) RETURNING USER_ID", sStranger);
             oStranger.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows[0]["LOGIN_NAME"] = sStranger;
             oStranger.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows[0]["FILE_ID"] = iFileId + 1000;
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oStranger));
@@ -1176,9 +1176,10 @@ namespace PelvaNix.Tests
             Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
             int iOrderId = PutProject(70771);
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
-            foreach (string sUser in new[] { "PKG.LEAD", "PKG.REV2" })
+            // Users with ids of this test's range, so the user id sequence that other tests draw on is left as it was.
+            foreach (string[] asUser in new[] { new[] { "70773", "PKG.LEAD" }, new[] { "70774", "PKG.REV2" } })
             {
-                Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT {0}::varchar, {0}::varchar WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = {0}::varchar) RETURNING USER_ID", sUser);
+                Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) SELECT {0}::int, {1}::varchar, {1}::varchar WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = {1}::varchar) RETURNING USER_ID", asUser);
             }
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
