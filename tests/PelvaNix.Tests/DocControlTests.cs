@@ -598,7 +598,8 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
             Assert.Contains("The package was not found.", Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());            // The workspace's failed-work list stops at its own unwritten query (PACKAGE #1@CPackage.7), not at another caller's text.
+            Assert.Contains("no query 1 for module PACKAGE", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 1, 10)).Message);
         }
 
         /// <summary>
@@ -963,9 +964,14 @@ namespace PelvaNix.Tests
             // The first submittal's description is updated (UpdateSubmittal) and read back.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+            // A recipient added on the way, whose address goes to the editor's address book (SUBMITTALS #18@CSubmittal.6).
+            string sCc = Unique("CC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (70775, {0}, {0}, {1}) RETURNING USER_ID", sCc, sCc + "@example.com");
+            oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, sCc, 1);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
+            Assert.Contains(sCc, oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
 
             // Both submittals are in the workspace of their creator and recipient (GetSubmittalWorkspace); a workspace
             // asked for no one is refused.
@@ -1096,5 +1102,114 @@ namespace PelvaNix.Tests
 
 
         #endregion
+
+        /// <summary>
+        /// Job 35: a transmittal is created with a distribution option, an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
+        /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and an attached file (ZENDAVO_BIZ_TRANSMITTAL
+        /// #5, TRANSMITTAL_ATTACHMENT.ATTACHED_BY/ON) and read back; an update swaps the options (TRANSMITTAL #4-#8@CTransmittal.6), takes
+        /// the file off (#3) and may name only the transmittal's own recipients and files (ZENDAVO_CARRIER_BIZ_TRANSMITTAL #7, #3).
+        /// </summary>
+        [Fact]
+        public void DistributionOptionsAndAttachmentsOfATransmittalAreKeptAndChanged()
+        {
+            CBaton oBaton = SignedIn(70770);
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(70770);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            int iDocId = PutDocument(oBaton, iOrderId);
+            int iFileId = Convert.ToInt32(Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            int iCad = (int)CEnumerator.DocType.CAD, iPart = (int)CEnumerator.DocType.ACADPART;
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            string sRefNo = Unique("TR");
+            DataSet oInput = TransmittalInput(oTransmittal, iOrderId, sRefNo);
+            oInput.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 1);
+            DataRow oDoc = oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].NewRow();
+            oDoc["PROCESS_ID"] = 1;
+            oDoc["IDOC_ID"] = iDocId;
+            oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].Rows.Add(oDoc);
+            oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iCad, 0);
+            oInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iCad, iDocId, iFileId, 1, "For CAD");
+            oInput.Tables["INPUT_TRANS_ATTACHMENTS_ADD"].Rows.Add(1, iFileId, "Cover letter");
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iTransId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iCad.ToString(), oDetails.Tables["DISTRIBUTION_OPTION"].Rows[0]["DOC_TYPE"].ToString());
+            Assert.Equal(iFileId.ToString(), oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows[0]["FILE_ID"].ToString());
+            Assert.Equal("Cover letter", oDetails.Tables["ATTACHMENTS_DETAILS"].Rows[0]["DESCRIPTION"].ToString());
+
+            DataSet oUpdate = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, sRefNo, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA", null, "Other options");
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 2);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_REMOVE"].Rows.Add(1, iCad);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_ADD"].Rows.Add(1, iPart, 1);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iCad, iDocId, iFileId);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "For parts");
+            oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows.Add(1, iFileId);
+            // A recipient to change who is not one of the transmittal's is refused.
+            DataSet oStranger = oUpdate.Copy();
+            string sStranger = Unique("DC").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (70772, {0}, {0}) RETURNING USER_ID", sStranger);
+            oStranger.Tables["INPUT_TRANS_MAIL_DETAILS_UPDATE"].Rows[0]["LOGIN_NAME"] = sStranger;
+            oStranger.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows[0]["FILE_ID"] = iFileId + 1000;
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oStranger));
+            Assert.Contains("A recipient of the transmittal is not a known user.", Messages(oBaton));
+            Assert.Contains("A file to remove is not attached to the transmittal.", Messages(oBaton));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
+            Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
+            Assert.Equal(0, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Count);
+        }
+
+        /// <summary>
+        /// Job 37 UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
+        /// #12@CPackage.7; the transmittal users' rows merge with the package's as the create schema types them) and a user is
+        /// changed; a user to change who is not one of the package's is refused (CPackage #14).
+        /// </summary>
+        [Fact]
+        public void APackageUpdateAddsAndChangesItsUsers()
+        {
+            CBaton oBaton = SignedIn(70771);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Create);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Edit);
+            int iOrderId = PutProject(70771);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            // Users with ids of this test's range, so the user id sequence that other tests draw on is left as it was.
+            foreach (string[] asUser in new[] { new[] { "70773", "PKG.LEAD" }, new[] { "70774", "PKG.REV2" } })
+            {
+                Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) SELECT {0}::int, {1}::varchar, {1}::varchar WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = {1}::varchar) RETURNING USER_ID", asUser);
+            }
+            CPackage oPackage = new CPackage(ref oBaton);
+            string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
+            string sNumber = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
+            oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
+            Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
+
+            DataSet oUpdate = oPackage.GetSchemaUpdatePackage();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oUpdate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Add("1", "PKG.REV2", "2", "2", sDueOn);
+            oUpdate.Tables["INPUT_TRANS_USERS_ADD"].Rows.Add(1, "PKG.REV2", 1);
+            Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            DataTable oUsers = Query("SELECT PACKAGE_SUB_ID, LOGIN_NAME, SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int ORDER BY PACKAGE_SUB_ID", sId);
+            Assert.Equal(new[] { "ADMIN", "PKG.LEAD", "PKG.REV2" }, oUsers.AsEnumerable().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.Equal(3, oUsers.AsEnumerable().Select(r => r["PACKAGE_SUB_ID"].ToString()).Distinct().Count());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_TRANS_USERS WHERE PACKAGE_ID = {0}::int AND LOGIN_NAME = 'PKG.REV2'", sId).ToString());
+
+            string sSubId = oUsers.Rows[2]["PACKAGE_SUB_ID"].ToString();
+            oUpdate = oPackage.GetSchemaUpdatePackage();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oUpdate.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows.Add("1", "99", "PKG.REV2", "2", "3", sDueOn);
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Contains("A package user to be updated does not belong to the package.", Messages(oBaton));
+            oUpdate.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows[0]["PACKAGE_SUB_ID"] = sSubId;
+            Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("3", Scalar("SELECT SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int AND PACKAGE_SUB_ID = {1}::int", sId, sSubId).ToString());
+        }
     }
 }
