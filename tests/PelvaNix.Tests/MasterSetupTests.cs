@@ -205,6 +205,17 @@ namespace PelvaNix.Tests
             ProcessResponse oMultiple = Link(iClassId, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 0, MULTIPLE_LOV = 1 } });
             Assert.Equal((int)ReturnCode.Failure, oMultiple.ProcessDetails[0].ProcessStatus);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
+            // A characteristic that an object of the class holds a value of is not taken off the class.
+            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (71041, 0, {0}::int)", iClassId.ToString());
+            Query("INSERT INTO CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE, OBJECT_ID, CHAR_ID, CHAR_VALUE) VALUES (0, 71041, {0}::int, 'held')", aiChars[0].ToString());
+            // (Its message goes to the baton's message details, which the gateway does not hand on: the business class is called.)
+            CBaton oHeldBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oHeldBaton).ManageLogin(sToken, ref bIdle);
+            Assert.Equal(ReturnCode.Failure, new CCustomProperties(ref oHeldBaton).ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { CLASS_ID = iClassId,
+                customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[0], OPERATION_ID = 2 } } }));
+            Assert.Contains("Objects hold values of this characteristic", string.Join(" ", oHeldBaton.Messages.MessageDetails.Select(d => d.Message.Message)));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
 
             // The class is not linked to a product structure usage that does not exist.
             Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
