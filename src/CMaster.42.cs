@@ -52,7 +52,7 @@ namespace PelvaNix
                 // Validation has already rejected a null BLOCK_ID, so Value does not throw here.
                 nBlockID = oBlockMasters.BLOCK_ID.Value;
                 oData = new DataSet();
-                CSQLManager.MakeParm(ref oData, "BLOCK_ID", CEnumerator.DBManager.DataTypes.Integer, nBlockID.ToString(), CEnumerator.DBManager.DBOperators.NotEquals);
+                CSQLManager.MakeParm(ref oData, "BLOCK_ID", CEnumerator.DBManager.DataTypes.Integer, nBlockID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                 // The block code is read before the delete because afterwards it can no longer be
                 // looked up for the audit text.
                 oDBManager.GetFieldValue<string>("NGEN_BLOCK_MASTER", "BLOCK_CODE", ref sBlockCode, oData);

@@ -101,6 +101,7 @@ namespace PelvaNix.Tests
             GrantOnMasters(sToken, CEnumerator.Masters.Security.Remove);
             AssertSucceeded(new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } }));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}", oSecond.BLOCK_ID.ToString())));
+            Assert.Equal("Block Master " + oSecond.BLOCK_CODE + "has been removed", Scalar("SELECT DESCRIPTION FROM MASTER_OPERATION_LOG WHERE MASTER_ID = 44 AND OBJECT_ID = {0}::int", oSecond.BLOCK_ID.ToString()));
 
             ProcessResponse oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oSecond.BLOCK_ID } } });
             Assert.Contains("The number block does not exist.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
