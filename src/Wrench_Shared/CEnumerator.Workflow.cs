@@ -346,7 +346,8 @@ namespace Wrench_Shared
                 ProcessManager_Send = SEND,
                 // ReviewTimeRequest moves a request's run on to its next stage with the send input (run, routing, stages, resources).
                 ProcessRequest = SEND,
-                ProcessRun = 74,
+                // CDocument.Release completes the releaser's step with the complete input (NEED_RELEASED_OBJECT, ValidateComplete).
+                ProcessRun = COMPLETE,
                 Progress = 75,
                 RAD_HOLD_CANCEL_RESOURCES = 76,
                 REASSIGN = 77,
@@ -468,7 +469,8 @@ namespace Wrench_Shared
             /// <summary>ProcStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProcStatus
             {
-                Running = 1,
+                // The run's WF_RUN.STATUS while it is open (Status.Active).
+                Running = 0,
             }
             /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
             public enum Progress
@@ -879,7 +881,8 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                Active = 1,
+                // An open run is WF_RUN.STATUS 0, as CDocument.Release and CMail.15 read it.
+                Active = 0,
                 Created = 2,
                 Draft = 3,
                 InProcess = Active,
@@ -896,7 +899,7 @@ namespace Wrench_Shared
             /// <summary>StatusRun values as the callers name them; spellings of one name are aliases.</summary>
             public enum StatusRun
             {
-                Ongoing = 1,
+                Ongoing = 0,
             }
             /// <summary>TeamStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TeamStatus

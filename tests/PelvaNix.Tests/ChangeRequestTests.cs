@@ -200,7 +200,7 @@ namespace PelvaNix.Tests
             ReturnCode eSubmit = oChange.SubmitCR(fnSubmit(1));
             // The run starts on the change request as a workflow object (OBJECT_TYPE 3, stored as DCR); only the mail warns.
             Assert.NotEqual(ReturnCode.Failure, eSubmit);
-            Assert.Equal(("1", lRuns + 1, "1"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NOT NULL", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString())), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));
+            Assert.Equal(("1", lRuns + 1, "0"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NOT NULL", iCrId.ToString()).ToString(), System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM WF_RUN WHERE OBJECT_ID = {0}::int", iCrId.ToString())), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));
             oBaton.Messages.Clear();
             DataSet oApprove = oChange.GetSchemaApproveCR();
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);

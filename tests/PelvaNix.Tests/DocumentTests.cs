@@ -1245,10 +1245,11 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 29: a document in a workflow is released only by a login that holds a stage of its current workflow
-        /// (ValidateRelease, WORKFLOW_ENGINE #54); another login's stage is refused with its text.
+        /// (ValidateRelease, WORKFLOW_ENGINE #54); another login's stage is refused with its text. The holder's release
+        /// completes its step of the open run (STATUS 0), which the run refuses before its end stage.
         /// </summary>
         [Fact]
-        public void DocumentInAWorkflowIsReleasedByAHolderOfItsStage()
+        public void DocumentInAWorkflowIsReleasedOnlyAtTheEndOfItsRun()
         {
             (CDocument oDocument, CWorkflow _, CBaton oBaton, int iDocId, string sRunId) = WorkflowTests.Started(70722);
             DataSet oRelease = oDocument.GetSchemaRelease();
@@ -1260,8 +1261,10 @@ namespace PelvaNix.Tests
             Assert.Contains("holds no stage of the document's current workflow", Messages(oBaton));
             Query("UPDATE WF_RUN_STAGES SET LOGIN_NAME = 'ADMIN' WHERE RUN_ID = {0}::int RETURNING RUN_ID", sRunId);
             oBaton.Messages.Clear();
-            Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Equal("The workflow can be completed only at its end stage.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString());
+            Assert.NotEqual((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
         }
     }
 }

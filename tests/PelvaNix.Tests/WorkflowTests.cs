@@ -543,7 +543,7 @@ namespace PelvaNix.Tests
             DataSet oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush));
             Assert.Contains("the right to flush workflow", Messages(oBaton));
-            Assert.Equal("1", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
 
             // Document.Security.FLUSH_WORKFLOW is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) of the document's genealogy node.
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.FLUSH_WORKFLOW);
