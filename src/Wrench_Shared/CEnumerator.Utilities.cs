@@ -339,48 +339,48 @@ namespace Wrench_Shared
             {
                 BeginsWith = 1,
                 BetweenValues = 2,
-                Containing = 29,
+                Containing = Contains,
                 Contains = 3,
                 DoNothing = 4,
-                Ending = 30,
+                Ending = ENDS_WITH,
                 ENDS_WITH = 5,
                 EndsWith = ENDS_WITH,
                 Equal = 6,
-                EQUALS = 7,
+                EQUALS = Equal,
                 EqualTo = Equal,
                 EXCLUDE = 8,
                 EXISTS = 9,
                 Fuzzy = 10,
                 Greater = 11,
                 GreaterOrEqual = 12,
-                GREATER_THAN = 13,
-                GreaterThan = GREATER_THAN,
-                GREATER_THAN_OR_EQUALS = 14,
-                GreaterThanOrEqualTo = 32,
+                GREATER_THAN = Greater,
+                GreaterThan = Greater,
+                GREATER_THAN_OR_EQUALS = GreaterOrEqual,
+                GreaterThanOrEqualTo = GreaterOrEqual,
                 HasBeenBlank = 33,
                 HasBeenChangedToAnyValue = 34,
                 INCLUDE = 15,
-                InGroup = 35,
-                IsEqual = 16,
+                InGroup = INCLUDE,
+                IsEqual = Equal,
                 Less = 17,
                 LessOrEqual = 18,
-                LESS_THAN = 19,
-                LessThan = LESS_THAN,
-                LESS_THAN_OR_EQUALS = 20,
-                LessThanOrEqualTo = 36,
-                LIKE = 21,
-                Like = LIKE,
+                LESS_THAN = Less,
+                LessThan = Less,
+                LESS_THAN_OR_EQUALS = LessOrEqual,
+                LessThanOrEqualTo = LessOrEqual,
+                LIKE = Contains,
+                Like = Contains,
                 NotBetweenValues = 22,
-                NotContaining = 37,
+                NotContaining = NOT_LIKE,
                 NotEqual = 23,
-                NOT_EQUALS = 24,
+                NOT_EQUALS = NotEqual,
                 NotEqualTo = NotEqual,
                 NOT_EXISTS = 25,
-                NotInGroup = 39,
+                NotInGroup = EXCLUDE,
                 NOT_LIKE = 26,
                 NotLike = NOT_LIKE,
-                Starting = 40,
-                STARTS_WITH = 27,
+                Starting = BeginsWith,
+                STARTS_WITH = BeginsWith,
                 Wildcard = 28,
             }
             /// <summary>Operators values as the callers name them; spellings of one name are aliases.</summary>
@@ -506,20 +506,20 @@ namespace Wrench_Shared
             {
                 switch (eOperator)
                 {
-                    case Operator.Equal: case Operator.EQUALS: case Operator.IsEqual: return "=";
-                    case Operator.NotEqual: case Operator.NOT_EQUALS: return "<>";
-                    case Operator.Greater: case Operator.GreaterThan: return ">";
-                    case Operator.GreaterOrEqual: case Operator.GREATER_THAN_OR_EQUALS: case Operator.GreaterThanOrEqualTo: return ">=";
-                    case Operator.Less: case Operator.LessThan: return "<";
-                    case Operator.LessOrEqual: case Operator.LESS_THAN_OR_EQUALS: case Operator.LessThanOrEqualTo: return "<=";
-                    case Operator.BeginsWith: case Operator.Starting: case Operator.STARTS_WITH: return "starts with";
-                    case Operator.EndsWith: case Operator.Ending: return "ends with";
-                    case Operator.Contains: case Operator.Containing: case Operator.Like: return "contains";
-                    case Operator.NotContaining: case Operator.NotLike: return "does not contain";
+                    case Operator.Equal: return "=";
+                    case Operator.NotEqual: return "<>";
+                    case Operator.Greater: return ">";
+                    case Operator.GreaterOrEqual: return ">=";
+                    case Operator.Less: return "<";
+                    case Operator.LessOrEqual: return "<=";
+                    case Operator.BeginsWith: return "starts with";
+                    case Operator.EndsWith: return "ends with";
+                    case Operator.Contains: return "contains";
+                    case Operator.NotLike: return "does not contain";
                     case Operator.BetweenValues: return "between";
                     case Operator.NotBetweenValues: return "not between";
-                    case Operator.InGroup: case Operator.INCLUDE: return "in";
-                    case Operator.NotInGroup: case Operator.EXCLUDE: return "not in";
+                    case Operator.INCLUDE: return "in";
+                    case Operator.EXCLUDE: return "not in";
                     case Operator.HasBeenBlank: return "is blank";
                     case Operator.HasBeenChangedToAnyValue: return "is not blank";
                     default: return eOperator.ToString();

@@ -213,6 +213,27 @@ namespace PelvaNix.Tests
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
         /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
         /// ProcessModifyStageResource; an input without its project is refused.
+
+        /// <summary>
+        /// MakeFilterCondition reads each spelling of one operator alike: EQUALS is EqualTo's "=" and BeginsWith Starting's
+        /// LIKE 'x%', so the filter finds that run's resource whose login begins so, and not its other resource or its neighbour's.
+        /// </summary>
+        [Fact]
+        public void StageResourceListFilterReadsEachSpellingOfAnOperatorAlike()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(71020), ref bIdle));
+            string sRunId = Scalar("INSERT INTO WF_RUN (RUN_ID) SELECT greatest(coalesce(max(RUN_ID), 0) + 1, 71020001) FROM WF_RUN RETURNING RUN_ID").ToString();
+            Scalar("INSERT INTO WF_RUN (RUN_ID) VALUES ({0}::int + 1)", sRunId);
+            string sLogin = Unique("R2");
+            Scalar("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, SEQUENCE) VALUES ({0}::int, 1, {1}, 1), ({0}::int, 1, 'ADMIN', 2), ({0}::int + 1, 1, {1}, 1)", sRunId, sLogin + "X");
+            DataResponse oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> {
+                new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EQUALS, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER },
+                new FilterCriteria { CONDITION_START1 = "AND", PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sLogin, OPERATOR = (int)CEnumerator.Utilities.Operator.BeginsWith, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.True(oResources != null, Messages(oBaton));
+            Assert.Equal(sLogin + "X", Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "LOGIN_NAME").ToString());
+        }
         /// </summary>
         [Fact]
         public void ProjectWorkflowRefreshGivesRunningDocumentsTheTeamsNewResources()
