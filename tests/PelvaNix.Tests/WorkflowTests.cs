@@ -192,7 +192,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A GetWFRunStageResourceList filter on a number column: MakeFilterCondition writes RUN_ID = N'...', which PostgreSQL
-        /// compares as SQL Server does through the T-SQL comparison operators of db/schema.sql; it finds the run and not its neighbour.
+        /// compares as SQL Server does through the T-SQL comparison operators of db/schema.sql; it finds the run and not its neighbour. Each spelling of one operator filters alike.
         /// </summary>
         [Fact]
         public void StageResourceListFilteredOnANumberColumnFindsThatRunOnly()
@@ -206,6 +206,15 @@ namespace PelvaNix.Tests
             DataResponse oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
             Assert.True(oResources != null, Messages(oBaton));
             Assert.Equal(sRunId, Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "RUN_ID").ToString());
+
+            // Each spelling of one operator reads alike: EQUALS is EqualTo's "=", BeginsWith is Starting's LIKE 'x%' (they had built nothing).
+            string sLogin = Unique("R2");
+            Scalar("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, SEQUENCE) VALUES ({0}::int, 1, {1}, 2), ({0}::int + 1, 1, {1}, 2)", sRunId, sLogin + "X");
+            oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> {
+                new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EQUALS, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER },
+                new FilterCriteria { CONDITION_START1 = "AND", PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sLogin, OPERATOR = (int)CEnumerator.Utilities.Operator.BeginsWith, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.True(oResources != null, Messages(oBaton));
+            Assert.Equal(sLogin + "X", Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "LOGIN_NAME").ToString());
         }
 
         /// <summary>
@@ -213,27 +222,6 @@ namespace PelvaNix.Tests
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
         /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
         /// ProcessModifyStageResource; an input without its project is refused.
-
-        /// <summary>
-        /// MakeFilterCondition reads each spelling of one operator alike: EQUALS is EqualTo's "=" and BeginsWith Starting's
-        /// LIKE 'x%', so the filter finds that run's resource whose login begins so, and not its other resource or its neighbour's.
-        /// </summary>
-        [Fact]
-        public void StageResourceListFilterReadsEachSpellingOfAnOperatorAlike()
-        {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(71020), ref bIdle));
-            string sRunId = Scalar("INSERT INTO WF_RUN (RUN_ID) SELECT greatest(coalesce(max(RUN_ID), 0) + 1, 71020001) FROM WF_RUN RETURNING RUN_ID").ToString();
-            Scalar("INSERT INTO WF_RUN (RUN_ID) VALUES ({0}::int + 1)", sRunId);
-            string sLogin = Unique("R2");
-            Scalar("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, SEQUENCE) VALUES ({0}::int, 1, {1}, 1), ({0}::int, 1, 'ADMIN', 2), ({0}::int + 1, 1, {1}, 1)", sRunId, sLogin + "X");
-            DataResponse oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> {
-                new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EQUALS, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER },
-                new FilterCriteria { CONDITION_START1 = "AND", PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sLogin, OPERATOR = (int)CEnumerator.Utilities.Operator.BeginsWith, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
-            Assert.True(oResources != null, Messages(oBaton));
-            Assert.Equal(sLogin + "X", Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "LOGIN_NAME").ToString());
-        }
         /// </summary>
         [Fact]
         public void ProjectWorkflowRefreshGivesRunningDocumentsTheTeamsNewResources()
