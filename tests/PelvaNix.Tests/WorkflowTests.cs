@@ -192,7 +192,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A GetWFRunStageResourceList filter on a number column: MakeFilterCondition writes RUN_ID = N'...', which PostgreSQL
-        /// compares as SQL Server does through the T-SQL comparison operators of db/schema.sql; it finds the run and not its neighbour.
+        /// compares as SQL Server does through the T-SQL comparison operators of db/schema.sql; it finds the run and not its neighbour. Each spelling of one operator filters alike.
         /// </summary>
         [Fact]
         public void StageResourceListFilteredOnANumberColumnFindsThatRunOnly()
@@ -206,6 +206,15 @@ namespace PelvaNix.Tests
             DataResponse oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
             Assert.True(oResources != null, Messages(oBaton));
             Assert.Equal(sRunId, Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "RUN_ID").ToString());
+
+            // Each spelling of one operator reads alike: EQUALS is EqualTo's "=", BeginsWith is Starting's LIKE 'x%' (they had built nothing).
+            string sLogin = Unique("R2");
+            Scalar("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, SEQUENCE) VALUES ({0}::int, 1, {1}, 2), ({0}::int + 1, 1, {1}, 2)", sRunId, sLogin + "X");
+            oResources = new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> {
+                new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EQUALS, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER },
+                new FilterCriteria { CONDITION_START1 = "AND", PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sLogin, OPERATOR = (int)CEnumerator.Utilities.Operator.BeginsWith, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.True(oResources != null, Messages(oBaton));
+            Assert.Equal(sLogin + "X", Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "LOGIN_NAME").ToString());
         }
 
         /// <summary>
