@@ -215,6 +215,10 @@ namespace PelvaNix.Tests
                 new FilterCriteria { CONDITION_START1 = "AND", PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = sLogin, OPERATOR = (int)CEnumerator.Utilities.Operator.BeginsWith, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
             Assert.True(oResources != null, Messages(oBaton));
             Assert.Equal(sLogin + "X", Field(Assert.Single(oResources.DataList["WF_RESOURCE_LIST"]), "LOGIN_NAME").ToString());
+
+            // An operator no spelling has is refused with its text (Operations 198, which had none).
+            new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = 40, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
+            Assert.Contains("The operator of a filter condition is not valid.", Messages(oBaton));
         }
 
         /// <summary>
