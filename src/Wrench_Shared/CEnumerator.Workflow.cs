@@ -469,8 +469,8 @@ namespace Wrench_Shared
             /// <summary>ProcStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProcStatus
             {
-                // The run's WF_RUN.STATUS while it is open (Status.Active).
-                Running = 0,
+                // The run's WF_RUN.STATUS while it is open.
+                Running = Status.Active,
             }
             /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
             public enum Progress
@@ -899,7 +899,7 @@ namespace Wrench_Shared
             /// <summary>StatusRun values as the callers name them; spellings of one name are aliases.</summary>
             public enum StatusRun
             {
-                Ongoing = 0,
+                Ongoing = Status.Active,
             }
             /// <summary>TeamStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TeamStatus
