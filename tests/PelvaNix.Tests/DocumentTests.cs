@@ -1251,7 +1251,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void DocumentInAWorkflowIsReleasedOnlyAtTheEndOfItsRun()
         {
-            (CDocument oDocument, CWorkflow _, CBaton oBaton, int iDocId, string sRunId) = WorkflowTests.Started(70722);
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = WorkflowTests.Started(70722);
             DataSet oRelease = oDocument.GetSchemaRelease();
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "released", 0, DBNull.Value, DBNull.Value);
             DataTable oErrors = null;
@@ -1265,6 +1265,20 @@ namespace PelvaNix.Tests
             Assert.Equal("The workflow can be completed only at its end stage.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString());
             Assert.NotEqual((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+
+            // Routed on to the end stage, the holder's release takes his resource (TO) entry there (WORKFLOW #54@CDocument.Release), passes
+            // the completion's stage checks and stops at its NEED_RELEASED_OBJECT check, which refuses the document that Release has just
+            // released in its transaction (WORKFLOW 65): the release is rolled back and the run stays open.
+            Query("UPDATE DOC_INFO SET DOC_STATUS = {0}::int WHERE IDOC_ID = {1}::int RETURNING IDOC_ID", ((int)CEnumerator.Document.Status.Confirmed).ToString(), iDocId.ToString());
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataSet oRoute = WorkflowTests.RouteToApprove(oWorkflow, sRunId, oRouting.Tables[0].Rows[0]);
+            Assert.True(oWorkflow.WFOperations(CEnumerator.Workflow.Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Release(oRelease, ref oErrors));
+            Assert.Contains("The Document is already released, so its workflow step cannot be completed.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString());
+            Assert.Equal((int)CEnumerator.Document.Status.Confirmed, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
         }
     }
 }

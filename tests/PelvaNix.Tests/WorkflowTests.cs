@@ -110,23 +110,7 @@ namespace PelvaNix.Tests
 
             // Routing on to the approve stage locks the run and is refused: ValidateSend routes a document only when it is
             // Confirmed or Obsolete, and a new document is WorkInProgress. The routing stays open at the check stage.
-            DataSet oRoute = Input(oWorkflow, Operations.RUN_ROUTE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])));
-            DataRow oStage = oRoute.Tables["INPUT_STAGES"].NewRow();
-            oStage["PROCESS_ID"] = 1;
-            oStage["STAGE_ID"] = 2;
-            oStage["ROUTING_COMMENTS"] = "Checked, please approve";
-            oRoute.Tables["INPUT_STAGES"].Rows.Add(oStage);
-            // The stage's resource and its owner (ValidateDataSend asks every stage routed to for one).
-            foreach (CEnumerator.Workflow.ResourceType eType in new[] { CEnumerator.Workflow.ResourceType.Resource, CEnumerator.Workflow.ResourceType.OwnerRole })
-            {
-                DataRow oResource = oRoute.Tables["INPUT_RESOURCES"].NewRow();
-                oResource["PROCESS_ID"] = 1;
-                oResource["STAGE_ID"] = 2;
-                oResource["LOGIN_NAME"] = "ADMIN";
-                oResource["RESOURCE_TYPE"] = (int)eType;
-                oResource["SEQUENCE"] = 1;
-                oRoute.Tables["INPUT_RESOURCES"].Rows.Add(oResource);
-            }
+            DataSet oRoute = RouteToApprove(oWorkflow, sRunId, oSent);
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute));
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
 
@@ -147,6 +131,8 @@ namespace PelvaNix.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
+            // Its entry is no longer among the document's active stages (WF_RUN_STAGES, WORKFLOW #2029@CWorkflow.29).
+            Assert.Equal("0", Scalar("SELECT string_agg(IS_ACTIVE::text, ',') FROM WF_RUN_STAGES WHERE RUN_ID = {0} AND SENT_TO_STAGE_ID = 1", sRunId).ToString());
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
@@ -163,7 +149,7 @@ namespace PelvaNix.Tests
             // read back by GetRoutingDetails, with no message (its input names no resource to mail). A second completion is refused.
             oBaton.Messages.Clear();
             DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
-            // The stage's plain resource entry is not the one that completes it (BizLogic 154@CWorkflow.35).
+            // The stage's owner-role entry is not the one that completes it (BizLogic 154@CWorkflow.35): its resource (TO) entry is.
             DataRow oPlain = oRouted.Tables[0].AsEnumerable().First(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
             DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oPlain["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oPlain["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
@@ -290,6 +276,29 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
             GrantWorkflowRight(oBaton);
             return (oDocument, new CWorkflow(ref oBaton), oBaton, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]), iTeamId, oAdd);
+        }
+
+        /// <summary>The RUN_ROUTE input that sends the run's routing entry oSent on to the approve stage (2), to ADMIN as its resource and its owner.</summary>
+        internal static DataSet RouteToApprove(CWorkflow oWorkflow, string sRunId, DataRow oSent)
+        {
+            DataSet oRoute = Input(oWorkflow, Operations.RUN_ROUTE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])));
+            DataRow oStage = oRoute.Tables["INPUT_STAGES"].NewRow();
+            oStage["PROCESS_ID"] = 1;
+            oStage["STAGE_ID"] = 2;
+            oStage["ROUTING_COMMENTS"] = "Checked, please approve";
+            oRoute.Tables["INPUT_STAGES"].Rows.Add(oStage);
+            // The stage's resource and its owner (ValidateDataSend asks every stage routed to for one).
+            foreach (CEnumerator.Workflow.ResourceType eType in new[] { CEnumerator.Workflow.ResourceType.Resource, CEnumerator.Workflow.ResourceType.OwnerRole })
+            {
+                DataRow oResource = oRoute.Tables["INPUT_RESOURCES"].NewRow();
+                oResource["PROCESS_ID"] = 1;
+                oResource["STAGE_ID"] = 2;
+                oResource["LOGIN_NAME"] = "ADMIN";
+                oResource["RESOURCE_TYPE"] = (int)eType;
+                oResource["SEQUENCE"] = 1;
+                oRoute.Tables["INPUT_RESOURCES"].Rows.Add(oResource);
+            }
+            return oRoute;
         }
 
         /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>

@@ -1,5 +1,10 @@
 --#54 the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
+--#54@CDocument.Release Release ("my tasks with status new"): the open entries ({0} object id, {1} object type code) the login {2} holds at the object's active stages, the TO entry first (ROUTE_SUB_TYPE 2, as CTransmittal.12 names a TO resource; the one CanUserDoThisOperation lets complete)
+SELECT * FROM (SELECT S.RUN_ID, S.ROUTING_ID, S.ROUTING_SUB_ID, S.STAGE_TYPE, H.ROUTE_SUB_TYPE FROM WF_RUN_STAGES S
+    JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = S.RUN_ID AND H.ROUTING_ID = S.ROUTING_ID AND H.ROUTING_SUB_ID = S.ROUTING_SUB_ID
+    WHERE S.OBJECT_ID = {0} AND S.OBJECT_TYPE = '{1}' AND upper(S.LOGIN_NAME) = upper('{2}') AND S.IS_ACTIVE = 1 AND H.STATUS = 0) MY_TASKS
+ORDER BY CASE WHEN ROUTE_SUB_TYPE = 2 THEN 0 ELSE 1 END, ROUTING_SUB_ID
 --#1@CChangeManagement.17 Get_Users_Assigned_Stage (ValidateApproveCR): the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name), as #54
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
 --#41 the active workflow stages of an object ({0} object type code, {1} object id)
@@ -134,8 +139,8 @@ UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AN
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTE_SUB_TYPE = {3}
 --#1004@CWorkflow.29 ProcessRoute: the operation the user took on entry {3} of routing {2} of run {1} ({0} set statement)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
---#2029@CWorkflow.29 ProcessRoute: the operations taken on routing {1} of run {0} kept as the routing history's operation
-UPDATE WF_RUN_ROUTING_HISTORY SET WF_OPERATION_ID = OPERATION_ID WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND OPERATION_ID IS NOT NULL
+--#2029@CWorkflow.29 ProcessRoute: the object's active workflow stages of run {0}, routing {1} (the routing it closes) are closed, as ProcessComplete's #2029 closes them
+UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
 --#175@CWorkflow.29 ProcessRoute: the message content of a routing comment of length {0} and text {1}
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}'
 --#5@CWorkflow.29 ProcessRoute: entry {2} of routing {1} of run {0} (its stage, batch delegation and receiver)
