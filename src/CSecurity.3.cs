@@ -1466,6 +1466,14 @@ namespace PelvaNix
 
                                         break;
 
+                                    // Replacing a part's number (ReplacePart, ValidateReplacePart) is the part's Replace right, CAN_REPLACE as SecurityTypes.Replace is.
+                                    case nameof(CEnumerator.Part.Security.ReplacePart):
+
+                                        sUserAccess = "CAN_REPLACE";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 93).ToString();
+
+                                        break;
+
                                     case nameof(SecurityTypes.CreateBOM):
 
                                         sUserAccess = "CAN_ADD_BOM";

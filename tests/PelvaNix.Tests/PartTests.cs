@@ -79,7 +79,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke);
+            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke, (int)CEnumerator.Part.Security.ReplacePart);
 
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
@@ -135,6 +135,13 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("ADMIN", Query("SELECT REVOKED_BY FROM PART_MASTER WHERE PART_ID = {0}", iThird.ToString()).Rows[0][0].ToString());
             Assert.Contains("Only a released part can be revoked.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REVOKE, PART_ID = iPart }, out PartResponse _));
+            // A released part's number is replaced (ValidateReplacePart's ReplacePart right is the part's Replace right); the
+            // revised first part is refused.
+            string sNewNo = Unique("P");
+            oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REPLACE, PART_ID = iThird, INT_REV_NO = 0, PART_NO = sNewNo, OLD_PART_NO = Query("SELECT PART_NO FROM PART_MASTER WHERE PART_ID = {0}", iThird.ToString()).Rows[0][0].ToString() }, out PartResponse oReplaced);
+            Assert.True(oReplaced.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oErrors));
+            Assert.Equal(sNewNo, new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iThird }).DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
+            Assert.Contains("The part has revisions, so its number cannot be replaced.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REPLACE, PART_ID = iPart, PART_NO = Unique("P") }, out PartResponse _));
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
