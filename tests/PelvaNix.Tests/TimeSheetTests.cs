@@ -104,6 +104,35 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oTimeSheet.GetSchemaCreateTimeSheet()));
             Assert.Contains("The time logs to create are missing.", Errors(oBaton));
         }
+        [Fact]
+        public void TimeLogOverTheCalendarHoursOfItsDayIsRefusedWhenTheyAreEnforced()
+        {
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(71341, out oBaton);
+            DateTime dtDay = new DateTime(2021, 3, 9);
+            object oCalendar = Scalar("SELECT CALENDAR_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'");
+            Query("INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, WEEK_STARTS_ON) VALUES (71341, 'Office 71341', 8, 40, 2) ON CONFLICT DO NOTHING RETURNING CALENDAR_ID");
+            Query("UPDATE USER_MSTR SET CALENDAR_ID = 71341 WHERE LOGIN_NAME = 'ADMIN' RETURNING CALENDAR_ID");
+            Query("UPDATE CONFIG_TIMESHEET SET RESTRICT_TL_MORE_THAN_CALENDER_HRS = 1 RETURNING 1");
+            try
+            {
+                // A day of 8 calendar hours takes 5 and 3 hours of logs (TIMELOG #1); one more hour is refused.
+                foreach (string sDuration in new[] { "5", "3", "1" })
+                {
+                    DataSet oInput = TimeLog(oTimeSheet, "Calendar 71341 " + sDuration, sDuration, out int _);
+                    oInput.Tables["INPUT_MAIN"].Rows[0]["TL_DATE"] = dtDay;
+                    Assert.True((oTimeSheet.CreateTimeSheet(oInput) == ReturnCode.Success) == (sDuration != "1"), Errors(oBaton));
+                }
+                Assert.Contains("The time logged on this day would be over its 8.00 calendar hours.", Errors(oBaton));
+                Assert.Equal(8m, Convert.ToDecimal(Scalar("SELECT SUM(DURATION) FROM TSHT_TIME_LOGS WHERE REMARKS LIKE 'Calendar 71341 %'")));
+            }
+            finally
+            {
+                Query("UPDATE CONFIG_TIMESHEET SET RESTRICT_TL_MORE_THAN_CALENDER_HRS = 0 RETURNING 1");
+                Query("UPDATE USER_MSTR SET CALENDAR_ID = NULLIF({0}, '')::int WHERE LOGIN_NAME = 'ADMIN' RETURNING 1", Convert.ToString(oCalendar));
+            }
+        }
+
             /// <summary>A manual time request of the administrator over two hours of this morning, on an activity and an origin of its own.</summary>
         private static DataSet TimeRequest(CTimeSheet oTimeSheet, DateTime dtStart, decimal dHours, out string sUserId)
         {

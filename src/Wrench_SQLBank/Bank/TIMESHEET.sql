@@ -98,3 +98,7 @@ UNION SELECT T.TL_ID::bigint AS TL_ID, A.USER_ID AS APPROVER_USER_ID FROM TSHT_T
     JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER WHERE T.TL_ID IN ({0})
 --#1@CMail.19 NotifyTimesheet (GETTIMESHEET_WEEKLY_STATUS): the login names of the users {0} a timesheet mail goes to
 SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#3@CTimeSheet.29 GetClientDate (GET_TIMEZONE_INFO_BY_ORDER_ID): the UTC offset now of time zone {0} (TIME_ZONE_MASTER.TIME_ZONE_INT_ID)
+SELECT (now() AT TIME ZONE Z.TIME_ZONE_ID) - (now() AT TIME ZONE 'UTC') AS TIME_ZONE_OFFSET FROM TIME_ZONE_MASTER Z WHERE Z.TIME_ZONE_INT_ID = {0}
+--#2@CTimeSheet.29 GetClientDate (GET_CLIENTDATE_BASEDON_TIMEZONE): the server time {0} at the client's UTC offset {1} (none when empty)
+SELECT '{0}'::timestamp + coalesce(nullif('{1}', '')::interval, interval '0') AS CL_DATE
