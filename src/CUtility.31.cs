@@ -206,6 +206,10 @@ namespace PelvaNix
             }
             finally
             {
+                if (oMessages != null && oMessages.Count > 0)
+                {
+                    moBaton.Messages.AddRange(oMessages);
+                }
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.MODULE_END);
             }
 

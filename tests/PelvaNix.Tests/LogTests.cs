@@ -63,7 +63,12 @@ namespace PelvaNix.Tests
 
         private static CUtility SignedIn(int iLoginId)
         {
-            CBaton oBaton = new CBaton();
+            return SignedIn(iLoginId, out CBaton _);
+        }
+
+        private static CUtility SignedIn(int iLoginId, out CBaton oBaton)
+        {
+            oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(iLoginId), ref bIdle));
             return new CUtility(ref oBaton);
@@ -72,7 +77,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void BulkOperationsAreFollowedFromStartToProgressAndListed()
         {
-            CUtility oUtility = SignedIn(15400);
+            CUtility oUtility = SignedIn(15400, out CBaton oBaton);
             int iFirst = -1, iSecond = -1;
             Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationIdentifier(CEnumerator.Objects.DOCUMENT, 3, ref iFirst));
             Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationIdentifier(CEnumerator.Objects.DOCUMENT, 4, ref iSecond));
@@ -90,8 +95,10 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.Success, oUtility.GetBulkOperationList("BULK_OPERATION_ID IN (" + iFirst + ", " + iSecond + ")", ref oList));
             Assert.Equal(new[] { iSecond, iFirst }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => (int)r["BULK_OPERATION_ID"]));
 
+            // A progress naming no bulk operation is refused with its message (the check's messages reach the baton).
             oProgress.Tables["INPUT_MAIN"].Rows[0]["BULK_OPERATION_ID"] = System.DBNull.Value;
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oUtility.UpdateBulkOperation(oProgress));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Column BULK_OPERATION_ID of input table INPUT_MAIN has no value in row 1.");
         }
 
         [Fact]
