@@ -1407,6 +1407,8 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.Edit):
+                                    // Updating a part (Part.Security.Update: detaching its documents, CDocument.95's "write access to the Part") is its Edit right.
+                                    case nameof(CEnumerator.Part.Security.Update):
                                         sUserAccess = "CAN_EDIT";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
 

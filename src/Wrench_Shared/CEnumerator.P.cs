@@ -395,7 +395,8 @@ namespace Wrench_Shared
             /// <summary>DocumentOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentOperations
             {
-                DETACHED = 1,
+                /// <summary>A part document row to detach: OPERATION_ID 11, the literal DetachDocument (CPart.7) takes them by (attach is 10).</summary>
+                DETACHED = 11,
             }
             /// <summary>GetPartDetailNodeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum GetPartDetailNodeType

@@ -142,6 +142,15 @@ namespace PelvaNix.Tests
             Assert.True(oReplaced.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oErrors));
             Assert.Equal(sNewNo, new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iThird }).DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Contains("The part has revisions, so its number cannot be replaced.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REPLACE, PART_ID = iPart, PART_NO = Unique("P") }, out PartResponse _));
+            // Two attached documents, one detached (OPERATION_ID 11; the Update right it asks is the Edit right granted); GetPartDetails
+            // reads the other back; a document not attached is refused.
+            Query("INSERT INTO PART_DOCUMENTS (PART_ID, IDOC_ID, LINK_TYPE) VALUES ({0}::int, 71351, 0), ({0}::int, 71352, 0) RETURNING PART_ID", iThird.ToString());
+            Func<int, Part> fnDetach = iDoc => new Part { PROCESS_ID = 1, PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DETACH_DOCUMENT, PART_ID = iThird },
+                PartDocuments = new List<PartDocuments> { new PartDocuments { IDOC_ID = iDoc, LINK_TYPE = 0, OPERATION_ID = 11 } } };
+            PartResponse oDetached = new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { fnDetach(71351) } });
+            Assert.True(oDetached.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oDetached.ProcessDetails.SelectMany(p => p.Errors)));
+            Assert.Equal("71352", new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iThird }).DataList["PART_DOCUMENTS"].Single().Single(x => x.FieldName == "IDOC_ID").Value.ToString());
+            Assert.Contains("A document to detach is not attached to the part.", new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { fnDetach(71351) } }).ProcessDetails.SelectMany(p => p.Errors));
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());

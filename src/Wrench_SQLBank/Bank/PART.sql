@@ -69,3 +69,5 @@ SELECT * FROM (SELECT PM.*, PT.PART_TYPE_CODE, G.LEVEL_CODE FROM PART_MASTER PM 
 SELECT PART_ID, IDOC_ID FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID IN ({1})
 --#6@CPart.7 ValidateAttachDocument: the documents ({0}: 5,7,9) that exist, with their status
 SELECT IDOC_ID, DOC_NO, DOC_STATUS FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#2003@CPart.7 DetachDocument: removes the link of document {1} to part {0}
+DELETE FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID = {1}
