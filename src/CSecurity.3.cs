@@ -1407,6 +1407,8 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.Edit):
+                                    // Updating a part (Part.Security.Update: detaching its documents, CDocument.95's "write access to the Part") is its Edit right.
+                                    case nameof(CEnumerator.Part.Security.Update):
                                         sUserAccess = "CAN_EDIT";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
 
@@ -1463,6 +1465,14 @@ namespace PelvaNix
 
                                         sUserAccess = "CAN_REJECT";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 145).ToString();
+
+                                        break;
+
+                                    // Replacing a part's number (ReplacePart, ValidateReplacePart) is the part's Replace right, CAN_REPLACE as SecurityTypes.Replace is.
+                                    case nameof(CEnumerator.Part.Security.ReplacePart):
+
+                                        sUserAccess = "CAN_REPLACE";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 93).ToString();
 
                                         break;
 

@@ -79,7 +79,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke);
+            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke, (int)CEnumerator.Part.Security.ReplacePart);
 
             Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
@@ -135,6 +135,22 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("ADMIN", Query("SELECT REVOKED_BY FROM PART_MASTER WHERE PART_ID = {0}", iThird.ToString()).Rows[0][0].ToString());
             Assert.Contains("Only a released part can be revoked.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REVOKE, PART_ID = iPart }, out PartResponse _));
+            // A released part's number is replaced (ValidateReplacePart's ReplacePart right is the part's Replace right); the
+            // revised first part is refused.
+            string sNewNo = Unique("P");
+            oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REPLACE, PART_ID = iThird, INT_REV_NO = 0, PART_NO = sNewNo, OLD_PART_NO = Query("SELECT PART_NO FROM PART_MASTER WHERE PART_ID = {0}", iThird.ToString()).Rows[0][0].ToString() }, out PartResponse oReplaced);
+            Assert.True(oReplaced.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oErrors));
+            Assert.Equal(sNewNo, new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iThird }).DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
+            Assert.Contains("The part has revisions, so its number cannot be replaced.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REPLACE, PART_ID = iPart, PART_NO = Unique("P") }, out PartResponse _));
+            // Two attached documents, one detached (OPERATION_ID 11; the Update right it asks is the Edit right granted); GetPartDetails
+            // reads the other back; a document not attached is refused.
+            Query("INSERT INTO PART_DOCUMENTS (PART_ID, IDOC_ID, LINK_TYPE) VALUES ({0}::int, 71351, 0), ({0}::int, 71352, 0) RETURNING PART_ID", iThird.ToString());
+            Func<int, Part> fnDetach = iDoc => new Part { PROCESS_ID = 1, PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DETACH_DOCUMENT, PART_ID = iThird },
+                PartDocuments = new List<PartDocuments> { new PartDocuments { IDOC_ID = iDoc, LINK_TYPE = 0, OPERATION_ID = 11 } } };
+            PartResponse oDetached = new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { fnDetach(71351) } });
+            Assert.True(oDetached.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oDetached.ProcessDetails.SelectMany(p => p.Errors)));
+            Assert.Equal("71352", new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iThird }).DataList["PART_DOCUMENTS"].Single().Single(x => x.FieldName == "IDOC_ID").Value.ToString());
+            Assert.Contains("A document to detach is not attached to the part.", new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { fnDetach(71351) } }).ProcessDetails.SelectMany(p => p.Errors));
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
