@@ -100,6 +100,9 @@ namespace PelvaNix
                         // Editing a submittal is the Edit right of the submittal object type.
                         case nameof(CEnumerator.Submittal.Security.EDIT_SUBMITTAL):
                         case nameof(CEnumerator.Submittal.Security.Edit_Submittal):
+                        // Updating or detaching a submittal's files (ADD_OR_EDIT_SUBMITTALS) is the Edit right of the submittal object type,
+                        // which attaching them (AttachSubmittalFiles) asks as EDIT_SUBMITTAL.
+                        case nameof(CEnumerator.Submittal.Security.ADD_OR_EDIT_SUBMITTALS):
                         // Modifying an object (a package, a risk register) is its Edit right, as Masters.Security's Modify is EDIT;
                         // CheckModify (a checklist rule) and xModify (a snag group) are spellings of the same right.
                         case nameof(CEnumerator.Package.Security.Modify):

@@ -940,10 +940,11 @@ namespace Wrench_Shared
             PDS_MODEL_FILE = 31,
             PHOTOSHOP = 32,
             STDROUTEMAP = 33,
-            SUBMITTAL_FILE = 34,
+            // A submittal's own file: the DOC_TYPE AttachSubmittalFiles writes for it (37), which the register and update checks read.
+            SUBMITTAL_FILE = 37,
             TEMPLATE = 35,
             UNKNOWN = 36,
-            VISIO = 37,
+            VISIO = 34,
             WrenchArchivedDocument = 38,
         }
 

@@ -916,6 +916,17 @@ namespace PelvaNix.Tests
 
         #region Job 36: submittals
 
+        /// <summary>A DetachSubmittalFiles input: file sFileId of submittal sId.</summary>
+        private static DataSet SubmittalFileDetach(string sId, string sFileId)
+        {
+            DataSet oDetach = new DataSet();
+            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", sFileId);
+            return oDetach;
+        }
+
         /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>
         private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, int iTemplateId, string sRefNo)
         {
@@ -1010,6 +1021,26 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("specification.txt", oDetails.Tables["FILE_DETAILS"].Rows[0]["ORIGINAL_F_NAME"].ToString());
+            // Its remarks are changed through UpdateSubmittal (UpdateSubmittalFiles: the file's DOC_TYPE is the submittal file type
+            // AttachSubmittalFiles writes, 37; BizLogic #1003@CSubmittal.5).
+            string sFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+            DataRow oFileUpdate = oInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].NewRow();
+            oFileUpdate["PROCESS_ID"] = 1;
+            oFileUpdate["SUBMITTAL_FILE_ID"] = sFileId;
+            oFileUpdate["REMARKS"] = "Specification, revised";
+            oInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].Rows.Add(oFileUpdate);
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Specification, revised", oDetails.Tables["FILE_DETAILS"].Rows[0]["REMARKS"].ToString());
+            // It is detached again with the submittal's Edit right (DetachSubmittalFiles: ADD_OR_EDIT_SUBMITTALS, BIZ_SUBMITTAL #1,
+            // BizLogic #2001@CSubmittal.5); a file the submittal does not hold is refused.
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), "0")));
+            Assert.Contains("A file given does not belong to this submittal.", Messages(oBaton));
+            Assert.True(oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), sFileId)) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, oDetails.Tables["FILE_DETAILS"].Rows.Count);
 
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
@@ -1091,12 +1122,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
             Assert.Contains("A completed submittal cannot be changed.", Messages(oBaton));
             // Nor are its files detached (DetachSubmittalFiles, BIZ_SUBMITTAL 2).
-            DataSet oDetach = new DataSet();
-            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
-            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
-            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
-            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString());
-            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(oDetach));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(sId, oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString())));
             Assert.Contains("Files cannot be detached from a submittal in this status.", Messages(oBaton));
         }
 

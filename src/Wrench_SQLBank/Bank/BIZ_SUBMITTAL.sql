@@ -1,0 +1,2 @@
+--#1 Register/Update/DetachSubmittalFiles (GET_SUBMITTAL_FILE_DETAILS): file {1} of submittal {0}, narrowed by the caller to SUBMITTAL_FILE_ID, FILE_ID (the file that replaced it, when registered), DOC_TYPE and ORIGINAL_F_NAME of the submittal's own file
+SELECT * FROM (SELECT D.SUBMITTAL_ID, D.SUBMITTAL_FILE_ID, D.FILE_ID, F.DOC_TYPE, F.ORIGINAL_F_NAME FROM SUBMITTAL_DET D LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.SUBMITTAL_FILE_ID) SUBMITTAL_FILE WHERE SUBMITTAL_ID = {0} AND SUBMITTAL_FILE_ID = {1}
