@@ -178,6 +178,14 @@ namespace PelvaNix
                             }
 
                             break;
+                        // Releasing a transmittal (ValidateRelease's RELEASE) is the release right of its object type, CAN_RELEASE, the field
+                        // a transmittal's group rights keep for it (CSecurity.29), as a document's Release is at the object level.
+                        case nameof(SecurityTypes.Release):
+
+                            sUserAccess = "CAN_RELEASE";
+                            sMessage = CMsgManager.GetMessage(Modules.NONE, 73).ToString();
+
+                            break;
                         case nameof(SecurityTypes.Print):
                              
                             sUserAccess = "CAN_PRINT";

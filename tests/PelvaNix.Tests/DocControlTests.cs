@@ -1237,5 +1237,35 @@ namespace PelvaNix.Tests
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("3", Scalar("SELECT SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int AND PACKAGE_SUB_ID = {1}::int", sId, sSubId).ToString());
         }
+
+        /// <summary>
+        /// Job 35 Release of a transmittal holding current and older revisions (TRANSMIT_OLD_REVISION 2, which asks RELEASE alone):
+        /// RELEASE is the transmittal object type's release right (CAN_RELEASE), which a transmittal's group rights keep; refused without it.
+        /// </summary>
+        [Fact]
+        public void ATransmittalOfBothRevisionsIsReleasedWithTheReleaseRight()
+        {
+            int iTransId = CreatedTransmittal(71180, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
+            void Right(string sValue) => Query("UPDATE SECURITY_RIGHTS SET CAN_RELEASE = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID",
+                sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
+            Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
+            Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            DataSet oRelease = null;
+            Right("0");
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.Contains("the right to approve or release", Messages(oBaton));
+            Right("1");
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
+            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11) and reads the header and documents
+            // (QMS #5/#9); it stops at the documents' user revisions (QMS #6, no table named) and rolls back.
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.DoesNotContain("the right to approve or release", Messages(oBaton));
+            Assert.Contains("no query 6 for module QMS", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+        }
     }
 }
