@@ -1173,6 +1173,10 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iCad, iDocId, iFileId);
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "For parts");
             oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows.Add(1, iFileId);
+            // The file of another document is attached in its place, with the document and revision that hold it (FMS #1).
+            int iOtherDocId = PutDocument(oBaton, iOrderId);
+            string sOtherFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iOtherDocId.ToString()).ToString();
+            oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_ADD"].Rows.Add(1, sOtherFileId, "Revised cover letter");
             // A recipient to change who is not one of the transmittal's is refused.
             DataSet oStranger = oUpdate.Copy();
             string sStranger = Unique("DC").Replace(' ', '-');
@@ -1186,7 +1190,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
-            Assert.Equal(0, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Count);
+            Assert.Equal(new[] { "Revised cover letter" }, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
+            Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}", iTransId.ToString(), sOtherFileId).ToString());
         }
 
         /// <summary>

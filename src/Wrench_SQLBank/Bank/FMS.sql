@@ -1,0 +1,2 @@
+--#1 UpdateTransmittal (GET_LATEST_REVISION_FILE_DETAILS_BY_FILE_ID): the document and the latest of its revisions that hold file {0} (DOC_INFO for the current revision, DOC_INFO_REV for older ones), narrowed by the caller to IDOC_ID and INT_REV_NO
+SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, FILE_ID FROM DOC_INFO UNION ALL SELECT IDOC_ID, INT_REV_NO, FILE_ID FROM DOC_INFO_REV) REVISION_FILE WHERE FILE_ID = {0} ORDER BY INT_REV_NO DESC LIMIT 1
