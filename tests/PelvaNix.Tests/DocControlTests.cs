@@ -56,6 +56,15 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
         }
 
+        /// <summary>Release (TransmittalOperations) of transmittal iTransId dated dtOn.</summary>
+        private static ReturnCode Release(CTransmittal oTransmittal, int iTransId, DateTime dtOn)
+        {
+            DataSet oRelease = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, dtOn.ToString("yyyy-MM-dd"), 0, 0);
+            return oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease);
+        }
+
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
@@ -444,23 +453,16 @@ namespace PelvaNix.Tests
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
         {
             int iTransId = CreatedTransmittal(66350, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
-            DataSet oRelease = null;
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("The transmittal has no documents to release.", Messages(oBaton));
 
             int iDocId = PutDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iTransId, iDocId);
             // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.11).
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today.AddDays(-3)));
             Assert.Contains("The release date cannot be earlier than the date the transmittal was created.", Messages(oBaton));
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("on transmittal objects", Messages(oBaton));
             // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file), and
             // the type's setting for revisions sent before is read (#18@CTransmittal.11): the release stops only at its right.
@@ -474,9 +476,7 @@ namespace PelvaNix.Tests
             Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
                 ((int)CEnumerator.Document.UploadStatus.Incomplete).ToString(), iDocId.ToString());
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("The file of a document has not been uploaded completely.", Messages(oBaton));
         }
 
@@ -1255,19 +1255,14 @@ namespace PelvaNix.Tests
                 sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
             Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
             Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
-            DataSet oRelease = null;
             Right("0");
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("the right to approve or release", Messages(oBaton));
             Right("1");
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
             // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11) and reads the header and documents
             // (QMS #5/#9); it stops at the documents' user revisions (QMS #6, no table named) and rolls back.
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.DoesNotContain("the right to approve or release", Messages(oBaton));
             Assert.Contains("no query 6 for module QMS", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
