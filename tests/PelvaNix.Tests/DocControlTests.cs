@@ -56,6 +56,15 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
         }
 
+        /// <summary>Release (TransmittalOperations) of transmittal iTransId dated dtOn.</summary>
+        private static ReturnCode Release(CTransmittal oTransmittal, int iTransId, DateTime dtOn)
+        {
+            DataSet oRelease = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, dtOn.ToString("yyyy-MM-dd"), 0, 0);
+            return oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease);
+        }
+
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
@@ -444,23 +453,16 @@ namespace PelvaNix.Tests
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
         {
             int iTransId = CreatedTransmittal(66350, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
-            DataSet oRelease = null;
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("The transmittal has no documents to release.", Messages(oBaton));
 
             int iDocId = PutDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iTransId, iDocId);
             // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.11).
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today.AddDays(-3)));
             Assert.Contains("The release date cannot be earlier than the date the transmittal was created.", Messages(oBaton));
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("on transmittal objects", Messages(oBaton));
             // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file), and
             // the type's setting for revisions sent before is read (#18@CTransmittal.11): the release stops only at its right.
@@ -474,9 +476,7 @@ namespace PelvaNix.Tests
             Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
                 ((int)CEnumerator.Document.UploadStatus.Incomplete).ToString(), iDocId.ToString());
             oBaton.Messages.Clear();
-            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oRelease));
-            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, DateTime.Today.ToString("yyyy-MM-dd"), 0, 0);
-            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease));
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("The file of a document has not been uploaded completely.", Messages(oBaton));
         }
 
@@ -916,6 +916,17 @@ namespace PelvaNix.Tests
 
         #region Job 36: submittals
 
+        /// <summary>A DetachSubmittalFiles input: file sFileId of submittal sId.</summary>
+        private static DataSet SubmittalFileDetach(string sId, string sFileId)
+        {
+            DataSet oDetach = new DataSet();
+            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
+            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
+            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", sFileId);
+            return oDetach;
+        }
+
         /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>
         private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, int iTemplateId, string sRefNo)
         {
@@ -1010,6 +1021,26 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("specification.txt", oDetails.Tables["FILE_DETAILS"].Rows[0]["ORIGINAL_F_NAME"].ToString());
+            // Its remarks are changed through UpdateSubmittal (UpdateSubmittalFiles: the file's DOC_TYPE is the submittal file type
+            // AttachSubmittalFiles writes, 37; BizLogic #1003@CSubmittal.5).
+            string sFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+            DataRow oFileUpdate = oInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].NewRow();
+            oFileUpdate["PROCESS_ID"] = 1;
+            oFileUpdate["SUBMITTAL_FILE_ID"] = sFileId;
+            oFileUpdate["REMARKS"] = "Specification, revised";
+            oInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].Rows.Add(oFileUpdate);
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Specification, revised", oDetails.Tables["FILE_DETAILS"].Rows[0]["REMARKS"].ToString());
+            // It is detached again with the submittal's Edit right (DetachSubmittalFiles: ADD_OR_EDIT_SUBMITTALS, BIZ_SUBMITTAL #1,
+            // BizLogic #2001@CSubmittal.5); a file the submittal does not hold is refused.
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), "0")));
+            Assert.Contains("A file given does not belong to this submittal.", Messages(oBaton));
+            Assert.True(oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), sFileId)) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, oDetails.Tables["FILE_DETAILS"].Rows.Count);
 
             oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
@@ -1091,12 +1122,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
             Assert.Contains("A completed submittal cannot be changed.", Messages(oBaton));
             // Nor are its files detached (DetachSubmittalFiles, BIZ_SUBMITTAL 2).
-            DataSet oDetach = new DataSet();
-            oDetach.Tables.Add("INPUT_MAIN").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_ID") });
-            oDetach.Tables.Add("INPUT_SUBMITTAL_FILES_DETACH").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SUBMITTAL_FILE_ID") });
-            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sId);
-            oDetach.Tables["INPUT_SUBMITTAL_FILES_DETACH"].Rows.Add("1", oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString());
-            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(oDetach));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(sId, oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString())));
             Assert.Contains("Files cannot be detached from a submittal in this status.", Messages(oBaton));
         }
 
@@ -1147,6 +1173,10 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iCad, iDocId, iFileId);
             oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "For parts");
             oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_REMOVE"].Rows.Add(1, iFileId);
+            // The file of another document is attached in its place, with the document and revision that hold it (FMS #1).
+            int iOtherDocId = PutDocument(oBaton, iOrderId);
+            string sOtherFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iOtherDocId.ToString()).ToString();
+            oUpdate.Tables["INPUT_TRANS_ATTACHMENTS_ADD"].Rows.Add(1, sOtherFileId, "Revised cover letter");
             // A recipient to change who is not one of the transmittal's is refused.
             DataSet oStranger = oUpdate.Copy();
             string sStranger = Unique("DC").Replace(' ', '-');
@@ -1160,7 +1190,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
-            Assert.Equal(0, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Count);
+            Assert.Equal(new[] { "Revised cover letter" }, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
+            Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}", iTransId.ToString(), sOtherFileId).ToString());
         }
 
         /// <summary>
@@ -1210,6 +1241,31 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows[0]["PACKAGE_SUB_ID"] = sSubId;
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("3", Scalar("SELECT SEQUENCE FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int AND PACKAGE_SUB_ID = {1}::int", sId, sSubId).ToString());
+        }
+
+        /// <summary>
+        /// Job 35 Release of a transmittal holding current and older revisions (TRANSMIT_OLD_REVISION 2, which asks RELEASE alone):
+        /// RELEASE is the transmittal object type's release right (CAN_RELEASE), which a transmittal's group rights keep; refused without it.
+        /// </summary>
+        [Fact]
+        public void ATransmittalOfBothRevisionsIsReleasedWithTheReleaseRight()
+        {
+            int iTransId = CreatedTransmittal(71180, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
+            void Right(string sValue) => Query("UPDATE SECURITY_RIGHTS SET CAN_RELEASE = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID",
+                sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
+            Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
+            Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            Right("0");
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
+            Assert.Contains("the right to approve or release", Messages(oBaton));
+            Right("1");
+            oBaton.Messages.Clear();
+            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11) and reads the header and documents
+            // (QMS #5/#9); it stops at the documents' user revisions (QMS #6, no table named) and rolls back.
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
+            Assert.DoesNotContain("the right to approve or release", Messages(oBaton));
+            Assert.Contains("no query 6 for module QMS", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
         }
     }
 }
