@@ -1171,6 +1171,12 @@ namespace PelvaNix
                                         sUserAccess = "CAN_START_WORKFLOW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 82).ToString();
                                         break;
+                                    // Maintaining the check points of a task's checklist (ValidateManualCheckpointAssignment) is the
+                                    // right a document's MAINTAIN_CHECKPOINTS is there: updating its checklists.
+                                    case nameof(CEnumerator.Task.Security.MANAGE_CHECKLIST):
+                                        sUserAccess = "CAN_UPDATE_MULT_CHECKLIST";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 133).ToString();
+                                        break;
                                 }
 
                             break;

@@ -898,8 +898,10 @@ namespace Wrench_Shared
             /// <summary>Object_Type values as the callers name them; spellings of one name are aliases.</summary>
             public enum Object_Type
             {
-                DATARECORD = 1,
-                TASK = 2,
+                // The OBJECT_TYPE of a checklist assignment: its validator (CChecklist.14) reads 1 as a project task, as
+                // CMObjectType.Task is; a data record takes a number of its own, apart from the document (0) and the user (2).
+                DATARECORD = 3,
+                TASK = 1,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations

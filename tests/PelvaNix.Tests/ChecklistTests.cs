@@ -426,6 +426,42 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
         }
 
+        /// <summary>A check point the request adds, removes or rewrites by hand on a checklist assignment.</summary>
+        private static ChecklistTransactionRequest Checkpoint(string sToken, int iAssignment, int iItem, string sDescription, CEnumerator.ClientState eOperation)
+        {
+            return new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
+                    { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = iItem, MANUAL_ITEM_DESCRIPTION = sDescription, OPERATION_ID = (int)eOperation } } } } };
+        }
+
+        /// <summary>
+        /// On a checklist assigned to a task (object type 1), a check point is removed by hand only by a user who holds the task's
+        /// MANAGE_CHECKLIST right on its genealogy node (CAN_UPDATE_MULT_CHECKLIST, as a document's MAINTAIN_CHECKPOINTS).
+        /// </summary>
+        [Fact]
+        public void ManualCheckpointsOnATasksChecklistNeedTheTasksChecklistRight()
+        {
+            string sToken = TestSession.Open(71380);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            CBaton oBaton = ProjectTests.SignedIn(71381);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, "ADMIN", 71382, 71380, "CLT");
+            Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(new CWorkBreakdownStructure(ref oBaton), iWBSId, "Inspect", 71390, out int iTask));
+            // Assigning a checklist to a task stops at TASKMANAGER #1 (the task's users): the checklist and a check point are assigned to the task by hand.
+            string sChecklist = oCreated.ObjectInfo[0].ObjectId.ToString();
+            int iAssignment = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) "
+                + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, 1, 1, 1) RETURNING CHECKLIST_ASSIGN_ID", sChecklist, iTask.ToString()));
+            TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID, IS_MANUAL, MANUAL_ITEM_DESCRIPTION) VALUES ({0}::int, {0}::int, 1, 'Site photos') RETURNING CHECKLIST_ITEM_ID", iAssignment.ToString());
+
+            ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iAssignment, null, CEnumerator.ClientState.DELETE));
+            Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to update multiple checklist"));
+            PlanningTests.GrantTaskRights(71385, 71390, "ADMIN", CEnumerator.Task.Security.MANAGE_CHECKLIST);
+            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iAssignment, null, CEnumerator.ClientState.DELETE)));
+            Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}::int", iAssignment.ToString()).ToString());
+        }
+
         /// <summary>
         /// Job 40: check points added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment, given the
         /// document's MAINTAIN_CHECKPOINTS right on its genealogy node) are written to the assignment once each; a description
@@ -456,9 +492,7 @@ namespace PelvaNix.Tests
             string[] asCheckpoints = { "Cover sheet signed", "Drawing list attached", "cover sheet signed" };
             for (int i = 0; i < asCheckpoints.Length; i++)
             {
-                ProcessResponse oAdded = oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                    { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
-                        { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = asCheckpoints[i], OPERATION_ID = (int)CEnumerator.ClientState.NEW_ADD_TO_ALL } } } } });
+                ProcessResponse oAdded = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 1, asCheckpoints[i], CEnumerator.ClientState.NEW_ADD_TO_ALL));
                 if (i < 2)
                 {
                     TestSession.AssertSucceeded(oAdded);
@@ -473,9 +507,7 @@ namespace PelvaNix.Tests
 
             // A check point removed by hand (DELETE) leaves the assignment's other one.
             int iDrawingList = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0} AND MANUAL_ITEM_DESCRIPTION = 'Drawing list attached'", iAssignment.ToString()));
-            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail
-                    { CHECKLIST_ASSIGN_ID = iAssignment, CHECKLIST_ITEM_ID = iDrawingList, OPERATION_ID = (int)CEnumerator.ClientState.DELETE } } } } }));
+            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iDrawingList, null, CEnumerator.ClientState.DELETE)));
             Assert.Equal("Cover sheet signed", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
             // A request with no check points is refused as a missing input (Utility 2, WrenchMessage EMPTY_INPUT).
             Assert.Equal(new[] { "The input is missing." }, oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken,
