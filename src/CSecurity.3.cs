@@ -1171,11 +1171,17 @@ namespace PelvaNix
                                         sUserAccess = "CAN_START_WORKFLOW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 82).ToString();
                                         break;
-                                    // Maintaining the check points of a task's checklist (ValidateManualCheckpointAssignment) is the
+                                    // Maintaining the check points of a task's checklist (ValidateManageManualCheckpointAssignment) is the
                                     // right a document's MAINTAIN_CHECKPOINTS is there: updating its checklists.
                                     case nameof(CEnumerator.Task.Security.MANAGE_CHECKLIST):
                                         sUserAccess = "CAN_UPDATE_MULT_CHECKLIST";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 133).ToString();
+                                        break;
+                                    // Setting a checklist on a task (ValidateManageManualChecklistAssignment) is the right SetChecklist is on a
+                                    // document in the same check: assigning checklists.
+                                    case nameof(CEnumerator.Task.Security.SetChecklist):
+                                        sUserAccess = "CAN_ASSIGN_CHEKLIST";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 132).ToString();
                                         break;
                                 }
 
