@@ -426,6 +426,16 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
         }
 
+        /// <summary>A checklist made through the gateway by ADMIN, signed in as iLoginId and given the Create right on checklists.</summary>
+        private static int CreatedChecklist(GateWay.CChecklist oGateway, int iLoginId, out string sToken)
+        {
+            sToken = TestSession.Open(iLoginId);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE);
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            return (int)oCreated.ObjectInfo[0].ObjectId;
+        }
+
         /// <summary>A check point the request adds, removes or rewrites by hand on a checklist assignment.</summary>
         private static ChecklistTransactionRequest Checkpoint(string sToken, int iAssignment, int iItem, string sDescription, CEnumerator.ClientState eOperation)
         {
@@ -442,19 +452,16 @@ namespace PelvaNix.Tests
         [Fact]
         public void ManualCheckpointsOnATasksChecklistNeedTheTasksChecklistRight()
         {
-            string sToken = TestSession.Open(71380);
-            Grant(sToken, CEnumerator.Masters.Security.CREATE);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
-            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
-            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = CreatedChecklist(oGateway, 71380, out string sToken);
             CBaton oBaton = ProjectTests.SignedIn(71381);
             int iWBSId = PlanningTests.WBSForTasks(oBaton, "ADMIN", 71382, 71380, "CLT");
             Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(new CWorkBreakdownStructure(ref oBaton), iWBSId, "Inspect", 71390, out int iTask));
             // A checklist is assigned to a task of the object type Objects.TASK only with the task's SetChecklist right; assigning one
             // as the checklist type 1 (a project task, as the check points' validator reads it) stops at TASKMANAGER #1 (the task's
             // users), so that assignment and its check point are written by hand.
-            string sChecklist = oCreated.ObjectInfo[0].ObjectId.ToString();
-            ChecklistTransactionRequest oAssign = Assignment(sToken, (int)oCreated.ObjectInfo[0].ObjectId, iTask, null, CEnumerator.Operations.Save);
+            string sChecklist = iChecklist.ToString();
+            ChecklistTransactionRequest oAssign = Assignment(sToken, iChecklist, iTask, null, CEnumerator.Operations.Save);
             oAssign.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.Objects.TASK;
             int iAssignment = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) "
                 + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, 1, 1, 1) RETURNING CHECKLIST_ASSIGN_ID", sChecklist, iTask.ToString()));
@@ -479,12 +486,8 @@ namespace PelvaNix.Tests
         [Fact]
         public void ManualCheckpointsAreAddedToADocumentsChecklistOnceEach()
         {
-            string sToken = TestSession.Open(69400);
-            Grant(sToken, CEnumerator.Masters.Security.CREATE);
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
-            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
-            TestSession.AssertSucceeded(oCreated);
-            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            int iChecklist = CreatedChecklist(oGateway, 69400, out string sToken);
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(69401, out CBaton oBaton);
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (69400, 0, 1, 'DOCS69400', 'Documents', '69400') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
