@@ -174,9 +174,7 @@ namespace PelvaNix {
                 DBManager.GetFieldValue<int>("NOTIFICATION_CONFIG", "NOTIFICATION_ID", ref nNotificationId, dtNotifyParam);
 
                 // An existing reminder notification is updated when either the day count or the
-                // template was sent. MAIL_TEMPLATE_ID below reads REMINDER_TEMPLATE_ID.Value, so a
-                // request carrying only REMINDER_MAIL_DAYS reaches that read with no value and
-                // lands in the catch block, and nothing is saved.
+                // template was sent; a template not sent is left as it is.
                 if (nNotificationId > 0 && (oSettings.REMINDER_MAIL_DAYS.HasValue || oSettings.REMINDER_TEMPLATE_ID.HasValue))
                 {
                     int? nDuration = null;
@@ -195,7 +193,7 @@ namespace PelvaNix {
                     oNotificationSettings.NOTIFICATION_ID = nNotificationId;
                     oNotificationSettings.OPERATION_ID = 2;
                     oNotificationSettings.DURATION = nDuration;
-                    oNotificationSettings.MAIL_TEMPLATE_ID = oSettings.REMINDER_TEMPLATE_ID.Value;
+                    oNotificationSettings.MAIL_TEMPLATE_ID = oSettings.REMINDER_TEMPLATE_ID;
                     oNotificationSettings.NOTIFICATION_EVENT_TYPE = 4;
                     oNotificationSettings.NOTIFICATION_TRIGGERING_TYPE = 1;
 

@@ -106,6 +106,10 @@ namespace PelvaNix.Tests
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
             Assert.Equal(3m, Convert.ToDecimal(Scalar("SELECT DURATION FROM NOTIFICATION_CONFIG WHERE OBJECT_TYPE = {0}::int AND OBJECT_ID = {1}::int AND NOTIFICATION_EVENT_TYPE = {2}::int",
                 ((int)CEnumerator.Objects.TENDER).ToString(), sTenderId, ((int)CEnumerator.NotificationEventType.TenderReminderMail).ToString())));
+            // A second change of the reminder's day count alone (no template given) changes the configured notification.
+            Assert.True(oTender.UpdateTenderSettings(new Tender { tenderSettings = new TenderSettings { TENDER_ID = oDraft.tenderDetails.TENDER_ID, REMINDER_MAIL_DAYS = 5 } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(5m, Convert.ToDecimal(Scalar("SELECT DURATION FROM NOTIFICATION_CONFIG WHERE OBJECT_TYPE = {0}::int AND OBJECT_ID = {1}::int AND NOTIFICATION_EVENT_TYPE = {2}::int",
+                ((int)CEnumerator.Objects.TENDER).ToString(), sTenderId, ((int)CEnumerator.NotificationEventType.TenderReminderMail).ToString())));
             Assert.Equal("Paving and kerbs", Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_DESCRIPTION").ToString());
             Assert.Equal("Sealed bids", Field(Assert.Single(Details().DataList["BID_SETTINGS"]), "BIDDING_INSTRUCTION").ToString());
             Tender oOther = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
