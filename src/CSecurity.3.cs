@@ -933,6 +933,9 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.EditTender):
+                                    // UpdateTenderSettings' rights to update a tender (of a proposed or an existing contract): the right to edit tenders.
+                                    case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER):
+                                    case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_TENDER):
                                         sUserAccess = "CAN_EDIT_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 217).ToString();
                                         break;

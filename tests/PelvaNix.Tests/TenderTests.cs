@@ -117,6 +117,17 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
+            // A draft of category 1 (set by hand: DraftTender asks TenderPreMeetingCreator for it, which no rights field answers)
+            // changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            string sOtherId = oOther.tenderDetails.TENDER_ID.Value.ToString();
+            Query("UPDATE TENDER_DTL SET CATEGORY = 1 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sOtherId);
+            Tender oCategory1 = new Tender { tenderSettings = new TenderSettings { TENDER_ID = oOther.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Two envelopes" } };
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderSettings(oCategory1));
+            Assert.Contains("right to edit tenders", Said(oBaton));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER);
+            oBaton.Messages.Clear();
+            Assert.True(oTender.UpdateTenderSettings(oCategory1) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
             Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) } };
