@@ -1152,6 +1152,8 @@ namespace PelvaNix
                                 switch (securityModel)
                                 {
                                     case nameof(SecurityTypes.Create):
+                                    // Creating a subtask (ValidateReviseTask asks it of each task it revises) is the Create right of the task object type.
+                                    case nameof(CEnumerator.Task.Security.CreateSubtask):
                                         sUserAccess = "CAN_ADD";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 66).ToString();
                                         break;

@@ -1307,8 +1307,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: ReviseTask revises one of two tasks: GetTaskList reads its revision 1 back while the other stays at 0; a task id of 0 is refused.
-        /// The revision is asked for as a process's (RevisePurpose.Process), which the task's CreateSubtask right does not gate: that right maps to no rights field.
+        /// Job 24: ReviseTask revises two tasks, GetTaskList reads each back at revision 1; a task id of 0 is refused.
+        /// Asked for as a process's (RevisePurpose.Process) it is not gated by the task's CreateSubtask right; asked for otherwise it is, and a user without that right is refused.
         /// </summary>
         [Fact]
         public void RevisedTaskIsReadBackAtItsNextRevision()
@@ -1328,9 +1328,16 @@ namespace PelvaNix.Tests
             Assert.Contains("The work breakdown structure of the task is completed: its tasks cannot be revised.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("UPDATE WBS_HEADER SET STATUS = 1 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
             Succeeded(oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process), oBaton);
+            // Asked for otherwise, each task it revises is gated by its CreateSubtask right, the Create right of its node: the user has it,
+            // one with the WBS Revise right alone is refused.
+            Succeeded(oWBS.ReviseTask(iFrame, ref oErrors), oBaton);
+            CBaton oOther = SignedInAs(71100, out string sOther);
+            GrantWBSRights(71101, sOther, CEnumerator.Masters.Security.Revise);
+            Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oOther).ReviseTask(iRoof, ref oErrors));
+            Assert.Contains(oOther.Messages.Select(m => m.ToString()), m => m.Contains("the right to add"));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
-            Assert.Equal("Frame:0 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
+            Assert.Equal("Frame:1 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
         }
     
         /// <summary>
