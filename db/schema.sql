@@ -4034,3 +4034,11 @@ ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATI
 ALTER TABLE MESSAGE_CONTENT_MASTER ADD COLUMN IF NOT EXISTS MESSAGE_FILE_ID integer;
 -- A task started or completed before its predecessor met the link keeps the warning on the link (BIZLOGIC_WBS #7, ProcessTaskLinkingConstraints).
 ALTER TABLE TASK_LINKED_WBS_DTL ADD COLUMN IF NOT EXISTS WARNING varchar(1000);
+-- Job 24: a task's event log (ManageTaskEventLog writes each entry with its version; GetTaskDetails' EventDetails reads them back),
+-- its ids from WBS_COUNTERS (GetNextId: NEXT_EVENT_LOG_ID, NEXT_EVENT_LOG_VER_ID).
+CREATE TABLE IF NOT EXISTS WBS_TASK_EVENT_LOG (
+    EVENT_LOG_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, TASK_REV_NO integer, CREATED_ON timestamp, USER_ID integer, VERSION_NO integer,
+    REMARKS_HTML text, REMARKS_TEXT text, SOURCE_EVENT_LOG_ID integer, SOURCE_EVENT_LOG_VERSION_NO integer, STATUS integer,
+    LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
+ALTER TABLE WBS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_EVENT_LOG_ID integer NOT NULL DEFAULT 1,
+    ADD COLUMN IF NOT EXISTS NEXT_EVENT_LOG_VER_ID integer NOT NULL DEFAULT 1;

@@ -1162,6 +1162,8 @@ namespace PelvaNix
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
                                         break;
                                     case nameof(SecurityTypes.View):
+                                    // A manager's view of a task (ValidateManageTaskEventLog, for a user who is not its active workflow user) is its View right, as Project's WO_SEC_View is.
+                                    case nameof(CEnumerator.Task.Security.Manager_View):
                                         sUserAccess = "CAN_VIEW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
                                         break;

@@ -72,6 +72,7 @@ namespace PelvaNix
                     iEventLogVersionNo = -1;
                     for (int i = 0; i < oDsInputData.Tables["INPUT_EVENT_LOG_REMOVE"].Rows.Count; i++)
                     {
+                        asColNames = new List<string>();
                         oDs = new DataSet();
                         Wrench_SQLBank.CSQLManager.MakeParm(ref oDs, "STATUS", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, ((int)Wrench_Shared.CEnumerator.EntityLifecycle.DELETED).ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualsTo);
                         sLogDetails = Wrench_SQLBank.CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDs);
@@ -101,6 +102,7 @@ namespace PelvaNix
                     iEventLogVersionNo = -1;
                     for (int i = 0; i < oDsInputData.Tables["INPUT_EVENT_LOG_UPDATE"].Rows.Count; i++)
                     {
+                        asColNames = new List<string>();
                         iEventLogID = GetNextId(Wrench_Shared.CEnumerator.WorkBreakdownStructure.Identifiers.TASK_EVENT_LOG_HISTORY, 1);
 
                         asColValues = new List<string>();
@@ -161,6 +163,7 @@ namespace PelvaNix
                 {
                     for (int j = 0; j < oDsInputData.Tables["INPUT_EVENT_LOG_ADD"].Rows.Count; j++)
                     {
+                        asColNames = new List<string>();
                         iEventLogVersionNo = -1;
                         iEventLogID = GetNextId(Wrench_Shared.CEnumerator.WorkBreakdownStructure.Identifiers.TASK_EVENT_LOG, 1);
 

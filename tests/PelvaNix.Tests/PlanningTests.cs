@@ -1341,6 +1341,45 @@ namespace PelvaNix.Tests
         }
     
         /// <summary>
+        /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
+        /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
+        /// Edit rights is refused, as is an event dated after now.
+        /// </summary>
+        [Fact]
+        public void TaskEventsLoggedAreReadBack()
+        {
+            CBaton oBaton = SignedInAs(71102, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 71103, 71110, "EVL");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71120, out int iTaskId), oBaton);
+            DataSet oLog = oWBS.GetSchemaManageTaskEventLog();
+            oLog.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+            oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DBNull.Value, "<p>Rain</p>", "Rain", DBNull.Value);
+            oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DBNull.Value, "<p>Crane down</p>", "Crane down", DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oLog.Copy()));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("the right to view"));
+            GrantTaskRights(71106, 71120, sUser, CEnumerator.Task.Security.View);
+            Succeeded(oWBS.ManageTaskEventLog(oLog), oBaton);
+            Func<string> fEvents = () =>
+            {
+                DataSet oDetails = null;
+                Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.EventDetails }, ref oDetails, iTaskId), oBaton);
+                return string.Join(",", oDetails.Tables["WBS_TASK_EVENT_LOG"].Rows.Cast<DataRow>().Select(r => r["REMARKS_TEXT"]));
+            };
+            Assert.Equal("Rain,Crane down", fEvents());
+            DataSet oRemove = oWBS.GetSchemaManageTaskEventLog();
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+            oRemove.Tables["INPUT_EVENT_LOG_REMOVE"].Rows.Add(1, oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows[0]["EVENT_LOG_ID"]);
+            Succeeded(oWBS.ManageTaskEventLog(oRemove), oBaton);
+            Assert.Equal("Crane down", fEvents());
+            DataSet oLater = oWBS.GetSchemaManageTaskEventLog();
+            oLater.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+            oLater.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DateTime.Now.AddDays(2), "<p>Soon</p>", "Soon", DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oLater));
+            Assert.Contains("An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
+        }
+
+        /// <summary>
         /// Job 24: BulkUpdate edits two tasks in one call (each row a full task edit through UpdateTask) and GetTaskList reads their new
         /// names and remarks back; a row whose name is emptied is refused with its message in its row (UpdateTask answers its validation's refusal as Exception) and keeps its old name.
         /// </summary>

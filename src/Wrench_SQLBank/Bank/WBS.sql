@@ -181,3 +181,7 @@ SELECT count(*) AS CNT FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_ID <> {
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
 --#135@CWorkBreakdownStructure_UpdateTask the man-hour rate of the project of a task, from which UpdateTask works out a budgeted cost not given ({0} TASK_ID, bound; MAN_HOUR_RATE is read)
 SELECT O.MAN_HOUR_RATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE D.TASK_ID = {0}::int
+--#5@CWorkBreakdownStructure.120 ValidateManageTaskEventLog: the project of a task and the project's start, before which no event is logged ({0} TASK_ID; ORDER_ID, START_DATE are kept)
+SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, M.START_DATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
+--#1188 ManageTaskEventLog: marks an entry of a task's event log removed ({0} the SET list, STATUS EntityLifecycle.DELETED; {1} EVENT_LOG_ID)
+UPDATE WBS_TASK_EVENT_LOG SET {0} WHERE EVENT_LOG_ID = {1}
