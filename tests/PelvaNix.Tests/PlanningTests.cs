@@ -91,10 +91,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A session of a user of its own (USER_MSTR and login rows, the token of GenerateToken), as SecurityTests opens one.</summary>
-        internal static CBaton SignedInAs(int iLoginId, out string sUser)
+        internal static CBaton SignedInAs(int iLoginId, out string sUser, bool bFixedUserId = false)
         {
             sUser = "W" + iLoginId + TestSession.Unique("").Trim();
-            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, "Planner " + iLoginId);
+            // A fixed user id (the login id) leaves the user id sequence that other tests draw on as it was.
+            TestSession.Query(bFixedUserId ? "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {1}, {2}::int) RETURNING USER_ID"
+                : "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", new[] { sUser, "Planner " + iLoginId, iLoginId.ToString() }.Take(bFixedUserId ? 3 : 2).ToArray());
             TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
             CBaton oBaton = new CBaton();
             string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
@@ -1331,7 +1333,7 @@ namespace PelvaNix.Tests
             // Asked for otherwise, each task it revises is gated by its CreateSubtask right, the Create right of its node: the user has it,
             // one with the WBS Revise right alone is refused.
             Succeeded(oWBS.ReviseTask(iFrame, ref oErrors), oBaton);
-            CBaton oOther = SignedInAs(71100, out string sOther);
+            CBaton oOther = SignedInAs(71100, out string sOther, true);
             GrantWBSRights(71101, sOther, CEnumerator.Masters.Security.Revise);
             Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oOther).ReviseTask(iRoof, ref oErrors));
             Assert.Contains(oOther.Messages.Select(m => m.ToString()), m => m.Contains("the right to add"));
@@ -1348,7 +1350,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void TaskEventsLoggedAreReadBack()
         {
-            CBaton oBaton = SignedInAs(71102, out string sUser);
+            CBaton oBaton = SignedInAs(71102, out string sUser, true);
             int iWBSId = WBSForTasks(oBaton, sUser, 71103, 71110, "EVL");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71120, out int iTaskId), oBaton);
