@@ -360,7 +360,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
-        /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
+        /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
         /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
@@ -485,6 +485,12 @@ namespace PelvaNix.Tests
                 Assert.Equal(new[] { "67461 2 " + aoChange[3] }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
             }
             Assert.Contains("A required input is missing or was not found.", oBaton.Messages.Select(m => m.ToString()));
+            // A detach of a correspondence not on the task that is a reply in a thread takes it out of the thread (CDocument.DeLinkCorrespondence).
+            TestSession.Query("INSERT INTO DOC_CORRESPONDENCE_DET (CORR_ID, PARENT_CORR_ID, GROUP_CORR_ID) VALUES (67460, 67461, 67461) RETURNING CORR_ID");
+            DataSet oDelink = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+            oDelink.Tables["DETACH_CORRESPONDENCE"].Rows.Add(1, 67460, "");
+            Succeeded(oWBS.ManageTask(ref oDelink, TaskOperations.Update), oBaton);
+            Assert.Null(TestSession.Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = 67460"));
             // A minute item related to the task is checked against MOM_DETAILS: an unknown one is refused.
             TestSession.Query("INSERT INTO MOM_DETAILS (ITEM_ID, ITEM_HEADER) VALUES (67600, 'Fix the gate') RETURNING ITEM_ID");
             foreach (int iItem in new[] { 67600, 67619 })
