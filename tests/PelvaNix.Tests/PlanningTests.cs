@@ -1351,7 +1351,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
         /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
-        /// Edit rights is refused, as is an event dated after now.
+        /// Edit rights is refused, as is an event dated after now or before the project starts.
         /// </summary>
         [Fact]
         public void TaskEventsLoggedAreReadBack()
@@ -1380,11 +1380,14 @@ namespace PelvaNix.Tests
             oRemove.Tables["INPUT_EVENT_LOG_REMOVE"].Rows.Add(1, oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows[0]["EVENT_LOG_ID"]);
             Succeeded(oWBS.ManageTaskEventLog(oRemove), oBaton);
             Assert.Equal("Crane down", fEvents());
-            DataSet oLater = oWBS.GetSchemaManageTaskEventLog();
-            oLater.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
-            oLater.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DateTime.Now.AddDays(2), "<p>Soon</p>", "Soon", DBNull.Value);
-            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oLater));
-            Assert.Contains("An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
+            foreach (DateTime dWhen in new[] { DateTime.Now.AddDays(2), new DateTime(2025, 12, 1) })
+            {
+                DataSet oDated = oWBS.GetSchemaManageTaskEventLog();
+                oDated.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+                oDated.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, dWhen, "<p>Then</p>", "Then", DBNull.Value);
+                Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oDated));
+                Assert.Contains(dWhen.Year == 2025 ? "An event cannot be logged at a date before its project starts." : "An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
+            }
         }
 
         /// <summary>
