@@ -1166,6 +1166,8 @@ namespace PelvaNix
                                 switch (securityModel)
                                 {
                                     case nameof(SecurityTypes.Create):
+                                    // Creating a subtask (ValidateReviseTask asks it of each task it revises) is the Create right of the task object type.
+                                    case nameof(CEnumerator.Task.Security.CreateSubtask):
                                         sUserAccess = "CAN_ADD";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 66).ToString();
                                         break;
@@ -1174,6 +1176,8 @@ namespace PelvaNix
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
                                         break;
                                     case nameof(SecurityTypes.View):
+                                    // A manager's view of a task (ValidateManageTaskEventLog, for a user who is not its active workflow user) is its View right, as Project's WO_SEC_View is.
+                                    case nameof(CEnumerator.Task.Security.Manager_View):
                                         sUserAccess = "CAN_VIEW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
                                         break;

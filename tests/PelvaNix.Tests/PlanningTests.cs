@@ -91,10 +91,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A session of a user of its own (USER_MSTR and login rows, the token of GenerateToken), as SecurityTests opens one.</summary>
-        internal static CBaton SignedInAs(int iLoginId, out string sUser)
+        internal static CBaton SignedInAs(int iLoginId, out string sUser, bool bFixedUserId = false)
         {
             sUser = "W" + iLoginId + TestSession.Unique("").Trim();
-            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, "Planner " + iLoginId);
+            // A fixed user id (the login id) leaves the user id sequence that other tests draw on as it was.
+            TestSession.Query(bFixedUserId ? "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {1}, {2}::int) RETURNING USER_ID"
+                : "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", new[] { sUser, "Planner " + iLoginId, iLoginId.ToString() }.Take(bFixedUserId ? 3 : 2).ToArray());
             TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
             CBaton oBaton = new CBaton();
             string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
@@ -358,7 +360,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
-        /// captions changed; a detach of an unknown correspondence and an unknown related minute item are refused;
+        /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
         /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
@@ -483,6 +485,12 @@ namespace PelvaNix.Tests
                 Assert.Equal(new[] { "67461 2 " + aoChange[3] }, oDetails.Tables["CORRESPONDENCE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["CORR_ID"] + " " + r["INT_REV_NO"] + " " + r["GROUP_CAPTION"]));
             }
             Assert.Contains("A required input is missing or was not found.", oBaton.Messages.Select(m => m.ToString()));
+            // A detach of a correspondence not on the task that is a reply in a thread takes it out of the thread (CDocument.DeLinkCorrespondence).
+            TestSession.Query("INSERT INTO DOC_CORRESPONDENCE_DET (CORR_ID, PARENT_CORR_ID, GROUP_CORR_ID) VALUES (67460, 67461, 67461) RETURNING CORR_ID");
+            DataSet oDelink = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+            oDelink.Tables["DETACH_CORRESPONDENCE"].Rows.Add(1, 67460, "");
+            Succeeded(oWBS.ManageTask(ref oDelink, TaskOperations.Update), oBaton);
+            Assert.Null(TestSession.Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = 67460"));
             // A minute item related to the task is checked against MOM_DETAILS: an unknown one is refused.
             TestSession.Query("INSERT INTO MOM_DETAILS (ITEM_ID, ITEM_HEADER) VALUES (67600, 'Fix the gate') RETURNING ITEM_ID");
             foreach (int iItem in new[] { 67600, 67619 })
@@ -1307,8 +1315,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: ReviseTask revises one of two tasks: GetTaskList reads its revision 1 back while the other stays at 0; a task id of 0 is refused.
-        /// The revision is asked for as a process's (RevisePurpose.Process), which the task's CreateSubtask right does not gate: that right maps to no rights field.
+        /// Job 24: ReviseTask revises two tasks, GetTaskList reads each back at revision 1; a task id of 0 is refused.
+        /// Asked for as a process's (RevisePurpose.Process) it is not gated by the task's CreateSubtask right; asked for otherwise it is, and a user without that right is refused.
         /// </summary>
         [Fact]
         public void RevisedTaskIsReadBackAtItsNextRevision()
@@ -1328,11 +1336,60 @@ namespace PelvaNix.Tests
             Assert.Contains("The work breakdown structure of the task is completed: its tasks cannot be revised.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("UPDATE WBS_HEADER SET STATUS = 1 WHERE WBS_ID = {0}::int RETURNING WBS_ID", iWBSId.ToString());
             Succeeded(oWBS.ReviseTask(iRoof, ref oErrors, eRevisePurpose: CEnumerator.Task.RevisePurpose.Process), oBaton);
+            // Asked for otherwise, each task it revises is gated by its CreateSubtask right, the Create right of its node: the user has it,
+            // one with the WBS Revise right alone is refused.
+            Succeeded(oWBS.ReviseTask(iFrame, ref oErrors), oBaton);
+            CBaton oOther = SignedInAs(71100, out string sOther, true);
+            GrantWBSRights(71101, sOther, CEnumerator.Masters.Security.Revise);
+            Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oOther).ReviseTask(iRoof, ref oErrors));
+            Assert.Contains(oOther.Messages.Select(m => m.ToString()), m => m.Contains("the right to add"));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
-            Assert.Equal("Frame:0 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
+            Assert.Equal("Frame:1 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
         }
     
+        /// <summary>
+        /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
+        /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
+        /// Edit rights is refused, as is an event dated after now or before the project starts.
+        /// </summary>
+        [Fact]
+        public void TaskEventsLoggedAreReadBack()
+        {
+            CBaton oBaton = SignedInAs(71102, out string sUser, true);
+            int iWBSId = WBSForTasks(oBaton, sUser, 71103, 71110, "EVL");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71120, out int iTaskId), oBaton);
+            DataSet oLog = oWBS.GetSchemaManageTaskEventLog();
+            oLog.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+            oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DBNull.Value, "<p>Rain</p>", "Rain", DBNull.Value);
+            oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, DBNull.Value, "<p>Crane down</p>", "Crane down", DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oLog.Copy()));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("the right to view"));
+            GrantTaskRights(71106, 71120, sUser, CEnumerator.Task.Security.View);
+            Succeeded(oWBS.ManageTaskEventLog(oLog), oBaton);
+            Func<string> fEvents = () =>
+            {
+                DataSet oDetails = null;
+                Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.EventDetails }, ref oDetails, iTaskId), oBaton);
+                return string.Join(",", oDetails.Tables["WBS_TASK_EVENT_LOG"].Rows.Cast<DataRow>().Select(r => r["REMARKS_TEXT"]));
+            };
+            Assert.Equal("Rain,Crane down", fEvents());
+            DataSet oRemove = oWBS.GetSchemaManageTaskEventLog();
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+            oRemove.Tables["INPUT_EVENT_LOG_REMOVE"].Rows.Add(1, oLog.Tables["INPUT_EVENT_LOG_ADD"].Rows[0]["EVENT_LOG_ID"]);
+            Succeeded(oWBS.ManageTaskEventLog(oRemove), oBaton);
+            Assert.Equal("Crane down", fEvents());
+            foreach (DateTime dWhen in new[] { DateTime.Now.AddDays(2), new DateTime(2025, 12, 1) })
+            {
+                DataSet oDated = oWBS.GetSchemaManageTaskEventLog();
+                oDated.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, DBNull.Value);
+                oDated.Tables["INPUT_EVENT_LOG_ADD"].Rows.Add(1, DBNull.Value, dWhen, "<p>Then</p>", "Then", DBNull.Value);
+                Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oDated));
+                Assert.Contains(dWhen.Year == 2025 ? "An event cannot be logged at a date before its project starts." : "An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
+            }
+        }
+
         /// <summary>
         /// Job 24: BulkUpdate edits two tasks in one call (each row a full task edit through UpdateTask) and GetTaskList reads their new
         /// names and remarks back; a row whose name is emptied is refused with its message in its row (UpdateTask answers its validation's refusal as Exception) and keeps its old name.
