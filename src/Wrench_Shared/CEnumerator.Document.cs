@@ -1217,6 +1217,8 @@ namespace Wrench_Shared
             {
                 AddAssoDocument = 1,
                 AddDerivedDocsAsso = 2,
+                // A derived-from association is a squad check (ValidateAddAssoDocument counts it under ALLOW_MULTIPLE_SQUAD_CHECK): the AddSquadCheckComments right that CSecurity.2/.3 map.
+                AddSquadCheckComments = AddDerivedDocsAsso,
                 AddDocumentWithParent = 3,
                 ADD_EDIT = 4,
                 ADD_INSERT_DOCUMENTS_INTO_WORKFLOW = 5,

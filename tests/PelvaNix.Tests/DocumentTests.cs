@@ -1266,5 +1266,44 @@ namespace PelvaNix.Tests
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString());
             Assert.NotEqual((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
         }
+
+        /// <summary>
+        /// Job 30: a document's file is associated with another document as derived from (a squad check, checked as the
+        /// AddSquadCheckComments right, here editing work in progress): the association is written to DOC_INFO_ASSO. A second
+        /// one on the same revision is refused while multiple squad checks are not allowed, and a reference to a specter is
+        /// refused for a document whose folder holds no specters.
+        /// </summary>
+        [Fact]
+        public void DerivedFromAssociationIsWrittenOncePerRevision()
+        {
+            CDocument oDocument = SignedIn(71141, out CBaton oBaton);
+            int[] aiDocIds = new int[2], aiFileIds = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("ASSO").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "associated " + i);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("asso").Replace(' ', '-') + ".pdf";
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                aiFileIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
+            }
+            string Associate(CEnumerator.Document.Association eType)
+            {
+                DataSet oAsso = oDocument.GetSchemaAddAssoDocument();
+                oAsso.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], 0, DBNull.Value);
+                DataRow oRow = oAsso.Tables["INPUT_DOC_ATTACHMENTS"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["ASSO_TYPE"] = (int)eType;
+                oRow["FILE_ID"] = aiFileIds[1];
+                oAsso.Tables["INPUT_DOC_ATTACHMENTS"].Rows.Add(oRow);
+                oBaton.Messages.Clear();
+                oDocument.AddAssoDocument(oAsso);
+                return Messages(oBaton);
+            }
+            Associate(CEnumerator.Document.Association.derived_from);
+            Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
+            Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
+            Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
+        }
     }
 }
