@@ -4040,3 +4040,6 @@ ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ALLOW_MULTIPLE_SQUAD_CHECK integ
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_ASSO_ID integer NOT NULL DEFAULT 0;
 -- Whether the documents of a folder are specters (SpecterDisposition; 0: none), which a reference to a specter needs (ValidateAddAssoDocument).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NOT NULL DEFAULT 0;
+-- The document registered for an association and who registered it when (UpdateAssoDocument, ASSOCIATION #229/#1019).
+ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COLUMN IF NOT EXISTS REGD_IDOC_ID_INT_REV_NO integer,
+    ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;

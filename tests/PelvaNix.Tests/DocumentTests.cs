@@ -1304,6 +1304,23 @@ namespace PelvaNix.Tests
             Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
             Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
             Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
+
+            // UpdateAssoDocument edits an attachment's description and purpose (on the document's Edit right); the
+            // derived-from row is none of the kinds it edits, and an unknown association is refused.
+            int iAttachment = Convert.ToInt32(Scalar("INSERT INTO DOC_INFO_ASSO (ASSO_ID, DOC_ID_ASSO, ASSOCIATION_TYPE, LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO, FILE_ID, DESCRIPTION) VALUES (99971141, {0}::int, {1}::int, {2}::int, 0, 0, {3}::int, 'attached') RETURNING ASSO_ID",
+                aiDocIds[1].ToString(), ((int)CEnumerator.Document.AssociationType.Attachment).ToString(), aiDocIds[0].ToString(), aiFileIds[1].ToString()));
+            string Edit(int iAssoId)
+            {
+                DataSet oEdit = oDocument.GetSchemaUpdateAssoDocument();
+                oEdit.Tables["INPUT_MAIN"].Rows.Add(1, iAssoId, "edited", "Review");
+                oBaton.Messages.Clear();
+                return oDocument.UpdateAssoDocument(oEdit) + " " + Messages(oBaton);
+            }
+            Assert.Equal(ReturnCode.Success + " ", Edit(iAttachment));
+            Assert.Equal("edited Review", Query("SELECT DESCRIPTION || ' ' || ASSOC_PURPOSE FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}::int", iAttachment.ToString()).Rows[0][0]);
+            int iDerived = Convert.ToInt32(Scalar("SELECT ASSO_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()));
+            Assert.Contains("its kind of association cannot be edited", Edit(iDerived));
+            Assert.Contains("The association does not exist", Edit(99971142));
         }
     }
 }
