@@ -1322,5 +1322,38 @@ namespace PelvaNix.Tests
             Assert.Contains("its kind of association cannot be edited", Edit(iDerived));
             Assert.Contains("The association does not exist", Edit(99971142));
         }
+
+        /// <summary>
+        /// Job 30: a document's link to a referred document (DOC_REF_DOC, as LinkDocument writes it) is brought up to the
+        /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
+        /// an unknown referred document is refused.
+        /// </summary>
+        [Fact]
+        public void ReferenceIsUpdatedWithTheLatestOfTheReferredDocument()
+        {
+            CDocument oDocument = SignedIn(71143, out CBaton oBaton);
+            int[] aiDocIds = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("REF").Replace(' ', '-'));
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            }
+            Query("INSERT INTO DOC_REF_DOC (IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO, REF_VERSION_NO, REF_USER_REV_NO_VALUE) VALUES ({0}::int, 0, {1}::int, -1, -1, 'old') RETURNING IDOC_ID", aiDocIds[0].ToString(), aiDocIds[1].ToString());
+            DataSet oLatest = oDocument.GetSchemaUpdateAssoDocumentWithLatest();
+            oLatest.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], aiDocIds[1], (int)CEnumerator.Document.AssociationTypes.Reference);
+            Assert.True(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success, Messages(oBaton));
+            DataRow oLink = Query("SELECT R.REF_INT_REV_NO, R.REF_VERSION_NO, R.REF_FILE_ID, D.VERSION_NO, D.FILE_ID FROM DOC_REF_DOC R JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0}::int", aiDocIds[0].ToString()).Rows[0];
+            Assert.Equal("0", oLink["REF_INT_REV_NO"].ToString());
+            Assert.Equal(oLink["VERSION_NO"].ToString(), oLink["REF_VERSION_NO"].ToString());
+            Assert.Equal(oLink["FILE_ID"].ToString(), oLink["REF_FILE_ID"].ToString());
+            Assert.Equal(aiDocIds[0].ToString(), Scalar("SELECT REF_IDOC_ID FROM DOC_REF_DOC WHERE IDOC_ID = {0}::int", aiDocIds[1].ToString()).ToString());
+
+            oLatest = oDocument.GetSchemaUpdateAssoDocumentWithLatest();
+            oLatest.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[1], aiDocIds[0] + 1000000, (int)CEnumerator.Document.AssociationTypes.Reference);
+            oBaton.Messages.Clear();
+            Assert.False(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success);
+            Assert.Equal("The document or the referred document does not exist.", Messages(oBaton));
+        }
     }
 }

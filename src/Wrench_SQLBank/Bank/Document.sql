@@ -344,3 +344,13 @@ SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION FROM 
     JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = 0) C WHERE {0}
 --#391 AddDocument: the template file (FILE_ID) of the document template ({0}) a document is registered from
 SELECT TEMPLATE_ID, FILE_ID FROM TEMPLATE_HEADER WHERE TEMPLATE_ID = {0}
+--#261@CDocument.85 ValidateUpdateAssoDocumentWithLatest: whether document {0} exists (COUNT below 1: it does not)
+SELECT count(*) AS COUNT FROM DOC_INFO WHERE IDOC_ID = {0} AND IS_DELETED = 0
+--#262@CDocument.85 ValidateUpdateAssoDocumentWithLatest: whether document {0} refers to document {1} (DOC_REF_DOC, as LinkDocument writes it; COUNT below 1: no link)
+SELECT count(*) AS COUNT FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1}
+--#1@CDocument.85 UpdateAssoDocumentWithLatest: document {0} with its current file, revision, version and user revision (the caller keeps FILE_ID, INT_REV_NO, VERSION_NO, USER_REV_NO_VALUE)
+SELECT IDOC_ID, FILE_ID, INT_REV_NO, VERSION_NO, USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1035@CDocument.85 UpdateAssoDocumentWithLatest: the link of document {2} at revision {3} to document {1} takes the referred document's latest file, revision and version ({0} the SET list of GetSetStatement)
+UPDATE DOC_REF_DOC SET {0} WHERE REF_IDOC_ID = {1} AND IDOC_ID = {2} AND DOC_INT_REV_NO = {3}
+--#263@CDocument.85 UpdateAssoDocumentWithLatest: whether referred document {0} at revision {2} already refers back to document {1} at revision {3} (EXIST 0: the link back is added)
+SELECT count(*) AS EXIST FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND DOC_INT_REV_NO = {2} AND REF_INT_REV_NO = {3}
