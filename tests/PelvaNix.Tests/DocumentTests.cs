@@ -1326,7 +1326,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 30: a document's link to a referred document (DOC_REF_DOC, as LinkDocument writes it) is brought up to the
         /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
-        /// an unknown referred document is refused.
+        /// DeLinkDocument takes both away. An unknown referred document is refused by each.
         /// </summary>
         [Fact]
         public void ReferenceIsUpdatedWithTheLatestOfTheReferredDocument()
@@ -1354,6 +1354,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.False(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success);
             Assert.Equal("The document or the referred document does not exist.", Messages(oBaton));
+
+            // DeLinkDocument takes the link and the link back away; a referred document that does not exist is refused.
+            DataSet oDeLink = oDocument.GetSchemaDelinkDocument();
+            oDeLink.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[1], DBNull.Value, aiDocIds[0]);
+            Assert.True(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM DOC_REF_DOC WHERE {0}::int IN (IDOC_ID, REF_IDOC_ID)", aiDocIds[0].ToString())));
+            oDeLink.Tables["INPUT_MAIN"].Rows[0]["REF_IDOC_ID"] = aiDocIds[0] + 1000000;
+            oBaton.Messages.Clear();
+            Assert.False(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success);
+            Assert.Equal("The file or document does not exist.", Messages(oBaton));
         }
     }
 }

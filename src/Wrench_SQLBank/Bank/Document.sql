@@ -354,3 +354,5 @@ SELECT IDOC_ID, FILE_ID, INT_REV_NO, VERSION_NO, USER_REV_NO_VALUE FROM DOC_INFO
 UPDATE DOC_REF_DOC SET {0} WHERE REF_IDOC_ID = {1} AND IDOC_ID = {2} AND DOC_INT_REV_NO = {3}
 --#263@CDocument.85 UpdateAssoDocumentWithLatest: whether referred document {0} at revision {2} already refers back to document {1} at revision {3} (EXIST 0: the link back is added)
 SELECT count(*) AS EXIST FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND DOC_INT_REV_NO = {2} AND REF_INT_REV_NO = {3}
+--#1@CDocument.32 DeLinkDocument DeleteReferenceDocRecord: the link of document {0} at revision {3} to document {1} at revision {2} (DOC_REF_DOC); called again the other way round for the link back
+DELETE FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND REF_INT_REV_NO = {2} AND DOC_INT_REV_NO = {3}
