@@ -673,7 +673,8 @@ namespace Wrench_Shared
         /// <summary>AssociatedDocType values as the callers name them; spellings of one name are aliases.</summary>
         public enum AssociatedDocType
         {
-            DUPLICATE = 1,
+            // ReplaceAssoDocument hands a duplicate's row to UpdateAssoDocumentWithLatest, which reads its ASSO_TYPE as a reference link (Document.AssociationTypes).
+            DUPLICATE = Document.AssociationTypes.Reference,
             INPUT = 2,
             INTERNAL_EXTERNAL = 3,
         }

@@ -1326,7 +1326,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 30: a document's link to a referred document (DOC_REF_DOC, as LinkDocument writes it) is brought up to the
         /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
-        /// DeLinkDocument takes both away. An unknown referred document is refused by each.
+        /// replacing its file as a duplicate (ReplaceAssoDocument) does the same; DeLinkDocument takes both links away. An unknown referred document is refused by each.
         /// </summary>
         [Fact]
         public void ReferenceIsUpdatedWithTheLatestOfTheReferredDocument()
@@ -1354,6 +1354,28 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.False(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success);
             Assert.Equal("The document or the referred document does not exist.", Messages(oBaton));
+
+            // Replacing the referred document's file as a duplicate (ReplaceAssoDocument) brings the link up to its new version.
+            DataSet oReplace = oDocument.GetSchemaReplaceAssoDocument();
+            DataRow oNew = oReplace.Tables["INPUT_MAIN"].NewRow();
+            oNew["PROCESS_ID"] = 1;
+            oNew["FILE_ID"] = oLink["FILE_ID"];
+            oNew["TEMP_FILE_URL"] = TempFile(oDocument, "replaced");
+            oNew["ORIGINAL_F_NAME"] = "replaced.txt";
+            oNew["FILE_TYPE"] = ".txt";
+            oNew["PARENT_IDOC_ID"] = aiDocIds[0];
+            oNew["ASSO_IDOC_ID"] = aiDocIds[1];
+            oNew["ASSO_TYPE"] = (int)CEnumerator.AssociatedDocType.DUPLICATE;
+            foreach (string sFlag in new[] { "FILE_COMPOSITION", "IS_PUBLISHED", "IS_ENCRYPTED", "MANAGE_PRESERVED_FILE", "REV_REQUIRED" })
+            {
+                oNew[sFlag] = 0;
+            }
+            oReplace.Tables["INPUT_MAIN"].Rows.Add(oNew);
+            Assert.True(oDocument.ReplaceAssoDocument(oReplace) == ReturnCode.Success, Messages(oBaton));
+            oLink = Query("SELECT R.REF_VERSION_NO, R.REF_FILE_ID, D.VERSION_NO, D.FILE_ID FROM DOC_REF_DOC R JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0}::int", aiDocIds[0].ToString()).Rows[0];
+            Assert.Equal("1", oLink["VERSION_NO"].ToString());
+            Assert.Equal(oLink["VERSION_NO"].ToString(), oLink["REF_VERSION_NO"].ToString());
+            Assert.Equal(oLink["FILE_ID"].ToString(), oLink["REF_FILE_ID"].ToString());
 
             // DeLinkDocument takes the link and the link back away; a referred document that does not exist is refused.
             DataSet oDeLink = oDocument.GetSchemaDelinkDocument();
