@@ -4043,3 +4043,5 @@ ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NO
 -- The document registered for an association and who registered it when (UpdateAssoDocument, ASSOCIATION #229/#1019).
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COLUMN IF NOT EXISTS REGD_IDOC_ID_INT_REV_NO integer,
     ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;
+-- The most references to specters a document may hold (0: no limit), ValidateAddAssoDocument.
+ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;

@@ -1225,6 +1225,8 @@ namespace Wrench_Shared
                 AddReferenceDocsAsso = 6,
                 AddSpecterManually = 7,
                 AddSpecterManuallyNotReleased = 8,
+                // Adding a specter by hand to a document not released is the AddSpecter right, which CSecurity.2 maps for the statuses short of release.
+                AddSpecter = AddSpecterManuallyNotReleased,
                 AddToolpathAttachmentDoc = 9,
                 AddTprDocsAsso = 10,
                 AddUCPIArtifactsDoc = 11,

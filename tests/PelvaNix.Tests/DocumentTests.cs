@@ -1271,14 +1271,14 @@ namespace PelvaNix.Tests
         /// Job 30: a document's file is associated with another document as derived from (a squad check, checked as the
         /// AddSquadCheckComments right, here editing work in progress): the association is written to DOC_INFO_ASSO. A second
         /// one on the same revision is refused while multiple squad checks are not allowed, and a reference to a specter is
-        /// refused for a document whose folder holds no specters.
+        /// refused for a document whose folder holds no specters and written in a folder of specters.
         /// </summary>
         [Fact]
         public void DerivedFromAssociationIsWrittenOncePerRevision()
         {
             CDocument oDocument = SignedIn(71141, out CBaton oBaton);
-            int[] aiDocIds = new int[2], aiFileIds = new int[2];
-            for (int i = 0; i < 2; i++)
+            int[] aiDocIds = new int[3], aiFileIds = new int[3];
+            for (int i = 0; i < 3; i++)
             {
                 DataSet oInput = AddInput(oDocument, Unique("ASSO").Replace(' ', '-'));
                 oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "associated " + i);
@@ -1287,14 +1287,14 @@ namespace PelvaNix.Tests
                 aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
                 aiFileIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
             }
-            string Associate(CEnumerator.Document.Association eType)
+            string Associate(CEnumerator.Document.Association eType, int iFile = 1)
             {
                 DataSet oAsso = oDocument.GetSchemaAddAssoDocument();
                 oAsso.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], 0, DBNull.Value);
                 DataRow oRow = oAsso.Tables["INPUT_DOC_ATTACHMENTS"].NewRow();
                 oRow["PROCESS_ID"] = 1;
                 oRow["ASSO_TYPE"] = (int)eType;
-                oRow["FILE_ID"] = aiFileIds[1];
+                oRow["FILE_ID"] = aiFileIds[iFile];
                 oAsso.Tables["INPUT_DOC_ATTACHMENTS"].Rows.Add(oRow);
                 oBaton.Messages.Clear();
                 oDocument.AddAssoDocument(oAsso);
@@ -1304,6 +1304,18 @@ namespace PelvaNix.Tests
             Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
             Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
             Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
+            // In a folder of specters it is checked as adding a specter (here editing work in progress) and written.
+            Query("UPDATE DP_LEVEL_DOC SET SPECTER_DISPOSITION = 1 WHERE GENO_KEY = 2 RETURNING GENO_KEY");
+            string sSpecter;
+            try
+            {
+                sSpecter = Associate(CEnumerator.Document.Association.ref_to_sp, 2);
+            }
+            finally
+            {
+                Query("UPDATE DP_LEVEL_DOC SET SPECTER_DISPOSITION = 0 WHERE GENO_KEY = 2 RETURNING GENO_KEY");
+            }
+            Assert.True(aiFileIds[2].ToString() == Scalar("SELECT FILE_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 4", aiDocIds[0].ToString())?.ToString(), sSpecter);
 
             // UpdateAssoDocument edits an attachment's description and purpose (on the document's Edit right); the
             // derived-from row is none of the kinds it edits, and an unknown association is refused.
