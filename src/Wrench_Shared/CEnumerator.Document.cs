@@ -1217,12 +1217,16 @@ namespace Wrench_Shared
             {
                 AddAssoDocument = 1,
                 AddDerivedDocsAsso = 2,
+                // A derived-from association is a squad check (ValidateAddAssoDocument counts it under ALLOW_MULTIPLE_SQUAD_CHECK): the AddSquadCheckComments right that CSecurity.2/.3 map.
+                AddSquadCheckComments = AddDerivedDocsAsso,
                 AddDocumentWithParent = 3,
                 ADD_EDIT = 4,
                 ADD_INSERT_DOCUMENTS_INTO_WORKFLOW = 5,
                 AddReferenceDocsAsso = 6,
                 AddSpecterManually = 7,
                 AddSpecterManuallyNotReleased = 8,
+                // Adding a specter by hand to a document not released is the AddSpecter right, which CSecurity.2 maps for the statuses short of release.
+                AddSpecter = AddSpecterManuallyNotReleased,
                 AddToolpathAttachmentDoc = 9,
                 AddTprDocsAsso = 10,
                 AddUCPIArtifactsDoc = 11,

@@ -1280,5 +1280,138 @@ namespace PelvaNix.Tests
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString());
             Assert.Equal((int)CEnumerator.Document.Status.Confirmed, Convert.ToInt32(Scalar("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
         }
+
+        /// <summary>
+        /// Job 30: a document's file is associated with another document as derived from (a squad check, checked as the
+        /// AddSquadCheckComments right, here editing work in progress): the association is written to DOC_INFO_ASSO. A second
+        /// one on the same revision is refused while multiple squad checks are not allowed, and a reference to a specter is
+        /// refused for a document whose folder holds no specters and written in a folder of specters.
+        /// </summary>
+        [Fact]
+        public void DerivedFromAssociationIsWrittenOncePerRevision()
+        {
+            CDocument oDocument = SignedIn(71141, out CBaton oBaton);
+            int[] aiDocIds = new int[3], aiFileIds = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("ASSO").Replace(' ', '-'));
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "associated " + i);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("asso").Replace(' ', '-') + ".pdf";
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+                aiFileIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
+            }
+            string Associate(CEnumerator.Document.Association eType, int iFile = 1)
+            {
+                DataSet oAsso = oDocument.GetSchemaAddAssoDocument();
+                oAsso.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], 0, DBNull.Value);
+                DataRow oRow = oAsso.Tables["INPUT_DOC_ATTACHMENTS"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["ASSO_TYPE"] = (int)eType;
+                oRow["FILE_ID"] = aiFileIds[iFile];
+                oAsso.Tables["INPUT_DOC_ATTACHMENTS"].Rows.Add(oRow);
+                oBaton.Messages.Clear();
+                oDocument.AddAssoDocument(oAsso);
+                return Messages(oBaton);
+            }
+            Associate(CEnumerator.Document.Association.derived_from);
+            Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
+            Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
+            Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
+            // In a folder of specters it is checked as adding a specter (here editing work in progress) and written.
+            Query("UPDATE DP_LEVEL_DOC SET SPECTER_DISPOSITION = 1 WHERE GENO_KEY = 2 RETURNING GENO_KEY");
+            string sSpecter;
+            try
+            {
+                sSpecter = Associate(CEnumerator.Document.Association.ref_to_sp, 2);
+            }
+            finally
+            {
+                Query("UPDATE DP_LEVEL_DOC SET SPECTER_DISPOSITION = 0 WHERE GENO_KEY = 2 RETURNING GENO_KEY");
+            }
+            Assert.True(aiFileIds[2].ToString() == Scalar("SELECT FILE_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 4", aiDocIds[0].ToString())?.ToString(), sSpecter);
+
+            // UpdateAssoDocument edits an attachment's description and purpose (on the document's Edit right); the
+            // derived-from row is none of the kinds it edits, and an unknown association is refused.
+            int iAttachment = Convert.ToInt32(Scalar("INSERT INTO DOC_INFO_ASSO (ASSO_ID, DOC_ID_ASSO, ASSOCIATION_TYPE, LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO, FILE_ID, DESCRIPTION) VALUES (99971141, {0}::int, {1}::int, {2}::int, 0, 0, {3}::int, 'attached') RETURNING ASSO_ID",
+                aiDocIds[1].ToString(), ((int)CEnumerator.Document.AssociationType.Attachment).ToString(), aiDocIds[0].ToString(), aiFileIds[1].ToString()));
+            string Edit(int iAssoId)
+            {
+                DataSet oEdit = oDocument.GetSchemaUpdateAssoDocument();
+                oEdit.Tables["INPUT_MAIN"].Rows.Add(1, iAssoId, "edited", "Review");
+                oBaton.Messages.Clear();
+                return oDocument.UpdateAssoDocument(oEdit) + " " + Messages(oBaton);
+            }
+            Assert.Equal(ReturnCode.Success + " ", Edit(iAttachment));
+            Assert.Equal("edited Review", Query("SELECT DESCRIPTION || ' ' || ASSOC_PURPOSE FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}::int", iAttachment.ToString()).Rows[0][0]);
+            int iDerived = Convert.ToInt32(Scalar("SELECT ASSO_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()));
+            Assert.Contains("its kind of association cannot be edited", Edit(iDerived));
+            Assert.Contains("The association does not exist", Edit(99971142));
+        }
+
+        /// <summary>
+        /// Job 30: a document's link to a referred document (DOC_REF_DOC, as LinkDocument writes it) is brought up to the
+        /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
+        /// replacing its file as a duplicate (ReplaceAssoDocument) does the same; DeLinkDocument takes both links away. An unknown referred document is refused by each.
+        /// </summary>
+        [Fact]
+        public void ReferenceIsUpdatedWithTheLatestOfTheReferredDocument()
+        {
+            CDocument oDocument = SignedIn(71143, out CBaton oBaton);
+            int[] aiDocIds = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("REF").Replace(' ', '-'));
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            }
+            Query("INSERT INTO DOC_REF_DOC (IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO, REF_VERSION_NO, REF_USER_REV_NO_VALUE) VALUES ({0}::int, 0, {1}::int, -1, -1, 'old') RETURNING IDOC_ID", aiDocIds[0].ToString(), aiDocIds[1].ToString());
+            DataSet oLatest = oDocument.GetSchemaUpdateAssoDocumentWithLatest();
+            oLatest.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], aiDocIds[1], (int)CEnumerator.Document.AssociationTypes.Reference);
+            Assert.True(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success, Messages(oBaton));
+            DataRow oLink = Query("SELECT R.REF_INT_REV_NO, R.REF_VERSION_NO, R.REF_FILE_ID, D.VERSION_NO, D.FILE_ID FROM DOC_REF_DOC R JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0}::int", aiDocIds[0].ToString()).Rows[0];
+            Assert.Equal("0", oLink["REF_INT_REV_NO"].ToString());
+            Assert.Equal(oLink["VERSION_NO"].ToString(), oLink["REF_VERSION_NO"].ToString());
+            Assert.Equal(oLink["FILE_ID"].ToString(), oLink["REF_FILE_ID"].ToString());
+            Assert.Equal(aiDocIds[0].ToString(), Scalar("SELECT REF_IDOC_ID FROM DOC_REF_DOC WHERE IDOC_ID = {0}::int", aiDocIds[1].ToString()).ToString());
+
+            oLatest = oDocument.GetSchemaUpdateAssoDocumentWithLatest();
+            oLatest.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[1], aiDocIds[0] + 1000000, (int)CEnumerator.Document.AssociationTypes.Reference);
+            oBaton.Messages.Clear();
+            Assert.False(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success);
+            Assert.Equal("The document or the referred document does not exist.", Messages(oBaton));
+
+            // Replacing the referred document's file as a duplicate (ReplaceAssoDocument) brings the link up to its new version.
+            DataSet oReplace = oDocument.GetSchemaReplaceAssoDocument();
+            DataRow oNew = oReplace.Tables["INPUT_MAIN"].NewRow();
+            oNew["PROCESS_ID"] = 1;
+            oNew["FILE_ID"] = oLink["FILE_ID"];
+            oNew["TEMP_FILE_URL"] = TempFile(oDocument, "replaced");
+            oNew["ORIGINAL_F_NAME"] = "replaced.txt";
+            oNew["FILE_TYPE"] = ".txt";
+            oNew["PARENT_IDOC_ID"] = aiDocIds[0];
+            oNew["ASSO_IDOC_ID"] = aiDocIds[1];
+            oNew["ASSO_TYPE"] = (int)CEnumerator.AssociatedDocType.DUPLICATE;
+            foreach (string sFlag in new[] { "FILE_COMPOSITION", "IS_PUBLISHED", "IS_ENCRYPTED", "MANAGE_PRESERVED_FILE", "REV_REQUIRED" })
+            {
+                oNew[sFlag] = 0;
+            }
+            oReplace.Tables["INPUT_MAIN"].Rows.Add(oNew);
+            Assert.True(oDocument.ReplaceAssoDocument(oReplace) == ReturnCode.Success, Messages(oBaton));
+            oLink = Query("SELECT R.REF_VERSION_NO, R.REF_FILE_ID, D.VERSION_NO, D.FILE_ID FROM DOC_REF_DOC R JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0}::int", aiDocIds[0].ToString()).Rows[0];
+            Assert.Equal("1", oLink["VERSION_NO"].ToString());
+            Assert.Equal(oLink["VERSION_NO"].ToString(), oLink["REF_VERSION_NO"].ToString());
+            Assert.Equal(oLink["FILE_ID"].ToString(), oLink["REF_FILE_ID"].ToString());
+
+            // DeLinkDocument takes the link and the link back away; a referred document that does not exist is refused.
+            DataSet oDeLink = oDocument.GetSchemaDelinkDocument();
+            oDeLink.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[1], DBNull.Value, aiDocIds[0]);
+            Assert.True(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM DOC_REF_DOC WHERE {0}::int IN (IDOC_ID, REF_IDOC_ID)", aiDocIds[0].ToString())));
+            oDeLink.Tables["INPUT_MAIN"].Rows[0]["REF_IDOC_ID"] = aiDocIds[0] + 1000000;
+            oBaton.Messages.Clear();
+            Assert.False(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success);
+            Assert.Equal("The file or document does not exist.", Messages(oBaton));
+        }
     }
 }
