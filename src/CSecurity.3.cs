@@ -147,6 +147,8 @@ namespace PelvaNix
                         case nameof(SecurityTypes.ViewCost):
                         // Viewing the work orders (certificates of payment) of a project is the View right of the project type.
                         case nameof(CEnumerator.Project.Security.WO_SEC_View):
+                        // Reading a class's characteristic links (GetCustomClassCharLinkList/Details pass Operations.View with it) is the masters' View right.
+                        case nameof(CEnumerator.Masters.Security.CustomPropertyTemplate):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();

@@ -175,7 +175,7 @@ namespace PelvaNix.Tests
         public void CharacteristicsAreLinkedToAClassChangedAndRemoved()
         {
             string sToken = TestSession.Open(50100);
-            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
             int[] aiChars = new int[2];
             for (int i = 0; i < 2; i++)
             {
@@ -198,6 +198,12 @@ namespace PelvaNix.Tests
                 new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 2 }
             }));
             Assert.Equal(aiChars[0] + " 1", Scalar("SELECT STRING_AGG(CHAR_ID || ' ' || IS_MANDATORY, ',') FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString()).ToString());
+            // The class's links are read back with the masters' View right; a read naming no class is refused.
+            DataResponse oLinks = new GateWay.CCustomProperties().GetCustomClassCharLinkDetails(Request(sToken, ("CLASS_ID", iClassId)));
+            Assert.Equal(aiChars[0], Convert.ToInt32(Field(Assert.Single(oLinks.DataList["ClassChars"]), "CHAR_ID")));
+            Assert.Equal(1, Convert.ToInt32(Field(Assert.Single(oLinks.DataList["ClassCharLinks"]), "CHAR_COUNT")));
+            Assert.Contains(new GateWay.CCustomProperties().GetCustomClassCharLinkList(Request(sToken)).DataList["ClassCharLinks"], r => Convert.ToInt32(Field(r, "CLASS_ID")) == iClassId);
+            Assert.Equal("Give the CLASS_ID of the class to read.", Assert.Single(new GateWay.CCustomProperties().GetCustomClassCharLinkDetails(Request(sToken)).ProcessDetails[0].Errors));
 
             ProcessResponse oUnknown = Link(99999, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[0], OPERATION_ID = 0 } });
             Assert.Equal((int)ReturnCode.Failure, oUnknown.ProcessDetails[0].ProcessStatus);
