@@ -35,6 +35,8 @@ namespace PelvaNix.Tests
             DataTable oRows = AgeingRows(iOrderId);
             Assert.Single(oRows.Rows);
             Assert.Equal("1|5|10|20", string.Join("|", oRows.Rows[0].ItemArray));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageAgeingDays(oInput));
+            Assert.Contains("Ageing days are set for a genealogy node of the project already.", oBaton.Messages.Select(m => m.ToString()));
 
             // The limits are changed (BizLogic #58, UpdateGenoAgeingDays).
             oInput = oProjects.GetSchemaManageAgeingDays();
