@@ -35,7 +35,8 @@ namespace Wrench_Shared
         /// <summary>FalseTrue values as the callers name them; spellings of one name are aliases.</summary>
         public enum FalseTrue
         {
-            False = 1,
+            // ValidateManageOrigin looks for the origin's default user among those not disabled (USERDISABLED 0, as 1 is disabled).
+            False = 0,
         }
 
         /// <summary>FastTrackCR values as the callers name them; spellings of one name are aliases.</summary>

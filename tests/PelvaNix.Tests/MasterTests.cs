@@ -308,6 +308,24 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
+        /// <summary>Job 8: an external origin (ORIGIN_TYPE 1) takes an active user of its own as its default user, and that user's e-mail (GetOriginDetails); a user of no origin is refused.</summary>
+        [Fact]
+        public void ExternalOriginTakesAnActiveUserOfItsOwnAsDefaultUser()
+        {
+            string sToken = TestSession.Open(71060);
+            Func<OriginMaster, ProcessResponse> Manage = o => new GateWay.CMaster().ManageOrigin(new OriginMasterRequest { Token = sToken, originMaster = new List<OriginMaster> { o } });
+            ProcessResponse oAdded = Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 1, ORIGIN_CODE = Unique("V").Replace(" ", ""), ORIGIN_NAME = Unique("Vendor") });
+            AssertSucceeded(oAdded);
+            int iOrigin = oAdded.ObjectInfo[0].ObjectId;
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, ORIGIN_ID, EXT_MAIL_ID) VALUES (71061, {0}, {0}, {1}::int, 'vendor@example.org') RETURNING USER_ID", Unique("V"), iOrigin.ToString());
+            Func<int, OriginMaster> Defaulted = iUser => new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 2, ORIGIN_ID = iOrigin, ORIGIN_TYPE = 1, ORIGIN_NAME = "Vendor", DEFAULT_USER_ID = iUser };
+
+            Assert.Equal("The default user of the origin is not an active user of the origin.", Assert.Single(Manage(Defaulted(1)).ProcessDetails[0].Errors));
+            AssertSucceeded(Manage(Defaulted(71061)));
+            List<BaseDataType> oOrigin = Assert.Single(new GateWay.CMaster().GetOriginDetails(Request(sToken, ("ORIGIN_ID", iOrigin))).DataList["ORIGIN"]);
+            Assert.Equal("71061 vendor@example.org", Field(oOrigin, "DEFAULT_USER_ID") + " " + Field(oOrigin, "EMAIL"));
+        }
+
         #endregion
 
         #region Job 12: object types
