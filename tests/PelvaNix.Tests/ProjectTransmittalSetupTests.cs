@@ -152,6 +152,9 @@ namespace PelvaNix.Tests
             oGroupWise.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
             oGroupWise.Tables["INPUT_SUBMITTAL_TYPE_CODE_ADD"].Rows.Add(1, sCode + "A", int.Parse(sGroup));
             Assert.True(oProjects.ManageGroupWiseSubmittalTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oGroupWise.Tables["INPUT_SUBMITTAL_TYPE_CODE_ADD"].Rows[0]["GROUP_CODE"] = 999999;
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageGroupWiseSubmittalTypeForProject(oGroupWise));
+            Assert.Contains("The user group given does not exist.", oBaton.Messages.Select(m => m.ToString()));
             // Both read the group-wise types as they were (GetGroupWiseTransmittalTypeForProject / GetGroupWiseSubmittalTypeForProject) for the log.
             Assert.DoesNotContain(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("SQL bank"));
             // ... and log each change on the project (TT9Management, 43; the old rows' IS_EXISTS tells an assignment already made).
