@@ -171,6 +171,10 @@ namespace PelvaNix.Tests
             DataSet oAgain = BulkAreas("B1");
             oProjects.BulkImportArea(oAgain);
             Assert.Equal("-1 The area code B1 is already used in the project.", oAgain.Tables["INPUT_MAIN"].Rows[0]["_PROCESS_STATUS_"] + " " + oAgain.Tables["INPUT_MAIN"].Rows[0]["_NUCLEUS_ERROR_MESSAGE_"]);
+            DataSet oOrphan = BulkAreas("B3");
+            oOrphan.Tables["INPUT_AREA_DTL"].Rows[0]["PARENT_SL_NO_ORDER_AREA"] = 9;
+            Assert.NotEqual(ReturnCode.Success, oProjects.BulkImportArea(oOrphan));
+            Assert.Contains("An area names as its parent a serial number that no area of the import has.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet ViewResources(string sTable, params string[] asLogins)
             {
