@@ -184,6 +184,11 @@ namespace PelvaNix.Tests
             {
                 Assert.Equal("C1", TestSession.Scalar("SELECT A.AREA_CODE FROM ORDER_AREA A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE O.ORDER_NO = {0}", sCopy).ToString());
             }
+            DataSet oUnknownProperty = oProjects.GetSchemaCopyPasteProjectBulk();
+            oUnknownProperty.Tables["INPUT_MAIN"].Rows.Add(1, iFirst, TestSession.Unique("P17"), "Copy", new DateTime(2026, 1, 5), new DateTime(2027, 12, 17));
+            oUnknownProperty.Tables["PROJECT_PROPERTIES"].Rows.Add(1, 9999);
+            Assert.NotEqual(ReturnCode.Success, oProjects.CopyPasteProjectBulk(oUnknownProperty));
+            Assert.Contains("A project property given to copy is not known.", oBaton.Messages.Select(m => m.ToString()));
             // Without a property list (the default) a new project is made from the source's general settings only.
             DataSet oPlain = oProjects.GetSchemaCopyPasteProject();
             string sPlain = TestSession.Unique("P17");
