@@ -167,6 +167,9 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ManageGroupWiseTransTypeForProject(oGroupWise) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters }));
             Assert.Equal(sGroup + "|", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString())));
+            oGroupWise.Tables["INPUT_TRANS_TYPE_CODE_ADD"].Rows.Add(1, sCode + "Z", int.Parse(sGroup));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageGroupWiseTransTypeForProject(oGroupWise));
+            Assert.Contains("The transmittal type " + sCode + "Z is not set up for the project.", oBaton.Messages.Select(m => m.ToString()));
             oGroupWise.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 999999;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageGroupWiseTransTypeForProject(oGroupWise));
