@@ -118,6 +118,9 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["ORDER_DESCRIPTION"] = "Revised " + sFirst;
             Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["CALENDAR_ID"] = 990000;
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oUpdate));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The calendar given does not exist.");
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
@@ -181,6 +184,11 @@ namespace PelvaNix.Tests
             {
                 Assert.Equal("C1", TestSession.Scalar("SELECT A.AREA_CODE FROM ORDER_AREA A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE O.ORDER_NO = {0}", sCopy).ToString());
             }
+            DataSet oUnknownProperty = oProjects.GetSchemaCopyPasteProjectBulk();
+            oUnknownProperty.Tables["INPUT_MAIN"].Rows.Add(1, iFirst, TestSession.Unique("P17"), "Copy", new DateTime(2026, 1, 5), new DateTime(2027, 12, 17));
+            oUnknownProperty.Tables["PROJECT_PROPERTIES"].Rows.Add(1, 9999);
+            Assert.NotEqual(ReturnCode.Success, oProjects.CopyPasteProjectBulk(oUnknownProperty));
+            Assert.Contains("A project property given to copy is not known.", oBaton.Messages.Select(m => m.ToString()));
             // Without a property list (the default) a new project is made from the source's general settings only.
             DataSet oPlain = oProjects.GetSchemaCopyPasteProject();
             string sPlain = TestSession.Unique("P17");
