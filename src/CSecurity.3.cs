@@ -130,6 +130,8 @@ namespace PelvaNix
                         case nameof(SecurityTypes.Delete):
                         // Removing a submittal in authoring is the Delete right of the submittal object type.
                         case nameof(CEnumerator.Submittal.Security.REMOVE_IN_AUTH):
+                        // The full snag list access RemoveSnagGroup asks to remove a snag group is the Delete right, as RemoveNCRGroup asks Delete of an NCR group.
+                        case nameof(CEnumerator.SnagList.Security.Full):
 
                             sUserAccess = "CAN_DELETE";
                             if (eEntityTypeBaton == Objects.BOM)

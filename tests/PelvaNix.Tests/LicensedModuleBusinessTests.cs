@@ -528,6 +528,22 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = -1, GROUP_NAME = "Level 9", ORIGIN_ID = 67626 } }));
             Assert.Equal(new[] { "The snag group does not exist." }, oBaton.Messages.Select(m => m.Message));
+
+            // RemoveSnagGroup asks full snag list access, the Delete right on snag objects: refused without it; with it the group
+            // and its users are removed (DEFECTMANAGEMENT #5-#8@CDefectManagement.6) and the renamed group stays.
+            SnagGroup oGone = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 3 finishes", ORIGIN_ID = 67626 },
+                snagGroupResolveUsers = new List<SnagGroupResolveUser> { new SnagGroupResolveUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateSnagGroup(oGone) == ReturnCode.Success, Messages(oBaton));
+            TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_DELETE = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.SnagList).ToString());
+            SnagGroup oRemove = new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGone.snagGroupHeader.SNAG_GROUP_ID } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveSnagGroup(oRemove));
+            Assert.Contains("the right to delete", Messages(oBaton));
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.SnagList, "ADMIN", (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.Delete);
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.RemoveSnagGroup(oRemove) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0 0", TestSession.Scalar("SELECT (SELECT count(*) FROM SNAG_GROUP_HDR WHERE SNAG_GROUP_ID = {0}) || ' ' || (SELECT count(*) FROM SNAG_GROUP_RESOLVE_USERS WHERE SNAG_GROUP_ID = {0})", oGone.snagGroupHeader.SNAG_GROUP_ID.ToString()));
+            Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
         }
 
         /// <summary>

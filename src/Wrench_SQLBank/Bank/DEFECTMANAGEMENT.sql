@@ -12,6 +12,16 @@ WHERE SNAG_GROUP_ID = {0} {1}
 --#4 FETCH_SNAG_GROUP_RESOLVE_USERS (CDefectManagement.GetSnagGroupDetails): the resolve users of snag group {0}, filter {1}
 SELECT * FROM (SELECT R.SNAG_GROUP_ID, R.USER_ID, U.LOGIN_NAME, U.USER_NAME FROM SNAG_GROUP_RESOLVE_USERS R LEFT JOIN USER_MSTR U ON U.USER_ID = R.USER_ID) RESOLVE_USERS
 WHERE SNAG_GROUP_ID = {0} {1}
+--#2@CDefectManagement.6 FETCH_SNAG_GROUP_DETAILS (CDefectManagement.RemoveSnagGroup): the header of snag group {0} (its order and name), with no filter
+SELECT SNAG_GROUP_ID, ORDER_ID, GROUP_NAME FROM SNAG_GROUP_HDR WHERE SNAG_GROUP_ID = {0}
+--#6@CDefectManagement.6 LOGGING_REMOVE_SNAG_GROUP_DETAILS (CDefectManagement.RemoveSnagGroup): removes the header of snag group {0} ({1} is this server)
+DELETE FROM SNAG_GROUP_HDR WHERE SNAG_GROUP_ID = {0}
+--#8@CDefectManagement.6 LOGGING_REMOVE_SNAG_GROUP_RESOLVE_USERS (CDefectManagement.RemoveSnagGroup): the resolve users of snag group {0} ({1} is this server)
+DELETE FROM SNAG_GROUP_RESOLVE_USERS WHERE SNAG_GROUP_ID = {0}
+--#7@CDefectManagement.6 LOGGING_REMOVE_SNAG_GROUP_NOTIFICATION_USERS (CDefectManagement.RemoveSnagGroup): the notification users of snag group {0} ({1} is this server)
+DELETE FROM SNAG_GROUP_NOTIFICATION_USERS WHERE SNAG_GROUP_ID = {0}
+--#5@CDefectManagement.6 LOGGING_REMOVE_SNAG_GROUP_CLOSURE_USERS (CDefectManagement.RemoveSnagGroup): the closure users of snag group {0} ({1} is this server)
+DELETE FROM SNAG_GROUP_CLOSURE_USERS WHERE SNAG_GROUP_ID = {0}
 --#30@CDefectManagement.34 (GetIssueList ISSUE_LIST, a user of an internal origin): the issues of the order {0} ("=<ORDER_ID>", or "> 0" for every order), filter {1}; {2} adds the custom property columns (",COL,...") shown in the list
 SELECT * FROM (SELECT I.ISSUE_ID, I.ORDER_ID, M.ORDER_NO, I.ISSUE_REF_NO, I.ISSUE_DESCRIPTION, I.ORIGIN_ID, O.ORIGIN_NAME, I.DEFECT_CATEGORY_ID, I.ORD_AREA_ID,
     I.ISSUE_LOCATION, I.ISSUE_PRIORITY, I.TARGET_DATE, I.SEVERITY, I.APPROVER, I.SPECIALISATION_ID, I.VENDOR_ID, I.ISSUE_STATUS, I.CREATED_BY, I.CREATED_ON,
