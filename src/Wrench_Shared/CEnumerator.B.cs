@@ -687,15 +687,17 @@ namespace Wrench_Shared
         /// <summary>Bool values as the callers name them; spellings of one name are aliases.</summary>
         public enum Bool
         {
-            FALSE = 1,
-            TRUE = 2,
+            // CPersonalFolder.32 reads the same ENABLE_PROJ_SECURITY/SHOW_PROJ_INDEPENDENT_DOCS flags as 0/1.
+            FALSE = 0,
+            TRUE = 1,
         }
 
         /// <summary>BOOLEAN values as the callers name them; spellings of one name are aliases.</summary>
         public enum BOOLEAN
         {
-            FALSE = 1,
-            TRUE = 2,
+            // CDefectManagement.19 filters the same IS_MANDATORY/IS_OBSOLETE columns with 1 and 0.
+            FALSE = 0,
+            TRUE = 1,
         }
 
         /// <summary>BooleanFlag values as the callers name them; spellings of one name are aliases.</summary>

@@ -418,7 +418,8 @@ namespace Wrench_Shared
         /// <summary>NoYesEnum values as the callers name them; spellings of one name are aliases.</summary>
         public enum NoYesEnum
         {
-            NO = 1,
+            // CMaster.17 reads CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 as "may not override".
+            NO = 0,
         }
 
         /// <summary>NucleusMessageBank values as the callers name them; spellings of one name are aliases.</summary>

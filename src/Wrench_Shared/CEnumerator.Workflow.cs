@@ -630,7 +630,8 @@ namespace Wrench_Shared
             /// <summary>RowCount values as the callers name them; spellings of one name are aliases.</summary>
             public enum RowCount
             {
-                Zero = 1,
+                // CWorkflow.40 compares a Select(...).Length with it to add a login not yet listed.
+                Zero = 0,
             }
             /// <summary>RunRoutingStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RunRoutingStatus
