@@ -150,8 +150,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
             // The stage's owner-role entry is not the one that completes it (BizLogic 154@CWorkflow.35): its resource (TO) entry is.
-            DataRow oPlain = oRouted.Tables[0].AsEnumerable().First(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
-            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oPlain["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oPlain["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
+            DataRow oOwnerRole = oRouted.Tables[0].AsEnumerable().First(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
+            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oOwnerRole["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oOwnerRole["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
             Assert.Equal("The workflow step is not a work review step, so it cannot be completed.", Messages(oBaton));
             oBaton.Messages.Clear();
