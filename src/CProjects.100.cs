@@ -44,7 +44,8 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2));
                 }
 
-                if (ValidateDataRemoveOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.NoOperationPerformed)
+                // The data check answers Failure on each refusal and Success otherwise (CProjects.99).
+                if (ValidateDataRemoveOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     return oReturnCode;
                 }
@@ -333,7 +334,8 @@ namespace PelvaNix
                 #region Add Order Trans Type, Dist List, Group, External Recepient
                 if (oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION") || oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP") || oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"))
                 {
-                    if (AddOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.NoOperationPerformed)
+                    // The add answers Failure on each refusal, Warning with no rows and Success once written (CProjects.99).
+                    if (AddOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.Failure)
                     {
                         return oReturnCode;
                     }

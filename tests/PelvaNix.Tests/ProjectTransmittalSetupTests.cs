@@ -239,8 +239,12 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.AddOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0], asUsers[1])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(sType + " " + asUsers[0] + "|" + sType + " " + asUsers[1], Distributed());
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oProjects.AddOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])));
             Assert.Contains("A user is already on this distribution of the transmittal type.", oBaton.Messages.Select(m => m.ToString()));
+            DataSet oNoProcess = Distribution("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0]);
+            oNoProcess.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows[0]["PROCESS_ID"] = System.DBNull.Value;
+            Assert.NotEqual(ReturnCode.Success, oProjects.RemoveOrderTransTypeDistributionList(oNoProcess));
+            Assert.Equal(sType + " " + asUsers[0] + "|" + sType + " " + asUsers[1], Distributed());
             oBaton.Messages.Clear();
             Assert.True(oProjects.ManageOrderTransTypeDistributionList(Distribution("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(sType + " " + asUsers[1], Distributed());
