@@ -53,8 +53,8 @@ namespace PelvaNix
                 }
 
                 // Validation is expected to record its own user message, so this branch returns
-                // without adding one.
-                if (ValidateManageProjectRFITypes(projectRFITypes) == CEnumerator.ReturnCode.Exception)
+                // without adding one. It answers -1 on each refusal and SUCCESS only when all checks pass (CProjects.5).
+                if (ValidateManageProjectRFITypes(projectRFITypes) != CEnumerator.ReturnCode.SUCCESS)
                 {
                     return retVal;                 
                 }
