@@ -48,7 +48,8 @@ namespace PelvaNix
                     return eReturn;
                 }
 
-                if (ValidateDataRemoveMaster(iMasterID, ref oDsInput) == CEnumerator.ReturnCode.NUCLEUS_EXCEPTION)
+                // The data check answers Failure on each refusal and Success otherwise (CMaster.2).
+                if (ValidateDataRemoveMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return eReturn;
                 }

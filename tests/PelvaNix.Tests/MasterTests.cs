@@ -271,6 +271,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual((int)CEnumerator.ProcessStatus.OwnerSuccess, oBlank.ProcessDetails[0].ProcessStatus);
             Assert.Contains("Sheet size may not be left empty.", oBlank.ProcessDetails[0].Errors);
 
+            // A removal naming no record is refused by ValidateDataRemoveMaster.
+            MasterDataResponse oNoKey = ChangeSheetSize(sToken, 3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", "" } });
+            Assert.NotEqual((int)CEnumerator.ProcessStatus.OwnerSuccess, oNoKey.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("Sheet size id must be given to remove the record.", oNoKey.ProcessDetails[0].Errors);
             ChangeSheetSize(sToken, 3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHT_SIZE", iFirst } });
             Assert.Empty(new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 20, ObjectId = iFirst }).DataList["DOC_SIZE_MSTR"]);
             DataResponse oDetails = new GateWay.CMaster().GetMasterDetails(Request(sToken, ("MASTER_ID", 20L), ("OBJECT_ID", (long)iSecond)));
