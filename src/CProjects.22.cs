@@ -142,7 +142,8 @@ namespace PelvaNix
 
                 if (oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.ADD_USER_DISCIPLINE.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_USER_DISCIPLINE.ToString()))
-                { if (ManageuserDiscipline(oDsInput) == ReturnCode.Failure) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString()); } }
+                // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.11).
+                { if (ManageuserDiscipline(oDsInput) == ReturnCode.Undefined) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString()); } }
 
                 #endregion User Discipline Handler
                 #region Timesheet User Handler
@@ -353,7 +354,8 @@ namespace PelvaNix
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP.ToString()) ||
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL.ToString()) ||
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL.ToString()))
-                { if (ManageOrderTransTypeDistributionList(oDsInput) == ReturnCode.Failure) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString()); } }
+                // It answers NoOperationPerformed on each refusal and Success once done (CProjects.100).
+                { if (ManageOrderTransTypeDistributionList(oDsInput) != ReturnCode.Success) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString()); } }
 
                 #endregion TransmittalDistributionList
                 #region Order TransType LCS

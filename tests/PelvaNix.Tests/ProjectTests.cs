@@ -121,6 +121,10 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["CALENDAR_ID"] = 990000;
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oUpdate));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The calendar given does not exist.");
+            DataSet oDiscipline = ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.Disciplines), iFirst);
+            oDiscipline.Tables["ADD_USER_DISCIPLINE"].Rows.Add(1, TestSession.Unique("Nobody"), "CIV");
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oDiscipline));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "A user given does not exist.");
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once

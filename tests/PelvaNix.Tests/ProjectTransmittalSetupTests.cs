@@ -241,6 +241,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageOrderTransTypeDistributionList(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0])));
             Assert.Contains("A user is already on this distribution of the transmittal type.", oBaton.Messages.Select(m => m.ToString()));
+            // The same refusal through UpdateProject, on its own shape for the distribution.
+            DataSet oRevised = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TransTypeDistributionList), iOrderId);
+            oRevised.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].Merge(Distribution("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0]).Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"]);
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oRevised));
             DataSet oNoProcess = Distribution("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION", asUsers[0]);
             oNoProcess.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows[0]["PROCESS_ID"] = System.DBNull.Value;
             Assert.NotEqual(ReturnCode.Success, oProjects.RemoveOrderTransTypeDistributionList(oNoProcess));
