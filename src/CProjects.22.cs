@@ -212,7 +212,8 @@ namespace PelvaNix
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.UPDATE_MOM_BOARD.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_MOM_BOARD.ToString()))
                 {
-                    if (ManageMeetingBoard(oDsInput) == ReturnCode.Failure)
+                    // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.11).
+                    if (ManageMeetingBoard(oDsInput) == ReturnCode.Undefined)
                     { bSuccess = false; }
                     else
                     { sStatusCode.Add(ACTION_PERFORMED.PROJECT_MEETINGBOARD_SUCCESS.ToString()); }

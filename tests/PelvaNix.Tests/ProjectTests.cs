@@ -125,6 +125,10 @@ namespace PelvaNix.Tests
             oDiscipline.Tables["ADD_USER_DISCIPLINE"].Rows.Add(1, TestSession.Unique("Nobody"), "CIV");
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oDiscipline));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "A user given does not exist.");
+            DataSet oBoard = ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.MeetingBoards), iFirst);
+            oBoard.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oBoard));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is not valid"));
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
