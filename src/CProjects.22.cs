@@ -403,7 +403,8 @@ namespace PelvaNix
                 if (oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.ADD_TIMELOG_LOCK_EXCEPTIONS.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.UPDATE_TIMELOG_LOCK_EXCEPTIONS.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_TIMELOG_LOCK_EXCEPTIONS.ToString()))
-                { if (ManageTimeSheetLockExceptions(oDsInput) == ReturnCode.Failure) { bSuccess = false; } else { sStatusCode.Add(ACTION_PERFORMED.PROJECT_TIMELOG_LOCK_EXCEPTIONS_SUCCESS.ToString()); } }
+                // It answers Exception on each refusal and Success once done (CProjects.119).
+                { if (ManageTimeSheetLockExceptions(oDsInput) == ReturnCode.Exception) { bSuccess = false; } else { sStatusCode.Add(ACTION_PERFORMED.PROJECT_TIMELOG_LOCK_EXCEPTIONS_SUCCESS.ToString()); } }
                 #endregion
                 #region Project Rule Access Groups
                 if (oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.ADD_RULE_ACCESS.ToString()) ||

@@ -129,6 +129,10 @@ namespace PelvaNix.Tests
             oBoard.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oBoard));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is not valid"));
+            DataSet oLockException = ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TimesheetLockExceptions), iFirst);
+            oLockException.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, 1, new DateTime(2026, 3, 9), new DateTime(2026, 3, 2), new DateTime(2030, 1, 1));
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oLockException));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The end date of a lock exception is before its start date.");
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
