@@ -1351,7 +1351,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
         /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
-        /// Edit rights is refused, as is an event dated after now or before the project starts.
+        /// Edit rights is refused, as is an event dated after now or before the project starts, and a call naming no task (with the input check's message).
         /// </summary>
         [Fact]
         public void TaskEventsLoggedAreReadBack()
@@ -1388,6 +1388,10 @@ namespace PelvaNix.Tests
                 Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oDated));
                 Assert.Contains(dWhen.Year == 2025 ? "An event cannot be logged at a date before its project starts." : "An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
             }
+            DataSet oNoTask = oWBS.GetSchemaManageTaskEventLog();
+            oNoTask.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oNoTask));
+            Assert.Contains("Column TASK_ID of input table INPUT_MAIN has no value in row 1.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>
