@@ -198,13 +198,14 @@ namespace PelvaNix
         /// Checks the chosen booking code against the codes open to the order, activity, discipline
         /// origin and group. Each failed rule adds its own message to moBaton.Messages rather than
         /// stopping, so several messages can come back from one call. The result is Completed only
-        /// when no rule failed; otherwise it is Undefined, including when an exception is caught.
+        /// when no rule failed; otherwise it is Failure, including when an exception is caught.
         /// </summary>
         public Wrench_Shared.CEnumerator.ReturnCode IsBookingCodeValid(int iOrderId, int iActvityID, string sDiscipline, int iGroupCode, int iBookingCodeId)
         {
             Wrench_Utilities.CDiagnostics loDiagnostics = new Wrench_Utilities.CDiagnostics(ref moBaton);
             Wrench_Utilities.CDBManager loDBManager = null;
-            Wrench_Shared.CEnumerator.ReturnCode loReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Undefined;
+            // Failure, as every caller compares it (CProjects.95/.105, CWorkBreakdownStructure.94/.96, CTimeSheet.6): Undefined went on unrefused.
+            Wrench_Shared.CEnumerator.ReturnCode loReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Failure;
             // This is the starting value; it changes only if the discipline lookup sets it.
             int oOriginId = -1;
             System.Collections.Generic.List<string> loMessagePlaceholder = null;
@@ -304,7 +305,7 @@ namespace PelvaNix
                 else
                 {
                     // Set again here so the failure path never depends on the starting value.
-                    loReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Undefined;
+                    loReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Failure;
                 }
             }
             catch (System.Exception loEx)

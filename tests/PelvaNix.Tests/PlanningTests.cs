@@ -1503,7 +1503,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
         /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
-        /// task's rows back) and the first removed; a date before the project's start is refused. The user has the task View right.
+        /// task's rows back) and the first removed; a date before the project's start is refused, as is a booking code the project does not open. The user has the task View right.
         /// </summary>
         [Fact]
         public void ActualDurationsOfATaskAreBookedByRoleAndByResource()
@@ -1545,6 +1545,19 @@ namespace PelvaNix.Tests
                     Assert.True((Manage(oAdd) == ReturnCode.Success) == (dtDate.Year == 2026), string.Join(" | ", oBaton.Messages));
                 }
                 Assert.Contains("The date of an actual duration is outside the dates of the project.", oBaton.Messages.Select(m => m.ToString()));
+                DataSet oCoded = Schema();
+                oCoded.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                DataRow oCodedRow = oCoded.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                Fill(oCodedRow, new DateTime(2026, 3, 5), 4);
+                oCodedRow["GROUP_ID"] = 67340;
+                if (iKind == 1)
+                {
+                    oCodedRow["LOGIN_NAME"] = sUser;
+                }
+                oCodedRow["BOOKING_CODE_ID"] = 999;
+                oCoded.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oCodedRow);
+                Assert.NotEqual(ReturnCode.Success, Manage(oCoded));
+                Assert.Contains("The booking code is not one of the codes open to this project, activity, discipline and role.", oBaton.Messages.Select(m => m.ToString()));
                 string sIdColumn = asTable[iKind] + "_ID";
                 int[] aiIds = TestSession.Query("SELECT " + sIdColumn + " FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int ORDER BY ACTUAL_DATE", iTaskId.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
                 Assert.Equal(2, aiIds.Length);
