@@ -23,9 +23,10 @@ namespace PelvaNix
             //create a diagnostics just in case we need to debug something
             CDiagnostics oDia = new CDiagnostics(ref moBaton);
             CTools oTools = new CTools(ref moBaton);
-            // This starts as ALERT and becomes SUCCESS only at the very end. Every early return,
-            // failed execution and caught exception therefore reports ALERT.
-            CEnumerator.ReturnCode eReturnCode = CEnumerator.ReturnCode.ALERT;
+            // This starts as Failure and becomes SUCCESS only at the very end. Every early return,
+            // failed execution and caught exception therefore reports Failure, the refusal its caller
+            // ManageNotificationExtendToChild compares (it started as ALERT, which that caller counted as saved).
+            CEnumerator.ReturnCode eReturnCode = CEnumerator.ReturnCode.Failure;
             DataSet odsDB;
             List<string> osSQLs;
             int liTaskID = -1, liNotificationID = -1;
@@ -40,7 +41,7 @@ namespace PelvaNix
                 if (odsInputData == null || odsInputData.Tables.Count == 0 || odsInputData.Tables[0].Rows.Count == 0)
                 {
                     // This rejects a null set, a set with no tables, or an empty first table, and
-                    // returns ALERT before validation runs.
+                    // returns Failure before validation runs.
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2));
                     return eReturnCode;
                 }
@@ -236,7 +237,7 @@ namespace PelvaNix
                     //send the sql to save the notification rules
                     if (oDB.ExecuteSQL(osSQLs) != CEnumerator.ReturnCode.SUCCESS)
                     {
-                        // A failed save adds a Model message and returns ALERT. The finally block
+                        // A failed save adds a Model message and returns Failure. The finally block
                         // still records the end diagnosis.
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Model, 26));
                         return eReturnCode;
@@ -247,7 +248,7 @@ namespace PelvaNix
             //if an error occurs it catches it and puts it in the baton
             catch (Exception oException)
             {
-                // The exception text goes into the baton's messages, and the method returns ALERT
+                // The exception text goes into the baton's messages, and the method returns Failure
                 // after the finally block runs.
                 moBaton.Messages.Add(oException.Message);
             }

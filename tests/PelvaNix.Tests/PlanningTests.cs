@@ -1246,7 +1246,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 25: ManageNotification checks a task's new user notifications (the users exist, Interface #1; the task has none for
-        /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none.
+        /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none;
+        /// ManageNotificationExtendToChild for the task alone refuses it too.
         /// </summary>
         [Fact]
         public void TaskNotificationOfAnUnknownEventTypeIsRefused()
@@ -1271,6 +1272,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageNotification(ref oInput));
             Assert.Equal("A notification names an event type that task notifications do not know. | A user named for a notification does not exist.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0}", iTaskId.ToString())));
+            DataSet oOwn = oWBS.GetSchemaManageNotificationExtendToChild();
+            oOwn.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, 0);
+            oOwn.Tables["INPUT_ADD_TASK_NOTIFICATION"].Rows.Add(1, sUser, 1, 1, DBNull.Value, DBNull.Value, 0);
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageNotificationExtendToChild(ref oOwn));
         }
 
         /// <summary>
