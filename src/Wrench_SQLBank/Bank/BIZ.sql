@@ -41,3 +41,5 @@ SELECT T.TENDER_STATUS, T.BID_OPENING_DATE FROM TENDER_DTL T WHERE T.TENDER_ID =
 UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {1})
 --#8@CTender.30 CreateRecommendation (UPDATE_VENDOR_STATUS): the status of vendor (origin) {2} on tender {1} ({0} the SET list)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#356 GetDPRReportlog: the display name of a task (row prefix {0}; CONFIG_WBS.WBS_LEVEL_DISPLAY_STYLE 0, the default): its own name, as BIZ_WBS #356 for GetAdvancedTaskList on the same setting
+{0}TASK_NAME
