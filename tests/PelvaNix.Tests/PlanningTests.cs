@@ -1626,7 +1626,7 @@ namespace PelvaNix.Tests
             }
 
             // ManageResourceloadingBulk books two more roles with their plan dates and beta curve and refuses an unknown role in its row;
-            // GetResourceLoadingDetails reads the bookings back; BetaDistributeResDetails spreads the hours of one over its plan dates;
+            // GetResourceLoadingDetails reads the bookings back; BetaDistributeResDetails spreads the hours of one over its plan dates and refuses an unknown booking;
             // ManageResDistributionDetails refuses a date with more hours than the first booking has.
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69081, 'Role 69081') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
             DataSet oBulk = oWBS.GetSchemaManageResourceLoading();
@@ -1646,6 +1646,10 @@ namespace PelvaNix.Tests
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
             Succeeded(oWBS.BetaDistributeResDetails(oBeta), oBaton);
             Assert.Equal(20m, oBeta.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["BUDGETED_DURATION"])));
+            DataSet oNoBooking = oWBS.GetSchemaBetaDistributeResDetails();
+            oNoBooking.Tables["INPUT_MAIN"].Rows.Add(1, 999999);
+            Assert.NotEqual(ReturnCode.Success, oWBS.BetaDistributeResDetails(oNoBooking));
+            Assert.Equal("The booking does not belong to a task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oSpread = oWBS.GetSchemaManageResDistributionDetails();
             oSpread.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[0][0]);
