@@ -223,7 +223,7 @@ namespace PelvaNix.Tests
             Assert.Equal(DBNull.Value, oTaskDates["ACT_FINISH_DATE"]);
 
             // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
-            // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule).
+            // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule), a second copy of the same name refused.
             foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), ((object)21199, false) })
             {
                 DataSet oCriteria = oProjects.GetSchemaManageRuleCriteria();
@@ -246,6 +246,10 @@ namespace PelvaNix.Tests
             oCopy.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, iRuleSetId, sRuleSet + " copy");
             Assert.True(oProjects.CopyPasteProjectRule(oCopy) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(3, Convert.ToInt32(TestSession.Scalar("SELECT count(*) FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.RULE_SET_NAME = {0}", sRuleSet + " copy")));
+            DataSet oAgain = oProjects.GetSchemaCopyPasteProjectRule();
+            oAgain.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId, iRuleSetId, sRuleSet + " copy");
+            Assert.NotEqual(ReturnCode.Success, oProjects.CopyPasteProjectRule(oAgain));
+            Assert.Contains("A rule set of this name already exists in the project.", oBaton.Messages.Select(m => m.ToString()));
 
             oRuleSet.Tables["ADD_RULE_WITH_RULESET"].Rows.Clear();
             oRuleSet.Tables["ADD_RULE_SET"].Rows[0]["RULE_SET_ID"] = DBNull.Value;
