@@ -1246,7 +1246,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 25: ManageNotification checks a task's new user notifications (the users exist, Interface #1; the task has none for
-        /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none.
+        /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none;
+        /// ManageNotificationExtendToChild for the task alone refuses it too.
         /// </summary>
         [Fact]
         public void TaskNotificationOfAnUnknownEventTypeIsRefused()
@@ -1271,6 +1272,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageNotification(ref oInput));
             Assert.Equal("A notification names an event type that task notifications do not know. | A user named for a notification does not exist.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0}", iTaskId.ToString())));
+            DataSet oOwn = oWBS.GetSchemaManageNotificationExtendToChild();
+            oOwn.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, 0);
+            oOwn.Tables["INPUT_ADD_TASK_NOTIFICATION"].Rows.Add(1, sUser, 1, 1, DBNull.Value, DBNull.Value, 0);
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageNotificationExtendToChild(ref oOwn));
         }
 
         /// <summary>
@@ -1351,7 +1356,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
         /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
-        /// Edit rights is refused, as is an event dated after now or before the project starts.
+        /// Edit rights is refused, as is an event dated after now or before the project starts, and a call naming no task (with the input check's message).
         /// </summary>
         [Fact]
         public void TaskEventsLoggedAreReadBack()
@@ -1388,6 +1393,10 @@ namespace PelvaNix.Tests
                 Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oDated));
                 Assert.Contains(dWhen.Year == 2025 ? "An event cannot be logged at a date before its project starts." : "An event cannot be logged at a date after now.", oBaton.Messages.Select(m => m.ToString()));
             }
+            DataSet oNoTask = oWBS.GetSchemaManageTaskEventLog();
+            oNoTask.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTaskEventLog(oNoTask));
+            Assert.Contains("Column TASK_ID of input table INPUT_MAIN has no value in row 1.", oBaton.Messages.Select(m => m.ToString()));
         }
 
         /// <summary>
@@ -1499,7 +1508,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
         /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
-        /// task's rows back) and the first removed; a date before the project's start is refused. The user has the task View right.
+        /// task's rows back) and the first removed; a date before the project's start is refused, as is a booking code the project does not open. The user has the task View right.
         /// </summary>
         [Fact]
         public void ActualDurationsOfATaskAreBookedByRoleAndByResource()
@@ -1541,6 +1550,19 @@ namespace PelvaNix.Tests
                     Assert.True((Manage(oAdd) == ReturnCode.Success) == (dtDate.Year == 2026), string.Join(" | ", oBaton.Messages));
                 }
                 Assert.Contains("The date of an actual duration is outside the dates of the project.", oBaton.Messages.Select(m => m.ToString()));
+                DataSet oCoded = Schema();
+                oCoded.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                DataRow oCodedRow = oCoded.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].NewRow();
+                Fill(oCodedRow, new DateTime(2026, 3, 5), 4);
+                oCodedRow["GROUP_ID"] = 67340;
+                if (iKind == 1)
+                {
+                    oCodedRow["LOGIN_NAME"] = sUser;
+                }
+                oCodedRow["BOOKING_CODE_ID"] = 999;
+                oCoded.Tables["INPUT_ADD_" + asKind[iKind] + "_ACTUAL_DURATION"].Rows.Add(oCodedRow);
+                Assert.NotEqual(ReturnCode.Success, Manage(oCoded));
+                Assert.Contains("The booking code is not one of the codes open to this project, activity, discipline and role.", oBaton.Messages.Select(m => m.ToString()));
                 string sIdColumn = asTable[iKind] + "_ID";
                 int[] aiIds = TestSession.Query("SELECT " + sIdColumn + " FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int ORDER BY ACTUAL_DATE", iTaskId.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
                 Assert.Equal(2, aiIds.Length);
@@ -1604,7 +1626,7 @@ namespace PelvaNix.Tests
             }
 
             // ManageResourceloadingBulk books two more roles with their plan dates and beta curve and refuses an unknown role in its row;
-            // GetResourceLoadingDetails reads the bookings back; BetaDistributeResDetails spreads the hours of one over its plan dates;
+            // GetResourceLoadingDetails reads the bookings back; BetaDistributeResDetails spreads the hours of one over its plan dates and refuses an unknown booking;
             // ManageResDistributionDetails refuses a date with more hours than the first booking has.
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69081, 'Role 69081') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
             DataSet oBulk = oWBS.GetSchemaManageResourceLoading();
@@ -1624,6 +1646,10 @@ namespace PelvaNix.Tests
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
             Succeeded(oWBS.BetaDistributeResDetails(oBeta), oBaton);
             Assert.Equal(20m, oBeta.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["BUDGETED_DURATION"])));
+            DataSet oNoBooking = oWBS.GetSchemaBetaDistributeResDetails();
+            oNoBooking.Tables["INPUT_MAIN"].Rows.Add(1, 999999);
+            Assert.NotEqual(ReturnCode.Success, oWBS.BetaDistributeResDetails(oNoBooking));
+            Assert.Equal("The booking does not belong to a task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oSpread = oWBS.GetSchemaManageResDistributionDetails();
             oSpread.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[0][0]);
