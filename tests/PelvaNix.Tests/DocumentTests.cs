@@ -1413,5 +1413,46 @@ namespace PelvaNix.Tests
             Assert.False(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success);
             Assert.Equal("The file or document does not exist.", Messages(oBaton));
         }
+
+        /// <summary>
+        /// An edit that sets the revision requirement (REV_REQ 1, the 0/1 flag) on a new document checks that the next revision is
+        /// in the revision series given, and refuses it when it is not (BIZ_8_DOCUMENT 59); an edit of the series is logged.
+        /// </summary>
+        [Fact]
+        public void RequiringARevisionOutsideTheSeriesIsRefused()
+        {
+            CDocument oDocument = SignedIn(71580, out CBaton oBaton);
+            // A revision series with its first revision only, and another.
+            Query("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES (71580, 'First only'), (71581, 'Other') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (71580, 0, '0'), (71581, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            DataSet oInput = AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["REV_SERIES_ID"] = 71580;
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+            // As CChangeManagement.18 edits REV_REQ: with the approval-status-code check skipped.
+            oUpdate.Tables["INPUT_MAIN"].Columns.Add("SKIP_UPDATE_ASC_SECURITY", typeof(int));
+            DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oEdit["PROCESS_ID"] = "1";
+            oEdit["IDOC_ID"] = oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            oEdit["SKIP_UPDATE_ASC_SECURITY"] = 1;
+            oEdit["REV_REQ"] = 1;
+            oEdit["DOC_STATUS"] = (int)CEnumerator.Document.Status.NEW;
+            oEdit["REV_SERIES_ID"] = 71580;
+            oEdit["REV_NO_INDEX"] = 0;
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUpdate));
+            Assert.Equal("The revision given is not in the document's revision series.", Messages(oBaton));
+
+            // An edit of the series alone is logged with the names of both series (REV_SERIES_HDR_MST.DESCR, CDocument.35).
+            DataSet oSeries = oDocument.GetSchemaUpdateDocument();
+            DataRow oSeriesEdit = oSeries.Tables["INPUT_MAIN"].NewRow();
+            oSeriesEdit["PROCESS_ID"] = "1";
+            oSeriesEdit["IDOC_ID"] = oEdit["IDOC_ID"];
+            oSeriesEdit["REV_SERIES_ID"] = 71581;
+            oSeries.Tables["INPUT_MAIN"].Rows.Add(oSeriesEdit);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.UpdateDocument(oSeries) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("REV_SERIES_ID:First only to Other;", Scalar("SELECT DESCRIPTION FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE 'REV_SERIES_ID%'", oEdit["IDOC_ID"].ToString()));
+        }
     }
 }
