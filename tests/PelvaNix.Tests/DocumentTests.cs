@@ -713,6 +713,10 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(oNone);
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+            // Its details are refused with their text (ValidateDocumentIfExists 258, which had none).
+            DataSet oNoDetails = null;
+            Assert.NotEqual(ReturnCode.Success, oDocument.GetDocumentDetails(99922010, ref oNoDetails));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The document does not exist, or its details could not be read.");
             // An edit naming a template that does not exist is refused (BIZ_8_DOCUMENT 315).
             oNone["IDOC_ID"] = liDocIds[1].ToString();
             oNone["TEMPLATE_ID"] = "99922010";
