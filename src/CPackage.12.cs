@@ -395,7 +395,8 @@ namespace PelvaNix
                 }
 
 
-                if (ValidateDataApprovePackage(oDsInput) == ReturnCode.Failure)
+                // ValidateDataApprovePackage (CPackage.5) answers Undefined when it refuses, never Failure.
+                if (ValidateDataApprovePackage(oDsInput) == ReturnCode.Undefined)
                 {
                     return enumRetVal;
                 }

@@ -587,6 +587,12 @@ namespace PelvaNix.Tests
             oApprove = oPackage.GetSchemaApprovePackage();
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("Give the package to approve.", Messages(oBaton));
+            // One whose row gives no package id stops at its input check, and seeks no package.
+            oBaton.Messages.Clear();
+            oApprove = oPackage.GetSchemaApprovePackage();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Equal("Column PACKAGE_ID of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
             // Its documents are detached only while it is registered; an unknown package is not deleted.
             DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
