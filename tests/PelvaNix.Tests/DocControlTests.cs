@@ -329,6 +329,13 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged).ToString(), oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
+
+            // A recipient who did not create it reads it too (MODULE_TRANSMITTAL #5); one neither its creator nor its recipient is refused.
+            Query("UPDATE TRANSMITTAL_MST SET CREATED_BY = 'ORIGINATOR' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+            Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Query("DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN' RETURNING TRANS_ID", sTransId);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails));
+            Assert.Contains("you neither created it nor receive it", Messages(oBaton));
         }
 
         /// <summary>
