@@ -72,6 +72,8 @@ namespace PelvaNix
                         case nameof(SecurityTypes.Create):
                         // Processing (creating) a transmittal is the Create right of the transmittal object type.
                         case nameof(CEnumerator.Transmittal.Security.ProcessTransmittal):
+                        // Updating a transmittal of current revisions (TRANSMITTED_DOCUMENTS) asks what creating one asks (ProcessTransmittal, CTransmittal.2).
+                        case nameof(CEnumerator.Transmittal.Security.TRANSMITTED_DOCUMENTS):
                         case nameof(CEnumerator.Submittal.Security.CREATE_SUBMITTAL):
                         // Inserting a BOQ item (ManageBOQ's add) is the Create right of the bill of quantities object type.
                         case nameof(CEnumerator.BillOfQuantity.Security.Insert):
@@ -286,6 +288,8 @@ namespace PelvaNix
 
                         case nameof(SecurityTypes.TransmitOldRevision):
                         case nameof(CEnumerator.Transmittal.Security.SetTransmittalRevisionForOldDocuments):
+                        // Updating a transmittal of older revisions (REFERENCE_DOCUMENTS) asks what creating one asks (CTransmittal.2).
+                        case nameof(CEnumerator.Transmittal.Security.REFERENCE_DOCUMENTS):
 
                             sUserAccess = "CAN_TRANSMIT_OLD_REVISION";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 87).ToString();

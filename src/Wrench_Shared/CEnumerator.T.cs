@@ -1114,9 +1114,11 @@ namespace Wrench_Shared
             /// <summary>TransmitOldRevision values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmitOldRevision
             {
-                ActualRevisionOnly = 1,
+                // ValidateUpdateTransmittal (CTransmittal.5) reads these as a document's IS_OLD_REVISION (0 current, 1 older, as
+                // CreateTransmittal selects them) and as TRANSMIT_OLD_REVISION, which CreateTransmittal writes 0/1/2 (2 both, its literal).
+                ActualRevisionOnly = 0,
                 BothActualAndOldRevision = 2,
-                OldRevisionOnly = 3,
+                OldRevisionOnly = 1,
             }
         }
 

@@ -203,6 +203,19 @@ namespace PelvaNix.Tests
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId, "ADMIN", "2026-12-14 10:00:00", "received", "R1");
             Assert.NotEqual(ReturnCode.Success, oTransmittal.Acknowledge(oAck));
             Assert.Contains("Only a distributed transmittal can be acknowledged.", Messages(oBaton));
+
+            // An update attaches a current revision to the second transmittal, which stays one of current revisions (TRANSMIT_OLD_REVISION 0).
+            int iOtherDocId = PutDocument(oBaton, iOrderId);
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId, sSecond, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA");
+            DataRow oAdd = oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].NewRow();
+            oAdd["PROCESS_ID"] = 1;
+            oAdd["IDOC_ID"] = iOtherDocId;
+            oAdd["IS_OLD_REVISION"] = 0;
+            oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].Rows.Add(oAdd);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANS_DOC_DET WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
+            Assert.Equal("0", Scalar("SELECT TRANSMIT_OLD_REVISION FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
         }
 
         /// <summary>
