@@ -349,6 +349,11 @@ namespace PelvaNix.Tests
             Query("DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN' RETURNING TRANS_ID", sTransId);
             Assert.NotEqual(ReturnCode.Success, oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails));
             Assert.Contains("you neither created it nor receive it", Messages(oBaton));
+            // An attachment request for the acknowledgement that names no transmittal is refused with its message (Biz_Transmittal 2).
+            DataSet oAttach = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
+            Assert.Contains("The acknowledgement request is incomplete", Messages(oBaton));
         }
 
         /// <summary>
