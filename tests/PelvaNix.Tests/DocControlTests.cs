@@ -203,6 +203,19 @@ namespace PelvaNix.Tests
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, iFirstId, "ADMIN", "2026-12-14 10:00:00", "received", "R1");
             Assert.NotEqual(ReturnCode.Success, oTransmittal.Acknowledge(oAck));
             Assert.Contains("Only a distributed transmittal can be acknowledged.", Messages(oBaton));
+
+            // An update attaches a current revision to the second transmittal, which stays one of current revisions (TRANSMIT_OLD_REVISION 0).
+            int iOtherDocId = PutDocument(oBaton, iOrderId);
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId, sSecond, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA");
+            DataRow oAdd = oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].NewRow();
+            oAdd["PROCESS_ID"] = 1;
+            oAdd["IDOC_ID"] = iOtherDocId;
+            oAdd["IS_OLD_REVISION"] = 0;
+            oInput.Tables["INPUT_TRANS_DOC_DETAILS_ADD"].Rows.Add(oAdd);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANS_DOC_DET WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
+            Assert.Equal("0", Scalar("SELECT TRANSMIT_OLD_REVISION FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
         }
 
         /// <summary>
@@ -329,6 +342,18 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged).ToString(), oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
+
+            // A recipient who did not create it reads it too (MODULE_TRANSMITTAL #5); one neither its creator nor its recipient is refused.
+            Query("UPDATE TRANSMITTAL_MST SET CREATED_BY = 'ORIGINATOR' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+            Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Query("DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN' RETURNING TRANS_ID", sTransId);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails));
+            Assert.Contains("you neither created it nor receive it", Messages(oBaton));
+            // An attachment request for the acknowledgement that names no transmittal is refused with its message (Biz_Transmittal 2).
+            DataSet oAttach = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
+            Assert.Contains("The acknowledgement request is incomplete", Messages(oBaton));
         }
 
         /// <summary>
@@ -587,6 +612,12 @@ namespace PelvaNix.Tests
             oApprove = oPackage.GetSchemaApprovePackage();
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("Give the package to approve.", Messages(oBaton));
+            // One whose row gives no package id stops at its input check, and seeks no package.
+            oBaton.Messages.Clear();
+            oApprove = oPackage.GetSchemaApprovePackage();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value);
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Equal("Column PACKAGE_ID of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
             // Its documents are detached only while it is registered; an unknown package is not deleted.
             DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
             oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
