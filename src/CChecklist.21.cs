@@ -86,7 +86,8 @@ namespace PelvaNix
                         return CEnumerator.ReturnCode.ERROR;
                     }
                 }
-                else if (iObjType == (Int32)CEnumerator.Objects.TASK)
+                // A task's assignment is OBJECT_TYPE 1, as CChecklist.14 reads this column ("Project Task") and CChecklist.22 writes it.
+                else if (iObjType == (Int32)CEnumerator.CMObjectType.Task)
                 {
                     if (new CSecurity(ref moBaton).CheckSecurity
                         ((CEnumerator.Objects)CEnumerator.Objects.TASK, iObjId, (CEnumerator.Task.Security)CEnumerator.Task.Security.SetChecklist, moBaton.msLoginName)
