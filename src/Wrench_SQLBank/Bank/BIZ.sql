@@ -41,3 +41,7 @@ SELECT T.TENDER_STATUS, T.BID_OPENING_DATE FROM TENDER_DTL T WHERE T.TENDER_ID =
 UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {1})
 --#8@CTender.30 CreateRecommendation (UPDATE_VENDOR_STATUS): the status of vendor (origin) {2} on tender {1} ({0} the SET list)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#1@CWorkflow.15 ValidateCloseRoute: the object of workflow run {0} (object id and object type code), as #1@CWorkflow.20
+SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
+--#5@CWorkflow.15 ValidateCloseRoute: the route sub type and progress-and-closure mode of entry {2} of routing {1} of run {0}
+SELECT ROUTE_SUB_TYPE, PROGRESS_AND_CLOSURE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}

@@ -845,3 +845,6 @@ UPDATE COP_ATTACHMENTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT
 DELETE FROM COP_OBJECTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
 --#1006@CCertificateOfPayment.6 ManageCOP: the object {2} of object type {3} that certificate {1} certifies takes the SET list {0} (its certifying amount)
 UPDATE COP_OBJECTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
+--#3@CWorkflow.51 ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
+SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
+    JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
