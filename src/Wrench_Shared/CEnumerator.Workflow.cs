@@ -146,8 +146,9 @@ namespace Wrench_Shared
             /// <summary>IsRead values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsRead
             {
-                IS_NEW_TASK = 1,
-                IS_READ = 2,
+                // WF_RUN_ROUTING_HISTORY.IS_READ: CWorkflow.30 writes 0 for a new entry, CWorkflow.8 offers it from 0 to 1.
+                IS_NEW_TASK = 0,
+                IS_READ = 1,
             }
             /// <summary>LinkType values as the callers name them; spellings of one name are aliases.</summary>
             public enum LinkType

@@ -442,6 +442,27 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void RoutingEntryIsMarkedReadAndUnreadWithinTheReadFlagsRange()
+        {
+            // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.31), read back by GetRoutingDetails: read (1)
+            // and back to not read (0, which a new entry carries); a flag out of that range is refused.
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(71664);
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            foreach (int iFlag in new[] { 1, 0, 2 })
+            {
+                oBaton.Messages.Clear();
+                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "IS_READ", iFlag.ToString());
+                Assert.Equal(iFlag < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(iFlag < 2 ? "" : "The read flag of a routing entry is 0 (not read) or 1 (read).", Messages(oBaton));
+                Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+                Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
+            }
+        }
+
+        [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
             int iTeamId = MasterSetupTests.NewTeam(TestSession.Open(28002), Unique("Team"));

@@ -372,3 +372,5 @@ SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID, BATCH_MAIL_ID FROM MAIL_BOX WHERE MESS
 SELECT MESSAGE_CONTENT_ID, MESSAGE_CONTENT AS MESSAGE, MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}
 --#1019@CUtility.59 ManageScheduledProcess (operation 3): the mails that carry message content {1} take the SET list {0} (its message file and the message's plain text)
 UPDATE MAIL_BOX SET {0} WHERE MESSAGE_CONTENT_ID = {1}
+--#1004@CWorkflow.31 ProcessUpdateRoutingDetails: entry {3} of routing {2} of run {1} takes the SET list {0} (its read flag, progress, status or alert status)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
