@@ -414,6 +414,17 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
+
+            // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
+            // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).
+            oBaton.Messages.Clear();
+            DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataSet oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend));
+            Assert.Equal("The stage does not route on by itself: automatic routing is not enabled for it.", Messages(oBaton));
         }
 
         [Fact]
@@ -428,6 +439,27 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+        }
+
+        [Fact]
+        public void RoutingEntryIsMarkedReadAndUnreadWithinTheReadFlagsRange()
+        {
+            // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.31), read back by GetRoutingDetails: read (1)
+            // and back to not read (0, which a new entry carries); a flag out of that range is refused.
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(71664);
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            foreach (int iFlag in new[] { 1, 0, 2 })
+            {
+                oBaton.Messages.Clear();
+                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "IS_READ", iFlag.ToString());
+                Assert.Equal(iFlag < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(iFlag < 2 ? "" : "The read flag of a routing entry is 0 (not read) or 1 (read).", Messages(oBaton));
+                Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+                Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
+            }
         }
 
         [Fact]

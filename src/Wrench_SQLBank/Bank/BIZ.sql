@@ -43,3 +43,7 @@ UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.I
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#356 GetDPRReportlog: the display name of a task (row prefix {0}; CONFIG_WBS.WBS_LEVEL_DISPLAY_STYLE 0, the default): its own name, as BIZ_WBS #356 for GetAdvancedTaskList on the same setting
 {0}TASK_NAME
+--#1@CWorkflow.15 ValidateCloseRoute: the object of workflow run {0} (object id and object type code), as #1@CWorkflow.20
+SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
+--#5@CWorkflow.15 ValidateCloseRoute: the route sub type and progress-and-closure mode of entry {2} of routing {1} of run {0}
+SELECT ROUTE_SUB_TYPE, PROGRESS_AND_CLOSURE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}
