@@ -275,7 +275,8 @@ namespace Wrench_Shared
                 Certify = 2,
                 Delete = 3,
                 Reject = 4,
-                Submit = 5,
+                // SubmitCOP sets it as copDetails.OPERATION_ID, which ValidateManageCOP reads as OperationType.Submit.
+                Submit = (int)OperationType.Submit,
             }
             /// <summary>RowBasedSQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum RowBasedSQL

@@ -120,7 +120,15 @@ namespace PelvaNix.Tests
             // The third, given its certification amount and submitted, is rejected with remarks (RejectCOP asks the certifier's right) and read
             // back rejected; the rejected certificate is removed (DeleteCertificateOfPayment on the node, which RemoveCOP asks as
             // ManageCertificateOfPayment) and leaves the list; the approved one is not removed.
+            // Its submit is refused while its stored job orders certify more than its certification amount (ValidateManageCOP's submit check).
+            oJOC.OPERATION_ID = (int)CEnumerator.OperationType.Create;
+            oJOC.CERTIFYING_AMOUNT = 100m;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, CERTIFICATION_AMOUNT = 500m }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, CERTIFICATION_AMOUNT = 40m } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Failure, oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The certifying amounts of the job orders go beyond the certification amount.");
+            oJOC.OPERATION_ID = (int)CEnumerator.OperationType.Delete;
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
             oBaton.Messages.Clear();
             Assert.True(oCOPs.RejectCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, REJECT_REMARKS = "Quantities not agreed" } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
