@@ -785,13 +785,15 @@ namespace Wrench_Shared
         /// <summary>AUTH_METHOD values as the callers name them; spellings of one name are aliases.</summary>
         public enum AUTH_METHOD
         {
-            Two_Factor_Authentication = 1,
+            // CMaster.17 reads the origin's AUTHENTICATION_METHOD as 0 in the same OTP check.
+            Two_Factor_Authentication = 0,
         }
 
         /// <summary>AUTH_MODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum AUTH_MODE
         {
-            OTP = 1,
+            // CMaster.17 reads AUTHENTICATION_MODE as 2 where a one-time password is asked.
+            OTP = 2,
         }
 
         /// <summary>AuthenticatedObjectType values as the callers name them; spellings of one name are aliases.</summary>

@@ -2234,7 +2234,8 @@ namespace Wrench_Shared
         /// <summary>MULTI_FACTOR_AUTH_OTP_SOURCE values as the callers name them; spellings of one name are aliases.</summary>
         public enum MULTI_FACTOR_AUTH_OTP_SOURCE
         {
-            Email = 1,
+            // CMaster.17 reads the column as 0 for the e-mail OTP check and 2 for the mobile one.
+            Email = 0,
             Mobile = 2,
         }
 

@@ -83,6 +83,38 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void OriginAskingAnOneTimePasswordByMailOrMobileRefusesAUserWithoutThem()
+        {
+            // ValidateCreateUser reads the origin's two-factor OTP setting as CMaster.17 does: method 0, mode 2, source 0 (mail) or 2 (mobile), not to be overridden.
+            Fixture(71780, 71780);
+            Fixture(71781, 71781);
+            TestSession.Scalar("UPDATE ORIGIN SET AUTHENTICATION_METHOD = 0, AUTHENTICATION_MODE = 2, MULTI_FACTOR_AUTH_OTP_SOURCE = CASE ORIGIN_ID WHEN 71780 THEN 0 ELSE 2 END, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 WHERE ORIGIN_ID IN (71780, 71781) RETURNING 1");
+            string sToken = TestSession.Open(71780);
+            User oNoMail = NewUser("K.OTP.MAIL", 71780, 71780);
+            oNoMail.userInfo.USER_ID = 0;
+            User oNoMobile = NewUser("K.OTP.MOBILE", 71781, 71781);
+            oNoMobile.userInfo.USER_ID = 0;
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oNoMail, oNoMobile } });
+
+            ProcessDetail oDetail = oRefused.ProcessDetails.Single();
+            Assert.Equal(-1, oDetail.ProcessStatus);
+            Assert.Contains("The origin signs its users in with a one-time password by e-mail: give the user's e-mail address.", oDetail.Errors);
+            Assert.Contains("The origin signs its users in with a one-time password by SMS: give the user's mobile number and its country code.", oDetail.Errors);
+            Assert.Equal(0, System.Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ('K.OTP.MAIL', 'K.OTP.MOBILE')")));
+
+            // With its address the user is made; a second user given the same address is refused (MASTER #20029).
+            User oMailed = NewUser("K.OTP.MAIL", 71780, 71780);
+            oMailed.userInfo.EXTERNAL_EMAIL_ID = "k.otp.mail@example.com";
+            TestSession.AssertSucceeded(new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }));
+            oMailed = NewUser("K.OTP.MAIL2", 71780, 71780);
+            oMailed.userInfo.USER_ID = 0;
+            oMailed.userInfo.EXTERNAL_EMAIL_ID = "k.otp.mail@example.com";
+            ProcessDetail oTaken = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }).ProcessDetails.Single();
+            Assert.Equal(-1, oTaken.ProcessStatus);
+            Assert.Contains("The e-mail address is another user's: a one-time password by e-mail needs an address of the user's own.", oTaken.Errors);
+        }
+
+        [Fact]
         public void UserJoinsAGroupOnceAndAJoinAgainIsRefused()
         {
             Fixture(9102, 9102);

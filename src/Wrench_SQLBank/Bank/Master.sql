@@ -34,6 +34,10 @@ SELECT USER_ID, LOGIN_NAME, USERDISABLED, IS_DELETED FROM USER_MSTR WHERE upper(
 SELECT ORIGIN_ID, ORIGIN, ORIGIN_NAME FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#20048 GET_USER_NAME_WITH_ID: the users of a user name ({0}, quotes doubled), other than user {1} when given
 SELECT USER_ID, USER_NAME, USERDISABLED FROM USER_MSTR WHERE upper(USER_NAME) = upper('{0}') AND isnull(IS_DELETED, 0) = 0 AND ('{1}' = '' OR CAST(USER_ID AS varchar) <> '{1}')
+--#20029 USER_EMAIL_DUPLICATION_CHECK: the active users other than user {0} with the e-mail address {1}, which a one-time password by e-mail needs to be theirs alone
+SELECT USER_ID FROM USER_MSTR WHERE upper(EXT_MAIL_ID) = upper('{1}') AND USERDISABLED = 0 AND isnull(IS_DELETED, 0) = 0 AND CAST(USER_ID AS varchar) <> '{0}'
+--#20030 USER_PH_NO_DUPLICATION_CHECK: the active users other than user {0} with the mobile number {1} (country code and number), which a one-time password by SMS needs to be theirs alone
+SELECT USER_ID FROM USER_MSTR WHERE MOBILE = '{1}' AND USERDISABLED = 0 AND isnull(IS_DELETED, 0) = 0 AND CAST(USER_ID AS varchar) <> '{0}'
 --#1008 UpdateMaster: {0} the master's table, {1} the SET list of GetSetStatement, {2} the key condition
 UPDATE {0} SET {1} WHERE {2}
 --#2002 RemoveMaster: {0} the master's table, {1} the key condition
