@@ -373,7 +373,8 @@ namespace Wrench_Shared
         /// <summary>UserSecMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum UserSecMode
         {
-            DISABLED = 1,
+            // A right's value: CSecurity.4 reads 1 as allowed and 0 as denied; CSecurity.12 takes DISABLED as not granted.
+            DISABLED = 0,
             UNALLOCATED = 2,
         }
 

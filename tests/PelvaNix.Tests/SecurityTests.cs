@@ -290,6 +290,25 @@ namespace PelvaNix.Tests
             Assert.All(oGiven, r => Assert.Equal("10040", Field(r, "OBJECT_ID").ToString()));
         }
 
+        [Fact]
+        public void GenealogyRightsInheritedFromANodeWhereTheUserHasNoneAreNotGiven()
+        {
+            // ManageGenealogySecurity writes UserSecMode.DISABLED for a right the node inherited from does not hold.
+            SignedInAs(71782, out string sUser);
+            CBaton oAdmin = Administrator(71783);
+            foreach (string sNode in new[] { "71782", "71783" })
+            {
+                Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES ({0}::int, {1}::int, 1, {0}, 'Projects', {0}) RETURNING GENO_KEY", sNode, ((int)CEnumerator.Objects.PROJECT).ToString());
+            }
+            Give(oAdmin, SecurityLevel.Genealogy, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, 71783, 0, 0, 71782);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
+            });
+            Assert.Equal("0", Scalar("SELECT CAN_ADD FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = 71783 AND LOGIN_NAME = {0}", sUser).ToString());
+        }
+
         #endregion
 
         #region Workflow level
