@@ -400,9 +400,10 @@ namespace PelvaNix
                         // an error rather than returning an empty field.
                         default:
 
-                            // An object type or master item has no field for such an action: its check refuses.
+                            // An object type or master item has no field for such an action: its check refuses, naming the right.
                             if (bByAction)
                             {
+                                sMessage = CMsgManager.GetMessage(Modules.NONE, 269, new System.Collections.Generic.List<string> { sSecurityType }).ToString();
                                 break;
                             }
                             throw new NucleusException(CMsgManager.GetMessage(Modules.NONE, 2));
@@ -2046,7 +2047,11 @@ namespace PelvaNix
                     }
 
                     // Returns an empty string when no case matched; callers must treat that as "no
-                    // field found" rather than a granted permission.
+                    // field found" rather than a granted permission, and their refusal names the right.
+                    if (sUserAccess.Length == 0 && string.IsNullOrEmpty(sMessage))
+                    {
+                        sMessage = CMsgManager.GetMessage(Modules.NONE, 269, new System.Collections.Generic.List<string> { securityModel }).ToString();
+                    }
                     return sUserAccess;
                 }
             }

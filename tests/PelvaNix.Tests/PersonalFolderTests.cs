@@ -80,6 +80,7 @@ namespace PelvaNix.Tests
             ProcessResponse oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(new PersonalFolderCopyRequest { Token = sToken,
                 personalfolder = new List<PersonalFolder> { new PersonalFolder { PROCESS_ID = 1, personalFolderHeader = new PersonalFolderHeader { FOLDER_ID = iFolderId, PARENT_FOLDER_ID = 95612 } } } });
             Assert.Equal(-1, oCopied.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oCopied.ProcessDetails.Last().Errors, e => e.StartsWith("You have not been given the right CanCopyPersonalFolder on "));
             Assert.Empty(oCopied.ObjectInfo);
             Assert.Equal("1", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
         }
