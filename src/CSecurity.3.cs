@@ -2047,11 +2047,7 @@ namespace PelvaNix
                     }
 
                     // Returns an empty string when no case matched; callers must treat that as "no
-                    // field found" rather than a granted permission, and their refusal names the right.
-                    if (sUserAccess.Length == 0 && string.IsNullOrEmpty(sMessage))
-                    {
-                        sMessage = CMsgManager.GetMessage(Modules.NONE, 269, new System.Collections.Generic.List<string> { securityModel }).ToString();
-                    }
+                    // field found" rather than a granted permission.
                     return sUserAccess;
                 }
             }
