@@ -156,7 +156,7 @@ CREATE TABLE WRENCH_OTP_DTL (
     OTP                  varchar(400),
     CREATED_ON           timestamp NOT NULL DEFAULT getdate()
 );
-ALTER TABLE SYS_CONFIG ADD COLUMN MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 1;   -- 1 e-mail, 3 SMS
+ALTER TABLE SYS_CONFIG ADD COLUMN MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 0;   -- 0 e-mail, 2 SMS
 ALTER TABLE ORIGIN ADD COLUMN MULTI_FACTOR_AUTH_OTP_SOURCE integer;
 
 -- Licences installed on this installation: concurrent seats and the licensed modules (module and
@@ -490,7 +490,7 @@ CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
 );
 
 -- Users and user groups (job 2) ----------------------------------------------------------------------
-ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_METHOD integer NOT NULL DEFAULT 0;            -- 1: two-factor
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_METHOD integer NOT NULL DEFAULT 0;            -- 0: two-factor
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 0;
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS USER_NAME_DUPLICATION integer;                               -- 1: the same user name may be used twice
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ENABLE_ORIGIN_WISE_USER_ACCOUNT integer NOT NULL DEFAULT 0;

@@ -765,9 +765,10 @@ namespace Wrench_Shared
         /// <summary>OTPSource values as the callers name them; spellings of one name are aliases.</summary>
         public enum OTPSource
         {
-            EMAIL = 1,
-            MAIL = 2,
-            SMS = 3,
+            // The MULTI_FACTOR_AUTH_OTP_SOURCE values CMaster.17 reads: 0 e-mail, 2 mobile (SMS).
+            EMAIL = 0,
+            MAIL = EMAIL,
+            SMS = 2,
         }
 
         /// <summary>Output values as the callers name them; spellings of one name are aliases.</summary>

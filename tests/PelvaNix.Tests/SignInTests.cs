@@ -102,6 +102,20 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void SignInOneTimePasswordBySmsIsRefusedToAUserWithoutAMobileNumber()
+        {
+            // GenerateOTP reads the source as CMaster.17 numbers MULTI_FACTOR_AUTH_OTP_SOURCE: 2 is the mobile (SMS), 0 the e-mail.
+            CBaton oBaton = new CBaton();
+            CCryptography oCrypto = new CCryptography(ref oBaton);
+            string sLogin = TestSession.Unique("OTP").Replace(" ", "");
+            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID) VALUES ({0}, {0}, {1}, {2}) RETURNING USER_ID", sLogin, oCrypto.EncryptString("Pass@123"), sLogin + "@example.org");
+            string sMasked = null;
+            WrenchOTP oAsk = new WrenchOTP { AUTHENTICATION_ID = sLogin, AUTHENTICATION_PASSWORD = oCrypto.EncryptString("Pass@123"), OTP_SOURCE = 2 };
+            Assert.NotEqual(ReturnCode.Success, new CAccessControl(ref oBaton).GenerateOTP(oAsk, ref sMasked));
+            Assert.Equal("The user has no mobile number to send the one-time password to.", oBaton.Messages.Single().ToString());
+        }
+
+        [Fact]
         public void WindowsAndSamlSignInAreRefusedAtTheLicenceSeat()
         {
             CBaton oBaton = new CBaton();
