@@ -73,12 +73,16 @@ namespace PelvaNix.Tests
             User oNoGroup = NewUser("K.NO.GROUP", 9101, 9101);
             oNoGroup.userInfo.USER_ID = 0;
             oNoGroup.userGroup = null;
-            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup } });
+            User oNoPlant = NewUser("K.NO.PLANT", 9101, 9101);
+            oNoPlant.userInfo.USER_ID = 0;
+            oNoPlant.userPlants = new List<UserPlants> { new UserPlants { PLANT_ID = 71789, IS_DEFAULT = 1, OPERATION_ID = 0 } };
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant } });
 
             ProcessDetail oDetail = oRefused.ProcessDetails.Single();
             Assert.Equal(-1, oDetail.ProcessStatus);
             Assert.Contains("The login name is already taken by another user.", oDetail.Errors);
             Assert.Contains("Choose at least one user group for the user.", oDetail.Errors);
+            Assert.Contains("A plant given to the user does not exist.", oDetail.Errors);
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
         }
 
