@@ -76,13 +76,18 @@ namespace PelvaNix.Tests
             User oNoPlant = NewUser("K.NO.PLANT", 9101, 9101);
             oNoPlant.userInfo.USER_ID = 0;
             oNoPlant.userPlants = new List<UserPlants> { new UserPlants { PLANT_ID = 71789, IS_DEFAULT = 1, OPERATION_ID = 0 } };
-            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant } });
+            User oBadName = NewUser("K;BAD", 9101, 9101);
+            oBadName.userInfo.USER_ID = 0;
+            oBadName.userInfo.MOBILE_NO = "+4712345678";
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName } });
 
             ProcessDetail oDetail = oRefused.ProcessDetails.Single();
             Assert.Equal(-1, oDetail.ProcessStatus);
             Assert.Contains("The login name is already taken by another user.", oDetail.Errors);
             Assert.Contains("Choose at least one user group for the user.", oDetail.Errors);
             Assert.Contains("A plant given to the user does not exist.", oDetail.Errors);
+            Assert.Contains("A login name cannot contain @, \\, ' or ;.", oDetail.Errors);
+            Assert.Contains("Give the mobile number without its country code (\"+\"); the code goes in the mobile country code.", oDetail.Errors);
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
         }
 
