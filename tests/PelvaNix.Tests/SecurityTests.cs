@@ -294,7 +294,8 @@ namespace PelvaNix.Tests
         public void GenealogyRightsInheritedFromANodeWhereTheUserHasNoneAreNotGiven()
         {
             // ManageGenealogySecurity writes UserSecMode.DISABLED for a right the node inherited from does not hold.
-            SignedInAs(71782, out string sUser);
+            string sUser = "R71782" + Unique("").Trim();
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (71782, {0}, {0}) RETURNING USER_ID", sUser);
             CBaton oAdmin = Administrator(71783);
             foreach (string sNode in new[] { "71782", "71783" })
             {

@@ -101,14 +101,21 @@ namespace PelvaNix.Tests
             Assert.Contains(oGuest.Messages, m => m.ToString() == "The guest sign-in request is missing.");
         }
 
+        /// <summary>A user of a fixed id with the password Pass@123 and an e-mail address, no mobile number; its login name.</summary>
+        private static string UserWithPassword(int iUserId, CCryptography oCrypto)
+        {
+            string sLogin = TestSession.Unique("U" + iUserId).Replace(" ", "");
+            TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID) VALUES ({3}::int, {0}, {0}, {1}, {2}) RETURNING USER_ID", sLogin, oCrypto.EncryptString("Pass@123"), sLogin + "@example.org", iUserId.ToString());
+            return sLogin;
+        }
+
         [Fact]
         public void SignInOneTimePasswordBySmsIsRefusedToAUserWithoutAMobileNumber()
         {
             // GenerateOTP reads the source as CMaster.17 numbers MULTI_FACTOR_AUTH_OTP_SOURCE: 2 is the mobile (SMS), 0 the e-mail.
             CBaton oBaton = new CBaton();
             CCryptography oCrypto = new CCryptography(ref oBaton);
-            string sLogin = TestSession.Unique("OTP").Replace(" ", "");
-            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID) VALUES ({0}, {0}, {1}, {2}) RETURNING USER_ID", sLogin, oCrypto.EncryptString("Pass@123"), sLogin + "@example.org");
+            string sLogin = UserWithPassword(71784, oCrypto);
             string sMasked = null;
             WrenchOTP oAsk = new WrenchOTP { AUTHENTICATION_ID = sLogin, AUTHENTICATION_PASSWORD = oCrypto.EncryptString("Pass@123"), OTP_SOURCE = 2 };
             Assert.NotEqual(ReturnCode.Success, new CAccessControl(ref oBaton).GenerateOTP(oAsk, ref sMasked));
@@ -120,8 +127,7 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton = new CBaton();
             CCryptography oCrypto = new CCryptography(ref oBaton);
-            string sLogin = TestSession.Unique("WIN").Replace(" ", "");
-            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID) VALUES ({0}, {0}, {1}, {2}) RETURNING USER_ID", sLogin, oCrypto.EncryptString("Pass@123"), sLogin + "@example.org");
+            string sLogin = UserWithPassword(71785, oCrypto);
             TestSession.Query("INSERT INTO USER_AUTHENTICATION_DETAILS (USER_ID, LOGIN_NAME, WINDOWS_USER_NAME, DOMAIN_MACID) SELECT USER_ID, LOGIN_NAME, LOGIN_NAME, 'CORP' FROM USER_MSTR WHERE LOGIN_NAME = {0} RETURNING USER_ID", sLogin);
             Func<string, WindowsLoginRequest> fnWindows = s => new WindowsLoginRequest
             {

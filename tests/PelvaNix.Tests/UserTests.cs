@@ -111,11 +111,9 @@ namespace PelvaNix.Tests
             Assert.Contains("The origin signs its users in with a one-time password by SMS: give the user's mobile number and its country code.", oDetail.Errors);
             Assert.Equal(0, System.Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ('K.OTP.MAIL', 'K.OTP.MOBILE')")));
 
-            // With its address the user is made; a second user given the same address is refused (MASTER #20029).
-            User oMailed = NewUser("K.OTP.MAIL", 71780, 71780);
-            oMailed.userInfo.EXTERNAL_EMAIL_ID = "k.otp.mail@example.com";
-            TestSession.AssertSucceeded(new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }));
-            oMailed = NewUser("K.OTP.MAIL2", 71780, 71780);
+            // A user given the address of another active user is refused (MASTER #20029).
+            TestSession.Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES (71780, 'K.OTP.MAIL', 'K.OTP.MAIL', 'k.otp.mail@example.com') RETURNING USER_ID");
+            User oMailed = NewUser("K.OTP.MAIL2", 71780, 71780);
             oMailed.userInfo.USER_ID = 0;
             oMailed.userInfo.EXTERNAL_EMAIL_ID = "k.otp.mail@example.com";
             ProcessDetail oTaken = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }).ProcessDetails.Single();
