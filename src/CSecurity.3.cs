@@ -404,9 +404,10 @@ namespace PelvaNix
                         // an error rather than returning an empty field.
                         default:
 
-                            // An object type or master item has no field for such an action: its check refuses.
+                            // An object type or master item has no field for such an action: its check refuses, naming the right.
                             if (bByAction)
                             {
+                                sMessage = CMsgManager.GetMessage(Modules.NONE, 269, new System.Collections.Generic.List<string> { sSecurityType }).ToString();
                                 break;
                             }
                             throw new NucleusException(CMsgManager.GetMessage(Modules.NONE, 2));

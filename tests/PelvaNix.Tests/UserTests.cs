@@ -73,13 +73,52 @@ namespace PelvaNix.Tests
             User oNoGroup = NewUser("K.NO.GROUP", 9101, 9101);
             oNoGroup.userInfo.USER_ID = 0;
             oNoGroup.userGroup = null;
-            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup } });
+            User oNoPlant = NewUser("K.NO.PLANT", 9101, 9101);
+            oNoPlant.userInfo.USER_ID = 0;
+            oNoPlant.userPlants = new List<UserPlants> { new UserPlants { PLANT_ID = 71789, IS_DEFAULT = 1, OPERATION_ID = 0 } };
+            User oBadName = NewUser("K;BAD", 9101, 9101);
+            oBadName.userInfo.USER_ID = 0;
+            oBadName.userInfo.MOBILE_NO = "+4712345678";
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName } });
 
             ProcessDetail oDetail = oRefused.ProcessDetails.Single();
             Assert.Equal(-1, oDetail.ProcessStatus);
             Assert.Contains("The login name is already taken by another user.", oDetail.Errors);
             Assert.Contains("Choose at least one user group for the user.", oDetail.Errors);
+            Assert.Contains("A plant given to the user does not exist.", oDetail.Errors);
+            Assert.Contains("A login name cannot contain @, \\, ' or ;.", oDetail.Errors);
+            Assert.Contains("Give the mobile number without its country code (\"+\"); the code goes in the mobile country code.", oDetail.Errors);
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
+        }
+
+        [Fact]
+        public void OriginAskingAnOneTimePasswordByMailOrMobileRefusesAUserWithoutThem()
+        {
+            // ValidateCreateUser reads the origin's two-factor OTP setting as CMaster.17 does: method 0, mode 2, source 0 (mail) or 2 (mobile), not to be overridden.
+            Fixture(71780, 71780);
+            Fixture(71781, 71781);
+            TestSession.Scalar("UPDATE ORIGIN SET AUTHENTICATION_METHOD = 0, AUTHENTICATION_MODE = 2, MULTI_FACTOR_AUTH_OTP_SOURCE = CASE ORIGIN_ID WHEN 71780 THEN 0 ELSE 2 END, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 WHERE ORIGIN_ID IN (71780, 71781) RETURNING 1");
+            string sToken = TestSession.Open(71780);
+            User oNoMail = NewUser("K.OTP.MAIL", 71780, 71780);
+            oNoMail.userInfo.USER_ID = 0;
+            User oNoMobile = NewUser("K.OTP.MOBILE", 71781, 71781);
+            oNoMobile.userInfo.USER_ID = 0;
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oNoMail, oNoMobile } });
+
+            ProcessDetail oDetail = oRefused.ProcessDetails.Single();
+            Assert.Equal(-1, oDetail.ProcessStatus);
+            Assert.Contains("The origin signs its users in with a one-time password by e-mail: give the user's e-mail address.", oDetail.Errors);
+            Assert.Contains("The origin signs its users in with a one-time password by SMS: give the user's mobile number and its country code.", oDetail.Errors);
+            Assert.Equal(0, System.Convert.ToInt32(TestSession.Scalar("SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ('K.OTP.MAIL', 'K.OTP.MOBILE')")));
+
+            // A user given the address of another active user is refused (MASTER #20029).
+            TestSession.Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES (71780, 'K.OTP.MAIL', 'K.OTP.MAIL', 'k.otp.mail@example.com') RETURNING USER_ID");
+            User oMailed = NewUser("K.OTP.MAIL2", 71780, 71780);
+            oMailed.userInfo.USER_ID = 0;
+            oMailed.userInfo.EXTERNAL_EMAIL_ID = "k.otp.mail@example.com";
+            ProcessDetail oTaken = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }).ProcessDetails.Single();
+            Assert.Equal(-1, oTaken.ProcessStatus);
+            Assert.Contains("The e-mail address is another user's: a one-time password by e-mail needs an address of the user's own.", oTaken.Errors);
         }
 
         [Fact]
