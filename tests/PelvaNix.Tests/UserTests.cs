@@ -119,6 +119,8 @@ namespace PelvaNix.Tests
             ProcessDetail oTaken = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oMailed } }).ProcessDetails.Single();
             Assert.Equal(-1, oTaken.ProcessStatus);
             Assert.Contains("The e-mail address is another user's: a one-time password by e-mail needs an address of the user's own.", oTaken.Errors);
+            // The system's own setting asks for a second factor too (SYS_CONFIG method 0, Utilities #9102), so the address is refused as the system's.
+            Assert.Contains("The external e-mail address is already another active user's, and the system signs users in with a second factor.", oTaken.Errors);
         }
 
         [Fact]
