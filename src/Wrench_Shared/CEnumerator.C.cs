@@ -647,7 +647,8 @@ namespace Wrench_Shared
             public enum Status
             {
                 Active = 1,
-                ActiveUser = 2,
+                // ValidateSend sends a change request at ActiveUser: the Active 1 SubmitCR writes just before it runs it into its starting stage (2 is FlushCRWorkflow's backlog).
+                ActiveUser = Active,
                 Approval_Process_Closed = 3,
                 APPROVED = 4,
                 Cancelled = 5,

@@ -375,7 +375,8 @@ namespace Wrench_Shared
                 RouteComplete = 93,
                 RouteComplete_Execution = 94,
                 Routing = 95,
-                RUN = 96,
+                // SubmitCR runs its change request into STARTING_STAGE_ID with the send input (run, routing, stages, resources), as RUN_ROUTE.
+                RUN = SEND,
                 RUN_ACK = ACKNOWLEDGE,
                 RUN_ACTIVATE_DE_ACTIVATE_STAGE = 98,
                 RUN_ASSIGN = ASSIGN,

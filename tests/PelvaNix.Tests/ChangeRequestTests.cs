@@ -222,6 +222,37 @@ namespace PelvaNix.Tests
             Assert.Equal(("2", "4"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int AND SUBMITTED_BY IS NULL AND SUBMITTED_ON IS NULL", iCrId.ToString()).ToString(), TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString()));
         }
 
+        /// <summary>
+        /// Job 44: a change request submitted with a starting stage is started and sent on into that stage (RUN, the engine's send,
+        /// which takes a change request at the Active status SubmitCR writes); one whose starting stage has no owner stays at its
+        /// first stage, with a warning.
+        /// </summary>
+        [Fact]
+        public void SubmittedChangeRequestRunsIntoItsStartingStage()
+        {
+            string sToken = TestSession.Open(71700);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            int iOrderId = ProjectWithCategory(71701, out CBaton oBaton);
+            int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
+            foreach (bool bOwner in new[] { true, false })
+            {
+                CChangeManagement oChange = CreatedOnAPart(oBaton, 71701, iOrderId, bOwner ? 71702 : 71703, "Gear", "Change the teeth", "Worn");
+                int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+                oBaton.Messages.Clear();
+                System.Collections.Generic.List<SubmitWFResource> loResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource } };
+                if (bOwner)
+                {
+                    loResources.Add(new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.OwnerRole });
+                }
+                ReturnCode eSubmit = oChange.SubmitCR(new SubmitCR { CR_ID = iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails { WF_ID = iTeamId, MAIL_REQUIRED = "0", APPROVAL_OF_STAGE = "0", TASK_FOR_NEXT_STAGE = "", TASK_FOR_NEXT_STAGE_CC_USER = "", STARTING_STAGE_ID = 2 }, submitWFResources = loResources });
+                // Submitted either way (Active, 1); the run's open routing entries are those of the stage it has reached.
+                Assert.Equal(bOwner ? ReturnCode.Success : ReturnCode.WarningInExecution, eSubmit);
+                Assert.Equal(("1", bOwner ? "2" : "1"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), TestSession.Scalar("SELECT string_agg(DISTINCT H.SENT_TO_STAGE_ID::text, ',') FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE R.OBJECT_ID = {0}::int AND R.OBJECT_TYPE = 'DCR' AND H.STATUS = 0", iCrId.ToString()).ToString()));
+            }
+            Assert.Contains(oBaton.Messages, m => m.Message == "Every stage the run is sent on to needs a stage owner among its resources.");
+        }
+
         [Fact]
         public void ChangeRequestWithAnUnknownCategoryOrIdIsRefused()
         {
