@@ -48,7 +48,8 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Enumarators.Modules.NCRQualityGroup, 2), "", -1, -1, "", 1, null, Wrench_Enumarators.MessageType.Error);
                     return eRC;
                 }
-                if (ValidateRemoveNCRGroup(oRemoveNCRGroup) == Wrench_Enumarators.ReturnCode.Failed)
+                // ValidateRemoveNCRGroup answers SQLNoRowsFound on a refusal (a missing group or right) and Success alone on a pass.
+                if (ValidateRemoveNCRGroup(oRemoveNCRGroup) != Wrench_Enumarators.ReturnCode.Success)
                 {
                     return eRC;
                 }

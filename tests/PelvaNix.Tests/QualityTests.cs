@@ -184,6 +184,11 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
 
+            // The removal asks the Delete right on NCR objects: refused without it (the group stays), removed with it.
+            Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCRGroup(oGroup));
+            Assert.Equal(new[] { "You have not been given the right to delete on ncrquality objects." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(2, Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton).Count);
+            Grant(oBaton, CEnumerator.Objects.NCRQuality, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
             Assert.True(oDefects.RemoveNCRGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Steel works", Assert.Single(Rows(oDefects.GetNCRGroupList(oByOrder), "GROUP_HEADER", oBaton))["GROUP_NAME"]);
 
