@@ -54,7 +54,8 @@ namespace PelvaNix
 
                 // Validation is expected to record its own user message, so this branch returns
                 // without adding one.
-                if (ValidateManageProjectRFITypes(projectRFITypes) == CEnumerator.ReturnCode.Exception)
+                // ValidateManageProjectRFITypes answers FAIL on its refusals and SUCCESS alone on a pass, never Exception.
+                if (ValidateManageProjectRFITypes(projectRFITypes) != CEnumerator.ReturnCode.SUCCESS)
                 {
                     return retVal;                 
                 }
