@@ -38,6 +38,15 @@ namespace PelvaNix.Tests
             return oChange;
         }
 
+        /// <summary>A released workflow team (stages 1 and 2) made on a session of the login.</summary>
+        private static int ReleasedTeam(int iLoginId)
+        {
+            string sToken = TestSession.Open(iLoginId);
+            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            return iTeamId;
+        }
+
         /// <summary>A user signed in with a project of his, the change request genealogy node and a category numbered as the login.</summary>
         private static int ProjectWithCategory(int iLoginId, out CBaton oBaton)
         {
@@ -182,9 +191,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SubmittedChangeRequestStartsItsWorkflowAndIsFlushed()
         {
-            string sToken = TestSession.Open(67920);
-            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
-            TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            int iTeamId = ReleasedTeam(67920);
             int iOrderId = ProjectWithCategory(67921, out CBaton oBaton);
             CChangeManagement oChange = CreatedOnAPart(oBaton, 67921, iOrderId, 67922, "Gear", "Change the teeth", "Worn");
             int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
@@ -230,9 +237,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SubmittedChangeRequestRunsIntoItsStartingStage()
         {
-            string sToken = TestSession.Open(71700);
-            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
-            TestSession.AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new Wrench_DataContract.Master.WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new System.Collections.Generic.List<Wrench_DataContract.Master.WorkFlowTeamMaster> { new Wrench_DataContract.Master.WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new Wrench_DataContract.Master.WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())) } } } }));
+            int iTeamId = ReleasedTeam(71700);
             int iOrderId = ProjectWithCategory(71701, out CBaton oBaton);
             int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
             foreach (bool bOwner in new[] { true, false })
