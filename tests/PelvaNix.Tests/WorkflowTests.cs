@@ -428,6 +428,27 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void RoutingOfATeamStageWithResponsesIsNotClosedWithoutOneNorSentOnByHand()
+        {
+            // RUN_CLOSE and RUN_ROUTING_MANUALLY read the run's team, stage and object from the routing's stage properties
+            // (BIZLOGIC_WORKFLOW #1): a team stage that has responses asks a close for one (BIZ 204), and refuses a send by hand
+            // on a stage that routes on by itself (BizLogic 7@CWorkflow.51).
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(71820, CEnumerator.Document.Status.UnderReview);
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            Query("INSERT INTO WF_TEAM_STAGE_RESPONSE_DET (WF_TEAM_ID, STAGE_ID, RESPONSE_ID) SELECT R.WF_TEAM_ID, S.STAGE_ID, 1 FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}::int RETURNING WF_TEAM_ID", oSent["ROUTING_ID"].ToString());
+            oBaton.Messages.Clear();
+            DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("Give a response: the workflow step asks for one to be closed.", Messages(oBaton));
+            Assert.Equal(oSent["STATUS"].ToString(), Scalar("SELECT STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            Query("UPDATE WF_TEAM_STAGE_DET SET AUTO_ROUTE = 1 WHERE WF_TEAM_ID = (SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}::int) RETURNING WF_TEAM_ID", sRunId);
+            oBaton.Messages.Clear();
+            DataSet oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend));
+            Assert.Equal("The response exists already.", Messages(oBaton));
+        }
+
+        [Fact]
         public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
         {
             // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last

@@ -718,6 +718,8 @@ SELECT WBS_ID, IS_LOCKED, LOCKED_BY, LOCKED_ON FROM WBS_HEADER WHERE WBS_ID = {0
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 --#1004@CWorkflow.26 ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#1004@CWorkflow.27 ProcessClose: the routing entry closed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (close operation, notified, comments, response, closure)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
 --#1009@CWorkflow.26 ProcessComplete: the assignments of run {1} still in status {2} (open) take the SET list {0} (completed)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 --#2029@CWorkflow.26 ProcessComplete: the object's active workflow stages of run {0}, routing {1} are closed

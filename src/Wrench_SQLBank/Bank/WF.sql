@@ -4,3 +4,11 @@ SELECT count(*) AS CNT FROM WF_RUN_STAGES S WHERE S.OBJECT_ID = {0} AND S.IS_EXT
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}'
 --#2@CWorkflow.28 ProcessForward (UpdateRunRoutingHistory): marks entry {3} of routing {2} of run {1} as forwarded ({0} set statement)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#127 CollectInfoForRouting: the entry of routing {0} sent to login {1}, with its stage and the run's team and object
+SELECT H.ROUTING_ID, H.ROUTING_SUB_ID, H.RUN_ID, S.STAGE_ID, R.WF_TEAM_ID, R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_ROUTING_HISTORY H
+    JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE H.ROUTING_ID = {0} AND H.SENT_TO = '{1}' ORDER BY H.ROUTING_SUB_ID
+--#129 CollectInfoForRouting: the stages the links of workflow team {0} lead to from stage {1}, with the link's type
+SELECT L.DESTINATION_STAGE_ID AS STAGE_ID, coalesce(D.APPROVAL_OF_PARALLEL_STAGES, 0) AS APPROVAL_OF_PARALLEL_STAGES, D.STAGE_TYPE, L.LINK_TYPE
+FROM WF_TEAM_LINK_DET L LEFT JOIN WF_TEAM_STAGE_DET D ON D.WF_TEAM_ID = L.WF_TEAM_ID AND D.STAGE_ID = L.DESTINATION_STAGE_ID WHERE L.WF_TEAM_ID = {0} AND L.SOURCE_STAGE_ID = {1} ORDER BY L.LINK_ID
+--#130 CollectInfoForRouting: the mail that the mail mapping of workflow team {0} gives a routing from stage {1} of an object of type {2} to stage {3}
+SELECT M.SUBJECT, M.MESSAGE FROM WF_TEAM_MAIL_MAPPING_DTLS M WHERE M.WF_TEAM_ID = {0} AND M.SOURCE_STAGE_ID = {1} AND M.OBJECT_TYPE = {2} AND M.DESTINATION_STAGE_ID = {3}
