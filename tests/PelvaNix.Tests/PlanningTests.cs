@@ -95,8 +95,10 @@ namespace PelvaNix.Tests
         {
             sUser = "W" + iLoginId + TestSession.Unique("").Trim();
             // A fixed user id (the login id) leaves the user id sequence that other tests draw on as it was.
-            TestSession.Query(bFixedUserId ? "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {1}, {2}::int) RETURNING USER_ID"
-                : "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", new[] { sUser, "Planner " + iLoginId, iLoginId.ToString() }.Take(bFixedUserId ? 3 : 2).ToArray());
+            if (bFixedUserId)
+                TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {1}, {2}::int) RETURNING USER_ID", sUser, "Planner " + iLoginId, iLoginId.ToString());
+            else
+                TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, "Planner " + iLoginId);
             TestSession.Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
             CBaton oBaton = new CBaton();
             string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
