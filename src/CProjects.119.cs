@@ -279,9 +279,9 @@ namespace PelvaNix
                     return eReturnCode;
                 }
 
-                // This is a separate data check that runs ahead of the business rules below; an
-                // Exception from it stops validation straight away.
-                if (ValidateDataManageTimeSheetLockExceptions(oDsInput) == CEnumerator.ReturnCode.Exception)
+                // This is a separate data check that runs ahead of the business rules below; it
+                // answers Failed or Passed (CProjects.120), and Failed stops validation straight away.
+                if (ValidateDataManageTimeSheetLockExceptions(oDsInput) == CEnumerator.ReturnCode.Failed)
                 {
                     return eReturnCode;
                 }

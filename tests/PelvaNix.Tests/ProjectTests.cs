@@ -133,6 +133,10 @@ namespace PelvaNix.Tests
             oLockException.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, 1, new DateTime(2026, 3, 9), new DateTime(2026, 3, 2), new DateTime(2030, 1, 1));
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oLockException));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The end date of a lock exception is before its start date.");
+            oLockException.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows[0]["DATE_FROM"] = DBNull.Value;
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oLockException));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "Column DATE_FROM of input table ADD_TIMELOG_LOCK_EXCEPTIONS has no value in row 1.");
+            Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
