@@ -124,6 +124,32 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void SystemAskingAnOneTimePasswordByMailRefusesAUserOfItsOwnOriginWithoutAnAddressUnlessTheSourceMayBeOverridden()
+        {
+            // ValidateUpdateUser reads a user of origin type 3 against the system's setting (SECURITY #329@CMaster.17), the others against their origin's.
+            Fixture(71862, 71862);
+            TestSession.Query("UPDATE ORIGIN SET ORIGIN = 3 WHERE ORIGIN_ID = 71862 RETURNING ORIGIN_ID");
+            string sToken = TestSession.Open(71862), sLogin = TestSession.Unique("K.SYS").Replace(" ", "");
+            int iUserId = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { NewUser(sLogin, 71862, 71862) } }).ObjectInfo.Single().ObjectId;
+            System.Func<string, ProcessDetail> fnUpdate = sCity => new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, EXTERNAL_EMAIL_ID = "", IS_USER_DISABLED = 0, CITY = sCity } } } }).ProcessDetails.Single();
+            try
+            {
+                TestSession.Query("UPDATE SYS_CONFIG SET AUTHENTICATION_MODE = 2, MULTI_FACTOR_AUTH_OTP_SOURCE = 0, AUTHENTICATION_METHOD = 0, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 RETURNING 1");
+                ProcessDetail oRefused = fnUpdate("Narvik");
+                Assert.Equal(-1, oRefused.ProcessStatus);
+                Assert.Contains("The user signs in with a one-time password by e-mail: give the user's e-mail address.", oRefused.Errors);
+                TestSession.Query("UPDATE SYS_CONFIG SET CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 1 RETURNING 1");
+                ProcessDetail oUpdated = fnUpdate("Bodø");
+                Assert.True(oUpdated.ProcessStatus == 1, string.Join(" | ", oUpdated.Errors));
+                Assert.Equal("Bodø", TestSession.Scalar("SELECT CITY FROM USER_MSTR WHERE USER_ID = {0}", iUserId.ToString()));
+            }
+            finally
+            {
+                TestSession.Query("UPDATE SYS_CONFIG SET AUTHENTICATION_MODE = 0, MULTI_FACTOR_AUTH_OTP_SOURCE = 0, AUTHENTICATION_METHOD = 0, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 RETURNING 1");
+            }
+        }
+
+        [Fact]
         public void UserJoinsAGroupOnceAndAJoinAgainIsRefused()
         {
             Fixture(9102, 9102);
