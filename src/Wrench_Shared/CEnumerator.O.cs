@@ -523,7 +523,8 @@ namespace Wrench_Shared
         /// <summary>Operators values as the callers name them; spellings of one name are aliases.</summary>
         public enum Operators
         {
-            AD = 1,
+            // The origin type (ORIGIN.ORIGIN) whose users sign in by the system's own setting: CMaster.17 (ValidateUpdateUser) reads it as 3.
+            AD = 3,
         }
 
         /// <summary>Order groups the enums below and the numbers callers read from it directly.</summary>

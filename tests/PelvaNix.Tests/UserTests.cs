@@ -126,7 +126,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SystemAskingAnOneTimePasswordByMailRefusesAUserOfItsOwnOriginWithoutAnAddressUnlessTheSourceMayBeOverridden()
         {
-            // ValidateUpdateUser reads a user of origin type 3 against the system's setting (SECURITY #329@CMaster.17), the others against their origin's.
+            // ValidateCreateUser and ValidateUpdateUser read a user of origin type 3 against the system's setting (Utilities #9101, SECURITY #329@CMaster.17), the others against their origin's.
             Fixture(71862, 71862);
             TestSession.Query("UPDATE ORIGIN SET ORIGIN = 3 WHERE ORIGIN_ID = 71862 RETURNING ORIGIN_ID");
             string sToken = TestSession.Open(71862), sLogin = TestSession.Unique("K.SYS").Replace(" ", "");
@@ -138,6 +138,10 @@ namespace PelvaNix.Tests
                 ProcessDetail oRefused = fnUpdate("Narvik");
                 Assert.Equal(-1, oRefused.ProcessStatus);
                 Assert.Contains("The user signs in with a one-time password by e-mail: give the user's e-mail address.", oRefused.Errors);
+                User oNew = NewUser(sLogin + "2", 71862, 71862);
+                oNew.userInfo.USER_ID = 0;
+                ProcessDetail oNotCreated = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oNew } }).ProcessDetails.Single();
+                Assert.Contains("The origin signs its users in with a one-time password by e-mail: give the user's e-mail address.", oNotCreated.Errors);
                 TestSession.Query("UPDATE SYS_CONFIG SET CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 1 RETURNING 1");
                 ProcessDetail oUpdated = fnUpdate("Bodø");
                 Assert.True(oUpdated.ProcessStatus == 1, string.Join(" | ", oUpdated.Errors));
