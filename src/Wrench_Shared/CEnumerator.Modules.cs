@@ -1610,6 +1610,8 @@ namespace Wrench_Shared
             Mod_Process_Management = 2038,
             Mod_Library_Management = 2039,
             Mod_Transmittal_Management = 2040,
+            // The module the cost-code link and un-guided stage gateways (GateWay/CMaster.cs) name their failures under (CMessageBank.MODULE.ProcMaster).
+            ProcMaster = 2041,
             PARAMETER_VALIDATIONS = 20177,
             DOCUMENTSEARCH = 20178,
             mdlUtility = UTILITY,

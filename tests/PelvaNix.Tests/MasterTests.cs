@@ -193,6 +193,9 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { sCode, sCode + ".1" }, oLinked.DataList["COST_CODE_ORDER_TYPE_LINK"].Select(r => Field(r, "COST_CODE").ToString()));
             ProcessResponse oTwice = new GateWay.CMaster().ManageCostCodeOrderTypeLink(oLink);
             Assert.Contains("is linked with the cost code already", string.Join(" ", oTwice.ProcessDetails[0].Errors));
+            // A link without its PROCESS_ID ends in the gateway's catch, which answers with its message (module ProcMaster; it threw out of the gateway).
+            oLink.costCodeOrderTypeLink[0].PROCESS_ID = null;
+            Assert.Contains("The request failed: ", string.Join(" ", new GateWay.CMaster().ManageCostCodeOrderTypeLink(oLink).ProcessDetails.SelectMany(d => d.Errors)));
 
             ProcessResponse oRefused = new GateWay.CMaster().RemoveCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { new CostCodeMaster { PROCESS_ID = 1, COST_CODE_ID = oParent.COST_CODE_ID } } });
             Assert.Contains("has cost codes under it", string.Join(" ", oRefused.ProcessDetails[0].Errors));
