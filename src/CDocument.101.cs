@@ -40,7 +40,8 @@ namespace PelvaNix
                 moDBManager = new CDBManager(ref moBaton);
 
                 /* confirm content entered */
-                if (oLiveCommentSessions == null) {
+                // a request without its session is refused as ValidateUpdateLiveCommentSession/ValidateRemoveLiveCommentSession refuse it
+                if (oLiveCommentSessions == null || oLiveCommentSessions.LiveCommentSession == null) {
                     moBaton.Messages.Add(
                         CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT_MANAGER, 2),
                         "", -1, -1);

@@ -113,6 +113,9 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.CreateLiveCommentSession(Session(sName + " 2", iDoc2, iFile2, oBaton.iUserId)) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(ReturnCode.Failure, oDocument.CreateLiveCommentSession(Session(sName, iDoc2, iFile2, oBaton.iUserId)));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("has this name already"));
+            // A request without its session is refused with its text, as the update and removal refuse one.
+            Assert.Equal(ReturnCode.Failure, oDocument.CreateLiveCommentSession(new LiveCommentSessions { LiveCommentSessionFiles = new List<LiveCommentSessionFiles>() }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The live comment session is missing or not valid.");
 
             DataResponse oList = oDocument.GetLiveCommentSessionList(Request("", ("SESSION_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 6 }))));
             List<string> asNames = oList.DataList["LIVE_SESSION_LIST"].Select(r => Field(r, "SESSION_NAME").ToString()).ToList();
