@@ -988,7 +988,8 @@ namespace PelvaNix
 						}
 						// After the copy, iFileId refers to the new copy, never to the source
 						// file.
-						if (CopyVaultToVault(iFileId, moBaton.iServerId, ref iNewFileId, eDocType, "", true, CEnumerator.Document.FileOperation.Copy) == CEnumerator.ReturnCode.Failure)
+						// CopyVaultToVault answers Exception on each refusal, never Failure; its other callers (CDocument.20, CSubmittal.4) compare Success
+						if (CopyVaultToVault(iFileId, moBaton.iServerId, ref iNewFileId, eDocType, "", true, CEnumerator.Document.FileOperation.Copy) != CEnumerator.ReturnCode.Success)
 						{
 							eReturn = CEnumerator.ReturnCode.Failure;
 							return eReturn;

@@ -123,6 +123,14 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = 673019;
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("template"));
+
+            // A template whose file is not in the vault stops at the copy with its message alone.
+            Query("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, FILE_ID, FILE_NAMING_LOGIC) VALUES (673012, 'Lost template', 1, 67301299, 3) ON CONFLICT DO NOTHING RETURNING TEMPLATE_ID");
+            DataSet oLost = AddInput(oDocument, "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            oLost.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = 673012;
+            int iBefore = oBaton.Messages.Count;
+            Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oLost));
+            Assert.Equal(new[] { "The file does not exist." }, oBaton.Messages.Skip(iBefore).Select(m => m.Message));
         }
 
         [Fact]
