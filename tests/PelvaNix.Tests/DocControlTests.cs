@@ -767,6 +767,18 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows[0]["FIELD_NAME"] = "NO_SUCH_FIELD";
             Assert.NotEqual(ReturnCode.Success, oDocument.SearchDocument(oInput, ref oResults));
             Assert.Contains("A search criterion names a field that is not a document search field.", Messages(oBaton));
+
+            // A content search (INPUT_CONTENT_SEARCH_CRITERIA_DETAILS) finds the document whose file in the vault holds the word, and not the others.
+            string sWord = "w" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            DataSet oHolder = DocumentTests.AddInput(oDocument, Unique("TXT").Replace(' ', '-'));
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "a file holding " + sWord);
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "holder.txt";
+            Assert.True(oDocument.AddDocument(ref oHolder) == ReturnCode.Success, Messages(oBaton));
+            DataSet oContent = oDocument.GetSchemaDocumentSearch();
+            oContent.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+            oContent.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add(1, sWord);
+            Assert.True(oDocument.SearchDocument(oContent, ref oResults) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
         }
 
         /// <summary>

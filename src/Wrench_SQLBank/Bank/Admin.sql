@@ -17,3 +17,5 @@ SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, coalesce((SELECT max(L.LOGIN_ID) FROM LOGIN_DETAILS L WHERE L.LOGIN_NAME = U.LOGIN_NAME), 0) AS LOGIN_ID FROM USER_MSTR U WHERE U.LOGIN_NAME = '{0}'
 --#87 ValidateUpdateMinutes UserIds: the users whose login is one of {0} (quoted names), whatever their case
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE upper(LOGIN_NAME) IN (SELECT upper(N) FROM unnest(ARRAY[{0}]::varchar[]) AS N)
+--#3 ContentSearch (GET_SERVER_VAULT_PATH): the type and vault path of server {0}
+SELECT SERVER_TYPE, SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = {0}
