@@ -3798,6 +3798,8 @@ ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS intege
 -- Job 35 ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.4) and a task's version counters (TASK_VERSION).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS STAGE_MAX_COUNTER integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS IS_PARALLEL_TASK integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS STAGE_SEQ_NO integer;
+-- The automatic route attempts of a routing (ProcessAutoRoute counts one more on each, AUTO_CLOSE_ATTEMPT + 1).
+ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS AUTO_CLOSE_ATTEMPT integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS TASK_VERSION (TASK_ID integer NOT NULL, TASK_TYPE integer, TV_COUNTER integer NOT NULL DEFAULT 0, TV_MAX_COUNTERS integer NOT NULL DEFAULT 1);
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
 -- Job 44: the change request's detail tables, columns as UpdateCR, AcceptRequest and RejectRequest write them

@@ -374,7 +374,8 @@ namespace Wrench_Shared
                 Revise = 91,
                 Route = 92,
                 RouteComplete = 93,
-                RouteComplete_Execution = 94,
+                // ProcessAutoRoute hands ProcessRoute the send input (ProcessManager_Send's schema) under this name; ProcessRoute routes a send as SEND.
+                RouteComplete_Execution = SEND,
                 Routing = 95,
                 // SubmitCR runs its change request into STARTING_STAGE_ID with the send input (run, routing, stages, resources), as RUN_ROUTE.
                 RUN = SEND,

@@ -446,6 +446,19 @@ namespace PelvaNix.Tests
             DataSet oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend));
             Assert.Equal("The response exists already.", Messages(oBaton));
+
+            // With no responses it is sent on by hand to the stage its link leads to, to that stage's resources of the run (WF #131),
+            // through ProcessRoute as a send; the attempt is counted on the routing (WORKFLOW #28@CWorkflow.52). As RUN_ROUTE's, its
+            // mail stops only at its link settings (#107).
+            Query("DELETE FROM WF_TEAM_STAGE_RESPONSE_DET WHERE WF_TEAM_ID = (SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}::int) RETURNING WF_TEAM_ID", sRunId);
+            oBaton.Messages.Clear();
+            oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            Assert.Equal(("2", "1"), (Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId).ToString(), Scalar("SELECT AUTO_CLOSE_ATTEMPT FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString()));
+            DataSet oRouted = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
+            Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && Convert.ToInt32(r["ROUTE_SUB_TYPE"]) == (int)CEnumerator.Workflow.ResourceType.Resource);
         }
 
         [Fact]

@@ -12,3 +12,6 @@ SELECT L.DESTINATION_STAGE_ID AS STAGE_ID, coalesce(D.APPROVAL_OF_PARALLEL_STAGE
 FROM WF_TEAM_LINK_DET L LEFT JOIN WF_TEAM_STAGE_DET D ON D.WF_TEAM_ID = L.WF_TEAM_ID AND D.STAGE_ID = L.DESTINATION_STAGE_ID WHERE L.WF_TEAM_ID = {0} AND L.SOURCE_STAGE_ID = {1} ORDER BY L.LINK_ID
 --#130 CollectInfoForRouting: the mail that the mail mapping of workflow team {0} gives a routing from stage {1} of an object of type {2} to stage {3}
 SELECT M.SUBJECT, M.MESSAGE FROM WF_TEAM_MAIL_MAPPING_DTLS M WHERE M.WF_TEAM_ID = {0} AND M.SOURCE_STAGE_ID = {1} AND M.OBJECT_TYPE = {2} AND M.DESTINATION_STAGE_ID = {3}
+--#131 CollectInfoForRouting: the recipients of stage {3} of run {2} with the mail framed for them (subject {0}, message {1}): its resources (WF_RUN_STAGE_RES_LIST, route sub-type 2, as ModGeneric #5@CWorkflow.46 reads them) and its CC users (WF_RUN_STAGE_CC_RES_LIST, sub-type 1): ProcessAssign and ProcessRoute keep a resource of type 2 (Standard) in the one list and every other in the other
+SELECT STAGE_ID, LOGIN_NAME, 2 AS ROUTE_SUB_TYPE, SEQUENCE, '{0}' AS SUBJECT, '{1}' AS MESSAGE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {2} AND STAGE_ID = {3}
+UNION ALL SELECT STAGE_ID, LOGIN_NAME, 1, NULL, '{0}', '{1}' FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID = {2} AND STAGE_ID = {3}
