@@ -476,7 +476,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void RoutingEntryIsMarkedReadAndUnreadWithinTheReadFlagsRange()
+        public void RoutingEntryAndStageResourceDetailsAreUpdatedWithinTheirRules()
         {
             // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.31), read back by GetRoutingDetails: read (1)
             // and back to not read (0, which a new entry carries); a flag out of that range is refused.
@@ -494,6 +494,22 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
             }
+
+            // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
+            // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
+            // resource list (#53/#1015@CWorkflow.31), read back by GetWFRunStageResourceList; a user who is not one is refused.
+            string sPlan = DateTime.Today.AddDays(9).ToString("yyyy-MM-dd");
+            foreach (string sLogin in new[] { "ADMIN", "NOBODY" })
+            {
+                oBaton.Messages.Clear();
+                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+                oUpdate.Tables["INPUT_RESOURCE_DETAILS"].Rows.Add(1, 2, sLogin, "SEQUENCE", "2");
+                oUpdate.Tables["INPUT_RESOURCE_DETAILS"].Rows.Add(1, 2, sLogin, "PLAN_DATE", sPlan);
+                Assert.Equal(sLogin == "ADMIN" ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(sLogin == "ADMIN" ? "" : "The user is not a resource of the stage in this workflow run.", Messages(oBaton));
+            }
+            DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
+            Assert.Equal(new[] { "1/1/", "2/2/" + sPlan }, oResources.DataList["WF_RESOURCE_LIST"].Select(r => Field(r, "STAGE_ID") + "/" + Field(r, "SEQUENCE") + "/" + (Field(r, "PLAN_DATE") == null ? "" : Convert.ToDateTime(Field(r, "PLAN_DATE")).ToString("yyyy-MM-dd"))).OrderBy(x => x));
         }
 
         [Fact]

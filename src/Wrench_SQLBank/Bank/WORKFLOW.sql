@@ -379,5 +379,14 @@ SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID, BATCH_MAIL_ID FROM MAIL_BOX WHERE MESS
 SELECT MESSAGE_CONTENT_ID, MESSAGE_CONTENT AS MESSAGE, MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}
 --#1019@CUtility.59 ManageScheduledProcess (operation 3): the mails that carry message content {1} take the SET list {0} (its message file and the message's plain text)
 UPDATE MAIL_BOX SET {0} WHERE MESSAGE_CONTENT_ID = {1}
+--#1@CWorkflow.21 ValidateUpdateRoutingDetails (GetWFStageStakeholders): the resources of stage {1} of run {0} (its resource list, with their sequence and plan date), with the status of the stage's latest routing (STAGE_STATUS) and of the resource's entry in it (STATUS, none while not sent to)
+SELECT L.LOGIN_NAME, L.SEQUENCE, L.PLAN_DATE, S.STATUS AS STAGE_STATUS, H.STATUS FROM WF_RUN_STAGE_RES_LIST L
+    LEFT JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = (SELECT max(ROUTING_ID) FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STAGE_ID = {1})
+    LEFT JOIN WF_RUN_ROUTING_HISTORY H ON H.ROUTING_ID = S.ROUTING_ID AND H.SENT_TO = L.LOGIN_NAME AND H.ROUTING_SUB_ID = (SELECT max(ROUTING_SUB_ID) FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = S.ROUTING_ID AND SENT_TO = L.LOGIN_NAME)
+WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
+--#53@CWorkflow.31 ProcessUpdateRoutingDetails: the latest routing of stage {1} of run {0} and its status (STAGE_STATUS)
+SELECT ROUTING_ID, STATUS AS STAGE_STATUS FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STAGE_ID = {1} ORDER BY ROUTING_ID DESC LIMIT 1
+--#1015@CWorkflow.31 ProcessUpdateRoutingDetails: the resource {3} of stage {2} of run {1} takes the SET list {0} (its sequence or plan date)
+UPDATE WF_RUN_STAGE_RES_LIST SET {0} WHERE RUN_ID = {1} AND STAGE_ID = {2} AND LOGIN_NAME = '{3}'
 --#1004@CWorkflow.31 ProcessUpdateRoutingDetails: entry {3} of routing {2} of run {1} takes the SET list {0} (its read flag, progress, status or alert status)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
