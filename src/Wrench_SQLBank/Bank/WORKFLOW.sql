@@ -334,6 +334,8 @@ SELECT L.RUN_ID, L.STAGE_ID, L.LOGIN_NAME FROM WF_RUN_STAGE_RES_LIST L WHERE L.R
 --#11@CWorkflow.52 ProcessAutoRoute (LATEST_ROUTE_DETAILS): routing {1} of run {0}: its stage (with the team stage's name) and the run's object
 SELECT L.* FROM (SELECT S.STAGE_ID, T.STAGE_NAME, R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
     LEFT JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) L
+--#28@CWorkflow.52 ProcessAutoRoute (UPDATE_AUTO_CLOSE_ATTEMPT_IN_WF_DETAILS): routing {2} of run {1} counts one automatic route attempt more ({0} set statement)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
 --#11@CWorkflow.57 WF_COMMENTS_DATA_M4 (GetWFCommentLogDetails, operation 11): the entries of routing {0} of operation {1} sent at {3} (any time when empty), as #2 without the origin condition; {2} AND-filter
 SELECT * FROM (SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, H.WF_OPERATION_ID, H.SENT_BY, H.SENT_TO, H.SENT_DATE, H.FROM_STAGE_ID, FS.STAGE_NAME AS FROM_STAGE_NAME,
         H.SENT_TO_STAGE_ID, T.STAGE_NAME, H.STATUS, H.ACTION_DATE, H.ACTION_TAKEN, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS, MR.MESSAGE_CONTENT AS RECEIVERS_COMMENTS, MC.MESSAGE_FILE_ID, MR.MESSAGE_FILE_ID AS RECEIVERS_COMMENTS_MESSAGE_FILE_ID,
@@ -377,5 +379,14 @@ SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID, BATCH_MAIL_ID FROM MAIL_BOX WHERE MESS
 SELECT MESSAGE_CONTENT_ID, MESSAGE_CONTENT AS MESSAGE, MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}
 --#1019@CUtility.59 ManageScheduledProcess (operation 3): the mails that carry message content {1} take the SET list {0} (its message file and the message's plain text)
 UPDATE MAIL_BOX SET {0} WHERE MESSAGE_CONTENT_ID = {1}
+--#1@CWorkflow.21 ValidateUpdateRoutingDetails (GetWFStageStakeholders): the resources of stage {1} of run {0} (its resource list, with their sequence and plan date), with the status of the stage's latest routing (STAGE_STATUS) and of the resource's entry in it (STATUS, none while not sent to)
+SELECT L.LOGIN_NAME, L.SEQUENCE, L.PLAN_DATE, S.STATUS AS STAGE_STATUS, H.STATUS FROM WF_RUN_STAGE_RES_LIST L
+    LEFT JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = (SELECT max(ROUTING_ID) FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STAGE_ID = {1})
+    LEFT JOIN WF_RUN_ROUTING_HISTORY H ON H.ROUTING_ID = S.ROUTING_ID AND H.SENT_TO = L.LOGIN_NAME AND H.ROUTING_SUB_ID = (SELECT max(ROUTING_SUB_ID) FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = S.ROUTING_ID AND SENT_TO = L.LOGIN_NAME)
+WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1}
+--#53@CWorkflow.31 ProcessUpdateRoutingDetails: the latest routing of stage {1} of run {0} and its status (STAGE_STATUS)
+SELECT ROUTING_ID, STATUS AS STAGE_STATUS FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STAGE_ID = {1} ORDER BY ROUTING_ID DESC LIMIT 1
+--#1015@CWorkflow.31 ProcessUpdateRoutingDetails: the resource {3} of stage {2} of run {1} takes the SET list {0} (its sequence or plan date)
+UPDATE WF_RUN_STAGE_RES_LIST SET {0} WHERE RUN_ID = {1} AND STAGE_ID = {2} AND LOGIN_NAME = '{3}'
 --#1004@CWorkflow.31 ProcessUpdateRoutingDetails: entry {3} of routing {2} of run {1} takes the SET list {0} (its read flag, progress, status or alert status)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
