@@ -159,8 +159,8 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < oCommitmentInvoice.invoiceAttachments.Count; i++)
                     {
-                            // to check link attachment exist
-                            if (oCommitmentInvoice.invoiceAttachments[i].OPERATION_ID == (int) CEnumerator.OperationType.none)
+                            // to check link attachment exist (an added attachment: UpdateCommitmentInvoice writes it as Operations.Add)
+                            if (oCommitmentInvoice.invoiceAttachments[i].OPERATION_ID == (int) CEnumerator.Operations.Add)
                             {
                                     oDataSetResources = new DataSet();
                                     WrenchSQLBank.CSQLManager.MakeParm(ref oDataSetResources, "INVOICE_ID", CEnumerator.DBManager.DataTypes.NumberTypePk, oCommitmentInvoice.invoiceHeader.INVOICE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equals);

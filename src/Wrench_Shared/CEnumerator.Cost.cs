@@ -204,7 +204,9 @@ namespace Wrench_Shared
             /// <summary>Object values as the callers name them; spellings of one name are aliases.</summary>
             public enum Object
             {
-                Document = 1,
+                /// <summary>A document attached to an invoice: UpdateCommitmentInvoice pins it to its revision as Documents.DocumentRegister,
+                /// CreateCommitmentInvoice as object type 0 (its literal).</summary>
+                Document = (int)DocumentObjectType.InvoiceDocument,
                 File_Tracker = 2,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>

@@ -1045,7 +1045,8 @@ namespace Wrench_Shared
             DocumentInfo = 7,
             DocumentOrder = 8,
             DocumentPath = 9,
-            DocumentRegister = 10,
+            /// <summary>A document attached to an invoice, pinned to its revision (CreateCommitmentInvoice's literal 0, checked as Cost.Object.Document).</summary>
+            DocumentRegister = (int)DocumentObjectType.InvoiceDocument,
             DocumentServerData = 11,
             GetParentDeatails = 12,
             IDOC_NO = 13,

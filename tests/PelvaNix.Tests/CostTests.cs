@@ -216,6 +216,12 @@ namespace PelvaNix.Tests
             List<BaseDataType> oEdited = Assert.Single(oCost.GetCommitmentInvoiceDetails(Request(sToken, ("INVOICE_ID", (long)iOpenInvoice))).DataList["COMMITMENT_INVOICE_HDR"]);
             Assert.Equal("Open invoice, revised", Field(oEdited, "INVOICE_DESC").ToString());
             Assert.Equal(60m, Convert.ToDecimal(Field(oEdited, "INVOICE_AMOUNT")));
+            // The update attaches the document, checked and pinned to its revision; attaching it again is refused.
+            CommitmentInvoice oAttach = new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice }, invoiceAttachments = new List<InvoiceAttachment> { new InvoiceAttachment { OPERATION_ID = (int)CEnumerator.Operations.Add, INVOICE_ID = iOpenInvoice, OBJECT_TYPE = (int)CEnumerator.Cost.Object.Document, OBJECT_ID = 33000 } } };
+            Assert.True(oCost.UpdateCommitmentInvoice(oAttach) == ReturnCode.Success, "attach " + Said(oBaton));
+            Assert.Equal(3, Convert.ToInt32(Field(Assert.Single(oCost.GetCommitmentInvoiceDetails(Request(sToken, ("INVOICE_ID", (long)iOpenInvoice))).DataList["COMMITMENT_INVOICE_ATTACHMENTS"]), "OBJECT_REV_NO")));
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(oAttach));
+            Assert.Contains("already attached", Said(oBaton));
             Assert.True(oCost.RemoveCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iOpenInvoice } }) == ReturnCode.Success, "remove invoice " + Said(oBaton));
             Assert.Equal(2, oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Count);
 
