@@ -316,7 +316,7 @@ namespace PelvaNix.Tests
                 oBaton.Messages.Clear();
                 aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = iOperation, CHANGE_ORDER_DTL_ID = int.MaxValue, QUANTITY = 2, RATE = "40", AMOUNT = 80 } };
                 Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(aoOrders[1]));
-                Assert.Contains("could not be read", Said(oBaton));
+                Assert.Contains("budget line item of the item was not found", Said(oBaton));
             }
             // An item on an unknown budget line item and a second item on the same budget line item are refused; the changed item is then removed.
             oBaton.Messages.Clear();

@@ -150,8 +150,8 @@ SELECT H.CHANGE_ORDER_ID, H.CHANGE_ORDER_TYPE, H.ORDER_ID, D.CHANGE_ORDER_DTL_ID
 SELECT CHANGE_REQUEST_DTL_ID, CHANGE_REQUEST_ID, OBJECT_ID, QUANTITY, RATE, AMOUNT, CHANGE_REQUEST_DTL_REMARKS FROM COST_CHANGE_REQUEST_DTL WHERE CHANGE_REQUEST_ID = {0}
 --#25@PelvaNix.CCost ValidateUpdateChangeRequestItem of CCost: the type of change request {0}
 SELECT CHANGE_REQUEST_ID, CHANGE_REQUEST_TYPE, CHANGE_REQUEST_STATUS FROM COST_CHANGE_REQUEST_HDR WHERE CHANGE_REQUEST_ID = {0}
---#28@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 64, a transfer between budget line items): the project of budget line item {0}
-SELECT BUDGET_LINEITEM_ID, ORDER_ID FROM COST_BUDGET_LINEITEM WHERE BUDGET_LINEITEM_ID = {0}
+--#28@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 64, a transfer between budget line items): the project of budget line item {0} (empty for an item not stored: no row)
+SELECT BUDGET_LINEITEM_ID, ORDER_ID FROM COST_BUDGET_LINEITEM WHERE BUDGET_LINEITEM_ID = NULLIF('{0}', '')::integer
 --#1007@PelvaNix.CCost UpdateChangeRequestItem of CCost: the SET statement {0} on item {2} of change request {1}
 UPDATE COST_CHANGE_REQUEST_DTL SET {0} WHERE CHANGE_REQUEST_ID = {1} AND CHANGE_REQUEST_DTL_ID = {2}
 --#10@CCost.26 ManageCommitmentPaymentTermDistribution of CCost (SQLId.S_GET_PARENT_PAYMENT_TERM): payment term {0} with its level and the distribution of its header
@@ -183,8 +183,8 @@ UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_C
 UPDATE COST_CHANGE_ORDER_HDR SET CHANGE_ORDER_STATUS = 3 WHERE CHANGE_ORDER_ID = {0}
 --#14@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_REQUEST_STATUS): change request {0}, made on the commitment being removed, is rejected
 UPDATE COST_CHANGE_REQUEST_HDR SET CHANGE_REQUEST_STATUS = 3 WHERE CHANGE_REQUEST_ID = {0}
---#27@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 63, an item on a work order): the commitment {0} with its project
-SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = {0}
+--#27@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 63, an item on a work order): the commitment {0} with its project (empty for an item not stored: no row)
+SELECT COMMITMENT_ID, ORDER_ID FROM COST_COMMITMENT WHERE COMMITMENT_ID = NULLIF('{0}', '')::integer
 --#6@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PARENT_ORDER_ID_BY_SEVERAL_ID): the change request item {1} that an order item refers to, with the type and project of its request ({0}: the item's object or the change order, not needed to find it)
 SELECT D.CHANGE_REQUEST_DTL_ID, D.CHANGE_REQUEST_ID, D.OBJECT_ID, H.CHANGE_REQUEST_TYPE, H.ORDER_ID FROM COST_CHANGE_REQUEST_DTL D JOIN COST_CHANGE_REQUEST_HDR H ON H.CHANGE_REQUEST_ID = D.CHANGE_REQUEST_ID WHERE D.CHANGE_REQUEST_DTL_ID = {1}
 --#7@CCost.50 ValidateChangeOrderItem of CCost (Enm_GET_COST_PAY_ITEM_ORDER_ID_BY_ID_MANAGE_CALC_QTY, a work order (63)): the commitment {0} an order item is on, with its project
