@@ -827,7 +827,8 @@ namespace Wrench_Shared
         /// <summary>AuthModes values as the callers name them; spellings of one name are aliases.</summary>
         public enum AuthModes
         {
-            SMS_OTP = 1,
+            // The AUTHENTICATION_MODE of a one-time password, as CMaster.17 and CAccessControl.4 read it (2).
+            SMS_OTP = 2,
         }
 
         /// <summary>AutoCorrect groups the enums below.</summary>
