@@ -279,9 +279,9 @@ namespace PelvaNix
                     return eReturnCode;
                 }
 
-                // This is a separate data check that runs ahead of the business rules below; an
-                // Exception from it stops validation straight away.
-                if (ValidateDataManageTimeSheetLockExceptions(oDsInput) == CEnumerator.ReturnCode.Exception)
+                // This is a separate data check that runs ahead of the business rules below; a
+                // refusal stops validation straight away (CProjects.120 answers Failed or Passed).
+                if (ValidateDataManageTimeSheetLockExceptions(oDsInput) != CEnumerator.ReturnCode.Passed)
                 {
                     return eReturnCode;
                 }

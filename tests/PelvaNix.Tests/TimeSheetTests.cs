@@ -372,6 +372,19 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void TimeLogLockExceptionWithoutItsStartDateIsRefusedAndNotWritten()
+        {
+            Open(72140, out CBaton oBaton);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(72140, oBaton), Unique("LOCK"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageTimeSheetLockExceptions(), iOrderId);
+            oInput.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, 1, DBNull.Value, DateTime.Today.AddDays(1), DateTime.Today.AddDays(30));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTimeSheetLockExceptions(oInput));
+            Assert.Contains("Column DATE_FROM of input table ADD_TIMELOG_LOCK_EXCEPTIONS has no value in row 1.", Errors(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+        }
+
+        [Fact]
         public void TimeSheetApproversAreManagedOnceTheMasterEditRightIsGranted()
         {
             CBaton oBaton;
