@@ -444,7 +444,8 @@ namespace PelvaNix
         /// <param name="oDsInput">Contains details to check multi save possible or not</param>
         public CEnumerator.ReturnCode CheckGroupOperationPossible(ref DataSet oDsInput)
         {
-            CEnumerator.ReturnCode oReturn = CEnumerator.ReturnCode.Unknown;
+            // A refusal answers Failure, the one code its callers (CTimeSheet.4, CTimeSheet.8) compare with (Unknown is None).
+            CEnumerator.ReturnCode oReturn = CEnumerator.ReturnCode.Failure;
             var oDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager oDBManager = null;
             int iGroup = 0;
@@ -560,7 +561,7 @@ namespace PelvaNix
                 moMsgList = new List<string>();
                 moMsgList.Add(Ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BILLING, (int)CEnumerator.TimeSheetMsg.ERROR, moMsgList), string.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageType.Error, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Unknown, null);
-                oReturn = CEnumerator.ReturnCode.Unknown;
+                oReturn = CEnumerator.ReturnCode.Failure;
             }
             finally
             {

@@ -372,6 +372,24 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void TimeLogAddedToAGroupIsRefusedWhenItDiffersFromTheGroupsLogs()
+        {
+            CTimeSheet oTimeSheet = Open(72141, out CBaton oBaton);
+            DataSet oFirst = TimeLog(oTimeSheet, "Grouped " + Unique("G"), "2", out int iActivityId);
+            oFirst.Tables["INPUT_MAIN"].Rows[0]["GROUP_ID"] = 72141;
+            Assert.True(oTimeSheet.CreateTimeSheet(oFirst) == ReturnCode.Success, Errors(oBaton));
+            DataSet oSame = oFirst.Copy();
+            oSame.Tables["INPUT_MAIN"].Columns.Remove("TL_ID");
+            oSame.Tables["INPUT_MAIN"].Rows[0]["TL_DATE"] = DateTime.Today.AddDays(-1);
+            Assert.True(oTimeSheet.CreateTimeSheet(oSame) == ReturnCode.Success, Errors(oBaton));
+            DataSet oOther = TimeLog(oTimeSheet, "Other " + Unique("G"), "2", out iActivityId);
+            oOther.Tables["INPUT_MAIN"].Rows[0]["GROUP_ID"] = 72141;
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oOther));
+            Assert.Contains("differs from the time logs of its group", Errors(oBaton));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE GROUP_ID = 72141")));
+        }
+
+        [Fact]
         public void TimeLogLockExceptionWithoutItsStartDateIsRefusedAndNotWritten()
         {
             Open(72140, out CBaton oBaton);
