@@ -665,6 +665,31 @@ namespace PelvaNix.Tests
             Assert.Equal("Survey checked on site", Field(oComments.Single(), "COMMENTS"));
         }
 
+        [Fact]
+        public void DocumentsAttachedToAMinuteAreReadBackAndNotAttachedTwice()
+        {
+            string sToken = TestSession.Open(72060);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            OpenUser(72061, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 0, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Func<int[], Minute> fnAttach = aiDocs => new Minute
+            {
+                MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.ATTACH_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iOwnMinuteId },
+                MinuteAttachment = aiDocs.Select(i => new MinuteAttachment { OBJECT_ID = i, OBJECT_TYPE = (int)CEnumerator.MeetingAssociateType.DOCUMENT, ATTACHMENT_TYPE = 1, OPERATION_ID = 25 }).ToList()
+            };
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001, 7206002 }) }));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            List<List<BaseDataType>> oAttached = oMinute.DataList["MINUTES_ATTACHMENTS"].OrderBy(r => Field(r, "OBJECT_ID").ToString()).ToList();
+            Assert.Equal(new[] { "7206001", "7206002" }, oAttached.Select(r => Field(r, "OBJECT_ID").ToString()));
+            Assert.Equal("2", Field(oAttached[0], "INT_REV_NO").ToString());
+
+            // A document attached already is refused, and the minute keeps its two.
+            Assert.Contains("An item is already attached to the minutes.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001 }) })));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iOwnMinuteId.ToString())));
+        }
+
         /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
         private static CMeeting ExternalSession(string sAddress, out CBaton oGuest)
         {

@@ -356,3 +356,7 @@ UPDATE DOC_REF_DOC SET {0} WHERE REF_IDOC_ID = {1} AND IDOC_ID = {2} AND DOC_INT
 SELECT count(*) AS EXIST FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND DOC_INT_REV_NO = {2} AND REF_INT_REV_NO = {3}
 --#1@CDocument.32 DeLinkDocument DeleteReferenceDocRecord: the link of document {0} at revision {3} to document {1} at revision {2} (DOC_REF_DOC); called again the other way round for the link back
 DELETE FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND REF_INT_REV_NO = {2} AND DOC_INT_REV_NO = {3}
+--#252@CMeeting.ScheduleEmail ValidateMinutesAttachment: the documents {0} (ids, comma separated) that exist, one row each
+SELECT IDOC_ID, DOC_NO FROM DOC_INFO WHERE IDOC_ID IN ({0})
+--#2@CMeeting.31 ManageMinutesAttachment GET_DOCUMENT_DETAILS: the current revision and version of document {0}
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}

@@ -5,3 +5,10 @@ FROM MEETING_MINUTES M JOIN MEETING_HEADER H ON H.MEETING_ID = M.MEETING_ID WHER
 SELECT LOGIN_NAME, CASE WHEN COALESCE(STATUS, 0) = 3 THEN 3 ELSE 1 END AS USER_STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
 --#2@CMeeting.21 ValidateCompleteMinutes GetMinutesIsPercent100: the action of login {0} (a quoted literal) on minute {1} with its status
 SELECT MINUTES_ID, ACTIONEE, STATUS FROM MEETING_MINUTES_ACTIONEE WHERE ACTIONEE = {0} AND MINUTES_ID = {1}
+--#23@CMeeting.ScheduleEmail ValidateMinutesAttachment: minute {0} with its meeting, description and status (MINUTES_STATUS)
+SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
+--#91@CMeeting.ScheduleEmail ValidateMinutesAttachment: the documents {2} (ids, comma separated; -1 for none) already attached to minute {0} (OBJECT_TYPE 0), with their numbers; the action items {1} are not looked up, as no table of them is shown
+SELECT A.OBJECT_ID, A.OBJECT_TYPE, D.DOC_NO AS OBJECT_NO FROM MEETING_MINUTES_ATTACHMENTS A JOIN DOC_INFO D ON CAST(D.IDOC_ID AS varchar) = A.OBJECT_ID
+WHERE A.MINUTES_ID = {0} AND A.OBJECT_TYPE = '0' AND D.IDOC_ID IN ({2})
+--#39@CMeeting.ScheduleEmail ValidateMinutesAttachment: login {1} as a user of meeting {0}
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
