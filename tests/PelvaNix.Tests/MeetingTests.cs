@@ -673,7 +673,7 @@ namespace PelvaNix.Tests
             OpenUser(72061, sParticipant);
             int iOwnMinuteId, iOtherMinuteId;
             int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
-            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 0, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 3, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             Func<int[], Minute> fnAttach = aiDocs => new Minute
             {
                 MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.ATTACH_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iOwnMinuteId },
@@ -688,6 +688,14 @@ namespace PelvaNix.Tests
             // A document attached already is refused, and the minute keeps its two.
             Assert.Contains("An item is already attached to the minutes.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001 }) })));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iOwnMinuteId.ToString())));
+
+            // A minute created with a document attached keeps the document's revision.
+            Minute oNew = fnAttach(new[] { 7206002 });
+            oNew.MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, TITLE = "Markup", DESCRIPTION = "Mark up the drawing", DUE_DATE = new DateTime(2027, 7, 10), PRIORITY = "1" };
+            oNew.MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } };
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oNew });
+            AssertDone(oWritten);
+            Assert.Equal("3", Convert.ToString(Scalar("SELECT INT_REV_NO FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID.ToString())));
         }
 
         /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>

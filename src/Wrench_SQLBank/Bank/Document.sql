@@ -360,3 +360,5 @@ DELETE FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND REF_INT_RE
 SELECT IDOC_ID, DOC_NO FROM DOC_INFO WHERE IDOC_ID IN ({0})
 --#2@CMeeting.31 ManageMinutesAttachment GET_DOCUMENT_DETAILS: the current revision and version of document {0}
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CMeeting.16 CreateMinute: the current revision and version of document {0}, attached to the new minute
+SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
