@@ -693,9 +693,18 @@ namespace PelvaNix.Tests
             Minute oNew = fnAttach(new[] { 7206002 });
             oNew.MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, TITLE = "Markup", DESCRIPTION = "Mark up the drawing", DUE_DATE = new DateTime(2027, 7, 10), PRIORITY = "1" };
             oNew.MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } };
+            // It also takes a non-invitee and an escalation user, checked as users; an unknown escalation user is refused.
+            oNew.MinuteNonInvitee = new List<MinuteNonInvitee> { new MinuteNonInvitee { LOGIN_NAME = sParticipant, IS_VALID = 1 } };
+            oNew.MinuteEscalations = new List<MinuteEscalation> { new MinuteEscalation { USER_ID = 987654, DURATION = 2.5, OPERATION_ID = 33 } };
+            Assert.Contains("A user to escalate the minutes to does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oNew })));
+            oNew.MinuteEscalations[0].USER_ID = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
             MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oNew });
             AssertDone(oWritten);
-            Assert.Equal("3", Convert.ToString(Scalar("SELECT INT_REV_NO FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID.ToString())));
+            int iNewMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            Assert.Equal("3", Convert.ToString(Scalar("SELECT INT_REV_NO FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iNewMinuteId.ToString())));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iNewMinuteId });
+            Assert.Equal(sParticipant, Field(oMinute.DataList["MINUTES_NON_INVITEE"].Single(), "LOGIN_NAME"));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID = {0}", iNewMinuteId.ToString())));
         }
 
         /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
