@@ -972,9 +972,10 @@ namespace Wrench_Shared
         /// <summary>WorkFlowMandatoryOptions values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkFlowMandatoryOptions
         {
-            Approve = 1,
-            Reject = 2,
-            Save = 3,
+            // ValidateUpdateMeeting (CMeeting.4) reads the agenda operations UpdateMeeting (CMeeting.5) writes as Operation.MEETING_AGENDA_*: Save adds, Approve updates, Reject deletes.
+            Approve = (int)Operation.MEETING_AGENDA_UPDATED,
+            Reject = (int)Operation.MEETING_AGENDA_DELETED,
+            Save = (int)Operation.MEETING_AGENDA_TIME_UPDATED,
         }
 
         /// <summary>WorkFlowMessages values as the callers name them; spellings of one name are aliases.</summary>

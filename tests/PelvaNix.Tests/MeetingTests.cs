@@ -666,6 +666,48 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void EditedMeetingTakesAndDropsAgendaItemsAndDeliverablesAndRefusesARepeatedAgendaItem()
+        {
+            string sToken = TestSession.Open(72063);
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206021, 'DWG-7206021', 1, 1), (7206022, 'DWG-7206022', 1, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 1, 10, 0, 0), new DateTime(2027, 8, 1, 11, 0, 0));
+            oMeeting.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "Opening", SL_NO = 1 }, new MeetingAgenda { DESCRIPTION = "Drawings", SL_NO = 2 } };
+            oMeeting.meetingDeliverables = new List<MeetingDeliverable> { new MeetingDeliverable { OBJECT_ID = 7206021, OBJECT_TYPE = 0 } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            Func<string, List<List<BaseDataType>>> fnRead = sSection => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId }).DataList[sSection];
+            List<List<BaseDataType>> oAgenda = fnRead("MEETING_AGENDA");
+            int iOpening = Convert.ToInt32(Field(oAgenda[0], "AGENDA_ID")), iDrawings = Convert.ToInt32(Field(oAgenda[1], "AGENDA_ID"));
+
+            // The edit drops the opening and the first drawing, renames the drawings item and adds an item and a drawing.
+            Meeting oEdit = new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId },
+                meetingAgendas = new List<MeetingAgenda>
+                {
+                    new MeetingAgenda { AGENDA_ID = iOpening, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_DELETED },
+                    new MeetingAgenda { AGENDA_ID = iDrawings, DESCRIPTION = "Drawings and models", SL_NO = 1, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_UPDATED },
+                    new MeetingAgenda { DESCRIPTION = "Close", SL_NO = 2, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED }
+                },
+                meetingDeliverables = new List<MeetingDeliverable>
+                {
+                    new MeetingDeliverable { OBJECT_ID = 7206021, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.DELETE },
+                    new MeetingDeliverable { OBJECT_ID = 7206022, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD }
+                }
+            };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            Assert.Equal(new[] { "Drawings and models", "Close" }, fnRead("MEETING_AGENDA").Select(r => Field(r, "DESCRIPTION").ToString()));
+            Assert.Equal(7206022, Convert.ToInt32(Field(fnRead("MEETING_DELIVARABLES").Single(), "OBJECT_ID")));
+
+            // An added item that repeats a stored description is refused, and the agenda stays.
+            oEdit.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "close ", SL_NO = 3, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED } };
+            oEdit.meetingDeliverables = null;
+            Assert.Contains("Two agenda items of the meeting have the same description.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } })));
+            Assert.Equal(2, fnRead("MEETING_AGENDA").Count);
+        }
+
+        [Fact]
         public void DocumentsAttachedToAMinuteAreReadBackAndNotAttachedTwice()
         {
             string sToken = TestSession.Open(72060);

@@ -252,3 +252,13 @@ SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, CREATED_BY, STATUS FROM MEETING_USERS 
 SELECT MEETING_ID, EXTERNAL_EMAIL_ID, USER_TYPE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
 --#5@CMeeting.26 ProcessMomEscalation TriggerMeetingMomMailToEscalationPreference: the escalations of meeting {1} to user {2} take the set statement {0} (MINUTES_ESCALATION_STATUS 1 once mailed)
 UPDATE MEETING_MINUTES_ESCALATION SET {0} WHERE MEETING_ID = {1} AND USER_ID = {2}
+--#1@CMeeting.5 UpdateMeeting DELETE_MEETING_AGENDA: removes the agenda item {0}
+DELETE FROM MEETING_AGENDA WHERE AGENDA_ID = {0}
+--#8@CMeeting.5 UpdateMeeting UPDATE_MEETING_AGENDA: the set statement {0} (description, serial number) on the agenda item {1}
+UPDATE MEETING_AGENDA SET {0} WHERE AGENDA_ID = {1}
+--#3@CMeeting.5 UpdateMeeting DELETE_MEETING_DELIVERABLES: removes the deliverable {1} of object type {2} from meeting {0}
+DELETE FROM MEETING_DELIVERABLES WHERE MEETING_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
+--#17@CMeeting.4 ValidateUpdateMeeting: the deliverables of meeting {0} as stored (the caller keeps OBJECT_ID, OBJECT_TYPE), as GetMeetingDetails' #17
+SELECT MEETING_ID, OBJECT_ID, OBJECT_TYPE, OBJECT_REV_NO, REMARKS FROM MEETING_DELIVERABLES WHERE MEETING_ID = {0} ORDER BY OBJECT_TYPE, OBJECT_ID
+--#58@CMeeting.4 ValidateUpdateMeeting: the agenda of meeting {0} as stored (AGENDA_ID, SL_NO, DESCRIPTION), as GetMeetingDetails' #58
+SELECT AGENDA_ID, MEETING_ID, SL_NO, DESCRIPTION, STATUS, MINUTES_ID FROM MEETING_AGENDA WHERE MEETING_ID = {0} ORDER BY SL_NO, AGENDA_ID
