@@ -747,6 +747,16 @@ namespace PelvaNix.Tests
             oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iNewMinuteId });
             Assert.Equal(sParticipant, Field(oMinute.DataList["MINUTES_NON_INVITEE"].Single(), "LOGIN_NAME"));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID = {0}", iNewMinuteId.ToString())));
+
+            // A minute refers to a minute of its own meeting, not to one of another meeting.
+            Minute fnReferring(int iReferred) => new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, REF_MINUTES_ID = iReferred, TITLE = "Follow-up", DESCRIPTION = "Follow the survey up", DUE_DATE = new DateTime(2027, 7, 11), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } };
+            int iOtherOwn, iOtherOther;
+            int iOtherMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOtherOwn, out iOtherOther);
+            Assert.Contains("The minutes referred to belong to meeting " + Scalar("SELECT MEETING_REF_NO FROM MEETING_HEADER WHERE MEETING_ID = {0}", iOtherMeetingId.ToString()), Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnReferring(iOtherOwn) })));
+            oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnReferring(iOwnMinuteId) });
+            AssertDone(oWritten);
+            Assert.Equal(iOwnMinuteId, Convert.ToInt32(Scalar("SELECT REF_MINUTES_ID FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID.ToString())));
         }
 
         /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
