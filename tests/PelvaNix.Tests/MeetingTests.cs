@@ -708,7 +708,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void DocumentsAttachedToAMinuteAreReadBackAndNotAttachedTwice()
+        public void MinutesTakeDocumentsNonInviteesEscalationsAndReferencesAndRefuseTheirMistakes()
         {
             string sToken = TestSession.Open(72060);
             string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
