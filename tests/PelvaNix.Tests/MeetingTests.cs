@@ -665,6 +665,100 @@ namespace PelvaNix.Tests
             Assert.Equal("Survey checked on site", Field(oComments.Single(), "COMMENTS"));
         }
 
+        [Fact]
+        public void EditedMeetingTakesAndDropsAgendaItemsAndDeliverablesAndRefusesARepeatedAgendaItem()
+        {
+            string sToken = TestSession.Open(72063);
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206021, 'DWG-7206021', 1, 1), (7206022, 'DWG-7206022', 1, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 8, 1, 10, 0, 0), new DateTime(2027, 8, 1, 11, 0, 0));
+            oMeeting.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "Opening", SL_NO = 1 }, new MeetingAgenda { DESCRIPTION = "Drawings", SL_NO = 2 } };
+            oMeeting.meetingDeliverables = new List<MeetingDeliverable> { new MeetingDeliverable { OBJECT_ID = 7206021, OBJECT_TYPE = 0 } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            Func<string, List<List<BaseDataType>>> fnRead = sSection => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId }).DataList[sSection];
+            List<List<BaseDataType>> oAgenda = fnRead("MEETING_AGENDA");
+            int iOpening = Convert.ToInt32(Field(oAgenda[0], "AGENDA_ID")), iDrawings = Convert.ToInt32(Field(oAgenda[1], "AGENDA_ID"));
+
+            // The edit drops the opening and the first drawing, renames the drawings item and adds an item and a drawing.
+            Meeting oEdit = new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId },
+                meetingAgendas = new List<MeetingAgenda>
+                {
+                    new MeetingAgenda { AGENDA_ID = iOpening, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_DELETED },
+                    new MeetingAgenda { AGENDA_ID = iDrawings, DESCRIPTION = "Drawings and models", SL_NO = 1, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_UPDATED },
+                    new MeetingAgenda { DESCRIPTION = "Close", SL_NO = 2, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED }
+                },
+                meetingDeliverables = new List<MeetingDeliverable>
+                {
+                    new MeetingDeliverable { OBJECT_ID = 7206021, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.DELETE },
+                    new MeetingDeliverable { OBJECT_ID = 7206022, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD }
+                }
+            };
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            Assert.Equal(new[] { "Drawings and models", "Close" }, fnRead("MEETING_AGENDA").Select(r => Field(r, "DESCRIPTION").ToString()));
+            Assert.Equal(7206022, Convert.ToInt32(Field(fnRead("MEETING_DELIVARABLES").Single(), "OBJECT_ID")));
+
+            // An added item that repeats a stored description is refused, and the agenda stays.
+            oEdit.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "close ", SL_NO = 3, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED } };
+            oEdit.meetingDeliverables = null;
+            Assert.Contains("Two agenda items of the meeting have the same description.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } })));
+            Assert.Equal(2, fnRead("MEETING_AGENDA").Count);
+        }
+
+        [Fact]
+        public void MinutesTakeDocumentsNonInviteesEscalationsAndReferencesAndRefuseTheirMistakes()
+        {
+            string sToken = TestSession.Open(72060);
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            OpenUser(72061, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 3, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Func<int[], Minute> fnAttach = aiDocs => new Minute
+            {
+                MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.ATTACH_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iOwnMinuteId },
+                MinuteAttachment = aiDocs.Select(i => new MinuteAttachment { OBJECT_ID = i, OBJECT_TYPE = (int)CEnumerator.MeetingAssociateType.DOCUMENT, ATTACHMENT_TYPE = 1, OPERATION_ID = 25 }).ToList()
+            };
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001, 7206002 }) }));
+            DataResponse oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId });
+            List<List<BaseDataType>> oAttached = oMinute.DataList["MINUTES_ATTACHMENTS"].OrderBy(r => Field(r, "OBJECT_ID").ToString()).ToList();
+            Assert.Equal(new[] { "7206001", "7206002" }, oAttached.Select(r => Field(r, "OBJECT_ID").ToString()));
+            Assert.Equal("2", Field(oAttached[0], "INT_REV_NO").ToString());
+
+            // A document attached already is refused, and the minute keeps its two.
+            Assert.Contains("An item is already attached to the minutes.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001 }) })));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iOwnMinuteId.ToString())));
+
+            // A minute created with a document attached keeps the document's revision.
+            Minute oNew = fnAttach(new[] { 7206002 });
+            oNew.MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, TITLE = "Markup", DESCRIPTION = "Mark up the drawing", DUE_DATE = new DateTime(2027, 7, 10), PRIORITY = "1" };
+            oNew.MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } };
+            // It also takes a non-invitee and an escalation user, checked as users; an unknown escalation user is refused.
+            oNew.MinuteNonInvitee = new List<MinuteNonInvitee> { new MinuteNonInvitee { LOGIN_NAME = sParticipant, IS_VALID = 1 } };
+            oNew.MinuteEscalations = new List<MinuteEscalation> { new MinuteEscalation { USER_ID = 987654, DURATION = 2.5, OPERATION_ID = 33 } };
+            Assert.Contains("A user to escalate the minutes to does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oNew })));
+            oNew.MinuteEscalations[0].USER_ID = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oNew });
+            AssertDone(oWritten);
+            int iNewMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            Assert.Equal("3", Convert.ToString(Scalar("SELECT INT_REV_NO FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iNewMinuteId.ToString())));
+            oMinute = new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iNewMinuteId });
+            Assert.Equal(sParticipant, Field(oMinute.DataList["MINUTES_NON_INVITEE"].Single(), "LOGIN_NAME"));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID = {0}", iNewMinuteId.ToString())));
+
+            // A minute refers to a minute of its own meeting, not to one of another meeting.
+            Minute fnReferring(int iReferred) => new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, MEETING_ID = iMeetingId, REF_MINUTES_ID = iReferred, TITLE = "Follow-up", DESCRIPTION = "Follow the survey up", DUE_DATE = new DateTime(2027, 7, 11), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = "ADMIN", IS_VALID = 1 } } };
+            int iOtherOwn, iOtherOther;
+            int iOtherMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOtherOwn, out iOtherOther);
+            Assert.Contains("The minutes referred to belong to meeting " + Scalar("SELECT MEETING_REF_NO FROM MEETING_HEADER WHERE MEETING_ID = {0}", iOtherMeetingId.ToString()), Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnReferring(iOtherOwn) })));
+            oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnReferring(iOwnMinuteId) });
+            AssertDone(oWritten);
+            Assert.Equal(iOwnMinuteId, Convert.ToInt32(Scalar("SELECT REF_MINUTES_ID FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID.ToString())));
+        }
+
         /// <summary>The session an external resource opens with the one-time password sent to its address (as GuestLogin gives it).</summary>
         private static CMeeting ExternalSession(string sAddress, out CBaton oGuest)
         {
