@@ -1023,6 +1023,9 @@ namespace PelvaNix.Tests
             Assert.Contains(iFirstId.ToString(), oInWorkspace);
             Assert.Contains(iSecondId.ToString(), oInWorkspace);
             Assert.Equal(oInWorkspace.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+            // The latest ones (a row count, which orders them), narrowed by the caller's filter, give the first alone.
+            Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 5, "SUBMITTAL_ID", "AND SUBMITTAL_ID = " + iFirstId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iFirstId.ToString(), oWorkspace.Tables[0].Rows.Cast<DataRow>().Single()["SUBMITTAL_ID"].ToString());
             Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
 

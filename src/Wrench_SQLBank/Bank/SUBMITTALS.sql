@@ -10,12 +10,12 @@ SELECT SUBMITTAL_ID, SUBMITTAL_REF_NO, ORDER_ID, SUBMITTAL_TYPE FROM SUBMITTAL_M
 UPDATE SUBMITTAL_MST SET {0} WHERE SUBMITTAL_ID = {1}
 --#2002 UpdateSubmittal: removes recipient {1} of type {2} from submittal {0}
 DELETE FROM SUBMITTAL_RECIPIENTS WHERE SUBMITTAL_ID = {0} AND LOGIN_NAME = '{1}' AND RECIPIENT_TYPE = {2}
---#4@CSubmittal.4 GetSubmittalWorkspace: the submittals user {1} created or receives, with their project, type and last operation, in order {2} ({0} the row limit as T-SQL writes it, "TOP n", is not PostgreSQL and is left out; {3} the custom field columns); the caller narrows it to its fields and appends its filter
+--#4@CSubmittal.4 GetSubmittalWorkspace: the submittals user {1} created or receives, with their project, type and last operation, in order {2} (inside: the caller appends its "WHERE 1=1 ..." filter to the query; {0} the row limit as T-SQL writes it, "TOP n", is not PostgreSQL and is left out; {3} the custom field columns); the caller narrows it to its fields and appends its filter
 SELECT * FROM (SELECT S.SUBMITTAL_ID, S.SUBMITTAL_REF_NO, S.SUBMITTAL_DESC, O.ORDER_NO, S.ORDER_ID, S.CREATED_BY, S.CREATED_ON, S.SUBMITTED_BY, S.SUBMITTED_ON,
     S.REPORT_FILE_ID, S.EXT_AGENCY_TRN_NO, S.LAST_EDITED_BY, S.LAST_EDITED_ON, TT.TRANS_DESC,
     (SELECT L.OPERATION_TYPE FROM SUBMITTAL_OPERATION_LOG L WHERE L.SUBMITTAL_ID = S.SUBMITTAL_ID ORDER BY L.ID DESC LIMIT 1) AS OPERATION_TYPE
     FROM SUBMITTAL_MST S LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = S.ORDER_ID LEFT JOIN TRANSMITTAL_TYPE_MSTR TT ON TT.TRANS_CODE = S.SUBMITTAL_TYPE
-    WHERE S.CREATED_BY = '{1}' OR S.SUBMITTAL_ID IN (SELECT R.SUBMITTAL_ID FROM SUBMITTAL_RECIPIENTS R WHERE R.LOGIN_NAME = '{1}')) SUBMITTAL_WORKSPACE {2}
+    WHERE S.CREATED_BY = '{1}' OR S.SUBMITTAL_ID IN (SELECT R.SUBMITTAL_ID FROM SUBMITTAL_RECIPIENTS R WHERE R.LOGIN_NAME = '{1}') {2}) SUBMITTAL_WORKSPACE
 --#5@CSubmittal.4 GetSubmittalWorkspace (GetSubmittalWorkspaceForTotalCount): the submittals user {0} created or receives, for their count; the caller appends its filter
 SELECT * FROM (SELECT S.SUBMITTAL_ID, S.SUBMITTAL_REF_NO, S.SUBMITTAL_DESC, O.ORDER_NO, S.ORDER_ID, S.CREATED_BY, S.CREATED_ON, S.SUBMITTED_BY, S.SUBMITTED_ON,
     S.REPORT_FILE_ID, S.EXT_AGENCY_TRN_NO, S.LAST_EDITED_BY, S.LAST_EDITED_ON, TT.TRANS_DESC
