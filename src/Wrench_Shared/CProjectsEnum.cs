@@ -42,7 +42,8 @@ namespace Wrench_Shared
         }
         public enum ProjectMsg
         {
-            NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 9,
+            // CProjects.121 reads BIZLOGIC 9 as CMsgEnum's INVALID_PARM too: this refusal has a number of its own.
+            NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 16,
         }
         public enum ProjectTable
         {

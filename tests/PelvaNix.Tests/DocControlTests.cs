@@ -1086,6 +1086,15 @@ namespace PelvaNix.Tests
             Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
+
+            // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.121), and
+            // takes him once he is one.
+            Query("UPDATE ORDER_SETTINGS SET ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
         /// <summary>

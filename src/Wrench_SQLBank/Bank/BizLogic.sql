@@ -850,3 +850,5 @@ UPDATE COP_OBJECTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYP
 --#3@CWorkflow.51 ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
 SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
+--#11@CProjects.121 REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave
+SELECT COUNT(DISTINCT LOGIN_NAME) AS RESOURCE_COUNT FROM ORDER_RESOURCES WHERE ORDER_ID = {1} AND LOGIN_NAME IN ({0})
