@@ -1133,6 +1133,9 @@ namespace PelvaNix.Tests
 
             DataSet oSubmit = null, oComplete = null, oDetails = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            // A submit naming no submittal is refused with its own message (SUBMITTAL 2@CSubmittal.3; it read the counter's).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            Assert.Contains("The submittal request is incomplete", Messages(oBaton));
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sId);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
             Assert.Contains("the right to submit", Messages(oBaton));
@@ -1298,6 +1301,11 @@ namespace PelvaNix.Tests
                 sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
             Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
             Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            // A release naming no transmittal is refused with its message (InnovaDocs 2@CTransmittal.12, which had no text).
+            DataSet oEmpty = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
+            Assert.Contains("The release request is incomplete", Messages(oBaton));
             Right("0");
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("the right to approve or release", Messages(oBaton));
