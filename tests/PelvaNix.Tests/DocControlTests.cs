@@ -1238,6 +1238,19 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
             Assert.Equal(new[] { "Revised cover letter" }, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
             Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}", iTransId.ToString(), sOtherFileId).ToString());
+
+            // An update giving the recipients anew writes them, and a recipient's address goes to the editor's address book
+            // (TRANSMITTAL #1@CTransmittal.6, which had no text, so such an update failed).
+            string sTo = Unique("TO").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (71991, {0}, {0}, {1}) RETURNING USER_ID", sTo, sTo + "@example.org");
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, sRefNo, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA");
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 1);
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, sTo, (int)CEnumerator.Transmittal.Recipients.To, 1);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+            Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
+                ((int)CEnumerator.Objects.USER).ToString(), sTo + "@example.org"));
         }
 
         /// <summary>

@@ -2,6 +2,8 @@
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}' AND coalesce(NUM_TEMPLATE_ID, -1) = {3}
 --#81@CTransmittal.3 CreateTransmittal: the e-mail addresses of the recipients of transmittal {0} other than its sender {1}, for the sender's address book
 SELECT U.EMAIL_ADDRESS FROM TRANS_TO_CC_DL_DET R JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0} AND U.LOGIN_NAME <> '{1}' AND coalesce(U.EMAIL_ADDRESS, '') <> ''
+--#1@CTransmittal.6 UpdateTransmittal (GET_EMAIL_ADDRESS_BY_TRANS_ID): the e-mail addresses of the recipients of transmittal {0} other than its editor {1}, for the editor's address book (as #81@CTransmittal.3 gives them to the create)
+SELECT U.EMAIL_ADDRESS FROM TRANS_TO_CC_DL_DET R JOIN USER_MSTR U ON U.LOGIN_NAME = R.USER_ID WHERE R.TRANS_ID = {0} AND U.LOGIN_NAME <> '{1}' AND coalesce(U.EMAIL_ADDRESS, '') <> ''
 --#7@CTransmittal.17 GetTransmittalDetails: the header of transmittal {0} with its project and type (TRANSMITTAL_HEADER)
 SELECT T.*, O.ORDER_NO, O.ORDER_DESCRIPTION, TT.TRANS_DESC AS TRANS_TYPE_DESC FROM TRANSMITTAL_MST T LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = T.PROJECT_ID
 LEFT JOIN TRANSMITTAL_TYPE_MSTR TT ON TT.TRANS_CODE = T.TRANS_TYPE_CODE AND TT.CATEGORY = 0 WHERE T.TRANS_ID = {0}
