@@ -229,7 +229,8 @@ namespace Wrench_Shared
             Template = 38,
             TRANSMITTAL = 39,
             Transmittal = TRANSMITTAL,
-            USER = 40,
+            // The address book owner UpdateSubmittal (CSubmittal.6) names: ManageAddressBook reads a login under Objects.USER.
+            USER = (int)Objects.USER,
             VENDOR_MANAGEMENT = 41,
             VendorManagement = VENDOR_MANAGEMENT,
             VENDOR_PREQUALIFICATION = 42,

@@ -1014,6 +1014,9 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
             Assert.Contains(sCc, oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            // The address book is the editor's: a user's, kept under his login id (ObjectType.USER is the Objects.USER ManageAddressBook reads).
+            Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
+                ((int)CEnumerator.Objects.USER).ToString(), sCc + "@example.com"));
 
             // Both submittals are in the workspace of their creator and recipient (GetSubmittalWorkspace); a workspace
             // asked for no one is refused.
