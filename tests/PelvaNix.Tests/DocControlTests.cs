@@ -1026,6 +1026,9 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
             Assert.Contains(sCc, oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            // The address book is the editor's: a user's, kept under his login id (ObjectType.USER is the Objects.USER ManageAddressBook reads).
+            Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
+                ((int)CEnumerator.Objects.USER).ToString(), sCc + "@example.com"));
 
             // Both submittals are in the workspace of their creator and recipient (GetSubmittalWorkspace); a workspace
             // asked for no one is refused.
@@ -1035,6 +1038,9 @@ namespace PelvaNix.Tests
             Assert.Contains(iFirstId.ToString(), oInWorkspace);
             Assert.Contains(iSecondId.ToString(), oInWorkspace);
             Assert.Equal(oInWorkspace.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+            // The latest ones (a row count, which orders them), narrowed by the caller's filter, give the first alone.
+            Assert.True(oSubmittal.GetSubmittalWorkspace("ADMIN", 5, "SUBMITTAL_ID", "AND SUBMITTAL_ID = " + iFirstId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iFirstId.ToString(), oWorkspace.Tables[0].Rows.Cast<DataRow>().Single()["SUBMITTAL_ID"].ToString());
             Assert.NotEqual(ReturnCode.Success, oSubmittal.GetSubmittalWorkspace("", 0, "", "", ref oWorkspace));
             Assert.Contains("A login name is needed to read a submittal workspace.", Messages(oBaton));
 
@@ -1095,6 +1101,15 @@ namespace PelvaNix.Tests
             Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
+
+            // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.121), and
+            // takes him once he is one.
+            Query("UPDATE ORDER_SETTINGS SET ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
         /// <summary>
@@ -1133,6 +1148,9 @@ namespace PelvaNix.Tests
 
             DataSet oSubmit = null, oComplete = null, oDetails = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            // A submit naming no submittal is refused with its own message (SUBMITTAL 2@CSubmittal.3; it read the counter's).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
+            Assert.Contains("The submittal request is incomplete", Messages(oBaton));
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sId);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
             Assert.Contains("the right to submit", Messages(oBaton));
@@ -1235,6 +1253,19 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "For parts" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
             Assert.Equal(new[] { "Revised cover letter" }, oDetails.Tables["ATTACHMENTS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
             Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}", iTransId.ToString(), sOtherFileId).ToString());
+
+            // An update giving the recipients anew writes them, and a recipient's address goes to the editor's address book
+            // (TRANSMITTAL #1@CTransmittal.6, which had no text, so such an update failed).
+            string sTo = Unique("TO").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (71991, {0}, {0}, {1}) RETURNING USER_ID", sTo, sTo + "@example.org");
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, sRefNo, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA");
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, "ADMIN", (int)CTransmittal.e_MailUserType.CC_USER, 1);
+            oUpdate.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, sTo, (int)CEnumerator.Transmittal.Recipients.To, 1);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+            Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
+                ((int)CEnumerator.Objects.USER).ToString(), sTo + "@example.org"));
         }
 
         /// <summary>
@@ -1298,6 +1329,11 @@ namespace PelvaNix.Tests
                 sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
             Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
             Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            // A release naming no transmittal is refused with its message (InnovaDocs 2@CTransmittal.12, which had no text).
+            DataSet oEmpty = null;
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
+            Assert.Contains("The release request is incomplete", Messages(oBaton));
             Right("0");
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("the right to approve or release", Messages(oBaton));
