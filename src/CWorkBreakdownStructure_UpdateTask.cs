@@ -905,7 +905,8 @@ namespace PelvaNix
                     // GetInheritPropertiesFromInput.
                     if (oDoc.GetInheritPropertiesFromInput(CEnumerator.Objects.Task, iTaskId, oDsInput.Tables["INPUT_TASK_DETAILS"]))
                     {
-                        if ((oDoc.InheritPropertiesFromLinkedTaskORDocuments(CEnumerator.Objects.Task, iTaskId) == CEnumerator.ReturnCode.Exception))
+                        // It answers Failure on each refusal and Success once done (CDocument.93; CDocument.61 compares FAIL).
+                        if ((oDoc.InheritPropertiesFromLinkedTaskORDocuments(CEnumerator.Objects.Task, iTaskId) == CEnumerator.ReturnCode.Failure))
                         {
                             eRetCode = CEnumerator.ReturnCode.Exception;
                             return eRetCode;
@@ -917,7 +918,8 @@ namespace PelvaNix
                     if (blnProjectedProgressFlag)
                     {
                         int.TryParse(oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["IS_PROJECTED_PROGRESS"].ToString(), out iProjectedProgress);
-                        if (ManageProjectedProgressofChildTasks(iTaskId, iProjectedProgress) == CEnumerator.ReturnCode.Exception)
+                        // It answers Failure on each refusal and NoError once done (CWorkBreakdownStructure.105; PasteTask compares FailedUndone).
+                        if (ManageProjectedProgressofChildTasks(iTaskId, iProjectedProgress) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
                         }
@@ -925,7 +927,8 @@ namespace PelvaNix
 
                     if (oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"] != DBNull.Value && oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"].ToString().Length > 0)
                     {
-                        if (ManageAutoScheduleMode(iTaskId, Convert.ToInt32(oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"].ToString())) == CEnumerator.ReturnCode.Exception)
+                        // It answers Failure on each refusal and Success once done (CWorkBreakdownStructure.104).
+                        if (ManageAutoScheduleMode(iTaskId, Convert.ToInt32(oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"].ToString())) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
                         }
@@ -1003,7 +1006,8 @@ namespace PelvaNix
                         dr["PROCESS_ID"] = 1;
                         dr["OPTIONS"] = 0;
                         oDsPaste.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(dr);
-                        if (PasteTask(oDsPaste, true) == CEnumerator.ReturnCode.Exception)
+                        // It answers FailedUndone on each refusal and Successful once done (CWorkBreakdownStructure.13).
+                        if (PasteTask(oDsPaste, true) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
                         }
@@ -1058,7 +1062,8 @@ namespace PelvaNix
                     // progress right away and also queues a schedule recalculation.
                     if (oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["BUDGETED_QUANTITY"] != DBNull.Value || oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["FORECAST_QUANTITY"] != DBNull.Value || oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["CONTRIBUTION_TOWARDS"] != DBNull.Value)
                     {
-                        if (CalculatePercentageProgress(iTaskId, false, string.Empty) == CEnumerator.ReturnCode.Exception)
+                        // It answers FAILURE on each refusal and SUCCESS once done (CWorkBreakdownStructure.31; CreateTaskRule compares FAILURE).
+                        if (CalculatePercentageProgress(iTaskId, false, string.Empty) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
                         }
@@ -1282,7 +1287,8 @@ namespace PelvaNix
                             oDsCP.Tables["INPUT_PROPERTIES"].Merge(new DataView(oUpdateCP.Tables[0]).ToTable(false, "PROCESS_ID", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID"));
                             oDsCP.AcceptChanges();
 
-                            if (oCP.SaveCustomProperties(ref oDsCP) == CEnumerator.ReturnCode.Exception)
+                            // It answers Failure on each refusal and Success once done (CCustomProperties).
+                            if (oCP.SaveCustomProperties(ref oDsCP) == CEnumerator.ReturnCode.Failure)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CustomProperty, 51));
                                 return eRetCode;
@@ -1334,7 +1340,7 @@ namespace PelvaNix
                                             }
                                         }
                                         oDsCP.AcceptChanges();
-                                        if (oCP.SaveCustomProperties(ref oDsCP) == CEnumerator.ReturnCode.Exception)
+                                        if (oCP.SaveCustomProperties(ref oDsCP) == CEnumerator.ReturnCode.Failure)
                                         {
                                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CustomProperty, 51));
                                             return eRetCode;
@@ -1654,7 +1660,8 @@ namespace PelvaNix
                         {
                             blnRepairCriticalPath = true;
                         }
-                        if (CreateTaskRule(oDsInput) == CEnumerator.ReturnCode.Exception)
+                        // It answers FAILURE on each refusal, NO_DATA with no rows and SUCCEDED once done (CWorkBreakdownStructure.111; CWorkBreakdownStructure.110 compares Failed).
+                        if (CreateTaskRule(oDsInput) == CEnumerator.ReturnCode.Failure)
                         {
                             sAllErrors.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 601).ToString());
                             blnCreateTaskRuleFlag = false;
@@ -1867,7 +1874,8 @@ namespace PelvaNix
                     }
                     if (sCnt.Length > 0)
                     {
-                        if (LogOperation(CEnumerator.LogOperations.TaskStatusUpdated, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Exception)
+                        // It answers Error on a failure and Success once done (CWorkBreakdownStructure.22).
+                        if (LogOperation(CEnumerator.LogOperations.TaskStatusUpdated, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Failure)
                         {
                             blnAuditFlag = false;
                         }
@@ -1897,14 +1905,14 @@ namespace PelvaNix
                             // column logs as input links.
                             if (OperationType == (int)CEnumerator.LogOperations.TaskOutputLinksChanged)
                             {
-                                if (LogOperation(CEnumerator.LogOperations.TaskOutputLinksChanged, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Exception)
+                                if (LogOperation(CEnumerator.LogOperations.TaskOutputLinksChanged, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Failure)
                                 {
                                     blnAuditFlag = false;
                                 }
                             }
                             else
                             {
-                                if (LogOperation(CEnumerator.LogOperations.TaskInputLinksChanged, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Exception)
+                                if (LogOperation(CEnumerator.LogOperations.TaskInputLinksChanged, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Failure)
                                 {
                                     blnAuditFlag = false;
                                 }

@@ -1110,6 +1110,47 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
+        /// task) keeps the task as it was, and one whose new rule is refused (CreateTaskRule) writes no rule; neither answers Success.
+        /// </summary>
+        [Fact]
+        public void TaskUpdateMovesATaskAndARefusedMoveOrRuleIsNotSaved()
+        {
+            CBaton oBaton = SignedInAs(71900, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 71901, 71910, "SUB");
+            GrantWBSRights(71904, sUser, CEnumerator.Masters.Security.VIEW);
+            GrantTaskRights(71905, 71920, sUser, CEnumerator.Task.Security.View);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Build", 71920, out int iBuild, (oRow, oInput) =>
+            {
+                oRow["IS_SUMMARY"] = 1;
+                oRow["WBS_CODE"] = "BUILD";
+            }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71920, out int iPour, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey", 71920, out int iSurvey), oBaton);
+
+            DataSet oMove = TaskUpdate(oWBS, iPour, "Pour slab", "PARENT_ID", iSurvey);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oMove, TaskOperations.Update));
+            Assert.Equal("Pour " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
+            Assert.Equal("A task can be added only under a summary task.", oBaton.Messages.Cast<object>().Last().ToString());
+            DataSet oMoveUnderBuild = TaskUpdate(oWBS, iSurvey, "Survey", "PARENT_ID", iBuild);
+            Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
+            Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
+
+            DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
+            DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
+            oCreate["PROCESS_ID"] = 1;
+            oCreate["RULE_TYPE"] = (int)CEnumerator.TaskRuleType.Rule;
+            oCreate["SL_NO"] = 1;
+            oCreate["RULE_DESCRIPTION"] = "Poured";
+            oCreate["COMPLETION_PERCENTAGE"] = 100;
+            oRule.Tables["INPUT_RULE_CREATE"].Rows.Add(oCreate);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oRule, TaskOperations.Update));
+            Assert.Equal(0L, TestSession.Scalar("SELECT count(*) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int", iBuild.ToString()));
+            Assert.Equal("The task was saved, but its new rules were not created.", oBaton.Messages.Cast<object>().Last().ToString());
+        }
+
+        /// <summary>
         /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules, or by time from its dates (a summary task is refused);
         /// ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
         /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.

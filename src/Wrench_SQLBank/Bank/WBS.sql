@@ -35,6 +35,8 @@ DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
 DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0} AND IS_MANUAL = 1
 --#13@CWorkBreakdownStructure.31 GET_REMAINING_DURATION: the remaining duration of a task before it is worked out again ({0} TASK_ID, bound)
 SELECT TASK_ID, REMAINING_DURATION FROM WBS_DETAILS WHERE TASK_ID = {0}::int
+--#13@CWorkBreakdownStructure.33 GetWFDetailsByID: the new parent of a task being updated, whose system and part node the task must share ({0} the parent TASK_ID, bound; no row: message 49)
+SELECT TASK_ID, AREACODE_ID, SYSTEM_ID, PART_GENO_KEY, WF_TEAM_ID, IS_DOCUMENTTASK FROM WBS_DETAILS WHERE TASK_ID = {0}::int
 --#3@CWorkBreakdownStructure.31 CLEAR_DURATION_BALANCE_BEFORECAL: the worked-out balances of a task ({0} TASK_ID, bound)
 DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}::int AND IS_MANUAL = 0
 --#10@CWorkBreakdownStructure.31 DELETE_REMAINING_DURATION: clears the remaining duration of a task ({0} TASK_ID, bound)
