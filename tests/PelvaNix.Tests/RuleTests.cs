@@ -71,6 +71,31 @@ namespace PelvaNix.Tests
             Assert.Equal("The task has no milestones linked to its stages.", oBaton.Messages.Cast<object>().Last().ToString());
         }
 
+        /// <summary>
+        /// Job 21: on a project that reforecasts rules (AUTO_REFORECAST_RULE_FORECAST_DATE), ReforecastTaskRule moves the forecasts of the
+        /// open rules after a rule of a units task that finished late by its slip in working days (Tuesday 10 March to Thursday 12 March: two),
+        /// through the task's rule update; a task id of 0 is refused.
+        /// </summary>
+        [Fact]
+        public void RuleFinishedLateMovesTheForecastsOfTheRulesAfterIt()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(71907, out string sUser);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 71908, 71930, "RFC");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = PlanningTests.CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 71940, 0, r => r["PROGRESS_VALUE_TYPE"] = (int)CEnumerator.TaskProgressType.Units);
+            TestSession.Query("UPDATE ORDER_MASTER SET AUTO_REFORECAST_RULE_FORECAST_DATE = 1 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            foreach ((int iRuleId, string sRule, string sForecast, string sDone) in new[] { (71931, "Poured", "2026-03-10", "2026-03-12"), (71932, "Cured", "2026-03-16", null), (71933, "Stripped", "2026-03-18", null) })
+            {
+                TestSession.Query("INSERT INTO WBS_TASK_RULES (WBS_TASK_RULE_ID, TASK_ID, TASK_REV_NO, RULE_ID, RULE_TYPE, RULE_DESCRIPTION, SL_NO, FORECAST_FINISH_DATE, ACT_FINISH_DATE) VALUES ({0}::int, {1}::int, 0, {0}::int, 0, {2}, {0}::int, {3}::timestamp, {4}::timestamp) RETURNING RULE_ID",
+                    iRuleId.ToString(), iTaskId.ToString(), sRule, sForecast, sDone);
+            }
+
+            Assert.True(oWBS.ReforecastTaskRule(iTaskId, 71931) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("2026-03-10 2026-03-18 2026-03-20", TestSession.Scalar("SELECT string_agg(to_char(FORECAST_FINISH_DATE, 'YYYY-MM-DD'), ' ' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int", iTaskId.ToString()));
+            Assert.Equal(ReturnCode.Failure, oWBS.ReforecastTaskRule(0, 71931));
+            Assert.Equal("The input is missing or not valid.", oBaton.Messages.Cast<object>().Last().ToString());
+        }
+
         [Fact]
         public void TaskRuleListOfAWBSReadsItsRules()
         {

@@ -47,3 +47,5 @@ SELECT COUNT(*) AS "COUNT" FROM FILE_INDEX WHERE FILE_ID IN ({0})
 SELECT F.FILE_ID, F.ORIGINAL_F_NAME AS FILE_NAME, F.VAULT_PATH FROM FILE_INDEX F WHERE F.FILE_ID = ANY (string_to_array('{0}', ',')::integer[])
 --#30212 ValidateLOV (ValidateLinkPersonalFolderCustomCharacteristic): the custom characteristic values among {0} (a comma list of LOV_ID) that exist
 SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE LOV_ID IN ({0})
+--#8@CWorkBreakdownStructure.114 COMMON_CUSTOMPROPERTYFORADD (ValidateUpdateTaskRule): the custom fields the rule template defines at a genealogy node, whose mandatory ones are then checked ({0} object type WBS_RULES, {1} GENO_KEY; FIELD_NAME, CHAR_NAME are read), as Property #18 reads an object type's fields at a node
+SELECT FIELD_NAME, CHAR_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
