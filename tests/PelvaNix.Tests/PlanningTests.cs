@@ -1116,7 +1116,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void TaskUpdateMovesATaskAndARefusedMoveOrRuleIsNotSaved()
         {
-            CBaton oBaton = SignedInAs(71900, out string sUser);
+            CBaton oBaton = SignedInAs(71900, out string sUser, true);
             int iWBSId = WBSForTasks(oBaton, sUser, 71901, 71910, "SUB");
             GrantWBSRights(71904, sUser, CEnumerator.Masters.Security.VIEW);
             GrantTaskRights(71905, 71920, sUser, CEnumerator.Task.Security.View);

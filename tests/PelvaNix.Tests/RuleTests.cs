@@ -79,7 +79,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void RuleFinishedLateMovesTheForecastsOfTheRulesAfterIt()
         {
-            CBaton oBaton = PlanningTests.SignedInAs(71907, out string sUser);
+            CBaton oBaton = PlanningTests.SignedInAs(71907, out string sUser, true);
             int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 71908, 71930, "RFC");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             int iTaskId = PlanningTests.CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 71940, 0, r => r["PROGRESS_VALUE_TYPE"] = (int)CEnumerator.TaskProgressType.Units);
