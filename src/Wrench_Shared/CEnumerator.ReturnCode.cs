@@ -602,7 +602,7 @@ namespace Wrench_Shared
             ReturnCodeError = Failure,
             RETURN_CODE_ERROR_GENERIC = Failure,
             RETURN_CODE_FAIL = Failure,
-            ReturnCodeNone = Success,
+            ReturnCodeNone = None, // CWorkBreakdownStructure.103 (its only user) returns it for each refusal and failure, "ReturnCodeNone, not Success" as its comments say
             ReturnCode_NotExecuted = Failure,
             RETURN_CODE_PASS = Success,
             RETURN_CODE_SUCCESS = Success,

@@ -621,7 +621,7 @@ namespace PelvaNix.Tests
         /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
         /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
         /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
-        /// neither date chosen and a task id of 0 are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
+        /// neither date chosen, a task id of 0 and a schedule of no task are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
         /// </summary>
         [Fact]
         public void LinkedTasksAreScheduledAndConstrained()
@@ -636,6 +636,8 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageAutoSchedule(iPour, 0, "2026-03-09", "", ref oSchedule), oBaton);
             Assert.Equal(new[] { iDig + " " + iDig + "  ", iPour + " " + iDig + " 5 2026-03-09 2026-03-14" }, oSchedule.Tables[0].Rows.Cast<DataRow>().Select(r =>
                 r["TASK_ID"] + " " + r["PRE_TASK_ID"] + " " + r["NEW_BUDGETED_DURATION"] + " " + (r["NEW_PLAN_START_DATE"] is DateTime dStart ? dStart.ToString("yyyy-MM-dd") : "") + (r["NEW_PLAN_FINISH_DATE"] is DateTime dFinish ? " " + dFinish.ToString("yyyy-MM-dd") : "")));
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageAutoSchedule(0, 0, "2026-03-09", "", ref oSchedule));
+            Assert.Equal("A task to schedule is required.", oBaton.Messages.Cast<object>().Last().ToString());
 
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
