@@ -621,7 +621,7 @@ namespace PelvaNix.Tests
         /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
         /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
         /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
-        /// neither date chosen and a task id of 0 are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
+        /// neither date chosen, a task id of 0 and a schedule of no task are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
         /// </summary>
         [Fact]
         public void LinkedTasksAreScheduledAndConstrained()
@@ -636,6 +636,8 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageAutoSchedule(iPour, 0, "2026-03-09", "", ref oSchedule), oBaton);
             Assert.Equal(new[] { iDig + " " + iDig + "  ", iPour + " " + iDig + " 5 2026-03-09 2026-03-14" }, oSchedule.Tables[0].Rows.Cast<DataRow>().Select(r =>
                 r["TASK_ID"] + " " + r["PRE_TASK_ID"] + " " + r["NEW_BUDGETED_DURATION"] + " " + (r["NEW_PLAN_START_DATE"] is DateTime dStart ? dStart.ToString("yyyy-MM-dd") : "") + (r["NEW_PLAN_FINISH_DATE"] is DateTime dFinish ? " " + dFinish.ToString("yyyy-MM-dd") : "")));
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageAutoSchedule(0, 0, "2026-03-09", "", ref oSchedule));
+            Assert.Equal("A task to schedule is required.", oBaton.Messages.Cast<object>().Last().ToString());
 
             Succeeded(oWBS.ManageAutoScheduleMode(iDig, 0), oBaton);
             Assert.Equal(ReturnCode.Failure, oWBS.ManageAutoScheduleMode(0, 1));
@@ -1107,6 +1109,47 @@ namespace PelvaNix.Tests
             };
             Assert.Equal("1:Project< 2:Design<Project 3:Build<Project 4:Pour<Build", Tree());
             Assert.Contains("A task can be added only under a summary task.", oBaton.Messages.Select(m => m.ToString()));
+        }
+
+        /// <summary>
+        /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
+        /// task) keeps the task as it was, and one whose new rule is refused (CreateTaskRule) writes no rule; neither answers Success.
+        /// </summary>
+        [Fact]
+        public void TaskUpdateMovesATaskAndARefusedMoveOrRuleIsNotSaved()
+        {
+            CBaton oBaton = SignedInAs(71900, out string sUser, true);
+            int iWBSId = WBSForTasks(oBaton, sUser, 71901, 71910, "SUB");
+            GrantWBSRights(71904, sUser, CEnumerator.Masters.Security.VIEW);
+            GrantTaskRights(71905, 71920, sUser, CEnumerator.Task.Security.View);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Build", 71920, out int iBuild, (oRow, oInput) =>
+            {
+                oRow["IS_SUMMARY"] = 1;
+                oRow["WBS_CODE"] = "BUILD";
+            }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71920, out int iPour, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey", 71920, out int iSurvey), oBaton);
+
+            DataSet oMove = TaskUpdate(oWBS, iPour, "Pour slab", "PARENT_ID", iSurvey);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oMove, TaskOperations.Update));
+            Assert.Equal("Pour " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
+            Assert.Equal("A task can be added only under a summary task.", oBaton.Messages.Cast<object>().Last().ToString());
+            DataSet oMoveUnderBuild = TaskUpdate(oWBS, iSurvey, "Survey", "PARENT_ID", iBuild);
+            Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
+            Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
+
+            DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
+            DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
+            oCreate["PROCESS_ID"] = 1;
+            oCreate["RULE_TYPE"] = (int)CEnumerator.TaskRuleType.Rule;
+            oCreate["SL_NO"] = 1;
+            oCreate["RULE_DESCRIPTION"] = "Poured";
+            oCreate["COMPLETION_PERCENTAGE"] = 100;
+            oRule.Tables["INPUT_RULE_CREATE"].Rows.Add(oCreate);
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oRule, TaskOperations.Update));
+            Assert.Equal(0L, TestSession.Scalar("SELECT count(*) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int", iBuild.ToString()));
+            Assert.Equal("The task was saved, but its new rules were not created.", oBaton.Messages.Cast<object>().Last().ToString());
         }
 
         /// <summary>
