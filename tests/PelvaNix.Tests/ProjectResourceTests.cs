@@ -31,9 +31,10 @@ namespace PelvaNix.Tests
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19100, oBaton), TestSession.Unique("P18"));
             CProjects oProjects = new CProjects(ref oBaton);
             string[] asUsers = { TestSession.Unique("R18"), TestSession.Unique("R18") };
-            foreach (string sUser in asUsers)
+            // Fixed ids of this test's range: CreateUser takes its ids from another source than USER_MSTR's own sequence.
+            for (int i = 0; i < asUsers.Length; i++)
             {
-                TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+                TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", asUsers[i], (19110 + i).ToString());
             }
 
             DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
