@@ -238,6 +238,10 @@ namespace PelvaNix
             }
             finally
             {
+                // The input check's messages are handed on as ValidateDataCreateWBS does (ValidateCompleteTask, its caller, adds none); only
+                // on a refusal, as the Invalid_Data kept for a one-table payload does not decide the result.
+                if (eRC != CEnumerator.ReturnCode.Successful && oMessages != null && oMessages.Count > 0)
+                    moBaton.Messages.AddRange(oMessages);
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 loDiagnostics = null;
                 oMessages = null;

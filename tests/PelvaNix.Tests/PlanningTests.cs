@@ -552,6 +552,11 @@ namespace PelvaNix.Tests
                 Assert.Equal(sFlag == "IS_SUMMARY" ? "A summary task whose actuals are not edited by hand takes its progress from its child tasks, so it cannot be completed by itself."
                     : "No document is linked to the document task, so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
             }
+            // An input without NEED_RELEASED_OBJECT is refused by the input check, with its text.
+            DataSet oNoFlag = CompleteTaskInput(oWBS, iTaskId);
+            oNoFlag.Tables["INPUT_MAIN"].Columns.Remove("NEED_RELEASED_OBJECT");
+            Assert.Equal(ReturnCode.Failure, oWBS.CompleteTask(oNoFlag));
+            Assert.Equal("Column NEED_RELEASED_OBJECT is missing in input table INPUT_MAIN.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
 
         /// <summary>CompleteTask's input for one task.</summary>
