@@ -1056,7 +1056,8 @@ namespace Wrench_Shared
         public enum ErrorCode
         {
             DBError = 1,
-            ExceptionCaught = 2,
+            // Apart from 2: CompleteTask (CWorkBreakdownStructure.8) gives WBSDetails 2 as its missing-task-id message.
+            ExceptionCaught = 5,
             InvalidTask = 3,
             NoDataInTable = 4,
         }
