@@ -228,7 +228,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Piling and shoring", Field(Assert.Single(oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)iFirst },
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1 }) } } }).DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_DESCR").ToString());
-            // A vendor taken off (the check's PrequalifyingVendorDeleted) is written as removed, not one passed as added.
+            // A vendor taken off (what the check reads as PrequalifyingVendorDeleted) is written as removed.
             oChange.vendorPrequalificationDetails = new List<VendorPrequalificationDetail> { new VendorPrequalificationDetail { VENDOR_ID = aiVendors[1], OPERATION_ID = (int)CEnumerator.VendorManagement.OperationID.PrequalifyingVendorDeleted } };
             Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int AND STATUS = {2}::int", iFirst.ToString(), aiVendors[1].ToString(),
