@@ -39,11 +39,11 @@ namespace PelvaNix.Tests
             };
         }
 
-        private static Dictionary<string, object> ReadSettings(string sToken, int iMailOperationId)
+        private static Dictionary<string, object> ReadSettings(string sToken, int iMailOperationId, bool bUser = false)
         {
             DataRequest oRequest = new DataRequest { Token = sToken };
             oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "MAIL_OPERATION_ID", PROPERTY_VALUE = iMailOperationId.ToString() });
-            DataResponse oResponse = new GateWay.CMail().GetMailSettings_System(oRequest);
+            DataResponse oResponse = bUser ? new GateWay.CMail().GetMailSettings_User(oRequest) : new GateWay.CMail().GetMailSettings_System(oRequest);
             Assert.Equal(1, oResponse.ProcessDetails.Last().ProcessStatus);
             return oResponse.DataList["MailSettings"].Single().ToDictionary(x => x.FieldName.ToUpperInvariant(), x => (object)x.Value);
         }
@@ -62,6 +62,18 @@ namespace PelvaNix.Tests
             Assert.Equal("1", oRow["ENABLE_EXT_MAIL"].ToString());
             Assert.Equal("1", oRow["IMMEDIATE_EXT_MAIL_REQD"].ToString());
             Assert.Equal("Drawing issued", oRow["MAIL_SUBJECT"]);
+
+            // A user's own settings of the operation (ENGINE #3002/#37) are read back as the user's, over the system's.
+            string sUserToken = TestSession.Open(72240);
+            ConfigMailSettingRequest oOwn = SettingRequest(sUserToken, 95011, 0);
+            oOwn.configMailSettings[0].mailSettings[0].ENABLE_INT_MAIL = "1";
+            oOwn.configMailSettings[0].mailSettings[0].ENABLE_EXT_MAIL = "0";
+            Assert.Equal(1, new GateWay.CMail().ConfigureMailSettings_User(oOwn).ProcessDetails.Last().ProcessStatus);
+            Dictionary<string, object> oUserRow = ReadSettings(sUserToken, 95011, true);
+            Assert.Equal("1", oUserRow["IS_USER_SETTING"].ToString());
+            Assert.Equal("1", oUserRow["ENABLE_INT_MAIL"].ToString());
+            Assert.Equal("0", oUserRow["ENABLE_EXT_MAIL"].ToString());
+            Assert.Equal("0", ReadSettings(sUserToken, 95011)["ENABLE_INT_MAIL"].ToString());
         }
 
         [Fact]
