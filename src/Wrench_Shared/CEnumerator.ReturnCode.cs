@@ -542,7 +542,7 @@ namespace Wrench_Shared
             PrerequisiteFailure = Failure,
             Problem = Failure,
             Procedure_Success = Success,
-            Proceed = Continue,
+            Proceed = Success, // CWorkflow.50 (its only user) copies GetRoutingMessages' answer (Passed) back only on Proceed and answers Proceed itself, which CMail.4 compares with BUSINESSLOGIC_SUCCESS
             PROCESS_COMPLETED = Success,
             ProcessContinue = Continue,
             Processed = Success,

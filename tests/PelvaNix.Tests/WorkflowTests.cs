@@ -462,6 +462,27 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void RoutingMessagesOfOneDocumentAreHandedBack()
+        {
+            // GetWFRoutingMessages copies the routing subject and message GetRoutingMessages builds for one object back onto its
+            // input, and answers with the success that CMail.4 compares (ReturnCode.Proceed had been Continue, so nothing was copied).
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(72180);
+            DataSet oInput = oWorkflow.GetSchemaWFRoutingMessages();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Objects.DOCUMENT, (int)CEnumerator.GlobalOperation.Offhold, Convert.ToInt32(Scalar("SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}", sRunId)), 1, 1, 0, "");
+            oInput.Tables["INPUT_OBJECTS"].Rows.Add(1, iDocId, Convert.ToInt32(Scalar("SELECT ROUTING_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0}", sRunId)), 1, 0);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.GetWFRoutingMessages(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            DataRow oMain = oInput.Tables["INPUT_MAIN"].Rows[0];
+            Assert.Equal(("For your information.", true), (oMain["ROUTE_SUBJECT"].ToString(), oMain["ROUTE_MESSAGE"].ToString().Contains(Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString())));
+            // Its message stops only at the link settings (WORKFLOW #107), as the route's mail does. An input with no operation is refused.
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            oMain["OPERATION"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.GetWFRoutingMessages(ref oInput));
+            Assert.StartsWith("Column OPERATION of input table INPUT_MAIN", Messages(oBaton));
+        }
+
+        [Fact]
         public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
         {
             // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last

@@ -180,6 +180,8 @@ SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX 
 UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
 --#1@CWorkflow.4 ValidateCustomProperties: document {0}'s number, genealogy node and current revision
 SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#1@CWorkflow.49 RoutingMessage: document {0}'s number, which the caller names OBJECT_NO in the routing message
+SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1@CTransmittal.10 DetachTransmittalDocs: document {0}, narrowed by the caller to its revision, number and version
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1027 DetachTransmittalDocs: document {0} is marked as sent with the latest transmittal that still holds it (none when no other does)
