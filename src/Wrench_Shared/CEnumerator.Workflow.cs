@@ -36,7 +36,7 @@ namespace Wrench_Shared
             public enum AlertStatus
             {
                 ALERTSTATUS_GREEN = 1,
-                ALERTSTATUS_RED = 2,
+                ALERTSTATUS_RED = 0, // CWorkflow.11 (its only user) takes an entry's ALERT_STATUS from RED up to GREEN, the 0 to 1 that CWorkflow.8 gives the column
                 Ongoing = 3,
             }
             /// <summary>ApplyAsExternal values as the callers name them; spellings of one name are aliases.</summary>

@@ -515,6 +515,16 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
             }
+            // Its alert status is 0 (red) or 1 (green), the range CWorkflow.8 gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
+            foreach (int iAlert in new[] { 1, 2 })
+            {
+                oBaton.Messages.Clear();
+                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "ALERT_STATUS", iAlert.ToString());
+                Assert.Equal(iAlert < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(iAlert < 2 ? "" : "The alert status of a routing entry is 0 (red) or 1 (green).", Messages(oBaton));
+                Assert.Equal("1", Scalar("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            }
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
             // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
