@@ -525,6 +525,12 @@ namespace PelvaNix.Tests
                 Assert.Equal(iAlert < 2 ? "" : "The alert status of a routing entry is 0 (red) or 1 (green).", Messages(oBaton));
                 Assert.Equal("1", Scalar("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
             }
+            // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error).
+            DataSet oPercent = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "PERCENT_USER_COMPLETED", "40");
+            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "USER_PERCENT_DESC", "Half checked");
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oPercent) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("40.00/Half checked", Scalar("SELECT PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
             // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
