@@ -462,6 +462,27 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void RoutingMessagesOfOneDocumentAreHandedBack()
+        {
+            // GetWFRoutingMessages copies the routing subject and message GetRoutingMessages builds for one object back onto its
+            // input, and answers with the success that CMail.4 compares (ReturnCode.Proceed had been Continue, so nothing was copied).
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(72180);
+            DataSet oInput = oWorkflow.GetSchemaWFRoutingMessages();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Objects.DOCUMENT, (int)CEnumerator.GlobalOperation.Offhold, Convert.ToInt32(Scalar("SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}", sRunId)), 1, 1, 0, "");
+            oInput.Tables["INPUT_OBJECTS"].Rows.Add(1, iDocId, Convert.ToInt32(Scalar("SELECT ROUTING_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0}", sRunId)), 1, 0);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.GetWFRoutingMessages(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            DataRow oMain = oInput.Tables["INPUT_MAIN"].Rows[0];
+            Assert.Equal(("For your information.", true), (oMain["ROUTE_SUBJECT"].ToString(), oMain["ROUTE_MESSAGE"].ToString().Contains(Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString())));
+            // Its message stops only at the link settings (WORKFLOW #107), as the route's mail does. An input with no operation is refused.
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            oMain["OPERATION"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.GetWFRoutingMessages(ref oInput));
+            Assert.StartsWith("Column OPERATION of input table INPUT_MAIN", Messages(oBaton));
+        }
+
+        [Fact]
         public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
         {
             // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last
@@ -494,6 +515,22 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
             }
+            // Its alert status is 0 (red) or 1 (green), the range CWorkflow.8 gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
+            foreach (int iAlert in new[] { 1, 2 })
+            {
+                oBaton.Messages.Clear();
+                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "ALERT_STATUS", iAlert.ToString());
+                Assert.Equal(iAlert < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(iAlert < 2 ? "" : "The alert status of a routing entry is 0 (red) or 1 (green).", Messages(oBaton));
+                Assert.Equal("1", Scalar("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            }
+            // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error).
+            DataSet oPercent = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
+            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "PERCENT_USER_COMPLETED", "40");
+            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "USER_PERCENT_DESC", "Half checked");
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oPercent) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("40.00/Half checked", Scalar("SELECT PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
             // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
