@@ -269,10 +269,11 @@ namespace PelvaNix
 
                                 // Create the parameters
                                 oDataSet = new DataSet();
-                                // The vendor must exist in ORIGIN with the Vendor object type. An
-                                // ORIGIN_ID that belongs to another object type does not count.
+                                // The vendor must exist in ORIGIN with the vendor origin type. An
+                                // ORIGIN_ID of another origin type does not count.
                                 CSQLManager.MakeParm(ref oDataSet, "ORIGIN_ID", CEnumerator.DBManager.DataTypes.DBINT, oQualifiedVendorPrequalificationDetails[i].VENDOR_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.DBEquals);
-                                CSQLManager.MakeParm(ref oDataSet, "ORIGIN", CEnumerator.DBManager.DataTypes.DBINT, ((int)CEnumerator.Objects.Vendor).ToString(), CEnumerator.DBManager.DBOperators.DBEquals);
+                                // The vendor's origin type as CreatePrequalificationDetails' check reads it (ManageOrigin writes vendors as type 1), not the object type Vendor.
+                                CSQLManager.MakeParm(ref oDataSet, "ORIGIN", CEnumerator.DBManager.DataTypes.DBINT, ((int)CEnumerator.Origin.VENDOR).ToString(), CEnumerator.DBManager.DBOperators.DBEquals);
 
                                 // If Vendor does not exists, throw an error
                                 if (oDBManager.GetRowCount("ORIGIN", "ORIGIN_ID", oDataSet) <= 0)

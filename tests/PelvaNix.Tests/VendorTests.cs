@@ -187,7 +187,7 @@ namespace PelvaNix.Tests
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(35010, oBaton), Unique("P57"));
             int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE, FILE_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, {1}::int, 1 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID",
                 Unique("Prequalification form"), ((int)CEnumerator.Objects.VENDOR_MANAGEMENT).ToString()));
-            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 35010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+            int[] aiVendors = Enumerable.Range(0, 3).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 35010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
             Scalar("UPDATE ORIGIN SET EMAIL = 'vendor' || ORIGIN_ID || '@vendor.test' WHERE ORIGIN_ID IN ({0}::int, {1}::int) RETURNING ORIGIN_ID", aiVendors[0].ToString(), aiVendors[1].ToString());
             CVendorManagement oVendor = new CVendorManagement(ref oBaton);
             // The prequalification right asks that the user be told of vendor registrations.
@@ -196,7 +196,7 @@ namespace PelvaNix.Tests
             VendorPrequalificationInfo Prequalification(string sNumber) => new VendorPrequalificationInfo
             {
                 vendorPrequalificationHeader = new VendorPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iTemplate, PREQUALIFICATION_REF_NO = sNumber, PREQUALIFICATION_DESCR = "Piling", SUBMISSION_DUE_DATE = DateTime.Today.AddDays(10) },
-                vendorPrequalificationDetails = aiVendors.Select(v => new VendorPrequalificationDetail { VENDOR_ID = v }).ToList()
+                vendorPrequalificationDetails = aiVendors.Take(2).Select(v => new VendorPrequalificationDetail { VENDOR_ID = v }).ToList()
             };
             VendorPrequalificationInfo oSecond = null;
             foreach (string sNumber in new[] { "PQ-1", "PQ-2" })
@@ -213,7 +213,7 @@ namespace PelvaNix.Tests
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_PROPERTIES", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2 }) } } });
             Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("PREQUALIFICATION_HEADER"), Said(oBaton));
             Assert.Equal("PQ-2", Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "PREQUALIFICATION_REF_NO").ToString());
-            Assert.Equal(aiVendors, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "VENDOR_ID"))).OrderBy(i => i));
+            Assert.Equal(aiVendors.Take(2), oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "VENDOR_ID"))).OrderBy(i => i));
 
             // The first prequalification's description and due date are changed under the Edit right of vendor management
             // (refused without it) and read back by GetPrequalificationDetails.
@@ -233,6 +233,13 @@ namespace PelvaNix.Tests
             Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int AND STATUS = {2}::int", iFirst.ToString(), aiVendors[1].ToString(),
                 ((int)CEnumerator.VendorManagement.VendorPrequalificationOperations.Removed).ToString()));
+            // An added vendor (PrequalifyingVendorAdded) is checked as the vendor origin the create checks: one already asked is refused, a new one passes.
+            oChange.vendorPrequalificationDetails = new List<VendorPrequalificationDetail> { new VendorPrequalificationDetail { VENDOR_ID = aiVendors[0], OPERATION_ID = (int)CEnumerator.VendorManagement.OperationID.PrequalifyingVendorAdded } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdatePrequalificationDetails(oChange));
+            Assert.Contains("already on the prequalification", Said(oBaton));
+            oChange.vendorPrequalificationDetails[0].VENDOR_ID = aiVendors[2];
+            Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
 
             // The first vendor of the second prequalification asks for its one-time code with its e-mail id.
             int iDetail = Convert.ToInt32(Scalar("SELECT PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int", oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID.Value.ToString(), aiVendors[0].ToString()));
