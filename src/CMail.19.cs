@@ -21,7 +21,8 @@ namespace PelvaNix
         /// CONTENT_TYPE of the header decide which input schema is loaded into oDsMailSchema. For
         /// HTML it adds one main row plus one row per resolved internal recipient and per distinct
         /// external address, in each of the TO, CC and BCC modes. It returns NoValue for invalid
-        /// input, when GetDefaultMail returns NoValue, or on an exception; those problems are
+        /// input, when GetDefaultMail finds no default mail (it answers Failure, as CMail.34 and
+        /// CMail.41 compare it), or on an exception; those problems are
         /// reported through moBaton.Messages. Otherwise it returns True, even when no row was
         /// added.
         /// </summary>
@@ -94,9 +95,9 @@ namespace PelvaNix
                             // found by name in this schema. The dataset is passed by ref, so the
                             // caller gets back whatever dataset this call leaves.
                             oCMail.GetInputSchema(CEnumerator.Mail.Operations.SaveDispositions, ref oDsMailSchema);
-                            // If GetDefaultMail returns NoValue, the method ends with NoValue. At
+                            // If GetDefaultMail answers Failure (no default mail), the method ends with NoValue. At
                             // that point the schema has been loaded but no row has been added.
-                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.NoValue)
+                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.Failure)
                             {
                                 return ReturnCode;
                             }
@@ -266,7 +267,7 @@ namespace PelvaNix
                             // As in the correspondence case, this schema load must come before any
                             // NewRow on the named tables.
                             oCMail.GetInputSchema(CEnumerator.Mail.Operations.SaveDispositions, ref oDsMailSchema);
-                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.NoValue)
+                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.Failure)
                             {
                                 return ReturnCode;
                             }
@@ -402,7 +403,7 @@ namespace PelvaNix
                         if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.Mail.MailContentType.HTML)
                         {
                             oCMail.GetInputSchema(CEnumerator.Mail.Operations.SaveDispositions, ref oDsMailSchema);
-                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.NoValue)
+                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.Failure)
                             {
                                 return ReturnCode;
                             }
@@ -533,7 +534,7 @@ namespace PelvaNix
                             // Same SaveDispositions layout as the other HTML cases. It must be
                             // loaded before NewRow.
                             oCMail.GetInputSchema(CEnumerator.Mail.Operations.SaveDispositions, ref oDsMailSchema);
-                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.NoValue)
+                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.Failure)
                             {
                                 return ReturnCode;
                             }
@@ -660,9 +661,9 @@ namespace PelvaNix
                             // because that name is written into INPUT_MAIN below.
                             oCMail.GetInputSchema(CEnumerator.Mail.Operations.SaveBatch, ref oDsMailSchema);
                             // Subject and message come from GetDefaultMail for text mail too. A
-                            // NoValue result ends the method after the SaveBatch schema has
+                            // Failure result ends the method after the SaveBatch schema has
                             // already been loaded.
-                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.NoValue)
+                            if (GetDefaultMail(oMailList.mailHeader, ref _subject, ref _message) == CEnumerator.ReturnCode.Failure)
                             {
                                 return ReturnCode;
                             }

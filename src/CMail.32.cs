@@ -223,7 +223,8 @@ namespace PelvaNix
                             // schema below does not fill.
                             GetInputSchema(Operations.Templates, ref oDsMailSchema);
 
-                            if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Undefined)
+                            // GetDefaultMail answers Failure when no default mail is set (as CMail.34/CMail.41 compare it), never Undefined
+                            if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Failed)
                                 return eRetCode;
 
                             oRowMain = oDsMailSchema.Tables["INPUT_MAIN"].NewRow();
@@ -288,7 +289,8 @@ namespace PelvaNix
                             // stored, and no recipient rows are written for it.
                             GetInputSchema(Operations.BatchMail, ref oDsMailSchema);
 
-                            if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Undefined)
+                            // GetDefaultMail answers Failure when no default mail is set (as CMail.34/CMail.41 compare it), never Undefined
+                            if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Failed)
                                 return eRetCode;
 
                             oRowMain = oDsMailSchema.Tables["INPUT_MAIN"].NewRow();

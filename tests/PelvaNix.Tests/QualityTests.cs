@@ -329,6 +329,14 @@ namespace PelvaNix.Tests
                 sSaved = TestSession.Scalar("SELECT string_agg(B.SUBJECT || '', '|') FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 97 AND B.OBJECT_ID = {0} AND R.MAIL_TO = 'ADMIN'", oNCR.nCRHeader.NCR_ID.ToString()) as string;
             }
             Assert.Equal("You were added to an NCR", sSaved);
+            // With no default text for the removed users' mail (97 / 4), UpdateNCR frames no mail to send, not one with an empty subject.
+            TestSession.Query("UPDATE MAIL_DEFAULT_MESSAGE SET SUB_OPERATION_ID = -4 WHERE OPERATION_ID = 97 AND SUB_OPERATION_ID = 4 RETURNING OPERATION_ID");
+            System.Data.DataSet oFramed = new System.Data.DataSet();
+            new CMail(ref oBaton).FrameMailStructure(new Wrench_DataContract.Mail.MailRequest { mailList = new List<Wrench_DataContract.Mail.MailList> { new Wrench_DataContract.Mail.MailList { PROCESS_ID = 1,
+                mailHeader = new Wrench_DataContract.Mail.MailHeader { OBJECT_ID = new List<int> { oNCR.nCRHeader.NCR_ID.Value }, OPERATION_ID = 97, SUB_OPERATION_ID = 4, EXT_MAIL_TYPE = 1, CONTENT_TYPE = 1 },
+                mailInternalUsers = new List<Wrench_DataContract.Mail.MailInternalUser> { new Wrench_DataContract.Mail.MailInternalUser { USER_ID = oBaton.iUserId, MAIL_MODE = 0 } } } } }, ref oFramed);
+            TestSession.Query("UPDATE MAIL_DEFAULT_MESSAGE SET SUB_OPERATION_ID = 4 WHERE OPERATION_ID = 97 AND SUB_OPERATION_ID = -4 RETURNING OPERATION_ID");
+            Assert.False(oFramed.Tables.Count > 0 && oFramed.Tables[0].Rows.Count > 0, Messages(oBaton));
 
             // NotifyNCR (its mails frame on MailOperationList.Dashboard_NCR 96) takes only raised (2) or justified (1) NCRs.
             Assert.True(oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 4 } }) == ReturnCode.Success, Messages(oBaton));
