@@ -269,10 +269,9 @@ namespace PelvaNix
 
                                 // Create the parameters
                                 oDataSet = new DataSet();
-                                // The vendor must exist in ORIGIN with the vendor origin type. An
-                                // ORIGIN_ID of another origin type does not count.
+                                // The vendor must exist in ORIGIN with the vendor origin type, as CreatePrequalificationDetails'
+                                // check reads it (ManageOrigin writes vendors as type 1). An ORIGIN_ID of another origin type does not count.
                                 CSQLManager.MakeParm(ref oDataSet, "ORIGIN_ID", CEnumerator.DBManager.DataTypes.DBINT, oQualifiedVendorPrequalificationDetails[i].VENDOR_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.DBEquals);
-                                // The vendor's origin type as CreatePrequalificationDetails' check reads it (ManageOrigin writes vendors as type 1), not the object type Vendor.
                                 CSQLManager.MakeParm(ref oDataSet, "ORIGIN", CEnumerator.DBManager.DataTypes.DBINT, ((int)CEnumerator.Origin.VENDOR).ToString(), CEnumerator.DBManager.DBOperators.DBEquals);
 
                                 // If Vendor does not exists, throw an error

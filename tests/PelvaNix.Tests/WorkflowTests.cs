@@ -505,12 +505,20 @@ namespace PelvaNix.Tests
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             DataRow oSent = oRouting.Tables[0].Rows[0];
-            foreach (int iFlag in new[] { 1, 0, 2 })
+            ReturnCode fnUpdate(params (string sColumn, string sValue)[] aoValues)
             {
                 oBaton.Messages.Clear();
                 DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
-                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "IS_READ", iFlag.ToString());
-                Assert.Equal(iFlag < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                foreach ((string sColumn, string sValue) in aoValues)
+                {
+                    oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], sColumn, sValue);
+                }
+                return oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate);
+            }
+            string fnEntry(string sColumns) => Scalar("SELECT " + sColumns + " FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString();
+            foreach (int iFlag in new[] { 1, 0, 2 })
+            {
+                Assert.Equal(iFlag < 2 ? ReturnCode.Success : ReturnCode.Failure, fnUpdate(("IS_READ", iFlag.ToString())));
                 Assert.Equal(iFlag < 2 ? "" : "The read flag of a routing entry is 0 (not read) or 1 (read).", Messages(oBaton));
                 Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
@@ -518,19 +526,13 @@ namespace PelvaNix.Tests
             // Its alert status is 0 (red) or 1 (green), the range CWorkflow.8 gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
             foreach (int iAlert in new[] { 1, 2 })
             {
-                oBaton.Messages.Clear();
-                DataSet oUpdate = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
-                oUpdate.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "ALERT_STATUS", iAlert.ToString());
-                Assert.Equal(iAlert < 2 ? ReturnCode.Success : ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oUpdate));
+                Assert.Equal(iAlert < 2 ? ReturnCode.Success : ReturnCode.Failure, fnUpdate(("ALERT_STATUS", iAlert.ToString())));
                 Assert.Equal(iAlert < 2 ? "" : "The alert status of a routing entry is 0 (red) or 1 (green).", Messages(oBaton));
-                Assert.Equal("1", Scalar("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+                Assert.Equal("1", fnEntry("ALERT_STATUS"));
             }
             // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error).
-            DataSet oPercent = Input(oWorkflow, Operations.RUN_UPDATE_ROUTING_DETAILS, ("RUN_ID", int.Parse(sRunId)));
-            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "PERCENT_USER_COMPLETED", "40");
-            oPercent.Tables["INPUT_ROUTING_DETAILS"].Rows.Add(1, oSent["ROUTING_ID"], oSent["ROUTING_SUB_ID"], "USER_PERCENT_DESC", "Half checked");
-            Assert.True(oWorkflow.WFOperations(Operations.RUN_UPDATE_ROUTING_DETAILS, ref oPercent) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("40.00/Half checked", Scalar("SELECT PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            Assert.True(fnUpdate(("PERCENT_USER_COMPLETED", "40"), ("USER_PERCENT_DESC", "Half checked")) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("40.00/Half checked", fnEntry("PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC"));
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
             // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
