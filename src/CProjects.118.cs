@@ -232,7 +232,8 @@ namespace PelvaNix
                     // If the discipline lookup fails, the method records message 88 and carries
                     // on. The query below then runs with whatever origin id the lookup left, which
                     // may still be -1, so further messages can be added on top of 88.
-                    if (loDBManager.GetFieldValue("DISCIPLINE_MSTR", "ORIGIN_ID", ref oOriginId, loDsInParm) == Wrench_Shared.CEnumerator.ReturnCode.Undefined)
+                    // GetFieldValue answers Failure for no row (as this class's own callers of it compare), never Undefined.
+                    if (loDBManager.GetFieldValue("DISCIPLINE_MSTR", "ORIGIN_ID", ref oOriginId, loDsInParm) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Booking, 88, null));
                         blnValid = false;

@@ -315,6 +315,22 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
+        /// <summary>Job 8: removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
+        [Fact]
+        public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
+        {
+            string sToken = TestSession.Open(72320);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Masters, "ADMIN", (int)CEnumerator.Masters.Security.Delete);
+            int iId = Convert.ToInt32(Scalar("INSERT INTO RISK_CONSEQUENCE_MASTER (RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_CODE) VALUES (72320, {0}) RETURNING RISK_CONSEQUENCE_ID", Unique("RC")));
+            Func<int, ProcessResponse> fRemove = i => new GateWay.CMaster().RemoveRiskConsequence(new RiskConsequenceMasterRequest { Token = sToken, riskConsequenceMaster = new List<RiskConsequenceMaster> { new RiskConsequenceMaster { PROCESS_ID = 1, RISK_CONSEQUENCE_ID = i } } });
+            Assert.NotEqual((int)ReturnCode.Success, fRemove(72321).ProcessDetails[0].ProcessStatus);
+            AssertSucceeded(fRemove(iId));
+            Assert.Empty(Query("SELECT 1 FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = 72320").Rows);
+        }
+
         /// <summary>Job 8: an external origin (ORIGIN_TYPE 1) takes an active user of its own as its default user, and that user's e-mail (GetOriginDetails); a user of no origin is refused.</summary>
         [Fact]
         public void ExternalOriginTakesAnActiveUserOfItsOwnAsDefaultUser()
