@@ -255,7 +255,7 @@ namespace Wrench_Shared
             public enum OrderStatus
             {
                 Cancelled = 1,
-                Closed = 2,
+                Closed = Cancelled, // the ORDER_STATUS 1 CompleteProject writes, which the first commit's closed-project checks (CProjects.53/.55/.72, messages 379/380) compare; 2 is a released project
             }
             /// <summary>OrderType values as the callers name them; spellings of one name are aliases.</summary>
             public enum OrderType

@@ -148,6 +148,9 @@ namespace PelvaNix.Tests
             Assert.True(new CWorkBreakdownStructure(ref oBaton).CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            // A completed (closed) project's areas are not released (job 18).
+            Assert.NotEqual(ReturnCode.Success, oProjects.ReleaseArea(iFirst));
+            Assert.Contains("The project is closed: its areas cannot be released or revoked.", oBaton.Messages.Select(m => m.ToString()));
             DataSet oReopen = ProjectInput(oProjects.GetSchemaReopenProject(), iFirst);
             Assert.NotEqual(ReturnCode.Success, oProjects.ReopenProject(oReopen));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("REOPEN_REMARKS"));
