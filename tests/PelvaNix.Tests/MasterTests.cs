@@ -319,10 +319,8 @@ namespace PelvaNix.Tests
         [Fact]
         public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
         {
-            string sToken = TestSession.Open(72320);
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CBaton oBaton = ProjectTests.SignedIn(72320);
+            string sToken = oBaton.msToken;
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Masters, "ADMIN", (int)CEnumerator.Masters.Security.Delete);
             int iId = Convert.ToInt32(Scalar("INSERT INTO RISK_CONSEQUENCE_MASTER (RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_CODE) VALUES (72320, {0}) RETURNING RISK_CONSEQUENCE_ID", Unique("RC")));
             Func<int, ProcessResponse> fRemove = i => new GateWay.CMaster().RemoveRiskConsequence(new RiskConsequenceMasterRequest { Token = sToken, riskConsequenceMaster = new List<RiskConsequenceMaster> { new RiskConsequenceMaster { PROCESS_ID = 1, RISK_CONSEQUENCE_ID = i } } });
