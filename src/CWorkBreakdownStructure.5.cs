@@ -413,9 +413,9 @@ namespace PelvaNix
 
                         oInnerDS.AcceptChanges();
 
-                        // A DV_FAILURE from UpdateTask stops the start. If the task was not
-                        // updated, WFProcess is not called.
-                        if (UpdateTask(ref oInnerDS) == CEnumerator.ReturnCode.DV_FAILURE)
+                        // If the task was not updated, WFProcess is not called.
+                        // UpdateTask refuses with Exception, never DV_FAILURE (its callers in .104/.32 stop on anything but success).
+                        if (UpdateTask(ref oInnerDS) == CEnumerator.ReturnCode.DV_EXCEPTION)
                         {
                             return eRetVal;
                         }

@@ -1643,8 +1643,9 @@ namespace Wrench_Shared
         /// <summary>MethodWorkBreakdownStructure values as the callers name them; spellings of one name are aliases.</summary>
         public enum MethodWorkBreakdownStructure
         {
-            AddNewTask = 1,
-            AddNewTask1 = 2,
+            // 1 and 2 are MethodAll.NoCallingParameter/SystemFatalError, which CWorkBreakdownStructure.87 also asks of WBS: these two take numbers of their own.
+            AddNewTask = 26,
+            AddNewTask1 = 27,
             GetAssignResource = 3,
             GetCInfigureTask = 4,
             GetConfigWbsByWbsId = 5,

@@ -432,7 +432,7 @@ namespace Wrench_Shared
             NonZeroSuccess = Success,
             NoOperationPerformed = NoChange,
             NoRecordFound = NoData,
-            NoRecordFoundForThisCriteria = NoData,
+            NoRecordFoundForThisCriteria = Failure, // CWorkBreakdownStructure.80 (its only user) compares it with CDBManager.GetFieldValue, which answers Failure when no row matches, as its other callers compare
             NoRecords = NoData,
             NoRecordSaved = Failure,
             NoRecordsFound = NoData,
