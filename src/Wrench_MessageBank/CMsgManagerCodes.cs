@@ -178,7 +178,8 @@ namespace Wrench_MessageBank
         /// <summary>ERRORCODES numbers.</summary>
         public enum ERRORCODES
         {
-            MISSINGINPUT = 1,
+            // 1 is the exception text CWorkBreakdownStructure.48 also asks of WBS: this one takes a number of its own.
+            MISSINGINPUT = 5,
             INVALIDTASK = 2,
             OPERATIONFAILED = 3,
             MISSINGINPUTTABLE = 4,

@@ -351,7 +351,8 @@ namespace Wrench_Shared
         /// <summary>WFMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFMessages
         {
-            NO_WF_PARTICIPATION = 1,
+            // 1 is the exception text CWorkBreakdownStructure.10 also asks of WBS: this one takes a number of its own.
+            NO_WF_PARTICIPATION = 7,
         }
 
         /// <summary>WFObjectType values as the callers name them; spellings of one name are aliases.</summary>
@@ -1119,7 +1120,8 @@ namespace Wrench_Shared
             /// <summary>MessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageCodes
             {
-                FailedToGetWBSRevisionNumber_ = 1,
+                // 1 is BizLogic.MessageCodes.ExceptionOccurred_s_, which CWorkBreakdownStructure.22 also asks of Wrench: this one takes a number of its own.
+                FailedToGetWBSRevisionNumber_ = 7,
                 InvalidParameter_s_ = 2,
                 InvalidWBSIdOrNotAccessible_s_ = 3,
                 UnableToLinkWBS_ProjectFolder_ = 4,

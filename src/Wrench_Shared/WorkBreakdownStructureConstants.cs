@@ -5,7 +5,8 @@ namespace Wrench_Shared
     /// </summary>
     public enum WorkBreakdownStructureConstants
     {
-        MSG_INVALID_INPUT_PARAMETERS = 1,
+        // 1 is the exception text CWorkBreakdownStructure.12 also asks of TaskManagement: this one takes a number of its own.
+        MSG_INVALID_INPUT_PARAMETERS = 14,
         MSG_NONMATCHING_TASKID = 2,
         SQLID_GET_NEXT_SIBLING = 3,
         SQLID_GET_PARENT_NEXT_SIBLING_ID_SLNO = 4,

@@ -980,6 +980,9 @@ namespace PelvaNix.Tests
             oLevel.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
             Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
             Assert.Equal("The task cannot change its level: The task it would go under is not a summary task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            oLevel.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = DBNull.Value;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
+            Assert.Equal("The input is missing or not valid: it names no task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oImport = oWBS.GetSchemaBulkImport();
             DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
