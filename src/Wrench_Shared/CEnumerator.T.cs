@@ -427,7 +427,7 @@ namespace Wrench_Shared
         /// <summary>TaskStatusDefinition values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskStatusDefinition
         {
-            NotStarted = 1,
+            NotStarted = 0, // CWorkBreakdownStructure.25 (its only user) puts a revised task back to not started: WBS_DETAILS.STATUS 0, as Task.Status.NotStarted (first-commit CWorkBreakdownStructure.13/.60/.46)
             Plan = 2,
         }
 

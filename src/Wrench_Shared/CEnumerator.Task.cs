@@ -131,7 +131,7 @@ namespace Wrench_Shared
             /// <summary>IsSummaryValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsSummaryValues
             {
-                IsTask = 1,
+                IsTask = 0, // CWorkBreakdownStructure.57 (its only user) schedules the task rows: IS_SUMMARY 0, as first-commit CWorkBreakdownStructure.100/.13 read a task (1 a summary task)
             }
             /// <summary>LinkingType values as the callers name them; spellings of one name are aliases.</summary>
             public enum LinkingType

@@ -1402,8 +1402,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oOther).ReviseTask(iRoof, ref oErrors));
             Assert.Contains(oOther.Messages.Select(m => m.ToString()), m => m.Contains("the right to add"));
             DataSet oTasks = null;
-            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
-            Assert.Equal("Frame:1 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO", "STATUS" }, false, ref oTasks), oBaton);
+            // Each is back to not started (STATUS 0).
+            Assert.Equal("Frame:1:0 Roof:1:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"] + ":" + r["STATUS"])));
         }
     
         /// <summary>
