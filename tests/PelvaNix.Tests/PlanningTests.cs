@@ -980,6 +980,9 @@ namespace PelvaNix.Tests
             oLevel.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
             Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
             Assert.Equal("The task cannot change its level: The task it would go under is not a summary task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            oLevel.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = DBNull.Value;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ChangeTaskLevel(oLevel));
+            Assert.Equal("The input is missing or not valid: it names no task.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
 
             DataSet oImport = oWBS.GetSchemaBulkImport();
             DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
@@ -1399,8 +1402,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oOther).ReviseTask(iRoof, ref oErrors));
             Assert.Contains(oOther.Messages.Select(m => m.ToString()), m => m.Contains("the right to add"));
             DataSet oTasks = null;
-            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO" }, false, ref oTasks), oBaton);
-            Assert.Equal("Frame:1 Roof:1", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"])));
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "TASK_REVNO", "STATUS" }, false, ref oTasks), oBaton);
+            // Each is back to not started (STATUS 0).
+            Assert.Equal("Frame:1:0 Roof:1:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + r["TASK_REVNO"] + ":" + r["STATUS"])));
         }
     
         /// <summary>
