@@ -1346,5 +1346,24 @@ namespace PelvaNix.Tests
             Assert.Contains("no query 6 for module QMS", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
         }
+
+        /// <summary>
+        /// Job 34 CSearch.Search by content: where the content search refuses (here at the server's content-search settings,
+        /// ADMINISTRATION #15, not written), the search stops with its message and builds no query.
+        /// </summary>
+        [Fact]
+        public void ADocumentSearchStopsWhereItsContentSearchRefuses()
+        {
+            CBaton oBaton = SignedIn(72400);
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oInput = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_NO", "none");
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Clear();
+            oInput.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add("1", "word");
+            DataSet oResults = null;
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Contains("The content search failed", Messages(oBaton));
+            Assert.DoesNotContain("The search failed", Messages(oBaton));
+        }
     }
 }
