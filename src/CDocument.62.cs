@@ -133,9 +133,9 @@ namespace PelvaNix
                 //Validate FILE_ID - check if .PDF file exist
                 oDsParms = null;
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                // Only NothingFound counts as a missing file row here. The type test below then
-                // works on whatever value was returned.
-                if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.NothingFound)
+                // Only a missing file row (GetFieldValue's Failure, never NothingFound; CDocumentV's read of FILE_INDEX.FILE_TYPE
+                // compares it) counts here. The type test below then works on whatever value was returned.
+                if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, 312), "", -1, -1);
                     return meReturn;
@@ -228,7 +228,8 @@ namespace PelvaNix
                     int.TryParse(oDsInput.Tables["INPUT_COMMENTS"].Rows[index]["FILE_ID"].ToString(), out miFileID);
                     oDsParms = null;
                     Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                    if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.NothingFound)
+                    // GetFieldValue answers Failure for no row, never NothingFound (as CDocumentV's read of FILE_INDEX.FILE_TYPE compares)
+                    if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, 312), "", -1, -1);
                         return meReturn;
@@ -366,7 +367,8 @@ namespace PelvaNix
                 //Validate FILE_ID - check if .PDF file exist
                 oDsParms = null;
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.NothingFound)
+                // GetFieldValue answers Failure for no row, never NothingFound (as CDocumentV's read of FILE_INDEX.FILE_TYPE compares)
+                if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, 312), "", -1, -1);
                     return meReturn;

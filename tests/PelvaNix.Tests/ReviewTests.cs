@@ -339,5 +339,25 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        /// <summary>
+        /// Job 32: comments consolidated onto a file that does not exist, and a reviewed file processed for one, are refused
+        /// as such by their file checks (CommentConsolidation, ProcessReviewedComments), not as a file that is no PDF.
+        /// </summary>
+        [Fact]
+        public void AReviewOfAFileThatDoesNotExistIsRefusedAsSuch()
+        {
+            CDocument oDocument = SignedIn(72401, out CBaton oBaton);
+            DataSet oConsolidate = oDocument.GetSchemaCommentConsolidation();
+            oConsolidate.Tables["INPUT_MAIN"].Rows.Add(1, 99972401, 0);
+            oConsolidate.Tables["INPUT_COMMENTS"].Rows.Add(1, 99972401);
+            Assert.NotEqual(ReturnCode.Success, oDocument.CommentConsolidation(oConsolidate));
+            Assert.Contains("The file does not exist.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataSet oReviewed = oDocument.GetSchemaReviewedComments();
+            oReviewed.Tables["INPUT_MAIN"].Rows.Add(1, 99972401, "reviewed.pdf", "reviewed", "1", -1, -1, -1, 0);
+            Assert.NotEqual(ReturnCode.Success, oDocument.ProcessReviewedComments(oReviewed));
+            Assert.Contains("The file does not exist.", Messages(oBaton));
+        }
     }
 }
