@@ -2082,7 +2082,8 @@ namespace PelvaNix
 						}
 						oDrRegister["SOURCE_FILE_LOCATION"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"];
 						oDsRegister.Tables["INPUT_MAIN"].Rows.Add(oDrRegister);
-						if (RegisterFiles(oDsRegister) == CEnumerator.ReturnCode.Failure)
+						// RegisterFiles (CDocument.80) answers Exception on each refusal, never Failure, as its own check's answer is compared there
+						if (RegisterFiles(oDsRegister) == CEnumerator.ReturnCode.Exception)
 						{
 							eReturn = CEnumerator.ReturnCode.Failure;
 							return eReturn;

@@ -414,6 +414,11 @@ namespace PelvaNix.Tests
             oUnknownLink.Tables["INPUT_FILES"].Rows.Add(1, liFileIds[2], 99948001, 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.CreateFileBatch(oUnknownLink));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
+            // A file that does not exist is refused as such, not as a file not yet uploaded.
+            oBaton.Messages.Clear();
+            oUnknownLink.Tables["INPUT_FILES"].Rows[0]["FILE_ID"] = 99948003;
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreateFileBatch(oUnknownLink));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The file does not exist.");
 
             DataSet oUpdate = oDocument.GetSchemaUpdateFileBatch();
             oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, sBatchId, DBNull.Value, "reviewed", DBNull.Value);
