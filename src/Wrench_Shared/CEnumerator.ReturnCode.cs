@@ -448,7 +448,7 @@ namespace Wrench_Shared
             NoRowsFound = NoData,
             NoRowsReturned = NoData,
             NoSuccess = Failure,
-            NOT_AOK = Failure,
+            NOT_AOK = Warning, // CPackage.8 (its only user) sets it when only the log write failed and commits it, rolling back FAULT
             NotApplicable = NoChange,
             NOTASSIGNED = None,
             NotAssigned = Failure, // CDocument.105 (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
@@ -787,7 +787,7 @@ namespace Wrench_Shared
             VariableInitializationError = Failure,
             Void = None,
             WARNING = Warning,
-            WarningFailure = Failure,
+            WarningFailure = Warning, // CPackage.2 (its only user) sets it when only the log write failed and commits it, rolling back Failed
             WarningInExecution = Warning,
             WarningOperationFailed = Warning,
             WarningReturn = Warning,

@@ -584,6 +584,16 @@ namespace PelvaNix.Tests
             oLate = PackageInput(iOrderId, sLate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
             Assert.Contains("The completion due date of the package cannot be earlier than today.", Messages(oBaton));
+            // One whose documents its own attach refuses (a new package is not open) is rolled back, not kept.
+            oLate = PackageInput(iOrderId, sLate, sDueOn);
+            oLate.Tables.Remove("INPUT_PACKAGE_DOC_ADD");
+            DataTable oDocs = oPackage.GetSchemaAttachPackageDocs().Tables["INPUT_PACKAGE_DOC_ADD"].Clone();
+            oDocs.Rows.Add(1, 1, 0, 0);
+            oLate.Tables.Add(oDocs);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
+            Assert.Equal("Documents can be added only to an open or rejected package.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
             // on its documents (GET_PACKAGE_DETAILS, PACKAGE #4@Package.ValidateApi).
@@ -672,6 +682,13 @@ namespace PelvaNix.Tests
             Assert.Contains("The lead reviewer cannot be the initiator of the package.", Messages(oBaton));
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = DBNull.Value;
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
+            // One whose documents its own attach refuses (the package is not open) is rolled back: the description stays.
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["DESCRIPTION"] = "Again " + sNumber;
+            oUpdate.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, 1, 0, 0);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
+            Assert.Equal("Documents can be added only to an open or rejected package.", Messages(oBaton));
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
 
