@@ -555,7 +555,7 @@ namespace Wrench_Shared
             PROCESS_NOTHING = NoChange,
             PROCESS_SUCCESS = Success,
             ProcessSuccessful = Success,
-            ProcessWithErrors = Failure,
+            ProcessWithErrors = PartialSuccess, // CSubmittal.6 (its only user) commits it (a file change or the log failed) and rolls back FieldCheckError
             ProgramError = Failure,
             QueryError = Failure,
             QueryInputDataValidationSucced = Success,
@@ -678,7 +678,7 @@ namespace Wrench_Shared
             Successful_Result = Success,
             SUCCESSFUL_WITH_ERROR = Failure,
             SUCCESSFUL_WITH_ERRORS = Failure,
-            SUCCESSFUL_WITH_MESSAGE = Failure,
+            SUCCESSFUL_WITH_MESSAGE = PartialSuccess, // CSubmittal.2 (its only user) commits it (a file attach or the log failed) and rolls back FAIL
             SUCCESS_NO_DATA = NoData,
             SuccessNoData = NoData,
             SuccessNoDataReturned = Success,
