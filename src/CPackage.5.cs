@@ -203,7 +203,8 @@ namespace PelvaNix
 
                 #region MAILS
                 //Mail Send
-                if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Submitted, ref lsMailIds) == CEnumerator.ReturnCode.Undefined)
+                // SendPackageMail answers Failure, never Undefined (CPackage.6 compares FAILURE)
+                if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Submitted, ref lsMailIds) == CEnumerator.ReturnCode.Failure)
                 {
                     // A mail failure does not undo the database changes. It only downgrades the
                     // result to SuccessWithAlert.
@@ -229,7 +230,8 @@ namespace PelvaNix
                 //Log Operation
                 lsMessage = "Package '" + lsPackageName + "' has been submitted. ";
 
-                if (LogOperation(CEnumerator.Package.Operations.Submitted, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Undefined)
+                // LogOperation answers Failure, never Undefined (CPackage.8 compares FAULT)
+                if (LogOperation(CEnumerator.Package.Operations.Submitted, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Failure)
                 {
                     iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
                 }
@@ -633,7 +635,8 @@ namespace PelvaNix
                 //Mail Send
                 if ((psType == (int)CEnumerator.PackageUsers.Approver) || (psType == (int)CEnumerator.PackageUsers.Reviewer))
                 {
-                    if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Approved, ref lsMailIds, allotment) == CEnumerator.ReturnCode.Undefined)
+                    // SendPackageMail answers Failure, never Undefined (CPackage.6 compares FAILURE)
+                    if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Approved, ref lsMailIds, allotment) == CEnumerator.ReturnCode.Failure)
                     {
                         iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
                     }
@@ -656,7 +659,8 @@ namespace PelvaNix
 
                 lsMessage = " Package '" + lsPackageName + "' has been approved by " + moBaton.msLoginName + ".";
 
-                if (LogOperation(CEnumerator.Package.Operations.Approved, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Undefined)
+                // LogOperation answers Failure, never Undefined (CPackage.8 compares FAULT)
+                if (LogOperation(CEnumerator.Package.Operations.Approved, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Failure)
                 {
                     iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
                 }

@@ -686,7 +686,7 @@ namespace Wrench_Shared
             SuccessResult = Success,
             Success_RF = Success,
             Success_WithAffectedData = Success,
-            SuccessWithAlert = Success,
+            SuccessWithAlert = PartialSuccess, // CPackage.5 (its only user) sets it when only the mail or the log failed and turns every other result into Success
             SuccessWithData = Success,
             SuccessWithNoChange = NoChange,
             SuccessWithNoData = NoData,
