@@ -1203,7 +1203,7 @@ namespace Wrench_Shared
         /// <summary>TransmittalStatusType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TransmittalStatusType
         {
-            DRAFT = 1,
+            DRAFT = 0, // CTransmittal.14 (its only user) reads it as not yet released: CreateTransmittal writes 0, Release the literal 1 (CTransmittal.12)
         }
 
         /// <summary>TransmittalSts values as the callers name them; spellings of one name are aliases.</summary>

@@ -1264,6 +1264,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oStranger));
             Assert.Contains("A recipient of the transmittal is not a known user.", Messages(oBaton));
             Assert.Contains("A file to remove is not attached to the transmittal.", Messages(oBaton));
+            // The type has distribution options of its own, which its transmittals may not override; one not yet released (a draft,
+            // TRANS_STATUS 0) may still hold fewer of them.
+            Query("UPDATE ORDER_TRANSMITTAL_TYPES SET IS_OVERRIDE_DISTRIBUTION_OPTION = 0 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
+            Query("INSERT INTO ORDER_TRANS_DISTRIBUTION_OPTION (ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC) VALUES ({0}, 'TRA', {1}, 0), ({0}, 'TRA', {2}, 1) RETURNING ORDER_ID",
+                iOrderId.ToString(), iCad.ToString(), iPart.ToString());
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iPart.ToString() }, oDetails.Tables["DISTRIBUTION_OPTION"].Rows.Cast<DataRow>().Select(r => r["DOC_TYPE"].ToString()));
