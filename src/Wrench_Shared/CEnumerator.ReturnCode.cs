@@ -448,7 +448,7 @@ namespace Wrench_Shared
             NoRowsFound = NoData,
             NoRowsReturned = NoData,
             NoSuccess = Failure,
-            NOT_AOK = Failure,
+            NOT_AOK = Warning, // CPackage.8 (its only user) sets it when only the log write failed and commits it, rolling back FAULT
             NotApplicable = NoChange,
             NOTASSIGNED = None,
             NotAssigned = Failure, // CDocument.105 (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
@@ -555,7 +555,7 @@ namespace Wrench_Shared
             PROCESS_NOTHING = NoChange,
             PROCESS_SUCCESS = Success,
             ProcessSuccessful = Success,
-            ProcessWithErrors = Failure,
+            ProcessWithErrors = PartialSuccess, // CSubmittal.6 (its only user) commits it (a file change or the log failed) and rolls back FieldCheckError
             ProgramError = Failure,
             QueryError = Failure,
             QueryInputDataValidationSucced = Success,
@@ -678,7 +678,7 @@ namespace Wrench_Shared
             Successful_Result = Success,
             SUCCESSFUL_WITH_ERROR = Failure,
             SUCCESSFUL_WITH_ERRORS = Failure,
-            SUCCESSFUL_WITH_MESSAGE = Failure,
+            SUCCESSFUL_WITH_MESSAGE = PartialSuccess, // CSubmittal.2 (its only user) commits it (a file attach or the log failed) and rolls back FAIL
             SUCCESS_NO_DATA = NoData,
             SuccessNoData = NoData,
             SuccessNoDataReturned = Success,
@@ -686,7 +686,7 @@ namespace Wrench_Shared
             SuccessResult = Success,
             Success_RF = Success,
             Success_WithAffectedData = Success,
-            SuccessWithAlert = Success,
+            SuccessWithAlert = PartialSuccess, // CPackage.5 (its only user) sets it when only the mail or the log failed and turns every other result into Success
             SuccessWithData = Success,
             SuccessWithNoChange = NoChange,
             SuccessWithNoData = NoData,
@@ -787,7 +787,7 @@ namespace Wrench_Shared
             VariableInitializationError = Failure,
             Void = None,
             WARNING = Warning,
-            WarningFailure = Failure,
+            WarningFailure = Warning, // CPackage.2 (its only user) sets it when only the log write failed and commits it, rolling back Failed
             WarningInExecution = Warning,
             WarningOperationFailed = Warning,
             WarningReturn = Warning,
