@@ -120,7 +120,8 @@ namespace PelvaNix
           // and the catch block reports the exception.
           sqlCollection.Add(oUpdateCheckListRule.checklistRuleHeader.RULE_ID.Value.ToString());
           sqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.SQLCode.CHECKLIST_RULE_MANAGE_UPDATE_RULE_HEADER, sqlCollection));
-          if (Dbm.ExecuteSQL(sqlArray) == CEnumerator.ReturnCode.UnHandledException)
+          // ExecuteSQL answers Failure, never UnHandledException: compared as the detail updates below compare it.
+          if (Dbm.ExecuteSQL(sqlArray) != CEnumerator.ReturnCode.Successful)
           {
             return retVal;
           }
@@ -147,7 +148,8 @@ namespace PelvaNix
               // carry an id. The same holds for RULE_ID below.
               CSQLManager.MakeParm(ref ds, "RULE_DETAIL_ID", CEnumerator.DBManager.DataTypes.Integer, CheckListRuleDetailDeletedLIst[index].RULE_DETAIL_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
               //To Fetch the Serial Number of the Rule Detail being deleted
-              if (Dbm.GetFieldValue("CHECKLIST_RULE_DETAILS", "SL_NO", ref SlNo, ds) == CEnumerator.ReturnCode.UnHandledException)
+              // GetFieldValue answers Failure when no detail matches (never UnHandledException), as CChecklist.21 compares it.
+              if (Dbm.GetFieldValue("CHECKLIST_RULE_DETAILS", "SL_NO", ref SlNo, ds) != CEnumerator.ReturnCode.Successful)
               {
                 // A failed read of the serial number stops the method before any delete statement
                 // is built. The deletes of this step are only executed after the loop finishes.
@@ -170,7 +172,8 @@ namespace PelvaNix
 
 
             }
-            if (Dbm.ExecuteSQL(sqlArray) == CEnumerator.ReturnCode.UnHandledException)
+            // ExecuteSQL answers Failure, never UnHandledException: compared as the detail updates below compare it.
+            if (Dbm.ExecuteSQL(sqlArray) != CEnumerator.ReturnCode.Successful)
             {
               return retVal;
             }

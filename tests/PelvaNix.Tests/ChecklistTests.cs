@@ -204,6 +204,12 @@ namespace PelvaNix.Tests
             Grant(sToken, CEnumerator.Masters.Security.Edit);
             TestSession.AssertSucceeded(oGateway.UpdateCheckListRule(oRename));
             Assert.Equal("R9", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
+            // Removing a condition the rule does not have is refused (30@CChecklist.9) and leaves the rule's serial numbers as they were.
+            ChecklistRuleRequest oUnknown = Rule(sToken, iChecklist, iItem, "R2");
+            oUnknown.checklistRule[0].checklistRuleHeader.RULE_ID = iSecond;
+            oUnknown.checklistRule[0].checklistRuleDetails = new List<ChecklistRuleDetails> { new ChecklistRuleDetails { OPERATION_ID = (int)CEnumerator.RecordOperations.Delete, RULE_DETAIL_ID = 999999999, RULE_ID = iSecond } };
+            Assert.Contains("The rule condition to be removed was not found.", oGateway.UpdateCheckListRule(oUnknown).ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Scalar("SELECT SL_NO FROM CHECKLIST_RULE_DETAILS WHERE RULE_ID = {0}::int", iSecond.ToString())));
 
             System.Func<int, int, ChecklistRuleFilterRequest> fFilter = (iRule, iOperation) => new ChecklistRuleFilterRequest { Token = sToken,
                 checklistRuleFilter = new List<ChecklistRuleFilter> { new ChecklistRuleFilter { PROCESS_ID = 1, RULE_ID = iRule, CHECKLIST_ITEM_ID = iItem, OPERATION_ID = iOperation } } };
