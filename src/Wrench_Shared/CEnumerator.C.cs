@@ -825,7 +825,8 @@ namespace Wrench_Shared
             /// <summary>EffectiveStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum EffectiveStatus
             {
-                PENDING = 1,
+                // A new trigger header is open: CHECKLIST_STATUS 1 is closed (CChecklist.18's first-commit literal, CheckListStatus.Closed).
+                PENDING = 0,
             }
             /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
             public enum Errors
@@ -1031,7 +1032,8 @@ namespace Wrench_Shared
         /// <summary>ChecklistExecutionStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ChecklistExecutionStatus
         {
-            ChecklistNotExecuted = 1,
+            // Not yet executed is no status, 0: CHECKLIST_STATUS 1 is closed (CChecklist.18's first-commit literal, CheckListStatus.Closed).
+            ChecklistNotExecuted = 0,
         }
 
         /// <summary>ChecklistItemSource values as the callers name them; spellings of one name are aliases.</summary>
