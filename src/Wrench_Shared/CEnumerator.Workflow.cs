@@ -37,7 +37,8 @@ namespace Wrench_Shared
             {
                 ALERTSTATUS_GREEN = 1,
                 ALERTSTATUS_RED = 0, // CWorkflow.11 (its only user) takes an entry's ALERT_STATUS from RED up to GREEN, the 0 to 1 that CWorkflow.8 gives the column
-                Ongoing = 3,
+                // A new entry's alert status, written by ProcessAssign: 0, as CWorkflow.28/.29/.32 write a new entry's (3 is outside CWorkflow.8's 0 to 1).
+                Ongoing = 0,
             }
             /// <summary>ApplyAsExternal values as the callers name them; spellings of one name are aliases.</summary>
             public enum ApplyAsExternal

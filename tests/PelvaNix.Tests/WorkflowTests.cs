@@ -524,6 +524,8 @@ namespace PelvaNix.Tests
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
             }
             // Its alert status is 0 (red) or 1 (green), the range CWorkflow.8 gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
+            // The start wrote it 0, as the route and forward write a new entry's (AlertStatus.Ongoing had been 3).
+            Assert.Equal("0", fnEntry("ALERT_STATUS"));
             foreach (int iAlert in new[] { 1, 2 })
             {
                 Assert.Equal(iAlert < 2 ? ReturnCode.Success : ReturnCode.Failure, fnUpdate(("ALERT_STATUS", iAlert.ToString())));
