@@ -589,9 +589,9 @@ namespace PelvaNix
                     // Commits the added rows so they are Unchanged before the dataset is passed by
                     // ref to the validator.
                     inputDs.AcceptChanges();
-                    // The validator signals failure by returning NONE. Its own messages are kept
-                    // and this method returns at once.
-                    if (oCustomProp.ValidateSaveCustomProperties(ref inputDs) == CEnumerator.ReturnCode.NONE)
+                    // The validator's own messages are kept and this method returns at once.
+                    // ValidateSaveCustomProperties refuses with Fail, never NONE: compared as ValidateUpdateSnag (CDefectManagement.21) does
+                    if (oCustomProp.ValidateSaveCustomProperties(ref inputDs) == CEnumerator.ReturnCode.Error)
                     {
                         return tRetValue;
                     }

@@ -484,9 +484,9 @@ namespace PelvaNix
 
                     CEnumerator.ReturnCode retVal = oCCustomProperties.ValidateSaveCustomProperties(ref oDataSetCustProp);
 
-                    // Only an EXCEPTION result stops the method here; any other result falls
-                    // through to the bIsValid decision.
-                    if (retVal == CEnumerator.ReturnCode.EXCEPTION)
+                    // A refusal stops the method here: ValidateSaveCustomProperties refuses with Fail, never
+                    // EXCEPTION, compared as ValidateUpdateSnag (CDefectManagement.21) does
+                    if (retVal == CEnumerator.ReturnCode.Error)
                     {
                         return nRetVal;
                     }

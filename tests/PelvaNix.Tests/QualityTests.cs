@@ -213,6 +213,11 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "" } }));
             Assert.Equal(new[] { "Give the description of the NCR." }, oBaton.Messages.Select(m => m.Message));
+            // An NCR whose custom properties its check refuses is not written.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-3", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100 },
+                customProperty = new List<CustomPropertyDetails> { new CustomPropertyDetails { CHAR_FIELD = "NO_SUCH_FIELD", CHAR_VALUE = "x" } } }));
+            Assert.True(0L == System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-3' AND ORDER_ID = {0}", iOrderId.ToString())), Messages(oBaton));
             Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
