@@ -483,9 +483,10 @@ namespace PelvaNix
 
                             objreturn = GetRoleBasedMeetingMail(mail, dsFilteredProcessData, ref dsInput);
 
-                            // Unassigned from the role lookup marks the run as partly failed, and
-                            // this meeting's mails and status updates are skipped.
-                            if (objreturn == CEnumerator.ReturnCode.Unassigned)
+                            // A failed role lookup marks the run as partly failed, and this meeting's
+                            // mails and status updates are skipped. GetRoleBasedMeetingMail fails with
+                            // RETURN_CODE_ERROR_GENERIC, never Unassigned: compared as GetMeetingMail (CMeeting.23) does
+                            if (objreturn == CEnumerator.ReturnCode.FAILURE)
                             {
                                 bEscalationFailed = true;
                             }
