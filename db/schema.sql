@@ -3777,9 +3777,6 @@ CREATE TABLE IF NOT EXISTS WBS_TASK_NOTIFICATION (NOTIFICATION_ID integer PRIMAR
 -- Job 44: the custom property values kept on a genealogy node (SQLObjectTypes.GenericMaster, the Independant_Column key CreateCR validates on)
 CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
--- Job 45: the custom property values of a snag list (SQLObjectTypes.SnagMaster, CCustomProperties.GetCustomObjectTableName)
-CREATE TABLE IF NOT EXISTS CUSTOM_SNAG_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
-CREATE TABLE IF NOT EXISTS CUSTOM_SNAG_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 
 -- Job 37: review packages (CPackage.CreatePackage): the header's columns, its users and transmittal users, and the id counters (CONFIG_PACKAGE).
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS PACKAGE_CATEGORY integer, ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(2000), ADD COLUMN IF NOT EXISTS PACKAGE_TYPE varchar(50),

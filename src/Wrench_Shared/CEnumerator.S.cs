@@ -1731,7 +1731,7 @@ namespace Wrench_Shared
             ProjectOrderTypeMasterRevision = 18,
             QualityMaster = 19,
             SafetyMaster = 20,
-            SnagMaster = (int)Objects.SNAG_LIST, // the snag list: ValidateCreateSnag validates and reads its custom properties under Objects.SNAG_LIST (CDefectManagement.19)
+            SnagMaster = 21,
             submittalIssueMaster = 22,
             submittalReceiptMaster = 23,
             taskTemplate = 24,

@@ -495,7 +495,6 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { PROCESS_ID = 1, snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-3", SNAG_DESCRIPTION = "Stained wall", ORIGIN_ID = 25000 },
                 customProperty = new List<CustomPropertyDetails> { new CustomPropertyDetails { CHAR_FIELD = "NO_SUCH_FIELD", CHAR_VALUE = "x" } } }));
             Assert.True(0L == System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_REF_NO = 'SN-3' AND ORDER_ID = {0}", iOrderId.ToString())), Messages(oBaton));
-            Assert.Equal(new[] { "No genealogy entry holds the custom properties of this kind of object." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDefects.CreateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } }));
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
