@@ -37,9 +37,8 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.TenderBid, (int)Messages.NullObject), "", -1, -1, "", 1);
                     return eReturnCode;
                 }
-                // Only ExceptionOccured stops the update here. Any other result from the data
-                // check lets validation continue.
-                if (((ReturnCode)ValidateDataUpdateBid(oBid)) == ReturnCode.ExceptionOccured)
+                // ValidateDataUpdateBid answers RC_NOK (Failure) when it refuses, never ExceptionOccured (CreateBid reads ValidateDataCreateBid's RC_OK)
+                if (((ReturnCode)ValidateDataUpdateBid(oBid)) != ReturnCode.RC_OK)
                 {
                     return eReturnCode;
                 }
@@ -190,7 +189,8 @@ namespace PelvaNix
                 parms.Add(bidId.ToString());
                 sqlParams.Add(CSQLManager.GetSQL(Modules.TenderBid, (int)TenderBid.TenderBidScript.Qry_Update_BidHeader, parms));
 
-                if (((ReturnCode)oDbManager.ExecuteSQL(sqlParams)) == ReturnCode.ExceptionOccured)
+                // ExecuteSQL answers Failure, never ExceptionOccured (CreateBid, CTender.39, compares RC_NOK)
+                if (((ReturnCode)oDbManager.ExecuteSQL(sqlParams)) == ReturnCode.RC_NOK)
                 {
                     return eReturnCode;
                 }

@@ -277,7 +277,8 @@ namespace PelvaNix
                     }
                 }
                 CMaster cmaster = new CMaster(ref moBaton);
-                if (cmaster.ManageOrigin(oOriginMaster) == CEnumerator.ReturnCode.NothingProcessed)
+                // ManageOrigin answers eRCError (Failure) when it refuses, never NothingProcessed (its gateway caller, GateWay/CMaster.14, reads Success)
+                if (cmaster.ManageOrigin(oOriginMaster) == CEnumerator.ReturnCode.eRCError)
                     return nReturnCode;
                 // ManageOrigin is expected to fill ORIGIN_ID on success. The cast throws if it is
                 // still null. This id is both the VENDOR_ID stored on the registration and the
@@ -316,7 +317,8 @@ namespace PelvaNix
                         CUtility cutility = new CUtility(ref moBaton);
                         // A failure here returns NothingProcessed even though the registration is
                         // already marked Certified and the origin exists.
-                        if (cutility.CreateGuestAuthentication(iOriginId, CEnumerator.Objects.VENDOR, sAuthenticationId, sPassword) == CEnumerator.ReturnCode.NothingProcessed)
+                        // CreateGuestAuthentication answers Failure, never NothingProcessed (CUtility.55 compares it with -1)
+                        if (cutility.CreateGuestAuthentication(iOriginId, CEnumerator.Objects.VENDOR, sAuthenticationId, sPassword) == CEnumerator.ReturnCode.Failure)
                             return nReturnCode;
                     }
                     #endregion
