@@ -65,7 +65,7 @@ namespace Wrench_Shared
             bulkOperationfailed = Failure,
             BulkOperationPartialSuccess = PartialSuccess,
             BusinessError = Failure,
-            BusinessException = Exception,
+            BusinessException = Failure, // CPersonalFolder.13 (its only user) answers it for each refusal of PublishChild, whose caller CPersonalFolder.12 compares Failure, as UnPublishChild answers it
             BusinessFail = Failure,
             BUSINESSLOGIC_ERROR = Failure,
             BusinessLogicError = Failure,

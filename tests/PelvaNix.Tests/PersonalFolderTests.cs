@@ -180,6 +180,12 @@ namespace PelvaNix.Tests
             oPublish.personalFolderPublish[0].OBJECT_ID = -5;
             ProcessResponse oNoUser = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oPublish } });
             Assert.Contains("The user the folder is to be published to was not found.", oNoUser.ProcessDetails.SelectMany(d => d.Errors));
+            // Extended to the folders under it, the top folder's publish reports PublishChild's refusal (its statements are not written) as partial.
+            PersonalFolder oExtend = Folder(1, iTop);
+            oExtend.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Users, OBJECT_ID = Convert.ToInt32(sUser),
+                objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
+            ProcessDetail oExtended = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, extentToChild = true, personalfolder = new List<PersonalFolder> { oExtend } }).ProcessDetails.Single();
+            Assert.True(oExtended.ProcessStatus == (int)CEnumerator.ReturnCode.PartialSuccess, string.Join(" | ", oExtended.Errors));
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 }, new PersonalFolderLink { OBJECT_ID = 2 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
