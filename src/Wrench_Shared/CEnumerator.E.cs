@@ -27,8 +27,8 @@ namespace Wrench_Shared
         public static class EditOperationType
         {
             public const int ADD = 1;
-            public const int ConversionFactorDelete = 2;
-            public const int ConversionFactorInsert = 3;
+            public const int ConversionFactorDelete = (int)PartOrderOperationType.Delete; // UpdatePart (CPart.4) gates the part orders DeletePartOrders (CPart.11) takes by PartOrderOperationType.Delete with it
+            public const int ConversionFactorInsert = 20; // UpdatePart (CPart.4) gates the part orders AddPartOrders (CPart.10) takes by the first-commit literal 20 with it
             public const int DELETE = 3;
             public const int DocDelete = 5;
             public const int DocInsert = 6;

@@ -70,7 +70,7 @@ namespace Wrench_Shared
             BUSINESSLOGIC_ERROR = Failure,
             BusinessLogicError = Failure,
             BUSINESSLOGIC_SUCCESS = Success,
-            BusinessRuleException = Exception,
+            BusinessRuleException = Failure, // CPart.11 (its only user) answers it for each refusal of the part order and conversion steps, whose caller UpdatePart (CPart.4) compares FAILURE, as AddPartOrders answers it
             BusinessSuccess = Success,
             BusinessValidationFailure = Failure,
             CalendarManagementFailed = Failure,
