@@ -495,7 +495,7 @@ namespace Wrench_Shared
             /// <summary>RelatedParts values as the callers name them; spellings of one name are aliases.</summary>
             public enum RelatedParts
             {
-                ATTACHED = 1,
+                ATTACHED = 12, // AttachRelatedItem (CPart.8) inserts the items its check ValidateAttachRelatedItem (CPart.9) takes by the first-commit literal 12
             }
             /// <summary>RelationshipTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum RelationshipTypes

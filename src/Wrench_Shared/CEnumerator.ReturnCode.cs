@@ -492,7 +492,7 @@ namespace Wrench_Shared
             NucleusFailure = Failure,
             NucleusSuccess = Success,
             NullOrEmpty = ObjectNull,
-            NullReference = ObjectNull,
+            NullReference = Failure, // CPart.7 (its only user) answers it for each refusal of AttachDocument and DetachDocument, whose caller UpdatePart (CPart.4) compares FAILURE
             ObjectCreated = Success,
             OBSANIX_INTERNAL_ERR = Failure,
             OBSANIX_SUCCESS = Success,

@@ -155,5 +155,31 @@ namespace PelvaNix.Tests
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
         }
+
+        [Fact]
+        public void DocumentsAttachedByAnUpdateAreReadBackAndAnUnknownOneIsRefused()
+        {
+            Prepare(81004);
+            string sToken = TestSession.Open(72600);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            GrantOnNode(oAdmin, 81004, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.PartsView);
+            string sNo = Unique("P");
+            Func<int, PartInfo> fnInfo = iOperation => new PartInfo { OPERATION_ID = iOperation, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0 };
+            Manage(sToken, fnInfo((int)CEnumerator.PartOperation.CREATE), out PartResponse oCreated);
+            int iPart = (int)oCreated.OutputCreatePart.Single().PART_ID;
+            Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, DOC_STATUS, INT_REV_NO) VALUES (726001, 'D-726001', 0, 0), (726002, 'D-726002', 0, 0) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            // UpdatePart attaches the documents AttachDocument takes (OPERATION_ID 10; link type 1, which asks no delta, ECO or ECR).
+            Func<int[], PartResponse> fnUpdate = aDocs => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartDocuments = aDocs.Select(d => new PartDocuments { IDOC_ID = d, LINK_TYPE = 1, OPERATION_ID = 10 }).ToList() } } });
+            PartResponse oAttached = fnUpdate(new[] { 726001, 726002 });
+            Assert.True(oAttached.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oAttached.ProcessDetails.SelectMany(p => p.Errors)));
+            DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart });
+            Assert.Equal(new[] { "726001", "726002" }, oRead.DataList["PART_DOCUMENTS"].Select(r => r.Single(x => x.FieldName == "IDOC_ID").Value.ToString()).OrderBy(d => d));
+            // A document that does not exist is refused, and the update answers the refusal (AttachDocument's is the Failure UpdatePart compares).
+            Assert.True(fnUpdate(new[] { 726009 }).ProcessDetails.All(p => p.ProcessStatus != 1));
+        }
     }
 }
