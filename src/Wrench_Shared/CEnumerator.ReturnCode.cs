@@ -65,12 +65,12 @@ namespace Wrench_Shared
             bulkOperationfailed = Failure,
             BulkOperationPartialSuccess = PartialSuccess,
             BusinessError = Failure,
-            BusinessException = Exception,
+            BusinessException = Failure, // CPersonalFolder.13 (its only user) answers it for each refusal of PublishChild, whose caller CPersonalFolder.12 compares Failure, as UnPublishChild answers it
             BusinessFail = Failure,
             BUSINESSLOGIC_ERROR = Failure,
             BusinessLogicError = Failure,
             BUSINESSLOGIC_SUCCESS = Success,
-            BusinessRuleException = Exception,
+            BusinessRuleException = Failure, // CPart.11 (its only user) answers it for each refusal of the part order and conversion steps, whose caller UpdatePart (CPart.4) compares FAILURE, as AddPartOrders answers it
             BusinessSuccess = Success,
             BusinessValidationFailure = Failure,
             CalendarManagementFailed = Failure,
@@ -492,7 +492,7 @@ namespace Wrench_Shared
             NucleusFailure = Failure,
             NucleusSuccess = Success,
             NullOrEmpty = ObjectNull,
-            NullReference = ObjectNull,
+            NullReference = Failure, // CPart.7 (its only user) answers it for each refusal of AttachDocument and DetachDocument, whose caller UpdatePart (CPart.4) compares FAILURE
             ObjectCreated = Success,
             OBSANIX_INTERNAL_ERR = Failure,
             OBSANIX_SUCCESS = Success,
