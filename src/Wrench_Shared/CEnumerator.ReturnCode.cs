@@ -214,7 +214,7 @@ namespace Wrench_Shared
             Fail_But_No_Messages_To_Users = Failure,
             FAILED = Failure,
             Failed = Failure,
-            FailedButCommit = Failure,
+            FailedButCommit = PartialSuccess, // CWorkBreakdownStructure.13 (PasteTask, its only user) commits it and rolls back FailedUndone, as its comments say each failed step does
             FailedDB = Failure,
             FailedGeneral = Failure,
             Failed_Login = Failure,

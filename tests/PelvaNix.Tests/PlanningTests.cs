@@ -1121,7 +1121,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
-        /// task) keeps the task as it was, and one whose new rule is refused (CreateTaskRule) writes no rule; neither answers Success.
+        /// task) keeps the task as it was, as does a PasteTask move stopped after its transaction began, and one whose new rule is refused
+        /// (CreateTaskRule) writes no rule; none answers Success.
         /// </summary>
         [Fact]
         public void TaskUpdateMovesATaskAndARefusedMoveOrRuleIsNotSaved()
@@ -1138,6 +1139,11 @@ namespace PelvaNix.Tests
             }), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Pour", 71920, out int iPour, (oRow, oInput) => oRow["PARENT_ID"] = iBuild), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Survey", 71920, out int iSurvey), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Finish", 71920, out int iFinish, (oRow, oInput) =>
+            {
+                oRow["IS_SUMMARY"] = 1;
+                oRow["WBS_CODE"] = "FINISH";
+            }), oBaton);
 
             DataSet oMove = TaskUpdate(oWBS, iPour, "Pour slab", "PARENT_ID", iSurvey);
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oMove, TaskOperations.Update));
@@ -1146,6 +1152,12 @@ namespace PelvaNix.Tests
             DataSet oMoveUnderBuild = TaskUpdate(oWBS, iSurvey, "Survey", "PARENT_ID", iBuild);
             Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
             Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
+            // A move out of a summary task (PasteTask, CUT_COPY 0) stops at TASK #1022 (the old parent's summary field, not written): what it moved is rolled back.
+            DataSet oMoveOut = oWBS.GetSchemaPasteTask();
+            oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iPour, 0, iWBSId, iFinish);
+            oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
+            Assert.NotEqual(ReturnCode.Success, oWBS.PasteTask(oMoveOut));
+            Assert.Equal("Pour " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
 
             DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
             DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
