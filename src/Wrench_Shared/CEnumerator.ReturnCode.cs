@@ -102,7 +102,7 @@ namespace Wrench_Shared
             CreateFailed = Failure,
             CriticalError = Failure,
             Critical_Error = Failure,
-            CustomError1 = Failure,
+            CustomError1 = Warning, // CTender.20 (RePublishTender, its only user) commits it with Success; its first-commit comments roll back every Failure
             DABAccessFailure = Failure,
             DataBaseOperationFailed = Failure,
             DATA_ERROR = Failure,
@@ -617,7 +617,7 @@ namespace Wrench_Shared
             RetVal_FunctionFailure = Failure,
             RetVal_None = None,
             RetVal_Success = Success,
-            RetVal_ValidationFailure = Failure,
+            RetVal_ValidationFailure = Warning, // CWorkBreakdownStructure.12 (ChangeTaskLevel, its only user) commits it with RetVal_Success; its first-commit comments roll back RetVal_FunctionFailure
             RollbackAsExpected = Failure,
             RollbackTransaction = Failure,
             RoutingProcessCancelled = Failure,
