@@ -170,6 +170,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(49900), ref bIdle));
             CSecurity oSecurity = new CSecurity(ref oBaton);
             Assert.Equal("The task was not found in a work breakdown structure.", Assert.Throws<NucleusException>(() => oSecurity.CheckTaskObjectSecurity(49900, CEnumerator.Task.Security.Edit, "ADMIN")).Message);
+            Assert.Equal("The certificate of payment was not found.", Assert.Throws<NucleusException>(() => oSecurity.CheckCertificateOfPaymentObjectSecurity(49900, CEnumerator.CertificateOfPayment.Security.View, "ADMIN")).Message);
             DataSet oRights = null;
             Assert.NotEqual(ReturnCode.Success, oSecurity.CheckCustomPropertySecurity(49900, CEnumerator.Objects.ORDER, ref oRights, "ADMIN"));
             Assert.Contains("The project was not found.", oBaton.Messages.Select(x => x.Message));
