@@ -193,7 +193,8 @@ namespace PelvaNix
                     moTLDS = new DataSet();
 
                     CSQLManager.MakeParm(ref moTLDS, "CALENDAR_ID", CEnumerator.DBManager.DataTypes.ADONUMERIC, iCalendarId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oDBManager.GetFieldValue<int>("CALENDAR_MASTER", "WEEK_TYPE", ref iWeekType, moTLDS) == CEnumerator.ReturnCode.Unknown)
+                    // GetFieldValue answers Failure when no row matches, as CTimeSheet.14 compares for the same read (Unknown is None).
+                    if (oDBManager.GetFieldValue<int>("CALENDAR_MASTER", "WEEK_TYPE", ref iWeekType, moTLDS) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RESCMGMT, (int)CEnumerator.ResMgmt.SUBMISSION_UNABLETOFETCH, null), string.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageType.Error, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Unknown, null);
                         return false;

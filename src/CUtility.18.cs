@@ -113,13 +113,14 @@ namespace PelvaNix
 				// the same SERVER_ID row.
 				CSQLManager.MakeParm(ref loDsParam, "SERVER_ID", CEnumerator.DBManager.DataTypes.Integer, iServerId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 
-				if (loDatabase.GetFieldValue<string>("SERVER_MST", "INTERNAL_ATOM_URL", ref sInternalAtomURL, loDsParam) == CEnumerator.ReturnCode.Exception)
+				// A server that is not found is a failure: GetFieldValue answers Failure when no row matches, as CDocument.65 compares on SERVER_MST (Exception is never given).
+				if (loDatabase.GetFieldValue<string>("SERVER_MST", "INTERNAL_ATOM_URL", ref sInternalAtomURL, loDsParam) == CEnumerator.ReturnCode.Failure)
 				{
 					throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.Utility, 222, null, 1));
 				}
 				// The internal URL is read first; if the external read fails, sInternalAtomURL has
 				// already been overwritten even though Exception is returned.
-				if (loDatabase.GetFieldValue<string>("SERVER_MST", "EXTERNAL_ATOM_URL", ref sExternalAtomURL, loDsParam) == CEnumerator.ReturnCode.Exception)
+				if (loDatabase.GetFieldValue<string>("SERVER_MST", "EXTERNAL_ATOM_URL", ref sExternalAtomURL, loDsParam) == CEnumerator.ReturnCode.Failure)
 				{
 					throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.Utility, 223, null, 1));
 				}

@@ -209,9 +209,8 @@ namespace PelvaNix
                 oDBParameters = new DataSet();
                 CSQLManager.MakeParm(ref oDBParameters, "VIEW_ID", CEnumerator.DBManager.DataTypes.INTEGER, iViewID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
               
-                // Only UOE counts as a failed lookup. Any other return code carries on with
-                // whatever iFileId holds, which starts at -1.
-                if (oDBManager.GetFieldValue<int>("VIEW_HEADER", "FILE_ID", ref iFileId, oDBParameters) == CEnumerator.ReturnCode.UOE)
+                // A view that is not found is a failed lookup: GetFieldValue answers Failure when no row matches, as CUtility.4 compares (UOE is never given).
+                if (oDBManager.GetFieldValue<int>("VIEW_HEADER", "FILE_ID", ref iFileId, oDBParameters) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VIEW, (int)CEnumerator.View.ReturnCodes.VIEW_CONTENT_FETCH_FAILED, oParameters, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UOE);
                     return RC;
