@@ -551,7 +551,8 @@ namespace Wrench_Shared
             /// <summary>ValidateCustomProperyOnlyOnRuleClosure values as the callers name them; spellings of one name are aliases.</summary>
             public enum ValidateCustomProperyOnlyOnRuleClosure
             {
-                No = 1,
+                // CWorkBreakdownStructure.114 reads 0 as every row checked, .111/.113 read 1 as closure only.
+                No = 0,
             }
         }
 

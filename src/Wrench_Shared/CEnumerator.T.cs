@@ -362,7 +362,8 @@ namespace Wrench_Shared
             public enum RuleType
             {
                 BMI = 1,
-                Rule = 2,
+                // CWorkBreakdownStructure.51 reads RULE_TYPE=0 as a rule, as CreateTaskRuleSet (.115) writes it.
+                Rule = 0,
             }
             /// <summary>SQLStatements values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLStatements

@@ -192,6 +192,11 @@ namespace PelvaNix.Tests
             oTaskRules.Tables.Add(new CTools(ref oBaton).CreateTableProcessDetails());
             Assert.True(oWBS.CreateTaskRuleSet(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(3, oCreate.Rows.Count);
+            // A rule row of the set's type (RULE_TYPE 0) naming a rule that does not exist is refused (ValidateCreateTaskRule's rule count).
+            DataRow oUnknown = oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Rule, 72680, 4);
+            Assert.Equal(ReturnCode.Failure, oWBS.CreateTaskRule(oTaskRules));
+            Assert.Contains("Some of the rules do not exist.", oBaton.Messages.Select(m => m.ToString()));
+            oCreate.Rows.Remove(oUnknown);
             Assert.True(oWBS.CreateTaskRule(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oWBS.ProcessTaskRules(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // The task's own date criteria (CWorkBreakdownStructure.ManageRuleCriteria, checked against the task edit right of the task
