@@ -1523,7 +1523,8 @@ namespace Wrench_Shared
             {
                 Accepted = 1,
                 Active = 2,
-                Approved = 3,
+                // CDocument.30 reads DOC_STATUS 1 as approved; CWorkflow.20 compares GetStatus (DOC_STATUS) with this.
+                Approved = 1,
                 Approved_Version = 19,
                 Archived = 5,
                 Cancelled = 6,

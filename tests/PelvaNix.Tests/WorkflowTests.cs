@@ -380,6 +380,13 @@ namespace PelvaNix.Tests
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
+            // A document at DOC_STATUS 1, which CDocument.30 reads as approved, passes that rule and is refused as not held (BIZ 52).
+            string sDoc = Scalar("SELECT OBJECT_ID FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString();
+            Scalar("UPDATE DOC_INFO SET DOC_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sDoc);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
+            Assert.Equal("The workflow of the document is not on hold: only a held workflow is resumed.", Messages(oBaton));
+            Scalar("UPDATE DOC_INFO SET DOC_STATUS = {1}::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sDoc, ((int)CEnumerator.Document.Status.Active).ToString());
 
             // Acknowledging has its own status rule: only a draft or revised document is acknowledged.
             oBaton.Messages.Clear();
