@@ -79,7 +79,10 @@ namespace PelvaNix.Tests
             User oBadName = NewUser("K;BAD", 9101, 9101);
             oBadName.userInfo.USER_ID = 0;
             oBadName.userInfo.MOBILE_NO = "+4712345678";
-            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName } });
+            // Last: with no USER_ID the gateway's read of it throws (ErrorHanding 1) and ends the loop.
+            User oNoOrigin = NewUser("K.NO.ORIGIN", 9101, 9101);
+            oNoOrigin.userInfo.ORIGIN_ID = null;
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName, oNoOrigin } });
 
             ProcessDetail oDetail = oRefused.ProcessDetails.Single();
             Assert.Equal(-1, oDetail.ProcessStatus);
@@ -88,6 +91,8 @@ namespace PelvaNix.Tests
             Assert.Contains("A plant given to the user does not exist.", oDetail.Errors);
             Assert.Contains("A login name cannot contain @, \\, ' or ;.", oDetail.Errors);
             Assert.Contains("Give the mobile number without its country code (\"+\"); the code goes in the mobile country code.", oDetail.Errors);
+            // No origin: Utilities #20036 is read with an empty id, and the gateway's catch has its text.
+            Assert.DoesNotContain(oDetail.Errors, x => x.Contains("syntax error") || x.StartsWith("Message "));
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
         }
 
