@@ -237,9 +237,12 @@ namespace PelvaNix.Tests
             User oChange = new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, CITY = "Bergen", DESIGNATION = "Lead" } };
             Assert.Equal(1, new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oChange } }).ProcessDetails.Single().ProcessStatus);
             User oBad = new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, MOBILE_NO = "55x0123", CITY = "Oslo" } };
-            ProcessDetail oRefused = new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oBad } }).ProcessDetails.Single();
+            User oNoId = new User { PROCESS_ID = 1, userInfo = new UserInfo { CITY = "Oslo" } };
+            ProcessDetail oRefused = new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oBad, oNoId } }).ProcessDetails.Single();
             Assert.NotEqual(1, oRefused.ProcessStatus);
             Assert.Contains("The mobile number of the user is not valid.", oRefused.Errors);
+            // No USER_ID: MASTER #114 is read with an empty id.
+            Assert.Contains("The user does not exist.", oRefused.Errors);
             CBaton oBaton = new CBaton();
             string sPassword = new CCryptography(ref oBaton).EncryptString("Other@Pass1");
             ProcessDetail oReset = new GateWay.CMaster().ResetPassword(new UserPasswordRequest { Token = sToken, UserPasswords = new List<UserPassword> { new UserPassword { PROCESS_ID = 1, USER_ID = iUserId, NEW_PASSWORD = sPassword, PASSWORD_TYPE = 0 } } }).ProcessDetails.Single();
