@@ -441,18 +441,21 @@ namespace Wrench_SQLBank
         /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
         /// <summary>
         /// The entry of a number for a caller: the one written for its file ("1@CDocument.20"), else for its class
-        /// ("1@CDocument"), else the module's own ("1"); null when there is none.
+        /// ("1@CDocument"), else the module's own ("1"); null when there is none. A gateway piece is first told from the
+        /// business piece of the same name by its folder ("27@GateWay.CMaster.2").
         /// </summary>
         internal static string BankEntry(Dictionary<string, string> oEntries, int iNumber, string sCaller)
         {
             string sFile = sCaller ?? string.Empty;
+            string[] asFolders = sFile.Split('/', '\\');
             sFile = sFile.Substring(Math.Max(sFile.LastIndexOf('/'), sFile.LastIndexOf('\\')) + 1);
             if (sFile.EndsWith(".cs", StringComparison.OrdinalIgnoreCase))
             {
                 sFile = sFile.Substring(0, sFile.Length - 3);
             }
             string sEntry;
-            foreach (string sKey in new[] { iNumber + "@" + sFile, iNumber + "@" + sFile.Split('.')[0], iNumber.ToString() })
+            foreach (string sKey in new[] { iNumber + "@" + (asFolders.Length > 1 ? asFolders[asFolders.Length - 2] + "." : string.Empty) + sFile,
+                                            iNumber + "@" + sFile, iNumber + "@" + sFile.Split('.')[0], iNumber.ToString() })
             {
                 if (oEntries.TryGetValue(sKey, out sEntry))
                 {
