@@ -79,7 +79,10 @@ namespace PelvaNix.Tests
             User oBadName = NewUser("K;BAD", 9101, 9101);
             oBadName.userInfo.USER_ID = 0;
             oBadName.userInfo.MOBILE_NO = "+4712345678";
-            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName } });
+            // Last: with no USER_ID the gateway's read of it throws (ErrorHanding 1) and ends the loop.
+            User oNoOrigin = NewUser("K.NO.ORIGIN", 9101, 9101);
+            oNoOrigin.userInfo.ORIGIN_ID = null;
+            ProcessResponse oRefused = new GateWay.CMaster().CreateUser(new UserRequest { Token = sToken, oUser = new List<User> { oTaken, oNoGroup, oNoPlant, oBadName, oNoOrigin } });
 
             ProcessDetail oDetail = oRefused.ProcessDetails.Single();
             Assert.Equal(-1, oDetail.ProcessStatus);
@@ -88,6 +91,8 @@ namespace PelvaNix.Tests
             Assert.Contains("A plant given to the user does not exist.", oDetail.Errors);
             Assert.Contains("A login name cannot contain @, \\, ' or ;.", oDetail.Errors);
             Assert.Contains("Give the mobile number without its country code (\"+\"); the code goes in the mobile country code.", oDetail.Errors);
+            // No origin: Utilities #20036 is read with an empty id, and the gateway's catch has its text.
+            Assert.DoesNotContain(oDetail.Errors, x => x.Contains("syntax error") || x.StartsWith("Message "));
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
         }
 
@@ -232,9 +237,12 @@ namespace PelvaNix.Tests
             User oChange = new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, CITY = "Bergen", DESIGNATION = "Lead" } };
             Assert.Equal(1, new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oChange } }).ProcessDetails.Single().ProcessStatus);
             User oBad = new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iUserId, MOBILE_NO = "55x0123", CITY = "Oslo" } };
-            ProcessDetail oRefused = new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oBad } }).ProcessDetails.Single();
+            User oNoId = new User { PROCESS_ID = 1, userInfo = new UserInfo { CITY = "Oslo" } };
+            ProcessDetail oRefused = new GateWay.CMaster().UpdateUser(new UserRequest { Token = sToken, oUser = new List<User> { oBad, oNoId } }).ProcessDetails.Single();
             Assert.NotEqual(1, oRefused.ProcessStatus);
             Assert.Contains("The mobile number of the user is not valid.", oRefused.Errors);
+            // No USER_ID: MASTER #114 is read with an empty id.
+            Assert.Contains("The user does not exist.", oRefused.Errors);
             CBaton oBaton = new CBaton();
             string sPassword = new CCryptography(ref oBaton).EncryptString("Other@Pass1");
             ProcessDetail oReset = new GateWay.CMaster().ResetPassword(new UserPasswordRequest { Token = sToken, UserPasswords = new List<UserPassword> { new UserPassword { PROCESS_ID = 1, USER_ID = iUserId, NEW_PASSWORD = sPassword, PASSWORD_TYPE = 0 } } }).ProcessDetails.Single();
@@ -254,6 +262,8 @@ namespace PelvaNix.Tests
             Assert.Equal(new object[] { "5550123", "Tromsø", 1 }, TestSession.Query("SELECT PHONE, CITY, USERDISABLED FROM USER_MSTR WHERE USER_ID = {0}", iUserId.ToString()).Rows[0].ItemArray);
             Assert.NotEqual(CEnumerator.ReturnCode.Success, new CMaster(ref oAdmin).DisableUser(new DisableUser { PROCESS_ID = 1, USER_ID = 0 }));
 
+            // The gateway's own MASTER 27 (GateWay/CMaster.2), not the business piece's of the same file name.
+            Assert.Contains("The process id of a user to remove is missing.", new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().Errors);
             Assert.Equal(1, new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().ProcessStatus);
             Assert.Null(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE USER_ID = {0}", iOtherId.ToString()));
         }
