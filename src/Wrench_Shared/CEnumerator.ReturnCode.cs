@@ -417,7 +417,7 @@ namespace Wrench_Shared
             NoDataReturned = NoData,
             NoDataToReturn = NoData,
             NoDBTransaction = NoChange,
-            NO_ERROR = Failure,
+            NO_ERROR = Success, // CSecurity.23 (its only user) compares it with CDBManager's ExecuteSQL and DBTransaction answers (Success) and returns it when every check passes; ERROR is its refusal
             NoError = Success,
             NO_ERROR_FAILED_RESULT = Failure,
             NoErrorFound = Success,
