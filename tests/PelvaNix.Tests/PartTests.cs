@@ -179,7 +179,9 @@ namespace PelvaNix.Tests
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart });
             Assert.Equal(new[] { "726001", "726002" }, oRead.DataList["PART_DOCUMENTS"].Select(r => r.Single(x => x.FieldName == "IDOC_ID").Value.ToString()).OrderBy(d => d));
             // A document that does not exist is refused, and the update answers the refusal (AttachDocument's is the Failure UpdatePart compares).
-            Assert.True(fnUpdate(new[] { 726009 }).ProcessDetails.All(p => p.ProcessStatus != 1));
+            PartResponse oRefused = fnUpdate(new[] { 726009 });
+            Assert.True(oRefused.ProcessDetails.All(p => p.ProcessStatus != 1));
+            Assert.Contains("A document given with the part does not exist.", oRefused.ProcessDetails.SelectMany(p => p.Errors));
         }
     }
 }
