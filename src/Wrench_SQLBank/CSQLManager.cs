@@ -446,9 +446,8 @@ namespace Wrench_SQLBank
         /// </summary>
         internal static string BankEntry(Dictionary<string, string> oEntries, int iNumber, string sCaller)
         {
-            string sFile = sCaller ?? string.Empty;
-            string[] asFolders = sFile.Split('/', '\\');
-            sFile = sFile.Substring(Math.Max(sFile.LastIndexOf('/'), sFile.LastIndexOf('\\')) + 1);
+            string[] asFolders = (sCaller ?? string.Empty).Split('/', '\\');
+            string sFile = asFolders[asFolders.Length - 1];
             if (sFile.EndsWith(".cs", StringComparison.OrdinalIgnoreCase))
             {
                 sFile = sFile.Substring(0, sFile.Length - 3);

@@ -460,8 +460,9 @@ namespace PelvaNix.Tests
                 Assert.Equal("1", oQueue.Rows[0]["NEXT_STAGE_USER_COUNT"].ToString());
                 Assert.Equal(sRun, oQueue.Rows[0]["RUN_ID"].ToString());
                 Assert.Equal("Record it", oQueue.Rows[0]["REQUEST"].ToString());
-                Assert.Equal(ReturnCode.SucceedWithExceptions, oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK));
-                Assert.NotEqual(ReturnCode.Success, oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK)); // "already queued" is not "created now"
+                ReturnCode eAgain = oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK);
+                Assert.Equal(ReturnCode.SucceedWithExceptions, eAgain);
+                Assert.NotEqual(ReturnCode.Success, eAgain); // "already queued" is not "created now"
             }
             Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, IS_DOCUMENTTASK, WF_TEAM_ID) VALUES (663512, 66351, 'Plain task', 0, 2) RETURNING TASK_ID");
             Assert.True(oTransmittal.ManageTransmitalQueue(663512, 0, CEnumerator.Objects.TASK) == ReturnCode.Success, Messages(oBaton));
