@@ -289,7 +289,8 @@ namespace PelvaNix
 
                     oDsTableStructure = new DataSet();
 
-                    CSQLManager.MakeParm(ref oDsTableStructure, "TASK_REVNO", CEnumerator.DBManager.DataTypes.Numeric, liTaskId.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                    // The task's row is found by its TASK_ID (liTaskId), not by TASK_REVNO, the column read from it.
+                    CSQLManager.MakeParm(ref oDsTableStructure, "TASK_ID", CEnumerator.DBManager.DataTypes.Numeric, liTaskId.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
 
                     // The revision number is one of the parameters of the can-delete query. If it
                     // cannot be read, the request is refused as inconsistent.

@@ -836,6 +836,16 @@ namespace PelvaNix.Tests
             DataSet oProgress = null;
             Assert.Equal(ReturnCode.NoError, oPlan.GetPlannedProgressAsOn(iTaskId, new DateTime(2026, 5, 1), ref oProgress));
             Assert.Equal("73 73", Convert.ToDecimal(oProgress.Tables[0].Rows[0]["PLANNED_PROGRESS"]).ToString("0") + " " + Convert.ToDecimal(oProgress.Tables[0].Rows[0]["FORECAST_PROGRESS"]).ToString("0"));
+            // A rule removed through the task update reads the task's revision and stops at BizLogic #30033 (RemoveTaskRule), which the update names (WBS 599).
+            DataSet oRemove = TaskUpdate(oPlan, iTaskId, "Lay", "REMARKS", "Month 1 out");
+            DataRow oOut = oRemove.Tables["INPUT_RULE_REMOVE"].NewRow();
+            oOut["PROCESS_ID"] = 1;
+            oOut["RULE_ID"] = Convert.ToInt32(TestSession.Scalar("SELECT RULE_ID FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Month 1'", iTaskId.ToString()));
+            oRemove.Tables["INPUT_RULE_REMOVE"].Rows.Add(oOut);
+            oPlanner.Messages.Clear();
+            oPlan.ManageTask(ref oRemove, TaskOperations.Update);
+            Assert.Contains("no query 30033", string.Join(" | ", oPlanner.Messages));
+            Assert.Contains("The task was saved, but not all of its changes were made: The rules could not be removed from the task.", string.Join(" | ", oPlanner.Messages));
         }
 
         /// <summary>
