@@ -92,6 +92,8 @@ namespace PelvaNix
                         {
                             Istrue = false;
                             sParametersList = new List<string>();
+                            // CMAIL 3 is "The {0} is not valid.": name what is refused, as the mail operation check above does.
+                            sParametersList.Add("link in the mails of mail operation " + lstAuditMailSettings[j].MAIL_OPERATION_ID);
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CMAIL, 3, sParametersList), string.Empty, -1, -1, string.Empty, 1);
                         }
                     }

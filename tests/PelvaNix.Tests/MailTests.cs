@@ -88,6 +88,7 @@ namespace PelvaNix.Tests
 
             ProcessResponse oLink = new GateWay.CMail().ConfigureMailSettings_System(SettingRequest(sToken, 95021, 1));
             Assert.NotEqual(1, oLink.ProcessDetails.Last().ProcessStatus);
+            Assert.Contains(oLink.ProcessDetails.Last().Errors, e => e == "The link in the mails of mail operation 95021 is not valid.");
             Assert.Equal("1", ReadSettings(sToken, 95021)["ENABLE_INT_MAIL"].ToString());
 
             // A setting without PROCESS_ID stops the gateway, which reports the error in MAIL 1 (not another CMail text).
