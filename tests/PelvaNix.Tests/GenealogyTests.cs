@@ -68,7 +68,8 @@ namespace PelvaNix.Tests
             AddRoot(95821);
             Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(new Genealogy { PARENT_GENO_KEY = 95821, LEVEL_CODE = "DUP", LEVEL_DESCRIPTION = "First" }, false));
 
-            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = 95821, LEVEL_CODE = "DUP", LEVEL_DESCRIPTION = "Second" };
+            // The code is stored upper-cased, so another spelling of it is the same code.
+            Genealogy oSecond = new Genealogy { PARENT_GENO_KEY = 95821, LEVEL_CODE = "dup", LEVEL_DESCRIPTION = "Second" };
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oSecond, false));
             Assert.Null(oSecond.GENO_KEY);
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("already exists"));
