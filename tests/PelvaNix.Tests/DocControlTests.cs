@@ -1178,6 +1178,9 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // Nor a new file (BizLogic 15@CSubmittal.9, UPLOAD_NOT_ALLOWED).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("Files cannot be attached to a submitted submittal", Messages(oBaton));
             // A submitted submittal takes no new recipient unless the configuration allows editing in submitted status.
             DataSet oUpdate = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
@@ -1196,6 +1199,11 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
+            // It is not completed twice (16@CSubmittal.9, COMPLETE_NOT_ALLOWED), nor takes files (4@CSubmittal.9, INVALID_STATUS).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
+            Assert.Contains("Only a submitted submittal can be completed.", Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("Files cannot be attached to a submittal in this status.", Messages(oBaton));
             // A completed submittal is changed no more.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
             oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
