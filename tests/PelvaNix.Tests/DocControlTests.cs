@@ -1164,6 +1164,12 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "drawing list" }, ref sUrl));
             oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows.Add("1", sUrl, "drawings.txt", "Drawing list", "", "0", DBNull.Value);
             Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+            // A file given a document type stops at the type check (BizLogic #30035 names no table), reported as the failure it is (BizLogic 1), not as an incomplete request.
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows[0]["SUBMITTAL_DOC_TYPE_ID"] = "3";
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("The request failed: ", Messages(oBaton));
+            Assert.DoesNotContain("The submittal request is incomplete", Messages(oBaton));
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows[0]["SUBMITTAL_DOC_TYPE_ID"] = DBNull.Value;
 
             DataSet oSubmit = null, oComplete = null, oDetails = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
