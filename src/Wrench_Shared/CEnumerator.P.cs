@@ -285,8 +285,10 @@ namespace Wrench_Shared
         /// <summary>PackageMsgs values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageMsgs
         {
-            ERROR_FETCHING_DATA = 1,
-            EXECUTION_EXCEPTION = 2,
+            // CPackage.5 sends it with no argument, so apart from the exception text (1), past MessageBank's 1-9
+            ERROR_FETCHING_DATA = 10,
+            // PACKAGE's exception text, 1, as CPackage.3/.13 and MessageBank.Exception send it (2 is "Give the package input.", CPackage.5's SubmitPackage)
+            EXECUTION_EXCEPTION = 1,
             INVALID_INPUT = 3,
             INVALID_USER = 4,
         }
