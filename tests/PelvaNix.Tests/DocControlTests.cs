@@ -1164,6 +1164,12 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "drawing list" }, ref sUrl));
             oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows.Add("1", sUrl, "drawings.txt", "Drawing list", "", "0", DBNull.Value);
             Assert.True(oSubmittal.AttachSubmittalFiles(oFiles) == ReturnCode.Success, Messages(oBaton));
+            // A file given a document type stops at the type check (BizLogic #30035 names no table), reported as the failure it is (BizLogic 1), not as an incomplete request.
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows[0]["SUBMITTAL_DOC_TYPE_ID"] = "3";
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("The request failed: ", Messages(oBaton));
+            Assert.DoesNotContain("The submittal request is incomplete", Messages(oBaton));
+            oFiles.Tables["INPUT_SUBMITTAL_FILES_ADD"].Rows[0]["SUBMITTAL_DOC_TYPE_ID"] = DBNull.Value;
 
             DataSet oSubmit = null, oComplete = null, oDetails = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
@@ -1178,6 +1184,9 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // Nor a new file (BizLogic 15@CSubmittal.9, UPLOAD_NOT_ALLOWED).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("Files cannot be attached to a submitted submittal", Messages(oBaton));
             // A submitted submittal takes no new recipient unless the configuration allows editing in submitted status.
             DataSet oUpdate = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
@@ -1196,6 +1205,11 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
+            // It is not completed twice (16@CSubmittal.9, COMPLETE_NOT_ALLOWED), nor takes files (4@CSubmittal.9, INVALID_STATUS).
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
+            Assert.Contains("Only a submitted submittal can be completed.", Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
+            Assert.Contains("Files cannot be attached to a submittal in this status.", Messages(oBaton));
             // A completed submittal is changed no more.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oUpdate));
             oUpdate.Tables["INPUT_MAIN"].Rows.Add("1", sId, DBNull.Value, "Updated", DBNull.Value, DBNull.Value, "", "", "", 0);
