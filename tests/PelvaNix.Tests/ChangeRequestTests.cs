@@ -112,6 +112,9 @@ namespace PelvaNix.Tests
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
             iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
+            // Its notification mail stops at CHANGEMANAGEMENT #51 (CORE 97@CChangeManagement.4, CHANGEMANAGEMENT 1@CChangeManagement.22).
+            Assert.Contains(oBaton.Messages, m => m.Message == "The notification mail of the change request could not be sent.");
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The change request could not be processed: "));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
             Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
