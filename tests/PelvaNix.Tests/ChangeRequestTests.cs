@@ -153,6 +153,14 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
             Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
+            // Nor while the document of its object is checked out (BizLogic #15@CChangeManagement.21; its object is pointed at one for this call).
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, IS_CHECKEDOUT) VALUES (66652, 1) ON CONFLICT DO NOTHING RETURNING FILE_ID");
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, FILE_ID) VALUES (66652, 66652) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = 0, OBJECT_ID = 66652 WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The object of the request is checked out.");
+            TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = 666510 WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
             // RejectCR (ValidateRejectCR) refuses a change request while a request is still open (Requested, a new request).
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));

@@ -758,6 +758,9 @@ SELECT CAST(NULL AS integer) AS PROCESS_ID, CAST(NULL AS varchar(500)) AS PROCES
 --#16@CChangeManagement.21 ValidateAcceptRequest: request {1} of CR id {0} with its object
 SELECT R.REQUEST_ID, R.REQUEST_STATUS, O.OBJECT_ID, O.OBJECT_TYPE FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 WHERE R.CR_ID = {0} AND R.REQUEST_ID = {1}
+--#15@CChangeManagement.21 ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.8 (plain #15 is CSecurity.4's WithOrgPrivilege)
+SELECT O.CR_OBJ_ID, O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
+LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
 --#78@CCustomProperties.17 ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)
 SELECT DISTINCT L.OBJ_TYPE AS OBJECT_TYPE, CH.CHAR_ID, CH.FIELD_NAME, coalesce(CH.LOV_TYPE, 0) AS LOV_TYPE, CH.DATA_TYPE, coalesce(CH.FIELD_SIZE, 0) AS FIELD_SIZE, CH.DECIMAL_SIZE
 FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CHAR_MSTR CH ON CH.CHAR_ID = CC.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
