@@ -208,6 +208,35 @@ namespace PelvaNix.Tests
             Assert.Equal("Give the RFI to read.", Assert.Single(oBaton.Messages).Message);
         }
 
+        /// <summary>
+        /// Job 43: a user of the origin of an RFI's creator reads the RFI, unless it is confidential (CanUserDoThisOperation reads
+        /// the creator's origin and IS_CONFIDENTIAL from RFI #1).
+        /// </summary>
+        [Fact]
+        public void AnRfiIsReadByAUserOfItsCreatorsOriginUnlessConfidential()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(73100);
+            RFI oRaised = NewRfi(iOrderId, iTypeId, "Drains");
+            Assert.True(new CRequestForInformation(ref oBaton).CreateRFI(oRaised) == ReturnCode.Success, TenderTests.Said(oBaton));
+            string sReader = Unique("ORIGIN.");
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, LANGUAGE, ORIGIN_ID) VALUES (73101, 'RFI.CREATOR', 'RFI.CREATOR', 'en-US', 73100), (73102, {0}, {0}, 'en-US', 73100) RETURNING USER_ID", sReader);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (73102, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sReader);
+            // A resource of the project (one who is not stops at the RFI rights check's REQUEST_FOR_INFORMATION_MODULE #14, CSecurity.34).
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sReader);
+            Query("UPDATE RFI_HDR SET CREATED_BY = 73101 WHERE RFI_ID = {0}::int RETURNING RFI_ID", oRaised.rfiDetails.RFI_ID.ToString());
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), sReader, Enumerable.Range((int)CEnumerator.Project.Security.RFILevel1, 6).ToArray());
+            string sReaderToken = new CAccessControl(ref oBaton).GenerateToken("1", "73102", sReader, "127.0.0.1", "");
+            CBaton oReader = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oReader).ManageLogin(sReaderToken, ref bIdle));
+            DataResponse oDetails = new DataResponse();
+            Assert.True(new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oReader));
+            Assert.Equal("Drains", Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
+            Query("UPDATE RFI_HDR SET IS_CONFIDENTIAL = 1 WHERE RFI_ID = {0}::int RETURNING RFI_ID", oRaised.rfiDetails.RFI_ID.ToString());
+            oDetails = new DataResponse();
+            Assert.NotEqual(ReturnCode.Success, new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
+        }
+
 
 
     }
