@@ -119,8 +119,16 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["CALENDAR_ID"] = 990000;
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["PF_FOLDER_ID"] = 990000;
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["XCHANGE_INCOMING_TRANS_TYPE_CODE"] = "NOTYPE";
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oUpdate));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The calendar given does not exist.");
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The personal folder given does not exist.");
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The Xchange incoming transmittal type given is not a transmittal type of the project.");
+            TestSession.Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE, TRANS_CATEGORY) VALUES ({0}::int, 'XIN', 2) RETURNING ORDER_ID", iFirst.ToString());
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["XCHANGE_INCOMING_TRANS_TYPE_CODE"] = "XIN";
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oUpdate));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The project's Xchange incoming transmittal type is not of a category that Xchange receives.");
             DataSet oDiscipline = ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.Disciplines), iFirst);
             oDiscipline.Tables["ADD_USER_DISCIPLINE"].Rows.Add(1, TestSession.Unique("Nobody"), "CIV");
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oDiscipline));

@@ -142,6 +142,8 @@ SELECT Q.* FROM ({0}) Q WHERE Q.LOGIN_NAME IN ({1})
 --#334@CProjects.37 ValidateManageTranstype: a row for each of the codes {0} (a quoted comma list) to change on project {1} (the caller reads row i for input row i), XCHANGE_INCOMING_TRANS_TYPE_CODE the code when it is the project's Xchange incoming type (ORDER_MASTER), else NULL
 SELECT CASE WHEN T.TRANS_TYPE_CODE = M.XCHANGE_INCOMING_TRANS_TYPE_CODE THEN T.TRANS_TYPE_CODE END AS XCHANGE_INCOMING_TRANS_TYPE_CODE
 FROM ORDER_TRANSMITTAL_TYPES T JOIN ORDER_MASTER M ON M.ORDER_ID = T.ORDER_ID WHERE T.ORDER_ID = {1} AND T.TRANS_TYPE_CODE IN ({0}) ORDER BY T.TRANS_TYPE_CODE
+--#333 ValidateUpdateProject: the settings of transmittal type {0} of project {1}, the Xchange incoming type given (one the type may not take is refused, Projects 432-435)
+SELECT REV_REQ_EXT_AGENCY_DOCS, USE_COMMON_EMAIL_ID_FOR_TRANSMITTAL_RELEASE, ALLOW_TRANS_ACK_ONLY_TO_RECIPIENTS, TRANS_CATEGORY FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}' AND ORDER_ID = {1}
 --#220@CProjects.37 ValidateManageTranstype: the mail templates set on the transmittal types of project {0}
 SELECT ORDER_TRANS_TYPE_MAIL_TMPL_ID, TRANS_TYPE_CODE, OPERATION_ID, MAIL_TMPL_ID FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_ID = {0}
 --#9@CProjects.37 ValidateManageTranstype: the transmittal types set up for project {0}
