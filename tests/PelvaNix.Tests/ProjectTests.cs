@@ -312,15 +312,17 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ProjectEndingBeforeItStartsIsRefused()
+        public void ProjectEndingBeforeItStartsOrOfAnUnknownCustomerIsRefused()
         {
             CBaton oBaton = SignedIn(9402);
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oInput = NewProjectInput(oProjects, "PRJ-9402");
             oInput.Tables["INPUT_MAIN"].Rows[0]["END_DATE"] = new DateTime(2025, 12, 1);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["CUSTOMER"] = "NOCUSTOMER";
 
             Assert.Equal(ReturnCode.Failure, oProjects.CreateProject(oInput));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("end date"));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The customer given does not exist.");
             Assert.Equal(0, OrdersNumbered("PRJ-9402"));
         }
         [Fact]
