@@ -7,7 +7,8 @@ namespace Wrench_MessageBank
     {
         public enum MsgCPAYMENTTERMDETAILS
         {
-            MSGC_NO_PAYMENTTERMS_ADDED = 1,
+            // 1 is also CCost.22's literal for its caught failures ("... failed: {0}"): a number of its own
+            MSGC_NO_PAYMENTTERMS_ADDED = 4,
             MSGC_PARENTVALIDATION_NOTPOSSIBLE_FOR_INVOICE = 2,
             MSGC_PAYMENT_TERM_DETAIL_MISSING = 3,
         }

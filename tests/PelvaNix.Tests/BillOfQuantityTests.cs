@@ -52,6 +52,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }));
             Assert.Contains("already", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            oBaton.Messages.Clear();
+            oBOQ.GetBOQList(null);
+            Assert.Contains("missing its input", TenderTests.Said(oBaton));
         }
 
         /// <summary>
@@ -138,6 +141,9 @@ namespace PelvaNix.Tests
             oUnnamed.boqItemDetails.BOQ_ITEM_DESCRIPTION = "";
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(oUnnamed));
             Assert.Contains("The BOQ item needs a description.", TenderTests.Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(null));
+            Assert.Contains("missing its input", TenderTests.Said(oBaton));
             Assert.Equal(3, Query("SELECT BOQ_ITEM_ID FROM BOQ_ITEM_DTL WHERE BOQ_ID = {0}::int", iBOQ.ToString()).Rows.Count);
 
             // An edit (OPERATION_ID 1) asks Update, the Edit right of the object type: refused without it, then saved, logged and read back.

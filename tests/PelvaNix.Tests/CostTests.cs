@@ -149,7 +149,7 @@ namespace PelvaNix.Tests
             Assert.True(oTermDetails?.DataList != null, "term details " + Said(oBaton));
             Assert.Equal("Contract stage", Field(Assert.Single(oTermDetails.DataList["PAYMENT_DETAILS"]), "PAYMENT_TERM_DESC").ToString());
             Assert.Null(oCost.GetPaymentTermsDetails(Request(sToken, ("ORDER_ID", (long)iOrderId))));
-            Assert.Contains("Give the payment term", Said(oBaton));
+            Assert.Contains("No payment term was given (PAYMENT_TERM_ID).", Said(oBaton));
 
             // A term whose forecast is spread by a beta curve (alpha 2, beta 3) over four months to come (a forecast is spread only forward): BetaDistributeCommitmentPeymentTerm gives its monthly shares.
             oBaton.Messages.Clear();
