@@ -586,7 +586,8 @@ namespace Wrench_Shared
         public enum TenderError
         {
             Bid_Revise_Not_Allowed = 1,
-            ExceptionOccured = 2,
+            // 2 is also CTender.49's literal for a missing bid (its only user): a number of its own
+            ExceptionOccured = 5,
             Tender_Not_Started = 3,
             VENDOR_NOT_FOUND = 4,
         }

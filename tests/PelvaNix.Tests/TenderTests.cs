@@ -360,6 +360,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
             Assert.Contains("not open for revising", Said(oBaton));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(null));
+            Assert.Contains("The bid request is missing its input", Said(oBaton));
+            oBaton.Messages.Clear();
             Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
             Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.TenderVendorStatus.CurrentTender_VEN).ToString(), aiVendors[1].ToString());
             Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
