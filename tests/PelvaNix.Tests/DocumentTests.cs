@@ -159,6 +159,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
             Assert.Equal("Give the correspondence details of the document, with its mail direction.", Messages(oBaton));
+            // With them, it is linked into one thread at a time (324@CDocument.50).
+            DataRow oMail = oAttachment.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+            oMail["PROCESS_ID"] = 1;
+            oMail["MAIL_DIRECTION"] = 1;
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE_LINK"].Rows.Add(1, 1);
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE_LINK"].Rows.Add(1, 2);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only one correspondence can be linked or de-linked at a time.");
         }
 
         /// <summary>
@@ -612,6 +622,7 @@ namespace PelvaNix.Tests
             oBare.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oBare));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Give the correspondence details"));
+
         }
         #endregion
 
@@ -736,6 +747,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Equal("The template does not exist.", Messages(oBaton));
+
+            // While a part holds the first document, it is not deleted (BizLogic 124@CDocument.UndoCheckOut).
+            Query("INSERT INTO PART_DOCUMENTS (PART_ID, IDOC_ID, INT_REV_NO_DOC) VALUES (99922010, {0}::int, 0) RETURNING IDOC_ID", liDocIds[0].ToString());
+            DataSet oAttached = oDocument.GetSchemaDeleteDocument();
+            oAttached.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], -1);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oAttached));
+            Assert.Equal("A document attached to an object cannot be deleted.", Messages(oBaton));
+            Query("DELETE FROM PART_DOCUMENTS WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", liDocIds[0].ToString());
 
             // The first document deleted is gone from its details and from the list; the second stays.
             DataSet oDeleteFirst = oDocument.GetSchemaDeleteDocument();
