@@ -261,6 +261,11 @@ namespace PelvaNix.Tests
             oPdfRequest.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], "1", (int)CEnumerator.Vault.ObjectType.Document, 1, null, 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT PDF_CREATION_STATUS FROM FILE_INDEX WHERE FILE_ID = {0}", oPdfs[0].ToString())));
+            // A document's PDF is asked for under one of the association types of a document only (DataContracts 350@CDocument.13).
+            oPdfRequest.Tables["INPUT_MAIN"].Rows[0]["OBJECT_ASSO_TYPE"] = 7;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));
+            Assert.Equal("The association type given is not one of a document's.", Messages(oBaton));
             // Rendering and comparing PDF files reach the file manager, which says it lacks the renderer; a file that is no PDF is not compared.
             DataSet oCreate = oDocument.GetSchemaCreatePDF();
             oCreate.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[1]);
