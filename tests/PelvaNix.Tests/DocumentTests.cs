@@ -689,6 +689,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.BulkUpdate(oBulk) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Bulk 1", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+            // A bulk update without rows is refused (PelvaNix_CDocument 2@CDocument.19).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.BulkUpdate(oDocument.GetschemaBulkUpdate()));
+            Assert.Equal("Give the documents to update.", Messages(oBaton));
 
             // A document of a project, with its file, saved as a new document under another number: the copy keeps the type
             // and the project (the edit's project check reads the original's revisions, BIZ_8_DOCUMENT #18).
