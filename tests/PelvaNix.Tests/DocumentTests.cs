@@ -1090,6 +1090,15 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
+            // And so is its revision (Document 4@CDocument.55, Document.Messages.DocumentNotFound).
+            DataSet oReviseUnknown = oDocument.GetSchemaRevise();
+            DataRow oReviseRow = oReviseUnknown.Tables["INPUT_MAIN"].NewRow();
+            oReviseRow["PROCESS_ID"] = 1;
+            oReviseRow["IDOC_ID"] = 99929001;
+            oReviseUnknown.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseUnknown, false, false));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
         }
 
         /// <summary>Job 34: a document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>
