@@ -196,6 +196,15 @@ namespace PelvaNix.Tests
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
+            // While it is checked out it is not revised (Document 3@CDocument.55, DocumentIsInCheckedOutState).
+            DataSet oRevise = oDocument.GetSchemaRevise();
+            DataRow oReviseRow = oRevise.Tables["INPUT_MAIN"].NewRow();
+            oReviseRow["PROCESS_ID"] = 1;
+            oReviseRow["IDOC_ID"] = iDocId;
+            oRevise.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oRevise, false, false));
+            Assert.Contains("A checked-out document cannot be revised.", Messages(oBaton));
             oCheckOut = oDocument.GetSchemaCheckOut();
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.NotEqual(ReturnCode.Success, oDocument.CheckOut(ref oCheckOut, ref oXref));
