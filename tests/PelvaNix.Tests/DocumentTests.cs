@@ -159,6 +159,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
             Assert.Equal("Give the correspondence details of the document, with its mail direction.", Messages(oBaton));
+            // With them, it is linked into one thread at a time (324@CDocument.50).
+            DataRow oMail = oAttachment.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+            oMail["PROCESS_ID"] = 1;
+            oMail["MAIL_DIRECTION"] = 1;
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oMail);
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE_LINK"].Rows.Add(1, 1);
+            oAttachment.Tables["INPUT_DOC_CORRESPONDENCE_LINK"].Rows.Add(1, 2);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Only one correspondence can be linked or de-linked at a time.");
         }
 
         /// <summary>
@@ -186,6 +196,15 @@ namespace PelvaNix.Tests
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
+            // While it is checked out it is not revised (Document 3@CDocument.55, DocumentIsInCheckedOutState).
+            DataSet oRevise = oDocument.GetSchemaRevise();
+            DataRow oReviseRow = oRevise.Tables["INPUT_MAIN"].NewRow();
+            oReviseRow["PROCESS_ID"] = 1;
+            oReviseRow["IDOC_ID"] = iDocId;
+            oRevise.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oRevise, false, false));
+            Assert.Contains("A checked-out document cannot be revised.", Messages(oBaton));
             oCheckOut = oDocument.GetSchemaCheckOut();
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.NotEqual(ReturnCode.Success, oDocument.CheckOut(ref oCheckOut, ref oXref));
@@ -612,6 +631,7 @@ namespace PelvaNix.Tests
             oBare.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oBare));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Give the correspondence details"));
+
         }
         #endregion
 
@@ -678,6 +698,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.BulkUpdate(oBulk) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Bulk 1", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+            // A bulk update without rows is refused (PelvaNix_CDocument 2@CDocument.19).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.BulkUpdate(oDocument.GetschemaBulkUpdate()));
+            Assert.Equal("Give the documents to update.", Messages(oBaton));
 
             // A document of a project, with its file, saved as a new document under another number: the copy keeps the type
             // and the project (the edit's project check reads the original's revisions, BIZ_8_DOCUMENT #18).
@@ -736,6 +760,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUnknown));
             Assert.Equal("The template does not exist.", Messages(oBaton));
+
+            // While a part holds the first document, it is not deleted (BizLogic 124@CDocument.UndoCheckOut).
+            Query("INSERT INTO PART_DOCUMENTS (PART_ID, IDOC_ID, INT_REV_NO_DOC) VALUES (99922010, {0}::int, 0) RETURNING IDOC_ID", liDocIds[0].ToString());
+            DataSet oAttached = oDocument.GetSchemaDeleteDocument();
+            oAttached.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], -1);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteDocument(oAttached));
+            Assert.Equal("A document attached to an object cannot be deleted.", Messages(oBaton));
+            Query("DELETE FROM PART_DOCUMENTS WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", liDocIds[0].ToString());
 
             // The first document deleted is gone from its details and from the list; the second stays.
             DataSet oDeleteFirst = oDocument.GetSchemaDeleteDocument();
@@ -1066,6 +1099,15 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
+            // And so is its revision (Document 4@CDocument.55, Document.Messages.DocumentNotFound).
+            DataSet oReviseUnknown = oDocument.GetSchemaRevise();
+            DataRow oReviseRow = oReviseUnknown.Tables["INPUT_MAIN"].NewRow();
+            oReviseRow["PROCESS_ID"] = 1;
+            oReviseRow["IDOC_ID"] = 99929001;
+            oReviseUnknown.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseUnknown, false, false));
+            Assert.Equal("The document does not exist.", Messages(oBaton));
         }
 
         /// <summary>Job 34: a document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>
