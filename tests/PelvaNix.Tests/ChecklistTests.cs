@@ -297,6 +297,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
             Assert.Equal(new[] { "The document was not found." }, oBaton.Messages.Select(m => m.Message));
+            // So is one on a task (type 1, TxnObjectTypes.TASK) that does not exist (WBS 515@CChecklist.17, the twin of the document's).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 1 }));
+            Assert.Equal(new[] { "The task was not found." }, oBaton.Messages.Select(m => m.Message));
             // The automatic assignment refuses a request with no object.
             Assert.Contains("The request holds no object to assign checklists to.", oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken,
                 checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
