@@ -501,6 +501,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+            // One naming a routing the run does not have is refused: its stage is not found (BIZLOGIC_RUN_STAGE 3, WORKFLOW 136).
+            oBaton.Messages.Clear();
+            DataSet oUnknown = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", 999999999), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oUnknown));
+            Assert.Equal("The stage of the workflow run was not found. | The stage properties of the workflow routing could not be read.", Messages(oBaton));
         }
 
         [Fact]
