@@ -506,6 +506,12 @@ namespace PelvaNix.Tests
             DataSet oUnknown = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", 999999999), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oUnknown));
             Assert.Equal("The stage of the workflow run was not found. | The stage properties of the workflow routing could not be read.", Messages(oBaton));
+            // So is one on a routing no longer open (STATUS 1, as a flush closes it, WORKFLOW #2014@CWorkflow.31: WORKFLOW 161).
+            Query("UPDATE WF_RUN_STAGE_STATUS SET STATUS = 1 WHERE ROUTING_ID = {0}::int RETURNING ROUTING_ID", oSent["ROUTING_ID"].ToString());
+            oBaton.Messages.Clear();
+            oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The workflow step has been acted on already: only a step not yet acted on is acknowledged.", Messages(oBaton));
         }
 
         [Fact]
