@@ -2094,6 +2094,7 @@ CREATE TABLE IF NOT EXISTS CUSTOM_PROJECT_LOV (LOV_ID integer NOT NULL, ORDER_ID
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES_REV (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
 -- Job 11: the list of values a number block of type list offers (CMaster.ManagePredefinedLov).
 CREATE TABLE IF NOT EXISTS BLOCK_PREDEFINED_LOV (BLOCK_LOV_ID integer PRIMARY KEY, BLOCK_ID integer NOT NULL, LOV_VALUE varchar(400) NOT NULL);
+ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_BLOCK_LOV_ID integer NOT NULL DEFAULT 1;   -- ids of a block's value-list rows (CMaster.GetNextId BLOCK_LOV_ID)
 -- Job 13: who holds a workflow design open for editing (UpdateWFDesignMaster and ReleaseWFDesignMaster set and clear it).
 ALTER TABLE WF_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100), ADD COLUMN IF NOT EXISTS LOCKED_ON timestamp;
 -- Job 13: the settings a workflow team keeps for the workflow form designer and the WBS (panels, action buttons, fields and

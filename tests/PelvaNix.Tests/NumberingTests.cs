@@ -109,6 +109,30 @@ namespace PelvaNix.Tests
             oRefused = new GateWay.CMaster().RemoveBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { new BlockMaster { BLOCK_ID = oFirst.BLOCK_ID } } });
             Assert.StartsWith("The number blocks could not be removed: ", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+        /// <summary>
+        /// A block's value list (CMaster.43): values are added with the block, one already in the list is refused in any letter
+        /// case (the check upper-cases both sides, reading the list by Masters #3@CMaster.43); a removed value is gone and an edited one changed (#1/#2@CMaster.43).
+        /// </summary>
+        [Fact]
+        public void BlockValueListRefusesAValueItHoldsInAnotherCaseAndDropsARemovedOne()
+        {
+            string sToken = TestSession.Open(73220);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("LOV"), BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5,
+                blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { LOV_VALUE = "Civil", OPERATION_ID = (int)CEnumerator.PreDefinedOption.New }, new BlockPredefinedLov { LOV_VALUE = "Mech", OPERATION_ID = (int)CEnumerator.PreDefinedOption.New } } };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            string sMech = Scalar("SELECT BLOCK_LOV_ID FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}::int AND LOV_VALUE = 'Mech'", oBlock.BLOCK_ID.ToString()).ToString();
+
+            BlockMaster oChange = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5,
+                blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { LOV_VALUE = "CIVIL", OPERATION_ID = 0 } } };
+            ProcessResponse oRefused = new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } });
+            Assert.Contains("The value list of the block holds this value already.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+
+            string sCivil = Scalar("SELECT BLOCK_LOV_ID FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}::int AND LOV_VALUE = 'Civil'", oBlock.BLOCK_ID.ToString()).ToString();
+            oChange.blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { BLOCK_LOV_ID = int.Parse(sMech), LOV_VALUE = "Mech", OPERATION_ID = (int)CEnumerator.PreDefinedOption.Delete },
+                new BlockPredefinedLov { BLOCK_LOV_ID = int.Parse(sCivil), LOV_VALUE = "Elec", OPERATION_ID = (int)CEnumerator.PreDefinedOption.Edit } };
+            AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } }));
+            Assert.Equal("Elec", Scalar("SELECT string_agg(LOV_VALUE, ',') FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}::int", oBlock.BLOCK_ID.ToString()));
+        }
             [Fact]
         public void TemplateMadeFromAnAutomaticBlockGivesConsecutiveNumbers()
         {

@@ -257,3 +257,9 @@ SELECT * FROM (SELECT M.APPROVER_USER_ID, A.LOGIN_NAME AS APPROVER_LOGIN_NAME, A
 WHERE TA.APPROVER_USER_ID {0} {1} {2} ORDER BY TA.APPROVER_NAME, TA.USER_NAME
 --#8@CProjects.60 ValidateManageLineItems: how many of the users {0} (a comma list of quoted login names, the line items' COMPLETED_BY) exist, as COUNT
 SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#1@CMaster.43 ManagePredefinedLov MasterDelete_PredefinedLov_Old_Delete: the value-list rows {0} (a comma list of BLOCK_LOV_IDs) of a block
+DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_LOV_ID IN ({0})
+--#2@CMaster.43 ManagePredefinedLov MasterDelete_PredefinedLov_Old_Edit: value-list row {1} of a block takes the value {0}
+UPDATE BLOCK_PREDEFINED_LOV SET LOV_VALUE = '{0}' WHERE BLOCK_LOV_ID = {1}
+--#3@CMaster.43 ValidateManagePredefinedLov MasterValidateUpdate_LOVSetting: the value-list rows of block {0} other than those being edited ({1}, a comma list of BLOCK_LOV_IDs, -1 for none), with BLOCK_LOV_ID and LOV_VALUE
+SELECT BLOCK_LOV_ID, LOV_VALUE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0} AND BLOCK_LOV_ID NOT IN ({1})
