@@ -1041,6 +1041,25 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.55).
+            DataSet oReviseSeries = oDocument.GetSchemaRevise();
+            DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].NewRow();
+            oSeriesRow["PROCESS_ID"] = 1;
+            oSeriesRow["IDOC_ID"] = iDocId;
+            oSeriesRow["REV_NO_INDEX"] = 0;
+            oSeriesRow["REV_SERIES_ID"] = 99929001;
+            oReviseSeries.Tables["INPUT_MAIN"].Rows.Add(oSeriesRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
+            Assert.Contains("The revision given is not a revision of the revision series given.", Messages(oBaton));
+            string sSeries = Scalar("SELECT REV_SERIES_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString();
+            Query("UPDATE DOC_INFO SET REV_SERIES_ID = 99929001 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
+            oSeriesRow["REV_NO_INDEX"] = DBNull.Value;
+            oSeriesRow["REV_SERIES_ID"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
+            Query("UPDATE DOC_INFO SET REV_SERIES_ID = NULLIF({1}, '')::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString(), sSeries);
+            Assert.Contains("The revision series of the document has no next revision.", Messages(oBaton));
 
             DataSet oRevoke = oDocument.GetSchemaRevoke();
             oRevoke.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "revoked");
