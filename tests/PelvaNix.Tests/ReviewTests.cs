@@ -280,6 +280,9 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.ComparePDF(oCompare));
             Assert.Contains(oBaton.Messages, m => m.Message == "The file to compare is not a PDF file.");
             DataSet oEmpty = oDocument.GetSchemaCreateReplicationRequest();
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));
+            Assert.Equal("The input is inconsistent: give INPUT_MAIN with a row and a numeric FILE_ID.", Messages(oBaton));
             oEmpty.Tables["INPUT_MAIN"].Rows.Add(1, 999999999, 2, "tests", 0);
             Assert.Equal(ReturnCode.Failure, oDocument.CreateReplicationRequest(oEmpty));
         }
