@@ -858,6 +858,13 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "NO_SUCH_FIELD", "X", DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
             Assert.Contains("None of the criteria given is a log search criterion.", Messages(oBaton));
+            // An operator that is none of the search's is refused by the criterion's name (WRENCH_WEBUI 24@CSearch.7).
+            oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "LOGIN_NAME", "LOGSEARCH-A", "99", DBNull.Value);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
+            Assert.Equal("The operator given for the log search criterion Login name is not valid.", Messages(oBaton));
         }
 
         /// <summary>
