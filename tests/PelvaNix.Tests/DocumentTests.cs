@@ -246,6 +246,14 @@ namespace PelvaNix.Tests
             oRow["ORIGINAL_F_NAME"] = sName + ".txt";
             oRow["FILE_TYPE"] = ".txt";
             oMain.Rows.Add(oRow);
+            // A file type restricted on the document's folder is not checked in (Document 34@CDocument.17).
+            Query("INSERT INTO RESTRICTED_FILE_TYPES (FILE_TYPE, OBJECT_TYPE, OBJECT_ID, OBJECT_SUB_TYPE, IS_MODULE_RESTRICTION_EXIST) SELECT '.rstr', {1}::int, GENO_KEY, 0, 0 FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING FILE_TYPE",
+                iDocId.ToString(), ((int)CEnumerator.Objects.InboxDocument).ToString());
+            oRow["ORIGINAL_F_NAME"] = sName + ".rstr";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Equal("Files of this type are restricted and cannot be uploaded.", Messages(oBaton));
+            oRow["ORIGINAL_F_NAME"] = sName + ".txt";
             Assert.True(oDocument.Checkin(oCheckIn, false) == ReturnCode.Success, Messages(oBaton));
             int iNewFileId = Convert.ToInt32(oRow["NEW_FILE_ID"]);
             oFile = oDocument.GetFileProperties(iNewFileId);
