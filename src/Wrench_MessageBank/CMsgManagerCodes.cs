@@ -401,7 +401,8 @@ namespace Wrench_MessageBank
         /// <summary>Task numbers.</summary>
         public enum Task
         {
-            ExceptionOccurredDetail = 1,
+            // CDocument.60 gives it with IDocuments, where Documents.UnableToFetch holds 1: a number of its own.
+            ExceptionOccurredDetail = 6,
         }
 
         /// <summary>UPDATE numbers.</summary>
