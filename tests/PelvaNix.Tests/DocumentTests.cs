@@ -254,8 +254,17 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
             Assert.Equal("Files of this type are restricted and cannot be uploaded.", Messages(oBaton));
             oRow["ORIGINAL_F_NAME"] = sName + ".txt";
+            // So are an unknown file (the file look-up's refusal in Document 24@CDocument.17) and, once checked in, a file not checked out (37@CDocument.17).
+            oRow["FILE_ID"] = 99929001;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Equal("The check-in failed: The file does not exist.", Messages(oBaton));
+            oRow["FILE_ID"] = iFileId;
             Assert.True(oDocument.Checkin(oCheckIn, false) == ReturnCode.Success, Messages(oBaton));
             int iNewFileId = Convert.ToInt32(oRow["NEW_FILE_ID"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Contains("The file is not checked out.", Messages(oBaton));
             oFile = oDocument.GetFileProperties(iNewFileId);
             Assert.Equal("1", oFile.Rows[0]["VERSION_NO"].ToString());
             Assert.Equal("0", oFile.Rows[0]["IS_CHECKEDOUT"].ToString());
