@@ -746,6 +746,13 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
             Assert.Contains("The operator given for the search criterion Document No is not valid.", Messages(oBaton));
+            // A request without all its input tables is refused (DAO 36 in COMMON 1@CSearch.3, which had no text, nor room for it).
+            DataSet oShort = new DataSet();
+            oShort.Tables.Add(oInput.Tables["INPUT_MAIN"].Copy());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oShort, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Equal("The search input is not valid: The input does not have all the tables it needs.", Messages(oBaton));
 
             // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
             Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, {1}, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString(), ((int)CEnumerator.Search.SearchableObject.DOCUMENT).ToString());
