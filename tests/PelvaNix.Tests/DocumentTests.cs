@@ -197,11 +197,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
             // While it is checked out it is not revised (Document 3@CDocument.55, DocumentIsInCheckedOutState).
-            DataSet oRevise = oDocument.GetSchemaRevise();
-            DataRow oReviseRow = oRevise.Tables["INPUT_MAIN"].NewRow();
-            oReviseRow["PROCESS_ID"] = 1;
-            oReviseRow["IDOC_ID"] = iDocId;
-            oRevise.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            DataSet oRevise = ReviseInput(oDocument, iDocId);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oRevise, false, false));
             Assert.Contains("A checked-out document cannot be revised.", Messages(oBaton));
@@ -1017,6 +1013,16 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("IDocuments", Messages(oBaton));
         }
 
+        private static DataSet ReviseInput(CDocument oDocument, int iDocId)
+        {
+            DataSet oRevise = oDocument.GetSchemaRevise();
+            DataRow oRow = oRevise.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["IDOC_ID"] = iDocId;
+            oRevise.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oRevise;
+        }
+
         private static DataSet TaskInput(string sDocNo, string sTaskId = "-1", string sWbsId = "-1", string sSheetNo = "1")
         {
             DataSet oTask = new DataSet();
@@ -1059,13 +1065,10 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
             // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.55).
-            DataSet oReviseSeries = oDocument.GetSchemaRevise();
-            DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].NewRow();
-            oSeriesRow["PROCESS_ID"] = 1;
-            oSeriesRow["IDOC_ID"] = iDocId;
+            DataSet oReviseSeries = ReviseInput(oDocument, iDocId);
+            DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].Rows[0];
             oSeriesRow["REV_NO_INDEX"] = 0;
             oSeriesRow["REV_SERIES_ID"] = 99929001;
-            oReviseSeries.Tables["INPUT_MAIN"].Rows.Add(oSeriesRow);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
             Assert.Contains("The revision given is not a revision of the revision series given.", Messages(oBaton));
@@ -1136,11 +1139,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
             // And so is its revision (Document 4@CDocument.55, Document.Messages.DocumentNotFound).
-            DataSet oReviseUnknown = oDocument.GetSchemaRevise();
-            DataRow oReviseRow = oReviseUnknown.Tables["INPUT_MAIN"].NewRow();
-            oReviseRow["PROCESS_ID"] = 1;
-            oReviseRow["IDOC_ID"] = 99929001;
-            oReviseUnknown.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            DataSet oReviseUnknown = ReviseInput(oDocument, 99929001);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseUnknown, false, false));
             Assert.Equal("The document does not exist.", Messages(oBaton));
