@@ -746,6 +746,13 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
             Assert.Contains("The operator given for the search criterion Document No is not valid.", Messages(oBaton));
+            // A request without all its input tables is refused (DAO 36 in COMMON 1@CSearch.3, which had no text, nor room for it).
+            DataSet oShort = new DataSet();
+            oShort.Tables.Add(oInput.Tables["INPUT_MAIN"].Copy());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oShort, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            Assert.Equal("The search input is not valid: The input does not have all the tables it needs.", Messages(oBaton));
 
             // A branch search reads the branch-only criteria (WRENCH_WEBUI #9), not those of the object search.
             Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (60400, {1}, {0}, 1, 1, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID", ((int)CEnumerator.Objects.BRANCH).ToString(), ((int)CEnumerator.Search.SearchableObject.DOCUMENT).ToString());
@@ -858,6 +865,13 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "NO_SUCH_FIELD", "X", DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
             Assert.Contains("None of the criteria given is a log search criterion.", Messages(oBaton));
+            // An operator that is none of the search's is refused by the criterion's name (WRENCH_WEBUI 24@CSearch.7).
+            oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
+            oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "LOGIN_NAME", "LOGSEARCH-A", "99", DBNull.Value);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
+            Assert.Equal("The operator given for the log search criterion Login name is not valid.", Messages(oBaton));
         }
 
         /// <summary>

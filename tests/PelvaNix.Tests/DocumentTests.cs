@@ -197,11 +197,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
             // While it is checked out it is not revised (Document 3@CDocument.55, DocumentIsInCheckedOutState).
-            DataSet oRevise = oDocument.GetSchemaRevise();
-            DataRow oReviseRow = oRevise.Tables["INPUT_MAIN"].NewRow();
-            oReviseRow["PROCESS_ID"] = 1;
-            oReviseRow["IDOC_ID"] = iDocId;
-            oRevise.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            DataSet oRevise = ReviseInput(oDocument, iDocId);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oRevise, false, false));
             Assert.Contains("A checked-out document cannot be revised.", Messages(oBaton));
@@ -246,8 +242,25 @@ namespace PelvaNix.Tests
             oRow["ORIGINAL_F_NAME"] = sName + ".txt";
             oRow["FILE_TYPE"] = ".txt";
             oMain.Rows.Add(oRow);
+            // A file type restricted on the document's folder is not checked in (Document 34@CDocument.17).
+            Query("INSERT INTO RESTRICTED_FILE_TYPES (FILE_TYPE, OBJECT_TYPE, OBJECT_ID, OBJECT_SUB_TYPE, IS_MODULE_RESTRICTION_EXIST) SELECT '.rstr', {1}::int, GENO_KEY, 0, 0 FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING FILE_TYPE",
+                iDocId.ToString(), ((int)CEnumerator.Objects.InboxDocument).ToString());
+            oRow["ORIGINAL_F_NAME"] = sName + ".rstr";
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Equal("Files of this type are restricted and cannot be uploaded.", Messages(oBaton));
+            oRow["ORIGINAL_F_NAME"] = sName + ".txt";
+            // So are an unknown file (the file look-up's refusal in Document 24@CDocument.17) and, once checked in, a file not checked out (37@CDocument.17).
+            oRow["FILE_ID"] = 99929001;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Equal("The check-in failed: The file does not exist.", Messages(oBaton));
+            oRow["FILE_ID"] = iFileId;
             Assert.True(oDocument.Checkin(oCheckIn, false) == ReturnCode.Success, Messages(oBaton));
             int iNewFileId = Convert.ToInt32(oRow["NEW_FILE_ID"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
+            Assert.Contains("The file is not checked out.", Messages(oBaton));
             oFile = oDocument.GetFileProperties(iNewFileId);
             Assert.Equal("1", oFile.Rows[0]["VERSION_NO"].ToString());
             Assert.Equal("0", oFile.Rows[0]["IS_CHECKEDOUT"].ToString());
@@ -1000,6 +1013,16 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("IDocuments", Messages(oBaton));
         }
 
+        private static DataSet ReviseInput(CDocument oDocument, int iDocId)
+        {
+            DataSet oRevise = oDocument.GetSchemaRevise();
+            DataRow oRow = oRevise.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["IDOC_ID"] = iDocId;
+            oRevise.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            return oRevise;
+        }
+
         private static DataSet TaskInput(string sDocNo, string sTaskId = "-1", string sWbsId = "-1", string sSheetNo = "1")
         {
             DataSet oTask = new DataSet();
@@ -1041,6 +1064,22 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.55).
+            DataSet oReviseSeries = ReviseInput(oDocument, iDocId);
+            DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].Rows[0];
+            oSeriesRow["REV_NO_INDEX"] = 0;
+            oSeriesRow["REV_SERIES_ID"] = 99929001;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
+            Assert.Contains("The revision given is not a revision of the revision series given.", Messages(oBaton));
+            string sSeries = Scalar("SELECT REV_SERIES_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString();
+            Query("UPDATE DOC_INFO SET REV_SERIES_ID = 99929001 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString());
+            oSeriesRow["REV_NO_INDEX"] = DBNull.Value;
+            oSeriesRow["REV_SERIES_ID"] = DBNull.Value;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
+            Query("UPDATE DOC_INFO SET REV_SERIES_ID = NULLIF({1}, '')::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString(), sSeries);
+            Assert.Contains("The revision series of the document has no next revision.", Messages(oBaton));
 
             DataSet oRevoke = oDocument.GetSchemaRevoke();
             oRevoke.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "revoked");
@@ -1100,11 +1139,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
             // And so is its revision (Document 4@CDocument.55, Document.Messages.DocumentNotFound).
-            DataSet oReviseUnknown = oDocument.GetSchemaRevise();
-            DataRow oReviseRow = oReviseUnknown.Tables["INPUT_MAIN"].NewRow();
-            oReviseRow["PROCESS_ID"] = 1;
-            oReviseRow["IDOC_ID"] = 99929001;
-            oReviseUnknown.Tables["INPUT_MAIN"].Rows.Add(oReviseRow);
+            DataSet oReviseUnknown = ReviseInput(oDocument, 99929001);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseUnknown, false, false));
             Assert.Equal("The document does not exist.", Messages(oBaton));
