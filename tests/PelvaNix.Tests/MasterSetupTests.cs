@@ -536,6 +536,10 @@ namespace PelvaNix.Tests
             Assert.Contains("The distribution list does not exist.", oBaton.Messages.Select(m => m.Message));
             Assert.Equal(sFirst, Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(new DL_Masters { PROCESS_ID = 1, DistributionListHeader = oFirst.DistributionListHeader,
+                DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = 987654, USER_TYPE = 0 } } }));
+            Assert.Contains("These users do not exist: (987654)", oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
             Assert.True(oMaster.UpdateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
             Assert.Equal(ReturnCode.Success, oMaster.RemoveDLMaster(oSecond));

@@ -180,6 +180,10 @@ namespace PelvaNix.Tests
             oChange.Tables["INPUT_BLOCK_DETAILS"].ImportRow(oChange.Tables["INPUT_BLOCK_DETAILS"].Rows[0]);
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
             Assert.Contains(oBaton.Messages, m => m.Message == "Two blocks of the numbering template have the same display order.");
+            DataSet oNoInput = null;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oNoInput));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The input is missing or not valid.");
 
             oBaton.Messages.Clear();
             DataSet oUnknown = oGenerator.GetSchemaGenerateNumber();
