@@ -337,6 +337,13 @@ namespace PelvaNix.Tests
             Assert.Empty(oBaton.Messages);
             Assert.Equal("L60111 " + sGroup + " 1|L60112  0", GroupWiseRead());
             Assert.Equal("The life cycle status is not a status of the project.", Refusal(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60199"))));
+            DataSet oNoGroup = GroupWise("INPUT_LCS_GRP_ADD", "L60112");
+            oNoGroup.Tables["INPUT_LCS_GRP_ADD"].Rows[0]["GROUP_CODE"] = 987654;
+            Assert.Equal("A user group given does not exist.", Refusal(oProjects.ManageGroupWiseLCSForProject(oNoGroup)));
+            // A project whose ORDER_STATUS is in progress (OrderStatuses.InProgress) takes no change of its group-wise statuses.
+            object oStatus = TestSession.Scalar("UPDATE ORDER_MASTER SET ORDER_STATUS = 2 WHERE ORDER_ID = {0}::int RETURNING (SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int)", iOrderId.ToString());
+            Assert.Equal("A project in progress cannot be changed here.", Refusal(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_ADD", "L60112"))));
+            TestSession.Query("UPDATE ORDER_MASTER SET ORDER_STATUS = nullif({1}, '')::int WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString(), oStatus.ToString());
             Assert.True(oProjects.ManageGroupWiseLCSForProject(GroupWise("INPUT_LCS_GRP_REMOVE", "L60111")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111  0|L60112  0", GroupWiseRead());
 
