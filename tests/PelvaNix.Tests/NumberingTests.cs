@@ -257,6 +257,21 @@ namespace PelvaNix.Tests
             Assert.True(oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.True(oGenerator.GetLovDetails(oRead, ref oValues) == ReturnCode.Success);
             Assert.Equal(new[] { "MEC" }, oValues.Tables[0].AsEnumerable().Select(r => r["VALUE"].ToString()).ToArray());
+            // An update (refused at its right, SYSTEM_CONTROL) checks the value too: one the block's list holds already.
+            DataSet oSecond = null;
+            oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oSecond);
+            oSecond.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, oBlock.BLOCK_ID, "ELE", "ELE works");
+            Assert.Equal(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oSecond));
+            DataSet oUpdate = null;
+            oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Update, ref oUpdate);
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, oSecond.Tables["INPUT_MAIN"].Rows[0]["NGEN_LIST_ID"], "MEC", "again");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Update, ref oUpdate));
+            Assert.Contains(oBaton.Messages, m => m.Message == "This value is already in the list of the block.");
+            oBaton.Messages.Clear();
+            DataSet oNone = null;
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oNone));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The value list input is missing.");
             oBaton.Messages.Clear();
             DataSet oNothing = new DataSet();
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oNothing));

@@ -9,3 +9,11 @@ SELECT D.TEMPLATE_ID, D.BLOCK_ID, B.BLOCK_CODE, B.BLOCK_DESC, B.BLOCK_TYPE, B.DA
 FROM NGEN_TEMPLATE_DETAILS D JOIN NGEN_BLOCK_MASTER B ON B.BLOCK_ID = D.BLOCK_ID WHERE D.TEMPLATE_ID = {0} ORDER BY D.POSITION
 --#15 GetNumberingTemplateMasterDetails: the links of the blocks of numbering template {0} to the blocks they depend on
 SELECT TEMPLATE_ID, BLOCK_ID, DEPENDENT_BLOCK_ID FROM NGEN_BLOCK_LINKS WHERE TEMPLATE_ID = {0}
+--#18 GetSchemaManageLOV: value list entry {0} with the type, length and data type of its block (ValidateUpdateLOV)
+SELECT NGEN_LIST_ID, TEMPLATE_ID, BLOCK_ID, VALUE, DESCRIPTION, BLOCK_TYPE, LENGTH, DATA_TYPE
+FROM NGEN_LIST_VALUE JOIN NGEN_BLOCK_MASTER USING (BLOCK_ID) WHERE NGEN_LIST_ID = {0}
+--#19 GetSchemaUpdateLOV: another entry of the same template block as entry {1} that holds the value {0} (the caller doubles its quotes)
+SELECT O.NGEN_LIST_ID FROM NGEN_LIST_VALUE O JOIN NGEN_LIST_VALUE L ON L.TEMPLATE_ID = O.TEMPLATE_ID AND L.BLOCK_ID = O.BLOCK_ID
+WHERE L.NGEN_LIST_ID = {1} AND O.NGEN_LIST_ID <> L.NGEN_LIST_ID AND O.VALUE = '{0}'
+--#24 UpdateLOV: sets {0} (VALUE, DESCRIPTION) on value list entry {1}
+UPDATE NGEN_LIST_VALUE SET {0} WHERE NGEN_LIST_ID = {1}
