@@ -602,7 +602,8 @@ namespace PelvaNix.Tests
         {
             string sToken = TestSession.Open(20130);
             string sName = Unique("Team");
-            DataResponse oDetails = GetTeamDetails(sToken, NewTeam(sToken, sName));
+            int iTeam = NewTeam(sToken, sName);
+            DataResponse oDetails = GetTeamDetails(sToken, iTeam);
             AssertSucceeded(oDetails);
             Assert.Equal(sName, Field(oDetails.DataList["WF_TEAM_MST"].Single(), "WF_TEAM_NAME").ToString());
             List<List<BaseDataType>> oStages = oDetails.DataList["WF_TEAM_STAGE_DET"];
@@ -621,6 +622,17 @@ namespace PelvaNix.Tests
             List<string> oNames = oList.DataList["ListWFTeams"].Select(r => Field(r, "WF_TEAM_NAME").ToString()).ToList();
             Assert.Contains(sName, oNames);
             Assert.Contains(sSecond, oNames);
+
+            // A team naming a link its workflow lacks is refused with its message.
+            WorkFlowTeamMaster oBadLink = new WorkFlowTeamMaster
+            {
+                PROCESS_ID = 1,
+                wfTeamMasterInfo = new WfTeamMasterInfo { WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}::int", iTeam.ToString())), WF_TEAM_NAME = Unique("Team") },
+                wfTeamStageDetails = new List<WfTeamStageDetail> { new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 1, OPERATION_ID = 1 } } },
+                wfTeamStageLinkDetails = new List<WfTeamStageLinkDetail> { new WfTeamStageLinkDetail { LINK_ID = 99, LINK_TEXT = "Nowhere" } }
+            };
+            ProcessResponse oRefused = new GateWay.CMaster().CreateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { oBadLink } });
+            Assert.Contains("Link 99 is not a link of the workflow.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
         }
 
         /// <summary>Two designs: the first has a stage renamed (a row of OPERATION_ID UPDATE), is released and made obsolete; the
