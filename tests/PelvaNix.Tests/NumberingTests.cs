@@ -155,6 +155,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oGenerator.GetNextAutoNumber(ref oNoBlock));
             Assert.Contains(oBaton.Messages, m => m.Message == "The number request is not valid.");
+            DataSet oNoTables = new DataSet();
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GetNextAutoNumber(ref oNoTables));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The next number could not be taken: The input has none of the tables it needs.");
             DataSet oBulk = oGenerator.GetSchemaGenerateNumber();
             oBulk.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
             oBulk.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
