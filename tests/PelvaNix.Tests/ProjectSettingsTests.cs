@@ -586,6 +586,7 @@ namespace PelvaNix.Tests
                 (oProjects.ManageGroupWiseLCSForProject, "The request failed: The input is missing: give the project (ORDER_ID) and the tables of its group-wise lifecycle statuses."),
                 (oProjects.ManageTranstype, "The transmittal types could not be saved: The input is missing or not valid: give the project (ORDER_ID) and the tables of GetSchemaManageTranstype."),
                 (oProjects.ManageTransTypeLCS, "The input is missing: give the project (ORDER_ID)."),
+                (oProjects.ManageFileMatchingOption, "The request failed: The input is missing or not valid: give the project (ORDER_ID) and the tables of its file matching options."),
                 (oProjects.RemoveOrderLifecycleDistributionOption, "The lifecycle distribution could not be changed: The input is missing or not valid: give the project (ORDER_ID) and the distribution tables."),
             })
             {
