@@ -74,6 +74,11 @@ namespace PelvaNix.Tests
             oAgain.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAgain));
             Assert.Contains("A workflow has already been started on the document.", Messages(oBaton));
+            // An operation given no INPUT_MAIN is refused with its text (PRJ 2, inside PRJ 1's caught failure).
+            oBaton.Messages.Clear();
+            DataSet oNoInput = new DataSet();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oNoInput));
+            Assert.Equal("The workflow operation failed: The input of the workflow operation is missing.", Messages(oBaton));
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             DataRow oSent = Assert.Single(oRouting.Tables[0].AsEnumerable());
