@@ -118,6 +118,9 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oNotANumber.ProcessDetails, d => d.ProcessStatus == (int)ReturnCode.Success);
             Assert.Contains(oUnknown.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("999999 is not known"));
             Assert.Contains(oNotANumber.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("could not be stored"));
+            // A setting without its PROCESS_ID fails in the gateway, which reports the failure with its text (DATAGATEWAY 1).
+            ProcessResponse oNoProcess = new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest { Token = sToken, oControlSettings = new List<ControlSetting> { new ControlSetting() } });
+            Assert.Contains(oNoProcess.ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The request could not be completed: "));
 
             CBaton oBaton = new CBaton();
             int iLength = -1;
