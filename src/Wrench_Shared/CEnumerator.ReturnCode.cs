@@ -582,7 +582,7 @@ namespace Wrench_Shared
             RecordFound = Success,
             RECORD_NOT_FOUND = NoData,
             RecordNotFound = NoData,
-            RecordNotModified = NoChange,
+            RecordNotModified = Failure, // CCost-Commitment (its only user) answers it for each refusal of UpdateCommitment, whose gateway counts failures as -1, and compares ExecuteSQL's answer (Success or Failure) with it
             RecordNotSaved = Failure,
             RecordSaved = Success,
             RECORDS_FETCHED = Success,

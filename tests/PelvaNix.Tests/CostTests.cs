@@ -198,7 +198,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             aoCommitments[1].commitmentAttachments = null;
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitment(new Commitment { PROCESS_ID = 1, COMMITMENT_ID = -34100, COMMITMENT_DESCRIPTION = "Nowhere" }));
+            Assert.Equal(ReturnCode.Failure, oCost.UpdateCommitment(new Commitment { PROCESS_ID = 1, COMMITMENT_ID = -34100, COMMITMENT_DESCRIPTION = "Nowhere" }));
             Assert.Contains("The commitment was not found.", Said(oBaton));
             oReport = oCost.GetCommitments(Request(sToken, ("ORDER_ID", (long)iOrderId), ("ADVANCED", 1L)));
             // The report's open amounts are the commitments' totals less the invoices of 100 on each.
