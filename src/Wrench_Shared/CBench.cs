@@ -7,7 +7,8 @@ namespace Wrench_Shared
     {
         public static class MESSAGE
         {
-            public const int PROCESSING_ERRORS = 1;
+            // A null configuration (its caller's comment: "not initialized"), passed no argument: 1 is the file's caught failure, "...: {0}".
+            public const int PROCESSING_ERRORS = 2;
         }
     }
 }

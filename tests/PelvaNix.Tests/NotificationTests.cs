@@ -92,6 +92,8 @@ namespace PelvaNix.Tests
                 notificationActioneeTypes = new List<NotificationActioneeType> { new NotificationActioneeType { OPERATION_ID = 1, ACTIONEE_TYPE = (int)CEnumerator.Notification.ActineeType.Bidder } }
             };
             Assert.Equal(ReturnCode.Success, oNotifications.CreateNotificationConfiguration(oRule));
+            Assert.NotEqual(ReturnCode.Success, oNotifications.CreateNotificationConfiguration(null));
+            Assert.Equal("The notification configuration is missing.", oBaton.Messages[oBaton.Messages.Count - 1].Message);
             string sId = oRule.notificationSettings.NOTIFICATION_ID.ToString();
 
             NotificationConfiguration oChange = new NotificationConfiguration
