@@ -194,8 +194,8 @@ namespace Wrench_Shared
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
-                COMMITMENT_DOES_NOT_EXIST = 1,
-                COMMITMENT_IN_PO_TRACKING = 2,
+                COMMITMENT_DOES_NOT_EXIST = 5, // CCosts (its only user) reads COST 1 and 2 for its caught failure and missing input too: numbers of its own
+                COMMITMENT_IN_PO_TRACKING = 6, // as COMMITMENT_DOES_NOT_EXIST
                 CO_WITH_COMMITMENT_EXISTS = 3,
                 CR_WITH_COMMITMENT_EXISTS = 4,
                 iGENERAL_EXCEPTION = 5,

@@ -239,6 +239,8 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[0]));
             Assert.Contains(oOnFirst.changeRequestHeader.CHANGE_REQUEST_REF_NO, Said(oBaton));
             Assert.True(oCost.RemoveCommitment(aoCommitments[1]) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveCommitment(aoCommitments[1]));
+            Assert.EndsWith("The commitment does not exist.", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_COMMITMENT_PAYMENT_TERMS WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = {1}::int",
                 aoCommitments[1].COMMITMENT_ID.ToString(), ((int)CEnumerator.Objects.COST_COMMITMENT).ToString())));
             oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
@@ -340,6 +342,8 @@ namespace PelvaNix.Tests
             Assert.Contains("already exists", Said(oBaton));
 
             Assert.True(oCost.RemoveChangeRequest(aoRequests[0]) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveChangeRequest(aoRequests[0]));
+            Assert.EndsWith("The change request was not found.", Said(oBaton));
             oList = oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar, revised", Field(Assert.Single(oList.DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REMARKS").ToString());
 
