@@ -699,9 +699,10 @@ namespace Wrench_Shared
         /// <summary>PreDefinedOption: the names the callers read (CMaster.43.cs).</summary>
         public enum PreDefinedOption
         {
-            Delete = 1,
-            Edit = 2,
-            New = 3,
+            // As CMaster.43's ValidateManagePredefinedLov reads OPERATION_ID: 0 new (Add right, value checks), 1 changed value, 2 ids left out of the held values.
+            Delete = 2,
+            Edit = 1,
+            New = 0,
         }
         /// <summary>MessageWeightage: the names the callers read (CMasterMngr.cs).</summary>
         public enum MessageWeightage

@@ -123,11 +123,14 @@ namespace PelvaNix.Tests
             string sMech = Scalar("SELECT BLOCK_LOV_ID FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}::int AND LOV_VALUE = 'Mech'", oBlock.BLOCK_ID.ToString()).ToString();
 
             BlockMaster oChange = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5,
-                blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { LOV_VALUE = "CIVIL", OPERATION_ID = 0 } } };
+                blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { LOV_VALUE = "CIVIL", OPERATION_ID = (int)CEnumerator.PreDefinedOption.New } } };
             ProcessResponse oRefused = new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } });
             Assert.Contains("The value list of the block holds this value already.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
 
             string sCivil = Scalar("SELECT BLOCK_LOV_ID FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}::int AND LOV_VALUE = 'Civil'", oBlock.BLOCK_ID.ToString()).ToString();
+            oChange.blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { BLOCK_LOV_ID = int.Parse(sCivil), LOV_VALUE = "mech", OPERATION_ID = (int)CEnumerator.PreDefinedOption.Edit } };
+            oRefused = new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } });
+            Assert.Contains("The value list of the block holds this value already.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
             oChange.blockPredefinedLov = new List<BlockPredefinedLov> { new BlockPredefinedLov { BLOCK_LOV_ID = int.Parse(sMech), LOV_VALUE = "Mech", OPERATION_ID = (int)CEnumerator.PreDefinedOption.Delete },
                 new BlockPredefinedLov { BLOCK_LOV_ID = int.Parse(sCivil), LOV_VALUE = "Elec", OPERATION_ID = (int)CEnumerator.PreDefinedOption.Edit } };
             AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } }));
