@@ -234,6 +234,9 @@ namespace Wrench_Utilities
         public string GetObjectDescription(CEnumerator.Objects eObject, bool bTitleCase = true)
         {
             string sName = Enum.GetName(typeof(CEnumerator.Objects), eObject) ?? ((int)eObject).ToString();
+            // A type under several names reads as the CEnumerator class of its Security enum, the name CSecurity checks it by (Masters, not LocationInformationMaster).
+            Func<string, bool> fSecurityClass = n => typeof(CEnumerator).GetNestedType(n)?.GetNestedType("Security") != null;
+            sName = fSecurityClass(sName) ? sName : Enum.GetNames(typeof(CEnumerator.Objects)).FirstOrDefault(n => fSecurityClass(n) && (CEnumerator.Objects)Enum.Parse(typeof(CEnumerator.Objects), n) == eObject) ?? sName;
             StringBuilder oText = new StringBuilder();
             for (int i = 0; i < sName.Length; i++)
             {
