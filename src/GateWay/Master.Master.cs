@@ -110,6 +110,9 @@ namespace PelvaNix.GateWay
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
                 oCDiagnostics = null;
                 List<string> lstStringsReplacements = new List<string>();
+                // As its twins: the login refusal and a caught failure reach the response too (the list and tools were declared for it).
+                moWrenchTools.ExitHandler(null, ref oProcessDetailList);
+                response.ProcessDetails = oProcessDetailList;
                 moAccessControl = null;
                 CallSPInput = null;
                 moBizMaster = null;

@@ -242,6 +242,10 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.ProcessStatus.Error, oAgain.ProcessDetails[0].ProcessStatus);
             Assert.Contains("Sheet size already exists in Sheet sizes", string.Join(" ", oAgain.ProcessDetails[0].Errors));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_SIZE_MSTR WHERE SHEET_SIZE = {0}", sSize)));
+            // A bad token is refused with its reason in the response (ManageMaster's finally had no ExitHandler).
+            MasterDataResponse oNoLogin = new GateWay.CMaster().ManageMaster(new MasterDataRequest { Token = "not-a-token", MasterId = 20, Operation = 1 });
+            Assert.Equal((int)ReturnCode.Failure, Assert.Single(oNoLogin.ProcessDetails).ProcessStatus);
+            Assert.NotEmpty(oNoLogin.ProcessDetails[0].Errors);
         }
 
         private static MasterDataResponse ChangeSheetSize(string sToken, int iOperation, Dictionary<string, object> oRow)
