@@ -640,6 +640,17 @@ namespace PelvaNix.Tests
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
             Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
             Assert.Contains("The package was not found.", Messages(oBaton));
+            // A user who is not the administrator may delete only a draft package (PACKAGE 24, which had no text).
+            string sOther = Unique("PKG").Replace(' ', '-');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (73421, {0}, {0}) RETURNING USER_ID", sOther);
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (73421, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sOther);
+            CBaton oOther = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oOther).ManageLogin(new CAccessControl(ref oOther).GenerateToken("1", "73421", sOther, "127.0.0.1", ""), ref bIdle));
+            oDelete = oPackage.GetSchemaDeletePackage();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
+            Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
+            Assert.Equal("Only the administrator can delete a package that is not a draft.", Messages(oOther));
             Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());            // The workspace's failed-work list stops at its own unwritten query (PACKAGE #1@CPackage.7), not at another caller's text.
             Assert.Contains("no query 1 for module PACKAGE", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 1, 10)).Message);
