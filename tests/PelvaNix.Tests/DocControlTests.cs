@@ -26,6 +26,24 @@ namespace PelvaNix.Tests
             return oBaton;
         }
 
+        /// <summary>A session of a new user who is not the administrator (with USER_ID iUserId when given).</summary>
+        private static CBaton SignedInAsNewUser(string sLogin, int iLoginId, int? iUserId = null)
+        {
+            if (iUserId.HasValue)
+            {
+                Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}, {0}, {0}) RETURNING USER_ID", sLogin, iUserId.Value.ToString());
+            }
+            else
+            {
+                Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin);
+            }
+            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({1}, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sLogin, iLoginId.ToString());
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLogin, "127.0.0.1", ""), ref bIdle));
+            return oBaton;
+        }
+
         /// <summary>AttachTransmittalDocs puts the documents on transmittal iTransId, and succeeds.</summary>
         private static void Attach(CTransmittal oTransmittal, CBaton oBaton, int iTransId, params int[] aiDocIds)
         {
@@ -292,12 +310,7 @@ namespace PelvaNix.Tests
                 oDetach.Tables["INPUT_TRANS_DOC_DETAILS"].Rows.Add(1, iDocId);
             }
             // A user who neither created the released transmittal nor administers is refused (SP 60).
-            string sOther = Unique("DC").Replace(' ', '-');
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sOther);
-            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (70362, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sOther);
-            CBaton oOther = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oOther).ManageLogin(new CAccessControl(ref oOther).GenerateToken("1", "70362", sOther, "127.0.0.1", ""), ref bIdle));
+            CBaton oOther = SignedInAsNewUser(Unique("DC").Replace(' ', '-'), 70362);
             Assert.NotEqual(ReturnCode.Success, new CTransmittal(ref oOther).DetachTransmittalDocs(oDetach.Copy()));
             Assert.Contains("Only the creator of the transmittal or an administrator may detach its documents.", Messages(oOther));
             Assert.True(oTransmittal.DetachTransmittalDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
@@ -641,12 +654,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
             Assert.Contains("The package was not found.", Messages(oBaton));
             // A user who is not the administrator may delete only a draft package (PACKAGE 24, which had no text).
-            string sOther = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (73421, {0}, {0}) RETURNING USER_ID", sOther);
-            Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (73421, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sOther);
-            CBaton oOther = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oOther).ManageLogin(new CAccessControl(ref oOther).GenerateToken("1", "73421", sOther, "127.0.0.1", ""), ref bIdle));
+            CBaton oOther = SignedInAsNewUser(Unique("PKG").Replace(' ', '-'), 73421, 73421);
             oDelete = oPackage.GetSchemaDeletePackage();
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
