@@ -287,6 +287,16 @@ namespace PelvaNix.Tests
             oRuleSet.Tables["ADD_RULE_SET"].Rows[0]["RULE_SET_ID"] = DBNull.Value;
             Assert.Equal(ReturnCode.Failure, oProjects.ManageRuleSet(oRuleSet));
             Assert.Contains("A rule set with this name exists already in the project.", oBaton.Messages.Select(m => m.ToString()));
+
+            // A milestone given no description and no parent rule: refused on a lump task (TASKMANAGER 406); on a percentage task named
+            // after the task's highest rule serial number (ManageRuleDescription, #204), before the task's completion check stops (WBS #12).
+            oCreate.Rows.Clear();
+            oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 4);
+            Assert.Equal(ReturnCode.Failure, oWBS.CreateTaskRule(oTaskRules));
+            Assert.Contains("A task measured as a lump sum takes a measurement item only under a parent rule.", oBaton.Messages.Select(m => m.ToString()));
+            TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 2 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            oWBS.CreateTaskRule(oTaskRules);
+            Assert.Equal(4, Convert.ToInt32(TestSession.Scalar("SELECT SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Rule4'", iTaskId.ToString())));
         }
     }
 }

@@ -150,3 +150,5 @@ UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_STAR
 DELETE FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION WHERE WBS_TASK_GROUP_BOOKING_ID = {0}
 --#2057 ManageResDistributionDetails: clears the spread of resource booking {0} before its new dates go in
 DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKING_ID = {0}
+--#204@CWorkBreakdownStructure.80 ManageRuleDescription: the highest serial number of the rules of task {0} that have no parent rule, as MAX_SLNO (a milestone given no description and no parent is named "Rule" and that number plus one)
+SELECT max(SL_NO) AS MAX_SLNO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID IS NULL
