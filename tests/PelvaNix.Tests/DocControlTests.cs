@@ -359,6 +359,15 @@ namespace PelvaNix.Tests
             // A recipient who did not create it reads it too (MODULE_TRANSMITTAL #5); one neither its creator nor its recipient is refused.
             Query("UPDATE TRANSMITTAL_MST SET CREATED_BY = 'ORIGINATOR' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            // Under project security a recipient reads it only once the project is open to him (MODULE_TRANSMITTAL #6: its resource).
+            string sViewer = Unique("VIEWER").Replace(' ', '-');
+            CBaton oViewer = SignedInAsNewUser(sViewer, 73940, 73940);
+            Query("INSERT INTO TRANS_TO_CC_DL_DET (TRANS_ID, USER_ID, TO_CC_DL) VALUES ({0}, {1}, 1) RETURNING TRANS_ID", sTransId, sViewer);
+            Query("UPDATE USER_MSTR SET ENABLE_PROJ_SECURITY = 1 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sViewer);
+            Assert.NotEqual(ReturnCode.Success, new CTransmittal(ref oViewer).GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails));
+            Assert.Contains("in a project open to you", Messages(oViewer));
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (67160, {0}) RETURNING ORDER_ID", sViewer);
+            Assert.True(new CTransmittal(ref oViewer).GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oViewer));
             Query("DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN' RETURNING TRANS_ID", sTransId);
             Assert.NotEqual(ReturnCode.Success, oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails));
             Assert.Contains("you neither created it nor receive it", Messages(oBaton));
