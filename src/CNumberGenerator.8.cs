@@ -483,7 +483,7 @@ namespace PelvaNix
 
                     if (rs != null && rs.Tables.Count > 1 && rs.Tables[0].Rows.Count > 0 && rs.Tables[1].Rows.Count > 0)
                     {
-                        s_row_no = (iBulkCounter + 1 + idefLenno).ToString();
+                        s_row_no = (1 + idefLenno).ToString();
                         s_row_no = "ROW_NO=" + s_row_no;
                         rows = rs.Tables[0].Select(s_row_no);
 

@@ -222,6 +222,31 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumber(ref oUnknown));
             Assert.NotEmpty(oBaton.Messages);
         }
+        /// <summary>
+        /// A pre-defined block (DATA_TYPE PRE-DEFINED of an automatic block, which no block entry writes) gives its value list in order from the template's
+        /// next position (NUCLEUS_BIZLOGIC #1 lists it by BLOCK_LOV_ID), in bulk too, and is refused past the template's end position.
+        /// </summary>
+        [Fact]
+        public void PredefinedBlockGivesItsValuesInOrderUpToItsEnd()
+        {
+            string sToken = TestSession.Open(73540);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("PRE"), BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 5,
+                blockPredefinedLov = new[] { "CIV", "MEC", "ELE", "INS" }.Select(s => new BlockPredefinedLov { LOV_VALUE = s, OPERATION_ID = (int)CEnumerator.PreDefinedOption.New }).ToList() };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            Scalar("UPDATE NGEN_BLOCK_MASTER SET BLOCK_TYPE = 'Autogenerate', DATA_TYPE = 'PRE-DEFINED' WHERE BLOCK_ID = {0}::int RETURNING BLOCK_ID", oBlock.BLOCK_ID.ToString());
+            string sTemplateId = Template(Unique("TPL"), "Discipline numbers", oBlock.BLOCK_ID.ToString(), "1", "3", "2");
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oBulk = oGenerator.GetSchemaGenerateNumber();
+            oBulk.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+            oBulk.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.True(oGenerator.GenerateNumberBulk(ref oBulk, 2) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("MEC|ELE", string.Join("|", oBulk.Tables["GENERATED_NUMBERS"].Rows.Cast<DataRow>().Select(r => r["GEN_NO"])));
+            Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumberBulk(ref oBulk, 1));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The numbers of the block are used up: its end number has been reached.");
+        }
             [Fact]
         public void RevisionsAddedToASeriesAreListedAndAnUnknownRevisionIsNotRemoved()
         {

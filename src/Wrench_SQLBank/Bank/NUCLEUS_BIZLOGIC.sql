@@ -1,3 +1,5 @@
+--#1 IUD_GET_DEFAULT_MASTER_DATA: the value list of a pre-defined block {0} from value-list id {1} on, numbered ROW_NO from 1 in id order (GetNextAutoNumber passes the id after the highest one given, whose list it reads from row 1, or from its start position when none is given yet, and 0 for the whole list, where ROW_NO is the position it compares with END_NO)
+SELECT CAST(ROW_NUMBER() OVER (ORDER BY BLOCK_LOV_ID) AS integer) AS ROW_NO, BLOCK_LOV_ID, LOV_VALUE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0} AND BLOCK_LOV_ID >= {1}
 --#2 TRANSL_GETNEXTAUTONUMBER: the highest value block {1} of template {0} has given from start number {2} on; {3} the caller's " AND ..." conditions (dependent values, reservation)
 SELECT CAST(MAX(CAST(VALUE AS integer)) AS varchar) AS VALUE FROM NGEN_AUTO_VALUE WHERE TEMPLATE_ID = {0} AND BLOCK_ID = {1} AND CAST(VALUE AS integer) >= {2} {3}
 --#3 TRANSL_GETNEXTAUTONUMBERUNUSED: as #2, but the value before the lowest value given and not used yet, so that it is given again
