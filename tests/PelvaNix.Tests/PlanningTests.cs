@@ -578,7 +578,7 @@ namespace PelvaNix.Tests
         {
             int iWBSId = CreateProjectWithWBS(oUser, sUser, iAdminLoginId, iGenoKey, TestSession.Unique(sPrefix), aeMoreRights);
             GrantWBSRights(iAdminLoginId + 1, sUser, CEnumerator.Masters.Security.Edit);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}::int, {1}::int, {2}::int, 2, {3}, 'Tasks') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES ({0}::int, {1}::int, {2}::int, 2, {3}, 'Tasks', {3}) ON CONFLICT DO NOTHING RETURNING GENO_KEY",
                 (iGenoKey + 10).ToString(), iGenoKey.ToString(), ((int)CEnumerator.Objects.TASK).ToString(), "T" + (iGenoKey + 10));
             TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", (iGenoKey + 10).ToString());
             GrantTaskRights(iAdminLoginId + 2, iGenoKey + 10, sUser, CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
@@ -1369,7 +1369,7 @@ namespace PelvaNix.Tests
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
             TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
-            const string sNoRight = " has no right for this operation on the object, which is secured at the security genealogy . Ask the administrator for the right.";
+            const string sNoRight = "You have not been given the right to start workflow on the object, which is secured at the security genealogy T66060. Ask the administrator for the right.";
             foreach (string sTask in new[] { "", iTaskId.ToString(), "granted" })
             {
                 if (sTask == "granted")
