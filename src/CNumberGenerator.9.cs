@@ -14,7 +14,7 @@ namespace PelvaNix
         /// This method will take care of auto generation part of an object.
         /// </summary>
         /// <param name="oDsInput">InputDataSet contains either auto generation number or not.</param>
-        /// <param name="iBulkCounter">Mass number generation. Incase of multiple generation, the number will be incremented by bulkcount.</param>
+        /// <param name="iBulkCounter">Mass number generation. Each number given is recorded, so the next one follows it without adding the count.</param>
         public CEnumerator.ReturnCode GetNextAutoNumber(ref DataSet oDsInput, int iBulkCounter=0)
         {
             CDiagnostics oDiag = new CDiagnostics(ref moBaton);
