@@ -99,14 +99,17 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>WBS_ACTION_STATUS values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>WBS_ACTION_STATUS values as the callers name them: UpdateSummaryTaskStatus (CWorkBreakdownStructure.40) reads the child tasks'
+        /// WBS_DETAILS.STATUS under them and writes one on their summary task, so they are the task statuses (they were 1-5 by the alphabet:
+        /// a completed child, 4, read as not applicable, a closed one, 3, as in progress, and a summary task was written scheduled or closed).</summary>
         public enum WBS_ACTION_STATUS
         {
-            COMPLETED = 1,
-            HOLD = 2,
-            INPROGRESS = 3,
-            NOT_APPLICABLE = 4,
-            NOT_STARTED = 5,
+            COMPLETED = (int)Task.Status.Completed,
+            HOLD = (int)Task.Status.OnHold,
+            INPROGRESS = (int)Task.Status.INPROGRESS,
+            /// <summary>No code writes a task status of not applicable: kept apart from the others.</summary>
+            NOT_APPLICABLE = -2,
+            NOT_STARTED = (int)Task.Status.NotStarted,
         }
 
         /// <summary>WBS_DETAILS_mapper values as the callers name them; spellings of one name are aliases.</summary>

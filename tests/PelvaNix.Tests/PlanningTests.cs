@@ -551,6 +551,14 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Failure, oWBS.CompleteTask(CompleteTaskInput(oWBS, iOtherId)));
                 Assert.Equal(sFlag == "IS_SUMMARY" ? "A summary task whose actuals are not edited by hand takes its progress from its child tasks, so it cannot be completed by itself."
                     : "No document is linked to the document task, so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+                if (sFlag == "IS_SUMMARY")
+                {
+                    // With its actuals edited by hand it is completed, and its child task not yet started is started (WBSDetails #2).
+                    Succeeded(CreateTask(oWBS, iWBSId, "Child", 39500 + 10, out int iChildId, (oRow, oInput) => oRow["PARENT_ID"] = iOtherId), oBaton);
+                    TestSession.Query("UPDATE WBS_DETAILS SET EDIT_ACTUAL = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iOtherId.ToString());
+                    Succeeded(oWBS.CompleteTask(CompleteTaskInput(oWBS, iOtherId)), oBaton);
+                    Assert.Equal((int)CEnumerator.Task.Status.InProgress, Convert.ToInt32(TestSession.Scalar("SELECT STATUS FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iChildId.ToString())));
+                }
             }
             // An input without NEED_RELEASED_OBJECT is refused by the input check, with its text.
             DataSet oNoFlag = CompleteTaskInput(oWBS, iTaskId);
@@ -1546,7 +1554,7 @@ namespace PelvaNix.Tests
                 oIds[asTask[0]] = iTaskId;
                 TestSession.Query("UPDATE WBS_DETAILS SET BUDGETED_DURATION = {1}::numeric, WORK_PERCENT = {2}::numeric, PLAN_START_DATE = date_trunc('day', getdate()) - interval '5 days', PLAN_FINISH_DATE = date_trunc('day', getdate()) + interval '5 days' WHERE TASK_ID::text = {0} RETURNING TASK_ID", iTaskId.ToString(), asTask[2], asTask[3]);
             }
-            TestSession.Query("UPDATE WBS_DETAILS SET PLAN_START_DATE = getdate() - interval '9 days', FORECAST_START_DATE = getdate() - interval '9 days', FORECAST_FINISH_DATE = getdate() - interval '1 day' WHERE TASK_ID::text = {0} RETURNING TASK_ID", oIds["Pour"].ToString());
+            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = {1}::int, PLAN_START_DATE = getdate() - interval '9 days', FORECAST_START_DATE = getdate() - interval '9 days', FORECAST_FINISH_DATE = getdate() - interval '1 day' WHERE TASK_ID::text = {0} RETURNING TASK_ID", oIds["Pour"].ToString(), ((int)CEnumerator.Task.Status.InProgress).ToString());
             oBaton.Messages.Clear();
             Assert.True(oWBS.UpdateWBSPercentage(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             DataSet oTasks = null;
@@ -1554,6 +1562,8 @@ namespace PelvaNix.Tests
             Assert.Equal("Build:75/75/1 Pour:100/100/1 Cure:0/0/0 Clean:50/0/0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"]))
                 .Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PERCENT_COMPLETED"]).ToString("0.##") + "/" + Convert.ToDecimal(r["FORECAST_PERCENT"]).ToString("0.##") + "/" + r["SCHEDULE_VIOLATION"])));
             Assert.Equal("63", TestSession.Scalar("SELECT O.PERCENTAGE_COMPLETED_ORDER::text FROM ORDER_MASTER O JOIN WBS_HEADER H ON H.ORDER_ID = O.ORDER_ID WHERE H.WBS_ID::text = {0}", iWBSId.ToString()));
+            // Pour is under way (a workflow started it), Cure is not started: Build, their summary task, is under way.
+            Assert.Equal((int)CEnumerator.Task.Status.InProgress, Convert.ToInt32(TestSession.Scalar("SELECT STATUS FROM WBS_DETAILS WHERE TASK_ID::text = {0}", oIds["Build"].ToString())));
             Assert.NotEqual(ReturnCode.Success, oWBS.UpdateWBSPercentage(0));
         }
 
