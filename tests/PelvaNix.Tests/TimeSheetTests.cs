@@ -259,6 +259,19 @@ namespace PelvaNix.Tests
             DataRow oRead = Assert.Single(oDetails.Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == Convert.ToInt32(oRequestId)));
             Assert.Equal(2m, Convert.ToDecimal(oRead["DURATION"]));
             Assert.Equal("Remote office", oRead["ORIGIN_NAME"]);
+
+            // On a project its user is a resource of, a task of another project (WBS #125) and an activity the project does not
+            // take (BIZLOGIC #27) are refused.
+            Scalar("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO) VALUES (74240, 'P74240'), (74241, 'P74241') ON CONFLICT DO NOTHING RETURNING ORDER_ID");
+            Scalar("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (74240, 'ADMIN') RETURNING ORDER_ID");
+            Scalar("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, ORDER_ID) VALUES (74240, 74240, 'Survey', 74241) ON CONFLICT DO NOTHING RETURNING TASK_ID");
+            oInput = TimeRequest(oTimeSheet, dtStart.AddHours(3), 1m, out sUserId);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 74240;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"] = 74240;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeRequest(oInput));
+            Assert.Contains("The task (or parent task) of the time request is not in its project.", Errors(oBaton));
+            Assert.Contains("The activity of the time request is not in its project.", Errors(oBaton));
         }
 
         [Fact]

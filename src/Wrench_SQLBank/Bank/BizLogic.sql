@@ -110,6 +110,8 @@ SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
 --#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
 SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
+--#27@CTimeSheet.21 ValidateTimeRequest: whether activity {1} is a timesheet activity of project {0}, as COUNT (none: not yet associated to the project)
+SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} AND ACTIVITY_ID = {1}
 --#89@CTimeSheet.21 ValidateTimeRequest: time request {0}, its status and user
 SELECT REQUEST_ID, STATUS, USER_ID FROM TSHT_REQUEST WHERE REQUEST_ID = {0}
 --#90@CTimeSheet.21 ValidateTimeRequest: the projects user {0} is a resource of

@@ -1,3 +1,5 @@
+--#125@CTimeSheet.21 ValidateTimeRequest: the project (ORDER_ID) of task {0}, which must be the request's
+SELECT ORDER_ID FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#16 GetWBSDetailsOnTaskRedirect: the project (order) of a task ({0} task id)
 SELECT TASK_ID, ORDER_ID FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#20 WBS_GetFieldsinWBSTaskRules: custom property fields that hold values on the task rules of a WBS ({0} WBS id, {1} task id condition)
