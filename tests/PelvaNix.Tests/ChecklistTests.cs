@@ -510,7 +510,7 @@ namespace PelvaNix.Tests
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));
 
-            string[] asCheckpoints = { "Cover sheet signed", "Drawing list attached", "cover sheet signed" };
+            string[] asCheckpoints = { "Cover sheet signed", "Drawing list attached", "Cover sheet signed" };
             for (int i = 0; i < asCheckpoints.Length; i++)
             {
                 ProcessResponse oAdded = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 1, asCheckpoints[i], CEnumerator.ClientState.NEW_ADD_TO_ALL));
