@@ -161,9 +161,8 @@ namespace PelvaNix
                         && !string.IsNullOrEmpty(oChkPointManualAssgn[i].MANUAL_ITEM_DESCRIPTION))
                     {
                         oDataSet = new DataSet();
-                        CSQLManager.MakeParm(ref oDataSet, "CHECKLIST_ITEM_ID", CEnumerator.DBManager.DataTypes.INTEGRAL, oChkPointManualAssgn[i].CHECKLIST_ASSIGN_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                        // The lookup keys CHECKLIST_ITEM_ID on the assignment id, not the item id;
-                        // a result of -1 means no parent row was found and the change is rejected.
+                        CSQLManager.MakeParm(ref oDataSet, "CHECKLIST_ITEM_ID", CEnumerator.DBManager.DataTypes.INTEGRAL, oChkPointManualAssgn[i].CHECKLIST_ITEM_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                        // A result of -1 means no row of the item was found and the change is rejected.
                         if ((int)oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_DTL", "PARENT_ITEM_ID", ref lnParentItemId, oDataSet) == -1)
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLIST_ASSIGNMENT, 3));

@@ -528,6 +528,9 @@ namespace PelvaNix.Tests
 
             // A check point removed by hand (DELETE) leaves the assignment's other one.
             int iDrawingList = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0} AND MANUAL_ITEM_DESCRIPTION = 'Drawing list attached'", iAssignment.ToString()));
+            // A rewritten description (NEW) that a check point under the same parent has is refused (#27@CChecklist.14), as is one of an unknown check point.
+            Assert.Contains(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iDrawingList, "Cover sheet signed", CEnumerator.ClientState.NEW)).ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The check point is already in the checklist assignment"));
+            Assert.Contains(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 999999999, "Site photos", CEnumerator.ClientState.NEW)).ProcessDetails.SelectMany(d => d.Errors), e => e == "The check point was not found in the checklist assignment.");
             TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iDrawingList, null, CEnumerator.ClientState.DELETE)));
             Assert.Equal("Cover sheet signed", System.Convert.ToString(TestSession.Scalar(sRead, iAssignment.ToString())));
             // A request with no check points is refused as a missing input (Utility 2, WrenchMessage EMPTY_INPUT).
