@@ -558,6 +558,9 @@ namespace PelvaNix.Tests
             // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error).
             Assert.True(fnUpdate(("PERCENT_USER_COMPLETED", "40"), ("USER_PERCENT_DESC", "Half checked")) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("40.00/Half checked", fnEntry("PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC"));
+            // Its check-out duration (WORKFLOW #1018@CWorkflow.31).
+            Assert.True(fnUpdate(("CHECK_OUT_DURATION", "2.5")) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("2.50", fnEntry("CHECK_OUT_DURATION"));
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
             // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's

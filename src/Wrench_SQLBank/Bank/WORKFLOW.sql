@@ -390,3 +390,5 @@ SELECT ROUTING_ID, STATUS AS STAGE_STATUS FROM WF_RUN_STAGE_STATUS WHERE RUN_ID 
 UPDATE WF_RUN_STAGE_RES_LIST SET {0} WHERE RUN_ID = {1} AND STAGE_ID = {2} AND LOGIN_NAME = '{3}'
 --#1004@CWorkflow.31 ProcessUpdateRoutingDetails: entry {3} of routing {2} of run {1} takes the SET list {0} (its read flag, progress, status or alert status)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#1018@CWorkflow.31 ProcessUpdateRoutingDetails: entry {3} of routing {2} of run {1} takes the SET list {0} (its check-out duration, CHECK_OUT_DURATION)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
