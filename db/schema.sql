@@ -4060,3 +4060,5 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
     ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;
 -- The most references to specters a document may hold (0: no limit), ValidateAddAssoDocument.
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
+-- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
+ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;

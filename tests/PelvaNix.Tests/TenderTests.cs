@@ -266,6 +266,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
+            // The submission reminder, asked 10 days ahead: the two vendors that accepted are reminded (REMINDER_MAIL_STATUS 1), the decliner is not.
+            Query("UPDATE TENDER_SETTINGS SET REMINDER_MAIL_REQUIRED = 1, REMINDER_MAIL_DAYS = 10 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            Assert.True(oTender.ProcessTenderReminderNotification() == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("1 1 0", Scalar("SELECT string_agg(coalesce(REMINDER_MAIL_STATUS, 0)::text, ' ' ORDER BY ORIGIN_ID) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int", sTenderId));
             // The vendor that declined cannot bid.
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner, TENDER_INT_REV_NO = 0 } }));
             Assert.Contains("This vendor has not accepted the invitation to the tender.", Said(oBaton));

@@ -855,3 +855,11 @@ SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_R
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
 --#11@CProjects.121 REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave
 SELECT COUNT(DISTINCT LOGIN_NAME) AS RESOURCE_COUNT FROM ORDER_RESOURCES WHERE ORDER_ID = {1} AND LOGIN_NAME IN ({0})
+--#22@CTender.36 ProcessTenderReminderNotification: the vendors due the tender submission reminder mail (UpdateTenderSettings' "Tender submission reminder mail"): on tenders whose settings ask for it (REMINDER_MAIL_REQUIRED 1) and whose bid submission date, at the latest revision, is today or at most REMINDER_MAIL_DAYS days away, the vendors not left unselected, submitted or declined (VENDOR_STATUS 0/6/15, Tender.VendorStatus NotSelected/Submitted/Rejected) and not reminded yet (REMINDER_MAIL_STATUS, set by #1007), with the vendor's default user
+SELECT V.TENDER_ID, V.ORIGIN_ID, O.DEFAULT_USER_ID AS USER_ID FROM TENDER_VENDORS V
+INNER JOIN TENDER_SETTINGS S ON S.TENDER_ID = V.TENDER_ID INNER JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID
+INNER JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID)
+WHERE S.REMINDER_MAIL_REQUIRED = 1 AND O.DEFAULT_USER_ID IS NOT NULL AND T.BID_SUBMISSION_DATE::date - CURRENT_DATE BETWEEN 0 AND S.REMINDER_MAIL_DAYS
+AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_STATUS, 0) <> 1 ORDER BY V.TENDER_ID, V.ORIGIN_ID
+--#1007@CTender.36 ProcessTenderReminderNotification: the vendor row of origin {2} on tender {1} takes the SET list {0} (REMINDER_MAIL_STATUS 1, reminded)
+UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
