@@ -946,6 +946,8 @@ namespace PelvaNix
 
                                     case nameof(SecurityTypes.CreateTender):
                                     case nameof(CEnumerator.Project.Security.TenderRFTCreator):
+                                    // DraftTender's right to create a tender of category REOI, as TenderRFTCreator is for RFT.
+                                    case nameof(CEnumerator.Project.Security.TenderPreMeetingCreator):
                                     // InviteTender's right to add a tender (CAN_ADD_TENDER).
                                     case nameof(CEnumerator.Project.Security.ADD_TENDER):
                                         sUserAccess = "CAN_ADD_TENDER";

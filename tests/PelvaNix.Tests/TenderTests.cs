@@ -42,7 +42,8 @@ namespace PelvaNix.Tests
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34000);
             CTender oTender = new CTender(ref oBaton);
             Tender oFirst = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Earthworks", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) }, tenderSettings = new TenderSettings { BID_INVITATION_MANDATORY = 1 } };
-            Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" } };
+            // The second is of category REOI (1), drafted under TenderPreMeetingCreator, the right to add tenders as for RFT.
+            Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.REOI, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oFirst) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.DraftTender(oSecond) == ReturnCode.Success, Said(oBaton));
 
@@ -117,7 +118,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
-            // A draft of category 1 (set by hand: DraftTender asks TenderPreMeetingCreator for it, which no rights field answers)
+            // A draft of category 1 (set by hand on this tender)
             // changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
             string sOtherId = oOther.tenderDetails.TENDER_ID.Value.ToString();
             Query("UPDATE TENDER_DTL SET CATEGORY = 1 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sOtherId);
