@@ -111,8 +111,10 @@ namespace Wrench_Shared
         /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
         public enum Category
         {
-            REOI = 1,
-            RFT = 2,
+            /// <summary>DraftTender's request for tender: the tender category 1, as UpdateTenderSettings (CONTRACT_TENDER rights) and ValidatePublishTender read it.</summary>
+            RFT = 1,
+            /// <summary>DraftTender's expression of interest (TenderPreMeetingCreator): category 2, whose settings UpdateTenderSettings guards as a site visit.</summary>
+            REOI = 2,
         }
 
         /// <summary>CategoryType values as the callers name them; spellings of one name are aliases.</summary>

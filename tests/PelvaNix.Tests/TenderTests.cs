@@ -42,7 +42,7 @@ namespace PelvaNix.Tests
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34000);
             CTender oTender = new CTender(ref oBaton);
             Tender oFirst = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Earthworks", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) }, tenderSettings = new TenderSettings { BID_INVITATION_MANDATORY = 1 } };
-            // The second is of category REOI (1), drafted under TenderPreMeetingCreator, the right to add tenders as for RFT.
+            // The second is of category REOI (2), drafted under TenderPreMeetingCreator, the right to add tenders as for RFT (1).
             Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.REOI, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oFirst) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.DraftTender(oSecond) == ReturnCode.Success, Said(oBaton));
@@ -131,7 +131,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) } };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
