@@ -42,7 +42,8 @@ namespace PelvaNix.Tests
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34000);
             CTender oTender = new CTender(ref oBaton);
             Tender oFirst = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Earthworks", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) }, tenderSettings = new TenderSettings { BID_INVITATION_MANDATORY = 1 } };
-            Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" } };
+            // The second is of category REOI (2), drafted under TenderPreMeetingCreator, the right to add tenders as for RFT (1).
+            Tender oSecond = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.REOI, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Steelwork" }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oFirst) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.DraftTender(oSecond) == ReturnCode.Success, Said(oBaton));
 
@@ -117,7 +118,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
-            // A draft of category 1 (set by hand: DraftTender asks TenderPreMeetingCreator for it, which no rights field answers)
+            // A draft of category 1 (set by hand on this tender)
             // changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
             string sOtherId = oOther.tenderDetails.TENDER_ID.Value.ToString();
             Query("UPDATE TENDER_DTL SET CATEGORY = 1 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sOtherId);
@@ -130,7 +131,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) } };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
@@ -266,6 +267,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RejectTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.Rejected, Convert.ToInt32(Scalar("SELECT VENDOR_STATUS FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", iDecliner.ToString())));
+            // The submission reminder, asked 10 days ahead: the two vendors that accepted are reminded (REMINDER_MAIL_STATUS 1), the decliner is not.
+            Query("UPDATE TENDER_SETTINGS SET REMINDER_MAIL_REQUIRED = 1, REMINDER_MAIL_DAYS = 10 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            Assert.True(oTender.ProcessTenderReminderNotification() == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("1 1 0", Scalar("SELECT string_agg(coalesce(REMINDER_MAIL_STATUS, 0)::text, ' ' ORDER BY ORIGIN_ID) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int", sTenderId));
             // The vendor that declined cannot bid.
             Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iDecliner, TENDER_INT_REV_NO = 0 } }));
             Assert.Contains("This vendor has not accepted the invitation to the tender.", Said(oBaton));
