@@ -577,6 +577,26 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentDetails(liDocIds[1], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(("0", "1"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
 
+            // A correspondence keeps the file of a document as a distribution option file (CORRESPONDENCE_DISTRIBUTION_OPTION_FILES,
+            // CONFIG_DOC.NEXT_CORR_DISTRIBUTION_FILES_ID); a document of the attachment type, checked as a correspondence, is refused
+            // a file that is not the document's current one (Document #331-#333@CDocument.50).
+            object oFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString());
+            foreach (object oOptionFile in new[] { 99929001, oFileId })
+            {
+                DataSet oWithFile = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
+                oWithFile.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, (int)CEnumerator.Document.DocumentTypes.Normal, liDocIds[0], oOptionFile, 1, "for review");
+                oBaton.Messages.Clear();
+                if (oOptionFile != oFileId)
+                {
+                    oWithFile.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+                    Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oWithFile));
+                    Assert.Contains("A distribution option file does not exist or is not the current file of its document.", Messages(oBaton));
+                    continue;
+                }
+                Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(oFileId.ToString(), Scalar("SELECT F.FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES F JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = F.CORR_ID WHERE C.IDOC_ID = {0}", oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+            }
+
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
             DataRow oSelf = oLink.Tables["INPUT_MAIN"].NewRow();
@@ -1307,6 +1327,14 @@ namespace PelvaNix.Tests
         /// <summary>Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.</summary>
         private static int RegisterCorrespondence(CDocument oDocument, CBaton oBaton, string sDocNo, object oParentCorr, int iSource)
         {
+            DataSet oInput = CorrespondenceInput(oDocument, sDocNo, oParentCorr, iSource);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+        }
+
+        /// <summary>The add-document input of a correspondence to ADMIN (CORR_SOURCE iSource), a reply to oParentCorr when given.</summary>
+        private static DataSet CorrespondenceInput(CDocument oDocument, string sDocNo, object oParentCorr, int iSource)
+        {
             DataSet oInput = AddInput(oDocument, sDocNo);
             oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
             DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
@@ -1331,8 +1359,7 @@ namespace PelvaNix.Tests
             oRecipient["RECIPIENTS_MODE"] = 1;
             oRecipient["GROUP_TYPE"] = 1;
             oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
-            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            return oInput;
         }
 
         #endregion

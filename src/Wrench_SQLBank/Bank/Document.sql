@@ -340,6 +340,12 @@ SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID 
 SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} ORDER BY SL_NO
 --#326 the distribution option files of a correspondence ({0} CORR_ID)
 SELECT DOC_TYPE, IDOC_ID, FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES WHERE CORR_ID = {0}
+--#332@CDocument.50 ValidateDocumentProperties: how many of the distribution option files given exist ({0} FILE_IDs, comma separated; CNT is compared with their number)
+SELECT count(*) AS CNT FROM FILE_INDEX WHERE FILE_ID IN ({0}) AND IS_DELETED = 0
+--#333@CDocument.50 ValidateDocumentProperties: how many of the documents of the distribution option files exist ({0} IDOC_IDs, comma separated; CNT is compared with their number)
+SELECT count(*) AS CNT FROM DOC_INFO WHERE IDOC_ID IN ({0}) AND IS_DELETED = 0
+--#331@CDocument.50 ValidateDocumentProperties: 1 when file {1} is not the current file of document {0}, which refuses it (a reference may carry an older file unless CONFIG_DOC.SHOW_REF_DOC_LATEST_VER asks for the latest)
+SELECT count(*) AS CNT FROM DOC_INFO WHERE IDOC_ID = {0} AND coalesce(FILE_ID, -1) <> {1}
 --#26@CDocument.67 ValidateDocumentSearch: the custom-property criteria of a document search (active custom properties of the classes linked to documents, custom field object type 0) whose field is named by the condition {0} (FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION
 SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION FROM (SELECT DISTINCT CH.DATA_TYPE, CH.FIELD_SIZE, CH.FIELD_NAME, CH.LOV_TYPE, CH.CHAR_ID, CH.CHAR_NAME AS FIELD_CAPTION
     FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
