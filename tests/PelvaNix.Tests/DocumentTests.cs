@@ -97,6 +97,19 @@ namespace PelvaNix.Tests
             // The document has its own file record and its addition is logged.
             Assert.NotNull(Scalar("SELECT F.FILE_ID FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}", sDocId));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}", sDocId));
+            // An origin given with its origin type (ORIGIN.ORIGIN, as ManageOrigin writes it; Document #113@CDocument.50) is kept;
+            // the code under another type is refused.
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE) VALUES (22001, 'Contractor Ltd', 3, 'Contractor', 'CTR22001') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            foreach (string sType in new[] { "7", "3" })
+            {
+                oInput = AddInput(oDocument, sDocNo + "-" + sType);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN"] = "CTR22001";
+                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = sType;
+                oBaton.Messages.Clear();
+                Assert.Equal(sType == "3", oDocument.AddDocument(ref oInput) == ReturnCode.Success);
+                Assert.Equal(sType == "3" ? "" : "The document origin does not exist.", Messages(oBaton));
+            }
+            Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
         }
 
         [Fact]
