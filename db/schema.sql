@@ -3751,6 +3751,10 @@ ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, AD
 -- ObsoleteRevision gives back to the document, and who obsoleted it and why.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX integer,
     ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_USER_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_REMARKS varchar(4000);
+-- Jobs 27/28: what the edits of CDocument.14/.61 write besides into an entry: its life-cycle revision counter, the file and date of
+-- the revision it records and the user revision's remarks.
+ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD COLUMN IF NOT EXISTS FILE_ID integer, ADD COLUMN IF NOT EXISTS DOC_REVISED_ON timestamp,
+    ADD COLUMN IF NOT EXISTS REVISION_REMARKS varchar(2000);
 -- Job 55: the award recommendation of a tender and its attachments (CTender.CreateRecommendation, RemoveRecommendation, Add/Update/RemoveRecommendationAttachment)
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,

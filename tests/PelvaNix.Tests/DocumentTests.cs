@@ -718,6 +718,20 @@ namespace PelvaNix.Tests
             DataSet oList = null;
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+            // An edit of the user revision keeps the one it replaces in the document's life-cycle history, and the document's user
+            // revision counter moves on (PelvaNix #47/#209@CDocument.61).
+            Query("UPDATE DOC_INFO SET USER_REV_NO_VALUE = '0', USER_REV_SERIES_ID = 1, USER_REV_NO_INDEX = 0, INT_USER_REV_NO = 0 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", liDocIds[0].ToString());
+            DataSet oRevEdit = oDocument.GetSchemaUpdateDocument();
+            DataRow oRevRow = oRevEdit.Tables["INPUT_MAIN"].NewRow();
+            oRevRow["PROCESS_ID"] = "1";
+            oRevRow["IDOC_ID"] = liDocIds[0].ToString();
+            oRevRow["USER_REV_NO_VALUE"] = "A";
+            oRevRow["USER_REV_SERIES_ID"] = "1";
+            oRevRow["USER_REV_NO_INDEX"] = "1";
+            oRevEdit.Tables["INPUT_MAIN"].Rows.Add(oRevRow);
+            Assert.True(oDocument.UpdateDocument(oRevEdit) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0/1", Query("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0}", liDocIds[0].ToString()).Rows.Cast<DataRow>().Single()[0].ToString());
+            Assert.Equal("A/2", Scalar("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()).ToString());
 
             // A task linked to the second document (WBS_OBJECTS, as ManageTask links it) comes back in its details'
             // linked tasks (ValidateDocumentIfExists #66); the first document has none.

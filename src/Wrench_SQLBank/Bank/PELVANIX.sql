@@ -49,3 +49,7 @@ SELECT T.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY, T.BID_SUBMISSION_DA
 SELECT T.TENDER_ID FROM TENDER_DTL T WHERE T.ORDER_ID = {0} AND T.TENDER_ID <> {1} AND T.TENDER_REF_NO = {2} AND T.CATEGORY = {3}
 --#3@CTender.5 SelectTenderSpecialisation (ValidateTenderProperties): how many specialisations tender {0} holds
 SELECT COUNT(*) AS "COUNT" FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0}
+--#47@CDocument.61 UpdateDocument (LCS history of a changed user revision): the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
+SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}
+--#209@CDocument.61 UpdateDocument (LCS history of a changed user revision): the user revision counter of document {0}, which the history entry takes plus one and the document plus two
+SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
