@@ -678,6 +678,20 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oBare));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Give the correspondence details"));
 
+            // With CONFIG_DOC.CLEAR_FOLLOW_UP_ON_REPLY, releasing a sent reply (CORR_MODE 2) with a follow-up due date closes the
+            // follow-up of the correspondence it replies to (Document #275/#1040@CDocument.Release).
+            int iAsked = Register(Unique("COR").Replace(' ', '-'), null, 0);
+            int iReply = Register(Unique("COR").Replace(' ', '-'), CorrOf(iAsked), 0);
+            Query("UPDATE DOC_CORRESPONDENCE SET CORR_MODE = 2, FOLLOWUP_DUE_DATE = now() WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iReply.ToString());
+            Query("UPDATE DOC_CORRESPONDENCE SET FOLLOWUP_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iAsked.ToString());
+            Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 1 RETURNING 1");
+            DataSet oRelease = oDocument.GetSchemaRelease();
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iReply, "released", 0, DBNull.Value, DBNull.Value);
+            DataTable oErrors = null;
+            ReturnCode eReleased = oDocument.Release(oRelease, ref oErrors);
+            Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 0 RETURNING 1");
+            Assert.True(eReleased == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.FollowUpStatus.Closed).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iAsked.ToString()).ToString());
         }
         #endregion
 

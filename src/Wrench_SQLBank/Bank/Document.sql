@@ -173,6 +173,11 @@ SELECT * FROM (SELECT D.IDOC_ID, D.INT_REV_NO, D.VERSION_NO, D.FILE_ID, F.FILE_T
 SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 0
 --#1026 the correspondence of document {1} from source {2} takes the SET list {0}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
+--#275@CDocument.Release Release (CONFIG_DOC.CLEAR_FOLLOW_UP_ON_REPLY): the mode and follow-up due date of the correspondence of document {0} and the
+--   correspondence it replies to (its thread row, DOC_CORRESPONDENCE_DET, as LinkCorrespondence writes it)
+SELECT C.CORR_MODE, C.FOLLOWUP_DUE_DATE, T.PARENT_CORR_ID FROM DOC_CORRESPONDENCE C LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID AND T.PARENT_CORR_ID > 0 WHERE C.IDOC_ID = {0}
+--#1040@CDocument.Release Release: the correspondence {1} replied to takes the SET list {0} (its follow-up closed)
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#1032 the correspondence of document {1} from source {2} takes the SET list {0} (its sender)
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1@CDocument.31 Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
