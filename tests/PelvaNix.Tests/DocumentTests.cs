@@ -110,6 +110,22 @@ namespace PelvaNix.Tests
                 Assert.Equal(sType == "3" ? "" : "The document origin does not exist.", Messages(oBaton));
             }
             Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
+            // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.14) is registered below its
+            // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.50).
+            for (int i = 0; i < 2; i++)
+            {
+                oInput = AddInput(oDocument, sDocNo);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["REVISION_STATUS"] = 1;
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = "A";
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_SERIES_ID"] = 1;
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_INDEX"] = 1;
+                oBaton.Messages.Clear();
+                Assert.Equal(i == 0, oDocument.AddDocument(ref oInput) == ReturnCode.Success);
+                Assert.Equal(i == 0 ? "" : "The user revision given is already used.", Messages(oBaton));
+            }
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { int.Parse(sDocId) }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("-10/A", oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 0")[0]["INT_REV_NO"] + "/" + Scalar("SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0}", sDocId));
         }
 
         [Fact]

@@ -25,6 +25,15 @@ UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 --#20 the document that already has a number and sheet ({0} document id to leave out or -1, {1} document number, {2} sheet number)
 SELECT IDOC_ID, REV_NO_VALUE, USER_REV_NO_VALUE FROM DOC_INFO WHERE DOC_NO = '{1}' AND SHEET_NO = '{2}' AND IDOC_ID <> {0}
+--#400@CDocument.50 ValidateDocumentProperties (REVISION_STATUS: an older revision or a promoted one): the older revision of number {0}, sheet {1} that
+--   carries user revision {2} (DOC_INFO_REV; the current one is compared before), which refuses the user revision as used
+SELECT R.IDOC_ID FROM DOC_INFO_REV R WHERE R.DOC_NO = '{0}' AND R.SHEET_NO = '{1}' AND R.USER_REV_NO_VALUE = '{2}' AND R.IS_DELETED = 0
+--#109@CDocument.14 AddDocument of an older revision (REVISION_STATUS 1): the lowest internal revision document {0} holds, the current one or one kept in DOC_INFO_REV
+SELECT min(R.INT_REV_NO) AS LEAST_REV_NO FROM (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}) R
+--#47@CDocument.14 AddDocument of an older revision: the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
+SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}
+--#209@CDocument.14 AddDocument of an older revision: the user revision counter of document {0}, which the history entry takes plus one and the document plus two
+SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#317 a correspondence that holds a document number ({0} number, {1} document id to leave out)
 SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYPE = 28
 --#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
