@@ -53,3 +53,7 @@ SELECT COUNT(*) AS "COUNT" FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0}
 SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}
 --#209@CDocument.61 UpdateDocument (LCS history of a changed user revision): the user revision counter of document {0}, which the history entry takes plus one and the document plus two
 SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#2044@CDocument.61 UpdateDocument: the users (internal recipients) of correspondence {0} removed, before the recipients given are written
+DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
+--#2045@CDocument.61 UpdateDocument: the parties (external recipients) of correspondence {0} removed, before the recipients given are written
+DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0}
