@@ -97,6 +97,35 @@ namespace PelvaNix.Tests
             // The document has its own file record and its addition is logged.
             Assert.NotNull(Scalar("SELECT F.FILE_ID FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}", sDocId));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}", sDocId));
+            // An origin given with its origin type (ORIGIN.ORIGIN, as ManageOrigin writes it; Document #113@CDocument.50) is kept;
+            // the code under another type is refused.
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE) VALUES (22001, 'Contractor Ltd', 3, 'Contractor', 'CTR22001') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            foreach (string sType in new[] { "7", "3" })
+            {
+                oInput = AddInput(oDocument, sDocNo + "-" + sType);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN"] = "CTR22001";
+                oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = sType;
+                oBaton.Messages.Clear();
+                Assert.Equal(sType == "3", oDocument.AddDocument(ref oInput) == ReturnCode.Success);
+                Assert.Equal(sType == "3" ? "" : "The document origin does not exist.", Messages(oBaton));
+            }
+            Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
+            // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.14) is registered below its
+            // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.50).
+            for (int i = 0; i < 2; i++)
+            {
+                oInput = AddInput(oDocument, sDocNo);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["REVISION_STATUS"] = 1;
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = "A";
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_SERIES_ID"] = 1;
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_INDEX"] = 1;
+                oBaton.Messages.Clear();
+                Assert.Equal(i == 0, oDocument.AddDocument(ref oInput) == ReturnCode.Success);
+                Assert.Equal(i == 0 ? "" : "The user revision given is already used.", Messages(oBaton));
+            }
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { int.Parse(sDocId) }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("-10/A", oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 0")[0]["INT_REV_NO"] + "/" + Scalar("SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0}", sDocId));
         }
 
         [Fact]
@@ -577,6 +606,26 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentDetails(liDocIds[1], ref oRecipients, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(("0", "1"), (oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["READ_STATUS"].ToString(), oRecipients.Tables["CORRESPONDENCE_RECIENTS"].Rows[0]["HIDE_REPLY_PENDING"].ToString()));
 
+            // A correspondence keeps the file of a document as a distribution option file (CORRESPONDENCE_DISTRIBUTION_OPTION_FILES,
+            // CONFIG_DOC.NEXT_CORR_DISTRIBUTION_FILES_ID); a document of the attachment type, checked as a correspondence, is refused
+            // a file that is not the document's current one (Document #331-#333@CDocument.50).
+            object oFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString());
+            foreach (object oOptionFile in new[] { 99929001, oFileId })
+            {
+                DataSet oWithFile = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
+                oWithFile.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, (int)CEnumerator.Document.DocumentTypes.Normal, liDocIds[0], oOptionFile, 1, "for review");
+                oBaton.Messages.Clear();
+                if (oOptionFile != oFileId)
+                {
+                    oWithFile.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+                    Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oWithFile));
+                    Assert.Contains("A distribution option file does not exist or is not the current file of its document.", Messages(oBaton));
+                    continue;
+                }
+                Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(oFileId.ToString(), Scalar("SELECT F.FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES F JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = F.CORR_ID WHERE C.IDOC_ID = {0}", oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+            }
+
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
             DataRow oSelf = oLink.Tables["INPUT_MAIN"].NewRow();
@@ -645,6 +694,20 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oBare));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("Give the correspondence details"));
 
+            // With CONFIG_DOC.CLEAR_FOLLOW_UP_ON_REPLY, releasing a sent reply (CORR_MODE 2) with a follow-up due date closes the
+            // follow-up of the correspondence it replies to (Document #275/#1040@CDocument.Release).
+            int iAsked = Register(Unique("COR").Replace(' ', '-'), null, 0);
+            int iReply = Register(Unique("COR").Replace(' ', '-'), CorrOf(iAsked), 0);
+            Query("UPDATE DOC_CORRESPONDENCE SET CORR_MODE = 2, FOLLOWUP_DUE_DATE = now() WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iReply.ToString());
+            Query("UPDATE DOC_CORRESPONDENCE SET FOLLOWUP_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iAsked.ToString());
+            Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 1 RETURNING 1");
+            DataSet oRelease = oDocument.GetSchemaRelease();
+            oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iReply, "released", 0, DBNull.Value, DBNull.Value);
+            DataTable oErrors = null;
+            ReturnCode eReleased = oDocument.Release(oRelease, ref oErrors);
+            Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 0 RETURNING 1");
+            Assert.True(eReleased == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.FollowUpStatus.Closed).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iAsked.ToString()).ToString());
         }
         #endregion
 
@@ -685,6 +748,20 @@ namespace PelvaNix.Tests
             DataSet oList = null;
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
+            // An edit of the user revision keeps the one it replaces in the document's life-cycle history, and the document's user
+            // revision counter moves on (PelvaNix #47/#209@CDocument.61).
+            Query("UPDATE DOC_INFO SET USER_REV_NO_VALUE = '0', USER_REV_SERIES_ID = 1, USER_REV_NO_INDEX = 0, INT_USER_REV_NO = 0 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", liDocIds[0].ToString());
+            DataSet oRevEdit = oDocument.GetSchemaUpdateDocument();
+            DataRow oRevRow = oRevEdit.Tables["INPUT_MAIN"].NewRow();
+            oRevRow["PROCESS_ID"] = "1";
+            oRevRow["IDOC_ID"] = liDocIds[0].ToString();
+            oRevRow["USER_REV_NO_VALUE"] = "A";
+            oRevRow["USER_REV_SERIES_ID"] = "1";
+            oRevRow["USER_REV_NO_INDEX"] = "1";
+            oRevEdit.Tables["INPUT_MAIN"].Rows.Add(oRevRow);
+            Assert.True(oDocument.UpdateDocument(oRevEdit) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0/1", Query("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0}", liDocIds[0].ToString()).Rows.Cast<DataRow>().Single()[0].ToString());
+            Assert.Equal("A/2", Scalar("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()).ToString());
 
             // A task linked to the second document (WBS_OBJECTS, as ManageTask links it) comes back in its details'
             // linked tasks (ValidateDocumentIfExists #66); the first document has none.
@@ -1307,6 +1384,14 @@ namespace PelvaNix.Tests
         /// <summary>Registers a correspondence to ADMIN (CORR_SOURCE iSource), a reply to correspondence oParentCorr when given.</summary>
         private static int RegisterCorrespondence(CDocument oDocument, CBaton oBaton, string sDocNo, object oParentCorr, int iSource)
         {
+            DataSet oInput = CorrespondenceInput(oDocument, sDocNo, oParentCorr, iSource);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+        }
+
+        /// <summary>The add-document input of a correspondence to ADMIN (CORR_SOURCE iSource), a reply to oParentCorr when given.</summary>
+        private static DataSet CorrespondenceInput(CDocument oDocument, string sDocNo, object oParentCorr, int iSource)
+        {
             DataSet oInput = AddInput(oDocument, sDocNo);
             oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.CORRESPONDENCE;
             DataRow oMail = oInput.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
@@ -1331,8 +1416,7 @@ namespace PelvaNix.Tests
             oRecipient["RECIPIENTS_MODE"] = 1;
             oRecipient["GROUP_TYPE"] = 1;
             oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oRecipient);
-            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
-            return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            return oInput;
         }
 
         #endregion

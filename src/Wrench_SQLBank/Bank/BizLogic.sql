@@ -865,3 +865,5 @@ WHERE S.REMINDER_MAIL_REQUIRED = 1 AND O.DEFAULT_USER_ID IS NOT NULL AND T.BID_S
 AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_STATUS, 0) <> 1 ORDER BY V.TENDER_ID, V.ORIGIN_ID
 --#1007@CTender.36 ProcessTenderReminderNotification: the vendor row of origin {2} on tender {1} takes the SET list {0} (REMINDER_MAIL_STATUS 1, reminded)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#9@CDocument.88 IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
+SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'

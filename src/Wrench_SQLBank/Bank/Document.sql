@@ -12,8 +12,11 @@ WHERE L.IDOC_ID = {0} AND L.LINK_TYPE = {1}
 SELECT COUNT(*) AS DOC_COUNT FROM DOC_INFO WHERE IDOC_ID = {0} AND DOC_STATUS = {1}
 --#9301 GetObjectInfo: the genealogy node and creator of a document ({0} document id)
 SELECT IDOC_ID, GENO_KEY, CREATED_BY FROM DOC_INFO WHERE IDOC_ID = {0}
---#431 the origin of a user ({0} user id)
-SELECT U.ORIGIN_ID, O.ORIGIN_TYPE, O.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--#431 the origin of a user ({0} user id): its code and its origin type, the number ORIGIN.ORIGIN (DOC_ORG_MSTR.ID, as CMaster.ManageOrigin writes it;
+--   ORIGIN.ORIGIN_TYPE is the type's description), which AddDocument compares with DP_LEVEL_DOC.DOC_ORIGIN_CODE and writes as DOC_ORIGIN_TYPE
+SELECT U.ORIGIN_ID, O.ORIGIN AS ORIGIN_TYPE, O.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--#113@CDocument.50 ValidateDocumentProperties: the origin of code {0} and origin type {1} (the number ORIGIN.ORIGIN, as #431 gives it); no row refuses the document's origin
+SELECT ORIGIN_CODE FROM ORIGIN WHERE ORIGIN_CODE = '{0}' AND ORIGIN::varchar = '{1}'
 --#1001 updates a document ({0} set statement, {1} document id)
 UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
 --#1007 updates a file ({0} set statement, {1} file id)
@@ -22,6 +25,15 @@ UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 --#20 the document that already has a number and sheet ({0} document id to leave out or -1, {1} document number, {2} sheet number)
 SELECT IDOC_ID, REV_NO_VALUE, USER_REV_NO_VALUE FROM DOC_INFO WHERE DOC_NO = '{1}' AND SHEET_NO = '{2}' AND IDOC_ID <> {0}
+--#400@CDocument.50 ValidateDocumentProperties (REVISION_STATUS: an older revision or a promoted one): the older revision of number {0}, sheet {1} that
+--   carries user revision {2} (DOC_INFO_REV; the current one is compared before), which refuses the user revision as used
+SELECT R.IDOC_ID FROM DOC_INFO_REV R WHERE R.DOC_NO = '{0}' AND R.SHEET_NO = '{1}' AND R.USER_REV_NO_VALUE = '{2}' AND R.IS_DELETED = 0
+--#109@CDocument.14 AddDocument of an older revision (REVISION_STATUS 1): the lowest internal revision document {0} holds, the current one or one kept in DOC_INFO_REV
+SELECT min(R.INT_REV_NO) AS LEAST_REV_NO FROM (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}) R
+--#47@CDocument.14 AddDocument of an older revision: the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
+SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}
+--#209@CDocument.14 AddDocument of an older revision: the user revision counter of document {0}, which the history entry takes plus one and the document plus two
+SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#317 a correspondence that holds a document number ({0} number, {1} document id to leave out)
 SELECT IDOC_ID FROM DOC_INFO WHERE DOC_NO = '{0}' AND IDOC_ID <> {1} AND DOC_TYPE = 28
 --#257 the external addresses of a correspondence not yet in the address book of a user ({0} correspondence id, {1} login name)
@@ -170,6 +182,11 @@ SELECT * FROM (SELECT D.IDOC_ID, D.INT_REV_NO, D.VERSION_NO, D.FILE_ID, F.FILE_T
 SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 0
 --#1026 the correspondence of document {1} from source {2} takes the SET list {0}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
+--#275@CDocument.Release Release (CONFIG_DOC.CLEAR_FOLLOW_UP_ON_REPLY): the mode and follow-up due date of the correspondence of document {0} and the
+--   correspondence it replies to (its thread row, DOC_CORRESPONDENCE_DET, as LinkCorrespondence writes it)
+SELECT C.CORR_MODE, C.FOLLOWUP_DUE_DATE, T.PARENT_CORR_ID FROM DOC_CORRESPONDENCE C LEFT JOIN DOC_CORRESPONDENCE_DET T ON T.CORR_ID = C.CORR_ID AND T.PARENT_CORR_ID > 0 WHERE C.IDOC_ID = {0}
+--#1040@CDocument.Release Release: the correspondence {1} replied to takes the SET list {0} (its follow-up closed)
+UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#1032 the correspondence of document {1} from source {2} takes the SET list {0} (its sender)
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1@CDocument.31 Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
@@ -340,6 +357,12 @@ SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID 
 SELECT RECIPIENTS, RECIPIENTS_TYPE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} ORDER BY SL_NO
 --#326 the distribution option files of a correspondence ({0} CORR_ID)
 SELECT DOC_TYPE, IDOC_ID, FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES WHERE CORR_ID = {0}
+--#332@CDocument.50 ValidateDocumentProperties: how many of the distribution option files given exist ({0} FILE_IDs, comma separated; CNT is compared with their number)
+SELECT count(*) AS CNT FROM FILE_INDEX WHERE FILE_ID IN ({0}) AND IS_DELETED = 0
+--#333@CDocument.50 ValidateDocumentProperties: how many of the documents of the distribution option files exist ({0} IDOC_IDs, comma separated; CNT is compared with their number)
+SELECT count(*) AS CNT FROM DOC_INFO WHERE IDOC_ID IN ({0}) AND IS_DELETED = 0
+--#331@CDocument.50 ValidateDocumentProperties: 1 when file {1} is not the current file of document {0}, which refuses it (a reference may carry an older file unless CONFIG_DOC.SHOW_REF_DOC_LATEST_VER asks for the latest)
+SELECT count(*) AS CNT FROM DOC_INFO WHERE IDOC_ID = {0} AND coalesce(FILE_ID, -1) <> {1}
 --#26@CDocument.67 ValidateDocumentSearch: the custom-property criteria of a document search (active custom properties of the classes linked to documents, custom field object type 0) whose field is named by the condition {0} (FIELD_NAME = '...' OR ...); the caller keeps DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION
 SELECT DATA_TYPE, FIELD_SIZE, FIELD_NAME, LOV_TYPE, CHAR_ID, FIELD_CAPTION FROM (SELECT DISTINCT CH.DATA_TYPE, CH.FIELD_SIZE, CH.FIELD_NAME, CH.LOV_TYPE, CH.CHAR_ID, CH.CHAR_NAME AS FIELD_CAPTION
     FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
