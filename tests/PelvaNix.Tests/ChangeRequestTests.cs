@@ -83,8 +83,8 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
             Assert.Single(oResponse.DataList["CR_HDR"]);
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
-            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
-            Assert.Equal(new[] { "CR_ATTACHMENTS", "CR_HDR", "CR_OBJECTS", "CR_OBJECT_RESOURCES", "CR_REQUESTS", "CR_REQUEST_ATTACHMENTS", "CR_REQUEST_COMMENTS" }, System.Linq.Enumerable.OrderBy(oResponse.DataList.Keys, k => k, System.StringComparer.Ordinal));
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId)), ref oResponse));
+            Assert.Equal(new[] { "CR_ATTACHMENTS", "CR_HDR", "CR_OBJECTS", "CR_OBJECT_ATTACHMENTS", "CR_OBJECT_RESOURCES", "CR_REQUESTS", "CR_REQUEST_ATTACHMENTS", "CR_REQUEST_COMMENTS" }, System.Linq.Enumerable.OrderBy(oResponse.DataList.Keys, k => k, System.StringComparer.Ordinal));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.SubmitCR(new SubmitCR { CR_ID = (int)iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails(), submitWFResources = new System.Collections.Generic.List<SubmitWFResource>() }));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request has no objects.");
