@@ -1135,18 +1135,20 @@ namespace Wrench_Shared
             /// <summary>OriginType values as the callers name them; spellings of one name are aliases.</summary>
             public enum OriginType
             {
-                Client = 1,
+                // ValidateCreateTask and ValidateUpdateTask read one DOC_ORGIN_CODE (a DOC_ORG_MSTR id) as CUSTOMER/OTHERS and as
+                // Client/Office against the same tables; the vendor type is 1, as CMaster.69 and Master.Origins.Vendor write it.
                 CUSTOMER = 2,
+                Client = CUSTOMER,
                 DISCIPLINE = 3,
                 Discipline = DISCIPLINE,
                 Facility = 4,
                 INTERNAL = 5,
                 MAIN_CONTRACTOR = 6,
-                Office = 7,
+                Office = OTHERS,
                 OTHER = 8,
                 OTHERS = 9,
                 SUBCONTRACTOR = 10,
-                VENDOR = 11,
+                VENDOR = (int)CEnumerator.Master.Origins.Vendor,
                 Vendor = VENDOR,
             }
             /// <summary>PDFOperations values as the callers name them; spellings of one name are aliases.</summary>

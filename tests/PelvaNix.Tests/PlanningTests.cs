@@ -1766,6 +1766,11 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("The origin of the task was not found.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("Survey OU67370", TestSession.Scalar("SELECT string_agg(TASK_NAME, ',') FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+            // ValidateUpdateTask reads that type as Office (numbered apart, so the update was refused); the vendor type 1 (seeded) names a vendor.
+            DataSet oUpdate = TaskUpdate(oWBS, Convert.ToInt32(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString())), "Survey OU67370", "ORGIN_NAME_CODE", "OU67370");
+            Succeeded(oWBS.ManageTask(ref oUpdate, TaskOperations.Update), oBaton);
+            TestSession.Query("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE) VALUES ('VN67370') ON CONFLICT DO NOTHING RETURNING VENDOR_CODE");
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey VN67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 1; oRow["ORGIN_NAME_CODE"] = "VN67370"; }), oBaton);
         }
     
 
