@@ -42,7 +42,8 @@ namespace Wrench_Shared
             /// <summary>Objects values as the callers name them; spellings of one name are aliases.</summary>
             public enum Objects
             {
-                Document = 1,
+                // GENEALOGY.OBJECT of a document node: 0, as ValidateCreateTask's literal reads it (part 2 there too).
+                Document = 0,
                 Part = 2,
                 Task = 3,
             }

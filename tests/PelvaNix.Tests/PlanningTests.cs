@@ -1769,6 +1769,14 @@ namespace PelvaNix.Tests
             // ValidateUpdateTask reads that type as Office (numbered apart, so the update was refused); the vendor type 1 (seeded) names a vendor.
             DataSet oUpdate = TaskUpdate(oWBS, Convert.ToInt32(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString())), "Survey OU67370", "ORGIN_NAME_CODE", "OU67370");
             Succeeded(oWBS.ManageTask(ref oUpdate, TaskOperations.Update), oBaton);
+            // Its document node (GENEALOGY.OBJECT 0, as ValidateCreateTask reads it; ValidateUpdateTask's Genealogy.Objects.Document was 1, so it was refused).
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (74541, 0, 1, 'D74541', 'Documents') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            foreach (int iDocGenoKey in new[] { 74542, 74541 })
+            {
+                oUpdate = TaskUpdate(oWBS, Convert.ToInt32(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString())), "Survey OU67370", "DOC_GENO_KEY", iDocGenoKey);
+                Assert.True((oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success) == (iDocGenoKey == 74541), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The document genealogy level of the task does not exist.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE) VALUES ('VN67370') ON CONFLICT DO NOTHING RETURNING VENDOR_CODE");
             Succeeded(CreateTask(oWBS, iWBSId, "Survey VN67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 1; oRow["ORGIN_NAME_CODE"] = "VN67370"; }), oBaton);
         }
