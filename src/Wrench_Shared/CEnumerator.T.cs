@@ -600,15 +600,17 @@ namespace Wrench_Shared
             {
                 YES = 1,
             }
-            /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>The tender statuses (TENDER_DTL.TENDER_STATUS) that let a work order be made on a tender (CCost.11);
+            /// APPROVED is Tender.TenderStatus.Approved, the rest lie apart from every status the tender entries write
+            /// (Draft 1, the invited tender's 3, ... up to 30), which had made a draft tender pass as accepted.</summary>
             public enum Status
             {
-                ACCEPTED = 1,
-                APPROVED = 2,
-                ENDORSED = 3,
-                NEGOTIATED = 4,
-                SENT_TO_CYNCRO = 5,
-                SUBMITTED_FOR_APPROVAL = 6,
+                ACCEPTED = 31,
+                APPROVED = Tender.TenderStatus.Approved,
+                ENDORSED = 32,
+                NEGOTIATED = 33,
+                SENT_TO_CYNCRO = 34,
+                SUBMITTED_FOR_APPROVAL = 35,
             }
         }
 

@@ -89,9 +89,9 @@ namespace PelvaNix.Tests
             DataResponse oList = oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.True(oList?.DataList != null, Said(oBaton));
             Assert.Equal(aoCommitments.Select(c => c.COMMITMENT_REF_NO).OrderBy(s => s), oList.DataList["COMMITMENT_LISTS"].Select(r => Field(r, "COMMITMENT_REF_NO").ToString()));
-            // A work order on a tender is made only once the tender is accepted (or further on): an open tender, and an unknown one, are refused.
-            Scalar("INSERT INTO TENDER_DTL (TENDER_ID, ORDER_ID, TENDER_STATUS) VALUES (33000, {0}::int, 0) RETURNING TENDER_ID", iOrderId.ToString());
-            foreach ((int iTender, string sSaid) in new[] { (33000, "once the tender is accepted"), (33001, "does not exist") })
+            // A work order on a tender is made only once the tender is accepted (or further on): an open tender, a draft (DraftTender's status), and an unknown one, are refused.
+            Scalar("INSERT INTO TENDER_DTL (TENDER_ID, ORDER_ID, TENDER_STATUS) VALUES (33000, {0}::int, 0), (33002, {0}::int, {1}) RETURNING TENDER_ID", iOrderId.ToString(), ((int)CEnumerator.Tender.Statuses.Draft).ToString());
+            foreach ((int iTender, string sSaid) in new[] { (33000, "once the tender is accepted"), (33002, "once the tender is accepted"), (33001, "does not exist") })
             {
                 oBaton.Messages.Clear();
                 Assert.NotEqual(ReturnCode.Success, oCost.CreateCommitment(new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "100", CURRENCY_ID = 1, ORIGIN_ID = aiVendors[0], TENDER_ID = iTender }));
