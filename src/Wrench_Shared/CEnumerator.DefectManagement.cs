@@ -254,18 +254,20 @@ namespace Wrench_Shared
                 DeleteNCR = 1,
                 DeleteNCRMyTask = 2,
             }
-            /// <summary>NCROperationType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>NCROperationType values as the callers name them; spellings of one name are aliases. ValidateUpdateNCR
+            /// reads with them the OPERATION_ID that UpdateNCR reads as Operations: the users sent "as X" less those sent "as Y" are the
+            /// added less the removed ones, so the resolve and notification user names are those operations.</summary>
             public enum NCROperationType
             {
                 ACTION_DOCUMENT = 1,
                 APPROVED_BY = 2,
                 AUTHORISED = 3,
                 MITIGATIOND_DOCUMENT = 4,
-                NOTIFY_USER = 5,
-                PRIMARY_NOTIFY_USER = 6,
-                PRIMARY_RESPONSIBLE = 7,
+                NOTIFY_USER = Operations.ADD_NOTIFICATION_USER,
+                PRIMARY_NOTIFY_USER = Operations.REMOVE_NOTIFICATION_USER,
+                PRIMARY_RESPONSIBLE = Operations.REMOVE_RESOLVE_USER,
                 PRIMARY_WBS = 8,
-                RESOLVED_BY = 9,
+                RESOLVED_BY = Operations.ADD_RESOLVE_USER,
                 WBS_TASK = 10,
             }
             /// <summary>NCRStatus values as the callers name them; spellings of one name are aliases.</summary>

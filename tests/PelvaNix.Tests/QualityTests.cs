@@ -334,6 +334,15 @@ namespace PelvaNix.Tests
                 sSaved = TestSession.Scalar("SELECT string_agg(B.SUBJECT || '', '|') FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 97 AND B.OBJECT_ID = {0} AND R.MAIL_TO = 'ADMIN'", oNCR.nCRHeader.NCR_ID.ToString()) as string;
             }
             Assert.Equal("You were added to an NCR", sSaved);
+            // The check reads an added resolve user (Operations.ADD_RESOLVE_USER, as the writer does) as RESOLVED_BY: one who is a resolve user already is refused.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.ADD_RESOLVE_USER } } }));
+            Assert.Equal(new[] { "A resolve user of the NCR is given twice or is one already." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID },
+                nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.REMOVE_RESOLVE_USER } } }));
+            Assert.Equal(new[] { "An NCR keeps at least one resolve user: add one before taking off the last." }, oBaton.Messages.Select(m => m.Message));
             // With no default text for the removed users' mail (97 / 4), UpdateNCR frames no mail to send, not one with an empty subject.
             TestSession.Query("UPDATE MAIL_DEFAULT_MESSAGE SET SUB_OPERATION_ID = -4 WHERE OPERATION_ID = 97 AND SUB_OPERATION_ID = 4 RETURNING OPERATION_ID");
             System.Data.DataSet oFramed = new System.Data.DataSet();

@@ -40,3 +40,5 @@ WHERE ISSUE_ID IN ({0}) {1}
 SELECT NCR_ID, APPROVER, NCR_STATUS, NOTIFICATION_STATUS FROM NCR_HDR WHERE NCR_ID IN ({0}) ORDER BY NCR_ID
 --#7 NCR_NOTIFICATION_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are notification users of NCR {1} already
 SELECT COUNT(*) AS "COUNT" FROM NCR_NOTIFICATION_USERS WHERE USER_ID IN ({0}) AND NCR_ID = {1}
+--#8 NCR_RESOLVE_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are resolve users of NCR {1} already
+SELECT COUNT(*) AS "COUNT" FROM NCR_RESOLVE_USERS WHERE USER_ID IN ({0}) AND NCR_ID = {1}
