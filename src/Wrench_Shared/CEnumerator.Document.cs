@@ -326,7 +326,8 @@ namespace Wrench_Shared
             {
                 DELETED = 1,
                 NEW = 2,
-                OBSOLETE = 3,
+                // The status Obsolete writes into DOC_INFO.DOC_STATUS (CDocument.31: 4).
+                OBSOLETE = Wrench_Shared.CEnumerator.Document.Status.OBSOLETE,
                 WAREHOUSED = 4,
             }
             /// <summary>DocType values as the callers name them; spellings of one name are aliases.</summary>

@@ -178,6 +178,9 @@ namespace PelvaNix.Tests
             Query("INSERT INTO DOC_INFO (IDOC_ID, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS) VALUES (49900, 1, 'W.SEC.AUTHOR', 'V-DOC-49900', 0) RETURNING IDOC_ID");
             Assert.Equal(CEnumerator.SecurityAccess.CAN_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.AUTHOR"));
             Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
+            Query("UPDATE DOC_INFO SET DOC_STATUS = 4 WHERE IDOC_ID = 49900 RETURNING IDOC_ID");
+            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
+            Assert.Contains("The document is obsolete.", oBaton.Messages.Select(x => x.Message));
         }
 
         #endregion
