@@ -112,11 +112,13 @@ namespace PelvaNix.Tests
             Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
             // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.14) is registered below its
             // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.50).
+            // Series 1 is shared with other classes' tests, which may have filled index 1 first.
+            string sIndex1 = Scalar("SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = 1 AND INTERNAL_REV_NO = 1").ToString();
             for (int i = 0; i < 2; i++)
             {
                 oInput = AddInput(oDocument, sDocNo);
                 oInput.Tables["INPUT_MAIN"].Rows[0]["REVISION_STATUS"] = 1;
-                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = "A";
+                oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = sIndex1;
                 oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_SERIES_ID"] = 1;
                 oInput.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_INDEX"] = 1;
                 oBaton.Messages.Clear();
@@ -125,7 +127,7 @@ namespace PelvaNix.Tests
             }
             DataSet oRevisions = null;
             Assert.True(oDocument.GetDocumentRevisions(new[] { int.Parse(sDocId) }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("-10/A", oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 0")[0]["INT_REV_NO"] + "/" + Scalar("SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0}", sDocId));
+            Assert.Equal("-10/" + sIndex1, oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 0")[0]["INT_REV_NO"] + "/" + Scalar("SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0}", sDocId));
         }
 
         [Fact]
@@ -755,13 +757,13 @@ namespace PelvaNix.Tests
             DataRow oRevRow = oRevEdit.Tables["INPUT_MAIN"].NewRow();
             oRevRow["PROCESS_ID"] = "1";
             oRevRow["IDOC_ID"] = liDocIds[0].ToString();
-            oRevRow["USER_REV_NO_VALUE"] = "A";
+            oRevRow["USER_REV_NO_VALUE"] = Scalar("SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = 1 AND INTERNAL_REV_NO = 1").ToString();
             oRevRow["USER_REV_SERIES_ID"] = "1";
             oRevRow["USER_REV_NO_INDEX"] = "1";
             oRevEdit.Tables["INPUT_MAIN"].Rows.Add(oRevRow);
             Assert.True(oDocument.UpdateDocument(oRevEdit) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("0/1", Query("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0}", liDocIds[0].ToString()).Rows.Cast<DataRow>().Single()[0].ToString());
-            Assert.Equal("A/2", Scalar("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()).ToString());
+            Assert.Equal(oRevRow["USER_REV_NO_VALUE"] + "/2", Scalar("SELECT USER_REV_NO_VALUE || '/' || INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()).ToString());
 
             // A task linked to the second document (WBS_OBJECTS, as ManageTask links it) comes back in its details'
             // linked tasks (ValidateDocumentIfExists #66); the first document has none.
