@@ -104,7 +104,8 @@ namespace Wrench_Shared
                 Defect = 1,
                 QUALITY_DEFECT = 2,
                 SAFETY_DEFECT = 3,
-                Snag = 4,
+                /// <summary>A snag's category (DEFECT_CATEGORY_MASTER.DEFECT_TYPE 1, as ValidateCreateSnag reads it), read by ValidateUpdateSnag.</summary>
+                Snag = Defect,
             }
             /// <summary>Diagnosis values as the callers name them; spellings of one name are aliases.</summary>
             public enum Diagnosis

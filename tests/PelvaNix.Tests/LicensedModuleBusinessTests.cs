@@ -411,7 +411,9 @@ namespace PelvaNix.Tests
             QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
             CDefectManagement oDefects = new CDefectManagement(ref oBaton);
             SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 1 finishes", ORIGIN_ID = 25000 } };
-            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25000 } };
+            // A snag category is DEFECT_TYPE 1, as ValidateCreateSnag reads it; UpdateSnag read it as DefectType.Snag, 4.
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (25000, 'SNG-CAT', 1) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID");
+            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25000, DEFECT_CATEGORY_ID = 25000 } };
 
             Assert.True(oDefects.CreateSnagGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDefects.CreateSnag(oSnag) == ReturnCode.Success, Messages(oBaton));
@@ -432,7 +434,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The snag does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
-            Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked floor tile" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked floor tile", DEFECT_CATEGORY_ID = 25000 } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Cracked floor tile", Rows(oDefects.GetSnagDetails(oSnagId), "SNAG_HEADER")[0]["SNAG_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "" } }));
