@@ -194,7 +194,9 @@ namespace PelvaNix.Tests
 
             int iFile = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 63300), 'slab.jpg' FROM FILE_INDEX RETURNING FILE_ID"));
             TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES ({0}, 'pour-record.pdf') RETURNING FILE_ID", (iFile + 1).ToString());
-            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 },
+            // A quality NCR's category is of DefectType.QUALITY_DEFECT, as ValidateUpdateNCR reads it; ValidateCreateNCR read it as DefectTypeForNCRType.QUALITY, 1.
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32100, 'NCR-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.QUALITY_DEFECT).ToString());
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100 },
                 nCRImages = new List<NCRImage> { new NCRImage { FILE_ID = iFile } }, nCRFiles = new List<NCRFile> { new NCRFile { FILE_ID = iFile + 1 } } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
             TestSession.Query("INSERT INTO NCR_TASKS (NCR_ID, TASK_ID) VALUES ({0}, 32100) RETURNING TASK_ID", oNCR.nCRHeader.NCR_ID.ToString());
@@ -209,7 +211,7 @@ namespace PelvaNix.Tests
             Assert.Equal("NCR origin", Assert.Single(Rows(oDefects.GetOriginWiseNCRStatusCount(oByOrder), "NCR_STATUS", oBaton))["ORIGIN_NAME"]);
 
             oBaton.Messages.Clear();
-            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge", DEFECT_CATEGORY_ID = 32100 } }) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "" } }));
             Assert.Equal(new[] { "Give the description of the NCR." }, oBaton.Messages.Select(m => m.Message));
