@@ -101,11 +101,12 @@ namespace Wrench_Shared
             /// <summary>DefectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DefectType
             {
-                Defect = 1,
+                /// <summary>An issue's category, as ValidateCreateIssue reads it (ValidateUpdateIssue as MasterType.CATEGORY).</summary>
+                Defect = 4,
                 QUALITY_DEFECT = 2,
                 SAFETY_DEFECT = 3,
                 /// <summary>A snag's category (DEFECT_CATEGORY_MASTER.DEFECT_TYPE 1, as ValidateCreateSnag reads it), read by ValidateUpdateSnag.</summary>
-                Snag = Defect,
+                Snag = 1,
             }
             /// <summary>Diagnosis values as the callers name them; spellings of one name are aliases.</summary>
             public enum Diagnosis
@@ -217,7 +218,7 @@ namespace Wrench_Shared
             public enum MasterType
             {
                 BOQ_ITEM = 1,
-                CATEGORY = 2,
+                CATEGORY = DefectType.Defect,
             }
             /// <summary>MessageIndex values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageIndex

@@ -236,7 +236,7 @@ namespace Wrench_Shared
             /// <summary>DefectTypeForNCRType values as the callers name them; spellings of one name are aliases.</summary>
             public enum DefectTypeForNCRType
             {
-                /// <summary>A quality NCR's category type, as ValidateUpdateNCR reads it (DefectType.QUALITY_DEFECT; 1 is a snag's or issue's category).</summary>
+                /// <summary>A quality NCR's category type, as ValidateUpdateNCR reads it (DefectType.QUALITY_DEFECT; 1 is a snag's category).</summary>
                 QUALITY = DefectManagement.DefectType.QUALITY_DEFECT,
                 SAFETY = DefectManagement.DefectType.SAFETY_DEFECT,
             }

@@ -108,7 +108,9 @@ namespace PelvaNix.Tests
             Assert.Equal(2, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Count);
 
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
-            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
+            // An issue's category is of DefectType.Defect, as ValidateCreateIssue reads it; ValidateUpdateIssue read it as MasterType.CATEGORY, 2.
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32000, 'ISS-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Defect).ToString());
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000, DEFECT_CATEGORY_ID = 32000 } };
             Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
             Assert.Single(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
@@ -122,7 +124,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
 
             oBaton.Messages.Clear();
-            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame", DEFECT_CATEGORY_ID = 32000 } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
