@@ -1766,8 +1766,9 @@ namespace Wrench_Shared
         /// <summary>CompareAmountBasedOn values as the callers name them; spellings of one name are aliases.</summary>
         public enum CompareAmountBasedOn
         {
-            Forecast = 1,
-            Plan = 2,
+            /// <summary>A payment term's PAYMENT_DISTRIBUTION as BetaDistributeCommitmentPeymentTerm reads it: ETC spreads the forecast, LAC the plan.</summary>
+            Forecast = Task.BetaDistibutionType.ETC,
+            Plan = Task.BetaDistibutionType.LAC,
         }
 
         /// <summary>ComplBaseDateAndDegree values as the callers name them; spellings of one name are aliases.</summary>

@@ -167,6 +167,10 @@ namespace PelvaNix.Tests
             // UpdatePaymentTerms changes the distribution header of the beta term (its beta value) beside the term itself.
             Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Beta, revised" }, paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_BETA_VALUE = 4 } }) == ReturnCode.Success, "update beta " + Said(oBaton));
             Assert.Equal(4m, Convert.ToDecimal(Scalar("SELECT PAYMENT_BETA_VALUE FROM COST_COMMITMENT_PAYMENT_DISTRIBUTION_HDR WHERE PAYMENT_TERM_ID = {0}::int", oBeta.paymentTermDetail.PAYMENT_TERM_ID.ToString())));
+            // Spread by its plan (CompareAmountBasedOn.Plan, as its check reads it), the term gives its plan amount: LAC, which it had been numbered apart from.
+            Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Beta, by plan" }, paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION = (int)CEnumerator.CompareAmountBasedOn.Plan } }) == ReturnCode.Success, "plan beta " + Said(oBaton));
+            oCurve = oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", (long)oBeta.paymentTermDetail.PAYMENT_TERM_ID.Value)));
+            Assert.Equal(360m, Math.Round(Convert.ToDecimal(Field(oCurve.DataList["DISTRIBUTION_DTL"].Last(), "TERM_FORECAST_AMOUNT")), 2));
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
