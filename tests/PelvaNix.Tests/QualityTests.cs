@@ -129,6 +129,11 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
+            // A snag's category is not an issue's: refused with its message (DEFECTS 22 had no text).
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32001, 'SNG-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Snag).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks", DEFECT_CATEGORY_ID = 32001 } }));
+            Assert.Equal(new[] { "The defect category of the issue does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
@@ -222,6 +227,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-3", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100 },
                 customProperty = new List<CustomPropertyDetails> { new CustomPropertyDetails { CHAR_FIELD = "NO_SUCH_FIELD", CHAR_VALUE = "x" } } }));
             Assert.True(0L == System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-3' AND ORDER_ID = {0}", iOrderId.ToString())), Messages(oBaton));
+            // An issue's category is not a quality NCR's: refused with its message (NCR 3 had no text).
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32101, 'ISS-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Defect).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-4", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32101 } }));
+            Assert.Contains("The defect category of the NCR does not exist.", oBaton.Messages.Select(m => m.Message));
             Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
