@@ -108,7 +108,9 @@ namespace PelvaNix.Tests
             Assert.Equal(2, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Count);
 
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
-            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000 } };
+            // An issue's category is of DefectType.Defect, as ValidateCreateIssue reads it; ValidateUpdateIssue read it as MasterType.CATEGORY, 2.
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32000, 'ISS-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Defect).ToString());
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-1", ISSUE_DESCRIPTION = "Door sticks", ORIGIN_ID = 32000, DEFECT_CATEGORY_ID = 32000 } };
             Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
             Assert.Single(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", (long)CEnumerator.PropIssueRelatedDetail.IssueHistory))), "ISSUE_HISTORY", oBaton));
             Assert.Equal("Door sticks", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER")[0]["ISSUE_DESCRIPTION"]);
@@ -122,11 +124,16 @@ namespace PelvaNix.Tests
             Assert.Equal("Issue origin", Assert.Single(Rows(oDefects.GetOriginWiseIssueStatusCount(oByOrder), "ISSUE_STATUS", oBaton))["ORIGIN_NAME"]);
 
             oBaton.Messages.Clear();
-            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame", DEFECT_CATEGORY_ID = 32000 } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
+            // A snag's category is not an issue's: refused with its message (DEFECTS 22 had no text).
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32001, 'SNG-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Snag).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks", DEFECT_CATEGORY_ID = 32001 } }));
+            Assert.Equal(new[] { "The defect category of the issue does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             oBaton.Messages.Clear();
             IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
@@ -194,7 +201,9 @@ namespace PelvaNix.Tests
 
             int iFile = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) SELECT greatest(coalesce(max(FILE_ID), 0) + 1, 63300), 'slab.jpg' FROM FILE_INDEX RETURNING FILE_ID"));
             TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES ({0}, 'pour-record.pdf') RETURNING FILE_ID", (iFile + 1).ToString());
-            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100 },
+            // A quality NCR's category is of DefectType.QUALITY_DEFECT, as ValidateUpdateNCR reads it; ValidateCreateNCR read it as DefectTypeForNCRType.QUALITY, 1.
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32100, 'NCR-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.QUALITY_DEFECT).ToString());
+            NCRList oNCR = new NCRList { nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-1", NCR_DESCRIPTION = "Honeycombing in slab", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100 },
                 nCRImages = new List<NCRImage> { new NCRImage { FILE_ID = iFile } }, nCRFiles = new List<NCRFile> { new NCRFile { FILE_ID = iFile + 1 } } };
             Assert.True(oDefects.CreateNCR(oNCR) == ReturnCode.NCRReview, Messages(oBaton));
             TestSession.Query("INSERT INTO NCR_TASKS (NCR_ID, TASK_ID) VALUES ({0}, 32100) RETURNING TASK_ID", oNCR.nCRHeader.NCR_ID.ToString());
@@ -209,7 +218,7 @@ namespace PelvaNix.Tests
             Assert.Equal("NCR origin", Assert.Single(Rows(oDefects.GetOriginWiseNCRStatusCount(oByOrder), "NCR_STATUS", oBaton))["ORIGIN_NAME"]);
 
             oBaton.Messages.Clear();
-            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge" } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "Honeycombing in slab edge", DEFECT_CATEGORY_ID = 32100 } }) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_DESCRIPTION = "" } }));
             Assert.Equal(new[] { "Give the description of the NCR." }, oBaton.Messages.Select(m => m.Message));
@@ -218,6 +227,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-3", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100 },
                 customProperty = new List<CustomPropertyDetails> { new CustomPropertyDetails { CHAR_FIELD = "NO_SUCH_FIELD", CHAR_VALUE = "x" } } }));
             Assert.True(0L == System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-3' AND ORDER_ID = {0}", iOrderId.ToString())), Messages(oBaton));
+            // An issue's category is not a quality NCR's: refused with its message (NCR 3 had no text).
+            TestSession.Query("INSERT INTO DEFECT_CATEGORY_MASTER (DEFECT_CATEGORY_ID, CATEGORY_CODE, DEFECT_TYPE) VALUES (32101, 'ISS-CAT', {0}) ON CONFLICT DO NOTHING RETURNING DEFECT_CATEGORY_ID", ((int)CEnumerator.DefectManagement.DefectType.Defect).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-4", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32101 } }));
+            Assert.Contains("The defect category of the NCR does not exist.", oBaton.Messages.Select(m => m.Message));
             Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
