@@ -757,7 +757,7 @@ namespace Wrench_Shared
             /// <summary>MailTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailTypes
             {
-                TO = 1,
+                TO = 0, // the MAIL_MODE To of the framers (MailMode.TO): CTimeSheet.28 names its approver with it
             }
             /// <summary>MailUserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailUserType

@@ -202,6 +202,8 @@ namespace PelvaNix.Tests
             for (int iTry = 0; iTry < 40 && oSubject == null; iTry++, System.Threading.Thread.Sleep(250))
                 oSubject = Scalar("SELECT B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE upper(R.MAIL_TO) = 'ADMIN' AND B.OPERATION_ID = 138 AND B.OBJECT_ID = {0}", aiTimeLogIds[0].ToString());
             Assert.Equal("Time logs resubmitted for your approval", oSubject);
+            // ... as its To recipient (MAIL_MODE 0), as ReSubmitTimeSheet names it (Mail.MailTypes.TO).
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT R.MAIL_MODE FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE upper(R.MAIL_TO) = 'ADMIN' AND B.OPERATION_ID = 138 AND B.OBJECT_ID = {0}", aiTimeLogIds[0].ToString())));
             oReRow["TL_ID"] = aiTimeLogIds[1];
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReSubmitTimeSheet(oReSubmit));
             Assert.Contains("Only submitted or rejected time logs can be resubmitted", Errors(oBaton));
