@@ -324,7 +324,8 @@ namespace Wrench_Shared
             /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocStatus
             {
-                DELETED = 1,
+                /// <summary>No code writes a deleted document status; 1 is an approved document's (CDocument.30), which CTransmittal.16 must take: kept apart.</summary>
+                DELETED = -2,
                 NEW = 2,
                 // The status Obsolete writes into DOC_INFO.DOC_STATUS (CDocument.31: 4).
                 OBSOLETE = Wrench_Shared.CEnumerator.Document.Status.OBSOLETE,

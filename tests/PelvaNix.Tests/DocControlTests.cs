@@ -179,6 +179,15 @@ namespace PelvaNix.Tests
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
             int iDocId = PutDocument(oBaton, iOrderId);
+            // It is approved first (DOC_STATUS 1, as CDocument.30 reads it; UpdateDocument writes the status it is given).
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
+            DataSet oApprove = new CDocument(ref oBaton).GetSchemaUpdateDocument();
+            DataRow oApproved = oApprove.Tables["INPUT_MAIN"].NewRow();
+            oApproved["PROCESS_ID"] = "1";
+            oApproved["IDOC_ID"] = iDocId.ToString();
+            oApproved["DOC_STATUS"] = "1";
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(oApproved);
+            Assert.True(new CDocument(ref oBaton).UpdateDocument(oApprove) == ReturnCode.Success, Messages(oBaton));
             Attach(oTransmittal, oBaton, iFirstId, iDocId);
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
