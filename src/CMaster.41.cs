@@ -108,7 +108,7 @@ namespace PelvaNix
                         return nRetCode;
                     }
 
-                    if (oBlockMaster.BLOCK_TYPE != null && oBlockMaster.BLOCK_TYPE != Convert.ToInt32(oDataSetLov.Tables[0].Rows[0]["BLOCK_TYPE"].ToString()))
+                    if (oBlockMaster.BLOCK_TYPE != null && ((CEnumerator.NumberGenerator.BlockType)oBlockMaster.BLOCK_TYPE).ToString() != oDataSetLov.Tables[0].Rows[0]["BLOCK_TYPE"].ToString())
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 397),
@@ -118,7 +118,7 @@ namespace PelvaNix
                         return nRetCode;
                     }
 
-                    if (oBlockMaster.DATA_TYPE != null && oBlockMaster.DATA_TYPE != Convert.ToInt32(oDataSetLov.Tables[0].Rows[0]["DATA_TYPE"].ToString()))
+                    if (oBlockMaster.DATA_TYPE != null && ((CEnumerator.NumberGenerator.DataType)oBlockMaster.DATA_TYPE).ToString() != oDataSetLov.Tables[0].Rows[0]["DATA_TYPE"].ToString())
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 398),

@@ -159,6 +159,11 @@ namespace PelvaNix.Tests
             string sTemplateId = Template(sCode, "Drawing numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");
             DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
             Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
+            // A block used by a template is updated with its own type and data type (the check read their stored names as numbers), not with another type.
+            BlockMaster oSame = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Serial", BLOCK_TYPE = oBlock.BLOCK_TYPE, DATA_TYPE = oBlock.DATA_TYPE, LENGTH = 4 };
+            AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oSame } }));
+            oSame.BLOCK_TYPE = (int)BlockType.Manual;
+            Assert.Contains("its type cannot be changed", string.Join(" ", new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oSame } }).ProcessDetails.SelectMany(d => d.Errors)));
             DataResponse oDetails = new GateWay.CMaster().GetNumberingTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", sTemplateId)));
             Assert.Equal(oBlock.BLOCK_ID.ToString(), Convert.ToString(Field(Assert.Single(oDetails.DataList["BlockDetails"]), "BLOCK_ID")));
 
