@@ -461,8 +461,9 @@ namespace Wrench_Shared
             /// <summary>BlockType values as the callers name them; spellings of one name are aliases.</summary>
             public enum BlockType
             {
+                // The create checks an automatic block as Autogenerate, the update as Auto (1, its literal for a block without default): one type.
                 Auto = 1,
-                Autogenerate = 2,
+                Autogenerate = Auto,
                 Date = 3,
                 DATE_BLOCK = 4,
                 LOV = 5,
@@ -474,9 +475,10 @@ namespace Wrench_Shared
             {
                 AlphaNumeric = 1,
                 Alphanumeric = AlphaNumeric,
-                NUMBER = 2,
+                // The create checks a numeric block as Numeric, the update as Number and as 0 (its numeric default check, CMaster.41): one type.
+                NUMBER = 0,
                 Number = NUMBER,
-                Numeric = 3,
+                Numeric = NUMBER,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers

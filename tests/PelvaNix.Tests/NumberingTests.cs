@@ -142,6 +142,9 @@ namespace PelvaNix.Tests
             string sToken = TestSession.Open(18101);
             BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("SER"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Autogenerate, DATA_TYPE = (int)BlockDataType.Numeric, LENGTH = 4 };
             AssertSucceeded(CreateBlock(sToken, oBlock));
+            // The update checks an automatic block as the create does (Auto/Autogenerate and Number/Numeric were numbered apart): 12 digits are refused.
+            BlockMaster oSame = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Serial", BLOCK_TYPE = oBlock.BLOCK_TYPE, DATA_TYPE = oBlock.DATA_TYPE, LENGTH = 12 };
+            Assert.Contains("A numeric block can be at most 9 digits long.", string.Join(" ", new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oSame } }).ProcessDetails.SelectMany(d => d.Errors)));
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
@@ -160,7 +163,7 @@ namespace PelvaNix.Tests
             DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
             Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
             // A block used by a template is updated with its own type and data type (the check read their stored names as numbers), not with another type.
-            BlockMaster oSame = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Serial", BLOCK_TYPE = oBlock.BLOCK_TYPE, DATA_TYPE = oBlock.DATA_TYPE, LENGTH = 4 };
+            oSame.LENGTH = 4;
             AssertSucceeded(new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oSame } }));
             oSame.BLOCK_TYPE = (int)BlockType.Manual;
             Assert.Contains("its type cannot be changed", string.Join(" ", new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oSame } }).ProcessDetails.SelectMany(d => d.Errors)));
