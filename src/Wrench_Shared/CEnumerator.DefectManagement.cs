@@ -186,17 +186,18 @@ namespace Wrench_Shared
                 DELETE = 1,
                 INSERT = 2,
             }
-            /// <summary>IssueOperationType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>IssueOperationType: the OPERATION_ID values UpdateIssue's first-commit literals act on (resolve users 3/4,
+            /// notification users 5/6, closure users 7/8, tasks 15/16: insert/delete), which ValidateUpdateIssue checks.</summary>
             public enum IssueOperationType
             {
-                ADD_NOTIFICATION = 1,
-                DELETE = 2,
-                DELETE_APPROVER = 3,
-                DELETE_NOTIFICATION = 4,
-                DELETE_RELATED_TASK = 5,
-                INSERT = 6,
+                ADD_NOTIFICATION = 5,
+                DELETE = 4,
+                DELETE_APPROVER = 8,
+                DELETE_NOTIFICATION = 6,
+                DELETE_RELATED_TASK = 16,
+                INSERT = 3,
                 INSERT_APPROVER = 7,
-                INSERT_RELATED_TASK = 8,
+                INSERT_RELATED_TASK = 15,
             }
             /// <summary>IssueProcessingValidations values as the callers name them; spellings of one name are aliases.</summary>
             public enum IssueProcessingValidations

@@ -126,6 +126,12 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame", DEFECT_CATEGORY_ID = 32000 } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Door sticks at the frame", Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_DESCRIPTION"]);
+            // Two resolve users taken off at once (OPERATION_ID 4, which UpdateIssue deletes) are refused; the check read deletes as 2.
+            oBaton.Messages.Clear();
+            int iOther = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, 'Issue resolver') RETURNING USER_ID", TestSession.Unique("ISR")));
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks at the frame", DEFECT_CATEGORY_ID = 32000 },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId, OPERATION_ID = 4 }, new IssueResolveUser { USER_ID = iOther, OPERATION_ID = 4 } } }));
+            Assert.Equal(new[] { "Only one resolve user of the issue can be taken off at a time." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = -1, ISSUE_DESCRIPTION = "Nowhere" } }));
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
