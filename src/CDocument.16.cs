@@ -150,13 +150,13 @@ namespace PelvaNix
                 oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS", CEnumerator.DBManager.DataTypes.decimal_, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "READ_STATUS", CEnumerator.DBManager.DataTypes.varchar, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "READ_ON", CEnumerator.DBManager.DataTypes.dateTime, true, false, null, null, null, false, false, 0);
-                oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS_MODE", CEnumerator.DBManager.DataTypes.varchar, true, false, null, null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS_MODE", CEnumerator.DBManager.DataTypes.NUMBER, true, false, null, null, null, false, false, 0);
                 // GROUP_TYPE is built with false in the fourth argument, like the identifying
                 // columns, unlike the other recipient fields around it.
-                oTools.AddInputDataColumn(ref oDTableTemp, "GROUP_TYPE", CEnumerator.DBManager.DataTypes.varchar, false, false, null, null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "GROUP_TYPE", CEnumerator.DBManager.DataTypes.NUMBER, false, false, null, null, null, false, false, 0);
                 // GROUP_ID is the only column in the whole layout given a non-null sixth argument,
                 // "0".
-                oTools.AddInputDataColumn(ref oDTableTemp, "GROUP_ID", CEnumerator.DBManager.DataTypes.varchar, true, false, "0", null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "GROUP_ID", CEnumerator.DBManager.DataTypes.NUMBER, true, false, "0", null, null, false, false, 0);
                 oDSetUpdateDocument.Tables.Add(oDTableTemp);
                 // Table - 4
                 oDTableTemp = new DataTable();
