@@ -795,24 +795,25 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.BulkUpdate(oDocument.GetschemaBulkUpdate()));
             Assert.Equal("Give the documents to update.", Messages(oBaton));
 
-            // A correspondence's recipients edited: ADMIN moves to To and a party is added (the update schema's recipient rows).
+            // A correspondence's recipients edited: ADMIN moves to To, also through a user group, and a party is added.
             int iCorr = RegisterCorrespondence(oDocument, oBaton, Unique("COR").Replace(' ', '-'), null, 0);
             DataSet oRecipientEdit = oDocument.GetSchemaUpdateDocument();
             DataRow oCorrRow = oRecipientEdit.Tables["INPUT_MAIN"].NewRow();
             (oCorrRow["PROCESS_ID"], oCorrRow["IDOC_ID"]) = ("1", iCorr.ToString());
             oRecipientEdit.Tables["INPUT_MAIN"].Rows.Add(oCorrRow);
-            foreach ((string sWho, int iMode) in new[] { ("ADMIN", 1), ("party@example.org", 2) })
+            string sGroup = Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('Correspondents') RETURNING GROUP_CODE").ToString();
+            foreach ((string sWho, int iMode, int iGroupType, string sGroupId) in new[] { ("ADMIN", 1, 1, "0"), ("ADMIN", 1, 2, sGroup), ("party@example.org", 2, 1, "0") })
             {
                 DataRow oTo = oRecipientEdit.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
-                (oTo["PROCESS_ID"], oTo["IDOC_ID"], oTo["RECIPIENTS_TYPE"], oTo["RECIPIENTS"], oTo["RECIPIENTS_MODE"], oTo["GROUP_TYPE"]) = ("1", iCorr.ToString(), "0", sWho, iMode, 1);
+                (oTo["PROCESS_ID"], oTo["IDOC_ID"], oTo["RECIPIENTS_TYPE"], oTo["RECIPIENTS"], oTo["RECIPIENTS_MODE"], oTo["GROUP_TYPE"], oTo["GROUP_ID"]) = ("1", iCorr.ToString(), "0", sWho, iMode, iGroupType, sGroupId);
                 oRecipientEdit.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oTo);
             }
             oBaton.Messages.Clear();
             Assert.True(oDocument.UpdateDocument(oRecipientEdit) == ReturnCode.Success, Messages(oBaton));
             DataSet oRecipientsRead = null;
             Assert.True(oDocument.GetDocumentDetails(iCorr, ref oRecipientsRead, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal("ADMIN/0", oRecipientsRead.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable().Select(r => r["RECIPIENTS"] + "/" + r["RECIPIENTS_TYPE"]).Single());
-            Assert.Equal("Administrator,party@example.org", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iCorr.ToString()).ToString());
+            Assert.Equal(new[] { "ADMIN/0/0", "ADMIN/0/" + sGroup }, oRecipientsRead.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable().Select(r => r["RECIPIENTS"] + "/" + r["RECIPIENTS_TYPE"] + "/" + r["GROUP_ID"]));
+            Assert.Equal("Administrator,+Correspondents,party@example.org", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iCorr.ToString()).ToString());
 
             // A document of a project, with its file, saved as a new document under another number: the copy keeps the type
             // and the project (the edit's project check reads the original's revisions, BIZ_8_DOCUMENT #18).
