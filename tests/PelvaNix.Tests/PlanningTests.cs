@@ -226,6 +226,8 @@ namespace PelvaNix.Tests
             Assert.Equal(1, Convert.ToInt32(Header(oWBS, iWBSId)["WBS_REVNO"]));
             TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (21000, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
                 iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
+            Assert.NotEqual(ReturnCode.Success, oWBS.ReviseWBS(iWBSId, "Again", ref oErrors));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The task has no genealogy level, so its rights cannot be checked.");
 
             foreach (string sComment in new[] { "Plan of record", "After revision" })
             {
