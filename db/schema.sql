@@ -4073,3 +4073,5 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
 -- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
+-- A correspondence's reply status, written by UpdateDocument (CDocument.61) and read by CDocument.57 and SaveAsDocument.
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;

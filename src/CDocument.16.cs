@@ -144,11 +144,11 @@ namespace PelvaNix
                 oDTableTemp.TableName = "CORRESPONDENCE_RECIPIENTS";
                 // Recipient rows carry the same PROCESS_ID and IDOC_ID pair as the main and
                 // correspondence tables, so one update can hold several recipients per document.
-                oTools.AddInputDataColumn(ref oDTableTemp, "PROCESS_ID", CEnumerator.DBManager.DataTypes.varchar, false, false, null, null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "PROCESS_ID", CEnumerator.DBManager.DataTypes.NUMBER, false, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "IDOC_ID", CEnumerator.DBManager.DataTypes.varchar, false, false, null, null, null, false, false, 0);
-                oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS_TYPE", CEnumerator.DBManager.DataTypes.varchar, true, false, null, null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS_TYPE", CEnumerator.DBManager.DataTypes.NUMBER, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS", CEnumerator.DBManager.DataTypes.decimal_, true, false, null, null, null, false, false, 0);
-                oTools.AddInputDataColumn(ref oDTableTemp, "READ_STATUS", CEnumerator.DBManager.DataTypes.varchar, true, false, null, null, null, false, false, 0);
+                oTools.AddInputDataColumn(ref oDTableTemp, "READ_STATUS", CEnumerator.DBManager.DataTypes.NUMBER, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "READ_ON", CEnumerator.DBManager.DataTypes.dateTime, true, false, null, null, null, false, false, 0);
                 oTools.AddInputDataColumn(ref oDTableTemp, "RECIPIENTS_MODE", CEnumerator.DBManager.DataTypes.NUMBER, true, false, null, null, null, false, false, 0);
                 // GROUP_TYPE is built with false in the fourth argument, like the identifying

@@ -286,12 +286,13 @@ namespace PelvaNix {
                     sParamArr.Add(nDocId.ToString());
                     oDsOutf13 = new System.Data.DataSet();
                     // Query 233 yields rows stored with RECIPIENTS_MODE 2. These rows carry no
-                    // IDOC_ID or READ_STATUS, so those columns stay at their defaults.
+                    // READ_STATUS, so that column stays at its default.
                     oDsOutf13 = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC_DOCUMENT, 233, sParamArr), false);
                     if (oDsOutf13 != null && oDsOutf13.Tables.Count > 0 && oDsOutf13.Tables[0].Rows.Count > 0) {
                         for (int i = 0; i < (oDsOutf13.Tables[0].Rows.Count); i++) {
                             oDataRowInput_1 = oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].NewRow();
                             oDataRowInput_1["PROCESS_ID"] = 1;
+                            oDataRowInput_1["IDOC_ID"] = nDocId;
                             oDataRowInput_1["RECIPIENTS_TYPE"] = oDsOutf13.Tables[0].Rows[i]["RECIPIENTS_TYPE"];
                             oDataRowInput_1["RECIPIENTS"] = oDsOutf13.Tables[0].Rows[i]["RECIPIENTS"];
                             oDataRowInput_1["RECIPIENTS_MODE"] = 2;

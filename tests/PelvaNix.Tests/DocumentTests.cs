@@ -814,6 +814,24 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentDetails(iCorr, ref oRecipientsRead, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.CorrespondenceRecients }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { "ADMIN/0/0", "ADMIN/0/" + sGroup }, oRecipientsRead.Tables["CORRESPONDENCE_RECIENTS"].AsEnumerable().Select(r => r["RECIPIENTS"] + "/" + r["RECIPIENTS_TYPE"] + "/" + r["GROUP_ID"]));
             Assert.Equal("Administrator,+Correspondents,party@example.org", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iCorr.ToString()).ToString());
+            // A correspondence with its file and an outside party saved as a new number takes its recipients with it.
+            DataSet oCorrWithFile = CorrespondenceInput(oDocument, Unique("CORF").Replace(' ', '-'), null, 0);
+            (oCorrWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"], oCorrWithFile.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"]) = (TempFile(oDocument, "mail"), Unique("mail").Replace(' ', '-') + ".txt");
+            oCorrWithFile.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(1, 0, "party@example.org", DBNull.Value, 2, 1);
+            Assert.True(oDocument.AddDocument(ref oCorrWithFile) == ReturnCode.Success, Messages(oBaton));
+            DataSet oCorrSaveAs = oDocument.GetSchemaSaveAsDocument();
+            DataRow oCorrCopy = oCorrSaveAs.Tables["INPUT_MAIN"].NewRow();
+            (oCorrCopy["PROCESS_ID"], oCorrCopy["IDOC_ID"], oCorrCopy["DOC_NO"], oCorrCopy["SHEET_NO"]) = ("1", oCorrWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), Unique("CORC").Replace(' ', '-'), "1");
+            oCorrSaveAs.Tables["INPUT_MAIN"].Rows.Add(oCorrCopy);
+            DataRow oCorrMail = oCorrSaveAs.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
+            (oCorrMail["PROCESS_ID"], oCorrMail["IDOC_ID"]) = ("1", oCorrCopy["IDOC_ID"]);
+            oCorrSaveAs.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Add(oCorrMail);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.SaveAsDocument(oCorrSaveAs) == ReturnCode.Success, Messages(oBaton));
+            string sCorrRead = "SELECT MAIL_FROM || '/' || MAIL_SUBJECT || '/' || coalesce(RECIPIENTS_TO, '') || '/' || (SELECT string_agg(R.RECIPIENTS, ',') FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE R.CORR_ID = C.CORR_ID) FROM DOC_CORRESPONDENCE C WHERE IDOC_ID = {0}::int";
+            string sCorrCopied = Scalar(sCorrRead, oCorrSaveAs.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID_NEW"].ToString()).ToString();
+            Assert.Equal(Scalar(sCorrRead, oCorrWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString(), sCorrCopied);
+            Assert.EndsWith("/party@example.org", sCorrCopied);
 
             // A document of a project, with its file, saved as a new document under another number: the copy keeps the type
             // and the project (the edit's project check reads the original's revisions, BIZ_8_DOCUMENT #18).
