@@ -28,6 +28,12 @@ namespace PelvaNix.Tests
             return string.Join(" | ", oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>The user revision at index 1 of revision series 1, which other classes' tests share and may have filled first.</summary>
+        private static string SeriesOneAtIndexOne()
+        {
+            return Scalar("SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = 1 AND INTERNAL_REV_NO = 1").ToString();
+        }
+
         /// <summary>The add-document input for one document of type DOCUMENT under genealogy node 1.</summary>
         internal static DataSet AddInput(CDocument oDocument, string sDocNo)
         {
@@ -112,8 +118,7 @@ namespace PelvaNix.Tests
             Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
             // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.14) is registered below its
             // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.50).
-            // Series 1 is shared with other classes' tests, which may have filled index 1 first.
-            string sIndex1 = Scalar("SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = 1 AND INTERNAL_REV_NO = 1").ToString();
+            string sIndex1 = SeriesOneAtIndexOne();
             for (int i = 0; i < 2; i++)
             {
                 oInput = AddInput(oDocument, sDocNo);
@@ -757,7 +762,7 @@ namespace PelvaNix.Tests
             DataRow oRevRow = oRevEdit.Tables["INPUT_MAIN"].NewRow();
             oRevRow["PROCESS_ID"] = "1";
             oRevRow["IDOC_ID"] = liDocIds[0].ToString();
-            oRevRow["USER_REV_NO_VALUE"] = Scalar("SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = 1 AND INTERNAL_REV_NO = 1").ToString();
+            oRevRow["USER_REV_NO_VALUE"] = SeriesOneAtIndexOne();
             oRevRow["USER_REV_SERIES_ID"] = "1";
             oRevRow["USER_REV_NO_INDEX"] = "1";
             oRevEdit.Tables["INPUT_MAIN"].Rows.Add(oRevRow);
