@@ -378,12 +378,13 @@ namespace Wrench_Shared
             /// <summary>SnagGroupOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagGroupOperations
             {
-                ClosureUsersAdd = 1,
-                ClosureUsersRemove = 2,
-                NotificationUsersAdd = 3,
-                NotificationUsersRemove = 4,
-                ResolveUsersAdd = 5,
-                ResolveUsersRemove = 6,
+                // The numbers ValidateUpdateSnagGroup reads as first-commit literals: resolve 3/4, notified 5/6, closing 7/8 (add/remove).
+                ResolveUsersAdd = 3,
+                ResolveUsersRemove = 4,
+                NotificationUsersAdd = 5,
+                NotificationUsersRemove = 6,
+                ClosureUsersAdd = 7,
+                ClosureUsersRemove = 8,
             }
             /// <summary>SnagNotificationOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagNotificationOperationId

@@ -540,6 +540,11 @@ namespace PelvaNix.Tests
             SnagGroup oGone = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 3 finishes", ORIGIN_ID = 67626 },
                 snagGroupResolveUsers = new List<SnagGroupResolveUser> { new SnagGroupResolveUser { USER_ID = oBaton.iUserId } } };
             Assert.True(oDefects.CreateSnagGroup(oGone) == ReturnCode.Success, Messages(oBaton));
+            // An added closure user who closes another group's snags is refused (SnagList #2) and not written.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGone.snagGroupHeader.SNAG_GROUP_ID, GROUP_NAME = "Level 3 finishes" },
+                snagGroupClosureUsers = new List<SnagGroupClosureUser> { new SnagGroupClosureUser { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagGroupOperations.ClosureUsersAdd, USER_ID = oBaton.iUserId } } }));
+            Assert.Equal(new[] { "A closure user is already active in another snag group." }, oBaton.Messages.Select(m => m.Message));
             TestSession.Query("UPDATE SECURITY_RIGHTS SET CAN_DELETE = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.SnagList).ToString());
             SnagGroup oRemove = new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGone.snagGroupHeader.SNAG_GROUP_ID } };
             oBaton.Messages.Clear();
