@@ -103,6 +103,12 @@ namespace PelvaNix.Tests
             // The document has its own file record and its addition is logged.
             Assert.NotNull(Scalar("SELECT F.FILE_ID FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}", sDocId));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}", sDocId));
+            // A folder with no DP_LEVEL_DOC settings row (as CreateGenealogy leaves it), by a user with no origin (Document #431).
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (76140, 0, 1, 'BARE', 'Bare') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            GrantDocumentRights(oBaton, 76140);
+            oInput = AddInput(oDocument, sDocNo + "-BARE");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 76140;
+            Assert.True(oDocument.AddDocument(ref oInput) != ReturnCode.Failure, Messages(oBaton));
             // An origin given with its origin type (ORIGIN.ORIGIN, as ManageOrigin writes it; Document #113@CDocument.50) is kept;
             // the code under another type is refused.
             Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE) VALUES (22001, 'Contractor Ltd', 3, 'Contractor', 'CTR22001') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");

@@ -14,7 +14,8 @@ SELECT COUNT(*) AS DOC_COUNT FROM DOC_INFO WHERE IDOC_ID = {0} AND DOC_STATUS = 
 SELECT IDOC_ID, GENO_KEY, CREATED_BY FROM DOC_INFO WHERE IDOC_ID = {0}
 --#431 the origin of a user ({0} user id): its code and its origin type, the number ORIGIN.ORIGIN (DOC_ORG_MSTR.ID, as CMaster.ManageOrigin writes it;
 --   ORIGIN.ORIGIN_TYPE is the type's description), which AddDocument compares with DP_LEVEL_DOC.DOC_ORIGIN_CODE and writes as DOC_ORIGIN_TYPE
-SELECT U.ORIGIN_ID, O.ORIGIN AS ORIGIN_TYPE, O.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
+--   (a number column: a user with no origin has no row, so nothing is written)
+SELECT U.ORIGIN_ID, O.ORIGIN AS ORIGIN_TYPE, O.ORIGIN_CODE FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}
 --#113@CDocument.50 ValidateDocumentProperties: the origin of code {0} and origin type {1} (the number ORIGIN.ORIGIN, as #431 gives it); no row refuses the document's origin
 SELECT ORIGIN_CODE FROM ORIGIN WHERE ORIGIN_CODE = '{0}' AND ORIGIN::varchar = '{1}'
 --#1001 updates a document ({0} set statement, {1} document id)
