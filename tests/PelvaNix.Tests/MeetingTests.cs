@@ -513,6 +513,12 @@ namespace PelvaNix.Tests
                 meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.DELETE, EXTERNAL_EMAIL_ID = "guest.70440@example.org" } }
             } } }));
             Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
+            // An edit with users checked (no SKIP_VALIDATION) is refused with the organiser rule alone (MEETING #14 read).
+            Assert.Equal("The meeting must keep an organiser who has accepted it.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId },
+                meetingUsers = new List<MeetingUser> { new MeetingUser { OPERATION_ID = (int)CEnumerator.Operation.ADD, LOGIN_NAME = sUser, USER_TYPE = (int)CEnumerator.UserType.Invitee } }
+            } } })));
 
             // Closed while saved, the meeting is completed: its users are not changed, nor is it edited.
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Close));

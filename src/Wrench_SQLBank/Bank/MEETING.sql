@@ -248,6 +248,8 @@ SELECT C.COMMENT_ID, C.MINUTES_ID, C.COMMENTS, C.OPERATION_TYPE, C.USER_ID, C.CO
 FROM MEETING_MINUTES_COMMENTS C JOIN MEETING_MINUTES M ON M.MINUTES_ID = C.MINUTES_ID WHERE M.MEETING_ID = {0} ORDER BY C.COMMENT_ID
 --#3@CMeeting.4 ValidateUpdateMeeting: the users of meeting {0} as stored (the caller keeps LOGIN_NAME, USER_TYPE, CREATED_BY, STATUS)
 SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, CREATED_BY, STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} ORDER BY USER_TYPE, LOGIN_NAME
+--#14@CMeeting.4 ValidateUpdateMeeting: the status of meeting {0} (the caller keeps STATUS and refuses, 107, a Completed, Cancelled or Closed meeting), read when no user of type 2 is left
+SELECT MEETING_ID, STATUS FROM MEETING_HEADER WHERE MEETING_ID = {0}
 --#55@CMeeting.4 ValidateUpdateMeeting: the external users of meeting {0} as stored (EXTERNAL_EMAIL_ID, USER_TYPE), as GetMeetingDetails' #55
 SELECT MEETING_ID, EXTERNAL_EMAIL_ID, USER_TYPE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0}
 --#5@CMeeting.26 ProcessMomEscalation TriggerMeetingMomMailToEscalationPreference: the escalations of meeting {1} to user {2} take the set statement {0} (MINUTES_ESCALATION_STATUS 1 once mailed)
