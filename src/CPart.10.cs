@@ -243,15 +243,15 @@ namespace PelvaNix
 
 
                     //Add Source Vendors
-                    for (int i = 0; i < oPart.PartSourceVendorDetails.Count; ++i)
+                    for (int i = 0; i < oAddPartSourceVendorDetails.Count; ++i)
                     {
                         dsParms = null;
                         CSQLManager.MakeParm(ref dsParms, "PART_ID", CEnumerator.DBManager.DataTypes.DMNumber, iPID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                        CSQLManager.MakeParm(ref dsParms, "VENDOR_ID", CEnumerator.DBManager.DataTypes.DMNumber, oPart.PartSourceVendorDetails[i].VENDOR_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                        CSQLManager.MakeParm(ref dsParms, "PRIORITY", CEnumerator.DBManager.DataTypes.DMNumber, oPart.PartSourceVendorDetails[i].PRIORITY.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref dsParms, "VENDOR_ID", CEnumerator.DBManager.DataTypes.DMNumber, oAddPartSourceVendorDetails[i].VENDOR_ID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref dsParms, "PRIORITY", CEnumerator.DBManager.DataTypes.DMNumber, oAddPartSourceVendorDetails[i].PRIORITY.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         // REMARKS.ToString() throws when REMARKS is null. That exception reaches
                         // the catch below and is rethrown.
-                        CSQLManager.MakeParm(ref dsParms, "VENDOR_REMARKS", CEnumerator.DBManager.DataTypes.DMString, oPart.PartSourceVendorDetails[i].REMARKS.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref dsParms, "VENDOR_REMARKS", CEnumerator.DBManager.DataTypes.DMString, oAddPartSourceVendorDetails[i].REMARKS.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         oSQL.Add(CSQLManager.GetSQL("PART_SOURCE_VENDOR_DETAILS", dsParms));
                     }
                     // All statements go to ExecuteSQL in one call. If it does not report success,

@@ -182,6 +182,17 @@ namespace PelvaNix.Tests
             PartResponse oRefused = fnUpdate(new[] { 726009 });
             Assert.True(oRefused.ProcessDetails.All(p => p.ProcessStatus != 1));
             Assert.Contains("A document given with the part does not exist.", oRefused.ProcessDetails.SelectMany(p => p.Errors));
+            // Source vendors (origins of the vendor type, ORIGIN 1) are added by OPERATION_ID 14; a row taking off a vendor the part lacks (15) is not added with them.
+            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) VALUES (726101, 'Vendor A', 1), (726102, 'Vendor B', 1), (726103, 'Office', 0) ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Func<(int, int)[], PartResponse> fnVendors = aVendors => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartSourceVendorDetails = aVendors.Select(v => new PartSourceVendorDetails { VENDOR_ID = v.Item1, OPERATION_ID = v.Item2, PRIORITY = 1, REMARKS = "" }).ToList() } } });
+            PartResponse oVendors = fnVendors(new[] { (726101, 14), (726102, 15) });
+            Assert.True(oVendors.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oVendors.ProcessDetails.SelectMany(p => p.Errors)));
+            oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart });
+            Assert.Equal(new[] { "726101" }, oRead.DataList["PartVendors"].Select(r => r.Single(x => x.FieldName == "VENDOR_ID").Value.ToString()));
+            Assert.Contains("A source vendor given for the part is not a vendor.", fnVendors(new[] { (726103, 14) }).ProcessDetails.SelectMany(p => p.Errors));
+            Assert.Contains("A source vendor given is already a source of the part.", fnVendors(new[] { (726101, 14) }).ProcessDetails.SelectMany(p => p.Errors));
         }
     }
 }
