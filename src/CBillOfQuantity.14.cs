@@ -478,7 +478,7 @@ namespace PelvaNix
             {
                 // Builds the extra filter from the IDs of items marked for deletion. For example,
                 // deleted items 12 and 40 give " AND BID.BOQ_ITEM_ID IN(12,40)".
-                eCmdCode = " AND BID.BOQ_ITEM_ID IN(" + string.Join(",", obOQItems.Where(x => x.boqItemDetails.OPERATION_ID == (int)CEnumerator.DBManager.Operations.Delete).Select(b => b.boqItemDetails.BOQ_ITEM_ID).ToList().ToArray()) + ")";
+                eCmdCode = " AND BID.BOQ_ITEM_ID IN(" + string.Join(",", obOQItems.Where(x => x.boqItemDetails.OPERATION_ID == (int)CEnumerator.BillOfQuantity.Operations.DELETE).Select(b => b.boqItemDetails.BOQ_ITEM_ID).ToList().ToArray()) + ")";
                 olstParams = new List<string>();
                 olstParams.Add(eCmdCode);
                 // The bill ID comes from the first item only, so every item in the list is
@@ -510,7 +510,7 @@ namespace PelvaNix
                 // order.
                 if (oBOQReOrder != null && oBOQReOrder.Count > 0)
                 {
-                    oBOQReOrder.AddRange(obOQItems.Where(x => x.boqItemDetails.OPERATION_ID != (int)CEnumerator.DBManager.Operations.Delete).ToList());
+                    oBOQReOrder.AddRange(obOQItems.Where(x => x.boqItemDetails.OPERATION_ID != (int)CEnumerator.BillOfQuantity.Operations.DELETE).ToList());
                 }
                 else
                 {

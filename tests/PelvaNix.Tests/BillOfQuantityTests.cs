@@ -159,6 +159,10 @@ namespace PelvaNix.Tests
             Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal("Works G1, revised", Field(Assert.Single(oItems.DataList["BOQ_ITEMS"]), "BOQ_ITEM_DESCRIPTION").ToString());
             Assert.EndsWith("to Works G1, revised", Scalar("SELECT LOG_DESCRIPTION FROM BOQ_OPERATION_LOG WHERE BOQ_ITEM_ID = {0}::int AND OPERATION_TYPE = 1", oFirst.boqItemDetails.BOQ_ITEM_ID.ToString()).ToString());
+            // ReOrderBOQItems puts the items to delete (OPERATION_ID 2) first, the deepest level first, then the others.
+            Func<BOQItem, int, BOQItem> fOp = (o, iOp) => new BOQItem { boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = iOp, BOQ_ID = iBOQ, BOQ_ITEM_ID = o.boqItemDetails.BOQ_ITEM_ID } };
+            List<BOQItem> oOrdered = oBOQ.ReOrderBOQItems(new List<BOQItem> { fOp(oFirst, 1), fOp(oImport[0], 2), fOp(oImport[1], 2) });
+            Assert.Equal(new[] { oImport[1], oImport[0], oFirst }.Select(o => o.boqItemDetails.BOQ_ITEM_ID), oOrdered.Select(o => o.boqItemDetails.BOQ_ITEM_ID));
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>

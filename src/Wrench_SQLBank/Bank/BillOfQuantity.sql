@@ -23,3 +23,5 @@ SELECT C.BOQ_ITEM_ID FROM BOQ_ITEM_DTL C WHERE C.BOQ_PARENT_ITEM_ID = {0}
 SELECT I.*, H.INT_REV_NO FROM BOQ_ITEM_DTL I JOIN BOQ_HDR H ON H.BOQ_ID = I.BOQ_ID WHERE I.BOQ_ITEM_ID = {0}
 --#15@CBillOfQuantity.3 UPDATE_BOQ_ITEM_DTL (ManageBOQ, edit): the BOQ item {1} takes the SET list {0}
 UPDATE BOQ_ITEM_DTL SET {0} WHERE BOQ_ITEM_ID = {1}
+--#1@CBillOfQuantity.14 RemovedBOQItems (ReOrderBOQItems): the items of BOQ {1} matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN(12,40)", the items to delete) with their LEVEL; {2}, the description field of the user's language, is not read
+SELECT BID.BOQ_ITEM_ID, BID.BOQ_PARENT_ITEM_ID, BID.LEVEL FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {1} {0}
