@@ -245,7 +245,7 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < ocop.copItems.Count; i++)
                     {
-                        if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.Operations.Add)
+                        if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.OperationType.Create)
                         {
                             // A new item id is drawn per added row; ids are consumed even if the
                             // save later fails.
@@ -305,7 +305,7 @@ namespace PelvaNix
                                 "COP_ITEM_ID", "", dsParm,
                                 "", false);
                         }
-                        else if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.Operations.Delete)
+                        else if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.OperationType.Delete)
                         {
                             lstAuxParms = new List<string>();
                             lstAuxParms.Add(ocop.copItems[i].COP_ITEM_ID.Value.ToString());
@@ -326,7 +326,7 @@ namespace PelvaNix
                                 "COP_ITEM_ID = " + ocop.copItems[i].COP_ITEM_ID + " AND COP_ID = " + copId,
                                 null, "", false);
                         }
-                        else if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.Operations.Update)
+                        else if (ocop.copItems[i].OPERATION_ID == (int)CEnumerator.OperationType.Update)
                         {
                             dsParm = new DataSet();
                             if (ocop.copItems[i].OPENING_QUANTITY != null)

@@ -129,6 +129,16 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The certifying amounts of the job orders go beyond the certification amount.");
             oJOC.OPERATION_ID = (int)CEnumerator.OperationType.Delete;
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copObjects = new List<CopObject> { oJOC } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // A line of its commitment (100 committed) is certified by it and read back; one going beyond what is left is refused.
+            TestSession.Query("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, QTY) VALUES (42000, 100) ON CONFLICT DO NOTHING RETURNING BOQ_ITEM_ID");
+            TestSession.Query("INSERT INTO COST_COMMITMENT_BOQ (COMMITMENT_BOQ_ID, COMMITMENT_ID, BOQ_ITEM_ID, QUANTITY, RATE) VALUES (42000, 42000, 42000, 100, 5) ON CONFLICT DO NOTHING RETURNING COMMITMENT_BOQ_ID");
+            System.Func<decimal, COP> fnLine = dQty => new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copItems = new List<CopItem> { new CopItem { OPERATION_ID = (int)CEnumerator.OperationType.Create, COMMITMENT_BOQ_ID = 42000, QUANTITY = dQty, OPENING_QUANTITY = 0, ITEM_SLNO = 1 } } };
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(fnLine(120m)));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The quantity goes beyond the committed quantity; 100"));
+            oBaton.Messages.Clear();
+            Assert.True(oCOPs.UpdateCOP(fnLine(30m)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(30m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oAttached.DataList["COP_ITEMS"]), "QUANTITY")));
             Assert.True(oCOPs.SubmitCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
             oBaton.Messages.Clear();
             Assert.True(oCOPs.RejectCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder, REJECT_REMARKS = "Quantities not agreed" } }) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
