@@ -958,6 +958,9 @@ namespace PelvaNix
                                     // UpdateTenderSettings' rights to update a tender (of a proposed or an existing contract): the right to edit tenders.
                                     case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER):
                                     case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_TENDER):
+                                    // Its rights for a category-2 tender, whose settings it guards as a site visit's: the same right.
+                                    case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_SITEVISIT):
+                                    case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_SITEVISIT):
                                         sUserAccess = "CAN_EDIT_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 217).ToString();
                                         break;

@@ -135,6 +135,9 @@ namespace PelvaNix.Tests
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
+            // Its settings, guarded as a site visit's (UPDATE_PROPOSED_CONTRACT_SITEVISIT), change under the same right to edit tenders.
+            Assert.True(oTender.UpdateTenderSettings(new Tender { tenderSettings = new TenderSettings { TENDER_ID = oReverse.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Site visit first" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Site visit first", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
             // ManageTenderBidEvaluators adds a bid evaluator to the draft (operation 49, the literal it adds with) under the project object type's
             // Edit right (MODIFY_TENDER_MANAGEMENT_TEAM; refused without it); GetTenderDetails reads it back.
             List<TenderBidEvaluators> loEvaluators = new List<TenderBidEvaluators> { new TenderBidEvaluators { OPERATION_ID = (int)CEnumerator.Tender.TenderBidEvaluatorsOperations.INSERT, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = oBaton.iUserId } };
