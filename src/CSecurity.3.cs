@@ -137,6 +137,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Submittal.Security.REMOVE_IN_AUTH):
                         // The full snag list access RemoveSnagGroup asks to remove a snag group is the Delete right, as RemoveNCRGroup asks Delete of an NCR group.
                         case nameof(CEnumerator.SnagList.Security.Full):
+                        // Removing an issue group (ValidateRemoveIssueGroup's TASK_MAKE) asks the same, as removing a snag or an NCR group does.
+                        case nameof(CEnumerator.IssueList.Security.TASK_MAKE):
 
                             sUserAccess = "CAN_DELETE";
                             if (eEntityTypeBaton == Objects.BOM)

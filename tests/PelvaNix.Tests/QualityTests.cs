@@ -102,10 +102,14 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The origin of the issue group does not exist." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
 
-            // RemoveIssueGroup is refused at its rights check (IssueList TASK_MAKE on the group, which maps to no rights field): both groups stay.
+            // RemoveIssueGroup asks the issue list's Delete right (IssueList TASK_MAKE on the group, as a snag or NCR group's removal asks Delete):
+            // refused without it, both groups stay; with it, the group goes.
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveIssueGroup(oGroup));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
             Assert.Equal(2, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Count);
+            Grant(oBaton, CEnumerator.Objects.IssueList, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
+            Assert.True(oDefects.RemoveIssueGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new object[] { "Snag-free rooms" }, Rows(oDefects.GetIssueGroupList(oByOrder), "GROUP_HEADER", oBaton).Select(r => r["GROUP_NAME"]));
 
             Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
             // An issue's category is of DefectType.Defect, as ValidateCreateIssue reads it; ValidateUpdateIssue read it as MasterType.CATEGORY, 2.
