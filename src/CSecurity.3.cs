@@ -194,6 +194,13 @@ namespace PelvaNix
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 73).ToString();
 
                             break;
+                        // Copying (PersonalFolderCopy's CanCopyPersonalFolder) is the copy right, CAN_COPY, as a genealogy node keeps it for its objects.
+                        case nameof(SecurityTypes.Copy):
+
+                            sUserAccess = "CAN_COPY";
+                            sMessage = CMsgManager.GetMessage(Modules.NONE, 65).ToString();
+
+                            break;
                         case nameof(SecurityTypes.Print):
                              
                             sUserAccess = "CAN_PRINT";

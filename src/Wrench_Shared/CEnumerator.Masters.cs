@@ -491,6 +491,8 @@ namespace Wrench_Shared
                 CreateChangeRequest = 78,
                 CreateChangeOrder = 79,
                 ApproveRejectChangeOrder = 80,
+                // The copy right of an object type (CAN_COPY), which PersonalFolderCopy checks as CanCopyPersonalFolder.
+                Copy = 81,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

@@ -326,6 +326,8 @@ namespace Wrench_Shared
                 Create = ADD_PERSONAL_FOLDER,
                 Edit = PersonalFolderUpdate,
                 Delete = GroupFolderDelete,
+                /// <summary>The right to copy a personal folder (CanCopyPersonalFolder): the Copy right of personal folder objects.</summary>
+                Copy = CanCopyPersonalFolder,
             }
             /// <summary>SqlId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SqlId

@@ -156,7 +156,7 @@ namespace PelvaNix.Tests
             oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
             // The create is refused at its rights check and writes nothing; the template is then written as it writes it.
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given") && m.Message.EndsWith(" on masters objects."));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given the right all", StringComparison.OrdinalIgnoreCase) && m.Message.EndsWith(" on masters objects."));
             string sCode = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"].ToString();
             Assert.Null(Scalar("SELECT TEMPLATE_ID FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_CODE = {0}", sCode));
             string sTemplateId = Template(sCode, "Drawing numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");

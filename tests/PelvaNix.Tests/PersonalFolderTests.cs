@@ -27,12 +27,16 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>The personal folder rights (master level: create, edit, delete) granted to ADMIN, as the create and change checks read them.</summary>
-        private static void GrantFolderRights(string sToken)
+        private static void GrantFolderRights(string sToken, params CEnumerator.Masters.Security[] aeMore)
         {
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
             GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.PersonalFolder, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.Delete);
+            if (aeMore.Length > 0)
+            {
+                GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.PersonalFolder, "ADMIN", aeMore.Select(e => (int)e).ToArray());
+            }
         }
 
         private static PersonalFolderCreateRequest CreateRequest(string sToken, int iParent, string sName)
@@ -75,14 +79,19 @@ namespace PelvaNix.Tests
             Assert.Equal("Mine 95611-->Reports 95611", oHeader["FOLDER_STRING"].ToString());
             Assert.Equal("2", oHeader["LEVEL_NUMBER"].ToString());
 
-            // Copying asks the right CanCopyPersonalFolder, which maps to no rights field: the copy is refused and nothing is copied.
+            // Copying asks the right CanCopyPersonalFolder, the copy right of personal folders: refused without it, nothing is copied; with it, the folder is copied.
             AddOwnFolder(95612);
-            ProcessResponse oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(new PersonalFolderCopyRequest { Token = sToken,
-                personalfolder = new List<PersonalFolder> { new PersonalFolder { PROCESS_ID = 1, personalFolderHeader = new PersonalFolderHeader { FOLDER_ID = iFolderId, PARENT_FOLDER_ID = 95612 } } } });
+            PersonalFolderCopyRequest oCopy = new PersonalFolderCopyRequest { Token = sToken,
+                personalfolder = new List<PersonalFolder> { new PersonalFolder { PROCESS_ID = 1, personalFolderHeader = new PersonalFolderHeader { FOLDER_ID = iFolderId, PARENT_FOLDER_ID = 95612 } } } };
+            ProcessResponse oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
             Assert.Equal(-1, oCopied.ProcessDetails.Last().ProcessStatus);
-            Assert.Contains(oCopied.ProcessDetails.Last().Errors, e => e.StartsWith("You have not been given the right CanCopyPersonalFolder on "));
+            Assert.Contains(oCopied.ProcessDetails.Last().Errors, e => e.StartsWith("You have not been given the right to copy on "));
             Assert.Empty(oCopied.ObjectInfo);
             Assert.Equal("1", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
+            GrantFolderRights(sToken, CEnumerator.Masters.Security.Copy);
+            oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
+            Assert.True(oCopied.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oCopied.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
         }
             [Fact]
         public void DetailsRequestWithoutFetchModeIsRefused()
