@@ -137,6 +137,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Submittal.Security.REMOVE_IN_AUTH):
                         // The full snag list access RemoveSnagGroup asks to remove a snag group is the Delete right, as RemoveNCRGroup asks Delete of an NCR group.
                         case nameof(CEnumerator.SnagList.Security.Full):
+                        // Removing an issue group (ValidateRemoveIssueGroup's TASK_MAKE) asks the same, as removing a snag or an NCR group does.
+                        case nameof(CEnumerator.IssueList.Security.TASK_MAKE):
 
                             sUserAccess = "CAN_DELETE";
                             if (eEntityTypeBaton == Objects.BOM)
@@ -190,6 +192,13 @@ namespace PelvaNix
 
                             sUserAccess = "CAN_RELEASE";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 73).ToString();
+
+                            break;
+                        // Copying (PersonalFolderCopy's CanCopyPersonalFolder) is the copy right, CAN_COPY, as a genealogy node keeps it for its objects.
+                        case nameof(SecurityTypes.Copy):
+
+                            sUserAccess = "CAN_COPY";
+                            sMessage = CMsgManager.GetMessage(Modules.NONE, 65).ToString();
 
                             break;
                         case nameof(SecurityTypes.Print):
@@ -958,6 +967,9 @@ namespace PelvaNix
                                     // UpdateTenderSettings' rights to update a tender (of a proposed or an existing contract): the right to edit tenders.
                                     case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER):
                                     case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_TENDER):
+                                    // Its rights for a category-2 tender, whose settings it guards as a site visit's: the same right.
+                                    case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_SITEVISIT):
+                                    case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_SITEVISIT):
                                         sUserAccess = "CAN_EDIT_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 217).ToString();
                                         break;
