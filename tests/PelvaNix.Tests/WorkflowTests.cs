@@ -474,6 +474,24 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void RoutingEntryOfADocumentUnderReviewIsClosed()
+        {
+            // RUN_CLOSE closes the entry (BIZ #1004@CWorkflow.27: notified, with its comment and closing time), and the entry leaves
+            // the document's active stages (BIZ #1021@CWorkflow.27, which had no text); a second close is refused.
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(76340, CEnumerator.Document.Status.UnderReview);
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
+            Assert.Equal(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("1 1 0", Scalar("SELECT H.STATUS || ' ' || (H.CLOSED_ON IS NOT NULL)::int || ' ' || S.IS_ACTIVE FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGES S ON S.ROUTING_ID = H.ROUTING_ID AND S.ROUTING_SUB_ID = H.ROUTING_SUB_ID WHERE H.ROUTING_ID = {0} AND H.ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(1, Convert.ToInt32(oRouting.Tables[0].Rows[0]["STATUS"]));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("Administrator is not an available resource of this workflow step.", Messages(oBaton));
+        }
+
+        [Fact]
         public void RoutingMessagesOfOneDocumentAreHandedBack()
         {
             // GetWFRoutingMessages copies the routing subject and message GetRoutingMessages builds for one object back onto its
