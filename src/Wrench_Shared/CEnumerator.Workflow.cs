@@ -323,7 +323,8 @@ namespace Wrench_Shared
                 GeneratedForwarded = 48,
                 HOLD = 49,
                 Hold = HOLD,
-                HoldStage = 50,
+                // ValidateActivateDeActivateStage reads a stage deactivation (ValidateWFOperations' DE_ACTIVATE_STAGE) as HoldStage.
+                HoldStage = DE_ACTIVATE_STAGE,
                 INITIALISE_EXE_SEQ = 51,
                 Initiate = 52,
                 INSERT = ASSIGN,
@@ -386,7 +387,8 @@ namespace Wrench_Shared
                 RUN_BREAK = 100,
                 RUN_CLOSE = CLOSE_ROUTE,
                 RUN_COMPLETE = COMPLETE,
-                RUN_DE_ACTIVATE_STAGE = 103,
+                // WFOperations hands a stage deactivation on as this; GetInputSchema, ValidateInputData and ValidateWFOperations know it as DE_ACTIVATE_STAGE.
+                RUN_DE_ACTIVATE_STAGE = DE_ACTIVATE_STAGE,
                 // GetInputSchema/ValidateInputData take a delegation as ProcessManager_Delegation: its input is the one ProcessDelegation reads.
                 RUN_DELEGATION = ProcessManager_Delegation,
                 RUN_FLUSH = FLUSH_WF,
@@ -409,7 +411,7 @@ namespace Wrench_Shared
                 SET_COMPLETE = CANCEL,
                 Spoilback = 122,
                 StageActivate = 123,
-                StageDeactivate = 124,
+                StageDeactivate = DE_ACTIVATE_STAGE,
                 START = 125,
                 Start = START,
                 StartWorkflow = ASSIGN,
@@ -425,7 +427,7 @@ namespace Wrench_Shared
                 WFApproval = 135,
                 WFProcessList = 136,
                 WorkflowActivateStage = 137,
-                WorkflowDeActivateStage = 138,
+                WorkflowDeActivateStage = DE_ACTIVATE_STAGE,
                 WorkflowMiddleToApproval = 139,
             }
             /// <summary>OutboxStatus values as the callers name them; spellings of one name are aliases.</summary>

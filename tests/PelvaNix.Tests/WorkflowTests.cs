@@ -380,6 +380,17 @@ namespace PelvaNix.Tests
             Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
 
+            // Nor is its stage held (RUN_DE_ACTIVATE_STAGE reads the run, BIZ_WORKFLOW #3): only a sequential workflow's, a type
+            // GetWorkflowType never answers; an unknown run is refused.
+            oBaton.Messages.Clear();
+            DataSet oHoldStage = Input(oWorkflow, Operations.RUN_DE_ACTIVATE_STAGE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 1));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DE_ACTIVATE_STAGE, ref oHoldStage));
+            Assert.Equal("Holding a stage is possible only on a sequential workflow: this workflow is not sequential.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oHoldStage.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"] = 999999;
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DE_ACTIVATE_STAGE, ref oHoldStage));
+            Assert.Equal("The workflow run was not found, or the type of its object is not known.", Messages(oBaton));
+
             // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.20) and resumes only an approved or released document.
             oBaton.Messages.Clear();
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
