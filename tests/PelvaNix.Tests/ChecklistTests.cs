@@ -304,6 +304,9 @@ namespace PelvaNix.Tests
             // The automatic assignment refuses a request with no object.
             Assert.Contains("The request holds no object to assign checklists to.", oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken,
                 checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
+            // An object with no rules of its own falls back to the library's rules that no node restricts (#9@CChecklist.13): none is met.
+            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> {
+                new ChecklistTransaction { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 } } } }));
             Assert.Equal(2, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"].Count);
             int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
                 + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));

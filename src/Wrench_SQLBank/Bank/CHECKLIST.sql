@@ -76,6 +76,8 @@ WHERE A.OBJECT_ID = {0} AND A.OBJECT_TYPE = {1} AND A.IS_ACTIVE = 1
 --#3@CChecklist.13 CHECKLIST_AUTO_ASGN_LIB_IDOC: the document rules of the checklists that may be assigned to a document, on its genealogy node or on none ({0} document id; a new assignment takes the rule's RECURRING_TYPE)
 SELECT R.CHECKLIST_ID, R.RULE_ID, R.RULE_TEXT, R.RECURRING_TYPE FROM CHECKLIST_RULE_HEADER R
 WHERE R.OBJECT_TYPE = 0 AND EXISTS (SELECT 1 FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND (R.GENO_KEY IS NULL OR R.GENO_KEY = D.GENO_KEY))
+--#9@CChecklist.13 CHK_LST_AUTO_ASGN_LIB: the fallback when an object has no rules of its own (#3@CChecklist.13, its node's or none): the library's rules of object type {0} that no genealogy node restricts (a new assignment takes the rule's RECURRING_TYPE)
+SELECT R.CHECKLIST_ID, R.RULE_ID, R.RULE_TEXT, R.RECURRING_TYPE FROM CHECKLIST_RULE_HEADER R WHERE R.OBJECT_TYPE = {0} AND R.GENO_KEY IS NULL
 --#8@CChecklist.13 CHK_LST_AUTO_ASGN: the checklist assignments of an object that are not inactive ({0} object id, {1} object type, {2} the inactive state)
 SELECT A.CHECKLIST_ASSIGN_ID, A.CHECKLIST_ID, A.OBJECT_ID, A.OBJECT_TYPE FROM CHECKLIST_ASSIGNMENT_HDR A WHERE A.OBJECT_ID = {0} AND A.OBJECT_TYPE = {1} AND A.IS_ACTIVE <> {2}
 --#1@CChecklist.19 GetCheckListCriteria CHECKLIST_CRITERIA: the properties a checklist rule's conditions can name, standard (PROPERTY_TYPE 1, PROPERTY_MASTER) and the custom characteristics of each object type (2), as GetCheckListRules and GenerateRuleText read them ({0} the caller's filter condition, " AND (...)" or empty; {1} the display name column of the user's language; {2} the description column, which neither table keeps)
