@@ -380,6 +380,17 @@ namespace PelvaNix.Tests
             Assert.Equal("The input is missing or not valid.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
 
+            // Nor is its stage held (RUN_DE_ACTIVATE_STAGE reads the run, BIZ_WORKFLOW #3): only a sequential workflow's, a type
+            // GetWorkflowType never answers; an unknown run is refused.
+            oBaton.Messages.Clear();
+            DataSet oHoldStage = Input(oWorkflow, Operations.RUN_DE_ACTIVATE_STAGE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 1));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DE_ACTIVATE_STAGE, ref oHoldStage));
+            Assert.Equal("Holding a stage is possible only on a sequential workflow: this workflow is not sequential.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oHoldStage.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"] = 999999;
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DE_ACTIVATE_STAGE, ref oHoldStage));
+            Assert.Equal("The workflow run was not found, or the type of its object is not known.", Messages(oBaton));
+
             // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.20) and resumes only an approved or released document.
             oBaton.Messages.Clear();
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
@@ -471,6 +482,24 @@ namespace PelvaNix.Tests
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && Convert.ToInt32(r["ROUTE_SUB_TYPE"]) == (int)CEnumerator.Workflow.ResourceType.Resource);
+        }
+
+        [Fact]
+        public void RoutingEntryOfADocumentUnderReviewIsClosed()
+        {
+            // RUN_CLOSE closes the entry (BIZ #1004@CWorkflow.27: notified, with its comment and closing time), and the entry leaves
+            // the document's active stages (BIZ #1021@CWorkflow.27, which had no text); a second close is refused.
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(76340, CEnumerator.Document.Status.UnderReview);
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
+            Assert.Equal(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("1 1 0", Scalar("SELECT H.STATUS || ' ' || (H.CLOSED_ON IS NOT NULL)::int || ' ' || S.IS_ACTIVE FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGES S ON S.ROUTING_ID = H.ROUTING_ID AND S.ROUTING_SUB_ID = H.ROUTING_SUB_ID WHERE H.ROUTING_ID = {0} AND H.ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(1, Convert.ToInt32(oRouting.Tables[0].Rows[0]["STATUS"]));
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("Administrator is not an available resource of this workflow step.", Messages(oBaton));
         }
 
         [Fact]
