@@ -1138,10 +1138,11 @@ namespace Wrench_Shared
             public enum OriginType
             {
                 // ValidateCreateTask and ValidateUpdateTask read one DOC_ORGIN_CODE (a DOC_ORG_MSTR id) as CUSTOMER/OTHERS and as
-                // Client/Office against the same tables; the vendor type is 1, as CMaster.69 and Master.Origins.Vendor write it.
-                CUSTOMER = 2,
+                // Client/Office against the same tables; the vendor type is 1, as CMaster.69 and Master.Origins.Vendor write it, and
+                // the customer type 3, as CMaster.4 numbers DOC_ORG_MSTR (2 is the approver).
+                CUSTOMER = 3,
                 Client = CUSTOMER,
-                DISCIPLINE = 3,
+                DISCIPLINE = 7,
                 Discipline = DISCIPLINE,
                 Facility = 4,
                 INTERNAL = 5,
