@@ -1200,6 +1200,12 @@ namespace PelvaNix
                                         sUserAccess = "CAN_START_WORKFLOW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 82).ToString();
                                         break;
+                                    // Attaching related files to a task (ValidateCreateRelatedFile, CWorkBreakdownStructure.101) is the right
+                                    // AddRelatedFiles is on a document: adding related files.
+                                    case nameof(CEnumerator.Task.Security.AttachRelatedItem):
+                                        sUserAccess = "CAN_ADD_RELATED_FILES";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 116).ToString();
+                                        break;
                                     // Maintaining the check points of a task's checklist (ValidateManageManualCheckpointAssignment) is the
                                     // right a document's MAINTAIN_CHECKPOINTS is there: updating its checklists.
                                     case nameof(CEnumerator.Task.Security.MANAGE_CHECKLIST):

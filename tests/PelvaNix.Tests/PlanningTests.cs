@@ -1747,6 +1747,35 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 24: ManageTask's update relates files to a task (TASK_RELATED_FILES, with the task AttachRelatedItem right, a document's
+        /// AddRelatedFiles), read back by GetTaskDetails' RelatedFiles; a file related twice is refused.
+        /// </summary>
+        [Fact]
+        public void TaskUpdateRelatesFiles()
+        {
+            CBaton oBaton = SignedInAs(76040, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 76041, 76040, "RLF");
+            GrantTaskRights(76044, 76050, sUser, CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit, CEnumerator.Task.Security.AttachRelatedItem);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 76050, out int iTaskId), oBaton);
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (76040, 'plan.pdf'), (76041, 'photo.jpg') RETURNING FILE_ID");
+            oBaton.Messages.Clear();
+            foreach (int iFileId in new[] { 76040, 76041, 76041 })
+            {
+                DataSet oInput = TaskUpdate(oWBS, iTaskId, "Pour", "TASK_NAME", "Pour");
+                DataRow oFile = oInput.Tables["INPUT_TASK_RELATED_FILE_CREATE"].NewRow();
+                oFile["PROCESS_ID"] = 1;
+                oFile["FILE_ID"] = iFileId;
+                oInput.Tables["INPUT_TASK_RELATED_FILE_CREATE"].Rows.Add(oFile);
+                Assert.True((oWBS.ManageTask(ref oInput, TaskOperations.Update) == ReturnCode.Success) == (oBaton.Messages.Count == 0), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Equal("The file is already related to the task.", oBaton.Messages[0].ToString());
+            DataSet oDetails = null;
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.RelatedFiles }, ref oDetails, iTaskId), oBaton);
+            Assert.Equal("76040,76041", string.Join(",", oDetails.Tables["RELATED_FILE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["FILE_ID"])));
+        }
+
+        /// <summary>
         /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
         /// </summary>
         [Fact]
