@@ -1172,12 +1172,16 @@ namespace PelvaNix.Tests
             DataSet oMoveUnderBuild = TaskUpdate(oWBS, iSurvey, "Survey", "PARENT_ID", iBuild);
             Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
             Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
-            // A move out of a summary task (PasteTask, CUT_COPY 0) stops at TASK #1022 (the old parent's summary field, not written): what it moved is rolled back.
-            DataSet oMoveOut = oWBS.GetSchemaPasteTask();
-            oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iPour, 0, iWBSId, iFinish);
-            oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
-            Assert.NotEqual(ReturnCode.Success, oWBS.PasteTask(oMoveOut));
-            Assert.Equal("Pour " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
+            // A move out of a summary task (PasteTask, CUT_COPY 0) resets the old parent's summary field (TASK #1022), which stays a summary task while Survey is under it;
+            // the move of its last task stops at the read of a task left under it (no row: TASK 515) after its transaction began: what it moved is rolled back.
+            foreach (int iTask in new[] { iPour, iSurvey })
+            {
+                DataSet oMoveOut = oWBS.GetSchemaPasteTask();
+                oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iTask, 0, iWBSId, iFinish);
+                oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
+                Assert.True((oWBS.PasteTask(oMoveOut) == ReturnCode.Success) == (iTask == iPour), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Equal("Pour " + iFinish + ",Survey " + iBuild + " 1", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
 
             DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
             DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();

@@ -31,6 +31,8 @@ WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UN
 WITH RECURSIVE T AS (SELECT D.* FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.* FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID) SELECT * FROM T ORDER BY SLNO
 --#1003@CWorkBreakdownStructure sets the columns of a task ({0} SET list, {1} TASK_ID)
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
+--#1022 PasteTask, after a task is moved away from its summary task {1}: resets the old parent's summary field ({0} the SET list of its rolled-up progress, status and dates): it stays a summary task only while a task is under it
+UPDATE WBS_DETAILS SET {0}, IS_SUMMARY = CASE WHEN EXISTS (SELECT 1 FROM WBS_DETAILS C WHERE C.PARENT_ID = {1}) THEN IS_SUMMARY ELSE 0 END WHERE TASK_ID = {1}
 --#387 PasteTask: the external links of task {0} (EXT_LINK_ID, EXT_LINK_TYPE, REF_OBJECT_ID, REF_OBJECT_TYPE are read)
 SELECT * FROM WBS_TASK_EXTERNAL_LINKS WHERE TASK_ID = {0}::int
 --#5@CTransmittal.19 ManageTransmitalQueue (TaskDetailForBackUserModification): task {0} with its workflow team, whether it is a document task and its document node, narrowed by the caller to the fields it reads
