@@ -1757,7 +1757,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void TaskUpdateRelatesFiles()
         {
-            CBaton oBaton = SignedInAs(76040, out string sUser);
+            CBaton oBaton = SignedInAs(76040, out string sUser, true);
             int iWBSId = WBSForTasks(oBaton, sUser, 76041, 76040, "RLF");
             GrantTaskRights(76044, 76050, sUser, CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit, CEnumerator.Task.Security.AttachRelatedItem);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
