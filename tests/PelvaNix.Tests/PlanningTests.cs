@@ -1172,12 +1172,16 @@ namespace PelvaNix.Tests
             DataSet oMoveUnderBuild = TaskUpdate(oWBS, iSurvey, "Survey", "PARENT_ID", iBuild);
             Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
             Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
-            // A move out of a summary task (PasteTask, CUT_COPY 0) stops at TASK #1022 (the old parent's summary field, not written): what it moved is rolled back.
-            DataSet oMoveOut = oWBS.GetSchemaPasteTask();
-            oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iPour, 0, iWBSId, iFinish);
-            oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
-            Assert.NotEqual(ReturnCode.Success, oWBS.PasteTask(oMoveOut));
-            Assert.Equal("Pour " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString()));
+            // A move out of a summary task (PasteTask, CUT_COPY 0) resets the old parent's summary field (TASK #1022), which stays a summary task while Survey is under it;
+            // the move of its last task stops at the read of a task left under it (no row: TASK 515) after its transaction began: what it moved is rolled back.
+            foreach (int iTask in new[] { iPour, iSurvey })
+            {
+                DataSet oMoveOut = oWBS.GetSchemaPasteTask();
+                oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iTask, 0, iWBSId, iFinish);
+                oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
+                Assert.True((oWBS.PasteTask(oMoveOut) == ReturnCode.Success) == (iTask == iPour), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Equal("Pour " + iFinish + ",Survey " + iBuild + " 1", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
 
             DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
             DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
@@ -1747,6 +1751,35 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 24: ManageTask's update relates files to a task (TASK_RELATED_FILES, with the task AttachRelatedItem right, a document's
+        /// AddRelatedFiles), read back by GetTaskDetails' RelatedFiles; a file related twice is refused.
+        /// </summary>
+        [Fact]
+        public void TaskUpdateRelatesFiles()
+        {
+            CBaton oBaton = SignedInAs(76040, out string sUser, true);
+            int iWBSId = WBSForTasks(oBaton, sUser, 76041, 76040, "RLF");
+            GrantTaskRights(76044, 76050, sUser, CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit, CEnumerator.Task.Security.AttachRelatedItem);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 76050, out int iTaskId), oBaton);
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (76040, 'plan.pdf'), (76041, 'photo.jpg') RETURNING FILE_ID");
+            oBaton.Messages.Clear();
+            foreach (int iFileId in new[] { 76040, 76041, 76041 })
+            {
+                DataSet oInput = TaskUpdate(oWBS, iTaskId, "Pour", "TASK_NAME", "Pour");
+                DataRow oFile = oInput.Tables["INPUT_TASK_RELATED_FILE_CREATE"].NewRow();
+                oFile["PROCESS_ID"] = 1;
+                oFile["FILE_ID"] = iFileId;
+                oInput.Tables["INPUT_TASK_RELATED_FILE_CREATE"].Rows.Add(oFile);
+                Assert.True((oWBS.ManageTask(ref oInput, TaskOperations.Update) == ReturnCode.Success) == (oBaton.Messages.Count == 0), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Equal("The file is already related to the task.", oBaton.Messages[0].ToString());
+            DataSet oDetails = null;
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.RelatedFiles }, ref oDetails, iTaskId), oBaton);
+            Assert.Equal("76040,76041", string.Join(",", oDetails.Tables["RELATED_FILE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["FILE_ID"])));
+        }
+
+        /// <summary>
         /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
         /// </summary>
         [Fact]
@@ -1781,6 +1814,8 @@ namespace PelvaNix.Tests
             Assert.Contains("The document genealogy level of the task does not exist.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE) VALUES ('VN67370') ON CONFLICT DO NOTHING RETURNING VENDOR_CODE");
             Succeeded(CreateTask(oWBS, iWBSId, "Survey VN67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 1; oRow["ORGIN_NAME_CODE"] = "VN67370"; }), oBaton);
+            // The seeded customer type 3 (CMaster.4's numbering) names a customer (it was read as a discipline).
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey C67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 3; oRow["ORGIN_NAME_CODE"] = "C67370"; }), oBaton);
         }
     
 
