@@ -107,10 +107,11 @@ namespace Wrench_Shared
             {
                 COMPLETE = 1,
             }
-            /// <summary>Roles values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Roles values as the callers name them; spellings of one name are aliases. INITIATOR is the TYPE of the
+            /// initiator's package user row, apart from the user types a package takes (Allocation 1-3, the lead reviewer's 4).</summary>
             public enum Roles
             {
-                INITIATOR = 1,
+                INITIATOR = 6,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
@@ -265,7 +266,7 @@ namespace Wrench_Shared
         /// <summary>PackageDetailsType values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageDetailsType
         {
-            DocReview = 1,
+            DocReview = Package.Roles.INITIATOR,
         }
 
         /// <summary>PackageHeader values as the callers name them; spellings of one name are aliases.</summary>

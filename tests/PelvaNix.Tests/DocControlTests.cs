@@ -703,6 +703,8 @@ namespace PelvaNix.Tests
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
             oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
+            // The initiator is also a Lead user: its own row's TYPE had Lead's 1, so every update threw on the two rows.
+            oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Add("1", "ADMIN", ((int)CEnumerator.Package.Allocation.Lead).ToString(), "1", sDueOn);
             Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
 
