@@ -3560,6 +3560,8 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
 -- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS CONTENT_SEARCH_MODE integer, ADD COLUMN IF NOT EXISTS DT_SEARCH_APP_PATH varchar(1000),
+    ADD COLUMN IF NOT EXISTS DT_SEARCH_INDEX_REPOSITORY varchar(1000);   -- CSearch ContentSearch (ADMINISTRATION #15): 0 or none reads the vault's files, 1 the dtSearch index
 -- Job 48: the operation logs of risk registers and risks as CUtility.LogOperation writes them (ObjectType.RiskRegister/Risks).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, RISK_REGISTER_ID integer, INT_REV_NO integer, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer,
     LOG_DESCRIPTION varchar(4000), USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100));

@@ -1439,8 +1439,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CSearch.Search by content: where the content search refuses (here at the server's content-search settings,
-        /// ADMINISTRATION #15, not written), the search stops with its message and builds no query.
+        /// Job 34 CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
+        /// index (CONTENT_SEARCH_MODE 1), which the file manager does not support, the content search refuses and the search
+        /// stops with its message; reading the vault's files (none given), it goes on to SEARCH #106, not written.
         /// </summary>
         [Fact]
         public void ADocumentSearchStopsWhereItsContentSearchRefuses()
@@ -1451,10 +1452,22 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Clear();
             oInput.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add("1", "word");
             DataSet oResults = null;
+            Query("UPDATE SERVER_MST SET CONTENT_SEARCH_MODE = 1 WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            try
+            {
+                Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                    CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            }
+            finally
+            {
+                Query("UPDATE SERVER_MST SET CONTENT_SEARCH_MODE = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            }
+            Assert.Contains("does not support indexed search", Messages(oBaton));
+            Assert.DoesNotContain("The search failed", Messages(oBaton));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("The content search failed", Messages(oBaton));
-            Assert.DoesNotContain("The search failed", Messages(oBaton));
+            Assert.Contains("no query 106 for module SEARCH", Messages(oBaton));
         }
     }
 }
