@@ -178,11 +178,12 @@ namespace Wrench_Shared
                 DistributionWithoutSendCC = 2,
                 MultipleDoers = 3,
             }
-            /// <summary>Recipients values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>Recipients values as the callers name them; spellings of one name are aliases. TRANS_TO_CC_DL_DET.TO_CC_DL as
+            /// the transmittal search reads it (CSearch.9: 0 a To recipient, 1 a CC one; WrenchXchange reads 0 as a user too).</summary>
             public enum Recipients
             {
                 CC = 1,
-                To = 2,
+                To = 0,
             }
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security

@@ -351,6 +351,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sTransId = oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString();
             Query("UPDATE TRANSMITTAL_MST SET TRANS_STATUS = 1, RELEASED_BY = 'RELEASER', RELEASED_ON = '2026-12-10' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+            // The To recipient is kept as TO_CC_DL 0, as the transmittal search reads it (it was 2, WrenchXchange's user group).
+            Assert.Equal("0", Scalar("SELECT TO_CC_DL FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN'", sTransId).ToString());
 
             DataSet oAck = oTransmittal.GetSchemaAcknowledge();
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-09 10:00:00", "received", "R1");
