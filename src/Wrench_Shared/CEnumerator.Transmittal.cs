@@ -226,8 +226,9 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                ACKNOWLEDGED = 4,
-                CLOSED = 2,
+                // TRANS_STATUS 2: the acknowledged transmittal the customer workspace update asks for (CTransmittal.18's literal).
+                ACKNOWLEDGED = 2,
+                CLOSED = 3,
                 Distribute = RELEASED,
                 RELEASED = 1,
                 Released = RELEASED,
@@ -330,7 +331,7 @@ namespace Wrench_Shared
             /// <summary>TransmittalStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmittalStatus
             {
-                Acknowledged = 4,
+                Acknowledged = Status.ACKNOWLEDGED,
             }
             /// <summary>TransmittalVersion values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmittalVersion

@@ -364,7 +364,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal(((int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged).ToString(), oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
+            // Acknowledged is TRANS_STATUS 2, the status the customer workspace update asks of an acknowledged transmittal (CTransmittal.18).
+            Assert.Equal("2", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
 
             // A recipient who did not create it reads it too (MODULE_TRANSMITTAL #5); one neither its creator nor its recipient is refused.
