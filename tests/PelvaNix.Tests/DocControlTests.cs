@@ -351,6 +351,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sTransId = oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString();
             Query("UPDATE TRANSMITTAL_MST SET TRANS_STATUS = 1, RELEASED_BY = 'RELEASER', RELEASED_ON = '2026-12-10' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+            // The To recipient is kept as TO_CC_DL 0, as the transmittal search reads it (it was 2, WrenchXchange's user group).
+            Assert.Equal("0", Scalar("SELECT TO_CC_DL FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0} AND USER_ID = 'ADMIN'", sTransId).ToString());
 
             DataSet oAck = oTransmittal.GetSchemaAcknowledge();
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-09 10:00:00", "received", "R1");
@@ -362,7 +364,8 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal(((int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged).ToString(), oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
+            // Acknowledged is TRANS_STATUS 2, the status the customer workspace update asks of an acknowledged transmittal (CTransmittal.18).
+            Assert.Equal("2", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
 
             // A recipient who did not create it reads it too (MODULE_TRANSMITTAL #5); one neither its creator nor its recipient is refused.
@@ -703,6 +706,8 @@ namespace PelvaNix.Tests
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
             oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
+            // The initiator is also a Lead user: its own row's TYPE had Lead's 1, so every update threw on the two rows.
+            oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Add("1", "ADMIN", ((int)CEnumerator.Package.Allocation.Lead).ToString(), "1", sDueOn);
             Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
 
@@ -1437,8 +1442,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CSearch.Search by content: where the content search refuses (here at the server's content-search settings,
-        /// ADMINISTRATION #15, not written), the search stops with its message and builds no query.
+        /// Job 34 CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
+        /// index (CONTENT_SEARCH_MODE 1), which the file manager does not support, the content search refuses and the search
+        /// stops with its message; reading the vault's files (none given), it goes on to SEARCH #106, not written.
         /// </summary>
         [Fact]
         public void ADocumentSearchStopsWhereItsContentSearchRefuses()
@@ -1449,10 +1455,22 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Clear();
             oInput.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add("1", "word");
             DataSet oResults = null;
+            Query("UPDATE SERVER_MST SET CONTENT_SEARCH_MODE = 1 WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            try
+            {
+                Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                    CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
+            }
+            finally
+            {
+                Query("UPDATE SERVER_MST SET CONTENT_SEARCH_MODE = NULL WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            }
+            Assert.Contains("does not support indexed search", Messages(oBaton));
+            Assert.DoesNotContain("The search failed", Messages(oBaton));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("The content search failed", Messages(oBaton));
-            Assert.DoesNotContain("The search failed", Messages(oBaton));
+            Assert.Contains("no query 106 for module SEARCH", Messages(oBaton));
         }
     }
 }
