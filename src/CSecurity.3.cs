@@ -1183,6 +1183,8 @@ namespace PelvaNix
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 66).ToString();
                                         break;
                                     case nameof(SecurityTypes.Edit):
+                                    // Setting the spread of a task's booking (ValidateManageResDistributionDetails asks ApplyBaseline) is editing the task, as BaselineWBS asks the WBS's Edit right.
+                                    case nameof(CEnumerator.Task.Security.ApplyBaseline):
                                         sUserAccess = "CAN_EDIT";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
                                         break;

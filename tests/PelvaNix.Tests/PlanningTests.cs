@@ -1744,6 +1744,12 @@ namespace PelvaNix.Tests
             oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 1, new DateTime(2026, 3, 2), 17m);
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageResDistributionDetails(oSpread));
             Assert.Contains("The budgeted hours of a date are more than the budgeted hours of the booking.", oBaton.Messages.Select(m => m.ToString()));
+            // Within the booking's hours the spread is written (its ApplyBaseline right is the task's Edit right) and read back.
+            oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows[0]["BUDGETED_DURATION"] = 9m;
+            oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 2, new DateTime(2026, 3, 3), 7m);
+            Succeeded(oWBS.ManageResDistributionDetails(oSpread), oBaton);
+            Succeeded(oWBS.GetResourceLoadingDetails(Convert.ToInt32(oBookings.Rows[0][0]), ref oRead), oBaton);
+            Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
         }
 
         /// <summary>
