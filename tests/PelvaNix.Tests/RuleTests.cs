@@ -297,6 +297,17 @@ namespace PelvaNix.Tests
             TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 2 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
             oWBS.CreateTaskRule(oTaskRules);
             Assert.Equal(4, Convert.ToInt32(TestSession.Scalar("SELECT SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Rule4'", iTaskId.ToString())));
+            // Milestones under a parent rule: refused on a percentage task (TASKMANAGER 281); on a quantity task they take
+            // the serial numbers after the parent's others (#171).
+            foreach ((string sStep, int iType) in new[] { ("Pour A", 2), ("Pour A", 3), ("Pour B", 3) })
+            {
+                TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = {1}::int WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString(), iType.ToString());
+                oCreate.Rows.Clear();
+                oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 9, oStored.Rows[0]["RULE_ID"], sStep);
+                oWBS.CreateTaskRule(oTaskRules);
+            }
+            Assert.Contains("A task measured in percentage takes no measurement items under a parent rule: 'Pour A'.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("1 Pour A,2 Pour B", TestSession.Scalar("SELECT string_agg(SL_NO || ' ' || RULE_DESCRIPTION, ',' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND PARENT_RULE_ID = {1}::int", iTaskId.ToString(), oStored.Rows[0]["RULE_ID"].ToString()));
         }
     }
 }

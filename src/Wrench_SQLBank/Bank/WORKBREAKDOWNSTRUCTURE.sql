@@ -152,3 +152,5 @@ DELETE FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION WHERE WBS_TASK_GROUP_BOOKING_ID 
 DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKING_ID = {0}
 --#204@CWorkBreakdownStructure.80 ManageRuleDescription: the highest serial number of the rules of task {0} that have no parent rule, as MAX_SLNO (a milestone given no description and no parent is named "Rule" and that number plus one)
 SELECT max(SL_NO) AS MAX_SLNO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID IS NULL
+--#171@CWorkBreakdownStructure.111 CreateTaskRule: the highest serial number of the sub-rules of a parent rule on a task, as SL_NO ({0} TASK_ID, {1} PARENT_RULE_ID; a child row takes it plus one, 1 when there is none)
+SELECT max(SL_NO) AS SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1}
