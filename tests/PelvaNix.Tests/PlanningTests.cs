@@ -304,6 +304,9 @@ namespace PelvaNix.Tests
             DataSet oComparison = null;
             Succeeded(oProjects.GetResourceBookingComparison(iOrderId, "21200", ref oComparison), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oComparison.Tables["BOOKING_SUMMARY"].Rows.Cast<DataRow>().OrderBy(r => r["RESOURCE_ID"].ToString()).Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
+            DataSet oList = null;
+            Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
+            Assert.Equal(new[] { "21200 40", "21201 41" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")).OrderBy(s => s));
 
             // The hours of the first booking are spread over two dates (ManageResDistributionDetails), read back by GetResourceLoadingDetails;
             // a date with more hours than the booking has is refused.
