@@ -1732,8 +1732,11 @@ namespace PelvaNix.Tests
             DataSet oRead = null;
             Succeeded(oWBS.GetResourceLoadingDetails(oBookings.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToList(), ref oRead), oBaton);
             Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables["RES_LOADING_HDR"].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
-            Succeeded(oWBS.GetResourceLoadingList(iTaskId, ref oRead), oBaton);
-            Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+            foreach (bool bOfWBS in new[] { false, true })
+            {
+                Succeeded(bOfWBS ? oWBS.GetResourceLoadingList(iWBSId, new List<int> { iTaskId }, "", ref oRead) : oWBS.GetResourceLoadingList(iTaskId, ref oRead), oBaton);
+                Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+            }
 
             DataSet oBeta = oWBS.GetSchemaBetaDistributeResDetails();
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
