@@ -307,6 +307,11 @@ namespace PelvaNix.Tests
             DataSet oList = null;
             Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")).OrderBy(s => s));
+            // A role's actual hours on the project are read back by the role actual list and details.
+            TestSession.Query("INSERT INTO ORDER_GROUP_ACTUAL (ORDER_GROUP_ACTUAL_ID, ORDER_ID, GROUP_ID, ACTUAL_DATE, ACTUAL_DURATION) VALUES (21200, {0}::int, 21200, '2026-03-02', 6) RETURNING ORDER_GROUP_ACTUAL_ID", iOrderId.ToString());
+            Succeeded(oProjects.GetRoleActualDurationList(" AND ORDER_ID = " + iOrderId, ref oList), oBaton);
+            Succeeded(oProjects.GetRoleActualDurationDetails(21200, ref oDetails), oBaton);
+            Assert.Equal("21200 6,21200 6", Convert.ToInt32(oList.Tables[0].Rows[0]["GROUP_ID"]) + " " + Convert.ToDecimal(oList.Tables[0].Rows[0]["ACTUAL_DURATION"]).ToString("0") + "," + oDetails.Tables[0].Rows[0]["GROUP_ID"] + " " + Convert.ToDecimal(oDetails.Tables[0].Rows[0]["ACTUAL_DURATION"]).ToString("0"));
 
             // The hours of the first booking are spread over two dates (ManageResDistributionDetails), read back by GetResourceLoadingDetails;
             // a date with more hours than the booking has is refused.

@@ -6,3 +6,7 @@ SELECT COUNT(*) AS COUNT FROM ORDER_TENDER_INT_DISTRIBUTION_LIST WHERE USER_ID I
 SELECT COUNT(*) AS COUNT FROM USER_MSTR WHERE USER_ID IN ({0})
 --#3@CProjects.85 ManageTenderInternalDistributionList: takes user {1} off project {0}'s internal tender distribution list
 DELETE FROM ORDER_TENDER_INT_DISTRIBUTION_LIST WHERE ORDER_ID = {0} AND USER_ID = {1}
+--#227@CProjects.101 GetRoleActualDurationList: the actual durations roles booked on projects ({0} a condition on them that starts with AND, or nothing; as PRO #2 gives the resources')
+SELECT * FROM ORDER_GROUP_ACTUAL WHERE 1 = 1 {0} ORDER BY ACTUAL_DATE, ORDER_GROUP_ACTUAL_ID
+--#228@CProjects.101 GetRoleActualDurationDetails: an actual duration a role booked on a project ({0} ORDER_GROUP_ACTUAL_ID; as PRO #1 gives a resource's)
+SELECT A.*, O.ORDER_NO FROM ORDER_GROUP_ACTUAL A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE A.ORDER_GROUP_ACTUAL_ID = {0}
