@@ -304,6 +304,14 @@ namespace PelvaNix.Tests
             DataSet oComparison = null;
             Succeeded(oProjects.GetResourceBookingComparison(iOrderId, "21200", ref oComparison), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oComparison.Tables["BOOKING_SUMMARY"].Rows.Cast<DataRow>().OrderBy(r => r["RESOURCE_ID"].ToString()).Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
+            DataSet oList = null;
+            Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
+            Assert.Equal(new[] { "21200 40", "21201 41" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")).OrderBy(s => s));
+            // A role's actual hours on the project are read back by the role actual list and details.
+            TestSession.Query("INSERT INTO ORDER_GROUP_ACTUAL (ORDER_GROUP_ACTUAL_ID, ORDER_ID, GROUP_ID, ACTUAL_DATE, ACTUAL_DURATION) VALUES (21200, {0}::int, 21200, '2026-03-02', 6) RETURNING ORDER_GROUP_ACTUAL_ID", iOrderId.ToString());
+            Succeeded(oProjects.GetRoleActualDurationList(" AND ORDER_ID = " + iOrderId, ref oList), oBaton);
+            Succeeded(oProjects.GetRoleActualDurationDetails(21200, ref oDetails), oBaton);
+            Assert.Equal("21200 6,21200 6", Convert.ToInt32(oList.Tables[0].Rows[0]["GROUP_ID"]) + " " + Convert.ToDecimal(oList.Tables[0].Rows[0]["ACTUAL_DURATION"]).ToString("0") + "," + oDetails.Tables[0].Rows[0]["GROUP_ID"] + " " + Convert.ToDecimal(oDetails.Tables[0].Rows[0]["ACTUAL_DURATION"]).ToString("0"));
 
             // The hours of the first booking are spread over two dates (ManageResDistributionDetails), read back by GetResourceLoadingDetails;
             // a date with more hours than the booking has is refused.
@@ -1733,6 +1741,11 @@ namespace PelvaNix.Tests
             DataSet oRead = null;
             Succeeded(oWBS.GetResourceLoadingDetails(oBookings.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToList(), ref oRead), oBaton);
             Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables["RES_LOADING_HDR"].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+            foreach (bool bOfWBS in new[] { false, true })
+            {
+                Succeeded(bOfWBS ? oWBS.GetResourceLoadingList(iWBSId, new List<int> { iTaskId }, "", ref oRead) : oWBS.GetResourceLoadingList(iTaskId, ref oRead), oBaton);
+                Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+            }
 
             DataSet oBeta = oWBS.GetSchemaBetaDistributeResDetails();
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
@@ -1748,6 +1761,12 @@ namespace PelvaNix.Tests
             oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 1, new DateTime(2026, 3, 2), 17m);
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageResDistributionDetails(oSpread));
             Assert.Contains("The budgeted hours of a date are more than the budgeted hours of the booking.", oBaton.Messages.Select(m => m.ToString()));
+            // Within the booking's hours the spread is written (its ApplyBaseline right is the task's Edit right) and read back.
+            oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows[0]["BUDGETED_DURATION"] = 9m;
+            oSpread.Tables["INPUT_DISTRIBUTION_DETAILS"].Rows.Add(1, 2, new DateTime(2026, 3, 3), 7m);
+            Succeeded(oWBS.ManageResDistributionDetails(oSpread), oBaton);
+            Succeeded(oWBS.GetResourceLoadingDetails(Convert.ToInt32(oBookings.Rows[0][0]), ref oRead), oBaton);
+            Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
         }
 
         /// <summary>
