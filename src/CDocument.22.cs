@@ -92,7 +92,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oDsTmp, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 
                 //Can't add asso to a non existing document
-                if ((int)omCDBManager.GetFieldValue("DOC_INFO", "GENO_KEY", ref ilPPDID, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                if ((int)omCDBManager.GetFieldValue("DOC_INFO", "GENO_KEY", ref ilPPDID, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                     return slReturn;
@@ -104,7 +104,7 @@ namespace PelvaNix
                 if (ilPPDID < 1)
                 {
                     bIsRevision = false;
-                    if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "GENO_KEY", ref ilPPDID, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                    if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "GENO_KEY", ref ilPPDID, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                         return slReturn;
@@ -135,7 +135,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDsTmp, ("IDOC_ID"), CEnumerator.DBManager.DataTypes.Integer, ilDocId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsTmp, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             omCDBManager = new CDBManager(ref moBaton);
-                            if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                            if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                                 return slReturn;
@@ -148,7 +148,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDsTmp, ("IDOC_ID"), CEnumerator.DBManager.DataTypes.Integer, ilDocId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(ref oDsTmp, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         omCDBManager = new CDBManager(ref moBaton);
-                        if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                        if ((int)omCDBManager.GetFieldValue("DOC_INFO_REV", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                             return slReturn;
@@ -180,7 +180,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDsTmp, ("IDOC_ID"), CEnumerator.DBManager.DataTypes.Integer, ilDocId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsTmp, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             omCDBManager = new CDBManager(ref moBaton);
-                            if ((int)omCDBManager.GetFieldValue("DOC_INFO", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                            if ((int)omCDBManager.GetFieldValue("DOC_INFO", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                                 return slReturn;
@@ -193,7 +193,7 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDsTmp, ("IDOC_ID"), CEnumerator.DBManager.DataTypes.Integer, ilDocId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(ref oDsTmp, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         omCDBManager = new CDBManager(ref moBaton);
-                        if ((int)omCDBManager.GetFieldValue("DOC_INFO", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.NoRows)
+                        if ((int)omCDBManager.GetFieldValue("DOC_INFO", "VERSION_NO", ref ilVerNo, oDsTmp) == (int)CEnumerator.ReturnCode.Failure)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_Document, 258), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                             return slReturn;

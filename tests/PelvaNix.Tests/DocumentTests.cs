@@ -1530,10 +1530,10 @@ namespace PelvaNix.Tests
                 aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
                 aiFileIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
             }
-            string Associate(CEnumerator.Document.Association eType, int iFile = 1)
+            string Associate(CEnumerator.Document.Association eType, int iFile = 1, int iMainDocId = 0)
             {
                 DataSet oAsso = oDocument.GetSchemaAddAssoDocument();
-                oAsso.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], 0, DBNull.Value);
+                oAsso.Tables["INPUT_MAIN"].Rows.Add(1, iMainDocId > 0 ? iMainDocId : aiDocIds[0], 0, DBNull.Value);
                 DataRow oRow = oAsso.Tables["INPUT_DOC_ATTACHMENTS"].NewRow();
                 oRow["PROCESS_ID"] = 1;
                 oRow["ASSO_TYPE"] = (int)eType;
@@ -1547,6 +1547,8 @@ namespace PelvaNix.Tests
             Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
             Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
             Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
+            // An unknown main document is refused as such (its DOC_INFO look-up compared NoRows, which GetFieldValue never answers).
+            Assert.Contains("The document does not exist.", Associate(CEnumerator.Document.Association.derived_from, 1, 99971143));
             // In a folder of specters it is checked as adding a specter (here editing work in progress) and written.
             Query("UPDATE DP_LEVEL_DOC SET SPECTER_DISPOSITION = 1 WHERE GENO_KEY = 2 RETURNING GENO_KEY");
             string sSpecter;
