@@ -50,6 +50,11 @@ INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CO
 INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID, TIMESHEET_LEVEL_ID) VALUES (1, NULL, NULL);
 -- Documents: the genealogy root document folders are created under (CreateGenealogy takes a parent; nothing creates a root).
 INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, NULL, 0, 1, 'DOCUMENTS', 'Documents', '2');
+-- Its document-level settings (DP_LEVEL_DOC, defaults), which a folder takes from its parent as project levels do (CONFIG_MSTR
+-- object type 10, sub type 0, documents; CreateGenealogy -> InheritOrExtendGenealogySettings); Checkin reads INC_REV_NO_ON_REPLACE there.
+INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (2);
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE)
+    VALUES (4001, 'Revision raised on replace', 10, 0, 'DP_LEVEL_DOC', 'INC_REV_NO_ON_REPLACE', 2, '0');
 INSERT INTO WBS_COUNTERS (NEXT_WBS_ID, NEXT_OPERATION_LOG_ID, NEXT_BASELINE_ID) VALUES (1, 1, 1);
 -- Meetings: one counter row; a meeting type is not mandatory.
 INSERT INTO COUNTERS_MEETING (NEXT_MEETING_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MEETING);

@@ -103,7 +103,7 @@ namespace PelvaNix.Tests
             // The document has its own file record and its addition is logged.
             Assert.NotNull(Scalar("SELECT F.FILE_ID FROM FILE_INDEX F JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE D.IDOC_ID = {0}", sDocId));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}", sDocId));
-            // A folder with no DP_LEVEL_DOC settings row (as CreateGenealogy leaves it), by a user with no origin (Document #431).
+            // A folder with no DP_LEVEL_DOC settings row (made without its parent's settings), by a user with no origin (Document #431).
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (76140, 0, 1, 'BARE', 'Bare') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             GrantDocumentRights(oBaton, 76140);
             oInput = AddInput(oDocument, sDocNo + "-BARE");
@@ -227,6 +227,11 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 22000;
             oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "first version");
             oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = sName + ".txt";
+            // Filed in a folder made as a user makes one (under the DOCUMENTS root, whose DP_LEVEL_DOC settings it takes and the check-in reads).
+            Wrench_DataContract.Genealogy.Genealogy oFolder = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 2, LEVEL_CODE = sName, LEVEL_DESCRIPTION = "Specifications" };
+            Assert.True(new CGenealogy(ref oBaton).CreateGenealogy(oFolder) == ReturnCode.Success, Messages(oBaton));
+            GrantDocumentRights(oBaton, oFolder.GENO_KEY.Value);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = oFolder.GENO_KEY.Value;
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iDocId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
             int iFileId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
