@@ -227,9 +227,9 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 22000;
             oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "first version");
             oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = sName + ".txt";
-            // Filed in a folder made through CreateGenealogy, which takes its parent's DP_LEVEL_DOC settings (a level with defaults, as the
+            // Filed in a folder made through CreateGenealogy, which takes its parent's DP_LEVEL_DOC settings (a root with defaults, as the
             // seeded DOCUMENTS root, which other tests fill with documents) that the check-in reads.
-            Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (76850, 2, 0, 2, 'SPECS', 'Specifications', '2.76850') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (76850, NULL, 0, 1, 'SPECS', 'Specifications', '76850') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (76850) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             Wrench_DataContract.Genealogy.Genealogy oFolder = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 76850, LEVEL_CODE = sName, LEVEL_DESCRIPTION = "Specifications" };
             Assert.True(new CGenealogy(ref oBaton).CreateGenealogy(oFolder) == ReturnCode.Success, Messages(oBaton));
