@@ -66,6 +66,9 @@ namespace PelvaNix.Tests
             ProcessResponse oCreated = new GateWay.CPersonalFolder().PersonalFolderCreate(CreateRequest(sToken, 95611, "Reports 95611"));
             Assert.True(oCreated.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
             int iFolderId = oCreated.ObjectInfo.Single().ObjectId;
+            // A user's first folder goes under the seeded system folder 16, Smart Folder.
+            ProcessResponse oTop = new GateWay.CPersonalFolder().PersonalFolderCreate(CreateRequest(sToken, 16, "Top 95611"));
+            Assert.True(oTop.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oTop.ProcessDetails.SelectMany(d => d.Errors)));
 
             DataRequest oRequest = new DataRequest { Token = sToken };
             oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "FOLDER_ID", PROPERTY_VALUE = (long)iFolderId });
