@@ -9,6 +9,10 @@ INSERT INTO SYS_COUNTERS (NEXT_TOKEN_ID, NEXT_USER_LOG_ID, NEXT_OTP_ID, NEXT_GUE
 -- The system setting of the recent-items list length (object type 601: Objects.SYSTEM).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
 VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 2, '1', '5');
+-- Job 69: the organisation's name and e-mail address, which Xchange enrolment reads from SYS_CONFIG (its one-time password goes
+-- to that address); set as system settings (SaveControlSettings), as nothing else writes them.
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
+VALUES (902, 'Name of the organisation', 601, 'SYS_CONFIG', 'ORGANISATION_NAME', 1, '0', NULL), (903, 'E-mail address of the organisation', 601, 'SYS_CONFIG', 'ORG_EMAIL', 1, '0', NULL);
 -- Masters: one counter row; the standard calendar (Monday to Friday, 09:00-17:00, 2024-2035), the system's default.
 INSERT INTO COUNTERS_MASTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MASTER);
 INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, HOURS_MONTH, WEEK_STARTS_ON, WEEK_TYPE) VALUES (1, 'Standard', 8, 40, 200, 2, 0);

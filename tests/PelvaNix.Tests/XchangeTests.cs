@@ -23,8 +23,12 @@ namespace PelvaNix.Tests
         public void SystemEnrolsWithItsOneTimePasswordAndReadsItsStateBack()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
-            Query("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 0 RETURNING SYSTEM_ID");
+            Query("UPDATE SYS_CONFIG SET WRENCH_XCHANGE_ENABLED = 0 RETURNING SYSTEM_ID");
             string sToken = Open(17101);
+            // The organisation's name and e-mail address are system settings (CONFIG_MSTR 902/903 over SYS_CONFIG).
+            Assert.Equal(1, new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest { Token = sToken, oControlSettings = new List<ControlSetting> { new ControlSetting { PROCESS_ID = 1,
+                oControlSettingMain = new ControlSettingMain { OBJECT_ID = 0, OBJECT_TYPE_ID = (int)CEnumerator.Objects.SYSTEM },
+                oConfig = new List<Config> { new Config { CONFIG_ID = 902, VALUE = "Tests" }, new Config { CONFIG_ID = 903, VALUE = "xchange@localhost" } } } } }).ProcessDetails.Last().ProcessStatus);
             CBaton oBaton = Session(sToken);
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
 
