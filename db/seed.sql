@@ -9,6 +9,10 @@ INSERT INTO SYS_COUNTERS (NEXT_TOKEN_ID, NEXT_USER_LOG_ID, NEXT_OTP_ID, NEXT_GUE
 -- The system setting of the recent-items list length (object type 601: Objects.SYSTEM).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
 VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 2, '1', '5');
+-- Job 69: the organisation's name and e-mail address, which Xchange enrolment reads from SYS_CONFIG (its one-time password goes
+-- to that address); set as system settings (SaveControlSettings), as nothing else writes them.
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
+VALUES (902, 'Name of the organisation', 601, 'SYS_CONFIG', 'ORGANISATION_NAME', 1, '0', NULL), (903, 'E-mail address of the organisation', 601, 'SYS_CONFIG', 'ORG_EMAIL', 1, '0', NULL);
 -- Masters: one counter row; the standard calendar (Monday to Friday, 09:00-17:00, 2024-2035), the system's default.
 INSERT INTO COUNTERS_MASTER (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MASTER);
 INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME, HOURS_DAY, HOURS_WEEK, HOURS_MONTH, WEEK_STARTS_ON, WEEK_TYPE) VALUES (1, 'Standard', 8, 40, 200, 2, 0);
@@ -78,6 +82,9 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 (336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
 -- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
 UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
+-- Job 66: the system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.2/.3 take
+-- parent 16 as it, its type -1 as no type).
+INSERT INTO PERSONAL_FOLDER (FOLDER_ID, FOLDER_NAME, FOLDER_STRING, LEVEL_NUMBER, OBJECT_TYPE, OBJECT_SUB_TYPE) VALUES (16, 'Smart Folder', 'Smart Folder', 0, -1, -1) ON CONFLICT DO NOTHING;
 INSERT INTO COUNTERS_PERSONAL_FOLDER (NEXT_FOLDER_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_PERSONAL_FOLDER);
 INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_PART);
 INSERT INTO CONFIG_CR (IS_CR_REQ_PART) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_CR);
