@@ -230,17 +230,19 @@ namespace Wrench_Shared
                 CorrespondenceNormal = 2,
             }
             /// <summary>CorrespondenceRecipientGroupType values as the callers name them; spellings of one name are aliases.</summary>
+            /// <remarks>As the recipients' GROUP_TYPE is written and read (CDocument.14/.61/.74): 1 a user or address, 2 a user group, 3 a team.</remarks>
             public enum CorrespondenceRecipientGroupType
             {
-                ExternalGroup = 1,
+                User = 1,
                 InternalGroup = 2,
-                User = 3,
+                ExternalGroup = 3,
             }
             /// <summary>CorrespondenceRecipientMode values as the callers name them; spellings of one name are aliases.</summary>
+            /// <remarks>As RECIPIENTS_MODE is written and read (CDocument.14/.61/.74): 1 internal login names (To), 2 outside addresses (Cc).</remarks>
             public enum CorrespondenceRecipientMode
             {
-                Cc = 1,
-                To = 2,
+                To = 1,
+                Cc = 2,
             }
             /// <summary>CorrespondenceSource values as the callers name them; spellings of one name are aliases.</summary>
             public enum CorrespondenceSource

@@ -638,6 +638,12 @@ namespace PelvaNix.Tests
                 Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(oFileId.ToString(), Scalar("SELECT F.FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES F JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = F.CORR_ID WHERE C.IDOC_ID = {0}", oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
             }
+            // A web correspondence (CORR_SOURCE 1) of the attachment type to an outside address (RECIPIENTS_MODE 2, which CDocument.50
+            // checks as a Cc address; it took it for a To login and stopped at PROJECT #292) is registered.
+            DataSet oWeb = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
+            oWeb.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+            (oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
+            Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
 
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();

@@ -388,3 +388,6 @@ SELECT IDOC_ID, DOC_NO FROM DOC_INFO WHERE IDOC_ID IN ({0})
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1@CMeeting.16 CreateMinute: the current revision and version of document {0}, attached to the new minute
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
+--#409@CDocument.50 ValidateDocumentProperties (a web correspondence): the parents the correspondence of document {0} is linked under (DOC_CORRESPONDENCE_DET
+--   rows, as LinkCorrespondence writes them), read as decimal and counted against the links the request adds and removes
+SELECT T.PARENT_CORR_ID::numeric AS PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = T.CORR_ID WHERE C.IDOC_ID = {0} AND T.PARENT_CORR_ID > 0
