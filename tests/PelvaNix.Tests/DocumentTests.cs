@@ -644,6 +644,11 @@ namespace PelvaNix.Tests
             oWeb.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
             (oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
             Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
+            // One sent to ADMIN through a user group (GROUP_TYPE 2, CORRESPONDENCE #323) shows the group in its To list.
+            DataSet oToGroup = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
+            (oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_ID"]) = (0, 2, Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('Letters') RETURNING GROUP_CODE"));
+            Assert.True(oDocument.AddDocument(ref oToGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("+Letters", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oToGroup.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
 
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
