@@ -646,6 +646,17 @@ namespace PelvaNix.Tests
                 Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(oFileId.ToString(), Scalar("SELECT F.FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES F JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = F.CORR_ID WHERE C.IDOC_ID = {0}", oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
             }
+            // A web correspondence (CORR_SOURCE 1) of the attachment type to an outside address (RECIPIENTS_MODE 2, which CDocument.50
+            // checks as a Cc address; it took it for a To login and stopped at PROJECT #292) is registered.
+            DataSet oWeb = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
+            oWeb.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+            (oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
+            Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
+            // One sent to ADMIN through a user group (GROUP_TYPE 2, CORRESPONDENCE #323) shows the group in its To list.
+            DataSet oToGroup = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
+            (oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_ID"]) = (0, 2, Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('Letters') RETURNING GROUP_CODE"));
+            Assert.True(oDocument.AddDocument(ref oToGroup) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("+Letters", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oToGroup.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
 
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();
