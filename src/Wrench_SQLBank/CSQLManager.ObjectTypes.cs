@@ -19,10 +19,13 @@ namespace Wrench_SQLBank
         /// <summary>The code a change request's workflow run is stored and read under (CChangeManagement.5/.17/.18 read "DCR").</summary>
         private const string sChangeRequestCode = "DCR";
 
+        /// <summary>The code a document's workflow run is stored and read under (CWorkflow.31/.55/.56, CMail.15, CTransmittal.18, CUtility.24 read "DOC").</summary>
+        private const string sDocumentCode = "DOC";
+
         /// <summary>
         /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
         /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module); a time request's is
-        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, and a change request's DCR (sChangeRequestCode).
+        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, a change request's DCR (sChangeRequestCode) and a document's DOC (sDocumentCode).
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
@@ -35,6 +38,10 @@ namespace Wrench_SQLBank
             if (eObject == Wrench_Shared.CEnumerator.Objects.DCR)
             {
                 return sChangeRequestCode;
+            }
+            if (eObject == Wrench_Shared.CEnumerator.Objects.DOCUMENT)
+            {
+                return sDocumentCode;
             }
             return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }

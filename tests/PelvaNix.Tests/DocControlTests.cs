@@ -427,13 +427,13 @@ namespace PelvaNix.Tests
             {
                 string sRun = (660000 + iDocId % 10000).ToString(), sSent = (6600000 + iDocId % 100000).ToString(), sRecord = (6700000 + iDocId % 100000).ToString();
                 Query("UPDATE DOC_INFO SET DOC_WF_TEAM_ID = 2 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
-                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'DOCUMENT', 2, 0) RETURNING RUN_ID", sRun, iDocId.ToString());
+                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'DOC', 2, 0) RETURNING RUN_ID", sRun, iDocId.ToString());
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it'), ({0}, 2, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
                 Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
 
                 Assert.True(oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT) == ReturnCode.Success, Messages(oBaton));
-                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOCUMENT'", iDocId.ToString());
+                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOC'", iDocId.ToString());
                 Assert.Single(oQueue.Rows);
                 Assert.Equal(sSent, oQueue.Rows[0]["ROUTING_ID"].ToString());
                 Assert.Equal(sRecord, oQueue.Rows[0]["NEXT_ROUTING_ID"].ToString());

@@ -63,9 +63,11 @@ namespace PelvaNix.Tests
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
             // The start is committed and its assignment mail saved for its resource (mail operation 54, Operations.Route); only the
             // mail's link settings stay unread (WORKFLOW #107 is asked by workflow operation, a key no mail settings table keeps).
+            // The run is kept under the document code (DOC) that CMail.15 reads it by, so the mail link seeks the open routing
+            // entries sent to the workspace (SENT_TO_WS 2), which nothing writes.
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
-            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1} AND OBJECT_TYPE = 'DOC'", iDocId.ToString(), iTeamId.ToString()).ToString();
             string sMails = "SELECT string_agg(R.MAIL_TO || ':' || B.SUBJECT, ' | ' ORDER BY B.MAIL_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54";
             Assert.Equal("ADMIN:Document " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " has been assigned to you in its workflow by Administrator.", Scalar(sMails, iDocId.ToString()));
             // A second start on the document, which has its run, is refused (WORKFLOW 28).
@@ -131,8 +133,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
             // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
-            // mail, about the run's object, is saved for the stage's resource; as the start's, it stops only at its link settings (#107).
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            // mail, about the run's object, is saved for the stage's resource; as the start's, it stops at its link settings (#107) and its link finds no entry sent to the workspace.
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
@@ -472,12 +474,12 @@ namespace PelvaNix.Tests
 
             // With no responses it is sent on by hand to the stage its link leads to, to that stage's resources of the run (WF #131),
             // through ProcessRoute as a send; the attempt is counted on the routing (WORKFLOW #28@CWorkflow.52). As RUN_ROUTE's, its
-            // mail stops only at its link settings (#107).
+            // mail stops at its link settings (#107) and its link finds no entry sent to the workspace.
             Query("DELETE FROM WF_TEAM_STAGE_RESPONSE_DET WHERE WF_TEAM_ID = (SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}::int) RETURNING WF_TEAM_ID", sRunId);
             oBaton.Messages.Clear();
             oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend) != ReturnCode.Failure, Messages(oBaton));
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found. | The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
             Assert.Equal(("2", "1"), (Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId).ToString(), Scalar("SELECT AUTO_CLOSE_ATTEMPT FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString()));
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));

@@ -207,7 +207,7 @@ UPDATE DOC_INFO SET TRANS_ID = (SELECT MAX(TRANS_ID) FROM TRANS_DOC_DET WHERE ID
 --#1028 DetachTransmittalDocs: the distribution option files of document {0} in transmittals that no longer hold it are dropped
 DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE IDOC_ID = {0} AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET D WHERE D.IDOC_ID = {0} AND D.TRANS_ID = TRANSMITTAL_DISTRIBUTION_OPTION_FILES.TRANS_ID)
 --#1029 DetachTransmittalDocs: the transmittal queue entries of document {0} that no transmittal holds any more are open again
-UPDATE TRANS_QUEUE SET STATUS = 1 WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOCUMENT' AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET D WHERE D.QUEUE_ID = TRANS_QUEUE.QUEUE_ID)
+UPDATE TRANS_QUEUE SET STATUS = 1 WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOC' AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET D WHERE D.QUEUE_ID = TRANS_QUEUE.QUEUE_ID)
 --#1066 DetachTransmittalDocs: the user revision of document {0} goes back to the one the latest transmittal still holding it sent
 UPDATE DOC_INFO SET USER_REV_NO_VALUE = D.USER_REV_NO_VALUE, USER_REV_NO_INDEX = D.USER_REV_NO_INDEX FROM (SELECT USER_REV_NO_VALUE, USER_REV_NO_INDEX FROM TRANS_DOC_DET WHERE IDOC_ID = {0} AND USER_REV_NO_VALUE IS NOT NULL ORDER BY TRANS_ID DESC LIMIT 1) D WHERE DOC_INFO.IDOC_ID = {0}
 --#1067 DetachTransmittalDocs: the user revision status of document {0} goes back to the one the latest transmittal still holding it sent

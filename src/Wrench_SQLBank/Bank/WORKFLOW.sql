@@ -166,8 +166,8 @@ UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days
 WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
 --#1024@CWorkflow.29 ProcessRoute: the users the new routing {0} is sent to without a sequence act first (sequence 1)
 UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
---#4@CWorkflow.22 ValidateFlushWF WORKFLOW_REPORT_CHECKOUT_DOCUMENTS: the documents of run {0} still checked out: the run's document (object type DOCUMENT) or the documents of the run's task (WBS_OBJECTS, object type 0)
-SELECT D.IDOC_ID, D.DOC_NO, F.COUT_BY FROM WF_RUN W JOIN DOC_INFO D ON (W.OBJECT_TYPE = 'DOCUMENT' AND D.IDOC_ID = W.OBJECT_ID) OR (W.OBJECT_TYPE <> 'DOCUMENT' AND D.IDOC_ID IN (SELECT O.OBJECT_ID FROM WBS_OBJECTS O WHERE O.OBJECT_TYPE = 0 AND O.TASK_ID = W.OBJECT_ID))
+--#4@CWorkflow.22 ValidateFlushWF WORKFLOW_REPORT_CHECKOUT_DOCUMENTS: the documents of run {0} still checked out: the run's document (object type DOC) or the documents of the run's task (WBS_OBJECTS, object type 0)
+SELECT D.IDOC_ID, D.DOC_NO, F.COUT_BY FROM WF_RUN W JOIN DOC_INFO D ON (W.OBJECT_TYPE = 'DOC' AND D.IDOC_ID = W.OBJECT_ID) OR (W.OBJECT_TYPE <> 'DOC' AND D.IDOC_ID IN (SELECT O.OBJECT_ID FROM WBS_OBJECTS O WHERE O.OBJECT_TYPE = 0 AND O.TASK_ID = W.OBJECT_ID))
 JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE W.RUN_ID = {0} AND F.IS_CHECKEDOUT = 1
 --#2@CWorkflow.39 LogOperation (GetOperationLogDescByRouting): the object, team and entries of routing {1} of run {0} (entry {2}, every entry when not above 0) an operation ({3}) acted on
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
