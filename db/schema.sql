@@ -2453,6 +2453,8 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
 -- Job 28: DESCR is the series name under the first commit's name (CDocument.35 logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
+-- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.4/.5 count it with IS_DOC_SERIES 1).
+ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
 ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR varchar(20);
 -- Job 11: the list values of a value block of a numbering template, with the values of the blocks they depend on.
 CREATE TABLE IF NOT EXISTS NGEN_LIST_VALUE (NGEN_LIST_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, VALUE varchar(400) NOT NULL, DESCRIPTION varchar(1000),

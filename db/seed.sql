@@ -352,6 +352,14 @@ INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 109, 'Risk
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (10901, 109, 'RISK_CAUSE_ID', 'Risk cause id', 2, 1, 0, 0, NULL, NULL, 1),
     (10902, 109, 'RISK_CAUSE_CODE', 'Risk cause code', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;
+-- job 11: the revision-series master (master 53: CMaster.58 checks its right and logs a series under 53): a series header is
+-- added through the engine, then ManageRevisionSeriesList adds its revisions
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (53, 'Revision series', 'REV_SERIES_HDR_MST') ON CONFLICT DO NOTHING;
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (5301, 53, 'REV_SERIES_ID', 'Revision series id', 2, 1, 0, 0, NULL, NULL, 1),
+    (5302, 53, 'REV_SERIES_NAME', 'Revision series', 1, 0, 1, 1, NULL, NULL, 2),
+    (5303, 53, 'USE_MINOR', 'Minor revisions', 2, 0, 0, 0, NULL, NULL, 3),
+    (5304, 53, 'IS_DOC_SERIES', 'Document series', 2, 0, 0, 0, NULL, NULL, 4) ON CONFLICT DO NOTHING;
 -- job 56: the default mail a vendor gets when its registration is rejected (CVendorManagement.RejectVendorRegistration:
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 5 RejectVendor, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES

@@ -259,7 +259,10 @@ namespace PelvaNix.Tests
         public void RevisionsAddedToASeriesAreListedAndAnUnknownRevisionIsNotRemoved()
         {
             string sToken = TestSession.Open(18102);
-            string sSeries = Scalar("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ((SELECT GREATEST(COALESCE(MAX(H.REV_SERIES_ID), 0), (SELECT COALESCE(MAX(REV_SERIES_ID), 0) FROM REV_SERIES_DTL_MSTR)) + 1 FROM REV_SERIES_HDR_MST H), {0}) RETURNING REV_SERIES_ID", Unique("RS")).ToString();
+            // The series header is added through the master engine (master 53, REV_SERIES_HDR_MST), as on a fresh installation.
+            MasterDataRequest oHeader = new MasterDataRequest { Token = sToken, MasterId = 53, Operation = (int)CEnumerator.Masters.Operations.Add };
+            oHeader.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "REV_SERIES_NAME", Unique("RS") } } });
+            string sSeries = Assert.Single(new GateWay.CMaster().ManageMaster(oHeader).ObjectInfo).ObjectId.ToString();
             RevisionSeriesListMaster oSeries = new RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = int.Parse(sSeries), revisionSeriesList = new List<RevisionSeriesListItem> {
                 new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 0, EXTERNAL_REV_NO = "A" }, new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 1, EXTERNAL_REV_NO = "B" } } };
             AssertSucceeded(new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } }));
