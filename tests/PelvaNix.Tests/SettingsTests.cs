@@ -100,6 +100,13 @@ namespace PelvaNix.Tests
                 List<BaseDataType> oSetting = Assert.Single(oRead.DataList["Settings"]);
                 Assert.Equal("NUMBER_OF_OPENED_PROJECTS", Field(oSetting, "CONFIG_FIELD_NAME"));
                 Assert.Equal(6, System.Convert.ToInt32(Field(oSetting, "VALUE")));
+
+                // A project level's revision series (4901, object type 10, the level's OBJECT read by DOCUMENTLIBRARY #3) goes to DP_LEVEL_PROJECT.
+                TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (9210, 1, 490, 2, 'P9210', 'Projects', 'P9210') RETURNING GENO_KEY");
+                TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY) VALUES (9210) RETURNING GENO_KEY");
+                new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest { Token = sToken, oControlSettings = new List<ControlSetting> { new ControlSetting { PROCESS_ID = 1,
+                    oControlSettingMain = new ControlSettingMain { OBJECT_ID = 9210, OBJECT_TYPE_ID = 10 }, oConfig = new List<Config> { new Config { CONFIG_ID = 4901, VALUE = 7 } } } } });
+                Assert.Equal("7", TestSession.Scalar("SELECT PROJECT_REVISION_SERIES_ID FROM DP_LEVEL_PROJECT WHERE GENO_KEY = 9210").ToString());
             }
             finally
             {
