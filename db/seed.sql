@@ -312,6 +312,13 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_
 (4902, 'Timesheet level of projects', 10, 490, 'DP_LEVEL_PROJECT', 'TIMESHEET_LEVEL_ID', 2, NULL),
 (4903, 'Line items are mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_LINE_ITEM_MANDATORY', 2, '0'),
 (4904, 'Release is mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_RELEASE_MANDATORY', 2, '0') ON CONFLICT DO NOTHING;
+-- job 8: the unit-of-measure master (master 56: CMaster.AdditionalValidateRemoveMaster checks a removal of 56 by UOM_ID and UOM_CODE
+-- of UOM_MSTR): a unit is added through the engine, then a part names it (UOM_ID)
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (56, 'Units of measure', 'UOM_MSTR') ON CONFLICT DO NOTHING;
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (5601, 56, 'UOM_ID', 'Unit id', 2, 1, 0, 0, NULL, NULL, 1),
+    (5602, 56, 'UOM_CODE', 'Unit code', 1, 0, 1, 1, NULL, NULL, 2),
+    (5603, 56, 'UOM', 'Unit of measure', 1, 0, 0, 0, NULL, NULL, 3) ON CONFLICT DO NOTHING;
 -- job 56: the default mail a vendor gets when it asks for its registration code (CVendorManagement.GenerateVendorRegistrationOTP:
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 1, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES

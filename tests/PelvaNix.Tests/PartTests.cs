@@ -81,7 +81,11 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
             GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke, (int)CEnumerator.Part.Security.ReplacePart);
 
-            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
+            // The unit is added through the master engine (master 56, UOM_MSTR), as on a fresh installation.
+            Wrench_DataContract.Master.MasterDataRequest oUnit = new Wrench_DataContract.Master.MasterDataRequest { Token = sToken, MasterId = 56, Operation = (int)CEnumerator.Masters.Operations.Add };
+            oUnit.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "UOM_CODE", Unique("U") }, { "UOM", "Each" } } });
+            int iUnit = Convert.ToInt32(Assert.Single(new PelvaNix.GateWay.CMaster().ManageMaster(oUnit).ObjectInfo).ObjectId);
+            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = iUnit, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
             Assert.Null(oEmpty.OutputCreatePart);
             PartInfo oUnknown = fnNew(Unique("P"));
@@ -95,6 +99,7 @@ namespace PelvaNix.Tests
             Assert.True(oFirst.OutputCreatePart != null, string.Join(" | ", oErrors));
             Manage(sToken, fnNew(sNo2), out PartResponse oSecond);
             int iPart = (int)oFirst.OutputCreatePart.Single().PART_ID, iHousing = (int)oSecond.OutputCreatePart.Single().PART_ID;
+            Assert.Equal(iUnit.ToString(), Query("SELECT UOM_ID FROM PART_MASTER WHERE PART_ID = {0}::int", iPart.ToString()).Rows[0][0].ToString());
             Query("INSERT INTO PART_RELATED_ITEMS (PART_ID, RELATED_PART_ID, RELATION_TYPE) VALUES ({0}::int, {1}::int, 1) RETURNING PART_ID", iPart.ToString(), iHousing.ToString());
 
             foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE })
