@@ -22,10 +22,13 @@ namespace Wrench_SQLBank
         /// <summary>The code a document's workflow run is stored and read under (CWorkflow.31/.55/.56, CMail.15, CTransmittal.18, CUtility.24 read "DOC").</summary>
         private const string sDocumentCode = "DOC";
 
+        /// <summary>The code a task's workflow run is stored and read under (CTransmittal.18/.23, CWorkflow.55/.56, CWorkBreakdownStructure.55, CUtility.24 read "TSK").</summary>
+        private const string sTaskCode = "TSK";
+
         /// <summary>
         /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
         /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module); a time request's is
-        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, a change request's DCR (sChangeRequestCode) and a document's DOC (sDocumentCode).
+        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, a change request's DCR (sChangeRequestCode), a document's DOC (sDocumentCode) and a task's TSK (sTaskCode).
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
@@ -43,6 +46,10 @@ namespace Wrench_SQLBank
             {
                 return sDocumentCode;
             }
+            if (eObject == Wrench_Shared.CEnumerator.Objects.TASK)
+            {
+                return sTaskCode;
+            }
             return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }
 
@@ -56,6 +63,10 @@ namespace Wrench_SQLBank
             if (string.Equals(sName, sTimeRequestCode, StringComparison.OrdinalIgnoreCase))
             {
                 return (int)Wrench_Shared.CEnumerator.Objects.TIMEREQUEST;
+            }
+            if (string.Equals(sName, sTaskCode, StringComparison.OrdinalIgnoreCase))
+            {
+                return (int)Wrench_Shared.CEnumerator.Objects.TASK;
             }
             if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
             {

@@ -481,13 +481,13 @@ namespace PelvaNix.Tests
             {
                 string sTask = iTaskId.ToString(), sRun = (iTaskId + 1000).ToString(), sSent = (iTaskId + 2000).ToString(), sRecord = (iTaskId + 3000).ToString();
                 Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, IS_DOCUMENTTASK, WF_TEAM_ID) VALUES ({0}, 66351, 'Document task', 1, 2) RETURNING TASK_ID", sTask);
-                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'TASK', 2, 0) RETURNING RUN_ID", sRun, sTask);
+                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'TSK', 2, 0) RETURNING RUN_ID", sRun, sTask);
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
                 Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
 
                 Assert.True(oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK) == ReturnCode.Success, Messages(oBaton));
-                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TASK'", sTask);
+                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'", sTask);
                 Assert.Single(oQueue.Rows);
                 Assert.Equal(sSent, oQueue.Rows[0]["ROUTING_ID"].ToString());
                 Assert.Equal(sRecord, oQueue.Rows[0]["NEXT_ROUTING_ID"].ToString());
