@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -13,42 +14,32 @@ namespace Wrench_SQLBank
     {
         #region Object types
 
-        /// <summary>The code a time request's workflow run is stored and read under (CTimeSheet.24/.25/.27 read "TRQ").</summary>
-        private const string sTimeRequestCode = "TRQ";
-
-        /// <summary>The code a change request's workflow run is stored and read under (CChangeManagement.5/.17/.18 read "DCR").</summary>
-        private const string sChangeRequestCode = "DCR";
-
-        /// <summary>The code a document's workflow run is stored and read under (CWorkflow.31/.55/.56, CMail.15, CTransmittal.18, CUtility.24 read "DOC").</summary>
-        private const string sDocumentCode = "DOC";
-
-        /// <summary>The code a task's workflow run is stored and read under (CTransmittal.18/.23, CWorkflow.55/.56, CWorkBreakdownStructure.55, CUtility.24 read "TSK").</summary>
-        private const string sTaskCode = "TSK";
+        /// <summary>
+        /// The object types whose workflow runs are stored and read under a code of their own, not their member's name: a time
+        /// request's TRQ (CTimeSheet.24/.25/.27 read it), a change request's DCR (CChangeManagement.5/.17/.18), a document's DOC
+        /// (CWorkflow.31/.55/.56, CMail.15, CTransmittal.18, CUtility.24) and a task's TSK (CTransmittal.18/.23, CWorkflow.55/.56,
+        /// CWorkBreakdownStructure.55, CUtility.24).
+        /// </summary>
+        private static readonly Dictionary<Wrench_Shared.CEnumerator.Objects, string> oRunCodes = new Dictionary<Wrench_Shared.CEnumerator.Objects, string>
+        {
+            { Wrench_Shared.CEnumerator.Objects.TIMEREQUEST, "TRQ" },
+            { Wrench_Shared.CEnumerator.Objects.DCR, "DCR" },
+            { Wrench_Shared.CEnumerator.Objects.DOCUMENT, "DOC" },
+            { Wrench_Shared.CEnumerator.Objects.TASK, "TSK" },
+        };
 
         /// <summary>
-        /// The code an object type is stored under in the OBJECT_TYPE text columns: the name of its
-        /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module); a time request's is
-        /// TRQ (sTimeRequestCode), the code CTimeSheet reads its workflow runs by, a change request's DCR (sChangeRequestCode), a document's DOC (sDocumentCode) and a task's TSK (sTaskCode).
+        /// The code an object type is stored under in the OBJECT_TYPE text columns: its code in oRunCodes, else the name of its
+        /// Wrench_Shared.CEnumerator.Objects member in capitals (the same for every module).
         /// </summary>
         /// <param name="eObject">The object type.</param>
         /// <param name="eModule">The module that stores it.</param>
         public static string GetObjectTypeCode(Wrench_Shared.CEnumerator.Objects eObject, Wrench_Shared.CEnumerator.Modules eModule)
         {
-            if (eObject == Wrench_Shared.CEnumerator.Objects.TIMEREQUEST)
+            string sCode;
+            if (oRunCodes.TryGetValue(eObject, out sCode))
             {
-                return sTimeRequestCode;
-            }
-            if (eObject == Wrench_Shared.CEnumerator.Objects.DCR)
-            {
-                return sChangeRequestCode;
-            }
-            if (eObject == Wrench_Shared.CEnumerator.Objects.DOCUMENT)
-            {
-                return sDocumentCode;
-            }
-            if (eObject == Wrench_Shared.CEnumerator.Objects.TASK)
-            {
-                return sTaskCode;
+                return sCode;
             }
             return (Enum.GetName(typeof(Wrench_Shared.CEnumerator.Objects), eObject) ?? ((int)eObject).ToString(CultureInfo.InvariantCulture)).ToUpperInvariant();
         }
@@ -60,13 +51,12 @@ namespace Wrench_SQLBank
         {
             Wrench_Shared.CEnumerator.Objects eObject;
             string sName = (sCode ?? string.Empty).Trim();
-            if (string.Equals(sName, sTimeRequestCode, StringComparison.OrdinalIgnoreCase))
+            foreach (KeyValuePair<Wrench_Shared.CEnumerator.Objects, string> oRunCode in oRunCodes)
             {
-                return (int)Wrench_Shared.CEnumerator.Objects.TIMEREQUEST;
-            }
-            if (string.Equals(sName, sTaskCode, StringComparison.OrdinalIgnoreCase))
-            {
-                return (int)Wrench_Shared.CEnumerator.Objects.TASK;
+                if (string.Equals(sName, oRunCode.Value, StringComparison.OrdinalIgnoreCase))
+                {
+                    return (int)oRunCode.Key;
+                }
             }
             if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
             {
