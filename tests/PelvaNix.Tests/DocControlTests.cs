@@ -361,9 +361,13 @@ namespace PelvaNix.Tests
 
             oAck = oTransmittal.GetSchemaAcknowledge();
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-11 10:00:00", "received", "R1");
+            // Its originator, the login that created it (Biz_Transmittal #3), keeps a file with the acknowledgement.
+            string sFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", PutDocument(oBaton, 67160).ToString()).ToString();
+            oAck.Tables["INPUT_ACKNOWLEDGE_ATTACHMENT_ADD"].Rows.Add(1, sFileId, "signed copy");
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sFileId + " signed copy", oDetails.Tables["ACKNOWLEDGEMENT_ATTACHMENT"].AsEnumerable().Select(r => r["FILE_ID"] + " " + r["DESCRIPTION"]).Single());
             // Acknowledged is TRANS_STATUS 2, the status the customer workspace update asks of an acknowledged transmittal (CTransmittal.18).
             Assert.Equal("2", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
@@ -388,6 +392,15 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
             Assert.Contains("The acknowledgement request is incomplete", Messages(oBaton));
+            // Another user is refused its files (TransmittalAdmin, no rights field); its originator takes one off (#2).
+            oAttach.Tables["INPUT_MAIN"].Rows.Add(1, sTransId);
+            oAttach.Tables["INPUT_ACKNOWLEDGE_ATTACHMENT_REMOVE"].Rows.Add(1, sFileId);
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach));
+            Assert.Contains("the right TransmittalAdmin", Messages(oBaton));
+            Query("UPDATE TRANSMITTAL_MST SET CREATED_BY = 'ADMIN' WHERE TRANS_ID = {0} RETURNING TRANS_ID", sTransId);
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oAttach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oDetails.Tables["ACKNOWLEDGEMENT_ATTACHMENT"].Rows);
         }
 
         /// <summary>
