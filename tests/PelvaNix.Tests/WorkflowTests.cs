@@ -95,6 +95,9 @@ namespace PelvaNix.Tests
             Assert.Null(oWorkflow.GetWFRunStageResourceList(null));
             Assert.Contains("missing a required value", Messages(oBaton));
             Assert.Equal(iTeamId, Convert.ToInt32(Scalar("SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString())));
+            // The routed document counts in the workspace of the login it was sent to and by (MOD_WRENCH #62 reads runs under DOC).
+            Assert.Equal(ReturnCode.Success, oDocument.GetDocumentWorkspaceCount("ADMIN", "", "IDOC_ID = " + iDocId, ref oRouting));
+            Assert.Equal(("1", "1"), (oRouting.Tables[0].Rows[0]["ACTIONS_COUNT"].ToString(), oRouting.Tables[0].Rows[0]["FORWARD_COUNT"].ToString()));
 
             // The comment log of the document: its routings with their comments, their cycles, and one routing's details.
             DataResponse oLog = oWorkflow.GetWFCommentLogList(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)iDocId }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = 0L } } });
