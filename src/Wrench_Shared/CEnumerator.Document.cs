@@ -716,7 +716,8 @@ namespace Wrench_Shared
             public enum DocumentTypes
             {
                 Action = 1,
-                Attachment = 2,
+                // The correspondence (ValidateDocumentProperties checks this type with its INPUT_DOC_CORRESPONDENCE, which AddDocument saves as DocumentType.CORRESPONDENCE).
+                Attachment = DocumentType.CORRESPONDENCE,
                 Change = 3,
                 DocSignOff = 4,
                 FormChanged = 5,

@@ -652,6 +652,8 @@ namespace PelvaNix.Tests
             oWeb.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
             (oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oWeb.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
             Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
+            // It is kept as the correspondence it was checked as (DocumentTypes.Attachment is DocumentType.CORRESPONDENCE).
+            Assert.Equal("1", Scalar("SELECT CORR_SOURCE FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oWeb.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
             // One sent to ADMIN through a user group (GROUP_TYPE 2, CORRESPONDENCE #323) shows the group in its To list.
             DataSet oToGroup = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
             (oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_ID"]) = (0, 2, Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('Letters') RETURNING GROUP_CODE"));
@@ -696,7 +698,10 @@ namespace PelvaNix.Tests
             }
             int iThreadHead = Register(Unique("COR").Replace(' ', '-'), null, 0);
             int iThread = Register(Unique("COR").Replace(' ', '-'), CorrOf(iThreadHead), 0);
-            int iFetched = Register(Unique("COR").Replace(' ', '-'), CorrOf(liDocIds[1]), 1);
+            DataSet oFetched = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), CorrOf(liDocIds[1]), 1);
+            (oFetched.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oFetched.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
+            Assert.True(oDocument.AddDocument(ref oFetched) == ReturnCode.Success, Messages(oBaton));
+            int iFetched = Convert.ToInt32(oFetched.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
             DataSet oLinkFetched = oDocument.GetSchemaLinkCorrespondence();
             DataRow oLinkRow = oLinkFetched.Tables["INPUT_MAIN"].NewRow();
             oLinkRow["PROCESS_ID"] = 1;
