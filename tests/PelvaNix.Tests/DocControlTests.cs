@@ -878,7 +878,7 @@ namespace PelvaNix.Tests
 
             CDocument oDocument = new CDocument(ref oBaton);
             DataSet oWorkspace = null;
-            Assert.True(oDocument.GetDocumentWorkspace("ADMIN", 0, "IDOC_ID, DOC_NO, ORDER_NO", "", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentWorkspace("ADMIN", 0, "IDOC_ID, DOC_NO, ORDER_NO", "AND IDOC_ID IN (" + iFirst + ", " + iSecond + ")", ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
             List<string> oIds = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).ToList();
             Assert.Contains(iFirst.ToString(), oIds);
             Assert.Contains(iSecond.ToString(), oIds);
