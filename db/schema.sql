@@ -3691,6 +3691,9 @@ ALTER TABLE OPERATION_LOG ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF
 -- Job 10 SaveCustomProperties: an object's custom property row names its object type, object and revision (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO).
 ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_REV_NO integer;
 ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_REV_NO integer;
+-- Custom property values of task rules and rule templates (CCustomProperties.GetCustomObjectTableName: taskTemplate/TaskTemplateMaster)
+CREATE TABLE IF NOT EXISTS CUSTOM_TASK_RULE_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer, INT_REV_NO integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS CUSTOM_TASK_RULE_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer, INT_REV_NO integer NOT NULL DEFAULT 0);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS WORK_FLOW_TEAM_ID integer;
 -- Modify stage resources (CWorkflow.30 ProcessModifyStageResource): a stage resource's reassignment note, and the routing-history columns it copies and sets
 ALTER TABLE WF_RUN_STAGE_RES_LIST ADD COLUMN IF NOT EXISTS REASSIGN_DETAILS varchar(4000);

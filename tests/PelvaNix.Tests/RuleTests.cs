@@ -308,6 +308,16 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("A task measured in percentage takes no measurement items under a parent rule: 'Pour A'.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("1 Pour A,2 Pour B", TestSession.Scalar("SELECT string_agg(SL_NO || ' ' || RULE_DESCRIPTION, ',' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND PARENT_RULE_ID = {1}::int", iTaskId.ToString(), oStored.Rows[0]["RULE_ID"].ToString()));
+            // A mandatory custom property of the level's rule template (object type TASK_RULE, whose table pair is the task-rule one) refuses
+            // a rule given without it, as the level checks every rule (VALIDATE_CUST_PROPERTY_ONLY_ON_RULE_CLOSURE 0).
+            TestSession.Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (21100, 'Inspector', 'CHAR_21100', 1, 50, 0) RETURNING CHAR_ID");
+            TestSession.Query("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_MANDATORY) VALUES (21100, 21100, 1) RETURNING CLASS_ID");
+            TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (21100, {0}::int, 21100) RETURNING CLASS_ID", ((int)CEnumerator.Objects.TASK_RULE).ToString());
+            oCreate.Rows.Clear();
+            oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 12, null, "Pour C");
+            Assert.Equal(ReturnCode.Failure, oWBS.CreateTaskRule(oTaskRules));
+            Assert.Contains("The rule cannot be saved until its mandatory custom properties are given: Inspector.", oBaton.Messages.Select(m => m.ToString()));
+            Assert.Equal("0", TestSession.Scalar("SELECT count(*) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Pour C'", iTaskId.ToString()).ToString());
         }
     }
 }
