@@ -289,7 +289,7 @@ namespace PelvaNix.Tests
             Assert.Contains("A rule set with this name exists already in the project.", oBaton.Messages.Select(m => m.ToString()));
 
             // A milestone given no description and no parent rule: refused on a lump task (TASKMANAGER 406); on a percentage task named
-            // after the task's highest rule serial number (ManageRuleDescription, #204), before the task's completion check stops (WBS #12).
+            // after the task's highest rule serial number (ManageRuleDescription, #204), before the task's completion check stops (WBS #8).
             oCreate.Rows.Clear();
             oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 4);
             Assert.Equal(ReturnCode.Failure, oWBS.CreateTaskRule(oTaskRules));
