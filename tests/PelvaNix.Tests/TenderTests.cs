@@ -217,6 +217,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
+            // RePublishTender's check reads the tender's status, submission date and project and each vendor (CTENDER #10/#9/#11):
+            // a tender whose bids were opened (set by hand), its submission date over, republished to a vendor without contact is
+            // refused on both and keeps its status.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int, BID_SUBMISSION_DATE = current_date - 1 WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), sTenderId);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.RePublishTender(oRefused));
+            Assert.Contains("submission date of the tender is over", Said(oBaton));
+            Assert.Contains("has no admin (default) user", Said(oBaton));
+            Assert.Equal(((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
         }
 
         /// <summary>
