@@ -136,6 +136,17 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(fnLine(120m)));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The quantity goes beyond the committed quantity; 100"));
             oBaton.Messages.Clear();
+            // Given a certified date, the opening quantity is checked against what certified certificates certified on the line by that
+            // date (#2 with #9's date condition): 20 certified ten days ago refuses an opening quantity of 0.
+            TestSession.Query("INSERT INTO COP_HDR (COP_ID, COP_STATUS, CERTIFIED_ON) VALUES (4209998, 6, current_date - 10) RETURNING COP_ID");
+            TestSession.Query("INSERT INTO COP_ITEMS (COP_ITEM_ID, COP_ID, COMMITMENT_BOQ_ID, QUANTITY) VALUES (4209998, 4209998, 42000, 20) RETURNING COP_ITEM_ID");
+            COP oDated = fnLine(5m);
+            oDated.copDetails.CERTIFIED_ON = System.DateTime.Today.AddDays(-2);
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(oDated));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The opening quantity is less than the 20"));
+            TestSession.Query("DELETE FROM COP_ITEMS WHERE COP_ID = 4209998 RETURNING COP_ID");
+            TestSession.Query("DELETE FROM COP_HDR WHERE COP_ID = 4209998 RETURNING COP_ID");
+            oBaton.Messages.Clear();
             Assert.True(oCOPs.UpdateCOP(fnLine(30m)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(30m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oAttached.DataList["COP_ITEMS"]), "QUANTITY")));

@@ -20,3 +20,5 @@ SELECT CB.QUANTITY AS COMMITMENT_QTY, CASE WHEN BI.QTY IS NULL THEN 1 ELSE 0 END
 FROM COST_COMMITMENT_BOQ CB LEFT JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = CB.BOQ_ITEM_ID WHERE CB.COMMITMENT_ID = {0} AND CB.COMMITMENT_BOQ_ID = {1}
 --#2 GetCOCTotalQtyForJOItem (CCertificateOfPayment.ValidateManageCOP): the quantity certified certificates (COP_STATUS 6) already certify on commitment line {0} (on measurement sheet item {1} when it is not -1), as COP_QTY; {2} further conditions on the certificate H (the certified date's, GetWorkCompletedDateFormat), empty without one
 SELECT COALESCE(SUM(I.QUANTITY), 0) AS COP_QTY FROM COP_ITEMS I JOIN COP_HDR H ON H.COP_ID = I.COP_ID WHERE I.COMMITMENT_BOQ_ID = {0} AND ({1} = -1 OR I.JMS_ITEM_ID = {1}) AND H.COP_STATUS = 6 {2}
+--#9 GetWorkCompletedDateFormat (CCertificateOfPayment.ValidateManageCOP): the condition that #2 adds on the certificates H for the certified date {0} (yyyy/MMM/dd): what they certified by that date
+AND H.CERTIFIED_ON <= '{0}'
