@@ -163,6 +163,13 @@ namespace PelvaNix.Tests
             Func<BOQItem, int, BOQItem> fOp = (o, iOp) => new BOQItem { boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = iOp, BOQ_ID = iBOQ, BOQ_ITEM_ID = o.boqItemDetails.BOQ_ITEM_ID } };
             List<BOQItem> oOrdered = oBOQ.ReOrderBOQItems(new List<BOQItem> { fOp(oFirst, 1), fOp(oImport[0], 2), fOp(oImport[1], 2) });
             Assert.Equal(new[] { oImport[1], oImport[0], oFirst }.Select(o => o.boqItemDetails.BOQ_ITEM_ID), oOrdered.Select(o => o.boqItemDetails.BOQ_ITEM_ID));
+            // A quantity component (written here: ManageBOQ stops before writing one) with 40 of its 50 allocated to a task (the task's
+            // budgeted quantity, WBS_DETAILS naming the item) cannot be given a quantity below 40 (BOQQuantity #3).
+            int iComponent = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 67900), {0}::int, 1, 0, 'C1', 'Concrete', 1, 50, 10 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQ.ToString()));
+            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, BOQ_ITEM_ID, BUDGETED_QUANTITY) SELECT greatest(coalesce(max(TASK_ID), 0) + 1, 67900), 67900, 'Pour', {0}::int, 40 FROM WBS_DETAILS RETURNING TASK_ID", iComponent.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 5, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ITEM_ID = iComponent, IS_RATE_ONLY = 0, QTY = 35 } }));
+            Assert.Contains("The quantity cannot be less than the quantity already allocated.", TenderTests.Said(oBaton));
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>

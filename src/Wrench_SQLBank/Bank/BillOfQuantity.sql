@@ -25,3 +25,5 @@ SELECT I.*, H.INT_REV_NO FROM BOQ_ITEM_DTL I JOIN BOQ_HDR H ON H.BOQ_ID = I.BOQ_
 UPDATE BOQ_ITEM_DTL SET {0} WHERE BOQ_ITEM_ID = {1}
 --#1@CBillOfQuantity.14 RemovedBOQItems (ReOrderBOQItems): the items of BOQ {1} matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN(12,40)", the items to delete) with their LEVEL; {2}, the description field of the user's language, is not read
 SELECT BID.BOQ_ITEM_ID, BID.BOQ_PARENT_ITEM_ID, BID.LEVEL FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {1} {0}
+--#3@CBillOfQuantity.4 BOQQuantity (ValidateManageBOQ, a quantity item): the quantity of the BOQ items BID matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )") already allocated to tasks, the tasks naming the item (WBS_DETAILS.BOQ_ITEM_ID) with the quantity the task takes from it (its forecast quantity when it has one, else its budgeted quantity, as ManageTask stores a task's BOQ_QUANTITY)
+SELECT COALESCE(SUM(CASE WHEN W.FORECAST_QUANTITY > 0 THEN W.FORECAST_QUANTITY ELSE W.BUDGETED_QUANTITY END), 0) AS TOTAL_ALLOCATED_QTY FROM BOQ_ITEM_DTL BID JOIN WBS_DETAILS W ON W.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE 1 = 1 {0}
