@@ -167,8 +167,8 @@ namespace Wrench_Shared
             /// <summary>MeetingUser values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingUser
             {
-                Organizer = 1,
-                Participant = 2,
+                Organizer = 0,
+                Participant = 1,
             }
             /// <summary>MeetingUserInvitationStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum MeetingUserInvitationStatus
@@ -196,7 +196,7 @@ namespace Wrench_Shared
             {
                 ABSENT = 1,
                 CHAIR = 2,
-                Organizer = 3,
+                Organizer = MeetingUser.Organizer,
                 PRESENT = 4,
             }
             /// <summary>MeetingUserTypes values as the callers name them; spellings of one name are aliases.</summary>
@@ -532,7 +532,7 @@ namespace Wrench_Shared
             /// <summary>UserTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum UserTypes
             {
-                Approver = 1,
+                Approver = CEnumerator.MeetingUserTypes.Approver,
                 Manager = 2,
             }
         }

@@ -158,6 +158,16 @@ namespace PelvaNix.Tests
             return new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
         }
 
+        /// <summary>An Edit adds the user to the meeting in the given role: minutes are approved by a user of the Actionee type (CMeeting.29).</summary>
+        private static void AddUser(string sToken, int iMeetingId, string sLogin, int iUserType)
+        {
+            AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId },
+                meetingUsers = new List<MeetingUser> { new MeetingUser { OPERATION_ID = (int)CEnumerator.Operation.ADD, LOGIN_NAME = sLogin, USER_TYPE = iUserType } }
+            } } }));
+        }
+
         [Fact]
         public void EditedAndScheduledMeetingTakesMinutesThatAreReadBack()
         {
@@ -211,6 +221,7 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.MeetingStatus.Scheduled, Convert.ToInt32(Field(oHeader, "STATUS")));
 
             // The minute is approved, then closed.
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.APPROVE_MINUTE, MINUTES_ID = iMinuteId } } }));
             Assert.Equal((int)CEnumerator.MinuteStatus.APPROVED, Convert.ToInt32(Scalar("SELECT STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
             // Approved minutes are not waiting for reopening: reopening them is refused, and they stay approved.
@@ -263,6 +274,7 @@ namespace PelvaNix.Tests
             int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
 
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
             Meeting oAttendance = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.MarkAttendance, MEETING_ID = iMeetingId }, meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = "ADMIN" } } };
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
             Meeting oStranger = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.UnMarkAttendance, MEETING_ID = iMeetingId }, meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = "stranger@example.com" } } };
@@ -289,7 +301,7 @@ namespace PelvaNix.Tests
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Process));
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails, MeetingEnums.MeetingProperty.MeetingUsers } });
             Assert.Equal((int)CEnumerator.MeetingStatus.Completed, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
-            Assert.Equal(3, oDetails.DataList["MEETING_USERS"].Count);
+            Assert.Equal(4, oDetails.DataList["MEETING_USERS"].Count);
             Assert.Equal("Bring the drawings", Scalar("SELECT COMMENTS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = 'ADMIN'", iMeetingId.ToString()));
         }
 
@@ -458,13 +470,14 @@ namespace PelvaNix.Tests
             int iMeetingId = oCreated.OutputCreateMeetings[0].MEETING_ID;
             int iNewMeetingId = oCreated.OutputCreateMeetings[1].MEETING_ID;
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.MeetingUserTypes.Approver);
 
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
             CMeeting oMeeting = new CMeeting(ref oBaton);
             Func<int, Meeting> fnMeeting = iId => new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { MEETING_ID = iId } };
-            // The organiser, who stands as the approver of his meeting, rejects it while it is in progress.
+            // The meeting's approver rejects it while it is in progress.
             Assert.Equal(ReturnCode.Success, oMeeting.RejectMeeting(fnMeeting(iMeetingId)));
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty> { MeetingEnums.MeetingProperty.MeetingDetails } });
             Assert.Equal((int)MeetingEnums.Statuses.Rejected, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "STATUS")));
@@ -513,17 +526,15 @@ namespace PelvaNix.Tests
                 meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.DELETE, EXTERNAL_EMAIL_ID = "guest.70440@example.org" } }
             } } }));
             Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
-            // An edit with users checked (no SKIP_VALIDATION) is refused with the organiser rule alone (MEETING #14 read).
-            Assert.Equal("The meeting must keep an organiser who has accepted it.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
-            {
-                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId },
-                meetingUsers = new List<MeetingUser> { new MeetingUser { OPERATION_ID = (int)CEnumerator.Operation.ADD, LOGIN_NAME = sUser, USER_TYPE = (int)CEnumerator.UserType.Invitee } }
-            } } })));
+            // An edit with users checked (no SKIP_VALIDATION) keeps the accepted organiser (USER_TYPE 0, as ValidateUpdateMeeting reads him) and adds the user.
+            AddUser(sToken, iGuestMeetingId, sUser, (int)CEnumerator.UserType.Invitee);
+            Assert.Equal(new[] { "ADMIN", sUser }, fnRead(iGuestMeetingId, "MEETING_USERS").OrderBy(s => s == "ADMIN" ? 0 : 1));
 
             // Closed while saved, the meeting is completed: its users are not changed, nor is it edited.
+            AddUser(sToken, iMeetingId, "ADMIN", (int)Wrench_MessageBank.CMsgManager.UserType.HumanTasker);
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Close));
             Assert.Equal("The users of a completed or cancelled meeting cannot be changed.", Errors(fnReAssign(iMeetingId, MeetingEnums.Operations.ADD_MEETING_USER)));
-            Assert.Equal(new[] { "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
+            Assert.Equal(new[] { "ADMIN", "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
             Assert.Equal("Only a saved or scheduled meeting can be edited.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
             {
                 new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, SUBJECT = "Late change" } }
@@ -598,6 +609,7 @@ namespace PelvaNix.Tests
 
             // Minutes not yet approved are not held.
             Assert.Contains("Only approved minutes that are not on hold can be held", Errors(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE)));
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.HOLD_MINUTE, "Waiting for the survey"));
             Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iOwnMinuteId));
@@ -661,6 +673,7 @@ namespace PelvaNix.Tests
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oAttendance } }));
 
             Assert.Contains("Only closed minutes can be commented on", Errors(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Too early")));
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
             AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.CLOSE_MINUTE));
 
@@ -795,6 +808,7 @@ namespace PelvaNix.Tests
                 MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sExternal, IS_VALID = 1 } } } });
             AssertDone(oWritten);
             int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
             AssertDone(OperateMinute(sToken, iMeetingId, iMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
 
             CBaton oGuest;

@@ -22,7 +22,7 @@ FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}
 --#3005 GetMinutesDetails MINUTES_COMMENTS: the comments on minute {0}, oldest first
 SELECT COMMENT_ID, MINUTES_ID, COMMENTS, OPERATION_TYPE, USER_ID, COMMENTED_ON FROM MEETING_MINUTES_COMMENTS WHERE MINUTES_ID = {0} ORDER BY COMMENT_ID
 --#39 the user {1} of meeting {0}: a row when he is in the meeting; USER_STATUS 1 (SecretaryUserStatus.Creator) for its organiser
-SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, CASE WHEN USER_TYPE = 1 THEN 1 ELSE 0 END AS USER_STATUS
+SELECT MEETING_ID, LOGIN_NAME, USER_TYPE, STATUS, CASE WHEN USER_TYPE = 0 THEN 1 ELSE 0 END AS USER_STATUS
 FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}')
 --#73 GetMeetingActionItemsCount: the action items given to user {0} on minutes not closed (Minute.Statuses.CLOSED 2)
 SELECT COUNT(*) AS ACTION_ITEMS_COUNT FROM MEETING_MINUTES_ACTIONEE A JOIN MEETING_MINUTES M ON M.MINUTES_ID = A.MINUTES_ID
@@ -36,12 +36,14 @@ WHERE COALESCE(CAST(E.USER_ID AS varchar), '') {0} '{1}' AND COALESCE(M.STATUS, 
 UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 --#6@CMeeting.5 UpdateMeeting SEND_MEETING_DETAILS_EMAIL: marks meeting {0} for the mail of its changed details
 UPDATE MEETING_HEADER SET SEND_MAIL = 1 WHERE MEETING_ID = {0}
+--#7@CMeeting.5 UpdateMeeting SEND_MEETING_USER_ADDED_EMAIL: the mail of the user {1} of type {2} just added to meeting {0} is due (as #8@CMeeting.9)
+UPDATE MEETING_USERS SET EMAIL_SENT = 0 WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = {2}
 --#4@CMeeting.5 UpdateMeeting DELETE_MEETING_USERS: removes the user {1} of type {2} from meeting {0}
 DELETE FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = {2}
 --#5@CMeeting.5 UpdateMeeting DELETE_MEETING_USERS_EXTERNAL: removes the external user {1} from meeting {0}
 DELETE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0} AND upper(EXTERNAL_EMAIL_ID) = upper('{1}')
 --#3@CMeetings ValidateScheduleMeeting GetMeetingRoomsOfManager: a row when login {1} reserved meeting {0} (its organiser)
-SELECT MEETING_ID, LOGIN_NAME FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = 1
+SELECT MEETING_ID, LOGIN_NAME FROM MEETING_USERS WHERE MEETING_ID = {0} AND upper(LOGIN_NAME) = upper('{1}') AND USER_TYPE = 0
 --#6@CMeetings ScheduleMeeting UpdateMeetingHeaderStatus: the set statement {0} on meeting {1}
 UPDATE MEETING_HEADER SET {0} WHERE MEETING_ID = {1}
 --#7@CMeetings ScheduleMeeting UpdateDirectoryMemberCode: the set statement {0} on the user {2} of meeting {1}
