@@ -262,10 +262,11 @@ namespace Wrench_Shared
             /// added less the removed ones, so the resolve and notification user names are those operations.</summary>
             public enum NCROperationType
             {
-                ACTION_DOCUMENT = 1,
-                APPROVED_BY = 2,
+                // ValidateUpdateNCR reads the documents and closure users UpdateNCR adds (and removes) at Operations.ADD_DOCUMENT/ADD_CLOSURE_USER (REMOVE_DOCUMENT).
+                ACTION_DOCUMENT = Operations.ADD_DOCUMENT,
+                APPROVED_BY = Operations.ADD_CLOSURE_USER,
                 AUTHORISED = 3,
-                MITIGATIOND_DOCUMENT = 4,
+                MITIGATIOND_DOCUMENT = Operations.REMOVE_DOCUMENT,
                 NOTIFY_USER = Operations.ADD_NOTIFICATION_USER,
                 PRIMARY_NOTIFY_USER = Operations.REMOVE_NOTIFICATION_USER,
                 PRIMARY_RESPONSIBLE = Operations.REMOVE_RESOLVE_USER,

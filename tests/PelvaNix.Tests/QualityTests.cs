@@ -367,6 +367,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID },
                 nCRResolveUsers = new List<NCRResolveUser> { new NCRResolveUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.REMOVE_RESOLVE_USER } } }));
             Assert.Equal(new[] { "An NCR keeps at least one resolve user: add one before taking off the last." }, oBaton.Messages.Select(m => m.Message));
+            // Closure users and documents added as the writer adds them (Operations.ADD_CLOSURE_USER/ADD_DOCUMENT) are checked as APPROVED_BY/ACTION_DOCUMENT: a document is linked, then refused as linked already, as is a closure user.
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID) VALUES (63302) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            System.Func<NCRList> fnDocument = () => new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID }, nCRDocuments = new List<NCRDocument> { new NCRDocument { IDOC_ID = 63302, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.ADD_DOCUMENT } } };
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateNCR(fnDocument()) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("63302", TestSession.Scalar("SELECT string_agg(IDOC_ID || '', ',') FROM NCR_DOCS WHERE NCR_ID = {0}", oNCR.nCRHeader.NCR_ID.ToString()));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(fnDocument()));
+            Assert.Equal(new[] { "A document of the NCR is given twice or is linked already." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oNCR.nCRHeader.NCR_ID },
+                nCRClosureUsers = new List<NCRClosureUser> { new NCRClosureUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.ADD_CLOSURE_USER } } }));
+            Assert.Equal(new[] { "A closure user of the NCR is one already." }, oBaton.Messages.Select(m => m.Message));
             // With no default text for the removed users' mail (97 / 4), UpdateNCR frames no mail to send, not one with an empty subject.
             TestSession.Query("UPDATE MAIL_DEFAULT_MESSAGE SET SUB_OPERATION_ID = -4 WHERE OPERATION_ID = 97 AND SUB_OPERATION_ID = 4 RETURNING OPERATION_ID");
             System.Data.DataSet oFramed = new System.Data.DataSet();

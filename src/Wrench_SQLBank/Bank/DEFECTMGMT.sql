@@ -38,6 +38,10 @@ SELECT * FROM (SELECT L.ISSUE_ID, L.TASK_ID, W.TASK_CODE, W.TASK_NAME, W.WBS_ID 
 WHERE ISSUE_ID IN ({0}) {1}
 --#2@CDefectManagement.53 SelectNCRNotifyInfo (CDefectManagement.NotifyNCR): the NCRs {0} (a comma list of NCR_ID) with their approver, status and notification status; ids that match no NCR drop out
 SELECT NCR_ID, APPROVER, NCR_STATUS, NOTIFICATION_STATUS FROM NCR_HDR WHERE NCR_ID IN ({0}) ORDER BY NCR_ID
+--#5 NCR_CLOSURE_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are closure users of NCR {1} already
+SELECT COUNT(*) AS "COUNT" FROM NCR_CLOSURE_USERS WHERE USER_ID IN ({0}) AND NCR_ID = {1}
+--#6 NCR_DOCS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the documents {0} (a comma list of IDOC_ID) are linked with NCR {1} already
+SELECT COUNT(*) AS "COUNT" FROM NCR_DOCS WHERE IDOC_ID IN ({0}) AND NCR_ID = {1}
 --#7 NCR_NOTIFICATION_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are notification users of NCR {1} already
 SELECT COUNT(*) AS "COUNT" FROM NCR_NOTIFICATION_USERS WHERE USER_ID IN ({0}) AND NCR_ID = {1}
 --#8 NCR_RESOLVE_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are resolve users of NCR {1} already
