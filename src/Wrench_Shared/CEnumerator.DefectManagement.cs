@@ -373,8 +373,9 @@ namespace Wrench_Shared
             /// <summary>SnagDocumentsOperationId values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagDocumentsOperationId
             {
-                New = 1,
-                SaveExisting = 2,
+                // ValidateUpdateSnag checks the documents UpdateSnag then adds (New) and removes (SaveExisting).
+                New = Operations.SNAG_DOCUMENT_ADD,
+                SaveExisting = Operations.SNAG_DOCUMENT_DELETE,
             }
             /// <summary>SnagGroupOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SnagGroupOperations

@@ -460,6 +460,17 @@ namespace PelvaNix.Tests
                 Assert.Equal(new[] { sRefusal }, oBaton.Messages.Select(m => m.Message));
             }
             Assert.Single(Rows(oDefects.GetSnagDetails(oUsers), "RESOLVE_USERS"));
+            // A closure user and a document are added (DefectMgt #93/#94 check them: a document's New is the SNAG_DOCUMENT_ADD UpdateSnag writes); each again is refused.
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID) VALUES (25000) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            System.Func<Snaglist> fnAdd = () => new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Loose handrail" },
+                snagClosureUsers = new List<SnagClosureUser> { new SnagClosureUser { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagClosureOperationId.Save, USER_ID = oBaton.iUserId } },
+                snagDocuments = new List<SnagDocument> { new SnagDocument { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagDocumentsOperationId.New, IDOC_ID = 25000 } } };
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateSnag(fnAdd()) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1/1", TestSession.Scalar("SELECT (SELECT COUNT(*) FROM SNAG_CLOSURE_USERS WHERE SNAG_ID = {0}) || '/' || (SELECT COUNT(*) FROM SNAG_DOCS WHERE SNAG_ID = {0} AND IDOC_ID = 25000)", oSecond.snagHeader.SNAG_ID.ToString()));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(fnAdd()));
+            Assert.Equal(new[] { "A closure user of the snag is given twice or is one already.", "A document of the snag is given twice or is linked already." }, oBaton.Messages.Select(m => m.Message));
             Assert.Equal(new[] { "Loose handrail", "Cracked floor tile" }, Rows(oDefects.GetSnagList(oByOrder), "SNAG_LIST").Select(r => r["SNAG_DESCRIPTION"]));
             Assert.Equal(2L, Rows(oDefects.GetSnagListStatusCount(oByOrder), "SNAG_STATUS").Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"])));
             Assert.Equal(2L, System.Convert.ToInt64(Assert.Single(Rows(oDefects.GetOriginWiseSnagStatusCount(oByOrder), "SNAG_STATUS").GroupBy(r => r["ORIGIN_NAME"]), g => "Snag origin".Equals(g.Key)).Sum(r => System.Convert.ToInt64(r["STATUS_COUNT"]))));
@@ -473,7 +484,7 @@ namespace PelvaNix.Tests
             DataRequest oSnagLog = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } };
             Assert.Equal(new[] { "Snag 'SN-1' has been updated.", "Snag 'SN-1' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oSnagLog.objectProperties[0].PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID;
-            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
+            Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oBaton.Messages.Clear();
             Assert.Null(oDefects.GetLogOperation(null));
             Assert.Equal(new[] { "Specify a value: the request names no object." }, oBaton.Messages.Select(m => m.Message));
