@@ -169,6 +169,14 @@ namespace PelvaNix.Tests
             // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
             oBaton.Messages.Clear();
             int iRequestId = System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()));
+            // RevokeRequest asks the Part READ_EDIT right, its Edit: refused without it; with it the open request's revocation is written on the request and its object row.
+            CRRequests oRevoke = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId, COMMENTS = "Bore kept" } } };
+            Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(oRevoke));
+            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given the right to edit"));
+            TestSession.GrantOnNode(oBaton, 66651, "ADMIN", (int)CEnumerator.Part.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.True(oChange.RevokeRequest(oRevoke) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            Assert.Equal("Bore kept|Bore kept", TestSession.Scalar("SELECT R.REVOKED_REMARKS || '|' || O.REVOKED_REMARKS FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.REQUEST_ID = {0}", iRequestId.ToString()));
             CRRequests oReject = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId, COMMENTS = "Bore stays" } } };
             Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The approval of the change request has not started.");

@@ -32,6 +32,10 @@ WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
 --#20238 CHANGE_REQUEST.OBJECT_CHECKOUT_STATUS_GET (ValidateRevokeRequest): the object of request {1} of CR id {0} and whether its file is checked out (IS_CHECKEDOUT; documents only)
 SELECT O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
+--#20239 CHANGE_REQUEST.REQUEST_UPDATE (RevokeRequest): sets the SET list {0} (REQUEST_STATUS, REVOKED_ON/BY/REMARKS) on request {2} of CR id {1}, as AcceptRequest's #1004
+UPDATE CR_REQUESTS SET {0} WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int
+--#20240 CHANGE_REQUEST.OBJECTS_DELETE (RevokeRequest): the same SET list {0} on the object row of request {2} of CR id {1}, as AcceptRequest's #1005 (the caller gives it the update's parameters)
+UPDATE CR_OBJECTS SET {0} WHERE CR_ID = {1}::int AND CR_OBJ_ID IN (SELECT CR_OBJ_ID FROM CR_REQUESTS WHERE CR_ID = {1}::int AND REQUEST_ID = {2}::int)
 --#2@CChangeManagement.8 SEL_CRVALIDATE (ValidateRejectRequest): the category and status of CR id {0}
 SELECT CR_ID, CR_CATEGORY, STATUS FROM CR_MST WHERE CR_ID = {0}::int
 --#3@CChangeManagement.8 SEL_CRVALIDATE1 (ValidateRejectRequest): request {1} of CR id {0} with its status and the object it is on
