@@ -1141,17 +1141,19 @@ namespace Wrench_Shared
             {
                 // ValidateCreateTask and ValidateUpdateTask read one DOC_ORGIN_CODE (a DOC_ORG_MSTR id) as CUSTOMER/OTHERS and as
                 // Client/Office against the same tables; the vendor type is 1, as CMaster.69 and Master.Origins.Vendor write it, and
-                // the customer type 3, as CMaster.4 numbers DOC_ORG_MSTR (2 is the approver).
+                // the customer type 3, as CMaster.4 numbers DOC_ORG_MSTR (2 is the approver). ValidateManageOrigin takes an
+                // origin type that this enum defines and checks 0 (internal) and 2 as CMaster.4 does; CMaster.70 names type 2
+                // "Other Units", the OTHUNIT_HDR_MSTR codes the task checks read under OTHERS: INTERNAL is 0 and OTHERS 2.
                 CUSTOMER = 3,
                 Client = CUSTOMER,
                 DISCIPLINE = 7,
                 Discipline = DISCIPLINE,
                 Facility = 4,
-                INTERNAL = 5,
+                INTERNAL = 0,
                 MAIN_CONTRACTOR = 6,
                 Office = OTHERS,
                 OTHER = 8,
-                OTHERS = 9,
+                OTHERS = 2,
                 SUBCONTRACTOR = 10,
                 VENDOR = (int)CEnumerator.Master.Origins.Vendor,
                 Vendor = VENDOR,

@@ -351,6 +351,27 @@ namespace PelvaNix.Tests
             Assert.Equal("71061 vendor@example.org", Field(oOrigin, "DEFAULT_USER_ID") + " " + Field(oOrigin, "EMAIL"));
         }
 
+        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps the exchange details of an enrolled system, and an update changes them (eFinance #3).</summary>
+        [Fact]
+        public void InternalOriginKeepsAndChangesItsXchangeDetails()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            CBaton oBaton = ProjectTests.SignedIn(77640);
+            AssertSucceeded(new CWebAPIManager(ref oBaton).Post<Wrench_DataContract.WrenchXchange.XchangeEnrollmentRequest, ProcessResponse>("Enrollment/EnrollWrenchXchange", new Wrench_DataContract.WrenchXchange.XchangeEnrollmentRequest
+            {
+                xchangeEnrollment = new List<Wrench_DataContract.WrenchXchange.XchangeEnrollment> { new Wrench_DataContract.WrenchXchange.XchangeEnrollment { partitionKey = "s1", rowKey = "77640", organisationName = "Unit 77640", status = 1 } }
+            }));
+            Func<OriginMaster, ProcessResponse> Manage = o => new GateWay.CMaster().ManageOrigin(new OriginMasterRequest { Token = oBaton.msToken, originMaster = new List<OriginMaster> { o } });
+            ProcessResponse oAdded = Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("I").Replace(" ", ""), ORIGIN_NAME = Unique("Unit"),
+                originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 1, SYSTEM_ID = "77640", STATUS = "1", SERVER_URL = "http://localhost/a" } });
+            AssertSucceeded(oAdded);
+            int iOrigin = oAdded.ObjectInfo[0].ObjectId;
+            AssertSucceeded(Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 2, ORIGIN_ID = iOrigin, ORIGIN_TYPE = 0, ORIGIN_NAME = "Unit",
+                originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 2, SYSTEM_ID = "77640", STATUS = "2", SERVER_URL = "http://localhost/b" } }));
+            List<BaseDataType> oOrigin = Assert.Single(new GateWay.CMaster().GetOriginDetails(Request(oBaton.msToken, ("ORIGIN_ID", iOrigin))).DataList["ORIGIN"]);
+            Assert.Equal("2 http://localhost/b", Field(oOrigin, "STATUS") + " " + Field(oOrigin, "SERVER_URL"));
+        }
+
         #endregion
 
         #region Job 12: object types
