@@ -351,9 +351,9 @@ namespace PelvaNix.Tests
             Assert.Equal("71061 vendor@example.org", Field(oOrigin, "DEFAULT_USER_ID") + " " + Field(oOrigin, "EMAIL"));
         }
 
-        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps the exchange details of an enrolled system, and an update changes them (eFinance #3).</summary>
+        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps its specialisation (one the master lacks refused, Master #254) and the exchange details of an enrolled system, and an update changes them (eFinance #3).</summary>
         [Fact]
-        public void InternalOriginKeepsAndChangesItsXchangeDetails()
+        public void InternalOriginKeepsItsSpecialisationAndXchangeDetails()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             CBaton oBaton = ProjectTests.SignedIn(77640);
@@ -362,14 +362,19 @@ namespace PelvaNix.Tests
                 xchangeEnrollment = new List<Wrench_DataContract.WrenchXchange.XchangeEnrollment> { new Wrench_DataContract.WrenchXchange.XchangeEnrollment { partitionKey = "s1", rowKey = "77640", organisationName = "Unit 77640", status = 1 } }
             }));
             Func<OriginMaster, ProcessResponse> Manage = o => new GateWay.CMaster().ManageOrigin(new OriginMasterRequest { Token = oBaton.msToken, originMaster = new List<OriginMaster> { o } });
-            ProcessResponse oAdded = Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("I").Replace(" ", ""), ORIGIN_NAME = Unique("Unit"),
-                originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 1, SYSTEM_ID = "77640", STATUS = "1", SERVER_URL = "http://localhost/a" } });
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (77640, 'Civil') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
+            Func<int, OriginMaster> New = iSpecialisation => new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("I").Replace(" ", ""), ORIGIN_NAME = Unique("Unit"),
+                originSpecialistaionLink = new List<Wrench_DataContract.VendorManagement.OriginSpecialistaionLink> { new Wrench_DataContract.VendorManagement.OriginSpecialistaionLink { OPERATION_ID = 1, SPECIALISATION_ID = iSpecialisation } },
+                originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 1, SYSTEM_ID = "77640", STATUS = "1", SERVER_URL = "http://localhost/a" } };
+            Assert.Contains("A specialisation linked to the origin has been discontinued.", Manage(New(77641)).ProcessDetails[0].Errors);
+            ProcessResponse oAdded = Manage(New(77640));
             AssertSucceeded(oAdded);
             int iOrigin = oAdded.ObjectInfo[0].ObjectId;
             AssertSucceeded(Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 2, ORIGIN_ID = iOrigin, ORIGIN_TYPE = 0, ORIGIN_NAME = "Unit",
                 originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 2, SYSTEM_ID = "77640", STATUS = "2", SERVER_URL = "http://localhost/b" } }));
             List<BaseDataType> oOrigin = Assert.Single(new GateWay.CMaster().GetOriginDetails(Request(oBaton.msToken, ("ORIGIN_ID", iOrigin))).DataList["ORIGIN"]);
             Assert.Equal("2 http://localhost/b", Field(oOrigin, "STATUS") + " " + Field(oOrigin, "SERVER_URL"));
+            Assert.Equal("77640", Scalar("SELECT SPECIALISATION_ID FROM ORIGIN_SPECIALISATION_LINK WHERE ORIGIN_ID = {0}::int", iOrigin.ToString()).ToString());
         }
 
         #endregion

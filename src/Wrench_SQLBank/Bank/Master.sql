@@ -305,3 +305,7 @@ DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}
 SELECT GUEST_USER_ID, AUTHENTICATION_ID, PASSWORD FROM GUEST_USER_AUTHENTICATION WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
 --#110 ValidateUpdateUser: the group ({1} its code) that user {0} already belongs to, with its name (GROUP_DESC); no row when the user is not in it
 SELECT M.GROUP_CODE, M.GROUP_DESC FROM USERS_IN_GROUP U JOIN USER_GROUP_MSTR M ON M.GROUP_CODE = U.GROUP_CODE WHERE U.USER_ID = {0} AND U.GROUP_CODE = {1}
+--#254 ValidateManageOrigin: of the specialisations {0} (ids, comma separated) linked to an origin, those no longer in the specialisation master (a row refuses the links)
+SELECT S.SPECIALISATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS S(SPECIALISATION_ID) WHERE NOT EXISTS (SELECT 1 FROM SPECIALISATION_MASTER M WHERE M.SPECIALISATION_ID = S.SPECIALISATION_ID)
+--#255 ValidateManageOrigin: of the locations {0} (ids, comma separated) linked to an origin, those no longer in the location master (a row refuses the links)
+SELECT L.LOCATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS L(LOCATION_ID) WHERE NOT EXISTS (SELECT 1 FROM LOCATION_MASTER M WHERE M.LOCATION_ID = L.LOCATION_ID)
