@@ -351,7 +351,7 @@ namespace PelvaNix.Tests
             Assert.Equal("71061 vendor@example.org", Field(oOrigin, "DEFAULT_USER_ID") + " " + Field(oOrigin, "EMAIL"));
         }
 
-        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps its specialisation (one the master lacks refused, Master #254) and the exchange details of an enrolled system, and an update changes them (eFinance #3).</summary>
+        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps its specialisation (one the master lacks refused, Master #254) and the exchange details of an enrolled system, and an update changes them (eFinance #3) and its code (Master #92).</summary>
         [Fact]
         public void InternalOriginKeepsItsSpecialisationAndXchangeDetails()
         {
@@ -370,10 +370,11 @@ namespace PelvaNix.Tests
             ProcessResponse oAdded = Manage(New(77640));
             AssertSucceeded(oAdded);
             int iOrigin = oAdded.ObjectInfo[0].ObjectId;
-            AssertSucceeded(Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 2, ORIGIN_ID = iOrigin, ORIGIN_TYPE = 0, ORIGIN_NAME = "Unit",
+            string sCode = Unique("J").Replace(" ", "");
+            AssertSucceeded(Manage(new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 2, ORIGIN_ID = iOrigin, ORIGIN_TYPE = 0, ORIGIN_NAME = "Unit", ORIGIN_CODE = sCode,
                 originWrenchXchangeDetails = new OriginWrenchXchangeDetails { OPERATION_ID = 2, SYSTEM_ID = "77640", STATUS = "2", SERVER_URL = "http://localhost/b" } }));
             List<BaseDataType> oOrigin = Assert.Single(new GateWay.CMaster().GetOriginDetails(Request(oBaton.msToken, ("ORIGIN_ID", iOrigin))).DataList["ORIGIN"]);
-            Assert.Equal("2 http://localhost/b", Field(oOrigin, "STATUS") + " " + Field(oOrigin, "SERVER_URL"));
+            Assert.Equal(sCode + " 2 http://localhost/b", Field(oOrigin, "ORIGIN_CODE") + " " + Field(oOrigin, "STATUS") + " " + Field(oOrigin, "SERVER_URL"));
             Assert.Equal("77640", Scalar("SELECT SPECIALISATION_ID FROM ORIGIN_SPECIALISATION_LINK WHERE ORIGIN_ID = {0}::int", iOrigin.ToString()).ToString());
         }
 

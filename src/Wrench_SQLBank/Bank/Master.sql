@@ -309,3 +309,5 @@ SELECT M.GROUP_CODE, M.GROUP_DESC FROM USERS_IN_GROUP U JOIN USER_GROUP_MSTR M O
 SELECT S.SPECIALISATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS S(SPECIALISATION_ID) WHERE NOT EXISTS (SELECT 1 FROM SPECIALISATION_MASTER M WHERE M.SPECIALISATION_ID = S.SPECIALISATION_ID)
 --#255 ValidateManageOrigin: of the locations {0} (ids, comma separated) linked to an origin, those no longer in the location master (a row refuses the links)
 SELECT L.LOCATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS L(LOCATION_ID) WHERE NOT EXISTS (SELECT 1 FROM LOCATION_MASTER M WHERE M.LOCATION_ID = L.LOCATION_ID)
+--#92 ValidateManageOrigin (update): another origin of type {1} than origin {2} that has the code {0} (a row refuses the code)
+SELECT ORIGIN_ID FROM ORIGIN WHERE ORIGIN = {1} AND ORIGIN_CODE = '{0}' AND ORIGIN_ID <> {2}
