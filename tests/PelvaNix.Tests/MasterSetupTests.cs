@@ -58,6 +58,10 @@ namespace PelvaNix.Tests
             List<BaseDataType> oMember = oDetails.DataList["DL_USER"].Single();
             Assert.Equal("ADMIN", Field(oMember, "LOGIN_NAME").ToString());
             Assert.Empty(oDetails.DataList["DL_USER_GROUPS"]);
+            // Read for a project (eBizLogicMaster #20544), the list shows only its users who are resources of the project.
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (9800, 'ADMIN') RETURNING ORDER_ID");
+            Assert.Equal("ADMIN", Field(new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("DL_ID", iListId), ("PROJECT_ID", 9800))).DataList["DL_USER"].Single(), "LOGIN_NAME").ToString());
+            Assert.Empty(new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("DL_ID", iListId), ("PROJECT_ID", 9801))).DataList["DL_USER"]);
 
             // Renamed, it reads back under its new name; a list that does not exist is refused and nothing is written
             // (UpdateDistributionList went on after its check refused: the check answers UNKNOWN, its caller compared Failure).
