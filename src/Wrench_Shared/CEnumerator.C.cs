@@ -1224,7 +1224,12 @@ namespace Wrench_Shared
         /// <summary>CMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum CMode
         {
-            ENABLED = 1,
+            /// <summary>
+            /// Its one use: ManageGenealogySecurity passes it as the document whose status maps a status-wise document right
+            /// (Edit, View, Copy, ...; CSecurity.2). A node's grant has no document: 0 is refused as none (Security 13), as the
+            /// object level's grant passes 0; 1 took document 1's status for every node.
+            /// </summary>
+            ENABLED = 0,
         }
 
         /// <summary>CMR groups the enums below.</summary>

@@ -314,6 +314,21 @@ namespace PelvaNix.Tests
             Assert.Equal("0", Scalar("SELECT CAN_ADD FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = 71783 AND LOGIN_NAME = {0}", sUser).ToString());
         }
 
+        [Fact]
+        public void AStatusWiseDocumentRightOnAFolderIsRefusedForWantOfADocument()
+        {
+            // Edit maps through a document's status; a folder's grant has none (it took document 1's status).
+            CBaton oAdmin = Administrator(78440);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (78440, {0}::int, 1, 'R78440', 'Documents', 'Documents 78440') RETURNING GENO_KEY", ((int)CEnumerator.Objects.DOCUMENT).ToString());
+            DataSet oGrant = null;
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).GetSchemaManageSecurity(SecurityLevel.Genealogy, ref oGrant));
+            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 78440, 0, 0, System.DBNull.Value);
+            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
+            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Edit, 1);
+            Assert.NotEqual(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(SecurityLevel.Genealogy, ref oGrant));
+            Assert.Contains(Messages(oAdmin), m => m.EndsWith("The rights check was given no document, or an object that is not a document."));
+        }
+
         #endregion
 
         #region Workflow level
