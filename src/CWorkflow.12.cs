@@ -153,7 +153,7 @@ namespace PelvaNix
                             }
                         }
                         break;
-                    case Objects.iTask:
+                    case Objects.Task:
                         {
                             oCWBS = new CWorkBreakdownStructure(ref moBaton);
                             if (oCWBS.GetStatus_Task(object_id) == Task.Status.InProgress
@@ -182,7 +182,7 @@ namespace PelvaNix
                             }
                             else
                             {
-                                SecurityLevel = oCSecurity.CheckSecurity(Objects.iTask, object_id, Task.Security.iTaskWorkflow, moBaton.msLoginName, false);
+                                SecurityLevel = oCSecurity.CheckSecurity(Objects.Task, object_id, Task.Security.StartWorkFlow, moBaton.msLoginName, false);
                             }
 
                             oDB = new CDBManager(ref moBaton);
@@ -318,7 +318,7 @@ namespace PelvaNix
                 }
 
 
-                if (iLogType == Objects.iTask && !bInPlan)
+                if (iLogType == Objects.Task && !bInPlan)
                 {
                     AddErrorMessage(Modules.Workflow, 101);
                     ValidateError = false;
@@ -357,7 +357,7 @@ namespace PelvaNix
 
                 if (iCAN_CHANGE_DEFAULT_WF_TEAM == 0 && iWF_Id > 0)
                 {
-                    if (iLogType == Objects.iDoc || iLogType == Objects.iTask)
+                    if (iLogType == Objects.iDoc || iLogType == Objects.Task)
                     {
                         int.TryParse(oDsInput.Tables[FMProperties.INPUT_MAIN].Rows[0][FMFields.WF_ID].ToString(), out wfid_current);
                         if (iWF_Id != wfid_current)
@@ -388,7 +388,7 @@ namespace PelvaNix
                     return ReturnCode.Failed;
                 }
 
-                if (iWFMandatoryForLinkedDoc == 1 & bLinkedDocSearchDataExists && iLogType == Objects.iTask)
+                if (iWFMandatoryForLinkedDoc == 1 & bLinkedDocSearchDataExists && iLogType == Objects.Task)
                 {
                     AddErrorMessage(Modules.Common, 427);
                     ValidateError = false;
@@ -529,7 +529,7 @@ namespace PelvaNix
                     CDocument oDoc = new CDocument(ref moBaton);
                     bCheck = oDoc.IsDocCheckedOut(object_id, ref sUserRights);
                 }
-                else if (iLogType == Objects.iTask)
+                else if (iLogType == Objects.Task)
                 {
                     oCWBS = new CWorkBreakdownStructure(ref moBaton);
                     bCheck = oCWBS.IsTaskDocsCheckedOut(object_id);
@@ -593,7 +593,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (iLogType == Objects.iDoc || iLogType == Objects.iTask)
+                if (iLogType == Objects.iDoc || iLogType == Objects.Task)
                 {
                     CProjects oProjects = new CProjects(ref moBaton);
                     if (LstlLoginNames != null &&  LstlLoginNames.Count > 0 && iDP_Level > 0 && ! oProjects.IsProjectResource(LstlLoginNames ,iDP_Level))

@@ -250,7 +250,7 @@ namespace Wrench_Shared
             public enum ObjectType
             {
                 Document = (int)CEnumerator.Objects.iDoc,
-                Task = (int)CEnumerator.Objects.iTask,
+                Task = (int)CEnumerator.Objects.TASK,
             }
             /// <summary>Operation values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operation

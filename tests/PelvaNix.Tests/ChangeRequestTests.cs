@@ -39,7 +39,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A released workflow team (stages 1 and 2) made on a session of the login.</summary>
-        private static int ReleasedTeam(int iLoginId)
+        internal static int ReleasedTeam(int iLoginId)
         {
             string sToken = TestSession.Open(iLoginId);
             int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));

@@ -1379,15 +1379,15 @@ namespace PelvaNix.Tests
         /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
-        /// right passes and the start is refused further on (see README row 25), so no run is written.
+        /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82)
+        /// and stops at the check-out of its documents (TASKMANAGER #3, see README row 25), so no run is written.
         /// </summary>
         [Fact]
         public void TaskWorkflowStartIsRefusedAtItsStartRight()
         {
             CBaton oBaton = SignedInAs(66050, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
-            string sToken = TestSession.Open(66054);
-            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            int iTeamId = ChangeRequestTests.ReleasedTeam(66054);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
             TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
@@ -1411,7 +1411,7 @@ namespace PelvaNix.Tests
                 oBaton.Messages.Clear();
                 Assert.NotEqual(ReturnCode.Success, oWBS.StartWorkFlow(oStart));
                 string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
-                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sMessages.Contains(sNoRight) == (sTask != "granted"), sMessages);
+                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages.EndsWith("no query 3 for module TASKMANAGER.") : sMessages.Contains(sNoRight), sMessages);
             }
             Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
         }
