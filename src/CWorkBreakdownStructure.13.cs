@@ -1594,7 +1594,8 @@ namespace PelvaNix
 						CSQLManager.MakeParm(ref oDBDataParam, "PARENT_ID", DataTypes.Int, iParentId.ToString(), DBOperators.Equal);
 
 						//To get the Child task
-						if (oDBManager.GetFieldValue("WBS_DETAILS", "TASK_ID", ref iTask_ID, oDBDataParam) == ReturnCode.FailedUndone)
+						// No task left under the old parent is no failure (the parent is taken below): only a failed read (Exception, as UpdateTask's reads compare) stops.
+						if (oDBManager.GetFieldValue("WBS_DETAILS", "TASK_ID", ref iTask_ID, oDBDataParam) == ReturnCode.Exception)
 						{
 							moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, 515, null), "", -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.FailedUndone, null);
 							return ReturnCode.FailedUndone;

@@ -1149,7 +1149,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
-        /// task) keeps the task as it was, as does a PasteTask move stopped after its transaction began, and one whose new rule is refused
+        /// task) keeps the task as it was; PasteTask moves the last task out of a summary task, which becomes a plain task; and one whose new rule is refused
         /// (CreateTaskRule) writes no rule; none answers Success.
         /// </summary>
         [Fact]
@@ -1181,15 +1181,15 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
             Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
             // A move out of a summary task (PasteTask, CUT_COPY 0) resets the old parent's summary field (TASK #1022), which stays a summary task while Survey is under it;
-            // the move of its last task stops at the read of a task left under it (no row: TASK 515) after its transaction began: what it moved is rolled back.
+            // the move of its last task finds no task left under it and resets it to a plain task.
             foreach (int iTask in new[] { iPour, iSurvey })
             {
                 DataSet oMoveOut = oWBS.GetSchemaPasteTask();
                 oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iTask, 0, iWBSId, iFinish);
                 oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
-                Assert.True((oWBS.PasteTask(oMoveOut) == ReturnCode.Success) == (iTask == iPour), string.Join(" | ", oBaton.Messages));
+                Assert.True(oWBS.PasteTask(oMoveOut) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             }
-            Assert.Equal("Pour " + iFinish + ",Survey " + iBuild + " 1", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
+            Assert.Equal("Pour " + iFinish + ",Survey " + iFinish + " 0", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
 
             DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
             DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
