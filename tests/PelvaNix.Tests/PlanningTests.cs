@@ -1379,11 +1379,11 @@ namespace PelvaNix.Tests
         /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
-        /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82)
-        /// and stops at the check-out of its documents (TASKMANAGER #3, see README row 25), so no run is written.
+        /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
+        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail stops (see README row 25).
         /// </summary>
         [Fact]
-        public void TaskWorkflowStartIsRefusedAtItsStartRight()
+        public void TaskWorkflowStartsOnceItsStartRightIsGiven()
         {
             CBaton oBaton = SignedInAs(66050, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
@@ -1411,9 +1411,9 @@ namespace PelvaNix.Tests
                 oBaton.Messages.Clear();
                 Assert.NotEqual(ReturnCode.Success, oWBS.StartWorkFlow(oStart));
                 string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
-                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages.EndsWith("no query 3 for module TASKMANAGER.") : sMessages.Contains(sNoRight), sMessages);
+                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages.StartsWith("The SQL bank has no query 107 for module WORKFLOW.") : sMessages.Contains(sNoRight), sMessages);
             }
-            Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
+            Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
         }
 
         /// <summary>

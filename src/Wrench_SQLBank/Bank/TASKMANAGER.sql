@@ -11,3 +11,7 @@ SELECT * FROM (SELECT D.TASK_ID, O.START_DATE, O.END_DATE FROM WBS_DETAILS D JOI
 SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE IS NOT NULL ORDER BY SL_NO DESC, COMPLETION_PERCENTAGE DESC LIMIT 1
 --#13@CWorkBreakdownStructure.51 TaskRuleGetMaxLastRuleCompletionPercentage: the percentage of the first open rule of a task ({0} TASK_ID)
 SELECT COMPLETION_PERCENTAGE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE IS NULL ORDER BY SL_NO, COMPLETION_PERCENTAGE LIMIT 1
+--#3@CWorkBreakdownStructure IsTaskDocsCheckedOut: the documents associated with task {0} (its linked documents, WBS_OBJECTS, OBJECT_TYPE 0; {1} is Task.AssosciationType.TASK, the kind asked for, which no column holds), each with who has its file checked out (COUT_BY, empty when it is not; FILE_INDEX as DOCMGMT #40 reads it)
+SELECT O.OBJECT_ID AS IDOC_ID, CASE WHEN F.IS_CHECKEDOUT = 1 THEN F.COUT_BY END AS COUT_BY FROM WBS_OBJECTS O JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE O.TASK_ID = {0} AND O.OBJECT_TYPE = 0
+--#3@CWorkBreakdownStructure.51 GetMaxPreviousActualValue: the highest actual quantity already stored on the rules of task {0} finished before {1} (yyyy/MM/dd HH:mm:ss.fff; MAX_ACTUAL_VALUE is read)
+SELECT max(ACTUAL_VALUE) AS MAX_ACTUAL_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE < '{1}'::timestamp
