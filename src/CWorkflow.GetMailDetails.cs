@@ -68,15 +68,15 @@ namespace PelvaNix
                     sStageName = oDrMain["STAGE_NAME"].ToString();
                 }
 
-                // The resources of the operation are the recipients, each once.
+                // The resources of the operation are the recipients, each once (case aside), under their logins as given (USER_MSTR keeps them so).
                 if (oDsInput.Tables.Contains("INPUT_RESOURCES") && oDsInput.Tables["INPUT_RESOURCES"].Columns.Contains("LOGIN_NAME"))
                 {
                     foreach (DataRow oDrResource in oDsInput.Tables["INPUT_RESOURCES"].Rows)
                     {
                         string sLoginName = oDrResource["LOGIN_NAME"].ToString().Trim();
-                        if (sLoginName.Length > 0 && !lstLoginNames.Contains(sLoginName.ToUpper()))
+                        if (sLoginName.Length > 0 && !lstLoginNames.Exists(s => string.Equals(s, sLoginName, StringComparison.OrdinalIgnoreCase)))
                         {
-                            lstLoginNames.Add(sLoginName.ToUpper());
+                            lstLoginNames.Add(sLoginName);
                         }
                     }
                 }
