@@ -1149,7 +1149,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
-        /// task) keeps the task as it was, as does a PasteTask move stopped after its transaction began, and one whose new rule is refused
+        /// task) keeps the task as it was; PasteTask moves the last task out of a summary task, which becomes a plain task; and one whose new rule is refused
         /// (CreateTaskRule) writes no rule; none answers Success.
         /// </summary>
         [Fact]
@@ -1181,15 +1181,15 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oMoveUnderBuild, TaskOperations.Update), oBaton);
             Assert.Equal("Survey " + iBuild, TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iSurvey.ToString()));
             // A move out of a summary task (PasteTask, CUT_COPY 0) resets the old parent's summary field (TASK #1022), which stays a summary task while Survey is under it;
-            // the move of its last task stops at the read of a task left under it (no row: TASK 515) after its transaction began: what it moved is rolled back.
+            // the move of its last task finds no task left under it and resets it to a plain task.
             foreach (int iTask in new[] { iPour, iSurvey })
             {
                 DataSet oMoveOut = oWBS.GetSchemaPasteTask();
                 oMoveOut.Tables["INPUT_MAIN"].Rows.Add(1, iTask, 0, iWBSId, iFinish);
                 oMoveOut.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(1, "0");
-                Assert.True((oWBS.PasteTask(oMoveOut) == ReturnCode.Success) == (iTask == iPour), string.Join(" | ", oBaton.Messages));
+                Assert.True(oWBS.PasteTask(oMoveOut) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             }
-            Assert.Equal("Pour " + iFinish + ",Survey " + iBuild + " 1", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
+            Assert.Equal("Pour " + iFinish + ",Survey " + iFinish + " 0", string.Join(",", new[] { iPour, iSurvey }.Select(i => TestSession.Scalar("SELECT TASK_NAME || ' ' || PARENT_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", i.ToString()))) + " " + TestSession.Scalar("SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iBuild.ToString()));
 
             DataSet oRule = TaskUpdate(oWBS, iBuild, "Build", "REMARKS", "Poured in March");
             DataRow oCreate = oRule.Tables["INPUT_RULE_CREATE"].NewRow();
@@ -1379,15 +1379,15 @@ namespace PelvaNix.Tests
         /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
-        /// right passes and the start is refused further on (see README row 25), so no run is written.
+        /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
+        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail goes without links (WORKFLOW #107, see README row 25).
         /// </summary>
         [Fact]
-        public void TaskWorkflowStartIsRefusedAtItsStartRight()
+        public void TaskWorkflowStartsOnceItsStartRightIsGiven()
         {
             CBaton oBaton = SignedInAs(66050, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
-            string sToken = TestSession.Open(66054);
-            int iTeamId = MasterSetupTests.NewTeam(sToken, TestSession.Unique("Team"));
+            int iTeamId = ChangeRequestTests.ReleasedTeam(66054);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
             TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
@@ -1409,11 +1409,13 @@ namespace PelvaNix.Tests
                 oStart.Tables["INPUT_MAIN"].Rows.Add(oRow);
                 oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
                 oBaton.Messages.Clear();
-                Assert.NotEqual(ReturnCode.Success, oWBS.StartWorkFlow(oStart));
+                ReturnCode eStart = oWBS.StartWorkFlow(oStart);
                 string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
-                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sMessages.Contains(sNoRight) == (sTask != "granted"), sMessages);
+                Assert.True((eStart == ReturnCode.Success) == (sTask == "granted"), sMessages);
+                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages == "The SQL bank has no query 107 for module WORKFLOW." : sMessages.Contains(sNoRight), sMessages);
             }
-            Assert.Equal(0L, Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM WF_RUN WHERE OBJECT_ID = {0}", iTaskId.ToString())));
+            Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
+            Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54", iTaskId.ToString()));
         }
 
         /// <summary>
