@@ -263,6 +263,11 @@ namespace PelvaNix.Tests
             GenealogySettings oNoTemplate = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 312, OPERATION_ID = 2, VALUE = 1 }, new Config { CONFIG_ID = 314, OPERATION_ID = 2, VALUE = 673009 } } };
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoTemplate));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The document numbering template given for the genealogy level does not exist.");
+
+            // Removing the level clears its notification pool, a settings table of document levels (GENEALOGY_CONFIG_TABLES, object 0).
+            Assert.True(oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = 673001, genoDOCNotificationPool = new List<GenoDOCNotificationPool> { new GenoDOCNotificationPool { USER_ID = iFirst, NOTIFY_ON_ADD = "1" } } }) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = 673001 }));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 673001")));
         }
     }
 }
