@@ -268,6 +268,12 @@ namespace PelvaNix.Tests
             Assert.True(oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = 673001, genoDOCNotificationPool = new List<GenoDOCNotificationPool> { new GenoDOCNotificationPool { USER_ID = iFirst, NOTIFY_ON_ADD = "1" } } }) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
             Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = 673001 }));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 673001")));
+
+            // A level made with its parent's settings takes the documents root's DP_LEVEL_DOC row, which setting 206's check reads (BizLogic 16@CGenealogy.11).
+            Genealogy oFolder = new Genealogy { PARENT_GENO_KEY = 2, LEVEL_CODE = "DOC67302", LEVEL_DESCRIPTION = "Inherited" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFolder, true));
+            Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = oFolder.GENO_KEY.Value, basicSettings = new List<Config> { new Config { CONFIG_ID = 206, OPERATION_ID = 2, VALUE = 1 } } }));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 206 can be saved only while setting 205 of the genealogy level is on.");
         }
     }
 }
