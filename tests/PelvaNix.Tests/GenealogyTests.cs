@@ -266,12 +266,14 @@ namespace PelvaNix.Tests
 
             // Removing the level clears its notification pool, a settings table of document levels (GENEALOGY_CONFIG_TABLES, object 0).
             Assert.True(oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = 673001, genoDOCNotificationPool = new List<GenoDOCNotificationPool> { new GenoDOCNotificationPool { USER_ID = iFirst, NOTIFY_ON_ADD = "1" } } }) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = 673001 }));
+            Assert.True(oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = 673001 }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 673001")));
 
-            // A level made with its parent's settings takes the documents root's DP_LEVEL_DOC row, which setting 206's check reads (BizLogic 16@CGenealogy.11).
-            Genealogy oFolder = new Genealogy { PARENT_GENO_KEY = 2, LEVEL_CODE = "DOC67302", LEVEL_DESCRIPTION = "Inherited" };
-            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oFolder, true));
+            // A level made with its parent's settings takes the parent's DP_LEVEL_DOC row, which setting 206's check reads (BizLogic 16@CGenealogy.11).
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (673002, 0, 1, 'DOC67302', 'Documents') RETURNING GENO_KEY");
+            TestSession.Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (673002) RETURNING GENO_KEY");
+            Genealogy oFolder = new Genealogy { PARENT_GENO_KEY = 673002, LEVEL_CODE = "INHERITED", LEVEL_DESCRIPTION = "Inherited" };
+            Assert.True(oGenealogy.CreateGenealogy(oFolder, true) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = oFolder.GENO_KEY.Value, basicSettings = new List<Config> { new Config { CONFIG_ID = 206, OPERATION_ID = 2, VALUE = 1 } } }));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 206 can be saved only while setting 205 of the genealogy level is on.");
         }
