@@ -771,6 +771,7 @@ namespace Wrench_Shared
                 // TIME_BOOKING_LEVEL 0 books time at project (order) level, 1 at task level (CTimeSheet.19; a task's
                 // BOOK_RESOURCE needs 1, CWorkBreakdownStructure.42), so a project at 0 takes no task bookings (.89).
                 EOProject = 0,
+                // 2 books at both levels: a task's bookings are then checked against the project's (CWorkBreakdownStructure.97).
                 Order = 2,
                 Employee = 3,
             }

@@ -1767,6 +1767,21 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageResDistributionDetails(oSpread), oBaton);
             Succeeded(oWBS.GetResourceLoadingDetails(Convert.ToInt32(oBookings.Rows[0][0]), ref oRead), oBaton);
             Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+
+            // Booked at both levels (2) and checked: a role's task bookings (69080: 16 + 20) stay within its project booking (40); a role with none is refused.
+            TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_LEVEL = 2, VALIDATE_RESOURCE_BOOKING = 1 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            TestSession.Query("INSERT INTO ORDER_GROUP_BOOKING (ORDER_GROUP_BOOKING_ID, ORDER_ID, GROUP_ID, BUDGETED_DURATION) SELECT 69080, ORDER_ID, 69080, 40 FROM WBS_HEADER WHERE WBS_ID = {0}::int RETURNING ORDER_ID", iWBSId.ToString());
+            foreach ((int iRole, decimal dHours, string sRefusal) in new[] { (69080, 5m, "The hours booked on the tasks would be more than the hours booked on the project."), (69081, 1m, "The role has no booking on the project to take the hours of its task bookings."), (69080, 4m, null) })
+            {
+                DataSet oLoading = oWBS.GetSchemaManageResourceLoading();
+                Book(oLoading, 1, iRole, dHours, true);
+                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"] = new DateTime(2026, 3, 9);
+                oLoading.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 13);
+                oBaton.Messages.Clear();
+                oWBS.ManageResourceLoading(oLoading);
+                Assert.Equal(sRefusal ?? "", string.Join(",", oBaton.Messages.Select(m => m.ToString())));
+            }
+            Assert.Equal("40", Convert.ToDecimal(TestSession.Scalar("SELECT SUM(BUDGETED_DURATION) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString())).ToString("0"));
         }
 
         /// <summary>

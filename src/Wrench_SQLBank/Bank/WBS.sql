@@ -173,7 +173,7 @@ DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
 DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} AND PRE_TASK_ID = {1}
 --#2016@CWorkBreakdownStructure.24 RemoveTaskResource: removes login {1} from the access list of task {0} (WBS_TASK_USERS, TASK_ACCESS_RESOURCE of GetTaskResourceDetails)
 DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0} AND LOGIN_NAME = {1}
---#26@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (AddNewTask): the project of a task's WBS ({0} TASK_ID, bound; FilterFields keeps TIME_BOOKING_LEVEL, 0 books at task level)
+--#26@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (AddNewTask): the project of a task's WBS ({0} TASK_ID, bound; FilterFields keeps TIME_BOOKING_LEVEL: 0 the project level, 1 the task level, 2 both, as CTimeSheet.19 reads it; the method labels 0 ResourceBookedLevels.TaskLevel, a level its caller never refuses)
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetCInfigureTask): the type of a task, as WSA_WI_WBS #368 ({0} TASK_ID; CONFIGURE_TYPE and TASK_NAME are read)
 SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}

@@ -154,3 +154,11 @@ DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKI
 SELECT max(SL_NO) AS MAX_SLNO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID IS NULL
 --#171@CWorkBreakdownStructure.111 CreateTaskRule: the highest serial number of the sub-rules of a parent rule on a task, as SL_NO ({0} TASK_ID, {1} PARENT_RULE_ID; a child row takes it plus one, 1 when there is none)
 SELECT max(SL_NO) AS SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1}
+--#14@CWorkBreakdownStructure.97 ValidateResourceBookingDuration (SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_BUDGETEDCOST_BY_SEARCH): the hours resource {0} is booked for on project {1} (ORDER_RESOURCE_BOOKING; NULL when none; {2}, the task booking being changed, is left out of #17)
+SELECT SUM(BUDGETED_DURATION) AS ORDER_BUDGET FROM ORDER_RESOURCE_BOOKING WHERE LOGIN_NAME = '{0}' AND ORDER_ID = {1}
+--#15@CWorkBreakdownStructure.97 ValidateResourceBookingDuration (SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_GROUP_BUDGETEDCOST): the hours role {0} is booked for on project {1} (ORDER_GROUP_BOOKING; NULL when none; {2} is left out of #16)
+SELECT SUM(BUDGETED_DURATION) AS ORDER_BUDGET FROM ORDER_GROUP_BOOKING WHERE GROUP_ID = {0} AND ORDER_ID = {1}
+--#16@CWorkBreakdownStructure.97 ValidateResourceBookingDuration (SELECT_GROUP_WISE_WBSBUDGET_SUM): the hours role {0} is booked for on the tasks of project {1}, but task booking {2} (-1 on an add)
+SELECT coalesce(SUM(B.BUDGETED_DURATION), 0) AS WBS_BUDGET FROM WBS_TASK_GROUP_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE B.GROUP_ID = {0} AND H.ORDER_ID = {1} AND B.WBS_TASK_GROUP_BOOKING_ID <> {2}
+--#17@CWorkBreakdownStructure.97 ValidateResourceBookingDuration (SELECT_RESOURCE_WISE_WBSBUDGET_SUM): the hours resource {0} is booked for on the tasks of project {1}, but task booking {2} (-1 on an add)
+SELECT coalesce(SUM(B.BUDGETED_DURATION), 0) AS WBS_BUDGET FROM WBS_TASK_RESOURCE_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE B.LOGIN_NAME = '{0}' AND H.ORDER_ID = {1} AND B.WBS_TASK_RESOURCE_BOOKING_ID <> {2}
