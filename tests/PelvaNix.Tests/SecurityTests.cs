@@ -267,14 +267,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CCertificateOfPayment(ref oUser).CreateCOP(oCOP));
             Assert.Contains(Messages(oUser), m => m.StartsWith("You have not been given the right to add certificates of payment on the genealogy level Projects 10040"));
 
-            // A grant to a login that does not exist is refused with its message.
-            DataSet oUnknown = null;
-            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).GetSchemaManageSecurity(SecurityLevel.Genealogy, ref oUnknown));
-            oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 10040, 0, 0, System.DBNull.Value);
-            oUnknown.Tables["INPUT_USERS"].Rows.Add(1, "NO.SUCH.USER.10040");
-            oUnknown.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
-            Assert.NotEqual(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(SecurityLevel.Genealogy, ref oUnknown));
-            Assert.Contains("A user given the rights does not exist.", Messages(oAdmin));
+            // A grant to a login that does not exist is refused with its message; so is a folder's grant of Edit, which maps
+            // through a document's status and a folder has none (it took document 1's status).
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (78440, {0}::int, 1, 'R78440', 'Documents', 'Documents 78440') RETURNING GENO_KEY", ((int)CEnumerator.Objects.DOCUMENT).ToString());
+            foreach ((int iNode, string sLogin, int iRight, string sRefusal) in new[] { (10040, "NO.SUCH.USER.10040", (int)CEnumerator.Project.Security.AddProject, "A user given the rights does not exist."), (78440, "ADMIN", (int)CEnumerator.Document.Security.Edit, "The rights check was given no document, or an object that is not a document.") })
+            {
+                DataSet oRefused = null;
+                Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).GetSchemaManageSecurity(SecurityLevel.Genealogy, ref oRefused));
+                oRefused.Tables["INPUT_MAIN"].Rows.Add(1, iNode, 0, 0, System.DBNull.Value);
+                oRefused.Tables["INPUT_USERS"].Rows.Add(1, sLogin);
+                oRefused.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
+                Assert.NotEqual(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(SecurityLevel.Genealogy, ref oRefused));
+                Assert.Contains(Messages(oAdmin), m => m.EndsWith(sRefusal));
+            }
 
             Give(oAdmin, SecurityLevel.Genealogy, d =>
             {
@@ -312,21 +317,6 @@ namespace PelvaNix.Tests
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
             });
             Assert.Equal("0", Scalar("SELECT CAN_ADD FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 5 AND RELATED_ID = 71783 AND LOGIN_NAME = {0}", sUser).ToString());
-        }
-
-        [Fact]
-        public void AStatusWiseDocumentRightOnAFolderIsRefusedForWantOfADocument()
-        {
-            // Edit maps through a document's status; a folder's grant has none (it took document 1's status).
-            CBaton oAdmin = Administrator(78440);
-            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (78440, {0}::int, 1, 'R78440', 'Documents', 'Documents 78440') RETURNING GENO_KEY", ((int)CEnumerator.Objects.DOCUMENT).ToString());
-            DataSet oGrant = null;
-            Assert.Equal(ReturnCode.Success, new CSecurity(ref oAdmin).GetSchemaManageSecurity(SecurityLevel.Genealogy, ref oGrant));
-            oGrant.Tables["INPUT_MAIN"].Rows.Add(1, 78440, 0, 0, System.DBNull.Value);
-            oGrant.Tables["INPUT_USERS"].Rows.Add(1, "ADMIN");
-            oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Edit, 1);
-            Assert.NotEqual(ReturnCode.Success, new CSecurity(ref oAdmin).ManageSecurity(SecurityLevel.Genealogy, ref oGrant));
-            Assert.Contains(Messages(oAdmin), m => m.EndsWith("The rights check was given no document, or an object that is not a document."));
         }
 
         #endregion
