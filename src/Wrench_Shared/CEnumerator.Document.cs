@@ -1564,13 +1564,15 @@ namespace Wrench_Shared
                 Released_NON_STD = 26,
                 Released_STD = 27,
                 Revised = 28,
-                TransmittalReleased = 29,
+                // The status IssueDocument writes (DocumentStatus.ISSUED) and logs as "Document transmittal released.".
+                TransmittalReleased = DocumentStatus.ISSUED,
                 UnderDesign = 30,
                 UnderReview = 31,
                 Unknown = 32,
                 Void = 33,
                 WIP = WorkInProgress,
-                WorkflowCompleted = 35,
+                // The status Release writes, in which a document's workflow ends (CSecurity.2's status-wise rights).
+                WorkflowCompleted = Released,
                 WorkInProgress = 0,
             }
             /// <summary>SubModule values as the callers name them; spellings of one name are aliases.</summary>

@@ -1216,6 +1216,21 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal((int)CEnumerator.DocumentStatus.Released, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            // Released, it is edited on the right to edit a completed workflow's documents (Document.Status.WorkflowCompleted is
+            // the status Release writes; it had a number nothing writes, so the edit was refused with an empty right name).
+            DataSet oEdit = oDocument.GetSchemaUpdateDocument();
+            DataRow oEditRow = oEdit.Tables["INPUT_MAIN"].NewRow();
+            oEditRow["PROCESS_ID"] = "1";
+            oEditRow["IDOC_ID"] = iDocId.ToString();
+            oEditRow["DOC_DESCRIPTION"] = "Edited when released";
+            oEdit.Tables["INPUT_MAIN"].Rows.Add(oEditRow);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oEdit));
+            Assert.StartsWith("You have not been given the right to edit a document in its present status", Messages(oBaton));
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress, (int)CEnumerator.Document.Security.AdminVersionRollback, (int)CEnumerator.Document.Security.Approve, (int)CEnumerator.Document.Security.Revoke, (int)CEnumerator.Document.Security.Delete, (int)CEnumerator.Document.Security.Revise, (int)CEnumerator.Document.Security.EditWorkFlowCompleted);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.UpdateDocument(oEdit) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Edited when released", Scalar("SELECT DOC_DESCRIPTION FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
             // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.55).
             DataSet oReviseSeries = ReviseInput(oDocument, iDocId);
             DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].Rows[0];
@@ -1266,6 +1281,10 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal((int)CEnumerator.Document.DocumentStatus.ISSUED, Convert.ToInt32(oRevisions.Tables["DOC_DETAILS"].Select("IS_CURRENT = 1")[0]["DOC_STATUS"]));
             Assert.Equal("ADMIN", Scalar("SELECT RELEASED_BY FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
+            // Issued, it is transmittal released (Document.Status.TransmittalReleased is ISSUED): edited only on that status's right.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oEdit));
+            Assert.StartsWith("You have not been given the right to edit a document in its present status", Messages(oBaton));
             Assert.Equal(ReturnCode.Success, oDocument.LeaveExternalStage(iDocId, CEnumerator.Objects.Document));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.IssueDocument(99929001, DateTime.Now));
