@@ -359,8 +359,9 @@ namespace Wrench_Shared
             /// <summary>TimePhasedBudgetMethod values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimePhasedBudgetMethod
             {
+                // BUDGET_DISTRIBUTION_INTERVAL, passed on as Task.BetaTimeInterval.
                 MONTH = 1,
-                WEEK = 2,
+                WEEK = 0,
             }
         }
     }

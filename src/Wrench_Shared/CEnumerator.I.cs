@@ -313,8 +313,9 @@ namespace Wrench_Shared
         /// <summary>Interval values as the callers name them; spellings of one name are aliases.</summary>
         public enum Interval
         {
-            DAYS = 1,
-            MONTH = 2,
+            // PAYMENT_DISTRIBUTION_INTERVAL, passed on as Task.BetaTimeInterval: DAYS takes a week start (0-6) as a week does.
+            DAYS = 0,
+            MONTH = 1,
         }
 
         /// <summary>Number of an XAMW_BIZ message (Messages/XAMW_BIZ).</summary>

@@ -36,8 +36,9 @@ namespace Wrench_Shared
             /// <summary>DistributionInterval values as the callers name them; spellings of one name are aliases.</summary>
             public enum DistributionInterval
             {
+                // A project booking's DISTRIBUTION_INTERVAL, passed on as Task.BetaTimeInterval (MONTH 1, WEEK 0).
                 SpecifyMonthEnds = 1,
-                Uniformly = 2,
+                Uniformly = 0,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations

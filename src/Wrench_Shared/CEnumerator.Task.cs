@@ -81,8 +81,9 @@ namespace Wrench_Shared
             /// <summary>BetaTimeInterval values as the callers name them; spellings of one name are aliases.</summary>
             public enum BetaTimeInterval
             {
+                // A task's BETA_INTERVAL, which PlanDistribution passes here, is 0 for a week and 1 for a month (its rule names "Week "/"Month ", ValidateTask's 0 or 1).
                 MONTH = 1,
-                WEEK = 2,
+                WEEK = 0,
             }
             /// <summary>CaptureWeightageAs values as the callers name them; spellings of one name are aliases.</summary>
             public enum CaptureWeightageAs

@@ -512,8 +512,9 @@ namespace Wrench_Shared
             /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
             public enum Distribution
             {
+                // A booking's DISTRIBUTION_INTERVAL, which BetaDistributeResDetails passes on as Task.BetaTimeInterval.
                 Monthly = 1,
-                Weekly = 2,
+                Weekly = 0,
             }
             /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskType

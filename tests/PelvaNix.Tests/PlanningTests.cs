@@ -1753,6 +1753,12 @@ namespace PelvaNix.Tests
             oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
             Succeeded(oWBS.BetaDistributeResDetails(oBeta), oBaton);
             Assert.Equal(20m, oBeta.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["BUDGETED_DURATION"])));
+            // Weekly (interval 0, a week as a task's BETA_INTERVAL numbers it; it never returned) over three weeks: a cumulative row a week.
+            TestSession.Query("UPDATE WBS_TASK_GROUP_BOOKING SET DISTRIBUTION_INTERVAL = 0, PLAN_FINISH_DATE = '2026-03-20' WHERE WBS_TASK_GROUP_BOOKING_ID = {0}::int RETURNING 1", oBookings.Rows[1][0].ToString());
+            oBeta = oWBS.GetSchemaBetaDistributeResDetails();
+            oBeta.Tables["INPUT_MAIN"].Rows.Add(1, oBookings.Rows[1][0]);
+            Succeeded(oWBS.BetaDistributeResDetails(oBeta), oBaton);
+            Assert.Equal("03-09 6.72,03-16 17.48,03-23 20", string.Join(",", oBeta.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0.##"))));
             DataSet oNoBooking = oWBS.GetSchemaBetaDistributeResDetails();
             oNoBooking.Tables["INPUT_MAIN"].Rows.Add(1, 999999);
             Assert.NotEqual(ReturnCode.Success, oWBS.BetaDistributeResDetails(oNoBooking));
