@@ -165,6 +165,8 @@ namespace PelvaNix
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Approve:
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Approve_JMS:
+                    // An edit of a posted sheet (isUnPost) writes only the approver's quantities.
+                    case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.isUnPost:
                         eProjectSecurity = Wrench_Shared.CEnumerator.Project.Security.JMSLevel5;
                         break;
                     case Wrench_Shared.CEnumerator.JointMeasurementSheet.Security.Reject:

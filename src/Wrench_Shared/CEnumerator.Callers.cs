@@ -479,8 +479,9 @@ namespace Wrench_Shared
         /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.2.cs, CJointMeasurementSheet.3.cs).</summary>
         public enum JMSStatus
         {
-            // SubmitJMS marks a submitted sheet with 1, and ApproveJMS approves only a sheet of status 1: an approved one takes 2.
-            Approved = 2,
+            // ManageJMS writes the approver's quantities on an Approved sheet, the POSTED one ValidateManageJMS checks them on:
+            // SubmitJMS's 1, the only status ApproveJMS takes (so an approved sheet keeps 1).
+            Approved = POSTED,
             // A sheet with no stored status reads 0 (ValidateManageJMS); ManageJMS stores a new sheet as Submitted and
             // SubmitJMS takes only a sheet of status 0.
             NEW = 0,

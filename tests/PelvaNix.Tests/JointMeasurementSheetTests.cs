@@ -102,10 +102,6 @@ namespace PelvaNix.Tests
             Assert.Contains("The joint measurement sheet could not be read: ", Said(oBaton));
             // The second sheet's first line is edited (ManageJMS, the edit right CAN_EDIT_JMS) and read back.
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
-            // The submitted (posted) first sheet is not edited with the edit right alone: ValidateManageJMS asks isUnPost, which no right answers.
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oSheets.ManageJMS(new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[0].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[0].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Approved" } }));
-            Assert.Contains("You do not have this right on the project.", Said(oBaton));
             Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[1].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
             int iLine = Convert.ToInt32(Field(oDetails.DataList["JMS_ITEMS"][0], "JMS_ITEM_ID"));
             JMS oEdit = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[1].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[1].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Remeasured" },
@@ -130,6 +126,12 @@ namespace PelvaNix.Tests
             // A sheet whose items carry no approved quantity is not approved.
             Assert.NotEqual(ReturnCode.Success, oSheets.ApproveJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }));
             Assert.Contains("A measured item has no approved quantity.", Said(oBaton));
+            // The approver's quantities go on the submitted (posted) sheet: its edit asks isUnPost, the approve right; then it is approved.
+            Assert.True(oSheets.GetJMSDetails(Request(sToken, ("JMS_ID", (long)aoSheets[0].jmsDetails.JMS_ID)), ref oDetails) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oSheets.ManageJMS(new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ID = aoSheets[0].jmsDetails.JMS_ID, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = aoSheets[0].jmsDetails.JMS_REF_NO, JMS_DESCRIPTION = "Measured 4" },
+                jmsItems = oDetails.DataList["JMS_ITEMS"].Select((r, i) => new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.EDIT, JMS_ITEM_ID = Convert.ToInt32(Field(r, "JMS_ITEM_ID")), COMMITMENT_BOQ_ID = aiLines[i], ITEM_SLNO = i + 1, SUBMITTED_QTY = 4, APPROVED_QTY = 3 }).ToList() }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oSheets.ApproveJMS(new JMS { jmsDetails = new JmsDetails { JMS_ID = aoSheets[0].jmsDetails.JMS_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("300,300 " + oBaton.iUserId, string.Join(",", Query("SELECT CERT_VOWD_AMOUNT FROM COST_COMMITMENT_PAYMENT_TERMS WHERE JMS_ID = {0}::int", aoSheets[0].jmsDetails.JMS_ID.ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[0]).ToString("0"))) + " " + Scalar("SELECT APPROVED_BY FROM JMS_HDR WHERE JMS_ID = {0}::int", aoSheets[0].jmsDetails.JMS_ID.ToString()));
         }
     }
 }
