@@ -386,7 +386,7 @@ namespace PelvaNix
                             // with no stored rows it stays null and nothing is checked.
                             if (oDataSetMain.Tables[0].Rows.Count > 0)
                             {
-                                List<MeetingDeliverable> oMeetingDeliverableUpdate = oUpdateMeeting.meetingDeliverables.Where(y => y.OPERATION_ID == (int)CEnumerator.OperationType.Update).ToList();
+                                List<MeetingDeliverable> oMeetingDeliverableUpdate = oUpdateMeeting.meetingDeliverables.Where(y => y.OPERATION_ID == (int)CEnumerator.Action.DELETE).ToList();
                                 if (oMeetingDeliverableUpdate != null)
                                 {
                                     for (int j = 0; j < oMeetingDeliverableUpdate.Count(); j++)
@@ -408,7 +408,7 @@ namespace PelvaNix
                                 }
 
                                 oMeetingDeliverableDelete = new List<MeetingDeliverable>();
-                                oMeetingDeliverableDelete = oUpdateMeeting.meetingDeliverables.Where(y => y.OPERATION_ID == (int)CEnumerator.OperationType.Delete).ToList();
+                                oMeetingDeliverableDelete = oUpdateMeeting.meetingDeliverables.Where(y => y.OPERATION_ID == (int)CEnumerator.Action.ADD).ToList();
                                 if (oMeetingDeliverableDelete != null)
                                 {
                                     for (int j = 0; j < oMeetingDeliverableDelete.Count; j++)
@@ -740,7 +740,7 @@ namespace PelvaNix
                     oDataSetMain = oCDBManager.GetData(CSQLManager.GetSQL(((int)CEnumerator.Modules.Meeting).ToString(), 55, oParms));
                     if (oDataSetMain != null && oDataSetMain.Tables.Count > 0 && oDataSetMain.Tables[0].Rows.Count > 0)
                     {
-                        List<MeetingExternalUser> oMeetingExternalUsersUpdate = oUpdateMeeting.meetingExternalUsers.Where(y => y.OPERATION_ID == (int)CEnumerator.OperationType.Update).ToList();
+                        List<MeetingExternalUser> oMeetingExternalUsersUpdate = oUpdateMeeting.meetingExternalUsers.Where(y => y.OPERATION_ID == (int)CEnumerator.Operation.DELETE).ToList();
                         if (oMeetingExternalUsersUpdate != null)
                         {
                             for (int q = 0; q < oMeetingExternalUsersUpdate.Count(); q++)
@@ -758,7 +758,7 @@ namespace PelvaNix
                         }
                     }
                     oMeetingExternalUsersDelete = new List<MeetingExternalUser>();
-                    oMeetingExternalUsersDelete = oUpdateMeeting.meetingExternalUsers.Where(y => y.OPERATION_ID == (int)CEnumerator.OperationType.Delete).ToList();
+                    oMeetingExternalUsersDelete = oUpdateMeeting.meetingExternalUsers.Where(y => y.OPERATION_ID == (int)CEnumerator.Operation.ADD).ToList();
                     if (oMeetingExternalUsersDelete != null)
                     {
                         for (int j = 0; j < oMeetingExternalUsersDelete.Count; j++)

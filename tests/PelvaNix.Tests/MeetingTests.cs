@@ -526,6 +526,13 @@ namespace PelvaNix.Tests
                 meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.DELETE, EXTERNAL_EMAIL_ID = "guest.70440@example.org" } }
             } } }));
             Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
+            // A guest added twice is refused (MEETING 130).
+            Assert.Equal("An external user of the meeting is given twice.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iGuestMeetingId },
+                meetingExternalUsers = Enumerable.Repeat(new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.ADD, EXTERNAL_EMAIL_ID = "guest.70440@example.org" }, 2).ToList()
+            } } })));
+            Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
             // An edit with users checked (no SKIP_VALIDATION) keeps the accepted organiser (USER_TYPE 0, as ValidateUpdateMeeting reads him) and adds the user.
             AddUser(sToken, iGuestMeetingId, sUser, (int)CEnumerator.UserType.Invitee);
             Assert.Equal(new[] { "ADMIN", sUser }, fnRead(iGuestMeetingId, "MEETING_USERS").OrderBy(s => s == "ADMIN" ? 0 : 1));
@@ -718,6 +725,13 @@ namespace PelvaNix.Tests
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
             Assert.Equal(new[] { "Drawings and models", "Close" }, fnRead("MEETING_AGENDA").Select(r => Field(r, "DESCRIPTION").ToString()));
             Assert.Equal(7206022, Convert.ToInt32(Field(fnRead("MEETING_DELIVARABLES").Single(), "OBJECT_ID")));
+            // Added deliverables are checked: one already stored and one that does not exist are refused.
+            oEdit.meetingAgendas = null;
+            oEdit.meetingDeliverables = new List<MeetingDeliverable> { new MeetingDeliverable { OBJECT_ID = 7206022, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD }, new MeetingDeliverable { OBJECT_ID = 7206029, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD } };
+            string sRefused = Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            Assert.Contains("A deliverable of the meeting is given twice.", sRefused);
+            Assert.Contains("A deliverable of the meeting does not exist.", sRefused);
+            Assert.Single(fnRead("MEETING_DELIVARABLES"));
 
             // An added item that repeats a stored description is refused, and the agenda stays.
             oEdit.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "close ", SL_NO = 3, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED } };
