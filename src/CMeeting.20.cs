@@ -607,8 +607,9 @@ namespace PelvaNix
                     #region Escalation
                     if (oUpdateMinute.MinuteEscalations != null && oUpdateMinute.MinuteEscalations.Count > 0)
                     {
-                        List<Wrench_DataContract.Meeting.MinuteEscalation> oRemovedEscalations = oUpdateMinute.MinuteEscalations.Where(c => c.OPERATION_ID == (int)CEnumerator.Meeting.SPDMLOPERATION.DELETE).ToList<Wrench_DataContract.Meeting.MinuteEscalation>();
-                        List<Wrench_DataContract.Meeting.MinuteEscalation> oNewEscalations = oUpdateMinute.MinuteEscalations.Where(c => c.OPERATION_ID == (int)CEnumerator.Meeting.SPDMLOPERATION.ADD).ToList<Wrench_DataContract.Meeting.MinuteEscalation>();
+                        // UpdateMinute removes escalations at 34 and adds them at 33 (its actionees at SPDMLOPERATION's 9 and 8).
+                        List<Wrench_DataContract.Meeting.MinuteEscalation> oRemovedEscalations = oUpdateMinute.MinuteEscalations.Where(c => c.OPERATION_ID == 34).ToList<Wrench_DataContract.Meeting.MinuteEscalation>();
+                        List<Wrench_DataContract.Meeting.MinuteEscalation> oNewEscalations = oUpdateMinute.MinuteEscalations.Where(c => c.OPERATION_ID == 33).ToList<Wrench_DataContract.Meeting.MinuteEscalation>();
                         List<Wrench_DataContract.Meeting.MinuteEscalation> oEditedEscalations = oUpdateMinute.MinuteEscalations.Where(c => c.OPERATION_ID == (int)CEnumerator.Meeting.SPDMLOPERATION.EDIT).ToList<Wrench_DataContract.Meeting.MinuteEscalation>();
                         sParm = new List<string>();
                         sParm.Add(oUpdateMinute.MinuteHeader.MINUTES_ID.ToString());

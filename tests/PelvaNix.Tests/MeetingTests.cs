@@ -576,8 +576,9 @@ namespace PelvaNix.Tests
             Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null, null)));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
 
-            // UpdateMinute adds an escalation (33), edits it (35) and removes it (34); the edit is checked as ValidateUpdateMinutes' EDIT, so a duration of 1 hour 70 is refused.
+            // UpdateMinute adds an escalation (33), edits it (35) and removes it (34), each checked as such, so a duration of 1 hour 70 is refused.
             int iUserId = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sParticipant));
+            Assert.Equal("The duration of an escalation is in hours and minutes: its minutes cannot exceed 59.", Errors(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 1.7 } })));
             AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 2 } }));
             Func<string, List<string>> fnEscalations = sField => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId })
                 .DataList["MINUTES_ESCALATION"].Select(r => Convert.ToString(Field(r, sField))).ToList();

@@ -19,3 +19,5 @@ SELECT U.USER_ID, U.LOGIN_NAME, U.USER_NAME, coalesce((SELECT max(L.LOGIN_ID) FR
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE upper(LOGIN_NAME) IN (SELECT upper(N) FROM unnest(ARRAY[{0}]::varchar[]) AS N)
 --#3 ContentSearch (GET_SERVER_VAULT_PATH): the type and vault path of server {0}
 SELECT SERVER_TYPE, SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = {0}
+--#105 ValidateUpdateMinutes escalationUserIds: the users among the ids {0} (comma separated) given as a minute's new escalation users
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
