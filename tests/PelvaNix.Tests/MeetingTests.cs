@@ -526,6 +526,13 @@ namespace PelvaNix.Tests
                 meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.DELETE, EXTERNAL_EMAIL_ID = "guest.70440@example.org" } }
             } } }));
             Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
+            // A guest added twice is refused (MEETING 130).
+            Assert.Equal("An external user of the meeting is given twice.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
+            {
+                PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iGuestMeetingId },
+                meetingExternalUsers = Enumerable.Repeat(new MeetingExternalUser { OPERATION_ID = (int)CEnumerator.Operation.ADD, EXTERNAL_EMAIL_ID = "guest.70440@example.org" }, 2).ToList()
+            } } })));
+            Assert.Empty(fnRead(iGuestMeetingId, "MEETING_EXT_USERS"));
             // An edit with users checked (no SKIP_VALIDATION) keeps the accepted organiser (USER_TYPE 0, as ValidateUpdateMeeting reads him) and adds the user.
             AddUser(sToken, iGuestMeetingId, sUser, (int)CEnumerator.UserType.Invitee);
             Assert.Equal(new[] { "ADMIN", sUser }, fnRead(iGuestMeetingId, "MEETING_USERS").OrderBy(s => s == "ADMIN" ? 0 : 1));
@@ -569,8 +576,9 @@ namespace PelvaNix.Tests
             Assert.Equal("None of the users given for the minutes exists.", Errors(fnUpdate(new List<MinuteActionee> { new MinuteActionee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, ACTIONEE = "NOBODY.70444", ACTIONEE_TYPE = 1 } }, null, null)));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
 
-            // UpdateMinute adds an escalation (33), edits it (35) and removes it (34); the edit is checked as ValidateUpdateMinutes' EDIT, so a duration of 1 hour 70 is refused.
+            // UpdateMinute adds an escalation (33), edits it (35) and removes it (34), each checked as such, so a duration of 1 hour 70 is refused.
             int iUserId = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sParticipant));
+            Assert.Equal("The duration of an escalation is in hours and minutes: its minutes cannot exceed 59.", Errors(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 1.7 } })));
             AssertDone(fnUpdate(null, null, new List<MinuteEscalation> { new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 2 } }));
             Func<string, List<string>> fnEscalations = sField => new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId })
                 .DataList["MINUTES_ESCALATION"].Select(r => Convert.ToString(Field(r, sField))).ToList();
@@ -718,6 +726,13 @@ namespace PelvaNix.Tests
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
             Assert.Equal(new[] { "Drawings and models", "Close" }, fnRead("MEETING_AGENDA").Select(r => Field(r, "DESCRIPTION").ToString()));
             Assert.Equal(7206022, Convert.ToInt32(Field(fnRead("MEETING_DELIVARABLES").Single(), "OBJECT_ID")));
+            // Added deliverables are checked: one already stored and one that does not exist are refused.
+            oEdit.meetingAgendas = null;
+            oEdit.meetingDeliverables = new List<MeetingDeliverable> { new MeetingDeliverable { OBJECT_ID = 7206022, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD }, new MeetingDeliverable { OBJECT_ID = 7206029, OBJECT_TYPE = 0, OPERATION_ID = (int)CEnumerator.Action.ADD } };
+            string sRefused = Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oEdit } }));
+            Assert.Contains("A deliverable of the meeting is given twice.", sRefused);
+            Assert.Contains("A deliverable of the meeting does not exist.", sRefused);
+            Assert.Single(fnRead("MEETING_DELIVARABLES"));
 
             // An added item that repeats a stored description is refused, and the agenda stays.
             oEdit.meetingAgendas = new List<MeetingAgenda> { new MeetingAgenda { DESCRIPTION = "close ", SL_NO = 3, OPERATION_ID = (int)CEnumerator.Operation.MEETING_AGENDA_TIME_UPDATED } };
