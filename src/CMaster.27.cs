@@ -250,12 +250,12 @@ namespace PelvaNix
                             {
                                 if (oDistributionListMasters.DistributionListTransOrSubmittalTypes[idx].OPERATION_ID == 0)
                                 {
-                                    // validation to check if trans type exists in trans_type_mstr table
+                                    // validation to check if trans type exists in type_mstr table (the types CreateTypeMaster makes)
                                     oDSIn = new DataSet();
-                                    CSQLManager.MakeParm(ref oDSIn, "TRANS_TYPE_ID", CEnumerator.DBManager.DataTypes.NUMBER, oDistributionListMasters.DistributionListTransOrSubmittalTypes[idx].TRANS_TYPE_ID.ToString());
+                                    CSQLManager.MakeParm(ref oDSIn, "TYPE_ID", CEnumerator.DBManager.DataTypes.NUMBER, oDistributionListMasters.DistributionListTransOrSubmittalTypes[idx].TRANS_TYPE_ID.ToString());
                                     // A transmittal type id missing from the type master table
                                     // fails validation; each unknown id adds one message.
-                                    if (oDB.GetRowCount(SQLConstants.tableName.TRANSMITTAL_TYPE_MSTR, "TRANS_TYPE_ID", oDSIn) < 1)
+                                    if (oDB.GetRowCount("TYPE_MSTR", "TYPE_ID", oDSIn) < 1)
                                     {
                                         blIsValid = false;
                                         moBaton.Messages.Add(

@@ -255,16 +255,16 @@ namespace PelvaNix
                     if (oDistributionListMasters.DistributionListTransOrSubmittalTypes.Where(x => x.OPERATION_ID == 0).Count() > 0)
                     {
                         // Each new transmittal type is checked one by one against
-                        // TRANSMITTAL_TYPE_MSTR, with one INVALID_TRANS_TYPE message for each type
+                        // TYPE_MSTR (where CreateTypeMaster makes them), with one INVALID_TRANS_TYPE message for each type
                         // not found.
                         for (int i = 0; i < oDistributionListMasters.DistributionListTransOrSubmittalTypes.Count; i++)
                         {
                             if (oDistributionListMasters.DistributionListTransOrSubmittalTypes[i].OPERATION_ID == 0)
                             {
                                 oParamDS = new DataSet();
-                                CSQLManager.MakeParm(ref oParamDS, "TRANS_TYPE_ID", CEnumerator.DBManager.DataTypes.Num,
+                                CSQLManager.MakeParm(ref oParamDS, "TYPE_ID", CEnumerator.DBManager.DataTypes.Num,
                                     oDistributionListMasters.DistributionListTransOrSubmittalTypes[i].TRANS_TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDBManager.GetRowCount(CEnumerator.DBManager.Tables.TRANSMITTAL_TYPE_MSTR, "TRANS_TYPE_ID", oParamDS) < 1)
+                                if (oDBManager.GetRowCount("TYPE_MSTR", "TYPE_ID", oParamDS) < 1)
                                 {
                                     bIsValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WF_MASTERS, (Int32)CEnumerator.MstrWorkfloMgrMessages.INVALID_TRANS_TYPE, null), "", -1, -1, "", 1,

@@ -522,9 +522,13 @@ namespace PelvaNix.Tests
             string sFirst = Unique("DLM"), sSecond = Unique("DLM");
             DL_Masters oFirst = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sFirst, DIST_LIST_DESC = sFirst },
                 DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = AdminUserId(), USER_TYPE = 0 } } };
-            DL_Masters oSecond = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sSecond, DIST_LIST_DESC = sSecond } };
+            // A transmittal type (TRANS_TYPE_ID) is a type of the type master (job 12): the list is set on it (MASTERS #1017).
+            string sType = Scalar("INSERT INTO TYPE_MSTR (TYPE_ID, TYPE_CODE, TYPE_DESC, CATEGORY) VALUES (79040, {0}, {0}, 0) ON CONFLICT (TYPE_ID) DO UPDATE SET DIST_LIST_ID = NULL RETURNING TYPE_ID", sFirst).ToString();
+            DL_Masters oSecond = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sSecond, DIST_LIST_DESC = sSecond },
+                DistributionListTransOrSubmittalTypes = new List<DistributionListTransOrSubmittalType> { new DistributionListTransOrSubmittalType { OPERATION_ID = 0, TRANS_TYPE_ID = 79040 } } };
             Assert.True(oMaster.CreateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.True(oMaster.CreateDLMaster(oSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(oSecond.DistributionListHeader.DIST_LIST_ID.ToString(), Scalar("SELECT DIST_LIST_ID FROM TYPE_MSTR WHERE TYPE_ID = 79040").ToString());
             Assert.Equal("ADMIN", Scalar("SELECT LOGIN_NAME FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0}", oFirst.DistributionListHeader.DIST_LIST_ID.ToString()));
 
             oBaton.Messages.Clear();
@@ -544,8 +548,14 @@ namespace PelvaNix.Tests
                 DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = 987654, USER_TYPE = 0 } } }));
             Assert.Contains("These users do not exist: (987654)", oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oMaster.UpdateDLMaster(new DL_Masters { PROCESS_ID = 1, DistributionListHeader = oFirst.DistributionListHeader,
+                DistributionListTransOrSubmittalTypes = new List<DistributionListTransOrSubmittalType> { new DistributionListTransOrSubmittalType { OPERATION_ID = 0, TRANS_TYPE_ID = 987654 } } }));
+            Assert.Contains("A transmittal type given does not exist.", oBaton.Messages.Select(m => m.Message));
+            oFirst.DistributionListTransOrSubmittalTypes = new List<DistributionListTransOrSubmittalType> { new DistributionListTransOrSubmittalType { OPERATION_ID = 0, TRANS_TYPE_ID = 79040 } };
+            oBaton.Messages.Clear();
             Assert.True(oMaster.UpdateDLMaster(oFirst) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("Changed", Scalar("SELECT DIST_LIST_DESC FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sFirst));
+            Assert.Equal(oFirst.DistributionListHeader.DIST_LIST_ID.ToString(), Scalar("SELECT DIST_LIST_ID FROM TYPE_MSTR WHERE TYPE_ID = {0}::int", sType).ToString());
             Assert.Equal(ReturnCode.Success, oMaster.RemoveDLMaster(oSecond));
             Assert.Null(Scalar("SELECT DIST_LIST_ID FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sSecond));
         }

@@ -191,6 +191,8 @@ SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_NAME, {0} AS DISPLAY_FI
 SELECT CHAR_ID, CHAR_NAME, FIELD_NAME FROM CUSTOM_CHAR_MSTR
 --#121 the users of {0} (a list of user ids) with their login names
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
+--#1017 Create/UpdateDLMaster: sets {0} (a SET list: DIST_LIST_ID) on type {1} (TRANS_TYPE_ID, the TYPE_ID CreateTypeMaster gave it)
+UPDATE TYPE_MSTR SET {0} WHERE TYPE_ID = {1}
 --#1018 sets {0} (a SET list) on distribution list master {1}
 UPDATE DISTRIBUTION_LIST_MSTR SET {0} WHERE DIST_LIST_ID = {1}
 --#2024 takes user {1} off distribution list master {0}
