@@ -342,7 +342,8 @@ namespace PelvaNix
                             if (oTypeMasters.TypeMasterMailTemplates[n].OPERATION_ID == (int)CEnumerator.Masters.Operations.NEW)
                             {
                                 // The new TYPE_ID links each template row to the type being
-                                // created.
+                                // created, in a parameter set of its own (the header's columns are not the template's).
+                                oDataSet = new DataSet();
                                 CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.TYPE_ID), CEnumerator.DBManager.DataTypes.INT, TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                                 CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.OPERATION_ID), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].TYPE_OPERATION_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                                 CSQLManager.MakeParm(ref oDataSet, nameof(DAL.TypeMailTemplateDtlsAttribs.MAIL_TMPL_ID), CEnumerator.DBManager.DataTypes.INT, oTypeMasters.TypeMasterMailTemplates[n].MAIL_TEMPLATE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);

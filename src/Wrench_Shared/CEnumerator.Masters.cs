@@ -332,7 +332,7 @@ namespace Wrench_Shared
                 MODIFY = UPDATE, // a row changed (the workflow design update's spelling of the UPDATE the origins compare)
                 Modify = MODIFY,
                 ModifyCustomCharMaster = 22,
-                NEW = 23,
+                NEW = None, // a new mail template of a type (CreateTypeMaster writes what ValidateCreateTypeMaster checks as 0) and a creation logged, as CMaster.100 logs one with None
                 New = NEW,
                 None = 0,
                 Obsolete = 24,

@@ -1325,7 +1325,7 @@ namespace Wrench_Shared
         /// <summary>TypeMailOperations values as the callers name them; spellings of one name are aliases.</summary>
         public enum TypeMailOperations
         {
-            NEW = 1,
+            NEW = 0, // the templates ValidateUpdateTypeMaster checks (OPERATION_ID 0) are the ones UpdateTypeMaster writes
             NEW_TASK = 2,
         }
 

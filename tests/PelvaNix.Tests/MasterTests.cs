@@ -404,6 +404,23 @@ namespace PelvaNix.Tests
             Assert.Equal(5, Convert.ToInt32(Field(oRow, "AGING_DAYS")));
             Assert.Equal("ADMIN", Field(oRow, "LAST_EDITED_BY").ToString());
             Assert.Empty(oDetails.DataList["TYPE_MAIL_TEMP_DTLS"]);
+
+            // A mail template marked new (OPERATION_ID 0, what the checks take as new) is written with the type.
+            TypeMasters oMailed = new TypeMasters { PROCESS_ID = 1, TypeMasterHeader = new TypeMasterHeader { TYPE_CODE = Unique("SD"), TYPE_DESC = "Mailed", CATEGORY = 0 },
+                TypeMasterMailTemplates = new List<TypeMasterMailTemplate> { new TypeMasterMailTemplate { OPERATION_ID = 0, TYPE_OPERATION_ID = 3, MAIL_TEMPLATE_ID = 5 } } };
+            ProcessResponse oMailedCreated = new GateWay.CMaster().CreateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oMailed } });
+            AssertSucceeded(oMailedCreated);
+            oDetails = new GateWay.CMaster().GetTypeMasterDetails(Request(sToken, ("TYPE_ID", (long)oMailedCreated.ObjectInfo[0].ObjectId)));
+            Assert.Equal("3 5", Field(oDetails.DataList["TYPE_MAIL_TEMP_DTLS"].Single(), "OPERATION_ID") + " " + Field(oDetails.DataList["TYPE_MAIL_TEMP_DTLS"].Single(), "MAIL_TMPL_ID"));
+            // and so is one added by the update (the masters' Edit right).
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Masters, "ADMIN", (int)CEnumerator.Masters.Security.Read, (int)CEnumerator.Masters.Security.Edit);
+            oMailed.TypeMasterHeader.TYPE_ID = oMailedCreated.ObjectInfo[0].ObjectId;
+            oMailed.TypeMasterMailTemplates[0].TYPE_OPERATION_ID = 6;
+            AssertSucceeded(new GateWay.CMaster().UpdateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oMailed } }));
+            Assert.Equal("3,6", Scalar("SELECT string_agg(OPERATION_ID || '', ',' ORDER BY OPERATION_ID) FROM TYPE_MAIL_TEMP_DTLS WHERE TYPE_ID = {0}::int", oMailed.TypeMasterHeader.TYPE_ID.ToString()));
         }
 
         [Fact]
