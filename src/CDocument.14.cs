@@ -651,7 +651,7 @@ namespace PelvaNix
 									oDsCustomProps.Tables["INPUT_MAIN"].Rows.Add(oDrProps);
 									// Only PROCESS_ID, CHAR_FIELD, CHAR_VALUE and LOV_ID are
 									// passed to SaveCustomProperties.
-									oDsCustomProps.Tables["INPUT_PROPERTIES"].Merge(new DataView(oDsProps.Tables[0]).ToTable(false, new string[] { "PROCESS_ID", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }));
+									oDsCustomProps.Tables["INPUT_PROPERTIES"].Merge(new DataView(oDsProps.Tables[0]).ToTable(false, new string[] { "PROCESS_ID", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }), false, MissingSchemaAction.Ignore);
 									oDsCustomProps.AcceptChanges();
 									if (oCustomProperties.SaveCustomProperties(ref oDsCustomProps) == CEnumerator.ReturnCode.Failure)
 									{
@@ -1653,7 +1653,7 @@ namespace PelvaNix
 						oDrProps["OBJECT_TYPE"] = 0;
 						oDrProps["OBJECT_REV_NO"] = 0;
 						oDsCustomProps.Tables["INPUT_MAIN"].Rows.Add(oDrProps);
-						oDsCustomProps.Tables["INPUT_PROPERTIES"].Merge(new DataView(oDsProps.Tables[0]).ToTable(false, new string[] { "PROCESS_ID", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }));
+						oDsCustomProps.Tables["INPUT_PROPERTIES"].Merge(new DataView(oDsProps.Tables[0]).ToTable(false, new string[] { "PROCESS_ID", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }), false, MissingSchemaAction.Ignore);
 						oDsCustomProps.AcceptChanges();
 						if (oCustomProperties.SaveCustomProperties(ref oDsCustomProps) == CEnumerator.ReturnCode.Failure)
 						{

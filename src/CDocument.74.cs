@@ -346,7 +346,7 @@ namespace PelvaNix {
                 if (oDsInput.Tables["DOCUMENT_CUSTOM_PROPERTY"] != null && oDsInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Count > 0) {
                     // Only these six property columns are projected and merged. Any other columns
                     // in the request's property table are dropped.
-                    oDsOutput_1.Tables["DOCUMENT_CUSTOM_PROPERTY"].Merge(new System.Data.DataView(oDsInput.Tables["DOCUMENT_CUSTOM_PROPERTY"]).ToTable(false, new string[] { "PROCESS_ID", "OBJECT_ID", "OBJECT_TYPE", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }));
+                    oDsOutput_1.Tables["DOCUMENT_CUSTOM_PROPERTY"].Merge(new System.Data.DataView(oDsInput.Tables["DOCUMENT_CUSTOM_PROPERTY"]).ToTable(false, new string[] { "PROCESS_ID", "OBJECT_ID", "OBJECT_TYPE", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID" }), false, System.Data.MissingSchemaAction.Ignore);
                 }
                 if (oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"] != null && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 0) {
                     oDataRowInput_2 = oDsOutput_1.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();

@@ -376,6 +376,26 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oBaton.Messages, m => m.Message.Contains("MainRepository") || m.Message.Contains("ADMINISTRATION") || m.Message.Contains("nvarchar"));
             Assert.Equal("C1", Value(aiDocs[1], sField));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
+            // AddDocument at that node with a value of its class (DOCUMENT_CUSTOM_PROPERTY, OBJECT_TYPE 10 at the GENO_KEY) saves it for
+            // the new document, and SaveAsDocument of it copies the value (their NUMBER ids merged into the Text save input).
+            DataSet oAdded = DocumentTests.AddInput(oDocument, Unique("CP-ADD").Replace(" ", ""));
+            oAdded.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 65948;
+            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (65948) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            oAdded.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "with a property");
+            oAdded.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("cp").Replace(" ", "") + ".txt";
+            oAdded.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 65948, 10, sField, "D1", DBNull.Value);
+            Assert.True(oDocument.AddDocument(ref oAdded) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            string sAdded = oAdded.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            DataSet oSaveAs = oDocument.GetSchemaSaveAsDocument();
+            DataRow oCopy = oSaveAs.Tables["INPUT_MAIN"].NewRow();
+            oCopy["PROCESS_ID"] = "1"; oCopy["IDOC_ID"] = sAdded; oCopy["DOC_NO"] = Unique("CP-COPY").Replace(" ", ""); oCopy["SHEET_NO"] = "1"; oCopy["DOC_DESCRIPTION"] = "Saved as";
+            oSaveAs.Tables["INPUT_MAIN"].Rows.Add(oCopy);
+            Assert.True(oDocument.SaveAsDocument(oSaveAs) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            foreach (string sDoc in new[] { sAdded, oSaveAs.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID_NEW"].ToString() })
+            {
+                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", sDoc, iClassId.ToString());
+                Assert.Equal("D1", Value(int.Parse(sDoc), sField));
+            }
 
             Func<object, ReturnCode> Remove = oObjectId =>
             {
