@@ -396,6 +396,13 @@ namespace PelvaNix.Tests
                 Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", sDoc, iClassId.ToString());
                 Assert.Equal("D1", Value(int.Parse(sDoc), sField));
             }
+            // An old revision of it (REVISION_STATUS 1, below 0) keeps its own value in the revision table (CUSTOMPROPERTIES #6).
+            DataSet oOld = DocumentTests.AddInput(oDocument, oAdded.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"].ToString());
+            oOld.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 65948;
+            oOld.Tables["INPUT_MAIN"].Rows[0]["REVISION_STATUS"] = 1;
+            oOld.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 65948, 10, sField, "D0", DBNull.Value);
+            Assert.True(oDocument.AddDocument(ref oOld) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("D0", Scalar("SELECT " + sField + " FROM CUSTOM_DOC_CHAR_DETAILS_REV WHERE OBJECT_ID = {0}::int AND OBJECT_REV_NO < 0", sAdded).ToString());
 
             Func<object, ReturnCode> Remove = oObjectId =>
             {

@@ -41,6 +41,8 @@ SELECT WF_TEAM_ID, STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND ST
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
 WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
+--#6@CCustomProperties SaveCustomProperties of an old revision (below 0, AddDocument's REVISION_STATUS 1): the row of object {1} of type {0} in its object type's table {2}, whose custom fields give the old values for the change log
+SELECT * FROM {2} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
 --#10@CCustomProperties SaveCustomProperties: the custom property row of object {1} of type {0} at revision {2} with the fields {3}, from its object type's table {4}, else from its revision table {5}
 SELECT * FROM (SELECT 0 AS SRC, OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 UNION ALL SELECT 1, OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
