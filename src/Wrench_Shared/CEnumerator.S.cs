@@ -2093,8 +2093,9 @@ namespace Wrench_Shared
             eApproved = 2,
             eComplete = (int)ReturnCode.Success,
             Failed = (int)ReturnCode.Failure,
-            Issued = 5,
-            RELEASED = 6,
+            // The statuses IssueDocument and Release write to DOC_STATUS, which CTransmittal.12 and CDocument.18 read.
+            Issued = Document.DocumentStatus.ISSUED,
+            RELEASED = DocumentStatus.Released,
             Released = RELEASED,
             STATUS_CANCELLED = 7,
             STATUS_COMPLETED = 8,
