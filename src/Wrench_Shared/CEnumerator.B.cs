@@ -48,8 +48,9 @@ namespace Wrench_Shared
         /// <summary>BetaInterval values as the callers name them; spellings of one name are aliases.</summary>
         public enum BetaInterval
         {
+            // ValidateBetaDistribution reads a task's BETA_INTERVAL by these: 0 a week (a weekday needed), 1 a month (Task.BetaTimeInterval).
             Business = 1,
-            Weekday = 2,
+            Weekday = 0,
         }
 
         /// <summary>BidPackageBLL groups the enums below.</summary>

@@ -59,8 +59,9 @@ namespace Wrench_Shared
             /// <summary>Distribution values as the callers name them; spellings of one name are aliases.</summary>
             public enum Distribution
             {
+                // BetaDistributeTask hands it to ValidateBetaDistribution, which reads 0 as the plan and 1 as the forecast.
                 Forecast = 1,
-                Plan = 2,
+                Plan = 0,
             }
             /// <summary>DistRule values as the callers name them; spellings of one name are aliases. The values are the DISTRIBUTION of a booking as BetaDistributeResDetails spreads it: 0 the planned hours, 1 the forecast hours.</summary>
             public enum DistRule

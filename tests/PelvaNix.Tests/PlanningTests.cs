@@ -793,6 +793,15 @@ namespace PelvaNix.Tests
                     .Select(r => r["SL_NO"] + " " + Convert.ToDateTime(r["DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["VALUE"]).ToString("0.00")));
             }
             Assert.Contains("The task to distribute is required.", oPlanner.Messages.Select(m => m.ToString()));
+            // Made weekly (BETA_INTERVAL 0, on Mondays, a distribution date in the plan before the forecast) and of user-input progress,
+            // BetaDistributeTask's plan check passes it and it gets a rule a week, Week 1 to Week 14 on the Monday past 31 May.
+            TestSession.Query("UPDATE WBS_DETAILS SET BETA_INTERVAL = 0, MONTH_END = NULL, WEEK = 1, DISTRIBUTION_DATE = '2026-03-15', PROGRESS_VALUE_TYPE = 3 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            DataSet oBeta = new DataSet();
+            oBeta.Tables.Add("INPUT_MAIN").Columns.Add("TASK_ID", typeof(int));
+            oBeta.Tables["INPUT_MAIN"].Columns.Add("PROCESS_ID", typeof(int));
+            oBeta.Tables["INPUT_MAIN"].Rows.Add(iTaskId, 1);
+            Assert.True(oPlan.BetaDistributeTask(oBeta, CEnumerator.Project.Distribution.Plan, false) == ReturnCode.Success, string.Join(" | ", oBeta.Tables["PROCESS_DETAILS"].Rows.Cast<DataRow>().Select(r => r["MESSAGE"])));
+            Assert.Equal("Week 14 2026-06-01 100.00", TestSession.Scalar("SELECT RULE_DESCRIPTION || ' ' || to_char(PLAN_FINISH_DATE, 'YYYY-MM-DD') || ' ' || to_char(COMPLETION_PERCENTAGE, 'FM990.00') FROM WBS_TASK_RULES WHERE TASK_ID::text = {0} ORDER BY SL_NO DESC LIMIT 1", iTaskId.ToString()));
             // A task with no plan dates is refused its plan spread (ValidatePlanDistribution).
             Succeeded(CreateTask(oPlan, iWBSId, "Bare", 44211, out int iBareTaskId), oPlanner);
             DataSet oBareSpread = oPlan.GetSchemaManageBetaDistribution();
