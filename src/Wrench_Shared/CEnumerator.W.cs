@@ -550,7 +550,8 @@ namespace Wrench_Shared
             public enum BetaInterval
             {
                 Daily = 1,
-                Weekly = 2,
+                // A task's BETA_INTERVAL numbers a week 0 (Task.BetaTimeInterval.WEEK), as ValidateUpdateTask reads it here.
+                Weekly = 0,
             }
             /// <summary>CheckInRequired values as the callers name them; spellings of one name are aliases.</summary>
             public enum CheckInRequired

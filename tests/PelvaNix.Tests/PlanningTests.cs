@@ -428,6 +428,13 @@ namespace PelvaNix.Tests
                     : "The completion of the task comes from its child tasks, its workflow or its linked documents, so it cannot be changed by hand.",
                     "The completion of a summary task is rolled up from its child tasks unless its actuals are edited by hand." }.Take(iPercent == 30 ? 2 : 1), oBaton.Messages.Select(m => m.ToString()));
             }
+            // A weekly beta interval (0, as a task's BETA_INTERVAL numbers a week) is taken; 2 is none the update knows.
+            foreach (int iInterval in new[] { 2, 0 })
+            {
+                DataSet oInterval = TaskUpdate(oWBS, iFirstTaskId, "Survey", "BETA_INTERVAL", iInterval);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oInterval, TaskOperations.Update) == ReturnCode.Success) == (iInterval == 0), string.Join(" | ", oBaton.Messages));
+            }
             // It changes a summary task's WBS code to one no other task has (WBS #9@CWorkBreakdownStructure.33); one in use is refused.
             TestSession.Query("UPDATE WBS_DETAILS SET WBS_CODE = 'SURVEY' WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             foreach (string sCode in new[] { "SURVEY", "YARD" })
