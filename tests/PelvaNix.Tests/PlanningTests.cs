@@ -1431,7 +1431,7 @@ namespace PelvaNix.Tests
                 Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages == "The SQL bank has no query 107 for module WORKFLOW." : sMessages.Contains(sNoRight), sMessages);
             }
             Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
-            Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OPERATION_ID = 54", iTaskId.ToString()));
+            Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = {1} AND B.OPERATION_ID = 54", iTaskId.ToString(), ((int)CEnumerator.Objects.TASK).ToString()));
         }
 
         /// <summary>
