@@ -255,7 +255,7 @@ namespace PelvaNix
                                     CSQLManager.MakeParm(ref oDSIn, "TYPE_ID", CEnumerator.DBManager.DataTypes.NUMBER, oDistributionListMasters.DistributionListTransOrSubmittalTypes[idx].TRANS_TYPE_ID.ToString());
                                     // A transmittal type id missing from the type master table
                                     // fails validation; each unknown id adds one message.
-                                    if (oDB.GetRowCount("TYPE_MSTR", "TYPE_ID", oDSIn) < 1)
+                                    if (oDB.GetRowCount(Wrench_SQLBank.CSQLManager.TABLE.TYPE_MSTR, "TYPE_ID", oDSIn) < 1)
                                     {
                                         blIsValid = false;
                                         moBaton.Messages.Add(

@@ -264,7 +264,7 @@ namespace PelvaNix
                                 oParamDS = new DataSet();
                                 CSQLManager.MakeParm(ref oParamDS, "TYPE_ID", CEnumerator.DBManager.DataTypes.Num,
                                     oDistributionListMasters.DistributionListTransOrSubmittalTypes[i].TRANS_TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDBManager.GetRowCount("TYPE_MSTR", "TYPE_ID", oParamDS) < 1)
+                                if (oDBManager.GetRowCount(Wrench_SQLBank.CSQLManager.TABLE.TYPE_MSTR, "TYPE_ID", oParamDS) < 1)
                                 {
                                     bIsValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WF_MASTERS, (Int32)CEnumerator.MstrWorkfloMgrMessages.INVALID_TRANS_TYPE, null), "", -1, -1, "", 1,
