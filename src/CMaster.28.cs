@@ -298,9 +298,9 @@ namespace PelvaNix
                         {
                             #region Get Project Details
 
-                            // The same two properties are used both to load each project's details
-                            // and to shape the update schema. The list and the array must stay in
-                            // step.
+                            // These two properties load each project's details; the update schema is
+                            // the transmittal type distribution's (GetSchemaUpdateProject takes
+                            // CopyProjectUpdateType codes, not these).
                             oProjectProperties.Add(CEnumerator.Project.ProjectProperties.ORDER_RESOURCES);
                             oProjectProperties.Add(CEnumerator.Project.ProjectProperties.ADDITIONAL_FIELDS);
 
@@ -333,7 +333,7 @@ namespace PelvaNix
 
                                 // A fresh schema is built for each row, so queued rows never carry
                                 // over from one project to the next.
-                                oDataSetProjectSchema = oProject.GetSchemaUpdateProject(nProjectProperties);
+                                oDataSetProjectSchema = oProject.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TransTypeDistributionList);
                                 oDataRow = oDataSetProjectSchema.Tables["INPUT_MAIN"].NewRow();
                                 oDataRow["PROCESS_ID"] = nProcessID;
                                 oDataRow["ORDER_ID"] = nProcessID;

@@ -587,6 +587,54 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT DIST_LIST_ID FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_CODE = {0}", sSecond));
         }
 
+        /// <summary>A user added to a DL master with ApplyChangesToAllProjects joins the distribution of each project's transmittal type that carries the list (MASTERS #129).</summary>
+        [Fact]
+        public void DistributionListMasterChangeIsAppliedToItsProjects()
+        {
+            string sToken = TestSession.Open(79640);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Edit);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(79640, oBaton), Unique("P15"));
+            string sType = Unique("D15");
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sType);
+            string[] asUsers = { Unique("U15"), Unique("U15") };
+            int[] aiUsers = asUsers.Select(s => Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", s))).ToArray();
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sUser in asUsers)
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["LOGIN_NAME"] = sUser;
+                oRow["EDIT_WBS"] = 0;
+                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
+            }
+            Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            CMaster oMaster = new CMaster(ref oBaton);
+            DL_Masters oList = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sType, DIST_LIST_DESC = sType },
+                DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = aiUsers[0], USER_TYPE = 0 } } };
+            Assert.True(oMaster.CreateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataSet oDistribution = oProjects.GetSchemaManageTransTypeDistributionList();
+            oDistribution.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            DataRow oUser = oDistribution.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].NewRow();
+            foreach (var oValue in new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "TRANS_TYPE_CODE", sType }, { "LOGIN_NAME", asUsers[0] }, { "DIST_LIST_ID", oList.DistributionListHeader.DIST_LIST_ID }, { "USER_TYPE", 0 }, { "USER_SL_NO", 1 }, { "NO_OF_COPIES", 1 } })
+            {
+                oUser[oValue.Key] = oValue.Value;
+            }
+            oDistribution.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows.Add(oUser);
+            Assert.True(oProjects.AddOrderTransTypeDistributionList(oDistribution) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+
+            oList.DistributionListHeader.ApplyChangesToAllProjects = (int)CEnumerator.ApplyChangesToAllProjectsFun.YES;
+            oList.DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = aiUsers[1], USER_TYPE = 0 } };
+            oList.DistributionListGroups = new List<DistributionListGroup>();
+            oBaton.Messages.Clear();
+            Assert.True(oMaster.UpdateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            string sDistributed = string.Join("|", TestSession.Query("SELECT USER_ID FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0}::int", iOrderId.ToString()).Rows.Cast<DataRow>().Select(r => r[0].ToString()).OrderBy(s => s, StringComparer.Ordinal));
+            Assert.True(sDistributed == string.Join("|", asUsers.OrderBy(s => s, StringComparer.Ordinal)), sDistributed + ": " + string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+        }
+
         #endregion
 
         #region Job 13: workflow teams
