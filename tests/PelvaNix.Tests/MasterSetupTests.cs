@@ -600,7 +600,8 @@ namespace PelvaNix.Tests
             string sType = Unique("D15");
             Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sType);
             string[] asUsers = { Unique("U15"), Unique("U15") };
-            int[] aiUsers = asUsers.Select(s => Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", s))).ToArray();
+            // Ids of this test's own (the serial is left to the tests that take it).
+            int[] aiUsers = asUsers.Select((s, i) => Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", s, (79641 + i).ToString()))).ToArray();
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
             foreach (string sUser in asUsers)
