@@ -4093,3 +4093,7 @@ ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
 -- Job 38: whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.34, CWorkBreakdownStructure.14)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
+-- Job 23: the mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
+-- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.
+CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID integer PRIMARY KEY, OBJECT_TYPE integer);
+CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, MAIL_EVENT integer NOT NULL, MAIL_SUBJECT varchar(4000), MAIL_MESSAGE varchar(4000));

@@ -393,3 +393,5 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (144, 6, 1, 'A delegation was cancelled', 'A delegation you take part in has been cancelled.'),
     (144, 7, 1, 'Your delegation has ended', 'Your delegation has ended.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (144, 'Delegation', 1) ON CONFLICT DO NOTHING;
+-- The WBS notification event (WorkBreakdownStructure.NotificationEvent.TaskScheduled 1), its fields those of a task (object type 605).
+INSERT INTO WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID, OBJECT_TYPE) VALUES (1, 605) ON CONFLICT DO NOTHING;

@@ -209,6 +209,16 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
             Succeeded(oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate), oBaton);
             Assert.Equal("Plan after review", Header(oWBS, iWBSId)["REMARKS"].ToString());
+            // A notification content of the WBS is kept and read back by GetWBSDetails; an unknown mail event is refused.
+            oUpdate.Tables["INPUT_NOTIFICATION_CONTENTS_CREATE"].Rows.Add(1, 1, "Task scheduled", "A task of the plan is scheduled.");
+            Succeeded(oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate), oBaton);
+            DataSet oNotified = null;
+            Succeeded(oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.Notification }, iWBSId, null, null, false, ref oNotified, null), oBaton);
+            Assert.Equal("1 Task scheduled", string.Join(",", oNotified.Tables["WBS_NOTIFICATION_CONTENTS"].Rows.Cast<DataRow>().Select(r => r["MAIL_EVENT"] + " " + r["MAIL_SUBJECT"])));
+            oUpdate.Tables["INPUT_NOTIFICATION_CONTENTS_CREATE"].Rows[0]["MAIL_EVENT"] = 9;
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate));
+            Assert.Contains("The mail event is not among the notifications of the work breakdown structure.", oBaton.Messages.Select(m => m.ToString()));
+            oUpdate.Tables["INPUT_NOTIFICATION_CONTENTS_CREATE"].Rows.Clear();
             oEdit["ORDER_ID"] = Header(oWBS, iEmptyWBSId)["ORDER_ID"];
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate));
             Assert.Contains("You cannot update the project of a work breakdown structure that has resources.", oBaton.Messages.Select(m => m.ToString()));
