@@ -652,8 +652,10 @@ namespace Wrench_Shared
             /// <summary>PlanningMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum PlanningMode
             {
-                ACTIVE = 1,
-                INACTIVITY = 2,
+                // A task's PLANNING_MODE: 0 a summary task whose dates roll up from its children (CWorkBreakdownStructure.105 refuses its
+                // planned progress), 1 planned by hand (copies of plain tasks are written 1, CWorkBreakdownStructure.13; .125 reads 1 as manual).
+                ACTIVE = 0,
+                INACTIVITY = 1,
             }
             /// <summary>Progress values as the callers name them; spellings of one name are aliases.</summary>
             public enum Progress
@@ -822,7 +824,8 @@ namespace Wrench_Shared
         /// <summary>WorkBreakdownStructurePlanMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkBreakdownStructurePlanMode
         {
-            AutomaticMode = 1,
+            /// <summary>PLANNING_MODE 0, a summary task rolled up from its children (see WorkBreakdownStructure.PlanningMode.ACTIVE).</summary>
+            AutomaticMode = (int)WorkBreakdownStructure.PlanningMode.ACTIVE,
         }
 
         /// <summary>WorkBreakdownStructureProgressType values as the callers name them; spellings of one name are aliases.</summary>

@@ -444,6 +444,17 @@ namespace PelvaNix.Tests
                 Assert.True((oWBS.ManageTask(ref oCode, TaskOperations.Update) == ReturnCode.Success) == (sCode == "YARD"), string.Join(" | ", oBaton.Messages));
                 Assert.Equal(sCode == "YARD" ? new string[0] : new[] { "The WBS code is already used by another task of the work breakdown structure." }, oBaton.Messages.Select(m => m.ToString()));
             }
+            // A summary task planned by hand (PLANNING_MODE 1, not scheduled automatically) takes forecast dates unchecked-in; one rolled up from its children (0) is refused
+            // (WorkBreakdownStructure.PlanningMode had 1 as ACTIVE, the rolled-up mode, so a summary task planned by hand was refused).
+            foreach (int iMode in new[] { 0, 1 })
+            {
+                TestSession.Query("UPDATE WBS_DETAILS SET PLANNING_MODE = {1}::int, AUTO_SCHEDULE_ENABLED = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iPhaseId.ToString(), iMode.ToString());
+                DataSet oForecast = TaskUpdate(oWBS, iPhaseId, "Phase", "FORECAST_START_DATE", new DateTime(2026, 4, 1));
+                oForecast.Tables["INPUT_TASK_DETAILS"].Rows[0]["FORECAST_FINISH_DATE"] = new DateTime(2026, 4, 30);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oForecast, TaskOperations.Update) == ReturnCode.Success) == (iMode == 1), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iMode == 1 ? new string[0] : new[] { "The dates of a summary task roll up from its child tasks: they cannot be changed by hand unless it is planned by hand or checked in for schedule editing." }, oBaton.Messages.Select(m => m.ToString()));
+            }
             // A system made for the project by ManageSystem (level 0, its LEVEL_0 column) is stored on the task: the task log names it by its code (CWBS #5
             // gives the old names the log compares), and GetTaskList reads its level back (SYSTEM_LEVEL_0, the task's system OS in CORE_WORKBREAKDOWN_STRUCTURE #7).
             TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (70680, 'S70680', 'System 70680') ON CONFLICT DO NOTHING RETURNING GROUP_ID");
@@ -803,6 +814,13 @@ namespace PelvaNix.Tests
             // Made weekly (BETA_INTERVAL 0, on Mondays, a distribution date in the plan before the forecast) and of user-input progress,
             // BetaDistributeTask's plan check passes it and it gets a rule a week, Week 1 to Week 14 on the Monday past 31 May.
             TestSession.Query("UPDATE WBS_DETAILS SET BETA_INTERVAL = 0, MONTH_END = NULL, WEEK = 1, DISTRIBUTION_DATE = '2026-03-15', PROGRESS_VALUE_TYPE = 3 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            // As a summary task it is refused a spread when planned automatically (PLANNING_MODE 0) and checked on when planned by hand (1):
+            // WorkBreakdownStructurePlanMode.AutomaticMode was 1, the mode planned by hand.
+            foreach (int iMode in new[] { 0, 1, -1 })
+            {
+                TestSession.Query("UPDATE WBS_DETAILS SET IS_SUMMARY = CASE WHEN {1}::int < 0 THEN 0 ELSE 1 END, PLANNING_MODE = nullif({1}::int, -1) WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString(), iMode.ToString());
+                Assert.True((oPlan.ValidateBetaDistribution(iTaskId, (int)CEnumerator.Project.Distribution.Plan) == ReturnCode.Success) == (iMode != 0), string.Join(" | ", oPlanner.Messages));
+            }
             DataSet oBeta = new DataSet();
             oBeta.Tables.Add("INPUT_MAIN").Columns.Add("TASK_ID", typeof(int));
             oBeta.Tables["INPUT_MAIN"].Columns.Add("PROCESS_ID", typeof(int));
