@@ -3525,6 +3525,8 @@ ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS OBSOLETE_COMMENTS varchar(2000
     ADD COLUMN IF NOT EXISTS STATUS_ON_OBSOLETE integer NOT NULL DEFAULT 0;
 -- Job 29 GetRevisionInfo (and ValidateGetRevisionInfo): a life-cycle status is known by its id and says whether it uses the external revision series.
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_ID integer, ADD COLUMN IF NOT EXISTS USE_EXT_REV_SERIES integer NOT NULL DEFAULT 0;
+-- Job 35 Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.12).
+ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS RESTRICT_OVERRIDING_ON_TRANSMITTAL integer;
 -- Job 29 IssueDocument: who issued (released) a document and when.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
 ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;

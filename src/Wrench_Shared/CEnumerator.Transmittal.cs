@@ -35,7 +35,7 @@ namespace Wrench_Shared
             /// <summary>Category values as the callers name them; spellings of one name are aliases.</summary>
             public enum Category
             {
-                CCNOTIFICATION_TYPE = 1,
+                CCNOTIFICATION_TYPE = 10,
                 CIR_ECR_TYPE = 2,
                 CONTRACTOR = 3,
                 Correspondence = 4,
@@ -45,7 +45,9 @@ namespace Wrench_Shared
                 ECNOTICE_TYPE = 7,
                 ENGINEERING_CHANGE_NOTICE_TYPE = 8,
                 Query = 9,
-                RELEASE = 10,
+                // TRANS_CATEGORY 1: the release check of documents against the transmittal's lifecycle status (CTransmittal.11)
+                // is the attach check CTransmittal.16 makes for category 1.
+                RELEASE = 1,
                 REQUEST = 11,
             }
             /// <summary>DistributionOption values as the callers name them; spellings of one name are aliases.</summary>
@@ -83,8 +85,9 @@ namespace Wrench_Shared
             /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocStatus
             {
+                // The document statuses 1 and 3 that CTransmittal.16 lets a lifecycle status of type 1 or 3 take.
                 CHECKED_IN = 1,
-                UNDER_REVIEW = 2,
+                UNDER_REVIEW = 3,
             }
             /// <summary>ErrorList values as the callers name them; spellings of one name are aliases.</summary>
             public enum ErrorList

@@ -1434,7 +1434,8 @@ namespace PelvaNix.Tests
             int iTransId = CreatedTransmittal(71180, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId);
             void Right(string sValue) => Query("UPDATE SECURITY_RIGHTS SET CAN_RELEASE = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID",
                 sValue, ((int)CEnumerator.Objects.Transmittal).ToString());
-            Attach(oTransmittal, oBaton, iTransId, PutDocument(oBaton, iOrderId));
+            int iDocId = PutDocument(oBaton, iOrderId);
+            Attach(oTransmittal, oBaton, iTransId, iDocId);
             Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
             // A release naming no transmittal is refused with its message (InnovaDocs 2@CTransmittal.12, which had no text).
             DataSet oEmpty = null;
@@ -1452,6 +1453,22 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("the right to approve or release", Messages(oBaton));
             Assert.Contains("no query 6 for module QMS", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
+            // A release transmittal (TRANS_CATEGORY 1) of a lifecycle status of type 1 sends documents in status 1 or 3 alone.
+            Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-REL1', 'Release', 1 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-REL1') RETURNING STATUS_CODE");
+            Query("UPDATE TRANSMITTAL_MST SET TRANS_CATEGORY = 1, LCS_CODE = 'DC-REL1' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            foreach (string sStatus in new[] { "2", "3" })
+            {
+                Query("UPDATE DOC_INFO SET DOC_STATUS = {0}::int WHERE IDOC_ID = {1}::int RETURNING IDOC_ID", sStatus, iDocId.ToString());
+                oBaton.Messages.Clear();
+                Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
+                Assert.Equal(sStatus == "2", Messages(oBaton).Contains("A document is not in a status that can be released."));
+            }
+            // Past them, Release reads the status as the project keeps it (PROJECT #30075, ORDER_LCS): a project keeping none is refused.
+            Assert.Contains("The project defines no revision series", Messages(oBaton));
+            Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE, REV_SERIES_ID) VALUES ({0}::int, 'DC-REL1', 0) RETURNING ORDER_ID", iOrderId.ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
+            Assert.Contains("no query 6 for module QMS", Messages(oBaton));
         }
 
         /// <summary>

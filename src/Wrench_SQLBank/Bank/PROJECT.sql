@@ -108,3 +108,5 @@ WITH RECURSIVE T AS (SELECT D.*, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID =
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 --#30144@CCost.6 ValidateManageBudgetLineItemDistribution of CCost (ORDER_GET_STARTENDDATE): the start and end dates of project {0}, which a budget line item's distribution must lie within
 SELECT ORDER_ID, START_DATE, END_DATE FROM ORDER_MASTER WHERE ORDER_ID = {0}
+--#30075 Release (GET_REV_SERIES_ID_PRJ_LCS): lifecycle status {0} as project {1} keeps it (ORDER_LCS), with its revision series and whether it restricts overriding revisions on a transmittal, narrowed by the caller to the fields it reads
+SELECT * FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
