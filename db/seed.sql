@@ -393,3 +393,8 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (144, 6, 1, 'A delegation was cancelled', 'A delegation you take part in has been cancelled.'),
     (144, 7, 1, 'Your delegation has ended', 'Your delegation has ended.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (144, 'Delegation', 1) ON CONFLICT DO NOTHING;
+-- job 69: the mail EnrollWrenchXchange sends the Xchange operator for approval (operation 145 MailOperationList.WrenchXchangeInvite,
+-- sub-operation 1 PROC_WRENCHXCHANGE_SENDING, content type 1; CMail.NotifyWrenchXchange), sent to the operator's address at once
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (145, 1, 1, 'Xchange enrolment for approval', 'A system has asked to be enrolled in Xchange. Review its enrolment and approve it.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (145, 'Xchange enrolment', 1, 1, 1) ON CONFLICT DO NOTHING;

@@ -856,7 +856,7 @@ namespace Wrench_Shared
                 BATCH_MAIL = 7,
                 BatchMail = BATCH_MAIL,
                 BATCH_SEND = 8,
-                CONFIGURE_WRENCH_MARKET = 9,
+                CONFIGURE_WRENCH_MARKET = (int)MailOperationList.WrenchXchangeInvite, // CWrenchXchange.EnrollWrenchXchange frames its mail to the Xchange operator with it: CMail.FrameMailStructure's Xchange case (NotifyWrenchXchange)
                 Contact = 10,
                 CREATE = ADD, // the framed mails CAccessControl.6, CProjects.15, CTender.38 and CVendorManagement.17 hand on, and CWorkflow.47's schema: the internal-mail schema
                 Create = CREATE,
@@ -949,9 +949,9 @@ namespace Wrench_Shared
                 TEST_MAIL = 94,
                 Transmit = 95,
                 TransmittalRelease = 96,
-                UPDATE = 97,
+                UPDATE = INTERNAL_MAIL, // CWrenchXchange.EnrollWrenchXchange hands on the mail CMail.NotifyWrenchXchange framed: the internal-mail schema
                 UpdateAppointmentRecipientsMailMessage = 98,
-                WRENCHXCHANGE = 99,
+                WRENCHXCHANGE = INTERNAL_MAIL, // CMail.NotifyWrenchXchange fills the internal-mail schema (INPUT_MAIN, internal recipients by LOGIN_NAME, external by EXTERNAL_MAIL_ID)
                 SendMailBatch = 20158,
             }
             /// <summary>PreProcSQL values as the callers name them; spellings of one name are aliases.</summary>

@@ -12,10 +12,10 @@ namespace Wrench_Shared
         public const string COLUMN_MESSAGE = "MESSAGE";
         public const string COLUMN_OBJECT_ID = "OBJECT_ID";
         public const string COLUMN_OBJECT_TYPE = "OBJECT_TYPE";
-        public const string COLUMN_OPERATION = "OPERATION";
+        public const string COLUMN_OPERATION = "OPERATION_ID";
         public const string COLUMN_PRIORITY = "PRIORITY";
         public const string COLUMN_PROCESS_ID = "PROCESS_ID";
         public const string COLUMN_SUBJECT = "SUBJECT";
-        public const string COLUMN_SUB_OPERATION = "SUB_OPERATION";
+        public const string COLUMN_SUB_OPERATION = "SUB_OPERATION_ID";
     }
 }

@@ -40,6 +40,11 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
 
             Assert.True(oXchange.EnrollWrenchXchange(new EnrollWrenchXchange { OTP = sOTP }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            // The operator is mailed for approval (operation 145, saved on a background task).
+            object oSubject = null;
+            for (int iTry = 0; iTry < 40 && oSubject == null; iTry++, System.Threading.Thread.Sleep(250))
+                oSubject = Scalar("SELECT B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS_EXTERNAL R ON R.MAIL_ID = B.MAIL_ID WHERE B.OPERATION_ID = 145 AND R.EXTERNAL_EMAIL_ID = 'xchange-operator@localhost'");
+            Assert.Equal("Xchange enrolment for approval", oSubject);
             DataResponse oRead = new DataResponse();
             Assert.True(oXchange.GetWrenchXchangeDetails(new DataRequest(), ref oRead) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(((int)CEnumerator.State.STATUS_WRENCH_XCHANGE_APPROVED).ToString(), Field(oRead.DataList["WRENCH_XCHANGE_DETAILS"].Single(), "WRENCH_XCHANGE_ENABLED").ToString());
