@@ -51,6 +51,24 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void TimeLogOnAProjectTakesADisciplineOfTheProjectOnly()
+        {
+            // MD_TIMESHEET #2: a discipline no user holds on the project (ORDER_RES_DISCIPLINE) is refused.
+            CBaton oBaton;
+            CTimeSheet oTimeSheet = Open(80340, out oBaton);
+            DataSet oInput = TimeLog(oTimeSheet, "Project log", "1.00", out int iActivityId);
+            PlanningTests.PutProject(80340, "P80340");
+            Scalar("INSERT INTO ORDER_TIMELOG_ACTIVITY (ORDER_ID, ACTIVITY_ID) VALUES (80340, {0}) RETURNING ORDER_ID", iActivityId.ToString());
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = 80340;
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
+            Assert.Contains("The discipline is not one of the disciplines of the project.", Errors(oBaton));
+            Scalar("INSERT INTO ORDER_RES_DISCIPLINE (ORDER_ID, LOGIN_NAME, DISCIPLINE_CODE) VALUES (80340, 'ADMIN', {0}) RETURNING ORDER_ID", oInput.Tables["INPUT_MAIN"].Rows[0]["DISCIPLINE_CODE"].ToString());
+            oBaton.Messages.Clear();
+            oTimeSheet.CreateTimeSheet(oInput);
+            Assert.DoesNotContain("disciplines of the project", Errors(oBaton));
+        }
+
+        [Fact]
         public void TimeLogIsCreatedSavedAndReadBackInTheDetails()
         {
             CBaton oBaton;
