@@ -1608,7 +1608,8 @@ namespace Wrench_Shared
         {
             APP_ERROR = 1,
             INVALID_PARAMETERS = 2,
-            TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON = 3,
+            // Read only by CTimeSheet.29 under the TimeSheet module, whose TimeSheetMessage takes 1-8 (3 a monthly overtime text): a number apart.
+            TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON = 9,
         }
 
         /// <summary>CommonMessages values as the callers name them; spellings of one name are aliases.</summary>
