@@ -125,23 +125,25 @@ namespace Wrench_Shared
                 ReplicatedSource = 8,
                 WorkingRef = 9,
             }
-            /// <summary>AssoicationStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>AssoicationStatus values as the callers name them; spellings of one name are aliases. DOC_INFO.ASSOCIATION_STATUS
+            /// is a set of these flags (GetPossibilities matches by bit); the search and the document search name one flag for each
+            /// CONTAINS_* field (Available_InMSWord is Specter, ...); AlreadySelected and PHONE are the highest statuses they count up to.</summary>
             public enum AssoicationStatus
             {
-                AlreadySelected = 1,
+                Specter = 1,
                 Attachment = 2,
-                Available_InClientComment = 3,
-                Available_InComments = 4,
-                Available_InFiles = 5,
-                Available_InMarkUp = 6,
-                Available_InMSWord = 7,
-                Available_InSquadChecks = 8,
-                ClientComment = 9,
-                Comment = 10,
-                Markup = 11,
-                PHONE = 12,
-                Specter = 13,
-                Squadcheck = 14,
+                ClientComment = 4,
+                Markup = 8,
+                Comment = 16,
+                Squadcheck = 32,
+                AlreadySelected = 63,
+                PHONE = 64,
+                Available_InMSWord = Specter,
+                Available_InFiles = Attachment,
+                Available_InClientComment = ClientComment,
+                Available_InMarkUp = Markup,
+                Available_InComments = Comment,
+                Available_InSquadChecks = Squadcheck,
             }
             /// <summary>AssoicationType values as the callers name them; spellings of one name are aliases.</summary>
             public enum AssoicationType

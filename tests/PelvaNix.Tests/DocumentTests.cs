@@ -1338,7 +1338,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "TRANS_REF_NO" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
-        /// <summary>Job 34 CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it.</summary>
+        /// <summary>Job 34 CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it; so does a CONTAINS_MARKUP one (job 27's markup check builds the same filter).</summary>
         [Fact]
         public void SearchDocumentByNumberFindsThatDocumentOnly()
         {
@@ -1358,6 +1358,16 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.SearchDocument(oInput, ref oResults) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { oIds[0] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             Assert.Equal("1", oResults.Tables[1].Rows[0]["OBJECT_COUNT"].ToString());
+            // documents holding markups (AssoicationStatus.Markup, a flag of DOC_INFO.ASSOCIATION_STATUS): the first one, given markups and a specter
+            Query("UPDATE DOC_INFO SET ASSOCIATION_STATUS = {0} WHERE IDOC_ID = {1}::int", ((int)(CEnumerator.Document.AssoicationStatus.Markup | CEnumerator.Document.AssoicationStatus.Specter)).ToString(), oIds[0]);
+            // (the criterion stands only for this search: the documents' criteria list is read by SearchCriteriaAndDisplayDetailsOfDocuments)
+            Query("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE) VALUES (79940, 0, 0, 0, 9, 'CONTAINS_MARKUP', 'Markups', 1, 1)");
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows[0]["FIELD_NAME"] = "CONTAINS_MARKUP";
+            oInput.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "1";
+            ReturnCode eMarkups = oDocument.SearchDocument(oInput, ref oResults);
+            Query("DELETE FROM SEARCH_CRITERIA WHERE SEARCH_CRITERIA_ID = 79940");
+            Assert.True(eMarkups == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oIds[0] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).Intersect(oIds));
         }
 
         /// <summary>Job 34 CSearch.Search with a custom-field criterion: the document holding the property value is found, its neighbour is not.</summary>
