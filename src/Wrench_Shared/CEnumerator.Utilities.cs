@@ -175,7 +175,8 @@ namespace Wrench_Shared
             /// <summary>CustomPropertyType values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomPropertyType
             {
-                Snag = 1,
+                // CreateSnag saves the snag's custom properties and logs the snag under this type, where UpdateSnag and GetSnagDetails name Objects.SNAG.
+                Snag = (int)Objects.SNAG,
             }
             /// <summary>CustomUIViewOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum CustomUIViewOperation
