@@ -240,7 +240,8 @@ namespace Wrench_Shared
             /// <summary>NumberGenerationTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum NumberGenerationTypes
             {
-                NonConformanceQualitySafety = 1,
+                // RemoveNCR logs the NCR and marks its number deleted under it: IsNumberAlreadyUsed reads 71 as the NCR, as CreateNCR logs it.
+                NonConformanceQualitySafety = (int)CDBEnumManager.EnumObjectType.NCR,
             }
         }
 

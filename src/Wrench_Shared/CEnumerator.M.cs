@@ -552,7 +552,8 @@ namespace Wrench_Shared
         /// <summary>MasterPageIdentifier values as the callers name them; spellings of one name are aliases.</summary>
         public enum MasterPageIdentifier
         {
-            NCR = 1,
+            // ProcessNCR logs a status change under it, where CreateNCR and UpdateNCR log the NCR under the literal 71.
+            NCR = (int)CDBEnumManager.EnumObjectType.NCR,
         }
 
         /// <summary>MasterSQL values as the callers name them; spellings of one name are aliases.</summary>

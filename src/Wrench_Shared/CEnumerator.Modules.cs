@@ -295,7 +295,8 @@ namespace Wrench_Shared
             Calendar = CALENDAR,
             CalendarMgt = 313,
             CALYPSODEFECTMANAGEMENT = 314,
-            CALYPSODOCUMENTMANAGEMENT = 315,
+            // RemoveSnag logs the snag and marks its number deleted under this number, which IsNumberAlreadyUsed reads as the snag (69).
+            CALYPSODOCUMENTMANAGEMENT = (int)CDBEnumManager.EnumObjectType.Snag,
             CALYX_STRUCTURE_SYSTEM = 316,
             CARCH = 317,
             CARR = 318,

@@ -550,7 +550,8 @@ namespace Wrench_Shared
             /// <summary>Data values as the callers name them; spellings of one name are aliases.</summary>
             public enum Data
             {
-                ISSUE = 1,
+                // RemoveIssue marks the issue's number deleted under it, which IsNumberAlreadyUsed reads as the issue (70).
+                ISSUE = (int)CDBEnumManager.EnumObjectType.Issue,
             }
             /// <summary>GroupId values as the callers name them; spellings of one name are aliases.</summary>
             public enum GroupId

@@ -680,7 +680,9 @@ namespace Wrench_Shared
             SheetMetal = 575,
             Shipment = 576,
             ShipmentHdr = 577,
-            SNAG = 578,
+            // The snag's object type as the first commit writes it: ProcessSnag logs a status change under 69, where UpdateSnag logs under SNAG,
+            // and CNumberGenerator's IsNumberAlreadyUsed notes Snag as 69 (CDBEnumManager).
+            SNAG = 69,
             Snag = SNAG,
             SNAGGING = SNAGLIST,
             SNAG_GROUP = 580,

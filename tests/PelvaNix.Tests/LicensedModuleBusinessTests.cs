@@ -483,9 +483,9 @@ namespace PelvaNix.Tests
             // Every object type is read for the id, so other objects with the same id (NCRs of other tests) come too.
             DataRequest oSnagLog = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } };
             Assert.Equal(new[] { "Snag 'SN-1' has been updated.", "Snag 'SN-1' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
-            // CreateSnag logs the snag under its object type, as UpdateSnag does.
-            Assert.Equal(2, Rows(oDefects.GetLogOperation(new DataRequest { objectProperties = new List<ObjectProperty> { oSnagLog.objectProperties[0], new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (long)CEnumerator.Objects.SNAG } } }), "LOG_OPERATION").Count(r => r["LOG_DESCRIPTION"].ToString().StartsWith("Snag 'SN-1'")));
             oSnagLog.objectProperties[0].PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID;
+            // Its creation, updates and removal are logged under the snag's object type.
+            oSnagLog.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (long)CEnumerator.Objects.SNAG });
             Assert.Equal(new[] { "Snag 'SN-2' has been removed.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been updated.", "Snag 'SN-2' has been created." }, Rows(oDefects.GetLogOperation(oSnagLog), "LOG_OPERATION").Select(r => r["LOG_DESCRIPTION"].ToString()).Where(s => s.StartsWith("Snag ")));
             oBaton.Messages.Clear();
             Assert.Null(oDefects.GetLogOperation(null));
@@ -604,6 +604,9 @@ namespace PelvaNix.Tests
                 Assert.Equal(new object[] { (int)eStatus, iBefore, "To " + eStatus }, new object[] { System.Convert.ToInt32(oLast["SNAG_STATUS"]), System.Convert.ToInt32(oLast["SNAG_PREVIOUS_STATUS"]), oLast["COMMENTS"] });
             }
             Assert.Equal(10, Rows(oDefects.GetSnagDetails(oHistory), "SNAG_HISTORY").Count);
+            // Its creation and every status change (the creation's own included) are logged under the snag's object type.
+            DataRequest oLog = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = (long)CEnumerator.Objects.SNAG } } };
+            Assert.Equal(10, Rows(oDefects.GetLogOperation(oLog), "LOG_OPERATION").Count(r => r["LOG_DESCRIPTION"].ToString().StartsWith("Snag 'SN-S1'")));
 
             // A snag another user approves, resolves and closes: this user may not cancel it, and it stays open.
             oBaton.Messages.Clear();

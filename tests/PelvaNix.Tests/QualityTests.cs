@@ -260,6 +260,11 @@ namespace PelvaNix.Tests
             Assert.True(oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("NCR-1", Assert.Single(Rows(oDefects.GetNCRList(By(("ORDER_ID", (long)iOrderId), ("NCR_TYPE", (long)iQuality))), "NCR_LIST", oBaton))["NCR_REF_NO"]);
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_PROCESS_LOG WHERE NCR_ID = {0}", oOpen.nCRHeader.NCR_ID.ToString())));
+            // Its creation, status changes and removal are all logged under the NCR's object type (71, as CreateNCR logs it).
+            System.Func<DataRequest, string[]> fnLog = oLog => Rows(oDefects.GetLogOperation(oLog), "LOG_OPERATION", oBaton).Select(r => r["LOG_DESCRIPTION"].ToString()).Where(d => d.StartsWith("NonConformance Quality '")).ToArray();
+            string[] asLog = fnLog(By(("OBJECT_ID", (long)oOpen.nCRHeader.NCR_ID)));
+            Assert.Contains("NonConformance Quality 'Rebar cover short' has been removed.", asLog);
+            Assert.Equal(asLog, fnLog(By(("OBJECT_ID", (long)oOpen.nCRHeader.NCR_ID), ("OBJECT_TYPE", 71L))));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oOpen.nCRHeader.NCR_ID } }));
             Assert.Equal(new[] { "The NCR does not exist." }, oBaton.Messages.Select(m => m.Message));
