@@ -1618,7 +1618,7 @@ namespace PelvaNix.Tests
                 TestSession.Query("UPDATE ORDER_MASTER SET END_DATE = " + sEnd + " WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
                 oBaton.Messages.Clear();
                 Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
-                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the Workbreakdown Structure .", string.Join(" | ", oBaton.Messages));
+                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the " + new CTools(ref oBaton).GetObjectDescription(CEnumerator.Objects.WorkBreakdownStructure) + " .", string.Join(" | ", oBaton.Messages));
             }
         }
     
