@@ -436,7 +436,7 @@ namespace Wrench_Shared
         public enum TaskStatusIds
         {
             CANCELLED = 1,
-            COMPLETED = 2,
+            COMPLETED = 4, // a finished task's STATUS, as first-commit CPersonalFolder and CWorkBreakdownStructure.103 compare it (TASK_STATUS 4)
         }
 
         /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
