@@ -227,11 +227,9 @@ namespace Wrench_Shared
             /// <summary>ProgressMeasuredIn values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProgressMeasuredIn
             {
-                // PROGRESS_VALUE_TYPE of a task or a rule's set, as CWorkBreakdownStructure.51 reads it; .80 reads a parent rule's (#60):
-                // 2 quantity, 1 percentage (first-commit literals); no literal numbers Lump, kept apart at 3.
-                Lump = 3,
-                Percentage = 1,
-                Quantity = 2,
+                Lump = 1,
+                Percentage = 2,
+                Quantity = 3,
             }
             /// <summary>ProgressValueType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ProgressValueType

@@ -292,15 +292,14 @@ namespace PelvaNix.Tests
             // after the task's highest rule serial number (ManageRuleDescription, #204), before the task's completion check stops (WBS #8).
             oCreate.Rows.Clear();
             oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 4);
-            TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 3 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
             Assert.Equal(ReturnCode.Failure, oWBS.CreateTaskRule(oTaskRules));
             Assert.Contains("A task measured as a lump sum takes a measurement item only under a parent rule.", oBaton.Messages.Select(m => m.ToString()));
-            TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
+            TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = 2 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString());
             oWBS.CreateTaskRule(oTaskRules);
             Assert.Equal(4, Convert.ToInt32(TestSession.Scalar("SELECT SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION = 'Rule4'", iTaskId.ToString())));
             // Milestones under a parent rule: refused on a percentage task (TASKMANAGER 281); on a quantity task they take
             // the serial numbers after the parent's others (#171).
-            foreach ((string sStep, int iType) in new[] { ("Pour A", 1), ("Pour A", 2), ("Pour B", 2) })
+            foreach ((string sStep, int iType) in new[] { ("Pour A", 2), ("Pour A", 3), ("Pour B", 3) })
             {
                 TestSession.Query("UPDATE WBS_DETAILS SET PROGRESS_VALUE_TYPE = {1}::int WHERE TASK_ID = {0}::int RETURNING TASK_ID", iTaskId.ToString(), iType.ToString());
                 oCreate.Rows.Clear();
