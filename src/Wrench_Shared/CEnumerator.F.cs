@@ -426,11 +426,13 @@ namespace Wrench_Shared
             WBS = 15,
         }
 
-        /// <summary>FollowUpStatus values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>FollowUpStatus values as the callers name them; spellings of one name are aliases. DOC_CORRESPONDENCE.FOLLOWUP_STATUS
+        /// as Release writes it through ManageCorrespondenceFollowUp (Document.CorrespondenceFollowUp): CheckedIn takes its active,
+        /// from-release branch (#1042), Closed is the due-date stop it writes with today's date, as that branch does.</summary>
         public enum FollowUpStatus
         {
-            CheckedIn = 1,
-            Closed = 2,
+            CheckedIn = Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE,
+            Closed = Document.CorrespondenceFollowUp.AUTO_STOP_FOLLOWING_DUE_DATE_PASSED,
         }
 
         /// <summary>Forms groups the enums below.</summary>

@@ -736,7 +736,7 @@ namespace PelvaNix.Tests
             int iAsked = Register(Unique("COR").Replace(' ', '-'), null, 0);
             int iReply = Register(Unique("COR").Replace(' ', '-'), CorrOf(iAsked), 0);
             Query("UPDATE DOC_CORRESPONDENCE SET CORR_MODE = 2, FOLLOWUP_DUE_DATE = now() WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iReply.ToString());
-            Query("UPDATE DOC_CORRESPONDENCE SET FOLLOWUP_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iAsked.ToString());
+            Query("UPDATE DOC_CORRESPONDENCE SET FOLLOWUP_STATUS = {1}::int WHERE IDOC_ID = {0}::int RETURNING CORR_ID", iAsked.ToString(), ((int)CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE).ToString());
             Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 1 RETURNING 1");
             DataSet oRelease = oDocument.GetSchemaRelease();
             oRelease.Tables["INPUT_MAIN"].Rows.Add(1, iReply, "released", 0, DBNull.Value, DBNull.Value);
@@ -745,6 +745,8 @@ namespace PelvaNix.Tests
             Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 0 RETURNING 1");
             Assert.True(eReleased == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.FollowUpStatus.Closed).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iAsked.ToString()).ToString());
+            // The reply's own follow-up stays active (its release takes #1042@CDocument.78, not the due-date stop).
+            Assert.Equal(((int)CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iReply.ToString()).ToString());
         }
         #endregion
 
