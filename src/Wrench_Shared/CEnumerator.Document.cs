@@ -1199,11 +1199,12 @@ namespace Wrench_Shared
             {
                 DocGeneaAsciation = 1,
             }
-            /// <summary>RevisionNoStatus values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>RevisionNoStatus values as the callers name them; spellings of one name are aliases. DOC_INFO.USER_REV_NO_STATUS
+            /// as AddDocument and UpdateDocument write it (CDocument.14/.61): 1 a user revision overridden by hand, 2 one taken from its series.</summary>
             public enum RevisionNoStatus
             {
-                Assigned = 1,
-                Overridden = 2,
+                Assigned = 2,
+                Overridden = 1,
             }
             /// <summary>RevisionStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum RevisionStatus
