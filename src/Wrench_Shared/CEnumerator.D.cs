@@ -703,7 +703,8 @@ namespace Wrench_Shared
         public enum DistributionListType
         {
             Default = 1,
-            Manual = 2,
+            // DL_TYPE 0: CreateDistributionList writes it for a list given no type, and UpdateDistributionList (CMaster.62) checks a list of type 0 or none for a taken name, as ValidateCreate does for Manual or none.
+            Manual = 0,
         }
 
         /// <summary>DLSystem values as the callers name them; spellings of one name are aliases.</summary>

@@ -100,6 +100,12 @@ namespace PelvaNix.Tests
             Assert.Contains("These users do not exist: (987654)", sErrors);
             Assert.Null(oAgain.dlHeader.DL_ID);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DISTRIBUTION_LIST WHERE DL_DESC = {0}", sName)));
+
+            // A manual list (DL_TYPE 0) renamed to a taken name is refused by the update's check too.
+            DlHeader oOther = new DlHeader { DL_DESC = Unique("DL"), OBJECT_TYPE = oHeader.OBJECT_TYPE, OBJECT_ID = 0, DL_TYPE = oHeader.DL_TYPE };
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 3, dlHeader = oOther }));
+            ProcessResponse oRename = new GateWay.CMaster().UpdateDistributionList(new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_ID = oOther.DL_ID, DL_DESC = sName, OBJECT_TYPE = oOther.OBJECT_TYPE, OBJECT_ID = 0, DL_TYPE = oOther.DL_TYPE } } } });
+            Assert.Contains("A distribution list with this name exists already.", string.Join(" ", oRename.ProcessDetails[0].Errors));
         }
 
         [Fact]
