@@ -37,9 +37,11 @@ namespace Wrench_Shared
             /// <summary>ChangeOrderStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeOrderStatus
             {
-                Approved = 1,
+                // UpdateChangeOrder stamps the approver or rejecter at CHANGE_ORDER_STATUS 4 or 3 (CCost.48), and a commitment
+                // takes only a change order at 3 (CCost.13): 3 is the approved order, 4 the rejected one.
+                Approved = 3,
                 DRAFT = 2,
-                REJECTED = 3,
+                REJECTED = 4,
                 Rejected = REJECTED,
             }
             /// <summary>ChangeOrderType values as the callers name them; spellings of one name are aliases.</summary>
@@ -354,7 +356,8 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                SUBMITTED = 1,
+                // ValidateUpdateCommitment's "change order is submitted" (CCost.11): the status 3 the create's check reads (CCost.13).
+                SUBMITTED = (int)ChangeOrderStatus.Approved,
             }
             /// <summary>TimePhasedBudgetMethod values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimePhasedBudgetMethod

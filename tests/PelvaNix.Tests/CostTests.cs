@@ -339,6 +339,13 @@ namespace PelvaNix.Tests
             Assert.True(oCost.RemoveChangeOrder(aoOrders[0]) == ReturnCode.Success, Said(oBaton));
             oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
+            // Approving the order (the cost objects' approve right, CAN_COMPLETE at master level) stamps its approver (UpdateChangeOrder stamps at 3 and 4).
+            Query("UPDATE SECURITY_RIGHTS SET CAN_COMPLETE = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.COST).ToString());
+            oBaton.Messages.Clear();
+            aoOrders[1].changeOrderHeader.CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.Approved;
+            aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail>();
+            Assert.True(oCost.UpdateChangeOrder(aoOrders[1]) == ReturnCode.Success, "approve " + Said(oBaton));
+            Assert.Equal("3:true", Scalar("SELECT CHANGE_ORDER_STATUS || ':' || (APPROVED_REJECTED_USER_ID IS NOT NULL) FROM COST_CHANGE_ORDER_HDR WHERE CHANGE_ORDER_ID = {0}::int", aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID.ToString())?.ToString());
 
             oBaton.Messages.Clear();
             ChangeRequest oAgain = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = aoRequests[0].changeRequestHeader.CHANGE_REQUEST_REF_NO, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT } };

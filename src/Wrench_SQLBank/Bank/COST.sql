@@ -179,8 +179,8 @@ WHERE CB.BOQ_ITEM_ID IN ({0}) AND EXISTS (SELECT 1 FROM JMS_REFFERENCES R JOIN N
 GROUP BY CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, JH.JMS_ID, JH.JMS_REF_NO ORDER BY CB.BOQ_ITEM_ID, JH.JMS_REF_NO
 --#12@CCosts RemoveCommitment of CCost (SUM_UPDATE_BOQ_ITEM): the BOQ items {0} (ids "a,b,...") of a removed commitment stay committed (status 2, as CreateCommitment marks them, iCost #1) while another commitment holds them, else go back to added (1)
 UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 1 END WHERE BOQ_ITEM_ID IN ({0})
---#13@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_ORDER_STATUS): change order {0}, made on the commitment being removed, is rejected
-UPDATE COST_CHANGE_ORDER_HDR SET CHANGE_ORDER_STATUS = 3 WHERE CHANGE_ORDER_ID = {0}
+--#13@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_ORDER_STATUS): change order {0}, made on the commitment being removed, is rejected (4, ChangeOrderStatus.REJECTED)
+UPDATE COST_CHANGE_ORDER_HDR SET CHANGE_ORDER_STATUS = 4 WHERE CHANGE_ORDER_ID = {0}
 --#14@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_REQUEST_STATUS): change request {0}, made on the commitment being removed, is rejected
 UPDATE COST_CHANGE_REQUEST_HDR SET CHANGE_REQUEST_STATUS = 3 WHERE CHANGE_REQUEST_ID = {0}
 --#27@PelvaNix.CCost ValidateChangeRequestItem of CCost (type 63, an item on a work order): the commitment {0} with its project (empty for an item not stored: no row)
