@@ -361,6 +361,7 @@ namespace PelvaNix.Tests
             // Orders made without ORDER_ID take the project of their first item: a work order's (type 63) from its commitment, whose item is then
             // updated through UpdateChangeOrder, and a transfer's (type 64) from its budget line item; an unknown commitment is refused.
             Commitment[] aoWork = new[] { "Work order", "More work" }.Select(d => new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = d, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 }).ToArray();
+            aoWork[0].CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID; // an approved change order is taken (CCost.11)
             foreach (Commitment oNew in aoWork)
             {
                 Assert.True(oCost.CreateCommitment(oNew) == ReturnCode.Success, Said(oBaton));
