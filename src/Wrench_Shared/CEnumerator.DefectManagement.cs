@@ -39,12 +39,13 @@ namespace Wrench_Shared
             public const int InvalidVendorId = 29;
             public const int InvalidWorkArea = 30;
             public const int IssueDoesNotExists = 31;
-            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_ADD = 32;
-            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_REMOVE = 33;
-            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_ADD = 34;
-            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_REMOVE = 35;
-            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_ADD = 36;
-            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_REMOVE = 37;
+            // ValidateUpdateIssueGroup checks the users UpdateIssueGroup then adds (INSERT) and removes (DELETE).
+            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_ADD = (int)IssueGroupClosureUsersOperation.INSERT;
+            public const int ISSUE_GROUP_OPERATION_CLOSURE_USER_REMOVE = (int)IssueGroupClosureUsersOperation.DELETE;
+            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_ADD = (int)IssueGroupResolveUsersOperation.INSERT;
+            public const int ISSUE_GROUP_OPERATION_DEFAULT_RESOLVE_USER_REMOVE = (int)IssueGroupResolveUsersOperation.DELETE;
+            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_ADD = (int)IssueGroupNotificationUsersOperation.INSERT;
+            public const int ISSUE_GROUP_OPERATION_NOTIFICATION_USER_REMOVE = (int)IssueGroupNotificationUsersOperation.DELETE;
             public const int MandatoryTargetDate = 38;
             public const int MultipleTaskResolveUsersToDelete = 39;
             public const int NoIssueDescription = 40;

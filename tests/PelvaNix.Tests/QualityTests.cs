@@ -101,6 +101,15 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32999 } }));
             Assert.Equal(new[] { "The origin of the issue group does not exist." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            // A resolve user added (INSERT) is written; its check reads the same number: given again, or unknown, it is refused.
+            System.Func<int, IssueGroup> AddResolver = iUser => new IssueGroup { issueGroupHeader = new IssueGroupHeader { ISSUE_GROUP_ID = oGroup.issueGroupHeader.ISSUE_GROUP_ID, ORDER_ID = iOrderId, GROUP_NAME = "Handover issues east", ORIGIN_ID = 32000 },
+                issueGroupResolveUsers = new List<IssueGroupResolveUser> { new IssueGroupResolveUser { USER_ID = iUser, OPERATION_ID = (int)CEnumerator.DefectManagement.IssueGroupResolveUsersOperation.INSERT } } };
+            Assert.True(oDefects.UpdateIssueGroup(AddResolver(oBaton.iUserId)) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(AddResolver(oBaton.iUserId)));
+            Assert.Equal(new[] { "A resolve user added to the issue group is one already." }, oBaton.Messages.Select(m => m.Message));
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssueGroup(AddResolver(int.MaxValue)));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM ISSUE_GROUP_RESOLVE_USERS WHERE ISSUE_GROUP_ID = {0}", oGroup.issueGroupHeader.ISSUE_GROUP_ID.ToString())));
+            oBaton.Messages.Clear();
 
             // RemoveIssueGroup asks the issue list's Delete right (IssueList TASK_MAKE on the group, as a snag or NCR group's removal asks Delete):
             // refused without it, both groups stay; with it, the group goes.
