@@ -14,12 +14,13 @@ namespace Wrench_Shared
         }
         public enum OperationType
         {
-            CC = 1,
-            CLOSE_NOTIFICATION = 2,
-            FUTURE_CLOSE_NOTIFICATION = 3,
-            NOTIFICATION = 4,
-            REJECT_NOTIFICATION = 5,
-            RESOLVE = 6,
+            // ValidateUpdateNCRGroup checks the users UpdateNCRGroup then adds and removes (CEnumerator.DataModel.Operation).
+            CC = CEnumerator.DataModel.Operation.Removed,
+            CLOSE_NOTIFICATION = CEnumerator.DataModel.Operation.ClosureUserAdded,
+            FUTURE_CLOSE_NOTIFICATION = CEnumerator.DataModel.Operation.ClosureUserRemoved,
+            NOTIFICATION = CEnumerator.DataModel.Operation.NotificationUserRemoved,
+            REJECT_NOTIFICATION = CEnumerator.DataModel.Operation.NotificationUserAdded,
+            RESOLVE = CEnumerator.DataModel.Operation.Added,
         }
     }
 }

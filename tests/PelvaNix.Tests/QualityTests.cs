@@ -209,6 +209,14 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCRGroup(oRename));
             Assert.Equal(new[] { "An NCR group of this name and type already exists on the order." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
+            // A resolve user added (Added) is written; its check reads the same number: given again, it is refused.
+            System.Func<NCRGroup> AddResolver = () => new NCRGroup { nCRGroupHeader = new NCRGroupHeader { NCR_GROUP_ID = oGroup.nCRGroupHeader.NCR_GROUP_ID, ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, GROUP_NAME = "Concrete works east", ORIGIN_ID = 32100 },
+                nCRGroupResolveUsers = new List<NCRGroupResolveUser> { new NCRGroupResolveUser { USER_ID = oBaton.iUserId, OPERATION_ID = (int)CEnumerator.DataModel.Operation.Added } } };
+            Assert.True(oDefects.UpdateNCRGroup(AddResolver()) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oDefects.UpdateNCRGroup(AddResolver()));
+            Assert.Equal(new[] { "A resolve user added to the NCR group is one already." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_GROUP_RESOLVE_USERS WHERE NCR_GROUP_ID = {0}", oGroup.nCRGroupHeader.NCR_GROUP_ID.ToString())));
+            oBaton.Messages.Clear();
 
             // The removal asks the Delete right on NCR objects: refused without it (the group stays), removed with it.
             Assert.NotEqual(ReturnCode.Success, oDefects.RemoveNCRGroup(oGroup));

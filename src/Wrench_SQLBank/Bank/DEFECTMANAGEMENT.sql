@@ -63,6 +63,12 @@ GROUP BY ISSUE_STATUS ORDER BY ISSUE_STATUS
 SELECT ISSUE_STATUS, COUNT(*) AS STATUS_COUNT FROM ISSUE_HDR WHERE ORDER_ID {0} {1} GROUP BY ISSUE_STATUS ORDER BY ISSUE_STATUS
 --#1@CDefectManagement.15 GET_NCR_GROUP_BY_ID (CDefectManagement.ValidateUpdateNCRGroup): the stored header of NCR group {0} (ORDER_ID, NCR_TYPE_ID)
 SELECT * FROM NCR_GROUP_HDR WHERE NCR_GROUP_ID = {0}
+--#2@CDefectManagement.15 GET_NCR_GROUP_CLOSURE_BY_USER_ID (ValidateUpdateNCRGroup): how many of the closure users {0} (ids) being added are closure users of NCR group {1} already
+SELECT COUNT(*) AS COUNT FROM NCR_GROUP_CLOSURE_USERS WHERE USER_ID IN ({0}) AND NCR_GROUP_ID = {1}
+--#3@CDefectManagement.15 GET_NCR_GROUP_NOTIFIER_BY_USER_ID (ValidateUpdateNCRGroup): how many of the notification users {0} (ids) being added are notification users of NCR group {1} already
+SELECT COUNT(*) AS COUNT FROM NCR_GROUP_NOTIFICATION_USERS WHERE USER_ID IN ({0}) AND NCR_GROUP_ID = {1}
+--#4@CDefectManagement.15 GET_NCR_GROUP_RESOLVER_BY_USER_ID (ValidateUpdateNCRGroup): how many of the resolve users {0} (ids) being added are resolve users of NCR group {1} already
+SELECT COUNT(*) AS COUNT FROM NCR_GROUP_RESOLVE_USERS WHERE USER_ID IN ({0}) AND NCR_GROUP_ID = {1}
 --#61 (CDefectManagement.UpdateNCRGroup): the stored header of NCR group {0} (ORDER_ID, NCR_TYPE_ID, GROUP_NAME)
 SELECT * FROM NCR_GROUP_HDR WHERE NCR_GROUP_ID = {0}
 --#1004 (CDefectManagement.UpdateNCRGroup): sets {0} (a SET list) on the header of NCR group {1}
