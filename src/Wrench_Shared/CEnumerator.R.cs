@@ -570,7 +570,8 @@ namespace Wrench_Shared
             public enum ResponseDetailsOperations
             {
                 ADD_RISK_RESPONSE = 1,
-                REMOVE_RISK_RESPONSE = 2,
+                // ManageRiskRegisterResponseDetails removes the responses given at 25 (its first-commit literal).
+                REMOVE_RISK_RESPONSE = 25,
             }
             /// <summary>RiskActionMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum RiskActionMode

@@ -224,6 +224,12 @@ namespace PelvaNix.Tests
             List<Dictionary<string, object>> oResponses = Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL");
             Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_REGISTER_RESPONSE_ID = System.Convert.ToInt32(oResponses[0]["RISK_REGISTER_RESPONSE_ID"]), RISK_RESPONSE = "Pump out twice", OPERATION_ID = 26 }, new RiskRegisterResponseDetails { RISK_REGISTER_RESPONSE_ID = System.Convert.ToInt32(oResponses[1]["RISK_REGISTER_RESPONSE_ID"]), OPERATION_ID = 25 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Pump out twice" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
+            // A response another user created is not removed (25): only its creator may.
+            TestSession.Query("UPDATE RISK_REGISTER_RESPONSE_DTL SET CREATED_BY = -5 WHERE RISK_REGISTER_RESPONSE_ID = {0}::int", oResponses[0]["RISK_REGISTER_RESPONSE_ID"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_REGISTER_RESPONSE_ID = System.Convert.ToInt32(oResponses[0]["RISK_REGISTER_RESPONSE_ID"]), OPERATION_ID = 25 } } }));
+            Assert.Equal(new[] { "Only the creator of a risk response can remove it." }, oBaton.Messages.Select(m => m.Message));
+            Assert.Single(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL"));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails>() }));
             Assert.Equal(new[] { "The risk details are missing." }, oBaton.Messages.Select(m => m.Message));
             oBaton.Messages.Clear();
