@@ -609,15 +609,7 @@ namespace PelvaNix.Tests
             // Ids of this test's own (the serial is left to the tests that take it).
             int[] aiUsers = asUsers.Select((s, i) => Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", s, (79641 + i).ToString()))).ToArray();
             CProjects oProjects = new CProjects(ref oBaton);
-            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
-            foreach (string sUser in asUsers)
-            {
-                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["LOGIN_NAME"] = sUser;
-                oRow["EDIT_WBS"] = 0;
-                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
-            }
+            DataSet oResources = ProjectTests.ResourcesInput(oProjects, iOrderId, asUsers);
             Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             CMaster oMaster = new CMaster(ref oBaton);
             DL_Masters oList = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sType, DIST_LIST_DESC = sType },

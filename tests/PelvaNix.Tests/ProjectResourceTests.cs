@@ -37,15 +37,7 @@ namespace PelvaNix.Tests
                 TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", asUsers[i], (19110 + i).ToString());
             }
 
-            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
-            foreach (string sUser in asUsers)
-            {
-                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["LOGIN_NAME"] = sUser;
-                oRow["EDIT_WBS"] = 0;
-                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
-            }
+            DataSet oResources = ProjectTests.ResourcesInput(oProjects, iOrderId, asUsers);
             Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             List<string> oStaff = Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_RESOURCES").Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()).ToList();
             Assert.Contains(asUsers[0], oStaff);

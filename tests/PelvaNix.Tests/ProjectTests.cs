@@ -95,6 +95,21 @@ namespace PelvaNix.Tests
             return oSchema;
         }
 
+        /// <summary>ManageResource's input adding each login to project iOrderId's staff (process 1, no WBS edit).</summary>
+        internal static DataSet ResourcesInput(CProjects oProjects, int iOrderId, IEnumerable<string> asLogins)
+        {
+            DataSet oResources = ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
+            foreach (string sUser in asLogins)
+            {
+                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
+                oRow["PROCESS_ID"] = 1;
+                oRow["LOGIN_NAME"] = sUser;
+                oRow["EDIT_WBS"] = 0;
+                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
+            }
+            return oResources;
+        }
+
         /// <summary>
         /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
         /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; a new project copied without a property list has none of it; an unknown source is refused), archived and removed; an unknown project is refused.

@@ -197,15 +197,7 @@ namespace PelvaNix.Tests
             string sList = TestSession.Scalar("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES ((SELECT coalesce(max(DIST_LIST_ID), 0) + 1 FROM DISTRIBUTION_LIST_MSTR), {0}) RETURNING DIST_LIST_ID", sType).ToString();
             string[] asUsers = { TestSession.Unique("U20"), TestSession.Unique("U20") };
             List<string> oUserIds = asUsers.Select(s => TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", s).ToString()).ToList();
-            DataSet oResources = ProjectTests.ProjectInput(oProjects.GetSchemaManageResource(), iOrderId);
-            foreach (string sUser in asUsers)
-            {
-                DataRow oRow = oResources.Tables["ADD_ORDER_RESOURCES"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["LOGIN_NAME"] = sUser;
-                oRow["EDIT_WBS"] = 0;
-                oResources.Tables["ADD_ORDER_RESOURCES"].Rows.Add(oRow);
-            }
+            DataSet oResources = ProjectTests.ResourcesInput(oProjects, iOrderId, asUsers);
             Assert.True(oProjects.ManageResource(oResources) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             DataSet Distribution(string sTable, params string[] asLogins)
             {
