@@ -43,7 +43,6 @@ namespace PelvaNix
             List<string> oOptionParms;
             List<string> oParameterList;
             List<CEnumerator.Project.ProjectProperties> oProjectProperties = new List<CEnumerator.Project.ProjectProperties>();
-            int[] nProjectProperties = null;
             #endregion
             // nProcessID starts as the list ID but is reused as the project ORDER_ID inside the
             // apply-to-projects loop. nDLID keeps the list ID for later statements and for the log
@@ -303,12 +302,6 @@ namespace PelvaNix
                             // CopyProjectUpdateType codes, not these).
                             oProjectProperties.Add(CEnumerator.Project.ProjectProperties.ORDER_RESOURCES);
                             oProjectProperties.Add(CEnumerator.Project.ProjectProperties.ADDITIONAL_FIELDS);
-
-                            // The array is sized from the list but filled by fixed index, so
-                            // exactly two properties are expected here.
-                            nProjectProperties = new int[oProjectProperties.Count];
-                            nProjectProperties[0] = (int)oProjectProperties[0];
-                            nProjectProperties[1] = (int)oProjectProperties[1];
 
                             #endregion
 
