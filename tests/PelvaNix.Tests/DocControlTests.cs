@@ -1198,6 +1198,13 @@ namespace PelvaNix.Tests
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
             Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            // A recipient who is no user is sought among its resources (PROJECTS #6@CProjects.121): refused until he is one.
+            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "GONE31501", 0);
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
+            Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'GONE31501') RETURNING ORDER_ID", iOrderId.ToString());
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
         }
 
         /// <summary>

@@ -158,3 +158,5 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND ({1})
 SELECT ORD_AREA_ID, USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE ORDER_ID = {0} AND ({1})
 --#10@CProjects.63 GET_ROLE_COUNT: the (user, role, resource type) rows an area already holds among the given pairs, which the caller drops from the additions ({0} ORDER_ID, {1} ORD_AREA_ID, {2} the pairs as in #11)
 SELECT USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE ORDER_ID = {0} AND ORD_AREA_ID = {1} AND ({2})
+--#6@CProjects.121 GET_NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING (IsProjectResource): a recipient who is no valid user (unknown, disabled or out of date) found among the resources of the project, as #11@CProjects.121 counts them; no row refuses him ({0} the quoted login name, {1} ORDER_ID)
+SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE LOGIN_NAME = {0} AND ORDER_ID = {1}
