@@ -909,6 +909,14 @@ namespace PelvaNix
                                     sUserAccess = "MANAGE_BOQ";
                                     sMessage = CMsgManager.GetMessage(Modules.NONE, 139).ToString();
                                 }
+
+                                // CheckTenderObjectSecurity's project right for the tender actions with none of their own (Modify,
+                                // Full, ADD_AND_EDIT_TENDERS): changing a tender, the tender module's Edit right.
+                                if (securityModel == nameof(CEnumerator.Project.Security.TENDERER))
+                                {
+                                    sUserAccess = "EDIT_TENDER";
+                                    sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
+                                }
                             }
                             else if (eSecrurityLevel == SecurityLevel.OBJECT)
                                 switch (securityModel)

@@ -505,7 +505,7 @@ namespace PelvaNix.Tests
             Assert.Contains("Give the tender", Said(oBaton));
 
             // The recommendation's attachments and its removal run their checks: an attachment on the tender reaches the
-            // tender's right (the project right TENDERER, which maps to no rights field); an unknown attachment or
+            // tender's right (the project right TENDERER, the tender module's Edit right, not yet granted); an unknown attachment or
             // recommendation has no tender and is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS, FILE_NAME = "award.txt", FILE_URL = "http://localhost/award.txt" } }));
@@ -543,6 +543,31 @@ namespace PelvaNix.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND RECOMMENDED_BY = {1}::int", sTenderId, oBaton.iUserId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
             Assert.Contains("already exists", Said(oBaton));
+
+            // With the tender module's Edit right (the project right TENDERER), a stored file and a project document (object
+            // type 49, the attachments whose description UpdateRecommendationAttachment changes) are attached to the
+            // recommendation, a file that is not stored is refused; the document's description is changed and the file taken off.
+            QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
+            Func<int, int, TenderRecommendation> fAttach = (iType, iObject) => new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = iType, OBJECT_ID = iObject, DESCRIPTION = "attachment " + iObject } };
+            int iFileType = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS;
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fAttach(iFileType, 34102)));
+            Assert.Contains("The file to attach is not stored.", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (34100, 'award.txt') ON CONFLICT DO NOTHING RETURNING FILE_ID");
+            Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES (34101, 2) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Assert.True(oTender.ManageRecommendation(fAttach(iFileType, 34100)) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageRecommendation(fAttach(49, 34101)) == ReturnCode.Success, Said(oBaton));
+            Func<string> fAttached = () => string.Join(",", Query("SELECT OBJECT_ID || ':' || coalesce(OBJECT_REV_NO::text, '-') || ':' || DESCRIPTION FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE TENDER_ID = {0}::int ORDER BY RECOMMENDATION_ATTACHMENT_ID", sTenderId).Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            Assert.Equal("34100:-:attachment 34100,34101:2:attachment 34101", fAttached());
+            int[] aiAttachments = Query("SELECT RECOMMENDATION_ATTACHMENT_ID FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE TENDER_ID = {0}::int ORDER BY RECOMMENDATION_ATTACHMENT_ID", sTenderId).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+            Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 26, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[1], DESCRIPTION = "signed award" } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("34101:2:signed award", fAttached());
+            // A recommendation of a submitted tender (status 10, the check's literal) is not removed.
+            Query("UPDATE TENDER_DTL SET TENDER_STATUS = 10 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND ORIGIN_ID = {1}::int", sTenderId, aiVendors[0].ToString());
+            Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }));
+            Assert.Contains("its tender is submitted or cancelled", Said(oBaton));
         }
     
 }

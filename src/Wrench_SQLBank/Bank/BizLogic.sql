@@ -873,3 +873,11 @@ AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#9@CDocument.88 IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
 SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'
+--#15@CTender.31 ValidateRemoveRecommendation: the status of tender {0} (its latest revision), whose recommendation is to be removed
+SELECT T.TENDER_STATUS FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = T.TENDER_ID)
+--#79@CTender.31 RemoveRecommendation: the tender and the vendor (origin) of recommendation {0}
+SELECT R.TENDER_ID, R.ORIGIN_ID FROM TENDER_RECOMMENDATION R WHERE R.RECOMMENDATION_ID = {0}
+--#2017@CTender.31 RemoveRecommendation: recommendation {0} is removed (run with the vendor's and the tender's status changes; its audit entry is logged after them)
+DELETE FROM TENDER_RECOMMENDATION WHERE RECOMMENDATION_ID = {0}
+--#1007@CTender.31 RemoveRecommendation (Procurement.ChangeVendorStatus): the vendor row of origin {2} on tender {1} takes the SET list {0} (VENDOR_STATUS ReSolicitation)
+UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}

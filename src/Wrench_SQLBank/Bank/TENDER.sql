@@ -177,3 +177,9 @@ SELECT DISTINCT S.RATE_TYPE_ID FROM TENDER_BID_DTL_RATE_SPLITUP S WHERE S.RATE_T
 SELECT B.TENDER_BOQ_ID, B.TENDER_ID, T.INT_REV_NO FROM TENDER_BOQ B JOIN TENDER_DTL T ON T.TENDER_ID = B.TENDER_ID WHERE B.TENDER_BOQ_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
 --#2034@CTender.14 (ManageTenderBidEvaluators, operation 50): removes user {1} from the bid evaluators of tender {0}
 DELETE FROM TENDER_BID_EVALUATORS WHERE TENDER_ID = {0} AND USER_ID = {1}
+--#1008 UpdateRecommendationAttachment: recommendation attachment {1} takes the SET list {0} (its DESCRIPTION)
+UPDATE TENDER_RECOMMENDATION_ATTACHMENTS SET {0} WHERE RECOMMENDATION_ATTACHMENT_ID = {1}
+--#41 RemoveRecommendationAttachment: the stored file of recommendation attachment {0} (OBJECT_ID, a FILE_ID), read before the row goes; a file attachment is the one AddRecommendationAttachment writes without a document revision (OBJECT_REV_NO)
+SELECT A.OBJECT_ID FROM TENDER_RECOMMENDATION_ATTACHMENTS A WHERE A.RECOMMENDATION_ATTACHMENT_ID = {0} AND A.OBJECT_REV_NO IS NULL AND A.OBJECT_ID > 0
+--#2018 RemoveRecommendationAttachment: recommendation attachment {0} is taken off
+DELETE FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE RECOMMENDATION_ATTACHMENT_ID = {0}
