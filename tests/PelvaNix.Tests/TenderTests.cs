@@ -544,21 +544,23 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
             Assert.Contains("already exists", Said(oBaton));
 
-            // With the tender module's Edit right (the project right TENDERER), a stored file and a project document (object
-            // type 49, the attachments whose description UpdateRecommendationAttachment changes) are attached to the
-            // recommendation, a file that is not stored is refused; the document's description is changed and the file taken off.
+            // With the tender module's Edit right (the project right TENDERER), a new file and a project document (object type
+            // 49, the attachments whose description UpdateRecommendationAttachment changes) are attached to the recommendation,
+            // a stored file that is not there is refused; the document's description is changed and the file taken off.
             QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
             Func<int, int, TenderRecommendation> fAttach = (iType, iObject) => new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = iType, OBJECT_ID = iObject, DESCRIPTION = "attachment " + iObject } };
             int iFileType = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS;
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fAttach(iFileType, 34102)));
             Assert.Contains("The file to attach is not stored.", Said(oBaton));
             oBaton.Messages.Clear();
-            Query("INSERT INTO FILE_INDEX (FILE_ID, ORIGINAL_F_NAME) VALUES (34100, 'award.txt') ON CONFLICT DO NOTHING RETURNING FILE_ID");
             Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES (34101, 2) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
-            Assert.True(oTender.ManageRecommendation(fAttach(iFileType, 34100)) == ReturnCode.Success, Said(oBaton));
+            TenderRecommendation oNewFile = fAttach(iFileType, 0);
+            oNewFile.recommendationAttachment.FILE_NAME = "award.txt";
+            oNewFile.recommendationAttachment.FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "award");
+            Assert.True(oTender.ManageRecommendation(oNewFile) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageRecommendation(fAttach(49, 34101)) == ReturnCode.Success, Said(oBaton));
-            Func<string> fAttached = () => string.Join(",", Query("SELECT OBJECT_ID || ':' || coalesce(OBJECT_REV_NO::text, '-') || ':' || DESCRIPTION FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE TENDER_ID = {0}::int ORDER BY RECOMMENDATION_ATTACHMENT_ID", sTenderId).Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
-            Assert.Equal("34100:-:attachment 34100,34101:2:attachment 34101", fAttached());
+            Func<string> fAttached = () => string.Join(",", Query("SELECT coalesce(F.ORIGINAL_F_NAME, A.OBJECT_ID || ':' || A.OBJECT_REV_NO) || ':' || A.DESCRIPTION FROM TENDER_RECOMMENDATION_ATTACHMENTS A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.OBJECT_ID AND A.OBJECT_REV_NO IS NULL WHERE A.TENDER_ID = {0}::int ORDER BY A.RECOMMENDATION_ATTACHMENT_ID", sTenderId).Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            Assert.Equal("award.txt:attachment 0,34101:2:attachment 34101", fAttached());
             int[] aiAttachments = Query("SELECT RECOMMENDATION_ATTACHMENT_ID FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE TENDER_ID = {0}::int ORDER BY RECOMMENDATION_ATTACHMENT_ID", sTenderId).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 26, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[1], DESCRIPTION = "signed award" } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
