@@ -402,9 +402,10 @@ namespace PelvaNix.Tests
             // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
             // it is then refused.
             Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour', SESSION_TIME = 30 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA }))));
+            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
             Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
             Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
+            Assert.Equal("12.5 4", string.Join(" ", oRoom.DataList["BID_ITEM_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "RATE")).ToString("0.##"))));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
             oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
             Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
