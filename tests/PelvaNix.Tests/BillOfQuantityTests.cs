@@ -106,7 +106,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 58: ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
         /// Insert); BulkImportBOQ adds a grouping and one below it that names its parent by the parent's PROCESS_ID (an item's
-        /// OPERATION_ID 0 is an add); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
+        /// OPERATION_ID 0 is an add; its progress is kept on the bulk operation given, and it refuses no request); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
         /// An edit (OPERATION_ID 1) needs the Edit right of the object type (asked as Update), is logged and read back.
         /// </summary>
         [Fact]
@@ -123,7 +123,13 @@ namespace PelvaNix.Tests
             BOQItem oFirst = fGroup(1, "G1", null);
             Assert.True(oBOQ.ManageBOQ(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
             List<BOQItem> oImport = new List<BOQItem> { fGroup(11, "G2", null), fGroup(12, "G21", 11) };
-            Assert.Equal(2, oBOQ.BulkImportBOQ(new BOQItemRequest { boqItem = oImport }).ObjectInfo.Count);
+            // Given a bulk operation, BulkImportBOQ records its progress there; without a request it is refused with its text.
+            int iBulk = -1;
+            Assert.True(new CUtility(ref oBaton).GetBulkOperationIdentifier(CEnumerator.Objects.BillOfQuantity, 1, ref iBulk) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(2, oBOQ.BulkImportBOQ(new BOQItemRequest { BULK_OPERATION_ID = iBulk, boqItem = oImport }).ObjectInfo.Count);
+            Assert.Equal("2,2," + (int)CEnumerator.BulkOperation.ProcessStatus.Sucess, string.Join(",", Query("SELECT TOTAL_COUNT, PROCESS_COUNT, PROCESS_STATUS FROM BULK_OPERATIONS WHERE BULK_OPERATION_ID = {0}::int", iBulk.ToString()).Rows[0].ItemArray));
+            Assert.Null(oBOQ.BulkImportBOQ(null));
+            Assert.Contains("The bulk import of BOQ items is missing its input.", TenderTests.Said(oBaton));
             DataResponse oItems = new DataResponse();
             Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { oFirst.boqItemDetails.BOQ_ITEM_ID.Value, oImport[0].boqItemDetails.BOQ_ITEM_ID.Value })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { "G1/0/", "G2/0/", "G21/1/" + oImport[0].boqItemDetails.BOQ_ITEM_ID }, oItems.DataList["BOQ_ITEMS"].Select(r => Field(r, "BOQ_ITEM_CODE") + "/" + Field(r, "LEVEL") + "/" + Field(r, "BOQ_PARENT_ITEM_ID")));
