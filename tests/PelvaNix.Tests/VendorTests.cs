@@ -251,7 +251,12 @@ namespace PelvaNix.Tests
             int iOffered = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, 84 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Offered form")));
             Assert.True(new CProjects(ref oBaton).ManageOrderPrequalificationTemplate(new Wrench_DataContract.Projects.OrderPrequalificationTemplate { orderPrequalificationHeader = new List<Wrench_DataContract.Projects.OrderPrequalificationHeader> {
                 new Wrench_DataContract.Projects.OrderPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iOffered, OPERATION_ID = (int)CEnumerator.Project.Operations.LinkOrderTemplate } } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+            // The link is read back by GetOrderPrequalificationTemplates, the template offered by GetPrequalificationTemplateList; no request is refused.
+            CProjects oProjects = new CProjects(ref oBaton);
+            Assert.Equal(iOffered, Convert.ToInt32(Field(Assert.Single(oProjects.GetOrderPrequalificationTemplates(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["ORDER_PREQUALIFICATION_TEMPLATE_DETAILS"]), "TEMPLATE_ID")));
+            Assert.Contains(oProjects.GetPrequalificationTemplateList(Request(sToken)).DataList["PREQUALIFICATION_TEMPLATE_DETAILS"], r => Convert.ToInt32(Field(r, "TEMPLATE_ID")) == iOffered);
+            Assert.Null(oProjects.GetOrderPrequalificationTemplates(null));
+            Assert.Contains("The prequalification template request is missing its input.", Said(oBaton));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
             // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
