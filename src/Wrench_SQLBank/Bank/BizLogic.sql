@@ -858,6 +858,18 @@ UPDATE COP_ATTACHMENTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT
 DELETE FROM COP_OBJECTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
 --#1006@CCertificateOfPayment.6 ManageCOP: the object {2} of object type {3} that certificate {1} certifies takes the SET list {0} (its certifying amount)
 UPDATE COP_OBJECTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
+--#2008@CCertificateOfPayment.6 ManageCOP: removes the certified commitment line (COP_ITEMS) {0}
+DELETE FROM COP_ITEMS WHERE COP_ITEM_ID = {0}
+--#1003@CCertificateOfPayment.6 ManageCOP: the certified commitment line (COP_ITEMS) {1} takes the SET list {0} (its quantities)
+UPDATE COP_ITEMS SET {0} WHERE COP_ITEM_ID = {1}
+--#2009@CCertificateOfPayment.6 ManageCOP: removes the other payment item {0} of a certificate
+DELETE FROM COP_OTHER_PAYMENT_ITEMS WHERE COP_OTHER_PAYMENT_ITEM_ID = {0}
+--#1004@CCertificateOfPayment.6 ManageCOP: the other payment item {1} of a certificate takes the SET list {0}
+UPDATE COP_OTHER_PAYMENT_ITEMS SET {0} WHERE COP_OTHER_PAYMENT_ITEM_ID = {1}
+--#2010@CCertificateOfPayment.6 ManageCOP: removes the bank instrument {0} of a certificate
+DELETE FROM COP_BANK_INSTRUMENT_DTL WHERE COP_BANK_INSTRUMENT_DTL_ID = {0}
+--#1005@CCertificateOfPayment.6 ManageCOP: the bank instrument {1} of a certificate takes the SET list {0}
+UPDATE COP_BANK_INSTRUMENT_DTL SET {0} WHERE COP_BANK_INSTRUMENT_DTL_ID = {1}
 --#3@CWorkflow.51 ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
 SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
