@@ -163,12 +163,12 @@ namespace PelvaNix.Tests
             Assert.Empty(oAttached.DataList["COP_ITEMS"]);
             Assert.True(oCOPs.UpdateCOP(fnLine(30m)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // An other payment item is added, its amount changed (BizLogic #1004@CCertificateOfPayment.6) and it is removed (#2009), read back each time.
-            CopOtherPaymentItem oOther = new CopOtherPaymentItem { OPERATION_ID = (int)CEnumerator.Operations.Add, PAYMENT_HEAD_ID = 1, AMOUNT = 7m };
+            CopOtherPaymentItem oOther = new CopOtherPaymentItem { OPERATION_ID = (int)CEnumerator.Operations.Add, PAYMENT_HEAD_ID = 1, AMOUNT = "7" };
             System.Func<object> fnOther = () => { oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached); return string.Join(",", oAttached.DataList["COP_OTHER_PAYMENT_ITEMS"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "AMOUNT")))); };
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copOtherPaymentItems = new List<CopOtherPaymentItem> { oOther } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(7m, decimal.Parse(fnOther().ToString()));
             oOther.COP_OTHER_PAYMENT_ITEM_ID = System.Convert.ToInt32(TestSession.Field(oAttached.DataList["COP_OTHER_PAYMENT_ITEMS"][0], "COP_OTHER_PAYMENT_ITEM_ID"));
-            (oOther.OPERATION_ID, oOther.AMOUNT) = ((int)CEnumerator.Operations.Update, 9m);
+            (oOther.OPERATION_ID, oOther.AMOUNT) = ((int)CEnumerator.Operations.Update, "9");
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copOtherPaymentItems = new List<CopOtherPaymentItem> { oOther } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(9m, decimal.Parse(fnOther().ToString()));
             oOther.OPERATION_ID = (int)CEnumerator.Operations.Delete;
