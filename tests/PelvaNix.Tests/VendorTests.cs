@@ -362,6 +362,12 @@ namespace PelvaNix.Tests
             Assert.Equal(2, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "STATUS")));
             Assert.Equal(new[] { 2, 3 }, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
             Assert.Equal(new[] { 4m, 3m }, VendorAnswers(iDetail).DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Convert.ToDecimal(Field(r, "SCORE"))));
+            // GetPrequalificationProcessDetails reads the processing back: each vendor's status and consolidated score, and the scored answers.
+            DataResponse oProcessed = oVendor.GetPrequalificationProcessDetails(Request(sToken, ("PREQUALIFICATION_ID", (long)oPublish.PREQUALIFICATION_ID.Value)));
+            Assert.Equal("2/7", (oProcessed.DataList["PROCESS_DETAILS"].Where(r => Convert.ToInt32(Field(r, "PREQUALIFICATION_DTL_ID")) == iDetail).Select(r => Field(r, "STATUS") + "/" + Convert.ToDecimal(Field(r, "CONSOLIDATED_SCORE")).ToString("0")).Single()));
+            Assert.Equal(new[] { 4m, 3m }, oProcessed.DataList["PROCESS_PROPERTIES"].Select(r => Convert.ToDecimal(Field(r, "SCORE"))));
+            Assert.Null(oVendor.GetPrequalificationProcessDetails(null));
+            Assert.Contains("The request for the processing of the prequalification is missing its input.", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
