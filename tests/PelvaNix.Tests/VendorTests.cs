@@ -251,7 +251,12 @@ namespace PelvaNix.Tests
             int iOffered = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, 84 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Offered form")));
             Assert.True(new CProjects(ref oBaton).ManageOrderPrequalificationTemplate(new Wrench_DataContract.Projects.OrderPrequalificationTemplate { orderPrequalificationHeader = new List<Wrench_DataContract.Projects.OrderPrequalificationHeader> {
                 new Wrench_DataContract.Projects.OrderPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iOffered, OPERATION_ID = (int)CEnumerator.Project.Operations.LinkOrderTemplate } } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+            // The link is read back by GetOrderPrequalificationTemplates, the template offered by GetPrequalificationTemplateList; no request is refused.
+            CProjects oProjects = new CProjects(ref oBaton);
+            Assert.Equal(iOffered, Convert.ToInt32(Field(Assert.Single(oProjects.GetOrderPrequalificationTemplates(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["ORDER_PREQUALIFICATION_TEMPLATE_DETAILS"]), "TEMPLATE_ID")));
+            Assert.Contains(oProjects.GetPrequalificationTemplateList(Request(sToken)).DataList["PREQUALIFICATION_TEMPLATE_DETAILS"], r => Convert.ToInt32(Field(r, "TEMPLATE_ID")) == iOffered);
+            Assert.Null(oProjects.GetOrderPrequalificationTemplates(null));
+            Assert.Contains("The prequalification template request is missing its input.", Said(oBaton));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
             // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
@@ -357,6 +362,12 @@ namespace PelvaNix.Tests
             Assert.Equal(2, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["PREQUALIFICATION_HEADER"]), "STATUS")));
             Assert.Equal(new[] { 2, 3 }, oDetails.DataList["PREQUALIFICATION_DETAILS"].Select(r => Convert.ToInt32(Field(r, "STATUS"))));
             Assert.Equal(new[] { 4m, 3m }, VendorAnswers(iDetail).DataList["PREQUALIFICATION_PROPERTIES"].Select(r => Convert.ToDecimal(Field(r, "SCORE"))));
+            // GetPrequalificationProcessDetails reads the processing back: each vendor's status and consolidated score, and the scored answers.
+            DataResponse oProcessed = oVendor.GetPrequalificationProcessDetails(Request(sToken, ("PREQUALIFICATION_ID", (long)oPublish.PREQUALIFICATION_ID.Value)));
+            Assert.Equal("2/7", (oProcessed.DataList["PROCESS_DETAILS"].Where(r => Convert.ToInt32(Field(r, "PREQUALIFICATION_DTL_ID")) == iDetail).Select(r => Field(r, "STATUS") + "/" + Convert.ToDecimal(Field(r, "CONSOLIDATED_SCORE")).ToString("0")).Single()));
+            Assert.Equal(new[] { 4m, 3m }, oProcessed.DataList["PROCESS_PROPERTIES"].Select(r => Convert.ToDecimal(Field(r, "SCORE"))));
+            Assert.Null(oVendor.GetPrequalificationProcessDetails(null));
+            Assert.Contains("The request for the processing of the prequalification is missing its input.", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
