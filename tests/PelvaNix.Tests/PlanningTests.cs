@@ -1906,6 +1906,43 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
+        /// Job 24: ValidateUpdateTask refuses values out of their ranges, a WBS code on a plain task, document fields on a summary task and
+        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.33 had none).
+        /// </summary>
+        [Fact]
+        public void TaskUpdateRefusesValuesItsRulesDoNotAllow()
+        {
+            CBaton oBaton = SignedInAs(80841, out string sUser);
+            int iWBSId = WBSForTasks(oBaton, sUser, 80842, 80845, "VUT");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Phase", 80855, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PH"; }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Dig", 80855, out int iDigId, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
+            foreach (var oCase in new (int, string, string, object, string)[] {
+                (iDigId, "Dig", "PRIORITY", 3, "The priority of the task must be 0, 1 or 2."),
+                (iDigId, "Dig", "CONTRIBUTION_TO_PROJECT", -5, "The contribution to the project must be between 0 and 9999999."),
+                (iDigId, "Dig", "ALPHA_VALUE", 100, "The alpha value of the task must be between 1 and 99."),
+                (iDigId, "Dig", "WBS_CODE", "DIG", "Only a summary task takes a WBS code."),
+                (iPhaseId, "Phase", "SHEET_NO", "S-1", "A summary task takes no sheet number."),
+                (iPhaseId, "Phase", "VENDOR_DOC_NO", "V-1", "A summary task takes no vendor document number.") })
+            {
+                DataSet oUpdate = TaskUpdate(oWBS, oCase.Item1, oCase.Item2, oCase.Item3, oCase.Item4);
+                oBaton.Messages.Clear();
+                Assert.True(oWBS.ManageTask(ref oUpdate, TaskOperations.Update) != ReturnCode.Success, oCase.Item3);
+                Assert.True(new[] { oCase.Item5 }.SequenceEqual(oBaton.Messages.Select(m => m.ToString())), string.Join(" | ", oBaton.Messages));
+            }
+            // A summary task ignores its child tasks' weightage only while none of them has one (WBS #10@CWorkBreakdownStructure.33; refused with 339).
+            foreach (int iWeightage in new[] { 5, 0 })
+            {
+                TestSession.Query("UPDATE WBS_DETAILS SET WEIGHTAGE = {1}::int WHERE TASK_ID = {0}::int RETURNING TASK_ID", iDigId.ToString(), iWeightage.ToString());
+                DataSet oIgnore = TaskUpdate(oWBS, iPhaseId, "Phase", "IGNORE_CHILD_SUMMARY_WEIGHTAGE", 1);
+                oBaton.Messages.Clear();
+                Assert.True((oWBS.ManageTask(ref oIgnore, TaskOperations.Update) == ReturnCode.Success) == (iWeightage == 0), string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iWeightage == 0 ? new string[0] : new[] { "The child tasks of this summary task have weightages: clear them before their weightage is ignored." }, oBaton.Messages.Select(m => m.ToString()));
+            }
+            Assert.Equal("1", TestSession.Scalar("SELECT IGNORE_CHILD_SUMMARY_WEIGHTAGE FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPhaseId.ToString()).ToString());
+        }
+
+        /// <summary>
         /// Job 25: a task that names a checklist (CHKL_TRN_HDR, put on the task directly) is not completed while the checklist is open (STATUS 0); once it is closed, CompleteTask completes it.
         /// </summary>
         [Fact]
