@@ -38,6 +38,8 @@ namespace Wrench_Utilities
         private NpgsqlConnection moSession;
         private static readonly Regex moPlaceHolder = new Regex(@"N?'\{(\d+)\}'|\{(\d+)\}");
         private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
+        /// <summary>The # of a T-SQL temporary table named after FROM, JOIN, INTO or TABLE: the table is the session's temporary table without it (see ExecuteSQL of a DataTable).</summary>
+        private static readonly Regex moTempTable = new Regex(@"(?<=\b(?:FROM|JOIN|INTO|TABLE(?:\s+IF\s+NOT\s+EXISTS)?)\s+)#(?=[A-Za-z_])", RegexOptions.IgnoreCase);
         /// <summary>The columns ("table oid.attribute number") of the tinyint domain, read once from the catalogue.</summary>
         private static HashSet<string> moTinyIntColumns;
 
@@ -511,6 +513,7 @@ namespace Wrench_Utilities
                 // Callers give the filter as a condition or as " AND (condition)", as they add it to their own WHERE.
                 sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + Regex.Replace(sFilter, @"^\s*AND\s+", string.Empty, RegexOptions.IgnoreCase);
             }
+            sQuery = moTempTable.Replace(sQuery, string.Empty);
             oCommand.Parameters.Clear();
             HashSet<int> oUsed = new HashSet<int>();
             // A query given without values was filled by GetSQL already: a placeholder left in it is text.

@@ -413,6 +413,10 @@ namespace PelvaNix.Tests
             oFilter.Tables["INPUT_MAIN"].Rows.Add((int)CEnumerator.FilterCondition.FORECAST_BEHIND_SCHEDULE, 1);
             Succeeded(oWBS.GetTaskList(iWBSId, oFilter, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
+            // A task selection (the ids the filter loads into the temporary table #TASK_LIST, CORE_DOCUMENT #2095) lists those tasks alone.
+            oFilter.Tables["INPUT_MAIN"].Rows[0].ItemArray = new object[] { (int)CEnumerator.FilterCondition.TASK_SELECTION, iFirstTaskId + ",0" };
+            Succeeded(oWBS.GetTaskList(iWBSId, oFilter, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+            Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
             // A finished task (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 4 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
