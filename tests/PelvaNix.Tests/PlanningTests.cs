@@ -1016,6 +1016,9 @@ namespace PelvaNix.Tests
 
             DataSet oInput = null;
             oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
+            // An input with no rows is refused with its text (OBA 2@CWorkBreakdownStructure.86, which had none).
+            Assert.Equal(ReturnCode.Failure, oWBS.ManageTaskBulk(TaskOperations.Create, ref oInput));
+            Assert.Equal("The input of the tasks is missing: give INPUT_MAIN rows with their PROCESS_ID.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
             foreach (string sName in new[] { "Alpha", "Beta", "" })
             {
                 DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
@@ -1910,7 +1913,7 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
-        /// Job 24: ValidateUpdateTask refuses values out of their ranges, a WBS code on a plain task, document fields on a summary task and
+        /// Job 24: ValidateUpdateTask (and ValidateCreateTask) refuse values out of their ranges, a WBS code on a plain task, document fields on a summary task and
         /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.33 had none).
         /// </summary>
         [Fact]
@@ -1921,6 +1924,9 @@ namespace PelvaNix.Tests
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 80855, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PH"; }), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Dig", 80855, out int iDigId, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
+            // ValidateCreateTask's like refusal (COMMON 43@CWorkBreakdownStructure.42 had no text).
+            Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Fill", 80855, out _, (oRow, oInput) => oRow["CAPTURE_WEIGHTAGE_AS"] = 7));
+            Assert.Contains("The weightage factor given is not valid.", oBaton.Messages.Select(m => m.ToString()));
             foreach (var oCase in new (int, string, string, object, string)[] {
                 (iDigId, "Dig", "PRIORITY", 3, "The priority of the task must be 0, 1 or 2."),
                 (iDigId, "Dig", "CONTRIBUTION_TO_PROJECT", -5, "The contribution to the project must be between 0 and 9999999."),
