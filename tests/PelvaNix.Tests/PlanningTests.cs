@@ -1919,7 +1919,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void TaskUpdateRefusesValuesItsRulesDoNotAllow()
         {
-            CBaton oBaton = SignedInAs(80841, out string sUser);
+            CBaton oBaton = SignedInAs(80841, out string sUser, true);
             int iWBSId = WBSForTasks(oBaton, sUser, 80842, 80845, "VUT");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 80855, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PH"; }), oBaton);
