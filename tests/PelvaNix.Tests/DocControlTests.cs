@@ -789,6 +789,19 @@ namespace PelvaNix.Tests
             List<string> oFound = oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
             Assert.Contains(iFirst.ToString(), oFound);
             Assert.DoesNotContain(iSecond.ToString(), oFound);
+            // By content (the vault's files, SEARCH #106/#107) it finds the document whose file holds the word, not the others.
+            string sWord = "w" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oHolder = DocumentTests.AddInput(oDocument, Unique("TXT").Replace(' ', '-'));
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "a file holding " + sWord);
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "holder.txt";
+            Assert.True(oDocument.AddDocument(ref oHolder) == ReturnCode.Success, Messages(oBaton));
+            DataSet oContent = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_NO", sFirstNo);
+            oContent.Tables["INPUT_CRITERIA_DETAILS"].Rows.Clear();
+            oContent.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add("1", sWord);
+            Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
 
             // A criterion given without a value is refused with its name.
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "";

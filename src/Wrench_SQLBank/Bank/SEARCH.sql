@@ -10,3 +10,7 @@ SELECT {0} FROM (SELECT * FROM (SELECT DOC_INFO.* {1} FROM DOC_INFO {2}) DOC_INF
 JOIN USER_MSTR UM ON UM.LOGIN_NAME = OL.LOGIN_NAME JOIN USER_GROUP UG ON UG.USER_ID = UM.USER_ID
 --#109@CSearch.8 MakeLogQueryCreation (SGUI_109): the user-management log (sign-ins and sign-outs of USER_LOG, OL), with the joins {0} and the filter {1} (" AND (...)"), latest first
 SELECT DISTINCT OL.LOG_ID, OL.LOGIN_NAME, OL.LOGIN_ON, OL.LOGOUT_ON, OL.LOGOUT_TYPE, OL.MACHINE_NAME, OL.IP_ADDRESS FROM USER_LOG OL {0} WHERE 1 = 1 {1} ORDER BY OL.LOGIN_ON DESC
+--#106 Search, a content search of documents: the joins that give, beside a document's own file, the files attached to it (DOC_INFO_ASSO rows of the document object at its revision, DIA) and the distribution option files of its correspondence (CDO), whose ids #107 adds for the file filter ContentSearch builds
+LEFT JOIN DOC_INFO_ASSO DIA ON DIA.LINK_OBJECT_TYPE = 0 AND DIA.LINK_OBJECT_ID = DOC_INFO.IDOC_ID AND DIA.LINK_OBJECT_INT_REV_NO = DOC_INFO.INT_REV_NO LEFT JOIN DOC_CORRESPONDENCE DCO ON DCO.IDOC_ID = DOC_INFO.IDOC_ID LEFT JOIN CORRESPONDENCE_DISTRIBUTION_OPTION_FILES CDO ON CDO.CORR_ID = DCO.CORR_ID
+--#107 Search, a content search of documents: the file ids its filter names (DFILE_ID the document's file, DIAFILE_ID an attached file, CORRES_DISC_OPTION_FILE_ID a distribution option file of its correspondence), over the joins of #106
+, DOC_INFO.FILE_ID AS DFILE_ID, DIA.FILE_ID AS DIAFILE_ID, CDO.FILE_ID AS CORRES_DISC_OPTION_FILE_ID
