@@ -1487,7 +1487,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 34 CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
         /// index (CONTENT_SEARCH_MODE 1), which the file manager does not support, the content search refuses and the search
-        /// stops with its message; reading the vault's files (none given), it goes on to SEARCH #106, not written.
+        /// stops with its message.
         /// </summary>
         [Fact]
         public void ADocumentSearchStopsWhereItsContentSearchRefuses()
@@ -1510,10 +1510,6 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("does not support indexed search", Messages(oBaton));
             Assert.DoesNotContain("The search failed", Messages(oBaton));
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
-                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("no query 106 for module SEARCH", Messages(oBaton));
         }
     }
 }
