@@ -400,3 +400,9 @@ INSERT INTO WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID, OBJECT_TYPE) 
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (145, 1, 1, 'Xchange enrolment for approval', 'A system has asked to be enrolled in Xchange. Review its enrolment and approve it.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (145, 'Xchange enrolment', 1, 1, 1) ON CONFLICT DO NOTHING;
+-- job 32: the mail the participants of a live comment session get when it is created or they are added to it
+-- (CDocument.CreateLiveCommentSession and ManageLiveCommentSessionActvites: operation 139, sub-operation 1, content type 1;
+-- FrameMailStructure hands it to CMail.NotifyMail), saved as an internal mail
+INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
+    (139, 1, 1, 'Live comment session', 'You have been invited to a live comment session. Open the session to review its documents and add your comments.') ON CONFLICT DO NOTHING;
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (139, 'Live comment session', 1) ON CONFLICT DO NOTHING;

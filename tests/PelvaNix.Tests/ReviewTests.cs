@@ -98,9 +98,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.ManageDocumentCommenting(ref oMarker) == ReturnCode.Sucessful, Messages(oBaton));
             Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0}", iDoc1.ToString()));
 
-            // The participants are mailed the default mail of the session's mail operation 139 (handed on in the background).
-            Scalar("INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES (139, 1, 1, 'Live comment session', 'You are invited to review.') ON CONFLICT DO NOTHING RETURNING 1");
-            Scalar("INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (139, 'Live comment session', 1) ON CONFLICT DO NOTHING RETURNING 1");
+            // The participants are mailed the seeded default mail of the session's mail operation 139 (handed on in the background).
             string sName = Unique("Review");
             LiveCommentSessions oFirst = Session(sName, iDoc1, iFile1, oBaton.iUserId);
             Assert.True(oDocument.CreateLiveCommentSession(oFirst) == ReturnCode.Success, Messages(oBaton));
