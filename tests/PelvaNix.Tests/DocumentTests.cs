@@ -654,11 +654,33 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
             // It is kept as the correspondence it was checked as (DocumentTypes.Attachment is DocumentType.CORRESPONDENCE).
             Assert.Equal("1", Scalar("SELECT CORR_SOURCE FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oWeb.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
+            // So is one to an internal user (To, PROJECT #292/#8@CDocument.50); one to a disabled user is refused with the user's name.
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USERDISABLED) SELECT 'COR.DISABLED', 'Disabled reader', 1 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'COR.DISABLED') RETURNING USER_ID");
+            foreach (string sLogin in new[] { "ADMIN", "COR.DISABLED" })
+            {
+                DataSet oWebTo = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
+                oWebTo.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
+                oWebTo.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"] = sLogin;
+                oBaton.Messages.Clear();
+                if (sLogin != "ADMIN")
+                {
+                    Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oWebTo));
+                    Assert.Contains("These recipients are disabled users: Disabled reader.", Messages(oBaton));
+                    continue;
+                }
+                Assert.True(oDocument.AddDocument(ref oWebTo) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal("ADMIN", Scalar("SELECT R.RECIPIENTS FROM CORRESPONDENCE_RECIPIENTS R JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = R.CORR_ID WHERE C.IDOC_ID = {0}", oWebTo.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
+            }
             // One sent to ADMIN through a user group (GROUP_TYPE 2, CORRESPONDENCE #323) shows the group in its To list.
             DataSet oToGroup = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 0);
             (oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_TYPE"], oToGroup.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["GROUP_ID"]) = (0, 2, Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('Letters') RETURNING GROUP_CODE"));
             Assert.True(oDocument.AddDocument(ref oToGroup) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("+Letters", Scalar("SELECT RECIPIENTS_TO FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oToGroup.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
+            // A web one sent through a group its recipient is not a member of (USERS_IN_GROUP) is refused.
+            oToGroup.Tables["INPUT_DOC_CORRESPONDENCE"].Rows[0]["CORR_SOURCE"] = 1;
+            (oToGroup.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"], oToGroup.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"]) = ((int)CEnumerator.Document.DocumentTypes.Attachment, Unique("COR").Replace(' ', '-'));
+            Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oToGroup));
+            Assert.Contains("A recipient of the correspondence is not a member of the user group it is sent through.", Messages(oBaton));
 
             // A correspondence linked as a reply to itself is refused.
             DataSet oLink = oDocument.GetSchemaLinkCorrespondence();

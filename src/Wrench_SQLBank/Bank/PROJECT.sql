@@ -110,3 +110,9 @@ SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 SELECT ORDER_ID, START_DATE, END_DATE FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#30075 Release (GET_REV_SERIES_ID_PRJ_LCS): lifecycle status {0} as project {1} keeps it (ORDER_LCS), with its revision series and whether it restricts overriding revisions on a transmittal, narrowed by the caller to the fields it reads
 SELECT * FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
+--#292 ValidateDocumentProperties, a web correspondence's internal To recipients ({0} their login names, quoted, comma separated): the users among them who are disabled (USERDISABLED 1), whose names it refuses (Document 416), as it refuses a disabled user to reply or to have received the reply (USER_MSTR, USERDISABLED 0)
+SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ({0}) AND USERDISABLED = 1
+--#66 ValidateDocumentProperties, the internal To recipients a web correspondence names more than once ({0} their login names, quoted, comma separated): the names of those that are users, which it refuses (Document 417; none a user, Document 165)
+SELECT USER_NAME AS USER_NAMES FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
+--#8@CDocument.50 ValidateDocumentProperties: whether a web correspondence's internal To recipient ({0} its login name, quoted) is a user, as COUNT (none refused, Document 165)
+SELECT COUNT(*) AS COUNT FROM USER_MSTR WHERE LOGIN_NAME = {0}
