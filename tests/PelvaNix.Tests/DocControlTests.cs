@@ -803,7 +803,7 @@ namespace PelvaNix.Tests
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             // So is a document that holds that file as an attachment (DOC_INFO_ASSO of the document at its revision).
-            Query("INSERT INTO DOC_INFO_ASSO (ASSO_ID, LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, FILE_ID) SELECT (SELECT COALESCE(MAX(ASSO_ID), 0) + 1 FROM DOC_INFO_ASSO), IDOC_ID, INT_REV_NO, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING ASSO_ID",
+            Query("INSERT INTO DOC_INFO_ASSO (ASSO_ID, LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, FILE_ID) SELECT 80960, IDOC_ID, INT_REV_NO, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING ASSO_ID",
                 iSecond.ToString(), oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString());
             Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));

@@ -655,7 +655,7 @@ namespace PelvaNix.Tests
             // It is kept as the correspondence it was checked as (DocumentTypes.Attachment is DocumentType.CORRESPONDENCE).
             Assert.Equal("1", Scalar("SELECT CORR_SOURCE FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oWeb.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
             // So is one to an internal user (To, PROJECT #292/#8@CDocument.50); one to a disabled user is refused with the user's name.
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USERDISABLED) SELECT 'COR.DISABLED', 'Disabled reader', 1 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'COR.DISABLED') RETURNING USER_ID");
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, USERDISABLED) SELECT 80962, 'COR.DISABLED', 'Disabled reader', 1 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'COR.DISABLED') RETURNING USER_ID");
             foreach (string sLogin in new[] { "ADMIN", "COR.DISABLED" })
             {
                 DataSet oWebTo = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
