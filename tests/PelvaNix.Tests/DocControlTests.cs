@@ -789,6 +789,25 @@ namespace PelvaNix.Tests
             List<string> oFound = oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
             Assert.Contains(iFirst.ToString(), oFound);
             Assert.DoesNotContain(iSecond.ToString(), oFound);
+            // By content (the vault's files, SEARCH #106/#107) it finds the document whose file holds the word, not the others.
+            string sWord = "w" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            CDocument oDocument = new CDocument(ref oBaton);
+            DataSet oHolder = DocumentTests.AddInput(oDocument, Unique("TXT").Replace(' ', '-'));
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "a file holding " + sWord);
+            oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "holder.txt";
+            Assert.True(oDocument.AddDocument(ref oHolder) == ReturnCode.Success, Messages(oBaton));
+            DataSet oContent = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_NO", sFirstNo);
+            oContent.Tables["INPUT_CRITERIA_DETAILS"].Rows.Clear();
+            oContent.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Rows.Add("1", sWord);
+            Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+            // So is a document that holds that file as an attachment (DOC_INFO_ASSO of the document at its revision).
+            Query("INSERT INTO DOC_INFO_ASSO (ASSO_ID, LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, FILE_ID) SELECT 80960, IDOC_ID, INT_REV_NO, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING ASSO_ID",
+                iSecond.ToString(), oHolder.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString());
+            Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iSecond.ToString(), oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
 
             // A criterion given without a value is refused with its name.
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "";
@@ -1481,7 +1500,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 34 CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
         /// index (CONTENT_SEARCH_MODE 1), which the file manager does not support, the content search refuses and the search
-        /// stops with its message; reading the vault's files (none given), it goes on to SEARCH #106, not written.
+        /// stops with its message.
         /// </summary>
         [Fact]
         public void ADocumentSearchStopsWhereItsContentSearchRefuses()
@@ -1504,10 +1523,6 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("does not support indexed search", Messages(oBaton));
             Assert.DoesNotContain("The search failed", Messages(oBaton));
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
-                CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
-            Assert.Contains("no query 106 for module SEARCH", Messages(oBaton));
         }
     }
 }
