@@ -16,6 +16,7 @@ namespace Example
     /// after ManageLogin with the token, as a gateway would, and a DataSet argument is built on the shape that the class's
     /// own schema method for the entry gives (GetSchema&lt;Entry&gt;, GetInputSchema&lt;Entry&gt;, or GetInputSchema by the
     /// entry's operation), its rows filled from the JSON tables with each value converted to its column's type.
+    /// With "guest" after the token, the token is a guest's (GuestLogin's) and ManageLogin opens a guest session.
     /// </summary>
     public static class Program
     {
@@ -26,7 +27,7 @@ namespace Example
             System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             if (args.Length < 3)
             {
-                Console.Error.WriteLine("usage: Example.exe <class> <method> <request.json> [token]");
+                Console.Error.WriteLine("usage: Example.exe <class> <method> <request.json> [token [guest]]");
                 return 2;
             }
             JToken oInput = JToken.Parse(File.ReadAllText(args[2]));
@@ -46,7 +47,7 @@ namespace Example
             if (sToken != null)
             {
                 bool bIdle = false;
-                if (new PelvaNix.CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle) != CEnumerator.ReturnCode.Success)
+                if (new PelvaNix.CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle, bIsGuestUser: args.Length > 4 && args[4] == "guest") != CEnumerator.ReturnCode.Success)
                 {
                     Print(new { Result = "login refused", Messages = oBaton.Messages.Select(m => m.ToString()) });
                     return 1;

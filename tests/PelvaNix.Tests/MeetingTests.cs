@@ -832,11 +832,19 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, ExternalSession(sExternal, out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
             Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
             Assert.Equal(sExternal, Scalar("SELECT ACTIONEE FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {0}", iMinuteId.ToString()));
+            // The guest reads the meeting back with the minutes it is an actionee of, and the minute itself.
+            DataResponse oRead = new CMeeting(ref oGuest).GetMeetingDetailsForExternalResource(new GetMeetingDeatils { MEETING_ID = iMeetingId });
+            Assert.Equal(sExternal, Field(oRead.DataList["MEETING_EXT_USERS"].Single(), "EXTERNAL_EMAIL_ID"));
+            Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, Convert.ToInt32(Field(oRead.DataList["MINUTES_DETAILS"].Single(), "STATUS")));
+            oRead = new CMeeting(ref oGuest).GetMinuteDetailsForExternalResource(new GetMinute { MINUTES_ID = iMinuteId });
+            Assert.Equal(sExternal, Field(oRead.DataList["MINUTES_ACTIONIEE"].Single(), "ACTIONEE"));
 
             // An address that is no external user of the meeting changes nothing.
             oHold.minutes[0].MinuteHeader.OPERATION_ID = (int)MeetingEnums.Operations.RESUME_MINUTES;
             Assert.NotEqual(ReturnCode.Success, ExternalSession("stranger." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com", out oGuest).ManageMinuteForExternalResource(oHold, ref oMails));
             Assert.Contains("not a user of this meeting", string.Join(" ", oGuest.Messages.Select(m => m.ToString())));
+            ExternalSession("stranger." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com", out oGuest).GetMeetingDetailsForExternalResource(new GetMeetingDeatils { MEETING_ID = iMeetingId });
+            Assert.Equal("You are not a user of this meeting.", oGuest.Messages.Single().ToString());
             Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
         }
 }

@@ -268,3 +268,38 @@ SELECT MEETING_ID, OBJECT_ID, OBJECT_TYPE, OBJECT_REV_NO, REMARKS FROM MEETING_D
 SELECT AGENDA_ID, MEETING_ID, SL_NO, DESCRIPTION, STATUS, MINUTES_ID FROM MEETING_AGENDA WHERE MEETING_ID = {0} ORDER BY SL_NO, AGENDA_ID
 --#74@CMeeting.19 ValidateCreateMinutes: the minutes {0} referred to by new minutes, with their meeting and its reference number
 SELECT M.MINUTES_ID, M.MEETING_ID, H.MEETING_REF_NO FROM MEETING_MINUTES M JOIN MEETING_HEADER H ON H.MEETING_ID = M.MEETING_ID WHERE M.MINUTES_ID = {0}
+--#17@CMeeting.32 GetMeetingDetailsForExternalResource MEETING_DELIVARABLES: the deliverables of meeting {0}, GetMeetingDetails' text
+#17@CMeeting.6
+--#20@CMeeting.32 GetMeetingDetailsForExternalResource MINUTES_ACTIONIEE: the actionees of the minutes of meeting {0}, GetMeetingDetails' text
+#20@CMeeting.6
+--#21@CMeeting.32 GetMeetingDetailsForExternalResource MINUTES_NON_INVITEE: the users outside meeting {0} who see its minutes, GetMeetingDetails' text
+#21@CMeeting.6
+--#55@CMeeting.32 GetMeetingDetailsForExternalResource MEETING_EXT_USERS: the external users of meeting {0}, GetMeetingDetails' text
+#55@CMeeting.6
+--#58@CMeeting.32 GetMeetingDetailsForExternalResource MEETING_AGENDA: the agenda of meeting {0} in its order, GetMeetingDetails' text
+#58@CMeeting.6
+--#64@CMeeting.32 GetMeetingDetailsForExternalResource MINUTES_ESCALATION: the escalations set on the minutes of meeting {0}, GetMeetingDetails' text
+#64@CMeeting.6
+--#10@CMeeting.31 GetMinutesDetailsForExternalResource MINUTES_DETAILS: the minutes of meeting {0} that the external resource {1} (its address, the guest session's id) is an actionee of
+SELECT M.MINUTES_ID, M.MEETING_ID, H.MEETING_REF_NO, M.TITLE, M.DESCRIPTION, M.DUE_DATE, M.REMARKS, M.PRIORITY, M.REF_MINUTES_ID, M.AGENDA_ID,
+       M.COMPLETION_TYPE, M.STATUS, M.CREATED_ON, M.CREATED_BY, M.LAST_EDITED_ON, M.LAST_EDITED_BY
+FROM MEETING_MINUTES M LEFT JOIN MEETING_HEADER H ON H.MEETING_ID = M.MEETING_ID
+WHERE M.MEETING_ID = {0} AND EXISTS (SELECT 1 FROM MEETING_MINUTES_ACTIONEE A WHERE A.MINUTES_ID = M.MINUTES_ID AND upper(A.ACTIONEE) = upper('{1}')) ORDER BY M.MINUTES_ID
+--#8@CMeeting.31 GetMinutesDetailsForExternalResource MINUTES_ATTACHMENTS: the attachments of the minutes of meeting {0} that the external resource {1} is an actionee of
+SELECT T.MINUTES_ID, T.OBJECT_ID, T.OBJECT_TYPE, T.ATTACHMENT_TYPE, T.INT_REV_NO, T.VERSION_NO, T.ATTACHMENT_DESCRIPTION, T.CREATED_ON, T.CREATED_BY
+FROM MEETING_MINUTES_ATTACHMENTS T JOIN MEETING_MINUTES_ACTIONEE A ON A.MINUTES_ID = T.MINUTES_ID
+WHERE A.MEETING_ID = {0} AND upper(A.ACTIONEE) = upper('{1}') ORDER BY T.MINUTES_ID
+--#9@CMeeting.31 GetMinutesDetailsForExternalResource MINUTES_COMMENTS: the comments on the minutes of meeting {0} that the external resource {1} is an actionee of, oldest first
+SELECT C.COMMENT_ID, C.MINUTES_ID, C.COMMENTS, C.OPERATION_TYPE, C.USER_ID, C.COMMENTED_ON
+FROM MEETING_MINUTES_COMMENTS C JOIN MEETING_MINUTES_ACTIONEE A ON A.MINUTES_ID = C.MINUTES_ID
+WHERE A.MEETING_ID = {0} AND upper(A.ACTIONEE) = upper('{1}') ORDER BY C.COMMENT_ID
+--#8@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_DETAILS: the minute {0} with its meeting, GetMinutesDetails' text
+#3001
+--#93@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_ACTIONIEE: the actionees of minute {0}, GetMinutesDetails' text
+#3002
+--#37@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_NON_INVITEE: the users outside the meeting who see minute {0}, GetMinutesDetails' text
+#3003
+--#38@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_ATTACHMENTS: the attachments of minute {0}, GetMinutesDetails' text
+#3004
+--#68@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_COMMENTS: the comments on minute {0}, oldest first, GetMinutesDetails' text
+#3005
