@@ -288,6 +288,29 @@ namespace PelvaNix.Tests
             Assert.Equal(sSecond, Field(oDetails.DataList["DOC_SIZE_MSTR"].Single(), "SHEET_SIZE").ToString());
         }
 
+        /// <summary>Job 8: a unit of measure (master 56) is removed unless a task names its code (CommonMaster #280).</summary>
+        [Fact]
+        public void UnitOfMeasureNamedByATaskIsNotRemoved()
+        {
+            string sToken = TestSession.Open(81020);
+            Func<int, Dictionary<string, object>, MasterDataResponse> Unit = (iOperation, oRow) =>
+            {
+                MasterDataRequest oRequest = new MasterDataRequest { Token = sToken, MasterId = 56, Operation = iOperation };
+                oRequest.InputMasterData.Add(new List<Dictionary<string, object>> { oRow });
+                return new GateWay.CMaster().ManageMaster(oRequest);
+            };
+            string sUsed = Unique("KG");
+            int[] aiUnits = new[] { sUsed, Unique("MT") }.Select(s => Unit(1, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "UOM_CODE", s }, { "UOM", "Unit " + s } }).ObjectInfo.Single().ObjectId).ToArray();
+            Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, UOM) VALUES (81020, 81020, 'Weigh', {0}) RETURNING TASK_ID", sUsed);
+            Func<int, List<string>> Remove = iUnit => Unit(3, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "UOM_ID", iUnit } }).ProcessDetails[0].Errors;
+            Assert.Contains("The unit of measure is used by a task: it cannot be removed.", Remove(aiUnits[0]));
+            Assert.Empty(Remove(aiUnits[1]));
+            Func<int, int> Rows = iUnit => new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 56, ObjectId = iUnit }).DataList["UOM_MSTR"].Count;
+            Assert.Equal(1, Rows(aiUnits[0]));
+            Assert.Equal(0, Rows(aiUnits[1]));
+            Assert.Contains("The unit of measure does not exist.", Remove(aiUnits[1]));
+        }
+
         /// <summary>Job 8, the typed lookups kept as trees (defect categories here): a child takes its parent's type and path, a bulk import links children to the serial number of their parent.</summary>
         [Fact]
         public void DefectCategoryTreeIsCreatedImportedAndListedWithItsPath()
