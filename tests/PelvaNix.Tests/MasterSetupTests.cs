@@ -282,7 +282,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass, INHERIT_ON_REVISE = 1 } } }));
             int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
             AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 },
-                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 0, INHERIT_ON_REVISE = 0 } } } } }));
             // The list's two values in the class.
             Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Modify);
             foreach (string sFormat in new[] { "A4", "A3" })
@@ -434,6 +434,25 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Remove(DBNull.Value));
             Assert.NotEmpty(oBaton.Messages);
+            // ReviseCustomProperties (the document's revise stops at BIZLOGIC #3001, so the test raises its revision): the old
+            // revision's values go to the revision tables (CUSTOMPROP #3001/#3002), where GetCustomProperties reads a document (at
+            // revision 0); the row and its picks move on (#1003/#1004), the list field, whose class link keeps no values on revise,
+            // reset (COMMON #15); an input without its object is refused.
+            Assert.True(Save(oCustom, aiDocs[1], sListField, "A4") == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Query("UPDATE DOC_INFO SET INT_REV_NO = 1 WHERE IDOC_ID = {0}::int RETURNING INT_REV_NO", aiDocs[1].ToString());
+            Func<object, ReturnCode> Revise = oObjectId =>
+            {
+                DataSet oInput = oCustom.GetSchemaReviseCustomProperties();
+                oInput.Tables["INPUT_MAIN"].Rows.Add(1, 0, oObjectId);
+                return oCustom.ReviseCustomProperties(ref oInput);
+            };
+            Assert.True(Revise(aiDocs[1]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("C1 A4", Value(aiDocs[1], sField) + " " + Value(aiDocs[1], sListField));
+            Assert.Equal("C1|", Scalar("SELECT " + sField + " || '|' || coalesce(" + sListField + ", '') FROM CUSTOM_DOC_CHAR_DETAILS WHERE OBJECT_ID = {0}::int AND OBJECT_REV_NO = 1", aiDocs[1].ToString()).ToString());
+            Assert.Equal(LovId("A4"), Scalar("SELECT string_agg(LOV_ID::text, ',') FROM CUSTOM_OBJECT_CHAR_LOV_VALUES_REV WHERE OBJECT_ID = {0}::int AND OBJECT_REV_NO = 0", aiDocs[1].ToString()).ToString());
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, Revise(DBNull.Value));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The custom property request failed: The object type or the object id is missing or not valid.");
         }
 
         #endregion
