@@ -225,7 +225,7 @@ namespace PelvaNix
                 {
                     bSkipEditSecurity = true;
                 }
-                if (!bSkipEditSecurity && oSecurity.CheckSecurity(CEnumerator.Objects.BreakdownStructure,
+                if (!bSkipEditSecurity && oSecurity.CheckSecurity(CEnumerator.Objects.WBS,
                                     iWBSID,
                                     CEnumerator.WorkBreakdownStructure.Security.Calendar,
                                     moBaton.msLoginName,

@@ -708,7 +708,8 @@ namespace Wrench_Shared
             public enum Security
             {
                 AccessWBS = 1,
-                Calendar = 2,
+                // Scheduling a task (ValidateTaskScheduleAndStartWorkflow) checks Calendar on its WBS as the edit security SKIP_EDIT_SECURITY skips: its edit right.
+                Calendar = EDIT,
                 CanApprove = 3,
                 CanAssignUser = 4,
                 CanCancel = 5,

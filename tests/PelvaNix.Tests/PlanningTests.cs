@@ -1628,8 +1628,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no
-        /// longer cast to a project right); that right maps to no rights field at the WBS level, so the schedule is refused with its message.
+        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (the WBS object type's edit right,
+        /// which SKIP_EDIT_SECURITY skips), reads the task and those below it (WBS #47/#10) and schedules each: ScheduleTask reads the task and the
+        /// day of the system calendar, and stops in AutoCorrectSchedules at WBS #22, so nothing is kept. A project that has ended is refused.
         /// </summary>
         [Fact]
         public void TaskScheduleChecksTheCalendarRightOfItsWBS()
@@ -1640,13 +1641,14 @@ namespace PelvaNix.Tests
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 64230, 0);
             DataSet oInput = oWBS.GetSchemaTaskScheduleAndStartWorkflow();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-            // A project that has not ended (its end date is after today) gives only the right's refusal; one that has ended is refused for that too.
             foreach (string sEnd in new[] { "now() + interval '1 year'", "now() - interval '1 day'" })
             {
                 TestSession.Query("UPDATE ORDER_MASTER SET END_DATE = " + sEnd + " WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
                 oBaton.Messages.Clear();
                 Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
-                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the " + new CTools(ref oBaton).GetObjectDescription(CEnumerator.Objects.WorkBreakdownStructure) + " .", string.Join(" | ", oBaton.Messages));
+                Assert.Equal(sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled."
+                    : "The request failed: The SQL bank has no query 22 for module WBS. | The schedule of the task could not be corrected to its plan dates: it is not scheduled.", string.Join(" | ", oBaton.Messages));
+                Assert.Equal("0", TestSession.Scalar("SELECT STATUS::text FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()));
             }
         }
     
