@@ -707,7 +707,8 @@ namespace Wrench_Shared
             /// <summary>Security values as the callers name them; spellings of one name are aliases.</summary>
             public enum Security
             {
-                AccessWBS = 1,
+                // Rescheduling the uncompleted tasks (ValidateRescheduleUnCompletedTasks) moves the WBS's task dates, as updating the critical path (ModifyWBS) does: its edit right.
+                AccessWBS = EDIT,
                 // Scheduling a task (ValidateTaskScheduleAndStartWorkflow) checks Calendar on its WBS as the edit security SKIP_EDIT_SECURITY skips: its edit right.
                 Calendar = EDIT,
                 CanApprove = 3,

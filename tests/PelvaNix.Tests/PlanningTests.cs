@@ -951,7 +951,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
-        /// an unlocked one goes on to the right AccessWBS, which maps to no rights field, so it stops there.
+        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS and work out each task's remaining duration
+        /// (BIZLOGIC #9), and it stops at the uncompleted tasks (BIZLOGIC #30057), leaving the WBS unlocked.
         /// </summary>
         [Fact]
         public void UncompletedTasksOfALockedWBSAreNotRescheduled()
@@ -959,11 +960,18 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(62720, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 62721, 62720, "RSC");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 62730, 0);
             Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId, RescheduleZeroTasks = true, UncompletedTaskDate = new DateTime(2026, 3, 16) };
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
             Assert.Equal("The work breakdown structure is locked by Planner 62720: its tasks cannot be rescheduled now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            oLock.wbsHeader.IS_LOCKED = 0;
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
+            Assert.Equal("The schedule of the work breakdown structure could not be worked out: The SQL bank has no query 30057 for module BIZLOGIC.", string.Join(" | ", oBaton.Messages));
+            Assert.Equal("5.0000 0", TestSession.Scalar("SELECT D.REMAINING_DURATION::text || ' ' || H.IS_LOCKED FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}::int", iTaskId.ToString()));
         }
 
         [Fact]

@@ -873,3 +873,5 @@ AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#9@CDocument.88 IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
 SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'
+--#9@CWorkBreakdownStructure.136 UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
+UPDATE WBS_DETAILS SET REMAINING_DURATION = coalesce(BUDGETED_DURATION, 0) * (100 - coalesce(PERCENT_COMPLETED, 0)) / 100 WHERE WBS_ID = {0}
