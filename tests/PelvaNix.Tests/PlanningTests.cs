@@ -955,7 +955,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
-        /// an unlocked one goes on to the right AccessWBS, which maps to no rights field, so it stops there.
+        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS and work out each task's remaining duration
+        /// (BIZLOGIC #9), and it stops at the uncompleted tasks (BIZLOGIC #30057), leaving the WBS unlocked.
         /// </summary>
         [Fact]
         public void UncompletedTasksOfALockedWBSAreNotRescheduled()
@@ -963,11 +964,18 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedInAs(62720, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 62721, 62720, "RSC");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 62730, 0);
             Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId, RescheduleZeroTasks = true, UncompletedTaskDate = new DateTime(2026, 3, 16) };
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
             Assert.Equal("The work breakdown structure is locked by Planner 62720: its tasks cannot be rescheduled now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            oLock.wbsHeader.IS_LOCKED = 0;
+            Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
+            Assert.Equal("The schedule of the work breakdown structure could not be worked out: The SQL bank has no query 30057 for module BIZLOGIC.", string.Join(" | ", oBaton.Messages));
+            Assert.Equal("5.0000 0", TestSession.Scalar("SELECT D.REMAINING_DURATION::text || ' ' || H.IS_LOCKED FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}::int", iTaskId.ToString()));
         }
 
         [Fact]
@@ -1635,8 +1643,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (a WBS right on the WBS object, no
-        /// longer cast to a project right); that right maps to no rights field at the WBS level, so the schedule is refused with its message.
+        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (the WBS object type's edit right,
+        /// which SKIP_EDIT_SECURITY skips), reads the task and those below it (WBS #47/#10) and schedules each: ScheduleTask reads the task and the
+        /// day of the system calendar, and stops in AutoCorrectSchedules at WBS #22, so nothing is kept. A project that has ended is refused.
         /// </summary>
         [Fact]
         public void TaskScheduleChecksTheCalendarRightOfItsWBS()
@@ -1647,13 +1656,14 @@ namespace PelvaNix.Tests
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 64230, 0);
             DataSet oInput = oWBS.GetSchemaTaskScheduleAndStartWorkflow();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-            // A project that has not ended (its end date is after today) gives only the right's refusal; one that has ended is refused for that too.
             foreach (string sEnd in new[] { "now() + interval '1 year'", "now() - interval '1 day'" })
             {
                 TestSession.Query("UPDATE ORDER_MASTER SET END_DATE = " + sEnd + " WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
                 oBaton.Messages.Clear();
                 Assert.Equal(ReturnCode.Failure, oWBS.TaskScheduleAndStartWorkflow(oInput, false));
-                Assert.Equal((sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled. | " : "") + "You have no right for this on the " + new CTools(ref oBaton).GetObjectDescription(CEnumerator.Objects.WorkBreakdownStructure) + " .", string.Join(" | ", oBaton.Messages));
+                Assert.Equal(sEnd.Contains("-") ? "The project of the task has ended: its tasks cannot be scheduled."
+                    : "The request failed: The SQL bank has no query 22 for module WBS. | The schedule of the task could not be corrected to its plan dates: it is not scheduled.", string.Join(" | ", oBaton.Messages));
+                Assert.Equal("0", TestSession.Scalar("SELECT STATUS::text FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()));
             }
         }
     
