@@ -304,6 +304,15 @@ namespace PelvaNix.Tests
             System.Data.DataSet oNoObject = null;
             Assert.NotEqual(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(0, 1, 14, ref oNoObject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The mail request failed: The object of the mail, or the data the mail is built from, is missing.");
+            // An object's mails (NOTIFICATION 1/2@CMail.28, which read notification rules) and one operation's mails on it (CMAIL #41).
+            TestSession.Query("UPDATE MAIL_BOX SET OBJECT_TYPE = 1, OBJECT_ID = MAIL_ID - 692820 WHERE MAIL_ID IN (692821, 692822) RETURNING MAIL_ID");
+            System.Data.DataSet oOfObject = null;
+            Assert.Equal(CEnumerator.ReturnCode.eSuccess, oMail.GetMailList(1, 1, null, ref oOfObject));
+            Assert.Equal("692821", oOfObject.Tables["MAIL_LIST"].Rows.Cast<System.Data.DataRow>().Single()["MAIL_ID"].ToString());
+            Assert.Equal(CEnumerator.ReturnCode.eSuccess, oMail.GetMailList(1, 0, null, ref oOfObject));
+            Assert.Equal(2, oOfObject.Tables["MAIL_LIST"].Rows.Count);
+            Assert.Equal(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(2, 1, 14, ref oOfObject));
+            Assert.Equal("Mailbox test 692822", oOfObject.Tables["MAIL_USER_INFO"].Rows.Cast<System.Data.DataRow>().Single()["SUBJECT"].ToString());
         }
 
         [Fact]

@@ -1,2 +1,7 @@
 --#33 the mail operations among a list of ids ({0}: comma-separated ids)
 SELECT OPERATION_ID FROM MAIL_SETTINGS_SYS WHERE OPERATION_ID IN ({0})
+--#41 GetMailDetails (MAIL_USER_INFO): the mails of mail operation {2} on object {0} of type {1} sent to login {3}, with their sender, subject and the login's copy
+SELECT MB.MAIL_ID, MB.MAIL_FROM, MR.MAIL_TO, MB.SUBJECT, MB.MESSAGE, MB.DATE_SENT, MB.PRIORITY, MB.HAS_ATTACHMENT, MB.OBJECT_ID, MB.OBJECT_TYPE,
+       MB.OPERATION_ID, MR.MAIL_MODE, MR.FOLDER_ID, MR.MAIL_STATUS
+FROM MAIL_BOX MB JOIN MAIL_RECIPIENTS MR ON MR.MAIL_ID = MB.MAIL_ID
+WHERE MB.OBJECT_ID = {0} AND MB.OBJECT_TYPE = {1} AND MB.OPERATION_ID = {2} AND upper(MR.MAIL_TO) = upper('{3}') ORDER BY MB.DATE_SENT DESC, MB.MAIL_ID DESC
