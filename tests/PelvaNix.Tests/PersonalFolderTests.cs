@@ -213,7 +213,19 @@ namespace PelvaNix.Tests
             ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
             Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 5, 9);
+            // A rule saved as CMaster.64 saves one (SKIP_VALIDATION) is read back with its value's text (PF #21), and the publisher (PF #127).
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            PersonalFolder oRule = Folder(1, iChild);
+            oRule.personalFolderHeader.SKIP_VALIDATION = 1;
+            oRule.personalFolderRules = new List<PersonalFolderRule> { new PersonalFolderRule { OPERATION_ID = (int)PF_OPERATION.ADD, OPERATOR = 1, PROPERTY_ID = 1,
+                PROPERTY_TYPE = (int)CEnumerator.FolderRuleType.RuleProperty, PROPERTY_VALUE = "Red", PROPERTY_KEY_VALUE = new List<string> { "685011" } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.Failure, new CPersonalFolder(ref oBaton).ManagePersonalFolderRule(oRule));
+
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 3, 4, 5, 9, 11);
+            Assert.Equal("Red", oRead["PERSONAL_FOLDER_RULE_DETAILS"].Single()["LOV_VALUE"].ToString());
+            Assert.Equal(sUser, oRead["PUBLISHER_INFO"].Single()["PUBLISHED_USER_ID"].ToString());
             Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
             Assert.Equal(sUser, oRead["PERSONAL_FOLDER_PUBLISHED_USER"].Single()["USER_ID"].ToString());
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
