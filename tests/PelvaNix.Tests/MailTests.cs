@@ -313,6 +313,8 @@ namespace PelvaNix.Tests
             Assert.Equal(2, oOfObject.Tables["MAIL_LIST"].Rows.Count);
             Assert.Equal(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(2, 1, 14, ref oOfObject));
             Assert.Equal("Mailbox test 692822", oOfObject.Tables["MAIL_USER_INFO"].Rows.Cast<System.Data.DataRow>().Single()["SUBJECT"].ToString());
+            Assert.Equal(CEnumerator.ReturnCode.eFailure, oMail.GetMailList(-1, 1, null, ref oOfObject));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The mails of the object could not be listed: The object type of the mails is not valid.");
         }
 
         [Fact]
