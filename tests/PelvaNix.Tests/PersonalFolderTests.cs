@@ -95,6 +95,10 @@ namespace PelvaNix.Tests
             oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
             Assert.True(oCopied.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oCopied.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
+            // Into a folder that does not exist the copy is refused with its text (PersonalFolder 16@CPersonalFolder.9, which had none).
+            oCopy.personalfolder[0].personalFolderHeader.PARENT_FOLDER_ID = 95619;
+            oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
+            Assert.Contains("The folder to copy, or the folder to copy it into, was not found among your folders.", oCopied.ProcessDetails.Last().Errors);
         }
             [Fact]
         public void DetailsRequestWithoutFetchModeIsRefused()
@@ -108,6 +112,11 @@ namespace PelvaNix.Tests
             Assert.Equal(-1, oRead.ProcessDetails.Last().ProcessStatus);
             Assert.Contains(oRead.ProcessDetails.Last().Errors, e => e.Contains("fetch mode"));
             Assert.False(oRead.DataList.ContainsKey("PERSONAL_FOLDER_HEADER"));
+            // The folder levels (property 10) refuse a fetch mode of -1 (PF 38, which had no text).
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "FETCH_MODE", PROPERTY_VALUE = -1L });
+            oRequest.objectProperties[1].PROPERTY_VALUE = JArray.FromObject(new[] { 10 });
+            oRead = new GateWay.CPersonalFolder().GetPersonalFolderDetails(oRequest);
+            Assert.Contains("The fetch mode of the folder levels is not valid.", oRead.ProcessDetails.Last().Errors);
         }
 
         [Fact]
