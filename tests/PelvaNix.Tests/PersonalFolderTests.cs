@@ -95,6 +95,10 @@ namespace PelvaNix.Tests
             oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
             Assert.True(oCopied.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oCopied.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
+            // Into a folder that does not exist the copy is refused with its text (PersonalFolder 16@CPersonalFolder.9, which had none).
+            oCopy.personalfolder[0].personalFolderHeader.PARENT_FOLDER_ID = 95619;
+            oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
+            Assert.Contains("The folder to copy, or the folder to copy it into, was not found among your folders.", oCopied.ProcessDetails.Last().Errors);
         }
             [Fact]
         public void DetailsRequestWithoutFetchModeIsRefused()
@@ -108,6 +112,11 @@ namespace PelvaNix.Tests
             Assert.Equal(-1, oRead.ProcessDetails.Last().ProcessStatus);
             Assert.Contains(oRead.ProcessDetails.Last().Errors, e => e.Contains("fetch mode"));
             Assert.False(oRead.DataList.ContainsKey("PERSONAL_FOLDER_HEADER"));
+            // The folder levels (property 10) refuse a fetch mode of -1 (PF 38, which had no text).
+            oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = "FETCH_MODE", PROPERTY_VALUE = -1L });
+            oRequest.objectProperties[1].PROPERTY_VALUE = JArray.FromObject(new[] { 10 });
+            oRead = new GateWay.CPersonalFolder().GetPersonalFolderDetails(oRequest);
+            Assert.Contains("The fetch mode of the folder levels is not valid.", oRead.ProcessDetails.Last().Errors);
         }
 
         [Fact]
@@ -213,7 +222,19 @@ namespace PelvaNix.Tests
             ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
             Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 4, 5, 9);
+            // A rule saved past its check (SKIP_VALIDATION, as CMaster.64 skips it for a publish) is read back with its value's text (PF #21), and the publisher (PF #127).
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            PersonalFolder oRule = Folder(1, iChild);
+            oRule.personalFolderHeader.SKIP_VALIDATION = 1;
+            oRule.personalFolderRules = new List<PersonalFolderRule> { new PersonalFolderRule { OPERATION_ID = (int)PF_OPERATION.ADD, OPERATOR = 1, PROPERTY_ID = 1,
+                PROPERTY_TYPE = (int)CEnumerator.FolderRuleType.RuleProperty, PROPERTY_VALUE = "Red", PROPERTY_KEY_VALUE = new List<string> { "685011" } } };
+            Assert.NotEqual(CEnumerator.ReturnCode.Failure, new CPersonalFolder(ref oBaton).ManagePersonalFolderRule(oRule));
+
+            Dictionary<string, List<Dictionary<string, object>>> oRead = Details(sToken, iChild, 2, 3, 4, 5, 9, 11);
+            Assert.Equal("Red", oRead["PERSONAL_FOLDER_RULE_DETAILS"].Single()["LOV_VALUE"].ToString());
+            Assert.Equal(sUser, oRead["PUBLISHER_INFO"].Single()["PUBLISHED_USER_ID"].ToString());
             Assert.Equal("Team 2", oRead["PERSONAL_FOLDER_HEADER"].Single()["FOLDER_NAME"].ToString());
             Assert.Equal(sUser, oRead["PERSONAL_FOLDER_PUBLISHED_USER"].Single()["USER_ID"].ToString());
             Assert.Equal("1", oRead["PERSONAL_FOLDER_OBJECTS"].Single()["OBJECT_ID"].ToString());
