@@ -221,8 +221,6 @@ namespace PelvaNix.Tests
             string sReader = Unique("ORIGIN.");
             Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, LANGUAGE, ORIGIN_ID) VALUES (73101, 'RFI.CREATOR', 'RFI.CREATOR', 'en-US', 73100), (73102, {0}, {0}, 'en-US', 73100) RETURNING USER_ID", sReader);
             Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES (73102, {0}, '127.0.0.1', 'tests', 1) RETURNING LOGIN_ID", sReader);
-            // A resource of the project (one who is not stops at the RFI rights check's REQUEST_FOR_INFORMATION_MODULE #14, CSecurity.34).
-            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sReader);
             Query("UPDATE RFI_HDR SET CREATED_BY = 73101 WHERE RFI_ID = {0}::int RETURNING RFI_ID", oRaised.rfiDetails.RFI_ID.ToString());
             GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), sReader, Enumerable.Range((int)CEnumerator.Project.Security.RFILevel1, 6).ToArray());
             string sReaderToken = new CAccessControl(ref oBaton).GenerateToken("1", "73102", sReader, "127.0.0.1", "");
@@ -230,6 +228,12 @@ namespace PelvaNix.Tests
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oReader).ManageLogin(sReaderToken, ref bIdle));
             DataResponse oDetails = new DataResponse();
+            // One who is neither a resource of the project nor tied to the RFI (REQUEST_FOR_INFORMATION_MODULE #14, CSecurity.34) is refused;
+            // a recipient of it reads it.
+            Assert.NotEqual(ReturnCode.Success, new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
+            Assert.Contains(oReader.Messages, m => m.Message == "You are not a resource of the project.");
+            Query("INSERT INTO RFI_RECIPIENTS (RFI_ID, USER_ID, RECIPIENT_TYPE) VALUES ({0}::int, 73102, 1) RETURNING RFI_ID", oRaised.rfiDetails.RFI_ID.ToString());
+            oDetails = new DataResponse();
             Assert.True(new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oReader));
             Assert.Equal("Drains", Field(Assert.Single(oDetails.DataList["RFI_DETAILS"]), "RFI_SUBJECT").ToString());
             Query("UPDATE RFI_HDR SET IS_CONFIDENTIAL = 1 WHERE RFI_ID = {0}::int RETURNING RFI_ID", oRaised.rfiDetails.RFI_ID.ToString());
