@@ -1399,7 +1399,8 @@ namespace Wrench_Shared
                 ViewFile = 152,
                 ViewOnly = 153,
                 View_Only_if_My_Document_or_Released = 154,
-                WRITE = 155,
+                // The write right (RevokeRequest's check on a document), as Update: the document's Edit right, as Masters, Cost and Workflow WRITE are their Edit.
+                WRITE = EDIT,
                 XLSTEMPLATE_COLUMN_MAPPING_UPDATE = 156,
                 EditWorkInProgress = 158,
                 EditTransmittalReleased = 159,

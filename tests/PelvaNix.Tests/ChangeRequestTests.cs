@@ -169,14 +169,24 @@ namespace PelvaNix.Tests
             // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
             oBaton.Messages.Clear();
             int iRequestId = System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()));
-            // RevokeRequest asks the Part READ_EDIT right, its Edit: refused without it; with it the open request's revocation is written on the request and its object row.
-            CRRequests oRevoke = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId, COMMENTS = "Bore kept" } } };
-            Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(oRevoke));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given the right to edit"));
-            TestSession.GrantOnNode(oBaton, 66651, "ADMIN", (int)CEnumerator.Part.Security.Edit);
-            oBaton.Messages.Clear();
-            Assert.True(oChange.RevokeRequest(oRevoke) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
-            Assert.Equal("Bore kept|Bore kept", TestSession.Scalar("SELECT R.REVOKED_REMARKS || '|' || O.REVOKED_REMARKS FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.REQUEST_ID = {0}", iRequestId.ToString()));
+            // RevokeRequest asks the Part READ_EDIT right on a part and the Document WRITE right on a document (work in progress, at a node of
+            // its own), each the object's Edit: refused without it; with it the open request's revocation is written on the request and its object row.
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (81141, {0}::int, 1, 'CRDOCS', 'Documents', '81141') RETURNING GENO_KEY", ((int)CEnumerator.Objects.DOCUMENT).ToString());
+            TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, IS_CHECKEDOUT) VALUES (81142, 0) RETURNING FILE_ID");
+            TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, FILE_ID, GENO_KEY, DOC_STATUS) VALUES (81142, 81142, 81141, 0) RETURNING IDOC_ID");
+            CRRequests oRevoke = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId } } };
+            foreach ((CEnumerator.Objects eType, int iObject, int iNode, int iRight) in new[] { (CEnumerator.Objects.DOCUMENT, 81142, 81141, (int)CEnumerator.Document.Security.EditWorkInProgress), (CEnumerator.Objects.PART, 666510, 66651, (int)CEnumerator.Part.Security.Edit) })
+            {
+                TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = {2}::int WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)eType).ToString(), iObject.ToString());
+                oRevoke.cRRequestList[0].COMMENTS = "Kept " + iObject;
+                oBaton.Messages.Clear();
+                Assert.NotEqual(ReturnCode.Success, oChange.RevokeRequest(oRevoke));
+                Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given the right to edit"));
+                TestSession.GrantOnNode(oBaton, iNode, "ADMIN", iRight);
+                oBaton.Messages.Clear();
+                Assert.True(oChange.RevokeRequest(oRevoke) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+                Assert.Equal("Kept " + iObject + "|Kept " + iObject, TestSession.Scalar("SELECT R.REVOKED_REMARKS || '|' || O.REVOKED_REMARKS FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.REQUEST_ID = {0}", iRequestId.ToString()));
+            }
             CRRequests oReject = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId, COMMENTS = "Bore stays" } } };
             Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The approval of the change request has not started.");
