@@ -445,11 +445,13 @@ namespace Wrench_Shared
             {
                 Vendor = 1,
             }
-            /// <summary>PropertyTypeLov values as the callers name them; spellings of one name are aliases.</summary>
+            /// <summary>PropertyTypeLov values as the callers name them; spellings of one name are aliases. A registration's
+            /// template property kinds: ValidateManageVendorRegistrationTemplate checks a Select property's values as
+            /// specialisations and a MultiSelect one's as locations, the kinds CertifyVendorRegistration reads back as these.</summary>
             public enum PropertyTypeLov
             {
-                Location = 1,
-                Specialisation = 2,
+                Location = CEnumerator.PropertyType.MultiSelect,
+                Specialisation = CEnumerator.PropertyType.Select,
             }
             /// <summary>SQLs values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQLs

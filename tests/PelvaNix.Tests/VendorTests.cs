@@ -114,7 +114,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 56: each of two registrations answers the properties of its register index's template (with a pick-list
         /// value) through UpdateVendorRegistration; the answers are read back through GetVendorRegistrationDetails, a
-        /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused.
+        /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused. The second,
+        /// certified, makes a vendor linked to the specialisation and location it picked (read back by GetOriginDetails).
         /// </summary>
         [Fact]
         public void RegistrationsAnswerTheirTemplateAndAPropertyTheTemplateLacksIsRefused()
@@ -125,7 +126,9 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
             CVendorManagement oVendor = new CVendorManagement(ref oBaton);
             int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 64000), {0}, 5 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID", Unique("Vendor form")));
-            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, SL_NO) VALUES ({0}::int, 1, 'Turnover', 10, 1, 1), ({0}::int, 2, 'Trade', 10, 0, 2) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            Scalar("INSERT INTO TEMPLATE_PROPERTIES (TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_TYPE, IS_MANDATORY, SL_NO) VALUES ({0}::int, 1, 'Turnover', 10, 1, 1), ({0}::int, 2, 'Trade', 9, 0, 2), ({0}::int, 3, 'Region', 5, 0, 3) RETURNING TEMPLATE_ID", iTemplate.ToString());
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (81080, 'Steel') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
+            Query("INSERT INTO LOCATION_MASTER (LOCATION_ID) VALUES (81081) ON CONFLICT DO NOTHING RETURNING LOCATION_ID");
             VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Suppliers"), TEMPLATE_ID = iTemplate };
             Assert.True(oVendor.ManageVendorRegisterIndex(oIndex) == ReturnCode.Success, Said(oBaton));
             int iIndex = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTER_INDEX_ID FROM VENDOR_REGISTER_INDEX WHERE REGISTER_NAME = {0}", oIndex.REGISTER_NAME));
@@ -133,11 +136,13 @@ namespace PelvaNix.Tests
             VendorRegistration Answers(int iId, string sMail, string sTurnover) => new VendorRegistration
             {
                 vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = sMail },
-                vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iId, VENDOR_REGISTER_INDEX_ID = iIndex },
+                vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = iId, VENDOR_REGISTER_INDEX_ID = iIndex, ORGANISATION_NAME = sMail },
                 vendorRegistrationTemplateProperty = new List<VendorRegistrationTemplateProperty> {
                     new VendorRegistrationTemplateProperty { PROPERTY_ID = 1, PROPERTY_VALUE = sTurnover },
                     new VendorRegistrationTemplateProperty { PROPERTY_ID = 2, PROPERTY_VALUE = "Steel", vendorRegistrationTemplatePropertyLov = new List<VendorRegistrationTemplatePropertyLov> {
-                        new VendorRegistrationTemplatePropertyLov { PROPERTY_ID = 2, LOV_ID = 7, LOV_VALUE = "Steel" } } } }
+                        new VendorRegistrationTemplatePropertyLov { PROPERTY_ID = 2, LOV_ID = 81080, LOV_VALUE = "Steel" } } },
+                    new VendorRegistrationTemplateProperty { PROPERTY_ID = 3, PROPERTY_VALUE = "North", vendorRegistrationTemplatePropertyLov = new List<VendorRegistrationTemplatePropertyLov> {
+                        new VendorRegistrationTemplatePropertyLov { PROPERTY_ID = 3, LOV_ID = 81081, LOV_VALUE = "North" } } } }
             };
             DataResponse Read(int iId) => oVendor.GetVendorRegistrationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
                 new ObjectProperty { PROPERTY = "VENDOR_REGISTRATION_ID", PROPERTY_VALUE = (long)iId } } });
@@ -157,8 +162,8 @@ namespace PelvaNix.Tests
             {
                 DataResponse oDetails = Read(aiRegistrations[i]);
                 Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("VENDOR_REGISRATION_TEMPLATE_PROPERTIES"), Said(oBaton));
-                Assert.Equal(new[] { i == 0 ? "500" : "101", "Steel" }, oDetails.DataList["VENDOR_REGISRATION_TEMPLATE_PROPERTIES"].OrderBy(r => Convert.ToInt32(Field(r, "PROPERTY_ID"))).Select(r => Field(r, "PROPERTY_VALUE").ToString()));
-                Assert.Equal(7, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV"]), "LOV_ID")));
+                Assert.Equal(new[] { i == 0 ? "500" : "101", "Steel", "North" }, oDetails.DataList["VENDOR_REGISRATION_TEMPLATE_PROPERTIES"].OrderBy(r => Convert.ToInt32(Field(r, "PROPERTY_ID"))).Select(r => Field(r, "PROPERTY_VALUE").ToString()));
+                Assert.Equal(new[] { 81080, 81081 }, oDetails.DataList["VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV"].Select(r => Convert.ToInt32(Field(r, "LOV_ID"))));
                 Assert.Equal(aiRegistrations[i], Convert.ToInt32(Field(Assert.Single(oDetails.DataList["VENDOR_REGISTRATION_PROPERTIES"]), "VENDOR_REGISTRATION_ID")));
             }
 
@@ -170,7 +175,19 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(Answers(aiRegistrations[1], asMails[1], "")));
             Assert.Contains("must be answered", Said(oBaton));
+            oBaton.Messages.Clear();
             Assert.Equal("101", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_REGISTRATION_TEMPLATE_PROPERTIES WHERE VENDOR_REGISTRATION_ID = {0}::int AND PROPERTY_ID = 1", aiRegistrations[1].ToString()));
+
+            // Certified, the second registration's picked specialisation (a Select property) and location (a MultiSelect one) link its vendor.
+            VendorRegistrationHeader oHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = aiRegistrations[1] };
+            string sOTP = Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0} ORDER BY OTP_ID DESC LIMIT 1", asMails[1]).ToString();
+            Assert.True(oVendor.CreateVendorRegistrationPassword(new OTPAuthentication { AUTHENTICATION_ID = asMails[1], OTP = sOTP, PASSWORD = "Vendor@123" }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = oHeader }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = oHeader }) == ReturnCode.Success, Said(oBaton));
+            object oVendorId = Scalar("SELECT VENDOR_ID FROM VENDOR_REGISTRATION WHERE VENDOR_REGISTRATION_ID = {0}::int", aiRegistrations[1].ToString());
+            DataResponse oOrigin = new GateWay.CMaster().GetOriginDetails(Request(sToken, ("ORIGIN_ID", Convert.ToInt32(oVendorId))));
+            Assert.Equal(81080, Convert.ToInt32(Field(Assert.Single(oOrigin.DataList["ORIGIN_SPECIALISATION_LINK"]), "SPECIALISATION_ID")));
+            Assert.Equal(81081, Convert.ToInt32(Field(Assert.Single(oOrigin.DataList["ORIGIN_LOCATION_LINK"]), "LOCATION_ID")));
         }
 
         /// <summary>
