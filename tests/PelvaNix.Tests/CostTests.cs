@@ -291,6 +291,9 @@ namespace PelvaNix.Tests
             oDetails = oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)aoRequests[1].changeRequestHeader.CHANGE_REQUEST_ID.Value)));
             Assert.Empty(oDetails.DataList["CHANGE_REQUEST_ITEM_DTL"]);
             aoRequests[1].changeRequestDetail = null;
+            // Removing items without naming any is refused with its own text (WrenchGeneral 2).
+            Assert.NotEqual(ReturnCode.Success, oCost.RemoveChangeRequestItem(aoRequests[1]));
+            Assert.Contains("items to remove are missing", Said(oBaton));
 
             // Change orders of the same project with an item each: created (type 64), listed, read, updated and removed.
             ChangeOrder[] aoOrders = aoItems.Select(b => new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_REMARKS = "Order " + b.BUDGET_LINEITEM_DESC, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) },
