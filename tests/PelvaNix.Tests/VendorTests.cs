@@ -115,7 +115,8 @@ namespace PelvaNix.Tests
         /// Job 56: each of two registrations answers the properties of its register index's template (with a pick-list
         /// value) through UpdateVendorRegistration; the answers are read back through GetVendorRegistrationDetails, a
         /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused. The second,
-        /// certified, makes a vendor linked to the specialisation and location it picked (read back by GetOriginDetails).
+        /// certified, makes a vendor linked to the specialisation and location it picked (read back by GetOriginDetails); the first,
+        /// with a specialisation the master lacks, is refused.
         /// </summary>
         [Fact]
         public void RegistrationsAnswerTheirTemplateAndAPropertyTheTemplateLacksIsRefused()
@@ -178,12 +179,24 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal("101", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_REGISTRATION_TEMPLATE_PROPERTIES WHERE VENDOR_REGISTRATION_ID = {0}::int AND PROPERTY_ID = 1", aiRegistrations[1].ToString()));
 
-            // Certified, the second registration's picked specialisation (a Select property) and location (a MultiSelect one) link its vendor.
-            VendorRegistrationHeader oHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = aiRegistrations[1] };
-            string sOTP = Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0} ORDER BY OTP_ID DESC LIMIT 1", asMails[1]).ToString();
-            Assert.True(oVendor.CreateVendorRegistrationPassword(new OTPAuthentication { AUTHENTICATION_ID = asMails[1], OTP = sOTP, PASSWORD = "Vendor@123" }) == ReturnCode.Success, Said(oBaton));
-            Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = oHeader }) == ReturnCode.Success, Said(oBaton));
-            Assert.True(oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = oHeader }) == ReturnCode.Success, Said(oBaton));
+            // Certified, the second registration's picked specialisation (a Select property) and location (a MultiSelect one) link its vendor;
+            // the first, which picked a specialisation the master lacks, is refused by ManageOrigin's check and gets no vendor.
+            VendorRegistration oUnlisted = Answers(aiRegistrations[0], asMails[0], "500");
+            oUnlisted.vendorRegistrationTemplateProperty[1].vendorRegistrationTemplatePropertyLov[0].LOV_ID = 81082;
+            Assert.True(oVendor.UpdateVendorRegistration(oUnlisted) == ReturnCode.Success, Said(oBaton));
+            ReturnCode[] aeCertified = new ReturnCode[2];
+            for (int i = 0; i < 2; i++)
+            {
+                VendorRegistrationHeader oHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = aiRegistrations[i] };
+                string sOTP = Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0} ORDER BY OTP_ID DESC LIMIT 1", asMails[i]).ToString();
+                Assert.True(oVendor.CreateVendorRegistrationPassword(new OTPAuthentication { AUTHENTICATION_ID = asMails[i], OTP = sOTP, PASSWORD = "Vendor@123" }) == ReturnCode.Success, Said(oBaton));
+                Assert.True(oVendor.SubmitVendorRegistration(new VendorRegistration { vendorRegistrationHeader = oHeader }) == ReturnCode.Success, Said(oBaton));
+                aeCertified[i] = oVendor.CertifyVendorRegistration(new CertifyVendorRegistration { vendorRegistrationHeader = oHeader });
+            }
+            Assert.True(aeCertified[1] == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, aeCertified[0]);
+            Assert.Contains("specialisation linked to the origin has been discontinued", Said(oBaton));
+            Assert.Equal(DBNull.Value, Scalar("SELECT VENDOR_ID FROM VENDOR_REGISTRATION WHERE VENDOR_REGISTRATION_ID = {0}::int", aiRegistrations[0].ToString()));
             object oVendorId = Scalar("SELECT VENDOR_ID FROM VENDOR_REGISTRATION WHERE VENDOR_REGISTRATION_ID = {0}::int", aiRegistrations[1].ToString());
             DataResponse oOrigin = new GateWay.CMaster().GetOriginDetails(Request(sToken, ("ORIGIN_ID", Convert.ToInt32(oVendorId))));
             Assert.Equal(81080, Convert.ToInt32(Field(Assert.Single(oOrigin.DataList["ORIGIN_SPECIALISATION_LINK"]), "SPECIALISATION_ID")));
