@@ -198,6 +198,17 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "726101" }, oRead.DataList["PartVendors"].Select(r => r.Single(x => x.FieldName == "VENDOR_ID").Value.ToString()));
             Assert.Contains("A source vendor given for the part is not a vendor.", fnVendors(new[] { (726103, 14) }).ProcessDetails.SelectMany(p => p.Errors));
             Assert.Contains("A source vendor given is already a source of the part.", fnVendors(new[] { (726101, 14) }).ProcessDetails.SelectMany(p => p.Errors));
+            // Orders (projects) are linked by OPERATION_ID 20 and read back as the part's UsageInformation; an order that does not exist, or one the revision uses already, is refused.
+            Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (811201, 'PRJ-811201', 'Parts', 1), (811202, 'PRJ-811202', 'Parts', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
+            Func<int[], PartResponse> fnOrders = aOrders => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, INT_REV_NO = 0, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartOrders = aOrders.Select(o => new PartOrders { ORDER_ID = o, OPERATION_ID = 20 }).ToList() } } });
+            PartResponse oOrders = fnOrders(new[] { 811201, 811202 });
+            Assert.True(oOrders.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oOrders.ProcessDetails.SelectMany(p => p.Errors)));
+            oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart });
+            Assert.Equal(new[] { "811201", "811202" }, oRead.DataList["UsageInformation"].Select(r => r.Single(x => x.FieldName == "ORDER_ID").Value.ToString()).OrderBy(o => o));
+            Assert.Contains("An order linked to the part does not exist.", fnOrders(new[] { 811209 }).ProcessDetails.SelectMany(p => p.Errors));
+            Assert.Contains("An order linked to the part is in use and cannot be unlinked.", fnOrders(new[] { 811201 }).ProcessDetails.SelectMany(p => p.Errors));
         }
     }
 }

@@ -71,3 +71,7 @@ SELECT PART_ID, IDOC_ID FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID IN (
 SELECT IDOC_ID, DOC_NO, DOC_STATUS FROM DOC_INFO WHERE IDOC_ID IN ({0})
 --#2003@CPart.7 DetachDocument: removes the link of document {1} to part {0}
 DELETE FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID = {1}
+--#101 ORDER_GET_EXIST (ValidatePartProperties): the orders (projects) among the ids given ({0}: ORDER_ID, ...) that exist, one row each
+SELECT ORDER_ID FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
+--#102 ORDER_GET_USAGE (ValidatePartProperties): the orders that use part {0} at internal revision {1} (its UsageInformation, PART_ORDER)
+SELECT ORDER_ID FROM PART_ORDER WHERE PART_ID = {0} AND INT_REV_NO = {1}
