@@ -387,23 +387,23 @@ namespace PelvaNix
                                     {
                                         if (oProjectUserDetails.Tables["ORDER_RESOURCES"].Select("LOGIN_NAME = '" + sLoginName + "'").Length != 0)
                                         {
-                                            oDataRow = oDataSetProjectSchema.Tables["DISTRIBUTION_LIST_ORDER_GROUP"].NewRow();
+                                            oDataRow = oDataSetProjectSchema.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].NewRow();
                                             oDataRow["PROCESS_ID"] = nProcessID;
                                             oDataRow["GROUP_CODE"] = oDistributionListMasters.DistributionListGroups[k].GROUP_CODE;
                                             oDataRow["USER_TYPE"] = oDistributionListMasters.DistributionListGroups[k].USER_TYPE;
                                             oDataRow["TRANS_TYPE_CODE"] = oProjectDetails.Tables[0].Rows[i]["TRANS_TYPE_CODE"].ToString();
                                             oDataRow["DIST_LIST_ID"] = oDistributionListMasters.DistributionListHeader.DIST_LIST_ID;
-                                            oDataSetProjectSchema.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows.Add(oDataRow);
+                                            oDataSetProjectSchema.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].Rows.Add(oDataRow);
                                         }
                                     }
                                     else if (oDistributionListMasters.DistributionListGroups[k].OPERATION_ID == 2)
                                     {
-                                        oDataRow = oDataSetProjectSchema.Tables["DISTRIBUTION_LIST_ORDER_GROUP"].NewRow();
+                                        oDataRow = oDataSetProjectSchema.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].NewRow();
                                         oDataRow["PROCESS_ID"] = nProcessID;
                                         oDataRow["TRANS_TYPE_CODE"] = oProjectDetails.Tables[0].Rows[i]["TRANS_TYPE_CODE"].ToString();
                                         oDataRow["DIST_LIST_ID"] = oDistributionListMasters.DistributionListHeader.DIST_LIST_ID;
                                         oDataRow["GROUP_CODE"] = oDistributionListMasters.DistributionListGroups[k].GROUP_CODE;
-                                        oDataSetProjectSchema.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows.Add(oDataRow);
+                                        oDataSetProjectSchema.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].Rows.Add(oDataRow);
                                     }
                                     oDataSetProjectSchema.AcceptChanges();
                                 }

@@ -627,11 +627,22 @@ namespace PelvaNix.Tests
 
             oList.DistributionListHeader.ApplyChangesToAllProjects = (int)CEnumerator.ApplyChangesToAllProjectsFun.YES;
             oList.DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = aiUsers[1], USER_TYPE = 0 } };
-            oList.DistributionListGroups = new List<DistributionListGroup>();
+            // A group added with them goes on the list and, through the project schema's group table, on the project's distribution.
+            string sGroup = Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (811301, 'DL group') ON CONFLICT (GROUP_CODE) DO UPDATE SET GROUP_NAME = 'DL group' RETURNING GROUP_CODE").ToString();
+            oList.DistributionListGroups = new List<DistributionListGroup> { new DistributionListGroup { OPERATION_ID = 0, GROUP_CODE = sGroup, USER_TYPE = 0 } };
             oBaton.Messages.Clear();
             Assert.True(oMaster.UpdateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             string sDistributed = string.Join("|", TestSession.Query("SELECT USER_ID FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0}::int", iOrderId.ToString()).Rows.Cast<DataRow>().Select(r => r[0].ToString()).OrderBy(s => s, StringComparer.Ordinal));
             Assert.True(sDistributed == string.Join("|", asUsers.OrderBy(s => s, StringComparer.Ordinal)), sDistributed + ": " + string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(sGroup, Scalar("SELECT GROUP_CODE FROM DISTRIBUTION_LIST_GROUP WHERE DIST_LIST_ID = {0}::int", oList.DistributionListHeader.DIST_LIST_ID.ToString()).ToString());
+            Assert.Equal(sType, Scalar("SELECT TRANS_TYPE_CODE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0}::int AND GROUP_CODE = {1}::int", iOrderId.ToString(), sGroup));
+            // A group taken off (beside an addition, as the update's group block is written) leaves the list and the project's distribution.
+            Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (811302, 'DL group 2') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            oList.DistributionListUsers = new List<DistributionListUser>();
+            oList.DistributionListGroups = new List<DistributionListGroup> { new DistributionListGroup { OPERATION_ID = 0, GROUP_CODE = "811302", USER_TYPE = 0 }, new DistributionListGroup { OPERATION_ID = 2, GROUP_CODE = sGroup } };
+            Assert.True(oMaster.UpdateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("811302", Scalar("SELECT string_agg(GROUP_CODE::text, ',') FROM DISTRIBUTION_LIST_GROUP WHERE DIST_LIST_ID = {0}::int", oList.DistributionListHeader.DIST_LIST_ID.ToString()));
+            Assert.Null(Scalar("SELECT GROUP_CODE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0}::int AND GROUP_CODE = {1}::int", iOrderId.ToString(), sGroup));
         }
 
         #endregion
