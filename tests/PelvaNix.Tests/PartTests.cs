@@ -208,7 +208,7 @@ namespace PelvaNix.Tests
             oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart });
             Assert.Equal(new[] { "811201", "811202" }, oRead.DataList["UsageInformation"].Select(r => r.Single(x => x.FieldName == "ORDER_ID").Value.ToString()).OrderBy(o => o));
             Assert.Contains("An order linked to the part does not exist.", fnOrders(new[] { 811209 }).ProcessDetails.SelectMany(p => p.Errors));
-            Assert.Contains("An order linked to the part is in use and cannot be unlinked.", fnOrders(new[] { 811201 }).ProcessDetails.SelectMany(p => p.Errors));
+            Assert.Contains("An order given is in use by the part already.", fnOrders(new[] { 811201 }).ProcessDetails.SelectMany(p => p.Errors));
         }
     }
 }
