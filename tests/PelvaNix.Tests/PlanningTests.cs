@@ -215,6 +215,9 @@ namespace PelvaNix.Tests
             DataSet oNotified = null;
             Succeeded(oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.Notification }, iWBSId, null, null, false, ref oNotified, null), oBaton);
             Assert.Equal("1 Task scheduled", string.Join(",", oNotified.Tables["WBS_NOTIFICATION_CONTENTS"].Rows.Cast<DataRow>().Select(r => r["MAIL_EVENT"] + " " + r["MAIL_SUBJECT"])));
+            // Its users (the creator, whom CreateWBS writes) are read back by GetWBSDetails' users section.
+            Succeeded(oWBS.GetWBSDetails(new List<CEnumerator.WorkBreakdownStructure.WBSProperties> { CEnumerator.WorkBreakdownStructure.WBSProperties.UsersList }, iWBSId, null, null, false, ref oNotified, null), oBaton);
+            Assert.Equal(sUser, string.Join(",", oNotified.Tables["WBS_USERS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"])));
             oUpdate.Tables["INPUT_NOTIFICATION_CONTENTS_CREATE"].Rows[0]["MAIL_EVENT"] = 9;
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageWBS(WBSOperations.UPDATE, ref oUpdate));
             Assert.Contains("The mail event is not among the notifications of the work breakdown structure.", oBaton.Messages.Select(m => m.ToString()));

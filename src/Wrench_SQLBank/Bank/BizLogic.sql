@@ -873,3 +873,10 @@ AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#9@CDocument.88 IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
 SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'
+--#9@CWorkBreakdownStructure.18 GetWBSUsers: the header of WBS {0} with its project (the caller keeps ORDER_ID with FilterFields: a project's WBS reads #30016/#30015)
+SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.REMARKS FROM WBS_HEADER H) W WHERE W.WBS_ID = {0}
+--#30016@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderWBSTask), read back as WBS_USERS: the users of project WBS {0} with their WBS permission and name
+SELECT U.WBS_ID, H.ORDER_ID, U.LOGIN_NAME, M.USER_NAME, U.WBS_PERMISSION, U.LAST_EDITED_BY, U.LAST_EDITED_ON
+FROM WBS_USERS U JOIN WBS_HEADER H ON H.WBS_ID = U.WBS_ID LEFT JOIN USER_MSTR M ON upper(M.LOGIN_NAME) = upper(U.LOGIN_NAME) WHERE U.WBS_ID = {0} ORDER BY U.LOGIN_NAME
+--#30015@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderSecurityDetails), batched after #30016: the rights users hold on the project of WBS {0} (OBJECT_USER_SECURITY, object type 490, Objects.PROJECT)
+SELECT S.* FROM OBJECT_USER_SECURITY S JOIN WBS_HEADER H ON H.ORDER_ID = S.OBJECT_ID WHERE S.OBJECT_TYPE = 490 AND H.WBS_ID = {0}
