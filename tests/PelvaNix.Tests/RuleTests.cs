@@ -308,6 +308,25 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("A task measured in percentage takes no measurement items under a parent rule: 'Pour A'.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("1 Pour A,2 Pour B", TestSession.Scalar("SELECT string_agg(SL_NO || ' ' || RULE_DESCRIPTION, ',' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND PARENT_RULE_ID = {1}::int", iTaskId.ToString(), oStored.Rows[0]["RULE_ID"].ToString()));
+            // One given no description is named after the parent, its set's progress type and the next serial number (#203/#212/#60), and
+            // takes the parent's date as its actual finish (#205), which fits the task's stored readings (TASKMANAGER #3-#5).
+            oCreate.Rows.Clear();
+            oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 9, oStored.Rows[0]["RULE_ID"]);
+            oWBS.CreateTaskRule(oTaskRules);
+            Assert.Equal("1 Pour A,2 Pour B,3 Drawings issued - Earned Percentage 3", TestSession.Scalar("SELECT string_agg(SL_NO || ' ' || RULE_DESCRIPTION, ',' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND PARENT_RULE_ID = {1}::int", iTaskId.ToString(), oStored.Rows[0]["RULE_ID"].ToString()));
+            // A reading given with an actual date must lie between the task's stored readings: not below the highest actual before
+            // that date (Pour A, 50), and with its earned value and those after it not over the next reading (Pour B's 60).
+            TestSession.Query("UPDATE WBS_TASK_RULES SET ACT_FINISH_DATE = CASE RULE_DESCRIPTION WHEN 'Pour A' THEN '2026-01-05'::timestamp ELSE '2026-01-20'::timestamp END, ACTUAL_VALUE = CASE RULE_DESCRIPTION WHEN 'Pour A' THEN 50 END, PREVIOUS_ACTUAL_VALUE = CASE RULE_DESCRIPTION WHEN 'Pour B' THEN 60 END WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION IN ('Pour A', 'Pour B') RETURNING TASK_ID", iTaskId.ToString());
+            foreach ((decimal dPrevious, string sRefusal) in new[] { (40m, "The previous actual value of 'Pour D' is below the actual value already recorded before it by 'Pour A'."), (55m, "The actual value with the earned values recorded after it goes over the next reading of the task.") })
+            {
+                oCreate.Rows.Clear();
+                DataRow oReading = oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 9, oStored.Rows[0]["RULE_ID"], "Pour D");
+                oReading["ACT_FINISH_DATE"] = new DateTime(2026, 1, 10);
+                oReading["PREVIOUS_ACTUAL_VALUE"] = dPrevious;
+                oReading["EARNED_VALUE"] = 10;
+                Assert.NotEqual(ReturnCode.Success, oWBS.CreateTaskRule(oTaskRules));
+                Assert.Contains(sRefusal, oBaton.Messages.Select(m => m.ToString()));
+            }
             // A mandatory custom property of the level's rule template (object type TASK_RULE, whose table pair is the task-rule one) refuses
             // a rule given without it, as the level checks every rule (VALIDATE_CUST_PROPERTY_ONLY_ON_RULE_CLOSURE 0).
             TestSession.Query("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE, LOV_TYPE) VALUES (21100, 'Inspector', 'CHAR_21100', 1, 50, 0) RETURNING CHAR_ID");

@@ -168,3 +168,15 @@ SELECT coalesce(SUM(B.BUDGETED_DURATION), 0) AS WBS_BUDGET FROM WBS_TASK_RESOURC
 SELECT NOTIFICATION_EVENT_ID, OBJECT_TYPE FROM WBS_NOTIFICATION_EVENTS_MASTER ORDER BY NOTIFICATION_EVENT_ID
 --#5@CWorkBreakdownStructure.60 BZ_GET_NOTIFICATION_CONTENTS (GetWBSNotificationContents): the notification contents of WBS {0}, read back as WBS_NOTIFICATION_CONTENTS
 SELECT WBS_ID, MAIL_EVENT, MAIL_SUBJECT, MAIL_MESSAGE FROM WBS_NOTIFICATION_CONTENTS WHERE WBS_ID = {0} ORDER BY MAIL_EVENT
+--#203@CWorkBreakdownStructure.80 ManageRuleDescription: the descriptions of the sub-rules of parent rule {0} on task {1} (RULE_DESCRIPTION; a new milestone's name is checked against them)
+SELECT RULE_DESCRIPTION FROM WBS_TASK_RULES WHERE PARENT_RULE_ID = {0} AND TASK_ID = {1}
+--#212@CWorkBreakdownStructure.80 ManageRuleDescription: the highest serial number of the sub-rules of parent rule {1} on task {0}, as MAX_SLNO (a milestone given no description is named after the parent and that number plus one)
+SELECT max(SL_NO) AS MAX_SLNO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1}
+--#60@CWorkBreakdownStructure.80 ManageRuleDescription: the progress value type of the rule set of rule {0} (ORDER_RULE_SET_MSTR.PROGRESS_VALUE_TYPE: 1 percentage, 2 quantity, as the caller appends " - Earned Percentage" or " - Earned Quantity"); no row for a rule of no set
+SELECT S.PROGRESS_VALUE_TYPE FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE R.RULE_ID = {0}
+--#205@CWorkBreakdownStructure.111 CreateTaskRule: the date of parent rule {0} that a milestone under it with no actual finish date takes (its forecast, else its plan finish, else now, as FORCAST_PLAN_CURRENT_DATE; the caller keeps the earlier of it and now)
+SELECT coalesce(R.FORECAST_FINISH_DATE, R.PLAN_FINISH_DATE, now()) AS FORCAST_PLAN_CURRENT_DATE FROM ORDER_RULE R WHERE R.RULE_ID = {0}
+--#1197@CWorkBreakdownStructure.111 CreateTaskRule, when a rule is given an actual date: the task starts at the first actual date of its rules ({0} TASK_ID)
+UPDATE WBS_DETAILS SET ACT_START_DATE = (SELECT min(R.ACT_FINISH_DATE) FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}) WHERE TASK_ID = {0}
+--#1213@CWorkBreakdownStructure.111 and finishes at the last of them once every rule of the task has one ({0} TASK_ID)
+UPDATE WBS_DETAILS SET ACT_FINISH_DATE = CASE WHEN EXISTS (SELECT 1 FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0} AND R.ACT_FINISH_DATE IS NULL) THEN NULL ELSE (SELECT max(R.ACT_FINISH_DATE) FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}) END WHERE TASK_ID = {0}
