@@ -97,19 +97,19 @@ namespace Wrench_Shared
             PO_LIST = 3,
         }
 
-        /// <summary>ObjectColumns values as the callers name them; spellings of one name are aliases.</summary>
+        /// <summary>ObjectColumns: the columns of a task rule (WBS_TASK_RULES) that a fixed rule's actual date overrides, as CWorkBreakdownStructure.113 names them.</summary>
         public static class ObjectColumns
         {
-            public const string AppStatCode = "AppStatCode";
-            public const string AssociationType = "AssociationType";
-            public const string CompletionPercentage = "CompletionPercentage";
-            public const string DocGenoKey = "DocGenoKey";
-            public const string DocumentAttached = "DocumentAttached";
-            public const string IntrStatCode = "IntrStatCode";
-            public const string LifecyCode = "LifecyCode";
-            public const string LinkType = "LinkType";
-            public const string UserRevNo = "UserRevNo";
-            public const string WFTeamID = "WFTeamID";
+            public const string AppStatCode = "APP_STAT_CODE";
+            public const string AssociationType = "ASSOCIATION_TYPE";
+            public const string CompletionPercentage = "COMPLETION_PERCENTAGE";
+            public const string DocGenoKey = "DOC_GENO_KEY";
+            public const string DocumentAttached = "DOCUMENT_ATTACHED";
+            public const string IntrStatCode = "INTR_STAT_CODE";
+            public const string LifecyCode = "LCS_CODE";
+            public const string LinkType = "LINK_TYPE";
+            public const string UserRevNo = "USER_REV_NO_VALUE";
+            public const string WFTeamID = "WF_TEAM_ID";
         }
 
         /// <summary>ObjectID values as the callers name them; spellings of one name are aliases.</summary>

@@ -208,8 +208,8 @@ namespace Wrench_Shared
             public static class TaskRulesTrans
             {
                 public const string ACT_FINISH_DATE = "ACT_FINISH_DATE";
-                public const string OVERRIDEN_BY = "OVERRIDEN_BY";
-                public const string OVERRIDEN_ON = "OVERRIDEN_ON";
+                public const string OVERRIDEN_BY = "OVERRIDDEN_BY";
+                public const string OVERRIDEN_ON = "OVERRIDDEN_ON";
                 public const string RULE_ID = "RULE_ID";
                 public const string RULE_OVERRIDEN = "RULE_OVERRIDEN";
                 public const string RULE_TYPE = "RULE_TYPE";

@@ -312,8 +312,10 @@ namespace PelvaNix.Tests
             // takes the parent's date as its actual finish (#205), which fits the task's stored readings (TASKMANAGER #3-#5).
             oCreate.Rows.Clear();
             oCreate.Rows.Add(1, (int)CEnumerator.TaskRuleType.Milestone, null, 9, oStored.Rows[0]["RULE_ID"]);
-            oWBS.CreateTaskRule(oTaskRules);
+            Assert.True(oWBS.CreateTaskRule(oTaskRules) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1 Pour A,2 Pour B,3 Drawings issued - Earned Percentage 3", TestSession.Scalar("SELECT string_agg(SL_NO || ' ' || RULE_DESCRIPTION, ',' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int AND PARENT_RULE_ID = {1}::int", iTaskId.ToString(), oStored.Rows[0]["RULE_ID"].ToString()));
+            // As a fixed rule with an actual date it is marked overridden by the user (OverrideRuleCriteria, WBS #6/#5), and the task has started.
+            Assert.Equal(sUser + " 1", TestSession.Scalar("SELECT R.OVERRIDDEN_BY || ' ' || count(D.ACT_START_DATE) FROM WBS_TASK_RULES R JOIN WBS_DETAILS D ON D.TASK_ID = R.TASK_ID WHERE R.TASK_ID = {0}::int AND R.SL_NO = 3 AND R.PARENT_RULE_ID IS NOT NULL GROUP BY R.OVERRIDDEN_BY", iTaskId.ToString()));
             // A reading given with an actual date must lie between the task's stored readings: not below the highest actual before
             // that date (Pour A, 50), and with its earned value and those after it not over the next reading (Pour B's 60).
             TestSession.Query("UPDATE WBS_TASK_RULES SET ACT_FINISH_DATE = CASE RULE_DESCRIPTION WHEN 'Pour A' THEN '2026-01-05'::timestamp ELSE '2026-01-20'::timestamp END, ACTUAL_VALUE = CASE RULE_DESCRIPTION WHEN 'Pour A' THEN 50 END, PREVIOUS_ACTUAL_VALUE = CASE RULE_DESCRIPTION WHEN 'Pour B' THEN 60 END WHERE TASK_ID = {0}::int AND RULE_DESCRIPTION IN ('Pour A', 'Pour B') RETURNING TASK_ID", iTaskId.ToString());
