@@ -895,3 +895,10 @@ DELETE FROM TENDER_RECOMMENDATION WHERE RECOMMENDATION_ID = {0}
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#9@CWorkBreakdownStructure.136 UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
 UPDATE WBS_DETAILS SET REMAINING_DURATION = coalesce(BUDGETED_DURATION, 0) * (100 - coalesce(PERCENT_COMPLETED, 0)) / 100 WHERE WBS_ID = {0}
+--#9@CWorkBreakdownStructure.18 GetWBSUsers: the header of WBS {0} with its project (the caller keeps ORDER_ID with FilterFields: a project's WBS reads #30016/#30015)
+SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.REMARKS FROM WBS_HEADER H) W WHERE W.WBS_ID = {0}
+--#30016@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderWBSTask), read back as WBS_USERS: the users of project WBS {0} with their WBS permission and name
+SELECT U.WBS_ID, H.ORDER_ID, U.LOGIN_NAME, M.USER_NAME, U.WBS_PERMISSION, U.LAST_EDITED_BY, U.LAST_EDITED_ON
+FROM WBS_USERS U JOIN WBS_HEADER H ON H.WBS_ID = U.WBS_ID LEFT JOIN USER_MSTR M ON upper(M.LOGIN_NAME) = upper(U.LOGIN_NAME) WHERE U.WBS_ID = {0} ORDER BY U.LOGIN_NAME
+--#30015@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderSecurityDetails), batched after #30016: the rights users hold on the project of WBS {0} (OBJECT_USER_SECURITY, object type 490, Objects.PROJECT)
+SELECT S.* FROM OBJECT_USER_SECURITY S JOIN WBS_HEADER H ON H.ORDER_ID = S.OBJECT_ID WHERE S.OBJECT_TYPE = 490 AND H.WBS_ID = {0}

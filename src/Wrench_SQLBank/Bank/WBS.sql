@@ -208,3 +208,8 @@ FROM T JOIN WBS_HEADER H ON H.WBS_ID = T.WBS_ID ORDER BY T.SLNO
 SELECT * FROM (SELECT D.TASK_ID, D.PARENT_ID, D.WBS_ID, D.PROGRESS_VALUE_TYPE, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}) T
 --#5@CWorkBreakdownStructure.87 AutoCorrectSchedules (GetConfigWbsByWbsId): the schedule settings of the project of WBS {0} (MIN_RULE_DATE_AS_SCH_START is kept)
 SELECT * FROM (SELECT H.WBS_ID, O.ORDER_ID, O.MIN_RULE_DATE_AS_SCH_START FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE H.WBS_ID = {0}) T
+--#6@CWorkBreakdownStructure.116 OverrideRuleCriteria (GET_WBS_DETAILS_BY_TASK_ID): the rules of task {0} with their internal rule text and the values a fixed rule given an actual date overrides (the columns of CEnumerator.ObjectColumns)
+SELECT TASK_ID, RULE_ID, RULE_TYPE, RULE_TEXT_INTERNAL, USER_REV_NO_VALUE, APP_STAT_CODE, INTR_STAT_CODE, LCS_CODE, WF_TEAM_ID, COMPLETION_PERCENTAGE, DOCUMENT_ATTACHED, ASSOCIATION_TYPE, LINK_TYPE, DOC_GENO_KEY
+FROM WBS_TASK_RULES WHERE TASK_ID = {0}
+--#5@CWorkBreakdownStructure.116 OverrideRuleCriteria (GET_UPDATE_TO_RULES_SQL): rule {2} of task {1} takes the SET list {0} (its overridden values and RULE_OVERRIDEN, OVERRIDDEN_BY, OVERRIDDEN_ON)
+UPDATE WBS_TASK_RULES SET {0} WHERE TASK_ID = {1} AND RULE_ID = {2}
