@@ -102,7 +102,7 @@ namespace Wrench_Shared
             CAPA = 81,
             CAR = 82,
             CC = 83,
-            CCO = 84,
+            CCO = 735,
             CDO = 85,
             CE = 86,
             CECR = 87,
@@ -558,7 +558,9 @@ namespace Wrench_Shared
             PreConstruction = 473,
             PREQUALIFICATION = 474,
             PREQUALIFICATION_FORM = 475,
-            Prequalifications = 476,
+            /// <summary>A prequalification's template object type: 84, as UpdatePrequalificationDetails' check (CVendorManagement.15) says and
+            /// CProjects' prequalification-template check (CProjects.2) writes it; CCO, numbered 84 in alphabetical order, moved apart.</summary>
+            Prequalifications = 84,
             PreQualificaton = 477,
             Priority = 478,
             Procedure = 479,

@@ -252,6 +252,11 @@ namespace PelvaNix.Tests
             Assert.True(new CProjects(ref oBaton).ManageOrderPrequalificationTemplate(new Wrench_DataContract.Projects.OrderPrequalificationTemplate { orderPrequalificationHeader = new List<Wrench_DataContract.Projects.OrderPrequalificationHeader> {
                 new Wrench_DataContract.Projects.OrderPrequalificationHeader { ORDER_ID = iOrderId, TEMPLATE_ID = iOffered, OPERATION_ID = (int)CEnumerator.Project.Operations.LinkOrderTemplate } } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_PREQUALIFICATION_TEMPLATE WHERE ORDER_ID = {0}::int", iOrderId.ToString())));
+            // The first prequalification takes that template (UpdatePrequalificationDetails checks it as type 84 too).
+            oChange.vendorPrequalificationDetails = null;
+            oChange.vendorPrequalificationHeader.TEMPLATE_ID = iOffered;
+            Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM VENDOR_PREQUALIFICATION_HDR WHERE PREQUALIFICATION_ID = {0}::int", iFirst.ToString())));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
             // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
