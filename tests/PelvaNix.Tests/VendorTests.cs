@@ -287,6 +287,11 @@ namespace PelvaNix.Tests
             Assert.Contains(oProjects.GetPrequalificationTemplateList(Request(sToken)).DataList["PREQUALIFICATION_TEMPLATE_DETAILS"], r => Convert.ToInt32(Field(r, "TEMPLATE_ID")) == iOffered);
             Assert.Null(oProjects.GetOrderPrequalificationTemplates(null));
             Assert.Contains("The prequalification template request is missing its input.", Said(oBaton));
+            // The first prequalification takes that template (UpdatePrequalificationDetails checks it as type 84 too).
+            oChange.vendorPrequalificationDetails = null;
+            oChange.vendorPrequalificationHeader.TEMPLATE_ID = iOffered;
+            Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM VENDOR_PREQUALIFICATION_HDR WHERE PREQUALIFICATION_ID = {0}::int", iFirst.ToString())));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
             // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
