@@ -34,14 +34,17 @@ namespace Example
             JArray oArguments = oInput as JArray ?? new JArray(oInput);
             string sToken = args.Length > 3 ? args[3] : null;
             Assembly oLibrary = typeof(CBaton).Assembly;
-            Type oGateway = oLibrary.GetType("PelvaNix.GateWay." + args[0]);
+            // A class named in full (PelvaNix.CCost) is the business class even where a gateway has its name: a licensed
+            // module's business entry, run behind its gateway's licence check as the tests run it.
+            bool bBusiness = args[0].StartsWith("PelvaNix.");
+            Type oGateway = bBusiness ? null : oLibrary.GetType("PelvaNix.GateWay." + args[0]);
             MethodInfo oMethod = Pick(oGateway, args[1], oArguments);
             if (oMethod != null)
             {
                 Print(oMethod.Invoke(Activator.CreateInstance(oGateway), Values(oMethod, oArguments, null)));
                 return 0;
             }
-            Type oClass = oLibrary.GetType("PelvaNix." + args[0], true);
+            Type oClass = oLibrary.GetType(bBusiness ? args[0] : "PelvaNix." + args[0], true);
             oMethod = Pick(oClass, args[1], oArguments) ?? throw new MissingMethodException(args[0], args[1]);
             CBaton oBaton = new CBaton();
             if (sToken != null)
