@@ -12,7 +12,7 @@ namespace Example
     /// <summary>
     /// The start: does the part of the service layer that calls the library. The JSON file gives the arguments (an array,
     /// or one value: a gateway's request); the overload of the method that they fit is called. A gateway method
-    /// (PelvaNix.GateWay.X) is called as it is; a business class with no gateway (PelvaNix.X) is created on a new baton
+    /// (PelvaNix.GateWay.X) is called as it is; a business class with no gateway, or one named in full (PelvaNix.X), is created on a new baton
     /// after ManageLogin with the token, as a gateway would, and a DataSet argument is built on the shape that the class's
     /// own schema method for the entry gives (GetSchema&lt;Entry&gt;, GetInputSchema&lt;Entry&gt;, or GetInputSchema by the
     /// entry's operation), its rows filled from the JSON tables with each value converted to its column's type.
