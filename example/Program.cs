@@ -12,7 +12,7 @@ namespace Example
     /// <summary>
     /// The start: does the part of the service layer that calls the library. The JSON file gives the arguments (an array,
     /// or one value: a gateway's request); the overload of the method that they fit is called. A gateway method
-    /// (PelvaNix.GateWay.X) is called as it is; a business class with no gateway (PelvaNix.X) is created on a new baton
+    /// (PelvaNix.GateWay.X) is called as it is; a business class with no gateway, or one named in full (PelvaNix.X), is created on a new baton
     /// after ManageLogin with the token, as a gateway would, and a DataSet argument is built on the shape that the class's
     /// own schema method for the entry gives (GetSchema&lt;Entry&gt;, GetInputSchema&lt;Entry&gt;, or GetInputSchema by the
     /// entry's operation), its rows filled from the JSON tables with each value converted to its column's type.
@@ -34,14 +34,17 @@ namespace Example
             JArray oArguments = oInput as JArray ?? new JArray(oInput);
             string sToken = args.Length > 3 ? args[3] : null;
             Assembly oLibrary = typeof(CBaton).Assembly;
-            Type oGateway = oLibrary.GetType("PelvaNix.GateWay." + args[0]);
+            // A class named in full (PelvaNix.CCost) is the business class even where a gateway has its name: a licensed
+            // module's business entry, run behind its gateway's licence check as the tests run it.
+            bool bBusiness = args[0].StartsWith("PelvaNix.");
+            Type oGateway = bBusiness ? null : oLibrary.GetType("PelvaNix.GateWay." + args[0]);
             MethodInfo oMethod = Pick(oGateway, args[1], oArguments);
             if (oMethod != null)
             {
                 Print(oMethod.Invoke(Activator.CreateInstance(oGateway), Values(oMethod, oArguments, null)));
                 return 0;
             }
-            Type oClass = oLibrary.GetType("PelvaNix." + args[0], true);
+            Type oClass = oLibrary.GetType(bBusiness ? args[0] : "PelvaNix." + args[0], true);
             oMethod = Pick(oClass, args[1], oArguments) ?? throw new MissingMethodException(args[0], args[1]);
             CBaton oBaton = new CBaton();
             if (sToken != null)
