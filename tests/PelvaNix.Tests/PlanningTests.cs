@@ -1739,6 +1739,15 @@ namespace PelvaNix.Tests
                 Succeeded(Manage(oChange), oBaton);
                 Assert.Equal(aiIds[1] + " 2026-03-04 8", string.Join(",", TestSession.Query("SELECT " + sIdColumn + ", ACTUAL_DATE, ACTUAL_DURATION FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows.Cast<DataRow>()
                     .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
+                if (iKind == 0)
+                {
+                    // The role's rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.87).
+                    DataSet oList = null, oDetails = null;
+                    Succeeded(oWBS.GetRoleActualDurationList(" AND TASK_ID = " + iTaskId, ref oList), oBaton);
+                    Succeeded(oWBS.GetRoleActualDurationDetails(aiIds[1], ref oDetails), oBaton);
+                    Assert.Equal("Pour 2026-03-04 Role 67340,Pour 2026-03-04 Role 67340", string.Join(",", new[] { oList, oDetails }.SelectMany(d => d.Tables[0].Rows.Cast<DataRow>())
+                        .Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["ACTUAL_DATE"]).ToString("yyyy-MM-dd") + " " + r["GROUP_NAME"])));
+                }
             }
         }
     
@@ -1784,7 +1793,7 @@ namespace PelvaNix.Tests
                 Book(oLoading, 1, 69080, 16, false);
                 oBaton.Messages.Clear();
                 oWBS.ManageResourceLoading(oLoading);
-                Assert.Equal(iLevel == 0, oBaton.Messages.Select(m => m.ToString()).Contains("The project books time at project level: its tasks take no role or resource bookings."));
+                Assert.Equal(iLevel == 0 ? "The project books time at project level: its tasks take no role or resource bookings." : "", string.Join(" | ", oBaton.Messages));
                 Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
             }
 

@@ -208,3 +208,13 @@ FROM T JOIN WBS_HEADER H ON H.WBS_ID = T.WBS_ID ORDER BY T.SLNO
 SELECT * FROM (SELECT D.TASK_ID, D.PARENT_ID, D.WBS_ID, D.PROGRESS_VALUE_TYPE, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}) T
 --#5@CWorkBreakdownStructure.87 AutoCorrectSchedules (GetConfigWbsByWbsId): the schedule settings of the project of WBS {0} (MIN_RULE_DATE_AS_SCH_START is kept)
 SELECT * FROM (SELECT H.WBS_ID, O.ORDER_ID, O.MIN_RULE_DATE_AS_SCH_START FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE H.WBS_ID = {0}) T
+--#3@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetAssignResource), on a project that books at task level: the role and resource bookings of the tasks below task {0} (bound; CNT is read: a task whose sub-tasks take bookings is at work-package level)
+SELECT count(*) AS CNT FROM WBS_DETAILS D JOIN (SELECT TASK_ID FROM WBS_TASK_GROUP_BOOKING UNION ALL SELECT TASK_ID FROM WBS_TASK_RESOURCE_BOOKING) B ON B.TASK_ID = D.TASK_ID WHERE D.PARENT_ID = {0}::int
+--#9@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetResourceAssignRestrict): whether the project of task {0} restricts its bookings to resources (TIME_BOOKING_MODE 1, By_Resource; 0 books roles) (bound; CNT is read: 1 is the resource level)
+SELECT count(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE D.TASK_ID = {0}::int AND O.TIME_BOOKING_MODE = 1
+--#13@CWorkBreakdownStructure.87 GetRoleActualDurationList/Details (GetTaskNameSelectionForUnionByFlag): the name of a task (row prefix {0}; WBS_LEVEL_DISPLAY_STYLE english, the default)
+{0}TASK_NAME
+--#11@CWorkBreakdownStructure.87 GetRoleActualDurationList: the actual durations roles booked on tasks, with the task's name {1} (#13) and WBS ({0} a condition on them that starts with AND, or nothing; as BL_PROJECTS #227 gives a project's)
+SELECT * FROM (SELECT GA.*, {1} AS TASK_NAME, WD.WBS_ID, G.GROUP_NAME FROM WBS_TASK_GROUP_ACTUAL GA JOIN WBS_DETAILS WD ON WD.TASK_ID = GA.TASK_ID LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = GA.GROUP_ID) T WHERE 1 = 1 {0} ORDER BY ACTUAL_DATE, WBS_TASK_GROUP_ACTUAL_ID
+--#10@CWorkBreakdownStructure.87 GetRoleActualDurationDetails: an actual duration a role booked on a task, with the task's name {1} (#13) and WBS ({0} WBS_TASK_GROUP_ACTUAL_ID; as BL_PROJECTS #228 gives a project's)
+SELECT GA.*, {1} AS TASK_NAME, WD.WBS_ID, G.GROUP_NAME FROM WBS_TASK_GROUP_ACTUAL GA JOIN WBS_DETAILS WD ON WD.TASK_ID = GA.TASK_ID LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = GA.GROUP_ID WHERE GA.WBS_TASK_GROUP_ACTUAL_ID = {0}
