@@ -1755,7 +1755,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
         /// project books time at task level (TIME_BOOKING_LEVEL 1, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
-        /// Then the task-level bulk booking, beta spread and spread-details entries.
+        /// Then the task-level bulk booking, beta spread and spread-details entries, and a resource booking on a project that books resources.
         /// </summary>
         [Fact]
         public void TaskTakesRoleBookingsOnlyWhenItsProjectBooksAtTaskLevel()
@@ -1860,6 +1860,20 @@ namespace PelvaNix.Tests
                 Assert.Equal(sRefusal ?? "", string.Join(",", oBaton.Messages.Select(m => m.ToString())));
             }
             Assert.Equal("40", Convert.ToDecimal(TestSession.Scalar("SELECT SUM(BUDGETED_DURATION) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString())).ToString("0"));
+
+            // A project that books resources (TIME_BOOKING_MODE 1: the resource level of WBS #9@CWorkBreakdownStructure.87) gives a new task a resource booking.
+            TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 1, VALIDATE_RESOURCE_BOOKING = 0 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            Succeeded(CreateTask(oWBS, iWBSId, "Rebar", 69090, out int iRebarId), oBaton);
+            DataSet oResource = oWBS.GetSchemaManageResourceLoading();
+            oResource.Tables["INPUT_MAIN"].Rows.Add(1, iRebarId);
+            DataRow oResourceRow = oResource.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+            oResourceRow["PROCESS_ID"] = 1;
+            oResourceRow["RESOURCE_ID"] = sUser;
+            oResourceRow["BUDGETED_DURATION"] = 8m;
+            oResource.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oResourceRow);
+            oBaton.Messages.Clear();
+            Succeeded(oWBS.ManageResourceLoading(oResource), oBaton);
+            Assert.Equal(sUser + " 1", TestSession.Scalar("SELECT B.LOGIN_NAME || ' ' || D.BOOK_RESOURCE FROM WBS_TASK_RESOURCE_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID WHERE B.TASK_ID = {0}::int", iRebarId.ToString()).ToString());
         }
 
         /// <summary>
