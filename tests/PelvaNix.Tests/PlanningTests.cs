@@ -1742,6 +1742,15 @@ namespace PelvaNix.Tests
                 Succeeded(Manage(oChange), oBaton);
                 Assert.Equal(aiIds[1] + " 2026-03-04 8", string.Join(",", TestSession.Query("SELECT " + sIdColumn + ", ACTUAL_DATE, ACTUAL_DURATION FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows.Cast<DataRow>()
                     .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
+                if (iKind == 0)
+                {
+                    // The role's rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.87).
+                    DataSet oList = null, oDetails = null;
+                    Succeeded(oWBS.GetRoleActualDurationList(" AND TASK_ID = " + iTaskId, ref oList), oBaton);
+                    Succeeded(oWBS.GetRoleActualDurationDetails(aiIds[1], ref oDetails), oBaton);
+                    Assert.Equal("Pour 2026-03-04 Role 67340,Pour 2026-03-04 Role 67340", string.Join(",", new[] { oList, oDetails }.SelectMany(d => d.Tables[0].Rows.Cast<DataRow>())
+                        .Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["ACTUAL_DATE"]).ToString("yyyy-MM-dd") + " " + r["GROUP_NAME"])));
+                }
             }
         }
     
@@ -1749,7 +1758,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
         /// project books time at task level (TIME_BOOKING_LEVEL 1, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
-        /// Then the task-level bulk booking, beta spread and spread-details entries.
+        /// Then the task-level bulk booking, beta spread and spread-details entries, and a resource booking on a project that books resources.
         /// </summary>
         [Fact]
         public void TaskTakesRoleBookingsOnlyWhenItsProjectBooksAtTaskLevel()
@@ -1787,7 +1796,7 @@ namespace PelvaNix.Tests
                 Book(oLoading, 1, 69080, 16, false);
                 oBaton.Messages.Clear();
                 oWBS.ManageResourceLoading(oLoading);
-                Assert.Equal(iLevel == 0, oBaton.Messages.Select(m => m.ToString()).Contains("The project books time at project level: its tasks take no role or resource bookings."));
+                Assert.Equal(iLevel == 0 ? "The project books time at project level: its tasks take no role or resource bookings." : "", string.Join(" | ", oBaton.Messages));
                 Assert.Equal(iLevel.ToString(), TestSession.Scalar("SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString()).ToString());
             }
 
@@ -1854,6 +1863,20 @@ namespace PelvaNix.Tests
                 Assert.Equal(sRefusal ?? "", string.Join(",", oBaton.Messages.Select(m => m.ToString())));
             }
             Assert.Equal("40", Convert.ToDecimal(TestSession.Scalar("SELECT SUM(BUDGETED_DURATION) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString())).ToString("0"));
+
+            // A project that books resources (TIME_BOOKING_MODE 1: the resource level of WBS #9@CWorkBreakdownStructure.87) gives a new task a resource booking.
+            TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 1, VALIDATE_RESOURCE_BOOKING = 0 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
+            Succeeded(CreateTask(oWBS, iWBSId, "Rebar", 69090, out int iRebarId), oBaton);
+            DataSet oResource = oWBS.GetSchemaManageResourceLoading();
+            oResource.Tables["INPUT_MAIN"].Rows.Add(1, iRebarId);
+            DataRow oResourceRow = oResource.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+            oResourceRow["PROCESS_ID"] = 1;
+            oResourceRow["RESOURCE_ID"] = sUser;
+            oResourceRow["BUDGETED_DURATION"] = 8m;
+            oResource.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oResourceRow);
+            oBaton.Messages.Clear();
+            Succeeded(oWBS.ManageResourceLoading(oResource), oBaton);
+            Assert.Equal(sUser + " 1", TestSession.Scalar("SELECT B.LOGIN_NAME || ' ' || D.BOOK_RESOURCE FROM WBS_TASK_RESOURCE_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID WHERE B.TASK_ID = {0}::int", iRebarId.ToString()).ToString());
         }
 
         /// <summary>
