@@ -310,7 +310,7 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.eSuccess, oMail.GetMailList(1, 1, null, ref oOfObject));
             Assert.Equal("692821", oOfObject.Tables["MAIL_LIST"].Rows.Cast<System.Data.DataRow>().Single()["MAIL_ID"].ToString());
             Assert.Equal(CEnumerator.ReturnCode.eSuccess, oMail.GetMailList(1, 0, null, ref oOfObject));
-            Assert.Equal(2, oOfObject.Tables["MAIL_LIST"].Rows.Count);
+            Assert.Superset(new HashSet<string> { "692821", "692822" }, new HashSet<string>(oOfObject.Tables["MAIL_LIST"].Rows.Cast<System.Data.DataRow>().Select(r => r["MAIL_ID"].ToString())));
             Assert.Equal(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(2, 1, 14, ref oOfObject));
             Assert.Equal("Mailbox test 692822", oOfObject.Tables["MAIL_USER_INFO"].Rows.Cast<System.Data.DataRow>().Single()["SUBJECT"].ToString());
             Assert.Equal(CEnumerator.ReturnCode.eFailure, oMail.GetMailList(-1, 1, null, ref oOfObject));
