@@ -8,7 +8,7 @@ using ProjectProperties = Wrench_Shared.CEnumerator.Project.ProjectProperties;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageSystem, ManageArea, BulkImportArea, ManageOrderViewResources, ReleaseArea, RevokeArea).</summary>
+    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageUserRoles, ManageProjectUserGroup, ManageSystem, ManageArea, BulkImportArea, ManageOrderViewResources, ReleaseArea, RevokeArea).</summary>
     public class ProjectResourceTests
     {
         static DataTable Details(CProjects oProjects, CBaton oBaton, int iOrderId, ProjectProperties eProperty, string sTable)
@@ -122,14 +122,24 @@ namespace PelvaNix.Tests
             // A role held on the project (ManageUserRoles) is made a resource of area A1, once though given twice (PROJECTS
             // #11/#12/#10@CProjects.63); a role the user does not hold on the project is refused.
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (68323, 'G68323') RETURNING GROUP_CODE");
-            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 68323, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 68323, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ('ADMIN', {0}) RETURNING GROUP_CODE", asUsers[0]);
             DataSet oRoles = ProjectTests.ProjectInput(oProjects.GetSchemaManageUserRoles(), iOrderId);
-            DataRow oRole = oRoles.Tables["ADD_USER_ROLE"].NewRow();
-            oRole["PROCESS_ID"] = 1;
-            oRole["LOGIN_NAME"] = "ADMIN";
-            oRole["USER_GROUP_ID"] = 68323;
-            oRoles.Tables["ADD_USER_ROLE"].Rows.Add(oRole);
+            foreach (string sLogin in new[] { "ADMIN", asUsers[0] })
+            {
+                DataRow oRole = oRoles.Tables["ADD_USER_ROLE"].NewRow();
+                oRole["PROCESS_ID"] = 1;
+                oRole["LOGIN_NAME"] = sLogin;
+                oRole["USER_GROUP_ID"] = 68323;
+                oRoles.Tables["ADD_USER_ROLE"].Rows.Add(oRole);
+            }
             Assert.True(oProjects.ManageUserRoles(oRoles) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string Roles() => string.Join("|", Details(oProjects, oBaton, iOrderId, ProjectProperties.Members, "ORDER_GROUP_RESOURCE").Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()).OrderBy(s => s, System.StringComparer.Ordinal));
+            Assert.Equal(string.Join("|", new[] { "ADMIN", asUsers[0] }.OrderBy(s => s, System.StringComparer.Ordinal)), Roles());
+            // A user taken out of the group loses the role on the project (ManageProjectUserGroup, ManageProjects #2073); no name is refused.
+            TestSession.Query("DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = 68323 AND LOGIN_NAME = {0} RETURNING GROUP_CODE", asUsers[0]);
+            Assert.True(oProjects.ManageProjectUserGroup(asUsers[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("ADMIN", Roles());
+            Assert.Equal(ReturnCode.Failure, oProjects.ManageProjectUserGroup(""));
             string sFirstArea = oAreas.Select("AREA_CODE = 'A1'")[0]["ORD_AREA_ID"].ToString();
             DataSet AreaResource(int iGroup)
             {
