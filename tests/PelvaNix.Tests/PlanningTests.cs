@@ -320,6 +320,22 @@ namespace PelvaNix.Tests
             DataSet oList = null;
             Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")).OrderBy(s => s));
+            // A booking's plan dates and hours are changed through the update table of the same schema (it typed them as whole numbers,
+            // so no date could be given), read back by the list; a uniform spread with no week day is refused.
+            int iSecond = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_GROUP_BOOKING_ID FROM ORDER_GROUP_BOOKING WHERE ORDER_ID = {0}::int AND GROUP_ID = 21201", iOrderId.ToString()));
+            foreach (object oWeek in new object[] { DBNull.Value, 1 })
+            {
+                DataSet oChange = oProjects.GetSchemaManageResourceLoading();
+                oChange.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+                DataRow oRow = oChange.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].NewRow();
+                oRow["PROCESS_ID"] = 1; oRow["BOOKING_ID"] = iSecond; oRow["PLAN_START_DATE"] = new DateTime(2026, 3, 2); oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 3, 27);
+                oRow["BUDGETED_DURATION"] = 41.5m; oRow["DISTRIBUTION_INTERVAL"] = 0; oRow["WEEK"] = oWeek;
+                oChange.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows.Add(oRow);
+                Assert.True((oProjects.ManageResourceLoading(oChange) == ReturnCode.Success) == (oWeek != DBNull.Value), string.Join(" | ", oBaton.Messages));
+            }
+            Assert.Contains("The distribution setting of the booking is not valid: a uniform spread needs a week day (WEEK) from 0 to 6.", oBaton.Messages.Select(m => m.ToString()));
+            Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
+            Assert.Contains("21201 41.5", oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0.0")));
             // A role's actual hours on the project are read back by the role actual list and details.
             TestSession.Query("INSERT INTO ORDER_GROUP_ACTUAL (ORDER_GROUP_ACTUAL_ID, ORDER_ID, GROUP_ID, ACTUAL_DATE, ACTUAL_DURATION) VALUES (21200, {0}::int, 21200, '2026-03-02', 6) RETURNING ORDER_GROUP_ACTUAL_ID", iOrderId.ToString());
             Succeeded(oProjects.GetRoleActualDurationList(" AND ORDER_ID = " + iOrderId, ref oList), oBaton);
