@@ -185,6 +185,8 @@ namespace PelvaNix.Tests
             DataResponse oCriteria = oGateway.GetCheckListCriteria(new DataRequest { Token = sToken });
             Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA"], r => "Discipline".Equals(TestSession.Field(r, "DISPLAY_FIELD_NAME")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
             Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA_LOV"], r => "Civil".Equals(TestSession.Field(r, "LOV_VALUE")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
+            // A criteria filter whose condition has no data type is refused with the failure's text (SERVICE 1@CChecklist.19, which had none).
+            Assert.Equal(new[] { "The checklist criteria could not be read: The data type of a filter condition is not valid." }, oGateway.GetCheckListCriteria(new DataRequest { Token = sToken, filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = "0", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo } } }).ProcessDetails.SelectMany(d => d.Errors));
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));

@@ -589,7 +589,9 @@ namespace PelvaNix.Tests
                 Assert.Equal(iAlert < 2 ? "" : "The alert status of a routing entry is 0 (red) or 1 (green).", Messages(oBaton));
                 Assert.Equal("1", fnEntry("ALERT_STATUS"));
             }
-            // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error).
+            // Its user percentage and the note on it (USER_PERCENT_DESC, a column the routing history lacked: a database error); one over 100 is refused.
+            Assert.Equal(ReturnCode.Failure, fnUpdate(("PERCENT_USER_COMPLETED", "150")));
+            Assert.Equal("The percentage a user has completed of a routing entry is a whole number from 0 to 100.", Messages(oBaton));
             Assert.True(fnUpdate(("PERCENT_USER_COMPLETED", "40"), ("USER_PERCENT_DESC", "Half checked")) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("40.00/Half checked", fnEntry("PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC"));
             // Its check-out duration (WORKFLOW #1018@CWorkflow.31).
