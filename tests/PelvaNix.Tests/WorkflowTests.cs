@@ -498,6 +498,12 @@ namespace PelvaNix.Tests
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
+            // While its user has the document checked out, the entry is not closed (BIZ 31@CWorkflow.15, which had no text).
+            string sFile = Scalar("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 1, COUT_BY = 'ADMIN' WHERE FILE_ID = (SELECT D.FILE_ID FROM DOC_INFO D JOIN WF_RUN R ON R.OBJECT_ID = D.IDOC_ID WHERE R.RUN_ID = {0}) RETURNING FILE_ID", sRunId).ToString();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
+            Assert.Equal("The document, or a document of the task, is checked out by you: check it in before closing the routing entry.", Messages(oBaton));
+            Scalar("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 0, COUT_BY = NULL WHERE FILE_ID = {0}::int RETURNING FILE_ID", sFile);
+            oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
             Assert.Equal("1 1 0", Scalar("SELECT H.STATUS || ' ' || (H.CLOSED_ON IS NOT NULL)::int || ' ' || S.IS_ACTIVE FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGES S ON S.ROUTING_ID = H.ROUTING_ID AND S.ROUTING_SUB_ID = H.ROUTING_SUB_ID WHERE H.ROUTING_ID = {0} AND H.ROUTING_SUB_ID = {1}", oSent["ROUTING_ID"].ToString(), oSent["ROUTING_SUB_ID"].ToString()).ToString());
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
