@@ -61,6 +61,9 @@ namespace PelvaNix.Tests
             CopAttachment oTwice = new CopAttachment { OPERATION_ID = (int)CEnumerator.OperationType.Create, OBJECT_ID = 42000, OBJECT_TYPE = (int)CEnumerator.ObjectType.IntegratedFile, DESCRIPTION = "Measurement" };
             Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder }, copAttachments = new List<CopAttachment> { oTwice, oTwice } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "An attachment is given more than once.");
+            // So is one giving another certificate's reference number (ValidateUpdateCOP).
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[0], ORDER_ID = iOrder, COP_REF_NO = Detail(oIds[1], "COP_REF_NO").ToString() } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "Another certificate of payment already has this reference number.");
             DataResponse oLog = new DataResponse();
             Assert.True(oCOPs.GetCOPOperationLog(TestSession.Request(null, ("COP_ID", (long)oIds[0])), ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(new[] { 1, 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));

@@ -485,6 +485,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Null(oCost.GetPaymentCashFlowDetails(Request(sToken, aoMay.Take(2).ToArray()))?.DataList);
             Assert.Contains("date of the period", Said(oBaton));
+            oCost.GetVOWDReceivableCashFlowDetails(Request(sToken, aoMay.Take(2).ToArray()));
+            Assert.Contains("date of the period for the receivable cash flow details", Said(oBaton));
 
             oBaton.Messages.Clear();
             Assert.Null(oCost.GetVOWDCashFlow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1))))?.DataList);
