@@ -74,7 +74,8 @@ namespace Wrench_Shared
         /// <summary>FieldLenValidationMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum FieldLenValidationMessages
         {
-            FileRequired = 1,
+            // 1 is GeneralMessages.Exception, the caught failure CCost.48 reports in the same module: this refusal takes a number of its own.
+            FileRequired = 2,
         }
 
         /// <summary>Fields values as the callers name them; spellings of one name are aliases.</summary>
