@@ -239,6 +239,18 @@ namespace PelvaNix.Tests
                 classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 50100,
                     OBJECT_TYPE = (int)CEnumerator.Modules.BOM_MO_USAGE, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 0 } } } } });
             Assert.Contains("The product structure usage does not exist.", oUsage.ProcessDetails[0].Errors);
+            // A class with no characteristics is linked to an origin (its log names the class: BizLogic #30072) and read back; a second link of it is refused.
+            string sBare = Unique("Bare");
+            AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sBare } } }));
+            int iBare = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sBare));
+            Func<ProcessResponse> LinkToOrigin = () => new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 1,
+                    OBJECT_TYPE = (int)CEnumerator.Modules.DOC_ORGANIZATION, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iBare, OPERATION_ID = 1 } } } } });
+            Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV"); // (the link rebuilds them: README row 10)
+            AssertSucceeded(LinkToOrigin());
+            Assert.Contains(new GateWay.CCustomProperties().GetCustomCharClassObjectLinks(Request(sToken, ("OBJECT_ID", 1), ("OBJECT_TYPE", (int)CEnumerator.Modules.DOC_ORGANIZATION))).DataList["ObjectClassLink"],
+                r => Convert.ToInt32(Field(r, "CLASS_ID")) == iBare && Convert.ToInt32(Field(r, "OBJECT_TYPE")) == (int)CEnumerator.Modules.DOC_ORGANIZATION);
+            Assert.Equal((int)ReturnCode.Failure, LinkToOrigin().ProcessDetails[0].ProcessStatus);
         }
 
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>

@@ -902,3 +902,5 @@ SELECT U.WBS_ID, H.ORDER_ID, U.LOGIN_NAME, M.USER_NAME, U.WBS_PERMISSION, U.LAST
 FROM WBS_USERS U JOIN WBS_HEADER H ON H.WBS_ID = U.WBS_ID LEFT JOIN USER_MSTR M ON upper(M.LOGIN_NAME) = upper(U.LOGIN_NAME) WHERE U.WBS_ID = {0} ORDER BY U.LOGIN_NAME
 --#30015@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderSecurityDetails), batched after #30016: the rights users hold on the project of WBS {0} (OBJECT_USER_SECURITY, object type 490, Objects.PROJECT)
 SELECT S.* FROM OBJECT_USER_SECURITY S JOIN WBS_HEADER H ON H.ORDER_ID = S.OBJECT_ID WHERE S.OBJECT_TYPE = 490 AND H.WBS_ID = {0}
+--#30072 GET_CUST_CLASS_LST: the characteristic classes, whose names ManageCustomCharClassObjectLink logs for the classes it linked or took off (it picks them by CLASS_ID)
+SELECT CLASS_ID, CLASS_NAME FROM CUSTOM_CLASS_MSTR
