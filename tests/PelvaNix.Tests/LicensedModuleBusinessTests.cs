@@ -63,17 +63,22 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 48: Risk (the registers are made as the project creation makes them, SKIP_EDIT_SECURITY = 1)
+        #region Job 48: Risk (the registers are made as the project creation makes them, SKIP_EDIT_SECURITY = 1, but the first)
 
+        /// <summary>Job 48: without SKIP_EDIT_SECURITY (as from the UI) a register asks the Create right on risk objects.</summary>
         [Fact]
         public void Job48_CreatedRiskRegisterIsInTheRegisterList()
         {
             CBaton oBaton = SignedIn(9850);
             Order(985001, "T-RISK-1");
-            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
-            RiskRegister oRegister = new RiskRegister { ORDER_ID = 985001, RISK_REGISTER_REF_NO = "T-RBS-1", RISK_REGISTER_REMARKS = "Site risks", SKIP_EDIT_SECURITY = 1 };
+            CBaton oUser = PlanningTests.SignedInAs(81500, out string sUser, true);
+            CRiskManagement oRisk = new CRiskManagement(ref oUser);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 985001, RISK_REGISTER_REF_NO = "T-RBS-1", RISK_REGISTER_REMARKS = "Site risks" };
+            Assert.Equal(ReturnCode.Failure, oRisk.CreateRiskRegister(oRegister));
+            Assert.Contains("You have not been given the right to add on risk objects.", Messages(oUser));
 
-            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Risk, sUser, (int)CEnumerator.Masters.Security.Create);
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oUser));
             Assert.True(oRegister.RISK_REGISTER_ID > 0);
 
             DataResponse oList = oRisk.GetRiskRegisterList(new DataRequest());
