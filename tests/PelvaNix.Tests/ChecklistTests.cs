@@ -376,7 +376,8 @@ namespace PelvaNix.Tests
         /// Jobs 39/40 with rule texts: ManageObjectCustomProperty adds a characteristic of a class linked to documents as a field of the
         /// document table pair and builds the view CUSTOM_OBJECT_CHAR_DETAILS over the per-object-type tables (BIZLOGIC #73-#75), where a
         /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets
-        /// that value active again (#4/#14@CChecklist.13) and assigns not the one whose rule does not, read back through GetAssignedChecklists.
+        /// that value active again (#4/#14@CChecklist.13), assigns another whose rule it meets for the first time, and assigns not the one
+        /// whose rule does not, read back through GetAssignedChecklists.
         /// </summary>
         [Fact]
         public void ChecklistRulesOnCustomValuesAssignChecklists()
@@ -413,11 +414,11 @@ namespace PelvaNix.Tests
             Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("North", TestSession.Scalar("SELECT CL_AREA FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", iDoc.ToString()));
 
-            // Two checklists with a rule on the area each (CL_AREA = North and = South): the automatic assignment assigns the first only.
+            // Three checklists with a rule on the area each (CL_AREA = North, South, North): the automatic assignment assigns the first and third.
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
-            int[] aiChecklists = new int[2];
-            string[] asAreas = { "North", "South" };
-            for (int i = 0; i < 2; i++)
+            int[] aiChecklists = new int[3];
+            string[] asAreas = { "North", "South", "North" };
+            for (int i = 0; i < 3; i++)
             {
                 ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
                 TestSession.AssertSucceeded(oCreated);
@@ -430,15 +431,15 @@ namespace PelvaNix.Tests
                 TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
             }
             // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18).
-            // An automatic assignment of the first checklist that was taken off (inactive; written here: a first automatic assignment
-            // stops at GetFieldValue on CHECKLIST_ASSIGNMENT_HDR, which answers Failure where no assignment row stands, and the
-            // removal stops at CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13).
+            // An automatic assignment of the first checklist that was taken off (inactive; written here: the removal stops at
+            // CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13); the third, never
+            // assigned, gets a new assignment (not the first one's id left by the look-up before).
             TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, 0, {3}::int)",
                 aiChecklists[0].ToString(), iDoc.ToString(), "0", ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
                 { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 } } } }));
             DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
-            Assert.Equal(new[] { aiChecklists[0].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
+            Assert.Equal(new[] { aiChecklists[0].ToString() + " 1", aiChecklists[2].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))).OrderBy(s => s.Length).ThenBy(s => s));
         }
 
         /// <summary>A checklist made through the gateway by ADMIN, signed in as iLoginId and given the Create right on checklists.</summary>
