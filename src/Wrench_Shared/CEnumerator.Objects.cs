@@ -65,7 +65,10 @@ namespace Wrench_Shared
             BillOfQuantityProject = 49,
             BIZ_PERSONAL_FOLDER_RULE = 50,
             BIZPROJECTS = PROJECT,
-            BIZ_TRANSMITTAL = 52,
+            /// <summary>The user group a personal folder is published to: 52, as PublishChild (CPersonalFolder.13) and CProjects.120's order
+            /// access group read it. It stands in BIZ_TRANSMITTAL's place (52 in alphabetical order, now 658 in its place) so that the
+            /// order of values, and the names Mono gives the other values, stay as they were.</summary>
+            USER_GROUP_MSTR = 52,
             BIZ_WBS = 53,
             BKE_Bid = 54,
             BLANK_SPACE = 55,
@@ -792,7 +795,7 @@ namespace Wrench_Shared
             USER_GROUP = 656,
             UserGroup = USER_GROUP,
             UserGroupAdministrator = USER_GROUP,
-            USER_GROUP_MSTR = 658,
+            BIZ_TRANSMITTAL = 658,
             UserHyperLinkID = 659,
             UserLoginProfile = 660,
             USER_MGMT = 661,

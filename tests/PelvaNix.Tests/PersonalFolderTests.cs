@@ -205,8 +205,20 @@ namespace PelvaNix.Tests
             PersonalFolder oExtend = Folder(1, iTop);
             oExtend.personalFolderPublish = new List<PersonalFolderPublish> { new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Users, OBJECT_ID = Convert.ToInt32(sUser),
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 1L } } } };
+            int iGroup = Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            oExtend.personalFolderPublish.Add(new PersonalFolderPublish { OBJECT_TYPE = (int)CEnumerator.PersonalFolder.PersonalFolderNodeType.Groups, OBJECT_ID = iGroup,
+                objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 0L } } });
             ProcessDetail oExtended = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, extentToChild = true, personalfolder = new List<PersonalFolder> { oExtend } }).ProcessDetails.Single();
             Assert.True(oExtended.ProcessStatus == (int)CEnumerator.ReturnCode.PartialSuccess, string.Join(" | ", oExtended.Errors));
+            // The group publication (52) is written, and a folder made under the top one inherits it (CPersonalFolder.3); an unknown group is refused.
+            ProcessResponse oUnder = oGateway.PersonalFolderCreate(CreateRequest(sToken, iTop, Unique("Under")));
+            AssertSucceeded(oUnder);
+            Assert.Equal(iGroup.ToString(), Details(sToken, iTop, 6)["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
+            Assert.Equal(iGroup.ToString(), Details(sToken, oUnder.ObjectInfo.Single().ObjectId, 6)["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
+            oExtend.personalFolderPublish.RemoveAt(0);
+            oExtend.personalFolderPublish[0].OBJECT_ID = -5;
+            ProcessResponse oNoGroup = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oExtend } });
+            Assert.Contains("The group the folder is to be published to was not found.", oNoGroup.ProcessDetails.SelectMany(d => d.Errors));
             PersonalFolder oLink = Folder(1, iChild);
             oLink.personalFolderLink = new List<PersonalFolderLink> { new PersonalFolderLink { OBJECT_ID = 1 }, new PersonalFolderLink { OBJECT_ID = 2 } };
             AssertSucceeded(oGateway.PersonalFolderObjectLink(new PersonalFolderCreateLinkeRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oLink } }));
