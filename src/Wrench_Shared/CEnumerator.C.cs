@@ -378,7 +378,7 @@ namespace Wrench_Shared
         public static class ChangeManagement
         {
             public const int CHANGE_CR_FETCH_INVALID_ATT_DTLS = 16;
-            public const int GET_CR_DETAILS_FOR_VALIDATIONS = 17;
+            public const int GET_CR_DETAILS_FOR_VALIDATIONS = 48;
             public const int CHANGE_NOT_OWN_CR_ATTACHMNTS = 18;
             public const int CHANGE_CR_FETCH_INVALID_CMT_DTLS = 19;
             public const int CHANGE_NOT_OWN_CR_COMMNTS = 20;

@@ -108,6 +108,19 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Only a completed change request can be closed.");
+            // A part added by UpdateCR must be in the change request's project (CHANGEMANAGEMENT #17: its documents, DOC_INFO, and parts, PART_ORDER).
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (81781, {0}::int, 1, 'PARTS81781', 'Parts') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PART).ToString());
+            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (81780, {0}, 'Gear', 81781, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)CEnumerator.PartStatus.Approved).ToString());
+            CR oAdd = new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId }, cRObjects = new System.Collections.Generic.List<CRObject> { new CRObject { cRObjectDetails = new CRObjectDetails { OPERATION_ID = 0, OBJECT_ID = 81780, OBJECT_TYPE = (int)CEnumerator.Objects.PART, NEXT_USER_REV_NO_VALUE = "B", NEXT_USER_REV_NO_INDEX = "1" } } } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(oAdd));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The object is not in the project of the change request.");
+            TestSession.Query("INSERT INTO PART_ORDER (PART_ID, INT_REV_NO, ORDER_ID) VALUES (81780, 0, {0}::int) RETURNING PART_ID", iOrderId.ToString());
+            oBaton.Messages.Clear();
+            Assert.True(oChange.UpdateCR(oAdd) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 3 })), ref oResponse));
+            Assert.Equal("81780", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
             Assert.Equal(ReturnCode.Success, oChange.RemoveCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
             iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));

@@ -5,7 +5,7 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, STATUS, ORDER_ID, REMARKS, CREATED_BY FROM CR_MST WHERE CR_ID = {0}
 --#12 UpdateChangeRequest (UpdateCR): sets the header columns of SET list {0} on CR id {1}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
---#17 GET_CR_DETAILS_FOR_VALIDATIONS (ValidateUpdateCR): owner and project of CR id {0}
+--#48 GET_CR_DETAILS_FOR_VALIDATIONS (ValidateUpdateCR): owner and project of CR id {0}
 SELECT CR_ID, CREATED_BY, ORDER_ID, STATUS FROM CR_MST WHERE CR_ID = {0}
 --#2@CChangeManagement.7 FLUSH_CR (FlushCRWorkflow): sets the columns of SET list {0} (STATUS, SUBMITTED_ON, SUBMITTED_BY) on CR id {1}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
@@ -55,3 +55,6 @@ UPDATE CR_OBJECTS SET {0} WHERE CR_ID = {1}::int AND CR_OBJ_ID IN (SELECT CR_OBJ
 --#18 CR_LIST (GetCRList): the change requests with their header columns, {0} the caller's filter condition (empty or " AND (...)"), {1} the further columns the caller asks (empty or ",COLUMNS")
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, CR_MODE, STATUS, ORDER_ID, REMARKS, EXPECTED_COMP_DATE, CREATED_BY, CREATED_ON,
 LAST_EDITED_BY, LAST_EDITED_ON {1} FROM CR_MST WHERE 1 = 1 {0} ORDER BY CR_ID
+--#17 (ValidateUpdateCR): object {0} added to a change request, when it is in project {1}: a document of the project (DOC_INFO) or a part of it (PART_ORDER)
+SELECT IDOC_ID AS OBJECT_ID FROM DOC_INFO WHERE IDOC_ID = {0}::int AND ORDER_ID = {1}::int
+UNION SELECT PART_ID FROM PART_ORDER WHERE PART_ID = {0}::int AND ORDER_ID = {1}::int
