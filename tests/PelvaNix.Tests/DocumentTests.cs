@@ -1724,7 +1724,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// An edit that sets the revision requirement (REV_REQ 1, the 0/1 flag) on a new document checks that the next revision is
-        /// in the revision series given, and refuses it when it is not (BIZ_8_DOCUMENT 59); an edit of the series is logged.
+        /// in the revision series given, and refuses it when it is not (BIZ_8_DOCUMENT 59), else writes it; an edit of the series is logged.
         /// </summary>
         [Fact]
         public void RequiringARevisionOutsideTheSeriesIsRefused()
@@ -1761,6 +1761,17 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oDocument.UpdateDocument(oSeries) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("REV_SERIES_ID:First only to Other;", Scalar("SELECT DESCRIPTION FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE 'REV_SERIES_ID%'", oEdit["IDOC_ID"].ToString()));
+
+            // On a series that holds the next revision, sent as CChangeManagement.18 sends it (CAN_REVISE_FROM_CR 0), the flag is written.
+            Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (71581, 1, 'A') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            oUpdate.Tables["INPUT_MAIN"].Columns.Add("CAN_REVISE_FROM_CR", typeof(int));
+            oEdit["CAN_REVISE_FROM_CR"] = 0;
+            oEdit["REV_SERIES_ID"] = 71581;
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetDocumentDetails(Convert.ToInt32(oEdit["IDOC_ID"]), ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", oDetails.Tables["DOC_DETAILS"].Rows[0]["REV_REQ"].ToString());
         }
     }
 }
