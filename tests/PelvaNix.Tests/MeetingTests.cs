@@ -746,7 +746,7 @@ namespace PelvaNix.Tests
         {
             string sToken = TestSession.Open(72060);
             string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            OpenUser(72061, sParticipant);
+            string sParticipantToken = OpenUser(72061, sParticipant);
             int iOwnMinuteId, iOtherMinuteId;
             int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
             Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 3, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
@@ -764,6 +764,13 @@ namespace PelvaNix.Tests
             // A document attached already is refused, and the minute keeps its two.
             Assert.Contains("An item is already attached to the minutes.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach(new[] { 7206001 }) })));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iOwnMinuteId.ToString())));
+
+            // A removal (26) by another user of the meeting than the one who attached is refused; the attaching user removes one.
+            Minute oRemove = fnAttach(new[] { 7206002 });
+            oRemove.MinuteAttachment[0].OPERATION_ID = 26;
+            Assert.Contains("An item to be removed was attached to the minutes by another user.", Errors(Operate(sParticipantToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oRemove })));
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oRemove }));
+            Assert.Equal("7206001", Field(new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId }).DataList["MINUTES_ATTACHMENTS"].Single(), "OBJECT_ID").ToString());
 
             // A minute created with a document attached keeps the document's revision.
             Minute oNew = fnAttach(new[] { 7206002 });

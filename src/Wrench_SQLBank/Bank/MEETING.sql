@@ -303,3 +303,5 @@ WHERE A.MEETING_ID = {0} AND upper(A.ACTIONEE) = upper('{1}') ORDER BY C.COMMENT
 #3004
 --#68@CMeeting.32 GetMinuteDetailsForExternalResource MINUTES_COMMENTS: the comments on minute {0}, oldest first, GetMinutesDetails' text
 #3005
+--#1@CMeeting.31 ManageMinutesAttachment DELETE_MINUTES_ATTACHMENT_RELATIONSHIP: removes the item {1} of object type {2} from minute {0}
+DELETE FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0} AND OBJECT_ID = '{1}' AND OBJECT_TYPE = '{2}'

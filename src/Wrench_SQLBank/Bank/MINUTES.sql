@@ -12,3 +12,6 @@ SELECT A.OBJECT_ID, A.OBJECT_TYPE, D.DOC_NO AS OBJECT_NO FROM MEETING_MINUTES_AT
 WHERE A.MINUTES_ID = {0} AND A.OBJECT_TYPE = '0' AND D.IDOC_ID IN ({2})
 --#39@CMeeting.ScheduleEmail ValidateMinutesAttachment: login {1} as a user of meeting {0}
 SELECT MEETING_ID, LOGIN_NAME, USER_TYPE FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
+--#92@CMeeting.ScheduleEmail ValidateMinutesAttachment: IS_EXISTS 1 when one of the documents {1} (type {2}) or action items {3} (type {4}) given for removal from minute {0} (ids, comma separated; -1 for none) was attached by another user than {5} (CREATED_BY, the attaching user's id as CMeeting.16/.31 write it)
+SELECT CASE WHEN EXISTS (SELECT 1 FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0} AND COALESCE(CREATED_BY, '') <> '{5}'
+AND ((OBJECT_TYPE = '{2}' AND OBJECT_ID = ANY (string_to_array('{1}', ','))) OR (OBJECT_TYPE = '{4}' AND OBJECT_ID = ANY (string_to_array('{3}', ','))))) THEN 1 ELSE 0 END AS IS_EXISTS
