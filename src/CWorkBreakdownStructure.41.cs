@@ -588,7 +588,7 @@ namespace PelvaNix
                 // afterwards and the method returns FAILED.
                 for (int iIndex = 0; iIndex < oDsQueryResults.Tables[0].Rows.Count; iIndex++)
                 {
-                    int.TryParse(oDsQueryResults.Tables[0].Rows[iIndex]["TASK_ID"].ToString(), out iTaskId);
+                    int.TryParse(oDsQueryResults.Tables[0].DefaultView[iIndex]["TASK_ID"].ToString(), out iTaskId);
                     
                     var newRow = oDsDataSet.Tables["INPUT_MAIN"].NewRow();
 

@@ -1712,7 +1712,7 @@ namespace Wrench_Shared
         /// <summary>SQLObjectTypes values as the callers name them (GetCustomObjectTableName compares them with the object types its callers pass); spellings of one name are aliases.</summary>
         public enum SQLObjectTypes
         {
-            ActionMaster = 1,
+            ActionMaster = (int)Objects.TASK, // a task (an action): RemoveTask removes its custom properties under Objects.Task, from CUSTOM_TASK_CHAR_DETAILS
             BOMMaster = 2,
             ChangeNoteMaster = 3,
             ChangeRequestMaster = 4,

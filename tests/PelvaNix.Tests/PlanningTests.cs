@@ -195,10 +195,10 @@ namespace PelvaNix.Tests
         public void WBSIsLockedRevisedBaselinedCompletedReopenedAndRemoved()
         {
             CBaton oBaton = SignedInAs(21000, out string sUser);
+            int iEmptyWBSId = CreateProjectWithWBS(oBaton, sUser, 21003, 21000, TestSession.Unique("PLN"));
+            int iWBSId = WBSForTasks(oBaton, sUser, 21004, 21000, "PLN");
             GrantWBSRights(21001, sUser, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete, CEnumerator.Masters.Security.Revise);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            int iWBSId = CreateProjectWithWBS(oBaton, sUser, 21002, 21000, TestSession.Unique("PLN"));
-            int iEmptyWBSId = CreateProjectWithWBS(oBaton, sUser, 21003, 21000, TestSession.Unique("PLN"));
 
             DataSet oUpdate = null;
             oWBS.GetInputSchemaManageWBS(WBSOperations.UPDATE, ref oUpdate);
@@ -237,10 +237,13 @@ namespace PelvaNix.Tests
             DataTable oErrors = null;
             Succeeded(oWBS.ReviseWBS(iWBSId, "Scope grew", ref oErrors), oBaton);
             Assert.Equal(1, Convert.ToInt32(Header(oWBS, iWBSId)["WBS_REVNO"]));
-            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (21000, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
-                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
-            Assert.NotEqual(ReturnCode.Success, oWBS.ReviseWBS(iWBSId, "Again", ref oErrors));
-            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "The task has no genealogy level, so its rights cannot be checked.");
+            // Its tasks are made by ManageTask; the WBS is completed once CompleteTask has completed each of them.
+            Succeeded(CreateTask(oWBS, iWBSId, "Survey", 21010, out int iSurveyId), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Design", 21010, out int iDesignId), oBaton);
+            Succeeded(oWBS.CompleteTask(CompleteTaskInput(oWBS, iSurveyId)), oBaton);
+            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteWBS(iWBSId));
+            Assert.Contains("Every task of the work breakdown structure must be completed before it is completed.", oBaton.Messages.Select(m => m.ToString()));
+            Succeeded(oWBS.CompleteTask(CompleteTaskInput(oWBS, iDesignId)), oBaton);
 
             foreach (string sComment in new[] { "Plan of record", "After revision" })
             {
@@ -267,6 +270,11 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
             Assert.Null(Header(oWBS, iEmptyWBSId));
             Assert.NotNull(Header(oWBS, iWBSId));
+            // A WBS that holds tasks is removed with them (each through ManageTask's removal).
+            oRemove.Tables["INPUT_MAIN"].Rows[0]["WBS_ID"] = iWBSId;
+            Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
+            Assert.Null(Header(oWBS, iWBSId));
+            Assert.Equal(0L, TestSession.Scalar("SELECT count(*) FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()));
         }
 
         /// <summary>

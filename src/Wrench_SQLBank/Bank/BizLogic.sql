@@ -904,3 +904,59 @@ FROM WBS_USERS U JOIN WBS_HEADER H ON H.WBS_ID = U.WBS_ID LEFT JOIN USER_MSTR M 
 SELECT S.* FROM OBJECT_USER_SECURITY S JOIN WBS_HEADER H ON H.ORDER_ID = S.OBJECT_ID WHERE S.OBJECT_TYPE = 490 AND H.WBS_ID = {0}
 --#30072 GET_CUST_CLASS_LST: the characteristic classes, whose names ManageCustomCharClassObjectLink logs for the classes it linked or took off (it picks them by CLASS_ID)
 SELECT CLASS_ID, CLASS_NAME FROM CUSTOM_CLASS_MSTR
+--#92@CWorkBreakdownStructure.45 RemoveTask: task {0} and the tasks under it at any depth, the deepest first and task {0} last, with the columns the caller reads (PARENT_ID, TASK_ID, TASK_REVNO, WBS_REVNO, WBS_ID, the task's last run RUN_ID, DOC_NO, CLIENT_DOC_NO, VENDOR_DOC_NO)
+WITH RECURSIVE T AS (SELECT D.TASK_ID, D.PARENT_ID, D.WBS_ID, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION ALL SELECT C.TASK_ID, C.PARENT_ID, C.WBS_ID, T.DEPTH + 1 FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.WBS_ID = T.WBS_ID)
+SELECT D.PARENT_ID, D.TASK_ID, D.TASK_REVNO, H.WBS_REVNO, D.WBS_ID, (SELECT max(R.RUN_ID) FROM WF_RUN R WHERE R.OBJECT_ID = D.TASK_ID AND R.OBJECT_TYPE = 'TSK') AS RUN_ID, D.DOC_NO, D.CLIENT_DOC_NO, D.VENDOR_DOC_NO, D.TASK_NAME
+FROM T JOIN WBS_DETAILS D ON D.TASK_ID = T.TASK_ID LEFT JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID ORDER BY T.DEPTH DESC, D.SLNO DESC
+--#315@CWorkBreakdownStructure.45 RemoveTask: the files related to task {0} (WBS_TASK_RELATED_FILES), read before the batch takes the links away, so that their files are deleted after it
+SELECT FILE_ID FROM WBS_TASK_RELATED_FILES WHERE TASK_ID = {0} AND FILE_ID IS NOT NULL
+--#2011@CWorkBreakdownStructure.45 RemoveTask: the spread of the role bookings of task {0}
+DELETE FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION WHERE WBS_TASK_GROUP_BOOKING_ID IN (SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0})
+--#2012@CWorkBreakdownStructure.45 RemoveTask: the links of task {0} to its predecessors, and, with {1} 1, the links that name it as a predecessor
+DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} OR ({1} = 1 AND PRE_TASK_ID = {0})
+--#2007@CWorkBreakdownStructure.45 RemoveTask: the spread of the resource bookings of task {0}
+DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKING_ID IN (SELECT WBS_TASK_RESOURCE_BOOKING_ID FROM WBS_TASK_RESOURCE_BOOKING WHERE TASK_ID = {0})
+--#2047@CWorkBreakdownStructure.45 RemoveTask: the role bookings of task {0}
+DELETE FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}
+--#2046@CWorkBreakdownStructure.45 RemoveTask: the resource bookings of task {0}
+DELETE FROM WBS_TASK_RESOURCE_BOOKING WHERE TASK_ID = {0}
+--#2006@CWorkBreakdownStructure.45 RemoveTask: the actual effort of task {0} by role
+DELETE FROM WBS_TASK_GROUP_ACTUAL WHERE TASK_ID = {0}
+--#2014@CWorkBreakdownStructure.45 RemoveTask: the actual effort of task {0} by resource
+DELETE FROM WBS_TASK_RESOURCE_ACTUAL WHERE TASK_ID = {0}
+--#2030@CWorkBreakdownStructure.45 RemoveTask: the durations of the resources of task {0}
+DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = {0}
+--#2031@CWorkBreakdownStructure.45 RemoveTask: the attribute details of the rules of task {0}
+DELETE FROM WBS_TASK_RULES_DTL WHERE TASK_ID = {0}
+--#2032@CWorkBreakdownStructure.45 RemoveTask: the list values of the custom rules of task {0}
+DELETE FROM WBS_TASK_RULE_CUSTOM_LOV_DTLS WHERE TASK_ID = {0}
+--#2024@CWorkBreakdownStructure.45 RemoveTask: the custom rules of task {0}
+DELETE FROM WBS_TASK_RULE_CUSTOM_DTLS WHERE TASK_ID = {0}
+--#2023@CWorkBreakdownStructure.45 RemoveTask: the notifications of the rules of task {0}
+DELETE FROM WBS_TASK_RULE_NOTIFICATION WHERE TASK_ID = {0}
+--#2027@CWorkBreakdownStructure.45 RemoveTask: the date criteria of the rules of task {0}
+DELETE FROM WBS_RULE_DATE_CRITERIA WHERE TASK_ID = {0}
+--#2034@CWorkBreakdownStructure.45 RemoveTask: the rule sets of task {0}
+DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID = {0}
+--#2033@CWorkBreakdownStructure.45 RemoveTask: the progress balances of task {0}
+DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}
+--#2041@CWorkBreakdownStructure.45 RemoveTask: the rules of task {0}
+DELETE FROM WBS_TASK_RULES WHERE TASK_ID = {0}
+--#2051@CWorkBreakdownStructure.45 RemoveTask: the correspondence of task {0}
+DELETE FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0}
+--#2052@CWorkBreakdownStructure.45 RemoveTask: the event log of task {0}
+DELETE FROM WBS_TASK_EVENT_LOG WHERE TASK_ID = {0}
+--#2053@CWorkBreakdownStructure.45 RemoveTask: the users given access to task {0}
+DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0}
+--#2065@CWorkBreakdownStructure.45 RemoveTask: the objects (documents) linked to task {0}
+DELETE FROM WBS_OBJECTS WHERE TASK_ID = {0}
+--#1003@CWorkBreakdownStructure.45 RemoveTask: task {1} takes the SET list {0} (who removes it, and when), kept with the row by #3012
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
+--#3012@CWorkBreakdownStructure.45 RemoveTask: the row of task {1} is kept in WBS_DETAILS_DEL at revision {0} of its WBS, as RemoveWBS keeps a header in WBS_HEADER_DEL
+INSERT INTO WBS_DETAILS_DEL (TASK_ID, WBS_ID, WBS_REVNO, TASK_REVNO, PARENT_ID, SLNO, TASK_NAME, LAST_EDITED_BY, LAST_EDITED_ON) SELECT TASK_ID, WBS_ID, {0}, TASK_REVNO, PARENT_ID, SLNO, TASK_NAME, LAST_EDITED_BY, LAST_EDITED_ON FROM WBS_DETAILS WHERE TASK_ID = {1}
+--#2013@CWorkBreakdownStructure.45 RemoveTask: task {0} itself
+DELETE FROM WBS_DETAILS WHERE TASK_ID = {0}
+--#1022@CWorkBreakdownStructure.45 RemoveTask: the parent task {1} of a removed task takes the SET list {0} (back to not started, no progress or actual dates)
+UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
+--#1061@CWorkBreakdownStructure.45 RemoveTask: the tasks of WBS {0} after the removed task's place {1} move up one place
+UPDATE WBS_DETAILS SET SLNO = SLNO - 1 WHERE WBS_ID = {0} AND SLNO > {1}
