@@ -163,12 +163,17 @@ namespace PelvaNix.Tests
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once
-            // its tasks are done and the WBS Delete right (which its check asks) is granted (the task row is put in place directly, as PlanningTests does: tasks are job 24).
+            // CompleteTask has completed its task (made by ManageTask on a task node) and the WBS Delete right (which its check asks) is granted.
             int iWBSId = Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
-            TestSession.Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, TASK_REVNO, SLNO, PLAN_START_DATE, PLAN_FINISH_DATE, BUDGETED_DURATION, STATUS) VALUES (51001, {0}::int, 'Survey', 0, 1, '2026-03-02', '2026-03-06', 5, {1}::int) RETURNING TASK_ID",
-                iWBSId.ToString(), ((int)CEnumerator.WorkBreakdownStructure.TaskStatus.Completed).ToString());
-            PlanningTests.GrantWBSRights(51002, "ADMIN", CEnumerator.Masters.Security.Delete);
-            Assert.True(new CWorkBreakdownStructure(ref oBaton).CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (19010, {0}::int, 1, 'T19010', 'Tasks', 'T19010') RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (19010) RETURNING GENO_KEY");
+            PlanningTests.GrantTaskRights(51003, 19010, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
+            PlanningTests.GrantWBSRights(51002, "ADMIN", CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Survey", 19010, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotEqual(ReturnCode.Success, oWBS.CompleteWBS(iWBSId));
+            Assert.True(oWBS.CompleteTask(PlanningTests.CompleteTaskInput(oWBS, iTaskId)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oWBS.CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
             // A completed (closed) project's areas are not released (job 18).
@@ -242,7 +247,7 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.ArchiveProject(iSecond) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.NotNull(TestSession.Scalar("SELECT LAST_ARCHIVED_ON FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iSecond.ToString()));
 
-            // The first project's WBS now holds a task, which RemoveWBS (called by RemoveProject) does not take away: the second is removed.
+            // The second project is removed; the first stays.
             Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iSecond)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(0, OrdersNumbered(sSecond));
             Assert.Equal(1, OrdersNumbered(sFirst));
@@ -257,7 +262,8 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 17: RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask takes each task through
         /// ValidateRemoveTask (the task and the tasks under it, the WBS's remove-task right, each task's edit right, the WBS's lock):
-        /// a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the project, its WBS and the task stay.
+        /// a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the project, its WBS and the task stay;
+        /// unlocked, the project is removed with them.
         /// </summary>
         [Fact]
         public void ProjectWhoseWBSIsLockedIsNotRemovedWithItsTasks()
@@ -276,6 +282,12 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(1, PlanningTests.WBSCount(iOrderId));
             Assert.Equal(iTaskId.ToString(), TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
+            // Unlocked, the project is removed with its WBS and its task.
+            Assert.True(oWBS.LockUnlockWBS(new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 0 } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iOrderId)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails));
+            Assert.Equal(0, PlanningTests.WBSCount(iOrderId));
+            Assert.Null(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()));
         }
 
         /// <summary>
