@@ -583,8 +583,8 @@ namespace PelvaNix
 					}
 					else
 					{
-						// Queries that return no rows give Failure, and no workflow call is made.
-						iRetVal = Wrench_Shared.CEnumerator.ReturnCode.Failure;
+						// Queries that return no rows give NOTFOUND, as RefreshWorkflow_ToUsers answers them, and no workflow call is made.
+						iRetVal = Wrench_Shared.CEnumerator.ReturnCode.NOTFOUND;
 						return iRetVal;
 					}
 				}

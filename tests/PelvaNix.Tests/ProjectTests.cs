@@ -185,6 +185,9 @@ namespace PelvaNix.Tests
             oReopen.Tables["INPUT_MAIN"].Rows[0]["REOPEN_REMARKS"] = "More work";
             Assert.True(oProjects.ReopenProject(oReopen) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            // A project with no documents has no workflow to refresh: RefreshWorkflow answers NOTFOUND.
+            DataSet oRefresh = ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iFirst);
+            Assert.Equal(ReturnCode.NOTFOUND, oProjects.RefreshWorkflow(ref oRefresh));
             TestSession.Query("INSERT INTO PROJECT_TYPES (ORDER_TYPE_ID, ORDER_TYPE_NAME) VALUES (19001, 'Type 19001'), (19002, 'Type 19002') RETURNING ORDER_TYPE_ID");
             ReturnCode AddType(int iType)
             {
