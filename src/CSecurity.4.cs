@@ -62,6 +62,21 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, (int)CEnumerator.MessageBankTable.MsgError, null, 1));
                 }
 
+                // ALL_OPERATIONS (a numbering template's create) maps to no one field: it is every right of the type, Create, Edit,
+                // View and Delete, each read as its own action; the first that is not allowed answers for all.
+                if (tSecurityType.GetType().IsEnum && Array.Exists(Enum.GetNames(tSecurityType.GetType()), s => s == "ALL_OPERATIONS" && Enum.Parse(tSecurityType.GetType(), s).Equals(tSecurityType)))
+                {
+                    foreach (string sRight in new[] { "CREATE", "EDIT", "VIEW", "DELETE" })
+                    {
+                        eHasUserAccess = GetSecurityAccess(eSecurityLevel, (T)Enum.Parse(tSecurityType.GetType(), sRight, true), sLoginName, ref sMessage, iLevelRelatedId, iObjectId);
+                        if (eHasUserAccess != CEnumerator.SecurityAccess.Allow)
+                        {
+                            break;
+                        }
+                    }
+                    return eHasUserAccess;
+                }
+
                 // An empty or null field name means no rule is configured for this level and type.
                 // The method then returns None without opening a database connection. When a name
                 // is returned, it is also the result column read from every privilege query below.

@@ -168,7 +168,8 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref wDsInput, "GEN_NO", CEnumerator.DBManager.DataTypes.VARCHAR, wsSubmittalNo.ToString(),
                  CEnumerator.DBManager.DBOperators.EQUALS);
 
-                CSQLManager.MakeParm(ref wDsInput, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, ((int)CEnumerator.Modules.Submittal).ToString(),
+                // The generator records a number under its template's object type, a submittal's 39 (CNumberGenerator.10).
+                CSQLManager.MakeParm(ref wDsInput, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, ((int)CDBEnumManager.EnumObjectType.clsSubmittal).ToString(),
                  CEnumerator.DBManager.DBOperators.EQUALS);
 
                 // The template must be found by the reference number and the Submittal object
@@ -209,7 +210,7 @@ namespace PelvaNix
                 }
 
                 // update number generation status
-                _CNumberGenerator.UpdateNumberGenerationStatus(wsSubmittalNo, (int)CEnumerator.Modules.Submittal, wiKeyValue, false);
+                _CNumberGenerator.UpdateNumberGenerationStatus(wsSubmittalNo, (int)CDBEnumManager.EnumObjectType.clsSubmittal, wiKeyValue, false);
 
 
                 // Writes the new id back into the caller's dataset. AcceptChanges then marks those

@@ -173,7 +173,7 @@ namespace PelvaNix
                 /*Validate Gen No ID*/
                 dsInputProperty = new DataSet();
                 CSQLManager.MakeParm(ref dsInputProperty, "GEN_NO", DataTypes.STRING, sRefNo.ToString(), DBOperators.Equal_To);
-                CSQLManager.MakeParm(ref dsInputProperty, "OBJECT_TYPE", DataTypes.INTEGER, ((int)ObjectType.SUBMITTAL).ToString(), DBOperators.Equal_To);
+                CSQLManager.MakeParm(ref dsInputProperty, "OBJECT_TYPE", DataTypes.INTEGER, ((int)CDBEnumManager.EnumObjectType.clsSubmittal).ToString(), DBOperators.Equal_To);
                 oDbManager.GetFieldValue<int>("NGEN_NUMBER_DETAILS", "TEMPLATE_ID", ref iTemplateID, dsInputProperty);
 
 
@@ -199,7 +199,7 @@ namespace PelvaNix
                     oCDoc.CreateAutoReplicationRequest(iFileID);
                 }
 
-                oCNumberGenerator.UpdateNumberGenerationStatus(sRefNo, (int)ObjectType.SUBMITTAL, iNewId);
+                oCNumberGenerator.UpdateNumberGenerationStatus(sRefNo, (int)CDBEnumManager.EnumObjectType.clsSubmittal, iNewId);
                 #region Remove Existing File
                 if (iExistingFileID > 0)
                 {
@@ -590,7 +590,7 @@ namespace PelvaNix
                     oCDoc.DeleteFile(oDsData, false);
                 }
                 CNumberGenerator oCNumberGenerator = new CNumberGenerator(ref moBaton);
-                oCNumberGenerator.MarkDeletedNumbers(rfNo, (int)ObjectType.SUBMITTAL);
+                oCNumberGenerator.MarkDeletedNumbers(rfNo, (int)CDBEnumManager.EnumObjectType.clsSubmittal);
             }
             catch (Exception e)
             {

@@ -83,6 +83,25 @@ namespace PelvaNix.Tests
             return oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease);
         }
 
+        /// <summary>
+        /// A number the generator gives out for the object type (CNumberGenerator.10: 39 a submittal, 40 a package): an automatic block and a
+        /// template of that type made through their entries, starting at a random number so that runs do not meet.
+        /// </summary>
+        private static string GeneratedNumber(CBaton oBaton, int iObjectType)
+        {
+            Wrench_DataContract.Master.BlockMaster oBlock = new Wrench_DataContract.Master.BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("NO"), BLOCK_DESC = "Serial",
+                BLOCK_TYPE = (int)CEnumerator.NumberGenerator.BlockType.Autogenerate, DATA_TYPE = (int)CEnumerator.NumberGenerator.DataType.Numeric, LENGTH = 8 };
+            AssertSucceeded(new GateWay.CMaster().CreateBlockMaster(new Wrench_DataContract.Master.BlockMasterRequest { Token = oBaton.msToken, blockMaster = new List<Wrench_DataContract.Master.BlockMaster> { oBlock } }));
+            int iStart = new Random().Next(10000000, 90000000);
+            string sTemplateId = NumberingTests.Template(oBaton.msToken, Unique("TPL"), "Numbers", oBlock.BLOCK_ID, iStart, 99999999, iStart, iObjectType);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oInput = oGenerator.GetSchemaGenerateNumber();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+            oInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.True(oGenerator.GenerateNumber(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return oInput.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString();
+        }
+
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
@@ -601,11 +620,10 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            List<string> oNumbers = new List<string> { Unique("PKG").Replace(' ', '-'), Unique("PKG").Replace(' ', '-') };
+            // The package numbers are ones the number generator gave out for packages.
+            List<string> oNumbers = new List<string> { GeneratedNumber(oBaton, Package), GeneratedNumber(oBaton, Package) };
             foreach (string sNumber in oNumbers)
             {
-                // The package number is one the number generator gave out (NGEN_NUMBER_DETAILS, object type package).
-                Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
                 DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
                 Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 string sPackageId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
@@ -622,8 +640,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
             // So is a user planned to finish after the package's completion date (CPackage 51).
-            string sLate = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sLate, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sLate = GeneratedNumber(oBaton, Package);
             DataSet oLate = PackageInput(iOrderId, sLate, sDueOn);
             oLate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(20).ToString("yyyy-MM-dd");
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
@@ -712,8 +729,7 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            string sNumber = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sNumber = GeneratedNumber(oBaton, Package);
             DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
             // The lead reviewer is a user other than the initiator.
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
@@ -1077,10 +1093,12 @@ namespace PelvaNix.Tests
             return oDetach;
         }
 
-        /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>
-        private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, int iTemplateId, string sRefNo)
+        /// <summary>The number generator's object types of a submittal and a package.</summary>
+        private const int Submittal = (int)CDBEnumManager.EnumObjectType.clsSubmittal, Package = (int)CEnumerator.Precarve.ObjectType.PACKAGE;
+
+        /// <summary>A submittal of type SUB in the project under reference number sRefNo (one the generator gave out: GeneratedNumber).</summary>
+        private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, string sRefNo)
         {
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES ({0}, {1}, {2}) RETURNING TEMPLATE_ID", iTemplateId.ToString(), sRefNo, ((int)CEnumerator.Modules.Submittal).ToString());
             DataSet oInput = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CreateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", sRefNo, "Submittal " + sRefNo, "SUB", iOrderId, "", "", "");
@@ -1103,12 +1121,12 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
             CSubmittal oSubmittal = new CSubmittal(ref oBaton);
-            string sFirst = Unique("SB"), sSecond = Unique("SB");
+            string sFirst = GeneratedNumber(oBaton, Submittal), sSecond = GeneratedNumber(oBaton, Submittal);
 
-            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sFirst);
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, sFirst);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iFirstId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sSecond);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sSecond);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iSecondId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
             Assert.NotEqual(iFirstId, iSecondId);
@@ -1198,27 +1216,26 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, oDetails.Tables["FILE_DETAILS"].Rows.Count);
 
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
 
             // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.2).
             string sNotGiven = Unique("SUB");
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sNotGiven);
-            Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sNotGiven);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
 
             // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.121), and
             // takes him once he is one.
             Query("UPDATE ORDER_SETTINGS SET ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
             Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             // A recipient who is no user is sought among its resources (PROJECTS #6@CProjects.121): refused until he is one.
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "GONE31501", 0);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
@@ -1247,7 +1264,7 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
             CSubmittal oSubmittal = new CSubmittal(ref oBaton);
-            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 67620, Unique("SB"));
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"].ToString();
             DataSet oFiles = new DataSet();
@@ -1421,8 +1438,7 @@ namespace PelvaNix.Tests
             }
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            string sNumber = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sNumber = GeneratedNumber(oBaton, Package);
             DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
             oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";

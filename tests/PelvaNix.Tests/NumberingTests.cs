@@ -24,23 +24,31 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>Removing a block and changing a template are checked on the masters object type, which the administrator grants at master level.</summary>
-        private static void GrantOnMasters(string sToken, CEnumerator.Masters.Security eRight)
+        private static void GrantOnMasters(string sToken, params CEnumerator.Masters.Security[] aeRights)
         {
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle);
-            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, "ADMIN", (int)eRight);
+            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, "ADMIN", aeRights.Select(e => (int)e).ToArray());
         }
 
         /// <summary>
-        /// A one-block template written as CreateNumberingTemplate writes it (NGEN_TEMPLATE_MASTER, NGEN_TEMPLATE_DETAILS): the create
-        /// itself is refused at its rights check (NEUTRINO, ALL_OPERATIONS), which maps to no rights field.
+        /// A one-block template for the module (a number generator object type) made through ManageNumberingTemplate's create, which asks
+        /// ALL_OPERATIONS on the masters: every right of the type, granted first.
         /// </summary>
-        private static string Template(string sCode, string sDesc, string sBlockId, string sStart, string sEnd, string sNext)
+        public static string Template(string sToken, string sCode, string sDesc, object oBlockId, object oStart, object oEnd, object oNext, int iModule = 1)
         {
-            string sId = Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE, TEMPLATE_DESC, MODULE_ID, NO_OF_BLOCKS, LAST_EDITED_BY, LAST_EDITED_ON) SELECT GREATEST(COALESCE(MAX(TEMPLATE_ID), 0) + 1, (SELECT MAX(NEXT_NGEN_TEMPLATE_ID) FROM CONFIG_NGEN)), {0}, {1}, 1, 1, 'ADMIN', now() FROM NGEN_TEMPLATE_MASTER RETURNING TEMPLATE_ID", sCode, sDesc).ToString();
-            Scalar("INSERT INTO NGEN_TEMPLATE_DETAILS (TEMPLATE_ID, BLOCK_ID, POSITION, IS_INDEPENDENT, START_NO, END_NO, SEPERATOR, DISPLAY_ORDER, NEXT_NO) VALUES ({0}::integer, {1}::integer, 1, 1, NULLIF({2}, '')::integer, NULLIF({3}, '')::integer, '0', 1, NULLIF({4}, '')::integer) RETURNING TEMPLATE_ID", sId, sBlockId, sStart, sEnd, sNext);
-            return sId;
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.EDIT, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.DELETE);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, sCode, sDesc, iModule);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlockId, 1, 1, oStart, oEnd, 0, 1, null, null, oNext, null);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            return Scalar("SELECT TEMPLATE_ID FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_CODE = {0}", sCode).ToString();
         }
 
         [Fact]
@@ -150,16 +158,15 @@ namespace PelvaNix.Tests
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
             CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
 
+            // The create asks ALL_OPERATIONS on the masters (every right of the type); a second template with its code is refused.
+            string sCode = Unique("TPL");
+            string sTemplateId = Template(sToken, sCode, "Drawing numbers", oBlock.BLOCK_ID, 1, 9999, 1);
             DataSet oTemplate = null;
-            Assert.Equal(ReturnCode.Success, oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
-            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Drawing numbers", 1);
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, sCode, "Drawing numbers", 1);
             oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, 1, 9999, 0, 1, null, null, 1, null);
-            // The create is refused at its rights check and writes nothing; the template is then written as it writes it.
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given the right all", StringComparison.OrdinalIgnoreCase) && m.Message.EndsWith(" on masters objects."));
-            string sCode = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"].ToString();
-            Assert.Null(Scalar("SELECT TEMPLATE_ID FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_CODE = {0}", sCode));
-            string sTemplateId = Template(sCode, "Drawing numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");
+            Assert.Contains(oBaton.Messages, m => m.Message == "A numbering template with this code already exists.");
             DataResponse oList = new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken });
             Assert.Contains(oList.DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
             // A block used by a template is updated with its own type and data type (the check read their stored names as numbers), not with another type.
@@ -207,7 +214,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Update, ref oChange));
             Assert.Contains(oBaton.Messages, m => m.Message == "Numbers have been generated from the numbering template: it cannot be changed.");
             string sOtherCode = Unique("TPL");
-            string sOtherId = Template(sOtherCode, "Sheet numbers", oBlock.BLOCK_ID.ToString(), "1", "9999", "1");
+            string sOtherId = Template(sToken, sOtherCode, "Sheet numbers", oBlock.BLOCK_ID, 1, 9999, 1);
             oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"] = sOtherId;
             oChange.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"] = sOtherCode;
             oBaton.Messages.Clear();
@@ -242,7 +249,7 @@ namespace PelvaNix.Tests
                 blockPredefinedLov = new[] { "CIV", "MEC", "ELE", "INS" }.Select(s => new BlockPredefinedLov { LOV_VALUE = s, OPERATION_ID = (int)CEnumerator.PreDefinedOption.New }).ToList() };
             AssertSucceeded(CreateBlock(sToken, oBlock));
             Scalar("UPDATE NGEN_BLOCK_MASTER SET BLOCK_TYPE = 'Autogenerate', DATA_TYPE = 'PRE-DEFINED' WHERE BLOCK_ID = {0}::int RETURNING BLOCK_ID", oBlock.BLOCK_ID.ToString());
-            string sTemplateId = Template(Unique("TPL"), "Discipline numbers", oBlock.BLOCK_ID.ToString(), "1", "3", "2");
+            string sTemplateId = Template(sToken, Unique("TPL"), "Discipline numbers", oBlock.BLOCK_ID, 1, 3, 2);
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
@@ -286,12 +293,7 @@ namespace PelvaNix.Tests
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
             CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
-            DataSet oTemplate = null;
-            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
-            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Disciplines", 1);
-            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, 1, 1, null, null, 0, 1, null, null, null, null);
-            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate));
-            object oTemplateId = Template(oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_CODE"].ToString(), "Disciplines", oBlock.BLOCK_ID.ToString(), "", "", "");
+            object oTemplateId = Template(sToken, Unique("TPL"), "Disciplines", oBlock.BLOCK_ID, null, null, null);
 
             GrantOnMasters(sToken, CEnumerator.Masters.Security.VIEW);
             List<object> oListIds = new List<object>();
