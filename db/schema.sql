@@ -4025,6 +4025,10 @@ CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PR
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY, RISK_CAUSE_CODE varchar(100) NOT NULL);
 -- Job 36: who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
+-- Job 36: RegisterSubmittalFiles writes a submittal file's registration (REGISTERED_BY/ON, the registered FILE_ID and its document
+-- IDOC_ID, SUBMITTALS #6@CSubmittal.4) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
+ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS EXT_AGENCY_TRN_NO varchar(200);
+ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS REGISTERED_BY varchar(100), ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp, ADD COLUMN IF NOT EXISTS IDOC_ID integer;
 -- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
 -- Job 35 DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's

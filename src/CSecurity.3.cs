@@ -105,6 +105,9 @@ namespace PelvaNix
                         // Updating or detaching a submittal's files (ADD_OR_EDIT_SUBMITTALS) is the Edit right of the submittal object type,
                         // which attaching them (AttachSubmittalFiles) asks as EDIT_SUBMITTAL.
                         case nameof(CEnumerator.Submittal.Security.ADD_OR_EDIT_SUBMITTALS):
+                        // Registering a submittal's file from an existing file (RegisterSubmittalFiles) adds a file to the submittal, which
+                        // AttachSubmittalFiles asks as EDIT_SUBMITTAL: the same Edit right.
+                        case nameof(CEnumerator.Submittal.Security.ADD_FILE_FROM_EXISTING_FILE):
                         // Modifying an object (a package, a risk register) is its Edit right, as Masters.Security's Modify is EDIT;
                         // CheckModify (a checklist rule) and xModify (a snag group) are spellings of the same right.
                         case nameof(CEnumerator.Package.Security.Modify):

@@ -117,7 +117,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document registered in the project under genealogy node 2, as the host registers it (AddDocument).</summary>
-        private static int PutDocument(CBaton oBaton, int iOrderId)
+        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null)
         {
             Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
@@ -126,6 +126,11 @@ namespace PelvaNix.Tests
             CDocument oDocument = new CDocument(ref oBaton);
             DataSet oInput = DocumentTests.AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
+            if (sFileContent != null)
+            {
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, sFileContent);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("file").Replace(' ', '-') + ".txt";
+            }
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
@@ -1302,6 +1307,20 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // Its file is registered as a document's file (RegisterSubmittalFiles: ADD_FILE_FROM_EXISTING_FILE is the submittal's Edit right;
+            // SUBMITTALS #6@CSubmittal.4), read back by GetSubmittalDetails; a file registered already is refused.
+            string sSubmittalFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
+            string sDocFileId = Scalar("SELECT FILE_ID::text FROM DOC_INFO WHERE IDOC_ID = {0}::int", PutDocument(oBaton, iOrderId, "registered drawing list").ToString()).ToString();
+            DataSet oRegister = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister));
+            oRegister.Tables["INPUT_MAIN"].Rows.Add("1", sId, sSubmittalFileId, sDocFileId);
+            oBaton.Messages.Clear();
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sDocFileId, oDetails.Tables["FILE_DETAILS"].Rows[0]["FILE_ID"].ToString());
+            Assert.Equal("ADMIN", oDetails.Tables["FILE_DETAILS"].Rows[0]["REGISTERED_BY"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister));
+            Assert.Contains("The submittal file has already been replaced.", Messages(oBaton));
             // Nor a new file (BizLogic 15@CSubmittal.9, UPLOAD_NOT_ALLOWED).
             Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
             Assert.Contains("Files cannot be attached to a submitted submittal", Messages(oBaton));

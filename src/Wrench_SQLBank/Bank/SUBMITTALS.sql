@@ -33,3 +33,5 @@ DELETE FROM SUBMITTAL_RECIPIENTS WHERE SUBMITTAL_ID = {0}
 DELETE FROM SUBMITTAL_MST WHERE SUBMITTAL_ID = {0}
 --#18@CSubmittal.6 UpdateSubmittal: the e-mail addresses of the recipients of submittal {0} other than its editor {1}, for the editor's address book
 SELECT U.EMAIL_ADDRESS FROM SUBMITTAL_RECIPIENTS R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE R.SUBMITTAL_ID = {0} AND U.LOGIN_NAME <> '{1}' AND coalesce(U.EMAIL_ADDRESS, '') <> ''
+--#6@CSubmittal.4 RegisterSubmittalFiles: file {2} of submittal {1} takes the SET list {0} (REGISTERED_BY/ON and the FILE_ID and IDOC_ID of the document it is registered as)
+UPDATE SUBMITTAL_DET SET {0} WHERE SUBMITTAL_ID = {1} AND SUBMITTAL_FILE_ID = {2}
