@@ -722,8 +722,15 @@ namespace PelvaNix.Tests
             Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT (SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}::int)", sFirstId).ToString());
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[1]).ToString());
-            // The workspace's failed-work list stops at its own unwritten query (PACKAGE #1@CPackage.7), not at another caller's text.
-            Assert.Contains("no query 1 for module PACKAGE", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 1, 10)).Message);
+            // The second is in its creator's workspace, among the packages no other user is assigned to (PACKAGE #10/#11@CPackage.7), the deleted one
+            // not; nothing was rejected (#1) and none is submitted (#8).
+            DataSet oWorkspace = oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnassignedWork, "PACKAGE_ID, PACKAGE_NUMBER, CREATED_BY", 1, 1000, 1);
+            List<string> oListed = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["PACKAGE_NUMBER"].ToString()).ToList();
+            Assert.Contains(oNumbers[1], oListed);
+            Assert.DoesNotContain(oNumbers[0], oListed);
+            Assert.Equal(oListed.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+            Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
+            Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnapprovedPackages, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
         }
 
         /// <summary>

@@ -10,3 +10,13 @@ UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE ORDER_ID = {1} AND TRANS_TYPE_CODE 
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
 --#12@CPackage.7 GetNextPackageSubId (UpdatePackageSubId): package {1} takes the SET list {0} (its next package user sub id raised by one)
 UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
+--#1@CPackage.7 GetPackageWorkspace (GetFailedPackages): the packages in whose current version user {0} gave the approval result {1} (Rejected)
+SELECT H.* FROM PACKAGE_HDR H WHERE EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND U.RESPONSE = {1})
+--#8@CPackage.7 GetPackageWorkspace (GetUnapprovedPackages): the packages in the statuses {2} (a list) in whose current version user {0} is a user with the approval result {1} (Pending) or none yet
+SELECT H.* FROM PACKAGE_HDR H WHERE H.STATUS IN ({2}) AND EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND coalesce(U.RESPONSE, {1}) = {1})
+--#9@CPackage.7 GetPackageWorkspace (GetUnapprovedPackagesCount): how many packages #8 lists for the same user, result and statuses (TOTAL_COUNT)
+SELECT COUNT(*) AS TOTAL_COUNT FROM PACKAGE_HDR H WHERE H.STATUS IN ({2}) AND EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND coalesce(U.RESPONSE, {1}) = {1})
+--#10@CPackage.7 GetPackageWorkspace (GetUnassignedPackages): the packages user {0} created that no user other than their creator is assigned to in their current version
+SELECT H.* FROM PACKAGE_HDR H WHERE upper(H.CREATED_BY) = upper('{0}') AND NOT EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) <> upper('{0}'))
+--#11@CPackage.7 GetPackageWorkspace (GetUnassignedPackagesCount): how many packages #10 lists for user {0} (TOTAL_COUNT)
+SELECT COUNT(*) AS TOTAL_COUNT FROM PACKAGE_HDR H WHERE upper(H.CREATED_BY) = upper('{0}') AND NOT EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) <> upper('{0}'))
