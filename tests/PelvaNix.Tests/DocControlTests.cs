@@ -83,6 +83,25 @@ namespace PelvaNix.Tests
             return oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oRelease);
         }
 
+        /// <summary>
+        /// A number the generator gives out for the object type (CNumberGenerator.10: 39 a submittal, 40 a package): an automatic block and a
+        /// template of that type made through their entries, starting at a random number so that runs do not meet.
+        /// </summary>
+        private static string GeneratedNumber(CBaton oBaton, int iObjectType)
+        {
+            Wrench_DataContract.Master.BlockMaster oBlock = new Wrench_DataContract.Master.BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("NO"), BLOCK_DESC = "Serial",
+                BLOCK_TYPE = (int)CEnumerator.NumberGenerator.BlockType.Autogenerate, DATA_TYPE = (int)CEnumerator.NumberGenerator.DataType.Numeric, LENGTH = 8 };
+            AssertSucceeded(new GateWay.CMaster().CreateBlockMaster(new Wrench_DataContract.Master.BlockMasterRequest { Token = oBaton.msToken, blockMaster = new List<Wrench_DataContract.Master.BlockMaster> { oBlock } }));
+            int iStart = new Random().Next(10000000, 90000000);
+            string sTemplateId = NumberingTests.Template(oBaton.msToken, Unique("TPL"), "Numbers", oBlock.BLOCK_ID, iStart, 99999999, iStart, iObjectType);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oInput = oGenerator.GetSchemaGenerateNumber();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, 0);
+            oInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
+            Assert.True(oGenerator.GenerateNumber(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            return oInput.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString();
+        }
+
         /// <summary>A right on an object type, granted to ADMIN at master level as ManageSecurity grants it.</summary>
         private static void Grant(CBaton oBaton, CEnumerator.Objects eObject, int iRight)
         {
@@ -98,7 +117,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document registered in the project under genealogy node 2, as the host registers it (AddDocument).</summary>
-        private static int PutDocument(CBaton oBaton, int iOrderId)
+        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null)
         {
             Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
@@ -107,6 +126,11 @@ namespace PelvaNix.Tests
             CDocument oDocument = new CDocument(ref oBaton);
             DataSet oInput = DocumentTests.AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
+            if (sFileContent != null)
+            {
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, sFileContent);
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("file").Replace(' ', '-') + ".txt";
+            }
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
@@ -601,11 +625,10 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            List<string> oNumbers = new List<string> { Unique("PKG").Replace(' ', '-'), Unique("PKG").Replace(' ', '-') };
+            // The package numbers are ones the number generator gave out for packages.
+            List<string> oNumbers = new List<string> { GeneratedNumber(oBaton, Package), GeneratedNumber(oBaton, Package) };
             foreach (string sNumber in oNumbers)
             {
-                // The package number is one the number generator gave out (NGEN_NUMBER_DETAILS, object type package).
-                Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
                 DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
                 Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 string sPackageId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
@@ -622,8 +645,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
             // So is a user planned to finish after the package's completion date (CPackage 51).
-            string sLate = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sLate, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sLate = GeneratedNumber(oBaton, Package);
             DataSet oLate = PackageInput(iOrderId, sLate, sDueOn);
             oLate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(20).ToString("yyyy-MM-dd");
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
@@ -694,8 +716,21 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
             Assert.Equal("Only the administrator can delete a package that is not a draft.", Messages(oOther));
             Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());            // The workspace's failed-work list stops at its own unwritten query (PACKAGE #1@CPackage.7), not at another caller's text.
-            Assert.Contains("no query 1 for module PACKAGE", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 1, 10)).Message);
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            // The administrator deletes it (Package_Update #2001-#2007: its documents, users, transmittal users, log and header); the second stays.
+            oBaton.Messages.Clear();
+            Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT (SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}::int)", sFirstId).ToString());
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[1]).ToString());
+            // The second is in its creator's workspace, among the packages no other user is assigned to (PACKAGE #10/#11@CPackage.7), the deleted one
+            // not; nothing was rejected (#1) and none is submitted (#8).
+            DataSet oWorkspace = oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnassignedWork, "PACKAGE_ID, PACKAGE_NUMBER, CREATED_BY", 1, 1000, 1);
+            List<string> oListed = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["PACKAGE_NUMBER"].ToString()).ToList();
+            Assert.Contains(oNumbers[1], oListed);
+            Assert.DoesNotContain(oNumbers[0], oListed);
+            Assert.Equal(oListed.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
+            Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
+            Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnapprovedPackages, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
         }
 
         /// <summary>
@@ -712,8 +747,7 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            string sNumber = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sNumber = GeneratedNumber(oBaton, Package);
             DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
             // The lead reviewer is a user other than the initiator.
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
@@ -1077,10 +1111,12 @@ namespace PelvaNix.Tests
             return oDetach;
         }
 
-        /// <summary>A submittal of type SUB in the project, its reference number reserved for submittals under template iTemplateId (as numbering reserves it).</summary>
-        private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, int iTemplateId, string sRefNo)
+        /// <summary>The number generator's object types of a submittal and a package.</summary>
+        private const int Submittal = (int)CDBEnumManager.EnumObjectType.clsSubmittal, Package = (int)CEnumerator.Precarve.ObjectType.PACKAGE;
+
+        /// <summary>A submittal of type SUB in the project under reference number sRefNo (one the generator gave out: GeneratedNumber).</summary>
+        private static DataSet SubmittalInput(CSubmittal oSubmittal, int iOrderId, string sRefNo)
         {
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES ({0}, {1}, {2}) RETURNING TEMPLATE_ID", iTemplateId.ToString(), sRefNo, ((int)CEnumerator.Modules.Submittal).ToString());
             DataSet oInput = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.CreateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", sRefNo, "Submittal " + sRefNo, "SUB", iOrderId, "", "", "");
@@ -1103,12 +1139,12 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
             CSubmittal oSubmittal = new CSubmittal(ref oBaton);
-            string sFirst = Unique("SB"), sSecond = Unique("SB");
+            string sFirst = GeneratedNumber(oBaton, Submittal), sSecond = GeneratedNumber(oBaton, Submittal);
 
-            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sFirst);
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, sFirst);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iFirstId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31500, sSecond);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sSecond);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             int iSecondId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"]);
             Assert.NotEqual(iFirstId, iSecondId);
@@ -1198,27 +1234,26 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(0, oDetails.Tables["FILE_DETAILS"].Rows.Count);
 
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sFirst);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sFirst);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
 
             // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.2).
             string sNotGiven = Unique("SUB");
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, sNotGiven);
-            Query("DELETE FROM NGEN_NUMBER_DETAILS WHERE GEN_NO = {0} RETURNING TEMPLATE_ID", sNotGiven);
+            oInput = SubmittalInput(oSubmittal, iOrderId, sNotGiven);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
 
             // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.121), and
             // takes him once he is one.
             Query("UPDATE ORDER_SETTINGS SET ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
             Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             // A recipient who is no user is sought among its resources (PROJECTS #6@CProjects.121): refused until he is one.
-            oInput = SubmittalInput(oSubmittal, iOrderId, 31501, Unique("SB"));
+            oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "GONE31501", 0);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
@@ -1247,7 +1282,7 @@ namespace PelvaNix.Tests
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
             Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES (31500, 'SUB', 'Submittal', 1) ON CONFLICT DO NOTHING RETURNING TRANS_TYPE_ID");
             CSubmittal oSubmittal = new CSubmittal(ref oBaton);
-            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, 67620, Unique("SB"));
+            DataSet oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
             string sId = oInput.Tables["INPUT_MAIN"].Rows[0]["SUBMITTAL_ID"].ToString();
             DataSet oFiles = new DataSet();
@@ -1279,6 +1314,20 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
+            // Its file is registered as a document's file (RegisterSubmittalFiles: ADD_FILE_FROM_EXISTING_FILE is the submittal's Edit right;
+            // SUBMITTALS #6@CSubmittal.4), read back by GetSubmittalDetails; a file registered already is refused.
+            string sSubmittalFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
+            string sDocFileId = Scalar("SELECT FILE_ID::text FROM DOC_INFO WHERE IDOC_ID = {0}::int", PutDocument(oBaton, iOrderId, "registered drawing list").ToString()).ToString();
+            DataSet oRegister = null;
+            Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister));
+            oRegister.Tables["INPUT_MAIN"].Rows.Add("1", sId, sSubmittalFileId, sDocFileId);
+            oBaton.Messages.Clear();
+            Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sDocFileId, oDetails.Tables["FILE_DETAILS"].Rows[0]["FILE_ID"].ToString());
+            Assert.Equal("ADMIN", oDetails.Tables["FILE_DETAILS"].Rows[0]["REGISTERED_BY"].ToString());
+            Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister));
+            Assert.Contains("The submittal file has already been replaced.", Messages(oBaton));
             // Nor a new file (BizLogic 15@CSubmittal.9, UPLOAD_NOT_ALLOWED).
             Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
             Assert.Contains("Files cannot be attached to a submitted submittal", Messages(oBaton));
@@ -1421,8 +1470,7 @@ namespace PelvaNix.Tests
             }
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
-            string sNumber = Unique("PKG").Replace(' ', '-');
-            Query("INSERT INTO NGEN_NUMBER_DETAILS (TEMPLATE_ID, GEN_NO, OBJECT_TYPE) VALUES (-1, {0}, {1}) RETURNING TEMPLATE_ID", sNumber, ((int)CEnumerator.Precarve.ObjectType.PACKAGE).ToString());
+            string sNumber = GeneratedNumber(oBaton, Package);
             DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
             oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
