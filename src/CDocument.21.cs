@@ -69,8 +69,9 @@ namespace PelvaNix
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParam, "ASSOCIATION_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.Int, Convert.ToString((int)Wrench_Shared.CEnumerator.Association.AssociationType.Spector), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
                 // Only DBError aborts here. Any other result, such as no matching association row,
                 // leaves iAutoAttach at 0, so nothing is inserted and the method ends with
-                // NoRecords.
-                if (oDBManager.GetFieldValue<int>("DOC_INFO_ASSO", "AUTO_ATTACH", ref iAutoAttach, oDsParam) == Wrench_Shared.CEnumerator.ReturnCode.DBError)
+                // NoRecords. GetFieldValue answers no row with Failure, which DBError aliases, so a
+                // failure counts as DBError only where a matching row exists.
+                if (oDBManager.GetFieldValue<int>("DOC_INFO_ASSO", "AUTO_ATTACH", ref iAutoAttach, oDsParam) == Wrench_Shared.CEnumerator.ReturnCode.DBError && oDBManager.GetRowCount("DOC_INFO_ASSO", "AUTO_ATTACH", oDsParam) > 0)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.DocumentObject, (int)Wrench_Shared.CEnumerator.Messages.ModuleError));
                     return eReturnCode;

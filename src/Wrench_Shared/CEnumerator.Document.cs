@@ -1408,6 +1408,9 @@ namespace Wrench_Shared
                 ViewWorkInProgress = 161,
                 ViewTransmittalReleased = 162,
                 ViewWorkFlowCompleted = 163,
+                // The right to handle obsolete documents (CAN_HANDLE_OBSELETE, which CSecurity.2 asks of every action on an obsolete
+                // document, Revoke's too), granted by the name CSecurity.3 maps (SecurityTypes.HandleObsolete).
+                HandleObsolete = 164,
             }
             /// <summary>SessionFileOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum SessionFileOperations

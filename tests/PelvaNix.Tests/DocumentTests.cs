@@ -1224,6 +1224,8 @@ namespace PelvaNix.Tests
         {
             CDocument oDocument = SignedIn(40000, out CBaton oBaton);
             DataSet oAdd = AddInput(oDocument, Unique("REL").Replace(' ', '-'));
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "released sheet");
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("released").Replace(' ', '-') + ".txt";
             Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
             int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
 
@@ -1271,6 +1273,16 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
             Query("UPDATE DOC_INFO SET REV_SERIES_ID = NULLIF({1}, '')::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString(), sSeries);
             Assert.Contains("The revision series of the document has no next revision.", Messages(oBaton));
+            // Revised: the released revision is kept with the revise comment (BIZLOGIC #3001@CDocument.20) and the document is
+            // work in progress at its next revision; GetDocumentRevisions shows both, and the revise is logged on the one it left.
+            oBaton.Messages.Clear();
+            DataSet oRevise = ReviseInput(oDocument, iDocId);
+            oRevise.Tables["INPUT_MAIN"].Rows[0]["REVISION_COMMENTS"] = "For the next issue";
+            Assert.True(oDocument.Revise(oRevise, false, false) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "0/12/0/For the next issue", "1/0/1/" }, oRevisions.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["INT_REV_NO"] + "/" + r["DOC_STATUS"] + "/" + r["IS_CURRENT"] + "/" + r["REVISION_REMARKS"]));
+            Assert.Equal("Document revised.", Scalar("SELECT DESCRIPTION FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0} AND INT_REV_NO = 0 AND OPERATION_TYPE = {1}", iDocId.ToString(), ((int)CEnumerator.Document.Operations.REVISE).ToString()));
+            Assert.True(oDocument.Release(oRelease, ref oErrors) == ReturnCode.Success, Messages(oBaton));
 
             DataSet oRevoke = oDocument.GetSchemaRevoke();
             oRevoke.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "revoked");

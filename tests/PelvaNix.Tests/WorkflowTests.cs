@@ -312,9 +312,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
-        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId)
+        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId, Action<CDocument, DataSet> fnAdd = null)
         {
-            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(iLoginId);
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(iLoginId, fnAdd);
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
@@ -344,7 +344,8 @@ namespace PelvaNix.Tests
         [Fact]
         public void ObsoleteFlushesTheDocumentsRunningWorkflow()
         {
-            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63700);
+            // Registered without its file (IS_PHYSICAL_FILE_AVAILABLE 0), as the revise of Revoke then makes the new revision's file record.
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(63700, (d, a) => a.Tables["INPUT_MAIN"].Rows[0]["IS_PHYSICAL_FILE_AVAILABLE"] = 0);
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.Obsolete);
             oBaton.Messages.Clear();
             DataSet oObsolete = oDocument.GetSchemaObsolete();
@@ -370,6 +371,20 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oDocument.Obsolete(oObsolete));
             Assert.Contains("released or obsoleted", Messages(oBaton));
+
+            // Revoked (with the right to handle obsolete documents on the node, the one right CSecurity.2 asks of an obsolete
+            // document), it is revised back to the status it had when made obsolete: both revisions are listed, the obsolete one
+            // kept with the revoke's comment.
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.Obsolete, (int)CEnumerator.Document.Security.HandleObsolete);
+            DataSet oRevoke = oDocument.GetSchemaRevoke();
+            oRevoke.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "Needed again");
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.Revoke(oRevoke) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "0/" + (int)CEnumerator.Document.Status.Obsolete + "/0", "1/" + oDetails.Tables["DOC_DETAILS"].Rows[0]["STATUS_ON_OBSOLETE"] + "/1" }, oRevisions.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["INT_REV_NO"] + "/" + r["DOC_STATUS"] + "/" + r["IS_CURRENT"]));
+            Assert.StartsWith("Revoked from obsolete status", oRevisions.Tables["DOC_DETAILS"].Rows[0]["REVISION_REMARKS"].ToString());
+            Assert.Equal("Needed again", Scalar("SELECT REVOKE_COMMENTS FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
         }
 
         [Fact]

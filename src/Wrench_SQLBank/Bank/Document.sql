@@ -391,3 +391,6 @@ SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#409@CDocument.50 ValidateDocumentProperties (a web correspondence): the parents the correspondence of document {0} is linked under (DOC_CORRESPONDENCE_DET
 --   rows, as LinkCorrespondence writes them), read as decimal and counted against the links the request adds and removes
 SELECT T.PARENT_CORR_ID::numeric AS PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = T.CORR_ID WHERE C.IDOC_ID = {0} AND T.PARENT_CORR_ID > 0
+--#1003@CDocumentDelete UpdateAssoStatusInDocument: the document takes the association status (DOC_INFO.ASSOCIATION_STATUS, the flags of what it holds) of its primary reference, the document its default association (IS_DEFAULT 1, as UpdateAssoDocument sets it) names; a document without one keeps its own ({0} IDOC_ID)
+UPDATE DOC_INFO SET ASSOCIATION_STATUS = P.ASSOCIATION_STATUS FROM DOC_INFO_ASSO A JOIN DOC_INFO P ON P.IDOC_ID = A.DOC_ID_ASSO
+WHERE DOC_INFO.IDOC_ID = {0} AND A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.IS_DEFAULT = 1

@@ -57,3 +57,9 @@ SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
 --#2045@CDocument.61 UpdateDocument: the parties (external recipients) of correspondence {0} removed, before the recipients given are written
 DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0}
+--#6@CDocument.CreateDocUserOriginAccess_sae CheckDocEscalation (a document, DocTypes.DOCUMENT, as Revise asks access allowed on revise): the origins that shared the file of the revision the document left and do not share its current file yet, to be given it with the same share type ({0} IDOC_ID, {1} user id)
+SELECT D.FILE_ID, O.ORIGIN_ID, O.SHARE_TYPE FROM DOC_INFO D JOIN DOC_INFO_REV R ON R.IDOC_ID = D.IDOC_ID AND R.INT_REV_NO = D.INT_REV_NO - 1 AND R.IS_DELETED = 0
+JOIN FILE_ORIGIN O ON O.FILE_ID = R.FILE_ID WHERE D.IDOC_ID = {0} AND D.FILE_ID IS NOT NULL AND NOT EXISTS (SELECT 1 FROM FILE_ORIGIN X WHERE X.FILE_ID = D.FILE_ID AND X.ORIGIN_ID = O.ORIGIN_ID)
+--#1@CDocument.CreateDocUserOriginAccess_sae AddFileOriginDocument: the origin of the user (by login name) is given the document's current file as its owner (Origin.ShareType.BPO 1), once ({0} IDOC_ID, {1} login name, {2} the document id the caller reserves, which no column here keeps)
+INSERT INTO FILE_ORIGIN (FILE_ID, ORIGIN_ID, SHARE_TYPE, SHARED_ON, SHARED_BY) SELECT D.FILE_ID, U.ORIGIN_ID, 1, getdate(), U.USER_ID FROM DOC_INFO D JOIN USER_MSTR U ON U.LOGIN_NAME = '{1}'
+WHERE D.IDOC_ID = {0} AND D.FILE_ID IS NOT NULL AND U.ORIGIN_ID IS NOT NULL AND NOT EXISTS (SELECT 1 FROM FILE_ORIGIN X WHERE X.FILE_ID = D.FILE_ID AND X.ORIGIN_ID = U.ORIGIN_ID)
