@@ -4047,6 +4047,8 @@ CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID int
 -- Job 58: who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
 -- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.6).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
+ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
 -- Custom properties of a BOQ item (GetCustomObjectTableName of oBILLOFQUANTITY; BizLogic #10@CCustomProperties.8).

@@ -425,7 +425,8 @@ namespace Wrench_Shared
                 Open = CEnumerator.TenderStatus.Open,
                 Published = CEnumerator.TenderStatus.Published,
                 Ready = 6,
-                Ready_For_Publish = 7,
+                /// <summary>A tender ready for publishing (PublishTender, CTender.18): the submitted tender that SubmitTender writes (CTender.15).</summary>
+                Ready_For_Publish = SUBMITTED,
                 Re_bid = 8,
                 RECOMMENDED = 9,
                 SUBMITTED = 10,

@@ -84,12 +84,19 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
             Tender oPublish = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
-            // Two BOQ items put on the tender as ManageBOQ puts them (it stops at TENDER #1004).
-            foreach (decimal dQty in new[] { 2m, 5m })
-            {
-                int iItem = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()));
-                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 63800), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
-            }
+            // ManageBOQ puts three BOQ items on the draft (a line each), changes one and takes the third off again;
+            // GetTenderDetails reads the two lines back.
+            int[] aiItems = new[] { 2m, 5m, 7m }.Select(dQty => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()))).ToArray();
+            Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
+            DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            int[] aiLines = Details().DataList["BOQ_DETAILS"].Select(r => Convert.ToInt32(Field(r, "TENDER_BOQ_ID"))).ToArray();
+            Assert.Equal(3, aiLines.Length);
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.MODIFY_RECORD, TENDER_BOQ_ID = aiLines[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.DELETERECORD, TENDER_BOQ_ID = aiLines[2] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiItems.Take(2), Details().DataList["BOQ_DETAILS"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
+            // A line of an unknown tender is refused.
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = -63800, BOQ_ITEM_ID = aiItems[0] } }));
+            oBaton.Messages.Clear();
             // Publishing to a vendor that has no contact user is refused, and the tender stays a draft.
             int iNoContact = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
             Assert.True(oTender.ManageVendor(new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact } }) == ReturnCode.Success, Said(oBaton));
@@ -98,7 +105,6 @@ namespace PelvaNix.Tests
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
             oBaton.Messages.Clear();
-            DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
             // read back by GetTenderDetails, and configures the submission reminder (a notification of the tender, every 3 days);
             // a reference number that another tender of the project has is refused.
@@ -154,8 +160,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.SubmitTender(oSubmit) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Submitted, Convert.ToInt32(Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.NotEqual(ReturnCode.Success, oTender.SubmitTender(oSubmit));
-            // Publishing changes the status of a tender ready for publishing (nothing sets that status), so the test sets it by hand.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            // Publishing changes the status of the submitted tender, ready for publishing.
             Assert.True(oTender.PublishTender(oPublish) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sTenderId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             DataResponse oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList())));
@@ -204,7 +209,7 @@ namespace PelvaNix.Tests
             // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
             string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
-            Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT (SELECT max(TENDER_BOQ_ID) + 1 FROM TENDER_BOQ), {0}::int, min(BOQ_ITEM_ID) FROM TENDER_BOQ WHERE TENDER_ID = {1}::int RETURNING TENDER_BOQ_ID", sReverseId, sTenderId);
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oReverse.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[0] } }) == ReturnCode.Success, Said(oBaton));
             Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
@@ -239,7 +244,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(61100);
             CTender oTender = new CTender(ref oBaton);
-            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (61100, 'T54', 'T54') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 61100 } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V54").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
@@ -247,16 +253,12 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
-            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
-            // (it stops at its checks).
+            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender by ManageBOQ.
             int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
-            foreach (int iItem in aiItems)
-            {
-                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
-            }
-            // PublishTender publishes the tender to the two vendors (it takes a tender ready for publishing: nothing sets that
-            // status, so it is set by hand); AcceptTender reads the status it writes as TenderStatus.TenderPublished.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
+            // PublishTender publishes the submitted tender (ready for publishing) to the two vendors; AcceptTender reads the status
+            // it writes as TenderStatus.TenderPublished.
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.OK, Said(oBaton));
             foreach (int iVendor in aiVendors)
             {
@@ -424,9 +426,8 @@ namespace PelvaNix.Tests
             Assert.Contains("already closed", Said(oBaton));
             oBaton.Messages.Clear();
 
-            // A reverse auction is drafted and submitted in one step (its currency written here as the master would be); one
+            // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
             // of category 2 stops at the project right RevTenderSubmit (no rights field) and leaves no tender behind.
-            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (61100, 'T54', 'T54') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
             Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));

@@ -183,3 +183,9 @@ UPDATE TENDER_RECOMMENDATION_ATTACHMENTS SET {0} WHERE RECOMMENDATION_ATTACHMENT
 SELECT A.OBJECT_ID FROM TENDER_RECOMMENDATION_ATTACHMENTS A WHERE A.RECOMMENDATION_ATTACHMENT_ID = {0} AND A.OBJECT_REV_NO IS NULL AND A.OBJECT_ID > 0
 --#2018 RemoveRecommendationAttachment: recommendation attachment {0} is taken off
 DELETE FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE RECOMMENDATION_ATTACHMENT_ID = {0}
+--#1004@CTender.11 ManageBOQ: the change of tender BOQ line {0} (run for a new and a changed line, which carry only ids): the latest revision of the line's tender is marked edited now
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = (SELECT B.TENDER_ID FROM TENDER_BOQ B WHERE B.TENDER_BOQ_ID = {0}) AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R JOIN TENDER_BOQ B ON B.TENDER_ID = R.TENDER_ID WHERE B.TENDER_BOQ_ID = {0})
+--#1003@CTender.11 ManageBOQ: the BOQ item of tender BOQ line {0} is flagged as put on a tender ({1} 1, a new line) or taken off it ({1} 0, a removed line, before #2010 takes the line off)
+UPDATE BOQ_ITEM_DTL SET TENDER_FLAG = {1} WHERE BOQ_ITEM_ID = (SELECT B.BOQ_ITEM_ID FROM TENDER_BOQ B WHERE B.TENDER_BOQ_ID = {0})
+--#2010@CTender.11 ManageBOQ: removes tender BOQ line {0}
+DELETE FROM TENDER_BOQ WHERE TENDER_BOQ_ID = {0}
