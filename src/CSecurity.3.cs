@@ -978,6 +978,9 @@ namespace PelvaNix
                                     // Its rights for a category-2 tender, whose settings it guards as a site visit's: the same right.
                                     case nameof(CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_SITEVISIT):
                                     case nameof(CEnumerator.Project.Security.UPDATE_EXISTING_CONTRACT_SITEVISIT):
+                                    // ValidateSubmitTender's rights to submit a tender of category 1 or 2 (a reverse tender): a change of the tender.
+                                    case nameof(CEnumerator.Project.Security.TenderSubmit):
+                                    case nameof(CEnumerator.Project.Security.RevTenderSubmit):
                                         sUserAccess = "CAN_EDIT_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 217).ToString();
                                         break;
@@ -993,11 +996,16 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.ObsoleteTender):
+                                    // ValidateObsoleteTender's rights to obsolete a tender of category 1 (cost) or 2 (tech).
+                                    case nameof(CEnumerator.Project.Security.ManageCostTender):
+                                    case nameof(CEnumerator.Project.Security.ManageTechTender):
                                         sUserAccess = "CAN_OBSOLETE_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 220).ToString();
                                         break;
 
                                     case nameof(SecurityTypes.ReviseTender):
+                                    // ValidateReviseTender's project right.
+                                    case nameof(CEnumerator.Project.Security.ProjectTenderManagement):
                                         sUserAccess = "CAN_REVISE_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 221).ToString();
                                         break;

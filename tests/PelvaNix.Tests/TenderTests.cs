@@ -427,7 +427,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
 
             // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
-            // of category 2 stops at the project right RevTenderSubmit (no rights field) and leaves no tender behind.
+            // of category 2 asks the project right RevTenderSubmit (the right to edit tenders): refused without it, it leaves no
+            // tender behind; with it, it is submitted.
             Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
@@ -435,9 +436,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oAuction.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
-            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) }, tenderSettings = new TenderSettings() };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
+            Assert.Contains("right to edit tenders", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit);
+            oBaton.Messages.Clear();
+            oRevAuction.tenderDetails.TENDER_ID = null;
+            Assert.True(oTender.CreateReverseBid(oRevAuction) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO));
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
