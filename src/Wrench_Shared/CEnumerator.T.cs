@@ -659,7 +659,8 @@ namespace Wrench_Shared
             CanceledBeforeClosingDate = 11,
             Closed = 13,
             ClosedNoContractIssued = 12,
-            CurrentTender_Disp = 14,
+            /// <summary>The current tender whose bids ReviseBid revises (CTender.49): the tender open for bids, Published.</summary>
+            CurrentTender_Disp = Published,
             Declined = 15,
             DeclinedPendingBid = 16,
             Draft = 1,
@@ -686,8 +687,10 @@ namespace Wrench_Shared
         /// <summary>TenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TenderVendorStatus
         {
-            CurrentTender_VEN = 1,
-            PendingTender_VEN = 2,
+            /// <summary>A vendor of the current tender that ReviseBid lets revise its bid (CTender.49): one that submitted it (SubmitBid).</summary>
+            CurrentTender_VEN = Tender.VendorStatus.Submitted,
+            /// <summary>One whose bid is still pending: a vendor that accepted the invitation (AcceptTender).</summary>
+            PendingTender_VEN = Tender.VendorStatus.Accepted,
         }
 
         /// <summary>TermConfiguration groups the enums below.</summary>

@@ -372,18 +372,12 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", aiVendors[1].ToString())));
             oBaton.Messages.Clear();
 
-            // The second vendor revises its bid: refused while the tender is only published; once the tender is current
-            // (ReviseBid reads TenderStatus.CurrentTender_Disp, and the vendor's TenderVendorStatus.CurrentTender_VEN; nothing writes
-            // either, so both are set by hand) its lines are replaced by the revised ones.
+            // The second vendor, whose bid is pending, revises it on the current (published) tender: its lines are replaced by
+            // the revised ones.
             Bid oRevised = new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1], TENDER_INT_REV_NO = 1 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = 10m - 8m * j, MAKE = "M" + j }).ToList() };
-            Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
-            Assert.Contains("not open for revising", Said(oBaton));
-            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(null));
             Assert.Contains("The bid request is missing its input", Said(oBaton));
             oBaton.Messages.Clear();
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
-            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.TenderVendorStatus.CurrentTender_VEN).ToString(), aiVendors[1].ToString());
             Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
 
