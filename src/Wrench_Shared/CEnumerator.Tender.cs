@@ -450,7 +450,8 @@ namespace Wrench_Shared
             /// <summary>TenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderVendorStatus
             {
-                PROCEEDED = 1,
+                /// <summary>A vendor proceeded with, whom ValidateCreateRecommendation takes (CTender.30): one that submitted its bid (SubmitBid writes VendorStatus.Submitted).</summary>
+                PROCEEDED = VendorStatus.Submitted,
                 Tender_Published = 2,
                 TENDER_RECOMMENDED = 3,
             }

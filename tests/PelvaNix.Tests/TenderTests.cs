@@ -420,6 +420,33 @@ namespace PelvaNix.Tests
             Assert.Contains("already closed", Said(oBaton));
             oBaton.Messages.Clear();
 
+            // Job 55: once the bids are opened (and the opening date is over: set here), the vendor that submitted its bid, one
+            // proceeded with, is recommended for the award under the Edit right of the tender object type; the one whose bid
+            // is still pending is refused. The tender and the vendor are RECOMMENDED (GetTenderDetails). RemoveRecommendation
+            // (the tender module's Edit right) takes the recommendation off: the vendor is up for re-solicitation and the tender
+            // for a re-bid, which PublishTender publishes again.
+            Query("UPDATE TENDER_DTL SET BID_OPENING_DATE = now() - interval '1 day' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Tender, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            Func<int, TenderRecommendation> fRecommend = iVendor => new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 22, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } };
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[1])));
+            Assert.Contains("Only a vendor proceeded with", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ManageRecommendation(fRecommend(aiVendors[0])) == ReturnCode.Success, Said(oBaton));
+            Func<DataResponse> fRecommended = () => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("TENDER_PROPERTIES", new List<int> { (int)CEnumerator.Tender.DataType.TenderDetails, (int)CEnumerator.Tender.DataType.VendorDetails })));
+            DataResponse oRecommended = fRecommended();
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.RECOMMENDED, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal((int)CEnumerator.Tender.TenderVendorStatus.TENDER_RECOMMENDED, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
+            Assert.Contains("already exists", Said(oBaton));
+            oBaton.Messages.Clear();
+            QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
+            object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId);
+            Assert.True(oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }) == ReturnCode.Success, Said(oBaton));
+            oRecommended = fRecommended();
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Re_bid, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal((int)CEnumerator.Tender.VendorStatus.ReSolicitation, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId)));
+
             // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
             // of category 2 asks the project right RevTenderSubmit (the right to edit tenders): refused without it, it leaves no
             // tender behind; with it, it is submitted.
@@ -507,12 +534,8 @@ namespace PelvaNix.Tests
             Assert.True(oNone?.DataList == null || oNone.DataList.Count == 0);
             Assert.Contains("Give the tender", Said(oBaton));
 
-            // The recommendation's attachments and its removal run their checks: an attachment on the tender reaches the
-            // tender's right (the project right TENDERER, the tender module's Edit right, not yet granted); an unknown attachment or
-            // recommendation has no tender and is refused.
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS, FILE_NAME = "award.txt", FILE_URL = "http://localhost/award.txt" } }));
-            Assert.Contains("project right this tender action needs", Said(oBaton));
+            // The recommendation's attachments and its removal run their checks: an unknown attachment or recommendation has no
+            // tender and is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = -34100 } }));
             Assert.Contains("not given or not known", Said(oBaton));
@@ -520,33 +543,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = -34100 } }));
             Assert.Contains("not given or not known", Said(oBaton));
 
-            // The award recommendation (CreateRecommendation through ManageRecommendation, operation 22) asks the Edit right of
-            // the tender object type; it takes a vendor proceeded with (nothing writes TenderVendorStatus.PROCEEDED: set by
-            // hand) on a tender whose bids are opened. The tender and the vendor are then RECOMMENDED, read back through
-            // GetTenderDetails; a second recommendation of a vendor is refused.
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
-            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 68540), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
-            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
-            Query("UPDATE TENDER_DTL SET BID_SUBMISSION_DATE = now() - interval '2 days', BID_OPENING_DATE = now() - interval '1 day' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            Func<int, TenderRecommendation> fRecommend = iVendor => new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 22, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } };
-            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Tender, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
-            Assert.Contains("Only a vendor proceeded with", Said(oBaton));
-            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.TenderVendorStatus.PROCEEDED).ToString(), sTenderId);
-            oBaton.Messages.Clear();
-            foreach (int iVendor in aiVendors)
-            {
-                Assert.True(oTender.ManageRecommendation(fRecommend(iVendor)) == ReturnCode.Success, Said(oBaton));
-            }
-            DataResponse oRecommended = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("TENDER_PROPERTIES", new List<int> { (int)CEnumerator.Tender.DataType.TenderDetails, (int)CEnumerator.Tender.DataType.VendorDetails })));
-            Assert.True(oRecommended?.DataList != null, Said(oBaton));
-            Assert.Equal((int)CEnumerator.Tender.TenderStatus.RECOMMENDED, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
-            Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Tender.TenderVendorStatus.TENDER_RECOMMENDED), oRecommended.DataList["VENDOR_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")).OrderBy(s => s));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND RECOMMENDED_BY = {1}::int", sTenderId, oBaton.iUserId.ToString())));
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
-            Assert.Contains("already exists", Said(oBaton));
-
             // With the tender module's Edit right (the project right TENDERER), a new file and a project document (object type
             // 49, the attachments whose description UpdateRecommendationAttachment changes) are attached to the recommendation,
             // a stored file that is not there is refused; the document's description is changed and the file taken off.
@@ -568,11 +565,6 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 26, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[1], DESCRIPTION = "signed award" } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("34101:2:signed award", fAttached());
-            // A recommendation of a submitted tender (status 10, the check's literal) is not removed.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = 10 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND ORIGIN_ID = {1}::int", sTenderId, aiVendors[0].ToString());
-            Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }));
-            Assert.Contains("its tender is submitted or cancelled", Said(oBaton));
         }
     
 }

@@ -893,6 +893,8 @@ SELECT R.TENDER_ID, R.ORIGIN_ID FROM TENDER_RECOMMENDATION R WHERE R.RECOMMENDAT
 DELETE FROM TENDER_RECOMMENDATION WHERE RECOMMENDATION_ID = {0}
 --#1007@CTender.31 RemoveRecommendation (Procurement.ChangeVendorStatus): the vendor row of origin {2} on tender {1} takes the SET list {0} (VENDOR_STATUS ReSolicitation)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#1021@CTender.31 RemoveRecommendation (Procurement.UpdateStatusReSolicitation): tender {0}, its recommendation removed, is put out again: its latest revision takes Tender.TenderStatus.Re_bid (8), from which PublishTender publishes it
+UPDATE TENDER_DTL SET TENDER_STATUS = 8 WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#9@CWorkBreakdownStructure.136 UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
 UPDATE WBS_DETAILS SET REMAINING_DURATION = coalesce(BUDGETED_DURATION, 0) * (100 - coalesce(PERCENT_COMPLETED, 0)) / 100 WHERE WBS_ID = {0}
 --#9@CWorkBreakdownStructure.18 GetWBSUsers: the header of WBS {0} with its project (the caller keeps ORDER_ID with FilterFields: a project's WBS reads #30016/#30015)
