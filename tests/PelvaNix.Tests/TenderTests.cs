@@ -223,13 +223,15 @@ namespace PelvaNix.Tests
             Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             // RePublishTender's check reads the tender's status, submission date and project and each vendor (CTENDER #10/#9/#11):
-            // a tender whose bids were opened (set by hand), its submission date over, republished to a vendor without contact is
-            // refused on both and keeps its status.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int, BID_SUBMISSION_DATE = current_date - 1 WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), sTenderId);
+            // a tender whose bids were opened (GetTenderComparisonDetails), republished to a vendor without contact, is refused
+            // and keeps its status; republished to its two vendors, they are invited to quote again (their bids revised).
+            Assert.NotNull(oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 })))));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.RePublishTender(oRefused));
-            Assert.Contains("submission date of the tender is over", Said(oBaton));
             Assert.Contains("has no admin (default) user", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.RePublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.OPERATIONS.VendorResponsibility_Provide_Quote, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Vendor.VendorStatus.QuoteInvitationPending), Details().DataList["VENDOR_DETAILS"].Where(r => aiVendors.Contains(Convert.ToInt32(Field(r, "ORIGIN_ID")))).Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")));
             Assert.Equal(((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
         }
 
