@@ -232,6 +232,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RePublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.OPERATIONS.VendorResponsibility_Provide_Quote, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Vendor.VendorStatus.QuoteInvitationPending), Details().DataList["VENDOR_DETAILS"].Where(r => aiVendors.Contains(Convert.ToInt32(Field(r, "ORIGIN_ID")))).Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")));
+            // ObsoleteTender obsoletes the category-1 draft under the project right ManageCostTender (the right to obsolete
+            // tenders): refused without it; with it the tender is Obsoleted, read back by GetTenderList.
+            Tender oObsolete = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ObsoleteTender(oObsolete));
+            Assert.Contains("obsolete", Said(oBaton));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER, (int)CEnumerator.Project.Security.ManageCostTender);
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ObsoleteTender(oObsolete) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Obsoleted, Convert.ToInt32(Field(oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["TENDER_LIST"].First(r => Convert.ToInt32(Field(r, "TENDER_ID")) == oOther.tenderDetails.TENDER_ID), "TENDER_STATUS")));
             Assert.Equal(((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
         }
 

@@ -130,6 +130,8 @@ SELECT B.BID_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_STATUS, T.C
 SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
 --#1007@CTender.18 PublishTender: the vendor row of origin {2} on tender {1} takes the SET list {0}
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#1002 ObsoleteTender: the closing statement of the obsoleting of tender {0} (after #1001 wrote its status Obsoleted): its latest revision is marked edited now, as #1022 closes a publishing
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#1022 PublishTender, ReviseTender: the closing statement of the change of tender {0}: its latest revision is marked edited now
 UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#1@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID): how many of the users {0} (comma separated) are resources of project {1}, as COUNT
