@@ -3562,6 +3562,8 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_PARTICIPANTS (BID_PARTICIPANT_ID integer P
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
 -- Job 55: who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;
+-- Job 53: who obsoleted a tender and when (ObsoleteTender, CConstants OBSOLETED_BY/OBSOLETED_ON, TENDER #1001).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS OBSOLETED_BY integer, ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
 -- Whether a vendor may still edit a submitted bid (CTender.ValidateUpdateBid reads it; 0 refuses, empty allows).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
 -- The end of the next bidding session of a reverse auction when the last one was challenged (CTender.UpdateSessionStatus).
@@ -4057,6 +4059,8 @@ CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID int
 -- Job 58: who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
 -- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.6).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
+-- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
+ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
 -- Custom properties of a BOQ item (GetCustomObjectTableName of oBILLOFQUANTITY; BizLogic #10@CCustomProperties.8).

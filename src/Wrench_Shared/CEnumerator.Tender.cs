@@ -425,7 +425,8 @@ namespace Wrench_Shared
                 Open = CEnumerator.TenderStatus.Open,
                 Published = CEnumerator.TenderStatus.Published,
                 Ready = 6,
-                Ready_For_Publish = 7,
+                /// <summary>A tender ready for publishing (PublishTender, CTender.18): the submitted tender that SubmitTender writes (CTender.15).</summary>
+                Ready_For_Publish = SUBMITTED,
                 Re_bid = 8,
                 RECOMMENDED = 9,
                 SUBMITTED = 10,
@@ -449,7 +450,8 @@ namespace Wrench_Shared
             /// <summary>TenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderVendorStatus
             {
-                PROCEEDED = 1,
+                /// <summary>A vendor proceeded with, whom ValidateCreateRecommendation takes (CTender.30): one that submitted its bid (SubmitBid writes VendorStatus.Submitted).</summary>
+                PROCEEDED = VendorStatus.Submitted,
                 Tender_Published = 2,
                 TENDER_RECOMMENDED = 3,
             }

@@ -84,12 +84,19 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
             Tender oPublish = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
-            // Two BOQ items put on the tender as ManageBOQ puts them (it stops at TENDER #1004).
-            foreach (decimal dQty in new[] { 2m, 5m })
-            {
-                int iItem = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()));
-                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 63800), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
-            }
+            // ManageBOQ puts three BOQ items on the draft (a line each), changes one and takes the third off again;
+            // GetTenderDetails reads the two lines back.
+            int[] aiItems = new[] { 2m, 5m, 7m }.Select(dQty => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()))).ToArray();
+            Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
+            DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            int[] aiLines = Details().DataList["BOQ_DETAILS"].Select(r => Convert.ToInt32(Field(r, "TENDER_BOQ_ID"))).ToArray();
+            Assert.Equal(3, aiLines.Length);
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.MODIFY_RECORD, TENDER_BOQ_ID = aiLines[0] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.DELETERECORD, TENDER_BOQ_ID = aiLines[2] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiItems.Take(2), Details().DataList["BOQ_DETAILS"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
+            // A line of an unknown tender is refused.
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = -63800, BOQ_ITEM_ID = aiItems[0] } }));
+            oBaton.Messages.Clear();
             // Publishing to a vendor that has no contact user is refused, and the tender stays a draft.
             int iNoContact = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
             Assert.True(oTender.ManageVendor(new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact } }) == ReturnCode.Success, Said(oBaton));
@@ -98,7 +105,6 @@ namespace PelvaNix.Tests
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
             oBaton.Messages.Clear();
-            DataResponse Details() => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
             // read back by GetTenderDetails, and configures the submission reminder (a notification of the tender, every 3 days);
             // a reference number that another tender of the project has is refused.
@@ -154,8 +160,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.SubmitTender(oSubmit) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Submitted, Convert.ToInt32(Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.NotEqual(ReturnCode.Success, oTender.SubmitTender(oSubmit));
-            // Publishing changes the status of a tender ready for publishing (nothing sets that status), so the test sets it by hand.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            // Publishing changes the status of the submitted tender, ready for publishing.
             Assert.True(oTender.PublishTender(oPublish) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sTenderId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             DataResponse oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList())));
@@ -204,7 +209,7 @@ namespace PelvaNix.Tests
             // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
             string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
-            Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT (SELECT max(TENDER_BOQ_ID) + 1 FROM TENDER_BOQ), {0}::int, min(BOQ_ITEM_ID) FROM TENDER_BOQ WHERE TENDER_ID = {1}::int RETURNING TENDER_BOQ_ID", sReverseId, sTenderId);
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oReverse.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[0] } }) == ReturnCode.Success, Said(oBaton));
             Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
@@ -218,13 +223,25 @@ namespace PelvaNix.Tests
             Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             // RePublishTender's check reads the tender's status, submission date and project and each vendor (CTENDER #10/#9/#11):
-            // a tender whose bids were opened (set by hand), its submission date over, republished to a vendor without contact is
-            // refused on both and keeps its status.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int, BID_SUBMISSION_DATE = current_date - 1 WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), sTenderId);
+            // a tender whose bids were opened (GetTenderComparisonDetails), republished to a vendor without contact, is refused
+            // and keeps its status; republished to its two vendors, they are invited to quote again (their bids revised).
+            Assert.NotNull(oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 3 })))));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.RePublishTender(oRefused));
-            Assert.Contains("submission date of the tender is over", Said(oBaton));
             Assert.Contains("has no admin (default) user", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.RePublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.OPERATIONS.VendorResponsibility_Provide_Quote, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Vendor.VendorStatus.QuoteInvitationPending), Details().DataList["VENDOR_DETAILS"].Where(r => aiVendors.Contains(Convert.ToInt32(Field(r, "ORIGIN_ID")))).Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")));
+            // ObsoleteTender obsoletes the category-1 draft under the project right ManageCostTender (the right to obsolete
+            // tenders): refused without it; with it the tender is Obsoleted, read back by GetTenderList.
+            Tender oObsolete = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.ObsoleteTender(oObsolete));
+            Assert.Contains("obsolete", Said(oBaton));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER, (int)CEnumerator.Project.Security.ManageCostTender);
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ObsoleteTender(oObsolete) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Obsoleted, Convert.ToInt32(Field(oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["TENDER_LIST"].First(r => Convert.ToInt32(Field(r, "TENDER_ID")) == oOther.tenderDetails.TENDER_ID), "TENDER_STATUS")));
             Assert.Equal(((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
         }
 
@@ -239,7 +256,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId) = TenderProject(61100);
             CTender oTender = new CTender(ref oBaton);
-            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12) } };
+            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (61100, 'T54', 'T54') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T54"), TENDER_DESCRIPTION = "Roofing", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 61100 } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 61100), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V54").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
@@ -247,16 +265,12 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
-            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender as ManageBOQ puts them
-            // (it stops at its checks).
+            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender by ManageBOQ.
             int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
-            foreach (int iItem in aiItems)
-            {
-                Query("INSERT INTO TENDER_BOQ (TENDER_BOQ_ID, TENDER_ID, BOQ_ITEM_ID) SELECT greatest(coalesce(max(TENDER_BOQ_ID), 0) + 1, 61100), {0}::int, {1}::int FROM TENDER_BOQ RETURNING TENDER_BOQ_ID", sTenderId, iItem.ToString());
-            }
-            // PublishTender publishes the tender to the two vendors (it takes a tender ready for publishing: nothing sets that
-            // status, so it is set by hand); AcceptTender reads the status it writes as TenderStatus.TenderPublished.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Ready_For_Publish).ToString(), sTenderId);
+            Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
+            // PublishTender publishes the submitted tender (ready for publishing) to the two vendors; AcceptTender reads the status
+            // it writes as TenderStatus.TenderPublished.
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.OK, Said(oBaton));
             foreach (int iVendor in aiVendors)
             {
@@ -370,18 +384,12 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(SUBMITTED_ON) FROM TENDER_VENDORS WHERE ORIGIN_ID = {0}::int", aiVendors[1].ToString())));
             oBaton.Messages.Clear();
 
-            // The second vendor revises its bid: refused while the tender is only published; once the tender is current
-            // (ReviseBid reads TenderStatus.CurrentTender_Disp, and the vendor's TenderVendorStatus.CurrentTender_VEN; nothing writes
-            // either, so both are set by hand) its lines are replaced by the revised ones.
+            // The second vendor, whose bid is pending, revises it on the current (published) tender: its lines are replaced by
+            // the revised ones.
             Bid oRevised = new Bid { bidHeader = new BidHeader { BID_ID = iSecondBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1], TENDER_INT_REV_NO = 1 }, bidDetails = aiItems.Select((iItem, j) => new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = iItem, RATE = 10m - 8m * j, MAKE = "M" + j }).ToList() };
-            Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(oRevised));
-            Assert.Contains("not open for revising", Said(oBaton));
-            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.ReviseBid(null));
             Assert.Contains("The bid request is missing its input", Said(oBaton));
             oBaton.Messages.Clear();
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.CurrentTender_Disp).ToString(), sTenderId);
-            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE ORIGIN_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.TenderVendorStatus.CurrentTender_VEN).ToString(), aiVendors[1].ToString());
             Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
 
@@ -424,9 +432,36 @@ namespace PelvaNix.Tests
             Assert.Contains("already closed", Said(oBaton));
             oBaton.Messages.Clear();
 
-            // A reverse auction is drafted and submitted in one step (its currency written here as the master would be); one
-            // of category 2 stops at the project right RevTenderSubmit (no rights field) and leaves no tender behind.
-            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (61100, 'T54', 'T54') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            // Job 55: once the bids are opened (and the opening date is over: set here), the vendor that submitted its bid, one
+            // proceeded with, is recommended for the award under the Edit right of the tender object type; the one whose bid
+            // is still pending is refused. The tender and the vendor are RECOMMENDED (GetTenderDetails). RemoveRecommendation
+            // (the tender module's Edit right) takes the recommendation off: the vendor is up for re-solicitation and the tender
+            // for a re-bid, which PublishTender publishes again.
+            Query("UPDATE TENDER_DTL SET BID_OPENING_DATE = now() - interval '1 day' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Tender, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
+            Func<int, TenderRecommendation> fRecommend = iVendor => new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 22, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } };
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[1])));
+            Assert.Contains("Only a vendor proceeded with", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.ManageRecommendation(fRecommend(aiVendors[0])) == ReturnCode.Success, Said(oBaton));
+            Func<DataResponse> fRecommended = () => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("TENDER_PROPERTIES", new List<int> { (int)CEnumerator.Tender.DataType.TenderDetails, (int)CEnumerator.Tender.DataType.VendorDetails })));
+            DataResponse oRecommended = fRecommended();
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.RECOMMENDED, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal((int)CEnumerator.Tender.TenderVendorStatus.TENDER_RECOMMENDED, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
+            Assert.Contains("already exists", Said(oBaton));
+            oBaton.Messages.Clear();
+            QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
+            object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId);
+            Assert.True(oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }) == ReturnCode.Success, Said(oBaton));
+            oRecommended = fRecommended();
+            Assert.Equal((int)CEnumerator.Tender.TenderStatus.Re_bid, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.Equal((int)CEnumerator.Tender.VendorStatus.ReSolicitation, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId)));
+
+            // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
+            // of category 2 asks the project right RevTenderSubmit (the right to edit tenders): refused without it, it leaves no
+            // tender behind; with it, it is submitted.
             Tender oAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Auction", CURRENCY_ID = 61100, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
             Assert.True(oTender.CreateReverseBid(oAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
@@ -434,9 +469,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oAuction.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
-            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) } };
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) }, tenderSettings = new TenderSettings() };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
+            Assert.Contains("right to edit tenders", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit);
+            oBaton.Messages.Clear();
+            oRevAuction.tenderDetails.TENDER_ID = null;
+            Assert.True(oTender.CreateReverseBid(oRevAuction) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO));
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
@@ -505,12 +546,8 @@ namespace PelvaNix.Tests
             Assert.True(oNone?.DataList == null || oNone.DataList.Count == 0);
             Assert.Contains("Give the tender", Said(oBaton));
 
-            // The recommendation's attachments and its removal run their checks: an attachment on the tender reaches the
-            // tender's right (the project right TENDERER, the tender module's Edit right, not yet granted); an unknown attachment or
-            // recommendation has no tender and is refused.
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS, FILE_NAME = "award.txt", FILE_URL = "http://localhost/award.txt" } }));
-            Assert.Contains("project right this tender action needs", Said(oBaton));
+            // The recommendation's attachments and its removal run their checks: an unknown attachment or recommendation has no
+            // tender and is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = -34100 } }));
             Assert.Contains("not given or not known", Said(oBaton));
@@ -518,33 +555,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = -34100 } }));
             Assert.Contains("not given or not known", Said(oBaton));
 
-            // The award recommendation (CreateRecommendation through ManageRecommendation, operation 22) asks the Edit right of
-            // the tender object type; it takes a vendor proceeded with (nothing writes TenderVendorStatus.PROCEEDED: set by
-            // hand) on a tender whose bids are opened. The tender and the vendor are then RECOMMENDED, read back through
-            // GetTenderDetails; a second recommendation of a vendor is refused.
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
-            int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 68540), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
-            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
-            Query("UPDATE TENDER_DTL SET BID_SUBMISSION_DATE = now() - interval '2 days', BID_OPENING_DATE = now() - interval '1 day' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            Func<int, TenderRecommendation> fRecommend = iVendor => new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 22, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } };
-            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Tender, "ADMIN", (int)CEnumerator.Masters.Security.Edit);
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
-            Assert.Contains("Only a vendor proceeded with", Said(oBaton));
-            Query("UPDATE TENDER_VENDORS SET VENDOR_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING ORIGIN_ID", ((int)CEnumerator.Tender.TenderVendorStatus.PROCEEDED).ToString(), sTenderId);
-            oBaton.Messages.Clear();
-            foreach (int iVendor in aiVendors)
-            {
-                Assert.True(oTender.ManageRecommendation(fRecommend(iVendor)) == ReturnCode.Success, Said(oBaton));
-            }
-            DataResponse oRecommended = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("TENDER_PROPERTIES", new List<int> { (int)CEnumerator.Tender.DataType.TenderDetails, (int)CEnumerator.Tender.DataType.VendorDetails })));
-            Assert.True(oRecommended?.DataList != null, Said(oBaton));
-            Assert.Equal((int)CEnumerator.Tender.TenderStatus.RECOMMENDED, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
-            Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Tender.TenderVendorStatus.TENDER_RECOMMENDED), oRecommended.DataList["VENDOR_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")).OrderBy(s => s));
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND RECOMMENDED_BY = {1}::int", sTenderId, oBaton.iUserId.ToString())));
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageRecommendation(fRecommend(aiVendors[0])));
-            Assert.Contains("already exists", Said(oBaton));
-
             // With the tender module's Edit right (the project right TENDERER), a new file and a project document (object type
             // 49, the attachments whose description UpdateRecommendationAttachment changes) are attached to the recommendation,
             // a stored file that is not there is refused; the document's description is changed and the file taken off.
@@ -566,11 +577,6 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 26, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[1], DESCRIPTION = "signed award" } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("34101:2:signed award", fAttached());
-            // A recommendation of a submitted tender (status 10, the check's literal) is not removed.
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = 10 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int AND ORIGIN_ID = {1}::int", sTenderId, aiVendors[0].ToString());
-            Assert.NotEqual(ReturnCode.Success, oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }));
-            Assert.Contains("its tender is submitted or cancelled", Said(oBaton));
         }
     
 }

@@ -130,6 +130,8 @@ SELECT B.BID_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, T.TENDER_STATUS, T.C
 SELECT D.TENDER_BID_DTL_ID, D.BOQ_ITEM_ID FROM TENDER_BID_DTL D WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID IN ({0})
 --#1007@CTender.18 PublishTender: the vendor row of origin {2} on tender {1} takes the SET list {0}
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
+--#1002 ObsoleteTender: the closing statement of the obsoleting of tender {0} (after #1001 wrote its status Obsoleted): its latest revision is marked edited now, as #1022 closes a publishing
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#1022 PublishTender, ReviseTender: the closing statement of the change of tender {0}: its latest revision is marked edited now
 UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#1@CTender.12 ValidateManageTenderManagementTeam (CHECK_AUTH_USER_ID): how many of the users {0} (comma separated) are resources of project {1}, as COUNT
@@ -183,3 +185,9 @@ UPDATE TENDER_RECOMMENDATION_ATTACHMENTS SET {0} WHERE RECOMMENDATION_ATTACHMENT
 SELECT A.OBJECT_ID FROM TENDER_RECOMMENDATION_ATTACHMENTS A WHERE A.RECOMMENDATION_ATTACHMENT_ID = {0} AND A.OBJECT_REV_NO IS NULL AND A.OBJECT_ID > 0
 --#2018 RemoveRecommendationAttachment: recommendation attachment {0} is taken off
 DELETE FROM TENDER_RECOMMENDATION_ATTACHMENTS WHERE RECOMMENDATION_ATTACHMENT_ID = {0}
+--#1004@CTender.11 ManageBOQ: the change of tender BOQ line {0} (run for a new and a changed line, which carry only ids): the latest revision of the line's tender is marked edited now
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = (SELECT B.TENDER_ID FROM TENDER_BOQ B WHERE B.TENDER_BOQ_ID = {0}) AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R JOIN TENDER_BOQ B ON B.TENDER_ID = R.TENDER_ID WHERE B.TENDER_BOQ_ID = {0})
+--#1003@CTender.11 ManageBOQ: the BOQ item of tender BOQ line {0} is flagged as put on a tender ({1} 1, a new line) or taken off it ({1} 0, a removed line, before #2010 takes the line off)
+UPDATE BOQ_ITEM_DTL SET TENDER_FLAG = {1} WHERE BOQ_ITEM_ID = (SELECT B.BOQ_ITEM_ID FROM TENDER_BOQ B WHERE B.TENDER_BOQ_ID = {0})
+--#2010@CTender.11 ManageBOQ: removes tender BOQ line {0}
+DELETE FROM TENDER_BOQ WHERE TENDER_BOQ_ID = {0}
