@@ -416,7 +416,8 @@ namespace Wrench_MessageBank
         {
             HumanTasker = 1,
             UserManager = 2,
-            Administrator = 3,
+            // The meeting's administrator is its organiser (Meeting.MeetingUser.Organizer 0), who creates and schedules it.
+            Administrator = 0,
         }
 
         /// <summary>Utility numbers.</summary>

@@ -290,7 +290,8 @@ namespace Wrench_Shared
                 Approve_Or_Reject_Meeting = 12,
                 ATTACH = 13,
                 ATTACH_MINUTE = 14,
-                CANCEL_MEETING = 15,
+                // CloseMeeting (the gateway's Close) is the entry that cancels a scheduled meeting: the cancel is a close.
+                CANCEL_MEETING = Close,
                 CANCEL_MINUTE = 16,
                 Close = 17,
                 CLOSE_MEETING = 18,

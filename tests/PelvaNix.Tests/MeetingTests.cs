@@ -490,6 +490,43 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MeetingsAreEditedToEachAccessTypeCancelledAndDeleted()
+        {
+            string sToken = TestSession.Open(70447);
+            Meeting oFirst = NewMeeting(Unique("MTG-"), new DateTime(2027, 9, 3, 10, 0, 0), new DateTime(2027, 9, 3, 11, 0, 0));
+            CBaton oBaton = new CBaton();
+            string sAgenda = string.Empty;
+            new CDocument(ref oBaton).CreateTempFile(new Wrench_DataContract.Document.CreateTempFile { CONTENT = "agenda" }, ref sAgenda);
+            oFirst.meetingAttachments = new List<MeetingAttachment> { new MeetingAttachment { FILE_NAME = "agenda.pdf", FILE_URL = sAgenda } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                oFirst, NewMeeting(Unique("MTG-"), new DateTime(2027, 9, 4, 10, 0, 0), new DateTime(2027, 9, 4, 11, 0, 0))
+            } });
+            int iFirstId = oCreated.OutputCreateMeetings[0].MEETING_ID, iSecondId = oCreated.OutputCreateMeetings[1].MEETING_ID;
+            Func<int, string, object> fnHeader = (iId, sField) => Field(new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iId }).DataList["MEETING_DETAILS"].Single(), sField);
+
+            // An edit to access type 2 or 3 checks the minutes' actionees and non-invitees (MEETING #77/#78, #65/#76@CMeeting.4).
+            foreach ((int iId, int iType) in new[] { (iFirstId, 3), (iSecondId, 2) })
+            {
+                AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+                {
+                    new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iId, MEETING_ACCESS_TYPE = iType } }
+                } }));
+                Assert.Equal(iType, Convert.ToInt32(fnHeader(iId, "MEETING_ACCESS_TYPE")));
+            }
+            // A scheduled meeting is cancelled by its organiser (CloseMeeting).
+            AssertDone(Operate(sToken, iFirstId, MeetingEnums.Operations.Schedule));
+            AssertDone(Operate(sToken, iFirstId, MeetingEnums.Operations.CANCEL_MEETING));
+            Assert.Equal((int)CEnumerator.MeetingStatus.Cancelled, Convert.ToInt32(fnHeader(iFirstId, "STATUS")));
+
+            // Delete removes the meeting with its users and files; the other stays.
+            AssertDone(Operate(sToken, iFirstId, MeetingEnums.Operations.Delete));
+            Assert.False(new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iFirstId }).DataList["MEETING_DETAILS"].Any());
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM MEETING_USERS WHERE MEETING_ID = {0}::int", iFirstId.ToString()));
+            Assert.Equal(2, Convert.ToInt32(fnHeader(iSecondId, "MEETING_ACCESS_TYPE")));
+        }
+
+        [Fact]
         public void ReassignedMeetingTakesAndDropsItsUsersAndAnEditDropsAGuest()
         {
             string sToken = TestSession.Open(70440);
@@ -537,11 +574,10 @@ namespace PelvaNix.Tests
             AddUser(sToken, iGuestMeetingId, sUser, (int)CEnumerator.UserType.Invitee);
             Assert.Equal(new[] { "ADMIN", sUser }, fnRead(iGuestMeetingId, "MEETING_USERS").OrderBy(s => s == "ADMIN" ? 0 : 1));
 
-            // Closed while saved, the meeting is completed: its users are not changed, nor is it edited.
-            AddUser(sToken, iMeetingId, "ADMIN", (int)Wrench_MessageBank.CMsgManager.UserType.HumanTasker);
+            // Closed while saved by its organiser, the meeting is completed: its users are not changed, nor is it edited.
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Close));
             Assert.Equal("The users of a completed or cancelled meeting cannot be changed.", Errors(fnReAssign(iMeetingId, MeetingEnums.Operations.ADD_MEETING_USER)));
-            Assert.Equal(new[] { "ADMIN", "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
+            Assert.Equal(new[] { "ADMIN" }, fnRead(iMeetingId, "MEETING_USERS"));
             Assert.Equal("Only a saved or scheduled meeting can be edited.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
             {
                 new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, SUBJECT = "Late change" } }
@@ -570,6 +606,11 @@ namespace PelvaNix.Tests
                 new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, LOGIN_NAME = sGuest } }, null));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
             Assert.Equal(new[] { sGuest }, fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
+            // While a non-invitee sees its minutes, the meeting cannot take access type 2 (MEETING #78@CMeeting.4).
+            Assert.Equal("A non-invitee of the minutes is not a user of the meeting, so the meeting cannot take this access type.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+            {
+                new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, MEETING_ACCESS_TYPE = 2 } }
+            } })));
             AssertDone(fnUpdate(null, new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.DELETE, LOGIN_NAME = sGuest } }, null));
             Assert.Empty(fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
 

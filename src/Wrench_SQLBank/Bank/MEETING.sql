@@ -305,3 +305,40 @@ WHERE A.MEETING_ID = {0} AND upper(A.ACTIONEE) = upper('{1}') ORDER BY C.COMMENT
 #3005
 --#1@CMeeting.31 ManageMinutesAttachment DELETE_MINUTES_ATTACHMENT_RELATIONSHIP: removes the item {1} of object type {2} from minute {0}
 DELETE FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0} AND OBJECT_ID = '{1}' AND OBJECT_TYPE = '{2}'
+--#77@CMeeting.4 ValidateUpdateMeeting, access type 2: the actionees (ActioneeType.SU 2) of the minutes of meeting {0} who are not users of it (any row refused, 95, as CMeeting.19 refuses such an actionee)
+SELECT A.MINUTES_ID, A.ACTIONEE FROM MEETING_MINUTES_ACTIONEE A JOIN MEETING_MINUTES M ON M.MINUTES_ID = A.MINUTES_ID
+WHERE M.MEETING_ID = {0} AND A.ACTIONEE_TYPE = 2 AND NOT EXISTS (SELECT 1 FROM MEETING_USERS U WHERE U.MEETING_ID = M.MEETING_ID AND upper(U.LOGIN_NAME) = upper(A.ACTIONEE))
+--#78@CMeeting.4 ValidateUpdateMeeting, access type 2: the non-invitees of the minutes of meeting {0} who are not users of it (any row refused, 183, as CMeeting.19 refuses such a non-invitee)
+SELECT N.MINUTES_ID, N.LOGIN_NAME FROM MEETING_MINUTES_NON_INVITEE N JOIN MEETING_MINUTES M ON M.MINUTES_ID = N.MINUTES_ID
+WHERE M.MEETING_ID = {0} AND NOT EXISTS (SELECT 1 FROM MEETING_USERS U WHERE U.MEETING_ID = M.MEETING_ID AND upper(U.LOGIN_NAME) = upper(N.LOGIN_NAME))
+--#65@CMeeting.4 ValidateUpdateMeeting, access type 3: the actionees of the minutes of meeting {0} who are not users of it (any row refused, 147), #77's text
+#77@CMeeting.4
+--#76@CMeeting.4 ValidateUpdateMeeting, access type 3: the non-invitees of the minutes of meeting {0} who are not users of it (any row refused, 176), #78's text
+#78@CMeeting.4
+--#4@CMeeting.6 RemoveMeeting: the files attached to meeting {0} (the caller keeps FILE_ID and deletes each file once the meeting's rows are gone)
+SELECT MEETING_ID, FILE_ID FROM MEETING_ATTACHMENTS WHERE MEETING_ID = {0} ORDER BY FILE_ID
+--#22@CMeeting.6 RemoveMeeting: the files attached to the minutes of meeting {0} (FILE_ID): a minute's attachments are documents (0) and action items (1), an item of another type is a registered file
+SELECT F.FILE_ID FROM MEETING_MINUTES_ATTACHMENTS A JOIN FILE_INDEX F ON F.FILE_ID::varchar = A.OBJECT_ID WHERE A.MEETING_ID = {0} AND A.OBJECT_TYPE NOT IN ('0', '1')
+--#2004@CMeeting.6 RemoveMeeting: removes the comments on the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_COMMENTS WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2005@CMeeting.6 RemoveMeeting: removes the escalations of the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2006@CMeeting.6 RemoveMeeting: removes the attachments of the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2007@CMeeting.6 RemoveMeeting: removes the non-invitees of the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_NON_INVITEE WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2008@CMeeting.6 RemoveMeeting: removes the actionees of the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_ACTIONEE WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2009@CMeeting.6 RemoveMeeting: removes the status history of the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID IN (SELECT MINUTES_ID FROM MEETING_MINUTES WHERE MEETING_ID = {0})
+--#2010@CMeeting.6 RemoveMeeting: removes the minutes of meeting {0}
+DELETE FROM MEETING_MINUTES WHERE MEETING_ID = {0}
+--#2019@CMeeting.6 RemoveMeeting: removes the agenda of meeting {0}
+DELETE FROM MEETING_AGENDA WHERE MEETING_ID = {0}
+--#2022@CMeeting.6 RemoveMeeting: removes the deliverables of meeting {0}
+DELETE FROM MEETING_DELIVERABLES WHERE MEETING_ID = {0}
+--#2011@CMeeting.6 RemoveMeeting: removes the users of meeting {0}, its external users and the document types given to its invitees
+WITH D AS (DELETE FROM MEETING_INVITEE_DOCUMENT_TYPES WHERE MEETING_ID = {0}), E AS (DELETE FROM MEETING_EXT_USERS WHERE MEETING_ID = {0})
+DELETE FROM MEETING_USERS WHERE MEETING_ID = {0}
+--#2026@CMeeting.6 RemoveMeeting: removes meeting {0} with the rows of its attached files (the files themselves are deleted after, from #4)
+WITH A AS (DELETE FROM MEETING_ATTACHMENTS WHERE MEETING_ID = {0}) DELETE FROM MEETING_HEADER WHERE MEETING_ID = {0}
