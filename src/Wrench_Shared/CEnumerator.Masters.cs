@@ -493,6 +493,8 @@ namespace Wrench_Shared
                 ApproveRejectChangeOrder = 80,
                 // The copy right of an object type (CAN_COPY), which PersonalFolderCopy checks as CanCopyPersonalFolder.
                 Copy = 81,
+                // The approve right of an object type (CAN_COMPLETE, SecurityTypes.Approve), which a time log's approval and rejection check as ApproveOwnRights.
+                Approve = 84,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

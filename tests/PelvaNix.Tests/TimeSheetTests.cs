@@ -239,26 +239,36 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeLogSubmittedIsApprovedOnceWhenItsApprovalAsksNoApproverRight()
+        public void TimeLogSubmittedIsApprovedOnceAndAnotherRejectedByItsApprover()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(70010, out oBaton);
             Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
-            DataSet oLog = TimeLog(oTimeSheet, Unique("Approve"), "0.45", out int iActivityId);
-            Assert.True(oTimeSheet.CreateTimeSheet(oLog) == ReturnCode.Success, Errors(oBaton));
-            int iTimeLogId = Convert.ToInt32(oLog.Tables["INPUT_MAIN"].Rows[0]["TL_ID"]);
+            int[] aiTimeLogIds = new int[2];
             DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeSheet();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
-            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iTimeLogId, "For approval");
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oLog = TimeLog(oTimeSheet, Unique("Approve"), "0.45", out int iActivityId);
+                Assert.True(oTimeSheet.CreateTimeSheet(oLog) == ReturnCode.Success, Errors(oBaton));
+                aiTimeLogIds[i] = Convert.ToInt32(oLog.Tables["INPUT_MAIN"].Rows[0]["TL_ID"]);
+                oSubmit.Tables["SUBMIT_DTL"].Rows.Add(i + 1, aiTimeLogIds[i], "For approval");
+            }
             Assert.True(oTimeSheet.SubmitTimeSheet(oSubmit) == ReturnCode.Success, Errors(oBaton));
-            // NEED_AUTO_APPROVE (an optional column of the approval) skips the approver's own-rights check.
+            // The approver's right (ApproveOwnRights: the timesheet's Approve right), refused until granted.
+            Scalar("DELETE FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0} AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.TIMESHEET).ToString());
             DataSet oApprove = oTimeSheet.GetSchemaApprove();
-            oApprove.Tables["INPUT_MAIN"].Columns.Add("NEED_AUTO_APPROVE");
-            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iTimeLogId, "Approved", 0, "1");
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, aiTimeLogIds[0], "Approved", 0);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.Approve(oApprove));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.TIMESHEET, "ADMIN", (int)CEnumerator.Masters.Security.Approve);
+            oBaton.Messages = new CMessages();
             Assert.True(oTimeSheet.Approve(oApprove) == ReturnCode.Success, Errors(oBaton));
-            DataRow oRead = Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + iTimeLogId).Tables[0].Rows.Cast<DataRow>());
-            Assert.Equal((int)CEnumerator.TimeSheet.Status.Approved, Convert.ToInt32(oRead["STATUS"]));
-            Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", iTimeLogId.ToString()));
+            DataSet oReject = oTimeSheet.GetSchemaReject();
+            oReject.Tables["INPUT_MAIN"].Rows.Add(1, aiTimeLogIds[1], "Wrong activity");
+            Assert.True(oTimeSheet.Reject(oReject) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal((int)CEnumerator.TimeSheet.Status.Approved, Convert.ToInt32(Assert.Single(oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "TL_ID = " + aiTimeLogIds[0]).Tables[0].Rows.Cast<DataRow>())["STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT APPROVED_BY FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", aiTimeLogIds[0].ToString()));
+            Assert.Equal("ADMIN", Scalar("SELECT REJECTED_BY FROM TSHT_TIME_LOGS WHERE TL_ID = {0}", aiTimeLogIds[1].ToString()));
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.Approve(oApprove));
             Assert.Contains("Only a submitted time log can be approved.", Errors(oBaton));
         }
