@@ -274,6 +274,47 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void BookingCodesAreAddedUpdatedAndLinkedToADisciplineOfTheProject()
+        {
+            CTimeSheet oTimeSheet = Open(59061, out CBaton oBaton);
+            PlanningTests.PutProject(59061, "P59061");
+            GrantOnNode(oBaton, 1, "ADMIN", (int)CEnumerator.Project.Security.Update);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oCodes = oProjects.GetSchemaManageTimeSheetBookingCode();
+            oCodes.Tables["INPUT_MAIN"].Rows.Add(1, 59061);
+            oCodes.Tables["ADD_BOOKING_CODE"].Rows.Add(1, "BC-A", "Design", 1);
+            oCodes.Tables["ADD_BOOKING_CODE"].Rows.Add(1, "BC-B", "Site", 1);
+            Assert.True(oProjects.ManageTimeSheetBookingCode(oCodes) == ReturnCode.Success, Errors(oBaton));
+            int[] aiCodes = Query("SELECT BOOKING_CODE_ID FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = 59061 ORDER BY BOOKING_CODE").Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
+            Assert.Equal(2, aiCodes.Length);
+            DataSet oUpdate = oProjects.GetSchemaManageTimeSheetBookingCode();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, 59061);
+            oUpdate.Tables["UPDATE_BOOKING_CODE"].Rows.Add(1, aiCodes[0], "BC-A1", "Design office", 2);
+            Assert.True(oProjects.ManageTimeSheetBookingCode(oUpdate) == ReturnCode.Success, Errors(oBaton));
+            DataSet oRead = null;
+            Assert.True(oProjects.GetBookingCodeDetails(59061, aiCodes[0], ref oRead) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal("BC-A1 Design office 2", string.Join(" ", oRead.Tables["BOOKINGCODE"].Rows[0].ItemArray.Skip(2)));
+            // A code the project has already is refused.
+            oUpdate.Tables["UPDATE_BOOKING_CODE"].Rows[0]["BOOKING_CODE"] = "BC-B";
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTimeSheetBookingCode(oUpdate));
+            Assert.Contains("A booking code given already exists in the project.", Errors(oBaton));
+
+            OriginMasterRequest oOrigin = new OriginMasterRequest { Token = oBaton.msToken, originMaster = new List<OriginMaster> { new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("O").Replace(" ", ""), ORIGIN_NAME = "Office 59061" } } };
+            int iOrigin = new GateWay.CMaster().ManageOrigin(oOrigin).ObjectInfo[0].ObjectId;
+            DataSet oLink = oProjects.GetSchemaManageTimeSheetBookingCodeLink();
+            oLink.Tables["INPUT_MAIN"].Rows.Add(1, 59061);
+            oLink.Tables["BOOKINGCODE_DISCIPLINE_LINK"].Rows.Add(1, aiCodes[0], iOrigin + 1000);
+            oBaton.Messages = new CMessages();
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTimeSheetBookingCodeLink(oLink));
+            Assert.Contains("A discipline (origin) given does not exist.", Errors(oBaton));
+            oLink.Tables["BOOKINGCODE_DISCIPLINE_LINK"].Rows[0]["ORIGIN_ID"] = iOrigin;
+            oLink.Tables["BOOKINGCODE_DISCIPLINE_LINK"].Rows.Add(1, aiCodes[1], iOrigin);
+            Assert.True(oProjects.ManageTimeSheetBookingCodeLink(oLink) == ReturnCode.Success, Errors(oBaton));
+            Assert.True(oProjects.GetBookingCodeLinkDetails(59061, aiCodes[0], ref oRead) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal("Office 59061", Assert.Single(oRead.Tables["BOOKINGCODE_DISCIPLINE"].Rows.Cast<DataRow>())["ORIGIN_NAME"]);
+        }
+
+        [Fact]
         public void TimeRequestIsCreatedOpenAndListedForItsUser()
         {
             CBaton oBaton;
@@ -472,6 +513,9 @@ namespace PelvaNix.Tests
                 DataResponse oUsers = new CMaster(ref oBaton).GetTimeSheetApproverUserList(oByApprover);
                 Assert.True(oUsers.DataList.ContainsKey("TimeSheetApproversUserList"), Errors(oBaton));
                 Assert.Equal(new[] { iUser }, oUsers.DataList["TimeSheetApproversUserList"].Select(r => Convert.ToInt32((object)r.First(f => f.FieldName == "USER_ID").Value)).ToArray());
+                // The same pair again: the user has an approver already, refused with the check's message.
+                Assert.NotEqual(ReturnCode.Success, new CMaster(ref oBaton).ManageTimeSheetApprovers(oApprovers));
+                Assert.Contains("These users already have a timesheet approver: Logger 67221", Errors(oBaton));
             }
             finally
             {

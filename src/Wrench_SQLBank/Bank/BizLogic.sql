@@ -106,6 +106,12 @@ SELECT CAST(BOOKING_CODE_ID AS varchar) || '-' || CAST(ORIGIN_ID AS varchar) AS 
 WHERE BOOKING_CODE_ID IN ({0}) AND ORIGIN_ID IN ({1}) AND BOOKING_CODE_ORIGIN_ID NOT IN ({2})
 --#16@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
 SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
+--#30172@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT, numbered 30172): as #2@CProjects.117
+#2@CProjects.117
+--#30173@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO, numbered 30173): as #15@CProjects.117
+#15@CProjects.117
+--#30174@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID, numbered 30174): as #16@CProjects.117
+#16@CProjects.117
 --#4@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
 SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
 --#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}

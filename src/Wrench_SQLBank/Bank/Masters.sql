@@ -254,8 +254,8 @@ SELECT DISTINCT U.USER_ID, U.USER_NAME FROM USER_MSTR U JOIN TSHT_APROVERS_MST M
 SELECT * FROM (SELECT M.APPROVER_USER_ID, A.LOGIN_NAME AS APPROVER_LOGIN_NAME, A.USER_NAME AS APPROVER_NAME, M.USER_ID, U.LOGIN_NAME, U.USER_NAME
     FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID JOIN USER_MSTR U ON U.USER_ID = M.USER_ID) TA
 WHERE TA.APPROVER_USER_ID {0} {1} {2} ORDER BY TA.APPROVER_NAME, TA.USER_NAME
---#4@CMaster.44 ValidateManageTimeSheetApprovers (ValidateUserApprovers): the users of {0} who have an approver other than {1}
-SELECT U.USER_ID, U.USER_NAME FROM USER_MSTR U JOIN TSHT_APROVERS_MST M ON M.USER_ID = U.USER_ID WHERE U.USER_ID IN ({0}) AND M.APPROVER_USER_ID <> {1}
+--#4@CMaster.44 ValidateManageTimeSheetApprovers (ValidateUserApprovers; "the Operator is Add but not assigned approver's"): the users to add, {0}, who are assigned an approver already ({1} or another; a user has one approver)
+SELECT U.USER_ID, U.USER_NAME FROM USER_MSTR U JOIN TSHT_APROVERS_MST M ON M.USER_ID = U.USER_ID WHERE U.USER_ID IN ({0})
 --#5@CMaster.44 ManageTimeSheetApprovers (DeleteTimesheetApprover): takes user {1} from approver {0}
 DELETE FROM TSHT_APROVERS_MST WHERE APPROVER_USER_ID = {0} AND USER_ID = {1}
 --#162 GetTimeSheetApproverUserList: the users of the approvers whose user id is {0} {1}, that match {2}

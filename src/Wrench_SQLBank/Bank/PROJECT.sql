@@ -13,6 +13,8 @@ SELECT ORDER_ID, ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
 SELECT BOOKING_CODE_ID, BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} AND BOOKING_CODE IN ({1}) AND BOOKING_CODE_ID NOT IN ({2})
 --#5@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update): the booking codes of project {0}
 SELECT BOOKING_CODE_ID, BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0}
+--#30146@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update, numbered 30146): as #5@CProjects.115
+#5@CProjects.115
 --#6@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMELOG_BOOKINGCODE): sets {0} on booking code {2} of project {1}
 UPDATE ORDER_TIMELOG_BOOKINGCODE SET {0} WHERE ORDER_ID = {1} AND BOOKING_CODE_ID = {2}
 --#7@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE): the time logs on the booking codes {0} being removed lose them
