@@ -69,13 +69,15 @@ namespace Example
         /// </summary>
         private static MethodInfo Pick(Type oType, string sName, JArray oArguments)
         {
-            return Pick(oType, sName, oArguments, MissingMemberHandling.Error) ?? Pick(oType, sName, oArguments, MissingMemberHandling.Ignore);
+            return Pick(oType, sName, oArguments, MissingMemberHandling.Error, false) ?? Pick(oType, sName, oArguments, MissingMemberHandling.Ignore, false)
+                ?? Pick(oType, sName, oArguments, MissingMemberHandling.Error, true) ?? Pick(oType, sName, oArguments, MissingMemberHandling.Ignore, true);
         }
 
-        private static MethodInfo Pick(Type oType, string sName, JArray oArguments, MissingMemberHandling eMembers)
+        /// <summary>An overload whose parameters after the JSON's are optional, or (bResponses) also by-ref: the response the call fills.</summary>
+        private static MethodInfo Pick(Type oType, string sName, JArray oArguments, MissingMemberHandling eMembers, bool bResponses)
         {
             return oType?.GetMethods().FirstOrDefault(m => m.Name == sName && m.GetParameters().Length >= oArguments.Count
-                && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional)
+                && m.GetParameters().Skip(oArguments.Count).All(p => p.IsOptional || bResponses && p.ParameterType.IsByRef)
                 && m.GetParameters().Take(oArguments.Count).Select((p, i) => Fits(oArguments[i], Plain(p.ParameterType), eMembers)).All(b => b));
         }
 
@@ -112,7 +114,13 @@ namespace Example
                 DataSet oSchema = bTables[i] && oBusiness != null ? Schema(oBusiness, oMethod, oValues) : null;
                 oValues[i] = oSchema != null ? Fill(oSchema, (JObject)oArguments[i]) : bTables[i] ? oArguments[i].ToObject<DataSet>() : oValues[i];
             }
-            return oValues;
+            // What the JSON leaves out, as a service layer passes it: an optional parameter's default, a response a new one of its type.
+            return oValues.Select((v, i) => i < oArguments.Count ? v : oParameters[i].HasDefaultValue ? oParameters[i].DefaultValue : New(Plain(oParameters[i].ParameterType))).ToArray();
+        }
+
+        private static object New(Type oType)
+        {
+            return oType.IsValueType || oType.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(oType) : null;
         }
 
         /// <summary>
