@@ -471,6 +471,17 @@ namespace PelvaNix
                         }
                         break;
 
+                    case CEnumerator.Workflow.Operations.Hold:
+                    case CEnumerator.Workflow.Operations.DoAction:
+                        // A hold or an acknowledgement is the step's own recipient's while the step is
+                        // available to him, as every case above reads the resource status.
+                        eCanDo = eResStatus == CEnumerator.Workflow.ResourceStatus.Available ? CEnumerator.ReturnCode.Successful : eCanDo;
+                        if (eCanDo != CEnumerator.ReturnCode.Successful)
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 19, new List<string> { moBaton.sUserName }));
+                        break;
+
+                    // A resume is the holder's, the stage-wide HELD_BY that a reassignment reads.
+                    case CEnumerator.Workflow.Operations.Resume:
                     case CEnumerator.Workflow.Operations.ChangeAssignee:
                         // Reassignment checks only the stage-wide HELD_BY holder, not the resource
                         // status. The comparison is exact and case-sensitive, unlike the SENT_TO

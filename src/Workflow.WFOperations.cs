@@ -227,7 +227,7 @@ namespace PelvaNix
                             break;
 
                         case CEnumerator.Workflow.Operations.RUN_HOLD:
-                            iRetVal = ProcessRoute(oDsInput, CEnumerator.Workflow.Operations.RUN_HOLD);
+                            iRetVal = ProcessHold(oDsInput);
 
                             if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
@@ -242,7 +242,7 @@ namespace PelvaNix
                             break;
 
                         case CEnumerator.Workflow.Operations.RUN_RESUME:
-                            iRetVal = ProcessRoute(oDsInput, CEnumerator.Workflow.Operations.RUN_RESUME);
+                            iRetVal = ProcessResume(oDsInput);
 
                             if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
@@ -297,8 +297,8 @@ namespace PelvaNix
                             int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_SUB_ID"].ToString(), out iRoutingSubId);
                             break;
 
-                        // RUN_BREAK is carried out by ProcessHold and RUN_START by ProcessResume.
-                        // RUN_HOLD and RUN_RESUME themselves go through ProcessRoute.
+                        // RUN_BREAK is carried out by ProcessHold and RUN_START by ProcessResume,
+                        // as RUN_HOLD and RUN_RESUME are.
                         case CEnumerator.Workflow.Operations.RUN_BREAK:
                             int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), out iWFRunId);
                             int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString(), out iInputRoutingId);
@@ -808,10 +808,10 @@ namespace PelvaNix
                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_RESUME)
                         {
-                            // One log row is written for each resource row. A missing or
-                            // non-positive ROUTING_ID falls back to the open routing, and a
-                            // missing sub id is stored as -1.
-                            if (oDsInput != null && oDsInput.Tables != null
+                            // One log row is written for each resource row (a hold's and a resume's
+                            // input has none). A missing or non-positive ROUTING_ID falls back to the
+                            // open routing, and a missing sub id is stored as -1.
+                            if (oDsInput != null && oDsInput.Tables.Contains("INPUT_RESOURCES")
                                 && oDsInput.Tables["INPUT_RESOURCES"].Rows.Count > 0)
                             {
                                 for (int i = 0; i < oDsInput.Tables["INPUT_RESOURCES"].Rows.Count; i++)

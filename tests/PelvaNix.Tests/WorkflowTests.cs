@@ -373,17 +373,21 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ActiveDocumentsRunIsNotHeldResumedAcknowledgedOrForwardedToItsOwner()
+        public void ActiveDocumentsRunIsHeldResumedAndNotForwardedToItsOwner()
         {
-            // An active document passes RUN_HOLD's status rule (only pending or active ones are held); ValidateHold's last check,
-            // CanUserDoThisOperation, has no case for Hold and refuses it (BizLogic 2): nothing held.
+            // An active document passes RUN_HOLD's status rule (only pending or active ones are held) and its recipient holds
+            // the open routing step (ProcessHold: the routing held by him, the entry's held details, a WF_RUN_HELD row).
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(63702, CEnumerator.Document.Status.Active);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oHold = Input(oWorkflow, Operations.RUN_HOLD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "On hold"));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(("1", "ADMIN"), (Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString(), Scalar("SELECT HELD_BY FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString()));
+            Assert.EndsWith("for On hold", Scalar("SELECT HELD_DETAILS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString());
+            // A second hold is refused: the stage is on hold already.
+            oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
-            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
-            Assert.Equal("0", Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+            Assert.Contains("ADMIN", Messages(oBaton));
 
             // Nor is its stage held (RUN_DE_ACTIVATE_STAGE reads the run, BIZ_WORKFLOW #3): only a sequential workflow's, a type
             // GetWorkflowType never answers; an unknown run is refused.
@@ -401,9 +405,18 @@ namespace PelvaNix.Tests
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
-            // A document at DOC_STATUS 1, which CDocument.30 reads as approved, passes that rule and is refused as not held (BIZ 52).
+            // An approved one (DOC_STATUS 1, as CDocument.30 reads it) is resumed by the user who held it (ProcessResume: the
+            // routing no longer held, the hold's duration and end kept on its entry and its WF_RUN_HELD row).
+            // (UpdateDocument refuses DOC_STATUS 1 with a right that names no rights field, "You have not been given  on the genealogy
+            // level 2.", and no other entry approves a document outside its workflow: set here.)
             string sDoc = Scalar("SELECT OBJECT_ID FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString();
             Scalar("UPDATE DOC_INFO SET DOC_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sDoc);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(("0", ""), (Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString(), Scalar("SELECT coalesce(HELD_BY, '') FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString()));
+            Assert.Contains(" To : ", Scalar("SELECT HELD_DETAILS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString());
+            Assert.NotNull(Scalar("SELECT HELD_TO FROM WF_RUN_HELD WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()));
+            // A resume of a routing no longer held is refused (BIZ 52).
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The workflow of the document is not on hold: only a held workflow is resumed.", Messages(oBaton));
@@ -535,26 +548,23 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void DraftDocumentsOpenRoutingPassesTheAcknowledgeStatusRules()
+        public void DraftDocumentsOpenRoutingIsAcknowledged()
         {
-            // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules; the last
-            // one, CanUserDoThisOperation, has no case for DoAction and refuses it (BizLogic 2): nothing is acknowledged.
+            // A draft document's open routing (STATUS 0, not yet acted on) passes ValidateAcknowledge's status rules and its
+            // recipient acknowledges it (ProcessAcknowledge: the routing completed, STATUS 1, with its operation).
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(65100, CEnumerator.Document.Status.Draft);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
-            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
-            Assert.Equal("The input is missing or not valid.", Messages(oBaton));
-            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString());
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(("1", ((int)CEnumerator.Operations.ACKNOWLEDGEMENT).ToString()), (Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString(), Scalar("SELECT OPERATION_ID FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString()));
             // One naming a routing the run does not have is refused: its stage is not found (BIZLOGIC_RUN_STAGE 3, WORKFLOW 136).
             oBaton.Messages.Clear();
             DataSet oUnknown = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", 999999999), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oUnknown));
             Assert.Equal("The stage of the workflow run was not found. | The stage properties of the workflow routing could not be read.", Messages(oBaton));
-            // So is one on a routing no longer open (STATUS 1, as a flush closes it, WORKFLOW #2014@CWorkflow.31: WORKFLOW 161).
-            Query("UPDATE WF_RUN_STAGE_STATUS SET STATUS = 1 WHERE ROUTING_ID = {0}::int RETURNING ROUTING_ID", oSent["ROUTING_ID"].ToString());
+            // So is a second acknowledgement, the routing no longer open (WORKFLOW 161).
             oBaton.Messages.Clear();
-            oAck = Input(oWorkflow, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The workflow step has been acted on already: only a step not yet acted on is acknowledged.", Messages(oBaton));
         }
