@@ -373,7 +373,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void ActiveDocumentsRunIsHeldResumedAndNotForwardedToItsOwner()
+        public void ActiveDocumentsRunIsHeldResumedAndForwarded()
         {
             // An active document passes RUN_HOLD's status rule (only pending or active ones are held) and its recipient holds
             // the open routing step (ProcessHold: the routing held by him, the entry's held details, a WF_RUN_HELD row).
@@ -455,6 +455,16 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
+            // A forward to an enabled user is written (ProcessForward: the entry marked forwarded, WF #2, a new entry of the routing
+            // sent to him, and the routing's entry count, WF #4/#3@CWorkflow.28), read back by GetRoutingDetails.
+            Query("UPDATE USER_MSTR SET USERDISABLED = 0 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
+            oForward.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(2);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward) != ReturnCode.Failure, Messages(oBaton));
+            DataSet oForwarded = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oForwarded));
+            Assert.Equal(oRouting.Tables[0].Rows.Count + 1, oForwarded.Tables[0].Rows.Count);
+            Assert.Single(oForwarded.Tables[0].Select("SENT_TO = '" + sOther + "' AND ROUTING_ID = " + oSent["ROUTING_ID"]));
 
             // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).

@@ -4,6 +4,10 @@ SELECT count(*) AS CNT FROM WF_RUN_STAGES S WHERE S.OBJECT_ID = {0} AND S.IS_EXT
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}'
 --#2@CWorkflow.28 ProcessForward (UpdateRunRoutingHistory): marks entry {3} of routing {2} of run {1} as forwarded ({0} set statement)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
+--#3@CWorkflow.28 ProcessForward (UpdateWFRunRoutingHistoryRefCnt): each entry of run {0} keeps the count of the entries of its routing (a forward adds one)
+UPDATE WF_RUN_ROUTING_HISTORY H SET REF_CNT = (SELECT count(*) FROM WF_RUN_ROUTING_HISTORY X WHERE X.ROUTING_ID = H.ROUTING_ID) WHERE H.RUN_ID = {0}
+--#4@CWorkflow.28 ProcessForward (UpdateWFRunRoutingRefCnt): each routing of run {0} keeps the count of its entries (a forward adds one)
+UPDATE WF_RUN_STAGE_STATUS S SET REF_CNT = (SELECT count(*) FROM WF_RUN_ROUTING_HISTORY X WHERE X.ROUTING_ID = S.ROUTING_ID) WHERE S.RUN_ID = {0}
 --#127 CollectInfoForRouting: the entry of routing {0} sent to login {1}, with its stage and the run's team and object
 SELECT H.ROUTING_ID, H.ROUTING_SUB_ID, H.RUN_ID, S.STAGE_ID, R.WF_TEAM_ID, R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_ROUTING_HISTORY H
     JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE H.ROUTING_ID = {0} AND H.SENT_TO = '{1}' ORDER BY H.ROUTING_SUB_ID
