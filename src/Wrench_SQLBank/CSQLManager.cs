@@ -233,6 +233,12 @@ namespace Wrench_SQLBank
         public static string FilterFields(string responseString, string headerFields)
         {
             int iSelect, iFrom;
+            // A field list led by T-SQL's "TOP n" (GetSentItems builds one) keeps the first n rows: PostgreSQL's LIMIT.
+            Match oTop = Regex.Match(headerFields ?? string.Empty, @"^\s*TOP\s*\(?(\d+)\)?\s*", RegexOptions.IgnoreCase);
+            if (oTop.Success)
+            {
+                return FilterFields(responseString, headerFields.Substring(oTop.Length)) + " LIMIT " + oTop.Groups[1].Value;
+            }
             if (string.IsNullOrEmpty(headerFields) || !FindSelectList(responseString, out iSelect, out iFrom))
             {
                 return responseString;

@@ -88,6 +88,9 @@ namespace PelvaNix.Tests
             DataSet oSentItems = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 0, "", ref oSentItems));
             Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].Select("RUN_ID = " + sRunId))["OBJECT_ID"]));
+            // A row count above 0 keeps that many (its "TOP n" field list is a LIMIT).
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 1, "", ref oSentItems));
+            Assert.Single(oSentItems.Tables[0].AsEnumerable());
             Assert.Equal(ReturnCode.Success, oWorkflow.GetSentItems("ADMIN", 10, "", 1, ref oSentItems, " AND WFRH.RUN_ID = " + sRunId));
             Assert.Equal(iDocId, Convert.ToInt32(Assert.Single(oSentItems.Tables[0].AsEnumerable())["OBJECT_ID"]));
             DataResponse oResources = oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "LOGIN_NAME", PROPERTY_VALUE = "ADMIN", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
