@@ -107,6 +107,18 @@ namespace PelvaNix.Tests
                 new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest { Token = sToken, oControlSettings = new List<ControlSetting> { new ControlSetting { PROCESS_ID = 1,
                     oControlSettingMain = new ControlSettingMain { OBJECT_ID = 9210, OBJECT_TYPE_ID = 10 }, oConfig = new List<Config> { new Config { CONFIG_ID = 4901, VALUE = 7 } } } } });
                 Assert.Equal("7", TestSession.Scalar("SELECT PROJECT_REVISION_SERIES_ID FROM DP_LEVEL_PROJECT WHERE GENO_KEY = 9210").ToString());
+
+                // A user's settings (object type 20, USER_SETTINGS) are read back for that user (CONFIGURATION_SETUP #246 finds him); an unknown user is refused.
+                int iUserId = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+                new GateWay.CUtility().SaveControlSettings(new ControlSettingRequest { Token = sToken, oControlSettings = new List<ControlSetting> { new ControlSetting { PROCESS_ID = 1,
+                    oControlSettingMain = new ControlSettingMain { OBJECT_ID = iUserId, OBJECT_TYPE_ID = 20 }, oConfig = new List<Config> { new Config { CONFIG_ID = 333, VALUE = 1 } } } } });
+                DataResponse oUser = new GateWay.CUtility().GetControlSettings(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                    new ObjectProperty { PROPERTY = "OBJECT_TYPE_ID", PROPERTY_VALUE = 20 }, new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = iUserId }, new ObjectProperty { PROPERTY = "CONFIG_ID", PROPERTY_VALUE = 333 } } });
+                List<BaseDataType> oUserSetting = Assert.Single(oUser.DataList["Settings"]);
+                Assert.Equal(("AUTHORIZE_ALL_PROJECTS", 1), (Field(oUserSetting, "CONFIG_FIELD_NAME"), System.Convert.ToInt32(Field(oUserSetting, "VALUE"))));
+                DataResponse oNoUser = new GateWay.CUtility().GetControlSettings(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
+                    new ObjectProperty { PROPERTY = "OBJECT_TYPE_ID", PROPERTY_VALUE = 20 }, new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = 999999 } } });
+                Assert.Empty(oNoUser.DataList);
             }
             finally
             {
@@ -159,7 +171,7 @@ namespace PelvaNix.Tests
             oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "Jo", "jo@example.org", "Engineer", "ACME", "123");
             oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "Kim", "kim@example.org", "Buyer", "ACME", "456");
             Assert.Equal(ReturnCode.Success, oUtility.ManageAddressBook(ref oBook));
-            Assert.Equal(new object[] { "jo@example.org", "kim@example.org" }, TestSession.Query("SELECT EMAIL_ADDRESS FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0} AND OBJECT_ID = '15500' ORDER BY EMAIL_ADDRESS", ((int)Objects.USER).ToString()).Rows.Cast<System.Data.DataRow>().Select(r => r[0]).ToArray());
+            Assert.Equal(new object[] { "jo@example.org", "kim@example.org" }, oUtility.GetAddressBookDetails((int)Objects.USER, "K.SETTINGS").Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => r["EMAIL_ADDRESS"]).ToArray());
             oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Clear();
             oBaton.Messages.Clear();
             oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "", "lee@example.org", "", "", "");
