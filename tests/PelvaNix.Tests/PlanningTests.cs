@@ -993,16 +993,17 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
-        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS and work out each task's remaining duration
-        /// (BIZLOGIC #9), and it stops at the uncompleted tasks (BIZLOGIC #30057), leaving the WBS unlocked.
+        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS, work out each task's remaining duration
+        /// (BIZLOGIC #9) and reschedule the two uncompleted tasks from the given date, leaving the WBS unlocked.
         /// </summary>
         [Fact]
-        public void UncompletedTasksOfALockedWBSAreNotRescheduled()
+        public void UncompletedTasksAreRescheduledUnlessTheWBSIsLocked()
         {
             CBaton oBaton = SignedInAs(62720, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 62721, 62720, "RSC");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 62730, 0);
+            CreateScheduledTask(oWBS, oBaton, iWBSId, "Cure", 62730, 0);
             Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId, RescheduleZeroTasks = true, UncompletedTaskDate = new DateTime(2026, 3, 16) };
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
@@ -1011,9 +1012,12 @@ namespace PelvaNix.Tests
             oLock.wbsHeader.IS_LOCKED = 0;
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
-            Assert.Equal("The schedule of the work breakdown structure could not be worked out: The SQL bank has no query 30057 for module BIZLOGIC.", string.Join(" | ", oBaton.Messages));
-            Assert.Equal("5.0000 0", TestSession.Scalar("SELECT D.REMAINING_DURATION::text || ' ' || H.IS_LOCKED FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}::int", iTaskId.ToString()));
+            Succeeded(oWBS.RescheduleUnCompletedTasks(oRequest), oBaton);
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "FORECAST_START_DATE", "FORECAST_FINISH_DATE", "REMAINING_DURATION" }, false, ref oTasks), oBaton);
+            // Both tasks, not started, are planned from the reschedule date (BIZLOGIC #30057) over their 5 days and kept (#4, #9, #30010), read back by GetTaskList; the WBS is unlocked again.
+            Assert.Equal("Pour 2026-03-16 2026-03-20|Cure 2026-03-16 2026-03-20", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["FORECAST_START_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(r["FORECAST_FINISH_DATE"]).ToString("yyyy-MM-dd"))));
+            Assert.Equal("0", TestSession.Scalar("SELECT IS_LOCKED FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
         }
 
         [Fact]

@@ -719,6 +719,16 @@ IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
 SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
 --#30009@CWorkBreakdownStructure.137 WBS_REQ_DTL: the lock of WBS {0} (ValidateRescheduleUnCompletedTasks keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
 SELECT WBS_ID, IS_LOCKED, LOCKED_BY, LOCKED_ON FROM WBS_HEADER WHERE WBS_ID = {0}
+--#5@CWorkBreakdownStructure.137 WBS_TASKS_MIN_MAX (UpdateTaskConstraint builds it and runs it not): the earliest early start and latest early finish of the tasks of WBS {0}
+SELECT min(EARLY_START_DATE) AS MIN_EARLY_START_DATE, max(EARLY_FINISH_DATE) AS MAX_EARLY_FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {0}
+--#4@CWorkBreakdownStructure.137 WBS_TASKS_BY_PROJID_PLUS_DURATION (UpdateRescheduleTasks): each task of WBS {0} staged in #WBS_DETAILS6 takes its rescheduled early dates as its early and forecast dates (the summary durations are then worked out from the forecast dates), its resume date where one is staged
+UPDATE WBS_DETAILS D SET EARLY_START_DATE = T.EARLY_START_DATE, EARLY_FINISH_DATE = T.EARLY_FINISH_DATE, FORECAST_START_DATE = T.EARLY_START_DATE, FORECAST_FINISH_DATE = T.EARLY_FINISH_DATE, RESUME_DATE = coalesce(T.RESUME_DATE, D.RESUME_DATE) FROM #WBS_DETAILS6 T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0}
+--#9@CWorkBreakdownStructure.137 WBS_TASK_LEVEL_DETAILS (UpdateRescheduleTasks): the levels of the tasks of WBS {0}, the deepest first (the caller keeps TASK_LEVEL of the first row)
+SELECT DISTINCT coalesce(TASK_LEVEL, 0) AS TASK_LEVEL FROM WBS_DETAILS WHERE WBS_ID = {0} ORDER BY 1 DESC
+--#30010@CWorkBreakdownStructure.137 WBS_UPD_TASK_CONSTRAINTS (UpdateRescheduleTasks): the summary tasks (IS_SUMMARY {0}) at level {1} of WBS {2} take the earliest forecast start and latest forecast finish of their child tasks as their early and forecast dates, a level at a time from the deepest up
+UPDATE WBS_DETAILS P SET EARLY_START_DATE = C.START_DATE, EARLY_FINISH_DATE = C.FINISH_DATE, FORECAST_START_DATE = C.START_DATE, FORECAST_FINISH_DATE = C.FINISH_DATE
+FROM (SELECT PARENT_ID, min(FORECAST_START_DATE) AS START_DATE, max(FORECAST_FINISH_DATE) AS FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {2} GROUP BY PARENT_ID) C
+WHERE C.PARENT_ID = P.TASK_ID AND P.WBS_ID = {2} AND P.IS_SUMMARY = {0} AND coalesce(P.TASK_LEVEL, 0) = {1} AND C.START_DATE IS NOT NULL
 --#1002@CWorkflow.26 ProcessComplete: the completed run {1} takes the SET list {0} (status, progress, last edit)
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 --#1004@CWorkflow.26 ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
@@ -960,3 +970,12 @@ DELETE FROM WBS_DETAILS WHERE TASK_ID = {0}
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 --#1061@CWorkBreakdownStructure.45 RemoveTask: the tasks of WBS {0} after the removed task's place {1} move up one place
 UPDATE WBS_DETAILS SET SLNO = SLNO - 1 WHERE WBS_ID = {0} AND SLNO > {1}
+--#30057@CWorkBreakdownStructure.136 GetUnCompletedTaskForReschedule: the tasks of WBS {0} as RescheduleUnCompletedTasks walks them, a row for each predecessor link (PRE_TASK_ID, TYPE, LAG, ELAG; IS_INACTIVE of the predecessor; a task with none once with PRE_TASK_ID empty), with the columns the caller reads, as #3@CWorkBreakdownStructure.133 gives them to UpdateCriticalPath; a finished task (actual finish or 100 percent) comes marked with the run's process code {1}, so its actual dates serve as its early dates, the others with an empty PROCESS_CODE to be scheduled from the reschedule date {2}; of the tasks under way, those whose finish ({3}: zero-progress tasks, read by the caller itself) has not passed by {2} come when {4} is 1, those whose finish has passed when {5} is 1
+SELECT D.TASK_ID, D.WBS_ID, L.PRE_TASK_ID, L.TYPE, L.LAG, L.ELAG, P.IS_INACTIVE, D.IS_SUMMARY, D.BUDGETED_DURATION, D.REMAINING_DURATION, D.PERCENT_COMPLETED, D.TASK_CALENDAR_ID, D.ACT_START_DATE, D.ACT_FINISH_DATE,
+D.FORECAST_START_DATE, D.FORECAST_FINISH_DATE, D.CONSTRAINT_TYPE, D.CONSTRAINT_DATE,
+CASE WHEN D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_COMPLETED, 0) >= 100 THEN '{1}' ELSE '' END AS PROCESS_CODE
+FROM WBS_DETAILS D LEFT JOIN TASK_LINKED_WBS_DTL L ON L.TASK_ID = D.TASK_ID LEFT JOIN WBS_DETAILS P ON P.TASK_ID = L.PRE_TASK_ID
+WHERE D.WBS_ID = {0} AND (D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_COMPLETED, 0) >= 100 OR coalesce(D.PERCENT_COMPLETED, 0) = 0
+    OR ({4} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) >= '{2}'::timestamp)
+    OR ({5} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) < '{2}'::timestamp))
+ORDER BY D.SLNO, D.TASK_ID
