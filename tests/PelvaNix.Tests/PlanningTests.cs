@@ -444,18 +444,18 @@ namespace PelvaNix.Tests
             oFilter.Tables["INPUT_MAIN"].Rows[0].ItemArray = new object[] { (int)CEnumerator.FilterCondition.TASK_SELECTION, iFirstTaskId + ",0" };
             Succeeded(oWBS.GetTaskList(iWBSId, oFilter, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
-            // A finished task (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
-            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 4 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
-            DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+            // A task completed by CompleteTask (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
+            Succeeded(CreateTask(oWBS, iWBSId, "Done", 21510, out int iDoneId), oBaton);
+            Succeeded(oWBS.CompleteTask(CompleteTaskInput(oWBS, iDoneId)), oBaton);
+            DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iDoneId);
             DataRow oTeam = oFinished.Tables["INPUT_TASK_DETAILS"].NewRow();
             oTeam["PROCESS_ID"] = 1;
-            oTeam["TASK_NAME"] = "Survey";
+            oTeam["TASK_NAME"] = "Done";
             oTeam["WF_TEAM_ID"] = 1;
             oFinished.Tables["INPUT_TASK_DETAILS"].Rows.Add(oTeam);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
             Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
-            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.33); 150 percent,
             // and the completion of a summary task with a child task, are refused.
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21510, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
@@ -590,9 +590,9 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
-            // ManageTask removes a summary task with its child task, and a task with its related items, users and correspondence
+            // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
             // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks; an unknown task is refused.
-            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, 999999 })
+            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId, 999999 })
             {
                 DataSet oRemove = TaskInput(oWBS, TaskOperations.Delete, iRemove);
                 Assert.True((oWBS.ManageTask(ref oRemove, TaskOperations.Delete) == ReturnCode.Success) == (iRemove != 999999), string.Join(" | ", oBaton.Messages));
