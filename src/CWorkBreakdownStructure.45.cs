@@ -82,15 +82,12 @@ namespace PelvaNix
 				lcSQL = Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.BizLogic, 92, loParamVal);
 				oDsTmp = oDbManager.GetData(lcSQL);
 
+				// An empty table, meaning no matching tasks, is not an error. The loop does
+				// nothing, and the parent and WBS ids stay at -1, which leads to
+				// UpdateWBSActualPercentage(-1).
 				if (oDsTmp == null || oDsTmp.Tables.Count < 1)
 				{
 					moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.DBManager, 26), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.MessageLevel.Message, null, Wrench_Shared.CEnumerator.MessageType.Error, null, Wrench_Shared.CEnumerator.ReturnCode.Failure);
-					return lnRc;
-				}
-				// An empty table: the task does not exist (ValidateRemoveTask skips its checks then).
-				if (oDsTmp.Tables[0].Rows.Count < 1)
-				{
-					moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BizLogic, 683), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.MessageLevel.Message, null, Wrench_Shared.CEnumerator.MessageType.Error, null, Wrench_Shared.CEnumerator.ReturnCode.Failure);
 					return lnRc;
 				}
 

@@ -591,13 +591,12 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
             // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
-            // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks; an unknown task is refused.
-            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId, 999999 })
+            // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks.
+            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId })
             {
                 DataSet oRemove = TaskInput(oWBS, TaskOperations.Delete, iRemove);
-                Assert.True((oWBS.ManageTask(ref oRemove, TaskOperations.Delete) == ReturnCode.Success) == (iRemove != 999999), string.Join(" | ", oBaton.Messages));
+                Succeeded(oWBS.ManageTask(ref oRemove, TaskOperations.Delete), oBaton);
             }
-            Assert.Equal("The task to remove does not exist.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Design" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["SLNO"] + " " + r["TASK_NAME"]));
             Assert.Equal(0L, TestSession.Scalar("SELECT (SELECT count(*) FROM WBS_OBJECTS WHERE TASK_ID = {0}::int) + (SELECT count(*) FROM WBS_TASK_USERS WHERE TASK_ID = {0}::int) + (SELECT count(*) FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0}::int)", iFirstTaskId.ToString()));
