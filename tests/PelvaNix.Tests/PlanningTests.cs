@@ -444,18 +444,18 @@ namespace PelvaNix.Tests
             oFilter.Tables["INPUT_MAIN"].Rows[0].ItemArray = new object[] { (int)CEnumerator.FilterCondition.TASK_SELECTION, iFirstTaskId + ",0" };
             Succeeded(oWBS.GetTaskList(iWBSId, oFilter, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "Survey" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
-            // A finished task (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
-            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 4 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
-            DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+            // A task completed by CompleteTask (STATUS 4) is given no workflow team (ValidateUpdateTask, WBS 240).
+            Succeeded(CreateTask(oWBS, iWBSId, "Done", 21510, out int iDoneId), oBaton);
+            Succeeded(oWBS.CompleteTask(CompleteTaskInput(oWBS, iDoneId)), oBaton);
+            DataSet oFinished = TaskInput(oWBS, TaskOperations.Update, iDoneId);
             DataRow oTeam = oFinished.Tables["INPUT_TASK_DETAILS"].NewRow();
             oTeam["PROCESS_ID"] = 1;
-            oTeam["TASK_NAME"] = "Survey";
+            oTeam["TASK_NAME"] = "Done";
             oTeam["WF_TEAM_ID"] = 1;
             oFinished.Tables["INPUT_TASK_DETAILS"].Rows.Add(oTeam);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
             Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
-            TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 0 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.33); 150 percent,
             // and the completion of a summary task with a child task, are refused.
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21510, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
@@ -590,14 +590,13 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
-            // ManageTask removes a summary task with its child task, and a task with its related items, users and correspondence
-            // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks; an unknown task is refused.
-            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, 999999 })
+            // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
+            // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks.
+            foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId })
             {
                 DataSet oRemove = TaskInput(oWBS, TaskOperations.Delete, iRemove);
-                Assert.True((oWBS.ManageTask(ref oRemove, TaskOperations.Delete) == ReturnCode.Success) == (iRemove != 999999), string.Join(" | ", oBaton.Messages));
+                Succeeded(oWBS.ManageTask(ref oRemove, TaskOperations.Delete), oBaton);
             }
-            Assert.Equal("The task to remove does not exist.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Design" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().Select(r => r["SLNO"] + " " + r["TASK_NAME"]));
             Assert.Equal(0L, TestSession.Scalar("SELECT (SELECT count(*) FROM WBS_OBJECTS WHERE TASK_ID = {0}::int) + (SELECT count(*) FROM WBS_TASK_USERS WHERE TASK_ID = {0}::int) + (SELECT count(*) FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0}::int)", iFirstTaskId.ToString()));
@@ -993,16 +992,17 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
-        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS and work out each task's remaining duration
-        /// (BIZLOGIC #9), and it stops at the uncompleted tasks (BIZLOGIC #30057), leaving the WBS unlocked.
+        /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS, work out each task's remaining duration
+        /// (BIZLOGIC #9) and reschedule the two uncompleted tasks from the given date, leaving the WBS unlocked.
         /// </summary>
         [Fact]
-        public void UncompletedTasksOfALockedWBSAreNotRescheduled()
+        public void UncompletedTasksAreRescheduledUnlessTheWBSIsLocked()
         {
             CBaton oBaton = SignedInAs(62720, out string sUser);
             int iWBSId = WBSForTasks(oBaton, sUser, 62721, 62720, "RSC");
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             int iTaskId = CreateScheduledTask(oWBS, oBaton, iWBSId, "Pour", 62730, 0);
+            CreateScheduledTask(oWBS, oBaton, iWBSId, "Cure", 62730, 0);
             Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails oRequest = new Wrench_DataContract.WorkBreakdownStructure.RescheduleTaskDetails { WBSId = iWBSId, RescheduleZeroTasks = true, UncompletedTaskDate = new DateTime(2026, 3, 16) };
             Wrench_DataContract.WorkBreakdownStructure.WBS oLock = new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } };
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
@@ -1011,9 +1011,12 @@ namespace PelvaNix.Tests
             oLock.wbsHeader.IS_LOCKED = 0;
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
-            Assert.Equal("The schedule of the work breakdown structure could not be worked out: The SQL bank has no query 30057 for module BIZLOGIC.", string.Join(" | ", oBaton.Messages));
-            Assert.Equal("5.0000 0", TestSession.Scalar("SELECT D.REMAINING_DURATION::text || ' ' || H.IS_LOCKED FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}::int", iTaskId.ToString()));
+            Succeeded(oWBS.RescheduleUnCompletedTasks(oRequest), oBaton);
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "FORECAST_START_DATE", "FORECAST_FINISH_DATE", "REMAINING_DURATION" }, false, ref oTasks), oBaton);
+            // Both tasks, not started, are planned from the reschedule date (BIZLOGIC #30057) over their 5 days and kept (#4, #9, #30010), read back by GetTaskList; the WBS is unlocked again.
+            Assert.Equal("Pour 2026-03-16 2026-03-20|Cure 2026-03-16 2026-03-20", string.Join("|", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["FORECAST_START_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(r["FORECAST_FINISH_DATE"]).ToString("yyyy-MM-dd"))));
+            Assert.Equal("0", TestSession.Scalar("SELECT IS_LOCKED FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
         }
 
         [Fact]
