@@ -141,7 +141,9 @@ namespace Wrench_Shared
                 INITIATING = 5,
                 LIVE = 6,
                 QcInReview = 7,
-                Registered = 8,
+                // The status CreatePackage writes (INITIATING) is the one its own document attach, the detach and the submit read
+                // as an open, registered package
+                Registered = INITIATING,
                 Submitted = 9,
                 WAITING_FOR_USER = 10,
             }
@@ -320,10 +322,12 @@ namespace Wrench_Shared
         /// <summary>PackageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageStatus
         {
-            Approved = 1,
-            Closed = 2,
-            Open = 3,
-            Rejected = 4,
+            // PACKAGE_HDR.STATUS, the column Package.Status numbers too: the same states take its values, ApprovePackage's
+            // approval one apart from them
+            Approved = 11,
+            Closed = (int)Package.Status.CLOSED,
+            Open = (int)Package.Status.Registered,
+            Rejected = (int)Package.Status.ChangesRequested,
             Submitted = (int)Package.Status.Submitted,
         }
 

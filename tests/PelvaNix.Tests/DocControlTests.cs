@@ -135,6 +135,21 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
 
+        /// <summary>A document registered in the project (PutDocument) and approved: DOC_STATUS 1, as CDocument.30 reads it, which UpdateDocument writes as given.</summary>
+        private static int ApprovedDocument(CBaton oBaton, int iOrderId)
+        {
+            int iDocId = PutDocument(oBaton, iOrderId);
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
+            DataSet oApprove = new CDocument(ref oBaton).GetSchemaUpdateDocument();
+            DataRow oApproved = oApprove.Tables["INPUT_MAIN"].NewRow();
+            oApproved["PROCESS_ID"] = "1";
+            oApproved["IDOC_ID"] = iDocId.ToString();
+            oApproved["DOC_STATUS"] = "1";
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(oApproved);
+            Assert.True(new CDocument(ref oBaton).UpdateDocument(oApprove) == ReturnCode.Success, Messages(oBaton));
+            return iDocId;
+        }
+
         #region Job 35: transmittals
 
         private static DataSet TransmittalInput(CTransmittal oTransmittal, int iOrderId, string sRefNo)
@@ -202,16 +217,7 @@ namespace PelvaNix.Tests
             Assert.Equal("DC-IFR", Scalar("SELECT LCS_CODE FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iLcsTransId.ToString()).ToString());
 
             // A document registered as the host registers it is attached to the first transmittal and read back.
-            int iDocId = PutDocument(oBaton, iOrderId);
-            // It is approved first (DOC_STATUS 1, as CDocument.30 reads it; UpdateDocument writes the status it is given).
-            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
-            DataSet oApprove = new CDocument(ref oBaton).GetSchemaUpdateDocument();
-            DataRow oApproved = oApprove.Tables["INPUT_MAIN"].NewRow();
-            oApproved["PROCESS_ID"] = "1";
-            oApproved["IDOC_ID"] = iDocId.ToString();
-            oApproved["DOC_STATUS"] = "1";
-            oApprove.Tables["INPUT_MAIN"].Rows.Add(oApproved);
-            Assert.True(new CDocument(ref oBaton).UpdateDocument(oApprove) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = ApprovedDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iFirstId, iDocId);
             Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
@@ -583,7 +589,7 @@ namespace PelvaNix.Tests
         #region Job 37: review packages
 
         /// <summary>A package input as CreatePackage reads it: the header, no documents, one reviewer, no transmittal users.</summary>
-        private static DataSet PackageInput(int iOrderId, string sNumber, string sDueOn)
+        private static DataSet PackageInput(CPackage oPackage, int iOrderId, string sNumber, string sDueOn)
         {
             DataSet oInput = new DataSet();
             DataTable oMain = oInput.Tables.Add("INPUT_MAIN");
@@ -593,11 +599,11 @@ namespace PelvaNix.Tests
                 oMain.Columns.Add(sColumn);
             }
             oMain.Rows.Add("1", sNumber, "1", "Package " + sNumber, iOrderId.ToString(), "TRA", "ADMIN", sDueOn, sDueOn, "1", "TRA", "", "", "");
-            DataTable oDocs = oInput.Tables.Add("INPUT_PACKAGE_DOC_ADD");
-            foreach (string sColumn in new[] { "PROCESS_ID", "IDOC_ID", "INT_REV_NO", "DOC_VERSION_NO" })
-            {
-                oDocs.Columns.Add(sColumn);
-            }
+            // The documents as the attach (and so the create's schema) types them: the create merges them into the attach's input.
+            DataSet oAttach = oPackage.GetSchemaAttachPackageDocs();
+            DataTable oDocs = oAttach.Tables["INPUT_PACKAGE_DOC_ADD"];
+            oAttach.Tables.Remove(oDocs);
+            oInput.Tables.Add(oDocs);
             DataTable oUsers = oInput.Tables.Add("INPUT_PACKAGE_USERS_ADD");
             foreach (string sColumn in new[] { "PROCESS_ID", "LOGIN_NAME", "TYPE", "SEQUENCE", "PLAN_FINISH_DATE" })
             {
@@ -627,9 +633,15 @@ namespace PelvaNix.Tests
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
             // The package numbers are ones the number generator gave out for packages.
             List<string> oNumbers = new List<string> { GeneratedNumber(oBaton, Package), GeneratedNumber(oBaton, Package) };
+            // The first carries an approved document of the project (its attach: IDOC #1, BIZLOGIC_PRJ #1, PackageMgmt #2).
+            int iDocId = ApprovedDocument(oBaton, iOrderId);
             foreach (string sNumber in oNumbers)
             {
-                DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+                DataSet oInput = PackageInput(oPackage, iOrderId, sNumber, sDueOn);
+                if (sNumber == oNumbers[0])
+                {
+                    oInput.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, iDocId, 0, 0);
+                }
                 Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 string sPackageId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
                 Assert.Equal(sNumber, Scalar("SELECT PACKAGE_NUMBER FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sPackageId).ToString());
@@ -640,30 +652,26 @@ namespace PelvaNix.Tests
             Assert.Equal("2", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE ORDER_ID = {0} AND PACKAGE_NUMBER IN ({1}, {2})", iOrderId.ToString(), oNumbers[0], oNumbers[1]).ToString());
 
             // A package number already taken is refused.
-            DataSet oRepeat = PackageInput(iOrderId, oNumbers[0], sDueOn);
+            DataSet oRepeat = PackageInput(oPackage, iOrderId, oNumbers[0], sDueOn);
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oRepeat));
             Assert.Contains("The package number is already used by another package.", Messages(oBaton));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[0]).ToString());
             // So is a user planned to finish after the package's completion date (CPackage 51).
             string sLate = GeneratedNumber(oBaton, Package);
-            DataSet oLate = PackageInput(iOrderId, sLate, sDueOn);
+            DataSet oLate = PackageInput(oPackage, iOrderId, sLate, sDueOn);
             oLate.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["PLAN_FINISH_DATE"] = DateTime.Today.AddDays(20).ToString("yyyy-MM-dd");
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
             Assert.Contains("A package user's planned finish date is later than the package's completion date.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
             // And a package due before today (PackageMgmt 157).
-            oLate = PackageInput(iOrderId, sLate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            oLate = PackageInput(oPackage, iOrderId, sLate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
             Assert.Contains("The completion due date of the package cannot be earlier than today.", Messages(oBaton));
-            // One whose documents its own attach refuses (a new package is not open) is rolled back, not kept.
-            oLate = PackageInput(iOrderId, sLate, sDueOn);
-            oLate.Tables.Remove("INPUT_PACKAGE_DOC_ADD");
-            DataTable oDocs = oPackage.GetSchemaAttachPackageDocs().Tables["INPUT_PACKAGE_DOC_ADD"].Clone();
-            oDocs.Rows.Add(1, 1, 0, 0);
-            oLate.Tables.Add(oDocs);
-            oBaton.Messages.Clear();
+            // One whose document its own attach refuses (one in another package already) is rolled back, not kept.
+            oLate = PackageInput(oPackage, iOrderId, sLate, sDueOn);
+            oLate.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, iDocId, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oLate));
-            Assert.Equal("Documents can be added only to an open or rejected package.", Messages(oBaton));
+            Assert.Contains("A document given for the package is already in another package.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sLate).ToString());
 
             // A package just created is not closed, so it cannot be completed; its creator has not accepted it, so cannot respond
@@ -679,12 +687,18 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
             Assert.Contains("You are not a user of this package who has accepted it.", Messages(oBaton));
 
-            // A package just created is neither registered nor sent back for changes, so it is not submitted (BizLogicNew #1);
-            // its users are not active reviewers, so it is not approved; neither refusal writes anything.
+            // A package just created is registered: it is read back with its document (GetPackageDetails, PACKAGE #3/#4@CPackage.7).
+            DataSet oDetails = null;
+            List<CEnumerator.Package.Properties> oRead = new List<CEnumerator.Package.Properties> { CEnumerator.Package.Properties.Header, CEnumerator.Package.Properties.Documents };
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Package.Status.Registered).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
+            Assert.Equal(iDocId.ToString(), oDetails.Tables["DOCUMENTS"].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
+            oBaton.Messages.Clear();
             DataSet oSubmit = oPackage.GetSchemaSubmitPackage();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
+            // It is submitted only with the Submit right on package objects (CAN_SUBMIT).
             Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));
-            Assert.Contains("Only a registered package or one sent back for changes can be submitted.", Messages(oBaton));
+            Assert.Contains("the right to submit", Messages(oBaton));
             DataSet oApprove = oPackage.GetSchemaApprovePackage();
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
@@ -699,12 +713,17 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Equal("Column PACKAGE_ID of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
-            // Its documents are detached only while it is registered; an unknown package is not deleted.
+            // Its document is detached while it is registered (WCBIZLOGIC #2011/#2010), and read back gone; an unknown package is refused.
             DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
-            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
-            oDetach.Tables["INPUT_PACKAGE_DOC_REMOVE"].Rows.Add("1", "1");
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
+            oDetach.Tables["INPUT_PACKAGE_DOC_REMOVE"].Rows.Add("1", iDocId.ToString());
             Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
-            Assert.Contains("Documents can be detached only from a registered package.", Messages(oBaton));
+            Assert.Contains("The package was not found.", Messages(oBaton));
+            oDetach.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"] = sFirstId;
+            Assert.True(oPackage.DetachPackageDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oDetails.Tables["DOCUMENTS"].Rows);
+            // An unknown package is not deleted.
             DataSet oDelete = oPackage.GetSchemaDeletePackage();
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
             Assert.NotEqual(ReturnCode.Success, oPackage.DeletePackage(ref oDelete));
@@ -749,7 +768,7 @@ namespace PelvaNix.Tests
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
             string sNumber = GeneratedNumber(oBaton, Package);
-            DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+            DataSet oInput = PackageInput(oPackage, iOrderId, sNumber, sDueOn);
             // The lead reviewer is a user other than the initiator.
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'PKG.LEAD', 'Lead reviewer' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'PKG.LEAD') RETURNING USER_ID");
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
@@ -775,12 +794,11 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = DBNull.Value;
             Assert.True(oPackage.UpdatePackage(oUpdate) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
-            // One whose documents its own attach refuses (the package is not open) is rolled back: the description stays.
+            // One whose documents its own attach refuses (a document that does not exist) is rolled back: the description stays.
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["DESCRIPTION"] = "Again " + sNumber;
-            oUpdate.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, 1, 0, 0);
-            oBaton.Messages.Clear();
+            oUpdate.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, 999999, 0, 0);
             Assert.NotEqual(ReturnCode.Success, oPackage.UpdatePackage(oUpdate));
-            Assert.Equal("Documents can be added only to an open or rejected package.", Messages(oBaton));
+            Assert.Contains("A document given for the package does not exist.", Messages(oBaton));
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
 
@@ -1472,7 +1490,7 @@ namespace PelvaNix.Tests
             CPackage oPackage = new CPackage(ref oBaton);
             string sDueOn = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
             string sNumber = GeneratedNumber(oBaton, Package);
-            DataSet oInput = PackageInput(iOrderId, sNumber, sDueOn);
+            DataSet oInput = PackageInput(oPackage, iOrderId, sNumber, sDueOn);
             oInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"] = "PKG.LEAD";
             oInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[0]["LOGIN_NAME"] = "PKG.LEAD";
             Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));

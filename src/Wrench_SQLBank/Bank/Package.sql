@@ -20,3 +20,13 @@ SELECT COUNT(*) AS TOTAL_COUNT FROM PACKAGE_HDR H WHERE H.STATUS IN ({2}) AND EX
 SELECT H.* FROM PACKAGE_HDR H WHERE upper(H.CREATED_BY) = upper('{0}') AND NOT EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) <> upper('{0}'))
 --#11@CPackage.7 GetPackageWorkspace (GetUnassignedPackagesCount): how many packages #10 lists for user {0} (TOTAL_COUNT)
 SELECT COUNT(*) AS TOTAL_COUNT FROM PACKAGE_HDR H WHERE upper(H.CREATED_BY) = upper('{0}') AND NOT EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) <> upper('{0}'))
+--#3@CPackage.7 GetPackageDetails (GetPackageDocuments, DOCUMENTS): the documents of package {0} at its current version with their numbers ({1} the login reading them: a document's rows are the same for every reader)
+SELECT D.PACKAGE_ID, D.VERSION_NO, D.IDOC_ID, D.INT_REV_NO, D.DOC_VERSION_NO, I.DOC_NO, I.DOC_DESCRIPTION FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID AND H.VERSION_NO = D.VERSION_NO LEFT JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID WHERE D.PACKAGE_ID = {0} ORDER BY D.IDOC_ID
+--#4@CPackage.7 GetPackageDetails (GetPackageHeader, PACKAGE_HEADER and the transmittal letter's fields): package {0} as PACKAGE_HDR keeps it; no table names a transmittal category's description (TRANS_CATEGORY_DESC)
+SELECT * FROM (SELECT H.*, CAST(NULL AS varchar) AS TRANS_CATEGORY_DESC FROM PACKAGE_HDR H) P WHERE P.PACKAGE_ID = {0}
+--#5@CPackage.7 GetPackageDetails (GetPackageReviewers, APPROVERS / DOCUMENT_CONTROLLERS): the users of package {0} of type {1} at version {2}
+SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE = {1} AND U.VERSION_NO = {2} ORDER BY U.SEQUENCE, U.PACKAGE_SUB_ID
+--#6@CPackage.7 GetPackageDetails (GetPackageReviewHistory, APPROVAL_HISTORY): the users of package {0} of the types {1} (a list) in every version
+SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE IN ({1}) ORDER BY U.VERSION_NO, U.SEQUENCE, U.PACKAGE_SUB_ID
+--#7@CPackage.7 GetPackageDetails (GetPackageTransUsers, TRANSMITTAL_USERS): the transmittal users of package {0}
+SELECT T.* FROM PACKAGE_TRANS_USERS T WHERE T.PACKAGE_ID = {0}
