@@ -407,6 +407,15 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));
+
+            // RemovePrequalificationDetails removes the processed prequalification with its vendors' codes, attachments, answers
+            // and details: the project lists only the first; an unknown prequalification is refused.
+            oBaton.Messages.Clear();
+            Assert.True(oVendor.RemovePrequalificationDetails(new VendorPrequalificationInfo { vendorPrequalificationHeader = oPublish }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("PQ-1", Field(Assert.Single(oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["PREQUALIFICATION_LIST"]), "PREQUALIFICATION_REF_NO").ToString());
+            Assert.Equal("0 0 0", Scalar("SELECT (SELECT count(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int) || ' ' || (SELECT count(*) FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {1}::int) || ' ' || (SELECT count(*) FROM WRENCH_OTP WHERE OBJECT_ID = {1}::int AND AUTHENTICATION_ID = {2})", oPublish.PREQUALIFICATION_ID.ToString(), iDetail.ToString(), sMail));
+            Assert.NotEqual(ReturnCode.Success, oVendor.RemovePrequalificationDetails(new VendorPrequalificationInfo { vendorPrequalificationHeader = new VendorPrequalificationHeader { PREQUALIFICATION_ID = -35010 } }));
+            Assert.NotEmpty(oBaton.Messages);
         }
     }
 }

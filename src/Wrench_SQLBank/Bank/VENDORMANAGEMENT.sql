@@ -76,5 +76,15 @@ SELECT A.PREQUALIFICATION_DTL_ID, A.FILE_ID, coalesce(F.FILE_SIZE_B, 0)::bigint 
 SELECT H.PREQUALIFICATION_ID, H.ORDER_ID, H.PREQUALIFICATION_REF_NO, H.STATUS FROM VENDOR_PREQUALIFICATION_HDR H WHERE H.PREQUALIFICATION_ID = {0}
 --#8@CVendorManagement.15 VALIDATE_PREQUALIFIED_VENDORS (ValidateUpdatePrequalificationDetails): how many of the added vendors {0} prequalification {1} already asks (COUNT)
 SELECT COUNT(*) AS COUNT FROM VENDOR_PREQUALIFICATION_DTL WHERE VENDOR_ID IN ({0}) AND PREQUALIFICATION_ID = {1}
+--#6@CVendorManagement.17 RemovePrequalificationAccessToVendors (RemovePrequalificationDetails): the vendors' access to prequalification {0}: the one-time passwords GenerateVendorPrequalificationOTP gave each vendor detail (OBJECT_ID the detail, AUTHENTICATION_ID the vendor's e-mail id)
+DELETE FROM WRENCH_OTP WHERE OTP_ID IN (SELECT O.OTP_ID FROM WRENCH_OTP O JOIN VENDOR_PREQUALIFICATION_DTL D ON D.PREQUALIFICATION_DTL_ID = O.OBJECT_ID JOIN ORIGIN V ON V.ORIGIN_ID = D.VENDOR_ID WHERE D.PREQUALIFICATION_ID = {0} AND upper(O.AUTHENTICATION_ID) = upper(V.EMAIL))
+--#5@CVendorManagement.17 RemovePrequalificationAccessToStaff (RemovePrequalificationDetails): the files of prequalification {0} that its vendors hand to the staff: the attachments of its vendor details (no other row of the prequalification names staff access)
+DELETE FROM VENDOR_PREQUALIFICATION_ATTACHMENT WHERE PREQUALIFICATION_DTL_ID IN (SELECT D.PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL D WHERE D.PREQUALIFICATION_ID = {0})
+--#7@CVendorManagement.17 RemovePrequalificationDetail (RemovePrequalificationDetails): the vendor details of prequalification {0}, their answers (properties and pick-list values) first: the batch runs this before #9, so the answers, named only by their detail, go with it
+DELETE FROM VENDOR_PREQUALIFICATION_PROPERTY_LOV WHERE PREQUALIFICATION_DTL_ID IN (SELECT D.PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL D WHERE D.PREQUALIFICATION_ID = {0}); DELETE FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID IN (SELECT D.PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL D WHERE D.PREQUALIFICATION_ID = {0}); DELETE FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}
+--#9@CVendorManagement.17 RemovePrequalificationProperties (RemovePrequalificationDetails): the rows left that name prequalification {0}, its operation log (the answers went with their details in #7; the removal's own log entry is written after the batch)
+DELETE FROM VENDOR_PREQUALIFICATION_OPERATION_LOG WHERE PREQUALIFICATION_ID = {0}
+--#8@CVendorManagement.17 RemovePrequalificationHeader (RemovePrequalificationDetails): prequalification {0}
+DELETE FROM VENDOR_PREQUALIFICATION_HDR WHERE PREQUALIFICATION_ID = {0}
 --#2@CVendorManagement.17 ReadPrequalificationDetails (RemovePrequalificationDetails): the vendor details of prequalification {0}, {1} a further condition (empty)
 SELECT * FROM (SELECT D.PREQUALIFICATION_DTL_ID, D.PREQUALIFICATION_ID, D.VENDOR_ID, D.STATUS FROM VENDOR_PREQUALIFICATION_DTL D WHERE D.PREQUALIFICATION_ID = {0} {1}) VENDOR_PREQUALIFICATION_DTL ORDER BY PREQUALIFICATION_DTL_ID
