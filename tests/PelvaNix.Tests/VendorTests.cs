@@ -408,9 +408,17 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.CreatePrequalificationDetails(Prequalification("PQ-1")));
             Assert.Contains("already used", Said(oBaton));
 
+            // A vendor detail of the first prequalification that was given its code is changed (VendorPrequalificationOperations.Update):
+            // it loses its answers, their attachments and its code, to be given again, and stays on the prequalification.
+            int iFirstDetail = Convert.ToInt32(Scalar("SELECT PREQUALIFICATION_DTL_ID FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int AND VENDOR_ID = {1}::int", iFirst.ToString(), aiVendors[0].ToString()));
+            oBaton.Messages.Clear();
+            Assert.True(oVendor.GenerateVendorPrequalificationOTP(new WrenchOTP { AUTHENTICATION_ID = sMail, AUTHENTICATION_TYPE = 1, OBJECT_TYPE = 1, OBJECT_ID = iFirstDetail }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oVendor.UpdatePrequalificationDetails(new VendorPrequalificationInfo { vendorPrequalificationHeader = new VendorPrequalificationHeader { PREQUALIFICATION_ID = iFirst, PREQUALIFICATION_REF_NO = "PQ-1", PREQUALIFICATION_DESCR = "Piling and shoring", SUBMISSION_DUE_DATE = DateTime.Today.AddDays(20) },
+                vendorPrequalificationDetails = new List<VendorPrequalificationDetail> { new VendorPrequalificationDetail { PREQUALIFICATION_DTL_ID = iFirstDetail, VENDOR_ID = aiVendors[0], OPERATION_ID = (int)CEnumerator.VendorManagement.VendorPrequalificationOperations.Update } } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("0 1", Scalar("SELECT (SELECT count(*) FROM WRENCH_OTP WHERE OBJECT_ID = {0}::int AND AUTHENTICATION_ID = {1}) || ' ' || (SELECT count(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_DTL_ID = {0}::int)", iFirstDetail.ToString(), sMail));
+            oBaton.Messages.Clear();
             // RemovePrequalificationDetails removes the processed prequalification with its vendors' codes, attachments, answers
             // and details: the project lists only the first; an unknown prequalification is refused.
-            oBaton.Messages.Clear();
             Assert.True(oVendor.RemovePrequalificationDetails(new VendorPrequalificationInfo { vendorPrequalificationHeader = oPublish }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("PQ-1", Field(Assert.Single(oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["PREQUALIFICATION_LIST"]), "PREQUALIFICATION_REF_NO").ToString());
             Assert.Equal("0 0 0", Scalar("SELECT (SELECT count(*) FROM VENDOR_PREQUALIFICATION_DTL WHERE PREQUALIFICATION_ID = {0}::int) || ' ' || (SELECT count(*) FROM VENDOR_PREQUALIFICATION_PROPERTY WHERE PREQUALIFICATION_DTL_ID = {1}::int) || ' ' || (SELECT count(*) FROM WRENCH_OTP WHERE OBJECT_ID = {1}::int AND AUTHENTICATION_ID = {2})", oPublish.PREQUALIFICATION_ID.ToString(), iDetail.ToString(), sMail));
