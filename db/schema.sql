@@ -3558,6 +3558,8 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_PARTICIPANTS (BID_PARTICIPANT_ID integer P
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
 -- Job 55: who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;
+-- Job 55: when the bid evaluators' one-time passwords of a tender were made (GenerateBidEvaluatorsOTP; ReviseTender clears it).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_GENERATED_ON timestamp;
 -- Job 53: who obsoleted a tender and when (ObsoleteTender, CConstants OBSOLETED_BY/OBSOLETED_ON, TENDER #1001).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS OBSOLETED_BY integer, ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
 -- Whether a vendor may still edit a submitted bid (CTender.ValidateUpdateBid reads it; 0 refuses, empty allows).

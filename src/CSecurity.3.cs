@@ -1004,8 +1004,6 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.ReviseTender):
-                                    // ValidateReviseTender's project right.
-                                    case nameof(CEnumerator.Project.Security.ProjectTenderManagement):
                                         sUserAccess = "CAN_REVISE_TENDER";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 221).ToString();
                                         break;

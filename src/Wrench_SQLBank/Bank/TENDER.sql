@@ -149,6 +149,8 @@ SELECT RATE_TYPE_ID FROM RATE_TYPE_MASTER WHERE RATE_TYPE_ID IN ({0})
 --#20@CTender.15 ValidateInviteTender: the vendor row of origin {0} on tender {1}, with the vendor's code, name, default user and that user's mail (VENDOR_STATUS, DEFAULT_USER_ID, EXT_MAIL_ID, ORIGIN_CODE, ORIGIN_NAME)
 SELECT V.TENDER_VENDOR_ID, V.TENDER_ID, V.ORIGIN_ID, V.VENDOR_STATUS, O.ORIGIN_CODE, O.ORIGIN_NAME, O.DEFAULT_USER_ID, U.EXT_MAIL_ID FROM TENDER_VENDORS V
 INNER JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID LEFT JOIN USER_MSTR U ON U.USER_ID = O.DEFAULT_USER_ID WHERE V.ORIGIN_ID = {0} AND V.TENDER_ID = {1}
+--#125 GenerateBidEvaluatorsOTP: whether tender {0} has bid evaluators, the ones its codes were just made for (CNT 1; the generation time is then written on the tender)
+SELECT CASE WHEN EXISTS (SELECT 1 FROM TENDER_BID_EVALUATORS E WHERE E.TENDER_ID = {0}) THEN 1 ELSE 0 END AS CNT
 --#1026 ValidateBidEvaluatorsOTP: evaluator {2} of tender {1} takes the SET list {0} (the time the evaluator's OTP was validated)
 UPDATE TENDER_BID_EVALUATORS SET {0} WHERE TENDER_ID = {1} AND USER_ID = {2}
 --#1027 ValidateBidEvaluatorsOTP: tender {0} is marked BID_EVAL_OTP_VERIFIED 1 once every bid evaluator of it has validated an OTP
