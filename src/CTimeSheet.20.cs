@@ -67,7 +67,7 @@ namespace PelvaNix
                 oTools.AddInputDataColumn(ref oDT, "ORIGIN_ID", CEnumerator.DBManager.DataTypes.String,
                     true,
                     false);
-                oTools.AddInputDataColumn(ref oDT, "REMARKS", CEnumerator.DBManager.DataTypes.Number,
+                oTools.AddInputDataColumn(ref oDT, "REMARKS", CEnumerator.DBManager.DataTypes.String,
                     true,
                     false);
                 oTools.AddInputDataColumn(ref oDT, "START_TIME", CEnumerator.DBManager.DataTypes.DateTime,
@@ -76,7 +76,7 @@ namespace PelvaNix
                 oTools.AddInputDataColumn(ref oDT, "END_TIME", CEnumerator.DBManager.DataTypes.DateTime,
                     true,
                     false);
-                oTools.AddInputDataColumn(ref oDT, "DURATION", CEnumerator.DBManager.DataTypes.Number,
+                oTools.AddInputDataColumn(ref oDT, "DURATION", CEnumerator.DBManager.DataTypes.FLOAT,
                     true,
                     false);
                 oTools.AddInputDataColumn(ref oDT, "TASK_ID", CEnumerator.DBManager.DataTypes.String,
@@ -387,7 +387,7 @@ namespace PelvaNix
                                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["SUB_ACTIVITY_ID"].ToString(),
                                 CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oParams, "REMARKS",
-                                CEnumerator.DBManager.DataTypes.Number,
+                                CEnumerator.DBManager.DataTypes.String,
                                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"].ToString(),
                                 CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oParams, "START_TIME",
@@ -399,7 +399,7 @@ namespace PelvaNix
                                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["END_TIME"].ToString(),
                                 CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oParams, "DURATION",
-                                CEnumerator.DBManager.DataTypes.Integer,
+                                CEnumerator.DBManager.DataTypes.FLOAT,
                                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["DURATION"].ToString(),
                                 CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oParams, "TASK_ID",

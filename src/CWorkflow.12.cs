@@ -311,6 +311,14 @@ namespace PelvaNix
                             SecurityLevel = SecurityAccess.FullAccess;
                             break;
                         }
+                    // A time request's run is started by its submit (CTimeSheet.26 submitTimeRequest), which has checked its status
+                    // and owner already (ValidateSubmitTimeRequest), as the Params case is started by its caller.
+                    case Objects.TIMEREQUEST:
+                        {
+                            bInPlan = true;
+                            SecurityLevel = SecurityAccess.FullAccess;
+                            break;
+                        }
                     case Objects.fqDocVersion: break;
                     case Objects.RFA_Reviewer: break;
                     case Objects.RFA_Approver: break;

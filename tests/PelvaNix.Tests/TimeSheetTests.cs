@@ -346,25 +346,28 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeRequestSubmitStopsAtTheWorkflowStartAndLeavesTheRequestOpen()
+        public void TimeRequestWithRemarksStartsItsRunButItsSendAsksAStageOwner()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
             Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
             DateTime dtStart = DateTime.Today.AddHours(13).AddSeconds(new Random().Next(1, 3000));
             string sUserId;
-            DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
+            DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1.5m, out sUserId);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"] = "Please come at 7";
             Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
             int iRequestId = Convert.ToInt32(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
             DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
             oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iRequestId, "Please approve");
-            // The run is started on object type 98, the time request (its linked run is looked up as Objects.TIMEREQUEST), which
-            // the workflow start (CWorkflow.12 ValidateAssign) knows no case for.
+            // The run is started on object type 98, the time request (ValidateAssign's time-request case); its send to the approver
+            // (RESOURCE_TYPE 2, the standard resource) is refused, as the send asks a stage owner (ResourceType.OwnerRole), and rolled back.
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oSubmit));
-            Assert.Contains("A workflow cannot be started on the time", Errors(oBaton));
+            Assert.Contains("Every stage the run is sent on to needs a stage owner among its resources.", Errors(oBaton));
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
             Assert.Equal(1, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal("Please come at 7", oRead["REMARKS"]);
+            Assert.Equal(1.5m, Convert.ToDecimal(oRead["DURATION"]));
         }
 
         [Fact]
