@@ -241,7 +241,7 @@ namespace PelvaNix
                 }
 
                 dsParms = new DataSet();
-                CSQLManager.MakeParm(ref dsParms, "PART_ID", CEnumerator.DBManager.DataTypes.Alpha, oPart.PartInfo.PLANT_ID.Value.ToString());
+                CSQLManager.MakeParm(ref dsParms, "PART_ID", CEnumerator.DBManager.DataTypes.Alpha, oPart.PartInfo.PART_ID.Value.ToString());
                 CSQLManager.MakeParm(ref dsParms, "RELATION_TYPE", CEnumerator.DBManager.DataTypes.Alpha, ((int)CEnumerator.Part.RelationshipTypes.Made_By_In).ToString());
 
                 // At least one Made_By_In relation row must exist; a count of zero refuses the

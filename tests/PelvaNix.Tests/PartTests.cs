@@ -100,7 +100,17 @@ namespace PelvaNix.Tests
             Manage(sToken, fnNew(sNo2), out PartResponse oSecond);
             int iPart = (int)oFirst.OutputCreatePart.Single().PART_ID, iHousing = (int)oSecond.OutputCreatePart.Single().PART_ID;
             Assert.Equal(iUnit.ToString(), Query("SELECT UOM_ID FROM PART_MASTER WHERE PART_ID = {0}::int", iPart.ToString()).Rows[0][0].ToString());
-            Query("INSERT INTO PART_RELATED_ITEMS (PART_ID, RELATED_PART_ID, RELATION_TYPE) VALUES ({0}::int, {1}::int, 1) RETURNING PART_ID", iPart.ToString(), iHousing.ToString());
+            // The first part is installed in the second (relation type 1), given as a related item of an UPDATE (OPERATION_ID 12);
+            // the part itself as its related item is refused.
+            PartInfo oRelate = fnNew(sNo1);
+            oRelate.OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE;
+            oRelate.PART_ID = iPart;
+            Func<int, PartResponse> fnRelate = iRelated => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = oRelate,
+                PartRelatedItems = new List<PartRelatedItems> { new PartRelatedItems { OPERATION_ID = 12, RELATED_PART_ID = iRelated, RELATION_TYPE = 1 } } } } });
+            Assert.Contains("A part cannot be its own related item.", fnRelate(iPart).ProcessDetails.SelectMany(p => p.Errors));
+            PartResponse oRelated = fnRelate(iHousing);
+            Assert.True(oRelated.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oRelated.ProcessDetails.SelectMany(p => p.Errors)));
+            Assert.Equal(iHousing.ToString(), new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iPart }).DataList["RelatedItems"].Single().Single(x => x.FieldName == "RELATED_PART_ID").Value.ToString());
 
             foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE })
             {
@@ -159,6 +169,12 @@ namespace PelvaNix.Tests
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
+            // The revised first part (installed in the housing, as its delete asks) is deleted (as its revise, it reports that it
+            // saved no custom properties, none being defined for parts); a second delete finds no part.
+            oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DELETE, PART_ID = iPart, INT_REV_NO = 1 }, out PartResponse _);
+            Assert.Equal(new[] { "The part could not be deleted: Failed to save Part custom properties." }, oErrors);
+            Assert.Empty(Query("SELECT PART_ID FROM PART_MASTER WHERE PART_ID = {0}", iPart.ToString()).Rows);
+            Assert.Contains("The part does not exist.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DELETE, PART_ID = iPart, INT_REV_NO = 1 }, out PartResponse _));
         }
 
         [Fact]

@@ -75,3 +75,11 @@ DELETE FROM PART_DOCUMENTS WHERE PART_ID = {0} AND IDOC_ID = {1}
 SELECT ORDER_ID FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
 --#102 ORDER_GET_USAGE (ValidatePartProperties): the orders that use part {0} at internal revision {1} (its UsageInformation, PART_ORDER)
 SELECT ORDER_ID FROM PART_ORDER WHERE PART_ID = {0} AND INT_REV_NO = {1}
+--#13@CPart.9 ValidateAttachRelatedItem: of the related parts {0} (ids), those of plant {1} (the signed-in user's, as the part's own edits ask), one row each
+SELECT PART_ID FROM PART_MASTER WHERE PART_ID IN ({0}) AND coalesce(PLANT_ID, -1) = {1}
+--#14@CPart.9 ValidateAttachRelatedItem: the related parts {1} that part {0} has already
+SELECT PART_ID, RELATED_PART_ID FROM PART_RELATED_ITEMS WHERE PART_ID = {0} AND RELATED_PART_ID IN ({1})
+--#15@CPart.9 ValidateAttachRelatedItem: for a part {1} to be related to part {0} as installed in it (relation type 1), part {1} has part {0} so already (a circle); {2} the plant
+SELECT PART_ID FROM PART_RELATED_ITEMS WHERE PART_ID = {1} AND RELATED_PART_ID = {0} AND RELATION_TYPE = 1
+--#25@CPart.9 ValidateAttachRelatedItem: of the related parts {0} (ids), those neither revoked nor obsolete, one row each
+SELECT PART_ID FROM PART_MASTER WHERE PART_ID IN ({0}) AND REVOKED_BY IS NULL AND OBSOLETED_BY IS NULL
