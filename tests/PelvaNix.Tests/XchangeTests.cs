@@ -12,6 +12,21 @@ namespace PelvaNix.Tests
     public class XchangeTests
     {
         /// <summary>A baton signed in with the token, as a gateway would sign it in before the business call.</summary>
+        /// <summary>A partner organisation: its system enrolled with the exchange service, and an origin keeping that system in its
+        /// exchange details, made by ManageOrigin as an administrator makes it.</summary>
+        private static int Partner(CBaton oBaton, string sSystem)
+        {
+            AssertSucceeded(new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeEnrollmentRequest, ProcessResponse>("Enrollment/EnrollWrenchXchange", new XchangeEnrollmentRequest
+            {
+                xchangeEnrollment = new List<XchangeEnrollment> { new XchangeEnrollment { partitionKey = "s1", rowKey = sSystem, organisationName = "Partner " + sSystem, status = 1 } }
+            }));
+            ProcessResponse oOrigin = new GateWay.CMaster().ManageOrigin(new Wrench_DataContract.Master.OriginMasterRequest { Token = oBaton.msToken, originMaster = new List<Wrench_DataContract.Master.OriginMaster> {
+                new Wrench_DataContract.Master.OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("X").Replace(" ", ""), ORIGIN_NAME = "Partner " + sSystem,
+                    originWrenchXchangeDetails = new Wrench_DataContract.Master.OriginWrenchXchangeDetails { OPERATION_ID = 1, SYSTEM_ID = sSystem, STATUS = "1", SERVER_URL = "http://localhost/" + sSystem } } } });
+            AssertSucceeded(oOrigin);
+            return oOrigin.ObjectInfo[0].ObjectId;
+        }
+
         private static CBaton Session(string sToken)
         {
             CBaton oBaton = new CBaton();
@@ -92,8 +107,8 @@ namespace PelvaNix.Tests
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             string sSystem = Scalar("SELECT SYSTEM_ID FROM SYS_CONFIG").ToString(), sCode = "300-" + Unique("T").Replace(" ", "") + "-17103";
-            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (17103, 'Partner 17103', '17103') RETURNING ORIGIN_ID");
             CBaton oBaton = Session(Open(17103));
+            Partner(oBaton, "17103");
             // The partner system sends a request to this one through the exchange service.
             ProcessResponse oSent = new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeInfoRequest, ProcessResponse>("Xchange/CreateXchangeRequest", new XchangeInfoRequest
             {
@@ -142,15 +157,11 @@ namespace PelvaNix.Tests
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             string sSystem = Scalar("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 2 RETURNING SYSTEM_ID").ToString();
-            Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, SYSTEM_ID) VALUES (55001, 'Partner 55001', '55001') RETURNING ORIGIN_ID");
-            Query("INSERT INTO TRANSMITTAL_MST (TRANS_ID, TRANS_REF_NO, TRANS_DESC, CREATED_BY) VALUES (55001, 'TR-55001', 'Sent by Xchange', 'ADMIN') RETURNING TRANS_ID");
-            Query("INSERT INTO TRANS_ORIGIN (TRANS_ORIGIN_ID, TRANS_ID, ORIGIN_ID) VALUES (55001, 55001, 55001) RETURNING TRANS_ID");
             CBaton oBaton = Session(Open(55001));
-            // The partner system has enrolled with the exchange service.
-            AssertSucceeded(new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeEnrollmentRequest, ProcessResponse>("Enrollment/EnrollWrenchXchange", new XchangeEnrollmentRequest
-            {
-                xchangeEnrollment = new List<XchangeEnrollment> { new XchangeEnrollment { partitionKey = "s1", rowKey = "55001", organisationName = "Partner 55001", status = 1 } }
-            }));
+            // The partner system has enrolled with the exchange service and is kept as an origin's exchange details.
+            int iPartner = Partner(oBaton, "55001");
+            Query("INSERT INTO TRANSMITTAL_MST (TRANS_ID, TRANS_REF_NO, TRANS_DESC, CREATED_BY) VALUES (55001, 'TR-55001', 'Sent by Xchange', 'ADMIN') RETURNING TRANS_ID");
+            Query("INSERT INTO TRANS_ORIGIN (TRANS_ORIGIN_ID, TRANS_ID, ORIGIN_ID) VALUES (55001, 55001, {0}::int) RETURNING TRANS_ID", iPartner.ToString());
 
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
             Assert.True(oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 55001, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
