@@ -152,11 +152,24 @@ namespace PelvaNix.Tests
         }
 
             /// <summary>A manual time request of the administrator over two hours of this morning, on an activity and an origin of its own.</summary>
+        private static int miRemoteOffice;
+
+        /// <summary>The origin of the time requests, made once by ManageOrigin.</summary>
+        private static int RemoteOffice()
+        {
+            if (miRemoteOffice == 0)
+            {
+                OriginMasterRequest oOrigin = new OriginMasterRequest { Token = TestSession.Open(59062), originMaster = new List<OriginMaster> { new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("R").Replace(" ", ""), ORIGIN_NAME = "Remote office" } } };
+                miRemoteOffice = new GateWay.CMaster().ManageOrigin(oOrigin).ObjectInfo[0].ObjectId;
+            }
+            return miRemoteOffice;
+        }
+
         private static DataSet TimeRequest(CTimeSheet oTimeSheet, DateTime dtStart, decimal dHours, out string sUserId)
         {
             sUserId = Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'").ToString();
             string sActivityId = Scalar("INSERT INTO TSHT_ACTIVITY_MASTER (ACTIVITY_DESCRIPTION) VALUES ('Site visit') RETURNING ACTIVITY_ID").ToString();
-            string sOriginId = Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) SELECT coalesce(MAX(ORIGIN_ID), 0) + 1, 'Remote office' FROM ORIGIN RETURNING ORIGIN_ID").ToString();
+            string sOriginId = RemoteOffice().ToString();
             DataSet oInput = oTimeSheet.GetSchemaCreateTimeRequest();
             DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
             oRow["PROCESS_ID"] = "1";
