@@ -493,10 +493,9 @@ namespace PelvaNix
                         strActualView += ooCustomFieldQueryRS.Tables[0].Rows[i]["QUERY"].ToString();
                         strRevisedView += ooCustomFieldQueryRS.Tables[0].Rows[i]["QUERY_REV"].ToString();
                     }
-                    // Both strings always hold at least the CREATE or ALTER prefix, so this check
-                    // passes whenever the loop is reached. If table 0 had no rows, the view bodies
-                    // would be empty.
-                    if (strActualView.Length > 0 && strRevisedView.Length > 0)
+                    // The views are built only when table 0 gave their bodies: a linked object type
+                    // with no table pair gives none, and an empty body is no view.
+                    if (ooCustomFieldQueryRS.Tables[0].Rows.Count > 0 && strActualView.Length > 0 && strRevisedView.Length > 0)
                     {
                         oSQLStrings = new List<string>();
                         oSQLStrings.Add(strActualView);

@@ -153,6 +153,8 @@ namespace PelvaNix
                         break;
 
                     case CEnumerator.Workflow.Operations.INITIALISE_EXE_SEQ:
+                    // A delegation's hand-over is checked by ValidateDataDelegation in ValidateInputData above.
+                    case CEnumerator.Workflow.Operations.ProcessManager_Delegation:
                         eFuncResult = CEnumerator.ReturnCode.Success;
                         break;
 

@@ -40,6 +40,8 @@ namespace Wrench_Utilities
         private static readonly Regex moWhere = new Regex(@"\bWHERE\b", RegexOptions.IgnoreCase);
         /// <summary>The # of a T-SQL temporary table named after FROM, JOIN, INTO or TABLE: the table is the session's temporary table without it (see ExecuteSQL of a DataTable).</summary>
         private static readonly Regex moTempTable = new Regex(@"(?<=\b(?:FROM|JOIN|INTO|TABLE(?:\s+IF\s+NOT\s+EXISTS)?)\s+)#(?=[A-Za-z_])", RegexOptions.IgnoreCase);
+        /// <summary>T-SQL's ALTER VIEW v AS (a view defined anew, its columns too): PostgreSQL drops the view and creates it again.</summary>
+        private static readonly Regex moAlterView = new Regex(@"^\s*ALTER\s+VIEW\s+([\w.]+)\s+AS\b", RegexOptions.IgnoreCase);
         /// <summary>The columns ("table oid.attribute number") of the tinyint domain, read once from the catalogue.</summary>
         private static HashSet<string> moTinyIntColumns;
 
@@ -514,6 +516,7 @@ namespace Wrench_Utilities
                 sQuery += (moWhere.IsMatch(sQuery) ? " AND " : " WHERE ") + Regex.Replace(sFilter, @"^\s*AND\s+", string.Empty, RegexOptions.IgnoreCase);
             }
             sQuery = moTempTable.Replace(sQuery, string.Empty);
+            sQuery = moAlterView.Replace(sQuery, "DROP VIEW IF EXISTS $1; CREATE VIEW $1 AS");
             oCommand.Parameters.Clear();
             HashSet<int> oUsed = new HashSet<int>();
             // A query given without values was filled by GetSQL already: a placeholder left in it is text.

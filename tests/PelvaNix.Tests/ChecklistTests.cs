@@ -398,7 +398,6 @@ namespace PelvaNix.Tests
             // The class linked to documents at the document's genealogy node and to the document (ManageCustomCharClassObjectLink's part).
             TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT GENO_KEY, 0, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int UNION ALL SELECT {0}::int, 0, {1}::int", iDoc.ToString(), iChar.ToString());
             // The views are built anew: a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse.
-            TestSession.Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
             TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
                 classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
                     customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iChar, OPERATION_ID = 0 } } } } }));

@@ -246,7 +246,6 @@ namespace PelvaNix.Tests
             Func<ProcessResponse> LinkToOrigin = () => new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
                 classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 1,
                     OBJECT_TYPE = (int)CEnumerator.Modules.DOC_ORGANIZATION, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iBare, OPERATION_ID = 1 } } } } });
-            Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV"); // (the link rebuilds them: README row 10)
             AssertSucceeded(LinkToOrigin());
             Assert.Contains(new GateWay.CCustomProperties().GetCustomCharClassObjectLinks(Request(sToken, ("OBJECT_ID", 1), ("OBJECT_TYPE", (int)CEnumerator.Modules.DOC_ORGANIZATION))).DataList["ObjectClassLink"],
                 r => Convert.ToInt32(Field(r, "CLASS_ID")) == iBare && Convert.ToInt32(Field(r, "OBJECT_TYPE")) == (int)CEnumerator.Modules.DOC_ORGANIZATION);
@@ -290,11 +289,14 @@ namespace PelvaNix.Tests
             CustomCharMaster oList = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Format").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 100, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.String };
             AssertSucceeded(CreateCharacteristic(sToken, oList));
             string sListField = "CHAR_" + oList.CHAR_ID.Value;
+            CustomCharMaster oSpare = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Spare").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
+            AssertSucceeded(CreateCharacteristic(sToken, oSpare));
             string sClass = Unique("PaperClass");
             AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass, INHERIT_ON_REVISE = 1 } } }));
             int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
             AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 },
-                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 0, INHERIT_ON_REVISE = 0 } } } } }));
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 0, INHERIT_ON_REVISE = 0 },
+                new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oSpare.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
             // The list's two values in the class.
             Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Modify);
             foreach (string sFormat in new[] { "A4", "A3" })
@@ -325,11 +327,9 @@ namespace PelvaNix.Tests
             // The class linked (ManageCustomCharClassObjectLink takes no document node: README row 10) at a genealogy node of the
             // documents below (a copy of the shared node 2, whose document edits other tests make), where SaveCustomProperties looks
             // for it; ManageObjectCustomProperty adds its characteristics as fields of the document table pair, the list's with its
-            // entry ids (<field>_LOV_ID); the views it builds anew (a rebuild of views that stand stops at ALTER VIEW ... AS, which
-            // PostgreSQL cannot parse).
+            // entry ids (<field>_LOV_ID), and builds the views anew.
             Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
             Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (65948, 0, {0}::int)", iClassId.ToString());
-            Query("DROP VIEW IF EXISTS CUSTOM_OBJECT_CHAR_DETAILS, CUSTOM_OBJECT_CHAR_DETAILS_REV");
             AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
                 classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
                     customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 0 } } } } }));
@@ -465,6 +465,18 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, Revise(DBNull.Value));
             Assert.Contains(oBaton.Messages, m => m.Message == "The custom property request failed: The object type or the object id is missing or not valid.");
+
+            // A characteristic no document holds a value of is removed (RemoveCustomCharMaster): its field leaves the document table
+            // pair and the views over it, which stand again without it; one that documents hold values of is refused.
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Delete);
+            string sSpare = "CHAR_" + oSpare.CHAR_ID.Value;
+            Assert.NotNull(Scalar("SELECT 1 FROM information_schema.columns WHERE table_name = 'custom_object_char_details' AND column_name = lower({0})", sSpare));
+            AssertSucceeded(new GateWay.CMaster().RemoveCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oSpare } }));
+            Assert.Null(Scalar("SELECT 1 FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}::int", oSpare.CHAR_ID.Value.ToString()));
+            Assert.Null(Scalar("SELECT 1 FROM information_schema.columns WHERE table_name IN ('custom_doc_char_details', 'custom_object_char_details', 'custom_object_char_details_rev') AND column_name = lower({0})", sSpare));
+            Assert.Equal("C1", Scalar("SELECT " + sField + " FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", aiDocs[1].ToString()));
+            Assert.Equal((int)ReturnCode.Failure, new GateWay.CMaster().RemoveCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oCharacteristic } }).ProcessDetails[0].ProcessStatus);
+            Assert.NotNull(Scalar("SELECT 1 FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}::int", oCharacteristic.CHAR_ID.Value.ToString()));
         }
 
         #endregion

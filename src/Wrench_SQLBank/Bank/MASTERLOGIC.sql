@@ -13,8 +13,8 @@ SELECT CHAR_ID, CHAR_NAME, FIELD_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}
 --#309 ValidateRemoveCustomCharMaster: the object types whose classes hold the characteristic of field {0}
 SELECT DISTINCT L.OBJ_TYPE AS OBJECT_TYPE FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR C ON C.CLASS_ID = L.CLASS_ID
     JOIN CUSTOM_CHAR_MSTR M ON M.CHAR_ID = C.CHAR_ID WHERE M.FIELD_NAME = '{0}'
---#138 ValidateRemoveCustomCharMaster: the values kept for field {0} in table {1}
-SELECT COUNT(*) AS CNT FROM {1} T WHERE to_jsonb(T) ->> lower('{0}') IS NOT NULL
+--#138 ValidateRemoveCustomCharMaster: the values kept for field {0} in table {1} (an empty text, as a copied or inherited empty field keeps, is none)
+SELECT COUNT(*) AS CNT FROM {1} T WHERE NULLIF(to_jsonb(T) ->> lower('{0}'), '') IS NOT NULL
 --#2037 RemoveCustomCharMaster: characteristic {0} leaves its classes
 DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CHAR_ID = {0}
 --#139 RemoveCustomCharMaster: the constraints (NAME) on field {1} of table {0}
@@ -22,7 +22,18 @@ SELECT CON.CONNAME AS NAME FROM pg_constraint CON JOIN pg_class T ON T.oid = CON
     JOIN pg_attribute A ON A.attrelid = T.oid AND A.attnum = ANY (CON.conkey) WHERE T.relname = lower('{0}') AND A.attname = lower('{1}')
 --#4002 RemoveCustomCharMaster: constraint {1} of table {0}
 ALTER TABLE {0} DROP CONSTRAINT IF EXISTS {1}
---#4001 RemoveCustomCharMaster: field {0} of table {1}
-ALTER TABLE IF EXISTS {1} DROP COLUMN IF EXISTS {0}
+--#4001 RemoveCustomCharMaster: field {0} of table {1}; where {1} is the view over the object types' custom tables (CUSTOM_OBJECT_CHAR_DETAILS(_REV), ModifyCustomObjectView), the field goes from each table it joins and the view stands again without it
+DO $$ DECLARE sView text := lower('{1}'); sField text := lower('{0}'); sDef text; oTable record; BEGIN
+    IF EXISTS (SELECT 1 FROM information_schema.views WHERE table_name = sView) THEN
+        sDef := pg_get_viewdef(sView::regclass);
+        EXECUTE format('DROP VIEW %I', sView);
+        FOR oTable IN SELECT DISTINCT C.table_name FROM information_schema.columns C WHERE C.column_name = sField AND C.table_name IN (SELECT lower(T) FROM regexp_matches(sDef, '\mFROM\s+(\w+)', 'gi') AS M(A), unnest(M.A) AS T) LOOP
+            EXECUTE format('ALTER TABLE %I DROP COLUMN %I', oTable.table_name, sField);
+        END LOOP;
+        EXECUTE format('CREATE VIEW %I AS %s', sView, regexp_replace(sDef, ',\s*(NULL(::[a-z ]+(\([0-9, ]+\))?)?\s+AS\s+|\w+\.)' || sField || '(?=\s*,|\s+FROM\M)', '', 'gi'));
+    ELSE
+        EXECUTE format('ALTER TABLE IF EXISTS %I DROP COLUMN IF EXISTS %I', sView, sField);
+    END IF;
+END $$
 --#2038 RemoveCustomCharMaster: the characteristic of field {0} ({1} the table of its values)
 DELETE FROM CUSTOM_CHAR_MSTR WHERE FIELD_NAME = '{0}'
