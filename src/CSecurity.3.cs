@@ -109,6 +109,8 @@ namespace PelvaNix
                         // CheckModify (a checklist rule) and xModify (a snag group) are spellings of the same right.
                         case nameof(CEnumerator.Package.Security.Modify):
                         case nameof(CEnumerator.Masters.Security.CheckModify):
+                        // The edit right UpdateCustomCharMaster names for a characteristic (EDIT_RIGHT).
+                        case nameof(CEnumerator.Masters.Security.EDIT_RIGHT):
                         case nameof(CEnumerator.SnagList.Security.xModify):
                         // Writing on the distribution list master section (UpdateDLMaster) is the Edit right of the masters, beside
                         // the VIEW its create and the DEL its remove ask of them.
