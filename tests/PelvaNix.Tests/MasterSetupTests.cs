@@ -156,6 +156,13 @@ namespace PelvaNix.Tests
             Assert.Equal(20, Convert.ToInt32(Field(oRow, "FIELD_SIZE")));
             Assert.Equal("B", Field(oRow, "DEFAULT_VALUE").ToString());
             Assert.NotEmpty(oDetails.DataList["DataType"]);
+
+            // UpdateCustomCharMaster asks the masters' edit right it names (EDIT_RIGHT); with it the edit is read back.
+            oCharacteristic.DEFAULT_VALUE = "C";
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Modify);
+            AssertSucceeded(new GateWay.CMaster().UpdateCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oCharacteristic } }));
+            oDetails = new GateWay.CMaster().GetCustomCharMasterDetails(Request(sToken, ("CHAR_ID", (long)iCharId)));
+            Assert.Equal("C", Field(oDetails.DataList["Characters"].Single(), "DEFAULT_VALUE").ToString());
         }
 
         [Fact]

@@ -311,3 +311,7 @@ SELECT S.SPECIALISATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS S(SPECIALISATIO
 SELECT L.LOCATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS L(LOCATION_ID) WHERE NOT EXISTS (SELECT 1 FROM LOCATION_MASTER M WHERE M.LOCATION_ID = L.LOCATION_ID)
 --#92 ValidateManageOrigin (update): another origin of type {1} than origin {2} that has the code {0} (a row refuses the code)
 SELECT ORIGIN_ID FROM ORIGIN WHERE ORIGIN = {1} AND ORIGIN_CODE = '{0}' AND ORIGIN_ID <> {2}
+--#7@CMaster.46 UpdateCustomCharMaster (GetCustomCharInfo): characteristic {0} as stored (its field and types, compared with the request)
+SELECT CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, LOV_TYPE, FIELD_SIZE, DECIMAL_SIZE, IS_MANDATORY, DEFAULT_VALUE, QUERY FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}
+--#8@CMaster.46 UpdateCustomCharMaster: characteristic {1} takes the SET list {0}
+UPDATE CUSTOM_CHAR_MSTR SET {0} WHERE CHAR_ID = {1}
