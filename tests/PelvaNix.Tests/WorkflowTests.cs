@@ -390,7 +390,7 @@ namespace PelvaNix.Tests
             // A second hold is refused: the stage is on hold already.
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_HOLD, ref oHold));
-            Assert.Contains("ADMIN", Messages(oBaton));
+            Assert.Equal("The workflow stage is on hold already, held by ADMIN.", Messages(oBaton));
 
             // Nor is its stage held (RUN_DE_ACTIVATE_STAGE reads the run, BIZ_WORKFLOW #3): only a sequential workflow's, a type
             // GetWorkflowType never answers; an unknown run is refused.

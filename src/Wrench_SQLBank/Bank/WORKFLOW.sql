@@ -176,6 +176,8 @@ WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND ({2} <= 0 OR H.ROUTING_SUB_ID = 
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, S.ROUTING_ID FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0} AND S.STAGE_ID = {1}) L ORDER BY ROUTING_ID
 --#4@CWorkflow.39 LogOperation (GetOperationLogDescForFlush): the object, team and every routing entry of run {0} (a flush)
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.RUN_ID = {0}) L ORDER BY ROUTING_ID, ROUTING_SUB_ID
+--#5@CWorkflow.31 ProcessDelegation: entry {2} of routing {1} of run {0} (its stage, batch delegation, receiver and resource type), as #5@CWorkflow.29
+SELECT * FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}
 --#5@CWorkflow.39 LogOperation (GetOperationLogDescForIndividualRouting): the object, team and the one entry {2} of routing {1} of run {0} (hold, resume, acknowledge, complete, close)
 SELECT * FROM (SELECT R.OBJECT_TYPE, R.OBJECT_ID, R.WF_TEAM_ID, H.ROUTING_ID, H.ROUTING_SUB_ID FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID
 WHERE R.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}) L
