@@ -133,6 +133,14 @@ namespace PelvaNix.Tests
                 }
             }
             Assert.Equal("67345", TestSession.Scalar("SELECT CHECK_POINT_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0} AND CHECK_POINT_ID IS NOT NULL", lId.ToString()).ToString());
+
+            // An item is removed (OPERATION_ID 2: its rule filters, user groups and the item, CHECKLIST #8-#12@CChecklist.3) and is gone from the details.
+            oEdit = Checklist(sToken, (int)lId, sFirst + " edited");
+            oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " edited")), OPERATION_ID = 2 };
+            TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.DoesNotContain(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+            Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => sFirst.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
         }
     
 

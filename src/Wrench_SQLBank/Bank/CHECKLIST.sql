@@ -65,6 +65,16 @@ SELECT MAX(D.SL_NO) AS MAX_SL_NO FROM CHECKLIST_ITEM_DETAILS D JOIN CHECKLIST_IT
 WHERE D.CHECKLIST_ITEM_ID = P.CHECKLIST_ITEM_ID OR D.ITEM_LEVEL_CODE_INT LIKE P.ITEM_LEVEL_CODE_INT || '.%'
 --#1@CChecklist.3 ChecklistItemMaxLevel: the last position taken in a checklist ({0} checklist id)
 SELECT MAX(D.SL_NO) AS MAX_SL_NO FROM CHECKLIST_ITEM_DETAILS D WHERE D.CHECKLIST_ID = {0}
+--#8@CChecklist.3 UpdateChecklist (RemoveChecklistConstraintItems): the rule filters that constrain rules to the removed item {0}
+DELETE FROM CHECKLIST_RULE_FILTER WHERE CHECKLIST_ITEM_ID = {0}
+--#10@CChecklist.3 UpdateChecklist (RemoveChecklistItemGroups): the user groups linked to the removed item {0}, and those the items under it inherit from it
+DELETE FROM CHECKLIST_USER_GROUP_LINK WHERE CHECKLIST_ITEM_ID = {0} OR INHERITED_FROM_ITEM_ID = {0}
+--#11@CChecklist.3 UpdateChecklist (RemoveChecklistItemLinks): the rule filters the items under the removed item {0} inherit from it
+DELETE FROM CHECKLIST_RULE_FILTER WHERE INHERITED_FROM_ITEM_ID = {0}
+--#9@CChecklist.3 UpdateChecklist (RemoveChecklistItem): the removed item {0}
+DELETE FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ITEM_ID = {0}
+--#12@CChecklist.3 UpdateChecklist (RemoveItemSlNos): the items of checklist {0} after the removed item's position {1} move up one
+UPDATE CHECKLIST_ITEM_DETAILS SET SL_NO = SL_NO - 1 WHERE CHECKLIST_ID = {0} AND SL_NO > {1}
 --#15@CChecklist.3 UpdateSlNos: moves the items of a checklist from a position on one down, to make room for a new item there ({0} checklist id, {1} position)
 UPDATE CHECKLIST_ITEM_DETAILS SET SL_NO = SL_NO + 1 WHERE CHECKLIST_ID = {0} AND SL_NO >= {1}
 --#6@CChecklist.3 GetChecklistItemUserGroups: the user groups linked to a checklist item ({0} checklist item id)
