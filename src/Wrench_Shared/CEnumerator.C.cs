@@ -656,7 +656,8 @@ namespace Wrench_Shared
                 APPROVED = 4,
                 Cancelled = 5,
                 Closed = 6,
-                Completed = 7,
+                // ApproveCR completes the change request (its run, its objects), writing Cr_Status.APPROVED: the Completed CloseCR closes and RejectCR refuses.
+                Completed = APPROVED,
                 CRProposed = 8,
                 // The status CreateCR writes for a new change request (CRStatus.NEW), which ValidateSubmitCR reads as ECR.CRStatus.Draft.
                 DRAFT = CRStatus.NEW,
@@ -2172,7 +2173,8 @@ namespace Wrench_Shared
         /// <summary>Cr_Status values as the callers name them; spellings of one name are aliases.</summary>
         public enum Cr_Status
         {
-            APPROVED = 1,
+            // The status ApproveCR writes on the change request: ChangeProposal's APPROVED, as CWorkflow.21 reads an approved change request.
+            APPROVED = ChangeProposal.Status.APPROVED,
         }
 
         /// <summary>CRChangeAction values as the callers name them; spellings of one name are aliases.</summary>

@@ -419,7 +419,8 @@ namespace Wrench_Shared
                 StopWorkflow = 128,
                 TakeAction = 129,
                 Unmark = 130,
-                Update = 131,
+                // ApproveCR closes the approver's step with the complete input that ValidateApproveCR validates as Complete (same run, routing and comment).
+                Update = COMPLETE,
                 UPDATE_ROUTING_DETAILS = 132,
                 UpdateRoutingDetails = UPDATE_ROUTING_DETAILS,
                 VerifyGenaralWFDetails = 133,

@@ -124,10 +124,8 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oChange.RemoveCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
             iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
-            oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } });
-            // Its notification mail stops at CHANGEMANAGEMENT #51 (CORE 97@CChangeManagement.4, CHANGEMANAGEMENT 1@CChangeManagement.22).
-            Assert.Contains(oBaton.Messages, m => m.Message == "The notification mail of the change request could not be sent.");
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The change request could not be processed: "));
+            // Its notification goes to the change request's creator and submitter (CHANGEMANAGEMENT #51/#45@CChangeManagement.22).
+            Assert.Equal(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
             Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeProposal.Status.Rejected).ToString(), TestSession.Field(oResponse.DataList["CR_HDR"][0], "STATUS").ToString());
@@ -296,6 +294,27 @@ namespace PelvaNix.Tests
                 // Submitted either way (Active, 1); the run's open routing entries are those of the stage it has reached.
                 Assert.Equal(bOwner ? ReturnCode.Success : ReturnCode.WarningInExecution, eSubmit);
                 Assert.Equal(("1", bOwner ? "2" : "1"), (TestSession.Scalar("SELECT STATUS FROM CR_MST WHERE CR_ID = {0}::int", iCrId.ToString()).ToString(), TestSession.Scalar("SELECT string_agg(DISTINCT H.SENT_TO_STAGE_ID::text, ',') FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE R.OBJECT_ID = {0}::int AND R.OBJECT_TYPE = 'DCR' AND H.STATUS = 0", iCrId.ToString()).ToString()));
+                if (bOwner)
+                {
+                    // At its end stage, once its request is accepted, it is approved (its run completed, Completed: ChangeProposal's APPROVED) and closed.
+                    TestSession.GrantOnNode(oBaton, 71702, "ADMIN", (int)CEnumerator.Part.Security.Edit);
+                    DataSet oAccept = oChange.GetSchemaAcceptRequest();
+                    DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+                    oAcceptRow["PROCESS_ID"] = 1;
+                    oAcceptRow["CR_ID"] = iCrId;
+                    oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+                    oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString())), "Fits");
+                    Assert.Equal(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+                    DataSet oApprove = oChange.GetSchemaApproveCR();
+                    oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
+                    Assert.True(oChange.ApproveCR(oApprove) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+                    System.Func<string> fnStatus = () => { Wrench_DataContract.Utilities.DataResponse oRead = new Wrench_DataContract.Utilities.DataResponse(); Assert.True(oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", (long)iCrId), ("CR_PROPERTIES", 0L)), ref oRead) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message))); return TestSession.Field(oRead.DataList["CR_HDR"][0], "STATUS").ToString(); };
+                    Assert.Equal(((int)CEnumerator.ChangeProposal.Status.Completed).ToString(), fnStatus());
+                    Assert.Equal("4", TestSession.Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'DCR'", iCrId.ToString()).ToString());
+                    Assert.Equal(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = iCrId } }));
+                    Assert.Equal(((int)CEnumerator.ChangeProposal.Status.Closed).ToString(), fnStatus());
+                    Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = iCrId } }));
+                }
             }
             Assert.Contains(oBaton.Messages, m => m.Message == "Every stage the run is sent on to needs a stage owner among its resources.");
         }

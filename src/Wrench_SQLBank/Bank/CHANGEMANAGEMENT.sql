@@ -11,9 +11,9 @@ SELECT CR_ID, CREATED_BY, ORDER_ID, STATUS FROM CR_MST WHERE CR_ID = {0}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
 --#3@CChangeManagement.7 GetCRInfo (ValidateSubmitCR): the header of CR id {0} (STATUS, CR_CATEGORY, CREATED_BY)
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, STATUS, ORDER_ID, CREATED_BY FROM CR_MST WHERE CR_ID = {0}
---#1@CChangeManagement.7 CHECK_CR_WO (ValidateSubmitCR): objects of CR id {0} that another submitted, still open change request holds (submitted: not new 0; open: not closed 6, completed 7 or rejected 18)
+--#1@CChangeManagement.7 CHECK_CR_WO (ValidateSubmitCR): objects of CR id {0} that another submitted, still open change request holds (submitted: not new 0; open: not closed 6, completed 4 or rejected 18)
 SELECT O.CR_OBJ_ID, O.OBJECT_ID, O.OBJECT_TYPE, X.CR_ID FROM CR_OBJECTS O JOIN CR_OBJECTS X ON X.OBJECT_ID = O.OBJECT_ID
-AND X.OBJECT_TYPE = O.OBJECT_TYPE AND X.CR_ID <> O.CR_ID JOIN CR_MST M ON M.CR_ID = X.CR_ID WHERE O.CR_ID = {0} AND coalesce(M.STATUS, 0) NOT IN (0, 6, 7, 18)
+AND X.OBJECT_TYPE = O.OBJECT_TYPE AND X.CR_ID <> O.CR_ID JOIN CR_MST M ON M.CR_ID = X.CR_ID WHERE O.CR_ID = {0} AND coalesce(M.STATUS, 0) NOT IN (0, 6, 4, 18)
 --#5@CChangeManagement.7 GetCRObjectsList (ValidateSubmitCR): how many document objects of CR id {0} are checked out
 SELECT count(*) AS CHECKEDOUT_COUNT FROM CR_OBJECTS O JOIN FILE_INDEX F ON F.FILE_ID = O.OBJECT_ID
 WHERE O.CR_ID = {0} AND O.OBJECT_TYPE = 0 AND F.IS_CHECKEDOUT = 1
@@ -58,3 +58,9 @@ LAST_EDITED_BY, LAST_EDITED_ON {1} FROM CR_MST WHERE 1 = 1 {0} ORDER BY CR_ID
 --#17 (ValidateUpdateCR): object {0} added to a change request, when it is in project {1}: a document of the project (DOC_INFO) or a part of it (PART_ORDER)
 SELECT IDOC_ID AS OBJECT_ID FROM DOC_INFO WHERE IDOC_ID = {0}::int AND ORDER_ID = {1}::int
 UNION SELECT PART_ID FROM PART_ORDER WHERE PART_ID = {0}::int AND ORDER_ID = {1}::int
+--#51@CChangeManagement.22 SendMail: the change-request-level recipients of CR id {0} (USER_ID): its creator and its submitter ({1}, the change request's object type code, not used)
+SELECT U.USER_ID FROM CR_MST C JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(C.CREATED_BY) WHERE C.CR_ID = {0}
+UNION SELECT C.SUBMITTED_BY FROM CR_MST C WHERE C.CR_ID = {0} AND C.SUBMITTED_BY > 0
+--#45@CChangeManagement.22 SendMail: the users of the objects of CR id {0} (CR_OBJECT_RESOURCES) with their objects, narrowed by the caller's condition {2} (empty or " AND CRO.…"); OBJS is the caller's column for each user's object list ({1} not used)
+SELECT R.USER_ID, CRO.OBJECT_ID, CRO.CR_OBJ_ID, CRO.OBJECT_STATUS, CAST('' AS varchar(4000)) AS OBJS
+FROM CR_OBJECT_RESOURCES R JOIN CR_OBJECTS CRO ON CRO.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.CR_ID = {0} {2}

@@ -27,5 +27,5 @@ SELECT P.PART_STATUS, (SELECT max(R.RUN_ID) FROM WF_RUN R WHERE R.OBJECT_ID = P.
 --#5@CChangeManagement.4 GET_AUTO_CN_ALLOWED (CanObjectCreateCR): the change note settings (AUTO_CN, CN_REL_TYPE) and the active workflow stages (CNT) of object {0} of type {1} (the workflow codes of documents, BOMs and parts)
 SELECT C.AUTO_CN, C.CN_REL_TYPE, (SELECT count(*) FROM WF_RUN_STAGES S WHERE S.OBJECT_ID = {0}::int AND S.IS_ACTIVE = 1
     AND S.OBJECT_TYPE = CASE {1}::int WHEN 0 THEN 'DOC' WHEN 56 THEN 'BOM' WHEN 449 THEN 'PART' END) AS CNT FROM CONFIG_CR C
---#4@CChangeManagement.4 GET_ACTIVE_CR_FOR_OBJECT (CanObjectCreateCR): the change requests other than CR id {2} that hold object {0} of type {1} and are not closed, completed or rejected (ChangeProposal.Status 6, 7, 18)
-SELECT M.CR_ID, M.CR_REF_NO FROM CR_OBJECTS O JOIN CR_MST M ON M.CR_ID = O.CR_ID WHERE O.OBJECT_ID = {0}::int AND O.OBJECT_TYPE = {1}::int AND M.CR_ID <> {2}::int AND coalesce(M.STATUS, 0) NOT IN (6, 7, 18)
+--#4@CChangeManagement.4 GET_ACTIVE_CR_FOR_OBJECT (CanObjectCreateCR): the change requests other than CR id {2} that hold object {0} of type {1} and are not closed, completed or rejected (ChangeProposal.Status 6, 4, 18)
+SELECT M.CR_ID, M.CR_REF_NO FROM CR_OBJECTS O JOIN CR_MST M ON M.CR_ID = O.CR_ID WHERE O.OBJECT_ID = {0}::int AND O.OBJECT_TYPE = {1}::int AND M.CR_ID <> {2}::int AND coalesce(M.STATUS, 0) NOT IN (6, 4, 18)

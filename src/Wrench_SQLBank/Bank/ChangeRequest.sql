@@ -12,3 +12,6 @@ WHERE R.CR_ID = {0}) CRR
 --#5 CR_Get_Checkouts_Out (ValidateApproveCR): the document objects of CR id {0} and whether each is checked out
 SELECT OBJECT_ID, OBJECT_TYPE, IS_CHECKEDOUT FROM (SELECT O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT
 FROM CR_OBJECTS O LEFT JOIN FILE_INDEX F ON F.FILE_ID = O.OBJECT_ID WHERE O.CR_ID = {0} AND O.OBJECT_TYPE = 0) CRC
+--#2 CR_Check_CN_Count (ValidateApproveCR): how many other submitted, still open change requests than CR id {0} hold object {1} of type {2} (CN_COUNT; any refuses the approval, 18), as SubmitCR's CHECK_CR_WO counts them
+SELECT count(*) AS CN_COUNT FROM CR_OBJECTS O JOIN CR_MST C ON C.CR_ID = O.CR_ID
+WHERE O.OBJECT_ID = {1} AND O.OBJECT_TYPE = {2} AND C.CR_ID <> {0} AND C.STATUS NOT IN (0, 4, 6, 18)

@@ -391,3 +391,5 @@ SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#409@CDocument.50 ValidateDocumentProperties (a web correspondence): the parents the correspondence of document {0} is linked under (DOC_CORRESPONDENCE_DET
 --   rows, as LinkCorrespondence writes them), read as decimal and counted against the links the request adds and removes
 SELECT T.PARENT_CORR_ID::numeric AS PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = T.CORR_ID WHERE C.IDOC_ID = {0} AND T.PARENT_CORR_ID > 0
+--#1@CChangeManagement.17 Doc_Counts_DescInName_SAME_Rev (ValidateApproveCR): document {0} with whether its genealogy node allows several documents of one revision (ALLOW_MULT_DOC_REV, as BIZ_8_DOCUMENT reads it)
+SELECT D.IDOC_ID, L.ALLOW_MULT_DOC_REV FROM DOC_INFO D LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY WHERE D.IDOC_ID = {0}

@@ -1,0 +1,2 @@
+--#1 Select_eco_Details (ValidateApproveCR): the change order (ECO) that object {0} of type {1} is, with its status (STATUS; 2 refuses the approval, ChangeRequest 50): no table keeps change orders, so the status is the one the change requests keep for an ECO object (CR_OBJECTS, Objects.ECO 237); an object of another type has none
+SELECT OBJECT_ID, STATUS FROM (SELECT OBJECT_ID, OBJECT_STATUS AS STATUS FROM CR_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND OBJECT_TYPE = 237) ECO
