@@ -526,7 +526,8 @@ namespace Wrench_Shared
                 Edit = EDIT,
                 EDIT_TRANSMITTAL = Edit,
                 eManagerLevel = 26,
-                ExternalUsers = 27,
+                // CreateRFI's check of the RFI's coordinator on the project: the coordinator sees the project (EditRFI's same check names it ViewDocument).
+                ExternalUsers = View,
                 GENEALOGY_ADD = 28,
                 g_NCS_PROJECT_REOPEN = Approve,
                 GN_PROJ_MAIN_ADD_REV = 30,
@@ -634,7 +635,8 @@ namespace Wrench_Shared
                 UPDATE_PROPOSED_CONTRACT_TENDER = 115,
                 UpdateTenderPostClosingAttachmentOnDateClosingBidOpenedTenderProject = 116,
                 View = 117,
-                ViewDocument = 118,
+                // EditRFI's check of the RFI's new coordinator on the project: that he sees the project.
+                ViewDocument = View,
                 ViewOrder = 119,
                 ViewProject = View,
                 ViewRFI = 121,

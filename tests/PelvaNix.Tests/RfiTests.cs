@@ -182,8 +182,8 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iFirst)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
 
-            // ManageProjectRFITypes stops at its check's project RFI right, which maps to no rights field, and writes nothing;
-            // once the project names its RFI types, an RFI of another type is refused and one of them raised.
+            // ManageProjectRFITypes stops at its check's project RFI right, which maps to no rights field at the object-type level
+            // it is checked at, and writes nothing; once the project names its RFI types, an RFI of another type is refused and one of them raised.
             int iDesign = iTypeId + 1;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, 55) RETURNING RFI_TYPE_ID", iDesign.ToString(), Unique("Design"));
             ProjectRFITypes oTypes = new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, AGEING_DAYS_LOW = 2 } };
@@ -195,7 +195,14 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(NewRfi(iOrderId, iTypeId, "Windows")));
             Assert.Contains(oBaton.Messages, m => m.Message == "Choose an RFI type configured for the project.");
-            Assert.True(oRfi.CreateRFI(NewRfi(iOrderId, iDesign, "Windows")) == ReturnCode.Success, TenderTests.Said(oBaton));
+            RFI oWindows = NewRfi(iOrderId, iDesign, "Windows");
+            Assert.True(oRfi.CreateRFI(oWindows) == ReturnCode.Success, TenderTests.Said(oBaton));
+            // Named by EditRFI (the coordinator must see the project, its View right on the project's node), it is submitted (pending).
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.View);
+            Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oWindows.rfiDetails.RFI_ID, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, RFI_COORDINATOR = iAdmin } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            ReturnCode eSubmitted = oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oWindows.rfiDetails.RFI_ID } });
+            Assert.True(eSubmitted == ReturnCode.Success, eSubmitted + ": " + TenderTests.Said(oBaton));
+            Assert.Equal((int)CEnumerator.RFIStatus.PENDING, Status(oRfi, sToken, oWindows.rfiDetails.RFI_ID.Value));
 
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
