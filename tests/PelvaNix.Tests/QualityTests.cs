@@ -154,9 +154,21 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Door sticks", DEFECT_CATEGORY_ID = 32001 } }));
             Assert.Equal(new[] { "The defect category of the issue does not exist." }, oBaton.Messages.Select(m => m.Message));
 
+            // The second issue's parent task is a task of the order's WBS (DEFECTMANAGEMENT #2@CDefectManagement.ValidateCreateIssue); one that is not is refused.
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            int iWBSId = System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            PlanningTests.GrantWBSRights(32006, "ADMIN", CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (32010, {0}::int, 1, 'T32010', 'Tasks', '32010') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (32010) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            PlanningTests.GrantTaskRights(32005, 32010, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
+            Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Glazing", 32010, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
-            IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000 } };
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssue(new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-9", ISSUE_DESCRIPTION = "Loose handle", ORIGIN_ID = 32000, PARENT_TASK_ID = int.MaxValue } }));
+            Assert.Contains("The parent task of the issue is not a task of the order.", oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+            IssueList oSecond = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-2", ISSUE_DESCRIPTION = "Scratched glass", ORIGIN_ID = 32000, PARENT_TASK_ID = iParentTask } };
             Assert.True(oDefects.CreateIssue(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iParentTask, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oSecond.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["PARENT_TASK_ID"]));
             // The object's name comes from whichever of its enum names Enum.GetName gives ("issuelist", "issue list", "issues").
             Assert.Matches("^The issue(s| ?list) has no custom properties: no genealogy entry holds them.$", oBaton.Messages[0].Message);
             Assert.Equal("The issue is saved as a draft: it opens once it has an approver, a target date, resolve users and closure users.", oBaton.Messages.Select(m => m.Message).Last());

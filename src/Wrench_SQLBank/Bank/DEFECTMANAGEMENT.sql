@@ -217,3 +217,7 @@ SELECT ISSUE_ID, ISSUE_STATUS, TARGET_DATE, APPROVER, ORDER_ID, CREATED_ON FROM 
 --#118@CDefectManagement.54 (CDefectManagement.GetDefectDashboardDetails, DEFECT_DASHBOARD_ACTION_COUNT): the open defects (neither closed 5 nor cancelled 6) on which user {0} acts, as approver (ValidateProcessSnag) or as a resolve or closure user
 SELECT COUNT(*) AS "ACTION_COUNT" FROM SNAG_HDR S WHERE S.SNAG_STATUS NOT IN (5, 6)
     AND (S.APPROVER = {0} OR S.SNAG_ID IN (SELECT SNAG_ID FROM SNAG_RESOLVE_USERS WHERE USER_ID = {0}) OR S.SNAG_ID IN (SELECT SNAG_ID FROM SNAG_CLOSURE_USERS WHERE USER_ID = {0}))
+--#2@CDefectManagement.ValidateCreateIssue GetIssueTaskCountByParentTaskID (ValidateCreateIssue): how many of the tasks {1} (an id, or ids comma separated) are tasks of the WBSs of order {0} (CNT); {2} the caller's mode, 1 for the issue's parent task, 0 for its related tasks, which both count so
+SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND D.TASK_ID IN ({1})
+--#1@CDefectManagement.ValidateCreateIssue GetIssueTaskCountByID (ValidateCreateIssue): how many of the tasks {1} (ids, comma separated) are tasks under the parent task {0} (CNT)
+SELECT COUNT(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0} AND TASK_ID IN ({1})
