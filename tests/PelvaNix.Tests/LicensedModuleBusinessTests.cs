@@ -451,9 +451,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "" } }));
             Assert.Equal(new[] { "Give the description of the snag." }, oBaton.Messages.Select(m => m.Message));
 
+            // The second snag's parent task must be a task of the order's WBS (TASK #1@CDefectManagement.19): one that is not is refused.
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            PlanningTests.GrantWBSRights(25006, "ADMIN", CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (25010, {0}::int, 1, 'T25010', 'Tasks', '25010') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (25010) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            PlanningTests.GrantTaskRights(25007, 25010, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
+            Assert.True(PlanningTests.CreateTask(oWBS, System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "Handrails", 25010, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
-            Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId } };
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-9", SNAG_DESCRIPTION = "Loose rail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId, PARENT_TASK_ID = int.MaxValue } }));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_REF_NO = 'SN-9'")));
+            oBaton.Messages.Clear();
+            Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-2", SNAG_DESCRIPTION = "Loose handrail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId, PARENT_TASK_ID = iParentTask } };
             Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(iParentTask, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 0L } } }), "SNAG_HEADER")[0]["PARENT_TASK_ID"]));
             Assert.Equal("The snag is saved as a draft: it is created once it has a target date, resolve users and closure users, with you as its approver.", oBaton.Messages.Select(m => m.Message).Last());
             // UpdateSnag, by the snag's approver, adds the resolve user its check takes as added, read back; the user again, or the removal of the snag's last one, is refused.
             System.Func<int, Snaglist> fnResolveUser = iOperation => new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Loose handrail" },

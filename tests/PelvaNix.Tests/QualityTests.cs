@@ -271,6 +271,20 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-4", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32101 } }));
             Assert.Contains("The defect category of the NCR does not exist.", oBaton.Messages.Select(m => m.Message));
+            // An NCR's parent task must be a task of the order's WBS (ECHARTS #2@CDefectManagement.39): one that is not is refused, one that is is read back.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = int.MaxValue } }));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-5' AND ORDER_ID = {0}", iOrderId.ToString())));
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            PlanningTests.GrantWBSRights(32106, "ADMIN", CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (32110, {0}::int, 1, 'T32110', 'Tasks', '32110') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (32110) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            PlanningTests.GrantTaskRights(32107, 32110, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
+            Assert.True(PlanningTests.CreateTask(oWBS, System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "Slab pour", 32110, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
+            NCRList oChild = new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = iParentTask } };
+            Assert.True(oDefects.CreateNCR(oChild) == ReturnCode.NCRReview, Messages(oBaton));
+            Assert.Equal(iParentTask, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oChild.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["PARENT_TASK_ID"]));
+            Assert.True(oDefects.RemoveNCR(new NCRList { nCRHeader = new NCRHeader { NCR_ID = oChild.nCRHeader.NCR_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Honeycombing in slab edge", Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oNCR.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["NCR_DESCRIPTION"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessNCR(new NCRProcessLog { nCRProcessHeader = new NCRProcessHeader { NCR_ID = oNCR.nCRHeader.NCR_ID, NCR_STATUS = 2 } }));
