@@ -275,6 +275,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = int.MaxValue } }));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-5' AND ORDER_ID = {0}", iOrderId.ToString())));
+            Assert.Contains("The parent task of the NCR is not a task of its order.", oBaton.Messages.Select(m => m.Message));
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             PlanningTests.GrantWBSRights(32106, "ADMIN", CEnumerator.Masters.Security.Edit);
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (32110, {0}::int, 1, 'T32110', 'Tasks', '32110') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
