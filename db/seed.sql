@@ -406,15 +406,9 @@ INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, EN
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (139, 1, 1, 'Live comment session', 'You have been invited to a live comment session. Open the session to review its documents and add your comments.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (139, 'Live comment session', 1) ON CONFLICT DO NOTHING;
--- jobs 17, 9: the customer master of the master engine (CUSTOMER_MSTR, whose CUSTOMER_CODE CreateProject/UpdateProject check a
+-- job 17: the customer master of the master engine (CUSTOMER_MSTR, whose CUSTOMER_CODE CreateProject/UpdateProject check a
 -- project's customer against; no other entry writes it; master 172, Objects.Customer): a customer is added through ManageMaster
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (172, 'Customers', 'CUSTOMER_MSTR') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (17201, 172, 'CUSTOMER_CODE', 'Customer code', 1, 1, 1, 1, NULL, NULL, 1),
     (17202, 172, 'CUSTOMER_NAME', 'Customer name', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- jobs 9, 17, 49: the project-type master of the master engine (ORDER_TYPE_MSTR; master 14, MasterItems.ORDER_TYPES, the number
--- CMaster.3/.11 read master ids as): a type is added through ManageMaster, then linked to cost codes and given to projects
-INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (14, 'Project types', 'ORDER_TYPE_MSTR') ON CONFLICT DO NOTHING;
-INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
-    (1401, 14, 'ORDER_TYPE_ID', 'Project type id', 2, 1, 0, 0, NULL, NULL, 1),
-    (1402, 14, 'ORDER_TYPE_DESC', 'Project type', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;

@@ -85,7 +85,7 @@ namespace PelvaNix
 
         #region Private
 
-        private const string PROJECT_TYPES = "SELECT * FROM PROJECT_TYPES WHERE (({0}::int = -1 OR PLANT_ID = {0}::int) AND ({1}::int = -1 OR CA_CODE = {1}::int) AND ({2}::int = -1 OR IS_ACTIVE = {2}::int) " +
+        private const string PROJECT_TYPES = "SELECT *, ORDER_TYPE_DESC AS ORDER_TYPE_NAME FROM ORDER_TYPE_MSTR WHERE (({0}::int = -1 OR PLANT_ID = {0}::int) AND ({1}::int = -1 OR CA_CODE = {1}::int) AND ({2}::int = -1 OR IS_ACTIVE = {2}::int) " +
             "AND ({3}::int = -1 OR FNA_ID = {3}::int) AND ({4}::int = -1 OR OTC_ID = {4}::int)) ORDER BY ORDER_TYPE_NAME";
 
         private const string STAGES = "({0}::int = -1 OR PLANT_ID = {0}::int) AND ({1}::int = -1 OR WF_ID = {1}::int) AND ({2}::int = -1 OR IS_ACTIVE = {2}::int) AND ({3}::int = -1 OR PROJ_TYPE_ID = {3}::int)";

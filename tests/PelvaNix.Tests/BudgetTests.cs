@@ -31,8 +31,11 @@ namespace PelvaNix.Tests
             CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Steel" };
             AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
             // The project is of a project type that the civil cost code is linked with (job 9): GetProjectCostCodes gives it.
-            int iType = Convert.ToInt32(Scalar("INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_ID, ORDER_TYPE_DESC) SELECT greatest(coalesce(max(ORDER_TYPE_ID), 0) + 1, 26000), {0} FROM ORDER_TYPE_MSTR RETURNING ORDER_TYPE_ID", Unique("Type")));
-            Scalar("INSERT INTO ORDER_TYPE (ORDER_ID, ORDER_TYPE_ID) VALUES ({0}::int, {1}::int) RETURNING ORDER_ID", iOrderId.ToString(), iType.ToString());
+            int iType = ProjectTests.ProjectType(oBaton, Unique("Type"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            System.Data.DataSet oTypes = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectTypes(), iOrderId);
+            oTypes.Tables["ADD_ORDER_TYPE"].Rows.Add(1, "Main", iType, "Site");
+            Assert.True(oProjects.ManageProjectTypes(oTypes) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oCivil.COST_CODE_ID, APPLY_TO_CHILDS = 0, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } }));
 
             // CreateBudgetLineItem checks the Edit right on cost objects at the master level: ADMIN is given it.

@@ -186,7 +186,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Bored piles", Field(oDetails.DataList["COST_CODE_DETAILS"].Single(), "COST_CODE_DESCRIPTION").ToString());
             Assert.Equal(sCode, Field(oDetails.DataList["COST_CODE_DETAILS"].Single(), "COST_CODE_PARENT").ToString());
 
-            int iType = Convert.ToInt32(Scalar("INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_ID, ORDER_TYPE_DESC) SELECT greatest(coalesce(max(ORDER_TYPE_ID), 0) + 1, 18010), {0} FROM ORDER_TYPE_MSTR RETURNING ORDER_TYPE_ID", Unique("Type")));
+            int iType = ProjectTests.ProjectType(ProjectTests.SignedIn(18011), Unique("Type"));
             CostCodeOrderTypeLinkRequest oLink = new CostCodeOrderTypeLinkRequest { Token = sToken, costCodeOrderTypeLink = new List<CostCodeOrderTypeLink> { new CostCodeOrderTypeLink { PROCESS_ID = 1, COST_CODE_ID = oParent.COST_CODE_ID, APPLY_TO_CHILDS = 1, costCodeOrderTypes = new List<CostCodeOrderType> { new CostCodeOrderType { ORDER_TYPE_ID = iType, OPERATION_ID = 0 } } } } };
             AssertSucceeded(new GateWay.CMaster().ManageCostCodeOrderTypeLink(oLink));
             DataResponse oLinked = new GateWay.CMaster().GetCostCodeOrderTypeLinkList(Request(sToken, ("ORDER_TYPE_ID", (long)iType)));

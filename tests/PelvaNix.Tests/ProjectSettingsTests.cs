@@ -300,7 +300,7 @@ namespace PelvaNix.Tests
                     DataRow oRow = oInput.Tables["ADD_LCS"].NewRow();
                     oRow["PROCESS_ID"] = 1;
                     oRow["STATUS_CODE"] = sCode;
-                    oRow["REV_SERIES_ID"] = 60110;
+                    oRow["REV_SERIES_ID"] = TestSession.Scalar("SELECT PROJECT_REVISION_SERIES_ID FROM DP_LEVEL_PROJECT WHERE GENO_KEY = 60110");
                     oRow["USE_EXISTING_REV_SERIES"] = 0;
                     oInput.Tables["ADD_LCS"].Rows.Add(oRow);
                 }

@@ -50,11 +50,35 @@ namespace PelvaNix.Tests
         internal static int ProjectNode(int iNode, CBaton oAdmin)
         {
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES ({0}::int, {1}::int, 1, {2}, 'Projects', {2}) RETURNING GENO_KEY", iNode.ToString(), ((int)CEnumerator.Objects.PROJECT).ToString(), "P" + iNode);
-            TestSession.Query("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, REV_SERIES_NAME) VALUES ({0}::int, {1}) RETURNING REV_SERIES_ID", iNode.ToString(), "R" + iNode);
-            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID) VALUES ({0}::int, {0}::int) RETURNING GENO_KEY", iNode.ToString());
-            TestSession.Query("INSERT INTO CUSTOMER_MSTR (CUSTOMER_CODE, CUSTOMER_NAME) VALUES ({0}, {0}) RETURNING CUSTOMER_CODE", "C" + iNode);
+            TestSession.Query("INSERT INTO DP_LEVEL_PROJECT (GENO_KEY) VALUES ({0}::int) RETURNING GENO_KEY", iNode.ToString());
+            // The revision series (master 53) and the customer (master 172) through the master engine, the series given to the level
+            // as its project setting 4901 through SaveGenealogySettings.
+            int iSeries = AddedMaster(oAdmin, 53, ("REV_SERIES_NAME", "R" + iNode), ("USE_MINOR", "0"));
+            AddedMaster(oAdmin, 172, ("CUSTOMER_CODE", "C" + iNode), ("CUSTOMER_NAME", "Customer " + iNode));
+            Assert.True(new CGenealogy(ref oAdmin).SaveGenealogySettings(new Wrench_DataContract.Genealogy.GenealogySettings { GENO_KEY = iNode, basicSettings = new List<Config> { new Config { CONFIG_ID = 4901, OPERATION_ID = 2, VALUE = iSeries } } }) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
             TestSession.GrantOnNode(oAdmin, iNode, "ADMIN", (int)CEnumerator.Project.Security.AddProject, (int)CEnumerator.Project.Security.EDIT, (int)CEnumerator.Project.Security.Delete, (int)CEnumerator.Project.Security.View, (int)CEnumerator.Project.Security.Approve);
             return iNode;
+        }
+
+        /// <summary>A record added to master iMasterId through the master engine (CMaster.ManageSingleProcess, as ManageMaster runs it); its key.</summary>
+        internal static int AddedMaster(CBaton oBaton, int iMasterId, params (string, string)[] aoFields)
+        {
+            DataSet oInput = new DataSet();
+            DataTable oMain = oInput.Tables.Add("INPUT_MAIN");
+            oMain.Columns.Add("PROCESS_ID");
+            aoFields.ToList().ForEach(f => oMain.Columns.Add(f.Item1));
+            oMain.Rows.Add(new object[] { "1" }.Concat(aoFields.Select(f => f.Item2)).ToArray());
+            Wrench_DataContract.Master.MasterDataResponse oAdded = new CMaster(ref oBaton).ManageSingleProcess(ref oInput, iMasterId, 1);
+            Assert.True(oAdded.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.OwnerSuccess, string.Join(" | ", oAdded.ProcessDetails[0].Errors));
+            return oAdded.ObjectInfo[0].ObjectId;
+        }
+
+        /// <summary>A project type (ORDER_TYPE_MSTR) made through CMaster.ProjectTypesMaintenance; its id.</summary>
+        internal static int ProjectType(CBaton oBaton, string sName)
+        {
+            int iType = new CMaster(ref oBaton).ProjectTypesMaintenance(new Wrench_DataContract.Master.ActivityProjectTypes { ORDER_TYPE_NAME = sName, IS_ACTIVE = 1 });
+            Assert.True(iType > 0, string.Join(" | ", oBaton.Messages));
+            return iType;
         }
 
         /// <summary>A project created on the node through CreateProject; its new ORDER_ID.</summary>
@@ -180,19 +204,19 @@ namespace PelvaNix.Tests
             oReopen.Tables["INPUT_MAIN"].Rows[0]["REOPEN_REMARKS"] = "More work";
             Assert.True(oProjects.ReopenProject(oReopen) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("0", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
-            TestSession.Query("INSERT INTO PROJECT_TYPES (ORDER_TYPE_ID, ORDER_TYPE_NAME) VALUES (19001, 'Type 19001'), (19002, 'Type 19002') RETURNING ORDER_TYPE_ID");
+            int[] aiTypes = new[] { "Type 19001", "Type 19002" }.Select(s => ProjectType(oBaton, s)).ToArray();
             ReturnCode AddType(int iType)
             {
                 DataSet oTypes = ProjectInput(oProjects.GetSchemaManageProjectTypes(), iSecond);
                 oTypes.Tables["ADD_ORDER_TYPE"].Rows.Add(1, "Item " + iType, iType, "Site");
                 return oProjects.ManageProjectTypes(oTypes);
             }
-            Assert.True(AddType(19001) == ReturnCode.Success && AddType(19002) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            Assert.NotEqual(ReturnCode.Success, AddType(19001));
+            Assert.True(AddType(aiTypes[0]) == ReturnCode.Success && AddType(aiTypes[1]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.NotEqual(ReturnCode.Success, AddType(aiTypes[0]));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("given twice"));
             DataSet oTypeDetails = null;
             Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iSecond, "ADMIN", ref oTypeDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.TypeDetails }));
-            Assert.Equal("19001|19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_ID"].ToString())));
+            Assert.Equal("Type 19001|Type 19002", string.Join("|", oTypeDetails.Tables["TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["ORDER_TYPE_NAME"].ToString())));
             DataSet oArea = ProjectInput(oProjects.GetSchemaManageArea(), iFirst);
             DataRow oAreaRow = oArea.Tables["ADD_AREA"].NewRow();
             oAreaRow["PROCESS_ID"] = 1;

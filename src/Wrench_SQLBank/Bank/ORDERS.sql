@@ -11,7 +11,7 @@ DELETE FROM ORDER_SYSTEM_RESOURCES WHERE ORD_SYS_ID = {0} AND USER_GROUP_ID = {1
 --#2061 drops a vendor of a project system ({0} ORD_SYS_ID, {1} vendor code, quotes doubled)
 DELETE FROM ORDER_SYSTEM_VENDORS WHERE ORD_SYS_ID = {0} AND VENDOR_CODE = '{1}'
 --#25@CProjects.47 how many of the given project types exist ({0} ORDER_TYPE_IDs, comma separated)
-SELECT COUNT(*) AS "COUNT" FROM PROJECT_TYPES WHERE ORDER_TYPE_ID IN ({0})
+SELECT COUNT(*) AS "COUNT" FROM ORDER_TYPE_MSTR WHERE ORDER_TYPE_ID IN ({0})
 --#292@CProjects.8 how many tasks of the project are planned on the roles already ({0} GROUP_ID list, {1} ORDER_ID; COUNT is read)
 SELECT count(*) AS "COUNT" FROM WBS_TASK_GROUP_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE B.GROUP_ID IN ({0}) AND H.ORDER_ID = {1}
 --#293@CProjects.8 the role costs of a project ({0} ORDER_GROUP_ID list)
