@@ -412,3 +412,23 @@ INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (172, 'Cus
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (17201, 172, 'CUSTOMER_CODE', 'Customer code', 1, 1, 1, 1, NULL, NULL, 1),
     (17202, 172, 'CUSTOMER_NAME', 'Customer name', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
+-- job 19: the lifecycle-status master of the master engine (master 40: CMaster.6 checks a removal of 40 by the STATUS_ID of
+-- LIFECYCLE_STATUS_MASTER): a status is added through ManageMaster, then ManageLifecycle gives it to a project
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (40, 'Lifecycle statuses', 'LIFECYCLE_STATUS_MASTER') ON CONFLICT DO NOTHING;
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (4001, 40, 'STATUS_ID', 'Status id', 2, 1, 0, 0, NULL, NULL, 1),
+    (4002, 40, 'STATUS_CODE', 'Status code', 1, 0, 1, 1, NULL, NULL, 2),
+    (4003, 40, 'STATUS_DESC', 'Description', 1, 0, 0, 0, NULL, NULL, 3),
+    (4004, 40, 'STATUS_TYPE', 'Status type', 2, 0, 0, 0, NULL, NULL, 4),
+    (4005, 40, 'REV_SERIES_ID', 'Revision series', 2, 0, 0, 0, NULL, NULL, 5),
+    (4006, 40, 'USE_EXT_REV_SERIES', 'Use the external revision series', 2, 0, 0, 0, NULL, NULL, 6) ON CONFLICT DO NOTHING;
+-- job 19: the approval-status and internal-status code masters of the master engine (APPROV_STAT_MSTR by APP_STAT_CODE, of a
+-- customer, and INT_STAT_MSTR by INTR_STAT_CODE, which ManageApprovalStatusCode/ManageInternalStatusCode give a project; no entry
+-- writes them and no first-commit line numbers their masters: 41 and 42 here)
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (41, 'Approval status codes', 'APPROV_STAT_MSTR'), (42, 'Internal status codes', 'INT_STAT_MSTR') ON CONFLICT DO NOTHING;
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (4101, 41, 'APP_STAT_CODE', 'Approval status code', 1, 1, 1, 1, NULL, NULL, 1),
+    (4102, 41, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 2),
+    (4103, 41, 'CUSTOMER', 'Customer', 1, 0, 0, 0, NULL, NULL, 3),
+    (4201, 42, 'INTR_STAT_CODE', 'Internal status code', 1, 1, 1, 1, NULL, NULL, 1),
+    (4202, 42, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;

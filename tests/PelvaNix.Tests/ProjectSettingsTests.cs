@@ -170,8 +170,13 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(60100);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60100, oBaton), TestSession.Unique("P19"));
             CProjects oProjects = new CProjects(ref oBaton);
-            TestSession.Query("INSERT INTO APPROV_STAT_MSTR (APP_STAT_CODE, DESCRIPTION, CUSTOMER) VALUES ('A60101', 'Approved', 'C60100'), ('A60102', 'Commented', 'C60100'), ('A60103', 'Other customer', 'C60199') RETURNING APP_STAT_CODE");
-            TestSession.Query("INSERT INTO INT_STAT_MSTR (INTR_STAT_CODE, DESCRIPTION) VALUES ('I60101', 'Checked'), ('I60102', 'Reviewed') RETURNING INTR_STAT_CODE");
+            // The codes through the master engine (approval status codes master 41, internal status codes master 42).
+            foreach ((string sCode, string sDesc, string sCustomer) in new[] { ("A60101", "Approved", "C60100"), ("A60102", "Commented", "C60100"), ("A60103", "Other customer", "C60199") })
+            {
+                ProjectTests.AddedMaster(oBaton, 41, ("APP_STAT_CODE", sCode), ("DESCRIPTION", sDesc), ("CUSTOMER", sCustomer));
+            }
+            ProjectTests.AddedMaster(oBaton, 42, ("INTR_STAT_CODE", "I60101"), ("DESCRIPTION", "Checked"));
+            ProjectTests.AddedMaster(oBaton, 42, ("INTR_STAT_CODE", "I60102"), ("DESCRIPTION", "Reviewed"));
             TestSession.Query("INSERT INTO APR_REQ_MSTR (APR_REQ_CODE, APR_REQ_DESC) VALUES ('R60101', 'For approval'), ('R60102', 'For information') RETURNING APR_REQ_CODE");
             TestSession.Query("INSERT INTO DOC_LINK_TYPES (EXTENSION, LINK_TYPE_ID) VALUES ('dwg', 60101), ('pdf', 60102) RETURNING LINK_TYPE_ID");
             string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, string sColumn)
@@ -277,7 +282,8 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(60110);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(60110, oBaton), TestSession.Unique("P19"));
             CProjects oProjects = new CProjects(ref oBaton);
-            TestSession.Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC) VALUES ('L60111', 'For review'), ('L60112', 'For construction') RETURNING STATUS_CODE");
+            ProjectTests.AddedMaster(oBaton, 40, ("STATUS_CODE", "L60111"), ("STATUS_DESC", "For review"));
+            ProjectTests.AddedMaster(oBaton, 40, ("STATUS_CODE", "L60112"), ("STATUS_DESC", "For construction"));
             string sGroup = TestSession.Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ('G60110') RETURNING GROUP_CODE").ToString();
             TestSession.Query("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID) VALUES (60111, 'T60111', 1), (60112, 'T60112', 1) RETURNING TEMPLATE_ID");
             string Read(CEnumerator.Project.ProjectProperties eSection, string sTable, Func<DataRow, string> fnRow)
