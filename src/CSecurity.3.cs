@@ -139,6 +139,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.SnagList.Security.Full):
                         // Removing an issue group (ValidateRemoveIssueGroup's TASK_MAKE) asks the same, as removing a snag or an NCR group does.
                         case nameof(CEnumerator.IssueList.Security.TASK_MAKE):
+                        // Removing a transmittal (ValidateRemoveTransmittal's TRANSMITT_OPERATIONS, its only caller, CTransmittal.7) is the Delete right of the transmittal object type.
+                        case nameof(CEnumerator.Transmittal.Security.TRANSMITT_OPERATIONS):
 
                             sUserAccess = "CAN_DELETE";
                             if (eEntityTypeBaton == Objects.BOM)
@@ -189,6 +191,8 @@ namespace PelvaNix
                         // Releasing a transmittal (ValidateRelease's RELEASE) is the release right of its object type, CAN_RELEASE, the field
                         // a transmittal's group rights keep for it (CSecurity.29), as a document's Release is at the object level.
                         case nameof(SecurityTypes.Release):
+                        // Releasing a transmittal of current revisions (ValidateRelease's RELEASE_PUBLIC, CTransmittal.11) is that release right too.
+                        case nameof(CEnumerator.Transmittal.Security.RELEASE_PUBLIC):
 
                             sUserAccess = "CAN_RELEASE";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 73).ToString();

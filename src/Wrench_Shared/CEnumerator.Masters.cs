@@ -493,6 +493,8 @@ namespace Wrench_Shared
                 ApproveRejectChangeOrder = 80,
                 // The copy right of an object type (CAN_COPY), which PersonalFolderCopy checks as CanCopyPersonalFolder.
                 Copy = 81,
+                // The release right of an object type (CAN_RELEASE), which a transmittal's release checks (RELEASE, RELEASE_PUBLIC).
+                Release = 82,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

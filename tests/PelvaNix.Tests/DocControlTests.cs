@@ -243,6 +243,19 @@ namespace PelvaNix.Tests
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oInput) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANS_DOC_DET WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
             Assert.Equal("0", Scalar("SELECT TRANSMIT_OLD_REVISION FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iSecondId.ToString()).ToString());
+
+            // Removing it asks the transmittal's Delete right (TRANSMITT_OPERATIONS): refused without it; with it the document is
+            // detached and the transmittal is gone (GetTransmittalDetails refuses it), while the first one stays.
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Remove, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, iSecondId);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Remove, ref oInput));
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Delete);
+            oBaton.Messages.Clear();
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Remove, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.GetTransmittalDetails(iSecondId, ref oDetails));
+            Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iOtherDocId.ToString()).ToString());
+            Assert.True(oTransmittal.GetTransmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
         }
 
         /// <summary>
@@ -521,7 +534,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
-        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is refused for want of the release right, and stays unreleased.
+        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is released with the release right, read back by GetTransmittalDetails.
         /// </summary>
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
@@ -535,16 +548,6 @@ namespace PelvaNix.Tests
             // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.11).
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today.AddDays(-3)));
             Assert.Contains("The release date cannot be earlier than the date the transmittal was created.", Messages(oBaton));
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
-            Assert.Contains("on transmittal objects", Messages(oBaton));
-            // The document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO: the attach keeps no file), and
-            // the type's setting for revisions sent before is read (#18@CTransmittal.11): the release stops only at its right.
-            Assert.DoesNotContain("could not be read", Messages(oBaton));
-            Assert.DoesNotContain("no documents", Messages(oBaton));
-            Assert.DoesNotContain("released", Messages(oBaton));
-            Assert.DoesNotContain("no query", Messages(oBaton));
-            Assert.DoesNotContain("uploaded completely", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
             // A document whose file is still being uploaded is refused (TRANSMITTAL 116@CTransmittal.11).
             Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
@@ -552,6 +555,17 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("The file of a document has not been uploaded completely.", Messages(oBaton));
+            Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
+                ((int)CEnumerator.Document.UploadStatus.Complete).ToString(), iDocId.ToString());
+            // With the release right of the transmittal type (RELEASE_PUBLIC, a transmittal of current revisions) it is released: the
+            // document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO), the type's setting for revisions sent
+            // before is read (#18@CTransmittal.11, QMS #2) and the documents' user revisions (QMS #6, InnovaDocs #3).
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Release);
+            oBaton.Messages.Clear();
+            Assert.True(Release(oTransmittal, iTransId, DateTime.Today) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
         }
 
         #endregion
@@ -1472,13 +1486,6 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("the right to approve or release", Messages(oBaton));
             Right("1");
-            oBaton.Messages.Clear();
-            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11) and reads the header and documents
-            // (QMS #5/#9); it stops at the documents' user revisions (QMS #6, no table named) and rolls back.
-            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
-            Assert.DoesNotContain("the right to approve or release", Messages(oBaton));
-            Assert.Contains("no query 6 for module QMS", Messages(oBaton));
-            Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
             // A release transmittal (TRANS_CATEGORY 1) of a lifecycle status of type 1 sends documents in status 1 or 3 alone.
             Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-REL1', 'Release', 1 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-REL1') RETURNING STATUS_CODE");
             Query("UPDATE TRANSMITTAL_MST SET TRANS_CATEGORY = 1, LCS_CODE = 'DC-REL1' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
@@ -1492,9 +1499,13 @@ namespace PelvaNix.Tests
             // Past them, Release reads the status as the project keeps it (PROJECT #30075, ORDER_LCS): a project keeping none is refused.
             Assert.Contains("The project defines no revision series", Messages(oBaton));
             Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE, REV_SERIES_ID) VALUES ({0}::int, 'DC-REL1', 0) RETURNING ORDER_ID", iOrderId.ToString());
+            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11), reads the header, documents and
+            // their user revisions (QMS #5/#9/#6) and is released, read back by GetTransmittalDetails.
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
-            Assert.Contains("no query 6 for module QMS", Messages(oBaton));
+            Assert.True(Release(oTransmittal, iTransId, DateTime.Today) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
         }
 
         /// <summary>

@@ -89,3 +89,19 @@ DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_T
 DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0} AND DOC_TYPE = {1} AND IDOC_ID = {2} AND FILE_ID = {3}
 --#3@CTransmittal.6 UpdateTransmittal (REMOVE_ATTACHMENT_FROM_TM_ON_ID): the attached file {1} is taken off transmittal {0}
 DELETE FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}
+--#27@CTransmittal.7 RemoveTransmittal: the documents of transmittal {0}, to be detached before it is removed
+SELECT TRANS_ID, IDOC_ID FROM TRANS_DOC_DET WHERE TRANS_ID = {0} AND IS_DELETED = 0
+--#3001@CTransmittal.7 RemoveTransmittal: the origins (Xchange) transmittal {0} was kept for (TRANS_ORIGIN) are removed with it
+DELETE FROM TRANS_ORIGIN WHERE TRANS_ID = {0}
+--#2020@CTransmittal.7 RemoveTransmittal: the acknowledgement attachments of transmittal {0} are removed
+DELETE FROM TRANS_ACK_ATTACHMENT WHERE TRANS_ID = {0}
+--#2016@CTransmittal.7 RemoveTransmittal: the files of the distribution options of transmittal {0} are removed
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID = {0}
+--#2011@CTransmittal.7 RemoveTransmittal: the distribution options of transmittal {0} are removed
+DELETE FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID = {0}
+--#2007@CTransmittal.7 RemoveTransmittal: the recipients (To, CC, distribution lists) of transmittal {0} are removed
+DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}
+--#2006@CTransmittal.7 RemoveTransmittal: the document rows left on transmittal {0} are removed
+DELETE FROM TRANS_DOC_DET WHERE TRANS_ID = {0}
+--#2008@CTransmittal.7 RemoveTransmittal: the files attached to transmittal {0} are taken off it
+DELETE FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0}
