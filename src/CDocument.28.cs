@@ -70,7 +70,8 @@ namespace PelvaNix
                 }
 
                 eDocumentProperties = eDocumentProperties ?? new List<Wrench_Shared.CEnumerator.Document.DocumentProperties>();
-                if (eDocumentProperties.Count <= 0)
+                // A list naming ALL (as LinkDocument asks) reads every property, as no list does.
+                if (eDocumentProperties.Count <= 0 || eDocumentProperties.Contains(Wrench_Shared.CEnumerator.Document.DocumentProperties.ALL))
                 {
                     bGetAll = true;
                 }
@@ -273,7 +274,7 @@ namespace PelvaNix
                     oTableNames.Add("ASSO_ATTACHMENT");
                 }
                 //Squad Check
-                if (bGetAll || eDocumentProperties.Contains(Wrench_Shared.CEnumerator.Document.DocumentProperties.SquadCheck) && !oTableNames.Contains("ASSO_SQUAD_CHECK"))
+                if ((bGetAll || eDocumentProperties.Contains(Wrench_Shared.CEnumerator.Document.DocumentProperties.SquadCheck)) && !oTableNames.Contains("ASSO_SQUAD_CHECK"))
                 {
                     oParameters = new List<string>();
                     oParameters.Add(iDocID.ToString());

@@ -1375,7 +1375,9 @@ namespace Wrench_Shared
                 _NO_REV_SECURITY = 129,
                 Obsolete = 130,
                 OpenLatestVersion = 131,
-                OPERATIONS = 132,
+                // The operations right LinkDocument checks (its only reader, CDocument.46) before it links the document: the
+                // document's Edit right, as WRITE is; it had a number no rights field maps, so every link was refused with an empty right name.
+                OPERATIONS = EDIT,
                 OTHERS_WIP_CHECKOUT = 133,
                 PREVALIDATE = 134,
                 Read = 135,

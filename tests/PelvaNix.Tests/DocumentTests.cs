@@ -1670,7 +1670,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 30: a document's link to a referred document (DOC_REF_DOC, as LinkDocument writes it) is brought up to the
+        /// Job 30: a document linked to another by LinkDocument (DOC_REF_DOC; a self-link and a second link refused) is brought up to the
         /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
         /// replacing its file as a duplicate (ReplaceAssoDocument) does the same; DeLinkDocument takes both links away. An unknown referred document is refused by each.
         /// </summary>
@@ -1685,7 +1685,20 @@ namespace PelvaNix.Tests
                 Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
             }
-            Query("INSERT INTO DOC_REF_DOC (IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO, REF_VERSION_NO, REF_USER_REV_NO_VALUE) VALUES ({0}::int, 0, {1}::int, -1, -1, 'old') RETURNING IDOC_ID", aiDocIds[0].ToString(), aiDocIds[1].ToString());
+            // LinkDocument (on the document's Edit right, its OPERATIONS check) refuses a link of a document to itself, and links it
+            // to the other: DOC_REF_DOC and the link back; a second link is refused as one already there.
+            DataSet oLinkInput = oDocument.GetSchemaLinkDocument();
+            oLinkInput.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0]);
+            oLinkInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows.Add(1, aiDocIds[0]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.LinkDocument(oLinkInput));
+            Assert.Equal("A document cannot be linked to itself.", Messages(oBaton));
+            oLinkInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows[0]["IDOC_ID"] = aiDocIds[1];
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.LinkDocument(oLinkInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT REF_IDOC_ID FROM DOC_REF_DOC WHERE IDOC_ID = {0}::int", aiDocIds[0].ToString()).ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.LinkDocument(oLinkInput));
             DataSet oLatest = oDocument.GetSchemaUpdateAssoDocumentWithLatest();
             oLatest.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0], aiDocIds[1], (int)CEnumerator.Document.AssociationTypes.Reference);
             Assert.True(oDocument.UpdateAssoDocumentWithLatest(oLatest) == ReturnCode.Success, Messages(oBaton));

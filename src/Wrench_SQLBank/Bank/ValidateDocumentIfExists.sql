@@ -17,3 +17,21 @@ FROM WBS_OBJECTS W INNER JOIN WBS_DETAILS T ON T.TASK_ID = W.TASK_ID INNER JOIN 
 WHERE W.OBJECT_TYPE = 0 AND W.OBJECT_ID = {0} AND D.INT_REV_NO {1} {2}) TASK_LINKS
 --#253 GetDocumentDetails OPERATION_LOG: the operations logged on a document revision (DOC_OPERATION_LOG, as LogOperation writes it), oldest first ({0} document id, {1} internal revision)
 SELECT L.ID, L.OPERATION_TYPE, L.IDOC_ID, L.FILE_ID, L.INT_REV_NO, L.VERSION_NO, L.DESCRIPTION, L.LOGIN_NAME, L.LOG_TIME, L.IP_ADDRESS FROM DOC_OPERATION_LOG L WHERE L.IDOC_ID = {0} AND L.INT_REV_NO = {1} AND L.IS_DELETED = 0 ORDER BY L.LOG_TIME, L.ID
+--#60 GetDocumentDetails ASSO_MARKUP/COMMENTS/ATTACHMENT/SQUAD_CHECK/OTHERS/REQUEST_FOR_INFORMATION: the data associated with a document revision of one kind, DOC_INFO_ASSO rows made on the document (LINK_OBJECT_TYPE 0) of that ASSOCIATION_TYPE, with their file's name ({0} document id, {1} internal revision, {2} the kind, its AssociatedDataType number, {3} the reading user's id, which no column of the rows keeps)
+SELECT A.ASSO_ID, A.FILE_ID, A.DOC_ID_ASSO, A.ASSOCIATION_TYPE, A.ASSOC_PURPOSE, A.DESCRIPTION, A.CREATED_BY, A.CREATED_ON, F.ORIGINAL_F_NAME FROM DOC_INFO_ASSO A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID
+WHERE A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_REV_NO = {1} AND A.ASSOCIATION_TYPE = {2} ORDER BY A.ASSO_ID
+--#11 GetDocumentDetails ASSO_DOC_REFERENCES: the documents a document revision is associated with as referred documents (DOC_INFO_ASSO of that ASSOCIATION_TYPE), with their number and title ({0} document id, {1} internal revision, {2} the kind, AssociatedDataType.RefferedDocTitle)
+SELECT A.ASSO_ID, A.DOC_ID_ASSO, A.ASSO_INT_REV_NO, A.DESCRIPTION, D.DOC_NO, D.DOC_DESCRIPTION FROM DOC_INFO_ASSO A LEFT JOIN DOC_INFO D ON D.IDOC_ID = A.DOC_ID_ASSO
+WHERE A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_REV_NO = {1} AND A.ASSOCIATION_TYPE = {2} ORDER BY A.ASSO_ID
+--#61 GetDocumentDetails DOC_REFERENCES: the documents document {0} refers to (DOC_REF_DOC, as LinkDocument writes it), with their number and title ({1} the screen, CreateDocScreen.ExternalReference, which no column keeps)
+SELECT R.IDOC_ID, R.DOC_INT_REV_NO, R.REF_IDOC_ID, R.REF_INT_REV_NO, R.REF_VERSION_NO, R.REF_FILE_ID, R.REF_USER_REV_NO_VALUE, R.DESCRIPTION, D.DOC_NO, D.DOC_DESCRIPTION
+FROM DOC_REF_DOC R LEFT JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0} ORDER BY R.REF_IDOC_ID
+--#62 GetDocumentDetails VERSION_HISTORY: the versions document {0} has kept (DOC_INFO_VER) with their file's name, newest first ({1} the reading login)
+SELECT V.IDOC_ID, V.INT_REV_NO, V.VERSION_NO, V.FILE_ID, V.CREATED_BY, V.CREATED_ON, V.COMMENTS, F.ORIGINAL_F_NAME FROM DOC_INFO_VER V LEFT JOIN FILE_INDEX F ON F.FILE_ID = V.FILE_ID
+WHERE V.IDOC_ID = {0} AND V.IS_DELETED = 0 ORDER BY V.INT_REV_NO DESC, V.VERSION_NO DESC
+--#63 GetDocumentDetails REVISION_HISTORY: the revisions of document {0}, the older ones kept in DOC_INFO_REV and the current one (IS_CURRENT 1), as GetDocumentRevisions lists them ({1} the reading login)
+SELECT * FROM (SELECT R.IDOC_ID, R.INT_REV_NO, R.REV_NO_VALUE, R.USER_REV_NO_VALUE, R.VERSION_NO, R.FILE_ID, R.DOC_STATUS, R.REVISED_ON, R.REVISION_REMARKS, 0 AS IS_CURRENT FROM DOC_INFO_REV R WHERE R.IDOC_ID = {0} AND R.IS_DELETED = 0
+UNION ALL SELECT D.IDOC_ID, D.INT_REV_NO, D.REV_NO_VALUE, D.USER_REV_NO_VALUE, D.VERSION_NO, D.FILE_ID, D.DOC_STATUS, D.REVISED_ON, D.REVISION_REMARKS, 1 FROM DOC_INFO D WHERE D.IDOC_ID = {0}) REVISIONS ORDER BY INT_REV_NO
+--#64 GetDocumentDetails LCS_HISTORY: the user revisions and life-cycle statuses document {0} has carried (DOC_LCS_HISTORY, as an edit of the user revision keeps the replaced one) ({1} the reading login)
+SELECT H.IDOC_ID, H.INT_REV_NO, H.INT_USER_REV_NO, H.USER_REV_NO_VALUE, H.LCS_CODE, H.DOC_STATUS, H.REVISION_STATUS, H.DOC_REVISED_ON, H.REVISION_REMARKS, H.OBSOLETED_ON FROM DOC_LCS_HISTORY H
+WHERE H.IDOC_ID = {0} AND H.IS_DELETED = 0 ORDER BY H.INT_USER_REV_NO
