@@ -1295,8 +1295,10 @@ namespace Wrench_Shared
                 DD_CHECKOUT = 56,
                 Delete = 57,
                 DELETE_ARF_ASSO_DOC = 58,
-                DELETE_ASSO_DOC = 59,
-                DELETE_ASSO_DOC_LINK = 60,
+                // Removing an associated document (DeleteAssoDocument's checks, CDocument.30, their only reader) is the document's
+                // Delete right; they had numbers no rights field maps, so every such removal was refused.
+                DELETE_ASSO_DOC = Delete,
+                DELETE_ASSO_DOC_LINK = Delete,
                 DELETE_ATTACH_FILES_APPROVED = 61,
                 DELETE_ATTACH_FILES_CHECK_IN = 62,
                 DELETE_ATTACH_FILES_NEW = 63,

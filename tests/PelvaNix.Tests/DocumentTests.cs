@@ -1629,10 +1629,9 @@ namespace PelvaNix.Tests
                 oRow["FILE_ID"] = aiFileIds[iFile];
                 oAsso.Tables["INPUT_DOC_ATTACHMENTS"].Rows.Add(oRow);
                 oBaton.Messages.Clear();
-                oDocument.AddAssoDocument(oAsso);
-                return Messages(oBaton);
+                return oDocument.AddAssoDocument(oAsso) == ReturnCode.Success ? "" : Messages(oBaton);
             }
-            Associate(CEnumerator.Document.Association.derived_from);
+            Assert.Equal("", Associate(CEnumerator.Document.Association.derived_from));
             Assert.Equal(aiDocIds[1].ToString(), Scalar("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()).ToString());
             Assert.Contains("A revision may take only one derived from association, as multiple squad checks are not allowed.", Associate(CEnumerator.Document.Association.derived_from));
             Assert.Contains("The main document is not a specter, so it cannot take a reference to a specter.", Associate(CEnumerator.Document.Association.ref_to_sp));
@@ -1667,6 +1666,19 @@ namespace PelvaNix.Tests
             int iDerived = Convert.ToInt32(Scalar("SELECT ASSO_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 1", aiDocIds[0].ToString()));
             Assert.Contains("its kind of association cannot be edited", Edit(iDerived));
             Assert.Contains("The association does not exist", Edit(99971142));
+
+            // DeleteAssoDocument removes the derived-from association (DELETE_ASSO_DOC_LINK, the Delete right, here of the document
+            // object type): refused without it; with it its row is gone and the specter reference stays.
+            DataSet oRemove = oDocument.GetSchemaDeleteAssoDocument();
+            oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iDerived);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDocument.DeleteAssoDocument(oRemove));
+            Assert.Contains("the right to delete", Messages(oBaton));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.DOCUMENT, "ADMIN", (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.Delete);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.DeleteAssoDocument(oRemove) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}::int", iDerived.ToString())));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0}::int AND ASSOCIATION_TYPE = 4", aiDocIds[0].ToString())));
         }
 
         /// <summary>

@@ -394,3 +394,17 @@ SELECT T.PARENT_CORR_ID::numeric AS PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T
 --#1003@CDocumentDelete UpdateAssoStatusInDocument: the document takes the association status (DOC_INFO.ASSOCIATION_STATUS, the flags of what it holds) of its primary reference, the document its default association (IS_DEFAULT 1, as UpdateAssoDocument sets it) names; a document without one keeps its own ({0} IDOC_ID)
 UPDATE DOC_INFO SET ASSOCIATION_STATUS = P.ASSOCIATION_STATUS FROM DOC_INFO_ASSO A JOIN DOC_INFO P ON P.IDOC_ID = A.DOC_ID_ASSO
 WHERE DOC_INFO.IDOC_ID = {0} AND A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.IS_DEFAULT = 1
+--#77@CDocumentDelete DeleteAssoDocument: association {0} (DOC_INFO_ASSO) with its file's name and type, and whether it is made on the current revision of its document (IS_LATEST 1)
+SELECT * FROM (SELECT A.ASSO_ID, A.LINK_OBJECT_ID, A.FILE_ID, F.ORIGINAL_F_NAME, F.DOC_TYPE, A.ASSOCIATION_TYPE, A.LINK_OBJECT_TYPE, A.LINK_OBJECT_INT_REV_NO, A.LINK_OBJECT_VER_NO, A.DESCRIPTION,
+    CASE WHEN D.INT_REV_NO = A.LINK_OBJECT_INT_REV_NO THEN 1 ELSE 0 END AS IS_LATEST, isnull(A.IS_DEFAULT, 0) AS IS_DEFAULT
+FROM DOC_INFO_ASSO A LEFT JOIN FILE_INDEX F ON F.FILE_ID = A.FILE_ID LEFT JOIN DOC_INFO D ON D.IDOC_ID = A.LINK_OBJECT_ID AND A.LINK_OBJECT_TYPE = 0) ASSO WHERE ASSO.ASSO_ID = {0}
+--#2081@CDocumentDelete DeleteAssoDocument: the origins the association's files were shared with are taken off them ({0} FILE_IDs, comma separated)
+DELETE FROM FILE_ORIGIN WHERE FILE_ID IN ({0})
+--#2077@CDocumentDelete DeleteAssoDocument: the replication requests of the association's files are removed ({0} FILE_IDs, comma separated)
+DELETE FROM FILE_REPLICA WHERE FILE_ID IN ({0})
+--#2001@CDocumentDelete DeleteAssoDocument: the file associations (FILE_INFO_ASSO, as AddAssoFile writes them) of the file of association {0} are removed
+DELETE FROM FILE_INFO_ASSO WHERE FILE_ID IN (SELECT FILE_ID FROM DOC_INFO_ASSO WHERE ASSO_ID = {0} AND FILE_ID IS NOT NULL)
+--#2002@CDocumentDelete DeleteAssoDocument: association {0} itself is removed, after the rows that name it
+DELETE FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}
+--#13@CDocumentDelete DeleteAssoDocument: the document the association was made on, its revision and version
+#13@CWorkflow.24
