@@ -23,15 +23,16 @@ WHERE A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_RE
 --#11 GetDocumentDetails ASSO_DOC_REFERENCES: the documents a document revision is associated with as referred documents (DOC_INFO_ASSO of that ASSOCIATION_TYPE), with their number and title ({0} document id, {1} internal revision, {2} the kind, AssociatedDataType.RefferedDocTitle)
 SELECT A.ASSO_ID, A.DOC_ID_ASSO, A.ASSO_INT_REV_NO, A.DESCRIPTION, D.DOC_NO, D.DOC_DESCRIPTION FROM DOC_INFO_ASSO A LEFT JOIN DOC_INFO D ON D.IDOC_ID = A.DOC_ID_ASSO
 WHERE A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.LINK_OBJECT_INT_REV_NO = {1} AND A.ASSOCIATION_TYPE = {2} ORDER BY A.ASSO_ID
---#61 GetDocumentDetails DOC_REFERENCES: the documents document {0} refers to (DOC_REF_DOC, as LinkDocument writes it), with their number and title ({1} the screen, CreateDocScreen.ExternalReference, which no column keeps)
+--#61 GetDocumentDetails DOC_REFERENCES: the documents not deleted that document {0}, not deleted, refers to (DOC_REF_DOC, as LinkDocument writes it), with their number and title ({1} the screen, CreateDocScreen.ExternalReference, which no column keeps)
 SELECT R.IDOC_ID, R.DOC_INT_REV_NO, R.REF_IDOC_ID, R.REF_INT_REV_NO, R.REF_VERSION_NO, R.REF_FILE_ID, R.REF_USER_REV_NO_VALUE, R.DESCRIPTION, D.DOC_NO, D.DOC_DESCRIPTION
-FROM DOC_REF_DOC R LEFT JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = {0} ORDER BY R.REF_IDOC_ID
+FROM DOC_REF_DOC R JOIN DOC_INFO S ON S.IDOC_ID = R.IDOC_ID AND isnull(S.IS_DELETED, 0) = 0 JOIN DOC_INFO D ON D.IDOC_ID = R.REF_IDOC_ID AND isnull(D.IS_DELETED, 0) = 0
+WHERE R.IDOC_ID = {0} ORDER BY R.REF_IDOC_ID
 --#62 GetDocumentDetails VERSION_HISTORY: the versions document {0} has kept (DOC_INFO_VER) with their file's name, newest first ({1} the reading login)
 SELECT V.IDOC_ID, V.INT_REV_NO, V.VERSION_NO, V.FILE_ID, V.CREATED_BY, V.CREATED_ON, V.COMMENTS, F.ORIGINAL_F_NAME FROM DOC_INFO_VER V LEFT JOIN FILE_INDEX F ON F.FILE_ID = V.FILE_ID
 WHERE V.IDOC_ID = {0} AND V.IS_DELETED = 0 ORDER BY V.INT_REV_NO DESC, V.VERSION_NO DESC
---#63 GetDocumentDetails REVISION_HISTORY: the revisions of document {0}, the older ones kept in DOC_INFO_REV and the current one (IS_CURRENT 1), as GetDocumentRevisions lists them ({1} the reading login)
+--#63 GetDocumentDetails REVISION_HISTORY: the revisions of document {0} not deleted, the older ones kept in DOC_INFO_REV and the current one (IS_CURRENT 1), as GetDocumentRevisions lists them ({1} the reading login)
 SELECT * FROM (SELECT R.IDOC_ID, R.INT_REV_NO, R.REV_NO_VALUE, R.USER_REV_NO_VALUE, R.VERSION_NO, R.FILE_ID, R.DOC_STATUS, R.REVISED_ON, R.REVISION_REMARKS, 0 AS IS_CURRENT FROM DOC_INFO_REV R WHERE R.IDOC_ID = {0} AND R.IS_DELETED = 0
-UNION ALL SELECT D.IDOC_ID, D.INT_REV_NO, D.REV_NO_VALUE, D.USER_REV_NO_VALUE, D.VERSION_NO, D.FILE_ID, D.DOC_STATUS, D.REVISED_ON, D.REVISION_REMARKS, 1 FROM DOC_INFO D WHERE D.IDOC_ID = {0}) REVISIONS ORDER BY INT_REV_NO
+UNION ALL SELECT D.IDOC_ID, D.INT_REV_NO, D.REV_NO_VALUE, D.USER_REV_NO_VALUE, D.VERSION_NO, D.FILE_ID, D.DOC_STATUS, D.REVISED_ON, D.REVISION_REMARKS, 1 FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND isnull(D.IS_DELETED, 0) = 0) REVISIONS ORDER BY INT_REV_NO
 --#64 GetDocumentDetails LCS_HISTORY: the user revisions and life-cycle statuses document {0} has carried (DOC_LCS_HISTORY, as an edit of the user revision keeps the replaced one) ({1} the reading login)
 SELECT H.IDOC_ID, H.INT_REV_NO, H.INT_USER_REV_NO, H.USER_REV_NO_VALUE, H.LCS_CODE, H.DOC_STATUS, H.REVISION_STATUS, H.DOC_REVISED_ON, H.REVISION_REMARKS, H.OBSOLETED_ON FROM DOC_LCS_HISTORY H
 WHERE H.IDOC_ID = {0} AND H.IS_DELETED = 0 ORDER BY H.INT_USER_REV_NO
