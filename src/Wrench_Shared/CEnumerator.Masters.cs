@@ -495,6 +495,8 @@ namespace Wrench_Shared
                 Copy = 81,
                 // The approve right of an object type (CAN_COMPLETE, SecurityTypes.Approve), which a time log's approval and rejection check as ApproveOwnRights.
                 Approve = 84,
+                // The release right of an object type (CAN_RELEASE), which a transmittal's release checks (RELEASE, RELEASE_PUBLIC).
+                Release = 82,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed
