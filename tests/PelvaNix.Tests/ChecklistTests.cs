@@ -141,6 +141,15 @@ namespace PelvaNix.Tests
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.DoesNotContain(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => sFirst.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+
+            // The second checklist is removed (ALL_OPERATIONS: every right of the type; BizLogic_Checklist #101-#117) and is gone from the list
+            // and the details (an assigned one is refused: ChecklistAssignedToADocumentIsReadBack).
+            long lSecond = oGateway.GetCheckLists(new DataRequest { Token = sToken }).DataList["CHECKLIST"].Where(r => sSecond.Equals(TestSession.Field(r, "ITEM_DESCRIPTION"))).Select(r => System.Convert.ToInt64(TestSession.Field(r, "CHECKLIST_ID"))).Single();
+            Grant(sToken, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.DELETE);
+            TestSession.AssertSucceeded(oGateway.RemoveCheckList(Checklist(sToken, (int)lSecond, sSecond)));
+            Assert.DoesNotContain(oGateway.GetCheckLists(new DataRequest { Token = sToken }).DataList["CHECKLIST"], r => sSecond.Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
+            oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lSecond), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.False(oRead.DataList.ContainsKey("CHECKLIST_ITEM_DETAILS") && oRead.DataList["CHECKLIST_ITEM_DETAILS"].Count > 0);
         }
     
 
@@ -378,6 +387,15 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.AutoCloseChecklist(new ChecklistAutoClosureRequest { Token = sToken, checklistAutoClosureDetails = new List<ChecklistAutoClosureDetail>
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
+
+            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment is removed (CHECKLIST #10/#9/#1@CChecklist.22) and is gone from the read.
+            Grant(sToken, CEnumerator.Masters.Security.DELETE);
+            Assert.Contains("The checklist is in use and cannot be removed.", oGateway.RemoveCheckList(Checklist(sToken, iOther, "")).ProcessDetails.SelectMany(d => d.Errors));
+            int iOtherAssignment = System.Convert.ToInt32(TestSession.Field(oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
+                .Single(r => iOther.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")))), "CHECKLIST_ASSIGN_ID"));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, iOtherAssignment, CEnumerator.Operations.Delete)));
+            Assert.Equal(new[] { iChecklist.ToString() }, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
+                .Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
         }
 
         /// <summary>

@@ -125,3 +125,17 @@ DELETE FROM CHECKLIST_TRIGGER_ATTACHMENTS WHERE TRIGGER_ATTACHMENTS_ID = {0}
 SELECT H.CHECKLIST_TRIGGER_ID FROM CHECKLIST_TRIGGER_HDR H WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} ORDER BY H.CHECKLIST_TRIGGER_ID
 --#2@CChecklist.20 CLOSE_CHECKLIST_TRIGGER_STATUS (CloseChecklistTriggerUser): checklist trigger {0} is no longer pending with user {1} (USER_TRIGGER_STATUS 0 is pending)
 UPDATE CHECKLIST_TRIGGER_USERS SET USER_TRIGGER_STATUS = 1 WHERE CHECKLIST_TRIGGER_ID = {0} AND TRIGGERED_USER_ID = {1}
+--#10@CChecklist.22 ManageManualChecklistAssignment Delete (ManualChklstTsk): the users' tasks made from the checklist of assignment {0}, the users its triggered runs wait on
+DELETE FROM CHECKLIST_TRIGGER_USERS WHERE CHECKLIST_TRIGGER_ID IN (SELECT CHECKLIST_TRIGGER_ID FROM CHECKLIST_TRIGGER_HDR WHERE CHECKLIST_ASSIGN_ID = {0})
+--#9@CChecklist.22 ManageManualChecklistAssignment Delete (ManualChklstItemTsk): the items of assignment {0}, the check points added to it by hand
+DELETE FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}
+--#2@CChecklist.22 ManageManualChecklistAssignment (ChecklistAssignUpdate): sets an assignment's fields, deactivated by a delete of a triggered one or active again by a save ({0} SET list, {1} checklist assignment id)
+UPDATE CHECKLIST_ASSIGNMENT_HDR SET {0} WHERE CHECKLIST_ASSIGN_ID = {1}
+--#4@CChecklist.22 ManageManualChecklistAssignment Delete (ChecklistTriggerHdrD): the triggered runs of assignment {0}
+DELETE FROM CHECKLIST_TRIGGER_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
+--#3@CChecklist.22 ManageManualChecklistAssignment Delete (ChecklistTriggerDtlD): the items of the runs #4 removed (run after it: the item rows no run holds any more; {0} checklist assignment id)
+DELETE FROM CHECKLIST_TRIGGER_DTL D WHERE {0} > 0 AND NOT EXISTS (SELECT 1 FROM CHECKLIST_TRIGGER_HDR H WHERE H.CHECKLIST_TRIGGER_ID = D.CHECKLIST_TRIGGER_ID)
+--#1@CChecklist.22 ManageManualChecklistAssignment Delete (ChecklistAssignD): assignment {0}, never triggered
+DELETE FROM CHECKLIST_ASSIGNMENT_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
+--#5@CChecklist.22 ManageManualChecklistAssignment Delete (FetchChecklistAssignment): the checklist and object of an assignment ({0} checklist assignment id)
+SELECT H.CHECKLIST_ASSIGN_ID, H.CHECKLIST_ID, H.OBJECT_ID, H.OBJECT_TYPE FROM CHECKLIST_ASSIGNMENT_HDR H WHERE H.CHECKLIST_ASSIGN_ID = {0}
