@@ -1086,7 +1086,8 @@ namespace Wrench_Shared
             Completed = 2,
             Reopened = 3,
             Run = 4,
-            YetToComplete = 5,
+            // A routing entry not yet acted on: CanModifyStageResource reads its pending entries as STATUS 0.
+            YetToComplete = 0,
         }
 
         /// <summary>WorkflowTeam values as the callers name them; spellings of one name are aliases.</summary>
