@@ -1304,6 +1304,8 @@ namespace Wrench_Shared
                 DELETEGENEALOGY = 65,
                 DeleteLinks = 66,
                 DeleteResources = 67,
+                // Removing a stage's resources (CWorkflow.18) is the reassign-remove right (CAN_REASSIGN_REMOVE) that CSecurity.3 maps.
+                ReassignRemove = DeleteResources,
                 DELETE_SO_ASSO_DOC = 68,
                 Discard = 69,
                 DocCopyCapability = 70,
@@ -1380,6 +1382,8 @@ namespace Wrench_Shared
                 PREVALIDATE = 134,
                 Read = 135,
                 ReassignResources = 136,
+                // Reassigning a stage's resources (CWorkflow.18) is the reassign right (CAN_REASSIGN_RESOURCES) that CSecurity.3 maps.
+                ReassignResource = ReassignResources,
                 Revise = 137,
                 REVISE_DP_DOCUMENT_CONTROLLED_BY_DP = 138,
                 Revoke = 139,
