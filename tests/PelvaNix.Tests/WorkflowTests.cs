@@ -483,6 +483,15 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oForwarded));
             Assert.Equal(oRouting.Tables[0].Rows.Count + 1, oForwarded.Tables[0].Rows.Count);
             Assert.Single(oForwarded.Tables[0].Select("SENT_TO = '" + sOther + "' AND ROUTING_ID = " + oSent["ROUTING_ID"]));
+            // A delegation's hand-over of the forwarded step (RUN_DELEGATION, as IsScheduledReassignAvailable builds it, its check not
+            // skipped) asks the reassign rights (CSecurity.3: CAN_REASSIGN_REMOVE, CAN_REASSIGN_RESOURCES) and is refused without them.
+            DataRow oToOther = oForwarded.Tables[0].Select("SENT_TO = '" + sOther + "' AND ROUTING_ID = " + oSent["ROUTING_ID"])[0];
+            DataSet oHandOver = Input(oWorkflow, Operations.RUN_DELEGATION, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oToOther["ROUTING_ID"])),
+                ("ROUTING_SUB_ID", Convert.ToInt32(oToOther["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Delegated"), ("REASSIGN_TYPE", (int)CEnumerator.Workflow.ReassignType.Forward));
+            oHandOver.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", DBNull.Value, DBNull.Value, DBNull.Value);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
+            Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level 2. | You have not been given the right to reassign resources", Messages(oBaton));
 
             // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).
