@@ -338,6 +338,14 @@ namespace PelvaNix
                 oCDBManager = new CDBManager(ref moBaton);
                 lnTransactionStatus = oCDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Begin);
                 if (lnTransactionStatus == CEnumerator.ReturnCode.Failure) { return lnReturnCode; }
+                // The reference number that the log names is read while the register stands: RSKMGT #2 removes it.
+                DataSet loDataSetforsetvalue = new DataSet();
+                CSQLManager.MakeParm(ref loDataSetforsetvalue, "RISK_REGISTER_ID", CEnumerator.DBManager.DataTypes.Integer, oRemoveRiskRegister.RISK_REGISTER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                if (oCDBManager.GetFieldValue<string>("RISK_REGISTER", "RISK_REGISTER_REF_NO", ref loRiskRegisterRefNo, loDataSetforsetvalue) == CEnumerator.ReturnCode.Failure)
+                {
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RSKMGT, 23, null));
+                    return lnReturnCode;
+                }
                 #region Remove Risk
 
                 loSQLParameter = new List<string>();
@@ -366,13 +374,6 @@ namespace PelvaNix
 
                 #endregion 
 
-                DataSet loDataSetforsetvalue = new DataSet();
-                CSQLManager.MakeParm(ref loDataSetforsetvalue, "RISK_REGISTER_ID", CEnumerator.DBManager.DataTypes.Integer, oRemoveRiskRegister.RISK_REGISTER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
-                if (oCDBManager.GetFieldValue<string>("RISK_REGISTER", "RISK_REGISTER_REF_NO", ref loRiskRegisterRefNo, loDataSetforsetvalue) == CEnumerator.ReturnCode.Failure)
-                {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RSKMGT, 23, null));
-                    return lnReturnCode;
-                }
                 lslogdetail = "Risk Breakdown Structure has been removed " + "(Name: " + loRiskRegisterRefNo + ")";
                 oCTools.AuditChange(loLogDetails, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, 0, CEnumerator.OperationType.Delete, CEnumerator.Objects.RISK_MANAGEMENT, oRemoveRiskRegister.RISK_REGISTER_ID.Value, (int)CEnumerator.Risk.LogDetailsCategory.RiskRegisterRemoved, "", "", "", null, lslogdetail);
 

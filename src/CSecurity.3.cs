@@ -158,6 +158,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Project.Security.WO_SEC_View):
                         // Reading a class's characteristic links (GetCustomClassCharLinkList/Details pass Operations.View with it) is the masters' View right.
                         case nameof(CEnumerator.Masters.Security.CustomPropertyTemplate):
+                        // Reading a risk (MoveRisk's check, Risk.Security.READ) is the View right of risk objects.
+                        case nameof(CEnumerator.Risk.Security.READ):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();

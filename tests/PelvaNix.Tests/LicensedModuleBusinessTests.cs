@@ -134,9 +134,11 @@ namespace PelvaNix.Tests
             Assert.True(oRisk.RemoveRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRemoved.RISK_REGISTER_ID }) == ReturnCode.Success, Messages(oBaton));
             // Both are logged on their register (they log it as Objects.RISK_MANAGEMENT), and the removal of its risk is kept.
             Assert.Empty(oBaton.Messages);
-            Assert.Equal("2 2", TestSession.Scalar("SELECT count(*) FILTER (WHERE RISK_REGISTER_ID = {0}) || ' ' || count(*) FILTER (WHERE RISK_REGISTER_ID = {1}) FROM RISK_REGISTER_OPERATION_LOG", oKept.RISK_REGISTER_ID.ToString(), oRemoved.RISK_REGISTER_ID.ToString()));
+            // The removed register keeps only the log of its removal; it and its risk are gone from the lists.
+            Assert.Equal("2 1", TestSession.Scalar("SELECT count(*) FILTER (WHERE RISK_REGISTER_ID = {0}) || ' ' || count(*) FILTER (WHERE RISK_REGISTER_ID = {1}) FROM RISK_REGISTER_OPERATION_LOG", oKept.RISK_REGISTER_ID.ToString(), oRemoved.RISK_REGISTER_ID.ToString()));
             Assert.Equal("0", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_DTL WHERE RISK_ID = {0}", oGone.risk.RISK_ID.ToString()));
             List<Dictionary<string, object>> oList = Rows(oRisk.GetRiskRegisterList(new DataRequest()), "RISK_REGISTER_LIST");
+            Assert.DoesNotContain(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oRemoved.RISK_REGISTER_ID);
             Assert.Equal("Checked", Assert.Single(oList, r => System.Convert.ToInt32(r["RISK_REGISTER_ID"]) == oKept.RISK_REGISTER_ID)["RISK_REGISTER_REMARKS"]);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oRisk.UpdateRiskRegister(new RiskRegister { RISK_REGISTER_ID = -1, RISK_REGISTER_REMARKS = "Checked" }));
@@ -385,6 +387,19 @@ namespace PelvaNix.Tests
             Assert.Equal("3", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER_OPERATION_LOG WHERE RISK_REGISTER_ID = {0}", oRegister.RISK_REGISTER_ID.ToString()));
             Assert.NotEqual(ReturnCode.Success, oRisk.ReopenRiskRegister(new RiskRegister { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID }));
             Assert.Equal(new[] { "The risk register is not completed: it cannot be reopened." }, oBaton.Messages.Select(m => m.Message));
+            oBaton.Messages.Clear();
+
+            // ReopenRisk: a closed risk of an open register is open (1) again; MoveRisk puts Theft first.
+            Assert.True(oRisk.ReopenRisk(new RiskDetail { risk = new Risk { RISK_ID = oFire.risk.RISK_ID } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(1, System.Convert.ToInt32(Status(oFire)));
+            // MoveRisk asks the View right of risk objects (Risk.Security.READ): refused with the Edit right alone.
+            RiskDetail oMove = new RiskDetail { risk = new Risk { RISK_ID = oTheft.risk.RISK_ID, SL_NO = 1 } };
+            Assert.NotEqual(ReturnCode.Success, oRisk.MoveRisk(oMove));
+            Assert.Contains("You have not been given the rights this operation needs on the object.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Risk, "ADMIN", (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.VIEW);
+            Assert.True(oRisk.MoveRisk(oMove) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1 2", TestSession.Scalar("SELECT string_agg(SL_NO::text, ' ' ORDER BY RISK_NUMBER DESC) FROM RISK_REGISTER_DTL WHERE RISK_REGISTER_ID = {0}", oRegister.RISK_REGISTER_ID.ToString()));
         }
 
         #endregion
