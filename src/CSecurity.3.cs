@@ -115,6 +115,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
                         // Modifying a tender's management team (ManageTenderBidEvaluators) is the project object type's Edit right.
                         case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
+                        // Setting up a project's RFI types (ManageProjectRFITypes asks the RFI right, read-write) is the project object type's Edit right.
+                        case nameof(CEnumerator.Project.Security.RFI):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
