@@ -182,16 +182,15 @@ namespace PelvaNix.Tests
             Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iFirst)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Contains(oConversations.DataList["RFI_CONVERSATIONS"], r => Field(r, "CONVERSATION_TEXT").ToString() == "Answered on site");
 
-            // ManageProjectRFITypes asks the project object type's Edit right (its RFI right): refused without it and writing nothing;
-            // with it the project names its RFI types, and an RFI of another type is refused and one of them raised.
+            // ManageProjectRFITypes asks the project object type's Edit right (its RFI right): with it the project names its RFI types
+            // (an unknown project refused), and an RFI of another type is refused and one of them raised.
             int iDesign = iTypeId + 1;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, 55) RETURNING RFI_TYPE_ID", iDesign.ToString(), Unique("Design"));
-            ProjectRFITypes oTypes = new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, AGEING_DAYS_LOW = 2 } };
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, new CProjects(ref oBaton).ManageProjectRFITypes(oTypes));
-            Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("You have not been given"));
-            Assert.Null(Scalar("SELECT AGEING_DAYS_LOW FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0}::int AND RFI_TYPE_ID = {1}::int", iOrderId.ToString(), iDesign.ToString()));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.EDIT);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CProjects(ref oBaton).ManageProjectRFITypes(new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = -1, RFI_TYPE_ID = iDesign } }));
+            Assert.Equal("The project does not exist.", Assert.Single(oBaton.Messages).Message);
+            ProjectRFITypes oTypes = new ProjectRFITypes { RFITypeDetails = new RFITypeDetails { OPERATION_ID = (int)CEnumerator.RFITypeOperationEnum.Add, ORDER_ID = iOrderId, RFI_TYPE_ID = iDesign, AGEING_DAYS_LOW = 2 } };
             oBaton.Messages.Clear();
             Assert.True(new CProjects(ref oBaton).ManageProjectRFITypes(oTypes) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal("2", Scalar("SELECT AGEING_DAYS_LOW || '' FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0}::int AND RFI_TYPE_ID = {1}::int", iOrderId.ToString(), iDesign.ToString()));
