@@ -120,6 +120,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
                         // Modifying a tender's management team (ManageTenderBidEvaluators) is the project object type's Edit right.
                         case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
+                        // Setting up a project's RFI types (ManageProjectRFITypes asks the RFI right, read-write) is the project object type's Edit right.
+                        case nameof(CEnumerator.Project.Security.RFI):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
@@ -165,6 +167,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Project.Security.WO_SEC_View):
                         // Reading a class's characteristic links (GetCustomClassCharLinkList/Details pass Operations.View with it) is the masters' View right.
                         case nameof(CEnumerator.Masters.Security.CustomPropertyTemplate):
+                        // Reading a risk (MoveRisk's check, Risk.Security.READ) is the View right of risk objects.
+                        case nameof(CEnumerator.Risk.Security.READ):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
