@@ -1161,6 +1161,9 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.ManageBOQ):
+                                    // CheckSpecialisationObjectSecurity's consultant admin of the project, who holds every right on its
+                                    // specialisations' BOQs: the project's right to manage BOQs.
+                                    case nameof(CEnumerator.Project.Security.CONSULTANT_ADMIN):
                                         sUserAccess = "MANAGE_BOQ";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 139).ToString();
                                         break;
@@ -2044,6 +2047,17 @@ namespace PelvaNix
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
                                         break;
                                 }
+                            }
+
+                            break;
+                        // A project specialisation's rights on its BOQ (CheckSpecialisationObjectSecurity, at the order level): the
+                        // BOQ rights a specialisation's resources are given (CAN_*_BOQ, as the BOQ tree's module case reads them); its
+                        // edit of a reduction, which CheckBOQObjectSecurity also asks for a BOQ's other actions, is the BOQ edit.
+                        case Objects.SPECIALISATION:
+                            if (eSecrurityLevel == SecurityLevel.ORDER && securityModel == nameof(CEnumerator.Specialisation.Security.EDIT_REDUCTION))
+                            {
+                                sUserAccess = "CAN_EDIT_BOQ";
+                                sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
                             }
 
                             break;

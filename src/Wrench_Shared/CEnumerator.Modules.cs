@@ -1565,7 +1565,8 @@ namespace Wrench_Shared
             XCHANGE = 1422,
             XchangeTransmittals = 1423,
             XGATE = 1424,
-            YESNOVOYAGE = 1425,
+            // ValidateReviseBOQ and ValidateRemoveBOQRevision read the project enquiry query (#1) and its messages (221, 264/265) under this name.
+            YESNOVOYAGE = ProjectEnquiry,
             ZENDAVO_BIZ_FILE_FOLDER = 1426,
             ZENDAVO_BIZ_TRANSMITTAL = 1427,
             ZENDAVO_CARRIER_BIZ_PROJECT = 1428,

@@ -44,6 +44,12 @@ namespace PelvaNix.Tests
                 Assert.Equal("G" + i, Field(Assert.Single(oList.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
                 Assert.Equal(1L, Convert.ToInt64(Field(Assert.Single(oList.DataList["TOTAL_COUNT"]), "TOTAL_COUNT")));
             }
+            // GetOrderBOQItemList reads the items of the project's BOQs under the specialisation right of each (the project's
+            // consultant admin, MANAGE_BOQ, which ADMIN holds on the project's node).
+            oBaton.Messages.Clear();
+            DataResponse oOrderItems = oBOQ.GetOrderBOQItemList(Request(null, ("ORDER_ID", (long)iOrderId)));
+            Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { "G0", "G1" }, oOrderItems.DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()).OrderBy(c => c));
             // Given the BOQ alone, GetBOQItemDetails finds its items itself.
             DataResponse oDetails = new DataResponse();
             Assert.True(oBOQ.GetBOQItemDetails(Request(null, ("BOQ_ID", (long)aiBOQ[1])), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
