@@ -99,7 +99,8 @@ namespace Wrench_Shared
                 BILL_OF_QUANTITY_ITEM = 2,
                 BILL_OF_QUANTITY_REVISION = 3,
                 BOQ_OPERATION_LOG_ID = OPERATION_LOG,
-                BOQ_REV_NUMBER_GENERATION_ID = 5,
+                // ReviseBOQ takes the id of the revision it writes (BOQ_HDR_REV.BOQ_REV_ID) under this name: the revision counter.
+                BOQ_REV_NUMBER_GENERATION_ID = BILL_OF_QUANTITY_REVISION,
                 ITEM_ID = BILL_OF_QUANTITY_ITEM,
                 OPERATION_LOG = 7,
                 OperationLogId = OPERATION_LOG,

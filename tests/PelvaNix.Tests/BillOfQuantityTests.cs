@@ -91,17 +91,36 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 58: ReviseBOQ of a BOQ that does not exist and RemoveBOQRevision of a revision that does not exist are refused
-        /// before their rights checks.
+        /// Job 58: ReviseBOQ revises a BOQ twice (its specialisation right: the project's consultant admin, MANAGE_BOQ) and
+        /// GetBOQRevisionList reads both revisions back; RemoveBOQRevision removes the first, which is no longer listed. A revision
+        /// of a BOQ that does not exist, a revision number already given and a revision that does not exist are refused.
         /// </summary>
         [Fact]
-        public void ARevisionOfAnUnknownBOQAndAnUnknownRevisionAreRefused()
+        public void ABOQIsRevisedAndARevisionRemovedAndUnknownOnesAreRefused()
         {
-            CBaton oBaton = new CBaton();
-            bool bIdle = false;
-            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(67061), ref bIdle));
+            (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67061);
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
+            Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.VIEW);
+            Assert.True(oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 1, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ, BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_ITEM_CODE = "G1", BOQ_ITEM_DESCRIPTION = "Works" } }) == ReturnCode.Success, TenderTests.Said(oBaton));
 
+            string[] asRevision = { Unique("R58"), Unique("R58") };
+            foreach (string sRevision in asRevision)
+            {
+                Assert.True(oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = iBOQ, REVISION_NUMBER = sRevision, REVISION_DESCRIPTION = "Revision " + sRevision }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            }
+            Func<DataResponse> fRevisions = () => oBOQ.GetBOQRevisionList(Request(null, ("BOQ_ID", (long)iBOQ)));
+            List<List<BaseDataType>> oRevisions = fRevisions().DataList["BOQ_REV_LIST"];
+            Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
+            Assert.Equal(asRevision, oRevisions.Select(r => Field(r, "REV_NUMBER").ToString()));
+
+            Assert.True(oBOQ.RemoveBOQRevision(new BOQRevision { BOQ_REV_ID = Convert.ToInt32(Field(oRevisions[0], "BOQ_REV_ID")) }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { asRevision[1] }, fRevisions().DataList["BOQ_REV_LIST"].Select(r => Field(r, "REV_NUMBER").ToString()));
+
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = iBOQ, REVISION_NUMBER = asRevision[1] }));
+            Assert.Contains("already", TenderTests.Said(oBaton));
+            oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = int.MaxValue, REVISION_NUMBER = Unique("R58") }));
             Assert.Contains("does not exist", TenderTests.Said(oBaton));
             oBaton.Messages.Clear();
