@@ -194,6 +194,25 @@ namespace PelvaNix.Tests
             Func<BOQItem, int, BOQItem> fOp = (o, iOp) => new BOQItem { boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = iOp, BOQ_ID = iBOQ, BOQ_ITEM_ID = o.boqItemDetails.BOQ_ITEM_ID } };
             List<BOQItem> oOrdered = oBOQ.ReOrderBOQItems(new List<BOQItem> { fOp(oFirst, 1), fOp(oImport[0], 2), fOp(oImport[1], 2) });
             Assert.Equal(new[] { oImport[1], oImport[0], oFirst }.Select(o => o.boqItemDetails.BOQ_ITEM_ID), oOrdered.Select(o => o.boqItemDetails.BOQ_ITEM_ID));
+            // A move (an edit naming another parent): G21 goes from G2 to G1 and is read back there; G1 cannot go under G21, which is below it.
+            int iG1 = oFirst.boqItemDetails.BOQ_ITEM_ID.Value, iG2 = oImport[0].boqItemDetails.BOQ_ITEM_ID.Value, iG21 = oImport[1].boqItemDetails.BOQ_ITEM_ID.Value;
+            Func<int, int, int, BOQItem> fMove = (iProcess, iItem, iParent) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ITEM_ID = iItem, BOQ_PARENT_ITEM_ID = iParent } };
+            Assert.True(oBOQ.ManageBOQ(fMove(6, iG21, iG1)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            oItems = new DataResponse();
+            Assert.True(oBOQ.GetBOQItemHierarchy(Request(null, ("BOQ_ITEM_ID", new List<int> { iG1, iG2 })), ref oItems) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { "G1/0/", "G2/0/", "G21/1/" + iG1 }, oItems.DataList["BOQ_ITEMS"].Select(r => Field(r, "BOQ_ITEM_CODE") + "/" + Field(r, "LEVEL") + "/" + Field(r, "BOQ_PARENT_ITEM_ID")));
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fMove(7, iG1, iG21)));
+            Assert.Contains("cannot be moved under this grouping", TenderTests.Said(oBaton));
+            // A delete (OPERATION_ID 2, the Delete right): G1, with G21 below it, is refused; G21 and G2 go, and GetBOQList (the View right) reads G1 alone.
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Delete, (int)CEnumerator.Masters.Security.VIEW);
+            Func<int, int, BOQItem> fDelete = (iProcess, iItem) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 2, BOQ_ITEM_ID = iItem } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fDelete(8, iG1)));
+            Assert.Contains("has items below it", TenderTests.Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oBOQ.ManageBOQ(fDelete(9, iG21)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.True(oBOQ.ManageBOQ(fDelete(10, iG2)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { "G1" }, oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()));
             // A quantity component (written here: ManageBOQ stops before writing one) with 40 of its 50 allocated to a task (the task's
             // budgeted quantity, WBS_DETAILS naming the item) cannot be given a quantity below 40 (BOQQuantity #3).
             int iComponent = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 67900), {0}::int, 1, 0, 'C1', 'Concrete', 1, 50, 10 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQ.ToString()));

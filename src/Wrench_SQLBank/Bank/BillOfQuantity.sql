@@ -27,3 +27,19 @@ UPDATE BOQ_ITEM_DTL SET {0} WHERE BOQ_ITEM_ID = {1}
 SELECT BID.BOQ_ITEM_ID, BID.BOQ_PARENT_ITEM_ID, BID.LEVEL FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {1} {0}
 --#3@CBillOfQuantity.4 BOQQuantity (ValidateManageBOQ, a quantity item): the quantity of the BOQ items BID matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )") already allocated to tasks, the tasks naming the item (WBS_DETAILS.BOQ_ITEM_ID) with the quantity the task takes from it (its forecast quantity when it has one, else its budgeted quantity, as ManageTask stores a task's BOQ_QUANTITY)
 SELECT COALESCE(SUM(CASE WHEN W.FORECAST_QUANTITY > 0 THEN W.FORECAST_QUANTITY ELSE W.BUDGETED_QUANTITY END), 0) AS TOTAL_ALLOCATED_QTY FROM BOQ_ITEM_DTL BID JOIN WBS_DETAILS W ON W.BOQ_ITEM_ID = BID.BOQ_ITEM_ID WHERE 1 = 1 {0}
+--#4@CBillOfQuantity.4 CheckForGroupingDependency (ValidateManageBOQ, an edit that moves BOQ item {0} under grouping {1}): the new parent when it is the item itself or lies below it (any row blocks the move)
+WITH RECURSIVE BELOW (BOQ_ITEM_ID) AS (SELECT {0}::int UNION SELECT BID.BOQ_ITEM_ID FROM BOQ_ITEM_DTL BID JOIN BELOW B ON BID.BOQ_PARENT_ITEM_ID = B.BOQ_ITEM_ID)
+SELECT B.BOQ_ITEM_ID FROM BELOW B WHERE B.BOQ_ITEM_ID = {1}
+--#11@CBillOfQuantity.4 GetBoqItemDependencies (ValidateManageBOQ, delete of a component): the commitment and tender lines built on the BOQ item {0} (any row blocks the delete)
+SELECT C.COMMITMENT_ID AS OBJECT_ID, 'COMMITMENT' AS OBJECT_KIND FROM COST_COMMITMENT_BOQ C WHERE C.BOQ_ITEM_ID = {0}
+UNION ALL SELECT T.TENDER_ID, 'TENDER' FROM TENDER_BOQ T WHERE T.BOQ_ITEM_ID = {0}
+--#5@CBillOfQuantity.3 DELETE_BOQ_ITEM_HDR (ManageBOQ, delete): the BOQ item {0}
+DELETE FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}
+--#7@CBillOfQuantity.3 DELETE_BOQ_ITEM_RATE_SPLITUP_DTL (ManageBOQ, delete): the rate split-ups of the BOQ item {0}
+DELETE FROM BOQ_ITEM_RATE_SPLITUP WHERE BOQ_ITEM_ID = {0}
+--#3@CBillOfQuantity.3 DELETE_BOQ_ITEM_AREAWISE_QUANTITY_DTL (ManageBOQ, delete): the area quantities of the BOQ item {0}
+DELETE FROM BOQ_ITEM_AREA_QTY WHERE BOQ_ITEM_ID = {0}
+--#9@CBillOfQuantity.3 delete_mapped_budgets_to_boq_item (ManageBOQ, delete): the tasks whose budgeted quantity is mapped to the BOQ item {0} lose that mapping
+UPDATE WBS_DETAILS SET BOQ_ITEM_ID = NULL WHERE BOQ_ITEM_ID = {0}
+--#8@CBillOfQuantity.3 delete_item_related_objects (ManageBOQ, delete): the images and attachments linked to the BOQ item {0}
+DELETE FROM BOQ_ITEM_RELATED_OBJECTS WHERE BOQ_ITEM_ID = {0}
