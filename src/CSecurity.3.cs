@@ -115,6 +115,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
                         // Modifying a tender's management team (ManageTenderBidEvaluators) is the project object type's Edit right.
                         case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
+                        // Managing a project's tenders (ValidateReviseTender, on the object type Order) is the same Edit right.
+                        case nameof(CEnumerator.Project.Security.ProjectTenderManagement):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
