@@ -122,6 +122,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.Project.Security.MODIFY_TENDER_MANAGEMENT_TEAM):
                         // Setting up a project's RFI types (ManageProjectRFITypes asks the RFI right, read-write) is the project object type's Edit right.
                         case nameof(CEnumerator.Project.Security.RFI):
+                        // Managing a project's tenders (ValidateReviseTender, on the object type Order) is the same Edit right.
+                        case nameof(CEnumerator.Project.Security.ProjectTenderManagement):
                         // Updating a vendor prequalification's information is the Edit right of vendor management.
                         case nameof(CEnumerator.VendorManagement.Security.UpdatePrequalificationInfo):
 
@@ -1176,6 +1178,9 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.ManageBOQ):
+                                    // CheckSpecialisationObjectSecurity's consultant admin of the project, who holds every right on its
+                                    // specialisations' BOQs: the project's right to manage BOQs.
+                                    case nameof(CEnumerator.Project.Security.CONSULTANT_ADMIN):
                                         sUserAccess = "MANAGE_BOQ";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 139).ToString();
                                         break;
@@ -2059,6 +2064,17 @@ namespace PelvaNix
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
                                         break;
                                 }
+                            }
+
+                            break;
+                        // A project specialisation's rights on its BOQ (CheckSpecialisationObjectSecurity, at the order level): the
+                        // BOQ rights a specialisation's resources are given (CAN_*_BOQ, as the BOQ tree's module case reads them); its
+                        // edit of a reduction, which CheckBOQObjectSecurity also asks for a BOQ's other actions, is the BOQ edit.
+                        case Objects.SPECIALISATION:
+                            if (eSecrurityLevel == SecurityLevel.ORDER && securityModel == nameof(CEnumerator.Specialisation.Security.EDIT_REDUCTION))
+                            {
+                                sUserAccess = "CAN_EDIT_BOQ";
+                                sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();
                             }
 
                             break;
