@@ -159,6 +159,7 @@ namespace PelvaNix
                                 isAllowedToSend = (new CProductStructure(ref moBaton).GetStatus(iDocId) == CEnumerator.ProductStructure.Status.Active) ? true : false;
                                 break;
                             case CEnumerator.Objects.ResourceAvailability:
+                            case CEnumerator.Objects.TIMEREQUEST:
                                 isAllowedToSend = true;
                                 break;
                             case CEnumerator.Objects.RALieu:

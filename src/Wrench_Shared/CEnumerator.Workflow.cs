@@ -562,7 +562,7 @@ namespace Wrench_Shared
                 IndividuallyAssignedResource = Resource,
                 Initiator = 7,
                 Normal = Resource,
-                OwnerRole = 9,
+                OwnerRole = Resource,
                 PrimaryResource = Resource,
                 REASSIGN = Resource,
                 Recipient = Resource,

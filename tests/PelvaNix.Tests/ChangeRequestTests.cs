@@ -287,11 +287,7 @@ namespace PelvaNix.Tests
                 CChangeManagement oChange = CreatedOnAPart(oBaton, 71701, iOrderId, bOwner ? 71702 : 71703, "Gear", "Change the teeth", "Worn");
                 int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
                 oBaton.Messages.Clear();
-                System.Collections.Generic.List<SubmitWFResource> loResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource } };
-                if (bOwner)
-                {
-                    loResources.Add(new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.OwnerRole });
-                }
+                System.Collections.Generic.List<SubmitWFResource> loResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)(bOwner ? CEnumerator.Workflow.ResourceType.OwnerRole : CEnumerator.Workflow.ResourceType.CC) } };
                 ReturnCode eSubmit = oChange.SubmitCR(new SubmitCR { CR_ID = iCrId, PROCESS_ID = 1, submitWFDetails = new SubmitWFDetails { WF_ID = iTeamId, MAIL_REQUIRED = "0", APPROVAL_OF_STAGE = "0", TASK_FOR_NEXT_STAGE = "", TASK_FOR_NEXT_STAGE_CC_USER = "", STARTING_STAGE_ID = 2 }, submitWFResources = loResources });
                 // Submitted either way (Active, 1); the run's open routing entries are those of the stage it has reached.
                 Assert.Equal(bOwner ? ReturnCode.Success : ReturnCode.WarningInExecution, eSubmit);

@@ -359,7 +359,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeRequestWithRemarksStartsItsRunButItsSendAsksAStageOwner()
+        public void TimeRequestWithRemarksStartsItsRunButItsSendFindsNoStageLink()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
@@ -374,9 +374,10 @@ namespace PelvaNix.Tests
             oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
             oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iRequestId, "Please approve");
             // The run is started on object type 98, the time request (ValidateAssign's time-request case); its send to the approver
-            // (RESOURCE_TYPE 2, the standard resource) is refused, as the send asks a stage owner (ResourceType.OwnerRole), and rolled back.
+            // (RESOURCE_TYPE 2, the stage owner) passes ValidateDataSend and ValidateSend's object check, and stops at the link from
+            // stage 1 to stage 2 of workflow team 1 (WORKFLOW #5 IsStageValid), which the shipped un-guided team lacks; rolled back.
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oSubmit));
-            Assert.Contains("Every stage the run is sent on to needs a stage owner among its resources.", Errors(oBaton));
+            Assert.Contains("Message 57 of module WORKFLOW", Errors(oBaton));
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
             Assert.Equal(1, Convert.ToInt32(oRead["STATUS"]));
             Assert.Equal("Please come at 7", oRead["REMARKS"]);

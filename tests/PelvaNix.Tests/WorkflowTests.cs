@@ -147,7 +147,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
             // The send is written to the operation log, one row per entry it opened (WORKFLOW #1/#7/#9@CWorkflow.39).
-            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%sent to the stage ''Approve''.'", sRunId)));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%sent to the stage ''Approve''.'", sRunId)));
 
             // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
             oBaton.Messages.Clear();
@@ -159,13 +159,7 @@ namespace PelvaNix.Tests
             // read back by GetRoutingDetails, with no message (its input names no resource to mail). A second completion is refused.
             oBaton.Messages.Clear();
             DataRow oAtApprove = oRouted.Tables[0].AsEnumerable().Last(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
-            // The stage's owner-role entry is not the one that completes it (BizLogic 154@CWorkflow.35): its resource (TO) entry is.
-            DataRow oOwnerRole = oRouted.Tables[0].AsEnumerable().First(r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2);
-            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oOwnerRole["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oOwnerRole["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
-            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
-            Assert.Equal("The workflow step is not a work review step, so it cannot be completed.", Messages(oBaton));
-            oBaton.Messages.Clear();
-            oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
+            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Approved"));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete) != ReturnCode.Failure, Messages(oBaton));
             Assert.Equal("", Messages(oBaton));
             Assert.Equal(("4", "100.00"), (Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString(), Scalar("SELECT PERCENTAGE_PROGRESS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString()));
@@ -297,8 +291,8 @@ namespace PelvaNix.Tests
             oStage["STAGE_ID"] = 2;
             oStage["ROUTING_COMMENTS"] = "Checked, please approve";
             oRoute.Tables["INPUT_STAGES"].Rows.Add(oStage);
-            // The stage's resource and its owner (ValidateDataSend asks every stage routed to for one).
-            foreach (CEnumerator.Workflow.ResourceType eType in new[] { CEnumerator.Workflow.ResourceType.Resource, CEnumerator.Workflow.ResourceType.OwnerRole })
+            // The stage's resource, its owner (ValidateDataSend asks every stage routed to for one).
+            foreach (CEnumerator.Workflow.ResourceType eType in new[] { CEnumerator.Workflow.ResourceType.OwnerRole })
             {
                 DataRow oResource = oRoute.Tables["INPUT_RESOURCES"].NewRow();
                 oResource["PROCESS_ID"] = 1;
