@@ -359,7 +359,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeRequestWithRemarksStartsItsRunButItsSendFindsNoStageLink()
+        public void TimeRequestWithRemarksIsSubmittedToItsApprover()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
@@ -373,13 +373,12 @@ namespace PelvaNix.Tests
             DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
             oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iRequestId, "Please approve");
-            // The run is started on object type 98, the time request (ValidateAssign's time-request case); its send to the approver
-            // (RESOURCE_TYPE 2, the stage owner) passes ValidateDataSend and ValidateSend's object check, and stops at the link from
-            // stage 1 to stage 2 of workflow team 1 (WORKFLOW #5 IsStageValid), which the shipped un-guided team lacks; rolled back.
-            Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oSubmit));
-            Assert.Contains("Message 57 of module WORKFLOW", Errors(oBaton));
+            // The run is started on object type 98, the time request, on team 1 (ValidateAssign's time-request case) and sent on to
+            // its approver at stage 2 (RESOURCE_TYPE 2, the stage owner); the request is submitted (2) and its run waits at the approver.
+            Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal("ADMIN", Scalar("SELECT LOGIN_NAME FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ' AND SENT_TO_STAGE_ID = 2 AND IS_ACTIVE = 1", iRequestId.ToString()));
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
-            Assert.Equal(1, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal(2, Convert.ToInt32(oRead["STATUS"]));
             Assert.Equal("Please come at 7", oRead["REMARKS"]);
             Assert.Equal(1.5m, Convert.ToDecimal(oRead["DURATION"]));
         }

@@ -11,6 +11,8 @@ FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID
 --#90 submitTimeRequest: the timesheet approvers of users {0} (login and user id): the project's (ORDER_ID) and the user's own (ORDER_ID 0)
 SELECT U.USER_ID, S.ORDER_ID, S.APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_APPROVAL_SETTINGS S JOIN USER_MSTR U ON U.LOGIN_NAME = S.USERS JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER WHERE U.USER_ID IN ({0})
 UNION SELECT M.USER_ID, 0 AS ORDER_ID, A.LOGIN_NAME AS APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE M.USER_ID IN ({0})
+--#1010 submitTimeRequest: sets status {1} (2, submitted) on time request {0}
+UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0}
 --#1001 UpdateNotificationConfiguration: the settings of notification {1} ({0} the SET list)
 UPDATE NOTIFICATION_CONFIG SET {0} WHERE NOTIFICATION_ID = {1}
 --#2009 UpdateNotificationConfiguration: a resource taken off notification {0} ({1} kind, {2} mode, {3} id)

@@ -160,3 +160,5 @@ SELECT ORD_AREA_ID, USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RES
 SELECT USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE ORDER_ID = {0} AND ORD_AREA_ID = {1} AND ({2})
 --#6@CProjects.121 GET_NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING (IsProjectResource): a recipient who is no valid user (unknown, disabled or out of date) found among the resources of the project, as #11@CProjects.121 counts them; no row refuses him ({0} the quoted login name, {1} ORDER_ID)
 SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE LOGIN_NAME = {0} AND ORDER_ID = {1}
+--#14@CTimeSheet.24 ApproveTimeRequest (WF_RUNID_DETAILS): the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}, as WORKFLOW #149: its run, routing, sub entry and the stage it was sent to
+SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC

@@ -102,3 +102,7 @@ SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 SELECT (now() AT TIME ZONE Z.TIME_ZONE_ID) - (now() AT TIME ZONE 'UTC') AS TIME_ZONE_OFFSET FROM TIME_ZONE_MASTER Z WHERE Z.TIME_ZONE_INT_ID = {0}
 --#2@CTimeSheet.29 GetClientDate (GET_CLIENTDATE_BASEDON_TIMEZONE): the server time {0} at the client's UTC offset {1} (none when empty)
 SELECT '{0}'::timestamp + coalesce(nullif('{1}', '')::interval, interval '0') AS CL_DATE
+--#96@CTimeSheet.24 ApproveTimeRequest: the time requests {0} that user {1} approves, with their requester's login and status
+SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
+--#95@CTimeSheet.24 ApproveTimeRequest: those of the time requests {0} that user {1} must review first (submitted, 2, not yet reviewed)
+SELECT R.REQUEST_ID, R.USER_ID FROM TSHT_REQUEST R WHERE R.REQUEST_ID IN ({0}) AND R.STATUS = 2
